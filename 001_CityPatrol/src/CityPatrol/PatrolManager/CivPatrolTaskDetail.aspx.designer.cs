@@ -1,0 +1,7 @@
+namespace CityPatrol.PatrolManager
+{
+    public partial class CivPatrolTaskDetail
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace CityPatrol.PatrolManager
+{
+    public partial class CityPortal_PatrolMenManager2
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,12 @@
+namespace TaldaLor.DMA.SupportClasses
+{
+    /// <summary>
+    /// Warning and alarm thresholds for minimum night flow of one area.
+    /// </summary>
+    public class MNFLimitValue
+    {
+        public string id;
+        public double warnValue;
+        public double alarmValue;
+    }
+}

@@ -1,0 +1,13 @@
+namespace TaldaLor.DMA.SupportClasses
+{
+    /// <summary>
+    /// Aggregate statistics of a series.
+    /// </summary>
+    public class SummaryInfo
+    {
+        public double avg;
+        public double max;
+        public double min;
+        public double sum;
+    }
+}

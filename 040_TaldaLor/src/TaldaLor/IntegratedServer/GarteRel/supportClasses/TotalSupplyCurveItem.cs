@@ -1,0 +1,11 @@
+namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+{
+    /// <summary>
+    /// Unlike FactorySupplyCurveItem, value is a double here, and time is null until set.
+    /// </summary>
+    public class TotalSupplyCurveItem
+    {
+        public string time { get; set; }
+        public double value { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CityServer.ELDANEX.Model
+{
+    public class StatisticData
+    {
+        public string state;
+        public int count;
+
+    }
+}

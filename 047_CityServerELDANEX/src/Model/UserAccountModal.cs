@@ -1,0 +1,9 @@
+namespace CityServer.ELDANEX.Model
+{
+    public class UserAccountModal
+    {
+        public string userName;
+        public string id;
+        public string stationName;
+    }
+}

@@ -1,0 +1,29 @@
+namespace CityServer.Lawer.CivCoorTrans.supportClasses
+{
+    /// <summary>
+    /// T is a rotation in radians and K the whole scale factor, as consumed by FourParamTrans.
+    /// </summary>
+    public class FourParam : BaseParam
+    {
+        public double DX;
+        public double DY;
+        public double T;
+        public double K;
+
+        public override string GetParamType()
+        {
+            return BaseParam.TYPE_FOUR_PARAM;
+        }
+
+        public FourParam GetInverse()
+        {
+            return new FourParam
+            {
+                DX = -this.DX,
+                DY = -this.DY,
+                T = -this.T,
+                K = 1.0 / this.K
+            };
+        }
+    }
+}

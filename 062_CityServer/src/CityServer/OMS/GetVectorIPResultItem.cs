@@ -1,0 +1,8 @@
+namespace CityServer.OMS
+{
+    public class GetVectorIPResultItem
+    {
+        public string text;
+        public string value;
+    }
+}

@@ -1,0 +1,13 @@
+using CityServer.OMS;
+
+namespace CityServer.OMSNew
+{
+    /// <summary>
+    /// Reply to a table-creation request; carries the new table's description alongside the
+    /// inherited base result.
+    /// </summary>
+    public class CM_Table_CreateTableResult:BaseResult
+    {
+        public REST.Table tableInfo;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CityServer.SOLDAFEN.Model
+{
+    public class JLInterfaceModal
+    {
+        public JLInterfaceModal()
+        {
+
+        }
+    }
+}

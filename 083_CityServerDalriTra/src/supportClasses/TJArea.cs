@@ -1,0 +1,8 @@
+namespace CityServer.DalriTra.supportClasses
+{
+    public class TJArea
+    {
+        public string areaCode = "";
+        public string areaName = "";
+    }
+}

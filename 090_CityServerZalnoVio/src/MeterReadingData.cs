@@ -1,0 +1,9 @@
+namespace CityServer.ZalnoVio
+{
+    public class MeterReadingData
+    {
+        public string region;
+        public string shouldRead;
+        public string actualRead;
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveNia.DAL.Model
+{
+    class ItemInfo
+    {
+    }
+}

@@ -1,0 +1,23 @@
+namespace RalveNia.DAL.Model
+{
+    /// <summary>
+    /// A project that has construction logs. It has the same fields as PatrolledProject, in a
+    /// different order.
+    /// </summary>
+    public class LoggedProject
+    {
+        public int ID { get; set; }
+        public string PROJECTNAME { get; set; }
+        public string PROJECTNUM { get; set; }
+        public string PROJECTADDRESS { get; set; }
+        public string EMPLOYER { get; set; }
+        public string SPONSORNAME { get; set; }
+        public string SPONSORDEPT { get; set; }
+        public string SPONSORTIME { get; set; }
+        public string REGISTERTIME { get; set; }
+        public string CONSUNIT { get; set; }
+        public string WORKSTARTDATE { get; set; }
+        public string PROJECTSTATE{ get; set; }
+        public string TYPEID { get; set; }
+    }
+}

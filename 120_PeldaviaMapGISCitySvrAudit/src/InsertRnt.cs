@@ -1,0 +1,39 @@
+using System.Runtime.Serialization;
+
+namespace Peldavia.MapGISCitySvr.Audit
+{
+    /// <summary>
+    /// 返回结果的结构类型
+    /// </summary>
+    [DataContract]
+    public class InsertRnt
+    {
+        /// <summary>
+        /// 构造
+        /// </summary>
+        public InsertRnt()
+        {
+            IsSuccess = false;
+            Msg = "";
+            ID = "";
+        }
+
+        /// <summary>
+        /// 操作过程是否成功
+        /// </summary>
+        [DataMember(Order = 1)]
+        public bool IsSuccess { get; set; }
+
+        /// <summary>
+        /// 返回提示信息
+        /// </summary>
+        [DataMember(Order = 2)]
+        public string Msg { get; set; }
+
+        /// <summary>
+        /// ID
+        /// </summary>
+        [DataMember(Order = 3)]
+        public string ID { get; set; }
+    }
+}

@@ -1,0 +1,107 @@
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace MapgisCity_GCGL_GL_PipeLine
+{
+    public class ProjectWaterUsage
+    {
+        /// <summary>
+        /// The case fields match ProjectCaseInfo; the water-usage fields after them start empty.
+        /// </summary>
+        public ProjectWaterUsage()
+        {
+            ProjectID = "";
+            CaseNO = "";
+            ProjectName = "";
+            ProjectAddr = "";
+            ProjectType = "";
+            ProjectNO = "";
+            ProjectGeometry = "";
+            ProjectState = "";
+            StepID = "";
+            NextStepID = "";
+            CaseName = "";
+            ActiveName = "";
+            ActiveID = "";
+            FlowName = "";
+            FlowID = "";
+            AcceptTime = "";
+            FinishTime = "";
+            UserID = "";
+            UserName = "";
+            IsOver = "";
+            // Direction starts at 0, unlike CaseInfo where it starts at 1.
+            Direction = 0;
+            CaseState = "";
+            DepoistMen = "";
+            DepoistTime = "";
+            DepoistOpinion = "";
+            Opinion = "";
+            BidSectionID = "";
+            BidSectionName = "";
+            BidCaseNO = "";
+            BidCount = "";
+            TableName = "";
+
+            ApplyType = "";
+            AffectedArea = "";
+            // WasteWaterSum is stored on its own and is not derived from WasteWaterPrice and
+            // WasteWaterNum here.
+            WasteWaterNum = "";
+            WasteWaterSum = "";
+            Operator = "";
+            OperateTime = "";
+        }
+        public string ProjectID { get; set; }
+        public string CaseNO { get; set; }
+        public string ProjectName { get; set; }
+        public string ProjectAddr { get; set; }
+        public string ProjectNO { get; set; }
+        public string ProjectGeometry { get; set; }
+        public string ProjectType { get; set; }
+        public string ProjectState { get; set; }
+        public string StepID { get; set; }
+        public string NextStepID { get; set; }
+        public string CaseName { get; set; }
+        public string FlowName { get; set; }
+        public string FlowID { get; set; }
+        public string ActiveName { get; set; }
+        public string ActiveID { get; set; }
+        public string Opinion { get; set; }
+        public string AcceptTime { get; set; }
+        public string FinishTime { get; set; }
+        public string UserName { get; set; }
+        public string UserID { get; set; }
+        public string IsOver { get; set; }
+        public int Direction { get; set; }
+        public string CaseState { get; set; }
+        public string DepoistMen { get; set; }
+        /// <summary>
+        /// 接件意见
+        /// </summary>
+        public string DepoistOpinion { get; set; }
+        public string DepoistTime { get; set; }
+        public string BidSectionID { get; set; }
+        public string BidSectionName { get; set; }
+        public string BidCount { get; set; }
+        public string BidCaseNO { get; set; }
+        public string TableName { get; set; }
+        public string ApplyType { get; set; }
+        public string AffectedArea { get; set; }
+        /// <summary>
+        /// WasteWaterPrice, StopWaterEndDate and Remark are not set in the constructor, so they
+        /// stay null while the other strings start empty.
+        /// </summary>
+        public string WasteWaterPrice { get; set; }
+        public string WasteWaterNum { get; set; }
+        public string WasteWaterSum { get; set; }
+        public string Operator { get; set; }
+        public string StopWaterEndDate { get; set; }
+        public string OperateTime { get; set; }
+        public string Remark { get; set; }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using Mapgis7.WebService;
+using Mapgis7.WebService.BasLib;
+namespace DORVANIA.EnterpriseLib
+{
+    /// <summary>
+    /// Overlays one standalone geometry with the layer named by GdbInfo and LayerName. Every member
+    /// stays null, 0 or false until set.
+    /// </summary>
+    public class COverlayByGeomAndLayer
+    {
+        private CGdbInfo gdbInfo;
+
+        private string layerName;
+
+        private XClsType xClsType;
+
+        private SFeatureGeometry sFeatureGeometry;
+
+        private string fClsNameRtn;
+
+        private double radius;
+
+        private bool isNetData;
+
+        private bool isReCalculate;
+
+        /// <summary>
+        /// OverlayType accepts any Int16 value and defaults to 0. No code is checked here.
+        /// </summary>
+        private Int16 overlayType;
+
+        private string username;
+
+        private string userIP;
+
+        public CGdbInfo GdbInfo
+        {
+            get { return gdbInfo; }
+            set { gdbInfo = value; }
+        }
+        public string LayerName
+        {
+            get { return layerName; }
+            set { layerName = value; }
+        }
+        public XClsType XClsType
+        {
+            get { return xClsType; }
+            set { xClsType = value; }
+        }
+        public SFeatureGeometry SFeatureGeometry
+        {
+            get { return sFeatureGeometry; }
+            set { sFeatureGeometry = value; }
+        }
+        public string FClsNameRtn
+        {
+            get { return fClsNameRtn; }
+            set { fClsNameRtn = value; }
+        }
+        public double Radius
+        {
+            get { return radius; }
+            set { radius = value; }
+        }
+        public bool IsNetData
+        {
+            get { return isNetData; }
+            set { isNetData = value; }
+        }
+
+        public bool IsReCalculate
+        {
+            get { return isReCalculate; }
+            set { isReCalculate = value; }
+        }
+
+
+        public Int16 OverlayType
+        {
+            get { return overlayType; }
+            set { overlayType = value; }
+        }
+
+        public string Username
+        {
+            get { return username; }
+            set { username = value; }
+        }
+
+        public string UserIP
+        {
+            get { return userIP; }
+            set { userIP = value; }
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using Mapgis7.WebService;
+using Mapgis7.WebService.BasLib;
+
+namespace DORVANIA.EnterpriseLib
+{
+    /// <summary>
+    /// The layer named by GdbInfo and LayerName is overlaid with Region. Radius defaults to 0 and
+    /// both flags to false.
+    /// </summary>
+    public class COverlayByPolygon
+    {
+        private CGdbInfo gdbInfo;
+
+        private string layerName;
+
+        private XClsType xClsType;
+
+        private string fClsNameRtn;
+
+        private GRegion region;
+
+        private double radius;
+
+        private bool isNetData;
+
+        private bool isReCalculate;
+
+        /// <summary>
+        /// OverlayType accepts any Int16 value and defaults to 0. This class defines no meaning for
+        /// its codes.
+        /// </summary>
+        private Int16 overlayType;
+
+        private string username;
+
+        private string userIP;
+
+        public CGdbInfo GdbInfo
+        {
+            get { return gdbInfo; }
+            set { gdbInfo = value; }
+        }
+        public string LayerName
+        {
+            get { return layerName; }
+            set { layerName = value; }
+        }
+        public XClsType XClsType
+        {
+            get { return xClsType; }
+            set { xClsType = value; }
+        }
+        public string FClsNameRtn
+        {
+            get { return fClsNameRtn; }
+            set { fClsNameRtn = value; }
+        }
+
+        //裁剪面
+        public GRegion Region
+        {
+            get { return region; }
+            set { region = value; }
+        }
+        public double Radius
+        {
+            get { return radius; }
+            set { radius = value; }
+        }
+        public bool IsNetData
+        {
+            get { return isNetData; }
+            set { isNetData = value; }
+        }
+
+        public bool IsReCalculate
+        {
+            get { return isReCalculate; }
+            set { isReCalculate = value; }
+        }
+
+     
+
+
+        public Int16 OverlayType
+        {
+            get { return overlayType; }
+            set { overlayType = value; }
+        }
+
+        public string Username
+        {
+            get { return username; }
+            set { username = value; }
+        }
+
+        public string UserIP
+        {
+            get { return userIP; }
+            set { userIP = value; }
+        }
+
+    }
+}

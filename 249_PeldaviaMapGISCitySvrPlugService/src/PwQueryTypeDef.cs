@@ -1,0 +1,3 @@
+namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
+{
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Peldavia.MapGISCitySvr.Lawer.Base
+{
+    public interface IXmlToDatabase : IServiceFactory, ICloneable
+    {
+        Result Operation();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldavia.MapGISCitySvr.Lawer.Base
+{
+    public enum InterceptionType
+    {
+        None,
+        LogInvoke,
+        JsonXml,
+        All
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldavia.MapGISCitySvr.Lawer.Base
+{
+    public enum OperationEnum
+    {
+        PUT,
+        GET,
+        POST,
+        DELETE    
+    }
+}

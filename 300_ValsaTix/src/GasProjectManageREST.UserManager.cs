@@ -1,0 +1,38 @@
+using System.ServiceProcess;
+using Robot;
+
+namespace ValsaTix
+{
+    public partial class GasProjectManageREST : IGasProjectManageREST
+    {
+        #region 用户管理
+        public string ServiceTest(string test)
+        {
+            string result = "";
+            foreach (ServiceController service in ServiceController.GetServices())
+            {
+                string serviceName = service.ServiceName;
+                result = result + serviceName + ",";
+            }
+            return result;
+        }
+
+        public string UserManagerEdit()
+        {
+            UserManagerOper umo = new UserManagerOper();
+            return umo.UserManagerEdit();
+        }
+
+        public Results<string> GetMenTreeByUserID(string userID)
+        {
+            Results<string> result = new Results<string>();
+            string outInfo = "";
+            UserManagerOper umo = new UserManagerOper();
+            string returnValue = umo.GetMenTreeByUserID(userID, out outInfo);
+            result.getMe.Add(returnValue);
+            result.say.errMsg = outInfo;
+            return result;
+        }
+        #endregion
+    }
+}

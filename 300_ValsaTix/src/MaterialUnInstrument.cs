@@ -1,0 +1,9 @@
+namespace ValsaTix
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class MaterialUnInstrument
+    {
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Data;
+
+using MelveTec.EgovInterface;
+using MelveTec.EgovInterface.DataProvider;
+
+/// <summary>
+/// 数据库操作类
+/// </summary>
+namespace Peldavia.MapGISCitySvr.PatrolService
+{
+    /// <summary>
+    /// Every query helper here runs inside a WebTransaction and returns null (or -1) on failure
+    /// instead of throwing, so callers must check the result.
+    /// </summary>
+    public class BaseDBOpr
+    {
+        #region 数据库操作
+        /// <summary>
+        /// 从数据库查询数据集
+        /// </summary>
+        /// <param name="condition">查询语句</param>
+        /// <returns></returns>
+        public static DataSet GetQueryResult(string condition)
+        {
+            // A new transaction per call, so each query commits on its own and is not joined to
+            // any caller's work.
+            WebTransaction Tra = new WebTransaction();
+            try
+            {
+                Tra.StartTransaction();
+                DataSet dataSet = new DataSet();
+                dataSet = DBHandle.GetDataSetBy(condition, Tra);
+                Tra.Commit();
+                return dataSet;
+            }
+            catch
+            {
+                // Any failure rolls back and reports null, so an empty DataSet and a failed query
+                // stay distinguishable.
+                Tra.Rollback();
+                Tra.Dispose();
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 更新数据
+        /// </summary>
+        /// <param name="condition"></param>
+        /// <returns></returns>
+        public static int ExecuteNonQuery(string condition)
+        {
+            // -1 stays as the result when starting, executing or committing throws, which tells a
+            // failure apart from zero affected rows.
+            int i = -1;
+            WebTransaction Tra = new WebTransaction();
+            try
+            {
+                Tra.StartTransaction();
+                i = DBHandle.ExecuteNonQuery(condition, Tra);
+                Tra.Commit();
+            }
+            catch
+            {
+                Tra.Rollback();
+                Tra.Dispose();
+            }
+            return i;
+        }
+
+        #endregion
+
+        #region 工作流处理
+
+        /// <summary>
+        /// 根据案件编号得到流程信息
+        /// </summary>
+        /// <param name="caseNo">案件编号</param>
+        /// <returns>流程信息</returns>
+        public static DataSet GetFlowInfoByCaseNo(string caseNo, WebTransaction Tra)
+        {
+            // A null case number becomes an empty string, and single quotes are doubled so the
+            // value stays inside the SQL literal, e.g. O'Neil becomes 'O''Neil'.
+            string strCondition = "select * from FLOWDOINGCASE where 案件编号='" + (caseNo ?? string.Empty).Replace("'", "''") + "'";
+            // Starting the caller's transaction sits outside the try, so a failure here reaches
+            // the caller instead of returning null.
+            Tra.StartTransaction();
+            try
+            {
+                DataSet dataSetResult = DBHandle.GetDataSetBy(strCondition, Tra);
+                Tra.Commit();
+                return dataSetResult;
+            }
+            catch
+            {
+                // The caller's transaction is rolled back and disposed here, so it cannot be
+                // reused after a null result.
+                Tra.Rollback();
+                Tra.Dispose();
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 根据流程步骤获取数据
+        /// </summary>
+        /// <param name="step">工作流步骤</param>
+        /// <param name="userID">用户id</param>
+        /// <returns></returns>
+        public static DataTable GetDataTableByWFStep(QueryFilterEnum step, string userID)
+        {
+            try
+            {
+                //构建查询
+                QueryFilterCollection filters = new QueryFilterCollection();
+                // The step filter comes first; ordering and a page size of 1000 then cap each
+                // listing at 1000 cases.
+                filters.Add(new QueryFilter(step));
+                filters.Add(new QueryFilter(QueryFilterEnum.Order));
+                filters.Add(new QueryFilter(QueryFilterEnum.PageCount, "1000"));
+                // An empty or null userID leaves out the staff filter and lists the step's cases
+                // for all staff.
+                if (!string.IsNullOrEmpty(userID))
+                    filters.Add(new QueryFilter(QueryFilterEnum.FilterInnerStaffId, userID));
+                QueryStepData queryStepData = new QueryStepData(filters);
+
+                int num = queryStepData.QueryTotalNum();
+
+                string[] str = queryStepData.Query();
+                //构建返回行
+                FieldCollection fieldstoInculde = new FieldCollection();
+                fieldstoInculde.Add(FieldEnum.CaseId);//案件id
+                fieldstoInculde.Add(FieldEnum.CaseNo);//案件编号
+                fieldstoInculde.Add(FieldEnum.CaseStaff);//当前环节发案人员
+                fieldstoInculde.Add(FieldEnum.IsUrgent);//是否紧急
+                fieldstoInculde.Add(FieldEnum.Title);//标题
+                fieldstoInculde.Add(FieldEnum.TypeName);//流程名称
+                fieldstoInculde.Add(FieldEnum.WorkflowID);//流程ID
+                fieldstoInculde.Add(FieldEnum.MDlname);//地图名称
+                fieldstoInculde.Add(FieldEnum.X);//经度
+                fieldstoInculde.Add(FieldEnum.Y);//纬度
+                fieldstoInculde.Add(FieldEnum.Address);//地址
+                fieldstoInculde.Add(FieldEnum.PollutionSourcePicture);//事件图片
+                fieldstoInculde.Add(FieldEnum.PollutionSource);//事件简要描述
+                fieldstoInculde.Add(FieldEnum.LastStaffNames);//上一环节人员
+                fieldstoInculde.Add(FieldEnum.ActivityDoneDate);//发生时间
+                fieldstoInculde.Add(FieldEnum.WorkflowStep);//当前步骤编号
+                fieldstoInculde.Add(FieldEnum.LastStepNumber);//上一步骤编号
+                fieldstoInculde.Add(FieldEnum.ApprovalOrReject);//审批状态
+                fieldstoInculde.Add(FieldEnum.IsReject);//是否退回（退回编号，-1不退回）
+                fieldstoInculde.Add(FieldEnum.ActivityID);//任务ID
+                fieldstoInculde.Add(FieldEnum.IsReport);//是否生成报表
+                fieldstoInculde.Add(FieldEnum.IsReview);//是否复核
+                fieldstoInculde.Add(FieldEnum.APPEALINGDepartmentsMemberList);//执法队员
+                fieldstoInculde.Add(FieldEnum.LastStepNumber);//上一步骤编号
+                fieldstoInculde.Add(FieldEnum.SenderOrganizationID);//上一部门编号
+                fieldstoInculde.Add(FieldEnum.WorkflowID);//流程ID
+
+                //重新填充
+                FieldStuffing fieldStuffing = new FieldStuffing(str, fieldstoInculde);
+                // The returned table holds only the fields listed above, filled from the raw query
+                // strings.
+                return fieldStuffing.Stuff();
+            }
+            catch
+            {
+                // Any failure while building, querying or filling yields null, not an empty table.
+                return null;
+            }
+        }
+
+        #endregion
+
+    }
+}
