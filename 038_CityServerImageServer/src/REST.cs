@@ -4,6 +4,8 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using System.Web;
 using System.ServiceModel.Channels;
+using System.IO;
+using System.Text;
 
 namespace CityServer.ImageServer
 {
@@ -34,6 +36,29 @@ namespace CityServer.ImageServer
             xBack += @"]}";
             WebOperationContext woc = WebOperationContext.Current;
             return woc.CreateTextResponse(xBack, "application/json; charset=utf-8");
+        }
+        /// <summary>
+        /// Flat ground: a LERC (version 1) elevation tile of the 256 x 256 cells and the error bound
+        /// that GetMapInfo announces, every cell valid and every height 0.
+        /// </summary>
+        public Stream GetLERCTile(string mapServerName, string level, string row, string column)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(ms);
+            writer.Write(Encoding.ASCII.GetBytes("CntZImage "));
+            writer.Write(11); writer.Write(8); writer.Write(256); writer.Write(256); writer.Write(0.0999);
+            writer.Write(0); writer.Write(0); writer.Write(0); writer.Write(1f);    //mask: no bytes, all valid
+            writer.Write(1); writer.Write(1); writer.Write(1); writer.Write(0f);    //heights: one block
+            writer.Write((byte)2);                                                  //of constant 0
+            writer.Flush();
+            ms.Position = 0;
+            WebOperationContext.Current.OutgoingResponse.ContentType = "application/octet-stream";
+            return ms;
+        }
+        public Stream Test(string type)
+        {
+            WebOperationContext.Current.OutgoingResponse.ContentType = "text/plain; charset=utf-8";
+            return new MemoryStream(Encoding.UTF8.GetBytes(type ?? ""));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using System.Collections.Generic;
 using System.Configuration;
+using CityServer.Lawer.Database;
 
 using CityServer.LogManager;
 

@@ -1,0 +1,9 @@
+namespace CityServer.Lawer.Database
+{
+    /// <summary>
+    /// 数据库默认操作类接口：DatabaseDAL的接口，CityServer.Lawer的数据库操作类实现它。
+    /// </summary>
+    public interface IDefaultOperation : DatabaseDAL.IDefaultOperation
+    {
+    }
+}

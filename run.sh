@@ -1,0 +1,83 @@
+#!/bin/bash
+# The back end's one entry point.
+#   ./run.sh start   build if needed, then serve http://127.0.0.1:8117/CityInterface
+#   ./run.sh stop    stop what start started
+#   ./run.sh test    build, start, run the tests, stop; exits non-zero on any failure
+set -u
+ROOT="$(cd "$(dirname "$0")" && pwd)"
+RUN="$ROOT/run"
+PORT=8117
+FASTCGI_PORT=9000
+export MONO_IOMAP=all
+
+missing() {
+    local m=""
+    for c in dotnet mono nginx fastcgi-mono-server4; do
+        command -v "$c" >/dev/null 2>&1 || m="$m $c"
+    done
+    if [ -n "$m" ]; then
+        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light; dotnet SDK)" >&2
+        return 1
+    fi
+}
+
+build() {
+    if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
+       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
+        dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
+    fi
+}
+
+start() {
+    missing || return 1
+    build || return 1
+    mkdir -p "$RUN"
+    stop >/dev/null 2>&1
+    sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
+        "$ROOT/nginx.conf" > "$RUN/nginx.conf"
+    nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
+        > "$RUN/fastcgi.log" 2>&1 &
+    echo $! > "$RUN/fastcgi.pid"
+    nginx -c "$RUN/nginx.conf" -p "$RUN" > "$RUN/nginx.out" 2>&1 &
+    for i in $(seq 1 60); do
+        code="$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$PORT/CityInterface/")"
+        if [ "$code" != "000" ] && [ "$code" != "502" ]; then
+            echo "started: http://127.0.0.1:$PORT/CityInterface"
+            return 0
+        fi
+        sleep 1
+    done
+    echo "the site did not answer; see $RUN/*.log" >&2
+    return 1
+}
+
+stop() {
+    [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null
+    if [ -f "$RUN/fastcgi.pid" ]; then
+        pkill -P "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
+        kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
+    fi
+    pkill -f "fastcgi-mono-server4.exe /applications=/CityInterface:$ROOT/web/" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
+    echo "stopped"
+}
+
+runtests() {
+    missing || return 1
+    build || return 1
+    dotnet build "$ROOT/tests/CityInterface.Tests.csproj" -nologo -v q || return 1
+    start || { stop; return 1; }
+    local runner
+    runner="$(ls "$HOME"/.nuget/packages/nunit.consolerunner/3.16.3/tools/nunit3-console.exe)"
+    mono "$runner" "$ROOT/tests/bin/CityInterface.Tests.dll" --noresult --work="$RUN"
+    local rc=$?
+    stop
+    return $rc
+}
+
+case "${1:-}" in
+    start) start ;;
+    stop) stop ;;
+    test) runtests ;;
+    *) echo "usage: $0 start|stop|test" >&2; exit 2 ;;
+esac

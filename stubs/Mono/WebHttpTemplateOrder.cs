@@ -1,0 +1,92 @@
+// Stand-in for the URI template precedence of .NET's WCF web programming model, which Mono's
+// WebHttpDispatchOperationSelector lacks: Mono takes the first operation whose template matches,
+// .NET prefers literal path segments to variables ("Test" before "{mapServerName}"). The web.config
+// endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it.
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Configuration;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.ServiceModel.Web;
+
+namespace System.ServiceModel.Web
+{
+    public class WebHttpTemplateOrderBehavior : WebHttpBehavior
+    {
+        protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
+        {
+            return new TemplateOrderSelector(endpoint);
+        }
+
+        private class TemplateOrderSelector : WebHttpDispatchOperationSelector
+        {
+            private readonly Uri baseUri;
+            private readonly List<KeyValuePair<UriTemplate, OperationDescription>> operations = new List<KeyValuePair<UriTemplate, OperationDescription>>();
+
+            public TemplateOrderSelector(ServiceEndpoint endpoint) : base(endpoint)
+            {
+                baseUri = endpoint.Address.Uri;
+                foreach (OperationDescription od in endpoint.Contract.Operations)
+                {
+                    WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
+                    WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
+                    string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
+                    operations.Add(new KeyValuePair<UriTemplate, OperationDescription>(new UriTemplate(template ?? od.Name), od));
+                }
+                // More literal path segments first; the declaration order stays among equals.
+                operations = operations.OrderByDescending(p => p.Key.PathSegmentVariableNames.Count == 0 ? int.MaxValue : LiteralSegments(p.Key)).ToList();
+            }
+
+            private static int LiteralSegments(UriTemplate template)
+            {
+                string path = template.ToString().Split('?')[0];
+                return path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Count(s => !s.Contains("{") && s != "*");
+            }
+
+            private static string Method(OperationDescription od)
+            {
+                if (od.Behaviors.Find<WebGetAttribute>() != null) return "GET";
+                WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
+                return invoke != null && invoke.Method != null ? invoke.Method : "POST";
+            }
+
+            protected override string SelectOperation(ref Message message, out bool uriMatched)
+            {
+                object value;
+                HttpRequestMessageProperty request = message.Properties.TryGetValue(HttpRequestMessageProperty.Name, out value) ? value as HttpRequestMessageProperty : null;
+                Uri to = message.Headers.To;
+                if (request != null && to != null)
+                {
+                    foreach (var p in operations)
+                    {
+                        string method = Method(p.Value);
+                        if (method != "*" && !string.Equals(method, request.Method, StringComparison.OrdinalIgnoreCase))
+                            continue;
+                        UriTemplateMatch match = p.Key.Match(baseUri, to);
+                        if (match != null)
+                        {
+                            uriMatched = true;
+                            message.Properties["UriTemplateMatchResults"] = match;
+                            return p.Value.Name;
+                        }
+                    }
+                }
+                return base.SelectOperation(ref message, out uriMatched);
+            }
+        }
+    }
+
+    public class WebHttpTemplateOrderElement : BehaviorExtensionElement
+    {
+        public override Type BehaviorType
+        {
+            get { return typeof(WebHttpTemplateOrderBehavior); }
+        }
+
+        protected override object CreateBehavior()
+        {
+            return new WebHttpTemplateOrderBehavior();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for WebOperationContext.CreateTextResponse and CreateStreamResponse, which Mono's
+// System.ServiceModel.Web does not have. The project compiles against Mono's assembly, so the
+// services' calls bind to these extension methods; each writes the body raw with its content type.
+using System.IO;
+using System.ServiceModel.Channels;
+using System.Text;
+
+namespace System.ServiceModel.Web
+{
+    public static class WebOperationContextExtensions
+    {
+        public static Message CreateTextResponse(this WebOperationContext context, string text, string contentType)
+        {
+            return CreateStreamResponse(context, new MemoryStream(Encoding.UTF8.GetBytes(text ?? "")), contentType);
+        }
+
+        public static Message CreateStreamResponse(this WebOperationContext context, Stream stream, string contentType)
+        {
+            context.OutgoingResponse.ContentType = contentType;
+            // Mono's encoder writes a raw body only from its own raw message class.
+            Message message = (Message)Activator.CreateInstance(RawMessageType, stream);
+            message.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Raw);
+            HttpResponseMessageProperty response = new HttpResponseMessageProperty();
+            response.Headers[System.Net.HttpResponseHeader.ContentType] = contentType;
+            message.Properties[HttpResponseMessageProperty.Name] = response;
+            return message;
+        }
+
+        private static readonly Type RawMessageType =
+            typeof(WebOperationContext).Assembly.GetType("System.ServiceModel.Dispatcher.WebMessageFormatter+RawMessage", true);
+    }
+}
