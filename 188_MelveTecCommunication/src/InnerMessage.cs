@@ -163,7 +163,16 @@ namespace MelveTec.Communication
         PRIVATE,
         NEWCASE,
         IM_GROUP,
-        IM_PRIVATE
+        IM_PRIVATE,
+        // The kinds of message the workflow engine sends.
+        InnerMessage,
+        byUser_InnerMessage,
+        Send_Message_Type_General,
+        Task,
+        TipMsg,
+        Info,
+        Mail,
+        CaseOperateRequests
     }
     /// <summary>
     /// 消息发送方式枚举
@@ -186,6 +195,14 @@ namespace MelveTec.Communication
         /// <summary>
         /// 发送网站消息和短信
         /// </summary>
-        WebMsgSms = 0x03
+        WebMsgSms = 0x03,
+        // The names the workflow engine uses: the site's own (inner) message, and the short
+        // message.
+        InnerMessage = OnlyWebMsg,
+        ByInnerMsg = OnlyWebMsg,
+        SendMsgToInnerMessage = OnlyWebMsg,
+        OnLine = OnlyWebMsg,
+        NewTask = OnlyWebMsg,
+        Message = OnlySMS
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using MelveTec.WebSysModule.ConfigInfo;//配置信息
+using static MelveTec.WebSysModule.ConfigInfo;//配置信息
 using System.Data;
 
 namespace MelveTec.FwPlugin

@@ -4,7 +4,7 @@ using System.Collections;
 using System.IO;
 using System.Globalization;
 
-using MelveTec.WebSysModule.ConfigInfo;//配置信息
+using static MelveTec.WebSysModule.ConfigInfo;//配置信息
 using MelveTec.Distribute;//对象注册管理
 
 

@@ -134,6 +134,12 @@ namespace MelveTec.WorkFlowCensorate
         /// <summary> 查询接受人之后
         /// </summary>
         QueryAccepter_End,
+        // The names the workflow engine's injection points use for the same stages.
+        CreateCase_Before = CreateInstance_Before,
+        CreateCase_After = CreateInstance_End,
+        Handover_After = Handover_End,
+        Archive_After = Archive_End,
+        QueryAccepter_After = QueryAccepter_End,
     }
 
     /// <summary> 入口标记 

@@ -11,7 +11,7 @@ using System.Data;
 using MelveTec.WorkFlowModel.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.Security;
-using MelveTec.EgovInterface.SysObjects;
+using static MelveTec.EgovInterface.SysObjects;
 
 namespace RalveNia.BLL.CityWorkFlowDLL
 {

@@ -1,4 +1,5 @@
 using ZalraVia.Commons.Security.Encrypt;
+using HashEncrypt = MelveTec.Utility.HashEncrypt;
 using System.Security.Cryptography;
 
 namespace ZalraVia.Commons.Security

@@ -30,7 +30,10 @@ namespace ZalraVia.UAMServices.Data
         /// <summary>
         /// 提供程序的错误
         /// </summary>
-        ProviderError
+        ProviderError,
+        // The names the membership provider uses for the same results.
+        Valid = Success,
+        InvalidOrNoPassword = InvalidPassword
     }
     
 }

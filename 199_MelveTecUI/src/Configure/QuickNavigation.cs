@@ -1,6 +1,6 @@
 using Resource = ZalraVia.Commons.Resource.GlobalResourceLoader;
 using ZalraVia.Configuration;
-using ZalraVia.Commons.Resource.GlobalResourceLoader;
+using static ZalraVia.Commons.Resource.GlobalResourceLoader;
 using System.Data;
 
 namespace MelveTec.UI.Configure

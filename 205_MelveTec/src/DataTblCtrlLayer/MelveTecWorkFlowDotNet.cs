@@ -793,6 +793,8 @@ namespace MelveTec.WorkFlowDotNet {
         Archive = 1,
         Delete = 4,
         deposit = 16,
+        // The name the case meeting query uses for cases whose flow has ended.
+        流转结束 = Done,
     }
     
     /// <summary>
@@ -812,6 +814,32 @@ namespace MelveTec.WorkFlowDotNet {
         InToSubFlow = 5,
         OutFromSubFlow = -5,
         BackToAllocate = -2,
+        // The names the case hand-over control and the flow manager use for the same directions.
+        BACK = Back,
+        LOCAL = Local,
+        FORWARD = Forward,
+        SGNT = Allocate,
+        RETURN_SGNT = BackToAllocate,
+        PA_REPORT = ReturnToWin,
+        PA_ENDANDNEXT = WinToReturn,
+        PA_STARTFLOW = InToSubFlow,
+        PA_RETURNFLOW = OutFromSubFlow,
+        HD_FORWARD = Forward,
+        HD_LOCAL = Local,
+        HD_BACK = Back,
+        HD_ALLOCA = Allocate,
+        HD_TOALLOCA = BackToAllocate,
+        HD_MAKEBACK = ReturnToWin,
+        HD_DRAW = DrawBack,
+        // The further names the workflow web service's direction list tests for.
+        Backward = 10,
+        SideLeft = 11,
+        Return = 12,
+        SuspendCoWork = 13,
+        FinishCoWork = 14,
+        ShareCoWork = 15,
+        Join = 16,
+        Pull = 17,
     }
     
     /// <summary>

@@ -401,7 +401,7 @@ namespace MelveTec.WorkFlowDotNet
 
                     //处于正撤回的审批人，发消息给个人信箱的审批人        
                     #region
-                    if ((CommunicationFactory.Instance.InnerMessageObject.GetUserSendMsgType(Convert.ToInt32(mwLjdhdEntity.ChengBanRenID)) & MessageType.InnerMessage) == MessageType.InnerMessage)
+                    if ((CommunicationFactory.Instance.InnerMessageObject.GetUserSendMsgType(Convert.ToInt32(mwLjdhdEntity.ChengBanRenID)) & SendMsgType.InnerMessage) == SendMsgType.InnerMessage)
                         CommunicationFactory.Instance.InnerMessageObject.SendMsgTo(
                             Convert.ToInt32(mwLjdhdEntity.ChengBanRenID),
                             Convert.ToInt32(stepEntity.ChengBanRenID),
@@ -499,7 +499,7 @@ namespace MelveTec.WorkFlowDotNet
 
                 //消息发送
                 #region
-                if ((CommunicationFactory.Instance.InnerMessageObject.GetUserSendMsgType(Convert.ToInt32(stepByDId.ChengBanRenID)) & MessageType.InnerMessage) == MessageType.InnerMessage)
+                if ((CommunicationFactory.Instance.InnerMessageObject.GetUserSendMsgType(Convert.ToInt32(stepByDId.ChengBanRenID)) & SendMsgType.InnerMessage) == SendMsgType.InnerMessage)
                 CommunicationFactory.Instance.InnerMessageObject.SendMsgTo(
                     Convert.ToInt32(stepByDId.ChengBanRenID),
                     Convert.ToInt32(stepEntity.ChengBanRenID),

@@ -19,6 +19,7 @@ using MelveTec.WorkFlowDotNet.Cache;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.Membership.OrganUserManager.Entity;
 using MelveTec.Membership;
+using NodeType = MelveTec.WorkFlowModel.FlowNodeType;
 using ZalraVia.QuickDataBase.Common;
 using ZalraVia.Commons.Lang;
 //案件移交时使用的类

@@ -42,6 +42,10 @@ namespace MelveTec.WorkFlowModel
         /// 子链节点
         /// </summary>
         SubFlowNode = 3,
+        // The names the hand-over code uses: a sub-flow node, and the node that pauses the parent
+        // flow while its sub-flow runs.
+        SUB_Process = SubFlowNode,
+        Pause_To_SUB_Process = 4,
     }        
     /// <summary>
     /// 多人办理模式[成员方式的工作节点起作用]
@@ -59,7 +63,18 @@ namespace MelveTec.WorkFlowModel
         /// <summary>
         /// 单人办理模式[等效于不选择合作] 
         /// </summary>
-        Single = 2
+        Single = 2,
+        // The further modes the hand-over, meeting and modify code test for.
+        NoneCooperation = Single,
+        One_One = 3,
+        One_Many = 4,
+        One_One_No_Jump = 5,
+        Many = 6,
+        Every = 7,
+        Combin = 8,
+        List = 9,
+        MorounitType = 10,
+        Personfile = 11
     }
 
     /// <summary>
@@ -78,6 +93,10 @@ namespace MelveTec.WorkFlowModel
         /// <summary>
         /// 各自结束
         /// </summary>
-        UnCheckFinish = 2
+        UnCheckFinish = 2,
+        // The names the hand-over check uses for the same modes.
+        Alternative = FinishOne,
+        Multi = FinishAll,
+        None = UnCheckFinish
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using HashEncrypt = MelveTec.Utility.HashEncrypt;
 
 
 namespace ZalraVia.Commons.Security.Encrypt

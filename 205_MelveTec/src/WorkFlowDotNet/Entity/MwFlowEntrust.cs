@@ -116,5 +116,19 @@ namespace MelveTec.WorkFlowDotNet.Entity
             this.NeedConfirm = fe.ShiFouXuYaoQueRen == 1;
             this.ReMark = fe.BeiZhu;
         }
+
+        /// <summary>FLOW_ENTRUST.状态: 1 while the entrust is in effect (as the entrust queries read it), 0 once cancelled.</summary>
+        public enum STATUS
+        {
+            Cancel = 0,
+            Effect = 1
+        }
+
+        /// <summary>FLOW_ENTRUST.是否手动注销: 1 when only a manual cancel ends the entrust.</summary>
+        public enum HANDCANCEL
+        {
+            No = 0,
+            Yes = 1
+        }
     }
 }

@@ -12,6 +12,7 @@ using MelveTec.WorkFlowDotNet.Entity;
 using ZalraVia.QuickDataBase;
 using ZalraVia.QuickDataBase.Common;
 using ZalraVia.QuickDataBase.Meta;
+using CommunicationType = MelveTec.Communication.SendMsgType;
 namespace MelveTec.WorkFlowDotNet.Quirks
 {
     #region  class WFDriversSupplement 特殊需求驱动

@@ -12,6 +12,7 @@ using MelveTec.WorkFlowDotNet.Cache;
 using ZalraVia.QuickDataBase;
 using ZalraVia.QuickDataBase.Common;
 using ZalraVia.QuickDataBase.Meta;
+using IUserService = MelveTec.Membership.IMembershipQuery;
 
 namespace MelveTec.WorkFlowDotNet.Quirks
 {
