@@ -10,10 +10,6 @@ namespace MelveTec.Managment { }
 namespace MelveTec.Membership.OrganUserManager.Entity { }
 namespace MelveTec.Priority { }
 namespace MelveTec.RunData { }
-namespace MelveTec.ServiceProtocol { }
-namespace MelveTec.ServiceProtocol.DataType { }
-namespace MelveTec.ServiceProtocol.HttpService { }
-namespace MelveTec.ServiceProtocol.Proxy { }
 namespace MelveTec.Session { }
 namespace MelveTec.Supervise.DataTblCtrlLayer { }
 namespace MelveTec.SystemInterface { }

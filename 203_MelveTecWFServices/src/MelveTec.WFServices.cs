@@ -17,6 +17,7 @@ using MelveTec.Utility;
 using MelveTec.ServiceProtocol.Proxy;
 using MelveTec.ServiceProtocol;
 using MelveTec.ServiceProtocol.DataType;
+using TreeNodeSerializable = MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable;
 
 namespace MelveTec.WFServices
 {
@@ -82,7 +83,7 @@ namespace MelveTec.WFServices
         [WebMethod]
         public string[] GetAcceptorsByByActivityID(long ActivityID)
         {
-            return MelveTec.EgovInterface.FlowManage.GetAcceptorsByByActivityID(ActivityID);
+            return MelveTec.EgovInterface.FlowManage.GetAcceptorsByActivityID(ActivityID);
         }
     }
 
@@ -440,7 +441,7 @@ namespace MelveTec.WFServices
 
 
             bool doNotFilter = false;
-            string errMsg = SysObjects.workflow.SmartHandOver_FillHandOverTree(handoverInfo, ref t, userFilter, ref doNotFilter, BackToActivityID);
+            string errMsg = SysObjects.workflow.SmartHandOver_FillHandOverTree(handoverInfo, ref t, userFilter, out doNotFilter, BackToActivityID);
             if (!String.IsNullOrEmpty(errMsg))
             {
                 return "填充移交信息失败,详细信息：" + errMsg;

@@ -81,7 +81,13 @@ public enum QueryFilterEnum
     DoneDate,
     PreTransactorName,
     PreTransactorID,
-    ExcludeBinded
+    ExcludeBinded,
+    // The names the workflow web service's task query uses for the same filters.
+    FilterTaskDoing = DoingStep,
+    FilterTaskQueryMode = GeneralDoingStep,
+    FilterTaskExecutor = TransactorID,
+    FilterPageMaxSum = PageSize,
+    FilterPageBeginIndex = PageIndex
 }
 
 public enum QueryOperate
