@@ -131,7 +131,7 @@ namespace ZalraVia.QuickDataBase
         public DbContext DbContext { get { return m_context; } }
         public IDbAdapter DbAdapter { get { return m_adapter; } }
 
-        public IDbConnection CreateConnection()
+        public virtual IDbConnection CreateConnection()
         {
             string cs = m_context.ConnectionInfo.ConnectionString;
             switch (m_context.ConnectionInfo.Kind)
@@ -156,14 +156,38 @@ namespace ZalraVia.QuickDataBase
                     int i = 0;
                     do
                     {
-                        DataTable table = new DataTable(i == 0 ? "Table" : "Table" + i);
-                        table.Load(new SingleResultReader(reader));
-                        ds.Tables.Add(table);
+                        ds.Tables.Add(ReadTable(reader, i == 0 ? "Table" : "Table" + i));
                         i++;
-                    } while (!reader.IsClosed && reader.NextResult());
+                    } while (reader.NextResult());
                 }
                 return ds;
             });
+        }
+
+        /// <summary>
+        /// Copies the current result set into a table, as a data adapter fills one: no constraints,
+        /// a repeated column name numbered (Name1, Name2...).
+        /// </summary>
+        private static DataTable ReadTable(IDataReader reader, string name)
+        {
+            DataTable table = new DataTable(name);
+            for (int c = 0; c < reader.FieldCount; c++)
+            {
+                string column = reader.GetName(c);
+                if (string.IsNullOrEmpty(column)) column = "Column" + (c + 1);
+                string unique = column;
+                for (int n = 1; table.Columns.Contains(unique); n++) unique = column + n;
+                table.Columns.Add(unique, reader.GetFieldType(c) ?? typeof(object));
+            }
+            object[] values = new object[reader.FieldCount];
+            table.BeginLoadData();
+            while (reader.Read())
+            {
+                reader.GetValues(values);
+                table.LoadDataRow(values, true);
+            }
+            table.EndLoadData();
+            return table;
         }
 
         public int ExecuteNonQuery(string sql, IDataParameter[] parameters)
@@ -212,46 +236,6 @@ namespace ZalraVia.QuickDataBase
                 }
             }
             return cmd;
-        }
-
-        /// <summary>Lets DataTable.Load read one result set and leave the reader on it.</summary>
-        private class SingleResultReader : IDataReader
-        {
-            private readonly IDataReader r;
-            public SingleResultReader(IDataReader reader) { r = reader; }
-            public object this[int i] { get { return r[i]; } }
-            public object this[string name] { get { return r[name]; } }
-            public int Depth { get { return r.Depth; } }
-            public bool IsClosed { get { return r.IsClosed; } }
-            public int RecordsAffected { get { return r.RecordsAffected; } }
-            public int FieldCount { get { return r.FieldCount; } }
-            public void Close() { }
-            public void Dispose() { }
-            public bool GetBoolean(int i) { return r.GetBoolean(i); }
-            public byte GetByte(int i) { return r.GetByte(i); }
-            public long GetBytes(int i, long o, byte[] b, int bo, int l) { return r.GetBytes(i, o, b, bo, l); }
-            public char GetChar(int i) { return r.GetChar(i); }
-            public long GetChars(int i, long o, char[] b, int bo, int l) { return r.GetChars(i, o, b, bo, l); }
-            public IDataReader GetData(int i) { return r.GetData(i); }
-            public string GetDataTypeName(int i) { return r.GetDataTypeName(i); }
-            public DateTime GetDateTime(int i) { return r.GetDateTime(i); }
-            public decimal GetDecimal(int i) { return r.GetDecimal(i); }
-            public double GetDouble(int i) { return r.GetDouble(i); }
-            public Type GetFieldType(int i) { return r.GetFieldType(i); }
-            public float GetFloat(int i) { return r.GetFloat(i); }
-            public Guid GetGuid(int i) { return r.GetGuid(i); }
-            public short GetInt16(int i) { return r.GetInt16(i); }
-            public int GetInt32(int i) { return r.GetInt32(i); }
-            public long GetInt64(int i) { return r.GetInt64(i); }
-            public string GetName(int i) { return r.GetName(i); }
-            public int GetOrdinal(string name) { return r.GetOrdinal(name); }
-            public DataTable GetSchemaTable() { return r.GetSchemaTable(); }
-            public string GetString(int i) { return r.GetString(i); }
-            public object GetValue(int i) { return r.GetValue(i); }
-            public int GetValues(object[] values) { return r.GetValues(values); }
-            public bool IsDBNull(int i) { return r.IsDBNull(i); }
-            public bool NextResult() { return false; }
-            public bool Read() { return r.Read(); }
         }
     }
 
