@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Xml;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 203_MelveTecWFServices: the workflow web services under MelveTec/WFServices (WorkFlowEngine,
+    /// WorkFlowQuery, WorkFlowModelProvider, WorkMethodCaller), over the workflow engine (205, 207, 192).
+    /// </summary>
+    [TestFixture]
+    public class MelveTecWFServicesTests
+    {
+        private const string Ns = "http://MelveTec.WFServices.org/";
+        private const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx";
+        private const string Query = "/MelveTec/WFServices/WorkFlowQuery.asmx";
+        private const string Caller = "/MelveTec/WFServices/WorkMethodCaller.asmx";
+
+        [Test]
+        public void EngineHelloWorldAnswersItsNamedValues()
+        {
+            XmlDocument answer = Soap.Call(Engine, Ns, "HelloWorld", "<X>a</X><Y>b</Y>");
+            XmlNode result = Soap.Find(answer, Ns, "HelloWorldResult");
+            Assert.That(result, Is.Not.Null);
+            Assert.That(result.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Is.EqualTo(new[] { "test1", "test22" }));
+        }
+
+        [Test]
+        public void CallerInvokesAnotherWebServiceByItsWsdl()
+        {
+            string url = Site.Root + "/ZalraVia/UAMServices/Services/UserProviderSVC.asmx";
+            string result = Soap.Result(Soap.Call(Caller, Ns, "Call", "<url>" + url + "</url><methodname>HelloWorld</methodname>"), Ns, "Call");
+            Assert.That(result, Is.EqualTo("Hello World"));
+        }
+
+        [Test]
+        public void CallerRefusesAMissingUrl()
+        {
+            string result = Soap.Result(Soap.Call(Caller, Ns, "Call", "<url></url><methodname>HelloWorld</methodname>"), Ns, "Call");
+            Assert.That(result, Is.EqualTo("url,op参数错误"));
+        }
+
+        [Test]
+        public void HandoverWithoutItsInformationIsRefused()
+        {
+            Assert.That(Soap.Result(Soap.Call(Engine, Ns, "HandoverThisStep"), Ns, "HandoverThisStep"), Is.EqualTo("参数错误"));
+        }
+
+        [Test]
+        public void NewCaseWithoutAUserIsRefusedBeforeTheEngineRuns()
+        {
+            string fault = Soap.Fault(Soap.Call(Engine, Ns, "CreateNewCase", "<UserID>0</UserID><FlowID>1</FlowID><CustomCaseNo>x</CustomCaseNo><CaseName>x</CaseName>"));
+            Assert.That(fault, Does.Contain("UserID IS Error!"));
+        }
+
+        [Test]
+        public void StepInfoOfNoStepIsEmpty()
+        {
+            XmlDocument answer = Soap.Call(Query, Ns, "GetStepInfoByID", "<StepID0>0</StepID0>");
+            Assert.That(Soap.Fault(answer), Is.Null);
+            Assert.That(Soap.Find(answer, Ns, "GetStepInfoByIDResult"), Is.Null);
+        }
+
+        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        public void ACaseCreatedThroughTheEngineMovesOnOneStep()
+        {
+            WorkflowData.EnsureFlow();
+            string caseNo = "WFT-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string created = Soap.Result(Soap.Call(Engine, Ns, "CreateNewCase",
+                "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>测试案件</CaseName>"), Ns, "CreateNewCase");
+            Assert.That(created, Is.EqualTo(caseNo));
+            int first = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", caseNo));
+            Assert.That(WorkflowData.Scalar("SELECT 活动ID FROM LANDFLOWGLOB WHERE ID0 = @p0", first), Is.EqualTo(WorkflowData.StartActivity));
+
+            string handover = Soap.Result(Soap.Call(Engine, Ns, "HandoverThisStep",
+                "<info><StepID0>" + first + "</StepID0><CurrentUserID>" + WorkflowData.UserA + "</CurrentUserID><HandDirection>1</HandDirection><Opinion>同意</Opinion></info>" +
+                "<Polymer><ActivityAndUserPolymer><ActivityID>" + WorkflowData.CheckActivity + "</ActivityID><UserID>" + WorkflowData.UserB + "</UserID><Preset_TimeLimite>0</Preset_TimeLimite></ActivityAndUserPolymer></Polymer>"), Ns, "HandoverThisStep");
+            Assert.That(handover, Is.Empty);
+
+            Assert.That(WorkflowData.Scalar("SELECT 现状标志 FROM LANDFLOWGLOB WHERE ID0 = @p0", first), Is.EqualTo(0));
+            int next = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", caseNo));
+            Assert.That(WorkflowData.Scalar("SELECT 活动ID FROM LANDFLOWGLOB WHERE ID0 = @p0", next), Is.EqualTo(WorkflowData.CheckActivity));
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM LANDFLOWGLOB WHERE ID0 = @p0", next), Is.EqualTo(WorkflowData.UserB));
+
+            XmlNode doing = Soap.Find(Soap.Call(Query, Ns, "GetUserDoingSteps", "<userID>" + WorkflowData.UserB + "</userID>"), Ns, "GetUserDoingStepsResult");
+            Assert.That(doing.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Does.Contain(next.ToString()));
+        }
+    }
+}
