@@ -4,6 +4,7 @@ using System.IO;
 using MelveTec.DBBase;
 using MelveTec.Utility;
 using MelveTec.DbConfig;
+using DbBaseType = MelveTec.DbConfig.DbBaseSimple;
 using System.Web.Configuration;
 using System.Text;
 using System.Runtime.InteropServices;
