@@ -831,6 +831,10 @@ namespace MelveTec.WorkFlowDotNet {
         HD_TOALLOCA = BackToAllocate,
         HD_MAKEBACK = ReturnToWin,
         HD_DRAW = DrawBack,
+        // The names the city workflow support class uses (direction 1, 0, -1).
+        NEXT = Forward,
+        HORIZONTAL = Local,
+        PRE = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,
