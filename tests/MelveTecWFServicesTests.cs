@@ -85,6 +85,34 @@ namespace CityInterface.Tests
 
             XmlNode doing = Soap.Find(Soap.Call(Query, Ns, "GetUserDoingSteps", "<userID>" + WorkflowData.UserB + "</userID>"), Ns, "GetUserDoingStepsResult");
             Assert.That(doing.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Does.Contain(next.ToString()));
+
+            XmlDocument info = Soap.Call(Query, Ns, "GetStepInfoByID", "<StepID0>" + next + "</StepID0>");
+            Assert.That(Soap.Find(info, Ns, "CaseNo").InnerText, Is.EqualTo(caseNo));
+            Assert.That(Soap.Find(info, Ns, "ActivityName").InnerText, Is.EqualTo("审核"));
+            Assert.That(Soap.Result(Soap.Call(Query, Ns, "GetStepFrontActivities", "<StepID0>" + next + "</StepID0>"), Ns, "GetStepFrontActivities"), Does.Contain("受理"));
+        }
+
+        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        public void ModelProviderAnswersTheFlowsNextActivityAndItsAcceptors()
+        {
+            WorkflowData.EnsureFlow();
+            const string Model = "/MelveTec/WFServices/WorkFlowModelProvider.asmx";
+            XmlNode next = Soap.Find(Soap.Call(Model, Ns, "GetNextActivitiesByActivityID", "<ActivityID>" + WorkflowData.StartActivity + "</ActivityID>"), Ns, "GetNextActivitiesByActivityIDResult");
+            Assert.That(next.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Is.EqualTo(new[] { WorkflowData.CheckActivity.ToString() }));
+            XmlNode acceptors = Soap.Find(Soap.Call(Model, Ns, "GetAcceptorsByByActivityID", "<ActivityID>" + WorkflowData.CheckActivity + "</ActivityID>"), Ns, "GetAcceptorsByByActivityIDResult");
+            Assert.That(acceptors.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Does.Contain(WorkflowData.UserB.ToString()));
+        }
+
+        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        public void ACaseIsArchivedThroughTheEngine()
+        {
+            WorkflowData.EnsureFlow();
+            string caseNo = "WFT-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Soap.Call(Engine, Ns, "CreateNewCase", "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>归档案件</CaseName>");
+            int step = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+            Assert.That(Soap.Result(Soap.Call(Engine, Ns, "SetThisStepFinish", "<StepID0>" + step + "</StepID0><FunctionID>0</FunctionID>"), Ns, "SetThisStepFinish"), Is.EqualTo("true"));
+            Assert.That(Soap.Fault(Soap.Call(Engine, Ns, "SetThisCaseArchive", "<CaseNo>" + caseNo + "</CaseNo><StepID>" + step + "</StepID>")), Is.Null);
+            Assert.That(WorkflowData.Scalar("SELECT 历史标志 FROM LANDFLOWGLOB WHERE ID0 = @p0", step), Is.EqualTo(1));
         }
     }
 }

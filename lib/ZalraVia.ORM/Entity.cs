@@ -408,9 +408,10 @@ namespace ZalraVia.ORM.Common
             key.Property.SetValue(m_entity, Convert.ChangeType(next, t), null);
         }
 
-        private static string Quote(string column)
+        /// <summary>The column's name as SQL Server quotes it; other databases take it as it is.</summary>
+        private string Quote(string column)
         {
-            return column;
+            return m_handler.DbContext.ConnectionInfo.Kind == DbServerKind.SqlServer ? "[" + column + "]" : column;
         }
     }
 }
