@@ -48,6 +48,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void HandoverToNobodyIsRefused()
+        {
+            string result = Soap.Result(Soap.Call(Engine, Ns, "HandoverThisStep",
+                "<info><StepID0>1</StepID0><CurrentUserID>1</CurrentUserID><HandDirection>1</HandDirection><Opinion>x</Opinion></info><Polymer />"), Ns, "HandoverThisStep");
+            Assert.That(result, Is.EqualTo("还未选择人呢！"));
+        }
+
+        [Test]
         public void NewCaseWithoutAUserIsRefusedBeforeTheEngineRuns()
         {
             string fault = Soap.Fault(Soap.Call(Engine, Ns, "CreateNewCase", "<UserID>0</UserID><FlowID>1</FlowID><CustomCaseNo>x</CustomCaseNo><CaseName>x</CaseName>"));
