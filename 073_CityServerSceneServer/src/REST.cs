@@ -10,14 +10,16 @@ namespace CityServer.SceneServer
     {
 
         /// <summary>
-        /// Resolves a request-relative path under the data root. GetFullPath collapses ".."
+        /// Resolves a request-relative path under the data root (the SceneServerDataPath setting,
+        /// taken from the application folder when relative). GetFullPath collapses ".."
         /// segments first, so the prefix check sees the real target. The root ends with a
         /// separator, so a sibling folder whose name merely starts with the same text fails the
         /// check. Anything outside the root throws UnauthorizedAccessException.
         /// </summary>
         private static string DataPath(string relativePath)
         {
-            string root = System.IO.Path.GetFullPath(@"E:\zenmero\CityServer10\资料\三维WebGIS\数据\");
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                System.Configuration.ConfigurationManager.AppSettings["SceneServerDataPath"] ?? @"E:\zenmero\CityServer10\资料\三维WebGIS\数据\"));
             string fullPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(root, relativePath));
             // Windows paths are case-insensitive, so the comparison ignores case.
             if (!fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
