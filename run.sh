@@ -23,7 +23,7 @@ missing() {
 
 build() {
     if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
-       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
+       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
         dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
     fi
 }
