@@ -1,7 +1,9 @@
 // Stand-in for the URI template precedence of .NET's WCF web programming model, which Mono's
 // WebHttpDispatchOperationSelector lacks: Mono takes the first operation whose template matches,
 // .NET prefers literal path segments to variables ("Test" before "{mapServerName}"). The web.config
-// endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it.
+// endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it. It also puts the
+// dispatch pieces of WebDispatch.cs (query values, returned streams, null replies as .NET has them)
+// round Mono's own.
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel.Channels;
@@ -17,6 +19,24 @@ namespace System.ServiceModel.Web
         protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
         {
             return new TemplateOrderSelector(endpoint);
+        }
+
+        public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+        {
+            base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
+            foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                if (!operation.SerializeReply)
+                    operation.Invoker = new EmptyReplyInvoker(operation.Invoker);
+        }
+
+        protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
+        {
+            return new WebDispatchFormatter(base.GetRequestDispatchFormatter(operationDescription, endpoint), operationDescription);
+        }
+
+        protected override IDispatchMessageFormatter GetReplyDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
+        {
+            return new WebDispatchFormatter(base.GetReplyDispatchFormatter(operationDescription, endpoint), operationDescription);
         }
 
         private class TemplateOrderSelector : WebHttpDispatchOperationSelector

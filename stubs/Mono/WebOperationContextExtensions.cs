@@ -1,6 +1,7 @@
 // Stand-in for WebOperationContext.CreateTextResponse and CreateStreamResponse, which Mono's
 // System.ServiceModel.Web does not have. The project compiles against Mono's assembly, so the
-// services' calls bind to these extension methods; each writes the body raw with its content type.
+// services' calls bind to these extension methods; each writes the body raw with its content type
+// and, as .NET does, closes the stream once it is read (see WebDispatch.cs).
 using System.IO;
 using System.ServiceModel.Channels;
 using System.Text;
@@ -18,10 +19,12 @@ namespace System.ServiceModel.Web
         {
             context.OutgoingResponse.ContentType = contentType;
             // Mono's encoder writes a raw body only from its own raw message class.
-            Message message = (Message)Activator.CreateInstance(RawMessageType, stream);
+            MemoryStream body = WebDispatchFormatter.ReadWhole(stream);
+            Message message = (Message)Activator.CreateInstance(RawMessageType, body);
             message.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Raw);
             HttpResponseMessageProperty response = new HttpResponseMessageProperty();
             response.Headers[System.Net.HttpResponseHeader.ContentType] = contentType;
+            response.SuppressEntityBody = body.Length == 0;
             message.Properties[HttpResponseMessageProperty.Name] = response;
             return message;
         }

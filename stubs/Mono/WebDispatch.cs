@@ -1,0 +1,124 @@
+// Stand-in for what .NET's WCF web dispatch does and Mono 6.8's does not:
+// - a query value is split from its name at the first '=' and then URL-decoded; Mono decodes the
+//   whole query first and drops a value that holds '=' or '&' (e.g. the padding of a base64 value);
+// - a Stream that an operation hands back (returned, or through CreateStreamResponse) is closed
+//   once read; Mono leaves it open, so a proxied HttpWebResponse keeps its connection for good.
+//   Mono's host buffers each reply anyway, so the stream is read whole before the reply is written;
+// - an empty body, or a null Stream (which Mono writes as "null"), goes out as an empty reply;
+//   Mono's host throws writing a zero-length buffer, which ends the process, so an empty body is
+//   sent as none (SuppressEntityBody);
+// - an operation that answers with a null Message sends an empty reply (202 Accepted); Mono throws,
+//   and the fault it then writes ends the host process.
+// WebHttpTemplateOrderBehavior puts WebDispatchFormatter round each of Mono's formatters and
+// EmptyReplyInvoker round the invoker of each operation that answers with a Message.
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+
+namespace System.ServiceModel.Web
+{
+    internal class WebDispatchFormatter : IDispatchMessageFormatter
+    {
+        private readonly IDispatchMessageFormatter inner;
+        // Query name in the URI template, and the position of the operation parameter its variable binds to.
+        private readonly Dictionary<string, int> queryParts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        private MessagePartDescriptionCollection parts;
+        private readonly bool returnsStream;
+        private readonly QueryStringConverter converter = new QueryStringConverter();
+
+        public WebDispatchFormatter(IDispatchMessageFormatter inner, OperationDescription od)
+        {
+            this.inner = inner;
+            returnsStream = od.Messages.Count > 1 && od.Messages[1].Body.ReturnValue != null && od.Messages[1].Body.ReturnValue.Type == typeof(Stream);
+            WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
+            WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
+            string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
+            int q = template == null ? -1 : template.IndexOf('?');
+            if (q < 0 || od.Messages.Count == 0)
+                return;
+            foreach (string pair in template.Substring(q + 1).Split('&'))
+            {
+                string[] nv = pair.Split(new[] { '=' }, 2);
+                if (nv.Length < 2 || !nv[1].StartsWith("{") || !nv[1].EndsWith("}"))
+                    continue;
+                string variable = nv[1].Substring(1, nv[1].Length - 2);
+                parts = od.Messages[0].Body.Parts;
+                for (int i = 0; i < parts.Count; i++)
+                    if (string.Equals(parts[i].Name, variable, StringComparison.OrdinalIgnoreCase))
+                        queryParts[nv[0]] = i;
+            }
+        }
+
+        public void DeserializeRequest(Message message, object[] parameters)
+        {
+            inner.DeserializeRequest(message, parameters);
+            Uri to = message.Headers.To;
+            if (to == null || queryParts.Count == 0)
+                return;
+            foreach (string pair in to.Query.TrimStart('?').Split('&'))
+            {
+                int eq = pair.IndexOf('=');
+                int i;
+                if (eq > 0 && queryParts.TryGetValue(WebUtility.UrlDecode(pair.Substring(0, eq)), out i))
+                    parameters[i] = converter.ConvertStringToValue(WebUtility.UrlDecode(pair.Substring(eq + 1)), parts[i].Type);
+            }
+        }
+
+        public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
+        {
+            Stream stream = result as Stream;
+            if (stream == null && !(returnsStream && result == null))
+                return inner.SerializeReply(messageVersion, parameters, result);
+            MemoryStream body = ReadWhole(stream ?? Stream.Null);
+            Message reply = inner.SerializeReply(messageVersion, parameters, body);
+            object property;
+            if (body.Length == 0 && reply.Properties.TryGetValue(HttpResponseMessageProperty.Name, out property))
+                ((HttpResponseMessageProperty)property).SuppressEntityBody = true;
+            return reply;
+        }
+
+        /// <summary>The rest of a stream, read into memory; the stream is closed.</summary>
+        internal static MemoryStream ReadWhole(Stream source)
+        {
+            MemoryStream body = new MemoryStream();
+            using (source)
+                source.CopyTo(body);
+            body.Position = 0;
+            return body;
+        }
+    }
+
+    internal class EmptyReplyInvoker : IOperationInvoker
+    {
+        private readonly IOperationInvoker inner;
+
+        public EmptyReplyInvoker(IOperationInvoker inner)
+        {
+            this.inner = inner;
+        }
+
+        public object Invoke(object instance, object[] inputs, out object[] outputs)
+        {
+            return inner.Invoke(instance, inputs, out outputs) ?? EmptyReply();
+        }
+
+        public object InvokeEnd(object instance, out object[] outputs, IAsyncResult result)
+        {
+            return inner.InvokeEnd(instance, out outputs, result) ?? EmptyReply();
+        }
+
+        private static Message EmptyReply()
+        {
+            Message reply = WebOperationContext.Current.CreateStreamResponse(new MemoryStream(), "");
+            ((HttpResponseMessageProperty)reply.Properties[HttpResponseMessageProperty.Name]).StatusCode = HttpStatusCode.Accepted;
+            return reply;
+        }
+
+        public object[] AllocateInputs() { return inner.AllocateInputs(); }
+        public IAsyncResult InvokeBegin(object instance, object[] inputs, AsyncCallback callback, object state) { return inner.InvokeBegin(instance, inputs, callback, state); }
+        public bool IsSynchronous { get { return inner.IsSynchronous; } }
+    }
+}
