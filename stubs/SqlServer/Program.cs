@@ -1,0 +1,85 @@
+// Stand-in for Microsoft SQL Server, which no package registry serves: a TDS listener on 127.0.0.1
+// that System.Data.SqlClient talks to unchanged, keeping the data in one SQLite file.
+//   SqlServer [--port 1433] [--db CityInterface.db] [--schema DIR]
+// --schema runs every DIR/*.sql (T-SQL, batches split at GO lines, in name order) before listening.
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn;
+
+static class Program
+{
+    /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
+    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns (object ids are the names).</summary>
+    const string CatalogViews = @"
+CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
+  CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
+  CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
+  FROM sqlite_master WHERE name NOT LIKE 'sqlite%';
+CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
+  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
+CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
+CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U';
+CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
+CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
+  CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM sysobjects WHERE type IN ('U', 'V');
+CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,
+  p.name COLLATE NOCASE AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE WHEN p.""notnull"" THEN 'NO' ELSE 'YES' END AS IS_NULLABLE,
+  lower(CASE WHEN instr(p.type, '(') > 0 THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END) AS DATA_TYPE
+  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');";
+
+    static int Main(string[] args)
+    {
+        int port = 1433;
+        string database = "CityInterface.db", schema = null;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--port") port = int.Parse(args[i + 1]);
+            else if (args[i] == "--db") database = args[i + 1];
+            else if (args[i] == "--schema") schema = args[i + 1];
+        }
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
+        using (var db = new SqliteConnection("Data Source=" + database + ";Pooling=False"))
+        {
+            db.Open();
+            TSql.AddFunctions(db);
+            Run(db, "PRAGMA journal_mode=WAL;" + CatalogViews);
+            if (schema != null)
+                foreach (var file in Directory.GetFiles(schema, "*.sql").OrderBy(f => f, StringComparer.Ordinal))
+                    foreach (var batch in Regex.Split(File.ReadAllText(file), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+                        foreach (var s in TSql.Translate(batch).Where(s => s.Sql != null))
+                        {
+                            try { Run(db, s.Sql); }
+                            catch (SqliteException e) { Console.Error.WriteLine(Path.GetFileName(file) + ": " + e.Message + "\n  " + s.Sql); return 1; }
+                        }
+        }
+
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Session.Log("listening on 127.0.0.1:" + port + ", database " + Path.GetFullPath(database));
+        while (true)
+        {
+            var client = listener.AcceptTcpClient();
+            client.NoDelay = true;
+            new Thread(() =>
+            {
+                using (client)
+                {
+                    try { new Session(client.GetStream(), database).Run(); }
+                    catch (Exception e) { Session.Log("session ended: " + e); }
+                }
+            }) { IsBackground = true }.Start();
+        }
+    }
+
+    static void Run(SqliteConnection db, string sql)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = sql;
+        cmd.ExecuteNonQuery();
+    }
+}

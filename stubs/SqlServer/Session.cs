@@ -1,0 +1,265 @@
+// Stand-in for one Microsoft SQL Server connection: pre-login, login, SQL batches, RPC
+// (sp_executesql), transaction manager requests; each statement runs on the SQLite database.
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn;
+
+sealed class Session
+{
+    readonly TdsStream tds;
+    readonly string database;
+    SqliteConnection db;
+    SqliteTransaction tx;
+    long txId;
+
+    public Session(Stream stream, string database) { tds = new TdsStream(stream); this.database = database; }
+
+    public void Run()
+    {
+        try
+        {
+            while (tds.Read(out byte type, out byte status) is byte[] msg)
+            {
+                // The pool's "reset connection" bit ends whatever the previous user left open.
+                if ((status & 0x18) != 0 && tx != null) { tx.Rollback(); tx = null; }
+                switch (type)
+                {
+                    case TdsStream.PreLogin: PreLogin(); break;
+                    case TdsStream.Login7: Login(msg); break;
+                    case TdsStream.SqlBatch: Batch(msg); break;
+                    case TdsStream.Rpc: Rpc(msg); break;
+                    case TdsStream.TransactionManager: Transaction(msg); break;
+                    case TdsStream.Attention: { var w = new TokenWriter(); w.Done(0xFD, 0x20, 0); tds.Write(TdsStream.Reply, w.ToArray()); break; }
+                    default: throw new NotSupportedException("TDS message type " + type);
+                }
+            }
+        }
+        catch (IOException) { }
+        finally
+        {
+            tx?.Dispose();
+            db?.Dispose();
+        }
+    }
+
+    void PreLogin()
+    {
+        // VERSION, ENCRYPTION (2: not supported, so nothing is encrypted), INSTOPT, THREADID, MARS.
+        var options = new (byte token, byte[] value)[] { (0, new byte[] { 13, 0, 0x0F, 0xA0, 0, 0 }), (1, new byte[] { 2 }), (2, new byte[] { 0 }), (3, Array.Empty<byte>()), (4, new byte[] { 0 }) };
+        var w = new TokenWriter();
+        int offset = options.Length * 5 + 1;
+        foreach (var (token, value) in options)
+        {
+            w.U8(token); w.U8(offset >> 8); w.U8(offset); w.U8(value.Length >> 8); w.U8(value.Length);
+            offset += value.Length;
+        }
+        w.U8(0xFF);
+        foreach (var (_, value) in options) w.Bytes(value);
+        tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    void Login(byte[] msg)
+    {
+        var r = new TokenReader(msg);
+        r.Pos = 8;
+        int packetSize = (int)r.U32();
+        r.Pos = 68;
+        int dbAt = r.U16(), dbLen = r.U16();
+        r.Pos = dbAt;
+        string catalog = dbLen > 0 ? r.Unicode(dbLen) : "CityInterface";
+
+        db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = database, Pooling = false, DefaultTimeout = 60 }.ToString());
+        db.Open();
+        TSql.AddFunctions(db);
+
+        var w = new TokenWriter();
+        w.EnvChange(1, catalog, "master");
+        w.EnvChange(7, Tds.Collation, Array.Empty<byte>());
+        w.Sized(0xAD, x =>
+        {
+            x.U8(1);
+            x.Bytes(new byte[] { 0x74, 0x00, 0x00, 0x04 });
+            x.BVarChar("Microsoft SQL Server");
+            x.Bytes(new byte[] { 13, 0, 0x0F, 0xA0 });
+        });
+        w.EnvChange(4, packetSize.ToString(CultureInfo.InvariantCulture), "4096");
+        w.Done(0xFD, 0, 0);
+        tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    void Batch(byte[] msg)
+    {
+        var r = new TokenReader(msg);
+        r.SkipAllHeaders();
+        string sql = Encoding.Unicode.GetString(msg, r.Pos, msg.Length - r.Pos);
+        var w = new TokenWriter();
+        Execute(sql, new Dictionary<string, object>(), w, false);
+        tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    void Rpc(byte[] msg)
+    {
+        var r = new TokenReader(msg);
+        r.SkipAllHeaders();
+        int nameLen = r.U16();
+        string proc = nameLen == 0xFFFF ? (r.U16() == 10 ? "sp_executesql" : "proc id") : r.Unicode(nameLen);
+        r.U16();
+        var w = new TokenWriter();
+        try
+        {
+            var values = new List<(string name, object value)>();
+            while (!r.End)
+            {
+                string name = r.BVarChar();
+                r.U8();
+                values.Add((name, r.TypedValue(out _)));
+            }
+            if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                throw new StandInException(2812, "Could not find stored procedure '" + proc + "'.");
+            var parameters = new Dictionary<string, object>();
+            for (int i = 2; i < values.Count; i++) parameters[values[i].name.ToLowerInvariant()] = values[i].value;
+            Execute((string)values[0].value, parameters, w, true);
+        }
+        catch (Exception e) when (e is StandInException or NotSupportedException)
+        {
+            Log("rpc " + proc + ": " + e.Message);
+            Error(w, e);
+            w.Done(0xFE, TokenWriter.DoneError, 0);
+        }
+        tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    /// <summary>BEGIN (5), COMMIT (7), ROLLBACK (8) and SAVE (9) of SqlConnection.BeginTransaction and SqlTransaction.</summary>
+    void Transaction(byte[] msg)
+    {
+        var r = new TokenReader(msg);
+        r.SkipAllHeaders();
+        int request = r.U16();
+        var w = new TokenWriter();
+        var descriptor = BitConverter.GetBytes(txId);
+        switch (request)
+        {
+            case 5:
+                tx?.Rollback();
+                tx = db.BeginTransaction(deferred: false);
+                descriptor = BitConverter.GetBytes(++txId);
+                w.EnvChange(8, descriptor, Array.Empty<byte>());
+                break;
+            case 7:
+            case 8:
+                {
+                    string savepoint = r.End ? "" : r.BVarChar();
+                    if (request == 8 && savepoint != "") { tx?.Rollback(savepoint); break; }
+                    if (request == 7) tx?.Commit(); else tx?.Rollback();
+                    tx?.Dispose();
+                    tx = null;
+                    w.EnvChange(request == 7 ? 9 : 10, Array.Empty<byte>(), descriptor);
+                    break;
+                }
+            case 9:
+                tx?.Save(r.BVarChar());
+                break;
+            default:
+                w.Message(true, 8509, 16, "Transaction manager request " + request + " is not supported.");
+                w.Done(0xFD, TokenWriter.DoneError, 0);
+                tds.Write(TdsStream.Reply, w.ToArray());
+                return;
+        }
+        w.Done(0xFD, 0, 0);
+        tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    /// <summary>Runs a batch statement by statement: a result set or a row count each, and at the first
+    /// error an ERROR token. In an RPC (sp_executesql) the statements end with DONEINPROC and the call with DONEPROC.</summary>
+    void Execute(string sql, Dictionary<string, object> parameters, TokenWriter w, bool rpc)
+    {
+        byte done = rpc ? (byte)0xFF : (byte)0xFD;
+        List<Statement> statements;
+        try { statements = TSql.Translate(sql); }
+        catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, new StandInException(102, "Incorrect syntax: " + e.Message)); }
+        bool failed = statements == null;
+        foreach (var s in statements ?? new())
+        {
+            try
+            {
+                if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                using var cmd = db.CreateCommand();
+                cmd.CommandText = s.Sql;
+                cmd.Transaction = tx;
+                foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+                using var reader = cmd.ExecuteReader();
+                if (reader.FieldCount > 0)
+                {
+                    long rows = Results.Write(db, s.Sql, reader, w);
+                    w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, rows);
+                }
+                else
+                {
+                    while (reader.Read()) { }
+                    int changed = reader.RecordsAffected;
+                    w.Done(done, TokenWriter.DoneMore | (changed >= 0 ? TokenWriter.DoneCount : 0), Math.Max(changed, 0));
+                }
+            }
+            catch (Exception e) when (e is SqliteException or InvalidOperationException or FormatException or StandInException)
+            {
+                Log("error: " + e.Message + "\n  T-SQL: " + sql + "\n  SQLite: " + s.Sql);
+                Error(w, e);
+                failed = true;
+                break;
+            }
+        }
+        if (rpc)
+        {
+            w.U8(0x79); w.I32(failed ? -6 : 0);
+            w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
+        }
+        else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>
+    void TextTransaction(string verb)
+    {
+        if (verb == "begin") { tx ??= db.BeginTransaction(deferred: false); return; }
+        if (tx == null) throw new StandInException(3902, "The " + verb.ToUpperInvariant() + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+        if (verb == "commit") tx.Commit(); else tx.Rollback();
+        tx.Dispose();
+        tx = null;
+    }
+
+    static object ForSqlite(object v) => v switch
+    {
+        null => DBNull.Value,
+        DateTime t => t.ToString(TSql.DateFormat, CultureInfo.InvariantCulture),
+        bool b => b ? 1L : 0L,
+        decimal d => (double)d,
+        Guid g => g.ToString().ToUpperInvariant(),
+        byte or short or int => Convert.ToInt64(v),
+        _ => v,
+    };
+
+    /// <summary>SQLite's messages for the commonest faults in SQL Server's words and numbers.</summary>
+    static void Error(TokenWriter w, Exception e)
+    {
+        string text = e is SqliteException ? Regex.Replace(e.Message, @"^SQLite Error \d+: '(.*)'\.$", "$1", RegexOptions.Singleline) : e.Message;
+        int number = (e as StandInException)?.Number ?? 50000;
+        if (text.StartsWith("no such table: ")) { number = 208; text = "Invalid object name '" + text.Substring(15) + "'."; }
+        else if (text.StartsWith("no such column: ")) { number = 207; text = "Invalid column name '" + text.Substring(16) + "'."; }
+        else if (text.Contains("syntax error")) number = 102;
+        else if (text.StartsWith("UNIQUE constraint failed")) number = 2627;
+        w.Message(true, number, 16, text);
+    }
+
+    public static void Log(string line)
+    {
+        Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + line);
+    }
+}
+
+sealed class StandInException : Exception
+{
+    public int Number { get; }
+    public StandInException(int number, string message) : base(message) { Number = number; }
+}

@@ -1,0 +1,616 @@
+// Stand-in for Microsoft SQL Server's T-SQL dialect: turns the T-SQL the back end sends into
+// SQLite statements (one per T-SQL statement), and adds the SQL Server functions SQLite lacks.
+using System.Globalization;
+using System.Text;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn;
+
+enum T { Space, Word, Quoted, Str, Num, Param, Op }
+
+readonly record struct Tok(T Type, string Text)
+{
+    /// <summary>A word's or quoted name's bare text: [dbo] and dbo both give dbo.</summary>
+    public string Name => Type == T.Quoted ? Text.Substring(1, Text.Length - 2) : Text;
+    public bool Is(string word) => (Type == T.Word || Type == T.Quoted) && Name.Equals(word, StringComparison.OrdinalIgnoreCase);
+    public bool IsOp(string op) => Type == T.Op && Text == op;
+    public override string ToString() => Text;
+}
+
+/// <summary>One statement for SQLite, or a transaction verb the session handles itself.</summary>
+sealed record Statement(string Sql, string Transaction = null);
+
+static class TSql
+{
+    public const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
+
+    public static List<Tok> Tokenize(string sql)
+    {
+        var list = new List<Tok>();
+        int i = 0, n = sql.Length;
+        while (i < n)
+        {
+            char c = sql[i];
+            int start = i;
+            if (char.IsWhiteSpace(c)) { while (i < n && char.IsWhiteSpace(sql[i])) i++; list.Add(new Tok(T.Space, " ")); continue; }
+            if (c == '-' && i + 1 < n && sql[i + 1] == '-') { while (i < n && sql[i] != '\n') i++; list.Add(new Tok(T.Space, " ")); continue; }
+            if (c == '/' && i + 1 < n && sql[i + 1] == '*') { int e = sql.IndexOf("*/", i + 2); i = e < 0 ? n : e + 2; list.Add(new Tok(T.Space, " ")); continue; }
+            if ((c == 'N' || c == 'n') && i + 1 < n && sql[i + 1] == '\'') { i++; start = i; c = '\''; }
+            if (c == '\'' || c == '"' || c == '[')
+            {
+                char close = c == '[' ? ']' : c;
+                i++;
+                while (i < n && !(sql[i] == close && !(i + 1 < n && sql[i + 1] == close))) i += sql[i] == close ? 2 : 1;
+                i = Math.Min(i + 1, n);
+                list.Add(new Tok(c == '\'' ? T.Str : T.Quoted, sql.Substring(start, i - start)));
+                continue;
+            }
+            if (c == '0' && i + 1 < n && (sql[i + 1] == 'x' || sql[i + 1] == 'X'))
+            {
+                i += 2;
+                while (i < n && Uri.IsHexDigit(sql[i])) i++;
+                list.Add(new Tok(T.Str, "X'" + sql.Substring(start + 2, i - start - 2) + "'"));
+                continue;
+            }
+            if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(sql[i + 1])))
+            {
+                while (i < n && (char.IsDigit(sql[i]) || sql[i] == '.')) i++;
+                if (i < n && (sql[i] == 'e' || sql[i] == 'E') && i + 1 < n && (char.IsDigit(sql[i + 1]) || sql[i + 1] == '-' || sql[i + 1] == '+')) { i += 2; while (i < n && char.IsDigit(sql[i])) i++; }
+                list.Add(new Tok(T.Num, sql.Substring(start, i - start)));
+                continue;
+            }
+            if (c == '@')
+            {
+                i++;
+                if (i < n && sql[i] == '@') i++;
+                while (i < n && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '#' || sql[i] == '$')) i++;
+                list.Add(new Tok(T.Param, sql.Substring(start, i - start)));
+                continue;
+            }
+            if (char.IsLetter(c) || c == '_' || c == '#')
+            {
+                while (i < n && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '#' || sql[i] == '$')) i++;
+                list.Add(new Tok(T.Word, sql.Substring(start, i - start)));
+                continue;
+            }
+            string two = i + 1 < n ? sql.Substring(i, 2) : "";
+            if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "||") { list.Add(new Tok(T.Op, two)); i += 2; continue; }
+            list.Add(new Tok(T.Op, c.ToString()));
+            i++;
+        }
+        return list;
+    }
+
+    static string Join(IEnumerable<Tok> toks) => string.Concat(toks.Select(t => t.Text));
+
+    /// <summary>Splits a batch into statements: at ';' and where a new statement starts right after
+    /// "INSERT ... VALUES (...)" (e.g. "insert ... values (...) select @@identity").</summary>
+    public static List<List<Tok>> Split(List<Tok> toks)
+    {
+        var result = new List<List<Tok>>();
+        var cur = new List<Tok>();
+        int depth = 0;
+        bool afterValues = false;
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.IsOp("(")) depth++;
+            if (t.IsOp(")")) depth--;
+            if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; continue; }
+            if (depth == 0 && t.Is("values")) afterValues = true;
+            if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
+                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
+            {
+                result.Add(cur); cur = new(); afterValues = false;
+            }
+            cur.Add(t);
+        }
+        result.Add(cur);
+        return result.Where(s => s.Any(t => t.Type != T.Space)).ToList();
+    }
+
+    static Tok Prev(List<Tok> toks) => toks.LastOrDefault(t => t.Type != T.Space);
+
+    /// <summary>Translates one batch; null statements are T-SQL the stand-in can leave out (SET options, USE, PRINT).</summary>
+    public static List<Statement> Translate(string batch)
+    {
+        var result = new List<Statement>();
+        foreach (var stmt in Split(Tokenize(batch)))
+        {
+            var words = stmt.Where(t => t.Type != T.Space).ToList();
+            var first = words[0];
+            var second = words.Count > 1 ? words[1] : default;
+            if (first.Is("set") && second.Type == T.Word || first.Is("use") || first.Is("print")) continue;
+            if (first.Is("begin") && (second.Is("tran") || second.Is("transaction"))) { result.Add(new Statement(null, "begin")); continue; }
+            if (first.Is("commit")) { result.Add(new Statement(null, "commit")); continue; }
+            if (first.Is("rollback")) { result.Add(new Statement(null, "rollback")); continue; }
+            var toks = stmt;
+            if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
+            toks = Names(toks);
+            toks = Functions(toks);
+            if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
+            toks = Top(toks);
+            toks = OffsetFetch(toks);
+            toks = Arithmetic(toks, 0, toks.Count);
+            result.Add(new Statement(Join(toks).Trim()));
+        }
+        return result;
+    }
+
+    static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) { "nolock", "rowlock", "updlock", "readpast", "holdlock", "tablock", "tablockx", "xlock", "nowait", "readuncommitted", "paglock" };
+
+    /// <summary>[dbo]. and db.dbo. prefixes go; INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
+    /// table hints (WITH (NOLOCK)) go; @parameters are matched without case.</summary>
+    static List<Tok> Names(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if ((t.Is("dbo") || t.Is("INFORMATION_SCHEMA") || t.Is("sys")) && i + 2 < toks.Count && toks[i + 1].IsOp("."))
+            {
+                if (r.Count >= 2 && r[^1].IsOp(".") && (r[^2].Type == T.Word || r[^2].Type == T.Quoted)) r.RemoveRange(r.Count - 2, 2);
+                if (t.Is("dbo")) { i++; continue; }
+                r.Add(new Tok(T.Word, t.Name.ToUpperInvariant() == "SYS" ? "sys_" + toks[i + 2].Name : "INFORMATION_SCHEMA_" + toks[i + 2].Name));
+                i += 2;
+                continue;
+            }
+            if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && Next(toks, h + 1) is int close && toks[close].IsOp(")"))
+            {
+                if (Prev(r).Is("with")) r.RemoveAt(r.FindLastIndex(x => x.Type != T.Space));
+                i = close;
+                continue;
+            }
+            if (t.Type == T.Param && !t.Text.StartsWith("@@")) t = new Tok(T.Param, t.Text.ToLowerInvariant());
+            r.Add(t);
+        }
+        return r;
+    }
+
+    static int? Next(List<Tok> toks, int i)
+    {
+        while (i < toks.Count && toks[i].Type == T.Space) i++;
+        return i < toks.Count ? i : null;
+    }
+
+    /// <summary>Index of the ')' matching the '(' at i.</summary>
+    static int Close(List<Tok> toks, int i)
+    {
+        int depth = 0;
+        for (; i < toks.Count; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            else if (toks[i].IsOp(")") && --depth == 0) return i;
+        }
+        return toks.Count - 1;
+    }
+
+    /// <summary>Splits the tokens between '(' at open and its ')' at top-level commas.</summary>
+    static List<List<Tok>> Args(List<Tok> toks, int open, int close)
+    {
+        var args = new List<List<Tok>> { new() };
+        int depth = 0;
+        for (int i = open + 1; i < close; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            if (toks[i].IsOp(")")) depth--;
+            if (depth == 0 && toks[i].IsOp(",")) { args.Add(new()); continue; }
+            args[^1].Add(toks[i]);
+        }
+        return args;
+    }
+
+    static Tok W(string s) => new(T.Word, s);
+    static readonly Dictionary<string, string> Renamed = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["isnull"] = "ifnull", ["len"] = "length", ["substring"] = "substr", ["scope_identity"] = "last_insert_rowid",
+        ["sysdatetime"] = "getdate", ["getutcdate"] = "getutcdate", ["ceiling"] = "ceil",
+    };
+
+    /// <summary>Function calls SQLite spells otherwise: ISNULL, LEN, SUBSTRING, SCOPE_IDENTITY(), @@IDENTITY,
+    /// @@ROWCOUNT, CONVERT(type, x[, style]), CAST(x AS type), OBJECT_ID('name').</summary>
+    static List<Tok> Functions(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Type == T.Param && (t.Text.Equals("@@identity", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("last_insert_rowid()")); continue; }
+            if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
+            if (t.Is("current_timestamp") && !(Next(toks, i + 1) is int p0 && toks[p0].IsOp("("))) { r.AddRange(Tokenize("getdate()")); continue; }
+            if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
+            int close = Close(toks, open);
+            if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
+            if (t.Is("convert") || t.Is("cast") || t.Is("try_convert") || t.Is("try_cast"))
+            {
+                var args = Args(toks, open, close);
+                List<Tok> type, value; string style = null;
+                if (t.Is("convert") || t.Is("try_convert"))
+                {
+                    type = args[0]; value = args[1];
+                    if (args.Count > 2) style = Join(args[2]).Trim();
+                }
+                else
+                {
+                    int asAt = args[0].FindLastIndex(x => x.Is("as"));
+                    value = args[0].Take(asAt).ToList(); type = args[0].Skip(asAt + 1).ToList();
+                }
+                var inner = Functions(value);
+                string typeName = type.First(x => x.Type != T.Space).Name.ToLowerInvariant();
+                string length = type.Where(x => x.Type == T.Num).Select(x => x.Text).FirstOrDefault();
+                if (typeName.Contains("char") || typeName is "text" or "ntext" or "sysname")
+                {
+                    var str = style != null ? Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", " + style + ")")).ToList()
+                                            : Tokenize("CAST(").Concat(inner).Concat(Tokenize(" AS TEXT)")).ToList();
+                    r.AddRange(length == null ? str : Tokenize("substr(").Concat(str).Concat(Tokenize(", 1, " + length + ")")));
+                }
+                else if (typeName == "date")
+                    r.AddRange(Tokenize("date(").Concat(inner).Concat(Tokenize(")")));
+                else
+                {
+                    string to = typeName switch
+                    {
+                        "int" or "bigint" or "smallint" or "tinyint" or "bit" => "INTEGER",
+                        "float" or "real" or "decimal" or "numeric" or "money" => "REAL",
+                        _ => "TEXT",
+                    };
+                    r.AddRange(Tokenize("CAST(").Concat(inner).Concat(Tokenize(" AS " + to + ")")));
+                }
+                i = close;
+                continue;
+            }
+            if (t.Is("object_id"))
+            {
+                var args = Args(toks, open, close);
+                r.AddRange(Tokenize("(SELECT name FROM sqlite_master WHERE name = tsql_objname(").Concat(Functions(args[0])).Concat(Tokenize(") COLLATE NOCASE)")));
+                i = close;
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>SELECT [DISTINCT] TOP n / TOP (n) ... becomes SELECT ... LIMIT n at the end of that SELECT.</summary>
+    static List<Tok> Top(List<Tok> toks)
+    {
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (!toks[i].Is("select")) continue;
+            int? j = Next(toks, i + 1);
+            if (j is int d && (toks[d].Is("distinct") || toks[d].Is("all"))) j = Next(toks, d + 1);
+            if (!(j is int top) || !toks[top].Is("top")) continue;
+            int k = Next(toks, top + 1) ?? top;
+            List<Tok> count;
+            int end;
+            if (toks[k].IsOp("(")) { end = Close(toks, k); count = toks.GetRange(k, end - k + 1); }
+            else { end = k; count = new() { toks[k] }; }
+            bool percent = false;
+            if (Next(toks, end + 1) is int pc && toks[pc].Is("percent")) { percent = true; end = pc; }
+            if (Next(toks, end + 1) is int wt && toks[wt].Is("with") && Next(toks, wt + 1) is int ties && toks[ties].Is("ties")) end = ties;
+            toks.RemoveRange(top, end - top + 1);
+            if (percent) continue;
+            // The end of this SELECT: the ')' that closes its scope, a ';', or the end.
+            int depth = 0, at = top;
+            for (; at < toks.Count; at++)
+            {
+                if (toks[at].IsOp("(")) depth++;
+                if (toks[at].IsOp(")") && --depth < 0) break;
+                if (depth == 0 && (toks[at].IsOp(";") || toks[at].Is("union") || toks[at].Is("except") || toks[at].Is("intersect"))) break;
+            }
+            toks.InsertRange(at, new[] { new Tok(T.Space, " "), W("LIMIT"), new Tok(T.Space, " ") }.Concat(count).Append(new Tok(T.Space, " ")));
+        }
+        return toks;
+    }
+
+    /// <summary>ORDER BY ... OFFSET n ROWS FETCH NEXT m ROWS ONLY becomes LIMIT m OFFSET n.</summary>
+    static List<Tok> OffsetFetch(List<Tok> toks)
+    {
+        int off = toks.FindIndex(t => t.Is("offset"));
+        int rows = off < 0 ? -1 : toks.FindIndex(off, t => t.Is("rows") || t.Is("row"));
+        int fetch = rows < 0 ? -1 : toks.FindIndex(rows, t => t.Is("fetch"));
+        if (fetch < 0) return toks;
+        int next = toks.FindIndex(fetch, t => t.Is("next") || t.Is("first"));
+        int rows2 = toks.FindIndex(next, t => t.Is("rows") || t.Is("row"));
+        int only = toks.FindIndex(rows2, t => t.Is("only"));
+        var n = toks.GetRange(off + 1, rows - off - 1);
+        var m = toks.GetRange(next + 1, rows2 - next - 1);
+        var r = toks.Take(off).Append(W("LIMIT")).Concat(m).Append(W("OFFSET")).Concat(n).Append(new Tok(T.Space, " ")).Concat(toks.Skip(only + 1)).ToList();
+        return r;
+    }
+
+    /// <summary>CREATE TABLE / ALTER TABLE ADD: IDENTITY columns become INTEGER PRIMARY KEY AUTOINCREMENT
+    /// (any other key of that table becomes UNIQUE), (max) and SQL Server's storage clauses go, text
+    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses.</summary>
+    static List<Tok> TableDefinition(List<Tok> toks)
+    {
+        bool identity = toks.Any(t => t.Is("identity"));
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
+            if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
+            if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
+            if (t.IsOp("(") && Next(toks, i + 1) is int mx && toks[mx].Is("max") && Next(toks, mx + 1) is int mc && toks[mc].IsOp(")")) { i = mc; continue; }
+            if (t.Is("identity"))
+            {
+                // Replace the column's type (the tokens since the column name) with INTEGER.
+                int col = r.FindIndex(DefinitionStart(r) + 1, x => x.Type != T.Space);
+                r.RemoveRange(col + 1, r.Count - col - 1);
+                r.AddRange(Tokenize(" INTEGER PRIMARY KEY AUTOINCREMENT"));
+                if (Next(toks, i + 1) is int ip && toks[ip].IsOp("(")) i = Close(toks, ip);
+                // Drop NOT NULL / PRIMARY KEY that follow in the same column definition.
+                while (Next(toks, i + 1) is int nx && (toks[nx].Is("not") || toks[nx].Is("null") || toks[nx].Is("primary") || toks[nx].Is("key"))) i = nx;
+                continue;
+            }
+            if (identity && t.Is("primary") && Next(toks, i + 1) is int pk && toks[pk].Is("key")) { r.Add(W("UNIQUE")); i = pk; continue; }
+            if (t.Is("default") && Next(toks, i + 1) is int df && toks[df].Type == T.Word && Next(toks, df + 1) is int dp && toks[dp].IsOp("("))
+            {
+                int dc = Close(toks, dp);
+                r.Add(t); r.Add(new Tok(T.Space, " ")); r.Add(new Tok(T.Op, "("));
+                r.AddRange(toks.GetRange(df, dc - df + 1)); r.Add(new Tok(T.Op, ")"));
+                i = dc;
+                continue;
+            }
+            r.Add(t);
+            var name = t.Name.ToLowerInvariant();
+            if (t.Type == T.Word && (name.EndsWith("char") || name is "text" or "ntext" or "sysname" or "uniqueidentifier" or "xml") && IsTypePosition(r))
+            {
+                if (Next(toks, i + 1) is int lp && toks[lp].IsOp("("))
+                {
+                    int lc = Close(toks, lp);
+                    bool max = Next(toks, lp + 1) is int m && toks[m].Is("max");
+                    if (!max) r.AddRange(toks.GetRange(i + 1, lc - i));
+                    i = lc;
+                }
+                r.AddRange(Tokenize(" COLLATE NOCASE"));
+            }
+        }
+        return r;
+    }
+
+    /// <summary>Where the column definition being written starts: the last ',' inside the table's
+    /// parentheses, the '(' itself, or ALTER TABLE's ADD.</summary>
+    static int DefinitionStart(List<Tok> r)
+    {
+        int depth = 0, last = r.FindIndex(x => x.Is("add"));
+        for (int k = 0; k < r.Count; k++)
+        {
+            if (r[k].IsOp("(") && ++depth == 1) last = k;
+            else if (r[k].IsOp(")")) depth--;
+            else if (depth == 1 && r[k].IsOp(",")) last = k;
+        }
+        return last;
+    }
+
+    /// <summary>A type name follows a column name: the previous significant token is a plain name.</summary>
+    static bool IsTypePosition(List<Tok> r)
+    {
+        var before = r.Take(r.Count - 1).Where(x => x.Type != T.Space).TakeLast(2).ToList();
+        return before.Count == 2 && (before[1].Type == T.Word || before[1].Type == T.Quoted) &&
+               (before[0].IsOp(",") || before[0].IsOp("(") || before[0].Is("add") || before[0].Is("column"));
+    }
+
+    static readonly HashSet<string> Keywords = new(StringComparer.OrdinalIgnoreCase)
+    {
+        "select", "from", "where", "and", "or", "not", "as", "on", "join", "inner", "left", "right", "outer", "full", "cross",
+        "group", "order", "by", "having", "union", "all", "distinct", "when", "then", "else", "end", "like", "in", "is",
+        "between", "set", "values", "into", "insert", "update", "delete", "desc", "asc", "limit", "offset", "exists", "escape",
+        "with", "over", "partition", "create", "table", "primary", "key", "default", "references", "unique", "check",
+        "constraint", "index", "drop", "alter", "add", "column", "if", "except", "intersect", "collate", "autoincrement",
+    };
+
+    static bool OperandEnd(Tok t) => t.Type is T.Num or T.Str or T.Param or T.Quoted || t.IsOp(")") || t.Type == T.Word && !Keywords.Contains(t.Text);
+
+    /// <summary>T-SQL's '+' adds numbers and joins strings; SQLite's only adds, so every binary '+' becomes
+    /// tsql_add(a, b), which decides by the values as SQL Server decides by the types.</summary>
+    static List<Tok> Arithmetic(List<Tok> toks, int from, int to)
+    {
+        var r = new List<Tok>();
+        int i = from;
+        while (i < to)
+        {
+            var t = toks[i];
+            bool unary = (t.IsOp("-") || t.IsOp("+")) && !OperandEnd(Prev(r));
+            if (!unary && !StartsOperand(t)) { r.Add(t); i++; continue; }
+            // An expression: operands joined by binary arithmetic operators.
+            var terms = new List<List<Tok>> { new() };
+            var ops = new List<string>();
+            i = Operand(toks, i, to, terms[^1]);
+            while (true)
+            {
+                int? j = Next(toks, i);
+                if (!(j is int op) || op >= to || !(toks[op].Type == T.Op && toks[op].Text is "+" or "-" or "*" or "/" or "%" or "&" or "|" or "^")) break;
+                int? k = Next(toks, op + 1);
+                if (!(k is int o2) || o2 >= to) break;
+                if (toks[op].Text is "+" or "-") { ops.Add(toks[op].Text); terms.Add(new()); }
+                else terms[^1].AddRange(toks.GetRange(i, op - i + 1));
+                i = Operand(toks, o2, to, terms[^1]);
+            }
+            var acc = terms[0];
+            for (int n = 0; n < ops.Count; n++)
+                acc = ops[n] == "+" ? Tokenize("tsql_add(").Concat(acc).Append(new Tok(T.Op, ",")).Concat(terms[n + 1]).Append(new Tok(T.Op, ")")).ToList()
+                                    : acc.Append(new Tok(T.Op, " - ")).Concat(terms[n + 1]).ToList();
+            r.AddRange(acc);
+        }
+        return r;
+    }
+
+    static bool StartsOperand(Tok t) => t.Type is T.Num or T.Str or T.Param or T.Quoted || t.IsOp("(") || t.Is("case") || t.Type == T.Word && !Keywords.Contains(t.Text);
+
+    /// <summary>Reads one operand starting at i (unary signs, a name chain, a call, a parenthesised group,
+    /// CASE ... END), rewriting what it holds, into into; returns the index after it.</summary>
+    static int Operand(List<Tok> toks, int i, int to, List<Tok> into)
+    {
+        while (toks[i].IsOp("-") || toks[i].IsOp("+") || toks[i].IsOp("~")) { into.Add(toks[i]); i = Next(toks, i + 1) ?? to; if (i >= to) return to; }
+        var t = toks[i];
+        if (t.IsOp("("))
+        {
+            int c = Math.Min(Close(toks, i), to - 1);
+            into.Add(t); into.AddRange(Arithmetic(toks, i + 1, c)); into.Add(toks[c]);
+            return c + 1;
+        }
+        if (t.Is("case"))
+        {
+            int depth = 0, e = i;
+            for (; e < to; e++)
+            {
+                if (toks[e].Is("case")) depth++;
+                if (toks[e].Is("end") && --depth == 0) break;
+            }
+            e = Math.Min(e, to - 1);
+            into.Add(t); into.AddRange(Arithmetic(toks, i + 1, e)); into.Add(toks[e]);
+            return e + 1;
+        }
+        into.Add(t);
+        i++;
+        // name.name.name, name(args), and a trailing OVER (...) of a window function.
+        while (i < to)
+        {
+            if (toks[i].IsOp(".") && i + 1 < to) { into.Add(toks[i]); into.Add(toks[i + 1]); i += 2; continue; }
+            if (toks[i].IsOp("(") && (t.Type == T.Word || t.Type == T.Quoted))
+            {
+                int c = Math.Min(Close(toks, i), to - 1);
+                into.Add(toks[i]); into.AddRange(Arithmetic(toks, i + 1, c)); into.Add(toks[c]);
+                i = c + 1;
+                if (Next(toks, i) is int ov && ov < to && toks[ov].Is("over") && Next(toks, ov + 1) is int op && op < to && toks[op].IsOp("("))
+                {
+                    int oc = Math.Min(Close(toks, op), to - 1);
+                    into.AddRange(toks.GetRange(i, op - i + 1)); into.AddRange(Arithmetic(toks, op + 1, oc)); into.Add(toks[oc]);
+                    i = oc + 1;
+                }
+                continue;
+            }
+            break;
+        }
+        return i;
+    }
+
+    /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>
+    public static void AddFunctions(SqliteConnection c)
+    {
+        c.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
+        c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
+        c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        c.CreateFunction<object, object, object>("tsql_add", Add, true);
+        c.CreateFunction<string, string>("tsql_objname", s => s == null ? null : s.Split('.').Last().Trim('[', ']', '"'), true);
+        c.CreateFunction<object, int, string>("tsql_datestyle", DateStyle, true);
+        c.CreateFunction<string, string, object>("charindex", (a, b) => a == null || b == null ? null : b.IndexOf(a, StringComparison.OrdinalIgnoreCase) + 1, true);
+        c.CreateFunction<string, string, long, object>("charindex", (a, b, s) => a == null || b == null ? null : b.IndexOf(a, (int)Math.Max(0, s - 1), StringComparison.OrdinalIgnoreCase) + 1, true);
+        c.CreateFunction<string, long, long, string, object>("stuff", (s, at, len, with) => s == null ? null : s.Remove((int)at - 1, (int)Math.Min(len, s.Length - at + 1)).Insert((int)at - 1, with ?? ""), true);
+        c.CreateFunction<string, long, string>("left", (s, n) => s?.Substring(0, (int)Math.Min(n, s.Length)), true);
+        c.CreateFunction<string, long, string>("right", (s, n) => s?.Substring(s.Length - (int)Math.Min(n, s.Length)), true);
+        c.CreateFunction<string, object>("year", s => Part("year", s), true);
+        c.CreateFunction<string, object>("month", s => Part("month", s), true);
+        c.CreateFunction<string, object>("day", s => Part("day", s), true);
+        c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
+        c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
+        c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+    }
+
+    static object Add(object a, object b)
+    {
+        if (a == null || b == null || a is DBNull || b is DBNull) return null;
+        if (a is string sa && b is string sb) return sa + sb;
+        if (a is byte[] ba && b is byte[] bb) return ba.Concat(bb).ToArray();
+        if (a is long la && b is long lb) return la + lb;
+        if (Number(a) is double da && Number(b) is double db) return a is long && b is long ? (object)((long)da + (long)db) : da + db;
+        // A date string and a number: SQL Server adds days.
+        if (a is string d && Date(d) is DateTime t && Number(b) is double days) return t.AddDays(days).ToString(DateFormat, CultureInfo.InvariantCulture);
+        throw new InvalidOperationException("Conversion failed when converting the varchar value '" + (a is string ? a : b) + "' to a number.");
+    }
+
+    static double? Number(object v) => v switch
+    {
+        long l => l,
+        double d => d,
+        string s when double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var x) => x,
+        _ => null,
+    };
+
+    public static DateTime? Date(string s) =>
+        s != null && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : null;
+
+    static object Part(string part, string s)
+    {
+        if (!(Date(s) is DateTime t)) return null;
+        return part.ToLowerInvariant() switch
+        {
+            "year" or "yy" or "yyyy" => t.Year,
+            "quarter" or "qq" or "q" => (t.Month - 1) / 3 + 1,
+            "month" or "mm" or "m" => t.Month,
+            "dayofyear" or "dy" or "y" => t.DayOfYear,
+            "day" or "dd" or "d" => t.Day,
+            "week" or "wk" or "ww" => CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(t, CalendarWeekRule.FirstDay, DayOfWeek.Sunday),
+            "weekday" or "dw" => (int)t.DayOfWeek + 1,
+            "hour" or "hh" => t.Hour,
+            "minute" or "mi" or "n" => t.Minute,
+            "second" or "ss" or "s" => t.Second,
+            "millisecond" or "ms" => t.Millisecond,
+            _ => null,
+        };
+    }
+
+    static string DateAdd(string part, double n, string s)
+    {
+        if (!(Date(s) is DateTime t)) return null;
+        int k = (int)n;
+        t = part.ToLowerInvariant() switch
+        {
+            "year" or "yy" or "yyyy" => t.AddYears(k),
+            "quarter" or "qq" or "q" => t.AddMonths(3 * k),
+            "month" or "mm" or "m" => t.AddMonths(k),
+            "week" or "wk" or "ww" => t.AddDays(7 * k),
+            "hour" or "hh" => t.AddHours(k),
+            "minute" or "mi" or "n" => t.AddMinutes(k),
+            "second" or "ss" or "s" => t.AddSeconds(k),
+            "millisecond" or "ms" => t.AddMilliseconds(k),
+            _ => t.AddDays(k),
+        };
+        return t.ToString(DateFormat, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>DATEDIFF counts the boundaries of the part crossed between the two dates.</summary>
+    static object DateDiff(string part, string a, string b)
+    {
+        if (!(Date(a) is DateTime x) || !(Date(b) is DateTime y)) return null;
+        long v = part.ToLowerInvariant() switch
+        {
+            "year" or "yy" or "yyyy" => y.Year - x.Year,
+            "quarter" or "qq" or "q" => (y.Year - x.Year) * 4 + (y.Month - 1) / 3 - (x.Month - 1) / 3,
+            "month" or "mm" or "m" => (y.Year - x.Year) * 12 + y.Month - x.Month,
+            "week" or "wk" or "ww" => (long)((y.Date.AddDays(-(int)y.DayOfWeek) - x.Date.AddDays(-(int)x.DayOfWeek)).TotalDays / 7),
+            "hour" or "hh" => (long)(Trunc(y, TimeSpan.TicksPerHour) - Trunc(x, TimeSpan.TicksPerHour)) / TimeSpan.TicksPerHour,
+            "minute" or "mi" or "n" => (long)(Trunc(y, TimeSpan.TicksPerMinute) - Trunc(x, TimeSpan.TicksPerMinute)) / TimeSpan.TicksPerMinute,
+            "second" or "ss" or "s" => (long)(Trunc(y, TimeSpan.TicksPerSecond) - Trunc(x, TimeSpan.TicksPerSecond)) / TimeSpan.TicksPerSecond,
+            "millisecond" or "ms" => (long)(y - x).TotalMilliseconds,
+            _ => (long)(y.Date - x.Date).TotalDays,
+        };
+        return v;
+    }
+
+    static long Trunc(DateTime t, long unit) => t.Ticks / unit * unit;
+
+    /// <summary>CONVERT(varchar, date, style) for the styles the code uses; text that is no date stays as it is.</summary>
+    static string DateStyle(object v, int style)
+    {
+        if (v == null || v is DBNull) return null;
+        string s = Convert.ToString(v, CultureInfo.InvariantCulture);
+        if (!(Date(s) is DateTime t) || !s.Contains('-')) return s;
+        string f = style switch
+        {
+            8 or 108 => "HH:mm:ss",
+            12 => "yyMMdd",
+            112 => "yyyyMMdd",
+            102 => "yyyy.MM.dd",
+            111 => "yyyy/MM/dd",
+            101 => "MM/dd/yyyy",
+            103 => "dd/MM/yyyy",
+            20 or 120 => "yyyy-MM-dd HH:mm:ss",
+            126 => "yyyy-MM-ddTHH:mm:ss.fff",
+            _ => DateFormat,
+        };
+        return t.ToString(f, CultureInfo.InvariantCulture);
+    }
+}
