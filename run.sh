@@ -1,6 +1,7 @@
 #!/bin/bash
 # The back end's one entry point.
-#   ./run.sh start   build if needed, then serve http://127.0.0.1:8117/CityInterface
+#   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql),
+#                    then serve http://127.0.0.1:8117/CityInterface
 #   ./run.sh stop    stop what start started
 #   ./run.sh test    build, start, run the tests, stop; exits non-zero on any failure
 set -u
@@ -8,6 +9,8 @@ ROOT="$(cd "$(dirname "$0")" && pwd)"
 RUN="$ROOT/run"
 PORT=8117
 FASTCGI_PORT=9000
+SQLSERVER_PORT=1433
+SQLSERVER="$ROOT/stubs/SqlServer"
 export MONO_IOMAP=all
 
 missing() {
@@ -23,9 +26,29 @@ missing() {
 
 build() {
     if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
-       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
+       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
         dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
     fi
+    if [ ! -f "$SQLSERVER/bin/SqlServer.dll" ] || \
+       [ -n "$(find "$SQLSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$SQLSERVER/bin/SqlServer.dll" -print -quit)" ]; then
+        dotnet build "$SQLSERVER/SqlServer.csproj" -nologo -v q -o "$SQLSERVER/bin" || return 1
+    fi
+}
+
+# The SQL Server stand-in on a fresh database: schema/*.sql loaded, then listening on 127.0.0.1.
+start_sqlserver() {
+    rm -f "$RUN"/CityInterface.db*
+    nohup dotnet "$SQLSERVER/bin/SqlServer.dll" --port $SQLSERVER_PORT --db "$RUN/CityInterface.db" --schema "$ROOT/schema" \
+        > "$RUN/sqlserver.log" 2>&1 &
+    echo $! > "$RUN/sqlserver.pid"
+    for i in $(seq 1 30); do
+        grep -q "listening on" "$RUN/sqlserver.log" && return 0
+        kill -0 "$(cat "$RUN/sqlserver.pid")" 2>/dev/null || break
+        sleep 1
+    done
+    echo "the SQL Server stand-in did not start; see $RUN/sqlserver.log" >&2
+    cat "$RUN/sqlserver.log" >&2
+    return 1
 }
 
 start() {
@@ -33,6 +56,7 @@ start() {
     build || return 1
     mkdir -p "$RUN"
     stop >/dev/null 2>&1
+    start_sqlserver || return 1
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
@@ -58,7 +82,8 @@ stop() {
         kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
     fi
     pkill -f "fastcgi-mono-server4.exe /applications=/CityInterface:$ROOT/web/" 2>/dev/null
-    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
+    [ -f "$RUN/sqlserver.pid" ] && kill "$(cat "$RUN/sqlserver.pid")" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid"
     echo "stopped"
 }
 

@@ -18,7 +18,7 @@ static class Program
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
-  FROM sqlite_master WHERE name NOT LIKE 'sqlite%';
+  FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;

@@ -1,6 +1,7 @@
 // Stand-in for SQL Server's result sets: SQLite rows sent as COLMETADATA and ROW tokens, each
 // column typed as SQL Server would type it (from the column's declared type, else from its values).
 using System.Globalization;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 using SQLitePCL;
 
@@ -81,12 +82,16 @@ static class Results
         else if (present.Count > 0 && present.All(v => v is long)) c.Kind = present.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? Kind.Int : Kind.BigInt;
         else if (present.Count > 0 && present.All(v => v is long || v is double)) c.Kind = Kind.Float;
         else if (present.Count > 0 && present.All(v => v is byte[])) c.Kind = Kind.VarBinary;
+        // GETDATE(), DATEADD(), MAX(a datetime column): text in the form the stand-in stores datetimes in.
+        else if (present.Count > 0 && present.All(v => v is string s && StoredDate.IsMatch(s))) c.Kind = Kind.DateTime;
         else c.Kind = Kind.NVarChar;
         // A value the declared type cannot hold (SQLite keeps what it is given) sends the column as text.
         if (c.Kind != Kind.NVarChar && c.Kind != Kind.VarBinary && present.Any(v => Convert(c, v) == null)) c.Kind = Kind.NVarChar;
         if (c.Kind == Kind.NVarChar) c.Max = present.Any(v => Text(v).Length > 4000);
         if (c.Kind == Kind.VarBinary) c.Max = present.Any(v => v is not byte[] b || b.Length > 8000);
     }
+
+    static readonly Regex StoredDate = new(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}\.\d{3}$");
 
     static string Text(object v) => v is byte[] b ? System.Convert.ToBase64String(b) : System.Convert.ToString(v, CultureInfo.InvariantCulture);
 

@@ -221,6 +221,14 @@ static class TSql
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
+            // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...): the part is a word in T-SQL, a string here.
+            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
+            {
+                r.AddRange(toks.GetRange(i, part - i));
+                r.Add(new Tok(T.Str, "'" + toks[part].Text + "'"));
+                i = part;
+                continue;
+            }
             if (t.Is("convert") || t.Is("cast") || t.Is("try_convert") || t.Is("try_cast"))
             {
                 var args = Args(toks, open, close);
