@@ -24,7 +24,7 @@ sealed class Session
             while (tds.Read(out byte type, out byte status) is byte[] msg)
             {
                 // The pool's "reset connection" bit ends whatever the previous user left open.
-                if ((status & 0x18) != 0 && tx != null) { tx.Rollback(); tx = null; }
+                if ((status & 0x08) != 0 && tx != null) { tx.Rollback(); tx = null; }
                 switch (type)
                 {
                     case TdsStream.PreLogin: PreLogin(); break;

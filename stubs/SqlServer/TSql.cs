@@ -204,7 +204,7 @@ static class TSql
     static readonly Dictionary<string, string> Renamed = new(StringComparer.OrdinalIgnoreCase)
     {
         ["isnull"] = "ifnull", ["len"] = "length", ["substring"] = "substr", ["scope_identity"] = "last_insert_rowid",
-        ["sysdatetime"] = "getdate", ["getutcdate"] = "getutcdate", ["ceiling"] = "ceil",
+        ["sysdatetime"] = "getdate", ["ceiling"] = "ceil",
     };
 
     /// <summary>Function calls SQLite spells otherwise: ISNULL, LEN, SUBSTRING, SCOPE_IDENTITY(), @@IDENTITY,
