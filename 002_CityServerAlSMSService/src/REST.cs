@@ -4,7 +4,7 @@ using System;
 using System.Data.SqlClient;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 
 namespace CityServer.AlSMSService
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
-using Common;
 using CityServer.LogManager;
 using System.Data.OracleClient;
 using CityServer.Lawer.Database;

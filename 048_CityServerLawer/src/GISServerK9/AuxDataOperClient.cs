@@ -7,7 +7,6 @@ using CityServer.DataTypes;
 using System.Data;
 using CityServer.Lawer.GISServerK9.supportClasses;
 
-using CityServer.Lawer.GISServerK9.supportClasses.ExportOper;
 using CityServer.Lawer.GISServerK9.supportClasses.QueryOper;
 
 using CityServer.Lawer.GISServerK9.supportClasses.AuxDataOper;

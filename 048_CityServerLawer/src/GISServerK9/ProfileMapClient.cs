@@ -12,6 +12,7 @@ using System.Data;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using CityServer.Lawer.GISServerK9.supportClasses.ProfileMap;
+using ProfileMap = CityServer.Lawer.GISServerK9.supportClasses.ProfileMap;
 
 
 namespace CityServer.Lawer.GISServerK9

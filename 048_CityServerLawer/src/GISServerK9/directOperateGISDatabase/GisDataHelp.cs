@@ -3,6 +3,7 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.Common;
+using Peldavia.MapGISCitySvr.NewPatrol;
 namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
 {
     public class GisDataHelp:IDisposable

@@ -4,7 +4,6 @@ using System.Linq;
 using CityServer.DataTypes;
 using System.IO;
 using System.Xml;
-using CityServer.Configuration;
 using System.Reflection.Emit;
 using Newtonsoft.Json;
 using System.Xml.Linq;

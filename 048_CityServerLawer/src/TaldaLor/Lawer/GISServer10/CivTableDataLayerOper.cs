@@ -1,4 +1,4 @@
-using TaldaLor.DataTypes;
+using CityServer.DataTypes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.IO;
 
-namespace TaldaLor.Lawer.GISServer10
+namespace CityServer.Lawer.GISServer10
 {
     public class CivTableDataLayerOper
     {

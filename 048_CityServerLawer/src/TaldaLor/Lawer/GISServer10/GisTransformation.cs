@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
-using TaldaLor.DataTypes;
+using CityServer.DataTypes;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace TaldaLor.Lawer.GISServer10
+namespace CityServer.Lawer.GISServer10
 {
     /// <summary>
     /// 坐标装换工具

@@ -11,12 +11,9 @@ using System.Data.SqlClient;//使用SQL Server数据库
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using TaldaLor.BaseDataType;
-using TaldaLor.Method;
 
-using TaldaLor.BaseDataType.AttributesToServiceKK;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// 项目相关业务类

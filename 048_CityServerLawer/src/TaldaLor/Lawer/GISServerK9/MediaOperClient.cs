@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses;
 
-using TaldaLor.Lawer.GISServerK9.supportClasses.MediaOper;
-using TaldaLor.DataTypes;
+using CityServer.Lawer.GISServerK9.supportClasses.MediaOper;
+using CityServer.DataTypes;
 using System.Data;
-using TaldaLor.Lawer.GISServerK9.supportClasses.ProjectDataType;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// GIS_多媒_多媒控制部分
@@ -89,12 +88,12 @@ namespace TaldaLor.Lawer.GISServerK9
             qry.nType = GISServerK9ClientUtils.GeometryType2QueryType(geometryType);
             // The as casts below give null if the parsed geometry is not the expected type, and
             // the field reads then throw.
-            TaldaLor.DataTypes.Geometry geom = GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType);
+            CityServer.DataTypes.Geometry geom = GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType);
             switch (qry.nType)
             {
                 case 1:
                     {
-                        TaldaLor.DataTypes.Extent rect = geom as TaldaLor.DataTypes.Extent;
+                        CityServer.DataTypes.Extent rect = geom as CityServer.DataTypes.Extent;
                         qry.rect = new D_Rect()
                         {
                             xmin = rect.xmin,
@@ -107,7 +106,7 @@ namespace TaldaLor.Lawer.GISServerK9
                 case 4:
                     {
                         qry.pPolyXY = new List<D_Dot>();
-                        TaldaLor.DataTypes.Polygon pg = geom as TaldaLor.DataTypes.Polygon;
+                        CityServer.DataTypes.Polygon pg = geom as CityServer.DataTypes.Polygon;
                         // Only the outer ring is sent; holes and extra rings of the polygon are
                         // dropped, and each point must hold at least x and y.
                         foreach (List<double> pt in pg.rings[0])
@@ -128,7 +127,7 @@ namespace TaldaLor.Lawer.GISServerK9
                     return null;
                 case 2:
                     {
-                        TaldaLor.DataTypes.Circle cc = geom as TaldaLor.DataTypes.Circle;
+                        CityServer.DataTypes.Circle cc = geom as CityServer.DataTypes.Circle;
                         qry.center = new D_Dot()
                         {
                             x = cc.x,

@@ -1,8 +1,8 @@
 using System.Text;
 
-using TaldaLor.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// 网格块查询

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.PressLine;
-using TaldaLor.DataTypes;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.PressLine;
+using CityServer.DataTypes;
 using System.Xml;
 using System.Data;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// 管点溢出查询类
@@ -56,7 +56,7 @@ namespace TaldaLor.Lawer.GISServerK9
             {
                 case 1:
                     {
-                        TaldaLor.DataTypes.Extent rect = geometry as TaldaLor.DataTypes.Extent;
+                        CityServer.DataTypes.Extent rect = geometry as CityServer.DataTypes.Extent;
                         overFolOpr.Rect = new D_Rect()
                         {
                             xmin = rect.xmin,
@@ -69,7 +69,7 @@ namespace TaldaLor.Lawer.GISServerK9
                 case 4:
                     {
                         overFolOpr.pPolyXY = new List<D_Dot>();
-                        TaldaLor.DataTypes.Polygon pg = geometry as TaldaLor.DataTypes.Polygon;
+                        CityServer.DataTypes.Polygon pg = geometry as CityServer.DataTypes.Polygon;
                         foreach (List<double> pt in pg.rings[0])
                         {
                             overFolOpr.pPolyXY.Add(new D_Dot()
@@ -88,7 +88,7 @@ namespace TaldaLor.Lawer.GISServerK9
                     return null;
                 case 2:
                     {
-                        TaldaLor.DataTypes.Circle cc = geometry as TaldaLor.DataTypes.Circle;
+                        CityServer.DataTypes.Circle cc = geometry as CityServer.DataTypes.Circle;
                         overFolOpr.center = new D_Dot()
                         {
                             x = cc.x,

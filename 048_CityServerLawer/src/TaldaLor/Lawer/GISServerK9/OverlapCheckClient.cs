@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.AttCheckOper;
-using TaldaLor.DataTypes;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.AttCheckOper;
+using CityServer.DataTypes;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// Sends a close or overlapping point check for the given layers and area; the reply is split
@@ -61,7 +61,7 @@ namespace TaldaLor.Lawer.GISServerK9
             {
                 case 1:
                     {
-                        TaldaLor.DataTypes.Extent rect = geometry as TaldaLor.DataTypes.Extent;
+                        CityServer.DataTypes.Extent rect = geometry as CityServer.DataTypes.Extent;
                         opr.rect = new D_Rect()
                         {
                             xmin = rect.xmin,
@@ -74,7 +74,7 @@ namespace TaldaLor.Lawer.GISServerK9
                 case 4:
                     {
                         opr.pPolyXY = new List<D_Dot>();
-                        TaldaLor.DataTypes.Polygon pg = geometry as TaldaLor.DataTypes.Polygon;
+                        CityServer.DataTypes.Polygon pg = geometry as CityServer.DataTypes.Polygon;
                         foreach (List<double> pt in pg.rings[0])
                         {
                             opr.pPolyXY.Add(new D_Dot()
@@ -93,7 +93,7 @@ namespace TaldaLor.Lawer.GISServerK9
                     return null;
                 case 2:
                     {
-                        TaldaLor.DataTypes.Circle cc = geometry as TaldaLor.DataTypes.Circle;
+                        CityServer.DataTypes.Circle cc = geometry as CityServer.DataTypes.Circle;
                         opr.center = new D_Dot()
                         {
                             x = cc.x,

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.AttCheckOper;
-using TaldaLor.DataTypes;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.AttCheckOper;
+using CityServer.DataTypes;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// Sends an overlapping line check; unlike the point check, bCrossLayer is sent as a bool.
@@ -57,7 +57,7 @@ namespace TaldaLor.Lawer.GISServerK9
             {
                 case 1:
                     {
-                        TaldaLor.DataTypes.Extent rect = geometry as TaldaLor.DataTypes.Extent;
+                        CityServer.DataTypes.Extent rect = geometry as CityServer.DataTypes.Extent;
                         opr.rect = new D_Rect()
                         {
                             xmin = rect.xmin,
@@ -70,7 +70,7 @@ namespace TaldaLor.Lawer.GISServerK9
                 case 4:
                     {
                         opr.pPolyXY = new List<D_Dot>();
-                        TaldaLor.DataTypes.Polygon pg = geometry as TaldaLor.DataTypes.Polygon;
+                        CityServer.DataTypes.Polygon pg = geometry as CityServer.DataTypes.Polygon;
                         foreach (List<double> pt in pg.rings[0])
                         {
                             opr.pPolyXY.Add(new D_Dot()
@@ -89,7 +89,7 @@ namespace TaldaLor.Lawer.GISServerK9
                     return null;
                 case 2:
                     {
-                        TaldaLor.DataTypes.Circle cc = geometry as TaldaLor.DataTypes.Circle;
+                        CityServer.DataTypes.Circle cc = geometry as CityServer.DataTypes.Circle;
                         opr.center = new D_Dot()
                         {
                             x = cc.x,

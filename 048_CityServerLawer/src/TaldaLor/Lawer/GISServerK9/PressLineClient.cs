@@ -1,7 +1,7 @@
-using TaldaLor.DataTypes;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.PressLine;
-namespace TaldaLor.Lawer.GISServerK9
+using CityServer.DataTypes;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.PressLine;
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// GIS水力平差算法

@@ -1,12 +1,12 @@
 using System;
 using System.Text;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.PrintMapNew;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.PrintMapNew;
 using System.Xml;
 using System.Data;
-using TaldaLor.DataTypes;
+using CityServer.DataTypes;
 
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     /// <summary>
     /// 图廓输出打印

@@ -1,9 +1,9 @@
 using System;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.Analysis;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.Analysis;
 
 //路径规划客户端方法类
-namespace TaldaLor.Lawer.GISServerK9
+namespace CityServer.Lawer.GISServerK9
 {
     public class RoutePlaningClient : BaseClient
     {
@@ -26,7 +26,7 @@ namespace TaldaLor.Lawer.GISServerK9
         /// </summary>
         public GalleryPathAnlyResult RoutePlaning(string mapServerName, long nLayerId, long nOID, D_Dot personLocationDot, D_Dot accidentLocationDot) { return null; }
         //获取图斑图形
-        private TaldaLor.DataTypes.Geometry GetGeometry(string strGeometry)
+        private CityServer.DataTypes.Geometry GetGeometry(string strGeometry)
         {
             try
             {
