@@ -191,6 +191,13 @@ namespace CityServer.Lawer
             return -1;
         }
         /// <summary>
+        /// 获取分页数据查询SQL语句：升序，起始数和结束数都包含
+        /// </summary>
+        public static string GetPagedQuerySql2(string sql, string orderField, int startNum, int endNum)
+        {
+            return GetPagedQuerySql2(sql, orderField, startNum, endNum + 1, false);
+        }
+        /// <summary>
         /// 获取分页数据查询SQL语句
         /// </summary>
         /// <param name="sql">SQL语句</param>

@@ -1,3 +1,5 @@
+using System.Data.Common;
+
 namespace CityServer.Lawer.Database
 {
     /// <summary>
@@ -5,5 +7,13 @@ namespace CityServer.Lawer.Database
     /// </summary>
     public interface IDefaultOperation : DatabaseDAL.IDefaultOperation
     {
+        DbParameter GetTextDbParameter(string name);
+
+        /// <summary>
+        /// The parameter prefix of the database's SQL (@ for SQL Server, : for Oracle).
+        /// </summary>
+        string GetDbParameter();
+
+        DbParameter GetDbParameter(string name, object value);
     }
 }

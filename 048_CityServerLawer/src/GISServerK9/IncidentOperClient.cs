@@ -3,6 +3,7 @@ using CityServer.Lawer.GISServerK9.GISServerClientV2;
 using CityServer.Lawer.GISServerK9.supportClasses;
 using CityServer.Lawer.GISServerK9.supportClasses.IncidentOper;
 using NServiceKit.Redis;
+using XmlSerialization = CityServer.Lawer.GISServerK9.supportClasses.XmlSerialization;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

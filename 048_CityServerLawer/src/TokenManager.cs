@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace CityServer.Lawer
+{
+    /// <summary>
+    /// Tokens of signed-in users, kept in FLOW_USERS (token, and tokenexpiration in milliseconds
+    /// since 1970 as Utils.ToMilliseconds1970 gives it), and what a token's user may see of a
+    /// client (webgis, ...): its map roles (FLOW_GROUPS of type 2 named 地图_&lt;map service&gt;
+    /// for that client) and its menus (SYSMENUTREE nodes of that client granted to its roles
+    /// through SYSPURVIEW).
+    /// </summary>
+    public static class TokenManager
+    {
+        private const string UserRoles = "select 机构ID from FLOW_USER_ROLE where 用户ID in (select 用户ID from FLOW_USERS where token = @token)";
+
+        /// <summary>
+        /// True while the token belongs to a user and has not expired.
+        /// </summary>
+        public static bool IsTokenVaild(string token)
+        {
+            if (string.IsNullOrWhiteSpace(token))
+            {
+                return false;
+            }
+            object count = DataBaseHelper.ExecuteScalar("select count(*) from FLOW_USERS where token = @token and tokenexpiration >= @now",
+                DbPara.New("token", token), DbPara.New("now", Utils.ToMilliseconds1970(DateTime.Now)));
+            return count != null && count != DBNull.Value && Convert.ToInt32(count) > 0;
+        }
+
+        /// <summary>
+        /// Names of the token's map roles for the client; empty when it has none.
+        /// </summary>
+        public static List<string> GetWebGISLayerRoleByToken(string client, string token)
+        {
+            return Column("select 名称 from FLOW_GROUPS where 类型 = 2 and 名称 like '地图[_]%' and VISIBLE = @client and 机构ID in (" + UserRoles + ")",
+                DbPara.New("client", client), DbPara.New("token", token));
+        }
+
+        /// <summary>
+        /// The map services the token's map roles for the client grant (the role names less 地图_).
+        /// </summary>
+        public static List<string> GetWebGISLayerByToken(string client, string token)
+        {
+            List<string> layers = new List<string>();
+            foreach (string role in GetWebGISLayerRoleByToken(client, token))
+            {
+                layers.Add(role.Substring("地图_".Length));
+            }
+            return layers;
+        }
+
+        /// <summary>
+        /// NODEIDs of the client's menus granted to the token's roles; null when the client has
+        /// no menus at all, so that nothing is filtered.
+        /// </summary>
+        public static List<string> GetWebGISMenuByToken(string client, string token)
+        {
+            object menus = DataBaseHelper.ExecuteScalar("select count(*) from SYSMENUTREE where VISIBLE = @client", DbPara.New("client", client));
+            if (menus == null || menus == DBNull.Value || Convert.ToInt32(menus) == 0)
+            {
+                return null;
+            }
+            return Column("select NODEID from SYSMENUTREE where VISIBLE = @client and NODEID in (select RESID from SYSPURVIEW where ROLECODE in (select 编码 from FLOW_GROUPS where 类型 = 2 and 机构ID in (" + UserRoles + ")))",
+                DbPara.New("client", client), DbPara.New("token", token));
+        }
+
+        private static List<string> Column(string sql, params DbPara[] paras)
+        {
+            List<string> values = new List<string>();
+            DataTable dt = DataBaseHelper.ExecuteDataTable(sql, paras);
+            if (dt != null)
+            {
+                foreach (DataRow row in dt.Rows)
+                {
+                    values.Add(Convert.ToString(row[0]));
+                }
+            }
+            return values;
+        }
+    }
+}
