@@ -14,6 +14,17 @@ namespace System.ServiceModel.Web
 {
     public class WebHttpTemplateOrderBehavior : WebHttpBehavior
     {
+        // Mono's dispatcher never calls the operations' parameter inspectors, and its fault
+        // replies end the host: have the inspectors run around each operation's invoker
+        // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
+        // (WebFaultReplyErrorHandler).
+        public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+        {
+            base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
+            ParameterInspectingInvoker.Apply(endpointDispatcher.DispatchRuntime);
+            endpointDispatcher.ChannelDispatcher.ErrorHandlers.Insert(0, new WebFaultReplyErrorHandler());
+        }
+
         protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
         {
             return new TemplateOrderSelector(endpoint);
