@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.RalteTecCitySvr.Lawer.Base.Fault;
 using System.Runtime.Serialization;
 using System.Web;

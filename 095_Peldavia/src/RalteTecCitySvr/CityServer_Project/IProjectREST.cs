@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
 using RaltetecCity.DAL.IDAL;

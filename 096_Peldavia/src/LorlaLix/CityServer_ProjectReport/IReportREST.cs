@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Peldavia.LorlaLix.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity;
 using Peldavia.LorlaLix.Lawer.Entity;
 using Peldavia.LorlaLix.Lawer;

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
 using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 
 namespace Peldavia.RalteTecCitySvr.TestWCF;
 

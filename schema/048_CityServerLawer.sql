@@ -1,0 +1,44 @@
+-- Tables of the services' shared base (CityServer.Lawer) that the jobs of 002 and 013 use:
+-- users and their tokens, roles, menus and their grants, and the data dictionary.
+CREATE TABLE FLOW_USERS (
+    用户ID int IDENTITY(1,1) PRIMARY KEY,
+    名称 nvarchar(50),
+    工号 nvarchar(50),
+    PHONE nvarchar(50),
+    状态 nvarchar(20),
+    token nvarchar(100),
+    tokenexpiration float
+);
+
+CREATE TABLE FLOW_GROUPS (
+    机构ID int IDENTITY(1,1) PRIMARY KEY,
+    名称 nvarchar(100),
+    编码 nvarchar(50),
+    类型 int,
+    VISIBLE nvarchar(50)
+);
+
+CREATE TABLE FLOW_USER_ROLE (
+    用户ID int,
+    机构ID int
+);
+
+CREATE TABLE SYSMENUTREE (
+    NODEID int IDENTITY(1,1) PRIMARY KEY,
+    NODENAME nvarchar(100),
+    PARENTID int,
+    PAGEURL nvarchar(500),
+    VISIBLE nvarchar(50)
+);
+
+CREATE TABLE SYSPURVIEW (
+    RESID int,
+    ROLECODE nvarchar(50)
+);
+
+CREATE TABLE SYSDATADICTIONARY (
+    NODEID int IDENTITY(1,1) PRIMARY KEY,
+    PARENTID int,
+    NODENAME nvarchar(100),
+    NODEVALUE nvarchar(500)
+);
