@@ -16,17 +16,23 @@ namespace System.ServiceModel.Web
 {
     public class WebHttpTemplateOrderBehavior : WebHttpBehavior
     {
-        protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
-        {
-            return new TemplateOrderSelector(endpoint);
-        }
-
+        // Mono's dispatcher never calls the operations' parameter inspectors, and its fault
+        // replies end the host: have the inspectors run around each operation's invoker
+        // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
+        // (WebFaultReplyErrorHandler); a null Message reply goes out empty (EmptyReplyInvoker).
         public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
             base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
+            ParameterInspectingInvoker.Apply(endpointDispatcher.DispatchRuntime);
             foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
                 if (!operation.SerializeReply)
                     operation.Invoker = new EmptyReplyInvoker(operation.Invoker);
+            endpointDispatcher.ChannelDispatcher.ErrorHandlers.Insert(0, new WebFaultReplyErrorHandler());
+        }
+
+        protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
+        {
+            return new TemplateOrderSelector(endpoint);
         }
 
         protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
