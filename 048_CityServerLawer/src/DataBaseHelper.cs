@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
-using Common;
 using CityServer.LogManager;
 using System.Data.OracleClient;
 using CityServer.Lawer.Database;
@@ -190,6 +189,13 @@ namespace CityServer.Lawer
                 err = ex.Message;
             }
             return -1;
+        }
+        /// <summary>
+        /// 获取分页数据查询SQL语句：升序，起始数和结束数都包含
+        /// </summary>
+        public static string GetPagedQuerySql2(string sql, string orderField, int startNum, int endNum)
+        {
+            return GetPagedQuerySql2(sql, orderField, startNum, endNum + 1, false);
         }
         /// <summary>
         /// 获取分页数据查询SQL语句

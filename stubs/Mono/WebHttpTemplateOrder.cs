@@ -1,7 +1,9 @@
 // Stand-in for the URI template precedence of .NET's WCF web programming model, which Mono's
 // WebHttpDispatchOperationSelector lacks: Mono takes the first operation whose template matches,
 // .NET prefers literal path segments to variables ("Test" before "{mapServerName}"). The web.config
-// endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it.
+// endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it. It also puts the
+// dispatch pieces of WebDispatch.cs (query values, returned streams, null replies as .NET has them)
+// round Mono's own.
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel.Channels;
@@ -14,9 +16,33 @@ namespace System.ServiceModel.Web
 {
     public class WebHttpTemplateOrderBehavior : WebHttpBehavior
     {
+        // Mono's dispatcher never calls the operations' parameter inspectors, and its fault
+        // replies end the host: have the inspectors run around each operation's invoker
+        // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
+        // (WebFaultReplyErrorHandler); a null Message reply goes out empty (EmptyReplyInvoker).
+        public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+        {
+            base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
+            ParameterInspectingInvoker.Apply(endpointDispatcher.DispatchRuntime);
+            foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                if (!operation.SerializeReply)
+                    operation.Invoker = new EmptyReplyInvoker(operation.Invoker);
+            endpointDispatcher.ChannelDispatcher.ErrorHandlers.Insert(0, new WebFaultReplyErrorHandler());
+        }
+
         protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
         {
             return new TemplateOrderSelector(endpoint);
+        }
+
+        protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
+        {
+            return new WebDispatchFormatter(base.GetRequestDispatchFormatter(operationDescription, endpoint), operationDescription);
+        }
+
+        protected override IDispatchMessageFormatter GetReplyDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
+        {
+            return new WebDispatchFormatter(base.GetReplyDispatchFormatter(operationDescription, endpoint), operationDescription);
         }
 
         private class TemplateOrderSelector : WebHttpDispatchOperationSelector
