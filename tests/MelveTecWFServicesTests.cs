@@ -70,7 +70,7 @@ namespace CityInterface.Tests
             Assert.That(Soap.Find(answer, Ns, "GetStepInfoByIDResult"), Is.Null);
         }
 
-        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        [Test, Category("SqlServer")]
         public void ACaseCreatedThroughTheEngineMovesOnOneStep()
         {
             WorkflowData.EnsureFlow();
@@ -100,7 +100,7 @@ namespace CityInterface.Tests
             Assert.That(Soap.Result(Soap.Call(Query, Ns, "GetStepFrontActivities", "<StepID0>" + next + "</StepID0>"), Ns, "GetStepFrontActivities"), Does.Contain("受理"));
         }
 
-        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        [Test, Category("SqlServer")]
         public void ModelProviderAnswersTheFlowsNextActivityAndItsAcceptors()
         {
             WorkflowData.EnsureFlow();
@@ -111,7 +111,7 @@ namespace CityInterface.Tests
             Assert.That(acceptors.ChildNodes.Cast<XmlNode>().Select(n => n.InnerText), Does.Contain(WorkflowData.UserB.ToString()));
         }
 
-        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        [Test, Category("SqlServer")]
         public void ACaseIsArchivedThroughTheEngine()
         {
             WorkflowData.EnsureFlow();

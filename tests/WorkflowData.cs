@@ -51,8 +51,8 @@ namespace CityInterface.Tests
                 UserA, ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash("pass-a"));
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (@p0, N'测试乙', 'wftest.b', @p1, 2)",
                 UserB, ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash("pass-b"));
-            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'受理岗', 2, 'wft01', 1, 1, 0)", UserA);
-            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'审核岗', 2, 'wft02', 1, 2, 0)", UserB);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'受理岗', 2, '2-9501', 1, 1, 0)", UserA);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'审核岗', 2, '2-9502', 1, 2, 0)", UserB);
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", UserA);
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", UserB);
         }

@@ -24,7 +24,7 @@ namespace CityInterface.Tests
             Assert.That(fault, Does.Contain("NotSupportedException"));
         }
 
-        [Test, Category("SqlServer"), Explicit("needs the SQL Server stand-in and the schema loaded (issue 4)")]
+        [Test, Category("SqlServer")]
         public void ValidateUserAcceptsTheRightPasswordAndRefusesAWrongOne()
         {
             WorkflowData.EnsureUsers();

@@ -129,6 +129,24 @@ namespace ZalraVia.ORM.Common
             else if (u == typeof(byte[])) v = dbValue as byte[];
             else if (u.IsEnum) v = Enum.ToObject(u, Convert.ToInt64(dbValue));
             else if (u == typeof(Guid)) v = new Guid(dbValue.ToString());
+            else if (dbValue is string)
+            {
+                // A number or date kept as text: blank is no value; "7.5" into an int column is 7.
+                string text = ((string)dbValue).Trim();
+                if (text.Length == 0) return;
+                decimal d;
+                if (u != typeof(DateTime) && u != typeof(bool) && u != typeof(char) &&
+                    decimal.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+                    v = Convert.ChangeType(d, u, System.Globalization.CultureInfo.InvariantCulture);
+                else
+                {
+                    try { v = Convert.ChangeType(text, u, System.Globalization.CultureInfo.InvariantCulture); }
+                    catch (FormatException ex)
+                    {
+                        throw new FormatException("column " + ColumnName + ": '" + text + "' is no " + u.Name, ex);
+                    }
+                }
+            }
             else v = Convert.ChangeType(dbValue, u, System.Globalization.CultureInfo.InvariantCulture);
             Property.SetValue(e, v, null);
         }
