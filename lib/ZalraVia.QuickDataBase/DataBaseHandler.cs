@@ -138,8 +138,20 @@ namespace ZalraVia.QuickDataBase
             {
                 case DbServerKind.Oracle: return new OracleConnection(cs);
                 case DbServerKind.OleDb: return new OleDbConnection(cs);
-                default: return new SqlConnection(cs);
+                default: return new SqlConnection(NoAmbientEnlist(cs));
             }
+        }
+
+        /// <summary>
+        /// The handler keeps its own transactions (DbTransactionScope), so a SQL Server connection
+        /// does not join an ambient System.Transactions transaction. Under Mono a WCF service host
+        /// opened on a thread leaves one behind there, uncompleted (TransactionChannelListener.OnOpen),
+        /// and work joined to it would never be committed.
+        /// </summary>
+        private static string NoAmbientEnlist(string cs)
+        {
+            if (string.IsNullOrEmpty(cs) || cs.IndexOf("Enlist", StringComparison.OrdinalIgnoreCase) >= 0) return cs;
+            return cs.TrimEnd(';') + ";Enlist=false";
         }
 
         public DataSet ExecuteQuery(string sql) { return ExecuteQuery(sql, null); }
