@@ -9,7 +9,7 @@ using System.ServiceModel.Channels;
 using System.Data;
 using System.Web;
 using System.IO;
-using TaldaLor.Lawer.GISServerK9;
+using CityServer.Lawer.GISServerK9;
 
 namespace TaldaLor.HydCalc
 {
@@ -58,7 +58,7 @@ namespace TaldaLor.HydCalc
         {
             HydCalcClient Client = new HydCalcClient(mapServerName);
             if (null == Client) { return null; }
-            List<TaldaLor.Lawer.GISServerK9.supportClasses.HydCalc.ModelCheckRtn> retInfo = Client.ModelCheck();
+            List<CityServer.Lawer.GISServerK9.supportClasses.HydCalc.ModelCheckRtn> retInfo = Client.ModelCheck();
             string strResult = Newtonsoft.Json.JsonConvert.SerializeObject(retInfo);
             return WebOperationContext.Current.CreateTextResponse(strResult, "application/json; charset=utf-8");
         }
@@ -82,7 +82,7 @@ namespace TaldaLor.HydCalc
         {
             HydCalcClient Client = new HydCalcClient(mapServerName);
             if (null == Client) { return null; }
-            List<TaldaLor.Lawer.GISServerK9.supportClasses.HydCalc.HydBreakAnlyRtn> listInfo = Client.HydBreakAnly(layerName, dataNo);
+            List<CityServer.Lawer.GISServerK9.supportClasses.HydCalc.HydBreakAnlyRtn> listInfo = Client.HydBreakAnly(layerName, dataNo);
             string strResult = Newtonsoft.Json.JsonConvert.SerializeObject(listInfo);
             return WebOperationContext.Current.CreateTextResponse(strResult, "application/json; charset=utf-8");
         }
@@ -106,7 +106,7 @@ namespace TaldaLor.HydCalc
         {
             HydCalcClient Client = new HydCalcClient(mapServerName);
             if (null == Client) { return null; }
-            List<TaldaLor.Lawer.GISServerK9.supportClasses.HydCalc.SpreadAnlyRtn> listInfo = Client.QualitySpreadAnly(strNo, hour);
+            List<CityServer.Lawer.GISServerK9.supportClasses.HydCalc.SpreadAnlyRtn> listInfo = Client.QualitySpreadAnly(strNo, hour);
             string strResult = Newtonsoft.Json.JsonConvert.SerializeObject(listInfo);
             return WebOperationContext.Current.CreateTextResponse(strResult, "application/json; charset=utf-8");
         }

@@ -18,7 +18,7 @@ namespace CityServer.Lawer.GISServerK9
         /// </summary>
         private DataBaseHelper1 dataBaseHelper1 = new DataBaseHelper1( IP,  Account , PassWord ,  DBName);
 
-        private static string IP = "192.168.12.178";
+        private static string IP = System.Configuration.ConfigurationManager.AppSettings["HydCalcDBServer"] ?? "192.168.12.178";
         private static string DBName = "水力模型";
         private static string Account = "sa";
         private static string PassWord = "YOUR_PASSWORD";
