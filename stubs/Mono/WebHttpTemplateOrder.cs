@@ -3,7 +3,8 @@
 // .NET prefers literal path segments to variables ("Test" before "{mapServerName}"). The web.config
 // endpoint behaviors use <webHttpTemplateOrder/> in place of <webHttp/> to get it. It also puts the
 // dispatch pieces of WebDispatch.cs (query values, returned streams, null replies as .NET has them)
-// round Mono's own.
+// round Mono's own, and takes away the ambient transaction Mono's host leaves on the thread that
+// opened it.
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel.Channels;
@@ -28,6 +29,12 @@ namespace System.ServiceModel.Web
                 if (!operation.SerializeReply)
                     operation.Invoker = new EmptyReplyInvoker(operation.Invoker);
             endpointDispatcher.ChannelDispatcher.ErrorHandlers.Insert(0, new WebFaultReplyErrorHandler());
+            // Opening the host, Mono's TransactionChannelListener (under the binding of the service
+            // debug help page) starts a TransactionScope it never ends, leaving an ambient transaction
+            // on the opening thread; every SqlConnection later opened on that thread would enlist in
+            // it and keep the database's writes waiting. .NET leaves none: put back what was there.
+            global::System.Transactions.Transaction ambient = global::System.Transactions.Transaction.Current;
+            endpointDispatcher.ChannelDispatcher.Host.Opened += (sender, e) => global::System.Transactions.Transaction.Current = ambient;
         }
 
         protected override WebHttpDispatchOperationSelector GetOperationSelector(ServiceEndpoint endpoint)
