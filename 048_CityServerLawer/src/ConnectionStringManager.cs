@@ -80,9 +80,12 @@ namespace CityServer.Lawer
             get { return Logger.WorkflowConnectionString; }
         }
 
+        /// <summary>
+        /// The main database's type (setting DataServerType) in lower case, as DataBaseType names it.
+        /// </summary>
         public static string WorkflowDbType
         {
-            get { return ConfigurationManager.AppSettings["DataServerType"]; }
+            get { return (ConfigurationManager.AppSettings["DataServerType"] ?? "").ToLower(); }
         }
 
         public static string MongoConnectionString

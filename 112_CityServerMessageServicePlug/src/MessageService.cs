@@ -33,7 +33,7 @@ namespace CityServer.MessageService.Plug
                     // give requests of 100, 100 and 50.
                     if ((i + 1) % 100 == 0 || i == phones.Length - 1)
                     {
-                        string serviceUrl = "http://203.0.113.10:8010/Service.asmx/SendMessge?"
+                        string serviceUrl = (System.Configuration.ConfigurationManager.AppSettings["SmsWebServiceUrl"] ?? "http://203.0.113.10:8010/Service.asmx/") + "SendMessge?"
                                             + "account=" + account
                                             + "&password=" + password
                                             + "&isAccount=" + isAccount

@@ -3,7 +3,9 @@
 // listener on 127.0.0.1 that keeps every request it receives and answers as the API does: Code
 // "OK" with a BizId when the message names a valid mobile number, a sign and a template, else the
 // API's error code. The setting "AliyunAcsEndpoint" points the code at it; the tests start it
-// on that setting's port themselves.
+// on that setting's port themselves. 214's SMS plug (112, setting "SmsWebServiceUrl") sends its
+// messages here too (Service.asmx/SendMessge?...&content=&phone=): they are kept the same way; the
+// plug does not read the answer into its result.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -208,7 +208,7 @@ static class TSql
     };
 
     /// <summary>Function calls SQLite spells otherwise: ISNULL, LEN, SUBSTRING, SCOPE_IDENTITY(), @@IDENTITY,
-    /// @@ROWCOUNT, CONVERT(type, x[, style]), CAST(x AS type), OBJECT_ID('name').</summary>
+    /// @@ROWCOUNT, CONVERT(type, x[, style]), CAST(x AS type), OBJECT_ID('name'), OBJECTPROPERTY(id, 'IsUserTable').</summary>
     static List<Tok> Functions(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -271,6 +271,13 @@ static class TSql
             {
                 var args = Args(toks, open, close);
                 r.AddRange(Tokenize("(SELECT name FROM sqlite_master WHERE name = tsql_objname(").Concat(Functions(args[0])).Concat(Tokenize(") COLLATE NOCASE)")));
+                i = close;
+                continue;
+            }
+            // OBJECTPROPERTY(id, 'IsUserTable'): 1 when the object (ids are names) is a table.
+            if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim().Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase))
+            {
+                r.AddRange(Tokenize("(SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = (").Concat(Functions(op[0])).Concat(Tokenize(") COLLATE NOCASE)")));
                 i = close;
                 continue;
             }
