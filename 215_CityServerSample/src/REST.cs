@@ -390,6 +390,7 @@ namespace CityServer.Sample
             // The client builds the download location from subFolder and fileName. This value must
             // match the folder name used in fileServerPath.
             result.subFolder = "NoticeExport";
+            result.success = true;
             return result;
         }
 
