@@ -23,6 +23,12 @@ namespace System.ServiceModel.Web
             Message message = (Message)Activator.CreateInstance(RawMessageType, body);
             message.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Raw);
             HttpResponseMessageProperty response = new HttpResponseMessageProperty();
+            // As .NET does, the status and headers the operation set on the outgoing response go out with the body.
+            response.StatusCode = context.OutgoingResponse.StatusCode;
+            foreach (string header in context.OutgoingResponse.Headers.AllKeys)
+            {
+                response.Headers[header] = context.OutgoingResponse.Headers[header];
+            }
             response.Headers[System.Net.HttpResponseHeader.ContentType] = contentType;
             response.SuppressEntityBody = body.Length == 0;
             message.Properties[HttpResponseMessageProperty.Name] = response;
