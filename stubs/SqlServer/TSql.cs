@@ -139,7 +139,8 @@ static class TSql
 
     static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) { "nolock", "rowlock", "updlock", "readpast", "holdlock", "tablock", "tablockx", "xlock", "nowait", "readuncommitted", "paglock" };
 
-    /// <summary>[dbo]. and db.dbo. prefixes go; INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
+    /// <summary>[dbo]. and db.dbo. prefixes go, and so does CityInterface. (the database's name as the
+    /// owner of the GIS database's tables); INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
     /// table hints (WITH (NOLOCK)) go; @parameters are matched without case.</summary>
     static List<Tok> Names(List<Tok> toks)
     {
@@ -147,6 +148,7 @@ static class TSql
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
+            if (t.Is("CityInterface") && i + 2 < toks.Count && toks[i + 1].IsOp(".") && !Prev(r).IsOp(".")) { i++; continue; }
             if ((t.Is("dbo") || t.Is("INFORMATION_SCHEMA") || t.Is("sys")) && i + 2 < toks.Count && toks[i + 1].IsOp("."))
             {
                 if (r.Count >= 2 && r[^1].IsOp(".") && (r[^2].Type == T.Word || r[^2].Type == T.Quoted)) r.RemoveRange(r.Count - 2, 2);
@@ -208,7 +210,7 @@ static class TSql
     };
 
     /// <summary>Function calls SQLite spells otherwise: ISNULL, LEN, SUBSTRING, SCOPE_IDENTITY(), @@IDENTITY,
-    /// @@ROWCOUNT, CONVERT(type, x[, style]), CAST(x AS type), OBJECT_ID('name').</summary>
+    /// @@ROWCOUNT, CONVERT(type, x[, style]), CAST(x AS type), OBJECT_ID('name'), OBJECTPROPERTY(id, 'IsUserTable').</summary>
     static List<Tok> Functions(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -271,6 +273,13 @@ static class TSql
             {
                 var args = Args(toks, open, close);
                 r.AddRange(Tokenize("(SELECT name FROM sqlite_master WHERE name = tsql_objname(").Concat(Functions(args[0])).Concat(Tokenize(") COLLATE NOCASE)")));
+                i = close;
+                continue;
+            }
+            // OBJECTPROPERTY(id, 'IsUserTable'): 1 when the object (ids are names) is a table.
+            if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim().Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase))
+            {
+                r.AddRange(Tokenize("(SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = (").Concat(Functions(op[0])).Concat(Tokenize(") COLLATE NOCASE)")));
                 i = close;
                 continue;
             }
