@@ -145,8 +145,8 @@ namespace ZalraVia.QuickDataBase
         /// <summary>
         /// The handler keeps its own transactions (DbTransactionScope), so a SQL Server connection
         /// does not join an ambient System.Transactions transaction. Under Mono a WCF service host
-        /// opened on a thread leaves one behind there, uncompleted (TransactionChannelListener.OnOpen),
-        /// and work joined to it would never be committed.
+        /// whose help page is on leaves one behind on the thread that opened it, uncompleted
+        /// (TransactionChannelListener.OnOpen), and work joined to it would never be committed.
         /// </summary>
         private static string NoAmbientEnlist(string cs)
         {
