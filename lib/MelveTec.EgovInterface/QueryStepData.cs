@@ -11,7 +11,11 @@ namespace MelveTec.EgovInterface.DataProvider
     /// Finds the case steps (LANDFLOWGLOB rows) that a collection of query filters asks for and
     /// gives their ID0s, page by page, or their number. The step states read as the case boxes do:
     /// new = current with 移交方向 &gt; 100000, doing = current with 移交方向 &lt; 100000, done =
-    /// 历史标志 = 1 or 现状标志 = 0, absolutely done = 历史标志 = 1.
+    /// 历史标志 = 1 or 现状标志 = 0, absolutely done = 历史标志 = 1. The case box's filters
+    /// (CaseBoxDoing.ashx) read the cases that have a CASEBOX row (CASEBOX.CASENUMBER = 案件编号):
+    /// new = a current step not yet handed on, doing = a current step handed on (both of a case not
+    /// archived), done = the last step of an archived case; Sponsor = the CASEBOX row's sponsor;
+    /// SingalCase keeps one step per case, the latest of those the other filters find.
     /// </summary>
     public class QueryStepData
     {
@@ -93,10 +97,16 @@ namespace MelveTec.EgovInterface.DataProvider
         private string Where(List<object> values)
         {
             List<string> parts = new List<string>();
+            bool singalCase = false;
             foreach (QueryFilter f in m_filters)
             {
                 switch (f.FilterEnum)
                 {
+                    case QueryFilterEnum.SingalCase: singalCase = true; break;
+                    case QueryFilterEnum.DoingCase: parts.Add("现状标志 = 1 AND 移交方向 < 100000 AND " + NotArchived + " AND " + InCaseBox); break;
+                    case QueryFilterEnum.CaseBoxNewFlag: parts.Add("现状标志 = 1 AND 移交方向 > 100000 AND " + NotArchived + " AND " + InCaseBox); break;
+                    case QueryFilterEnum.CaseBoxDoneFlag: parts.Add("ID0 IN (SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 历史标志 = 1 GROUP BY 案件编号) AND " + InCaseBox); break;
+                    case QueryFilterEnum.Sponsor: parts.Add("案件编号 IN (SELECT CASENUMBER FROM CASEBOX WHERE BOXSPONSOR = ?)"); values.Add(f.QueryData); break;
                     case QueryFilterEnum.NewStep: parts.Add("现状标志 = 1 AND 移交方向 > 100000"); break;
                     case QueryFilterEnum.DoingStep:
                     case QueryFilterEnum.GeneralDoingStep: parts.Add("现状标志 = 1 AND 移交方向 < 100000"); break;
@@ -118,8 +128,13 @@ namespace MelveTec.EgovInterface.DataProvider
                         break;
                 }
             }
-            return parts.Count == 0 ? "1 = 1" : string.Join(" AND ", parts.ToArray());
+            string where = parts.Count == 0 ? "1 = 1" : string.Join(" AND ", parts.ToArray());
+            return singalCase ? "ID0 IN (SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE " + where + " GROUP BY 案件编号)" : where;
         }
+
+        private const string InCaseBox = "案件编号 IN (SELECT CASENUMBER FROM CASEBOX)";
+        // An archived case keeps its last step current (现状标志 = 1) with 历史标志 = 1.
+        private const string NotArchived = "(历史标志 IS NULL OR 历史标志 = 0)";
 
         private static string Condition(string column, QueryFilter f, List<object> values)
         {

@@ -3,6 +3,7 @@ using MelveTec.WorkFlowDotNet.Entity;
 using System.Data;
 using ZalraVia.Commons.Lang;
 using MelveTec.WorkFlowModel.Entity;
+using ZalraVia.QuickDataBase;
 
 namespace MelveTec.EgovInterface.DataProvider
 {
@@ -228,6 +229,41 @@ namespace MelveTec.EgovInterface.DataProvider
                         return this.PageEntryUrl(StepID0);
                     case FieldEnum.ViewEntryUrl:
                         return this.ViewEntryUrl(StepID0);
+                    case FieldEnum.CaseNumber:
+                        return oStep.CaseNo;
+                    case FieldEnum.RespID:
+                        return oStep.UnderTakeManID.ToString();
+                    case FieldEnum.RespName:
+                        return GetUnderTakenManName(StepID0);
+                    case FieldEnum.Step:
+                        return GetActiveName(oStep.ActiveID);
+                    case FieldEnum.RealityBegin:
+                        return GetCaseBeginDate(oStep.CaseNo);
+                    case FieldEnum.RealityEnd:
+                        return CaseManage.GetCaseDoneDate(oStep.CaseNo);
+                    case FieldEnum.BoxSponsorName:
+                        int sponsor;
+                        return int.TryParse(GetCaseBoxValue(oStep.CaseNo, "BOXSPONSOR"), out sponsor) ? MelveTec.Security.MemberQuery.GetUserNameByUserID(sponsor) : string.Empty;
+                    case FieldEnum.BoxID:
+                    case FieldEnum.BoxTitle:
+                    case FieldEnum.BoxDescribe:
+                    case FieldEnum.BoxSponsor:
+                    case FieldEnum.DeadLine:
+                    case FieldEnum.Resolution:
+                    case FieldEnum.BoxAttachment:
+                    case FieldEnum.BusineseName:
+                    case FieldEnum.CaseBoxID:
+                    case FieldEnum.TempStep:
+                    case FieldEnum.BoxCreateTime:
+                    case FieldEnum.Establish:
+                    case FieldEnum.RighteteReformCase:
+                    case FieldEnum.CaseType:
+                    case FieldEnum.BoxStatus:
+                    case FieldEnum.BoxFinishTime:
+                    case FieldEnum.BusinessType:
+                    case FieldEnum.Citys:
+                        // The case box's own columns are named after their fields.
+                        return GetCaseBoxValue(oStep.CaseNo, field.ToString().ToUpperInvariant());
                 }
             }
             return string.Empty;
@@ -327,6 +363,32 @@ namespace MelveTec.EgovInterface.DataProvider
                     return "ViewEntryUrl";
                 case FieldEnum.UrgencyLevel:
                     return "UrgencyLevel";
+                case FieldEnum.BoxID:
+                case FieldEnum.BoxTitle:
+                case FieldEnum.BoxDescribe:
+                case FieldEnum.BoxSponsor:
+                case FieldEnum.BoxSponsorName:
+                case FieldEnum.DeadLine:
+                case FieldEnum.Resolution:
+                case FieldEnum.BoxAttachment:
+                case FieldEnum.BusineseName:
+                case FieldEnum.CaseBoxID:
+                case FieldEnum.CaseNumber:
+                case FieldEnum.RespName:
+                case FieldEnum.RespID:
+                case FieldEnum.TempStep:
+                case FieldEnum.BoxCreateTime:
+                case FieldEnum.Establish:
+                case FieldEnum.RighteteReformCase:
+                case FieldEnum.Step:
+                case FieldEnum.RealityBegin:
+                case FieldEnum.RealityEnd:
+                case FieldEnum.CaseType:
+                case FieldEnum.BoxStatus:
+                case FieldEnum.BoxFinishTime:
+                case FieldEnum.BusinessType:
+                case FieldEnum.Citys:
+                    return F.ToString();
             }
             return string.Empty;
             #endregion
@@ -459,6 +521,21 @@ namespace MelveTec.EgovInterface.DataProvider
             }
             else
                 return string.Empty;
+        }
+        private string GetCaseBeginDate(string CaseNo)
+        {
+            MwCaseInfo objCase = CaseManage.GetCaseInfoByCaseNo(CaseNo);
+            return objCase != null ? objCase.CreateTime.ToString() : string.Empty;
+        }
+        /// <summary>
+        /// 案件箱(CASEBOX)中该案件的一列
+        /// </summary>
+        private string GetCaseBoxValue(string CaseNo, string Column)
+        {
+            IDataBaseHandler handler = SysObjects.CreateDbHandler();
+            ParameterizedSQL sql = handler.DbAdapter.AdaptSQLAnonymousParams("SELECT " + Column + " FROM CASEBOX WHERE CASENUMBER = ?", CaseNo);
+            object o = handler.ExecuteScalar(sql.SQL, sql.Parameters);
+            return o == null || o == DBNull.Value ? string.Empty : Convert.ToString(o);
         }
         private string ViewEntryUrl(long StepID0)
         {

@@ -33,6 +33,10 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.DoneStep:
                 case QueryFilterEnum.Supervised:
                 case QueryFilterEnum.ExcludeBinded:
+                case QueryFilterEnum.SingalCase:
+                case QueryFilterEnum.DoingCase:
+                case QueryFilterEnum.CaseBoxNewFlag:
+                case QueryFilterEnum.CaseBoxDoneFlag:
                     break;
                 default:
                     throw new ArgumentException("非法的构造,请使用其他构造");
@@ -73,6 +77,7 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.DoneDate:
                 case QueryFilterEnum.PreTransactorID:
                 case QueryFilterEnum.PreTransactorName:
+                case QueryFilterEnum.Sponsor:
                     break;
                 // For a custom condition the string is stored as both QueryData and
                 // CustomQueryCondition.

@@ -34,7 +34,34 @@ public enum FieldEnum
     ParamsQueryString,
     PageEntryUrl,
     ViewEntryUrl,
-    UrgencyLevel
+    UrgencyLevel,
+    // The case box's fields (CaseBoxDoing.ashx): the CASEBOX row of the step's case, and what the
+    // engine holds of that case (its number, current handler, activity, begin and end).
+    BoxID,
+    BoxTitle,
+    BoxDescribe,
+    BoxSponsor,
+    BoxSponsorName,
+    DeadLine,
+    Resolution,
+    BoxAttachment,
+    BusineseName,
+    CaseBoxID,
+    CaseNumber,
+    RespName,
+    RespID,
+    TempStep,
+    BoxCreateTime,
+    Establish,
+    RighteteReformCase,
+    Step,
+    RealityBegin,
+    RealityEnd,
+    CaseType,
+    BoxStatus,
+    BoxFinishTime,
+    BusinessType,
+    Citys
 }
 
 public enum FiledDataSourceEnum
@@ -82,6 +109,12 @@ public enum QueryFilterEnum
     PreTransactorName,
     PreTransactorID,
     ExcludeBinded,
+    // The case box's filters (CaseBoxDoing.ashx).
+    SingalCase,
+    DoingCase,
+    CaseBoxNewFlag,
+    CaseBoxDoneFlag,
+    Sponsor,
     // The names the workflow web service's task query uses for the same filters.
     FilterTaskDoing = DoingStep,
     FilterTaskQueryMode = GeneralDoingStep,
