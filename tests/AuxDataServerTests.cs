@@ -1,11 +1,10 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
 
 namespace CityInterface.Tests
 {
@@ -20,17 +19,6 @@ namespace CityInterface.Tests
 
         private static readonly string CityTemp = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default"));
 
-        private static void Exec(string sql, params object[] values)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            using (var command = new SqlCommand(sql, conn))
-            {
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                conn.Open();
-                command.ExecuteNonQuery();
-            }
-        }
 
         private static JObject GetJson(string path)
         {
@@ -96,9 +84,9 @@ namespace CityInterface.Tests
         {
             string table = Unique();
             const string insert = "insert into CIV_AUXEDIT_RECORD(LAYERID,FEATUREOID,AUXTABLENAME,AUXRECORDOID,OLDVALUE,NEWVALUE,OPERATETYPE,OPERATEPERSON,OPERATETIME,AUDITSTATE) values(4,7,@p0,1,'x',@p1,@p2,'李四',GETDATE(),@p3)";
-            Exec(insert, table, "deleted", 1, 1);
-            Exec(insert, table, "added", 3, 1);
-            Exec(insert, table, "waiting", 3, 0);
+            Execute(insert, table, "deleted", 1, 1);
+            Execute(insert, table, "added", 3, 1);
+            Execute(insert, table, "waiting", 3, 0);
 
             JObject audited = GetJson("/AuxEdit/GetAuditedAuxEditRecord?layerId=4&featureOID=7&auxTableName=" + table + "&operateType=3");
             Assert.That(audited["getMe"].Select(r => (string)r["newValue"]), Is.EqualTo(new[] { "added" }));
@@ -111,9 +99,9 @@ namespace CityInterface.Tests
         {
             string user = Unique();
             const string insert = "insert into CIV_SHORTMESSAGE_RECORD(USERCODE,USERNAME,USERPHONE,CONTENT,SENDTIME) values(@p0,'王五','13800000000',@p1,@p2)";
-            Exec(insert, user, "first", new DateTime(2024, 3, 1, 8, 0, 0));
-            Exec(insert, user, "second", new DateTime(2024, 3, 2, 8, 0, 0));
-            Exec(insert, user, "third", new DateTime(2024, 3, 3, 8, 0, 0));
+            Execute(insert, user, "first", new DateTime(2024, 3, 1, 8, 0, 0));
+            Execute(insert, user, "second", new DateTime(2024, 3, 2, 8, 0, 0));
+            Execute(insert, user, "third", new DateTime(2024, 3, 3, 8, 0, 0));
 
             JObject page = GetJson("/GetShortMessageRecord?pageSize=2&pageIndex=1&userInfo=" + user + "&dateFrom=&dateTo=");
             Assert.That((int)page["totalRcdNum"], Is.EqualTo(3));
@@ -131,14 +119,14 @@ namespace CityInterface.Tests
             string prefix = Unique();
             foreach (int year in years)
             {
-                Exec("CREATE TABLE " + prefix + year + " (USERID nvarchar(50), USERNAME nvarchar(50), READDATE datetime, WATERVOLUME float, READER nvarchar(50), STARTMARK float, ENDMARK float)");
+                Execute("CREATE TABLE " + prefix + year + " (USERID nvarchar(50), USERNAME nvarchar(50), READDATE datetime, WATERVOLUME float, READER nvarchar(50), STARTMARK float, ENDMARK float)");
             }
             return prefix;
         }
 
         private static void Reading(string prefix, string user, DateTime date, double volume, double startMark)
         {
-            Exec("insert into " + prefix + date.Year + " values(@p0,'赵六',@p1,@p2,'抄表员',@p3,@p4)", user, date, volume, startMark, startMark + volume);
+            Execute("insert into " + prefix + date.Year + " values(@p0,'赵六',@p1,@p2,'抄表员',@p3,@p4)", user, date, volume, startMark, startMark + volume);
         }
 
         [Test]
@@ -195,7 +183,7 @@ namespace CityInterface.Tests
             string store = Unique();
             Directory.CreateDirectory(Path.Combine(CityTemp, "MediaFiles"));
             File.WriteAllText(Path.Combine(CityTemp, "MediaFiles", store), content);
-            Exec("insert into CIV_MEDIAFILE(MAPSERVERNAME,LAYERID,DEVOID,CLASSNAME,FILENAME,UPLOADUSERNAME,DESCRIPT,FILESIZE,STORENAME,STOREFILENAME,UPLOADDATE) values('sample',@p0,@p1,@p2,@p3,'张三','',@p4,'MediaFiles',@p5,GETDATE())",
+            Execute("insert into CIV_MEDIAFILE(MAPSERVERNAME,LAYERID,DEVOID,CLASSNAME,FILENAME,UPLOADUSERNAME,DESCRIPT,FILESIZE,STORENAME,STOREFILENAME,UPLOADDATE) values('sample',@p0,@p1,@p2,@p3,'张三','',@p4,'MediaFiles',@p5,GETDATE())",
                 layerId, devOid, className, fileName, content.Length.ToString(), store);
             return store;
         }
@@ -238,10 +226,10 @@ namespace CityInterface.Tests
         public void ExportAuxAttByIDsFromGdbWritesTheRecordsToTheExportFolder()
         {
             string table = Unique();
-            Exec("CREATE TABLE " + table + " (OID int, 用户名 nvarchar(50), 地址 nvarchar(100))");
-            Exec("insert into " + table + " values(1,'甲','一路, 1号')");
-            Exec("insert into " + table + " values(2,'乙','二路')");
-            Exec("insert into " + table + " values(3,'丙','三路')");
+            Execute("CREATE TABLE " + table + " (OID int, 用户名 nvarchar(50), 地址 nvarchar(100))");
+            Execute("insert into " + table + " values(1,'甲','一路, 1号')");
+            Execute("insert into " + table + " values(2,'乙','二路')");
+            Execute("insert into " + table + " values(3,'丙','三路')");
 
             JObject result = GetJson("/ExportAuxAttByIDsFromGdb?auxTableName=" + table + "&auxObjectIds=3,1&outFields=" + Uri.EscapeDataString("OID,地址") + "&outName=" + table + "&isGisDb=true");
             Assert.That((bool)result["success"], Is.True);

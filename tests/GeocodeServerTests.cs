@@ -1,11 +1,10 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
 
 namespace CityInterface.Tests
 {
@@ -19,19 +18,7 @@ namespace CityInterface.Tests
     public class GeocodeServerTests
     {
         private const string Service = "/rest/services/geocodeserver.svc";
-        private static readonly string ConnectionString = ConfigurationManager.AppSettings["ConnectionString"];
 
-        private static void Execute(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
-        }
 
         private static string N(JToken value)
         {

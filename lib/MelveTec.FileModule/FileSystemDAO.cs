@@ -35,16 +35,6 @@ namespace MelveTec.FileModule
             return code;
         }
 
-        /// <summary>The stored file of a code, or null.</summary>
-        public string GetFilePath(string code)
-        {
-            string dir = CodeDirectory(code);
-            if (dir == null || !Directory.Exists(dir)) return null;
-            foreach (string f in Directory.GetFiles(dir))
-                if (Path.GetFileName(f) != ".remark") return f;
-            return null;
-        }
-
         public void RemoveFile(string code)
         {
             string dir = CodeDirectory(code);
