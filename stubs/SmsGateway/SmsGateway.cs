@@ -6,6 +6,9 @@
 // on that setting's port themselves. 214's SMS plug (112, setting "SmsWebServiceUrl") sends its
 // messages here too (Service.asmx/SendMessge?...&content=&phone=): they are kept the same way; the
 // plug does not read the answer into its result.
+// It is the one stand-in for the outside web APIs that the jobs call: each other API is a route
+// (a path prefix and its answer, in a file of its own beside this one) that a test adds with
+// Route(...), answering from the data the test gives it; a request no route takes is an SMS one.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,11 +21,13 @@ using System.Web;
 
 namespace CityInterface.Stubs
 {
-    public class SmsGateway : IDisposable
+    public partial class SmsGateway : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly List<NameValueCollection> received = new List<NameValueCollection>();
         private int sent;
+        private readonly List<KeyValuePair<string, Func<HttpListenerContext, NameValueCollection, string, string>>> routes =
+            new List<KeyValuePair<string, Func<HttpListenerContext, NameValueCollection, string, string>>>();
 
         /// <summary>Listens on the prefix, e.g. "http://127.0.0.1:8120/".</summary>
         public SmsGateway(string prefix)
@@ -30,6 +35,14 @@ namespace CityInterface.Stubs
             listener.Prefixes.Add(prefix);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Answers the requests whose path starts with the prefix (case-insensitive) by the
+        /// function, given the request (whose response it may set: type, status) its parameters (query and form body together) and its body as sent.</summary>
+        public SmsGateway Route(string pathPrefix, Func<HttpListenerContext, NameValueCollection, string, string> answer)
+        {
+            lock (routes) routes.Add(new KeyValuePair<string, Func<HttpListenerContext, NameValueCollection, string, string>>(pathPrefix, answer));
+            return this;
         }
 
         /// <summary>The parameters of each request received (query and form body together).</summary>
@@ -52,13 +65,29 @@ namespace CityInterface.Stubs
                     return;
                 }
                 NameValueCollection parameters = new NameValueCollection(context.Request.QueryString);
+                string body;
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
-                    parameters.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
+                    body = reader.ReadToEnd();
+                    parameters.Add(HttpUtility.ParseQueryString(body));
                 }
                 lock (received) received.Add(parameters);
-                byte[] reply = Encoding.UTF8.GetBytes(Answer(parameters));
+                Func<HttpListenerContext, NameValueCollection, string, string> route = null;
+                lock (routes)
+                    foreach (var r in routes)
+                        if (context.Request.Url.AbsolutePath.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase)) route = r.Value;
+                string answer;
                 context.Response.ContentType = "application/json; charset=utf-8";
+                try
+                {
+                    answer = route != null ? route(context, parameters, body) : Answer(parameters);
+                }
+                catch (Exception ex)
+                {
+                    answer = ex.Message;
+                    context.Response.StatusCode = 500;
+                }
+                byte[] reply = Encoding.UTF8.GetBytes(answer);
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.Close();
             }
