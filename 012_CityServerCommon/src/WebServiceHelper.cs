@@ -10,6 +10,7 @@ using System.IO;
 using Newtonsoft.Json;
 using CityServer.Lawer;
 using System.Data;
+using CityServer.SelveLia;
 
 namespace CityServer.Common
 {

@@ -5,7 +5,6 @@ using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.HPSF;
 using System.Data.OracleClient;
-using CityServer.Convert;
 using System.ServiceModel;
 using CityServer.DataTypes;
 using Microsoft.Win32;

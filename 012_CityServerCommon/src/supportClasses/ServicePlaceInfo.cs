@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using System.ServiceModel;
 using System.Data.OleDb;
-using CityServer.Convert;
 using CityWorkFlow;
 using System.Data.SqlClient;
 using CityServer.DataTypes;
