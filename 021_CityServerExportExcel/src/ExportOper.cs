@@ -79,7 +79,7 @@ namespace CityServer.ExportExcel
                         //字体加粗
                         var titleStyle = book.CreateCellStyle() as XSSFCellStyle;
                         var titleFont = book.CreateFont() as XSSFFont;
-                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                         titleStyle.SetFont(titleFont);
 
                         //单元格的样式只能给一个单元格赋值，不能给一行、一列赋值。否则单元格数据无法显示。
@@ -178,10 +178,10 @@ namespace CityServer.ExportExcel
                     tempcell.SetCellValue(TableName);
                     //设置样式
                     HSSFCellStyle titleStyle = book.CreateCellStyle() as HSSFCellStyle;//新建样式对象
-                    titleStyle.Alignment = HorizontalAlignment.CENTER;//样式具体指向到的对象及样式设置
+                    titleStyle.Alignment = HorizontalAlignment.Center;//样式具体指向到的对象及样式设置
                     HSSFFont font = book.CreateFont() as HSSFFont;
                     font.FontHeight = 324;//字体大小
-                    font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                    font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                     titleStyle.SetFont(font);//设置样式到Cell上
                     tempcell.CellStyle = titleStyle;
 
@@ -199,7 +199,7 @@ namespace CityServer.ExportExcel
                         //字体加粗
                         var titleStyle1 = book.CreateCellStyle() as HSSFCellStyle;
                         var titleFont = book.CreateFont() as HSSFFont;
-                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                         titleStyle1.SetFont(titleFont);
 
                         //单元格的样式只能给一个单元格赋值，不能给一行、一列赋值。否则单元格数据无法显示。
@@ -321,11 +321,11 @@ namespace CityServer.ExportExcel
                     tempcell.SetCellValue(tableName);
                     //设置表名样式
                     HSSFCellStyle titleStyle = book.CreateCellStyle() as HSSFCellStyle;//新建样式对象
-                    titleStyle.Alignment = HorizontalAlignment.CENTER;//样式具体指向到的对象及样式设置
-                    titleStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                    titleStyle.Alignment = HorizontalAlignment.Center;//样式具体指向到的对象及样式设置
+                    titleStyle.VerticalAlignment = VerticalAlignment.Center;
                     HSSFFont font = book.CreateFont() as HSSFFont;
                     font.FontHeight = 324;//字体大小
-                    font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                    font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                     titleStyle.SetFont(font);//设置样式到Cell上
                     tempcell.CellStyle = titleStyle;
 
@@ -359,10 +359,10 @@ namespace CityServer.ExportExcel
 
                                     //字体加粗
                                     var titleStyle1 = book.CreateCellStyle() as HSSFCellStyle;
-                                    titleStyle1.Alignment = HorizontalAlignment.CENTER;//样式具体指向到的对象及样式设置
-                                    titleStyle1.VerticalAlignment = VerticalAlignment.CENTER;
+                                    titleStyle1.Alignment = HorizontalAlignment.Center;//样式具体指向到的对象及样式设置
+                                    titleStyle1.VerticalAlignment = VerticalAlignment.Center;
                                     var titleFont = book.CreateFont() as HSSFFont;
-                                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                                     titleStyle1.SetFont(titleFont);
 
                                     //单元格的样式只能给一个单元格赋值，不能给一行、一列赋值。否则单元格数据无法显示。
@@ -450,10 +450,10 @@ namespace CityServer.ExportExcel
 
                                     //字体加粗
                                     var titleStyle1 = book.CreateCellStyle() as HSSFCellStyle;
-                                    titleStyle1.Alignment = HorizontalAlignment.CENTER;//样式具体指向到的对象及样式设置
-                                    titleStyle1.VerticalAlignment = VerticalAlignment.CENTER;
+                                    titleStyle1.Alignment = HorizontalAlignment.Center;//样式具体指向到的对象及样式设置
+                                    titleStyle1.VerticalAlignment = VerticalAlignment.Center;
                                     var titleFont = book.CreateFont() as HSSFFont;
-                                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                                     titleStyle1.SetFont(titleFont);
 
                                     //单元格的样式只能给一个单元格赋值，不能给一行、一列赋值。否则单元格数据无法显示。
@@ -487,7 +487,7 @@ namespace CityServer.ExportExcel
                     }
                     //水平居中
                     HSSFCellStyle titleStyle1111 = book.CreateCellStyle() as HSSFCellStyle;
-                    titleStyle1111.Alignment = HorizontalAlignment.CENTER;
+                    titleStyle1111.Alignment = HorizontalAlignment.Center;
 
                     //遍历数据写入其他格子
                     for (int i = 0; i < tableData.Rows.Count; i++)
@@ -602,7 +602,7 @@ namespace CityServer.ExportExcel
                     //字体加粗
                     var titleStyle = wk.CreateCellStyle() as HSSFCellStyle;
                     var titleFont = wk.CreateFont() as HSSFFont;
-                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                    titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                     titleStyle.SetFont(titleFont);
                     sheet.GetRow(0).GetCell(j).CellStyle = titleStyle;
                     sheet.SetColumnWidth(j, Math.Max(data[0][j].Length * 2, 10) * 256);
@@ -696,7 +696,7 @@ namespace CityServer.ExportExcel
                         //字体加粗
                         var titleStyle = book.CreateCellStyle() as XSSFCellStyle;
                         var titleFont = book.CreateFont() as XSSFFont;
-                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                        titleFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                         titleStyle.SetFont(titleFont);
 
                         //单元格的样式只能给一个单元格赋值，不能给一行、一列赋值。否则单元格数据无法显示。

@@ -8,7 +8,7 @@ using MongoDB.Driver;
 using MongoDB.Driver.GridFS;
 using System.Configuration;
 using System.Net;
-using ZipClassNamespace;
+using MelveTec.UI.Utility;
 
 namespace CityServer.FileDownload
 {
@@ -570,7 +570,7 @@ namespace CityServer.FileDownload
                     else
                         zippedFile = fileToZip + ".zip";
                 }
-                ZipClass.Zip(fileToZip, zippedFile);
+                ZipCompress.ZipFile(fileToZip, zippedFile);
             }
             catch
             {

@@ -176,6 +176,23 @@ namespace CityServer.Lawer
             return GridFS.FindOne(remoteFileName);
         }
 
+        /// <summary>
+        /// 把本地目录下的文件转存到MongoDB：存储名为文件相对根目录path的路径（如\巡检\a.jpg），转存成功的本地文件删除
+        /// </summary>
+        public void AddFileToMongo(DirectoryInfo dir, string path, string errMsg, string statusCode)
+        {
+            string root = path.TrimEnd('\\', '/');
+            foreach (FileInfo file in dir.GetFiles())
+            {
+                string remoteFileName = file.FullName.Substring(root.Length).Replace('/', '\\');
+                MongoGridFSFileInfo info = UploadFile(file.FullName, remoteFileName);
+                if (info != null)
+                {
+                    file.Delete();
+                }
+            }
+        }
+
         public static bool IsExistsMongoConfig()
         {
             // True when the dictionary has a '文件服务器地址' node under the top-level (PARENTID=-1)
