@@ -34,6 +34,12 @@ namespace CityWorkFlow.Module
             return DataBaseUtil.GetCommonDataDictValue(nodeName);
         }
 
+        /// <summary>The children of a top node of SYSDATADICTIONARY (the Lawer's GetSysDictionary), in their order.</summary>
+        public static List<CityWorkFlow.Entity.DataDict> getDataDict(string nodeName)
+        {
+            return BizCommon.GetSysDictionary(nodeName).Select(d => new CityWorkFlow.Entity.DataDict { NODEID = d.NODEID, NODENAME = d.NODENAME, NODEVALUE = d.NODEVALUE, PARENTID = d.PARENTID, ORDERID = d.ORDERID }).ToList();
+        }
+
         /// <summary>A new case of the flow for the user, not handed over; its first step.</summary>
         public static MwCaseStep CreateNewCase(int userID, string caseName, int flowID, string option)
         {

@@ -124,6 +124,8 @@ static class TSql
             if (first.Is("begin") && (second.Is("tran") || second.Is("transaction"))) { result.Add(new Statement(null, "begin")); continue; }
             if (first.Is("commit")) { result.Add(new Statement(null, "commit")); continue; }
             if (first.Is("rollback")) { result.Add(new Statement(null, "rollback")); continue; }
+            // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
+            if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             var toks = stmt;
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             toks = Names(toks);
@@ -135,6 +137,76 @@ static class TSql
             result.Add(new Statement(Join(toks).Trim()));
         }
         return result;
+    }
+
+    /// <summary>MERGE [INTO] t [AS] a USING (select ...)|table [AS] b ON cond WHEN MATCHED THEN UPDATE SET a.x=...
+    /// / WHEN NOT MATCHED [BY TARGET] THEN INSERT (cols) VALUES (vals), in either order, becomes
+    /// UPDATE t AS a SET x=... FROM src AS b WHERE cond, then INSERT INTO t (cols) SELECT vals FROM src AS b
+    /// WHERE NOT EXISTS (SELECT 1 FROM t AS a WHERE cond): the update first, so that rows the insert adds are not updated;
+    /// WHEN NOT MATCHED BY SOURCE THEN DELETE last, as DELETE FROM t AS a WHERE NOT EXISTS (SELECT 1 FROM src AS b WHERE cond).</summary>
+    static List<List<Tok>> Merge(List<Tok> stmt)
+    {
+        var s = stmt.Where(t => t.Type != T.Space).ToList();
+        int i = 1;
+        if (s[i].Is("into")) i++;
+        var target = new List<Tok> { s[i++] };
+        while (s[i].IsOp(".")) { target.Add(s[i]); target.Add(s[i + 1]); i += 2; }
+        if (s[i].Is("as")) i++;
+        Tok a = s[i].Is("using") ? target[^1] : s[i++];
+        i++; // USING
+        List<Tok> src;
+        if (s[i].IsOp("(")) { int c = Close(s, i); src = s.GetRange(i, c - i + 1); i = c + 1; }
+        else { src = new List<Tok> { s[i++] }; while (s[i].IsOp(".")) { src.Add(s[i]); src.Add(s[i + 1]); i += 2; } }
+        if (s[i].Is("as")) i++;
+        Tok b = s[i++];
+        i++; // ON
+        int depth = 0;
+        var clauses = new List<List<Tok>> { new() };
+        for (; i < s.Count; i++)
+        {
+            if (s[i].IsOp("(")) depth++;
+            if (s[i].IsOp(")")) depth--;
+            if (depth == 0 && s[i].Is("when")) clauses.Add(new());
+            clauses[^1].Add(s[i]);
+        }
+        var cond = clauses[0];
+        var sp = new Tok(T.Space, " ");
+        List<Tok> Spaced(IEnumerable<Tok> toks)
+        {
+            var r = new List<Tok>();
+            foreach (var t in toks) { if (r.Count > 0 && !t.IsOp(".") && !r[^1].IsOp(".")) r.Add(sp); r.Add(t); }
+            return r;
+        }
+        var update = new List<Tok>();
+        var insert = new List<Tok>();
+        var delete = new List<Tok>();
+        foreach (var c in clauses.Skip(1))
+        {
+            int then = c.FindIndex(t => t.Is("then"));
+            var body = c.Skip(then + 1).ToList();
+            if (c[1].Is("matched") && body[0].Is("update"))
+            {
+                var sets = Args(new[] { new Tok(T.Op, "(") }.Concat(body.Skip(2)).Append(new Tok(T.Op, ")")).ToList(), 0, body.Count - 1);
+                var set = sets.Select(x => x.Count > 2 && x[0].Name.Equals(a.Name, StringComparison.OrdinalIgnoreCase) && x[1].IsOp(".") ? x.Skip(2).ToList() : x);
+                update = Spaced(new[] { W("UPDATE") }.Concat(target).Concat(new[] { W("AS"), a, W("SET") })
+                    .Concat(set.SelectMany((x, k) => (k > 0 ? new[] { new Tok(T.Op, ",") } : new Tok[0]).Concat(x)))
+                    .Concat(new[] { W("FROM") }).Concat(src).Concat(new[] { W("AS"), b, W("WHERE") }).Concat(cond));
+            }
+            else if (c[1].Is("not") && body[0].Is("insert"))
+            {
+                int values = body.FindIndex(t => t.Is("values"));
+                int close = Close(body, values + 1);
+                insert = Spaced(new[] { W("INSERT"), W("INTO") }.Concat(target).Concat(body.GetRange(1, values - 1)).Append(W("SELECT"))
+                    .Concat(body.GetRange(values + 2, close - values - 2)).Append(W("FROM")).Concat(src).Concat(new[] { W("AS"), b })
+                    .Concat(new[] { W("WHERE"), W("NOT"), W("EXISTS"), new Tok(T.Op, "("), W("SELECT"), new Tok(T.Num, "1"), W("FROM") })
+                    .Concat(target).Concat(new[] { W("AS"), a, W("WHERE") }).Concat(cond).Append(new Tok(T.Op, ")")));
+            }
+            else if (c[1].Is("not") && c.Any(t => t.Is("source")) && body[0].Is("delete"))
+                delete = Spaced(new[] { W("DELETE"), W("FROM") }.Concat(target).Concat(new[] { W("AS"), a, W("WHERE"), W("NOT"), W("EXISTS"), new Tok(T.Op, "("), W("SELECT"), new Tok(T.Num, "1"), W("FROM") })
+                    .Concat(src).Concat(new[] { W("AS"), b, W("WHERE") }).Concat(cond).Append(new Tok(T.Op, ")")));
+            else throw new NotSupportedException("MERGE clause " + Join(c.Take(then + 2)));
+        }
+        return new[] { update, insert, delete }.Where(x => x.Count > 0).ToList();
     }
 
     static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) { "nolock", "rowlock", "updlock", "readpast", "holdlock", "tablock", "tablockx", "xlock", "nowait", "readuncommitted", "paglock" };

@@ -44,14 +44,14 @@ namespace CityServer.DMA
 
                 HSSFCellStyle cellStyle = book.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font = book.CreateFont() as HSSFFont;
-                font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 cellStyle.SetFont(font);
-                cellStyle.Alignment = HorizontalAlignment.CENTER;
-                cellStyle.VerticalAlignment = VerticalAlignment.CENTER;
-                cellStyle.BorderTop = BorderStyle.THIN;
-                cellStyle.BorderBottom = BorderStyle.THIN;
-                cellStyle.BorderLeft = BorderStyle.THIN;
-                cellStyle.BorderRight = BorderStyle.THIN;
+                cellStyle.Alignment = HorizontalAlignment.Center;
+                cellStyle.VerticalAlignment = VerticalAlignment.Center;
+                cellStyle.BorderTop = BorderStyle.Thin;
+                cellStyle.BorderBottom = BorderStyle.Thin;
+                cellStyle.BorderLeft = BorderStyle.Thin;
+                cellStyle.BorderRight = BorderStyle.Thin;
 
                 HSSFCellStyle detailStyle = book.CreateCellStyle() as HSSFCellStyle;
                 detailStyle.DataFormat = 49;
@@ -60,10 +60,10 @@ namespace CityServer.DMA
                 detailFont.Boldweight = (short)500;
                 detailFont.FontName = "宋体";
                 detailStyle.SetFont(detailFont);
-                detailStyle.BorderTop = BorderStyle.THIN;
-                detailStyle.BorderBottom = BorderStyle.THIN;
-                detailStyle.BorderLeft = BorderStyle.THIN;
-                detailStyle.BorderRight = BorderStyle.THIN;
+                detailStyle.BorderTop = BorderStyle.Thin;
+                detailStyle.BorderBottom = BorderStyle.Thin;
+                detailStyle.BorderLeft = BorderStyle.Thin;
+                detailStyle.BorderRight = BorderStyle.Thin;
 
                 HSSFRow rowFirst = sheet1.CreateRow(0) as HSSFRow;
                 rowFirst.CreateCell(0).SetCellValue("分区名称");
@@ -227,14 +227,14 @@ namespace CityServer.DMA
 
                 HSSFCellStyle cellStyle = book.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font = book.CreateFont() as HSSFFont;
-                font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 cellStyle.SetFont(font);
-                cellStyle.Alignment = HorizontalAlignment.CENTER;
-                cellStyle.VerticalAlignment = VerticalAlignment.CENTER;
-                cellStyle.BorderTop = BorderStyle.THIN;
-                cellStyle.BorderBottom = BorderStyle.THIN;
-                cellStyle.BorderLeft = BorderStyle.THIN;
-                cellStyle.BorderRight = BorderStyle.THIN;
+                cellStyle.Alignment = HorizontalAlignment.Center;
+                cellStyle.VerticalAlignment = VerticalAlignment.Center;
+                cellStyle.BorderTop = BorderStyle.Thin;
+                cellStyle.BorderBottom = BorderStyle.Thin;
+                cellStyle.BorderLeft = BorderStyle.Thin;
+                cellStyle.BorderRight = BorderStyle.Thin;
 
                 HSSFCellStyle detailStyle = book.CreateCellStyle() as HSSFCellStyle;
                 detailStyle.DataFormat = 49;
@@ -243,10 +243,10 @@ namespace CityServer.DMA
                 detailFont.Boldweight = (short)500;
                 detailFont.FontName = "宋体";
                 detailStyle.SetFont(detailFont);
-                detailStyle.BorderTop = BorderStyle.THIN;
-                detailStyle.BorderBottom = BorderStyle.THIN;
-                detailStyle.BorderLeft = BorderStyle.THIN;
-                detailStyle.BorderRight = BorderStyle.THIN;
+                detailStyle.BorderTop = BorderStyle.Thin;
+                detailStyle.BorderBottom = BorderStyle.Thin;
+                detailStyle.BorderLeft = BorderStyle.Thin;
+                detailStyle.BorderRight = BorderStyle.Thin;
 
                 HSSFRow rowFirst = sheet1.CreateRow(0) as HSSFRow;
                 rowFirst.CreateCell(0).SetCellValue("分区名称");

@@ -762,14 +762,5 @@ namespace CityServer.DMA
             }
             return result;
         }
-
-        /// <summary>
-        /// Doubles single quotes so a value can sit inside a '...' SQL literal. Null passes through
-        /// as null, and string concatenation then adds nothing in its place.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

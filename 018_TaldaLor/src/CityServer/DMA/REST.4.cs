@@ -9,7 +9,6 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using System.Text;
 using CityServer.DMA.SupportClasses;
-using CityServer.LogManager.Logging;
 using CityServer.Lawer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -749,10 +749,5 @@ when matched then update set a.WarnValue=b.warnValue,a.AlarmValue=b.alarmValue;"
 
             return catelist;
         }
-
-        static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

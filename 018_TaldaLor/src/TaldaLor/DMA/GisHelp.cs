@@ -1,4 +1,4 @@
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 
-namespace TaldaLor.DMA
+namespace CityServer.DMA
 {
     /// <summary>
     /// Looks up map-layer metadata in the geodatabase named by the GDB connection string.

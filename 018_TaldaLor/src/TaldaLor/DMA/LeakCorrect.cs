@@ -1,8 +1,8 @@
 using System;
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using System.Data.SqlClient;
 
-namespace TaldaLor.DMA
+namespace CityServer.DMA
 {
     /// <summary>
     /// Correction factors for the leakage calculation; each returns 0 when its input falls outside

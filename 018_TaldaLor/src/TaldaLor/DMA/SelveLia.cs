@@ -1,10 +1,10 @@
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-namespace TaldaLor.DMA
+namespace CityServer.DMA
 {
     /// <summary>
     /// Computes and stores monthly water balance per DMA and for the whole city, then triggers the

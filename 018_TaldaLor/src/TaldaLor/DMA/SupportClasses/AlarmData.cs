@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// One alarm record as returned to the caller; times are kept as strings.

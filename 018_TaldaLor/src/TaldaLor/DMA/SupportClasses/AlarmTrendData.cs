@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Alarm count, average count and a per-point series for charting.

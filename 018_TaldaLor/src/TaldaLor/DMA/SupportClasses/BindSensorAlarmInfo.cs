@@ -1,4 +1,4 @@
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// An alarm tied to a sensor bound to a DMA, with its limit and time span.

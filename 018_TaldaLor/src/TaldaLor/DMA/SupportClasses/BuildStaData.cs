@@ -1,6 +1,6 @@
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// DMA construction counts and last month's daily supply.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Cumulative flow per meter for one area; the constructor always creates an empty list.

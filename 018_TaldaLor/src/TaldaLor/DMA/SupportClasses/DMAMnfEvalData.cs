@@ -1,4 +1,4 @@
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Night-flow evaluation per DMA, scaled by pipe length.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Pressure and flow history per area. Both dictionaries start empty, so callers can add keys

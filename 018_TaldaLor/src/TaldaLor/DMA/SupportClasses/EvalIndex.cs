@@ -1,4 +1,4 @@
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Thresholds between grades A/B and B/C of an evaluation index.

@@ -1,4 +1,4 @@
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Leakage figures for one period, compared against a base leakage rate.

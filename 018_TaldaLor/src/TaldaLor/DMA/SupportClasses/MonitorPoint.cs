@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// Monitoring station holding its own sensors and the sensors bound to DMAs; both lists start

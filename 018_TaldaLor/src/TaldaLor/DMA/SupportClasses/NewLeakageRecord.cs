@@ -1,4 +1,4 @@
-namespace TaldaLor.DMA.SupportClasses
+namespace CityServer.DMA.SupportClasses
 {
     /// <summary>
     /// One night-flow reading of an area, with the thresholds it is compared against.

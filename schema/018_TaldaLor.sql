@@ -1,0 +1,185 @@
+-- Tables of 018_TaldaLor (CityServer.DMA): district metered areas and the sensors bound to them,
+-- their night flow limits and alarms, daily and monthly figures, water balance, evaluation indexes
+-- and settings; the meters' points (GISMeterRelation, _X) and the sale records they are billed by.
+-- station, stationtype, sensor, sensortype, SensorAlertHistory, hourcachedata and daycachedata are
+-- the SCADA database's (the scada connection); its readings of a day stand in HISyyyyMMdd tables.
+CREATE TABLE CIV_DMA_AREA (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ParentID int,
+    区域名称 nvarchar(100),
+    Geometry nvarchar(max),
+    完成状态 nvarchar(20),
+    用户数量 int,
+    负责人 nvarchar(50),
+    建成时间 datetime,
+    管网长度 float,
+    干管长度 float,
+    服务支管个数 int,
+    营业所 nvarchar(100),
+    最小服务压力 float,
+    排序 int,
+    是否删除 int DEFAULT 0
+);
+
+CREATE TABLE CIV_DMA_SENSOR (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    区域ID int,
+    SensorID nvarchar(50),
+    SensorType nvarchar(20),
+    FlowType nvarchar(20),
+    计量方位 nvarchar(20),
+    最小值 float
+);
+
+CREATE TABLE CIV_DMA_MNF_SET (
+    AreaID int,
+    WarnValue float,
+    AlarmValue float
+);
+
+CREATE TABLE CIV_DMA_MNF_ALARM (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int,
+    Date nvarchar(20),
+    MNF float,
+    警告阈值 float,
+    报警阈值 float
+);
+
+CREATE TABLE CIV_DMA_OPER_DAYSTAT (
+    AreaID int,
+    日期 nvarchar(20),
+    单位管长夜间净流量 float,
+    最小夜间流量 float,
+    平均流量 float,
+    累计供水量 float,
+    单位服务连接夜间净流量 float,
+    最大流量 float
+);
+
+CREATE TABLE CIV_DMA_OPER_MONTHSTAT (
+    AreaID int,
+    Date nvarchar(20),
+    PressurePass float,
+    ILI float
+);
+
+CREATE TABLE CIV_DMA_EVAL_INDEX (
+    指标 nvarchar(50),
+    AB界限 float,
+    BC界限 float
+);
+
+CREATE TABLE CIV_DMA_SYS_SET (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    上级配置ID int,
+    配置名称 nvarchar(100),
+    配置值 nvarchar(200)
+);
+
+CREATE TABLE CIV_DMA_SYS_SET_HIS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    年份 int,
+    上级配置ID int,
+    配置名称 nvarchar(100),
+    配置值 nvarchar(200)
+);
+
+CREATE TABLE CIV_DMA_WATER_BALANCE (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int,
+    年月 nvarchar(20),
+    分析时间 datetime,
+    供水总量 float,
+    自供产水量 float,
+    外购供水量 float,
+    注册总量 float,
+    漏损总量 float,
+    计费用水量 float,
+    免费用水量 float,
+    计费计量用水量 float,
+    计费未计量用水量 float,
+    免费计量用水量 float,
+    免费未计量用水量 float,
+    居民抄表到户水量 float,
+    现状测试漏失量 float,
+    目标漏损率 float,
+    创建人 nvarchar(50),
+    创建日期 datetime,
+    修改人 nvarchar(50),
+    修改日期 datetime,
+    是否删除 int DEFAULT 0
+);
+
+CREATE TABLE GISMeterRelation (
+    图层名称 nvarchar(100),
+    设备编号 nvarchar(50),
+    水表编号 nvarchar(50),
+    X float,
+    Y float
+);
+
+CREATE TABLE GISMeterRelation_X (
+    图层名称 nvarchar(100),
+    设备编号 nvarchar(50),
+    水表编号 nvarchar(50),
+    X float,
+    Y float
+);
+
+CREATE TABLE WaterMeterInfo (
+    USERID float,
+    BOOKNO nvarchar(50)
+);
+
+CREATE TABLE stationtype (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(50)
+);
+
+CREATE TABLE station (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    StationTypeID int,
+    ExternalID nvarchar(50),
+    X float,
+    Y float
+);
+
+CREATE TABLE sensortype (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(50)
+);
+
+CREATE TABLE sensor (
+    ID nvarchar(50),
+    Name nvarchar(100),
+    ShortName nvarchar(50),
+    StationID int,
+    SensorTypeID int,
+    Unit nvarchar(20),
+    Uplimit float,
+    Lowlimit float
+);
+
+CREATE TABLE SensorAlertHistory (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SensorID nvarchar(50),
+    StartTime datetime,
+    EndTime datetime,
+    Flag nvarchar(50),
+    Value float,
+    LimitValue float
+);
+
+CREATE TABLE hourcachedata (
+    SensorID nvarchar(50),
+    PT datetime,
+    PV float
+);
+
+CREATE TABLE daycachedata (
+    SensorID nvarchar(50),
+    PT datetime,
+    PV float
+);
