@@ -57,3 +57,23 @@ namespace ZalraVia.QuickDataBase.Query { }
 namespace ZalraVia.QuickDataBase.SqlBuilders { }
 namespace ZalraVia.UAMServices.Authorize { }
 namespace log4net.GIS { }
+// 083_CityServerDalriTra's imports of namespaces that no part declares.
+namespace RalteTec.CIV.ExcelReadWrite { }
+namespace CityServer.NetServer { }
+namespace CityServer.DalriTra.model { }
+namespace CityServer.DalriTra.DTO { }
+namespace CityServer.DalriTra.httpWebRequest { }
+namespace CityServer.DalriTra.assistantClasses { }
+namespace CityServer.Lawer.ScadaDao { }
+namespace CityServer.Lawer.ScadaBll { }
+namespace CityServer.Lawer.PipeData { }
+namespace CityServer.Lawer.Model { }
+namespace CityServer.Lawer.PSMID { }
+namespace CityServer.Lawer.WaterQuality { }
+namespace CityServer.Lawer.WHDataAccess { }
+namespace CityServer.Lawer.Table { }
+namespace CityServer.Lawer.dbsModel { }
+namespace CityServer.Web.Service.Common { }
+namespace CityServer.Interface { }
+namespace CityServer.DataAccess.SqlServer { }
+namespace Common.OperatingCenter { }

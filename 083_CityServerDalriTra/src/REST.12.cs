@@ -32,10 +32,7 @@ using CityServer.Lawer.Table;
 
 namespace CityServer.DalriTra
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    //设置服务行为，MaxItemsInObjectGraph：序列化对象图中允许的最大对象数
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         ////报表统计
         ////日报表统计

@@ -15,8 +15,6 @@ using Newtonsoft.Json.Linq;
 
 namespace CityServer.DalriTra
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
     public partial class REST : IREST
     {
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
-using CityServer.DalriTra.Lawer;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using CityServer.DalriTra.DTO;
 using CityServer.DalriTra.supportClasses;

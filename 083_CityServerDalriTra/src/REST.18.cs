@@ -12,7 +12,6 @@ using System.ServiceModel.Web;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using CityServer.SensorClass;
 using CityServer.Lawer;
 using CityServer.DalriTra.supportClasses;
 using System.Text;

@@ -16,8 +16,6 @@ using CityServer.DalriTra.supportClasses;
 namespace CityServer.DalriTra
 {
     // 注意: 如果更改此处的类名 "REST"，还必须更新 Web.config 和 WebDevelopServer.exe.config 中对 "REST" 的引用。
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
     public partial class REST : IREST
     {
         #region 河长查看 工艺参数月报

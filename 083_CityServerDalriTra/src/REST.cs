@@ -21,7 +21,7 @@ namespace CityServer.DalriTra
     /// </summary>
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         /// <summary>
         /// Returns a fixed sample list of customers in arrears, filtered by key. The from, to,

@@ -117,11 +117,19 @@ sealed class Session
                 r.U8();
                 values.Add((name, r.TypedValue(out _)));
             }
+            // A procedure of the schema's (CREATE PROCEDURE, kept in tsql_procedure): its body with the call's parameters.
             if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
-                throw new StandInException(2812, "Could not find stored procedure '" + proc + "'.");
-            var parameters = new Dictionary<string, object>();
-            for (int i = 2; i < values.Count; i++) parameters[values[i].name.ToLowerInvariant()] = values[i].value;
-            Execute((string)values[0].value, parameters, w, true);
+            {
+                string body = ProcedureBody(proc.Split('.').Last().Trim('[', ']'));
+                if (body == null) throw new StandInException(2812, "Could not find stored procedure '" + proc + "'.");
+                Execute(body, values.ToDictionary(v => v.name.ToLowerInvariant(), v => v.value), w, true);
+            }
+            else
+            {
+                var parameters = new Dictionary<string, object>();
+                for (int i = 2; i < values.Count; i++) parameters[values[i].name.ToLowerInvariant()] = values[i].value;
+                Execute((string)values[0].value, parameters, w, true);
+            }
         }
         catch (Exception e) when (e is StandInException or NotSupportedException)
         {
@@ -130,6 +138,16 @@ sealed class Session
             w.Done(0xFE, TokenWriter.DoneError, 0);
         }
         tds.Write(TdsStream.Reply, w.ToArray());
+    }
+
+    string ProcedureBody(string name)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "SELECT body FROM tsql_procedure WHERE name = $name";
+        cmd.Transaction = tx;
+        cmd.Parameters.AddWithValue("$name", name);
+        try { return cmd.ExecuteScalar() as string; }
+        catch (SqliteException) { return null; }
     }
 
     /// <summary>BEGIN (5), COMMIT (7), ROLLBACK (8) and SAVE (9) of SqlConnection.BeginTransaction and SqlTransaction.</summary>

@@ -124,9 +124,23 @@ static class TSql
             if (first.Is("begin") && (second.Is("tran") || second.Is("transaction"))) { result.Add(new Statement(null, "begin")); continue; }
             if (first.Is("commit")) { result.Add(new Statement(null, "commit")); continue; }
             if (first.Is("rollback")) { result.Add(new Statement(null, "rollback")); continue; }
+            // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
+            // (name, T-SQL body) and run with the caller's parameters when an RPC names the procedure.
+            if ((first.Is("create") || first.Is("alter")) && (second.Is("procedure") || second.Is("proc")))
+            {
+                int at = stmt.IndexOf(second) + 1;
+                string name = null;
+                for (; at < stmt.Count && !stmt[at].Is("as"); at++)
+                    if (name == null && (stmt[at].Type == T.Word || stmt[at].Type == T.Quoted) && !(at + 1 < stmt.Count && stmt[at + 1].IsOp("."))) name = stmt[at].Name;
+                result.Add(new Statement("CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT)"));
+                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + Join(stmt.Skip(at + 1)).Trim().Replace("'", "''") + "')"));
+                continue;
+            }
             var toks = stmt;
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             toks = Names(toks);
+            toks = DateLiterals(toks);
+            if (first.Is("update")) toks = UpdateFrom(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             toks = Top(toks);
@@ -166,6 +180,77 @@ static class TSql
             if (t.Type == T.Param && !t.Text.StartsWith("@@")) t = new Tok(T.Param, t.Text.ToLowerInvariant());
             r.Add(t);
         }
+        return r;
+    }
+
+    static readonly System.Text.RegularExpressions.Regex LooseDate = new(@"^'(\d{4})-(\d{1,2})-(\d{1,2})( (\d{1,2}):(\d{1,2})(:(\d{1,2}))?)?'$");
+
+    /// <summary>A date literal compared with a value ("ValueTime >= '2021-1-1'") is a datetime in SQL
+    /// Server; its unpadded parts are padded ('2021-01-01') so that it compares with the stored text.</summary>
+    static List<Tok> DateLiterals(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var m = t.Type == T.Str ? LooseDate.Match(t.Text) : null;
+            var p = Prev(r);
+            if (m != null && m.Success && p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+            {
+                string d = m.Groups[1].Value + "-" + m.Groups[2].Value.PadLeft(2, '0') + "-" + m.Groups[3].Value.PadLeft(2, '0');
+                if (m.Groups[4].Success) d += " " + m.Groups[5].Value.PadLeft(2, '0') + ":" + m.Groups[6].Value.PadLeft(2, '0') + (m.Groups[7].Success ? ":" + m.Groups[8].Value.PadLeft(2, '0') : "");
+                r.Add(new Tok(T.Str, "'" + d + "'"));
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>UPDATE alias SET alias.col = ... FROM a x, table alias, ... WHERE ... becomes SQLite's
+    /// UPDATE table AS alias SET col = ... FROM a x, ... WHERE ...</summary>
+    static List<Tok> UpdateFrom(List<Tok> toks)
+    {
+        int u = toks.FindIndex(t => t.Is("update"));
+        if (!(Next(toks, u + 1) is int a) || !(Next(toks, a + 1) is int set) || !toks[set].Is("set")) return toks;
+        var alias = toks[a];
+        int from = -1, depth = 0;
+        for (int i = set; i < toks.Count && from < 0; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            else if (toks[i].IsOp(")")) depth--;
+            else if (depth == 0 && toks[i].Is("from")) from = i;
+        }
+        if (from < 0) return toks;
+        // The FROM item "table [AS] alias": its tokens from the comma (or FROM) before it.
+        int start = from, end = -1;
+        string table = null;
+        depth = 0;
+        for (int i = from + 1; i < toks.Count && end < 0; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            else if (toks[i].IsOp(")")) depth--;
+            if (depth != 0) continue;
+            if (toks[i].IsOp(",") || toks[i].Is("where") || toks[i].Is("join")) { start = i; continue; }
+            if (toks[i].Is(alias.Name) && i > start + 1)
+            {
+                var item = toks.GetRange(start + 1, i - start - 1).Where(x => x.Type != T.Space && !x.Is("as")).ToList();
+                if (item.Count == 1) { table = item[0].Text; end = i; }
+            }
+        }
+        if (table == null) return toks;
+        var r = toks.Take(a).Concat(Tokenize(table + " AS ")).Append(alias).ToList();
+        for (int i = a + 1; i < from; i++)
+        {
+            // SET alias.col = ...: SQLite names the column alone.
+            if (toks[i].Is(alias.Name) && i + 1 < from && toks[i + 1].IsOp(".") && Prev(r) is var p && (p.Is("set") || p.IsOp(","))) { i++; continue; }
+            r.Add(toks[i]);
+        }
+        bool firstItem = start == from;
+        // Drop the item and one comma beside it.
+        int dropFrom = firstItem ? from + 1 : start, dropTo = end;
+        if (firstItem && Next(toks, end + 1) is int c && toks[c].IsOp(",")) dropTo = c;
+        r.AddRange(toks.GetRange(from, dropFrom - from));
+        r.AddRange(toks.Skip(dropTo + 1));
         return r;
     }
 
@@ -256,6 +341,9 @@ static class TSql
                 }
                 else if (typeName == "date")
                     r.AddRange(Tokenize("date(").Concat(inner).Concat(Tokenize(")")));
+                // CONVERT(datetime, '2016-8-1 9:00:00', 120): a datetime, kept as the stand-in stores datetimes.
+                else if (typeName is "datetime" or "datetime2" or "smalldatetime")
+                    r.AddRange(Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", 121)")));
                 else
                 {
                     string to = typeName switch

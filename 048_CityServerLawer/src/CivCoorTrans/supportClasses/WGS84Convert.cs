@@ -97,6 +97,15 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
         }
 
         /// <summary>
+        /// BD-09 to WGS84, longitude first.
+        /// </summary>
+        public static void FromBaidu09(double bdLon, double bdLat, out double wgLon, out double wgLat)
+        {
+            double[] gcj = Bd2gcj(bdLat, bdLon);
+            FromGCJ02(gcj[1], gcj[0], out wgLon, out wgLat);
+        }
+
+        /// <summary>
         /// Longitude/latitude to web Mercator metres; the result is {x, y}.
         /// </summary>
         public static double[] Lonlat2Mercator(double lon, double lat)

@@ -4,13 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.IO;
-using TaldaLor.DalriTra.util;
+using CityServer.DalriTra.util;
 using System.Web;
 using System.ServiceModel.Web;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 
-namespace TaldaLor.DalriTra
+namespace CityServer.DalriTra
 {
     public partial class REST : IREST
     {
