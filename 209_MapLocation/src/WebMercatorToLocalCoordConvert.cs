@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Plug.Tile.GoogleLocalProject.CoordTrans;
 
 namespace MapLocation
 {
