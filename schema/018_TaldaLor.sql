@@ -140,15 +140,31 @@ CREATE TABLE stationtype (
 CREATE TABLE station (
     ID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(100),
+    StationNO nvarchar(50),
     StationTypeID int,
+    SubType nvarchar(50),
+    Address nvarchar(200),
     ExternalID nvarchar(50),
     X float,
-    Y float
+    Y float,
+    MinScale float,
+    MaxScale float,
+    Gongyitu nvarchar(200),
+    Width int,
+    Height int,
+    DivisionID nvarchar(50),
+    项目编号 nvarchar(50),
+    areaName nvarchar(100)
 );
 
 CREATE TABLE sensortype (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50)
+    Name nvarchar(50),
+    Unit nvarchar(20),
+    DecimalPoint int,
+    Style nvarchar(20),
+    Format nvarchar(50),
+    OrderIndex int
 );
 
 CREATE TABLE sensor (
@@ -159,7 +175,9 @@ CREATE TABLE sensor (
     SensorTypeID int,
     Unit nvarchar(20),
     Uplimit float,
-    Lowlimit float
+    Lowlimit float,
+    Delay int,
+    TipVisible int
 );
 
 CREATE TABLE SensorAlertHistory (

@@ -1,56 +1,11 @@
 -- Tables of 083_CityServerDalriTra (CityServer.DalriTra), on three connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
---   scada:    stations, sensors and their readings (real-time, history, hourly cache), the
+--   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType and
+--             HourCacheData stand in 018_TaldaLor.sql, which 018 shares) (real-time, history, hourly cache), the
 --             district (分区) and green-project (绿化项目) tables, reclaimed-water users and
 --             water-quality check points;
 --   patrol:   the customer-service events (客服事件表), their work-order flows and flow settings;
 --   wsReport: the sewage plant's report data and the stored procedures the reports call.
-CREATE TABLE StationType (
-    ID int PRIMARY KEY,
-    Name nvarchar(50)
-);
-
-CREATE TABLE Station (
-    ID int PRIMARY KEY,
-    Name nvarchar(100),
-    StationNO nvarchar(50),
-    StationTypeID int,
-    SubType nvarchar(50),
-    Address nvarchar(200),
-    X float,
-    Y float,
-    MinScale float,
-    MaxScale float,
-    Gongyitu nvarchar(200),
-    Width int,
-    Height int,
-    DivisionID nvarchar(50),
-    项目编号 nvarchar(50),
-    areaName nvarchar(100)
-);
-
-CREATE TABLE SensorType (
-    ID int PRIMARY KEY,
-    Name nvarchar(50),
-    Unit nvarchar(20),
-    DecimalPoint int,
-    Style nvarchar(20),
-    Format nvarchar(50),
-    OrderIndex int
-);
-
-CREATE TABLE Sensor (
-    ID int PRIMARY KEY,
-    Name nvarchar(100),
-    ShortName nvarchar(50),
-    StationID int,
-    SensorTypeID int,
-    LowLimit float,
-    UpLimit float,
-    Delay int,
-    TipVisible int
-);
-
 CREATE TABLE SensorRealTime (
     SensorID int PRIMARY KEY,
     LastTime datetime,
@@ -63,12 +18,6 @@ CREATE TABLE HIS (
     SensorID int,
     ValueTime datetime,
     Value float
-);
-
-CREATE TABLE HourCacheData (
-    SensorID int,
-    PT datetime,
-    PV float
 );
 
 CREATE TABLE 分区表 (

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
+using System.Reflection;
 using CityInterface.Stubs;
 using NUnit.Framework;
 
@@ -18,7 +21,19 @@ namespace CityInterface.Tests
                 users.Rows.Add("U" + i, "用户" + i);
             using (new SmsGateway("http://127.0.0.1:8120/").BillingQuery("/bsService/Service.asmx", users))
             {
-                var pages = new FenneVan.FenneVan("http://127.0.0.1:8120/bsService/Service.asmx").getUserInfo();
+                // Under Mono a SOAP client's first call puts System.Web's configuration in this process's
+                // place, where the settings the other tests read are not: it is put back after the call.
+                FieldInfo system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+                object clientSystem = system.GetValue(null);
+                List<DataTable> pages;
+                try
+                {
+                    pages = new FenneVan.FenneVan("http://127.0.0.1:8120/bsService/Service.asmx").getUserInfo();
+                }
+                finally
+                {
+                    system.SetValue(null, clientSystem);
+                }
 
                 Assert.That(pages.Count, Is.EqualTo(2));
                 Assert.That(pages[0].Rows.Count, Is.EqualTo(10000));
