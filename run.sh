@@ -12,14 +12,16 @@ FASTCGI_PORT=9000
 SQLSERVER_PORT=1433
 SQLSERVER="$ROOT/stubs/SqlServer"
 export MONO_IOMAP=all
+# The program runs from a shadow copy: the native stand-ins it maps (CityInterface.dll.config) are found in web/bin through this.
+export LD_LIBRARY_PATH="$ROOT/web/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 
 missing() {
     local m=""
-    for c in dotnet mono nginx fastcgi-mono-server4; do
+    for c in dotnet mono nginx fastcgi-mono-server4 cc; do
         command -v "$c" >/dev/null 2>&1 || m="$m $c"
     done
     if [ -n "$m" ]; then
-        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light; dotnet SDK)" >&2
+        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light gcc; dotnet SDK)" >&2
         return 1
     fi
 }
@@ -28,6 +30,10 @@ build() {
     if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
        [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
         dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
+    fi
+    # The kernel32 stand-in (stubs/Kernel32) beside the program, where CityInterface.dll.config maps it.
+    if [ ! -f "$ROOT/web/bin/libkernel32.so" ] || [ "$ROOT/stubs/Kernel32/kernel32.c" -nt "$ROOT/web/bin/libkernel32.so" ]; then
+        cc -shared -fPIC -O2 -o "$ROOT/web/bin/libkernel32.so" "$ROOT/stubs/Kernel32/kernel32.c" || return 1
     fi
     if [ ! -f "$SQLSERVER/bin/SqlServer.dll" ] || \
        [ -n "$(find "$SQLSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$SQLSERVER/bin/SqlServer.dll" -print -quit)" ]; then

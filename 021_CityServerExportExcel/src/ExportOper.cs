@@ -738,8 +738,8 @@ namespace CityServer.ExportExcel
         private static void EnsureUnder(string baseDir, string path)
         {
             char sep = Path.DirectorySeparatorChar;
-            string root = Path.GetFullPath(baseDir).TrimEnd(sep, Path.AltDirectorySeparatorChar) + sep;
-            string full = Path.GetFullPath(path).TrimEnd(sep, Path.AltDirectorySeparatorChar) + sep;
+            string root = Path.GetFullPath(baseDir.Replace('\\', sep)).TrimEnd(sep, Path.AltDirectorySeparatorChar) + sep;
+            string full = Path.GetFullPath(path.Replace('\\', sep)).TrimEnd(sep, Path.AltDirectorySeparatorChar) + sep;
             if (!full.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                 throw new ArgumentException("路径超出导出目录");
         }

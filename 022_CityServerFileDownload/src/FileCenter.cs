@@ -53,7 +53,7 @@ namespace CityServer.FileDownload
 
         }
         const int MIN_FREE_SPACE_BYTES = 1 * 1024 * 1024 * 1024;
-        static bool isMongoDB { get { return MongoDBHelper.Instance.Database != null; } }
+        internal static bool isMongoDB { get { return MongoDBHelper.Instance.Database != null; } }
 
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace CityServer.FileDownload
         /// <summary>
         /// 判断相对路径中是否包含上级目录片段
         /// </summary>
-        private static bool HasParentSegment(string fileName)
+        internal static bool HasParentSegment(string fileName)
         {
             if (string.IsNullOrEmpty(fileName))
                 return false;
@@ -397,11 +397,11 @@ namespace CityServer.FileDownload
         }
 
 
-        private static string GetFileAbsPathInSolution(string fileName)
+        internal static string GetFileAbsPathInSolution(string fileName)
         {
             return Path.Combine(AppHome.CityTemp, AppConfigXml.SolutionName) + fileName;
         }
-        private static string GetFileAbsPathInBuffile(string fileName)
+        internal static string GetFileAbsPathInBuffile(string fileName)
         {
             return Path.Combine(AppHome.BaseDirectory, @"buffile\OutFiles\UpLoadFiles") + fileName;
         }

@@ -19,6 +19,8 @@ namespace CityServer.FileDownload
 
         public int version { get; set; }
 
+        public int createUser { get; set; }
+
         public string createTime { get; set; }
 
         public string updateTime { get; set; }

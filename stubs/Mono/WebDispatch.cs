@@ -1,6 +1,8 @@
 // Stand-in for what .NET's WCF web dispatch does and Mono 6.8's does not:
 // - a query value is split from its name at the first '=' and then URL-decoded; Mono decodes the
 //   whole query first and drops a value that holds '=' or '&' (e.g. the padding of a base64 value);
+// - a query variable that the request leaves out binds as null, or a value type's default; Mono binds
+//   the body to it instead, and throws on a Stream body;
 // - a Stream that an operation hands back (returned, or through CreateStreamResponse) is closed
 //   once read; Mono leaves it open, so a proxied HttpWebResponse keeps its connection for good.
 //   Mono's host buffers each reply anyway, so the stream is read whole before the reply is written;
@@ -13,6 +15,7 @@
 // EmptyReplyInvoker round the invoker of each operation that answers with a Message.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -54,7 +57,19 @@ namespace System.ServiceModel.Web
 
         public void DeserializeRequest(Message message, object[] parameters)
         {
+            // A query variable missing from the request binds as null (a value type as its default) in .NET;
+            // Mono takes the operation's parameter for the body instead (and throws on a Stream body), so the
+            // missing names are handed to Mono with a default value and set back afterwards.
+            Uri sent = message.Headers.To;
+            var missing = sent == null ? new List<string>() : queryParts.Keys.Where(n => !sent.Query.TrimStart('?').Split('&')
+                .Any(p => string.Equals(WebUtility.UrlDecode(p.Split('=')[0]), n, StringComparison.OrdinalIgnoreCase))).ToList();
+            if (missing.Count > 0)
+                message.Headers.To = new Uri(sent.AbsoluteUri + (sent.Query.Length > 1 ? "&" : sent.Query.Length == 1 ? "" : "?")
+                    + string.Join("&", missing.Select(n => n + "=" + Uri.EscapeDataString(DefaultText(parts[queryParts[n]].Type)))));
             inner.DeserializeRequest(message, parameters);
+            message.Headers.To = sent;
+            foreach (string name in missing)
+                parameters[queryParts[name]] = parts[queryParts[name]].Type.IsValueType ? Activator.CreateInstance(parts[queryParts[name]].Type) : null;
             Uri to = message.Headers.To;
             if (to == null || queryParts.Count == 0)
                 return;
@@ -65,6 +80,11 @@ namespace System.ServiceModel.Web
                 if (eq > 0 && queryParts.TryGetValue(WebUtility.UrlDecode(pair.Substring(0, eq)), out i))
                     parameters[i] = converter.ConvertStringToValue(WebUtility.UrlDecode(pair.Substring(eq + 1)), parts[i].Type);
             }
+        }
+
+        private string DefaultText(Type type)
+        {
+            return type.IsValueType ? converter.ConvertValueToString(Activator.CreateInstance(type), type) : "";
         }
 
         public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)

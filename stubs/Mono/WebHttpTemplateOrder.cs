@@ -61,7 +61,21 @@ namespace System.ServiceModel.Web
                     operations.Add(new KeyValuePair<UriTemplate, OperationDescription>(new UriTemplate(template ?? od.Name), od));
                 }
                 // More literal path segments first; the declaration order stays among equals.
-                operations = operations.OrderByDescending(p => p.Key.PathSegmentVariableNames.Count == 0 ? int.MaxValue : LiteralSegments(p.Key)).ToList();
+                // A template ending in a wildcard ("upload/*") comes after those without one.
+                operations = operations.OrderByDescending(p => p.Key.PathSegmentVariableNames.Count == 0 ? int.MaxValue : LiteralSegments(p.Key))
+                    .ThenBy(p => p.Key.ToString().Split('?')[0].EndsWith("*")).ToList();
+            }
+
+            // Mono matches a wildcard template's last literal as a prefix ("upload/*" takes "uploadBigFile/a"):
+            // each literal segment must be a whole segment of the request.
+            private bool WholeSegments(UriTemplate template, Uri to)
+            {
+                string[] segments = template.ToString().Split('?')[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] sent = to.AbsolutePath.Substring(Math.Min(to.AbsolutePath.Length, baseUri.AbsolutePath.TrimEnd('/').Length)).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < segments.Length && segments[i] != "*"; i++)
+                    if (!segments[i].Contains("{") && (i >= sent.Length || !string.Equals(segments[i], Uri.UnescapeDataString(sent[i]), StringComparison.OrdinalIgnoreCase)))
+                        return false;
+                return true;
             }
 
             private static int LiteralSegments(UriTemplate template)
@@ -90,7 +104,7 @@ namespace System.ServiceModel.Web
                         if (method != "*" && !string.Equals(method, request.Method, StringComparison.OrdinalIgnoreCase))
                             continue;
                         UriTemplateMatch match = p.Key.Match(baseUri, to);
-                        if (match != null)
+                        if (match != null && WholeSegments(p.Key, to))
                         {
                             uriMatched = true;
                             message.Properties["UriTemplateMatchResults"] = match;
