@@ -5,7 +5,7 @@ namespace GeoIntelligenceServer.ImsBaseOper
 {
     //选择类
     [Serializable]
-    [XmlInclude(typeof(CWebSelectPara))]
+    [XmlInclude(typeof(CWebSelectParam))]
     public class CWebAttSelect
     {
         /// <summary>
