@@ -57,3 +57,5 @@ namespace ZalraVia.QuickDataBase.Query { }
 namespace ZalraVia.QuickDataBase.SqlBuilders { }
 namespace ZalraVia.UAMServices.Authorize { }
 namespace log4net.GIS { }
+// The core (062, 292 and the parts joined with them).
+namespace Peldavia.MapGISCitySvr.Lawer.Data { }

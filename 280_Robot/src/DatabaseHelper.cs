@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer.Database;
 using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;

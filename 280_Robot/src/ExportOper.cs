@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
@@ -105,7 +106,7 @@ namespace Robot
                         //Excel的列名都设成粗体
                         NPOI.HSSF.UserModel.HSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                         NPOI.HSSF.UserModel.HSSFFont font = book.CreateFont() as NPOI.HSSF.UserModel.HSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 
@@ -232,7 +233,7 @@ namespace Robot
                         //Excel的列名都设成粗体
                         NPOI.XSSF.UserModel.XSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.XSSF.UserModel.XSSFCellStyle;
                         NPOI.XSSF.UserModel.XSSFFont font = book.CreateFont() as NPOI.XSSF.UserModel.XSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 
@@ -377,7 +378,7 @@ namespace Robot
                             //Excel的列名都设成粗体
                             NPOI.HSSF.UserModel.HSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                             NPOI.HSSF.UserModel.HSSFFont font = book.CreateFont() as NPOI.HSSF.UserModel.HSSFFont;
-                            font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                            font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                             boldStyle.SetFont(font);
                             sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 
@@ -504,7 +505,7 @@ namespace Robot
                             //Excel的列名都设成粗体
                             NPOI.XSSF.UserModel.XSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.XSSF.UserModel.XSSFCellStyle;
                             NPOI.XSSF.UserModel.XSSFFont font = book.CreateFont() as NPOI.XSSF.UserModel.XSSFFont;
-                            font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                            font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                             boldStyle.SetFont(font);
                             sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 
@@ -622,11 +623,11 @@ namespace Robot
                     cell.SetCellValue(TableName);//创建第0行0列
 
                     NPOI.HSSF.UserModel.HSSFCellStyle titleStyle = book.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
-                    titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+                    titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
                     NPOI.HSSF.UserModel.HSSFFont titleFont = book.CreateFont() as NPOI.HSSF.UserModel.HSSFFont;
                     // FontHeight is in 1/20 pt, so 90 * 3.6 = 324 gives a 16.2 pt title.
                     titleFont.FontHeight = (double)90*3.6;
-                    titleFont.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                    titleFont.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                     titleStyle.SetFont(titleFont);
                     cell.CellStyle = titleStyle;
                     // The title in row 0 is merged across all data columns, the header goes in row
@@ -642,7 +643,7 @@ namespace Robot
                         sheet.GetRow(1).CreateCell(j).SetCellValue(dt.Columns[j].ToString());
                         NPOI.HSSF.UserModel.HSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                         NPOI.HSSF.UserModel.HSSFFont font = book.CreateFont() as NPOI.HSSF.UserModel.HSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(1).GetCell(j).CellStyle = boldStyle;
                         //设置列宽
@@ -736,10 +737,10 @@ namespace Robot
                     cell.SetCellValue(TableName);//创建第0行0列
 
                     NPOI.XSSF.UserModel.XSSFCellStyle titleStyle = book.CreateCellStyle() as NPOI.XSSF.UserModel.XSSFCellStyle;
-                    titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+                    titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
                     NPOI.XSSF.UserModel.XSSFFont titleFont = book.CreateFont() as NPOI.XSSF.UserModel.XSSFFont;
                     titleFont.FontHeight = (double)90 * 3.6;
-                    titleFont.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                    titleFont.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                     titleStyle.SetFont(titleFont);
                     cell.CellStyle = titleStyle;
 
@@ -754,7 +755,7 @@ namespace Robot
                         sheet.GetRow(1).CreateCell(j).SetCellValue(dt.Columns[j].ToString());
                         NPOI.XSSF.UserModel.XSSFCellStyle boldStyle = book.CreateCellStyle() as NPOI.XSSF.UserModel.XSSFCellStyle;
                         NPOI.XSSF.UserModel.XSSFFont font = book.CreateFont() as NPOI.XSSF.UserModel.XSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(1).GetCell(j).CellStyle = boldStyle;
                         //设置列宽
@@ -931,7 +932,7 @@ namespace Robot
                         //Excel的列名都设成粗体
                         HSSFCellStyle boldStyle = workbook.CreateCellStyle() as HSSFCellStyle;
                         HSSFFont font = workbook.CreateFont() as HSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 
@@ -1324,7 +1325,7 @@ namespace Robot
                         //Excel的列名都设成粗体
                         XSSFCellStyle boldStyle = workbook.CreateCellStyle() as NPOI.XSSF.UserModel.XSSFCellStyle;
                         XSSFFont font = workbook.CreateFont() as NPOI.XSSF.UserModel.XSSFFont;
-                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                        font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                         boldStyle.SetFont(font);
                         sheet.GetRow(0).GetCell(j).CellStyle = boldStyle;
 

@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using System.Json;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;

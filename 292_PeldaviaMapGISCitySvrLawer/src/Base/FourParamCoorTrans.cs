@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 
 namespace Peldavia.MapGISCitySvr.Lawer.Base
 {

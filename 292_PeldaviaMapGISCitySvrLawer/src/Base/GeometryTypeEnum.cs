@@ -9,6 +9,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     public enum GeometryTypeEnum
     {
         /// <summary>
+        /// 未指定（FindResult 的初值）
+        /// </summary>
+        [EnumMember]
+        Default = 0,
+        /// <summary>
         /// 几何矩形
         /// </summary>
         [EnumMember]

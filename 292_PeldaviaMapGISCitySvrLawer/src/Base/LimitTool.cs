@@ -8,6 +8,7 @@ using Peldavia.MapGISCitySvr.Lawer.Map;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Linq;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 namespace Peldavia.MapGISCitySvr.Lawer.Base
 {
   /// <summary>

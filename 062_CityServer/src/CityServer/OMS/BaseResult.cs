@@ -1,4 +1,5 @@
 using System;
+using CityServer.CaseCenter.Model;
 
 namespace CityServer.OMS
 {

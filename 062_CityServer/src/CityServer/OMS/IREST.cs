@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using SyraTix.Entity;

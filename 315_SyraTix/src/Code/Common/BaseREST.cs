@@ -1,4 +1,6 @@
 using System;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
+using CityServer.Lawer;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

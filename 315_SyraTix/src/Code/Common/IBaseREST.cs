@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
+using CityServer.Lawer;
 using System.ComponentModel;
 using System.IO;
 using System.ServiceModel;

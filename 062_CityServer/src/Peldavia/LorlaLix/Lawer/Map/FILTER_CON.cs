@@ -2,9 +2,9 @@ using System;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 
-using Peldavia.LorlaLix.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 
-namespace Peldavia.LorlaLix.Lawer.Map {
+namespace Peldavia.MapGISCitySvr.Lawer.Map {
     /// <summary>
     /// Data contract for one map request. ExtensionData keeps members this type does not declare,
     /// so they survive a round trip through the service.

@@ -6,10 +6,10 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.Text;
-using Peldavia.LorlaLix.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Collections.Generic;
 
-namespace Peldavia.LorlaLix.Lawer.Map {
+namespace Peldavia.MapGISCitySvr.Lawer.Map {
 
     #region 请求参数部分
     /// <summary>
@@ -24,7 +24,7 @@ namespace Peldavia.LorlaLix.Lawer.Map {
         /// tolerance and buffer distance used to widen it.
         /// </summary>
         private Geometry geometry = null;
-        private Peldavia.LorlaLix.Lawer.Base.Envelope mapextent = null;
+        private Peldavia.MapGISCitySvr.Lawer.Base.Envelope mapextent = null;
         private Screen imageDisplay = null;
         private int tolerance = 0;
         private double bufdistance = 0;

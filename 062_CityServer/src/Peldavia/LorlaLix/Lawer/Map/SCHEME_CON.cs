@@ -1,8 +1,8 @@
 using System;
-using Peldavia.LorlaLix.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Runtime.Serialization;
 
-namespace Peldavia.LorlaLix.Lawer.Map {
+namespace Peldavia.MapGISCitySvr.Lawer.Map {
     /// <summary>
     /// 该配置类作用主要是包装一次数据抽取需求
     /// </summary>

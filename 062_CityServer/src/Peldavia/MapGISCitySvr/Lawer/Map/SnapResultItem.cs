@@ -74,7 +74,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             set { atts = value; }
         }
 
-        private GeometryTypeEnum geotype = GeometryTypeEnum.point;
+        private GeometryTypeEnum geotype = GeometryTypeEnum.Point;
         [DataMember(Order = 5, Name = "geometryType")]
         public string geometryType
         {

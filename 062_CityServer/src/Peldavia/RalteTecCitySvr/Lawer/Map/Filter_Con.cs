@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Peldavia.RalteTecCitySvr.Lawer.Base;
-namespace Peldavia.RalteTecCitySvr.Lawer.Map
+using Peldavia.MapGISCitySvr.Lawer.Base;
+namespace Peldavia.MapGISCitySvr.Lawer.Map
 {
     /// <summary>
     /// 定义外部访问独立服务时要素查询的一些属性

@@ -4,11 +4,9 @@ using System.Xml;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Peldavia.RalteTecCitySvr.Lawer.Base;
-using Peldavia.RalteTecCitySvr.Lawer.Common;
-using Peldavia.RalteTecCitySvr.Lawer.Geometry;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 
-namespace Peldavia.RalteTecCitySvr.Lawer.Map
+namespace Peldavia.MapGISCitySvr.Lawer.Map
 {
     #region 地图信息定义
 
@@ -26,11 +24,11 @@ namespace Peldavia.RalteTecCitySvr.Lawer.Map
         /// </summary>
         public MapInfo()
         {
-            spatialreference = new Peldavia.RalteTecCitySvr.Lawer.Base.SpatialReference();
+            spatialreference = new Peldavia.MapGISCitySvr.Lawer.Base.SpatialReference();
             units = MapUnitsEnum.meters;
             units = MapUnitsEnum.meters;
             layers = new FeatureLayers();
-            tileinfo = new Peldavia.RalteTecCitySvr.Lawer.Tile.TileInfo();
+            tileinfo = new Peldavia.MapGISCitySvr.Lawer.Tile.TileInfo();
             initialextent = new Envelope();
             fullextent = new Envelope();
             doc = new DocumentInfo();
@@ -125,18 +123,18 @@ namespace Peldavia.RalteTecCitySvr.Lawer.Map
             set { copyrighttext = value; }
         }
 
-        private Peldavia.RalteTecCitySvr.Lawer.Base.SpatialReference spatialreference;
+        private Peldavia.MapGISCitySvr.Lawer.Base.SpatialReference spatialreference;
         /// <summary>
         ///  地图的空间参考。
         /// </summary>
         [DataMember(Name = "spatialReference", Order = 4)]
-        public Peldavia.RalteTecCitySvr.Lawer.Base.SpatialReference Spatialreference
+        public Peldavia.MapGISCitySvr.Lawer.Base.SpatialReference Spatialreference
         {
             get { return spatialreference; }
             set { spatialreference = value; }
         }
 
-        private Peldavia.RalteTecCitySvr.Lawer.Base.MapUnitsEnum units;
+        private Peldavia.MapGISCitySvr.Lawer.Base.MapUnitsEnum units;
         /// <summary>
         /// 用于计算比例、距离和面积等地图度量的测量单位。
         /// </summary>
@@ -184,23 +182,23 @@ namespace Peldavia.RalteTecCitySvr.Lawer.Map
             set { layers = value; }
         }
 
-        private Peldavia.RalteTecCitySvr.Lawer.Tile.TileInfo tileinfo;
+        private Peldavia.MapGISCitySvr.Lawer.Tile.TileInfo tileinfo;
         /// <summary>
         ///  地图缓存配置信息
         /// </summary>
         [DataMember(Name = "tileInfo", Order = 7)]
-        public Peldavia.RalteTecCitySvr.Lawer.Tile.TileInfo MapTileInfo
+        public Peldavia.MapGISCitySvr.Lawer.Tile.TileInfo MapTileInfo
         {
             get { return tileinfo; }
             set { tileinfo = value; }
         }
 
-        private Peldavia.RalteTecCitySvr.Lawer.Base.Envelope initialextent;
+        private Peldavia.MapGISCitySvr.Lawer.Base.Envelope initialextent;
         /// <summary>
         ///  地图的初始显示区域。该属性在首次装载地图时，设置地图的初始显示区域。
         /// </summary>
         [DataMember(Order = 8, Name = "initialExtent")]
-        public Peldavia.RalteTecCitySvr.Lawer.Base.Envelope InitialExtent
+        public Peldavia.MapGISCitySvr.Lawer.Base.Envelope InitialExtent
         {
             get { return initialextent; }
             set { initialextent = value; }
@@ -211,7 +209,7 @@ namespace Peldavia.RalteTecCitySvr.Lawer.Map
         ///  地图服务的范围。客户端通过设置此属性来设置显示的区域。
         /// </summary>
         [DataMember(Order = 9, Name = "fullExtent")]
-        public Peldavia.RalteTecCitySvr.Lawer.Base.Envelope FullExtent
+        public Peldavia.MapGISCitySvr.Lawer.Base.Envelope FullExtent
         {
             get { return fullextent; }
             set { fullextent = value; }

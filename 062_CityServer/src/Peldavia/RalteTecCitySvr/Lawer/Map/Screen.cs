@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace Peldavia.RalteTecCitySvr.Lawer.Map
+namespace Peldavia.MapGISCitySvr.Lawer.Map
 {
     [DataContract(Namespace = "http://contracts.example/civ")]
     public class Screen : IExtensibleDataObject
