@@ -86,6 +86,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         protected string length;
         protected string pointLen;
         protected bool allowNull;
+        /// <summary>
+        /// 是否可见（gis:Mask 不为 true 时可见）
+        /// </summary>
+        protected bool visible;
 
         #endregion   类成员
         #region 构造函数
@@ -114,6 +118,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             field.Length = this.Length;
             field.PointLen = this.PointLen;
             field.AllowNull = this.AllowNull;
+            field.Visible = this.Visible;
             return field;
         }
 
@@ -268,6 +273,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             }
         }
         #endregion
+        #region visible
+        [DataMember(Order = 9, Name = "Visible")]
+        public bool Visible { get { return this.visible; } set { this.visible = value; } }
+        #endregion
 
         #endregion
         #region 辅助/备用方法
@@ -300,6 +309,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                         mapgisField.ID = "-100";
                         break;
                     }
+                    mapgisField.visible = true;
                 }
                 // ID, Name, Type and Alias are required. A missing attribute or child element
                 // throws here, unlike the optional children below.
