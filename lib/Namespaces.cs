@@ -77,3 +77,5 @@ namespace CityServer.Web.Service.Common { }
 namespace CityServer.Interface { }
 namespace CityServer.DataAccess.SqlServer { }
 namespace Common.OperatingCenter { }
+// The core (062, 292 and the parts joined with them).
+namespace Peldavia.MapGISCitySvr.Lawer.Data { }
