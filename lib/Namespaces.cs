@@ -79,3 +79,27 @@ namespace CityServer.Web.Service.Common { }
 namespace CityServer.Interface { }
 namespace CityServer.DataAccess.SqlServer { }
 namespace Common.OperatingCenter { }
+// 062's imports of namespaces from which it uses nothing.
+namespace CityServer.Corba { }
+namespace CityServer.DBHandlers { }
+namespace CityServer.DataEngineOP.CKH { }
+namespace CityServer.DataTypes.Configuration { }
+namespace CityServer.DataTypes.MapGIS10 { }
+namespace CityServer.DataTypes.RemoteFile { }
+namespace CityServer.DataTypes.Request { }
+namespace CityServer.DataTypes.Response { }
+namespace CityServer.DataTypes.VirtualCollaboration { }
+namespace CityServer.Json { }
+namespace CityServer.LawerSystem { }
+namespace CityServer.LawerSystem.RemoteConfigurations { }
+namespace CityServer.Log { }
+namespace CityServer.Util { }
+namespace DataProcess { }
+namespace Peldavia.CQ.Common.Utility { }
+namespace Peldavia.Cache { }
+namespace Peldavia.Cache.MSCache { }
+namespace Peldavia.CityPublish.DataExchange { }
+namespace Peldavia.Common { }
+namespace Peldavia.GISWebService.ClientHelper { }
+namespace Peldavia.MapGISCitySvr.MobileCache { }
+namespace PeldaviaCommonFun { }

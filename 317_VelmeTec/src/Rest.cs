@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;

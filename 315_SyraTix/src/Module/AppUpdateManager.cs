@@ -1,4 +1,5 @@
 using ICSharpCode.SharpZipLib.Zip;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Robot;

@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer;
 using System.IO;
 
 using System.ServiceModel;

@@ -1,4 +1,5 @@
 using MelveTec.EgovInterface;
+using CityServer.Lawer;
 using MelveTec.Membership;
 using MelveTec.Security;
 using Robot;

@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer;
 using System.Net.NetworkInformation;
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace CityServer.Lawer.CivCoorTrans.supportClasses
 {
-    public class CoorTransUtils
+    public partial class CoorTransUtils
     {
         /// <summary>
         /// The same double as Math.PI.

@@ -1,4 +1,5 @@
 using System;
+using MapGIS.WMC;
 using System.Json;
 
 namespace CityServer.OMS.CaseManager

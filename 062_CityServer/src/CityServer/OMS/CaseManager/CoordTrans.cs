@@ -1,10 +1,12 @@
 using System;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 using System.Json;
+using TransParamFour = CityServer.Lawer.CivCoorTrans.supportClasses.FourParam;
+using TransParamSeven = CityServer.Lawer.CivCoorTrans.supportClasses.SevenParam;
 using Newtonsoft.Json;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Conventions;
 using MongoDB.Driver;
-using MongoDB.Driver.Builders;
 using MongoDB.Driver.Linq;
 using System.ServiceModel;
 using System.Security.Cryptography;

@@ -19,6 +19,18 @@ namespace CityServer.OMS.CaseManager
         DiffFieldInfo = 0x80,
         MissFieldInfo = 0x100,
         ExtraFieldInfo = 0x200,
-        DiffFieldOrder = 0x400
+        DiffFieldOrder = 0x400,
+        /// <summary>
+        /// 字段名(及大小写)不同
+        /// </summary>
+        ColumnName = 0x800,
+        /// <summary>
+        /// 字段顺序不同
+        /// </summary>
+        ColumnOrder = 0x1000,
+        /// <summary>
+        /// 字段类型不同
+        /// </summary>
+        ColumnType = 0x2000
     }
 }

@@ -1899,26 +1899,6 @@ namespace CityServer.OMS.CaseManager
         public string GroupName;
     }
 
-    public enum SyncDiffType
-    {
-        /// <summary>
-        /// 相同
-        /// </summary>
-        None,
-        /// <summary>
-        /// 字段名(及大小写)不同
-        /// </summary>
-        ColumnName,
-        /// <summary>
-        /// 字段顺序不同
-        /// </summary>
-        ColumnOrder,
-        /// <summary>
-        /// 字段类型不同
-        /// </summary>
-        ColumnType,
-    }
-
     public class SyncPair
     {
         public string TableName;
