@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -127,7 +128,7 @@ namespace VelmeTec.Module
                         DbInClauseParam<T> inParam = new DbInClauseParam<T>(valus.ToList(), "");
                         dbParams.AddRange(inParam.ToDbParamList());
                         string sql = string.Format("SELECT * from RE_USER_NOTIFICATION where {0} IN ({1})", queryField, inParam.ParamsInSql());
-                        DataTable result1 = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errorLog,dbParams);
+                        DataTable result1 = DatabaseHelper.Instance.ExecuteDataTable(sql, out errorLog,dbParams);
                         if (result1 == null || result1.Rows.Count == 0)
                         {
                             result.ResultCode = -101;

@@ -1,4 +1,5 @@
 using System;
+using SyraTix.Entity;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;

@@ -12,6 +12,7 @@ namespace CityServer.OMS
     /// </summary>
     public class MobileKeyValuePair
     {
+        public int id;
         public string Key;
         public string Value;
         public string Label;

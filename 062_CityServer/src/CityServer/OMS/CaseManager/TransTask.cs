@@ -15,7 +15,7 @@ namespace CityServer.OMS.CaseManager
         /// <summary>
         /// Count is not set here and starts at zero. clause and primaryField are null when omitted.
         /// </summary>
-        public TransTask(string group, string tableName, string fieldName, string type, string desc, string clause = null, string primaryField = null)
+        public TransTask(string group, string tableName, string fieldName, string type, string desc = null, string clause = null, string primaryField = null)
         {
             this.Group = group;
             this.TableName = tableName;
