@@ -57,6 +57,8 @@ namespace ZalraVia.QuickDataBase.Query { }
 namespace ZalraVia.QuickDataBase.SqlBuilders { }
 namespace ZalraVia.UAMServices.Authorize { }
 namespace log4net.GIS { }
+// The core (062, 292 and the parts joined with them).
+namespace Peldavia.MapGISCitySvr.Lawer.Data { }
 // 083_CityServerDalriTra's imports of namespaces that no part declares.
 namespace RalteTec.CIV.ExcelReadWrite { }
 namespace CityServer.NetServer { }
@@ -77,5 +79,27 @@ namespace CityServer.Web.Service.Common { }
 namespace CityServer.Interface { }
 namespace CityServer.DataAccess.SqlServer { }
 namespace Common.OperatingCenter { }
-// The core (062, 292 and the parts joined with them).
-namespace Peldavia.MapGISCitySvr.Lawer.Data { }
+// 062's imports of namespaces from which it uses nothing.
+namespace CityServer.Corba { }
+namespace CityServer.DBHandlers { }
+namespace CityServer.DataEngineOP.CKH { }
+namespace CityServer.DataTypes.Configuration { }
+namespace CityServer.DataTypes.MapGIS10 { }
+namespace CityServer.DataTypes.RemoteFile { }
+namespace CityServer.DataTypes.Request { }
+namespace CityServer.DataTypes.Response { }
+namespace CityServer.DataTypes.VirtualCollaboration { }
+namespace CityServer.Json { }
+namespace CityServer.LawerSystem { }
+namespace CityServer.LawerSystem.RemoteConfigurations { }
+namespace CityServer.Log { }
+namespace CityServer.Util { }
+namespace DataProcess { }
+namespace Peldavia.CQ.Common.Utility { }
+namespace Peldavia.Cache { }
+namespace Peldavia.Cache.MSCache { }
+namespace Peldavia.CityPublish.DataExchange { }
+namespace Peldavia.Common { }
+namespace Peldavia.GISWebService.ClientHelper { }
+namespace Peldavia.MapGISCitySvr.MobileCache { }
+namespace PeldaviaCommonFun { }
