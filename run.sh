@@ -1,7 +1,7 @@
 #!/bin/bash
 # The back end's one entry point.
-#   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql),
-#                    then serve http://127.0.0.1:8117/CityInterface
+#   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql)
+#                    and the GIS server stand-in (stubs/GisServer), then serve http://127.0.0.1:8117/CityInterface
 #   ./run.sh stop    stop what start started
 #   ./run.sh test    build, start, run the tests, stop; exits non-zero on any failure
 set -u
@@ -11,6 +11,7 @@ PORT=8117
 FASTCGI_PORT=9000
 SQLSERVER_PORT=1433
 SQLSERVER="$ROOT/stubs/SqlServer"
+GISSERVER="$ROOT/stubs/GisServer"
 export MONO_IOMAP=all
 
 missing() {
@@ -26,12 +27,16 @@ missing() {
 
 build() {
     if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
-       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
+       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o -path "$GISSERVER" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
         dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
     fi
     if [ ! -f "$SQLSERVER/bin/SqlServer.dll" ] || \
        [ -n "$(find "$SQLSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$SQLSERVER/bin/SqlServer.dll" -print -quit)" ]; then
         dotnet build "$SQLSERVER/SqlServer.csproj" -nologo -v q -o "$SQLSERVER/bin" || return 1
+    fi
+    if [ ! -f "$GISSERVER/bin/GisServer.dll" ] || \
+       [ -n "$(find "$GISSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$GISSERVER/bin/GisServer.dll" -print -quit)" ]; then
+        dotnet build "$GISSERVER/GisServer.csproj" -nologo -v q -o "$GISSERVER/bin" || return 1
     fi
 }
 
@@ -51,12 +56,35 @@ start_sqlserver() {
     return 1
 }
 
+# The GIS server stand-in on 127.0.0.1 at each port the map service files (ConfCenter/*/MapServers/*.civs)
+# name, with an empty folder of map documents (run/gisdata) that the tests fill.
+start_gisserver() {
+    local ports="" p
+    for p in $(grep -ho '"m_GISServerPort" *: *[0-9]*' "$ROOT"/ConfCenter/*/MapServers/*.civs | grep -o '[0-9]*$' | sort -u); do
+        ports="$ports --port $p"
+    done
+    [ -z "$ports" ] && return 0
+    rm -rf "$RUN/gisdata"
+    mkdir -p "$RUN/gisdata"
+    nohup dotnet "$GISSERVER/bin/GisServer.dll" $ports --data "$RUN/gisdata" > "$RUN/gisserver.log" 2>&1 &
+    echo $! > "$RUN/gisserver.pid"
+    for i in $(seq 1 30); do
+        grep -q "listening on" "$RUN/gisserver.log" && return 0
+        kill -0 "$(cat "$RUN/gisserver.pid")" 2>/dev/null || break
+        sleep 1
+    done
+    echo "the GIS server stand-in did not start; see $RUN/gisserver.log" >&2
+    cat "$RUN/gisserver.log" >&2
+    return 1
+}
+
 start() {
     missing || return 1
     build || return 1
     mkdir -p "$RUN"
     stop >/dev/null 2>&1
     start_sqlserver || return 1
+    start_gisserver || return 1
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
@@ -83,7 +111,8 @@ stop() {
     fi
     pkill -f "fastcgi-mono-server4.exe /applications=/CityInterface:$ROOT/web/" 2>/dev/null
     [ -f "$RUN/sqlserver.pid" ] && kill "$(cat "$RUN/sqlserver.pid")" 2>/dev/null
-    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid"
+    [ -f "$RUN/gisserver.pid" ] && kill "$(cat "$RUN/gisserver.pid")" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid"
     echo "stopped"
 }
 

@@ -10,10 +10,11 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 003_CityServerAuxDataServer at rest/services/auxdataserver.svc: the layer lists of the
-    /// map service file ConfCenter\default\MapServers\sample.civs, and the jobs kept in the database.
+    /// map service file ConfCenter\default\MapServers\sample.civs, and the jobs kept in the database
+    /// (the jobs on the GIS server are in AuxDataServerGisTests.cs).
     /// </summary>
     [TestFixture]
-    public class AuxDataServerTests
+    public partial class AuxDataServerTests
     {
         private const string Service = "/rest/services/auxdataserver.svc";
 

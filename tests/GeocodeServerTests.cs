@@ -12,7 +12,7 @@ namespace CityInterface.Tests
     /// 027_CityServerGeocodeServer at rest/services/geocodeserver.svc: place-name search in the GIS
     /// database and coordinate conversions on the solution's transform parameters
     /// (ConfCenter\default\trans_params.json: WGS84, central meridian 114, no shift).
-    /// GetLocline and the oracle search need the GIS server and are not tested here.
+    /// GetLocline reads the location lines of the GIS server's map (tests/GisMaps/sample.json); the oracle search is not tested here.
     /// </summary>
     [TestFixture]
     public class GeocodeServerTests
@@ -194,6 +194,27 @@ namespace CityInterface.Tests
             JObject gcj = JObject.Parse(Site.Get(Service + "/BD09MercatorToGCjWGS?x=" + x.ToString("R", CultureInfo.InvariantCulture) + "&y=" + y.ToString("R", CultureInfo.InvariantCulture)));
             Assert.That((double)gcj["L"], Is.EqualTo(114).Within(0.001));
             Assert.That((double)gcj["B"], Is.EqualTo(30).Within(0.001));
+        }
+
+        [Test]
+        public void GetLoclineBuildsTheTreeOfTheLocationLinesAndRefusesAMapWithoutThem()
+        {
+            GisMaps.Put("sample");
+            GisMaps.Put("HydModel");
+            JArray tree = JArray.Parse(Site.Get(Service + "/sample/GetLocline?keyfield=" + Uri.EscapeDataString("城东")));
+            Assert.That(tree.Select(l => (string)l["name"] + ">" + string.Join(",", l["children"].Select(c => (string)c["name"]))), Is.EqualTo(new[] { "城东区>东街" }));
+            Assert.That(tree[0]["geometry"]["rings"][0].Count(), Is.EqualTo(5));
+            Assert.That((string)tree[0]["children"][0]["children"].Type.ToString(), Is.EqualTo("Null"));
+            // Only the street matches: its district is filled in above it, without a shape.
+            tree = JArray.Parse(Site.Get(Service + "/sample/GetLocline?keyfield=" + Uri.EscapeDataString("东街")));
+            Assert.That((string)tree[0]["name"] + ">" + (string)tree[0]["children"][0]["name"], Is.EqualTo("城东区>东街"));
+            Assert.That(tree[0]["geometry"].Type, Is.EqualTo(JTokenType.Null));
+
+            using (var response = Site.Send("GET", Service + "/HydModel/GetLocline?keyfield=x"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层不存在：定位线"));
+            }
         }
     }
 }

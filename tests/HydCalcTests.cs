@@ -1,13 +1,19 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
 namespace CityInterface.Tests
 {
     /// <summary>037_TaldaLorHydCalc at rest/services/hydcalc.svc, map server HydModel (ConfCenter\default\MapServers):
-    /// the jobs on the hydraulic model database (048's InitDataBaseTable, on the SQL Server the HydCalcDBServer setting names).</summary>
+    /// the jobs on the hydraulic model database (048's InitDataBaseTable, on the SQL Server the HydCalcDBServer setting names),
+    /// and the model jobs on the GIS server's map HydModel (tests/GisMaps/HydModel.json: pipes P1-P2-P3 in a row, P4 off
+    /// the joint of P2 and P3 to the user U1, valves V1 and V2 at the far ends of P2 and P3, the source S1 at the start of P1).</summary>
     [TestFixture]
     public class HydCalcTests
     {
@@ -121,6 +127,101 @@ namespace CityInterface.Tests
             Assert.That(Get("UpdateRecordFromDBTab", "TableName", "方案信息", "SetValue", "方案状态=3", "sql", "ID=" + id), Is.EqualTo("true"));
             Assert.That(Convert.ToInt32(Sql("select 方案状态 from 方案信息 where ID = @p0", id)), Is.EqualTo(3));
             Assert.That(Get("UpdateRecordFromDBTab", "TableName", "方案信息", "SetValue", "方案状态=4", "sql", "ID=" + (id + 1)), Is.EqualTo("false"));
+        }
+
+        /// <summary>The job under the map server (Service's, or another) answers 500 with the reason.</summary>
+        private static void Refused(string path, string reason, string service = Service)
+        {
+            using (var response = Site.Send("GET", service + "/" + path))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain(reason));
+            }
+        }
+
+        [Test]
+        public void GetDemandInfoGivesTheNodesDemandsAndRefusesAnUnknownNode()
+        {
+            GisMaps.Put("HydModel");
+            JArray rows = JArray.Parse(Get("GetDemandInfo", "nLayerID", "0", "nOID", "1"));
+            Assert.That(rows.Select(r => (string)r["基本需水量"] + "/" + (string)r["需水量模式"]), Is.EqualTo(new[] { "1.5/居民", "0.5/商业" }));
+            Assert.That(JArray.Parse(Get("GetDemandInfo", "nLayerID", "0", "nOID", "2")).Count, Is.EqualTo(0));
+            Refused("GetDemandInfo?nLayerID=0&nOID=99", "ErrFeatureNotExist");
+        }
+
+        [Test]
+        public void EditDemandInfoKeepsTheDemandsAndRefusesOnesWithoutABase()
+        {
+            GisMaps.Put("HydModel");
+            Assert.That(Get("EditDemandInfo", "nLayerID", "0", "nOID", "2", "strDemandInfo", "2.5,居民"), Is.EqualTo("true"));
+            Assert.That((string)JArray.Parse(Get("GetDemandInfo", "nLayerID", "0", "nOID", "2"))[0]["基本需水量"], Is.EqualTo("2.5"));
+            Refused("EditDemandInfo?nLayerID=0&nOID=2&strDemandInfo=" + Uri.EscapeDataString("多,居民"), "需水量无效");
+            Assert.That((string)JArray.Parse(Get("GetDemandInfo", "nLayerID", "0", "nOID", "2"))[0]["基本需水量"], Is.EqualTo("2.5"));
+        }
+
+        [Test]
+        public void GetModelConfigInfoGivesTheSettingsOfTheTypeAndRefusesAMapTheServerLacks()
+        {
+            GisMaps.Put("HydModel");
+            Assert.That(JArray.Parse(Get("GetModelConfigInfo", "nConfigType", "1")).Select(t => (string)t), Is.EqualTo(new[] { "居民", "商业" }));
+            Assert.That(JArray.Parse(Get("GetModelConfigInfo", "nConfigType", "7")).Count, Is.EqualTo(0));
+            File.Delete(Path.Combine(GisMaps.Folder, "HydModel.json"));
+            Refused("GetModelConfigInfo?nConfigType=1", "ErrMapNotExist");
+        }
+
+        [Test]
+        public void ModelCheckFindsTheLooseNodeAndThePipeWithoutItsDiameter()
+        {
+            GisMaps.Put("HydModel");
+            JArray checks = JArray.Parse(Get("ModelCheck"));
+            Assert.That(checks.Select(c => (string)c["checkName"] + ":" + string.Join(";", c["dataList"].Select(d => (string)d["nLayerID"] + "=" + string.Join(",", d["oidList"])))),
+                Is.EqualTo(new[] { "孤立节点:0=3", "属性缺失:2=3" }));
+            Refused("ModelCheck", "数据服务不存在：NoSuchMap", "/rest/services/hydcalc.svc/NoSuchMap");
+        }
+
+        [Test]
+        public void GetModelSpaceForBaiduGivesTheNodesAndPipesInBaiduCoordinatesAndFailsWhenBaiduRefusesTheKey()
+        {
+            GisMaps.Put("HydModel");
+            using (new SmsGateway("http://*:8121/").BaiduGeoconv("YOUR_BAIDU_AK"))
+            {
+                JObject space = JObject.Parse(Get("GetModelSpaceForBaidu"));
+                Assert.That(space["Point"].Select(p => (string)p["Code"]), Is.EqualTo(new[] { "J1", "J2", "J9", "V1", "V2", "U1", "S1" }));
+                Assert.That(space["Pipe"].Select(p => (string)p["Code"] + ":" + (string)p["FromCode"] + "-" + (string)p["ToCode"]), Is.EqualTo(new[] { "P1:J1-V1", "P2:V1-J2", "P3:J2-V2", "P4:J2-U1" }));
+                double[] j1 = ((string)space["Point"][0]["xyPoints"]).Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Assert.That(j1[0], Is.InRange(70.0, 140.0));
+                Assert.That(j1[1], Is.InRange(0.0, 56.0));
+                Assert.That((string)space["Pipe"][0]["xyPoints"], Is.EqualTo(space["Point"][0]["xyPoints"] + "," + space["Point"][3]["xyPoints"]));
+            }
+            using (new SmsGateway("http://*:8121/").BaiduGeoconv("another key"))
+                Refused("GetModelSpaceForBaidu", "Index was out of range");
+        }
+
+        [Test]
+        public void HydBreakAnlyClosesTheValvesAroundTheBrokenPipeAndRefusesAnUnknownPipe()
+        {
+            GisMaps.Put("HydModel");
+            JArray result = JArray.Parse(Get("HydBreakAnly", "layerName", "管段", "dataNo", "P3"));
+            Assert.That(result.Select(r => (string)r["typeName"] + "=" + string.Join("|", r["dataList"].Select(d => (string)d["layerName"] + ":" + string.Join(",", d["dataNoList"].Select(n => (string)n).OrderBy(n => n))))),
+                Is.EqualTo(new[] { "事故点=管段:P3", "阀门=阀门:V1,V2", "用户=用户:U1", "管段=管段:P2,P3,P4", "水源=" }));
+            Refused("HydBreakAnly?layerName=" + Uri.EscapeDataString("管段") + "&dataNo=P9", "没有编号为P9的管段");
+        }
+
+        [Test]
+        public void HydCalcAnlyRunsAtAValidTimeOnly()
+        {
+            GisMaps.Put("HydModel");
+            Assert.That(Get("HydCalcAnly", "day", "1", "hour", "5", "minute", "30"), Is.EqualTo("true"));
+            Refused("HydCalcAnly?day=1&hour=24&minute=30", "模拟时间无效");
+        }
+
+        [Test]
+        public void QualitySpreadAnlyReachesOnePipeFurtherEachHourAndRefusesNoHours()
+        {
+            GisMaps.Put("HydModel");
+            JArray result = JArray.Parse(Get("QualitySpreadAnly", "strNo", "P1", "hour", "2"));
+            Assert.That(result.Select(r => (string)r["nTime"] + ":" + string.Join(",", r["dataNoList"])), Is.EqualTo(new[] { "1:P1,P2", "2:P1,P2,P3,P4" }));
+            Refused("QualitySpreadAnly?strNo=P1&hour=0", "模拟时长无效");
         }
     }
 }

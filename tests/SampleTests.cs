@@ -17,7 +17,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 215_CityServerSample at rest/services/sample.svc: the sample jobs (arithmetic, objects, the
     /// work-flow body, the database, JSON/Excel files in CityTemp, uploads, downloads, the log).
-    /// Identify needs the GIS server and is left to its issue.
+    /// Identify asks the GIS server for the feature at a point (tests/GisMaps/sample.json).
     /// </summary>
     [TestFixture]
     public class SampleTests
@@ -254,6 +254,26 @@ namespace CityInterface.Tests
                 }
             }
             Assert.That(rows, Is.EqualTo("operation|写入日志内容;error|写入错误内容;"));
+        }
+
+        private static JObject Identify(double x, double y)
+        {
+            return JObject.Parse(Site.Get(Service + "/sample/identify?f=json&geometry=" + Uri.EscapeDataString("{\"x\":" + x + ",\"y\":" + y + "}")
+                + "&geometryType=civGeometryPoint&sr=0&layers=visible:0,1&tolerance=3&mapExtent=0,0,1000,1000&imageDisplay=1000,800,96&returnGeometry=true"));
+        }
+
+        [Test]
+        public void IdentifyGivesTheFeatureAtThePointAndRefusesAnEmptySpot()
+        {
+            GisMaps.Put("sample");
+            // 1000 pixels over 1000 map units: the GIS server looks 5 units around the point.
+            JObject valve = (JObject)Identify(102, 97)["results"][0];
+            Assert.That((string)valve["layerName"] + ":" + (string)valve["value"], Is.EqualTo("阀门:V1"));
+            Assert.That((int)valve["attributes"]["OID"], Is.EqualTo(1));
+            Assert.That((double)valve["geometry"]["x"], Is.EqualTo(100));
+            JObject pipe = (JObject)Identify(200, 204)["results"][0];
+            Assert.That((string)pipe["layerName"] + ":" + (string)pipe["geometryType"] + ":" + (string)pipe["value"], Is.EqualTo("给水管线:civGeometryPolyline:P1"));
+            Assert.That((string)Identify(900, 100)["error"]["message"], Is.EqualTo("未选中设备实体"));
         }
     }
 }

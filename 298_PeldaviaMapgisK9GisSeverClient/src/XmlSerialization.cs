@@ -37,7 +37,8 @@ namespace Peldavia.MapgisK9.GisSever.Client
                 byte[] xmlString = xmlStream.GetBuffer();
                 xmlStream.Close();
                 StringBuilder sb = new StringBuilder(200);
-                string xmlUtf = Encoding.UTF8.GetString(xmlString, 0, xmlString.Length);
+                // The serializer breaks lines by the platform's line break; the cuts below count on "\r\n".
+                string xmlUtf = Encoding.UTF8.GetString(xmlString, 0, xmlString.Length).Replace(Environment.NewLine, "\r\n");
                 sb.Append(xmlUtf);
                 // The skip of 3 characters steps past '>' plus the CRLF after the XML declaration.
                 int findChar = xmlUtf.IndexOf('>') + 3;  //寻找 '>'字符

@@ -490,7 +490,7 @@ namespace CityServer.Lawer.GISServerK9
                 double wd = 0;
                 Y = Y - (-3000000);
                 double L0 = CityServer.Lawer.CivCoorTrans.supportClasses.CoorTransUtils.degree2rad(120.58333333333333);
-                CityServer.Lawer.CivCoorTrans.supportClasses.CoorTransUtils.GaussProjectBackward(CityServer.Lawer.CivCoorTrans.supportClasses.Ellipsoid.CGCS2000, Y, X, L0, out jd, out wd);
+                CityServer.Lawer.CivCoorTrans.supportClasses.CoorTransUtils.GaussProjectBackward(CityServer.Lawer.CivCoorTrans.supportClasses.Ellipsoid.CGCS2000, Y, X, L0, out wd, out jd);
                 jd = CityServer.Lawer.CivCoorTrans.supportClasses.CoorTransUtils.rad2degree(jd);
                 wd = CityServer.Lawer.CivCoorTrans.supportClasses.CoorTransUtils.rad2degree(wd);
 

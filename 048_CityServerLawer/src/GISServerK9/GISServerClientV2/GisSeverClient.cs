@@ -923,7 +923,8 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
                 XMLStream.Close();
                 StringBuilder strBld = new StringBuilder(200);
 
-                string xmlStr = System.Text.Encoding.UTF8.GetString(bt, 0, bt.Length);
+                // The serializer breaks lines by the platform's line break; the cuts below count on "\r\n".
+                string xmlStr = System.Text.Encoding.UTF8.GetString(bt, 0, bt.Length).Replace(Environment.NewLine, "\r\n");
                 strBld.Append(xmlStr);
                 int i1 = xmlStr.IndexOf('>');
                 // This drops the XML declaration plus the two characters after it (the line

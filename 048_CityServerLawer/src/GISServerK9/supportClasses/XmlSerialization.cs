@@ -34,7 +34,8 @@ namespace CityServer.Lawer.GISServerK9.supportClasses
                 StringBuilder sb = new StringBuilder(200);
                 // XmlSerializer writes UTF-8 here, but the receiver decodes with Encoding.Default,
                 // so non-ASCII text only round-trips when the system code page matches.
-                var result = System.Text.Encoding.UTF8.GetString(data, 0, data.Length);
+                // The serializer breaks lines by the platform's line break; the cuts below count on "\r\n".
+                var result = System.Text.Encoding.UTF8.GetString(data, 0, data.Length).Replace(Environment.NewLine, "\r\n");
 
                 sb.Append(result);
 
