@@ -14,6 +14,17 @@ namespace CityInterface.Tests
     /// (ConfCenter\default\trans_params.json: WGS84, central meridian 114, no shift).
     /// GetLocline and the oracle search need the GIS server and are not tested here.
     /// </summary>
+    /// <summary>What the program reads on its first coordinate conversion, put in before all tests.</summary>
+    [SetUpFixture]
+    public class FirstConversion
+    {
+        [OneTimeSetUp]
+        public void Before()
+        {
+            GeocodeServerTests.HandheldParameters();
+        }
+    }
+
     [TestFixture]
     public class GeocodeServerTests
     {
@@ -31,11 +42,11 @@ namespace CityInterface.Tests
         }
 
         /// <summary>
-        /// The handheld transform parameters CoordinateTrans_App reads once, on the service's first
-        /// conversion: central meridian 117 and a shift of 1000 m north, 2000 m east.
+        /// The handheld transform parameters CoordinateTrans_App reads once, on the program's first
+        /// conversion (of any service's): central meridian 117 and a shift of 1000 m north, 2000 m
+        /// east. Put in before any test runs (FirstConversion).
         /// </summary>
-        [OneTimeSetUp]
-        public void HandheldParameters()
+        public static void HandheldParameters()
         {
             string sql = "insert into SYSDATADICTIONARY(NODEID, PARENTID, NODENAME, NODEVALUE) values(@p0, @p1, @p2, @p3)";
             Execute(sql, 2700, 0, "手持七参数配置", "");

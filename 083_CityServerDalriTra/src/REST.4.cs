@@ -116,10 +116,8 @@ namespace CityServer.DalriTra {
                         data.chenShaJi2 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col17"], String.Empty);
                         data.fenLiQi1 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col18"], String.Empty);
                         data.fenLiQi2 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col19"], String.Empty);
-                        // col20 and col21 both write to xuanGuFengJi1, so the value from col21 is
-                        // the one that remains on the returned object.
                         data.xuanGuFengJi1 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col20"], String.Empty);
-                        data.xuanGuFengJi1 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col21"], String.Empty);
+                        data.xuanGuFengJi2 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col21"], String.Empty);
                         data.xuanCongXiBeng1 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col22"], String.Empty);
                         data.xuanCongXiBeng2 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col23"], String.Empty);
                         data.xiNiJi1 = QuickConvert.ToStringSafe(dt_Table.Rows[i]["col24"], String.Empty);

@@ -155,7 +155,7 @@ namespace CityServer.DalriTra
                     sheet.GetRow(i + 9).CreateCell(11).SetCellValue(reportData[i].xiGeShan1); sheet.GetRow(i + 9).GetCell(11).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(12).SetCellValue(reportData[i].xiGeShan2); sheet.GetRow(i + 9).GetCell(12).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(13).SetCellValue(reportData[i].xiGeShan3); sheet.GetRow(i + 9).GetCell(13).CellStyle = borderStyle;
-                    sheet.GetRow(i + 9).CreateCell(14).SetCellValue(reportData[i].cShuSongJi); sheet.GetRow(i + 9).GetCell(14).CellStyle = borderStyle;
+                    sheet.GetRow(i + 9).CreateCell(14).SetCellValue(reportData[i].xShuSongJi); sheet.GetRow(i + 9).GetCell(14).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(15).SetCellValue(reportData[i].xiCongXiBeng1); sheet.GetRow(i + 9).GetCell(15).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(16).SetCellValue(reportData[i].xiCongXiBeng2); sheet.GetRow(i + 9).GetCell(16).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(17).SetCellValue(reportData[i].chenShaJi1); sheet.GetRow(i + 9).GetCell(17).CellStyle = borderStyle;
@@ -312,7 +312,7 @@ namespace CityServer.DalriTra
                     sheet.GetRow(i + 9).CreateCell(10).SetCellValue(reportData[i].yangHuaGouBiaoBaoJi9); sheet.GetRow(i + 9).GetCell(10).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(11).SetCellValue(reportData[i].yangHuaGouBiaoBaoJi10); sheet.GetRow(i + 9).GetCell(11).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(12).SetCellValue(reportData[i].yangHuaGouBiaoBaoJi11); sheet.GetRow(i + 9).GetCell(12).CellStyle = borderStyle;
-                    sheet.GetRow(i + 9).CreateCell(13).SetCellValue(reportData[i].yangHuaGouTuiJinQi12); sheet.GetRow(i + 9).GetCell(13).CellStyle = borderStyle;
+                    sheet.GetRow(i + 9).CreateCell(13).SetCellValue(reportData[i].yangHuaGouBiaoBaoJi12); sheet.GetRow(i + 9).GetCell(13).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(14).SetCellValue(reportData[i].yangHuaGouTuiJinQi1); sheet.GetRow(i + 9).GetCell(14).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(15).SetCellValue(reportData[i].yangHuaGouTuiJinQi2); sheet.GetRow(i + 9).GetCell(15).CellStyle = borderStyle;
                     sheet.GetRow(i + 9).CreateCell(16).SetCellValue(reportData[i].yangHuaGouTuiJinQi3); sheet.GetRow(i + 9).GetCell(16).CellStyle = borderStyle;

@@ -7,6 +7,7 @@
 // - an empty body, or a null Stream (which Mono writes as "null"), goes out as an empty reply;
 //   Mono's host throws writing a zero-length buffer, which ends the process, so an empty body is
 //   sent as none (SuppressEntityBody);
+// - a void operation answers with no body, as .NET does; Mono writes a zero-length body and throws;
 // - an operation that answers with a null Message sends an empty reply (202 Accepted); Mono throws,
 //   and the fault it then writes ends the host process.
 // WebHttpTemplateOrderBehavior puts WebDispatchFormatter round each of Mono's formatters and
@@ -27,12 +28,14 @@ namespace System.ServiceModel.Web
         private readonly Dictionary<string, int> queryParts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         private MessagePartDescriptionCollection parts;
         private readonly bool returnsStream;
+        private readonly bool returnsVoid;
         private readonly QueryStringConverter converter = new QueryStringConverter();
 
         public WebDispatchFormatter(IDispatchMessageFormatter inner, OperationDescription od)
         {
             this.inner = inner;
             returnsStream = od.Messages.Count > 1 && od.Messages[1].Body.ReturnValue != null && od.Messages[1].Body.ReturnValue.Type == typeof(Stream);
+            returnsVoid = od.Messages.Count > 1 && (od.Messages[1].Body.ReturnValue == null || od.Messages[1].Body.ReturnValue.Type == typeof(void));
             WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
             WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
             string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
@@ -69,6 +72,15 @@ namespace System.ServiceModel.Web
 
         public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
         {
+            if (returnsVoid)
+            {
+                Message empty = inner.SerializeReply(messageVersion, parameters, result);
+                object response;
+                if (!empty.Properties.TryGetValue(HttpResponseMessageProperty.Name, out response))
+                    empty.Properties[HttpResponseMessageProperty.Name] = response = new HttpResponseMessageProperty();
+                ((HttpResponseMessageProperty)response).SuppressEntityBody = true;
+                return empty;
+            }
             Stream stream = result as Stream;
             if (stream == null && !(returnsStream && result == null))
                 return inner.SerializeReply(messageVersion, parameters, result);

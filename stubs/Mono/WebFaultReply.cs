@@ -36,6 +36,8 @@ namespace System.ServiceModel.Web
             HttpResponseMessageProperty response = new HttpResponseMessageProperty();
             response.StatusCode = status;
             response.Headers[HttpResponseHeader.ContentType] = "text/plain; charset=utf-8";
+            // An exception without a message: no body (Mono's host throws writing a zero-length one).
+            response.SuppressEntityBody = string.IsNullOrEmpty(error.Message);
             reply.Properties[HttpResponseMessageProperty.Name] = response;
             fault = reply;
         }

@@ -183,10 +183,11 @@ static class TSql
         return r;
     }
 
-    static readonly System.Text.RegularExpressions.Regex LooseDate = new(@"^'(\d{4})-(\d{1,2})-(\d{1,2})( (\d{1,2}):(\d{1,2})(:(\d{1,2}))?)?'$");
+    static readonly System.Text.RegularExpressions.Regex LooseDate = new(@"^'(?:(?<y>\d{4})-(?<m>\d{1,2})-(?<d>\d{1,2})|(?<m>\d{1,2})/(?<d>\d{1,2})/(?<y>\d{4}))( (?<h>\d{1,2}):(?<n>\d{1,2})(:(?<s>\d{1,2}))?)?'$");
 
-    /// <summary>A date literal compared with a value ("ValueTime >= '2021-1-1'") is a datetime in SQL
-    /// Server; its unpadded parts are padded ('2021-01-01') so that it compares with the stored text.</summary>
+    /// <summary>A date literal compared with a value ("ValueTime >= '2021-1-1'", "PT >= '02/28/2035 23:00:00'",
+    /// month first as SQL Server reads it) is a datetime in SQL Server; it is written as the stand-in stores
+    /// datetimes, its parts padded ('2021-01-01'), so that it compares with the stored text.</summary>
     static List<Tok> DateLiterals(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -196,8 +197,8 @@ static class TSql
             var p = Prev(r);
             if (m != null && m.Success && p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
             {
-                string d = m.Groups[1].Value + "-" + m.Groups[2].Value.PadLeft(2, '0') + "-" + m.Groups[3].Value.PadLeft(2, '0');
-                if (m.Groups[4].Success) d += " " + m.Groups[5].Value.PadLeft(2, '0') + ":" + m.Groups[6].Value.PadLeft(2, '0') + (m.Groups[7].Success ? ":" + m.Groups[8].Value.PadLeft(2, '0') : "");
+                string d = m.Groups["y"].Value + "-" + m.Groups["m"].Value.PadLeft(2, '0') + "-" + m.Groups["d"].Value.PadLeft(2, '0');
+                if (m.Groups["h"].Success) d += " " + m.Groups["h"].Value.PadLeft(2, '0') + ":" + m.Groups["n"].Value.PadLeft(2, '0') + (m.Groups["s"].Success ? ":" + m.Groups["s"].Value.PadLeft(2, '0') : "");
                 r.Add(new Tok(T.Str, "'" + d + "'"));
                 continue;
             }
@@ -660,6 +661,9 @@ static class TSql
     static string DateAdd(string part, double n, string s)
     {
         if (!(Date(s) is DateTime t)) return null;
+        // DATEADD(DAY, 1, '2035-04-01') compared with the text '2035-04-02' (a datetime and a varchar in
+        // SQL Server, equal there): whole days added to a date alone give a date alone.
+        bool dateOnly = s.Length == 10 && part.ToLowerInvariant() is "day" or "dd" or "d" or "week" or "wk" or "ww" or "month" or "mm" or "m" or "quarter" or "qq" or "q" or "year" or "yy" or "yyyy";
         int k = (int)n;
         t = part.ToLowerInvariant() switch
         {
@@ -673,7 +677,7 @@ static class TSql
             "millisecond" or "ms" => t.AddMilliseconds(k),
             _ => t.AddDays(k),
         };
-        return t.ToString(DateFormat, CultureInfo.InvariantCulture);
+        return t.ToString(dateOnly ? "yyyy-MM-dd" : DateFormat, CultureInfo.InvariantCulture);
     }
 
     /// <summary>DATEDIFF counts the boundaries of the part crossed between the two dates.</summary>
