@@ -24,7 +24,7 @@ namespace CityServer.MapServer
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph =65536000, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         #region REST-仿ArcGIS REST API
 

@@ -358,12 +358,12 @@ namespace CityServer.GPServer
         /// NoticeExportResult is serialized as JSON. The object ids arrive as one string.
         /// </summary>
         [OperationContract, WebGet(UriTemplate = "{mapServerName}/NoticeExport?layerId={layerId}&objectIds={objectIds}", ResponseFormat = WebMessageFormat.Json)]
-        NoticeExportResult NoticeExport(string mapServerName, string layerId, string objectIds);
+        REST.NoticeExportResult NoticeExport(string mapServerName, string layerId, string objectIds);
         /// <summary>
         /// Arguments come from the body stream.
         /// </summary>
         [OperationContract, WebInvoke(UriTemplate = "{mapServerName}/NoticeExport", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
-        NoticeExportResult NoticeExportPost(string mapServerName, Stream requestStream);
+        REST.NoticeExportResult NoticeExportPost(string mapServerName, Stream requestStream);
         //检修图V2
         [OperationContract, WebInvoke(UriTemplate = "{mapServerName}/exportMaintenanceMap2", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         ExportMaintenanceMapResult ExportMaintenanceMap2Post(string mapServerName, Stream requestStream);

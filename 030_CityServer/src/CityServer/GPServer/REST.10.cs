@@ -23,7 +23,7 @@ using CityServer.DataTypes;
 
 using System.Drawing.Imaging;
 using System.Data.SqlClient;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum; // SharpZipLib 1.x names it Checksum (0.86: Checksums)
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using CityServer.Lawer.CommunicationClass;

@@ -33,7 +33,7 @@ namespace CityServer.GPServer
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-    public class REST : IREST {
+    public partial class REST : IREST {
 
         public Message CheckiIsolatedLine(string mapServerName, string nlayerId, string geometry) {
             CheckiIsolatedPntClient sc = new CheckiIsolatedPntClient(mapServerName);

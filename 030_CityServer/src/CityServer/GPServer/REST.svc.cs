@@ -22,8 +22,6 @@ using CommonUtility = CityServer.Lawer.GISServerK9.supportClasses.CommonUtility;
 using System.Xml;
 
 namespace CityServer.GPServer {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
     public partial class REST : IREST {
         public Message AccidentHandling(string mapServerName, string layerIds, string geometryType, string geometry, string mapExtent,
             string valveNods, bool isExact, bool isExport, string imageDisplay, int sr, int tolerance, string type, string f) {

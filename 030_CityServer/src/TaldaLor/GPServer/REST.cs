@@ -8,20 +8,20 @@ using System.Data.SqlClient;
 using System.Xml;
 using System.ServiceModel.Channels; 
 using System.ServiceModel.Web;
-using TaldaLor.GPServer.supportClasses;
-using TaldaLor.DataTypes;
-using TaldaLor.Lawer.GISServerK9;
-using TaldaLor.Lawer;
-using TaldaLor.Lawer.ExportExcel;
-using TaldaLor.Lawer.Aspose.Cells;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.FileDownload;
+using CityServer.GPServer.supportClasses;
+using CityServer.DataTypes;
+using CityServer.Lawer.GISServerK9;
+using CityServer.Lawer;
+using CityServer.Lawer.ExportExcel;
+using CityServer.Lawer.Aspose.Cells;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.FileDownload;
 using Newtonsoft.Json;
-using TaldaLor.Lawer.GISServerK9.ClipOutOperTable;
+using CityServer.Lawer.GISServerK9.ClipOutOperTable;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using ICSharpCode.SharpZipLib.Zip;
 
-namespace TaldaLor.GPServer
+namespace CityServer.GPServer
 {
     public partial class REST : IREST
     {
@@ -112,7 +112,7 @@ namespace TaldaLor.GPServer
             if (geometryType == "civGeometryEnvelope")//矩形
             {
                 shShape = (short)OGC_SHAPETYPE.rectangle;
-                TaldaLor.DataTypes.Extent ext = Extent.fromJSON(geometry);
+                CityServer.DataTypes.Extent ext = Extent.fromJSON(geometry);
                 polygonCoord = ext.xmin.ToString() + "," + ext.ymin.ToString() + "," + ext.xmax.ToString() + "," + ext.ymax.ToString();
 
             }
@@ -160,7 +160,7 @@ namespace TaldaLor.GPServer
 
 
             //创建控制类
-            TaldaLor.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr param = new TaldaLor.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr();
+            CityServer.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr param = new CityServer.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr();
 
             if (string.IsNullOrWhiteSpace(tileServerURL))//渲染头图
             {
@@ -189,7 +189,7 @@ namespace TaldaLor.GPServer
 
                 if (param.rType == 1 && arrdot.Length == 4)//矩形
                 {
-                    param.rect = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect()
+                    param.rect = new CityServer.Lawer.GISServerK9.supportClasses.D_Rect()
                     {
                         xmin = double.Parse(arrdot[0]),
                         ymin = double.Parse(arrdot[1]),
@@ -201,10 +201,10 @@ namespace TaldaLor.GPServer
                 {
                     param.lenPoly = arrdot.Length / 2;
 
-                    List<TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot> dots = new List<TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot>();
+                    List<CityServer.Lawer.GISServerK9.supportClasses.D_Dot> dots = new List<CityServer.Lawer.GISServerK9.supportClasses.D_Dot>();
                     for (int dotidx = 0; dotidx < arrdot.Length; dotidx++)
                     {
-                        dots.Add(new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot()
+                        dots.Add(new CityServer.Lawer.GISServerK9.supportClasses.D_Dot()
                         {
                             x = double.Parse(arrdot[dotidx]),
                             y = double.Parse(arrdot[++dotidx])
@@ -236,11 +236,11 @@ namespace TaldaLor.GPServer
                 }
 
 
-                List<TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer> dataLst =
-                    new List<TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer>();
+                List<CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer> dataLst =
+                    new List<CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer>();
                 for (int i = 0; i < layersInt.Length; i++)
                 {
-                    TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer queryLayer = new TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer();
+                    CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer queryLayer = new CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer();
                     queryLayer.layerid = layersInt[i];
                     if (!string.IsNullOrWhiteSpace(where))
                     {
@@ -458,7 +458,7 @@ namespace TaldaLor.GPServer
             if (geometryType == "civGeometryEnvelope")//矩形
             {
                 shShape = (short)OGC_SHAPETYPE.rectangle;
-                TaldaLor.DataTypes.Extent ext = Extent.fromJSON(geometry);
+                CityServer.DataTypes.Extent ext = Extent.fromJSON(geometry);
                 polygonCoord = ext.xmin.ToString() + "," + ext.ymin.ToString() + "," + ext.xmax.ToString() + "," + ext.ymax.ToString();
 
             }
@@ -503,7 +503,7 @@ namespace TaldaLor.GPServer
 
 
             //创建控制类
-            TaldaLor.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr param = new TaldaLor.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr();
+            CityServer.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr param = new CityServer.Lawer.GISServerK9.supportClasses.ClipOutOper.PwOutPutOpr();
 
             if (string.IsNullOrWhiteSpace(tileServerURL))//渲染头图
             {
@@ -536,7 +536,7 @@ namespace TaldaLor.GPServer
 
                 if (param.rType == 1 && arrdot.Length == 4)//矩形
                 {
-                    param.rect = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect()
+                    param.rect = new CityServer.Lawer.GISServerK9.supportClasses.D_Rect()
                     {
                         xmin = double.Parse(arrdot[0]),
                         ymin = double.Parse(arrdot[1]),
@@ -548,10 +548,10 @@ namespace TaldaLor.GPServer
                 {
                     param.lenPoly = arrdot.Length / 2;
 
-                    List<TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot> dots = new List<TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot>();
+                    List<CityServer.Lawer.GISServerK9.supportClasses.D_Dot> dots = new List<CityServer.Lawer.GISServerK9.supportClasses.D_Dot>();
                     for (int dotidx = 0; dotidx < arrdot.Length; dotidx++)
                     {
-                        dots.Add(new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot()
+                        dots.Add(new CityServer.Lawer.GISServerK9.supportClasses.D_Dot()
                         {
                             x = double.Parse(arrdot[dotidx]),
                             y = double.Parse(arrdot[++dotidx])
@@ -570,11 +570,11 @@ namespace TaldaLor.GPServer
 
                 #region //设置出图图层信息
 
-                List<TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer> dataLst =
-                    new List<TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer>();
+                List<CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer> dataLst =
+                    new List<CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer>();
                 for (int i = 0; i < layersInt.Length; i++)
                 {
-                    TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer queryLayer = new TaldaLor.Lawer.GISServerK9.supportClasses.PwQueryLayer();
+                    CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer queryLayer = new CityServer.Lawer.GISServerK9.supportClasses.PwQueryLayer();
                     queryLayer.layerid = layersInt[i];
                     dataLst.Add(queryLayer);
                 }

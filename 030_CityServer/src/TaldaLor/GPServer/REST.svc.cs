@@ -18,32 +18,32 @@ using System.ServiceModel.Web;
 using System.Text;
 using System.Web;
 using System.Xml;
-using TaldaLor.DataTypes;
-using TaldaLor.DataTypes.db;
-using TaldaLor.DataTypes.DB;
-using TaldaLor.ExportExcel.Utilities;
-using TaldaLor.GPServer.supportClasses;
-using TaldaLor.Lawer;
-using TaldaLor.Lawer.Controls;
-using TaldaLor.Lawer.GISServerK9;
-using TaldaLor.Lawer.GISServerK9.supportClasses;
-using TaldaLor.Lawer.GISServerK9.supportClasses.CommonOper;
-using TaldaLor.Lawer.GISServerK9.supportClasses.DataManager;
-using TaldaLor.Lawer.GISServerK9.supportClasses.ExportIndoorCad;
-using TaldaLor.Lawer.GISServerK9.supportClasses.TalmeRelOper;
-using TaldaLor.Lawer.GISServerK9.supportClasses.TalmeRelOper.DataManager;
-using TaldaLor.Lawer.GPServerK9.GPUtils;
-using TaldaLor.Lawer.GPServerK9.GPUtils.GPModels;
-using TaldaLor.Lawer.MobileServers.supportClasses;
-using TaldaLor.Lawer.OA;
-using TaldaLor.Lawer.Utilities;
-using TaldaLor.Lawer.Utilities.ServiceController.supportClasses;
+using CityServer.DataTypes;
+using CityServer.DataTypes.db;
+using CityServer.DataTypes.DB;
+using CityServer.ExportExcel.Utilities;
+using CityServer.GPServer.supportClasses;
+using CityServer.Lawer;
+using CityServer.Lawer.Controls;
+using CityServer.Lawer.GISServerK9;
+using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.CommonOper;
+using CityServer.Lawer.GISServerK9.supportClasses.DataManager;
+using CityServer.Lawer.GISServerK9.supportClasses.ExportIndoorCad;
+using CityServer.Lawer.GISServerK9.supportClasses.TalmeRelOper;
+using CityServer.Lawer.GISServerK9.supportClasses.TalmeRelOper.DataManager;
+using CityServer.Lawer.GPServerK9.GPUtils;
+using CityServer.Lawer.GPServerK9.GPUtils.GPModels;
+using CityServer.Lawer.MobileServers.supportClasses;
+using CityServer.Lawer.OA;
+using CityServer.Lawer.Utilities;
+using CityServer.Lawer.Utilities.ServiceController.supportClasses;
 using Newtonsoft.Json;
 using NetServ.Net.Json;
 using NPOI.HSSF.Util;
 using JsonWriter = NetServ.Net.Json.JsonWriter;
 
-namespace TaldaLor.GPServer {
+namespace CityServer.GPServer {
     public partial class REST : IREST {
 
         private Message getBreakSurfaceMetaData(string mapServerName) {
@@ -233,31 +233,31 @@ namespace TaldaLor.GPServer {
             MapServiceInfo mapService = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
             double minLength = Math.Max((mapExtent.xmax - mapExtent.xmin) / viewWidth, (mapExtent.ymax - mapExtent.ymin) / viewHeight);
 
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot startPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot();
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot endPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot();
+            CityServer.Lawer.GISServerK9.supportClasses.D_Dot startPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot();
+            CityServer.Lawer.GISServerK9.supportClasses.D_Dot endPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot();
 
 
             MapPoint civDotPoint = MapPoint.fromJSON(point1);
-            startPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot() {
+            startPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot() {
                 x = civDotPoint.x,
                 y = civDotPoint.y
             };
 
 
             MapPoint civDotPoint2 = MapPoint.fromJSON(point2);
-            endPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot() {
+            endPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot() {
                 x = civDotPoint2.x,
                 y = civDotPoint2.y
             };
 
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect startExtent = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect() {
+            CityServer.Lawer.GISServerK9.supportClasses.D_Rect startExtent = new CityServer.Lawer.GISServerK9.supportClasses.D_Rect() {
                 xmin = startPoint.x - double.Parse((minLength * 4).ToString()),
                 ymin = startPoint.y - double.Parse((minLength * 4).ToString()),
                 xmax = startPoint.x + double.Parse((minLength * 4).ToString()),
                 ymax = startPoint.y + double.Parse((minLength * 4).ToString())
             };
 
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect endExtent = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Rect() {
+            CityServer.Lawer.GISServerK9.supportClasses.D_Rect endExtent = new CityServer.Lawer.GISServerK9.supportClasses.D_Rect() {
                 xmin = endPoint.x - double.Parse((minLength * 4).ToString()),
                 ymin = endPoint.y - double.Parse((minLength * 4).ToString()),
                 xmax = endPoint.x + double.Parse((minLength * 4).ToString()),
@@ -363,22 +363,22 @@ namespace TaldaLor.GPServer {
                 return WebOperationContext.Current.CreateTextResponse("{\"error\":{\"message\":\"断面分析失败\",\"code\":\"1001\"}}",
                                                                                                 "application/json; charset=utf-8");
 
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot startPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot();
-            TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot endPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot();
+            CityServer.Lawer.GISServerK9.supportClasses.D_Dot startPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot();
+            CityServer.Lawer.GISServerK9.supportClasses.D_Dot endPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot();
             if (Convert.ToInt16(breakSurfaceType) == 1) {
                 if (geometryType != "civGeometryPoint" && geometryType != "Point")
                     return WebOperationContext.Current.CreateTextResponse("{\"error\":{\"message\":\"断面分析失败\",\"code\":\"1001\"}}",
                                                                                                 "application/json; charset=utf-8");
 
                 MapPoint civDotPoint = MapPoint.fromJSON(geometry1);
-                startPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot() {
+                startPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot() {
                     x = civDotPoint.x,
                     y = civDotPoint.y
                 };
 
 
                 MapPoint civDotPoint2 = MapPoint.fromJSON(geometry2);
-                endPoint = new TaldaLor.Lawer.GISServerK9.supportClasses.D_Dot() {
+                endPoint = new CityServer.Lawer.GISServerK9.supportClasses.D_Dot() {
                     x = civDotPoint2.x,
                     y = civDotPoint2.y
                 };

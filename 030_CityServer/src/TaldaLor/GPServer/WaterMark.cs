@@ -1,4 +1,4 @@
-namespace TaldaLor.GPServer
+namespace CityServer.GPServer
 {
     /// <summary>
     /// 水印类型

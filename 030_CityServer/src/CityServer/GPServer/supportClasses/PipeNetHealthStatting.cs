@@ -130,6 +130,7 @@ namespace CityServer.GPServer.supportClasses
         /// </summary>
         public double maxValue;
         public string levelName;
+        public double minValue;
         public string color;
     }
 	
