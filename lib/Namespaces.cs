@@ -119,7 +119,6 @@ namespace CityServer.Lawer.CommunicationClass { }
 namespace CityServer.Lawer.Controls { }
 namespace CityServer.Lawer.ExportExcel { }
 namespace CityServer.Lawer.FileDownload { }
-namespace CityServer.Lawer.GISServerK9.ClipOutOperTable { }
 namespace CityServer.Lawer.GISServerK9.supportClasses.CommonOper { }
 namespace CityServer.Lawer.GISServerK9.supportClasses.CommonUtility { }
 namespace CityServer.Lawer.GISServerK9.supportClasses.DataManager { }

@@ -43,5 +43,14 @@ namespace CityServer.Lawer
         {
             get { return (string)config.Element("GeocoderAddressUrl"); }
         }
+
+        /// <summary>
+        /// The coordinate conversion's URL pattern ({0} key, {1} the coordinates) that 059's Baidu
+        /// tiles use; null when the file names none.
+        /// </summary>
+        public static string GeoConvUrl2
+        {
+            get { return (string)config.Element("GeoConvUrl2"); }
+        }
     }
 }

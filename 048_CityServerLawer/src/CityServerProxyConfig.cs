@@ -33,5 +33,13 @@ namespace CityServer.Lawer
         {
             get { return (string)config.Element("Url"); }
         }
+
+        /// <summary>
+        /// Whether outside addresses are fetched through the proxy service: &lt;UseProxy&gt;true&lt;/UseProxy&gt;.
+        /// </summary>
+        public static bool UseProxy
+        {
+            get { return string.Equals((string)config.Element("UseProxy"), "true", System.StringComparison.OrdinalIgnoreCase); }
+        }
     }
 }

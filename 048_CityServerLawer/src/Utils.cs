@@ -76,6 +76,14 @@ namespace CityServer.Lawer
         {
             return new JObject(new JProperty("error", new JObject(new JProperty("message", message)))).ToString(Newtonsoft.Json.Formatting.None);
         }
+
+        /// <summary>
+        /// The JSON success body beside ToJSONFault's: {"success":{"message":"..."}}.
+        /// </summary>
+        public static string ToJSONSuccess(string message)
+        {
+            return new JObject(new JProperty("success", new JObject(new JProperty("message", message)))).ToString(Newtonsoft.Json.Formatting.None);
+        }
     }
 
     /// <summary>

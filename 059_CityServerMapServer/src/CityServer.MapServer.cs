@@ -765,7 +765,7 @@ namespace CityServer.MapServer
             {
                 Polyline pLine1 = (Polyline)f1.geometry;
 
-                Feature feature = pFeatures.Find(t => Robot.DBTool.ToInt(t.attributes["objectId"]) == Robot.DBTool.ToInt(f1.attributes["objectId"]));
+                Feature feature = pFeatures.Find(t => DBTool.ToInt(t.attributes["objectId"]) == DBTool.ToInt(f1.attributes["objectId"]));
                 if (null != feature)
                 {
                     continue;

@@ -873,8 +873,8 @@ namespace CityServer.GPServer
                          false, //是否进行改名
                          "",
                          saveSheetName,
-                         ref path,
-                        ref exportErrMsg);
+                         out path,
+                        out exportErrMsg);
 
 
 

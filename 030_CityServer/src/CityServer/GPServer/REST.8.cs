@@ -30,6 +30,7 @@ using NPOI.HSSF.UserModel;
 using CityServer.ExportExcel.ProfileData;
 using CityServer.Lawer.GISServerK9.supportClasses.Analysis;
 using CityServer.ExportExcel;
+using Path = System.IO.Path;
 
 namespace CityServer.GPServer
 {

@@ -13,6 +13,7 @@ using CityServer.DataTypes;
 using CityServer.Lawer.GISServerK9;
 using Newtonsoft.Json;
 using NetServ.Net.Json;
+using JsonWriter = NetServ.Net.Json.JsonWriter;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;

@@ -84,6 +84,14 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         }
         #endregion
 
+        /// <summary>
+        /// The attribute table of the feature class of that name.
+        /// </summary>
+        public string GetTableName(string clsName)
+        {
+            return GetTableName(clsName, ClsType.SFCLS, TableType.MA);
+        }
+
         public string GetTableName(string clsName, ClsType clsType, TableType tblType)
         {
             if (sqlConnect == null)

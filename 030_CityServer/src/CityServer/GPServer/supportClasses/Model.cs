@@ -151,6 +151,38 @@ namespace CityServer.GPServer.supportClasses
         public List<QueryFeature> features;
     }
 
+    /// <summary>
+    /// An area tied to a menu of the pipe network health analysis (PipeNetHealthSettings02.json):
+    /// its name, the menu, and its shape.
+    /// </summary>
+    public class PipeNetHealthAssiArea
+    {
+        public string name;
+        public string relatedMenuName;
+        public Geometry geometry;
+
+        /// <summary>The area in the JSON given; null when none is given.</summary>
+        public static PipeNetHealthAssiArea fromJSON(string jsonString)
+        {
+            if (string.IsNullOrEmpty(jsonString))
+            {
+                return null;
+            }
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<PipeNetHealthAssiArea>(jsonString, new JsonGeometryConverter());
+        }
+    }
+
+    /// <summary>The grading rules of the pipe network health (PipeNetHealthSettings01.json), saved as the client sends them.</summary>
+    public class PipeNetHealthExpress
+    {
+        public List<PipeNetHealthRankSection> ranks;
+    }
+
+    /// <summary>A grade of the rules; the service keeps what the client sends and reads none of its members.</summary>
+    public class PipeNetHealthRankSection
+    {
+    }
+
     /// <summary>A database's place and login, read from its connection string (SplitConnectionString).</summary>
     public class DBConnectionInfo
     {
