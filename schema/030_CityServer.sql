@@ -1,0 +1,16 @@
+-- 030_CityServer (CityServer.GPServer): the CAD export log that the map download writes (MapDownloadNew) and
+-- getCADLog/getCADLogNew read, joined to the users and departments of 048's FLOW_USERS, FLOW_USER_ROLE, FLOW_GROUPS.
+CREATE TABLE 导出CAD记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    用户ID int NOT NULL,
+    导出时间 datetime NOT NULL,
+    地图服务名 varchar(50) NOT NULL,
+    导出图层 varchar(500) NOT NULL,
+    范围 varchar(300) NOT NULL,
+    文件名 varchar(300) NOT NULL,
+    接收人 varchar(50),
+    接收人部门 varchar(50),
+    接收人电话 varchar(50),
+    用途 varchar(300),
+    IP地址 varchar(50)
+);
