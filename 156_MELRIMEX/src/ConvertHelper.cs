@@ -97,7 +97,7 @@ namespace MELRIMEX
             if (val == null)
                 throw new ArgumentNullException();
 
-            switch (val.Type)
+            switch ((UInt16)val.Type)
             {
                 // The cases must cover every type BrkValueFromObject can produce, so that values
                 // round-trip. Any other type tag throws InvalidCastException.

@@ -73,8 +73,6 @@ namespace MELRIMEX
                     return retValue;
                 }
 
-                // ConnectOption is sent and, on a normal result, read back into the same object.
-                // The caller's instance is updated in place.
                 helper.Writer.Write(ConnectOption);
                 
                 // When invoke fails, the method returns before reading any results and without
@@ -88,9 +86,8 @@ namespace MELRIMEX
                // return value.
                if (helper.NetworkGapMode == NetworkGapType.PM_NORMAL_RESULT)
                 {
-                    // The options come first and UserID second. Swapping these reads would
-                    // misparse the reply.
-                    helper.Reader.Read(ConnectOption);
+                    // ConnectOption is an in argument: the reply holds UserID only, as the
+                    // skeleton writes it.
                     UserID = helper.Reader.ReadInt32();
                 }
 

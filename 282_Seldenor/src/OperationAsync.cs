@@ -6,6 +6,9 @@ namespace Seldenor
 		/// Whether a client call blocks for its reply.
 		/// </summary>
 		SyncIPC = 0,
-		AsyncIPC = 1
+		AsyncIPC = 1,
+		// Names that the generated proxies use for SyncIPC.
+		PM_AUTO = SyncIPC,
+		SYNC = SyncIPC
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Seldenor.Util;
+using static Seldenor.Util;
 using System.Collections;
 
 namespace Seldenor.Impl
