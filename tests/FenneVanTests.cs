@@ -1,6 +1,7 @@
-using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
+using System.Reflection;
 using CityInterface.Stubs;
 using NUnit.Framework;
 
@@ -10,18 +11,6 @@ namespace CityInterface.Tests
     [TestFixture]
     public class FenneVanTests
     {
-        /// <summary>The stand-in and the client run in an application domain of their own: under Mono, System.Web's
-        /// HttpUtility (which the stand-in parses requests with) puts System.Web's configuration in place of the
-        /// tests' app.config for the rest of the domain it runs in.</summary>
-        private class Client : MarshalByRefObject
-        {
-            public List<DataTable> UserInfo(DataTable users)
-            {
-                using (new SmsGateway("http://127.0.0.1:8120/").BillingQuery("/bsService/Service.asmx", users))
-                    return new FenneVan.FenneVan("http://127.0.0.1:8120/bsService/Service.asmx").getUserInfo();
-            }
-        }
-
         [Test]
         public void UserInfoComesBackInPagesOfTenThousandRowsWithoutTheRowNumber()
         {
@@ -30,23 +19,29 @@ namespace CityInterface.Tests
             users.Columns.Add("用户名称");
             for (int i = 1; i <= 10001; i++)
                 users.Rows.Add("U" + i, "用户" + i);
-            AppDomain domain = AppDomain.CreateDomain("FenneVan", null, AppDomain.CurrentDomain.SetupInformation);
-            List<DataTable> pages;
-            try
+            using (new SmsGateway("http://127.0.0.1:8120/").BillingQuery("/bsService/Service.asmx", users))
             {
-                pages = ((Client)domain.CreateInstanceAndUnwrap(typeof(Client).Assembly.FullName, typeof(Client).FullName)).UserInfo(users);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+                // Under Mono a SOAP client's first call puts System.Web's configuration in this process's
+                // place, where the settings the other tests read are not: it is put back after the call.
+                FieldInfo system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+                object clientSystem = system.GetValue(null);
+                List<DataTable> pages;
+                try
+                {
+                    pages = new FenneVan.FenneVan("http://127.0.0.1:8120/bsService/Service.asmx").getUserInfo();
+                }
+                finally
+                {
+                    system.SetValue(null, clientSystem);
+                }
 
-            Assert.That(pages.Count, Is.EqualTo(2));
-            Assert.That(pages[0].Rows.Count, Is.EqualTo(10000));
-            Assert.That(pages[0].Columns.Contains("R"), Is.False);
-            Assert.That(pages[0].Rows[9999]["用户编号"], Is.EqualTo("U10000"));
-            Assert.That(pages[1].Rows.Count, Is.EqualTo(1));
-            Assert.That(pages[1].Rows[0]["用户名称"], Is.EqualTo("用户10001"));
+                Assert.That(pages.Count, Is.EqualTo(2));
+                Assert.That(pages[0].Rows.Count, Is.EqualTo(10000));
+                Assert.That(pages[0].Columns.Contains("R"), Is.False);
+                Assert.That(pages[0].Rows[9999]["用户编号"], Is.EqualTo("U10000"));
+                Assert.That(pages[1].Rows.Count, Is.EqualTo(1));
+                Assert.That(pages[1].Rows[0]["用户名称"], Is.EqualTo("用户10001"));
+            }
         }
     }
 }

@@ -1,18 +1,22 @@
 // Stand-in for what .NET's WCF web dispatch does and Mono 6.8's does not:
 // - a query value is split from its name at the first '=' and then URL-decoded; Mono decodes the
 //   whole query first and drops a value that holds '=' or '&' (e.g. the padding of a base64 value);
+// - a query variable that the request leaves out binds as null, or a value type's default; Mono binds
+//   the body to it instead, and throws on a Stream body;
 // - a Stream that an operation hands back (returned, or through CreateStreamResponse) is closed
 //   once read; Mono leaves it open, so a proxied HttpWebResponse keeps its connection for good.
 //   Mono's host buffers each reply anyway, so the stream is read whole before the reply is written;
 // - an empty body, or a null Stream (which Mono writes as "null"), goes out as an empty reply;
 //   Mono's host throws writing a zero-length buffer, which ends the process, so an empty body is
 //   sent as none (SuppressEntityBody);
+// - a void operation answers with no body, as .NET does; Mono writes a zero-length body and throws;
 // - an operation that answers with a null Message sends an empty reply (202 Accepted); Mono throws,
 //   and the fault it then writes ends the host process.
 // WebHttpTemplateOrderBehavior puts WebDispatchFormatter round each of Mono's formatters and
 // EmptyReplyInvoker round the invoker of each operation that answers with a Message.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -27,12 +31,14 @@ namespace System.ServiceModel.Web
         private readonly Dictionary<string, int> queryParts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         private MessagePartDescriptionCollection parts;
         private readonly bool returnsStream;
+        private readonly bool returnsVoid;
         private readonly QueryStringConverter converter = new QueryStringConverter();
 
         public WebDispatchFormatter(IDispatchMessageFormatter inner, OperationDescription od)
         {
             this.inner = inner;
             returnsStream = od.Messages.Count > 1 && od.Messages[1].Body.ReturnValue != null && od.Messages[1].Body.ReturnValue.Type == typeof(Stream);
+            returnsVoid = od.Messages.Count > 1 && (od.Messages[1].Body.ReturnValue == null || od.Messages[1].Body.ReturnValue.Type == typeof(void));
             WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
             WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
             string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
@@ -54,7 +60,19 @@ namespace System.ServiceModel.Web
 
         public void DeserializeRequest(Message message, object[] parameters)
         {
+            // A query variable missing from the request binds as null (a value type as its default) in .NET;
+            // Mono takes the operation's parameter for the body instead (and throws on a Stream body), so the
+            // missing names are handed to Mono with a default value and set back afterwards.
+            Uri sent = message.Headers.To;
+            var missing = sent == null ? new List<string>() : queryParts.Keys.Where(n => !sent.Query.TrimStart('?').Split('&')
+                .Any(p => string.Equals(WebUtility.UrlDecode(p.Split('=')[0]), n, StringComparison.OrdinalIgnoreCase))).ToList();
+            if (missing.Count > 0)
+                message.Headers.To = new Uri(sent.AbsoluteUri + (sent.Query.Length > 1 ? "&" : sent.Query.Length == 1 ? "" : "?")
+                    + string.Join("&", missing.Select(n => n + "=" + Uri.EscapeDataString(DefaultText(parts[queryParts[n]].Type)))));
             inner.DeserializeRequest(message, parameters);
+            message.Headers.To = sent;
+            foreach (string name in missing)
+                parameters[queryParts[name]] = parts[queryParts[name]].Type.IsValueType ? Activator.CreateInstance(parts[queryParts[name]].Type) : null;
             Uri to = message.Headers.To;
             if (to == null || queryParts.Count == 0)
                 return;
@@ -67,8 +85,22 @@ namespace System.ServiceModel.Web
             }
         }
 
+        private string DefaultText(Type type)
+        {
+            return type.IsValueType ? converter.ConvertValueToString(Activator.CreateInstance(type), type) : "";
+        }
+
         public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
         {
+            if (returnsVoid)
+            {
+                Message empty = inner.SerializeReply(messageVersion, parameters, result);
+                object response;
+                if (!empty.Properties.TryGetValue(HttpResponseMessageProperty.Name, out response))
+                    empty.Properties[HttpResponseMessageProperty.Name] = response = new HttpResponseMessageProperty();
+                ((HttpResponseMessageProperty)response).SuppressEntityBody = true;
+                return empty;
+            }
             Stream stream = result as Stream;
             if (stream == null && !(returnsStream && result == null))
                 return inner.SerializeReply(messageVersion, parameters, result);
