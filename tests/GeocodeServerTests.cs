@@ -31,11 +31,11 @@ namespace CityInterface.Tests
         }
 
         /// <summary>
-        /// The handheld transform parameters CoordinateTrans_App reads once, on the service's first
-        /// conversion: central meridian 117 and a shift of 1000 m north, 2000 m east.
+        /// The handheld transform parameters CoordinateTrans_App reads once, on the first conversion
+        /// of any service (so they are put in before any fixture runs, by HandheldParametersFirst):
+        /// central meridian 117 and a shift of 1000 m north, 2000 m east.
         /// </summary>
-        [OneTimeSetUp]
-        public void HandheldParameters()
+        public static void HandheldParameters()
         {
             string sql = "insert into SYSDATADICTIONARY(NODEID, PARENTID, NODENAME, NODEVALUE) values(@p0, @p1, @p2, @p3)";
             Execute(sql, 2700, 0, "手持七参数配置", "");
@@ -194,6 +194,16 @@ namespace CityInterface.Tests
             JObject gcj = JObject.Parse(Site.Get(Service + "/BD09MercatorToGCjWGS?x=" + x.ToString("R", CultureInfo.InvariantCulture) + "&y=" + y.ToString("R", CultureInfo.InvariantCulture)));
             Assert.That((double)gcj["L"], Is.EqualTo(114).Within(0.001));
             Assert.That((double)gcj["B"], Is.EqualTo(30).Within(0.001));
+        }
+    }
+
+    [SetUpFixture]
+    public class HandheldParametersFirst
+    {
+        [OneTimeSetUp]
+        public void Put()
+        {
+            GeocodeServerTests.HandheldParameters();
         }
     }
 }

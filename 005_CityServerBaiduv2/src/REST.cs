@@ -626,7 +626,7 @@ namespace CityServer.Baidu.v2
         public Message SpeechRecognition(VoicePostModel requestStream)
         {
             string result = String.Empty;
-            var url = "http://vop.baidu.com/server_api";
+            var url = System.Configuration.ConfigurationManager.AppSettings["BaiduSpeechApiUrl"] ?? "http://vop.baidu.com/server_api";
 
             var request = WebRequest.Create(url) as HttpWebRequest;
             request.Method = "Post";

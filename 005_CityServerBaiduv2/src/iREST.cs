@@ -5,7 +5,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.ServiceModel.Activation;
 using System;
-using CityServer.Baidu.REST;
+using static CityServer.Baidu.v2.REST;
 using CityServer.Baidu.v2.supportClasses;
 
 namespace CityServer.Baidu.v2

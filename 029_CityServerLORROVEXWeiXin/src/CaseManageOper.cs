@@ -129,7 +129,7 @@ namespace CityServer.LORROVEX.WeiXin
                 return "";
             }
 
-            return DBTool.ToString(DataBaseHelper.ExecuteScalar(@"select doingT.沉淀意见 from [FLOW_DEPOIST] depostT join [FLOWDOINGCASE] doingT 
+            return DBTool.ToString(DataBaseHelper.ExecuteScalar(@"select depostT.沉淀意见 from [FLOW_DEPOIST] depostT join [FLOWDOINGCASE] doingT 
                             on depostT.[案件记录]=doingT.ID0
                             where doingT.案件编号='" + SqlText(caseNo) + "'"));
         }

@@ -1,3 +1,4 @@
+using CityServer.Lawer;
 using CityServer.LogManager;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;

@@ -17,7 +17,6 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 
 namespace CityInterface.Stubs
 {
@@ -69,7 +68,7 @@ namespace CityInterface.Stubs
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
                     body = reader.ReadToEnd();
-                    parameters.Add(HttpUtility.ParseQueryString(body));
+                    parameters.Add(ParseQuery(body));
                 }
                 lock (received) received.Add(parameters);
                 Func<HttpListenerContext, NameValueCollection, string, string> route = null;
@@ -91,6 +90,20 @@ namespace CityInterface.Stubs
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.Close();
             }
+        }
+
+        /// <summary>The names and values of a query or form text. Not System.Web's HttpUtility: under Mono
+        /// it sets up the web configuration, after which the test process reads no appSettings of its own.</summary>
+        public static NameValueCollection ParseQuery(string text)
+        {
+            var result = new NameValueCollection();
+            foreach (string pair in (text ?? "").TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = pair.IndexOf('=');
+                Func<string, string> decode = x => Uri.UnescapeDataString(x.Replace('+', ' '));
+                result.Add(decode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : decode(pair.Substring(eq + 1)));
+            }
+            return result;
         }
 
         private string Answer(NameValueCollection p)

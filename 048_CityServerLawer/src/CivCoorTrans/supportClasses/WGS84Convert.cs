@@ -97,6 +97,28 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
         }
 
         /// <summary>
+        /// BD-09 to WGS84, longitude first.
+        /// </summary>
+        public static void FromBaidu09(double bdLon, double bdLat, out double wgLon, out double wgLat)
+        {
+            double[] gcj = Bd2gcj(bdLat, bdLon);
+            FromGCJ02(gcj[1], gcj[0], out wgLon, out wgLat);
+        }
+
+        /// <summary>
+        /// WGS84 to BD-09, longitude first.
+        /// </summary>
+        public static void ToBaidu09(double wgLon, double wgLat, out double bdLon, out double bdLat)
+        {
+            double x, y;
+            ToGCJ02(wgLon, wgLat, out x, out y);
+            double z = Math.Sqrt(x * x + y * y) + 0.00002 * Math.Sin(y * XPi);
+            double theta = Math.Atan2(y, x) + 0.000003 * Math.Cos(x * XPi);
+            bdLon = z * Math.Cos(theta) + 0.0065;
+            bdLat = z * Math.Sin(theta) + 0.006;
+        }
+
+        /// <summary>
         /// Longitude/latitude to web Mercator metres; the result is {x, y}.
         /// </summary>
         public static double[] Lonlat2Mercator(double lon, double lat)

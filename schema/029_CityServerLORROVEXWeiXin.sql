@@ -1,0 +1,20 @@
+-- 029 LORROVEX WeiXin: the meter installation orders (by the applicant's number), their history of
+-- steps and their state, which GetPojHistory and the WeChat state push read.
+CREATE TABLE [户表报装工单表] (
+    [工单编号] NVARCHAR(50) NULL,
+    [申请号] NVARCHAR(50) NULL,
+    [是否删除] INT NULL
+);
+
+CREATE TABLE [工单历史操作记录表] (
+    [工单编号] NVARCHAR(50) NULL,
+    [节点名称] NVARCHAR(40) NULL,
+    [操作人名称] NVARCHAR(50) NULL,
+    [操作时间] DATETIME NULL,
+    [移交方向] INT NULL
+);
+
+CREATE TABLE [工单流程状态表] (
+    [工单编号] NVARCHAR(50) NULL,
+    [是否结束] INT NULL
+);
