@@ -24,8 +24,8 @@ namespace CityInterface.Tests
         private SmsGateway gateway;
         private readonly BaiduMapData data = new BaiduMapData();
 
-        private static readonly BaiduPlace Plant = new BaiduPlace { Name = "东湖水厂", Address = "示例市东湖路1号", Telephone = "027-1", Lng = 114.3712, Lat = 30.5561 };
-        private static readonly BaiduPlace Station = new BaiduPlace { Name = "青山加压站", Address = "示例市青山路8号", Telephone = "027-2", Lng = 114.4011, Lat = 30.6302 };
+        private static readonly BaiduPlace Plant = new BaiduPlace { Name = "东湖水厂", Address = "天津市东湖路1号", Telephone = "027-1", Lng = 114.3712, Lat = 30.5561 };
+        private static readonly BaiduPlace Station = new BaiduPlace { Name = "青山加压站", Address = "天津市青山路8号", Telephone = "027-2", Lng = 114.4011, Lat = 30.6302 };
         private static readonly BaiduPlace Outside = new BaiduPlace { Name = "外地水厂", Address = "他市湖滨路2号", Lng = 113.1, Lat = 29.5 };
 
         [OneTimeSetUp]
@@ -106,14 +106,14 @@ namespace CityInterface.Tests
             Assert.That(post["result"]["xyLocation"].ToString(), Is.EqualTo(Pipenet(Station).ToString()));
             var request = AskedSince(asked).First();
             Assert.That(request.Path, Is.EqualTo("/geocoder/v2/"));
-            Assert.That(request.Query["city"], Is.EqualTo("示例市"));
-            Assert.That(request.Query["ak"], Is.EqualTo("YOUR_AK"));
+            Assert.That(request.Query["city"], Is.EqualTo("天津市"));
+            Assert.That(request.Query["ak"], Is.EqualTo("citykey"));
         }
 
         [Test]
         public void GeocoderPassesOnAnAddressTheApiDoesNotKnow()
         {
-            JObject reply = JObject.Parse(Site.Get(Service + "/Geocoder?address=" + Q("示例市无名路")));
+            JObject reply = JObject.Parse(Site.Get(Service + "/Geocoder?address=" + Q("天津市无名路")));
             Assert.That((int)reply["status"], Is.EqualTo(1));
             Assert.That(reply["result"], Is.Null);
         }
@@ -136,7 +136,7 @@ namespace CityInterface.Tests
         [Test]
         public void PlaceSearchTakesTheNextKeyWhenOneIsSpentAndAddsSuggestionsOnce()
         {
-            data.SpentKeys.Add("YOUR_PLACE_AK_1");
+            data.SpentKeys.Add("placekey1");
             int asked = data.Asked.Count;
             JObject reply = JObject.Parse(Site.Get(Service + "/PlaceSearch?query=" + Q("水厂") + "&page_size=10&page_num=0&client=web"));
             Assert.That((int)reply["status"], Is.EqualTo(0), reply.ToString());
@@ -144,8 +144,8 @@ namespace CityInterface.Tests
             Assert.That(reply["results"].Select(r => (string)r["name"]), Is.EqualTo(new[] { Plant.Name }));
             Assert.That(reply["results"][0]["xyLocation"].ToString(), Is.EqualTo(Pipenet(Plant).ToString()));
             var searches = AskedSince(asked).Where(a => a.Path == "/place/v2/search").ToList();
-            Assert.That(searches.Last().Query["ak"], Is.EqualTo("YOUR_PLACE_AK_2"));
-            Assert.That(searches.Last().Query["region"], Is.EqualTo("示例市"));
+            Assert.That(searches.Last().Query["ak"], Is.EqualTo("placekey2"));
+            Assert.That(searches.Last().Query["region"], Is.EqualTo("天津市"));
             Assert.That(AskedSince(asked).Any(a => a.Path == "/place/v2/suggestion"), Is.True);
 
             JObject post = JObject.Parse(Site.Post(Service + "/PlaceSearch", "query=" + Q("加压站") + "&page_size=10&page_num=1&client=web", "application/x-www-form-urlencoded"));
@@ -196,8 +196,8 @@ namespace CityInterface.Tests
         public void GetBaiduPlaceConfigAnswersTheCityAndThePlaceKeys()
         {
             JObject reply = JObject.Parse(Site.Get(Service + "/GetBaiduPlaceConfig?client=web"));
-            Assert.That((string)reply["city"], Is.EqualTo("示例市"));
-            Assert.That((string)reply["aks"], Is.EqualTo("YOUR_PLACE_AK_1,YOUR_PLACE_AK_2"));
+            Assert.That((string)reply["city"], Is.EqualTo("天津市"));
+            Assert.That((string)reply["aks"], Is.EqualTo("placekey1,placekey2"));
         }
 
         [Test]
@@ -205,11 +205,11 @@ namespace CityInterface.Tests
         {
             string redirect = Site.Root + Service + "/BdJSRedirect?";
             string loader = Site.Get(Service + "/BdAPI");
-            Assert.That(loader, Does.Contain("src=\"" + redirect + "http://api.map.baidu.com/getscript?v=2.0&ak=YOUR_AK\""));
+            Assert.That(loader, Does.Contain("src=\"" + redirect + "http://api.map.baidu.com/getscript?v=2.0&ak=citykey\""));
 
             data.Texts["/getscript"] = new KeyValuePair<string, string>(
                 "var u=\"http://api.map.baidu.com/images/blank.gif\";a.style.display=\"none\";b.onclick=function(){a.U()};", "text/javascript");
-            string script = Site.Get(Service + "/BdJSRedirect?http://api.map.baidu.com/getscript?v=2.0&ak=YOUR_AK");
+            string script = Site.Get(Service + "/BdJSRedirect?http://api.map.baidu.com/getscript?v=2.0&ak=citykey");
             Assert.That(script, Is.EqualTo("var u=\"" + redirect.Replace("BdJSRedirect?", "BdJSRedirect2?")
                 + "http://api.map.baidu.com/images/blank.gif\";display=\"block\";b.onclick=function(){closePanorama()};"));
         }
@@ -239,7 +239,7 @@ namespace CityInterface.Tests
             string table = "BATCHGEO" + new Random().Next(1000, 9999);
             Execute("create table " + table + " (地址 nvarchar(100), 坐标 nvarchar(100))");
             Execute("insert into " + table + " (地址, 坐标) values (@p0, null), (@p1, ''), (@p2, null), (@p3, '1,2')",
-                Plant.Address, Station.Address, "示例市无名路", Outside.Address);
+                Plant.Address, Station.Address, "天津市无名路", Outside.Address);
             Execute("delete from SYSDATADICTIONARY where NODENAME = @p0", "批量地理编码");
             Execute("insert into SYSDATADICTIONARY (PARENTID, NODENAME, NODEVALUE) values (0, @p0, @p1)", "批量地理编码", table + ",地址,坐标");
             try
@@ -250,7 +250,7 @@ namespace CityInterface.Tests
                     JObject xy = Pipenet(place);
                     Assert.That(Scalar("select 坐标 from " + table + " where 地址 = @p0", place.Address), Is.EqualTo(((double)xy["x"]).ToString(CultureInfo.InvariantCulture) + "," + ((double)xy["y"]).ToString(CultureInfo.InvariantCulture)));
                 }
-                Assert.That(Scalar("select 坐标 from " + table + " where 地址 = @p0", "示例市无名路"), Is.EqualTo(DBNull.Value));
+                Assert.That(Scalar("select 坐标 from " + table + " where 地址 = @p0", "天津市无名路"), Is.EqualTo(DBNull.Value));
                 Assert.That(Scalar("select 坐标 from " + table + " where 地址 = @p0", Outside.Address), Is.EqualTo("1,2"));
             }
             finally

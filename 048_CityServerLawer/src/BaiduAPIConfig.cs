@@ -7,12 +7,14 @@ using System.Xml.Linq;
 namespace CityServer.Lawer
 {
     /// <summary>
-    /// The solution's Baidu map web API settings (百度地名定位), read from
-    /// ConfCenter\&lt;solution&gt;\BaiduAPIConfig.xml: the key (ak), the city searched in (city), the URL
-    /// patterns of the APIs the services call (the key as {0}, then each pattern's own values),
-    /// whether a place search adds the suggestion API's places (precisesearch) and the keys that place
-    /// searches take in turn (placeaks, one ak each; the one key when there are none). A place key whose
-    /// daily quota is spent is set aside for the rest of that day. A setting that is not in the file is null.
+    /// The Baidu map web API's settings, read from ConfCenter\&lt;solution&gt;\BaiduAPIConfig.xml:
+    /// &lt;AK&gt; the key, &lt;City&gt; the city searched in, the URL patterns of the APIs the services
+    /// call (&lt;GeocoderAddressUrl&gt;, &lt;GeocoderReverseAddressUrl&gt;, &lt;SearchPlaceUrl&gt;,
+    /// &lt;GeoConvUrl&gt;, &lt;GeoConvUrl2&gt;: the key as {0}, then each pattern's own values),
+    /// &lt;PreciseSearch&gt; "true" when a place search adds the suggestion API's places, and
+    /// &lt;PlaceAKs&gt; the keys that place searches take in turn (one &lt;AK&gt; each; the one key when
+    /// there are none). A place key whose daily quota is spent is set aside for the rest of that day.
+    /// A setting that is not in the file is null.
     /// </summary>
     public static class BaiduAPIConfig
     {

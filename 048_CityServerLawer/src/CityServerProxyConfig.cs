@@ -5,9 +5,9 @@ using System.Xml.Linq;
 namespace CityServer.Lawer
 {
     /// <summary>
-    /// The proxy service (代理服务) through which the services reach outside web APIs, read from
-    /// ConfCenter\&lt;solution&gt;\CityServerProxy.xml: whether to use it (useproxy, "true") and its address
-    /// (url, the proxy's rest/services/proxy.svc, to which CommonProxy and GoogleMapPorxy are added).
+    /// The server proxy (代理服务, the proxy service that fetches outside web addresses for the back end),
+    /// read from ConfCenter\&lt;solution&gt;\CityServerProxy.xml: &lt;UseProxy&gt; "true" to use it and
+    /// &lt;Url&gt; its address (a proxy's rest/services/proxy.svc), to which callers add /CommonProxy.
     /// </summary>
     public static class CityServerProxyConfig
     {
@@ -30,8 +30,8 @@ namespace CityServer.Lawer
             if (File.Exists(file))
             {
                 XElement root = XDocument.Load(file).Root;
-                use = string.Equals((string)root.Element("useproxy"), "true", StringComparison.OrdinalIgnoreCase);
-                address = ((string)root.Element("url") ?? "").Trim().TrimEnd('/');
+                use = string.Equals((string)root.Element("UseProxy"), "true", StringComparison.OrdinalIgnoreCase);
+                address = ((string)root.Element("Url") ?? "").Trim().TrimEnd('/');
             }
             useProxy = use;
             url = address;
