@@ -11,34 +11,39 @@ using static CityInterface.Tests.WorkflowData;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// 005_CityServerBaiduv2 at rest/services/BaiduV2.svc (the URL its pages name): Baidu map's web APIs
-    /// reached through the proxy service (ConfCenter/default/CityServerProxy.xml, BaiduAPIConfig.xml), here
-    /// the outside web API stand-in on 127.0.0.1:8120, which answers from the places given below; points
-    /// in the pipe network on the solution's transform (ConfCenter/default/trans_params.json), or a
-    /// client's own (Web4Config.xml, trans_params/mobile.json: 1000 m east, 2000 m north).
+    /// 005_CityServerBaiduv2 at rest/services/BaiduV2.svc (the URL its pages name): Baidu's web APIs
+    /// fetched through the server proxy (069's proxy.svc, ConfCenter/default/CityServerProxy.xml) at the
+    /// addresses of BaiduAPIConfig.xml (the outside web API stand-in on 127.0.0.1:8120) or, for the hosts the
+    /// code names itself, through the defaultProxy on 127.0.0.1:8121 (the stand-in again), answering from the
+    /// places given below; points in the pipe network on the solution's transform
+    /// (ConfCenter/default/trans_params.json), or a client's own (Web4Config.xml, trans_params/mobile.json:
+    /// 1000 m east, 2000 m north).
     /// </summary>
     [TestFixture]
     public class BaiduV2Tests
     {
         private const string Service = "/rest/services/BaiduV2.svc";
-        private SmsGateway gateway;
+        private SmsGateway local, named;
         private readonly BaiduMapData data = new BaiduMapData();
 
-        private static readonly BaiduPlace Plant = new BaiduPlace { Name = "东湖水厂", Address = "天津市东湖路1号", Telephone = "027-1", Lng = 114.3712, Lat = 30.5561 };
-        private static readonly BaiduPlace Station = new BaiduPlace { Name = "青山加压站", Address = "天津市青山路8号", Telephone = "027-2", Lng = 114.4011, Lat = 30.6302 };
+        private static readonly BaiduPlace Plant = new BaiduPlace { Name = "东湖水厂", Address = "天津市东湖路1号", Telephone = "022-1", Lng = 114.3712, Lat = 30.5561 };
+        private static readonly BaiduPlace Station = new BaiduPlace { Name = "青山加压站", Address = "天津市青山路8号", Telephone = "022-2", Lng = 114.4011, Lat = 30.6302 };
         private static readonly BaiduPlace Outside = new BaiduPlace { Name = "外地水厂", Address = "他市湖滨路2号", Lng = 113.1, Lat = 29.5 };
 
         [OneTimeSetUp]
         public void Start()
         {
             data.Places.AddRange(new[] { Plant, Station, Outside });
-            gateway = new SmsGateway("http://127.0.0.1:8120/").BaiduMap("/CityInterface/rest/services/proxy.svc", data);
+            var places = data.Places.ToDictionary(p => p.Address, p => new KeyValuePair<double, double>(p.Lng, p.Lat));
+            local = new SmsGateway("http://127.0.0.1:8120/").BaiduMap(data).BaiduGeocoder(places);
+            named = new SmsGateway("http://*:8121/").BaiduMap(data).BaiduGeoconv("citykey");
         }
 
         [OneTimeTearDown]
         public void Stop()
         {
-            gateway.Dispose();
+            local.Dispose();
+            named.Dispose();
         }
 
         private static string Q(string value)
@@ -55,23 +60,6 @@ namespace CityInterface.Tests
         private static JObject Pipenet(BaiduPlace place)
         {
             return JObject.Parse(Site.Get(Service + "/BdLL2Pipenet?lon=" + N(place.Lng) + "&lat=" + N(place.Lat)));
-        }
-
-        private List<NameValueQuery> AskedSince(int count)
-        {
-            lock (data.Asked) return data.Asked.Skip(count).Select(a => new NameValueQuery(a)).ToList();
-        }
-
-        private class NameValueQuery
-        {
-            public readonly string Path;
-            public readonly System.Collections.Specialized.NameValueCollection Query;
-            public NameValueQuery(string address)
-            {
-                var uri = new Uri(address);
-                Path = uri.AbsolutePath;
-                Query = SmsGateway.ParseQuery(uri.Query);
-            }
         }
 
         [Test]
@@ -97,17 +85,15 @@ namespace CityInterface.Tests
         [Test]
         public void GeocoderAddsThePipenetPointOfTheAddressInTheCity()
         {
-            int asked = data.Asked.Count;
+            int asked = local.Received.Count;
             JObject get = JObject.Parse(Site.Get(Service + "/Geocoder?address=" + Q(Plant.Address)));
             JObject post = JObject.Parse(Site.Post(Service + "/Geocoder", "address=" + Q(Station.Address), "application/x-www-form-urlencoded"));
             Assert.That((int)get["status"], Is.EqualTo(0), get.ToString());
             Assert.That((double)get["result"]["location"]["lng"], Is.EqualTo(Plant.Lng));
             Assert.That(get["result"]["xyLocation"].ToString(), Is.EqualTo(Pipenet(Plant).ToString()));
             Assert.That(post["result"]["xyLocation"].ToString(), Is.EqualTo(Pipenet(Station).ToString()));
-            var request = AskedSince(asked).First();
-            Assert.That(request.Path, Is.EqualTo("/geocoder/v2/"));
-            Assert.That(request.Query["city"], Is.EqualTo("天津市"));
-            Assert.That(request.Query["ak"], Is.EqualTo("citykey"));
+            var request = local.Received[asked];
+            Assert.That(new[] { request["address"], request["city"], request["ak"] }, Is.EqualTo(new[] { Plant.Address, "天津市", "citykey" }));
         }
 
         [Test]
@@ -137,16 +123,16 @@ namespace CityInterface.Tests
         public void PlaceSearchTakesTheNextKeyWhenOneIsSpentAndAddsSuggestionsOnce()
         {
             data.SpentKeys.Add("placekey1");
-            int asked = data.Asked.Count;
+            int asked = local.Received.Count, suggested = named.Received.Count;
             JObject reply = JObject.Parse(Site.Get(Service + "/PlaceSearch?query=" + Q("水厂") + "&page_size=10&page_num=0&client=web"));
             Assert.That((int)reply["status"], Is.EqualTo(0), reply.ToString());
             // Only the city's places (the client's cityName is the region), the suggestion's copy not repeated.
             Assert.That(reply["results"].Select(r => (string)r["name"]), Is.EqualTo(new[] { Plant.Name }));
             Assert.That(reply["results"][0]["xyLocation"].ToString(), Is.EqualTo(Pipenet(Plant).ToString()));
-            var searches = AskedSince(asked).Where(a => a.Path == "/place/v2/search").ToList();
-            Assert.That(searches.Last().Query["ak"], Is.EqualTo("placekey2"));
-            Assert.That(searches.Last().Query["region"], Is.EqualTo("天津市"));
-            Assert.That(AskedSince(asked).Any(a => a.Path == "/place/v2/suggestion"), Is.True);
+            var searches = local.Received.Skip(asked).ToList();
+            Assert.That(searches.Select(r => r["ak"]), Is.EqualTo(new[] { "placekey1", "placekey2" }));
+            Assert.That(searches.Last()["region"], Is.EqualTo("天津市"));
+            Assert.That(named.Received.Skip(suggested).Select(r => r["ak"]), Is.EqualTo(new[] { "placekey2" }), "the suggestion");
 
             JObject post = JObject.Parse(Site.Post(Service + "/PlaceSearch", "query=" + Q("加压站") + "&page_size=10&page_num=1&client=web", "application/x-www-form-urlencoded"));
             Assert.That((int)post["status"], Is.EqualTo(1), "page 1 of one place holds none");
@@ -155,9 +141,9 @@ namespace CityInterface.Tests
         [Test]
         public void PlaceSearchIsRefusedMoreThanAHundredAPage()
         {
-            int asked = data.Asked.Count;
+            int asked = local.Received.Count;
             Assert.That(Site.Get(Service + "/PlaceSearch?query=" + Q("水厂") + "&page_size=101&page_num=0&client=web"), Is.Empty);
-            Assert.That(data.Asked.Count, Is.EqualTo(asked));
+            Assert.That(local.Received.Count, Is.EqualTo(asked));
         }
 
         [Test]
@@ -182,14 +168,11 @@ namespace CityInterface.Tests
         [Test]
         public void CoordsConvPassesOnTheApisConversion()
         {
-            data.ConvLng = 0.0125;
-            data.ConvLat = 0.0061;
-            int asked = data.Asked.Count;
             JObject reply = JObject.Parse(Site.Get(Service + "/CoordsConv?coords=" + Q("114.1,30.5") + "&from=1&to=5"));
-            Assert.That((double)reply["result"][0]["x"], Is.EqualTo(114.1125).Within(1e-9));
-            Assert.That((double)reply["result"][0]["y"], Is.EqualTo(30.5061).Within(1e-9));
-            var request = AskedSince(asked).Single();
-            Assert.That(new[] { request.Query["from"], request.Query["to"] }, Is.EqualTo(new[] { "1", "5" }));
+            double[] bd = SmsGateway.ToBd09(114.1, 30.5);
+            Assert.That((int)reply["status"], Is.EqualTo(0), reply.ToString());
+            Assert.That(new[] { (double)reply["result"][0]["x"], (double)reply["result"][0]["y"] }, Is.EqualTo(bd).Within(1e-9));
+            Assert.That((int)JObject.Parse(Site.Get(Service + "/CoordsConv?coords=" + Q("114.1,30.5") + "&from=3&to=5"))["status"], Is.EqualTo(21));
         }
 
         [Test]
@@ -210,6 +193,7 @@ namespace CityInterface.Tests
             data.Texts["/getscript"] = new KeyValuePair<string, string>(
                 "var u=\"http://api.map.baidu.com/images/blank.gif\";a.style.display=\"none\";b.onclick=function(){a.U()};", "text/javascript");
             string script = Site.Get(Service + "/BdJSRedirect?http://api.map.baidu.com/getscript?v=2.0&ak=citykey");
+            Assert.That(named.Received.Last()["ak"], Is.EqualTo("citykey"));
             Assert.That(script, Is.EqualTo("var u=\"" + redirect.Replace("BdJSRedirect?", "BdJSRedirect2?")
                 + "http://api.map.baidu.com/images/blank.gif\";display=\"block\";b.onclick=function(){closePanorama()};"));
         }
