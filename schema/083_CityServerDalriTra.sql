@@ -123,7 +123,9 @@ CREATE TABLE 工单流程状态表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 nvarchar(50),
     工单编号 nvarchar(50),
-    流程名称 nvarchar(50)
+    流程名称 nvarchar(50),
+    -- 029's GetPojHistory: 3 or 4 when the order is deposited.
+    是否结束 int
 );
 
 CREATE TABLE 工单事件流程配置表 (

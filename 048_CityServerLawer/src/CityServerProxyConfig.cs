@@ -1,21 +1,22 @@
+using System;
 using System.IO;
 using System.Xml.Linq;
 
 namespace CityServer.Lawer
 {
     /// <summary>
-    /// The server proxy (the proxy service that fetches outside web addresses for the back end),
-    /// read from ConfCenter\&lt;solution&gt;\CityServerProxy.xml: &lt;Url&gt; is the proxy
-    /// service's address, to which callers add /CommonProxy.
+    /// The server proxy (代理服务, the proxy service that fetches outside web addresses for the back end),
+    /// read from ConfCenter\&lt;solution&gt;\CityServerProxy.xml: &lt;UseProxy&gt; "true" to use it and
+    /// &lt;Url&gt; its address (a proxy's rest/services/proxy.svc), to which callers add /CommonProxy.
     /// </summary>
     public static class CityServerProxyConfig
     {
-        private static XElement config = Load();
+        private static bool useProxy;
+        private static string url;
 
-        private static XElement Load()
+        static CityServerProxyConfig()
         {
-            string file = AppHome.ConfigCenter + "\\" + AppConfigXml.SolutionName + "\\CityServerProxy.xml";
-            return File.Exists(file) ? XDocument.Load(file).Root : new XElement("configuration");
+            ReLoad();
         }
 
         /// <summary>
@@ -23,15 +24,27 @@ namespace CityServer.Lawer
         /// </summary>
         public static void ReLoad()
         {
-            config = Load();
+            bool use = false;
+            string address = "";
+            string file = AppHome.ConfigCenter + "\\" + AppConfigXml.SolutionName + "\\CityServerProxy.xml";
+            if (File.Exists(file))
+            {
+                XElement root = XDocument.Load(file).Root;
+                use = string.Equals((string)root.Element("UseProxy"), "true", StringComparison.OrdinalIgnoreCase);
+                address = ((string)root.Element("Url") ?? "").Trim().TrimEnd('/');
+            }
+            useProxy = use;
+            url = address;
         }
 
-        /// <summary>
-        /// The proxy service's address; null when the file names none.
-        /// </summary>
+        public static bool UseProxy
+        {
+            get { return useProxy; }
+        }
+
         public static string Url
         {
-            get { return (string)config.Element("Url"); }
+            get { return url; }
         }
     }
 }
