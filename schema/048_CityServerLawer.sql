@@ -41,5 +41,6 @@ CREATE TABLE SYSDATADICTIONARY (
     NODEID int IDENTITY(1,1) PRIMARY KEY,
     PARENTID int,
     NODENAME nvarchar(100),
-    NODEVALUE nvarchar(500)
+    NODEVALUE nvarchar(500),
+    ORDERID int
 );

@@ -69,7 +69,11 @@ namespace CityInterface.Stubs
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
                     body = reader.ReadToEnd();
-                    parameters.Add(HttpUtility.ParseQueryString(body));
+                    // Only a form body is read as parameters: under Mono, HttpUtility's first use in the
+                    // test process loads System.Web's configuration in place of the process's own (its
+                    // appSettings are lost), so the JSON and XML bodies of the other APIs do not go through it.
+                    if ((context.Request.ContentType ?? "").StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
+                        parameters.Add(HttpUtility.ParseQueryString(body));
                 }
                 lock (received) received.Add(parameters);
                 Func<HttpListenerContext, NameValueCollection, string, string> route = null;
