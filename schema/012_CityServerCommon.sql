@@ -6,6 +6,8 @@
 -- cycle, booster assets, water quality samples, revenue readings, device states, partitions.
 -- Monitoring database (connection "scada"): stations, sensors, their types, real-time values,
 -- alarms, divisions and day statistics (readings go to one HISyyyyMMdd table a day, made by the jobs).
+-- Station, StationType, Sensor, SensorType, SensorRealTime and SensorAlertHistory are defined here
+-- once for all the parts that read the SCADA database (018, 083 too), with the columns each reads.
 CREATE TABLE WebMapMarkTBL (
     id int IDENTITY(1,1) PRIMARY KEY,
     markName nvarchar(50),
@@ -374,12 +376,20 @@ CREATE TABLE Station (
     Name nvarchar(100),
     StationNo nvarchar(50),
     StationTypeID int,
+    SubType nvarchar(50),
+    ExternalID nvarchar(50),
     X float,
     Y float,
     Z int,
     Address nvarchar(255),
+    MinScale float,
+    MaxScale float,
+    Gongyitu nvarchar(200),
+    Width int,
+    Height int,
     areaName nvarchar(100),
-    DivisionID int,
+    DivisionID nvarchar(50),
+    项目编号 nvarchar(50),
     是否停用 int DEFAULT 0,
     [Order] int DEFAULT 9999
 );
@@ -399,6 +409,8 @@ CREATE TABLE SensorType (
     Unit nvarchar(20),
     DecimalPoint int,
     Style nvarchar(50),
+    Format nvarchar(50),
+    OrderIndex int,
     DataKindID int
 );
 
@@ -408,9 +420,10 @@ CREATE TABLE Sensor (
     ShortName nvarchar(100),
     StationID int,
     SensorTypeID int,
+    Unit nvarchar(20),
     Uplimit float,
     Lowlimit float,
-    delay int,
+    Delay int,
     mutation float,
     TipVisible int,
     是否停用 int DEFAULT 0,
@@ -421,7 +434,9 @@ CREATE TABLE SensorRealTime (
     SensorID nvarchar(50) PRIMARY KEY,
     LastValue float,
     LastTime datetime,
-    FirstValue float
+    FirstValue float,
+    AlarmFlag int,
+    State int
 );
 
 CREATE TABLE SensorAlertHistory (
@@ -431,7 +446,8 @@ CREATE TABLE SensorAlertHistory (
     EndTime datetime,
     Value float,
     FirstValue float,
-    Flag int
+    LimitValue float,
+    Flag nvarchar(50)
 );
 
 CREATE TABLE StationDivision (

@@ -1,8 +1,8 @@
 -- Tables of 018_TaldaLor (CityServer.DMA): district metered areas and the sensors bound to them,
 -- their night flow limits and alarms, daily and monthly figures, water balance, evaluation indexes
 -- and settings; the meters' points (GISMeterRelation, _X) and the sale records they are billed by.
--- station, stationtype, sensor, sensortype, SensorAlertHistory, hourcachedata and daycachedata are
--- the SCADA database's (the scada connection); its readings of a day stand in HISyyyyMMdd tables.
+-- hourcachedata and daycachedata (and station, stationtype, sensor, sensortype, SensorAlertHistory,
+-- defined in 012_CityServerCommon.sql) are the SCADA database's (the scada connection); its readings of a day stand in HISyyyyMMdd tables.
 CREATE TABLE CIV_DMA_AREA (
     ID int IDENTITY(1,1) PRIMARY KEY,
     ParentID int,
@@ -130,64 +130,6 @@ CREATE TABLE GISMeterRelation_X (
 CREATE TABLE WaterMeterInfo (
     USERID float,
     BOOKNO nvarchar(50)
-);
-
-CREATE TABLE stationtype (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50)
-);
-
-CREATE TABLE station (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(100),
-    StationNO nvarchar(50),
-    StationTypeID int,
-    SubType nvarchar(50),
-    Address nvarchar(200),
-    ExternalID nvarchar(50),
-    X float,
-    Y float,
-    MinScale float,
-    MaxScale float,
-    Gongyitu nvarchar(200),
-    Width int,
-    Height int,
-    DivisionID nvarchar(50),
-    项目编号 nvarchar(50),
-    areaName nvarchar(100)
-);
-
-CREATE TABLE sensortype (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50),
-    Unit nvarchar(20),
-    DecimalPoint int,
-    Style nvarchar(20),
-    Format nvarchar(50),
-    OrderIndex int
-);
-
-CREATE TABLE sensor (
-    ID nvarchar(50),
-    Name nvarchar(100),
-    ShortName nvarchar(50),
-    StationID int,
-    SensorTypeID int,
-    Unit nvarchar(20),
-    Uplimit float,
-    Lowlimit float,
-    Delay int,
-    TipVisible int
-);
-
-CREATE TABLE SensorAlertHistory (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    SensorID nvarchar(50),
-    StartTime datetime,
-    EndTime datetime,
-    Flag nvarchar(50),
-    Value float,
-    LimitValue float
 );
 
 CREATE TABLE hourcachedata (

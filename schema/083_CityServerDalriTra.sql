@@ -1,19 +1,11 @@
 -- Tables of 083_CityServerDalriTra (CityServer.DalriTra), on three connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
---   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType and
---             HourCacheData stand in 018_TaldaLor.sql, which 018 shares) (real-time, history, hourly cache), the
+--   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType,
+--             SensorRealTime stand in 012_CityServerCommon.sql, HourCacheData in 018_TaldaLor.sql) (real-time, history, hourly cache), the
 --             district (分区) and green-project (绿化项目) tables, reclaimed-water users and
 --             water-quality check points;
 --   patrol:   the customer-service events (客服事件表), their work-order flows and flow settings;
 --   wsReport: the sewage plant's report data and the stored procedures the reports call.
-CREATE TABLE SensorRealTime (
-    SensorID int PRIMARY KEY,
-    LastTime datetime,
-    LastValue float,
-    AlarmFlag int,
-    State int
-);
-
 CREATE TABLE HIS (
     SensorID int,
     ValueTime datetime,
