@@ -117,14 +117,5 @@ namespace CityServer.Lawer
                 return placeAKs.FirstOrDefault(k => !forbiddenAKs.TryGetValue(k, out day) || day != DateTime.Today) ?? "";
             }
         }
-
-        /// <summary>
-        /// The coordinate conversion's URL pattern ({0} key, {1} the coordinates) that 059's Baidu
-        /// tiles use; null when the file names none.
-        /// </summary>
-        public static string GeoConvUrl2
-        {
-            get { return (string)config.Element("GeoConvUrl2"); }
-        }
     }
 }

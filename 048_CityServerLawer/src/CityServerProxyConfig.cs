@@ -46,13 +46,5 @@ namespace CityServer.Lawer
         {
             get { return url; }
         }
-
-        /// <summary>
-        /// Whether outside addresses are fetched through the proxy service: &lt;UseProxy&gt;true&lt;/UseProxy&gt;.
-        /// </summary>
-        public static bool UseProxy
-        {
-            get { return string.Equals((string)config.Element("UseProxy"), "true", System.StringComparison.OrdinalIgnoreCase); }
-        }
     }
 }
