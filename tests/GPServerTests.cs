@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -13,9 +16,16 @@ namespace CityInterface.Tests
     {
         private const string Service = "/rest/services/gpserver.svc";
 
+        private static readonly string Solution = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default"));
+
         private static string Q(string value)
         {
             return Uri.EscapeDataString(value);
+        }
+
+        private static string Area(string name, string menu, int size)
+        {
+            return Q(JsonConvert.SerializeObject(new { name, relatedMenuName = menu, geometry = new { rings = new[] { new[] { new[] { 0, 0 }, new[] { size, 0 }, new[] { size, size }, new[] { 0, 0 } } } } }));
         }
 
         [Test]
@@ -49,6 +59,79 @@ namespace CityInterface.Tests
             Assert.That((string)task["parameters"][0]["name"] + "," + task["parameters"][1]["direction"],
                 Is.EqualTo("buffer_Analyse_As_Json,esriGPParameterDirectionOutput"));
             Assert.That(task["parameters"][1]["defaultValue"].Type, Is.EqualTo(JTokenType.Null));
+        }
+   
+        [Test]
+        public void HealthAreasAreKeptPerMenuAndASecondOneOfTheSameNameIsRefused()
+        {
+            string file = Path.Combine(Solution, "PipeNetHealthSettings02.json");
+            File.Delete(file);
+            try
+            {
+                Assert.That(Site.Get(Service + "/sample/AddPipeNetHealthAssiArea?areaInfo=" + Area("东区", "健康度", 10)), Does.Contain("添加成功"));
+                Assert.That(Site.Get(Service + "/sample/AddPipeNetHealthAssiArea?areaInfo=" + Area("东区", "老化", 20)), Does.Contain("添加成功"));
+                Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/AddPipeNetHealthAssiArea?areaInfo=" + Area("东区", "健康度", 30)))["error"]["message"], Is.EqualTo("同名的区域已经存在"));
+                Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/AddPipeNetHealthAssiArea?areaInfo="))["error"]["message"], Is.EqualTo("areaInfo参数格式不正确"));
+
+                Assert.That(Site.Get(Service + "/sample/UpdatePipeNetHealthAssiArea?areaInfo=" + Area("东区", "健康度", 40)), Does.Contain("success"));
+                Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/UpdatePipeNetHealthAssiArea?areaInfo=" + Area("西区", "健康度", 40)))["error"]["message"], Is.EqualTo("区域不存在"));
+                JArray areas = JArray.Parse(Site.Get(Service + "/sample/GetPipeNetHealthAssiAreas?relatedMenuName=" + Q("健康度")));
+                Assert.That(areas.Count, Is.EqualTo(1));
+                Assert.That((double)areas[0]["geometry"]["rings"][0][1][0], Is.EqualTo(40));
+
+                Site.Get(Service + "/sample/DeletePipeNetHealthAssiArea?name=" + Q("东区") + "&relatedMenuName=" + Q("健康度"));
+                Assert.That(JArray.Parse(Site.Get(Service + "/sample/GetPipeNetHealthAssiAreas?relatedMenuName=" + Q("健康度"))).Count, Is.EqualTo(0));
+                Assert.That(JArray.Parse(Site.Get(Service + "/sample/GetPipeNetHealthAssiAreas?relatedMenuName=" + Q("老化"))).Count, Is.EqualTo(1));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Test]
+        public void HealthRulesAreAnsweredAsSavedAndAnEmptyOneIsRefused()
+        {
+            string file = Path.Combine(Solution, "PipeNetHealthSettings01.json");
+            File.Delete(file);
+            try
+            {
+                Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetPipeNetHealthExpress")).ToString(Formatting.None), Is.EqualTo("{\"ranks\":[]}"));
+                string rules = "{\"ranks\":[{\"name\":\"优\",\"min\":80}]}";
+                Assert.That(Site.Get(Service + "/sample/SavePipeNetHealthExpress?info=" + Q(rules)), Does.Contain("设置成功"));
+                Assert.That(Site.Get(Service + "/sample/GetPipeNetHealthExpress"), Is.EqualTo(rules));
+                Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/SavePipeNetHealthExpress?info="))["error"]["message"], Is.EqualTo("参数不能为空"));
+                Assert.That(Site.Get(Service + "/sample/GetPipeNetHealthExpress"), Is.EqualTo(rules));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Test]
+        public void CadExportLogIsPagedNewestFirstForActiveUsersOfTheDepartment()
+        {
+            WorkflowData.Execute("DELETE FROM 导出CAD记录表 WHERE 用户ID IN (9301, 9302)");
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (9301, 9302)");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (9301, 9302)");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 9301");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (9301, N'测绘科', 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (9301, N'导图甲', 'cad.a', N'正常'), (9302, N'导图乙', 'cad.b', N'停用')");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (9301, 9301), (9302, 9301)");
+            foreach (var row in new[] { new object[] { 9301, "2031-05-01 08:00:00", "a1.dwg" }, new object[] { 9301, "2031-05-03 08:00:00", "a2.dwg" },
+                new object[] { 9301, "2031-05-02 08:00:00", "a3.dwg" }, new object[] { 9302, "2031-05-04 08:00:00", "b1.dwg" } })
+                WorkflowData.Execute("INSERT INTO 导出CAD记录表 (用户ID, 导出时间, 地图服务名, 导出图层, 范围, 文件名, IP地址) VALUES (@p0, @p1, 'sample', '管线', '0,0,1,1', @p2, '127.0.0.1')", row);
+
+            string query = "/getCADLogNew?startDate=2031-05-01&endDate=2031-05-31&user=" + Q("导图") + "&departName=" + Q("测绘") + "&pageSize=2&pageIndex=";
+            JObject first = JObject.Parse(Site.Get(Service + query + "0"));
+            Assert.That((int)first["total"], Is.EqualTo(3));
+            Assert.That(first["userList"].Select(u => (string)u), Is.EqualTo(new[] { "导图甲" }));
+            Assert.That(first["departNameList"].Select(u => (string)u), Is.EqualTo(new[] { "测绘科" }));
+            Assert.That(first["data"].Select(d => (string)d["fileName"]), Is.EqualTo(new[] { "a2.dwg", "a3.dwg" }));
+            Assert.That(JObject.Parse(Site.Get(Service + query + "1"))["data"].Select(d => (string)d["fileName"]), Is.EqualTo(new[] { "a1.dwg" }));
+            // A period before the exports finds none.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "/getCADLogNew?startDate=2030-01-01&endDate=2030-12-31&user=&departName=&pageSize=2&pageIndex=0"))["total"], Is.EqualTo(0));
         }
     }
 }

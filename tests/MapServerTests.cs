@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -6,12 +7,32 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 059_CityServerMapServer at rest/services/mapserver.svc (CityServer.MapServer): the water
-    /// service areas, kept as the GIS server's location lines ("state:name", tests/GisMaps/sample.json).
+    /// service areas, kept as the GIS server's location lines ("state:name", tests/GisMaps/sample.json);
+    /// the pipe network statistics on the GIS database's tables (the catalog MPDB_FCLS and each
+    /// class's MA table, put in by the tests); the classes' model colours; the damage points.
     /// </summary>
     [TestFixture]
     public class MapServerTests
     {
         private const string Service = "/rest/services/mapserver.svc";
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        [OneTimeSetUp]
+        public void GisTables()
+        {
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9401, 9402)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name, 模型颜色) VALUES (9401, N'测试管段', N'管|255,0,0'), (9402, N'测试阀门', N'阀')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9401");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9402");
+            WorkflowData.Execute("CREATE TABLE MA9401 (OID int, 管长 float, 管材 nvarchar(20), 口径 int, 竣工日期 datetime)");
+            WorkflowData.Execute("CREATE TABLE MA9402 (OID int, 口径 int, 竣工日期 datetime)");
+            WorkflowData.Execute("INSERT INTO MA9401 (OID, 管长, 管材, 口径, 竣工日期) VALUES (1, 100.25, 'PE', 80, '2015-06-01'), (2, 50.25, 'PE', 200, '2016-03-01'), (3, 20, NULL, 400, '2016-09-01'), (4, 5, N'球墨铸铁', 200, NULL)");
+            WorkflowData.Execute("INSERT INTO MA9402 (OID, 口径, 竣工日期) VALUES (1, 100, '2016-01-01'), (2, 300, '2016-02-01')");
+        }
 
         [Test]
         public void ServicePlacesAreTheLocationLinesWithAStateFilteredByIt()
@@ -22,7 +43,61 @@ namespace CityInterface.Tests
             // ":城东区" names no state, so only ":城东区:东街" is a service area (state 城东区, name 东街).
             Assert.That(all["list"].Select(p => (string)p["State"] + ":" + p["Name"] + ":" + p["ID"]), Is.EqualTo(new[] { "城东区:东街:2" }));
             Assert.That(JObject.Parse((string)all["list"][0]["Geometry"])["rings"][0].Count(), Is.EqualTo(4));
-            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + System.Uri.EscapeDataString("城西区")))["list"].Count(), Is.EqualTo(0));
+            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("城西区")))["list"].Count(), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ClassTotalsSumPipeLengthsAndCountOtherClassesInTheOrderAsked()
+        {
+            JObject totals = JObject.Parse(Site.Get(Service + "/StatisticsMngArea?areaName=&layerNames=" + Q("测试阀门,测试管段,无此类")));
+            Assert.That(totals.Properties().Select(p => p.Name), Is.EqualTo(new[] { "测试阀门", "测试管段", "无此类" }));
+            Assert.That((double)totals["测试阀门"], Is.EqualTo(2));
+            Assert.That((double)totals["测试管段"], Is.EqualTo(175.5));
+            Assert.That(totals["无此类"].Type, Is.EqualTo(JTokenType.Null));
+        }
+
+        [Test]
+        public void StatisticsByBandOrGroupAndAnUnknownAggregateRefused()
+        {
+            JObject bands = JObject.Parse(Site.Get(Service + "/Statistics?gfld=" + Q("口径") + "&sfld=&stype=COUNT&sections=" + Q("[[100],[100,300],[300]]") + "&layerName=" + Q("测试管段,测试阀门")));
+            Assert.That(bands["fields"].Select(f => (string)f), Is.EqualTo(new[] { "<100", "100~300", ">=300" }));
+            Assert.That(bands["datas"].Children<JProperty>().Select(p => p.Name + "=" + p.Value), Is.EqualTo(new[] { "<100=1", "100~300=3", ">=300=2" }));
+
+            JObject groups = JObject.Parse(Site.Get(Service + "/Statistics?gfld=" + Q("管材") + "&sfld=" + Q("管长") + "&stype=SUM&sections=&layerName=" + Q("测试管段")));
+            Assert.That((int)groups["datas"]["PE"], Is.EqualTo(150));
+            Assert.That((int)groups["datas"]["-"], Is.EqualTo(20));
+            Assert.That((int)groups["datas"]["球墨铸铁"], Is.EqualTo(5));
+
+            JObject refused = JObject.Parse(Site.Get(Service + "/Statistics?gfld=" + Q("管材") + "&sfld=&stype=MEDIAN&sections=&layerName=" + Q("测试管段")));
+            Assert.That((bool)refused["success"], Is.False);
+            Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Is.EqualTo("-1000统计类型无效"));
+        }
+
+        [Test]
+        public void CompletionsAreTotalledByYearAndTheListsAreRequired()
+        {
+            JObject years = JObject.Parse(Site.Get(Service + "/StatAddAndScrap?layerNames=" + Q("测试管段,测试阀门") + "&groupFields=" + Q("竣工日期,竣工日期")));
+            Assert.That(years["测试管段"].Select(y => (string)y["year"] + "=" + (double)y["value"]), Is.EquivalentTo(new[] { "2015=100.25", "2016=70.25" }));
+            Assert.That(years["测试阀门"].Select(y => (string)y["year"] + "=" + (double)y["value"]), Is.EqualTo(new[] { "2016=2" }));
+
+            JObject refused = JObject.Parse(Site.Get(Service + "/StatAddAndScrap?layerNames=" + Q("测试管段") + "&groupFields="));
+            Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Is.EqualTo("-1000参数不能为空"));
+        }
+
+        [Test]
+        public void ModelColoursAreListedForTheClassesThatGiveOne()
+        {
+            JArray colours = JArray.Parse(Site.Get(Service + "/sample/Query3DFlowInfo"));
+            // 测试阀门's colour "阀" has no "|r,g,b" part and is left out.
+            Assert.That(colours.Select(c => (long)c["Item1"] + ":" + c["Item2"] + ":" + c["Item3"]), Is.EqualTo(new[] { "9401:测试管段:#FF0000" }));
+        }
+
+        [Test]
+        public void DamagePointsAreListedAsStored()
+        {
+            WorkflowData.Execute("DELETE FROM DamagePoint");
+            WorkflowData.Execute("INSERT INTO DamagePoint (损坏位置) VALUES (N'100,200'), (N'300,400')");
+            Assert.That(JArray.Parse(Site.Get(Service + "/sample/queryDamagePointCoordinate?area=")).Select(p => (string)p), Is.EqualTo(new[] { "100,200", "300,400" }));
         }
     }
 }

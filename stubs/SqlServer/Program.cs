@@ -13,7 +13,8 @@ namespace SqlServerStandIn;
 static class Program
 {
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
-    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns (object ids are the names).</summary>
+    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns (object ids are the names; every table is
+    /// in the one schema dbo, schema_id 1).</summary>
     const string CatalogViews = @"
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
@@ -22,7 +23,7 @@ CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
-CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U';
+CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id, 1 AS schema_id FROM sysobjects WHERE type = 'U';
 CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM sysobjects WHERE type IN ('U', 'V');

@@ -685,6 +685,8 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // SCHEMA_NAME(schema_id): the one schema, dbo (sys.tables' schema_id 1), as the GIS queries ask the owner of a table.
+        c.CreateFunction<object, string>("schema_name", id => Number(id) == 1 ? "dbo" : null, true);
     }
 
     static object Add(object a, object b)
