@@ -191,6 +191,21 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToString(ScalarValue("select Address from WH_STATION where StationNo = @p0", station)), Is.EqualTo("北路"));
             Assert.That((string)Get("SyncEndSensorData")["errMsg"], Does.Contain("REMOTE_MASTER_DATA"));
 
+            RemoteTable("OLD_STATION", "StationNo nvarchar(50), Name nvarchar(100), StationType nvarchar(50), X float, Y float, Address nvarchar(100)");
+            RemoteTable("OLD_REALTIME", "SensorID nvarchar(50), Value float, Time datetime");
+            string old = Unique("OS"), oldType = Unique("旧站");
+            Execute("insert into OLD_STATION values(@p0, '旧站', @p1, 114.3, 30.5, '')", old, oldType);
+            Execute("insert into OLD_REALTIME values(@p0, 0.35, '2026-02-01 10:00:00')", sensor);
+            Assert.That((string)Get("dongxihu/SyncOldStationData")["statusCode"] + Get("dongxihu/SyncOldScadaRealTimeData")["statusCode"], Is.EqualTo("00000000"));
+            Assert.That(Convert.ToDouble(ScalarValue("select LastValue from SensorRealTime where SensorID = @p0", sensor)), Is.EqualTo(0.35));
+            Assert.That((string)Get("SensorDataWarehousing")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(ScalarValue("select AVGVALUE from SENSOR_DAY_STAT where SENSORID = @p0 and STATDATE = '2026-02-01'", sensor)), Is.EqualTo(0.33).Within(1e-9));
+            string typeID = Convert.ToString(ScalarValue("select ID from StationType where Name = @p0", oldType));
+            Assert.That((string)Get("torveza/GaoDeToWGS84?stationTypeID=" + typeID)["info"], Is.EqualTo("1"));
+            double x = Convert.ToDouble(ScalarValue("select X from Station where StationNo = @p0", old));
+            Assert.That(x, Is.Not.EqualTo(114.3).And.EqualTo(114.3).Within(0.01));
+            Assert.That((string)Get("torveza/GaoDeToWGS84?stationTypeID=x")["errMsg"], Is.EqualTo("站点类型不存在：x"));
+
             string device = Unique("D");
             JToken registered = JToken.Parse(Site.Post(Service + "/DeviceInfo", new JObject { ["deviceId"] = device, ["assetid"] = "消火栓1", ["position"] = "114.1,30.5", ["address"] = "西路" }.ToString()));
             Assert.That((bool)registered["success"], Is.True);
@@ -215,12 +230,46 @@ namespace CityInterface.Tests
                 pressure.Values.Add(new KeyValuePair<DateTime, double>(new DateTime(2026, 3, 1, 10, 0, 0), 0.33));
                 Assert.That((string)Get("GetSensorRealTimeData")["statusCode"], Is.EqualTo("0000"));
                 Assert.That(Convert.ToDouble(ScalarValue("select LastValue from SensorRealTime where SensorID = @p0", no + "_p")), Is.EqualTo(0.33));
+
+                pressure.Values.Add(new KeyValuePair<DateTime, double>(DateTime.Today.AddDays(-1).AddHours(8), 0.25));
+                Assert.That((string)Get("jiaozhou/SyncHistoryData")["info"], Is.EqualTo("1"));
+                Assert.That(Convert.ToDouble(ScalarValue("select PV from HIS" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd") + " where SensorID = @p0", no + "_p")), Is.EqualTo(0.25));
+                string monitorType = new ScadaDbOper(ConnectionString).GetStationTypeID(Unique("监测"));
+                Assert.That((string)Get("torveza/SyncMonitorStationData?stationTypeID=" + monitorType)["info"], Is.EqualTo("1/1"));
+                Assert.That((string)Get("torveza/SyncMonitorSensorRealTimeData?stationTypeID=" + monitorType)["info"], Is.EqualTo("1"));
+                Assert.That((string)Get("torveza/SyncNoiseStationData?stationTypeID=" + monitorType)["info"] + Get("torveza/SyncNoiseSensorRealTimeData")["info"], Is.EqualTo("11"));
+                Assert.That((string)Get("torveza/SyncMonitorStationData?stationTypeID=0")["errMsg"], Is.EqualTo("站点类型不存在：0"));
             }
             using (var gateway = new SmsGateway(Gateway).ScadaPlatform("city", "changed", stations))
             {
                 JToken refused = Get("SyncStationData");
                 Assert.That((string)refused["statusCode"] + refused["errMsg"], Is.EqualTo("0001取令牌失败：用户名或密码错误"));
             }
+        }
+
+        [Test]
+        public void WaterMetersOfTheMeterWebServiceAreSyncedThroughTheProxyMadeFromItsDescription()
+        {
+            if (Convert.ToInt32(Scalar("select count(*) from SYSDATADICTIONARY where NODENAME = '汇中Webservice接口配置'")) == 0)
+            {
+                string node = "insert into SYSDATADICTIONARY(NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) values(@p0, @p1, @p2, @p3, 1)";
+                Execute(node, 8600, "汇中Webservice接口配置", "", -1);
+                Execute(node, 8601, "地址", Gateway + "hzmeter/InterfaceMethods", 8600);
+            }
+            var meter = new SmsGateway.WaterMeter { MeterCode = Unique("M"), UserName = "钱", UserAddress = "中路3号" };
+            meter.Readings.Add(new KeyValuePair<DateTime, double>(new DateTime(2026, 5, 1, 8, 0, 0), 10.5));
+            meter.Readings.Add(new KeyValuePair<DateTime, double>(new DateTime(2026, 5, 1, 9, 0, 0), 11.0));
+            meter.Readings.Add(new KeyValuePair<DateTime, double>(new DateTime(2026, 5, 2, 9, 0, 0), 12.0));
+            using (var gateway = new SmsGateway(Gateway).WaterMeterService("2", new[] { meter }))
+            {
+                Assert.That((string)Get("selvelia/SyncHZData?startTime=2026-05-01&endTime=2026-05-03")["info"], Is.EqualTo("1/1"));
+                Assert.That(Convert.ToDouble(ScalarValue("select LastValue from SensorRealTime where SensorID = @p0", meter.MeterCode + "_累计流量")), Is.EqualTo(12.0));
+                Assert.That((string)Get("selvelia/SyncHZDataFromHis?startTime=2026-05-01&endTime=" + Q("2026-05-01 23:59:59"))["info"], Is.EqualTo("2"));
+                Assert.That(Convert.ToInt32(ScalarValue("select count(*) from HIS20260501 where SensorID = @p0", meter.MeterCode + "_累计流量")), Is.EqualTo(2));
+                Assert.That((string)Get("selvelia/SyncHZData?startTime=2026-05-03&endTime=2026-05-01")["errMsg"], Is.EqualTo("起止时间不正确"));
+            }
+            using (var gateway = new SmsGateway(Gateway).WaterMeterService("9", new[] { meter }))
+                Assert.That((string)Get("selvelia/SyncHZData?startTime=2026-05-01&endTime=2026-05-03")["errMsg"], Is.EqualTo("机构不存在"));
         }
 
         [Test]

@@ -494,11 +494,7 @@ namespace CityServer.Common
             return Sync("SyncHZData_selvelia", () =>
             {
                 var helper = new WebServiceHelper();
-                HZ_MeterInfo_Result meters = helper.GetUserData_HZ();
-                if (meters == null || meters.success != "true")
-                {
-                    throw new Exception(meters == null ? "水表服务没有回复" : meters.message);
-                }
+                HZ_MeterInfo_Result meters = HZMeters(helper);
                 var db = new ScadaDbOper();
                 SaveStations(db, meters.data.Select(m => new StationData { no = m.meterCode, name = m.userName, type = "户表", address = m.userAddress }));
                 var readings = new List<Reading>();
@@ -516,7 +512,20 @@ namespace CityServer.Common
         }
 
         /// <summary>
-        /// 汇中水表：监测库中户表站点一段时间的历史数据（每表按页取完）
+        /// 汇中水表的全部水表，没有回复或不成功时抛出异常
+        /// </summary>
+        private static HZ_MeterInfo_Result HZMeters(WebServiceHelper helper)
+        {
+            HZ_MeterInfo_Result meters = helper.GetUserData_HZ();
+            if (meters == null || meters.success != "true")
+            {
+                throw new Exception(meters == null ? "水表服务没有回复" : meters.message);
+            }
+            return meters;
+        }
+
+        /// <summary>
+        /// 汇中水表：各表一段时间的历史数据（每表按页取完），表作为站点（类型“户表”）
         /// </summary>
         public Status SyncHZDataFromHis_selvelia(string startTime, string endTime)
         {
@@ -528,28 +537,25 @@ namespace CityServer.Common
             return Sync("SyncHZDataFromHis_selvelia", () =>
             {
                 var helper = new WebServiceHelper();
-                var db = new ScadaDbOper();
-                DataTable meters = db.Query("select t.StationNo, t.Name from Station t, StationType t1 where t.StationTypeID = t1.ID and t1.Name = '户表'");
                 var readings = new List<Reading>();
                 const int pageSize = 100;
-                foreach (DataRow meter in meters.Rows)
+                foreach (HZ_MeterInfo meter in HZMeters(helper).data.Where(m => !string.IsNullOrWhiteSpace(m.meterCode)))
                 {
-                    string code = DBTool.ToString(meter["StationNo"]);
                     for (int page = 1; ; page++)
                     {
-                        HZ_MeterHistoryValue_Result his = helper.GetHistoryData_HZ(code, start.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"), page.ToString(), pageSize.ToString());
+                        HZ_MeterHistoryValue_Result his = helper.GetHistoryData_HZ(meter.meterCode, start.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"), page.ToString(), pageSize.ToString());
                         if (his == null || his.success != "true")
                         {
-                            throw new Exception("水表" + code + "：" + (his == null ? "没有回复" : his.message));
+                            throw new Exception("水表" + meter.meterCode + "：" + (his == null ? "没有回复" : his.message));
                         }
-                        readings.AddRange(his.data.SelectMany(v => HZReadings(code, DBTool.ToString(meter["Name"]), v.collectTime, v.flowSpeed, v.cumFlow, v.zCumFlow, v.fCumFlow, v.press)));
+                        readings.AddRange(his.data.SelectMany(v => HZReadings(meter.meterCode, meter.userName, v.collectTime, v.flowSpeed, v.cumFlow, v.zCumFlow, v.fCumFlow, v.press)));
                         if (his.data.Count < pageSize || page * pageSize >= DBTool.ToInt(his.total))
                         {
                             break;
                         }
                     }
                 }
-                return SaveReadings(db, readings);
+                return SaveReadings(new ScadaDbOper(), readings);
             });
         }
 

@@ -153,7 +153,7 @@ namespace CityServer.Common
             cp.GenerateExecutable = false;
             cp.GenerateInMemory = true;
             cp.ReferencedAssemblies.Add("System.dll");
-            cp.ReferencedAssemblies.Add("System.XML.dll");
+            cp.ReferencedAssemblies.Add("System.Xml.dll");
             cp.ReferencedAssemblies.Add("System.Web.Services.dll");
             cp.ReferencedAssemblies.Add("System.Data.dll");
             //编译代理类

@@ -2,7 +2,8 @@
 // (ConfCenter/<solution>/DataSync/<source>.json names its addresses, under /scada/). It answers from the
 // account and stations (each with its sensors and their readings) the test gives: getToken (Code 0 and
 // a new token for the right user name and password, else Code 1), stationTree (the stations under one
-// root node; Code 2 for a token it did not give), realtime (each station's latest readings, From/Size
+// root node; Code 2 for a token it did not give), sensorTree (the same stations, each with its sensors as
+// child nodes), realtime (each station's latest readings, From/Size
 // paged), history (one station's readings between Begin and End, milliseconds since 1970) and
 // realtimeNew (the latest readings of the sensor Ids asked for).
 using System;
@@ -58,10 +59,12 @@ namespace CityInterface.Stubs
                 switch (method)
                 {
                     case "stationTree":
+                    case "sensorTree":
                         var children = new JArray(stations.Select(s => new JObject
                         {
                             ["Type"] = "station", ["Name"] = s.Name, ["StationNo"] = s.StationNo, ["StationType"] = s.StationType,
-                            ["Position"] = new JObject { ["Lng"] = s.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture), ["Lat"] = s.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture) }
+                            ["Position"] = new JObject { ["Lng"] = s.Lng.ToString(System.Globalization.CultureInfo.InvariantCulture), ["Lat"] = s.Lat.ToString(System.Globalization.CultureInfo.InvariantCulture) },
+                            ["Children"] = method == "sensorTree" ? new JArray(s.Sensors.Select(x => new JObject { ["Type"] = x.Type, ["Name"] = x.Name, ["ObjId"] = x.Id })) : new JArray()
                         }));
                         return new JObject { ["Code"] = 0, ["Response"] = new JObject { ["Type"] = "root", ["Name"] = "全部", ["Children"] = children } }.ToString();
                     case "realtime":

@@ -66,9 +66,9 @@ namespace CityInterface.Stubs
                 WeatherDay first = found.Days[0];
                 var daily = new JArray(found.Days.Select(d => new JObject
                 {
-                    ["date"] = d.Date.ToString("yyyy-MM-dd"), ["week"] = "星期" + "日一二三四五六"[(int)d.Date.DayOfWeek], ["sunrise"] = "06:00", ["sunset"] = "18:00",
-                    ["day"] = new JObject { ["weather"] = d.Weather, ["temphigh"] = d.High.ToString(), ["img"] = "0", ["winddirect"] = d.WindDirect, ["windpower"] = d.WindPower },
-                    ["night"] = new JObject { ["weather"] = d.NightWeather, ["templow"] = d.Low.ToString(), ["img"] = "1", ["winddirect"] = d.WindDirect, ["windpower"] = d.WindPower }
+                    ["date"] = d.Date.ToString("yyyy-MM-dd"), ["week"] = "星期" + "日一二三四五六"[(int)d.Date.DayOfWeek],
+                    ["day"] = new JObject { ["weather"] = d.Weather, ["temphigh"] = d.High.ToString(), ["winddirect"] = d.WindDirect, ["windpower"] = d.WindPower },
+                    ["night"] = new JObject { ["weather"] = d.NightWeather, ["templow"] = d.Low.ToString(), ["winddirect"] = d.WindDirect, ["windpower"] = d.WindPower }
                 }));
                 return new JObject
                 {
@@ -76,7 +76,7 @@ namespace CityInterface.Stubs
                     ["result"] = new JObject
                     {
                         ["city"] = found.Name, ["date"] = first.Date.ToString("yyyy-MM-dd"), ["week"] = daily[0]["week"], ["weather"] = first.Weather,
-                        ["temphigh"] = first.High.ToString(), ["templow"] = first.Low.ToString(), ["img"] = "0", ["windpower"] = first.WindPower, ["daily"] = daily
+                        ["temphigh"] = first.High.ToString(), ["templow"] = first.Low.ToString(), ["windpower"] = first.WindPower, ["daily"] = daily
                     }
                 }.ToString();
             });
