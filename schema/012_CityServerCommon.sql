@@ -4,8 +4,9 @@
 -- readings, service places and orders), special places, meter projects, weather history, hotline
 -- cases and company KPIs (the big screen), SMS drafts and water users, equipment info and life
 -- cycle, booster assets, water quality samples, revenue readings, device states, partitions.
--- Monitoring database (connection "scada"): stations, sensors, their types, real-time values,
--- alarms, divisions and day statistics (readings go to one HISyyyyMMdd table a day, made by the jobs).
+-- Monitoring database (connection "scada"): data kinds, divisions and day statistics here; stations,
+-- sensors, their types, real-time values and alarms in 018's and 083's files (readings go to one
+-- HISyyyyMMdd table a day, made by the jobs).
 CREATE TABLE WebMapMarkTBL (
     id int IDENTITY(1,1) PRIMARY KEY,
     markName nvarchar(50),
@@ -363,27 +364,8 @@ CREATE TABLE WH_STATION (
     Address nvarchar(100)
 );
 
--- The monitoring database.
-CREATE TABLE StationType (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50)
-);
-
-CREATE TABLE Station (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(100),
-    StationNo nvarchar(50),
-    StationTypeID int,
-    X float,
-    Y float,
-    Z int,
-    Address nvarchar(255),
-    areaName nvarchar(100),
-    DivisionID int,
-    是否停用 int DEFAULT 0,
-    [Order] int DEFAULT 9999
-);
-
+-- The monitoring database: its stations, sensors, their types, real-time values and alarms are the
+-- tables 018_TaldaLor.sql and 083_CityServerDalriTra.sql make (with the columns 012's jobs write there).
 CREATE TABLE DataKind (
     ID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(50),
@@ -391,47 +373,6 @@ CREATE TABLE DataKind (
     ShortName nvarchar(50),
     Style nvarchar(50),
     Format nvarchar(20)
-);
-
-CREATE TABLE SensorType (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50),
-    Unit nvarchar(20),
-    DecimalPoint int,
-    Style nvarchar(50),
-    DataKindID int
-);
-
-CREATE TABLE Sensor (
-    ID nvarchar(50) PRIMARY KEY,
-    Name nvarchar(100),
-    ShortName nvarchar(100),
-    StationID int,
-    SensorTypeID int,
-    Uplimit float,
-    Lowlimit float,
-    delay int,
-    mutation float,
-    TipVisible int,
-    是否停用 int DEFAULT 0,
-    [Order] int DEFAULT 9999
-);
-
-CREATE TABLE SensorRealTime (
-    SensorID nvarchar(50) PRIMARY KEY,
-    LastValue float,
-    LastTime datetime,
-    FirstValue float
-);
-
-CREATE TABLE SensorAlertHistory (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    SensorID nvarchar(50),
-    StartTime datetime,
-    EndTime datetime,
-    Value float,
-    FirstValue float,
-    Flag int
 );
 
 CREATE TABLE StationDivision (

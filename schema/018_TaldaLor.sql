@@ -154,7 +154,11 @@ CREATE TABLE station (
     Height int,
     DivisionID nvarchar(50),
     项目编号 nvarchar(50),
-    areaName nvarchar(100)
+    areaName nvarchar(100),
+    -- 012's sync jobs: height, out of use, display order (as 048's ScadaHelper adds them)
+    Z int,
+    是否停用 int DEFAULT 0,
+    [Order] int DEFAULT 9999
 );
 
 CREATE TABLE sensortype (
@@ -164,7 +168,9 @@ CREATE TABLE sensortype (
     DecimalPoint int,
     Style nvarchar(20),
     Format nvarchar(50),
-    OrderIndex int
+    OrderIndex int,
+    -- 012's sync jobs: the data kind (DataKind) of the type
+    DataKindID int
 );
 
 CREATE TABLE sensor (
@@ -177,7 +183,11 @@ CREATE TABLE sensor (
     Uplimit float,
     Lowlimit float,
     Delay int,
-    TipVisible int
+    TipVisible int,
+    -- 012's sync jobs: sudden-change threshold, out of use, display order (as 048's ScadaHelper adds them)
+    mutation float,
+    是否停用 int DEFAULT 0,
+    [Order] int DEFAULT 9999
 );
 
 CREATE TABLE SensorAlertHistory (
@@ -187,7 +197,9 @@ CREATE TABLE SensorAlertHistory (
     EndTime datetime,
     Flag nvarchar(50),
     Value float,
-    LimitValue float
+    LimitValue float,
+    -- 012's alarm list: the value before the alarm
+    FirstValue float
 );
 
 CREATE TABLE hourcachedata (

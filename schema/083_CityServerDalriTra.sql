@@ -11,7 +11,9 @@ CREATE TABLE SensorRealTime (
     LastTime datetime,
     LastValue float,
     AlarmFlag int,
-    State int
+    State int,
+    -- 012's sync jobs: the value before the last one (as 048's ScadaHelper adds it)
+    FirstValue float
 );
 
 CREATE TABLE HIS (
