@@ -107,10 +107,13 @@ namespace CityInterface.Tests
             revenue.Meters.Add(new JObject { ["GS"] = gs, ["HM"] = "赵", ["MP"] = "南路8号", ["KJ"] = 5, ["LXDH"] = "13900000009", ["isDeleted"] = false });
             revenue.MonthUses.Add(new JObject { ["GS"] = gs, ["R1"] = "05", ["XZSL"] = 12.5, ["XZJE"] = 40.0, ["XZRQ"] = "2019-05-31", ["KJ"] = 20 });
             revenue.OpenIDs[gs] = openID;
+            revenue.Readings.Add(new JObject { ["ChaoBiaoHM"] = gs, ["Zhidu"] = 55.5, ["ChaobiaoSJ"] = "2019-06-01 08:00:00", ["Yali"] = 0.3 });
             using (var gateway = new SmsGateway(Gateway).Revenue(revenue))
             {
                 Assert.That((string)Get("zalnorix/GetWaterMeterData")["statusCode"], Is.EqualTo("0000"));
                 Assert.That(Convert.ToInt32(ScalarValue("select KJ from YHXX where GS = @p0", gs)), Is.EqualTo(20));
+                Assert.That((string)Get("zalnorix/GetWaterMeterUseData")["info"], Is.EqualTo("1"));
+                Assert.That(Convert.ToDouble(ScalarValue("select ZHIDU from WATERMETER_USE where GS = @p0", gs)), Is.EqualTo(55.5));
                 Assert.That((string)Get("zalnorix/GetWaterMeterMonthUseData?year=2019")["info"], Is.EqualTo("1"));
                 Assert.That((string)Get("zalnorix/GetWaterMeterMonthUseData?year=19")["errMsg"], Is.EqualTo("年份不正确"));
 
@@ -138,6 +141,12 @@ namespace CityInterface.Tests
             hotline.Cases.Add(kase(Unique("H"), "漏水", "西区", "14:00:00", "12:00:00"));
             hotline.Cases.Add(kase(Unique("H"), "水压", "东区", null, null));
             hotline.Trend.Add(new JObject { ["legend"] = "2001-01", ["orgcallout"] = 5, ["outsideline"] = 7 });
+            string cy = Unique("CY");
+            var db = Scada;
+            db.SaveSensor(cy, "测压点", db.SaveStation(cy, "测压站", "测压点", 0, 0, ""), "压力", "MPa");
+            hotline.Readings.Add(new JObject { ["sensorID"] = cy, ["value"] = 0.26, ["time"] = day.AddHours(8) });
+            hotline.Readings.Add(new JObject { ["sensorID"] = Unique("CY"), ["value"] = 0.3, ["time"] = day.AddHours(8) });
+            hotline.Readings.Add(new JObject { ["sensorID"] = cy, ["value"] = 0.4, ["time"] = day.AddDays(3) });
             using (var gateway = new SmsGateway(Gateway).HotLine(hotline))
             {
                 Assert.That((string)Get("peltatra/SyncHotLineData?date=" + d)["info"], Is.EqualTo("3"));
@@ -145,6 +154,9 @@ namespace CityInterface.Tests
                 JToken daily = Get("peltatra/callServiceDaily");
                 Assert.That((string)daily["daily"]["callInTimes"]["rate"] + daily["daily"]["misscallTimes"]["arrow"] + daily["account"]["inServiceAgentAccount"], Is.EqualTo("20down4"));
                 Assert.That((int)Get("peltatra/callServiceTrend?time=2001")[0]["outsideline"], Is.EqualTo(7));
+                Assert.That((string)Get("peltatra/SyncCYHistoryData?startDate=" + d + "&endDate=" + d)["info"], Is.EqualTo("1/2"));
+                Assert.That(Convert.ToDouble(ScalarValue("select PV from HIS" + day.ToString("yyyyMMdd") + " where SensorID = @p0", cy)), Is.EqualTo(0.26));
+                Assert.That((string)Get("peltatra/SyncCYHistoryData?startDate=" + d + "&endDate=2000-01-01")["errMsg"], Is.EqualTo("起止日期不正确"));
             }
             string range = "?startTime=" + d + "&endTime=" + Q(d + " 23:59:59");
             Assert.That(Get("GetCaseTypeInfo" + range)["getMe"].Select(t => (string)t["type"] + t["count"] + "/" + t["rate"]), Is.EqualTo(new[] { "漏水2/66.67", "水压1/33.33" }));

@@ -153,8 +153,9 @@ namespace CityServer.Common
             {
                 return Fault("知识ID无效");
             }
+            var parameters = new List<System.Data.SqlClient.SqlParameter>();
             DataTable dt = Query(@"select t1.*, t2.CLASSIFY, t3.名称 from CIV_KNOWLEDGE t1 left join CIV_KNOWLEDGE_CLASSIFY t2 on t1.CLASSIFYID = t2.ID
-                                   left join FLOW_USERS t3 on t1.GONGHAO = t3.工号 where t1.ID in (" + string.Join(",", ids) + ")");
+                                   left join FLOW_USERS t3 on t1.GONGHAO = t3.工号 where t1.ID" + InList("@id", ids, parameters), parameters.ToArray());
             var byId = dt.Rows.Cast<DataRow>().GroupBy(r => DBTool.ToInt(r["ID"])).ToDictionary(g => g.Key, g => g.First());
             var list = ids.Where(byId.ContainsKey).Select(id =>
             {

@@ -582,7 +582,8 @@ namespace CityServer.Common
             {
                 return Result(false, "IDs不能为空");
             }
-            int rows = Execute("delete from METER_PROJECT where ID in (" + string.Join(",", ids) + ")");
+            var parameters = new List<SqlParameter>();
+            int rows = Execute("delete from METER_PROJECT where ID" + InList("@id", ids, parameters), parameters.ToArray());
             return Result(true, "", new { RcdNum = rows });
         }
 

@@ -174,7 +174,8 @@ namespace CityServer.Common
                     break;
                 case "record":
                     var propertyIds = BoosterProperties(boosters.Select(g => g.Key)).Select(r => DBTool.ToInt(r["ID"])).ToList();
-                    var records = propertyIds.Count == 0 ? new List<Record>() : Query("select * from BOOSTER_RECORD where PROPERTYID in (" + string.Join(",", propertyIds) + ") order by TIME desc, ID desc")
+                    var parameters = new List<System.Data.SqlClient.SqlParameter>();
+                    var records = Query("select * from BOOSTER_RECORD where PROPERTYID" + InList("@id", propertyIds, parameters) + " order by TIME desc, ID desc", parameters.ToArray())
                         .Rows.Cast<DataRow>().Select(r => new Record
                         {
                             id = DBTool.ToString(r["ID"]), maintainman = DBTool.ToString(r["MAINTAINMAN"]), description = DBTool.ToString(r["DESCRIPTION"]), time = DBTool.ToDateString(r["TIME"])

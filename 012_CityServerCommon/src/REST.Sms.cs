@@ -55,8 +55,9 @@ namespace CityServer.Common
         /// </summary>
         private static int SendPending(IEnumerable<int> ids)
         {
-            string where = ids == null ? "" : " and ID in (" + string.Join(",", ids.DefaultIfEmpty(0)) + ")";
-            DataTable dt = SmsQuery("select ID, 电话号码, 短信内容, 系统名称 from SMSDATA where 发送状态 = 0" + where + " order by ID");
+            var parameters = new List<SqlParameter>();
+            string where = ids == null ? "" : " and ID" + InList("@id", ids, parameters);
+            DataTable dt = SmsQuery("select ID, 电话号码, 短信内容, 系统名称 from SMSDATA where 发送状态 = 0" + where + " order by ID", parameters.ToArray());
             var client = new ManualSmsClient();
             int sent = 0;
             foreach (DataRow row in dt.Rows)
@@ -243,7 +244,8 @@ namespace CityServer.Common
                 int sent = SendPending(ids);
                 if (drafts.Count > 0)
                 {
-                    Execute("delete from SMS_DRAFT where ID in (" + string.Join(",", drafts) + ")");
+                    var parameters = new List<SqlParameter>();
+                    Execute("delete from SMS_DRAFT where ID" + InList("@id", drafts, parameters), parameters.ToArray());
                 }
                 return new Status { info = sent + "/" + phones.Count };
             }

@@ -129,6 +129,20 @@ namespace CityServer.Common
             return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(milliseconds).ToLocalTime();
         }
 
+        /// <summary>
+        /// “in (@name0,@name1...)” for the values, their parameters added to the list
+        /// </summary>
+        private static string InList<T>(string name, IEnumerable<T> values, List<SqlParameter> parameters)
+        {
+            var names = new List<string>();
+            foreach (T value in values)
+            {
+                names.Add(name + names.Count);
+                parameters.Add(P(names[names.Count - 1], value));
+            }
+            return " in (" + (names.Count == 0 ? "null" : string.Join(",", names)) + ")";
+        }
+
         private static string Now()
         {
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
