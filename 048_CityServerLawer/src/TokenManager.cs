@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace CityServer.Lawer
 {
@@ -64,6 +65,33 @@ namespace CityServer.Lawer
             }
             return Column("select NODEID from SYSMENUTREE where VISIBLE = @client and NODEID in (select RESID from SYSPURVIEW where ROLECODE in (select 编码 from FLOW_GROUPS where 类型 = 2 and 机构ID in (" + UserRoles + ")))",
                 DbPara.New("client", client), DbPara.New("token", token));
+        }
+
+        /// <summary>
+        /// True when the solution asks for complex passwords: the OMS switch UserPasswordSolution
+        /// (OMS/OMSState.txt) set to "1".
+        /// </summary>
+        public static bool NeedComplexPassword()
+        {
+            return CityServer.OMS.OMSState.state["UserPasswordSolution"] == "1";
+        }
+
+        /// <summary>
+        /// A complex password: at least 8 characters holding three of upper-case letters,
+        /// lower-case letters, digits and other signs; else false with the rule as the message.
+        /// </summary>
+        public static bool IsComplexPassword(string password, out string message)
+        {
+            password = password ?? "";
+            int kinds = (password.Any(char.IsUpper) ? 1 : 0) + (password.Any(char.IsLower) ? 1 : 0)
+                + (password.Any(char.IsDigit) ? 1 : 0) + (password.Any(c => !char.IsLetterOrDigit(c)) ? 1 : 0);
+            if (password.Length >= 8 && kinds >= 3)
+            {
+                message = "";
+                return true;
+            }
+            message = "登陆密码要求至少8位，且包含大写字母、小写字母、数字或特殊符号中的三个";
+            return false;
         }
 
         private static List<string> Column(string sql, params DbPara[] paras)

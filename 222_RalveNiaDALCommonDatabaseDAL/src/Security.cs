@@ -10,6 +10,7 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using CityServer.Lawer;
 
 using DatabaseDAL;
+using EncryptHelper = CityServer.Lawer.EncryptHelper;
 
 
 namespace RalveNia.DAL.Common_DatabaseDAL
@@ -391,13 +392,13 @@ namespace RalveNia.DAL.Common_DatabaseDAL
         private MenuNode createMenuNode(DataRow dataRow)
         {
             MenuNode node = new MenuNode();
-            node.menuID = Robot.DBTool.ToString(dataRow["NODEID"]);
-            node.menuName = Robot.DBTool.ToString(dataRow["NODENAME"]).Trim();
-            node.icon = Robot.DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
-            node.url = Robot.DBTool.ToString(dataRow["PAGEURL"]).Trim();
-            node.indexOrder = Robot.DBTool.ToString(dataRow["ORDERID"]);
-            node.visible = Robot.DBTool.ToString(dataRow["VISIBLE"]);
-            node.parentMenuID = Robot.DBTool.ToString(dataRow["PARENTID"]);
+            node.menuID = CityServer.Lawer.DBTool.ToString(dataRow["NODEID"]);
+            node.menuName = CityServer.Lawer.DBTool.ToString(dataRow["NODENAME"]).Trim();
+            node.icon = CityServer.Lawer.DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
+            node.url = CityServer.Lawer.DBTool.ToString(dataRow["PAGEURL"]).Trim();
+            node.indexOrder = CityServer.Lawer.DBTool.ToString(dataRow["ORDERID"]);
+            node.visible = CityServer.Lawer.DBTool.ToString(dataRow["VISIBLE"]);
+            node.parentMenuID = CityServer.Lawer.DBTool.ToString(dataRow["PARENTID"]);
             return node;
         }
 
@@ -611,7 +612,7 @@ namespace RalveNia.DAL.Common_DatabaseDAL
                 var exitUser = Convert.ToInt32(hfDbHelper.ExecuteScalar(sqlIsExitUser, out errmsg));
 
                 //检查是否被列入黑名单
-                var isInBlackList = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sqlIsInBlackList, out errmsg));
+                var isInBlackList = Convert.ToInt32(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlIsInBlackList, out errmsg));
 
                 //检查登陆条件
                 //定制项目登陆若处于被列入黑名单中，则直接返回 - 3

@@ -40,6 +40,14 @@ namespace CityWorkFlow.Module
             return BizCommon.GetSysDictionary(nodeName).Select(d => new CityWorkFlow.Entity.DataDict { NODEID = d.NODEID, NODENAME = d.NODENAME, NODEVALUE = d.NODEVALUE, PARENTID = d.PARENTID, ORDERID = d.ORDERID }).ToList();
         }
 
+        /// <summary>The name of the user's department (its first FLOW_GROUPS of type 1), "" when it has none.</summary>
+        public static string GetDepartmentByUserID3(int userID)
+        {
+            object name = DataBaseHelper.ExecuteScalar("select top 1 g.名称 from FLOW_USER_ROLE r join FLOW_GROUPS g on r.机构ID = g.机构ID where r.用户ID = @userID and g.类型 = 1 order by g.机构ID",
+                DbPara.New("userID", userID));
+            return name == null || name == DBNull.Value ? "" : name.ToString();
+        }
+
         /// <summary>A new case of the flow for the user, not handed over; its first step.</summary>
         public static MwCaseStep CreateNewCase(int userID, string caseName, int flowID, string option)
         {

@@ -42,6 +42,9 @@ namespace System.ServiceModel.Web
             WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
             WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
             string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
+            // A WebGet without a template takes each parameter from the query value of its own name.
+            if (template == null && get != null && od.Messages.Count > 0)
+                template = od.Name + "?" + string.Join("&", od.Messages[0].Body.Parts.Select(p => p.Name + "={" + p.Name + "}"));
             int q = template == null ? -1 : template.IndexOf('?');
             if (q < 0 || od.Messages.Count == 0)
                 return;

@@ -1,4 +1,5 @@
 using System;
+using DbPara = Robot.DbPara;
 using CityServer.Lawer;
 using System.Collections.Generic;
 using System.Data;

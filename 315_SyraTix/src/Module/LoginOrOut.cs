@@ -588,7 +588,7 @@ namespace SyraTix.Module
                 if (effect == 0)
                 {
 
-                    var max = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
+                    var max = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
 
                     sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) values({0},{1}, {2}, '{3}', '{4}') ";
                     sql = string.Format(sql, max, userId, 1, System.DateTime.Now, 1);
@@ -1022,13 +1022,13 @@ namespace SyraTix.Module
             result.Success();
             string sql = "";
             string strError = "";
-            sql = "update USERLOGINFO set LINE = 1, LINEDATE='{0}', LOADCOUNT =LoginCount+1 where USERID = ";
+            sql = "update USERLOGINFO set LINE = 1, LINEDATE='{0}', LOADCOUNT =LOADCOUNT+1 where USERID = ";
             sql = sql + userId;
             sql = string.Format(sql, System.DateTime.Now);
             var effect = DatabaseHelper.Instance.ExecuteNonQuery(sql);
             if (effect == 0)
             {
-                var max = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
+                var max = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
 
                 sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) values({0},{1}, {2}, '{3}', '{4}') ";
                 sql = string.Format(sql, max, userId, 1, System.DateTime.Now, 1);

@@ -3,6 +3,7 @@ using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 using SyraTix.Code.Entity;
 

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Data;
+
+namespace Robot
+{
+    /// <summary>
+    /// The forms of DatabaseHelper's calls that take the error message by ref (as 315 and many other
+    /// parts call them) beside the out forms that DatabaseHelper holds: C# cannot overload on ref
+    /// and out alone, so each hands on to the out form and sets the caller's variable to its message.
+    /// </summary>
+    public static class DatabaseHelperRef
+    {
+        public static DataTable ExecuteDataTable(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
+        {
+            string err;
+            DataTable result = dbParams.Length == 0 ? db.ExecuteDataTable(sql, out err) : db.ExecuteDataTable(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
+        public static int ExecuteNonQuery(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
+        {
+            string err;
+            int result = dbParams.Length == 0 ? db.ExecuteNonQuery(sql, out err) : db.ExecuteNonQuery(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
+        public static int ExecuteNonQuery(this DatabaseHelper db, string sql, ref string errMsg, List<DbParam> dbParams)
+        {
+            string err;
+            int result = db.ExecuteNonQuery(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
+        public static object ExecuteScalar(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
+        {
+            string err;
+            object result = dbParams.Length == 0 ? db.ExecuteScalar(sql, out err) : db.ExecuteScalar(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
+        public static int GetRecordCount(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
+        {
+            string err;
+            int result = db.GetRecordCount(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
+        public static bool ExecuteTransation(this DatabaseHelper db, List<KeyValuePair<string, List<DbParam>>> paramSqlList, ref string errMsg)
+        {
+            string err;
+            bool result = db.ExecuteTransation(paramSqlList, out err);
+            errMsg = err;
+            return result;
+        }
+
+        public static bool ExistTable(this DatabaseHelper db, string tableName, ref string errMsg)
+        {
+            string err;
+            bool result = db.ExistTable(tableName, out err);
+            errMsg = err;
+            return result;
+        }
+    }
+}

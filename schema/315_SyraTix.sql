@@ -1,0 +1,139 @@
+-- 315 SyraTix, the mobile base service (SyraTix.Code.Common/BaseREST.svc): patrol men and their
+-- devices, sign-in log and daily statistics, GPS track history and last position, single login,
+-- patrol events and their files, short messages, the mobile map schemes (which the OMS fills).
+-- FLOW_USERS is the services' shared table (048_CityServerLawer.sql, 195_MelveTec.sql).
+ALTER TABLE [FLOW_USERS] ADD [USERIMGE] NVARCHAR(200) NULL;
+
+CREATE TABLE PATROLMAN (
+    USERID int,
+    STATE int,
+    PHONE_ID int
+);
+
+CREATE TABLE PATROL_PHONE (
+    PHONE_ID int,
+    PHONE_NUMBER nvarchar(50)
+);
+
+CREATE TABLE PATROLMANLOG (
+    USERID int,
+    LOGTIME datetime,
+    LOGTYPE nvarchar(20)
+);
+
+CREATE TABLE PATROLSTATISTICS (
+    用户编号 int,
+    在线日期 nvarchar(10),
+    前一时间 nvarchar(30),
+    前一坐标 nvarchar(100),
+    登录时间 datetime,
+    登出时间 datetime,
+    在线时长 bigint,
+    有效时长 bigint,
+    在线里程 bigint,
+    有效里程 bigint
+);
+
+CREATE TABLE WORKTIMESET (
+    TIMESTART nvarchar(10),
+    TIMEEND nvarchar(10),
+    REMARK nvarchar(50)
+);
+
+CREATE TABLE PATROLHISTORY (
+    PATROLERID int,
+    PATROLTIME datetime,
+    TRACESTR ntext,
+    TRACEDISTANCE float,
+    LASTX float,
+    LASTY float,
+    ERRORTYPE int,
+    ISOVER int
+);
+
+CREATE TABLE PATROLPOSITON (
+    PATROLERID int,
+    PATROLTIME datetime,
+    PATROLPOSITION nvarchar(100)
+);
+
+CREATE TABLE CIV_MOBILE_SINGLE_LOGIN (
+    LoginUserName varchar(256),
+    BindSerialNum varchar(256),
+    SocketOfflineTime datetime,
+    UserID int,
+    id int IDENTITY(1,1),
+    LastGetNotificationTime datetime,
+    isOnline int DEFAULT 0,
+    offLineType int DEFAULT 0
+);
+
+CREATE TABLE CIV_运维_移动设备 (
+    用户ID nvarchar(200),
+    序列号 nvarchar(100),
+    号码 nvarchar(50),
+    品牌 nvarchar(100),
+    型号 nvarchar(100),
+    创建时间 datetime,
+    修改时间 datetime,
+    禁用设备 int
+);
+
+CREATE TABLE EVENTTYPE (
+    EVENT_TYPEID int,
+    EVENT_TYPE nvarchar(100),
+    EVENT_SOURCE nvarchar(50)
+);
+
+CREATE TABLE EVENTINFO (
+    EVENT_ID int IDENTITY(1,1) PRIMARY KEY,
+    EVENT_SOURCE nvarchar(50),
+    EVENT_SID nvarchar(50),
+    REPORT_Time datetime,
+    HANDLEVEL nvarchar(50),
+    EVENT_TYPEID nvarchar(50),
+    EVENTDESC nvarchar(500),
+    EVENTADDR nvarchar(200),
+    TEL nvarchar(50),
+    REPORTERID nvarchar(50),
+    REPORTER nvarchar(50),
+    CASENO nvarchar(50),
+    PATROLPOSITION nvarchar(100)
+);
+
+CREATE TABLE PATROL_EVENTINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    FIRSTPICS image,
+    PIPEID0 nvarchar(4000),
+    TABLENAME nvarchar(4000),
+    EVENT_TYPEID int,
+    EVENT_DESC nvarchar(500)
+);
+
+CREATE TABLE CIV_XJ_FILEINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    FK int,
+    FILENAME nvarchar(200),
+    FILETYPE int,
+    FILESRC nvarchar(50),
+    REMARK nvarchar(200),
+    EXIST int
+);
+
+CREATE TABLE PATROLSHORTMESSAGE (
+    MSG_ID int IDENTITY(1,1) PRIMARY KEY,
+    MSG_TIME datetime,
+    PATROLERID int,
+    MSG_DETAIL nvarchar(2000),
+    ISGET int,
+    SENDERID int,
+    SESSION_ID int
+);
+
+CREATE TABLE CIV_MAP_MOBILE (
+    ID int IDENTITY(1,1) NOT NULL,
+    Name varchar(100) NOT NULL,
+    MapConfig varchar(max) NOT NULL,
+    ClientType varchar(20) NOT NULL,
+    TransParamConfig varchar(1500) NULL
+);
