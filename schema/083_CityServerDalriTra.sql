@@ -1,19 +1,11 @@
 -- Tables of 083_CityServerDalriTra (CityServer.DalriTra), on three connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
---   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType and
---             HourCacheData stand in 018_TaldaLor.sql, which 018 shares) (real-time, history, hourly cache), the
+--   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType,
+--             SensorRealTime stand in 012_CityServerCommon.sql, HourCacheData in 018_TaldaLor.sql) (real-time, history, hourly cache), the
 --             district (分区) and green-project (绿化项目) tables, reclaimed-water users and
 --             water-quality check points;
 --   patrol:   the customer-service events (客服事件表), their work-order flows and flow settings;
 --   wsReport: the sewage plant's report data and the stored procedures the reports call.
-CREATE TABLE SensorRealTime (
-    SensorID int PRIMARY KEY,
-    LastTime datetime,
-    LastValue float,
-    AlarmFlag int,
-    State int
-);
-
 CREATE TABLE HIS (
     SensorID int,
     ValueTime datetime,
@@ -123,7 +115,9 @@ CREATE TABLE 工单流程状态表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 nvarchar(50),
     工单编号 nvarchar(50),
-    流程名称 nvarchar(50)
+    流程名称 nvarchar(50),
+    -- 029's GetPojHistory: 3 or 4 when the order is deposited.
+    是否结束 int
 );
 
 CREATE TABLE 工单事件流程配置表 (
