@@ -119,23 +119,51 @@ CREATE TABLE 客服事件表 (
     上报时间 datetime
 );
 
+-- 工单流程状态表, 工单事件流程配置表 and 工单流程节点配置表 as 062's case manager defines them (Initialization.SystemTables).
 CREATE TABLE 工单流程状态表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件编号 nvarchar(50),
-    工单编号 nvarchar(50),
-    流程名称 nvarchar(50)
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    事件名称 varchar(50),
+    流程名称 varchar(50),
+    开始时间 datetime,
+    结束时间 datetime,
+    是否结束 int,
+    更新状态 varchar(200),
+    更新时间 datetime
 );
 
 CREATE TABLE 工单事件流程配置表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件名称 nvarchar(50),
-    流程名称 nvarchar(50)
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    业务类型 varchar(50),
+    事件名称 varchar(50),
+    流程名称 varchar(50),
+    流程权限 varchar(500),
+    显示顺序 int
 );
 
 CREATE TABLE 工单流程节点配置表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    流程名称 nvarchar(50),
-    表名 nvarchar(50)
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    流程名称 varchar(50),
+    节点名称 varchar(50),
+    节点别名 varchar(50),
+    移交方式 varchar(50),
+    操作类型 varchar(50),
+    表名 varchar(50),
+    查看字段集 varchar(8000),
+    字段集 varchar(8000),
+    视图模块 varchar(100),
+    手持视图模块 varchar(100),
+    视图参数 varchar(50),
+    可否补正 int,
+    可否回退 int,
+    回退至节点 varchar(50),
+    反馈名称 varchar(50),
+    反馈显示到事件 int,
+    可否平级移交 int,
+    显示事件信息 int,
+    关联事件 varchar(500),
+    回退方式 int DEFAULT 0 NOT NULL
 );
 
 -- wsReport: a day's run parameters of the plant's equipment (label, value).

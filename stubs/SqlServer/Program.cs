@@ -13,12 +13,15 @@ namespace SqlServerStandIn;
 static class Program
 {
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
-    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns (object ids are the names).</summary>
+    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes (object ids are the names). A bigint
+    /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
+    /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.</summary>
     const string CatalogViews = @"
+CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
-  FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
+  FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
@@ -28,8 +31,13 @@ CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS
   CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM sysobjects WHERE type IN ('U', 'V');
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,
   p.name COLLATE NOCASE AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE WHEN p.""notnull"" THEN 'NO' ELSE 'YES' END AS IS_NULLABLE,
-  lower(CASE WHEN instr(p.type, '(') > 0 THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END) AS DATA_TYPE
-  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');";
+  CASE WHEN EXISTS (SELECT 1 FROM tsql_bigint_identity b WHERE b.tbl = m.name AND b.col = p.name) THEN 'bigint' WHEN lower(p.type) = 'integer' THEN 'int'
+  ELSE lower(CASE WHEN instr(p.type, '(') > 0 THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END) END AS DATA_TYPE,
+  CASE WHEN lower(p.type) LIKE '%char%' OR lower(p.type) LIKE '%binary%' THEN
+  CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) ELSE -1 END END AS CHARACTER_MAXIMUM_LENGTH
+  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
+CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS object_id, name COLLATE NOCASE AS name, rowid AS index_id,
+  'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';";
 
     static int Main(string[] args)
     {

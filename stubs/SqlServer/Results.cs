@@ -57,8 +57,27 @@ static class Results
         if (raw.sqlite3_prepare_v2(db.Handle, sql, out sqlite3_stmt stmt) == raw.SQLITE_OK)
             using (stmt)
                 for (int i = 0; i < count && i < raw.sqlite3_column_count(stmt); i++)
+                {
                     result[i] = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
+                    // A bigint IDENTITY column (SQLite's INTEGER PRIMARY KEY) that tsql_bigint_identity names goes out as bigint.
+                    if (string.Equals(result[i], "INTEGER", StringComparison.OrdinalIgnoreCase) &&
+                        BigIntIdentity(db, raw.sqlite3_column_table_name(stmt, i).utf8_to_string(), raw.sqlite3_column_origin_name(stmt, i).utf8_to_string()))
+                        result[i] = "bigint";
+                }
         return result.Select(s => (s ?? "").ToLowerInvariant()).ToArray();
+    }
+
+    static bool BigIntIdentity(SqliteConnection db, string table, string column)
+    {
+        if (table == null || column == null ||
+            raw.sqlite3_prepare_v2(db.Handle, "SELECT 1 FROM tsql_bigint_identity WHERE tbl = ?1 AND col = ?2", out sqlite3_stmt stmt) != raw.SQLITE_OK)
+            return false;
+        using (stmt)
+        {
+            raw.sqlite3_bind_text(stmt, 1, table);
+            raw.sqlite3_bind_text(stmt, 2, column);
+            return raw.sqlite3_step(stmt) == raw.SQLITE_ROW;
+        }
     }
 
     static void Type(Column c, IEnumerable<object> values)

@@ -98,6 +98,8 @@ static class TSql
             if (t.IsOp(")")) depth--;
             if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; continue; }
             if (depth == 0 && t.Is("values")) afterValues = true;
+            // "select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a SELECT starts a new statement.
+            if (depth == 0 && t.Is("set") && cur.FirstOrDefault(x => x.Type != T.Space).Is("select")) { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
@@ -138,6 +140,19 @@ static class TSql
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + Join(stmt.Skip(at + 1)).Trim().Replace("'", "''") + "')"));
                 continue;
             }
+            // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
+            int add = stmt.FindIndex(x => x.Is("add"));
+            if (first.Is("alter") && second.Is("table") && add > 0 && Next(stmt, add + 1) is int col && !stmt[col].Is("constraint"))
+            {
+                var columns = Args(stmt.Take(add + 1).Append(new Tok(T.Op, "(")).Concat(stmt.Skip(add + 1)).Append(new Tok(T.Op, ")")).ToList(), add + 1, stmt.Count + 1);
+                if (columns.Count > 1)
+                {
+                    foreach (var column in columns) result.AddRange(Translate(Join(stmt.Take(add + 1)) + " " + Join(column)));
+                    continue;
+                }
+            }
+            // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
+            if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             toks = Names(toks);
@@ -145,12 +160,36 @@ static class TSql
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
+            if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
             toks = Top(toks);
             toks = OffsetFetch(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
+            // CREATE TABLE t (c bigint IDENTITY ...): c is noted in tsql_bigint_identity, so that it reads as bigint (Program.CatalogViews, Results).
+            int id = words.FindIndex(x => x.Is("identity"));
+            if (first.Is("create") && second.Is("table") && id > 1 && words[id - 1].Is("bigint"))
+            {
+                var named = Names(stmt).Where(x => x.Type != T.Space).ToList();
+                result.Add(new Statement("INSERT INTO tsql_bigint_identity (tbl, col) VALUES ('" + named[2].Name.Replace("'", "''") + "', '" + words[id - 2].Name.Replace("'", "''") + "')"));
+            }
         }
         return result;
+    }
+
+    /// <summary>CREATE [UNIQUE] [NON]CLUSTERED INDEX i ON t (cols) [INCLUDE (cols)] [WITH (...)] [ON [PRIMARY]]: SQLite's
+    /// CREATE INDEX takes the name, table and key columns alone.</summary>
+    static List<Tok> IndexDefinition(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Is("clustered") || t.Is("nonclustered")) continue;
+            if ((t.Is("include") || t.Is("with")) && Next(toks, i + 1) is int o && toks[o].IsOp("(")) { i = Close(toks, o); continue; }
+            if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
+            r.Add(t);
+        }
+        return r;
     }
 
     /// <summary>MERGE [INTO] t [AS] a USING (select ...)|table [AS] b ON cond WHEN MATCHED THEN UPDATE SET a.x=...
@@ -532,6 +571,8 @@ static class TSql
                 continue;
             }
             r.Add(t);
+            // A type name in brackets ([varchar](50), [bigint]): SQLite keeps the declared type as written, so it goes bare.
+            if (t.Type == T.Quoted && IsTypePosition(r)) { t = W(t.Name); r[^1] = t; }
             var name = t.Name.ToLowerInvariant();
             if (t.Type == T.Word && (name.EndsWith("char") || name is "text" or "ntext" or "sysname" or "uniqueidentifier" or "xml") && IsTypePosition(r))
             {
