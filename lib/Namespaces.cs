@@ -103,3 +103,8 @@ namespace Peldavia.Common { }
 namespace Peldavia.GISWebService.ClientHelper { }
 namespace Peldavia.MapGISCitySvr.MobileCache { }
 namespace PeldaviaCommonFun { }
+// The RalveNia data layer's imports of namespaces from which it uses nothing.
+namespace MelveTec.Communication.Model { }
+namespace MelveTec.Communication.DAOFactory { }
+namespace RalveNia_WorkFlowForm.Code.Module { }
+namespace Model { }

@@ -276,7 +276,7 @@ namespace RalveNia.DAL.DBUtility
         /// </summary>
         /// <param name="sql"></param>
         /// <returns></returns>
-        public int GetRecordCount(string sql, out string ErrMsg)
+        public int GetRecordCount(string sql, ref string ErrMsg)
         {
             string newsql = "select count(*) from (" + sql + ") temp";
             object orj = ExecuteScalar(newsql, out ErrMsg);

@@ -5,9 +5,9 @@ namespace RalveNia.DAL.BRITENIX_DALFactory
     public sealed class DataAccess
     {
         /// <summary>
-        /// Doubles as assembly name and namespace prefix.
+        /// Namespace prefix of the created class (IxroVex's EventManage); the assembly is named in the call.
         /// </summary>
-        private static readonly string path = "MapgisCity.DAL.IxroVex";
+        private static readonly string path = "RalveNia.DAL.IxroVex";
 
         public static RalveNia.DAL.BRITENIX_IDAL.IEventManage CreateEventManage()
         {

@@ -172,7 +172,9 @@ namespace MelveTec.Communication
         TipMsg,
         Info,
         Mail,
-        CaseOperateRequests
+        CaseOperateRequests,
+        // The kind of a message one user of the city sends another (283's Security.UserSendMsg).
+        CitySendCitizen
     }
     /// <summary>
     /// 消息发送方式枚举

@@ -2,7 +2,7 @@ using System;
 
 using System.IO;
 
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Data.SqlClient;
 

@@ -201,8 +201,8 @@ namespace RalveNia.DAL.Common_DatabaseDAL
                     }
                 }
 
-                oldPassWord = EncryptHelper.SHA_EncryptHash(oldPassWord);
-                newPassWord = EncryptHelper.SHA_EncryptHash(newPassWord);
+                oldPassWord = CityServer.Lawer.EncryptHelper.SHA_EncryptHash(oldPassWord);
+                newPassWord = CityServer.Lawer.EncryptHelper.SHA_EncryptHash(newPassWord);
                 userID = Convert.ToInt32(userID).ToString();
 
                 //检验原密码是否正确
@@ -391,13 +391,13 @@ namespace RalveNia.DAL.Common_DatabaseDAL
         private MenuNode createMenuNode(DataRow dataRow)
         {
             MenuNode node = new MenuNode();
-            node.menuID = Robot.DBTool.ToString(dataRow["NODEID"]);
-            node.menuName = Robot.DBTool.ToString(dataRow["NODENAME"]).Trim();
-            node.icon = Robot.DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
-            node.url = Robot.DBTool.ToString(dataRow["PAGEURL"]).Trim();
-            node.indexOrder = Robot.DBTool.ToString(dataRow["ORDERID"]);
-            node.visible = Robot.DBTool.ToString(dataRow["VISIBLE"]);
-            node.parentMenuID = Robot.DBTool.ToString(dataRow["PARENTID"]);
+            node.menuID = DBTool.ToString(dataRow["NODEID"]);
+            node.menuName = DBTool.ToString(dataRow["NODENAME"]).Trim();
+            node.icon = DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
+            node.url = DBTool.ToString(dataRow["PAGEURL"]).Trim();
+            node.indexOrder = DBTool.ToString(dataRow["ORDERID"]);
+            node.visible = DBTool.ToString(dataRow["VISIBLE"]);
+            node.parentMenuID = DBTool.ToString(dataRow["PARENTID"]);
             return node;
         }
 
@@ -611,7 +611,7 @@ namespace RalveNia.DAL.Common_DatabaseDAL
                 var exitUser = Convert.ToInt32(hfDbHelper.ExecuteScalar(sqlIsExitUser, out errmsg));
 
                 //检查是否被列入黑名单
-                var isInBlackList = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sqlIsInBlackList, out errmsg));
+                var isInBlackList = Convert.ToInt32(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlIsInBlackList, out errmsg));
 
                 //检查登陆条件
                 //定制项目登陆若处于被列入黑名单中，则直接返回 - 3

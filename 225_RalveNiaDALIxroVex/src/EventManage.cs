@@ -10,6 +10,9 @@ using System.Linq;
 
 namespace RalveNia.DAL.IxroVex
 {
+    // The DatabaseHelper of 104 (global DatabaseDAL), not a class of RalveNia.DAL.DatabaseDAL.
+    using DatabaseDAL = global::DatabaseDAL;
+
     public class EventManage:IEventManage
     {
         private static string EscapeSql(string value)
@@ -161,7 +164,7 @@ namespace RalveNia.DAL.IxroVex
             Convert.ToInt32(pageSize);
             Convert.ToInt32(pageIndex);
 
-            string activityName = RalveNia_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelaySupName");
+            string activityName = MapgisCity_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelaySupName");
             string sql =
             string.Format(@"select c1.ID,g.ID0,c1.CaseNo,c1.EventSource,c1.EventID,c1.ProcessTimeLimit,c1.Position,c1.Remark,c1.事件类型,c1.上报时间,c1.客户编号,c1.联系电话,c1.客户名称,c1.客户地址,c1.信息类型,c1.发送部门,c1.事项内容,c1.派单时间,g.CaseStep,g.DelayCaseNo,g.Applicator,g.ApplicationTime,g.CurrentEndTime,g.DelayTimeLength,g.Reason from CIV_GD_WX_CASELIST c1 join ( select * from CIV_GD_CASEDELAY c , FLOWDOINGCASE f where c.DelayCaseNo = f.案件编号 and 活动名称 = '{0}') g on c1.CaseNo = g.CaseNo where g.承办人ID = {1} and c1.客户编号 like '%{2}%'"
                         , activityName, Convert.ToInt32(userId), EscapeSql(customerNo));
@@ -206,8 +209,8 @@ namespace RalveNia.DAL.IxroVex
         #region  查询我的延时案件延时列表
         public List<DelayCase> GetDelayCaseSubList(string userId, string caseId)
         {
-            string flowName = RalveNia_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelayFlowName");
-            string activityName = RalveNia_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelaySupName");
+            string flowName = MapgisCity_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelayFlowName");
+            string activityName = MapgisCity_WorkFlowForm.Code.Module.Utility.GetConfigValue("DelaySupName");
             
             string sql = string.Format(@"select * from CIV_GD_CASEDELAY where caseno = (select CaseNo from CIV_GD_WX_CASELIST where ID = {0}) and DelayCaseNo in (select 案件编号 from FLOWDOINGCASE where 流程名称 = '{1}' and 活动名称 = '{2}' and 承办人ID = {3})", Convert.ToInt32(caseId), flowName, activityName, Convert.ToInt32(userId));
 
@@ -235,8 +238,8 @@ namespace RalveNia.DAL.IxroVex
         {
             Convert.ToInt32(pageSize);
             Convert.ToInt32(pageIndex);
-            string dispatchName = RalveNia_WorkFlowForm.Code.Module.Utility.GetConfigValue("FixDispatchName");
-            string superviseName = RalveNia_WorkFlowForm.Code.Module.Utility.GetConfigValue("EventSuperviseName");
+            string dispatchName = MapgisCity_WorkFlowForm.Code.Module.Utility.GetConfigValue("FixDispatchName");
+            string superviseName = MapgisCity_WorkFlowForm.Code.Module.Utility.GetConfigValue("EventSuperviseName");
             string sql = string.Format(@"select * from CIV_GD_WX_CASELIST c join FLOWDOINGCASE f on c.CaseNo = f.案件编号 where f.承办人ID = {0} and f.活动名称 in ('{1}','{2}')  and c.客户编号 like '%{3}%'", Convert.ToInt32(userId), dispatchName, superviseName, EscapeSql(customerNo));
             DataTable dt = DatabaseDAL.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(paging(sql, pageIndex, pageSize, sortFields, direction));
             List<RalveNia.DAL.ValdaLia.Case> caseList = new List<Case>();

@@ -78,7 +78,7 @@ namespace RalveNia.DAL.IxroVex
                     DataTable dtJson = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(inSql);
                     outDt = dtJson;
                     outObj.outNumber = dtJson.Rows.Count.ToString();
-                    outObj.outResult = ConvertToJson.ToJson(dtJson);
+                    outObj.outResult = Robot.ConvertToJson.ToJson(dtJson);
                 }
                 catch (Exception ex)
                 {
@@ -109,7 +109,7 @@ namespace RalveNia.DAL.IxroVex
             {
                 sum = getSumFromSql(strQuery);
                 string sorQuery = paging(strQuery, obj.pageIndex, obj.pageSize, obj.sortFields, obj.direction);
-                strResults = CitySupport.ConvertToJson.ToJson(DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sorQuery));
+                strResults = Robot.ConvertToJson.ToJson(DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sorQuery));
 
             }
             clReturn.currentPageIndex = obj.pageIndex;

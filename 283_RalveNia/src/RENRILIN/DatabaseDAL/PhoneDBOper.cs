@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using DatabaseHelper;
+using static RENRILIN.DatabaseDAL.DatabaseHelper;
 using Model;
 using System.Data;
 using System.Data.Common;
@@ -999,7 +999,7 @@ namespace RENRILIN.DatabaseDAL
 
               try
               {
-                  GZip.Compress(directoryPath, directoryPath, caseNo + ".GZIP");
+                  global::DatabaseDAL.GZip.Compress(directoryPath, directoryPath, caseNo + ".GZIP");
               }
               catch
               {

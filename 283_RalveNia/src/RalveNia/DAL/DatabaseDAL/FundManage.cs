@@ -80,7 +80,7 @@ namespace RalveNia.DAL.DatabaseDAL
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
-        public List<ProjectBagBaseInfo> GetProjectBags(int ItemID, string prjBagName,
+        public List<Model.ProjectBagBaseInfo> GetProjectBags(int ItemID, string prjBagName,
             int pageSize, int pageIndex, string sortFields, string direction)
         {
             string sql = "";
@@ -108,10 +108,10 @@ namespace RalveNia.DAL.DatabaseDAL
 
 
             DataTable dt = RalveNia.DAL.DBUtility.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(pagelist);
-            List<ProjectBagBaseInfo> pi = new List<ProjectBagBaseInfo>();
+            List<Model.ProjectBagBaseInfo> pi = new List<Model.ProjectBagBaseInfo>();
             foreach (DataRow dr in dt.Rows)
             {
-                ProjectBagBaseInfo p = new ProjectBagBaseInfo();
+                Model.ProjectBagBaseInfo p = new Model.ProjectBagBaseInfo();
                 p.ID = Convert.ToInt32(dr["ID"]);
                 p.ITEMNAME = dr["ITEMNAME"].ToString();
                 p.SUBPROJECT = dr["SUBPROJECT"].ToString();
@@ -395,7 +395,7 @@ namespace RalveNia.DAL.DatabaseDAL
         /// 获取服务项目下所有项目包
         /// </summary>
         /// <returns></returns>
-        public List<ProjectBagBaseInfo> GetAllBags(string bag, int pageSize, int pageIndex, string sortFields, string direction)
+        public List<Model.ProjectBagBaseInfo> GetAllBags(string bag, int pageSize, int pageIndex, string sortFields, string direction)
         {
             // g.ITEMNAME holds the package ID here: each relation row joins to PROJECTBAGBASCINFO
             // by it, then to PROJECTBASEINFO by project number.
@@ -407,10 +407,10 @@ namespace RalveNia.DAL.DatabaseDAL
             string pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(bag), SqlOrderBy(sortFields), SqlDirection(direction));
 
             DataTable dt = RalveNia.DAL.DBUtility.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(pagelist);
-            List<ProjectBagBaseInfo> pi = new List<ProjectBagBaseInfo>();
+            List<Model.ProjectBagBaseInfo> pi = new List<Model.ProjectBagBaseInfo>();
             foreach (DataRow dr in dt.Rows)
             {
-                ProjectBagBaseInfo p = new ProjectBagBaseInfo();
+                Model.ProjectBagBaseInfo p = new Model.ProjectBagBaseInfo();
                 p.OID = Convert.ToInt32(dr["OID"]);
                 p.ITEMNAME = dr["ITEMNAME"].ToString();
                 p.ITEMTYPE = dr["ITEMTYPE"].ToString();

@@ -1195,7 +1195,7 @@ namespace RalveNia.DAL.DatabaseDAL
               sql = string.Format(sql, "监理单位");
             }
             //在这去找到该单位的PID机构ID
-            object opr = DatabaseHelper.BusinessDBInstance.ExecuteScalar(sql,ref errMsg);
+            object opr = DatabaseHelper.BusinessDBInstance.ExecuteScalar(sql,out errMsg);
             if (errMsg != "")
             {
                 //这里异常都没有能找到 可能没有这样的单位信息建立
@@ -1244,7 +1244,7 @@ namespace RalveNia.DAL.DatabaseDAL
             oRtn.Value = opr.ToString();
             dparam.Add(oRtn);
 
-            int count = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("INSERTONEORGINFO", dparam, System.Data.CommandType.StoredProcedure, ref errMsg);
+            int count = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("INSERTONEORGINFO", dparam, System.Data.CommandType.StoredProcedure, out errMsg);
             if (count < 1)
             {
                 errMsg = "合同创建成功，但承包单位新建失败";

@@ -13,6 +13,9 @@ using MelveTec.Communication.Model;
 using MelveTec.Communication.DAOFactory;
 namespace RalveNia.DAL.DatabaseDAL
 {
+    // The dictionary entries that WorkFlowSupport.getDataDict gives.
+    using DataDict = CityWorkFlow.Entity.DataDict;
+
     public class ProjectConstruction : IProjectConstruction
     {
         private static string SqlText(object value)

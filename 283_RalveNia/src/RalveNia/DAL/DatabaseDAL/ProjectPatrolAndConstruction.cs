@@ -271,7 +271,7 @@ namespace RalveNia.DAL.DatabaseDAL
             outPara.Value = 4;
             addParameterList.Add(outPara);
 
-            int Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("INSERTUSERINFO", addParameterList, CommandType.StoredProcedure, ref err);
+            int Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("INSERTUSERINFO", addParameterList, CommandType.StoredProcedure, out err);
             if (Rnt < 0)
             {
                 value.success = false;
@@ -300,7 +300,7 @@ namespace RalveNia.DAL.DatabaseDAL
             outPara1.Value = 4;
             inlinkParameterList.Add(outPara1);
 
-            Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("CHOOSEROLEINFO", inlinkParameterList, CommandType.StoredProcedure, ref err);
+            Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("CHOOSEROLEINFO", inlinkParameterList, CommandType.StoredProcedure, out err);
             if (Rnt < 0)
             {
                 value.success = false;
@@ -449,7 +449,7 @@ namespace RalveNia.DAL.DatabaseDAL
                     outPara1.Value = 4;
                     inlinkParameterList.Add(outPara1);
 
-                    Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("DELETEUSERINFO", inlinkParameterList, CommandType.StoredProcedure, ref err);    //删除该人的平台账号
+                    Rnt = Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery("DELETEUSERINFO", inlinkParameterList, CommandType.StoredProcedure, out err);    //删除该人的平台账号
                     if (Rnt > 0)
                     {
                         value.msg = "删除成功";

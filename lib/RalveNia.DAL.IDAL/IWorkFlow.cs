@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using RalveNia.DAL.Model;
+
+namespace RalveNia.DAL.IDAL
+{
+    /// <summary>
+    /// The data access of the BLL's WorkFlow calls (made by DataAccess from the DatabaseDAL class WorkFlow).
+    /// </summary>
+    public interface IWorkFlow
+    {
+        Dictionary<string,string> getActiveIdMapWithName();
+        DataTable getWorkFlowDataTable(string tableName, string selectFields = "", string orderFields = "", bool isDesc = false, string where = "");
+        int sendNewCaseMessage(string sender,string receiver,string content);
+    }
+}
