@@ -149,3 +149,8 @@ namespace Peldavia.Net { }
 namespace Peldavia.PatrolManage.PersonMMgr { }
 namespace PeldaviaS_H_C_Svr.HCCheckFile { }
 namespace Peldavia_MapGISCitySvr_Media { }
+// The RalveNia data layer's imports of namespaces from which it uses nothing.
+namespace MelveTec.Communication.Model { }
+namespace MelveTec.Communication.DAOFactory { }
+namespace RalveNia_WorkFlowForm.Code.Module { }
+namespace Model { }

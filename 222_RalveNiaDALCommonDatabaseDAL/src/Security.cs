@@ -10,7 +10,6 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using CityServer.Lawer;
 
 using DatabaseDAL;
-using EncryptHelper = CityServer.Lawer.EncryptHelper;
 
 
 namespace RalveNia.DAL.Common_DatabaseDAL
@@ -202,8 +201,8 @@ namespace RalveNia.DAL.Common_DatabaseDAL
                     }
                 }
 
-                oldPassWord = EncryptHelper.SHA_EncryptHash(oldPassWord);
-                newPassWord = EncryptHelper.SHA_EncryptHash(newPassWord);
+                oldPassWord = CityServer.Lawer.EncryptHelper.SHA_EncryptHash(oldPassWord);
+                newPassWord = CityServer.Lawer.EncryptHelper.SHA_EncryptHash(newPassWord);
                 userID = Convert.ToInt32(userID).ToString();
 
                 //检验原密码是否正确
@@ -392,13 +391,13 @@ namespace RalveNia.DAL.Common_DatabaseDAL
         private MenuNode createMenuNode(DataRow dataRow)
         {
             MenuNode node = new MenuNode();
-            node.menuID = CityServer.Lawer.DBTool.ToString(dataRow["NODEID"]);
-            node.menuName = CityServer.Lawer.DBTool.ToString(dataRow["NODENAME"]).Trim();
-            node.icon = CityServer.Lawer.DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
-            node.url = CityServer.Lawer.DBTool.ToString(dataRow["PAGEURL"]).Trim();
-            node.indexOrder = CityServer.Lawer.DBTool.ToString(dataRow["ORDERID"]);
-            node.visible = CityServer.Lawer.DBTool.ToString(dataRow["VISIBLE"]);
-            node.parentMenuID = CityServer.Lawer.DBTool.ToString(dataRow["PARENTID"]);
+            node.menuID = DBTool.ToString(dataRow["NODEID"]);
+            node.menuName = DBTool.ToString(dataRow["NODENAME"]).Trim();
+            node.icon = DBTool.ToString(dataRow["DEFAULTIMGURL"]).Trim();
+            node.url = DBTool.ToString(dataRow["PAGEURL"]).Trim();
+            node.indexOrder = DBTool.ToString(dataRow["ORDERID"]);
+            node.visible = DBTool.ToString(dataRow["VISIBLE"]);
+            node.parentMenuID = DBTool.ToString(dataRow["PARENTID"]);
             return node;
         }
 
