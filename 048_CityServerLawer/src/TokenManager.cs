@@ -107,34 +107,5 @@ namespace CityServer.Lawer
             }
             return values;
         }
-        /// <summary>
-        /// Whether new passwords must be complex: the NeedComplexPassword setting (true or 1).
-        /// </summary>
-        public static bool NeedComplexPassword()
-        {
-            string need = System.Configuration.ConfigurationManager.AppSettings["NeedComplexPassword"];
-            return need != null && (need.Trim() == "1" || need.Trim().Equals("true", StringComparison.OrdinalIgnoreCase));
-        }
-
-        /// <summary>
-        /// Whether the password is complex: eight characters or more, of at least three kinds
-        /// (capitals, small letters, digits, other characters); else why not, in errInfo.
-        /// </summary>
-        public static bool IsComplexPassword(string password, out string errInfo)
-        {
-            errInfo = "";
-            password = password ?? "";
-            int kinds = 0;
-            if (password.Any(char.IsUpper)) kinds++;
-            if (password.Any(char.IsLower)) kinds++;
-            if (password.Any(char.IsDigit)) kinds++;
-            if (password.Any(c => !char.IsLetterOrDigit(c))) kinds++;
-            if (password.Length < 8 || kinds < 3)
-            {
-                errInfo = "密码须不少于8位，且包含大写字母、小写字母、数字、其他字符中的至少三种";
-                return false;
-            }
-            return true;
-        }
     }
 }
