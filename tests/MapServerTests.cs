@@ -47,6 +47,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AServicePlaceAddedIsListedUnderItsStateUntilDeletedAndOneWithoutAStateIsRefused()
+        {
+            GisMaps.Put("sample");
+            string ring = Q("{\"rings\":[[[600,600],[700,600],[700,700],[600,600]]]}");
+            Assert.That((bool)JObject.Parse(Site.Get(Service + "/sample/AddServicePlace?serviceName=" + Q("西街") + "&state=" + Q("开通") + "&geometry=" + ring))["success"], Is.True);
+            JArray opened = (JArray)JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("开通")))["list"];
+            Assert.That(opened.Select(p => (string)p["Name"]), Is.EqualTo(new[] { "西街" }));
+            Assert.That(JObject.Parse((string)opened[0]["Geometry"])["rings"][0][1][0].Value<double>(), Is.EqualTo(700));
+
+            JObject refused = JObject.Parse(Site.Get(Service + "/sample/AddServicePlace?serviceName=" + Q("北街") + "&state=&geometry=" + ring));
+            Assert.That((string)refused["message"], Is.EqualTo("保存失败"));
+
+            Site.Get(Service + "/sample/DeleteServicePlace?id=" + (int)opened[0]["ID"]);
+            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("开通")))["list"].Count(), Is.EqualTo(0));
+            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state="))["list"].Count(), Is.EqualTo(1));
+        }
+
+        [Test]
         public void ClassTotalsSumPipeLengthsAndCountOtherClassesInTheOrderAsked()
         {
             JObject totals = JObject.Parse(Site.Get(Service + "/StatisticsMngArea?areaName=&layerNames=" + Q("测试阀门,测试管段,无此类")));

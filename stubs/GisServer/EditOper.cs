@@ -1,0 +1,48 @@
+// The location line edits (GVP_EditOper.G_AddLocLin, G_DelLocLin) of the GIS server stand-in: the
+// map's location lines (the layer 定位线) are polygons whose LocName holds their levels, each after a
+// ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer ring (pXY).
+using System.Text.Json.Nodes;
+using System.Xml.Linq;
+
+namespace GisServerStandIn;
+
+static class EditOper
+{
+    public static void Register(Dictionary<string, Func<Request, string>> operations)
+    {
+        operations["GVP_EditOper.G_AddLocLin"] = AddLocLin;
+        operations["GVP_EditOper.G_DelLocLin"] = DelLocLin;
+    }
+
+    /// <summary>Adds the location line strLocName (levels joined by '|') with the ring pXY: its OID.</summary>
+    static string AddLocLin(Request request)
+    {
+        string name = request.Str("strLocName");
+        if (string.IsNullOrEmpty(name)) throw new GisError("ErrParam", "缺少定位线名称");
+        var ring = (request.Element("pXY")?.Elements("D_Dot") ?? Enumerable.Empty<XElement>())
+            .Select(d => new List<double> { Xml.Number(d.Element("x")?.Value), Xml.Number(d.Element("y")?.Value) }).ToList();
+        if (ring.Count < 3) throw new GisError("ErrParam", "定位线少于3个点");
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerByName("定位线");
+            long oid = layer.features.Count == 0 ? 1 : layer.features.Max(f => f.OID) + 1;
+            var feature = new Feature { OID = oid, geometry = new Geometry { rings = new List<List<List<double>>> { ring } } };
+            feature.attributes["LocName"] = ":" + name.Replace('|', ':');
+            layer.features.Add(feature);
+            return oid.ToString();
+        });
+    }
+
+    /// <summary>Deletes the location lines strLocLin (OIDs joined by '|'): the number deleted.</summary>
+    static string DelLocLin(Request request)
+    {
+        var wanted = new HashSet<long>((request.Str("strLocLin") ?? "").Split('|').Select(s => long.TryParse(s, out long v) ? v : 0).Where(v => v > 0));
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerByName("定位线");
+            int deleted = layer.features.RemoveAll(f => wanted.Contains(f.OID));
+            if (deleted == 0) throw new GisError("ErrFeatureNotExist", "图层定位线中没有要素：" + request.Str("strLocLin"));
+            return deleted.ToString();
+        });
+    }
+}
