@@ -133,5 +133,27 @@ namespace CityInterface.Tests
             // A period before the exports finds none.
             Assert.That((int)JObject.Parse(Site.Get(Service + "/getCADLogNew?startDate=2030-01-01&endDate=2030-12-31&user=&departName=&pageSize=2&pageIndex=0"))["total"], Is.EqualTo(0));
         }
+   
+        [Test]
+        public void NullValueCheckFindsTheEmptyFieldInTheAreaAndRefusesAFieldTheLayerLacks()
+        {
+            GisMaps.Put("sample");
+            // Two valves more in the map document: one with an empty number inside the area, one without a number outside it.
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            JArray valves = (JArray)map["layers"][0]["features"];
+            valves.Add(JObject.Parse("{\"OID\":3,\"attributes\":{\"编号\":\"\"},\"geometry\":{\"x\":150,\"y\":150}}"));
+            valves.Add(JObject.Parse("{\"OID\":4,\"attributes\":{},\"geometry\":{\"x\":900,\"y\":900}}"));
+            File.WriteAllText(path, map.ToString());
+
+            string area = "{\"xmin\":0,\"ymin\":0,\"xmax\":500,\"ymax\":500}";
+            Assert.That(Site.Post(Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("编号") + "&geometry=" + Q(area), "application/x-www-form-urlencoded"), Is.EqualTo("[3]"));
+            Assert.That(Site.Post(Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("编号") + "&geometry=" + Q("{\"rings\":[[[0,0],[1000,0],[1000,1000],[0,1000],[0,0]]]}"), "application/x-www-form-urlencoded"), Is.EqualTo("[3,4]"));
+            using (var response = Site.Send("POST", Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("口径") + "&geometry=" + Q(area), "application/x-www-form-urlencoded"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层阀门中没有字段：口径"));
+            }
+        }
     }
 }

@@ -40,6 +40,7 @@ static class Program
         QueryOper.Register(Operations);
         HydCalcOper.Register(Operations);
         EditOper.Register(Operations);
+        HitDetectOper.Register(Operations);
 
         foreach (int port in ports)
         {
