@@ -155,5 +155,31 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("图层阀门中没有字段：口径"));
             }
         }
+   
+        [Test]
+        public void EndNodeHandlingIsWrittenOnTheFeatureAndKeptInItsHistoryAndAnUnknownFeatureIsRefused()
+        {
+            GisMaps.Put("sample");
+            // The valve layer gets the fields of the handling.
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            foreach (string field in new[] { "处理人", "处理时间", "处理状态" })
+                ((JArray)map["layers"][0]["fields"]).Add(new JObject { ["name"] = field, ["type"] = "civFieldTypeString" });
+            File.WriteAllText(path, map.ToString());
+
+            string handled = "objectId=2&dealMan=" + Q("张三") + "&dealManField=" + Q("处理人") + "&dealTime=2031-05-01&dealTimeField=" + Q("处理时间") +
+                "&dealState=" + Q("已处理") + "&dealStateField=" + Q("处理状态");
+            Assert.That((bool)JObject.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandle", handled, "application/x-www-form-urlencoded"))["success"], Is.True);
+            JObject valve = (JObject)JObject.Parse(GisMaps.Read("sample"))["layers"][0]["features"].First(f => (int)f["OID"] == 2);
+            Assert.That((string)valve["attributes"]["处理人"] + "," + valve["attributes"]["处理时间"] + "," + valve["attributes"]["处理状态"], Is.EqualTo("张三,2031-05-01,已处理"));
+
+            JArray history = JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=2", "application/x-www-form-urlencoded"));
+            Assert.That(history.Select(h => (string)h["处理人"] + "," + h["处理时间"] + "," + h["处理状态"]).Last(), Is.EqualTo("张三,2031-05-01,已处理"));
+            Assert.That(JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=1", "application/x-www-form-urlencoded")).Count, Is.EqualTo(0));
+
+            JObject refused = JObject.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandle", handled.Replace("objectId=2", "objectId=9"), "application/x-www-form-urlencoded"));
+            Assert.That((string)refused["error"]["message"], Does.Contain("没有要素：9"));
+            Assert.That(JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=9", "application/x-www-form-urlencoded")).Count, Is.EqualTo(0));
+        }
     }
 }

@@ -1,6 +1,7 @@
-// The location line edits (GVP_EditOper.G_AddLocLin, G_DelLocLin) of the GIS server stand-in: the
-// map's location lines (the layer 定位线) are polygons whose LocName holds their levels, each after a
-// ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer ring (pXY).
+// The feature edits of the GIS server stand-in: the location lines (GVP_EditOper.G_AddLocLin,
+// G_DelLocLin): the map's location lines (the layer 定位线) are polygons whose LocName holds their
+// levels, each after a ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer
+// ring (pXY); and a feature's attributes (GVP_QueryOper.EditEleAtt: Att is "field,field|value,value").
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 
@@ -12,6 +13,27 @@ static class EditOper
     {
         operations["GVP_EditOper.G_AddLocLin"] = AddLocLin;
         operations["GVP_EditOper.G_DelLocLin"] = DelLocLin;
+        operations["GVP_QueryOper.EditEleAtt"] = EditEleAtt;
+    }
+
+    /// <summary>Sets the attributes Att ("field,field|value,value") of the feature OID of the layer LayerID.</summary>
+    static string EditEleAtt(Request request)
+    {
+        string[] att = (request.Str("Att") ?? "").Split('|');
+        string[] fields = att[0].Split(',');
+        string[] values = att.Length > 1 ? att[1].Split(',') : new string[0];
+        if (att[0] == "" || fields.Length != values.Length) throw new GisError("ErrParam", "属性串无效：" + request.Str("Att"));
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerById(request.Long("LayerID"));
+            Feature feature = layer.Feature(request.Long("OID"));
+            for (int i = 0; i < fields.Length; i++)
+            {
+                if (!layer.Known(fields[i]) || fields[i] == "OID") throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + fields[i]);
+                feature.attributes[fields[i]] = values[i];
+            }
+            return "";
+        });
     }
 
     /// <summary>Adds the location line strLocName (levels joined by '|') with the ring pXY: its OID.</summary>
