@@ -181,5 +181,56 @@ namespace CityInterface.Tests
             Assert.That((string)refused["error"]["message"], Does.Contain("没有要素：9"));
             Assert.That(JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=9", "application/x-www-form-urlencoded")).Count, Is.EqualTo(0));
         }
+   
+        [Test]
+        public void PrintPagesCoverTheAreaTopRowFirstAndAScaleAboveOneOrAnUnknownPaperIsRefused()
+        {
+            // At 25.4 dpi a pixel is a millimetre: A4 upright is 210 x 297 pixels.
+            string page = Service + "/sample/printMap/calcPage?paperSize={0}&margin=10,10,10,10&dpi=25.4&orientation=portrait&scale={1}&geometry=";
+            JArray one = JArray.Parse(Site.Get(string.Format(page, "A4", "-1") + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":100,\"ymax\":100}")));
+            JToken fit = one[0][0];
+            // The square area fits the 190-wide printable width; the page is centred upright.
+            Assert.That((int)fit["left"] + "," + fit["top"] + "," + fit["width"] + "," + fit["height"], Is.EqualTo("10,54,190,190"));
+            Assert.That((int)fit["paperPixWidth"] + "x" + fit["paperPixHeight"], Is.EqualTo("210x297"));
+
+            // 1:1000 makes 500 m 500 mm: three pages across, two down, the top row first.
+            JArray pages = JArray.Parse(Site.Get(string.Format(page, "A4", "0.001") + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":500,\"ymax\":500}")));
+            Assert.That(pages.Select(row => row.Count()), Is.EqualTo(new[] { 3, 3 }));
+            Assert.That(pages[0].Select(p => (double)p["extent"]["xmin"] + "-" + (double)p["extent"]["xmax"]), Is.EqualTo(new[] { "0-145", "145-355", "355-500" }));
+            Assert.That(pages.Select(row => (double)row[0]["extent"]["ymin"] + "-" + (double)row[0]["extent"]["ymax"]), Is.EqualTo(new[] { "250-500", "0-250" }));
+
+            foreach (var refused in new[] { new[] { "A4", "2", "比例尺不支持" }, new[] { "B9", "-1", "纸张大小未识别" } })
+                using (var response = Site.Send("GET", string.Format(page, refused[0], refused[1]) + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":100,\"ymax\":100}")))
+                {
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                    Assert.That(Site.Read(response), Does.Contain(refused[2]));
+                }
+        }
+
+        [Test]
+        public void AFileOfTheSolutionsTemporaryFolderIsDownloadedWithItsTypeAndAMissingOneRefused()
+        {
+            string folder = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "GPTest"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "断面.png"), new byte[] { 137, 80, 78, 71, 1, 2, 3 });
+            try
+            {
+                using (var response = Site.Send("GET", Service + "/sample/fileDownload/GPTest/" + Q("断面.png")))
+                {
+                    Assert.That(response.ContentType, Is.EqualTo("image/png"));
+                    using (var memory = new MemoryStream())
+                    {
+                        response.GetResponseStream().CopyTo(memory);
+                        Assert.That(memory.ToArray(), Is.EqualTo(new byte[] { 137, 80, 78, 71, 1, 2, 3 }));
+                    }
+                }
+                using (var response = Site.Send("GET", Service + "/sample/fileDownload/GPTest/none.png"))
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
