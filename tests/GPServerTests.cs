@@ -132,6 +132,11 @@ namespace CityInterface.Tests
             Assert.That(JObject.Parse(Site.Get(Service + query + "1"))["data"].Select(d => (string)d["fileName"]), Is.EqualTo(new[] { "a1.dwg" }));
             // A period before the exports finds none.
             Assert.That((int)JObject.Parse(Site.Get(Service + "/getCADLogNew?startDate=2030-01-01&endDate=2030-12-31&user=&departName=&pageSize=2&pageIndex=0"))["total"], Is.EqualTo(0));
+
+            // The older log takes the condition itself, each row with its user's first department.
+            JArray log = JArray.Parse(Site.Get(Service + "/getCADLog?where=" + Q("where t.用户ID = 9301")));
+            Assert.That(log.Select(l => (string)l["fileName"] + ":" + l["loginName"] + ":" + l["department"]).OrderBy(x => x), Is.EqualTo(new[] { "a1.dwg:cad.a:测绘科", "a2.dwg:cad.a:测绘科", "a3.dwg:cad.a:测绘科" }));
+            Assert.That(Site.Get(Service + "/getCADLog?where=" + Q("where t.工号 = 'cad.a'")), Does.Contain("参数中存在非法字符"));
         }
    
         [Test]

@@ -162,6 +162,7 @@ static class TSql
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
             toks = Top(toks);
+            toks = SelectAliases(toks);
             toks = OffsetFetch(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
@@ -518,6 +519,43 @@ static class TSql
             toks.InsertRange(at, new[] { new Tok(T.Space, " "), W("LIMIT"), new Tok(T.Space, " ") }.Concat(count).Append(new Tok(T.Space, " ")));
         }
         return toks;
+    }
+
+    static readonly HashSet<string> SelectListEnd = new(StringComparer.OrdinalIgnoreCase) { "from", "into", "where", "group", "order", "having", "union", "except", "intersect", "limit" };
+
+    /// <summary>SELECT ..., alias = expression, ...: SQL Server's other way of naming a column of the select
+    /// list becomes expression AS alias (a select inside an item is handled in its turn).</summary>
+    static List<Tok> SelectAliases(List<Tok> toks)
+    {
+        var r = new List<Tok>(toks);
+        for (int i = 0; i < r.Count; i++)
+        {
+            if (!r[i].Is("select")) continue;
+            var items = new List<(int From, int To)>();
+            int depth = 0, start = i + 1, j = i + 1;
+            for (; j < r.Count; j++)
+            {
+                if (r[j].IsOp("(")) depth++;
+                else if (r[j].IsOp(")") && depth-- == 0) break;
+                else if (depth == 0 && (r[j].Type == T.Word && SelectListEnd.Contains(r[j].Text) || r[j].IsOp(";"))) break;
+                else if (depth == 0 && r[j].IsOp(",")) { items.Add((start, j)); start = j + 1; }
+            }
+            items.Add((start, j));
+            for (int k = items.Count - 1; k >= 0; k--)
+            {
+                var (from, to) = items[k];
+                int? name = Next(r, from);
+                int? eq = name is int n && n < to ? Next(r, n + 1) : null;
+                if (!(name is int a) || !(eq is int e) || e >= to || !r[e].IsOp("=") || !(r[a].Type == T.Quoted || r[a].Type == T.Word && !Keywords.Contains(r[a].Text))) continue;
+                int last = to;
+                while (last > e + 1 && r[last - 1].Type == T.Space) last--;
+                var expression = r.GetRange(e + 1, last - e - 1);
+                var alias = r[a];
+                r.RemoveRange(a, last - a);
+                r.InsertRange(a, expression.Concat(new[] { new Tok(T.Space, " "), W("AS"), new Tok(T.Space, " "), alias }));
+            }
+        }
+        return r;
     }
 
     /// <summary>ORDER BY ... OFFSET n ROWS FETCH NEXT m ROWS ONLY becomes LIMIT m OFFSET n.</summary>
