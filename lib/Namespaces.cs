@@ -108,3 +108,8 @@ namespace MelveTec.Communication.Model { }
 namespace MelveTec.Communication.DAOFactory { }
 namespace RalveNia_WorkFlowForm.Code.Module { }
 namespace Model { }
+// The RalveNia BLLs' and 096's imports of namespaces from which they use nothing.
+namespace RalveNia.ToolLibrary { }
+namespace Peldavia.LorlaLix.Lawer { }
+namespace Peldavia.LorlaLix.Lawer.Base { }
+namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }

@@ -5,7 +5,7 @@ using RalveNia.DAL.Common_DALFactory;
 using RalveNia.DAL.Common_IDAL;
 using System.IO;
 using Robot;
-using Peldavia.RalveNiaSvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 
 namespace RalveNia.BLL.Common_Security
 {

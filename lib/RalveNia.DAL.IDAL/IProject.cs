@@ -19,11 +19,11 @@ namespace RalveNia.DAL.IDAL
         Rnt ElectronicAttendanceDelete(int id);
         List<ElectronicAttendance> ElectronicAttendanceQuery(string projectNum, string projectName, string userEA, string startDate, string endDate, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum);
         List<ProjectBaseAllQuery> GetAllProjects(string activename, string projectnum, string projectname, string year, string month, string date, int pageSize, int pageIndex, string sortFields, string direction);
-        List<ProjectBaseAllQuery> GetAllProjectsNew(string activeName, string projectNum, string projectName, string sponsorTime, string projectState, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum);
+        List<ProjectBaseAllQuery> GetAllProjectsNew(string activeName, string projectNum, string projectName, string sponsorTime, string projectState, string projectType, string isinbag, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum);
         ProjectBaseInfo getBaseInfoByProjectNum(string projectNum);
         ProjectBaseInfo getBaseInfoByProjectNum(string projectNum, string oldProjectNum);
         int getBaseInfosNum(string where = "");
-        List<ProjectBaseInfo> getBaseInfosWithPagging(int pageSize, int pageIndex, string orderFields="", string direction="", string where="",int type=0);
+        List<ProjectBaseInfo> getBaseInfosWithPagging(int pageSize, int pageIndex, string orderFields = "", string direction = "", string where = "", int flag = 0);
         List<ProjectBaseInfo> getFlowDoneProjectWithPaggingNew(string userid, int pageSize, int pageIndex, string sortFields, string direction, string projectName, string projectNum, out int totalNum);
         List<MobileProjectGeometry> GetMobileProjectGeometry(string userid, string type);
         List<ProjectConstructInfo> GetPatrolProjectDoingBox(string type, string userid, string projectName, string projectNum);
@@ -57,5 +57,14 @@ namespace RalveNia.DAL.IDAL
         int UpdateProjectEarlyInfo(ProjectEarlyInfo info);
         int UpdateProjectStartInfo(ProjectStartInfo info);
         int UpdateSupervisorMonthReportInfo(SupervisorMonthReportInfo info);
+        int SetProjectState(string state, string caseNum);
+        int DeleteChangeInfo(string id);
+        List<ConstructionUser> getDesignChartOwners();
+        int insertProjectFirstAcceptanceReportInfo(ProjectFirstAcceptanceReportInfo info);
+        ProjectFirstAcceptanceReportInfo getProjectFirstAcceptanceReportInfo(string projectNum);
+        int updatetProjectGeometry(ProjectGeometry info);
+        List<ProjectGeometryEx> getProjectGeometryEx(string ids);
+        List<ProjectAndEAInfo> GetEAProjectDoingBox(string type, string userid);
+        List<ProjectBaseAllQuery> GetAllProjectInfoQuery(string activeName, string projectNum, string projectName, string projectState, string projectType, string fromDate, string toDate, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum);
     }
 }

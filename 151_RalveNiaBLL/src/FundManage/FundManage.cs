@@ -22,7 +22,7 @@ namespace RalveNia.BLL.FundManage
         /// Page size, index and sort arguments are forwarded as given; pair with GetPrjBagsCount
         /// using the same name and item filter for totals.
         /// </summary>
-        public List<ProjectBagBaseInfo> GetProjectBags(int ItemID, string prjBagName, int pageSize, int pageIndex, string sortFields, string direction)
+        public List<RalveNia.DAL.Model.ProjectBagBaseInfo> GetProjectBags(int ItemID, string prjBagName, int pageSize, int pageIndex, string sortFields, string direction)
         {
             return dal.GetProjectBags(ItemID, prjBagName, pageSize, pageIndex, sortFields, direction);
         }
@@ -70,7 +70,7 @@ namespace RalveNia.BLL.FundManage
             return dal.GetQueryReceptsCount(contractnum);
         }
 
-        public List<ProjectBagBaseInfo> GetAllBags(string bag,int pageSize, int pageIndex, string sortFields, string direction)
+        public List<RalveNia.DAL.Model.ProjectBagBaseInfo> GetAllBags(string bag,int pageSize, int pageIndex, string sortFields, string direction)
         {
             return dal.GetAllBags(bag,pageSize, pageIndex, sortFields, direction);
         }

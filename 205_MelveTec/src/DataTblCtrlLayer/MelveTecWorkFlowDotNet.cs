@@ -835,6 +835,10 @@ namespace MelveTec.WorkFlowDotNet {
         NEXT = Forward,
         HORIZONTAL = Local,
         PRE = Back,
+        // The names 288's FlowCaseBaseOpera uses: the usual and the forward hand-over (both to the next step), the refusal back.
+        通常移交 = Forward,
+        前向移交 = Forward,
+        拒绝返回 = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,

@@ -13,7 +13,7 @@ namespace RalveNia.DAL.DatabaseDAL
     /// <summary>
     /// 对PROJECTBASEINFO表中数据进行操作的类
     /// </summary>
-    public class Project : IProject
+    public partial class Project : IProject
     {
         public string orignalSql = "(select ROW_NUMBER() over(order by id) as rows,id,p.casenum as caseNum,p.projectname,p.projectnum,p.sponsortime,isnull(f.活动名称,'已归档') as activename, geoId, employer, projectAddress, sponsorName, sponsorDept, workStartDate, workEndDate, contractCost, financialSource from PROJECTBASEINFO p left join flowdoingcase f on p.casenum = f.案件编号)";
 
@@ -1083,14 +1083,14 @@ string projectName, string projectNum, out int totalNum)
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
-        public List<ProjectBaseAllQuery> GetAllProjectsNew(string activeName, string projectNum, string projectName, string sponsorTime, string projectState, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum)
+        public List<ProjectBaseAllQuery> GetAllProjectsNew(string activeName, string projectNum, string projectName, string sponsorTime, string projectState, string projectType, string isinbag, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum)
         {
             totalNum = 0;
 
             string sql1 = @"select p.id,p.casenum as caseNum,p.projectname,p.projectnum,p.projectstate
                             ,p.sponsortime,isnull(f.活动名称,'归档') as ACTIVENAME,geoId,employer
                             ,projectAddress,sponsorName,sponsorDept,workStartDate,workEndDate
-                            ,contractCost,financialSource 
+                            ,contractCost,financialSource,p.typeid,p.isinbag 
                             from PROJECTBASEINFO p,flowdoingcase f where p.casenum = f.案件编号";
 
             string sql = string.Format("select * from ({0}) t where 1=1", sql1);
@@ -1114,6 +1114,14 @@ string projectName, string projectNum, out int totalNum)
             if (!string.IsNullOrEmpty(projectState))
             {
                 sql = sql + " and PROJECTSTATE = '" + EscapeSql(projectState) + "'";
+            }
+            if (!string.IsNullOrEmpty(projectType))
+            {
+                sql = sql + " and TYPEID = '" + EscapeSql(projectType) + "'";
+            }
+            if (!string.IsNullOrEmpty(isinbag))
+            {
+                sql = sql + " and ISINBAG = '" + EscapeSql(isinbag) + "'";
             }
             string error = "";   //根据追加的条件重新计算页数
 
