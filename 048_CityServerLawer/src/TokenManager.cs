@@ -67,6 +67,33 @@ namespace CityServer.Lawer
                 DbPara.New("client", client), DbPara.New("token", token));
         }
 
+        /// <summary>
+        /// True when the solution asks for complex passwords: the OMS switch UserPasswordSolution
+        /// (OMS/OMSState.txt) set to "1".
+        /// </summary>
+        public static bool NeedComplexPassword()
+        {
+            return CityServer.OMS.OMSState.state["UserPasswordSolution"] == "1";
+        }
+
+        /// <summary>
+        /// A complex password: at least 8 characters holding three of upper-case letters,
+        /// lower-case letters, digits and other signs; else false with the rule as the message.
+        /// </summary>
+        public static bool IsComplexPassword(string password, out string message)
+        {
+            password = password ?? "";
+            int kinds = (password.Any(char.IsUpper) ? 1 : 0) + (password.Any(char.IsLower) ? 1 : 0)
+                + (password.Any(char.IsDigit) ? 1 : 0) + (password.Any(c => !char.IsLetterOrDigit(c)) ? 1 : 0);
+            if (password.Length >= 8 && kinds >= 3)
+            {
+                message = "";
+                return true;
+            }
+            message = "登陆密码要求至少8位，且包含大写字母、小写字母、数字或特殊符号中的三个";
+            return false;
+        }
+
         private static List<string> Column(string sql, params DbPara[] paras)
         {
             List<string> values = new List<string>();
@@ -79,35 +106,6 @@ namespace CityServer.Lawer
                 }
             }
             return values;
-        }
-        /// <summary>
-        /// Whether new passwords must be complex: the NeedComplexPassword setting (true or 1).
-        /// </summary>
-        public static bool NeedComplexPassword()
-        {
-            string need = System.Configuration.ConfigurationManager.AppSettings["NeedComplexPassword"];
-            return need != null && (need.Trim() == "1" || need.Trim().Equals("true", StringComparison.OrdinalIgnoreCase));
-        }
-
-        /// <summary>
-        /// Whether the password is complex: eight characters or more, of at least three kinds
-        /// (capitals, small letters, digits, other characters); else why not, in errInfo.
-        /// </summary>
-        public static bool IsComplexPassword(string password, out string errInfo)
-        {
-            errInfo = "";
-            password = password ?? "";
-            int kinds = 0;
-            if (password.Any(char.IsUpper)) kinds++;
-            if (password.Any(char.IsLower)) kinds++;
-            if (password.Any(char.IsDigit)) kinds++;
-            if (password.Any(c => !char.IsLetterOrDigit(c))) kinds++;
-            if (password.Length < 8 || kinds < 3)
-            {
-                errInfo = "密码须不少于8位，且包含大写字母、小写字母、数字、其他字符中的至少三种";
-                return false;
-            }
-            return true;
         }
     }
 }
