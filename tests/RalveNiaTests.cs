@@ -36,6 +36,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ProjectsAreQueriedByTypeAndBagInHandOrAlsoArchived()
+        {
+            WorkflowData.Execute("INSERT INTO PROJECTBASEINFO (PROJECTNUM, PROJECTNAME, CASENUM, TYPEID, ISINBAG, SPONSORTIME) VALUES ('RT-Q-1', N'在办工程', 'RTQ-1', 7, N'是', '2021-05-10')");
+            WorkflowData.Execute("INSERT INTO PROJECTBASEINFO (PROJECTNUM, PROJECTNAME, CASENUM, TYPEID, ISINBAG, SPONSORTIME) VALUES ('RT-Q-2', N'归档工程', 'RTQ-2', 7, N'否', '2021-06-20')");
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称, 承办人) VALUES (950901, 'RTQ-1', N'施工', N'测试乙')");
+            var bll = new RalveNia.BLL.Project.Project();
+            int total;
+
+            var inHand = bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "", 10, 1, "PROJECTNUM", "asc", out total);
+            Assert.That(inHand.Select(p => p.projectNum + " " + p.activename + " " + p.underTakeMans), Is.EqualTo(new[] { "RT-Q-1 施工 测试乙" }));
+            Assert.That(bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "否", 10, 1, "PROJECTNUM", "asc", out total), Is.Empty, "the bag filter");
+
+            var all = bll.GetAllProjectInfoQuery("", "RT-Q", "", "", "7", "", "", 1, 2, "PROJECTNUM", "asc", out total);
+            Assert.That(total, Is.EqualTo(2));
+            Assert.That(all.Select(p => p.projectNum + " " + p.activename), Is.EqualTo(new[] { "RT-Q-2 已归档" }), "the second page of one");
+            Assert.That(bll.GetAllProjectInfoQuery("", "RT-Q", "", "", "", "2021-06-01", "2021-06-20", 0, 0, "", "", out total).Select(p => p.projectNum), Is.EqualTo(new[] { "RT-Q-2" }), "sponsored in the days given");
+        }
+
+        [Test]
         public void ProjectAuditIsCreatedThenUpdatedWithItsRemarksLogged()
         {
             int contract = Id("INSERT INTO CONTRACTBASCINFO (CONTRACTNUM, CONTRACTTYPE) VALUES ('RT-C-1', N'施工')");
