@@ -167,5 +167,26 @@ namespace CityInterface.Tests
             JObject none = Call("GetTableSingleRowInfo?tableName=&whereClause=&columns=");
             Assert.That((string)none["ResultMessage"], Is.EqualTo("Argument tableName cannot be empty."));
         }
+
+        [Test]
+        public void PositionsBuildTheDaysTrackAndAnEarlierTimeIsRefused()
+        {
+            string day = DateTime.Today.ToString("yyyy-MM-dd");
+            string report = "ReportPosition?userId=9803&memory=3&speed=4&accuracy=5&cpu=1&battery=2";
+            Assert.That((int)Call(report + "&x=100&y=200&reportTime=" + Uri.EscapeDataString(day + " 09:00:00"))["ResultCode"], Is.EqualTo(1));
+            Assert.That((int)Call(report + "&x=130&y=240&reportTime=" + Uri.EscapeDataString(day + " 09:01:00"))["ResultCode"], Is.EqualTo(1));
+            Assert.That(WorkflowData.Scalar("SELECT TRACEDISTANCE FROM PATROLHISTORY WHERE PATROLERID = 9803"), Is.EqualTo(50.0));
+            Assert.That((string)WorkflowData.Scalar("SELECT TRACESTR FROM PATROLHISTORY WHERE PATROLERID = 9803"),
+                Is.EqualTo(day + " 09:00:00,100,200,1,2,3,4,5|" + day + " 09:01:00,130,240,1,2,3,4,5|"));
+            Assert.That(WorkflowData.Scalar("SELECT PATROLPOSITION FROM PATROLPOSITON WHERE PATROLERID = 9803"), Is.EqualTo("130,240"));
+
+            JObject earlier = Call(report + "&x=1&y=2&reportTime=" + Uri.EscapeDataString(day + " 08:00:00"));
+            Assert.That((string)earlier["ResultMessage"], Is.EqualTo("时间异常"));
+
+            Assert.That((int)Call("ReportGPSSignalException?userId=9803")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT ERRORTYPE FROM PATROLHISTORY WHERE PATROLERID = 9803"), Is.EqualTo(-10));
+            Assert.That((int)Call("ReportGPSClose?userId=9803")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT ERRORTYPE FROM PATROLHISTORY WHERE PATROLERID = 9803"), Is.EqualTo(-20));
+        }
     }
 }

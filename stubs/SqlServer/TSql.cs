@@ -115,6 +115,7 @@ static class TSql
     public static List<Statement> Translate(string batch)
     {
         var result = new List<Statement>();
+        var textPointers = new Dictionary<string, List<Tok>>();
         foreach (var stmt in Split(Tokenize(batch)))
         {
             var words = stmt.Where(t => t.Type != T.Space).ToList();
@@ -124,6 +125,29 @@ static class TSql
             if (first.Is("begin") && (second.Is("tran") || second.Is("transaction"))) { result.Add(new Statement(null, "begin")); continue; }
             if (first.Is("commit")) { result.Add(new Statement(null, "commit")); continue; }
             if (first.Is("rollback")) { result.Add(new Statement(null, "rollback")); continue; }
+            // A text pointer (DECLARE @p binary(16); SELECT @p = TEXTPTR(col) FROM t WHERE ...) and
+            // UPDATETEXT t.col @p NULL 0 @data, which appends the data to the text, become
+            // UPDATE t SET col = IFNULL(col, '') || @data WHERE ... (other offsets and lengths are not taken).
+            if (first.Is("declare") && words.Count > 3 && words[2].Is("binary")) continue;
+            if (first.Is("select") && words.Count > 4 && words[1].Type == T.Param && words[2].IsOp("=") && words[3].Is("textptr"))
+            {
+                textPointers[words[1].Name.ToLowerInvariant()] = words;
+                continue;
+            }
+            if (first.Is("updatetext"))
+            {
+                int ptr = words.FindIndex(t => t.Type == T.Param);
+                if (ptr < 0 || !textPointers.TryGetValue(words[ptr].Name.ToLowerInvariant(), out var pointer) || !words[ptr + 1].Is("null") || words[ptr + 2].Text != "0")
+                    throw new NotSupportedException("UPDATETEXT " + Join(stmt));
+                var column = pointer.GetRange(5, Close(pointer, 4) - 5);
+                int from = pointer.FindIndex(t => t.Is("from"));
+                var update = new[] { W("UPDATE") }.Concat(words.GetRange(1, ptr - 1).TakeWhile(t => !t.IsOp(".")))
+                    .Concat(new[] { W("SET") }).Concat(column).Append(new Tok(T.Op, "=")).Append(W("IFNULL")).Append(new Tok(T.Op, "("))
+                    .Concat(column).Concat(Tokenize(", '') ||")).Concat(words.Skip(ptr + 3))
+                    .Concat(pointer.Skip(from + 2)).ToList();
+                result.AddRange(Translate(string.Join(" ", update.Select(t => t.Text))));
+                continue;
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
@@ -173,6 +197,15 @@ static class TSql
         else { src = new List<Tok> { s[i++] }; while (s[i].IsOp(".")) { src.Add(s[i]); src.Add(s[i + 1]); i += 2; } }
         if (s[i].Is("as")) i++;
         Tok b = s[i++];
+        // USING (SELECT ...) AS b(c1, c2, ...): SQLite has no column list on a subquery's alias, so the
+        // source becomes (WITH b(c1, c2, ...) AS (SELECT ...) SELECT * FROM b).
+        if (s[i].IsOp("("))
+        {
+            int c = Close(s, i);
+            src = new List<Tok> { new Tok(T.Op, "("), W("WITH"), b }.Concat(s.GetRange(i, c - i + 1)).Append(W("AS"))
+                .Concat(src).Concat(new[] { W("SELECT"), new Tok(T.Op, "*"), W("FROM"), b, new Tok(T.Op, ")") }).ToList();
+            i = c + 1;
+        }
         i++; // ON
         int depth = 0;
         var clauses = new List<List<Tok>> { new() };
@@ -544,6 +577,10 @@ static class TSql
                 }
                 r.AddRange(Tokenize(" COLLATE NOCASE"));
             }
+            // Date and time columns compare as the dates they hold, whatever form the text is in
+            // ('2026-12-13 09:00:00.000', '12/13/2026 09:00:00'), as SQL Server's datetimes do (collation tsql_date).
+            if (t.Type == T.Word && name is "datetime" or "datetime2" or "smalldatetime" or "date" && IsTypePosition(r))
+                r.AddRange(Tokenize(" COLLATE tsql_date"));
         }
         return r;
     }
@@ -668,6 +705,8 @@ static class TSql
     /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>
     public static void AddFunctions(SqliteConnection c)
     {
+        // Texts that both read as dates compare as dates, others as text (see TableDefinition).
+        c.CreateCollation("tsql_date", (x, y) => Date(x) is DateTime dx && Date(y) is DateTime dy ? dx.CompareTo(dy) : string.CompareOrdinal(x, y));
         c.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
