@@ -40,6 +40,36 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void VelmeTecTestAnswersThatTheServiceRuns()
+        {
+            Assert.That(Site.Get("/VelmeTec/Rest.svc/test"), Is.EqualTo("\"DoWork\""));
+        }
+
+        [Test]
+        public void VelmeTecPushMsgSendsTheMessageToTheUsersDevices()
+        {
+            MobileSettings.Ensure();
+            Site.Get("/VelmeTec/Rest.svc/updateInfo?userId=7302&loginName=ls&userName=lisi&registrationId=dev-7302");
+            var pushes = new System.Collections.Generic.List<CityInterface.Stubs.SmsGateway.Push>();
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").JPush("/jpush/v3/push", MobileSettings.AppKey, MobileSettings.MasterSecret, pushes))
+            {
+                Assert.That(Site.Get("/VelmeTec/Rest.svc/pushMsg?userIds=7302&userNames=&loginNames=&title=" + System.Uri.EscapeDataString("通知") + "&msg=" + System.Uri.EscapeDataString("请到3号阀门")),
+                    Does.Contain("\"ResultCode\":200"));
+                for (int i = 0; i < 50; i++)
+                {
+                    lock (pushes) if (pushes.Count > 0) break;
+                    System.Threading.Thread.Sleep(100);
+                }
+                lock (pushes)
+                {
+                    Assert.That(pushes.Count, Is.EqualTo(1));
+                    Assert.That(pushes[0].RegistrationIds, Is.EqualTo(new[] { "dev-7302" }));
+                    Assert.That(pushes[0].Title + "/" + pushes[0].Content, Is.EqualTo("通知/请到3号阀门"));
+                }
+            }
+        }
+
+        [Test]
         public void VelmeTecPushMsgRefusesAnEmptyMessage()
         {
             string answer = Site.Get("/VelmeTec/Rest.svc/pushMsg?userIds=7301&userNames=&loginNames=&title=t&msg=");

@@ -188,5 +188,211 @@ namespace CityInterface.Tests
             Assert.That((int)Call("ReportGPSClose?userId=9803")["ResultCode"], Is.EqualTo(200));
             Assert.That(WorkflowData.Scalar("SELECT ERRORTYPE FROM PATROLHISTORY WHERE PATROLERID = 9803"), Is.EqualTo(-20));
         }
+
+        [Test]
+        public void EventsAreReportedWithTheirPictureOrItsFileName()
+        {
+            WorkflowData.Execute("DELETE FROM EVENTTYPE WHERE EVENT_TYPEID = 98");
+            WorkflowData.Execute("INSERT INTO EVENTTYPE (EVENT_TYPEID, EVENT_TYPE, EVENT_SOURCE) VALUES (98, N'管道漏水', N'巡检上报')");
+            Assert.That(Call("GetEventType?EventSource=" + Uri.EscapeDataString("巡检上报"))["DataList"].Select(t => (string)t["TypeName"]), Does.Contain("管道漏水"));
+
+            string report = Service + "ReportEvent?ESource=&EType=98&Desc=" + Uri.EscapeDataString("东路漏水") + "&Addr=" + Uri.EscapeDataString("东路3号")
+                + "&UserID=9801&CaseNO=&Position=1,2&ETime=" + Uri.EscapeDataString("2036-01-02 10:00:00") + "&EquipEntity=V98&EquipType=valve&f=json";
+            Assert.That((int)JObject.Parse(Site.Post(report, "PICTURE", "application/octet-stream"))["ResultCode"], Is.EqualTo(0));
+            Assert.That(WorkflowData.Scalar("SELECT REPORTER FROM EVENTINFO WHERE EVENTDESC = @p0", "东路漏水"), Is.EqualTo("巡检张"));
+            Assert.That((byte[])WorkflowData.Scalar("SELECT p.FIRSTPICS FROM PATROL_EVENTINFO p JOIN EVENTINFO e ON e.EVENT_SID = p.ID WHERE e.EVENTDESC = @p0", "东路漏水"),
+                Is.EqualTo(System.Text.Encoding.UTF8.GetBytes("PICTURE")));
+            JObject anonymous = JObject.Parse(Site.Post(report.Replace("UserID=9801", "UserID="), "PICTURE", "application/octet-stream"));
+            Assert.That((string)anonymous["ResultMessage"], Is.EqualTo("用户未登录或已退出"));
+
+            var second = new JObject { ["EventSource"] = "巡检上报", ["EventType"] = "98", ["Desc"] = "西路爆管", ["Addr"] = "西路", ["UserID"] = "9801",
+                ["CaseNO"] = "", ["Position"] = "3,4", ["ReportTime"] = "2036-01-02 11:00:00", ["EquipEntity"] = "P98", ["EquipType"] = "pipe", ["FileName"] = "p98.jpg" };
+            JObject reported = JObject.Parse(Site.Post(Service + "ReportEvent2?f=json", second.ToString()));
+            int eventId = (int)reported["DataList"][0];
+            Assert.That(WorkflowData.Scalar("SELECT EVENTDESC FROM EVENTINFO WHERE EVENT_ID = @p0", eventId), Is.EqualTo("西路爆管"));
+            Assert.That(WorkflowData.Scalar("SELECT p.EVENT_DESC FROM PATROL_EVENTINFO p JOIN EVENTINFO e ON e.EVENT_SID = p.ID WHERE e.EVENT_ID = @p0", eventId), Is.EqualTo("p98.jpg"));
+
+            JObject file = Call("InsertEventFileInfo?fk=" + eventId + "&fileName=p98.jpg&fileType=1");
+            Assert.That(WorkflowData.Scalar("SELECT FILESRC FROM CIV_XJ_FILEINFO WHERE ID = @p0", (int)file["DataList"][0]), Is.EqualTo("cityweb_eventinfo"));
+            Assert.That((int)Call("InsertEventFileInfo?fk=" + eventId + "&fileName=p98.jpg&fileType=0")["ResultCode"], Is.EqualTo(-5001));
+        }
+
+        [Test]
+        public void TheFlowsAUserMayStartCarryTheEventTypes()
+        {
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("DELETE FROM EVENTTYPE WHERE EVENT_TYPEID = 98");
+            WorkflowData.Execute("INSERT INTO EVENTTYPE (EVENT_TYPEID, EVENT_TYPE, EVENT_SOURCE) VALUES (98, N'管道漏水', N'巡检上报')");
+            JArray flows = JArray.Parse(Site.Get(Service + "GetUserCanCreateCaseFlow?userID=" + WorkflowData.UserA + "&f=json"));
+            JToken flow = flows.Single(f => (string)f["FlowID"] == WorkflowData.FlowId.ToString());
+            Assert.That((string)flow["FlowName"], Is.EqualTo("测试流程"));
+            Assert.That(flow["Descriptions"].Select(d => (string)d), Does.Contain("98,管道漏水"));
+            Assert.That(JArray.Parse(Site.Get(Service + "GetUserCanCreateCaseFlow?userID=" + WorkflowData.UserB + "&f=json")).Select(f => (string)f["FlowID"]),
+                Does.Not.Contain(WorkflowData.FlowId.ToString()));
+        }
+
+        private static readonly string Root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+        private static readonly string MobileConf = System.IO.Path.Combine(Root, "web", "Services", "Peldavia_MapGISCitySvr_Mobile", "Conf");
+
+        private static string Put(string directory, string name, string content, DateTime? changed = null)
+        {
+            System.IO.Directory.CreateDirectory(directory);
+            string file = System.IO.Path.Combine(directory, name);
+            System.IO.File.WriteAllText(file, content);
+            if (changed != null) System.IO.File.SetLastWriteTime(file, changed.Value);
+            return file;
+        }
+
+        [Test]
+        public void UploadedFilesAreKeptInsideTheirFolders()
+        {
+            string photo = Service + "UploadFile?FileName=p9801.jpg&Flag=PHOTO&f=json";
+            Assert.That((string)JObject.Parse(Site.Post(photo, "JPEG", "application/octet-stream"))["DataList"][0], Is.EqualTo("p9801.jpg"));
+            Assert.That(System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "BufFile", "OutFiles", "UpLoadFiles", "Mobile", "temp", "temp", "p9801.jpg")), Is.EqualTo("JPEG"));
+            Assert.That((int)JObject.Parse(Site.Post(photo.Replace("p9801.jpg", "..%2F..%2Fp9801.jpg"), "JPEG", "application/octet-stream"))["ResultCode"], Is.EqualTo(-1));
+
+            string resource = Service + "UploadByteResource?path=Server%2Fr9801.txt&encryption=&f=json";
+            Assert.That((int)JObject.Parse(Site.Post(resource, "RES", "application/octet-stream"))["ResultCode"], Is.EqualTo(200));
+            Assert.That(Site.Get(Service + "TestFileExist?path=Server%2Fr9801.txt"), Does.Contain("<ResultCode>200</ResultCode>"));
+            Assert.That(Site.Get(Service + "TestFileExist?path=Server%2Fnone.txt"), Does.Contain("<ResultCode>-404</ResultCode>"));
+            Assert.That(Call("Files?rootDirectory=" + Uri.EscapeDataString("BufFile/OutFiles/UpLoadFiles/Server"))["DataList"].Select(f => (string)f), Does.Contain("r9801.txt"));
+            Assert.That((int)JObject.Parse(Site.Post(resource.Replace("r9801.txt", "shell.aspx"), "<%@ Page %>", "application/octet-stream"))["ResultCode"], Is.EqualTo(-500));
+        }
+
+        [Test]
+        public void AnExceptionLogIsKeptAndSentToCloudStorage()
+        {
+            var files = new System.Collections.Generic.Dictionary<string, string>();
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").QiniuUpload("/qiniu/", "<QINIU_ACCESS_KEY>", "<QINIU_SECRET_KEY>", files))
+            {
+                string log = Service + "UploadExceptionFile?FileName=crash9801.log&encryption=&f=json";
+                Assert.That((int)JObject.Parse(Site.Post(log, "NullReferenceException at Map", "application/octet-stream"))["ResultCode"], Is.EqualTo(200));
+                Assert.That(System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "BufFile", "Mobile", "Logs", "crash9801.log")), Is.EqualTo("NullReferenceException at Map"));
+                Assert.That(Until(() => { lock (files) return files.ContainsKey("crash9801.log") ? files["crash9801.log"] : null; }, v => v != null), Is.EqualTo("NullReferenceException at Map"));
+                Assert.That((int)JObject.Parse(Site.Post(log, "", "application/octet-stream"))["ResultCode"], Is.EqualTo(-3004));
+            }
+        }
+
+        [Test]
+        public void ConfigurationFilesAreServedFromTheMobileConfFolderOnly()
+        {
+            Put(System.IO.Path.Combine(MobileConf, "DownLoad"), "update9801.xml", "<update version=\"2\"/>");
+            Assert.That((string)JToken.Parse(Site.Get(Service + "DownloadStringResource?path=DownLoad%2Fupdate9801.xml&f=json")), Is.EqualTo("<update version=\"2\"/>"));
+            Assert.That(Site.Get(Service + "DownloadByteResource?path=DownLoad%2Fupdate9801.xml"), Is.EqualTo("<update version=\"2\"/>"));
+            Assert.That(Site.Get(Service + "DownloadByteResource?path=..%2F..%2F..%2Fweb.config"), Is.Empty);
+        }
+
+        [Test]
+        public void TheAppAndMapUpdatesAreTheNewestFiles()
+        {
+            // The service names the newest app by its upper-cased path (the Windows host it was written for ignores case).
+            var changed = new DateTime(2036, 1, 2, 3, 4, 5);
+            Put(System.IO.Path.Combine(Root, "BufFile", "Mobile", "APK", "APP9801"), "patrol.apk", "APK-BYTES", changed);
+            Assert.That((string)Call("AppModifyTime?client=android&appName=APP9801&version=")["ResultMessage"], Is.EqualTo("APP9801/PATROL.APK,2036-01-02 03:04:05"));
+            Assert.That((string)Call("AppModifyTime?client=ios&appName=APP9801&version=")["ResultMessage"], Is.EqualTo("目录不存在"));
+            Assert.That(Site.Get(Service + "DownloadApk?FileName=APP9801%2Fpatrol.apk"), Is.EqualTo("APK-BYTES"));
+            Assert.That(Site.Get(Service + "DownloadApk?FileName=..%2F..%2F..%2Fweb%2Fweb.config"), Is.Empty);
+
+            string maps = System.IO.Path.Combine(Root, "BufFile", "Mobile", "Map");
+            Put(maps, "城区9801.zip", "ZIP", changed);
+            Assert.That(Call("MapModifyTime?dynamicName=" + Uri.EscapeDataString("城区9801") + "&tileName=none")["DataList"].Select(t => (string)t),
+                Is.EqualTo(new[] { "2036-01-02 03:04:05", "1900-01-01 00:00:00" }));
+            Assert.That((string)Call("GetMapTime?mapFileName=" + Uri.EscapeDataString("城区9801.zip") + "&type=")["DataList"][0], Is.EqualTo("2036-01-02 03:04:05"));
+            Assert.That((int)Call("GetMapTime?mapFileName=none.zip&type=")["ResultCode"], Is.EqualTo(-404));
+
+            WorkflowData.Execute("DELETE FROM CIV_MAP_MOBILE WHERE Name = N'城区9801'");
+            WorkflowData.Execute("INSERT INTO CIV_MAP_MOBILE (Name, MapConfig, ClientType) VALUES (N'城区9801', @p0, 'android')",
+                "{\"Layers\":[{\"Name\":\"城区9801\",\"Type\":\"vector\",\"Label\":\"城区图\"},{\"Name\":\"郊区9801\",\"Type\":\"tile\",\"Label\":\"郊区图\"}]}");
+            JToken download = Call("GetMobileDownloadInfos?mapRol=" + Uri.EscapeDataString("城区9801"))["DataList"].Single();
+            Assert.That(new[] { (string)download["Uri"], (string)download["Type"], (string)download["Description"], (string)download["TotalBytes"] },
+                Is.EqualTo(new[] { "Map/城区9801.zip", "vector", "城区图", "3" }));
+            Assert.That(Call("GetMapInfo?mapRole=" + Uri.EscapeDataString("城区9801") + "&fileName=" + Uri.EscapeDataString("郊区9801"))["DataList"], Is.Empty);
+        }
+
+        [Test]
+        public void TheMobileConfigurationIsTheUsersSchemesSettingsAndMenus()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_MAP_MOBILE WHERE Name = N'城区'");
+            WorkflowData.Execute("INSERT INTO CIV_MAP_MOBILE (Name, MapConfig, ClientType) VALUES (N'城区', @p0, 'android')", "{\"Layers\":[{\"Name\":\"城区\",\"Type\":\"vector\",\"Label\":\"城区图\"}]}");
+            JToken scheme = Call("GetMapConfigByRole?userID=9801")["DataList"].Single();
+            Assert.That((string)scheme["Name"] + "/" + (string)scheme["Layers"][0]["Label"], Is.EqualTo("城区/城区图"));
+            Assert.That((string)Call("GetMapConfig?mapRole=" + Uri.EscapeDataString("城区") + "&client=android")["DataList"][0]["ClientType"], Is.EqualTo("android"));
+            Assert.That((int)Call("GetMapConfig?mapRole=" + Uri.EscapeDataString("城区") + "&client=ios")["ResultCode"], Is.EqualTo(-404));
+            Assert.That((int)Call("GetMapConfigByRole?userID=9802")["ResultCode"], Is.EqualTo(-404));
+
+            Assert.That(Call("GetMobileConfig?configNames=GpsInterval,EnableJPush")["DataList"].Select(c => (string)c["Name"] + "=" + (string)c["Value"]),
+                Is.EqualTo(new[] { "GpsInterval=30", "EnableJPush=1" }));
+            Assert.That((string)Call("GetMobileConfig?configNames=")["ResultMessage"], Is.EqualTo("未指定配置名称"));
+
+            string roles = System.IO.Path.Combine(MobileConf, "Roles");
+            Put(roles, "role_巡检员.json", "{\"Title\":\"巡检\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"}],\"MapToolBars\":[],\"MapMoreMenus\":[]}");
+            Put(roles, "role_地图_城区.json", "{\"Title\":\"地图\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"},{\"MenuID\":\"2\",\"Name\":\"地图\"}],\"MapToolBars\":[{\"MenuID\":\"3\",\"Name\":\"量测\"}],\"MapMoreMenus\":[]}");
+            JToken menu = Call("GetUserMenuListByLoginName?loginName=mb.zhang")["DataList"].Single();
+            Assert.That((string)menu["Title"], Is.EqualTo("巡检"));
+            Assert.That(menu["MainMenus"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "巡检", "地图" }));
+            Assert.That(menu["MapToolBars"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "量测" }));
+            Assert.That((int)Call("GetUserMenuList?UserID=9802")["ResultCode"], Is.EqualTo(-404));
+            Assert.That((int)Call("GetUserMenuListByLoginName?loginName=nobody")["ResultCode"], Is.EqualTo(-401));
+
+            JObject trans = Call("GetTransParamsConfig?userID=9801&isCoarseLocate=0");
+            object node = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'手持七参数配置'");
+            Assert.That((int)trans["ResultCode"], Is.EqualTo(node == null ? -404 : 200));
+        }
+
+        [Test]
+        public void TheUsersPictureAndPasswordAreChanged()
+        {
+            Assert.That((int)JObject.Parse(Site.Post(Service + "UploadUserIcoAndUpdate?f=json", "{\"UserID\":9802,\"Icon\":\"w9802.png\"}"))["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT USERIMGE FROM FLOW_USERS WHERE 用户ID = 9802"), Is.EqualTo("w9802.png"));
+
+            Assert.That((int)Call("ChangePwd?userID=9802&pwd=next-w")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = 9802"), Is.EqualTo(Hash("next-w")));
+            string change = "{\"loginName\":\"mb.wang\",\"originalPwd\":\"next-w\",\"newPwd\":\"pass-w\"}";
+            Assert.That((int)JObject.Parse(Site.Post(Service + "ChangePassword?f=json", change))["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = 9802"), Is.EqualTo(Hash("pass-w")));
+            Assert.That((int)JObject.Parse(Site.Post(Service + "ChangePassword?f=json", change.Replace("mb.wang", "nobody")))["ResultCode"], Is.EqualTo(-401));
+
+            // With the OMS switch for complex passwords on, a simple one is refused.
+            string state = System.IO.Path.Combine(Root, "ConfCenter", "default", "OMS", "OMSState.txt");
+            Put(System.IO.Path.GetDirectoryName(state), "OMSState.txt", "{\"UserPasswordSolution\":\"1\"}");
+            try
+            {
+                Assert.That((string)Call("ChangePwd?userID=9802&pwd=simple")["ResultMessage"], Is.EqualTo("登陆密码要求至少8位，且包含大写字母、小写字母、数字或特殊符号中的三个"));
+                Assert.That((int)Call("ChangePwd?userID=9802&pwd=" + Uri.EscapeDataString("Pass-w-2036"))["ResultCode"], Is.EqualTo(200));
+            }
+            finally
+            {
+                System.IO.File.Delete(state);
+            }
+            WorkflowData.Execute("UPDATE FLOW_USERS SET PASSWORD = @p0 WHERE 用户ID = 9802", Hash("pass-w"));
+        }
+
+        [Test]
+        public void SigningOutAndOnlineStatesAreKept()
+        {
+            WorkflowData.Execute("DELETE FROM USERLOGINFO WHERE USERID = 9804");
+            WorkflowData.Execute("INSERT INTO USERLOGINFO (ID0, USERID, LINE, ATT2, ATT3, LOADCOUNT) VALUES (9804, 9804, '1', '1', 'pad-4', 3)");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE) VALUES (9804, 1)");
+            Assert.That(Site.Get(Service + "IsOnline?UserID=9804&deviceid=pad-4"), Does.Contain("<a:string>1</a:string>"));
+            Assert.That((int)Call("UserLogOut?UserID=9804&deviceid=pad-4")["ResultCode"], Is.EqualTo(0));
+            Assert.That(WorkflowData.Scalar("SELECT LINE FROM USERLOGINFO WHERE USERID = 9804"), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT STATE FROM PATROLMAN WHERE USERID = 9804"), Is.EqualTo(0));
+            Assert.That(Site.Get(Service + "IsOnline?UserID=9804&deviceid=pad-4"), Does.Contain("<a:string>0</a:string>"));
+            Assert.That(Site.Get(Service + "IsOnline?UserID=9804&deviceid=other"), Does.Contain("<ResultCode>-100</ResultCode>"));
+
+            Assert.That((int)Call("SetUserOnline?UserID=9804")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT LINE + ',' + CAST(LOADCOUNT AS nvarchar) FROM USERLOGINFO WHERE USERID = 9804"), Is.EqualTo("1,4"));
+            Assert.That(WorkflowData.Scalar("SELECT STATE FROM PATROLMAN WHERE USERID = 9804"), Is.EqualTo(1));
+
+            WorkflowData.Execute("DELETE FROM CIV_MOBILE_SINGLE_LOGIN WHERE UserID IN (9804, 9805)");
+            string single = "INSERT INTO CIV_MOBILE_SINGLE_LOGIN (LoginUserName, UserID, LastGetNotificationTime, isOnline, offLineType) VALUES (@p0, @p1, @p2, 1, 0)";
+            WorkflowData.Execute(single, "late", 9804, DateTime.Now.AddHours(-1));
+            WorkflowData.Execute(single, "recent", 9805, DateTime.Now);
+            Site.Get(Service + "CheckLoginState?onlineStateInterval=0");
+            Assert.That(WorkflowData.Scalar("SELECT CAST(isOnline AS nvarchar) + ',' + CAST(offLineType AS nvarchar) FROM CIV_MOBILE_SINGLE_LOGIN WHERE UserID = 9804"), Is.EqualTo("0,2"));
+            Assert.That(WorkflowData.Scalar("SELECT isOnline FROM CIV_MOBILE_SINGLE_LOGIN WHERE UserID = 9805"), Is.EqualTo(1));
+
+            Assert.That((string)Call("CheckSingleLogin?username=mb.zhang&pwd=pass-z&serialnumber=SN1")["ResultMessage"], Is.EqualTo("服务测试"));
+        }
     }
 }
