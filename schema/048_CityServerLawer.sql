@@ -6,9 +6,19 @@ CREATE TABLE FLOW_USERS (
     名称 nvarchar(50),
     工号 nvarchar(50),
     PHONE nvarchar(50),
-    状态 nvarchar(20),
+    状态 nvarchar(20) DEFAULT '正常',
     token nvarchar(100),
-    tokenexpiration float
+    tokenexpiration float,
+    -- 062's OMS users (U_; 195's schema adds 备注, PASSWORD, INDEXORDER): head image, contacts, lockout.
+    userimge nvarchar(200),
+    coordinate nvarchar(100),
+    email nvarchar(100),
+    ddid nvarchar(50),
+    wxid nvarchar(50),
+    mark nvarchar(2000),
+    failNumber int,
+    openTime datetime,
+    lastPwdModifyTime datetime
 );
 
 CREATE TABLE FLOW_GROUPS (
@@ -42,5 +52,7 @@ CREATE TABLE SYSDATADICTIONARY (
     PARENTID int,
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
-    ORDERID int
+    ORDERID int,
+    -- 062's OMS: a node's extra value (LDAP settings).
+    RESERVE1 nvarchar(500)
 );

@@ -140,6 +140,8 @@ static class TSql
             }
             var toks = stmt;
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
+            // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
+            if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             toks = Names(toks);
             toks = DateLiterals(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
@@ -685,6 +687,32 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
+        // literal underscore), without case; like(pattern, value[, escape]) is what SQLite's LIKE calls.
+        c.CreateFunction<string, string, object>("like", (p, v) => p == null || v == null ? null : LikeRegex(p, null).IsMatch(v), true);
+        c.CreateFunction<string, string, string, object>("like", (p, v, e) => p == null || v == null ? null : LikeRegex(p, e).IsMatch(v), true);
+    }
+
+    static System.Text.RegularExpressions.Regex LikeRegex(string pattern, string escape)
+    {
+        var re = new StringBuilder("^");
+        for (int i = 0; i < pattern.Length; i++)
+        {
+            char c = pattern[i];
+            if (!string.IsNullOrEmpty(escape) && c == escape[0] && i + 1 < pattern.Length) re.Append(System.Text.RegularExpressions.Regex.Escape(pattern[++i].ToString()));
+            else if (c == '%') re.Append(@"[\s\S]*");
+            else if (c == '_') re.Append(@"[\s\S]");
+            else if (c == '[' && pattern.IndexOf(']', i + 1) > i + 1)
+            {
+                int end = pattern.IndexOf(']', i + 1);
+                string set = pattern.Substring(i + 1, end - i - 1);
+                bool not = set.StartsWith("^");
+                re.Append(not ? "[^" : "[").Append(string.Concat((not ? set.Substring(1) : set).Select(x => x == '-' ? "-" : System.Text.RegularExpressions.Regex.Escape(x.ToString()).Replace("]", @"\]")))).Append(']');
+                i = end;
+            }
+            else re.Append(System.Text.RegularExpressions.Regex.Escape(c.ToString()));
+        }
+        return new System.Text.RegularExpressions.Regex(re.Append('$').ToString(), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
     }
 
     static object Add(object a, object b)

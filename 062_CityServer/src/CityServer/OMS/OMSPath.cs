@@ -56,7 +56,7 @@ namespace CityServer.OMS
                 string verpath = allpath[i] + "\\Config\\version.txt";
                 if(File.Exists(verpath))
                 {
-                    findname = allpath[i].Split('\\').Last();
+                    findname = Path.GetFileName(allpath[i]);
                     sum++;
                     omsname += findname + ";";
                 }
