@@ -1,11 +1,21 @@
 -- Tables of 083_CityServerDalriTra (CityServer.DalriTra), on three connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
---   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType,
---             SensorRealTime stand in 012_CityServerCommon.sql, HourCacheData in 018_TaldaLor.sql) (real-time, history, hourly cache), the
+--   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType and
+--             HourCacheData stand in 018_TaldaLor.sql, which 018 shares) (real-time, history, hourly cache), the
 --             district (分区) and green-project (绿化项目) tables, reclaimed-water users and
 --             water-quality check points;
 --   patrol:   the customer-service events (客服事件表), their work-order flows and flow settings;
 --   wsReport: the sewage plant's report data and the stored procedures the reports call.
+CREATE TABLE SensorRealTime (
+    SensorID int PRIMARY KEY,
+    LastTime datetime,
+    LastValue float,
+    AlarmFlag int,
+    State int,
+    -- 012's sync jobs: the value before the last one (as 048's ScadaHelper adds it)
+    FirstValue float
+);
+
 CREATE TABLE HIS (
     SensorID int,
     ValueTime datetime,
@@ -111,25 +121,52 @@ CREATE TABLE 客服事件表 (
     上报时间 datetime
 );
 
+-- 工单流程状态表, 工单事件流程配置表 and 工单流程节点配置表 as 062's case manager defines them (Initialization.SystemTables).
 CREATE TABLE 工单流程状态表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件编号 nvarchar(50),
-    工单编号 nvarchar(50),
-    流程名称 nvarchar(50),
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    事件名称 varchar(50),
+    流程名称 varchar(50),
+    开始时间 datetime,
+    结束时间 datetime,
     -- 029's GetPojHistory: 3 or 4 when the order is deposited.
-    是否结束 int
+    是否结束 int,
+    更新状态 varchar(200),
+    更新时间 datetime
 );
 
 CREATE TABLE 工单事件流程配置表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件名称 nvarchar(50),
-    流程名称 nvarchar(50)
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    业务类型 varchar(50),
+    事件名称 varchar(50),
+    流程名称 varchar(50),
+    流程权限 varchar(500),
+    显示顺序 int
 );
 
 CREATE TABLE 工单流程节点配置表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    流程名称 nvarchar(50),
-    表名 nvarchar(50)
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    流程名称 varchar(50),
+    节点名称 varchar(50),
+    节点别名 varchar(50),
+    移交方式 varchar(50),
+    操作类型 varchar(50),
+    表名 varchar(50),
+    查看字段集 varchar(8000),
+    字段集 varchar(8000),
+    视图模块 varchar(100),
+    手持视图模块 varchar(100),
+    视图参数 varchar(50),
+    可否补正 int,
+    可否回退 int,
+    回退至节点 varchar(50),
+    反馈名称 varchar(50),
+    反馈显示到事件 int,
+    可否平级移交 int,
+    显示事件信息 int,
+    关联事件 varchar(500),
+    回退方式 int DEFAULT 0 NOT NULL
 );
 
 -- wsReport: a day's run parameters of the plant's equipment (label, value).
