@@ -9,8 +9,7 @@ CREATE TABLE FLOW_USERS (
     状态 nvarchar(20) DEFAULT '正常',
     token nvarchar(100),
     tokenexpiration float,
-    -- 062's OMS users (U_; 195's schema adds 备注, PASSWORD, INDEXORDER): head image, contacts, lockout.
-    userimge nvarchar(200),
+    -- 062's OMS users (U_; 195's schema adds 备注, PASSWORD, INDEXORDER, 315's USERIMGE): contacts, lockout.
     coordinate nvarchar(100),
     email nvarchar(100),
     ddid nvarchar(50),
@@ -39,12 +38,22 @@ CREATE TABLE SYSMENUTREE (
     NODENAME nvarchar(100),
     PARENTID int,
     PAGEURL nvarchar(500),
-    VISIBLE nvarchar(50)
+    VISIBLE nvarchar(50),
+    -- 062's OMS menus: their number, order, icon and settings.
+    ID0 int,
+    ORDERID int,
+    DEFAULTIMGURL nvarchar(200),
+    CONFIG nvarchar(2000)
 );
 
 CREATE TABLE SYSPURVIEW (
     RESID int,
-    ROLECODE nvarchar(50)
+    ROLECODE nvarchar(50),
+    -- 062's OMS grants: their number and kinds.
+    ID0 int,
+    RESTYPE int,
+    ROLETYPE int,
+    PURVIEW int
 );
 
 CREATE TABLE SYSDATADICTIONARY (

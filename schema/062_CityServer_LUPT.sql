@@ -1,5 +1,6 @@
 -- Tables of 062's OMS service (rest/services/OMS.svc) that its login, department, user, patrol and
--- tool operations use beside 048's FLOW_USERS, FLOW_GROUPS, FLOW_USER_ROLE and SYSDATADICTIONARY.
+-- tool operations use beside 048's FLOW_USERS, FLOW_GROUPS, FLOW_USER_ROLE, SYSMENUTREE, SYSPURVIEW and
+-- SYSDATADICTIONARY and 315's PATROLMAN and PATROL_PHONE.
 
 -- The last IDs handed out, by table and field (DbOper.GetMaxPlusOne).
 CREATE TABLE SYSSEQUENCETBL (
@@ -36,18 +37,6 @@ CREATE TABLE LayerRole_User_LayerRole (
     LayerRoleID int
 );
 
--- The handheld system's patrol men and their phones.
-CREATE TABLE PATROL_PHONE (
-    PHONE_ID int IDENTITY(1,1) PRIMARY KEY,
-    PHONE_NUMBER nvarchar(50)
-);
-
-CREATE TABLE PATROLMAN (
-    USERID int,
-    PHONE_ID int,
-    EXIST int DEFAULT 1
-);
-
 -- The portal's sites, their companies (each a department) and the users who joined them.
 CREATE TABLE CIV_门户_站点资源表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -73,4 +62,19 @@ CREATE TABLE CIV_门户_用户信息扩展表 (
     是否为管理员 int,
     备注 nvarchar(500),
     登陆时间 datetime
+);
+
+-- The area that a role's output may cover (the console's roles, C_).
+CREATE TABLE CIV_OUTPUT_AUTHORITY (
+    ROLEID int,
+    AREA float
+);
+
+-- The third level menus: the items of a function box group.
+CREATE TABLE 工单功能集成配置表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    组名 nvarchar(50),
+    标签名称 nvarchar(100),
+    视图模块 nvarchar(200),
+    显示顺序 int
 );

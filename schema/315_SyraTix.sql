@@ -7,11 +7,14 @@ ALTER TABLE [FLOW_USERS] ADD [USERIMGE] NVARCHAR(200) NULL;
 CREATE TABLE PATROLMAN (
     USERID int,
     STATE int,
-    PHONE_ID int
+    PHONE_ID int,
+    -- 062's OMS: 0 once the user is deleted.
+    EXIST int DEFAULT 1
 );
 
 CREATE TABLE PATROL_PHONE (
-    PHONE_ID int,
+    -- 062's OMS adds phones by their number alone.
+    PHONE_ID int IDENTITY(1,1) PRIMARY KEY,
     PHONE_NUMBER nvarchar(50)
 );
 

@@ -16,6 +16,13 @@ namespace CityInterface.Tests
     {
         public const string Service = "/rest/services/OMS.svc/";
 
+        /// <summary>Department 1 is the top one, which new departments go under; it comes first.</summary>
+        [OneTimeSetUp]
+        public void TopDepartment()
+        {
+            EnsureTopOU();
+        }
+
         public static JToken Get(string operation)
         {
             return JToken.Parse(Site.Get(Service + operation));

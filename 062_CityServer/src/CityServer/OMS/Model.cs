@@ -52,5 +52,5 @@ namespace CityServer.OMS
     public class MobileFindUserResultItem { }
     public class CommonItem { }
     public class Web4ModuleTreeItem { }
-    public class MapMenuInfo { }
+    public partial class MapMenuInfo { }
 }

@@ -14,7 +14,7 @@ namespace CityServer.OMS
     /// </summary>
     public partial class REST
     {
-        private static List<string> Ids(string list)
+        private static List<string> IdList(string list)
         {
             return (list ?? "").Split(',').Where(s => s != "").ToList();
         }
@@ -84,7 +84,7 @@ namespace CityServer.OMS
                         solutionID = Cell(r, "ID"),
                         solutionName = Cell(r, "Title"),
                         chkName = Cell(r, "Title"),
-                        isChecked = Ids(Cell(r, "关联用户")).Contains(userID)
+                        isChecked = IdList(Cell(r, "关联用户")).Contains(userID)
                     });
                 }
             }
@@ -171,7 +171,7 @@ namespace CityServer.OMS
             return Run(() =>
             {
                 var f = Body(requestStream);
-                List<string> users = Ids(Field(f, "userList"));
+                List<string> users = IdList(Field(f, "userList"));
                 if (users.Count == 0)
                     return Refuse("请选择用户");
                 foreach (string user in users)
@@ -192,7 +192,7 @@ namespace CityServer.OMS
             return Run(() =>
             {
                 var f = Body(requestStream);
-                if (Ids(Field(f, "userList")).Count == 0)
+                if (IdList(Field(f, "userList")).Count == 0)
                     return Refuse("请选择用户");
                 DbOper.AddRoleToMuchUser(Field(f, "userList"), Field(f, "roleList") ?? "");
                 DbOper.AddStationToMuchUser(Field(f, "userList"), Field(f, "stationList") ?? "");
@@ -208,7 +208,7 @@ namespace CityServer.OMS
             return Run(() =>
             {
                 var f = Body(requestStream);
-                if (Ids(Field(f, "userList")).Count == 0)
+                if (IdList(Field(f, "userList")).Count == 0)
                     return Refuse("请选择用户");
                 DbOper.DeleteRoleToMuchUser(Field(f, "userList"), Field(f, "roleList") ?? "");
                 DbOper.DeleteStationToMuchUser(Field(f, "userList"), Field(f, "stationList") ?? "");
