@@ -2,7 +2,8 @@
 -- tables and fields, event types, flows and their nodes, time limits, reports, equipment ledgers, curings and
 -- feedbacks, as Initialization.SystemTables defines them. 工单流程状态表, 工单事件流程配置表 and 工单流程节点配置表 are defined
 -- in 083's file. The other tables of SystemTables are created by the case manager's own repair job
--- (CM_Table_UpdateDataBase).
+-- (CM_Table_UpdateDataBase). Beside what SystemTables lists: the stations and group of 工单设备编辑配置表 and the
+-- data source of 工单台账模型配置表 (Access.5 writes them), and the curings' materials (Access.4).
 
 CREATE TABLE 工单表配置表 (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -275,7 +276,9 @@ CREATE TABLE 工单设备编辑配置表 (
     字段集 varchar(MAX),
     GIS图层 varchar(50),
     GIS过滤条件 varchar(200),
-    图层类型 int
+    图层类型 int,
+    所属站点 varchar(200),
+    分组 varchar(50)
 );
 
 CREATE TABLE 工单台账模型配置表 (
@@ -290,5 +293,20 @@ CREATE TABLE 工单台账模型配置表 (
     手持显示字段集 varchar(8000),
     接口配置 varchar(100),
     检索字段集 varchar(8000),
-    顺序 int
+    顺序 int,
+    数据源 varchar(100)
+);
+
+CREATE TABLE 工单材料库表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    材料名称 varchar(100)
+);
+
+CREATE TABLE 工单材料配置表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    业务名称 varchar(50),
+    设备类型 varchar(50),
+    保养类型 varchar(50),
+    材料名称 varchar(500),
+    材料默认值 varchar(500)
 );

@@ -98,8 +98,12 @@ static class TSql
             if (t.IsOp(")")) depth--;
             if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; continue; }
             if (depth == 0 && t.Is("values")) afterValues = true;
-            // "select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a SELECT starts a new statement.
-            if (depth == 0 && t.Is("set") && cur.FirstOrDefault(x => x.Type != T.Space).Is("select")) { result.Add(cur); cur = new(); afterValues = false; }
+            // "SET IDENTITY_INSERT t ON insert ... select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a
+            // SELECT, and a statement after a SET option, start a new statement.
+            var head = cur.Where(x => x.Type != T.Space).Take(2).ToList();
+            if (depth == 0 && head.Count == 2 && (t.Is("set") && head[0].Is("select") ||
+                head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
