@@ -40,7 +40,7 @@ namespace CityInterface.Tests
         [Test]
         public void AViewIsCheckedAndPreviewedWithItsFilterValues()
         {
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型) VALUES ('CM岗甲', 2), ('CM岗乙', 2)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型, 级别, INDEXORDER) VALUES ('CM岗甲', 2, 1, 3), ('CM岗乙', 2, 1, 4)");
             var view = JObject.Parse(Report)["DefaultView"];
             Assert.That((bool)Post("CM_Table_CheckExpress", new JObject { ["Express"] = view["Express"] }.ToString())["success"], Is.True);
             Assert.That((bool)Post("CM_Table_CheckExpress", "{\"Express\":\"selec 名称 frm FLOW_GROUPS\"}")["success"], Is.False);
