@@ -1,11 +1,21 @@
 -- Tables of 083_CityServerDalriTra (CityServer.DalriTra), on three connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
---   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType,
---             SensorRealTime stand in 012_CityServerCommon.sql, HourCacheData in 018_TaldaLor.sql) (real-time, history, hourly cache), the
+--   scada:    stations, sensors and their readings (Station, StationType, Sensor, SensorType and
+--             HourCacheData stand in 018_TaldaLor.sql, which 018 shares) (real-time, history, hourly cache), the
 --             district (分区) and green-project (绿化项目) tables, reclaimed-water users and
 --             water-quality check points;
 --   patrol:   the customer-service events (客服事件表), their work-order flows and flow settings;
 --   wsReport: the sewage plant's report data and the stored procedures the reports call.
+CREATE TABLE SensorRealTime (
+    SensorID int PRIMARY KEY,
+    LastTime datetime,
+    LastValue float,
+    AlarmFlag int,
+    State int,
+    -- 012's sync jobs: the value before the last one (as 048's ScadaHelper adds it)
+    FirstValue float
+);
+
 CREATE TABLE HIS (
     SensorID int,
     ValueTime datetime,
@@ -120,6 +130,7 @@ CREATE TABLE 工单流程状态表 (
     流程名称 varchar(50),
     开始时间 datetime,
     结束时间 datetime,
+    -- 029's GetPojHistory: 3 or 4 when the order is deposited.
     是否结束 int,
     更新状态 varchar(200),
     更新时间 datetime
