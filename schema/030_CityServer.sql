@@ -14,3 +14,13 @@ CREATE TABLE 导出CAD记录表 (
     用途 varchar(300),
     IP地址 varchar(50)
 );
+
+-- The patrol areas (on the patrol connection, here this database) by which the pipe network health and patrol
+-- statistics are totalled: the areas in use (ISEXIST 1) of the first kind (AREATYPE 0), each with its polygon.
+CREATE TABLE CIV_PATROL_AREA (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    NAME nvarchar(100),
+    AREAPOLYGON nvarchar(max),
+    AREATYPE int,
+    ISEXIST int
+);

@@ -237,5 +237,35 @@ namespace CityInterface.Tests
                 Directory.Delete(folder, true);
             }
         }
+   
+        [Test]
+        public void HealthByAgeTotalsEachAreasPipesAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            // The pipe layer of the map service pipenet (给水管线) has its health results in the GIS database's
+            // class 给水管线健康检查结果 (MA9501); the patrol areas are 东片 and 西片.
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9501");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9501, N'给水管线健康检查结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9501");
+            WorkflowData.Execute("CREATE TABLE MA9501 (OID int, 管长 float, 分区名称 nvarchar(50), 敷设年代 datetime)");
+            DateTime now = DateTime.Now;
+            foreach (var pipe in new[] { new object[] { 1, 1000.0, "东片", now.AddYears(-5) }, new object[] { 2, 500.0, "东片", now.AddYears(-55) },
+                new object[] { 3, 2000.0, "西片", now.AddYears(-25) }, new object[] { 4, 250.0, "西片", now.AddYears(-45) } })
+                WorkflowData.Execute("INSERT INTO MA9501 (OID, 管长, 分区名称, 敷设年代) VALUES (@p0, @p1, @p2, @p3)", pipe[0], pipe[1], pipe[2], ((DateTime)pipe[3]).ToString("yyyy-MM-dd HH:mm:ss"));
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1), (N'旧片', @p0, 0, 0)",
+                "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
+
+            JObject stat = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStat"));
+            // Kilometres by age: 优 under 10 years, 良 10-20, 中 20-40, 可 40-50, 差 50 and over; then the whole.
+            Assert.That(stat["features"].Select(f => string.Join(",", new[] { "分区", "优", "良", "中", "可", "差" }.Select(k => (string)f["attributes"][k]))),
+                Is.EqualTo(new[] { "东片,1,0,0,0,0.5", "西片,0,0,2,0.25,0", "全区,1,0,2,0.25,0.5" }));
+            Assert.That(stat["features"][0]["geometry"]["rings"][0].Count(), Is.EqualTo(4));
+
+            using (var response = Site.Send("GET", Service + "/sample/PipeNetHealthStat"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("没有可支持的管网图层"));
+            }
+        }
     }
 }

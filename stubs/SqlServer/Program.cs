@@ -13,7 +13,7 @@ namespace SqlServerStandIn;
 static class Program
 {
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
-    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes (object ids are the names; every table is in
+    /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes, sys.schemas (object ids are the names; every table is in
     /// the one schema dbo, schema_id 1). A bigint
     /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
     /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.</summary>
@@ -25,7 +25,8 @@ CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name
   FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
-CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
+CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type COLLATE NOCASE AS type, 1 AS schema_id FROM sysobjects;
+CREATE VIEW IF NOT EXISTS sys_schemas AS SELECT 1 AS schema_id, 'dbo' AS name;
 CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id, 1 AS schema_id FROM sysobjects WHERE type = 'U';
 CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
