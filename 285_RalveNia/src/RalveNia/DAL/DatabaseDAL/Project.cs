@@ -1115,17 +1115,28 @@ string projectName, string projectNum, out int totalNum)
             {
                 sql = sql + " and PROJECTSTATE = '" + EscapeSql(projectState) + "'";
             }
+            // The type and bag filters that 111 passes go to the database as parameters.
+            Dictionary<string, string> filters = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(projectType))
             {
-                sql = sql + " and TYPEID = '" + EscapeSql(projectType) + "'";
+                sql = sql + " and TYPEID = @projectType";
+                filters["projectType"] = projectType;
             }
             if (!string.IsNullOrEmpty(isinbag))
             {
-                sql = sql + " and ISINBAG = '" + EscapeSql(isinbag) + "'";
+                sql = sql + " and ISINBAG = @isinbag";
+                filters["isinbag"] = isinbag;
             }
+            Func<System.Data.Common.DbParameter[]> parameters = () => filters.Select(f =>
+            {
+                var parameter = DatabaseHelper.BusinessDBInstance.Oper.GetStringDbParameter(f.Key, 50);
+                parameter.Value = f.Value;
+                return parameter;
+            }).ToArray();
             string error = "";   //根据追加的条件重新计算页数
 
-            totalNum = DatabaseHelper.BusinessDBInstance.GetRecordCount(sql, ref error);
+            totalNum = filters.Count == 0 ? DatabaseHelper.BusinessDBInstance.GetRecordCount(sql, ref error)
+                : Convert.ToInt32(DatabaseHelper.BusinessDBInstance.ParameterExcuteDataSet("select count(*) from (" + sql + ") temp", parameters()).Tables[0].Rows[0][0]);
 
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
@@ -1133,7 +1144,8 @@ string projectName, string projectNum, out int totalNum)
                 int pageEndRows = pageSize * pageIndex + 1;
                 sql = DatabaseHelper.BusinessDBInstance.Oper.GetPagedQuerySql2(sql, sortFields, pageStartRows, pageEndRows, (direction == "desc"));
             }
-            DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sql);
+            DataTable dt = filters.Count == 0 ? DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sql)
+                : DatabaseHelper.BusinessDBInstance.ParameterExcuteDataSet(sql, parameters())?.Tables[0];
             if (dt == null)
             {
                 return null;
