@@ -267,5 +267,34 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("没有可支持的管网图层"));
             }
         }
+   
+        [Test]
+        public void PatrolCoverageTotalsThePipesPatrolledInThePeriodByAreaAndByDay()
+        {
+            // The monthly patrol results of the pipe layer 给水管线 (map service pipenet) for May 2031: class
+            // 2031年5月给水管线巡线结果 (MA9502), one row a pipe with its patrols on each day (Day1..Day31).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9502");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9502, N'2031年5月给水管线巡线结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9502");
+            WorkflowData.Execute("CREATE TABLE MA9502 (GUID nvarchar(50), 管长 float, 分区名称 nvarchar(50), " + string.Join(", ", Enumerable.Range(1, 31).Select(d => "Day" + d + " int DEFAULT 0")) + ")");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称, Day3) VALUES ('g1', 1000, N'东片', 1)");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称) VALUES ('g2', 500, N'东片')");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称, Day10) VALUES ('g3', 2000, N'西片', 2)");
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1)", "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
+
+            Func<string, string[]> byArea = query => JObject.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen?" + query))["features"]
+                .Select(f => (string)f["attributes"]["分区"] + ":" + (double)f["attributes"]["总管长"] + ":" + (double)f["attributes"]["本期已巡管长"] + ":" + (double)f["attributes"]["巡线覆盖率"]).ToArray();
+            Assert.That(byArea("startDate=2031-05-01&endDate=2031-05-31"), Is.EqualTo(new[] { "东片:1.5:1:66.67", "西片:2:2:100", "全区:3.5:3:85.71" }));
+            // From the 5th the patrol of the 3rd is outside the period.
+            Assert.That(byArea("startDate=2031-05-05&endDate=2031-05-31"), Is.EqualTo(new[] { "东片:1.5:0:0", "西片:2:2:100", "全区:3.5:2:57.14" }));
+            // A period without result tables has only the areas' fields, no features.
+            Assert.That(JObject.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen?startDate=2031-07-01&endDate=2031-07-31"))["features"].Count(), Is.EqualTo(0));
+
+            // Up to seven days are counted day by day, for the area asked.
+            JArray days = JArray.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen2?startDate=2031-05-02&endDate=2031-05-04&areaName=" + Q("东片")));
+            Assert.That(days.Select(d => (string)d["dateDay"] + ":" + (double)d["donePipeLen"] + ":" + (double)d["coverRate"]), Is.EqualTo(new[] { "2031-05-02:0:0", "2031-05-03:1:66.67", "2031-05-04:0:0" }));
+            Assert.That(days.Select(d => (double)d["totalPipeLen"]).Distinct(), Is.EqualTo(new[] { 1.5 }));
+        }
     }
 }

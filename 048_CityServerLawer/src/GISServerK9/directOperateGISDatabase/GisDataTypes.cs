@@ -3,24 +3,25 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
     // The class and table kinds that GisDataHelp.GetTableName takes, as its callers name them in
     // this namespace (048's GisDataHelp, 030's GP service). The GIS database's catalogs are those of
     // the simple feature classes (SFCLS), object classes (OCLS) and annotation classes (ANN), and a
-    // class's tables its attribute table (MA) and its spatial index table (MF); GetTableName finds
-    // no table (null) for the other kinds.
+    // class's tables its attribute table (MA) and its spatial index table (MF). The GP service's
+    // pipe and line classes (Line, Pipeline, 管线) are simple feature classes, and the tables it
+    // reads of them (Attribute, Health, 管长表) their attribute tables.
     public enum ClsType
     {
         SFCLS,
         OCLS,
         ANN,
-        Line,
-        Pipeline,
-        管线
+        Line = SFCLS,
+        Pipeline = SFCLS,
+        管线 = SFCLS
     }
 
     public enum TableType
     {
         MA,
         MF,
-        Attribute,
-        Health,
-        管长表
+        Attribute = MA,
+        Health = MA,
+        管长表 = MA
     }
 }
