@@ -238,11 +238,12 @@ namespace CityInterface.Tests
             }
         }
    
-        [Test]
-        public void HealthByAgeTotalsEachAreasPipesAndAMapWithoutAPipeNetworkIsRefused()
+        /// <summary>
+        /// The pipe layer of the map service pipenet (给水管线) has its health results in the GIS database's
+        /// class 给水管线健康检查结果 (MA9501); the patrol areas are 东片 and 西片 (and 旧片, no longer in use).
+        /// </summary>
+        private static void HealthResults()
         {
-            // The pipe layer of the map service pipenet (给水管线) has its health results in the GIS database's
-            // class 给水管线健康检查结果 (MA9501); the patrol areas are 东片 and 西片.
             WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9501");
             WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9501, N'给水管线健康检查结果')");
             WorkflowData.Execute("DROP TABLE IF EXISTS MA9501");
@@ -254,7 +255,12 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
             WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1), (N'旧片', @p0, 0, 0)",
                 "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
+        }
 
+        [Test]
+        public void HealthByAgeTotalsEachAreasPipesAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            HealthResults();
             JObject stat = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStat"));
             // Kilometres by age: 优 under 10 years, 良 10-20, 中 20-40, 可 40-50, 差 50 and over; then the whole.
             Assert.That(stat["features"].Select(f => string.Join(",", new[] { "分区", "优", "良", "中", "可", "差" }.Select(k => (string)f["attributes"][k]))),
@@ -295,6 +301,33 @@ namespace CityInterface.Tests
             JArray days = JArray.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen2?startDate=2031-05-02&endDate=2031-05-04&areaName=" + Q("东片")));
             Assert.That(days.Select(d => (string)d["dateDay"] + ":" + (double)d["donePipeLen"] + ":" + (double)d["coverRate"]), Is.EqualTo(new[] { "2031-05-02:0:0", "2031-05-03:1:66.67", "2031-05-04:0:0" }));
             Assert.That(days.Select(d => (double)d["totalPipeLen"]).Distinct(), Is.EqualTo(new[] { 1.5 }));
+        }
+   
+        [Test]
+        public void HealthByTheSavedRulesTotalsEachGradeByAreaAndOverall()
+        {
+            HealthResults();
+            string file = Path.Combine(Solution, "PipeNetHealthSettings01.json");
+            File.Delete(file);
+            try
+            {
+                // The score is a pipe's length in hundreds of metres: 好 up to 10, 中 over 10 up to 20, 差 over 20.
+                string rules = "{\"condition\":\"管长/100\",\"indexLevels\":[{\"levelName\":\"好\",\"maxValue\":10,\"color\":\"#00FF00\"},{\"levelName\":\"中\",\"maxValue\":20,\"color\":\"#FFFF00\"},{\"levelName\":\"差\",\"maxValue\":20,\"color\":\"#FF0000\"}]}";
+                Site.Get(Service + "/pipenet/SavePipeNetHealthExpress?info=" + Q(rules));
+
+                JObject byArea = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatByArea"));
+                Assert.That(byArea["fields"].Select(f => (string)f["name"]), Is.EqualTo(new[] { "分区", "好", "中", "差" }));
+                Assert.That(byArea["features"].Select(f => string.Join(",", new[] { "分区", "好", "中", "差" }.Select(k => (string)f["attributes"][k]))),
+                    Is.EqualTo(new[] { "东片,1.5,0,0", "西片,0.25,2,0", "全区,1.75,2,0" }));
+
+                JObject total = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatTotal"));
+                Assert.That(total["features"].Select(f => (string)f["attributes"]["级别"] + ":" + (double)f["attributes"]["管长"] + ":" + (string)f["attributes"]["图例"]),
+                    Is.EqualTo(new[] { "好:1.75:#00FF00", "中:2:#FFFF00", "差:0:#FF0000" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
