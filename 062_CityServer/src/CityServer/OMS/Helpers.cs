@@ -24,15 +24,13 @@ namespace CityServer.OMS
         }
 
         /// <summary>
-        /// Keeps a copy of a configuration file before it is changed or deleted, beside it as
-        /// name.yyyyMMddHHmmss.bak; a file that does not exist yet is left alone.
+        /// Keeps a copy of a configuration file before it is changed or deleted, in the OMS's file
+        /// backups (OMSBackup), which the console's tools list, compare and put back; a file that
+        /// does not exist yet is left alone.
         /// </summary>
         public static void ToolSaveFile(string path)
         {
-            if (File.Exists(path))
-            {
-                File.Copy(path, path + "." + DateTime.Now.ToString("yyyyMMddHHmmss") + ".bak", true);
-            }
+            OMSBackup.SaveFile(path, OMSBackup.Caller());
         }
 
         /// <summary>

@@ -17,8 +17,6 @@ namespace CityServer.OMS
             return new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        public System.ServiceModel.Channels.Message CheckFile() => throw Pending();
-        public System.ServiceModel.Channels.Message L_CanRefreshOldMapServiceCache() => throw Pending();
         public System.IO.Stream U_GetUserListTemplet() => throw Pending();
         public System.ServiceModel.Channels.Message U_ImportUserList(System.IO.Stream requestStream) => throw Pending();
         public System.IO.Stream U_ExportUserList(string OUID, string OUName) => throw Pending();
@@ -314,31 +312,6 @@ namespace CityServer.OMS
         public System.ServiceModel.Channels.Message D_AddMicroServiceSite(string name, string path, string port) => throw Pending();
         public System.ServiceModel.Channels.Message D_CheckMicroServicePort(string port) => throw Pending();
         public System.ServiceModel.Channels.Message D_GetDirectories(string directory) => throw Pending();
-        public System.ServiceModel.Channels.Message I_GetServiceModuleTree(string userMode) => throw Pending();
-        public System.ServiceModel.Channels.Message I_GetServiceConfig(string fileName) => throw Pending();
-        public System.ServiceModel.Channels.Message I_SetServiceConfig(string fileName, System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message I_RefreshMapServiceCache() => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetToolModuleTree(string userMode) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetOMSConfig(string fileName) => throw Pending();
-        public System.ServiceModel.Channels.Message T_SetOMSConfig(string fileName, System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message T_SaveDataBase(string force) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetDatabaseBackup(string IP, string dbName) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetDatabaseBackupNew(string IP, string dbName, int start, int limit) => throw Pending();
-        public System.IO.Stream T_GetDatabaseBackupDownload(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_DeleteDatabaseBackup(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_ApplyDatabaseBackup(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_UploadDatabaseBackup(System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetFileBackup(string fileName) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetFileBackupNew(string fileName, int start, int limit) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetFileBackupCompare(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_DeleteFileBackup(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_ApplyFileBackup(int ID) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetFileOpen(string path) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetDirectoryCompress(string directory) => throw Pending();
-        public System.ServiceModel.Channels.Message T_UploadFile(string directory, System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message T_DeleteFile(string filePath) => throw Pending();
-        public System.ServiceModel.Channels.Message T_GetDirectorySize(string directory) => throw Pending();
-        public System.IO.Stream CP_DownLoadFile(string path) => throw Pending();
         public System.ServiceModel.Channels.Message CM_Table_GetSyncTables() => throw Pending();
         public System.ServiceModel.Channels.Message CM_Table_LoadSyncTables() => throw Pending();
         public System.ServiceModel.Channels.Message CM_Table_ReloadSyncTable(string connectionString, bool checkboxHide) => throw Pending();
@@ -535,7 +508,6 @@ namespace CityServer.OMS
         public List<Web4ModuleTreeItem> Web4GetRoleList(string client) => throw Pending();
         public List<Web4ModuleTreeItem> Web4GetStationList(string client) => throw Pending();
         public System.ServiceModel.Channels.Message W5_ImportMenus(string client, string type, System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message I_WEB5_GetServiceModuleTree() => throw Pending();
         public System.ServiceModel.Channels.Message Scada_GetModuleTree(string userMode) => throw Pending();
         public System.ServiceModel.Channels.Message Scada_GetStationType(string id) => throw Pending();
         public System.ServiceModel.Channels.Message Scada_GetStationTypeList() => throw Pending();
