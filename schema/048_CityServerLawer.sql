@@ -62,6 +62,7 @@ CREATE TABLE SYSDATADICTIONARY (
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
     ORDERID int,
-    -- 062's OMS: a node's extra value (LDAP settings).
-    RESERVE1 nvarchar(500)
+    -- 062's OMS: a node's extra value (LDAP settings) and its number.
+    RESERVE1 nvarchar(500),
+    ID0 int
 );

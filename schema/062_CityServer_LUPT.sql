@@ -78,3 +78,14 @@ CREATE TABLE 工单功能集成配置表 (
     视图模块 nvarchar(200),
     显示顺序 int
 );
+
+-- The users' logins (what 048's CheckWorkflowDataBaseV3 creates when it is missing).
+CREATE TABLE 用户登录记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    用户登录名 nvarchar(50),
+    用户名 nvarchar(50),
+    系统类型 nvarchar(50),
+    终端 nvarchar(50),
+    IP nvarchar(50),
+    登录时间 datetime
+);

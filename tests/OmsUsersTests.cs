@@ -246,7 +246,9 @@ namespace CityInterface.Tests
             Assert.That((string)bin["OUID"], Is.EqualTo(ou));
             Assert.That((bool)bin["OUExist"], Is.True);
             Assert.That((bool)bin["loginNameExist"], Is.False);
-            Assert.That((int)Get("U_GetRecoveryUserNew?start=0&limit=100")["totalProperty"], Is.GreaterThanOrEqualTo(1));
+            JToken page = Get("U_GetRecoveryUserNew?start=0&limit=1000");
+            Assert.That(page["root"].Any(u => (string)u["loginName"] == login), Is.True);
+            Assert.That((int)page["totalProperty"], Is.EqualTo(page["root"].Count()));
 
             // Someone else took the login name meanwhile: it cannot come back until that one goes.
             string taker = AddUser(ou, login, Unique("占用"));

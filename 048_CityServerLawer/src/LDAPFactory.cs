@@ -32,6 +32,7 @@ namespace CityServer.Lawer
                     SyncAll(entryOU, list);
 
                     resultData.DataList = list;
+                    resultData.Success();
                 }
                 else
                 {
@@ -44,8 +45,6 @@ namespace CityServer.Lawer
                 resultData.ResultCode = -201;
                 resultData.ResultMessage = "不能连接到域,请确认输入是否正确!";
             }
-
-            resultData.Success();
 
             return resultData;
         }

@@ -193,6 +193,7 @@ static class TSql
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
             toks = Top(toks);
             toks = OffsetFetch(toks);
+            toks = RowNumber(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
             // CREATE TABLE t (c bigint IDENTITY ...): c is noted in tsql_bigint_identity, so that it reads as bigint (Program.CatalogViews, Results).
@@ -747,6 +748,29 @@ static class TSql
             break;
         }
         return i;
+    }
+
+    /// <summary>ROW_NUMBER() OVER (...) is an integer in SQL Server, and a page's "WHERE t.n > @start" compares
+    /// it with a text parameter as a number; SQLite compares a number without affinity with text as
+    /// smaller, so the row number gets integer affinity: CAST(ROW_NUMBER() OVER (...) AS INTEGER).</summary>
+    static List<Tok> RowNumber(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Is("row_number") && Next(toks, i + 1) is int open && toks[open].IsOp("(") && Next(toks, Close(toks, open) + 1) is int over && toks[over].Is("over")
+                && Next(toks, over + 1) is int window && toks[window].IsOp("("))
+            {
+                int end = Close(toks, window);
+                r.AddRange(Tokenize("CAST("));
+                r.AddRange(toks.GetRange(i, end - i + 1));
+                r.AddRange(Tokenize(" AS INTEGER)"));
+                i = end;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
     }
 
     /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>

@@ -17,10 +17,6 @@ namespace CityServer.OMS
             return new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        public System.IO.Stream U_GetUserListTemplet() => throw Pending();
-        public System.ServiceModel.Channels.Message U_ImportUserList(System.IO.Stream requestStream) => throw Pending();
-        public System.IO.Stream U_ExportUserList(string OUID, string OUName) => throw Pending();
-        public System.IO.Stream U_ExportLoginLog(string startDate, string startTime, string endDate, string endTime, string loginName, string userName, string systemType, string terminal, string IP, string start, string limit) => throw Pending();
         public System.ServiceModel.Channels.Message S_GetSolutionModuleTree() => throw Pending();
         public System.ServiceModel.Channels.Message S_GetSolutionList() => throw Pending();
         public System.ServiceModel.Channels.Message S_ChangeSolution(string solution) => throw Pending();
@@ -151,23 +147,6 @@ namespace CityServer.OMS
         public System.ServiceModel.Channels.Message W_SetLogo(string logo, string subSystemValue, string subSystemName) => throw Pending();
         public System.ServiceModel.Channels.Message W_SetWidgetSkin(string widgetSkin, string subSystemValue, string subSystemName, string folder) => throw Pending();
         public System.ServiceModel.Channels.Message W_EditWebGISTitle(string subSystemValue, string subSystemName, string newTitle, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetInitConfig(string subSystemValue, string subSystemName, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetPointPath(string subSystemValue, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_SetPointPath(string subSystemValue, string newPath, string oldPath, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_SetSystemTitle(string subSystemValue, string newSystemTitle, string oldSystemTitle, string pointPath, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetSystemTheme(string subSystemValue, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_SetSystemTheme(string subSystemValue, string newSystemTheme, string oldSystemTheme, string pointPath, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetMapInit(string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetServices(string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_EditMapInit(string logo, string xy, string fullextent, string mainService, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetMapConfig(string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_ChangeLayerOrder(string multiselect, string basemap, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetLayerOrder(string basemap, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetUrl(string type, string name) => throw Pending();
-        public System.ServiceModel.Channels.Message P_EditMapConfig(string guid, string guidpm, string name, string label, string group, string type, string visible, string config, string alpha, string baseflag, string baseflagpm, string useProxy, string proxyUrl, string url, string imageformat, string version, string wkid, string visiblelayers, string tilematrixsetid, string layerid, string servicemode, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_AddMapConfig(string baseflag, string url, string name, string label, string group, string type, string visible, string config, string alpha, string useProxy, string proxyUrl, string imageformat, string version, string wkid, string visiblelayers, string tilematrixsetid, string layerid, string servicemode, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_DeleteMapConfig(string baseflag, string name, string folder) => throw Pending();
-        public System.ServiceModel.Channels.Message P_GetServiceName(string type) => throw Pending();
         public System.ServiceModel.Channels.Message M_GetMobileModuleTree(string userMode, string select, string subSystemValue, string subSystemName) => throw Pending();
         public System.ServiceModel.Channels.Message M_GetTheme() => throw Pending();
         public System.ServiceModel.Channels.Message M_AddMapSolution(string name,string subSystemValue, string clientType) => throw Pending();
@@ -447,12 +426,6 @@ namespace CityServer.OMS
         public System.ServiceModel.Channels.Message Scada_DeleteAreaType(string id) => throw Pending();
         public System.ServiceModel.Channels.Message Scada_AddArea(string name, string areaName, string stationTypeID, string DivisionID, string stationNo, string x, string y, string minScale, string maxScale, string address, int tipVisible) => throw Pending();
         public System.ServiceModel.Channels.Message Scada_EditArea(string id, string type, string trans, string name, string stationNo, string siteImg, string areaName, string stationTypeID, string DivisionID, string x, string y, string minScale, string maxScale, string address, string tipVisible) => throw Pending();
-        public System.ServiceModel.Channels.Message U_GetLDAPInfo() => throw Pending();
-        public System.ServiceModel.Channels.Message U_Authenticate(System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message U_AddLDAPRecord(System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message U_UpdLDAPRecord(System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message U_LDAPVerification(System.IO.Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message U_SyncOUInfo(string ldapInfo) => throw Pending();
         public System.ServiceModel.Channels.Message S_DatabaseUpgrade(string ip, string dbName, string userName, string password, string keyID) => throw Pending();
         public System.ServiceModel.Channels.Message GARVEREN_SynUserInfo() => throw Pending();
         public System.ServiceModel.Channels.Message S_GetOMSLogNew(string logType, string startDate, string startTime, string endDate, string endTime, string IP, string function, string label, string start, string limit) => throw Pending();
