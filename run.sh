@@ -18,11 +18,11 @@ export LD_LIBRARY_PATH="$ROOT/web/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 
 missing() {
     local m=""
-    for c in dotnet mono nginx fastcgi-mono-server4 cc; do
+    for c in dotnet mono nginx fastcgi-mono-server4 cc redis-server; do
         command -v "$c" >/dev/null 2>&1 || m="$m $c"
     done
     if [ -n "$m" ]; then
-        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light gcc; dotnet SDK)" >&2
+        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light gcc redis-server; dotnet SDK)" >&2
         return 1
     fi
 }
@@ -84,6 +84,21 @@ start_gisserver() {
     return 1
 }
 
+# Redis (the services' shared cache, the "redis" connection of ConfCenter/default/ConnectionString.xml) on
+# 127.0.0.1:6379, empty at each start and kept in memory only.
+start_redis() {
+    nohup redis-server --bind 127.0.0.1 --port 6379 --save "" --appendonly no --dir "$RUN" > "$RUN/redis.log" 2>&1 &
+    echo $! > "$RUN/redis.pid"
+    for i in $(seq 1 30); do
+        grep -q "Ready to accept connections" "$RUN/redis.log" && return 0
+        kill -0 "$(cat "$RUN/redis.pid")" 2>/dev/null || break
+        sleep 1
+    done
+    echo "Redis did not start; see $RUN/redis.log" >&2
+    cat "$RUN/redis.log" >&2
+    return 1
+}
+
 start() {
     missing || return 1
     build || return 1
@@ -91,6 +106,7 @@ start() {
     stop >/dev/null 2>&1
     start_sqlserver || return 1
     start_gisserver || return 1
+    start_redis || return 1
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
@@ -118,7 +134,8 @@ stop() {
     pkill -f "fastcgi-mono-server4.exe /applications=/CityInterface:$ROOT/web/" 2>/dev/null
     [ -f "$RUN/sqlserver.pid" ] && kill "$(cat "$RUN/sqlserver.pid")" 2>/dev/null
     [ -f "$RUN/gisserver.pid" ] && kill "$(cat "$RUN/gisserver.pid")" 2>/dev/null
-    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid"
+    [ -f "$RUN/redis.pid" ] && kill "$(cat "$RUN/redis.pid")" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid" "$RUN/redis.pid"
     echo "stopped"
 }
 

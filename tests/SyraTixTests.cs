@@ -394,5 +394,48 @@ namespace CityInterface.Tests
 
             Assert.That((string)Call("CheckSingleLogin?username=mb.zhang&pwd=pass-z&serialnumber=SN1")["ResultMessage"], Is.EqualTo("服务测试"));
         }
+
+        /// <summary>The login code that 002's SMS service keeps in the shared cache (Redis) for the phone.</summary>
+        private static void LoginCode(string phone, string code)
+        {
+            CityServer.Lawer.Redis.Cache.InsertT("SmsVerificationCode_Login_" + phone, code, DateTime.Now.AddMinutes(5));
+        }
+
+        private static JObject WithBasic(string path, string user, string password)
+        {
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + path + "&f=json");
+            request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(user + ":" + SyraTix.Util.AESUtill.doEncryptAES(password)));
+            using (var response = (System.Net.HttpWebResponse)request.GetResponse())
+                return JObject.Parse(Site.Read(response));
+        }
+
+        [Test]
+        public void AnSmsCodeSignsInThePhonesUserOnce()
+        {
+            Assert.That(CityServer.Lawer.Redis.Cache.IsCacheAvailable(), Is.True, "the Redis that run.sh starts");
+            LoginCode("13900009801", "5821");
+            string sms = "UserSmsLogin?phoneNumber=13900009801&deviceid=&serialnumber=SN1&deviceInfo=&verificationCode=";
+            Assert.That((string)Call(sms + "1111")["ResultMessage"], Is.EqualTo("验证码错误"));
+            JObject login = Call(sms + "5821");
+            Assert.That((int)login["ResultCode"], Is.EqualTo(200), (string)login["ResultMessage"]);
+            Assert.That((string)login["DataList"][0]["LoginName"], Is.EqualTo("mb.zhang"));
+            Assert.That((string)Call(sms + "5821")["ResultMessage"], Is.EqualTo("验证码超时或无效"));
+            Assert.That((string)Call("UserSmsLogin?phoneNumber=13900000000&deviceid=&serialnumber=SN1&deviceInfo=&verificationCode=1")["ResultMessage"], Is.EqualTo("该手机号未注册"));
+        }
+
+        [Test]
+        public void APasswordAndAnSmsCodeSignInTogether()
+        {
+            LoginCode("13900009801", "7314");
+            string both = "UserPwdAndSmsLogin?deviceid=&serialnumber=SN1&deviceInfo=&verificationCode=";
+            Assert.That((string)WithBasic(both + "7314", "mb.zhang", "wrong")["ResultMessage"], Is.EqualTo("密码输入错误！"));
+            JObject login = WithBasic(both + "7314", "mb.zhang", "pass-z");
+            Assert.That((int)login["ResultCode"], Is.EqualTo(200), (string)login["ResultMessage"]);
+            Assert.That((string)WithBasic(both + "7314", "mb.zhang", "pass-z")["ResultMessage"], Is.EqualTo("验证码超时或无效"));
+            Assert.That((string)Call(both + "7314")["ResultMessage"], Is.EqualTo("登录凭证解析失败"));
+
+            // The plain login takes the same credentials from the header.
+            Assert.That((int)WithBasic("UserLogin?userName=&password=&deviceid=&serialnumber=SN1&deviceInfo=&token=", "mb.zhang", "pass-z")["ResultCode"], Is.EqualTo(200));
+        }
     }
 }

@@ -19,9 +19,9 @@ namespace RalveNia.DAL.Common_DALFactory
         public static ISecurity CreateSecurity()
         {
             string classNamespace = path + ".Security";
-            // The data layer is built into the program's one assembly (not an assembly of its own
-            // name). CreateInstance returns null when the type name is not found, so the cast then yields null.
-            object objType = typeof(DataAccess).Assembly.CreateInstance(classNamespace);
+            // Assembly.Load resolves by name at run time, and CreateInstance returns null when the
+            // type name is not found, so the cast then yields null.
+            object objType = Assembly.Load("RalveNia.DAL.Common_DatabaseDAL").CreateInstance(classNamespace);
             return (ISecurity)objType;
         }
     }
