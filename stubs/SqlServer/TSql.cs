@@ -98,8 +98,12 @@ static class TSql
             if (t.IsOp(")")) depth--;
             if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; continue; }
             if (depth == 0 && t.Is("values")) afterValues = true;
-            // "select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a SELECT starts a new statement.
-            if (depth == 0 && t.Is("set") && cur.FirstOrDefault(x => x.Type != T.Space).Is("select")) { result.Add(cur); cur = new(); afterValues = false; }
+            // "SET IDENTITY_INSERT t ON insert ... select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a
+            // SELECT, and a statement after a SET option, start a new statement.
+            var head = cur.Where(x => x.Type != T.Space).Take(2).ToList();
+            if (depth == 0 && head.Count == 2 && (t.Is("set") && head[0].Is("select") ||
+                head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
@@ -179,6 +183,8 @@ static class TSql
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
+            // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
+            if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             toks = Names(toks);
             toks = DateLiterals(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
@@ -765,6 +771,34 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // SCHEMA_NAME(schema_id): the one schema, dbo (sys.tables' schema_id 1), as the GIS queries ask the owner of a table.
+        c.CreateFunction<object, string>("schema_name", id => Number(id) == 1 ? "dbo" : null, true);
+        // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
+        // literal underscore), without case; like(pattern, value[, escape]) is what SQLite's LIKE calls.
+        c.CreateFunction<string, string, object>("like", (p, v) => p == null || v == null ? null : LikeRegex(p, null).IsMatch(v), true);
+        c.CreateFunction<string, string, string, object>("like", (p, v, e) => p == null || v == null ? null : LikeRegex(p, e).IsMatch(v), true);
+    }
+
+    static System.Text.RegularExpressions.Regex LikeRegex(string pattern, string escape)
+    {
+        var re = new StringBuilder("^");
+        for (int i = 0; i < pattern.Length; i++)
+        {
+            char c = pattern[i];
+            if (!string.IsNullOrEmpty(escape) && c == escape[0] && i + 1 < pattern.Length) re.Append(System.Text.RegularExpressions.Regex.Escape(pattern[++i].ToString()));
+            else if (c == '%') re.Append(@"[\s\S]*");
+            else if (c == '_') re.Append(@"[\s\S]");
+            else if (c == '[' && pattern.IndexOf(']', i + 1) > i + 1)
+            {
+                int end = pattern.IndexOf(']', i + 1);
+                string set = pattern.Substring(i + 1, end - i - 1);
+                bool not = set.StartsWith("^");
+                re.Append(not ? "[^" : "[").Append(string.Concat((not ? set.Substring(1) : set).Select(x => x == '-' ? "-" : System.Text.RegularExpressions.Regex.Escape(x.ToString()).Replace("]", @"\]")))).Append(']');
+                i = end;
+            }
+            else re.Append(System.Text.RegularExpressions.Regex.Escape(c.ToString()));
+        }
+        return new System.Text.RegularExpressions.Regex(re.Append('$').ToString(), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
     }
 
     static object Add(object a, object b)
