@@ -48,7 +48,7 @@ build() {
 
 # The SQL Server stand-in on a fresh database: schema/*.sql loaded, then listening on 127.0.0.1.
 start_sqlserver() {
-    rm -f "$RUN"/CityInterface.db*
+    rm -f "$RUN"/*.db*
     nohup dotnet "$SQLSERVER/bin/SqlServer.dll" --port $SQLSERVER_PORT --db "$RUN/CityInterface.db" --schema "$ROOT/schema" \
         > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
@@ -91,9 +91,12 @@ start() {
     stop >/dev/null 2>&1
     start_sqlserver || return 1
     start_gisserver || return 1
+    # The program's home (where Mono keeps the current user's registry, in which 062's case manager keeps its settings): run/home, fresh at each start.
+    rm -rf "$RUN/home"
+    mkdir -p "$RUN/home"
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
-    nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
+    HOME="$RUN/home" nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
         > "$RUN/fastcgi.log" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"
     nginx -c "$RUN/nginx.conf" -p "$RUN" > "$RUN/nginx.out" 2>&1 &

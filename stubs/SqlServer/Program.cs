@@ -14,9 +14,10 @@ static class Program
 {
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
     /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes (object ids are the names). A bigint
+    /// sys.databases names the stand-in's own database; sysindexes gives each table's row count (its heap row, indid 0). A bigint
     /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
     /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.</summary>
-    const string CatalogViews = @"
+    internal const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
@@ -37,7 +38,10 @@ CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' A
   CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) ELSE -1 END END AS CHARACTER_MAXIMUM_LENGTH
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
 CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS object_id, name COLLATE NOCASE AS name, rowid AS index_id,
-  'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';";
+  'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';
+CREATE VIEW IF NOT EXISTS sys_databases AS SELECT 'CityInterface' AS name, 1 AS database_id;
+CREATE VIEW IF NOT EXISTS sysindexes AS SELECT name COLLATE NOCASE AS id, name COLLATE NOCASE AS name, 0 AS indid, tsql_rows(name) AS rows
+  FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\';";
 
     static int Main(string[] args)
     {

@@ -71,9 +71,14 @@ sealed class Session
         r.Pos = dbAt;
         string catalog = dbLen > 0 ? r.Unicode(dbLen) : "CityInterface";
 
-        db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = database, Pooling = false, DefaultTimeout = 60 }.ToString());
+        // A database other than the stand-in's own (Initial Catalog) is a SQLite file of that name beside it, with the same catalog views.
+        string file = catalog.Equals("CityInterface", StringComparison.OrdinalIgnoreCase) ? database
+            : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(database)), catalog + ".db");
+        db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false, DefaultTimeout = 60 }.ToString());
         db.Open();
         TSql.AddFunctions(db);
+        if (file != database)
+            using (var views = db.CreateCommand()) { views.CommandText = Program.CatalogViews; views.ExecuteNonQuery(); }
 
         var w = new TokenWriter();
         w.EnvChange(1, catalog, "master");

@@ -161,6 +161,7 @@ static class TSql
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             toks = Names(toks);
             toks = DateLiterals(toks);
+            toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
@@ -318,6 +319,19 @@ static class TSql
                 continue;
             }
             r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A string literal compared with = or &lt;&gt; ("xType = 'U '") loses its trailing spaces: SQL Server ignores them
+    /// in comparisons, SQLite does not.</summary>
+    static List<Tok> TrailingSpaces(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
         }
         return r;
     }
@@ -730,6 +744,14 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
+        c.CreateFunction<object, object>("object_name", id => id, true);
+        c.CreateFunction<string, long>("tsql_rows", name =>
+        {
+            using var count = c.CreateCommand();
+            count.CommandText = "SELECT COUNT(*) FROM \"" + name.Replace("\"", "\"\"") + "\"";
+            return (long)count.ExecuteScalar();
+        }, false);
     }
 
     static object Add(object a, object b)

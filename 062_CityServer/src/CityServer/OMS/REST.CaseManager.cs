@@ -16,7 +16,8 @@ namespace CityServer.OMS
     /// </summary>
     public partial class REST
     {
-        /// <summary>The answer of a case manager job: its result, or success false with the error's message.</summary>
+        /// <summary>The answer of a case manager job: its result, or success false with the error's message (a web fault, such as
+        /// a pending operation's 501, goes out as it is).</summary>
         private static Message CaseManagerJob(Func<BaseResult> job)
         {
             BaseResult result;
@@ -24,7 +25,7 @@ namespace CityServer.OMS
             {
                 result = job();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.ServiceModel.Web.WebFaultException))
             {
                 result = new BaseResult { success = false, message = ex.Message };
             }

@@ -212,8 +212,11 @@ namespace CityServer.OMS.CaseManager
             PendingAbort = false;
 
             using (var con = new SqlConnection(ConnectionStringManager.WorkflowConnectionString))
+            // The records are updated on a connection of their own: the reader holds con while they are read.
+            using (var updateCon = new SqlConnection(ConnectionStringManager.WorkflowConnectionString))
             {
                 con.Open();
+                updateCon.Open();
                 using (var cmd = con.CreateCommand())
                 {
                     // 0 means no time limit for the count and select queries on large tables.
@@ -290,9 +293,8 @@ namespace CityServer.OMS.CaseManager
                         if (!string.IsNullOrEmpty(task.Clause))
                             cmd.CommandText += " and " + task.Clause;
 
-                        // Updates and their transactions run on this same connection while this
-                        // reader is still open. The connection must therefore allow multiple
-                        // active result sets.
+                        // Updates and their transactions run on updateCon while this reader is
+                        // still open on con.
                         using (var reader = cmd.ExecuteReader())
                         {
                             Stopwatch sw = Stopwatch.StartNew();
@@ -377,9 +379,9 @@ namespace CityServer.OMS.CaseManager
                                 }
 
                                 // 更新数据
-                                using (SqlTransaction trans = con.BeginTransaction())
+                                using (SqlTransaction trans = updateCon.BeginTransaction())
                                 {
-                                    using(var cmd2 = con.CreateCommand())
+                                    using(var cmd2 = updateCon.CreateCommand())
                                     {
                                         var kvp = new List<string>();
                                         foreach (string field in fieldList)
