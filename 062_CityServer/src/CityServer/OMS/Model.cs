@@ -51,6 +51,6 @@ namespace CityServer.OMS
     public class MobileCommonItem { }
     public class MobileFindUserResultItem { }
     public class CommonItem { }
-    public class Web4ModuleTreeItem { }
+    public partial class Web4ModuleTreeItem { }
     public partial class MapMenuInfo { }
 }
