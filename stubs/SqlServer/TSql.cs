@@ -187,6 +187,7 @@ static class TSql
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             toks = Names(toks);
             toks = DateLiterals(toks);
+            toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
@@ -194,6 +195,7 @@ static class TSql
             toks = Top(toks);
             toks = SelectAliases(toks);
             toks = OffsetFetch(toks);
+            toks = RowNumber(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
             // CREATE TABLE t (c bigint IDENTITY ...): c is noted in tsql_bigint_identity, so that it reads as bigint (Program.CatalogViews, Results).
@@ -354,6 +356,19 @@ static class TSql
                 continue;
             }
             r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A string literal compared with = or &lt;&gt; ("xType = 'U '") loses its trailing spaces: SQL Server ignores them
+    /// in comparisons, SQLite does not.</summary>
+    static List<Tok> TrailingSpaces(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
         }
         return r;
     }
@@ -787,6 +802,29 @@ static class TSql
         return i;
     }
 
+    /// <summary>ROW_NUMBER() OVER (...) is an integer in SQL Server, and a page's "WHERE t.n > @start" compares
+    /// it with a text parameter as a number; SQLite compares a number without affinity with text as
+    /// smaller, so the row number gets integer affinity: CAST(ROW_NUMBER() OVER (...) AS INTEGER).</summary>
+    static List<Tok> RowNumber(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Is("row_number") && Next(toks, i + 1) is int open && toks[open].IsOp("(") && Next(toks, Close(toks, open) + 1) is int over && toks[over].Is("over")
+                && Next(toks, over + 1) is int window && toks[window].IsOp("("))
+            {
+                int end = Close(toks, window);
+                r.AddRange(Tokenize("CAST("));
+                r.AddRange(toks.GetRange(i, end - i + 1));
+                r.AddRange(Tokenize(" AS INTEGER)"));
+                i = end;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
+    }
+
     /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>
     public static void AddFunctions(SqliteConnection c)
     {
@@ -809,6 +847,14 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
+        c.CreateFunction<object, object>("object_name", id => id, true);
+        c.CreateFunction<string, long>("tsql_rows", name =>
+        {
+            using var count = c.CreateCommand();
+            count.CommandText = "SELECT COUNT(*) FROM \"" + name.Replace("\"", "\"\"") + "\"";
+            return (long)count.ExecuteScalar();
+        }, false);
         // SCHEMA_NAME(schema_id): the one schema, dbo (sys.tables' schema_id 1), as the GIS queries ask the owner of a table.
         c.CreateFunction<object, string>("schema_name", id => Number(id) == 1 ? "dbo" : null, true);
         // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
