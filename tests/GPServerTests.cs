@@ -247,11 +247,11 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9501");
             WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9501, N'给水管线健康检查结果')");
             WorkflowData.Execute("DROP TABLE IF EXISTS MA9501");
-            WorkflowData.Execute("CREATE TABLE MA9501 (OID int, 管长 float, 分区名称 nvarchar(50), 敷设年代 datetime)");
+            WorkflowData.Execute("CREATE TABLE MA9501 (OID int, GUID nvarchar(50), 管长 float, 分区名称 nvarchar(50), 敷设年代 datetime)");
             DateTime now = DateTime.Now;
             foreach (var pipe in new[] { new object[] { 1, 1000.0, "东片", now.AddYears(-5) }, new object[] { 2, 500.0, "东片", now.AddYears(-55) },
                 new object[] { 3, 2000.0, "西片", now.AddYears(-25) }, new object[] { 4, 250.0, "西片", now.AddYears(-45) } })
-                WorkflowData.Execute("INSERT INTO MA9501 (OID, 管长, 分区名称, 敷设年代) VALUES (@p0, @p1, @p2, @p3)", pipe[0], pipe[1], pipe[2], ((DateTime)pipe[3]).ToString("yyyy-MM-dd HH:mm:ss"));
+                WorkflowData.Execute("INSERT INTO MA9501 (OID, GUID, 管长, 分区名称, 敷设年代) VALUES (@p0, @p1, @p2, @p3, @p4)", pipe[0], "h" + pipe[0], pipe[1], pipe[2], ((DateTime)pipe[3]).ToString("yyyy-MM-dd HH:mm:ss"));
             WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
             WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1), (N'旧片', @p0, 0, 0)",
                 "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
@@ -327,6 +327,35 @@ namespace CityInterface.Tests
             finally
             {
                 File.Delete(file);
+            }
+        }
+   
+        [Test]
+        public void HealthItemsAreUpdatedByNameAndAPipesScoreIsAnsweredWithThem()
+        {
+            HealthResults();
+            string rulesFile = Path.Combine(Solution, "PipeNetHealthSettings01.json"), itemsFile = Path.Combine(Solution, "PipeNetHealthSettings.json");
+            File.WriteAllText(rulesFile, "{\"condition\":\"管长/100\",\"indexLevels\":[]}");
+            File.WriteAllText(itemsFile, "[{\"type\":\"input\",\"name\":\"管长\",\"alias\":\"长度\"},{\"type\":\"datetime\",\"name\":\"敷设年代\",\"alias\":\"年代\"}]");
+            try
+            {
+                Assert.That(Site.Get(Service + "/pipenet/UpdatePipeNetHealthItem?itemInfo=" + Q("{\"type\":\"input\",\"name\":\"管长\",\"alias\":\"管段长度\",\"maxValue\":\"5000\"}")), Does.Contain("修改成功"));
+                Assert.That((string)JObject.Parse(Site.Get(Service + "/pipenet/UpdatePipeNetHealthItem?itemInfo=" + Q("{\"type\":\"input\",\"name\":\"口径\",\"alias\":\"口径\"}")))["error"]["message"], Is.EqualTo("指标项不经存在"));
+                JArray items = JArray.Parse(Site.Get(Service + "/pipenet/GetPipeNetHealthItems"));
+                Assert.That(items.Select(i => (string)i["name"] + ":" + i["alias"]), Is.EqualTo(new[] { "管长:管段长度", "敷设年代:年代" }));
+                Assert.That((string)items[0]["maxValue"], Is.EqualTo("5000"));
+
+                JObject score = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthGetinfo?layerId=0&guid=h2"));
+                Assert.That((double)score["value"], Is.EqualTo(5));
+                Assert.That((string)score["attributes"]["管长"], Is.EqualTo("500"));
+                Assert.That(score["fields"].Select(f => (string)f["alias"]), Is.EqualTo(new[] { "管段长度", "年代" }));
+                // A pipe the results do not hold has no score.
+                Assert.That(JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthGetinfo?layerId=0&guid=h9"))["value"].Type, Is.EqualTo(JTokenType.Null));
+            }
+            finally
+            {
+                File.Delete(rulesFile);
+                File.Delete(itemsFile);
             }
         }
     }
