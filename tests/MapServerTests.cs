@@ -117,5 +117,25 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO DamagePoint (损坏位置) VALUES (N'100,200'), (N'300,400')");
             Assert.That(JArray.Parse(Site.Get(Service + "/sample/queryDamagePointCoordinate?area=")).Select(p => (string)p), Is.EqualTo(new[] { "100,200", "300,400" }));
         }
+   
+        [Test]
+        public void FieldValuesOfALayerAreTheDistinctOnesMeetingTheConditionAndAnOddFieldNameIsRefused()
+        {
+            // The layer 给水管线 of the map service pipenet is the GIS database's class 9403 (MA9403).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9403");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9403, N'给水管线')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9403");
+            WorkflowData.Execute("CREATE TABLE MA9403 (OID int, 管材 nvarchar(20), 口径 int)");
+            WorkflowData.Execute("INSERT INTO MA9403 (OID, 管材, 口径) VALUES (1, 'PE', 100), (2, 'PE', 200), (3, N'球墨铸铁', 300), (4, 'PVC', 50)");
+
+            JObject values = JObject.Parse(Site.Get(Service + "/pipenet/0/queryFieldValuesEX?fieldName=" + Q("管材") + "&condition=" + Q("口径 >= 100")));
+            Assert.That((int)values["nFlag"], Is.EqualTo(1));
+            Assert.That(values["fieldValues"].Select(v => (string)v).OrderBy(v => v), Is.EqualTo(new[] { "PE", "球墨铸铁" }));
+            Assert.That(JObject.Parse(Site.Get(Service + "/pipenet/0/queryFieldValuesEX?fieldName=" + Q("管材") + "&condition="))["fieldValues"].Count(), Is.EqualTo(3));
+
+            JObject refused = JObject.Parse(Site.Get(Service + "/pipenet/0/queryFieldValuesEX?fieldName=" + Q("管材-口径") + "&condition="));
+            Assert.That((int)refused["nFlag"], Is.EqualTo(0));
+            Assert.That(refused["fieldValues"].Count(), Is.EqualTo(0));
+        }
     }
 }
