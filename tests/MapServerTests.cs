@@ -137,5 +137,16 @@ namespace CityInterface.Tests
             Assert.That((int)refused["nFlag"], Is.EqualTo(0));
             Assert.That(refused["fieldValues"].Count(), Is.EqualTo(0));
         }
+   
+        [Test]
+        public void CommonFieldsAreTheEditableOnesAllTheNetworksLayersOfTheTypeShareAndBothListsAreRequired()
+        {
+            // The network 给水管网 of the map service pipenet holds two line layers and a point layer.
+            string query = Service + "/pipenet/QueryPipeNetToalFields?pipenetNames=" + Q("给水管网") + "&layerType=";
+            Assert.That(JArray.Parse(Site.Get(query + "civGeometryPolyline&hasUNVisible=")).Select(f => (string)f), Is.EqualTo(new[] { "编号", "管材" }));
+            Assert.That(JArray.Parse(Site.Get(query + "civGeometryPolyline&hasUNVisible=true")).Select(f => (string)f), Is.EqualTo(new[] { "编号", "管材", "备注" }));
+            Assert.That(JArray.Parse(Site.Get(query + "civGeometryPoint&hasUNVisible=")).Select(f => (string)f), Is.EqualTo(new[] { "编号" }));
+            Assert.That(Site.Get(query + "&hasUNVisible="), Is.EqualTo("pipenetNames和layerType为必传参数!"));
+        }
     }
 }
