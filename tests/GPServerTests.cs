@@ -358,5 +358,12 @@ namespace CityInterface.Tests
                 File.Delete(itemsFile);
             }
         }
+   
+        [Test]
+        public void AreaNamesAreThoseOfThePatrolAreasInUse()
+        {
+            HealthResults();
+            Assert.That(JArray.Parse(Site.Get(Service + "/GetAreaNameList")).Select(n => (string)n), Is.EqualTo(new[] { "东片", "西片" }));
+        }
     }
 }

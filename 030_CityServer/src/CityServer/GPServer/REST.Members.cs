@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Web;
+using CityServer.Lawer;
 using CityServer.Lawer.GISServerK9.directOperateGISDatabase;
+using Newtonsoft.Json;
 
 namespace CityServer.GPServer
 {
@@ -9,7 +14,8 @@ namespace CityServer.GPServer
     /// The members of the GP service class that its files use and none holds, written from their
     /// use: the tolerances of the section geometry (REST.3.svc, REST.5-7), the drainage plan's
     /// tables (REST.10, as its CreatePlanTable creates them), the leak service's data cache flag
-    /// (REST.2.svc), and the patrol statistics of one period (REST.11).
+    /// (REST.2.svc), the patrol statistics of one period and the names of the patrol areas that the
+    /// statistics are totalled by (REST.11).
     /// </summary>
     public partial class REST
     {
@@ -107,6 +113,31 @@ namespace CityServer.GPServer
                 return (number / 10 == 1 ? "" : digits[number / 10].ToString()) + "十" + (number % 10 == 0 ? "" : digits[number % 10].ToString());
             }
             return number.ToString();
+        }
+   
+        /// <summary>
+        /// The names of the patrol areas that the patrol and health statistics total by (those in
+        /// use, of the first kind, as the statistics read them), for the area asked of TotalPatrolPipeLen2.
+        /// </summary>
+        public Message GetAreaNameList()
+        {
+            List<string> names = new List<string>();
+            using (SqlConnection conn = new SqlConnection(ConnectionStringManager.PatrolConnectionString))
+            {
+                conn.Open();
+                using (SqlCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "select [NAME] from [CIV_PATROL_AREA] where [ISEXIST] = 1 and AREATYPE = 0 order by [ID]";
+                    using (SqlDataReader dr = cmd.ExecuteReader())
+                    {
+                        while (dr.Read())
+                        {
+                            names.Add(dr["NAME"].ToString());
+                        }
+                    }
+                }
+            }
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(names), "application/json; charset=utf-8");
         }
     }
 }

@@ -18,7 +18,6 @@ namespace CityServer.GPServer
 
         public Message DrainVertSurfaceAnly(string mapServerName, string objectInfo) => throw Pending();
         public Message DrainVertSurfaceAnlyPost(string mapServerName, Stream requestStream) => throw Pending();
-        public Message GetAreaNameList() => throw Pending();
         public Message TotalPatrolPipeLenByArea(string mapServerName, string startDate, string endDate, string areaName) => throw Pending();
         public Message UpdatePatrolRegInfo(string mapServerName) => throw Pending();
         public Message UpdatePatrolRegInfoPost(string mapServerName, Stream requestStream) => throw Pending();
