@@ -276,10 +276,17 @@ namespace CityInterface.Tests
         [Test]
         public void ConfigurationFilesAreServedFromTheMobileConfFolderOnly()
         {
-            Put(System.IO.Path.Combine(MobileConf, "DownLoad"), "update9801.xml", "<update version=\"2\"/>");
-            Assert.That((string)JToken.Parse(Site.Get(Service + "DownloadStringResource?path=DownLoad%2Fupdate9801.xml&f=json")), Is.EqualTo("<update version=\"2\"/>"));
-            Assert.That(Site.Get(Service + "DownloadByteResource?path=DownLoad%2Fupdate9801.xml"), Is.EqualTo("<update version=\"2\"/>"));
-            Assert.That(Site.Get(Service + "DownloadByteResource?path=..%2F..%2F..%2Fweb.config"), Is.Empty);
+            string file = Put(System.IO.Path.Combine(MobileConf, "DownLoad"), "update9801.xml", "<update version=\"2\"/>");
+            try
+            {
+                Assert.That((string)JToken.Parse(Site.Get(Service + "DownloadStringResource?path=DownLoad%2Fupdate9801.xml&f=json")), Is.EqualTo("<update version=\"2\"/>"));
+                Assert.That(Site.Get(Service + "DownloadByteResource?path=DownLoad%2Fupdate9801.xml"), Is.EqualTo("<update version=\"2\"/>"));
+                Assert.That(Site.Get(Service + "DownloadByteResource?path=..%2F..%2F..%2Fweb.config"), Is.Empty);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(MobileConf, true);
+            }
         }
 
         [Test]
@@ -325,14 +332,21 @@ namespace CityInterface.Tests
             Assert.That((string)Call("GetMobileConfig?configNames=")["ResultMessage"], Is.EqualTo("未指定配置名称"));
 
             string roles = System.IO.Path.Combine(MobileConf, "Roles");
-            Put(roles, "role_巡检员.json", "{\"Title\":\"巡检\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"}],\"MapToolBars\":[],\"MapMoreMenus\":[]}");
-            Put(roles, "role_地图_城区.json", "{\"Title\":\"地图\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"},{\"MenuID\":\"2\",\"Name\":\"地图\"}],\"MapToolBars\":[{\"MenuID\":\"3\",\"Name\":\"量测\"}],\"MapMoreMenus\":[]}");
-            JToken menu = Call("GetUserMenuListByLoginName?loginName=mb.zhang")["DataList"].Single();
-            Assert.That((string)menu["Title"], Is.EqualTo("巡检"));
-            Assert.That(menu["MainMenus"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "巡检", "地图" }));
-            Assert.That(menu["MapToolBars"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "量测" }));
-            Assert.That((int)Call("GetUserMenuList?UserID=9802")["ResultCode"], Is.EqualTo(-404));
-            Assert.That((int)Call("GetUserMenuListByLoginName?loginName=nobody")["ResultCode"], Is.EqualTo(-401));
+            try
+            {
+                Put(roles, "role_巡检员.json", "{\"Title\":\"巡检\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"}],\"MapToolBars\":[],\"MapMoreMenus\":[]}");
+                Put(roles, "role_地图_城区.json", "{\"Title\":\"地图\",\"MainMenus\":[{\"MenuID\":\"1\",\"Name\":\"巡检\"},{\"MenuID\":\"2\",\"Name\":\"地图\"}],\"MapToolBars\":[{\"MenuID\":\"3\",\"Name\":\"量测\"}],\"MapMoreMenus\":[]}");
+                JToken menu = Call("GetUserMenuListByLoginName?loginName=mb.zhang")["DataList"].Single();
+                Assert.That((string)menu["Title"], Is.EqualTo("巡检"));
+                Assert.That(menu["MainMenus"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "巡检", "地图" }));
+                Assert.That(menu["MapToolBars"].Select(m => (string)m["Name"]), Is.EqualTo(new[] { "量测" }));
+                Assert.That((int)Call("GetUserMenuList?UserID=9802")["ResultCode"], Is.EqualTo(-404));
+                Assert.That((int)Call("GetUserMenuListByLoginName?loginName=nobody")["ResultCode"], Is.EqualTo(-401));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(MobileConf, true);
+            }
 
             JObject trans = Call("GetTransParamsConfig?userID=9801&isCoarseLocate=0");
             object node = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'手持七参数配置'");
