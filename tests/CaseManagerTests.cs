@@ -51,10 +51,12 @@ namespace CityInterface.Tests
             Assert.That((string)item["groupName"], Is.EqualTo("其他表"));
             Assert.That((int)item["Statistics"]["ExtraFieldCount"], Is.EqualTo(15));
 
-            Assert.That((bool)Get("CM_Table_UpdateTable?tableID=" + id + "&tableName=CM_EVENT_A&tableStyle=2&alias=乙事件&interfaceName=&officeTmpl=a.doc")["success"], Is.True);
-            Assert.That((string)Get("CM_Table_GetTableInfo?tableName=cm_event_a")["root"]["Table"]["Alias"], Is.EqualTo("乙事件"));
+            // A new name renames the table itself too.
+            Assert.That((bool)Get("CM_Table_UpdateTable?tableID=" + id + "&tableName=CM_EVENT_B&tableStyle=2&alias=乙事件&interfaceName=&officeTmpl=a.doc")["success"], Is.True);
+            Assert.That((string)Get("CM_Table_GetTableInfo?tableName=cm_event_b")["root"]["Table"]["Alias"], Is.EqualTo("乙事件"));
+            Assert.That(WorkflowData.Scalar("SELECT name FROM sysobjects WHERE name LIKE 'CM_EVENT_[AB]'"), Is.EqualTo("CM_EVENT_B"));
             Assert.That((bool)Get("CM_Table_RemoveTable?tableID=" + id + "&removeFields=true")["success"], Is.True);
-            Assert.That((bool)Get("CM_Table_GetTableInfo?tableName=cm_event_a")["success"], Is.False);
+            Assert.That((bool)Get("CM_Table_GetTableInfo?tableName=cm_event_b")["success"], Is.False);
         }
 
         [Test]

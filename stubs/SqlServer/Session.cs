@@ -208,6 +208,7 @@ sealed class Session
         {
             try
             {
+                if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 using var cmd = db.CreateCommand();
                 cmd.CommandText = s.Sql;
@@ -240,6 +241,18 @@ sealed class Session
             w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
         }
         else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>sp_rename's two arguments (quoted names or @parameters): ALTER TABLE old RENAME TO new.</summary>
+    void Rename(string arguments, Dictionary<string, object> parameters)
+    {
+        var names = arguments.Split(',').Select(a => a.Trim()).Select(a => !a.StartsWith("@") ? a.Trim('\'', '[', ']')
+                : parameters.TryGetValue(a.ToLowerInvariant(), out var v) ? Convert.ToString(v) : throw new StandInException(137, "Must declare the scalar variable \"" + a + "\"."))
+            .Select(n => "\"" + n.Replace("\"", "\"\"") + "\"").ToList();
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "ALTER TABLE " + names[0] + " RENAME TO " + names[1];
+        cmd.Transaction = tx;
+        cmd.ExecuteNonQuery();
     }
 
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>

@@ -168,6 +168,8 @@ static class TSql
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + Join(stmt.Skip(at + 1)).Trim().Replace("'", "''") + "')"));
                 continue;
             }
+            // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
+            if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
             // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
             int add = stmt.FindIndex(x => x.Is("add"));
             if (first.Is("alter") && second.Is("table") && add > 0 && Next(stmt, add + 1) is int col && !stmt[col].Is("constraint"))
