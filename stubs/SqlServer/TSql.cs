@@ -195,7 +195,9 @@ static class TSql
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
             toks = Top(toks);
+            toks = SelectAliases(toks);
             toks = OffsetFetch(toks);
+            toks = RowNumber(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
             // CREATE TABLE t (c bigint IDENTITY ...): c is noted in tsql_bigint_identity, so that it reads as bigint (Program.CatalogViews, Results).
@@ -575,6 +577,43 @@ static class TSql
         return toks;
     }
 
+    static readonly HashSet<string> SelectListEnd = new(StringComparer.OrdinalIgnoreCase) { "from", "into", "where", "group", "order", "having", "union", "except", "intersect", "limit" };
+
+    /// <summary>SELECT ..., alias = expression, ...: SQL Server's other way of naming a column of the select
+    /// list becomes expression AS alias (a select inside an item is handled in its turn).</summary>
+    static List<Tok> SelectAliases(List<Tok> toks)
+    {
+        var r = new List<Tok>(toks);
+        for (int i = 0; i < r.Count; i++)
+        {
+            if (!r[i].Is("select")) continue;
+            var items = new List<(int From, int To)>();
+            int depth = 0, start = i + 1, j = i + 1;
+            for (; j < r.Count; j++)
+            {
+                if (r[j].IsOp("(")) depth++;
+                else if (r[j].IsOp(")") && depth-- == 0) break;
+                else if (depth == 0 && (r[j].Type == T.Word && SelectListEnd.Contains(r[j].Text) || r[j].IsOp(";"))) break;
+                else if (depth == 0 && r[j].IsOp(",")) { items.Add((start, j)); start = j + 1; }
+            }
+            items.Add((start, j));
+            for (int k = items.Count - 1; k >= 0; k--)
+            {
+                var (from, to) = items[k];
+                int? name = Next(r, from);
+                int? eq = name is int n && n < to ? Next(r, n + 1) : null;
+                if (!(name is int a) || !(eq is int e) || e >= to || !r[e].IsOp("=") || !(r[a].Type == T.Quoted || r[a].Type == T.Word && !Keywords.Contains(r[a].Text))) continue;
+                int last = to;
+                while (last > e + 1 && r[last - 1].Type == T.Space) last--;
+                var expression = r.GetRange(e + 1, last - e - 1);
+                var alias = r[a];
+                r.RemoveRange(a, last - a);
+                r.InsertRange(a, expression.Concat(new[] { new Tok(T.Space, " "), W("AS"), new Tok(T.Space, " "), alias }));
+            }
+        }
+        return r;
+    }
+
     /// <summary>ORDER BY ... OFFSET n ROWS FETCH NEXT m ROWS ONLY becomes LIMIT m OFFSET n.</summary>
     static List<Tok> OffsetFetch(List<Tok> toks)
     {
@@ -763,6 +802,29 @@ static class TSql
             break;
         }
         return i;
+    }
+
+    /// <summary>ROW_NUMBER() OVER (...) is an integer in SQL Server, and a page's "WHERE t.n > @start" compares
+    /// it with a text parameter as a number; SQLite compares a number without affinity with text as
+    /// smaller, so the row number gets integer affinity: CAST(ROW_NUMBER() OVER (...) AS INTEGER).</summary>
+    static List<Tok> RowNumber(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Is("row_number") && Next(toks, i + 1) is int open && toks[open].IsOp("(") && Next(toks, Close(toks, open) + 1) is int over && toks[over].Is("over")
+                && Next(toks, over + 1) is int window && toks[window].IsOp("("))
+            {
+                int end = Close(toks, window);
+                r.AddRange(Tokenize("CAST("));
+                r.AddRange(toks.GetRange(i, end - i + 1));
+                r.AddRange(Tokenize(" AS INTEGER)"));
+                i = end;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
     }
 
     /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>
