@@ -237,5 +237,97 @@ namespace CityInterface.Tests
                 Directory.Delete(folder, true);
             }
         }
+   
+        /// <summary>
+        /// The pipe layer of the map service pipenet (给水管线) has its health results in the GIS database's
+        /// class 给水管线健康检查结果 (MA9501); the patrol areas are 东片 and 西片 (and 旧片, no longer in use).
+        /// </summary>
+        private static void HealthResults()
+        {
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9501");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9501, N'给水管线健康检查结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9501");
+            WorkflowData.Execute("CREATE TABLE MA9501 (OID int, 管长 float, 分区名称 nvarchar(50), 敷设年代 datetime)");
+            DateTime now = DateTime.Now;
+            foreach (var pipe in new[] { new object[] { 1, 1000.0, "东片", now.AddYears(-5) }, new object[] { 2, 500.0, "东片", now.AddYears(-55) },
+                new object[] { 3, 2000.0, "西片", now.AddYears(-25) }, new object[] { 4, 250.0, "西片", now.AddYears(-45) } })
+                WorkflowData.Execute("INSERT INTO MA9501 (OID, 管长, 分区名称, 敷设年代) VALUES (@p0, @p1, @p2, @p3)", pipe[0], pipe[1], pipe[2], ((DateTime)pipe[3]).ToString("yyyy-MM-dd HH:mm:ss"));
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1), (N'旧片', @p0, 0, 0)",
+                "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
+        }
+
+        [Test]
+        public void HealthByAgeTotalsEachAreasPipesAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            HealthResults();
+            JObject stat = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStat"));
+            // Kilometres by age: 优 under 10 years, 良 10-20, 中 20-40, 可 40-50, 差 50 and over; then the whole.
+            Assert.That(stat["features"].Select(f => string.Join(",", new[] { "分区", "优", "良", "中", "可", "差" }.Select(k => (string)f["attributes"][k]))),
+                Is.EqualTo(new[] { "东片,1,0,0,0,0.5", "西片,0,0,2,0.25,0", "全区,1,0,2,0.25,0.5" }));
+            Assert.That(stat["features"][0]["geometry"]["rings"][0].Count(), Is.EqualTo(4));
+
+            using (var response = Site.Send("GET", Service + "/sample/PipeNetHealthStat"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("没有可支持的管网图层"));
+            }
+        }
+   
+        [Test]
+        public void PatrolCoverageTotalsThePipesPatrolledInThePeriodByAreaAndByDay()
+        {
+            // The monthly patrol results of the pipe layer 给水管线 (map service pipenet) for May 2031: class
+            // 2031年5月给水管线巡线结果 (MA9502), one row a pipe with its patrols on each day (Day1..Day31).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9502");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9502, N'2031年5月给水管线巡线结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9502");
+            WorkflowData.Execute("CREATE TABLE MA9502 (GUID nvarchar(50), 管长 float, 分区名称 nvarchar(50), " + string.Join(", ", Enumerable.Range(1, 31).Select(d => "Day" + d + " int DEFAULT 0")) + ")");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称, Day3) VALUES ('g1', 1000, N'东片', 1)");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称) VALUES ('g2', 500, N'东片')");
+            WorkflowData.Execute("INSERT INTO MA9502 (GUID, 管长, 分区名称, Day10) VALUES ('g3', 2000, N'西片', 2)");
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) VALUES (N'东片', @p0, 0, 1), (N'西片', @p0, 0, 1)", "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}");
+
+            Func<string, string[]> byArea = query => JObject.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen?" + query))["features"]
+                .Select(f => (string)f["attributes"]["分区"] + ":" + (double)f["attributes"]["总管长"] + ":" + (double)f["attributes"]["本期已巡管长"] + ":" + (double)f["attributes"]["巡线覆盖率"]).ToArray();
+            Assert.That(byArea("startDate=2031-05-01&endDate=2031-05-31"), Is.EqualTo(new[] { "东片:1.5:1:66.67", "西片:2:2:100", "全区:3.5:3:85.71" }));
+            // From the 5th the patrol of the 3rd is outside the period.
+            Assert.That(byArea("startDate=2031-05-05&endDate=2031-05-31"), Is.EqualTo(new[] { "东片:1.5:0:0", "西片:2:2:100", "全区:3.5:2:57.14" }));
+            // A period without result tables has only the areas' fields, no features.
+            Assert.That(JObject.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen?startDate=2031-07-01&endDate=2031-07-31"))["features"].Count(), Is.EqualTo(0));
+
+            // Up to seven days are counted day by day, for the area asked.
+            JArray days = JArray.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen2?startDate=2031-05-02&endDate=2031-05-04&areaName=" + Q("东片")));
+            Assert.That(days.Select(d => (string)d["dateDay"] + ":" + (double)d["donePipeLen"] + ":" + (double)d["coverRate"]), Is.EqualTo(new[] { "2031-05-02:0:0", "2031-05-03:1:66.67", "2031-05-04:0:0" }));
+            Assert.That(days.Select(d => (double)d["totalPipeLen"]).Distinct(), Is.EqualTo(new[] { 1.5 }));
+        }
+   
+        [Test]
+        public void HealthByTheSavedRulesTotalsEachGradeByAreaAndOverall()
+        {
+            HealthResults();
+            string file = Path.Combine(Solution, "PipeNetHealthSettings01.json");
+            File.Delete(file);
+            try
+            {
+                // The score is a pipe's length in hundreds of metres: 好 up to 10, 中 over 10 up to 20, 差 over 20.
+                string rules = "{\"condition\":\"管长/100\",\"indexLevels\":[{\"levelName\":\"好\",\"maxValue\":10,\"color\":\"#00FF00\"},{\"levelName\":\"中\",\"maxValue\":20,\"color\":\"#FFFF00\"},{\"levelName\":\"差\",\"maxValue\":20,\"color\":\"#FF0000\"}]}";
+                Site.Get(Service + "/pipenet/SavePipeNetHealthExpress?info=" + Q(rules));
+
+                JObject byArea = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatByArea"));
+                Assert.That(byArea["fields"].Select(f => (string)f["name"]), Is.EqualTo(new[] { "分区", "好", "中", "差" }));
+                Assert.That(byArea["features"].Select(f => string.Join(",", new[] { "分区", "好", "中", "差" }.Select(k => (string)f["attributes"][k]))),
+                    Is.EqualTo(new[] { "东片,1.5,0,0", "西片,0.25,2,0", "全区,1.75,2,0" }));
+
+                JObject total = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatTotal"));
+                Assert.That(total["features"].Select(f => (string)f["attributes"]["级别"] + ":" + (double)f["attributes"]["管长"] + ":" + (string)f["attributes"]["图例"]),
+                    Is.EqualTo(new[] { "好:1.75:#00FF00", "中:2:#FFFF00", "差:0:#FF0000" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
