@@ -29,12 +29,21 @@ CREATE TABLE SYSMENUTREE (
     NODENAME nvarchar(100),
     PARENTID int,
     PAGEURL nvarchar(500),
-    VISIBLE nvarchar(50)
+    VISIBLE nvarchar(50),
+    -- 062's OMS menus (M_): the row's ID, the order among its siblings and the icon.
+    ID0 int,
+    ORDERID int,
+    DEFAULTIMGURL nvarchar(100)
 );
 
 CREATE TABLE SYSPURVIEW (
     RESID int,
-    ROLECODE nvarchar(50)
+    ROLECODE nvarchar(50),
+    -- 062's OMS grants (M_): the row's ID, the kinds of resource and role, the right.
+    ID0 int,
+    RESTYPE int,
+    ROLETYPE int,
+    PURVIEW int
 );
 
 CREATE TABLE SYSDATADICTIONARY (
@@ -42,5 +51,8 @@ CREATE TABLE SYSDATADICTIONARY (
     PARENTID int,
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
-    ORDERID int
+    ORDERID int,
+    -- 062's OMS dictionary (M_, D_): the row's ID and a node's label and description.
+    ID0 int,
+    RESERVE2 nvarchar(500)
 );

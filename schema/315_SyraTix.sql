@@ -69,6 +69,9 @@ CREATE TABLE CIV_MOBILE_SINGLE_LOGIN (
 );
 
 CREATE TABLE CIV_运维_移动设备 (
+    -- 062's OMS devices (M_): the device's ID and its network, as DbOper.MobileCreateEquipmentTable makes them.
+    ID int IDENTITY(1,1),
+    网络 nvarchar(50),
     用户ID nvarchar(200),
     序列号 nvarchar(100),
     号码 nvarchar(50),

@@ -27,6 +27,8 @@ CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.na
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
 CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U';
 CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
+-- sys.all_objects (062 asks it whether its mobile tables exist) as sys.objects.
+CREATE VIEW IF NOT EXISTS sys_all_objects AS SELECT name, id AS object_id, type FROM sysobjects;
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM sysobjects WHERE type IN ('U', 'V');
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,

@@ -205,7 +205,7 @@ sealed class Session
             {
                 if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 using var cmd = db.CreateCommand();
-                cmd.CommandText = s.Sql;
+                cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
                 cmd.Transaction = tx;
                 foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
                 using var reader = cmd.ExecuteReader();
@@ -235,6 +235,25 @@ sealed class Session
             w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
         }
         else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>INSERT INTO t VALUES (...) without a column list: SQL Server leaves out t's IDENTITY column,
+    /// SQLite fills every column, so the others are named.</summary>
+    string IdentityColumnsLeftOut(string sql)
+    {
+        var m = Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\[[^\]]+\]|[^\s(]+)\s+VALUES\s*\(", RegexOptions.IgnoreCase);
+        if (!m.Success) return sql;
+        using var cmd = db.CreateCommand();
+        cmd.Transaction = tx;
+        cmd.CommandText = "SELECT p.name FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND m.name = $t COLLATE NOCASE " +
+                          "AND instr(upper(m.sql), 'AUTOINCREMENT') > 0 AND NOT (p.pk = 1 AND upper(p.type) = 'INTEGER') ORDER BY p.cid";
+        cmd.Parameters.AddWithValue("$t", m.Groups[1].Value.Trim('"', '[', ']'));
+        var columns = new List<string>();
+        using (var reader = cmd.ExecuteReader())
+            while (reader.Read()) columns.Add("\"" + reader.GetString(0) + "\"");
+        if (columns.Count == 0) return sql;
+        int values = sql.IndexOf("VALUES", m.Groups[1].Index + m.Groups[1].Length, StringComparison.OrdinalIgnoreCase);
+        return sql.Substring(0, values) + "(" + string.Join(", ", columns) + ") " + sql.Substring(values);
     }
 
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>

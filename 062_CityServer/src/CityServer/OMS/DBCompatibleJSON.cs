@@ -79,7 +79,8 @@ namespace CityServer.OMS
                 MobileMenu allMenu = MobileRoleTask.LoadMobileMenu("手持系统");
                 MobileMenu validMenu = new MobileMenu();
                 List<string> selectedNodeIdList = new List<string>();
-                menuTable.Select("checked=1").ToList().ForEach(r => selectedNodeIdList.Add(Convert.ToString(r["nodeid"])));
+                // The role's menus (MobileGetMenuByRole) are the ones it has, every row.
+                menuTable.Select().ToList().ForEach(r => selectedNodeIdList.Add(Convert.ToString(r["nodeid"])));
                 foreach (MobileMenuItem menu in allMenu.MainMenus)
                     if (selectedNodeIdList.Contains(menu.MenuID)) validMenu.MainMenus.Add(menu);
                 foreach (MobileMenuItem menu in allMenu.MapToolBars)

@@ -379,14 +379,15 @@ namespace CityServer.OMS
         }
 
         /// <summary>
-        /// The roles' codes (FLOW_GROUPS.编码, which SYSPURVIEW grants by) of role IDs.
+        /// The roles' codes (FLOW_GROUPS.编码, which SYSPURVIEW grants by) of a list of role IDs
+        /// or codes.
         /// </summary>
         private static string RoleCodes(string relatedRoleList)
         {
             var codes = new List<string>();
             foreach (string id in (relatedRoleList ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                object code = DbOper.MobileExecuteScalar("select 编码 from FLOW_GROUPS where 机构ID = @id", new[] { new System.Data.SqlClient.SqlParameter("@id", id.Trim()) });
+                object code = DbOper.MobileExecuteScalar("select 编码 from FLOW_GROUPS where convert(varchar(20), 机构ID) = @id or 编码 = @id", new[] { new System.Data.SqlClient.SqlParameter("@id", id.Trim()) });
                 if (code != null) codes.Add(code.ToString());
             }
             return string.Join(",", codes);
