@@ -39,6 +39,7 @@ static class Program
         AuxDataOper.Register(Operations);
         QueryOper.Register(Operations);
         HydCalcOper.Register(Operations);
+        WebGisPlusOper.Register(Operations);
 
         foreach (int port in ports)
         {

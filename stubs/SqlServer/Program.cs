@@ -19,14 +19,31 @@ static class Program
     const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
-  CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
+  CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END COLLATE NOCASE AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
   FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
 CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U';
-CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
+-- sys.columns with the type (system_type_id, as sys.types names them), length in bytes (-1 for max) and
+-- precision of each column, which 062's database check reads.
+CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id,
+  CASE base WHEN 'int' THEN 56 WHEN 'integer' THEN 56 WHEN 'bigint' THEN 127 WHEN 'smallint' THEN 52 WHEN 'tinyint' THEN 48 WHEN 'bit' THEN 104
+    WHEN 'float' THEN 62 WHEN 'real' THEN 59 WHEN 'decimal' THEN 106 WHEN 'numeric' THEN 108 WHEN 'money' THEN 60 WHEN 'datetime' THEN 61
+    WHEN 'date' THEN 40 WHEN 'nvarchar' THEN 231 WHEN 'char' THEN 175 WHEN 'nchar' THEN 239 WHEN 'text' THEN 35 WHEN 'ntext' THEN 99
+    WHEN 'image' THEN 34 WHEN 'varbinary' THEN 165 WHEN 'uniqueidentifier' THEN 36 ELSE 167 END AS system_type_id,
+  CASE WHEN size IS NOT NULL THEN size * (CASE WHEN base IN ('nvarchar', 'nchar') THEN 2 ELSE 1 END) WHEN base LIKE '%char' OR base LIKE '%binary' THEN -1
+    WHEN base IN ('bigint', 'float', 'datetime', 'money') THEN 8 WHEN base IN ('int', 'integer', 'real') THEN 4 WHEN base = 'smallint' THEN 2 WHEN base IN ('tinyint', 'bit') THEN 1
+    WHEN base = 'date' THEN 3 ELSE 16 END AS max_length,
+  CASE base WHEN 'int' THEN 10 WHEN 'integer' THEN 10 WHEN 'bigint' THEN 19 WHEN 'smallint' THEN 5 WHEN 'tinyint' THEN 3 WHEN 'float' THEN 53 WHEN 'real' THEN 24 ELSE 0 END AS precision
+  FROM (SELECT id, name, colid, lower(trim(CASE WHEN instr(type, '(') > 0 THEN substr(type, 1, instr(type, '(') - 1) ELSE type END)) AS base,
+    CASE WHEN instr(type, '(') > 0 AND lower(substr(type, instr(type, '(') + 1, 3)) <> 'max' THEN CAST(substr(type, instr(type, '(') + 1) AS INTEGER) END AS size FROM syscolumns);
+CREATE VIEW IF NOT EXISTS sys_types AS SELECT 56 AS system_type_id, 'int' AS name UNION ALL SELECT 127, 'bigint' UNION ALL SELECT 52, 'smallint'
+  UNION ALL SELECT 48, 'tinyint' UNION ALL SELECT 104, 'bit' UNION ALL SELECT 62, 'float' UNION ALL SELECT 59, 'real' UNION ALL SELECT 106, 'decimal'
+  UNION ALL SELECT 108, 'numeric' UNION ALL SELECT 60, 'money' UNION ALL SELECT 61, 'datetime' UNION ALL SELECT 40, 'date' UNION ALL SELECT 167, 'varchar'
+  UNION ALL SELECT 231, 'nvarchar' UNION ALL SELECT 175, 'char' UNION ALL SELECT 239, 'nchar' UNION ALL SELECT 35, 'text' UNION ALL SELECT 99, 'ntext'
+  UNION ALL SELECT 34, 'image' UNION ALL SELECT 165, 'varbinary' UNION ALL SELECT 36, 'uniqueidentifier';
 -- sys.all_objects (062 asks it whether its mobile tables exist) as sys.objects.
 CREATE VIEW IF NOT EXISTS sys_all_objects AS SELECT name, id AS object_id, type FROM sysobjects;
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,

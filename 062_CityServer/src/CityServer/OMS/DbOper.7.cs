@@ -22,7 +22,7 @@ namespace CityServer.OMS
             for (int i = 0; i < arr.Length; i++)
             {
                 paramers[0] = new SqlParameter("@nodeid", arr[i]);
-                sql = "update SYSDATADICTIONARY set orderid = " + i.ToString() + "where nodeid = @nodeid";
+                sql = "update SYSDATADICTIONARY set orderid = " + i.ToString() + " where nodeid = @nodeid";
                 ExecuteNonQuery(sql, paramers);
             }
         }

@@ -139,7 +139,7 @@ namespace CityServer.OMS
         /// </summary>
         private string ReplaceHexadecimalSymbols(string txt)      //替换方法  
         {
-            string r = @"[^\x0020-\x007E]"; //匹配不可见字符
+            string r = @"[^\u0020-\u007E]"; //匹配不可见字符
             return Regex.Replace(txt, r, "", RegexOptions.Compiled);
         }
                

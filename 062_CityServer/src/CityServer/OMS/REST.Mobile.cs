@@ -856,7 +856,7 @@ namespace CityServer.OMS
                 foreach (var layer in info.layers)
                 {
                     var details = info.GetLayerDetails(layer.id);
-                    var fields = details == null || details.fields == null ? new List<string>() : details.fields.Where(f => f.visible).Select(f => f.name).ToList();
+                    var fields = details == null || details.fields == null ? new List<string>() : details.fields.Where(f => f.type != "civFieldTypeOID" && f.type != "civFieldTypeElemID").Select(f => f.name).ToList();
                     metaData.Add(new MobileKeyValuePair { Key = layer.name, Value = string.Join(",", fields) });
                 }
                 MetaDataTask.HighLightAddMap(mapName, metaData);

@@ -33,7 +33,8 @@ namespace CityServer.OMS
                 xmlstream.Close();
 
                 StringBuilder strXml = new StringBuilder(200);
-                string theXmlString = Encoding.UTF8.GetString(array, 0, array.Length);
+                // The serializer breaks lines by the platform's line break; the cuts below count on "\r\n".
+                string theXmlString = Encoding.UTF8.GetString(array, 0, array.Length).Replace(Environment.NewLine, "\r\n");
                 strXml.Append(theXmlString);
                 int chop = theXmlString.IndexOf('>');
                 strXml.Remove(0, chop + 3);
