@@ -6,9 +6,18 @@ CREATE TABLE FLOW_USERS (
     名称 nvarchar(50),
     工号 nvarchar(50),
     PHONE nvarchar(50),
-    状态 nvarchar(20),
+    状态 nvarchar(20) DEFAULT '正常',
     token nvarchar(100),
-    tokenexpiration float
+    tokenexpiration float,
+    -- 062's OMS users (U_; 195's schema adds 备注, PASSWORD, INDEXORDER, 315's USERIMGE): contacts, lockout.
+    coordinate nvarchar(100),
+    email nvarchar(100),
+    ddid nvarchar(50),
+    wxid nvarchar(50),
+    mark nvarchar(2000),
+    failNumber int,
+    openTime datetime,
+    lastPwdModifyTime datetime
 );
 
 CREATE TABLE FLOW_GROUPS (
@@ -30,16 +39,17 @@ CREATE TABLE SYSMENUTREE (
     PARENTID int,
     PAGEURL nvarchar(500),
     VISIBLE nvarchar(50),
-    -- 062's OMS menus (M_): the row's ID, the order among its siblings and the icon.
+    -- 062's OMS menus: their number, order, icon and settings.
     ID0 int,
     ORDERID int,
-    DEFAULTIMGURL nvarchar(100)
+    DEFAULTIMGURL nvarchar(200),
+    CONFIG nvarchar(2000)
 );
 
 CREATE TABLE SYSPURVIEW (
     RESID int,
     ROLECODE nvarchar(50),
-    -- 062's OMS grants (M_): the row's ID, the kinds of resource and role, the right.
+    -- 062's OMS grants: their number and kinds.
     ID0 int,
     RESTYPE int,
     ROLETYPE int,
@@ -52,7 +62,9 @@ CREATE TABLE SYSDATADICTIONARY (
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
     ORDERID int,
-    -- 062's OMS dictionary (M_, D_): the row's ID and a node's label and description.
+    -- 062's OMS: a node's extra value (LDAP settings).
+    RESERVE1 nvarchar(500),
+    -- 062's OMS dictionary (M_, D_): the row's ID and a node's description (RESERVE1 its label).
     ID0 int,
     RESERVE2 nvarchar(500)
 );

@@ -40,6 +40,7 @@ static class Program
         QueryOper.Register(Operations);
         HydCalcOper.Register(Operations);
         WebGisPlusOper.Register(Operations);
+        EditOper.Register(Operations);
 
         foreach (int port in ports)
         {

@@ -107,5 +107,5 @@ namespace CityServer.OMS
     }
     public class CommonItem { }
     public class Web4ModuleTreeItem { }
-    public class MapMenuInfo { }
+    public partial class MapMenuInfo { }
 }
