@@ -57,6 +57,22 @@ namespace CityInterface.Tests
             return id;
         }
 
+        /// <summary>
+        /// A solution of the fixture's own keeps CIV_MAP_MOBILE (which the last solution's
+        /// deletion drops) for the other tests.
+        /// </summary>
+        [OneTimeSetUp]
+        public void KeepTheSolutionsTable()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_MAP_MOBILE (Name, MapConfig, ClientType) SELECT 'md保留', '{}', 'android' WHERE NOT EXISTS (SELECT 1 FROM CIV_MAP_MOBILE WHERE Name = 'md保留')");
+        }
+
+        [OneTimeTearDown]
+        public void DropTheKeptSolution()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_MAP_MOBILE WHERE Name = 'md保留'");
+        }
+
         [Test]
         public void ModuleTreeHoldsTheRolesByGroupAndTheMenusAndTheThemeIsTheHomePageNode()
         {
@@ -144,6 +160,8 @@ namespace CityInterface.Tests
         [Test]
         public void HandheldSettingsAreAddedEditedDeletedAndReset()
         {
+            // Settings other tests put in without the row ID that the OMS's own rows have.
+            WorkflowData.Execute("UPDATE SYSDATADICTIONARY SET ID0 = NODEID WHERE ID0 IS NULL");
             Assert.That(Get("M_GetKeyValue")["root"].Select(k => (string)k["Key"]), Does.Contain("PointRadius"));
             Ok(Get("M_AddKeyValue?label=L&desc=D&key=mdKey&value=1"));
             Refused(Get("M_AddKeyValue?label=L&desc=D&key=mdKey&value=2"), "已经存在");

@@ -276,7 +276,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message M_GetUserByMapSolution(string name, string subSystemValue)
         {
-            return Answer(() => Users(DbOper.MobileGetUserByMapSolution(MapSolutionPrefix + name, Subsystem(subSystemValue))));
+            return Answer(() => UserItems(DbOper.MobileGetUserByMapSolution(MapSolutionPrefix + name, Subsystem(subSystemValue))));
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace CityServer.OMS
         /// <summary>
         /// Users of a query that names them by 用户ID and 名称.
         /// </summary>
-        private static GetUserList Users(DataTable table)
+        private static GetUserList UserItems(DataTable table)
         {
             var result = new GetUserList();
             foreach (DataRow row in table.Rows)
@@ -566,11 +566,6 @@ namespace CityServer.OMS
             });
         }
 
-        private static bool RoleNameTaken(string roleName, string subSystemValue, string roleID)
-        {
-            return DbOper.MobileGetRoleList(subSystemValue).Rows.Cast<DataRow>().Any(r => Text(r, "名称") == roleName && Text(r, "机构ID") != roleID);
-        }
-
         /// <summary>
         /// A role of the subsystem; the answer's message is its ID. A taken name, or one that
         /// starts as the map solutions and station roles do, is refused.
@@ -627,7 +622,7 @@ namespace CityServer.OMS
 
         public Message M_GetUserByRole(string roleID)
         {
-            return Answer(() => Users(DbOper.MobileGetUserByRole(roleID)));
+            return Answer(() => UserItems(DbOper.MobileGetUserByRole(roleID)));
         }
 
         /// <summary>
