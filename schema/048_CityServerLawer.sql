@@ -62,7 +62,8 @@ CREATE TABLE SYSDATADICTIONARY (
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
     ORDERID int,
-    -- 062's OMS: a node's extra value (LDAP settings) and its number.
+    -- 062's OMS: a node's extra value (LDAP settings; RESERVE1 its label in the M_/D_ dictionary), the row's ID and a node's description.
     RESERVE1 nvarchar(500),
-    ID0 int
+    ID0 int,
+    RESERVE2 nvarchar(500)
 );
