@@ -376,7 +376,8 @@ CREATE TABLE DataKind (
 );
 
 CREATE TABLE StationDivision (
-    ID int PRIMARY KEY,
+    -- an identity (as 048's ScadaHelper creates it): 062's SCADA management adds area types by name
+    ID int IDENTITY(1,1) PRIMARY KEY,
     NAME nvarchar(100),
     GEOMETRY nvarchar(max),
     PARENTID bigint,

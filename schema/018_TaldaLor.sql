@@ -134,7 +134,9 @@ CREATE TABLE WaterMeterInfo (
 
 CREATE TABLE stationtype (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    Name nvarchar(50)
+    Name nvarchar(50),
+    -- 062's SCADA management: the type's picture
+    SiteImg varchar(100)
 );
 
 CREATE TABLE station (
@@ -158,7 +160,13 @@ CREATE TABLE station (
     -- 012's sync jobs: height, out of use, display order (as 048's ScadaHelper adds them)
     Z int,
     是否停用 int DEFAULT 0,
-    [Order] int DEFAULT 9999
+    [Order] int DEFAULT 9999,
+    -- 062's SCADA management: alias, picture, the GIS feature it is hooked up to
+    AliasName varchar(200),
+    SiteImg varchar(100),
+    gisNum varchar(max),
+    gisLayer varchar(max),
+    OID varchar(max)
 );
 
 CREATE TABLE sensortype (
@@ -187,7 +195,10 @@ CREATE TABLE sensor (
     -- 012's sync jobs: sudden-change threshold, out of use, display order (as 048's ScadaHelper adds them)
     mutation float,
     是否停用 int DEFAULT 0,
-    [Order] int DEFAULT 9999
+    [Order] int DEFAULT 9999,
+    -- 062's SCADA management: alarm switch, connection name
+    alarmState varchar(max),
+    ConName varchar(100)
 );
 
 CREATE TABLE SensorAlertHistory (

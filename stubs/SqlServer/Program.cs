@@ -15,18 +15,22 @@ static class Program
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
     /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes (object ids are the names). A bigint
     /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
-    /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.</summary>
+    /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.
+    /// systypes, sys.types and the columns' types, lengths and nullability in syscolumns and sys.columns (tsql_columns:
+    /// also precision, scale and identity, as COLUMNPROPERTY reads them); sysdatabases holds the stand-in's one database.</summary>
     const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
   FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
-CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type
+CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type,
+  (SELECT c.xusertype FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS xusertype, (SELECT c.prec FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS length,
+  CASE WHEN p.""notnull"" THEN 0 ELSE 1 END AS isnullable
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type FROM sysobjects;
 CREATE VIEW IF NOT EXISTS sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U';
-CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id FROM syscolumns;
+CREATE VIEW IF NOT EXISTS sys_columns AS SELECT id AS object_id, name, colid AS column_id, isnullable AS is_nullable, xusertype AS user_type_id FROM syscolumns;
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_TABLES AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM sysobjects WHERE type IN ('U', 'V');
 CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,
@@ -36,6 +40,17 @@ CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' A
   CASE WHEN lower(p.type) LIKE '%char%' OR lower(p.type) LIKE '%binary%' THEN
   CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) ELSE -1 END END AS CHARACTER_MAXIMUM_LENGTH
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
+CREATE VIEW IF NOT EXISTS tsql_columns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, CASE WHEN p.""notnull"" THEN 0 ELSE 1 END AS isnullable,
+  CASE WHEN EXISTS (SELECT 1 FROM tsql_bigint_identity b WHERE b.tbl = m.name AND b.col = p.name) THEN 'bigint' WHEN lower(p.type) = 'integer' THEN 'int'
+  ELSE lower(CASE WHEN instr(p.type, '(') > 0 THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END) END AS xusertype,
+  CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) WHEN lower(p.type) LIKE '%char%' THEN -1
+  WHEN lower(p.type) IN ('integer', 'int', 'bigint') THEN 19 WHEN lower(p.type) IN ('float', 'real') THEN 53 WHEN lower(p.type) = 'datetime' THEN 23 ELSE 0 END AS prec,
+  CASE WHEN lower(p.type) LIKE '%char%' OR lower(p.type) LIKE '%text%' THEN NULL WHEN lower(p.type) = 'datetime' THEN 3 ELSE 0 END AS scale,
+  CASE WHEN p.pk = 1 AND lower(p.type) = 'integer' THEN 1 ELSE 0 END AS isidentity
+  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
+CREATE VIEW IF NOT EXISTS systypes AS SELECT DISTINCT xusertype, xusertype AS name FROM tsql_columns;
+CREATE VIEW IF NOT EXISTS sys_types AS SELECT DISTINCT xusertype AS user_type_id, xusertype AS name FROM tsql_columns;
+CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT 'CityInterface' AS name, 1 AS dbid;
 CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS object_id, name COLLATE NOCASE AS name, rowid AS index_id,
   'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';";
 

@@ -161,6 +161,9 @@ static class TSql
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
+            toks = SelectAliases(toks);
+            toks = RowNumbers(toks);
+            toks = OrderByNames(toks);
             toks = Top(toks);
             toks = OffsetFetch(toks);
             toks = Arithmetic(toks, 0, toks.Count);
@@ -476,6 +479,16 @@ static class TSql
                 i = close;
                 continue;
             }
+            // COLUMNPROPERTY(id, 'col', 'PRECISION' | 'Scale' | 'IsIdentity'): the column's length or precision, scale, or
+            // whether it is the table's identity, from the stand-in's catalog (tsql_columns, Program.CatalogViews).
+            if (t.Is("columnproperty") && Args(toks, open, close) is var cp && cp.Count == 3)
+            {
+                string property = Join(cp[2]).Trim().Trim('\'').ToLowerInvariant();
+                string column = property == "scale" ? "scale" : property == "isidentity" ? "isidentity" : "prec";
+                r.AddRange(Tokenize("(SELECT " + column + " FROM tsql_columns WHERE id = (").Concat(Functions(cp[0])).Concat(Tokenize(") AND name = (")).Concat(Functions(cp[1])).Concat(Tokenize("))")));
+                i = close;
+                continue;
+            }
             // OBJECTPROPERTY(id, 'IsUserTable'): 1 when the object (ids are names) is a table.
             if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim().Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase))
             {
@@ -516,6 +529,117 @@ static class TSql
                 if (depth == 0 && (toks[at].IsOp(";") || toks[at].Is("union") || toks[at].Is("except") || toks[at].Is("intersect"))) break;
             }
             toks.InsertRange(at, new[] { new Tok(T.Space, " "), W("LIMIT"), new Tok(T.Space, " ") }.Concat(count).Append(new Tok(T.Space, " ")));
+        }
+        return toks;
+    }
+
+    /// <summary>"SELECT 表名 = d.name, ...": T-SQL's "alias = expression" in a select list becomes "expression AS alias".</summary>
+    static List<Tok> SelectAliases(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        var selects = new Stack<bool>();
+        int depth = 0;
+        bool inList = false, itemStart = false;
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.IsOp("(")) { selects.Push(inList); inList = false; depth++; }
+            else if (t.IsOp(")") && depth > 0) { inList = selects.Pop(); depth--; }
+            else if (t.Is("select")) { inList = true; itemStart = true; r.Add(t); continue; }
+            else if (inList && (t.Is("from") || t.Is("where") || t.Is("into") || t.Is("union"))) inList = false;
+            if (inList && itemStart && (t.Type == T.Word || t.Type == T.Quoted) && !t.Is("distinct") && !t.Is("top")
+                && Next(toks, i + 1) is int eq && toks[eq].IsOp("=") && Next(toks, eq + 1) is int e)
+            {
+                // The expression runs to the next comma of this list (or its end).
+                int end = e, d = 0;
+                for (; end < toks.Count; end++)
+                {
+                    if (toks[end].IsOp("(")) d++;
+                    else if (toks[end].IsOp(")")) { if (d == 0) break; d--; }
+                    else if (d == 0 && (toks[end].IsOp(",") || toks[end].Is("from") || toks[end].Is("where") || toks[end].Is("into"))) break;
+                }
+                r.AddRange(SelectAliases(toks.GetRange(e, end - e)));
+                r.AddRange(Tokenize(" AS "));
+                r.Add(t);
+                r.Add(new Tok(T.Space, " "));
+                i = end - 1;
+                itemStart = false;
+                continue;
+            }
+            if (t.Type != T.Space) itemStart = inList && t.IsOp(",");
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>ROW_NUMBER() OVER (...) becomes CAST(ROW_NUMBER() OVER (...) AS INTEGER): a paging query's
+    /// "where t.num > @start" compares the number with a text parameter, which SQL Server converts to a number
+    /// and SQLite converts only for a column of numeric affinity (which the CAST gives the subquery's column).</summary>
+    static List<Tok> RowNumbers(List<Tok> toks)
+    {
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (!toks[i].Is("row_number") || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) continue;
+            if (!(Next(toks, Close(toks, open) + 1) is int over) || !toks[over].Is("over") || !(Next(toks, over + 1) is int w) || !toks[w].IsOp("(")) continue;
+            int end = Close(toks, w);
+            toks.InsertRange(end + 1, Tokenize(" AS INTEGER)"));
+            toks.InsertRange(i, Tokenize("CAST("));
+            i = end + 2;
+        }
+        return toks;
+    }
+
+    /// <summary>"select t1.ID, ... from a t1 left join b t2 ... order by ID": T-SQL takes a bare name of the
+    /// ORDER BY as the select list's column of that name, SQLite finds it ambiguous when both tables hold it;
+    /// the select list's column "x.name" (without an alias) that the ORDER BY names gets "AS name".</summary>
+    static List<Tok> OrderByNames(List<Tok> toks)
+    {
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (!toks[i].Is("order") || !(Next(toks, i + 1) is int by) || !toks[by].Is("by")) continue;
+            // The bare names of this ORDER BY (up to the ')' of its scope).
+            var names = new List<string>();
+            var item = new List<Tok>();
+            for (int k = by + 1, depth = 0; k <= toks.Count; k++)
+            {
+                bool end = k == toks.Count || toks[k].IsOp(";") || (toks[k].IsOp(")") && depth == 0) || (depth == 0 && (toks[k].Is("limit") || toks[k].Is("offset")));
+                if (!end && toks[k].IsOp("(")) depth++;
+                if (!end && toks[k].IsOp(")")) depth--;
+                if (end || (depth == 0 && toks[k].IsOp(",")))
+                {
+                    var w = item.Where(x => !x.Is("asc") && !x.Is("desc")).ToList();
+                    if (w.Count == 1 && (w[0].Type == T.Word || w[0].Type == T.Quoted)) names.Add(w[0].Name);
+                    item.Clear();
+                    if (end) break;
+                    continue;
+                }
+                if (toks[k].Type != T.Space) item.Add(toks[k]);
+            }
+            if (names.Count == 0) continue;
+            // The SELECT of the same scope, before the ORDER BY.
+            int select = -1;
+            for (int k = i - 1, depth = 0; k >= 0 && select < 0; k--)
+            {
+                if (toks[k].IsOp(")")) depth++;
+                else if (toks[k].IsOp("(")) { if (depth == 0) break; depth--; }
+                else if (depth == 0 && toks[k].Is("select")) select = k;
+            }
+            if (select < 0) continue;
+            for (int k = select + 1, depth = 0, start = select + 1; k < i; k++)
+            {
+                if (toks[k].IsOp("(")) depth++;
+                if (toks[k].IsOp(")")) depth--;
+                if (depth != 0 || !(toks[k].IsOp(",") || toks[k].Is("from"))) continue;
+                var w = toks.GetRange(start, k - start).Where(x => x.Type != T.Space).ToList();
+                if (w.Count == 3 && w[1].IsOp(".") && names.Contains(w[2].Name, StringComparer.OrdinalIgnoreCase))
+                {
+                    var alias = Tokenize(" AS " + w[2].Text + " ");
+                    toks.InsertRange(k, alias);
+                    k += alias.Count; i += alias.Count;
+                }
+                start = k + 1;
+                if (toks[k].Is("from")) break;
+            }
         }
         return toks;
     }

@@ -652,7 +652,7 @@ namespace CityServer.OMS
             paramers[0] = new SqlParameter("@id", id);
             string strWhere = "";
             if (!string.IsNullOrEmpty(id)) strWhere = " and t1.id = @id ";
-            sql = "select t1.ID,t1.Name,count(t2.ID) count,t1.SiteImg siteImg from StationType t1 left join Station t2 on t1.ID = t2.StationTypeID " + strWhere + " group by t1.ID,t1.Name,t1.SiteImg  order by t1.ID";
+            sql = "select t1.ID,t1.Name,count(t2.ID) count,t1.SiteImg siteImg from StationType t1 left join Station t2 on t1.ID = t2.StationTypeID where 1=1 " + strWhere + " group by t1.ID,t1.Name,t1.SiteImg  order by t1.ID";
             return ExecuteDataTable(sql, ConnectionStringManager.SCADAConnectionString, paramers);
         }
 
@@ -771,7 +771,7 @@ namespace CityServer.OMS
         {
             SqlParameter[] paramers = new SqlParameter[1];
             paramers[0] = new SqlParameter("@id", id);
-            sql = string.Format("select count(*) from Sensor where StationTypeID = @id", id);
+            sql = string.Format("select count(*) from Station where StationTypeID = @id", id);
             return ExecuteScalar(sql, ConnectionStringManager.SCADAConnectionString, paramers);
         } 
         #endregion

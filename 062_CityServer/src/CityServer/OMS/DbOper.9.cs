@@ -310,7 +310,7 @@ namespace CityServer.OMS
             {
                 //只有1月1日20点30分到1月2日20点30分的情况，要查两个时间段表
                 strHisTableName = "(select * from (select * from [dbo].[" + tableName + "]";
-                while (DateTime.Compare(sdt, edt) <= 0)
+                while (DateTime.Compare(sdt.Date, edt.Date) < 0)
                 {
                     sdt = sdt.AddDays(1);
                     string his = "HIS" + sdt.Year.ToString() + sdt.Month.ToString().PadLeft(2, '0') + sdt.Day.ToString().PadLeft(2, '0');
@@ -400,7 +400,7 @@ namespace CityServer.OMS
             {
                 //只有1月1日20点30分到1月2日20点30分的情况，要查两个时间段表
                 strHisTableName = "(select * from (select * from [dbo].[" + tableName + "]";
-                while (DateTime.Compare(sdt, edt) <= 0)
+                while (DateTime.Compare(sdt.Date, edt.Date) < 0)
                 {
                     sdt = sdt.AddDays(1);
                     string his = "HIS" + sdt.Year.ToString() + sdt.Month.ToString().PadLeft(2, '0') + sdt.Day.ToString().PadLeft(2, '0');
