@@ -16,33 +16,13 @@ namespace CityServer.OMS
     /// sensor types, areas and their types, real-time and history readings, and reading another
     /// database's tables into the SCADA tables. Each hands on to DbOper's Scada methods on the scada
     /// connection (ConnectionString.xml); a connection named by a "con" value is one of that file's.
-    /// A job that fails answers success false with the error's message.
+    /// A job that fails answers success false with the error's message (REST.Login.cs: Run).
     /// </summary>
     public partial class REST
     {
-        /// <summary>The answer of a job: what it returns, or success false with the error's message.</summary>
-        private static Message SJob(Func<object> job)
-        {
-            object result;
-            try
-            {
-                result = job();
-            }
-            catch (Exception ex)
-            {
-                result = new BaseResult { success = false, message = ex.Message };
-            }
-            return Json(result);
-        }
-
         private static object SRows(DataTable rows, int total = -1)
         {
             return new { success = true, message = "", root = rows, totalProperty = total < 0 ? rows.Rows.Count : total };
-        }
-
-        private static BaseResult SDone(string message = "")
-        {
-            return new BaseResult { success = true, message = message };
         }
 
         /// <summary>The connection string of a connection of ConnectionString.xml.</summary>
@@ -61,7 +41,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message Scada_GetModuleTree(string userMode)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 var stations = new ToolModuleTreeItem { id = "station", text = "驻守地", iconCls = "station", expanded = true };
                 foreach (DataRow row in DbOper.ScadaGetStationType("").Rows)
@@ -94,43 +74,43 @@ namespace CityServer.OMS
 
         public Message Scada_GetStationType(string id)
         {
-            return SJob(() => SRows(DbOper.ScadaGetStationType(id)));
+            return Run(() => SRows(DbOper.ScadaGetStationType(id)));
         }
 
         public Message Scada_GetStationTypeList()
         {
-            return SJob(() => SRows(DbOper.ScadaGetStationType("")));
+            return Run(() => SRows(DbOper.ScadaGetStationType("")));
         }
 
         public Message Scada_AddStationType(string name, string siteImg)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.ScadaCheckExistStationType("", name)) throw new Exception("类型名称" + name + "已存在");
                 DbOper.ScadaAddStationType(name, siteImg);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_EditStationType(string id, string name, string siteImg)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.ScadaCheckExistStationType(id, name)) throw new Exception("类型名称" + name + "已存在");
                 DbOper.ScadaEditStationType(id, name, siteImg);
-                return SDone();
+                return Ok();
             });
         }
 
         /// <summary>A type that stations still use is kept.</summary>
         public Message Scada_DeleteStationType(string id)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 string count = DbOper.ScadaGetStationCount(id);
                 if (Convert.ToInt32(count) > 0) throw new Exception("有" + count + "个驻守地属于该类型，不能删除");
                 DbOper.ScadaDeleteStationType(id);
-                return SDone();
+                return Ok();
             });
         }
 
@@ -140,56 +120,56 @@ namespace CityServer.OMS
 
         public Message Scada_GetStation(string stationTypeID)
         {
-            return SJob(() => SRows(DbOper.ScadaGetStation(stationTypeID)));
+            return Run(() => SRows(DbOper.ScadaGetStation(stationTypeID)));
         }
 
         public Message Scada_GetStationList()
         {
-            return SJob(() => SRows(DbOper.ScadaGetStation("")));
+            return Run(() => SRows(DbOper.ScadaGetStation("")));
         }
 
         /// <summary>Answers the new station's ID; a station of the same name and number is refused.</summary>
         public Message Scada_AddStation(string name, string areaName, string stationTypeID, string stationNo, string x, string y, string minScale, string maxScale, string address, int tipVisible)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.ScadaCheckExistStation("", name, stationNo)) throw new Exception("驻守地" + name + "（" + stationNo + "）已存在");
-                return SDone(DbOper.ScadaAddStation(name, areaName, stationTypeID, stationNo, x, y, minScale, maxScale, address, tipVisible));
+                return Ok(DbOper.ScadaAddStation(name, areaName, stationTypeID, stationNo, x, y, minScale, maxScale, address, tipVisible));
             });
         }
 
         public Message Scada_EditStation(string id, string type, string trans, string name, string stationNo, string siteImg, string areaName, string stationTypeID, string x, string y, string minScale, string maxScale, string address, string tipVisible, string aliasName)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (name != null && DbOper.ScadaCheckExistStation(id, name, stationNo)) throw new Exception("驻守地" + name + "（" + stationNo + "）已存在");
                 DbOper.ScadaEditStation(id, type, trans, name, stationNo, siteImg, areaName, stationTypeID, x, y, minScale, maxScale, address, tipVisible, aliasName);
-                return SDone();
+                return Ok();
             });
         }
 
         /// <summary>Puts the station on the map: its position and the GIS feature (layer, number, OID) it stands for.</summary>
         public Message Scada_HookUpStation(string id, string x, string y, string gisNum, string gisLayer, string oid)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaHookUpStation(id, x, y, gisNum, gisLayer, oid);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_DeleteStation(string id)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaDeleteStation(id);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_FindStationItem(string key)
         {
-            return SJob(() => SRows(DbOper.ScadaFindStation(key)));
+            return Run(() => SRows(DbOper.ScadaFindStation(key)));
         }
 
         #endregion
@@ -198,18 +178,18 @@ namespace CityServer.OMS
 
         public Message Scada_GetSensor(string stationID, string sensorTypeID)
         {
-            return SJob(() => SRows(DbOper.ScadaGetSensor(stationID, sensorTypeID)));
+            return Run(() => SRows(DbOper.ScadaGetSensor(stationID, sensorTypeID)));
         }
 
         public Message Scada_GetSensorList()
         {
-            return SJob(() => SRows(DbOper.ScadaGetSensor("", "")));
+            return Run(() => SRows(DbOper.ScadaGetSensor("", "")));
         }
 
         /// <summary>The stations with their sensors: [{stationID, stationName, sensors: [...]}].</summary>
         public Message Scada_GetStationSensors()
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 var stations = DbOper.ScadaGetSensorGroups().Rows.Cast<DataRow>()
                     .GroupBy(row => DBTool.ToString(row["stationID"]))
@@ -235,41 +215,41 @@ namespace CityServer.OMS
         /// <summary>A sensor's ID is its key: an ID already held is refused.</summary>
         public Message Scada_AddSensor(string id, string name, string shortName, string uplimit, string lowlimit, string tipVisible, string stationID, string sensorTypeID)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.GetSensorInfo(id).Rows.Count > 0) throw new Exception("设备编号" + id + "已存在");
                 DbOper.ScadaAddSensor(id, name, shortName, uplimit, lowlimit, tipVisible, stationID, sensorTypeID);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_EditSensor(string oldID, string id, string name, string shortName, string uplimit, string lowlimit, string tipVisible, string stationID, string sensorTypeID, string conName, string alarmState)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaEditSensor(oldID, id, name, shortName, uplimit, lowlimit, tipVisible, stationID, sensorTypeID, conName, alarmState);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_DeleteSensor(string id)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaDeleteSensor(id);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_FindSensorItem(string key)
         {
-            return SJob(() => SRows(DbOper.ScadaFindSensor(key)));
+            return Run(() => SRows(DbOper.ScadaFindSensor(key)));
         }
 
         /// <summary>The sensors' last readings (SensorRealTime), a page of them when start and limit are given.</summary>
         public Message Scada_GetSensorRealTimeData(string stationName, string stationtypeName, string sensorName, string sensortypeName, string start, string limit)
         {
-            return SJob(() => SRows(DbOper.ScadaGetSensorRealTime(stationName, stationtypeName, sensorName, sensortypeName, start, limit),
+            return Run(() => SRows(DbOper.ScadaGetSensorRealTime(stationName, stationtypeName, sensorName, sensortypeName, start, limit),
                 DbOper.ScadaGetSensorRealTimeCount(stationName, stationtypeName, sensorName, sensortypeName)));
         }
 
@@ -279,7 +259,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message Scada_GetSensorHistory(string stationTypeName, string stationName, string sensorTypeName, string sensorName, string stime, string etime, string start, string limit)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 string tableName = "HIS" + DateTime.Parse(stime).ToString("yyyyMMdd");
                 return SRows(DbOper.ScadaGetSensorHistoryData(stationTypeName, stationName, sensorTypeName, sensorName, tableName, stime, etime, start, limit),
@@ -290,10 +270,10 @@ namespace CityServer.OMS
         /// <summary>Sets the upper and lower limits of the sensors listed (type 站点: by sensor ID) or of all sensors of the types listed.</summary>
         public Message Scada_UpdateSensorLimit(string type, string list, string uplimit, string lowlimit)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.UpdateSensorLimit(type, list, uplimit, lowlimit);
-                return SDone();
+                return Ok();
             });
         }
 
@@ -303,30 +283,30 @@ namespace CityServer.OMS
 
         public Message Scada_GetSensorType()
         {
-            return SJob(() => SRows(DbOper.ScadaGetSensorType()));
+            return Run(() => SRows(DbOper.ScadaGetSensorType()));
         }
 
         public Message Scada_GetSensorTypeList()
         {
-            return SJob(() => SRows(DbOper.ScadaGetSensorType()));
+            return Run(() => SRows(DbOper.ScadaGetSensorType()));
         }
 
         public Message Scada_EditSensorType(string id, string name)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.ScadaCheckExistSensorType(name)) throw new Exception("设备类型" + name + "已存在");
                 DbOper.ScadaEditSensorType(id, name);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_DeleteSensorType(string id)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaDeleteSensorType(id);
-                return SDone();
+                return Ok();
             });
         }
 
@@ -336,57 +316,57 @@ namespace CityServer.OMS
 
         public Message Scada_GetAreaType()
         {
-            return SJob(() => SRows(DbOper.ExecuteDataTable("select ID,NAME from StationDivision order by ID", ConnectionStringManager.SCADAConnectionString)));
+            return Run(() => SRows(DbOper.ExecuteDataTable("select ID,NAME from StationDivision order by ID", ConnectionStringManager.SCADAConnectionString)));
         }
 
         /// <summary>The stations of an area type (0: of none, -1: of the first).</summary>
         public Message Scada_GetArea(string ArearTypeID)
         {
-            return SJob(() => SRows(DbOper.ScadaGetArea(ArearTypeID)));
+            return Run(() => SRows(DbOper.ScadaGetArea(ArearTypeID)));
         }
 
         public Message Scada_AddAreaType(string name)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaAddAreaType(name);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_EditAreaType(string id, string name)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaEditAreaType(id, name);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_DeleteAreaType(string id)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaDeleteAreaType(id);
-                return SDone();
+                return Ok();
             });
         }
 
         public Message Scada_AddArea(string name, string areaName, string stationTypeID, string DivisionID, string stationNo, string x, string y, string minScale, string maxScale, string address, int tipVisible)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 if (DbOper.ScadaCheckExistStation("", name, stationNo)) throw new Exception("驻守地" + name + "（" + stationNo + "）已存在");
-                return SDone(DbOper.ScadaAddArea(name, areaName, stationTypeID, DivisionID, stationNo, x, y, minScale, maxScale, address, tipVisible));
+                return Ok(DbOper.ScadaAddArea(name, areaName, stationTypeID, DivisionID, stationNo, x, y, minScale, maxScale, address, tipVisible));
             });
         }
 
         public Message Scada_EditArea(string id, string type, string trans, string name, string stationNo, string siteImg, string areaName, string stationTypeID, string DivisionID, string x, string y, string minScale, string maxScale, string address, string tipVisible)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 DbOper.ScadaEditArea(id, type, trans, name, stationNo, siteImg, areaName, stationTypeID, DivisionID, x, y, minScale, maxScale, address, tipVisible);
-                return SDone();
+                return Ok();
             });
         }
 
@@ -397,7 +377,7 @@ namespace CityServer.OMS
         /// <summary>The databases of a SQL Server (the password RSA-encrypted under keyID, or plain).</summary>
         public Message Scada_GetDataBaseList(string datasource, string userid, string password, string keyID)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 var builder = new SqlConnectionStringBuilder { DataSource = datasource, UserID = userid, Password = CityServer.Lawer.EncryptHelper.RSADecrypt(password, keyID), InitialCatalog = "master" };
                 return SRows(DbOper.ScadaGetDataBaseList(builder.ConnectionString));
@@ -407,24 +387,24 @@ namespace CityServer.OMS
         /// <summary>The tables of a connection of ConnectionString.xml.</summary>
         public Message Scada_GetTableAndViewList(string con)
         {
-            return SJob(() => SRows(DbOper.ScadaGetTableList(ScadaConnection(con))));
+            return Run(() => SRows(DbOper.ScadaGetTableList(ScadaConnection(con))));
         }
 
         /// <summary>The tables of the SCADA database, those data are read into.</summary>
         public Message Scada_GetTargetTableList()
         {
-            return SJob(() => SRows(DbOper.ScadaGetTableList(ConnectionStringManager.SCADAConnectionString)));
+            return Run(() => SRows(DbOper.ScadaGetTableList(ConnectionStringManager.SCADAConnectionString)));
         }
 
         public Message Scada_GetFields(string tableName, string con)
         {
-            return SJob(() => SRows(DbOper.ScadaGetTableFields(ScadaConnection(con), tableName)));
+            return Run(() => SRows(DbOper.ScadaGetTableFields(ScadaConnection(con), tableName)));
         }
 
         /// <summary>The columns of the source table (on con) and of the target table (in the SCADA database).</summary>
         public Message Scada_GetFieldInfo(string con, string tableNameSource, string tableNameTarget)
         {
-            return SJob(() => new
+            return Run(() => new
             {
                 success = true,
                 message = "",
@@ -439,7 +419,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message Scada_ExecuteDataTable(Stream requestStream)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 JObject body;
                 using (var reader = new StreamReader(requestStream))
@@ -462,7 +442,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message Scada_StartSyncData(string con, string tableFieldInfo)
         {
-            return SJob(() =>
+            return Run(() =>
             {
                 JObject info = JObject.Parse(tableFieldInfo);
                 string source = (string)info["source"], target = (string)info["target"];
@@ -481,14 +461,14 @@ namespace CityServer.OMS
                 {
                     DbOper.ExecuteNonQuery(insert, ConnectionStringManager.SCADAConnectionString, fields.Select((f, i) => new SqlParameter("@p" + i, row[i])).ToArray());
                 }
-                return SDone(rows.Rows.Count.ToString());
+                return Ok(rows.Rows.Count.ToString());
             });
         }
 
         /// <summary>The IDs and names of the stations (tableName Station, SCADA database) or of another table of the main database, under a condition.</summary>
         public Message Scada_GetStationOrDivision(string tableName, string condition)
         {
-            return SJob(() => SRows(DbOper.ScadaGetStationNameOrPartitionName(tableName, condition)));
+            return Run(() => SRows(DbOper.ScadaGetStationNameOrPartitionName(tableName, condition)));
         }
 
         #endregion
