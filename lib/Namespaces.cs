@@ -159,3 +159,6 @@ namespace RalveNia.ToolLibrary { }
 namespace Peldavia.LorlaLix.Lawer { }
 namespace Peldavia.LorlaLix.Lawer.Base { }
 namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
+// 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
+// it also imports, holds FaultErrorHandler).
+namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }

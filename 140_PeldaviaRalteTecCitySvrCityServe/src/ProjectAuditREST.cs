@@ -9,6 +9,8 @@ using Peldavia.RalteTecCitySvr.Lawer.Base.Fault;
 using System.Runtime.Serialization;
 using System.Web;
 using System.Configuration;
+// RaltetecCity.* is the RalveNia libraries' former name (274's BLL, 284's models, 113's FlowCase).
+using RaltetecCity = RalveNia;
 namespace Peldavia.RalteTecCitySvr.CityServer_ProjectAudit_CALDEMEX
 {
     /** 服务合约接口，包含REST的描述 */  

@@ -4,7 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Channels;
-using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.RalteTecCitySvr.Lawer.Base.Fault;
 using System.IO;
 

@@ -88,7 +88,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
             return Flows;
         }
 
-        public List<projectAuditConfirm> getProjectAuditConfirmList(out string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
+        public List<projectAuditConfirm> getProjectAuditConfirmList(ref string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
         {
             List<FlowCase> list = new List<FlowCase>();
             FlowCaseBaseOpera flowOpera = new FlowCaseBaseOpera(userid);
@@ -126,7 +126,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
             return pacf;
         }
 
-        public List<projectAuditConfirm> getCurrentUserDoneBox(out string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
+        public List<projectAuditConfirm> getCurrentUserDoneBox(ref string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
         {
             List<FlowCase> list = new List<FlowCase>();
             FlowCaseBaseOpera flowOpera = new FlowCaseBaseOpera(userid);
@@ -162,7 +162,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
             return pacf;
         }
 
-        public List<projectAuditConfirm> getContactCostAuditGatherFile(out string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
+        public List<projectAuditConfirm> getContactCostAuditGatherFile(ref string lastwhere, string userid, string[] flowCodes, string projectName, string projectNum, int pageSize, int pageIndex, string sortFields, string direction)
         {
             List<FlowCase> list = new List<FlowCase>();
             FlowCaseBaseOpera flowOpera = new FlowCaseBaseOpera(userid);
