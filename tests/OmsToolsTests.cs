@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -212,9 +213,12 @@ namespace CityInterface.Tests
             try
             {
                 Assert.That((string)Get("L_CanRefreshOldMapServiceCache")["message"], Is.EqualTo("true"));
-                Assert.That((string)Get("I_RefreshMapServiceCache")["message"], Is.EqualTo("0"));
-                File.WriteAllText(config, before.Replace("</Services>",
-                    "<Server xsi:type=\"gis:_ServiceObj\"><gis:ServiceName>pipe</gis:ServiceName><gis:Describe>管网</gis:Describe><gis:ConfigFile>pipe.xml</gis:ConfigFile></Server></Services>"));
+                Assert.That((string)Get("I_RefreshMapServiceCache")["message"], Is.EqualTo(XDocument.Parse(before).Root.Elements("Server").Count().ToString()));
+                var list = XDocument.Parse(before);
+                list.Root.RemoveNodes();
+                list.Root.Add(XElement.Parse("<Server xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:gis=\"http://Peldavia.MapGISCitySvr.Xsd\" xsi:type=\"gis:_ServiceObj\">"
+                    + "<gis:ServiceName>pipe</gis:ServiceName><gis:Describe>管网</gis:Describe><gis:ConfigFile>pipe.xml</gis:ConfigFile></Server>"));
+                list.Save(config);
                 Assert.That((string)Get("I_RefreshMapServiceCache")["message"], Is.EqualTo("1"));
 
                 File.Delete(schema);

@@ -766,12 +766,6 @@ namespace CityServer.OMS
             return new MemoryStream(new UTF8Encoding(false).GetBytes(JsonConvert.SerializeObject(Web4Export(client, ui), Newtonsoft.Json.Formatting.Indented)));
         }
 
-        private static string ReadBody(Stream requestStream)
-        {
-            using (var reader = new StreamReader(requestStream, Encoding.UTF8))
-                return reader.ReadToEnd();
-        }
-
         public Stream W4_ExportMenus(string client)
         {
             return Web4ExportFile(client, false);
