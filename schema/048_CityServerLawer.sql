@@ -56,15 +56,18 @@ CREATE TABLE SYSPURVIEW (
     PURVIEW int
 );
 
+-- The columns in the order 062's OMS has them (EnumCollection.OMSTableList), which its import of the
+-- dictionary (DbOper.DataDictionaryImport) maps by position.
 CREATE TABLE SYSDATADICTIONARY (
+    -- 062's OMS dictionary (M_, D_): the row's ID.
+    ID0 int,
     NODEID int IDENTITY(1,1) PRIMARY KEY,
-    PARENTID int,
     NODENAME nvarchar(100),
     NODEVALUE nvarchar(500),
+    PARENTID int,
     ORDERID int,
-    -- 062's OMS: a node's extra value (LDAP settings).
+    -- 062's OMS: a node's extra value (LDAP settings; the handheld settings' label).
     RESERVE1 nvarchar(500),
-    -- 062's OMS dictionary (M_, D_): the row's ID and a node's description (RESERVE1 its label).
-    ID0 int,
+    -- 062's OMS dictionary (M_, D_): a node's description.
     RESERVE2 nvarchar(500)
 );

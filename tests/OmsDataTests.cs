@@ -107,11 +107,17 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT t.NODENAME FROM SYSDATADICTIONARY n JOIN SYSDATADICTIONARY t ON t.NODEID = n.PARENTID WHERE n.NODEID = @p0", common), Is.EqualTo("通用配置"));
             Assert.That((string)Get("D_GetDataDictionaryTopOne")["message"], Is.EqualTo(WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置' AND PARENTID = -1").ToString()));
 
-            Assert.That(Site.Get(Service + "D_GetDataDictionaryExport"), Does.Contain("md丙"));
+            // Nodes other tests put in without the row ID that the OMS's own rows have.
+            WorkflowData.Execute("UPDATE SYSDATADICTIONARY SET ID0 = NODEID WHERE ID0 IS NULL");
+            string export = Site.Get(Service + "D_GetDataDictionaryExport");
+            Assert.That(export, Does.Contain("md丙"));
             Ok(Get("D_DeleteDataDictionary?nodeID=" + top));
             Refused(Get("D_DeleteDataDictionary?nodeID=" + top), "不存在");
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE PARENTID = @p0", top), Is.EqualTo(0));
             Refused(Post("D_ImportDataDictionary", "not json"), "格式不正确");
+            Refused(Post("D_ImportDataDictionary", "[{\"ID0\":\"x\",\"nodeID\":\"1\",\"parentID\":\"-1\"}]"), "节点编号不正确");
+            Ok(Post("D_ImportDataDictionary", export));
+            Assert.That(Get("D_GetDataDictionaryList?nodeID=" + top)["root"].Select(n => (string)n["nodeName"]), Is.EqualTo(new[] { "md乙", "md丙" }));
         }
 
         [Test]

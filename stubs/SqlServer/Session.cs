@@ -7,7 +7,7 @@ using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn;
 
-sealed class Session
+sealed partial class Session
 {
     readonly TdsStream tds;
     readonly string database;
@@ -32,6 +32,7 @@ sealed class Session
                     case TdsStream.SqlBatch: Batch(msg); break;
                     case TdsStream.Rpc: Rpc(msg); break;
                     case TdsStream.TransactionManager: Transaction(msg); break;
+                    case BulkLoad: Bulk(msg); break;
                     case TdsStream.Attention: { var w = new TokenWriter(); w.Done(0xFD, 0x20, 0); tds.Write(TdsStream.Reply, w.ToArray()); break; }
                     default: throw new NotSupportedException("TDS message type " + type);
                 }
@@ -96,7 +97,7 @@ sealed class Session
         r.SkipAllHeaders();
         string sql = Encoding.Unicode.GetString(msg, r.Pos, msg.Length - r.Pos);
         var w = new TokenWriter();
-        Execute(sql, new Dictionary<string, object>(), w, false);
+        if (!BulkBatch(sql, w)) Execute(sql, new Dictionary<string, object>(), w, false);
         tds.Write(TdsStream.Reply, w.ToArray());
     }
 
