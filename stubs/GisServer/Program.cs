@@ -41,6 +41,7 @@ static class Program
         HydCalcOper.Register(Operations);
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
+        HitDetectOper.Register(Operations);
 
         foreach (int port in ports)
         {

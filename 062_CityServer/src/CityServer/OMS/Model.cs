@@ -106,6 +106,6 @@ namespace CityServer.OMS
         public string version;
     }
     public class CommonItem { }
-    public class Web4ModuleTreeItem { }
+    public partial class Web4ModuleTreeItem { }
     public partial class MapMenuInfo { }
 }
