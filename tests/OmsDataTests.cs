@@ -50,14 +50,25 @@ namespace CityInterface.Tests
             Assert.That((string)answer["message"], Does.Contain(message));
         }
 
-        /// <summary>The map services the test publishes, taken away whatever happens.</summary>
-        private static void Unpublish(params string[] files)
+        /// <summary>The old configuration of the map services (ConfCenter/CityInterface/Servers), which publishing keeps up.</summary>
+        private static readonly string OldServers = Path.Combine(Root, "ConfCenter", "CityInterface", "Servers");
+
+        private static string OldServiceConfig()
+        {
+            return File.ReadAllText(Path.Combine(OldServers, "ServiceConfig.xml"));
+        }
+
+        /// <summary>The map services the test publishes taken away whatever happens, and the old configuration as it was.</summary>
+        private static void Unpublish(string oldConfig, params string[] files)
         {
             foreach (string file in files)
             {
                 string path = Path.Combine(Solution, "MapServers", file);
                 if (File.Exists(path)) File.Delete(path);
+                string old = Path.Combine(OldServers, Path.GetFileNameWithoutExtension(file) + ".xml");
+                if (File.Exists(old)) File.Delete(old);
             }
+            File.WriteAllText(Path.Combine(OldServers, "ServiceConfig.xml"), oldConfig);
         }
 
         [Test]
@@ -194,6 +205,7 @@ namespace CityInterface.Tests
         public void MapsOfTheGisServerArePublishedAsVectorServicesWithTheirLayers()
         {
             GisMaps.Put("sample");
+            string oldConfig = OldServiceConfig();
             try
             {
                 Assert.That(Get("D_GetGISServerMapList?" + Gis)["root"].Select(m => (string)m["value"]), Does.Contain("sample"));
@@ -218,12 +230,17 @@ namespace CityInterface.Tests
                 Assert.That(Get("D_GetMetaDataPreview?serviceName=md矢量&expandAll=false")[0]["children"].Select(c => (string)c["text"]), Is.EqualTo(new[] { "阀门", "给水管线", "定位线" }));
                 Refused(Get("D_GetLayerList?serviceName=md无此服务"), "不存在");
 
+                // The old configuration names the service, with its layers in a file of its own.
+                Assert.That(OldServiceConfig(), Does.Contain(">md矢量</gis:ServiceName>"));
+                Assert.That(File.ReadAllText(Path.Combine(OldServers, "md矢量.xml")), Does.Contain(">给水管线</gis:LayerName>"));
+
                 Ok(Get("D_DeleteVectorService?serviceName=md矢量"));
                 Refused(Get("D_DeleteVectorService?serviceName=md矢量"), "不存在");
+                Assert.That(OldServiceConfig(), Does.Not.Contain("md矢量"));
             }
             finally
             {
-                Unpublish("md矢量.civs");
+                Unpublish(oldConfig, "md矢量.civs");
             }
         }
 
@@ -231,6 +248,7 @@ namespace CityInterface.Tests
         public void TileServicesArePublishedAndCombinedByTheirLevels()
         {
             File.WriteAllText(Path.Combine(GisMaps.Folder, "md瓦片.json"), "{\"tileLevels\":6,\"layers\":[]}");
+            string oldConfig = OldServiceConfig();
             try
             {
                 Ok(Get("D_PublicCIVTileService?" + Gis + "&projectName=md瓦片&serviceName=md瓦片一&description=a"));
@@ -262,7 +280,7 @@ namespace CityInterface.Tests
             }
             finally
             {
-                Unpublish("md瓦片一.tile", "md瓦片二.tile", "md组合.tile", "md影像.ims");
+                Unpublish(oldConfig, "md瓦片一.tile", "md瓦片二.tile", "md组合.tile", "md影像.ims");
             }
         }
 
@@ -313,7 +331,7 @@ namespace CityInterface.Tests
             }
             finally
             {
-                Unpublish("md表格.table");
+                Unpublish(OldServiceConfig(), "md表格.table");
             }
         }
 

@@ -3,7 +3,8 @@
 // are the XML that the client's XmlSerializer reads into CityServer.DataTypes' MapServiceInfo and
 // LayerDetails; text beyond ASCII goes as character references, which the client's filter of
 // unprintable characters lets through. A map document may give "tileLevels" (how many tile levels its
-// tile service has), which the map's metadata then carry.
+// tile service has, which the map's metadata then carry, its origin at the top left of the features)
+// and "wkid" (its spatial reference, else 0).
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -32,28 +33,33 @@ static class WebGisPlusOper
         return sb.ToString();
     }
 
-    /// <summary>The extent of the features, as the Extent element.</summary>
+    /// <summary>The extent of the features (all 0 without any), as the Extent element.</summary>
     static string Extent(string element, IEnumerable<Feature> features)
     {
         var points = features.Where(f => f.geometry != null).SelectMany(f => f.geometry.Parts()).SelectMany(p => p).ToList();
-        if (points.Count == 0) return "";
+        if (points.Count == 0) points.Add(new Pt(0, 0));
         return "<" + element + "><xmin>" + Xml.Text(points.Min(p => p.X)) + "</xmin><ymin>" + Xml.Text(points.Min(p => p.Y)) + "</ymin><xmax>" +
                Xml.Text(points.Max(p => p.X)) + "</xmax><ymax>" + Xml.Text(points.Max(p => p.Y)) + "</ymax></" + element + ">";
     }
 
     static string MetaData(MapDocument map, string mapName)
     {
-        var sb = new StringBuilder("<MapServiceInfo><mapName>" + Xml.Escape(mapName) + "</mapName>");
-        sb.Append(Extent("fullExtent", map.layers.SelectMany(l => l.features)));
+        string path = Path.Combine(MapDocument.Folder, mapName + ".json");
+        JsonNode document = JsonNode.Parse(File.ReadAllText(path));
+        var features = map.layers.SelectMany(l => l.features).ToList();
+        var sb = new StringBuilder("<MapServiceInfo><mapName>" + Xml.Escape(mapName) + "</mapName><units>civMeters</units>");
+        sb.Append(Extent("fullExtent", features)).Append(Extent("initialExtent", features));
+        sb.Append("<spatialReference><wkid>" + ((int?)document?["wkid"] ?? 0) + "</wkid></spatialReference>");
         sb.Append("<layers>");
         foreach (var layer in map.layers)
             sb.Append("<LayerInfo><id>" + layer.id + "</id><name>" + Xml.Escape(layer.name) + "</name><defaultVisibility>true</defaultVisibility><parentLayerId>-1</parentLayerId></LayerInfo>");
         sb.Append("</layers>");
-        string path = Path.Combine(MapDocument.Folder, mapName + ".json");
-        int levels = (int?)JsonNode.Parse(File.ReadAllText(path))?["tileLevels"] ?? 0;
+        int levels = (int?)document?["tileLevels"] ?? 0;
         if (levels > 0)
         {
-            sb.Append("<tileInfo><dpi>96</dpi><format>PNG</format><rows>256</rows><cols>256</cols><lods>");
+            var points = features.Where(f => f.geometry != null).SelectMany(f => f.geometry.Parts()).SelectMany(p => p).ToList();
+            sb.Append("<tileInfo><dpi>96</dpi><format>PNG</format><rows>256</rows><cols>256</cols><origin><x>" + Xml.Text(points.Count == 0 ? 0 : points.Min(p => p.X)) +
+                      "</x><y>" + Xml.Text(points.Count == 0 ? 0 : points.Max(p => p.Y)) + "</y></origin><lods>");
             for (int level = 0; level < levels; level++)
                 sb.Append("<LOD><level>" + level + "</level><resolution>" + Xml.Text(1024.0 / (1 << level)) + "</resolution><scale>" + Xml.Text(4096000.0 / (1 << level)) + "</scale></LOD>");
             sb.Append("</lods></tileInfo>");
@@ -66,7 +72,7 @@ static class WebGisPlusOper
         var sb = new StringBuilder("<LayerDetails><id>" + layer.id + "</id><name>" + Xml.Escape(layer.name) + "</name><geometryType>" +
                                    (layer.geometryType == "line" ? "civGeometryPolyline" : layer.geometryType == "polygon" ? "civGeometryPolygon" : "civGeometryPoint") + "</geometryType>");
         sb.Append(Extent("extent", layer.features));
-        sb.Append("<fields>");
+        sb.Append("<subLayers /><fields>");
         foreach (var field in layer.fields)
             sb.Append("<Field><name>" + Xml.Escape(field.name) + "</name><type>" + Xml.Escape(field.type) + "</type><alias>" + Xml.Escape(field.alias ?? field.name) +
                       "</alias><nullable>true</nullable><editable>true</editable><visible>true</visible></Field>");
