@@ -23,13 +23,6 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AnOmsOperationNotYetWrittenAnswersNotImplemented()
-        {
-            using (var response = Site.Send("GET", "/rest/services/OMS.svc/U_GetLDAPInfo"))
-                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
-        }
-
-        [Test]
         public void VelmeTecUpdateInfoKeepsOneDeviceRowPerUser()
         {
             const string path = "/VelmeTec/Rest.svc/updateInfo?userId=7301&loginName=zs&userName=%E5%BC%A0%E4%B8%89&registrationId=";

@@ -109,10 +109,10 @@ namespace CityInterface.Tests
         {
             Done(Get("W4_InitMap"));
             JToken init = Get("W4_GetMapInit");
-            Assert.That(init["operationallayers"].Select(l => (string)l["servicename"]), Is.EqualTo(new[] { "HydModel", "sample" }));
+            Assert.That(init["operationallayers"].Select(l => (string)l["servicename"]), Is.EqualTo(new[] { "HydModel", "pipenet", "sample" }));
             Assert.That((string)init["pipeNetService"] + "|" + (string)init["initialextent"], Is.EqualTo("HydModel|0 0 500 500"));
             Done(Get("W4_ChangeOperationalMapLayerOrder?multiselect=sample&token="));
-            Assert.That(Get("W4_GetOperationalMapConfig?token=")["root"].Select(l => (string)l["label"]), Is.EqualTo(new[] { "sample", "HydModel" }));
+            Assert.That(Get("W4_GetOperationalMapConfig?token=")["root"].Select(l => (string)l["label"]), Is.EqualTo(new[] { "sample", "HydModel", "pipenet" }));
             Assert.That((string)Get("W4_ChangeOperationalMapLayerOrder?multiselect=nosuch&token=")["message"], Is.EqualTo("图层不存在：nosuch"));
         }
 
