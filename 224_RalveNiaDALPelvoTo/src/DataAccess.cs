@@ -66,5 +66,10 @@ namespace RalveNia.DAL.PelvoTo
             string classname = path + ".AttachmentInfoMgr";
             return (IAttachmentInfoMgr)Assembly.Load("RalveNia.DAL.SoldeNex").CreateInstance(classname);
         }
+        public static IPipeLineMgr createPipeLineMgr()
+        {
+            string classname = path + ".PipeLineMgr";
+            return (IPipeLineMgr)Assembly.Load("RalveNia.DAL.SoldeNex").CreateInstance(classname);
+        }
     }
 }

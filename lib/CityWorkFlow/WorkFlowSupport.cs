@@ -40,6 +40,12 @@ namespace CityWorkFlow.Module
             return BizCommon.GetSysDictionary(nodeName).Select(d => new CityWorkFlow.Entity.DataDict { NODEID = d.NODEID, NODENAME = d.NODENAME, NODEVALUE = d.NODEVALUE, PARENTID = d.PARENTID, ORDERID = d.ORDERID }).ToList();
         }
 
+        /// <summary>The node of that name among the children of the top node parentName (220's file types), or null.</summary>
+        public static CityWorkFlow.Entity.DataDict getNodeFromDataDic(string nodeName, string parentName)
+        {
+            return getDataDict(parentName).FirstOrDefault(d => d.NODENAME == nodeName);
+        }
+
         /// <summary>The name of the user's department (its first FLOW_GROUPS of type 1), "" when it has none.</summary>
         public static string GetDepartmentByUserID3(int userID)
         {
