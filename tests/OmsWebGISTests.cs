@@ -96,6 +96,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheClientShowsAUserTheMenusOfItsRoles()
+        {
+            string role = AddRole("抄表员");
+            string group = (string)Get("W_AddMenuGroup?parentMenuID=-1&label=" + Q("抄表") + "&icon=" + S + "&folder=" + program)["roleID"];
+            string read = AddMenu(group, "抄表", "r.swf"), audit = AddMenu(group, "审核", "a.swf");
+            Done(Post("W_SetMenuToRole", "{\"roleID\":\"" + role + "\",\"menuNameList\":\"" + read + "\"}"));
+            string user = AddUser(AddOU("部门" + sub), "t" + sub, "赵" + sub);
+            Done(Post("W_ChooseUserToRole", "{\"roleID\":\"" + role + "\",\"userList\":\"" + user + "\"}"));
+            WorkflowData.Execute("UPDATE FLOW_USERS SET token = @p0, tokenexpiration = 99999999999999 WHERE 用户ID = @p1", "tk" + sub, user);
+
+            // The configuration centre serves the sub-system's config.xml with the menus the user's roles are granted.
+            string config = Site.Get("/rest/services/configcenter.svc/" + sub + "/ConfigData/config.xml?token=tk" + sub);
+            Assert.That(config, Does.Contain("r.swf").And.Not.Contain("a.swf"));
+        }
+
+        [Test]
         public void MenuGroupsAndMenusAreWrittenToTheConfigWithTheirGrants()
         {
             string role = AddRole("值班员");

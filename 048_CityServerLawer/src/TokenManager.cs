@@ -9,8 +9,8 @@ namespace CityServer.Lawer
     /// Tokens of signed-in users, kept in FLOW_USERS (token, and tokenexpiration in milliseconds
     /// since 1970 as Utils.ToMilliseconds1970 gives it), and what a token's user may see of a
     /// client (webgis, ...): its map roles (FLOW_GROUPS of type 2 named 地图_&lt;map service&gt;
-    /// for that client) and its menus (SYSMENUTREE nodes of that client granted to its roles
-    /// through SYSPURVIEW).
+    /// for that client) and its menus (the IDs of the client's config.xml widgets that the OMS
+    /// grants its roles of that client in CIVROLEMENU).
     /// </summary>
     public static class TokenManager
     {
@@ -53,17 +53,17 @@ namespace CityServer.Lawer
         }
 
         /// <summary>
-        /// NODEIDs of the client's menus granted to the token's roles; null when the client has
-        /// no menus at all, so that nothing is filtered.
+        /// IDs of the client's menus granted to the token's roles of that client; null when no
+        /// role of the client is granted any menu, so that nothing is filtered.
         /// </summary>
         public static List<string> GetWebGISMenuByToken(string client, string token)
         {
-            object menus = DataBaseHelper.ExecuteScalar("select count(*) from SYSMENUTREE where VISIBLE = @client", DbPara.New("client", client));
+            object menus = DataBaseHelper.ExecuteScalar("select count(*) from CIVROLEMENU where 角色ID in (select 机构ID from FLOW_GROUPS where 类型 = 2 and VISIBLE = @client)", DbPara.New("client", client));
             if (menus == null || menus == DBNull.Value || Convert.ToInt32(menus) == 0)
             {
                 return null;
             }
-            return Column("select NODEID from SYSMENUTREE where VISIBLE = @client and NODEID in (select RESID from SYSPURVIEW where ROLECODE in (select 编码 from FLOW_GROUPS where 类型 = 2 and 机构ID in (" + UserRoles + ")))",
+            return Column("select distinct 菜单ID from CIVROLEMENU where 角色ID in (select 机构ID from FLOW_GROUPS where 类型 = 2 and VISIBLE = @client and 机构ID in (" + UserRoles + "))",
                 DbPara.New("client", client), DbPara.New("token", token));
         }
 
