@@ -647,7 +647,7 @@ namespace CityServer.OMS
             {
                 success = true,
                 message = "",
-                root = Directory.GetFiles(SolutionFolder)
+                root = Directory.GetFiles(SolutionFolder.Replace('\\', '/'))
                     .Select(Path.GetFileName).Where(n => EnumCollection.serviceInitNameList_Web5.ContainsKey(n.ToLower())).OrderBy(n => n)
                     .Select(n => new { text = EnumCollection.serviceInitNameList_Web5[n.ToLower()], value = n }).ToList()
             });
@@ -764,12 +764,6 @@ namespace CityServer.OMS
             response.ContentType = "application/octet-stream";
             response.Headers["Content-Disposition"] = "attachment; filename=" + (ui ? "ui.json" : "menu.json");
             return new MemoryStream(new UTF8Encoding(false).GetBytes(JsonConvert.SerializeObject(Web4Export(client, ui), Newtonsoft.Json.Formatting.Indented)));
-        }
-
-        private static string ReadBody(Stream requestStream)
-        {
-            using (var reader = new StreamReader(requestStream, Encoding.UTF8))
-                return reader.ReadToEnd();
         }
 
         public Stream W4_ExportMenus(string client)

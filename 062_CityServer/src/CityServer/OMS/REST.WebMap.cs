@@ -25,14 +25,9 @@ namespace CityServer.OMS
         /// <summary>
         /// A configuration file of the solution's configuration centre, its name checked to stay in it.
         /// </summary>
-        private static string SolutionFolder
-        {
-            get { return Path.GetFullPath(Path.Combine(AppHome.ConfigCenter.Replace('\\', '/'), AppConfigXml.SolutionName)); }
-        }
-
         private static string SolutionFile(params string[] parts)
         {
-            string root = SolutionFolder;
+            string root = Path.GetFullPath(SolutionFolder.Replace('\\', '/'));
             string file = Path.GetFullPath(Path.Combine(new[] { root }.Concat(parts.Select(p => (p ?? "").Replace('\\', '/'))).ToArray()));
             if (parts.Any(string.IsNullOrWhiteSpace) || !file.StartsWith(root + Path.DirectorySeparatorChar))
                 throw new Exception("文件名不可用：" + string.Join("/", parts));
