@@ -50,6 +50,9 @@ namespace CityInterface.Tests
             Done(Get("W4_UpdateChildWebsite?childrenWebsiteID=" + a + "&webSiteName=" + Q("管网系统") + "&icon=c.png&subSystemCatalog=" + Q("./pipe2") + "&client=" + client + "&oldPageUrl=" + Q("./pipe") + "&relatedRoleList=" + code));
             JToken info = Get("W4_GetChildrenWebsiteInfo?childrenWebsiteID=" + a)["root"];
             Assert.That((string)info["text"] + (string)info["pageUrl"] + (string)info["imageUrl"] + (string)info["roleList"][0]["roleName"], Is.EqualTo("管网系统./pipe2c.png调度"));
+            Done(Get("W4_EditMenu?menuID=" + b + "&visible=&menuName=" + Q("营收") + "&pageUrl=" + Q("./rev") + "&oldPageUrl=&imageUrl=b.png&config=" + Q("x=10;y=20") + "&relatedRoleList="));
+            JToken place = Get("W4_GetChildStationLocation")["root"].Single(s => (string)s["id"] == b);
+            Assert.That((string)place["x"] + "," + (string)place["y"] + "," + (string)place["client"], Is.EqualTo("10,20," + client));
             Done(Get("W4_DragChildWebsite?menuList=" + b + "," + a));
             Assert.That(OmsUsersTests.Get("Web4GetMenuList?client=" + client).Select(m => (string)m["text"]), Is.EqualTo(new[] { "营收", "管网系统" }));
             Assert.That((string)Get("W4_DragChildWebsite?menuList=" + b + ",987654")["message"], Is.EqualTo("菜单不存在"));

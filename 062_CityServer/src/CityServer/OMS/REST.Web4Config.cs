@@ -617,7 +617,7 @@ namespace CityServer.OMS
 
         /// <summary>
         /// The place of each child website: x and y of its settings (CONFIG, key=value pairs joined
-        /// by ; or &amp;).
+        /// by ; (；, as the services' parameter check passes it on) or &amp;).
         /// </summary>
         public Message W4_GetChildStationLocation()
         {
@@ -627,7 +627,7 @@ namespace CityServer.OMS
                 message = "",
                 root = DbOper.ExecuteDataTable("select * from SYSMENUTREE where PARENTID = -1 order by VISIBLE,ORDERID,NODEID").Rows.Cast<DataRow>().Select(r =>
                 {
-                    var config = (Cell(r, "CONFIG") ?? "").Split(';', '&').Select(p => p.Split('=')).Where(p => p.Length == 2).GroupBy(p => p[0].Trim()).ToDictionary(g => g.Key, g => g.First()[1].Trim());
+                    var config = (Cell(r, "CONFIG") ?? "").Split(';', '；', '&').Select(p => p.Split('=')).Where(p => p.Length == 2).GroupBy(p => p[0].Trim()).ToDictionary(g => g.Key, g => g.First()[1].Trim());
                     return new { id = Cell(r, "NODEID"), text = Cell(r, "NODENAME"), client = Cell(r, "VISIBLE"), icon = Cell(r, "DEFAULTIMGURL"), x = config.ContainsKey("x") ? config["x"] : "", y = config.ContainsKey("y") ? config["y"] : "" };
                 }).ToList()
             });
