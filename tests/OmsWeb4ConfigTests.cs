@@ -109,10 +109,12 @@ namespace CityInterface.Tests
         {
             Done(Get("W4_InitMap"));
             JToken init = Get("W4_GetMapInit");
-            Assert.That(init["operationallayers"].Select(l => (string)l["servicename"]), Is.EqualTo(new[] { "HydModel", "sample" }));
+            var services = Directory.GetFiles(Path.Combine(Solution, "MapServers"), "*.civs").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToList();
+            Assert.That(init["operationallayers"].Select(l => (string)l["servicename"]), Is.EqualTo(services));
+            // HydModel comes first and is the pipe network's; sample is the first with an extent.
             Assert.That((string)init["pipeNetService"] + "|" + (string)init["initialextent"], Is.EqualTo("HydModel|0 0 500 500"));
             Done(Get("W4_ChangeOperationalMapLayerOrder?multiselect=sample&token="));
-            Assert.That(Get("W4_GetOperationalMapConfig?token=")["root"].Select(l => (string)l["label"]), Is.EqualTo(new[] { "sample", "HydModel" }));
+            Assert.That(Get("W4_GetOperationalMapConfig?token=")["root"].Select(l => (string)l["label"]).Take(2), Is.EqualTo(new[] { "sample", "HydModel" }));
             Assert.That((string)Get("W4_ChangeOperationalMapLayerOrder?multiselect=nosuch&token=")["message"], Is.EqualTo("图层不存在：nosuch"));
         }
 
