@@ -72,7 +72,8 @@ namespace CityServer.OMS
 
         public SQLiteHelper(string file)
         {
-            this.file = file;
+            // OMSPath's names use the Windows separator; SQLite (native) opens the name as given.
+            this.file = file.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         public int ExecuteNonQuery(string sql)

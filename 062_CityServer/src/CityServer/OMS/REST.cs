@@ -63,16 +63,6 @@ namespace CityServer.OMS
             };
         }
 
-        public List<string> GetSolutionDbTableList(GetDataBaseConfigResult config, out string message)
-        {
-            throw Pending();
-        }
-
-        public DbOperationResult S_DatabaseUpgradeBaseResult(string ip, string dbName, string userName, string password, List<string> notFixTables)
-        {
-            throw Pending();
-        }
-
         /// <summary>
         /// The encoding of a script file by its byte order mark; without one, the system's
         /// default (the scripts' own code page).
