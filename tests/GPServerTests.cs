@@ -132,6 +132,110 @@ namespace CityInterface.Tests
             Assert.That(JObject.Parse(Site.Get(Service + query + "1"))["data"].Select(d => (string)d["fileName"]), Is.EqualTo(new[] { "a1.dwg" }));
             // A period before the exports finds none.
             Assert.That((int)JObject.Parse(Site.Get(Service + "/getCADLogNew?startDate=2030-01-01&endDate=2030-12-31&user=&departName=&pageSize=2&pageIndex=0"))["total"], Is.EqualTo(0));
+
+            // The older log takes the condition itself, each row with its user's first department.
+            JArray log = JArray.Parse(Site.Get(Service + "/getCADLog?where=" + Q("where t.用户ID = 9301")));
+            Assert.That(log.Select(l => (string)l["fileName"] + ":" + l["loginName"] + ":" + l["department"]).OrderBy(x => x), Is.EqualTo(new[] { "a1.dwg:cad.a:测绘科", "a2.dwg:cad.a:测绘科", "a3.dwg:cad.a:测绘科" }));
+            Assert.That(Site.Get(Service + "/getCADLog?where=" + Q("where t.工号 = 'cad.a'")), Does.Contain("参数中存在非法字符"));
+        }
+   
+        [Test]
+        public void NullValueCheckFindsTheEmptyFieldInTheAreaAndRefusesAFieldTheLayerLacks()
+        {
+            GisMaps.Put("sample");
+            // Two valves more in the map document: one with an empty number inside the area, one without a number outside it.
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            JArray valves = (JArray)map["layers"][0]["features"];
+            valves.Add(JObject.Parse("{\"OID\":3,\"attributes\":{\"编号\":\"\"},\"geometry\":{\"x\":150,\"y\":150}}"));
+            valves.Add(JObject.Parse("{\"OID\":4,\"attributes\":{},\"geometry\":{\"x\":900,\"y\":900}}"));
+            File.WriteAllText(path, map.ToString());
+
+            string area = "{\"xmin\":0,\"ymin\":0,\"xmax\":500,\"ymax\":500}";
+            Assert.That(Site.Post(Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("编号") + "&geometry=" + Q(area), "application/x-www-form-urlencoded"), Is.EqualTo("[3]"));
+            Assert.That(Site.Post(Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("编号") + "&geometry=" + Q("{\"rings\":[[[0,0],[1000,0],[1000,1000],[0,1000],[0,0]]]}"), "application/x-www-form-urlencoded"), Is.EqualTo("[3,4]"));
+            using (var response = Site.Send("POST", Service + "/sample/CheckNullValue", "nlayerId=0&strFieldName=" + Q("口径") + "&geometry=" + Q(area), "application/x-www-form-urlencoded"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层阀门中没有字段：口径"));
+            }
+        }
+   
+        [Test]
+        public void EndNodeHandlingIsWrittenOnTheFeatureAndKeptInItsHistoryAndAnUnknownFeatureIsRefused()
+        {
+            GisMaps.Put("sample");
+            // The valve layer gets the fields of the handling.
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            foreach (string field in new[] { "处理人", "处理时间", "处理状态" })
+                ((JArray)map["layers"][0]["fields"]).Add(new JObject { ["name"] = field, ["type"] = "civFieldTypeString" });
+            File.WriteAllText(path, map.ToString());
+
+            string handled = "objectId=2&dealMan=" + Q("张三") + "&dealManField=" + Q("处理人") + "&dealTime=2031-05-01&dealTimeField=" + Q("处理时间") +
+                "&dealState=" + Q("已处理") + "&dealStateField=" + Q("处理状态");
+            Assert.That((bool)JObject.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandle", handled, "application/x-www-form-urlencoded"))["success"], Is.True);
+            JObject valve = (JObject)JObject.Parse(GisMaps.Read("sample"))["layers"][0]["features"].First(f => (int)f["OID"] == 2);
+            Assert.That((string)valve["attributes"]["处理人"] + "," + valve["attributes"]["处理时间"] + "," + valve["attributes"]["处理状态"], Is.EqualTo("张三,2031-05-01,已处理"));
+
+            JArray history = JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=2", "application/x-www-form-urlencoded"));
+            Assert.That(history.Select(h => (string)h["处理人"] + "," + h["处理时间"] + "," + h["处理状态"]).Last(), Is.EqualTo("张三,2031-05-01,已处理"));
+            Assert.That(JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=1", "application/x-www-form-urlencoded")).Count, Is.EqualTo(0));
+
+            JObject refused = JObject.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandle", handled.Replace("objectId=2", "objectId=9"), "application/x-www-form-urlencoded"));
+            Assert.That((string)refused["error"]["message"], Does.Contain("没有要素：9"));
+            Assert.That(JArray.Parse(Site.Post(Service + "/sample/0/NetEndNodeHandleHistory", "objectId=9", "application/x-www-form-urlencoded")).Count, Is.EqualTo(0));
+        }
+   
+        [Test]
+        public void PrintPagesCoverTheAreaTopRowFirstAndAScaleAboveOneOrAnUnknownPaperIsRefused()
+        {
+            // At 25.4 dpi a pixel is a millimetre: A4 upright is 210 x 297 pixels.
+            string page = Service + "/sample/printMap/calcPage?paperSize={0}&margin=10,10,10,10&dpi=25.4&orientation=portrait&scale={1}&geometry=";
+            JArray one = JArray.Parse(Site.Get(string.Format(page, "A4", "-1") + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":100,\"ymax\":100}")));
+            JToken fit = one[0][0];
+            // The square area fits the 190-wide printable width; the page is centred upright.
+            Assert.That((int)fit["left"] + "," + fit["top"] + "," + fit["width"] + "," + fit["height"], Is.EqualTo("10,54,190,190"));
+            Assert.That((int)fit["paperPixWidth"] + "x" + fit["paperPixHeight"], Is.EqualTo("210x297"));
+
+            // 1:1000 makes 500 m 500 mm: three pages across, two down, the top row first.
+            JArray pages = JArray.Parse(Site.Get(string.Format(page, "A4", "0.001") + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":500,\"ymax\":500}")));
+            Assert.That(pages.Select(row => row.Count()), Is.EqualTo(new[] { 3, 3 }));
+            Assert.That(pages[0].Select(p => (double)p["extent"]["xmin"] + "-" + (double)p["extent"]["xmax"]), Is.EqualTo(new[] { "0-145", "145-355", "355-500" }));
+            Assert.That(pages.Select(row => (double)row[0]["extent"]["ymin"] + "-" + (double)row[0]["extent"]["ymax"]), Is.EqualTo(new[] { "250-500", "0-250" }));
+
+            foreach (var refused in new[] { new[] { "A4", "2", "比例尺不支持" }, new[] { "B9", "-1", "纸张大小未识别" } })
+                using (var response = Site.Send("GET", string.Format(page, refused[0], refused[1]) + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":100,\"ymax\":100}")))
+                {
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                    Assert.That(Site.Read(response), Does.Contain(refused[2]));
+                }
+        }
+
+        [Test]
+        public void AFileOfTheSolutionsTemporaryFolderIsDownloadedWithItsTypeAndAMissingOneRefused()
+        {
+            string folder = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "GPTest"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "断面.png"), new byte[] { 137, 80, 78, 71, 1, 2, 3 });
+            try
+            {
+                using (var response = Site.Send("GET", Service + "/sample/fileDownload/GPTest/" + Q("断面.png")))
+                {
+                    Assert.That(response.ContentType, Is.EqualTo("image/png"));
+                    using (var memory = new MemoryStream())
+                    {
+                        response.GetResponseStream().CopyTo(memory);
+                        Assert.That(memory.ToArray(), Is.EqualTo(new byte[] { 137, 80, 78, 71, 1, 2, 3 }));
+                    }
+                }
+                using (var response = Site.Send("GET", Service + "/sample/fileDownload/GPTest/none.png"))
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

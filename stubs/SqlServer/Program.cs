@@ -14,12 +14,13 @@ static class Program
 {
     /// <summary>The catalog views the code asks whether a table or column exists: sysobjects, syscolumns,
     /// INFORMATION_SCHEMA.TABLES/COLUMNS, sys.tables/objects/columns/indexes (object ids are the names; every table is in
-    /// the one schema dbo, schema_id 1). A bigint
+    /// the one schema dbo, schema_id 1); sys.databases names the stand-in's own database; sysindexes gives each table's
+    /// row count (its heap row, indid 0). A bigint
     /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
     /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.
     /// systypes, sys.types and the columns' types, lengths and nullability in syscolumns and sys.columns (tsql_columns:
     /// also precision, scale and identity, as COLUMNPROPERTY reads them); sysdatabases holds the stand-in's one database.</summary>
-    const string CatalogViews = @"
+    internal const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS xtype,
@@ -53,7 +54,10 @@ CREATE VIEW IF NOT EXISTS systypes AS SELECT DISTINCT xusertype, xusertype AS na
 CREATE VIEW IF NOT EXISTS sys_types AS SELECT DISTINCT xusertype AS user_type_id, xusertype AS name FROM tsql_columns;
 CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT 'CityInterface' AS name, 1 AS dbid;
 CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS object_id, name COLLATE NOCASE AS name, rowid AS index_id,
-  'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';";
+  'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';
+CREATE VIEW IF NOT EXISTS sys_databases AS SELECT 'CityInterface' AS name, 1 AS database_id;
+CREATE VIEW IF NOT EXISTS sysindexes AS SELECT name COLLATE NOCASE AS id, name COLLATE NOCASE AS name, 0 AS indid, tsql_rows(name) AS rows
+  FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\';";
 
     static int Main(string[] args)
     {

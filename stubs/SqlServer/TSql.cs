@@ -187,15 +187,16 @@ static class TSql
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             toks = Names(toks);
             toks = DateLiterals(toks);
+            toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
-            toks = SelectAliases(toks);
-            toks = RowNumbers(toks);
             toks = OrderByNames(toks);
             toks = Top(toks);
+            toks = SelectAliases(toks);
             toks = OffsetFetch(toks);
+            toks = RowNumber(toks);
             toks = Arithmetic(toks, 0, toks.Count);
             result.Add(new Statement(Join(toks).Trim()));
             // CREATE TABLE t (c bigint IDENTITY ...): c is noted in tsql_bigint_identity, so that it reads as bigint (Program.CatalogViews, Results).
@@ -356,6 +357,19 @@ static class TSql
                 continue;
             }
             r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A string literal compared with = or &lt;&gt; ("xType = 'U '") loses its trailing spaces: SQL Server ignores them
+    /// in comparisons, SQLite does not.</summary>
+    static List<Tok> TrailingSpaces(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
         }
         return r;
     }
@@ -572,60 +586,41 @@ static class TSql
         return toks;
     }
 
-    /// <summary>"SELECT 表名 = d.name, ...": T-SQL's "alias = expression" in a select list becomes "expression AS alias".</summary>
+    static readonly HashSet<string> SelectListEnd = new(StringComparer.OrdinalIgnoreCase) { "from", "into", "where", "group", "order", "having", "union", "except", "intersect", "limit" };
+
+    /// <summary>SELECT ..., alias = expression, ...: SQL Server's other way of naming a column of the select
+    /// list becomes expression AS alias (a select inside an item is handled in its turn).</summary>
     static List<Tok> SelectAliases(List<Tok> toks)
     {
-        var r = new List<Tok>();
-        var selects = new Stack<bool>();
-        int depth = 0;
-        bool inList = false, itemStart = false;
-        for (int i = 0; i < toks.Count; i++)
+        var r = new List<Tok>(toks);
+        for (int i = 0; i < r.Count; i++)
         {
-            var t = toks[i];
-            if (t.IsOp("(")) { selects.Push(inList); inList = false; depth++; }
-            else if (t.IsOp(")") && depth > 0) { inList = selects.Pop(); depth--; }
-            else if (t.Is("select")) { inList = true; itemStart = true; r.Add(t); continue; }
-            else if (inList && (t.Is("from") || t.Is("where") || t.Is("into") || t.Is("union"))) inList = false;
-            if (inList && itemStart && (t.Type == T.Word || t.Type == T.Quoted) && !t.Is("distinct") && !t.Is("top")
-                && Next(toks, i + 1) is int eq && toks[eq].IsOp("=") && Next(toks, eq + 1) is int e)
+            if (!r[i].Is("select")) continue;
+            var items = new List<(int From, int To)>();
+            int depth = 0, start = i + 1, j = i + 1;
+            for (; j < r.Count; j++)
             {
-                // The expression runs to the next comma of this list (or its end).
-                int end = e, d = 0;
-                for (; end < toks.Count; end++)
-                {
-                    if (toks[end].IsOp("(")) d++;
-                    else if (toks[end].IsOp(")")) { if (d == 0) break; d--; }
-                    else if (d == 0 && (toks[end].IsOp(",") || toks[end].Is("from") || toks[end].Is("where") || toks[end].Is("into"))) break;
-                }
-                r.AddRange(SelectAliases(toks.GetRange(e, end - e)));
-                r.AddRange(Tokenize(" AS "));
-                r.Add(t);
-                r.Add(new Tok(T.Space, " "));
-                i = end - 1;
-                itemStart = false;
-                continue;
+                if (r[j].IsOp("(")) depth++;
+                else if (r[j].IsOp(")") && depth-- == 0) break;
+                else if (depth == 0 && (r[j].Type == T.Word && SelectListEnd.Contains(r[j].Text) || r[j].IsOp(";"))) break;
+                else if (depth == 0 && r[j].IsOp(",")) { items.Add((start, j)); start = j + 1; }
             }
-            if (t.Type != T.Space) itemStart = inList && t.IsOp(",");
-            r.Add(t);
+            items.Add((start, j));
+            for (int k = items.Count - 1; k >= 0; k--)
+            {
+                var (from, to) = items[k];
+                int? name = Next(r, from);
+                int? eq = name is int n && n < to ? Next(r, n + 1) : null;
+                if (!(name is int a) || !(eq is int e) || e >= to || !r[e].IsOp("=") || !(r[a].Type == T.Quoted || r[a].Type == T.Word && !Keywords.Contains(r[a].Text))) continue;
+                int last = to;
+                while (last > e + 1 && r[last - 1].Type == T.Space) last--;
+                var expression = r.GetRange(e + 1, last - e - 1);
+                var alias = r[a];
+                r.RemoveRange(a, last - a);
+                r.InsertRange(a, expression.Concat(new[] { new Tok(T.Space, " "), W("AS"), new Tok(T.Space, " "), alias }));
+            }
         }
         return r;
-    }
-
-    /// <summary>ROW_NUMBER() OVER (...) becomes CAST(ROW_NUMBER() OVER (...) AS INTEGER): a paging query's
-    /// "where t.num > @start" compares the number with a text parameter, which SQL Server converts to a number
-    /// and SQLite converts only for a column of numeric affinity (which the CAST gives the subquery's column).</summary>
-    static List<Tok> RowNumbers(List<Tok> toks)
-    {
-        for (int i = 0; i < toks.Count; i++)
-        {
-            if (!toks[i].Is("row_number") || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) continue;
-            if (!(Next(toks, Close(toks, open) + 1) is int over) || !toks[over].Is("over") || !(Next(toks, over + 1) is int w) || !toks[w].IsOp("(")) continue;
-            int end = Close(toks, w);
-            toks.InsertRange(end + 1, Tokenize(" AS INTEGER)"));
-            toks.InsertRange(i, Tokenize("CAST("));
-            i = end + 2;
-        }
-        return toks;
     }
 
     /// <summary>"select t1.ID, ... from a t1 left join b t2 ... order by ID": T-SQL takes a bare name of the
@@ -873,6 +868,29 @@ static class TSql
         return i;
     }
 
+    /// <summary>ROW_NUMBER() OVER (...) is an integer in SQL Server, and a page's "WHERE t.n > @start" compares
+    /// it with a text parameter as a number; SQLite compares a number without affinity with text as
+    /// smaller, so the row number gets integer affinity: CAST(ROW_NUMBER() OVER (...) AS INTEGER).</summary>
+    static List<Tok> RowNumber(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Is("row_number") && Next(toks, i + 1) is int open && toks[open].IsOp("(") && Next(toks, Close(toks, open) + 1) is int over && toks[over].Is("over")
+                && Next(toks, over + 1) is int window && toks[window].IsOp("("))
+            {
+                int end = Close(toks, window);
+                r.AddRange(Tokenize("CAST("));
+                r.AddRange(toks.GetRange(i, end - i + 1));
+                r.AddRange(Tokenize(" AS INTEGER)"));
+                i = end;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
+    }
+
     /// <summary>Adds the SQL Server functions SQLite lacks to a connection.</summary>
     public static void AddFunctions(SqliteConnection c)
     {
@@ -895,6 +913,14 @@ static class TSql
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
+        // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
+        c.CreateFunction<object, object>("object_name", id => id, true);
+        c.CreateFunction<string, long>("tsql_rows", name =>
+        {
+            using var count = c.CreateCommand();
+            count.CommandText = "SELECT COUNT(*) FROM \"" + name.Replace("\"", "\"\"") + "\"";
+            return (long)count.ExecuteScalar();
+        }, false);
         // SCHEMA_NAME(schema_id): the one schema, dbo (sys.tables' schema_id 1), as the GIS queries ask the owner of a table.
         c.CreateFunction<object, string>("schema_name", id => Number(id) == 1 ? "dbo" : null, true);
         // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
