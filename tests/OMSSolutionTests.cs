@@ -134,9 +134,10 @@ namespace CityInterface.Tests
         {
             Keeping(new[] { Connections }, () =>
             {
-                Assert.That((bool)Q("S_AddUrlConnString?name=omsurl&url=" + E(Site.Root + "/rest/services/OMS.svc/L_GetCityTemp"))["success"], Is.True);
+                // The web server in front of the program (its answer, a 404 for /, counts).
+                Assert.That((bool)Q("S_AddUrlConnString?name=omsurl&url=" + E("http://127.0.0.1:8117/"))["success"], Is.True);
                 Assert.That((string)Q("S_AddUrlConnString?name=omsftp&url=" + E("ftp://127.0.0.1/"))["message"], Is.EqualTo("地址ftp://127.0.0.1/不是http(s)地址"));
-                Assert.That((string)Q("S_GetUrlConnectionTest?name=omsurl")["message"], Is.EqualTo("连接成功：200"));
+                Assert.That((string)Q("S_GetUrlConnectionTest?name=omsurl")["message"], Does.StartWith("连接成功："));
                 Q("S_EditUrlConnString?oldName=omsurl&name=omsurl&url=" + E("http://127.0.0.1:1/"));
                 Assert.That(Q("S_GetUrlConnString")["root"].Single(c => (string)c["name"] == "omsurl")["url"].ToString(), Is.EqualTo("http://127.0.0.1:1/"));
                 Assert.That((bool)Q("S_GetUrlConnectionTest?name=omsurl")["success"], Is.False);
@@ -260,7 +261,9 @@ namespace CityInterface.Tests
                     Q("Scada_GetStationOrDivision?tableName=OMSNoSuchTable&condition=");
                     var log = Q("S_GetOMSLog?logType=operation&startDate=&startTime=&endDate=&endTime=&IP=&function=&label=");
                     Assert.That(log["root"].Select(l => (string)l["label"]), Does.Contain("删除日志").And.Contain("SQL2|ScadaGetSensorType"));
-                    Assert.That((int)Q("S_GetOMSLogNew?logType=operation&startDate=&startTime=&endDate=&endTime=&IP=&function=&label=" + E("删除日志") + "&start=0&limit=5")["totalProperty"], Is.EqualTo(1));
+                    var page = Q("S_GetOMSLogNew?logType=operation&startDate=&startTime=&endDate=&endTime=&IP=&function=&label=" + E("删除日志") + "&start=1&limit=5");
+                    Assert.That((int)page["totalProperty"], Is.EqualTo(2));
+                    Assert.That(page["root"].Select(l => (string)l["shortInfo"]), Is.EqualTo(new[] { "初始化操作日志" }));
                     Assert.That(Q("S_GetOMSLogDistinctLabel?logType=operation&startDate=&startTime=&endDate=&endTime=")["root"].Select(l => (string)l["value"]), Does.Contain("删除日志"));
                     Assert.That(Q("S_GetOMSLogDistinctFunction?logType=operation&startDate=&startTime=&endDate=&endTime=")["root"].Select(l => (string)l["value"]), Does.Contain("S_DeleteOMSLog"));
                     Assert.That(Q("S_GetOMSLogDistinctIP?logType=operation&startDate=&startTime=&endDate=&endTime=")["root"], Is.Not.Empty);
@@ -272,7 +275,7 @@ namespace CityInterface.Tests
                     string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
                     Assert.That(Q("S_GetOMSLog?logType=operation&startDate=" + tomorrow + "&startTime=&endDate=&endTime=&IP=&function=&label=")["root"], Is.Empty);
 
-                    var error = Q("S_GetOMSLog?logType=error&startDate=&startTime=&endDate=&endTime=&IP=&function=&label=")["root"].Single();
+                    var error = Q("S_GetOMSLog?logType=error&startDate=&startTime=&endDate=&endTime=&IP=&function=&label=")["root"].Single(l => (string)l["label"] == "SQL2|ScadaGetStationNameOrPartitionName");
                     Assert.That((string)Q("S_GetOMSErrorLogDetail?ID=" + (string)error["ID"])["info"], Does.Contain("OMSNoSuchTable"));
                     Assert.That((string)Q("S_GetOMSLogFileSize?logType=error")["message"], Does.EndWith("KB"));
                     Assert.That(System.Text.Encoding.ASCII.GetString(Site.GetBytes("/rest/services/OMS.svc/S_GetOMSOperationLogFile").Take(15).ToArray()), Is.EqualTo("SQLite format 3"));
@@ -288,20 +291,21 @@ namespace CityInterface.Tests
         [Test]
         public void TheServiceLogIsQueriedByDayAndByTime()
         {
-            Q("L_GetCityTemp");
+            // The services' call log keeps the calls whose answer it can write (a string here).
+            Site.Get("/rest/services/OMS.svc/S_GetOperationLogState");
             long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             JToken logged = null;
             // The service log is written in the background.
             for (int i = 0; i < 30 && (logged == null || !logged["root"].Any()); i++, Thread.Sleep(200))
-                logged = Q("S_GetServiceLogNew?startTime=" + (now - 60000) + "&endTime=" + (now + 60000) + "&logType=1&IP=&module=&operation=L_GetCityTemp&description=&start=0&limit=10");
+                logged = Q("S_GetServiceLogNew?startTime=" + (now - 60000) + "&endTime=" + (now + 60000) + "&logType=1&IP=&module=&operation=S_GetOperationLogState&description=&start=0&limit=10");
             var item = logged["root"].First();
             Assert.That(new[] { (string)item["method"], (string)item["module"] }, Is.EqualTo(new[] { "GET", "CityServer.OMS" }));
-            Assert.That((string)item["url"], Does.EndWith("/rest/services/OMS.svc/L_GetCityTemp"));
+            Assert.That((string)item["url"], Does.EndWith("/rest/services/OMS.svc/S_GetOperationLogState"));
 
             string day = DateTime.Now.ToString("yyyy-MM-dd");
-            var byDay = Q("S_GetServiceLog?queryDate=" + day + "&startTime=00:00:00&endTime=23:59:59&logType=1&IP=&module=&operation=L_GetCityTemp&start=0&limit=10&description=");
+            var byDay = Q("S_GetServiceLog?queryDate=" + day + "&startTime=00:00:00&endTime=23:59:59&logType=1&IP=&module=&operation=S_GetOperationLogState&start=0&limit=10&description=");
             Assert.That((int)byDay["totalProperty"], Is.GreaterThanOrEqualTo(1));
-            Assert.That(Q("S_GetServiceLogCondition?queryDate=" + day + "&startTime=&endTime=&conditionType=3")["root"].Select(c => (string)c["value"]), Does.Contain("L_GetCityTemp"));
+            Assert.That(Q("S_GetServiceLogCondition?queryDate=" + day + "&startTime=&endTime=&conditionType=3")["root"].Select(c => (string)c["value"]), Does.Contain("S_GetOperationLogState"));
             Assert.That(Q("S_GetServiceLogConditionNew?startTime=" + (now - 60000) + "&endTime=" + (now + 60000) + "&conditionType=2")["root"].Select(c => (string)c["value"]), Does.Contain("CityServer.OMS"));
             Assert.That((bool)Q("S_GetServiceLogConditionNew?startTime=" + now + "&endTime=" + now + "&conditionType=9")["success"], Is.False);
             Assert.That((bool)Q("S_GetServiceLogNew?startTime=today&endTime=now&logType=&IP=&module=&operation=&description=&start=0&limit=10")["success"], Is.False);

@@ -388,16 +388,22 @@ namespace CityServer.OMS
             return Run(() => SaveConnection(oldName, name, "url", CheckedUrl(url)));
         }
 
-        /// <summary>Asks the address (GET, within 10 seconds): the connection works when it answers.</summary>
+        /// <summary>Asks the address (GET, within 10 seconds): the connection works when the server answers, whatever its status.</summary>
         public Message S_GetUrlConnectionTest(string name)
         {
             return Run(() =>
             {
                 var request = (HttpWebRequest)WebRequest.Create(ConnectionValue(NamedConnection(name, "url")));
                 request.Timeout = 10000;
-                using (var response = (HttpWebResponse)request.GetResponse())
+                try
                 {
-                    return Ok("连接成功：" + (int)response.StatusCode);
+                    using (var response = (HttpWebResponse)request.GetResponse())
+                        return Ok("连接成功：" + (int)response.StatusCode);
+                }
+                catch (WebException ex) when (ex.Response is HttpWebResponse)
+                {
+                    using (var response = (HttpWebResponse)ex.Response)
+                        return Ok("连接成功：" + (int)response.StatusCode);
                 }
             });
         }
@@ -643,13 +649,14 @@ namespace CityServer.OMS
         {
             string dir = SqlRoot + TableSQLDirName;
             if (!Directory.Exists(dir)) throw new Exception("数据库脚本文件夹不存在：" + TableSQLDirName);
-            return Directory.GetFiles(dir, "*.sql").OrderBy(f => f, StringComparer.Ordinal).ToList();
+            // The tables first, then the other scripts (data, procedures), each in name order.
+            return Directory.GetFiles(dir, "*.sql").OrderBy(f => ScriptTable(f) == null).ThenBy(f => f, StringComparer.Ordinal).ToList();
         }
 
         /// <summary>
-        /// Runs the scripts of the table folder on a database: a table script (dbo.Name.Table.sql) only
-        /// where the table is missing and not among notFixTables, the others always; each script's
-        /// batches (GO) in order. Answers whether all ran.
+        /// Runs the scripts of the table folder on a database, the table scripts first: a table script
+        /// (dbo.Name.Table.sql) only where the table is missing and not among notFixTables, the others
+        /// always; each script's batches (GO) in order. Answers whether all ran.
         /// </summary>
         private bool RunTableScripts(string connString, List<string> notFixTables, Action<string> log)
         {
