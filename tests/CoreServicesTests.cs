@@ -25,7 +25,7 @@ namespace CityInterface.Tests
         [Test]
         public void AnOmsOperationNotYetWrittenAnswersNotImplemented()
         {
-            using (var response = Site.Send("GET", "/rest/services/OMS.svc/U_GetLDAPInfo"))
+            using (var response = Site.Send("GET", "/rest/services/OMS.svc/GARVEREN_SynUserInfo"))
                 Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
         }
 
