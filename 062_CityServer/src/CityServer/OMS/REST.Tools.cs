@@ -52,6 +52,11 @@ namespace CityServer.OMS
             return Path.Combine(folder, fileName);
         }
 
+        private static string SolutionFolder
+        {
+            get { return Path.Combine(AppHome.ConfigCenter, AppConfigXml.SolutionName); }
+        }
+
         private static string OMSConfigFolder
         {
             get { return Path.Combine(SolutionFolder, "OMS"); }
