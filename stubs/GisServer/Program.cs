@@ -39,6 +39,7 @@ static class Program
         AuxDataOper.Register(Operations);
         QueryOper.Register(Operations);
         HydCalcOper.Register(Operations);
+        WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
 

@@ -7,7 +7,7 @@ using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn;
 
-sealed class Session
+sealed partial class Session
 {
     readonly TdsStream tds;
     readonly string database;
@@ -32,6 +32,7 @@ sealed class Session
                     case TdsStream.SqlBatch: Batch(msg); break;
                     case TdsStream.Rpc: Rpc(msg); break;
                     case TdsStream.TransactionManager: Transaction(msg); break;
+                    case BulkLoad: Bulk(msg); break;
                     case TdsStream.Attention: { var w = new TokenWriter(); w.Done(0xFD, 0x20, 0); tds.Write(TdsStream.Reply, w.ToArray()); break; }
                     default: throw new NotSupportedException("TDS message type " + type);
                 }
@@ -101,7 +102,7 @@ sealed class Session
         r.SkipAllHeaders();
         string sql = Encoding.Unicode.GetString(msg, r.Pos, msg.Length - r.Pos);
         var w = new TokenWriter();
-        Execute(sql, new Dictionary<string, object>(), w, false);
+        if (!BulkBatch(sql, w)) Execute(sql, new Dictionary<string, object>(), w, false);
         tds.Write(TdsStream.Reply, w.ToArray());
     }
 
@@ -208,9 +209,10 @@ sealed class Session
         {
             try
             {
+                if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 using var cmd = db.CreateCommand();
-                cmd.CommandText = s.Sql;
+                cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
                 cmd.Transaction = tx;
                 foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
                 using var reader = cmd.ExecuteReader();
@@ -240,6 +242,37 @@ sealed class Session
             w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
         }
         else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>sp_rename's two arguments (quoted names or @parameters): ALTER TABLE old RENAME TO new.</summary>
+    void Rename(string arguments, Dictionary<string, object> parameters)
+    {
+        var names = arguments.Split(',').Select(a => a.Trim()).Select(a => !a.StartsWith("@") ? a.Trim('\'', '[', ']')
+                : parameters.TryGetValue(a.ToLowerInvariant(), out var v) ? Convert.ToString(v) : throw new StandInException(137, "Must declare the scalar variable \"" + a + "\"."))
+            .Select(n => "\"" + n.Replace("\"", "\"\"") + "\"").ToList();
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "ALTER TABLE " + names[0] + " RENAME TO " + names[1];
+        cmd.Transaction = tx;
+        cmd.ExecuteNonQuery();
+    }
+
+    /// <summary>INSERT INTO t VALUES (...) without a column list: SQL Server leaves out t's IDENTITY column,
+    /// SQLite fills every column, so the others are named.</summary>
+    string IdentityColumnsLeftOut(string sql)
+    {
+        var m = Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\[[^\]]+\]|[^\s(]+)\s+VALUES\s*\(", RegexOptions.IgnoreCase);
+        if (!m.Success) return sql;
+        using var cmd = db.CreateCommand();
+        cmd.Transaction = tx;
+        cmd.CommandText = "SELECT p.name FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND m.name = $t COLLATE NOCASE " +
+                          "AND instr(upper(m.sql), 'AUTOINCREMENT') > 0 AND NOT (p.pk = 1 AND upper(p.type) = 'INTEGER') ORDER BY p.cid";
+        cmd.Parameters.AddWithValue("$t", m.Groups[1].Value.Trim('"', '[', ']'));
+        var columns = new List<string>();
+        using (var reader = cmd.ExecuteReader())
+            while (reader.Read()) columns.Add("\"" + reader.GetString(0) + "\"");
+        if (columns.Count == 0) return sql;
+        int values = sql.IndexOf("VALUES", m.Groups[1].Index + m.Groups[1].Length, StringComparison.OrdinalIgnoreCase);
+        return sql.Substring(0, values) + "(" + string.Join(", ", columns) + ") " + sql.Substring(values);
     }
 
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>
