@@ -23,14 +23,6 @@ namespace CityServer.OMS
         private static readonly string[] MapLayerAttributes = { "label", "servicename", "type", "visible", "alpha", "url", "proxyurl", "icon", "annotation" };
 
         /// <summary>
-        /// The folder of the solution in the configuration centre.
-        /// </summary>
-        private static string SolutionFolder
-        {
-            get { return Path.GetFullPath(Path.Combine(AppHome.ConfigCenter.Replace('\\', '/'), AppConfigXml.SolutionName)); }
-        }
-
-        /// <summary>
         /// A configuration file of the solution's configuration centre, its name checked to stay in it.
         /// </summary>
         private static string SolutionFile(params string[] parts)
