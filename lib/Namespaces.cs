@@ -162,3 +162,5 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// 158's VelteFen's import of a namespace from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }

@@ -24,3 +24,117 @@ CREATE TABLE CIV_GLGD_PIPELINEPRO_MAIN (
     GEOMID int NULL,
     EXIST int NULL
 );
+
+-- The meter projects (户表工程): the project, its survey, its geometry, its customers with their meters and fee rows, the material
+-- library and the materials each project uses.
+CREATE TABLE CIV_GCGL_PROJECT_MAIN (
+    PROJECTID int IDENTITY(1,1) PRIMARY KEY,
+    CASENO nvarchar(50) NULL,
+    APPLYNO nvarchar(50) NULL,
+    ACCEPTNO nvarchar(50) NULL,
+    PROJECTNAME nvarchar(255) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    EXPLOREINFO nvarchar(2000) NULL,
+    EXPLORER nvarchar(50) NULL,
+    EXPLORERID int NULL,
+    EXPLORERTIME datetime NULL,
+    ST nvarchar(50) NULL,
+    ST2 nvarchar(50) NULL,
+    Address nvarchar(255) NULL,
+    PROJECTTYPEID nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_PROJECT_GEOM (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    Geometry nvarchar(max) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MeterGroupNo nvarchar(100) NULL,
+    S_CID nvarchar(50) NULL,
+    S_ST nvarchar(50) NULL,
+    S_ST2 nvarchar(50) NULL,
+    METEREDITTYPE nvarchar(50) NULL,
+    I_BiaoFenL nvarchar(50) NULL,
+    S_HM nvarchar(100) NULL,
+    ApplyAddr nvarchar(255) NULL,
+    WaterType nvarchar(50) NULL,
+    Bore nvarchar(50) NULL,
+    Telphone nvarchar(50) NULL,
+    MeterType nvarchar(50) NULL,
+    IDCard nvarchar(50) NULL,
+    S_KaiHuYH nvarchar(100) NULL,
+    S_KaiHuHM nvarchar(100) NULL,
+    S_YinHangZH nvarchar(100) NULL,
+    OPERATOR nvarchar(50) NULL,
+    ORDERID int NULL,
+    IsConfirm int NULL,
+    IsEnsure int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_WATERINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    UserID int NULL,
+    BarCode nvarchar(50) NULL,
+    SteelSeal nvarchar(50) NULL,
+    S_CH nvarchar(50) NULL,
+    S_MCID nvarchar(50) NULL,
+    HookTime datetime NULL,
+    HookMan nvarchar(50) NULL,
+    URL nvarchar(500) NULL,
+    MeterReading int NULL,
+    GISX float NULL,
+    GISY float NULL,
+    IsSupplyWater nvarchar(10) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    C_ID int NULL,
+    楼层 nvarchar(50) NULL,
+    工程款 float NULL,
+    勘查设计费 float NULL,
+    其它费用 float NULL,
+    批减 float NULL,
+    合计 float NULL,
+    备注 nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_MATERIALLIB_GL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MATERIALNAME nvarchar(100) NULL,
+    UNIT nvarchar(20) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE float NULL,
+    PRODUCTOR nvarchar(100) NULL,
+    PRICETIME nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPROJECT_MATERIAL_GL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    NAME nvarchar(100) NULL,
+    SPEC nvarchar(100) NULL,
+    UNIT nvarchar(20) NULL,
+    NUM float NULL,
+    INOUT int NULL,
+    PRICE float NULL,
+    PRODUCTOR nvarchar(100) NULL,
+    PRICETIME nvarchar(50) NULL,
+    ISCONFIRM int NULL,
+    EXIST int NULL
+);

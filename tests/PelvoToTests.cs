@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using NUnit.Framework;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using RalveNia.DAL.PRINOTO_Model.PipeLine;
 
 namespace CityInterface.Tests
@@ -47,6 +48,65 @@ namespace CityInterface.Tests
 
             Assert.That(bll.approvalProject(new PipeProjectApproval { ProjectName = name, ProjectType = "无此流程" }, WorkflowData.UserA.ToString(), out status, out err), Is.EqualTo(-1));
             Assert.That(status, Is.EqualTo("1019"), "a type without a flow");
+        }
+        static int MeterProject(string name)
+        {
+            WorkflowData.Execute("INSERT INTO CIV_GCGL_PROJECT_MAIN (APPLYNO, PROJECTNAME, EXIST) VALUES (@p0, @p1, 1)", "SQ" + name, name);
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(PROJECTID) FROM CIV_GCGL_PROJECT_MAIN"));
+        }
+
+        [Test]
+        public void MaterialLibraryIsFoundByNamePagedAndDeletedSoftly()
+        {
+            for (int i = 1; i <= 3; i++)
+                WorkflowData.Execute("INSERT INTO CIV_GCGL_MATERIALLIB_GL (MATERIALNAME, UNIT, SPEC, PRICE, PRICETIME, EXIST) VALUES (@p0, N'个', 'DN' + @p1, @p2, '2021-01', 1)", "球阀PT", (i * 10).ToString(), i * 1.5);
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MaterialMgr();
+            int total; string status, err;
+
+            var page = bll.GetMaterialLib("球阀PT", "", "", "1", 2, 2, "SPEC", "asc", out total, out status, out err);
+            Assert.That(page.Select(m => m.Spec + " " + m.Price), Is.EqualTo(new[] { "DN30 4.5" }));
+            Assert.That(total, Is.EqualTo(3));
+            Assert.That(bll.DeleteMaterialLib(page[0].ID, out status, out err), Is.EqualTo(1));
+            Assert.That(bll.GetMaterialLib("球阀PT", "", "", "1", 0, 0, "", "", out total, out status, out err).Count, Is.EqualTo(2));
+            Assert.That(bll.GetMaterialLib("球阀PT", "", "", "-1", 0, 0, "", "", out total, out status, out err).Single().Spec, Is.EqualTo("DN30"), "a deleted one keeps its type, negated");
+            Assert.That(bll.GetMaterialLib("球阀PT", "", "", "主材", 0, 0, "", "", out total, out status, out err), Is.Null);
+            Assert.That(status, Is.EqualTo("1004"), "a type that is no number");
+        }
+
+        [Test]
+        public void ProjectCustomersAreSavedInOrderUpdatedAndDeletedWithTheirFeeRows()
+        {
+            int project = MeterProject("客户工程");
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterExploreMgr();
+            string status, err;
+
+            Assert.That(bll.InsertCustomerInfos(project.ToString(), new[] { "张三", "李四" }.Select(n => new CustomerInfo { S_HM = n, MeterGroupNo = "1" }).ToList(), out status, out err), Is.EqualTo(1));
+            var customers = bll.GetCustomerInfo(project, out status, out err);
+            Assert.That(customers.Select(c => c.S_HM + " " + c.MeterGroupNo), Is.EqualTo(new[] { "张三 1", "李四 1" }));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GCGL_METERPRO_FEE_DETAIL WHERE PROJECTID = @p0", project), Is.EqualTo(2));
+
+            customers[1].S_HM = "李四明";
+            Assert.That(bll.UpdateCustomerInfo(customers[1], out status, out err), Is.EqualTo(1));
+            Assert.That(bll.DeleteCustomerInfo(customers[0].ID.ToString(), project.ToString(), out status, out err), Is.EqualTo(1));
+            Assert.That(bll.GetCustomerInfo(project, out status, out err).Select(c => c.S_HM), Is.EqualTo(new[] { "李四明" }));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GCGL_METERPRO_FEE_DETAIL WHERE PROJECTID = @p0", project), Is.EqualTo(1));
+            Assert.That(bll.GetCustomerInfo(0, out status, out err), Is.Null);
+            Assert.That(status, Is.EqualTo("3001"));
+        }
+
+        [Test]
+        public void ProjectGeometryReportedFromTheMobileIsReadBack()
+        {
+            int project = MeterProject("实体工程");
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MobileBussinessMgr();
+            string status, err;
+
+            Assert.That(bll.GetProjectExtend(project.ToString(), out status, out err), Is.Null);
+            Assert.That(bll.ReportProjectExtend(project.ToString(), "POLYGON((1 1,2 1,2 2,1 1))", out status, out err), Is.True, err);
+            Assert.That(bll.ReportProjectExtend(project.ToString(), "POLYGON((1 1,3 1,3 3,1 1))", out status, out err), Is.True, err);
+            Assert.That(bll.GetProjectExtend(project.ToString(), out status, out err), Is.EqualTo("POLYGON((1 1,3 1,3 3,1 1))"));
+            Assert.That(bll.ReportProjectExtend("", "POLYGON((0 0,1 0,1 1,0 0))", out status, out err), Is.False);
+            Assert.That(status, Is.EqualTo("1210"));
         }
     }
 }

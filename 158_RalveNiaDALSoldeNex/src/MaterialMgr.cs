@@ -12,6 +12,8 @@ using System.IO;
 
 namespace RalveNia.DAL.SoldeNex
 {
+    // DatabaseDAL.DatabaseHelper is 104's (RalveNia.DAL.DatabaseDAL, a namespace of this program, would hide it).
+    using DatabaseDAL = global::DatabaseDAL;
     /// <summary>
     /// 材料管理类
     /// </summary>
@@ -49,7 +51,7 @@ namespace RalveNia.DAL.SoldeNex
                 // beside the service's parent folder.
                 string currentpath = Directory.GetParent(Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName + "\\BufFile\\OutFiles\\UpLoadFiles\\";
 
-                string baseDir = currentpath + CitySupport.PathManager.GetPathByFlag("GLGCT_HB") + "\\" + filepath;
+                string baseDir = currentpath + SyraTix.Util.PathManager.GetPathByFlag("GLGCT_HB") + "\\" + filepath;
                 fileName = baseDir + "\\" + fileName;
                 // The resolved path must stay inside baseDir, so a name with "..\" that climbs out
                 // of the folder is rejected before the existence check.

@@ -15,6 +15,8 @@ using System.ServiceModel;
 using RalveNia.DAL.PRINOTO_IDAL;
 using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
+// The service reference of SH3H holds a CustomerInfo too: this class's customers are the model's.
+using CustomerInfo = RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo.CustomerInfo;
 
 namespace RalveNia.DAL.SoldeNex
 {

@@ -18,7 +18,7 @@ using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 
 namespace RalveNia.DAL.SoldeNex
 {
-    public class MobileBussinessMgr : IMobileBussinessMgr
+    public partial class MobileBussinessMgr : IMobileBussinessMgr
     {
         #region 数据驱动户表砍口监管
 

@@ -57,6 +57,8 @@ static class TSql
                 while (i < n && (char.IsDigit(sql[i]) || sql[i] == '.')) i++;
                 if (i < n && (sql[i] == 'e' || sql[i] == 'E') && i + 1 < n && (char.IsDigit(sql[i + 1]) || sql[i + 1] == '-' || sql[i + 1] == '+')) { i += 2; while (i < n && char.IsDigit(sql[i])) i++; }
                 list.Add(new Tok(T.Num, sql.Substring(start, i - start)));
+                // SQL Server ends a number at a letter ("PROJECTID = 1order by", 158's SQL): SQLite needs a space there.
+                if (i < n && char.IsLetter(sql[i])) list.Add(new Tok(T.Space, " "));
                 continue;
             }
             if (c == '@')

@@ -1,4 +1,4 @@
-namespace RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface {
+namespace RalveNia.DAL.SoldeNex.SH3HWebServiceInterface {
     using System.Runtime.Serialization;
     using System;
     
@@ -8,13 +8,13 @@ namespace RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface {
     [System.Runtime.Serialization.DataContractAttribute(Name="ModifyUsers", Namespace="http://schemas.datacontract.org/2004/07/CSMS2.Application.DTO.XinZhuangJK" +
         "")]
     [System.SerializableAttribute()]
-    public partial class ModifyUsers : RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface.CustomerInfo {
+    public partial class ModifyUsers : RalveNia.DAL.SoldeNex.SH3HWebServiceInterface.CustomerInfo {
         
         [System.Runtime.Serialization.OptionalField()]
         private int I_TypeField;
         
         [System.Runtime.Serialization.OptionalField()]
-        private RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface.ExploreFBInfo exploreInfoField;
+        private RalveNia.DAL.SoldeNex.SH3HWebServiceInterface.ExploreFBInfo exploreInfoField;
         
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int I_Type {
@@ -30,7 +30,7 @@ namespace RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface {
         }
         
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface.ExploreFBInfo exploreInfo {
+        public RalveNia.DAL.SoldeNex.SH3HWebServiceInterface.ExploreFBInfo exploreInfo {
             get {
                 return this.exploreInfoField;
             }

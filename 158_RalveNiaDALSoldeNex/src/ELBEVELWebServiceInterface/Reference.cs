@@ -1,4 +1,4 @@
-namespace RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface {
+namespace RalveNia.DAL.SoldeNex.SH3HWebServiceInterface {
     using System.Runtime.Serialization;
     using System;
     
@@ -68,7 +68,7 @@ namespace RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="CustomerInfo", Namespace="http://schemas.datacontract.org/2004/07/CSMS2.Application.DTO.CalriTixJK")]
     [System.SerializableAttribute()]
-    [System.Runtime.Serialization.KnownTypeAttribute(typeof(RalveNia.DAL.SoldeNex.ELBEVELWebServiceInterface.ModifyUsers))]
+    [System.Runtime.Serialization.KnownTypeAttribute(typeof(RalveNia.DAL.SoldeNex.SH3HWebServiceInterface.ModifyUsers))]
     public partial class CustomerInfo : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
         [System.NonSerializedAttribute()]
