@@ -33,6 +33,7 @@ CREATE TABLE CIV_GCGL_PROJECT_MAIN (
     APPLYNO nvarchar(50) NULL,
     ACCEPTNO nvarchar(50) NULL,
     PROJECTNAME nvarchar(255) NULL,
+    PROJECTSTATE nvarchar(50) NULL,
     EXIST int NULL
 );
 
@@ -136,5 +137,138 @@ CREATE TABLE CIV_GCGL_METERPROJECT_MATERIAL_GL (
     PRODUCTOR nvarchar(100) NULL,
     PRICETIME nvarchar(50) NULL,
     ISCONFIRM int NULL,
+    EXIST int NULL
+);
+
+-- The project's fee (158's budget jobs), its payments, its completion flags and its files.
+CREATE TABLE CIV_GCGL_METERPRO_FEE (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    预算人 nvarchar(50) NULL,
+    预算日期 datetime NULL,
+    工程款批减 float NULL,
+    勘查设计费批减 float NULL,
+    预算工程款 float NULL,
+    合同工程款 float NULL,
+    应收勘查设计费 float NULL,
+    水损单价 float NULL,
+    水损总价 float NULL,
+    损失水量 float NULL,
+    应收工程款 float NULL,
+    勘查设计费 float NULL,
+    最终预算总价 float NULL,
+    建议付施工单位款 float NULL,
+    建议工期 float NULL,
+    建议施工队 nvarchar(100) NULL,
+    楼层基准价 nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_PAY_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    PAYNO nvarchar(50) NULL,
+    XIANGMUGONGCHENGKUAN float NULL,
+    KANCHASHEJIFEI float NULL,
+    GUANDAOGONGCHENGKUAN float NULL,
+    GONGCHENGSHUISHUN float NULL,
+    GAOCHENGWEIHUFEI float NULL,
+    WASTEWATERMONEY float NULL,
+    PERTOTALFEE float NULL,
+    TOTALMONEY float NULL,
+    PAYTYPE nvarchar(50) NULL,
+    ISPAY int NULL,
+    OPERUSER nvarchar(50) NULL,
+    OPERTIME nvarchar(50) NULL,
+    ENDPAYFEETIME nvarchar(50) NULL,
+    PAYTIME nvarchar(50) NULL,
+    REMARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_COMPLETION (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    CUSTOMERINFO int NULL,
+    MATERIALINFO int NULL,
+    JUGONGTU int NULL,
+    OPERATEMAN nvarchar(50) NULL,
+    OPERATETIME nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_ATTACHMENT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    FILETYPE nvarchar(50) NULL,
+    FILENAME nvarchar(255) NULL,
+    FILESIZE nvarchar(50) NULL,
+    URL nvarchar(500) NULL,
+    UPLOADTIME datetime NULL,
+    UPLOADER nvarchar(50) NULL,
+    ISFULLPATH int NULL,
+    REMARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+-- The meter and material stores, and the meters and materials each project takes (a returned meter as a negative count).
+CREATE TABLE CIV_GCGL_METERPRO_METER_LIB (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    COUNT nvarchar(50) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE nvarchar(50) NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    UNIT nvarchar(20) NULL,
+    MARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_MATERIAL_LIB (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    TYPE nvarchar(50) NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    UNIT nvarchar(20) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE nvarchar(50) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MAKER nvarchar(100) NULL,
+    COUNT nvarchar(50) NULL,
+    MARK nvarchar(500) NULL,
+    OPERATOR nvarchar(50) NULL,
+    OPERATORID int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_METER_RECORD (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    SPEC nvarchar(100) NULL,
+    COUNT int NULL,
+    PRICE float NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MODIFYMAN nvarchar(50) NULL,
+    MODIFYTIME datetime NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_MATERIAL_RECORD (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    TYPE nvarchar(50) NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    SPEC nvarchar(100) NULL,
+    COUNT int NULL,
+    PRICE float NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MODIFYMAN nvarchar(50) NULL,
+    MODIFYTIME datetime NULL,
     EXIST int NULL
 );

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
@@ -107,6 +108,79 @@ namespace CityInterface.Tests
             Assert.That(bll.GetProjectExtend(project.ToString(), out status, out err), Is.EqualTo("POLYGON((1 1,3 1,3 3,1 1))"));
             Assert.That(bll.ReportProjectExtend("", "POLYGON((0 0,1 0,1 1,0 0))", out status, out err), Is.False);
             Assert.That(status, Is.EqualTo("1210"));
+        }
+        [Test]
+        public void ReturnedMetersCountAgainstAProjectsMetersUntilTheReturnIsDeleted()
+        {
+            int project = MeterProject("表务工程");
+            WorkflowData.Execute("INSERT INTO CIV_GCGL_METERPRO_METER_RECORD (PROJECTID, MATERIALNAME, SPEC, COUNT, PRICE, EXIST) VALUES (@p0, N'水表', 'DN20', 5, 80, 1)", project);
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterListMaintenance();
+
+            Assert.That(bll.InsertUserReturnMeterRecord(new WaterMeterMaintenance { ProjectID = project, MaterialName = "水表", Spec = "DN20", Count = 2, Price = 80 }), Is.EqualTo(1));
+            Assert.That(bll.GetUserMeterSumRecord(project.ToString()).Select(m => m.Spec + " " + m.SumCount), Is.EqualTo(new[] { "DN20 3" }));
+            var returned = bll.GetUserMeterRecord(project.ToString()).Single(m => m.Count < 0);
+            Assert.That(returned.ApplyNumber, Is.EqualTo("SQ表务工程"));
+            Assert.That(bll.DeleteUserMeterREcord(returned), Is.EqualTo(1));
+            Assert.That(bll.GetUserMeterSumRecord(project.ToString()).Single().SumCount, Is.EqualTo(5));
+            Assert.That(bll.InsertUserReturnMeterRecord(new WaterMeterMaintenance { MaterialName = "水表", Count = 1 }), Is.EqualTo(-1), "no project");
+            Assert.That(bll.GetRecordsCount("CIV_GCGL_PROJECT_MAIN", "PROJECTNAME = '表务工程'"), Is.EqualTo(1));
+            Assert.That(bll.GetRecordsCount("CIV_GCGL_PROJECT_MAIN; DROP TABLE X", ""), Is.EqualTo(-1), "no table of that name");
+        }
+
+        [Test]
+        public void ProjectPaymentsAreSavedAndSummedAgainstWhatItOwes()
+        {
+            int project = MeterProject("缴费工程");
+            WorkflowData.Execute("INSERT INTO CIV_GCGL_METERPRO_FEE (PROJECTID, 预算工程款, 应收工程款, EXIST) VALUES (@p0, 1200, 1000, 1)", project);
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterPayManager();
+            string status, err;
+
+            Assert.That(bll.UpdatePayDetail(new List<MeterPayDetail>
+            {
+                new MeterPayDetail { ProjectID = project, PayNo = "JF-1", XiangMuGongChengKuan = 300, KanChaSheJiFei = 100, IsPay = 1 },
+                new MeterPayDetail { ProjectID = project, PayNo = "JF-2", XiangMuGongChengKuan = 250 }
+            }, out status, out err), Is.EqualTo(2));
+            MeterPayDetail fee = bll.GetFeeInfo(project, out status, out err);
+            Assert.That(new[] { fee.predictTotalMoney, fee.totalMoney, fee.payedTotalMoney, fee.payingTotalMoney, fee.leftTotalMoney }, Is.EqualTo(new[] { 1200.0, 1000, 400, 250, 600 }));
+
+            var second = bll.GetPayDetail(project, out status, out err).Single(p => p.PayNo == "JF-2");
+            second.IsPay = 1;
+            Assert.That(bll.UpdatePayDetail(second, out status, out err), Is.EqualTo(1));
+            Assert.That(bll.GetFeeInfo(project, out status, out err).leftTotalMoney, Is.EqualTo(350));
+            Assert.That(bll.DeletePayDetail(second.ID.ToString(), out status, out err), Is.EqualTo(1));
+            Assert.That(bll.GetPayDetail(project, out status, out err).Select(p => p.PayNo), Is.EqualTo(new[] { "JF-1" }));
+            Assert.That(bll.UpdatePayDetail(new MeterPayDetail { PayNo = "JF-3" }, out status, out err), Is.EqualTo(-1));
+            Assert.That(status, Is.EqualTo("3001"), "a payment of no project");
+        }
+
+        [Test]
+        public void CompletionFlagsOfAProjectAreSavedOnceAndReadBack()
+        {
+            int project = MeterProject("完工工程");
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterFinishMgr();
+            string status, err;
+
+            Assert.That(bll.GetProjectBoolInfo(project, out status, out err), Is.Null);
+            Assert.That(bll.UpdateProjectBoolInfo(new CompletionData { projectID = project, customerInfo = 1, materialInfo = 0, juGongTu = 1, operateMan = "测试甲" }, out status, out err), Is.EqualTo(1));
+            Assert.That(bll.UpdateProjectBoolInfo(new CompletionData { projectID = project, customerInfo = 1, materialInfo = 1, juGongTu = 1, operateMan = "测试乙" }, out status, out err), Is.EqualTo(1));
+            CompletionData read = bll.GetProjectBoolInfo(project, out status, out err);
+            Assert.That(new[] { read.customerInfo, read.materialInfo, read.juGongTu }, Is.EqualTo(new[] { 1, 1, 1 }));
+            Assert.That(read.operateMan, Is.EqualTo("测试乙"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GCGL_METERPRO_COMPLETION WHERE PROJECTID = @p0", project), Is.EqualTo(1));
+            Assert.That(bll.UpdateProjectBoolInfo(new CompletionData(), out status, out err), Is.EqualTo(-1), "no project");
+        }
+
+        [Test]
+        public void AttachmentsArePagedByNameAndUploader()
+        {
+            foreach (string name in new[] { "施工图A.dwg", "施工图B.dwg", "合同.pdf" })
+                WorkflowData.Execute("INSERT INTO CIV_GCGL_METERPRO_ATTACHMENT (PROJECTID, FILETYPE, FILENAME, UPLOADER, EXIST) VALUES (1, N'施工图', @p0, N'附件甲', 1)", name);
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.AttachmentInfoMgr();
+
+            Assert.That(bll.GetAttachmentListPaging("施工图", "附件甲", 2, 1, "FILENAME", "asc").Select(a => a.FileName), Is.EqualTo(new[] { "施工图B.dwg" }));
+            Assert.That(bll.GetAttachmentListPaging("", "附件甲", 0, 0, "", "").Count, Is.EqualTo(3));
+            Assert.That(bll.GetAttachmentListPaging("施工图", "附件乙", 1, 10, "", ""), Is.Empty);
+            Assert.That(bll.GetRecordsCount("CIV_GCGL_METERPRO_ATTACHMENT", "UPLOADER = N'附件甲'"), Is.EqualTo(3));
         }
     }
 }
