@@ -27,7 +27,7 @@ namespace CityServer.OMS
         /// </summary>
         private static string SolutionFile(params string[] parts)
         {
-            string root = Path.GetFullPath(Path.Combine(AppHome.ConfigCenter.Replace('\\', '/'), AppConfigXml.SolutionName));
+            string root = Path.GetFullPath(SolutionFolder.Replace('\\', '/'));
             string file = Path.GetFullPath(Path.Combine(new[] { root }.Concat(parts.Select(p => (p ?? "").Replace('\\', '/'))).ToArray()));
             if (parts.Any(string.IsNullOrWhiteSpace) || !file.StartsWith(root + Path.DirectorySeparatorChar))
                 throw new Exception("文件名不可用：" + string.Join("/", parts));
