@@ -47,7 +47,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AServicePlaceAddedIsListedUnderItsStateUntilDeletedAndOneWithoutAStateIsRefused()
+        public void AServicePlaceAddedIsListedUnderItsStateAsUpdatedUntilDeletedAndOneWithoutAStateIsRefused()
         {
             GisMaps.Put("sample");
             string ring = Q("{\"rings\":[[[600,600],[700,600],[700,700],[600,600]]]}");
@@ -59,8 +59,16 @@ namespace CityInterface.Tests
             JObject refused = JObject.Parse(Site.Get(Service + "/sample/AddServicePlace?serviceName=" + Q("北街") + "&state=&geometry=" + ring));
             Assert.That((string)refused["message"], Is.EqualTo("保存失败"));
 
-            Site.Get(Service + "/sample/DeleteServicePlace?id=" + (int)opened[0]["ID"]);
+            // An update replaces the area (a new one under the new state); one of an id not there changes nothing.
+            Site.Get(Service + "/sample/UpdateServicePlace?id=" + (int)opened[0]["ID"] + "&serviceName=" + Q("西街") + "&state=" + Q("停用") + "&geometry=" + ring);
             Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("开通")))["list"].Count(), Is.EqualTo(0));
+            JArray stopped = (JArray)JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("停用")))["list"];
+            Assert.That(stopped.Select(p => (string)p["Name"]), Is.EqualTo(new[] { "西街" }));
+            Site.Get(Service + "/sample/UpdateServicePlace?id=99&serviceName=" + Q("南街") + "&state=" + Q("停用") + "&geometry=" + ring);
+            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("停用")))["list"].Count(), Is.EqualTo(1));
+
+            Site.Get(Service + "/sample/DeleteServicePlace?id=" + (int)stopped[0]["ID"]);
+            Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state=" + Q("停用")))["list"].Count(), Is.EqualTo(0));
             Assert.That(JObject.Parse(Site.Get(Service + "/sample/GetServicePlaceInfo?state="))["list"].Count(), Is.EqualTo(1));
         }
 
