@@ -34,6 +34,27 @@ CREATE TABLE CIV_GCGL_PROJECT_MAIN (
     ACCEPTNO nvarchar(50) NULL,
     PROJECTNAME nvarchar(255) NULL,
     PROJECTSTATE nvarchar(50) NULL,
+    PROJECTADDR nvarchar(255) NULL,
+    PROJECTDETAIL nvarchar(2000) NULL,
+    CREATETIME datetime NULL,
+    DISTRACTCENTER nvarchar(50) NULL,
+    ST nvarchar(50) NULL,
+    BUILDER nvarchar(100) NULL,
+    DISPATCHUSER nvarchar(50) NULL,
+    DISPATCHUSERID int NULL,
+    DISPATCHTIME datetime NULL,
+    STARTTIME datetime NULL,
+    PLANENDTIME datetime NULL,
+    CONTRACTTIME datetime NULL,
+    DESIGNLASTTIME datetime NULL,
+    JUNGONGLASTTIME datetime NULL,
+    PLANWORKDAY int NULL,
+    PAYRATE float NULL,
+    CONTRUCTRECEIVEMAN nvarchar(50) NULL,
+    CONTRUCTRECEIVETIME datetime NULL,
+    BOOKUPDATETIME datetime NULL,
+    WATERCONFIRMMAN nvarchar(50) NULL,
+    WATERCONFIRMTIME datetime NULL,
     EXIST int NULL
 );
 
@@ -271,4 +292,164 @@ CREATE TABLE CIV_GCGL_METERPRO_MATERIAL_RECORD (
     MODIFYMAN nvarchar(50) NULL,
     MODIFYTIME datetime NULL,
     EXIST int NULL
+);
+
+-- The meter projects' applications, contracts, hook-up and check cases, meter checks and hook records, bills, acceptance,
+-- financial settlement and the mobile client's construction reports.
+CREATE TABLE CIV_GCGL_METERPRO_ACCEPTINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    APPLYID nvarchar(50) NULL,
+    CUSTOMERNAME nvarchar(100) NULL,
+    CONTACTMEN nvarchar(50) NULL,
+    ADDRESS nvarchar(255) NULL,
+    PHONE nvarchar(50) NULL,
+    IDCARD nvarchar(50) NULL,
+    APPLYTIME nvarchar(50) NULL,
+    EXPLOREPERSON nvarchar(50) NULL,
+    EXPLOREORDERTIME nvarchar(50) NULL,
+    SUGGESTTYPE nvarchar(50) NULL,
+    HASLARGEDIAMETER int NULL,
+    ST nvarchar(50) NULL,
+    ST2 nvarchar(50) NULL,
+    EMAIL nvarchar(100) NULL,
+    REMARK nvarchar(500) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_CONTRACTINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    CONTRACTNO nvarchar(50) NULL,
+    CONTRACTTYPE nvarchar(50) NULL,
+    SAVEMAN nvarchar(50) NULL,
+    SAVETIME datetime NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FLOW_METERJOIN (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    METERHOOKCASENO nvarchar(50) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FLOW_CASEINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    CaseNO nvarchar(50) NULL,
+    FLOWNAME nvarchar(80) NULL,
+    FinishFlag int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_PARTCHECKINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    USERID int NULL,
+    CHECKMAN nvarchar(50) NULL
+);
+
+CREATE TABLE MobileDigRecord (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    BarCode nvarchar(50) NULL,
+    SteelSeal nvarchar(50) NULL,
+    MeterReading int NULL,
+    HookMan nvarchar(50) NULL,
+    MeterProperty nvarchar(50) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_BILL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ACCEPTNO nvarchar(50) NULL,
+    BILLNO nvarchar(50) NULL,
+    BILLDEPARTMENT nvarchar(100) NULL,
+    BANKACCOUNT nvarchar(100) NULL,
+    BILLSUMVALUE nvarchar(50) NULL,
+    REGISTERMAN nvarchar(50) NULL,
+    REGISTERTIME datetime NULL,
+    MAKEBILLTIME datetime NULL,
+    STATE nvarchar(50) NULL,
+    PAYMENTTIME datetime NULL,
+    REMARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINALACCEPTANCE (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    isEnsure int NULL,
+    shiGongDui nvarchar(100) NULL,
+    realJunGongDate nvarchar(50) NULL,
+    anZhuangZaoJia float NULL,
+    tuJianZaoJia float NULL,
+    jieSuanDate nvarchar(50) NULL,
+    jieSuanDanNo nvarchar(50) NULL,
+    projectYanShouYuan nvarchar(50) NULL,
+    yanShouResult nvarchar(50) NULL,
+    buHeGeReason nvarchar(500) NULL,
+    ifDoByChart int NULL,
+    ifShiYa int NULL,
+    ifWashed int NULL,
+    yanShouDate nvarchar(50) NULL,
+    JungongRemark nvarchar(500) NULL,
+    userID nvarchar(50) NULL,
+    constructionTeamCallCost float NULL,
+    realProjectMaterialMoney float NULL,
+    realProjectMeterMoney float NULL,
+    managementFee float NULL,
+    waterDamageFee float NULL,
+    waterDamageDanJia float NULL,
+    waterDamageZongJia float NULL,
+    qiTaKouKuan float NULL,
+    JieSuanJinE float NULL,
+    realPayMoney float NULL,
+    otherFee float NULL,
+    otherFeeRemark nvarchar(500) NULL,
+    predictProjectCost float NULL,
+    gainCustomerMoney float NULL,
+    projectRealTotalCost float NULL,
+    payedTotalMoney float NULL,
+    yingShouSituation float NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    结算金额 nvarchar(50) NULL,
+    结算单编号 nvarchar(50) NULL,
+    结算人 nvarchar(50) NULL,
+    结算日期 nvarchar(50) NULL,
+    operateTime nvarchar(50) NULL,
+    remark nvarchar(500) NULL,
+    sumFee nvarchar(50) NULL,
+    JiesuanRemark nvarchar(500) NULL,
+    userID nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_PROJECT_STATE_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    STATE nvarchar(50) NULL,
+    STATEID int NULL,
+    REPORTERID nvarchar(50) NULL,
+    REPORTER nvarchar(50) NULL,
+    REPORTTIME nvarchar(50) NULL,
+    POSITION nvarchar(200) NULL,
+    PHOTO nvarchar(2000) NULL,
+    REMARK nvarchar(500) NULL,
+    ISFINISH int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_PROJECT_EVENT_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    TYPE nvarchar(50) NULL,
+    SUBTYPE nvarchar(50) NULL,
+    MONEY nvarchar(50) NULL,
+    REPORTERID nvarchar(50) NULL,
+    REPORTER nvarchar(50) NULL,
+    REPORTTIME nvarchar(50) NULL,
+    POSITION nvarchar(200) NULL,
+    PHOTO nvarchar(2000) NULL,
+    DETAIL nvarchar(2000) NULL,
+    REMARK nvarchar(500) NULL
 );

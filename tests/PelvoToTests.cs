@@ -182,5 +182,109 @@ namespace CityInterface.Tests
             Assert.That(bll.GetAttachmentListPaging("施工图", "附件乙", 1, 10, "", ""), Is.Empty);
             Assert.That(bll.GetRecordsCount("CIV_GCGL_METERPRO_ATTACHMENT", "UPLOADER = N'附件甲'"), Is.EqualTo(3));
         }
+        static string CaseOf(int project)
+        {
+            WorkflowData.EnsureFlow();
+            string caseNo = new RalveNia.BLL.CityWorkFlowDLL.FlowCaseBaseOpera(WorkflowData.UserA.ToString()).createCaseAndHandOver("表务案卷", WorkflowData.FlowId.ToString(), WorkflowData.UserB.ToString());
+            WorkflowData.Execute("UPDATE CIV_GCGL_PROJECT_MAIN SET CASENO = @p0 WHERE PROJECTID = @p1", caseNo, project);
+            return caseNo;
+        }
+
+        [Test]
+        public void AnApplicationMakesAProjectWhoseCaseIsInItsHandlersBoxes()
+        {
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr();
+            string status, err;
+            string apply = "SQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int project = bll.InsertMeterProjectApplyInfo(new MeterApplyInfo { ApplyNo = apply, CustomerName = "申办客户", Address = "中山路1号" }, out err);
+            Assert.That(project, Is.GreaterThan(0), err);
+            Assert.That(bll.InsertMeterProjectApplyInfo(new MeterApplyInfo { ApplyNo = apply }, out err), Is.EqualTo(-1), "an apply number taken");
+            Assert.That(bll.GetMeterProjectInfo(project.ToString(), out status, out err).ProjectAddr, Is.EqualTo("中山路1号"));
+            string caseNo = CaseOf(project);
+
+            int total;
+            var doing = bll.GetDoingProjectCaseInfo(WorkflowData.UserB.ToString(), apply, "", "审核", 10, 1, "", "", out total, out status, out err, "", "", true);
+            Assert.That(doing.Select(c => c.CaseNO + " " + c.CustomerName + " " + c.ActiveName), Is.EqualTo(new[] { caseNo + " 申办客户 审核" }));
+            Assert.That(bll.GetDoingProjectCaseInfo(WorkflowData.UserB.ToString(), apply, "", "受理", 10, 1, "", "", out total, out status, out err, "", "", true), Is.Empty);
+            Assert.That(bll.GetDoneProjectCaseInfo(WorkflowData.UserA.ToString(), apply, "", "", 10, 1, "", "", out total, out status, out err, "", false).Select(c => c.ActiveName), Is.EqualTo(new[] { "受理" }));
+            Assert.That(bll.GetHistoryCaseInfoWithPaging("", 10, 1, "", "", apply, "", out total, out status, out err, "", "", "", "", false, "申办", "申办客户",
+                "", "", "", "", "", "", "", "", "", "", "", "", "", "").Select(c => c.ActiveName), Is.EqualTo(new[] { "审核" }));
+            Assert.That(bll.GetDoingProjectCaseInfo("", apply, "", "", 10, 1, "", "", out total, out status, out err, "", "", false), Is.Null);
+            Assert.That(status, Is.EqualTo("3001"), "no user");
+        }
+
+        [Test]
+        public void TheHookFlowIsLaunchedForAProjectAndListedForItsHandler()
+        {
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr();
+            string status, err;
+            int project = bll.InsertMeterProjectApplyInfo(new MeterApplyInfo { ApplyNo = "GJ" + Guid.NewGuid().ToString("N").Substring(0, 8), CustomerName = "挂表客户" }, out err);
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("UPDATE FLOWCTRLTBL SET 流程名称 = N'桂林户表水表挂接' WHERE 流程ID = @p0", WorkflowData.FlowId);
+
+            Assert.That(bll.LaunchMeterHookFlow(WorkflowData.UserA, "", project.ToString(), "请挂表", out err), Is.EqualTo(-1), "no one to hand it to");
+            Assert.That(bll.LaunchMeterHookFlow(WorkflowData.UserA, WorkflowData.UserB.ToString(), project.ToString(), "请挂表", out err), Is.EqualTo(1), err);
+            int total;
+            var hook = bll.GetDoingMeterHookCaseInfo(WorkflowData.UserB.ToString(), "", "", "", 10, 1, "", "", out total, out status, out err).Single(c => c.ProjectID == project.ToString());
+            Assert.That(hook.CustomerName + " " + hook.ActiveName, Is.EqualTo("挂表客户 审核"));
+            Assert.That(bll.GetMeterHookProjectInfo(project.ToString(), out status, out err).Single().FinishFlag, Is.EqualTo(0));
+            Assert.That(bll.LaunchMeterHookFlow(WorkflowData.UserA, WorkflowData.UserB.ToString(), "0", "", out err), Is.EqualTo(-1), "no project");
+        }
+
+        [Test]
+        public void AttachmentsOfAFileTypeAreStampedWithItAndReadByIt()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'文件类型', N'施工图')");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'文件类型', '', -1)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'施工图', N'施工图', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'文件类型'");
+            int project = MeterProject("附件工程");
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr();
+            string status, err;
+
+            Assert.That(bll.UpdateSGDrawingInfo(new List<AttachmentInfo> { new AttachmentInfo { ProjectID = project, FileName = "总图.dwg", FileType = "其它" } }, out status, out err), Is.EqualTo(1), err);
+            var drawings = bll.GetSGDrawingInfo(project, out status, out err);
+            Assert.That(drawings.Select(a => a.FileName + " " + a.FileType), Is.EqualTo(new[] { "总图.dwg 施工图" }));
+            Assert.That(bll.DeleteAttachmentInfo(drawings[0].ID, out status, out err), Is.EqualTo(1));
+            Assert.That(bll.GetSGDrawingInfo(project, out status, out err), Is.Empty);
+            Assert.That(bll.GetCADDrawingInfo(project, out status, out err), Is.Null);
+            Assert.That(status, Is.EqualTo("1019"), "a file type the dictionary lacks");
+        }
+
+        [Test]
+        public void SettlementAcceptanceAndFinancialFormsAreKeptPerProject()
+        {
+            int project = MeterProject("结算工程");
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr();
+            string status, err;
+
+            Assert.That(bll.UpdateSettlementProtocolInfo(new SettlementProtocol { projectID = project, buider = "一号施工队", planWorkDay = 20, payRate = 0.8f, startTime = "2021-04-01" }, out status, out err), Is.EqualTo(1), err);
+            Assert.That(bll.UpdateFinalAcceptanceInfo(new FinalAcceptance { projectID = project, yanShouResult = "合格", ifShiYa = 1 }, out status, out err), Is.EqualTo(1), err);
+            Assert.That(bll.UpdateConstructionTeamSettle(new FinalAcceptance { projectID = project, JieSuanJinE = 5000, qiTaKouKuan = 200 }, out status, out err), Is.EqualTo(1), err);
+            Assert.That(bll.UpdateFinancialInfo(new FinancialSettle { projectID = project, settlementCode = "JS-001", settlementAmount = "4800" }, out status, out err), Is.EqualTo(1), err);
+
+            FinancialSettle settle = bll.GetFinancialSettleInfo(project.ToString(), out status, out err);
+            Assert.That(new object[] { settle.buider, settle.planWorkDay, settle.yanShouResult, settle.ifShiYa, settle.JieSuanJinE, settle.settlementCode, settle.settlementAmount },
+                Is.EqualTo(new object[] { "一号施工队", 20, "合格", 1, 5000.0, "JS-001", "4800" }));
+            Assert.That(WorkflowData.Scalar("SELECT 结算单编号 FROM CIV_GCGL_METERPRO_FINANCIAL WHERE PROJECTID = @p0", project), Is.EqualTo("JS-001"));
+            Assert.That(bll.UpdateFinalAcceptanceInfo(new FinalAcceptance(), out status, out err), Is.EqualTo(-1));
+            Assert.That(status, Is.EqualTo("3001"), "no project");
+        }
+
+        [Test]
+        public void BillsAreSavedFoundByTheirAcceptNumberAndDeleted()
+        {
+            var bll = new RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr();
+            string status, err;
+            int id = bll.AddOrUpdateBillInfo(new BillInfo { AcceptNO = "SL-9", BillNO = "B1", BillDepartment = "营业所", RegisterTime = "2021-05-03" }, out status, out err);
+            Assert.That(id, Is.GreaterThan(0), err);
+            Assert.That(bll.AddOrUpdateBillInfo(new BillInfo { ID = id, AcceptNO = "SL-9", BillNO = "B2", BillDepartment = "营业所" }, out status, out err), Is.EqualTo(id));
+
+            int total;
+            Assert.That(bll.GetBillInfoWithPaging(10, 1, "", "", "SL-9", "", "", "", "", "", "", out total, out status, out err).Select(b => b.BillNO), Is.EqualTo(new[] { "B2" }));
+            Assert.That(bll.GetBillInfoQueryCon(), Has.Member("营业所"));
+            Assert.That(bll.DeleteBillInfo(id), Is.EqualTo(1));
+            Assert.That(bll.GetBillInfoWithPaging(10, 1, "", "", "SL-9", "", "", "", "", "", "", out total, out status, out err), Is.Empty);
+            Assert.That(bll.AddOrUpdateBillInfo(new BillInfo { BillNO = "B3" }, out status, out err), Is.EqualTo(-1), "no accept number");
+        }
     }
 }
