@@ -33,6 +33,7 @@ namespace CityServer.Lawer.Redis
                             ConfigurationOptions options = ConfigurationOptions.Parse(configuration);
                             options.AbortOnConnectFail = false;
                             options.ConnectTimeout = 2000;
+                            options.SyncTimeout = 15000;
                             connection = ConnectionMultiplexer.Connect(options);
                         }
                         catch (Exception)
