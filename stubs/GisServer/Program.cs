@@ -42,6 +42,9 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
+        // 030's GP service: sections, patrol results and closed-valve analyses.
+        ProfileMapOper.Register(Operations);
+        IncidentOper.Register(Operations);
 
         foreach (int port in ports)
         {
@@ -77,7 +80,7 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body)));
+        byte[] reply = Binary.Bytes(Answer(Encoding.UTF8.GetString(body)));
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
