@@ -7,14 +7,14 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// 030_CityServer's analyses on the pipe network of the map service gpnet (tests/GisMaps/gpnet.json): the
+    /// 030_CityServer's analyses on the pipe network of the map service waternet (tests/GisMaps/waternet.json): the
     /// source S1 at (0,0) feeds the pipes P1 (to valve V1 at 100,0), P2, P3 (to valve V2 at 300,0) and P4 (to meter
     /// M2 at 400,0) along the x axis, and P5 from (200,0) up to meter M1; apart from them the drainage pipes D1, D2.
     /// </summary>
     [TestFixture]
     public class GPServerNetworkTests
     {
-        private const string Service = "/rest/services/gpserver.svc/gpnet";
+        private const string Service = "/rest/services/gpserver.svc/waternet";
 
         private static string Q(string value)
         {
@@ -29,7 +29,7 @@ namespace CityInterface.Tests
         [SetUp]
         public void PutMap()
         {
-            GisMaps.Put("gpnet");
+            GisMaps.Put("waternet");
         }
 
         [Test]
