@@ -162,3 +162,7 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// 061's and 074's imports of namespaces from which they use nothing.
+namespace MelveTec.WorkFlowDotNet.WFModel { }
+namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
+namespace CityWorkFlow.Lawer { }

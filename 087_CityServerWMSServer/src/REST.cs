@@ -524,7 +524,7 @@ namespace CityServer.WMSServer
                 string file = Lawer.AppHome.ConfigCenter + @"\" + Lawer.AppConfigXml.SolutionName + @"\trans_params\" + trans_params_name + @".json";
                 if (File.Exists(file))
                 {
-                    return CoorTrans.ReLoad(file);
+                    return CoorTrans.ReLoad(file, 3);
                 }
             }
             catch { }

@@ -42,6 +42,7 @@ namespace System.ServiceModel.Web
 
         public object Invoke(object instance, object[] inputs, out object[] outputs)
         {
+            RemoteEndpoint.Add(OperationContext.Current);
             IParameterInspector[] inspectors = operation.ParameterInspectors.ToArray();
             object[] states = new object[inspectors.Length];
             for (int i = 0; i < inspectors.Length; i++)

@@ -129,6 +129,26 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
         }
 
         /// <summary>
+        /// BD-09 to WGS84, latitude first; the result is {lat, lon}.
+        /// </summary>
+        public static double[] Bd2wgs(double lat, double lon)
+        {
+            double wgLon, wgLat;
+            FromBaidu09(lon, lat, out wgLon, out wgLat);
+            return new double[] { wgLat, wgLon };
+        }
+
+        /// <summary>
+        /// Longitude/latitude to web Mercator metres, longitude first.
+        /// </summary>
+        public static void ToMercator(double lon, double lat, out double x, out double y)
+        {
+            double[] xy = Lonlat2Mercator(lon, lat);
+            x = xy[0];
+            y = xy[1];
+        }
+
+        /// <summary>
         /// Web Mercator metres back to longitude/latitude.
         /// </summary>
         public static void FromMercator(double x, double y, out double lon, out double lat)
