@@ -8,9 +8,9 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 087_CityServerWMSServer (rest/services/wmsserver.svc) and 088_CityServerWMTSServer (rest/services/wmtsserver.svc) on
-    /// the map service ogc (ConfCenter/default/MapServers/ogc.civs: extent 509000,3320000 - 510000,3321000 in the solution's
+    /// the map service urban (ConfCenter/default/MapServers/urban.civs: extent 509000,3320000 - 510000,3321000 in the solution's
     /// Gauss projection about 114°E, layers 给水管线 and 阀门, tiles of 256 pixels from 509000,3321000 at 4 and 2 metres a
-    /// pixel), whose map document tests/GisMaps/ogc.json the GIS server stand-in draws.
+    /// pixel), whose map document tests/GisMaps/urban.json the GIS server stand-in draws.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class OgcServicesTests
@@ -21,7 +21,7 @@ namespace CityInterface.Tests
         [SetUp]
         public void FreshMap()
         {
-            GisMaps.Put("ogc");
+            GisMaps.Put("urban");
         }
 
         [TearDown]
@@ -35,10 +35,10 @@ namespace CityInterface.Tests
         {
             Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (9610, -1, N'WMS配置', '')");
             Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (9611, 9610, '127.0.0.1', 'http://gis.example/wms/', 1)");
-            XElement capability = XDocument.Parse(Site.Get(Wms + "ogc?service=WMS&request=GetCapabilities&version=1.3.0")).Root.Element(W + "Capability");
-            Assert.That(capability.Element(W + "Request").Element(W + "GetMap").Descendants(W + "OnlineResource").First().Attribute(XLink + "href").Value, Is.EqualTo("http://gis.example/wms/ogc"));
+            XElement capability = XDocument.Parse(Site.Get(Wms + "urban?service=WMS&request=GetCapabilities&version=1.3.0")).Root.Element(W + "Capability");
+            Assert.That(capability.Element(W + "Request").Element(W + "GetMap").Descendants(W + "OnlineResource").First().Attribute(XLink + "href").Value, Is.EqualTo("http://gis.example/wms/urban"));
             XElement root = capability.Element(W + "Layer");
-            Assert.That(root.Element(W + "Name").Value, Is.EqualTo("ogc"));
+            Assert.That(root.Element(W + "Name").Value, Is.EqualTo("urban"));
             Assert.That(root.Elements(W + "Layer").Select(l => l.Element(W + "Name").Value), Is.EqualTo(new[] { "给水管线", "阀门" }));
             XElement box = root.Element(W + "EX_GeographicBoundingBox");
             Assert.That((double)box.Element(W + "westBoundLongitude"), Is.EqualTo(114.0933).Within(1e-4));
@@ -52,8 +52,8 @@ namespace CityInterface.Tests
         [Test]
         public void WmtsCapabilitiesGiveATileMatrixForEachLevelOfTheMapsTilesAndAMissingVectorTileDocumentAnswersNothing()
         {
-            XElement contents = XDocument.Parse(Site.Get(Wmts + "ogc?request=GetCapabilities&SERVICE=WMTS&version=1.0.0")).Root.Element(T + "Contents");
-            Assert.That(contents.Element(T + "Layer").Element(Ows + "Identifier").Value, Is.EqualTo("ogc"));
+            XElement contents = XDocument.Parse(Site.Get(Wmts + "urban?request=GetCapabilities&SERVICE=WMTS&version=1.0.0")).Root.Element(T + "Contents");
+            Assert.That(contents.Element(T + "Layer").Element(Ows + "Identifier").Value, Is.EqualTo("urban"));
             var matrices = contents.Element(T + "TileMatrixSet").Elements(T + "TileMatrix").ToList();
             Assert.That(matrices.Select(m => m.Element(Ows + "Identifier").Value + ":" + m.Element(T + "MatrixWidth").Value + "x" + m.Element(T + "MatrixHeight").Value),
                 Is.EqualTo(new[] { "0:1x1", "1:2x2" }));
