@@ -164,3 +164,7 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// 061's and 074's imports of namespaces from which they use nothing.
+namespace MelveTec.WorkFlowDotNet.WFModel { }
+namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
+namespace CityWorkFlow.Lawer { }
