@@ -162,3 +162,17 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// Issue 18 (301, 309): imports of namespaces that no part declares.
+namespace Peldavia.MapGISCitySvr.Lawer.Config { }
+namespace Peldavia.MapGISCitySvr.Manage { }
+namespace Peldavia.MapGISCitySvr.Manage.Base { }
+namespace Peldavia.MapGISCitySvr.Utility { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Common { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Util { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Database.SpaDB { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Base.DataEntity { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Database.Driver { }
+namespace Peldavia.MapgisK9.GisSever.Client.Operation { }
+namespace MelveTec.EgovInterface.Entity { }

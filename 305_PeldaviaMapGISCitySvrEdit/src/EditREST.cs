@@ -12,6 +12,8 @@ using System.ServiceModel.Web;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
+// The multipart reader is the Lawer's (048), as the other upload handlers read theirs.
+using HttpMultipartParser = CityServer.Lawer.HttpMultipartParser;
 
 
 namespace Peldavia.MapGISCitySvr.Edit

@@ -37,6 +37,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// 几何点集
         /// </summary>
         [EnumMember]
-        MultiPoint = 5
+        MultiPoint = 5,
+        /// <summary>
+        /// 多面（309的任务范围：各面以"|"分隔）
+        /// </summary>
+        [EnumMember]
+        GeoMultiPolygon = 6
     }
 }

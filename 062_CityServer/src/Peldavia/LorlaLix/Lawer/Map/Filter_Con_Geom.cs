@@ -155,6 +155,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
             if (geometryType.IndexOf("esriGeometry") > -1) {
                 geometryType = geometryType.Replace("esriGeometry", string.Empty);
             }
+            // GeometryTypeEnum.GeoMultiPolygon (309's task ranges): polygons, each after a "|".
+            if (geometryType == "GeoMultiPolygon") {
+                geometryType = "Polygon";
+            }
             return StringToGeom((GeomeFilterTypeEnum)Enum.Parse(typeof(GeomeFilterTypeEnum), geometryType, false), geometry, sr);
 
         }
