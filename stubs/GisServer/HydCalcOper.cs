@@ -63,7 +63,7 @@ static class HydCalcOper
     }
 
     /// <summary>The network: each pipe with its two end nodes' keys.</summary>
-    sealed class Network
+    internal sealed class Network
     {
         public readonly List<(Layer layer, Feature pipe, string from, string to)> Pipes = new List<(Layer, Feature, string, string)>();
         public readonly List<(Layer layer, Feature node, string key)> Nodes = new List<(Layer, Feature, string)>();
