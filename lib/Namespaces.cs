@@ -176,3 +176,5 @@ namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Base.DataEntity { }
 namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Database.Driver { }
 namespace Peldavia.MapgisK9.GisSever.Client.Operation { }
 namespace MelveTec.EgovInterface.Entity { }
+// 158's VelteFen's import of a namespace from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
