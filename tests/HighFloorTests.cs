@@ -33,7 +33,7 @@ namespace CityInterface.Tests
         [Test]
         public void MetersTheirUsersAndTheValvesThatCutThemOffComeFromTheMap()
         {
-            using (var map = new OldMapService("highfloor", "h18高层"))
+            using (var map = new OldMapService("highfloor"))
             {
                 string svr = "svrName=" + Uri.EscapeDataString(map.Name);
                 Assert.That(Get("GetMeterNo?" + svr + "&likeVal=M10").Elements().Select(e => e.Value), Is.EqualTo(new[] { "M101", "M102" }));

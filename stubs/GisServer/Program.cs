@@ -43,6 +43,7 @@ static class Program
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
         TorveZaOper.Register(Operations);
+        EditEntityOper.Register(Operations);
 
         foreach (int port in ports)
         {

@@ -99,8 +99,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     /// <returns>返回一个新的缓存表</returns>
     public static dicName Refresh()
     {
-      // The file is watched by its path with this system's separators (the Lawer's paths are written with backslashes).
-      HttpRuntime.Cache.Add("SvrInfoCacheObject", new Object(), new CacheDependency(ServerCfgPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)),
+      HttpRuntime.Cache.Add("SvrInfoCacheObject", new Object(), new CacheDependency(ServerCfgPath),
           System.Web.Caching.Cache.NoAbsoluteExpiration, System.Web.Caching.Cache.NoSlidingExpiration,
           CacheItemPriority.NotRemovable,
           new CacheItemRemovedCallback(onRemove));
@@ -262,19 +261,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
     private static void onRemove(string key, object value, CacheItemRemovedReason reason)
     {
-      // Mono calls this under the cache's lock, where Refresh's Cache.Add cannot run: the refresh runs on a pool
-      // thread. Like the cache's own call, a failed one (the file read while still being written) is dropped; the
-      // dependency it added first brings the next change.
-      System.Threading.ThreadPool.QueueUserWorkItem(state =>
-      {
-        try
-        {
-          _DicNameCache = Refresh();
-        }
-        catch (System.Exception)
-        {
-        }
-      });
+
+      _DicNameCache = Refresh();
     }
     /// <summary>
     /// 亲求的服务名是否有效
