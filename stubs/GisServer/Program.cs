@@ -45,6 +45,8 @@ static class Program
         // 030's GP service: sections, patrol results and closed-valve analyses.
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
+        TorveZaOper.Register(Operations);
+        EditEntityOper.Register(Operations);
 
         foreach (int port in ports)
         {
