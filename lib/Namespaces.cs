@@ -162,3 +162,13 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// Issue 18's older Peldavia.MapGISCitySvr services (120-148): imports of namespaces that no part declares.
+namespace Peldavia.MapGISCitySvr.Lawer.GeoMethod { }
+namespace Peldavia.MapGISCitySvr.Lawer.DataAccess { }
+namespace LBase { }
+namespace Peldavia.Json { }
+namespace Peldavia.MapGISCitySvr.Lawer.Attributes { }
+namespace Peldavia.MapGISCitySvr.Lawer.Model { }
+namespace Peldavia.MapGISCitySvr.Lawer.Util { }
+namespace Peldavia.MapGISCitySvr.Lawer.Config { }
+namespace Peldavia.MapGISCitySvr.Lawer.Log { }

@@ -45,7 +45,7 @@ namespace Peldavia.MapGISCitySvr.Geometry
             // before any work is done.
             polylines = Uri.UnescapeDataString(mm["polylines"].ToString());
             f = mm["f"];
-            ExportEnum type = ExportEnum.JSON;
+            ExportEnum type = ExportEnum.json;
             // A missing or non-integer f makes int.Parse throw, which is swallowed, leaving JSON.
             // An integer outside the enum still casts without error.
             try
@@ -63,7 +63,7 @@ namespace Peldavia.MapGISCitySvr.Geometry
             // polygons goes through as parsed, without the extra unescape applied to polylines.
             polygons = mm["polygons"];
             f = mm["f"];
-            ExportEnum type = ExportEnum.JSON;
+            ExportEnum type = ExportEnum.json;
             try
             {
                 type = (ExportEnum)(int.Parse(f));

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 
 namespace Peldavia.MapGISCitySvr.PressLine
 {

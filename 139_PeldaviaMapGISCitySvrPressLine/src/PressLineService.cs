@@ -11,6 +11,8 @@ using System.Runtime.Serialization;
 
 namespace Peldavia.MapGISCitySvr.PressLine
 {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
     /// <summary>
     /// Serialized by the data contract serializer under the member name "results".
     /// </summary>

@@ -10,6 +10,8 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Collections.Generic;
 
 namespace Peldavia.MapGISCitySvr.Lawer.Map {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
 
     #region 请求参数部分
     /// <summary>

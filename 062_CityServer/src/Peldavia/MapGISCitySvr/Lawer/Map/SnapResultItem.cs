@@ -4,6 +4,10 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 
 namespace Peldavia.MapGISCitySvr.Lawer.Map
 {
+    // The Lawer's Geometry and Attributes, not the namespaces Peldavia.MapGISCitySvr.Geometry (122) and
+    // Peldavia.MapGISCitySvr.Lawer.Attributes (which 145 imports) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
+    using Attributes = Peldavia.MapGISCitySvr.Lawer.Base.Attributes;
     /// <summary>
     /// 坐标查询命中实体
     /// </summary>
