@@ -182,3 +182,13 @@ namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
 namespace MelveTec.WorkFlowDotNet.WFModel { }
 namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
 namespace CityWorkFlow.Lawer { }
+// Issue 18's older Peldavia.MapGISCitySvr services (120-148): imports of namespaces that no part declares.
+namespace Peldavia.MapGISCitySvr.Lawer.GeoMethod { }
+namespace Peldavia.MapGISCitySvr.Lawer.DataAccess { }
+namespace LBase { }
+namespace Peldavia.Json { }
+namespace Peldavia.MapGISCitySvr.Lawer.Attributes { }
+namespace Peldavia.MapGISCitySvr.Lawer.Model { }
+namespace Peldavia.MapGISCitySvr.Lawer.Util { }
+namespace Peldavia.MapGISCitySvr.Lawer.Config { }
+namespace Peldavia.MapGISCitySvr.Lawer.Log { }
