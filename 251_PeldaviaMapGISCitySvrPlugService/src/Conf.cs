@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Text;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 using System.ServiceModel;
 using Peldavia.MapGISCitySvr.Conf;
 

@@ -221,7 +221,8 @@ namespace CityServer.OMS
 
         /// <summary>
         /// Reads the old map services' configuration into the cache again; the message is the
-        /// number of services.
+        /// number of services. The cache is the one the old services check their names against
+        /// (the Lawer's SvrTool, of which the OMS's is a copy).
         /// </summary>
         public Message I_RefreshMapServiceCache()
         {
@@ -230,8 +231,8 @@ namespace CityServer.OMS
                 string why;
                 if (!OldServiceConfigValid(out why))
                     return Refuse(why);
-                SvrTool.RealRefresh();
-                return Ok(SvrTool.DicNameCache.SvrInfo.Count.ToString());
+                Peldavia.MapGISCitySvr.Lawer.Base.SvrTool.RealRefresh();
+                return Ok(Peldavia.MapGISCitySvr.Lawer.Base.SvrTool.DicNameCache.SvrInfo.Count.ToString());
             });
         }
 

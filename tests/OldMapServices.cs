@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// The older Peldavia.MapGISCitySvr services (Services/&lt;assembly&gt;/REST/&lt;X&gt;REST.svc): a map service that
+    /// they know by name (ConfCenter/CityInterface/Servers), published from a map of the GIS server stand-in through
+    /// 062's OMS and read into their cache (I_RefreshMapServiceCache); taken away again on Dispose.
+    /// </summary>
+    public sealed class OldMapService : IDisposable
+    {
+        private static readonly string Root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+        private static readonly string Servers = Path.Combine(Root, "ConfCenter", "CityInterface", "Servers");
+        private const string Oms = "/rest/services/OMS.svc/";
+        private readonly string oldConfig;
+
+        public readonly string Name;
+
+        public OldMapService(string map = "sample")
+        {
+            Name = "old" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            GisMaps.Put(map);
+            oldConfig = File.ReadAllText(Path.Combine(Servers, "ServiceConfig.xml"));
+            StringAssert.Contains("\"success\":true", Site.Get(Oms + "D_PublicVectorService?GISServerIP=127.0.0.1&GISServerPort=8130&projectName=" + map + "&serviceName=" + Name + "&description=t"));
+            StringAssert.Contains("\"success\":true", Site.Get(Oms + "I_RefreshMapServiceCache"));
+        }
+
+        public void Dispose()
+        {
+            Site.Get(Oms + "D_DeleteVectorService?serviceName=" + Name);
+            foreach (string file in new[] { Path.Combine(Servers, Name + ".xml"), Path.Combine(Root, "ConfCenter", "default", "MapServers", Name + ".civs") })
+                if (File.Exists(file)) File.Delete(file);
+            File.WriteAllText(Path.Combine(Servers, "ServiceConfig.xml"), oldConfig);
+            Site.Get(Oms + "I_RefreshMapServiceCache");
+        }
+
+        /// <summary>An XML reply's first element of that local name, or null.</summary>
+        public static XElement Find(XElement reply, string name)
+        {
+            return reply.DescendantsAndSelf().FirstOrDefault(e => e.Name.LocalName == name);
+        }
+    }
+}
