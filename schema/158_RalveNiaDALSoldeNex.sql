@@ -24,3 +24,251 @@ CREATE TABLE CIV_GLGD_PIPELINEPRO_MAIN (
     GEOMID int NULL,
     EXIST int NULL
 );
+
+-- The meter projects (户表工程): the project, its survey, its geometry, its customers with their meters and fee rows, the material
+-- library and the materials each project uses.
+CREATE TABLE CIV_GCGL_PROJECT_MAIN (
+    PROJECTID int IDENTITY(1,1) PRIMARY KEY,
+    CASENO nvarchar(50) NULL,
+    APPLYNO nvarchar(50) NULL,
+    ACCEPTNO nvarchar(50) NULL,
+    PROJECTNAME nvarchar(255) NULL,
+    PROJECTSTATE nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    EXPLOREINFO nvarchar(2000) NULL,
+    EXPLORER nvarchar(50) NULL,
+    EXPLORERID int NULL,
+    EXPLORERTIME datetime NULL,
+    ST nvarchar(50) NULL,
+    ST2 nvarchar(50) NULL,
+    Address nvarchar(255) NULL,
+    PROJECTTYPEID nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_PROJECT_GEOM (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    Geometry nvarchar(max) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MeterGroupNo nvarchar(100) NULL,
+    S_CID nvarchar(50) NULL,
+    S_ST nvarchar(50) NULL,
+    S_ST2 nvarchar(50) NULL,
+    METEREDITTYPE nvarchar(50) NULL,
+    I_BiaoFenL nvarchar(50) NULL,
+    S_HM nvarchar(100) NULL,
+    ApplyAddr nvarchar(255) NULL,
+    WaterType nvarchar(50) NULL,
+    Bore nvarchar(50) NULL,
+    Telphone nvarchar(50) NULL,
+    MeterType nvarchar(50) NULL,
+    IDCard nvarchar(50) NULL,
+    S_KaiHuYH nvarchar(100) NULL,
+    S_KaiHuHM nvarchar(100) NULL,
+    S_YinHangZH nvarchar(100) NULL,
+    OPERATOR nvarchar(50) NULL,
+    ORDERID int NULL,
+    IsConfirm int NULL,
+    IsEnsure int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_WATERINFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    UserID int NULL,
+    BarCode nvarchar(50) NULL,
+    SteelSeal nvarchar(50) NULL,
+    S_CH nvarchar(50) NULL,
+    S_MCID nvarchar(50) NULL,
+    HookTime datetime NULL,
+    HookMan nvarchar(50) NULL,
+    URL nvarchar(500) NULL,
+    MeterReading int NULL,
+    GISX float NULL,
+    GISY float NULL,
+    IsSupplyWater nvarchar(10) NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    C_ID int NULL,
+    楼层 nvarchar(50) NULL,
+    工程款 float NULL,
+    勘查设计费 float NULL,
+    其它费用 float NULL,
+    批减 float NULL,
+    合计 float NULL,
+    备注 nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_MATERIALLIB_GL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MATERIALNAME nvarchar(100) NULL,
+    UNIT nvarchar(20) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE float NULL,
+    PRODUCTOR nvarchar(100) NULL,
+    PRICETIME nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPROJECT_MATERIAL_GL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    NAME nvarchar(100) NULL,
+    SPEC nvarchar(100) NULL,
+    UNIT nvarchar(20) NULL,
+    NUM float NULL,
+    INOUT int NULL,
+    PRICE float NULL,
+    PRODUCTOR nvarchar(100) NULL,
+    PRICETIME nvarchar(50) NULL,
+    ISCONFIRM int NULL,
+    EXIST int NULL
+);
+
+-- The project's fee (158's budget jobs), its payments, its completion flags and its files.
+CREATE TABLE CIV_GCGL_METERPRO_FEE (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    预算人 nvarchar(50) NULL,
+    预算日期 datetime NULL,
+    工程款批减 float NULL,
+    勘查设计费批减 float NULL,
+    预算工程款 float NULL,
+    合同工程款 float NULL,
+    应收勘查设计费 float NULL,
+    水损单价 float NULL,
+    水损总价 float NULL,
+    损失水量 float NULL,
+    应收工程款 float NULL,
+    勘查设计费 float NULL,
+    最终预算总价 float NULL,
+    建议付施工单位款 float NULL,
+    建议工期 float NULL,
+    建议施工队 nvarchar(100) NULL,
+    楼层基准价 nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_PAY_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    PAYNO nvarchar(50) NULL,
+    XIANGMUGONGCHENGKUAN float NULL,
+    KANCHASHEJIFEI float NULL,
+    GUANDAOGONGCHENGKUAN float NULL,
+    GONGCHENGSHUISHUN float NULL,
+    GAOCHENGWEIHUFEI float NULL,
+    WASTEWATERMONEY float NULL,
+    PERTOTALFEE float NULL,
+    TOTALMONEY float NULL,
+    PAYTYPE nvarchar(50) NULL,
+    ISPAY int NULL,
+    OPERUSER nvarchar(50) NULL,
+    OPERTIME nvarchar(50) NULL,
+    ENDPAYFEETIME nvarchar(50) NULL,
+    PAYTIME nvarchar(50) NULL,
+    REMARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_COMPLETION (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    CUSTOMERINFO int NULL,
+    MATERIALINFO int NULL,
+    JUGONGTU int NULL,
+    OPERATEMAN nvarchar(50) NULL,
+    OPERATETIME nvarchar(50) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_ATTACHMENT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    FILETYPE nvarchar(50) NULL,
+    FILENAME nvarchar(255) NULL,
+    FILESIZE nvarchar(50) NULL,
+    URL nvarchar(500) NULL,
+    UPLOADTIME datetime NULL,
+    UPLOADER nvarchar(50) NULL,
+    ISFULLPATH int NULL,
+    REMARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+-- The meter and material stores, and the meters and materials each project takes (a returned meter as a negative count).
+CREATE TABLE CIV_GCGL_METERPRO_METER_LIB (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    COUNT nvarchar(50) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE nvarchar(50) NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    UNIT nvarchar(20) NULL,
+    MARK nvarchar(500) NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_MATERIAL_LIB (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    TYPE nvarchar(50) NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    UNIT nvarchar(20) NULL,
+    SPEC nvarchar(100) NULL,
+    PRICE nvarchar(50) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MAKER nvarchar(100) NULL,
+    COUNT nvarchar(50) NULL,
+    MARK nvarchar(500) NULL,
+    OPERATOR nvarchar(50) NULL,
+    OPERATORID int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_METER_RECORD (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    SPEC nvarchar(100) NULL,
+    COUNT int NULL,
+    PRICE float NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MODIFYMAN nvarchar(50) NULL,
+    MODIFYTIME datetime NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_MATERIAL_RECORD (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    TYPE nvarchar(50) NULL,
+    MATERIALNAME nvarchar(100) NULL,
+    MATERIALCODE nvarchar(50) NULL,
+    SPEC nvarchar(100) NULL,
+    COUNT int NULL,
+    PRICE float NULL,
+    MAKER nvarchar(100) NULL,
+    SUREPRICETIME nvarchar(50) NULL,
+    MODIFYMAN nvarchar(50) NULL,
+    MODIFYTIME datetime NULL,
+    EXIST int NULL
+);
