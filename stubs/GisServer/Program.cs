@@ -42,6 +42,7 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
+        VirtualMeterOper.Register(Operations);
 
         foreach (int port in ports)
         {
