@@ -47,6 +47,7 @@ static class Program
         IncidentOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
+        VirtualMeterOper.Register(Operations);
 
         foreach (int port in ports)
         {
