@@ -164,3 +164,12 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// 095's contract's imports of its Lawer's and BLL's former namespaces, from which it uses nothing.
+namespace Peldavia.RalteTecCitySvr.Lawer.Util { }
+namespace Peldavia.RalteTecCitySvr.Net.BLL { }
+namespace Peldavia.RalteTecCitySvr.Lawer.Business.Enum { }
+namespace WorkFlowDLL { }
+// 116's, 121's and 136's imports of namespaces from which they use nothing.
+namespace Peldavia.Interface.ControlHost.Model { }
+namespace RalveNia.DAL.TableInfo { }
+namespace RalveNia.DAL.Tools { }

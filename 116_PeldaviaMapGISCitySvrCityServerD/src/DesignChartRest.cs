@@ -235,24 +235,24 @@ namespace Peldavia.MapGISCitySvr.CityServer_DesignChart
             {
                 case ListBoxType.isAuditBox:
                     string strWhere_audit = "活动名称='审核'";
-                    projectBox.doingCaseList = designChart.getFlowProjectDoingCaseList(ref sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction, strWhere_audit);
+                    projectBox.doingCaseList = designChart.getFlowProjectDoingCaseList(out sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction, strWhere_audit);
                     projectBox.totalRcdNum = designChart.GetPagingCount(sqlstr);
                     break;
                 case ListBoxType.isOutPutBox:
                     string strWhere_outputchart = "活动名称='出图归档'";
-                    projectBox.doingCaseList = designChart.getFlowProjectDoingCaseList(ref sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction, strWhere_outputchart);
+                    projectBox.doingCaseList = designChart.getFlowProjectDoingCaseList(out sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction, strWhere_outputchart);
                     projectBox.totalRcdNum = designChart.GetPagingCount(sqlstr);
                     break;
                 case ListBoxType.currentUserBox:
-                    projectBox.doingCaseList = designChart.getCurrentUserDoneBoxList(ref sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
+                    projectBox.doingCaseList = designChart.getCurrentUserDoneBoxList(out sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
                     projectBox.totalRcdNum = designChart.GetPagingCount(sqlstr);
                     break;
                 case ListBoxType.gatherFileBox:
-                    projectBox.doingCaseList = designChart.GetGatheringFileList(ref sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
+                    projectBox.doingCaseList = designChart.GetGatheringFileList(out sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
                     projectBox.totalRcdNum = designChart.GetPagingCount(sqlstr);
                     break;
                 case ListBoxType.designPrjBox:
-                    projectBox.doingCaseList = designChart.GetDesignPrjList(ref sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
+                    projectBox.doingCaseList = designChart.GetDesignPrjList(out sqlstr, userId, projectName, projectNum, recordPerPage, currentPageIndex, sortFields, direction);
                     string sqlCount = "select count(*) from (select * from DESIGNDCHARTINFO t1,FLOW_CASEINFO t2 where t1.CASENUM = t2.案件编号\r\n"
                                         + "                                and t2.办结时间 is not null) as A where A.ProjectNum not in \r\n"
                                         + "                                (select distinct B.ProjectNum from dbo.PROJECTAMOUNT B where B.ProjectNum is not null)";

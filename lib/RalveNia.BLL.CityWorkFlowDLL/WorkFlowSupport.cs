@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using RalveNia.DAL.Model;
 using MelveTec.EgovInterface;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WorkFlowModel.Entity;
@@ -52,6 +54,47 @@ namespace RalveNia.BLL.CityWorkFlowDLL
         {
             int flowId = GetFlowIDByName(flowName);
             return flowId < 0 ? null : FlowManage.GetFlowCodeByFlowID(flowId);
+        }
+
+        // 106's workflow service: the business database's data dictionary (SYSDATADICTIONARY) and a case's undertaker, through the
+        // DatabaseDAL's WorkFlow.
+        private static readonly RalveNia.DAL.IDAL.IWorkFlow dalWorkFlow = RalveNia.DAL.DALFactory.DataAccess.CreateWorkFlow();
+
+        /// <summary>
+        /// The entries under the dictionary node of the name (all entries when the name is empty).
+        /// </summary>
+        public static List<DataDict> GetDataDictByName(string nodeName)
+        {
+            return dalWorkFlow.getDataDict(nodeName ?? "");
+        }
+
+        /// <summary>
+        /// The value of the entry whose ID is nodeId under the dictionary node of the name, "" when there is none.
+        /// </summary>
+        public static string getDictionaryNodeNameByNodeId(string dictionaryName, string nodeId)
+        {
+            foreach (DataDict dict in GetDataDictByName(dictionaryName))
+            {
+                if (dict.NODEID.ToString() == nodeId)
+                    return dict.NODEVALUE;
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// Every entry of the dictionary.
+        /// </summary>
+        public static List<DataDict> getDictionaryValues()
+        {
+            return GetDataDictByName("");
+        }
+
+        /// <summary>
+        /// Makes the user the undertaker of the case at its current step, with the opinion; the user's name, "" when it fails.
+        /// </summary>
+        public static string EditUndertakeMan(string userID, string caseNum, string opinion)
+        {
+            return dalWorkFlow.EditUndertakeMan(userID, caseNum, opinion);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace RalveNia.DAL.SoldeNex
     /// classes give them: 0000 done, 3001 a request without what it needs, 1019 no flow for the type,
     /// 1004 a failed query.
     /// </summary>
-    public class PipeLineMgr : IPipeLineMgr
+    public partial class PipeLineMgr : IPipeLineMgr
     {
         private const string Columns = @"m.PROJECTID as ProjectID, m.CASENO as CaseNO, m.PROJECTNAME as ProjectName, m.PROJECTADDRESS as ProjectAddr,
             m.PROJECTNO as ProjectNO, m.PROJECTTYPE as ProjectType, m.PROJECTSTATE as ProjectState";

@@ -10,6 +10,8 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
 using RalveNia.DAL.Model;
 using RalveNia.BLL.ProjectPlan;
+// The contract's Rnt (135's namespace, imported for doneProject, holds another).
+using Rnt = RalveNia.DAL.Model.Rnt;
 
 
 namespace Peldavia.MapGISCitySvr.CityServer_ProjectPlan

@@ -25,5 +25,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// </summary>
         /// <returns></returns>
         string GetConfigDic();
+
+        /// <summary>
+        /// 获取服务程序集文件路径（095 的服务经此接口调用）
+        /// </summary>
+        /// <returns></returns>
+        string GetDllFullName();
     }
 }

@@ -5,6 +5,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         PUT,
         GET,
         POST,
-        DELETE    
+        DELETE,
+        // 324's layer reports: a report's operation, query (FQL) or statistics (FGQ).
+        FQL,
+        FGQ
     }
 }

@@ -328,7 +328,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
             int psize = Convert.ToInt32(pageSize);
             int pindex = Convert.ToInt32(pageIndex);
             result.currentPageIndex = pindex;
-            result.projectBaseInfoList = project.getBaseInfos(ref sqlWhere, userId, projectName, projectNum,
+            result.projectBaseInfoList = project.getBaseInfos(out sqlWhere, userId, projectName, projectNum,
                 psize,pindex,sortFields,direction,filterFlag);
             result.totalRcdNum = project.getFlowProjectBoxNum(sqlWhere);
             return result;
@@ -345,7 +345,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
             int psize = Convert.ToInt32(pageSize);
             int pindex = Convert.ToInt32(pageIndex);
             result.currentPageIndex = pindex;
-            result.projectInfoList = project.getProjectInfos(ref sqlWhere, userId, projectName, projectNum,
+            result.projectInfoList = project.getProjectInfos(out sqlWhere, userId, projectName, projectNum,
                 psize, pindex, sortFields, direction, filterFlag);
             result.totalRcdNum = project.getFlowProjectBoxNum(sqlWhere);
             return result;
@@ -405,7 +405,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
             int psize = Convert.ToInt32(pageSize);
             int pindex = Convert.ToInt32(pageIndex);
             result.currentPageIndex = pindex;
-            result.infoList = bll.GetProjectBaseWithChangeInfoList(ref countWhere, userId, projectName, projectNum, 
+            result.infoList = bll.GetProjectBaseWithChangeInfoList(out countWhere, userId, projectName, projectNum, 
                 psize, pindex,sortFields, direction,filterFlag);
             result.totalRcdNum = bll.getFlowProjectBoxNum(countWhere);
             return result;
@@ -535,7 +535,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
 
 
             List<ProjectBaseInfo> projectBaseInfoList = new Project().getFlowDoneProjectWithPaggingNew(
-                userid, psize ,pindex, sortFields, direction, projectName, projectNum,ref totalRcdNum);
+                userid, psize ,pindex, sortFields, direction, projectName, projectNum,out totalRcdNum);
             
             result.projectBaseInfoList = projectBaseInfoList;
             result.currentPageIndex = pindex;
@@ -595,16 +595,16 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
             switch (flag)
             {
                 case CaseBoxType.NewBox:
-                    result.projectBaseInfoList = bll.getFlowProjectNewBoxWithPagging(userid, psize, pindex, sortFields, direction, where,ref countWhere);
+                    result.projectBaseInfoList = bll.getFlowProjectNewBoxWithPagging(userid, psize, pindex, sortFields, direction, where,out countWhere);
                     break;
                 case CaseBoxType.DoingBox:
-                    result.projectBaseInfoList = bll.getFlowProjectDoingBoxWithPagging(userid, psize, pindex, sortFields, direction, where, ref countWhere,flowWhere);
+                    result.projectBaseInfoList = bll.getFlowProjectDoingBoxWithPagging(userid, psize, pindex, sortFields, direction, where, out countWhere,flowWhere);
                     break;
                 case CaseBoxType.DoneBox:
-                    result.projectBaseInfoList = bll.getFlowProjectDoneBoxWithPagging(userid, psize, pindex, sortFields, direction, where, ref countWhere);
+                    result.projectBaseInfoList = bll.getFlowProjectDoneBoxWithPagging(userid, psize, pindex, sortFields, direction, where, out countWhere);
                     break;
                 case CaseBoxType.FinishBox:
-                    result.projectBaseInfoList = bll.getFlowProjectFinishBoxWithPagging(userid, psize, pindex, sortFields, direction, where, ref countWhere);
+                    result.projectBaseInfoList = bll.getFlowProjectFinishBoxWithPagging(userid, psize, pindex, sortFields, direction, where, out countWhere);
                     break;
             }
             if (countWhere != "")
@@ -890,7 +890,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
                 pindex, 
                 sortFields, 
                 direction, 
-                ref totalRcdNum);
+                out totalRcdNum);
 
 
             result.QueryProjects = projectBaseInfoList;
@@ -932,7 +932,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
                 pindex,
                 sortFields,
                 direction,
-                ref totalRcdNum);
+                out totalRcdNum);
 
 
             result.QueryProjects = projectBaseInfoList;
@@ -971,7 +971,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
                 pindex,
                 sortFields,
                 direction,
-                ref totalRcdNum);
+                out totalRcdNum);
 
             result.resultList = list;
             result.currentPageIndex = pindex;

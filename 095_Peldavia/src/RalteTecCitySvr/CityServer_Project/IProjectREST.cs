@@ -5,16 +5,16 @@ using Peldavia.RalteTecCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
-using RaltetecCity.DAL.IDAL;
-using RaltetecCity.DAL.DALFactory;
-using RaltetecCity.DAL.Model;
+using RalveNia.DAL.IDAL;
+using RalveNia.DAL.DALFactory;
+using RalveNia.DAL.Model;
 using Peldavia.RalteTecCitySvr.Lawer.Util;
 
 using Peldavia.RalteTecCitySvr.Net.BLL;
 using Peldavia.RalteTecCitySvr.Lawer.Business.Enum;
 using WorkFlowDLL;
 
-namespace Peldavia.RalteTecCitySvr.CityServer_Project
+namespace Peldavia.MapGISCitySvr.CityServer_Project
 {
     /// <summary>
     /// The contract namespace is part of the WCF message identity. Changing it changes the
@@ -546,7 +546,7 @@ namespace Peldavia.RalteTecCitySvr.CityServer_Project
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "Project/ElectronicAttendanceDelete?id={id}")]
         [CityOperationInterceptorAttribute(InterceptionType.BusinessOperation)]
-        Rnt ElectronicAttendanceDelete(int id);
+        RalveNia.DAL.Model.Rnt ElectronicAttendanceDelete(int id);
 
         /// <summary>
         /// Takes no parameters and returns a plain list of strings. Clients use it to fill the
@@ -597,7 +597,7 @@ namespace Peldavia.RalteTecCitySvr.CityServer_Project
         [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "Project/Mobile/ElectronicAttendanceReport")]
         [CityOperationInterceptorAttribute(InterceptionType.Log)]
-        Rnt InsertElectronicAttendance(ElectronicAttendance info);
+        RalveNia.DAL.Model.Rnt InsertElectronicAttendance(ElectronicAttendance info);
         #endregion
 
     }

@@ -32,7 +32,7 @@ namespace RalveNia.DAL.DatabaseDAL
             }
             if (!string.IsNullOrEmpty(PlanAddress))
             {
-                strWhere += "and projectaddress like '%" + SqlEscape(PlanAddress) + "%'";
+                strWhere += "and a.projectaddress like '%" + SqlEscape(PlanAddress) + "%'";
             }
             if (!string.IsNullOrEmpty(MoveLog))
             {

@@ -1,0 +1,13 @@
+using System;
+using Peldavia.MapGISCitySvr.Lawer.Base;
+
+namespace Peldavia.MapGISCitySvr.CityServer_ProjectPlan
+{
+    /// <summary>
+    /// The plug-in that ProjectService.InstanceSmallProjectBox loads from its Assembly.xml
+    /// (group "ProjectPlan"), as the other Lawer services know theirs.
+    /// </summary>
+    public interface IProjectFactory : IServiceFactory, ICloneable
+    {
+    }
+}
