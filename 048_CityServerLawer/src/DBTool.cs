@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace CityServer.Lawer
 {
-    public class DBTool
+    public partial class DBTool
     {
         public static int sendNewCaseMessage(string sender, string receiver, string content)
         {

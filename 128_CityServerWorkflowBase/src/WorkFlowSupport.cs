@@ -1157,7 +1157,7 @@ namespace CityServer.WorkflowBase
         /// <param name="direction"></param>
         /// <param name="filter"></param>
         /// <returns></returns>
-        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetStepHandoverToUsers(long stepID, MelveTec.WorkFlowDotNet.HandoverDirection direction, bool filter, string option, int backID)
+        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetStepHandoverToUsers(long stepID, MelveTec.WorkFlowDotNet.HandoverDirection direction, bool filter = false, string option = "", int backID = 0)
         {
             MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable treeNode = new MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable();
 

@@ -40,5 +40,14 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// 满足条件的记录
         /// </summary>
         QUERY_CONTION = 16,
+
+        /// <summary>
+        /// The geometry kinds of a single-device query (302's LordaZoOper names them so): a clicked
+        /// point with its radius, a line or polygon, a rectangle, and no geometry.
+        /// </summary>
+        enumGEO_POINT = QUERY_CIRCLE,
+        enumGEO_LINEPOLY = QUERY_POLYGON,
+        enumGEO_RECT = QUERY_RECT,
+        enumGEO_SPECIAL = QUERY_ALL,
     };
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Data;
 using System.Threading;
 using System.Net.Sockets;
@@ -1316,7 +1317,7 @@ namespace TelnoDex
             DataTable dtResult = new DataTable();
             if (lisitem == null || !(lisitem.Count > 0))
             {
-                return ExportOper.Export2Excel(dtResult, "工单总览", ref statusCode, ref errMsg, null);
+                return ExportOper.Export2Excel(dtResult, "工单总览", out statusCode, out errMsg, null);
             }
             dtResult.Columns.Add("序号");
             for (int k = 0; k < lisitem[0].WebRow.Count; k++)
@@ -1334,7 +1335,7 @@ namespace TelnoDex
 
                 dtResult.Rows.Add(dr);
             }
-            return ExportOper.Export2Excel(dtResult, "工单总览", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dtResult, "工单总览", out statusCode, out errMsg, null);
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace TelnoDex
     public partial class CaseManageREST : ICaseManageREST
     {
         #region 首页汇总
-        public Robot.Results<EventItem> GetEventOverviewWithPagingPost(Stream requestStream)
+        public CityServer.Lawer.Results<EventItem> GetEventOverviewWithPagingPost(Stream requestStream)
         {
             // The body is decoded with the system default ANSI code page, not UTF-8, so clients
             // must post form data in that encoding or non-ASCII filters will garble.
@@ -49,9 +49,9 @@ namespace TelnoDex
             }
         }
 
-        public Robot.Results<EventItemByMonth> GetEventOverviewByGroupType(string groupType, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
+        public CityServer.Lawer.Results<EventItemByMonth> GetEventOverviewByGroupType(string groupType, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
         {
-            Robot.Results<EventItemByMonth> result = new Robot.Results<EventItemByMonth>();
+            CityServer.Lawer.Results<EventItemByMonth> result = new CityServer.Lawer.Results<EventItemByMonth>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -62,9 +62,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItem> GetEventOverviews(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
+        public CityServer.Lawer.Results<EventItem> GetEventOverviews(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -78,9 +78,9 @@ namespace TelnoDex
         #endregion
 
         #region 扩展首页汇总
-        public Robot.Results<EventItem> GetEventSubprocessviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType, string caseNo, string reportTime)
+        public CityServer.Lawer.Results<EventItem> GetEventSubprocessviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType, string caseNo, string reportTime)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "";
             string statusInfo = "";
             int totalCount = 0;
@@ -108,9 +108,9 @@ namespace TelnoDex
 
         #endregion
 
-        public Robot.Results<EventItemV2> GetEventOverviewForOuterCaseNo(string businessType, string eventName, string outerCaseNo)
+        public CityServer.Lawer.Results<EventItemV2> GetEventOverviewForOuterCaseNo(string businessType, string eventName, string outerCaseNo)
         {
-            Robot.Results<EventItemV2> result = new Robot.Results<EventItemV2>();
+            CityServer.Lawer.Results<EventItemV2> result = new CityServer.Lawer.Results<EventItemV2>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOperV2 = new EventManageOper();
@@ -121,9 +121,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItem> GetEventOverviewDetailByEventCode(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType, string eventCode)
+        public CityServer.Lawer.Results<EventItem> GetEventOverviewDetailByEventCode(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType, string eventCode)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -134,9 +134,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItem> GetEventOutLeakWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string finishDateFrom, string finishDateTo, string auditingDateFrom, string auditingDateTo, string sameStation)
+        public CityServer.Lawer.Results<EventItem> GetEventOutLeakWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string finishDateFrom, string finishDateTo, string auditingDateFrom, string auditingDateTo, string sameStation)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "";
             string statusInfo = "";
             int totalCount = 0;
@@ -159,9 +159,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<string> GetLeakEventReporterList(string userId)
+        public CityServer.Lawer.Results<string> GetLeakEventReporterList(string userId)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -172,9 +172,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<string> ExportEventOverviewInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
+        public CityServer.Lawer.Results<string> ExportEventOverviewInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -186,7 +186,7 @@ namespace TelnoDex
             result.getMe.Add(fileServer);
             return result;
         }
-        public Robot.Results<string> ExportChoiceEvent(
+        public CityServer.Lawer.Results<string> ExportChoiceEvent(
             string sortFields,
             string direction,
             string userID,
@@ -203,7 +203,7 @@ namespace TelnoDex
             string sameStation,
             string ChoiceEvent)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -214,9 +214,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItemState> GetEventOutLeakStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string finishDateFrom, string finishDateTo, string auditingDateFrom, string auditingDateTo)
+        public CityServer.Lawer.Results<EventItemState> GetEventOutLeakStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string finishDateFrom, string finishDateTo, string auditingDateFrom, string auditingDateTo)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -227,9 +227,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItemState> GetEventOverviewStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType, string sameStation)
+        public CityServer.Lawer.Results<EventItemState> GetEventOverviewStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType, string sameStation)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -243,7 +243,7 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItemState> GetEventOverviewStateNumPost(Stream requestStream)
+        public CityServer.Lawer.Results<EventItemState> GetEventOverviewStateNumPost(Stream requestStream)
         {
             // Uses the same form-body convention and Encoding.Default decoding as the paged
             // overview POST.
@@ -269,9 +269,9 @@ namespace TelnoDex
         }
 
         #region “无图形流程”业务工单概览
-        public Robot.Results<EventItem> GetEventOverviewNoFlowWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
+        public CityServer.Lawer.Results<EventItem> GetEventOverviewNoFlowWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "";
             string statusInfo = "";
             int totalCount = 0;
@@ -294,9 +294,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItemState> GetEventOverviewNoFlowStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType)
+        public CityServer.Lawer.Results<EventItemState> GetEventOverviewNoFlowStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -309,9 +309,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<string> ExportEventOverviewNoFlowInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
+        public CityServer.Lawer.Results<string> ExportEventOverviewNoFlowInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -323,9 +323,9 @@ namespace TelnoDex
         }
         #endregion
 
-        public Robot.Results<string> FetchEventDepartList(string userID)
+        public CityServer.Lawer.Results<string> FetchEventDepartList(string userID)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             List<string> departList = EventManageOper.FetchEventDepartList(userID);
             // The department list is always reported as successful with "0000", because the static
             // helper exposes no status.
@@ -334,9 +334,9 @@ namespace TelnoDex
             result.getMe = departList;
             return result;
         }
-        public Robot.Results<string> FetchEventDepartMenList(string station, string userID)
+        public CityServer.Lawer.Results<string> FetchEventDepartMenList(string station, string userID)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             List<string> departMenList = EventManageOper.FetchEventDepartMenList(station, userID);
             // Success is hard-coded here as well.
             result.say.statusCode = "0000";
@@ -344,9 +344,9 @@ namespace TelnoDex
             result.getMe = departMenList;
             return result;
         }
-        public Robot.Status EditEventState(string eventMainTable, string eventCode, string eventID, string eventStatus, string opinion,string userId="")
+        public CityServer.Lawer.Status EditEventState(string eventMainTable, string eventCode, string eventID, string eventStatus, string opinion,string userId="")
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -362,7 +362,7 @@ namespace TelnoDex
             status.errMsg = statusInfo;
             return status;
         }
-        public Robot.Status EditEventState2(
+        public CityServer.Lawer.Status EditEventState2(
             string eventStatus,
             string opinion,
             string userID,
@@ -379,7 +379,7 @@ namespace TelnoDex
             string sysType,
             string timeType)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -406,9 +406,9 @@ namespace TelnoDex
             return status;
         }
 
-        public Robot.Status MultiEditEventState(string eventMainTable, string eventCode,string eventStatus, string opinion,string userId)
+        public CityServer.Lawer.Status MultiEditEventState(string eventMainTable, string eventCode,string eventStatus, string opinion,string userId)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             // eventMainTable and eventCode are parallel comma lists that pair by position. For
@@ -449,9 +449,9 @@ namespace TelnoDex
         /// 获取事件流程日志
         /// </summary>
         /// <param name="eventCode">事件编号</param>
-        public Robot.Results<EventFlowItem> GetEventFlowLog(string eventCode)
+        public CityServer.Lawer.Results<EventFlowItem> GetEventFlowLog(string eventCode)
         {
-            Robot.Results<EventFlowItem> result = new Robot.Results<EventFlowItem>();
+            CityServer.Lawer.Results<EventFlowItem> result = new CityServer.Lawer.Results<EventFlowItem>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -461,9 +461,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventFlowItem> GetEventFlowLogForLordazo(string eventCode)
+        public CityServer.Lawer.Results<EventFlowItem> GetEventFlowLogForLordazo(string eventCode)
         {
-            Robot.Results<EventFlowItem> result = new Robot.Results<EventFlowItem>();
+            CityServer.Lawer.Results<EventFlowItem> result = new CityServer.Lawer.Results<EventFlowItem>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -473,9 +473,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Status UpdateEventFlowStatus(CaseInfo caseInfo)
+        public CityServer.Lawer.Status UpdateEventFlowStatus(CaseInfo caseInfo)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -490,9 +490,9 @@ namespace TelnoDex
         #region 事件关闭与删除(反结)
 
         //批量关闭同类事件
-        public Robot.Results<string> MultiCloseSameTypeEvents(List<EventItem> list, string reason, string userId="")
+        public CityServer.Lawer.Results<string> MultiCloseSameTypeEvents(List<EventItem> list, string reason, string userId="")
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -503,7 +503,7 @@ namespace TelnoDex
         }
 
         //批量关闭同类事件
-        public Robot.Results<string> MultiCloseSameTypeEvents2(
+        public CityServer.Lawer.Results<string> MultiCloseSameTypeEvents2(
             string reason,
             string userID,
             string businessType,
@@ -519,7 +519,7 @@ namespace TelnoDex
             string sysType,
             string timeType)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -546,9 +546,9 @@ namespace TelnoDex
         }
 
         //批量删除同类事件
-        public Robot.Results<string> MultiDeleteSameTypeEvents(List<EventItem> list)
+        public CityServer.Lawer.Results<string> MultiDeleteSameTypeEvents(List<EventItem> list)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -559,9 +559,9 @@ namespace TelnoDex
         }
 
         //多个事件的删除——同类型事件
-        public Robot.Status MultiDeleteCases(List<CaseItem> list,string operID)
+        public CityServer.Lawer.Status MultiDeleteCases(List<CaseItem> list,string operID)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -572,9 +572,9 @@ namespace TelnoDex
         }
 
         //判断事件可否反结
-        public Robot.Results<string> AbleDrawbackEvent(string eventCode, string uid)
+        public CityServer.Lawer.Results<string> AbleDrawbackEvent(string eventCode, string uid)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -588,9 +588,9 @@ namespace TelnoDex
         }
 
         //反结事件
-        public Robot.Status DrawbackEvent(string eventCode, string eventName, string eventMainTable, string uid)
+        public CityServer.Lawer.Status DrawbackEvent(string eventCode, string eventName, string eventMainTable, string uid)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -604,9 +604,9 @@ namespace TelnoDex
         #region 相关事件
 
         //当前事件下若有部署中的子事件，则返回提示
-        public Robot.Status IsEventHasDoingSonEvent(string eventCode, string eventName)
+        public CityServer.Lawer.Status IsEventHasDoingSonEvent(string eventCode, string eventName)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -616,9 +616,9 @@ namespace TelnoDex
             return status;
         }
 
-        public Robot.Results<EventItem> GetRelateEventsList(string userID,string eventCode, string eventName)
+        public CityServer.Lawer.Results<EventItem> GetRelateEventsList(string userID,string eventCode, string eventName)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             // Starts at "0000", but the out parameter always overwrites it.
             string statusCode = "0000";
             string statusInfo = "";
@@ -629,9 +629,9 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<EventItem> GetRelateParentEventsList(string userID,string eventCode, string eventName)
+        public CityServer.Lawer.Results<EventItem> GetRelateParentEventsList(string userID,string eventCode, string eventName)
         {
-            Robot.Results<EventItem> result = new Robot.Results<EventItem>();
+            CityServer.Lawer.Results<EventItem> result = new CityServer.Lawer.Results<EventItem>();
             string statusCode = "0000";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -641,7 +641,7 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Status RelateEventToTask(
+        public CityServer.Lawer.Status RelateEventToTask(
             string bizType,
             string taskCode,
             string eventName,
@@ -650,7 +650,7 @@ namespace TelnoDex
             int reporterId,
             string taskSource)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             string statusCode = "";
             string statusInfo = "";
             // The numeric result is not surfaced to the caller; only statusCode and statusInfo
@@ -672,9 +672,9 @@ namespace TelnoDex
         #endregion
 
         #region OLD接口
-        public Robot.Results<string> GetReportDeptList()
+        public CityServer.Lawer.Results<string> GetReportDeptList()
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -683,13 +683,13 @@ namespace TelnoDex
             result.say.statusCode = statusCode;
             return result;
         }
-        public Robot.Results<EventType> GetEventType(string pName, string cName)
+        public CityServer.Lawer.Results<EventType> GetEventType(string pName, string cName)
         {
             // Passes through the helper's Results unchanged, including its status.
             return EventManageOper.GetEventType(pName, cName);
         }
 
-        public Robot.Results<string> GetStation(string userID)
+        public CityServer.Lawer.Results<string> GetStation(string userID)
         {
             return WorkFlowManageOper.GetStation(userID, "", "");
         }
@@ -733,7 +733,7 @@ namespace TelnoDex
                 );
             // The reporter is matched by name (名称 = 上报人名称), not by ID. DBTool.ToInt turns the
             // scalar into the returned user ID.
-            int uid = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2, out errMsg));
+            int uid = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2, out errMsg));
             return uid;
         }
 
@@ -751,7 +751,7 @@ namespace TelnoDex
                     , eventTable
                     , EscapeSqlValue(eventCode)
                 );
-            int uid = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2));
+            int uid = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2));
             return uid;
         }
 
@@ -834,9 +834,9 @@ namespace TelnoDex
         /// <summary>
         /// 下一步节点操作用户可选范围
         /// </summary>
-        public Robot.Results<TreeNodeSerializable> GetHandoverTreeForWeb(CaseInfoManTree caseInfo)
+        public CityServer.Lawer.Results<TreeNodeSerializable> GetHandoverTreeForWeb(CaseInfoManTree caseInfo)
         {
-            Robot.Results<TreeNodeSerializable> result = new Robot.Results<TreeNodeSerializable>();
+            CityServer.Lawer.Results<TreeNodeSerializable> result = new CityServer.Lawer.Results<TreeNodeSerializable>();
             string errMsg = "";
             TreeNodeSerializable tree = WorkFlowManageOper.GetHandoverTree(
                                                                 caseInfo.StepID, 
@@ -928,7 +928,7 @@ namespace TelnoDex
         #region 功能五 上报，已办事项——“常规绑定”
         #region 已办事项
 
-        public Robot.Results<CaseItem> GetStardEventDoingBox(
+        public CityServer.Lawer.Results<CaseItem> GetStardEventDoingBox(
             string userID,
             string pageSize,
             string pageIndex,
@@ -947,7 +947,7 @@ namespace TelnoDex
             string isReaded,
             string isFav)
         {
-            Robot.Results<CaseItem> result = new Robot.Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> result = new CityServer.Lawer.Results<CaseItem>();
             string statusCode = "0000";
             string statusInfo = "";
             int pageSizeInt = 0;
@@ -987,11 +987,11 @@ namespace TelnoDex
             return result;
         }
 
-        public Robot.Results<string> GetDoingBoxFlowNameList(
+        public CityServer.Lawer.Results<string> GetDoingBoxFlowNameList(
             string userID,
             string sysType)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -1004,7 +1004,7 @@ namespace TelnoDex
         /// <summary>
         /// 统计已办事项未读数、已读数
         /// </summary>
-        public Robot.Results<EventItemState> GetDoingEventStateNum(
+        public CityServer.Lawer.Results<EventItemState> GetDoingEventStateNum(
             string userID,
             string businessType,
             string operType,
@@ -1014,7 +1014,7 @@ namespace TelnoDex
             string dateTo
             )
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -1039,7 +1039,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取当前登录用户的已办箱工单信息
         /// </summary>
-        public Robot.Results<CaseItem> GetStardEventDoneBox(
+        public CityServer.Lawer.Results<CaseItem> GetStardEventDoneBox(
             string userID,
             string pageSize,
             string pageIndex,
@@ -1056,7 +1056,7 @@ namespace TelnoDex
             string dateTo
             )
         {
-            Robot.Results<CaseItem> result = new Robot.Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> result = new CityServer.Lawer.Results<CaseItem>();
             string statusCode = "";
             string statusInfo = "";
             int pageSizeInt = 0;
@@ -1097,7 +1097,7 @@ namespace TelnoDex
         /// 统计已办箱未读数、已读数
         /// </summary>
 
-        public Robot.Results<EventItemState> GetDoneEventStateNum(
+        public CityServer.Lawer.Results<EventItemState> GetDoneEventStateNum(
             string userID,
             string businessType,
             string eventState,
@@ -1106,7 +1106,7 @@ namespace TelnoDex
             string dateTo
             )
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string statusCode = "";
             string statusInfo = "";
             EventManageOper eventManageOper = new EventManageOper();
@@ -1128,7 +1128,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取集群版所有工单信息
         /// </summary>
-        public Robot.Results<CaseItem> GetCaseOverviewBoxWithPaging(
+        public CityServer.Lawer.Results<CaseItem> GetCaseOverviewBoxWithPaging(
             string pageSize,
             string pageIndex,
             string sortFields,
@@ -1149,7 +1149,7 @@ namespace TelnoDex
             string caseState,
             string userId)
         {
-            Robot.Results<CaseItem> result = new Robot.Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> result = new CityServer.Lawer.Results<CaseItem>();
             string statusCode = "0000";
             string statusInfo = "";
             int pageSizeInt = 0;

@@ -14,6 +14,7 @@ using TelnoDex.Common;
 using MelveTec.WorkFlowEngine;
 using MelveTec.WorkFlowModel;
 using Robot;
+using CityServer.Lawer;
 using System.Collections.Specialized;
 using System.IO;
 using TelnoDex.Common.EventManage;
@@ -33,7 +34,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="stream"></param>
         /// <returns></returns>
-        public Robot.Results<CaseItem> GetCaseOverviewBoxWithPagingPost(Stream stream)
+        public CityServer.Lawer.Results<CaseItem> GetCaseOverviewBoxWithPagingPost(Stream stream)
         {
             using (StreamReader reader = new StreamReader(stream, Encoding.Default))
             {
@@ -65,7 +66,7 @@ namespace TelnoDex
         /// <param name="caseState"></param>
         /// <param name="userId"></param>
         /// <returns></returns>
-        public Robot.Results<CopyGiveInfo> GetCopyGiveOverviewBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<CopyGiveInfo> GetCopyGiveOverviewBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
             string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
             string flowName, string flowNodeName, string caseState, string userId)
         {
@@ -110,7 +111,7 @@ namespace TelnoDex
         /// <param name="caseState"></param>
         /// <param name="userId"></param>
         /// <returns></returns>
-        public Robot.Results<CaseItem> GetCaseOverdueBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string stationName,
+        public CityServer.Lawer.Results<CaseItem> GetCaseOverdueBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string stationName,
             string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
             string flowName, string flowNodeName, string caseState, string userId)
         {
@@ -153,7 +154,7 @@ namespace TelnoDex
         /// <param name="flowName"></param>
         /// <param name="flowNodeName"></param>
         /// <returns></returns>
-        public Robot.Results<CaseItem> GetCaseOverviewBoxWithPagingForFav(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<CaseItem> GetCaseOverviewBoxWithPagingForFav(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
            string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
            string flowName, string flowNodeName, string caseState, string userID, string isFav)
         {
@@ -197,7 +198,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<CaseItem> GetCaseReceivedBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<CaseItem> GetCaseReceivedBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
             string eventName, string userId, string receivedState, string eventInfo, string dateFrom, string dateTo)
         {
             Results<CaseItem> results = new Results<CaseItem>();
@@ -233,10 +234,10 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportCaseReceivedBox(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<string> ExportCaseReceivedBox(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
             string eventName, string userId, string receivedState, string eventInfo, string dateFrom, string dateTo)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             int recordCount = 0;
@@ -256,9 +257,9 @@ namespace TelnoDex
         /// 获取接件箱事件名称列表
         /// </summary>
         /// <returns></returns>
-        public Robot.Results<string> GetCaseReceivedEventName()
+        public CityServer.Lawer.Results<string> GetCaseReceivedEventName()
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -275,9 +276,9 @@ namespace TelnoDex
         /// <param name="eventName">事件名称</param>
         /// <param name="userId">用户id</param>
         /// <returns></returns>
-        public Robot.Results<EventItemState> GetCaseReceivedBoxStateNum(string sysType, string eventName, string userId, string receivedState, string eventInfo, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventItemState> GetCaseReceivedBoxStateNum(string sysType, string eventName, string userId, string receivedState, string eventInfo, string dateFrom, string dateTo)
         {
-            Robot.Results<EventItemState> results = new Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new Results<EventItemState>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -296,9 +297,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="sysType"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetCaseOverviewStationName(string sysType)
+        public CityServer.Lawer.Results<string> GetCaseOverviewStationName(string sysType)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -320,9 +321,9 @@ namespace TelnoDex
         /// <param name="caseNo"></param>
         /// <param name="flowName"></param>
         /// <returns></returns>
-        public Robot.Results<FlowTableInfo> GetAllowCorrectInfoByCaseNo(string userID, string eventCode, string caseNo, string flowName)
+        public CityServer.Lawer.Results<FlowTableInfo> GetAllowCorrectInfoByCaseNo(string userID, string eventCode, string caseNo, string flowName)
         {
-            Robot.Results<FlowTableInfo> results = new Results<FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new Results<FlowTableInfo>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -346,10 +347,10 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportDoneBox(string userID, string pageSize, string pageIndex, string sortFields, string direction, string businessType,
+        public CityServer.Lawer.Results<string> ExportDoneBox(string userID, string pageSize, string pageIndex, string sortFields, string direction, string businessType,
             string eventState, string eventInfo, string dateFrom, string dateTo)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             int recordCount = 0;
@@ -379,10 +380,10 @@ namespace TelnoDex
         /// <param name="dateTo"></param>
         /// <param name="boxType"></param>
         /// <returns></returns>
-        public Robot.Results<EventItemState> GetEventStateNum(string userID, string businessType, string eventState, string eventInfo,
+        public CityServer.Lawer.Results<EventItemState> GetEventStateNum(string userID, string businessType, string eventState, string eventInfo,
             string dateFrom, string dateTo, string boxType)
         {
-            Robot.Results<EventItemState> results = new Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new Results<EventItemState>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -403,11 +404,11 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<EventItemState> GetEventBoxStateNum(string userID, string businessType, string eventState, string eventName, string eventInfo,
+        public CityServer.Lawer.Results<EventItemState> GetEventBoxStateNum(string userID, string businessType, string eventState, string eventName, string eventInfo,
             string station, string reportDepart, string reporter,
            string dateFrom, string dateTo, string sysType, string excludeStates, string area, string timeType)
         {
-            Robot.Results<EventItemState> results = new Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new Results<EventItemState>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -428,11 +429,11 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<EventItemState> GetEventBoxStateNumNoFlow(string userID, string businessType, string eventState, string eventName, string eventInfo,
+        public CityServer.Lawer.Results<EventItemState> GetEventBoxStateNumNoFlow(string userID, string businessType, string eventState, string eventName, string eventInfo,
             string station, string reportDepart, string reporter,
            string dateFrom, string dateTo, string sysType, string excludeStates, string area, string timeType)
         {
-            Robot.Results<EventItemState> results = new Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new Results<EventItemState>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -449,9 +450,9 @@ namespace TelnoDex
         /// <param name="models"></param>
         /// <param name="userID"></param>
         /// <returns></returns>
-        public Robot.Results<string> bulkCloseProject(List<Model.EventManage.CaseItem> models, string userID)
+        public CityServer.Lawer.Results<string> bulkCloseProject(List<CaseItem> models, string userID)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -471,9 +472,9 @@ namespace TelnoDex
         /// <param name="flowName"></param>
         /// <param name="flowNodeName"></param>
         /// <returns></returns>
-        public Robot.Results<CaseItem> GetUnCheckCaseList(string userId, string flowName, string flowNodeName, string searchKeywords, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction)
+        public CityServer.Lawer.Results<CaseItem> GetUnCheckCaseList(string userId, string flowName, string flowNodeName, string searchKeywords, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction)
         {
-            Robot.Results<CaseItem> results = new Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> results = new Results<CaseItem>();
             string statusCode = "";
             string errMsg = "";
             int nPageSize;
@@ -492,9 +493,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="flowName"></param>
         /// <returns></returns>
-        public Robot.Results<Model.EventManage.FlowCheckConfig> GetCaseCheckConfig(string flowName)
+        public CityServer.Lawer.Results<Model.EventManage.FlowCheckConfig> GetCaseCheckConfig(string flowName)
         {
-            Robot.Results<Model.EventManage.FlowCheckConfig> results = new Results<Model.EventManage.FlowCheckConfig>();
+            CityServer.Lawer.Results<Model.EventManage.FlowCheckConfig> results = new Results<Model.EventManage.FlowCheckConfig>();
             string statusCode = "";
             string errMsg = "";
 
@@ -518,9 +519,9 @@ namespace TelnoDex
         /// <param name="type"></param>
         /// <param name="sysType"></param>
         /// <returns></returns>
-        public Robot.Results<FlowCenterData> GetFlowCenterData(string userID, string type, string sysType, int isAll = 0)
+        public CityServer.Lawer.Results<FlowCenterData> GetFlowCenterData(string userID, string type, string sysType, int isAll = 0)
         {
-            Robot.Results<FlowCenterData> results = new Results<FlowCenterData>();
+            CityServer.Lawer.Results<FlowCenterData> results = new Results<FlowCenterData>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -538,9 +539,9 @@ namespace TelnoDex
         /// <param name="systemType"></param>
         /// <param name="isAll">是否包含上级部门此科室的数据，主要是用于先划转科室后划转上级部门以及大屏需要统计所有科室的情况</param>
         /// <returns></returns>
-        public Robot.Results<string> RefreshFlowCenterDataCache(string userIds, string type, string systemType, int isAll = 0)
+        public CityServer.Lawer.Results<string> RefreshFlowCenterDataCache(string userIds, string type, string systemType, int isAll = 0)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
 
             if (string.IsNullOrWhiteSpace(type) && string.IsNullOrWhiteSpace(systemType))
             {
@@ -560,9 +561,9 @@ namespace TelnoDex
         /// <param name="type"></param>
         /// <param name="systemType"></param>
         /// <returns></returns>
-        public Robot.Results<FlowCenterData> GetFlowCenterDataForRelateEvent(string userID, string type, string systemType)
+        public CityServer.Lawer.Results<FlowCenterData> GetFlowCenterDataForRelateEvent(string userID, string type, string systemType)
         {
-            Robot.Results<FlowCenterData> results = new Results<FlowCenterData>();
+            CityServer.Lawer.Results<FlowCenterData> results = new Results<FlowCenterData>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -578,9 +579,9 @@ namespace TelnoDex
         /// <param name="eventName"></param>
         /// <param name="eventType"></param>
         /// <returns></returns>
-        public Robot.Results<FlowCenterData> GetFlowCenterDataAppointEventName(string eventName, string eventType)
+        public CityServer.Lawer.Results<FlowCenterData> GetFlowCenterDataAppointEventName(string eventName, string eventType)
         {
-            Robot.Results<FlowCenterData> results = new Results<FlowCenterData>();
+            CityServer.Lawer.Results<FlowCenterData> results = new Results<FlowCenterData>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -595,9 +596,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.Results<FlowMapData> GetFlowMapDataForCaseNo(string caseNo, string userId, string isAll)
+        public CityServer.Lawer.Results<FlowMapData> GetFlowMapDataForCaseNo(string caseNo, string userId, string isAll)
         {
-            Robot.Results<FlowMapData> results = new Results<FlowMapData>();
+            CityServer.Lawer.Results<FlowMapData> results = new Results<FlowMapData>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -613,9 +614,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.Results<FlowMapData> GetFlowMapDataForCaseNoWithBranch(string caseNo, string userId, string isAll)
+        public CityServer.Lawer.Results<FlowMapData> GetFlowMapDataForCaseNoWithBranch(string caseNo, string userId, string isAll)
         {
-            Robot.Results<FlowMapData> results = new Results<FlowMapData>();
+            CityServer.Lawer.Results<FlowMapData> results = new Results<FlowMapData>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
@@ -631,13 +632,13 @@ namespace TelnoDex
         /// <param name="caseNo"></param>
         /// <param name="userId"></param>
         /// <returns></returns>
-        public Robot.Results<Model.WorkFlow.FlowMark.Node> GetCaseFlowMap(string caseNo, string userId)
+        public CityServer.Lawer.Results<Node> GetCaseFlowMap(string caseNo, string userId)
         {
-            Robot.Results<Model.WorkFlow.FlowMark.Node> results = new Results<Model.WorkFlow.FlowMark.Node>();
+            CityServer.Lawer.Results<Node> results = new Results<Node>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
-            List<Model.WorkFlow.FlowMark.Node> result = eventInfoObj.GetCaseFlowMap(caseNo, userId, out statusCode, out errMsg);
+            List<Node> result = eventInfoObj.GetCaseFlowMap(caseNo, userId, out statusCode, out errMsg);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMsg;
             results.getMe = result;
@@ -648,13 +649,13 @@ namespace TelnoDex
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.Results<Model.EventManage.CaseLogItem> EventLogQuery(string caseNo)
+        public CityServer.Lawer.Results<CaseLogItem> EventLogQuery(string caseNo)
         {
-            Robot.Results<Model.EventManage.CaseLogItem> results = new Results<Model.EventManage.CaseLogItem>();
+            CityServer.Lawer.Results<CaseLogItem> results = new Results<CaseLogItem>();
             string statusCode = "";
             string errMsg = "";
             EventManageOper eventInfoObj = new EventManageOper();
-            List<Model.EventManage.CaseLogItem> result = eventInfoObj.EventLogQuery(caseNo, out statusCode, out errMsg);
+            List<CaseLogItem> result = eventInfoObj.EventLogQuery(caseNo, out statusCode, out errMsg);
             results.getMe = result;
             results.say.statusCode = statusCode;
             results.say.errMsg = errMsg;
@@ -670,7 +671,7 @@ namespace TelnoDex
         /// <param name="sysType"></param>
         /// <param name="isAll">判断取得列表的范围，为空时取 1</param>
         /// <returns></returns>
-        public Robot.Results<string> GetStationListByUserID(string userID, string sysType, string isAll)
+        public CityServer.Lawer.Results<string> GetStationListByUserID(string userID, string sysType, string isAll)
         {
             isAll = string.IsNullOrWhiteSpace(isAll) ? "1" : isAll;
             return WorkFlowManageOper.GetStation(userID, isAll, sysType);
@@ -682,9 +683,9 @@ namespace TelnoDex
         /// 自服务模块专用接口
         /// </summary>
         /// <returns></returns>
-        public Robot.ResultData<string> GetTableList(string tableName, string queryCondition, string orderField, string orderMode)
+        public CityServer.Lawer.ResultData<string> GetTableList(string tableName, string queryCondition, string orderField, string orderMode)
         {
-            Robot.ResultData<string> results = new Robot.ResultData<string>();
+            CityServer.Lawer.ResultData<string> results = new CityServer.Lawer.ResultData<string>();
             try
             {
                 if (String.IsNullOrWhiteSpace(tableName))
@@ -735,7 +736,7 @@ namespace TelnoDex
         public Results<FlowNodeMeta> GetTableDataInfo(string tableName, string id, string key, string value, string includeFields, string excludeFields,
             string allowNoValue)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -757,7 +758,7 @@ namespace TelnoDex
         public Results<FlowNodeMeta> GetTableGroupMetaByFields(string tableName, string includeFields,
          string excludeFields)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -776,7 +777,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<int> SaveTableDataInfo(string tableName, string userId, FlowNodeMeta data)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -796,7 +797,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<int> SaveTableDataAndSyncInfo(string tableName, string eventCode, string eventTableName, FlowNodeMeta data)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -808,7 +809,7 @@ namespace TelnoDex
         }
         public Results<int> EditTableDataInfo(string tableName, string key, string value, string id, string userId, FlowNodeMeta data)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -826,7 +827,7 @@ namespace TelnoDex
         }
         public Results<int> DeleteTableData(string tableName, string id, string userId)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -850,7 +851,7 @@ namespace TelnoDex
 
         public Status LogicalDeleteTableData(string tableName, string id, string userId)
         {
-            Robot.Status results = new Status();
+            CityServer.Lawer.Status results = new Status();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -870,7 +871,7 @@ namespace TelnoDex
 
         public Results<AccountConfig> GetAccountConfigInfo(string accountName)
         {
-            Robot.Results<AccountConfig> results = new Results<AccountConfig>();
+            CityServer.Lawer.Results<AccountConfig> results = new Results<AccountConfig>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -895,7 +896,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<AccountModel> GetAccountPageList(string dateFrom, string dateTo, string dateField, string pageSize, string pageIndex, string sortFields, string direction, string accountName, string info, string sqlWhere, string userId, string device)
         {
-            Robot.Results<AccountModel> results = new Results<AccountModel>();
+            CityServer.Lawer.Results<AccountModel> results = new Results<AccountModel>();
             string statusCode = "";
             string errMsg = "";
             int recordCount = 0;
@@ -923,7 +924,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<string> ExportAccountList(string accountName, string info, string dateFrom, string dateTo, string IDArrs, string sqlWhere)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -940,7 +941,7 @@ namespace TelnoDex
         #region 反馈接口
         public Results<string> GetJsonDataFromTable(string tableName, string caseNo)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -961,7 +962,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<string> GetFeedbackTableList(string bizName, string caseNo, string projectNo, string type, string eventCode)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -980,7 +981,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<FlowNodeMeta> GetFeedbackTableListDetail(string bizName, string caseNo, string projectNo, string eventCode)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1000,7 +1001,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<string> GetEventFeedbackTableList(string bizName, string eventCode, string projectNo, string type)
         {
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1026,7 +1027,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<CaseFeedbackData> GetFeedbackTableListFromEvent(string eventName, string eventCode, string type)
         {
-            Robot.Results<CaseFeedbackData> results = new Results<CaseFeedbackData>();
+            CityServer.Lawer.Results<CaseFeedbackData> results = new Results<CaseFeedbackData>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1048,7 +1049,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<FlowNodeMeta> GetFeedbackTableInfo(string layerName, string flowName, string nodeName, string feedbackID, string defaultParam)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1066,7 +1067,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<int> UpdateFeedbackData(string ID, FeedbackData data)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1084,7 +1085,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<int> SaveFeedbackData(FeedbackData data)
         {
-            Robot.Results<int> results = new Results<int>();
+            CityServer.Lawer.Results<int> results = new Results<int>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1106,7 +1107,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<FlowNodeMeta> GetFeedbackInfoList(string tableName, string caseNo, string eventCode)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1117,9 +1118,9 @@ namespace TelnoDex
             return results;
 
         }
-        public Robot.Status FeedbackEventData(FlowInfoPostParam data)
+        public CityServer.Lawer.Status FeedbackEventData(FlowInfoPostParam data)
         {
-            Robot.Status results = new Status();
+            CityServer.Lawer.Status results = new Status();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1136,9 +1137,9 @@ namespace TelnoDex
         /// <param name="group"></param>
         /// <param name="baseEncrypt"></param>
         /// <returns></returns>
-        public Robot.Status FeedbackCaseData(FlowInfoPostParam data, string table, string group,string baseEncrypt)
+        public CityServer.Lawer.Status FeedbackCaseData(FlowInfoPostParam data, string table, string group,string baseEncrypt)
         {
-            Robot.Status results = new Status();
+            CityServer.Lawer.Status results = new Status();
             string statusCode = "";
             string errMsg = "";
             FlowConfigOper flowOperObj = new FlowConfigOper();
@@ -1174,7 +1175,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="eventCode"></param>
         /// <returns></returns>
-        public Robot.Results<ConstructSupervision> GetSupervisionDataByEventCode(string eventCode)
+        public CityServer.Lawer.Results<ConstructSupervision> GetSupervisionDataByEventCode(string eventCode)
         {
             Results<ConstructSupervision> results = new Results<ConstructSupervision>();
             string statusCode = "0000";
@@ -1192,7 +1193,7 @@ namespace TelnoDex
         /// <param name="accountID"></param>
         /// <param name="bizType"></param>
         /// <returns></returns>
-        public Robot.Results<HiddenDangerEventModel> GetHiddenEventListByTaskCode(string taskCode, string accountID, string bizType)
+        public CityServer.Lawer.Results<HiddenDangerEventModel> GetHiddenEventListByTaskCode(string taskCode, string accountID, string bizType)
         {
             Results<HiddenDangerEventModel> results = new Results<HiddenDangerEventModel>();
             string statusCode = "0000";
@@ -1212,7 +1213,7 @@ namespace TelnoDex
         /// <param name="direction"></param>
         /// <param name="userID"></param>
         /// <returns></returns>
-        public Robot.Results<ConstructSupervision> GetSupervisionDataByUserID(string pageSize, string pageIndex, string sortFields, string direction, string userID)
+        public CityServer.Lawer.Results<ConstructSupervision> GetSupervisionDataByUserID(string pageSize, string pageIndex, string sortFields, string direction, string userID)
         {
             Results<ConstructSupervision> results = new Results<ConstructSupervision>();
             string statusCode = "0000";

@@ -6,6 +6,7 @@ using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.WorkFlowModel;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using Peldavia_MapGISCitySvr_Lawer;
 using AldeLia;
 using MelveTec.WorkFlowDotNet.UserManager;
@@ -75,7 +76,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<string> GetAreaListByEventName(string eventName)
         {
-            var returnResult = new Robot.Results<string>();
+            var returnResult = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string msg = "";
             returnResult = LordaZoOper.FetchAreaListByEventName(eventName);
@@ -91,7 +92,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<string> GetStationListByEventName(string eventName)
         {
-            Robot.Results<string> returnResult = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> returnResult = new CityServer.Lawer.Results<string>();
             string statusCode = "";
             string msg = "";
             returnResult = LordaZoOper.GetStationListByEventName(eventName);
@@ -596,7 +597,7 @@ namespace TelnoDex
         /// <param name="id"></param>
         /// <param name="taskTableName">表名</param>
         /// <returns>返回检查结果Status</returns>
-        public Robot.Status DrawBackCheckInfo(string userID, string id, string taskTableName)
+        public CityServer.Lawer.Status DrawBackCheckInfo(string userID, string id, string taskTableName)
         {
             var equipFetch = new EquipmentMaintenance();
             return equipFetch.DrawBackCheckInfo(id, taskTableName);

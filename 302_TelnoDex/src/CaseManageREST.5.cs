@@ -45,12 +45,12 @@ namespace TelnoDex
         /// <param name="gisCode"></param>
         /// <param name="gisLayer"></param>
         /// <returns></returns>
-        public Results<Robot.ScheduleTask> GetHistoryMaintenanceScheduleTasks(string userID, string bizName, string gisCode, string gisLayer)
+        public Results<ScheduleTask> GetHistoryMaintenanceScheduleTasks(string userID, string bizName, string gisCode, string gisLayer)
         {
             // Every wrapper here follows one pattern: call the operation, then copy its out
             // statusCode and errMsg into the response. Success or failure is signalled only
             // through those two fields, never through an HTTP error.
-            Results <Robot.ScheduleTask> results = new Results<Robot.ScheduleTask>();
+            Results <ScheduleTask> results = new Results<ScheduleTask>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -65,9 +65,9 @@ namespace TelnoDex
         /// The id argument defaults to "" when the route leaves it out. totalRcdNum is returned
         /// alongside the ids so a client can show the full match count.
         /// </summary>
-        public Robot.Results<string> GetEquipmentMaintenanceScheduleTasksID(string userID, string cureMan, string taskInfo, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id = "")
+        public CityServer.Lawer.Results<string> GetEquipmentMaintenanceScheduleTasksID(string userID, string cureMan, string taskInfo, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id = "")
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -89,9 +89,9 @@ namespace TelnoDex
         /// left to MultiDeleteTasks. As with the filtered delete, only the status reaches the
         /// client.
         /// </summary>
-        public Robot.Status MultiDeleteTasks(string userID, string bizName, string ids)
+        public CityServer.Lawer.Status MultiDeleteTasks(string userID, string bizName, string ids)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -108,9 +108,9 @@ namespace TelnoDex
         /// the call returns is not put into the response, and callers see only the status code and
         /// message.
         /// </summary>
-        public Robot.Status MultiDeleteAllTasks(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id = "",string typeValve="",string pageType="",string taskField="")
+        public CityServer.Lawer.Status MultiDeleteAllTasks(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id = "",string typeValve="",string pageType="",string taskField="")
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -136,9 +136,9 @@ namespace TelnoDex
         /// This returns the location of an exported file, not the rows themselves. Unparsable
         /// paging values become 0, as in the other list calls.
         /// </summary>
-        public Robot.Results<string> EquipmentMaintenanceScheduleTasksExport(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string pageType, string taskField)
+        public CityServer.Lawer.Results<string> EquipmentMaintenanceScheduleTasksExport(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string pageType, string taskField)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -165,9 +165,9 @@ namespace TelnoDex
         /// call to GetEquipScheduleTasksExportUrl is identical, so changes to one should be
         /// mirrored in the other.
         /// </summary>
-        public Robot.Results<string> EquipmentMaintenanceScheduleTasksExportPost(string userID,Stream data)
+        public CityServer.Lawer.Results<string> EquipmentMaintenanceScheduleTasksExportPost(string userID,Stream data)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
  
             string statusCode = "";//返回代码
@@ -233,9 +233,9 @@ namespace TelnoDex
 
         }
         //加载待检验反馈任务个数
-        public Robot.Results<Robot.EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState)
+        public CityServer.Lawer.Results<EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState)
         {
-            Robot.Results<Robot.EventItemState> results = new Robot.Results<Robot.EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new CityServer.Lawer.Results<EventItemState>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -257,9 +257,9 @@ namespace TelnoDex
         }
 
         //场站巡检
-        public Robot.Results<Robot.ScheduleTask> GetStationMaintenanceScheduleTasks(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName,string periodTypes)
+        public CityServer.Lawer.Results<ScheduleTask> GetStationMaintenanceScheduleTasks(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName,string periodTypes)
         {
-            Robot.Results<Robot.ScheduleTask> results = new Robot.Results<Robot.ScheduleTask>();
+            CityServer.Lawer.Results<ScheduleTask> results = new CityServer.Lawer.Results<ScheduleTask>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -285,9 +285,9 @@ namespace TelnoDex
         /// parameters in the same order. Keep the two signatures in step so the export matches the
         /// list.
         /// </summary>
-        public Robot.Results<string> stationMaintenanceScheduleTasksExport(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes)
+        public CityServer.Lawer.Results<string> stationMaintenanceScheduleTasksExport(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -311,9 +311,9 @@ namespace TelnoDex
         }
 
         //加载场站待检验反馈任务个数
-        public Robot.Results<Robot.EventItemState> GetStationFbkTasksNumTips(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes)
+        public CityServer.Lawer.Results<EventItemState> GetStationFbkTasksNumTips(string userID, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes)
         {
-            Robot.Results<Robot.EventItemState> results = new Robot.Results<Robot.EventItemState>();
+            CityServer.Lawer.Results<EventItemState> results = new CityServer.Lawer.Results<EventItemState>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -336,9 +336,9 @@ namespace TelnoDex
         }
 
         //修改采集信息
-        public Robot.Status EditTaskInfo(string userID, EditTaskInfo infos)
+        public CityServer.Lawer.Status EditTaskInfo(string userID, EditTaskInfo infos)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -363,9 +363,9 @@ namespace TelnoDex
         /// <param name="direction"></param>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.Results<Robot.ScheduleTask> GetEquipmentNeedVerifyTasks(string userID, string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
+        public CityServer.Lawer.Results<ScheduleTask> GetEquipmentNeedVerifyTasks(string userID, string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
         {
-            Robot.Results<Robot.ScheduleTask> results = new Robot.Results<Robot.ScheduleTask>();
+            CityServer.Lawer.Results<ScheduleTask> results = new CityServer.Lawer.Results<ScheduleTask>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -398,9 +398,9 @@ namespace TelnoDex
         /// <param name="isPass"></param>
         /// <param name="opinion"></param>
         /// <returns></returns>
-        public Robot.Results<string> EquipmentVerifyTasksResult(string userID, string caseNo, string eventCode, string flowName, string eventTable, string stepID, string isPass, string opinion)
+        public CityServer.Lawer.Results<string> EquipmentVerifyTasksResult(string userID, string caseNo, string eventCode, string flowName, string eventTable, string stepID, string isPass, string opinion)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -427,9 +427,9 @@ namespace TelnoDex
         /// <param name="orderTime"></param>
         /// <param name="position"></param>
         /// <returns></returns>
-        public Robot.Results<Robot.ScheduleTask> GetEquipmentMaintenanceTasksToMobile(string userID, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string station, string orderTime, string position)
+        public CityServer.Lawer.Results<ScheduleTask> GetEquipmentMaintenanceTasksToMobile(string userID, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string station, string orderTime, string position)
         {
-            Robot.Results<Robot.ScheduleTask> results = new Robot.Results<Robot.ScheduleTask>();
+            CityServer.Lawer.Results<ScheduleTask> results = new CityServer.Lawer.Results<ScheduleTask>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -456,9 +456,9 @@ namespace TelnoDex
         /// id narrows the ledger UI definition to one record. GetAccountTableInfo2 below fetches
         /// the same definition by business name alone.
         /// </summary>
-        public Robot.Results<Robot.FlowTableInfo> GetAccountTableInfo(string userID, string bizName, string id)
+        public CityServer.Lawer.Results<FlowTableInfo> GetAccountTableInfo(string userID, string bizName, string id)
         {
-            Robot.Results<Robot.FlowTableInfo> results = new Robot.Results<Robot.FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new CityServer.Lawer.Results<FlowTableInfo>();
 
             string statusCode = "";
             string errMsg = "";
@@ -469,9 +469,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<Robot.FlowTableInfo> GetAccountTableDetailInfo(string userID, string bizName, string gisCode, string gisLayer)
+        public CityServer.Lawer.Results<FlowTableInfo> GetAccountTableDetailInfo(string userID, string bizName, string gisCode, string gisLayer)
         {
-            Robot.Results<Robot.FlowTableInfo> results = new Robot.Results<Robot.FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new CityServer.Lawer.Results<FlowTableInfo>();
 
             string statusCode = "";
             string errMsg = "";
@@ -482,9 +482,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<Robot.FlowTableInfo> GetAccountTableInfo2(string userID, string bizName)
+        public CityServer.Lawer.Results<FlowTableInfo> GetAccountTableInfo2(string userID, string bizName)
         {
-            Robot.Results<Robot.FlowTableInfo> results = new Robot.Results<Robot.FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new CityServer.Lawer.Results<FlowTableInfo>();
 
             string statusCode = "";
             string errMsg = "";
@@ -495,9 +495,9 @@ namespace TelnoDex
             results.say.statusCode = statusCode;
             return results;
         }
-        public Robot.Status DeleteAccountTableInfo(string userID, string bizName, string gisCode, string id)
+        public CityServer.Lawer.Status DeleteAccountTableInfo(string userID, string bizName, string gisCode, string id)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -508,9 +508,9 @@ namespace TelnoDex
             status.errMsg = errMsg;
             return status;
         }
-        public Robot.Status DeleteTaskTableInfo(string userID,string taskTableName ,string bizName, string taskCode)
+        public CityServer.Lawer.Status DeleteTaskTableInfo(string userID,string taskTableName ,string bizName, string taskCode)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -525,9 +525,9 @@ namespace TelnoDex
         /// Both gisCode and deviceID are forwarded, so either or both may identify the record to
         /// update.
         /// </summary>
-        public Robot.Status UpdateStatus(string userID, string bizName, string gisCode, string taskCode, string deviceID)
+        public CityServer.Lawer.Status UpdateStatus(string userID, string bizName, string gisCode, string taskCode, string deviceID)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             // The "0000" start value has no effect, because an out parameter is always assigned by
             // the called method before it returns. The status sent back is whatever UpdateStatus
@@ -542,9 +542,9 @@ namespace TelnoDex
             return status;
         }
        
-        public Robot.Results<Robot.FlowTableInfo> GetTaskTableInfo(string userID, string bizName, string taskCode)
+        public CityServer.Lawer.Results<FlowTableInfo> GetTaskTableInfo(string userID, string bizName, string taskCode)
         {
-            Robot.Results<Robot.FlowTableInfo> results = new Robot.Results<Robot.FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new CityServer.Lawer.Results<FlowTableInfo>();
 
             string statusCode = "";
             string errMsg = "";
@@ -555,9 +555,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> GetAreaNameRelateToBiz(string userID, string bizName,string station="")
+        public CityServer.Lawer.Results<string> GetAreaNameRelateToBiz(string userID, string bizName,string station="")
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -568,9 +568,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> BizTableName(string userID, string bizName)
+        public CityServer.Lawer.Results<string> BizTableName(string userID, string bizName)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -581,9 +581,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> IsShowDrawbackButt(string userID, string bizName)
+        public CityServer.Lawer.Results<string> IsShowDrawbackButt(string userID, string bizName)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -593,9 +593,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> GetStopTaskType(string userID, string bizName)
+        public CityServer.Lawer.Results<string> GetStopTaskType(string userID, string bizName)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -609,9 +609,9 @@ namespace TelnoDex
         /// Edit and add take the same ScheduleTaskSaveInfo type and differ only in the operation
         /// called. userID is not forwarded to either.
         /// </summary>
-        public Robot.Status SaveAccountInfo(string userID, ScheduleTaskSaveInfo sto)
+        public CityServer.Lawer.Status SaveAccountInfo(string userID, ScheduleTaskSaveInfo sto)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -622,9 +622,9 @@ namespace TelnoDex
             status.errMsg = errMsg;
             return status;
         }
-        public Robot.Status AddAccountInfo(string userID, ScheduleTaskSaveInfo sto)
+        public CityServer.Lawer.Status AddAccountInfo(string userID, ScheduleTaskSaveInfo sto)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -639,9 +639,9 @@ namespace TelnoDex
         /// The whole list is handed over in a single call. How an empty or partly failing list is
         /// handled is decided by TentativeInfoSave, which returns one status for the batch.
         /// </summary>
-        public Robot.Status TentativeInfoSave(string userID, List<TentativeScheduleTask> infos)
+        public CityServer.Lawer.Status TentativeInfoSave(string userID, List<TentativeScheduleTask> infos)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -652,9 +652,9 @@ namespace TelnoDex
             status.errMsg = errMsg;
             return status;
         }
-        public Robot.Status MultiTentativeInfoSave(string userID,TentativeScheduleTask info)
+        public CityServer.Lawer.Status MultiTentativeInfoSave(string userID,TentativeScheduleTask info)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -666,9 +666,9 @@ namespace TelnoDex
             return status;
         }
         //新加了批量暂定修改
-        public Robot.Status MultiTentativeInfoSaveInfo(string userID, ScheduleAndParamsInfo info)
+        public CityServer.Lawer.Status MultiTentativeInfoSaveInfo(string userID, ScheduleAndParamsInfo info)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -680,9 +680,9 @@ namespace TelnoDex
             return status;
         }
         //批量创建和检验
-        public Robot.Status MultiCreateTaskAndVerifyInfo(string userID, ScheduleAndParamsInfo info)
+        public CityServer.Lawer.Status MultiCreateTaskAndVerifyInfo(string userID, ScheduleAndParamsInfo info)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -701,9 +701,9 @@ namespace TelnoDex
         /// fbID links the new task to its feedback form configuration. Only the status is returned,
         /// not the created task.
         /// </summary>
-        public Robot.Status CreateMaintenanceTask(string fbID, string deviceID, string bizType, string userID, string userName)
+        public CityServer.Lawer.Status CreateMaintenanceTask(string fbID, string deviceID, string bizType, string userID, string userName)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -720,9 +720,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="bizName"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetMaintenancePlanCureType(string bizName)
+        public CityServer.Lawer.Results<string> GetMaintenancePlanCureType(string bizName)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -735,9 +735,9 @@ namespace TelnoDex
         }
 
         // 根据业务名称获取反馈配置信息
-        public Robot.Results<Robot.MaintenanceFeedBack> GetMaintenanceFBConfigList(string bizName)
+        public CityServer.Lawer.Results<MaintenanceFeedBack> GetMaintenanceFBConfigList(string bizName)
         {
-            Robot.Results<Robot.MaintenanceFeedBack> results = new Robot.Results<Robot.MaintenanceFeedBack>();
+            CityServer.Lawer.Results<MaintenanceFeedBack> results = new CityServer.Lawer.Results<MaintenanceFeedBack>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -752,9 +752,9 @@ namespace TelnoDex
         /// This rebinds a task, found by bizName and taskNO, to a feedback form and a care person.
         /// Both the person's id and name are stored as given.
         /// </summary>
-        public Robot.Status UpdateYHDeviceFBID(string bizName, string taskNO, string fbID, string carePersonID, string carePersonName)
+        public CityServer.Lawer.Status UpdateYHDeviceFBID(string bizName, string taskNO, string fbID, string carePersonID, string carePersonName)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -779,7 +779,7 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="feedBackType"></param>
         /// <returns></returns>
-        public Robot.Results<Robot.FlowTableInfo> GetMaintenanceFeedBackInformation(
+        public CityServer.Lawer.Results<FlowTableInfo> GetMaintenanceFeedBackInformation(
             string userID, string bizTaskTable,
             string bizFeedBackTable,
             string taskCode,
@@ -788,7 +788,7 @@ namespace TelnoDex
            )
         {
 
-            Robot.Results<Robot.FlowTableInfo> results = new Robot.Results<Robot.FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> results = new CityServer.Lawer.Results<FlowTableInfo>();
 
             string statusCode = "";
             string errMsg = "";
@@ -823,7 +823,7 @@ namespace TelnoDex
         /// <param name="taskCode"></param>
         /// <param name="sysType"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetMaintenanceFeedBackInfoList(
+        public CityServer.Lawer.Results<string> GetMaintenanceFeedBackInfoList(
             string userID,
             string bizName,
             string feedBackType,
@@ -832,7 +832,7 @@ namespace TelnoDex
             string sysType
             )
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -870,7 +870,7 @@ namespace TelnoDex
             string taskCode
             )
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -883,9 +883,9 @@ namespace TelnoDex
         }
         #endregion 物料支持模块二期需求
         #region 获取绿色列
-        public Robot.Results<UserInfo> GetRoleInfo(string role)
+        public CityServer.Lawer.Results<UserInfo> GetRoleInfo(string role)
         {
-            Robot.Results<UserInfo> results = new Robot.Results<UserInfo>();
+            CityServer.Lawer.Results<UserInfo> results = new CityServer.Lawer.Results<UserInfo>();
             string statusCode = "";
             string errMsg = "";
             EquipmentMaintenance equipmentMaintenance = new EquipmentMaintenance();
@@ -898,9 +898,9 @@ namespace TelnoDex
 
         #region 巡检历史信息
 
-        public Robot.Results<Robot.CommeicalStatisticalReport> GetCommeicalStatisticalReport(string dateFrom, string dateTo, string region, string cycle)
+        public CityServer.Lawer.Results<CommeicalStatisticalReport> GetCommeicalStatisticalReport(string dateFrom, string dateTo, string region, string cycle)
         {
-            Robot.Results<Robot.CommeicalStatisticalReport> results = new Robot.Results<Robot.CommeicalStatisticalReport>();
+            CityServer.Lawer.Results<CommeicalStatisticalReport> results = new CityServer.Lawer.Results<CommeicalStatisticalReport>();
 
             string statusCode = "";
             string errMsg = "";
@@ -911,9 +911,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> GetRegionList()
+        public CityServer.Lawer.Results<string> GetRegionList()
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -924,12 +924,12 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<string> ExportCommeicalStatisticalReport(string dateFrom, string dateTo, string region, string cycle)
+        public CityServer.Lawer.Results<string> ExportCommeicalStatisticalReport(string dateFrom, string dateTo, string region, string cycle)
         {
             // Unlike the other list calls, this adds exactly one element, the export location, to
             // getMe. It is added whatever statusCode says, so a failed export still returns a
             // one-item list holding whatever string came back.
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";
             string errMsg = "";
@@ -943,9 +943,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<Robot.CommeicalRecord> CommeicalStatisticalReportDetailInfo(string id)
+        public CityServer.Lawer.Results<CommeicalRecord> CommeicalStatisticalReportDetailInfo(string id)
         {
-            Robot.Results<Robot.CommeicalRecord> results = new Robot.Results<Robot.CommeicalRecord>();
+            CityServer.Lawer.Results<CommeicalRecord> results = new CityServer.Lawer.Results<CommeicalRecord>();
 
             string statusCode = "";
             string errMsg = "";
@@ -961,9 +961,9 @@ namespace TelnoDex
         /// digit is passed on as a string, so any numeric parsing happens in EditDigitInfo. The
         /// count of updated rows is not returned to the client.
         /// </summary>
-        public Robot.Status EditDigitInfo(string id,string digit)
+        public CityServer.Lawer.Status EditDigitInfo(string id,string digit)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -1057,9 +1057,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="eventLinkDevice"></param>
         /// <returns></returns>
-        public Robot.Status PostEventDeviceData(EventLinkDeviceItem eventLinkDevice)
+        public CityServer.Lawer.Status PostEventDeviceData(EventLinkDeviceItem eventLinkDevice)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";
             string errMsg = "";
@@ -1089,13 +1089,13 @@ namespace TelnoDex
         /// <param name="flowNode"></param>
         /// <param name="eventID"></param>
         /// <returns></returns>
-        public Robot.Results<Robot.CaseItem> GetStardEventDoingBoxByEventID(
+        public CityServer.Lawer.Results<CaseItem> GetStardEventDoingBoxByEventID(
             string userID,
             string flowName,
             string flowNode,
             string eventID)
         {
-            Robot.Results<Robot.CaseItem> results = new Robot.Results<Robot.CaseItem>();
+            CityServer.Lawer.Results<CaseItem> results = new CityServer.Lawer.Results<CaseItem>();
 
             // The "0000" start value is replaced, because the out parameter is always assigned by
             // GetCurrentUserDoingBoxByEventID.
@@ -1117,9 +1117,9 @@ namespace TelnoDex
         /// <param name="projectID">工程ID</param>
         /// <param name="GisData">GisData</param>
         /// <returns></returns>
-        public Robot.Results<Robot.GisData> PostSingleGISData(string projectID, Robot.GisData GisData)
+        public CityServer.Lawer.Results<GisData> PostSingleGISData(string projectID, GisData GisData)
         {
-            Robot.Results<Robot.GisData> results = new Results<GisData>();
+            CityServer.Lawer.Results<GisData> results = new Results<GisData>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -1139,9 +1139,9 @@ namespace TelnoDex
         /// <param name="projectID"></param>
         /// <param name="GisData"></param>
         /// <returns></returns>
-        public Status PostGISDatas(string projectID, List<Robot.GisData> GisData)
+        public Status PostGISDatas(string projectID, List<GisData> GisData)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -1152,9 +1152,9 @@ namespace TelnoDex
             status.errMsg = errMsg;
             return status;
         }
-        public Robot.Results<string> GetNativeNoExistGISData(string mapUpdateTime)
+        public CityServer.Lawer.Results<string> GetNativeNoExistGISData(string mapUpdateTime)
         {
-            Robot.Results<string> results = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> results = new CityServer.Lawer.Results<string>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -1172,9 +1172,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.Results<Robot.GisProjectWithGisData> GetGisProject(string caseNo)
+        public CityServer.Lawer.Results<GisProjectWithGisData> GetGisProject(string caseNo)
         {
-            Robot.Results<Robot.GisProjectWithGisData> results = new Robot.Results<Robot.GisProjectWithGisData>();
+            CityServer.Lawer.Results<GisProjectWithGisData> results = new CityServer.Lawer.Results<GisProjectWithGisData>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息
@@ -1186,9 +1186,9 @@ namespace TelnoDex
             results.say.errMsg = errMsg;
             return results;
         }
-        public Robot.Results<Robot.GisProjectWithGisData> GetGisProjectByEventCode(string eventCode)
+        public CityServer.Lawer.Results<GisProjectWithGisData> GetGisProjectByEventCode(string eventCode)
         {
-            Robot.Results<Robot.GisProjectWithGisData> results = new Robot.Results<Robot.GisProjectWithGisData>();
+            CityServer.Lawer.Results<GisProjectWithGisData> results = new CityServer.Lawer.Results<GisProjectWithGisData>();
 
             string statusCode = "";//返回代码
             string errMsg = "";//返回的错误信息

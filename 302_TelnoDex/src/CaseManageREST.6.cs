@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using MelveTec.WorkFlowDotNet;
 using TelnoDex.DAL;
 using TelnoDex.DAL.CaseEvent;
@@ -13,9 +14,9 @@ namespace TelnoDex
 {
     public partial class CaseManageREST : ICaseManageREST
     {
-        public Robot.Results<CaseItem> GetStardEventDoingBoxForGISMobile(string userID, string pageSize, string pageIndex, string sortFields, string direction, string businessType, string operType, string eventState, string flowName, string nodeName, string eventInfo, string dateFrom, string dateTo, string isReaded)
+        public CityServer.Lawer.Results<CaseItem> GetStardEventDoingBoxForGISMobile(string userID, string pageSize, string pageIndex, string sortFields, string direction, string businessType, string operType, string eventState, string flowName, string nodeName, string eventInfo, string dateFrom, string dateTo, string isReaded)
         {
-            Robot.Results<CaseItem> results = new Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> results = new Results<CaseItem>();
             string statusCode = "0000", errMsg = "";
             int pSize = 0, pIndex = 0, totalCount = 0;
             int.TryParse(pageIndex, out pIndex);
@@ -29,9 +30,9 @@ namespace TelnoDex
             return results;
         }
 
-        public Robot.Results<string> ExportGISInfoList(string layerName)
+        public CityServer.Lawer.Results<string> ExportGISInfoList(string layerName)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             GisGatherOper objGisGatherOper = new GisGatherOper();
@@ -43,9 +44,9 @@ namespace TelnoDex
             return objResults;
         }
 
-        public Robot.Status UpdateGISInfo(string id)
+        public CityServer.Lawer.Status UpdateGISInfo(string id)
         {
-            Robot.Status objResult = new Status();
+            CityServer.Lawer.Status objResult = new Status();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             GisGatherOper objGisGatherOper = new GisGatherOper();
@@ -59,9 +60,9 @@ namespace TelnoDex
         /// 导出指定条件的GISInfo列表 
         /// </summary>
         /// <returns></returns>
-        public Robot.Results<string> ExportGISInfoListByQuery(string layerName, string updateState, string operation, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportGISInfoListByQuery(string layerName, string updateState, string operation, string dateFrom, string dateTo)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
 
@@ -88,7 +89,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<GisInfoModel> GetGISInfoList(string pageSize, string pageIndex, string sortFields, string direction, string layerName, string updateState, string info, string operation, string dateFrom, string dateTo, string userID)
+        public CityServer.Lawer.Results<GisInfoModel> GetGISInfoList(string pageSize, string pageIndex, string sortFields, string direction, string layerName, string updateState, string info, string operation, string dateFrom, string dateTo, string userID)
         {
             Results<GisInfoModel> results = new Results<GisInfoModel>();
             string statusCode, errMsg;
@@ -111,7 +112,7 @@ namespace TelnoDex
             return results;
         }
 
-        public Robot.Results<EventItemState> GetGISInfoListNum(string updateState, string info, string operation, string dateFrom, string dateTo, string userID, string editType)
+        public CityServer.Lawer.Results<EventItemState> GetGISInfoListNum(string updateState, string info, string operation, string dateFrom, string dateTo, string userID, string editType)
         {
             Results<EventItemState> results = new Results<EventItemState>();
             string statusCode, errMsg;
@@ -129,9 +130,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="userId"></param>
         /// <returns></returns>
-        public Robot.Results<GisDeviceConfig> GetGISDeviceConfigList(string userId)
+        public CityServer.Lawer.Results<GisDeviceConfig> GetGISDeviceConfigList(string userId)
         {
-            Robot.Results<GisDeviceConfig> objResults = new Results<GisDeviceConfig>();
+            CityServer.Lawer.Results<GisDeviceConfig> objResults = new Results<GisDeviceConfig>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             GisGatherOper objGisGatherOper = new GisGatherOper();
@@ -146,9 +147,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="userID"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceModel> GetSpecialDeviceCollection(string userID, string deviceName, string parentDevice, string bizName,string level)
+        public CityServer.Lawer.Results<DeviceModel> GetSpecialDeviceCollection(string userID, string deviceName, string parentDevice, string bizName,string level)
         {
-            Robot.Results<DeviceModel> objResults = new Results<DeviceModel>();
+            CityServer.Lawer.Results<DeviceModel> objResults = new Results<DeviceModel>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -166,9 +167,9 @@ namespace TelnoDex
         /// <param name="parentDevice"></param>
         /// <param name="deviceID"></param>
         /// <returns></returns>
-        public Robot.Results<FlowTableInfo> GetDevicePropertyCollection(string userID, string deviceName, string parentDevice, string deviceID, string bizName, string level)
+        public CityServer.Lawer.Results<FlowTableInfo> GetDevicePropertyCollection(string userID, string deviceName, string parentDevice, string deviceID, string bizName, string level)
         {
-            Robot.Results<FlowTableInfo> objResults = new Results<FlowTableInfo>();
+            CityServer.Lawer.Results<FlowTableInfo> objResults = new Results<FlowTableInfo>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -186,9 +187,9 @@ namespace TelnoDex
         /// <param name="deviceID"></param>
         /// <param name="deviceType"></param>
         /// <returns></returns>
-        public Robot.Results<string> DeleteDeviceItems(string userID, string deviceTable, string deviceID, string deviceType)
+        public CityServer.Lawer.Results<string> DeleteDeviceItems(string userID, string deviceTable, string deviceID, string deviceType)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -206,9 +207,9 @@ namespace TelnoDex
         /// <param name="equipName"></param>
         /// <param name="stationName"></param>
         /// <returns></returns>
-        public Robot.Results<string> BatchDeleteDeviceItems(string userID, string deviceName, string equipName, string stationName)
+        public CityServer.Lawer.Results<string> BatchDeleteDeviceItems(string userID, string deviceName, string equipName, string stationName)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -224,10 +225,10 @@ namespace TelnoDex
         /// <param name="userID"></param>
         /// <param name="dpi"></param>
         /// <returns></returns>
-        public Robot.Status SaveDeviceInfo(string userID, DevicePostInfo dpi)
+        public CityServer.Lawer.Status SaveDeviceInfo(string userID, DevicePostInfo dpi)
         {
             EquipmentMaintenance emTemp = new EquipmentMaintenance();
-            Robot.Status objResults = emTemp.MergeDeviceInfo(userID, dpi);
+            CityServer.Lawer.Status objResults = emTemp.MergeDeviceInfo(userID, dpi);
             return objResults;
         }
 
@@ -238,9 +239,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="taskCode"></param>
         /// <returns></returns>
-        public Robot.Results<FlowNodeMeta> GetStationTaskTableInfo(string userID, string bizName, string taskCode)
+        public CityServer.Lawer.Results<FlowNodeMeta> GetStationTaskTableInfo(string userID, string bizName, string taskCode)
         {
-            Robot.Results<FlowNodeMeta> objResults = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> objResults = new Results<FlowNodeMeta>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -258,9 +259,9 @@ namespace TelnoDex
         /// <param name="parentDevice"></param>
         /// <param name="level"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetDeviceNamesByType(string userID, string bizName, string parentDevice, string level)
+        public CityServer.Lawer.Results<string> GetDeviceNamesByType(string userID, string bizName, string parentDevice, string level)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -278,9 +279,9 @@ namespace TelnoDex
         /// <param name="parentDevice"></param>
         /// <param name="level"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceRelationModel> GetDeviceRelationByType(string userID, string bizName, string parentDevice, string level)
+        public CityServer.Lawer.Results<DeviceRelationModel> GetDeviceRelationByType(string userID, string bizName, string parentDevice, string level)
         {
-            Robot.Results<DeviceRelationModel> objResults = new Results<DeviceRelationModel>();
+            CityServer.Lawer.Results<DeviceRelationModel> objResults = new Results<DeviceRelationModel>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -297,9 +298,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="level"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetStationNamesByBizName(string userID, string bizName, string level)
+        public CityServer.Lawer.Results<string> GetStationNamesByBizName(string userID, string bizName, string level)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -317,9 +318,9 @@ namespace TelnoDex
         /// <param name="parentDevice"></param>
         /// <param name="bizName"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceModel> GetSpecialStationCollection(string userID, string deviceName, string parentDevice, string bizName, string level)
+        public CityServer.Lawer.Results<DeviceModel> GetSpecialStationCollection(string userID, string deviceName, string parentDevice, string bizName, string level)
         {
-            Robot.Results<DeviceModel> objResults = new Results<DeviceModel>();
+            CityServer.Lawer.Results<DeviceModel> objResults = new Results<DeviceModel>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -338,9 +339,9 @@ namespace TelnoDex
         /// <param name="deviceID"></param>
         /// <param name="bizName"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceModel> GetStationEquipmentsCollection(string userID, string deviceName, string parentDevice, string deviceID, string bizName, string level)
+        public CityServer.Lawer.Results<DeviceModel> GetStationEquipmentsCollection(string userID, string deviceName, string parentDevice, string deviceID, string bizName, string level)
         {
-            Robot.Results<DeviceModel> objResults = new Results<DeviceModel>();
+            CityServer.Lawer.Results<DeviceModel> objResults = new Results<DeviceModel>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -359,9 +360,9 @@ namespace TelnoDex
         /// <param name="deviceID"></param>
         /// <param name="deviceType"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportStationEquipmentsCollection(string userID, string deviceName, string parentDevice, string deviceID, string deviceType)
+        public CityServer.Lawer.Results<string> ExportStationEquipmentsCollection(string userID, string deviceName, string parentDevice, string deviceID, string deviceType)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -380,9 +381,9 @@ namespace TelnoDex
         /// <param name="deviceID"></param>
         /// <param name="deviceType"></param>
         /// <returns></returns>
-        public Robot.Results<string> ImportStationEquipmentsList(string userID, string deviceName, string parentDevice, string deviceID, string deviceType, string filePath)
+        public CityServer.Lawer.Results<string> ImportStationEquipmentsList(string userID, string deviceName, string parentDevice, string deviceID, string deviceType, string filePath)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
@@ -399,9 +400,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public Robot.Status CreateStationTasks(string userID, string bizName, List<StationTaskInfo> list)
+        public CityServer.Lawer.Status CreateStationTasks(string userID, string bizName, List<StationTaskInfo> list)
         {
-            Robot.Status objResults = new Status();
+            CityServer.Lawer.Status objResults = new Status();
             EquipmentMaintenance emTemp = new EquipmentMaintenance();
             objResults = emTemp.CreateStationYHTasks(userID, bizName, list);
             return objResults;
@@ -414,9 +415,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public Robot.Status CreateStationTempTasks(string userID, string bizName, List<StationTaskInfo> list)
+        public CityServer.Lawer.Status CreateStationTempTasks(string userID, string bizName, List<StationTaskInfo> list)
         {
-            Robot.Status objResults = new Status();
+            CityServer.Lawer.Status objResults = new Status();
             EquipmentMaintenance emTemp = new EquipmentMaintenance();
             objResults = emTemp.CreateStationTempYHTasks(userID, bizName, list);
             return objResults;
@@ -435,7 +436,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<StationTaskInfo> GetStationCureTasksList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string taskCode, string isFeedback, string dateFrom, string dateTo, string bizName)
+        public CityServer.Lawer.Results<StationTaskInfo> GetStationCureTasksList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string taskCode, string isFeedback, string dateFrom, string dateTo, string bizName)
         {
             Results<StationTaskInfo> results = new Results<StationTaskInfo>();
             string statusCode = "0000", errMsg = "";
@@ -469,7 +470,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<StationTaskInfo> GetStationCureHistoryList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationName, string stationType, string equipmentName, string equipmentType, string equipmentID, string taskCode, string isFeedback, string dateFrom, string dateTo, string bizName)
+        public CityServer.Lawer.Results<StationTaskInfo> GetStationCureHistoryList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationName, string stationType, string equipmentName, string equipmentType, string equipmentID, string taskCode, string isFeedback, string dateFrom, string dateTo, string bizName)
         {
             Results<StationTaskInfo> results = new Results<StationTaskInfo>();
             string statusCode = "0000", errMsg = "";
@@ -488,7 +489,7 @@ namespace TelnoDex
         /// <summary>
         /// 场站类反馈信息保存
         /// </summary>
-        public Robot.Results<string> UpdateStationTaskFeedBackID(string userID, string taskCode, string feedBackID,string feedBackType,string feedBackTable,string bizName,string configDeviceName)
+        public CityServer.Lawer.Results<string> UpdateStationTaskFeedBackID(string userID, string taskCode, string feedBackID,string feedBackType,string feedBackTable,string bizName,string configDeviceName)
         {
             Results<string> results = new Results<string>();
             string statusCode = "0000", errMsg = "";
@@ -502,9 +503,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取场站类反馈信息配置表数据
         /// </summary>
-        public Robot.Results<FlowNodeMeta> GetStationTaskFeedBackDetail(string userID, string bizName, string configDeviceName, string configPartName, string feedBackType,string taskCode)
+        public CityServer.Lawer.Results<FlowNodeMeta> GetStationTaskFeedBackDetail(string userID, string bizName, string configDeviceName, string configPartName, string feedBackType,string taskCode)
         {
-            Robot.Results<FlowNodeMeta> objResults = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> objResults = new Results<FlowNodeMeta>();
             string statusCode = "0000", errMsg = "";
             EquipmentMaintenance objEqumentM = new EquipmentMaintenance();
             objResults.getMe = objEqumentM.GetStationTaskFeedBackDetail(userID, bizName, configDeviceName, configPartName, feedBackType, taskCode,out statusCode, out errMsg);
@@ -516,7 +517,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取场站设备类统计信息
         /// </summary>
-        public Robot.Results<DeviceModel> GetStationAccountList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string partType, string dateFrom, string dateTo, string bizName,string stationName,string periodTypes)
+        public CityServer.Lawer.Results<DeviceModel> GetStationAccountList(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string partType, string dateFrom, string dateTo, string bizName,string stationName,string periodTypes)
         {
             Results<DeviceModel> results = new Results<DeviceModel>();
             string statusCode = "0000", errMsg = "";
@@ -549,7 +550,7 @@ namespace TelnoDex
         /// <param name="stationName"></param>
         /// <param name="periodTypes"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportCureContentViaDynamicColumn(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string partType, string dateFrom, string dateTo, string bizName, string stationName, string periodTypes)
+        public CityServer.Lawer.Results<string> ExportCureContentViaDynamicColumn(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationType, string equipmentType, string partType, string dateFrom, string dateTo, string bizName, string stationName, string periodTypes)
         {
             Results<string> results = new Results<string>();
             string statusCode = "0000", errMsg = "";
@@ -571,7 +572,7 @@ namespace TelnoDex
         /// <param name="userID"></param>
         /// <param name="bizName"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetPeriodTypesByBizName(string userID, string bizName)
+        public CityServer.Lawer.Results<string> GetPeriodTypesByBizName(string userID, string bizName)
         {
             Results<string> results = new Results<string>();
             string statusCode, errMsg;
@@ -594,7 +595,7 @@ namespace TelnoDex
         /// <param name="parentDeviceType"></param>
         /// <param name="partType"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceModel> GetGasStationEquipmentsList(string userID, string deviceName, string deviceID, string deviceType, string parentDevice, string parentDeviceType, string partType)
+        public CityServer.Lawer.Results<DeviceModel> GetGasStationEquipmentsList(string userID, string deviceName, string deviceID, string deviceType, string parentDevice, string parentDeviceType, string partType)
         {
             Results<DeviceModel> results = new Results<DeviceModel>();
             string statusCode, errMsg;
@@ -609,7 +610,7 @@ namespace TelnoDex
         }
 
         //获取站点设备配件字典表
-        public Robot.Results<string> GetDevicePartDictionary(string userID, string deviceName)
+        public CityServer.Lawer.Results<string> GetDevicePartDictionary(string userID, string deviceName)
         {
             Results<string> results = new Results<string>();
             string statusCode, errMsg;
@@ -632,7 +633,7 @@ namespace TelnoDex
         /// <param name="PID"></param>
         /// <param name="partType"></param>
         /// <returns></returns>
-        public Robot.Results<string> GetExportCarUsePartsList(string userID, string deviceName, string deviceType, string parentDevice, string parentDeviceType, string PID, string partType)
+        public CityServer.Lawer.Results<string> GetExportCarUsePartsList(string userID, string deviceName, string deviceType, string parentDevice, string parentDeviceType, string PID, string partType)
         {
             Results<string> results = new Results<string>();
             string statusCode, errMsg;
@@ -654,7 +655,7 @@ namespace TelnoDex
         /// <param name="PID"></param>
         /// <param name="filePath"></param>
         /// <returns></returns>
-        public Robot.Results<string> ImportCarUseParts(string userID, string deviceName, string parentDevice, string deviceType, string PID, string filePath)
+        public CityServer.Lawer.Results<string> ImportCarUseParts(string userID, string deviceName, string parentDevice, string deviceType, string PID, string filePath)
         {
             Results<string> results = new Results<string>();
             string statusCode, errMsg;
@@ -672,10 +673,10 @@ namespace TelnoDex
         /// <param name="userID"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public Robot.Status CreateCarUseTasks(string userID, List<CarUseTaskInfo> list)
+        public CityServer.Lawer.Status CreateCarUseTasks(string userID, List<CarUseTaskInfo> list)
         {
             EquipmentMaintenance emTemp = new EquipmentMaintenance();
-            Robot.Status objResults = emTemp.CreateCarUseYHTasks(userID, list);
+            CityServer.Lawer.Status objResults = emTemp.CreateCarUseYHTasks(userID, list);
             return objResults;
         }
 
@@ -696,7 +697,7 @@ namespace TelnoDex
         /// <param name="dateTo"></param>
         /// <param name="partID"></param>
         /// <returns></returns>
-        public Robot.Results<CarUseTaskInfo> GetCarUseTaskLists(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationName, string equipmentType, string partType, string taskCode, string isFeedback, string dateFrom, string dateTo, string partID)
+        public CityServer.Lawer.Results<CarUseTaskInfo> GetCarUseTaskLists(string userID, string pageSize, string pageIndex, string sortFields, string direction, string stationName, string equipmentType, string partType, string taskCode, string isFeedback, string dateFrom, string dateTo, string partID)
         {
             Results<CarUseTaskInfo> results = new Results<CarUseTaskInfo>();
             string statusCode = "0000", errMsg = "";
@@ -715,7 +716,7 @@ namespace TelnoDex
         /// <summary>
         /// 机动车类反馈信息保存
         /// </summary>
-        public Robot.Results<string> UpdateCarUseTaskFeedBackID(string userID, string taskCode, string feedBackID, string bizName)
+        public CityServer.Lawer.Results<string> UpdateCarUseTaskFeedBackID(string userID, string taskCode, string feedBackID, string bizName)
         {
             Results<string> results = new Results<string>();
             string statusCode = "0000", errMsg = "";
@@ -726,9 +727,9 @@ namespace TelnoDex
             return results;
         }
 
-        public Robot.Status InitStationDeviceItem(string bizName)
+        public CityServer.Lawer.Status InitStationDeviceItem(string bizName)
         {
-            Robot.Status results = new Status();
+            CityServer.Lawer.Status results = new Status();
             EquipmentMaintenance eqTemp = new EquipmentMaintenance();
             results.statusCode = "0000";
             results.errMsg = eqTemp.InitStationDeviceItem(bizName);
@@ -742,9 +743,9 @@ namespace TelnoDex
         /// <param name="applyEndTime"></param>
         /// <param name="reason"></param>
         /// <returns></returns>
-        public Robot.Status DelayStopGas(string caseNO, string applyEndTime, string reason)
+        public CityServer.Lawer.Status DelayStopGas(string caseNO, string applyEndTime, string reason)
         {
-            Robot.Status objResult = new Status();
+            CityServer.Lawer.Status objResult = new Status();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             LordaZoOper objLordaZoOper = new LordaZoOper();
@@ -760,7 +761,7 @@ namespace TelnoDex
         /// <param name="caseNO"></param>
         /// <param name="pos"></param>
         /// <returns></returns>
-        public Robot.ResultWithoutData UpdateCrashPointEventPosition(string caseNO, string pos)
+        public CityServer.Lawer.ResultWithoutData UpdateCrashPointEventPosition(string caseNO, string pos)
         {
             return LordaZoOper.UpdateCrashPointEventPosition(caseNO, pos);
         }
@@ -774,7 +775,7 @@ namespace TelnoDex
         /// <param name="direction"></param>
         /// <param name="caseNO"></param>
         /// <returns></returns>
-        public Robot.Results<CrashPointRecord> GetCrashPointWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string caseNO)
+        public CityServer.Lawer.Results<CrashPointRecord> GetCrashPointWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string caseNO)
         {
             Results<CrashPointRecord> results = new Results<CrashPointRecord>();
             string statusCode, errMsg;
@@ -802,7 +803,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="eventCode"></param>
         /// <returns></returns>
-        public Robot.Results<FlowNodeMeta> GetCrashPointList(string eventCode)
+        public CityServer.Lawer.Results<FlowNodeMeta> GetCrashPointList(string eventCode)
         {
             Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode, errMsg;
@@ -819,7 +820,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="eventCode"></param>
         /// <returns></returns>
-        public Robot.Results<CrashPointRecord> GetCrashPointByEventCode(string eventCode)
+        public CityServer.Lawer.Results<CrashPointRecord> GetCrashPointByEventCode(string eventCode)
         {
             Results<CrashPointRecord> results = new Results<CrashPointRecord>();
             string statusCode, errMsg;
@@ -836,9 +837,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="ID"></param>
         /// <returns></returns>
-        public Robot.Status DeleteCrashPoint(string ID)
+        public CityServer.Lawer.Status DeleteCrashPoint(string ID)
         {
-            Robot.Status objResult = new Status();
+            CityServer.Lawer.Status objResult = new Status();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             LordaZoOper objLordaZoOper = new LordaZoOper();
@@ -861,7 +862,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<CrashReplaceProject> GetCrashReplaceProjectWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string crashState, string eventInfo,string station, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<CrashReplaceProject> GetCrashReplaceProjectWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string crashState, string eventInfo,string station, string dateFrom, string dateTo)
         {
             Results<CrashReplaceProject> results = new Results<CrashReplaceProject>();
             string statusCode, errMsg;
@@ -893,9 +894,9 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportCrashReplaceProjectListForDG(string crashState, string eventInfo,string station, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportCrashReplaceProjectListForDG(string crashState, string eventInfo,string station, string dateFrom, string dateTo)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
 
@@ -916,9 +917,9 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportCrashReplaceProjectList(string crashState, string eventInfo, string station, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportCrashReplaceProjectList(string crashState, string eventInfo, string station, string dateFrom, string dateTo)
         {
-            Robot.Results<string> objResults = new Results<string>();
+            CityServer.Lawer.Results<string> objResults = new Results<string>();
             string statusCode, errMsg;
             statusCode = errMsg = "";
 
@@ -934,11 +935,11 @@ namespace TelnoDex
         /// 获取管道换管记录工单计划的站点列表
         /// </summary>
         /// <returns></returns>
-        public Robot.Results<string> GetCrashReplaceProjectStation()
+        public CityServer.Lawer.Results<string> GetCrashReplaceProjectStation()
         {
             string statusCode, errMsg;
             statusCode = errMsg = "";
-            Robot.Results<string> results = new Results<string>();
+            CityServer.Lawer.Results<string> results = new Results<string>();
             LordaZoOper objLordaZoOper = new LordaZoOper();
             List<string> items = objLordaZoOper.GetCrashReplaceProjectStation(out statusCode, out errMsg);
             results.say.statusCode = statusCode;
@@ -956,7 +957,7 @@ namespace TelnoDex
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Robot.Results<EventItemState> GetCrashProjectStateNum(string crashState, string eventInfo, string station,string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventItemState> GetCrashProjectStateNum(string crashState, string eventInfo, string station,string dateFrom, string dateTo)
         {
             Results<EventItemState> results = new Results<EventItemState>();
             string statusCode, errMsg;
@@ -977,9 +978,9 @@ namespace TelnoDex
         /// <param name="replaceMeida"></param>
         /// <param name="replaceNum"></param>
         /// <returns></returns>
-        public Robot.Status ApplyReplace(string ID, string startEndPoint, string replaceMeida, string replaceNum)
+        public CityServer.Lawer.Status ApplyReplace(string ID, string startEndPoint, string replaceMeida, string replaceNum)
         {
-            Robot.Status objResult = new Status();
+            CityServer.Lawer.Status objResult = new Status();
             string statusCode, errMsg;
             statusCode = errMsg = "";
             LordaZoOper objLordaZoOper = new LordaZoOper();
@@ -994,7 +995,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="ID"></param>
         /// <returns></returns>
-        public Robot.ResultWithoutData UpdateCrashPointNO(string ID)
+        public CityServer.Lawer.ResultWithoutData UpdateCrashPointNO(string ID)
         {
             LordaZoOper objLordaZoOper = new LordaZoOper();
             return objLordaZoOper.UpdateCrashPointNO(ID);
@@ -1013,9 +1014,9 @@ namespace TelnoDex
         /// <param name="configType"></param>
         /// <param name="level"></param>
         /// <returns></returns>
-        public Robot.Results<DeviceModel> GetDeviceAccountLists(string userID, string pageSize, string pageIndex, string sortFields, string direction, string configName, string parentConfigName, string configType, string level, string filter,string callWay)
+        public CityServer.Lawer.Results<DeviceModel> GetDeviceAccountLists(string userID, string pageSize, string pageIndex, string sortFields, string direction, string configName, string parentConfigName, string configType, string level, string filter,string callWay)
         {
-            Robot.Results<DeviceModel> results = new Results<DeviceModel>();
+            CityServer.Lawer.Results<DeviceModel> results = new Results<DeviceModel>();
             string statusCode = "0000", errMsg = "";
             int pSize = 0, pIndex = 0, totalCount = 0;
             int.TryParse(pageIndex, out pIndex);
@@ -1035,12 +1036,12 @@ namespace TelnoDex
         /// <param name="tableName"></param>
         /// <param name="filter"></param>
         /// <returns></returns>
-        public Robot.ResultData<TableValue> GetTableValuesByFilter(string tableName, string filter)
+        public CityServer.Lawer.ResultData<TableValue> GetTableValuesByFilter(string tableName, string filter)
         {
             return PlatfromGisLinkOper.GetTableValuesByFilter(tableName, filter);
         }
 
-        public Robot.ResultWithoutData PlatfromLinkGis(string tableName, string taskKey, GisLinkInfo gisLinkInfo)
+        public CityServer.Lawer.ResultWithoutData PlatfromLinkGis(string tableName, string taskKey, GisLinkInfo gisLinkInfo)
         {
             return PlatfromGisLinkOper.PlatfromLinkGis(tableName, taskKey, gisLinkInfo);
         }
@@ -1075,7 +1076,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<FlowNodeMeta> GetFeedbackTableSchema(string bizName, string taskCode, string feedbackType)
         {
-            Robot.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> results = new Results<FlowNodeMeta>();
             string statusCode = "", errMsg = "";
             try
             {
@@ -1129,7 +1130,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<int> DoneFeedback(FeedbackData data, string bizName, string taskCode, string carePersonID, string carePersonName)
         {
-            Robot.Results<int> results = new Robot.Results<int>();
+            CityServer.Lawer.Results<int> results = new CityServer.Lawer.Results<int>();
             string statusCode = "", errMsg = "";
             try
             {
@@ -1150,20 +1151,20 @@ namespace TelnoDex
         }
         #endregion
 
-        public Robot.ResultData<int> FetchYangHuTaskOpers(string bizName)
+        public CityServer.Lawer.ResultData<int> FetchYangHuTaskOpers(string bizName)
         {
             return YangHuTaskOper.FetchYangHuTaskOpers(bizName);
         }
 
-        public Robot.ResultWithoutData DelayStopGasForTask(string bizName, string caseNo, string time, string reason,string man)
+        public CityServer.Lawer.ResultWithoutData DelayStopGasForTask(string bizName, string caseNo, string time, string reason,string man)
         {
             return YangHuTaskOper.DelayStopGasForTask(bizName, caseNo, time, reason, man);
         }
-        public Robot.ResultWithoutData DelayTask(string bizName, string caseNo, string time, string reason,string man)
+        public CityServer.Lawer.ResultWithoutData DelayTask(string bizName, string caseNo, string time, string reason,string man)
         {
             return YangHuTaskOper.DelayTask(bizName, caseNo, time, reason, man);
         }
-        public Robot.ResultWithoutData RollbackTask(string bizName, string caseNo, string time, string reason,string man)
+        public CityServer.Lawer.ResultWithoutData RollbackTask(string bizName, string caseNo, string time, string reason,string man)
         {
             return YangHuTaskOper.RollbackTask(bizName, caseNo, time, reason, man);
         }

@@ -8,6 +8,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Runtime.Serialization.Json;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using System.Data;
 using System.Web.Script.Serialization;
@@ -853,10 +854,10 @@ namespace TelnoDex
         /// <param name="userID">用户ID</param>
         /// <param name="bizName">业务名称</param>
         /// <param name="taskInfo">风机编号/名称/关键字/养护人//s开始时间/e结束时间/1反馈类型</param>
-        public Robot.Results<ScheduleTask> GetCommericalEquipmentList(string userID, string deviceID,
+        public CityServer.Lawer.Results<ScheduleTask> GetCommericalEquipmentList(string userID, string deviceID,
             string bizName, string station, string taskInfo)
         {
-            Robot.Results<ScheduleTask> results = new Results<ScheduleTask>();
+            CityServer.Lawer.Results<ScheduleTask> results = new Results<ScheduleTask>();
             EquipmentMaintenance oper = new EquipmentMaintenance();
             string statusCode, message;
             results.getMe = oper.GetCommericalEquipmentList(userID, deviceID,

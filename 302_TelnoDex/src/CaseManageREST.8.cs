@@ -6,6 +6,7 @@ using System.ServiceModel.Web;
 using System.Text;
 using System.Web;
 using Robot;
+using CityServer.Lawer;
 using MelveTec.EgovInterface;
 using Plug.Map.GISServerK9;
 using MelveTec.WorkFlowDotNet;
@@ -24,9 +25,9 @@ namespace TelnoDex
         /// <summary>
         /// 导出集团事件上报统计，包括各个公司和各种类型的统计（不分页），按照业态类别排序
         /// </summary>
-        public Robot.Results<string> ExportGroupEventReportList(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportGroupEventReportList(string dateFrom, string dateTo)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             GroupCompanyOper myOper = new GroupCompanyOper();
@@ -41,9 +42,9 @@ namespace TelnoDex
         /// <summary>
         /// 导出集团案件上报统计，包括各个公司和各种类型的统计（不分页），按照业态类别排序
         /// </summary>
-        public Robot.Results<string> ExportGroupCaseReportList(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportGroupCaseReportList(string dateFrom, string dateTo)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             GroupCompanyOper myOper = new GroupCompanyOper();
@@ -55,9 +56,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取集团巡视巡检统计，包括各个公司的统计，按照业态类别排序
         /// </summary>
-        public Robot.Results<PatrolStaticModel> GetPatrolStaticList(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<PatrolStaticModel> GetPatrolStaticList(string dateFrom, string dateTo)
         {
-            Robot.Results<PatrolStaticModel> result = new Robot.Results<PatrolStaticModel>();
+            CityServer.Lawer.Results<PatrolStaticModel> result = new CityServer.Lawer.Results<PatrolStaticModel>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             GroupCompanyOper myOper = new GroupCompanyOper();
@@ -92,9 +93,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param> 
         /// <returns>Results<GroupCompanyModel>。GroupCompanyModel属性：ID,EventID,EventName,ReportTime,StationName,EventPlace,CaseState</returns>
-        public Robot.Results<GroupCompanyModel> EnterpriseRepairRemoveChangeinfo(string dateFrom, string dateTo, string station, string eventName, string userID)
+        public CityServer.Lawer.Results<GroupCompanyModel> EnterpriseRepairRemoveChangeinfo(string dateFrom, string dateTo, string station, string eventName, string userID)
         {
-            Robot.Results<GroupCompanyModel> result = new Robot.Results<GroupCompanyModel>();
+            CityServer.Lawer.Results<GroupCompanyModel> result = new CityServer.Lawer.Results<GroupCompanyModel>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             EnterpriseCompanyOper myOper = new EnterpriseCompanyOper();
@@ -106,9 +107,9 @@ namespace TelnoDex
         /// <summary>
         /// 导出企业首页中路灯清零变更信息
         /// </summary>
-        public Robot.Results<string> ExportEnterpriseRepairRemoveChangeinfo(string dateFrom, string dateTo, string station, string eventName, string userID)
+        public CityServer.Lawer.Results<string> ExportEnterpriseRepairRemoveChangeinfo(string dateFrom, string dateTo, string station, string eventName, string userID)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             EnterpriseCompanyOper myOper = new EnterpriseCompanyOper();
@@ -127,9 +128,9 @@ namespace TelnoDex
         /// <param name="station">单位名称，默认空便是包括所有单位</param>
         /// <returns>返回数据集 Results<StaticEventReportModel>。StaticEventReportModel属性：DepartName,EventCounts,Supervision,Patrol,LawFor,Public,ConTravention,CeaseIllegal,SupervisionRate,SpareCounts,PatrolRate,LawForRate,PublicRate,ConTraventionRate,CeaseIllegalRate
         /// </returns>
-        public Robot.Results<StaticEventReportModel> GetEnterpriseEventReportList(string dateFrom, string dateTo, string station)
+        public CityServer.Lawer.Results<StaticEventReportModel> GetEnterpriseEventReportList(string dateFrom, string dateTo, string station)
         {
-            Robot.Results<StaticEventReportModel> result = new Robot.Results<StaticEventReportModel>();
+            CityServer.Lawer.Results<StaticEventReportModel> result = new CityServer.Lawer.Results<StaticEventReportModel>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             EnterpriseCompanyOper myOper = new EnterpriseCompanyOper();
@@ -138,9 +139,9 @@ namespace TelnoDex
             result.say.errMsg = errMsg;
             return result;
         }
-        public Robot.Results<string> ExportEnterpriseEventReportList(string dateFrom, string dateTo, string station)
+        public CityServer.Lawer.Results<string> ExportEnterpriseEventReportList(string dateFrom, string dateTo, string station)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             EnterpriseCompanyOper myOper = new EnterpriseCompanyOper();
@@ -168,9 +169,9 @@ namespace TelnoDex
             result.say.errMsg = errMsg;
             return result;
         }
-        public Robot.Results<string> ExportEnterpriseCaseReportList(string dateFrom, string dateTo, string station)
+        public CityServer.Lawer.Results<string> ExportEnterpriseCaseReportList(string dateFrom, string dateTo, string station)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string statusCode = string.Empty;
             string errMsg = string.Empty;
             EnterpriseCompanyOper myOper = new EnterpriseCompanyOper();
@@ -181,9 +182,9 @@ namespace TelnoDex
         }
 
         #endregion
-        public Robot.Results<string> GetFileByPath(string path)
+        public CityServer.Lawer.Results<string> GetFileByPath(string path)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             // errCode starts as "0000", but GetFileByPath must assign it as an out parameter, so
             // the value it reports is what the client gets.
             string errCode = "0000";
@@ -255,11 +256,11 @@ namespace TelnoDex
         /// <param name="isFav">是否是重点督办0正常，1重点督办</param>
         /// <param name="isComplete">事件是否办理完成</param>
         /// <returns>返回案件列表和状态码</returns>
-        public Robot.Results<ProjectItem> StardEventDoingBoxForBHHB(string userID, string pageSize, string pageIndex, string sortFields,
+        public CityServer.Lawer.Results<ProjectItem> StardEventDoingBoxForBHHB(string userID, string pageSize, string pageIndex, string sortFields,
             string direction, string businessType, string operType, string eventState, string flowName, string eventInfo, string dateFrom,
             string dateTo, string isReaded, string flowNodeName, string fileCode, string isFav, string isComplete, string isOverTime)
         {
-            Robot.Results<ProjectItem> result = new Results<ProjectItem>();
+            CityServer.Lawer.Results<ProjectItem> result = new Results<ProjectItem>();
             string errCode = "0000";
             string errMsg = "";
             int PageSize = 0;
@@ -336,10 +337,10 @@ namespace TelnoDex
         /// <param name="dateFrom">开始时间</param>
         /// <param name="dateTo">终止时间</param>
         /// <returns>返回案件列表和状态码</returns>
-        public Robot.Results<CaseItem> GetStardEventDoneBoxForBHHB(string userID,string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<CaseItem> GetStardEventDoneBoxForBHHB(string userID,string pageSize, string pageIndex, string sortFields, string direction, string sysType,
             string businessType, string flowName,string flowNodeName, string eventState, string fileCode, string eventInfo, string dateFrom, string dateTo)
         {
-            Robot.Results<CaseItem> result = new Results<CaseItem>();
+            CityServer.Lawer.Results<CaseItem> result = new Results<CaseItem>();
             string errCode = "";
             string errMsg = "";
             int PageSize = 0;
@@ -382,11 +383,11 @@ namespace TelnoDex
         /// <param name="dateFromReport">总表上报开始日期</param>
         /// <param name="dateToReport">总表上报终止日期</param>
         /// <returns></returns>
-        public Robot.Results<ProjectItem> GetCaseDepositBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction,
+        public CityServer.Lawer.Results<ProjectItem> GetCaseDepositBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction,
             string businessType, string station, string projectState, string depositMan, string eventInfo, string dateFrom, string dateTo,
             string eventName = "", string dateFromReport = "", string dateToReport = "", string sysType = "")
         {
-            Robot.Results<ProjectItem> result = new Results<ProjectItem>();
+            CityServer.Lawer.Results<ProjectItem> result = new Results<ProjectItem>();
             string errCode = "0000";
             string errMsg = "";
             int PageSize = 0;
@@ -415,9 +416,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <param name="depart">部门名</param>
-        public Robot.Results<EventTypeStaticModel> GetEventTypeStaticListEVLENOR(string dateFrom, string dateTo, string depart)
+        public CityServer.Lawer.Results<EventTypeStaticModel> GetEventTypeStaticListEVLENOR(string dateFrom, string dateTo, string depart)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -436,9 +437,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStaticModel> QueryOneTypeDetailInfoEVLENOR(string userName, string department, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventTypeStaticModel> QueryOneTypeDetailInfoEVLENOR(string userName, string department, string dateFrom, string dateTo)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -452,9 +453,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="depart">部门名称，若想移除该过滤条件则设为""或null</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStaticModel> QueryOneTypeDayReportInfoEVLENOR(string depart)
+        public CityServer.Lawer.Results<EventTypeStaticModel> QueryOneTypeDayReportInfoEVLENOR(string depart)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -470,9 +471,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <param name="depart">部门名</param>
-        public Robot.Results<string> ExportEventStaticEVLENOR(string dateFrom, string dateTo, string depart, int bExportAllHead)
+        public CityServer.Lawer.Results<string> ExportEventStaticEVLENOR(string dateFrom, string dateTo, string depart, int bExportAllHead)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -491,9 +492,9 @@ namespace TelnoDex
         /// 获取部门列表（不分页）
         /// </summary>
         /// <returns>返回数据集 Results<string>，result.getMe为部门名称的集合</returns>
-        public Robot.Results<string> GetEventDepartmentListEVLENOR()
+        public CityServer.Lawer.Results<string> GetEventDepartmentListEVLENOR()
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -510,9 +511,9 @@ namespace TelnoDex
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <param name="depart">部门名</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：Station，EventCount，RepairCount，RemoveChange，AffirmCount，ExamineCount，Sanitation，C5，C8，C17</returns>
-        public Robot.Results<EventTypeStaticModel> GetEventTypeStList(string dateFrom, string dateTo, string depart)
+        public CityServer.Lawer.Results<EventTypeStaticModel> GetEventTypeStList(string dateFrom, string dateTo, string depart)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -527,9 +528,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="depart">部门名称，若想移除该过滤条件则设为""或null</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStaticModel> QueryDepartDayReportEventInfoEVLENOR(string depart)
+        public CityServer.Lawer.Results<EventTypeStaticModel> QueryDepartDayReportEventInfoEVLENOR(string depart)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -545,9 +546,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStaticModel> QueryOneManDetailEventInfo(string userName, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventTypeStaticModel> QueryOneManDetailEventInfo(string userName, string dateFrom, string dateTo)
         {
-            Robot.Results<EventTypeStaticModel> result = new Robot.Results<EventTypeStaticModel>();
+            CityServer.Lawer.Results<EventTypeStaticModel> result = new CityServer.Lawer.Results<EventTypeStaticModel>();
             string errCode = "";
             string errMsg = "";
             EventManageOper myOper = new EventManageOper();
@@ -566,9 +567,9 @@ namespace TelnoDex
         /// <param name="station">单位名称</param>
         /// <param name="eventName">事件名称</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：Station，EventCount，RepairCount，RemoveChange，AffirmCount，ExamineCount，Sanitation，C5，C8，C17</returns>
-        public Robot.Results<EventTypeStatModel> GetEventTypeStatisList(string dateFrom, string dateTo, string depart, string station, string eventName)
+        public CityServer.Lawer.Results<EventTypeStatModel> GetEventTypeStatisList(string dateFrom, string dateTo, string depart, string station, string eventName)
         {
-            Robot.Results<EventTypeStatModel> result = new Robot.Results<EventTypeStatModel>();
+            CityServer.Lawer.Results<EventTypeStatModel> result = new CityServer.Lawer.Results<EventTypeStatModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -585,9 +586,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStatModel> QueryOnePersonDetailEventInfo(string userName, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventTypeStatModel> QueryOnePersonDetailEventInfo(string userName, string dateFrom, string dateTo)
         {
-            Robot.Results<EventTypeStatModel> result = new Robot.Results<EventTypeStatModel>();
+            CityServer.Lawer.Results<EventTypeStatModel> result = new CityServer.Lawer.Results<EventTypeStatModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -600,7 +601,7 @@ namespace TelnoDex
         /// 获取所有的部门名
         /// </summary>
         /// <returns>返回数据集 Results<string>，result.getMe为部门名称的集合</returns>
-        public Robot.Results<string> GetDepartList()
+        public CityServer.Lawer.Results<string> GetDepartList()
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -618,9 +619,9 @@ namespace TelnoDex
         /// <param name="depart">部门名称，若想移除该过滤条件则设为""或null</param>
         /// <param name="station">单位名称，若想移除该过滤条件则设为""或null</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStatModel> QueryDepartDayReportEventInfo(string depart, string station)
+        public CityServer.Lawer.Results<EventTypeStatModel> QueryDepartDayReportEventInfo(string depart, string station)
         {
-            Robot.Results<EventTypeStatModel> result = new Robot.Results<EventTypeStatModel>();
+            CityServer.Lawer.Results<EventTypeStatModel> result = new CityServer.Lawer.Results<EventTypeStatModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -635,9 +636,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：Station（38），EventCount，RepairCount，RemoveChange，AffirmCount，ExamineCount，Sanitation，C5，C8，C17</returns>
-        public Robot.Results<EventTypeStatModel> GetIndustryEventStatisticList(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<EventTypeStatModel> GetIndustryEventStatisticList(string dateFrom, string dateTo)
         {
-            Robot.Results<EventTypeStatModel> result = new Robot.Results<EventTypeStatModel>();
+            CityServer.Lawer.Results<EventTypeStatModel> result = new CityServer.Lawer.Results<EventTypeStatModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -651,9 +652,9 @@ namespace TelnoDex
         /// 某主部门的月报日志
         /// </summary>
         /// <returns>返回数据集 Results<EventTypeStatModel>。EventTypeStatModel属性：ID，EventCODE，EventName，EventTime，OriEventName，OriEventType，Station，Department，OriEventPosition</returns>
-        public Robot.Results<EventTypeStatModel> QueryThisYearReportEventInfo()
+        public CityServer.Lawer.Results<EventTypeStatModel> QueryThisYearReportEventInfo()
         {
-            Robot.Results<EventTypeStatModel> result = new Robot.Results<EventTypeStatModel>();
+            CityServer.Lawer.Results<EventTypeStatModel> result = new CityServer.Lawer.Results<EventTypeStatModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -669,9 +670,9 @@ namespace TelnoDex
         /// <param name="dateFrom">时间范围起点，例如 "2016-6-28"</param>
         /// <param name="dateTo">时间范围终点，例如 "2016-6-28"</param>
         /// <returns></returns>
-        public Robot.Results<CaseDealByManModel> GetCaseDealByManListEVLENOR(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<CaseDealByManModel> GetCaseDealByManListEVLENOR(string dateFrom, string dateTo)
         {
-            Robot.Results<CaseDealByManModel> result = new Robot.Results<CaseDealByManModel>();
+            CityServer.Lawer.Results<CaseDealByManModel> result = new CityServer.Lawer.Results<CaseDealByManModel>();
             string errCode = "";
             string errMsg = "";
             StatisticManage myOper = new StatisticManage();
@@ -866,7 +867,7 @@ namespace TelnoDex
         /// 获取所有的部门名
         /// </summary>
         /// <returns>返回List<string></returns>
-        public Robot.Results<string> GetDepartName()
+        public CityServer.Lawer.Results<string> GetDepartName()
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -883,7 +884,7 @@ namespace TelnoDex
         /// </summary>
         /// <param name="pDept">部门名</param>
         /// <returns>返回List<string></returns>
-        public Robot.Results<string> GetPersonName(string pDept)
+        public CityServer.Lawer.Results<string> GetPersonName(string pDept)
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -910,7 +911,7 @@ namespace TelnoDex
         /// <param name="dateFrom">时间1</param>
         /// <param name="dateTo">时间2</param>
         /// <returns>返回PatrolDeviceDetailModel列表</returns>
-        public Robot.Results<PatrolDeviceDetailModel> GetPatorlDeviceInfo(string pageSize, string pageIndex, string sortFields, string direction, string patrolType, string station, string pMan, string isFb, string position, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<PatrolDeviceDetailModel> GetPatorlDeviceInfo(string pageSize, string pageIndex, string sortFields, string direction, string patrolType, string station, string pMan, string isFb, string position, string dateFrom, string dateTo)
         {
             Results<PatrolDeviceDetailModel> result = new Results<PatrolDeviceDetailModel>();
             string errCode = "";
@@ -950,7 +951,7 @@ namespace TelnoDex
         /// <param name="dateFrom">时间1</param>
         /// <param name="dateTo">时间2</param>
         /// <returns>pathNLength</returns>
-        public Robot.Results<string> ExportPatorlDeviceInfo(string patrolType, string station, string pMan, string isFb, string position, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<string> ExportPatorlDeviceInfo(string patrolType, string station, string pMan, string isFb, string position, string dateFrom, string dateTo)
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -967,7 +968,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取单位名称列表，供导出查询条件选择
         /// </summary>
-        public Robot.Results<string> GetStationList()
+        public CityServer.Lawer.Results<string> GetStationList()
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -982,7 +983,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取人员名称列表，供导出查询条件选择
         /// </summary>
-        public Robot.Results<string> GetPersonList(string station)
+        public CityServer.Lawer.Results<string> GetPersonList(string station)
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -1007,7 +1008,7 @@ namespace TelnoDex
         /// <param name="position">关键字匹配</param>
         /// <param name="dateFrom">时间1</param>
         /// <param name="dateTo">时间2</param>
-        public Robot.Results<PatrolDeviceDetailModel> GetPatorlFBInfo(string pageSize, string pageIndex, string sortFields, string direction, string patrolType, string station, string pMan, string position, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<PatrolDeviceDetailModel> GetPatorlFBInfo(string pageSize, string pageIndex, string sortFields, string direction, string patrolType, string station, string pMan, string position, string dateFrom, string dateTo)
         {
             Results<PatrolDeviceDetailModel> result = new Results<PatrolDeviceDetailModel>();
             string errCode = "";
@@ -1042,7 +1043,7 @@ namespace TelnoDex
         /// <param name="dateFrom">时间1</param>
         /// <param name="dateTo">时间2</param>
         /// <returns>pathNLength</returns>
-        public Robot.Results<string> ExportPatorlFBInfo(string patrolType, string pDept, string pMan, string position, string dateFrom, string dateTo, string chosenItems)
+        public CityServer.Lawer.Results<string> ExportPatorlFBInfo(string patrolType, string pDept, string pMan, string position, string dateFrom, string dateTo, string chosenItems)
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -1067,7 +1068,7 @@ namespace TelnoDex
         /// <param name="dateFrom">时间1</param>
         /// <param name="dateTo">时间2</param>
         /// <returns>pathNLength</returns>
-        public Robot.Results<string> ExportPatorlFBdetailInfo(string patrolType, string pDept, string pMan, string position, string dateFrom, string dateTo, string chosenItems)
+        public CityServer.Lawer.Results<string> ExportPatorlFBdetailInfo(string patrolType, string pDept, string pMan, string position, string dateFrom, string dateTo, string chosenItems)
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -1086,7 +1087,7 @@ namespace TelnoDex
         /// 设置事件字段C4为主键，没有则直接生成一个
         /// </summary>
         /// <returns></returns>
-        public Robot.Results<string> AlterPrimaryKey()
+        public CityServer.Lawer.Results<string> AlterPrimaryKey()
         {
             Results<string> result = new Results<string>();
             string errCode = "";
@@ -1116,7 +1117,7 @@ namespace TelnoDex
         /// <summary>
         /// 根据组名得到系统健壮性所需的相关信息
         /// </summary>
-        public Robot.Results<FuncContainerIntegrateModel> GetParamsByGroupName(string groupName)
+        public CityServer.Lawer.Results<FuncContainerIntegrateModel> GetParamsByGroupName(string groupName)
         {
             Results<FuncContainerIntegrateModel> result = new Results<FuncContainerIntegrateModel>();
             string errCode = "";
@@ -1179,7 +1180,7 @@ namespace TelnoDex
         /// <summary>
         /// 向工作时间设置列表中增加信息
         /// </summary>
-        public Robot.Status AddWorkTimeInfo(WorkTimeModel Info)
+        public CityServer.Lawer.Status AddWorkTimeInfo(WorkTimeModel Info)
         {
             Status result = new Status();
             string errCode = "0000";
@@ -1197,7 +1198,7 @@ namespace TelnoDex
         /// <summary>
         /// 编辑工作时间设置列表中的信息
         /// </summary>
-        public Robot.Status EditWorkTimeInfo(WorkTimeModel Info)
+        public CityServer.Lawer.Status EditWorkTimeInfo(WorkTimeModel Info)
         {
             Status result = new Status();
             string errCode = "0000";

@@ -20,9 +20,9 @@ namespace TelnoDex
         /// 获取设施巡检记录(分页)
         /// </summary>
         /// <param name="bizName">业务模块名称</param>
-        public Robot.Results<InspectRecordInfo> GetEquipmentProfessioGISList(string bizName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
+        public CityServer.Lawer.Results<InspectRecordInfo> GetEquipmentProfessioGISList(string bizName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
         { 
-            Robot.Results<InspectRecordInfo> result = new Robot.Results<InspectRecordInfo>();
+            CityServer.Lawer.Results<InspectRecordInfo> result = new CityServer.Lawer.Results<InspectRecordInfo>();
             string getStatusCode = "";
             string getErrMsg = "";
             int nPageSize = 0, nPageIndex = 0, totalSize = 0; 
@@ -41,9 +41,9 @@ namespace TelnoDex
         /// 获取带图片的结构化数据
         /// </summary>
         /// <param name="bizName">业务模块名称(绿化,供热,燃气,自来水,排水,道路,桥梁,建筑,路灯、停车,桩点、水利,河道)</param>
-        public Robot.Results<AllGISRecordInfo> GetProfessioAndPhotoGISList(string bizName, string layerCode)
+        public CityServer.Lawer.Results<AllGISRecordInfo> GetProfessioAndPhotoGISList(string bizName, string layerCode)
         {
-            Robot.Results<AllGISRecordInfo> result = new Robot.Results<AllGISRecordInfo>();
+            CityServer.Lawer.Results<AllGISRecordInfo> result = new CityServer.Lawer.Results<AllGISRecordInfo>();
             string getStatusCode = "";
             string getErrMsg = ""; 
 
@@ -57,9 +57,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取带图片的结构化数据
         /// </summary>
-        public Robot.Results<AllGISRecordInfo> GetProfessioPhotoGISList(string layerName, string layerCode)
+        public CityServer.Lawer.Results<AllGISRecordInfo> GetProfessioPhotoGISList(string layerName, string layerCode)
         {
-            Robot.Results<AllGISRecordInfo> result = new Robot.Results<AllGISRecordInfo>();
+            CityServer.Lawer.Results<AllGISRecordInfo> result = new CityServer.Lawer.Results<AllGISRecordInfo>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -74,9 +74,9 @@ namespace TelnoDex
         /// 获取维修数据(日常养护模块)
         /// </summary>
         /// <param name="bizName">业务模块名称</param>
-        public Robot.Results<MaintenanceRecordInfo> GetMaintenanceProfessioGISList(string bizName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
+        public CityServer.Lawer.Results<MaintenanceRecordInfo> GetMaintenanceProfessioGISList(string bizName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
         {
-            Robot.Results<MaintenanceRecordInfo> result = new Robot.Results<MaintenanceRecordInfo>();
+            CityServer.Lawer.Results<MaintenanceRecordInfo> result = new CityServer.Lawer.Results<MaintenanceRecordInfo>();
             string getStatusCode = "";
             string getErrMsg = "";
             int nPageSize = 0, nPageIndex = 0, totalSize = 0;
@@ -98,9 +98,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="eventName">事件类型</param>
         /// <param name="layerName">模块名称</param>
-        public Robot.Results<FaultRecordInfo> GetFaultRecordGISList(string eventName, string layerName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
+        public CityServer.Lawer.Results<FaultRecordInfo> GetFaultRecordGISList(string eventName, string layerName, string layerCode, string pageSize, string pageIndex, string sortFields, string direction)
         {
-            Robot.Results<FaultRecordInfo> result = new Robot.Results<FaultRecordInfo>();
+            CityServer.Lawer.Results<FaultRecordInfo> result = new CityServer.Lawer.Results<FaultRecordInfo>();
             string getStatusCode = "";
             string getErrMsg = "";
             int nPageSize = 0, nPageIndex = 0, totalSize = 0;
@@ -118,9 +118,9 @@ namespace TelnoDex
         /// <summary>
         /// 获得数据中的设施ID、设施名称
         /// </summary>
-        public Robot.Results<string> GetNameGIS()
+        public CityServer.Lawer.Results<string> GetNameGIS()
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             EquipmentGISProfession serverObject = new EquipmentGISProfession();
@@ -133,9 +133,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取养护单位(道路养护考核统计)
         /// </summary>
-        public Robot.Results<string> GetMaintainDept()
+        public CityServer.Lawer.Results<string> GetMaintainDept()
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "0000";
             string getErrMsg = "";
             StatisticManage serverObject = new StatisticManage();
@@ -148,9 +148,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取养护人员(道路养护考核统计计算)
         /// </summary>
-        public Robot.Results<MaintainOfDetailSpssModel> GetMaintainOfDetailSpssInfo(string dateFrom, string dateTo, string dept)
+        public CityServer.Lawer.Results<MaintainOfDetailSpssModel> GetMaintainOfDetailSpssInfo(string dateFrom, string dateTo, string dept)
         {
-            Robot.Results<MaintainOfDetailSpssModel> result = new Robot.Results<MaintainOfDetailSpssModel>();
+            CityServer.Lawer.Results<MaintainOfDetailSpssModel> result = new CityServer.Lawer.Results<MaintainOfDetailSpssModel>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -164,9 +164,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取养护考核统计详细信息
         /// </summary>
-        public Robot.Results<MaintainOfDetailSpssDetailModel> GetOneMaintainOfDetailSpssInfo(string pageSize, string pageIndex, string sortFields, string direction, string user, string dept,  string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<MaintainOfDetailSpssDetailModel> GetOneMaintainOfDetailSpssInfo(string pageSize, string pageIndex, string sortFields, string direction, string user, string dept,  string dateFrom, string dateTo)
         {
-            Robot.Results<MaintainOfDetailSpssDetailModel> result = new Robot.Results<MaintainOfDetailSpssDetailModel>();
+            CityServer.Lawer.Results<MaintainOfDetailSpssDetailModel> result = new CityServer.Lawer.Results<MaintainOfDetailSpssDetailModel>();
             string getStatusCode = "0000";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数.
@@ -191,9 +191,9 @@ namespace TelnoDex
         /// <summary>
         /// 材料库分页查询
         /// </summary> 
-        public Robot.Results<MaterialDetail> FetchMaterialKuFP(string pageSize, string pageIndex, string sortFields, string direction, string name, string info)
+        public CityServer.Lawer.Results<MaterialDetail> FetchMaterialKuFP(string pageSize, string pageIndex, string sortFields, string direction, string name, string info)
         {
-            Robot.Results<MaterialDetail> result = new Robot.Results<MaterialDetail>();
+            CityServer.Lawer.Results<MaterialDetail> result = new CityServer.Lawer.Results<MaterialDetail>();
             string getStatusCode = "";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数.
@@ -217,9 +217,9 @@ namespace TelnoDex
         /// <param name="sortFields">字段</param>
         /// <param name="direction">正倒序</param>
         /// <param name="ids">材料ID</param>
-        public Robot.Results<string> ExportMaterialKuFP(string sortFields, string direction, string name, string info, string ids)
+        public CityServer.Lawer.Results<string> ExportMaterialKuFP(string sortFields, string direction, string name, string info, string ids)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -232,9 +232,9 @@ namespace TelnoDex
         /// <summary>
         /// 更新编辑材料信息
         /// </summary>
-        public Robot.Status EditMaterialInfoFP(MaterialDetail info)
+        public CityServer.Lawer.Status EditMaterialInfoFP(MaterialDetail info)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -249,9 +249,9 @@ namespace TelnoDex
         /// <summary> 
         /// 新增材料信息
         /// </summary>
-        public Robot.Status AddMaterialInfoFP(MaterialDetail info)
+        public CityServer.Lawer.Status AddMaterialInfoFP(MaterialDetail info)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -265,9 +265,9 @@ namespace TelnoDex
         /// <summary>
         /// 批量导入材料信息
         /// </summary>
-        public Robot.Results<string> ImportMaterialInfoListFP(string filePath)
+        public CityServer.Lawer.Results<string> ImportMaterialInfoListFP(string filePath)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -281,9 +281,9 @@ namespace TelnoDex
         /// <summary>
         /// 查询材料库中的所有字段
         /// </summary>
-        public Robot.Results<MaterialDetail> FetchAllMaterialKu()
+        public CityServer.Lawer.Results<MaterialDetail> FetchAllMaterialKu()
         {
-            Robot.Results<MaterialDetail> result = new Robot.Results<MaterialDetail>();
+            CityServer.Lawer.Results<MaterialDetail> result = new CityServer.Lawer.Results<MaterialDetail>();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -297,9 +297,9 @@ namespace TelnoDex
         /// <summary>
         /// 查询没有材料分页的所有的材料
         /// </summary>
-        public Robot.Results<MaterialDetail> FetchUsedMaterialsWithNoPage(string caseNo)
+        public CityServer.Lawer.Results<MaterialDetail> FetchUsedMaterialsWithNoPage(string caseNo)
         {
-            Robot.Results<MaterialDetail> result = new Robot.Results<MaterialDetail>();
+            CityServer.Lawer.Results<MaterialDetail> result = new CityServer.Lawer.Results<MaterialDetail>();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -313,9 +313,9 @@ namespace TelnoDex
         /// <summary>
         /// 新增材料
         /// </summary> 
-        public Robot.Status AddMaterials(string caseNo, MaterialDetail m)
+        public CityServer.Lawer.Status AddMaterials(string caseNo, MaterialDetail m)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -329,9 +329,9 @@ namespace TelnoDex
         /// <summary>
         /// 批量查询有材料使用分页的所有的材料
         /// </summary>
-        public Robot.Results<MaterialDetail> FetchUsedMaterialsWithPage(string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
+        public CityServer.Lawer.Results<MaterialDetail> FetchUsedMaterialsWithPage(string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
         {
-            Robot.Results<MaterialDetail> result = new Robot.Results<MaterialDetail>();
+            CityServer.Lawer.Results<MaterialDetail> result = new CityServer.Lawer.Results<MaterialDetail>();
             string getStatusCode = "0000";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数.
@@ -352,9 +352,9 @@ namespace TelnoDex
         /// <summary>
         /// 定制的事件上报的材料管理
         /// </summary> 
-        public Robot.Results<MaterialDetail> FetchUsedMaterialsWithPageForSybeVan(string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
+        public CityServer.Lawer.Results<MaterialDetail> FetchUsedMaterialsWithPageForSybeVan(string pageSize, string pageIndex, string sortFields, string direction, string caseNo)
         {
-            Robot.Results<MaterialDetail> result = new Robot.Results<MaterialDetail>();
+            CityServer.Lawer.Results<MaterialDetail> result = new CityServer.Lawer.Results<MaterialDetail>();
             string getStatusCode = "0000";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数.
@@ -375,9 +375,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取周期表列表
         /// </summary>   
-        public Robot.Results<CycleDetailInfo> GetCycleList(string pageSize, string pageIndex, string sortFields, string direction)
+        public CityServer.Lawer.Results<CycleDetailInfo> GetCycleList(string pageSize, string pageIndex, string sortFields, string direction)
         {
-            Robot.Results<CycleDetailInfo> result = new Robot.Results<CycleDetailInfo>();
+            CityServer.Lawer.Results<CycleDetailInfo> result = new CityServer.Lawer.Results<CycleDetailInfo>();
             string getStatusCode = "";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数. 
@@ -398,9 +398,9 @@ namespace TelnoDex
         /// <summary>
         /// 新增周期表信息
         /// </summary>
-        public Robot.Status AddCycleInfo(CycleDetailInfo Info)
+        public CityServer.Lawer.Status AddCycleInfo(CycleDetailInfo Info)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
             CycleManageOper serverObject = new CycleManageOper();
@@ -413,9 +413,9 @@ namespace TelnoDex
         /// <summary>
         /// 删除周期表信息
         /// </summary>
-        public Robot.Status DeleteCycleInfo(int ID)
+        public CityServer.Lawer.Status DeleteCycleInfo(int ID)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -430,9 +430,9 @@ namespace TelnoDex
         /// <summary>
         /// 编辑周期表信息
         /// </summary>
-        public Robot.Status EditCycleInfo(CycleDetailInfo Info)
+        public CityServer.Lawer.Status EditCycleInfo(CycleDetailInfo Info)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -452,9 +452,9 @@ namespace TelnoDex
         /// <param name="dateTo">上报时间结束时间</param>
         /// <param name="sysType">系统类型</param>
         /// <param name="station">当前用户部门类型</param>
-        public Robot.Results<EventItemState> GetEventOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
+        public CityServer.Lawer.Results<EventItemState> GetEventOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -468,7 +468,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取立案中，已处置，办结状态的事件数量，用于首页展示
         /// </summary>
-        public Robot.Results<EventItemState> GetEventOverviewNumPost(System.IO.Stream stream)
+        public CityServer.Lawer.Results<EventItemState> GetEventOverviewNumPost(System.IO.Stream stream)
         {
             using (StreamReader reader = new StreamReader(stream, Encoding.Default))
             {
@@ -490,9 +490,9 @@ namespace TelnoDex
         /// <param name="dateTo">上报时间结束时间</param>
         /// <param name="sysType">系统类型</param>
         /// <param name="station">当前用户部门类型</param>
-        public Robot.Results<EventItemState> GetEventStatesOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
+        public CityServer.Lawer.Results<EventItemState> GetEventStatesOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -506,7 +506,7 @@ namespace TelnoDex
         /// <summary>
         /// 获取立案中，已处置，办结状态的事件数量，用于首页展示
         /// </summary>
-        public Robot.Results<EventItemState> GetEventStatesOverviewNumPost(System.IO.Stream stream)
+        public CityServer.Lawer.Results<EventItemState> GetEventStatesOverviewNumPost(System.IO.Stream stream)
         {
             using (StreamReader reader = new StreamReader(stream, Encoding.Default))
             {
@@ -525,9 +525,9 @@ namespace TelnoDex
         /// <param name="userID">用户ID</param> 
         /// <param name="sysType">系统类型</param> 
         /// <param name="reporter">上报人</param>
-        public Robot.Results<EventCaseStatModel> GetEventAndCaseStatistic(string userID, string sysType, string reporter)
+        public CityServer.Lawer.Results<EventCaseStatModel> GetEventAndCaseStatistic(string userID, string sysType, string reporter)
         {
-            Robot.Results<EventCaseStatModel> result = new Robot.Results<EventCaseStatModel>();
+            CityServer.Lawer.Results<EventCaseStatModel> result = new CityServer.Lawer.Results<EventCaseStatModel>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -543,9 +543,9 @@ namespace TelnoDex
         /// <summary>
         /// 水务养护人员向列表显示(水务)
         /// </summary>
-        public Robot.Results<CureTaskCheckInfo> GetRagulatorTaskInfoList(string pageSize, string pageIndex, string sortFields, string direction, string userID, string bizName, string dateFrom, string dateTo, string verifyState, string taskInfo)
+        public CityServer.Lawer.Results<CureTaskCheckInfo> GetRagulatorTaskInfoList(string pageSize, string pageIndex, string sortFields, string direction, string userID, string bizName, string dateFrom, string dateTo, string verifyState, string taskInfo)
         {
-            Robot.Results<CureTaskCheckInfo> result = new Robot.Results<CureTaskCheckInfo>();
+            CityServer.Lawer.Results<CureTaskCheckInfo> result = new CityServer.Lawer.Results<CureTaskCheckInfo>();
             string getStatusCode = "0000";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数.
@@ -565,9 +565,9 @@ namespace TelnoDex
         /// <summary>
         /// 获得场景编码(文件镶套)
         /// </summary>
-        public Robot.Results<string> GetProjectSceneInfo(string caseNo)
+        public CityServer.Lawer.Results<string> GetProjectSceneInfo(string caseNo)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             ProjectManageOperV3 serverObject = new ProjectManageOperV3();
@@ -579,9 +579,9 @@ namespace TelnoDex
         /// <summary>
         /// 提交延时申请(工时管理)
         /// </summary>
-        public Robot.Results<string> setApplyOverTime(ApplyModel applyInfo)
+        public CityServer.Lawer.Results<string> setApplyOverTime(ApplyModel applyInfo)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             WorkTimeManageOper serverObject = new WorkTimeManageOper();
@@ -595,9 +595,9 @@ namespace TelnoDex
         /// <summary>
         /// 延时申请的信息查询(工时管理)
         /// </summary>
-        public Robot.Results<ApplyModel> GetApplyOverTimeInfo(string userId, string pageSize, string pageIndex, string sortFields, string direction, string dateFrom, string dateTo, string applyInfo, string applyStates)
+        public CityServer.Lawer.Results<ApplyModel> GetApplyOverTimeInfo(string userId, string pageSize, string pageIndex, string sortFields, string direction, string dateFrom, string dateTo, string applyInfo, string applyStates)
         {
-            Robot.Results<ApplyModel> result = new Robot.Results<ApplyModel>();
+            CityServer.Lawer.Results<ApplyModel> result = new CityServer.Lawer.Results<ApplyModel>();
             string getStatusCode = "";//返回给前台的状态码.
             string getErrMsg = "";//返回给前台的详细信息.
             int totalSize = 0;//用于分页的参数. 
@@ -623,9 +623,9 @@ namespace TelnoDex
         /// 修改状态(工时管理)
         /// </summary>
         /// <param name="ID">ID</param>
-        public Robot.Results<string> AgreeApplyDelay(string ID, string replyName, string isAgree, string oPinion)
+        public CityServer.Lawer.Results<string> AgreeApplyDelay(string ID, string replyName, string isAgree, string oPinion)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             WorkTimeManageOper serverObject = new WorkTimeManageOper();
@@ -635,9 +635,9 @@ namespace TelnoDex
             result.say.errMsg = getErrMsg;
             return result;
         }
-        public Robot.Results<string> SetHolidays(string isChecked, Holiday dateInfo)
+        public CityServer.Lawer.Results<string> SetHolidays(string isChecked, Holiday dateInfo)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             WorkTimeManageOper serverObject = new WorkTimeManageOper();
@@ -647,9 +647,9 @@ namespace TelnoDex
             result.say.errMsg = getErrMsg;
             return result;
         }
-        public Robot.Results<Holiday> GetHolidays(string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<Holiday> GetHolidays(string dateFrom, string dateTo)
         {
-            Robot.Results<Holiday> result = new Robot.Results<Holiday>();
+            CityServer.Lawer.Results<Holiday> result = new CityServer.Lawer.Results<Holiday>();
             string getStatusCode = "";
             string getErrMsg = "";
             WorkTimeManageOper serverObject = new WorkTimeManageOper();
@@ -659,9 +659,9 @@ namespace TelnoDex
             result.say.errMsg = getErrMsg;
             return result;
         }
-        public Robot.Results<string> ClearHolidays(List<Holiday> datas)
+        public CityServer.Lawer.Results<string> ClearHolidays(List<Holiday> datas)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             WorkTimeManageOper serverObject = new WorkTimeManageOper();
@@ -678,9 +678,9 @@ namespace TelnoDex
         /// 分页获取可编辑的案件列表
         /// </summary>
         /// <param name="param">参数实体（详见CaseOverviewParam）</param>
-        public Robot.Results<CaseEditableItem> GetCaseEditableOverviewBoxWithPaging(CaseOverviewParam param)
+        public CityServer.Lawer.Results<CaseEditableItem> GetCaseEditableOverviewBoxWithPaging(CaseOverviewParam param)
         {
-            Robot.Results<CaseEditableItem> result = new Robot.Results<CaseEditableItem>();
+            CityServer.Lawer.Results<CaseEditableItem> result = new CityServer.Lawer.Results<CaseEditableItem>();
             string getStatusCode = "0000";
             string getErrMsg = "";
             int pageSizeInt = 0, pageIndexInt = 0, totalCount = 0;
@@ -696,9 +696,9 @@ namespace TelnoDex
             return result;
 
         }
-        public Robot.Results<CaseEditableItem> GetCaseEditableOverviewBoxWithPagingNew(CaseOverviewParam param)
+        public CityServer.Lawer.Results<CaseEditableItem> GetCaseEditableOverviewBoxWithPagingNew(CaseOverviewParam param)
         {
-            Robot.Results<CaseEditableItem> result = new Robot.Results<CaseEditableItem>();
+            CityServer.Lawer.Results<CaseEditableItem> result = new CityServer.Lawer.Results<CaseEditableItem>();
             string getStatusCode = "0000";
             string getErrMsg = "";
             int pageSizeInt = 0, pageIndexInt = 0, totalCount = 0;
@@ -716,9 +716,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取过滤列表
         /// </summary>
-        public Robot.Results<FlowNodeMeta> GetCaseEditableFilter(string flowName)
+        public CityServer.Lawer.Results<FlowNodeMeta> GetCaseEditableFilter(string flowName)
         {
-            Robot.Results<FlowNodeMeta> result = new Robot.Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> result = new CityServer.Lawer.Results<FlowNodeMeta>();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -748,9 +748,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取编辑现场事件正在办理的值（业务系统使用）
         /// </summary>
-        public Robot.Results<CaseEditableItem> GetEditStardEventDoingBox(StardEventDoingParam param)
+        public CityServer.Lawer.Results<CaseEditableItem> GetEditStardEventDoingBox(StardEventDoingParam param)
         {
-            Robot.Results<CaseEditableItem> result = new Robot.Results<CaseEditableItem>();
+            CityServer.Lawer.Results<CaseEditableItem> result = new CityServer.Lawer.Results<CaseEditableItem>();
             string getStatusCode = "0000";
             string getErrMsg = "";
             int pageSizeInt = 0, pageIndexInt = 0, totalCount = 0;
@@ -772,9 +772,9 @@ namespace TelnoDex
         /// 获取可编辑状态下的所有事件列表
         /// </summary>
         /// <param name="param">查询参数</param>
-        public Robot.Results<EventEditableItem> GetEventEditOverviewWithPaging(EventParam param)
+        public CityServer.Lawer.Results<EventEditableItem> GetEventEditOverviewWithPaging(EventParam param)
         {
-            Robot.Results<EventEditableItem> result = new Robot.Results<EventEditableItem>();
+            CityServer.Lawer.Results<EventEditableItem> result = new CityServer.Lawer.Results<EventEditableItem>();
             string getStatusCode = "";
             string getErrMsg = "";
             int totalSize = 0;//用于分页的参数.
@@ -800,9 +800,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取过滤列表
         /// </summary>
-        public Robot.Results<FlowNodeMeta> GetEventEditableFilter(string eventName)
+        public CityServer.Lawer.Results<FlowNodeMeta> GetEventEditableFilter(string eventName)
         {
-            Robot.Results<FlowNodeMeta> result = new Robot.Results<FlowNodeMeta>();
+            CityServer.Lawer.Results<FlowNodeMeta> result = new CityServer.Lawer.Results<FlowNodeMeta>();
             string getStatusCode = "0000";
             string getErrMsg = "";
 
@@ -816,9 +816,9 @@ namespace TelnoDex
         /// 获取可编辑状态下的所有事件不同状态类型的数量
         /// </summary>
         /// <param name="param">查询参数</param>
-        public Robot.Results<EventItemState> GetEventEditOverviewStateNum(EventParam param)
+        public CityServer.Lawer.Results<EventItemState> GetEventEditOverviewStateNum(EventParam param)
         {
-            Robot.Results<EventItemState> result = new Robot.Results<EventItemState>();
+            CityServer.Lawer.Results<EventItemState> result = new CityServer.Lawer.Results<EventItemState>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -834,9 +834,9 @@ namespace TelnoDex
         /// 导出可编辑事件信息
         /// </summary>
         /// <param name="param">查询参数</param>
-        public Robot.Results<string> ExportEventEditOverviewInfo(EventParam param)
+        public CityServer.Lawer.Results<string> ExportEventEditOverviewInfo(EventParam param)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             int pageSizeInt = 0, pageIndexInt = 0;
@@ -854,9 +854,9 @@ namespace TelnoDex
         /// 信访首页的保存状态
         /// </summary>
         /// <param name="caseNo">件号</param>
-        public Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> GetDepositTableData(string caseNo)
+        public CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> GetDepositTableData(string caseNo)
         {
-            Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> result = new Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel>();
+            CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> result = new CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -871,9 +871,9 @@ namespace TelnoDex
         /// 信访首页的延期状态
         /// </summary>
         /// <param name="caseNo">件号</param>
-        public Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> GetCancelTableData(string caseNo)
+        public CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> GetCancelTableData(string caseNo)
         {
-            Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> result = new Robot.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel>();
+            CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel> result = new CityServer.Lawer.Results<TelnoDex.Model.CaseDepositModal.HistoryProcedureModel>();
             string getStatusCode = "";
             string getErrMsg = "";
 
@@ -890,9 +890,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="flowName">流程实例名称</param> 
         /// <param name="caseNo">案件县级编号</param>
-        public Robot.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal> GetProjectFlowData(string flowName, string caseNo)
+        public CityServer.Lawer.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal> GetProjectFlowData(string flowName, string caseNo)
         {
-            Robot.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal> result = new Robot.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal>();
+            CityServer.Lawer.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal> result = new CityServer.Lawer.Results<TelnoDex.Model.ProjectManage.ProjectFlowDataModal>();
             string getStatusCode = "";
             string getErrMsg = "";
             int totalNum = 0;
@@ -910,9 +910,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="flowName">流程实例名称</param> 
         /// <param name="ActiveName">节点实例名称</param>
-        public Robot.Results<CityWorkFlow.Entity.GroupsAndStaffUser> GetNodeMenCCTree(string flowName, string ActiveName)
+        public CityServer.Lawer.Results<CityWorkFlow.Entity.GroupsAndStaffUser> GetNodeMenCCTree(string flowName, string ActiveName)
         {
-            Robot.Results<CityWorkFlow.Entity.GroupsAndStaffUser> result = new Robot.Results<CityWorkFlow.Entity.GroupsAndStaffUser>();
+            CityServer.Lawer.Results<CityWorkFlow.Entity.GroupsAndStaffUser> result = new CityServer.Lawer.Results<CityWorkFlow.Entity.GroupsAndStaffUser>();
             string getStatusCode = "";
             string getErrMsg = "";
             result.getMe = WorkFlowManageOper.GetNodeMenCCTree(flowName, ActiveName, out getStatusCode, out getErrMsg);
@@ -933,9 +933,9 @@ namespace TelnoDex
         /// <summary>
         /// 既往账户饱和度
         /// </summary>
-        public Robot.Results<string> GetAccountScreening(string accountName, string fields)
+        public CityServer.Lawer.Results<string> GetAccountScreening(string accountName, string fields)
         {
-            Robot.Results<string> result = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> result = new CityServer.Lawer.Results<string>();
             string getStatusCode = "";
             string getErrMsg = "";
             FlowConfigOper serverObject = new FlowConfigOper();
@@ -947,9 +947,9 @@ namespace TelnoDex
         /// <summary>
         /// 核查反馈数据和事件案件进行绑定
         /// </summary>
-        public Robot.Status BindEventFeedBackData(string tableName, string dataIds, string eventId, string eventTable)
+        public CityServer.Lawer.Status BindEventFeedBackData(string tableName, string dataIds, string eventId, string eventTable)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "";
             string getErrMsg = "";
             EventManageOper.BindEventFeedBackData(tableName, dataIds, eventId, eventTable, out getStatusCode, out getErrMsg);
@@ -961,9 +961,9 @@ namespace TelnoDex
         /// <summary>
         /// 批量编辑编辑材料信息
         /// </summary> 
-        public Robot.Status BatchEditMaterialInfoFP(MaterialDetail info, string IDs)
+        public CityServer.Lawer.Status BatchEditMaterialInfoFP(MaterialDetail info, string IDs)
         {
-            Robot.Status result = new Robot.Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             string getStatusCode = "0000";
             string getErrMsg = "";
 

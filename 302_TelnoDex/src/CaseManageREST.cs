@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +15,7 @@ namespace TelnoDex
     /// <summary>
     /// 案件管理REST服务类
     /// </summary>
-    public class CaseManageREST : ICaseManageREST
+    public partial class CaseManageREST : ICaseManageREST
     {
         /// <summary>
         /// 测试方法

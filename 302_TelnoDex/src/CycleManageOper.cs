@@ -8,6 +8,7 @@ using MelveTec.WorkFlowModel;
 using MelveTec.WorkFlowDotNet;
 using Peldavia.MapGISCitySvr.Common;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex
 {

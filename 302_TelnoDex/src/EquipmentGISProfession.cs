@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Configuration;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex
 {

@@ -226,7 +226,7 @@ namespace TelnoDex
             string groupSql = "";
             foreach (DataRow row in dataSource.Rows)
             {
-                int ImportRid = Robot.DBTool.ToInt(row["ID"]);
+                int ImportRid = CityServer.Lawer.DBTool.ToInt(row["ID"]);
                 string sqlTemp = GetImportEquipmentMergeSql(row, importFields, tableName, ImportRid.ToString(), parentDevice, deviceID);
                 groupSql += sqlTemp;
             }
@@ -250,7 +250,7 @@ namespace TelnoDex
                 statusCode = "11001";
                 errMsg += ex.Message;
                 sqllist.Add(groupSql);
-                CityServer.LogManager.Logger.Append(DateTime.Now, "站点导入失败", "ImportStationEquipmentsList", 1, "站点导入失败", "失败原因：" + errMsg + "；" + groupSql, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "站点导入失败", "ImportStationEquipmentsList", 1, "站点导入失败", "失败原因：" + errMsg + "；" + groupSql, CityServer.Lawer.DBTool.GetClientIP());
             }
             finally
             {
@@ -266,9 +266,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public Robot.Status CreateStationYHTasks(string userID, string bizName, List<StationTaskInfo> list)
+        public CityServer.Lawer.Status CreateStationYHTasks(string userID, string bizName, List<StationTaskInfo> list)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             if (list == null || list.Count == 0)
             {
                 status.statusCode = "1001";
@@ -344,9 +344,9 @@ namespace TelnoDex
         /// <param name="bizName"></param>
         /// <param name="list">任务信息，含计划类型与审核状态</param>
         /// <returns></returns>
-        public Robot.Status CreateStationTempYHTasks(string userID, string bizName, List<StationTaskInfo> list)
+        public CityServer.Lawer.Status CreateStationTempYHTasks(string userID, string bizName, List<StationTaskInfo> list)
         {
-            Robot.Status status = new Robot.Status();
+            CityServer.Lawer.Status status = new CityServer.Lawer.Status();
             if (string.IsNullOrWhiteSpace(userID) || list == null || list.Count == 0)
             {
                 status.statusCode = "1001";
@@ -443,7 +443,7 @@ namespace TelnoDex
                 //解决时间导出为数值
                 if (field.Type == "时间" || field.Type == "日期" || field.Type == "仅时间")
                 {
-                    val = Robot.DBTool.ToDateString(row[field.Alias]);
+                    val = CityServer.Lawer.DBTool.ToDateString(row[field.Alias]);
                 }
                 val = EscapeSqlValue(val);
                 fields += string.Format("{0},", field.FieldName);
@@ -572,17 +572,17 @@ namespace TelnoDex
                 {
                     StationTaskInfo ss = new StationTaskInfo()
                     {
-                        StationName = Robot.DBTool.ToString(drStation["场站名称"]),
-                        StationType = Robot.DBTool.ToString(drStation["一级设备类型"]),
-                        EquipmentName = Robot.DBTool.ToString(drStation["设备名称"]),
-                        EquipmentType = Robot.DBTool.ToString(drStation["二级设备类型"]),
-                        TaskCode = Robot.DBTool.ToString(drStation["任务编号"]),
-                        BeginTime = Robot.DBTool.ToDateString(drStation["开始时间"], "yyyy-MM-dd HH:mm:ss"),
-                        EndTime = Robot.DBTool.ToDateString(drStation["结束时间"], "yyyy-MM-dd HH:mm:ss"),
-                        FinishTime = Robot.DBTool.ToDateString(drStation["完成时间"], "yyyy-MM-dd HH:mm:ss"),
-                        ExcuteHuman = Robot.DBTool.ToString(drStation["任务养护人"]),
-                        Remark = Robot.DBTool.ToString(drStation["备注"]),
-                        FeedBack = Robot.DBTool.ToString(drStation["是否反馈"])
+                        StationName = CityServer.Lawer.DBTool.ToString(drStation["场站名称"]),
+                        StationType = CityServer.Lawer.DBTool.ToString(drStation["一级设备类型"]),
+                        EquipmentName = CityServer.Lawer.DBTool.ToString(drStation["设备名称"]),
+                        EquipmentType = CityServer.Lawer.DBTool.ToString(drStation["二级设备类型"]),
+                        TaskCode = CityServer.Lawer.DBTool.ToString(drStation["任务编号"]),
+                        BeginTime = CityServer.Lawer.DBTool.ToDateString(drStation["开始时间"], "yyyy-MM-dd HH:mm:ss"),
+                        EndTime = CityServer.Lawer.DBTool.ToDateString(drStation["结束时间"], "yyyy-MM-dd HH:mm:ss"),
+                        FinishTime = CityServer.Lawer.DBTool.ToDateString(drStation["完成时间"], "yyyy-MM-dd HH:mm:ss"),
+                        ExcuteHuman = CityServer.Lawer.DBTool.ToString(drStation["任务养护人"]),
+                        Remark = CityServer.Lawer.DBTool.ToString(drStation["备注"]),
+                        FeedBack = CityServer.Lawer.DBTool.ToString(drStation["是否反馈"])
                     };
                     list.Add(ss);
                 }
@@ -712,18 +712,18 @@ namespace TelnoDex
                 {
                     StationTaskInfo ss = new StationTaskInfo()
                     {
-                        StationName = Robot.DBTool.ToString(drStation["场站名称"]),
-                        StationType = Robot.DBTool.ToString(drStation["一级设备类型"]),
-                        EquipmentName = Robot.DBTool.ToString(drStation["设备名称"]),
-                        EquipmentType = Robot.DBTool.ToString(drStation["二级设备类型"]),
-                        TaskCode = Robot.DBTool.ToString(drStation["任务编号"]),
-                        BeginTime = Robot.DBTool.ToDateString(drStation["开始时间"], "yyyy-MM-dd HH:mm:ss"),
-                        EndTime = Robot.DBTool.ToDateString(drStation["结束时间"], "yyyy-MM-dd HH:mm:ss"),
-                        FinishTime = Robot.DBTool.ToDateString(drStation["完成时间"], "yyyy-MM-dd HH:mm:ss"),
-                        FeedbackMan = Robot.DBTool.ToString(drStation["反馈人"]),
-                        ExcuteHuman = Robot.DBTool.ToString(drStation["任务养护人"]),
-                        Remark = Robot.DBTool.ToString(drStation["备注"]),
-                        FeedBack = Robot.DBTool.ToString(drStation["是否反馈"])
+                        StationName = CityServer.Lawer.DBTool.ToString(drStation["场站名称"]),
+                        StationType = CityServer.Lawer.DBTool.ToString(drStation["一级设备类型"]),
+                        EquipmentName = CityServer.Lawer.DBTool.ToString(drStation["设备名称"]),
+                        EquipmentType = CityServer.Lawer.DBTool.ToString(drStation["二级设备类型"]),
+                        TaskCode = CityServer.Lawer.DBTool.ToString(drStation["任务编号"]),
+                        BeginTime = CityServer.Lawer.DBTool.ToDateString(drStation["开始时间"], "yyyy-MM-dd HH:mm:ss"),
+                        EndTime = CityServer.Lawer.DBTool.ToDateString(drStation["结束时间"], "yyyy-MM-dd HH:mm:ss"),
+                        FinishTime = CityServer.Lawer.DBTool.ToDateString(drStation["完成时间"], "yyyy-MM-dd HH:mm:ss"),
+                        FeedbackMan = CityServer.Lawer.DBTool.ToString(drStation["反馈人"]),
+                        ExcuteHuman = CityServer.Lawer.DBTool.ToString(drStation["任务养护人"]),
+                        Remark = CityServer.Lawer.DBTool.ToString(drStation["备注"]),
+                        FeedBack = CityServer.Lawer.DBTool.ToString(drStation["是否反馈"])
                     };
                     list.Add(ss);
                 }

@@ -12,6 +12,8 @@ using CityServer.FileDownload;
 using Peldavia.MapGISCitySvr.Lawer;
 using CitySupport;
 using Robot;
+using ExportOper = Robot.ExportOper;
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;
 using RalveNia.DAL.Common_Model;

@@ -1,6 +1,7 @@
 using CityServer.LogManager;
 using CitySupport;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,6 +2,8 @@ namespace TelnoDex
 {
     using CityWorkFlow.Module;
     using Robot;
+    using DBTool = CityServer.Lawer.DBTool;
+    using Point = SyraTix.Code.Entity.Point;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -895,7 +897,7 @@ namespace TelnoDex
                 dt.Rows.Add(dr);
             }
 
-            return ExportOper.Export2Excel(dt, "工商户抄表报表", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, "工商户抄表报表", out statusCode, out errMsg, null);
         }
 
         /// <summary>

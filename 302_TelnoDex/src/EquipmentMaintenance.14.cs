@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex
 {

@@ -20,6 +20,7 @@ using Peldavia.MelveTec.Common;
 using RalveNia.DAL.Common_Model;
 using Plug.Map.GISServerK9;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia.MapgisK9.GisSever.Client;
 using CityServer.FileDownload;
 using MelveTec.EgovInterface;

@@ -8,6 +8,7 @@ using CityServer.LogManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia.MapGISCitySvr.Lawer;
 using RalveNia.DAL.Common_Model;
 using MapgisCity.MapgisCloudTool.Common;

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using Robot;
+using CityServer.Lawer;
 using CityServer.LogManager;
 using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowModel;
@@ -209,7 +210,7 @@ namespace TelnoDex
         public Results<CureTaskCheckInfo> FetchCheckInfoList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string myUser, string bizName)
         {
             //注意与巡检查看页面审核记录的区别，而上报人一栏全称 为  巡检员  ，审核人审批了多条工单没有区分
-            Robot.Results<CureTaskCheckInfo> results = new Results<CureTaskCheckInfo>
+            CityServer.Lawer.Results<CureTaskCheckInfo> results = new Results<CureTaskCheckInfo>
             {
                 currentPageIndex = pageIndex
             };
@@ -341,7 +342,7 @@ namespace TelnoDex
         /// <returns></returns>
         public Results<StopGasTask> FetchStopGasTaskList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string dateFrom, string dateTo, string bizType, string taskCode)
         {
-            Robot.Results<StopGasTask> results = new Results<StopGasTask>
+            CityServer.Lawer.Results<StopGasTask> results = new Results<StopGasTask>
             {
                 currentPageIndex = pageIndex
             };
@@ -381,7 +382,7 @@ namespace TelnoDex
                 {
                     StopGasTask item = new StopGasTask
                     {
-                        ID = Robot.DBTool.ToInt(dr["ID"]),
+                        ID = CityServer.Lawer.DBTool.ToInt(dr["ID"]),
                         TaskCode = dr["任务编号"].ToString(),
                         BizType = dr["业务类型"].ToString(),
                         StopRange = dr["停气范围"].ToString(),
@@ -389,7 +390,7 @@ namespace TelnoDex
                         EndTime = DBTool.ToDateString(dr["停气截止时间"].ToString()),
                         CreateTime = DBTool.ToDateString(dr["创建时间"].ToString()),
                         DelayReason = dr["延期原因"].ToString(),
-                        IsDelay = Robot.DBTool.ToInt(dr["是否延期"].ToString()),
+                        IsDelay = CityServer.Lawer.DBTool.ToInt(dr["是否延期"].ToString()),
                     };
                     list2.Add(item);
                 }
@@ -609,22 +610,6 @@ namespace TelnoDex
             }
         }
         #endregion
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
-        /// 将逗号分隔的编号（可带单引号）转换为SQL的IN列表
-        /// </summary>
-        private static string ToSqlInList(string codes)
-        {
-            return string.Join(",", codes.Split(',').Select(a => string.Format("'{0}'", EscapeSqlValue(a.Trim().Trim('\'')))).ToArray());
-        }
 
         /// <summary>
         /// 为表名（可含架构名）的各部分加方括号

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Data;
 using System.Data.Common;
 using CityWorkFlow.Module;
@@ -13,13 +14,6 @@ namespace TelnoDex
 {
     public partial class EquipmentMaintenance
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 根据案件编号查询任务审核数据帐
@@ -78,14 +72,14 @@ namespace TelnoDex
             }
             verifyTaskfields = verifyTaskfields.Trim(new char[] { ',' });
             List<string> fields = verifyTaskfields.Split(',').ToList<string>();
-            List<FieldSchema> fs = this.GetFieldTableInfo(fields, accountTable, taskTable, out errMsg);
+            List<FieldSchema> fs = GetFieldTableInfo(fields, accountTable, taskTable, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "1003";
                 return result;
             }
 
-            string queryfields = this.GetMultiTableQueryString(fs);
+            string queryfields = GetMultiTableQueryString(fs);
             if (!fields.Contains("任务编号"))
             {
                 queryfields += string.Format(",{0}.{1}", taskTable, "任务编号");
@@ -240,14 +234,14 @@ namespace TelnoDex
                     neededFields.Add(f);
                 }
             }
-            List<FieldSchema> fs = this.GetFieldTableInfo(neededFields, accountTable, taskTable, out errMsg);
+            List<FieldSchema> fs = GetFieldTableInfo(neededFields, accountTable, taskTable, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "1003";
                 return result;
             }
 
-            string queryfields = this.GetMultiTableQueryString(fs);
+            string queryfields = GetMultiTableQueryString(fs);
             sql = "select {0}.名称 场站名称,{0}.设备类型 场站类型,{1}.名称 设备名称,{1}.设备类型,{1}.编号 as 设备编号,{1}.部件名称,{1}.部件类型";
             sql = string.Format(sql, stationTable,deviceTable);
             if (!string.IsNullOrWhiteSpace(queryfields) )
@@ -468,13 +462,13 @@ namespace TelnoDex
                 return result;
             }
             fields = mobileTaskfields.Split(',').ToList<string>();
-            List<FieldSchema> fs = this.GetFieldTableInfo(fields, accountTable, taskTable, out errMsg);
+            List<FieldSchema> fs = GetFieldTableInfo(fields, accountTable, taskTable, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "1003";
                 return result;
             }
-            string queryfields = this.GetMultiTableQueryString(fs);
+            string queryfields = GetMultiTableQueryString(fs);
             if (!fields.Contains("任务编号"))
             {
                 queryfields += string.Format(",{0}.{1}", taskTable, "任务编号");

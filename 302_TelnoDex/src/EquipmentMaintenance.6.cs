@@ -7,9 +7,10 @@ using System.Web;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia.MapGISCityServer.Lawer.TaskDistribution;
 using CityServer.LogManager;
-using MapGIS.CityServer.Server;
+// using MapGIS.CityServer.Server; (no part declares it, and a namespace MapGIS.CityServer would hide CityServer from MapGIS's namespaces)
 using TelnoDex.DAL.Xa;
 using Peldavia.MapgisCity.DataOperationSao;
 using CityServer.FileDownload.BLL;

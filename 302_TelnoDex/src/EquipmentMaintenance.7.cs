@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -796,12 +797,6 @@ namespace TelnoDex
         private static string QuoteIdentifier(string name)
         {
             return "[" + (name ?? "").Replace("]", "]]") + "]";
-        }
-
-        //转义SQL字符串中的单引号
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 

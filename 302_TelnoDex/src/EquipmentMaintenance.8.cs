@@ -7,6 +7,7 @@ using System.ServiceModel.Web;
 using System.Linq.Expressions;
 
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using MelveTec.WorkFlowModel;
 using MelveTec.WorkFlowDotNet;
 using TelnoDex.DAL;

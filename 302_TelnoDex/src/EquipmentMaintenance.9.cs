@@ -5,21 +5,12 @@ using System.Globalization;
 using System.Linq;
 using CityServer.LogManager;
 using Robot;
+using CityServer.Lawer;
 namespace TelnoDex
 {
     public partial class EquipmentMaintenance
     {
         #region 设备台账数据的服务接口
-
-        /// <summary>
-        /// 转义SQL字符串值中的单引号
-        /// </summary>
-        /// <param name="value">字符串值</param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 判断表名是否为设备关系配置表中登记的设备台账表

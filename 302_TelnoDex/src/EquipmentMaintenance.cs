@@ -9,6 +9,8 @@ using TelnoDex.WebRef.FileDownLoad;
 using CitySupport;
 using CityWorkFlow;
 using Robot;
+using ExportOper = Robot.ExportOper;
+using DBTool = CityServer.Lawer.DBTool;
 using CityServer.FileDownload.FileDownload_Client;
 using TelnoDex.DAL.Xa;
 using CityServer.LogManager;

@@ -103,19 +103,19 @@ namespace TelnoDex
             foreach (DataRow dr in dt.Rows)
             {
                 FlowCenterData flowCenterData = new FlowCenterData();
-                flowCenterData.EventName = Robot.DBTool.ToString(dr["事件名称"]);
-                flowCenterData.HandoverMode = Robot.DBTool.ToString(dr["移交方式"]);
-                flowCenterData.OperType = Robot.DBTool.ToString(dr["操作类型"]);
-                flowCenterData.BusinessType = Robot.DBTool.ToString(dr["业务类型"]);
-                flowCenterData.BizCode = Robot.DBTool.ToString(dr["业务编码"]);
-                flowCenterData.TableName = Robot.DBTool.ToString(dr["事件主表"]);
-                flowCenterData.FlowName = Robot.DBTool.ToString(dr["流程名称"]);
-                flowCenterData.NodeName = Robot.DBTool.ToString(dr["节点名称"]);
-                flowCenterData.FieldGroup = Robot.DBTool.ToString(dr["字段集"]);
+                flowCenterData.EventName = CityServer.Lawer.DBTool.ToString(dr["事件名称"]);
+                flowCenterData.HandoverMode = CityServer.Lawer.DBTool.ToString(dr["移交方式"]);
+                flowCenterData.OperType = CityServer.Lawer.DBTool.ToString(dr["操作类型"]);
+                flowCenterData.BusinessType = CityServer.Lawer.DBTool.ToString(dr["业务类型"]);
+                flowCenterData.BizCode = CityServer.Lawer.DBTool.ToString(dr["业务编码"]);
+                flowCenterData.TableName = CityServer.Lawer.DBTool.ToString(dr["事件主表"]);
+                flowCenterData.FlowName = CityServer.Lawer.DBTool.ToString(dr["流程名称"]);
+                flowCenterData.NodeName = CityServer.Lawer.DBTool.ToString(dr["节点名称"]);
+                flowCenterData.FieldGroup = CityServer.Lawer.DBTool.ToString(dr["字段集"]);
                 // 是否发起 is mapped to IsCreate, so callers can tell which of the three branches a
                 // row came from.
-                flowCenterData.IsCreate = Robot.DBTool.ToInt(dr["是否发起"]);
-                flowCenterData.ViewModule = Robot.DBTool.ToString(dr["视图模块"]);
+                flowCenterData.IsCreate = CityServer.Lawer.DBTool.ToInt(dr["是否发起"]);
+                flowCenterData.ViewModule = CityServer.Lawer.DBTool.ToString(dr["视图模块"]);
                 flowCenterDatas.Add(flowCenterData);
             }
             strStatusCode = "0000";
@@ -173,14 +173,14 @@ namespace TelnoDex
                           where T1.NUM = 1", EscapeSqlLiteral(caseNo));
             // 是否结束 0 means the case is still running. Only then are the done steps limited to the
             // current position.
-            int i_isEnd = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(string.Format("select 是否结束 from dbo.工单流程状态表 where 工单编号 = '{0}'", EscapeSqlLiteral(caseNo))));
+            int i_isEnd = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(string.Format("select 是否结束 from dbo.工单流程状态表 where 工单编号 = '{0}'", EscapeSqlLiteral(caseNo))));
             if (i_isEnd == 0)
             {
                 //正在办
                 string sql_max = @"select max(node.序号) from dbo.FLOWDOINGCASE doing 
                                         left join FLOWNODE node on doing.活动ID = node.活动ID
                                         where 案件编号 = '" + EscapeSqlLiteral(caseNo) + "'";
-                int pos = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql_max));
+                int pos = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql_max));
                 if (pos > 0)
                 {
                     // This keeps done steps up to the highest 序号 among the case's current
@@ -211,7 +211,7 @@ namespace TelnoDex
             if (dt.Rows.Count > 0)
             {
                 string sql2 = string.Format("select 是否发起 from 工单事件配置表 t1 left join 工单事件流程配置表 t2 on t2.事件名称 = t1.事件名称 where t2.流程名称 = '{0}'", EscapeSqlLiteral(dt.Rows[0]["流程名称"].ToString()));
-                int isCreate = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2));
+                int isCreate = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql2));
                 //获取上报节点
                 if (isCreate == 0)
                 {
@@ -219,7 +219,7 @@ namespace TelnoDex
                     // event main table named in the configuration for this case.
                     string str_sql = "select 工单事件配置表.事件主表 from 工单流程状态表,工单事件配置表 where 工单编号 = '" + EscapeSqlLiteral(caseNo) + "'"
                         + " and 工单流程状态表.事件名称 = 工单事件配置表.事件名称";
-                    string str_table = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(str_sql));
+                    string str_table = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(str_sql));
                     sql2 = string.Format(@"select t1.*
                                         from {0} t1 left join 工单流程状态表 t2 on t2.事件编号 = t1.事件编号 where t2.工单编号 = '{1}'",
                         str_table, EscapeSqlLiteral(caseNo));
@@ -239,41 +239,41 @@ namespace TelnoDex
                 }
                 // flowId is read after the insert, so it comes from the first row, which may be
                 // the report row copied from the first done row.
-                string flowId = Robot.DBTool.ToString(dt.Rows[0]["流程ID"]);
+                string flowId = CityServer.Lawer.DBTool.ToString(dt.Rows[0]["流程ID"]);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     Node node = new Node();
-                    node.nodeID = Robot.DBTool.ToInt(dt.Rows[i]["节点ID"]);
+                    node.nodeID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["节点ID"]);
                     lowX += 60;
                     node.x = lowX;
                     lowY += 80;
                     node.y = lowY;
-                    node.nodeName = Robot.DBTool.ToString(dt.Rows[i]["节点名称"]);
-                    node.remark = Robot.DBTool.ToString(dt.Rows[i]["承办意见"]);
-                    int nodeType = Robot.DBTool.ToInt(dt.Rows[i]["节点类型"]);
+                    node.nodeName = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["节点名称"]);
+                    node.remark = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["承办意见"]);
+                    int nodeType = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["节点类型"]);
                     // Only the first row is drawn as type 1. 节点类型 only chooses the icon below.
                     node.nodeType = i == 0 ? 1 : 0;
 
                     UnderMan underMan = new UnderMan();
-                    underMan.manID = Robot.DBTool.ToInt(dt.Rows[i]["承办人ID"]);
-                    underMan.manName = Robot.DBTool.ToString(dt.Rows[i]["名称"]);
+                    underMan.manID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["承办人ID"]);
+                    underMan.manName = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["名称"]);
                     underMan.type = 0;
                     // Operator details come from the newest history record with the same node
                     // name, not from the flow table row.
                     DataRow[] hisRows = dtHis.Select("节点名称 = '" + node.nodeName + "'");
                     if (hisRows != null && hisRows.Length != 0)
                     {
-                        underMan.userID = Robot.DBTool.ToString(hisRows[0]["用户ID"]);
-                        underMan.userName = Robot.DBTool.ToString(hisRows[0]["操作人名称"]);
-                        underMan.userDept = Robot.DBTool.ToString(hisRows[0]["操作人部门"]);
-                        underMan.userTime = Robot.DBTool.ToString(hisRows[0]["操作时间"]);
-                        node.userNameMan = Robot.DBTool.ToString(hisRows[0]["操作人名称"]);
-                        node.userTimeMan = Robot.DBTool.ToString(hisRows[0]["操作时间"]);
+                        underMan.userID = CityServer.Lawer.DBTool.ToString(hisRows[0]["用户ID"]);
+                        underMan.userName = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人名称"]);
+                        underMan.userDept = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人部门"]);
+                        underMan.userTime = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作时间"]);
+                        node.userNameMan = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人名称"]);
+                        node.userTimeMan = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作时间"]);
                     }
                     node.underMan.Add(underMan);
-                    node.undertakeMan = Robot.DBTool.ToString(dt.Rows[i]["名称"]);
+                    node.undertakeMan = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["名称"]);
                     node.nodeState = "DONE";
-                    node.finishTime = Robot.DBTool.ToDateString(dt.Rows[i]["办结时间"]);
+                    node.finishTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["办结时间"]);
                     if (nodeType == 0)
                     {
                         node.img = "Images\\flowgraph\\User2.png";
@@ -310,7 +310,7 @@ namespace TelnoDex
                 List<Node> doingNodes = new List<Node>();
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string nodeName = Robot.DBTool.ToString(dr["节点名称"]);
+                    string nodeName = CityServer.Lawer.DBTool.ToString(dr["节点名称"]);
                     // Doing nodes are deduplicated by name, so a step with several handlers
                     // appears once with its first handler.
                     Node existNode = doingNodes.Find(item => item.nodeName == nodeName);
@@ -319,23 +319,23 @@ namespace TelnoDex
                         continue;
                     }
                     Node node = new Node();
-                    node.nodeID = Robot.DBTool.ToInt(dr["节点ID"]);
+                    node.nodeID = CityServer.Lawer.DBTool.ToInt(dr["节点ID"]);
                     lowX += 60;
                     node.x = lowX;
                     lowY += 80;
                     node.y = lowY;
                     node.nodeName = nodeName;
                     node.remark = "";
-                    int nodeType = Robot.DBTool.ToInt(dr["节点类型"]);
+                    int nodeType = CityServer.Lawer.DBTool.ToInt(dr["节点类型"]);
                     node.nodeType = nodeType == 1 ? 1 : 0;
                     UnderMan underMan = new UnderMan();
-                    underMan.manID = Robot.DBTool.ToInt(dr["承办人ID"]);
-                    underMan.manName = Robot.DBTool.ToString(dr["名称"]);
+                    underMan.manID = CityServer.Lawer.DBTool.ToInt(dr["承办人ID"]);
+                    underMan.manName = CityServer.Lawer.DBTool.ToString(dr["名称"]);
                     // Type 1 marks a step still in progress. Once the case has ended these rows
                     // count as done (type 0), and that choice drives the route styles below.
                     underMan.type = i_isEnd == 1 ? 0 : 1;
                     node.underMan.Add(underMan);
-                    node.undertakeMan = Robot.DBTool.ToString(dr["名称"]);
+                    node.undertakeMan = CityServer.Lawer.DBTool.ToString(dr["名称"]);
                     node.nodeState = "DOING";
                     node.img = i_isEnd == 1 ? "Images\\flowgraph\\User4.png" : "Images\\flowgraph\\User3.png";
                     doingNodes.Add(node);
@@ -359,9 +359,9 @@ namespace TelnoDex
                 foreach (DataRow dr in dtWill.Rows)
                 {
                     Node node = new Node();
-                    node.nodeName = Robot.DBTool.ToString(dr["节点名称"]);
-                    node.nodeType = Robot.DBTool.ToInt(dr["节点类型"]);
-                    node.nodeID = Robot.DBTool.ToInt(dr["节点ID"]);
+                    node.nodeName = CityServer.Lawer.DBTool.ToString(dr["节点名称"]);
+                    node.nodeType = CityServer.Lawer.DBTool.ToInt(dr["节点类型"]);
+                    node.nodeID = CityServer.Lawer.DBTool.ToInt(dr["节点ID"]);
                     node.nodeState = "WILLDO";
                     node.img = "Images\\flowgraph\\Usernext.png";
                     lowX += 60;
@@ -386,12 +386,12 @@ namespace TelnoDex
                     // same node name.
                     if (hisRows != null && hisRows.Length != 0)
                     {
-                        underMan.userID = Robot.DBTool.ToString(hisRows[0]["用户ID"]);
-                        underMan.userName = Robot.DBTool.ToString(hisRows[0]["操作人名称"]);
-                        underMan.userDept = Robot.DBTool.ToString(hisRows[0]["操作人部门"]);
-                        underMan.userTime = Robot.DBTool.ToString(hisRows[0]["操作时间"]);
-                        node.userNameMan = Robot.DBTool.ToString(hisRows[0]["操作人名称"]);
-                        node.userTimeMan = Robot.DBTool.ToString(hisRows[0]["操作时间"]);
+                        underMan.userID = CityServer.Lawer.DBTool.ToString(hisRows[0]["用户ID"]);
+                        underMan.userName = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人名称"]);
+                        underMan.userDept = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人部门"]);
+                        underMan.userTime = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作时间"]);
+                        node.userNameMan = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作人名称"]);
+                        node.userTimeMan = CityServer.Lawer.DBTool.ToString(hisRows[0]["操作时间"]);
                     }
                     node.underMan.Add(underMan);
                     //已存在的节点不再添加
@@ -468,7 +468,7 @@ namespace TelnoDex
             try
             {
                 string sqlEventCode = "select 事件编号 from " + QuoteSqlIdentifier(eventTable) + " where id='" + EscapeSqlLiteral(eventId) + "'";
-                string eventCode = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlEventCode));
+                string eventCode = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlEventCode));
                 // Every row of the feedback table whose id is in the list gets the event number
                 // read from the event's main table.
                 string sqlUpdate = "update " + QuoteSqlIdentifier(tableName) + " set 事件编号='" + EscapeSqlLiteral(eventCode) + "' where id in (" + ToSqlLiteralList(dataIds) + ")";
@@ -481,13 +481,6 @@ namespace TelnoDex
                 statusCode = "0001";
                 strErrMsg = ex.Message;
             }
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote lets the value sit inside a T-SQL '...' literal. Null
-            // stays null, and a null concatenated into the SQL string adds nothing.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         private static string QuoteSqlIdentifier(string name)

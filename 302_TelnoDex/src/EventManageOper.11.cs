@@ -4,6 +4,7 @@ using System.Linq;
 
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using MelveTec.Security;
 using MelveTec.Security.Cache;
 using CityWorkFlow.Module;

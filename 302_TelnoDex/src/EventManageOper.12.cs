@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CityServer.Model;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Linq;
 using CityServer.LogManager;
 

@@ -11,6 +11,8 @@ using NPOI.HSSF.UserModel;
 using NPOI.POIFS.FileSystem;
 using NPOI.Util;
 using Robot;
+using CityServer.Lawer;
+using DBTool = CityServer.Lawer.DBTool;
 using System.IO;
 using Peldavia.MapGISCitySvr.Lawer;
 using CityServer.LogManager;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using MelveTec.Security.Entity;
 using MelveTec.Security.BLL;
 using System.Data;

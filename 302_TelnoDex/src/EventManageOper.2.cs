@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 using CityWorkFlow.DAO;
 using System.Web.Script.Serialization;
@@ -12,7 +13,7 @@ namespace TelnoDex
     /// <summary>
     /// 事件管理操作类
     /// </summary>
-    public class EventManageOper
+    public partial class EventManageOper
     {
         /// <summary>
         /// 转义SQL字符串中的单引号
@@ -22,16 +23,6 @@ namespace TelnoDex
             // Doubles each single quote so the value can sit inside a '...' SQL literal. Null
             // passes through as null.
             return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
-        /// 将表名作为SQL标识符加方括号引用
-        /// </summary>
-        private static string QuoteSqlIdentifier(string name)
-        {
-            // Wraps the name in brackets and doubles any ']' inside it, so "a]b" becomes "[a]]b]".
-            // A null name gives "[]".
-            return "[" + (name ?? "").Replace("]", "]]") + "]";
         }
 
         public List<EventItem> GetEventBoxWithPaging(int pageSize, int pageNum, string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo,
@@ -597,17 +588,17 @@ and 形态 in ('附件', '可预览附件','图片', '可预览图片','录音',
                         foreach (string name in fieldNames)
                         {
 
-                            if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row[name])))
+                            if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row[name])))
                             {
                                 try
                                 {
                                     // Paths are stored without a leading slash, so one is added. A
                                     // failure is logged and the loop goes on to the next file.
-                                    CityServer.FileDownload.FileCenter.DeleteFile("/" + Robot.DBTool.ToString(row[name]));
+                                    CityServer.FileDownload.FileCenter.DeleteFile("/" + CityServer.Lawer.DBTool.ToString(row[name]));
                                 }
                                 catch (Exception ex)
                                 {
-                                    CityServer.LogManager.Logger.Append(DateTime.Now,"事件附件删除", "DeleteEventData", 1, "删除失败", "事件编号：" + Robot.DBTool.ToString(row["事件编号"]) + "，失败原因：" + ex.Message,DBTool.GetClientIP());
+                                    CityServer.LogManager.Logger.Append(DateTime.Now,"事件附件删除", "DeleteEventData", 1, "删除失败", "事件编号：" + CityServer.Lawer.DBTool.ToString(row["事件编号"]) + "，失败原因：" + ex.Message,DBTool.GetClientIP());
                                 }
                             }
                         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;

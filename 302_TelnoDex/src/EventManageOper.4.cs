@@ -41,7 +41,7 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItemV2 item = new EventItemV2();
-                item.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                item.ID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["ID"]);
                 item.EventName = dt.Rows[i]["事件名称"].ToString();
                 item.EventCode = dt.Rows[i]["事件编号"].ToString();
                 item.IsRelatedCase = EventMethod.GetEventRelatedCaseFlag(item.EventCode);//判断一个event对应的记录必须是唯一的才可以产生工单
@@ -65,10 +65,10 @@ namespace TelnoDex
                     if (!(item.XY.Split(',').Length == 2)) 
                     item.XY = "";
                 }
-                item.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                item.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
-                item.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                item.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                item.UpdateTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                item.ReportTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                item.RelateEvents = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联事件"]);
+                item.RelateFields = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联字段集"]);
                 List<string> summaryFields = EventMethod.GetSummaryFieldName(item.BusinessType, item.EventName, "");
 
                 string[] Summary = summaryFields[0].Split(',');
@@ -93,7 +93,7 @@ namespace TelnoDex
                 //若具有“工单编号”则增加具体内容；若不具有“工单编号”则不增加，且不报错。
                 if (dt.Columns.Contains("工单编号"))
                 {
-                    item.CaseNo = Robot.DBTool.ToString(dt.Rows[i]["工单编号"]);
+                    item.CaseNo = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["工单编号"]);
                 }
 
                 eventList.Add(item);
@@ -146,7 +146,7 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem item = new EventItem();
-                item.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                item.ID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["ID"]);
                 item.EventName = dt.Rows[i]["事件名称"].ToString();
                 item.EventCode = dt.Rows[i]["事件编号"].ToString();
                 item.IsRelatedCase = EventMethod.GetEventRelatedCaseFlag(item.EventCode);//判断一个event对应的记录必须是唯一的才可以产生工单
@@ -166,10 +166,10 @@ namespace TelnoDex
                 item.UpdateState = dt.Rows[i]["更新状态"].ToString().Trim(',');
                 item.XY = dt.Rows[i]["坐标位置"].ToString().Trim(',');
                 if (!(item.XY.Split(',').Length == 2)) item.XY = "";
-                item.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                item.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
-                item.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                item.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                item.UpdateTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                item.ReportTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                item.RelateEvents = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联事件"]);
+                item.RelateFields = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联字段集"]);
 
                 List<string> summaryFields = EventMethod.GetSummaryFieldName(item.BusinessType, item.EventName, "");
 
@@ -254,7 +254,7 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem item = new EventItem();
-                item.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                item.ID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["ID"]);
                 item.EventName = dt.Rows[i]["事件名称"].ToString();
                 item.EventCode = dt.Rows[i]["事件编号"].ToString();
                 item.IsRelatedCase = EventMethod.GetEventRelatedCaseFlag(item.EventCode);//判断一个event对应的记录必须是唯一的才可以产生工单
@@ -277,11 +277,11 @@ namespace TelnoDex
                 {
                     item.XY = "";
                 }
-                item.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                item.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
-                item.FinishTime = Robot.DBTool.ToDateString(dt.Rows[i]["完工时间"]);
-                item.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                item.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                item.UpdateTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                item.ReportTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                item.FinishTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["完工时间"]);
+                item.RelateEvents = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联事件"]);
+                item.RelateFields = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["关联字段集"]);
 
                 List<string> summaryFields = EventMethod.GetSummaryFieldName(item.BusinessType, item.EventName, "");
 
@@ -400,7 +400,7 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem item = new EventItem();
-                item.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                item.ID = CityServer.Lawer.DBTool.ToInt(dt.Rows[i]["ID"]);
                 item.EventName = dt.Rows[i]["事件名称"].ToString();
                 item.EventCode = dt.Rows[i]["事件编号"].ToString();
                 item.EventState = dt.Rows[i]["事件状态"].ToString();
@@ -421,8 +421,8 @@ namespace TelnoDex
                 {
                     item.XY = "";
                 }
-                item.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                item.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                item.UpdateTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                item.ReportTime = CityServer.Lawer.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
 
                 List<string> summaryFields = EventMethod.GetSummaryFieldName(item.BusinessType, item.EventName, "");
 
@@ -670,7 +670,7 @@ namespace TelnoDex
             //由于临时列表的原因，对表列做修改（不知道临时列表为什么是这种顺序）
             dt.Columns["处理人信息"].SetOrdinal(dt.Columns["事件摘要"].Ordinal);
 
-            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", out statusCode, out errMsg);
 
         }
 
@@ -757,7 +757,7 @@ namespace TelnoDex
             //由于临时列表的原因，对表列做修改（不知道临时列表为什么是这种顺序）
             dt.Columns["处理人信息"].SetOrdinal(dt.Columns["事件摘要"].Ordinal);
 
-            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", out statusCode, out errMsg);
 
         }
         /// <summary>
@@ -831,7 +831,7 @@ namespace TelnoDex
                 dt.Rows.Add(dr);
             }
 
-            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", out statusCode, out errMsg);
 
         }
 
@@ -897,7 +897,7 @@ namespace TelnoDex
             }
 
 
-            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt, "事件总览列表", out statusCode, out errMsg);
 
         }
 
@@ -911,7 +911,7 @@ namespace TelnoDex
         public string GetEventCode(string eventMainTable, string eventID)
         {
             string sql = string.Format("select 事件编号 from {0} where ID = '{1}'", QuoteName(eventMainTable), (eventID ?? "").Replace("'", "''"));
-            string eventCode = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
+            string eventCode = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
             return eventCode;
         }
 

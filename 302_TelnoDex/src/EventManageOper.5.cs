@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data.Common;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using TelnoDex.DAL;
 using TelnoDex.DAL.CaseOptimization;
 using System.Data.SqlClient;
@@ -19,16 +20,6 @@ namespace TelnoDex
     {       
         public EventManageOper()
         { }
-
-        /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            // Null comes back as null. Every other value has each single quote doubled, so it can
-            // sit inside a '...' SQL literal.
-            return value == null ? value : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 将表名（可含架构名）各部分以方括号限定

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 
 using Robot;
+using CityServer.Lawer;
 using MelveTec.WorkFlowModel.Entity;
 using MelveTec.EgovInterface;
 
@@ -22,16 +23,6 @@ namespace TelnoDex
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string QuoteIdentifier(string name)
-        {
-            string n = name.Trim();
-            if (n.Length > 1 && n.StartsWith("[") && n.EndsWith("]"))
-            {
-                n = n.Substring(1, n.Length - 2);
-            }
-            return "[" + n.Replace("]", "]]") + "]";
         }
 
         public List<EventItem> GetRelateEventsCollection(string userID, string eventCode,

@@ -17,6 +17,7 @@ using TelnoDex.Model.FlowConfig;
 using TelnoDex.Tool;
 using MelveTec.WorkFlowDotNet.Context;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 
 namespace TelnoDex

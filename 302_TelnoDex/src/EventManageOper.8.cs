@@ -1,5 +1,7 @@
 using CitySupport;
 using Robot;
+using ExportOper = Robot.ExportOper;
+using DBTool = CityServer.Lawer.DBTool;
 using Robot.WF;
 using MapgisCity.WorkFlow;
 using MapgisCity.WorkFlow.DALOper;
@@ -219,7 +221,7 @@ namespace TelnoDex
             }
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(casebox, receivedState + "提醒列表", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(casebox, receivedState + "提醒列表", out statusCode, out errMsg, null);
         }
         /// <summary>
         /// 获取配置了接单节点可以查询的分类
@@ -519,7 +521,7 @@ namespace TelnoDex
 
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(casebox, "已办箱", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(casebox, "已办箱", out statusCode, out errMsg, null);
         }
         #endregion
     }

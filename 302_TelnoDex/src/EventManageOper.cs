@@ -1,6 +1,7 @@
 using RalveNia.DAL.Common_Model;
 using Newtonsoft.Json;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,5 @@
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -357,7 +358,7 @@ namespace TelnoDex
                     tab.Columns.RemoveAt(i);
                 }
             }
-            return ExportOper.Export2Excel(tab, "事件调度箱列表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(tab, "事件调度箱列表", out statusCode, out errMsg);
         }
 
         /// <summary>
@@ -417,7 +418,7 @@ namespace TelnoDex
                     tab.Columns.RemoveAt(i);
                 }
             }
-            return ExportOper.Export2Excel(tab, "事件调度箱列表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(tab, "事件调度箱列表", out statusCode, out errMsg);
         }
 
         static void JudgeCaseNoExist(DataTable eventBoxTab, string field = "工单号")
@@ -490,13 +491,6 @@ namespace TelnoDex
             }
         }
         #endregion
-
-        static string EscapeSqlLiteral(string value)
-        {
-            // Doubles single quotes for use inside '…' literals only. It does not make a value fit
-            // for identifiers or LIKE patterns. Null passes through as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         static bool IsSafeSortFields(string sortFields)
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Newtonsoft.Json;
 using TelnoDex.JsonClass;
 using TelnoDex.CaseFlowManage;

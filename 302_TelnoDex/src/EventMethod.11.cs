@@ -5,6 +5,7 @@ using System.Data.Odbc;
 using Peldavia_MapGIS_Location_Server;
 using GisSearch;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using MapCommon;

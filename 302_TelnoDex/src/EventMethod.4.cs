@@ -9,25 +9,13 @@ using System.Runtime.Serialization.Json;
 using Peldavia.MapgisCity.Service.EntLib.EvLoadlogService;
 using IPrivateAPI.EvLoadlogService;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 
 namespace TelnoDex
 {
     public partial class EventMethod
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            // A null input stays null, and string concatenation then contributes nothing.
-            if (value == null)
-            {
-                return null;
-            }
-            // Doubling the quote keeps a value inside its literal, e.g. O'Neil becomes O''Neil.
-            return value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 将列名作为标识符引用

@@ -6,13 +6,6 @@ namespace TelnoDex
 {
     public partial class EventMethod
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 获取工单事件列表SQL（不限状态）（强制过滤出对应caseNo的记录）

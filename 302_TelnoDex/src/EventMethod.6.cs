@@ -10,15 +10,6 @@ namespace TelnoDex
     /// </summary>
     public partial class EventMethod
     {
-        /// <summary>
-        /// 转义拼接到SQL字符串中的值
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 获取事件清单Sql
@@ -103,7 +94,7 @@ namespace TelnoDex
             {
                 string errMsg = "";
                 bool flag = Robot.DatabaseHelper.Instance.InsertColumn(要更新摘要字段的临时表.ToArray(),
-                    new string[] { "是否删除" }, new string[] { "int" }, ref errMsg);
+                    new string[] { "是否删除" }, new string[] { "int" }, out errMsg);
             }            
 
             // Older config tables may have no 关联事件 column. In that case empty placeholders keep
@@ -483,7 +474,7 @@ namespace TelnoDex
             if (要更新字段的临时表.Count > 0)
             {
                 bool flag = Robot.DatabaseHelper.Instance.InsertColumn(要更新字段的临时表.ToArray(),
-                    new string[] { "是否删除" }, new string[] { "int" }, ref errMsg);
+                    new string[] { "是否删除" }, new string[] { "int" }, out errMsg);
             }
 
             事件统计SQl = string.Format(@"select T .*
@@ -553,7 +544,7 @@ namespace TelnoDex
             }
             else // 没有输入任何时间的情况下，按配置的默认月数查询
             {
-                int nums = Robot.DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("defaultQueryTime"));
+                int nums = CityServer.Lawer.DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("defaultQueryTime"));
                 if (nums > 0)
                 {
                     DateTime timeFrom = DateTime.Now;
@@ -754,7 +745,7 @@ namespace TelnoDex
             if (要更新字段的临时表.Count > 0)
             {
                 //添加是否删除字段
-                bool flag = Robot.DatabaseHelper.Instance.InsertColumn(要更新字段的临时表.ToArray(), new string[] { "是否删除" }, new string[] { "int" }, ref errMsg);
+                bool flag = Robot.DatabaseHelper.Instance.InsertColumn(要更新字段的临时表.ToArray(), new string[] { "是否删除" }, new string[] { "int" }, out errMsg);
             }
 
             return 事件统计SQl;
@@ -813,9 +804,9 @@ namespace TelnoDex
                 sql += string.Format(" and doing.承办时间 > '{0}' and doing.承办时间 <= '{1}'", dFrom.ToString(), dTo.ToString());
             }
             //指定承办人
-            if (!string.IsNullOrWhiteSpace(userID) && Robot.DBTool.ToInt(userID) != 0)
+            if (!string.IsNullOrWhiteSpace(userID) && CityServer.Lawer.DBTool.ToInt(userID) != 0)
             {
-                sql += string.Format(" and doing.承办人ID={0}", Robot.DBTool.ToInt(userID));
+                sql += string.Format(" and doing.承办人ID={0}", CityServer.Lawer.DBTool.ToInt(userID));
             }
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql);
             #endregion
@@ -844,7 +835,7 @@ namespace TelnoDex
             //以工作流为依据统计事件状态
             foreach (DataRow doingRow in dt.Rows)
             {
-                var 事件编号 = Robot.DBTool.ToString(doingRow["事件编号"]);
+                var 事件编号 = CityServer.Lawer.DBTool.ToString(doingRow["事件编号"]);
                 // DataTable.Select takes a filter expression, and the event number is placed into
                 // it inside quotes.
                 var flag = 所有事件.Select("事件编号='" + 事件编号 + "'");

@@ -631,7 +631,7 @@ namespace TelnoDex
                                                 where t1.工单编号=t2.工单编号 and t2.档案编号='{0}'
                                                 ) T
                                                 for xml path('')", fileCode.Replace("'", "''"));
-                var fileCaseCodes = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql4)).Trim(',');
+                var fileCaseCodes = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql4)).Trim(',');
                 sql0 += string.Format(" and 案件编号 in ({0}) ", string.Join(",", fileCaseCodes.Split(',').Select(a => string.Format("'{0}'", a))));
 
             }

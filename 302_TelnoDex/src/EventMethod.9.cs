@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CityServer.LogManager;
 
 namespace TelnoDex

@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveTec.WorkFlowModel;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Data.SqlClient;
 using CityWorkFlow.Module;
 using CityServer.LogManager;
 using System.Data;
-using MelveTec.WorkFlow;
+// using MelveTec.WorkFlow; (no part declares it, and a namespace MelveTec.WorkFlow would hide the engine's class WorkFlow from MelveTec's namespaces)
 
 namespace TelnoDex
 {
@@ -52,7 +53,7 @@ namespace TelnoDex
                 string mutLeventCountSql = @"select count(*) from 
                             (select [事件主表],count([事件名称]) eventcount from [工单事件配置表] group by [事件主表])t 
                            where t.eventcount>1";
-                multEventCommonTable.b_MultEventCommonTable = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(mutLeventCountSql)) > 0;
+                multEventCommonTable.b_MultEventCommonTable = CityServer.Lawer.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(mutLeventCountSql)) > 0;
                 return multEventCommonTable.b_MultEventCommonTable;
             }
             else

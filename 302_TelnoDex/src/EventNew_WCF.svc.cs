@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using TelnoDex.DAL.CaseOptimization;
 
 namespace TelnoDex
@@ -553,14 +554,6 @@ namespace TelnoDex
 
 
             return sql;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

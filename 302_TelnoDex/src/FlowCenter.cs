@@ -1,6 +1,7 @@
 namespace TelnoDex
 {
     using Robot;
+    using CityServer.Lawer;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -5,6 +5,7 @@ using CityWorkFlow.Module;
 using CityWorkFlow.SysInterface.Model;
 using RalveNia.DAL.Common_Model;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

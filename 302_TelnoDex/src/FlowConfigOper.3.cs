@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia.MapGISCitySvr.Lawer;
 using System.Data.SqlClient;
 using CityWorkFlow;
@@ -16,13 +17,6 @@ namespace TelnoDex
     /// </summary>
     public partial class FlowConfigOper
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 以方括号引用SQL标识符（表名）

@@ -29,7 +29,7 @@ namespace TelnoDex
             Robot.DatabaseHelper di = Robot.DatabaseHelper.Instance;
             if (dt != null && dt.Rows.Count > 0)
             {
-                AccountConfig accountModel = GetAccountConfigInfo(Robot.DBTool.ToString(dt.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
+                AccountConfig accountModel = GetAccountConfigInfo(CityServer.Lawer.DBTool.ToString(dt.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
                 if (!string.IsNullOrWhiteSpace(accountModel.DataSource))
                 {
                     di = new Robot.DatabaseHelper(accountModel.DataSource, true);
@@ -47,7 +47,7 @@ namespace TelnoDex
                     statusCode = statusCode_1;
                     errMsg = errMsg_1;
                     info = errMsg_1;
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, CityServer.Lawer.DBTool.GetClientIP());
                     return 0;
                 }
             }
@@ -58,7 +58,7 @@ namespace TelnoDex
                 statusCode = "2001";
                 errMsg = "EX2001：没有需要保存的信息";
                 info = errMsg;
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, CityServer.Lawer.DBTool.GetClientIP());
                 return 0;
             }
             else
@@ -82,7 +82,7 @@ namespace TelnoDex
                     statusCode = "1004";
                     errMsg = "EX1004：流程信息已配置，但缺少对表字段的配置";
                     info = errMsg;
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info, CityServer.Lawer.DBTool.GetClientIP());
                     return 0;
                 }
 
@@ -96,18 +96,18 @@ namespace TelnoDex
                 string sql_2 = GetFeedbackInsertSql(lstFieldSchema, tableName, data);
                 sql_2 += ";SELECT @@IDENTITY;";
 
-                int objId = Robot.DBTool.ToInt(di.ExecuteScalar(sql_2, out errMsg));
+                int objId = CityServer.Lawer.DBTool.ToInt(di.ExecuteScalar(sql_2, out errMsg));
                 if (objId <= 0)
                 {
                     statusCode = "1004";
                     info = errMsg;
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info + ";sql:" + sql_2, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加失败", info + ";sql:" + sql_2, CityServer.Lawer.DBTool.GetClientIP());
                     return -1;
                 }
                 else
                 {
                     info = "表名：" + tableName + ",ID：" + objId;
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加成功", info, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据插入", "SaveTableDataInfo", 1, "增加成功", info, CityServer.Lawer.DBTool.GetClientIP());
                     docName = FlowMethod.GetInterfaceDocByTableName(tableName);
                     if (!string.IsNullOrWhiteSpace(docName))
                     {
@@ -177,7 +177,7 @@ namespace TelnoDex
                 Interface.BeforeTableInsert(docName, tableName, data, "", "",out statusCode, out errMsg, "");
                 if(!string.IsNullOrWhiteSpace(errMsg))
                 {
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "信息反馈", "SaveTableDataAndSyncInfo", 1, "反馈失败", errMsg, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "信息反馈", "SaveTableDataAndSyncInfo", 1, "反馈失败", errMsg, CityServer.Lawer.DBTool.GetClientIP());
                     return 0;
                 }
             }
@@ -192,7 +192,7 @@ namespace TelnoDex
             {
                 string FeedbackInsertSql = GetFeedbackInsertSql(lstFieldSchema, tableName, data);
                 dbCommand.CommandText = FeedbackInsertSql + ";SELECT @@IDENTITY;";
-                objId = Robot.DBTool.ToInt(dbCommand.ExecuteScalar());
+                objId = CityServer.Lawer.DBTool.ToInt(dbCommand.ExecuteScalar());
 
                 //事件下发参数
                 FlowInfoPostParam param = new FlowInfoPostParam();
@@ -217,7 +217,7 @@ namespace TelnoDex
                 transaction.Rollback();
                 statusCode = "1001";
                 errMsg = "操作数据库失败:" + ex.Message;
-                CityServer.LogManager.Logger.Append(DateTime.Now, "信息反馈", "SaveTableDataAndSyncInfo", 1, "反馈失败", errMsg, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "信息反馈", "SaveTableDataAndSyncInfo", 1, "反馈失败", errMsg, CityServer.Lawer.DBTool.GetClientIP());
                 return -1;
             }
             finally
@@ -251,7 +251,7 @@ namespace TelnoDex
             Robot.DatabaseHelper di = Robot.DatabaseHelper.Instance;
             if (dt != null && dt.Rows.Count > 0)
             {
-                AccountConfig accountModel = GetAccountConfigInfo(Robot.DBTool.ToString(dt.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
+                AccountConfig accountModel = GetAccountConfigInfo(CityServer.Lawer.DBTool.ToString(dt.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
                 if (!string.IsNullOrWhiteSpace(accountModel.DataSource))
                 {
                     di = new Robot.DatabaseHelper(accountModel.DataSource, true);
@@ -269,7 +269,7 @@ namespace TelnoDex
                 {
                     statusCode = statusCode_1;
                     errMsg = errMsg_1;
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据更新", "EditTableDataInfo", 1, "更新失败", errMsg, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "数据更新", "EditTableDataInfo", 1, "更新失败", errMsg, CityServer.Lawer.DBTool.GetClientIP());
                     return 0;
                 }
             }
@@ -279,7 +279,7 @@ namespace TelnoDex
             {
                 statusCode = "2001";
                 errMsg = "EX2001：没有需要保存的信息";
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg, CityServer.Lawer.DBTool.GetClientIP());
                 return 0;
             }
 
@@ -301,7 +301,7 @@ namespace TelnoDex
             {
                 statusCode = "1004";
                 errMsg = "EX1004:流程信息已配置，但缺少对表字段的配置";
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg, CityServer.Lawer.DBTool.GetClientIP());
                 return 0;
             }
             List<FieldSchema> lstFieldSchema = new List<FieldSchema>();
@@ -315,12 +315,12 @@ namespace TelnoDex
             if (objId <= 0)
             {
                 statusCode = "1001";
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg + ";sql:" + sql_2, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改失败", errMsg + ";sql:" + sql_2, CityServer.Lawer.DBTool.GetClientIP());
                 return -1;
             }
             else
             {
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改成功", info, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据编辑", "EditTableDataInfo", 1, "修改成功", info, CityServer.Lawer.DBTool.GetClientIP());
                 docName = FlowMethod.GetInterfaceDocByTableName(tableName);
                 if (!string.IsNullOrWhiteSpace(docName))
                 {
@@ -392,7 +392,7 @@ namespace TelnoDex
             Robot.DatabaseHelper di = Robot.DatabaseHelper.Instance;
             if (dtConfig != null && dtConfig.Rows.Count > 0)
             {
-                AccountConfig accountModel = GetAccountConfigInfo(Robot.DBTool.ToString(dtConfig.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
+                AccountConfig accountModel = GetAccountConfigInfo(CityServer.Lawer.DBTool.ToString(dtConfig.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
                 if (!string.IsNullOrWhiteSpace(accountModel.DataSource))
                 {
                     di = new Robot.DatabaseHelper(accountModel.DataSource, true);
@@ -401,7 +401,7 @@ namespace TelnoDex
             bool isExit = di.ExistColumn(tableName, "是否删除", out errMsg);
             if (!isExit)
             {
-                bool b = di.InsertColumn(new string[] { tableName }, new string[] { "是否删除" }, new string[] { "int" }, ref errMsg);
+                bool b = di.InsertColumn(new string[] { tableName }, new string[] { "是否删除" }, new string[] { "int" }, out errMsg);
             }
             string docName = FlowMethod.GetInterfaceDocByTableName(tableName);//取得接口文档名称
             if (!string.IsNullOrWhiteSpace(docName))
@@ -418,13 +418,13 @@ namespace TelnoDex
             {
                 statusCode = "2001";
                 errMsg = "EX2001：删除失败。";
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据删除", "LogicalDeleteTableData", 1, "删除失败", info, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据删除", "LogicalDeleteTableData", 1, "删除失败", info, CityServer.Lawer.DBTool.GetClientIP());
 
                 return -1;
             }
             else
             {
-                CityServer.LogManager.Logger.Append(DateTime.Now, "数据删除", "LogicalDeleteTableData", 1, "删除成功", info, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "数据删除", "LogicalDeleteTableData", 1, "删除成功", info, CityServer.Lawer.DBTool.GetClientIP());
                 if (!string.IsNullOrWhiteSpace(docName))
                 {
                     string statusCode_1 = "";
@@ -458,21 +458,21 @@ namespace TelnoDex
             }
             AccountConfig accountConfig = new AccountConfig();
             DataRow dr = dtAccountConfig.Rows[0];
-            accountConfig.ID = Robot.DBTool.ToInt(dr[DEFAULT_IDENTITY_NAME]); 
-            accountConfig.BizName = Robot.DBTool.ToString(dr["业务类型"]); 
-            accountConfig.AccountName = Robot.DBTool.ToString(dr["台账名称"]);
-            accountConfig.TableName = Robot.DBTool.ToString(dr["台账表名"]); 
-            accountConfig.FieldGroup = Robot.DBTool.ToString(dr["台账字段集"]); 
-            accountConfig.AddFieldGroup = Robot.DBTool.ToString(dr["台账添加字段集"]);
-            accountConfig.EditFieldGroup = Robot.DBTool.ToString(dr["台账编辑字段集"]); 
-            accountConfig.SearchFieldGroup = Robot.DBTool.ToString(dr["检索字段集"]); 
-            accountConfig.WebShowFieldGroup = Robot.DBTool.ToString(dr["前端显示字段集"]); 
-            accountConfig.MobileShowFieldGroup = Robot.DBTool.ToString(dr["手持显示字段集"]); 
-            accountConfig.InterfaceName = Robot.DBTool.ToString(dr["接口配置"]);
-            accountConfig.Order = Robot.DBTool.ToInt(dr["顺序"]);
+            accountConfig.ID = CityServer.Lawer.DBTool.ToInt(dr[DEFAULT_IDENTITY_NAME]); 
+            accountConfig.BizName = CityServer.Lawer.DBTool.ToString(dr["业务类型"]); 
+            accountConfig.AccountName = CityServer.Lawer.DBTool.ToString(dr["台账名称"]);
+            accountConfig.TableName = CityServer.Lawer.DBTool.ToString(dr["台账表名"]); 
+            accountConfig.FieldGroup = CityServer.Lawer.DBTool.ToString(dr["台账字段集"]); 
+            accountConfig.AddFieldGroup = CityServer.Lawer.DBTool.ToString(dr["台账添加字段集"]);
+            accountConfig.EditFieldGroup = CityServer.Lawer.DBTool.ToString(dr["台账编辑字段集"]); 
+            accountConfig.SearchFieldGroup = CityServer.Lawer.DBTool.ToString(dr["检索字段集"]); 
+            accountConfig.WebShowFieldGroup = CityServer.Lawer.DBTool.ToString(dr["前端显示字段集"]); 
+            accountConfig.MobileShowFieldGroup = CityServer.Lawer.DBTool.ToString(dr["手持显示字段集"]); 
+            accountConfig.InterfaceName = CityServer.Lawer.DBTool.ToString(dr["接口配置"]);
+            accountConfig.Order = CityServer.Lawer.DBTool.ToInt(dr["顺序"]);
             if (Robot.DatabaseHelper.Instance.ExistColumn("工单台账模型配置表", "数据源", out errMsg))
             {
-                accountConfig.DataSource = Robot.DBTool.ToString(dr["数据源"]);
+                accountConfig.DataSource = CityServer.Lawer.DBTool.ToString(dr["数据源"]);
             }
             else
             {
@@ -494,7 +494,7 @@ namespace TelnoDex
                 {
                     foreach (DataRow row in dtFieldAlias.Rows)
                     {
-                        accountConfig.SearchFieldGroupBM = accountConfig.SearchFieldGroupBM + Robot.DBTool.ToString(row["别名"]) + ",";
+                        accountConfig.SearchFieldGroupBM = accountConfig.SearchFieldGroupBM + CityServer.Lawer.DBTool.ToString(row["别名"]) + ",";
                     }
                     accountConfig.SearchFieldGroupBM = accountConfig.SearchFieldGroupBM.Trim(',');
                 }
@@ -538,7 +538,7 @@ namespace TelnoDex
             {
                 try
                 {
-                    di.InsertColumn(new string[] { accountConfig.TableName }, new string[] { "录入时间" }, new string[] { "datetime" }, ref errMsg);
+                    di.InsertColumn(new string[] { accountConfig.TableName }, new string[] { "录入时间" }, new string[] { "datetime" }, out errMsg);
                 }
                 catch (Exception)
                 {
@@ -549,7 +549,7 @@ namespace TelnoDex
             {
                 try
                 {
-                    di.InsertColumn(new string[] { accountConfig.TableName }, new string[] { "所属站点" }, new string[] { "varchar(1000)" }, ref errMsg);
+                    di.InsertColumn(new string[] { accountConfig.TableName }, new string[] { "所属站点" }, new string[] { "varchar(1000)" }, out errMsg);
                 }
                 catch (Exception)
                 {
@@ -640,7 +640,7 @@ namespace TelnoDex
             foreach (DataRow dataRow in dtAccount.Rows)
             {
                 AccountModel accountModel = new AccountModel();
-                accountModel.ID = Robot.DBTool.ToInt(dataRow[DEFAULT_IDENTITY_NAME]);
+                accountModel.ID = CityServer.Lawer.DBTool.ToInt(dataRow[DEFAULT_IDENTITY_NAME]);
                 for (int i = 0; i < showFlds.Trim(',').Split(',').Length; i++)
                 {
                     string fieldName = showFlds.Trim(',').Split(',')[i];
@@ -657,7 +657,7 @@ namespace TelnoDex
                         }
                         catch
                         {
-                            dataResult = Robot.DBTool.ToString(dataRow[fieldName]);
+                            dataResult = CityServer.Lawer.DBTool.ToString(dataRow[fieldName]);
                         }
                         dataResult = dataResult == "1900-01-01 00:00:00" ? "" : dataResult;
                         dataResult = dataResult.Contains("00:00:00") ? dataResult.Replace("00:00:00", "") : dataResult;
@@ -665,7 +665,7 @@ namespace TelnoDex
                     }
                     else
                     {
-                        tableColumn.FieldValue = Robot.DBTool.ToString(dataRow[fieldName]);
+                        tableColumn.FieldValue = CityServer.Lawer.DBTool.ToString(dataRow[fieldName]);
                     }
                     accountModel.WebRow.Add(tableColumn);
                 }

@@ -4,14 +4,15 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using MelveTec.DAL;
-using WorkFlow.Model;
-using WorkFlow.Resources;
+// using WorkFlow.Model; (no part declares it, and a namespace WorkFlow would hide the engine's class WorkFlow)
+// using WorkFlow.Resources; (no part declares it, and a namespace WorkFlow would hide the engine's class WorkFlow)
 using System.Web;
 using Peldavia.MapgisK9.GisSever.Client;
 using Plug.Map.GISServerK9;
 using MelveTec.EgovInterface.Workflow;
 using RalveNia.DAL.Common_Model;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using MelveTec.EgovInterface;
 using MelveTec.Util;
 using CitySupport;
@@ -768,12 +769,6 @@ namespace TelnoDex
         private static string EscapeSqlLiteral(string value)
         {
             return value == null ? "" : value.Replace("'", "''");
-        }
-
-        //以方括号界定SQL标识符（表名）
-        private static string QuoteSqlIdentifier(string name)
-        {
-            return "[" + (name ?? "").Replace("]", "]]") + "]";
         }
     }
 }

@@ -7,6 +7,7 @@ using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using MyToos;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using TelnoDex;
 
 using Peldavia.MapGISCitySvr.WorkFlowEngine;

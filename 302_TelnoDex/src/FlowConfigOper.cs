@@ -8,6 +8,7 @@ using MelveTec.WorkFlowModel.Entity;
 using CityWorkFlow.Arithmetic;
 using CityWorkFlow.Module;
 using CityServer.Lawer;
+using Redis = CityServer.Lawer.Redis;
 
 namespace TelnoDex
 {

@@ -6,6 +6,7 @@ using System.Runtime.Serialization.Json;
 using MelveTec.WorkFlowDotNet;
 using System.ServiceModel.Activation;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using CityWorkFlow.Module;

@@ -4,6 +4,7 @@ using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using MyToos;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

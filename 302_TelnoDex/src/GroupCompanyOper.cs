@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Robot;
+using ExportOper = Robot.ExportOper;
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 using CitySupport;
 

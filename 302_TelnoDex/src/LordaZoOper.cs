@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Robot;
+using CityServer.Lawer;
 using System.Configuration;
 using System.Web.Script.Serialization;
 using CitySupport;
@@ -2423,7 +2424,7 @@ namespace TelnoDex
             {
                 dt_event.Columns.Remove("是否完成复核");
             }
-            return Robot.ExportOper.Export2Excel(dt_event, "隐患台账列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt_event, "隐患台账列表", out statusCode, out errMsg);
         }
 
         /// <summary>
@@ -3000,7 +3001,7 @@ namespace TelnoDex
             sql_event += " order by t3." + QuoteSqlNames(sortFields) + " " + direction;
 
             DataTable dt_event = DatabaseHelper.Instance.ExecuteDataTable(sql_event, out errMsg);
-            return Robot.ExportOper.Export2Excel(dt_event, "第三方施工监管记录台账", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt_event, "第三方施工监管记录台账", out statusCode, out errMsg);
         }
 
         /// <summary>
@@ -3072,7 +3073,7 @@ namespace TelnoDex
             sql_event += " order by t1." + QuoteSqlNames(sortFields) + " " + direction;
 
             DataTable dt_event = DatabaseHelper.Instance.ExecuteDataTable(sql_event, out errMsg);
-            return Robot.ExportOper.Export2Excel(dt_event, "第三方施工监管记录台账", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(dt_event, "第三方施工监管记录台账", out statusCode, out errMsg);
         }
         /// <summary>
         /// 获取第三方施工监管记录列表的流程名称

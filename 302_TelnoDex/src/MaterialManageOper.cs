@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.IO;
 
 namespace TelnoDex
@@ -11,7 +12,7 @@ namespace TelnoDex
     /// <summary>
     /// 材料管理操作类
     /// </summary>
-    public class MaterialManageOper
+    public partial class MaterialManageOper
     {
 
         public List<MaterialDetail> FetchMaterialKuFP(int pageSize, int pageIndex, string sortFields, string direction, string name, string info, out int totalNum, out string statusCode, out string errMsg)
@@ -532,7 +533,7 @@ namespace TelnoDex
             statusCode = "0000";
             errMsg = "";
 
-            Robot.Status s = new Robot.Status();
+            CityServer.Lawer.Status s = new CityServer.Lawer.Status();
 
             string sql = @"INSERT INTO 工单材料使用表(工单编号,材料名称,材质,规格,单位,价格,数量,厂商,添加人员,添加时间,总价) VALUES('{0}','{1}','{2}','{3}','{4}',{5},{6},'{7}','{8}','{9}',{10})";
             sql = string.Format(sql, EscapeSql(caseNo), EscapeSql(m.Name), EscapeSql(m.Texture), EscapeSql(m.Specifications), EscapeSql(m.Unit), m.Price, m.Num, EscapeSql(m.Firm), EscapeSql(m.AddMan), EscapeSql(m.AddTime), m.Price * m.Num);

@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using CitySupport;
 using NPOI.SS.UserModel;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex
 {
@@ -48,9 +49,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取工单材料配置表
         /// </summary>
-        public static Robot.ResultData<Material> FetchMaterials(string caseNo, string bizName, string filterValue, string deviceType)
+        public static CityServer.Lawer.ResultData<Material> FetchMaterials(string caseNo, string bizName, string filterValue, string deviceType)
         {
-            Robot.ResultData<Material> obj = new Robot.ResultData<Material>();
+            CityServer.Lawer.ResultData<Material> obj = new CityServer.Lawer.ResultData<Material>();
             try
             {
                 string strSQL = "";
@@ -139,9 +140,9 @@ namespace TelnoDex
         /// <summary>
         /// 获取工单材料使用表
         /// </summary>
-        public static Robot.ResultData<Material> FetchUsedMaterials(string caseNo, string bizName)
+        public static CityServer.Lawer.ResultData<Material> FetchUsedMaterials(string caseNo, string bizName)
         {
-            Robot.ResultData<Material> obj = new Robot.ResultData<Material>();
+            CityServer.Lawer.ResultData<Material> obj = new CityServer.Lawer.ResultData<Material>();
             try
             {
                 string strSQL = "SELECT * FROM 工单材料使用表 WHERE 工单编号='" + EscapeSql(caseNo) + "'";
@@ -186,9 +187,9 @@ namespace TelnoDex
         /// <summary>
         /// 更新工单材料使用表
         /// </summary>
-        public static Robot.ResultWithoutData PostMaterials(string caseNo, string man, string time, List<Material> materials)
+        public static CityServer.Lawer.ResultWithoutData PostMaterials(string caseNo, string man, string time, List<Material> materials)
         {
-            Robot.ResultWithoutData obj = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData obj = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 //检查是否支持设备类取
@@ -242,9 +243,9 @@ namespace TelnoDex
             return obj;
         }
 
-        public static Robot.ResultWithoutData CheckMaterial(string caseNo, string bizName, string filterValue, string deviceType, string man, string time)
+        public static CityServer.Lawer.ResultWithoutData CheckMaterial(string caseNo, string bizName, string filterValue, string deviceType, string man, string time)
         {
-            Robot.ResultWithoutData result = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData result = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 string errMsg = "";
@@ -265,7 +266,7 @@ namespace TelnoDex
                     return result;// 系统配置为不自动添加默认耗材，此处弹框提示
                 }
 
-                Robot.ResultData<Material> materialsRet = FetchMaterials(caseNo, bizName, filterValue, deviceType);
+                CityServer.Lawer.ResultData<Material> materialsRet = FetchMaterials(caseNo, bizName, filterValue, deviceType);
                 if (materialsRet == null || materialsRet.DataList == null || materialsRet.DataList.Count == 0)
                 {
                     result.ResultMessage = "耗材检查完成,没有取到默认配置";

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex
 {
@@ -550,7 +551,7 @@ namespace TelnoDex
             }
             else
             {
-                return ExportOper.Export2Excel(dt, "设备明细报表", ref statusCode, ref errMsg, null);
+                return ExportOper.Export2Excel(dt, "设备明细报表", out statusCode, out errMsg, null);
             }
         }
         /// <summary>
@@ -762,7 +763,7 @@ namespace TelnoDex
             }
             else
             {
-                return ExportOper.Export2Excel(dt, "设备统计报表", ref statusCode, ref errMsg, null);
+                return ExportOper.Export2Excel(dt, "设备统计报表", out statusCode, out errMsg, null);
             }
         }
         /// <summary>
@@ -995,7 +996,7 @@ namespace TelnoDex
             }
             else
             {
-                return ExportOper.Export2Excel(dt, "设备明细报表", ref statusCode, ref errMsg, null);
+                return ExportOper.Export2Excel(dt, "设备明细报表", out statusCode, out errMsg, null);
             }
         }
 

@@ -14,9 +14,9 @@ namespace TelnoDex
         /// </summary>
         /// <param name="tableName">表名</param>
         /// <param name="filter">条件</param>
-        public static Robot.ResultData<TableValue> GetTableValuesByFilter(string tableName, string filter)
+        public static CityServer.Lawer.ResultData<TableValue> GetTableValuesByFilter(string tableName, string filter)
         {
-            Robot.ResultData<TableValue> rd = new Robot.ResultData<TableValue>();
+            CityServer.Lawer.ResultData<TableValue> rd = new CityServer.Lawer.ResultData<TableValue>();
             try
             {
                 if (string.IsNullOrWhiteSpace((tableName)))
@@ -72,9 +72,9 @@ namespace TelnoDex
         /// <param name="tableName">表名</param>
         /// <param name="taskKey">表的行主键</param>
         /// <param name="gisLinkInfo">挂接的GIS信息</param>
-        public static Robot.ResultWithoutData PlatfromLinkGis(string tableName, string taskKey, GisLinkInfo gisLinkInfo)
+        public static CityServer.Lawer.ResultWithoutData PlatfromLinkGis(string tableName, string taskKey, GisLinkInfo gisLinkInfo)
         {
-            Robot.ResultWithoutData rd = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData rd = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 string exMsg = "";
@@ -108,7 +108,7 @@ namespace TelnoDex
 
                 // 执行挂接
                 if (Robot.DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set GIS编号=@GISNo,GIS坐标=@GISxy,GIS图层=@GISLayerName,坐标位置=@GISxy where ID=@taskKey",
-                    tableName), ref exMsg, parameters) > 0)
+                    tableName), out exMsg, parameters) > 0)
                 {
                     rd.Success();
                     return rd;

@@ -70,13 +70,13 @@ namespace TelnoDex
             foreach (DataRow row in dt.Rows)
             {
                 HistoryProcedureModel data = new HistoryProcedureModel();
-                data.CaseNo = Robot.DBTool.ToString(row["案件记录"]);
-                data.OperTime = Robot.DBTool.ToDateString(row["沉淀时间"]);
-                data.OperOpinion = Robot.DBTool.ToString(row["沉淀意见"]);
-                data.OperMan = Robot.DBTool.ToString(row["名称"]);//沉淀人
-                data.NodeName = Robot.DBTool.ToString(row["节点名称"]);
-                data.DealTime = Robot.DBTool.ToDateString(row["承办时间"]);
-                data.Depart = Robot.DBTool.ToString(row["单位名称"]);//单位名称
+                data.CaseNo = CityServer.Lawer.DBTool.ToString(row["案件记录"]);
+                data.OperTime = CityServer.Lawer.DBTool.ToDateString(row["沉淀时间"]);
+                data.OperOpinion = CityServer.Lawer.DBTool.ToString(row["沉淀意见"]);
+                data.OperMan = CityServer.Lawer.DBTool.ToString(row["名称"]);//沉淀人
+                data.NodeName = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
+                data.DealTime = CityServer.Lawer.DBTool.ToDateString(row["承办时间"]);
+                data.Depart = CityServer.Lawer.DBTool.ToString(row["单位名称"]);//单位名称
                 list.Add(data);
             }
 
@@ -109,12 +109,12 @@ namespace TelnoDex
             foreach (DataRow row in dt.Rows)
             {
                 HistoryProcedureModel data = new HistoryProcedureModel();
-                data.CaseNo = Robot.DBTool.ToString(row["工单编号"]);
-                data.OperTime = Robot.DBTool.ToDateString(row["操作时间"]);
-                data.OperOpinion = Robot.DBTool.ToString(row["描述"]);
-                data.OperMan = Robot.DBTool.ToString(row["操作人名称"]);
-                data.NodeName = Robot.DBTool.ToString(row["节点名称"]);
-                data.Depart = Robot.DBTool.ToString(row["操作人部门"]);//单位名称
+                data.CaseNo = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                data.OperTime = CityServer.Lawer.DBTool.ToDateString(row["操作时间"]);
+                data.OperOpinion = CityServer.Lawer.DBTool.ToString(row["描述"]);
+                data.OperMan = CityServer.Lawer.DBTool.ToString(row["操作人名称"]);
+                data.NodeName = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
+                data.Depart = CityServer.Lawer.DBTool.ToString(row["操作人部门"]);//单位名称
                 list.Add(data);
             }
 
@@ -145,13 +145,13 @@ namespace TelnoDex
                 return list;
             }
 
-            string flowId = Robot.DBTool.ToString(dtNode.Rows[0]["流程ID"]);
+            string flowId = CityServer.Lawer.DBTool.ToString(dtNode.Rows[0]["流程ID"]);
             List<string> nameList = new List<string>();//分组后完整的节点名称
 
             foreach (DataRow row in dtNode.Rows)
             {
-                string stnid = Robot.DBTool.ToString(row["节点ID"]);
-                string name = Robot.DBTool.ToString(row["节点名称"]);
+                string stnid = CityServer.Lawer.DBTool.ToString(row["节点ID"]);
+                string name = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
                 if (nameList.Find(item => item == name) != null || nameList.Find(item => item.Contains("," + name + ",")) != null)
                 {
                     continue;//重复的不查
@@ -200,8 +200,8 @@ namespace TelnoDex
                 DataTable dtf = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlf);
                 foreach (DataRow fRow in dtf.Rows)
                 {
-                    string tablename = Robot.DBTool.ToString(fRow["表名"]);
-                    string fields = Robot.DBTool.ToString(fRow["字段集"]);
+                    string tablename = CityServer.Lawer.DBTool.ToString(fRow["表名"]);
+                    string fields = CityServer.Lawer.DBTool.ToString(fRow["字段集"]);
                     string fieldsSql = GetFieldSql(fields);
                     if (string.IsNullOrWhiteSpace(fields))
                     {
@@ -215,16 +215,16 @@ namespace TelnoDex
                     }
                     foreach (DataRow fieldRow in submitFields.Rows)
                     {
-                        string fieldName = Robot.DBTool.ToString(fieldRow["字段名"]);
+                        string fieldName = CityServer.Lawer.DBTool.ToString(fieldRow["字段名"]);
                         string sql3 = "select " + fieldName + " from " + tablename + " where 工单编号 = '" + EscapeSqlText(caseNo) + "'";
-                        string fieldValue = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql3));
-                        if (filterType.Contains(Robot.DBTool.ToString(fieldRow["形态"])))
+                        string fieldValue = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql3));
+                        if (filterType.Contains(CityServer.Lawer.DBTool.ToString(fieldRow["形态"])))
                         {
                             FileDataModal fItem = new FileDataModal();
-                            fItem.fieldName = Robot.DBTool.ToString(fieldRow["字段名"]);
+                            fItem.fieldName = CityServer.Lawer.DBTool.ToString(fieldRow["字段名"]);
                             FileTypeModal item = new FileTypeModal();
-                            item.type = Robot.DBTool.ToString(fieldRow["形态"]);
-                            item.paths = Robot.DBTool.ToString(fieldValue);
+                            item.type = CityServer.Lawer.DBTool.ToString(fieldRow["形态"]);
+                            item.paths = CityServer.Lawer.DBTool.ToString(fieldValue);
                             fItem.fileData = item;
 
                             fileList.Add(fItem);
@@ -233,7 +233,7 @@ namespace TelnoDex
                         {
                             TableValue item = new TableValue();
                             item.FieldName = fieldName;
-                            if (Robot.DBTool.ToString(fieldRow["形态"]).Contains("时间") && !string.IsNullOrWhiteSpace(fieldValue))
+                            if (CityServer.Lawer.DBTool.ToString(fieldRow["形态"]).Contains("时间") && !string.IsNullOrWhiteSpace(fieldValue))
                             {
                                 if (fieldValue.Contains("1900"))
                                 {
@@ -278,7 +278,7 @@ namespace TelnoDex
         {
             string stnod = "";
             string sql = @"select STNOD from FLOWTEMPRLA where 流程ID = '" + EscapeSqlText(flowId) + "' and ENDNOD = '" + EscapeSqlText(nodeId) + "'";
-            stnod = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
+            stnod = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
             return stnod;
         }
         public string GetNodeName(string flowId, string stnod)
@@ -289,7 +289,7 @@ namespace TelnoDex
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql2);
             foreach (DataRow row in dt.Rows)
             {
-                name += Robot.DBTool.ToString(row["节点名称"]) + ",";
+                name += CityServer.Lawer.DBTool.ToString(row["节点名称"]) + ",";
             }
             name = "," + name;
             return name;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Robot;
+using System.Json;
+using DBTool = CityServer.Lawer.DBTool;
 using CityServer.LogManager;
 using CityWorkFlow.Module;
 
@@ -86,7 +88,7 @@ namespace TelnoDex
                         {
                             fileName = schemeName;
                         }
-                        string webFileName = ExportOper.Export2Excel(view, fileName, ref tmpFileName, ref errMsg);
+                        string webFileName = ExportOper.Export2Excel(view, fileName, out tmpFileName, out errMsg);
                         if (!string.IsNullOrWhiteSpace(errMsg))
                         {
                             return null;

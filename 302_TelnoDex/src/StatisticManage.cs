@@ -12,6 +12,7 @@ using System.Data;
 using Peldavia.MapgisK9.GisSever.Client;
 using PeldaviaMobileCache;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 
 

@@ -3,6 +3,7 @@ using CityServer.LogManager;
 using CityServer.WorkFlow;
 using MelveTec.WorkFlowDao;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,6 +4,8 @@ using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.WorkFlowModel.Entity;
 using Robot;
+using CityServer.Lawer;
+using DbPara = Robot.DbPara;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -9,6 +9,7 @@ using RalveNia.DAL.Common_Model.Security;
 using RalveNia.DAL.Common_DatabaseDAL;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using System.IO;
 using System.Reflection;
 using CityServer.LogManager;

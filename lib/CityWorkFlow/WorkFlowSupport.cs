@@ -26,7 +26,7 @@ namespace CityWorkFlow.Module
     /// the flow design members 102's WorkFlowManage uses, on the engine's flow model (FLOWCTRLTBL,
     /// FLOWNODE with its layout FLOWTEMPRNA, FLOWTEMPRLA, FLOW_ROLE_PURVIEW).
     /// </summary>
-    public class WorkFlowSupport : CityServer.WorkflowBase.WorkFlowSupport
+    public partial class WorkFlowSupport : CityServer.WorkflowBase.WorkFlowSupport
     {
         /// <summary>The value of a node under 通用配置 in SYSDATADICTIONARY, "" when there is none.</summary>
         public static string getDataDictValue(string nodeName)

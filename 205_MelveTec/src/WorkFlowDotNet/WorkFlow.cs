@@ -892,7 +892,7 @@ namespace MelveTec.WorkFlowDotNet
         /// <param name="bFilterVisbale"></param>
         /// <param name="BackActiveID"></param>
         /// <returns></returns>
-        public string SmartHandOver_FillHandOverTree(HandOverInfoStru handinfo, ref TreeNodeSerializable tNode, bool bFilterChecked, out bool bFilterVisbale, int BackActiveID)
+        public string SmartHandOver_FillHandOverTree(HandOverInfoStru handinfo, ref TreeNodeSerializable tNode, bool bFilterChecked, out bool bFilterVisbale, int BackActiveID = 0)
         {
             return m_Factory.SmartHandOverObject.FillHandOverTree(handinfo, ref tNode, bFilterChecked, out bFilterVisbale, BackActiveID);
         }

@@ -1,5 +1,6 @@
 using EngineNetComm;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Linq;
 
@@ -128,7 +129,7 @@ namespace TelnoDex.Notification
                 string userName = "";
                 try
                 {
-                    userName = CityWorkFlow.Module.WorkFlowSupport.GetUserInfoByUserID(Robot.DBTool.ToInt(row["承办人ID"])).UserName;
+                    userName = CityWorkFlow.Module.WorkFlowSupport.GetUserInfoByUserID(CityServer.Lawer.DBTool.ToInt(row["承办人ID"])).UserName;
                 }
                 catch (Exception) { continue; }
                 // Unlike the event cache, this MERGE also matches on both menu names. Renaming a

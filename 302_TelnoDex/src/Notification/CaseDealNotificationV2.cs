@@ -1,5 +1,6 @@
 using EngineNetComm;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex.Notification
 {

@@ -1,5 +1,6 @@
 using EngineNetComm;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -259,7 +260,7 @@ namespace TelnoDex.Notification
                 string userName = "";
                 try
                 {
-                    userName = CityWorkFlow.Module.WorkFlowSupport.GetUserInfoByUserID(Robot.DBTool.ToInt(row["用户ID"])).UserName;
+                    userName = CityWorkFlow.Module.WorkFlowSupport.GetUserInfoByUserID(CityServer.Lawer.DBTool.ToInt(row["用户ID"])).UserName;
                 }
                 catch (Exception) { continue; }
                 // The MERGE matches on system, menu ID and user ID, so a repeated run updates the

@@ -1,6 +1,7 @@
 using CityWorkFlow.Module;
 using EngineNetComm;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 
 namespace TelnoDex.Notification

@@ -1,6 +1,7 @@
 using EngineNetComm;
 using MelveTec.WorkFlowDotNet;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Linq;

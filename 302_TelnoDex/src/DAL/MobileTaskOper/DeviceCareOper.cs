@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TelnoDex.DAL.MobileTaskOper
 {
@@ -92,7 +93,7 @@ namespace TelnoDex.DAL.MobileTaskOper
                 {   //台账过滤条件字段列 是否存在值？
                     string sql2= "select [台账过滤条件字段] from [设备养护反馈配置表] where [业务名称]='{0}'";
                     sql2 = string.Format(sql2,sqlText(bizName));
-                    filterField = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql2));
+                    filterField = CityServer.Lawer.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql2));
                 }
                 if (!string.IsNullOrWhiteSpace(filterField))
                 {   //机制反馈配置表是否存在 台账过滤条件值
@@ -114,7 +115,7 @@ namespace TelnoDex.DAL.MobileTaskOper
                                 string sql3 = @"select {0} from {1} where ID=  (select 计划ID from  {2}
                                             where  [任务编号] = '{3}')";
                                 sql3 = string.Format(sql3, filterField, zz_table, rwb, sqlText(taskCode));
-                                filterValue = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql3));
+                                filterValue = CityServer.Lawer.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql3));
 
                                 sql += string.Format(" AND t2.[台账过滤条件字段]='{0}' AND t2.[台账过滤条件值]='{1}'", sqlText(filterField), sqlText(filterValue));
                             }
@@ -149,7 +150,7 @@ namespace TelnoDex.DAL.MobileTaskOper
                     accountTable = dr["设备台账表"].ToString();
                     taskTable = dr["设备任务表"].ToString();
                     feedbackTable = dr["设备反馈表"].ToString();
-                    allowMultiFeedback = dtConfig.Columns.Contains("是否允许多次反馈") ? Robot.DBTool.ToInt(dr["是否允许多次反馈"]) == 1 : false;
+                    allowMultiFeedback = dtConfig.Columns.Contains("是否允许多次反馈") ? CityServer.Lawer.DBTool.ToInt(dr["是否允许多次反馈"]) == 1 : false;
                 }
                 //反馈字段成员。
                 string fields = dr["包含字段集"].ToString();
