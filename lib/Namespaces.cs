@@ -162,6 +162,8 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// 158's VelteFen's import of a namespace from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
 // 302_TelnoDex's imports of namespaces that no part declares.
 namespace ADODB { }
 namespace CityDbOper.ObjectItem { }
