@@ -263,7 +263,6 @@ namespace Peldavia.MapGISCitySvr.Lawer.WorkFlow { }
 namespace Peldavia.MapGISCitySvr.WorkFlowEngine { }
 namespace Peldavia.MapgisCity.DataOperationSao { }
 namespace Peldavia.MapgisCity.Service.EntLib.EvLoadlogService { }
-namespace Peldavia.MelveTec.Common { }
 namespace Peldavia.Security { }
 namespace PeldaviaMobileCache { }
 namespace Peldavia_MapGISCitySvr.Lawer { }

@@ -142,7 +142,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             editOp.fieldvalue = fieldvalue;
             if (!string.IsNullOrEmpty(geometry))
             {
-                Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
+                Lawer.Base.Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
                 List<D_Dot> xys = new List<D_Dot>();
                 switch (map.Layers[int.Parse(layerID)].GeometryType)
                 {
@@ -284,7 +284,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 editOp.m_strLastModifyFld = m_strLastModifyFld;
             if (!string.IsNullOrEmpty(geometry))
             {
-                Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
+                Lawer.Base.Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
                 List<D_Dot> xys = new List<D_Dot>();
                 switch (map.Layers[int.Parse(layerID)].GeometryType)
                 {
@@ -430,7 +430,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             editOp.log = log;
             if (!string.IsNullOrEmpty(geometry))
             {
-                Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
+                Lawer.Base.Geometry stuGeom = Filter_Con_Geom.StringToGeom(map.Layers[int.Parse(layerID)].GeometryType, geometry, inSR);
                 List<D_Dot> xys = new List<D_Dot>();
                 switch (map.Layers[int.Parse(layerID)].GeometryType)
                 {

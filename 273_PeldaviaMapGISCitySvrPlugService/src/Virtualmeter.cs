@@ -64,7 +64,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             pVirtualmeterOper.mapName = map.LayersInfo.MapDataSource.Aux2;
             pVirtualmeterOper.opName = "GVP_VirtualMeter.Oper";
 
-            Geometry geom = null;
+            Lawer.Base.Geometry geom = null;
             if (type == "0" || type == "1")
             {
                 // Types 0 and 1 cast the parsed geometry to MapPoint, so geometry must describe a

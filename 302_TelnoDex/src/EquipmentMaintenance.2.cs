@@ -16,7 +16,6 @@ using System.Data;
 using System.Xml;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Lawer.WorkFlow;
-using Peldavia.MelveTec.Common;
 using RalveNia.DAL.Common_Model;
 using Plug.Map.GISServerK9;
 using Robot;

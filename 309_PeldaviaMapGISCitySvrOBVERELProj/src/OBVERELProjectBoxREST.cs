@@ -779,7 +779,7 @@ namespace Peldavia.MapGISCitySvr.OBVERELProjectBox
     public class Feature
     {
         public Dictionary<string, string> Attribute;//属性
-        public Geometry Geometry;//几何
+        public Lawer.Base.Geometry Geometry;//几何
 
         public Feature()
         {

@@ -3,7 +3,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     public partial class Polygon
     {
         /// <summary>
-        /// The points of the ring at the index (309's project box sends a query polygon's first ring to the GIS server).
+        /// The points of the ring at the index (309's project box sends a query polygon's first ring to the GIS server; 302's and the plug services' area queries read ring 0).
         /// </summary>
         public MapPoint[] Pts(int index)
         {
