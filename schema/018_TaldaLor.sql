@@ -129,7 +129,27 @@ CREATE TABLE GISMeterRelation_X (
 
 CREATE TABLE WaterMeterInfo (
     USERID float,
-    BOOKNO nvarchar(50)
+    BOOKNO nvarchar(50),
+    STATIONNAME nvarchar(50),
+    WATERNATURE nvarchar(50)
+);
+
+-- The month's water balance (SelveLia): the plants' supply of each day (SG_PRODUCE_QSGS, one column a plant)
+-- and the month's billed sale of each station (SG_WATER_SALE_STA, by account month yyyy-MM); the meters'
+-- readings of a year stand in WaterUseInfoyyyy tables (USERID, READDATE, WATERVOLUME, ISCHARGE, ID).
+CREATE TABLE SG_PRODUCE_QSGS (
+    dTIME datetime,
+    CB_GS float,
+    DZ_GS float,
+    DJ_GS float,
+    WY_GS float,
+    EC_GS float
+);
+
+CREATE TABLE SG_WATER_SALE_STA (
+    S_ZHANGWUNY nvarchar(20),
+    S_ST nvarchar(50),
+    I_KAIZHANGSL float
 );
 
 CREATE TABLE stationtype (

@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using NPOI.XSSF.UserModel;
 using NUnit.Framework;
 
 namespace CityInterface.Tests
@@ -207,6 +209,116 @@ namespace CityInterface.Tests
             Assert.That((string)report["linkPressDes"], Is.EqualTo("入口：1"));
             Assert.That((int)report["childNum"], Is.EqualTo(1));
             Assert.That(Get("QueryConstructReport?level=" + Q("全部") + "&buildStatus=" + Q("在建") + "&searchValue=" + Q(name) + "&userOption=&userNum=&pipeOption=&pipeLength=&filterOffice="), Is.Empty);
+        }
+    
+
+        /// <summary>The month's supply and sale cycles (BaseParam) are the natural month: the monthly jobs read them.</summary>
+        private static void NaturalMonthCycles()
+        {
+            foreach (string cycle in new[] { "MonthSupplyCycleSet", "MonthSaleCycleSet" })
+                Assert.That((string)Post(cycle, "start=" + Q("自然月开始") + "&end=" + Q("自然月结束"))["statusCode"], Is.EqualTo("0000"));
+        }
+
+        [Test]
+        public void TheMonthsWaterBalanceIsWorkedOutForTheCityAndForTheAreasByTheirStationAndMeters()
+        {
+            NaturalMonthCycles();
+            // March 2031: the plants gave 1500, the stations sold 800 (城南) and 300; the meters read 40 free (book 17D,
+            // a household on the stepped tariff), 60 charged and 7 billed unmetered (ID 0).
+            WorkflowData.Execute("DELETE FROM SG_PRODUCE_QSGS WHERE dTIME >= '2031-03-01' AND dTIME < '2031-04-02'");
+            WorkflowData.Execute("INSERT INTO SG_PRODUCE_QSGS (dTIME, CB_GS, DZ_GS) VALUES ('2031-03-10 00:00:00', 1000, 500)");
+            WorkflowData.Execute("DELETE FROM SG_WATER_SALE_STA WHERE S_ZHANGWUNY = '2031-03'");
+            WorkflowData.Execute("INSERT INTO SG_WATER_SALE_STA (S_ZHANGWUNY, S_ST, I_KAIZHANGSL) VALUES ('2031-03', N'城南站', 800), ('2031-03', N'城北站', 300)");
+            WorkflowData.Execute("DELETE FROM WaterMeterInfo WHERE USERID IN (88001, 88002, 88003)");
+            WorkflowData.Execute("INSERT INTO WaterMeterInfo (USERID, BOOKNO, STATIONNAME, WATERNATURE) VALUES (88001, 'A17D', N'城南', N'居民生活阶梯'), (88002, 'B01', N'城南', N'商业'), (88003, 'B01', N'城南', N'商业')");
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS WaterUseInfo2031 (ID nvarchar(20), USERID float, READDATE datetime, WATERVOLUME float, ISCHARGE int)");
+            WorkflowData.Execute("DELETE FROM WaterUseInfo2031");
+            WorkflowData.Execute("INSERT INTO WaterUseInfo2031 (ID, USERID, READDATE, WATERVOLUME, ISCHARGE) VALUES ('1', 88001, '2031-03-05', 40, -1), ('5', 88002, '2031-03-06', 60, 1), ('0', 88003, '2031-03-07', 7, 1), ('6', 88002, '2031-04-06', 99, 1)");
+            // A first-level area of the 城南 station; below it an area holding the meters 88002 and 88003.
+            int south = Area(Unique("城南")), part = Area(Unique("片区"), south, "{\"rings\":[[[8000,8000],[8010,8000],[8010,8010],[8000,8010]]]}");
+            WorkflowData.Execute("DELETE FROM GISMeterRelation_X WHERE 水表编号 IN ('88002', '88003')");
+            WorkflowData.Execute("INSERT INTO GISMeterRelation_X (图层名称, 设备编号, 水表编号, X, Y) VALUES (N'水表', '1', '88002', 8005, 8005), (N'水表', '2', '88003', 8006, 8006)");
+
+            Assert.That((string)Get("DMAMonthStatistics?month=2031-03")["statusCode"], Is.EqualTo("0000"));
+            Func<int, JToken> balance = area => Get("GetDMAWaterBalance?dmaid=" + area + "&queryMonth=2031-03")["getMe"].Single();
+            JToken city = balance(-1);
+            Assert.That((double)city["allSupportWater"] + "," + (double)city["meteringBillingWater"] + "," + (double)city["meteringUnBillingWater"], Is.EqualTo("1500,1100,40"));
+            Assert.That((double)balance(south)["meteringBillingWater"] + "," + (double)balance(south)["meteringUnBillingWater"], Is.EqualTo("800,40"));
+            Assert.That((double)balance(part)["meteringBillingWater"] + "," + (double)balance(part)["unMeteringBillingWater"], Is.EqualTo("60,7"));
+            // The work table of the area's meters is gone again.
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("select count(*) from sysobjects where name = 'UserIdTemp'")), Is.EqualTo(0));
+
+            JToken refused = Get("DMAMonthStatistics?month=2031-13");
+            Assert.That((string)refused["statusCode"], Is.EqualTo("-1003"));
+            Assert.That((string)refused["errMsg"], Does.Contain("DateTime"));
+        }
+
+        private static byte[] Sheet(params object[][] rows)
+        {
+            var book = new XSSFWorkbook();
+            var sheet = book.CreateSheet("水量");
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = sheet.CreateRow(r);
+                for (int c = 0; c < rows[r].Length; c++)
+                    if (rows[r][c] is string text) row.CreateCell(c).SetCellValue(text); else row.CreateCell(c).SetCellValue(Convert.ToDouble(rows[r][c]));
+            }
+            using (var memory = new MemoryStream())
+            {
+                book.Write(memory);
+                return memory.ToArray();
+            }
+        }
+
+        private static string Import(string tableName, byte[] sheet)
+        {
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + "/talmerel/SaveDMABalanceByExecl?tableName=" + Q(tableName));
+            request.Method = "POST";
+            request.ContentType = "application/octet-stream";
+            using (var stream = request.GetRequestStream())
+                stream.Write(sheet, 0, sheet.Length);
+            using (var response = (System.Net.HttpWebResponse)request.GetResponse())
+                return Site.Read(response);
+        }
+
+        /// <summary>The rows of a query, each its values joined by ','.</summary>
+        private static string[] Rows(string sql)
+        {
+            var rows = new System.Collections.Generic.List<string>();
+            using (var conn = new System.Data.SqlClient.SqlConnection(WorkflowData.ConnectionString))
+            {
+                conn.Open();
+                using (var reader = new System.Data.SqlClient.SqlCommand(sql, conn).ExecuteReader())
+                    while (reader.Read())
+                        rows.Add(string.Join(",", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader[i], System.Globalization.CultureInfo.InvariantCulture))));
+            }
+            return rows.ToArray();
+        }
+
+        [Test]
+        public void AnImportedSheetOfTheMonthsWaterIsSyncedIntoTheYearsReadingsAndTheMonthWorkedOut()
+        {
+            NaturalMonthCycles();
+            WorkflowData.Execute("DROP TABLE IF EXISTS WaterUseInfo2032");
+            WorkflowData.Execute("DROP TABLE IF EXISTS [2032年3月水量信息表]");
+            JObject imported = JObject.Parse(Import("2032年3月水量信息表", Sheet(new object[] { "给水号", "户名", "核算水量" }, new object[] { 89001, "甲", 12.5 }, new object[] { 89002, "乙", 20 })));
+            Assert.That((string)imported["info"], Is.EqualTo("2"), (string)imported["errMsg"]);
+            Assert.That((string)Get("SyncImportInfoToWaterUserInfo?month=2032-03")["statusCode"], Is.EqualTo("0000"));
+            Func<string> readings = () => string.Join(";", Rows("select USERID, WATERVOLUME, ISCHARGE from WaterUseInfo2032 where READDATE >= '2032-03-01' and READDATE < '2032-04-01' order by USERID"));
+            Assert.That(readings(), Is.EqualTo("89001,12.5,1;89002,20,1"));
+
+            // A new sheet replaces the month: the reading it holds is changed, the one it lacks is gone.
+            Import("2032年3月水量信息表", Sheet(new object[] { "给水号", "核算水量" }, new object[] { 89001, 15 }));
+            WorkflowData.Execute("DELETE FROM SG_PRODUCE_QSGS WHERE dTIME >= '2032-03-01' AND dTIME < '2032-04-02'");
+            WorkflowData.Execute("INSERT INTO SG_PRODUCE_QSGS (dTIME, CB_GS) VALUES ('2032-03-10 00:00:00', 900)");
+            Assert.That((string)Get("talmerel/SaveDMABalance?year=2032&month=3")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(readings(), Is.EqualTo("89001,15,1"));
+            Assert.That((double)Get("GetDMAWaterBalance?dmaid=-1&queryMonth=2032-03")["getMe"].Single()["allSupportWater"], Is.EqualTo(900));
+
+            Assert.That((string)JObject.Parse(Import("水量", Sheet(new object[] { "给水号", "核算水量" })))["errMsg"], Is.EqualTo("表名无效"));
+            Assert.That((string)JObject.Parse(Import("2032年4月水量信息表", Sheet(new object[] { "给水号", "水量" }, new object[] { 89001, 1 })))["errMsg"], Is.EqualTo("表格缺少给水号或核算水量列"));
+            JToken noImport = Get("talmerel/SaveDMABalance?year=2032&month=5");
+            Assert.That((string)noImport["statusCode"] + ":" + (string)noImport["errMsg"], Does.StartWith("0001:").And.Contain("2032年5月水量信息表"));
         }
     }
 }

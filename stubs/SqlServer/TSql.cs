@@ -156,6 +156,22 @@ static class TSql
                 result.AddRange(Translate(string.Join(" ", update.Select(t => t.Text))));
                 continue;
             }
+            // IF OBJECT_ID('t'[, 'U']) IS NOT NULL [BEGIN] DROP TABLE t [END], and IS NULL [BEGIN] CREATE TABLE t ... [END]:
+            // DROP TABLE IF EXISTS t and CREATE TABLE IF NOT EXISTS t ... (018's work tables).
+            if (first.Is("if") && second.Is("object_id") && words.Count > 3 && words[2].IsOp("("))
+            {
+                var at = Enumerable.Range(0, stmt.Count).Where(k => stmt[k].Type != T.Space).ToList();
+                int close = words.FindIndex(3, x => x.IsOp(")"));
+                bool exists = close > 0 && close + 3 < words.Count && words[close + 1].Is("is") && words[close + 2].Is("not");
+                int from = close + (exists ? 4 : 3), to = words.Count - 1;
+                if (from < words.Count && words[from].Is("begin")) from++;
+                if (words[to].Is("end")) to--;
+                if (close < 0 || !words[from - 1 - (words[from - 1].Is("begin") ? 1 : 0)].Is("null") || to - from < 2 || !words[from + 1].Is("table") ||
+                    !(exists ? words[from].Is("drop") : words[from].Is("create")))
+                    throw new NotSupportedException("IF " + Join(stmt));
+                result.AddRange(Translate(words[from].Text + " TABLE" + (exists ? " IF EXISTS " : " IF NOT EXISTS ") + Join(stmt.Skip(at[from + 2]).Take(at[to] - at[from + 2] + 1))));
+                continue;
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
