@@ -277,6 +277,9 @@ namespace CityServer.Services.supportClasses
         public string callback;
         public string skipMenuTest;
         public string keyID;//密钥对ID
+        public string name;//账号名
+        public string code;//一次性验证码：密码以keyID的公钥加密
+        public string time;//密码计算的时间
     }
 
 }
