@@ -44,6 +44,7 @@ static class Program
         HitDetectOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
+        TaskOper.Register(Operations);
 
         foreach (int port in ports)
         {
