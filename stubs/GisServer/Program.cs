@@ -48,6 +48,7 @@ static class Program
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
 
         foreach (int port in ports)
         {
