@@ -1,7 +1,10 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using NUnit.Framework;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 using static CityInterface.Tests.WorkflowData;
 
 namespace CityInterface.Tests
@@ -10,7 +13,8 @@ namespace CityInterface.Tests
     /// 087_CityServerWMSServer (rest/services/wmsserver.svc) and 088_CityServerWMTSServer (rest/services/wmtsserver.svc) on
     /// the map service urban (ConfCenter/default/MapServers/urban.civs: extent 509000,3320000 - 510000,3321000 in the solution's
     /// Gauss projection about 114°E, layers 给水管线 and 阀门, tiles of 256 pixels from 509000,3321000 at 4 and 2 metres a
-    /// pixel), whose map document tests/GisMaps/urban.json the GIS server stand-in draws.
+    /// pixel), whose map document tests/GisMaps/urban.json the GIS server stand-in draws: the pipe P1 from 509000 to 510000
+    /// along 3320500 (blue), the valve V1 at 509500,3320500 (red), white made transparent.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class OgcServicesTests
@@ -60,6 +64,77 @@ namespace CityInterface.Tests
             Assert.That(matrices[0].Element(T + "TopLeftCorner").Value, Is.EqualTo("509000 3321000"));
 
             Assert.That(Site.Get(Wmts + "none.mut?request=GetCapabilities&SERVICE=WMTS"), Is.Empty);
+        }
+
+        private const string WholeMap = "509000,3320000,510000,3321000";
+
+        private static Bitmap Image(string path)
+        {
+            using (var response = Site.Send("GET", path))
+            {
+                Assert.That(response.ContentType, Is.EqualTo("image/png"), path);
+                var bytes = new MemoryStream();
+                response.GetResponseStream().CopyTo(bytes);
+                return new Bitmap(new MemoryStream(bytes.ToArray()));
+            }
+        }
+
+        private static string GetMap(string bbox, string crs, string request = "GetMap")
+        {
+            return Wms + "urban?service=WMS&request=" + request + "&version=1.3.0&format=image/png&layers=&styles=&bbox=" + bbox + "&crs=" + crs + "&width=256&height=256&transparent=true";
+        }
+
+        private static bool Red(Color c) { return c.A == 255 && c.R > 200 && c.G < 60 && c.B < 60; }
+
+        private static bool Blue(Color c) { return c.A == 255 && c.R < 60 && c.G < 60 && c.B > 200; }
+
+        [Test]
+        public void AWmsMapIsDrawnInTheMapsOwnCoordinatesAndABoxOfTooFewValuesIsRefused()
+        {
+            using (Bitmap map = Image(GetMap(WholeMap, "")))
+            {
+                Assert.That(map.Width + "x" + map.Height, Is.EqualTo("256x256"));
+                Assert.That(Red(map.GetPixel(128, 128)), Is.True);
+                Assert.That(Blue(map.GetPixel(40, 128)), Is.True);
+                Assert.That(map.GetPixel(40, 40).A, Is.EqualTo(0));
+            }
+            using (Bitmap notes = Image(GetMap(WholeMap, "", "GetMapNote")))
+            {
+                Assert.That(notes.GetPixel(128, 128).A == 255 && notes.GetPixel(128, 128).R < 60, Is.True);
+                Assert.That(notes.GetPixel(40, 128).A, Is.EqualTo(0));
+            }
+            using (var response = Site.Send("GET", GetMap("509000,3320000", "")))
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+        }
+
+        [Test]
+        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeOrInWebMercator()
+        {
+            // Around the valve (114.0985°E, 30.0035°N): a box a little smaller than the map.
+            double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071;
+            using (Bitmap map = Image(GetMap(w + "," + s + "," + e + "," + n, "EPSG:4326")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+            // EPSG:3857 as the capabilities publish it: web Mercator on the GCJ-02 offset coordinates.
+            double gw, gs, ge, gn;
+            WGS84Convert.ToGCJ02(w, s, out gw, out gs);
+            WGS84Convert.ToGCJ02(e, n, out ge, out gn);
+            double[] low = WGS84Convert.Lonlat2Mercator(gw, gs), high = WGS84Convert.Lonlat2Mercator(ge, gn);
+            using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:3857")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+        }
+
+        [Test]
+        public void AWmtsTileIsTheMapInTheTilesBoxAndALevelTheTilesLackIsRefused()
+        {
+            // Level 1 (2 metres a pixel), row 0, column 1: 509512,3320488 - 510024,3321000; the pipe at row 250 ends at column 244.
+            using (Bitmap tile = Image(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=1&TILEROW=0&TILECOL=1"))
+            {
+                Assert.That(Blue(tile.GetPixel(100, 250)), Is.True);
+                Assert.That(tile.GetPixel(250, 250).A, Is.EqualTo(0));
+                Assert.That(Enumerable.Range(0, 256).Any(x => Red(tile.GetPixel(x, 250))), Is.False);
+            }
+            Assert.That(Site.Get(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=5&TILEROW=0&TILECOL=0"),
+                Does.Contain("地图服务urban没有该级切片：5"));
         }
     }
 }

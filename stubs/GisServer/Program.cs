@@ -21,6 +21,8 @@ namespace GisServerStandIn;
 static class Program
 {
     static readonly Dictionary<string, Func<Request, string>> Operations = new Dictionary<string, Func<Request, string>>();
+    // Operations whose result is binary (a drawn map): their bytes follow the header and '#' as they are.
+    static readonly Dictionary<string, Func<Request, byte[]>> BinaryOperations = new Dictionary<string, Func<Request, byte[]>>();
 
     static int Main(string[] args)
     {
@@ -42,6 +44,7 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
+        MapServerOper.Register(BinaryOperations);
 
         foreach (int port in ports)
         {
@@ -77,12 +80,36 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body)));
+        byte[] reply = Reply(Encoding.UTF8.GetString(body));
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
         stream.Write(reply);
         stream.Flush();
+    }
+
+    /// <summary>The reply's bytes: a binary operation's header and result, else the reply to the request as UTF-8.</summary>
+    static byte[] Reply(string text)
+    {
+        int end = text.IndexOf('\0');
+        Func<Request, byte[]> binary = null;
+        Request request = null;
+        try
+        {
+            request = new Request(XElement.Parse((end >= 0 ? text.Substring(0, end) : text).Trim()));
+            BinaryOperations.TryGetValue(request.Str("opName") ?? "", out binary);
+        }
+        catch (Exception) { }
+        if (binary == null)
+            return Encoding.UTF8.GetBytes(Answer(text));
+        try
+        {
+            return Encoding.UTF8.GetBytes("<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#").Concat(binary(request)).ToArray();
+        }
+        catch (GisError e)
+        {
+            return Encoding.UTF8.GetBytes(Error(e.Code, e.Message));
+        }
     }
 
     /// <summary>The reply to one request: the header and the operation's result, or the error header.</summary>
