@@ -16,7 +16,7 @@ namespace GisServerStandIn;
 
 static class MapServerOper
 {
-    public static void Register(Dictionary<string, Func<Request, byte[]>> operations)
+    public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
         operations["GVP_MapServer.GetMap"] = Draw;
         operations["GVP_MapServer.GetMapNoCache"] = Draw;
@@ -24,12 +24,12 @@ static class MapServerOper
         operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = request => Draw(request, true);
     }
 
-    static byte[] Draw(Request request)
+    static string Draw(Request request)
     {
         return Draw(request, false);
     }
 
-    static byte[] Draw(Request request, bool annotation)
+    static string Draw(Request request, bool annotation)
     {
         XElement box = request.Element("rcBox") ?? throw new GisError("ErrParam", "缺少地图范围");
         double xmin = Xml.Number(box.Element("xmin")?.Value), ymin = Xml.Number(box.Element("ymin")?.Value);
@@ -60,7 +60,7 @@ static class MapServerOper
         byte[] png = image.Png();
         string info = "<PwPicInfo><strName>" + Xml.Escape(request.Str("strImgType") ?? "png") + "</strName><nLen>" + png.Length + "</nLen><XMin>" + Xml.Text(xmin)
             + "</XMin><YMin>" + Xml.Text(ymin) + "</YMin><XMax>" + Xml.Text(xmax) + "</XMax><YMax>" + Xml.Text(ymax) + "</YMax></PwPicInfo>#";
-        return Encoding.UTF8.GetBytes(info).Concat(png).ToArray();
+        return info + Binary.Embed(png);
     }
 
     /// <summary>An RGBA image on opaque white, with the plainest drawing of points, lines and polygon outlines.</summary>
