@@ -54,7 +54,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void WmtsCapabilitiesGiveATileMatrixForEachLevelOfTheMapsTilesAndAMissingVectorTileDocumentAnswersNothing()
+        public void WmtsCapabilitiesGiveATileMatrixForEachLevelOfTheMapsTilesOrAVectorTileDocumentAndAMissingOneAnswersNothing()
         {
             XElement contents = XDocument.Parse(Site.Get(Wmts + "urban?request=GetCapabilities&SERVICE=WMTS&version=1.0.0")).Root.Element(T + "Contents");
             Assert.That(contents.Element(T + "Layer").Element(Ows + "Identifier").Value, Is.EqualTo("urban"));
@@ -64,6 +64,17 @@ namespace CityInterface.Tests
             Assert.That(matrices[0].Element(T + "TopLeftCorner").Value, Is.EqualTo("509000 3321000"));
 
             Assert.That(Site.Get(Wmts + "none.mut?request=GetCapabilities&SERVICE=WMTS"), Is.Empty);
+            string mut = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "mut");
+            try
+            {
+                Directory.CreateDirectory(mut);
+                File.WriteAllText(Path.Combine(mut, "vt.xml"), "<Capabilities><!-- 矢量瓦片 --><Contents>vt</Contents></Capabilities>");
+                Assert.That(XDocument.Parse(Site.Get(Wmts + "vt.mut?request=GetCapabilities&SERVICE=WMTS")).Root.Element("Contents").Value, Is.EqualTo("vt"));
+            }
+            finally
+            {
+                Directory.Delete(mut, true);
+            }
         }
 
         private const string WholeMap = "509000,3320000,510000,3321000";

@@ -9,7 +9,7 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 074_CityServerServices (rest/services.svc): the platform's sign-in, users, websites and map solutions. The user
-    /// svc.a (9701, password pw-a) is of the department 管网所 (9702), the role 巡检岗 (9701, code 2-9701) and the station
+    /// svc.a (9701, password pw-a) is of the department 服务测试所 (9702), the role 巡检岗 (9701, code 2-9701) and the station
     /// 东站 (role 站点_东站, 9703); svc.b (9702, password pw-b) has no role. The website svcweb has the menus 巡检 (9701)
     /// and its child 计划 (9702), granted to 巡检岗, and 报表 (9703), granted to none; the pc's map component 比例尺 (9704)
     /// is granted to 巡检岗.
@@ -51,7 +51,7 @@ namespace CityInterface.Tests
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, PHONE) VALUES (@p0, N'服务甲', 'svc.a', 'pw-a', '13900000001')", UserA);
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD) VALUES (@p0, N'服务乙', 'svc.b', 'pw-b')", UserB);
             Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (9701, N'巡检岗', 2, '2-9701')");
-            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (9702, N'管网所', 1, '1-9702')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (9702, N'服务测试所', 1, '1-9702')");
             Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (9703, N'站点_东站', 2, '2-9703')");
             foreach (int group in new[] { 9701, 9702, 9703 })
                 Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", UserA, group);
@@ -97,7 +97,7 @@ namespace CityInterface.Tests
             string token = SignIn();
             JToken user = Get("getUserInfo", "token", token);
             Assert.That((string)user["loginName"] + "|" + (string)user["fullName"] + "|" + (string)user["Phone"], Is.EqualTo("svc.a|服务甲|13900000001"));
-            Assert.That((string)user["depart"]["name"], Is.EqualTo("管网所"));
+            Assert.That((string)user["depart"]["name"], Is.EqualTo("服务测试所"));
             Assert.That(user["roles"].Select(r => (string)r["name"]), Is.EqualTo(new[] { "巡检岗", "站点_东站" }));
             Assert.That(Get("GetUserRole", "token", token, "userNo", "svc.b").Count(), Is.EqualTo(0));
             Assert.That(Get("GetUserRole", "token", token, "userNo", "").Select(r => (string)r["code"]), Is.EqualTo(new[] { "2-9701", "2-9703" }));
@@ -150,9 +150,9 @@ namespace CityInterface.Tests
         [Test]
         public void TheUsersOfADepartmentAreListedByStationAndTheSystemsAUserMayEnter()
         {
-            Assert.That(Get("getUserInfoByGroupName", "groupName", "管网所", "station", "").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
-            Assert.That(Get("getUserInfoByGroupName", "groupName", "管网所", "station", "东站").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
-            Assert.That(Get("getUserInfoByGroupName", "groupName", "管网所", "station", "西站").Count(), Is.EqualTo(0));
+            Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
+            Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "东站").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
+            Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "西站").Count(), Is.EqualTo(0));
 
             Assert.That(Get("GetUserSystemList", "loginName", "svc.a", "callback", "").Select(s => (string)s["name"] + ":" + (string)s["url"]), Does.Contain("巡检系统:index.html"));
             Assert.That(Get("GetUserSystemList", "loginName", "svc.b", "callback", "").Count(), Is.EqualTo(0));
