@@ -49,6 +49,8 @@ static class Program
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         TaskOper.Register(Operations);
+        // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
+        MapServerOper.Register(Operations);
 
         foreach (int port in ports)
         {
