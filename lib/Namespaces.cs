@@ -164,3 +164,6 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// Issue 18 (h-18b): imported by 237's SmallProjectBox plug-in.
+namespace Peldavia.MapGISCitySvr.SmallProjectBox.Base { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Symbol { }

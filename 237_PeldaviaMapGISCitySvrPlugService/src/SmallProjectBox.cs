@@ -140,7 +140,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// </summary>
         private FindResult queryEquip(string mapServerName, FILTER_CON filterCon)
         {
-            if ((null == filterCon) || (filterCon.ConType != FILTER_CON.FilterConEnum.LayerCon_FieldCon_Geom.ToString()))
+            if ((null == filterCon) || (filterCon.ConType != FILTER_CON.FilterConEnum.LAYERQUERY.ToString()))
             {
                 throw new FaultException("查询条件非法");
             }
@@ -247,9 +247,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 case "Circle":
                     // A point with a positive buffer distance is sent as a circle query.
                     if ((filterType == "Circle") || (filterCon.GeomCon.Bufdistance > 0))
-                        queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QT_Circle);
+                        queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_CIRCLE);
                     else
-                        queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QT_Point);
+                        queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_POINT);
                     var queryCenter = new D_Dot();
                     var queryPoint = new MapPoint();
                     double radios = 0;
@@ -264,7 +264,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     break;
                 case "Polyline":
                 case "Polygon":
-                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QT_Polygon);
+                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_POLYGON);
                     var points = new List<D_Dot>();
                     // Only the first ring, Pts(0), is sent as the query polygon.
                     var coords = filterCon.GeomCon.GetQueryPolygon().Pts(0);
@@ -279,7 +279,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     queryOpr.nPolyLen = points.Count;
                     break;
                 case "Envelope":
-                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QT_Rect);
+                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_RECT);
                     var bounds = new D_Rect();
                     bounds.xmin = filterCon.GeomCon.GetQueryEnvelope().XMin;
                     bounds.ymin = filterCon.GeomCon.GetQueryEnvelope().YMin;
@@ -288,11 +288,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     queryOpr.rect = bounds;
                     break;
                 default:
-                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QT_None);
+                    queryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_ALL);
                     break;
             }
 
-            queryOpr.nQueryType = Convert.ToInt16(QUERY_FLG.FF_None);
+            queryOpr.nQueryType = Convert.ToInt16(QUERY_FLG.QUERY_FIRST);
             if (filterCon.ResultCon.ReturnGeometry)
             {
                 queryOpr.bSpaceFlg = 1;
@@ -400,7 +400,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 resultFindResult.geometryType = GeometryTypeEnum.Point.ToString();
                                 break;
                             case "线":
-                                resultFindResult.geometryType = GeometryTypeEnum.Line.ToString();
+                                resultFindResult.geometryType = GeometryTypeEnum.Polyline.ToString();
                                 break;
                             case "面":
                                 resultFindResult.geometryType = GeometryTypeEnum.Polygon.ToString();
@@ -570,7 +570,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         // default.
                         dataReader.Dispose();
                         command.Dispose();
-                        foreach (var biotopeInfo in RComponentResult.results)
+                        foreach (var biotopeInfo in RComponentResult.results.Where(b => b.MeterFeatureInfo == dicTemp[s]))
                         {
                             command =
                                 new SqlCommand(

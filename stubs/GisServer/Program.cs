@@ -43,6 +43,7 @@ static class Program
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
+        AttQueryOper.Register(Operations);
 
         foreach (int port in ports)
         {
