@@ -20,6 +20,8 @@ using Tools = Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
     public class SmallProjectBox : ISmallProjectBoxFactory
     {
         #region ICloneable 成员

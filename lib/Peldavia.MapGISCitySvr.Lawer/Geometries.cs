@@ -108,14 +108,6 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
         public ObservableCollection<PointCollection> Rings { get; set; }
 
-        /// <summary>
-        /// The points of the ring at that index.
-        /// </summary>
-        public MapPoint[] Pts(int ring)
-        {
-            return Rings[ring].ToArray();
-        }
-
         [DataMember(Name = "rings")]
         private double[][][] rings
         {
