@@ -51,6 +51,7 @@ static class Program
         TaskOper.Register(Operations);
         // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
         MapServerOper.Register(Operations);
+        AttQueryOper.Register(Operations);
 
         foreach (int port in ports)
         {
