@@ -8,7 +8,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 110's project plans (Services/Peldavia_MapGISCitySvr_CityServer_ProjectPlan/REST/ProjectPlanREST.svc) through 279's
     /// ProjectPlan: plans made and edited, listed by their filters, their kinds from the dictionary, and a plan registered as a
-    /// project of the flow 工程管理 (the two-step test flow under that name).
+    /// project of the flow 工程管理 (ProjectFlowData's).
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class ProjectPlanTests
@@ -75,8 +75,7 @@ namespace CityInterface.Tests
         [Test]
         public void APlanIsRegisteredAsAProjectWithItsCase()
         {
-            WorkflowData.EnsureFlow();
-            WorkflowData.Execute("UPDATE FLOWCTRLTBL SET 流程名称 = N'工程管理' WHERE 流程ID = @p0", WorkflowData.FlowId);
+            ProjectFlowData.Ensure("工程管理", "受理", "审核");
             string name = "登记计划" + Guid.NewGuid().ToString("N").Substring(0, 6);
             Handle("{\"Handle\":\"create\",\"PLANNAME\":\"" + name + "\",\"COST\":\"30\"}");
             string id = V(Plans("PlanName=" + Uri.EscapeDataString(name)).Single(), "ID");

@@ -108,7 +108,7 @@ namespace RalveNia.DAL.DatabaseDAL
             string[] idList = (ids ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (idList.Length == 0)
                 return list;
-            DataTable dt = Query(@"select g.*,p.ID as PROJECTID,p.PROJECTNAME,p.SPONSORNAME,p.SPONSORDEPT,p.SPONSORTIME,p.WORKSTARTDATE as PLANWORKDATE,p.WORKENDDATE as WORKFINISHDATE,p.CONTRACTCOST,p.FINANCIALSOURCE
+            DataTable dt = Query(@"select g.*,convert(nvarchar(20),p.ID) as PROJECTID,p.PROJECTNAME,p.SPONSORNAME,p.SPONSORDEPT,p.SPONSORTIME,p.WORKSTARTDATE as PLANWORKDATE,p.WORKENDDATE as WORKFINISHDATE,convert(nvarchar(50),p.CONTRACTCOST) as CONTRACTCOST,p.FINANCIALSOURCE
                 from PROJECTGEOINFO g left join PROJECTBASEINFO p on p.GEOID=g.ID where g.ID in (" + string.Join(",", idList.Select((id, i) => P("id" + i))) + ")",
                 idList.Select((id, i) => Param("id" + i, id.Trim())).ToArray());
             if (dt != null)
