@@ -10,6 +10,8 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Collections.Generic;
 
 namespace Peldavia.MapGISCitySvr.Lawer.Map {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
 
     #region 请求参数部分
     /// <summary>
@@ -154,6 +156,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
             //兼容ArcGIS类型
             if (geometryType.IndexOf("esriGeometry") > -1) {
                 geometryType = geometryType.Replace("esriGeometry", string.Empty);
+            }
+            // GeometryTypeEnum.GeoMultiPolygon (309's task ranges): polygons, each after a "|".
+            if (geometryType == "GeoMultiPolygon") {
+                geometryType = "Polygon";
             }
             return StringToGeom((GeomeFilterTypeEnum)Enum.Parse(typeof(GeomeFilterTypeEnum), geometryType, false), geometry, sr);
 
