@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 302_TelnoDex's case management service (Services/TelnoDex/REST/CaseManageREST.svc) and 318_AldeLia's
+    /// new task notices (AldeLia/NewNotificationREST.svc), through the started program, with the
+    /// configuration and data the tests put into the database stand-in: an event type whose events are
+    /// in TD_测试事件表 and whose work orders run on WorkflowData's flow (测试流程), created through the
+    /// workflow engine's service.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class TelnoDexTests
+    {
+        const string Svc = "/Services/TelnoDex/REST/CaseManageREST.svc/";
+        const string Notices = "/AldeLia/NewNotificationREST.svc/";
+        const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
+        const string EventName = "TD测试事件", EventTable = "TD_测试事件表", CaseTable = "TD_测试工单表", SubSystem = "TD业务";
+        const string MetaFlow = "TD测试流程", Care = "TD阀门养护", TaskTable = "TD_阀门任务表", FeedbackTable = "TD_阀门反馈表";
+
+        static JObject Get(string path)
+        {
+            return JObject.Parse(Site.Get(Svc + path));
+        }
+
+        static XmlDocument GetXml(string path)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Site.Get(Notices + path));
+            return doc;
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        [OneTimeSetUp]
+        public void Configuration()
+        {
+            RemoveConfiguration();
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
+            WorkflowData.Execute("CREATE TABLE " + CaseTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 处理意见 nvarchar(200), 现场照片 nvarchar(500), 审核意见 nvarchar(200))");
+            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 反馈ID int)");
+            WorkflowData.Execute("CREATE TABLE " + FeedbackTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 检查结果 nvarchar(50), 备注 nvarchar(200))");
+
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, N'TD维修', @p1, N'地址', N',业务系统', 1)", EventName, EventTable);
+            WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", EventName);
+            WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'测试流程', 'case.html')");
+            WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名, 字段集) VALUES (N'测试流程', N'受理', N'处理', @p0, N'处理意见,现场照片')", CaseTable);
+            WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名, 字段集) VALUES (N'测试流程', N'审核', N'审核', @p0, N'审核意见')", CaseTable);
+            Field(CaseTable, "处理意见", "处理意见", "处理", "文本框", 1);
+            Field(CaseTable, "现场照片", "现场照片", "处理", "图片", 2);
+            Field(CaseTable, "审核意见", "审核意见", "审核", "文本框", 3);
+        }
+
+        [OneTimeTearDown]
+        public void RemoveConfiguration()
+        {
+            foreach (string table in new[] { EventTable, CaseTable, TaskTable, FeedbackTable })
+            {
+                WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+            }
+            WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", EventName);
+            WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", EventName);
+            WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+            WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 IN (N'测试流程', @p0)", MetaFlow);
+            WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件名称 = @p0", EventName);
+            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Care);
+            WorkflowData.Execute("DELETE FROM 设备养护反馈配置表 WHERE 业务名称 = @p0", Care);
+            WorkflowData.Execute("DELETE FROM SYSPURVIEW WHERE RESID IN (SELECT NODEID FROM SYSMENUTREE WHERE VISIBLE = @p0)", SubSystem);
+            WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE VISIBLE = @p0", SubSystem);
+            WorkflowData.Execute("DELETE FROM 工单用户工单数量缓存表 WHERE 菜单名称 = N'在办工单'");
+        }
+
+        static void Field(string table, string name, string alias, string group, string shape, int order)
+        {
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, @p1, @p2, @p3, N'文本', @p4, 0, '', 1, @p5)",
+                table, name, alias, group, shape, order);
+        }
+
+        /// <summary>
+        /// An event of TD_测试事件表 with its work order: a case of 测试流程 that user A (测试甲) creates
+        /// through the engine, at 受理 in A's hands.
+        /// </summary>
+        static string OpenCase(string eventCode)
+        {
+            string caseNo = "TD-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string created = Soap.Result(Soap.Call(Engine, EngineNs, "CreateNewCase",
+                "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>测试工单</CaseName>"), EngineNs, "CreateNewCase");
+            Assert.That(created, Is.EqualTo(caseNo));
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 是否删除, 工单编号) VALUES (@p0, @p1, N'处理中', N'长江路1号', N'测试甲', @p2, 0, @p3)",
+                eventCode, EventName, DateTime.Now, caseNo);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, @p2, N'测试流程', @p3, 0)",
+                eventCode, caseNo, EventName, DateTime.Now);
+            return caseNo;
+        }
+
+        [Test]
+        public void FlowNodeMetaComesFromTheNodesConfiguration()
+        {
+            WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名, 字段集) VALUES (@p0, N'受理', @p1, N'事件编号,地址')", MetaFlow, EventTable);
+            Field(EventTable, "事件编号", "编号", "基本信息", "文本框", 1);
+            Field(EventTable, "地址", "事发地址", "位置", "文本框", 2);
+            Field(EventTable, "事件状态", "状态", "基本信息", "文本框", 3);
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 地址, 事件状态) VALUES ('TD-0001', @p0, N'长江路1号', N'待处理')", EventName);
+
+            JObject answer = Get("GetFlowNodeMeta?flowName=" + Q(MetaFlow) + "&nodeName=" + Q("受理") + "&eventCode=TD-0001");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JObject meta = (JObject)answer["getMe"][0];
+            Assert.That(meta["Groups"].Select(g => (string)g["GroupName"]), Is.EqualTo(new[] { "基本信息", "位置" }));
+            Assert.That((string)meta["Groups"][1]["Schema"][0]["Alias"], Is.EqualTo("事发地址"));
+            Assert.That(meta["Values"].ToDictionary(v => (string)v["FieldName"], v => (string)v["FieldValue"]),
+                Is.EquivalentTo(new Dictionary<string, string> { { "事件编号", "TD-0001" }, { "地址", "长江路1号" } }),
+                "the fields of the node's field set only, with the event's values");
+
+            answer = Get("GetFlowNodeMeta?flowName=" + Q("TD未配置流程") + "&nodeName=" + Q("受理") + "&eventCode=");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)answer["say"]["errMsg"], Does.Contain("流程信息未配置"));
+        }
+
+        [Test]
+        public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
+        {
+            string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO " + CaseTable + " (工单编号, 处理意见, 现场照片) VALUES (@p0, N'已关阀', 'photos/a.jpg')", caseNo);
+            int step = Convert.ToInt32(WorkflowData.Scalar("SELECT COALESCE(MAX(ID0), 0) + 1 FROM LANDFLOWGLOB"));
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 历史标志, 现状标志) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, 1, 0)",
+                step, caseNo, WorkflowData.FlowId, WorkflowData.StartActivity, WorkflowData.UserA, DateTime.Now);
+
+            JObject answer = Get("GetProjectFlowData?flowName=" + Q("测试流程") + "&caseNo=" + caseNo);
+            Assert.That((string)answer["say"]["errMsg"], Is.Empty, answer.ToString());
+            JToken accept = answer["getMe"].Single(n => (string)n["name"] == "受理"), check = answer["getMe"].Single(n => (string)n["name"] == "审核");
+            Assert.That((string)accept["otherData"]["indexVal"], Is.EqualTo("1/1"), "处理意见 filled; the photo is a file");
+            Assert.That((string)accept["files"][0]["fieldName"], Is.EqualTo("现场照片"));
+            Assert.That((string)accept["files"][0]["fileData"]["paths"], Is.EqualTo("photos/a.jpg"));
+            Assert.That((bool)accept["isFinish"], Is.True, "its step is finished");
+            Assert.That((string)check["otherData"]["indexVal"], Is.EqualTo("0/1"));
+            Assert.That((bool)check["isFinish"], Is.False);
+            Assert.That((int)answer["totalRcdNum"], Is.EqualTo(1), "the most files of a node");
+
+            answer = Get("GetProjectFlowData?flowName=" + Q("TD无此流程") + "&caseNo=" + caseNo);
+            Assert.That((string)answer["say"]["errMsg"], Does.Contain("获取节点信息失败"));
+            Assert.That(answer["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
+        {
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (@p0, 'TD_阀门台账表', @p1)", Care, TaskTable);
+            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
+            Field(FeedbackTable, "检查结果", "检查结果", "反馈", "文本框", 1);
+            Field(FeedbackTable, "备注", "备注", "反馈", "文本框", 2);
+            Field(FeedbackTable, "任务编号", "任务编号", "反馈", "文本框", 3);
+            WorkflowData.Execute("INSERT INTO " + FeedbackTable + " (任务编号, 检查结果, 备注) VALUES ('TDT-2', N'正常', N'无渗漏')");
+            int feedbackId = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM " + FeedbackTable + " WHERE 任务编号 = 'TDT-2'"));
+            WorkflowData.Execute("INSERT INTO " + TaskTable + " (任务编号, 反馈ID) VALUES ('TDT-1', NULL), ('TDT-2', @p0)", feedbackId);
+
+            JObject fresh = Get("GetFeedbackTableSchema?bizName=" + Q(Care) + "&taskCode=TDT-1&feedbackType=");
+            Assert.That((string)fresh["say"]["statusCode"], Is.EqualTo("0000"), fresh.ToString());
+            Assert.That(fresh["getMe"][0]["Groups"][0]["Schema"].Select(f => (string)f["FieldName"]), Is.EqualTo(new[] { "检查结果", "备注" }),
+                "the feedback table's fields that the business includes");
+
+            JObject done = Get("GetFeedbackTableSchema?bizName=" + Q(Care) + "&taskCode=TDT-2&feedbackType=");
+            var values = done["getMe"][0]["Values"].ToDictionary(v => (string)v["FieldName"], v => (string)v["FieldValue"]);
+            Assert.That(values["检查结果"], Is.EqualTo("正常"), "a task with a feedback shows it: " + done);
+
+            JObject refused = Get("GetFeedbackTableSchema?bizName=" + Q("TD未配置养护") + "&taskCode=TDT-1&feedbackType=");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+            Assert.That((string)refused["say"]["errMsg"], Does.Contain("设备养护配置表的配置不正确"));
+        }
+
+        [Test]
+        public void DrawingBackAnEventDeletesItsOpenWorkOrderAndItsCurrentStep()
+        {
+            string caseNo = OpenCase("TD-E-1");
+            int step = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+            WorkflowData.Execute("INSERT INTO CIV_NOW_LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 历史标志, 现状标志) VALUES (@p0, @p1, @p2, @p3, @p4, 0, 1)",
+                step, caseNo, WorkflowData.FlowId, WorkflowData.StartActivity, WorkflowData.UserA);
+
+            string draw = "DrawbackEvent?eventCode=TD-E-1&eventName=" + Q(EventName) + "&eventMainTable=" + Q(EventTable) + "&uid=" + WorkflowData.UserA;
+            JObject answer = Get(draw);
+            Assert.That((string)answer["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That((string)answer["errMsg"], Is.EqualTo("1"), "one work order deleted");
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo), Is.EqualTo(0));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_NOW_LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo), Is.EqualTo(0),
+                "the case optimization's copy follows the workflow");
+            Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM " + EventTable + " WHERE 事件编号 = 'TD-E-1'"), Is.EqualTo("待处理"));
+            Assert.That(WorkflowData.Scalar("SELECT 工单编号 FROM " + EventTable + " WHERE 事件编号 = 'TD-E-1'"), Is.EqualTo(""));
+
+            answer = Get(draw);
+            Assert.That((string)answer["statusCode"], Is.EqualTo("1002"));
+            Assert.That((string)answer["errMsg"], Does.Contain("无法撤回"));
+        }
+
+        [Test]
+        public void NoticesCountTheUsersCasesAtHandOnlineAndFromTheCache()
+        {
+            OpenCase("TD-N-1");
+            WorkflowData.Execute("INSERT INTO SYSMENUTREE (NODENAME, PARENTID, PAGEURL, VISIBLE, ORDERID) VALUES (N'工单管理', -1, '', @p0, 1)", SubSystem);
+            int parent = Convert.ToInt32(WorkflowData.Scalar("SELECT NODEID FROM SYSMENUTREE WHERE VISIBLE = @p0 AND NODENAME = N'工单管理'", SubSystem));
+            WorkflowData.Execute("INSERT INTO SYSMENUTREE (NODENAME, PARENTID, PAGEURL, VISIBLE, ORDERID) VALUES (N'在办工单', @p0, 'case/doing.html?flowName=测试流程', @p1, 2)", parent, SubSystem);
+            int menu = Convert.ToInt32(WorkflowData.Scalar("SELECT NODEID FROM SYSMENUTREE WHERE VISIBLE = @p0 AND NODENAME = N'在办工单'", SubSystem));
+            WorkflowData.Execute("INSERT INTO SYSPURVIEW (RESID, ROLECODE, ROLETYPE) VALUES (@p0, '2-9501', 1)", menu);
+
+            XmlDocument online = GetXml("GetMyNotifications?userID=" + WorkflowData.UserA + "&subSystem=" + Q(SubSystem) + "&tag=");
+            Assert.That(Text(online, "ResultCode"), Is.EqualTo("200"), online.OuterXml);
+            XmlNode tip = Tips(online).Single();
+            Assert.That(Text(tip, "ModuleName"), Is.EqualTo("在办工单"));
+            Assert.That(Text(tip, "ParentName"), Is.EqualTo("工单管理"));
+            Assert.That(Text(tip, "Mode"), Is.EqualTo("OnlineGet"));
+            Assert.That(Text(tip, "Count"), Is.EqualTo("1"), "302's CaseDealNotification counts A's case at hand");
+
+            XmlDocument written = GetXml("WriteCacheNotification");
+            Assert.That(Text(written, "statusCode"), Is.EqualTo("0000"), written.OuterXml);
+            XmlDocument cached = GetXml("ReadCacheNotification?userID=" + WorkflowData.UserA + "&subSystem=" + Q(SubSystem));
+            XmlNode cachedTip = Tips(cached).Single(t => Text(t, "ModuleName") == "在办工单");
+            Assert.That(Text(cachedTip, "Count"), Is.EqualTo("1"), "the plug wrote A's count into the cache");
+            Assert.That(Text(cachedTip, "Desc"), Is.EqualTo("您有新的在办工单"));
+
+            XmlDocument none = GetXml("ReadCacheNotification?userID=" + WorkflowData.UserB + "&subSystem=" + Q(SubSystem));
+            Assert.That(Text(none, "ResultCode"), Is.EqualTo("-100"));
+            Assert.That(Text(none, "ResultMessage"), Does.Contain("EX3001"));
+        }
+
+        static IEnumerable<XmlNode> Tips(XmlDocument doc)
+        {
+            return doc.DocumentElement.ChildNodes.Cast<XmlNode>().Single(n => n.LocalName == "DataList").ChildNodes.Cast<XmlNode>();
+        }
+
+        static string Text(XmlNode node, string name)
+        {
+            XmlNode child = (node is XmlDocument d ? d.DocumentElement : node).ChildNodes.Cast<XmlNode>().FirstOrDefault(n => n.LocalName == name);
+            return child == null ? null : child.InnerText;
+        }
+    }
+}
