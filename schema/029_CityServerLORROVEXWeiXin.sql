@@ -12,5 +12,12 @@ CREATE TABLE [工单历史操作记录表] (
     [节点名称] NVARCHAR(40) NULL,
     [操作人名称] NVARCHAR(50) NULL,
     [操作时间] DATETIME NULL,
-    [移交方向] INT NULL
+    [移交方向] INT NULL,
+    -- 302's case handling: the flow, the handler's department, the opinion and the attachments of each step.
+    [流程名称] NVARCHAR(50) NULL,
+    [操作人部门] NVARCHAR(50) NULL,
+    [图片] NVARCHAR(2000) NULL,
+    [录音] NVARCHAR(2000) NULL,
+    [描述] NVARCHAR(2000) NULL,
+    [附件] NVARCHAR(2000) NULL
 );

@@ -44,6 +44,7 @@ namespace CityInterface.Tests
         public void Configuration()
         {
             RemoveConfiguration();
+            MobileSettings.Ensure();
             WorkflowData.EnsureFlow();
             WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 地址 nvarchar(200), " +
                 "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
@@ -79,6 +80,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM SYSPURVIEW WHERE RESID IN (SELECT NODEID FROM SYSMENUTREE WHERE VISIBLE = @p0)", SubSystem);
             WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE VISIBLE = @p0", SubSystem);
             WorkflowData.Execute("DELETE FROM 工单用户工单数量缓存表 WHERE 菜单名称 = N'在办工单'");
+            WorkflowData.Execute("DELETE FROM RE_USER_NOTIFICATION WHERE registration_id = 'dev-td-b'");
         }
 
         static void Field(string table, string name, string alias, string group, string shape, int order)
@@ -199,6 +201,46 @@ namespace CityInterface.Tests
             answer = Get(draw);
             Assert.That((string)answer["statusCode"], Is.EqualTo("1002"));
             Assert.That((string)answer["errMsg"], Does.Contain("无法撤回"));
+        }
+
+        [Test]
+        public void ReportingAnEventMakesItsWorkOrderAndHandsItOnToTheUndertaker()
+        {
+            Site.Get("/VelmeTec/Rest.svc/updateInfo?userId=" + WorkflowData.UserB + "&loginName=wftest.b&userName=b&registrationId=dev-td-b");
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 是否删除) VALUES ('TD-P-1', @p0, N'待处理', N'黄河路2号', 0)", EventName);
+            string body = "{\"caseInfo\":{\"FlowName\":\"测试流程\",\"NodeName\":\"受理\",\"CaseNo\":\"\",\"EventCode\":\"TD-P-1\",\"EventName\":\"" + EventName +
+                "\",\"EventMainTable\":\"" + EventTable + "\",\"UserID\":" + WorkflowData.UserA + ",\"Undertakeman\":\"" + WorkflowData.CheckActivity + "/" + WorkflowData.UserB +
+                "\",\"Direction\":1,\"Opinion\":\"请审核\"},\"flowNodeMeta\":{\"Values\":[{\"FieldName\":\"处理意见\",\"FieldValue\":\"已关阀\"},{\"FieldName\":\"现场照片\",\"FieldValue\":\"photos/b.jpg\"}]}}";
+
+            var pushes = new List<CityInterface.Stubs.SmsGateway.Push>();
+            JObject answer;
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").JPush("/jpush/v3/push", MobileSettings.AppKey, MobileSettings.MasterSecret, pushes))
+            {
+                answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body));
+                Assert.That((string)answer["errMsg"], Is.Empty, answer.ToString());
+                for (int i = 0; i < 50; i++)
+                {
+                    lock (pushes) if (pushes.Count > 0) break;
+                    System.Threading.Thread.Sleep(100);
+                }
+                lock (pushes)
+                {
+                    Assert.That(pushes.Select(p => p.Content), Does.Contain("您有1条[测试流程][受理]任务，请及时处理"), "the undertaker's device is told");
+                    Assert.That(pushes.First().RegistrationIds, Is.EqualTo(new[] { "dev-td-b" }));
+                }
+            }
+            string caseNo = (string)WorkflowData.Scalar("SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 = 'TD-P-1'");
+            Assert.That(caseNo, Is.Not.Null.And.Not.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(WorkflowData.UserB), "at 审核 with 测试乙");
+            Assert.That(WorkflowData.Scalar("SELECT 处理意见 FROM " + CaseTable + " WHERE 工单编号 = @p0", caseNo), Is.EqualTo("已关阀"));
+            Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM " + EventTable + " WHERE 事件编号 = 'TD-P-1'"), Is.EqualTo("处理中"));
+            Assert.That(WorkflowData.Scalar("SELECT 描述 FROM 工单历史操作记录表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("请审核"));
+            Assert.That(WorkflowData.Scalar("SELECT 活动ID FROM CIV_NOW_LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo), Is.EqualTo(WorkflowData.CheckActivity),
+                "the case optimization's copy holds the case's current step");
+
+            answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body.Replace("测试流程", "TD无此流程")));
+            Assert.That((string)answer["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)answer["errMsg"], Does.Contain("流程信息未配置"));
         }
 
         [Test]

@@ -189,6 +189,8 @@ static class TSql
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
+            // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
+            if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = Names(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
@@ -432,6 +434,20 @@ static class TSql
         return i < toks.Count ? i : null;
     }
 
+    /// <summary>INSERT INTO t (cols) (SELECT ...) becomes INSERT INTO t (cols) SELECT ...</summary>
+    static List<Tok> InsertSelectParentheses(List<Tok> toks)
+    {
+        int cols = toks.FindIndex(x => x.IsOp("("));
+        if (cols < 0) return toks;
+        int open = Next(toks, Close(toks, cols) + 1) is int o ? o : -1;
+        if (open < 0 || !toks[open].IsOp("(") || !(Next(toks, open + 1) is int s && toks[s].Is("select"))) return toks;
+        int close = Close(toks, open);
+        var result = new List<Tok>(toks);
+        result.RemoveAt(close);
+        result.RemoveAt(open);
+        return result;
+    }
+
     /// <summary>Index of the ')' matching the '(' at i.</summary>
     static int Close(List<Tok> toks, int i)
     {
@@ -533,6 +549,14 @@ static class TSql
             {
                 var args = Args(toks, open, close);
                 r.AddRange(Tokenize("(SELECT name FROM sqlite_master WHERE name = tsql_objname(").Concat(Functions(args[0])).Concat(Tokenize(") COLLATE NOCASE)")));
+                i = close;
+                continue;
+            }
+            // TYPE_NAME(id): the name of the type that sys.types gives that id (302's field configuration reads sys.columns' types by it).
+            if (t.Is("type_name"))
+            {
+                var args = Args(toks, open, close);
+                r.AddRange(Tokenize("(SELECT name FROM sys_types WHERE system_type_id = ").Concat(Functions(args[0])).Concat(Tokenize(")")));
                 i = close;
                 continue;
             }
