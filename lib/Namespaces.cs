@@ -162,8 +162,45 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
+// Issue 18 (301, 309): imports of namespaces that no part declares.
+namespace Peldavia.MapGISCitySvr.Lawer.Config { }
+namespace Peldavia.MapGISCitySvr.Manage { }
+namespace Peldavia.MapGISCitySvr.Manage.Base { }
+namespace Peldavia.MapGISCitySvr.Utility { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Common { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Util { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Database.SpaDB { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Base.DataEntity { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseManage.Database.Driver { }
+namespace Peldavia.MapgisK9.GisSever.Client.Operation { }
+namespace MelveTec.EgovInterface.Entity { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// 061's and 074's imports of namespaces from which they use nothing.
+namespace MelveTec.WorkFlowDotNet.WFModel { }
+namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
+namespace CityWorkFlow.Lawer { }
+// Issue 18's older Peldavia.MapGISCitySvr services (120-148): imports of namespaces that no part declares.
+namespace Peldavia.MapGISCitySvr.Lawer.GeoMethod { }
+namespace Peldavia.MapGISCitySvr.Lawer.DataAccess { }
+namespace LBase { }
+namespace Peldavia.Json { }
+namespace Peldavia.MapGISCitySvr.Lawer.Attributes { }
+namespace Peldavia.MapGISCitySvr.Lawer.Model { }
+namespace Peldavia.MapGISCitySvr.Lawer.Util { }
+namespace Peldavia.MapGISCitySvr.Lawer.Config { }
+namespace Peldavia.MapGISCitySvr.Lawer.Log { }
+// 095's contract's imports of its Lawer's and BLL's former namespaces, from which it uses nothing.
+namespace Peldavia.RalteTecCitySvr.Lawer.Util { }
+namespace Peldavia.RalteTecCitySvr.Net.BLL { }
+namespace Peldavia.RalteTecCitySvr.Lawer.Business.Enum { }
+namespace WorkFlowDLL { }
+// 116's, 121's and 136's imports of namespaces from which they use nothing.
+namespace Peldavia.Interface.ControlHost.Model { }
+namespace RalveNia.DAL.TableInfo { }
+namespace RalveNia.DAL.Tools { }
 // 302_TelnoDex's imports of namespaces that no part declares.
 namespace ADODB { }
 namespace CityDbOper.ObjectItem { }
@@ -226,7 +263,6 @@ namespace Peldavia.MapGISCitySvr.Lawer.WorkFlow { }
 namespace Peldavia.MapGISCitySvr.WorkFlowEngine { }
 namespace Peldavia.MapgisCity.DataOperationSao { }
 namespace Peldavia.MapgisCity.Service.EntLib.EvLoadlogService { }
-namespace Peldavia.MelveTec.Common { }
 namespace Peldavia.Security { }
 namespace PeldaviaMobileCache { }
 namespace Peldavia_MapGISCitySvr.Lawer { }
