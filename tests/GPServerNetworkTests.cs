@@ -94,5 +94,43 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("巡检分区不存在：北段"));
             }
         }
+
+        [Test]
+        public void TwoFeaturesAreConnectedByTheShortestWayThroughThePipesAndAnUnconnectedPairHasNone()
+        {
+            JArray way = JArray.Parse(Site.Get(Service + "/ConnectionJudgeNew?layerId0=0&objectId0=1&layerId1=2&objectId1=2"));
+            Assert.That(way.Select(s => (string)s["layerName"] + ":" + string.Join(",", s["features"].Select(f => (string)f["attributes"]["编号"]))), Is.EqualTo(new[] { "给水管线:P1,P2,P3,P4" }));
+            // The 3D form lays the pipes end to end from the first.
+            JObject path = JObject.Parse(Site.Post(Service + "/ConnectionJudge3D", "layerId0=0&objectId0=1&layerId1=0&objectId1=5", "application/x-www-form-urlencoded"));
+            Assert.That(path["path"].Select(l => (double)l[1][0] + "," + (double)l[1][1]), Is.EqualTo(new[] { "100,0", "200,0", "200,100" }));
+            // Picked at two points: P1 near (50,1) and P5 near (200,50).
+            JObject picked = JObject.Parse(Site.Get(Service + "/connectionJudge?geometryType=civGeometryPoint&geometry1=" + Q("{\"x\":50,\"y\":1}") + "&geometry2=" + Q("{\"x\":201,\"y\":50}") + "&imageDisplay=100,100&mapExtent=0,0,100,100&tolerance=2"));
+            Assert.That((bool)picked["isConnected"], Is.True);
+            Assert.That(picked["objectIds"].Select(o => (string)o), Is.EqualTo(new[] { "1", "2", "5" }));
+            Assert.That(picked["validProperty"].Select(p => (string)p["attributes"]["编号"] + "@" + p["geometry"]["paths"][0][0][0]), Is.EqualTo(new[] { "P1@0", "P2@100", "P5@200" }));
+
+            // The drainage pipes are not joined to the water pipes.
+            Assert.That(JArray.Parse(Site.Get(Service + "/ConnectionJudgeNew?layerId0=0&objectId0=1&layerId1=4&objectId1=1")), Is.Empty);
+            Assert.That((string)JObject.Parse(Site.Get(Service + "/ConnectionJudge3D?layerId0=0&objectId0=1&layerId1=4&objectId1=1"))["strErr"], Is.EqualTo("两点不连通!"));
+        }
+
+        [Test]
+        public void ACrossSectionFindsThePipesTheLineCutsWithItsDrawingAndALineCuttingNoneIsRefused()
+        {
+            // The line up from (250,-10) to (250,150) cuts P3 alone.
+            JObject section = JObject.Parse(Site.Get(Service + "/ProfileMapAnly?point0=" + Q("{\"x\":250,\"y\":-10}") + "&point1=" + Q("{\"x\":250,\"y\":150}")));
+            Assert.That(section["featureSets"].Select(s => (string)s["layerName"] + ":" + string.Join(",", s["features"].Select(f => (string)f["attributes"]["编号"]))), Is.EqualTo(new[] { "给水管线:P3" }));
+            Assert.That(Site.GetBytes("/rest/services/gpserver.svc/GetAnlyResultImge?imgPath=" + Q((string)section["imgPath"])).Take(2), Is.EqualTo(new[] { (byte)'B', (byte)'M' }));
+
+            // The GP task form: by the pipes named, and by two points (the line from (150,50) to (350,-50) cuts P5, then P3).
+            JObject task = JObject.Parse(Site.Get(Service + "/breakSurface?breaksurfacetype=2&geometryType=&geometry1=&geometry2=&objectIds=4,5&lineSFName=" + Q("给水管线")));
+            JToken result = task["results"][0]["value"];
+            Assert.That(result["pipeLines"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "P4", "P5" }));
+            Assert.That(Site.GetBytes(Service + "/breakSurface" + (string)result["imageUrl"]).Take(2), Is.EqualTo(new[] { (byte)'B', (byte)'M' }));
+            JObject byPoints = JObject.Parse(Site.Get(Service + "/breakSurface?breaksurfacetype=1&geometryType=civGeometryPoint&geometry1=" + Q("{\"x\":150,\"y\":50}") + "&geometry2=" + Q("{\"x\":350,\"y\":-50}") + "&objectIds=&lineSFName="));
+            Assert.That(byPoints["results"][0]["value"]["pipeLines"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "P5", "P3" }));
+
+            Assert.That((string)JObject.Parse(Site.Get(Service + "/ProfileMapAnly?point0=" + Q("{\"x\":50,\"y\":50}") + "&point1=" + Q("{\"x\":60,\"y\":60}")))["error"]["details"][1], Is.EqualTo("断面线没有切中管段"));
+        }
     }
 }

@@ -179,10 +179,10 @@ sealed class PipeNetwork
         return string.Join(",", hull.Select(c => Xml.Text(c.X) + "," + Xml.Text(c.Y)));
     }
 
-    /// <summary>A feature as a row of the replies: its layer, OID, attributes and points.</summary>
+    /// <summary>A feature as a row of the replies: its layer, OID, geometry type (点, 线, 区), attributes and points.</summary>
     public static string Row(string element, Layer layer, Feature feature)
     {
-        var values = new List<KeyValuePair<string, string>> { Xml.V("LayerID", layer.id), Xml.V("OID", feature.OID) };
+        var values = new List<KeyValuePair<string, string>> { Xml.V("LayerID", layer.id), Xml.V("OID", feature.OID), Xml.V("GeomType", layer.GeomType) };
         values.AddRange(layer.fields.Where(f => f.name != "OID").Select(f => Xml.V(f.name, feature.Value(f.name))));
         values.Add(Xml.V("xyPoints", feature.geometry?.XYPoints()));
         return Xml.Row(element, values);
@@ -234,6 +234,12 @@ sealed class Drawing
             int x = (int)Math.Round(x0 + (x1 - x0) * i / steps), y = (int)Math.Round(y0 + (y1 - y0) * i / steps);
             if (x >= 0 && x < width && y >= 0 && y < height) Array.Clear(pixels, (y * width + x) * 3, 3);
         }
+    }
+
+    public void Circle(double x, double y, double r)
+    {
+        for (int i = 0; i < 24; i++)
+            Line(x + r * Math.Cos(i * Math.PI / 12), y + r * Math.Sin(i * Math.PI / 12), x + r * Math.Cos((i + 1) * Math.PI / 12), y + r * Math.Sin((i + 1) * Math.PI / 12));
     }
 
     public byte[] Bmp()

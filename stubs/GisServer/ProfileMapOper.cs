@@ -9,7 +9,12 @@
 //   "<year>年<month>月<layer>巡线结果" (a row a pipe: OID, 管长, 分区名称, Day1..Day31, the patrols of each day);
 // - UpdatePatrolRegInfo: the pipes in the region get the area's name in the month's results;
 // - TotalPatrolPipeLen: the length of the layer's pipes in the region and of those patrolled between the
-//   two dates, "total,done".
+//   two dates, "total,done";
+// - ConnectionJudge, ConnectionJudgeNew: the shortest way through the pipes between the pipes picked at
+//   two points, or between two features;
+// - ProfileMapAnly: the cross section of the pipes a line cuts (or of the pipes named) and its drawing.
+using System.Xml.Linq;
+
 namespace GisServerStandIn;
 
 static class ProfileMapOper
@@ -21,6 +26,130 @@ static class ProfileMapOper
         operations["GVP_ProfileMap.PatrolAnly"] = PatrolAnly;
         operations["GVP_ProfileMap.UpdatePatrolRegInfo"] = UpdatePatrolRegInfo;
         operations["GVP_ProfileMap.TotalPatrolPipeLen"] = TotalPatrolPipeLen;
+        operations["GVP_ProfileMap.ConnectionJudge"] = ConnectionJudge;
+        operations["GVP_ProfileMap.ConnectionJudgeNew"] = ConnectionJudgeNew;
+        operations["GVP_ProfileMap.ProfileMapAnly"] = ProfileMapAnly;
+    }
+
+    /// <summary>
+    /// The cross section (breaksurfaceType 1: the pipes the line pntDot0-pntDot1 crosses, by their distance
+    /// from pntDot0; 2: the pipes nObjIDs of the layer lineSFName, in that order): the pipes' rows, '#', no
+    /// points, '#', the drawing of each pipe's section (a circle of its 管径 at its elevation where it is cut).
+    /// </summary>
+    static string ProfileMapAnly(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            var network = new PipeNetwork(map);
+            var cut = new List<(PipeNetwork.Pipe pipe, double at, double level)>();
+            Func<PipeNetwork.Pipe, double, double> level = (pipe, share) => Number(pipe.Feature, "起点高程") + (Number(pipe.Feature, "终点高程") - Number(pipe.Feature, "起点高程")) * share;
+            if (request.Int("breaksurfaceType") == 2)
+            {
+                Layer layer = map.LayerByName(request.Str("lineSFName") ?? "");
+                double at = 0;
+                foreach (long oid in Xml.ParseIds(request.Str("nObjIDs")))
+                    cut.Add((network.PipeOf(layer, oid), at++, level(network.PipeOf(layer, oid), 0.5)));
+            }
+            else
+            {
+                XElement d0 = request.Element("pntDot0"), d1 = request.Element("pntDot1");
+                var a = new Pt(Xml.Number(d0?.Element("x")?.Value), Xml.Number(d0?.Element("y")?.Value));
+                var b = new Pt(Xml.Number(d1?.Element("x")?.Value), Xml.Number(d1?.Element("y")?.Value));
+                if (a.To(b) == 0) throw new GisError("ErrParam", "断面线的两点相同");
+                foreach (var pipe in network.Pipes)
+                {
+                    double run = 0;
+                    for (int i = 1; i < pipe.Points.Length; i++)
+                    {
+                        Pt c = pipe.Points[i - 1], d = pipe.Points[i];
+                        double den = (b.X - a.X) * (d.Y - c.Y) - (b.Y - a.Y) * (d.X - c.X);
+                        if (den != 0)
+                        {
+                            double t = ((c.X - a.X) * (d.Y - c.Y) - (c.Y - a.Y) * (d.X - c.X)) / den;
+                            double u = ((c.X - a.X) * (b.Y - a.Y) - (c.Y - a.Y) * (b.X - a.X)) / den;
+                            if (t >= 0 && t <= 1 && u >= 0 && u <= 1)
+                            {
+                                cut.Add((pipe, t * a.To(b), level(pipe, pipe.Length == 0 ? 0 : (run + u * c.To(d)) / pipe.Length)));
+                                break;
+                            }
+                        }
+                        run += c.To(d);
+                    }
+                }
+                cut = cut.OrderBy(c => c.at).ToList();
+            }
+            if (cut.Count == 0) throw new GisError("ErrNoPipe", "断面线没有切中管段");
+            const int width = 400, height = 200, margin = 20;
+            var drawing = new Drawing(width, height);
+            double first = cut.Min(c => c.at), span = Math.Max(cut.Max(c => c.at) - first, 1);
+            double low = cut.Min(c => c.level), high = Math.Max(cut.Max(c => c.level), low + 1);
+            foreach (var c in cut)
+                drawing.Circle(margin + (c.at - first) / span * (width - 2 * margin), height - margin - (c.level - low) / (high - low) * (height - 2 * margin), Math.Max(2, Number(c.pipe.Feature, "管径") / 20));
+            return string.Concat(cut.Select(c => PipeNetwork.Row("xmlRltStr", c.pipe.Layer, c.pipe.Feature))) + "##" + Binary.Embed(drawing.Bmp());
+        });
+    }
+
+    /// <summary>The pipes of the shortest way from one feature (a pipe or a node) to another, both ends' pipes included; null when they are not connected.</summary>
+    static List<PipeNetwork.Pipe> Connect(PipeNetwork network, Layer layer0, Feature feature0, Layer layer1, Feature feature1)
+    {
+        Func<Layer, Feature, (List<string> keys, PipeNetwork.Pipe pipe)> ends = (layer, feature) =>
+        {
+            var pipe = network.Pipes.FirstOrDefault(p => p.Layer == layer && p.Feature == feature);
+            if (pipe != null) return (new List<string> { pipe.From, pipe.To }, pipe);
+            return (new List<string> { network.NodeOf(layer, feature.OID).Key }, null);
+        };
+        var a = ends(layer0, feature0);
+        var b = ends(layer1, feature1);
+        List<PipeNetwork.Pipe> best = null;
+        foreach (string from in a.keys)
+            foreach (string to in b.keys)
+            {
+                var path = network.Path(from, to);
+                if (path != null && (best == null || path.Sum(p => p.Length) < best.Sum(p => p.Length))) best = path;
+            }
+        if (best == null) return null;
+        if (a.pipe != null && !best.Contains(a.pipe)) best.Insert(0, a.pipe);
+        if (b.pipe != null && !best.Contains(b.pipe)) best.Add(b.pipe);
+        return best;
+    }
+
+    /// <summary>The pipe nearest the point within the rectangle (the picked pipe), null for none.</summary>
+    static PipeNetwork.Pipe Picked(PipeNetwork network, Request request, string dot, string rect)
+    {
+        XElement d = request.Element(dot), r = request.Element(rect);
+        if (d == null || r == null) throw new GisError("ErrParam", "缺少检索点");
+        var p = new Pt(Xml.Number(d.Element("x")?.Value), Xml.Number(d.Element("y")?.Value));
+        double x0 = Xml.Number(r.Element("xmin")?.Value), y0 = Xml.Number(r.Element("ymin")?.Value), x1 = Xml.Number(r.Element("xmax")?.Value), y1 = Xml.Number(r.Element("ymax")?.Value);
+        var box = new Region(new[] { new Pt(x0, y0), new Pt(x1, y0), new Pt(x1, y1), new Pt(x0, y1) });
+        return network.Pipes.Where(x => box.Intersects(x.Feature.geometry)).OrderBy(x => x.Feature.geometry.Distance(p)).FirstOrDefault();
+    }
+
+    /// <summary>The pipes picked at the two points: "connected#oid,oid#layer#rows" (the rows of the pipes of the way, with GeomType).</summary>
+    static string ConnectionJudge(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            var network = new PipeNetwork(map);
+            var first = Picked(network, request, "pntDot1", "dRect1");
+            var second = Picked(network, request, "pntDot2", "dRect2");
+            if (first == null || second == null) throw new GisError("ErrNoPipe", "检索点附近没有管段");
+            var path = Connect(network, first.Layer, first.Feature, second.Layer, second.Feature);
+            if (path == null) return "false##" + first.Layer.name + "#";
+            string rows = string.Concat(path.Select(p => PipeNetwork.Row("Row", p.Layer, p.Feature)));
+            return "true#" + string.Join(",", path.Select(p => p.Feature.OID)) + "#" + first.Layer.name + "#" + rows;
+        });
+    }
+
+    /// <summary>The way between two features (nBeginLayerID/nBeginOID, nEndLayerID/nEndOID): the rows of its pipes, nothing when they are not connected.</summary>
+    static string ConnectionJudgeNew(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            var network = new PipeNetwork(map);
+            Layer layer0 = map.LayerById(request.Long("nBeginLayerID")), layer1 = map.LayerById(request.Long("nEndLayerID"));
+            var path = Connect(network, layer0, layer0.Feature(request.Long("nBeginOID")), layer1, layer1.Feature(request.Long("nEndOID")));
+            return path == null ? "" : string.Concat(path.Select(p => PipeNetwork.Row("xmlRltStr", p.Layer, p.Feature)));
+        });
     }
 
     static double Number(Feature feature, string field)

@@ -256,7 +256,8 @@ namespace CityServer.GPServer {
             // names cannot collide.
             string imgName = "断面观察-" + DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".jpg";
             try {
-                List<FeatureSet> fss = client.ProfileMapAnly(server, MapPoint.fromJSON(point0), MapPoint.fromJSON(point1), Path.Combine(imageTemp, imgName));
+                // GDI+ saves the image under the path as it stands: its separators are the host's.
+                List<FeatureSet> fss = client.ProfileMapAnly(server, MapPoint.fromJSON(point0), MapPoint.fromJSON(point1), Path.Combine(imageTemp, imgName).Replace('\\', Path.DirectorySeparatorChar));
                 return WebOperationContext.Current.CreateTextResponse("{\"imgPath\":\"ProfileMapAnly/" + imgName + "\", \"featureSets\":" + Newtonsoft.Json.JsonConvert.SerializeObject(fss) + "}", "application/json; charset=utf-8");
 
             } catch (GISServerException gex) {

@@ -554,7 +554,8 @@ namespace CityServer.GPServer {
                 System.IO.Stream stream = new MemoryStream(pngBytes);
                 stream.Flush();
                 Image img = Image.FromStream(stream);
-                img.Save(saveImage);
+                // GDI+ saves the image under the path as it stands: its separators are the host's.
+                img.Save(saveImage.Replace('\\', Path.DirectorySeparatorChar));
 
                 resultObject.Add("imageUrl", httpPath);
             }
