@@ -132,5 +132,30 @@ namespace CityInterface.Tests
 
             Assert.That((string)JObject.Parse(Site.Get(Service + "/ProfileMapAnly?point0=" + Q("{\"x\":50,\"y\":50}") + "&point1=" + Q("{\"x\":60,\"y\":60}")))["error"]["details"][1], Is.EqualTo("断面线没有切中管段"));
         }
+
+        private static string[] Groups(JArray incident)
+        {
+            return incident.Where(g => g["resultList"].Any()).Select(g => (string)g["civFeatureMetaTypeName"] + "=" + string.Join(";", g["resultList"].Select(l => (string)l["layerName"] + ":" + string.Join(",", l["objectIds"])))).ToArray();
+        }
+
+        [Test]
+        public void ABrokenPipeIsClosedOffByTheValvesAroundItAndAFailedValveIsPassed()
+        {
+            Func<int, string> at = y => Service + "/IncidentOperNew?geometry=" + Q("{\"x\":150,\"y\":" + y + "}") + "&imageDisplay=100,100&mapExtent=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":100,\"ymax\":100}") +
+                "&isexactAcc=false&tolerance=5&isOpenFlg=0&barrier=&layerIDs=&invalidateValves=";
+            string near = at(1);
+            Assert.That(Groups(JArray.Parse(Site.Get(near))), Is.EqualTo(new[] { "爆管发生点=给水管线:2", "需关断设备=阀门:1,2", "受影响用户=水表:1", "受影响管段=给水管线:2,3,5" }));
+            // With V2 failed the water runs on past it to P4 and M2.
+            Assert.That(Groups(JArray.Parse(Site.Get(near + Q("阀门:2")))), Is.EqualTo(new[] { "爆管发生点=给水管线:2", "需关断设备=阀门:1", "受影响用户=水表:1,2", "受影响管段=给水管线:2,3,4,5", "失效关断设备=阀门:2" }));
+            // The pipe named: P1 between the source and V1.
+            Assert.That(Groups(JArray.Parse(Site.Get(Service + "/IncidentOperNew_SH?layerID=0&ObjID=1&isexactAcc=false&tolerance=0&invalidateValves=&isOpenFlg=0"))),
+                Is.EqualTo(new[] { "爆管发生点=给水管线:1", "需关断设备=阀门:1", "受影响管段=给水管线:1", "受影响水源=水源:1" }));
+
+            using (var response = Site.Send("GET", at(50)))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("爆管点附近没有管段"));
+            }
+        }
     }
 }

@@ -5,7 +5,10 @@
 // are cut off.
 // - WaterCloseSearch: "closed valves#users cut off#pipes cut off", each "layer:oid,oid|layer:oid";
 // - WaterCloseCoverage: "closed valves#what is cut off#<xyPoints>the region's outline</xyPoints>" (the
-//   convex hull of the cut-off pipes and users).
+//   convex hull of the cut-off pipes and users);
+// - IncidentOperNew (_SP, _SH): the valves that close off a broken pipe, and what they cut off.
+using System.Xml.Linq;
+
 namespace GisServerStandIn;
 
 static class IncidentOper
@@ -14,6 +17,55 @@ static class IncidentOper
     {
         operations["GVP_IncidentOper.WaterCloseSearch"] = request => WaterClose(request, false);
         operations["GVP_IncidentOper.WaterCloseCoverage"] = request => WaterClose(request, true);
+        operations["GVP_IncidentOper.IncidentOperNew"] = IncidentOperNew;
+        operations["GVP_IncidentOper.IncidentOperNew_SP"] = IncidentOperNew;
+        operations["GVP_IncidentOper.IncidentOperNew_SH"] = IncidentOperNew;
+    }
+
+    /// <summary>
+    /// A pipe break: the pipe nLayerID/nObjID, or the pipe of the layers LayerIDs nearest pntDot within dRect. The
+    /// trace runs from its ends through the pipes to the valves that close it off; a valve that strExtPara names
+    /// ("layer:oid,oid|...") fails and is passed. Eleven groups: the broken pipe, the valves to close, the users and
+    /// pipes cut off, the region (none), the loading points (none), the sources cut off, the failed valves passed,
+    /// the valves to open, the assisting valves and the valves already closed (none).
+    /// </summary>
+    static string IncidentOperNew(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            var network = new PipeNetwork(map);
+            PipeNetwork.Pipe broken;
+            if (request.Has("nObjID"))
+            {
+                broken = network.PipeOf(map.LayerById(request.Long("nLayerID")), request.Long("nObjID"));
+            }
+            else
+            {
+                var layers = new HashSet<long>(Xml.ParseIds(request.Str("LayerIDs")));
+                XElement d = request.Element("pntDot"), r = request.Element("dRect");
+                var p = new Pt(Xml.Number(d?.Element("x")?.Value), Xml.Number(d?.Element("y")?.Value));
+                var box = new Region(new[] { new Pt(Xml.Number(r?.Element("xmin")?.Value), Xml.Number(r?.Element("ymin")?.Value)), new Pt(Xml.Number(r?.Element("xmax")?.Value), Xml.Number(r?.Element("ymin")?.Value)),
+                    new Pt(Xml.Number(r?.Element("xmax")?.Value), Xml.Number(r?.Element("ymax")?.Value)), new Pt(Xml.Number(r?.Element("xmin")?.Value), Xml.Number(r?.Element("ymax")?.Value)) });
+                broken = network.Pipes.Where(x => (layers.Count == 0 || layers.Contains(x.Layer.id)) && box.Intersects(x.Feature.geometry))
+                    .OrderBy(x => x.Feature.geometry.Distance(p)).FirstOrDefault() ?? throw new GisError("ErrNoPipe", "爆管点附近没有管段");
+            }
+            var failed = new HashSet<string>(PipeNetwork.Parse(map, request.Str("strExtPara")).Select(v => network.NodeOf(v.layer, v.feature.OID).Key));
+            Func<string, bool> closes = k => network.NodesAt(k).Any(n => PipeNetwork.IsValve(n.Layer)) && !failed.Contains(k);
+            var cut = network.Trace(new[] { broken.From, broken.To }, closes);
+            Func<Func<PipeNetwork.Node, bool>, string> nodes = which => PipeNetwork.Group(network.Nodes.Where(n => cut.keys.Contains(n.Key) && which(n)).Select(n => (n.Layer, n.Feature)));
+            var groups = new[]
+            {
+                PipeNetwork.Group(new[] { (broken.Layer, broken.Feature) }),
+                nodes(n => PipeNetwork.IsValve(n.Layer) && closes(n.Key)),
+                nodes(n => PipeNetwork.IsUser(n.Layer)),
+                PipeNetwork.Group(cut.pipes.Append(broken).Select(x => (x.Layer, x.Feature))),
+                "", "",
+                nodes(n => PipeNetwork.IsSource(n.Layer)),
+                nodes(n => PipeNetwork.IsValve(n.Layer) && failed.Contains(n.Key)),
+                "", "", ""
+            };
+            return string.Join("#", groups);
+        });
     }
 
     /// <summary>The pipes and users cut off from the sources when the valves are closed.</summary>
