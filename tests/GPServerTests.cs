@@ -365,5 +365,31 @@ namespace CityInterface.Tests
             HealthResults();
             Assert.That(JArray.Parse(Site.Get(Service + "/GetAreaNameList")).Select(n => (string)n), Is.EqualTo(new[] { "东片", "西片" }));
         }
+
+        /// <summary>A child's text of the data contract's XML answer, by its local name.</summary>
+        private static string Of(System.Xml.Linq.XElement answer, string name)
+        {
+            return answer.Elements().First(e => e.Name.LocalName == name).Value;
+        }
+
+        [Test]
+        public void TheUsersOfTheDevicesAreFoundAndTheirRecordsReadOrExportedAndAnUnknownTableRefused()
+        {
+            GisMaps.Put("sample");
+            // The valve V1 (OID 1) serves the users A001 and A002 (records 1 and 2 of 用户信息).
+            var ids = System.Xml.Linq.XElement.Parse(Site.Get(Service + "/sample/QueryUserIdsByDevIds?AuxTableName=" + Q("用户信息") + "&LayerID=0&IDs=1"));
+            Assert.That(Of(ids, "IsSuccess") + ":" + Of(ids, "IDs"), Is.EqualTo("true:1,2"));
+
+            var users = System.Xml.Linq.XElement.Parse(Site.Get(Service + "/sample/QueryUserInfoByUserIds?AuxTableName=" + Q("用户信息") + "&LayerID=0&IDs=1,2&Fields=" + Q("户号,用户名") + "&ExportFlag=0"));
+            var rows = users.Elements().First(e => e.Name.LocalName == "UserInfos").Elements()
+                .Select(r => r.Elements().ToDictionary(p => Of(p, "Key"), p => Of(p, "Value")));
+            Assert.That(rows.Select(u => u["户号"] + ":" + u["用户名"]), Is.EqualTo(new[] { "A001:张三", "A002:李四" }));
+            var exported = System.Xml.Linq.XElement.Parse(Site.Post(Service + "/sample/QueryUserInfoByUserIds", "AuxTableName=" + Q("用户信息") + "&LayerID=0&IDs=2&Fields=" + Q("用户名,电话") + "&ExportFlag=1", "application/x-www-form-urlencoded"));
+            Assert.That(Of(exported, "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Of(exported, "ExportURL"), Does.Contain("爆管影响用户"));
+
+            var refused = System.Xml.Linq.XElement.Parse(Site.Get(Service + "/sample/QueryUserIdsByDevIds?AuxTableName=" + Q("维修") + "&LayerID=0&IDs=1"));
+            Assert.That(Of(refused, "IsSuccess") + ":" + Of(refused, "Msg"), Is.EqualTo("false:ErrTableNotExist"));
+        }
     }
 }

@@ -45,6 +45,7 @@ static class Program
         // 030's GP service: sections, patrol results and closed-valve analyses.
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
+        UserQueryOper.Register(Operations);
 
         foreach (int port in ports)
         {
