@@ -157,5 +157,41 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("爆管点附近没有管段"));
             }
         }
+
+        [Test]
+        public void AQuerysFeaturesAreExportedToAnExcelFileAndAConditionOnAnUnknownFieldIsRefused()
+        {
+            string query = Service + "/0/queryExport?geometryType=&geometry=&inSR=0&bufdistance=0&text=&spatialRel=&outSR=0&orderby=&outFields=" + Q("编号,管径") + "&where=";
+            string fileName = (string)JObject.Parse(Site.Get(query + Q("管径 > 100")))["fileName"];
+            string file = Directory.GetFiles(Path.Combine(GisMaps.Folder, "..", "..", "web"), fileName, SearchOption.AllDirectories).Single();
+            try
+            {
+                byte[] xls = Site.GetBytes(Service + "/0/queryExport/" + fileName);
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(xls)).GetSheetAt(0);
+                Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r).GetCell(0) + ":" + sheet.GetRow(r).GetCell(1)), Is.EqualTo(new[] { "编号:管径", "P1:300", "P2:200", "P3:200" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            // By the features' ids.
+            fileName = (string)JObject.Parse(Site.Post(Service + "/0/QueryExportbyObjectIDs", "objectIds=4,5&outField=" + Q("编号"), "application/x-www-form-urlencoded"))["fileName"];
+            file = Directory.GetFiles(Path.Combine(GisMaps.Folder, "..", "..", "web"), fileName, SearchOption.AllDirectories).Single();
+            try
+            {
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(File.ReadAllBytes(file))).GetSheetAt(0);
+                Assert.That(Enumerable.Range(1, sheet.LastRowNum).Select(r => sheet.GetRow(r).GetCell(0).ToString()), Is.EqualTo(new[] { "P4", "P5" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            using (var response = Site.Send("GET", query + Q("口径 > 100")))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("查询条件中的字段不存在：口径"));
+            }
+        }
     }
 }

@@ -46,6 +46,7 @@ static class Program
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
         UserQueryOper.Register(Operations);
+        ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
 
         foreach (int port in ports)
         {
