@@ -193,5 +193,61 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("查询条件中的字段不存在：口径"));
             }
         }
+
+        /// <summary>Adds features to a layer of the map document waternet as the stand-in keeps it.</summary>
+        private static void AddFeatures(int layer, params string[] features)
+        {
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            foreach (string feature in features)
+                ((JArray)map["layers"][layer]["features"]).Add(JObject.Parse(feature));
+            File.WriteAllText(path, map.ToString());
+        }
+
+        [Test]
+        public void TheTopologyChecksFindLoosePointsAndLinesTooClosePointsAndOverlappingLinesAndStepThroughThePipes()
+        {
+            AddFeatures(1, "{\"OID\":3,\"attributes\":{\"编号\":\"V3\"},\"geometry\":{\"x\":50,\"y\":50}}");
+            AddFeatures(0, "{\"OID\":6,\"attributes\":{\"编号\":\"P6\"},\"geometry\":{\"paths\":[[[0,200],[50,200]]]}}",
+                "{\"OID\":7,\"attributes\":{\"编号\":\"P7\"},\"geometry\":{\"paths\":[[[20,0],[60,0]]]}}");
+            // The checks' GET forms are not operations of the contract: the form goes in the POST body.
+            Func<string, string[]> check = query => JArray.Parse(Site.Post(Service + "/" + query.Split('?')[0], query.Split('?')[1], "application/x-www-form-urlencoded")).Select(i => (string)i).ToArray();
+            Assert.That(check("CheckiIsolatedPnt?nlayerId=1&geometry="), Is.EqualTo(new[] { "1", "3" }));
+            Assert.That(check("CheckiIsolatedLine?nlayerId=0&geometry=" + Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":500,\"ymax\":500}")), Is.EqualTo(new[] { "2", "6", "7" }));
+            // Valves and meters within 150 of each other: V1 and V3, V1 and M1, V2 and M1, V2 and M2; of one layer alone V1 and V3.
+            Assert.That(check("OverlapCheck?LayerID=1,2&dTolerance=150&bCrossLayer=true&bExcludeNeighbour=false&bOnlyIsolated=false&nGeomType="), Is.EqualTo(new[] { "4", "1:1,1:3", "1:1,2:1", "1:2,2:1", "1:2,2:2" }));
+            Assert.That(check("OverlapCheck?LayerID=1,2&dTolerance=150&bCrossLayer=false&bExcludeNeighbour=false&bOnlyIsolated=false&nGeomType="), Is.EqualTo(new[] { "1", "1:1,1:3" }));
+            Assert.That(check("OverlapLineCheck?LayerID=0&dTolerance=0.01&bCrossLayer=false&nGeomType="), Is.EqualTo(new[] { "1", "0:1,0:7" }));
+
+            // Two steps from P1: P2 to (200,0), then P3 and P5 (P7 lies on P1 but meets no end).
+            JArray steps = JArray.Parse(Site.Post(Service + "/TopoDegreeCheck", "nLayerId=0&nOID=1&nLevel=2", "application/x-www-form-urlencoded"));
+            Assert.That(steps.Where(s => (string)s["geometryType"] == "civGeometryPoint").Select(s => (int)s["nLevel"] + "@" + (double)s["geometry"]["x"] + "," + (double)s["geometry"]["y"]),
+                Is.EqualTo(new[] { "1@200,0", "2@300,0", "2@200,100" }));
+            Assert.That(steps.Count(s => (string)s["geometryType"] == "civGeometryPolyline"), Is.EqualTo(3));
+
+            using (var response = Site.Send("POST", Service + "/TopoDegreeCheck", "nLayerId=0&nOID=9&nLevel=2", "application/x-www-form-urlencoded"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层给水管线中没有要素：9"));
+            }
+        }
+
+        [Test]
+        public void TheAttributeChecksFindRepeatedValuesAndJointsOfDifferentDiametersAndAFieldTheLayerLacksIsRefused()
+        {
+            // The checks' GET forms are not operations of the contract: the form goes in the POST body.
+            Func<string, string, JArray> check = (operation, form) => JArray.Parse(Site.Post(Service + "/" + operation, form, "application/x-www-form-urlencoded"));
+            Assert.That(check("CheckRepeatValue", "nlayerId=0&strFieldName=" + Q("管径")).Select(i => (string)i), Is.EqualTo(new[] { "1", "200:2,3" }));
+            // The tee at (200,0) joins P2, P3 (200) and P5 (40); the reducers at (100,0) and (300,0) are two pipes each.
+            string diameters = "strCheckLayerID=0&bConsiderCorner=false&bFour=false&bEqualNo=false&geometry=&bThree=true&bBigSmall=";
+            Assert.That(check("CheckPipeDiameter", diameters + "false").Select(i => (string)i), Is.EqualTo(new[] { "1", "200,0:2,3,5" }));
+            Assert.That((string)check("CheckPipeDiameter", diameters + "true")[0], Is.EqualTo("3"));
+
+            using (var response = Site.Send("POST", Service + "/CheckRepeatValue", "nlayerId=0&strFieldName=" + Q("口径"), "application/x-www-form-urlencoded"))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层给水管线中没有字段：口径"));
+            }
+        }
     }
 }

@@ -42,10 +42,11 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
-        // 030's GP service: sections, patrol results and closed-valve analyses.
+        // 030's GP service: its analyses, checks and exports.
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
         UserQueryOper.Register(Operations);
+        CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
 
         foreach (int port in ports)
