@@ -45,6 +45,10 @@ static class Program
         // 030's GP service: its analyses, checks and exports.
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
+        TorveZaOper.Register(Operations);
+        EditEntityOper.Register(Operations);
+        VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
         UserQueryOper.Register(Operations);
         CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
