@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.ServiceModel;
+using System.ServiceModel.Web;
+using System.Text;
+using Peldavia.MapGISCitySvr.AuxData;
+using Peldavia.MapGISCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Map;
+using Peldavia.MapgisK9.GisSever.Client;
+using Peldavia.MapgisK9.GisSever.Client.BasDefine;
+using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
+
+namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
+{
+    /// <summary>
+    /// 辅助数据服务插件：301的AuxDataService按加载码AuxData（Assembly.xml）加载，经地图服务的GIS服务器
+    /// 以本部件的操作参数（PwAuxTblInfo、PwQueryAuxAttOpr、PwDevQueryByAuxInfoOpr、PwAuxQueryByAuxConOpr、PwQueryOpr）完成。
+    /// 尚未写出的成员返回501 Not Implemented。
+    /// </summary>
+    public class AuxData : IAuxDataFactory, IServiceFactory, ICloneable
+    {
+        public object Clone()
+        {
+            return new AuxData();
+        }
+
+        private static WebFaultException Pending()
+        {
+            return new WebFaultException(HttpStatusCode.NotImplemented);
+        }
+
+        /// <summary>
+        /// 向地图服务的GIS服务器发送操作：返回结果串（头部之后的部分）；失败时返回null，message为错误码与说明
+        /// </summary>
+        private static string Send(string mapServerName, BaseSerialOper oper, out string message)
+        {
+            MapInfo map = SvrTool.GetMapInfo(mapServerName);
+            if (map == null)
+            {
+                throw new FaultException("服务不存在");
+            }
+            GisSeverClient client = new GisSeverClient();
+            client.InitWebSvr(map.LayersInfo.MapDataSource.DSN, int.Parse(map.LayersInfo.MapDataSource.Aux1), "", false);
+            oper.mapName = map.LayersInfo.MapDataSource.Aux2;
+            BaseResultInfo result = client.SendRequest(oper);
+            if (result.ErrFlag != 1)
+            {
+                message = result.RtnCode + ":" + result.ErrDisc;
+                return null;
+            }
+            message = "";
+            return result.rtnData == null ? "" : Encoding.Default.GetString(result.rtnData, 0, result.rtnData.Length);
+        }
+
+        /// <summary>
+        /// 服务器返回的记录行（元素名为字段名）转为要素集
+        /// </summary>
+        private static FindResult ToFindResult(string rows, long layerId)
+        {
+            FindResult find = new FindResult();
+            find.layerId = (int)layerId;
+            DataSet ds;
+            Tools.GetDSFromXML("<Records>" + rows + "</Records>", out ds);
+            List<Feature> features = new List<Feature>();
+            if (ds != null && ds.Tables.Count > 0)
+            {
+                foreach (DataRow row in ds.Tables[0].Rows)
+                {
+                    Feature feature = new Feature();
+                    feature.Attributes.Atts = ds.Tables[0].Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => row[c].ToString());
+                    features.Add(feature);
+                }
+            }
+            find.Features = features.ToArray();
+            find.totalRcdNum = features.Count;
+            return find;
+        }
+
+        /// <summary>
+        /// 由过滤条件组织查询参数：图层、属性条件与空间范围（矩形、多边形）
+        /// </summary>
+        private static void SetQuery(PwQueryOpr oper, FILTER_CON filterCon)
+        {
+            oper.DataLst[0].layerid = filterCon.LayerCon.LayerLst[0];
+            oper.DataLst[0].strCondition = filterCon.FieldCon.StandardFieldCon;
+            Geometry geom = filterCon.GeomCon.Geom;
+            if (geom is Envelope)
+            {
+                Envelope rect = (Envelope)geom;
+                oper.nGeomType = (short)QUERY_RTYPE.QUERY_RECT;
+                oper.rect = new D_Rect { xmin = rect.XMin, ymin = rect.YMin, xmax = rect.XMax, ymax = rect.YMax };
+            }
+            else if (geom is Polygon)
+            {
+                MapPoint[] pts = ((Polygon)geom).Pts(0);
+                oper.nGeomType = (short)QUERY_RTYPE.QUERY_POLYGON;
+                oper.pPolyXY = pts.Select(p => new D_Dot { x = p.X, y = p.Y }).ToArray();
+                oper.nPolyLen = pts.Length;
+            }
+        }
+
+        /// <summary>
+        /// "数量#ID,ID"形式的查询结果
+        /// </summary>
+        private static GetAuxDataIDsResult ToIDs(string reply, string message, string tableName)
+        {
+            GetAuxDataIDsResult result = new GetAuxDataIDsResult();
+            result.tableName = tableName;
+            if (reply == null)
+            {
+                result.Msg = message;
+                return result;
+            }
+            int pos = reply.IndexOf('#');
+            string ids = pos < 0 ? reply : reply.Substring(pos + 1);
+            result.OIDs = ids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            result.isSuccess = true;
+            return result;
+        }
+
+        public AuxEditResult _AuxRecordEdit(string ServerName, auxTblRecordEdit auxTblReocrdEdit)
+        {
+            PwAuxTblInfo oper = new PwAuxTblInfo();
+            oper.nLayerID = auxTblReocrdEdit.nLayerID;
+            oper.nFeatureOID = auxTblReocrdEdit.nFeatureOID;
+            oper.strAuxTblName = auxTblReocrdEdit.strAuxTblName;
+            oper.strAuxRecordOIDs = auxTblReocrdEdit.strAuxRecordOIDs;
+            oper.strAuxReocrd = auxTblReocrdEdit.strAuxReocrd;
+            switch (auxTblReocrdEdit.auxRecordOpr)
+            {
+                case "DELETE_RECORD":
+                    oper.opName = "GVP_QueryOper.DelAuxRecord";
+                    break;
+                case "UPDATE_RECORD":
+                    oper.opName = "GVP_QueryOper.UpdateAuxRecord";
+                    break;
+                default:
+                    oper.opName = "GVP_QueryOper.AddAuxRecord";
+                    break;
+            }
+            string message;
+            string reply = Send(ServerName, oper, out message);
+            AuxEditResult result = new AuxEditResult();
+            result.Success = reply != null;
+            // 新增记录返回其OID，修改与删除返回所操作的记录
+            result.OID = reply == null ? null : oper.opName == "GVP_QueryOper.AddAuxRecord" ? reply : auxTblReocrdEdit.strAuxRecordOIDs;
+            return result;
+        }
+
+        public AuxDataResult _QueryAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs)
+        {
+            PwQueryAuxAttOpr oper = new PwQueryAuxAttOpr();
+            oper.opName = "GVP_QueryOper.QueryAuxAttByIDs";
+            oper.nLayerID = layerId;
+            oper.strAuxTableName = strAuxTableName;
+            oper.strAuxIDs = strAuxIDs;
+            oper.strDisplayFld = "";
+            string message;
+            string reply = Send(mapServerName, oper, out message);
+            AuxDataResult result = new AuxDataResult();
+            if (reply == null)
+            {
+                result.result.Add(new FindResult(message));
+                return result;
+            }
+            result.result.Add(ToFindResult(reply, layerId));
+            result.Success = true;
+            return result;
+        }
+
+        public FindResult _DevQueryByAuxInfo(string mapServerName, string layerId, string AuxTableName, string strOID, short bRecord)
+        {
+            PwDevQueryByAuxInfoOpr oper = new PwDevQueryByAuxInfoOpr();
+            oper.opName = "GVP_QueryOper.DevQueryByAuxInfo";
+            oper.nLayerID = layerId;
+            oper.strAuxName = AuxTableName;
+            oper.strArrOIDs = strOID;
+            oper.bRecord = bRecord;
+            string message;
+            string reply = Send(mapServerName, oper, out message);
+            if (reply == null)
+            {
+                return new FindResult(message);
+            }
+            // 每个要素的OID，bRecord为1时带其关联的附属记录OID（"要素OID:记录OID"）
+            FindResult find = new FindResult();
+            find.layerId = int.Parse(layerId);
+            find.Features = reply.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(item =>
+            {
+                Feature feature = new Feature();
+                string[] parts = item.Split(':');
+                feature.Attributes.Atts = new Dictionary<string, string> { { "OID", parts[0] } };
+                if (parts.Length > 1)
+                {
+                    feature.Attributes.Atts.Add(AuxTableName + ".OID", parts[1]);
+                }
+                return feature;
+            }).ToArray();
+            find.totalRcdNum = find.Features.Length;
+            return find;
+        }
+
+        public GetAuxDataIDsResult _GetAuxDataIDs(FILTER_CON filterCon, string strAuxTableName, string strCon)
+        {
+            PwAuxQueryByAuxConOpr oper = new PwAuxQueryByAuxConOpr();
+            oper.opName = "GVP_QueryOper.QueryAuxDataIDs";
+            SetQuery(oper, filterCon);
+            oper.strAuxTableName = strAuxTableName;
+            oper.strCon = strCon;
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            return ToIDs(reply, message, strAuxTableName);
+        }
+
+        public GetAuxDataIDsResult _GetDataIDs(FILTER_CON filterCon)
+        {
+            PwQueryOpr oper = new PwQueryOpr();
+            oper.opName = "GVP_QueryOper.QueryDataIDs";
+            SetQuery(oper, filterCon);
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            return ToIDs(reply, message, null);
+        }
+
+        #region 尚未写出的成员
+        public GetAuxLayersResult _GetAuxLayerList(string mapServerName) { throw Pending(); }
+        public AuxDataList _GetAuxDataList(AuxDataInfo info) { throw Pending(); }
+        public AuxDataResult _GetAuxData(AuxDataInfo info) { throw Pending(); }
+        public UnnFindResult _UnnConAsk(UNN_FILTER_CON filterCon) { throw Pending(); }
+        public AuxDataResult _GetAuxDataByCon(FILTER_CON filterCon) { throw Pending(); }
+        public AuxTblAttStru _GetAuxTblAttStru(string ServerName, string layerId, string auxTabName) { throw Pending(); }
+        public AuxAttStru GetAuxDataAttStru(string mapServerName, string strLayerID, string strAuxTabName) { throw Pending(); }
+        public AuxDataResult _AuxQueryByAuxCon(FILTER_CON filterCon, string strAuxTableName, string strCon) { throw Pending(); }
+        public AuxTablesInfo _GetAuxDataTablesInfo(string mapServerName, string layerId) { throw Pending(); }
+        public GetAuxDataResult _GetAuxTableData(string mapServerName, string LayerId, string OIDs, string tableName, string paging) { throw Pending(); }
+        public ExportResult _ExportTableData(string mapServerName, string LayerId, string OIDs, string tableName) { throw Pending(); }
+        public ExportDataResult _ExportAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs) { throw Pending(); }
+        public AuxDataResult _QueryAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
+        public ExportDataResult _ExportAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
+        public SpaceInfoResult _QueryPntSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
+        public SpaceInfoResult _QueryLinSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
+        public AuxDataResult _QueryDataAttByIDs(string mapServerName, long layerId, string strOIDs) { throw Pending(); }
+        public ExportDataResult _ExportDataAttByIDs(string mapServerName, long layerId, string strOIDs) { throw Pending(); }
+        public FldValuesResult _GetDataFldValues(FILTER_CON filterCon, string fldName) { throw Pending(); }
+        public FldValuesResult _GetAuxDataFldValues(FILTER_CON filterCon, string fldName, string auxTblName, string auxCon) { throw Pending(); }
+        public GetAuxDataIDsResult _GetDevIDsLinkedAuxData(FILTER_CON filterCon, string auxTblName) { throw Pending(); }
+        public string _ExportAuxDataByAuxIDs(string mapSvrName, long nLayerID, string auxTblName, string auxIDs) { throw Pending(); }
+        #endregion
+    }
+}
