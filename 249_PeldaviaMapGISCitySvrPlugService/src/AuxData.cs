@@ -86,7 +86,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             oper.DataLst[0].layerid = filterCon.LayerCon.LayerLst[0];
             oper.DataLst[0].strCondition = filterCon.FieldCon.StandardFieldCon;
-            Geometry geom = filterCon.GeomCon.Geom;
+            var geom = filterCon.GeomCon.Geom;
             if (geom is Envelope)
             {
                 Envelope rect = (Envelope)geom;
