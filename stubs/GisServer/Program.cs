@@ -47,8 +47,8 @@ static class Program
         IncidentOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
-        TaskOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
 
         foreach (int port in ports)
         {
