@@ -8,6 +8,7 @@ using System.ServiceModel.Activation;
 using System.Runtime.Serialization;
 using System.IO;
 using System.Collections.Specialized;
+using HttpMultipartParser = CityServer.Lawer.HttpMultipartParser;
 
 namespace Peldavia.MapGISCitySvr.InfoExchange
 {
@@ -351,9 +352,9 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
         {
             OperationResult retOpt = new OperationResult();
             FileName = System.Uri.UnescapeDataString(FileName); 
-            string filePath = EnvironmentTool.OutFilesUploadPath + "ProjectUpFiles\\" + ProjectUID + "\\" + FileName;
-            string projectFolder = EnvironmentTool.OutFilesUploadPath + "ProjectUpFiles\\" + ProjectUID;
-            if (IsUnderFolder(EnvironmentTool.OutFilesUploadPath + "ProjectUpFiles\\", projectFolder)
+            string filePath = EnvironmentTool.OutFilesUploadPath + "ProjectManager\\" + ProjectUID + "\\" + FileName;
+            string projectFolder = EnvironmentTool.OutFilesUploadPath + "ProjectManager\\" + ProjectUID;
+            if (IsUnderFolder(EnvironmentTool.OutFilesUploadPath + "ProjectManager\\", projectFolder)
                 && IsUnderFolder(projectFolder, filePath)
                 && File.Exists(filePath))
             {
@@ -371,8 +372,8 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
 
         private static bool IsUnderFolder(string baseFolder, string path)
         {
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -20,7 +20,7 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
         public void ActionUpload(string filePath, byte[] fileContext, bool isAppend)
         {
             string dllFullFolderName = "";
-            dllFullFolderName = System.IO.Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Replace("file:///", ""))).FullName;
+            dllFullFolderName = System.IO.Directory.GetParent(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath)).FullName;
             if (!IsUnderFolder(dllFullFolderName, dllFullFolderName + "\\" + filePath))
             {
                 throw new ArgumentException("文件路径无效", "filePath");
@@ -53,8 +53,8 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
 
         private static bool IsUnderFolder(string baseFolder, string path)
         {
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -8,7 +8,7 @@ using System.Xml;
 using System.IO;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 using System.Data.OracleClient;
 using System.Data.SqlClient;
 using System.Xml.Serialization;

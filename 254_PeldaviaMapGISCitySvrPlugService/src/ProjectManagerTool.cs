@@ -8,7 +8,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.InfoExchange;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
@@ -26,7 +26,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult AddProjectManager(Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo info)
         {
-            string xmlpath = new InfoExchange.InfoExchangeService().GetConfigDic();
+            string xmlpath = new Peldavia.MapGISCitySvr.InfoExchange.InfoExchangeService().GetConfigDic();
             List<string> upLoadList = new List<string>();
             string fileName = xmlpath + info.serverName + "_ProjectM.xml";
             string temp = fileName;
@@ -97,7 +97,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 throw new FaultException("添加工程管理信息失败,可能原因是" + er.Message);
             }
-            InfoExchange.ProjectManagerResult bcResult = new InfoExchange.ProjectManagerResult();
+            Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult bcResult = new Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult();
             eachInfoResult = new EachProjectManager();
             eachInfoResult.Success = "true";
             eachInfoResult.Message = "添加工程管理信息成功";
@@ -113,11 +113,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult ModifyProjectManager(Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo info)
         {
-            InfoExchange.ProjectManagerResult bcResult = new InfoExchange.ProjectManagerResult();
-            InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
+            Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult bcResult = new Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult();
+            Peldavia.MapGISCitySvr.InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
             eachInfoResult.Success = "true";
             eachInfoResult.Message = "工程管理信息更新成功";
-            string xmlpath = new InfoExchange.InfoExchangeService().GetConfigDic();
+            string xmlpath = new Peldavia.MapGISCitySvr.InfoExchange.InfoExchangeService().GetConfigDic();
             string fileName = xmlpath + info.serverName + "_ProjectM.xml";
             string filesPath = EnvironmentTool.GISSchemaPath + "ProjectManagerTemp.xsd";
             if (!File.Exists(fileName))
@@ -233,11 +233,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult DeleteProjectManager(Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo info)
         {
-            InfoExchange.ProjectManagerResult bcResult = new InfoExchange.ProjectManagerResult();
-            InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
+            Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult bcResult = new Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult();
+            Peldavia.MapGISCitySvr.InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
             eachInfoResult.Success = "true";
             eachInfoResult.Message = "工程管理信息删除成功";
-            string xmlpath = new InfoExchange.InfoExchangeService().GetConfigDic();
+            string xmlpath = new Peldavia.MapGISCitySvr.InfoExchange.InfoExchangeService().GetConfigDic();
             string fileName = xmlpath + info.serverName + "_ProjectM.xml";
             string filesPath = EnvironmentTool.GISSchemaPath + "ProjectManagerTemp.xsd";
             if (!File.Exists(fileName))
@@ -305,8 +305,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult QueryProjectManager(Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo info)
         {
-            InfoExchange.ProjectManagerResult bcResult = new InfoExchange.ProjectManagerResult();
-            string xmlpath = new InfoExchange.InfoExchangeService().GetConfigDic();
+            Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult bcResult = new Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerResult();
+            string xmlpath = new Peldavia.MapGISCitySvr.InfoExchange.InfoExchangeService().GetConfigDic();
             string fileName = xmlpath + info.serverName + "_ProjectM.xml";
             string filesPath = EnvironmentTool.GISSchemaPath + "ProjectManagerTemp.xsd";
             if (!File.Exists(fileName))
@@ -387,7 +387,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         foreach (XElement singeind in node)
                         {
-                            InfoExchange.EachProjectManager eachManager = new EachProjectManager();
+                            Peldavia.MapGISCitySvr.InfoExchange.EachProjectManager eachManager = new EachProjectManager();
                             eachManager.Success = "true";
                             eachManager.Message = "工程管理信息查询成功";
                             eachManager.GUID = singeind.Element("GUID").Value;
@@ -408,7 +408,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             {
                                 foreach (string file in Directory.GetFiles(filesPath1))
                                 {
-                                    string name = file.Split('\\').Last();
+                                    string name = Path.GetFileName(file);
                                     string filepath = "UpLoadFiles/ProjectManager/" + eachManager.GUID.ToString() + "/" + name;
                                     eachManager.upLoadFile.Add(filepath);
                                 }
@@ -428,7 +428,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             }
             else
             {
-                InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
+                Peldavia.MapGISCitySvr.InfoExchange.EachProjectManager eachInfoResult = new EachProjectManager();
                 eachInfoResult.Success = "false";
                 eachInfoResult.Message = "工程管理信息查询失败,按所选条件无法查询到信息";
                 bcResult.projectManagerResult.Add(eachInfoResult);
@@ -460,7 +460,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             textWriter.Close();
         }
 
-        private InfoExchange.ProjectManagerInfo TrantNullField(InfoExchange.ProjectManagerInfo info)
+        private Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo TrantNullField(Peldavia.MapGISCitySvr.InfoExchange.ProjectManagerInfo info)
         {
             if (string.IsNullOrEmpty(info.projectNo)) { info.projectNo = ""; }
             if (string.IsNullOrEmpty(info.projectInfor)) { info.projectInfor = ""; }
@@ -511,7 +511,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             try
             {
-                string root = Path.GetFullPath(folder).TrimEnd('\\') + "\\";
+                string root = Path.GetFullPath(folder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                 return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)
