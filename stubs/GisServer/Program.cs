@@ -49,6 +49,7 @@ static class Program
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         AttQueryOper.Register(Operations);
+        TaskOper.Register(Operations);
 
         foreach (int port in ports)
         {
