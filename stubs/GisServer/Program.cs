@@ -55,8 +55,6 @@ static class Program
         UserQueryOper.Register(Operations);
         CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
-        AttQueryOper.Register(Operations);
-        TaskOper.Register(Operations);
 
         foreach (int port in ports)
         {
