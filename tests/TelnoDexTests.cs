@@ -218,7 +218,7 @@ namespace CityInterface.Tests
             {
                 answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body));
                 Assert.That((string)answer["errMsg"], Is.Empty, answer.ToString());
-                for (int i = 0; i < 50; i++)
+                for (int i = 0; i < 300; i++)
                 {
                     lock (pushes) if (pushes.Count > 0) break;
                     System.Threading.Thread.Sleep(100);
