@@ -21,6 +21,8 @@ namespace GisServerStandIn;
 static class Program
 {
     static readonly Dictionary<string, Func<Request, string>> Operations = new Dictionary<string, Func<Request, string>>();
+    /// <summary>The operations whose result is binary (a map image): the header, the result's length, '#' and the bytes.</summary>
+    static readonly Dictionary<string, Func<Request, byte[]>> BinaryOperations = new Dictionary<string, Func<Request, byte[]>>();
 
     static int Main(string[] args)
     {
@@ -42,6 +44,8 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
+        MapServerOper.Register(Operations, BinaryOperations);
+        FeatureQueryOper.Register(Operations);
 
         foreach (int port in ports)
         {
@@ -77,7 +81,9 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body)));
+        byte[] image;
+        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body), out image));
+        if (image != null) reply = reply.Concat(image).ToArray();
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
@@ -86,8 +92,9 @@ static class Program
     }
 
     /// <summary>The reply to one request: the header and the operation's result, or the error header.</summary>
-    public static string Answer(string text)
+    public static string Answer(string text, out byte[] image)
     {
+        image = null;
         // The clients send the serializer's whole buffer: the XML ends at the first NUL.
         int end = text.IndexOf('\0');
         if (end >= 0) text = text.Substring(0, end);
@@ -101,11 +108,17 @@ static class Program
             return Error("ErrXmlParse", "请求不是有效的XML：" + e.Message);
         }
         Func<Request, string> operation;
-        if (!Operations.TryGetValue(request.Str("opName") ?? "", out operation))
+        Func<Request, byte[]> binary;
+        byte[] drawn = null;
+        if (BinaryOperations.TryGetValue(request.Str("opName") ?? "", out binary))
+            operation = r => { drawn = binary(r); return drawn.Length + "#"; };
+        else if (!Operations.TryGetValue(request.Str("opName") ?? "", out operation))
             return Error("ErrOperNotSupport", "不支持的操作：" + request.Str("opName"));
         try
         {
-            return "<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#" + operation(request);
+            string result = "<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#" + operation(request);
+            image = drawn;
+            return result;
         }
         catch (GisError e)
         {
