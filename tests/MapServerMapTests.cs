@@ -10,7 +10,7 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 059_CityServerMapServer's map service jobs (rest/services/mapserver.svc) on the map service
-    /// drawing (ConfCenter/default/MapServers/drawing.civs, its document tests/GisMaps/drawing.json,
+    /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
     /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区; tiles of 256
@@ -19,7 +19,7 @@ namespace CityInterface.Tests
     [TestFixture]
     public class MapServerMapTests
     {
-        private const string Map = "/rest/services/mapserver.svc/drawing";
+        private const string Map = "/rest/services/mapserver.svc/mapdrawing";
 
         private static string Q(string value)
         {
@@ -29,7 +29,7 @@ namespace CityInterface.Tests
         [SetUp]
         public void FreshMap()
         {
-            GisMaps.Put("drawing");
+            GisMaps.Put("mapdrawing");
         }
 
         private static Bitmap Image(string path)
