@@ -171,5 +171,28 @@ namespace CityInterface.Tests
             // A condition on a field the layer lacks: the GIS server refuses it and the query answers nothing.
             Assert.That(Site.Get(Map + "/1/query?f=json&outFields=*&where=" + Q("埋深>1")), Is.Empty);
         }
+
+        [Test]
+        public void StatisticsGroupAndSumInTheAreaFieldLimitsAndCollectionsCountTheDevicesAndAnUnknownFieldIsRefused()
+        {
+            string all = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            JObject sums = JObject.Parse(Site.Get(Map + "/1/simpleStatistics?statisticField=口径&statisticType=sum&groupField=管材" + all));
+            Assert.That(sums["features"].Select(f => (string)f["attributes"]["管材"] + ":" + (string)f["attributes"]["口径_求和"]), Is.EquivalentTo(new[] { "PE:200", "球墨铸铁:300" }));
+            string south = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":100}");
+            JObject count = JObject.Parse(Site.Get(Map + "/1/simpleStatistics?statisticField=口径&statisticType=count&groupField=管材" + south));
+            Assert.That(count["features"].Select(f => (string)f["attributes"]["管材"] + ":" + (string)f["attributes"]["口径_计数"]), Is.EqualTo(new[] { "PE:1" }));
+            Assert.That(Status(Map + "/1/simpleStatistics?statisticField=口径&statisticType=sum&groupField=埋深" + all), Is.Not.EqualTo(HttpStatusCode.OK));
+
+            JObject limits = JObject.Parse(Site.Get(Map + "/0/GetFieldLimit?fields=口径" + all));
+            Assert.That((string)limits["data"][0]["maxValue"] + "," + (string)limits["data"][0]["minValue"] + "," + (string)limits["data"][0]["sumValue"], Is.EqualTo("300,100,400"));
+            Assert.That(limits["data"][0]["existingValues"].Select(v => (string)v), Is.EqualTo(new[] { "100", "300" }));
+
+            // The lines' length and the other devices' count, of the features that reach into the area.
+            JObject pipes = JObject.Parse(Site.Get(Map + "/1/equipmentCollect?x=1" + south));
+            Assert.That(pipes["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "管线:300" }));
+            string west = Q("{\"rings\":[[[0,0],[200,0],[200,200],[0,200],[0,0]]]}");
+            JObject devices = JObject.Parse(Site.Get(Map + "/DevCollect?layerIds=0,1&geometry=" + west));
+            Assert.That(devices["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:1", "管线:300" }));
+        }
     }
 }

@@ -46,6 +46,7 @@ static class Program
         HitDetectOper.Register(Operations);
         MapServerOper.Register(Operations, BinaryOperations);
         FeatureQueryOper.Register(Operations);
+        StatOper.Register(Operations);
 
         foreach (int port in ports)
         {

@@ -1,0 +1,141 @@
+// The statistics of the GIS server stand-in that 059's map service sends (GVP_StatOper.TotalStat):
+// the features of a layer that the condition (qCon) and the area (rType 1 rectangle rect, 4
+// polygon pPolyXy, 0 none) select, grouped by the class fields (pClsFlds: by value, or clsStyle 2
+// by the sections of sectData "start,inclusive,end,inclusive|...", named "start-end"), with each
+// statistic field (stFlds) by its style (stStyle: 1 count, 3 sum, 5 max, 6 min, 7 average, 9
+// standard deviation) in a column "<field>_计数", "_求和", "_最大值", "_最小值", "_平均值", "_标准差":
+// "rows#columns#" and the rows. GVP_StatOper.GetStatFieldInfo: for each field of strExtPara, over the
+// features of the query layer in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
+// GVP_QueryOper.EquipmentCollect and DevCollect (a layer, or the layers of strCollectLayers, in the
+// area): a row a layer, its name (图层名称) and 统计结果: the lines' length, the other features' count.
+using System.Globalization;
+using System.Xml.Linq;
+
+namespace GisServerStandIn;
+
+static class StatOper
+{
+    static readonly Dictionary<string, string> Suffix = new Dictionary<string, string>
+    {
+        ["1"] = "_计数", ["3"] = "_求和", ["5"] = "_最大值", ["6"] = "_最小值", ["7"] = "_平均值", ["9"] = "_标准差"
+    };
+
+    public static void Register(Dictionary<string, Func<Request, string>> operations)
+    {
+        operations["GVP_StatOper.TotalStat"] = TotalStat;
+        operations["GVP_StatOper.GetStatFieldInfo"] = GetStatFieldInfo;
+        operations["GVP_QueryOper.EquipmentCollect"] = r => Collect(r, new[] { r.Long("nLayerID") });
+        operations["GVP_QueryOper.DevCollect"] = r => Collect(r, Xml.ParseIds(r.Str("strCollectLayers")));
+    }
+
+    static Region Area(Request request)
+    {
+        switch (request.Int("rType"))
+        {
+            case 1:
+                XElement r = request.Element("rect") ?? throw new GisError("ErrParam", "缺少统计矩形");
+                double x0 = Xml.Number(r.Element("xmin")?.Value), y0 = Xml.Number(r.Element("ymin")?.Value);
+                double x1 = Xml.Number(r.Element("xmax")?.Value), y1 = Xml.Number(r.Element("ymax")?.Value);
+                return new Region(new[] { new Pt(x0, y0), new Pt(x1, y0), new Pt(x1, y1), new Pt(x0, y1) });
+            case 4:
+                var ring = (request.Element("pPolyXy")?.Elements("D_Dot") ?? Enumerable.Empty<XElement>())
+                    .Select(d => new Pt(Xml.Number(d.Element("x")?.Value), Xml.Number(d.Element("y")?.Value))).ToArray();
+                if (ring.Length < 3) throw new GisError("ErrParam", "统计多边形少于3个点");
+                return new Region(ring);
+            default:
+                return null;
+        }
+    }
+
+    /// <summary>The class of a value by the sections "start,inclusive,end,inclusive|...": "start-end", or null out of them all.</summary>
+    static string Section(string sections, string value)
+    {
+        if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double v)) return null;
+        foreach (string section in sections.Split('|'))
+        {
+            string[] p = section.Split(',');
+            if (p.Length < 4) throw new GisError("ErrParam", "分段无效：" + section);
+            double start = Xml.Number(p[0]), end = Xml.Number(p[2]);
+            if ((p[1] == "1" ? v >= start : v > start) && (p[3] == "1" ? v <= end : v < end)) return p[0] + "-" + p[2];
+        }
+        return null;
+    }
+
+    static string TotalStat(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerById(request.Long("layerid"));
+            var classes = (request.Element("pClsFlds")?.Elements("PwStatClsFldPara") ?? Enumerable.Empty<XElement>())
+                .Select(c => (field: c.Element("fldID")?.Value ?? "", sections: c.Element("clsStyle")?.Value == "2" ? c.Element("sectData")?.Value ?? "" : null)).ToList();
+            string[] fields = (request.Str("stFlds") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            string[] styles = (request.Str("stStyle") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            if (fields.Length == 0 || fields.Length != styles.Length) throw new GisError("ErrParam", "统计字段与统计方式不符");
+            foreach (string name in classes.Select(c => c.field).Concat(fields))
+                if (!layer.Known(name)) throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + name);
+            var groups = new List<(string[] key, List<Feature> features)>();
+            foreach (Feature feature in layer.Select(request.Str("qCon"), Area(request)))
+            {
+                string[] key = classes.Select(c => c.sections == null ? feature.Value(c.field) ?? "" : Section(c.sections, feature.Value(c.field))).ToArray();
+                if (key.Any(k => k == null)) continue;
+                var group = groups.FirstOrDefault(g => g.key.SequenceEqual(key));
+                if (group.key == null) groups.Add((key, new List<Feature> { feature }));
+                else group.features.Add(feature);
+            }
+            var rows = groups.Select(g =>
+            {
+                var values = classes.Select((c, i) => Xml.V(c.field, g.key[i])).ToList();
+                for (int i = 0; i < fields.Length; i++)
+                {
+                    if (!Suffix.TryGetValue(styles[i], out string suffix)) throw new GisError("ErrParam", "统计方式无效：" + styles[i]);
+                    List<double> numbers = g.features.Select(f => Xml.Number(f.Value(fields[i]))).ToList();
+                    double mean = numbers.Average();
+                    double value = styles[i] == "1" ? numbers.Count : styles[i] == "3" ? numbers.Sum() : styles[i] == "5" ? numbers.Max()
+                        : styles[i] == "6" ? numbers.Min() : styles[i] == "7" ? mean : Math.Sqrt(numbers.Sum(n => (n - mean) * (n - mean)) / numbers.Count);
+                    values.Add(Xml.V(fields[i] + suffix, value));
+                }
+                return values;
+            }).ToList();
+            return rows.Count + "#" + (classes.Count + fields.Length) + "#" + Xml.Rows("StatResult", "Row", rows);
+        });
+    }
+
+    static string GetStatFieldInfo(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            XElement query = request.Element("DataLst")?.Elements("PwQueryLayer").FirstOrDefault() ?? throw new GisError("ErrParam", "没有给出查询图层");
+            Layer layer = map.LayerById((long)Xml.Number(query.Element("layerid")?.Value));
+            List<Feature> features = layer.Select(null, request.Region("nGeomType")).ToList();
+            var rows = new List<IEnumerable<KeyValuePair<string, string>>>();
+            foreach (string field in (request.Str("strExtPara") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (!layer.Known(field)) throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + field);
+                List<string> values = features.Select(f => f.Value(field) ?? "").ToList();
+                List<double> numbers = values.Where(v => double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out _)).Select(Xml.Number).ToList();
+                rows.Add(new[]
+                {
+                    Xml.V("FieldName", field), Xml.V("MAX", numbers.Count == 0 ? "" : Xml.Text(numbers.Max())), Xml.V("MIN", numbers.Count == 0 ? "" : Xml.Text(numbers.Min())),
+                    Xml.V("AVG", numbers.Count == 0 ? "" : Xml.Text(numbers.Average())), Xml.V("SUM", Xml.Text(numbers.Sum())), Xml.V("SINGLE", string.Join("|", values.Distinct()))
+                });
+            }
+            return Xml.Rows("StatResult", "Row", rows);
+        });
+    }
+
+    static string Collect(Request request, IEnumerable<long> layerIds)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Region region = request.Region("nGeomType");
+            var rows = layerIds.Select(id => map.LayerById(id)).Select(layer =>
+            {
+                List<Feature> features = layer.Select(null, region).ToList();
+                double result = layer.geometryType == "line"
+                    ? features.Sum(f => f.geometry.Parts().Sum(p => p.Zip(p.Skip(1), (a, b) => a.To(b)).Sum())) : features.Count;
+                return new[] { Xml.V("图层名称", layer.name), Xml.V("统计结果", Math.Round(result, 3)) };
+            }).ToList();
+            return Xml.Rows("CollectResult", "Row", rows);
+        });
+    }
+}
