@@ -20,14 +20,20 @@ static class MapServerOper
         new byte[] { 220, 130, 0 }, new byte[] { 130, 50, 170 }, new byte[] { 0, 150, 160 }
     };
 
-    public static void Register(Dictionary<string, Func<Request, string>> operations, Dictionary<string, Func<Request, byte[]>> binary)
+    public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
-        binary["GVP_MapServer.GetMap"] = r => Draw(r, false);
-        binary["GVP_MapServer.GetMapNoCache"] = r => Draw(r, false);
-        binary["GVP_MapServer.GetMapByCon"] = r => Draw(r, false);
-        binary["GVP_MapServer.GetMapEx"] = r => Draw(r, false);
-        binary["GVP_MapServer.GetDynamicAnnotationMapEx"] = r => Draw(r, true);
+        operations["GVP_MapServer.GetMap"] = r => Image(Draw(r, false));
+        operations["GVP_MapServer.GetMapNoCache"] = r => Image(Draw(r, false));
+        operations["GVP_MapServer.GetMapByCon"] = r => Image(Draw(r, false));
+        operations["GVP_MapServer.GetMapEx"] = r => Image(Draw(r, false));
+        operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = r => Image(Draw(r, true));
         operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
+    }
+
+    /// <summary>A binary result: its length, '#' and the bytes.</summary>
+    static string Image(byte[] image)
+    {
+        return image.Length + "#" + Binary.Embed(image);
     }
 
     /// <summary>The layers with an annotation field: a Layer row each (LayerID, LayerName, Visible 1).</summary>

@@ -21,8 +21,6 @@ namespace GisServerStandIn;
 static class Program
 {
     static readonly Dictionary<string, Func<Request, string>> Operations = new Dictionary<string, Func<Request, string>>();
-    /// <summary>The operations whose result is binary (a map image): the header, the result's length, '#' and the bytes.</summary>
-    static readonly Dictionary<string, Func<Request, byte[]>> BinaryOperations = new Dictionary<string, Func<Request, byte[]>>();
 
     static int Main(string[] args)
     {
@@ -44,7 +42,15 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
-        MapServerOper.Register(Operations, BinaryOperations);
+        // 030's GP service: sections, patrol results and closed-valve analyses.
+        ProfileMapOper.Register(Operations);
+        IncidentOper.Register(Operations);
+        TorveZaOper.Register(Operations);
+        EditEntityOper.Register(Operations);
+        VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
+        // 059's map service: map drawing, feature queries, statistics.
+        MapServerOper.Register(Operations);
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);
 
@@ -82,9 +88,7 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        byte[] image;
-        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body), out image));
-        if (image != null) reply = reply.Concat(image).ToArray();
+        byte[] reply = Binary.Bytes(Answer(Encoding.UTF8.GetString(body)));
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
@@ -93,9 +97,8 @@ static class Program
     }
 
     /// <summary>The reply to one request: the header and the operation's result, or the error header.</summary>
-    public static string Answer(string text, out byte[] image)
+    public static string Answer(string text)
     {
-        image = null;
         // The clients send the serializer's whole buffer: the XML ends at the first NUL.
         int end = text.IndexOf('\0');
         if (end >= 0) text = text.Substring(0, end);
@@ -109,17 +112,11 @@ static class Program
             return Error("ErrXmlParse", "请求不是有效的XML：" + e.Message);
         }
         Func<Request, string> operation;
-        Func<Request, byte[]> binary;
-        byte[] drawn = null;
-        if (BinaryOperations.TryGetValue(request.Str("opName") ?? "", out binary))
-            operation = r => { drawn = binary(r); return drawn.Length + "#"; };
-        else if (!Operations.TryGetValue(request.Str("opName") ?? "", out operation))
+        if (!Operations.TryGetValue(request.Str("opName") ?? "", out operation))
             return Error("ErrOperNotSupport", "不支持的操作：" + request.Str("opName"));
         try
         {
-            string result = "<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#" + operation(request);
-            image = drawn;
-            return result;
+            return "<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#" + operation(request);
         }
         catch (GisError e)
         {
