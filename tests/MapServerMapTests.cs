@@ -84,22 +84,22 @@ namespace CityInterface.Tests
             using (Bitmap all = Image(Map + "/export?f=image&bbox=0,0,400,400&size=400,400&format=png&transparent=true"))
             {
                 Assert.That(all.Width + "x" + all.Height, Is.EqualTo("400x400"));
-                Assert.That(At(all, 100, 100).ToArgb(), Is.EqualTo(Color.FromArgb(0, 90, 200).ToArgb()), "valve V1");
-                Assert.That(At(all, 200, 50).ToArgb(), Is.EqualTo(Color.FromArgb(200, 30, 30).ToArgb()), "pipe P1");
-                Assert.That(At(all, 300, 250).ToArgb(), Is.EqualTo(Color.FromArgb(127, 202, 157).ToArgb()), "area 东片 filled");
+                Assert.That(At(all, 100, 100).ToArgb(), Is.EqualTo(Color.Red.ToArgb()), "valve V1");
+                Assert.That(At(all, 200, 50).ToArgb(), Is.EqualTo(Color.Blue.ToArgb()), "pipe P1");
+                Assert.That(At(all, 200, 250).ToArgb(), Is.EqualTo(Color.FromArgb(0, 160, 0).ToArgb()), "area 东片's outline");
                 Assert.That(At(all, 100, 250).A, Is.EqualTo(0), "nothing there: transparent");
             }
             // Only the pipes, and of them those under 250.
             using (Bitmap pe = Image(Map + "/export?f=image&bbox=0,0,400,400&size=400,400&format=png&layers=show:1&layerDefs=" + Q("1:口径<250")))
             {
-                Assert.That(At(pe, 200, 50).ToArgb(), Is.EqualTo(Color.FromArgb(200, 30, 30).ToArgb()));
+                Assert.That(At(pe, 200, 50).ToArgb(), Is.EqualTo(Color.Blue.ToArgb()));
                 Assert.That(At(pe, 200, 350).A, Is.EqualTo(0), "P2 is of 300");
                 Assert.That(At(pe, 100, 100).A, Is.EqualTo(0), "the valves are hidden");
             }
-            // The annotation of the valves: a bar to the right of each.
+            // The annotation of the valves: a bar where each one's label stands.
             using (Bitmap labels = Image(Map + "/exportDynamicAnnotation?f=image&bbox=0,0,400,400&size=400,400&format=png&layers=show:0"))
             {
-                Assert.That(At(labels, 108, 100).ToArgb(), Is.EqualTo(Color.FromArgb(60, 60, 60).ToArgb()));
+                Assert.That(At(labels, 104, 100).ToArgb(), Is.EqualTo(Color.Black.ToArgb()));
                 Assert.That(At(labels, 200, 50).A, Is.EqualTo(0));
             }
             Assert.That(Status(Map + "/export?f=image&bbox=400,0,0,400&size=400,400&format=png"), Is.Not.EqualTo(HttpStatusCode.OK));
@@ -112,11 +112,11 @@ namespace CityInterface.Tests
             {
                 Assert.That(tile.Width, Is.EqualTo(256));
                 // Level 0: 2 map units a pixel from 0,400, so V1 (100,100) is at pixel 50,150.
-                Assert.That(tile.GetPixel(50, 150).ToArgb(), Is.EqualTo(Color.FromArgb(0, 90, 200).ToArgb()));
+                Assert.That(tile.GetPixel(50, 150).ToArgb(), Is.EqualTo(Color.Red.ToArgb()));
             }
             using (Bitmap tile = Image(Map + "/tile/1/1/1"))
                 // Level 1, tile 1,1: map 256..512 x, 144..-112 y; V2 (300,300) is out of it, V1 is not either; P1 at y 50 is row 94.
-                Assert.That(tile.GetPixel(44, 94).ToArgb(), Is.EqualTo(Color.FromArgb(200, 30, 30).ToArgb()));
+                Assert.That(tile.GetPixel(44, 94).ToArgb(), Is.EqualTo(Color.Blue.ToArgb()));
             using (Bitmap blank = Image(Map + "/tile/9/0/0"))
                 Assert.That(blank.Width, Is.EqualTo(1));
         }

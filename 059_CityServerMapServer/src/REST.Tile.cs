@@ -62,10 +62,16 @@ namespace CityServer.MapServer
             return GetTile(mapServerName, level, row, col, null);
         }
 
-        /// <summary>A tile asked in WMTS's terms: its matrix (the level, the last part of an "EPSG:...:level" name), row and column.</summary>
+        /// <summary>A tile asked in WMTS's terms: its matrix (the level, the last part of an "EPSG:...:level" name), row and column;
+        /// a level the service's tiles lack is refused.</summary>
         public Stream GetTileWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix)
         {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
             string level = (tileMatrix ?? "").Substring((tileMatrix ?? "").LastIndexOf(':') + 1);
+            if (msi.tileInfo != null && msi.tileInfo.lods != null && !msi.tileInfo.lods.Exists(l => l.level.ToString() == level))
+            {
+                throw new Exception("地图服务" + mapServerName + "没有该级切片：" + tileMatrix);
+            }
             return GetTile(mapServerName, level, tileRow, tileCol, null);
         }
     }

@@ -6,7 +6,7 @@ using CityServer.Lawer.CivCoorTrans.supportClasses;
 namespace CityServer.MapServer
 {
     /// <summary>
-    /// The map export for a box given in longitude/latitude (WGS84), in web Mercator metres on
+    /// The map export (REST.Export.cs) for a box given in longitude/latitude (WGS84), in web Mercator metres on
     /// the GCJ-02 offset coordinates (EPSG:3857 as the WMS service publishes it) or in web Mercator
     /// metres on WGS84 (EPSG:900913), as the WMS service (087) asks for them: the box's corners
     /// are brought into the map's own coordinates (the solution's transform, or the map's own

@@ -1,6 +1,6 @@
 // The feature attribute queries of the GIS server stand-in that 059's map service sends
-// (GVP_QueryOper.AttQuery, QueryDataAttByIDs, QueryDataElemIDs, QueryAttByElemIDs,
-// QueryDataIDsHasAux): the features of
+// (GVP_QueryOper.QueryDataAttByIDs, QueryDataElemIDs, QueryAttByElemIDs, QueryDataIDsHasAux; its
+// AttQuery is AttQueryOper's): the features of
 // a layer that a condition and an area select, or those of the ids given, as rows of their ids,
 // geometry type, coordinates and the fields asked (an unknown field is refused). A feature's
 // element id is its OID here.
@@ -12,7 +12,6 @@ static class FeatureQueryOper
 {
     public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
-        operations["GVP_QueryOper.AttQuery"] = AttQuery;
         operations["GVP_QueryOper.QueryDataAttByIDs"] = r => ByIds(r, "strIDs", "strDisplayFld");
         operations["GVP_QueryOper.QueryAttByElemIDs"] = r => ByIds(r, "strElemIDs", "strDisplayFlds");
         operations["GVP_QueryOper.QueryDataElemIDs"] = QueryDataElemIDs;
@@ -34,19 +33,6 @@ static class FeatureQueryOper
             values.Add(Xml.V(name, feature.Value(name)));
         }
         return Xml.Row("Row", values);
-    }
-
-    /// <summary>The features of the first query layer (DataLst) that meet its strCondition and lie in the area: "count#" and their rows.</summary>
-    static string AttQuery(Request request)
-    {
-        return MapDocument.Use(request, false, map =>
-        {
-            XElement query = request.Element("DataLst")?.Elements("PwQueryLayer").FirstOrDefault() ?? throw new GisError("ErrParam", "没有给出查询图层");
-            Layer layer = map.LayerById((long)Xml.Number(query.Element("layerid")?.Value));
-            string fields = query.Element("customfields")?.Value;
-            List<Feature> features = layer.Select(query.Element("strCondition")?.Value, request.Region("nGeomType")).ToList();
-            return features.Count + "#<Rows>" + string.Concat(features.Select(f => Row(layer, f, fields))) + "</Rows>";
-        });
     }
 
     /// <summary>The features of the layer nLayerID among the ids given: their rows.</summary>

@@ -1,202 +1,191 @@
-// The map drawing operations (GVP_MapServer.*) of the GIS server stand-in, a plain drawing of the
-// stored features, not a renderer: GetMap, GetMapNoCache, GetMapByCon and GetMapEx draw the layers
-// that the layer states (strLayerState, one state a layer in the document's order; 0 hidden) show,
-// the features that each layer's condition (DataLst) selects, in the box (rcBox) and size asked:
-// points as squares, lines two pixels wide, polygons filled and outlined, each layer in a colour of
-// its own, on white (which the clients make transparent). GetDynamicAnnotationMapEx draws the labels
-// of the layers that the document gives an annotation field ("annotation": "编号") as a bar of the
-// label's length at each feature, and GetDynamicAnnotationListEx lists those layers. The image is a
-// PNG whatever type is asked.
+// The GIS server stand-in's map drawing (GVP_MapServer.GetMap, GetMapNoCache, GetMapByCon and GetMapEx, which
+// the map service's exports and tiles send): the stored features of the map's visible layers (strLayerState: a state
+// per layer, 1 drawn, 0 not, in the map's layer order; none: all drawn) that lie in the box (rcBox) drawn into
+// an image of nWidth by nHeight pixels on white, lines in blue, polygons' outlines in green, points as red
+// squares; GetMapByCon draws only the features of a layer that meet its condition (DataLst: layerid,
+// strCondition). The dynamic annotation map (GVP_MapServer.GetDynamicAnnotationMapEx) draws, for want of
+// fonts, a black bar where each such feature's label stands (a point's place, a line's middle vertex, a
+// polygon's mean vertex). The reply is the header, '#', the picture's description (PwPicInfo: its type, length and
+// box), '#' and the PNG's bytes, written here (no drawing library: a plain raster and PNG writer).
+// GVP_MapServer.GetDynamicAnnotationListEx lists the layers that the map document gives an annotation field
+// ("annotation": "编号"), a Layer row each (LayerID, LayerName, Visible 1).
+using System.Buffers.Binary;
 using System.IO.Compression;
+using System.Text;
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
 
 static class MapServerOper
 {
-    static readonly byte[][] Palette =
-    {
-        new byte[] { 0, 90, 200 }, new byte[] { 200, 30, 30 }, new byte[] { 0, 150, 60 },
-        new byte[] { 220, 130, 0 }, new byte[] { 130, 50, 170 }, new byte[] { 0, 150, 160 }
-    };
-
     public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
-        operations["GVP_MapServer.GetMap"] = r => Image(Draw(r, false));
-        operations["GVP_MapServer.GetMapNoCache"] = r => Image(Draw(r, false));
-        operations["GVP_MapServer.GetMapByCon"] = r => Image(Draw(r, false));
-        operations["GVP_MapServer.GetMapEx"] = r => Image(Draw(r, false));
-        operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = r => Image(Draw(r, true));
+        operations["GVP_MapServer.GetMap"] = Draw;
+        operations["GVP_MapServer.GetMapNoCache"] = Draw;
+        operations["GVP_MapServer.GetMapByCon"] = Draw;
+        operations["GVP_MapServer.GetMapEx"] = Draw;
+        operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = request => Draw(request, true);
         operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
     }
 
-    /// <summary>A binary result: its length, '#' and the bytes.</summary>
-    static string Image(byte[] image)
-    {
-        return image.Length + "#" + Binary.Embed(image);
-    }
-
-    /// <summary>The layers with an annotation field: a Layer row each (LayerID, LayerName, Visible 1).</summary>
     static string AnnotationList(Request request)
     {
         return MapDocument.Use(request, false, map => string.Concat(map.layers.Where(l => !string.IsNullOrEmpty(l.annotation))
             .Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("Visible", 1) }))));
     }
 
-    static byte[] Draw(Request request, bool annotation)
+    static string Draw(Request request)
     {
-        XElement box = request.Element("rcBox") ?? throw new GisError("ErrParam", "缺少出图范围");
+        return Draw(request, false);
+    }
+
+    static string Draw(Request request, bool annotation)
+    {
+        XElement box = request.Element("rcBox") ?? throw new GisError("ErrParam", "缺少地图范围");
         double xmin = Xml.Number(box.Element("xmin")?.Value), ymin = Xml.Number(box.Element("ymin")?.Value);
         double xmax = Xml.Number(box.Element("xmax")?.Value), ymax = Xml.Number(box.Element("ymax")?.Value);
         int width = request.Int("nWidth"), height = request.Int("nHeight");
-        if (width < 1 || height < 1 || width > 4096 || height > 4096) throw new GisError("ErrParam", "图片大小无效：" + width + "x" + height);
-        if (xmax <= xmin || ymax <= ymin) throw new GisError("ErrParam", "出图范围无效");
-        string[] states = (request.Str("strLayerState") ?? "").Split(',');
-        var conditions = new Dictionary<long, string>();
-        foreach (XElement layer in request.Element("DataLst")?.Elements("PwQueryLayer") ?? Enumerable.Empty<XElement>())
-            conditions[(long)Xml.Number(layer.Element("layerid")?.Value)] = layer.Element("strCondition")?.Value;
-        byte[] image = null;
+        if (width <= 0 || height <= 0 || width > 4096 || height > 4096 || xmax <= xmin || ymax <= ymin)
+            throw new GisError("ErrParam", "地图范围或图片大小无效");
+        var conditions = (request.Element("DataLst")?.Elements("PwQueryLayer") ?? Enumerable.Empty<XElement>())
+            .ToDictionary(q => (int)Xml.Number(q.Element("layerid")?.Value), q => q.Element("strCondition")?.Value);
+        string[] states = (request.Str("strLayerState") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+
+        var image = new Raster(width, height);
+        Func<double, double, (double, double)> pixel = (x, y) => ((x - xmin) / (xmax - xmin) * width, (ymax - y) / (ymax - ymin) * height);
         MapDocument.Use(request, false, map =>
         {
-            var canvas = new Canvas(width, height, xmin, ymin, xmax, ymax);
             for (int i = 0; i < map.layers.Count; i++)
             {
                 Layer layer = map.layers[i];
-                if (i >= states.Length || !int.TryParse(states[i], out int state) || state == 0) continue;
-                if (annotation && string.IsNullOrEmpty(layer.annotation)) continue;
+                if (states.Length > 0 && (i >= states.Length || states[i].Trim() != "1"))
+                    continue;
                 conditions.TryGetValue(layer.id, out string condition);
-                byte[] colour = annotation ? new byte[] { 60, 60, 60 } : Palette[i % Palette.Length];
-                foreach (Feature feature in layer.Select(condition, null).Where(f => f.geometry != null))
-                {
-                    if (annotation) canvas.Label(feature.geometry.Parts()[0][0], (feature.Value(layer.annotation) ?? "").Length, colour);
-                    else canvas.Geometry(feature.geometry, colour);
-                }
+                foreach (Feature feature in layer.Select(condition, null))
+                    if (annotation) image.Label(feature.geometry, pixel);
+                    else image.Draw(feature.geometry, pixel);
             }
-            image = canvas.Png();
             return "";
         });
-        return image;
+        byte[] png = image.Png();
+        string info = "<PwPicInfo><strName>" + Xml.Escape(request.Str("strImgType") ?? "png") + "</strName><nLen>" + png.Length + "</nLen><XMin>" + Xml.Text(xmin)
+            + "</XMin><YMin>" + Xml.Text(ymin) + "</YMin><XMax>" + Xml.Text(xmax) + "</XMax><YMax>" + Xml.Text(ymax) + "</YMax></PwPicInfo>#";
+        return info + Binary.Embed(png);
     }
 
-    sealed class Canvas
+    /// <summary>An RGBA image on opaque white, with the plainest drawing of points, lines and polygon outlines.</summary>
+    sealed class Raster
     {
-        readonly int w, h;
-        readonly double x0, y0, sx, sy;
+        static readonly byte[] Line = { 0, 0, 255, 255 }, Outline = { 0, 160, 0, 255 }, Point = { 255, 0, 0, 255 }, Text = { 0, 0, 0, 255 };
+        readonly int width, height;
         readonly byte[] rgba;
 
-        public Canvas(int width, int height, double xmin, double ymin, double xmax, double ymax)
+        public Raster(int width, int height)
         {
-            w = width; h = height; x0 = xmin; y0 = ymax;
-            sx = width / (xmax - xmin); sy = height / (ymax - ymin);
-            rgba = new byte[w * h * 4];
-            Array.Fill(rgba, (byte)255);
+            this.width = width;
+            this.height = height;
+            rgba = Enumerable.Repeat((byte)255, width * height * 4).ToArray();
         }
 
-        (double, double) Pixel(Pt p) { return ((p.X - x0) * sx, (y0 - p.Y) * sy); }
-
-        void Set(int x, int y, byte[] c)
+        public void Draw(Geometry geometry, Func<double, double, (double, double)> pixel)
         {
-            if (x < 0 || y < 0 || x >= w || y >= h) return;
-            int i = (y * w + x) * 4;
-            rgba[i] = c[0]; rgba[i + 1] = c[1]; rgba[i + 2] = c[2]; rgba[i + 3] = 255;
+            if (geometry == null) return;
+            if (geometry.x.HasValue && geometry.y.HasValue)
+            {
+                var (px, py) = pixel(geometry.x.Value, geometry.y.Value);
+                for (int dx = -2; dx <= 2; dx++)
+                    for (int dy = -2; dy <= 2; dy++)
+                        Set((int)Math.Floor(px) + dx, (int)Math.Floor(py) + dy, Point);
+                return;
+            }
+            byte[] colour = geometry.IsPolygon ? Outline : Line;
+            foreach (var part in geometry.IsPolygon ? geometry.rings : geometry.paths ?? new List<List<List<double>>>())
+                for (int k = 1; k < part.Count; k++)
+                {
+                    var (x0, y0) = pixel(part[k - 1][0], part[k - 1][1]);
+                    var (x1, y1) = pixel(part[k][0], part[k][1]);
+                    Segment(x0, y0, x1, y1, colour);
+                }
         }
 
-        void Block(double cx, double cy, int halfW, int halfH, byte[] c)
+        /// <summary>A bar of 9 by 3 pixels where the feature's label stands.</summary>
+        public void Label(Geometry geometry, Func<double, double, (double, double)> pixel)
         {
-            for (int y = (int)Math.Round(cy) - halfH; y <= (int)Math.Round(cy) + halfH; y++)
-                for (int x = (int)Math.Round(cx) - halfW; x <= (int)Math.Round(cx) + halfW; x++) Set(x, y, c);
+            if (geometry == null) return;
+            List<List<double>> vertices = geometry.x.HasValue && geometry.y.HasValue
+                ? new List<List<double>> { new List<double> { geometry.x.Value, geometry.y.Value } }
+                : ((geometry.IsPolygon ? geometry.rings : geometry.paths) ?? new List<List<List<double>>>()).FirstOrDefault();
+            if (vertices == null || vertices.Count == 0) return;
+            double x = geometry.IsPolygon ? vertices.Average(v => v[0]) : vertices[vertices.Count / 2][0];
+            double y = geometry.IsPolygon ? vertices.Average(v => v[1]) : vertices[vertices.Count / 2][1];
+            var (px, py) = pixel(x, y);
+            for (int dx = -4; dx <= 4; dx++)
+                for (int dy = -1; dy <= 1; dy++)
+                    Set((int)Math.Floor(px) + dx, (int)Math.Floor(py) + dy, Text);
         }
 
-        void Segment(Pt a, Pt b, byte[] c)
+        void Segment(double x0, double y0, double x1, double y1, byte[] colour)
         {
-            var (ax, ay) = Pixel(a);
-            var (bx, by) = Pixel(b);
-            int steps = (int)Math.Ceiling(Math.Max(Math.Abs(bx - ax), Math.Abs(by - ay)));
-            if (steps > 20000) steps = 20000;
+            int steps = (int)Math.Ceiling(Math.Max(Math.Abs(x1 - x0), Math.Abs(y1 - y0)));
+            if (steps > 4 * (width + height)) steps = 4 * (width + height);
             for (int s = 0; s <= steps; s++)
             {
                 double t = steps == 0 ? 0 : (double)s / steps;
-                int x = (int)Math.Floor(ax + (bx - ax) * t), y = (int)Math.Floor(ay + (by - ay) * t);
-                Set(x, y, c); Set(x + 1, y, c); Set(x, y + 1, c);
+                Set((int)Math.Floor(x0 + (x1 - x0) * t), (int)Math.Floor(y0 + (y1 - y0) * t), colour);
             }
         }
 
-        public void Geometry(Geometry g, byte[] c)
+        void Set(int x, int y, byte[] colour)
         {
-            List<Pt[]> parts = g.Parts();
-            if (g.IsPolygon) Fill(parts, new byte[] { (byte)((c[0] + 255) / 2), (byte)((c[1] + 255) / 2), (byte)((c[2] + 255) / 2) });
-            foreach (Pt[] part in parts)
-            {
-                if (part.Length == 1) { var (px, py) = Pixel(part[0]); Block(px, py, 3, 3, c); continue; }
-                for (int i = 0; i + 1 < part.Length; i++) Segment(part[i], part[i + 1], c);
-                if (g.IsPolygon) Segment(part[part.Length - 1], part[0], c);
-            }
+            if (x < 0 || y < 0 || x >= width || y >= height) return;
+            Array.Copy(colour, 0, rgba, (y * width + x) * 4, 4);
         }
 
-        /// <summary>The rings filled by the even-odd rule, a scan line at each pixel row's middle.</summary>
-        void Fill(List<Pt[]> rings, byte[] c)
-        {
-            var edges = rings.SelectMany(r => r.Select((p, i) => (Pixel(p), Pixel(r[(i + 1) % r.Length])))).ToList();
-            for (int y = 0; y < h; y++)
-            {
-                double yc = y + 0.5;
-                var xs = new List<double>();
-                foreach (var ((ax, ay), (bx, by)) in edges)
-                    if ((ay > yc) != (by > yc)) xs.Add(ax + (yc - ay) * (bx - ax) / (by - ay));
-                xs.Sort();
-                for (int k = 0; k + 1 < xs.Count; k += 2)
-                    for (int x = (int)Math.Ceiling(xs[k] - 0.5); x <= (int)Math.Floor(xs[k + 1] - 0.5); x++) Set(x, y, c);
-            }
-        }
-
-        public void Label(Pt at, int length, byte[] c)
-        {
-            var (px, py) = Pixel(at);
-            for (int x = 0; x < Math.Max(1, length) * 6; x++)
-                for (int y = -3; y <= 3; y++) Set((int)Math.Round(px) + 4 + x, (int)Math.Round(py) + y, c);
-        }
-
+        /// <summary>The image as a PNG: 8-bit RGBA (opaque), each row unfiltered, one zlib stream.</summary>
         public byte[] Png()
         {
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
-                for (int y = 0; y < h; y++)
+            var rows = new MemoryStream();
+            using (var z = new ZLibStream(rows, CompressionLevel.Fastest, true))
+                for (int y = 0; y < height; y++)
                 {
                     z.WriteByte(0);
-                    z.Write(rgba, y * w * 4, w * 4);
+                    z.Write(rgba, y * width * 4, width * 4);
                 }
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var header = new byte[13];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(0), w);
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), h);
-            header[8] = 8; header[9] = 6;
+            byte[] header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8;
+            header[9] = 6;
             Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IDAT", rows.ToArray());
             Chunk(png, "IEND", Array.Empty<byte>());
             return png.ToArray();
         }
 
-        static void Chunk(Stream s, string type, byte[] data)
+        static void Chunk(Stream png, string type, byte[] data)
         {
-            var head = new byte[4];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
-            s.Write(head);
-            byte[] typed = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            s.Write(typed);
-            System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(head, Crc(typed));
-            s.Write(head);
+            byte[] head = new byte[8];
+            BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
+            png.Write(head);
+            png.Write(data);
+            byte[] crc = new byte[4];
+            BinaryPrimitives.WriteUInt32BigEndian(crc, Crc(head.AsSpan(4).ToArray().Concat(data)));
+            png.Write(crc);
         }
 
-        static uint Crc(byte[] data)
+        static uint Crc(IEnumerable<byte> bytes)
         {
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in data)
+            uint c = 0xFFFFFFFF;
+            foreach (byte b in bytes)
             {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+                c ^= b;
+                for (int k = 0; k < 8; k++)
+                    c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
             }
-            return ~crc;
+            return c ^ 0xFFFFFFFF;
         }
     }
 }

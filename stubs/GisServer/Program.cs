@@ -42,15 +42,20 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
-        // 030's GP service: sections, patrol results and closed-valve analyses.
+        // 030's GP service: its analyses, checks and exports.
         ProfileMapOper.Register(Operations);
         IncidentOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         TaskOper.Register(Operations);
-        // 059's map service: map drawing, feature queries, statistics.
+        // The map service's export and tiles (087's maps, 088's tiles, 059's maps): drawn maps.
         MapServerOper.Register(Operations);
+        AttQueryOper.Register(Operations);
+        UserQueryOper.Register(Operations);
+        CheckOper.Register(Operations);
+        ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
+        // 059's map service: feature queries by ids, statistics and device collections.
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);
 
