@@ -44,5 +44,9 @@ CREATE TABLE MeterChangeHistory (
 CREATE TABLE WATERUSERINFO (
     用户号 NVARCHAR(50) PRIMARY KEY,
     图层名 NVARCHAR(100),
-    设备编号 NVARCHAR(50)
+    设备编号 NVARCHAR(50),
+    -- 312's SMS jobs read the users' names, mobile numbers and addresses (WaterAnalysisDataSourceForStagingTables.xml).
+    用户名 NVARCHAR(100),
+    移动电话 NVARCHAR(50),
+    用户地址 NVARCHAR(255)
 );

@@ -27,6 +27,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -709,7 +710,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 case "Polyline":
                 case "Polygon":
                     pwMediaSelOpr.nType = Convert.ToInt16(QUERY_RTYPE.QUERY_POLYGON);
-                    Geometry polygon = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
+                    Peldavia.MapGISCitySvr.Lawer.Base.Geometry polygon = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
                     List<D_Dot> list = new List<D_Dot>();
                     foreach (PointCollection pointCollection in (polygon as Polygon).Rings)
                     {

@@ -1,5 +1,6 @@
 using System;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
+using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -30,19 +31,5 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 		}	            
     }
 
-    [Serializable]
-	public class D_Rect
-	{
-		public double xmin;
-		public double ymin;
-		public double xmax;
-		public double ymax;
-	}
-
-    [Serializable]
-    public class D_Dot
-    {
-        public double x;
-        public double y;
-    }
+    // D_Rect and D_Dot stood here as copies of the GIS client's (298's BasDefine, used above): built there.
 }

@@ -29,7 +29,7 @@ namespace TalreLia
         [OperationContract]
         [WebGet]
         [CityOperationInterceptor(InterceptionType.Read)]
-        OperationResult MailTemplateOper(string Title, string Content, string OperType);
+        Rnt MailTemplateOper(string Title, string Content, string OperType);
         #endregion
         #region 发送方式1
         /// <summary>
@@ -38,7 +38,7 @@ namespace TalreLia
         [OperationContract]
         [WebGet(UriTemplate = "SendMailToUser?ProjectName={ProjectName}&UserIds={UserIds}&MailText={MailText}&AuxTableName={AuxTableName}&LayerName={LayerName}")]
         [CityOperationInterceptor(InterceptionType.Editor)]
-        OperationResult SendMailToUser(string ProjectName, string UserIds, string MailText,string AuxTableName, string LayerName);
+        Rnt SendMailToUser(string ProjectName, string UserIds, string MailText,string AuxTableName, string LayerName);
 
 
         /// <summary>
@@ -48,21 +48,21 @@ namespace TalreLia
         [WebInvoke(Method = "POST",
             UriTemplate = "SendMailToUser")]
         [CityOperationInterceptor(InterceptionType.Editor)]
-        OperationResult SendMailToUserPost(Stream stream);
+        Rnt SendMailToUserPost(Stream stream);
         #endregion
         #region 发送方式2
 
         [OperationContract]
         [WebGet(UriTemplate = "SendMail?ProjectName={ProjectName}&PhoneNumbers={PhoneNumbers}&MailText={MailText}")]
         [CityOperationInterceptor(InterceptionType.Editor)]
-        OperationResult SendMail(string ProjectName, string PhoneNumbers, string MailText);
+        Rnt SendMail(string ProjectName, string PhoneNumbers, string MailText);
 
 
         [OperationContract]
         [WebInvoke(Method = "POST",
             UriTemplate = "SendMail")]
         [CityOperationInterceptor(InterceptionType.Editor)]
-        OperationResult SendMailPost(Stream stream);
+        Rnt SendMailPost(Stream stream);
 
         #endregion
         #region 发送方式3
@@ -73,7 +73,7 @@ namespace TalreLia
         [WebInvoke(Method = "POST",
             UriTemplate = "phoneNotice")]
         [CityOperationInterceptor(InterceptionType.Editor)]
-        OperationResult phoneNotice(Stream stream);
+        Rnt phoneNotice(Stream stream);
         #endregion
     }
 }

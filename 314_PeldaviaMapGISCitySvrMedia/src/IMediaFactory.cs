@@ -28,12 +28,12 @@ namespace Peldavia.MapGISCitySvr.Media
 
         UpLoadResultInfo UpLoadMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid, string cityServerIp, string path, string uploader, bool isDelete = true,string strBase64s="");
 
-        Robot.ResultWithoutData UpLoadDeviceMediaFile(MobileMediaData data);
+        CityServer.Lawer.ResultWithoutData UpLoadDeviceMediaFile(MobileMediaData data);
 
         MediaPath DownMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid, string fileNames, bool isproject, bool iszip);
 
-        Robot.ResultData<string> QueryMobileMediaFile(string ServerName, string layerName, string fldName, string elemGuid);
+        CityServer.Lawer.ResultData<string> QueryMobileMediaFile(string ServerName, string layerName, string fldName, string elemGuid);
 
-        Robot.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath);
+        CityServer.Lawer.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath);
     }
 }

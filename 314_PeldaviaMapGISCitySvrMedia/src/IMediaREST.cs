@@ -136,7 +136,7 @@ namespace Peldavia.MapGISCitySvr.Media
         [OperationContract]
         [WebInvoke(UriTemplate = "{mapServerName}/MediaServer/UpLoadDeviceMediaFile")]
         [CityOperationInterceptorAttribute(InterceptionType.JSON)]
-        Robot.ResultWithoutData UpLoadDeviceMediaFile(string mapServerName, MobileMediaData data);
+        CityServer.Lawer.ResultWithoutData UpLoadDeviceMediaFile(string mapServerName, MobileMediaData data);
 
         /// <summary>
         /// 从GISServer下载移动设备图片至文件系统
@@ -166,7 +166,7 @@ namespace Peldavia.MapGISCitySvr.Media
         [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/MediaServer/QueryMobileMediaFile?layerName={layerName}&fldName={fldName}&elemGuid={elemGuid}")]
         [CityOperationInterceptorAttribute(InterceptionType.JSON)]
-        Robot.ResultData<string> QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid);
+        CityServer.Lawer.ResultData<string> QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid);
 
         /// <summary>
         /// 删除移动设备产生的文件
@@ -176,7 +176,7 @@ namespace Peldavia.MapGISCitySvr.Media
         [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/MediaServer/DeleteMobileMediaTempDir?dirPath={dirPath}")]
         [CityOperationInterceptorAttribute(InterceptionType.JSON)]
-        Robot.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath);
+        CityServer.Lawer.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath);
         
     }
 }

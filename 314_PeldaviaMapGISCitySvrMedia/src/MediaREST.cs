@@ -55,7 +55,7 @@ namespace Peldavia.MapGISCitySvr.Media
         }
 
 
-        public Robot.ResultWithoutData UpLoadDeviceMediaFile(string mapServerName, MobileMediaData data)
+        public CityServer.Lawer.ResultWithoutData UpLoadDeviceMediaFile(string mapServerName, MobileMediaData data)
         {
             return _UpLoadDeviceMediaFile(mapServerName, data);
         }
@@ -65,13 +65,13 @@ namespace Peldavia.MapGISCitySvr.Media
             return _DownMobileMediaFile(mapServerName, layerName, fldName, elemGuid, fileNames, isproject, iszip);
         }
 
-        public Robot.ResultData<string> QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid)
+        public CityServer.Lawer.ResultData<string> QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid)
         {
             return _QueryMobileMediaFile(mapServerName, layerName, fldName, elemGuid);
         }
 
 
-        public Robot.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath)
+        public CityServer.Lawer.ResultWithoutData DeleteMobileMediaTempDir(string mapServerName, string dirPath)
         {
             return _DeleteMobileMediaTempDir(mapServerName, dirPath);
         }

@@ -145,7 +145,7 @@ namespace Peldavia.MapGISCitySvr.Media
             return InstanceMedia(mapServerName).UpLoadMobileMediaFile(mapServerName, layerName, fldName, elemGuid, cityServerIp, path, uploader,true);
         }
 
-        public Robot.ResultWithoutData _UpLoadDeviceMediaFile(string mapServerName,MobileMediaData data)
+        public CityServer.Lawer.ResultWithoutData _UpLoadDeviceMediaFile(string mapServerName,MobileMediaData data)
         {
             return InstanceMedia(mapServerName).UpLoadDeviceMediaFile(data);
         }
@@ -155,13 +155,13 @@ namespace Peldavia.MapGISCitySvr.Media
             return InstanceMedia(mapServerName).DownMobileMediaFile(mapServerName, layerName, fldName, elemGuid, fileNames, isproject, iszip);
         }
 
-        public Robot.ResultData<string> _QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid)
+        public CityServer.Lawer.ResultData<string> _QueryMobileMediaFile(string mapServerName, string layerName, string fldName, string elemGuid)
         {
             return InstanceMedia(mapServerName).QueryMobileMediaFile(mapServerName, layerName, fldName, elemGuid);
         }
 
 
-        public Robot.ResultWithoutData _DeleteMobileMediaTempDir(string mapServerName, string dirPath)
+        public CityServer.Lawer.ResultWithoutData _DeleteMobileMediaTempDir(string mapServerName, string dirPath)
         {
             return InstanceMedia(mapServerName).DeleteMobileMediaTempDir(mapServerName, dirPath);
         }

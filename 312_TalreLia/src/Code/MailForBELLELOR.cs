@@ -9,9 +9,9 @@ namespace TalreLia.Code
     /// </summary>
     public class MailForBELLELOR:MailSuper
     {
-        public override OperationResult SendMail(string MailContent, string PhoneNumbers)
+        public override Rnt SendMail(string MailContent, string PhoneNumbers)
         {
-            OperationResult rnt = new OperationResult();
+            Rnt rnt = new Rnt();
             // Empty entries from the split are kept, and each becomes its own row.
             string xml = getXML(MailContent, PhoneNumbers.Split(','));
             BasicHttpBinding httpBinding = new BasicHttpBinding();
@@ -47,7 +47,7 @@ namespace TalreLia.Code
             xml = xml + "</table></body></content>";
             return xml;
         }
-        public override OperationResult SendMailWithUserName(string MailContent, string PhoneNumbers, string UserNames)
+        public override Rnt SendMailWithUserName(string MailContent, string PhoneNumbers, string UserNames)
         {
             throw new NotSupportedException();
         }

@@ -3,7 +3,6 @@ using System.Data;
 
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Data.SqlClient;
-using Peldavia.MapGISCitySvr.CommUtil.DataBase;
 
 namespace TalreLia.Code
 {
@@ -13,9 +12,9 @@ namespace TalreLia.Code
     /// </summary>
     public class MailForNORTARIX : MailSuper
     {
-        public override OperationResult SendMail(string MailContent, string PhoneNumbers)
+        public override Rnt SendMail(string MailContent, string PhoneNumbers)
         {
-            OperationResult rnt = new OperationResult();
+            Rnt rnt = new Rnt();
             string ConfigStr = EnvironmentTool.ConfCenterCityInterface + "\\conf\\TalreLia\\NORTARIX.xml";
             string connStr = AdditionalFunction.GetInfoItem(ConfigStr, "ConnectionString");
             // Empty entries are kept, so a trailing comma causes a call with an empty number.
@@ -69,7 +68,7 @@ namespace TalreLia.Code
             return rnt;
         }
 
-        public override OperationResult SendMailWithUserName(string MailContent, string PhoneNumbers, string UserNames)
+        public override Rnt SendMailWithUserName(string MailContent, string PhoneNumbers, string UserNames)
         {
             throw new NotSupportedException();
         }
