@@ -3,7 +3,6 @@ using System.IO;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Mod;
 namespace Peldavia.MapGISCitySvr.WaterAnalysis
 {
     /// <summary>

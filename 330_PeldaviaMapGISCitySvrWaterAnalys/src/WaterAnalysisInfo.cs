@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
-using Peldavia.MapGISCitySvr.Lawer.DB;
-using Peldavia.MapGISCitySvr.Lawer.DB.SPA;
-using Peldavia.MapGISCitySvr.Lawer.Query;
-using Peldavia.MapGISCitySvr.Lawer.Query.SPA;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 namespace Peldavia.MapGISCitySvr.WaterAnalysis
 {
     public class Wateranalysisinfo
@@ -1084,7 +1080,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// 几何数据
         /// </summary>
         [DataMember(Order = 1)]
-        public Geometry geometry;
+        public Lawer.Base.Geometry geometry;
 
         /// <summary>
         /// 水表编号

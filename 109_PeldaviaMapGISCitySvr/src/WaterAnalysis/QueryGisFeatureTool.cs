@@ -61,7 +61,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         {
 
             // Only a feature-query filter carries the layer, geometry and result parts read below.
-            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.FeatureQueryFilter.ToString())
+            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.LAYERQUERY.ToString())
             {
                 throw new FaultException("查询条件非法");
             }
@@ -312,7 +312,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
                                 reslut.geometryType = GeometryTypeEnum.Point.ToString();
                                 break;
                             case "线":
-                                reslut.geometryType = GeometryTypeEnum.PolyLine.ToString();
+                                reslut.geometryType = GeometryTypeEnum.Polyline.ToString();
                                 break;
                             case "面":
                                 reslut.geometryType = GeometryTypeEnum.Polygon.ToString();

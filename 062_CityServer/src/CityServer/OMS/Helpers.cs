@@ -83,6 +83,18 @@ namespace CityServer.OMS
                 return command.ExecuteNonQuery();
             }
         }
+
+        // 329's MobileTrace reads a patroller's trace file through it.
+        public System.Data.DataTable ExecuteDataTable(string sql)
+        {
+            using (var connection = new SQLiteConnection("Data Source=" + file))
+            using (var adapter = new SQLiteDataAdapter(sql, connection))
+            {
+                var table = new System.Data.DataTable();
+                adapter.Fill(table);
+                return table;
+            }
+        }
     }
 
     /// <summary>

@@ -16,9 +16,6 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Data.Common;
 using Robot;
-using Peldavia.MapGISCitySvr.Plug.DataSource;
-using Peldavia.MapgisK9.GisSever.Client.Base;
-using Peldavia.MapGISCitySvr.Plug.DataBaseAccess;
 using Plug.Xml2Ds;
 using System.Reflection;
 
@@ -914,7 +911,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 else
                 {
                     //根据字段图层设备和编码进行查询
-                    Dictionary<string, Geometry> dicG = new Dictionary<string, Geometry>();
+                    Dictionary<string, Lawer.Base.Geometry> dicG = new Dictionary<string, Lawer.Base.Geometry>();
 
                     //根据地理封闭体查询对应图层，获得设备编码
                     string layerName = layerNames[i];
@@ -1186,7 +1183,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 string statsCode = "";
                 string statsMessage = "";
-                queryUserResult.exportUrl = Robot.ExportOper.Export2Excel(dtToExport, "附属用户", ref statsCode, ref statsMessage, null);
+                queryUserResult.exportUrl = Robot.ExportOper.Export2Excel(dtToExport, "附属用户", out statsCode, out statsMessage, null);
                 if(statsCode == "0000")
                 {
                     queryUserResult.isSuccess = true;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Data;
 using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using SQLiteHelper = CityServer.OMS.SQLiteHelper;
 
 namespace Peldavia.MapGISCitySvr.TestWCF
 {

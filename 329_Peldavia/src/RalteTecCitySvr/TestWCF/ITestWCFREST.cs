@@ -4,6 +4,7 @@ using System.ServiceModel.Web;
 using Robot;
 using Peldavia.RalteTecCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using CityServer.Lawer;
 
 namespace Peldavia.RalteTecCitySvr.TestWCF;
 

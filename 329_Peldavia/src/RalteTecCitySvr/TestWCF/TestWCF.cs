@@ -16,6 +16,9 @@ using System.ServiceModel.Web;
 using System.Threading;
 using Robot;
 using Peldavia.RalteTecCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.Lawer.Base;
+using Peldavia.MapGISCitySvr.TestWCF;
+using CityServer.Lawer;
 
 namespace Peldavia.RalteTecCitySvr.TestWCF;
 
