@@ -21,7 +21,7 @@ namespace CityInterface.Tests
         const string Notices = "/AldeLia/NewNotificationREST.svc/";
         const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
         const string EventName = "TD测试事件", EventTable = "TD_测试事件表", CaseTable = "TD_测试工单表", SubSystem = "TD业务";
-        const string MetaFlow = "TD测试流程", Care = "TD阀门养护", TaskTable = "TD_阀门任务表", FeedbackTable = "TD_阀门反馈表";
+        const string MetaFlow = "TD测试流程", Care = "TD阀门养护", TaskTable = "TD_阀门任务表", AccountTable = "TD_阀门台账表", FeedbackTable = "TD_阀门反馈表";
 
         static JObject Get(string path)
         {
@@ -49,7 +49,8 @@ namespace CityInterface.Tests
             WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 地址 nvarchar(200), " +
                 "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
             WorkflowData.Execute("CREATE TABLE " + CaseTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 处理意见 nvarchar(200), 现场照片 nvarchar(500), 审核意见 nvarchar(200))");
-            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 反馈ID int)");
+            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 反馈ID int, 计划ID int, 是否存在 int, 任务养护人 nvarchar(200), 开始时间 datetime, 审核状态 nvarchar(20), 养护类型 nvarchar(20))");
+            WorkflowData.Execute("CREATE TABLE " + AccountTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), 坐标位置 varchar(100))");
             WorkflowData.Execute("CREATE TABLE " + FeedbackTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 检查结果 nvarchar(50), 备注 nvarchar(200))");
 
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, N'TD维修', @p1, N'地址', N',业务系统', 1)", EventName, EventTable);
@@ -65,7 +66,7 @@ namespace CityInterface.Tests
         [OneTimeTearDown]
         public void RemoveConfiguration()
         {
-            foreach (string table in new[] { EventTable, CaseTable, TaskTable, FeedbackTable })
+            foreach (string table in new[] { EventTable, CaseTable, TaskTable, FeedbackTable, AccountTable })
             {
                 WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
                 WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
@@ -154,11 +155,46 @@ namespace CityInterface.Tests
             Assert.That(answer["getMe"], Is.Empty);
         }
 
+        static void CareConfiguration()
+        {
+            if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备养护配置表 WHERE 业务名称 = @p0", Care)) > 0)
+                return;
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型')", Care, AccountTable, TaskTable);
+            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
+            Field(TaskTable, "任务编号", "任务编号", "任务", "文本框", 1);
+            Field(AccountTable, "设备名称", "阀门", "台账", "文本框", 2);
+            Field(TaskTable, "养护类型", "养护类型", "任务", "文本框", 3);
+        }
+
+        [Test]
+        public void TheMobileTaskListHoldsTheUsersDispatchedTasksNearestFirst()
+        {
+            CareConfiguration();
+            WorkflowData.Execute("INSERT INTO " + AccountTable + " (设备名称, GIS编号, 坐标位置) VALUES (N'近阀', 'FM-1', '100,100'), (N'远阀', 'FM-2', '1200,100'), (N'他人阀', 'FM-3', '100,101')");
+            string task = "INSERT INTO " + TaskTable + " (任务编号, 计划ID, 是否存在, 任务养护人, 开始时间, 审核状态, 养护类型) VALUES (@p0, (SELECT ID FROM " + AccountTable + " WHERE GIS编号 = @p1), 1, @p2, @p3, @p4, N'巡检')";
+            WorkflowData.Execute(task, "TDM-1", "FM-2", "测试乙,测试甲", DateTime.Today, "已分派");
+            WorkflowData.Execute(task, "TDM-2", "FM-1", "测试甲", DateTime.Today, "已分派");
+            WorkflowData.Execute(task, "TDM-3", "FM-3", "测试乙", DateTime.Today, "已分派");
+            WorkflowData.Execute(task, "TDM-4", "FM-1", "测试甲", DateTime.Today, "已完成");
+
+            JObject answer = Get("GetEquipmentMaintenanceTasksToMobile?userID=" + WorkflowData.UserA + "&pageSize=10&pageIndex=1&sortFields=" + Q("距离") + "&direction=asc&bizName=" + Q(Care) +
+                "&dateFrom=&dateTo=&station=&orderTime=&position=" + Q("103,104"));
+            Assert.That((int)answer["totalRcdNum"], Is.EqualTo(2), answer.ToString());
+            var rows = answer["getMe"].Select(r => r["MobileRow"].ToDictionary(c => (string)c["FieldName"], c => (string)c["FieldValue"])).ToList();
+            Assert.That(rows.Select(r => r["阀门"]), Is.EqualTo(new[] { "近阀", "远阀" }), "测试甲's dispatched tasks, the nearest first");
+            Assert.That(rows[0]["距离"], Is.EqualTo("5.0米"));
+            Assert.That(rows[1]["距离"], Is.EqualTo("1.1公里"));
+            Assert.That((string)answer["getMe"][0]["TaskCode"], Is.EqualTo("TDM-2"));
+
+            JObject refused = Get("GetEquipmentMaintenanceTasksToMobile?userID=&pageSize=10&pageIndex=1&sortFields=&direction=&bizName=" + Q(Care) + "&dateFrom=&dateTo=&station=&orderTime=&position=");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)refused["say"]["errMsg"], Is.EqualTo("用户未登录或不明确的业务名称"));
+        }
+
         [Test]
         public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
         {
-            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (@p0, 'TD_阀门台账表', @p1)", Care, TaskTable);
-            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
+            CareConfiguration();
             Field(FeedbackTable, "检查结果", "检查结果", "反馈", "文本框", 1);
             Field(FeedbackTable, "备注", "备注", "反馈", "文本框", 2);
             Field(FeedbackTable, "任务编号", "任务编号", "反馈", "文本框", 3);

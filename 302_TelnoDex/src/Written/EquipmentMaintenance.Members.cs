@@ -8,6 +8,7 @@ using MelveTec.WorkFlowDotNet.Utility;
 using Robot;
 using DbPara = Robot.DbPara;
 using DBTool = CityServer.Lawer.DBTool;
+using CityWorkFlow.Module;
 using TelnoDex.Model.EventManage;
 using TelnoDex.Model.WorkFlow.FlowMark;
 
@@ -15,8 +16,19 @@ namespace TelnoDex
 {
     public partial class EquipmentMaintenance
     {
-        public static List<FieldSchema> GetFieldTableInfoNew(List<string> str_ListC1, string eventTableName, string caseTableName, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetFieldTableInfoNew");
-        public static string GetMultiTableQueryString(List<FieldSchema> fieldsInfo) => throw Pending.Of("EquipmentMaintenance.GetMultiTableQueryString");
+        /// <summary>
+        /// The fields given, each with the table (the case's or the event's, the case's first) and the
+        /// alias of its row in 工单表字段配置表; the fields that have none are named in errMsg.
+        /// </summary>
+        public static List<FieldSchema> GetFieldTableInfoNew(List<string> Str_ListC1, string eventTableName, string caseTableName, out string errMsg)
+        {
+            return GetFieldTableInfo(Str_ListC1, eventTableName, caseTableName, out errMsg);
+        }
+        /// <summary>The fields as a select list: table.field, ...</summary>
+        public static string GetMultiTableQueryString(List<FieldSchema> fieldsInfo)
+        {
+            return string.Join(",", fieldsInfo.Select(f => f.TableName + "." + f.FieldName));
+        }
         public List<EventItem> GetDeviceRelateEvent(string events, string gisCode, string deviceCode, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetDeviceRelateEvent");
         public List<RegulatorModel> GetRegulatorList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetRegulatorList");
         public List<MeterModel> GetMeterList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMeterList");
@@ -41,12 +53,113 @@ namespace TelnoDex
         public List<string> GetMaintenanceFeedBackInfoList(string userID, string bizName, string feedBackType, string bizFeedBackTable, string taskCode, string sysType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFeedBackInfoList");
         public List<string> GetMaintenanceMaterialUserList(string userID, string bizName, string taskCode, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceMaterialUserList");
         public List<UserInfo> GetRoleInfo(string role, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetRoleInfo");
-        public FlowNodeMeta GetTableFlowNodeMeta(string arg0, string id, string feedTable, List<FieldSchema> schList, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetTableFlowNodeMeta");
+        /// <summary>
+        /// The form of a table's record: the fields' groups, and the values of the record whose keyField
+        /// has keyValue (empty values when no key is given or no record has it).
+        /// </summary>
+        public FlowNodeMeta GetTableFlowNodeMeta(string keyField, string keyValue, string tableName, List<FieldSchema> fields, out string errMsg)
+        {
+            errMsg = "";
+            FlowNodeMeta meta = new FlowNodeMeta();
+            meta.Groups = ToolMethod.GetSchemaGroupByFieldSchema(fields);
+            DataRow row = null;
+            if (!string.IsNullOrWhiteSpace(keyField) && !string.IsNullOrWhiteSpace(keyValue))
+            {
+                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(string.Format("select * from {0} where {1} = @KeyValue", tableName, keyField), out errMsg, DbParam.New("KeyValue", keyValue));
+                if (dt == null)
+                {
+                    return meta;
+                }
+                row = dt.Rows.Count > 0 ? dt.Rows[0] : null;
+            }
+            foreach (FieldSchema field in fields)
+            {
+                string value = "";
+                if (row != null && row.Table.Columns.Contains(field.FieldName))
+                {
+                    value = row[field.FieldName] is DateTime ? DBTool.ToDateString(row[field.FieldName], "yyyy-MM-dd HH:mm:ss") : DBTool.ToString(row[field.FieldName]);
+                }
+                meta.Values.Add(new TableValue(field.FieldName, value));
+            }
+            return meta;
+        }
         public string GetTableByLevel(string bizName, int arg1, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetTableByLevel");
         public string GetStationCondition(string stationType, string stationName, string equipmentType, string partType, string dateTo, string dateFrom, string periodTypes) => throw Pending.Of("EquipmentMaintenance.GetStationCondition");
-        public string SplitSepratorParams(string parentDeviceType) => throw Pending.Of("EquipmentMaintenance.SplitSepratorParams");
-        public static DataRow GetEquipmentAccountConfigInfo(string userID, string bizName, string arg2, string arg3, out string sfurl, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetEquipmentAccountConfigInfo");
-        public static List<FieldSchema> GetFieldTableInfo(List<string> fieldList, string bizAccountTable, string taskTable, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetFieldTableInfo");
+        /// <summary>A comma separated list as quoted SQL values: a,b gives 'a','b' (the values as they are given).</summary>
+        public string SplitSepratorParams(string parentDeviceType)
+        {
+            return string.Join(",", (parentDeviceType ?? "").Split(',').Where(s => s.Trim() != "").Select(s => "'" + s.Trim() + "'"));
+        }
+        /// <summary>
+        /// The business's row of 设备养护配置表 with its feedback settings (设备养护反馈配置表: 设备反馈表,
+        /// 包含字段集, 排除字段集), filtered by the feedback settings' filter field and value when given;
+        /// null with the reason when it has none.
+        /// </summary>
+        public static DataRow GetEquipmentAccountConfigInfo(string userID, string bizName, string filterField, string filterValue, out string statusCode, out string errMsg)
+        {
+            statusCode = "0000";
+            List<DbParam> paras = new List<DbParam> { DbParam.New("BizName", bizName ?? "") };
+            string sql = @"SELECT top 1 t1.*, t2.[设备反馈表], t2.[包含字段集], t2.[排除字段集]
+                           FROM [设备养护配置表] t1 LEFT JOIN [设备养护反馈配置表] t2 ON t1.[业务名称] = t2.[业务名称]
+                           WHERE t1.[业务名称] = @BizName";
+            if (!string.IsNullOrWhiteSpace(filterField))
+            {
+                sql += " and t2.过滤条件字段 = @FilterField";
+                paras.Add(DbParam.New("FilterField", filterField));
+            }
+            if (!string.IsNullOrWhiteSpace(filterValue))
+            {
+                sql += " and t2.过滤条件值 = @FilterValue";
+                paras.Add(DbParam.New("FilterValue", filterValue));
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, paras);
+            if (dt == null || !string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1002";
+                errMsg = "数据库查询出现错误." + errMsg;
+                return null;
+            }
+            if (dt.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg = "设备养护配置表的配置不正确";
+                return null;
+            }
+            return dt.Rows[0];
+        }
+        /// <summary>
+        /// The fields given, each with the table (the task's or the account's, the task's first) and the
+        /// alias of its row in 工单表字段配置表 (a field with none stays on the account's table and is
+        /// named in errMsg).
+        /// </summary>
+        public static List<FieldSchema> GetFieldTableInfo(List<string> fieldList, string bizAccountTable, string taskTable, out string errMsg)
+        {
+            errMsg = "";
+            List<FieldSchema> result = fieldList.Where(f => !string.IsNullOrWhiteSpace(f)).Select(f => new FieldSchema { FieldName = f.Trim(), TableName = bizAccountTable }).ToList();
+            DataTable config = DatabaseHelper.Instance.ExecuteDataTable("select 表名,字段名,别名 from 工单表字段配置表 where 表名 = @TaskTable or 表名 = @AccountTable", out errMsg,
+                DbParam.New("TaskTable", taskTable ?? ""), DbParam.New("AccountTable", bizAccountTable ?? ""));
+            if (config == null)
+            {
+                return result;
+            }
+            List<string> missing = new List<string>();
+            foreach (FieldSchema field in result)
+            {
+                DataRow row = config.Rows.Cast<DataRow>().OrderBy(r => r["表名"].ToString() == taskTable ? 0 : 1).FirstOrDefault(r => r["字段名"].ToString() == field.FieldName);
+                if (row == null)
+                {
+                    missing.Add(field.FieldName);
+                    continue;
+                }
+                field.TableName = row["表名"].ToString();
+                field.Alias = row["别名"].ToString();
+            }
+            if (missing.Count > 0)
+            {
+                errMsg += "未在工单表字段配置表中配置字段:" + string.Join(",", missing);
+            }
+            return result;
+        }
         /// <summary>The stations in the user's reach (FlowMethod's, the one lookup of them).</summary>
         public List<string> GetUserStations(string userID, out string statusCode, out string errMsg)
         {
@@ -59,11 +172,305 @@ namespace TelnoDex
         {
             return FlowMethod.GetFirstNodeNameByFlowName(flowName, out statusCode, out errMsg);
         }
-        public string GetEquipTaskCondition(string accountTable, string taskTable, string userID, string checkState, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string arg8, string arg9, string area, string arg11, string arg12, string cureMan, string arg14, string taskInfo, string arg16, string arg17, string arg18, string arg19) => throw Pending.Of("EquipmentMaintenance.GetEquipTaskCondition");
-        public List<FieldSchema> OverWriteFieldConfig(List<FieldSchema> fs1, string bizAccountTable, out string errMsg) => throw Pending.Of("EquipmentMaintenance.OverWriteFieldConfig");
-        public void UnEditableTableInfo(FlowTableInfo flowInfoA) => throw Pending.Of("EquipmentMaintenance.UnEditableTableInfo");
+        /// <summary>
+        /// Builds the WHERE fragment that is appended after the base join. Each piece starts with "
+        /// and", so the result can be empty or be added directly to a query that already has a
+        /// WHERE. Empty or whitespace arguments add no condition.
+        /// </summary>
+        public string GetEquipTaskCondition(string accountTable, string taskTable, string userID, string checkState, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string planType, string station, string area, string deviceID, string gisCode, string cureMan, string feedBackState, string taskInfo, string id = "", string typeValve = "", string pageType = "", string taskField = "", string isFangshui = "")
+        {
+            string errMsg = "";
+            string sqlCondition = "";
+            if (!string.IsNullOrWhiteSpace(checkState))
+            {
+                // A comma-separated list becomes an IN list of quoted values. For example,
+                // "待审核,已分派" becomes in ('待审核','已分派').
+                string[] states = checkState.Split(',');
+                sqlCondition += string.Format(" and {0}.审核状态 in ({1}) ",
+                    taskTable, string.Join(",", states.Select(a => string.Format("'{0}'", EscapeSql(a)))));
+            }
+
+            if (!string.IsNullOrWhiteSpace(id))
+            {
+                sqlCondition += string.Format(" and {0}.ID = '{1}'", accountTable, EscapeSql(id));
+            }
+
+            if (!string.IsNullOrWhiteSpace(dateTo))
+            {
+                sqlCondition += string.Format(" and {0}.开始时间<='{1}'", taskTable, EscapeSql(dateTo));
+            }
+
+            if (!string.IsNullOrWhiteSpace(dateFrom))
+            {
+                sqlCondition += string.Format(" and {0}.开始时间>='{1}'", taskTable, EscapeSql(dateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(endDateFrom))
+            {
+                sqlCondition += string.Format(" and {0}.完成时间>='{1}'", taskTable, EscapeSql(endDateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(endDateTo))
+            {
+                sqlCondition += string.Format(" and {0}.完成时间<='{1}'", taskTable, EscapeSql(endDateTo));
+            }
+            if (!string.IsNullOrWhiteSpace(planType))
+            {
+                sqlCondition += string.Format(" and {0}.计划类型 = '{1}'", taskTable, EscapeSql(planType));
+            }
+            if (!string.IsNullOrWhiteSpace(station))
+            {
+                List<string> sta = new List<string>();
+                // Each station is a substring match, and the matches are joined with OR. For
+                // example, "A,B" matches a station name containing either A or B.
+                foreach (string str in station.Split(','))
+                {
+                    sta.Add(" " + taskTable + ".所属站点 like '%" + EscapeSql(str) + "%' ");
+                }
+                sqlCondition += " and (" + string.Join(" or ", sta) + ")";
+            }
+            if (!string.IsNullOrWhiteSpace(area))
+            {
+                // 未分区 also matches an empty or null area name, so records with no area are grouped
+                // under it.
+                if (area == "未分区")
+                {
+                    sqlCondition += string.Format(" and ({0}.区域名称 ='' or {0}.区域名称 is null or {0}.区域名称 = '未分区')", accountTable);
+                }
+                else
+                {
+                    sqlCondition += string.Format(" and {0}.区域名称='{1}'", accountTable, EscapeSql(area));
+                }
+            }
+            // A device ID takes precedence; the GIS code is applied only when no device ID is
+            // given.
+            if (!string.IsNullOrEmpty(deviceID))
+            {
+                sqlCondition += string.Format(" and {0}.ID = '{1}'", accountTable, EscapeSql(deviceID));
+            }
+            else if (!string.IsNullOrWhiteSpace(gisCode))
+            {
+                sqlCondition += string.Format(" and {0}.GIS编号='{1}'", accountTable, EscapeSql(gisCode));
+            }
+            // 全部 means no filter on the maintenance person. The opening parenthesis added on the
+            // first name is closed after the loop.
+            if (!string.IsNullOrWhiteSpace(cureMan) && cureMan != "全部")
+            {
+
+                string[] cureMans = cureMan.Split(',');
+                for (int i = 0; i < cureMans.Length; i++)
+                {
+                    if (i == 0)
+                    {
+                        sqlCondition += string.Format(" and   ({0}.任务养护人   like '%{1}%' ", taskTable, EscapeSql(cureMans[i]));
+                    }
+                    else
+                    {
+                        sqlCondition += string.Format("  or   {0}.任务养护人   like '%{1}%' ", taskTable, EscapeSql(cureMans[i]));
+                    }
+                }
+                sqlCondition += string.Format(")");
+            }
+
+            if (!string.IsNullOrWhiteSpace(feedBackState))
+            {
+                // Only "1" means a feedback exists (ID greater than 0); any other non-empty value
+                // selects tasks without feedback.
+                if (feedBackState == "1")
+                {
+                    sqlCondition += " and (" + taskTable + ".反馈ID is not null and " + taskTable + ".反馈ID>0) ";
+                }
+                else
+                {
+                    sqlCondition += " and (" + taskTable + ".反馈ID is  null or " + taskTable + ".反馈ID<=0) ";
+                }
+            }
+
+            if (!string.IsNullOrWhiteSpace(taskInfo))
+            {
+                // The keyword is escaped once here and reused in every LIKE below. The OR group
+                // opened here is closed after all optional columns have been added.
+                taskInfo = EscapeSql(taskInfo.Trim());
+                sqlCondition += string.Format(" and ({0}.任务编号 like '%{1}%' ", taskTable, taskInfo);
+
+                if (!string.IsNullOrWhiteSpace(taskField))
+                {
+                    string[] feilds = taskField.Split(',');
+                    foreach (string feild in feilds)
+                    {
+                        // Caller-supplied field names are added only if the column exists in the
+                        // task table, because they are inserted unquoted as column names.
+                        if (DatabaseHelper.Instance.ExistColumn(taskTable, feild, ref errMsg))
+                        {
+                            sqlCondition += string.Format(" or {0}.{2} like '%{1}%'", taskTable, taskInfo, feild);
+                        }
+                    }
+                }
+                // Each optional column is searched only if it exists, so the same code serves
+                // equipment tables with different schemas.
+                if (DatabaseHelper.Instance.ExistColumn(taskTable, "养护任务名称", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.养护任务名称  like '%{1}%'", taskTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "位置", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.位置  like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "编号", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.编号 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "设备编号", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.设备编号 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "设备名称", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.设备名称 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "道路", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.道路 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用户名称", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用户名称 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用户简称", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用户简称 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用气地址", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用气地址 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "供气合同号", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.供气合同号 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用户类别", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用户类别 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用户类型", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用户类型 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "用气性质", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.用气性质 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "表钢号", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.表钢号 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "所属服务区", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.所属服务区 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (DatabaseHelper.Instance.ExistColumn(accountTable, "GIS编号", ref errMsg))
+                {
+                    sqlCondition += string.Format(" or {0}.GIS编号 like '%{1}%'", accountTable, taskInfo);
+                }
+                if (!string.IsNullOrWhiteSpace(pageType))
+                {
+                    string[] feilds = pageType.Split(',');
+                    foreach (string feild in feilds)
+                    {
+                        if (DatabaseHelper.Instance.ExistColumn(accountTable, feild, ref errMsg))
+                        {
+                            sqlCondition += string.Format(" or {0}.{2} like '%{1}%'", accountTable, taskInfo, feild);
+                        }
+                    }
+                }
+                sqlCondition += ")";
+            }
+            // The valve category filter applies only when the equipment table has that column;
+            // otherwise typeValve is ignored.
+            if (DatabaseHelper.Instance.ExistColumn(accountTable, "类别阀门", ref errMsg))
+            {
+                if (!string.IsNullOrWhiteSpace(typeValve))
+                {
+                    sqlCondition += string.Format(" and {0}.类别阀门 like '%{1}%'", accountTable, EscapeSql(typeValve));
+                }
+            }
+
+            // The user's stations restrict the equipment. Records with an empty or null station
+            // are always included. The data dictionary value 养护台账忽略站点 = "1" turns this restriction
+            // off.
+            if (!string.IsNullOrEmpty(userID) && WorkFlowSupport.getDataDictValue("养护台账忽略站点") != "1")
+            {
+                List<string> station1 = WorkFlowManageOper.GetStation(userID).getMe;
+
+                List<string> station2 = new List<string>();
+
+                station2.Add(accountTable + ".所属站点 = ''");
+                station2.Add(accountTable + ".所属站点 is null");
+                if (station1 != null)
+                {
+                    foreach (string staName in station1)
+                    {
+                        station2.Add(accountTable + ".所属站点 like '%" + staName + "%'");
+                    }
+                }
+                sqlCondition += "and (" + string.Join(" or ", station2) + ")";
+            }
+
+            if (!string.IsNullOrWhiteSpace(isFangshui))
+            {
+                // "1" keeps rows that have feedback; any other non-empty value keeps rows with a
+                // null or empty feedback ID.
+                if(isFangshui == "1")
+                {
+                    sqlCondition += $" and (反馈ID is not null and 反馈ID <> '')";
+                }
+                else
+                {
+                    sqlCondition += $" and (反馈ID is NULL or 反馈ID = '')";
+                }
+            }
+
+            return sqlCondition;
+        }
+        /// <summary>
+        /// The fields with the table's configuration of each in 工单表字段配置表 (alias, group, type,
+        /// shape, spans, read only, checks...) in place of what they held; a field the table does not
+        /// configure stays as it is.
+        /// </summary>
+        public List<FieldSchema> OverWriteFieldConfig(List<FieldSchema> fs1, string bizAccountTable, out string errMsg)
+        {
+            errMsg = "";
+            DataTable config = DatabaseHelper.Instance.ExecuteDataTable("select * from 工单表字段配置表 where 表名 = @TableName", out errMsg, DbParam.New("TableName", bizAccountTable ?? ""));
+            if (config == null)
+            {
+                return fs1;
+            }
+            List<FieldSchema> result = new List<FieldSchema>();
+            foreach (FieldSchema field in fs1)
+            {
+                DataRow row = config.Rows.Cast<DataRow>().FirstOrDefault(r => r["字段名"].ToString() == field.FieldName);
+                result.Add(row == null ? field : FlowConfigOper.GetFieldSchemaByDataRow(row, field.ReadOnly));
+            }
+            return result;
+        }
+        /// <summary>Every field of the table info's forms read only (a record shown, not a step of a flow).</summary>
+        public void UnEditableTableInfo(FlowTableInfo flowInfoA)
+        {
+            foreach (TableMetaData table in flowInfoA.TableMetaDatas)
+            {
+                foreach (SchemaGroup group in table.FlowNodeMeta.Groups)
+                {
+                    foreach (FieldSchema field in group.Schema)
+                    {
+                        field.ReadOnly = 1;
+                    }
+                }
+            }
+        }
         public string GetUpdateAccountOrTaskSqlToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string arg2, string arg3) => throw Pending.Of("EquipmentMaintenance.GetUpdateAccountOrTaskSqlToParameter");
         public string AddAccountToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string bizName, string area) => throw Pending.Of("EquipmentMaintenance.AddAccountToParameter");
-        public string GetMultiTableAliasQueryString(List<FieldSchema> lstFieldSchema) => throw Pending.Of("EquipmentMaintenance.GetMultiTableAliasQueryString");
+        /// <summary>The fields as a select list named by their aliases: table.field alias, ...</summary>
+        public string GetMultiTableAliasQueryString(List<FieldSchema> lstFieldSchema)
+        {
+            return string.Join(",", lstFieldSchema.Select(f => f.TableName + "." + f.FieldName + " " + (string.IsNullOrWhiteSpace(f.Alias) ? f.FieldName : f.Alias)));
+        }
     }
 }

@@ -27,8 +27,29 @@ namespace TelnoDex
         public List<string> GetLeakEventTypeList(string tableName, string typeField, out string statusCode, out string msg) => throw Pending.Of("EventManageOper.GetLeakEventTypeList");
         public List<string> ExportEventBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByType");
         public List<string> ExportEventBoxInfoByTypeNoFlow(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByTypeNoFlow");
-        public List<string> EventBoxEventType(DataTable dt) => throw Pending.Of("EventManageOper.EventBoxEventType");
-        public List<string> EventBoxSummaryField(DataTable dt, string eventTypeName) => throw Pending.Of("EventManageOper.EventBoxSummaryField");
-        public DataTable EventBoxTableByType(DataTable dt, string eventTypeName) => throw Pending.Of("EventManageOper.EventBoxTableByType");
+        /// <summary>The event types of the box's rows, each once.</summary>
+        public List<string> EventBoxEventType(DataTable dt)
+        {
+            return dt.Rows.Cast<DataRow>().Select(r => r["事件类型"].ToString()).Distinct().ToList();
+        }
+        /// <summary>The summary fields of an event type (from its first row in the box).</summary>
+        public List<string> EventBoxSummaryField(DataTable dt, string eventTypeName)
+        {
+            DataRow row = dt.Rows.Cast<DataRow>().FirstOrDefault(r => r["事件类型"].ToString() == eventTypeName);
+            return (row == null ? "" : row["摘要字段"].ToString()).Split(',').ToList();
+        }
+        /// <summary>The box's rows of an event type.</summary>
+        public DataTable EventBoxTableByType(DataTable dt, string eventTypeName)
+        {
+            DataTable rows = dt.Clone();
+            foreach (DataRow row in dt.Rows)
+            {
+                if (row["事件类型"].ToString() == eventTypeName)
+                {
+                    rows.Rows.Add(row.ItemArray);
+                }
+            }
+            return rows;
+        }
     }
 }
