@@ -49,8 +49,8 @@ namespace CityInterface.Tests
             WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 地址 nvarchar(200), " +
                 "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
             WorkflowData.Execute("CREATE TABLE " + CaseTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 处理意见 nvarchar(200), 现场照片 nvarchar(500), 审核意见 nvarchar(200))");
-            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 反馈ID int, 计划ID int, 是否存在 int, 任务养护人 nvarchar(200), 开始时间 datetime, 审核状态 nvarchar(20), 养护类型 nvarchar(20))");
-            WorkflowData.Execute("CREATE TABLE " + AccountTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), 坐标位置 varchar(100))");
+            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 反馈ID int, 计划ID int, 是否存在 int, 任务养护人 nvarchar(200), 开始时间 datetime, 审核状态 nvarchar(20), 养护类型 nvarchar(20), 完成时间 datetime, 结束时间 datetime, 延期时间 varchar(20), 所属站点 nvarchar(50))");
+            WorkflowData.Execute("CREATE TABLE " + AccountTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), 坐标位置 varchar(100), 是否删除 int, 所属站点 nvarchar(50))");
             WorkflowData.Execute("CREATE TABLE " + FeedbackTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 检查结果 nvarchar(50), 备注 nvarchar(200))");
 
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, N'TD维修', @p1, N'地址', N',业务系统', 1)", EventName, EventTable);
@@ -131,6 +131,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheFlowTableInfoOfACaseGivesItsTablesFormsWithTheCasesValues()
+        {
+            string caseNo = OpenCase("TD-FT-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            WorkflowData.Execute("INSERT INTO " + CaseTable + " (工单编号, 处理意见) VALUES (@p0, N'已关阀')", caseNo);
+
+            JObject answer = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken info = answer["getMe"][0];
+            Assert.That(info["FlowInfoConfig"].Select(c => (string)c["NodeName"] + (string)c["ViewState"]), Is.EqualTo(new[] { "受理edit" }), "the step at hand");
+            JToken table = info["TableMetaDatas"].Single(t => (string)t["TableName"] == CaseTable);
+            Assert.That(table["FlowNodeMeta"]["Values"].Single(v => (string)v["FieldName"] == "处理意见")["FieldValue"].ToString(), Is.EqualTo("已关阀"));
+            Assert.That(table["FlowNodeMeta"]["Groups"].SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(0));
+
+            JObject overview = Get("CaseOverviewGetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
+            Assert.That(overview["getMe"][0]["TableMetaDatas"].SelectMany(t => t["FlowNodeMeta"]["Groups"]).SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(1), "the overview only shows");
+
+            JObject refused = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -159,7 +180,7 @@ namespace CityInterface.Tests
         {
             if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备养护配置表 WHERE 业务名称 = @p0", Care)) > 0)
                 return;
-            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型')", Care, AccountTable, TaskTable);
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型', N'设备名称', N'任务编号,设备名称,反馈状态', N'任务编号,设备名称')", Care, AccountTable, TaskTable);
             WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
             Field(TaskTable, "任务编号", "任务编号", "任务", "文本框", 1);
             Field(AccountTable, "设备名称", "阀门", "台账", "文本框", 2);
@@ -192,6 +213,35 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheWebTaskListPagesTheTasksOfExistingDevicesWithTheirStateCounts()
+        {
+            CareConfiguration();
+            WorkflowData.Execute("INSERT INTO " + AccountTable + " (设备名称, GIS编号, 是否删除) VALUES (N'东阀', 'FW-1', 0), (N'废阀', 'FW-2', 1)");
+            string task = "INSERT INTO " + TaskTable + " (任务编号, 计划ID, 是否存在, 审核状态, 完成时间) VALUES (@p0, (SELECT ID FROM " + AccountTable + " WHERE GIS编号 = @p1), @p2, @p3, @p4)";
+            WorkflowData.Execute(task, "TDW-1", "FW-1", 1, "已分派", DBNull.Value);
+            WorkflowData.Execute(task, "TDW-2", "FW-1", 1, "已完成", DateTime.Today);
+            WorkflowData.Execute(task, "TDW-3", "FW-2", 1, "已完成", DateTime.Today);
+            WorkflowData.Execute(task, "TDW-4", "FW-2", 1, "已分派", DBNull.Value);
+            WorkflowData.Execute(task, "TDW-5", "FW-1", 0, "已分派", DBNull.Value);
+            string query = "?userID=" + WorkflowData.UserA + "&planType=&cureMan=&taskInfo=TDW&pageSize=2&pageIndex=1&sortFields=" + Q("任务编号") + "&direction=desc&bizName=" + Q(Care) +
+                "&dateFrom=&dateTo=&endDateFrom=&endDateTo=&checkState=&station=&area=&gisCode=&notStartTime=0&typeValve=&pageType=&taskField=";
+
+            JObject answer = Get("GetEquipmentMaintenanceScheduleTasks" + query + "&deviceID=&feedBackState=&id=");
+            Assert.That((int)answer["totalRcdNum"], Is.EqualTo(3), "a deleted device's unfinished task and a removed task are left out: " + answer);
+            var rows = answer["getMe"].Select(r => r["WebRow"].ToDictionary(c => (string)c["FieldName"], c => (string)c["FieldValue"])).ToList();
+            Assert.That(rows.Select(r => r["任务编号"]), Is.EqualTo(new[] { "TDW-3", "TDW-2" }));
+            Assert.That(rows.Select(r => r["阀门"] + r["反馈状态"]), Is.EqualTo(new[] { "废阀已反馈", "东阀已反馈" }));
+
+            JObject counts = Get("GetTaskBoxStateNum" + query);
+            var states = counts["getMe"].ToDictionary(c => (string)c["Status"], c => (int)c["Num"]);
+            Assert.That(new[] { states["已分派"], states["已完成"], states["全部"] }, Is.EqualTo(new[] { 1, 2, 3 }), counts.ToString());
+
+            JObject refused = Get("GetEquipmentMaintenanceScheduleTasks" + query.Replace(Q(Care), Q("TD无此养护")) + "&deviceID=&feedBackState=&id=");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1002"));
+            Assert.That(refused["getMe"], Is.Empty);
+        }
+
+        [Test]
         public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
         {
             CareConfiguration();
@@ -210,6 +260,10 @@ namespace CityInterface.Tests
             JObject done = Get("GetFeedbackTableSchema?bizName=" + Q(Care) + "&taskCode=TDT-2&feedbackType=");
             var values = done["getMe"][0]["Values"].ToDictionary(v => (string)v["FieldName"], v => (string)v["FieldValue"]);
             Assert.That(values["检查结果"], Is.EqualTo("正常"), "a task with a feedback shows it: " + done);
+
+            JObject listed = Get("GetFeedbackTableListDetail?bizName=" + Q(Care) + "&caseNo=&projectNo=&eventCode=");
+            Assert.That(listed["getMe"].Select(m => m["Values"].Single(v => (string)v["FieldName"] == "检查结果")["FieldValue"].ToString()), Does.Contain("正常"), "the business's feedback records: " + listed);
+            Assert.That((string)Get("GetFeedbackTableListDetail?bizName=&caseNo=&projectNo=&eventCode=")["say"]["statusCode"], Is.EqualTo("2001"));
 
             JObject refused = Get("GetFeedbackTableSchema?bizName=" + Q("TD未配置养护") + "&taskCode=TDT-1&feedbackType=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));

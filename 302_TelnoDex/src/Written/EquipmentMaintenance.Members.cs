@@ -37,10 +37,160 @@ namespace TelnoDex
         public List<string> GetMaintenceStationList(string bizName, string userID, string sysType, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMaintenceStationList");
         public TreeNodeSerializable GetUserDepartTree(string bizName, string userID, string departID, string userRole) => throw Pending.Of("EquipmentMaintenance.GetUserDepartTree");
         public Status DrawBackCheckInfo(string id, string taskTableName) => throw Pending.Of("EquipmentMaintenance.DrawBackCheckInfo");
-        public List<ScheduleTask> GetEquipScheduleTasks(string userID, string planType, string cureMan, string taskInfo, int pagesize, int currentPageNo, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, string typeValve, string pageType, string taskField, out int totalnum, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetEquipScheduleTasks");
+        public List<ScheduleTask> GetEquipScheduleTasks(string userID, string planType, string cureMan, string taskInfo, int pagesize, int currentPageNo, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, string typeValve, string pageType, string taskField, out int totalnum, out string statusCode, out string msg)
+        {
+            // One page of the tasks joined with their devices (041's list), the columns those of the
+            // business's 任务显示字段集 under their aliases.
+            statusCode = "0000";
+            msg = "";
+            totalnum = 0;
+            List<ScheduleTask> result = new List<ScheduleTask>();
+            MaintenanceConfigMng configMng = new MaintenanceConfigMng();
+            configMng.InitConfig(userID, bizName, "", "", out statusCode, out msg);
+            if (!string.IsNullOrWhiteSpace(msg))
+            {
+                statusCode = "1002";
+                msg = "配置信息存在错误";
+                return result;
+            }
+            string accountTable = configMng.accountTable;
+            string taskTable = configMng.taskTable;
+            // 反馈状态 is no column: it is computed from the finishing time.
+            List<string> taskFields = configMng.taskField.Split(',').ToList();
+            bool feedBackShown = taskFields.Remove("反馈状态");
+            List<FieldSchema> fieldStruct = GetFieldTableInfo(taskFields, accountTable, taskTable, out msg);
+            if (!string.IsNullOrWhiteSpace(msg))
+            {
+                statusCode = "1003";
+                return result;
+            }
+            string tableStr = GetMultiTableQueryString(fieldStruct);
+            foreach (string taskColumn in new[] { "任务编号", "反馈ID", "延期时间", "开始时间", "完成时间", "审核状态", "所属站点" })
+            {
+                if (taskColumn == "反馈ID" || !taskFields.Contains(taskColumn))
+                {
+                    tableStr += string.Format(",{0}.{1}", taskTable, taskColumn);
+                }
+            }
+            if (!taskFields.Contains("GIS编号"))
+            {
+                tableStr += string.Format(",{0}.GIS编号", accountTable);
+            }
+            if (DatabaseHelper.Instance.ExistColumn(accountTable, "坐标位置", out msg))
+            {
+                tableStr += string.Format(",{0}.坐标位置", accountTable);
+            }
+            string sql = GetTaskSql(userID, tableStr, taskTable, accountTable, checkState, dateFrom, dateTo, endDateFrom, endDateTo, planType,
+                station, area, gisCode, cureMan, taskInfo, pageType, taskField, "");
+            totalnum = DatabaseHelper.Instance.GetRecordCount(sql, out msg);
+            if (pagesize > 0 && currentPageNo > 0 && !string.IsNullOrWhiteSpace(sortFields))
+            {
+                if (!IsValidSortFields(sortFields))
+                {
+                    statusCode = "1004";
+                    msg = "排序字段不存在:" + sortFields;
+                    return result;
+                }
+                sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, pagesize * (currentPageNo - 1) + 1, pagesize * currentPageNo + 1, direction == "desc");
+            }
+            DataTable dataTable = DatabaseHelper.Instance.ExecuteDataTable(sql, out msg);
+            if (dataTable == null || msg != "")
+            {
+                statusCode = "1004";
+                return result;
+            }
+            foreach (DataRow dr in dataTable.Rows)
+            {
+                ScheduleTask task = new ScheduleTask
+                {
+                    BizAccountTable = accountTable,
+                    BizTaskTable = taskTable,
+                    BizFeedBackTable = configMng.feedBackTable,
+                    BizName = bizName,
+                    RelateEvent = configMng.relateEvent,
+                    IsDelay = configMng.isDelay,
+                    IsDrawBack = configMng.isDrawBack,
+                    TaskCode = dr["任务编号"].ToString(),
+                    GisCode = dr["GIS编号"].ToString(),
+                    Position = dataTable.Columns.Contains("坐标位置") ? DBTool.ToString(dr["坐标位置"]) : "",
+                    PlanCureType = dataTable.Columns.Contains("养护类型") ? dr["养护类型"].ToString() : ""
+                };
+                foreach (FieldSchema field in fieldStruct)
+                {
+                    object value = dr[field.FieldName];
+                    task.WebRow.Add(new TableColumn { FieldName = field.Alias, FieldValue = value is DateTime ? DBTool.ToDateString(value, "yyyy-MM-dd HH:mm:ss") : value.ToString() });
+                }
+                if (feedBackShown)
+                {
+                    task.WebRow.Add(new TableColumn { FieldName = "反馈状态", FieldValue = dr["完成时间"].ToString() != "" ? "已反馈" : "未反馈" });
+                }
+                if (!fieldStruct.Any(f => f.FieldName == "所属站点" || f.Alias == "所属站点"))
+                {
+                    task.WebRow.Add(new TableColumn { FieldName = "所属站点", FieldValue = DBTool.ToString(dr["所属站点"]) });
+                }
+                result.Add(task);
+            }
+            return result;
+        }
         public List<ScheduleTask> GetHistoryMaintenanceScheduleTasks(string userID, string bizName, string gisCode, string gisLayer, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetHistoryMaintenanceScheduleTasks");
         public List<string> GetEquipmentMaintenanceScheduleTasksID(string userID, string cureMan, string taskInfo, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetEquipmentMaintenanceScheduleTasksID");
-        public List<string> GetEquipScheduleTasksExportUrl(string userID, string planType, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string pageType, string taskField, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetEquipScheduleTasksExportUrl");
+        public List<string> GetEquipScheduleTasksExportUrl(string userID, string planType, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string pageType, string taskField, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            // The tasks of the list's conditions (025's export), the columns those of 任务字段集, into
+            // a workbook: its URL.
+            statusCode = "0000";
+            errMsg = "";
+            totalRcdNum = 0;
+            List<string> res = new List<string>();
+            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                errMsg = "用户未登录或设备类型不能为空";
+                return res;
+            }
+            MaintenanceConfigMng configMng = new MaintenanceConfigMng();
+            configMng.InitConfig(userID, bizName, "", "", out statusCode, out errMsg);
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1002";
+                errMsg = "配置信息存在错误";
+                return res;
+            }
+            string accountTable = configMng.accountTable;
+            string taskTable = configMng.taskTable;
+            List<string> taskFields = configMng.taskExportField.Split(',').ToList();
+            bool feedBackState = taskFields.Remove("反馈状态");
+            List<FieldSchema> fieldStruct = GetFieldTableInfo(taskFields, accountTable, taskTable, out errMsg);
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1003";
+                return res;
+            }
+            string fields = GetMultiTableAliasQueryString(fieldStruct);
+            if (feedBackState)
+            {
+                fields += string.Format(",case when {0}.完成时间 != '' then '已反馈' else '未反馈' end as 反馈状态", taskTable);
+            }
+            string sql = GetTaskSql(userID, fields, taskTable, accountTable, checkState, dateFrom, dateTo, endDateFrom, endDateTo, planType,
+                station, area, gisCode, cureMan, taskInfo, pageType, taskField, "");
+            if (!string.IsNullOrEmpty(sortFields) && IsValidSortFields(sortFields))
+            {
+                sql += " order by " + sortFields;
+                if ((direction ?? "").ToLower() == "desc" || (direction ?? "").ToLower() == "asc")
+                {
+                    sql += " " + direction;
+                }
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1004";
+                return res;
+            }
+            totalRcdNum = dt.Rows.Count;
+            res.Add(ExportOper.Export2Excel(dt, taskTable, out statusCode, out errMsg));
+            return res;
+        }
         public List<EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.FbkTaskNumTip");
         public List<ScheduleTask> GetStationScheduleTasks(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasks");
         public List<string> GetStationScheduleTasksExportUrl(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksExportUrl");
@@ -83,7 +233,20 @@ namespace TelnoDex
             }
             return meta;
         }
-        public string GetTableByLevel(string bizName, int arg1, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetTableByLevel");
+        public string GetTableByLevel(string bizName, int arg1, out string statusCode, out string errMsg)
+        {
+            // The device table of the business's level (设备关系配置表: 1 the stations, 2 their devices).
+            statusCode = "0000";
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select 设备台账表 from 设备关系配置表 where 业务类型 = @BizName and 级别 = @Level", out errMsg,
+                DbParam.New("BizName", bizName ?? ""), DbParam.New("Level", arg1));
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg += "设备父子级关系配置不完整";
+                return "";
+            }
+            return dt.Rows[0]["设备台账表"].ToString();
+        }
         public string GetStationCondition(string stationType, string stationName, string equipmentType, string partType, string dateTo, string dateFrom, string periodTypes) => throw Pending.Of("EquipmentMaintenance.GetStationCondition");
         /// <summary>A comma separated list as quoted SQL values: a,b gives 'a','b' (the values as they are given).</summary>
         public string SplitSepratorParams(string parentDeviceType)
@@ -165,7 +328,16 @@ namespace TelnoDex
         {
             return FlowMethod.GetUserStations(userID, out statusCode, out errMsg);
         }
-        public string GetTaskSql(string userID, string sortFields, string taskTableName, string table, string extraPar, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string planType, string station, string area, string gisCode, string cureMan, string taskInfo, string pageType, string taskField, string arg17) => throw Pending.Of("EquipmentMaintenance.GetTaskSql");
+        public string GetTaskSql(string userID, string sortFields, string taskTableName, string table, string extraPar, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string planType, string station, string area, string gisCode, string cureMan, string taskInfo, string pageType, string taskField, string arg17)
+        {
+            // The tasks that exist joined with their devices (041's form): a finished task stays when
+            // its device is deleted, another does not; sortFields is the select list.
+            string sql = "select {0} from {1} join {2} on {1}.计划ID={2}.ID where 1=1 and {1}.是否存在=1 " +
+                         "and ({1}.审核状态='已完成' or (({1}.审核状态<>'已完成' or {1}.审核状态 is null) and ({2}.是否删除 <> 1 or {2}.是否删除 is null)))";
+            sql = string.Format(sql, sortFields, taskTableName, table);
+            sql += GetEquipTaskCondition(table, taskTableName, userID, extraPar, dateFrom, dateTo, endDateFrom, endDateTo, planType, station, area, "", gisCode, cureMan, "", taskInfo, "", "", pageType, taskField, arg17);
+            return sql;
+        }
         public string GetStationTaskCondition(string arg0, string stationType, string equipmentType, string partType, string arg4, string dateTo, string dateFrom, string cureMan, string arg8, string stationName, string taskInfo, string periodTypes) => throw Pending.Of("EquipmentMaintenance.GetStationTaskCondition");
         /// <summary>The flow's first node (FlowMethod's).</summary>
         public string GetFirstNodeNameByFlowName(string flowName, out string statusCode, out string errMsg)

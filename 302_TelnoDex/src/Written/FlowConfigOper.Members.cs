@@ -16,9 +16,135 @@ namespace TelnoDex
     public partial class FlowConfigOper
     {
         public List<FlowNodeTableInfo> GetFlowNodeTableInfo(string userId, string eventCode, string caseNo, string flowName, string nodeName, out string statusCode, out string errMsg) => throw Pending.Of("FlowConfigOper.GetFlowNodeTableInfo");
-        public List<FlowTableInfo> GetFlowTableInfo(string eventCode, string caseNo, string flowName, string nodeName, out string statusCode, out string errMsg) => throw Pending.Of("FlowConfigOper.GetFlowTableInfo");
-        public List<FeedbackInfo> GetFeedbackInfo(string fbBiz, out string statusCode, out string errMsg) => throw Pending.Of("FlowConfigOper.GetFeedbackInfo");
-        public List<FlowTableInfo> CaseOverviewGetFlowTableInfo(string eventCode, string caseNo, string flowName, string nodeName, out string statusCode, out string errMsg) => throw Pending.Of("FlowConfigOper.CaseOverviewGetFlowTableInfo");
+        public List<FlowTableInfo> GetFlowTableInfo(string eventCode, string caseNo, string flowName, string nodeName, out string statusCode, out string errMsg)
+        {
+            // GetFlowInfo's steps gathered by table: the event's own step first, then each table of
+            // the nodes done and at hand with its fields and the case's values; the node at hand is
+            // edited, a table no step of it names is only seen.
+            statusCode = "0000";
+            errMsg = "";
+            if (string.IsNullOrWhiteSpace(flowName) || string.IsNullOrWhiteSpace(nodeName))
+            {
+                statusCode = "2001";
+                errMsg = "EX" + statusCode + ": 参数无效...";
+                return null;
+            }
+            FlowTableInfo info = new FlowTableInfo();
+            string isCreate;
+            FlowInfoConfig eventStep = ToolMethod.GetEventFakeNode(eventCode, caseNo, out isCreate);
+            if (eventStep != null)
+            {
+                info.FlowInfoConfig.Add(eventStep);
+                info.TableMetaDatas.Add(new TableMetaData
+                {
+                    TableName = eventStep.TableName, TableAlias = eventStep.TableAlias, ShowCss = eventStep.ShowCss, ShowTemp = eventStep.ShowTemp, ExportTemp = eventStep.ExportTemp,
+                    FlowNodeMeta = ToolMethod.GetEventFakeMeta(eventStep.TableName, eventCode, eventStep.FieldGroup)
+                });
+            }
+            List<string> nodes = FetchAllDoneAndDoingNodes(caseNo);
+            if (!nodes.Contains(nodeName))
+            {
+                nodes.Add(nodeName);
+            }
+            DataTable configs = DatabaseHelper.Instance.ExecuteDataTable(@"select nodeConfig.*, tableConfig.别名, tableConfig.导出模板, tableConfig.显示模板, tableConfig.表格样式
+                                     from 工单流程节点配置表 nodeConfig left join 工单表配置表 tableConfig on nodeConfig.表名 = tableConfig.表名
+                                     where nodeConfig.流程名称 = @FlowName", out errMsg, DbParam.New("FlowName", flowName));
+            if (configs == null)
+            {
+                statusCode = "1004";
+                errMsg = "EX1004：" + errMsg;
+                return null;
+            }
+            List<FlowInfoConfig> steps = new List<FlowInfoConfig>();
+            foreach (string node in nodes)
+            {
+                DataRow row = configs.Rows.Cast<DataRow>().FirstOrDefault(r => DBTool.ToString(r["节点名称"]) == node);
+                if (row == null)
+                {
+                    continue;
+                }
+                FlowInfoConfig step = GetFlowInfoConfig(row, false);
+                step.NodeType = FlowMethod.GetFlowNodeType(step.FlowName, step.NodeName);
+                step.ViewState = step.NodeName == nodeName ? "edit" : "scan";
+                steps.Add(step);
+                info.AssistModules.AddRange(ToolMethod.GetAssistModule(step.FlowName, step.NodeName));
+                string feedback = configs.Columns.Contains("反馈名称") ? DBTool.ToString(row["反馈名称"]) : "";
+                if (!string.IsNullOrWhiteSpace(feedback))
+                {
+                    string fbStatus, fbErr;
+                    info.Feedback.AddRange(GetFeedbackInfo(feedback, out fbStatus, out fbErr) ?? new List<FeedbackInfo>());
+                }
+            }
+            if (steps.Count == 0)
+            {
+                statusCode = "1004";
+                errMsg = "EX1004：工单流程节点配置表中没有节点" + nodeName + "的配置";
+                return null;
+            }
+            info.FlowInfoConfig.AddRange(steps);
+            foreach (string table in steps.Select(s => s.TableName).Where(t => !string.IsNullOrWhiteSpace(t)).Distinct())
+            {
+                List<FlowInfoConfig> tableSteps = steps.Where(s => s.TableName == table).ToList();
+                string tableStatus, tableErr;
+                List<FlowNodeMeta> metas = GetTableMeta(table, tableSteps, "", out tableStatus, out tableErr);
+                if (metas == null)
+                {
+                    continue;
+                }
+                FlowNodeMeta meta = metas[0];
+                bool edited = tableSteps.Any(s => s.ViewState == "edit");
+                List<string> fields = new List<string>();
+                foreach (SchemaGroup group in meta.Groups)
+                {
+                    foreach (FieldSchema field in group.Schema)
+                    {
+                        fields.Add(field.FieldName);
+                        if (!edited)
+                        {
+                            field.ReadOnly = 1;
+                        }
+                    }
+                }
+                meta.Values = ToolMethod.GetTableValue(table, caseNo, fields, steps);
+                info.TableMetaDatas.RemoveAll(t => t.TableName == table);
+                info.TableMetaDatas.Add(new TableMetaData
+                {
+                    TableName = table, TableAlias = tableSteps[0].TableAlias, ShowCss = tableSteps[0].ShowCss, ShowTemp = tableSteps[0].ShowTemp, ExportTemp = tableSteps[0].ExportTemp,
+                    CorrectFields = string.Join(",", tableSteps.Where(s => s.AllowCorrect == 1).Select(s => s.FieldGroup.Trim(',')).Where(g => g != "")),
+                    FlowNodeMeta = meta
+                });
+            }
+            return new List<FlowTableInfo> { info };
+        }
+        public List<FeedbackInfo> GetFeedbackInfo(string fbBiz, out string statusCode, out string errMsg)
+        {
+            // The feedback settings of a business (设备养护反馈配置表): its feedback table and the fields it shows.
+            statusCode = "0000";
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select 设备反馈表, 包含字段集, 排除字段集 from 设备养护反馈配置表 where 业务名称 = @Biz", out errMsg, DbParam.New("Biz", fbBiz ?? ""));
+            if (dt == null)
+            {
+                statusCode = "2001";
+                errMsg = "EX2001:" + errMsg;
+                return null;
+            }
+            return dt.Rows.Cast<DataRow>().Select(r => new FeedbackInfo
+            {
+                FBBiz = fbBiz,
+                FBTable = DBTool.ToString(r["设备反馈表"]),
+                FBIncludeFields = DBTool.ToString(r["包含字段集"]),
+                FBExcludeFields = DBTool.ToString(r["排除字段集"])
+            }).ToList();
+        }
+        public List<FlowTableInfo> CaseOverviewGetFlowTableInfo(string eventCode, string caseNo, string flowName, string nodeName, out string statusCode, out string errMsg)
+        {
+            // The case's forms as GetFlowTableInfo gives them, every field only seen (an overview).
+            List<FlowTableInfo> infos = GetFlowTableInfo(eventCode, caseNo, flowName, nodeName, out statusCode, out errMsg);
+            if (infos != null)
+            {
+                new EquipmentMaintenance().UnEditableTableInfo(infos[0]);
+            }
+            return infos;
+        }
 
         // The SQL that saves a form's values (FlowNodeMeta.Values) into a table: the values of the
         // fields of the schema (all of them without one) that the table has as columns; an empty
