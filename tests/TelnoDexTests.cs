@@ -61,6 +61,9 @@ namespace CityInterface.Tests
             Field(CaseTable, "处理意见", "处理意见", "处理", "文本框", 1);
             Field(CaseTable, "现场照片", "现场照片", "处理", "图片", 2);
             Field(CaseTable, "审核意见", "审核意见", "审核", "文本框", 3);
+            Field(EventTable, "事件编号", "编号", "基本信息", "文本框", 1);
+            Field(EventTable, "地址", "事发地址", "位置", "文本框", 2);
+            Field(EventTable, "事件状态", "状态", "基本信息", "文本框", 3);
         }
 
         [OneTimeTearDown]
@@ -107,13 +110,16 @@ namespace CityInterface.Tests
             return caseNo;
         }
 
+        /// <summary>A test's case taken out of A's hands (the notices count A's cases at hand).</summary>
+        static void CloseCase(string caseNo)
+        {
+            WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+        }
+
         [Test]
         public void FlowNodeMetaComesFromTheNodesConfiguration()
         {
             WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名, 字段集) VALUES (@p0, N'受理', @p1, N'事件编号,地址')", MetaFlow, EventTable);
-            Field(EventTable, "事件编号", "编号", "基本信息", "文本框", 1);
-            Field(EventTable, "地址", "事发地址", "位置", "文本框", 2);
-            Field(EventTable, "事件状态", "状态", "基本信息", "文本框", 3);
             WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 地址, 事件状态) VALUES ('TD-0001', @p0, N'长江路1号', N'待处理')", EventName);
 
             JObject answer = Get("GetFlowNodeMeta?flowName=" + Q(MetaFlow) + "&nodeName=" + Q("受理") + "&eventCode=TD-0001");
@@ -134,21 +140,54 @@ namespace CityInterface.Tests
         public void TheFlowTableInfoOfACaseGivesItsTablesFormsWithTheCasesValues()
         {
             string caseNo = OpenCase("TD-FT-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            WorkflowData.Execute("INSERT INTO " + CaseTable + " (工单编号, 处理意见) VALUES (@p0, N'已关阀')", caseNo);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + CaseTable + " (工单编号, 处理意见) VALUES (@p0, N'已关阀')", caseNo);
 
-            JObject answer = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
-            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
-            JToken info = answer["getMe"][0];
-            Assert.That(info["FlowInfoConfig"].Select(c => (string)c["NodeName"] + (string)c["ViewState"]), Is.EqualTo(new[] { "受理edit" }), "the step at hand");
-            JToken table = info["TableMetaDatas"].Single(t => (string)t["TableName"] == CaseTable);
-            Assert.That(table["FlowNodeMeta"]["Values"].Single(v => (string)v["FieldName"] == "处理意见")["FieldValue"].ToString(), Is.EqualTo("已关阀"));
-            Assert.That(table["FlowNodeMeta"]["Groups"].SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(0));
+                JObject answer = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JToken info = answer["getMe"][0];
+                Assert.That(info["FlowInfoConfig"].Select(c => (string)c["NodeName"] + (string)c["ViewState"]), Is.EqualTo(new[] { "受理edit" }), "the step at hand");
+                JToken table = info["TableMetaDatas"].Single(t => (string)t["TableName"] == CaseTable);
+                Assert.That(table["FlowNodeMeta"]["Values"].Single(v => (string)v["FieldName"] == "处理意见")["FieldValue"].ToString(), Is.EqualTo("已关阀"));
+                Assert.That(table["FlowNodeMeta"]["Groups"].SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(0));
 
-            JObject overview = Get("CaseOverviewGetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
-            Assert.That(overview["getMe"][0]["TableMetaDatas"].SelectMany(t => t["FlowNodeMeta"]["Groups"]).SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(1), "the overview only shows");
+                JObject overview = Get("CaseOverviewGetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=" + Q("受理"));
+                Assert.That(overview["getMe"][0]["TableMetaDatas"].SelectMany(t => t["FlowNodeMeta"]["Groups"]).SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(1), "the overview only shows");
 
-            JObject refused = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=");
-            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+                JObject refused = Get("GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("测试流程") + "&nodeName=");
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+            }
+            finally
+            {
+                CloseCase(caseNo);
+            }
+        }
+
+        [Test]
+        public void AnEventsDetailIsFoundFromItsTypeAndFromItsWorkOrder()
+        {
+            string eventCode = "TD-ED-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string caseNo = OpenCase(eventCode);
+            try
+            {
+                JObject types = Get("GetAllEventInfoList?bizType=" + Q("TD维修") + "&eventName=");
+                JToken type = types["getMe"].Single(t => (string)t["EventName"] == EventName);
+                JObject detail = Get("GetEventDetailInfo?tableName=" + Q((string)type["EventMainTable"]) + "&eventName=" + Q(EventName) + "&eventCode=" + eventCode + "&fieldGroup=");
+                Assert.That((string)detail["say"]["statusCode"], Is.EqualTo("0000"), detail.ToString());
+                Assert.That(detail["getMe"][0]["Values"].Single(v => (string)v["FieldName"] == "地址")["FieldValue"].ToString(), Is.EqualTo("长江路1号"));
+
+                JObject fromCase = Get("GetEventDetailInfoFromCase?caseNo=" + caseNo);
+                Assert.That(fromCase["getMe"][0]["Values"].Single(v => (string)v["FieldName"] == "事件编号")["FieldValue"].ToString(), Is.EqualTo(eventCode), fromCase.ToString());
+
+                JObject refused = Get("GetEventDetailInfoFromCase?caseNo=TD-无此工单");
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1004"));
+                Assert.That(refused["getMe"].Type, Is.EqualTo(JTokenType.Null));
+            }
+            finally
+            {
+                CloseCase(caseNo);
+            }
         }
 
         [Test]
