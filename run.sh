@@ -110,6 +110,8 @@ start() {
     # The program's home (where Mono keeps the current user's registry, in which 062's case manager keeps its settings): run/home, fresh at each start.
     rm -rf "$RUN/home"
     mkdir -p "$RUN/home"
+    # 331's water meter workbooks, uploaded through its handler or UploadExcelFile and read by ImportExcelWaterMeters.
+    mkdir -p "$ROOT/web/UpLoadFile"
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     HOME="$RUN/home" nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \

@@ -20,6 +20,7 @@ using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 
 namespace Peldavia.MapGISCitySvr.WelriTra
 {
+#if WELRITRA_CONTRACT_COPY // a copy of IWaterMeterQueryREST.cs's contract (without its URLs): that file's is built
     /// <summary>
     /// Contract for the meter-book, connection-point and meter-tree lookups. Every query method
     /// answers with JSON and reports failure through the success flag and msg of its result, not
@@ -105,6 +106,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         ExportResult ExportSubMeter2(string meterId);
         AuxDataResult ExportAuxDataSX(Stream stream);
     }
+#endif
 
     /// <summary>
     /// Calls can run at the same time because ConcurrencyMode is Multiple. This is possible because

@@ -12,7 +12,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
             string cityTableName = context.Request.QueryString["Uploader"].ToString();
             Stream iStream = context.Request.InputStream;
 
-            string uploadDir = Path.GetFullPath(context.Server.MapPath("UpLoadFile"));
+            string uploadDir = Path.GetFullPath(context.Server.MapPath("~/UpLoadFile"));
             string filePath = Path.GetFullPath(Path.Combine(uploadDir, cityTableName + ".xls"));
             string uploadDirPrefix = uploadDir.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             if (!filePath.StartsWith(uploadDirPrefix, StringComparison.OrdinalIgnoreCase))
@@ -34,7 +34,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
         /// <param name="context"></param>
         private void DeleteOldFiles(HttpContext context)
         {
-            string[] fileNames = Directory.GetFiles(context.Server.MapPath("UpLoadFile"));
+            string[] fileNames = Directory.GetFiles(context.Server.MapPath("~/UpLoadFile"));
             foreach (string fileName in fileNames)
             {
                 File.Delete(fileName);

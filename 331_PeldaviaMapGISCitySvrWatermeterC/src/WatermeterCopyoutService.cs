@@ -444,7 +444,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
 
         protected List<WaterMeter> ImportExcelToDB(string path)
         {
-            Net.SourceForge.Koogra.Excel.Workbook excelWorkbook = new Net.SourceForge.Koogra.Excel.Workbook(path);
+            global::Net.SourceForge.Koogra.Excel.Workbook excelWorkbook = new global::Net.SourceForge.Koogra.Excel.Workbook(path);
             List<WaterMeter> waterMeterList=new List<WaterMeter>();
             foreach (Worksheet sheet in excelWorkbook.Sheets)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 
 namespace Peldavia.MapGISCitySvr.Lawer.Base
@@ -102,6 +103,16 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         public static void Refresh()
         {
             ilog = (ICityLog)AssemblyTool.IFrameworkInstance<ICityLog>("Log", "").Clone();
+        }
+
+        /// <summary>
+        /// A line of text (325's ExcelLib logs what it could not release) appended with its time to
+        /// LogAny.log in EnvironmentTool.LogPath.
+        /// </summary>
+        public static void LogAny(string message)
+        {
+            Directory.CreateDirectory(EnvironmentTool.LogPath);
+            File.AppendAllText(EnvironmentTool.LogPath + "LogAny.log", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + message + Environment.NewLine);
         }
     }
 }

@@ -105,6 +105,14 @@ namespace System.ServiceModel.Web
                 return empty;
             }
             Stream stream = result as Stream;
+            // An operation that set OutgoingResponse.Format to Json answers in JSON (OutgoingWebResponseFormat.cs).
+            if (stream == null && result != null && WebOperationContext.Current != null && WebOperationContext.Current.OutgoingResponse.Format == WebMessageFormat.Json)
+            {
+                MemoryStream json = new MemoryStream();
+                new System.Runtime.Serialization.Json.DataContractJsonSerializer(result.GetType()).WriteObject(json, result);
+                json.Position = 0;
+                return WebOperationContext.Current.CreateStreamResponse(json, "application/json; charset=utf-8");
+            }
             if (stream == null && !(returnsStream && result == null))
                 return inner.SerializeReply(messageVersion, parameters, result);
             MemoryStream body = ReadWhole(stream ?? Stream.Null);

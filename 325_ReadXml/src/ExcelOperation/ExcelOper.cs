@@ -304,7 +304,7 @@ namespace ExcelOperation
             if (value.GetType() == typeof(float) ||
                 value.GetType() == typeof(double) ||
                 value.GetType() == typeof(int) ||
-                value.GetType() == typeof(Decimal))
+                value.GetType() == typeof(System.Decimal))
             {
                 cell.SetCellValue(Convert.ToDouble(value));
             }

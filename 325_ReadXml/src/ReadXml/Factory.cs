@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Data;
 using Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass;
 
 namespace ReadXml

@@ -7,7 +7,6 @@ using ReadXml;
 using Peldavia.MapGISCitySvr.Lawer.Base.DataBase;
 using System.Collections.Generic;
 using Peldavia.MapGISCitySvr.Lawer.Base.Resolver;
-using Peldavia.MapGISCitySvr.Lawer.Base.Attribute.Serlization;
 using System.IO.Compression;
 using Peldavia.MapGISCitySvr.Lawer.Base.BaseProperty.Base;
 using Peldavia.MapGISCitySvr.Lawer.Base.BaseProperty.Location;
@@ -71,6 +70,6 @@ namespace Peldavia.MapGISCitySvr.ReportXLS
         [OperationContract]
         [WebInvoke(UriTemplate = "TransHTML2Excel", Method = "POST")]
         [CityOperationInterceptor(InterceptionType.FullIntercept)]
-        Peldavia.MapGISCitySvr.ReportXLS.HTML2EXCEL.ExcelPath TransHTML2Excel(Stream stream);
+        HTML2EXCEL.ExcelPath TransHTML2Excel(Stream stream);
 }
 }

@@ -12,7 +12,7 @@ using System.IO.Compression;
 using HTML2EXCEL;
 using HTML2EXCEL.Meta;
 using Peldavia.MapGISCitySvr.Lawer.Base;
-using Peldavia.MapGISCitySvr.ReportXLS.ReadXml;
+using ReadXml;
 
 namespace Peldavia.MapGISCitySvr.ReportXLS
 {
