@@ -349,3 +349,4 @@ namespace Peldavia.MapGISCitySvr.Lawer.Business.Edit.Job { }
 namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
+namespace Peldavia.MapGISCitySvr.Lawer.Interface { }

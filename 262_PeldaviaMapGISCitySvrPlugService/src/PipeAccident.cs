@@ -71,6 +71,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
     #endregion
 
     #region 地热专业
+#if PLUG_OPERATION_COPY // a copy of 249's PwLayerData (the same members): 249's is built
     /// <summary>
     /// Marked serializable so the request can be passed as one object graph.
     /// </summary>
@@ -85,6 +86,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
         }
     }
+#endif
 
     [Serializable]
     public class PwAccidentOpr : BaseSerialOper
@@ -129,6 +131,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
     }
 
+#if PLUG_OPERATION_COPY // a copy of 249's PwQueryAuxAttOpr (the same members): 249's is built
     [Serializable]
     public class PwQueryAuxAttOpr : BaseSerialOper
     {
@@ -145,5 +148,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             this.strAuxTableName = "";
         }
     }
+#endif
     #endregion
 }

@@ -241,8 +241,9 @@ namespace Peldavia.MapGISCitySvr.PipeAccident
             // Appending "_" and taking the directory normalises the base. "D:\att\" gives root
             // "D:\att\". A base without a trailing backslash, such as "D:\att", yields its parent
             // "D:\".
-            string root = Path.GetDirectoryName(Path.GetFullPath(basePath + "_")).TrimEnd('\\') + "\\";
-            string full = Path.GetFullPath(basePath + relative);
+            // Backslashes become this host's separator before the check (on Linux they are plain characters).
+            string root = Path.GetDirectoryName(Path.GetFullPath((basePath + "_").Replace('\\', Path.DirectorySeparatorChar))).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath((basePath + relative).Replace('\\', Path.DirectorySeparatorChar));
             // The resolved path must lie strictly below the root. For example, "D:\att\g1\"
             // passes, "D:\att\..\x" resolves to "D:\x" and fails, and an empty relative resolves
             // to the root itself and fails on length.

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 323's pipe accident service (Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc) through its
+    /// plug-in, on the GIS server stand-in's pipe network waternet (tests/GisMaps; see GPServerNetworkTests): a break on
+    /// P2 is closed off by the valves V1 and V2 and cuts off meter M1; and the files recorded with an accident, over SOAP
+    /// (PipeAccidentSOAP.svc).
+    /// </summary>
+    [TestFixture]
+    public class PipeAccidentTests
+    {
+        private static JObject Search(string service, string operation, string point, string failedValves = "", string more = "")
+        {
+            return JObject.Parse(Site.Get("/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + service + "/AccidentServer/" + operation +
+                "?layers=&geometryType=Point&geometry=" + point + "&valveNods=" + System.Uri.EscapeDataString(failedValves) + "&f=json&inSR=0&outSR=0&imageDisplay=100,100,96&mapExtent=0,0,100,100&tolerance=5" +
+                "&isexactAcc=false&limitPolygon=&limitType=&limitSR=0" + more));
+        }
+
+        [Test]
+        public void BrokenPipeIsClosedOffByTheValvesAroundIt()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                JObject found = Search(map.Name, "accidentNew", "150,1");
+                Assert.That((bool)found["IsSuccess"], Is.True, (string)found["errorMsg"]);
+                Assert.That((string)found["identify"], Is.EqualTo("给水管线:2"));
+                Assert.That((string)found["valve"], Is.EqualTo("阀门:1,2"));
+                Assert.That((string)found["user"], Is.EqualTo("水表:1"));
+                Assert.That((string)found["line"], Is.EqualTo("给水管线:2,3,5"));
+
+                // With V2 failed the water runs on past it to M2.
+                JObject failed = Search(map.Name, "accidentSX", "150,1", "阀门:2", "&openValves=&closeValves=&IsOpenFlg=0&barrier=");
+                Assert.That((string)failed["valve"], Is.EqualTo("阀门:1"));
+                Assert.That((string)failed["unvalve"], Is.EqualTo("阀门:2"));
+                Assert.That((string)failed["user"], Is.EqualTo("水表:1,2"));
+
+                JObject far = Search(map.Name, "accidentNew", "150,50");
+                Assert.That((bool)far["IsSuccess"], Is.False);
+                Assert.That((string)far["errorMsg"], Does.Contain("爆管点附近没有管段"));
+            }
+        }
+
+        private static XElement Soap(string method, string parameters)
+        {
+            const string ns = "http://tempuri.org/";
+            var request = (HttpWebRequest)WebRequest.Create(Site.Root + "/Services/Peldavia_MapGISCitySvr_PipeAccident/PipeAccidentSOAP.svc");
+            request.Method = "POST";
+            request.ContentType = "text/xml; charset=utf-8";
+            request.Headers.Add("SOAPAction", "\"" + ns + "IPipeAccidentSOAP/" + method + "\"");
+            byte[] body = Encoding.UTF8.GetBytes("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><" + method + " xmlns=\"" + ns + "\">" +
+                parameters + "</" + method + "></s:Body></s:Envelope>");
+            using (var stream = request.GetRequestStream())
+                stream.Write(body, 0, body.Length);
+            using (var response = (HttpWebResponse)request.GetResponse())
+                return XElement.Parse(Site.Read(response)).Descendants().First(e => e.Name.LocalName == method + "Result");
+        }
+
+        private static string Files(string name, string data)
+        {
+            return "<files xmlns:a=\"http://schemas.datacontract.org/2004/07/Peldavia.MapGISCitySvr.PipeAccident\"><a:FileEntry><a:FileData>" +
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(data)) + "</a:FileData><a:FileName>" + name + "</a:FileName><a:IsDeleted>false</a:IsDeleted></a:FileEntry></files>";
+        }
+
+        [Test]
+        public void FilesRecordedWithAnAccidentAreKeptListedReadAndDropped()
+        {
+            string guid = "acc323" + Guid.NewGuid().ToString("N");
+            try
+            {
+                Assert.That(Soap("UploadRecordFiles", "<guid>" + guid + "</guid>" + Files("scene.txt", "阀门已关")).Value, Is.EqualTo("上传成功"));
+                Assert.That(Soap("DownloadRecordFiles", "<guid>" + guid + "</guid>").Elements().Select(e => e.Value), Is.EqualTo(new[] { "scene.txt" }));
+                Assert.That(Encoding.UTF8.GetString(Convert.FromBase64String(Soap("DownloadRecordFile", "<guid>" + guid + "</guid><name>scene.txt</name>").Value)), Is.EqualTo("阀门已关"));
+                Assert.That(Soap("UploadRecordFiles", "<guid>" + guid + "</guid>" + Files("../../escape.txt", "x")).Value, Is.Not.EqualTo("上传成功"), "a name outside the accident's folder");
+            }
+            finally
+            {
+                Soap("DropRecordFiles", "<guid>" + guid + "</guid>");
+            }
+            Assert.That(Soap("DownloadRecordFiles", "<guid>" + guid + "</guid>").Elements(), Is.Empty);
+        }
+    }
+}
