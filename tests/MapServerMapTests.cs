@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 
 namespace CityInterface.Tests
 {
@@ -13,7 +14,8 @@ namespace CityInterface.Tests
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
-    /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区; tiles of 256
+    /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
+    /// (250,120) and H2 (60,300) in layer 3 消火栓; tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
     [TestFixture]
@@ -60,7 +62,7 @@ namespace CityInterface.Tests
         public void TheMapInfoListsTheLayersTheLegendTheIconedOnesAndALayersDetailsItsFields()
         {
             JObject info = JObject.Parse(Site.Get(Map + "?f=json"));
-            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区" }));
+            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区", "消火栓" }));
             Assert.That((double)info["tileInfo"]["lods"][1]["resolution"], Is.EqualTo(1));
             string script = Site.Get(Map + "?f=json&callback=show");
             Assert.That(script, Does.StartWith("show({").And.EndWith("})"));
@@ -193,6 +195,61 @@ namespace CityInterface.Tests
             string west = Q("{\"rings\":[[[0,0],[200,0],[200,200],[0,200],[0,0]]]}");
             JObject devices = JObject.Parse(Site.Get(Map + "/DevCollect?layerIds=0,1&geometry=" + west));
             Assert.That(devices["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:1", "管线:300" }));
+        }
+
+        [Test]
+        public void AnOfflineTaskIsTakenOutOnceThenDownloadedAndAnUnknownOneIsRefused()
+        {
+            File.WriteAllText(Path.Combine(GisMaps.Folder, "mapdrawing.tasks.json"), "[{\"CaseID\":1,\"TaskName\":\"offline059\",\"Handler\":[]}]");
+            Func<string, string> success = path => (string)JObject.Parse(Site.Get(Map + path))["Success"];
+            Assert.That(success("/DownloadOfflineTask?taskName=offline059"), Is.Not.EqualTo("true"), "not out yet");
+            Assert.That(success("/CreateOfflineTask?taskName=offline059"), Is.EqualTo("true"));
+            Assert.That(success("/CreateOfflineTask?taskName=offline059"), Is.Not.EqualTo("true"), "already out");
+            Assert.That(success("/DownloadOfflineTask?taskName=offline059"), Is.EqualTo("true"));
+            Assert.That(success("/CreateOfflineTask?taskName=none059"), Is.Not.EqualTo("true"));
+        }
+
+        [Test]
+        public void TheHydrantsInAnAreaComeFromTheHydrantLayerAndAMapWithoutOneIsRefused()
+        {
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":200,\"xmax\":200,\"ymax\":400}");
+            JObject found = JObject.Parse(Site.Get(Map + "/queryHydrant?outFields=编号" + west));
+            Assert.That(found["features"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "H2" }));
+            Assert.That((double)found["features"][0]["geometry"]["x"], Is.EqualTo(60));
+            string all = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            JObject ids = JObject.Parse(Site.Get(Map + "/queryHydrant?returnIdsOnly=true" + all));
+            Assert.That(ids["objectIds"].Select(i => (long)i), Is.EqualTo(new[] { 1L, 2L }));
+            Assert.That((int)ids["layerid"], Is.EqualTo(3));
+            Assert.That((string)JObject.Parse(Site.Get("/rest/services/mapserver.svc/urban/queryHydrant?returnIdsOnly=true" + all))["error"]["code"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void AOneFieldQueryFindsTheTextWithinTheFieldOrTheWholeValueAndAnUnknownFieldIsRefused()
+        {
+            JObject within = JObject.Parse(Site.Get(Map + "/1/queryBy1LikeCondition?fieldName=管材&text=" + Q("铸铁")));
+            Assert.That(within["features"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "P2" }));
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/queryBy1LikeCondition?fieldName=编号&text=V&exmatch=true"))["features"].Count(), Is.EqualTo(0));
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/queryBy1LikeCondition?fieldName=编号&text=V2&exmatch=true"))["features"].Select(f => (double)f["attributes"]["口径"]), Is.EqualTo(new[] { 300.0 }));
+            Assert.That(Site.Get(Map + "/1/queryBy1LikeCondition?fieldName=埋深&text=1"), Is.Empty);
+        }
+
+        [Test]
+        public void AnExportForABoxInGcj02OrBaiduLongitudeAndLatitudeDrawsTheMapThereAndABoxOfTooFewValuesIsRefused()
+        {
+            // The map service urban (see OgcServicesTests): its valve at 114.0985°E, 30.0035°N is in the middle of this box.
+            GisMaps.Put("urban");
+            double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071, x0, y0, x1, y1;
+            Func<Bitmap, bool> valve = map => Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => map.GetPixel(x, y).ToArgb() == Color.Red.ToArgb()));
+            string urban = "/rest/services/mapserver.svc/urban/";
+            WGS84Convert.ToGCJ02(w, s, out x0, out y0);
+            WGS84Convert.ToGCJ02(e, n, out x1, out y1);
+            using (Bitmap map = Image(urban + "exportGCJ02?f=image&size=256,256&format=png&transparent=true&bbox=" + x0 + "," + y0 + "," + x1 + "," + y1))
+                Assert.That(valve(map), Is.True);
+            WGS84Convert.ToBaidu09(w, s, out x0, out y0);
+            WGS84Convert.ToBaidu09(e, n, out x1, out y1);
+            using (Bitmap map = Image(urban + "exportBaidu?f=image&size=256,256&format=png&transparent=true&bbox=" + x0 + "," + y0 + "," + x1 + "," + y1))
+                Assert.That(valve(map), Is.True);
+            Assert.That(Status(urban + "exportBaidu?f=image&size=256,256&format=png&bbox=114.09,29.99"), Is.Not.EqualTo(HttpStatusCode.OK));
         }
     }
 }

@@ -19,26 +19,16 @@ namespace CityServer.MapServer
             return new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        public Message CreateOfflineTask(string mapServerName, string taskName) => throw Pending();
         public System.ServiceModel.Channels.Message DeletePathOperate(string mapServerName, string pathname) => throw Pending();
         public System.ServiceModel.Channels.Message DeletePathOperatePost(string mapServerName, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message DevCollectByNetComField(string mapServerName, string netNames, string fields, string geometry, string geometryType, string where) => throw Pending();
         public System.ServiceModel.Channels.Message DevCollectByNetComFieldPost(string mapServerName, Stream requestStream) => throw Pending();
-        public Message DownloadOfflineTask(string mapServerName, string taskName) => throw Pending();
         public System.ServiceModel.Channels.Message EditRegInfo(string mapServerName, string layerName, string layerKeyFld) => throw Pending();
         public System.ServiceModel.Channels.Message EquipmentCollect2(string mapServerName, string layerId, string areaServerName, string areaLayerName, string areaNameField, string isPatrolArea) => throw Pending();
         public System.ServiceModel.Channels.Message EquipmentCollect2Post(string mapServerName, string layerId, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message EquipmentCollect3(string mapServerName) => throw Pending();
         public System.ServiceModel.Channels.Message EquipmentCollect4(string mapServerName, string layerId, string startTime, string endTime, string geometryType, string geometry, string staDateField) => throw Pending();
         public System.ServiceModel.Channels.Message EquipmentCollect4Post(string mapServerName, string layerId, Stream requestStream) => throw Pending();
-        public Stream ExportBaidu(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string layers, string transparent, string time, string layerTimeOptions, string dynamicLayers, string gdbVersion, string mapScale, string annotation, string disableCache) => throw Pending();
-        public Stream ExportBaiduPost(string mapServerName, Stream requestStream) => throw Pending();
-        public Stream ExportDynamicAnnotationBaidu(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string transparent, string time, string layerTimeOptions, string layers, string gdbVersion, string mapScale) => throw Pending();
-        public Stream ExportDynamicAnnotationBaiduPost(string mapServerName, Stream requestStream) => throw Pending();
-        public Stream ExportDynamicAnnotationGCJ02(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string transparent, string time, string layerTimeOptions, string layers, string gdbVersion, string mapScale) => throw Pending();
-        public Stream ExportDynamicAnnotationGCJ02Post(string mapServerName, Stream requestStream) => throw Pending();
-        public Stream ExportGCJ02(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string layers, string transparent, string time, string layerTimeOptions, string dynamicLayers, string gdbVersion, string mapScale, string annotation, string disableCache) => throw Pending();
-        public Stream ExportGCJ02Post(string mapServerName, Stream requestStream) => throw Pending();
         public Stream ExportIsoband(string mapServerName, string mapExtent, int width, int height, string vtime) => throw Pending();
         public Stream ExportIsobandForWeb4(string mapServerName, string bbox, string size, string vtime) => throw Pending();
         public Stream ExportIsobandProduct(string mapServerName, string bbox, string size, string vtime) => throw Pending();
@@ -62,14 +52,10 @@ namespace CityServer.MapServer
         public Stream GetTileWMTS_MUT10(string mapServerName, string layer, string Format, string TileRow, string TileCol, string tileMatrixSet, string TileMatrix) => throw Pending();
         public Stream GetTileWMTS_MUVT10(string z, string y, string x, string mapServerName) => throw Pending();
         public Message QueryAdjoinLine(string mapServerName, string layerId, string where, string geometry, string geometryType) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryBy1LikeCondition(string mapServerName, string layerId, string geometry, string geometryType, string fieldName, string text, string exmatch) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryBy1LikeConditionPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlow(string mapServerName, string layerId, string outFields, string where, bool unMerge, int encryption, string gdbName) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlowPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFollowLine(string mapServerName, string mapPoint0, string mapPoint1, string mapExtent, string imageDisplay) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFollowLinePost(string mapServerName, Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryHydrant(string mapServerName, string geometryType, string geometry, string outFields, string returnIdsOnly) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryHydrantPost(string mapServerName, Stream requestStream) => throw Pending();
         public Message QueryMediaInfo(string mapServerName, string layerId, string geometry, string geometryType) => throw Pending();
         public Message QueryMediaInfoPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
         public Message QueryPointGeometrys(string mapServerName, string layerId, string geometry, string geometryType, string fields) => throw Pending();

@@ -194,5 +194,23 @@ namespace CityServer.MapServer
             NameValueCollection p = PostParams(requestStream);
             return MutiLayerQuery(mapServerName, p["layerIds"], p["where"], p["outFields"], p["returnIdsOnly"], p["elementIds"]);
         }
+
+        /// <summary>
+        /// The features of a layer in the area whose field (fieldName) holds the text, or with exmatch
+        /// true equals it, with all their fields and geometry.
+        /// </summary>
+        public Message QueryBy1LikeCondition(string mapServerName, string layerId, string geometry, string geometryType, string fieldName, string text, string exmatch)
+        {
+            string value = (text ?? "").Replace("'", "''");
+            string where = string.IsNullOrEmpty(fieldName) ? "" : fieldName + (exmatch == "true" ? " = '" + value + "'" : " like '%" + value + "%'");
+            return Query(mapServerName, layerId, "json", null, geometry, geometryType, null, null, null, where, null, null, "*", "true",
+                null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+        }
+
+        public Message QueryBy1LikeConditionPost(string mapServerName, string layerId, Stream requestStream)
+        {
+            NameValueCollection p = PostParams(requestStream);
+            return QueryBy1LikeCondition(mapServerName, layerId, p["geometry"], p["geometryType"], p["fieldName"], p["text"], p["exmatch"]);
+        }
     }
 }

@@ -6,6 +6,9 @@
 // G_CreateTaskByFile make one (a name already held, or a layer the map lacks, is refused), the CaseID;
 // G_GetAllTaskInfo and G_GetAllTaskInfoByLoginUserID the tasks a user holds, the count, '#' and their
 // rows; G_QueryTaskReg all tasks' rows; G_TurnToTask hands a task on to users at a step.
+// 059's map service takes a task offline by its name (strTaskName): G_CheckOutTask (a task already out
+// refused), G_DownloadTask and G_UploadTask (of a task that is out) and G_CheckInTask (brings it back);
+// their reply is the header alone.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
@@ -22,6 +25,24 @@ static class TaskOper
         operations["GVP_EditOper.G_GetAllTaskInfoByLoginUserID"] = r => Held(r, r.Str("nLoginUserID"));
         operations["GVP_EditOper.G_QueryTaskReg"] = r => Tasks(r, false, tasks => Rows(tasks));
         operations["GVP_EditOper.G_TurnToTask"] = TurnToTask;
+        operations["GVP_EditOper.G_CheckOutTask"] = r => Offline(r, false, true);
+        operations["GVP_EditOper.G_DownloadTask"] = r => Offline(r, true, true);
+        operations["GVP_EditOper.G_UploadTask"] = r => Offline(r, true, true);
+        operations["GVP_EditOper.G_CheckInTask"] = r => Offline(r, true, false);
+    }
+
+    /// <summary>The named task, which must be out (or not out, as asked), left out or brought back.</summary>
+    static string Offline(Request request, bool mustBeOut, bool leaveOut)
+    {
+        string name = request.Str("strTaskName");
+        return Tasks(request, true, tasks =>
+        {
+            JsonObject task = tasks.FirstOrDefault(t => t["TaskName"]?.ToString() == name) ?? throw new GisError("ErrTaskNotExist", "任务不存在：" + name);
+            bool isOut = task["Offline"]?.GetValue<bool>() == true;
+            if (isOut != mustBeOut) throw new GisError("ErrTaskState", (isOut ? "任务已离线：" : "任务未离线：") + name);
+            task["Offline"] = leaveOut;
+            return "";
+        });
     }
 
     static IEnumerable<string> Users(string list)
