@@ -10,3 +10,13 @@ CREATE TABLE MPDB_FCLS (
 CREATE TABLE DamagePoint (
     损坏位置 nvarchar(200)
 );
+
+-- The routes of a map service's scene (SavePathOperate, RoamSavePathOperate): a route by its kind (路线, 漫游)
+-- and name, its settings as JSON.
+CREATE TABLE MAPSERVER_PATH (
+    MAPSERVERNAME nvarchar(100) NOT NULL,
+    PATHTYPE nvarchar(20) NOT NULL,
+    PATHNAME nvarchar(200) NOT NULL,
+    PATHINFO nvarchar(max),
+    PRIMARY KEY (MAPSERVERNAME, PATHTYPE, PATHNAME)
+);

@@ -251,5 +251,68 @@ namespace CityInterface.Tests
                 Assert.That(valve(map), Is.True);
             Assert.That(Status(urban + "exportBaidu?f=image&size=256,256&format=png&bbox=114.09,29.99"), Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void ARouteIsSavedListedReplacedAndDeletedAndOneWithoutANameOrWithBadPointsIsRefused()
+        {
+            WorkflowData.Execute("DELETE FROM MAPSERVER_PATH WHERE MAPSERVERNAME = 'mapdrawing'");
+            string lines = Q("[{\"type\":\"line\",\"pStart\":[0,0,10],\"pEnd\":[100,0,10],\"length\":100,\"pIndex\":0}]");
+            string route = Map + "/SavePathOperate?pathname=" + Q("巡线059") + "&angleSpeed=1&leanAngle=30&height=20&heightlightPoint=" + Q("[{\"layerName\":\"阀门\",\"oid\":[1,2]}]") + "&lineInfo=" + lines;
+            Assert.That((bool)JObject.Parse(Site.Get(route + "&strightSpeed=5"))["success"], Is.True);
+            Assert.That((bool)JObject.Parse(Site.Get(route + "&strightSpeed=8"))["success"], Is.True);
+            JToken saved = JArray.Parse(Site.Get(Map + "/GetPathList")).Single();
+            Assert.That((string)saved["pathname"] + ":" + (string)saved["strightSpeed"] + ":" + (double)saved["lineInfo"][0]["pEnd"][0], Is.EqualTo("巡线059:8:100"));
+            Assert.That(saved["heightlightPoint"][0]["oid"].Select(o => (double)o), Is.EqualTo(new[] { 1.0, 2.0 }));
+
+            string roam = Map + "/RoamSavePathOperate?pathname=" + Q("漫游059") + "&Speed=3&model=car&sightDirection=front&height=2&distance=5&pointInfo=";
+            Assert.That((bool)JObject.Parse(Site.Get(roam + Q("[[0,0],[10,10]]")))["success"], Is.True);
+            Assert.That(JArray.Parse(Site.Get(Map + "/RoamGetPathList")).Select(r => (string)r["pathname"] + ":" + (double)r["pointInfo"][1][0]), Is.EqualTo(new[] { "漫游059:10" }));
+            Assert.That(JArray.Parse(Site.Get(Map + "/GetPathList")).Count, Is.EqualTo(1), "the roaming route is not a flight route");
+
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/SavePathOperate?pathname=&strightSpeed=5"))["success"], Is.False);
+            Assert.That((bool)JObject.Parse(Site.Get(roam + "abc"))["success"], Is.False);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/DeletePathOperate?pathname=" + Q("巡线059")))["success"], Is.True);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/DeletePathOperate?pathname=" + Q("巡线059")))["success"], Is.False);
+            Assert.That(JArray.Parse(Site.Get(Map + "/GetPathList")), Is.Empty);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/RoamDeletePathOperate?pathname=" + Q("漫游059")))["success"], Is.True);
+        }
+
+        [Test]
+        public void AFeaturesAttachmentsAreItsMediaFilesAndOneItHasNotIsNotFound()
+        {
+            string oid = new Random().Next(590000, 599999).ToString(), store = "attachment" + oid + ".txt";
+            string media = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "MediaFiles"));
+            Directory.CreateDirectory(media);
+            File.WriteAllText(Path.Combine(media, store), "阀门照片说明");
+            WorkflowData.Execute("insert into CIV_MEDIAFILE(MAPSERVERNAME,LAYERID,DEVOID,CLASSNAME,FILENAME,UPLOADUSERNAME,DESCRIPT,FILESIZE,STORENAME,STOREFILENAME,UPLOADDATE) values('mapdrawing','0',@p0,'文档',N'说明.txt','张三','','18','MediaFiles',@p1,GETDATE())", oid, store);
+            try
+            {
+                JToken info = JObject.Parse(Site.Get(Map + "/0/" + oid + "/attachments?f=json"))["attachmentInfos"].Single();
+                Assert.That((string)info["name"] + ":" + (string)info["contentType"] + ":" + (int)info["size"], Is.EqualTo("说明.txt:text/plain:18"));
+                Assert.That(Site.Get(Map + "/0/" + oid + "/attachments/" + (int)info["id"]), Is.EqualTo("阀门照片说明"));
+                Assert.That(Status(Map + "/1/" + oid + "/attachments/" + (int)info["id"]), Is.EqualTo(HttpStatusCode.NotFound), "another layer's feature");
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from CIV_MEDIAFILE where MAPSERVERNAME = 'mapdrawing' and DEVOID = @p0", oid);
+                File.Delete(Path.Combine(media, store));
+            }
+        }
+
+        [Test]
+        public void TheLayersPublicFieldsAreThoseAllHaveAndLayersTheServiceLacksHaveNone()
+        {
+            Assert.That(JArray.Parse(Site.Get(Map + "/QueryPublicFields?layerNames=" + Q("阀门,管线"))).Select(f => (string)f), Is.EqualTo(new[] { "OID", "ElemID", "编号", "口径" }));
+            Assert.That(Site.Get(Map + "/QueryPublicFields?layerNames=" + Q("水表,阀门井")), Is.EqualTo("未查询到公共字段!"));
+        }
+
+        [Test]
+        public void APointLayersFeaturesInTheAreaComeWithTheirFieldsAndCoordinatesAndALineLayerIsRefused()
+        {
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}");
+            JObject valves = JObject.Parse(Site.Get(Map + "/QueryPointGeometrys?layerId=" + Q("阀门") + "&fields=编号" + west));
+            Assert.That(valves["features"].Select(f => (string)f["attributes"]["编号"] + "@" + (double)f["geometry"]["x"] + "," + (double)f["geometry"]["y"]), Is.EqualTo(new[] { "V1@100,100" }));
+            Assert.That(Status(Map + "/QueryPointGeometrys?layerId=" + Q("管线") + "&fields=编号" + west), Is.EqualTo(HttpStatusCode.BadRequest));
+        }
     }
 }

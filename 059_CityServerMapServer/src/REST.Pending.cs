@@ -19,8 +19,6 @@ namespace CityServer.MapServer
             return new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        public System.ServiceModel.Channels.Message DeletePathOperate(string mapServerName, string pathname) => throw Pending();
-        public System.ServiceModel.Channels.Message DeletePathOperatePost(string mapServerName, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message DevCollectByNetComField(string mapServerName, string netNames, string fields, string geometry, string geometryType, string where) => throw Pending();
         public System.ServiceModel.Channels.Message DevCollectByNetComFieldPost(string mapServerName, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message EditRegInfo(string mapServerName, string layerName, string layerKeyFld) => throw Pending();
@@ -38,15 +36,9 @@ namespace CityServer.MapServer
         public Stream ExportPipeNetHealth(string mapServerName, string mapExtent, int width, int height) => throw Pending();
         public Stream ExportPipeNetHealthForWeb4(string mapServerName, string bbox, string size) => throw Pending();
         public Stream ExportPipeNetHealthNew(string mapServerName, string mapExtent, int width, int height) => throw Pending();
-        public Stream GetAttachment(string mapServerName, string layerId, string objectId, string attachmentId) => throw Pending();
-        public Stream GetAttachmentPost(string mapServerName, string layerId, string objectId, string attachmentId, Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message GetAttachmentsInfo(string mapServerName, string layerId, string objectId, string f) => throw Pending();
-        public System.ServiceModel.Channels.Message GetAttachmentsInfoPost(string mapServerName, string layerId, string objectId, Stream requestStream) => throw Pending();
         public ContourInfo GetContourInfo(string mapServerName) => throw Pending();
         public ContourInfo GetContourInfoPost(string mapServerName, Stream requestStream) => throw Pending();
         public Stream GetMapInfoWMTS(string mapServerName) => throw Pending();
-        public System.ServiceModel.Channels.Message GetPathList(string mapServerName) => throw Pending();
-        public System.ServiceModel.Channels.Message GetPathListPost(string mapServerName, Stream requestStream) => throw Pending();
         public Stream GetTileSuperMap(string mapServerName, string level, string row, string col, string blankTile, string superIp, string superPort, string superRestName) => throw Pending();
         public Stream GetTileSuperWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix) => throw Pending();
         public Stream GetTileWMTS_MUT10(string mapServerName, string layer, string Format, string TileRow, string TileCol, string tileMatrixSet, string TileMatrix) => throw Pending();
@@ -58,16 +50,6 @@ namespace CityServer.MapServer
         public System.ServiceModel.Channels.Message QueryFollowLinePost(string mapServerName, Stream requestStream) => throw Pending();
         public Message QueryMediaInfo(string mapServerName, string layerId, string geometry, string geometryType) => throw Pending();
         public Message QueryMediaInfoPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
-        public Message QueryPointGeometrys(string mapServerName, string layerId, string geometry, string geometryType, string fields) => throw Pending();
-        public Message QueryPublicFields(string mapServerName, string layerNames) => throw Pending();
-        public Message RoamDeletePathOperate(string mapServerName, string pathname) => throw Pending();
-        public Message RoamDeletePathOperatePost(string mapServerName, Stream requestStream) => throw Pending();
-        public Message RoamGetPathList(string mapServerName) => throw Pending();
-        public Message RoamGetPathListPost(string mapServerName, Stream requestStream) => throw Pending();
-        public Message RoamSavePathOperate(string mapServerName, string pathname, string Speed, string model, string sightDirection, string pointInfo, string height, string distance) => throw Pending();
-        public Message RoamSavePathOperatePost(string mapServerName, Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message SavePathOperate(string mapServerName, string pathname, string strightSpeed, string angleSpeed, string leanAngle, string height, string heightlightPoint, string lineInfo) => throw Pending();
-        public System.ServiceModel.Channels.Message SavePathOperatePost(string mapServerName, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message StatisticsPipenet(string mapServerName, string layerId, string type, string sections, string staDateField, string startTime, string endTime) => throw Pending();
         public Message StatisticsPipenetCount(string mapServerName, string layerId, string type, string staDateField, string startTime, string endTime) => throw Pending();
         public Status UpLoadMediaFile(string mapServerName, string layerName, string fldName, string elemGuid, string path, string uploader) => throw Pending();

@@ -212,5 +212,44 @@ namespace CityServer.MapServer
             NameValueCollection p = PostParams(requestStream);
             return QueryBy1LikeCondition(mapServerName, layerId, p["geometry"], p["geometryType"], p["fieldName"], p["text"], p["exmatch"]);
         }
+
+        /// <summary>
+        /// The fields that all the layers named (comma-separated) have, in the first one's order; a name the
+        /// service does not know is skipped, and none in common answers "未查询到公共字段!" as
+        /// QueryPipeNetToalFields does.
+        /// </summary>
+        public Message QueryPublicFields(string mapServerName, string layerNames)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            List<string> results = null;
+            foreach (string name in (layerNames ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                LayerDetails details = msi.GetLayerDetails(name);
+                if (details == null)
+                    continue;
+                List<string> names = details.fields.Select(fd => fd.name).ToList();
+                results = results == null ? names : GetInterSect(results, names);
+            }
+            if (results == null || results.Count < 1)
+                return WebOperationContext.Current.CreateTextResponse("未查询到公共字段!", "application/json; charset=utf-8");
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(results), "application/json; charset=utf-8");
+        }
+
+        /// <summary>
+        /// The features of a point layer (layerId: its name or id) in the area, with the fields asked
+        /// (comma-separated) and their coordinates; a layer the service lacks is not found, one of lines or areas is refused.
+        /// </summary>
+        public Message QueryPointGeometrys(string mapServerName, string layerId, string geometry, string geometryType, string fields)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            int id;
+            LayerDetails details = int.TryParse(layerId, out id) ? msi.GetLayerDetails(id) : msi.GetLayerDetails(layerId);
+            if (details == null)
+                throw new WebFaultException(System.Net.HttpStatusCode.NotFound);
+            if (details.geometryType != "civGeometryPoint")
+                throw new WebFaultException(System.Net.HttpStatusCode.BadRequest);
+            return Query(mapServerName, details.id.ToString(), "json", null, geometry, geometryType, null, null, null, null, null, null, string.IsNullOrEmpty(fields) ? "*" : fields, "true",
+                null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+        }
     }
 }
