@@ -12,18 +12,18 @@ CREATE TABLE PROJECTAMOUNT (
     MATERIAL int NULL
 )
 GO
--- 完成工程量 of a month (WorkAmountMonth).
+-- 完成工程量 of a month (WorkAmountMonth; the month a number and the month's length a float, as the DAL reads them).
 CREATE TABLE PROJECTAMFINIMONTH (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PROJECTNAME nvarchar(500) NULL,
     PROJECTNUM nvarchar(500) NULL,
     YEAR nvarchar(500) NULL,
-    MONTH nvarchar(500) NULL,
+    MONTH int NULL,
     PIPEDIAMETER nvarchar(500) NULL,
     PIPELENGTH nvarchar(500) NULL,
     CURRENCY real NULL,
     COMPLETELENGTH real NULL,
-    MTHCOMPLETELENGTH real NULL,
+    MTHCOMPLETELENGTH float NULL,
     REMARK nvarchar(500) NULL,
     MATERIAL nvarchar(500) NULL
 )

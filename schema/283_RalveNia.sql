@@ -40,7 +40,15 @@ CREATE TABLE CONTRACTBASCINFO (
     CONTRACTNUM nvarchar(50) NULL,
     CONTRACTNAME nvarchar(255) NULL,
     CONTRACTTYPE nvarchar(50) NULL,
-    ITEMID int NULL
+    ITEMID int NULL,
+    -- 121's fund management: a contract's unit, price, fund type (a SYSDATADICTIONARY node), signing.
+    CONSUNIT nvarchar(255) NULL,
+    CONTRACTATTACH nvarchar(500) NULL,
+    CONTRACTPRICE real NULL,
+    CONTRACTFUNDTYPE int NULL,
+    SIGNTIME nvarchar(50) NULL,
+    COSTRATE nvarchar(50) NULL,
+    REMARK nvarchar(2000) NULL
 )
 GO
 CREATE TABLE PROJECTCONTRACTRELATION (

@@ -9,7 +9,11 @@ CREATE TABLE PATROLMAN (
     STATE int,
     PHONE_ID int,
     -- 062's OMS: 0 once the user is deleted.
-    EXIST int DEFAULT 1
+    EXIST int DEFAULT 1,
+    -- 136's construction staff: the row's ID, the unit's code (FLOW_GROUPS.编码) and the staff's kind (施工方, 监理方, 水司项目经理...).
+    PATROLMANID int IDENTITY(1,1) PRIMARY KEY,
+    CODING nvarchar(50),
+    TYPE nvarchar(50)
 );
 
 CREATE TABLE PATROL_PHONE (

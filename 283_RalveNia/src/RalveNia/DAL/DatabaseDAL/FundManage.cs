@@ -432,7 +432,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public int GetQueryBagsCount(string bag)
         {
             string sql = @"select * from (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME
-                    from (select o.ID AS oid,g.PROJECTNUM,g.ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID)
+                    from (select o.ID AS oid,g.PROJECTNUM,o.ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID)
                         s ,PROJECTBASEINFO p where s.projectnum = p.projectnum)
             m where ITEMNAME like '%{0}%'";
             string mySql = string.Format(sql, SqlText(bag));
