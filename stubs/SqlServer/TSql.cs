@@ -156,6 +156,22 @@ static class TSql
                 result.AddRange(Translate(string.Join(" ", update.Select(t => t.Text))));
                 continue;
             }
+            // IF OBJECT_ID('t'[, 'U']) IS NOT NULL [BEGIN] DROP TABLE t [END], and IS NULL [BEGIN] CREATE TABLE t ... [END]:
+            // DROP TABLE IF EXISTS t and CREATE TABLE IF NOT EXISTS t ... (018's work tables).
+            if (first.Is("if") && second.Is("object_id") && words.Count > 3 && words[2].IsOp("("))
+            {
+                var at = Enumerable.Range(0, stmt.Count).Where(k => stmt[k].Type != T.Space).ToList();
+                int close = words.FindIndex(3, x => x.IsOp(")"));
+                bool exists = close > 0 && close + 3 < words.Count && words[close + 1].Is("is") && words[close + 2].Is("not");
+                int from = close + (exists ? 4 : 3), to = words.Count - 1;
+                if (from < words.Count && words[from].Is("begin")) from++;
+                if (words[to].Is("end")) to--;
+                if (close < 0 || !words[from - 1 - (words[from - 1].Is("begin") ? 1 : 0)].Is("null") || to - from < 2 || !words[from + 1].Is("table") ||
+                    !(exists ? words[from].Is("drop") : words[from].Is("create")))
+                    throw new NotSupportedException("IF " + Join(stmt));
+                result.AddRange(Translate(words[from].Text + " TABLE" + (exists ? " IF EXISTS " : " IF NOT EXISTS ") + Join(stmt.Skip(at[from + 2]).Take(at[to] - at[from + 2] + 1))));
+                continue;
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
@@ -189,6 +205,8 @@ static class TSql
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
+            // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
+            if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = Names(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
@@ -432,6 +450,20 @@ static class TSql
         return i < toks.Count ? i : null;
     }
 
+    /// <summary>INSERT INTO t (cols) (SELECT ...) becomes INSERT INTO t (cols) SELECT ...</summary>
+    static List<Tok> InsertSelectParentheses(List<Tok> toks)
+    {
+        int cols = toks.FindIndex(x => x.IsOp("("));
+        if (cols < 0) return toks;
+        int open = Next(toks, Close(toks, cols) + 1) is int o ? o : -1;
+        if (open < 0 || !toks[open].IsOp("(") || !(Next(toks, open + 1) is int s && toks[s].Is("select"))) return toks;
+        int close = Close(toks, open);
+        var result = new List<Tok>(toks);
+        result.RemoveAt(close);
+        result.RemoveAt(open);
+        return result;
+    }
+
     /// <summary>Index of the ')' matching the '(' at i.</summary>
     static int Close(List<Tok> toks, int i)
     {
@@ -533,6 +565,14 @@ static class TSql
             {
                 var args = Args(toks, open, close);
                 r.AddRange(Tokenize("(SELECT name FROM sqlite_master WHERE name = tsql_objname(").Concat(Functions(args[0])).Concat(Tokenize(") COLLATE NOCASE)")));
+                i = close;
+                continue;
+            }
+            // TYPE_NAME(id): the name of the type that sys.types gives that id (302's field configuration reads sys.columns' types by it).
+            if (t.Is("type_name"))
+            {
+                var args = Args(toks, open, close);
+                r.AddRange(Tokenize("(SELECT name FROM sys_types WHERE system_type_id = ").Concat(Functions(args[0])).Concat(Tokenize(")")));
                 i = close;
                 continue;
             }
