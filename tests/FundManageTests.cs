@@ -94,7 +94,7 @@ namespace CityInterface.Tests
         [Test]
         public void FundBagsShowTheirContractsProjectsAndMoney()
         {
-            string name = ProjectFlowData.Unique("资金包");
+            string name = ProjectFlowData.Unique("资金包Z"); // after RalveNiaTests' 资金包RT bags, whose pages count the rows before them
             WorkflowData.Execute("INSERT INTO PROJECTBAGBASCINFO (ITEMNAME, SUBPROJECT, PROJECTBUDGET, ITEMTYPE) VALUES (@p0, N'子项', 500, N'改造')", name);
             int bag = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM PROJECTBAGBASCINFO WHERE ITEMNAME = @p0", name));
             XElement bags = Xml(Site.Get(Svc + "GetProjectBags/?ItemID=" + bag + "&prjBagName=&pageSize=10&pageIndex=1&sortFields=ID&direction=asc"));
