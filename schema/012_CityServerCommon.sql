@@ -161,7 +161,12 @@ CREATE TABLE ServicePlaceInfo (
     ID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(100),
     State nvarchar(50),
-    Geometry nvarchar(max)
+    Geometry nvarchar(max),
+    -- 307's service places (RENTELINProjectBox) by their Chinese names, and where each came from.
+    名称 nvarchar(100),
+    来源 int,
+    状态 nvarchar(50),
+    坐标 nvarchar(max)
 );
 
 CREATE TABLE OrderDetailInfo (

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Locator;
-using Peldavia.MapGISCitySvr.Lawer.Base.Tools;
+using static Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {

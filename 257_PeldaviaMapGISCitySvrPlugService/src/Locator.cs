@@ -15,6 +15,8 @@ using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 using Peldavia.MapGISCitySvr.Locator;
 using Robot;
+using System.Json;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -894,7 +896,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             string loctiotionname = row["LocName"].ToString();
             string locline = row["xyPoints"].ToString();
             locline = locline.Replace(";",",");
-            Geometry g = Filter_Con_Geom.StringToGeom("Polyline", locline, 1);
+            Lawer.Base.Geometry g = Filter_Con_Geom.StringToGeom("Polyline", locline, 1);
             return new Candidate(loctiotionname, locpoint, 1, attdic, g as Polyline,long.Parse(row["objid"].ToString()));
 
             
@@ -989,7 +991,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     addLocLinOper.strLevel="一级定位";
                     break;
             }
-            Geometry geom = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
+            Lawer.Base.Geometry geom = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
             List<D_Dot> ptList = new List<D_Dot>();
             foreach (PointCollection pstList in (geom as Polygon).Rings)
             {
@@ -1223,7 +1225,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             editLocLinOper.mapName = mpinfo.LayersInfo.MapDataSource.Aux2;
             editLocLinOper.nOID =Int64.Parse(OID);
             editLocLinOper.bEditAtt = 0;
-            Geometry geom = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
+            Lawer.Base.Geometry geom = Filter_Con_Geom.StringToGeom("Polygon", geometry, 1);
             List<D_Dot> ptList = new List<D_Dot>();
             foreach (PointCollection pstList in (geom as Polygon).Rings)
             {

@@ -18,7 +18,7 @@ namespace Peldavia.MapGISCitySvr.Locator
     /// forwards the call to it. As a service behavior, the class also installs a fault handler on
     /// each channel dispatcher.
     /// </summary>
-    public class LocatorService : IServiceLawer, IDisposable, IServiceBehavior
+    public partial class LocatorService : IServiceLawer, IDisposable, IServiceBehavior
     {
 
         #region IServiceLawer 成员

@@ -20,7 +20,6 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Web;
-using Peldavia.MapGISCitySvr.Lawer.WebEntity;
 namespace Peldavia.MapGISCitySvr.Locator
 {
     /// <summary>

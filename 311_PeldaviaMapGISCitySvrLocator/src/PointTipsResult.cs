@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Peldavia.Robot;
 using Peldavia.MapGISCitySvr.Lawer;
 using System.Runtime.Serialization;
 

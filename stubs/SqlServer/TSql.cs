@@ -967,6 +967,9 @@ static class TSql
         }, false);
         // SCHEMA_NAME(schema_id): the one schema, dbo (sys.tables' schema_id 1), as the GIS queries ask the owner of a table.
         c.CreateFunction<object, string>("schema_name", id => Number(id) == 1 ? "dbo" : null, true);
+        // SQUARE(x) and SQRT(x): 311's point tips are ordered by their distance from the view's centre.
+        c.CreateFunction<object, object>("square", v => Number(v) is double d ? d * d : null, true);
+        c.CreateFunction<object, object>("sqrt", v => Number(v) is double d && d >= 0 ? Math.Sqrt(d) : null, true);
         // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
         // literal underscore), without case; like(pattern, value[, escape]) is what SQLite's LIKE calls.
         c.CreateFunction<string, string, object>("like", (p, v) => p == null || v == null ? null : LikeRegex(p, null).IsMatch(v), true);

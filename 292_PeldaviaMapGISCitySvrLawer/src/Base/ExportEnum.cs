@@ -33,7 +33,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// xml
         /// </summary>
         [EnumMember]
-        xml    
+        xml,
+        // 257's location lines looked up for no output of their own.
+        [EnumMember]
+        OTHER
     }
 
 }

@@ -8,6 +8,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         DELETE,
         // 324's layer reports: a report's operation, query (FQL) or statistics (FGQ).
         FQL,
-        FGQ
+        FGQ,
+        // 257's hot areas: added, changed, looked up.
+        ADD,
+        UPDATE,
+        QUERY
     }
 }

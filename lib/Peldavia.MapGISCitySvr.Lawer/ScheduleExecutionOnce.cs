@@ -1,0 +1,29 @@
+using System;
+using System.Threading;
+
+namespace Peldavia.MapGISCitySvr.Lawer.Base
+{
+    /// <summary>
+    /// A schedule that runs once, at the given time (257's and 130's file clean-ups: a file deleted some minutes
+    /// after it was written).
+    /// </summary>
+    public class ScheduleExecutionOnce : ISchedule
+    {
+        public ScheduleExecutionOnce(DateTime executionTime)
+        {
+            ExecutionTime = executionTime;
+        }
+
+        public DateTime ExecutionTime { get; set; }
+
+        public long DueTime
+        {
+            get { return Math.Max(0, (long)(ExecutionTime - DateTime.Now).TotalMilliseconds); }
+        }
+
+        public long Period
+        {
+            get { return Timeout.Infinite; }
+        }
+    }
+}
