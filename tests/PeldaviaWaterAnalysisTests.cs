@@ -1,0 +1,63 @@
+using System;
+using System.Net;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 330's water analysis service (Services/Peldavia_MapGISCitySvr_WaterAnalysis/REST/WaterAnalysisREST.svc/{service}/WaterAnalysis/...)
+    /// through 109's WaterAnalysis plug-in (Assembly.xml): the meter projects (METER_PROJECT) of a map service.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class PeldaviaWaterAnalysisTests
+    {
+        private const string Svc = "/Services/Peldavia_MapGISCitySvr_WaterAnalysis/REST/WaterAnalysisREST.svc/";
+
+        private static XElement Post(string path, string form)
+        {
+            return XElement.Parse(Site.Post(Svc + path, form, "application/x-www-form-urlencoded"));
+        }
+
+        private static string Value(XElement reply, string name)
+        {
+            return OldMapService.Find(reply, name).Value;
+        }
+
+        [Test]
+        public void MeterProjectsAreAddedAndChanged()
+        {
+            string name = "h19b" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var map = new OldMapService())
+            {
+                string form = "Name=" + Uri.EscapeDataString(name + "小区") + "&Type=A&UserNum=30&BoxNum=3&Area=0,0,1,1&Schedule=" + Uri.EscapeDataString("施工");
+                Assert.That(Value(Post(map.Name + "/WaterAnalysis/AddMeterProject", form), "IsSuccess"), Is.EqualTo("true"));
+                object id = WorkflowData.Scalar("SELECT ID FROM METER_PROJECT WHERE 名称 = @p0", name + "小区");
+                Assert.That(WorkflowData.Scalar("SELECT 户数 FROM METER_PROJECT WHERE ID = @p0", id), Is.EqualTo(30));
+
+                // A change sets only the fields given.
+                Assert.That(Value(Post(map.Name + "/WaterAnalysis/EditMeterProject", "ID=" + id + "&BoxNum=5&Schedule=" + Uri.EscapeDataString("完工")), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(WorkflowData.Scalar("SELECT 采集盒数 FROM METER_PROJECT WHERE ID = @p0", id), Is.EqualTo(5));
+                Assert.That(WorkflowData.Scalar("SELECT 进度 FROM METER_PROJECT WHERE ID = @p0", id), Is.EqualTo("完工"));
+                Assert.That(WorkflowData.Scalar("SELECT 户数 FROM METER_PROJECT WHERE ID = @p0", id), Is.EqualTo(30));
+
+                // A project without its type is not added; a change without its ID is refused.
+                XElement refused = Post(map.Name + "/WaterAnalysis/AddMeterProject", "Name=" + name + "x&Type=&UserNum=1&BoxNum=1&Area=0");
+                Assert.That(Value(refused, "Msg"), Is.EqualTo("参数不能为空"));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM METER_PROJECT WHERE 名称 = @p0", name + "x"), Is.EqualTo(0));
+                Assert.That(Value(Post(map.Name + "/WaterAnalysis/EditMeterProject", "Name=y"), "Msg"), Is.EqualTo("参数ID不能为空"));
+                WorkflowData.Execute("DELETE FROM METER_PROJECT WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
+        public void AServiceNameThatNoMapServiceHasIsRefused()
+        {
+            using (var response = Site.Send("POST", Svc + "nosuch19b/WaterAnalysis/AddMeterProject", "Name=a&Type=b&UserNum=1&BoxNum=1&Area=0", "application/x-www-form-urlencoded"))
+            {
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+                StringAssert.Contains("服务名nosuch19b无效", Site.Read(response));
+            }
+        }
+    }
+}

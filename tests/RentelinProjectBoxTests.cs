@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 307's project box (Services/Peldavia_MapGISCitySvr_RENTELINProjectBox/REST/RENTELINProjectBoxREST.svc): the service
+    /// places and the meter books in the database its settings name (ConfCenter/CityInterface/conf/ZalroRio/rentelin.xml).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class RentelinProjectBoxTests
+    {
+        private const string Svc = "/Services/Peldavia_MapGISCitySvr_RENTELINProjectBox/REST/RENTELINProjectBoxREST.svc/";
+
+        private static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path));
+        }
+
+        private static string Value(XElement reply, string name)
+        {
+            return OldMapService.Find(reply, name).Value;
+        }
+
+        [Test]
+        public void ServicePlacesAreCreatedListedMovedAndDeleted()
+        {
+            string name = "h19b" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.That(Value(Get("ServicePlaceOper?ID=0&Name=" + name + "&Geometry=1,1,2,2&State=" + Uri.EscapeDataString("在用") + "&oper=creat"), "IsSuccess"), Is.EqualTo("true"));
+            Func<XElement> mine = () => Get("GetServicePlaceInfos").Descendants().Single(p => p.Name.LocalName == "ServicePlaceInfo" && Value(p, "Name") == name);
+            XElement place = mine();
+            Assert.That(Value(place, "State") + "|" + Value(place, "Geometry"), Is.EqualTo("在用|1,1,2,2"));
+
+            string id = Value(place, "ID");
+            Assert.That(Value(Get("ServicePlaceOper?ID=" + id + "&Name=&Geometry=3,3,4,4&State=&oper=modify"), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Value(mine(), "Geometry"), Is.EqualTo("3,3,4,4"));
+
+            // A place is created only with its name, shape and state; an unknown operation does nothing.
+            Assert.That(Value(Get("ServicePlaceOper?ID=0&Name=" + name + "&Geometry=&State=x&oper=creat"), "Msg"), Does.StartWith("参入参数有误"));
+            Assert.That(Value(Get("ServicePlaceOper?ID=" + id + "&Name=&Geometry=&State=&oper=move"), "Msg"), Is.EqualTo("操作错误"));
+
+            Assert.That(Value(Get("ServicePlaceOper?ID=" + id + "&Name=&Geometry=&State=&oper=delete"), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Get("GetServicePlaceInfos").Descendants().Count(p => p.Name.LocalName == "Name" && p.Value == name), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void MeterBooksAreCreatedFoundChangedAndDeleted()
+        {
+            string book = "B19b" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string oper = "OperateMeterBook?bookNumber=" + book + "&reporter=r1&centerPoint=5,5&area=12&type=";
+            Assert.That(Value(Get(oper + "creat&geometry=0,0,10,10"), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Value(Get(oper + "modify&geometry=0,0,20,20"), "IsSuccess"), Is.EqualTo("true"));
+
+            XElement found = Get("QueryList?MeterBook=" + book.Substring(1));
+            Assert.That(Value(found, "RcdNum"), Is.EqualTo("1"));
+            Assert.That(Value(found, "区域点"), Is.EqualTo("0,0,20,20"));
+
+            // Without its book number no book is touched.
+            Assert.That(Value(Get("OperateMeterBook?bookNumber=&reporter=&centerPoint=&area=&geometry=&type=delete"), "Msg"), Does.StartWith("输入的参数不正确"));
+            Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("false"));
+        }
+    }
+}
