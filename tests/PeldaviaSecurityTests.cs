@@ -7,7 +7,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 326's security service (Services/Peldavia_MapGISCitySvr_Security/REST/SecurityREST.svc) on its plug-in, 267's
     /// Security: sign-in with the department, role, menus, rights and map it gives, password change, users found by
-    /// login name.
+    /// login name, the current user and the users on line.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class PeldaviaSecurityTests
@@ -92,6 +92,25 @@ namespace CityInterface.Tests
             Assert.That(Value(user, "UserName"), Is.EqualTo("安全326甲"));
             Assert.That(Value(user, "SysType"), Is.EqualTo("all"));
             Assert.That(XElement.Parse(Site.Get(Svc + "Security/User/Find?Name=nobody326")).Elements(), Is.Empty);
+        }
+
+        [Test]
+        public void UserIsShownWithHisDepartmentRoleAndLastSignIn()
+        {
+            WorkflowData.Execute("DELETE FROM SVC_LOG WHERE USERNAME = 'sec326.a'");
+            WorkflowData.Execute("INSERT INTO SVC_LOG (USERNAME, [TIME], IPADDRESS) VALUES ('sec326.a', '2026-05-04 10:20:30', '10.0.0.26')");
+            WorkflowData.Execute("DELETE FROM USERLOGINFO WHERE USERID = @p0", User);
+
+            XElement current = XElement.Parse(Site.Get(Svc + "GetCurrentUserInfo?LoginName=sec326.a"));
+            Assert.That(Value(current, "Success"), Is.EqualTo("true"), Value(current, "Msg"));
+            Assert.That(Value(current, "Name") + "|" + Value(current, "OU") + "|" + Value(current, "Role"), Is.EqualTo("安全326甲|管网所326|巡检员326"));
+            Assert.That(WorkflowData.Scalar("SELECT LINE FROM USERLOGINFO WHERE USERID = @p0", User), Is.EqualTo("1"), "the user is marked on line");
+
+            XElement online = XElement.Parse(Site.Get(Svc + "GetUserOnLineInfoList?SearchKey=sec326"));
+            XElement user = online.Descendants().Single(e => e.Name.LocalName == "UserOnLineInfo");
+            Assert.That(Value(user, "OU") + "|" + Value(user, "Role"), Is.EqualTo("管网所326|巡检员326"));
+            Assert.That(Value(user, "IP") + "|" + Value(user, "LastLoginTime"), Is.EqualTo("10.0.0.26|2026-05-04 10:20:30"));
+            Assert.That(XElement.Parse(Site.Get(Svc + "GetUserOnLineInfoList?SearchKey=nobody326")).Descendants().Where(e => e.Name.LocalName == "UserOnLineInfo"), Is.Empty);
         }
     }
 }

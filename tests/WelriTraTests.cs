@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -8,7 +10,8 @@ namespace CityInterface.Tests
     /// <summary>
     /// 327's water meter queries (Services/Peldavia_MapGISCitySvr_WelriTra/REST/WaterMeterQueryREST.svc) on the GIS
     /// database's meter classes (schema/327_PeldaviaMapGISCitySvrWelriTra.sql): a meter book's users and connection
-    /// points, a connection point's users, a meter and the meters under it, and their exports to Excel.
+    /// points, a connection point's users, a meter and the meters under it, and their exports to Excel; and the users'
+    /// attribute data in an area, from the GIS server stand-in (GVP_TorveZaOper.ExportUserInfo).
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class WelriTraTests
@@ -85,6 +88,28 @@ namespace CityInterface.Tests
             Assert.That((bool)under["success"], Is.True, (string)under["msg"]);
             Assert.That(under["data"]["meters"].Select(m => (string)m["id"]), Is.EqualTo(new[] { "G327-2" }));
             Assert.That(Get("QuerySubMeter?meterId=G327-2")["data"]["meters"], Is.Empty);
+        }
+
+        [Test]
+        public void UsersAttributeDataInAnAreaArePagedAndExported()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                // Layer 2 (水表, sent as its number plus one) of the map waternet: M1 at (200,100), M2 at (400,0).
+                Func<string, string, XElement> post = (area, export) => XElement.Parse(Site.Post(Svc + "ExportAuxDataSX", "mapServerName=" + map.Name +
+                    "&layerID=3&geometryType=Envelope&geometry=" + area + "&paging=0,10&exportFlag=" + export + "&queryCondition=", "application/x-www-form-urlencoded"));
+                Func<XElement, string, string> value = (reply, name) => reply.Descendants().First(e => e.Name.LocalName == name).Value;
+                XElement found = post("150,50,250,150", "0");
+                Assert.That(value(found, "isSuccess"), Is.EqualTo("true"), value(found, "errMsg"));
+                Assert.That(value(found, "totalNum"), Is.EqualTo("1"));
+                Assert.That(found.Descendants().Where(e => e.Name.LocalName == "KeyValueOfstringstring" && value(e, "Key") == "编号").Select(e => value(e, "Value")), Is.EqualTo(new[] { "M1" }));
+                Assert.That(value(post("0,-10,500,150", "0"), "totalNum"), Is.EqualTo("2"));
+
+                XElement exported = post("0,-10,500,150", "1");
+                Assert.That(File.Exists(Path.Combine(Root, value(exported, "filePath").Replace('\\', '/').TrimStart('/'))), Is.True, value(exported, "filePath"));
+            }
+            using (var response = Site.Send("POST", Svc + "ExportAuxDataSX", "mapServerName=nomap327&layerID=3&geometryType=&geometry=&paging=0,10&exportFlag=0&queryCondition=", "application/x-www-form-urlencoded"))
+                Assert.That(Site.Read(response), Does.Contain("nomap327服务名无效"));
         }
     }
 }

@@ -5,6 +5,10 @@
 // GetUserInfo: the meter's attributes; GetCloseValve: the valves that cut the meter off (the trace from
 // it through the pipes stops at each valve), as XML; GetStopUserInfo: the meters that no source reaches
 // once the valves given (numbers, comma-separated) are closed. Rows are XML elements named after fields.
+// ExportUserInfo (327's users' attribute data): the features of the layer nLayerID - 1 (the field is the layer's
+// number plus one) that the condition strCon and the area (nGeomType 1 rect, 4 pPolyXY) select: their count, '#', then
+// the rows nBeginDataIndex to nEndDataIndex (from 0, the last one excluded); with bExport 1 the .xls of them all, as
+// its length, '#', then its bytes.
 namespace GisServerStandIn;
 
 static class TorveZaOper
@@ -15,6 +19,7 @@ static class TorveZaOper
         operations["GVP_TorveZaOper.GetUserInfo"] = GetUserInfo;
         operations["GVP_TorveZaOper.GetCloseValve"] = GetCloseValve;
         operations["GVP_TorveZaOper.GetStopUserInfo"] = GetStopUserInfo;
+        operations["GVP_TorveZaOper.ExportUserInfo"] = ExportUserInfo;
     }
 
     static IEnumerable<(Layer layer, Feature node, string key)> Meters(HydCalcOper.Network network)
@@ -95,6 +100,24 @@ static class TorveZaOper
                     open.Enqueue(p.from == key ? p.to : p.from);
             }
             return Rows("Users", "User", Meters(network).Where(m => !reached.Contains(m.key)));
+        });
+    }
+
+    static string ExportUserInfo(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerById(request.Long("nLayerID") - 1);
+            var features = layer.Select(request.Str("strCon"), request.Region("nGeomType")).ToList();
+            var fields = layer.fields.Select(f => f.name).ToList();
+            if (request.Int("bExport") == 1)
+            {
+                byte[] xls = ExportOper.Xls(layer.name, fields, features.Select(f => fields.Select(f.Value).ToList()));
+                return xls.Length + "#" + Binary.Embed(xls);
+            }
+            int begin = request.Int("nBeginDataIndex");
+            var page = features.Skip(begin).Take(Math.Max(0, request.Int("nEndDataIndex") - begin));
+            return features.Count + "#" + Xml.Rows("Users", "User", page.Select(f => new[] { Xml.V("OID", f.OID) }.Concat(fields.Select(n => Xml.V(n, f.Value(n))))));
         });
     }
 }
