@@ -88,6 +88,13 @@ namespace CityInterface.Tests
             Assert.That((bool)under["success"], Is.True, (string)under["msg"]);
             Assert.That(under["data"]["meters"].Select(m => (string)m["id"]), Is.EqualTo(new[] { "G327-2" }));
             Assert.That(Get("QuerySubMeter?meterId=G327-2")["data"]["meters"], Is.Empty);
+
+            // The paged form: its rows start with their number, before the meter's own columns.
+            JObject page = Get("QuerySubMeter1?meterId=G327-1&pageIndex=1&pageSize=1");
+            Assert.That((bool)page["success"], Is.True, (string)page["msg"]);
+            JToken first = page["data"]["meters"].Single();
+            Assert.That((string)first["id"] + "|" + (double)first["x"] + "|" + (long)first["oid"], Is.EqualTo("G327-2|114.625|3270202"));
+            Assert.That(Get("QuerySubMeter1?meterId=G327-1&pageIndex=2&pageSize=1")["data"]["meters"], Is.Empty);
         }
 
         [Test]

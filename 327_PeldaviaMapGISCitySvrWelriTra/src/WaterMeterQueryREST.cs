@@ -1874,10 +1874,11 @@ namespace Peldavia.MapGISCitySvr.WelriTra
                 foreach (DataRow dr in dt.Rows)
                 {
                     var r = new MeterRow();
-                    r.id = Convert.ToString(dr[0]);
-                    r.x = Convert.ToDouble(dr[1]);
-                    r.y = Convert.ToDouble(dr[2]);
-                    r.oid = Convert.ToInt64(dr[3]);
+                    // RowNumber comes first: the four fixed columns are 1 to 4.
+                    r.id = Convert.ToString(dr[1]);
+                    r.x = Convert.ToDouble(dr[2]);
+                    r.y = Convert.ToDouble(dr[3]);
+                    r.oid = Convert.ToInt64(dr[4]);
                     r.attributes = new List<string>();
                     for (int i = 5; i < dr.ItemArray.Length; i++)
                     {
