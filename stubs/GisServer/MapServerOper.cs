@@ -1,5 +1,5 @@
-// The GIS server stand-in's map drawing (GVP_MapServer.GetMap, GetMapNoCache and GetMapByCon, which the map
-// service's exports and tiles send): the stored features of the map's visible layers (strLayerState: a state
+// The GIS server stand-in's map drawing (GVP_MapServer.GetMap, GetMapNoCache, GetMapByCon and GetMapEx, which
+// the map service's exports and tiles send): the stored features of the map's visible layers (strLayerState: a state
 // per layer, 1 drawn, 0 not, in the map's layer order; none: all drawn) that lie in the box (rcBox) drawn into
 // an image of nWidth by nHeight pixels on white, lines in blue, polygons' outlines in green, points as red
 // squares; GetMapByCon draws only the features of a layer that meet its condition (DataLst: layerid,
@@ -7,6 +7,8 @@
 // fonts, a black bar where each such feature's label stands (a point's place, a line's middle vertex, a
 // polygon's mean vertex). The reply is the header, '#', the picture's description (PwPicInfo: its type, length and
 // box), '#' and the PNG's bytes, written here (no drawing library: a plain raster and PNG writer).
+// GVP_MapServer.GetDynamicAnnotationListEx lists the layers that the map document gives an annotation field
+// ("annotation": "编号"), a Layer row each (LayerID, LayerName, Visible 1).
 using System.Buffers.Binary;
 using System.IO.Compression;
 using System.Text;
@@ -21,7 +23,15 @@ static class MapServerOper
         operations["GVP_MapServer.GetMap"] = Draw;
         operations["GVP_MapServer.GetMapNoCache"] = Draw;
         operations["GVP_MapServer.GetMapByCon"] = Draw;
+        operations["GVP_MapServer.GetMapEx"] = Draw;
         operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = request => Draw(request, true);
+        operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
+    }
+
+    static string AnnotationList(Request request)
+    {
+        return MapDocument.Use(request, false, map => string.Concat(map.layers.Where(l => !string.IsNullOrEmpty(l.annotation))
+            .Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("Visible", 1) }))));
     }
 
     static string Draw(Request request)

@@ -49,12 +49,15 @@ static class Program
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         TaskOper.Register(Operations);
-        // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
+        // The map service's export and tiles (087's maps, 088's tiles, 059's maps): drawn maps.
         MapServerOper.Register(Operations);
         AttQueryOper.Register(Operations);
         UserQueryOper.Register(Operations);
         CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
+        // 059's map service: feature queries by ids, statistics and device collections.
+        FeatureQueryOper.Register(Operations);
+        StatOper.Register(Operations);
 
         foreach (int port in ports)
         {
