@@ -219,10 +219,11 @@ namespace CityInterface.Tests
         {
             if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备养护配置表 WHERE 业务名称 = @p0", Care)) > 0)
                 return;
-            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型', N'设备名称', N'任务编号,设备名称,反馈状态', N'任务编号,设备名称')", Care, AccountTable, TaskTable);
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 台账显示字段, 任务显示字段集, 任务字段集, 台账检索字段, 计划养护类型) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型', N'设备名称', N'任务编号,设备名称,反馈状态', N'任务编号,设备名称', N',设备名称,GIS编号,', N'月检,季检')", Care, AccountTable, TaskTable);
             WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
             Field(TaskTable, "任务编号", "任务编号", "任务", "文本框", 1);
             Field(AccountTable, "设备名称", "阀门", "台账", "文本框", 2);
+            Field(AccountTable, "GIS编号", "GIS编号", "台账", "文本框", 4);
             Field(TaskTable, "养护类型", "养护类型", "任务", "文本框", 3);
         }
 
@@ -259,6 +260,7 @@ namespace CityInterface.Tests
             string task = "INSERT INTO " + TaskTable + " (任务编号, 计划ID, 是否存在, 审核状态, 完成时间) VALUES (@p0, (SELECT ID FROM " + AccountTable + " WHERE GIS编号 = @p1), @p2, @p3, @p4)";
             WorkflowData.Execute(task, "TDW-1", "FW-1", 1, "已分派", DBNull.Value);
             WorkflowData.Execute(task, "TDW-2", "FW-1", 1, "已完成", DateTime.Today);
+            WorkflowData.Execute("UPDATE " + TaskTable + " SET 反馈ID = 7 WHERE 任务编号 = 'TDW-2'");
             WorkflowData.Execute(task, "TDW-3", "FW-2", 1, "已完成", DateTime.Today);
             WorkflowData.Execute(task, "TDW-4", "FW-2", 1, "已分派", DBNull.Value);
             WorkflowData.Execute(task, "TDW-5", "FW-1", 0, "已分派", DBNull.Value);
@@ -275,9 +277,31 @@ namespace CityInterface.Tests
             var states = counts["getMe"].ToDictionary(c => (string)c["Status"], c => (int)c["Num"]);
             Assert.That(new[] { states["已分派"], states["已完成"], states["全部"] }, Is.EqualTo(new[] { 1, 2, 3 }), counts.ToString());
 
+            JObject ids = Get("GetEquipmentMaintenanceScheduleTasksID?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=TDW&bizName=" + Q(Care) +
+                "&dateFrom=&dateTo=&endDateFrom=&endDateTo=&checkState=&station=&area=&gisCode=&deviceID=&feedBackState=1&notStartTime=0&id=");
+            Assert.That(ids["getMe"].Select(i => (string)i), Is.EqualTo(new[] { WorkflowData.Scalar("SELECT ID FROM " + TaskTable + " WHERE 任务编号 = 'TDW-2'").ToString() }), "the one with a feedback: " + ids);
+
+            JObject history = Get("GetHistoryMaintenanceScheduleTasks?userID=" + WorkflowData.UserA + "&bizName=" + Q(Care) + "&gisCode=FW-1&gisLayer=" + Q("阀门"));
+            Assert.That(history["getMe"].Select(t => (string)t["TaskCode"]), Is.EquivalentTo(new[] { "TDW-1", "TDW-2" }), "the device's tasks: " + history);
+            Assert.That(history["getMe"].Select(t => (string)t["GisLayer"]), Has.All.EqualTo("阀门"));
+
             JObject refused = Get("GetEquipmentMaintenanceScheduleTasks" + query.Replace(Q(Care), Q("TD无此养护")) + "&deviceID=&feedBackState=&id=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1002"));
             Assert.That(refused["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AMaintenanceBusinessGivesItsLedgerSearchFormAndItsPlanTypes()
+        {
+            CareConfiguration();
+            JObject config = Get("GetMaintenceConfig?bizName=" + Q(Care));
+            Assert.That((string)config["getMe"][0]["ledgerFastIndexes"], Is.EqualTo("设备名称,GIS编号"), config.ToString());
+            JObject form = Get("GetMaintenceQueryConfig?bizName=" + Q(Care));
+            Assert.That(form["getMe"][0]["Groups"].SelectMany(g => g["Schema"]).Select(f => (string)f["FieldName"]), Is.EqualTo(new[] { "设备名称", "GIS编号" }), form.ToString());
+            Assert.That(Get("GetMaintenancePlanCureType?bizName=" + Q(Care))["getMe"].Select(t => (string)t), Is.EqualTo(new[] { "月检", "季检" }));
+
+            JObject refused = Get("GetMaintenceConfig?bizName=" + Q("TD无此养护"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1003"));
         }
 
         [Test]

@@ -32,8 +32,34 @@ namespace TelnoDex
         public List<EventItem> GetDeviceRelateEvent(string events, string gisCode, string deviceCode, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetDeviceRelateEvent");
         public List<RegulatorModel> GetRegulatorList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetRegulatorList");
         public List<MeterModel> GetMeterList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMeterList");
-        public List<MaintanceConfig> GetMaintenceConfig(string bizName, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMaintenceConfig");
-        public List<FlowNodeMeta> GetMaintenceQueryConfig(string bizName, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMaintenceQueryConfig");
+        public List<MaintanceConfig> GetMaintenceConfig(string bizName, out string statusCode, out string msg)
+        {
+            // The business's ledger search fields (设备养护配置表.台账检索字段).
+            statusCode = "0000";
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select 台账检索字段 from 设备养护配置表 where 业务名称 = @BizName", out msg, DbParam.New("BizName", bizName ?? ""));
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                msg = "设备养护配置表的配置不正确" + msg;
+                return null;
+            }
+            return new List<MaintanceConfig> { new MaintanceConfig { ledgerFastIndexes = DBTool.ToString(dt.Rows[0]["台账检索字段"]).Trim(',') } };
+        }
+        public List<FlowNodeMeta> GetMaintenceQueryConfig(string bizName, out string statusCode, out string msg)
+        {
+            // The ledger's search form: the fields of its search set as its table configures them, no values.
+            List<MaintanceConfig> config = GetMaintenceConfig(bizName, out statusCode, out msg);
+            if (config == null)
+            {
+                return null;
+            }
+            string table = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select 设备台账表 from 设备养护配置表 where 业务名称 = @BizName", out msg, DbParam.New("BizName", bizName)));
+            List<FieldSchema> fields = ToolMethod.GetFieldSchemaByTableName(table, config[0].ledgerFastIndexes);
+            FlowNodeMeta meta = new FlowNodeMeta();
+            meta.Groups = ToolMethod.GetSchemaGroupByFieldSchema(fields);
+            meta.Values = fields.Select(f => new TableValue(f.FieldName, "")).ToList();
+            return new List<FlowNodeMeta> { meta };
+        }
         public List<string> GetMaintenceStationList(string bizName, string userID, string sysType, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMaintenceStationList");
         public TreeNodeSerializable GetUserDepartTree(string bizName, string userID, string departID, string userRole) => throw Pending.Of("EquipmentMaintenance.GetUserDepartTree");
         public Status DrawBackCheckInfo(string id, string taskTableName) => throw Pending.Of("EquipmentMaintenance.DrawBackCheckInfo");
@@ -132,8 +158,44 @@ namespace TelnoDex
             }
             return result;
         }
-        public List<ScheduleTask> GetHistoryMaintenanceScheduleTasks(string userID, string bizName, string gisCode, string gisLayer, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetHistoryMaintenanceScheduleTasks");
-        public List<string> GetEquipmentMaintenanceScheduleTasksID(string userID, string cureMan, string taskInfo, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetEquipmentMaintenanceScheduleTasksID");
+        public List<ScheduleTask> GetHistoryMaintenanceScheduleTasks(string userID, string bizName, string gisCode, string gisLayer, out string statusCode, out string errMsg)
+        {
+            // The tasks of one device (its GIS code) in the web list's form, the latest first.
+            if (string.IsNullOrWhiteSpace(gisCode) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                errMsg = "业务名称和GIS编号不能为空";
+                return new List<ScheduleTask>();
+            }
+            int total;
+            List<ScheduleTask> tasks = GetEquipScheduleTasks(userID, "", "", "", 100000, 1, "开始时间", "desc", bizName, "", "", "", "", "", "", "", gisCode, "", "", 0, "", "", "", "", out total, out statusCode, out errMsg);
+            tasks.ForEach(t => t.GisLayer = gisLayer);
+            return tasks;
+        }
+        public List<string> GetEquipmentMaintenanceScheduleTasksID(string userID, string cureMan, string taskInfo, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            // The IDs of the tasks that the web list's conditions select (a device, a feedback state
+            // and an ID among them).
+            totalRcdNum = 0;
+            MaintenanceConfigMng configMng = new MaintenanceConfigMng();
+            configMng.InitConfig(userID, bizName, "", "", out statusCode, out errMsg);
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1002";
+                errMsg = "配置信息存在错误";
+                return new List<string>();
+            }
+            string sql = GetTaskSql(userID, configMng.taskTable + ".ID", configMng.taskTable, configMng.accountTable, checkState, dateFrom, dateTo, endDateFrom, endDateTo, "", station, area, gisCode, cureMan, taskInfo, "", "", "")
+                + GetEquipTaskCondition(configMng.accountTable, configMng.taskTable, "", "", "", "", "", "", "", "", "", deviceID, "", "", feedBackState, "", id);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1004";
+                return new List<string>();
+            }
+            totalRcdNum = dt.Rows.Count;
+            return dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList();
+        }
         public List<string> GetEquipScheduleTasksExportUrl(string userID, string planType, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string pageType, string taskField, out int totalRcdNum, out string statusCode, out string errMsg)
         {
             // The tasks of the list's conditions (025's export), the columns those of 任务字段集, into
@@ -197,7 +259,17 @@ namespace TelnoDex
         public List<EventItemState> GetStationScheduleTasksNumTips(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksNumTips");
         public List<ScheduleTask> GetComplicateVerifyTasksViaCaseNo(string userID, int pageSize2, int pageIndex2, string sortFields, string direction, string caseNo, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetComplicateVerifyTasksViaCaseNo");
         public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetAreaNamesRelationToBizName");
-        public List<string> GetMaintenancePlanCureType(string bizName, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenancePlanCureType");
+        public List<string> GetMaintenancePlanCureType(string bizName, out string statusCode, out string errMsg)
+        {
+            // The business's plan cure types (设备养护配置表.计划养护类型, comma separated).
+            MaintenanceConfigMng configMng = new MaintenanceConfigMng();
+            configMng.InitConfig("", bizName, "", "", out statusCode, out errMsg);
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                return new List<string>();
+            }
+            return configMng.taskPlanType.Split(',').Where(t => t.Trim() != "").ToList();
+        }
         public List<MaintenanceFeedBack> GetMaintenanceFBConfigList(string bizName, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFBConfigList");
         public List<FlowTableInfo> GetFeedBackInfoRelateTaskCode(string userID, string bizTaskTable, string bizFeedBackTable, string taskCode, string bizName, string feedBackType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetFeedBackInfoRelateTaskCode");
         public List<string> GetMaintenanceFeedBackInfoList(string userID, string bizName, string feedBackType, string bizFeedBackTable, string taskCode, string sysType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFeedBackInfoList");
