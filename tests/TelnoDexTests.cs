@@ -191,6 +191,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ACasesFlowMapShowsItsStepAtHandWithItsUndertaker()
+        {
+            string caseNo = OpenCase("TD-FM-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            try
+            {
+                JObject map = Get("GetCaseFlowMap?caseNo=" + caseNo + "&userId=");
+                Assert.That((string)map["say"]["statusCode"], Is.EqualTo("0000"), map.ToString());
+                Assert.That(map["getMe"].Select(n => (string)n["nodeName"] + (string)n["nodeState"] + (string)n["undertakeMan"]), Is.EqualTo(new[] { "受理DOING测试甲" }), map.ToString());
+                Assert.That(Get("GetCaseFlowMap?caseNo=" + caseNo + "&userId=" + WorkflowData.UserB)["getMe"], Is.Empty, "B holds no step of it");
+            }
+            finally
+            {
+                CloseCase(caseNo);
+            }
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -299,6 +316,8 @@ namespace CityInterface.Tests
             JObject form = Get("GetMaintenceQueryConfig?bizName=" + Q(Care));
             Assert.That(form["getMe"][0]["Groups"].SelectMany(g => g["Schema"]).Select(f => (string)f["FieldName"]), Is.EqualTo(new[] { "设备名称", "GIS编号" }), form.ToString());
             Assert.That(Get("GetMaintenancePlanCureType?bizName=" + Q(Care))["getMe"].Select(t => (string)t), Is.EqualTo(new[] { "月检", "季检" }));
+            JObject feedbacks = Get("GetMaintenanceFBConfigList?bizName=" + Q(Care));
+            Assert.That(feedbacks["getMe"].Select(f => (string)f["deviceFBTbl"] + ":" + (string)f["fileds"]), Is.EqualTo(new[] { FeedbackTable + ":检查结果,备注" }), feedbacks.ToString());
 
             JObject refused = Get("GetMaintenceConfig?bizName=" + Q("TD无此养护"));
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1003"));

@@ -270,7 +270,26 @@ namespace TelnoDex
             }
             return configMng.taskPlanType.Split(',').Where(t => t.Trim() != "").ToList();
         }
-        public List<MaintenanceFeedBack> GetMaintenanceFBConfigList(string bizName, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFBConfigList");
+        public List<MaintenanceFeedBack> GetMaintenanceFBConfigList(string bizName, out string statusCode, out string errMsg)
+        {
+            // The business's feedback settings, one a row of 设备养护反馈配置表.
+            statusCode = "0000";
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select * from 设备养护反馈配置表 where 业务名称 = @BizName order by ID", out errMsg, DbParam.New("BizName", bizName ?? ""));
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg = "设备养护反馈配置表的配置不正确" + errMsg;
+                return new List<MaintenanceFeedBack>();
+            }
+            Func<DataRow, string, string> text = (r, c) => dt.Columns.Contains(c) ? DBTool.ToString(r[c]) : "";
+            return dt.Rows.Cast<DataRow>().Select(r => new MaintenanceFeedBack
+            {
+                业务名称 = text(r, "业务名称"), 过滤条件字段 = text(r, "过滤条件字段"), 过滤条件值 = text(r, "过滤条件值"), 设备反馈表 = text(r, "设备反馈表"),
+                包含字段集 = text(r, "包含字段集"), 排除字段集 = text(r, "排除字段集"), 设备名称 = text(r, "设备名称"), 部件名称 = text(r, "部件名称"),
+                反馈类型 = text(r, "反馈类型"), 触发异常值 = text(r, "触发异常值"), 触发事件 = text(r, "触发事件"), 触发事件字段集 = text(r, "触发事件字段集"),
+                是否允许多次反馈 = DBTool.ToInt(text(r, "是否允许多次反馈"))
+            }).ToList();
+        }
         public List<FlowTableInfo> GetFeedBackInfoRelateTaskCode(string userID, string bizTaskTable, string bizFeedBackTable, string taskCode, string bizName, string feedBackType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetFeedBackInfoRelateTaskCode");
         public List<string> GetMaintenanceFeedBackInfoList(string userID, string bizName, string feedBackType, string bizFeedBackTable, string taskCode, string sysType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFeedBackInfoList");
         public List<string> GetMaintenanceMaterialUserList(string userID, string bizName, string taskCode, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceMaterialUserList");

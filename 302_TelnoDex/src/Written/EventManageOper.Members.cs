@@ -18,7 +18,12 @@ namespace TelnoDex
         public List<CaseItem> GetUnCheckCaseList(string userId, string flowName, string flowNodeName, string searchKeywords, string dateFrom, string dateTo, int nPageSize, int nPageIndex, string sortFields, string direction, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetUnCheckCaseList");
         public FlowCheckConfig GetCaseCheckConfig(string flowName, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetCaseCheckConfig");
         public List<FlowMapData> GetFlowMapDataForCaseNoWithBranch(string caseNo, string userId, string isAll, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetFlowMapDataForCaseNoWithBranch");
-        public List<Node> GetCaseFlowMap(string caseNo, string userId, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetCaseFlowMap");
+        public List<Node> GetCaseFlowMap(string caseNo, string userId, out string statusCode, out string errMsg)
+        {
+            // The nodes of the case's flow map (GetFlowMapDataForCaseNo's, the steps done and at hand).
+            List<FlowMapData> maps = GetFlowMapDataForCaseNo(caseNo, userId, "", out statusCode, out errMsg);
+            return maps == null ? null : maps[0].nodes;
+        }
         public List<EventItem> GetAllEventInfoList(string bizType, string eventName, out string statusCode, out string msg)
         {
             // The event types that 工单事件配置表 configures, of a business type and of a name when given.
