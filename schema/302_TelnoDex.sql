@@ -22,3 +22,32 @@ CREATE TABLE CIV_NOW_LANDFLOWGLOB (
     [移交方向] INT NULL,
     [办结时间] DATETIME NULL
 );
+
+-- The field reports of asset edits, an event main table (GisGatherOper's GIS info list, count per layer,
+-- export and update; FlowConfigOper reads a case's report): the layer, the operation, the old and new
+-- geometry and attributes (key:value pairs), and whether the edit is in the map data (IsUpdate 1, 2 closed).
+CREATE TABLE CIV_PATROL_ATT_REPORT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    事件名称 varchar(50),
+    事件状态 varchar(20),
+    上报人名称 varchar(50),
+    上报人部门 varchar(50),
+    上报站点 varchar(200),
+    上报时间 datetime,
+    处理站点 varchar(200),
+    坐标位置 varchar(200),
+    现场图片 varchar(2000),
+    现场录音 varchar(2000),
+    LayerName varchar(50),
+    Operation varchar(20),
+    OldGeom varchar(max),
+    NewGeom varchar(max),
+    OldAtt varchar(max),
+    NewAtt varchar(max),
+    IsUpdate int DEFAULT 0,
+    是否删除 int,
+    更新状态 varchar(50),
+    更新时间 datetime
+);

@@ -21,6 +21,7 @@ namespace CityInterface.Tests
         const string Notices = "/AldeLia/NewNotificationREST.svc/";
         const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
         const string EventName = "TD测试事件", EventTable = "TD_测试事件表", CaseTable = "TD_测试工单表", SubSystem = "TD业务";
+        const string GisLayer = "TD测试阀门层";
         const string MetaFlow = "TD测试流程", Care = "TD阀门养护", TaskTable = "TD_阀门任务表", AccountTable = "TD_阀门台账表", FeedbackTable = "TD_阀门反馈表";
 
         static JObject Get(string path)
@@ -85,6 +86,8 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE VISIBLE = @p0", SubSystem);
             WorkflowData.Execute("DELETE FROM 工单用户工单数量缓存表 WHERE 菜单名称 = N'在办工单'");
             WorkflowData.Execute("DELETE FROM RE_USER_NOTIFICATION WHERE registration_id = 'dev-td-b'");
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE LayerName = @p0", GisLayer);
+            WorkflowData.Execute("DELETE FROM 工单设备编辑配置表 WHERE 图层名称 = @p0", GisLayer);
         }
 
         static void Field(string table, string name, string alias, string group, string shape, int order)
@@ -208,6 +211,36 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheGisReportsOfALayerAreListedWithTheirNewAttributesAndCountedUntilUpdated()
+        {
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, 反馈表名, 字段集, GIS图层) VALUES (@p0, 'TD_阀门编辑表', N'口径,材质', @p0)", GisLayer);
+            string report = "INSERT INTO CIV_PATROL_ATT_REPORT (工单编号, 事件状态, 上报人名称, 上报时间, LayerName, Operation, OldGeom, NewGeom, NewAtt, IsUpdate) VALUES (@p0, @p1, N'测试甲', @p2, @p3, @p4, @p5, @p6, @p7, 0)";
+            WorkflowData.Execute(report, "TDG-C1", "待处理", DateTime.Now.AddHours(-1), GisLayer, "新增", "", "100,200", "口径:200,材质:钢");
+            WorkflowData.Execute(report, "TDG-C2", "待处理", DateTime.Now, GisLayer, "编辑", "10,20", "", "口径:300,口径:400");
+            WorkflowData.Execute(report, "TDG-C3", "无效", DateTime.Now, GisLayer, "新增", "", "1,2", "口径:100");
+            WorkflowData.Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) VALUES ('TDG-C1', N'GIS属性更新', N'测试乙', @p0, 1)", DateTime.Now);
+
+            JObject list = Get("GetGISInfoList?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=asc&layerName=" + Q(GisLayer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), "the void report is left out: " + list);
+            JToken first = list["getMe"][0], second = list["getMe"][1];
+            Assert.That(first["WebRow"].Select(c => (string)c["FieldName"] + "=" + (string)c["FieldValue"]), Is.EqualTo(new[] { "口径=200", "材质=钢" }));
+            Assert.That((string)first["VerifyMan"], Is.EqualTo("测试乙"));
+            Assert.That((string)second["XY"], Is.EqualTo("10,20"), "an edit without a new geometry stays where it was");
+            Assert.That(second["WebRow"].Select(c => (string)c["FieldValue"]), Is.EqualTo(new[] { "300" }), "a repeated attribute keeps its first value");
+
+            JObject export = Get("ExportGISInfoList?layerName=" + Q(GisLayer));
+            Assert.That((string)export["say"]["statusCode"], Is.EqualTo("0000"), export.ToString());
+            Assert.That((string)export["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("UpdateGISInfo?id=" + (int)first["ID"])["statusCode"], Is.EqualTo("0000"));
+            JObject counts = Get("GetGISInfoListNum?updateState=&info=&operation=&dateFrom=&dateTo=&userID=&editType=1");
+            Assert.That((int)counts["getMe"].Single(c => (string)c["Status"] == GisLayer)["Num"], Is.EqualTo(1), "only the report not yet updated: " + counts);
+
+            Assert.That((string)Get("UpdateGISInfo?id=0")["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)Get("GetGISInfoList?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间;drop") + "&direction=&layerName=&updateState=&info=&operation=&dateFrom=&dateTo=&userID=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -293,6 +326,10 @@ namespace CityInterface.Tests
             JObject counts = Get("GetTaskBoxStateNum" + query);
             var states = counts["getMe"].ToDictionary(c => (string)c["Status"], c => (int)c["Num"]);
             Assert.That(new[] { states["已分派"], states["已完成"], states["全部"] }, Is.EqualTo(new[] { 1, 2, 3 }), counts.ToString());
+
+            JObject exported = Get("EquipmentMaintenanceScheduleTasksExport" + query);
+            Assert.That((int)exported["totalRcdNum"], Is.EqualTo(3), exported.ToString());
+            Assert.That((string)exported["getMe"][0], Does.EndWith(".xlsx"));
 
             JObject ids = Get("GetEquipmentMaintenanceScheduleTasksID?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=TDW&bizName=" + Q(Care) +
                 "&dateFrom=&dateTo=&endDateFrom=&endDateTo=&checkState=&station=&area=&gisCode=&deviceID=&feedBackState=1&notStartTime=0&id=");
