@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Newtonsoft.Json;
 using StackExchange.Redis;
 
@@ -32,8 +33,13 @@ namespace CityServer.Lawer.Redis
                         {
                             ConfigurationOptions options = ConfigurationOptions.Parse(configuration);
                             options.AbortOnConnectFail = false;
-                            options.ConnectTimeout = 2000;
+                            options.ConnectTimeout = 5000;
                             options.SyncTimeout = 15000;
+                            // The replies come in through socket completions on the thread pool, which Mono grows
+                            // by one thread at a time while the host's request threads wait for them.
+                            int workers, completions;
+                            ThreadPool.GetMinThreads(out workers, out completions);
+                            ThreadPool.SetMinThreads(Math.Max(workers, 64), Math.Max(completions, 64));
                             connection = ConnectionMultiplexer.Connect(options);
                         }
                         catch (Exception)
