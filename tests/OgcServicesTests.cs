@@ -119,7 +119,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeOrInWebMercator()
+        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeOrInEitherWebMercator()
         {
             // Around the valve (114.0985°E, 30.0035°N): a box a little smaller than the map.
             double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071;
@@ -131,6 +131,11 @@ namespace CityInterface.Tests
             WGS84Convert.ToGCJ02(e, n, out ge, out gn);
             double[] low = WGS84Convert.Lonlat2Mercator(gw, gs), high = WGS84Convert.Lonlat2Mercator(ge, gn);
             using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:3857")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+            // EPSG:900913: web Mercator on WGS84 itself.
+            low = WGS84Convert.Lonlat2Mercator(w, s);
+            high = WGS84Convert.Lonlat2Mercator(e, n);
+            using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:900913")))
                 Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
         }
 
@@ -146,6 +151,16 @@ namespace CityInterface.Tests
             }
             Assert.That(Site.Get(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=5&TILEROW=0&TILECOL=0"),
                 Does.Contain("地图服务urban没有该级切片：5"));
+        }
+
+        [Test]
+        public void TheServicesSampleOperationsAnswerTheValueSentAndRefuseNoComposite()
+        {
+            Assert.That(XDocument.Parse(Site.Post(Wms.Replace("wmsserver.svc/", "wmsserver.svc/GetData"), "5")).Root.Value, Is.EqualTo("You entered: 5"));
+            XElement composite = XDocument.Parse(Site.Post("/rest/services/wmtsserver.svc/GetDataUsingDataContract", "{\"BoolValue\":true,\"StringValue\":\"Hi \"}")).Root;
+            Assert.That(composite.Elements().Single(e => e.Name.LocalName == "StringValue").Value, Is.EqualTo("Hi Suffix"));
+            using (var response = Site.Send("POST", "/rest/services/wmtsserver.svc/GetDataUsingDataContract", "null"))
+                Assert.That((int)response.StatusCode + " " + Site.Read(response), Does.StartWith("500").And.Contain("composite"));
         }
     }
 }

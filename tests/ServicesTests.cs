@@ -233,6 +233,8 @@ namespace CityInterface.Tests
         [Test]
         public void TheServicesAreCheckedAsTheDictionaryListsThemAndTheConfigurationIsReloaded()
         {
+            Assert.That((string)Get("Test")["message"], Is.EqualTo("CityServer.Services"));
+            Assert.That(Site.Get(Service + "TestEmpty"), Is.Empty);
             GisMaps.Put("urban");
             string civs = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default", "MapServers", "svcreload.civs");
             try
