@@ -119,7 +119,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeOrInEitherWebMercator()
+        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeBaidusOrEitherWebMercator()
         {
             // Around the valve (114.0985°E, 30.0035°N): a box a little smaller than the map.
             double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071;
@@ -131,6 +131,12 @@ namespace CityInterface.Tests
             WGS84Convert.ToGCJ02(e, n, out ge, out gn);
             double[] low = WGS84Convert.Lonlat2Mercator(gw, gs), high = WGS84Convert.Lonlat2Mercator(ge, gn);
             using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:3857")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+            // EPSG:900914: Baidu's longitude and latitude (BD-09).
+            double bw, bs, be, bn;
+            WGS84Convert.ToBaidu09(w, s, out bw, out bs);
+            WGS84Convert.ToBaidu09(e, n, out be, out bn);
+            using (Bitmap map = Image(GetMap(bw + "," + bs + "," + be + "," + bn, "EPSG:900914")))
                 Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
             // EPSG:900913: web Mercator on WGS84 itself.
             low = WGS84Convert.Lonlat2Mercator(w, s);
