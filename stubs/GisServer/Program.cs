@@ -48,6 +48,7 @@ static class Program
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
         // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
         MapServerOper.Register(Operations);
 
