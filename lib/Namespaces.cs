@@ -178,6 +178,9 @@ namespace Peldavia.MapgisK9.GisSever.Client.Operation { }
 namespace MelveTec.EgovInterface.Entity { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// Issue 18 (h-18b): imported by 237's SmallProjectBox plug-in.
+namespace Peldavia.MapGISCitySvr.SmallProjectBox.Base { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Symbol { }
 // 061's and 074's imports of namespaces from which they use nothing.
 namespace MelveTec.WorkFlowDotNet.WFModel { }
 namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
