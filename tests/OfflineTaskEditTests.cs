@@ -29,6 +29,13 @@ namespace CityInterface.Tests
             return JToken.Parse(Site.Get(Service + path));
         }
 
+        /// <summary>An operation's POST form: its fields form-encoded.</summary>
+        private static JToken Post(string path, params string[] form)
+        {
+            string body = string.Join("&", Enumerable.Range(0, form.Length / 2).Select(i => form[2 * i] + "=" + Uri.EscapeDataString(form[2 * i + 1])));
+            return JToken.Parse(Site.Post(Service + path, body, "application/x-www-form-urlencoded"));
+        }
+
         [TearDown]
         public void NoTaskFolders()
         {
@@ -69,7 +76,7 @@ namespace CityInterface.Tests
             JToken created = Get("createOfflineEditTask", "userId", UserA.ToString(), "taskName", name, "taskState", "新建", "option", "开始编辑", "quyu", "东区", "geometry", geometry);
             string caseNo = (string)created["caseNO"];
             Assert.That(caseNo, Does.StartWith("LX"), created.ToString());
-            Assert.That((bool)Get("insertCivTaskInfo", "userId", UserA.ToString(), "caseNO", caseNo, "prjguid", "p-" + name, "geometry", geometry, "geometryType", "esriGeometryPolygon", "quyu", "东区")["success"], Is.True);
+            Assert.That((bool)Post("insertCivTaskInfo", "userId", UserA.ToString(), "caseNO", caseNo, "prjguid", "p-" + name, "geometry", geometry, "geometryType", "esriGeometryPolygon", "quyu", "东区")["success"], Is.True);
             return caseNo;
         }
 
@@ -77,7 +84,7 @@ namespace CityInterface.Tests
         public void ATaskIsCreatedWithItsAreaAndOneOverlappingItOrOfANameInUseIsRefused()
         {
             string caseNo = NewTask("管网修测一");
-            JArray doing = (JArray)Get("getDoingCaseList", "userId", UserA.ToString());
+            JArray doing = (JArray)Post("getDoingCaseList", "userId", UserA.ToString());
             JToken task = doing.Single(c => (string)c["caseNO"] == caseNo);
             Assert.That((string)task["activeName"], Is.EqualTo("离线编辑"));
             Assert.That((string)task["caseName"], Is.EqualTo("管网修测一"));
@@ -89,7 +96,7 @@ namespace CityInterface.Tests
             JToken overlapping = Get("createOfflineEditTask", "userId", UserA.ToString(), "taskName", "管网修测二", "taskState", "新建", "option", "", "quyu", "东区",
                 "geometry", "{\"rings\":[[[50,50],[150,50],[150,150],[50,150],[50,50]]]}");
             Assert.That(overlapping.ToString(), Does.Contain("任务区域与已有任务重叠"));
-            Assert.That(Get("createOfflineEditTask", "userId", UserA.ToString(), "taskName", "管网修测一", "taskState", "新建", "option", "", "quyu", "东区",
+            Assert.That(Post("createOfflineEditTask", "userId", UserA.ToString(), "taskName", "管网修测一", "taskState", "新建", "option", "", "quyu", "东区",
                 "geometry", "{\"rings\":[[[500,500],[600,500],[600,600],[500,500]]]}")["error"]["message"].ToString(), Is.EqualTo("任务名称重复"));
             Directory.CreateDirectory(Path.Combine(TaskFolder, "管网修测五"));
             Assert.That(Get("createOfflineEditTask", "userId", UserA.ToString(), "taskName", "管网修测五", "taskState", "新建", "option", "", "quyu", "东区",
@@ -106,7 +113,7 @@ namespace CityInterface.Tests
         {
             string caseNo = NewTask("管网修测三");
             JToken editing = Step(caseNo, UserA);
-            JToken next = Get("getFlowNodeUsers", "id0", (string)editing["id0"], "nextStep", "审核");
+            JToken next = Post("getFlowNodeUsers", "id0", (string)editing["id0"], "nextStep", "审核");
             Assert.That((string)next["text"], Is.EqualTo("审核"));
             Assert.That(next["children"].Select(r => (string)r["text"]), Is.EqualTo(new[] { "审核岗" }));
             Assert.That(next["children"][0]["children"].Select(u => (string)u["text"] + ":" + (string)u["hiddenValue"]), Does.Contain("测试乙:" + Check + "/" + UserB));
@@ -117,15 +124,15 @@ namespace CityInterface.Tests
             Assert.That((string)checking["activeName"], Is.EqualTo("审核"));
             Assert.That((string)checking["option"], Is.EqualTo("已修测"));
 
-            Assert.That((string)Get("handBackOfflineEditTask", "id0", (string)checking["id0"], "option", "重测")["caseNO"], Is.Not.Null);
+            Assert.That((string)Post("handBackOfflineEditTask", "id0", (string)checking["id0"], "option", "重测")["caseNO"], Is.Not.Null);
             editing = Step(caseNo, UserA);
             Assert.That((string)editing["activeName"], Is.EqualTo("离线编辑"));
             Assert.That((bool)editing["bRollback"], Is.True);
 
-            Assert.That((bool)Get("handDelOfflineEditTask", "id0", (string)editing["id0"], "activeId", Edit.ToString(), "userId", UserB.ToString(), "caseNo", caseNo, "option", "作废")["success"], Is.True);
+            Assert.That((bool)Post("handDelOfflineEditTask", "id0", (string)editing["id0"], "activeId", Edit.ToString(), "userId", UserB.ToString(), "caseNo", caseNo, "option", "作废")["success"], Is.True);
             Assert.That((string)Step(caseNo, UserB)["activeName"], Is.EqualTo("删除审核"));
 
-            Assert.That((string)Get("handOverOfflineEditTask", "id0", "999999", "activeId", Edit.ToString(), "userId", UserB.ToString(), "caseNo", caseNo, "option", "")["error"]["message"], Is.EqualTo("移交失败"));
+            Assert.That((string)Post("handOverOfflineEditTask", "id0", "999999", "activeId", Edit.ToString(), "userId", UserB.ToString(), "caseNo", caseNo, "option", "")["error"]["message"], Is.EqualTo("移交失败"));
         }
 
         [Test]
@@ -135,7 +142,7 @@ namespace CityInterface.Tests
             Execute("INSERT INTO FLOW_FUNCODELIB (事件号, 活动ID, 事件名称, FORMID) VALUES (960201, @p0, N'编辑', 11)", Edit);
             Execute("INSERT INTO FLOW_FUNCODELIB (事件号, 活动ID, 事件名称, FORMID) VALUES (960202, @p0, N'上传', 12)", Edit);
             Assert.That(((JArray)Get("getFunCodeLibByHDID", "activeId", Edit.ToString())).Select(f => (string)f), Is.EquivalentTo(new[] { "11", "12" }));
-            Assert.That(((JArray)Get("getFunCodeLibByHDID", "activeId", Check.ToString())).Count, Is.EqualTo(0));
+            Assert.That(((JArray)Post("getFunCodeLibByHDID", "activeId", Check.ToString())).Count, Is.EqualTo(0));
 
             JToken summary = ((JArray)Get("queryOfflineEditTaskInfo", "strCon", "活动ID = " + Edit)).Single(c => (string)c["caseName"] == caseNo);
             Assert.That((string)summary["caseNodeName"], Is.EqualTo("离线编辑"));
@@ -145,7 +152,7 @@ namespace CityInterface.Tests
             Assert.That((string)summary["caseRegGeomInfo"], Is.EqualTo("0,0;100,0;100,100;0,100;0,0;"));
             Assert.That(((JArray)Get("queryOfflineEditTaskInfo", "strCon", "活动ID = " + Check)).Any(c => (string)c["caseName"] == caseNo), Is.False);
 
-            Assert.That((bool)Get("deleteOfflineEditTask", "caseNO", caseNo)["success"], Is.True);
+            Assert.That((bool)Post("deleteOfflineEditTask", "caseNO", caseNo)["success"], Is.True);
             Assert.That(Step(caseNo, UserA), Is.Null);
             Assert.That(((JArray)Get("getAllTaskEdge")).Any(c => (string)c["caseNO"] == caseNo), Is.False);
         }

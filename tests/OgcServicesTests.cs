@@ -51,6 +51,7 @@ namespace CityInterface.Tests
             Assert.That((double)box.Element(W + "northBoundLatitude"), Is.EqualTo(30.0080).Within(1e-4));
 
             Assert.That(Site.Get(Wms + "nomap?service=WMS&request=GetCapabilities"), Does.Contain("数据服务不存在：nomap"));
+            Assert.That(XDocument.Parse(Site.Get(Wms + "urban/GetCapabilities?service=WMS&request=GetCapabilities&version=1.3.0")).Root.Element(W + "Capability").Element(W + "Layer").Element(W + "Name").Value, Is.EqualTo("urban"));
         }
 
         [Test]
@@ -114,6 +115,12 @@ namespace CityInterface.Tests
                 Assert.That(notes.GetPixel(128, 128).A == 255 && notes.GetPixel(128, 128).R < 60, Is.True);
                 Assert.That(notes.GetPixel(40, 128).A, Is.EqualTo(0));
             }
+            // The operations' own paths.
+            string query = "?request=GetMap&version=1.3.0&format=image/png&layers=&styles=&bbox=" + WholeMap + "&crs=&width=256&height=256&transparent=true";
+            using (Bitmap map = Image(Wms + "urban/GetMap" + query))
+                Assert.That(Red(map.GetPixel(128, 128)) && map.GetPixel(40, 40).A == 0, Is.True);
+            using (Bitmap notes = Image(Wms + "urban/GetMapNote/" + query))
+                Assert.That(notes.GetPixel(40, 128).A, Is.EqualTo(0));
             using (var response = Site.Send("GET", GetMap("509000,3320000", "")))
                 Assert.That((int)response.StatusCode, Is.EqualTo(500));
         }
@@ -123,7 +130,8 @@ namespace CityInterface.Tests
         {
             // Around the valve (114.0985°E, 30.0035°N): a box a little smaller than the map.
             double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071;
-            using (Bitmap map = Image(GetMap(w + "," + s + "," + e + "," + n, "EPSG:4326")))
+            // As a WMS client writes it at the capabilities' address.
+            using (Bitmap map = Image(Wms + "urban?SERVICE=WMS&VERSION=1.3.0&REQUEST=GetMap&FORMAT=image/png&LAYERS=urban&STYLES=&CRS=EPSG:4326&BBOX=" + w + "," + s + "," + e + "," + n + "&WIDTH=256&HEIGHT=256&TRANSPARENT=TRUE"))
                 Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
             // EPSG:3857 as the capabilities publish it: web Mercator on the GCJ-02 offset coordinates.
             double gw, gs, ge, gn;
@@ -149,7 +157,7 @@ namespace CityInterface.Tests
         public void AWmtsTileIsTheMapInTheTilesBoxAndALevelTheTilesLackIsRefused()
         {
             // Level 1 (2 metres a pixel), row 0, column 1: 509512,3320488 - 510024,3321000; the pipe at row 250 ends at column 244.
-            using (Bitmap tile = Image(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=1&TILEROW=0&TILECOL=1"))
+            using (Bitmap tile = Image(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=Blue&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=1&TILEROW=0&TILECOL=1"))
             {
                 Assert.That(Blue(tile.GetPixel(100, 250)), Is.True);
                 Assert.That(tile.GetPixel(250, 250).A, Is.EqualTo(0));

@@ -89,6 +89,9 @@ namespace CityInterface.Tests
             Assert.That(Error(Get("generateToken", "username", "svc.b", "password", "pw-b", "client", "svcweb", "referer", "", "ip", "", "expiration", "", "callback", "", "skipMenuTest", "")), Is.EqualTo("没有访问系统svcweb的权限"));
             Assert.That((bool)Get("generateToken", "username", "svc.b", "password", "pw-b", "client", "svcweb", "referer", "", "ip", "", "expiration", "", "callback", "", "skipMenuTest", "true")["success"], Is.True);
             Assert.That(Site.Get(Service + "generateToken?username=svc.a&password=pw-a&client=svcweb&referer=&ip=&expiration=&callback=cb&skipMenuTest="), Does.StartWith("cb({\"success\":true"));
+            Assert.That((string)Get("GenerateToken_XD", "username", "svc.a", "password", "pw-a", "client", "svcweb", "referer", "", "ip", "", "expiration", "", "callback", "", "skipMenuTest", "", "key", "jump")["token"], Is.EqualTo(token));
+            Assert.That((string)JToken.Parse(Site.Post(Service + "generateToken", "username=svc.a&password=pw-a&client=svcweb", "application/x-www-form-urlencoded"))["token"], Is.EqualTo(token));
+            Assert.That((string)Post("getUserInfo", "{\"token\":\"" + token + "\"}")["loginName"], Is.EqualTo("svc.a"));
         }
 
         [Test]
@@ -141,6 +144,10 @@ namespace CityInterface.Tests
             Assert.That(Error(Get("changePassword", "token", token, "password", "x", "newPassword", "pw-new")), Is.EqualTo("原密码错误"));
             Assert.That((bool)Get("changePassword", "token", token, "password", "pw-a", "newPassword", "pw-new")["success"], Is.True);
             Assert.That(SignIn("svc.a", "pw-new"), Is.EqualTo(token));
+            // The encrypted form: values of up to 15 characters pass as sent (no key pair, as above).
+            Assert.That((bool)Get("changePasswordRSA", "token", token, "password", "pw-new", "newPassword", "pw-rsa", "keyID", "k3")["success"], Is.True);
+            Assert.That(SignIn("svc.a", "pw-rsa"), Is.EqualTo(token));
+            Assert.That(Error(Post("changePassword", "{\"token\":\"" + token + "\",\"password\":\"pw-new\",\"newPassword\":\"pw-x\"}")), Is.EqualTo("原密码错误"));
 
             Assert.That((string)Get("SetPwdSafety", "token", token, "safety", "5")["status"], Is.EqualTo("success"));
             Assert.That((string)Get("getUserInfo", "token", token)["pwdSafety"], Is.EqualTo("5"));
@@ -153,6 +160,7 @@ namespace CityInterface.Tests
             Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
             Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "东站").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
             Assert.That(Get("getUserInfoByGroupName", "groupName", "服务测试所", "station", "西站").Count(), Is.EqualTo(0));
+            Assert.That(Post("getUserInfoByGroupName", "{\"groupName\":\"服务测试所\",\"station\":\"东站\"}").Select(u => (string)u["loginName"]), Is.EqualTo(new[] { "svc.a" }));
 
             Assert.That(Get("GetUserSystemList", "loginName", "svc.a", "callback", "").Select(s => (string)s["name"] + ":" + (string)s["url"]), Does.Contain("巡检系统:index.html"));
             Assert.That(Get("GetUserSystemList", "loginName", "svc.b", "callback", "").Count(), Is.EqualTo(0));
