@@ -154,6 +154,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AWmsMapIsDrawnForTheBoxTheCapabilitiesPublishInACoordinateSystem()
+        {
+            // The map's whole box, as the capabilities give it for the system, holds the valve in its middle.
+            foreach (string crs in new[] { "EPSG:3857", "EPSG:900915" })
+            {
+                XElement box = XDocument.Parse(Site.Get(Wms + "urban?service=WMS&request=GetCapabilities&version=1.3.0&crs=" + crs)).Root
+                    .Element(W + "Capability").Element(W + "Layer").Element(W + "BoundingBox");
+                Assert.That((string)box.Attribute("CRS"), Is.EqualTo(crs));
+                string bbox = string.Join(",", new[] { "minx", "miny", "maxx", "maxy" }.Select(a => (string)box.Attribute(a)));
+                using (Bitmap map = Image(GetMap(bbox, crs)))
+                    Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True, crs + " " + bbox);
+            }
+        }
+
+        [Test]
         public void AWmtsTileIsTheMapInTheTilesBoxAndALevelTheTilesLackIsRefused()
         {
             // Level 1 (2 metres a pixel), row 0, column 1: 509512,3320488 - 510024,3321000; the pipe at row 250 ends at column 244.

@@ -229,15 +229,14 @@ namespace CityServer.WMSServer
             {
                 WGS84Convert.ToBaidu09(sminLon, sminLat, out minwx, out minwy);
                 WGS84Convert.ToBaidu09(smaxLon, smaxLat, out maxwx, out maxwy);
-                // BD09Mercator2 returns y at index 0 and x at index 1, so index 0 goes into the My
-                // values.
+                // BD09Mercator2 returns x at index 0 and y at index 1.
                 double[] latlon1 = BaiduConver.BD09Mercator2(minwx, minwy);
                 double[] latlon2 = BaiduConver.BD09Mercator2(maxwx, maxwy);
 
-                minMy = latlon1[0];
-                minMx = latlon1[1];
-                maxMy = latlon2[0];
-                maxMx = latlon2[1];
+                minMy = latlon1[1];
+                minMx = latlon1[0];
+                maxMy = latlon2[1];
+                maxMx = latlon2[0];
                 crs_result = crs;
             }        
             else
