@@ -154,6 +154,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AWmsMapDrawsTheLayersAskedWithTheFeaturesMeetingTheirConditionsAndAConditionNotInBase64IsRefused()
+        {
+            string map = Wms + "urban?service=WMS&request=GetMap&version=1.3.0&format=image/png&styles=&bbox=" + WholeMap + "&crs=&width=256&height=256&transparent=true";
+            using (Bitmap valves = Image(map + "&layers=show:1"))
+                Assert.That(Red(valves.GetPixel(128, 128)) && valves.GetPixel(40, 128).A == 0, Is.True);
+            string noValve = Uri.EscapeDataString(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("1:编号='V2'")));
+            using (Bitmap pipes = Image(map + "&layers=&layerDefs=" + noValve))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Red(pipes.GetPixel(x, 128))) || !Blue(pipes.GetPixel(40, 128)), Is.False);
+            using (var response = Site.Send("GET", map + "&layers=&layerDefs=%25%25"))
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+        }
+
+        [Test]
         public void AWmsMapIsDrawnForTheBoxTheCapabilitiesPublishInACoordinateSystem()
         {
             // The map's whole box, as the capabilities give it for the system, holds the valve in its middle.
