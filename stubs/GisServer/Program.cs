@@ -21,6 +21,8 @@ namespace GisServerStandIn;
 static class Program
 {
     static readonly Dictionary<string, Func<Request, string>> Operations = new Dictionary<string, Func<Request, string>>();
+    // The operations whose result is binary (images): their bytes follow the header's '#' as they are.
+    static readonly Dictionary<string, Func<Request, byte[]>> Images = new Dictionary<string, Func<Request, byte[]>>();
 
     static int Main(string[] args)
     {
@@ -42,6 +44,7 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
+        MapServerOper.Register(Operations, Images);
 
         foreach (int port in ports)
         {
@@ -77,7 +80,8 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        byte[] reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body)));
+        string text = Encoding.UTF8.GetString(body);
+        byte[] reply = Image(text) ?? Encoding.UTF8.GetBytes(Answer(text));
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
@@ -115,6 +119,25 @@ static class Program
         {
             Console.Error.WriteLine(request.Str("opName") + ": " + e);
             return Error("ErrUnknown", e.Message);
+        }
+    }
+
+    /// <summary>The reply to a request for an image (an operation of Images), or null for any other request.</summary>
+    static byte[] Image(string text)
+    {
+        int end = text.IndexOf('\0');
+        Request request;
+        try { request = new Request(XElement.Parse((end >= 0 ? text.Substring(0, end) : text).Trim())); }
+        catch (Exception) { return null; }
+        if (!Images.TryGetValue(request.Str("opName") ?? "", out Func<Request, byte[]> operation)) return null;
+        try
+        {
+            byte[] image = operation(request);
+            return Encoding.UTF8.GetBytes("<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#").Concat(image).ToArray();
+        }
+        catch (GisError e)
+        {
+            return Encoding.UTF8.GetBytes(Error(e.Code, e.Message));
         }
     }
 

@@ -78,6 +78,24 @@ namespace System.ServiceModel.Web
                 return true;
             }
 
+            // Mono matches a template's literal query value ("?request=GetCapabilities") whatever the request gives for it;
+            // .NET takes the template only when the request's query holds that value.
+            private static bool QueryLiterals(UriTemplate template, Uri to)
+            {
+                string[] parts = template.ToString().Split(new[] { '?' }, 2);
+                if (parts.Length < 2) return true;
+                var sent = to.Query.TrimStart('?').Split('&').Select(q => q.Split(new[] { '=' }, 2))
+                    .Select(q => new KeyValuePair<string, string>(Uri.UnescapeDataString(q[0]), q.Length > 1 ? Uri.UnescapeDataString(q[1].Replace('+', ' ')) : "")).ToList();
+                foreach (string pair in parts[1].Split('&'))
+                {
+                    string[] nv = pair.Split(new[] { '=' }, 2);
+                    if (nv.Length < 2 || nv[1].Contains("{")) continue;
+                    if (!sent.Any(q => string.Equals(q.Key, nv[0], StringComparison.OrdinalIgnoreCase) && string.Equals(q.Value, nv[1], StringComparison.OrdinalIgnoreCase)))
+                        return false;
+                }
+                return true;
+            }
+
             private static int LiteralSegments(UriTemplate template)
             {
                 string path = template.ToString().Split('?')[0];
@@ -104,7 +122,7 @@ namespace System.ServiceModel.Web
                         if (method != "*" && !string.Equals(method, request.Method, StringComparison.OrdinalIgnoreCase))
                             continue;
                         UriTemplateMatch match = p.Key.Match(baseUri, to);
-                        if (match != null && WholeSegments(p.Key, to))
+                        if (match != null && WholeSegments(p.Key, to) && QueryLiterals(p.Key, to))
                         {
                             uriMatched = true;
                             message.Properties["UriTemplateMatchResults"] = match;
