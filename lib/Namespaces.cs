@@ -172,3 +172,4 @@ namespace Peldavia.MapGISCitySvr.Lawer.Model { }
 namespace Peldavia.MapGISCitySvr.Lawer.Util { }
 namespace Peldavia.MapGISCitySvr.Lawer.Config { }
 namespace Peldavia.MapGISCitySvr.Lawer.Log { }
+namespace Peldavia.MapgisK9.GisSever.Client.UserManagerServer { }

@@ -18,6 +18,8 @@ using Peldavia.MapgisK9.GisSever.Client.UserManagerServer;
 
 
 using DatabaseDAL;
+// The multipart reader of the Lawer (048's; the Peldavia Lawer holds none).
+using HttpMultipartParser = CityServer.Lawer.HttpMultipartParser;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -302,7 +304,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 string[] files = Directory.GetFiles(FilePath);
                 foreach (string item in files)
                 {
-                    string FileName = item.Split(new char[] { '\\' }).Last();
+                    string FileName = item.Split(new char[] { '\\', '/' }).Last();
                     if (oper == "图形修改")
                     {
                         FileURL = "BufFile/OutFiles/UpLoadFiles/" + "DataLackFiles/" + id + "/" + FileName;

@@ -45,6 +45,7 @@ static class Program
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
         MapServerOper.Register(Operations, Images);
+        PlugOper.Register(Operations);
 
         foreach (int port in ports)
         {

@@ -99,7 +99,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     /// <returns>返回一个新的缓存表</returns>
     public static dicName Refresh()
     {
-      HttpRuntime.Cache.Add("SvrInfoCacheObject", new Object(), new CacheDependency(ServerCfgPath),
+      // Its own cache key: 062's copy of this class (CityServer.OMS.SvrTool) keeps its cache under "SvrInfoCacheObject" in the same
+      // application, and Cache.Add leaves the first entry of a key in place, so this one's refresh would never be registered.
+      HttpRuntime.Cache.Add("SvrInfoCacheObject.Lawer", new Object(), new CacheDependency(ServerCfgPath),
           System.Web.Caching.Cache.NoAbsoluteExpiration, System.Web.Caching.Cache.NoSlidingExpiration,
           CacheItemPriority.NotRemovable,
           new CacheItemRemovedCallback(onRemove));
@@ -261,8 +263,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
     private static void onRemove(string key, object value, CacheItemRemovedReason reason)
     {
-
-      _DicNameCache = Refresh();
+      // Mono calls this while its cache holds its write lock, which Refresh's Cache.Add takes again: so the refresh runs after the callback.
+      System.Threading.ThreadPool.QueueUserWorkItem(state => _DicNameCache = Refresh());
     }
     /// <summary>
     /// 亲求的服务名是否有效

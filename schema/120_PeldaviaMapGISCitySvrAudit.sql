@@ -1,0 +1,23 @@
+-- 120's audit of the data corrections that users report (its plug-in, 248's Audit): attribute and feature changes waiting for,
+-- and after, an auditor's decision.
+CREATE TABLE ATTR_AUDIT (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    图层标识 nvarchar(100) NULL,
+    设备标识 nvarchar(100) NULL,
+    操作 nvarchar(50) NULL,
+    属性字段 nvarchar(500) NULL,
+    原值 nvarchar(2000) NULL,
+    新值 nvarchar(2000) NULL,
+    提交人 nvarchar(50) NULL,
+    提交时间 datetime NULL,
+    审核人 nvarchar(50) NULL,
+    审核时间 datetime NULL,
+    审核状态 nvarchar(50) NULL,
+    审核信息 nvarchar(2000) NULL,
+    几何类型 nvarchar(50) NULL,
+    几何范围 nvarchar(max) NULL,
+    描述 nvarchar(2000) NULL,
+    EVENT_ID nvarchar(50) NULL,
+    CASENO nvarchar(50) NULL
+)
+GO
