@@ -173,3 +173,5 @@ namespace Peldavia.MapGISCitySvr.Lawer.Util { }
 namespace Peldavia.MapGISCitySvr.Lawer.Config { }
 namespace Peldavia.MapGISCitySvr.Lawer.Log { }
 namespace Peldavia.MapgisK9.GisSever.Client.UserManagerServer { }
+// 158's VelteFen's import of a namespace from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
