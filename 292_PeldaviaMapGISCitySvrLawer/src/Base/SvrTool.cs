@@ -263,8 +263,13 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
     private static void onRemove(string key, object value, CacheItemRemovedReason reason)
     {
-      // Mono calls this while its cache holds its write lock, which Refresh's Cache.Add takes again: so the refresh runs after the callback.
-      System.Threading.ThreadPool.QueueUserWorkItem(state => _DicNameCache = Refresh());
+      // Mono calls this while its cache holds its write lock, which Refresh's Cache.Add takes again: so the refresh runs after the
+      // callback; and as the cache passes over a callback's exception, a list that cannot be read leaves the one the services have.
+      System.Threading.ThreadPool.QueueUserWorkItem(state =>
+      {
+        try { _DicNameCache = Refresh(); }
+        catch (System.Exception) { }
+      });
     }
     /// <summary>
     /// 亲求的服务名是否有效
