@@ -105,7 +105,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (18201, 18202)");
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 18201");
             WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (18201, N'审核员丁', 'au18.d'), (18202, N'巡线员戊', 'au18.e')");
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (18201, N'管网审核', 2, '2-18201')");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER) VALUES (18201, N'管网审核', 2, '2-18201', 1, 1)");
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (18201, 18201)");
             Assert.That(Xml("GetAuditRoleName?roleName=" + Q("管网审核")).Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Is.EqualTo(new[] { "审核员丁" }));
 

@@ -32,7 +32,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", Department);
             WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD) VALUES (@p0, N'巡线甲', 'sec18.a', @p1)",
                 User, Peldavia.MapGISCitySvr.Lawer.Base.EncryptHelper.SHA_EncryptHash("pw-1"));
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, 主管人) VALUES (@p0, N'管网所', 1, '1-18341', 1, 0)", Department);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'管网所', 1, '1-18341', 1, 1, 0)", Department);
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", User, Department);
         }
 
