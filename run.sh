@@ -103,6 +103,9 @@ start() {
     missing || return 1
     build || return 1
     mkdir -p "$RUN"
+    # The Lawer's folders of files to download and uploaded files (EnvironmentTool.OutFilesDownloadPath, OutFilesUploadPath), which
+    # the older services' plug-ins write into as they are deployed.
+    mkdir -p "$ROOT/BufFile/OutFiles/DownLoadFiles" "$ROOT/BufFile/OutFiles/UpLoadFiles"
     stop >/dev/null 2>&1
     start_sqlserver || return 1
     start_gisserver || return 1

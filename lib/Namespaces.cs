@@ -175,3 +175,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Log { }
 namespace Peldavia.MapgisK9.GisSever.Client.UserManagerServer { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// The issue 18 services' plug-ins' imports of namespaces from which they use nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Resource { }
+namespace Peldavia.MapGISCitySvr.BreakFaultAnalys { }

@@ -53,7 +53,7 @@ static class MapServerOper
         });
     }
 
-    static byte[] Draw(IEnumerable<Layer> layers, int width, int height, double x0, double y0, double x1, double y1, bool transparent)
+    public static byte[] Draw(IEnumerable<Layer> layers, int width, int height, double x0, double y0, double x1, double y1, bool transparent)
     {
         var canvas = new Canvas(width, height, transparent);
         double sx = width / (x1 - x0), sy = height / (y1 - y0);
@@ -73,7 +73,7 @@ static class MapServerOper
     }
 
     /// <summary>RGBA pixels and their PNG file.</summary>
-    sealed class Canvas
+    public sealed class Canvas
     {
         readonly int width, height;
         readonly uint[] pixels;

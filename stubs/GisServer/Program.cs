@@ -46,6 +46,7 @@ static class Program
         HitDetectOper.Register(Operations);
         MapServerOper.Register(Operations, Images);
         PlugOper.Register(Operations);
+        NetworkOper.Register(Operations, Images);
 
         foreach (int port in ports)
         {

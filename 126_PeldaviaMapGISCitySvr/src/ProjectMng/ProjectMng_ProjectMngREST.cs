@@ -351,7 +351,7 @@ namespace Peldavia.MapGISCitySvr.ProjectMng
         string RepairRecord, string f);
 
         [OperationContract]
-        [WebGet(UriTemplate = "GetProjectList?")]
+        [WebGet(UriTemplate = "GetProjectList")]
         [CityOperationInterceptor(InterceptionType.None)]
         Project GetProjectList();
 

@@ -37,6 +37,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// 几何点集
         /// </summary>
         [EnumMember]
-        MultiPoint = 5
+        MultiPoint = 5,
+        /// <summary>
+        /// 几何线（247's area water analysis, 237's small projects name a line so）
+        /// </summary>
+        [EnumMember]
+        Line = 6
     }
 }
