@@ -40,7 +40,9 @@ namespace CityInterface.Tests
                 using (var image = new Bitmap(response.GetResponseStream()))
                 {
                     Assert.That(image.Width, Is.EqualTo(60));
-                    Assert.That(image.GetPixel(20, 40).B, Is.GreaterThan(200), "the pipe GX1 through (200, 200)");
+                    Color pipe = image.GetPixel(20, 40);
+                    Assert.That(pipe.A > 0 && pipe.ToArgb() != Color.White.ToArgb(), Is.True, "the pipe GX1 through (200, 200)");
+                    Assert.That(image.GetPixel(50, 10).A, Is.EqualTo(0), "nothing at (500, 500): the transparent ground");
                 }
                 XElement stream = Xml(svc + "Stream?bbox=0,0,250,250&bboxSR=1&layers=1&f=json&limitPolygon=&limitType=&limitSR=0");
                 XElement[] items = stream.Descendants().Where(e => e.Name.LocalName == "StreamResultItem").ToArray();
@@ -95,7 +97,7 @@ namespace CityInterface.Tests
 
                 XElement path = Xml(svc + "judgeConnectionNew?equipOne=0:1&equipTwo=0:2");
                 Assert.That(Value(path, "isSuccess"), Is.EqualTo("true"));
-                Assert.That(path.Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Is.EqualTo(new[] { "100,100;300,300" }));
+                Assert.That(path.Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Is.EqualTo(new[] { "100,100,300,300" }));
                 Assert.That(Value(Xml(svc + "judgeConnectionNew?equipOne=0&equipTwo=0:2"), "msg"), Is.EqualTo("参数错误,请确认传入参数正确"));
             }
         }

@@ -1,161 +1,184 @@
-// The map drawing operations of the GIS server stand-in that the older Peldavia.MapGISCitySvr services send (148's
-// WMS, 146's tile plug): a map's layers (GVP_MapServer.GetMapLayerLst: the count, '#', a Layer row each), a map image
-// of an extent (GVP_MapServer.GetMap: nWidth x nHeight pixels of rcBox, the layers whose strLayerState entry is 1, all
-// for none) and a tile (GVP_TileOper.GetTile: level grade, row counted from the bottom of the level's 2^grade rows, col;
-// the tile scheme that WebGisPlusOper's metadata give: 256 pixels, origin at the top left of the features, resolution
-// 1024 / 2^grade). The server is a renderer, which is not rebuilt: the images are plain PNG drawings of the stored
-// features (points as small squares, lines and polygon outlines as one-pixel lines, a colour per geometry type) on a
-// white or, for nTransparent 1, transparent ground. An image reply is the header, '#', its byte count, '#', the PNG.
+// The GIS server stand-in's map drawing (GVP_MapServer.GetMap, GetMapNoCache and GetMapByCon, which the map
+// service's exports and tiles send): the stored features of the map's visible layers (strLayerState: a state
+// per layer, 1 drawn, 0 not, in the map's layer order; none: all drawn) that lie in the box (rcBox) drawn into
+// an image of nWidth by nHeight pixels on white, lines in blue, polygons' outlines in green, points as red
+// squares; GetMapByCon draws only the features of a layer that meet its condition (DataLst: layerid,
+// strCondition). The dynamic annotation map (GVP_MapServer.GetDynamicAnnotationMapEx) draws, for want of
+// fonts, a black bar where each such feature's label stands (a point's place, a line's middle vertex, a
+// polygon's mean vertex). The reply is the header, '#', the picture's description (PwPicInfo: its type, length and
+// box), '#' and the PNG's bytes, written here (no drawing library: a plain raster and PNG writer).
+using System.Buffers.Binary;
 using System.IO.Compression;
-using System.Xml.Linq;
 using System.Text;
+using System.Xml.Linq;
 
 namespace GisServerStandIn;
 
 static class MapServerOper
 {
-    public static void Register(Dictionary<string, Func<Request, string>> operations, Dictionary<string, Func<Request, byte[]>> images)
+    public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
+        operations["GVP_MapServer.GetMap"] = Draw;
+        operations["GVP_MapServer.GetMapNoCache"] = Draw;
+        operations["GVP_MapServer.GetMapByCon"] = Draw;
+        operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = request => Draw(request, true);
+        // 148's WMS: the map's layers (the count, '#', a Layer row each: LayerID, LayerName, GeomType).
         operations["GVP_MapServer.GetMapLayerLst"] = request => MapDocument.Use(request, false, map =>
             map.layers.Count + "#" + string.Concat(map.layers.Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("GeomType", l.GeomType) }))));
-        images["GVP_MapServer.GetMap"] = GetMap;
-        images["GVP_TileOper.GetTile"] = GetTile;
     }
 
-    static byte[] GetMap(Request request)
+    static string Draw(Request request)
     {
+        return Draw(request, false);
+    }
+
+    static string Draw(Request request, bool annotation)
+    {
+        XElement box = request.Element("rcBox") ?? throw new GisError("ErrParam", "缺少地图范围");
+        double xmin = Xml.Number(box.Element("xmin")?.Value), ymin = Xml.Number(box.Element("ymin")?.Value);
+        double xmax = Xml.Number(box.Element("xmax")?.Value), ymax = Xml.Number(box.Element("ymax")?.Value);
         int width = request.Int("nWidth"), height = request.Int("nHeight");
-        if (width <= 0 || height <= 0 || width > 4096 || height > 4096) throw new GisError("ErrParam", "图像大小无效：" + width + "x" + height);
-        XElement box = request.Element("rcBox") ?? throw new GisError("ErrParam", "缺少显示范围");
-        double x0 = Xml.Number(box.Element("xmin")?.Value), y0 = Xml.Number(box.Element("ymin")?.Value);
-        double x1 = Xml.Number(box.Element("xmax")?.Value), y1 = Xml.Number(box.Element("ymax")?.Value);
-        if (x1 <= x0 || y1 <= y0) throw new GisError("ErrParam", "显示范围无效");
-        string[] state = (request.Str("strLayerState") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
-        return MapDocument.Use(request, false, map =>
+        if (width <= 0 || height <= 0 || width > 4096 || height > 4096 || xmax <= xmin || ymax <= ymin)
+            throw new GisError("ErrParam", "地图范围或图片大小无效");
+        var conditions = (request.Element("DataLst")?.Elements("PwQueryLayer") ?? Enumerable.Empty<XElement>())
+            .ToDictionary(q => (int)Xml.Number(q.Element("layerid")?.Value), q => q.Element("strCondition")?.Value);
+        string[] states = (request.Str("strLayerState") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+
+        var image = new Raster(width, height);
+        Func<double, double, (double, double)> pixel = (x, y) => ((x - xmin) / (xmax - xmin) * width, (ymax - y) / (ymax - ymin) * height);
+        MapDocument.Use(request, false, map =>
         {
-            var layers = map.layers.Where((l, i) => state.Length == 0 || (i < state.Length && state[i].Trim() == "1"));
-            return Draw(layers, width, height, x0, y0, x1, y1, request.Int("nTransparent") == 1);
+            for (int i = 0; i < map.layers.Count; i++)
+            {
+                Layer layer = map.layers[i];
+                if (states.Length > 0 && (i >= states.Length || states[i].Trim() != "1"))
+                    continue;
+                conditions.TryGetValue(layer.id, out string condition);
+                foreach (Feature feature in layer.Select(condition, null))
+                    if (annotation) image.Label(feature.geometry, pixel);
+                    else image.Draw(feature.geometry, pixel);
+            }
+            return "";
         });
+        byte[] png = image.Png();
+        string info = "<PwPicInfo><strName>" + Xml.Escape(request.Str("strImgType") ?? "png") + "</strName><nLen>" + png.Length + "</nLen><XMin>" + Xml.Text(xmin)
+            + "</XMin><YMin>" + Xml.Text(ymin) + "</YMin><XMax>" + Xml.Text(xmax) + "</XMax><YMax>" + Xml.Text(ymax) + "</YMax></PwPicInfo>#";
+        return info + Binary.Embed(png);
     }
 
-    static byte[] GetTile(Request request)
+    /// <summary>An RGBA image on opaque white, with the plainest drawing of points, lines and polygon outlines.</summary>
+    sealed class Raster
     {
-        int grade = request.Int("grade");
-        long rows = 1L << Math.Clamp(grade, 0, 30);
-        long row = rows - 1 - request.Long("row"), col = request.Long("col");
-        if (grade < 0 || row < 0 || row >= rows || col < 0) throw new GisError("ErrParam", "瓦片编号无效：" + grade + "/" + request.Long("row") + "/" + col);
-        return MapDocument.Use(request, false, map =>
-        {
-            var points = map.layers.SelectMany(l => l.features).Where(f => f.geometry != null).SelectMany(f => f.geometry.Parts()).SelectMany(p => p).ToList();
-            double ox = points.Count == 0 ? 0 : points.Min(p => p.X), oy = points.Count == 0 ? 0 : points.Max(p => p.Y);
-            double size = 256 * 1024.0 / (1 << grade);
-            return Draw(map.layers, 256, 256, ox + col * size, oy - (row + 1) * size, ox + (col + 1) * size, oy - row * size, false);
-        });
-    }
-
-    public static byte[] Draw(IEnumerable<Layer> layers, int width, int height, double x0, double y0, double x1, double y1, bool transparent)
-    {
-        var canvas = new Canvas(width, height, transparent);
-        double sx = width / (x1 - x0), sy = height / (y1 - y0);
-        foreach (Layer layer in layers)
-        {
-            uint color = layer.geometryType == "line" ? 0xFF0000FFu : layer.geometryType == "polygon" ? 0xFF00A000u : 0xFFFF0000u;
-            foreach (Feature feature in layer.features.Where(f => f.geometry != null))
-                foreach (Pt[] part in feature.geometry.Parts())
-                {
-                    var pixels = part.Select(p => ((int)Math.Floor((p.X - x0) * sx), (int)Math.Floor((y1 - p.Y) * sy))).ToArray();
-                    if (pixels.Length == 1) canvas.Square(pixels[0].Item1, pixels[0].Item2, color);
-                    for (int i = 0; i + 1 < pixels.Length; i++) canvas.Line(pixels[i], pixels[i + 1], color);
-                }
-        }
-        byte[] png = canvas.Png();
-        return Encoding.ASCII.GetBytes(png.Length + "#").Concat(png).ToArray();
-    }
-
-    /// <summary>RGBA pixels and their PNG file.</summary>
-    public sealed class Canvas
-    {
+        static readonly byte[] Line = { 0, 0, 255, 255 }, Outline = { 0, 160, 0, 255 }, Point = { 255, 0, 0, 255 }, Text = { 0, 0, 0, 255 };
         readonly int width, height;
-        readonly uint[] pixels;
+        readonly byte[] rgba;
 
-        public Canvas(int width, int height, bool transparent)
+        public Raster(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = Enumerable.Repeat(transparent ? 0x00FFFFFFu : 0xFFFFFFFFu, width * height).ToArray();
+            rgba = Enumerable.Repeat((byte)255, width * height * 4).ToArray();
         }
 
-        void Set(int x, int y, uint color)
+        public void Draw(Geometry geometry, Func<double, double, (double, double)> pixel)
         {
-            if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
-        }
-
-        public void Square(int x, int y, uint color)
-        {
-            for (int dx = -2; dx <= 2; dx++)
-                for (int dy = -2; dy <= 2; dy++) Set(x + dx, y + dy, color);
-        }
-
-        public void Line((int, int) a, (int, int) b, uint color)
-        {
-            int x = a.Item1, y = a.Item2, dx = Math.Abs(b.Item1 - x), dy = -Math.Abs(b.Item2 - y);
-            int stepX = x < b.Item1 ? 1 : -1, stepY = y < b.Item2 ? 1 : -1, error = dx + dy;
-            for (int n = 0; n < 100000; n++)
+            if (geometry == null) return;
+            if (geometry.x.HasValue && geometry.y.HasValue)
             {
-                Set(x, y, color);
-                if (x == b.Item1 && y == b.Item2) break;
-                int e2 = 2 * error;
-                if (e2 >= dy) { error += dy; x += stepX; }
-                if (e2 <= dx) { error += dx; y += stepY; }
+                var (px, py) = pixel(geometry.x.Value, geometry.y.Value);
+                for (int dx = -2; dx <= 2; dx++)
+                    for (int dy = -2; dy <= 2; dy++)
+                        Set((int)Math.Floor(px) + dx, (int)Math.Floor(py) + dy, Point);
+                return;
+            }
+            byte[] colour = geometry.IsPolygon ? Outline : Line;
+            foreach (var part in geometry.IsPolygon ? geometry.rings : geometry.paths ?? new List<List<List<double>>>())
+                for (int k = 1; k < part.Count; k++)
+                {
+                    var (x0, y0) = pixel(part[k - 1][0], part[k - 1][1]);
+                    var (x1, y1) = pixel(part[k][0], part[k][1]);
+                    Segment(x0, y0, x1, y1, colour);
+                }
+        }
+
+        /// <summary>A bar of 9 by 3 pixels where the feature's label stands.</summary>
+        public void Label(Geometry geometry, Func<double, double, (double, double)> pixel)
+        {
+            if (geometry == null) return;
+            List<List<double>> vertices = geometry.x.HasValue && geometry.y.HasValue
+                ? new List<List<double>> { new List<double> { geometry.x.Value, geometry.y.Value } }
+                : ((geometry.IsPolygon ? geometry.rings : geometry.paths) ?? new List<List<List<double>>>()).FirstOrDefault();
+            if (vertices == null || vertices.Count == 0) return;
+            double x = geometry.IsPolygon ? vertices.Average(v => v[0]) : vertices[vertices.Count / 2][0];
+            double y = geometry.IsPolygon ? vertices.Average(v => v[1]) : vertices[vertices.Count / 2][1];
+            var (px, py) = pixel(x, y);
+            for (int dx = -4; dx <= 4; dx++)
+                for (int dy = -1; dy <= 1; dy++)
+                    Set((int)Math.Floor(px) + dx, (int)Math.Floor(py) + dy, Text);
+        }
+
+        void Segment(double x0, double y0, double x1, double y1, byte[] colour)
+        {
+            int steps = (int)Math.Ceiling(Math.Max(Math.Abs(x1 - x0), Math.Abs(y1 - y0)));
+            if (steps > 4 * (width + height)) steps = 4 * (width + height);
+            for (int s = 0; s <= steps; s++)
+            {
+                double t = steps == 0 ? 0 : (double)s / steps;
+                Set((int)Math.Floor(x0 + (x1 - x0) * t), (int)Math.Floor(y0 + (y1 - y0) * t), colour);
             }
         }
 
+        void Set(int x, int y, byte[] colour)
+        {
+            if (x < 0 || y < 0 || x >= width || y >= height) return;
+            Array.Copy(colour, 0, rgba, (y * width + x) * 4, 4);
+        }
+
+        /// <summary>The image as a PNG: 8-bit RGBA (opaque), each row unfiltered, one zlib stream.</summary>
         public byte[] Png()
         {
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+            var rows = new MemoryStream();
+            using (var z = new ZLibStream(rows, CompressionLevel.Fastest, true))
                 for (int y = 0; y < height; y++)
                 {
                     z.WriteByte(0);
-                    for (int x = 0; x < width; x++)
-                    {
-                        uint c = pixels[y * width + x];
-                        z.Write(new[] { (byte)(c >> 16), (byte)(c >> 8), (byte)c, (byte)(c >> 24) });
-                    }
+                    z.Write(rgba, y * width * 4, width * 4);
                 }
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var header = new byte[13];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            byte[] header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
             header[8] = 8;
             header[9] = 6;
             Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", raw.ToArray());
-            Chunk(png, "IEND", new byte[0]);
+            Chunk(png, "IDAT", rows.ToArray());
+            Chunk(png, "IEND", Array.Empty<byte>());
             return png.ToArray();
         }
 
         static void Chunk(Stream png, string type, byte[] data)
         {
-            var size = new byte[4];
-            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(size, data.Length);
-            png.Write(size);
-            byte[] body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            png.Write(body);
-            System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(size, Crc(body));
-            png.Write(size);
+            byte[] head = new byte[8];
+            BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
+            png.Write(head);
+            png.Write(data);
+            byte[] crc = new byte[4];
+            BinaryPrimitives.WriteUInt32BigEndian(crc, Crc(head.AsSpan(4).ToArray().Concat(data)));
+            png.Write(crc);
         }
 
-        static uint Crc(byte[] data)
+        static uint Crc(IEnumerable<byte> bytes)
         {
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in data)
+            uint c = 0xFFFFFFFF;
+            foreach (byte b in bytes)
             {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+                c ^= b;
+                for (int k = 0; k < 8; k++)
+                    c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
             }
-            return ~crc;
+            return c ^ 0xFFFFFFFF;
         }
     }
 }

@@ -21,8 +21,6 @@ namespace GisServerStandIn;
 static class Program
 {
     static readonly Dictionary<string, Func<Request, string>> Operations = new Dictionary<string, Func<Request, string>>();
-    // The operations whose result is binary (images): their bytes follow the header's '#' as they are.
-    static readonly Dictionary<string, Func<Request, byte[]>> Images = new Dictionary<string, Func<Request, byte[]>>();
 
     static int Main(string[] args)
     {
@@ -44,9 +42,22 @@ static class Program
         WebGisPlusOper.Register(Operations);
         EditOper.Register(Operations);
         HitDetectOper.Register(Operations);
-        MapServerOper.Register(Operations, Images);
+        // 030's GP service: its analyses, checks and exports.
+        ProfileMapOper.Register(Operations);
+        IncidentOper.Register(Operations);
+        TorveZaOper.Register(Operations);
+        EditEntityOper.Register(Operations);
+        VirtualMeterOper.Register(Operations);
+        TaskOper.Register(Operations);
+        // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
+        MapServerOper.Register(Operations);
+        AttQueryOper.Register(Operations);
+        UserQueryOper.Register(Operations);
+        CheckOper.Register(Operations);
+        ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
+        // The older services' plug-ins (issue 18): their edits, buffers and meter books, and their pipe network operations.
         PlugOper.Register(Operations);
-        NetworkOper.Register(Operations, Images);
+        NetworkOper.Register(Operations);
 
         foreach (int port in ports)
         {
@@ -82,8 +93,7 @@ static class Program
         int length = BinaryPrimitives.ReadInt32LittleEndian(head);
         byte[] body = new byte[length];
         stream.ReadExactly(body);
-        string text = Encoding.UTF8.GetString(body);
-        byte[] reply = Image(text) ?? Encoding.UTF8.GetBytes(Answer(text));
+        byte[] reply = Binary.Bytes(Answer(Encoding.UTF8.GetString(body)));
         byte[] size = new byte[4];
         BinaryPrimitives.WriteInt32BigEndian(size, reply.Length);
         stream.Write(size);
@@ -121,25 +131,6 @@ static class Program
         {
             Console.Error.WriteLine(request.Str("opName") + ": " + e);
             return Error("ErrUnknown", e.Message);
-        }
-    }
-
-    /// <summary>The reply to a request for an image (an operation of Images), or null for any other request.</summary>
-    static byte[] Image(string text)
-    {
-        int end = text.IndexOf('\0');
-        Request request;
-        try { request = new Request(XElement.Parse((end >= 0 ? text.Substring(0, end) : text).Trim())); }
-        catch (Exception) { return null; }
-        if (!Images.TryGetValue(request.Str("opName") ?? "", out Func<Request, byte[]> operation)) return null;
-        try
-        {
-            byte[] image = operation(request);
-            return Encoding.UTF8.GetBytes("<PwReturn><flag>1</flag><code></code><errmsg></errmsg></PwReturn>#").Concat(image).ToArray();
-        }
-        catch (GisError e)
-        {
-            return Encoding.UTF8.GetBytes(Error(e.Code, e.Message));
         }
     }
 

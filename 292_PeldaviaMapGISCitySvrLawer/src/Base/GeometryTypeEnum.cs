@@ -39,9 +39,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         [EnumMember]
         MultiPoint = 5,
         /// <summary>
-        /// 几何线（247's area water analysis, 237's small projects name a line so）
+        /// 多面（309的任务范围：各面以"|"分隔）
         /// </summary>
         [EnumMember]
-        Line = 6
+        GeoMultiPolygon = 6
     }
 }

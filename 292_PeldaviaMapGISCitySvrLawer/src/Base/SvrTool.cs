@@ -206,7 +206,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
       {
         throw new System.ServiceModel.FaultException("数据配置清单无法打开,原因可能是:" + ex.Message);
       }
-      _DicNameCache = new dicName();
+      // Filled apart and then put in place: a request meanwhile reads the whole former list, and two refreshes do not fill one list.
+      dicName dicNames = new dicName();
       var Servers = xdoc.Root.Elements("Server");
       foreach (var server in Servers)
       {
@@ -237,7 +238,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         else
         {
           //加入到缓存中
-          _DicNameCache.SvrInfo.Add(svrinfo.ServiceName, svrinfo);
+          dicNames.SvrInfo.Add(svrinfo.ServiceName, svrinfo);
           XmlDocument xmlDoc = new XmlDocument();
           xmlDoc.XmlResolver = null;
           try
@@ -255,9 +256,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
           {
             continue;
           }
-          _DicNameCache.MapInfo.Add(svrinfo.ServiceName, mapInfo);
+          dicNames.MapInfo.Add(svrinfo.ServiceName, mapInfo);
         }
       }
+      _DicNameCache = dicNames;
     }
 
 
