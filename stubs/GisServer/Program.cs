@@ -49,7 +49,7 @@ static class Program
         EditEntityOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         TaskOper.Register(Operations);
-        // The map service's export and tiles (087's maps, 088's tiles): drawn maps.
+        // The map service's export and tiles (087's maps, 088's tiles, 059's maps): drawn maps.
         MapServerOper.Register(Operations);
         AttQueryOper.Register(Operations);
         UserQueryOper.Register(Operations);
@@ -58,6 +58,9 @@ static class Program
         // The older services' plug-ins (issue 18): their edits, buffers and meter books, and their pipe network operations.
         PlugOper.Register(Operations);
         NetworkOper.Register(Operations);
+        // 059's map service: feature queries by ids, statistics and device collections.
+        FeatureQueryOper.Register(Operations);
+        StatOper.Register(Operations);
 
         foreach (int port in ports)
         {
