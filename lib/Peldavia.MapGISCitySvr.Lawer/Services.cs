@@ -44,29 +44,6 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     }
 
     /// <summary>
-    /// A schedule that runs once, at the given time (the plug-ins' deletion of their temporary files).
-    /// </summary>
-    public class ScheduleExecutionOnce : ISchedule
-    {
-        public ScheduleExecutionOnce(DateTime executionTime)
-        {
-            ExecutionTime = executionTime;
-        }
-
-        public DateTime ExecutionTime { get; set; }
-
-        public long DueTime
-        {
-            get { return Math.Max(0, (long)(ExecutionTime - DateTime.Now).TotalMilliseconds); }
-        }
-
-        public long Period
-        {
-            get { return Timeout.Infinite; }
-        }
-    }
-
-    /// <summary>
     /// A job run on a timer by its schedule: Job is called with JobParam at each tick.
     /// </summary>
     public class Task
