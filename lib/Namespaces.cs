@@ -195,6 +195,13 @@ namespace Peldavia.MapGISCitySvr.Lawer.Model { }
 namespace Peldavia.MapGISCitySvr.Lawer.Util { }
 namespace Peldavia.MapGISCitySvr.Lawer.Config { }
 namespace Peldavia.MapGISCitySvr.Lawer.Log { }
+namespace Peldavia.MapgisK9.GisSever.Client.UserManagerServer { }
+// 158's VelteFen's import of a namespace from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
+// The issue 18 services' plug-ins' imports of namespaces from which they use nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.Base.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Resource { }
+namespace Peldavia.MapGISCitySvr.BreakFaultAnalys { }
 // 095's contract's imports of its Lawer's and BLL's former namespaces, from which it uses nothing.
 namespace Peldavia.RalteTecCitySvr.Lawer.Util { }
 namespace Peldavia.RalteTecCitySvr.Net.BLL { }

@@ -10,6 +10,8 @@ using NPOI.SS.UserModel;
 using Peldavia.MapGISCitySvr.Leak_SX;
 using DatabaseDAL;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+// The upload parser is 048's, which no part of this family holds.
+using HttpMultipartParser = CityServer.Lawer.HttpMultipartParser;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
