@@ -93,6 +93,17 @@ namespace CityInterface.Tests
                 try
                 {
                     Assert.That(lines("北街"), Is.EqualTo(new[] { ":城北区:北街#" + oid + "#4" }));
+                    // Its names, its ring and its place are changed; the line query finds it by its new name.
+                    Assert.That(Value(Xml(geocode + "EditLocLinAttOper?OID=" + oid + "&level=2&firstLoc=" + Uri.EscapeDataString("城北区")
+                        + "&secondLoc=" + Uri.EscapeDataString("南街") + "&thirdLoc=&fourthLoc="), "success"), Is.EqualTo("true"));
+                    Assert.That(Value(Xml(geocode + "EditLocLinGeoOper?OID=" + oid + "&geometry=0,0,20,0,20,20,0,20,0,0"), "success"), Is.EqualTo("true"));
+                    Assert.That(Value(Xml(geocode + "MoveLocLinOper?OIDList=" + oid + "&dx=5&dy=7"), "success"), Is.EqualTo("true"));
+                    JToken moved = JObject.Parse(Site.Get(geocode + "findAddressCandidates?KeyField=" + Uri.EscapeDataString("南街")
+                        + "&outFields=&UserId=7&paging=&type=positionline&f=json"))["lisadd"].Single();
+                    Assert.That((string)moved["Address"], Is.EqualTo(":城北区:南街"));
+                    Assert.That(string.Join(";", moved["Polyline"]["paths"][0].Select(p => p[0] + "," + p[1])), Is.EqualTo("5,7;25,7;25,27;5,27;5,7"));
+                    Assert.That(Xml(geocode + "QueryLocLin?locLinKey=" + Uri.EscapeDataString("南街")).Descendants().Count(e => e.Name.LocalName == "Address" && e.Value == ":城北区:南街"),
+                        Is.EqualTo(1));
                     // A line of fewer than three points is refused by the GIS server.
                     XElement refused = Xml(geocode + "AddLocLinOper?locName=" + Uri.EscapeDataString("城北区") + "&geometry=0,0,10,0");
                     Assert.That(Value(refused, "success") + Value(refused, "message"), Is.EqualTo("falseGIS服务器返回错误：ErrParam"));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Xml.Linq;
 using NUnit.Framework;
@@ -47,6 +48,33 @@ namespace CityInterface.Tests
                 Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM METER_PROJECT WHERE 名称 = @p0", name + "x"), Is.EqualTo(0));
                 Assert.That(Value(Post(map.Name + "/WaterAnalysis/EditMeterProject", "Name=y"), "Msg"), Is.EqualTo("参数ID不能为空"));
                 WorkflowData.Execute("DELETE FROM METER_PROJECT WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
+        public void UsersAreBoundToADeviceAndUnboundWithALogOfEach()
+        {
+            string user = "u" + Guid.NewGuid().ToString("N").Substring(0, 8), operatorId = "o" + user;
+            WorkflowData.Execute("INSERT INTO WA_USERINFO (用户号, 用户名) VALUES (@p0, N'甲'), (@p1, N'乙')", user + "a", user + "b");
+            using (var map = new OldMapService())
+            {
+                string start = DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                XElement bound = XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/BindUserToEquip?UserIDs=" + user + "a," + user + "b&LayerName="
+                    + Uri.EscapeDataString("水表") + "&EquipID=S19&operatorID=" + operatorId + "&operatorName=op"));
+                Assert.That(Value(bound, "Msg"), Is.EqualTo("本次执行挂接2条，成功2条"));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM WA_USERINFO WHERE 设备编号 = 'S19' AND 图层名 = N'水表' AND 用户号 LIKE @p0", user + "%"), Is.EqualTo(2));
+
+                Assert.That(Value(Post(map.Name + "/WaterAnalysis/UnbindUserToEquip", "UserIDs=" + user + "b&operatorID=" + operatorId + "&operatorName=op"), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(WorkflowData.Scalar("SELECT 设备编号 FROM WA_USERINFO WHERE 用户号 = @p0", user + "b"), Is.EqualTo(""));
+
+                XElement log = XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/QueryBindLog?startDate=" + Uri.EscapeDataString(start)
+                    + "&endDate=" + Uri.EscapeDataString(DateTime.Now.AddMinutes(1).ToString("yyyy-MM-dd HH:mm:ss"))));
+                Assert.That(log.Descendants().Where(e => e.Name.LocalName == "BindLogInfo" && Value(e, "operatorID") == operatorId)
+                    .Select(e => Value(e, "operateType") + ":" + Value(e, "bindUserIDs")), Is.EqualTo(new[] { "挂接:" + user + "a," + user + "b", "解除挂接:" + user + "b" }));
+
+                // A binding names its users, layer and device.
+                Assert.That(Value(XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/BindUserToEquip?UserIDs=" + user + "a&LayerName=x&EquipID=&operatorID=o&operatorName=op")), "Msg"),
+                    Is.EqualTo("几个参数都不能为空，请检查传入参数"));
             }
         }
 

@@ -1,5 +1,5 @@
 // The feature edits of the GIS server stand-in: the location lines (GVP_EditOper.G_AddLocLin,
-// G_DelLocLin): the map's location lines (the layer 定位线) are polygons whose LocName holds their
+// G_DelLocLin, G_EditLocLin, G_MoveLocLin): the map's location lines (the layer 定位线) are polygons whose LocName holds their
 // levels, each after a ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer
 // ring (pXY); and a feature's attributes (GVP_QueryOper.EditEleAtt: Att is "field,field|value,value").
 using System.Text.Json.Nodes;
@@ -13,6 +13,8 @@ static class EditOper
     {
         operations["GVP_EditOper.G_AddLocLin"] = AddLocLin;
         operations["GVP_EditOper.G_DelLocLin"] = DelLocLin;
+        operations["GVP_EditOper.G_EditLocLin"] = EditLocLin;
+        operations["GVP_EditOper.G_MoveLocLin"] = MoveLocLin;
         operations["GVP_QueryOper.EditEleAtt"] = EditEleAtt;
     }
 
@@ -52,6 +54,49 @@ static class EditOper
             feature.attributes["LocName"] = ":" + name.Replace('|', ':');
             layer.features.Add(feature);
             return oid.ToString();
+        });
+    }
+
+    /// <summary>Changes the location line nOID (257's G_EditLocLin): with bEditAtt 1 its names, strFirstLoc to strFourthLoc
+    /// as many as its level strLevel (一级定位 to 四级定位) gives; else its ring pXY: its OID.</summary>
+    static string EditLocLin(Request request)
+    {
+        var ring = (request.Element("pXY")?.Elements("D_Dot") ?? Enumerable.Empty<XElement>())
+            .Select(d => new List<double> { Xml.Number(d.Element("x")?.Value), Xml.Number(d.Element("y")?.Value) }).ToList();
+        bool names = request.Long("bEditAtt") == 1;
+        if (!names && ring.Count < 3) throw new GisError("ErrParam", "定位线少于3个点");
+        return MapDocument.Use(request, true, map =>
+        {
+            Feature feature = map.LayerByName("定位线").Feature(request.Long("nOID"));
+            if (names)
+            {
+                int levels = Math.Max(1, Array.IndexOf(new[] { "一级定位", "二级定位", "三级定位", "四级定位" }, request.Str("strLevel")) + 1);
+                feature.attributes["LocName"] = ":" + string.Join(":", new[] { "strFirstLoc", "strSecondLoc", "strThirdLoc", "strFourthLoc" }
+                    .Take(levels).Select(n => request.Str(n) ?? ""));
+            }
+            else
+            {
+                feature.geometry = new Geometry { rings = new List<List<List<double>>> { ring } };
+            }
+            return feature.OID.ToString();
+        });
+    }
+
+    /// <summary>Moves the location lines strLocLinOID (OIDs joined by ',' or '|') by dx, dy: the number moved.</summary>
+    static string MoveLocLin(Request request)
+    {
+        var wanted = new HashSet<long>((request.Str("strLocLinOID") ?? "").Split(',', '|').Select(s => long.TryParse(s, out long v) ? v : 0).Where(v => v > 0));
+        double dx = Xml.Number(request.Str("dx")), dy = Xml.Number(request.Str("dy"));
+        return MapDocument.Use(request, true, map =>
+        {
+            var moved = map.LayerByName("定位线").features.Where(f => wanted.Contains(f.OID)).ToList();
+            if (moved.Count == 0) throw new GisError("ErrFeatureNotExist", "图层定位线中没有要素：" + request.Str("strLocLinOID"));
+            foreach (var point in moved.SelectMany(f => f.geometry.rings ?? f.geometry.paths).SelectMany(r => r))
+            {
+                point[0] += dx;
+                point[1] += dy;
+            }
+            return moved.Count.ToString();
         });
     }
 

@@ -23,6 +23,8 @@ static class QueryOper
         operations["GVP_QueryOper.PntQuerOpr"] = PntQuerOpr;
         operations["GVP_QueryOper.GetFitNameInfo"] = GetFitNameInfo;
         operations["GVP_WebGisPlus.GetFitNameInfo"] = GetFitNameInfo;
+        // 257's location line query (QueryLocLin, its key as fitName) reads the same rows.
+        operations["GVP_QueryOper.QueryLocLin"] = GetFitNameInfo;
     }
 
     /// <summary>The record's values (strAuxReocrd): a JSON object of field values, or the values in the
