@@ -4,8 +4,8 @@ using System.Threading;
 namespace Peldavia.MapGISCitySvr.Lawer.Base
 {
     /// <summary>
-    /// A schedule that runs once, at the given time (257's and 130's file clean-ups: a file deleted some minutes
-    /// after it was written).
+    /// A schedule that runs once, at the given time (at once when the time has passed); the plug-ins
+    /// use it to delete their temporary download files later.
     /// </summary>
     public class ScheduleExecutionOnce : ISchedule
     {
