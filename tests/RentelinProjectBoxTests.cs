@@ -46,6 +46,28 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ProjectsAreAddedListedByStateChangedAndDeleted()
+        {
+            string id = "P19b" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Func<string, string, XElement> oper = (type, name) => Get("ProjectOperation?type=" + type + "&AssignmentID=" + id + "&AssignmentContent=c&ProjectName=" + name
+                + "&AssBeginTime=2024-05-01&Construction=k&ProjectManager=m&Linkman=l&LinkmanNum=1&AssignmentPrjMan=a&ProjectContent=pc&Remark=r&mapServerName=");
+            Func<string, XElement> list = type => Get("GetProjectData?paging=&type=" + type + "&where=" + Uri.EscapeDataString("AssignmentID='" + id + "'"));
+            Func<XElement, string[]> names = reply => reply.Descendants().Where(e => e.Name.LocalName == "KeyValueOfstringstring" && Value(e, "Key") == "ProjectName")
+                .Select(e => Value(e, "Value")).ToArray();
+
+            Assert.That(Value(oper("insert", "first"), "IsSuccess"), Is.EqualTo("true"));
+            // The same task number is not added twice.
+            Assert.That(Value(oper("insert", "again"), "IsSuccess"), Is.EqualTo("false"));
+            Assert.That(Value(oper("update", "second"), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(names(list("new")), Is.EqualTo(new[] { "second" }));
+            Assert.That(Value(list("completed"), "Msg"), Is.EqualTo("查询结果为0"));
+            Assert.That(Value(list(""), "Msg"), Is.EqualTo("参数不能为空"));
+
+            Assert.That(Value(oper("delete", ""), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Value(list("new"), "Msg"), Is.EqualTo("查询结果为0"));
+        }
+
+        [Test]
         public void MeterBooksAreCreatedFoundChangedAndDeleted()
         {
             string book = "B19b" + Guid.NewGuid().ToString("N").Substring(0, 6);
