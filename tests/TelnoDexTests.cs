@@ -241,6 +241,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheLeakEventTypesAreTheDistinctValuesOfTheFieldAsked()
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态) VALUES ('TD-LK-1', @p0, N'TD泄漏'), ('TD-LK-2', @p0, N'TD泄漏')", EventName);
+            JObject types = Get("GetLeakEventTypeList?tableName=" + EventTable + "&typeField=" + Q("事件状态"));
+            Assert.That(types["getMe"].Select(t => (string)t).Count(t => t == "TD泄漏"), Is.EqualTo(1), types.ToString());
+
+            JObject refused = Get("GetLeakEventTypeList?tableName=TD_无此表&typeField=" + Q("事件状态"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -383,6 +394,12 @@ namespace CityInterface.Tests
             JObject listed = Get("GetFeedbackTableListDetail?bizName=" + Q(Care) + "&caseNo=&projectNo=&eventCode=");
             Assert.That(listed["getMe"].Select(m => m["Values"].Single(v => (string)v["FieldName"] == "检查结果")["FieldValue"].ToString()), Does.Contain("正常"), "the business's feedback records: " + listed);
             Assert.That((string)Get("GetFeedbackTableListDetail?bizName=&caseNo=&projectNo=&eventCode=")["say"]["statusCode"], Is.EqualTo("2001"));
+
+            JObject sheet = Get("GetMaintenanceFeedBackInformation?userID=&bizTaskTable=" + TaskTable + "&bizFeedBackTable=" + FeedbackTable + "&taskCode=TDT-2&bizName=" + Q(Care) + "&feedBackType=");
+            JToken sheetForm = sheet["getMe"][0]["TableMetaDatas"][0]["FlowNodeMeta"];
+            Assert.That(sheetForm["Values"].Single(v => (string)v["FieldName"] == "检查结果")["FieldValue"].ToString(), Is.EqualTo("正常"), sheet.ToString());
+            Assert.That(sheetForm["Groups"].SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(1), "the feedback sheet is only seen");
+            Assert.That((string)Get("GetMaintenanceFeedBackInformation?userID=&bizTaskTable=&bizFeedBackTable=&taskCode=&bizName=" + Q(Care) + "&feedBackType=")["say"]["statusCode"], Is.EqualTo("2001"));
 
             JObject refused = Get("GetFeedbackTableSchema?bizName=" + Q("TD未配置养护") + "&taskCode=TDT-1&feedbackType=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));

@@ -290,7 +290,30 @@ namespace TelnoDex
                 是否允许多次反馈 = DBTool.ToInt(text(r, "是否允许多次反馈"))
             }).ToList();
         }
-        public List<FlowTableInfo> GetFeedBackInfoRelateTaskCode(string userID, string bizTaskTable, string bizFeedBackTable, string taskCode, string bizName, string feedBackType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetFeedBackInfoRelateTaskCode");
+        public List<FlowTableInfo> GetFeedBackInfoRelateTaskCode(string userID, string bizTaskTable, string bizFeedBackTable, string taskCode, string bizName, string feedBackType, out string statusCode, out string errMsg)
+        {
+            // The task's feedback sheet to be seen: DeviceCareOper's feedback form of the business
+            // with the task's feedback values, every field read only.
+            List<FlowNodeMeta> metas;
+            try
+            {
+                metas = DAL.MobileTaskOper.DeviceCareOper.newInstance(bizName, taskCode, feedBackType).GetFeedbackTableSchema(feedBackType, out statusCode, out errMsg);
+            }
+            catch (Exception ex)
+            {
+                statusCode = "2001";
+                errMsg = ex.Message;
+                return null;
+            }
+            if (metas == null || metas.Count == 0)
+            {
+                return null;
+            }
+            FlowTableInfo info = new FlowTableInfo();
+            info.TableMetaDatas.Add(new TableMetaData { TableName = bizFeedBackTable, FlowNodeMeta = metas[0] });
+            UnEditableTableInfo(info);
+            return new List<FlowTableInfo> { info };
+        }
         public List<string> GetMaintenanceFeedBackInfoList(string userID, string bizName, string feedBackType, string bizFeedBackTable, string taskCode, string sysType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFeedBackInfoList");
         public List<string> GetMaintenanceMaterialUserList(string userID, string bizName, string taskCode, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceMaterialUserList");
         public List<UserInfo> GetRoleInfo(string role, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetRoleInfo");

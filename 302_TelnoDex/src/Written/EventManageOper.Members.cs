@@ -91,7 +91,12 @@ namespace TelnoDex
             return GetEventDetailInfo(DBTool.ToString(row["事件主表"]), DBTool.ToString(row["事件名称"]), DBTool.ToString(row["事件编号"]), "", out statusCode, out msg);
         }
         public List<string> GetPatrolPersonDepartmentList(string roleName, out string statusCode, out string msg) => throw Pending.Of("EventManageOper.GetPatrolPersonDepartmentList");
-        public List<string> GetLeakEventTypeList(string tableName, string typeField, out string statusCode, out string msg) => throw Pending.Of("EventManageOper.GetLeakEventTypeList");
+        public List<string> GetLeakEventTypeList(string tableName, string typeField, out string statusCode, out string msg)
+        {
+            // GetPatrolEventTypeList's distinct values of a field, on the leak repair events (检漏维修事件表,
+            // GetDealStationList's table of 检漏维修) unless a table is given.
+            return GetPatrolEventTypeList(string.IsNullOrEmpty(tableName) ? "检漏维修事件表" : tableName, typeField, out statusCode, out msg);
+        }
         public List<string> ExportEventBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByType");
         public List<string> ExportEventBoxInfoByTypeNoFlow(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByTypeNoFlow");
         /// <summary>The event types of the box's rows, each once.</summary>
