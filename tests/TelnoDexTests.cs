@@ -372,6 +372,45 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void StationTasksAreCountedByStateUnderTheStationsAndPeriodsAsked()
+        {
+            const string care = "TD场站养护";
+            string[] tables = { "TD_场站表", "TD_场站设备表", "TD_场站台账表", "TD_场站任务表" };
+            try
+            {
+                WorkflowData.Execute("CREATE TABLE TD_场站表 (ID int IDENTITY(1,1) PRIMARY KEY, 名称 nvarchar(50), 设备类型 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站设备表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 名称 nvarchar(50), 编号 varchar(50), 设备类型 nvarchar(50), 部件名称 nvarchar(50), 部件类型 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站台账表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 设备类型 nvarchar(50), 养护内容 nvarchar(50), 养护周期 nvarchar(20), 业务名称 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备ID int, 任务编号 varchar(50), 审核状态 nvarchar(20), 是否存在 int, 开始时间 datetime, 任务养护人 nvarchar(50))");
+                WorkflowData.Execute("INSERT INTO 设备关系配置表 (业务类型, 级别, 设备台账表) VALUES (@p0, 1, 'TD_场站表'), (@p0, 2, 'TD_场站设备表')", care);
+                WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 任务显示字段集) VALUES (@p0, 'TD_场站台账表', 'TD_场站任务表', N'任务编号')", care);
+                WorkflowData.Execute("INSERT INTO TD_场站表 (名称, 设备类型) VALUES (N'TD一号站', N'门站'), (N'TD二号站', N'调压站')");
+                WorkflowData.Execute("INSERT INTO TD_场站设备表 (PID, 名称, 设备类型) VALUES (1, N'一号调压器', N'调压器'), (2, N'二号调压器', N'调压器')");
+                WorkflowData.Execute("INSERT INTO TD_场站台账表 (PID, 设备类型, 养护内容, 养护周期, 业务名称) VALUES (1, N'调压器', N'检查', N'月', @p0), (2, N'调压器', N'检查', N'季', @p0)", care);
+                WorkflowData.Execute("INSERT INTO TD_场站任务表 (设备ID, 任务编号, 审核状态, 是否存在) VALUES (1, 'TDS-1', N'已分派', 1), (1, 'TDS-2', N'已完成', 1), (2, 'TDS-3', N'已分派', 1), (2, 'TDS-4', N'已分派', 0)");
+                string query = "GetStationTaskBoxStateNum?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=&pageIndex=&sortFields=&direction=&bizName=" + Q(care) + "&equipmentType=&partType=&dateFrom=&dateTo=&station=&checkState=&stationName=";
+
+                JObject gate = Get(query + "&stationType=" + Q("门站") + "&periodTypes=");
+                var gateStates = gate["getMe"].GroupBy(c => (string)c["Status"]).ToDictionary(g => g.Key, g => (int)g.First()["Num"]);
+                Assert.That(new[] { gateStates["已分派"], gateStates["已完成"] }, Is.EqualTo(new[] { 1, 1 }), gate.ToString());
+                JObject quarterly = Get(query + "&stationType=&periodTypes=" + Q("季"));
+                Assert.That((int)quarterly["getMe"].First(c => (string)c["Status"] == "已分派")["Num"], Is.EqualTo(1), "the removed task is not counted: " + quarterly);
+
+                JObject refused = Get(query.Replace(Q(care), "") + "&stationType=&periodTypes=");
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+                }
+                WorkflowData.Execute("DELETE FROM 设备关系配置表 WHERE 业务类型 = @p0", care);
+                WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", care);
+            }
+        }
+
+        [Test]
         public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
         {
             CareConfiguration();

@@ -452,7 +452,52 @@ namespace TelnoDex
             sql += GetEquipTaskCondition(table, taskTableName, userID, extraPar, dateFrom, dateTo, endDateFrom, endDateTo, planType, station, area, "", gisCode, cureMan, "", taskInfo, "", "", pageType, taskField, arg17);
             return sql;
         }
-        public string GetStationTaskCondition(string arg0, string stationType, string equipmentType, string partType, string arg4, string dateTo, string dateFrom, string cureMan, string arg8, string stationName, string taskInfo, string periodTypes) => throw Pending.Of("EquipmentMaintenance.GetStationTaskCondition");
+        public string GetStationTaskCondition(string arg0, string stationType, string equipmentType, string partType, string arg4, string dateTo, string dateFrom, string cureMan, string arg8, string stationName, string taskInfo, string periodTypes)
+        {
+            // The WHERE fragment of a station task query (t1 the stations, t2 their devices, t3 the
+            // account, t4 the tasks), each piece starting with " and", as GetEquipTaskCondition's for
+            // the device tasks: the station type and name, the device and part type, the task's start
+            // between the dates, its maintainers, a word of the task code, device name or content, and
+            // the account's periods. The callers pass arg0, arg4 and arg8 empty.
+            string condition = "";
+            if (!string.IsNullOrWhiteSpace(stationType))
+            {
+                condition += string.Format(" and t1.设备类型 = '{0}'", EscapeSql(stationType));
+            }
+            if (!string.IsNullOrWhiteSpace(stationName))
+            {
+                condition += string.Format(" and t1.名称 like '%{0}%'", EscapeSql(stationName.Trim()));
+            }
+            if (!string.IsNullOrWhiteSpace(equipmentType))
+            {
+                condition += string.Format(" and t2.设备类型 = '{0}'", EscapeSql(equipmentType));
+            }
+            if (!string.IsNullOrWhiteSpace(partType))
+            {
+                condition += string.Format(" and t2.部件类型 = '{0}'", EscapeSql(partType));
+            }
+            if (!string.IsNullOrWhiteSpace(dateTo))
+            {
+                condition += string.Format(" and t4.开始时间 <= '{0}'", EscapeSql(dateTo));
+            }
+            if (!string.IsNullOrWhiteSpace(dateFrom))
+            {
+                condition += string.Format(" and t4.开始时间 >= '{0}'", EscapeSql(dateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(cureMan) && cureMan != "全部")
+            {
+                condition += " and (" + string.Join(" or ", cureMan.Split(',').Select(m => string.Format("t4.任务养护人 like '%{0}%'", EscapeSql(m)))) + ")";
+            }
+            if (!string.IsNullOrWhiteSpace(taskInfo))
+            {
+                condition += string.Format(" and (t4.任务编号 like '%{0}%' or t2.名称 like '%{0}%' or t3.养护内容 like '%{0}%')", EscapeSql(taskInfo.Trim()));
+            }
+            if (!string.IsNullOrWhiteSpace(periodTypes))
+            {
+                condition += " and t3.养护周期 in (" + string.Join(",", periodTypes.Split(',').Select(p => "'" + EscapeSql(p) + "'")) + ")";
+            }
+            return condition;
+        }
         /// <summary>The flow's first node (FlowMethod's).</summary>
         public string GetFirstNodeNameByFlowName(string flowName, out string statusCode, out string errMsg)
         {
