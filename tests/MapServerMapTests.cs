@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
+using CityServer.Lawer.CivCoorTrans.supportClasses;
 
 namespace CityInterface.Tests
 {
@@ -13,7 +14,8 @@ namespace CityInterface.Tests
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
-    /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区; tiles of 256
+    /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
+    /// (250,120) and H2 (60,300) in layer 3 消火栓; tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
     [TestFixture]
@@ -60,7 +62,7 @@ namespace CityInterface.Tests
         public void TheMapInfoListsTheLayersTheLegendTheIconedOnesAndALayersDetailsItsFields()
         {
             JObject info = JObject.Parse(Site.Get(Map + "?f=json"));
-            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区" }));
+            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区", "消火栓" }));
             Assert.That((double)info["tileInfo"]["lods"][1]["resolution"], Is.EqualTo(1));
             string script = Site.Get(Map + "?f=json&callback=show");
             Assert.That(script, Does.StartWith("show({").And.EndWith("})"));
@@ -193,6 +195,124 @@ namespace CityInterface.Tests
             string west = Q("{\"rings\":[[[0,0],[200,0],[200,200],[0,200],[0,0]]]}");
             JObject devices = JObject.Parse(Site.Get(Map + "/DevCollect?layerIds=0,1&geometry=" + west));
             Assert.That(devices["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:1", "管线:300" }));
+        }
+
+        [Test]
+        public void AnOfflineTaskIsTakenOutOnceThenDownloadedAndAnUnknownOneIsRefused()
+        {
+            File.WriteAllText(Path.Combine(GisMaps.Folder, "mapdrawing.tasks.json"), "[{\"CaseID\":1,\"TaskName\":\"offline059\",\"Handler\":[]}]");
+            Func<string, string> success = path => (string)JObject.Parse(Site.Get(Map + path))["Success"];
+            Assert.That(success("/DownloadOfflineTask?taskName=offline059"), Is.Not.EqualTo("true"), "not out yet");
+            Assert.That(success("/CreateOfflineTask?taskName=offline059"), Is.EqualTo("true"));
+            Assert.That(success("/CreateOfflineTask?taskName=offline059"), Is.Not.EqualTo("true"), "already out");
+            Assert.That(success("/DownloadOfflineTask?taskName=offline059"), Is.EqualTo("true"));
+            Assert.That(success("/CreateOfflineTask?taskName=none059"), Is.Not.EqualTo("true"));
+        }
+
+        [Test]
+        public void TheHydrantsInAnAreaComeFromTheHydrantLayerAndAMapWithoutOneIsRefused()
+        {
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":200,\"xmax\":200,\"ymax\":400}");
+            JObject found = JObject.Parse(Site.Get(Map + "/queryHydrant?outFields=编号" + west));
+            Assert.That(found["features"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "H2" }));
+            Assert.That((double)found["features"][0]["geometry"]["x"], Is.EqualTo(60));
+            string all = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            JObject ids = JObject.Parse(Site.Get(Map + "/queryHydrant?returnIdsOnly=true" + all));
+            Assert.That(ids["objectIds"].Select(i => (long)i), Is.EqualTo(new[] { 1L, 2L }));
+            Assert.That((int)ids["layerid"], Is.EqualTo(3));
+            Assert.That((string)JObject.Parse(Site.Get("/rest/services/mapserver.svc/urban/queryHydrant?returnIdsOnly=true" + all))["error"]["code"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void AOneFieldQueryFindsTheTextWithinTheFieldOrTheWholeValueAndAnUnknownFieldIsRefused()
+        {
+            JObject within = JObject.Parse(Site.Get(Map + "/1/queryBy1LikeCondition?fieldName=管材&text=" + Q("铸铁")));
+            Assert.That(within["features"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "P2" }));
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/queryBy1LikeCondition?fieldName=编号&text=V&exmatch=true"))["features"].Count(), Is.EqualTo(0));
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/queryBy1LikeCondition?fieldName=编号&text=V2&exmatch=true"))["features"].Select(f => (double)f["attributes"]["口径"]), Is.EqualTo(new[] { 300.0 }));
+            Assert.That(Site.Get(Map + "/1/queryBy1LikeCondition?fieldName=埋深&text=1"), Is.Empty);
+        }
+
+        [Test]
+        public void AnExportForABoxInGcj02OrBaiduLongitudeAndLatitudeDrawsTheMapThereAndABoxOfTooFewValuesIsRefused()
+        {
+            // The map service urban (see OgcServicesTests): its valve at 114.0985°E, 30.0035°N is in the middle of this box.
+            GisMaps.Put("urban");
+            double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071, x0, y0, x1, y1;
+            Func<Bitmap, bool> valve = map => Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => map.GetPixel(x, y).ToArgb() == Color.Red.ToArgb()));
+            string urban = "/rest/services/mapserver.svc/urban/";
+            WGS84Convert.ToGCJ02(w, s, out x0, out y0);
+            WGS84Convert.ToGCJ02(e, n, out x1, out y1);
+            using (Bitmap map = Image(urban + "exportGCJ02?f=image&size=256,256&format=png&transparent=true&bbox=" + x0 + "," + y0 + "," + x1 + "," + y1))
+                Assert.That(valve(map), Is.True);
+            WGS84Convert.ToBaidu09(w, s, out x0, out y0);
+            WGS84Convert.ToBaidu09(e, n, out x1, out y1);
+            using (Bitmap map = Image(urban + "exportBaidu?f=image&size=256,256&format=png&transparent=true&bbox=" + x0 + "," + y0 + "," + x1 + "," + y1))
+                Assert.That(valve(map), Is.True);
+            Assert.That(Status(urban + "exportBaidu?f=image&size=256,256&format=png&bbox=114.09,29.99"), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void ARouteIsSavedListedReplacedAndDeletedAndOneWithoutANameOrWithBadPointsIsRefused()
+        {
+            WorkflowData.Execute("DELETE FROM MAPSERVER_PATH WHERE MAPSERVERNAME = 'mapdrawing'");
+            string lines = Q("[{\"type\":\"line\",\"pStart\":[0,0,10],\"pEnd\":[100,0,10],\"length\":100,\"pIndex\":0}]");
+            string route = Map + "/SavePathOperate?pathname=" + Q("巡线059") + "&angleSpeed=1&leanAngle=30&height=20&heightlightPoint=" + Q("[{\"layerName\":\"阀门\",\"oid\":[1,2]}]") + "&lineInfo=" + lines;
+            Assert.That((bool)JObject.Parse(Site.Get(route + "&strightSpeed=5"))["success"], Is.True);
+            Assert.That((bool)JObject.Parse(Site.Get(route + "&strightSpeed=8"))["success"], Is.True);
+            JToken saved = JArray.Parse(Site.Get(Map + "/GetPathList")).Single();
+            Assert.That((string)saved["pathname"] + ":" + (string)saved["strightSpeed"] + ":" + (double)saved["lineInfo"][0]["pEnd"][0], Is.EqualTo("巡线059:8:100"));
+            Assert.That(saved["heightlightPoint"][0]["oid"].Select(o => (double)o), Is.EqualTo(new[] { 1.0, 2.0 }));
+
+            string roam = Map + "/RoamSavePathOperate?pathname=" + Q("漫游059") + "&Speed=3&model=car&sightDirection=front&height=2&distance=5&pointInfo=";
+            Assert.That((bool)JObject.Parse(Site.Get(roam + Q("[[0,0],[10,10]]")))["success"], Is.True);
+            Assert.That(JArray.Parse(Site.Get(Map + "/RoamGetPathList")).Select(r => (string)r["pathname"] + ":" + (double)r["pointInfo"][1][0]), Is.EqualTo(new[] { "漫游059:10" }));
+            Assert.That(JArray.Parse(Site.Get(Map + "/GetPathList")).Count, Is.EqualTo(1), "the roaming route is not a flight route");
+
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/SavePathOperate?pathname=&strightSpeed=5"))["success"], Is.False);
+            Assert.That((bool)JObject.Parse(Site.Get(roam + "abc"))["success"], Is.False);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/DeletePathOperate?pathname=" + Q("巡线059")))["success"], Is.True);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/DeletePathOperate?pathname=" + Q("巡线059")))["success"], Is.False);
+            Assert.That(JArray.Parse(Site.Get(Map + "/GetPathList")), Is.Empty);
+            Assert.That((bool)JObject.Parse(Site.Get(Map + "/RoamDeletePathOperate?pathname=" + Q("漫游059")))["success"], Is.True);
+        }
+
+        [Test]
+        public void AFeaturesAttachmentsAreItsMediaFilesAndOneItHasNotIsNotFound()
+        {
+            string oid = new Random().Next(590000, 599999).ToString(), store = "attachment" + oid + ".txt";
+            string media = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "MediaFiles"));
+            Directory.CreateDirectory(media);
+            File.WriteAllText(Path.Combine(media, store), "阀门照片说明");
+            WorkflowData.Execute("insert into CIV_MEDIAFILE(MAPSERVERNAME,LAYERID,DEVOID,CLASSNAME,FILENAME,UPLOADUSERNAME,DESCRIPT,FILESIZE,STORENAME,STOREFILENAME,UPLOADDATE) values('mapdrawing','0',@p0,'文档',N'说明.txt','张三','','18','MediaFiles',@p1,GETDATE())", oid, store);
+            try
+            {
+                JToken info = JObject.Parse(Site.Get(Map + "/0/" + oid + "/attachments?f=json"))["attachmentInfos"].Single();
+                Assert.That((string)info["name"] + ":" + (string)info["contentType"] + ":" + (int)info["size"], Is.EqualTo("说明.txt:text/plain:18"));
+                Assert.That(Site.Get(Map + "/0/" + oid + "/attachments/" + (int)info["id"]), Is.EqualTo("阀门照片说明"));
+                Assert.That(Status(Map + "/1/" + oid + "/attachments/" + (int)info["id"]), Is.EqualTo(HttpStatusCode.NotFound), "another layer's feature");
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from CIV_MEDIAFILE where MAPSERVERNAME = 'mapdrawing' and DEVOID = @p0", oid);
+                File.Delete(Path.Combine(media, store));
+            }
+        }
+
+        [Test]
+        public void TheLayersPublicFieldsAreThoseAllHaveAndLayersTheServiceLacksHaveNone()
+        {
+            Assert.That(JArray.Parse(Site.Get(Map + "/QueryPublicFields?layerNames=" + Q("阀门,管线"))).Select(f => (string)f), Is.EqualTo(new[] { "OID", "ElemID", "编号", "口径" }));
+            Assert.That(Site.Get(Map + "/QueryPublicFields?layerNames=" + Q("水表,阀门井")), Is.EqualTo("未查询到公共字段!"));
+        }
+
+        [Test]
+        public void APointLayersFeaturesInTheAreaComeWithTheirFieldsAndCoordinatesAndALineLayerIsRefused()
+        {
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}");
+            JObject valves = JObject.Parse(Site.Get(Map + "/QueryPointGeometrys?layerId=" + Q("阀门") + "&fields=编号" + west));
+            Assert.That(valves["features"].Select(f => (string)f["attributes"]["编号"] + "@" + (double)f["geometry"]["x"] + "," + (double)f["geometry"]["y"]), Is.EqualTo(new[] { "V1@100,100" }));
+            Assert.That(Status(Map + "/QueryPointGeometrys?layerId=" + Q("管线") + "&fields=编号" + west), Is.EqualTo(HttpStatusCode.BadRequest));
         }
     }
 }
