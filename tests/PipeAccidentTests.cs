@@ -11,12 +11,15 @@ namespace CityInterface.Tests
     /// <summary>
     /// 323's pipe accident service (Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc) through its
     /// plug-in, on the GIS server stand-in's pipe network waternet (tests/GisMaps; see GPServerNetworkTests): a break on
-    /// P2 is closed off by the valves V1 and V2 and cuts off meter M1; and the files recorded with an accident, over SOAP
+    /// P2 is closed off by the valves V1 and V2 and cuts off meter M1; the users of devices (map sample); and the files
+    /// recorded with an accident, over SOAP
     /// (PipeAccidentSOAP.svc).
     /// </summary>
     [TestFixture]
     public class PipeAccidentTests
     {
+        private static readonly string Root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+
         private static JObject Search(string service, string operation, string point, string failedValves = "", string more = "")
         {
             return JObject.Parse(Site.Get("/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + service + "/AccidentServer/" + operation +
@@ -45,6 +48,33 @@ namespace CityInterface.Tests
                 JObject far = Search(map.Name, "accidentNew", "150,50");
                 Assert.That((bool)far["IsSuccess"], Is.False);
                 Assert.That((string)far["errorMsg"], Does.Contain("爆管点附近没有管段"));
+            }
+        }
+
+        [Test]
+        public void UsersOfTheDevicesAreFoundAndTheirRecordsReadOrExported()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                // The valve V1 (OID 1) of the map sample serves the users A001 and A002 (records 1 and 2 of 用户信息).
+                string svc = "/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + map.Name + "/AccidentServer/";
+                Func<XElement, string, string> of = (reply, name) => reply.Elements().First(e => e.Name.LocalName == name).Value;
+                XElement ids = XElement.Parse(Site.Get(svc + "QueryUserIdsByDevIds?AuxTableName=" + Uri.EscapeDataString("用户信息") + "&LayerID=0&IDs=1"));
+                Assert.That(of(ids, "IsSuccess") + ":" + of(ids, "IDs"), Is.EqualTo("true:1,2"));
+
+                XElement users = XElement.Parse(Site.Get(svc + "QueryUserInfoByUserIds?AuxTableName=" + Uri.EscapeDataString("用户信息") + "&LayerID=0&IDs=1,2&Fields=" +
+                    Uri.EscapeDataString("户号,用户名") + "&ExportFlag=0"));
+                Assert.That(of(users, "IsSuccess"), Is.EqualTo("true"), of(users, "Msg"));
+                var rows = users.Elements().First(e => e.Name.LocalName == "UserInfos").Elements().Select(r => r.Elements().ToDictionary(p => of(p, "Key"), p => of(p, "Value")));
+                Assert.That(rows.Select(u => u["户号"] + ":" + u["用户名"]), Is.EqualTo(new[] { "A001:张三", "A002:李四" }));
+
+                XElement exported = XElement.Parse(Site.Get(svc + "QueryUserInfoByUserIds?AuxTableName=" + Uri.EscapeDataString("用户信息") + "&LayerID=0&IDs=2&Fields=" +
+                    Uri.EscapeDataString("用户名") + "&ExportFlag=1"));
+                Assert.That(of(exported, "IsSuccess"), Is.EqualTo("true"), of(exported, "Msg"));
+                Assert.That(System.IO.File.Exists(System.IO.Path.Combine(Root, of(exported, "ExportURL").TrimStart('/'))), Is.True, of(exported, "ExportURL"));
+
+                XElement refused = XElement.Parse(Site.Get(svc + "QueryUserIdsByDevIds?AuxTableName=" + Uri.EscapeDataString("维修") + "&LayerID=0&IDs=1"));
+                Assert.That(of(refused, "IsSuccess") + ":" + of(refused, "Msg"), Is.EqualTo("false:ErrTableNotExist"));
             }
         }
 

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
 using System.ServiceModel;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.PipeAccident;
@@ -12,8 +17,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
     /// 323's pipe accident plug-in (the "PipeAccident" group of the services' Assembly.xml), which no part holds: the
     /// valves to close for a broken pipe, found by the GIS server's closed-valve analysis (GVP_IncidentOper.IncidentOperNew,
     /// with 262's PwAccidentOpr) round the point clicked, as its reply's '#'-separated groups of "layer:oid,oid|...".
-    /// Its other jobs (the feature and gas analyses, the report, the published accidents, the users of devices) are
-    /// not written: each answers a fault that says so.
+    /// The users of the devices cut off and their records (GVP_QueryOper.QueryByOIDSX, QueryExportSX), as 030's GP service
+    /// asks them. Its other jobs (the feature and gas analyses, the report, the published accidents) are not written: each
+    /// answers a fault that says so.
     /// </summary>
     public class PipeAccident : IPipeAccidentFactory
     {
@@ -118,14 +124,102 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             throw new FaultException("查询事故不在本服务中");
         }
 
+        /// <summary>The records of the users' table linked to the devices IDs of the layer (GVP_QueryOper.QueryByOIDSX), as "oid,oid".</summary>
         public SXUserIdsResult _QueryUserIdsByDevIds(string MapServerName, string AuxTableName, string LayerID, string IDs)
         {
-            throw new FaultException("按设备查询用户不在本服务中");
+            SXUserIdsResult result = new SXUserIdsResult();
+            BaseResultInfo reply = SendAux(MapServerName, "GVP_QueryOper.QueryByOIDSX", LayerID, AuxTableName, IDs, null);
+            if (reply.ErrFlag != 1)
+            {
+                result.Msg = reply.RtnCode;
+                return result;
+            }
+            result.IDs = System.Text.Encoding.UTF8.GetString(reply.rtnData, 0, reply.rtnData.Length);
+            result.IsSuccess = true;
+            return result;
         }
 
+        /// <summary>
+        /// The users' records IDs with the fields asked (GVP_QueryOper.QueryExportSX), each a field-to-value dictionary; with
+        /// ExportFlag 1 an .xls of them (without the GIS server's own columns) under OutFiles/DownLoadFiles, and its address.
+        /// </summary>
         public SXUserInfosResult _QueryUserInfoByUserIds(string MapServerName, string AuxTableName, string LayerID, string IDs, string Fields, int ExportFlag)
         {
-            throw new FaultException("按用户号查询用户信息不在本服务中");
+            SXUserInfosResult result = new SXUserInfosResult();
+            BaseResultInfo reply = SendAux(MapServerName, "GVP_QueryOper.QueryExportSX", LayerID, AuxTableName, IDs, Fields);
+            if (reply.ErrFlag != 1)
+            {
+                result.Msg = reply.RtnCode;
+                return result;
+            }
+            DataSet set;
+            Tools.GetDSFromXML(System.Text.Encoding.UTF8.GetString(reply.rtnData, 0, reply.rtnData.Length), out set);
+            DataTable table = set.Tables.Count > 0 ? set.Tables[0] : new DataTable();
+            if (ExportFlag != 1)
+            {
+                foreach (DataRow row in table.Rows)
+                {
+                    Dictionary<string, string> user = new Dictionary<string, string>();
+                    foreach (DataColumn column in table.Columns)
+                    {
+                        user.Add(column.ColumnName, row[column].ToString());
+                    }
+                    result.UserInfos.Add(user);
+                }
+                result.IsSuccess = true;
+                return result;
+            }
+            foreach (string own in new[] { "OID", "LayerID", "ElemID", "GeomType" })
+            {
+                if (table.Columns.Contains(own))
+                {
+                    table.Columns.Remove(own);
+                }
+            }
+            HSSFWorkbook book = new HSSFWorkbook();
+            ISheet sheet = book.CreateSheet("爆管影响用户");
+            IRow header = sheet.CreateRow(0);
+            for (int c = 0; c < table.Columns.Count; c++)
+            {
+                header.CreateCell(c).SetCellValue(table.Columns[c].ColumnName);
+            }
+            for (int r = 0; r < table.Rows.Count; r++)
+            {
+                IRow line = sheet.CreateRow(r + 1);
+                for (int c = 0; c < table.Columns.Count; c++)
+                {
+                    line.CreateCell(c).SetCellValue(table.Rows[r][c].ToString());
+                }
+            }
+            string name = "爆管影响用户 - " + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xls";
+            Directory.CreateDirectory(EnvironmentTool.OutFilesDownloadPath);
+            using (FileStream file = File.Create(EnvironmentTool.OutFilesDownloadPath + name))
+            {
+                book.Write(file);
+            }
+            result.ExportURL = "/BufFile/OutFiles/DownLoadFiles/" + name;
+            result.IsSuccess = true;
+            return result;
+        }
+
+        /// <summary>A request about a layer's users' table (249's PwQueryAuxAttOpr) sent to the map's GIS server.</summary>
+        private static BaseResultInfo SendAux(string mapServerName, string opName, string layerId, string auxTableName, string ids, string fields)
+        {
+            MapInfo map = SvrTool.GetMapInfo(mapServerName);
+            if (map == null)
+            {
+                throw new FaultException("服务不存在");
+            }
+            PwQueryAuxAttOpr operation = new PwQueryAuxAttOpr();
+            operation.opName = opName;
+            operation.mapName = map.LayersInfo.MapDataSource.Aux2;
+            operation.nLayerID = Convert.ToInt32(layerId);
+            operation.strAuxTableName = auxTableName;
+            operation.strAuxIDs = ids;
+            operation.strDisplayFld = fields;
+            GisSeverClient client = new GisSeverClient();
+            client.InitWebSvr(map.LayersInfo.MapDataSource.DSN, int.Parse(map.LayersInfo.MapDataSource.Aux1), "", false);
+            return client.SendRequest(operation);
         }
     }
 }
