@@ -12,7 +12,7 @@ namespace CityInterface.Tests
     /// 323's pipe accident service (Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc) through its
     /// plug-in, on the GIS server stand-in's pipe network waternet (tests/GisMaps; see GPServerNetworkTests): a break on
     /// P2 is closed off by the valves V1 and V2 and cuts off meter M1; the users of devices (map sample); and the files
-    /// recorded with an accident, over SOAP
+    /// recorded with an accident and its sheet (ConfCenter/CityInterface/Conf/CityInterface/爆管信息单模版.xls), over SOAP
     /// (PipeAccidentSOAP.svc).
     /// </summary>
     [TestFixture]
@@ -115,6 +115,20 @@ namespace CityInterface.Tests
                 Soap("DropRecordFiles", "<guid>" + guid + "</guid>");
             }
             Assert.That(Soap("DownloadRecordFiles", "<guid>" + guid + "</guid>").Elements(), Is.Empty);
+        }
+
+        [Test]
+        public void AccidentSheetIsFilledFromItsTemplate()
+        {
+            string info = string.Join("|", Enumerable.Range(0, 16).Select(n => "值" + n));
+            byte[] sheet = Convert.FromBase64String(Soap("DownloadRecordExcel", "<info>" + info + "</info>").Value);
+            NPOI.HSSF.UserModel.HSSFWorkbook book;
+            using (var stream = new System.IO.MemoryStream(sheet))
+                book = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+            var cells = book.GetSheet("Sheet1");
+            Assert.That(cells.GetRow(2).GetCell(2).StringCellValue + "|" + cells.GetRow(5).GetCell(6).StringCellValue + "|" + cells.GetRow(9).GetCell(2).StringCellValue,
+                Is.EqualTo("值0|值11|值15"));
+            Assert.That(Soap("DownloadRecordExcel", "<info>值0|值1</info>").Value, Is.Empty, "fewer than its 16 values");
         }
     }
 }
