@@ -21,6 +21,7 @@ namespace CityInterface.Tests
         const string Notices = "/AldeLia/NewNotificationREST.svc/";
         const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
         const string EventName = "TD测试事件", EventTable = "TD_测试事件表", CaseTable = "TD_测试工单表", SubSystem = "TD业务";
+        const string GisLayer = "TD测试阀门层";
         const string MetaFlow = "TD测试流程", Care = "TD阀门养护", TaskTable = "TD_阀门任务表", AccountTable = "TD_阀门台账表", FeedbackTable = "TD_阀门反馈表";
 
         static JObject Get(string path)
@@ -85,6 +86,8 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE VISIBLE = @p0", SubSystem);
             WorkflowData.Execute("DELETE FROM 工单用户工单数量缓存表 WHERE 菜单名称 = N'在办工单'");
             WorkflowData.Execute("DELETE FROM RE_USER_NOTIFICATION WHERE registration_id = 'dev-td-b'");
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE LayerName = @p0", GisLayer);
+            WorkflowData.Execute("DELETE FROM 工单设备编辑配置表 WHERE 图层名称 = @p0", GisLayer);
         }
 
         static void Field(string table, string name, string alias, string group, string shape, int order)
@@ -191,6 +194,53 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ACasesFlowMapShowsItsStepAtHandWithItsUndertaker()
+        {
+            string caseNo = OpenCase("TD-FM-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            try
+            {
+                JObject map = Get("GetCaseFlowMap?caseNo=" + caseNo + "&userId=");
+                Assert.That((string)map["say"]["statusCode"], Is.EqualTo("0000"), map.ToString());
+                Assert.That(map["getMe"].Select(n => (string)n["nodeName"] + (string)n["nodeState"] + (string)n["undertakeMan"]), Is.EqualTo(new[] { "受理DOING测试甲" }), map.ToString());
+                Assert.That(Get("GetCaseFlowMap?caseNo=" + caseNo + "&userId=" + WorkflowData.UserB)["getMe"], Is.Empty, "B holds no step of it");
+            }
+            finally
+            {
+                CloseCase(caseNo);
+            }
+        }
+
+        [Test]
+        public void TheGisReportsOfALayerAreListedWithTheirNewAttributesAndCountedUntilUpdated()
+        {
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, 反馈表名, 字段集, GIS图层) VALUES (@p0, 'TD_阀门编辑表', N'口径,材质', @p0)", GisLayer);
+            string report = "INSERT INTO CIV_PATROL_ATT_REPORT (工单编号, 事件状态, 上报人名称, 上报时间, LayerName, Operation, OldGeom, NewGeom, NewAtt, IsUpdate) VALUES (@p0, @p1, N'测试甲', @p2, @p3, @p4, @p5, @p6, @p7, 0)";
+            WorkflowData.Execute(report, "TDG-C1", "待处理", DateTime.Now.AddHours(-1), GisLayer, "新增", "", "100,200", "口径:200,材质:钢");
+            WorkflowData.Execute(report, "TDG-C2", "待处理", DateTime.Now, GisLayer, "编辑", "10,20", "", "口径:300,口径:400");
+            WorkflowData.Execute(report, "TDG-C3", "无效", DateTime.Now, GisLayer, "新增", "", "1,2", "口径:100");
+            WorkflowData.Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) VALUES ('TDG-C1', N'GIS属性更新', N'测试乙', @p0, 1)", DateTime.Now);
+
+            JObject list = Get("GetGISInfoList?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=asc&layerName=" + Q(GisLayer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), "the void report is left out: " + list);
+            JToken first = list["getMe"][0], second = list["getMe"][1];
+            Assert.That(first["WebRow"].Select(c => (string)c["FieldName"] + "=" + (string)c["FieldValue"]), Is.EqualTo(new[] { "口径=200", "材质=钢" }));
+            Assert.That((string)first["VerifyMan"], Is.EqualTo("测试乙"));
+            Assert.That((string)second["XY"], Is.EqualTo("10,20"), "an edit without a new geometry stays where it was");
+            Assert.That(second["WebRow"].Select(c => (string)c["FieldValue"]), Is.EqualTo(new[] { "300" }), "a repeated attribute keeps its first value");
+
+            JObject export = Get("ExportGISInfoList?layerName=" + Q(GisLayer));
+            Assert.That((string)export["say"]["statusCode"], Is.EqualTo("0000"), export.ToString());
+            Assert.That((string)export["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("UpdateGISInfo?id=" + (int)first["ID"])["statusCode"], Is.EqualTo("0000"));
+            JObject counts = Get("GetGISInfoListNum?updateState=&info=&operation=&dateFrom=&dateTo=&userID=&editType=1");
+            Assert.That((int)counts["getMe"].Single(c => (string)c["Status"] == GisLayer)["Num"], Is.EqualTo(1), "only the report not yet updated: " + counts);
+
+            Assert.That((string)Get("UpdateGISInfo?id=0")["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)Get("GetGISInfoList?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间;drop") + "&direction=&layerName=&updateState=&info=&operation=&dateFrom=&dateTo=&userID=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -219,10 +269,11 @@ namespace CityInterface.Tests
         {
             if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备养护配置表 WHERE 业务名称 = @p0", Care)) > 0)
                 return;
-            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型', N'设备名称', N'任务编号,设备名称,反馈状态', N'任务编号,设备名称')", Care, AccountTable, TaskTable);
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 台账显示字段, 任务显示字段集, 任务字段集, 台账检索字段, 计划养护类型) VALUES (@p0, @p1, @p2, N'任务编号,设备名称,养护类型', N'设备名称', N'任务编号,设备名称,反馈状态', N'任务编号,设备名称', N',设备名称,GIS编号,', N'月检,季检')", Care, AccountTable, TaskTable);
             WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (@p0, '', @p1, N'检查结果,备注')", Care, FeedbackTable);
             Field(TaskTable, "任务编号", "任务编号", "任务", "文本框", 1);
             Field(AccountTable, "设备名称", "阀门", "台账", "文本框", 2);
+            Field(AccountTable, "GIS编号", "GIS编号", "台账", "文本框", 4);
             Field(TaskTable, "养护类型", "养护类型", "任务", "文本框", 3);
         }
 
@@ -259,6 +310,7 @@ namespace CityInterface.Tests
             string task = "INSERT INTO " + TaskTable + " (任务编号, 计划ID, 是否存在, 审核状态, 完成时间) VALUES (@p0, (SELECT ID FROM " + AccountTable + " WHERE GIS编号 = @p1), @p2, @p3, @p4)";
             WorkflowData.Execute(task, "TDW-1", "FW-1", 1, "已分派", DBNull.Value);
             WorkflowData.Execute(task, "TDW-2", "FW-1", 1, "已完成", DateTime.Today);
+            WorkflowData.Execute("UPDATE " + TaskTable + " SET 反馈ID = 7 WHERE 任务编号 = 'TDW-2'");
             WorkflowData.Execute(task, "TDW-3", "FW-2", 1, "已完成", DateTime.Today);
             WorkflowData.Execute(task, "TDW-4", "FW-2", 1, "已分派", DBNull.Value);
             WorkflowData.Execute(task, "TDW-5", "FW-1", 0, "已分派", DBNull.Value);
@@ -275,9 +327,37 @@ namespace CityInterface.Tests
             var states = counts["getMe"].ToDictionary(c => (string)c["Status"], c => (int)c["Num"]);
             Assert.That(new[] { states["已分派"], states["已完成"], states["全部"] }, Is.EqualTo(new[] { 1, 2, 3 }), counts.ToString());
 
+            JObject exported = Get("EquipmentMaintenanceScheduleTasksExport" + query);
+            Assert.That((int)exported["totalRcdNum"], Is.EqualTo(3), exported.ToString());
+            Assert.That((string)exported["getMe"][0], Does.EndWith(".xlsx"));
+
+            JObject ids = Get("GetEquipmentMaintenanceScheduleTasksID?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=TDW&bizName=" + Q(Care) +
+                "&dateFrom=&dateTo=&endDateFrom=&endDateTo=&checkState=&station=&area=&gisCode=&deviceID=&feedBackState=1&notStartTime=0&id=");
+            Assert.That(ids["getMe"].Select(i => (string)i), Is.EqualTo(new[] { WorkflowData.Scalar("SELECT ID FROM " + TaskTable + " WHERE 任务编号 = 'TDW-2'").ToString() }), "the one with a feedback: " + ids);
+
+            JObject history = Get("GetHistoryMaintenanceScheduleTasks?userID=" + WorkflowData.UserA + "&bizName=" + Q(Care) + "&gisCode=FW-1&gisLayer=" + Q("阀门"));
+            Assert.That(history["getMe"].Select(t => (string)t["TaskCode"]), Is.EquivalentTo(new[] { "TDW-1", "TDW-2" }), "the device's tasks: " + history);
+            Assert.That(history["getMe"].Select(t => (string)t["GisLayer"]), Has.All.EqualTo("阀门"));
+
             JObject refused = Get("GetEquipmentMaintenanceScheduleTasks" + query.Replace(Q(Care), Q("TD无此养护")) + "&deviceID=&feedBackState=&id=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1002"));
             Assert.That(refused["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AMaintenanceBusinessGivesItsLedgerSearchFormAndItsPlanTypes()
+        {
+            CareConfiguration();
+            JObject config = Get("GetMaintenceConfig?bizName=" + Q(Care));
+            Assert.That((string)config["getMe"][0]["ledgerFastIndexes"], Is.EqualTo("设备名称,GIS编号"), config.ToString());
+            JObject form = Get("GetMaintenceQueryConfig?bizName=" + Q(Care));
+            Assert.That(form["getMe"][0]["Groups"].SelectMany(g => g["Schema"]).Select(f => (string)f["FieldName"]), Is.EqualTo(new[] { "设备名称", "GIS编号" }), form.ToString());
+            Assert.That(Get("GetMaintenancePlanCureType?bizName=" + Q(Care))["getMe"].Select(t => (string)t), Is.EqualTo(new[] { "月检", "季检" }));
+            JObject feedbacks = Get("GetMaintenanceFBConfigList?bizName=" + Q(Care));
+            Assert.That(feedbacks["getMe"].Select(f => (string)f["deviceFBTbl"] + ":" + (string)f["fileds"]), Is.EqualTo(new[] { FeedbackTable + ":检查结果,备注" }), feedbacks.ToString());
+
+            JObject refused = Get("GetMaintenceConfig?bizName=" + Q("TD无此养护"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1003"));
         }
 
         [Test]
