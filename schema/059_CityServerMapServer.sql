@@ -20,3 +20,8 @@ CREATE TABLE MAPSERVER_PATH (
     PATHINFO nvarchar(max),
     PRIMARY KEY (MAPSERVERNAME, PATHTYPE, PATHNAME)
 );
+
+-- The damaged pipes' places (queryDamagePipeCoordinate), as DamagePoint holds the damage points'.
+CREATE TABLE DamagePipe (
+    损坏位置 nvarchar(200)
+);

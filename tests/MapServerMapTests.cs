@@ -12,7 +12,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 059_CityServerMapServer's map service jobs (rest/services/mapserver.svc) on the map service
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
-    /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300) in layer 0 阀门
+    /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300, with media files) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
     /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
     /// (250,120) and H2 (60,300) in layer 3 消火栓; tiles of 256
@@ -313,6 +313,40 @@ namespace CityInterface.Tests
             JObject valves = JObject.Parse(Site.Get(Map + "/QueryPointGeometrys?layerId=" + Q("阀门") + "&fields=编号" + west));
             Assert.That(valves["features"].Select(f => (string)f["attributes"]["编号"] + "@" + (double)f["geometry"]["x"] + "," + (double)f["geometry"]["y"]), Is.EqualTo(new[] { "V1@100,100" }));
             Assert.That(Status(Map + "/QueryPointGeometrys?layerId=" + Q("管线") + "&fields=编号" + west), Is.EqualTo(HttpStatusCode.BadRequest));
+        }
+
+        [Test]
+        public void TheMapServicesWmtsCapabilitiesListItsTileLevelsAndAnUnknownServiceIsRefused()
+        {
+            System.Xml.Linq.XNamespace t = "http://www.opengis.net/wmts/1.0", ows = "http://www.opengis.net/ows/1.1";
+            string capabilities = "/WMTS?SERVICE=WMTS&VERSION=1.0.0&REQUEST=GetCapabilities";
+            var contents = System.Xml.Linq.XDocument.Parse(Site.Get("/rest/services/mapserver.svc/urban" + capabilities)).Root.Element(t + "Contents");
+            Assert.That(contents.Element(t + "TileMatrixSet").Elements(t + "TileMatrix").Select(m => m.Element(ows + "Identifier").Value), Is.EqualTo(new[] { "0", "1" }));
+            Assert.That(Status("/rest/services/mapserver.svc/nomap059" + capabilities), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TheDamagedPipesPlacesAreListed()
+        {
+            WorkflowData.Execute("insert into DamagePipe(损坏位置) values(N'059测试路管线P1')");
+            try
+            {
+                Assert.That(JArray.Parse(Site.Get(Map + "/queryDamagePipeCoordinate?area=")).Select(p => (string)p), Does.Contain("059测试路管线P1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from DamagePipe where 损坏位置 = N'059测试路管线P1'");
+            }
+        }
+
+        [Test]
+        public void TheFeaturesWithMediaFilesInAnAreaAreFoundAndALayerTheMapLacksIsRefused()
+        {
+            string all = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/QueryMediaInfo?" + all.Substring(1)))["objectIds"].Select(i => (long)i), Is.EqualTo(new[] { 2L }));
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}");
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/QueryMediaInfo?" + west.Substring(1)))["objectIds"], Is.Empty);
+            Assert.That(Status(Map + "/9/QueryMediaInfo?" + all.Substring(1)), Is.Not.EqualTo(HttpStatusCode.OK));
         }
     }
 }

@@ -213,6 +213,28 @@ namespace CityServer.MapServer
             return QueryBy1LikeCondition(mapServerName, layerId, p["geometry"], p["geometryType"], p["fieldName"], p["text"], p["exmatch"]);
         }
 
+        /// <summary>The ids of the layer's features in the area that have media files, as the GIS server keeps them: {"layerId", "objectIds"}.</summary>
+        public Message QueryMediaInfo(string mapServerName, string layerId, string geometry, string geometryType)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            QueryOperClient qoc = new QueryOperClient(msi.GetGISServerIP(), msi.GetGISServerPort(), ClientInfo.GetClientIP());
+            List<long> ids = qoc.QueryMediaEqMentIDs(msi.mapName, Int32.Parse(layerId), geometryType, GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType));
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(new { layerId = Int32.Parse(layerId), objectIds = ids }), "application/json; charset=utf-8");
+        }
+
+        public Message QueryMediaInfoPost(string mapServerName, string layerId, Stream requestStream)
+        {
+            NameValueCollection p = PostParams(requestStream);
+            return QueryMediaInfo(mapServerName, layerId, p["geometry"], p["geometryType"]);
+        }
+
+        /// <summary>The damaged pipes' places (the table DamagePipe), as queryDamagePointCoordinate answers the damage points'.</summary>
+        public Message queryDamagePipeCoordinate(string mapServerName, string area)
+        {
+            List<string> result = getRowList("DamagePipe");
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
+        }
+
         /// <summary>
         /// The fields that all the layers named (comma-separated) have, in the first one's order; a name the
         /// service does not know is skipped, and none in common answers "未查询到公共字段!" as

@@ -74,5 +74,11 @@ namespace CityServer.MapServer
             }
             return GetTile(mapServerName, level, tileRow, tileCol, null);
         }
+
+        /// <summary>The WMTS capabilities of the map service's tiles, as the WMTS service (088) writes them.</summary>
+        public Stream GetMapInfoWMTS(string mapServerName)
+        {
+            return new CityServer.WMTSServer.REST().GetCapabilities(mapServerName);
+        }
     }
 }
