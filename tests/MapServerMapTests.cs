@@ -348,5 +348,32 @@ namespace CityInterface.Tests
             Assert.That(JObject.Parse(Site.Get(Map + "/0/QueryMediaInfo?" + west.Substring(1)))["objectIds"], Is.Empty);
             Assert.That(Status(Map + "/9/QueryMediaInfo?" + all.Substring(1)), Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void ALayersDevicesAreCollectedAreaByAreaOfTheAreaLayerOrThePatrolAreasAndANameFieldTheAreasLackIsRefused()
+        {
+            Func<JToken, string> counts = areas => string.Join(";", areas.Select(a => (string)a["areaName"] + ":" + string.Join(",", a["featureSet"]["features"].Select(f => (string)f["attributes"]["统计结果"]))));
+            Assert.That(counts(JArray.Parse(Site.Get(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("名称") + "&isPatrolArea=false"))), Is.EqualTo("东片:1"));
+            Assert.That(counts(JArray.Parse(Site.Get(Map + "/1/equipmentCollect2?areaServerName=mapdrawing&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("名称") + "&isPatrolArea=false"))), Is.EqualTo("东片:300"));
+            WorkflowData.Execute("insert into CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) values (N'059西区', '{\"rings\":[[[0,0],[200,0],[200,200],[0,200],[0,0]]]}', 0, 1)");
+            try
+            {
+                JToken west = JArray.Parse(Site.Get(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=&areaNameField=&isPatrolArea=true")).Single(a => (string)a["areaName"] == "059西区");
+                Assert.That((string)west["featureSet"]["features"][0]["attributes"]["统计结果"], Is.EqualTo("1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from CIV_PATROL_AREA where NAME = N'059西区'");
+            }
+            Assert.That(Status(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("区名") + "&isPatrolArea=false"), Is.EqualTo(HttpStatusCode.BadRequest));
+        }
+
+        [Test]
+        public void EveryLayersDevicesAreCollectedOverTheWholeMapAndAnUnknownServiceIsRefused()
+        {
+            JObject all = JObject.Parse(Site.Get(Map + "/equipmentCollect3"));
+            Assert.That(all["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:2", "管线:600", "片区:1", "消火栓:2" }));
+            Assert.That(Status("/rest/services/mapserver.svc/nomap059/equipmentCollect3"), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
     }
 }
