@@ -375,5 +375,18 @@ namespace CityInterface.Tests
             Assert.That(all["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:2", "管线:600", "片区:1", "消火栓:2" }));
             Assert.That(Status("/rest/services/mapserver.svc/nomap059/equipmentCollect3"), Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void ThePressureContoursRunFromTheLowestPressureNowAndAnUnknownServiceHasNone()
+        {
+            var scada = new CityServer.CommonDbMethods.ScadaDbOper(WorkflowData.ConnectionString);
+            string no = "P059" + new Random().Next(10000, 99999);
+            scada.SaveSensor(no + "_p", "出口压力", scada.SaveStation(no, "测压站" + no, "测压点", 150, 150, ""), "压力", "MPa");
+            scada.SaveValue(no + "_p", 0.0059, DateTime.Now);
+            JObject contour = JObject.Parse(Site.Get(Map + "/GetContourInfo"));
+            Assert.That(contour["colors"].Count(), Is.EqualTo(contour["isovalues"].Count()));
+            Assert.That((double)contour["isovalues"].First(), Is.LessThanOrEqualTo(0.0059));
+            Assert.That(JObject.Parse(Site.Get("/rest/services/mapserver.svc/nomap059/GetContourInfo"))["isovalues"], Is.Empty);
+        }
     }
 }

@@ -33,8 +33,6 @@ namespace CityServer.MapServer
         public Stream ExportPipeNetHealth(string mapServerName, string mapExtent, int width, int height) => throw Pending();
         public Stream ExportPipeNetHealthForWeb4(string mapServerName, string bbox, string size) => throw Pending();
         public Stream ExportPipeNetHealthNew(string mapServerName, string mapExtent, int width, int height) => throw Pending();
-        public ContourInfo GetContourInfo(string mapServerName) => throw Pending();
-        public ContourInfo GetContourInfoPost(string mapServerName, Stream requestStream) => throw Pending();
         public Stream GetTileSuperMap(string mapServerName, string level, string row, string col, string blankTile, string superIp, string superPort, string superRestName) => throw Pending();
         public Stream GetTileSuperWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix) => throw Pending();
         public Stream GetTileWMTS_MUT10(string mapServerName, string layer, string Format, string TileRow, string TileCol, string tileMatrixSet, string TileMatrix) => throw Pending();
