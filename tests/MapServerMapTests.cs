@@ -15,7 +15,7 @@ namespace CityInterface.Tests
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300, with media files) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
     /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
-    /// (250,120) and H2 (60,300) in layer 3 消火栓; tiles of 256
+    /// (250,120) and H2 (60,300) in layer 3 消火栓 (valves, pipes and hydrants the network 给水); tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
     [TestFixture]
@@ -387,6 +387,19 @@ namespace CityInterface.Tests
             Assert.That(contour["colors"].Count(), Is.EqualTo(contour["isovalues"].Count()));
             Assert.That((double)contour["isovalues"].First(), Is.LessThanOrEqualTo(0.0059));
             Assert.That(JObject.Parse(Site.Get("/rest/services/mapserver.svc/nomap059/GetContourInfo"))["isovalues"], Is.Empty);
+        }
+
+        [Test]
+        public void APipeNetworksDevicesAreCollectedByFieldValuesAndAConditionOnAnUnknownFieldIsRefused()
+        {
+            string all = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            JToken net = JArray.Parse(Site.Get(Map + "/DevCollectByNetComField?netNames=" + Q("给水") + "&fields=" + Q("口径,管材") + "&where=" + all)).Single();
+            Assert.That((string)net["pipeNetName"], Is.EqualTo("给水"));
+            Assert.That(net["lineInfos"].Select(l => (string)l["field"] + ":" + string.Join(";", l["lineFldVues"].Select(v => (string)v["fldVue"] + "=" + (double)v["nlen"]))),
+                Is.EqualTo(new[] { "口径:200=300;300=300", "管材:PE=300;球墨铸铁=300" }));
+            Assert.That(net["pntInfos"].Select(p => (string)p["field"] + ":" + string.Join(";", p["pntFldVues"].Select(v => (string)v["fldVue"] + "=" + (int)v["nNum"]))),
+                Is.EqualTo(new[] { "口径:100=1;300=1" }));
+            Assert.That(Status(Map + "/DevCollectByNetComField?netNames=" + Q("给水") + "&fields=" + Q("口径") + "&where=" + Q("埋深>1") + all), Is.Not.EqualTo(HttpStatusCode.OK));
         }
     }
 }

@@ -10,6 +10,7 @@ using CityServer.DataTypes;
 using CityServer.Lawer;
 using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses;
+using CityServer.Lawer.GISServerK9.supportClasses.StatOper;
 using CityServer.MapServer.supportClasses;
 using Newtonsoft.Json;
 
@@ -17,7 +18,7 @@ namespace CityServer.MapServer
 {
     /// <summary>
     /// The GIS server's collection of a layer's devices (EquipmentCollect) area by area, and of every
-    /// layer over the whole map.
+    /// layer over the whole map; the pipe networks' devices by the values of fields.
     /// </summary>
     public partial class REST
     {
@@ -65,6 +66,24 @@ namespace CityServer.MapServer
         {
             NameValueCollection p = PostParams(requestStream);
             return EquipmentCollect2(mapServerName, layerId, p["areaServerName"], p["areaLayerName"], p["areaNameField"], p["isPatrolArea"]);
+        }
+
+        /// <summary>
+        /// The devices of the pipe networks named (comma-separated) in the area that meet the condition, by the
+        /// values of each field asked: a network's lines' length a value and its other devices' count a value.
+        /// </summary>
+        public Message DevCollectByNetComField(string mapServerName, string netNames, string fields, string geometry, string geometryType, string where)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            QueryOperClient qoc = new QueryOperClient(msi.GetGISServerIP(), msi.GetGISServerPort(), ClientInfo.GetClientIP());
+            List<NetStatResult> results = qoc.DevCollectByNetComField(msi.mapName, GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType), geometryType, netNames, fields, where);
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(results ?? new List<NetStatResult>()), "application/json; charset=utf-8");
+        }
+
+        public Message DevCollectByNetComFieldPost(string mapServerName, Stream requestStream)
+        {
+            NameValueCollection p = PostParams(requestStream);
+            return DevCollectByNetComField(mapServerName, p["netNames"], p["fields"], p["geometry"], p["geometryType"], p["where"]);
         }
 
         /// <summary>The devices of every layer of the map over the whole map: one feature set of their rows (图层名称, 统计结果).</summary>

@@ -8,6 +8,10 @@
 // features of the query layer in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
 // GVP_QueryOper.EquipmentCollect and DevCollect (a layer, or the layers of strCollectLayers, in the
 // area): a row a layer, its name (图层名称) and 统计结果: the lines' length, the other features' count.
+// GVP_StatOper.StatNet: for each network of strNetName (the layers whose document names it as their
+// "net"), over their features that meet strCon in the area (nGeomType), each field of strStatFld that
+// its line layers have with the lines' length a value and each that its other layers have with their
+// count a value: "net$field:value,length;...|field:...@field:value,count;...|..." a network, '#' between.
 using System.Globalization;
 using System.Xml.Linq;
 
@@ -26,6 +30,30 @@ static class StatOper
         operations["GVP_StatOper.GetStatFieldInfo"] = GetStatFieldInfo;
         operations["GVP_QueryOper.EquipmentCollect"] = r => Collect(r, new[] { r.Long("nLayerID") });
         operations["GVP_QueryOper.DevCollect"] = r => Collect(r, Xml.ParseIds(r.Str("strCollectLayers")));
+        operations["GVP_StatOper.StatNet"] = StatNet;
+    }
+
+    static string StatNet(Request request)
+    {
+        string[] fields = (request.Str("strStatFld") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        return MapDocument.Use(request, false, map =>
+        {
+            Region region = request.Region("nGeomType");
+            var nets = new List<string>();
+            foreach (string net in (request.Str("strNetName") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            {
+                var layers = map.layers.Where(l => l.net == net).Select(l => (layer: l, features: l.Select(request.Str("strCon"), region).ToList())).ToList();
+                Func<bool, string> part = lines => string.Join("|", fields.Select(field =>
+                {
+                    var groups = layers.Where(l => (l.layer.geometryType == "line") == lines && l.layer.Known(field))
+                        .SelectMany(l => l.features).GroupBy(f => f.Value(field) ?? "")
+                        .Select(g => g.Key + "," + Xml.Text(lines ? Math.Round(g.Sum(f => f.geometry.Parts().Sum(p => p.Zip(p.Skip(1), (a, b) => a.To(b)).Sum())), 3) : g.Count())).ToList();
+                    return groups.Count == 0 ? null : field + ":" + string.Join(";", groups);
+                }).Where(f => f != null));
+                nets.Add(net + "$" + part(true) + "@" + part(false));
+            }
+            return string.Join("#", nets);
+        });
     }
 
     static Region Area(Request request)
