@@ -401,5 +401,30 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { "口径:100=1;300=1" }));
             Assert.That(Status(Map + "/DevCollectByNetComField?netNames=" + Q("给水") + "&fields=" + Q("口径") + "&where=" + Q("埋深>1") + all), Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void TheIsobandsAndIsolinesOfTheReadingsAreDrawnOverTheBoxAndAServiceWithoutContourSettingsIsRefused()
+        {
+            // ConfCenter/default/MapServers/mapdrawing.contour: the readings of MapDrawingPressure, isovalues 0, 0.3, 0.6, blue then red.
+            WorkflowData.Execute("DROP TABLE IF EXISTS MapDrawingPressure");
+            WorkflowData.Execute("CREATE TABLE MapDrawingPressure (X float, Y float, PV float, PT nvarchar(20))");
+            WorkflowData.Execute("INSERT INTO MapDrawingPressure VALUES (50, 50, 0.1, '2026-12-01 08:00'), (350, 50, 0.1, '2026-12-01 08:00'), (50, 350, 0.5, '2026-12-01 08:00'), (350, 350, 0.5, '2026-12-01 08:00')");
+            string box = "mapExtent=0,0,400,400&width=400&height=400&vtime=" + Q("2026-12-01 08:00");
+            using (Bitmap bands = Image(Map + "/ExportIsoband?" + box))
+            {
+                Color low = At(bands, 200, 20), high = At(bands, 200, 380);
+                Assert.That(low.A > 0 && low.B > 200 && low.R < 60, Is.True, "below 0.3: " + low);
+                Assert.That(high.A > 0 && high.R > 200 && high.B < 60, Is.True, "0.3 to 0.6: " + high);
+            }
+            // For other systems: the isovalues from the readings (0 to 0.6 in three colours), the same bands here.
+            using (Bitmap bands = Image(Map + "/IsobandNew/Export?bbox=0,0,400,400&size=400,400&vtime=" + Q("2026-12-01 08:00")))
+                Assert.That(At(bands, 200, 380).R > 200 && At(bands, 200, 20).B > 200, Is.True);
+            using (Bitmap lines = Image(Map + "/ExportIsoline?" + box))
+            {
+                Assert.That(Enumerable.Range(100, 200).Any(y => At(lines, 200, y).A > 0 && At(lines, 200, y).R > 200), Is.True, "the 0.3 line");
+                Assert.That(At(lines, 200, 20).A, Is.EqualTo(0));
+            }
+            Assert.That(Status("/rest/services/mapserver.svc/urban/ExportIsoband?" + box), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
     }
 }
