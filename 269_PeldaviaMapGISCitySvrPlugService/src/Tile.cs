@@ -10,7 +10,7 @@ using Peldavia.MapGISCitySvr;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 using Peldavia.MapgisK9.GisSever.Client;
 using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;

@@ -29,6 +29,25 @@ static class MapServerOper
         operations["GVP_MapServer.GetMapLayerLst"] = request => MapDocument.Use(request, false, map =>
             map.layers.Count + "#" + string.Concat(map.layers.Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("GeomType", l.GeomType) }))));
         operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
+        // 269's tiles (146's tile service): a tile drawn as the map of its box.
+        operations["GVP_TileOper.GetTile"] = Tile;
+    }
+
+    /// <summary>
+    /// A tile (grade, row counted from the bottom of the grade's 2^grade rows, col) of the scheme that the map's metadata give
+    /// (WebGisPlusOper: 256 pixels, origin at the top left of the features, resolution 1024 / 2^grade): the map of its box.
+    /// </summary>
+    static string Tile(Request request)
+    {
+        int grade = request.Int("grade");
+        long rows = 1L << Math.Clamp(grade, 0, 30);
+        long row = rows - 1 - request.Long("row"), col = request.Long("col");
+        if (grade < 0 || grade > 30 || row < 0 || row >= rows || col < 0) throw new GisError("ErrParam", "瓦片编号无效：" + grade + "/" + request.Long("row") + "/" + col);
+        var points = MapDocument.Use(request, false, map => map.layers.SelectMany(l => l.features).Where(f => f.geometry != null).SelectMany(f => f.geometry.Parts()).SelectMany(p => p).ToList());
+        double ox = points.Count == 0 ? 0 : points.Min(p => p.X), oy = points.Count == 0 ? 0 : points.Max(p => p.Y), size = 256 * 1024.0 / (1L << grade);
+        return Draw(new Request(new XElement("PwMapDispOpr", new XElement("mapName", request.Str("mapName")), new XElement("nWidth", 256), new XElement("nHeight", 256),
+            new XElement("rcBox", new XElement("xmin", Xml.Text(ox + col * size)), new XElement("ymin", Xml.Text(oy - (row + 1) * size)),
+                new XElement("xmax", Xml.Text(ox + (col + 1) * size)), new XElement("ymax", Xml.Text(oy - row * size))))), false);
     }
 
     static string AnnotationList(Request request)
