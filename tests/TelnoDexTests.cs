@@ -396,6 +396,15 @@ namespace CityInterface.Tests
                 JObject quarterly = Get(query + "&stationType=&periodTypes=" + Q("季"));
                 Assert.That((int)quarterly["getMe"].First(c => (string)c["Status"] == "已分派")["Num"], Is.EqualTo(1), "the removed task is not counted: " + quarterly);
 
+                JObject list = Get("GetStationMaintenanceScheduleTasks?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=10&pageIndex=1&sortFields=" + Q("任务编号") + "&direction=asc&bizName=" + Q(care) +
+                    "&stationType=&equipmentType=&partType=&deviceID=&dateFrom=&dateTo=&station=&checkState=" + Q("已分派") + "&feedBackState=&stationName=&periodTypes=");
+                Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), list.ToString());
+                Assert.That(list["getMe"].Select(t => (string)t["TaskCode"] + "@" + (string)t["WebRow"].Single(c => (string)c["FieldName"] == "场站名称")["FieldValue"]), Is.EqualTo(new[] { "TDS-1@TD一号站", "TDS-3@TD二号站" }));
+
+                JObject export = Get("stationMaintenanceScheduleTasksExport?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=&pageIndex=&sortFields=&direction=&bizName=" + Q(care) +
+                    "&stationType=&equipmentType=&partType=&deviceID=&dateFrom=&dateTo=&station=&checkState=" + Q("已分派") + "&feedBackState=&stationName=&periodTypes=");
+                Assert.That((string)export["getMe"][0], Does.EndWith(".xlsx"), export.ToString());
+
                 JObject refused = Get(query.Replace(Q(care), "") + "&stationType=&periodTypes=");
                 Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
             }

@@ -254,8 +254,109 @@ namespace TelnoDex
             return res;
         }
         public List<EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.FbkTaskNumTip");
-        public List<ScheduleTask> GetStationScheduleTasks(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasks");
-        public List<string> GetStationScheduleTasksExportUrl(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksExportUrl");
+        public List<ScheduleTask> GetStationScheduleTasks(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            // One page of the station tasks (GetStationTaskBoxStateNum's join of the stations, their
+            // devices, the account and the tasks that exist), of the states asked, each with the
+            // station, device and content columns and the task display fields of the business.
+            statusCode = "0000";
+            errMsg = "";
+            totalRcdNum = 0;
+            List<ScheduleTask> result = new List<ScheduleTask>();
+            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                errMsg = "用户未登录或设备类型不能为空";
+                return result;
+            }
+            string stationTable = GetTableByLevel(bizName, 1, out statusCode, out errMsg);
+            string equipmentTable = stationTable == "" ? "" : GetTableByLevel(bizName, 2, out statusCode, out errMsg);
+            if (equipmentTable == "")
+            {
+                return result;
+            }
+            DataRow configDr = GetEquipmentAccountConfigInfo(userID, bizName, "", "", out statusCode, out errMsg);
+            if (configDr == null)
+            {
+                return result;
+            }
+            string accountTable = configDr["设备台账表"].ToString();
+            string taskTable = configDr["设备任务表"].ToString();
+            List<string> columns = new List<string> { "场站名称", "场站类型", "设备名称", "设备编号", "设备类型", "部件名称", "部件类型", "养护内容", "养护周期", "任务编号", "审核状态", "开始时间" };
+            List<string> shown = configDr["任务显示字段集"].ToString().Trim(',').Split(',').Where(f => f != "" && !columns.Contains(f)).ToList();
+            string sql = string.Format(@"SELECT t1.名称 场站名称,t1.设备类型 场站类型,t2.名称 设备名称,t2.编号 as 设备编号,t2.设备类型,t2.部件名称,t2.部件类型,t3.养护内容,t3.养护周期,t4.任务编号,t4.审核状态,t4.开始时间,t4.ID{0}
+                  FROM {1} t1,{2} t2,{3} t3,{4} t4
+                  WHERE t1.ID = t2.PID AND t2.ID = t3.PID AND t2.[设备类型] = t3.[设备类型] AND t3.[ID] = t4.设备ID AND t3.业务名称='{5}' and (t4.是否存在 is null or t4.是否存在 <> 0)",
+                string.Concat(shown.Select(f => ",t4." + f)), stationTable, equipmentTable, accountTable, taskTable, EscapeSql(bizName));
+            sql += GetStationTaskCondition("", stationType, equipmentType, partType, "", dateTo, dateFrom, cureMan, "", stationName, taskInfo, periodTypes);
+            if (!string.IsNullOrWhiteSpace(checkState))
+            {
+                sql += " and t4.审核状态 in (" + string.Join(",", checkState.Split(',').Select(c => "'" + EscapeSql(c) + "'")) + ")";
+            }
+            if (!string.IsNullOrWhiteSpace(deviceID))
+            {
+                sql += string.Format(" and t2.ID = '{0}'", EscapeSql(deviceID));
+            }
+            if (!string.IsNullOrWhiteSpace(station))
+            {
+                sql += string.Format(" and t4.所属站点 like '%{0}%'", EscapeSql(station));
+            }
+            if (!string.IsNullOrWhiteSpace(feedBackState))
+            {
+                sql += feedBackState == "1" ? " and (t4.反馈ID is not null and t4.反馈ID > 0)" : " and (t4.反馈ID is null or t4.反馈ID <= 0)";
+            }
+            totalRcdNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
+            if (pageSize2 > 0 && pageIndex2 > 0 && !string.IsNullOrWhiteSpace(sortFields))
+            {
+                if (!IsValidSortFields(sortFields))
+                {
+                    statusCode = "1004";
+                    errMsg = "排序字段不合法";
+                    return result;
+                }
+                sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, pageSize2 * (pageIndex2 - 1) + 1, pageSize2 * pageIndex2 + 1, direction == "desc");
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1004";
+                return result;
+            }
+            foreach (DataRow dr in dt.Rows)
+            {
+                ScheduleTask task = new ScheduleTask { ID = DBTool.ToInt(dr["ID"]), TaskCode = dr["任务编号"].ToString(), BizName = bizName, BizAccountTable = accountTable, BizTaskTable = taskTable };
+                foreach (string column in columns.Concat(shown))
+                {
+                    task.WebRow.Add(new TableColumn { FieldName = column, FieldValue = dr[column] is DateTime ? DBTool.ToDateString(dr[column], "yyyy-MM-dd HH:mm:ss") : dr[column].ToString() });
+                }
+                result.Add(task);
+            }
+            return result;
+        }
+        public List<string> GetStationScheduleTasksExportUrl(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            // The station tasks of the list's conditions, all of them, into a workbook: its URL.
+            List<ScheduleTask> tasks = GetStationScheduleTasks(userID, cureMan, taskInfo, 0, 0, sortFields, direction, bizName, stationType, equipmentType, partType, deviceID, dateFrom, dateTo, station, checkState, feedBackState, stationName, periodTypes, out totalRcdNum, out statusCode, out errMsg);
+            if (statusCode != "0000" || !string.IsNullOrWhiteSpace(errMsg))
+            {
+                return new List<string>();
+            }
+            DataTable sheet = new DataTable();
+            foreach (ScheduleTask task in tasks)
+            {
+                foreach (TableColumn column in task.WebRow.Where(c => !sheet.Columns.Contains(c.FieldName)))
+                {
+                    sheet.Columns.Add(column.FieldName);
+                }
+            }
+            foreach (ScheduleTask task in tasks)
+            {
+                DataRow row = sheet.NewRow();
+                task.WebRow.ForEach(c => row[c.FieldName] = c.FieldValue);
+                sheet.Rows.Add(row);
+            }
+            return new List<string> { ExportOper.Export2Excel(sheet, bizName, out statusCode, out errMsg) };
+        }
         public List<EventItemState> GetStationScheduleTasksNumTips(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksNumTips");
         public List<ScheduleTask> GetComplicateVerifyTasksViaCaseNo(string userID, int pageSize2, int pageIndex2, string sortFields, string direction, string caseNo, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetComplicateVerifyTasksViaCaseNo");
         public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetAreaNamesRelationToBizName");
