@@ -39,15 +39,8 @@ namespace CityServer.MapServer
         public ContourInfo GetContourInfo(string mapServerName) => throw Pending();
         public ContourInfo GetContourInfoPost(string mapServerName, Stream requestStream) => throw Pending();
         public Stream GetMapInfoWMTS(string mapServerName) => throw Pending();
-        public Stream GetTileSuperMap(string mapServerName, string level, string row, string col, string blankTile, string superIp, string superPort, string superRestName) => throw Pending();
-        public Stream GetTileSuperWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix) => throw Pending();
-        public Stream GetTileWMTS_MUT10(string mapServerName, string layer, string Format, string TileRow, string TileCol, string tileMatrixSet, string TileMatrix) => throw Pending();
-        public Stream GetTileWMTS_MUVT10(string z, string y, string x, string mapServerName) => throw Pending();
-        public Message QueryAdjoinLine(string mapServerName, string layerId, string where, string geometry, string geometryType) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlow(string mapServerName, string layerId, string outFields, string where, bool unMerge, int encryption, string gdbName) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlowPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryFollowLine(string mapServerName, string mapPoint0, string mapPoint1, string mapExtent, string imageDisplay) => throw Pending();
-        public System.ServiceModel.Channels.Message QueryFollowLinePost(string mapServerName, Stream requestStream) => throw Pending();
         public Message QueryMediaInfo(string mapServerName, string layerId, string geometry, string geometryType) => throw Pending();
         public Message QueryMediaInfoPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();
         public System.ServiceModel.Channels.Message StatisticsPipenet(string mapServerName, string layerId, string type, string sections, string staDateField, string startTime, string endTime) => throw Pending();

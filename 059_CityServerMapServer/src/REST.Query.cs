@@ -97,6 +97,58 @@ namespace CityServer.MapServer
         }
 
         /// <summary>
+        /// The pipes of the layer that meet, at one of their ends' points, the pipes the condition and area select
+        /// (the selected ones left out): a feature set of the layer.
+        /// </summary>
+        public Message QueryAdjoinLine(string mapServerName, string layerId, string where, string geometry, string geometryType)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            QueryOperClient qoc = new QueryOperClient(msi.GetGISServerIP(), msi.GetGISServerPort(), ClientInfo.GetClientIP());
+            LayerDetails pLayerDetail = msi.GetLayerDetails(Int32.Parse(layerId));
+            List<Feature> picked = qoc.AttQuery(msi.mapName, pLayerDetail.id, pLayerDetail.geometryType, where, pLayerDetail.fields, geometryType,
+                GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType), true);
+            HashSet<string> pickedIds = new HashSet<string>(picked.Select(fea => Convert.ToString(fea.attributes["OID"])));
+            Dictionary<string, Feature> adjoin = new Dictionary<string, Feature>();
+            foreach (List<double> end in picked.Select(fea => fea.geometry as Polyline).Where(line => line != null && line.paths != null)
+                .SelectMany(line => line.paths.Where(path => path.Count > 0).SelectMany(path => new[] { path[0], path[path.Count - 1] })))
+            {
+                Extent box = new Extent { xmin = end[0] - 0.001, ymin = end[1] - 0.001, xmax = end[0] + 0.001, ymax = end[1] + 0.001 };
+                foreach (Feature fea in qoc.AttQuery(msi.mapName, pLayerDetail.id, pLayerDetail.geometryType, "", pLayerDetail.fields, "esriGeometryEnvelope", box, true))
+                {
+                    string oid = Convert.ToString(fea.attributes["OID"]);
+                    if (!pickedIds.Contains(oid) && !adjoin.ContainsKey(oid))
+                        adjoin.Add(oid, fea);
+                }
+            }
+            FeatureSet pFeats = new FeatureSet();
+            pFeats.fieldAliases = pLayerDetail.fields.ToDictionary(fie => fie.name, fie => fie.alias);
+            pFeats.fields = pLayerDetail.fields;
+            pFeats.layerId = pLayerDetail.id;
+            pFeats.layerName = pLayerDetail.name;
+            pFeats.displayFieldName = pLayerDetail.displayField;
+            pFeats.spatialReference = new SpatialReference() { wkid = 4526 };
+            pFeats.geometryType = pLayerDetail.geometryType;
+            pFeats.features = adjoin.Values.ToList();
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(pFeats), "application/json; charset=utf-8");
+        }
+
+        /// <summary>
+        /// The pipes that lead from the pipe picked at one point to the pipe picked at the other (mapPoint0, mapPoint1:
+        /// {"x","y"}; picked within 5 pixels of the display, mapExtent over imageDisplay), as the GP service's
+        /// connection judgement gives them: {"isConnected", "objectIds", "lineSFName", ...}.
+        /// </summary>
+        public Message QueryFollowLine(string mapServerName, string mapPoint0, string mapPoint1, string mapExtent, string imageDisplay)
+        {
+            return new CityServer.GPServer.REST().ConnectionJudge(mapServerName, "Point", mapPoint0, mapPoint1, imageDisplay, mapExtent, 5);
+        }
+
+        public Message QueryFollowLinePost(string mapServerName, Stream requestStream)
+        {
+            NameValueCollection p = PostParams(requestStream);
+            return QueryFollowLine(mapServerName, p["mapPoint0"], p["mapPoint1"], p["mapExtent"], p["imageDisplay"]);
+        }
+
+        /// <summary>
         /// The feature nearest the point (geometry: {"x","y"} or "x,y") among the layers asked
         /// ("all:0,1", "visible:..." or "top:..."; every layer for none), within the tolerance in
         /// pixels at the display's scale (mapExtent over imageDisplay's width): {"results": [...]}.

@@ -62,6 +62,47 @@ namespace CityServer.MapServer
             return GetTile(mapServerName, level, row, col, null);
         }
 
+        /// <summary>A tile asked the SuperMap way: the map service's own tile, as GetMapInfoSuperMap gives its map info.</summary>
+        public Stream GetTileSuperMap(string mapServerName, string level, string row, string col, string blankTile, string superIp, string superPort, string superRestName)
+        {
+            return GetTile(mapServerName, level, row, col, blankTile);
+        }
+
+        /// <summary>A tile asked the SuperMap WMTS way: as GetTileWMTS.</summary>
+        public Stream GetTileSuperWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix)
+        {
+            return GetTileWMTS(mapServerName, layer, tileRow, tileCol, tileMatrixSet, tileMatrix);
+        }
+
+        /// <summary>
+        /// A vector tile of a ".mut" service (whose capabilities the WMTS service reads from mut\&lt;name&gt;.xml):
+        /// the file mut\&lt;name&gt;\&lt;matrix&gt;\&lt;row&gt;\&lt;col&gt;.&lt;format's subtype&gt;, in the format asked; nothing for a tile the folder lacks.
+        /// </summary>
+        public Stream GetTileWMTS_MUT10(string mapServerName, string layer, string Format, string TileRow, string TileCol, string tileMatrixSet, string TileMatrix)
+        {
+            if (mapgis10MutPath == "")
+                mapgis10MutPath = Lawer.AppHome.BaseDirectory + @"\mut\";
+            string format = Format ?? "";
+            string level = (TileMatrix ?? "").Substring((TileMatrix ?? "").LastIndexOf(':') + 1);
+            string path = mapgis10MutPath + mapServerName.Split('.')[0] + "\\" + level + "\\" + TileRow + "\\" + TileCol + "." + format.Substring(format.LastIndexOf('/') + 1);
+            if (!File.Exists(path))
+                return null;
+            WebOperationContext.Current.OutgoingResponse.ContentType = format;
+            return new MemoryStream(File.ReadAllBytes(path));
+        }
+
+        /// <summary>A vector tile by z/y/x: the file muvt\&lt;name&gt;\&lt;z&gt;\&lt;y&gt;\&lt;x&gt;.pbf as it is; nothing for a tile the folder lacks.</summary>
+        public Stream GetTileWMTS_MUVT10(string z, string y, string x, string mapServerName)
+        {
+            if (mapgis10MuvtPath == "")
+                mapgis10MuvtPath = Lawer.AppHome.BaseDirectory + @"\muvt\";
+            string path = mapgis10MuvtPath + mapServerName.Split('.')[0] + "\\" + z + "\\" + y + "\\" + x + ".pbf";
+            if (!File.Exists(path))
+                return null;
+            WebOperationContext.Current.OutgoingResponse.ContentType = "application/x-protobuf";
+            return new MemoryStream(File.ReadAllBytes(path));
+        }
+
         /// <summary>A tile asked in WMTS's terms: its matrix (the level, the last part of an "EPSG:...:level" name), row and column;
         /// a level the service's tiles lack is refused.</summary>
         public Stream GetTileWMTS(string mapServerName, string layer, string tileRow, string tileCol, string tileMatrixSet, string tileMatrix)
