@@ -13,8 +13,8 @@ namespace CityInterface.Tests
     /// 059_CityServerMapServer's map service jobs (rest/services/mapserver.svc) on the map service
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300, with media files) in layer 0 阀门
-    /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
-    /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
+    /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200, laid 2020-05-01) and P2 (y 350,
+    /// 球墨铸铁, 口径 300, laid 2023-08-01: 铺设日期, in the GIS server's document only) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
     /// (250,120) and H2 (60,300) in layer 3 消火栓 (valves, pipes and hydrants the network 给水); tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
@@ -425,6 +425,17 @@ namespace CityInterface.Tests
                 Assert.That(At(lines, 200, 20).A, Is.EqualTo(0));
             }
             Assert.That(Status("/rest/services/mapserver.svc/urban/ExportIsoband?" + box), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TheDevicesLaidInAPeriodAreCollectedAndADateFieldTheLayerLacksIsRefused()
+        {
+            string all = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            Func<string, string> collected = query => string.Join(";", JObject.Parse(Site.Get(Map + "/1/equipmentCollect4?" + query + all))["features"]
+                .Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]));
+            Assert.That(collected("staDateField=" + Q("铺设日期") + "&startTime=2023-01-01&endTime=2023-12-31"), Is.EqualTo("管线:300"), "P2 only");
+            Assert.That(collected("staDateField=&startTime=&endTime="), Is.EqualTo("管线:600"));
+            Assert.That(Status(Map + "/1/equipmentCollect4?staDateField=" + Q("竣工日期") + "&startTime=2023-01-01&endTime=" + all), Is.Not.EqualTo(HttpStatusCode.OK));
         }
     }
 }

@@ -69,6 +69,44 @@ namespace CityServer.MapServer
         }
 
         /// <summary>
+        /// The layer's devices in the area whose date (the field staDateField) lies from startTime to endTime (either
+        /// may be left out): a feature set of a row, the layer's name (图层名称) and 统计结果, the lines' length or
+        /// the other devices' count, as EquipmentCollect answers.
+        /// </summary>
+        public Message EquipmentCollect4(string mapServerName, string layerId, string startTime, string endTime, string geometryType, string geometry, string staDateField)
+        {
+            MapServiceInfo msi = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
+            QueryOperClient qoc = new QueryOperClient(msi.GetGISServerIP(), msi.GetGISServerPort(), ClientInfo.GetClientIP());
+            LayerDetails details = msi.GetLayerDetails(Int32.Parse(layerId));
+            if (details == null)
+                throw new WebFaultException(System.Net.HttpStatusCode.NotFound);
+            List<string> where = new List<string>();
+            if (!string.IsNullOrEmpty(staDateField) && !string.IsNullOrEmpty(startTime))
+                where.Add(staDateField + " >= '" + startTime.Replace("'", "''") + "'");
+            if (!string.IsNullOrEmpty(staDateField) && !string.IsNullOrEmpty(endTime))
+                where.Add(staDateField + " <= '" + endTime.Replace("'", "''") + "'");
+            bool lines = details.geometryType == "civGeometryPolyline";
+            List<Field> fields = details.fields.Where(fd => fd.name != "OID" && fd.name != "ElemID").ToList();
+            List<Feature> found = qoc.AttQuery(msi.mapName, details.id, details.geometryType, string.Join(" and ", where), fields, geometryType,
+                GISServerK9ClientUtils.GetGeometryFromJSON(geometry, geometryType), lines);
+            double result = lines
+                ? found.Select(f => f.geometry as Polyline).Where(l => l != null).Sum(l => l.paths.Sum(p => p.Zip(p.Skip(1), (a, b) => Math.Sqrt((a[0] - b[0]) * (a[0] - b[0]) + (a[1] - b[1]) * (a[1] - b[1]))).Sum()))
+                : found.Count;
+            FeatureSet set = new FeatureSet
+            {
+                fields = new List<Field> { new Field { name = "图层名称", alias = "图层名称", type = "civFieldTypeString", visible = true }, new Field { name = "统计结果", alias = "统计结果", type = "civFieldTypeString", visible = true } },
+                features = new List<Feature> { new Feature { attributes = new Dictionary<string, object> { { "图层名称", details.name }, { "统计结果", Math.Round(result, 3).ToString() } } } }
+            };
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(set), "application/json; charset=utf-8");
+        }
+
+        public Message EquipmentCollect4Post(string mapServerName, string layerId, Stream requestStream)
+        {
+            NameValueCollection p = PostParams(requestStream);
+            return EquipmentCollect4(mapServerName, layerId, p["startTime"], p["endTime"], p["geometryType"], p["geometry"], p["staDateField"]);
+        }
+
+        /// <summary>
         /// The devices of the pipe networks named (comma-separated) in the area that meet the condition, by the
         /// values of each field asked: a network's lines' length a value and its other devices' count a value.
         /// </summary>
