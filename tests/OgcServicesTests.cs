@@ -51,6 +51,7 @@ namespace CityInterface.Tests
             Assert.That((double)box.Element(W + "northBoundLatitude"), Is.EqualTo(30.0080).Within(1e-4));
 
             Assert.That(Site.Get(Wms + "nomap?service=WMS&request=GetCapabilities"), Does.Contain("数据服务不存在：nomap"));
+            Assert.That(XDocument.Parse(Site.Get(Wms + "urban/GetCapabilities?service=WMS&request=GetCapabilities&version=1.3.0")).Root.Element(W + "Capability").Element(W + "Layer").Element(W + "Name").Value, Is.EqualTo("urban"));
         }
 
         [Test]
@@ -114,16 +115,23 @@ namespace CityInterface.Tests
                 Assert.That(notes.GetPixel(128, 128).A == 255 && notes.GetPixel(128, 128).R < 60, Is.True);
                 Assert.That(notes.GetPixel(40, 128).A, Is.EqualTo(0));
             }
+            // The operations' own paths.
+            string query = "?request=GetMap&version=1.3.0&format=image/png&layers=&styles=&bbox=" + WholeMap + "&crs=&width=256&height=256&transparent=true";
+            using (Bitmap map = Image(Wms + "urban/GetMap" + query))
+                Assert.That(Red(map.GetPixel(128, 128)) && map.GetPixel(40, 40).A == 0, Is.True);
+            using (Bitmap notes = Image(Wms + "urban/GetMapNote/" + query))
+                Assert.That(notes.GetPixel(40, 128).A, Is.EqualTo(0));
             using (var response = Site.Send("GET", GetMap("509000,3320000", "")))
                 Assert.That((int)response.StatusCode, Is.EqualTo(500));
         }
 
         [Test]
-        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeOrInWebMercator()
+        public void AWmsMapIsDrawnForABoxInLongitudeAndLatitudeBaidusOrEitherWebMercator()
         {
             // Around the valve (114.0985°E, 30.0035°N): a box a little smaller than the map.
             double w = 114.0945, s = 29.9999, e = 114.1025, n = 30.0071;
-            using (Bitmap map = Image(GetMap(w + "," + s + "," + e + "," + n, "EPSG:4326")))
+            // As a WMS client writes it at the capabilities' address.
+            using (Bitmap map = Image(Wms + "urban?SERVICE=WMS&VERSION=1.3.0&REQUEST=GetMap&FORMAT=image/png&LAYERS=urban&STYLES=&CRS=EPSG:4326&BBOX=" + w + "," + s + "," + e + "," + n + "&WIDTH=256&HEIGHT=256&TRANSPARENT=TRUE"))
                 Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
             // EPSG:3857 as the capabilities publish it: web Mercator on the GCJ-02 offset coordinates.
             double gw, gs, ge, gn;
@@ -132,13 +140,52 @@ namespace CityInterface.Tests
             double[] low = WGS84Convert.Lonlat2Mercator(gw, gs), high = WGS84Convert.Lonlat2Mercator(ge, gn);
             using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:3857")))
                 Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+            // EPSG:900914: Baidu's longitude and latitude (BD-09).
+            double bw, bs, be, bn;
+            WGS84Convert.ToBaidu09(w, s, out bw, out bs);
+            WGS84Convert.ToBaidu09(e, n, out be, out bn);
+            using (Bitmap map = Image(GetMap(bw + "," + bs + "," + be + "," + bn, "EPSG:900914")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+            // EPSG:900913: web Mercator on WGS84 itself.
+            low = WGS84Convert.Lonlat2Mercator(w, s);
+            high = WGS84Convert.Lonlat2Mercator(e, n);
+            using (Bitmap map = Image(GetMap(low[0] + "," + low[1] + "," + high[0] + "," + high[1], "EPSG:900913")))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True);
+        }
+
+        [Test]
+        public void AWmsMapDrawsTheLayersAskedWithTheFeaturesMeetingTheirConditionsAndAConditionNotInBase64IsRefused()
+        {
+            string map = Wms + "urban?service=WMS&request=GetMap&version=1.3.0&format=image/png&styles=&bbox=" + WholeMap + "&crs=&width=256&height=256&transparent=true";
+            using (Bitmap valves = Image(map + "&layers=show:1"))
+                Assert.That(Red(valves.GetPixel(128, 128)) && valves.GetPixel(40, 128).A == 0, Is.True);
+            string noValve = Uri.EscapeDataString(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("1:编号='V2'")));
+            using (Bitmap pipes = Image(map + "&layers=&layerDefs=" + noValve))
+                Assert.That(Enumerable.Range(120, 17).Any(x => Red(pipes.GetPixel(x, 128))) || !Blue(pipes.GetPixel(40, 128)), Is.False);
+            using (var response = Site.Send("GET", map + "&layers=&layerDefs=%25%25"))
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+        }
+
+        [Test]
+        public void AWmsMapIsDrawnForTheBoxTheCapabilitiesPublishInACoordinateSystem()
+        {
+            // The map's whole box, as the capabilities give it for the system, holds the valve in its middle.
+            foreach (string crs in new[] { "EPSG:3857", "EPSG:900915" })
+            {
+                XElement box = XDocument.Parse(Site.Get(Wms + "urban?service=WMS&request=GetCapabilities&version=1.3.0&crs=" + crs)).Root
+                    .Element(W + "Capability").Element(W + "Layer").Element(W + "BoundingBox");
+                Assert.That((string)box.Attribute("CRS"), Is.EqualTo(crs));
+                string bbox = string.Join(",", new[] { "minx", "miny", "maxx", "maxy" }.Select(a => (string)box.Attribute(a)));
+                using (Bitmap map = Image(GetMap(bbox, crs)))
+                    Assert.That(Enumerable.Range(120, 17).Any(x => Enumerable.Range(120, 17).Any(y => Red(map.GetPixel(x, y)))), Is.True, crs + " " + bbox);
+            }
         }
 
         [Test]
         public void AWmtsTileIsTheMapInTheTilesBoxAndALevelTheTilesLackIsRefused()
         {
             // Level 1 (2 metres a pixel), row 0, column 1: 509512,3320488 - 510024,3321000; the pipe at row 250 ends at column 244.
-            using (Bitmap tile = Image(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=1&TILEROW=0&TILECOL=1"))
+            using (Bitmap tile = Image(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=Blue&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=1&TILEROW=0&TILECOL=1"))
             {
                 Assert.That(Blue(tile.GetPixel(100, 250)), Is.True);
                 Assert.That(tile.GetPixel(250, 250).A, Is.EqualTo(0));
@@ -146,6 +193,16 @@ namespace CityInterface.Tests
             }
             Assert.That(Site.Get(Wmts + "urban?request=GetTile&SERVICE=WMTS&version=1.0.0&layer=urban&style=default&format=image/png&TILEMATRIXSET=urban&TILEMATRIX=5&TILEROW=0&TILECOL=0"),
                 Does.Contain("地图服务urban没有该级切片：5"));
+        }
+
+        [Test]
+        public void TheServicesSampleOperationsAnswerTheValueSentAndRefuseNoComposite()
+        {
+            Assert.That(XDocument.Parse(Site.Post(Wms.Replace("wmsserver.svc/", "wmsserver.svc/GetData"), "5")).Root.Value, Is.EqualTo("You entered: 5"));
+            XElement composite = XDocument.Parse(Site.Post("/rest/services/wmtsserver.svc/GetDataUsingDataContract", "{\"BoolValue\":true,\"StringValue\":\"Hi \"}")).Root;
+            Assert.That(composite.Elements().Single(e => e.Name.LocalName == "StringValue").Value, Is.EqualTo("Hi Suffix"));
+            using (var response = Site.Send("POST", "/rest/services/wmtsserver.svc/GetDataUsingDataContract", "null"))
+                Assert.That((int)response.StatusCode + " " + Site.Read(response), Does.StartWith("500").And.Contain("composite"));
         }
     }
 }

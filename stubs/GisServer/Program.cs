@@ -55,6 +55,9 @@ static class Program
         UserQueryOper.Register(Operations);
         CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
+        // The older services' plug-ins (issue 18): their edits, buffers and meter books, and their pipe network operations.
+        PlugOper.Register(Operations);
+        NetworkOper.Register(Operations);
         // 059's map service: feature queries by ids, statistics and device collections.
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);

@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 133's leak evacuation service (Services/Peldavia_MapGISCitySvr_Leak_SX/REST/Leak_SXREST.svc) through its plug-in (256's Leak_SX,
+    /// group "Leak_SX"): plans with their areas and key points kept, refused under a name held, changed and read; a task's sub-plan
+    /// read and its progress written.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class LeakSXTests
+    {
+        private const string Svc = "/Services/Peldavia_MapGISCitySvr_Leak_SX/REST/Leak_SXREST.svc/";
+
+        private static XElement Xml(string text)
+        {
+            try { return XElement.Parse(text); }
+            catch (System.Xml.XmlException) { throw new AssertionException(text); }
+        }
+
+        private static string Value(XElement e, string name)
+        {
+            return e.Descendants().First(c => c.Name.LocalName == name).Value;
+        }
+
+        private static string Form(params string[] pairs)
+        {
+            return string.Join("&", Enumerable.Range(0, pairs.Length / 2).Select(i => pairs[2 * i] + "=" + Uri.EscapeDataString(pairs[2 * i + 1])));
+        }
+
+        [Test]
+        public void PlanIsKeptOnceChangedAndReadWithItsAreasAndKeyPoints()
+        {
+            string plan = Form("PlanType", "0", "PlanName", "泄漏18甲", "PlanAddr", "东街", "UserName", "张三", "UserID", "18", "AreaRings", "1@1,2@2,3@1",
+                               "AreaType", "1", "AreaColor", "red", "PointList", "[{\"Position\":\"1,1\",\"Remark\":\"路口\"}]", "AllowSameName", "0");
+            XElement added = Xml(Site.Post(Svc + "InsertLeakPlan?f=xml", plan, "text/plain"));
+            Assert.That(Value(added, "IsSuccess"), Is.EqualTo("true"), Value(added, "Msg"));
+            string id = Value(added, "PlanID");
+            Assert.That(Value(Xml(Site.Post(Svc + "InsertLeakPlan?f=xml", plan, "text/plain")), "Msg"), Is.EqualTo("此计划名称已经存在，请更换名称！"));
+
+            XElement read = Xml(Site.Get(Svc + "GetLeakPlan?IDList=" + id));
+            Assert.That(Value(read, "Name") + " " + Value(read, "AreaRange") + " " + Value(read, "Remark"), Is.EqualTo("泄漏18甲 1@1,2@2,3@1 路口"));
+
+            string change = Form("PlanID", id, "PlanName", "泄漏18乙", "PlanAddr", "西街", "AreaID", "", "AreaRings", "5@5,6@6,7@5", "AreaType", "2",
+                                 "AreaColor", "blue", "PointList", "[]", "AllowSameName", "0");
+            Assert.That(Value(Xml(Site.Post(Svc + "UpdateLeakPlan?f=xml", change, "text/plain")), "IsSuccess"), Is.EqualTo("true"));
+            read = Xml(Site.Get(Svc + "GetLeakPlan?IDList=" + id));
+            Assert.That(Value(read, "Name") + " " + Value(read, "Position") + " " + Value(read, "AreaRange"), Is.EqualTo("泄漏18乙 西街 5@5,6@6,7@5"));
+            Assert.That(read.Descendants().Where(e => e.Name.LocalName == "PlanKeyPoints").Single().HasElements, Is.False);
+
+            XElement refused = Xml(Site.Get(Svc + "GetLeakPlan?IDList=1;drop"));
+            Assert.That(Value(refused, "IsSuccess") + " " + Value(refused, "Msg"), Is.EqualTo("false 参数格式有误"));
+        }
+
+        [Test]
+        public void TaskIsReadWithItsSubPlanAndItsProgressWritten()
+        {
+            int task = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SX_LEAK_TASK (Name, CaseNo, Depart, UserName, UserID, StartTime, EndTime, ArriveSum, TotalSum) " +
+                "VALUES (@p0, @p1, @p2, @p3, @p4, '2026-05-01', '2026-05-02', 0, 2); SELECT CAST(SCOPE_IDENTITY() AS int)", "疏散18", "LK18-1", "巡检班", "李四", "19"));
+            WorkflowData.Execute("INSERT INTO SX_LEAK_PLAN_SUB (TaskID, Name, Position, UserName, UserID, Advise1) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)", task, "疏散18", "北街", "李四", "19", "封路");
+            WorkflowData.Execute("INSERT INTO SX_LEAK_TASK_POINT (TaskID, Position, IsArrive) VALUES (@p0, '3,4', '0')", task);
+
+            XElement info = Xml(Site.Get(Svc + "GetLeakTaskInfo?TaskIDs=" + task));
+            Assert.That(Value(info, "IsSuccess"), Is.EqualTo("true"), Value(info, "Msg"));
+            Assert.That(Value(info, "CaseNO") + " " + Value(info, "StartTime") + " " + Value(info, "Advise") + " " + Value(info, "TotalSum"), Is.EqualTo("LK18-1 2026/05/01 封路 2"));
+            Assert.That(Value(Xml(Site.Get(Svc + "GetLeakSubPlan?TaskID=" + task)), "Position"), Is.EqualTo("北街"));
+
+            XElement written = Xml(Site.Post(Svc + "UpdateLeakTask?f=xml", Form("TaskChanges", "ID|" + task + "*ArriveSum|1"), "text/plain"));
+            Assert.That(Value(written, "IsSuccess"), Is.EqualTo("true"), Value(written, "Msg"));
+            Assert.That(WorkflowData.Scalar("SELECT ArriveSum FROM SX_LEAK_TASK WHERE ID = @p0", task), Is.EqualTo(1));
+            Assert.That(Value(Xml(Site.Post(Svc + "UpdateLeakTask?f=xml", Form("TaskChanges", "ID|" + task + "*Arrive Sum|1"), "text/plain")), "Msg"), Is.EqualTo("字段名有误"));
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 137's water cut-off service (Services/Peldavia_MapGISCitySvr_PipeApplication/REST/PipeApplicationREST.svc) through its plug-in
+    /// (263's PipeApplication, group "PipeApplication"): a cut-off reported with its area, read, changed and deleted; its reporter.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class PipeApplicationTests
+    {
+        private const string Svc = "/Services/Peldavia_MapGISCitySvr_PipeApplication/REST/PipeApplicationREST.svc/";
+
+        private static XElement Xml(string text)
+        {
+            try { return XElement.Parse(text); }
+            catch (System.Xml.XmlException) { throw new AssertionException(text); }
+        }
+
+        private static string Value(XElement e, string name)
+        {
+            return e.Descendants().First(c => c.Name.LocalName == name).Value;
+        }
+
+        private static string Form(params string[] pairs)
+        {
+            return string.Join("&", Enumerable.Range(0, pairs.Length / 2).Select(i => pairs[2 * i] + "=" + Uri.EscapeDataString(pairs[2 * i + 1])));
+        }
+
+        [Test]
+        public void CutOffIsReportedReadChangedAndDeleted()
+        {
+            int user = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p1); SELECT CAST(SCOPE_IDENTITY() AS int)", "停水18", "ts18"));
+            XElement added = Xml(Site.Post(Svc + "InsertWaterInfo?f=xml", Form("SubmiterID", user.ToString(), "PlanSTime", "2026-06-01 08:00:00", "EndTime", "2026-06-01 10:00:00",
+                "Comments", "换阀", "Maintainer", "王五", "AreaName", "停水区18", "AreaRange", "0,0,10,0,10,10", "AreaType", "1"), "text/plain"));
+            Assert.That(Value(added, "IsSuccess"), Is.EqualTo("true"), Value(added, "Msg"));
+            string id = Value(added, "ID"), area = Value(added, "AreaID");
+            Assert.That(Value(added, "TimeLength") + " " + Value(added, "SubmiterName"), Is.EqualTo("120 停水18"));
+
+            Func<string, XElement> update = inArea => Xml(Site.Post(Svc + "UpdateWaterInfo?f=xml", Form("SubmiterID", user.ToString(), "PlanSTime", "", "PlanETime", "", "Comments", "换阀并冲洗",
+                "Maintainer", "", "AreaName", "停水区18", "AreaRange", "0,0,20,0,20,20", "AreaType", "1", "SubmitTime", "", "STime", "", "ETime", "", "ID", id, "AreaID", inArea), "text/plain"));
+            Assert.That(Value(update("0"), "IsSuccess"), Is.EqualTo("false"), "no area 0");
+            XElement change = update(area);
+            Assert.That(Value(change, "IsSuccess"), Is.EqualTo("true"), Value(change, "Msg"));
+            XElement read = Xml(Site.Get(Svc + "GetWaterInfo?IDList=" + id + "&IsOnlyCur=false"));
+            Assert.That(Value(read, "Comments") + " " + Value(read, "AreaRange") + " " + Value(read, "Maintainer"), Is.EqualTo("换阀并冲洗 0,0,20,0,20,20 王五"));
+            Assert.That(Value(Xml(Site.Get(Svc + "GetUsersInfo?IDList=" + user)), "UserName"), Is.EqualTo("停水18"));
+
+            Assert.That(Value(Xml(Site.Get(Svc + "DeleteWaterInfo?IDList=" + id)), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Xml(Site.Get(Svc + "GetWaterInfo?IDList=" + id + "&IsOnlyCur=false")).Descendants().Any(e => e.Name.LocalName == "ID"), Is.False);
+        }
+    }
+}
