@@ -38,6 +38,10 @@ namespace Peldavia.MapGISCitySvr.OGC
         public int nDpi;
         public string strImgType;
         public string strThemeState;
+        // What 258's Map also sets for the mobile map with its labels: dynamic labels on (1) or off (0) and the
+        // annotation layers drawn.
+        public int bDynDispLabel;
+        public string strAnnotation;
     }
 
 }

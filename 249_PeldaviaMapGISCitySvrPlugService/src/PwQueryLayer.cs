@@ -41,6 +41,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public short nIndex;                           //位置集合序号
         public string strExtPara;                      // 扩充参数  矢量SQL主键
         public long nExtPara;                          // 扩充参数  矢量图 符号化信息 OracleEngine 的Areaid
+        // What 258's Map also sets on a layer query (048's and 109's copies of this class hold them): the fields to
+        // answer, the sort field and order (1 ascending, 0 descending) and the features asked for by id.
+        public string customfields;
+        public string strSort;
+        public short bSortType;
+        public string strFeatureIDs;
     }
 
 }

@@ -6,13 +6,11 @@ using System.Linq.Expressions;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
-using Peldavia.MapGISCitySvr.Lawer.Attend;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapgisK9.GisSever.Client;
 using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
-using Peldavia.MapGISCitySvr.Lawer.Operate;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -26,7 +24,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public SnapResult _MapIdentify(FILTER_CON filterCon)
         {
             //查询条件合法性判断
-            if (null == filterCon || filterCon.ConType != FILTER_CON.FilterConEnum.FilterConNormalCon.ToString())
+            if (null == filterCon || filterCon.ConType != FILTER_CON.FilterConEnum.IDENTIFY.ToString())
             {
                 // Only the normal condition type is accepted here. Any other ConType, or a null
                 // condition, is rejected before any server call.
@@ -195,7 +193,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         protected SnapResult _MapIdentifyPoint(FILTER_CON filterCon)
         {
             // 合法性检验
-            if (null == filterCon || filterCon.ConType != FILTER_CON.FilterConEnum.FilterConNormalCon.ToString())
+            if (null == filterCon || filterCon.ConType != FILTER_CON.FilterConEnum.IDENTIFY.ToString())
             {
                 throw new FaultException("查询条件非法");
             }

@@ -23,7 +23,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns>查询结果</returns>
         public FindResult _MapQueryLayer(FILTER_CON filterCon) {
             //判断当前查询条件
-            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.FLayerCon.ToString()) {
+            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.LAYERQUERY.ToString()) {
                 throw new FaultException("查询条件非法");
             }
             //根据服务名称、地图版本号取得地图配置对象
@@ -337,7 +337,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public ExportResult _QueryExportToExcel(FILTER_CON filterCon)
         {
             //判断当前查询条件
-            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.FLayerCon.ToString())
+            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.LAYERQUERY.ToString())
             {
                 throw new FaultException("查询条件非法");
             }

@@ -8,15 +8,12 @@ using System.Data;
 using System.Net;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Map;
-using Peldavia.MapGISCitySvr.Map.Search;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using System.ServiceModel;
-using Peldavia.MapGISCitySvr.Map.Operate;
 using Peldavia.MapGISCitySvr.Lawer;
 using ICSharpCode.SharpZipLib.Zip;
-using Peldavia.MapGISCitySvr.Map.Statistics;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {

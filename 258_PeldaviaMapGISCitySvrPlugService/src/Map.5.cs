@@ -124,7 +124,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             // Only attribute-type conditions are accepted; spatial limits come from GeomCon on the
             // same object.
-            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.ATTRIBUTE_CONDITION.ToString())
+            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.LAYERQUERY.ToString())
                 throw new FaultException("查询条件非法");
             MapInfo minfo = _GetMapInfo(filterCon.ServerName, "");
             if (minfo == null)

@@ -14,8 +14,8 @@ using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 using Peldavia.MapGISCitySvr.Map;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using PwMapDispOpr = Peldavia.MapGISCitySvr.OGC.PwMapDispOpr;
 using Maps = Peldavia.MapGISCitySvr.Lawer.Map;
-using Peldavia.MapGISCitySvr.Lawer.Base.GAServerClient;
 using Peldavia.MapgisK9.GisSever.Client;
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -31,7 +31,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             Maps.FindResult reFeaturesResult = new Maps.FindResult();
             try
             {
-                if (filterCon == null || filterCon.ConType != Maps.FILTER_CON.FilterConEnum.Layer.ToString())
+                if (filterCon == null || filterCon.ConType != Maps.FILTER_CON.FilterConEnum.LAYERQUERY.ToString())
                 {
                     throw new FaultException("查询条件非法");
                 }

@@ -345,7 +345,7 @@ namespace Peldavia.MapGISCitySvr.Map
             out bool bRapidOut,out string classificationField)
         {
             // Defaults apply to every key missing from the post. Note that f defaults to
-            // ExportEnum.Image and bRapidOut defaults to true, not false.
+            // ExportEnum.image and bRapidOut defaults to true, not false.
             geometryType = null;
             geometry = null;
             bboxSR = 0;
@@ -365,7 +365,7 @@ namespace Peldavia.MapGISCitySvr.Map
             screensize = null;
             imgsize = null;
             framevar = null;
-            f = ExportEnum.Image;
+            f = ExportEnum.image;
             limitPolygon = null;
             limitType = null;
             limitSR = 0;

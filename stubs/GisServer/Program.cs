@@ -58,6 +58,8 @@ static class Program
         // 059's map service: feature queries by ids, statistics and device collections.
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);
+        // 130's media files (314's media service).
+        MediaOper.Register(Operations);
 
         foreach (int port in ports)
         {

@@ -1,13 +1,14 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
     /// <summary>
     /// The picture helper that Media's mobile media query makes thumbnails with, which no part holds:
     /// it opens a picture (false while the file can't be read yet) and writes a copy reduced to fit
-    /// the given size as JPEG.
+    /// the given size as JPEG. The files are opened through System.IO, which finds this program's paths.
     /// </summary>
     public class ImageClass
     {
@@ -17,7 +18,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             try
             {
-                using (Image image = Image.FromFile(path))
+                using (FileStream file = File.OpenRead(path))
+                using (Image image = Image.FromStream(file))
                 {
                     srcImage = new Bitmap(image);
                 }
@@ -34,7 +36,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             double scale = Math.Min(1.0, Math.Min((double)width / srcImage.Width, (double)height / srcImage.Height));
             using (Bitmap reduced = new Bitmap(srcImage, Math.Max(1, (int)(srcImage.Width * scale)), Math.Max(1, (int)(srcImage.Height * scale))))
             {
-                reduced.Save(path, ImageFormat.Jpeg);
+                using (FileStream file = File.Create(path))
+                {
+                    reduced.Save(file, ImageFormat.Jpeg);
+                }
             }
         }
     }

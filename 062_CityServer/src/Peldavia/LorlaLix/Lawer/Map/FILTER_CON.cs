@@ -171,6 +171,12 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
         }
 
         /// <summary>
+        /// Whether a query answers the features' whole geometry (1) or not (0): what 258's map plug-in hands the GIS
+        /// server (its rcdFlg).
+        /// </summary>
+        public short bRcdFlg { get; set; } = 1;
+
+        /// <summary>
         /// This is sent as the enum name. The setter is case-sensitive and throws on an unknown
         /// name, so "identify" fails where "IDENTIFY" works.
         /// </summary>
