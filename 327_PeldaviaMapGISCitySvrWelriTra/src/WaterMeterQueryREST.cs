@@ -20,6 +20,7 @@ using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 
 namespace Peldavia.MapGISCitySvr.WelriTra
 {
+#if WELRITRA_CONTRACT_COPY // a copy of IWaterMeterQueryREST.cs's contract (without its URLs): that file's is built
     /// <summary>
     /// Contract for the meter-book, connection-point and meter-tree lookups. Every query method
     /// answers with JSON and reports failure through the success flag and msg of its result, not
@@ -105,6 +106,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         ExportResult ExportSubMeter2(string meterId);
         AuxDataResult ExportAuxDataSX(Stream stream);
     }
+#endif
 
     /// <summary>
     /// Calls can run at the same time because ConcurrencyMode is Multiple. This is possible because
@@ -1872,10 +1874,11 @@ namespace Peldavia.MapGISCitySvr.WelriTra
                 foreach (DataRow dr in dt.Rows)
                 {
                     var r = new MeterRow();
-                    r.id = Convert.ToString(dr[0]);
-                    r.x = Convert.ToDouble(dr[1]);
-                    r.y = Convert.ToDouble(dr[2]);
-                    r.oid = Convert.ToInt64(dr[3]);
+                    // RowNumber comes first: the four fixed columns are 1 to 4.
+                    r.id = Convert.ToString(dr[1]);
+                    r.x = Convert.ToDouble(dr[2]);
+                    r.y = Convert.ToDouble(dr[3]);
+                    r.oid = Convert.ToInt64(dr[4]);
                     r.attributes = new List<string>();
                     for (int i = 5; i < dr.ItemArray.Length; i++)
                     {
