@@ -252,6 +252,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ARolesUsersAreListedByTheRolesName()
+        {
+            JObject users = Get("GetRoleInfo?role=" + Q("受理岗"));
+            Assert.That(users["getMe"].Select(u => (string)u["用户ID"] + (string)u["用户名"]), Is.EqualTo(new[] { WorkflowData.UserA + "测试甲" }), users.ToString());
+            Assert.That((string)Get("GetRoleInfo?role=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);

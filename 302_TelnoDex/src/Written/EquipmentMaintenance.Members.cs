@@ -417,7 +417,27 @@ namespace TelnoDex
         }
         public List<string> GetMaintenanceFeedBackInfoList(string userID, string bizName, string feedBackType, string bizFeedBackTable, string taskCode, string sysType, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceFeedBackInfoList");
         public List<string> GetMaintenanceMaterialUserList(string userID, string bizName, string taskCode, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetMaintenanceMaterialUserList");
-        public List<UserInfo> GetRoleInfo(string role, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetRoleInfo");
+        public List<UserInfo> GetRoleInfo(string role, out string statusCode, out string errMsg)
+        {
+            // The users of a role (a FLOW_GROUPS group of type 2, by its name, as the patrol person list
+            // finds a role's users).
+            statusCode = "0000";
+            if (string.IsNullOrWhiteSpace(role))
+            {
+                statusCode = "1001";
+                errMsg = "角色名称不能为空";
+                return new List<UserInfo>();
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(@"select distinct u.用户ID, u.名称 from FLOW_USERS u
+                join FLOW_USER_ROLE r on r.用户ID = u.用户ID join FLOW_GROUPS g on g.机构ID = r.机构ID
+                where g.类型 = 2 and g.名称 = @Role order by u.用户ID", out errMsg, DbParam.New("Role", role));
+            if (dt == null)
+            {
+                statusCode = "1002";
+                return new List<UserInfo>();
+            }
+            return dt.Rows.Cast<DataRow>().Select(r => new UserInfo { 用户ID = DBTool.ToString(r["用户ID"]), 用户名 = DBTool.ToString(r["名称"]) }).ToList();
+        }
         /// <summary>
         /// The form of a table's record: the fields' groups, and the values of the record whose keyField
         /// has keyValue (empty values when no key is given or no record has it).
