@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using NUnit.Framework;
 
@@ -20,13 +21,28 @@ namespace CityInterface.Tests
 
         public readonly string Name;
 
-        public OldMapService(string map = "sample")
+        public OldMapService(string map = "sample") : this("old" + Guid.NewGuid().ToString("N").Substring(0, 6), map)
         {
-            Name = "old" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        }
+
+        public OldMapService(string name, string map)
+        {
+            Name = name;
             GisMaps.Put(map);
             oldConfig = File.ReadAllText(Path.Combine(Servers, "ServiceConfig.xml"));
-            StringAssert.Contains("\"success\":true", Site.Get(Oms + "D_PublicVectorService?GISServerIP=127.0.0.1&GISServerPort=8130&projectName=" + map + "&serviceName=" + Name + "&description=t"));
-            StringAssert.Contains("\"success\":true", Site.Get(Oms + "I_RefreshMapServiceCache"));
+            try
+            {
+                StringAssert.Contains("\"success\":true", Site.Get(Oms + "D_PublicVectorService?GISServerIP=127.0.0.1&GISServerPort=8130&projectName=" + map + "&serviceName=" + Name + "&description=t"));
+                StringAssert.Contains("\"success\":true", Site.Get(Oms + "I_RefreshMapServiceCache"));
+                // The Lawer reads the configuration again once it has changed (a cache dependency on the file).
+                for (int i = 0; i < 50 && Site.Get("/Services/Peldavia_MapGISCitySvr_Tile/REST/TileREST.svc/" + Name + "/MapServer/").Contains("无效"); i++)
+                    Thread.Sleep(200);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
