@@ -241,6 +241,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheLeakEventTypesAreTheDistinctValuesOfTheFieldAsked()
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态) VALUES ('TD-LK-1', @p0, N'TD泄漏'), ('TD-LK-2', @p0, N'TD泄漏')", EventName);
+            JObject types = Get("GetLeakEventTypeList?tableName=" + EventTable + "&typeField=" + Q("事件状态"));
+            Assert.That(types["getMe"].Select(t => (string)t).Count(t => t == "TD泄漏"), Is.EqualTo(1), types.ToString());
+
+            JObject refused = Get("GetLeakEventTypeList?tableName=TD_无此表&typeField=" + Q("事件状态"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -361,6 +372,45 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void StationTasksAreCountedByStateUnderTheStationsAndPeriodsAsked()
+        {
+            const string care = "TD场站养护";
+            string[] tables = { "TD_场站表", "TD_场站设备表", "TD_场站台账表", "TD_场站任务表" };
+            try
+            {
+                WorkflowData.Execute("CREATE TABLE TD_场站表 (ID int IDENTITY(1,1) PRIMARY KEY, 名称 nvarchar(50), 设备类型 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站设备表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 名称 nvarchar(50), 编号 varchar(50), 设备类型 nvarchar(50), 部件名称 nvarchar(50), 部件类型 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站台账表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 设备类型 nvarchar(50), 养护内容 nvarchar(50), 养护周期 nvarchar(20), 业务名称 nvarchar(50))");
+                WorkflowData.Execute("CREATE TABLE TD_场站任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备ID int, 任务编号 varchar(50), 审核状态 nvarchar(20), 是否存在 int, 开始时间 datetime, 任务养护人 nvarchar(50))");
+                WorkflowData.Execute("INSERT INTO 设备关系配置表 (业务类型, 级别, 设备台账表) VALUES (@p0, 1, 'TD_场站表'), (@p0, 2, 'TD_场站设备表')", care);
+                WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 任务显示字段集) VALUES (@p0, 'TD_场站台账表', 'TD_场站任务表', N'任务编号')", care);
+                WorkflowData.Execute("INSERT INTO TD_场站表 (名称, 设备类型) VALUES (N'TD一号站', N'门站'), (N'TD二号站', N'调压站')");
+                WorkflowData.Execute("INSERT INTO TD_场站设备表 (PID, 名称, 设备类型) VALUES (1, N'一号调压器', N'调压器'), (2, N'二号调压器', N'调压器')");
+                WorkflowData.Execute("INSERT INTO TD_场站台账表 (PID, 设备类型, 养护内容, 养护周期, 业务名称) VALUES (1, N'调压器', N'检查', N'月', @p0), (2, N'调压器', N'检查', N'季', @p0)", care);
+                WorkflowData.Execute("INSERT INTO TD_场站任务表 (设备ID, 任务编号, 审核状态, 是否存在) VALUES (1, 'TDS-1', N'已分派', 1), (1, 'TDS-2', N'已完成', 1), (2, 'TDS-3', N'已分派', 1), (2, 'TDS-4', N'已分派', 0)");
+                string query = "GetStationTaskBoxStateNum?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=&pageIndex=&sortFields=&direction=&bizName=" + Q(care) + "&equipmentType=&partType=&dateFrom=&dateTo=&station=&checkState=&stationName=";
+
+                JObject gate = Get(query + "&stationType=" + Q("门站") + "&periodTypes=");
+                var gateStates = gate["getMe"].GroupBy(c => (string)c["Status"]).ToDictionary(g => g.Key, g => (int)g.First()["Num"]);
+                Assert.That(new[] { gateStates["已分派"], gateStates["已完成"] }, Is.EqualTo(new[] { 1, 1 }), gate.ToString());
+                JObject quarterly = Get(query + "&stationType=&periodTypes=" + Q("季"));
+                Assert.That((int)quarterly["getMe"].First(c => (string)c["Status"] == "已分派")["Num"], Is.EqualTo(1), "the removed task is not counted: " + quarterly);
+
+                JObject refused = Get(query.Replace(Q(care), "") + "&stationType=&periodTypes=");
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+                }
+                WorkflowData.Execute("DELETE FROM 设备关系配置表 WHERE 业务类型 = @p0", care);
+                WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", care);
+            }
+        }
+
+        [Test]
         public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
         {
             CareConfiguration();
@@ -383,6 +433,12 @@ namespace CityInterface.Tests
             JObject listed = Get("GetFeedbackTableListDetail?bizName=" + Q(Care) + "&caseNo=&projectNo=&eventCode=");
             Assert.That(listed["getMe"].Select(m => m["Values"].Single(v => (string)v["FieldName"] == "检查结果")["FieldValue"].ToString()), Does.Contain("正常"), "the business's feedback records: " + listed);
             Assert.That((string)Get("GetFeedbackTableListDetail?bizName=&caseNo=&projectNo=&eventCode=")["say"]["statusCode"], Is.EqualTo("2001"));
+
+            JObject sheet = Get("GetMaintenanceFeedBackInformation?userID=&bizTaskTable=" + TaskTable + "&bizFeedBackTable=" + FeedbackTable + "&taskCode=TDT-2&bizName=" + Q(Care) + "&feedBackType=");
+            JToken sheetForm = sheet["getMe"][0]["TableMetaDatas"][0]["FlowNodeMeta"];
+            Assert.That(sheetForm["Values"].Single(v => (string)v["FieldName"] == "检查结果")["FieldValue"].ToString(), Is.EqualTo("正常"), sheet.ToString());
+            Assert.That(sheetForm["Groups"].SelectMany(g => g["Schema"]).Select(f => (int)f["ReadOnly"]), Has.All.EqualTo(1), "the feedback sheet is only seen");
+            Assert.That((string)Get("GetMaintenanceFeedBackInformation?userID=&bizTaskTable=&bizFeedBackTable=&taskCode=&bizName=" + Q(Care) + "&feedBackType=")["say"]["statusCode"], Is.EqualTo("2001"));
 
             JObject refused = Get("GetFeedbackTableSchema?bizName=" + Q("TD未配置养护") + "&taskCode=TDT-1&feedbackType=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"));

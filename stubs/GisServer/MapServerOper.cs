@@ -25,6 +25,9 @@ static class MapServerOper
         operations["GVP_MapServer.GetMapByCon"] = Draw;
         operations["GVP_MapServer.GetMapEx"] = Draw;
         operations["GVP_MapServer.GetDynamicAnnotationMapEx"] = request => Draw(request, true);
+        // 148's WMS: the map's layers (the count, '#', a Layer row each: LayerID, LayerName, GeomType).
+        operations["GVP_MapServer.GetMapLayerLst"] = request => MapDocument.Use(request, false, map =>
+            map.layers.Count + "#" + string.Concat(map.layers.Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("GeomType", l.GeomType) }))));
         operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
     }
 

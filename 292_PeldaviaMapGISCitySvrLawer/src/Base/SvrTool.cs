@@ -99,7 +99,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
     /// <returns>返回一个新的缓存表</returns>
     public static dicName Refresh()
     {
-      HttpRuntime.Cache.Add("SvrInfoCacheObject", new Object(), new CacheDependency(ServerCfgPath),
+      // Its own cache key: 062's copy of this class (CityServer.OMS.SvrTool) keeps its cache under "SvrInfoCacheObject" in the same
+      // application, and Cache.Add leaves the first entry of a key in place, so this one's refresh would never be registered.
+      HttpRuntime.Cache.Add("SvrInfoCacheObject.Lawer", new Object(), new CacheDependency(ServerCfgPath),
           System.Web.Caching.Cache.NoAbsoluteExpiration, System.Web.Caching.Cache.NoSlidingExpiration,
           CacheItemPriority.NotRemovable,
           new CacheItemRemovedCallback(onRemove));
@@ -204,7 +206,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
       {
         throw new System.ServiceModel.FaultException("数据配置清单无法打开,原因可能是:" + ex.Message);
       }
-      _DicNameCache = new dicName();
+      // Filled apart and then put in place: a request meanwhile reads the whole former list, and two refreshes do not fill one list.
+      dicName dicNames = new dicName();
       var Servers = xdoc.Root.Elements("Server");
       foreach (var server in Servers)
       {
@@ -235,7 +238,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         else
         {
           //加入到缓存中
-          _DicNameCache.SvrInfo.Add(svrinfo.ServiceName, svrinfo);
+          dicNames.SvrInfo.Add(svrinfo.ServiceName, svrinfo);
           XmlDocument xmlDoc = new XmlDocument();
           xmlDoc.XmlResolver = null;
           try
@@ -253,16 +256,22 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
           {
             continue;
           }
-          _DicNameCache.MapInfo.Add(svrinfo.ServiceName, mapInfo);
+          dicNames.MapInfo.Add(svrinfo.ServiceName, mapInfo);
         }
       }
+      _DicNameCache = dicNames;
     }
 
 
     private static void onRemove(string key, object value, CacheItemRemovedReason reason)
     {
-
-      _DicNameCache = Refresh();
+      // Mono calls this while its cache holds its write lock, which Refresh's Cache.Add takes again: so the refresh runs after the
+      // callback; and as the cache passes over a callback's exception, a list that cannot be read leaves the one the services have.
+      System.Threading.ThreadPool.QueueUserWorkItem(state =>
+      {
+        try { _DicNameCache = Refresh(); }
+        catch (System.Exception) { }
+      });
     }
     /// <summary>
     /// 亲求的服务名是否有效
