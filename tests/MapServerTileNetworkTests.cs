@@ -99,5 +99,37 @@ namespace CityInterface.Tests
             Assert.That((bool)apart["isConnected"], Is.False);
             Assert.That(Site.Get(Service + "waternet/queryFollowLine?" + asked + "0,-200,400"), Is.Empty);
         }
+    
+
+        /// <summary>On the map highfloor published for the older services too (its water meters M101, M102 in layer 2 水表).</summary>
+        [Test]
+        public void UploadedFilesBecomeTheMediaFilesOfTheFeatureTheFieldNamesAndAnUnknownOneIsRefused()
+        {
+            string root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            string name = "mapservermedia" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".jpg";
+            string file = Path.Combine(root, "BufFile", "OutFiles", "UpLoadFiles", name);
+            using (var map = new OldMapService("highfloor"))
+            {
+                try
+                {
+                    // Written by the shell: under MONO_IOMAP a new file may go into buffile/, which the tree holds too.
+                    using (var write = System.Diagnostics.Process.Start("sh", "-c 'mkdir -p \"$(dirname \"$0\")\" && printf JPEG > \"$0\"' '" + file + "'"))
+                        write.WaitForExit();
+                    string upload = Service + map.Name + "/UpLoadMediaFile?layerName=" + Q("水表") + "&fldName=" + Q("编号") + "&path=" + name + "&uploader=" + Q("测试") + "&elemGuid=";
+                    JObject status = JObject.Parse(Site.Get(upload + "M102"));
+                    Assert.That((string)status["statusCode"], Is.EqualTo("0000"), (string)status["errMsg"]);
+                    JArray meters = (JArray)JObject.Parse(GisMaps.Read("highfloor"))["layers"].First(l => (string)l["name"] == "水表")["features"];
+                    Assert.That(meters.Where(f => (int?)f["mediaFlag"] == 1).Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "M102" }));
+                    JObject unknown = JObject.Parse(Site.Get(upload + "M109"));
+                    Assert.That((string)unknown["statusCode"], Is.EqualTo("1002"));
+                    Assert.That((string)unknown["errMsg"], Does.Contain("ErrFeatureNotExist"));
+                    Assert.That((string)JObject.Parse(Site.Get(upload.Replace(name, "none" + name) + "M101"))["statusCode"], Is.EqualTo("1001"));
+                }
+                finally
+                {
+                    if (File.Exists(file)) File.Delete(file);
+                }
+            }
+        }
     }
 }

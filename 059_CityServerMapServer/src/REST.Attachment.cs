@@ -53,5 +53,21 @@ namespace CityServer.MapServer
         {
             return GetAttachment(mapServerName, layerId, objectId, attachmentId);
         }
+
+        /// <summary>
+        /// The files uploaded before (path: comma-separated, under the upload folder OutFiles\UpLoadFiles) taken
+        /// in as the media files of the feature of the layer whose relation field (fldName) holds elemGuid, by
+        /// the media service (314) on the GIS server; this server named by the address the request came to.
+        /// </summary>
+        public Status UpLoadMediaFile(string mapServerName, string layerName, string fldName, string elemGuid, string path, string uploader)
+        {
+            Peldavia.MapGISCitySvr.Media.UpLoadResultInfo result = new Peldavia.MapGISCitySvr.Media.MediaREST().UpLoadMobileMediaFile(mapServerName, layerName, fldName, elemGuid,
+                WebOperationContext.Current.IncomingRequest.UriTemplateMatch.BaseUri.Host, path, uploader);
+            if (result == null)
+                return new Status("1001", "没有找到要上传的媒体文件：" + path);
+            if (result.m_strToGISServerSuccess != "true")
+                return new Status("1002", result.m_strToGISServerMsgInfo);
+            return new Status { info = result.m_strToGISServerMsgInfo };
+        }
     }
 }

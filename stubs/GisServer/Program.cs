@@ -61,6 +61,8 @@ static class Program
         // 059's map service: feature queries by ids, statistics and device collections.
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);
+        // 059's media files sent from the mobile side.
+        MobileMediaOper.Register(Operations);
 
         foreach (int port in ports)
         {
