@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Xml.Linq;
 using NUnit.Framework;
@@ -47,6 +48,35 @@ namespace CityInterface.Tests
                 Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM METER_PROJECT WHERE 名称 = @p0", name + "x"), Is.EqualTo(0));
                 Assert.That(Value(Post(map.Name + "/WaterAnalysis/EditMeterProject", "Name=y"), "Msg"), Is.EqualTo("参数ID不能为空"));
                 WorkflowData.Execute("DELETE FROM METER_PROJECT WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
+        public void WaterUsersAreFoundByTheirIdsAndWhetherTheyAreBoundPaged()
+        {
+            string user = "w" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 用户名, 图层名, 设备编号) VALUES (@p0, N'甲', N'水表', 'S1'), (@p1, N'乙', N'水表', 'S2'), (@p2, N'丙', '', '')",
+                user + "1", user + "2", user + "3");
+            try
+            {
+                using (var map = new OldMapService())
+                {
+                    Func<string, XElement> query = form => Post(map.Name + "/WaterAnalysis/QueryUserInfo", "UserID=" + user + "&OrderBy=" + Uri.EscapeDataString("用户号")
+                        + "&SortType=desc&" + form);
+                    Func<XElement, string[]> ids = reply => reply.Descendants().Where(e => e.Name.LocalName == "KeyValueOfstringstring" && Value(e, "Key") == "用户号")
+                        .Select(e => Value(e, "Value")).ToArray();
+                    Assert.That(ids(query("IsBinded=true&Paging=")), Is.EqualTo(new[] { user + "2", user + "1" }));
+                    Assert.That(ids(query("IsBinded=false&Paging=")), Is.EqualTo(new[] { user + "3" }));
+
+                    XElement page = query("IsBinded=&Paging=top:2");
+                    Assert.That(Value(page, "RcdNum"), Is.EqualTo("3"));
+                    Assert.That(ids(page), Is.EqualTo(new[] { user + "3", user + "2" }));
+                    Assert.That(Value(query("IsBinded=&Paging=page2"), "Msg"), Does.StartWith("分页参数不正确"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0", user + "%");
             }
         }
 
