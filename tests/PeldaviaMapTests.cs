@@ -8,8 +8,9 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 313's map service (Services/Peldavia_MapGISCitySvr_Map/REST/MapREST.svc) through 258's plug-in: a map service's
-    /// information trimmed to the layers a user may see (userlayerpurview), its layers' features queried on the GIS server
-    /// stand-in, and the query conditions kept for a layer and user (ConfCenter/CityInterface/Conf/CityInterface).
+    /// information trimmed to the layers a user may see (userlayerpurview), its layers' features queried and changed and
+    /// the map drawn on the GIS server stand-in, and the query conditions kept for a layer and user
+    /// (ConfCenter/CityInterface/Conf/CityInterface).
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class PeldaviaMapTests
@@ -73,6 +74,25 @@ namespace CityInterface.Tests
             {
                 if (!logged && File.Exists(log)) File.Delete(log);
             }
+        }
+
+        [Test]
+        public void AFeaturesAttributeIsChangedAndTheMapIsDrawn()
+        {
+            using (var map = new OldMapService())
+            {
+                string changed = Site.Get(Svc + map.Name + "/MapServer/ModifyAtt?layerid=0&tag=1&fieldkey=" + Q("编号") + "&fieldvalue=V9&f=json");
+                Assert.That(Values(changed, "ModifyAttResult", "Success"), Is.EqualTo(new[] { "true" }));
+                Assert.That(Values(Query(map.Name, "", "", "编号='V9'"), "geometry", "x"), Is.EqualTo(new[] { "100" }));
+                Assert.That(Values(Site.Get(Svc + map.Name + "/MapServer/ModifyAtt?layerid=0&tag=1&fieldkey=nosuch&fieldvalue=V9&f=json"), "ModifyAttResult", "Message"),
+                    Is.EqualTo(new[] { "属性信息更新失败,请检查数据再试" }));
+
+                byte[] png = Site.GetBytes(Svc + map.Name + "/MapServer/export?bbox=0,0,500,500&bboxSR=1&layers=&layerdefs=&size=200,150&imageSR=1&format=png&transparent=false&dpi=96&f=image"
+                    + "&limitPolygon=&limitType=&limitSR=0&themeState=");
+                using (var image = System.Drawing.Image.FromStream(new MemoryStream(png)))
+                    Assert.That(image.Width + "x" + image.Height, Is.EqualTo("200x150"));
+            }
+            Assert.That(Site.Get(Svc + "nosuchmap/MapServer/ModifyAtt?layerid=0&tag=1&fieldkey=a&fieldvalue=b&f=json"), Is.EqualTo("服务名nosuchmap无效"));
         }
 
         [Test]
