@@ -20,8 +20,6 @@ using Tools = Peldavia.MapGISCitySvr.Lawer.Base.Tools;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
-    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
-    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
     public class SmallProjectBox : ISmallProjectBoxFactory
     {
         #region ICloneable 成员
@@ -96,7 +94,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// Flattens every coordinate of every ring into one comma-separated list and returns the
         /// wkid separately. Rings [[[1,2],[3,4]]] give "1,2,3,4".
         /// </summary>
-        private void getGeometryStr(Geometry geo, out string geoStr, out int ins)
+        private void getGeometryStr(Lawer.Base.Geometry geo, out string geoStr, out int ins)
         {
             var strGeoJson = "";
             strGeoJson = Tools.ToJsJson(geo);

@@ -128,7 +128,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 findResult.geometryType = GeometryTypeEnum.Point.ToString();
                                 break;
                             case "线":
-                                findResult.geometryType = GeometryTypeEnum.Line.ToString();
+                                findResult.geometryType = GeometryTypeEnum.Polyline.ToString();
                                 break;
                             case "面":
                                 findResult.geometryType = GeometryTypeEnum.Polygon.ToString();

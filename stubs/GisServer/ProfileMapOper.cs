@@ -11,7 +11,7 @@
 // - TotalPatrolPipeLen: the length of the layer's pipes in the region and of those patrolled between the
 //   two dates, "total,done";
 // - ConnectionJudge, ConnectionJudgeNew: the shortest way through the pipes between the pipes picked at
-//   two points, or between two features;
+//   two points, or between two features (for the GP service and for the older services' 250);
 // - ProfileMapAnly: the cross section of the pipes a line cuts (or of the pipes named) and its drawing.
 using System.Xml.Linq;
 
@@ -130,8 +130,10 @@ static class ProfileMapOper
         return MapDocument.Use(request, false, map =>
         {
             var network = new PipeNetwork(map);
-            var first = Picked(network, request, "pntDot1", "dRect1");
-            var second = Picked(network, request, "pntDot2", "dRect2");
+            // The GP service's client names its points pntDot1 and pntDot2, the older services' (250's) pntDot0 and pntDot1.
+            bool older = !request.Has("pntDot2");
+            var first = Picked(network, request, older ? "pntDot0" : "pntDot1", "dRect1");
+            var second = Picked(network, request, older ? "pntDot1" : "pntDot2", "dRect2");
             if (first == null || second == null) throw new GisError("ErrNoPipe", "检索点附近没有管段");
             var path = Connect(network, first.Layer, first.Feature, second.Layer, second.Feature);
             if (path == null) return "false##" + first.Layer.name + "#";
@@ -140,7 +142,11 @@ static class ProfileMapOper
         });
     }
 
-    /// <summary>The way between two features (nBeginLayerID/nBeginOID, nEndLayerID/nEndOID): the rows of its pipes, nothing when they are not connected.</summary>
+    /// <summary>
+    /// The way between two features (nBeginLayerID/nBeginOID, nEndLayerID/nEndOID): the rows of its pipes, nothing when they are
+    /// not connected. The older services' client (298's, for 250), which sends no IP of its caller, reads "true#" or "false#" before
+    /// the rows, and the rows under one root.
+    /// </summary>
     static string ConnectionJudgeNew(Request request)
     {
         return MapDocument.Use(request, false, map =>
@@ -148,7 +154,8 @@ static class ProfileMapOper
             var network = new PipeNetwork(map);
             Layer layer0 = map.LayerById(request.Long("nBeginLayerID")), layer1 = map.LayerById(request.Long("nEndLayerID"));
             var path = Connect(network, layer0, layer0.Feature(request.Long("nBeginOID")), layer1, layer1.Feature(request.Long("nEndOID")));
-            return path == null ? "" : string.Concat(path.Select(p => PipeNetwork.Row("xmlRltStr", p.Layer, p.Feature)));
+            string rows = path == null ? "" : string.Concat(path.Select(p => PipeNetwork.Row("xmlRltStr", p.Layer, p.Feature)));
+            return request.Has("IP") ? rows : (path != null ? "true" : "false") + "#<xmlDocument>" + rows + "</xmlDocument>";
         });
     }
 
