@@ -8,7 +8,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 133's leak evacuation service (Services/Peldavia_MapGISCitySvr_Leak_SX/REST/Leak_SXREST.svc) through its plug-in (256's Leak_SX,
     /// group "Leak_SX"): plans with their areas and key points kept, refused under a name held, changed and read; a task's sub-plan
-    /// read and its progress written.
+    /// read and changed, and its progress written.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class LeakSXTests
@@ -66,12 +66,32 @@ namespace CityInterface.Tests
             XElement info = Xml(Site.Get(Svc + "GetLeakTaskInfo?TaskIDs=" + task));
             Assert.That(Value(info, "IsSuccess"), Is.EqualTo("true"), Value(info, "Msg"));
             Assert.That(Value(info, "CaseNO") + " " + Value(info, "StartTime") + " " + Value(info, "Advise") + " " + Value(info, "TotalSum"), Is.EqualTo("LK18-1 2026/05/01 封路 2"));
-            Assert.That(Value(Xml(Site.Get(Svc + "GetLeakSubPlan?TaskID=" + task)), "Position"), Is.EqualTo("北街"));
+            XElement sub = Xml(Site.Get(Svc + "GetLeakSubPlan?TaskID=" + task));
+            Assert.That(Value(sub, "Position"), Is.EqualTo("北街"));
+            string subPlan = Value(sub.Descendants().First(e => e.Name.LocalName == "LeakPlanBase"), "ID");
+            Func<string, string, XElement> changeSub = (rings, types) => Xml(Site.Post(Svc + "UpdateLeakSubPlan?f=xml", Form("PlanID", subPlan, "PlanAdvise", "绕行",
+                "PlanAddr", "北街", "AreaID", "", "AreaRings", rings, "AreaType", types, "AreaColor", "red|blue"), "text/plain"));
+            Assert.That(Value(changeSub("1@1,2@2,3@1|5@5,6@6,7@5", "1"), "Msg"), Is.EqualTo("区域信息格式有误！"));
+            Assert.That(Value(changeSub("1@1,2@2,3@1|5@5,6@6,7@5", "1|2"), "IsSuccess"), Is.EqualTo("true"));
+            sub = Xml(Site.Get(Svc + "GetLeakSubPlan?TaskID=" + task));
+            Assert.That(Value(sub, "Advise") + " " + string.Join(" ", sub.Descendants().Where(e => e.Name.LocalName == "AreaRange").Select(e => e.Value)),
+                        Is.EqualTo("绕行 1@1,2@2,3@1 5@5,6@6,7@5"));
 
             XElement written = Xml(Site.Post(Svc + "UpdateLeakTask?f=xml", Form("TaskChanges", "ID|" + task + "*ArriveSum|1"), "text/plain"));
             Assert.That(Value(written, "IsSuccess"), Is.EqualTo("true"), Value(written, "Msg"));
             Assert.That(WorkflowData.Scalar("SELECT ArriveSum FROM SX_LEAK_TASK WHERE ID = @p0", task), Is.EqualTo(1));
             Assert.That(Value(Xml(Site.Post(Svc + "UpdateLeakTask?f=xml", Form("TaskChanges", "ID|" + task + "*Arrive Sum|1"), "text/plain")), "Msg"), Is.EqualTo("字段名有误"));
+        }
+
+        [Test]
+        public void LeakCaseIsCreatedOnItsFlowByThoseWhoMayStartIt()
+        {
+            WorkflowData.EnsureFlow();
+            string made = XElement.Parse(Site.Get(Svc + "WFCreateCase?flowName=" + Uri.EscapeDataString("测试流程") + "&userID=" + WorkflowData.UserA + "&caseName=" + Uri.EscapeDataString("泄漏18"))).Value;
+            Assert.That(made, Is.Not.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", made), Is.EqualTo(1), "the case handed on to its second step");
+            Assert.That(XElement.Parse(Site.Get(Svc + "WFCreateCase?flowName=" + Uri.EscapeDataString("测试流程") + "&userID=" + WorkflowData.UserB + "&caseName=x")).Value, Is.Empty,
+                        "the second step's user may not start a case");
         }
     }
 }
