@@ -252,6 +252,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ARolesUsersAreListedByTheRolesName()
+        {
+            JObject users = Get("GetRoleInfo?role=" + Q("受理岗"));
+            Assert.That(users["getMe"].Select(u => (string)u["用户ID"] + (string)u["用户名"]), Is.EqualTo(new[] { WorkflowData.UserA + "测试甲" }), users.ToString());
+            Assert.That((string)Get("GetRoleInfo?role=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ProjectFlowDataGivesEachNodesFilledFieldsAndFiles()
         {
             string caseNo = "TD-PM-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -395,6 +403,15 @@ namespace CityInterface.Tests
                 Assert.That(new[] { gateStates["已分派"], gateStates["已完成"] }, Is.EqualTo(new[] { 1, 1 }), gate.ToString());
                 JObject quarterly = Get(query + "&stationType=&periodTypes=" + Q("季"));
                 Assert.That((int)quarterly["getMe"].First(c => (string)c["Status"] == "已分派")["Num"], Is.EqualTo(1), "the removed task is not counted: " + quarterly);
+
+                JObject list = Get("GetStationMaintenanceScheduleTasks?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=10&pageIndex=1&sortFields=" + Q("任务编号") + "&direction=asc&bizName=" + Q(care) +
+                    "&stationType=&equipmentType=&partType=&deviceID=&dateFrom=&dateTo=&station=&checkState=" + Q("已分派") + "&feedBackState=&stationName=&periodTypes=");
+                Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), list.ToString());
+                Assert.That(list["getMe"].Select(t => (string)t["TaskCode"] + "@" + (string)t["WebRow"].Single(c => (string)c["FieldName"] == "场站名称")["FieldValue"]), Is.EqualTo(new[] { "TDS-1@TD一号站", "TDS-3@TD二号站" }));
+
+                JObject export = Get("stationMaintenanceScheduleTasksExport?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=&pageIndex=&sortFields=&direction=&bizName=" + Q(care) +
+                    "&stationType=&equipmentType=&partType=&deviceID=&dateFrom=&dateTo=&station=&checkState=" + Q("已分派") + "&feedBackState=&stationName=&periodTypes=");
+                Assert.That((string)export["getMe"][0], Does.EndWith(".xlsx"), export.ToString());
 
                 JObject refused = Get(query.Replace(Q(care), "") + "&stationType=&periodTypes=");
                 Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
