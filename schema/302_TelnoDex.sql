@@ -51,3 +51,19 @@ CREATE TABLE CIV_PATROL_ATT_REPORT (
     更新状态 varchar(50),
     更新时间 datetime
 );
+
+-- The maintenance areas of a business (EquipmentMaintenance's area names of a business and of a station,
+-- the station of an area; 181's plans write them): the stations an area belongs to, its parent area.
+CREATE TABLE 设备养护区域表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    区域名称 varchar(100),
+    路径坐标 varchar(max),
+    区域坐标 varchar(max),
+    区域类型 int,
+    站点 varchar(500),
+    用户ID varchar(50),
+    用户名称 varchar(50),
+    上级区域ID int,
+    业务名称 varchar(50),
+    IsExist int DEFAULT 1
+);

@@ -428,6 +428,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheAreasOfAMaintenanceBusinessAreThoseOfTheStationAsked()
+        {
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 设备养护区域表 (区域名称, 站点, 业务名称, IsExist) VALUES (N'TD东区', N'%,TD一站,%', @p0, 1), (N'TD西区', N'%,TD二站,%', @p0, 1), (N'TD旧区', N'%,TD一站,%', @p0, 0), (N'TD他区', N'%,TD一站,%', N'TD其他养护', 1)", Care);
+                string query = "GetAreaNameRelateToBiz?userID=" + WorkflowData.UserA + "&bizName=" + Q(Care) + "&station=";
+                JObject ofStation = Get(query + Q("TD一站"));
+                Assert.That(ofStation["getMe"].Select(a => (string)a), Is.EqualTo(new[] { "TD东区" }), ofStation.ToString());
+                Assert.That(Get(query)["getMe"].Select(a => (string)a), Is.EqualTo(new[] { "TD东区", "TD西区" }));
+                Assert.That((string)Get("GetAreaNameRelateToBiz?userID=" + WorkflowData.UserA + "&bizName=&station=")["say"]["statusCode"], Is.EqualTo("1001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备养护区域表 WHERE 区域名称 IN (N'TD东区', N'TD西区', N'TD旧区', N'TD他区')");
+            }
+        }
+
+        [Test]
         public void FeedbackSchemaOfAMaintenanceTaskComesFromItsBusinessConfiguration()
         {
             CareConfiguration();

@@ -359,7 +359,32 @@ namespace TelnoDex
         }
         public List<EventItemState> GetStationScheduleTasksNumTips(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksNumTips");
         public List<ScheduleTask> GetComplicateVerifyTasksViaCaseNo(string userID, int pageSize2, int pageIndex2, string sortFields, string direction, string caseNo, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetComplicateVerifyTasksViaCaseNo");
-        public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetAreaNamesRelationToBizName");
+        public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg)
+        {
+            // The areas of a business (设备养护区域表), of the station when one is given, each once:
+            // GetAreaRelationToStation's query with the business.
+            statusCode = "0000";
+            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                errMsg = "用户未登录或业务名称不能为空";
+                return new List<string>();
+            }
+            string sql = "select 区域名称 from 设备养护区域表 where isExist = 1 and 业务名称 = @BizName";
+            List<DbParam> paras = new List<DbParam> { DbParam.New("BizName", bizName) };
+            if (!string.IsNullOrWhiteSpace(station))
+            {
+                sql += " and ',' + @Station + ',' like 站点";
+                paras.Add(DbParam.New("Station", station));
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql + " order by ID", out errMsg, paras);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1002";
+                return new List<string>();
+            }
+            return dt.Rows.Cast<DataRow>().Select(r => r["区域名称"].ToString()).Distinct().ToList();
+        }
         public List<string> GetMaintenancePlanCureType(string bizName, out string statusCode, out string errMsg)
         {
             // The business's plan cure types (设备养护配置表.计划养护类型, comma separated).
