@@ -12,10 +12,10 @@ namespace CityInterface.Tests
     /// <summary>
     /// 059_CityServerMapServer's map service jobs (rest/services/mapserver.svc) on the map service
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
-    /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300) in layer 0 阀门
+    /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300, with media files) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200) and P2 (y 350,
     /// 球墨铸铁, 口径 300) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
-    /// (250,120) and H2 (60,300) in layer 3 消火栓; tiles of 256
+    /// (250,120) and H2 (60,300) in layer 3 消火栓 (valves, pipes and hydrants the network 给水); tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
     [TestFixture]
@@ -313,6 +313,118 @@ namespace CityInterface.Tests
             JObject valves = JObject.Parse(Site.Get(Map + "/QueryPointGeometrys?layerId=" + Q("阀门") + "&fields=编号" + west));
             Assert.That(valves["features"].Select(f => (string)f["attributes"]["编号"] + "@" + (double)f["geometry"]["x"] + "," + (double)f["geometry"]["y"]), Is.EqualTo(new[] { "V1@100,100" }));
             Assert.That(Status(Map + "/QueryPointGeometrys?layerId=" + Q("管线") + "&fields=编号" + west), Is.EqualTo(HttpStatusCode.BadRequest));
+        }
+
+        [Test]
+        public void TheMapServicesWmtsCapabilitiesListItsTileLevelsAndAnUnknownServiceIsRefused()
+        {
+            System.Xml.Linq.XNamespace t = "http://www.opengis.net/wmts/1.0", ows = "http://www.opengis.net/ows/1.1";
+            string capabilities = "/WMTS?SERVICE=WMTS&VERSION=1.0.0&REQUEST=GetCapabilities";
+            var contents = System.Xml.Linq.XDocument.Parse(Site.Get("/rest/services/mapserver.svc/urban" + capabilities)).Root.Element(t + "Contents");
+            Assert.That(contents.Element(t + "TileMatrixSet").Elements(t + "TileMatrix").Select(m => m.Element(ows + "Identifier").Value), Is.EqualTo(new[] { "0", "1" }));
+            Assert.That(Status("/rest/services/mapserver.svc/nomap059" + capabilities), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TheDamagedPipesPlacesAreListed()
+        {
+            WorkflowData.Execute("insert into DamagePipe(损坏位置) values(N'059测试路管线P1')");
+            try
+            {
+                Assert.That(JArray.Parse(Site.Get(Map + "/queryDamagePipeCoordinate?area=")).Select(p => (string)p), Does.Contain("059测试路管线P1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from DamagePipe where 损坏位置 = N'059测试路管线P1'");
+            }
+        }
+
+        [Test]
+        public void TheFeaturesWithMediaFilesInAnAreaAreFoundAndALayerTheMapLacksIsRefused()
+        {
+            string all = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/QueryMediaInfo?" + all.Substring(1)))["objectIds"].Select(i => (long)i), Is.EqualTo(new[] { 2L }));
+            string west = "&geometryType=esriGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}");
+            Assert.That(JObject.Parse(Site.Get(Map + "/0/QueryMediaInfo?" + west.Substring(1)))["objectIds"], Is.Empty);
+            Assert.That(Status(Map + "/9/QueryMediaInfo?" + all.Substring(1)), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void ALayersDevicesAreCollectedAreaByAreaOfTheAreaLayerOrThePatrolAreasAndANameFieldTheAreasLackIsRefused()
+        {
+            Func<JToken, string> counts = areas => string.Join(";", areas.Select(a => (string)a["areaName"] + ":" + string.Join(",", a["featureSet"]["features"].Select(f => (string)f["attributes"]["统计结果"]))));
+            Assert.That(counts(JArray.Parse(Site.Get(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("名称") + "&isPatrolArea=false"))), Is.EqualTo("东片:1"));
+            Assert.That(counts(JArray.Parse(Site.Get(Map + "/1/equipmentCollect2?areaServerName=mapdrawing&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("名称") + "&isPatrolArea=false"))), Is.EqualTo("东片:300"));
+            WorkflowData.Execute("insert into CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) values (N'059西区', '{\"rings\":[[[0,0],[200,0],[200,200],[0,200],[0,0]]]}', 0, 1)");
+            try
+            {
+                JToken west = JArray.Parse(Site.Get(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=&areaNameField=&isPatrolArea=true")).Single(a => (string)a["areaName"] == "059西区");
+                Assert.That((string)west["featureSet"]["features"][0]["attributes"]["统计结果"], Is.EqualTo("1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from CIV_PATROL_AREA where NAME = N'059西区'");
+            }
+            Assert.That(Status(Map + "/0/equipmentCollect2?areaServerName=&areaLayerName=" + Q("片区") + "&areaNameField=" + Q("区名") + "&isPatrolArea=false"), Is.EqualTo(HttpStatusCode.BadRequest));
+        }
+
+        [Test]
+        public void EveryLayersDevicesAreCollectedOverTheWholeMapAndAnUnknownServiceIsRefused()
+        {
+            JObject all = JObject.Parse(Site.Get(Map + "/equipmentCollect3"));
+            Assert.That(all["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:2", "管线:600", "片区:1", "消火栓:2" }));
+            Assert.That(Status("/rest/services/mapserver.svc/nomap059/equipmentCollect3"), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void ThePressureContoursRunFromTheLowestPressureNowAndAnUnknownServiceHasNone()
+        {
+            var scada = new CityServer.CommonDbMethods.ScadaDbOper(WorkflowData.ConnectionString);
+            string no = "P059" + new Random().Next(10000, 99999);
+            scada.SaveSensor(no + "_p", "出口压力", scada.SaveStation(no, "测压站" + no, "测压点", 150, 150, ""), "压力", "MPa");
+            scada.SaveValue(no + "_p", 0.0059, DateTime.Now);
+            JObject contour = JObject.Parse(Site.Get(Map + "/GetContourInfo"));
+            Assert.That(contour["colors"].Count(), Is.EqualTo(contour["isovalues"].Count()));
+            Assert.That((double)contour["isovalues"].First(), Is.LessThanOrEqualTo(0.0059));
+            Assert.That(JObject.Parse(Site.Get("/rest/services/mapserver.svc/nomap059/GetContourInfo"))["isovalues"], Is.Empty);
+        }
+
+        [Test]
+        public void APipeNetworksDevicesAreCollectedByFieldValuesAndAConditionOnAnUnknownFieldIsRefused()
+        {
+            string all = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
+            JToken net = JArray.Parse(Site.Get(Map + "/DevCollectByNetComField?netNames=" + Q("给水") + "&fields=" + Q("口径,管材") + "&where=" + all)).Single();
+            Assert.That((string)net["pipeNetName"], Is.EqualTo("给水"));
+            Assert.That(net["lineInfos"].Select(l => (string)l["field"] + ":" + string.Join(";", l["lineFldVues"].Select(v => (string)v["fldVue"] + "=" + (double)v["nlen"]))),
+                Is.EqualTo(new[] { "口径:200=300;300=300", "管材:PE=300;球墨铸铁=300" }));
+            Assert.That(net["pntInfos"].Select(p => (string)p["field"] + ":" + string.Join(";", p["pntFldVues"].Select(v => (string)v["fldVue"] + "=" + (int)v["nNum"]))),
+                Is.EqualTo(new[] { "口径:100=1;300=1" }));
+            Assert.That(Status(Map + "/DevCollectByNetComField?netNames=" + Q("给水") + "&fields=" + Q("口径") + "&where=" + Q("埋深>1") + all), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TheIsobandsAndIsolinesOfTheReadingsAreDrawnOverTheBoxAndAServiceWithoutContourSettingsIsRefused()
+        {
+            // ConfCenter/default/MapServers/mapdrawing.contour: the readings of MapDrawingPressure, isovalues 0, 0.3, 0.6, blue then red.
+            WorkflowData.Execute("DROP TABLE IF EXISTS MapDrawingPressure");
+            WorkflowData.Execute("CREATE TABLE MapDrawingPressure (X float, Y float, PV float, PT nvarchar(20))");
+            WorkflowData.Execute("INSERT INTO MapDrawingPressure VALUES (50, 50, 0.1, '2026-12-01 08:00'), (350, 50, 0.1, '2026-12-01 08:00'), (50, 350, 0.5, '2026-12-01 08:00'), (350, 350, 0.5, '2026-12-01 08:00')");
+            string box = "mapExtent=0,0,400,400&width=400&height=400&vtime=" + Q("2026-12-01 08:00");
+            using (Bitmap bands = Image(Map + "/ExportIsoband?" + box))
+            {
+                Color low = At(bands, 200, 20), high = At(bands, 200, 380);
+                Assert.That(low.A > 0 && low.B > 200 && low.R < 60, Is.True, "below 0.3: " + low);
+                Assert.That(high.A > 0 && high.R > 200 && high.B < 60, Is.True, "0.3 to 0.6: " + high);
+            }
+            // For other systems: the isovalues from the readings (0 to 0.6 in three colours), the same bands here.
+            using (Bitmap bands = Image(Map + "/IsobandNew/Export?bbox=0,0,400,400&size=400,400&vtime=" + Q("2026-12-01 08:00")))
+                Assert.That(At(bands, 200, 380).R > 200 && At(bands, 200, 20).B > 200, Is.True);
+            using (Bitmap lines = Image(Map + "/ExportIsoline?" + box))
+            {
+                Assert.That(Enumerable.Range(100, 200).Any(y => At(lines, 200, y).A > 0 && At(lines, 200, y).R > 200), Is.True, "the 0.3 line");
+                Assert.That(At(lines, 200, 20).A, Is.EqualTo(0));
+            }
+            Assert.That(Status("/rest/services/mapserver.svc/urban/ExportIsoband?" + box), Is.Not.EqualTo(HttpStatusCode.OK));
         }
     }
 }
