@@ -64,7 +64,6 @@ static class Program
         // 130's media files (314's media service).
         MediaOper.Register(Operations);
         // 059's media files sent from the mobile side.
-        MobileMediaOper.Register(Operations);
 
         foreach (int port in ports)
         {
