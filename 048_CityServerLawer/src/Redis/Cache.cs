@@ -1,7 +1,6 @@
 using System;
-using System.Threading;
+using FreeRedis;
 using Newtonsoft.Json;
-using StackExchange.Redis;
 
 namespace CityServer.Lawer.Redis
 {
@@ -14,9 +13,9 @@ namespace CityServer.Lawer.Redis
     public static class Cache
     {
         private static readonly object sync = new object();
-        private static ConnectionMultiplexer connection;
+        private static RedisClient client;
 
-        private static IDatabase Database
+        private static RedisClient Client
         {
             get
             {
@@ -27,57 +26,56 @@ namespace CityServer.Lawer.Redis
                 }
                 lock (sync)
                 {
-                    if (connection == null)
+                    if (client == null)
                     {
-                        try
-                        {
-                            ConfigurationOptions options = ConfigurationOptions.Parse(configuration);
-                            options.AbortOnConnectFail = false;
-                            options.ConnectTimeout = 5000;
-                            options.SyncTimeout = 15000;
-                            // The replies come in through socket completions on the thread pool, which Mono grows
-                            // by one thread at a time while the host's request threads wait for them.
-                            int workers, completions;
-                            ThreadPool.GetMinThreads(out workers, out completions);
-                            ThreadPool.SetMinThreads(Math.Max(workers, 64), Math.Max(completions, 64));
-                            connection = ConnectionMultiplexer.Connect(options);
-                        }
-                        catch (Exception)
-                        {
-                            return null;
-                        }
+                        client = new RedisClient(configuration + ",connectTimeout=5000,receiveTimeout=15000,sendTimeout=15000");
                     }
                 }
-                return connection.IsConnected ? connection.GetDatabase() : null;
+                return client;
+            }
+        }
+
+        private static T Run<T>(Func<RedisClient, T> command, T nothing)
+        {
+            RedisClient redis = Client;
+            if (redis == null)
+            {
+                return nothing;
+            }
+            try
+            {
+                return command(redis);
+            }
+            catch (RedisClientException)
+            {
+                return nothing;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return nothing;
             }
         }
 
         public static bool IsCacheAvailable()
         {
-            return Database != null;
+            return Run(redis => redis.Ping() != null, false);
         }
 
         public static bool ContainsKey(string key)
         {
-            IDatabase db = Database;
-            return db != null && db.KeyExists(key);
+            return Run(redis => redis.Exists(key), false);
         }
 
         public static T GetT<T>(string key)
         {
-            IDatabase db = Database;
-            if (db == null)
-            {
-                return default(T);
-            }
-            RedisValue value = db.StringGet(key);
-            if (value.IsNull)
+            string value = Run(redis => redis.Get(key), null);
+            if (value == null)
             {
                 return default(T);
             }
             if (typeof(T) == typeof(string))
             {
-                return (T)(object)(string)value;
+                return (T)(object)value;
             }
             return JsonConvert.DeserializeObject<T>(value);
         }
@@ -102,19 +100,24 @@ namespace CityServer.Lawer.Redis
 
         public static bool Remove(string key)
         {
-            IDatabase db = Database;
-            return db != null && db.KeyDelete(key);
+            return Run(redis => redis.Del(key) > 0, false);
         }
 
         private static bool Set(string key, object value, TimeSpan? expiry)
         {
-            IDatabase db = Database;
-            if (db == null)
-            {
-                return false;
-            }
             string text = value as string ?? JsonConvert.SerializeObject(value);
-            return db.StringSet(key, text, expiry);
+            return Run(redis =>
+            {
+                if (expiry.HasValue)
+                {
+                    redis.Set(key, text, expiry.Value);
+                }
+                else
+                {
+                    redis.Set(key, text);
+                }
+                return true;
+            }, false);
         }
     }
 }
