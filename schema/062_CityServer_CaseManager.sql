@@ -84,7 +84,9 @@ CREATE TABLE 工单事件配置表 (
     图片表达 varchar(200),
     是否计入在办 int DEFAULT 1 NOT NULL,
     列表表头 varchar(1000),
-    筛选条件 varchar(1000)
+    筛选条件 varchar(1000),
+    -- 302's event box (EventMethod's box SQL reads it).
+    附加参数 varchar(1000)
 );
 
 CREATE TABLE 工单流程配置表 (

@@ -26,13 +26,22 @@ namespace TelnoDex
         /// </summary>
         public List<string> ExportEventOverViewBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string excludeStates, string area, string timeType, out string statusCode, out string errMsg)
         {
-            statusCode = "0000";
-            errMsg = "";
-            List<string> ret = new List<string>();
             //获取事件调度箱的列表
             string sql = EventMethod.GetEventOverViewBoxSql(userID, sysType, businessType, eventState, eventName, eventInfo,
                                                             reportDepart, reporter, timeType, dateFrom, dateTo, excludeStates, area,
                                                             "", 0, 0, "", station);
+            return ExportEventBoxSheetsByType(sql, sortFields, direction, out statusCode, out errMsg);
+        }
+
+        /// <summary>
+        /// The rows of a box's query (sorted as asked), one sheet for each event type with its summary
+        /// fields, into a workbook: its download path.
+        /// </summary>
+        private List<string> ExportEventBoxSheetsByType(string sql, string sortFields, string direction, out string statusCode, out string errMsg)
+        {
+            statusCode = "0000";
+            errMsg = "";
+            List<string> ret = new List<string>();
             direction = direction == "desc" ? "desc" : "asc";
             sql = "select * from (" + sql + ") temp";
             if (!string.IsNullOrWhiteSpace(sortFields) && Regex.IsMatch(sortFields, @"^[\w\s,\.\[\]]+$"))

@@ -9,6 +9,7 @@ using Robot;
 using CityWorkFlow.Entity;
 using MelveTec.Security;
 using MelveTec.WorkFlowDotNet.Entity;
+using DbPara = CityServer.Lawer.DbPara;
 
 namespace CityWorkFlow.Module
 {
@@ -30,16 +31,150 @@ namespace CityWorkFlow.Module
         {
             return MemberQuery.GetUserInfo(userID);
         }
-        public static DataTable WFFetchCaseProcedureTB(string caseNo) => throw new NotImplementedException("WorkFlowSupport.WFFetchCaseProcedureTB is not yet written");
+        /// <summary>
+        /// The steps of a case in their order (ID0): the steps done (LANDFLOWGLOB, 办理状态 已办) and
+        /// those at hand (FLOWDOINGCASE, 在办), each with its node (步骤名称), undertaker and the
+        /// undertaker's department (承办部门), times, opinion and hand-over direction.
+        /// </summary>
+        public static DataTable WFFetchCaseProcedureTB(string caseNo)
+        {
+            const string dept = "(select top 1 g.名称 from FLOW_USER_ROLE r join FLOW_GROUPS g on r.机构ID = g.机构ID where r.用户ID = {0} and g.类型 = 1 order by g.机构ID)";
+            string sql = "select l.ID0, l.案件编号, l.案件名称, n.节点名称 as 步骤名称, l.移交方向, u.名称 as 承办人, " + string.Format(dept, "l.承办人ID") + " as 承办部门, " +
+                "l.承办时间, l.办结时间 as 办完时间, l.承办意见, '已办' as 办理状态 from LANDFLOWGLOB l left join FLOWNODE n on n.活动ID = l.活动ID left join FLOW_USERS u on u.用户ID = l.承办人ID " +
+                "where l.案件编号 = @caseNo and l.ID0 not in (select ID0 from FLOWDOINGCASE where 案件编号 = @caseNo) " +
+                "union all select d.ID0, d.案件编号, d.案件名称, isnull(n.节点名称, d.活动名称) as 步骤名称, d.移交方向, isnull(u.名称, d.承办人) as 承办人, " + string.Format(dept, "d.承办人ID") + " as 承办部门, " +
+                "d.承办时间, null as 办完时间, d.承办意见, '在办' as 办理状态 from FLOWDOINGCASE d left join FLOWNODE n on n.活动ID = d.活动ID left join FLOW_USERS u on u.用户ID = d.承办人ID " +
+                "where d.案件编号 = @caseNo order by ID0";
+            return DataBaseHelper.ExecuteDataTable(sql, DbPara.New("caseNo", caseNo ?? ""));
+        }
         /// <summary>The children of a top node of SYSDATADICTIONARY (getDataDict).</summary>
         public static List<DataDict> GetSysDictionary(string pName)
         {
             return getDataDict(pName);
         }
-        public static void FetchTreeNode(TreeNodeSerializable tnSer, Dictionary<string, bool> users) => throw new NotImplementedException("WorkFlowSupport.FetchTreeNode is not yet written");
-        public static void FilterTreeNode(Dictionary<string, bool> users, TreeNodeSerializable treeNodeRtn) => throw new NotImplementedException("WorkFlowSupport.FilterTreeNode is not yet written");
-        public static bool HasPerson(TreeNodeSerializable currentTsm) => throw new NotImplementedException("WorkFlowSupport.HasPerson is not yet written");
-        public static string WFCaseHandBack2(int stepID, string opinion, out string lastNode, string backToNode) => throw new NotImplementedException("WorkFlowSupport.WFCaseHandBack2 is not yet written");
+        /// <summary>
+        /// The users of a hand-over tree (its nodes with a check box, their values "activity/user"),
+        /// each once with whether the engine checked it (a default undertaker).
+        /// </summary>
+        public static void FetchTreeNode(TreeNodeSerializable tnSer, Dictionary<string, bool> users)
+        {
+            if (tnSer == null)
+            {
+                return;
+            }
+            if (tnSer.ShowCheckBox == true && !string.IsNullOrEmpty(tnSer.Value) && !users.ContainsKey(tnSer.Value))
+            {
+                users.Add(tnSer.Value, tnSer.Checked);
+            }
+            foreach (TreeNodeSerializable child in tnSer.ChildNodes ?? new TreeNodeSerializable[0])
+            {
+                FetchTreeNode(child, users);
+            }
+        }
+
+        /// <summary>
+        /// The hand-over tree without the users that the keys ("activity/user") don't name; a user
+        /// node whose value is a bare user id is keyed by the activity that its callers write into
+        /// the value of the branch above it.
+        /// </summary>
+        public static void FilterTreeNode(Dictionary<string, bool> users, TreeNodeSerializable treeNodeRtn)
+        {
+            FilterTreeNode(users, treeNodeRtn, "");
+        }
+
+        private static void FilterTreeNode(Dictionary<string, bool> users, TreeNodeSerializable node, string activity)
+        {
+            if (node == null || node.ChildNodes == null)
+            {
+                return;
+            }
+            int activityID;
+            if (int.TryParse(node.Value, out activityID))
+            {
+                activity = node.Value;
+            }
+            List<TreeNodeSerializable> kept = new List<TreeNodeSerializable>();
+            foreach (TreeNodeSerializable child in node.ChildNodes)
+            {
+                if (child.ShowCheckBox == true)
+                {
+                    string key = (child.Value ?? "").Contains("/") ? child.Value : activity + "/" + child.Value;
+                    if (!users.ContainsKey(key))
+                    {
+                        continue;
+                    }
+                }
+                FilterTreeNode(users, child, activity);
+                kept.Add(child);
+            }
+            node.ChildNodes = kept.ToArray();
+        }
+
+        /// <summary>Whether a user (a node with a check box) stands at or under the node.</summary>
+        public static bool HasPerson(TreeNodeSerializable currentTsm)
+        {
+            return currentTsm != null && (currentTsm.ShowCheckBox == true || (currentTsm.ChildNodes ?? new TreeNodeSerializable[0]).Any(HasPerson));
+        }
+
+        /// <summary>
+        /// A case's step handed back: to the step before it (WFCaseHandBack), or, when a node is
+        /// named, to the latest done step of the case at that node, in the hands of its undertaker,
+        /// with the opinion. lastNode is the node the case went back to. "" when done, else why not.
+        /// </summary>
+        public static string WFCaseHandBack2(int stepID, string opinion, out string lastNode, string backToNode)
+        {
+            lastNode = "";
+            MwCaseStep current = MelveTec.EgovInterface.CaseManage.GetCaseStepInfo(stepID);
+            if (current == null || string.IsNullOrEmpty(current.CaseNo))
+            {
+                return "获取当前步骤失败";
+            }
+            if (string.IsNullOrWhiteSpace(backToNode))
+            {
+                string err = WFCaseHandBack(stepID, opinion);
+                if (string.IsNullOrEmpty(err))
+                {
+                    object active = DataBaseHelper.ExecuteScalar("select top 1 活动ID from FLOWDOINGCASE where 案件编号 = @caseNo order by ID0 desc", DbPara.New("caseNo", current.CaseNo));
+                    lastNode = active == null || active == DBNull.Value ? "" : GetFlowNodeInfoName(Convert.ToInt32(active));
+                }
+                return err ?? "";
+            }
+            DataTable target = DataBaseHelper.ExecuteDataTable("select top 1 l.活动ID, l.承办人ID from LANDFLOWGLOB l join FLOWNODE n on n.活动ID = l.活动ID " +
+                "where l.案件编号 = @caseNo and n.节点名称 = @node and l.ID0 <> @stepID order by l.ID0 desc",
+                DbPara.New("caseNo", current.CaseNo), DbPara.New("node", backToNode), DbPara.New("stepID", stepID));
+            if (target == null || target.Rows.Count == 0)
+            {
+                return "工单未办理过回退节点：" + backToNode;
+            }
+            int activeID = Convert.ToInt32(target.Rows[0]["活动ID"]);
+            int userID = Convert.ToInt32(target.Rows[0]["承办人ID"]);
+            MelveTec.EgovInterface.Runtime.WFCaseDrivers.SetThisStepFinish(stepID, MelveTec.EgovInterface.FlowManage.GetFirstEventCodeByActiveID(current.ActiveID));
+            MelveTec.WorkFlowDotNet.HandOverInfoStru handInfo = new MelveTec.WorkFlowDotNet.HandOverInfoStru();
+            handInfo.ActiveID = activeID;
+            handInfo.CaseNo = current.CaseNo;
+            handInfo.CurrentManCode = current.UnderTakeManID;
+            handInfo.CurrentnManName = "";
+            handInfo.CaseOption = opinion ?? "";
+            handInfo.FlowID = current.FlowID;
+            handInfo.HandDirect = MelveTec.WorkFlowDotNet.HandoverDirection.PRE;
+            handInfo.ID0 = stepID;
+            handInfo.UnderTakeMan = userID;
+            string strErr = MelveTec.EgovInterface.Runtime.WFCaseDrivers.HandoverThisStep(handInfo, new[] { new MelveTec.WorkFlowDotNet.ActivityAndUserPolymer(activeID, userID) });
+            if (string.IsNullOrEmpty(strErr))
+            {
+                strErr = new MelveTec.EgovInterface.DoingBox().AcceptAndLockCase(activeID, current.CaseNo, userID);
+            }
+            if (!string.IsNullOrEmpty(strErr))
+            {
+                return strErr;
+            }
+            if (!string.IsNullOrEmpty(opinion))
+            {
+                DataBaseHelper.ExecuteNonQuery("update FLOWDOINGCASE set 承办意见 = @opinion where 案件编号 = @caseNo", DbPara.New("opinion", opinion), DbPara.New("caseNo", current.CaseNo));
+            }
+            lastNode = backToNode;
+            return "";
+        }
         /// <summary>The node name of an activity (FLOWNODE), "" when there is none.</summary>
         public static string GetFlowNodeInfoName(int activeID)
         {

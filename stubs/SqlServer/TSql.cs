@@ -211,6 +211,7 @@ static class TSql
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
+            toks = ForXmlPath(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
@@ -448,6 +449,37 @@ static class TSql
     {
         while (i < toks.Count && toks[i].Type == T.Space) i++;
         return i < toks.Count ? i : null;
+    }
+
+    /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
+    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...).</summary>
+    static List<Tok> ForXmlPath(List<Tok> toks)
+    {
+        while (true)
+        {
+            int f = toks.FindIndex(t => t.Is("for"));
+            while (f >= 0 && !(Next(toks, f + 1) is int x && toks[x].Is("xml") && Next(toks, x + 1) is int p && toks[p].Is("path")))
+                f = toks.FindIndex(f + 1, t => t.Is("for"));
+            if (f < 0) return toks;
+            int path = toks.FindIndex(f, t => t.Is("path")), end = Close(toks, Next(toks, path + 1).Value);
+            int open = f - 1;
+            for (int depth = 0; open >= 0; open--)
+            {
+                if (toks[open].IsOp(")")) depth++;
+                else if (toks[open].IsOp("(") && depth-- == 0) break;
+            }
+            int select = Next(toks, open + 1).Value, from = select + 1;
+            for (int depth = 0; from < f && !(depth == 0 && toks[from].Is("from")); from++)
+            {
+                if (toks[from].IsOp("(")) depth++;
+                else if (toks[from].IsOp(")")) depth--;
+            }
+            if (open < 0 || !toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
+            var r = toks.Take(select + 1).Append(new Tok(T.Space, " ")).Append(W("group_concat")).Append(new Tok(T.Op, "("))
+                .Concat(toks.Skip(select + 1).Take(from - select - 1)).Concat(Tokenize(", '') "))
+                .Concat(toks.Skip(from).Take(f - from)).Concat(toks.Skip(end + 1)).ToList();
+            toks = r;
+        }
     }
 
     /// <summary>INSERT INTO t (cols) (SELECT ...) becomes INSERT INTO t (cols) SELECT ...</summary>

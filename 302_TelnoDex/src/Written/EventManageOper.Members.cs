@@ -97,8 +97,26 @@ namespace TelnoDex
             // GetDealStationList's table of 检漏维修) unless a table is given.
             return GetPatrolEventTypeList(string.IsNullOrEmpty(tableName) ? "检漏维修事件表" : tableName, typeField, out statusCode, out msg);
         }
-        public List<string> ExportEventBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByType");
-        public List<string> ExportEventBoxInfoByTypeNoFlow(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.ExportEventBoxInfoByTypeNoFlow");
+        /// <summary>
+        /// The event box's rows (GetEventBoxSql's, as ExportEventBoxInfo exports them), one sheet for
+        /// each event type with its summary fields: the workbook's download path.
+        /// </summary>
+        public List<string> ExportEventBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg)
+        {
+            string sql = EventMethod.GetEventBoxSql(userID, sysType, businessType, eventState, eventName, eventInfo,
+                reportDepart, reporter, timeType, dateFrom, dateTo, exludeStates, area, "", 0, 0, "", station);
+            return ExportEventBoxSheetsByType(sql, sortFields, direction, out statusCode, out errMsg);
+        }
+        /// <summary>
+        /// The same of the events that start no flow (GetEventBoxSqlNoFlow's rows, whose undertakers'
+        /// column stays empty).
+        /// </summary>
+        public List<string> ExportEventBoxInfoByTypeNoFlow(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType, out string statusCode, out string errMsg)
+        {
+            string sql = EventMethod.GetEventBoxSqlNoFlow(userID, sysType, businessType, eventState, eventName, eventInfo,
+                reportDepart, reporter, timeType, dateFrom, dateTo, exludeStates, area, "", 0, 0, "", station);
+            return ExportEventBoxSheetsByType("select noFlow.*, '' as 处理人信息 from (" + sql + ") noFlow", sortFields, direction, out statusCode, out errMsg);
+        }
         /// <summary>The event types of the box's rows, each once.</summary>
         public List<string> EventBoxEventType(DataTable dt)
         {
