@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 302_TelnoDex's enterprise reports (Services/TelnoDex/REST/CaseManageREST.svc), counted per station,
+    /// through the started program, with a station, events, purchase orders and maintenance tasks of
+    /// the test's own.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class TelnoDexReportsTests
+    {
+        const string Svc = "/Services/TelnoDex/REST/CaseManageREST.svc/";
+        const string Station = "站点_TD报表站", Care = "TD报表养护", TaskTable = "TD_报表任务表", AccountTable = "TD_报表台账表";
+        const string January = "dateFrom=2026-01-01&dateTo=2026-01-31";
+        const int StationId = 9517;
+
+        static JObject Get(string path)
+        {
+            return JObject.Parse(Site.Get(Svc + path));
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        static void Event(string table, string code, string state, string reported, string updated = null)
+        {
+            WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件状态, 上报时间, 更新时间, 处理站点) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                code, state, DateTime.Parse(reported), updated == null ? (object)null : DateTime.Parse(updated), Station);
+        }
+
+        [OneTimeSetUp]
+        public void Data()
+        {
+            RemoveData();
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, @p1, 2)", StationId, Station);
+            // Hazards: one left open from before January, one reported and handled in it, one reported
+            // and still open, one void.
+            Event("事件隐患上报表", "TDR-H1", "处理中", "2025-12-20");
+            Event("事件隐患上报表", "TDR-H2", "已处理", "2026-01-10", "2026-01-12");
+            Event("事件隐患上报表", "TDR-H3", "处理中", "2026-01-15");
+            Event("事件隐患上报表", "TDR-H4", "无效", "2026-01-16");
+            // A fault with its work order, whose purchase orders come to 150 less 30 deleted.
+            Event("事件故障上报表", "TDR-F1", "处理中", "2026-01-05");
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES ('TDR-F1', 'TDR-C1', N'TD报表故障', N'TD报表流程', 0)");
+            foreach (var order in new[] { Tuple.Create("生成采购订单", 100m), Tuple.Create("生成采购订单", 50m), Tuple.Create("删除采购订单", 30m) })
+            {
+                WorkflowData.Execute("INSERT INTO CIV_SAP_耗材记录表 (工单编号, 操作类型, 操作时间, 是否发料失败) VALUES ('TDR-C1', @p0, @p1, 0)", order.Item1, new DateTime(2026, 1, 6));
+                WorkflowData.Execute("INSERT INTO CIV_SAP_耗材记录明细表 (PID, 金额) VALUES (@p0, @p1)",
+                    Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1'")), order.Item2);
+            }
+            // A maintenance business with two tasks of a device of the station in January, one done,
+            // and one task that was removed.
+            WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 计划ID int, 是否存在 int, 是否完成 varchar(10), 开始时间 datetime, 结束时间 datetime)");
+            WorkflowData.Execute("CREATE TABLE " + AccountTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), 所属站点 nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 设备台账表) VALUES (@p0, @p1, @p2)", Care, TaskTable, AccountTable);
+            WorkflowData.Execute("INSERT INTO " + AccountTable + " (设备名称, 所属站点) VALUES (N'TD阀', @p0)", Station);
+            foreach (var task in new[] { Tuple.Create(1, "1"), Tuple.Create(1, "0"), Tuple.Create(0, "1") })
+            {
+                WorkflowData.Execute("INSERT INTO " + TaskTable + " (计划ID, 是否存在, 是否完成, 开始时间, 结束时间) VALUES (1, @p0, @p1, @p2, @p3)",
+                    task.Item1, task.Item2, new DateTime(2026, 1, 3), new DateTime(2026, 1, 20));
+            }
+        }
+
+        [OneTimeTearDown]
+        public void RemoveData()
+        {
+            foreach (string table in new[] { "事件隐患上报表", "事件故障上报表" })
+            {
+                WorkflowData.Execute("DELETE FROM " + table + " WHERE 处理站点 = @p0", Station);
+            }
+            WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 = 'TDR-C1'");
+            WorkflowData.Execute("DELETE FROM CIV_SAP_耗材记录明细表 WHERE PID IN (SELECT ID FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1')");
+            WorkflowData.Execute("DELETE FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1'");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", StationId);
+            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Care);
+            WorkflowData.Execute("DROP TABLE IF EXISTS " + TaskTable);
+            WorkflowData.Execute("DROP TABLE IF EXISTS " + AccountTable);
+        }
+
+        [Test]
+        public void TheHazardsOfEachStationAreCountedOverThePeriod()
+        {
+            JObject answer = Get("EnterpriseHiddenDangerinfo?" + January);
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single(r => (string)r["站点"] == Station);
+            Assert.That(new[] { "上阶段遗留", "新增隐患", "完成隐患", "遗留隐患", "超期未处理" }.Select(c => (int)row[c]), Is.EqualTo(new[] { 1, 2, 1, 2, 2 }), row.ToString());
+            Assert.That((string)Get("ExportEnterpriseHiddenDangerinfo?" + January)["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("EnterpriseHiddenDangerinfo?dateFrom=someday&dateTo=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void TheEventsOfAStationAreCountedByKind()
+        {
+            JObject answer = Get("GetEnterpriseEventReportList?" + January + "&station=" + Q(Station));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single();
+            Assert.That(new[] { "事件总数", "隐患事件", "故障事件", "险情事件" }.Select(c => (int)row[c]), Is.EqualTo(new[] { 3, 2, 1, 0 }), row.ToString());
+            Assert.That((string)Get("ExportEnterpriseEventReportList?" + January + "&station=" + Q(Station))["getMe"][0], Does.EndWith(".xlsx"));
+
+            JObject refused = Get("GetEnterpriseEventReportList?" + January + "&station=" + Q("站点_TD无此站"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1002"));
+            Assert.That(refused["getMe"].Type, Is.EqualTo(JTokenType.Null));
+        }
+
+        [Test]
+        public void TheRepairsOfAStationCarryTheirPurchaseOrders()
+        {
+            JObject answer = Get("EnterpriseRepairRemoveChangeinfo?" + January + "&station=" + Q(Station) + "&eventName=" + Q("维修") + "&userID=0");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single();
+            Assert.That(new[] { (int)row["新增事件"], (int)row["未完成"], (int)row["已完成"] }, Is.EqualTo(new[] { 1, 1, 0 }), row.ToString());
+            Assert.That((double)row["采购订单金额"], Is.EqualTo(120), "the orders made less those deleted");
+            Assert.That((string)Get("ExportEnterpriseRepairRemoveChangeinfo?" + January + "&station=" + Q(Station) + "&eventName=" + Q("维修") + "&userID=0")["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("EnterpriseRepairRemoveChangeinfo?" + January + "&station=&eventName=" + Q("巡检") + "&userID=0")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void TheMaintenanceTasksOfAStationsDevicesAreCountedWithTheirRate()
+        {
+            JObject answer = Get("EnterpriseEquipmentsMaintenance?" + January + "&equipmentType=" + Q(Care));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single(r => (string)r["站点"] == Station);
+            Assert.That((string)row["任务总数"] + "/" + (string)row["已完成"] + "/" + (string)row["完成率"], Is.EqualTo("2/1/50%"), "the removed task is not counted: " + row);
+            Assert.That((string)Get("ExportEnterpriseEquipmentsMaintenance?" + January + "&equipmentType=" + Q(Care))["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("EnterpriseEquipmentsMaintenance?" + January + "&equipmentType=" + Q("TD无此养护"))["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+    }
+}
