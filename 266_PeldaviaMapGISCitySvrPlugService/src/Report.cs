@@ -75,7 +75,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             else
             {
                 filtercon.ServerName = reportFieldLimit.ServerName;
-                filtercon.ConType = FILTER_CON.FilterConEnum.F_LAYERCON.ToString();
+                filtercon.ConType = FILTER_CON.FilterConEnum.LAYERQUERY.ToString();
                 filtercon.LayerCon = new ExportFilterLayers();
                 // LayerID must parse as an int; a non-numeric id throws FormatException here, not
                 // a failure result.
@@ -84,7 +84,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             }
             // The cast from QueryList yields null when the cached entry is not a FILTER_CON, so
             // the null test also covers a wrong entry type.
-            if ((filtercon == null) || !(filtercon.ConType == FILTER_CON.FilterConEnum.F_LAYERCON.ToString()))
+            if ((filtercon == null) || !(filtercon.ConType == FILTER_CON.FilterConEnum.LAYERQUERY.ToString()))
             {
                 backResult.Success = "false";
                 backResult.Message = "查询条件非法";
@@ -288,9 +288,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public FieldLimit[] _GetFieldLimit(FILTER_CON filtercon, string fields)
         {
-            // Only layer conditions (F_LAYERCON) are accepted; any other condition type is
+            // Only layer conditions (LAYERQUERY) are accepted; any other condition type is
             // rejected.
-            if ((filtercon == null) || !(filtercon.ConType == FILTER_CON.FilterConEnum.F_LAYERCON.ToString()))
+            if ((filtercon == null) || !(filtercon.ConType == FILTER_CON.FilterConEnum.LAYERQUERY.ToString()))
             {
                 throw new FaultException("查询条件非法");
             }
@@ -880,7 +880,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         break;
                 }
 
-                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.ENVELOPE.ToString())
+                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.Envelope.ToString())
                 {
                     pPara.rect = Envelope2DRect((Envelope)filtercon.GeomCon.Geom);
                 }
@@ -888,7 +888,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     // Polygon points are sent only when the saved scheme's geometry type is
                     // polygon. The points themselves come from the cached condition.
-                    if (Convert.ToInt16(layerReport.GeomCon.GeometryType) == Convert.ToInt16(GeometryTypeEnum.POLYGON))
+                    if (Convert.ToInt16(layerReport.GeomCon.GeometryType) == Convert.ToInt16(GeometryTypeEnum.Polygon))
                     {
                         pPara.lenPoly = Polygon2DDots((Polygon)filtercon.GeomCon.Geom).Length;
                         pPara.pPolyXy = Polygon2DDots((Polygon)filtercon.GeomCon.Geom);
@@ -1061,7 +1061,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         break;
                 }
 
-                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.ENVELOPE.ToString())
+                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.Envelope.ToString())
                 {
                     pPara.rect = Envelope2DRect((Envelope)filtercon.GeomCon.Geom);
                 }
@@ -1069,7 +1069,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     // Unlike the scheme-based call, the polygon test uses the cached condition's
                     // own geometry type.
-                    if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.POLYGON.ToString())
+                    if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.Polygon.ToString())
                     {
                         pPara.lenPoly = Polygon2DDots((Polygon)filtercon.GeomCon.Geom).Length;
                         pPara.pPolyXy = Polygon2DDots((Polygon)filtercon.GeomCon.Geom);
@@ -1228,13 +1228,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         break;
                 }
 
-                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.ENVELOPE.ToString())
+                if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.Envelope.ToString())
                 {
                     pPara.rect = Envelope2DRect((Envelope)filtercon.GeomCon.Geom);
                 }
                 else
                 {
-                    if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.POLYGON.ToString())
+                    if (filtercon.GeomCon.GeometryType == GeometryTypeEnum.Polygon.ToString())
                     {
                         pPara.lenPoly = Polygon2DDots((Polygon)filtercon.GeomCon.Geom).Length;
                         pPara.pPolyXy = Polygon2DDots((Polygon)filtercon.GeomCon.Geom);

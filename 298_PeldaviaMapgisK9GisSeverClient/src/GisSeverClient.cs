@@ -170,7 +170,7 @@ namespace Peldavia.MapgisK9.GisSever.Client
             LogOpr.WriteExcLog(logDir, logdata);
         }
         //  初始化调用web服务所需参数
-        public void InitWebSvr(String gisSvrIP, int port, String errdescDir, bool writeLog = false)
+        public void InitWebSvr(String gisSvrIP, int port, String errdescDir = null, bool writeLog = false)
         {
             serverIP = gisSvrIP;
             gisPort = port;

@@ -5,13 +5,15 @@
 // statistic field (stFlds) by its style (stStyle: 1 count, 3 sum, 5 max, 6 min, 7 average, 9
 // standard deviation) in a column "<field>_计数", "_求和", "_最大值", "_最小值", "_平均值", "_标准差":
 // "rows#columns#" and the rows. GVP_StatOper.GetStatFieldInfo: for each field of strExtPara, over the
-// features of the query layer in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
+// features of the query layer that meet its strCondition in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
 // GVP_QueryOper.EquipmentCollect and DevCollect (a layer, or the layers of strCollectLayers, in the
 // area): a row a layer, its name (图层名称) and 统计结果: the lines' length, the other features' count.
 // GVP_StatOper.StatNet: for each network of strNetName (the layers whose document names it as their
 // "net"), over their features that meet strCon in the area (nGeomType), each field of strStatFld that
 // its line layers have with the lines' length a value and each that its other layers have with their
 // count a value: "net$field:value,length;...|field:...@field:value,count;...|..." a network, '#' between.
+// GVP_SelveZaGasOper.StatAnly: a row for each layer of strLayerIDs and value of strAssortFld, the sum of strStatFld or
+// the lines' length.
 using System.Globalization;
 using System.Xml.Linq;
 
@@ -31,6 +33,35 @@ static class StatOper
         operations["GVP_QueryOper.EquipmentCollect"] = r => Collect(r, new[] { r.Long("nLayerID") });
         operations["GVP_QueryOper.DevCollect"] = r => Collect(r, Xml.ParseIds(r.Str("strCollectLayers")));
         operations["GVP_StatOper.StatNet"] = StatNet;
+        operations["GVP_SelveZaGasOper.StatAnly"] = StatAnly;
+    }
+
+    /// <summary>GVP_SelveZaGasOper.StatAnly (266's multi-layer statistics): for each layer of strLayerIDs, its features
+    /// that meet strCon in the area (nGeomType) grouped by the value of strAssortFld (all in one group for none), a row
+    /// a group: the layer's id, the value and, by nStatType, 1 the sum of strStatFld or 2 the lines' length.</summary>
+    static string StatAnly(Request request)
+    {
+        long statType = request.Long("nStatType");
+        if (statType != 1 && statType != 2) throw new GisError("ErrParam", "统计类型无效：" + statType);
+        string assort = request.Str("strAssortFld") ?? "", stat = request.Str("strStatFld") ?? "";
+        return MapDocument.Use(request, false, map =>
+        {
+            Region region = request.Region("nGeomType");
+            var rows = new List<IEnumerable<KeyValuePair<string, string>>>();
+            foreach (long id in Xml.ParseIds(request.Str("strLayerIDs")))
+            {
+                Layer layer = map.LayerById(id);
+                foreach (string name in new[] { assort, statType == 1 ? stat : "" }.Where(n => n != ""))
+                    if (!layer.Known(name)) throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + name);
+                foreach (var g in layer.Select(request.Str("strCon"), region).GroupBy(f => assort == "" ? "" : f.Value(assort) ?? ""))
+                {
+                    double value = statType == 1 ? g.Sum(f => Xml.Number(f.Value(stat)))
+                        : g.Where(f => f.geometry != null).Sum(f => f.geometry.Parts().Sum(p => p.Zip(p.Skip(1), (a, b) => a.To(b)).Sum()));
+                    rows.Add(new[] { Xml.V("图层", id), Xml.V(assort == "" ? "分类" : assort, g.Key), Xml.V("统计值", Math.Round(value, 3)) });
+                }
+            }
+            return Xml.Rows("StatResult", "Row", rows);
+        });
     }
 
     static string StatNet(Request request)
@@ -134,7 +165,7 @@ static class StatOper
         {
             XElement query = request.Element("DataLst")?.Elements("PwQueryLayer").FirstOrDefault() ?? throw new GisError("ErrParam", "没有给出查询图层");
             Layer layer = map.LayerById((long)Xml.Number(query.Element("layerid")?.Value));
-            List<Feature> features = layer.Select(null, request.Region("nGeomType")).ToList();
+            List<Feature> features = layer.Select(query.Element("strCondition")?.Value, request.Region("nGeomType")).ToList();
             var rows = new List<IEnumerable<KeyValuePair<string, string>>>();
             foreach (string field in (request.Str("strExtPara") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
             {

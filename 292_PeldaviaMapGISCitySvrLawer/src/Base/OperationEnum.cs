@@ -12,6 +12,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         // 257's hot areas: added, changed, looked up.
         ADD,
         UPDATE,
-        QUERY
+        QUERY,
+        // 266's layer report schemes (Report._OperationLayerReport): a scheme added, deleted, changed, looked up.
+        O_ADD,
+        O_DELETE,
+        O_UPDATE,
+        O_QUERY
     }
 }
