@@ -46,12 +46,9 @@ namespace CityServer.Lawer.Redis
             {
                 return command(redis);
             }
-            catch (RedisClientException)
+            catch (Exception)
             {
-                return nothing;
-            }
-            catch (System.Net.Sockets.SocketException)
-            {
+                // The server did not answer (refused, timed out, or the connection broke).
                 return nothing;
             }
         }
