@@ -49,7 +49,18 @@ CREATE TABLE CIV_PATROL_ATT_REPORT (
     IsUpdate int DEFAULT 0,
     是否删除 int,
     更新状态 varchar(50),
-    更新时间 datetime
+    更新时间 datetime,
+    -- A GIS data gathered for a project (GisGatherOper's gathering projects, CIV_PATROL_ATT_PROJECT):
+    -- its project, geometry kind (管点, 管线), source, coordinates and the field an edit changed.
+    ProjectID int,
+    业务编码 varchar(50),
+    GeomType varchar(20),
+    NewGeomProvider varchar(50),
+    LatLng varchar(200),
+    经纬度 varchar(200),
+    OldLayerName varchar(50),
+    FieldName varchar(200),
+    FieldValue varchar(max)
 );
 
 -- The maintenance areas of a business (EquipmentMaintenance's area names of a business and of a station,

@@ -1,5 +1,6 @@
 -- 302_TelnoDex: the event tables and purchase order records that its enterprise reports count
--- (EnterpriseCompanyOper, per station: the station that handles an event, 处理站点), in their plainest form.
+-- (EnterpriseCompanyOper, per station: the station that handles an event, 处理站点), and its GIS gathering
+-- projects, in their plainest form.
 
 -- The events of each kind: hazards, faults, dangers, third-party works, small relocations, tie-ins and others.
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
@@ -13,3 +14,28 @@ CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编�
 -- The materials records of a work order (生成采购订单, 删除采购订单...) and their lines with their amounts.
 CREATE TABLE CIV_SAP_耗材记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 操作类型 varchar(50), 操作时间 datetime, 是否发料失败 int DEFAULT 0);
 CREATE TABLE CIV_SAP_耗材记录明细表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 金额 decimal(18,2));
+
+-- The GIS gathering projects (GisGatherOper; 026 and 028 read them too): the event and work order a project
+-- gathers for, who gathers, whether its gathering is finished with the range it covers, and whether its point
+-- and line tables were exported. Its GIS data are the CIV_PATROL_ATT_REPORT rows whose ProjectID is its ID.
+CREATE TABLE CIV_PATROL_ATT_PROJECT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    事件名称 varchar(50),
+    事件状态 varchar(20),
+    工程名称 varchar(200),
+    工程状态 varchar(50),
+    上报人名称 varchar(50),
+    上报人部门 varchar(50),
+    上报时间 datetime,
+    采集人名称 varchar(50),
+    处理站点 varchar(200),
+    更新状态 varchar(50),
+    更新时间 datetime,
+    IsUpdate int DEFAULT 0,
+    BoundRect varchar(max),
+    IsGatherFinish int DEFAULT 0,
+    IsExportedPointLineTable varchar(10),
+    是否删除 int
+);

@@ -6,9 +6,9 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// 302_TelnoDex's enterprise reports (Services/TelnoDex/REST/CaseManageREST.svc), counted per station,
-    /// through the started program, with a station, events, purchase orders and maintenance tasks of
-    /// the test's own.
+    /// 302_TelnoDex's enterprise reports, counted per station, and its GIS gathering projects
+    /// (Services/TelnoDex/REST/CaseManageREST.svc), through the started program, with a station, events,
+    /// purchase orders, maintenance tasks, a project and a layer's configuration of the test's own.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class TelnoDexReportsTests
@@ -81,6 +81,10 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Care);
             WorkflowData.Execute("DROP TABLE IF EXISTS " + TaskTable);
             WorkflowData.Execute("DROP TABLE IF EXISTS " + AccountTable);
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE 工单编号 IN ('TDG-C1', 'TDG-C2')");
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_PROJECT WHERE 工单编号 = 'TDG-C1'");
+            WorkflowData.Execute("DELETE FROM 工单设备编辑配置表 WHERE 图层名称 = @p0", GatherLayer);
+            WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", GatherTable);
         }
 
         [Test]
@@ -132,6 +136,81 @@ namespace CityInterface.Tests
             Assert.That((string)Get("ExportEnterpriseEquipmentsMaintenance?" + January + "&equipmentType=" + Q(Care))["getMe"][0], Does.EndWith(".xlsx"));
 
             Assert.That((string)Get("EnterpriseEquipmentsMaintenance?" + January + "&equipmentType=" + Q("TD无此养护"))["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        const string GatherCase = "TDG-C1", GatherLayer = "TD采集阀门层", GatherTable = "TD_采集反馈表";
+
+        static JObject Post(string path, string body)
+        {
+            return JObject.Parse(Site.Post(Svc + path, body));
+        }
+
+        static int GatherProject()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE ProjectID IN (SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 工单编号 = @p0)", GatherCase);
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_PROJECT WHERE 工单编号 = @p0", GatherCase);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工单编号, 工程名称, 上报人名称, 采集人名称, 上报时间) VALUES ('TDG-E1', @p0, N'TD采集工程', N'TD采集甲', N'TD采集甲', @p1)", GatherCase, DateTime.Now);
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 工单编号 = @p0", GatherCase));
+        }
+
+        [Test]
+        public void AGatheringProjectKeepsItsGisDataUntilFinishedAndExported()
+        {
+            int project = GatherProject();
+            JObject posted = Post("PostSingleGISData?projectID=" + project, "{\"GeomType\":\"管点\",\"Operation\":\"新增\",\"NewGeom\":\"1,2\",\"LayerName\":\"TD阀门\",\"NewAtt\":\"口径:100\"}");
+            Assert.That((string)posted["say"]["statusCode"], Is.EqualTo("0000"), posted.ToString());
+            int point = (int)posted["getMe"][0]["ID"];
+            Assert.That((string)Post("PostGISDatas?projectID=" + project, "[{\"GeomType\":\"管线\",\"NewGeom\":\"1,2;3,4\"},{\"GeomType\":\"管线\",\"NewGeom\":\"3,4;5,6\"}]")["statusCode"], Is.EqualTo("0000"));
+            JToken data = Get("GetGisProject?caseNo=" + GatherCase)["getMe"][0];
+            Assert.That(data["gisDatas"].Select(d => (string)d["GeomType"] + (string)d["NewGeom"]), Is.EqualTo(new[] { "管点1,2", "管线1,2;3,4", "管线3,4;5,6" }), data.ToString());
+            Assert.That((string)data["gisDatas"][0]["事件编号"], Is.EqualTo("TDG-E1"), "a data of the project's event");
+
+            Assert.That((int)Post("UpdateGISData", "{\"ID\":" + point + ",\"GeomType\":\"管点\",\"NewGeom\":\"7,8\",\"NewAtt\":\"口径:150\"}")["ResultCode"], Is.EqualTo(200));
+            Assert.That((int)Get("DeleteGISData?ID=" + (int)data["gisDatas"][2]["ID"])["ResultCode"], Is.EqualTo(200));
+            data = Get("GetGisProjectByEventCode?eventCode=TDG-E1")["getMe"][0];
+            Assert.That(data["gisDatas"].Select(d => (string)d["NewGeom"] + (string)d["NewAtt"]), Is.EqualTo(new[] { "7,8口径:150", "1,2;3,4" }), data.ToString());
+
+            Func<JToken> unfinished = () => Get("GetUnfinishedGisProjectWithPaging?pageSize=10&pageIndex=1&reporter=" + Q("TD采集甲"))["getMe"];
+            Assert.That(unfinished().Select(p => (int)p["ID"]), Is.EqualTo(new[] { project }));
+            Assert.That((int)Get("SetPoj2Finished?ID=" + project + "&BoundRect=" + Q("0,0,10,10"))["ResultCode"], Is.EqualTo(200));
+            Assert.That(unfinished(), Is.Empty);
+            Assert.That((int)Get("SetGisPojHasExported?caseno=" + GatherCase)["ResultCode"], Is.EqualTo(200));
+            data = Get("GetGisProject?caseNo=" + GatherCase)["getMe"][0];
+            Assert.That((string)data["BoundRect"] + "/" + (int)data["IsGatherFinish"] + "/" + (string)data["IsExportedPointLineTable"], Is.EqualTo("0,0,10,10/1/1"));
+
+            Assert.That((int)Get("DelPojAllGisData?caseno=TDG-other&pojID=" + project)["ResultCode"], Is.EqualTo(-100), "not the work order's project");
+            Assert.That((int)Get("DelPojAllGisData?caseno=" + GatherCase + "&pojID=" + project)["ResultCode"], Is.EqualTo(200));
+            Assert.That(Get("GetGisProject?caseNo=" + GatherCase)["getMe"][0]["gisDatas"], Is.Empty);
+
+            Assert.That((string)Post("PostSingleGISData?projectID=0", "{\"GeomType\":\"管点\"}")["say"]["statusCode"], Is.EqualTo("1002"));
+            Assert.That((string)Get("GetGisProject?caseNo=TDG-none")["say"]["statusCode"], Is.EqualTo("1002"));
+            Assert.That((string)Get("GetUnfinishedGisProjectWithPaging?pageSize=x&pageIndex=1&reporter=")["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((int)Get("SetPoj2Finished?ID=0&BoundRect=")["ResultCode"], Is.EqualTo(-100));
+        }
+
+        [Test]
+        public void AWorkOrdersGisEditKeepsTheAttributesUnderTheLayersFieldNames()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE 工单编号 = 'TDG-C2'");
+            WorkflowData.Execute("DELETE FROM 工单设备编辑配置表 WHERE 图层名称 = @p0", GatherLayer);
+            WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", GatherTable);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (工单编号, LayerName, Operation, NewGeom, NewAtt) VALUES ('TDG-C2', @p0, N'编辑', '1,1', '')", GatherLayer);
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, 反馈表名, 字段集, GIS图层, 图层类型, 所属站点) VALUES (@p0, @p1, '', 'TD_GIS阀门', 1, '')", GatherLayer, GatherTable);
+            foreach (var field in new[] { Tuple.Create("口径", "管径", 1), Tuple.Create("材质", "材料", 2) })
+            {
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 显示顺序) VALUES (@p0, @p1, @p2, @p3)", GatherTable, field.Item1, field.Item2, field.Item3);
+            }
+
+            JObject edited = Post("EditGISAttrs?caseNO=TDG-C2&xy=" + Q("5,6"), "[{\"FieldName\":\"管径\",\"FieldValue\":\"200\"},{\"FieldName\":\"材料\",\"FieldValue\":\"钢\"}]");
+            Assert.That((int)edited["ResultCode"], Is.EqualTo(200), edited.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT NewGeom + '|' + NewAtt FROM CIV_PATROL_ATT_REPORT WHERE 工单编号 = 'TDG-C2'"), Is.EqualTo("5,6|口径:200,材质:钢"));
+            Assert.That((int)Post("EditGISAttrs?caseNO=TDG-none&xy=1", "[]")["ResultCode"], Is.EqualTo(-100));
+
+            // The layer's configuration with no field set takes every field of its feedback table.
+            JObject configs = Get("GetGISDeviceConfigList?userId=");
+            Assert.That((string)configs["say"]["statusCode"], Is.EqualTo("0000"), configs.ToString());
+            JToken layer = configs["getMe"].Single(c => (string)c["alias"] == GatherLayer);
+            Assert.That((string)layer["layerName"] + "/" + (string)layer["fileds"], Is.EqualTo("TD_GIS阀门/口径,材质"));
         }
     }
 }
