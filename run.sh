@@ -115,6 +115,8 @@ start() {
     mkdir -p "$RUN/home"
     # 331's water meter workbooks, uploaded through its handler or UploadExcelFile and read by ImportExcelWaterMeters.
     mkdir -p "$ROOT/web/UpLoadFile"
+    # 137's water cut-off workbooks (ExportWaterInfo), written beside the service folders and named by the URL DownLoadFiles/<name>.
+    mkdir -p "$ROOT/web/DownLoadFiles"
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     HOME="$RUN/home" nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \

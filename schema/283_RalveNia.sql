@@ -31,6 +31,8 @@ CREATE TABLE PROJECTBASEINFO (
     FINANCIALSOURCE nvarchar(100) NULL,
     ISINBAG nvarchar(10) NULL,
     ISINMARK nvarchar(10) NULL,
+    -- 141's contracts mark the projects they hold.
+    ISINCONTRACT nvarchar(10) NULL,
     ISHASDESIGNCHART nvarchar(10) NULL,
     ISAUDITCONFIRMED nvarchar(10) NULL
 )
@@ -48,7 +50,9 @@ CREATE TABLE CONTRACTBASCINFO (
     CONTRACTFUNDTYPE int NULL,
     SIGNTIME nvarchar(50) NULL,
     COSTRATE nvarchar(50) NULL,
-    REMARK nvarchar(2000) NULL
+    REMARK nvarchar(2000) NULL,
+    -- 141's contracts: who entered it.
+    SENDER nvarchar(50) NULL
 )
 GO
 CREATE TABLE PROJECTCONTRACTRELATION (
@@ -101,6 +105,46 @@ CREATE TABLE PROJECTBAGBASCINFO (
     APPROVALNUM nvarchar(50) NULL,
     PROJECTBUDGET real NULL,
     ITEMTYPE nvarchar(50) NULL
+)
+GO
+-- 141's marks (标段) of a bag, with the bag's marks and the projects of each mark, and the bag's contracts.
+CREATE TABLE PROJECTTENDERS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SECTIONNAME nvarchar(255) NULL,
+    ITEMID int NULL,
+    SECTIONTYPE nvarchar(50) NULL,
+    SECTIONWAY nvarchar(50) NULL,
+    SECTIONAGENCY nvarchar(255) NULL,
+    STARTMONAD nvarchar(255) NULL,
+    SECTIONPRICE real NULL,
+    PUBLICTIME nvarchar(50) NULL,
+    STARTTIME nvarchar(50) NULL,
+    AFFIRMPRICE real NULL,
+    AFFIRMMONAD nvarchar(255) NULL,
+    REMARK nvarchar(2000) NULL,
+    COSTRATE nvarchar(50) NULL,
+    SENDER nvarchar(50) NULL,
+    MARKNOTIFYOUTTIME nvarchar(50) NULL,
+    CONTRACTSIGNTIME nvarchar(50) NULL,
+    CONTRACTRECORDTIME nvarchar(50) NULL
+)
+GO
+CREATE TABLE PROJECTBAGMARKRELATION (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ITEMID int NULL,
+    MARKID int NULL
+)
+GO
+CREATE TABLE PROJECTMARKRELATION (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MARKID int NULL,
+    PROJECTID int NULL
+)
+GO
+CREATE TABLE PROJECTBAGCONTRACTRELATION (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ITEMID int NULL,
+    CONTRACTID int NULL
 )
 GO
 -- 工程造价确认 (115's FundsConfirm).

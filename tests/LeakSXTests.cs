@@ -93,5 +93,60 @@ namespace CityInterface.Tests
             Assert.That(XElement.Parse(Site.Get(Svc + "WFCreateCase?flowName=" + Uri.EscapeDataString("测试流程") + "&userID=" + WorkflowData.UserB + "&caseName=x")).Value, Is.Empty,
                         "the second step's user may not start a case");
         }
+
+        private static XElement KeyPoints(params string[][] rows)
+        {
+            var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            var sheet = book.CreateSheet("关键点");
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = sheet.CreateRow(r);
+                for (int c = 0; c < rows[r].Length; c++)
+                    row.CreateCell(c).SetCellValue(rows[r][c]);
+            }
+            var file = new System.IO.MemoryStream();
+            book.Write(file);
+            string boundary = "----leak" + Guid.NewGuid().ToString("N");
+            byte[] head = System.Text.Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"filedata\"; filename=\"points18.xls\"\r\nContent-Type: application/vnd.ms-excel\r\n\r\n");
+            byte[] tail = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Svc + "ExportKeyPointList?f=xml");
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
+            using (var stream = request.GetRequestStream())
+            {
+                stream.Write(head, 0, head.Length);
+                file.WriteTo(stream);
+                stream.Write(tail, 0, tail.Length);
+            }
+            using (var response = (System.Net.HttpWebResponse)request.GetResponse())
+                return Xml(Site.Read(response));
+        }
+
+        [Test]
+        public void KeyPointsAreReadFromAnUploadedWorkbookAndOneWithoutCoordinatesIsRefused()
+        {
+            XElement read = KeyPoints(new[] { "X坐标", "纵座标", "备注" }, new[] { "512.3", "880.1", "路口" }, new[] { "10", "20", "" });
+            Assert.That(Value(read, "IsSuccess"), Is.EqualTo("true"), Value(read, "Msg"));
+            Assert.That(read.Descendants().Where(e => e.Name.LocalName == "Position").Select(e => e.Value), Is.EqualTo(new[] { "512.3,880.1", "10,20" }));
+
+            Assert.That(Value(KeyPoints(new[] { "X坐标", "纵坐标" }, new[] { "1", "" }), "Msg"), Is.EqualTo("有记录坐标值为空，未导入，请检查"));
+            Assert.That(Value(KeyPoints(new[] { "名称" }, new[] { "阀门" }), "Msg"), Is.EqualTo("导入模板有误,没有横坐标纵坐标"));
+        }
+
+        [Test]
+        public void LeakCaseStepIsHandedOnAndAStepNotThereIsRefused()
+        {
+            WorkflowData.EnsureFlow();
+            string made = XElement.Parse(Site.Get(Svc + "WFCreateCase?flowName=" + Uri.EscapeDataString("测试流程") + "&userID=" + WorkflowData.UserA + "&caseName=" + Uri.EscapeDataString("泄漏交接18"))).Value;
+            object step = WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", made);
+            Func<object> doing = () => WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", made);
+            Assert.That(doing(), Is.EqualTo(1));
+            string handed = XElement.Parse(Site.Get(Svc + "CaseHandOverForSX?ID0=" + step + "&nextActID=0&nextUserID=&option=" + Uri.EscapeDataString("同意"))).Value;
+            // The flow's second step is its last: the case is archived, out of the doing box.
+            Assert.That(handed, Is.Empty);
+            Assert.That(doing(), Is.EqualTo(0));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 历史标志 = 0", made), Is.EqualTo(0));
+            Assert.That(XElement.Parse(Site.Get(Svc + "CaseHandOverForSX?ID0=0&nextActID=0&nextUserID=&option=")).Value, Is.EqualTo("获取当前步骤失败"));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
@@ -55,6 +56,45 @@ namespace CityInterface.Tests
                 StringAssert.Contains("ErrTableNotExist", string.Join("", Values(Get(layer + "QueryAuxAttByIDs?auxTableName=h18&OIDs=1"), "errorMsg")));
                 using (var response = Site.Send("GET", Service + map.Name + "/AuxDataServer/Layers"))
                     Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+            }
+        }
+
+        private static string[] Entries(XElement reply, string key)
+        {
+            return reply.Descendants().Where(e => e.Name.LocalName == "Key" && e.Value == key).Select(e => ((XElement)e.NextNode).Value).ToArray();
+        }
+
+        [Test]
+        public void AuxTableRecordsAreFoundByTheirFeaturesReadAndExportedAndAnUnknownTableIsRefused()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                string layer = map.Name + "/AuxDataServer/0/";
+                // Valve 1 holds the users 1 and 2, valve 2 none.
+                Assert.That(Values(Get(layer + "QueryAuxDataIDs?TableName=" + Table + "&ReferenceIDs=1"), "string"), Is.EqualTo(new[] { "1", "2" }));
+                Assert.That(Values(Get(layer + "QueryAuxDataIDs?TableName=" + Table + "&ReferenceIDs=2"), "string"), Is.Empty);
+                Assert.That(Values(XElement.Parse(Site.Post(Service + layer + "QueryAuxDataIDs", "TableName=" + Table + "&ReferenceIDs=1,2", "text/plain")), "string"), Is.EqualTo(new[] { "1", "2" }));
+
+                XElement read = XElement.Parse(Site.Post(Service + layer + "QueryAuxTableData", "TableName=" + Table + "&OIDs=1,3", "text/plain"));
+                Assert.That(Values(read, "totalRcdNum").Concat(Entries(read, "户号")), Is.EqualTo(new[] { "2", "A001", "A003" }));
+                Assert.That(Values(read, "displayFieldList").Single(), Does.Contain("户号"));
+                XElement refused = Get(layer + "QueryAuxTableData?TableName=h18&OIDs=1");
+                Assert.That(Values(refused, "isSuccess"), Is.EqualTo(new[] { "false" }));
+                StringAssert.Contains("ErrTableNotExist", Values(refused, "Msg")[0]);
+
+                XElement exported = XElement.Parse(Site.Post(Service + layer + "ExportAuxTableDataNew", "TableName=" + Table + "&OIDs=2", "text/plain"));
+                string file = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", Values(exported, "exportUrl")[0]);
+                try
+                {
+                    var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(File.OpenRead(file)).GetSheetAt(0);
+                    int column = sheet.GetRow(0).Cells.FindIndex(c => c.StringCellValue == "户号");
+                    Assert.That(sheet.LastRowNum + ":" + sheet.GetRow(1).GetCell(column).StringCellValue, Is.EqualTo("1:A002"));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
+                Assert.That(Values(XElement.Parse(Site.Post(Service + layer + "ExportAuxTableDataNew", "TableName=h18&OIDs=2", "text/plain")), "isSuccess"), Is.EqualTo(new[] { "false" }));
             }
         }
     }

@@ -52,5 +52,36 @@ namespace CityInterface.Tests
             Assert.That(Value(Xml(Site.Get(Svc + "DeleteWaterInfo?IDList=" + id)), "IsSuccess"), Is.EqualTo("true"));
             Assert.That(Xml(Site.Get(Svc + "GetWaterInfo?IDList=" + id + "&IsOnlyCur=false")).Descendants().Any(e => e.Name.LocalName == "ID"), Is.False);
         }
+
+        [Test]
+        public void ExportFormNamesTheArgumentsOfItsExportAndNoneForAnotherId()
+        {
+            Func<string, string> args = id => string.Join(",", Xml(Site.Get(Svc + "GetExportForm?id=" + id)).Descendants()
+                .Where(e => e.Name.LocalName == "Arg").Select(e => (string)e.Attribute("Name")));
+            Assert.That(args("ExportWaterInfo"), Is.EqualTo("STime,ETime,IsOnlyCur"));
+            Assert.That(args("NoSuchExport18"), Is.EqualTo(""));
+        }
+
+        [Test]
+        public void CutOffsAreExportedIntoTheReportWorkbookAndOnlyUnfinishedOnesWhenAsked()
+        {
+            int user = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p1); SELECT CAST(SCOPE_IDENTITY() AS int)", "停水导出18", "tsdc18"));
+            foreach (var cut in new[] { new[] { "停水导出区18旧", "2020-03-18 08:00:00", "2020-03-18 10:00:00" }, new[] { "停水导出区18新", "2020-03-18 09:00:00", "2099-03-18 10:00:00" } })
+                Assert.That(Value(Xml(Site.Post(Svc + "InsertWaterInfo?f=xml", Form("SubmiterID", user.ToString(), "PlanSTime", cut[1], "EndTime", cut[2], "Comments", "导出18",
+                    "Maintainer", "赵六", "AreaName", cut[0], "AreaRange", "0,0,10,0,10,10", "AreaType", "1"), "text/plain")), "IsSuccess"), Is.EqualTo("true"));
+
+            Func<string, string[]> export = query =>
+            {
+                string url = Xml(Site.Get(Svc + "ExportWaterInfo?STime=" + Uri.EscapeDataString("2020-03-18 00:00:00") + query)).Value;
+                Assert.That(url, Does.StartWith("DownLoadFiles/"));
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(Site.GetBytes("/" + url))).GetSheetAt(0);
+                Assert.That(sheet.GetRow(1).GetCell(0).StringCellValue, Is.EqualTo("区域名称"));
+                return Enumerable.Range(2, Math.Max(0, sheet.LastRowNum - 1)).Select(r => sheet.GetRow(r).GetCell(0).StringCellValue + " " + sheet.GetRow(r).GetCell(1).StringCellValue)
+                    .Where(row => row.StartsWith("停水导出区18")).OrderBy(row => row).ToArray();
+            };
+            Assert.That(export("&ETime=&IsOnlyCur=false"), Is.EqualTo(new[] { "停水导出区18新 停水导出18", "停水导出区18旧 停水导出18" }));
+            Assert.That(export("&ETime=" + Uri.EscapeDataString("2020-03-19 00:00:00") + "&IsOnlyCur=false"), Is.EqualTo(new[] { "停水导出区18旧 停水导出18" }));
+            Assert.That(export("&ETime=&IsOnlyCur=true"), Is.EqualTo(new[] { "停水导出区18新 停水导出18" }));
+        }
     }
 }

@@ -34,6 +34,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectBagBaseInfo
         [CityOperationInterceptor(InterceptionType.NONE)]
         RalveNia.DAL.Model.QueryProjectBagBaseInfoResult GetProjectBagList(int   ItemID, string ProjectBagName, int pageIndex, int pageSize, string sortFields, string direction);
 
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectBagBaseInfoMng?ProjectBagName={ProjectBagName}&pageIndex={pageIndex}&pageSize={pageSize}&sortFields={sortFields}&direction={direction}")]
         [CityOperationInterceptor(InterceptionType.NONE)]
         RalveNia.DAL.Model.QueryProjectBagInfoMngResult GetProjectBagMngList(string ProjectBagName, int pageIndex, int pageSize, string sortFields, string direction);

@@ -225,6 +225,89 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return ToIDs(reply, message, null);
         }
 
+        /// <summary>
+        /// 附属表中与图层要素（ReferenceIDs，空为全部要素）关联的记录OID
+        /// </summary>
+        public GetAuxDataIDsResult _QueryAuxDataIDs(string mapServerName, string LayerId, string TableName, string ReferenceIDs)
+        {
+            PwAuxQueryByAuxConOpr oper = new PwAuxQueryByAuxConOpr();
+            oper.opName = "GVP_QueryOper.QueryAuxDataIDs";
+            oper.DataLst[0].layerid = long.Parse(LayerId);
+            oper.DataLst[0].strFeatureIDs = ReferenceIDs;
+            oper.strAuxTableName = TableName;
+            oper.strCon = "";
+            string message;
+            string reply = Send(mapServerName, oper, out message);
+            return ToIDs(reply, message, TableName);
+        }
+
+        /// <summary>
+        /// 附属表的记录（OIDs）：字段、各记录的字段值与记录数；失败时Msg为服务器的错误
+        /// </summary>
+        public GetAuxDataResult _QueryAuxTableData(string mapServerName, string LayerId, string TableName, string OIDs)
+        {
+            PwQueryAuxAttOpr oper = new PwQueryAuxAttOpr();
+            oper.opName = "GVP_QueryOper.QueryAuxAttByIDs";
+            oper.nLayerID = long.Parse(LayerId);
+            oper.strAuxTableName = TableName;
+            oper.strAuxIDs = OIDs;
+            oper.strDisplayFld = "";
+            string message;
+            string reply = Send(mapServerName, oper, out message);
+            GetAuxDataResult result = new GetAuxDataResult();
+            result.tableName = TableName;
+            if (reply == null)
+            {
+                result.Msg = message;
+                return result;
+            }
+            DataSet ds;
+            Tools.GetDSFromXML("<Records>" + reply + "</Records>", out ds);
+            if (ds != null && ds.Tables.Count > 0)
+            {
+                DataTable table = ds.Tables[0];
+                result.displayFieldList = table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+                result.attributes = table.Rows.Cast<DataRow>().Select(row => table.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => row[c].ToString())).ToList();
+            }
+            result.totalRcdNum = result.attributes.Count;
+            result.isSuccess = true;
+            return result;
+        }
+
+        /// <summary>
+        /// 附属表的记录（OIDs）写为工作簿（表头为字段名，每条记录一行），放在下载目录，exportUrl为其路径
+        /// </summary>
+        public GetAuxDataResult _ExportAuxTableDataNew(string mapServerName, string LayerId, string TableName, string OIDs)
+        {
+            GetAuxDataResult result = _QueryAuxTableData(mapServerName, LayerId, TableName, OIDs);
+            if (!result.isSuccess)
+            {
+                return result;
+            }
+            NPOI.HSSF.UserModel.HSSFWorkbook book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            NPOI.SS.UserModel.ISheet sheet = book.CreateSheet(TableName);
+            NPOI.SS.UserModel.IRow head = sheet.CreateRow(0);
+            for (int i = 0; i < result.displayFieldList.Count; i++)
+            {
+                head.CreateCell(i).SetCellValue(result.displayFieldList[i]);
+            }
+            for (int r = 0; r < result.attributes.Count; r++)
+            {
+                NPOI.SS.UserModel.IRow row = sheet.CreateRow(r + 1);
+                for (int i = 0; i < result.displayFieldList.Count; i++)
+                {
+                    row.CreateCell(i).SetCellValue(result.attributes[r][result.displayFieldList[i]]);
+                }
+            }
+            string fileName = Guid.NewGuid().ToString() + ".xls";
+            using (System.IO.FileStream file = new System.IO.FileStream(EnvironmentTool.OutFilesDownloadPath + fileName, System.IO.FileMode.Create))
+            {
+                book.Write(file);
+            }
+            result.exportUrl = "BufFile/OutFiles/DownLoadFiles/" + fileName;
+            return result;
+        }
+
         #region 尚未写出的成员
         public GetAuxLayersResult _GetAuxLayerList(string mapServerName) { throw Pending(); }
         public AuxDataList _GetAuxDataList(AuxDataInfo info) { throw Pending(); }

@@ -723,9 +723,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public string GetDownloadPath()
         {
             string runningPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-            // CodeBase is a file URI. Stripping the scheme leaves a local path, and the result is
-            // the parent of the assembly's folder.
-            runningPath = runningPath.Replace(@"file:///", "");
+            // CodeBase is a file URI; its local path (on every system) gives the parent of the
+            // assembly's folder.
+            runningPath = new Uri(runningPath).LocalPath;
             string folderPath = Directory.GetParent(Path.GetDirectoryName(runningPath)).FullName;
             return folderPath + @"\DownLoadFiles";
         }
@@ -736,7 +736,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             string runningPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
             // Same base as GetDownloadPath, so templates and downloads share one root.
-            runningPath = runningPath.Replace(@"file:///", "");
+            runningPath = new Uri(runningPath).LocalPath;
             string folderPath = Directory.GetParent(Path.GetDirectoryName(runningPath)).FullName;
             return folderPath + @"\Services\Peldavia_MapGISCitySvr_PipeApplication";
         }

@@ -13,8 +13,7 @@ namespace Peldavia.MapGISCitySvr.AuxData
 {
     /// <summary>
     /// 辅助数据REST服务：IAuxDataREST的实现，各操作由AuxDataService交给按服务名加载的辅助数据插件（IAuxDataFactory）。
-    /// 没有对应插件操作的GetAuxTableInfo、GetFieldLimit、StatReport、QueryAuxDataIDs、QueryAuxTableData、
-    /// ExportAuxTableDataNew尚未写出，返回501 Not Implemented。
+    /// 没有对应插件操作的GetAuxTableInfo、GetFieldLimit、StatReport尚未写出，返回501 Not Implemented。
     /// </summary>
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple)]
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
@@ -305,27 +304,30 @@ namespace Peldavia.MapGISCitySvr.AuxData
 
         public GetAuxDataIDsResult QueryAuxDataIDs(string mapServerName, string LayerId, string TableName, string ReferenceIDs)
         {
-            throw Pending();
+            return _QueryAuxDataIDs(mapServerName, LayerId, TableName, ReferenceIDs);
         }
 
         public GetAuxDataIDsResult QueryAuxDataIDsPost(string mapServerName, string LayerId, Stream stream)
         {
-            throw Pending();
+            NameValueCollection form = Form(stream);
+            return QueryAuxDataIDs(mapServerName, LayerId, Value(form, "TableName"), Value(form, "ReferenceIDs"));
         }
 
         public GetAuxDataResult QueryAuxTableData(string mapServerName, string LayerId, string TableName, string OIDs)
         {
-            throw Pending();
+            return _QueryAuxTableData(mapServerName, LayerId, TableName, OIDs);
         }
 
         public GetAuxDataResult QueryAuxTableDataPost(string mapServerName, string LayerId, Stream stream)
         {
-            throw Pending();
+            NameValueCollection form = Form(stream);
+            return QueryAuxTableData(mapServerName, LayerId, Value(form, "TableName"), Value(form, "OIDs"));
         }
 
         public GetAuxDataResult ExportAuxTableDataNew(string mapServerName, string LayerId, Stream stream)
         {
-            throw Pending();
+            NameValueCollection form = Form(stream);
+            return _ExportAuxTableDataNew(mapServerName, LayerId, Value(form, "TableName"), Value(form, "OIDs"));
         }
     }
 }

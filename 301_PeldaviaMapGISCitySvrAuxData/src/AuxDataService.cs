@@ -435,6 +435,30 @@ namespace Peldavia.MapGISCitySvr.AuxData
             // result objects.
             return InstanceAuxData(mapServerName)._ExportAuxDataByAuxIDs(mapServerName, nLayerID, auxTblName, auxIDs);
         }
+
+        /// <summary>
+        /// 查询附属表中与图层要素（参考图形ID）关联的记录OID
+        /// </summary>
+        public GetAuxDataIDsResult _QueryAuxDataIDs(string mapServerName, string LayerId, string TableName, string ReferenceIDs)
+        {
+            return InstanceAuxData(mapServerName)._QueryAuxDataIDs(mapServerName, LayerId, TableName, ReferenceIDs);
+        }
+
+        /// <summary>
+        /// 按记录OID获取附属表的数据
+        /// </summary>
+        public GetAuxDataResult _QueryAuxTableData(string mapServerName, string LayerId, string TableName, string OIDs)
+        {
+            return InstanceAuxData(mapServerName)._QueryAuxTableData(mapServerName, LayerId, TableName, OIDs);
+        }
+
+        /// <summary>
+        /// 按记录OID导出附属表的数据
+        /// </summary>
+        public GetAuxDataResult _ExportAuxTableDataNew(string mapServerName, string LayerId, string TableName, string OIDs)
+        {
+            return InstanceAuxData(mapServerName)._ExportAuxTableDataNew(mapServerName, LayerId, TableName, OIDs);
+        }
         #endregion
 
         /// <summary>

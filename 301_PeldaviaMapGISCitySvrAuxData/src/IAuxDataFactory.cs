@@ -235,6 +235,21 @@ namespace Peldavia.MapGISCitySvr.AuxData
         /// <param name="auxIDs"></param>
         string _ExportAuxDataByAuxIDs(string mapSvrName, long nLayerID, string auxTblName, string auxIDs);
 
+        /// <summary>
+        /// 查询附属表中与图层要素（参考图形ID）关联的记录OID
+        /// </summary>
+        GetAuxDataIDsResult _QueryAuxDataIDs(string mapServerName, string LayerId, string TableName, string ReferenceIDs);
+
+        /// <summary>
+        /// 按记录OID获取附属表的数据
+        /// </summary>
+        GetAuxDataResult _QueryAuxTableData(string mapServerName, string LayerId, string TableName, string OIDs);
+
+        /// <summary>
+        /// 按记录OID导出附属表的数据
+        /// </summary>
+        GetAuxDataResult _ExportAuxTableDataNew(string mapServerName, string LayerId, string TableName, string OIDs);
+
         #endregion
     }
 }

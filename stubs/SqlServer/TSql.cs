@@ -106,6 +106,11 @@ static class TSql
             if (depth == 0 && head.Count == 2 && (t.Is("set") && head[0].Is("select") ||
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
+            // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
+            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+                (t.Is("insert") || t.Is("update") || t.Is("delete")))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
