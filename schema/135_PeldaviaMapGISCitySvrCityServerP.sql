@@ -93,3 +93,17 @@ CREATE TABLE SUPERVISELOG (
     CHANGECONTENT nvarchar(500) NULL
 )
 GO
+-- 136's construction and supervision accounts (ProjectPatrolAndConstruction's AddSupOrConsMan and DelConstructionMan): a
+-- platform user added under a unit (FLOW_USERS, FLOW_USER_ROLE), given a role, and removed, by login name (工号).
+CREATE PROCEDURE INSERTUSERINFO @iouid nvarchar(50), @iuname nvarchar(50), @iloginname nvarchar(50), @iupassword nvarchar(50), @icoordinate nvarchar(50),
+    @iuimagepath nvarchar(500), @phone nvarchar(500), @email nvarchar(500), @oRtn int OUTPUT AS
+INSERT INTO FLOW_USERS (名称, 工号, PASSWORD, coordinate, USERIMGE, PHONE, email) VALUES (@iuname, @iloginname, @iupassword, @icoordinate, @iuimagepath, @phone, @email);
+INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT MAX(用户ID), @iouid FROM FLOW_USERS WHERE 工号 = @iloginname
+GO
+CREATE PROCEDURE CHOOSEROLEINFO @iLoginName nvarchar(200), @iRoleCode nvarchar(200), @oRtn int OUTPUT AS
+INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT 用户ID, @iRoleCode FROM FLOW_USERS WHERE 工号 = @iLoginName
+GO
+CREATE PROCEDURE DELETEUSERINFO @iloginname nvarchar(50), @oRtn int OUTPUT AS
+DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (SELECT 用户ID FROM FLOW_USERS WHERE 工号 = @iloginname);
+DELETE FROM FLOW_USERS WHERE 工号 = @iloginname
+GO

@@ -74,6 +74,26 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ASupervisorsAccountIsMadeUnderItsUnitAndRemovedWithHim()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (9538, 9539)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9539, N'监理一队', 1, 'J9539-1', 2, 1, 0)");
+            string add = Svc + "AddSupOrConsMan?ouID=9539&name=" + Uri.EscapeDataString("监理甲") + "&loginPwd=pw&type=" + Uri.EscapeDataString("监理方") + "&loginName=";
+            Assert.That(V(Xml(Site.Get(add + ProjectFlowData.Unique("jl."))), "msg"), Is.EqualTo("系统中还未添加【工程施工管理角色】"));
+
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9538, N'工程施工管理角色', 2, 'R9538', 1, 1, 0)");
+            string login = ProjectFlowData.Unique("jl.");
+            Assert.That(V(Xml(Site.Get(add + login)), "msg"), Is.EqualTo("添加成功"));
+            object user = WorkflowData.Scalar("SELECT 用户ID FROM FLOW_USERS WHERE 工号 = @p0", login);
+            Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = @p0", user), Is.Not.EqualTo("pw").And.Not.Empty, "kept as its hash");
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USER_ROLE WHERE 用户ID = @p0 AND 机构ID IN (9538, 9539)", user), Is.EqualTo(2), "in the unit and the role");
+            object man = WorkflowData.Scalar("SELECT PATROLMANID FROM PATROLMAN WHERE USERID = @p0 AND CODING = 'J9539-1' AND TYPE = N'监理方'", user);
+
+            Assert.That(V(Xml(Site.Get(Svc + "DelConstructionMan?userId=" + man)), "msg"), Is.EqualTo("删除成功"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 工号 = @p0", login), Is.EqualTo(0), "the supervisor's account goes with him");
+        }
+
+        [Test]
         public void AReportsFileIsKeptUnderItsProjectAndKind()
         {
             string project = ProjectFlowData.Unique("P"), name = ProjectFlowData.Unique("现场") + ".jpg";

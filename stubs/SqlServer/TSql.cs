@@ -124,7 +124,8 @@ static class TSql
     {
         var result = new List<Statement>();
         var textPointers = new Dictionary<string, List<Tok>>();
-        foreach (var stmt in Split(Tokenize(batch)))
+        var statements = Split(Tokenize(batch));
+        foreach (var stmt in statements)
         {
             var words = stmt.Where(t => t.Type != T.Space).ToList();
             var first = words[0];
@@ -174,7 +175,7 @@ static class TSql
             }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
-            // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
+            // CREATE PROCEDURE name @p type, ... AS <statements>: the body is kept in tsql_procedure
             // (name, T-SQL body) and run with the caller's parameters when an RPC names the procedure.
             if ((first.Is("create") || first.Is("alter")) && (second.Is("procedure") || second.Is("proc")))
             {
@@ -183,8 +184,10 @@ static class TSql
                 for (; at < stmt.Count && !stmt[at].Is("as"); at++)
                     if (name == null && (stmt[at].Type == T.Word || stmt[at].Type == T.Quoted) && !(at + 1 < stmt.Count && stmt[at + 1].IsOp("."))) name = stmt[at].Name;
                 result.Add(new Statement("CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT)"));
-                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + Join(stmt.Skip(at + 1)).Trim().Replace("'", "''") + "')"));
-                continue;
+                // As in T-SQL, the body runs to the end of the batch (GO): the statements after the first are the procedure's too.
+                string body = string.Join(";\n", new[] { Join(stmt.Skip(at + 1)).Trim() }.Concat(statements.Skip(statements.IndexOf(stmt) + 1).Select(s => Join(s).Trim())));
+                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
+                break;
             }
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
             if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
