@@ -74,3 +74,10 @@ CREATE TABLE VALVE_RECORD (
     阀门编号 nvarchar(50) NULL
 )
 GO
+-- 261's InsertValvetemp (录入阀门巡检临时信息表): the insert statement it is given (text) is run, and the temporary valve
+-- rows it adds without an event are put under the key the call answers (iguid), the EVENTID by which
+-- GetValveInfoByEventID and GetTemFmByID read them back.
+CREATE PROCEDURE InsertValvetemp @itext varchar(8000), @iguid varchar(50), @oRtn int OUTPUT AS
+EXEC (@itext);
+UPDATE SZ_FMTMP SET EVENTID = @iguid WHERE EVENTID IS NULL
+GO

@@ -95,6 +95,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TemporaryValvesAreSavedUnderTheKeyTheCallAnswers()
+        {
+            string valve = ProjectFlowData.Unique("FM-");
+            XElement saved = Xml(Site.Post(Svc + "InsertValvetemp?f=json", "INSERT INTO SZ_FMTMP (FMBH, DMBG, MS, SZWZ, FMLB, KJ, GG, JSND, LRSJ, ZB, XSBL) VALUES ('"
+                + valve + "', '8.5', '1.1', N'人民路', N'蝶阀', 'DN300', 'G2', '2005', '2031-02-03', '30,40', '1:1000')", "text/plain"));
+            Assert.That(V(saved, "IsSuccess"), Is.EqualTo("true"), V(saved, "Msg"));
+            Assert.That(Xml(Site.Get(Svc + "GetValveInfoByEventID?EventID=" + V(saved, "ID"))).Value, Is.EqualTo(valve + ",8.5,1.1,人民路,蝶阀,DN300,G2,2005,2031-02-03*30,40*1:1000|"));
+
+            XElement refused = Xml(Site.Post(Svc + "InsertValvetemp?f=json", "INSERT INTO SZ_FMTMP (FMBH) VALUES", "text/plain"));
+            Assert.That(V(refused, "IsSuccess"), Is.EqualTo("false"));
+            Assert.That(V(refused, "Msg"), Is.Not.Empty);
+        }
+
+        [Test]
         public void AHotlineEventIsKeptWithItsPosition()
         {
             string key = ProjectFlowData.Unique("RX");

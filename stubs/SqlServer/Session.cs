@@ -204,6 +204,10 @@ sealed partial class Session
         List<Statement> statements;
         try { statements = TSql.Translate(sql); }
         catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, new StandInException(102, "Incorrect syntax: " + e.Message)); }
+        // EXEC (@text) in a procedure: the statements of the parameter's SQL in its place.
+        if (statements != null && statements.Any(s => s.Transaction?.StartsWith("exec ") == true))
+            try { statements = statements.SelectMany(s => s.Transaction?.StartsWith("exec ") == true ? TSql.Translate(Convert.ToString(parameters.TryGetValue(s.Transaction.Substring(5), out var v) ? v : null) ?? "") : new List<Statement> { s }).ToList(); }
+            catch (Exception e) { statements = null; Log("cannot translate: " + e.Message); Error(w, new StandInException(102, "Incorrect syntax: " + e.Message)); }
         bool failed = statements == null;
         foreach (var s in statements ?? new())
         {

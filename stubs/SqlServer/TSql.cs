@@ -189,6 +189,8 @@ static class TSql
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
                 break;
             }
+            // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
+            if ((first.Is("exec") || first.Is("execute")) && second.IsOp("(") && words.Count == 4 && words[2].Type == T.Param && words[3].IsOp(")")) { result.Add(new Statement(null, "exec " + words[2].Text.ToLowerInvariant())); continue; }
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
             if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
             // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
@@ -374,7 +376,9 @@ static class TSql
         {
             var m = t.Type == T.Str ? LooseDate.Match(t.Text) : null;
             var p = Prev(r);
-            if (m != null && m.Success && p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+            // The bounds of BETWEEN '...' AND '...' are compared with the value too (329's CalcArriveRate).
+            bool between = p.Is("between") || p.Is("and") && r.Where(x => x.Type != T.Space).Reverse().Skip(2).FirstOrDefault() is Tok b && b.Is("between");
+            if (m != null && m.Success && (between || p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!="))
             {
                 string d = m.Groups["y"].Value + "-" + m.Groups["m"].Value.PadLeft(2, '0') + "-" + m.Groups["d"].Value.PadLeft(2, '0');
                 if (m.Groups["h"].Success) d += " " + m.Groups["h"].Value.PadLeft(2, '0') + ":" + m.Groups["n"].Value.PadLeft(2, '0') + (m.Groups["s"].Success ? ":" + m.Groups["s"].Value.PadLeft(2, '0') : "");
