@@ -1,6 +1,7 @@
 -- 329's patrol trace maintenance (MobileTrace): the patrol tasks (CIV_PATROL_TASK) and the points each task must
 -- reach (CIV_PATROL_TASK_POINT), with the columns the patrol plans write them with (their inserts elsewhere in the
--- tree) and those the trace routines read and set. The patrol history and positions are 315's (315_SyraTix.sql).
+-- tree) and those the trace routines read and set, as 062's case manager expects them (TaskState, the points'
+-- Radius and index). The patrol history and positions are 315's (315_SyraTix.sql).
 CREATE TABLE CIV_PATROL_TASK (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PlanID int NULL,
@@ -32,7 +33,7 @@ CREATE TABLE CIV_PATROL_TASK (
     Station nvarchar(200) NULL,
     Description nvarchar(500) NULL,
     IsExist int NULL,
-    TaskState nvarchar(50) NULL,
+    TaskState varchar(100) NULL,
     Condition nvarchar(2000) NULL
 )
 GO
@@ -52,6 +53,10 @@ CREATE TABLE CIV_PATROL_TASK_POINT (
     IsFeedback int NULL,
     FeedbackID int NULL,
     GisLayer nvarchar(200) NULL,
-    Remark nvarchar(500) NULL
+    Remark nvarchar(500) NULL,
+    Radius int NULL
 )
+GO
+-- The index by task that 062's case manager looks for on the points (its check of the patrol tables).
+CREATE INDEX TaskID ON CIV_PATROL_TASK_POINT (TaskID)
 GO

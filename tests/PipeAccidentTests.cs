@@ -11,7 +11,8 @@ namespace CityInterface.Tests
     /// <summary>
     /// 323's pipe accident service (Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc) through its
     /// plug-in, on the GIS server stand-in's pipe network waternet (tests/GisMaps; see GPServerNetworkTests): a break on
-    /// P2 is closed off by the valves V1 and V2 and cuts off meter M1; the users of devices (map sample); and the files
+    /// P2 is closed off by the valves V1 and V2 and cuts off meter M1, with its features and its report; a broken gas pipe on
+    /// gasnet; the results sent for the pressure office; the users of devices (map sample); and the files
     /// recorded with an accident and its sheet (ConfCenter/CityInterface/Conf/CityInterface/爆管信息单模版.xls), over SOAP
     /// (PipeAccidentSOAP.svc).
     /// </summary>
@@ -48,6 +49,83 @@ namespace CityInterface.Tests
                 JObject far = Search(map.Name, "accidentNew", "150,50");
                 Assert.That((bool)far["IsSuccess"], Is.False);
                 Assert.That((string)far["errorMsg"], Does.Contain("爆管点附近没有管段"));
+            }
+        }
+
+        /// <summary>The 编号 of the features found; the attributes come as the Lawer writes them (the fields after the first in its value's text).</summary>
+        private static string Codes(JToken found)
+        {
+            return string.Join(",", found["features"].Select(f => f["attributes"]["编号"] != null ? (string)f["attributes"]["编号"]
+                : (string)JObject.Parse("{\"ID\":\"" + (string)f["attributes"]["ID"] + "\"}")["编号"]).OrderBy(c => c));
+        }
+
+        [Test]
+        public void ABrokenPipesFeaturesAreFoundAndItsReportGivesThemBack()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                JObject found = Search(map.Name, "accident", "150,1");
+                Assert.That((string)found["errorMsg"], Is.Empty);
+                Assert.That(Codes(found["identify"]) + "|" + Codes(found["valve"]) + "|" + Codes(found["user"]) + "|" + Codes(found["line"]), Is.EqualTo("P2|V1,V2|M1|P2,P3,P5"));
+                Assert.That((string)Search(map.Name, "accident", "150,50")["errorMsg"], Does.Contain("爆管点附近没有管段"));
+
+                string report = "/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + map.Name + "/AccidentServer/accidentreport?Datetime=2030-01-01%2008:00&Userid=7&Point=" +
+                    Uri.EscapeDataString("{\"Point\":[{\"x\":\"150\",\"y\":\"1\"}]}") + "&Additionalinformation=x&type=0&f=json&Guid=";
+                JToken reported = JObject.Parse(Site.Get(report + (string)found["guid"]))["accreportresult"][0];
+                Assert.That((string)reported["Success"] + ":" + (string)reported["Userid"], Is.EqualTo("true:7"));
+                Assert.That(Codes(JObject.Parse((string)reported["Json"])["valve"]), Is.EqualTo("V1,V2"));
+                Assert.That((string)JObject.Parse(Site.Get(report + Guid.NewGuid()))["accreportresult"][0]["Success"], Is.EqualTo("false"), "an accident not analysed");
+            }
+        }
+
+        [Test]
+        public void ABrokenGasPipeIsClosedOffByValvesAndRegulators()
+        {
+            using (var map = new OldMapService("gasnet"))
+            {
+                // G2 breaks: V1 closes one end, the regulator R1 the other; U1 and the commercial user B1 lose gas.
+                JObject found = Search(map.Name, "accidentForGas", "150,1", "", "&bIsExport=1");
+                Assert.That((string)found["errorMsg"], Is.Empty);
+                Assert.That(new[] { found["identify"], found["valve"], found["station"], found["offUser"], found["offBigUser"], found["offLine"] }.Select(t => (string)t),
+                    Is.EqualTo(new[] { "燃气管线:2", "阀门:1", "调压器:1", "民用户:1", "工商用户:1", "燃气管线:2,3,4" }));
+                Assert.That(found["area"]["rings"][0].Count(), Is.GreaterThanOrEqualTo(3));
+                string sheet = System.IO.Path.Combine(Root, ((string)found["ExportXlsUrl"]).TrimStart('/'));
+                NPOI.HSSF.UserModel.HSSFWorkbook book;
+                using (var stream = System.IO.File.OpenRead(sheet))
+                    book = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+                Assert.That(book.GetSheetAt(0).LastRowNum, Is.EqualTo(8), "a row for each feature of the groups");
+
+                // With R1 failed the gas runs on past it to U2.
+                JObject failed = Search(map.Name, "accidentForGas", "150,1", "调压器:1", "&bIsExport=0");
+                Assert.That((string)failed["station"] + "|" + (string)failed["offUser"] + "|" + (string)failed["ExportXlsUrl"], Is.EqualTo("|民用户:1,2|"));
+
+                JObject features = Search(map.Name, "accidentForGas2", "150,1");
+                Assert.That(Codes(features["valve"]) + "|" + Codes(features["station"]) + "|" + Codes(features["offLine"]), Is.EqualTo("V1|R1|G2,G3,G4"));
+                Assert.That((string)Search(map.Name, "accidentForGas2", "150,50")["errorMsg"], Does.Contain("爆管点附近没有管段"));
+            }
+        }
+
+        [Test]
+        public void ResultsSentForThePressureOfficeAreReadBackByTime()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                string svc = "/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + map.Name + "/AccidentServer/";
+                Func<XElement, string, string> of = (reply, name) => reply.Elements().First(e => e.Name.LocalName == name).Value;
+                string name = "爆管" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                string result = "{\"resultName\":\"" + name + "\",\"acceptPerson\":\"测试甲\",\"exploseTime\":\"2030-01-01 08:00\",\"accidentList\":[{\"layerName\":\"阀门\",\"equipCode\":\"V1\",\"operType\":\"关闭\",\"sloved\":false}],\"displayFields\":[\"编号\"]}";
+                XElement sent = XElement.Parse(Site.Post(svc + "sendAccidentResult", "sendStr=" + Uri.EscapeDataString(result) + "&sendText=" + Uri.EscapeDataString("关阀停水"), "application/x-www-form-urlencoded"));
+                Assert.That(of(sent, "IsSuccess"), Is.EqualTo("true"), of(sent, "Msg"));
+                Assert.That(of(XElement.Parse(Site.Get(svc + "sendAccidentResult?sendStr=notjson&sendText=")), "IsSuccess"), Is.EqualTo("false"));
+
+                string window = "queryAccidentResult?startTime=" + Uri.EscapeDataString(DateTime.Now.AddMinutes(-10).ToString("yyyy-MM-dd HH:mm:ss")) + "&endTime=";
+                XElement found = XElement.Parse(Site.Get(svc + window + Uri.EscapeDataString(DateTime.Now.AddMinutes(10).ToString("yyyy-MM-dd HH:mm:ss"))));
+                Assert.That(of(found, "IsSuccess"), Is.EqualTo("true"), of(found, "Msg"));
+                XElement mine = found.Descendants().Single(e => e.Name.LocalName == "resultName" && e.Value == name).Parent;
+                Assert.That(of(mine, "TaskDesc") + "|" + mine.Descendants().First(e => e.Name.LocalName == "equipCode").Value, Is.EqualTo("关阀停水|V1"));
+                XElement before = XElement.Parse(Site.Get(svc + window + "2001-01-01"));
+                Assert.That(before.Descendants().Any(e => e.Name.LocalName == "resultName" && e.Value == name), Is.False, "sent after the window");
+                Assert.That(of(XElement.Parse(Site.Get(svc + "queryAccidentResult?startTime=notatime&endTime=")), "IsSuccess"), Is.EqualTo("false"));
             }
         }
 

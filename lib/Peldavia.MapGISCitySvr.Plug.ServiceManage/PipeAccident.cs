@@ -18,8 +18,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
     /// valves to close for a broken pipe, found by the GIS server's closed-valve analysis (GVP_IncidentOper.IncidentOperNew,
     /// with 262's PwAccidentOpr) round the point clicked, as its reply's '#'-separated groups of "layer:oid,oid|...".
     /// The users of the devices cut off and their records (GVP_QueryOper.QueryByOIDSX, QueryExportSX), as 030's GP service
-    /// asks them. Its other jobs (the feature and gas analyses, the report, the published accidents) are not written: each
-    /// answers a fault that says so.
+    /// asks them. The analysis with its features (accident: each group's features as the map plug-in finds them by OID),
+    /// kept by its guid for an hour (262's DeleteTemp and Accidentdelete) for the report of it (accidentreport); the gas
+    /// analysis (GVP_IncidentOper.MidPressOperEx with 262's PwMidPressOpr, its twelve groups as 048's MidPressOperEx
+    /// names them); and the results sent for the pressure office (PIPEACCIDENT_RESULT), which it reads back by time.
     /// </summary>
     public class PipeAccident : IPipeAccidentFactory
     {
@@ -94,34 +96,313 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return result;
         }
 
+        /// <summary>The accidents analysed by accident, by their guid, until their report (accidentreport); each is dropped after an hour.</summary>
+        private static readonly DeleteTemp Accidents = new DeleteTemp();
+
         public AccidentResult _AccidentSearch(PipeAccientInfo info)
         {
-            throw new FaultException("爆管分析（要素结果）不在本服务中：请用 accidentNew");
+            AccidentResultNew found = _AccidentSearchNew(info);
+            if (!found.IsSuccess)
+            {
+                return new AccidentResult(found.ErrorMsg);
+            }
+            MapInfo map = SvrTool.GetMapInfo(info.mapServerName);
+            AccidentResult result = new AccidentResult();
+            result.IdentifyResult = Features(info.mapServerName, map, found.IdentifyResult);
+            result.ValveResult = Features(info.mapServerName, map, found.ValveResult);
+            result.OffValveResult = Features(info.mapServerName, map, found.OffValveResult);
+            result.UserResult = Features(info.mapServerName, map, found.UserResult);
+            result.LineResult = Features(info.mapServerName, map, found.LineResult);
+            result.SourceResult = Features(info.mapServerName, map, found.SourceResult);
+            result.CenterResult = Features(info.mapServerName, map, found.CenterResult);
+            result.UnValveResult = Features(info.mapServerName, map, found.UnValveResult);
+            result.guid = found.guid;
+            lock (Accidents)
+            {
+                Accidents.dic[result.guid] = result;
+            }
+            Accidentdelete drop = new Accidentdelete(new ScheduleExecutionOnce(DateTime.Now.AddHours(1)));
+            drop.JobParam = new DeleteTemp { dic = Accidents.dic, guid = result.guid };
+            new TaskCenter().StartTask(drop);
+            return result;
+        }
+
+        /// <summary>The features of a group "layer:oid,oid|layer:oid" (the layer by name or id), as the map plug-in finds them, in one result.</summary>
+        private static FindResult Features(string mapServerName, MapInfo map, string group)
+        {
+            FindResult result = new FindResult();
+            List<Feature> features = new List<Feature>();
+            foreach (string part in (group ?? "").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] layerAndOids = part.Split(':');
+                FeatureLayer layer = map.LayersInfo.Layers.Find(l => l.FeatureName == layerAndOids[0] || l.ID == layerAndOids[0]);
+                if (layer == null || layerAndOids.Length < 2)
+                {
+                    continue;
+                }
+                FindResult found = new Map()._MapQueryLayerByOIDList(mapServerName, layer.ID, layerAndOids[1], true, true, "*");
+                if (features.Count == 0)
+                {
+                    result = found;
+                }
+                features.AddRange(found.Features ?? new Feature[0]);
+            }
+            result.Features = features.ToArray();
+            result.totalRcdNum = features.Count;
+            return result;
         }
 
         public AccidentForGasResultHF _AccidentSearchForGas(PipeGasAccInfo info)
         {
-            throw new FaultException("燃气爆管分析不在本服务中");
+            MapInfo map;
+            string[] groups;
+            string error = MidPress(info, out map, out groups);
+            if (error != null)
+            {
+                return new AccidentForGasResultHF(error);
+            }
+            AccidentForGasResultHF result = new AccidentForGasResultHF();
+            result.IdentifyResult = groups[0];
+            result.ValveResult = groups[1];
+            result.AuxValveResult = groups[2];
+            result.StattionResult = groups[3];
+            result.AuxStattionResult = groups[4];
+            result.AreaPolygon = Region(groups[5]);
+            result.OffStattionResult = groups[6];
+            result.OffUserResult = groups[7];
+            result.OffBigUserResult = groups[8];
+            result.OffLineResult = groups[9];
+            result.guid = Guid.NewGuid().ToString();
+            if (info.bIsExport == 1)
+            {
+                result.ExportXlsUrl = ExportGroups(groups);
+            }
+            return result;
         }
 
         public AccidentForGasResult _AccidentSearchForGas2(PipeGasAccInfo info)
         {
-            throw new FaultException("燃气爆管分析不在本服务中");
+            MapInfo map;
+            string[] groups;
+            string error = MidPress(info, out map, out groups);
+            if (error != null)
+            {
+                return new AccidentForGasResult(error);
+            }
+            AccidentForGasResult result = new AccidentForGasResult();
+            result.IdentifyResult = Features(info.mapServerName, map, groups[0]);
+            result.ValveResult = Features(info.mapServerName, map, groups[1]);
+            result.AuxValveResult = Features(info.mapServerName, map, groups[2]);
+            result.StattionResult = Features(info.mapServerName, map, groups[3]);
+            result.AuxStattionResult = Features(info.mapServerName, map, groups[4]);
+            result.AreaPolygon = Region(groups[5]);
+            result.OffStattionResult = Features(info.mapServerName, map, groups[6]);
+            result.OffUserResult = Features(info.mapServerName, map, groups[7]);
+            result.OffBigUserResult = Features(info.mapServerName, map, groups[8]);
+            result.OffLineResult = Features(info.mapServerName, map, groups[9]);
+            result.guid = Guid.NewGuid().ToString();
+            if (info.bIsExport == 1)
+            {
+                result.ExportXlsUrl = ExportGroups(groups);
+            }
+            return result;
         }
 
+        /// <summary>
+        /// The gas closed-valve analysis round the point clicked (GVP_IncidentOper.MidPressOperEx): its twelve groups (the broken
+        /// pipe, the valves, assisting valves, regulators and assisting regulators to close, the region, the regulators, the
+        /// domestic and commercial users and the pipes cut off, the failed valves and regulators), or the error.
+        /// </summary>
+        private static string MidPress(PipeGasAccInfo info, out MapInfo map, out string[] groups)
+        {
+            groups = null;
+            map = SvrTool.GetMapInfo(info.mapServerName);
+            if (map == null)
+            {
+                throw new FaultException("服务不存在");
+            }
+            MapPoint point;
+            double distance;
+            if (!info.GeomCon.GetQueryPoint(out point, out distance))
+            {
+                return "爆管点须是一个点，且容差大于0";
+            }
+            PwMidPressOpr operation = new PwMidPressOpr();
+            operation.opName = "GVP_IncidentOper.MidPressOperEx";
+            operation.mapName = map.LayersInfo.MapDataSource.Aux2;
+            operation.pntDot.x = point.X;
+            operation.pntDot.y = point.Y;
+            operation.dRect.xmin = point.X - distance;
+            operation.dRect.ymin = point.Y - distance;
+            operation.dRect.xmax = point.X + distance;
+            operation.dRect.ymax = point.Y + distance;
+            int[] layerIds = info.LayerCon.GetLayerIDs(map.LayersInfo);
+            operation.LayerIDs = layerIds == null ? "" : string.Join(",", layerIds);
+            operation.strExtPara = info.valveNods ?? "";
+            operation.bIsExport = info.bIsExport;
+            GisSeverClient client = new GisSeverClient();
+            client.InitWebSvr(map.LayersInfo.MapDataSource.DSN, int.Parse(map.LayersInfo.MapDataSource.Aux1), "", false);
+            BaseResultInfo reply = client.SendRequest(operation);
+            if (reply.ErrFlag != 1)
+            {
+                return reply.ErrDisc;
+            }
+            groups = System.Text.Encoding.UTF8.GetString(reply.rtnData, 0, reply.rtnData.Length).Split('#');
+            if (groups.Length != 12 || groups[0] == "")
+            {
+                return "爆管点附近没有管段";
+            }
+            return null;
+        }
+
+        /// <summary>The region of "&lt;xyPoints&gt;x,y,x,y...&lt;/xyPoints&gt;" as one ring; none when it is empty.</summary>
+        private static Polygon Region(string xyPoints)
+        {
+            string[] values = xyPoints.Replace("<xyPoints>", "").Replace("</xyPoints>", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (values.Length < 2)
+            {
+                return null;
+            }
+            Polygon region = new Polygon();
+            PointCollection ring = new PointCollection();
+            for (int i = 0; i + 1 < values.Length; i += 2)
+            {
+                ring.Add(new MapPoint(double.Parse(values[i], System.Globalization.CultureInfo.InvariantCulture), double.Parse(values[i + 1], System.Globalization.CultureInfo.InvariantCulture)));
+            }
+            region.Rings.Add(ring);
+            return region;
+        }
+
+        /// <summary>The gas analysis's groups as an .xls (a row a feature: its group's name, its layer and OID) under OutFiles/DownLoadFiles, and its address.</summary>
+        private static string ExportGroups(string[] groups)
+        {
+            HSSFWorkbook book = new HSSFWorkbook();
+            ISheet sheet = book.CreateSheet("燃气爆管分析");
+            IRow header = sheet.CreateRow(0);
+            header.CreateCell(0).SetCellValue("类别");
+            header.CreateCell(1).SetCellValue("图层");
+            header.CreateCell(2).SetCellValue("OID");
+            int row = 0;
+            for (int g = 0; g < groups.Length; g++)
+            {
+                if (g == 5)
+                {
+                    continue;
+                }
+                foreach (string part in groups[g].Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] layerAndOids = part.Split(':');
+                    foreach (string oid in layerAndOids.Length < 2 ? new string[0] : layerAndOids[1].Split(','))
+                    {
+                        IRow line = sheet.CreateRow(++row);
+                        line.CreateCell(0).SetCellValue(global::CityServer.DataTypes.CivFeatureMetaType.GetMidPressOperMetaTypeName(g));
+                        line.CreateCell(1).SetCellValue(layerAndOids[0]);
+                        line.CreateCell(2).SetCellValue(oid);
+                    }
+                }
+            }
+            string name = "燃气爆管分析 - " + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xls";
+            Directory.CreateDirectory(EnvironmentTool.OutFilesDownloadPath);
+            using (FileStream file = File.Create(EnvironmentTool.OutFilesDownloadPath + name))
+            {
+                book.Write(file);
+            }
+            return "/BufFile/OutFiles/DownLoadFiles/" + name;
+        }
+
+        /// <summary>
+        /// The report of an accident analysed (its guid): the analysis as JSON, with the time, the user, the points and the other
+        /// information given; an accident not analysed, or dropped after its hour, is reported unsuccessful.
+        /// </summary>
         public AccReportResult _AccReport(string mapServerName, string guid, string datetime, string userid, string point, string addiinfo, string type, ExportEnum f)
         {
-            throw new FaultException("爆管处置上报不在本服务中");
+            everyAccReRusult report = new everyAccReRusult();
+            report.Guid = guid;
+            report.Datetime = datetime;
+            report.Userid = userid;
+            report.Point = point;
+            report.Additionalinformation = addiinfo;
+            AccidentResult found = null;
+            lock (Accidents)
+            {
+                if (guid != null && Accidents.dic.ContainsKey(guid))
+                {
+                    found = Accidents.dic[guid];
+                }
+            }
+            if (found == null)
+            {
+                report.Success = "false";
+                report.Message = "爆管结果" + guid + "不存在或已过期";
+            }
+            else
+            {
+                report.Success = "true";
+                report.Message = "";
+                report.Json = Tools.ToJsJson(found);
+            }
+            AccReportResult result = new AccReportResult();
+            result.accreportresult.Add(report);
+            return result;
         }
 
+        /// <summary>A result sent for the pressure office (sendStr: an AccResult as JSON, sendText: its task's description), kept with the time it came.</summary>
         public Rnt _SendAccidentResult(string mapServerName, string sendStr, string sendText)
         {
-            throw new FaultException("发布事故不在本服务中");
+            Rnt rnt = new Rnt();
+            AccResult sent;
+            try
+            {
+                sent = Newtonsoft.Json.JsonConvert.DeserializeObject<AccResult>(sendStr ?? "");
+            }
+            catch (Newtonsoft.Json.JsonException ex)
+            {
+                rnt.Msg = "爆管结果格式不对：" + ex.Message;
+                return rnt;
+            }
+            if (sent == null)
+            {
+                rnt.Msg = "没有爆管结果";
+                return rnt;
+            }
+            string error;
+            int added = global::Robot.DatabaseHelper.Instance.ExecuteNonQuery("INSERT INTO PIPEACCIDENT_RESULT (RESULTNAME, SENDTIME, RESULT, SENDTEXT) VALUES (@name, @time, @result, @text)", out error,
+                new global::Robot.DbParam("name", sent.resultName ?? ""), new global::Robot.DbParam("time", DateTime.Now), new global::Robot.DbParam("result", sendStr), new global::Robot.DbParam("text", sendText ?? ""));
+            rnt.IsSuccess = added > 0;
+            rnt.Msg = added > 0 ? "" : error;
+            return rnt;
         }
 
+        /// <summary>The results sent within the times (either may be empty), in the order they came; each one's code is its record's.</summary>
         public QueryAccResult _queryAccidentResult(string mapServerName, string startTime, string endTime)
         {
-            throw new FaultException("查询事故不在本服务中");
+            QueryAccResult result = new QueryAccResult();
+            DateTime start = DateTime.MinValue, end = DateTime.MaxValue;
+            if (!string.IsNullOrEmpty(startTime) && !DateTime.TryParse(startTime, out start) || !string.IsNullOrEmpty(endTime) && !DateTime.TryParse(endTime, out end))
+            {
+                result.Msg = "时间格式不对";
+                return result;
+            }
+            string error;
+            System.Data.DataTable rows = global::Robot.DatabaseHelper.Instance.ExecuteDataTable("SELECT ID, RESULT, SENDTEXT FROM PIPEACCIDENT_RESULT WHERE SENDTIME >= @start AND SENDTIME <= @end ORDER BY SENDTIME, ID", out error,
+                new global::Robot.DbParam("start", start == DateTime.MinValue ? new DateTime(1753, 1, 1) : start), new global::Robot.DbParam("end", end == DateTime.MaxValue ? new DateTime(9999, 12, 31) : end));
+            if (rows == null)
+            {
+                result.Msg = error;
+                return result;
+            }
+            foreach (DataRow row in rows.Rows)
+            {
+                AccResult sent = Newtonsoft.Json.JsonConvert.DeserializeObject<AccResult>(row["RESULT"].ToString());
+                sent.resultCode = row["ID"].ToString();
+                if (row["SENDTEXT"].ToString() != "")
+                {
+                    sent.TaskDesc = row["SENDTEXT"].ToString();
+                }
+                result.resultList.Add(sent);
+            }
+            result.IsSuccess = true;
+            return result;
         }
 
         /// <summary>The records of the users' table linked to the devices IDs of the layer (GVP_QueryOper.QueryByOIDSX), as "oid,oid".</summary>

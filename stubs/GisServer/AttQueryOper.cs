@@ -1,5 +1,5 @@
 // The attribute query of the GIS server stand-in (GVP_QueryOper.AttQuery, 237's SmallProjectBox): the
-// features of the request's layer (DataLst's first PwQueryLayer: layerid, strCondition, its page nSIndex
+// features of the request's layer (DataLst's first PwQueryLayer: layerid, strCondition, strFeatureIDs, its page nSIndex
 // (from 1) and nRcdNum) that the condition selects and that lie in the area (nGeomType 1 rectangle,
 // 2 circle, 4 polygon, 8 a point with the radius dRad; the whole layer for none). The reply is the
 // number of features selected, '#', and the page's rows of their ids, geometry type and, when
@@ -24,7 +24,9 @@ static class AttQueryOper
             Region region = request.Int("nGeomType") == 8
                 ? new Region(new Pt(Xml.Number(request.Element("center")?.Element("x")?.Value), Xml.Number(request.Element("center")?.Element("y")?.Value)), request.Double("dRad"))
                 : request.Region("nGeomType");
-            List<Feature> selected = layer.Select(layerData.Element("strCondition")?.Value, region).ToList();
+            // Only the features its strFeatureIDs names, where it names some (258's query of a layer by OIDs).
+            var ids = new HashSet<long>(Xml.ParseIds(layerData.Element("strFeatureIDs")?.Value));
+            List<Feature> selected = layer.Select(layerData.Element("strCondition")?.Value, region).Where(f => ids.Count == 0 || ids.Contains(f.OID)).ToList();
             long start = Math.Max(1, (long)Xml.Number(layerData.Element("nSIndex")?.Value));
             long count = (long)Xml.Number(layerData.Element("nRcdNum")?.Value);
             bool space = request.Int("bSpaceFlg") == 1;

@@ -6,7 +6,8 @@
 // - WaterCloseSearch: "closed valves#users cut off#pipes cut off", each "layer:oid,oid|layer:oid";
 // - WaterCloseCoverage: "closed valves#what is cut off#<xyPoints>the region's outline</xyPoints>" (the
 //   convex hull of the cut-off pipes and users);
-// - IncidentOperNew (_SP, _SH): the valves that close off a broken pipe, and what they cut off.
+// - IncidentOperNew (_SP, _SH): the valves that close off a broken pipe, and what they cut off;
+// - MidPressOperEx: the valves and regulators that close off a broken gas pipe, and the users and pipes cut off.
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
@@ -20,6 +21,53 @@ static class IncidentOper
         operations["GVP_IncidentOper.IncidentOperNew"] = IncidentOperNew;
         operations["GVP_IncidentOper.IncidentOperNew_SP"] = IncidentOperNew;
         operations["GVP_IncidentOper.IncidentOperNew_SH"] = IncidentOperNew;
+        operations["GVP_IncidentOper.MidPressOperEx"] = MidPressOperEx;
+    }
+
+    static bool IsRegulator(Layer layer) { return layer.name.Contains("调压"); }
+    static bool IsBigUser(Layer layer) { return layer.name.Contains("工商") || layer.name.Contains("大用户"); }
+
+    /// <summary>
+    /// A gas pipe break (323's gas analyses): the pipe of the layers LayerIDs nearest pntDot within dRect; the trace runs from
+    /// its ends to the valves (阀) and regulators (调压) that close it off, passing those strExtPara names ("layer:oid,oid|...")
+    /// as failed. Twelve groups: the broken pipe, the valves to close, the assisting valves (none), the regulators to close,
+    /// the assisting regulators (none), the region cut off (&lt;xyPoints&gt; its outline), the regulators cut off (none: a
+    /// regulator closes the way), the domestic and the commercial (工商, 大用户) users cut off, the pipes cut off, and the
+    /// failed valves and regulators passed.
+    /// </summary>
+    static string MidPressOperEx(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            var network = new PipeNetwork(map);
+            var layers = new HashSet<long>(Xml.ParseIds(request.Str("LayerIDs")));
+            XElement d = request.Element("pntDot"), r = request.Element("dRect");
+            var p = new Pt(Xml.Number(d?.Element("x")?.Value), Xml.Number(d?.Element("y")?.Value));
+            var box = new Region(new[] { new Pt(Xml.Number(r?.Element("xmin")?.Value), Xml.Number(r?.Element("ymin")?.Value)), new Pt(Xml.Number(r?.Element("xmax")?.Value), Xml.Number(r?.Element("ymin")?.Value)),
+                new Pt(Xml.Number(r?.Element("xmax")?.Value), Xml.Number(r?.Element("ymax")?.Value)), new Pt(Xml.Number(r?.Element("xmin")?.Value), Xml.Number(r?.Element("ymax")?.Value)) });
+            var broken = network.Pipes.Where(x => (layers.Count == 0 || layers.Contains(x.Layer.id)) && box.Intersects(x.Feature.geometry))
+                .OrderBy(x => x.Feature.geometry.Distance(p)).FirstOrDefault() ?? throw new GisError("ErrNoPipe", "爆管点附近没有管段");
+            var failed = new HashSet<string>(PipeNetwork.Parse(map, request.Str("strExtPara")).Select(v => network.NodeOf(v.layer, v.feature.OID).Key));
+            Func<string, bool> closes = k => network.NodesAt(k).Any(n => PipeNetwork.IsValve(n.Layer) || IsRegulator(n.Layer)) && !failed.Contains(k);
+            var cut = network.Trace(new[] { broken.From, broken.To }, closes);
+            var pipes = cut.pipes.Append(broken).ToList();
+            Func<Func<PipeNetwork.Node, bool>, string> nodes = which => PipeNetwork.Group(network.Nodes.Where(n => cut.keys.Contains(n.Key) && which(n)).Select(n => (n.Layer, n.Feature)));
+            return string.Join("#", new[]
+            {
+                PipeNetwork.Group(new[] { (broken.Layer, broken.Feature) }),
+                nodes(n => PipeNetwork.IsValve(n.Layer) && closes(n.Key)),
+                "",
+                nodes(n => IsRegulator(n.Layer) && closes(n.Key)),
+                "",
+                "<xyPoints>" + PipeNetwork.Hull(pipes.SelectMany(x => x.Points)) + "</xyPoints>",
+                "",
+                nodes(n => PipeNetwork.IsUser(n.Layer) && !IsBigUser(n.Layer)),
+                nodes(n => PipeNetwork.IsUser(n.Layer) && IsBigUser(n.Layer)),
+                PipeNetwork.Group(pipes.Select(x => (x.Layer, x.Feature))),
+                nodes(n => PipeNetwork.IsValve(n.Layer) && failed.Contains(n.Key)),
+                nodes(n => IsRegulator(n.Layer) && failed.Contains(n.Key))
+            });
+        });
     }
 
     /// <summary>

@@ -80,7 +80,14 @@ CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS objec
   'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';
 CREATE VIEW IF NOT EXISTS sys_databases AS SELECT 'CityInterface' AS name, 1 AS database_id;
 CREATE VIEW IF NOT EXISTS sysindexes AS SELECT name COLLATE NOCASE AS id, name COLLATE NOCASE AS name, 0 AS indid, tsql_rows(name) AS rows
-  FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\';";
+  FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\';
+-- INFORMATION_SCHEMA.KEY_COLUMN_USAGE (the primary keys' columns) and sys.index_columns (each index's columns, by sys.columns'
+-- column_id), which 062's case manager reads to check its patrol tables' key and index.
+CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_KEY_COLUMN_USAGE AS SELECT 'CityInterface' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,
+  p.name COLLATE NOCASE AS COLUMN_NAME, 'PK_' || m.name AS CONSTRAINT_NAME, p.pk AS ORDINAL_POSITION
+  FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
+CREATE VIEW IF NOT EXISTS sys_index_columns AS SELECT i.object_id, i.index_id, p.cid + 1 AS column_id, p.seqno + 1 AS key_ordinal
+  FROM sys_indexes i JOIN pragma_index_info(i.name) p;";
 
     static int Main(string[] args)
     {

@@ -161,7 +161,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
             if (geometryType == "GeoMultiPolygon") {
                 geometryType = "Polygon";
             }
-            return StringToGeom((GeomeFilterTypeEnum)Enum.Parse(typeof(GeomeFilterTypeEnum), geometryType, false), geometry, sr);
+            // The case is ignored: 258's queries name a point layer's features GeometryTypeEnum.MultiPoint, this Multipoint.
+            return StringToGeom((GeomeFilterTypeEnum)Enum.Parse(typeof(GeomeFilterTypeEnum), geometryType, true), geometry, sr);
 
         }
 
