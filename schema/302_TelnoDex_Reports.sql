@@ -1,6 +1,6 @@
 -- 302_TelnoDex: the event tables and purchase order records that its enterprise reports count
--- (EnterpriseCompanyOper, per station: the station that handles an event, 处理站点), and its GIS gathering
--- projects, in their plainest form.
+-- (EnterpriseCompanyOper, per station: the station that handles an event, 处理站点) with the work orders and
+-- tasks of its task report, and its GIS gathering projects, in their plainest form.
 
 -- The events of each kind: hazards, faults, dangers, third-party works, small relocations, tie-ins and others.
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
@@ -39,3 +39,18 @@ CREATE TABLE CIV_PATROL_ATT_PROJECT (
     IsExportedPointLineTable varchar(10),
     是否删除 int
 );
+
+-- The work orders of the events (each joined to its event through 工单流程状态表) and the maintenance and
+-- inspection tasks with their devices (the task's 计划ID is the device's ID), that the task report counts.
+CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 碰接执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 管网及设备维修执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 拆改移执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 阀门台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 阀门任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 调压器台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 调压器任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 工商户安检信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 工商户安检任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 工商户表具检定信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 工商户表具检定任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);

@@ -54,6 +54,15 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("INSERT INTO CIV_SAP_耗材记录明细表 (PID, 金额) VALUES (@p0, @p1)",
                     Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1'")), order.Item2);
             }
+            // A third-party supervision order finished in January, and two valve tasks of the station ending in it, one done.
+            Event("第三方施工事件表", "TDR-T1", "处理中", "2026-01-02");
+            WorkflowData.Execute("INSERT INTO 第三方施工工单表 (工单编号) VALUES ('TDR-C3')");
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称, 是否结束, 结束时间) VALUES ('TDR-T1', 'TDR-C3', N'施工管控流程', 1, @p0)", new DateTime(2026, 1, 8));
+            WorkflowData.Execute("INSERT INTO 阀门台账表 (设备名称, 所属站点) VALUES (N'TD报表阀', @p0)", Station);
+            foreach (int done in new[] { 1, 0 })
+            {
+                WorkflowData.Execute("INSERT INTO 阀门任务表 (计划ID, 是否完成, 结束时间) SELECT ID, @p0, @p1 FROM 阀门台账表 WHERE 所属站点 = @p2", done, new DateTime(2026, 1, 25), Station);
+            }
             // A maintenance business with two tasks of a device of the station in January, one done,
             // and one task that was removed.
             WorkflowData.Execute("CREATE TABLE " + TaskTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 计划ID int, 是否存在 int, 是否完成 varchar(10), 开始时间 datetime, 结束时间 datetime)");
@@ -70,11 +79,14 @@ namespace CityInterface.Tests
         [OneTimeTearDown]
         public void RemoveData()
         {
-            foreach (string table in new[] { "事件隐患上报表", "事件故障上报表" })
+            WorkflowData.Execute("DELETE FROM 阀门任务表 WHERE 计划ID IN (SELECT ID FROM 阀门台账表 WHERE 所属站点 = @p0)", Station);
+            WorkflowData.Execute("DELETE FROM 阀门台账表 WHERE 所属站点 = @p0", Station);
+            WorkflowData.Execute("DELETE FROM 第三方施工工单表 WHERE 工单编号 = 'TDR-C3'");
+            foreach (string table in new[] { "事件隐患上报表", "事件故障上报表", "第三方施工事件表" })
             {
                 WorkflowData.Execute("DELETE FROM " + table + " WHERE 处理站点 = @p0", Station);
             }
-            WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 = 'TDR-C1'");
+            WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 IN ('TDR-C1', 'TDR-C3')");
             WorkflowData.Execute("DELETE FROM CIV_SAP_耗材记录明细表 WHERE PID IN (SELECT ID FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1')");
             WorkflowData.Execute("DELETE FROM CIV_SAP_耗材记录表 WHERE 工单编号 = 'TDR-C1'");
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", StationId);
@@ -105,12 +117,25 @@ namespace CityInterface.Tests
             JObject answer = Get("GetEnterpriseEventReportList?" + January + "&station=" + Q(Station));
             Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
             JToken row = answer["getMe"].Single();
-            Assert.That(new[] { "事件总数", "隐患事件", "故障事件", "险情事件" }.Select(c => (int)row[c]), Is.EqualTo(new[] { 3, 2, 1, 0 }), row.ToString());
+            Assert.That(new[] { "事件总数", "隐患事件", "故障事件", "第三方施工事件", "险情事件" }.Select(c => (int)row[c]), Is.EqualTo(new[] { 4, 2, 1, 1, 0 }), row.ToString());
             Assert.That((string)Get("ExportEnterpriseEventReportList?" + January + "&station=" + Q(Station))["getMe"][0], Does.EndWith(".xlsx"));
 
             JObject refused = Get("GetEnterpriseEventReportList?" + January + "&station=" + Q("站点_TD无此站"));
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1002"));
             Assert.That(refused["getMe"].Type, Is.EqualTo(JTokenType.Null));
+        }
+
+        [Test]
+        public void TheTasksOfAStationAreItsEventsFinishedOrdersAndItsDevicesTasks()
+        {
+            JObject answer = Get("GetEnterpriseCaseReportList?" + January + "&station=" + Q(Station));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single();
+            Assert.That(new[] { (int)row["第三方管控单"], (int)row["第三方巡视单"], (int)row["任务总数"] }, Is.EqualTo(new[] { 1, 0, 2 }), "the order and the task done: " + row);
+            Assert.That((string)row["阀门养护"] + " " + (string)row["调压器养护"], Is.EqualTo("1/1/2 0/0/0"));
+            Assert.That((string)Get("ExportEnterpriseCaseReportList?" + January + "&station=" + Q(Station))["getMe"][0], Does.EndWith(".xlsx"));
+
+            Assert.That((string)Get("GetEnterpriseCaseReportList?dateFrom=2026-01-01&dateTo=later&station=")["say"]["statusCode"], Is.EqualTo("1001"));
         }
 
         [Test]
@@ -186,6 +211,7 @@ namespace CityInterface.Tests
             Assert.That((string)Get("GetGisProject?caseNo=TDG-none")["say"]["statusCode"], Is.EqualTo("1002"));
             Assert.That((string)Get("GetUnfinishedGisProjectWithPaging?pageSize=x&pageIndex=1&reporter=")["say"]["statusCode"], Is.EqualTo("1001"));
             Assert.That((int)Get("SetPoj2Finished?ID=0&BoundRect=")["ResultCode"], Is.EqualTo(-100));
+            Assert.That((string)Get("GetStardEventDoingBoxByEventID?userID=" + WorkflowData.UserA + "&flowName=&flowNode=&eventID=")["say"]["statusCode"], Is.EqualTo("1001"), "no event asked");
         }
 
         [Test]

@@ -335,7 +335,86 @@ namespace TelnoDex
         }
         #endregion
 
-        public List<StaticCaseReportModel> GetEnterpriseCaseReportList(string dateFrom, string dateTo, string station, out string statusCode, out string errMsg) => throw Pending.Of("EnterpriseCompanyOper.GetEnterpriseCaseReportList");
-        public List<string> ExportEnterpriseCaseReportList(string dateFrom, string dateTo, string station, out string statusCode, out string errMsg) => throw Pending.Of("EnterpriseCompanyOper.ExportEnterpriseCaseReportList");
+        #region 任务情况统计
+        /// <summary>
+        /// The group's task statistics of each station or the one asked: the work orders finished in
+        /// the range whose event the station handles (third-party supervision and patrol, tie-ins,
+        /// repairs, small relocations, each order table with its event table), and the maintenance and
+        /// inspection tasks ending in the range of the station's devices, done and all.
+        /// </summary>
+        DataTable CaseReportTable(string dateFrom, string dateTo, string station, out string statusCode, out string errMsg)
+        {
+            DateTime from, to;
+            if (!EnterpriseRange(dateFrom, dateTo, out from, out to, out statusCode, out errMsg))
+            {
+                return null;
+            }
+            List<string> stations = EnterpriseStations(station, out statusCode, out errMsg);
+            Func<string, string, string, string, string> orders = (orderTable, eventTable, flow, name) => "(select count(*) from " + orderTable + " o join 工单流程状态表 s on o.工单编号 = s.工单编号"
+                + (flow == null ? "" : " and s.流程名称 = '" + flow + "'") + " and s.是否结束 = 1 and s.结束时间 > @DateFrom and s.结束时间 < @DateTo join " + eventTable
+                + " e on s.事件编号 = e.事件编号 where e.处理站点 = @Station) " + name;
+            Func<string, string, string, string> tasks = (taskTable, accountTable, name) => "(select count(*) from " + taskTable + " t join " + accountTable
+                + " d on t.计划ID = d.ID where d.所属站点 = @Station and t.结束时间 > @DateFrom and t.结束时间 < @DateTo) " + name + "总数, (select count(*) from " + taskTable + " t join "
+                + accountTable + " d on t.计划ID = d.ID where d.所属站点 = @Station and t.是否完成 = 1 and t.结束时间 > @DateFrom and t.结束时间 < @DateTo) " + name + "完成";
+            DataTable table = statusCode != "0000" ? null : CountByStation(stations, string.Join(", ", new[]
+            {
+                orders("第三方施工工单表", "第三方施工事件表", "施工管控流程", "第三方监管单"), orders("第三方施工工单表", "第三方施工事件表", "施工巡视流程", "第三方巡视单"),
+                orders("碰接执行工单表", "碰接置换事件表", null, "碰接置换"), orders("管网及设备维修执行工单表", "事件故障上报表", null, "管网维修"),
+                orders("拆改移执行工单表", "事件拆改移上报表", null, "小型拆改移"), tasks("阀门任务表", "阀门台账表", "阀门养护"), tasks("调压器任务表", "调压器台账表", "调压设备养护"),
+                tasks("工商户安检任务表", "工商户安检信息表", "工商户安检"), tasks("工商户表具检定任务表", "工商户表具检定信息表", "计量表检定")
+            }), from, to, out errMsg);
+            if (table == null && statusCode == "0000")
+            {
+                statusCode = "1004";
+                errMsg = "EX1004:" + errMsg;
+            }
+            if (table != null)
+            {
+                // As the group's: the total adds the orders and the tasks done; each kind of task its undone too.
+                string[] kinds = { "阀门养护", "调压设备养护", "工商户安检", "计量表检定" };
+                table.Columns.Add("任务总数", typeof(int));
+                foreach (string kind in kinds)
+                {
+                    table.Columns.Add(kind + "未完成", typeof(int));
+                }
+                foreach (DataRow row in table.Rows)
+                {
+                    row["任务总数"] = new[] { "第三方监管单", "第三方巡视单", "碰接置换", "管网维修", "小型拆改移" }.Sum(c => Count(row, c)) + kinds.Sum(k => Count(row, k + "完成"));
+                    foreach (string kind in kinds)
+                    {
+                        row[kind + "未完成"] = Count(row, kind + "总数") - Count(row, kind + "完成");
+                    }
+                }
+            }
+            return table;
+        }
+
+        public List<StaticCaseReportModel> GetEnterpriseCaseReportList(string dateFrom, string dateTo, string station, out string statusCode, out string errMsg)
+        {
+            DataTable table = CaseReportTable(dateFrom, dateTo, station, out statusCode, out errMsg);
+            // A kind of task reads done/undone/all, as the group's.
+            Func<DataRow, string, string> share = (row, kind) => Count(row, kind + "完成") + "/" + Count(row, kind + "未完成") + "/" + Count(row, kind + "总数");
+            return table == null ? null : table.Rows.Cast<DataRow>().Select(row => new StaticCaseReportModel
+            {
+                站点 = DBTool.ToString(row["站点"]),
+                任务总数 = Count(row, "任务总数"),
+                第三方巡视单 = Count(row, "第三方巡视单"),
+                第三方管控单 = Count(row, "第三方监管单"),
+                碰接置换 = Count(row, "碰接置换"),
+                阀门养护 = share(row, "阀门养护"),
+                调压器养护 = share(row, "调压设备养护"),
+                管网维修 = Count(row, "管网维修"),
+                小型拆改移 = Count(row, "小型拆改移"),
+                工商户安检 = share(row, "工商户安检"),
+                计量表检定 = share(row, "计量表检定")
+            }).ToList();
+        }
+
+        public List<string> ExportEnterpriseCaseReportList(string dateFrom, string dateTo, string station, out string statusCode, out string errMsg)
+        {
+            DataTable table = CaseReportTable(dateFrom, dateTo, station, out statusCode, out errMsg);
+            return ExportRows(table, "任务情况统计", statusCode, errMsg, out statusCode, out errMsg);
+        }
+        #endregion
     }
 }
