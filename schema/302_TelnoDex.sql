@@ -67,3 +67,31 @@ CREATE TABLE 设备养护区域表 (
     业务名称 varchar(50),
     IsExist int DEFAULT 1
 );
+
+-- The batch checks of maintenance tasks (EquipmentMaintenance's submission, check list, verification and
+-- send-back): the event main table of the check's work order, whose tasks point at it by 审核ID.
+CREATE TABLE 设备养护审核表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    事件名称 varchar(50),
+    事件状态 varchar(20),
+    送审名称 varchar(200),
+    业务名称 varchar(50),
+    上报人ID int,
+    上报人名称 varchar(50),
+    上报人部门 varchar(50),
+    上报时间 datetime,
+    上报站点 varchar(50),
+    处理站点 varchar(50),
+    坐标位置 varchar(100),
+    审核人ID int,
+    审核人姓名 varchar(50),
+    审核时间 datetime,
+    是否通过 int,
+    不通过原因 varchar(500),
+    工单编号 varchar(50),
+    是否删除 int,
+    是否置顶 int,
+    更新状态 varchar(50),
+    更新时间 datetime
+);

@@ -162,7 +162,14 @@ namespace CityWorkFlow.Module
             string strErr = MelveTec.EgovInterface.Runtime.WFCaseDrivers.HandoverThisStep(handInfo, new[] { new MelveTec.WorkFlowDotNet.ActivityAndUserPolymer(activeID, userID) });
             if (string.IsNullOrEmpty(strErr))
             {
+                // The step is accepted for its undertaker; one that holds it already (the engine
+                // answers that it was accepted first) has it.
                 strErr = new MelveTec.EgovInterface.DoingBox().AcceptAndLockCase(activeID, current.CaseNo, userID);
+                if (!string.IsNullOrEmpty(strErr) && Convert.ToInt32(DataBaseHelper.ExecuteScalar("select count(*) from LANDFLOWGLOB where 案件编号 = @caseNo and 活动ID = @activeID " +
+                    "and 现状标志 = 1 and 历史标志 = 0 and 主承办人 = @userID", DbPara.New("caseNo", current.CaseNo), DbPara.New("activeID", activeID), DbPara.New("userID", userID))) > 0)
+                {
+                    strErr = "";
+                }
             }
             if (!string.IsNullOrEmpty(strErr))
             {

@@ -29,7 +29,77 @@ namespace TelnoDex
         {
             return string.Join(",", fieldsInfo.Select(f => f.TableName + "." + f.FieldName));
         }
-        public List<EventItem> GetDeviceRelateEvent(string events, string gisCode, string deviceCode, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetDeviceRelateEvent");
+        /// <summary>
+        /// The events of the types named (comma separated; every reported type that 工单事件配置表
+        /// configures when none is named) that are linked to the device: their main table's GIS编号 is
+        /// its GIS code, or its 设备编号 its device code (as EventLinkDeviceOper links them), the latest first.
+        /// </summary>
+        public List<EventItem> GetDeviceRelateEvent(string events, string gisCode, string deviceCode, out string statusCode, out string msg)
+        {
+            statusCode = "0000";
+            msg = "";
+            List<EventItem> result = new List<EventItem>();
+            if (string.IsNullOrWhiteSpace(gisCode) && string.IsNullOrWhiteSpace(deviceCode))
+            {
+                statusCode = "1001";
+                msg = "GIS编号和设备编号不能都为空";
+                return result;
+            }
+            string configSql = "select * from 工单事件配置表 where 是否上报 = 1";
+            List<DbParam> paras = new List<DbParam>();
+            List<string> names = (events ?? "").Split(',').Select(e => e.Trim()).Where(e => e != "").ToList();
+            if (names.Count > 0)
+            {
+                configSql += " and 事件名称 in (" + string.Join(",", names.Select((e, i) => "@Event" + i)) + ")";
+                paras.AddRange(names.Select((e, i) => DbParam.New("Event" + i, e)));
+            }
+            DataTable config = DatabaseHelper.Instance.ExecuteDataTable(configSql, out msg, paras);
+            if (config == null || msg != "")
+            {
+                statusCode = "1004";
+                return result;
+            }
+            foreach (DataRow eventType in config.Rows)
+            {
+                string table = DBTool.ToString(eventType["事件主表"]);
+                List<string> links = new List<string>();
+                List<DbParam> values = new List<DbParam> { DbParam.New("EventName", DBTool.ToString(eventType["事件名称"])) };
+                if (!string.IsNullOrWhiteSpace(gisCode) && DatabaseHelper.Instance.ExistColumn(table, "GIS编号", out msg))
+                {
+                    links.Add("GIS编号 = @GisCode");
+                    values.Add(DbParam.New("GisCode", gisCode));
+                }
+                if (!string.IsNullOrWhiteSpace(deviceCode) && DatabaseHelper.Instance.ExistColumn(table, "设备编号", out msg))
+                {
+                    links.Add("设备编号 = @DeviceCode");
+                    values.Add(DbParam.New("DeviceCode", deviceCode));
+                }
+                if (links.Count == 0)
+                {
+                    continue;
+                }
+                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select * from " + table + " where 事件名称 = @EventName and (" + string.Join(" or ", links) +
+                    ") and (是否删除 is null or 是否删除 <> 1)", out msg, values);
+                if (dt == null || msg != "")
+                {
+                    statusCode = "1004";
+                    return new List<EventItem>();
+                }
+                foreach (DataRow row in dt.Rows)
+                {
+                    Func<string, string> value = name => dt.Columns.Contains(name) ? DBTool.ToString(row[name]) : "";
+                    result.Add(new EventItem
+                    {
+                        ID = DBTool.ToInt(row["ID"]), EventName = value("事件名称"), EventCode = value("事件编号"), EventState = value("事件状态"),
+                        ReporterName = value("上报人名称"), ReporterDepart = value("上报人部门"), DealStation = value("处理站点"), XY = value("坐标位置"),
+                        ReportTime = dt.Columns.Contains("上报时间") ? DBTool.ToDateString(row["上报时间"], "yyyy-MM-dd HH:mm:ss") : "",
+                        BusinessType = DBTool.ToString(eventType["业务类型"]), BizCode = DBTool.ToString(eventType["业务编码"]), EventMainTable = table,
+                        FieldGroup = DBTool.ToString(eventType["字段集"])
+                    });
+                }
+            }
+            return result.OrderByDescending(e => e.ReportTime).ToList();
+        }
         public List<RegulatorModel> GetRegulatorList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetRegulatorList");
         public List<MeterModel> GetMeterList(string id, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMeterList");
         public List<MaintanceConfig> GetMaintenceConfig(string bizName, out string statusCode, out string msg)
@@ -60,9 +130,76 @@ namespace TelnoDex
             meta.Values = fields.Select(f => new TableValue(f.FieldName, "")).ToList();
             return new List<FlowNodeMeta> { meta };
         }
-        public List<string> GetMaintenceStationList(string bizName, string userID, string sysType, out string statusCode, out string msg) => throw Pending.Of("EquipmentMaintenance.GetMaintenceStationList");
+        /// <summary>
+        /// The stations (branches) of the user for a business that 设备养护配置表 configures:
+        /// WorkFlowManageOper.GetStation's of the system type, each once.
+        /// </summary>
+        public List<string> GetMaintenceStationList(string bizName, string userID, string sysType, out string statusCode, out string msg)
+        {
+            statusCode = "0000";
+            msg = "";
+            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                msg = "用户未登录或业务名称不能为空";
+                return new List<string>();
+            }
+            if (DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select count(*) from 设备养护配置表 where 业务名称 = @BizName", out msg, DbParam.New("BizName", bizName))) == 0)
+            {
+                statusCode = "1003";
+                msg = "设备养护配置表的配置不正确" + msg;
+                return new List<string>();
+            }
+            Results<string> stations = WorkFlowManageOper.GetStation(userID, "", sysType);
+            statusCode = stations.say.statusCode;
+            msg = stations.say.errMsg;
+            return stations.getMe.Where(st => !string.IsNullOrWhiteSpace(st)).Distinct().ToList();
+        }
         public TreeNodeSerializable GetUserDepartTree(string bizName, string userID, string departID, string userRole) => throw Pending.Of("EquipmentMaintenance.GetUserDepartTree");
-        public Status DrawBackCheckInfo(string id, string taskTableName) => throw Pending.Of("EquipmentMaintenance.DrawBackCheckInfo");
+        /// <summary>
+        /// A batch check sent back (181's MyPlan.DrawBackCheckInfo for the patrol plans): the check's
+        /// work order (设备养护审核表 by its ID, its case in 工单流程状态表) is withdrawn and the check
+        /// record with it, and the tasks it held (审核ID) are again unchecked and not submitted.
+        /// </summary>
+        public Status DrawBackCheckInfo(string id, string taskTableName)
+        {
+            Status stat = new Status();
+            string errMsg;
+            if (!DatabaseHelper.Instance.ExistColumn(taskTableName ?? "", "审核ID", out errMsg))
+            {
+                stat.statusCode = "1001";
+                stat.errMsg = "任务表不存在或无审核ID字段：" + taskTableName;
+                return stat;
+            }
+            DataTable check = DatabaseHelper.Instance.ExecuteDataTable(@"select t1.事件编号, t2.工单编号, t2.流程名称 from 设备养护审核表 t1
+                join 工单流程状态表 t2 on t1.事件编号 = t2.事件编号 where t1.ID = @ID", out errMsg, DbParam.New("ID", DBTool.ToInt(id)));
+            if (check == null || check.Rows.Count == 0)
+            {
+                stat.statusCode = "1004";
+                stat.errMsg = "未查询到数据" + errMsg;
+                return stat;
+            }
+            CaseInfo caseInfo = new CaseInfo
+            {
+                CaseNo = DBTool.ToString(check.Rows[0]["工单编号"]),
+                EventCode = DBTool.ToString(check.Rows[0]["事件编号"]),
+                FlowName = DBTool.ToString(check.Rows[0]["流程名称"]),
+                EventMainTable = "设备养护审核表",
+                IsCreate = 1
+            };
+            errMsg = WorkFlowManageOper.CaseDrawBackFromFirstNode(caseInfo);
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                stat.statusCode = "1004";
+                stat.errMsg = errMsg;
+                return stat;
+            }
+            DatabaseHelper.Instance.ExecuteNonQuery("update " + taskTableName + " set 审核ID = 0, 审核状态 = '未审核', 是否送审 = 0 where 审核ID = @ID", ref errMsg,
+                new List<DbParam> { DbParam.New("ID", DBTool.ToInt(id)) });
+            stat.statusCode = string.IsNullOrWhiteSpace(errMsg) ? "0000" : "1004";
+            stat.errMsg = errMsg;
+            return stat;
+        }
         public List<ScheduleTask> GetEquipScheduleTasks(string userID, string planType, string cureMan, string taskInfo, int pagesize, int currentPageNo, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string id, string typeValve, string pageType, string taskField, out int totalnum, out string statusCode, out string msg)
         {
             // One page of the tasks joined with their devices (041's list), the columns those of the
@@ -253,7 +390,37 @@ namespace TelnoDex
             res.Add(ExportOper.Export2Excel(dt, taskTable, out statusCode, out errMsg));
             return res;
         }
-        public List<EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.FbkTaskNumTip");
+        /// <summary>
+        /// The tasks of the web list's conditions counted by their feedback: 已反馈 (a feedback
+        /// recorded), 未反馈 and 全部, as GetEquipmentMaintenanceScheduleTasksID selects them.
+        /// </summary>
+        public List<EventItemState> FbkTaskNumTip(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string station, string checkState, string area, string gisCode, string deviceID, string feedBackState, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            List<EventItemState> counts = new List<EventItemState>();
+            totalRcdNum = 0;
+            statusCode = "0000";
+            errMsg = "";
+            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
+            {
+                statusCode = "1001";
+                errMsg = "用户未登录或设备类型不能为空";
+                return counts;
+            }
+            foreach (string state in new[] { "1", "0" })
+            {
+                int num;
+                GetEquipmentMaintenanceScheduleTasksID(userID, cureMan, taskInfo, bizName, dateFrom, dateTo, endDateFrom, endDateTo, checkState, station, area, gisCode, deviceID, state, 0, "", out num, out statusCode, out errMsg);
+                if (!string.IsNullOrWhiteSpace(errMsg))
+                {
+                    return new List<EventItemState>();
+                }
+                counts.Add(new EventItemState { Status = state == "1" ? "已反馈" : "未反馈", Num = num });
+                totalRcdNum += num;
+            }
+            counts.Add(new EventItemState { Status = "全部", Num = totalRcdNum });
+            statusCode = "0000";
+            return counts;
+        }
         public List<ScheduleTask> GetStationScheduleTasks(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg)
         {
             // One page of the station tasks (GetStationTaskBoxStateNum's join of the stations, their
@@ -357,8 +524,47 @@ namespace TelnoDex
             }
             return new List<string> { ExportOper.Export2Excel(sheet, bizName, out statusCode, out errMsg) };
         }
-        public List<EventItemState> GetStationScheduleTasksNumTips(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetStationScheduleTasksNumTips");
-        public List<ScheduleTask> GetComplicateVerifyTasksViaCaseNo(string userID, int pageSize2, int pageIndex2, string sortFields, string direction, string caseNo, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending.Of("EquipmentMaintenance.GetComplicateVerifyTasksViaCaseNo");
+        /// <summary>
+        /// The station tasks of the list's conditions (GetStationScheduleTasks's) counted by their
+        /// feedback: 已反馈, 未反馈 and 全部.
+        /// </summary>
+        public List<EventItemState> GetStationScheduleTasksNumTips(string userID, string cureMan, string taskInfo, int pageSize2, int pageIndex2, string sortFields, string direction, string bizName, string stationType, string equipmentType, string partType, string deviceID, string dateFrom, string dateTo, string station, string checkState, string feedBackState, string stationName, string periodTypes, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            List<EventItemState> counts = new List<EventItemState>();
+            totalRcdNum = 0;
+            statusCode = "0000";
+            errMsg = "";
+            foreach (string state in new[] { "1", "0" })
+            {
+                int num;
+                GetStationScheduleTasks(userID, cureMan, taskInfo, 0, 0, sortFields, direction, bizName, stationType, equipmentType, partType, deviceID, dateFrom, dateTo, station, checkState, state, stationName, periodTypes, out num, out statusCode, out errMsg);
+                if (!string.IsNullOrWhiteSpace(errMsg))
+                {
+                    return new List<EventItemState>();
+                }
+                counts.Add(new EventItemState { Status = state == "1" ? "已反馈" : "未反馈", Num = num });
+                totalRcdNum += num;
+            }
+            counts.Add(new EventItemState { Status = "全部", Num = totalRcdNum });
+            statusCode = "0000";
+            return counts;
+        }
+        /// <summary>
+        /// The tasks that a check's work order holds for completion checking: the station tasks
+        /// (GetStationVerifyTasksByCaseNo) when the check's business has stations (设备关系配置表),
+        /// else the device tasks (GetNeedVerifyTasksByCaseNo).
+        /// </summary>
+        public List<ScheduleTask> GetComplicateVerifyTasksViaCaseNo(string userID, int pageSize2, int pageIndex2, string sortFields, string direction, string caseNo, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            totalRcdNum = 0;
+            object bizName = DatabaseHelper.Instance.ExecuteScalar("select top 1 业务名称 from 设备养护审核表 where 工单编号 = @CaseNo", out errMsg, DbParam.New("CaseNo", caseNo ?? ""));
+            string statusCodeOfLevel;
+            string levelMsg;
+            bool stations = bizName != null && GetTableByLevel(DBTool.ToString(bizName), 1, out statusCodeOfLevel, out levelMsg) != "";
+            return stations
+                ? GetStationVerifyTasksByCaseNo(userID, pageSize2, pageIndex2, sortFields, direction, caseNo, out totalRcdNum, out statusCode, out errMsg)
+                : GetNeedVerifyTasksByCaseNo(userID, pageSize2, pageIndex2, sortFields, direction, caseNo, out totalRcdNum, out statusCode, out errMsg);
+        }
         public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg)
         {
             // The areas of a business (设备养护区域表), of the station when one is given, each once:
@@ -507,7 +713,45 @@ namespace TelnoDex
             }
             return dt.Rows[0]["设备台账表"].ToString();
         }
-        public string GetStationCondition(string stationType, string stationName, string equipmentType, string partType, string dateTo, string dateFrom, string periodTypes) => throw Pending.Of("EquipmentMaintenance.GetStationCondition");
+        /// <summary>
+        /// The WHERE fragment of a station account query (t1 the stations, t2 their devices, t3 the
+        /// account), each piece starting with " and", as GetStationTaskCondition's for the station
+        /// tasks: the station type and name, the device and part type, the account's planned start
+        /// (计划养护开始时间) between the dates, and its periods.
+        /// </summary>
+        public string GetStationCondition(string stationType, string stationName, string equipmentType, string partType, string dateTo, string dateFrom, string periodTypes)
+        {
+            string condition = "";
+            if (!string.IsNullOrWhiteSpace(stationType))
+            {
+                condition += string.Format(" and t1.设备类型 = '{0}'", EscapeSql(stationType));
+            }
+            if (!string.IsNullOrWhiteSpace(stationName))
+            {
+                condition += string.Format(" and t1.名称 like '%{0}%'", EscapeSql(stationName.Trim()));
+            }
+            if (!string.IsNullOrWhiteSpace(equipmentType))
+            {
+                condition += string.Format(" and t2.设备类型 = '{0}'", EscapeSql(equipmentType));
+            }
+            if (!string.IsNullOrWhiteSpace(partType))
+            {
+                condition += string.Format(" and t2.部件类型 = '{0}'", EscapeSql(partType));
+            }
+            if (!string.IsNullOrWhiteSpace(dateTo))
+            {
+                condition += string.Format(" and t3.计划养护开始时间 <= '{0}'", EscapeSql(dateTo));
+            }
+            if (!string.IsNullOrWhiteSpace(dateFrom))
+            {
+                condition += string.Format(" and t3.计划养护开始时间 >= '{0}'", EscapeSql(dateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(periodTypes))
+            {
+                condition += " and t3.养护周期 in (" + string.Join(",", periodTypes.Split(',').Select(p => "'" + EscapeSql(p) + "'")) + ")";
+            }
+            return condition;
+        }
         /// <summary>A comma separated list as quoted SQL values: a,b gives 'a','b' (the values as they are given).</summary>
         public string SplitSepratorParams(string parentDeviceType)
         {
@@ -942,8 +1186,56 @@ namespace TelnoDex
                 }
             }
         }
-        public string GetUpdateAccountOrTaskSqlToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string arg2, string arg3) => throw Pending.Of("EquipmentMaintenance.GetUpdateAccountOrTaskSqlToParameter");
-        public string AddAccountToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string bizName, string area) => throw Pending.Of("EquipmentMaintenance.AddAccountToParameter");
+        /// <summary>
+        /// The UPDATE of a record (the one whose keyField is keyValue) with the form's editable fields
+        /// that have a value, each set from the parameter @FieldValue_field that the callers add.
+        /// </summary>
+        public string GetUpdateAccountOrTaskSqlToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string arg2, string arg3)
+        {
+            List<string> sets = new List<string>();
+            foreach (SchemaGroup group in flowNodeMeta.Groups)
+            {
+                foreach (FieldSchema field in group.Schema)
+                {
+                    if (field.ReadOnly > 0 || sets.Contains(field.FieldName) || !flowNodeMeta.Values.Any(v => v.FieldName == field.FieldName))
+                    {
+                        continue;
+                    }
+                    sets.Add(field.FieldName);
+                }
+            }
+            return string.Format("update {0} set {1} where {2} = '{3}'", bizAccountTable, string.Join(",", sets.Select(f => f + " = @FieldValue_" + f)), arg2, EscapeSql(arg3));
+        }
+        /// <summary>
+        /// The INSERT of a ledger record from the form's editable fields that have a value (the
+        /// parameters named as the fields, which the callers add), with the business and area when
+        /// given, answering the new record's ID.
+        /// </summary>
+        public string AddAccountToParameter(FlowNodeMeta flowNodeMeta, string bizAccountTable, string bizName, string area)
+        {
+            List<string> fields = new List<string>();
+            if (!string.IsNullOrEmpty(bizName))
+            {
+                fields.Add("业务名称");
+            }
+            if (!string.IsNullOrEmpty(area))
+            {
+                fields.Add("区域名称");
+            }
+            foreach (SchemaGroup group in flowNodeMeta.Groups)
+            {
+                foreach (FieldSchema field in group.Schema)
+                {
+                    if (field.ReadOnly > 0 || field.FieldName == "业务名称" || field.FieldName == "区域名称" || fields.Contains(field.FieldName) ||
+                        !flowNodeMeta.Values.Any(v => v.FieldName == field.FieldName))
+                    {
+                        continue;
+                    }
+                    fields.Add(field.FieldName);
+                }
+            }
+            return string.Format("insert into {0} ({1}) values ({2}); select SCOPE_IDENTITY()", bizAccountTable, string.Join(",", fields), string.Join(",", fields.Select(f => "@" + f)));
+        }
         /// <summary>The fields as a select list named by their aliases: table.field alias, ...</summary>
         public string GetMultiTableAliasQueryString(List<FieldSchema> lstFieldSchema)
         {

@@ -17,7 +17,53 @@ namespace TelnoDex
     {
         public List<CaseItem> GetUnCheckCaseList(string userId, string flowName, string flowNodeName, string searchKeywords, string dateFrom, string dateTo, int nPageSize, int nPageIndex, string sortFields, string direction, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetUnCheckCaseList");
         public FlowCheckConfig GetCaseCheckConfig(string flowName, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetCaseCheckConfig");
-        public List<FlowMapData> GetFlowMapDataForCaseNoWithBranch(string caseNo, string userId, string isAll, out string statusCode, out string errMsg) => throw Pending.Of("EventManageOper.GetFlowMapDataForCaseNoWithBranch");
+        /// <summary>
+        /// The case's flow map (GetFlowMapDataForCaseNo's) with the branch each node done or at hand
+        /// came from: its step's previous step (LANDFLOWGLOB.PRESTEP) gives preNodeID and preFlowNode,
+        /// and the routes join each such node to the node it came from.
+        /// </summary>
+        public List<FlowMapData> GetFlowMapDataForCaseNoWithBranch(string caseNo, string userId, string isAll, out string statusCode, out string errMsg)
+        {
+            List<FlowMapData> maps = GetFlowMapDataForCaseNo(caseNo, userId, isAll, out statusCode, out errMsg);
+            if (maps == null || maps.Count == 0)
+            {
+                return maps;
+            }
+            DataTable steps = DatabaseHelper.Instance.ExecuteDataTable(@"select n.节点ID, p.节点ID as 前节点ID, p.节点名称 as 前节点名称 from LANDFLOWGLOB l
+                join FLOWNODE n on n.活动ID = l.活动ID join LANDFLOWGLOB pl on pl.ID0 = l.PRESTEP join FLOWNODE p on p.活动ID = pl.活动ID
+                where l.案件编号 = @CaseNo order by l.ID0 desc", out errMsg, DbParam.New("CaseNo", caseNo ?? ""));
+            if (steps == null || errMsg != "")
+            {
+                statusCode = "4001";
+                errMsg = "EX4001：无法查询到流程的办理数据" + errMsg;
+                return null;
+            }
+            FlowMapData map = maps[0];
+            List<Route> routes = new List<Route>();
+            for (int i = 0; i < map.nodes.Count; i++)
+            {
+                Node node = map.nodes[i];
+                DataRow from = node.nodeState == "WILLDO" ? null : steps.Rows.Cast<DataRow>().FirstOrDefault(r => DBTool.ToInt(r["节点ID"]) == node.nodeID);
+                if (from != null)
+                {
+                    node.preNodeID = DBTool.ToInt(from["前节点ID"]);
+                    node.preFlowNode = DBTool.ToString(from["前节点名称"]);
+                }
+                Route route = map.routes.FirstOrDefault(r => r.end == node.nodeID && i > 0);
+                if (route != null)
+                {
+                    if (from != null)
+                    {
+                        route.start = node.preNodeID;
+                        Node pre = map.nodes.FirstOrDefault(n => n.nodeID == node.preNodeID);
+                        route.remark = pre == null ? route.remark : pre.remark;
+                    }
+                    routes.Add(route);
+                }
+            }
+            map.routes = routes;
+            return maps;
+        }
         public List<Node> GetCaseFlowMap(string caseNo, string userId, out string statusCode, out string errMsg)
         {
             // The nodes of the case's flow map (GetFlowMapDataForCaseNo's, the steps done and at hand).
@@ -74,7 +120,82 @@ namespace TelnoDex
             }
             return new List<FlowNodeMeta> { meta };
         }
-        public List<EventItem> GetEventHistoryByUserID(string type, string userID, string dateFrom, string dateTo, out string statusCode, out string msg) => throw Pending.Of("EventManageOper.GetEventHistoryByUserID");
+        /// <summary>
+        /// The events the user reported (上报人名称 the user's name), of every reported event type that
+        /// 工单事件配置表 configures or of the type named, in the time given, the latest first.
+        /// </summary>
+        public List<EventItem> GetEventHistoryByUserID(string type, string userID, string dateFrom, string dateTo, out string statusCode, out string msg)
+        {
+            statusCode = "0000";
+            msg = "";
+            string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
+            if (userName == "")
+            {
+                statusCode = "1001";
+                msg = "EX1001：上报人不存在";
+                return null;
+            }
+            string configSql = "select * from 工单事件配置表 where 是否上报 = 1";
+            List<DbParam> paras = new List<DbParam>();
+            if (!string.IsNullOrWhiteSpace(type))
+            {
+                configSql += " and 事件名称 = @EventName";
+                paras.Add(DbParam.New("EventName", type));
+            }
+            DataTable config = DatabaseHelper.Instance.ExecuteDataTable(configSql, out msg, paras);
+            if (config == null || msg != "")
+            {
+                statusCode = "1004";
+                msg = "EX1004：" + msg;
+                return null;
+            }
+            List<EventItem> events = new List<EventItem>();
+            foreach (DataRow eventType in config.Rows)
+            {
+                string sql = "select * from " + DBTool.ToString(eventType["事件主表"]) + " where 事件名称 = @EventName and 上报人名称 = @Reporter and (是否删除 is null or 是否删除 <> 1)";
+                List<DbParam> values = new List<DbParam> { DbParam.New("EventName", DBTool.ToString(eventType["事件名称"])), DbParam.New("Reporter", userName) };
+                if (!string.IsNullOrWhiteSpace(dateFrom))
+                {
+                    sql += " and 上报时间 >= @DateFrom";
+                    values.Add(DbParam.New("DateFrom", dateFrom));
+                }
+                if (!string.IsNullOrWhiteSpace(dateTo))
+                {
+                    sql += " and 上报时间 <= @DateTo";
+                    values.Add(DbParam.New("DateTo", dateTo));
+                }
+                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out msg, values);
+                if (dt == null || msg != "")
+                {
+                    statusCode = "1004";
+                    msg = "EX1004：事件主表的配置不正确：" + DBTool.ToString(eventType["事件主表"]) + " " + msg;
+                    return null;
+                }
+                foreach (DataRow row in dt.Rows)
+                {
+                    Func<string, string> value = name => dt.Columns.Contains(name) ? DBTool.ToString(row[name]) : "";
+                    events.Add(new EventItem
+                    {
+                        ID = DBTool.ToInt(row["ID"]),
+                        EventName = value("事件名称"),
+                        EventCode = value("事件编号"),
+                        EventState = value("事件状态"),
+                        ReporterName = value("上报人名称"),
+                        ReporterDepart = value("上报人部门"),
+                        ReportTime = dt.Columns.Contains("上报时间") ? DBTool.ToDateString(row["上报时间"], "yyyy-MM-dd HH:mm:ss") : "",
+                        ReportStation = value("上报站点"),
+                        DealStation = value("处理站点"),
+                        XY = value("坐标位置"),
+                        BusinessType = DBTool.ToString(eventType["业务类型"]),
+                        BizCode = DBTool.ToString(eventType["业务编码"]),
+                        EventMainTable = DBTool.ToString(eventType["事件主表"]),
+                        FieldGroup = DBTool.ToString(eventType["字段集"]),
+                        SummaryField = DBTool.ToString(eventType["摘要字段"])
+                    });
+                }
+            }
+            return events.OrderByDescending(e => e.ReportTime).ToList();
+        }
         public List<FlowNodeMeta> GetEventDetailInfoFromCase(string caseNo, out string statusCode, out string msg)
         {
             // The detail of the event whose work order the case is (工单流程状态表), from its type's main table.
@@ -90,7 +211,31 @@ namespace TelnoDex
             DataRow row = dt.Rows[0];
             return GetEventDetailInfo(DBTool.ToString(row["事件主表"]), DBTool.ToString(row["事件名称"]), DBTool.ToString(row["事件编号"]), "", out statusCode, out msg);
         }
-        public List<string> GetPatrolPersonDepartmentList(string roleName, out string statusCode, out string msg) => throw Pending.Of("EventManageOper.GetPatrolPersonDepartmentList");
+        /// <summary>
+        /// The departments of the patrol persons (GetPatrolPersonWithPaging's, which it filters by them):
+        /// each department (GetDepartmentByUserID3) of a user of the role named (a FLOW_GROUPS of type 2),
+        /// or of any role, once.
+        /// </summary>
+        public List<string> GetPatrolPersonDepartmentList(string roleName, out string statusCode, out string msg)
+        {
+            statusCode = "0000";
+            string sql = "select distinct r.用户ID from FLOW_USER_ROLE r join FLOW_GROUPS g on g.机构ID = r.机构ID where g.类型 = 2";
+            List<DbParam> paras = new List<DbParam>();
+            if (!string.IsNullOrWhiteSpace(roleName))
+            {
+                sql += " and g.名称 = @RoleName";
+                paras.Add(DbParam.New("RoleName", roleName));
+            }
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out msg, paras);
+            if (dt == null || msg != "")
+            {
+                statusCode = "1004";
+                msg = "EX1004：获取巡检人员部门失败" + msg;
+                return null;
+            }
+            return dt.Rows.Cast<DataRow>().Select(r => CityWorkFlow.Module.WorkFlowSupport.GetDepartmentByUserID3(DBTool.ToInt(r["用户ID"])))
+                .Where(d => d != "").Distinct().OrderBy(d => d).ToList();
+        }
         public List<string> GetLeakEventTypeList(string tableName, string typeField, out string statusCode, out string msg)
         {
             // GetPatrolEventTypeList's distinct values of a field, on the leak repair events (检漏维修事件表,
