@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -93,6 +94,98 @@ namespace CityInterface.Tests
                     Assert.That(image.Width + "x" + image.Height, Is.EqualTo("200x150"));
             }
             Assert.That(Site.Get(Svc + "nosuchmap/MapServer/ModifyAtt?layerid=0&tag=1&fieldkey=a&fieldvalue=b&f=json"), Is.EqualTo("服务名nosuchmap无效"));
+        }
+
+        [Test]
+        public void AClickedFeatureIsIdentifiedAndFeaturesAreReadByTheirOIDs()
+        {
+            using (var map = new OldMapService())
+            {
+                string identify = Svc + map.Name + "/MapServer/identify?layers=show:0,1&geometryType=Point&mapExtent=0,0,500,500&imageDisplay=500,500,96&tolerance=3&sr=1&returnGeometry=true&f=json"
+                    + "&limitPolygon=&limitType=&limitSR=0&geometry=";
+                string hit = Site.Get(identify + "301,299");
+                Assert.That(Values(hit, "SnapResultItem", "layerId"), Is.EqualTo(new[] { "0" }));
+                Assert.That(Values(hit, "SnapResultItem", "value"), Is.EqualTo(new[] { "2" }));
+                Assert.That(Site.Get(identify + "450,50"), Does.Contain("i:nil=\"true\""));
+
+                string found = Site.Get(Svc + map.Name + "/MapServer/0/MapQueryLayerByOID?OIDs=2,1,9&space=true&record=true");
+                Assert.That(Values(found, "FindResult", "totalRcdNum"), Is.EqualTo(new[] { "2" }));
+                Assert.That(Values(found, "geometry", "x"), Is.EquivalentTo(new[] { "100", "300" }));
+                Assert.That(Values(Site.Get(Svc + map.Name + "/MapServer/0/MapQueryLayerByOID?OIDs=9&space=true&record=true"), "FindResult", "errorMsg"), Is.EqualTo(new[] { "没有要素记录" }));
+            }
+            Assert.That(Site.Get(Svc + "nosuchmap/MapServer/0/MapQueryLayerByOID?OIDs=1&space=true&record=true"), Is.EqualTo("服务名nosuchmap无效"));
+        }
+
+        private static string Size(byte[] png)
+        {
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(png)))
+                return image.Width + "x" + image.Height;
+        }
+
+        [Test]
+        public void AnnotatedLayersAreListedForTheUserDrawnAndLabelledAndIsobarsAreDrawnForNamedLayersOnly()
+        {
+            using (var map = new OldMapService("mapdrawing"))
+            {
+                WorkflowData.Execute("INSERT INTO userlayerpurview (用户ID, 地图名称, 图层名称) VALUES ('313丙', @p0, '管线')", map.Name);
+                try
+                {
+                    string all = Site.Get(Svc + map.Name + "/MapServer/GetDynamicAnnotationList?userid=");
+                    Assert.That(Values(all, "DynamicAnnotationLayer", "layerName"), Is.EqualTo(new[] { "阀门" }));
+                    Assert.That(Values(all, "GetDynamicAnnotationListOperResult", "success"), Is.EqualTo(new[] { "true" }));
+                    Assert.That(Values(Site.Get(Svc + map.Name + "/MapServer/GetDynamicAnnotationList?userid=" + Q("313丙")), "DynamicAnnotationLayer", "layerName"), Is.Empty);
+                }
+                finally
+                {
+                    WorkflowData.Execute("DELETE FROM userlayerpurview WHERE 地图名称 = @p0", map.Name);
+                }
+                Assert.That(Size(Site.GetBytes(Svc + map.Name + "/MapServer/DynamicAnnotationMapExport?bbox=0,0,400,400&bboxSR=1&layers=&layerdefs=&size=160,120&imageSR=1&format=png"
+                    + "&transparent=false&dpi=96&f=image&limitPolygon=&limitType=&limitSR=0&themeState=")), Is.EqualTo("160x120"));
+                string labels = Site.Get(Svc + map.Name + "/MapServer/GetDispLabel?bbox=0,0,200,200&height=100&width=100&LayerID=0");
+                Assert.That(new[] { "Text", "X", "Y", "XMin", "XMax", "YMin", "YMax" }.Select(field => Values(labels, "LabelInfo", field).Single()),
+                    Is.EqualTo(new[] { "V1", "100", "100", "76", "124", "88", "112" }));
+                Assert.That(Values(Site.Get(Svc + map.Name + "/MapServer/GetDispLabel?bbox=0,0,200,200&height=100&width=100&LayerID=1"), "GetDispLabelOperResult", "Message").Single(),
+                    Does.Contain("没有注记字段"));
+                string isobar = Svc + map.Name + "/MapServer/IsobarExport?bbox=0,0,400,400&size=180,90&fieldNames=" + Q("编号") + "&layers=";
+                Assert.That(Size(Site.GetBytes(isobar + Q("管线"))), Is.EqualTo("180x90"));
+                Assert.That(Site.Get(isobar + Q("无此图层")), Does.Contain("等值线图层不存在"));
+            }
+        }
+
+        [Test]
+        public void AMapIsPrintedOnOnePageOrSplitIntoPagesAtItsScaleAndZipped()
+        {
+            string folder = Path.Combine(Root, "BufFile", "OutFiles", "DownLoadFiles", "PrintMap");
+            using (var map = new OldMapService())
+            {
+                string print = Svc + map.Name + "/MapServer/printMap?bbox=0,0,500,500&bboxSR=1&layers=&layerdefs=&format=png&transparent=false&dpi=96&f=image"
+                    + "&pageEdge=10,10,10,10&pageDirection=0&pageSize=297,210&reduce=&dynamicAnnotationLayers=&scale=";
+                var results = new List<string>();
+                try
+                {
+                    string one = Site.Get(print + "0");
+                    results.Add(one);
+                    Assert.That(XDocument.Parse(one).Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Is.EqualTo(new[] { "printMap.png" }));
+                    string pages = Site.Get(print + "0.001");
+                    results.Add(pages);
+                    Assert.That(XDocument.Parse(pages).Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value),
+                        Is.EqualTo(new[] { "1-1.png", "1-2.png", "1-3.png", "2-1.png", "2-2.png", "2-3.png" }));
+                    string zip = Values(pages, "PrintMapResult", "zipFileUrl").Single().Replace('\\', '/');
+                    using (var archive = new System.IO.Compression.ZipArchive(File.OpenRead(Path.Combine(folder, "..", zip))))
+                        Assert.That(archive.Entries.Count, Is.EqualTo(6));
+                    Assert.That(Size(File.ReadAllBytes(Path.Combine(folder, "..", Values(pages, "PrintMapResult", "filePath").Single().Replace('\\', '/'), "1-1.png"))), Is.EqualTo("718x1047"));
+                }
+                finally
+                {
+                    foreach (string result in results)
+                    {
+                        string made = Path.Combine(folder, "..", Values(result, "PrintMapResult", "filePath").Single().Replace('\\', '/'));
+                        if (Directory.Exists(made)) Directory.Delete(made, true);
+                    }
+                }
+            }
+            Assert.That(Site.Get(Svc + "nosuchmap/MapServer/printMap?bbox=0,0,500,500&bboxSR=1&layers=&layerdefs=&format=png&transparent=false&dpi=96&f=image"
+                + "&pageEdge=10,10,10,10&pageDirection=0&pageSize=297,210&reduce=&dynamicAnnotationLayers=&scale=0"), Does.Contain("nosuchmap"));
         }
 
         [Test]

@@ -11,7 +11,8 @@ namespace CityInterface.Tests
     /// 312 TalreLia's mail (SMS) service (Services/TalreLia/REST/MailREST.svc): the SMS templates kept in
     /// ConfCenter/CityInterface/conf/TalreLia/MailTemplates.xml; messages sent through a project's gateway (NORTARIX: the
     /// procedure ywdx of its database; BELLELOR: the SMS web service, the HTTP stand-in's /sms.asmx route through the
-    /// defaultProxy on 127.0.0.1:8121); messages to water users found by their numbers, and the users' notice to the customer
+    /// defaultProxy on 127.0.0.1:8121; SOLDANIA: its mail service; EVLENOR, YCGS, SYGS, SZGS: the SMS web service at the
+    /// address of their conf/TalreLia files, the stand-in on 127.0.0.1:8120); messages to water users found by their numbers, and the users' notice to the customer
     /// service system's bulletins.
     /// </summary>
     [TestFixture, Category("SqlServer")]
@@ -88,6 +89,49 @@ namespace CityInterface.Tests
             }
             Assert.That(Result(Site.Get(Svc + "SendMail?ProjectName=NORTARIX&PhoneNumbers=&MailText=x")), Is.EqualTo("false|参数无效"));
             Assert.That(Site.Get(Svc + "SendMail?ProjectName=NOSUCH&PhoneNumbers=13931200001&MailText=x"), Does.Contain("没有NOSUCH对应的短信接口"));
+        }
+
+        [Test]
+        public void OtherProjectsSendThroughTheirServicesAndWrongNumbersAreRefused()
+        {
+            string soldania = Svc + "SendMail?ProjectName=SOLDANIA&MailText=" + Q("312通知") + "&PhoneNumbers=";
+            using (var gateway = new SmsGateway("http://127.0.0.1:8120/").PostSms("u", "p").SendNote("/SOLDANIA/MailService.asmx"))
+            {
+                Assert.That(Result(Site.Get(soldania + "13931200021,0571,13931200021")), Is.EqualTo("true|提交成功：1条，失败：1条"));
+                Assert.That(gateway.SendNotes.Select(m => m.Key + ":" + m.Value), Is.EqualTo(new[] { "13931200021:312通知" }));
+
+                foreach (string project in new[] { "EVLENOR", "YCGS" })
+                {
+                    Assert.That(Result(Site.Get(Svc + "SendMail?ProjectName=" + project + "&PhoneNumbers=13931200022,13931200023&MailText=" + project)), Is.EqualTo("true|"));
+                    Assert.That(Result(Site.Get(Svc + "SendMail?ProjectName=" + project + "&PhoneNumbers=13931200022,0571&MailText=x")), Is.EqualTo("false|号码错误: 0571"));
+                }
+                Assert.That(gateway.PostSmsReceived.Select(m => m.Key + ":" + m.Value),
+                    Is.EqualTo(new[] { "13931200022:EVLENOR", "13931200023:EVLENOR", "13931200022:YCGS", "13931200023:YCGS" }));
+            }
+            Assert.That(Result(Site.Get(soldania + "13931200021")), Does.StartWith("false|"));
+        }
+
+        [Test]
+        public void ProjectsThatNameTheUsersSendTheirNamesAndNumbersWithoutNamesAreRefused()
+        {
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 用户名, 移动电话, 用户地址) VALUES ('312U4', '312赵六', '13931200014', '312二路1号'), ('312U5', '312钱七', '13931200015', '312二路2号')");
+            try
+            {
+                using (var gateway = new SmsGateway("http://127.0.0.1:8120/").PostSms("u", "p"))
+                {
+                    foreach (string project in new[] { "SYGS", "SZGS" })
+                    {
+                        Assert.That(Result(Site.Get(Svc + "SendMailToUser?ProjectName=" + project + "&UserIds=312U4,312U5&MailText=" + project + "&AuxTableName=&LayerName=")), Is.EqualTo("true|"));
+                        Assert.That(Result(Site.Get(Svc + "SendMail?ProjectName=" + project + "&PhoneNumbers=13931200014,13931200015&MailText=x")), Is.EqualTo("false|姓名与号码个数不符"));
+                    }
+                    Assert.That(gateway.PostSmsReceived.Select(m => m.Key + ":" + m.Value), Is.EquivalentTo(new[] { "13931200014:SYGS", "13931200015:SYGS", "13931200014:SZGS", "13931200015:SZGS" }));
+                    Assert.That(gateway.PostSmsNames.Select(m => m.Key + ":" + m.Value).Distinct(), Is.EquivalentTo(new[] { "13931200014:312赵六", "13931200015:312钱七" }));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 IN ('312U4', '312U5')");
+            }
         }
 
         [Test]

@@ -1,5 +1,5 @@
 // The feature attribute queries of the GIS server stand-in that 059's map service sends
-// (GVP_QueryOper.QueryDataAttByIDs, QueryDataElemIDs, QueryAttByElemIDs, QueryDataIDsHasAux; its
+// (GVP_QueryOper.QueryDataAttByIDs, QueryDataElemIDs, QueryAttByElemIDs, QueryDataIDsHasAux; 258's GetFeatureAtt; its
 // AttQuery is AttQueryOper's): the features of
 // a layer that a condition and an area select, or those of the ids given, as rows of their ids,
 // geometry type, coordinates and the fields asked (an unknown field is refused). A feature's
@@ -16,6 +16,26 @@ static class FeatureQueryOper
         operations["GVP_QueryOper.QueryAttByElemIDs"] = r => ByIds(r, "strElemIDs", "strDisplayFlds");
         operations["GVP_QueryOper.QueryDataElemIDs"] = QueryDataElemIDs;
         operations["GVP_QueryOper.QueryDataIDsHasAux"] = QueryDataIDsHasAux;
+        operations["GVP_QueryOper.GetFeatureAtt"] = GetFeatureAtt;
+    }
+
+    /// <summary>258's query by OIDs (PwSFeatureOpr): the features of the layer nLayerID among strOIDs, "count#" and a Row
+    /// each: its ids and geometry type, its coordinates when bSpaceFlg is 1 and its fields when bRcdFlg is 1.</summary>
+    static string GetFeatureAtt(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerById(request.Long("nLayerID"));
+            var ids = new HashSet<long>(Xml.ParseIds(request.Str("strOIDs")));
+            var rows = layer.features.Where(f => ids.Contains(f.OID)).Select(f =>
+            {
+                var values = new List<KeyValuePair<string, string>> { Xml.V("LayerID", layer.id), Xml.V("OID", f.OID), Xml.V("ElemID", f.OID), Xml.V("GeomType", layer.GeomType) };
+                if (request.Int("bSpaceFlg") == 1 && f.geometry != null) values.Add(Xml.V("xyPoints", f.geometry.XYPoints()));
+                if (request.Int("bRcdFlg") == 1) values.AddRange(layer.fields.Select(field => Xml.V(field.name, f.Value(field.name) ?? "")));
+                return values;
+            }).ToList();
+            return rows.Count + "#" + Xml.Rows("Rows", "Row", rows);
+        });
     }
 
     /// <summary>A Row element of the feature: OID, ElemID, GeomType, xyPoints and the fields asked (comma-separated; all for none).</summary>

@@ -8,7 +8,10 @@
 // polygon's mean vertex). The reply is the header, '#', the picture's description (PwPicInfo: its type, length and
 // box), '#' and the PNG's bytes, written here (no drawing library: a plain raster and PNG writer).
 // GVP_MapServer.GetDynamicAnnotationListEx lists the layers that the map document gives an annotation field
-// ("annotation": "编号"), a Layer row each (LayerID, LayerName, Visible 1).
+// ("annotation": "编号"), a Layer row each (LayerID, LayerName, Visible 1). GVP_MapServer.GetDispLabel (258's
+// PwDispLabelInfo) gives the labels of such a layer (strLayerID) in the box (rect) for a picture of nWidth by nHeight
+// pixels: the count, '#' and a Label row each (Text: the annotation field's value, X, Y: the label's place, its box for
+// 12 pixels a character and 12 high, Angle 0); a layer without an annotation field is refused.
 using System.Buffers.Binary;
 using System.IO.Compression;
 using System.Text;
@@ -29,6 +32,7 @@ static class MapServerOper
         operations["GVP_MapServer.GetMapLayerLst"] = request => MapDocument.Use(request, false, map =>
             map.layers.Count + "#" + string.Concat(map.layers.Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("GeomType", l.GeomType) }))));
         operations["GVP_MapServer.GetDynamicAnnotationListEx"] = AnnotationList;
+        operations["GVP_MapServer.GetDispLabel"] = DispLabel;
         // 269's tiles (146's tile service): a tile drawn as the map of its box.
         operations["GVP_TileOper.GetTile"] = Tile;
     }
@@ -54,6 +58,46 @@ static class MapServerOper
     {
         return MapDocument.Use(request, false, map => string.Concat(map.layers.Where(l => !string.IsNullOrEmpty(l.annotation))
             .Select(l => Xml.Row("Layer", new[] { Xml.V("LayerID", l.id), Xml.V("LayerName", l.name), Xml.V("Visible", 1) }))));
+    }
+
+    static string DispLabel(Request request)
+    {
+        XElement box = request.Element("rect") ?? throw new GisError("ErrParam", "缺少标注范围");
+        double xmin = Xml.Number(box.Element("xmin")?.Value), ymin = Xml.Number(box.Element("ymin")?.Value);
+        double xmax = Xml.Number(box.Element("xmax")?.Value), ymax = Xml.Number(box.Element("ymax")?.Value);
+        int width = request.Int("nWidth"), height = request.Int("nHeight");
+        if (width <= 0 || height <= 0 || xmax <= xmin || ymax <= ymin)
+            throw new GisError("ErrParam", "标注范围或图片大小无效");
+        var area = new Region(new[] { new Pt(xmin, ymin), new Pt(xmax, ymin), new Pt(xmax, ymax), new Pt(xmin, ymax) });
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerById(request.Long("strLayerID"));
+            if (string.IsNullOrEmpty(layer.annotation)) throw new GisError("ErrParam", "图层" + layer.name + "没有注记字段");
+            double unitX = (xmax - xmin) / width, unitY = (ymax - ymin) / height;
+            var rows = layer.Select(null, area).Where(f => !string.IsNullOrEmpty(f.Value(layer.annotation)) && LabelPoint(f.geometry) != null).Select(f =>
+            {
+                string text = f.Value(layer.annotation);
+                var (x, y) = LabelPoint(f.geometry).Value;
+                double halfWidth = text.Length * 6 * unitX, halfHeight = 6 * unitY;
+                return new[]
+                {
+                    Xml.V("Text", text), Xml.V("X", x), Xml.V("Y", y), Xml.V("XMin", x - halfWidth), Xml.V("XMax", x + halfWidth),
+                    Xml.V("YMin", y - halfHeight), Xml.V("YMax", y + halfHeight), Xml.V("Angle", 0)
+                };
+            }).ToList();
+            return rows.Count + "#" + Xml.Rows("Labels", "Label", rows);
+        });
+    }
+
+    /// <summary>Where a feature's label stands: a point's place, a line's middle vertex, a polygon's mean vertex; null for none.</summary>
+    static (double, double)? LabelPoint(Geometry geometry)
+    {
+        if (geometry == null) return null;
+        List<List<double>> vertices = geometry.x.HasValue && geometry.y.HasValue
+            ? new List<List<double>> { new List<double> { geometry.x.Value, geometry.y.Value } }
+            : ((geometry.IsPolygon ? geometry.rings : geometry.paths) ?? new List<List<List<double>>>()).FirstOrDefault();
+        if (vertices == null || vertices.Count == 0) return null;
+        return geometry.IsPolygon ? (vertices.Average(v => v[0]), vertices.Average(v => v[1])) : (vertices[vertices.Count / 2][0], vertices[vertices.Count / 2][1]);
     }
 
     static string Draw(Request request)
@@ -133,14 +177,9 @@ static class MapServerOper
         /// <summary>A bar of 9 by 3 pixels where the feature's label stands.</summary>
         public void Label(Geometry geometry, Func<double, double, (double, double)> pixel)
         {
-            if (geometry == null) return;
-            List<List<double>> vertices = geometry.x.HasValue && geometry.y.HasValue
-                ? new List<List<double>> { new List<double> { geometry.x.Value, geometry.y.Value } }
-                : ((geometry.IsPolygon ? geometry.rings : geometry.paths) ?? new List<List<List<double>>>()).FirstOrDefault();
-            if (vertices == null || vertices.Count == 0) return;
-            double x = geometry.IsPolygon ? vertices.Average(v => v[0]) : vertices[vertices.Count / 2][0];
-            double y = geometry.IsPolygon ? vertices.Average(v => v[1]) : vertices[vertices.Count / 2][1];
-            var (px, py) = pixel(x, y);
+            var place = LabelPoint(geometry);
+            if (place == null) return;
+            var (px, py) = pixel(place.Value.Item1, place.Value.Item2);
             for (int dx = -4; dx <= 4; dx++)
                 for (int dy = -1; dy <= 1; dy++)
                     Set((int)Math.Floor(px) + dx, (int)Math.Floor(py) + dy, Text);

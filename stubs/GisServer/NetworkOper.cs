@@ -1,7 +1,7 @@
 // Network operations of the GIS server stand-in that the older services' plug-ins send (139's pressure lines, 147's area water
 // analysis), done on the map documents' features. The pipe network is the lines of the map's
 // line layers, each running from its first to its last vertex; lines meet where their end vertices are the same point.
-//   GVP_PressLine.DrawPressLine    an image of the layers strLayerIDs (all for none) in Rect, nWidth x nHeight, drawn by the map
+//   GVP_PressLine.DrawPressLine    an image of the layers strLayerIDs (all for none) in Rect (or dRect), nWidth x nHeight, drawn by the map
 //                                  drawing's GVP_MapServer.GetMap (the pressure readings of strConnect/strSQL, which the server
 //                                  draws its lines from, are not read: a renderer is not rebuilt, the lines of the layers are drawn);
 //   GVP_PressLine.G_GetStreamInfo  the lines of the layers in Rect, each a Stream row with its xyPoints ("x,y;x,y");
@@ -62,7 +62,8 @@ static class NetworkOper
     /// <summary>The map drawing's request for a pressure line image: its box, size and the states of the map's layers (1 for those named).</summary>
     static Request MapRequest(Request request)
     {
-        var r = Rect(request, "Rect");
+        // 258's isobar request (PwXianNingPressLine) names its box dRect.
+        var r = Rect(request, request.Has("dRect") ? "dRect" : "Rect");
         string states = MapDocument.Use(request, false, map =>
         {
             var shown = Layers(map, request.Str("strLayerIDs")).ToList();

@@ -197,7 +197,7 @@ static class QueryOper
 
     /// <summary>The feature nearest the clicked point (pntDot) among the layers LayerIDs, within 5 pixels at the
     /// display scale dScale (pixels per map unit): an xmlRltStr element of its layer, ids, geometry type, coordinates
-    /// and attributes; ErrQueryNoEle when none is there.</summary>
+    /// and attributes, after a header "1,layerId,OID" and '#'; ErrQueryNoEle when none is there.</summary>
     static string PntQuerOpr(Request request)
     {
         return MapDocument.Use(request, false, map =>
@@ -230,7 +230,8 @@ static class QueryOper
                 Xml.V("GeomType", hitLayer.GeomType), Xml.V("xyPoints", hit.geometry.XYPoints())
             };
             values.AddRange(hitLayer.fields.Select(f => Xml.V(f.name, hit.Value(f.name))));
-            return "1#" + Xml.Row("xmlRltStr", values);
+            // The header before '#' names the hit: the count, the layer's id and the feature's OID (the clients read the layer's id).
+            return "1," + hitLayer.id + "," + hit.OID + "#" + Xml.Row("xmlRltStr", values);
         });
     }
 

@@ -1,10 +1,12 @@
 using System;
 using System.ComponentModel;
+using System.Web.Services;
+using System.Web.Services.Protocols;
 
 namespace TalreLia.SOLDANIAMailService
 {
     // The event arguments that the delegates of the SOLDANIA mail service reference (Reference.cs) name and no part
-    // holds: the completion of each asynchronous call. No part makes the calls yet; they carry what every completion carries.
+    // holds: the completion of each asynchronous call. No part makes the asynchronous calls; they carry what every completion carries.
     public class AddSendNoteCompletedEventArgs : AsyncCompletedEventArgs
     {
         public AddSendNoteCompletedEventArgs(Exception error, bool cancelled, object userState)
@@ -90,6 +92,26 @@ namespace TalreLia.SOLDANIAMailService
         public GroupSendNoteLongCompletedEventArgs(Exception error, bool cancelled, object userState)
             : base(error, cancelled, userState)
         {
+        }
+    }
+}
+
+namespace TalreLia.SOLDANIAMailService
+{
+    /// <summary>
+    /// The client of the SOLDANIA mail (SMS) web service (SOAP), which the reference above names and no part holds, with
+    /// the one call its callers make (MailForSOLDANIA, as 306's MailManage calls it): AddSendNoteLong, one message to one
+    /// number, answering 0 when it is taken. Its address is the sender's to set (Url).
+    /// </summary>
+    [WebServiceBinding(Name = "MailServiceSoap", Namespace = "http://tempuri.org/")]
+    public class MailService : SoapHttpClientProtocol
+    {
+        [SoapDocumentMethod("http://tempuri.org/AddSendNoteLong", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
+            Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public int AddSendNoteLong(string Mobile, string Message, int Type, string Ext)
+        {
+            object[] results = Invoke("AddSendNoteLong", new object[] { Mobile, Message, Type, Ext });
+            return (int)results[0];
         }
     }
 }

@@ -4,8 +4,9 @@ using System.ServiceModel.Channels;
 namespace TalreLia.ZSXLSMSService
 {
     // The messages and the client of the SMS web service's SOAP contract SMSSoap, which no part holds,
-    // written from their callers: MailForBELLELOR posts one XML text (Post) and reads the service's answer.
-    // Execute, Send and SendCustom have no caller: their messages carry nothing yet.
+    // written from their callers: MailForBELLELOR posts one XML text (Post) and reads the service's answer; the
+    // other projects' senders (MailSenders.cs) send a text to comma-separated numbers (Send), or with the users'
+    // names beside them (SendCustom). Execute has no caller: its messages carry nothing yet.
 
     [MessageContract(WrapperName = "Post", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class PostRequest
@@ -34,21 +35,38 @@ namespace TalreLia.ZSXLSMSService
     [MessageContract(WrapperName = "Send", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class SendRequest
     {
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 0)]
+        public string mobiles;
+
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 1)]
+        public string content;
     }
 
     [MessageContract(WrapperName = "SendResponse", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class SendResponse
     {
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 0)]
+        public string SendResult;
     }
 
     [MessageContract(WrapperName = "SendCustom", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class SendCustomRequest
     {
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 0)]
+        public string mobiles;
+
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 1)]
+        public string content;
+
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 2)]
+        public string names;
     }
 
     [MessageContract(WrapperName = "SendCustomResponse", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class SendCustomResponse
     {
+        [MessageBodyMember(Namespace = "http://tempuri.org/", Order = 0)]
+        public string SendCustomResult;
     }
 
     public class SMSSoapClient : ClientBase<SMSSoap>
@@ -62,6 +80,19 @@ namespace TalreLia.ZSXLSMSService
         public string Post(string xml)
         {
             return Channel.Post(new PostRequest { xml = xml }).PostResult;
+        }
+
+        /// <summary>Sends the content to the comma-separated numbers and returns the service's answer.</summary>
+        public string Send(string mobiles, string content)
+        {
+            return Channel.Send(new SendRequest { mobiles = mobiles, content = content }).SendResult;
+        }
+
+        /// <summary>Sends the content to the comma-separated numbers, each with its user's name (comma-separated, in
+        /// the same order), and returns the service's answer.</summary>
+        public string SendCustom(string mobiles, string content, string names)
+        {
+            return Channel.SendCustom(new SendCustomRequest { mobiles = mobiles, content = content, names = names }).SendCustomResult;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
@@ -16,7 +17,8 @@ namespace Peldavia.MapGISCitySvr.Map
     /// ExportInputCon, DownloadInputCon, SCHEME_CON, ModifyAttInfo, Filter_Con_Geom) from the query values or the
     /// posted form and hands it to the plug-in that Assembly.xml names for "Map". A limit polygon (limitPolygon,
     /// limitType, limitSR) keeps a query's features inside it (LimitTool.AreaLimitToFind) and blanks an exported
-    /// map outside it (LimitTool.AreaLimitToImage).
+    /// map outside it (LimitTool.AreaLimitToImage). printMap, for which no member exists, prints the map on pages
+    /// as 030's map service does, through the plug-in's map export.
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple)]
@@ -109,9 +111,86 @@ namespace Peldavia.MapGISCitySvr.Map
             return Limit(_MapExport2(con, themeState), con, limitPolygon, limitType, limitSR);
         }
 
+        /// <summary>
+        /// The map of the box printed on pages as 030's map service prints it: at the scale (paper metres a map unit; 0
+        /// or none fits the box to one page) on pages of pageSize ("width,height" in mm, turned by pageDirection 0)
+        /// less their edges (pageEdge "left,right,top,bottom" in mm), each page's map drawn (with the dynamic
+        /// annotations when layers for them are given) into a folder of its own under the download folder
+        /// (PrintMap\&lt;guid&gt;) and the pages zipped there.
+        /// </summary>
         public PrintMapResult printMap(string mapServerName, string bbox, string bboxSR, string layers, string layerdefs, string format, bool transparent, int dpi, string f, double scale, string pageEdge, int pageDirection, string pageSize, string reduce, string dynamicAnnotationLayers)
         {
-            throw new NotImplementedException("MapREST.printMap is not yet written");
+            PrintMapResult result = new PrintMapResult();
+            try
+            {
+                string folder = Guid.NewGuid().ToString();
+                string filePath = EnvironmentTool.OutFilesDownloadPath + @"PrintMap\" + folder + @"\";
+                Directory.CreateDirectory(filePath);
+                string type = (format ?? "").ToLower();
+                string ext = type.Contains("jpg") || type.Contains("jpeg") ? ".jpg" : type.Contains("gif") ? ".gif" : type.Contains("bmp") ? ".bmp" : ".png";
+                foreach (pxSize page in PrintPages(bbox, dpi, scale > 0 ? scale : double.NaN, pageEdge, pageDirection, pageSize))
+                {
+                    ExportInputCon con = new ExportInputCon(mapServerName, page.box, bboxSR, layers, layerdefs, page.ToString(), bboxSR, format, transparent, dpi, f);
+                    con.dynamicAnnotationLayers = dynamicAnnotationLayers ?? "";
+                    Stream image = _MapExport2(con, "");
+                    if (image == null)
+                    {
+                        result.Msg = "地图输出失败";
+                        return result;
+                    }
+                    using (image)
+                    using (FileStream file = File.Create(filePath + page.name + ext))
+                    {
+                        image.CopyTo(file);
+                    }
+                    result.fileNameList.Add(page.name + ext);
+                }
+                new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(filePath + folder + ".zip", filePath, false, @"\" + ext + "$");
+                result.filePath = @"PrintMap\" + folder;
+                result.zipFileUrl = @"PrintMap\" + folder + @"\" + folder + ".zip";
+                result.IsSuccess = true;
+            }
+            catch (Exception ex)
+            {
+                result.Msg = ex.Message;
+            }
+            return result;
+        }
+
+        /// <summary>The pages of the box: one when it fits the page at the scale, else the page-sized parts of the box
+        /// from its top left, named "row-column", each with its size in pixels at the dpi.</summary>
+        private static List<pxSize> PrintPages(string bbox, int dpi, double scale, string pageEdge, int pageDirection, string pageSize)
+        {
+            double[] edge = pageEdge.Split(',').Select(Double).ToArray();
+            double[] paper = pageSize.Split(',').Select(Double).ToArray();
+            double[] box = bbox.Split(',').Select(Double).ToArray();
+            double edgeW = (pageDirection == 0 ? paper[1] : paper[0]) - edge[0] - edge[1];
+            double edgeH = (pageDirection == 0 ? paper[0] : paper[1]) - edge[2] - edge[3];
+            double xmin = box[0], ymin = box[1], xmax = box[2], ymax = box[3];
+            if (double.IsNaN(scale))
+            {
+                scale = Math.Min(edgeW / (xmax - xmin) / 1000, edgeH / (ymax - ymin) / 1000);
+            }
+            Func<double, double> pixels = length => length * scale * 1000 / 25.4 * dpi;
+            List<pxSize> pages = new List<pxSize>();
+            double eps = 25.4 / 96;
+            if (edgeW - (xmax - xmin) * scale * 1000 > -eps && edgeH - (ymax - ymin) * scale * 1000 > -eps)
+            {
+                pages.Add(new pxSize { name = "printMap", width = pixels(xmax - xmin), height = pixels(ymax - ymin), box = bbox });
+                return pages;
+            }
+            double stepX = edgeW / 1000 / scale, stepY = edgeH / 1000 / scale;
+            int row = 1;
+            for (double y = ymax; y > ymin; y -= stepY, row++)
+            {
+                int column = 1;
+                for (double x = xmin; x < xmax; x += stepX, column++)
+                {
+                    double x1 = Math.Min(x + stepX, xmax), y0 = Math.Max(y - stepY, ymin);
+                    pages.Add(new pxSize { name = row + "-" + column, width = pixels(x1 - x), height = pixels(y - y0), box = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", x, y0, x1, y) });
+                }
+            }
+            return pages;
         }
 
         public Downloadlist MapDownload(string mapServerName, string geometryType, string geometry, int bboxSR, string direction, string layers, string papersize, string pageedge, string paperscale, int printSR, int dpi, string printtype, string dScale, bool isUnzip, string format, string tempvar, string tileserverurl, string screensize, string imgsize, string framevar, ExportEnum f, string limitPolygon, string limitType, int limitSR, bool bRapidOut, string classificationField)
