@@ -14,8 +14,8 @@ namespace CityInterface.Tests
     /// mapdrawing (ConfCenter/default/MapServers/mapdrawing.civs, its document tests/GisMaps/mapdrawing.json,
     /// 400 x 400 map units): valves V1 (100,100, 口径 100) and V2 (300,300, 口径 300, with media files) in layer 0 阀门
     /// (with a legend icon and the annotation field 编号), pipes P1 (y 50, PE, 口径 200, laid 2020-05-01) and P2 (y 350,
-    /// 球墨铸铁, 口径 300, laid 2023-08-01: 铺设日期, in the GIS server's document only) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
-    /// (250,120) and H2 (60,300) in layer 3 消火栓 (valves, pipes and hydrants the network 给水); tiles of 256
+    /// 球墨铸铁, 口径 300, laid 2023-08-01: 铺设日期, in the GIS server's document only, as are their GUIDs g059-P1 and g059-P2) in layer 1 管线, area 东片 (200..380 square) in layer 2 片区, hydrants H1
+    /// (250,120) and H2 (60,300) in layer 3 消火栓 (its Int32 field 巡检分区号 in the GIS server's document only) (valves, pipes and hydrants the network 给水); tiles of 256
     /// pixels from the origin 0,400 at 2 (level 0) and 1 (level 1) map units a pixel.
     /// </summary>
     [TestFixture]
@@ -436,6 +436,77 @@ namespace CityInterface.Tests
             Assert.That(collected("staDateField=" + Q("铺设日期") + "&startTime=2023-01-01&endTime=2023-12-31"), Is.EqualTo("管线:300"), "P2 only");
             Assert.That(collected("staDateField=&startTime=&endTime="), Is.EqualTo("管线:600"));
             Assert.That(Status(Map + "/1/equipmentCollect4?staDateField=" + Q("竣工日期") + "&startTime=2023-01-01&endTime=" + all), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void ThePatrolAreasIdsAreWrittenIntoTheLayersKeyFieldAndAFieldNotInt32IsRefused()
+        {
+            WorkflowData.Execute("insert into CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST) values (N'059南区', '{\"rings\":[[[200,0],[400,0],[400,200],[200,200],[200,0]]]}', 0, 1)");
+            try
+            {
+                long id = Convert.ToInt64(WorkflowData.Scalar("select ID from CIV_PATROL_AREA where NAME = N'059南区'"));
+                Assert.That(Site.Get(Map + "/EditRegInfo?layerName=" + Q("消火栓") + "&layerKeyFld=" + Q("巡检分区号")), Does.Contain("success"));
+                JToken hydrants = JObject.Parse(GisMaps.Read("mapdrawing"))["layers"][3]["features"];
+                Assert.That((long)hydrants[0]["attributes"]["巡检分区号"], Is.EqualTo(id), "H1 lies in the area");
+                Assert.That(hydrants[1]["attributes"]["巡检分区号"], Is.Null, "H2 lies outside it");
+            }
+            finally
+            {
+                WorkflowData.Execute("delete from CIV_PATROL_AREA where NAME = N'059南区'");
+            }
+            Assert.That(Status(Map + "/EditRegInfo?layerName=" + Q("消火栓") + "&layerKeyFld=" + Q("编号")), Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TheHealthMapDrawsEachPipeInItsGradesColourAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            // The pipes' scores (管长/100) in the class 管线健康检查结果 (MA9512): P1 5 (好), P2 15 (中).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9512");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9512, N'管线健康检查结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9512");
+            WorkflowData.Execute("CREATE TABLE MA9512 (GUID nvarchar(50), 管长 float)");
+            WorkflowData.Execute("INSERT INTO MA9512 (GUID, 管长) VALUES ('g059-P1', 500), ('g059-P2', 1500)");
+            string file = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default", "PipeNetHealthSettings01.json"));
+            File.WriteAllText(file, "{\"condition\":\"管长/100\",\"indexLevels\":[{\"levelName\":\"好\",\"maxValue\":10,\"color\":\"#00FF00\"},{\"levelName\":\"中\",\"maxValue\":20,\"color\":\"#FFFF00\"}]}");
+            try
+            {
+                using (Bitmap map = Image(Map + "/exportPipeNetHealth?mapExtent=0,0,400,400&width=400&height=400"))
+                {
+                    Assert.That(At(map, 200, 50).ToArgb(), Is.EqualTo(Color.Lime.ToArgb()), "P1 好");
+                    Assert.That(At(map, 200, 350).ToArgb(), Is.EqualTo(Color.Yellow.ToArgb()), "P2 中");
+                    Assert.That(At(map, 200, 200).A, Is.EqualTo(0));
+                }
+                using (Bitmap half = Image(Map + "/PipeNetHealth/Export?bbox=0,0,400,200&size=400,200"))
+                    Assert.That(half.GetPixel(200, 150).ToArgb(), Is.EqualTo(Color.Lime.ToArgb()));
+                Assert.That(Status("/rest/services/mapserver.svc/sample/exportPipeNetHealth?mapExtent=0,0,400,400&width=400&height=400"), Is.EqualTo(HttpStatusCode.BadRequest));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Test]
+        public void ThePatrolCoverMapDrawsThePipesPatrolledInThePeriodOrThoseNotAndABadPeriodIsRefused()
+        {
+            // The patrol results of 管线 for May 2031 (class 2031年5月管线巡线结果, MA9513): P1 patrolled on the 3rd, P2 not.
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9513");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9513, N'2031年5月管线巡线结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9513");
+            WorkflowData.Execute("CREATE TABLE MA9513 (GUID nvarchar(50), " + string.Join(", ", Enumerable.Range(1, 31).Select(d => "Day" + d + " int DEFAULT 0")) + ")");
+            WorkflowData.Execute("INSERT INTO MA9513 (GUID, Day3) VALUES ('g059-P1', 1), ('g059-P2', 0)");
+            string query = "/exportPatrolLinCover?startTime=2031-05-01&endTime=2031-05-31&mapExtent=0,0,400,400&width=400&height=400&projectName=&bCoverd=";
+            using (Bitmap covered = Image(Map + query + "true"))
+            {
+                Assert.That(At(covered, 200, 50).ToArgb(), Is.EqualTo(Color.Lime.ToArgb()), "P1 patrolled");
+                Assert.That(At(covered, 200, 350).A, Is.EqualTo(0));
+            }
+            using (Bitmap uncovered = Image(Map + "/PatrolLinCover/Export?startTime=2031-05-01&endTime=2031-05-31&bbox=0,0,400,400&size=400,400&projectName=&bCoverd=false"))
+            {
+                Assert.That(At(uncovered, 200, 350).ToArgb(), Is.EqualTo(Color.Red.ToArgb()), "P2 not patrolled");
+                Assert.That(At(uncovered, 200, 50).A, Is.EqualTo(0));
+            }
+            Assert.That(Status(Map + query.Replace("endTime=2031-05-31", "endTime=2031-04-30") + "true"), Is.EqualTo(HttpStatusCode.BadRequest));
         }
     }
 }

@@ -19,11 +19,6 @@ namespace CityServer.MapServer
             return new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        public System.ServiceModel.Channels.Message EditRegInfo(string mapServerName, string layerName, string layerKeyFld) => throw Pending();
-        public Stream ExportPatrolLinCover(string mapServerName, string startTime, string endTime, string mapExtent, int width, int height, string bCoverd, string projectName ) => throw Pending();
-        public Stream ExportPatrolLinCoverForWeb4(string mapServerName, string startTime, string endTime, string bbox, string size, string bCoverd, string projectName) => throw Pending();
-        public Stream ExportPipeNetHealth(string mapServerName, string mapExtent, int width, int height) => throw Pending();
-        public Stream ExportPipeNetHealthForWeb4(string mapServerName, string bbox, string size) => throw Pending();
         public Stream ExportPipeNetHealthNew(string mapServerName, string mapExtent, int width, int height) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlow(string mapServerName, string layerId, string outFields, string where, bool unMerge, int encryption, string gdbName) => throw Pending();
         public System.ServiceModel.Channels.Message QueryFlowPost(string mapServerName, string layerId, Stream requestStream) => throw Pending();

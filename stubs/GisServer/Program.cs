@@ -63,6 +63,8 @@ static class Program
         StatOper.Register(Operations);
         // 130's media files (314's media service).
         MediaOper.Register(Operations);
+        // 059's patrol areas written into a layer.
+        LordaZoPlusOper.Register(Operations);
         // 059's media files sent from the mobile side.
 
         foreach (int port in ports)
