@@ -112,6 +112,9 @@ namespace CityInterface.Tests
                 Assert.That(Values(found, "FindResult", "totalRcdNum"), Is.EqualTo(new[] { "2" }));
                 Assert.That(Values(found, "geometry", "x"), Is.EquivalentTo(new[] { "100", "300" }));
                 Assert.That(Values(Site.Get(Svc + map.Name + "/MapServer/0/MapQueryLayerByOID?OIDs=9&space=true&record=true"), "FindResult", "errorMsg"), Is.EqualTo(new[] { "没有要素记录" }));
+                string listed = Site.Get(Svc + map.Name + "/MapServer/0/MapQueryLayerByOIDList?OIDs=2&space=true&record=true&propertys=");
+                Assert.That(Values(listed, "FindResult", "totalRcdNum"), Is.EqualTo(new[] { "1" }));
+                Assert.That(listed, Does.Contain("V2").And.Not.Contain("V1"));
             }
             Assert.That(Site.Get(Svc + "nosuchmap/MapServer/0/MapQueryLayerByOID?OIDs=1&space=true&record=true"), Is.EqualTo("服务名nosuchmap无效"));
         }

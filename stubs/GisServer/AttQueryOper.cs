@@ -1,5 +1,5 @@
 // The attribute query of the GIS server stand-in (GVP_QueryOper.AttQuery, 237's SmallProjectBox): the
-// features of the request's layer (DataLst's first PwQueryLayer: layerid, strCondition, its page nSIndex
+// features of the request's layer (DataLst's first PwQueryLayer: layerid, strCondition, the OIDs strFeatureIDs, its page nSIndex
 // (from 1) and nRcdNum) that the condition selects and that lie in the area (nGeomType 1 rectangle,
 // 2 circle, 4 polygon, 8 a point with the radius dRad; the whole layer for none). The reply is the
 // number of features selected, '#', and the page's rows of their ids, geometry type and, when
@@ -25,6 +25,9 @@ static class AttQueryOper
                 ? new Region(new Pt(Xml.Number(request.Element("center")?.Element("x")?.Value), Xml.Number(request.Element("center")?.Element("y")?.Value)), request.Double("dRad"))
                 : request.Region("nGeomType");
             List<Feature> selected = layer.Select(layerData.Element("strCondition")?.Value, region).ToList();
+            // 258's query by OIDs names the features it wants (strFeatureIDs).
+            List<long> wanted = Xml.ParseIds(layerData.Element("strFeatureIDs")?.Value);
+            if (wanted.Count > 0) selected = selected.Where(f => wanted.Contains(f.OID)).ToList();
             long start = Math.Max(1, (long)Xml.Number(layerData.Element("nSIndex")?.Value));
             long count = (long)Xml.Number(layerData.Element("nRcdNum")?.Value);
             bool space = request.Int("bSpaceFlg") == 1;

@@ -161,6 +161,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
             if (geometryType == "GeoMultiPolygon") {
                 geometryType = "Polygon";
             }
+            // GeometryTypeEnum.MultiPoint (258's layer query by OIDs names point results so) is the filter type Multipoint.
+            if (geometryType == "MultiPoint") {
+                geometryType = "Multipoint";
+            }
             return StringToGeom((GeomeFilterTypeEnum)Enum.Parse(typeof(GeomeFilterTypeEnum), geometryType, false), geometry, sr);
 
         }
