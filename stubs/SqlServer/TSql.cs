@@ -106,6 +106,11 @@ static class TSql
             if (depth == 0 && head.Count == 2 && (t.Is("set") && head[0].Is("select") ||
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
+            // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
+            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+                (t.Is("insert") || t.Is("update") || t.Is("delete")))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
@@ -124,7 +129,8 @@ static class TSql
     {
         var result = new List<Statement>();
         var textPointers = new Dictionary<string, List<Tok>>();
-        foreach (var stmt in Split(Tokenize(batch)))
+        var statements = Split(Tokenize(batch));
+        foreach (var stmt in statements)
         {
             var words = stmt.Where(t => t.Type != T.Space).ToList();
             var first = words[0];
@@ -174,7 +180,7 @@ static class TSql
             }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
-            // CREATE PROCEDURE name @p type, ... AS <one statement>: the body is kept in tsql_procedure
+            // CREATE PROCEDURE name @p type, ... AS <statements>: the body is kept in tsql_procedure
             // (name, T-SQL body) and run with the caller's parameters when an RPC names the procedure.
             if ((first.Is("create") || first.Is("alter")) && (second.Is("procedure") || second.Is("proc")))
             {
@@ -183,9 +189,13 @@ static class TSql
                 for (; at < stmt.Count && !stmt[at].Is("as"); at++)
                     if (name == null && (stmt[at].Type == T.Word || stmt[at].Type == T.Quoted) && !(at + 1 < stmt.Count && stmt[at + 1].IsOp("."))) name = stmt[at].Name;
                 result.Add(new Statement("CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT)"));
-                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + Join(stmt.Skip(at + 1)).Trim().Replace("'", "''") + "')"));
-                continue;
+                // As in T-SQL, the body runs to the end of the batch (GO): the statements after the first are the procedure's too.
+                string body = string.Join(";\n", new[] { Join(stmt.Skip(at + 1)).Trim() }.Concat(statements.Skip(statements.IndexOf(stmt) + 1).Select(s => Join(s).Trim())));
+                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
+                break;
             }
+            // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
+            if ((first.Is("exec") || first.Is("execute")) && second.IsOp("(") && words.Count == 4 && words[2].Type == T.Param && words[3].IsOp(")")) { result.Add(new Statement(null, "exec " + words[2].Text.ToLowerInvariant())); continue; }
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
             if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
             // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
@@ -372,7 +382,9 @@ static class TSql
         {
             var m = t.Type == T.Str ? LooseDate.Match(t.Text) : null;
             var p = Prev(r);
-            if (m != null && m.Success && p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+            // The bounds of BETWEEN '...' AND '...' are compared with the value too (329's CalcArriveRate).
+            bool between = p.Is("between") || p.Is("and") && r.Where(x => x.Type != T.Space).Reverse().Skip(2).FirstOrDefault() is Tok b && b.Is("between");
+            if (m != null && m.Success && (between || p.Type == T.Op && p.Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!="))
             {
                 string d = m.Groups["y"].Value + "-" + m.Groups["m"].Value.PadLeft(2, '0') + "-" + m.Groups["d"].Value.PadLeft(2, '0');
                 if (m.Groups["h"].Success) d += " " + m.Groups["h"].Value.PadLeft(2, '0') + ":" + m.Groups["n"].Value.PadLeft(2, '0') + (m.Groups["s"].Success ? ":" + m.Groups["s"].Value.PadLeft(2, '0') : "");
