@@ -97,5 +97,58 @@ namespace CityInterface.Tests
                 Assert.That(Values(XElement.Parse(Site.Post(Service + layer + "ExportAuxTableDataNew", "TableName=h18&OIDs=2", "text/plain")), "isSuccess"), Is.EqualTo(new[] { "false" }));
             }
         }
+
+        [Test]
+        public void AuxTableHeaderGivesItsFieldsAndAnUnknownTableIsRefused()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                XElement fields = Get(map.Name + "/AuxDataServer/" + Table + "?f=json");
+                Assert.That(fields.Elements().Select(f => Values(f, "name")[0] + ":" + Values(f, "type")[0]),
+                    Is.EqualTo(new[] { "户号:STR_TYPE", "用户名:STR_TYPE", "电话:STR_TYPE", "设备编号:STR_TYPE", "月用水量:DOUBLE_TYPE" }));
+                using (var response = Site.Send("GET", Service + map.Name + "/AuxDataServer/h18?f=json"))
+                {
+                    Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
+                    StringAssert.Contains("ErrTableNotExist", Site.Read(response));
+                }
+            }
+        }
+
+        /// <summary>The guid under which 313's map query keeps its condition (as ReportTests find it), and a call refused with it.</summary>
+        private static string QueryGuid(string service, string where)
+        {
+            XElement found = XElement.Parse(Site.Get("/Services/Peldavia_MapGISCitySvr_Map/REST/MapREST.svc/" + service + "/MapServer/0/query?geometryType=Envelope&geometry=-10,-10,500,500&where=" + Uri.EscapeDataString(where) + "&f=json"));
+            return Values(found, "pagingGuid")[0];
+        }
+
+        private static string Refused(string path)
+        {
+            using (var response = Site.Send("GET", Service + path))
+                return (int)response.StatusCode + " " + Site.Read(response);
+        }
+
+        [Test]
+        public void FieldLimitsOfAQueriedSetAreTheReportServicesAndAnUnknownQueryIsRefused()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                XElement limits = Get(map.Name + "/AuxDataServer/fieldlimit?auxid=&guid=" + QueryGuid(map.Name, "管径 = 200") + "&fields=" + Uri.EscapeDataString("起点高程") + "&f=json");
+                Assert.That(Values(limits, "minValue").Concat(Values(limits, "maxValue")), Is.EqualTo(new[] { "8", "9" }));
+                Assert.That(Refused(map.Name + "/AuxDataServer/fieldlimit?auxid=&guid=" + Guid.NewGuid() + "&fields=x&f=json"), Does.StartWith("500 ").And.Contains("查询条件无效"));
+            }
+        }
+
+        [Test]
+        public void AQueriedSetIsCountedAsTheReportServiceCountsItAndAnUnknownQueryIsRefused()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                string fields = "&xFields=" + Uri.EscapeDataString("1*编号*3*") + "&yFields=" + Uri.EscapeDataString("起点高程,管长") + "&reportType=5,3&f=json";
+                XElement counted = Get(map.Name + "/AuxDataServer/StatReport?guid=" + QueryGuid(map.Name, "管径 = 200") + fields);
+                Assert.That(Values(counted, "lngStRltNum"), Is.EqualTo(new[] { "3" }));
+                Assert.That(Entries(counted, "编号"), Is.EqualTo(new[] { "P2", "P3" }));
+                StringAssert.Contains("查询条件无效", Refused(map.Name + "/AuxDataServer/StatReport?guid=" + Guid.NewGuid() + fields));
+            }
+        }
     }
 }

@@ -308,6 +308,52 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return result;
         }
 
+        /// <summary>
+        /// 服务器的字段类型号（同041、048的读法：0-2文本，3短整型，4-5整型，6-8浮点，9-11日期）对应的字段类型
+        /// </summary>
+        private static string FieldType(string fldType)
+        {
+            switch (fldType)
+            {
+                case "3": return "SHORT_TYPE";
+                case "4": case "5": return "LONG_TYPE";
+                case "6": case "7": case "8": return "DOUBLE_TYPE";
+                case "9": case "10": case "11": return "DATE_TYPE";
+                default: return "STR_TYPE";
+            }
+        }
+
+        /// <summary>
+        /// 辅助属性文件（附属表，auxid为其名称）的表头字段：名称与类型
+        /// </summary>
+        public List<MapGISField> _GetAuxTableInfo(string ServerName, string auxid)
+        {
+            PwGetAuxTblStructOpr oper = new PwGetAuxTblStructOpr();
+            oper.opName = "GVP_AuxDataOper.GetAuxTblStruct";
+            oper.strAuxName = auxid;
+            string message;
+            string reply = Send(ServerName, oper, out message);
+            if (reply == null)
+            {
+                throw new FaultException(message);
+            }
+            DataSet ds;
+            Tools.GetDSFromXML(reply, out ds);
+            List<MapGISField> fields = new List<MapGISField>();
+            if (ds != null && ds.Tables.Count > 0)
+            {
+                foreach (DataRow row in ds.Tables[0].Rows)
+                {
+                    MapGISField field = new MapGISField();
+                    field.Name = row["fldName"].ToString();
+                    field.Alias = field.Name;
+                    field.Type = FieldType(row["fldType"].ToString());
+                    fields.Add(field);
+                }
+            }
+            return fields;
+        }
+
         #region 尚未写出的成员
         public GetAuxLayersResult _GetAuxLayerList(string mapServerName) { throw Pending(); }
         public AuxDataList _GetAuxDataList(AuxDataInfo info) { throw Pending(); }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.ServiceModel;
@@ -13,17 +14,12 @@ namespace Peldavia.MapGISCitySvr.AuxData
 {
     /// <summary>
     /// 辅助数据REST服务：IAuxDataREST的实现，各操作由AuxDataService交给按服务名加载的辅助数据插件（IAuxDataFactory）。
-    /// 没有对应插件操作的GetAuxTableInfo、GetFieldLimit、StatReport尚未写出，返回501 Not Implemented。
+    /// GetFieldLimit、StatReport与报表服务（324的ReportService）的fieldlimit、StatReport为同一工作（查询guid所存的要素集），交给它完成。
     /// </summary>
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple)]
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public class AuxDataREST : AuxDataService, IAuxDataREST
     {
-        private static WebFaultException Pending()
-        {
-            return new WebFaultException(HttpStatusCode.NotImplemented);
-        }
-
         /// <summary>
         /// POST请求体的表单参数
         /// </summary>
@@ -101,17 +97,24 @@ namespace Peldavia.MapGISCitySvr.AuxData
 
         public List<MapGISField> GetAuxTableInfo(string ServerName, string auxid, string f)
         {
-            throw Pending();
+            return _GetAuxTableInfo(ServerName, auxid);
         }
 
         public FieldLimit[] GetFieldLimit(string ServerName, string auxid, string guid, string fields, string f)
         {
-            throw Pending();
+            Report.FieldLimitResult result = new Report.ReportService()._GetFieldLimit(new Report.ReportFieldLimit(ServerName, null, null, null, null, guid, fields, f));
+            if (result.Success != "true")
+            {
+                throw new FaultException(result.Message);
+            }
+            return result.data.Select(l => new FieldLimit { Name = l.Name, Type = l.Type, Alias = l.Alias, MinValue = l.MinValue, MaxValule = l.MaxValule,
+                AverageValue = l.AverageValue, ExistingValues = l.ExistingValues }).ToArray();
         }
 
         public ReportResult StatReport(string ServerName, string guid, string xFields, string yFields, string reportType, string f)
         {
-            throw Pending();
+            Report.ReportResult result = new Report.ReportService()._StatReport(ServerName, guid, xFields, yFields, reportType, f);
+            return result == null ? null : new ReportResult { lngStNum = result.lngStNum, lngStRltNum = result.lngStRltNum, resultString = result.resultString };
         }
 
         public AuxDataResult GetAuxDataByCon(string mapServerName, string layerId, string geometryType, string geometry, int inSR, string text,

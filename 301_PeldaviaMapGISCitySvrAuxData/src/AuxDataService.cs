@@ -459,6 +459,14 @@ namespace Peldavia.MapGISCitySvr.AuxData
         {
             return InstanceAuxData(mapServerName)._ExportAuxTableDataNew(mapServerName, LayerId, TableName, OIDs);
         }
+
+        /// <summary>
+        /// 辅助属性文件（附属表，auxid为其名称）的表头字段
+        /// </summary>
+        public System.Collections.Generic.List<Lawer.Base.MapGISField> _GetAuxTableInfo(string ServerName, string auxid)
+        {
+            return InstanceAuxData(ServerName)._GetAuxTableInfo(ServerName, auxid);
+        }
         #endregion
 
         /// <summary>

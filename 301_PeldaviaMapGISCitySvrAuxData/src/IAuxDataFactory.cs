@@ -250,6 +250,11 @@ namespace Peldavia.MapGISCitySvr.AuxData
         /// </summary>
         GetAuxDataResult _ExportAuxTableDataNew(string mapServerName, string LayerId, string TableName, string OIDs);
 
+        /// <summary>
+        /// 辅助属性文件（附属表，auxid为其名称）的表头字段
+        /// </summary>
+        System.Collections.Generic.List<MapGISField> _GetAuxTableInfo(string ServerName, string auxid);
+
         #endregion
     }
 }
