@@ -86,7 +86,7 @@ CREATE TABLE 设备养护审核表 (
     事件编号 varchar(50),
     事件名称 varchar(50),
     事件状态 varchar(20),
-    送审名称 varchar(200),
+    送审名称 varchar(max),
     业务名称 varchar(50),
     上报人ID int,
     上报人名称 varchar(50),

@@ -9,8 +9,9 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 302_TelnoDex's case management service (Services/TelnoDex/REST/CaseManageREST.svc): the jobs that
-    /// reach the members written for its case centre (the hand-over tree's station filter, a case's step
-    /// log, its flow map's branches and its hand-back to a named node, the event box's export by type),
+    /// reach the members written for its case centre (the hand-over tree's users and station filter, a
+    /// case's step log, its flow map's branches and its hand-back to a named node, the event box's export
+    /// by type),
     /// with a case of WorkflowData's flow
     /// (测试流程) and the event types this fixture configures (business type TDM维修).
     /// </summary>
@@ -21,7 +22,8 @@ namespace CityInterface.Tests
         const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
         const string BizType = "TDM维修", EventTable = "TDM_事件表", FlowEvent = "TDM流程事件", PlainEvent = "TDM登记事件";
         const string Flow = "TDM流程";
-        const int FlowId = 9517, FlowStart = 951701;
+        const int FlowId = 9517, FlowStart = 951701, FlowDeal = 951702;
+        const string CaseTable = "TDM_工单表";
 
         static JObject Get(string path)
         {
@@ -47,9 +49,16 @@ namespace CityInterface.Tests
             // FlowEvent's work orders run on a flow of this fixture's own, whose first node anyone starts.
             WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'TDM', N'测试', 0, 1, @p2)",
                 FlowId, Flow, DateTime.Now.Year);
-            WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型) VALUES (@p0, @p1, 1, N'上报', 1)", FlowStart, FlowId);
-            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", FlowStart, WorkflowData.UserA);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, FlowStart, FlowId, 1, "上报", 1);
+            WorkflowData.Execute(node, FlowDeal, FlowId, 2, "处理", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", FlowId);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", FlowStart, WorkflowData.UserA, FlowDeal, WorkflowData.UserB);
             WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'case.html')", Flow);
+            WorkflowData.Execute("CREATE TABLE " + CaseTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 处理意见 nvarchar(200))");
+            WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名, 字段集) VALUES (@p0, N'上报', N'处理', @p1, N'处理意见')", Flow, CaseTable);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'处理意见', N'处理意见', N'处理', N'文本', N'文本框', 0, '', 1, 1)", CaseTable);
             WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", FlowEvent, Flow);
             WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES ('TDM-E-1', @p0, N'待处理', N'长江路7号', N'测试甲', @p1, N'站点_TDM', 0)", FlowEvent, DateTime.Now);
             WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES ('TDM-E-2', @p0, N'待处理', N'黄河路8号', N'测试乙', @p1, N'站点_TDM', 0)", PlainEvent, DateTime.Now);
@@ -59,10 +68,14 @@ namespace CityInterface.Tests
         public void RemoveConfiguration()
         {
             WorkflowData.Execute("DROP TABLE IF EXISTS " + EventTable);
+            WorkflowData.Execute("DROP TABLE IF EXISTS " + CaseTable);
+            WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", CaseTable);
+            WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", Flow);
+            WorkflowData.Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", FlowId);
             WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0", BizType);
             WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0", Flow);
             WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0", Flow);
-            WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0", FlowStart);
+            WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", FlowStart, FlowDeal);
             WorkflowData.Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", FlowId);
             WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", FlowId);
         }
@@ -171,6 +184,34 @@ namespace CityInterface.Tests
             {
                 WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
                 WorkflowData.Execute("DELETE FROM 工单历史操作记录表 WHERE 工单编号 = @p0", caseNo);
+            }
+        }
+
+        [Test]
+        public void AnEventReportedWithNoUndertakerNamedGoesToTheUsersOfTheFlowsNextNode()
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 处理站点, 是否删除) VALUES ('TDM-P-1', @p0, N'待处理', N'汉江路3号', N'站点_TDM', 0)", FlowEvent);
+            string body = "{\"caseInfo\":{\"FlowName\":\"" + Flow + "\",\"NodeName\":\"上报\",\"CaseNo\":\"\",\"EventCode\":\"TDM-P-1\",\"EventName\":\"" + FlowEvent +
+                "\",\"EventMainTable\":\"" + EventTable + "\",\"UserID\":" + WorkflowData.UserA + ",\"Undertakeman\":\"\",\"Direction\":1,\"Opinion\":\"请处理\"},\"flowNodeMeta\":{\"Values\":[{\"FieldName\":\"处理意见\",\"FieldValue\":\"已到场\"}]}}";
+            string caseNo = null;
+            try
+            {
+                JObject answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body));
+                Assert.That((string)answer["errMsg"], Is.Empty, answer.ToString());
+                caseNo = (string)WorkflowData.Scalar("SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 = 'TDM-P-1'");
+                Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(WorkflowData.UserB), "the one user of 处理");
+
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0", FlowDeal);
+                WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 处理站点, 是否删除) VALUES ('TDM-P-2', @p0, N'待处理', N'汉江路4号', N'站点_TDM', 0)", FlowEvent);
+                JObject refused = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body.Replace("TDM-P-1", "TDM-P-2")));
+                Assert.That((string)refused["errMsg"], Does.Contain("未设置承办人"), "处理 has no users: " + refused);
+            }
+            finally
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) SELECT @p0, @p1 WHERE NOT EXISTS (SELECT 1 FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0)", FlowDeal, WorkflowData.UserB);
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 IN ('TDM-P-1', 'TDM-P-2'))");
+                WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件编号 IN ('TDM-P-1', 'TDM-P-2')");
+                WorkflowData.Execute("DELETE FROM " + EventTable + " WHERE 事件编号 IN ('TDM-P-1', 'TDM-P-2')");
             }
         }
 

@@ -38,30 +38,26 @@ namespace TelnoDex
                 errMsg = "EX4001：无法查询到流程的办理数据" + errMsg;
                 return null;
             }
+            // The map's routes join each node to the one before it in the list (routes[i - 1] ends
+            // at nodes[i]); a node that came from another step starts its route there.
             FlowMapData map = maps[0];
-            List<Route> routes = new List<Route>();
             for (int i = 0; i < map.nodes.Count; i++)
             {
                 Node node = map.nodes[i];
                 DataRow from = node.nodeState == "WILLDO" ? null : steps.Rows.Cast<DataRow>().FirstOrDefault(r => DBTool.ToInt(r["节点ID"]) == node.nodeID);
-                if (from != null)
+                if (from == null)
                 {
-                    node.preNodeID = DBTool.ToInt(from["前节点ID"]);
-                    node.preFlowNode = DBTool.ToString(from["前节点名称"]);
+                    continue;
                 }
-                Route route = map.routes.FirstOrDefault(r => r.end == node.nodeID && i > 0);
-                if (route != null)
+                node.preNodeID = DBTool.ToInt(from["前节点ID"]);
+                node.preFlowNode = DBTool.ToString(from["前节点名称"]);
+                Node pre = map.nodes.Take(i).LastOrDefault(n => n.nodeID == node.preNodeID);
+                if (i > 0 && i - 1 < map.routes.Count && pre != null)
                 {
-                    if (from != null)
-                    {
-                        route.start = node.preNodeID;
-                        Node pre = map.nodes.FirstOrDefault(n => n.nodeID == node.preNodeID);
-                        route.remark = pre == null ? route.remark : pre.remark;
-                    }
-                    routes.Add(route);
+                    map.routes[i - 1].start = pre.nodeID;
+                    map.routes[i - 1].remark = pre.remark;
                 }
             }
-            map.routes = routes;
             return maps;
         }
         public List<Node> GetCaseFlowMap(string caseNo, string userId, out string statusCode, out string errMsg)
