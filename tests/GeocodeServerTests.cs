@@ -14,7 +14,7 @@ namespace CityInterface.Tests
     /// (ConfCenter\default\trans_params.json: WGS84, central meridian 114, no shift).
     /// GetLocline reads the location lines of the GIS server's map (tests/GisMaps/sample.json); the oracle search is not tested here.
     /// </summary>
-    /// <summary>What the program reads on its first coordinate conversion, put in before all tests.</summary>
+    /// <summary>What the program reads once (on its first coordinate conversion; the mobile settings), put in before all tests.</summary>
     [SetUpFixture]
     public class FirstConversion
     {
@@ -22,6 +22,7 @@ namespace CityInterface.Tests
         public void Before()
         {
             GeocodeServerTests.HandheldParameters();
+            MobileSettings.Ensure();
         }
     }
 

@@ -8,7 +8,7 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// The mobile settings (nodes under 手持参数配置 in SYSDATADICTIONARY) that 315 and 317 read through
-    /// 317's dictionary cache, which loads them once: every fixture that uses them puts them in first.
+    /// 317's dictionary cache, which loads them once: they are put in before all tests (FirstConversion), since any fixture may load it first.
     /// </summary>
     public static class MobileSettings
     {
