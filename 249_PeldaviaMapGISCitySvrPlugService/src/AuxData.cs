@@ -360,12 +360,104 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public AuxDataResult _GetAuxData(AuxDataInfo info) { throw Pending(); }
         public UnnFindResult _UnnConAsk(UNN_FILTER_CON filterCon) { throw Pending(); }
         public AuxDataResult _GetAuxDataByCon(FILTER_CON filterCon) { throw Pending(); }
-        public AuxTblAttStru _GetAuxTblAttStru(string ServerName, string layerId, string auxTabName) { throw Pending(); }
-        public AuxAttStru GetAuxDataAttStru(string mapServerName, string strLayerID, string strAuxTabName) { throw Pending(); }
+        /// <summary>
+        /// 图层（layerId）的附属表的字段；表不存在时Success为false
+        /// </summary>
+        public AuxTblAttStru _GetAuxTblAttStru(string ServerName, string layerId, string auxTabName)
+        {
+            AuxTblAttStru result = new AuxTblAttStru();
+            try
+            {
+                result.Fields = _GetAuxTableInfo(ServerName, auxTabName).ToArray();
+                result.Success = true;
+            }
+            catch (FaultException)
+            {
+                result.Success = false;
+            }
+            return result;
+        }
+        /// <summary>
+        /// 附属表的属性结构：各字段的名称、序号与类型；失败时m_strMsgInfo为服务器的错误
+        /// </summary>
+        public AuxAttStru GetAuxDataAttStru(string mapServerName, string strLayerID, string strAuxTabName)
+        {
+            AuxAttStru result = new AuxAttStru();
+            List<MapGISField> fields;
+            try
+            {
+                fields = _GetAuxTableInfo(mapServerName, strAuxTabName);
+            }
+            catch (FaultException e)
+            {
+                result.m_strMsgInfo = e.Message;
+                return result;
+            }
+            result.m_lstFlds = fields.Select((f, i) => new AuxFldStru { m_strFldRealName = f.Name, m_strFldAliasName = f.Alias, m_strFldNO = i.ToString(), m_strFldType = f.Type }).ToList();
+            result.m_strSuccess = "true";
+            result.m_strMsgInfo = "";
+            return result;
+        }
         public AuxDataResult _AuxQueryByAuxCon(FILTER_CON filterCon, string strAuxTableName, string strCon) { throw Pending(); }
-        public AuxTablesInfo _GetAuxDataTablesInfo(string mapServerName, string layerId) { throw Pending(); }
-        public GetAuxDataResult _GetAuxTableData(string mapServerName, string LayerId, string OIDs, string tableName, string paging) { throw Pending(); }
-        public ExportResult _ExportTableData(string mapServerName, string LayerId, string OIDs, string tableName) { throw Pending(); }
+        /// <summary>
+        /// 图层的附属表（GVP_AuxDataOper.GetLayerAuxDataInfo，同048的QueryLayerAuxInfo）：表名与各表关联要素的字段
+        /// </summary>
+        public AuxTablesInfo _GetAuxDataTablesInfo(string mapServerName, string layerId)
+        {
+            PwGetAuxTblStructOpr oper = new PwGetAuxTblStructOpr();
+            oper.opName = "GVP_AuxDataOper.GetLayerAuxDataInfo";
+            oper.nLayerID = long.Parse(layerId);
+            string message;
+            string reply = Send(mapServerName, oper, out message);
+            AuxTablesInfo result = new AuxTablesInfo();
+            if (reply == null)
+            {
+                result.Msg = message;
+                return result;
+            }
+            DataSet ds;
+            Tools.GetDSFromXML(reply, out ds);
+            if (ds != null && ds.Tables.Count > 0)
+            {
+                foreach (DataRow row in ds.Tables[0].Rows)
+                {
+                    result.Names.Add(row["AuxTblName"].ToString());
+                    result.ReferenceFields.Add(new GisReferenceField(row["AuxTblName"].ToString(), row["AuxLinkFld"].ToString()));
+                }
+            }
+            result.isSuccess = true;
+            return result;
+        }
+        /// <summary>
+        /// 附属表中与图层要素（OIDs，空为全部要素）关联的记录；paging不用
+        /// </summary>
+        public GetAuxDataResult _GetAuxTableData(string mapServerName, string LayerId, string OIDs, string tableName, string paging)
+        {
+            GetAuxDataIDsResult ids = _QueryAuxDataIDs(mapServerName, LayerId, tableName, OIDs);
+            if (!ids.isSuccess)
+            {
+                GetAuxDataResult result = new GetAuxDataResult();
+                result.tableName = tableName;
+                result.Msg = ids.Msg;
+                return result;
+            }
+            return _QueryAuxTableData(mapServerName, LayerId, tableName, string.Join(",", ids.OIDs));
+        }
+        /// <summary>
+        /// 附属表中与图层要素（OIDs，空为全部要素）关联的记录导出为工作簿：fileName为其路径
+        /// </summary>
+        public ExportResult _ExportTableData(string mapServerName, string LayerId, string OIDs, string tableName)
+        {
+            GetAuxDataIDsResult ids = _QueryAuxDataIDs(mapServerName, LayerId, tableName, OIDs);
+            GetAuxDataResult data = ids.isSuccess ? _ExportAuxTableDataNew(mapServerName, LayerId, tableName, string.Join(",", ids.OIDs)) : null;
+            if (data == null || !data.isSuccess)
+            {
+                return new ExportResult(data == null ? ids.Msg : data.Msg);
+            }
+            ExportResult result = new ExportResult();
+            result.fileName = data.exportUrl;
+            return result;
+        }
         public ExportDataResult _ExportAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs) { throw Pending(); }
         public AuxDataResult _QueryAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
         public ExportDataResult _ExportAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }

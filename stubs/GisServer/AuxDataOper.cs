@@ -18,6 +18,7 @@ static class AuxDataOper
         operations["GVP_AuxDataOper.AddAuxLinkInfo"] = r => Link(r, true);
         operations["GVP_AuxDataOper.DelAuxLinkInfo"] = r => Link(r, false);
         operations["GVP_AuxDataOper.AuxDataQuery"] = AuxDataQuery;
+        operations["GVP_AuxDataOper.GetLayerAuxDataInfo"] = GetLayerAuxDataInfo;
     }
 
     /// <summary>The layers linked to the table: rows of layerId and layerName.</summary>
@@ -165,6 +166,18 @@ static class AuxDataOper
             List<Feature> features = layer.Select(request.Str("strDevAttCon"), request.Region("nGeomType")).ToList();
             List<long> ids = table.Select(request.Str("strAuxAttCon")).Where(r => features.Any(f => MapDocument.Linked(relation, table, r, f))).Select(table.Oid).ToList();
             return ids.Count + "#" + Xml.Ids(ids);
+        });
+    }
+
+    /// <summary>The tables linked to the layer (nLayerID): rows of AuxTblName, AuxTblType (0, a table of the map)
+    /// and AuxLinkFld, the table's field that holds the feature's key.</summary>
+    static string GetLayerAuxDataInfo(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.Layer(request);
+            return Xml.Rows("LayerAuxInfo", "AuxTbl", (layer.relationships ?? new List<Relationship>())
+                .Select(r => new[] { Xml.V("AuxTblName", r.table), Xml.V("AuxTblType", 0), Xml.V("AuxLinkFld", r.keyFieldInRelationshipTable) }));
         });
     }
 }
