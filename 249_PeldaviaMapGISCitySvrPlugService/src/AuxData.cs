@@ -354,21 +354,134 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return fields;
         }
 
+        /// <summary>
+        /// 图层中满足过滤条件（属性条件与空间范围）的要素及其属性
+        /// </summary>
+        public AuxDataResult _GetAuxDataByCon(FILTER_CON filterCon)
+        {
+            PwQueryOpr oper = new PwQueryOpr();
+            oper.opName = "GVP_QueryOper.AttQuery";
+            SetQuery(oper, filterCon);
+            oper.DataLst[0].bRtnAll = 1;
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            AuxDataResult result = new AuxDataResult();
+            if (reply == null)
+            {
+                result.result.Add(new FindResult(message));
+                return result;
+            }
+            // "数量#<AttQuery><Record>...</Record></AttQuery>"
+            string rows = reply.Substring(reply.IndexOf('#') + 1).Trim();
+            rows = rows == "" ? "" : string.Concat(System.Xml.Linq.XElement.Parse(rows).Elements());
+            result.result.Add(ToFindResult(rows, filterCon.LayerCon.LayerLst[0]));
+            result.Success = true;
+            return result;
+        }
+
+        /// <summary>
+        /// 附属表记录（ids，由查询得出）的属性；查询失败时为其错误
+        /// </summary>
+        private AuxDataResult AuxAttOfIDs(string mapServerName, long layerId, string strAuxTableName, GetAuxDataIDsResult ids)
+        {
+            if (!ids.isSuccess)
+            {
+                AuxDataResult failed = new AuxDataResult();
+                failed.result.Add(new FindResult(ids.Msg));
+                return failed;
+            }
+            return _QueryAuxAttByIDs(mapServerName, layerId, strAuxTableName, string.Join(",", ids.OIDs));
+        }
+
+        /// <summary>
+        /// 与过滤条件所选要素关联、满足strCon的附属表记录的属性
+        /// </summary>
+        public AuxDataResult _AuxQueryByAuxCon(FILTER_CON filterCon, string strAuxTableName, string strCon)
+        {
+            return AuxAttOfIDs(filterCon.ServerName, filterCon.LayerCon.LayerLst[0], strAuxTableName, _GetAuxDataIDs(filterCon, strAuxTableName, strCon));
+        }
+
+        /// <summary>
+        /// 与要素（strOIDs）关联的附属表记录的属性
+        /// </summary>
+        public AuxDataResult _QueryAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs)
+        {
+            return AuxAttOfIDs(mapServerName, layerId, strAuxTableName, _QueryAuxDataIDs(mapServerName, layerId.ToString(), strAuxTableName, strOIDs));
+        }
+
+        /// <summary>
+        /// 查得的附属表记录写为工作簿（表头为字段名，每条记录一行），放在下载目录：Result为其路径；失败时为服务器的错误
+        /// </summary>
+        private static ExportDataResult ExportAuxAtt(AuxDataResult data, string strAuxTableName)
+        {
+            ExportDataResult result = new ExportDataResult();
+            FindResult find = data.result[0];
+            if (!data.Success)
+            {
+                result.Result = find.ErrorMsg;
+                return result;
+            }
+            List<string> fields = find.Features.SelectMany(f => f.Attributes.Atts.Keys).Distinct().ToList();
+            NPOI.HSSF.UserModel.HSSFWorkbook book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            NPOI.SS.UserModel.ISheet sheet = book.CreateSheet(strAuxTableName);
+            NPOI.SS.UserModel.IRow head = sheet.CreateRow(0);
+            for (int i = 0; i < fields.Count; i++)
+            {
+                head.CreateCell(i).SetCellValue(fields[i]);
+            }
+            for (int r = 0; r < find.Features.Length; r++)
+            {
+                NPOI.SS.UserModel.IRow row = sheet.CreateRow(r + 1);
+                for (int i = 0; i < fields.Count; i++)
+                {
+                    string value;
+                    find.Features[r].Attributes.Atts.TryGetValue(fields[i], out value);
+                    row.CreateCell(i).SetCellValue(value);
+                }
+            }
+            string fileName = Guid.NewGuid().ToString() + ".xls";
+            using (System.IO.FileStream file = new System.IO.FileStream(EnvironmentTool.OutFilesDownloadPath + fileName, System.IO.FileMode.Create))
+            {
+                book.Write(file);
+            }
+            result.Result = "BufFile/OutFiles/DownLoadFiles/" + fileName;
+            result.Success = true;
+            return result;
+        }
+
+        public ExportDataResult _ExportAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs)
+        {
+            return ExportAuxAtt(_QueryAuxAttByIDs(mapServerName, layerId, strAuxTableName, strAuxIDs), strAuxTableName);
+        }
+
+        public ExportDataResult _ExportAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs)
+        {
+            return ExportAuxAtt(_QueryAuxAttByDevIDs(mapServerName, layerId, strAuxTableName, strOIDs), strAuxTableName);
+        }
+
+        /// <summary>
+        /// 附属表记录（auxIDs）写为工作簿：其路径；失败时抛出服务器的错误
+        /// </summary>
+        public string _ExportAuxDataByAuxIDs(string mapSvrName, long nLayerID, string auxTblName, string auxIDs)
+        {
+            ExportDataResult result = _ExportAuxAttByIDs(mapSvrName, nLayerID, auxTblName, auxIDs);
+            if (!result.Success)
+            {
+                throw new FaultException(result.Result);
+            }
+            return result.Result;
+        }
+
         #region 尚未写出的成员
         public GetAuxLayersResult _GetAuxLayerList(string mapServerName) { throw Pending(); }
         public AuxDataList _GetAuxDataList(AuxDataInfo info) { throw Pending(); }
         public AuxDataResult _GetAuxData(AuxDataInfo info) { throw Pending(); }
         public UnnFindResult _UnnConAsk(UNN_FILTER_CON filterCon) { throw Pending(); }
-        public AuxDataResult _GetAuxDataByCon(FILTER_CON filterCon) { throw Pending(); }
         public AuxTblAttStru _GetAuxTblAttStru(string ServerName, string layerId, string auxTabName) { throw Pending(); }
         public AuxAttStru GetAuxDataAttStru(string mapServerName, string strLayerID, string strAuxTabName) { throw Pending(); }
-        public AuxDataResult _AuxQueryByAuxCon(FILTER_CON filterCon, string strAuxTableName, string strCon) { throw Pending(); }
         public AuxTablesInfo _GetAuxDataTablesInfo(string mapServerName, string layerId) { throw Pending(); }
         public GetAuxDataResult _GetAuxTableData(string mapServerName, string LayerId, string OIDs, string tableName, string paging) { throw Pending(); }
         public ExportResult _ExportTableData(string mapServerName, string LayerId, string OIDs, string tableName) { throw Pending(); }
-        public ExportDataResult _ExportAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs) { throw Pending(); }
-        public AuxDataResult _QueryAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
-        public ExportDataResult _ExportAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
         public SpaceInfoResult _QueryPntSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
         public SpaceInfoResult _QueryLinSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
         public AuxDataResult _QueryDataAttByIDs(string mapServerName, long layerId, string strOIDs) { throw Pending(); }
@@ -376,7 +489,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public FldValuesResult _GetDataFldValues(FILTER_CON filterCon, string fldName) { throw Pending(); }
         public FldValuesResult _GetAuxDataFldValues(FILTER_CON filterCon, string fldName, string auxTblName, string auxCon) { throw Pending(); }
         public GetAuxDataIDsResult _GetDevIDsLinkedAuxData(FILTER_CON filterCon, string auxTblName) { throw Pending(); }
-        public string _ExportAuxDataByAuxIDs(string mapSvrName, long nLayerID, string auxTblName, string auxIDs) { throw Pending(); }
         #endregion
     }
 }
