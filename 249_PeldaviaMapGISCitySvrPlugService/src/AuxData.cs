@@ -369,13 +369,208 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public ExportDataResult _ExportAuxAttByIDs(string mapServerName, long layerId, string strAuxTableName, string strAuxIDs) { throw Pending(); }
         public AuxDataResult _QueryAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
         public ExportDataResult _ExportAuxAttByDevIDs(string mapServerName, long layerId, string strAuxTableName, string strOIDs) { throw Pending(); }
-        public SpaceInfoResult _QueryPntSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
-        public SpaceInfoResult _QueryLinSpaceInfo(string mapServerName, long layerId, string strDataIDs) { throw Pending(); }
-        public AuxDataResult _QueryDataAttByIDs(string mapServerName, long layerId, string strOIDs) { throw Pending(); }
-        public ExportDataResult _ExportDataAttByIDs(string mapServerName, long layerId, string strOIDs) { throw Pending(); }
-        public FldValuesResult _GetDataFldValues(FILTER_CON filterCon, string fldName) { throw Pending(); }
-        public FldValuesResult _GetAuxDataFldValues(FILTER_CON filterCon, string fldName, string auxTblName, string auxCon) { throw Pending(); }
-        public GetAuxDataIDsResult _GetDevIDsLinkedAuxData(FILTER_CON filterCon, string auxTblName) { throw Pending(); }
+        /// <summary>
+        /// 图层要素（strOIDs）的属性查询：bSpaceFlg为1时每行带坐标串xyPoints（"x,y,x,y"，各段以|分隔）；失败时返回null，message为服务器的错误
+        /// </summary>
+        private static DataTable QueryDataRows(string mapServerName, long layerId, string strOIDs, bool space, out string message)
+        {
+            PwQueryOpr oper = new PwQueryOpr();
+            oper.opName = "GVP_QueryOper.AttQuery";
+            oper.DataLst[0].layerid = layerId;
+            oper.DataLst[0].strCondition = "";
+            oper.DataLst[0].strFeatureIDs = strOIDs;
+            oper.bSpaceFlg = (short)(space ? 1 : 0);
+            string reply = Send(mapServerName, oper, out message);
+            if (reply == null)
+            {
+                return null;
+            }
+            // "数量#记录集"
+            DataSet ds;
+            Tools.GetDSFromXML(reply.Substring(reply.IndexOf('#') + 1), out ds);
+            return ds != null && ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+        }
+
+        /// <summary>
+        /// 要素（strDataIDs）的坐标点：每个要素一项
+        /// </summary>
+        private static SpaceInfoResult QuerySpaceInfo(string mapServerName, long layerId, string strDataIDs)
+        {
+            string message;
+            DataTable rows = QueryDataRows(mapServerName, layerId, strDataIDs, true, out message);
+            SpaceInfoResult result = new SpaceInfoResult();
+            if (rows == null)
+            {
+                result.Msg = message;
+                return result;
+            }
+            foreach (DataRow row in rows.Rows)
+            {
+                SpaceInfo info = new SpaceInfo();
+                info.Oid = long.Parse(row["OID"].ToString());
+                string xy = rows.Columns.Contains("xyPoints") ? row["xyPoints"].ToString() : "";
+                double[] values = xy.Split(new[] { ',', '|' }, StringSplitOptions.RemoveEmptyEntries).Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                for (int i = 0; i + 1 < values.Length; i += 2)
+                {
+                    info.points.Add(new MapPoint(values[i], values[i + 1]));
+                }
+                result.listInfo.Add(info);
+            }
+            result.isSuccess = true;
+            return result;
+        }
+
+        public SpaceInfoResult _QueryPntSpaceInfo(string mapServerName, long layerId, string strDataIDs)
+        {
+            return QuerySpaceInfo(mapServerName, layerId, strDataIDs);
+        }
+
+        public SpaceInfoResult _QueryLinSpaceInfo(string mapServerName, long layerId, string strDataIDs)
+        {
+            return QuerySpaceInfo(mapServerName, layerId, strDataIDs);
+        }
+
+        /// <summary>
+        /// 图层要素（strOIDs）的属性：每个要素的字段值
+        /// </summary>
+        public AuxDataResult _QueryDataAttByIDs(string mapServerName, long layerId, string strOIDs)
+        {
+            string message;
+            DataTable rows = QueryDataRows(mapServerName, layerId, strOIDs, false, out message);
+            AuxDataResult result = new AuxDataResult();
+            if (rows == null)
+            {
+                result.result.Add(new FindResult(message));
+                return result;
+            }
+            FindResult find = new FindResult();
+            find.layerId = (int)layerId;
+            find.Features = rows.Rows.Cast<DataRow>().Select(row =>
+            {
+                Feature feature = new Feature();
+                feature.Attributes.Atts = rows.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => row[c].ToString());
+                return feature;
+            }).ToArray();
+            find.totalRcdNum = find.Features.Length;
+            result.result.Add(find);
+            result.Success = true;
+            return result;
+        }
+
+        /// <summary>
+        /// 图层要素（strOIDs）的属性写为工作簿（表头为字段名，每个要素一行），放在下载目录，Result为其路径；失败时Result为服务器的错误
+        /// </summary>
+        public ExportDataResult _ExportDataAttByIDs(string mapServerName, long layerId, string strOIDs)
+        {
+            string message;
+            DataTable rows = QueryDataRows(mapServerName, layerId, strOIDs, false, out message);
+            ExportDataResult result = new ExportDataResult();
+            if (rows == null)
+            {
+                result.Result = message;
+                return result;
+            }
+            NPOI.HSSF.UserModel.HSSFWorkbook book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            NPOI.SS.UserModel.ISheet sheet = book.CreateSheet(layerId.ToString());
+            NPOI.SS.UserModel.IRow head = sheet.CreateRow(0);
+            for (int i = 0; i < rows.Columns.Count; i++)
+            {
+                head.CreateCell(i).SetCellValue(rows.Columns[i].ColumnName);
+            }
+            for (int r = 0; r < rows.Rows.Count; r++)
+            {
+                NPOI.SS.UserModel.IRow row = sheet.CreateRow(r + 1);
+                for (int i = 0; i < rows.Columns.Count; i++)
+                {
+                    row.CreateCell(i).SetCellValue(rows.Rows[r][i].ToString());
+                }
+            }
+            string fileName = Guid.NewGuid().ToString() + ".xls";
+            using (System.IO.FileStream file = new System.IO.FileStream(EnvironmentTool.OutFilesDownloadPath + fileName, System.IO.FileMode.Create))
+            {
+                book.Write(file);
+            }
+            result.Result = "BufFile/OutFiles/DownLoadFiles/" + fileName;
+            result.Success = true;
+            return result;
+        }
+
+        /// <summary>
+        /// "值|值"形式的字段取值
+        /// </summary>
+        private static FldValuesResult ToFldValues(IEnumerable<string> values, string message)
+        {
+            FldValuesResult result = new FldValuesResult();
+            if (values == null)
+            {
+                result.Msg = message;
+                return result;
+            }
+            result.rtnlist = values.ToArray();
+            result.isSuccess = true;
+            return result;
+        }
+
+        /// <summary>
+        /// 过滤条件所选要素的字段fldName的取值（不重复）
+        /// </summary>
+        public FldValuesResult _GetDataFldValues(FILTER_CON filterCon, string fldName)
+        {
+            PwQueryOpr oper = new PwQueryOpr();
+            oper.opName = "GVP_QueryOper.GetDataFldValues";
+            SetQuery(oper, filterCon);
+            oper.strExtPara = fldName;
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            return ToFldValues(reply == null ? null : reply.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries), message);
+        }
+
+        /// <summary>
+        /// 附属表中与过滤条件所选要素关联、满足auxCon的记录，其字段fldName的取值（不重复）
+        /// </summary>
+        public FldValuesResult _GetAuxDataFldValues(FILTER_CON filterCon, string fldName, string auxTblName, string auxCon)
+        {
+            GetAuxDataIDsResult ids = _GetAuxDataIDs(filterCon, auxTblName, auxCon);
+            if (!ids.isSuccess)
+            {
+                return ToFldValues(null, ids.Msg);
+            }
+            PwQueryAuxAttOpr oper = new PwQueryAuxAttOpr();
+            oper.opName = "GVP_QueryOper.QueryAuxAttByIDs";
+            oper.nLayerID = filterCon.LayerCon.LayerLst[0];
+            oper.strAuxTableName = auxTblName;
+            oper.strAuxIDs = string.Join(",", ids.OIDs);
+            oper.strDisplayFld = fldName;
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            if (reply == null)
+            {
+                return ToFldValues(null, message);
+            }
+            DataSet ds;
+            Tools.GetDSFromXML("<Records>" + reply + "</Records>", out ds);
+            List<string> values = new List<string>();
+            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Columns.Contains(fldName))
+            {
+                values = ds.Tables[0].Rows.Cast<DataRow>().Select(row => row[fldName].ToString()).Distinct().ToList();
+            }
+            return ToFldValues(values, "");
+        }
+
+        /// <summary>
+        /// 过滤条件所选要素中有附属表auxTblName记录关联的要素OID
+        /// </summary>
+        public GetAuxDataIDsResult _GetDevIDsLinkedAuxData(FILTER_CON filterCon, string auxTblName)
+        {
+            PwAuxQueryByAuxConOpr oper = new PwAuxQueryByAuxConOpr();
+            oper.opName = "GVP_QueryOper.QueryDataIDsHasAux";
+            SetQuery(oper, filterCon);
+            oper.strAuxTableName = auxTblName;
+            oper.strCon = "";
+            string message;
+            string reply = Send(filterCon.ServerName, oper, out message);
+            return ToIDs(reply, message, auxTblName);
+        }
         public string _ExportAuxDataByAuxIDs(string mapSvrName, long nLayerID, string auxTblName, string auxIDs) { throw Pending(); }
         #endregion
     }

@@ -67,15 +67,17 @@ static class FeatureQueryOper
     }
 
     /// <summary>The features of the first query layer that meet its condition, lie in the area and have a record in
-    /// a table linked to the layer: "count#oid,oid".</summary>
+    /// a table linked to the layer (strAuxTableName, where given): "count#oid,oid".</summary>
     static string QueryDataIDsHasAux(Request request)
     {
         return MapDocument.Use(request, false, map =>
         {
             XElement query = request.Element("DataLst")?.Elements("PwQueryLayer").FirstOrDefault() ?? throw new GisError("ErrParam", "没有给出查询图层");
             Layer layer = map.LayerById((long)Xml.Number(query.Element("layerid")?.Value));
+            // Only the table strAuxTableName (249's query of the features linked to one table), where it names one.
+            Table only = string.IsNullOrEmpty(request.Str("strAuxTableName")) ? null : map.Table(request.Str("strAuxTableName"));
             List<long> ids = layer.Select(query.Element("strCondition")?.Value, request.Region("nGeomType"))
-                .Where(f => (layer.relationships ?? new List<Relationship>()).Any(r => map.tables.Any(t => t.name == r.table && t.records.Any(rec => MapDocument.Linked(r, t, rec, f)))))
+                .Where(f => (layer.relationships ?? new List<Relationship>()).Any(r => (only == null || r.table == only.name) && map.tables.Any(t => t.name == r.table && t.records.Any(rec => MapDocument.Linked(r, t, rec, f)))))
                 .Select(f => f.OID).ToList();
             return ids.Count + "#" + Xml.Ids(ids);
         });

@@ -1,5 +1,5 @@
 // The query and record operations (GVP_QueryOper.*, GVP_MediaOpr.SelectMediaDev,
-// GVP_WebGisPlus.GetFitNameInfo) of the GIS server stand-in: features by condition and area, the
+// GVP_WebGisPlus.GetFitNameInfo) of the GIS server stand-in: features by condition and area (and a field's values), the
 // feature at a clicked point, the location lines by name, and the attribute-table records (add,
 // update, delete, by id, by their features). Results read past a second '#' carry their count first.
 using System.Text.Json;
@@ -19,6 +19,7 @@ static class QueryOper
         operations["GVP_QueryOper.DevQueryByAuxInfo"] = DevQueryByAuxInfo;
         operations["GVP_QueryOper.QueryAuxDataIDs"] = QueryAuxDataIDs;
         operations["GVP_QueryOper.QueryDataIDs"] = QueryDataIDs;
+        operations["GVP_QueryOper.GetDataFldValues"] = GetDataFldValues;
         operations["GVP_MediaOpr.SelectMediaDev"] = SelectMediaDev;
         operations["GVP_QueryOper.PntQuerOpr"] = PntQuerOpr;
         operations["GVP_QueryOper.GetFitNameInfo"] = GetFitNameInfo;
@@ -179,6 +180,20 @@ static class QueryOper
             Layer layer = map.LayerById(Xml.ParseIds(Field(query, "layerid")).FirstOrDefault());
             List<long> ids = layer.Select(Field(query, "strCondition"), request.Region("nGeomType")).Select(f => f.OID).ToList();
             return ids.Count + "#" + Xml.Ids(ids);
+        });
+    }
+
+    /// <summary>The distinct values of the field strExtPara among the features of the query layer that meet its
+    /// strCondition and lie in the area: "value|value" (an unknown field is refused).</summary>
+    static string GetDataFldValues(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            XElement query = QueryLayer(request);
+            Layer layer = map.LayerById(Xml.ParseIds(Field(query, "layerid")).FirstOrDefault());
+            string field = request.Str("strExtPara");
+            if (string.IsNullOrEmpty(field) || !layer.Known(field)) throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + field);
+            return string.Join("|", layer.Select(Field(query, "strCondition"), request.Region("nGeomType")).Select(f => f.Value(field) ?? "").Distinct());
         });
     }
 
