@@ -289,6 +289,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
                         {
                             wmPlanBianMa = "select ID,编码 from 移动抄表记录 where 计划ID=" + waterMeter.PlanID;
                         }
+                        dsbm = DBOper.GetQueryResult(wmPlanBianMa);
                         foreach (DataRow dr in dsbm.Tables[0].Rows)
                         {
                             if (!(dr["ID"] is DBNull) && !(dr["编码"] is DBNull))//判断当前中间的记录是否存在
@@ -334,6 +335,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
                         {
                             wmPlanBianMa = "select ID,编码 from 移动抄表执行记录 where 执行计划ID=" + waterMeter.PlanID;
                         }
+                        dsbm = DBOper.GetQueryResult(wmPlanBianMa);
                         foreach (DataRow dr in dsbm.Tables[0].Rows)
                         {
                             if (!(dr["ID"] is DBNull) && !(dr["编码"] is DBNull))
@@ -528,7 +530,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
                     newds.Tables[0].Columns.Add("TRACEDISTANCE");
                     newds.Tables[0].Columns.Add("EQUIPMENTCOUNT");
 
-                    PatrolStat patrolstat = new PatrolStat(start.ToString(), end.AddDays(1).AddSeconds(-1).ToString());//这种情况是从00:00:00到24:00:00
+                    PatrolStat patrolstat = new PatrolStat(start.ToString("yyyy-MM-dd HH:mm:ss"), end.AddDays(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"));//这种情况是从00:00:00到24:00:00
                     for (int i = 0; i < newds.Tables[0].Rows.Count; i++)
                     {
                         patrolstat.Userid = newds.Tables[0].Rows[i][0].ToString(); //开始统计
@@ -902,7 +904,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
                                 cmd = cmd + "'" + SqlText(!string.IsNullOrEmpty(waterMeter.PatrolManCode) ? waterMeter.PatrolManCode : cbyda) + "',";
                                 cmd = cmd + "'" + SqlText(!string.IsNullOrEmpty(waterMeter.PatrolManName) ? waterMeter.PatrolManName : cbymc) + "'" + ",";
                                 cmd = cmd + waterMeter.PatrolManID + ",";
-                                cmd = cmd + "to_date('" + (waterMeter.ExecuteTime.HasValue ? waterMeter.ExecuteTime : zxrq) + "','yyyy-MM-dd hh24:mi:ss')" ; 
+                                cmd = cmd + "to_date('" + (waterMeter.ExecuteTime.HasValue ? waterMeter.ExecuteTime : zxrq).Value.ToString("yyyy-MM-dd HH:mm:ss") + "','yyyy-MM-dd hh24:mi:ss')" ; 
                                 cmd = cmd + ")";
                                 iResult = iResult + DBOper.GetOpeResult(cmd);
                             });
