@@ -106,3 +106,14 @@ CREATE TABLE 设备养护审核表 (
     更新状态 varchar(50),
     更新时间 datetime
 );
+
+-- The copy-to groups of a flow node with their default undertakers (user IDs, comma separated), as 064's
+-- WMUpdateFlowUserInfo writes them beside FLOW_ROLE_PURVIEW; WorkFlowSupport.CM_WMGetFlowUser reads them
+-- for 302's copy-to tree (GetNodeMenCCTree).
+CREATE TABLE [FLOW_ROLE_PURVIEWCC] (
+    [活动ID] INT NOT NULL,
+    [机构ID] INT NOT NULL,
+    [默认承办人] NVARCHAR(200) NULL,
+    [备注] NVARCHAR(100) NULL,
+    PRIMARY KEY ([活动ID], [机构ID])
+);

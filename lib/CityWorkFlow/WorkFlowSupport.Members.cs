@@ -188,8 +188,118 @@ namespace CityWorkFlow.Module
             object name = DataBaseHelper.ExecuteScalar("select 节点名称 from FLOWNODE where 活动ID = @activeID", CityServer.Lawer.DbPara.New("activeID", activeID));
             return name == null || name == DBNull.Value ? "" : name.ToString();
         }
-        public List<FlowCheckUser> CM_WMGetFlowUser(string guid, string arg1, bool arg2, out string errMsg, out string statusCode) => throw new NotImplementedException("WorkFlowSupport.CM_WMGetFlowUser is not yet written");
-        public List<GroupsAndStaffUser> GetGroupsAndStaffUserTree(string type, out string errMsg, out string returnMessage) => throw new NotImplementedException("WorkFlowSupport.GetGroupsAndStaffUserTree is not yet written");
+        /// <summary>
+        /// The groups bound to a node of a flow (its 节点ID in the flow) with their default undertakers,
+        /// as 064's WMUpdateFlowUserInfo writes them: into FLOW_ROLE_PURVIEWCC for the copy-to (isCC),
+        /// else FLOW_ROLE_PURVIEW. Each is its group's name and type (FLOW_GROUPS) with the names of the
+        /// users that its 默认承办人 holds (their IDs, comma separated), comma separated.
+        /// </summary>
+        public List<FlowCheckUser> CM_WMGetFlowUser(string nodeID, string flowID, bool isCC, out string errMsg, out string statusCode)
+        {
+            errMsg = "";
+            statusCode = "0000";
+            List<FlowCheckUser> users = new List<FlowCheckUser>();
+            int node, flow;
+            object activeID = null;
+            if (int.TryParse(nodeID, out node) && int.TryParse(flowID, out flow))
+            {
+                activeID = DataBaseHelper.ExecuteScalar("select 活动ID from FLOWNODE where 流程ID = @flowID and 节点ID = @nodeID", DbPara.New("flowID", flow), DbPara.New("nodeID", node));
+            }
+            if (activeID == null || activeID == DBNull.Value)
+            {
+                statusCode = "1001";
+                errMsg = "流程节点不存在";
+                return users;
+            }
+            string sql = "select g.名称, g.类型, p.默认承办人 from " + (isCC ? "FLOW_ROLE_PURVIEWCC" : "FLOW_ROLE_PURVIEW") +
+                " p join FLOW_GROUPS g on g.机构ID = p.机构ID where p.活动ID = @activeID order by g.机构ID";
+            DataTable dt = DataBaseHelper.ExecuteDataTable(sql, DbPara.New("activeID", Convert.ToInt32(activeID)));
+            if (dt == null)
+            {
+                statusCode = "1002";
+                errMsg = "查询流程节点的机构失败";
+                return users;
+            }
+            foreach (DataRow row in dt.Rows)
+            {
+                List<string> names = new List<string>();
+                foreach (string id in Convert.ToString(row["默认承办人"]).Split(','))
+                {
+                    int userID;
+                    if (int.TryParse(id.Trim(), out userID))
+                    {
+                        object name = DataBaseHelper.ExecuteScalar("select 名称 from FLOW_USERS where 用户ID = @userID", DbPara.New("userID", userID));
+                        if (name != null && name != DBNull.Value)
+                        {
+                            names.Add(name.ToString());
+                        }
+                    }
+                }
+                users.Add(new FlowCheckUser { name = Convert.ToString(row["名称"]), type = Convert.ToString(row["类型"]), usename = string.Join(",", names) });
+            }
+            return users;
+        }
+
+        /// <summary>
+        /// The groups of a type (FLOW_GROUPS.类型: 1 the units, 2 the posts) as a tree by their codes (a
+        /// child's code is its parent's, '-', its own, as 062's U_GetOUTree nests them), each with the
+        /// users in it (FLOW_USER_ROLE; 状态 正常) as leaves: key the group's or user's ID, title its name.
+        /// </summary>
+        public List<GroupsAndStaffUser> GetGroupsAndStaffUserTree(string type, out string errMsg, out string returnMessage)
+        {
+            errMsg = "";
+            returnMessage = "0000";
+            List<GroupsAndStaffUser> roots = new List<GroupsAndStaffUser>();
+            int groupType;
+            if (!int.TryParse(type, out groupType))
+            {
+                returnMessage = "1001";
+                errMsg = "机构类型不正确";
+                return roots;
+            }
+            DataTable groups = DataBaseHelper.ExecuteDataTable("select 机构ID, 名称, 编码 from FLOW_GROUPS where 类型 = @type order by INDEXORDER, 机构ID", DbPara.New("type", groupType));
+            DataTable staff = DataBaseHelper.ExecuteDataTable("select r.机构ID, u.用户ID, u.名称 from FLOW_USER_ROLE r join FLOW_USERS u on u.用户ID = r.用户ID join FLOW_GROUPS g on g.机构ID = r.机构ID " +
+                "where g.类型 = @type and u.状态 = '正常' order by u.INDEXORDER, u.用户ID", DbPara.New("type", groupType));
+            if (groups == null || staff == null)
+            {
+                returnMessage = "1002";
+                errMsg = "查询机构和人员失败";
+                return roots;
+            }
+            Dictionary<string, GroupsAndStaffUser> byCode = new Dictionary<string, GroupsAndStaffUser>();
+            Dictionary<string, GroupsAndStaffUser> byID = new Dictionary<string, GroupsAndStaffUser>();
+            foreach (DataRow row in groups.Rows)
+            {
+                GroupsAndStaffUser group = new GroupsAndStaffUser { key = Convert.ToString(row["机构ID"]), title = Convert.ToString(row["名称"]) };
+                byCode[Convert.ToString(row["编码"])] = group;
+                byID[group.key] = group;
+            }
+            foreach (DataRow row in groups.Rows)
+            {
+                string code = Convert.ToString(row["编码"]);
+                GroupsAndStaffUser group = byID[Convert.ToString(row["机构ID"])];
+                GroupsAndStaffUser parent;
+                if (code.Contains("-") && byCode.TryGetValue(code.Substring(0, code.LastIndexOf('-')), out parent))
+                {
+                    group.parentKey = parent.key;
+                    group.parentTitle = parent.title;
+                    parent.children.Add(group);
+                }
+                else
+                {
+                    roots.Add(group);
+                }
+            }
+            foreach (DataRow row in staff.Rows)
+            {
+                GroupsAndStaffUser group;
+                if (byID.TryGetValue(Convert.ToString(row["机构ID"]), out group))
+                {
+                    group.children.Add(new GroupsAndStaffUser { isLeaf = true, key = Convert.ToString(row["用户ID"]), title = Convert.ToString(row["名称"]), parentKey = group.key, parentTitle = group.title });
+                }
+            }
+            return roots;
+        }
 
         /// <summary>
         /// A case of the flow made by the user for the case centre (its number the one given, or the
