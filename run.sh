@@ -36,6 +36,10 @@ build() {
     if [ ! -f "$ROOT/web/bin/libkernel32.so" ] || [ "$ROOT/stubs/Kernel32/kernel32.c" -nt "$ROOT/web/bin/libkernel32.so" ]; then
         cc -shared -fPIC -O2 -o "$ROOT/web/bin/libkernel32.so" "$ROOT/stubs/Kernel32/kernel32.c" || return 1
     fi
+    # The Oracle client stand-in (stubs/Oci: OCI calls on SQLite) beside the program, where Mono's dllmap of "oci" (libclntsh.so) finds it.
+    if [ ! -f "$ROOT/web/bin/libclntsh.so" ] || [ -n "$(find "$ROOT/stubs/Oci" -newer "$ROOT/web/bin/libclntsh.so" -print -quit)" ]; then
+        cc -shared -fPIC -O2 -o "$ROOT/web/bin/libclntsh.so" "$ROOT"/stubs/Oci/*.c -lsqlite3 -lm || return 1
+    fi
     if [ ! -f "$SQLSERVER/bin/SqlServer.dll" ] || \
        [ -n "$(find "$SQLSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$SQLSERVER/bin/SqlServer.dll" -print -quit)" ]; then
         dotnet build "$SQLSERVER/SqlServer.csproj" -nologo -v q -o "$SQLSERVER/bin" || return 1
@@ -110,6 +114,11 @@ start() {
     start_sqlserver || return 1
     start_gisserver || return 1
     start_redis || return 1
+    # The Oracle databases of the Oracle stand-in (stubs/Oci), for the program and the tests: each data source's file in run/oracle,
+    # made afresh at each start from schema/oracle.
+    rm -rf "$RUN/oracle"
+    mkdir -p "$RUN/oracle"
+    export ORACLE_STANDIN_DATA="$RUN/oracle" ORACLE_STANDIN_SCHEMA="$ROOT/schema/oracle"
     # The program's home (where Mono keeps the current user's registry, in which 062's case manager keeps its settings): run/home, fresh at each start.
     rm -rf "$RUN/home"
     mkdir -p "$RUN/home"
