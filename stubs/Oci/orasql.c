@@ -494,11 +494,12 @@ static Tok *tokenize(const char *s, int *count)
                 if (s[0] == two[i][0] && s[1] == two[i][1]) { p = s + 2; break; }
             type = T_OP;
         }
-        if (n == cap) t = realloc(t, (cap *= 2) * sizeof *t);
+        if (n + 1 == cap) t = realloc(t, (cap *= 2) * sizeof *t);
         t[n].type = type; t[n].s = s; t[n].n = (int)(p - s);
         n++;
         s = p;
     }
+    t[n].type = T_WS; t[n].s = s; t[n].n = 0;   /* an end that lookahead may read */
     *count = n;
     return t;
 }
@@ -509,7 +510,7 @@ static int is(const Tok *t, const char *word)
 }
 
 /* Next significant token at or after i (b when none), previous before i (-1 when none, below a). */
-static int nx(const Tok *t, int i, int b) { while (i < b && t[i].type == T_WS) i++; return i; }
+static int nx(const Tok *t, int i, int b) { while (i < b && t[i].type == T_WS) i++; return i < b ? i : b; }
 static int pv(const Tok *t, int i, int a) { for (i--; i >= a && t[i].type == T_WS; i--) {} return i >= a ? i : -1; }
 
 static int match_close(const Tok *t, int i, int b)
@@ -615,6 +616,9 @@ static void mark_concat(const Tok *t, int a, int b, int *pre, int *post)
     }
 }
 
+/* Oracle sorts NULL after every value: last going up, first going down. */
+static const char *nulls_order(int state) { return state == 1 ? " NULLS LAST" : state == 2 ? " NULLS FIRST" : ""; }
+
 /* Translates the statement t[a..b) into o (left empty when there is nothing to run). */
 static void translate_stmt(const Tok *t, int a, int b, Buf *o)
 {
@@ -633,6 +637,7 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
     int dml = is(&t[first], "UPDATE") || is(&t[first], "DELETE");
     int *pre = calloc(b + 1, sizeof(int)), *post = calloc(b + 1, sizeof(int));
     int depth = 0, fromList[64] = { 0 }, limit[64] = { 0 }, inSet = 0, setTarget = 0, columnsSeen = 0;
+    int orderBy[64] = { 0 };   /* in an ORDER BY: 1, 2 after DESC, 3 after NULLS */
     mark_concat(t, a, b, pre, post);
     for (int i = a; i < b;) {
         const Tok *c = &t[i];
@@ -648,9 +653,10 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
             else put(&x, c->s + 1, c->n - 1);
         } else if (is(c, "(")) {
             if (depth < 63) depth++;
-            fromList[depth] = limit[depth] = 0;
+            fromList[depth] = limit[depth] = orderBy[depth] = 0;
             puts_(&x, "(");
         } else if (is(c, ")")) {
+            if (orderBy[depth]) puts_(&x, nulls_order(orderBy[depth]));
             if (limit[depth]) putf(&x, " LIMIT %d", limit[depth]);
             puts_(&x, ")");
             if (depth > 0) depth--;
@@ -660,6 +666,7 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
             }
         } else if (is(c, ",")) {
             if (inSet && depth == 0) setTarget = 1;
+            if (orderBy[depth]) { puts_(&x, nulls_order(orderBy[depth])); orderBy[depth] = 1; }
             puts_(&x, ",");
         } else if (c->type == T_ID || c->type == T_QID) {
             int parts[3] = { i, -1, -1 }, np = 1;
@@ -714,6 +721,9 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
                 /* constraint states and VARCHAR2(n BYTE): SQLite has neither */
             } else {
                 put(&x, c->s, c->n);
+                if (createTable && depth == 0 && is(c, "AS")) columnsSeen = 1;   /* CREATE TABLE ... AS SELECT */
+                if (is(c, "ORDER") && q < b && is(&t[q], "BY")) orderBy[depth] = 1;
+                else if (orderBy[depth] && (is(c, "DESC") || is(c, "NULLS"))) orderBy[depth] = is(c, "DESC") ? 2 : 3;
                 if (is(c, "FROM")) fromList[depth] = 1;
                 else if (keyword(c) && !is(c, "AS") && !is(c, "JOIN") && !is(c, "LEFT") && !is(c, "RIGHT")
                          && !is(c, "INNER") && !is(c, "OUTER") && !is(c, "FULL") && !is(c, "CROSS"))
@@ -734,6 +744,7 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
         free(x.p);
         i = e;
     }
+    if (orderBy[0]) puts_(o, nulls_order(orderBy[0]));
     if (limit[0]) putf(o, " LIMIT %d", limit[0]);
     free(pre);
     free(post);
