@@ -142,8 +142,11 @@ static void free_results(Stmt *s)
         sqlite3_value_free(s->rows[i]);
     free(s->rows);
     for (int i = 0; i < s->ncol; i++) {
-        free(s->cols[i].name);
-        free(s->defs[i]);
+        /* a query that failed before its first row was described has no columns yet */
+        if (s->cols)
+            free(s->cols[i].name);
+        if (s->defs)
+            free(s->defs[i]);
     }
     free(s->cols);
     free(s->defs);
