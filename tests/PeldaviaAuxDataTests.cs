@@ -51,11 +51,50 @@ namespace CityInterface.Tests
                 Assert.That(Values(Get(layer + "GetDataIDs?geometryType=Envelope&geometry=0,0,200,200&where=" + NoQuery), "string"), Is.EqualTo(new[] { "1" }));
 
                 Assert.That(Values(Get(layer + "DeleteAuxRecord?auxTabName=" + Table + "&auxRecordOIDs=5"), "Success"), Is.EqualTo(new[] { "true" }));
-                // What the GIS server refuses: a record that is not there, a table the map lacks; an operation not yet written answers 501.
+                // What the GIS server refuses: a record that is not there, a table the map lacks.
                 Assert.That(Values(Get(layer + "DeleteAuxRecord?auxTabName=" + Table + "&auxRecordOIDs=5"), "Success"), Is.EqualTo(new[] { "false" }));
                 StringAssert.Contains("ErrTableNotExist", string.Join("", Values(Get(layer + "QueryAuxAttByIDs?auxTableName=h18&OIDs=1"), "errorMsg")));
-                using (var response = Site.Send("GET", Service + map.Name + "/AuxDataServer/Layers"))
-                    Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+            }
+        }
+
+        [Test]
+        public void AuxLayersAreTheMapsTablesAndAnUnknownServiceIsRefused()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                // The map's one table 用户信息, numbered after its layers 0-2.
+                XElement layers = Get(map.Name + "/AuxDataServer/Layers");
+                Assert.That(Values(layers, "isSuccess").Concat(Values(layers, "string")), Is.EqualTo(new[] { "true", "3" }));
+                StringAssert.Contains("无效", Refused("nosuch" + map.Name + "/AuxDataServer/Layers"));
+            }
+        }
+
+        [Test]
+        public void AuxDataListGivesTheLayersRelationshipsWhoseNameHoldsTheTagAndALayerNotInTheMapIsRefused()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                XElement list = Get(map.Name + "/AuxDataServer/?layerid=0&tag=" + Uri.EscapeDataString("用户") + "&f=json");
+                Assert.That(Values(list, "Success").Concat(Entries(list, "1")), Is.EqualTo(new[] { "true", "用户信息" }));
+                Assert.That(Values(Get(map.Name + "/AuxDataServer/?layerid=0&tag=" + Uri.EscapeDataString("维修") + "&f=json"), "Key"), Is.Empty);
+                Assert.That(Values(Get(map.Name + "/AuxDataServer/?layerid=9&tag=&f=json"), "Success"), Is.EqualTo(new[] { "false" }));
+            }
+        }
+
+        [Test]
+        public void AuxDataGivesTheRecordsLinkedToTheLayersFeaturesAndALayerNotInTheMapIsRefused()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                // Valve 1 holds the users A001 and A002; the records 3 and 4 belong to no valve.
+                XElement whole = Get(map.Name + "/AuxDataServer/GetWholeAuxData?layerid=0&f=json");
+                Assert.That(Values(whole, "Success").Concat(Values(whole, "totalRcdNum")), Is.EqualTo(new[] { "true", "2" }));
+                Assert.That(Values(whole, "ID").Select(a => a.Contains("\"户号\":\"A001\"") || a.Contains("\"户号\":\"A002\"")), Is.EqualTo(new[] { true, true }));
+                Assert.That(Values(Get(map.Name + "/AuxDataServer/download?layerid=0&tag=&auxid=" + Table + "&f=json"), "totalRcdNum"), Is.EqualTo(new[] { "2" }));
+                Assert.That(Values(Get(map.Name + "/AuxDataServer/download?layerid=0&tag=&auxid=h18&f=json"), "totalRcdNum"), Is.Empty);
+                XElement refused = Get(map.Name + "/AuxDataServer/GetWholeAuxData?layerid=9&f=json");
+                Assert.That(Values(refused, "Success"), Is.EqualTo(new[] { "false" }));
+                StringAssert.Contains("ErrLayerNotExist", Values(refused, "errorMsg")[0]);
             }
         }
 

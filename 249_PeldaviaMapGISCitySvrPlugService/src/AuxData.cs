@@ -472,10 +472,129 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return result.Result;
         }
 
+        /// <summary>
+        /// GIS服务器的地图元数据（GVP_WebGisPlus.GetMetaDataInfo）或图层元数据（GetLayerMetaDataInfo，nLayerID），
+        /// 读为062发布数据服务时所读的类型（地图服务信息、图层详情）；服务器拒绝时返回null，message为其错误
+        /// </summary>
+        private static T MetaData<T>(string mapServerName, string opName, long layerId, out string message) where T : class
+        {
+            PwGetAuxTblStructOpr oper = new PwGetAuxTblStructOpr();
+            oper.opName = opName;
+            oper.nLayerID = layerId;
+            string reply = Send(mapServerName, oper, out message);
+            if (reply == null)
+            {
+                return null;
+            }
+            System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(reply, System.Xml.XmlNodeType.Element, null);
+            reader.XmlResolver = null;
+            reader.MoveToContent();
+            return (T)new System.Xml.Serialization.XmlSerializer(typeof(T)).Deserialize(reader);
+        }
+
+        /// <summary>
+        /// 非空间图层：地图服务信息中的表（同003的GetAuxLayerList）；失败时Msg为其原因
+        /// </summary>
+        public GetAuxLayersResult _GetAuxLayerList(string mapServerName)
+        {
+            GetAuxLayersResult result = new GetAuxLayersResult();
+            try
+            {
+                string message;
+                global::CityServer.DataTypes.MapServiceInfo info = MetaData<global::CityServer.DataTypes.MapServiceInfo>(mapServerName, "GVP_WebGisPlus.GetMetaDataInfo", 0, out message);
+                if (info == null)
+                {
+                    result.Msg = message;
+                    return result;
+                }
+                if (info.tables != null)
+                {
+                    result.layerIds.AddRange(info.tables.Select(t => t.id.ToString()));
+                }
+                result.isSuccess = true;
+            }
+            catch (Exception e)
+            {
+                result.Msg = e.Message;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 图层的附属数据列表：图层的关系（编号→名称），tag为名称中包含的文字（同003的GetAuxDataList）
+        /// </summary>
+        public AuxDataList _GetAuxDataList(AuxDataInfo info)
+        {
+            AuxDataList result = new AuxDataList();
+            try
+            {
+                int layerId;
+                if (!int.TryParse(info.layerid, out layerId))
+                {
+                    return result;
+                }
+                string message;
+                global::CityServer.DataTypes.LayerDetails layer = MetaData<global::CityServer.DataTypes.LayerDetails>(info.ServerName, "GVP_WebGisPlus.GetLayerMetaDataInfo", layerId, out message);
+                if (layer == null)
+                {
+                    return result;
+                }
+                foreach (global::CityServer.DataTypes.Relationship relationship in layer.relationships ?? new List<global::CityServer.DataTypes.Relationship>())
+                {
+                    if (string.IsNullOrEmpty(info.tag) || (relationship.name ?? "").Contains(info.tag))
+                    {
+                        result.auxid_name[relationship.id.ToString()] = relationship.name;
+                    }
+                }
+                result.Success = true;
+            }
+            catch
+            {
+                result.Success = false;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 图层所有要素的附属数据：图层的每个关系（tag为名称中包含的文字；auxid为附属数据列表中的编号或附属表名，空为全部）一个结果，
+        /// 其附属表中与图层要素关联的记录（同QueryAuxDataIDs、QueryAuxAttByIDs）；服务器拒绝时Result只有其错误
+        /// </summary>
+        public AuxDataResult _GetAuxData(AuxDataInfo info)
+        {
+            AuxDataResult result = new AuxDataResult();
+            int layerId;
+            if (!int.TryParse(info.layerid, out layerId))
+            {
+                return result;
+            }
+            string message;
+            global::CityServer.DataTypes.LayerDetails layer = MetaData<global::CityServer.DataTypes.LayerDetails>(info.ServerName, "GVP_WebGisPlus.GetLayerMetaDataInfo", layerId, out message);
+            if (layer == null)
+            {
+                result.result.Add(new FindResult(message));
+                return result;
+            }
+            foreach (global::CityServer.DataTypes.Relationship relationship in layer.relationships ?? new List<global::CityServer.DataTypes.Relationship>())
+            {
+                if ((!string.IsNullOrEmpty(info.tag) && !(relationship.name ?? "").Contains(info.tag))
+                    || (!string.IsNullOrEmpty(info.auxid) && info.auxid != relationship.id.ToString() && info.auxid != relationship.relationshipTableName))
+                {
+                    continue;
+                }
+                GetAuxDataIDsResult ids = _QueryAuxDataIDs(info.ServerName, info.layerid, relationship.relationshipTableName, "");
+                AuxDataResult records = ids.isSuccess ? _QueryAuxAttByIDs(info.ServerName, layerId, relationship.relationshipTableName, string.Join(",", ids.OIDs)) : null;
+                if (records == null || !records.Success)
+                {
+                    result.result = new List<FindResult> { records == null ? new FindResult(ids.Msg) : records.result[0] };
+                    return result;
+                }
+                result.result.Add(records.result[0]);
+            }
+            result.Success = true;
+            return result;
+        }
+
         #region 尚未写出的成员
-        public GetAuxLayersResult _GetAuxLayerList(string mapServerName) { throw Pending(); }
-        public AuxDataList _GetAuxDataList(AuxDataInfo info) { throw Pending(); }
-        public AuxDataResult _GetAuxData(AuxDataInfo info) { throw Pending(); }
         public UnnFindResult _UnnConAsk(UNN_FILTER_CON filterCon) { throw Pending(); }
         /// <summary>
         /// 图层（layerId）的附属表的字段；表不存在时Success为false

@@ -1,5 +1,6 @@
 // The GIS server's WebGIS operations that 062's OMS sends when it publishes a map (its GISServerClient):
-// the names of the maps, a map's metadata and a layer's metadata, from the map documents. The metadata
+// the names of the maps, a map's metadata (with its tables) and a layer's metadata (with its relationships),
+// from the map documents; 249's aux data plug-in reads the same. The metadata
 // are the XML that the client's XmlSerializer reads into CityServer.DataTypes' MapServiceInfo and
 // LayerDetails; text beyond ASCII goes as character references, which the client's filter of
 // unprintable characters lets through. A map document may give "tileLevels" (how many tile levels its
@@ -54,6 +55,12 @@ static class WebGisPlusOper
         foreach (var layer in map.layers)
             sb.Append("<LayerInfo><id>" + layer.id + "</id><name>" + Xml.Escape(layer.name) + "</name><defaultVisibility>true</defaultVisibility><parentLayerId>-1</parentLayerId></LayerInfo>");
         sb.Append("</layers>");
+        // The map's attribute tables (its non-spatial layers), numbered after the layers.
+        sb.Append("<tables>");
+        int tableId = map.layers.Count == 0 ? 0 : map.layers.Max(l => l.id) + 1;
+        foreach (var table in map.tables)
+            sb.Append("<TableInfo><id>" + (tableId++) + "</id><name>" + Xml.Escape(table.name) + "</name></TableInfo>");
+        sb.Append("</tables>");
         int levels = (int?)document?["tileLevels"] ?? 0;
         if (levels > 0)
         {
