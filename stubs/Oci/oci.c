@@ -209,7 +209,10 @@ sword OCIServerAttach(Server *srvhp, void *errhp, const char *dblink, int32_t db
         return fail(errhp, 12154, "TNS:could not resolve the connect identifier specified (%s)", dblink ? dblink : "");
     int rc = orasql_open(dblink, &srvhp->db, &err);
     if (rc != SQLITE_OK) {
-        fail(errhp, 12154, "TNS:could not resolve the connect identifier specified (%s: %s)", dblink, err ? err : sqlite3_errstr(rc));
+        if (err && strncmp(err, "ORA-", 4) == 0)
+            fail_sql(errhp, err);
+        else
+            fail(errhp, 12154, "TNS:could not resolve the connect identifier specified (%s: %s)", dblink, err ? err : sqlite3_errstr(rc));
         sqlite3_free(err);
         sqlite3_close_v2(srvhp->db);
         srvhp->db = NULL;
@@ -413,11 +416,13 @@ sword OCIBindByName(Stmt *stmtp, Bind **bindpp, void *errhp, const char *placeho
     case T_LVC:
         b->kind = SQLITE_TEXT;
         memcpy(&len, v, 4);
+        len = len < 0 || len > value_sz - 4 ? value_sz - 4 : len;
         data = v + 4;
         break;
     case T_VBI:
         b->kind = SQLITE_BLOB;
         len = v[0] | v[1] << 8;
+        len = len > value_sz - 2 ? value_sz - 2 : len;
         data = v + 2;
         break;
     case T_BIN: case T_LBI:
@@ -450,12 +455,16 @@ static int date_of(sqlite3_value *v, unsigned char date[7])
 {
     int t = sqlite3_value_type(v), y, mo, d, h = 0, mi = 0, s = 0;
     if (t == SQLITE_INTEGER || t == SQLITE_FLOAT) {
-        orasql_date_from_julian(sqlite3_value_double(v), date);
+        double julian = sqlite3_value_double(v);
+        if (julian < 1721425.5 || julian >= 5373484.5) /* not within the years 1 to 9999 */
+            return 0;
+        orasql_date_from_julian(julian, date);
         return 1;
     }
     const char *text = (const char *)sqlite3_value_text(v);
     char sep;
-    if (t != SQLITE_TEXT || sscanf(text, "%d%c%d%*c%d %d:%d:%d", &y, &sep, &mo, &d, &h, &mi, &s) < 4 || (sep != '-' && sep != '/'))
+    if (t != SQLITE_TEXT || sscanf(text, "%d%c%d%*c%d %d:%d:%d", &y, &sep, &mo, &d, &h, &mi, &s) < 4 || (sep != '-' && sep != '/')
+        || y < 1 || y > 9999 || mo < 1 || mo > 12 || d < 1 || d > 31 || h > 23 || mi > 59 || s > 59 || h < 0 || mi < 0 || s < 0)
         return 0;
     unsigned char out[7] = { (unsigned char)(y / 100 + 100), (unsigned char)(y % 100 + 100), (unsigned char)mo,
                              (unsigned char)d, (unsigned char)(h + 1), (unsigned char)(mi + 1), (unsigned char)(s + 1) };
@@ -707,6 +716,8 @@ static void fetch_value(Define *d, sqlite3_value *v)
         if (d->dty == T_DAT) {
             if (date_of(v, d->buf))
                 len = 7;
+            else if (d->ind)
+                *d->ind = -1;
         } else if (d->dty == T_BIN || d->dty == T_LBI) {
             len = sqlite3_value_bytes(v);
             len = len > d->size ? d->size : len;
