@@ -256,17 +256,12 @@ static void f_nvl2(sqlite3_context *c, int n, sqlite3_value **v)
 /* decode(expr, search1, result1, ..., [default]); NULL matches NULL, as in Oracle. */
 static void f_decode(sqlite3_context *c, int n, sqlite3_value **v)
 {
-    int i;
+    int i, a = sqlite3_value_type(v[0]);
     for (i = 1; i + 1 < n; i += 2) {
-        int a = sqlite3_value_type(v[0]), b = sqlite3_value_type(v[i]);
-        if (a == SQLITE_NULL || b == SQLITE_NULL) {
-            if (a == b) break;
-            continue;
-        }
-        if ((a == SQLITE_TEXT) != (b == SQLITE_TEXT)
-                ? sqlite3_value_double(v[0]) == sqlite3_value_double(v[i])
-                : a == SQLITE_TEXT ? strcmp((const char *)sqlite3_value_text(v[0]), (const char *)sqlite3_value_text(v[i])) == 0
-                                   : sqlite3_value_double(v[0]) == sqlite3_value_double(v[i]))
+        int b = sqlite3_value_type(v[i]);
+        if (a == SQLITE_NULL || b == SQLITE_NULL ? a == b
+            : a != SQLITE_TEXT && b != SQLITE_TEXT ? sqlite3_value_double(v[0]) == sqlite3_value_double(v[i])
+            : strcmp((const char *)sqlite3_value_text(v[0]), (const char *)sqlite3_value_text(v[i])) == 0)
             break;
     }
     if (i + 1 < n) sqlite3_result_value(c, v[i + 1]);
