@@ -10,6 +10,7 @@
 #include <dirent.h>
 #include <errno.h>
 #include <math.h>
+#include <pthread.h>
 #include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -335,20 +336,16 @@ static void f_instr(sqlite3_context *c, int n, sqlite3_value **v)
     sqlite3_result_int(c, 0);
 }
 
-/* Sequences: a row of orasql_sequence each; CURRVAL is the last NEXTVAL of this connection. */
+/* Sequences: a row of orasql_sequence each. CURRVAL is the last NEXTVAL of the session, and the
+   session is the process: the program opens a connection for each statement, Mono's pool hands it
+   any of its open ones, and it reads CURRVAL on another connection after an insert, in the same
+   request or a later one (331's GetNewPlanId), as from a pool that holds one Oracle session. */
 typedef struct SeqVal { struct SeqVal *next; sqlite3_int64 value; char name[1]; } SeqVal;
-typedef struct { SeqVal *list; } Session;
-
-static void session_free(void *p)
-{
-    Session *ss = p;
-    while (ss->list) { SeqVal *n = ss->list->next; free(ss->list); ss->list = n; }
-    free(ss);
-}
+static SeqVal *session;
+static pthread_mutex_t session_lock = PTHREAD_MUTEX_INITIALIZER;
 
 static void f_nextval(sqlite3_context *c, int n, sqlite3_value **v)
 {
-    Session *ss = sqlite3_user_data(c);
     const char *name = (const char *)sqlite3_value_text(v[0]);
     sqlite3_stmt *st;
     char msg[300];
@@ -371,25 +368,30 @@ static void f_nextval(sqlite3_context *c, int n, sqlite3_value **v)
     while (sqlite3_step(st) == SQLITE_ROW) {}
     sqlite3_finalize(st);
     SeqVal *sv;
-    for (sv = ss->list; sv && strcmp(sv->name, name) != 0; sv = sv->next) {}
+    pthread_mutex_lock(&session_lock);
+    for (sv = session; sv && strcmp(sv->name, name) != 0; sv = sv->next) {}
     if (!sv) {
         sv = malloc(sizeof *sv + strlen(name));
         strcpy(sv->name, name);
-        sv->next = ss->list;
-        ss->list = sv;
+        sv->next = session;
+        session = sv;
     }
     sv->value = val;
+    pthread_mutex_unlock(&session_lock);
     sqlite3_result_int64(c, val);
 }
 
 static void f_currval(sqlite3_context *c, int n, sqlite3_value **v)
 {
-    Session *ss = sqlite3_user_data(c);
     const char *name = (const char *)sqlite3_value_text(v[0]);
     char msg[300];
     (void)n;
-    for (SeqVal *sv = ss->list; sv; sv = sv->next)
-        if (strcmp(sv->name, name) == 0) { sqlite3_result_int64(c, sv->value); return; }
+    pthread_mutex_lock(&session_lock);
+    SeqVal *sv;
+    for (sv = session; sv && strcmp(sv->name, name) != 0; sv = sv->next) {}
+    sqlite3_int64 val = sv ? sv->value : 0;
+    pthread_mutex_unlock(&session_lock);
+    if (sv) { sqlite3_result_int64(c, val); return; }
     snprintf(msg, sizeof msg, "ORA-08002: sequence %s.CURRVAL is not yet defined in this session", name);
     sqlite3_result_error(c, msg, -1);
 }
@@ -407,10 +409,8 @@ static int register_functions(sqlite3 *db)
         rc = sqlite3_create_function(db, fn[i].name, fn[i].n, SQLITE_UTF8, 0, fn[i].f, 0, 0);
     if (rc == SQLITE_OK) rc = sqlite3_create_function(db, "ceil", 1, SQLITE_UTF8, (void *)1, f_ceil_floor, 0, 0);
     if (rc == SQLITE_OK) rc = sqlite3_create_function(db, "floor", 1, SQLITE_UTF8, 0, f_ceil_floor, 0, 0);
-    Session *ss = calloc(1, sizeof *ss);
-    if (rc == SQLITE_OK) rc = sqlite3_create_function_v2(db, "currval", 1, SQLITE_UTF8, ss, f_currval, 0, 0, 0);
-    if (rc == SQLITE_OK) rc = sqlite3_create_function_v2(db, "nextval", 1, SQLITE_UTF8, ss, f_nextval, 0, 0, session_free);
-    else free(ss);
+    if (rc == SQLITE_OK) rc = sqlite3_create_function(db, "currval", 1, SQLITE_UTF8, 0, f_currval, 0, 0);
+    if (rc == SQLITE_OK) rc = sqlite3_create_function(db, "nextval", 1, SQLITE_UTF8, 0, f_nextval, 0, 0);
     return rc;
 }
 
