@@ -2007,6 +2007,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 AddParameter(cmd_sure, "id", ID);
 
                 cmd_sure.ExecuteNonQuery();
+                conn.Close();
 
                 result.linkman.ID = Convert.ToInt32(ID);
                 result.linkman.Name = Name;
@@ -2094,6 +2095,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 AddParameter(cmd_sure, "id", ID);
 
                 cmd_sure.ExecuteNonQuery();
+                conn.Close();
 
                 result.linkman.ID = Convert.ToInt32(ID);
                 result.linkman.Name = null;
