@@ -827,7 +827,7 @@ static int fill(sqlite3 *db, char **err)
     int rc = sqlite3_exec(db, "PRAGMA journal_mode=WAL; BEGIN;"
         "CREATE TABLE orasql_sequence (name TEXT PRIMARY KEY, value INTEGER, step INTEGER);", 0, 0, &msg);
     if (rc != SQLITE_OK) { rc = fail(err, rc, "%s", msg); sqlite3_free(msg); return rc; }
-    int count = dir ? scandir(dir, &names, is_sql, by_name) : 0;
+    int count = dir ? scandir(dir, &names, is_sql, by_name) : 0, scanErr = errno;   /* no such folder: no schema */
     for (int i = 0; i < count; i++) {
         char path[4096];
         snprintf(path, sizeof path, "%s/%s", dir, names[i]->d_name);
@@ -856,7 +856,7 @@ static int fill(sqlite3 *db, char **err)
     }
     for (int i = 0; i < count; i++) free(names[i]);
     free(names);
-    if (count < 0) rc = fail(err, SQLITE_CANTOPEN, "cannot read %s: %s", dir, strerror(errno));
+    if (count < 0 && scanErr != ENOENT) rc = fail(err, SQLITE_CANTOPEN, "cannot read %s: %s", dir, strerror(scanErr));
     if (rc == SQLITE_OK) rc = sqlite3_exec(db, "COMMIT", 0, 0, 0);
     return rc;
 }
