@@ -523,6 +523,7 @@ static int describe(Stmt *s, sqlite3_stmt *st)
     for (int i = 0; i < s->ncol; i++) {
         Column *c = &s->cols[i];
         const char *decl = sqlite3_column_decltype(st, i);
+        int dated = has(decl, "%DATE%") || has(decl, "%TIMESTAMP%");
         int text = 0, number = 0, blob = 0, nodate = 0, notnumber = 0, longest = 0, p = 0, sc = 0;
         for (int r = 0; r < s->nrows; r++) {
             sqlite3_value *v = s->rows[r * s->ncol + i];
@@ -532,7 +533,7 @@ static int describe(Stmt *s, sqlite3_stmt *st)
             text |= t == SQLITE_TEXT;
             number |= t == SQLITE_INTEGER || t == SQLITE_FLOAT;
             blob |= t == SQLITE_BLOB;
-            if (t != SQLITE_NULL && !date_of(v, date))
+            if (dated && t != SQLITE_NULL && !date_of(v, date))
                 nodate = 1;
             if (t == SQLITE_TEXT || t == SQLITE_BLOB)
                 notnumber = 1;
@@ -552,7 +553,7 @@ static int describe(Stmt *s, sqlite3_stmt *st)
                 *n -= 32;
         if (decl && strchr(decl, '('))
             sscanf(strchr(decl, '('), "(%d,%d", &p, &sc);
-        if ((has(decl, "%DATE%") || has(decl, "%TIMESTAMP%")) && !nodate)
+        if (dated && !nodate)
             c->dty = T_DAT;
         else if (has(decl, "%BLOB%") || has(decl, "%RAW%") || (!decl && blob && !text && !number))
             c->dty = T_BIN;
