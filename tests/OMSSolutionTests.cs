@@ -109,7 +109,7 @@ namespace CityInterface.Tests
                 var listed = Q("S_GetOracleConnString")["root"].Single(c => (string)c["name"] == "omsora");
                 Assert.That((string)listed["dbName"] + "/" + (string)listed["userName"] + "/" + (string)listed["password"], Is.EqualTo("orcl2/gis/****"));
                 Assert.That((string)Q("S_EditOracleConnString?oldName=nosuch&name=x&dbName=x&userName=x&password=x&keyID=")["message"], Is.EqualTo("连接nosuch不存在"));
-                // No Oracle client library on this server: the test of the connection fails with its error.
+                // orcl2 names no database the Oracle stand-in knows (a bare alias, no host/name): the test of the connection fails with its error.
                 Assert.That((bool)Q("S_GetOracleConnectionTest?name=omsora")["success"], Is.False);
             });
         }
