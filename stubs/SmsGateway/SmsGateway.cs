@@ -77,6 +77,9 @@ namespace CityInterface.Stubs
                         if (context.Request.Url.AbsolutePath.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase)) route = r.Value;
                 string answer;
                 context.Response.ContentType = "application/json; charset=utf-8";
+                // Each test starts and closes its own listener on the port: a connection kept open for the next
+                // request would reach a listener that is gone.
+                context.Response.KeepAlive = false;
                 try
                 {
                     answer = route != null ? route(context, parameters, body) : Answer(parameters);
