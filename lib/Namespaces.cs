@@ -357,3 +357,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 31's small CityServer services (010-046): imports of namespaces from which they use nothing.
+namespace CityServer.BO { }
+namespace CityServer.BF { }
+namespace Oracle.DataAccess.Client { }

@@ -1,6 +1,5 @@
 using System.Data.OracleClient;
 using System.Transactions;
-using Peldavia.Object;
 using CityServer.Lawer;
 using Peldavia.Interface;
 

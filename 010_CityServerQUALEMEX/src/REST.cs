@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.ServiceModel.Channels;
 using Peldavia.Common;
-using Peldavia.Object;
 using Peldavia.Json;
 using CityServer.Lawer;
 using CityServer.QUALEMEX.DAL;

@@ -4,7 +4,6 @@ using System.IO;
 using CityServer.Lawer;
 using Oracle.DataAccess.Client;
 using TelnoDex;
-using Peldavia.Object;
 using Peldavia.Json;
 using Peldavia.Common;
 using CityServer.BO;
