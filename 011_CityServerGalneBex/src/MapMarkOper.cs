@@ -9,7 +9,6 @@ using System.ServiceModel.Web;
 using System.ServiceModel.Channels;
 using Newtonsoft.Json;
 using CityServer.DMA;
-using CityServer.DataTypes.JsonConverter;
 using System.Data.Common;
 using System.Web;
 

@@ -1,5 +1,4 @@
 using CityServer.DataTypes;
-using CityServer.DataTypes.JsonConverter;
 using CityServer.DMA;
 using CityServer.Lawer;
 using CityServer.LogManager;
