@@ -63,7 +63,7 @@ namespace CityServer.ZalnoRix
                 string nowuser = DBTool.ToString(dr["承办人"]);
                 string nowdate = DBTool.ToDateString(DateTime.Now);//短信发送时间
 
-                messageservice.SendOutCaseInfo(phone, caseid, typeName, activeName, oldUser, oldDate, ref mess, ref code);
+                messageservice.SendOutCaseInfo(phone, caseid, typeName, activeName, oldUser, oldDate, out mess, out code);
                 // An empty return code counts as success. Any other code stores status 0, so the
                 // row is selected again next time.
                 if (code == "")
@@ -136,7 +136,7 @@ namespace CityServer.ZalnoRix
 
                 string content = string.Format(template, caseid, typeName, activeName, oldUser, oldDate);
 
-                CityServer.Lawer.Status sta = new REST().SendWXTempleMsg_zalnorix("", wxid, content, "4");
+                CityServer.Lawer.Status sta = new CityServer.Common.REST().SendWXTempleMsg_zalnorix("", wxid, content, "4");
                 if (sta.statusCode == "0000")
                 {
                     sentstatus = "1";
@@ -256,7 +256,7 @@ namespace CityServer.ZalnoRix
                 string receiveName = DBTool.ToString(dr["接收人"]);
                 string receivePhone = DBTool.ToString(dr["接收人电话"]);
 
-                messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, ref code, ref ID);
+                messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, out code, out ID);
                 // Here success is judged by an empty ID, not by the return code as in the
                 // work-order sends.
                 if (ID == "")
@@ -342,7 +342,7 @@ namespace CityServer.ZalnoRix
                     string receiveName = DBTool.ToString(photr["NODENAME"]);
                     string receivePhone = DBTool.ToString(photr["NODEVALUE"]);
 
-                    messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, ref code, ref ID);
+                    messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, out code, out ID);
                     if (ID == "")
                     {
                         sentstatus = "1";

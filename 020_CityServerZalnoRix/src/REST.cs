@@ -255,7 +255,7 @@ namespace CityServer.ZalnoRix
             string errMsg = "";
             Status status = new Status();
             var caseOper = new CaseManageOper();
-            caseOper.CaseInfoSendOut(out statusCode, out errMsg);
+            caseOper.CaseInfoSendOut(out errMsg, out statusCode);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -266,7 +266,7 @@ namespace CityServer.ZalnoRix
             string errMsg = "";
             Status status = new Status();
             var caseOper = new CaseManageOper();
-            caseOper.EventInfoSendOut(out statusCode, out errMsg);
+            caseOper.EventInfoSendOut(out errMsg, out statusCode);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -287,7 +287,7 @@ namespace CityServer.ZalnoRix
             Int32.TryParse(pageIndex, out currentPageIndexInt);
             var evtOper = new EventManageOper();
             List<EventItem> eventList = evtOper.GetEventBoxWithPaging(pageSizeInt, currentPageIndexInt, sortFields, direction,
-                userID, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom,dateTo,area,sysType,timeType, out totalRcdNum,out statusCode,out errMsg);
+                userID, businessType, eventState, eventName, eventInfo, "", reportDepart, reporter, dateFrom,dateTo,area,sysType,timeType, out totalRcdNum,out statusCode,out errMsg);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMsg;
             results.getMe = eventList;
@@ -328,7 +328,7 @@ namespace CityServer.ZalnoRix
             string errMsg = "";
             var evtOper = new EventManageOper();
             var url = evtOper.ExportEventBoxInfoByType(sortFields, direction, userID,
-                sysType, businessType, eventState, eventName, eventInfo, reportDepart, reporter,
+                sysType, businessType, eventState, eventName, eventInfo, "", reportDepart, reporter,
                 dateFrom, dateTo, exludeStates, area, timeType,
                 out statusCode, out errMsg);
             // The export URL is returned as the whole payload here. ExportEventBoxInfo instead
@@ -348,7 +348,7 @@ namespace CityServer.ZalnoRix
             string errMsg = "";
             var evtOper = new EventManageOper();
             var url = evtOper.ExportEventBoxInfo(sortFields, direction, userID,
-                sysType, businessType, eventState, eventName, eventInfo, reportDepart, reporter,
+                sysType, businessType, eventState, eventName, eventInfo, "", reportDepart, reporter,
                 dateFrom, dateTo, exludeStates, area, timeType,
                 out statusCode, out errMsg);
             results.say.statusCode = statusCode;
