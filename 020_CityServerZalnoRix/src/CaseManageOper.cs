@@ -37,7 +37,7 @@ namespace CityServer.ZalnoRix
             // failed sends are retried on the next run.
             DataTable infotable = DataBaseHelper.ExecuteDataTable(@"select t.*,t1.PHONE from FLOWDOINGCASE t left join FLOW_USERS t1 
                                 on t.承办人ID = t1.用户ID where ID0 not in (
-                                select ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
+                                select t2.ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
                                 where t2.流程名称 = t3.流程名称 and t2.活动名称 = t3.活动名称 and t2.承办人 = t3.接收人 and t2.ID0 = t3.ID0 and 短信发送状态 = 1) and t1.PHONE is not null and t1.PHONE <> ''", out errMsg);
             if (errMsg != "")
             {
@@ -98,7 +98,7 @@ namespace CityServer.ZalnoRix
             // column, so one record row can hold both a text status and a WeChat status.
             DataTable wxtable = DataBaseHelper.ExecuteDataTable(@"select t.*,t1.wxid from FLOWDOINGCASE t left join FLOW_USERS t1 
                                 on t.承办人ID = t1.用户ID where ID0 not in (
-                                select ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
+                                select t2.ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
                                 where t2.流程名称 = t3.流程名称 and t2.活动名称 = t3.活动名称 and t2.承办人 = t3.接收人 and 微信发送状态 = 1) and t1.PHONE is not null and t1.wxid <> ''", out errMsg);
             if (errMsg != "")
             {

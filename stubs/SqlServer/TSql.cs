@@ -220,6 +220,7 @@ static class TSql
             toks = Names(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
+            toks = BitLiterals(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = ForXmlPath(toks);
             toks = Functions(toks);
@@ -405,6 +406,26 @@ static class TSql
         {
             var p = Prev(r);
             r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
+        }
+        return r;
+    }
+
+    /// <summary>A bit column compared with 'True' or 'False' (a .NET bool written into the SQL, 020's IsHB = 'True'): SQL Server
+    /// converts the text to the bit, SQLite keeps the bit as 1 or 0, so x = 'True' becomes x IN ('True', 1) (a text column still matches its text).</summary>
+    static List<Tok> BitLiterals(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            string value = t.Type == T.Str ? t.Text.Trim('\'').ToLowerInvariant() : null;
+            if ((value == "true" || value == "false") && p.Type == T.Op && p.Text is "=" or "<>" or "!=")
+            {
+                r.RemoveAt(r.LastIndexOf(p));
+                r.AddRange(Tokenize((p.Text == "=" ? "IN (" : "NOT IN (") + t.Text + ", " + (value == "true" ? "1" : "0") + ")"));
+                continue;
+            }
+            r.Add(t);
         }
         return r;
     }
@@ -784,7 +805,8 @@ static class TSql
 
     /// <summary>CREATE TABLE / ALTER TABLE ADD: IDENTITY columns become INTEGER PRIMARY KEY AUTOINCREMENT
     /// (any other key of that table becomes UNIQUE), (max) and SQL Server's storage clauses go, text
-    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses.</summary>
+    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses,
+    /// a ',' before the closing ')' (which SQL Server lets pass, 020's SupplySaleWaterVolume) goes.</summary>
     static List<Tok> TableDefinition(List<Tok> toks)
     {
         bool identity = toks.Any(t => t.Is("identity"));
@@ -792,6 +814,7 @@ static class TSql
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
+            if (t.IsOp(",") && Next(toks, i + 1) is int tc && toks[tc].IsOp(")")) continue;
             if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
             if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
             if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
