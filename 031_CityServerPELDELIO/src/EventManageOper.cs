@@ -1,5 +1,6 @@
 using System;
 using Robot;
+using CityServer.Lawer;
 using System.Linq;
 using System.Data;
 using System.Threading;
