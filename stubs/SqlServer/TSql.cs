@@ -221,6 +221,7 @@ static class TSql
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
             toks = BitLiterals(toks);
+            toks = JoinHints(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = ForXmlPath(toks);
             toks = Functions(toks);
@@ -425,6 +426,21 @@ static class TSql
                 r.AddRange(Tokenize((p.Text == "=" ? "IN (" : "NOT IN (") + t.Text + ", " + (value == "true" ? "1" : "0") + ")"));
                 continue;
             }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A join hint (INNER HASH JOIN, LEFT LOOP JOIN, ... 031's and 044's case overviews) goes: SQLite picks its own join.</summary>
+    static List<Tok> JoinHints(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            var p = Prev(r);
+            if ((t.Is("hash") || t.Is("loop") || t.Is("merge") || t.Is("remote")) && Next(toks, i + 1) is int j && toks[j].Is("join")
+                && (p.Is("inner") || p.Is("left") || p.Is("right") || p.Is("full") || p.Is("outer"))) continue;
             r.Add(t);
         }
         return r;
