@@ -7,6 +7,7 @@ using CityServer.Lawer;
 using CityServer.ElraDor.Model;
 using CityServer.ElraDor.DAL;
 using TelnoDex;
+using EventManageOper = CityServer.ElraDor.DAL.EventManageOper;
 namespace CityServer.ElraDor
 {
     public class REST : IREST

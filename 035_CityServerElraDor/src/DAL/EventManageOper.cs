@@ -426,7 +426,7 @@ namespace CityServer.ElraDor.DAL
                 //用于出发起侧边栏使用，获得站点对应的工单
                 if (!string.IsNullOrEmpty(sameStation) && sameStation == "1" && !string.IsNullOrEmpty(userID))
                 {
-                    Robot.Results<string> result_Station = TelnoDex.WorkFlowManageOper.GetStation(userID, "", "");
+                    CityServer.Lawer.Results<string> result_Station = TelnoDex.WorkFlowManageOper.GetStation(userID, "", "");
                     if (result_Station.getMe.Count > 0)
                     {
                         List<string> stations = new List<string>();
