@@ -47,9 +47,6 @@ namespace CityServer.SOLVEVEX
             //新建水表信息表
             if (!DataBaseHelper.ExistTable("WaterMeterInfo", userConn,out errMsg))
             {
-                // The column list names 抄表周期 twice and has no 表册号, 抄表员, X or Y, all of which later
-                // statements use, so this statement cannot produce the table the rest of the code
-                // expects.
                 string sqlStatement = @"CREATE TABLE [dbo].[WaterMeterInfo](
 	                                [OID] [bigint] IDENTITY(1,1) NOT NULL,
 	                                [用户号] [varchar](50) NOT NULL,
@@ -77,7 +74,10 @@ namespace CityServer.SOLVEVEX
 	                                [停用日期] [datetime] NULL,
                                     [所属公司] [varchar](100) NULL,
 	                                [所属营业所] [varchar](100) NULL,
-                                    [抄表周期] [varchar](100) NULL)";
+                                    [表册号] [varchar](100) NULL,
+                                    [抄表员] [varchar](50) NULL,
+                                    [X] [varchar](50) NULL,
+                                    [Y] [varchar](50) NULL)";
                 DataBaseHelper.ExecuteNonQuery(sqlStatement, userConn, out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {

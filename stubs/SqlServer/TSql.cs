@@ -217,6 +217,7 @@ static class TSql
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
+            toks = OpenQuery(toks);
             toks = Names(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
@@ -360,6 +361,9 @@ static class TSql
                 i += 2;
                 continue;
             }
+            // owner.table after FROM, JOIN, UPDATE, INTO or TABLE ([DLGW].[MPDB_FCLS], the GIS database's owner that 045 names): every table is dbo's here.
+            if ((t.Type == T.Word || t.Type == T.Quoted) && i + 2 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].Type == T.Word || toks[i + 2].Type == T.Quoted)
+                && (i + 3 == toks.Count || !toks[i + 3].IsOp(".")) && Prev(r) is Tok owner && (owner.Is("from") || owner.Is("join") || owner.Is("update") || owner.Is("into") || owner.Is("table"))) { i++; continue; }
             if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && Next(toks, h + 1) is int close && toks[close].IsOp(")"))
             {
                 if (Prev(r).Is("with")) r.RemoveAt(r.FindLastIndex(x => x.Type != T.Space));
@@ -424,6 +428,29 @@ static class TSql
             {
                 r.RemoveAt(r.LastIndexOf(p));
                 r.AddRange(Tokenize((p.Text == "=" ? "IN (" : "NOT IN (") + t.Text + ", " + (value == "true" ? "1" : "0") + ")"));
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>OPENQUERY(linked, 'query'): a linked server's query (045's billing system, SQL_ORACLE) is run on the
+    /// stand-in's own database, where the linked server's tables stand, as the derived table (query).</summary>
+    static List<Tok> OpenQuery(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Is("openquery") && Next(toks, i + 1) is int o && toks[o].IsOp("(") && Next(toks, o + 1) is int n && Next(toks, n + 1) is int c && toks[c].IsOp(",")
+                && Next(toks, c + 1) is int q && toks[q].Type == T.Str && Next(toks, q + 1) is int e && toks[e].IsOp(")"))
+            {
+                string query = toks[q].Text.Substring(1, toks[q].Text.Length - 2).Replace("''", "'");
+                r.Add(new Tok(T.Op, "("));
+                r.AddRange(OpenQuery(Tokenize(query)));
+                r.Add(new Tok(T.Op, ")"));
+                i = e;
                 continue;
             }
             r.Add(t);

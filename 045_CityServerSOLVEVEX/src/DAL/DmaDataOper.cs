@@ -77,7 +77,7 @@ namespace CityServer.SOLVEVEX.DAL
                     foreach (DataRow waterInfo in dt_WaterMeterInfo.Rows)
                     {
                         string 水表号ID = DBTool.ToString(waterInfo["OID"]);
-                        string 水表号 = DBTool.ToString(waterInfo["UserNo"]);
+                        string 水表号 = DBTool.ToString(waterInfo["用户号"]);
                         // Each feature class is stored in a table named MA plus its FCLSID; a
                         // meter is matched on the 备注 column, and only the first match is used.
                         DataTable dt_XY = DataBaseHelper.ExecuteDataTable(@"select 横坐标,纵坐标 from [dbo].[MA" + fclsID + @"] where 备注 = '" + SqlText(水表号) + "'", conn, out msg);
