@@ -361,3 +361,16 @@ namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
 namespace CityServer.BO { }
 namespace CityServer.BF { }
 namespace Oracle.DataAccess.Client { }
+namespace Peldavia.Security.Core { }
+namespace Peldavia.Diagnostics { }
+namespace Peldavia.Server { }
+namespace Peldavia.Server.ClusterService { }
+namespace Peldavia.Server.Geodatabase { }
+namespace Peldavia.Server.GMClient { }
+namespace Peldavia.Server.MapService { }
+namespace Peldavia.Server.MapService.DataSource { }
+namespace Peldavia.Server.MapService.Resources { }
+namespace Peldavia.Server.ParamCovert { }
+namespace Peldavia.CaseManage.Entity { }
+namespace Peldavia.CaseManage.Service { }
+namespace Peldavia.MapGISCitySvr.Service { }

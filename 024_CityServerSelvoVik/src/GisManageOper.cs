@@ -1,5 +1,6 @@
 using CityServer.Lawer;
 using System;
+using System.ServiceModel.Web;
 using Newtonsoft.Json;
 using TelnoDex;
 using CityWorkFlow;

@@ -22,12 +22,12 @@ namespace CityServer.SelvoVik
         /// Wraps GisManageOper.SyncUserData into a status object so REST callers get its code and
         /// message.
         /// </summary>
-        public Robot.Status SyncUserData()
+        public Status SyncUserData()
         {
             string statusCode = "0000";
             string errMsg = "";
 
-            Robot.Status result = new Robot.Status();
+            Status result = new Status();
             GisManageOper oper = new GisManageOper();
 
             oper.SyncUserData(out statusCode,out errMsg);

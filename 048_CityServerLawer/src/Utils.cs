@@ -78,6 +78,14 @@ namespace CityServer.Lawer
         }
 
         /// <summary>
+        /// The fault body with the lines that tell more (a stack trace's): {"error":{"message":"...","details":["...",...]}}.
+        /// </summary>
+        public static string ToJSONFault(string message, string[] details)
+        {
+            return new JObject(new JProperty("error", new JObject(new JProperty("message", message), new JProperty("details", new JArray(details ?? new string[0]))))).ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        /// <summary>
         /// The JSON success body beside ToJSONFault's: {"success":{"message":"..."}}.
         /// </summary>
         public static string ToJSONSuccess(string message)
