@@ -436,7 +436,8 @@ static class TSql
     }
 
     /// <summary>OPENQUERY(linked, 'query'): a linked server's query (045's billing system, SQL_ORACLE) is run on the
-    /// stand-in's own database, where the linked server's tables stand, as the derived table (query).</summary>
+    /// stand-in's own database, where the linked server's tables stand, as the derived table (query); INSERT
+    /// OPENQUERY(linked, 'SELECT a, b FROM t') inserts into t (a, b).</summary>
     static List<Tok> OpenQuery(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -447,6 +448,19 @@ static class TSql
                 && Next(toks, c + 1) is int q && toks[q].Type == T.Str && Next(toks, q + 1) is int e && toks[e].IsOp(")"))
             {
                 string query = toks[q].Text.Substring(1, toks[q].Text.Length - 2).Replace("''", "'");
+                // INSERT OPENQUERY(linked, 'SELECT a, b FROM t') SELECT ...: the rows go into t's columns a, b (024's messages).
+                var inner = Tokenize(query);
+                int from = inner.FindIndex(x => x.Is("from"));
+                if (Prev(r).Is("insert") && inner.Count > 0 && inner.First(x => x.Type != T.Space).Is("select") && from > 0)
+                {
+                    r.AddRange(Tokenize(" INTO "));
+                    r.AddRange(inner.Skip(from + 1).TakeWhile(x => !x.Is("where")));
+                    r.AddRange(Tokenize(" ("));
+                    r.AddRange(inner.Take(from).SkipWhile(x => !x.Is("select")).Skip(1));
+                    r.AddRange(Tokenize(") "));
+                    i = e;
+                    continue;
+                }
                 r.Add(new Tok(T.Op, "("));
                 r.AddRange(OpenQuery(Tokenize(query)));
                 r.Add(new Tok(T.Op, ")"));
