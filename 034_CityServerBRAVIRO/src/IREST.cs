@@ -1,7 +1,7 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using CityServer.Lawer;
-using CityServer.BRAVIRO.DAL.DMAOper;
+using static CityServer.BRAVIRO.DAL.DMAOper;
 namespace CityServer.BRAVIRO
 {
     /// <summary>

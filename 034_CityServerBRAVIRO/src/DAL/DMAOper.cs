@@ -1,4 +1,5 @@
 using CityServer.Lawer;
+using CityServer.IntegratedServer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

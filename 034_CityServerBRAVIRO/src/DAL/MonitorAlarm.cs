@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using CityServer.BRAVIRO.DAL.DMAOper;
+using static CityServer.BRAVIRO.DAL.DMAOper;
 namespace CityServer.BRAVIRO.DAL
 {
     /// <summary>

@@ -44,6 +44,14 @@ namespace CityServer.IntegratedServer
         }
 
         /// <summary>
+        /// ToInt32 under the name 034's DMA queries call it by
+        /// </summary>
+        public static int ToInt(this object o, int def = 0)
+        {
+            return ToInt32(o, def);
+        }
+
+        /// <summary>
         /// Int64
         /// </summary>
         /// <param name="o"></param>
