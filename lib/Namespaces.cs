@@ -374,3 +374,9 @@ namespace Peldavia.Server.ParamCovert { }
 namespace Peldavia.CaseManage.Entity { }
 namespace Peldavia.CaseManage.Service { }
 namespace Peldavia.MapGISCitySvr.Service { }
+namespace CityWorkFlow.FlowObject { }
+namespace CityServer.VALVORIO.JmBusinessLayer { }
+namespace CityServer.LogManager.COMM { }
+namespace MapGIS.WA.BLL { }
+namespace CityServer.BraraNo.InterFace { }
+namespace Peldavia.MapGISCitySvr.Lawer.DB { }

@@ -8,6 +8,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using TelnoDex;
+using Robot;
 using System.Web;
 using CityWorkFlow.Module;
 using CityServer.Lawer;
