@@ -380,3 +380,11 @@ namespace CityServer.LogManager.COMM { }
 namespace MapGIS.WA.BLL { }
 namespace CityServer.BraraNo.InterFace { }
 namespace Peldavia.MapGISCitySvr.Lawer.DB { }
+namespace Peldavia.CtrlSrvCallInterface { }
+namespace Peldavia.CtrlSrvCall { }
+namespace CityWorkFlow.WorkflowManager.BaseData.Module.Common { }
+namespace CityServer.DataTypes.RequestResult { }
+namespace CityServer.Lawer.proxy { }
+namespace CityWorkFlow.workflow.taskhandler { }
+namespace Peldavia.Security.Core.UIHandler { }
+namespace TelnoDex.Excel { }

@@ -1,4 +1,5 @@
 using CityServer.MelriLio.Model;
+using System.ServiceModel.Web;
 using CityServer.LogManager;
 using CityServer.Lawer;
 using CityServer.Lawer.GISServerK9;
@@ -48,7 +49,7 @@ namespace CityServer.MelriLio
                 {
                     var layerDetails = serverInfo.GetLayerDetails(layerName);
                     var fields = GISServerK9ClientUtils.GetFieldsByFilter("", layerDetails.fields);
-                    var Features = client.AttQuery(serverInfo.mapName, layerDetails.id, layerDetails.geometryType, "", fields, geometryType, geometry);
+                    var Features = client.AttQuery(serverInfo.mapName, layerDetails.id, layerDetails.geometryType, "", fields, geometryType, geometry, true);
                     if (Features == null || Features.Count == 0) continue;
                     var layerFeatures = new List<LayerFeature>();
                     foreach (var item in Features)
@@ -292,7 +293,7 @@ namespace CityServer.MelriLio
                 {
                     var layerDetails = serverInfo.GetLayerDetails(layerName);
                     var fields = GISServerK9ClientUtils.GetFieldsByFilter("", layerDetails.fields);
-                    var Features = client.AttQuery(serverInfo.mapName, layerDetails.id, layerDetails.geometryType, "编号='" + SqlText(gisCode) + "'", fields, null, null);
+                    var Features = client.AttQuery(serverInfo.mapName, layerDetails.id, layerDetails.geometryType, "编号='" + SqlText(gisCode) + "'", fields, null, null, true);
 
                     if (Features == null || Features.Count == 0)
                     {

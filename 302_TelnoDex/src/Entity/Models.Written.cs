@@ -114,6 +114,7 @@ namespace TelnoDex
         public string Station { get; set; } = "";
         public string TableGroup { get; set; } = "";
         public int ToFinishCase { get; set; }
+        public string OperType { get; set; } = "";
 
         public CaseInfo Clone()
         {
