@@ -43,7 +43,7 @@ namespace CityInterface.Tests
         [Test]
         public void TheBillingSystemsMonthIsSyncedIntoTheMetersAndReadings()
         {
-            UserDb("DROP TABLE IF EXISTS V_FS_YHYSXXB");
+            UserDb("DROP TABLE IF EXISTS V_FS_YHYSXXB; DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS WaterUseInfo" + DateTime.Now.Year);
             JObject refused = JObject.Parse(Site.Get(Service + "ThirdParty/SyncUserData"));
             Assert.That((string)refused["errMsg"], Does.StartWith("获取营收数据失败"));
 

@@ -42,7 +42,7 @@ namespace CityInterface.Tests
         [Test]
         public void TheBillingSystemsCustomersAndTheMonthsReadingsAreSyncedAndTheirCyclesAndPlacesUpdated()
         {
-            UserDb("DROP TABLE IF EXISTS zd_yhxx; DROP TABLE IF EXISTS zd_cbxx");
+            UserDb("DROP TABLE IF EXISTS zd_yhxx; DROP TABLE IF EXISTS zd_cbxx; DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS WaterUseInfo2031");
             JObject refused = Sync("2031-05-10");
             Assert.That((string)refused["statusCode"], Is.EqualTo("EX1001"));
             Assert.That((string)refused["errMsg"], Does.StartWith("获取营收数据失败"), "no billing system to read");

@@ -135,7 +135,7 @@ namespace CityServer.BRAVIRO.DAL
                 {
                     UserData ud = new UserData()
                     {
-                        index = DBTool.ToString(dr["r"]),
+                        index = dtAll.Columns.Contains("r") ? DBTool.ToString(dr["r"]) : "",
                         OID = DBTool.ToString(dr["OID"]),
                         UserNo = DBTool.ToString(dr["用户号"]),
                         GISLinkKey = DBTool.ToString(dr["sys_GISLinkKey"]),
@@ -240,7 +240,7 @@ namespace CityServer.BRAVIRO.DAL
                 {
                     UserData ud = new UserData()
                     {
-                        index = DBTool.ToString(dr["r"]),
+                        index = dtAll.Columns.Contains("r") ? DBTool.ToString(dr["r"]) : "",
                         OID = DBTool.ToString(dr["OID"]),
                         UserNo = DBTool.ToString(dr["用户号"]),
                         GISLinkKey = DBTool.ToString(dr["sys_GISLinkKey"]),

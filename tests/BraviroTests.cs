@@ -1,0 +1,122 @@
+using System;
+using System.Data.SqlClient;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 034_CityServerBRAVIRO at rest/services/braviro.svc: the meters of a district metered area and
+    /// those not in it (the water user database UserCharge, the usercharge connection, whose meter and
+    /// link tables the test makes), the area alarms (the DMA tables of schema/034), and the hourly and
+    /// daily caches of the SCADA readings (HISyyyyMMdd into hourcachedata and daycachedata).
+    /// </summary>
+    [TestFixture]
+    public class BraviroTests
+    {
+        private const string Service = "/rest/services/braviro.svc/";
+
+        private static readonly string UserCharge = new SqlConnectionStringBuilder(ConnectionString) { InitialCatalog = "UserCharge" }.ConnectionString;
+
+        private static void UserDb(string sql, params object[] values)
+        {
+            using (var conn = new SqlConnection(UserCharge))
+            {
+                conn.Open();
+                using (var cmd = new SqlCommand(sql, conn))
+                {
+                    for (int i = 0; i < values.Length; i++)
+                        cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+        }
+
+        private static JObject Get(string path)
+        {
+            string text = Site.Get(Service + path);
+            Assert.That(text, Does.StartWith("{"), path);
+            return JObject.Parse(text);
+        }
+
+        [Test]
+        public void TheMetersOfAnAreaAndThoseLeftToLinkArePagedAndSearched()
+        {
+            UserDb("DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS CIV_DMA2_AREA_WATERMETER");
+            UserDb("CREATE TABLE WaterMeterInfo (OID int PRIMARY KEY, 用户号 varchar(50), sys_GISLinkKey varchar(200), 用户名 nvarchar(200), 联系人 nvarchar(50), 主要联系电话 varchar(50), 备用联系电话 varchar(50), " +
+                "用户状态 nvarchar(50), 用户类型 nvarchar(50), 用户类型ID int, 水表厂家 nvarchar(50), 水表类型 nvarchar(50), 水表口径 varchar(50), 用户地址 nvarchar(500), 水表号 varchar(50), 水表地址 nvarchar(200), " +
+                "水表条形码 varchar(200), 水表钢印号 varchar(200), 抄表方式 nvarchar(50), 抄表方式ID int, 抄表周期 nvarchar(50), 装表日期 datetime, 通水日期 datetime, 停用日期 datetime, 所属营业所 nvarchar(50), " +
+                "X float, Y float, Lon float, Lat float)");
+            UserDb("CREATE TABLE CIV_DMA2_AREA_WATERMETER (ID int IDENTITY(1,1) PRIMARY KEY, AreaId int, LinkId int, LinkState int)");
+            try
+            {
+                for (int i = 1; i <= 4; i++)
+                    UserDb("INSERT INTO WaterMeterInfo (OID, 用户号, 用户名, 用户地址, 水表号, X, Y) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 20)", i, "340" + i, "用户" + i, i % 2 == 0 ? "长江路" : "黄河路", "M" + i, 10.5 * i);
+                UserDb("INSERT INTO CIV_DMA2_AREA_WATERMETER (AreaId, LinkId, LinkState) VALUES (34, 1, 1), (34, 2, 1), (34, 3, 0), (35, 4, 1)");
+
+                JObject mounted = Get("DMAOper/GetUsersMount?areaID=34&pageIndex=&pageSize=&info=");
+                Assert.That((string)mounted["say"]["statusCode"], Is.EqualTo("0000"), mounted.ToString());
+                Assert.That(mounted["getMe"].Select(u => (string)u["UserNo"]), Is.EquivalentTo(new[] { "3401", "3402" }), "linked, not unlinked");
+                Assert.That((double)mounted["getMe"].Single(u => (string)u["UserNo"] == "3402")["X"], Is.EqualTo(21));
+                Assert.That(Get("DMAOper/GetUsersMount?areaID=34&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("黄河"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3401" }));
+
+                JObject tree = Get("DMAOper/GetUsersTree?areaID=34&pageIndex=1&pageSize=2&info=");
+                Assert.That((int)tree["totalRcdNum"], Is.EqualTo(2), "the meters not in the area");
+                Assert.That(tree["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3404", "3403" }), "a page, the newest first");
+                Assert.That(Get("DMAOper/GetUsersTree?areaID=34&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("长江"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3404" }));
+                Assert.That(Get("DMAOper/GetUsersMount?areaID=99&pageIndex=&pageSize=&info=")["getMe"], Is.Empty);
+            }
+            finally
+            {
+                UserDb("DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS CIV_DMA2_AREA_WATERMETER");
+            }
+        }
+
+        [Test]
+        public void TheAreaAlarmsAreTheGradeCIndexesOfTheAreaAndItsChildrenAndItsNightFlowAlarms()
+        {
+            int parent = Convert.ToInt32(Scalar("INSERT INTO CIV_DMA2_AREA (AreaName, ParentId) VALUES (N'034一区', 0); SELECT SCOPE_IDENTITY()"));
+            int child = Convert.ToInt32(Scalar("INSERT INTO CIV_DMA2_AREA (AreaName, ParentId) VALUES (N'034一区东', @p0); SELECT SCOPE_IDENTITY()", parent));
+            int other = Convert.ToInt32(Scalar("INSERT INTO CIV_DMA2_AREA (AreaName, ParentId) VALUES (N'034二区', 0); SELECT SCOPE_IDENTITY()"));
+            string index = "INSERT INTO CIV_DMA2_AREA_STOCKLEAKAGE_INDEX_HIS (AreaID, IndexName, IndexVal, IndexTime, score, ABLimit, BCLimit, State) VALUES (@p0, @p1, @p2, @p3, @p4, 0.2, 0.4, 1)";
+            Execute(index, parent, "夜间最小流量/日平均流量", 0.5, new DateTime(2031, 7, 1), "C");
+            Execute(index, child, "夜间最小流量/日平均流量", 0.6, new DateTime(2031, 7, 2), "C");
+            Execute(index, child, "夜间最小流量/日平均流量", 0.3, new DateTime(2031, 7, 3), "B");
+            Execute(index, other, "夜间最小流量/日平均流量", 0.7, new DateTime(2031, 7, 4), "C");
+            Execute(index, parent, "单位管长夜间净流量", 9, new DateTime(2031, 7, 5), "C");
+
+            JObject leakage = Get("monitorAlarm/GetStockleakage?type=1&areaId=" + parent + "&startTime=2031-07-01&endTime=2031-07-31");
+            Assert.That((bool)leakage["success"], Is.True, leakage.ToString());
+            Assert.That(leakage["list"].Select(l => (string)l["areaName"] + ":" + (double)l["value"]), Is.EqualTo(new[] { "034一区东:0.6", "034一区:0.5" }), "grade C of the area and its child, the latest first");
+            Assert.That(Get("monitorAlarm/GetStockleakage?type=2&areaId=" + parent + "&startTime=&endTime=")["list"].Select(l => (double)l["value"]), Is.EqualTo(new[] { 9.0 }));
+
+            Execute("INSERT INTO CIV_DMA2_MNF_ALARM (AreaID, Date, MNF, AreaMNFMax, State) VALUES (@p0, '2031-07-01', 12.5, 10, 1), (@p0, '2031-07-02', 11, 10, 0), (@p1, '2031-07-03', 20, 10, 1)", parent, other);
+            JObject minFlow = Get("monitorAlarm/GetMinFlow?areaId=" + parent + "&startTime=2031-07-01&endTime=2031-07-31");
+            Assert.That(minFlow["list"].Select(m => (double)m["value"] + "/" + (double)m["criticalValue"]), Is.EqualTo(new[] { "12.5/10" }), "the open alarms of the area");
+            Assert.That((int)minFlow["totalNum"], Is.EqualTo(1));
+        }
+
+        [Test]
+        public void TheReadingsOfADayAreCachedHourByHourAndItsSixOClockReadingDaily()
+        {
+            foreach (string day in new[] { "20310701", "20310702", "20310703" })
+                Execute("DROP TABLE IF EXISTS HIS" + day + "; CREATE TABLE HIS" + day + " (SensorID nvarchar(50), PT datetime, PV float)");
+            Execute("INSERT INTO HIS20310701 VALUES ('S034', '2031-07-01 23:00', 90)");
+            Execute("INSERT INTO HIS20310702 VALUES ('S034', '2031-07-02 00:10', 100), ('S034', '2031-07-02 03:10', 130), ('S034', '2031-07-02 06:05', 160), ('S034', '2031-07-02 23:00', 330)");
+            Execute("INSERT INTO HIS20310703 VALUES ('S034', '2031-07-03 00:30', 340)");
+
+            JObject status = Get("SyncCacheData?startTime=2031-07-02&endTime=2031-07-02");
+            Assert.That((string)status["statusCode"], Is.EqualTo("0000"), (string)status["errMsg"]);
+            Func<string, object> hour = time => Scalar("SELECT PV FROM hourcachedata WHERE SensorID = 'S034' AND PT = @p0", DateTime.Parse("2031-07-02 " + time));
+            Assert.That(hour("00:00"), Is.EqualTo(100));
+            Assert.That(hour("03:00"), Is.EqualTo(130));
+            Assert.That(new[] { hour("01:00"), hour("02:00") }, Is.EqualTo(new object[] { 110.0, 120.0 }), "the hours between readings filled in evenly");
+            Assert.That(Scalar("SELECT PV FROM daycachedata WHERE SensorID = 'S034' AND PT = '2031-07-02 06:00:00'"), Is.EqualTo(160));
+
+            JObject refused = Get("SyncCacheData?startTime=2031-07-05&endTime=2031-07-05");
+            Assert.That((string)refused["statusCode"], Is.EqualTo("0001"), "no readings of the day");
+        }
+    }
+}
