@@ -14,6 +14,8 @@ using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 
 namespace Peldavia.MapGISCitySvr.DMA
 {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
     /// <summary>
     /// Starts as a failure with an empty message, so a path that returns without setting IsSuccess
     /// reports failure.
