@@ -357,3 +357,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
+namespace MelveTec.EgovGlobalization { }
+namespace MelveTec.EgovInterface.Model { }
+namespace MelveTec.EgovLawerController { }
+namespace MelveTec.WorkFlowDotNet.Flow { }
+namespace Peldavia.UGCMap { }

@@ -24,6 +24,9 @@ using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapgisK9.GisSever.Client;
 using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
+using HttpMultipartParser = CityServer.Lawer.HttpMultipartParser;
+// The workflow helper: 128's, of which this part's WorkFlowSupport.cs is a copy (left out of the build).
+using WorkFlowSupport = CityServer.WorkflowBase.WorkFlowSupport;
 
 namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
 {

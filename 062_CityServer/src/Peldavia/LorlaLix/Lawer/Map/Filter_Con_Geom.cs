@@ -98,6 +98,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
         }
 
         //查询构造方法
+        // 245's offline tasks name only the geometry.
+        public Filter_Con_Geom(string geometryType, string geometry) : this(geometryType, geometry, 0, 0d) {
+        }
+
         public Filter_Con_Geom(string geometryType, string geometry, int sr, double bufdistance) {
             Init();
             if (!string.IsNullOrEmpty(geometryType)
