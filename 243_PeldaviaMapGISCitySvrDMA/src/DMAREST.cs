@@ -23,6 +23,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="areaLevel">分区级别</param>
         /// <param name="meterLayerNames">抄表点名列表</param>
         /// <param name="meterNos">抄表点编号列表（逗号为分隔符）</param>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/BindMeterToArea?areaNo={areaNo}&areaLayerName={areaLayerName}&areaLevel={areaLevel}&meterLayerNames={meterLayerNames}&meterNos={meterNos}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         Rnt BindMeterToArea(string mapServerName, string areaNo, string areaLayerName, string areaLevel, string meterLayerNames, string meterNos);
@@ -30,6 +31,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <summary>
         /// 获取区域分析的配置
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/GetMDAConf")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         GetMDAConfResult GetMDAConf(string mapServerName);
@@ -40,6 +42,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="mapServerName">服务名</param>
         /// <param name="areaLayerName">指定分区图层</param>
         /// <param name="areaNo">指定的着色分区的编号,为0表示全部分区</param>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/QueryAreaMeters?areaLayerName={areaLayerName}&areaNo={areaNo}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         QuerySingleAreaBindedMetersResult QueryBindedMeters(string mapServerName, string areaLayerName, string areaNo);
@@ -51,6 +54,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="areaNo">分区编号</param>
         /// <param name="meterLayerName">抄表点图层名称</param>
         /// <param name="meterNo">抄表点编号</param>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/UnBindAreaMeter?areaLayerName={areaLayerName}&areaNo={areaNo}&meterLayerName={meterLayerName}&meterNo={meterNo}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         UnBindAreaMeterResult UnBindedMeter(string mapServerName, string areaLayerName, string areaNo, string meterLayerName, string meterNo);
@@ -62,6 +66,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="meterLayerName">抄表点图层名称</param>
         /// <param name="meterNos">要进行过滤的空间对象的编号拼接字符串 例如 :121,1232,123,132,12,31,232，逗号分割</param>
         /// <returns>FilterUnBindedMeterResult</returns>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/FilterUnBindedMeter?meterLayerName={meterLayerName}&meterNos={meterNos}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         FilterUnBindedMeterResult FilterUnBindedMeter(string mapServerName, string meterLayerName, string meterNos);
@@ -72,6 +77,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="mapServerName">服务名</param>
         /// <param name="stream">请求体:｛"meterLayerName":"","meterNos":”"｝</param>
         /// <returns>FilterUnBindedMeterResult</returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "{mapServerName}/DMA/FilterUnBindedMeter")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         FilterUnBindedMeterResult FilterUnBindedMeterPost(string mapServerName, Stream stream);
@@ -84,6 +90,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="areaLayerName">分区层名</param>
         /// <param name="ruleContent">规则内容</param>
         /// <returns>Rnt</returns>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/SaveAreaRules?areaNo={areaNo}&areaLayerName={areaLayerName}&ruleContent={ruleContent}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         Rnt SaveAreaRules(string mapServerName, string areaNo, string areaLayerName, string ruleContent);
@@ -94,6 +101,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="mapServerName">服务名(程序中用供标识，无关紧要)</param>
         /// <param name="stream">请求体:｛“areaNo”:"","areaLayerName":"",“ruleContent”:”"｝</param>
         /// <returns>Rnt</returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "{mapServerName}/DMA/SaveAreaRules")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         Rnt SaveAreaRulesPost(string mapServerName, Stream stream);
@@ -133,6 +141,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="endDate">至b时刻以来漏损情况</param>
         /// <param name="useHistoryResult">是否使用U指标</param>
         /// <returns>AnalysisLeakageResults</returns>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/DMA/AnalysisLeakage?areaInfoList={areaInfoList}&handleValueInfo={handleValueInfo}&ruleType={ruleType}&startDate={startDate}&endDate={endDate}&useHistoryResult={useHistoryResult}")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         AnalysisLeakageResults AnalysisLeakage(string mapServerName, string areaInfoList, string handleValueInfo, string ruleType, string startDate, string endDate, bool useHistoryResult);
@@ -143,6 +152,7 @@ namespace Peldavia.MapGISCitySvr.DMA
         /// <param name="mapServerName">地图服务名称</param>
         /// <param name="stream">请求体</param>
         /// <returns>AnalysisLeakageResults </returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "{mapServerName}/DMA/AnalysisLeakage")]
         [CityOperationInterceptor(InterceptionType.ServiceMethod)]
         AnalysisLeakageResults AnalysisLeakagePost(string mapServerName, Stream stream);

@@ -9,6 +9,10 @@
 // 059's map service takes a task offline by its name (strTaskName): G_CheckOutTask (a task already out
 // refused), G_DownloadTask and G_UploadTask (of a task that is out) and G_CheckInTask (brings it back);
 // their reply is the header alone.
+// G_CreateTaskEx (245's and 030's offline edit tasks) makes one as G_CreateTask does, numbered by the case
+// the client gives (strUserId, kept as CaseNo), held by strInputPeople, in the district strRegName; its reply
+// is the task's project GUID in braces, '#', the task's name, '#', and the task's project: the map document
+// with the layers it names (strLayerIDList) and of their features those in its range.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
@@ -21,6 +25,7 @@ static class TaskOper
     {
         operations["GVP_EditOper.G_CreateTask"] = r => Create(r, new[] { r.Str("strUserId") ?? "" });
         operations["GVP_EditOper.G_CreateTaskByFile"] = r => Create(r, Users(r.Str("strUnderUserIDs")).DefaultIfEmpty(r.Str("nLoginUserId") ?? "").ToArray());
+        operations["GVP_EditOper.G_CreateTaskEx"] = CreateEx;
         operations["GVP_EditOper.G_GetAllTaskInfo"] = r => Held(r, r.Str("strUserId"));
         operations["GVP_EditOper.G_GetAllTaskInfoByLoginUserID"] = r => Held(r, r.Str("nLoginUserID"));
         operations["GVP_EditOper.G_QueryTaskReg"] = r => Tasks(r, false, tasks => Rows(tasks));
@@ -120,6 +125,31 @@ static class TaskOper
                 return caseId.ToString();
             });
         });
+    }
+
+    static string CreateEx(Request request)
+    {
+        string guid = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+        string project = MapDocument.Use(request, false, map =>
+        {
+            Region region = request.Region("nRectType");
+            var layers = Users(request.Str("strLayerIDList")).Select(id => map.LayerById(long.TryParse(id, out long v) ? v : -1)).ToList();
+            foreach (Layer layer in layers) layer.features = layer.Select(null, region).ToList();
+            map.layers = layers;
+            map.tables = new List<Table>();
+            map.media = new List<MediaFile>();
+            return JsonSerializer.Serialize(map, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+        });
+        Create(request, new[] { request.Str("strInputPeople") ?? "" });
+        Tasks(request, true, tasks =>
+        {
+            JsonObject task = tasks.Last();
+            task["CaseNo"] = request.Str("strUserId");
+            task["Region"] = request.Str("strRegName");
+            task["PrjGuid"] = guid;
+            return "";
+        });
+        return guid + "#" + request.Str("strTaskName") + "#" + project;
     }
 
     static string TurnToTask(Request request)
