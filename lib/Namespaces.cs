@@ -363,3 +363,6 @@ namespace MelveTec.EgovInterface.Model { }
 namespace MelveTec.EgovLawerController { }
 namespace MelveTec.WorkFlowDotNet.Flow { }
 namespace Peldavia.UGCMap { }
+// 259's imports of 104's sub-namespaces, which no part declares.
+namespace DatabaseDAL.DatabaseObjectType { }
+namespace DatabaseDAL.DatabaseCommand { }

@@ -15,6 +15,7 @@ using System.Text;
 using Peldavia_MapGISCitySvr_Mobile;
 
 
+using FlowTypeModel = SyraTix.Entity.FlowTypeModel;
 namespace Plug.Mobile
 {
     /// <summary>
@@ -419,7 +420,7 @@ namespace Plug.Mobile
         {
             try
             {
-                new GroupUserInstance().UserLogOut(userID, null);
+                MemberRuntime.UserLogOut(userID, null);
                 PhoneDBHelper.LogOut(userID);
                 //启动登录判断
                 PhoneDBHelper.StartError(userID.ToString());

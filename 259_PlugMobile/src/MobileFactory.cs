@@ -13,7 +13,7 @@ using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WFServices;
 using MelveTec.EgovInterface.DataProvider;
-using MelveTec.EgovInterface.SysObjects;
+using static MelveTec.EgovInterface.SysObjects;
 using MelveTec.WorkFlowModel.Entity;
 using MelveTec.Security;
 using MelveTec.Utility;
@@ -22,6 +22,10 @@ using Peldavia_MapGISCitySvr_Mobile;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using DatabaseDAL;
 
+using FlowTypeModel = SyraTix.Entity.FlowTypeModel;
+// The workflow engine's tree of hand-over users (205's), which its hand-over fills.
+using TreeNodeSerializable = MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable;
+using ConvertToJson = Robot.ConvertToJson;
 namespace Plug.Mobile
 {
     public class MobileFactory : IMobileFactory, IServiceFactory, ICloneable
@@ -1011,7 +1015,7 @@ namespace Plug.Mobile
                 bool isOnline = MemberRuntime.IsUserOnline(userID, "");
 
                 //登陆
-                MelveTec.WebSysModule.UserInfo userInfo = MemberRuntime.UserLogin(userName, password, "", ref errMsg);
+                MelveTec.WebSysModule.UserInfo userInfo = MemberRuntime.UserLogin(userName, password, "", out errMsg);
                 if (string.IsNullOrEmpty(errMsg) && userInfo != null)
                 {
                     //67系统 
@@ -2193,7 +2197,7 @@ namespace Plug.Mobile
         /// </summary>
         /// <param name="caseID0"></param>
         /// <returns></returns>
-        public MelveTec.Utility.TreeNodeSerializable GetUserList(string caseID0)
+        public TreeNodeSerializable GetUserList(string caseID0)
         {
             Int64 id = Convert.ToInt64(caseID0);
             return this.GetStepHandoverToUsers(id, HandoverDirection.Approve, false, "计划分派", 0);
@@ -2216,7 +2220,7 @@ namespace Plug.Mobile
             stru.FlowID = caseStepInfo.FlowID;
             stru.HandDirect = direction;
             bool isConfirm = false;
-            if (!string.IsNullOrEmpty(workflow.SmartHandOver_FillHandOverTree(stru, ref node1, filter, ref isConfirm, backID)))
+            if (!string.IsNullOrEmpty(workflow.SmartHandOver_FillHandOverTree(stru, ref node1, filter, out isConfirm, backID)))
             {
                 return null;
             }
@@ -2498,7 +2502,7 @@ namespace Plug.Mobile
                 firstEventCodeByActiveID);
 
             var nextNodes = MelveTec.EgovInterface.FlowManage.GetNextActives(Convert.ToInt64(activeId));
-            var arrUserID = MelveTec.EgovInterface.FlowManage.GetAcceptorsByByActivityID(Convert.ToInt32(nextNodes[0].ID));
+            var arrUserID = MelveTec.EgovInterface.FlowManage.GetAcceptorsByActivityID(Convert.ToInt32(nextNodes[0].ID));
             ActivityAndUserPolymer[] actUserPloy = null;
             if (arrUserID == null || arrUserID.Length < 1)
             {
@@ -2735,7 +2739,7 @@ namespace Plug.Mobile
 
                     List<string> arrUserIDs = new List<string>();
 
-                    var roles = MelveTec.EgovInterface.SysObjects.ModelEntityObject.GetNodePurviewRole(nextNodes[0].ID);
+                    var roles = MelveTec.EgovInterface.SysObjects.ModelEntityObject.GetActivityPermissions(nextNodes[0].ID);
                     foreach (var item in roles)
                     {
                         var userIDs = item.DefaultUnderTakeMan;
@@ -2744,7 +2748,7 @@ namespace Plug.Mobile
                             var MU = MelveTec.Security.MemberQuery.GetAllUsersInRole(MelveTec.Security.MemberQuery.GetRoleCodeByRoleID(item.GroupID));
                             if (MU != null && MU.Count >= 1)
                             {
-                                foreach (var user in MU)
+                                foreach (MelveTec.Security.MemberUser user in MU)
                                 {
                                     arrUserIDs.Add(user.UserID.ToString());
                                 }
@@ -2907,7 +2911,7 @@ namespace Plug.Mobile
             try
             {
                 var errMsg = "";
-                var userInfo = MemberRuntime.UserLogin(userName, password, "", ref errMsg);
+                var userInfo = MemberRuntime.UserLogin(userName, password, "", out errMsg);
                 if (string.IsNullOrEmpty(errMsg))
                 {
                     var userId = MemberQuery.GetUserIDByLoginName(userName);

@@ -7,6 +7,7 @@ using System.Data;
 using MelveTec.Utility;
 using DatabaseDAL;
 
+using Point = SyraTix.Code.Entity.Point;
 namespace Plug.Mobile
 {
     /// <summary>

@@ -114,6 +114,8 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.GeneralDoneStep: parts.Add("(历史标志 = 1 OR 现状标志 = 0)"); break;
                     case QueryFilterEnum.AbsoluteDoneStep: parts.Add("历史标志 = 1"); break;
                     case QueryFilterEnum.Supervised: parts.Add("督办ID > 0"); break;
+                    case QueryFilterEnum.IsFinished: parts.Add("现状标志 = 1 AND " + NotArchived); break;
+                    case QueryFilterEnum.HasHandOverAthourity: parts.Add("(会办标志 IS NULL OR 会办标志 = 0)"); break;
                     case QueryFilterEnum.ExcludeBinded: parts.Add("(分组ID IS NULL OR 分组ID = 0)"); break;
                     case QueryFilterEnum.CustomeQueryCondition: parts.Add("(" + f.CustomQueryCondition + ")"); break;
                     case QueryFilterEnum.PageSize:

@@ -1,28 +1,110 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace Robot
 {
     /// <summary>
-    /// Zips a folder for ExportOper's exports with pictures.
+    /// Zips and unzips the files the parts keep: ExportOper's exports with pictures (a folder), the pictures
+    /// the mobile side sends (some files of a folder, kept in the database as one zip's bytes) and those it is
+    /// given back (a zip's bytes unpacked into a folder). 259 and 260 name it CIVClient.ZipOper (stubs/CIVClient).
     /// </summary>
     public class ZipOper
     {
         /// <summary>
-        /// Zips the folder (its files and subfolders) into zipDir, as zipName or, where that is
-        /// empty, as the folder's name with ".zip"; returns the zip's path.
+        /// Zips the files of the folder that fileNames names (comma-separated), or, where it names none, the
+        /// whole folder with its subfolders, into zipDir (the folder's name with ".zip" for the whole folder, a
+        /// new name for some of its files); returns the zip's path.
         /// </summary>
-        public string DirectoryToZip(string directory, string zipDir, string zipName)
+        public string DirectoryToZip(string directory, string zipDir, string fileNames)
         {
             directory = directory.TrimEnd('\\', '/');
-            if (string.IsNullOrEmpty(zipName))
-            {
-                zipName = Path.GetFileName(directory) + ".zip";
-            }
             Directory.CreateDirectory(zipDir);
-            string zipPath = Path.Combine(zipDir, zipName);
-            new FastZip().CreateZip(zipPath, directory, true, null);
+            if (string.IsNullOrEmpty(fileNames))
+            {
+                string folderZip = Path.Combine(zipDir, Path.GetFileName(directory) + ".zip");
+                new FastZip().CreateZip(folderZip, directory, true, null);
+                return folderZip;
+            }
+            List<string> files = new List<string>();
+            foreach (string name in fileNames.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                files.Add(Path.Combine(directory, name));
+            }
+            string zipPath = Path.Combine(zipDir, Guid.NewGuid().ToString("N") + ".zip");
+            File.WriteAllBytes(zipPath, ZipFiles(files));
             return zipPath;
+        }
+
+        /// <summary>The zip's bytes.</summary>
+        public byte[] GetZipToByte(string zipPath)
+        {
+            return File.ReadAllBytes(zipPath);
+        }
+
+        /// <summary>Writes a zip's bytes into the folder under a new name; returns its path.</summary>
+        public string GetByteToZip(byte[] data, string directory)
+        {
+            Directory.CreateDirectory(directory);
+            string zipPath = Path.Combine(directory, Guid.NewGuid().ToString("N") + ".zip");
+            File.WriteAllBytes(zipPath, data);
+            return zipPath;
+        }
+
+        /// <summary>
+        /// Unpacks the zip's files into the folder, each under a new name (the entry's name after a GUID and
+        /// '_'), and deletes the zip; returns the names given, comma-separated. size is the zip's length.
+        /// </summary>
+        public string ZipToFile(string zipPath, string directory, int size)
+        {
+            Directory.CreateDirectory(directory);
+            List<string> names = new List<string>();
+            using (ZipFile zip = new ZipFile(zipPath))
+            {
+                foreach (ZipEntry entry in zip)
+                {
+                    if (!entry.IsFile)
+                    {
+                        continue;
+                    }
+                    string name = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(entry.Name);
+                    using (Stream input = zip.GetInputStream(entry))
+                    using (FileStream output = File.Create(Path.Combine(directory, name)))
+                    {
+                        input.CopyTo(output);
+                    }
+                    names.Add(name);
+                }
+            }
+            File.Delete(zipPath);
+            return string.Join(",", names.ToArray());
+        }
+
+        /// <summary>The files (those that are there), each under its own name, zipped; null when none is there.</summary>
+        public static byte[] ZipFiles(IEnumerable<string> files)
+        {
+            using (MemoryStream memory = new MemoryStream())
+            {
+                int count = 0;
+                using (ZipOutputStream zip = new ZipOutputStream(memory))
+                {
+                    zip.IsStreamOwner = false;
+                    foreach (string file in files)
+                    {
+                        if (!File.Exists(file))
+                        {
+                            continue;
+                        }
+                        zip.PutNextEntry(new ZipEntry(Path.GetFileName(file)) { DateTime = DateTime.Now });
+                        byte[] data = File.ReadAllBytes(file);
+                        zip.Write(data, 0, data.Length);
+                        zip.CloseEntry();
+                        count++;
+                    }
+                }
+                return count == 0 ? null : memory.ToArray();
+            }
         }
     }
 }

@@ -188,6 +188,12 @@ namespace MelveTec.EgovInterface.DataProvider
                         return oStep.FlowID.ToString();
                     case FieldEnum.FlowName:
                         return FlowManage.GetFlowNameByFlowID(oStep.FlowID);
+                    case FieldEnum.SysCode:
+                        return SysObjects.ModelEntityObject.GetFlowInfo(oStep.FlowID).InSystem;
+                    case FieldEnum.Position:
+                        IDataBaseHandler handler = SysObjects.CreateDbHandler();
+                        ParameterizedSQL position = handler.DbAdapter.AdaptSQLAnonymousParams("SELECT PATROLPOSITION FROM EVENTINFO WHERE CASENO = ?", new object[] { oStep.CaseNo });
+                        return Convert.ToString(handler.ExecuteScalar(position.SQL, position.Parameters));
                     case FieldEnum.HandOverDirectFlag:
                         return oStep.HandOverTo.ToString();
                     case FieldEnum.MainUnderTakenID:
@@ -363,6 +369,10 @@ namespace MelveTec.EgovInterface.DataProvider
                     return "ViewEntryUrl";
                 case FieldEnum.UrgencyLevel:
                     return "UrgencyLevel";
+                case FieldEnum.SysCode:
+                    return "SysCode";
+                case FieldEnum.Position:
+                    return "Position";
                 case FieldEnum.BoxID:
                 case FieldEnum.BoxTitle:
                 case FieldEnum.BoxDescribe:

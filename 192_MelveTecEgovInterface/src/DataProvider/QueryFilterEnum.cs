@@ -61,7 +61,13 @@ public enum FieldEnum
     BoxStatus,
     BoxFinishTime,
     BusinessType,
-    Citys
+    Citys,
+    // The names 259's mobile plug-in uses for its own tasks: the case's opinion and the step's begin; the
+    // flow's system (FLOWCTRLTBL.所属系统) and the case's reported position (EVENTINFO.PATROLPOSITION).
+    CaseOption = Opinion,
+    BeginDate = UnderTakenTime,
+    SysCode = 100,
+    Position = 101
 }
 
 public enum FiledDataSourceEnum
@@ -120,7 +126,14 @@ public enum QueryFilterEnum
     FilterTaskQueryMode = GeneralDoingStep,
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
-    FilterPageBeginIndex = PageIndex
+    FilterPageBeginIndex = PageIndex,
+    // The names 259's mobile plug-in uses for its own tasks: the flow, the user's steps, the most listed;
+    // the current steps of cases not archived, and those that are no co-worker's (会办标志 0), which may be handed on.
+    FlowId = FlowID,
+    UserHaveGroup = TransactorID,
+    MaxNumber = PageSize,
+    IsFinished = 100,
+    HasHandOverAthourity = 101
 }
 
 public enum QueryOperate

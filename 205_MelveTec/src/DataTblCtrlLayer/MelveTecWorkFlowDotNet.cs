@@ -839,6 +839,9 @@ namespace MelveTec.WorkFlowDotNet {
         通常移交 = Forward,
         前向移交 = Forward,
         拒绝返回 = Back,
+        // The names 259's mobile plug-in uses: a hand-over to the next step, a case sent back.
+        Approve = Forward,
+        Revert = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,
