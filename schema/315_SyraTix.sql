@@ -117,7 +117,9 @@ CREATE TABLE PATROL_EVENTINFO (
     PIPEID0 nvarchar(4000),
     TABLENAME nvarchar(4000),
     EVENT_TYPEID int,
-    EVENT_DESC nvarchar(500)
+    EVENT_DESC nvarchar(500),
+    -- 259's reported events read their pictures by case.
+    CASENO nvarchar(50)
 );
 
 CREATE TABLE CIV_XJ_FILEINFO (
