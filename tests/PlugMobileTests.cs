@@ -85,6 +85,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APatrollersOwnTasksAreTheCurrentStepsHeHolds()
+        {
+            // The engine's settings, as the program has them (web/conf), from this process's folder (tests/bin).
+            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/conf/SysDictionary.Config";
+            new OfflineTaskEditTests().OfflineTaskFlow();
+            string caseNo = (string)Newtonsoft.Json.Linq.JToken.Parse(Site.Get("/Services/Peldavia_MapGISCitySvr_OfflineTaskEdit/REST/OfflineTaskEditREST.svc/createOfflineEditTask?userId=" +
+                WorkflowData.UserA + "&taskName=" + Uri.EscapeDataString("移动巡检任务") + "&taskState=new&option=" + Uri.EscapeDataString("请尽快") + "&quyu=a"))["caseNO"];
+            WorkflowData.Execute("INSERT INTO EVENTINFO (CASENO, PATROLPOSITION) VALUES (@p0, '12.5,40')", caseNo);
+            DataSet own = Mobile().GetOwnTask(WorkflowData.UserA);
+            Assert.That(own, Is.Not.Null);
+            DataRow task = own.Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["CaseNo"] == caseNo);
+            Assert.That(new[] { task["FlowName"], task["ActiveName"], task["CaseName"], task["Opinion"], task["SysCode"], task["Position"] },
+                Is.EqualTo(new[] { "离线任务", "离线编辑", "移动巡检任务", "请尽快", "测试", "12.5,40" }));
+            Assert.That(Mobile().GetOwnTask(95999), Is.Null, "one who holds no step has no task list");
+        }
+
+        [Test]
         public void ThePatrolPlanTablesOfAnAreaTypeAreListed()
         {
             WorkflowData.Execute("DELETE FROM PTMTTBL WHERE 区域类型 IN (N'片区PM', N'管线PM')");

@@ -189,7 +189,8 @@ namespace MelveTec.EgovInterface.DataProvider
                     case FieldEnum.FlowName:
                         return FlowManage.GetFlowNameByFlowID(oStep.FlowID);
                     case FieldEnum.SysCode:
-                        return SysObjects.ModelEntityObject.GetFlowInfo(oStep.FlowID).InSystem;
+                        MwFlowInfo flow = SysObjects.ModelEntityObject.GetFlowInfo(oStep.FlowID);
+                        return flow == null ? "" : flow.InSystem;
                     case FieldEnum.Position:
                         IDataBaseHandler handler = SysObjects.CreateDbHandler();
                         ParameterizedSQL position = handler.DbAdapter.AdaptSQLAnonymousParams("SELECT PATROLPOSITION FROM EVENTINFO WHERE CASENO = ?", new object[] { oStep.CaseNo });
