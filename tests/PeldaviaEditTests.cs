@@ -56,5 +56,19 @@ namespace CityInterface.Tests
                 }
             }
         }
+
+        [Test]
+        public void ALayersFieldsComeEachWithItsFieldAndTheValuesItsFeaturesHold()
+        {
+            using (var map = new OldMapService("sample"))
+            {
+                XElement fields = Get(map.Name + "/MapServer/fieldext?layerid=0");
+                XElement field = OldMapService.Find(fields, "Field");
+                Assert.That((string)OldMapService.Find(field, "name"), Is.EqualTo("编号"));
+                Assert.That(OldMapService.Find(fields, "ValueEnum").Elements().Select(e => e.Value), Is.EqualTo(new[] { "V1", "V2" }));
+                // A layer the map does not hold: the GIS server refuses and no fields come back.
+                Assert.That(Get(map.Name + "/MapServer/fieldext?layerid=9").Attribute(XName.Get("nil", "http://www.w3.org/2001/XMLSchema-instance"))?.Value, Is.EqualTo("true"));
+            }
+        }
     }
 }

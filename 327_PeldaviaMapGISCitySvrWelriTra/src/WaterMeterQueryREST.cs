@@ -336,7 +336,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryAllResult();
             result.data = new UserAndGroupResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             //传入参数检查
             if (string.IsNullOrWhiteSpace(waterMeterGroupName))
@@ -592,7 +592,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         {
             var result = new ExportResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             //传入参数检查
             if (string.IsNullOrWhiteSpace(waterMeterGroupName))
@@ -832,7 +832,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryAuxUserResult();
             result.data = new AuxUserResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -997,7 +997,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         {
             var result = new ExportResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1153,7 +1153,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryMeterResult();
             result.data = new MeterResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1283,7 +1283,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryMeterResult();
             result.data = new MeterResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1479,7 +1479,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         {
             var result = new ExportResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1589,7 +1589,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryMeterResult();
             result.data = new MeterResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1713,7 +1713,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryMeterResult();
             result.data = new MeterResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -1899,7 +1899,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         public MeterCoordinateResult QuerySubMeter2(string meterId)
         {
             var result = new MeterCoordinateResult();
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -2064,7 +2064,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
             var result = new QueryMeterResult();
             result.data = new MeterResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -2260,7 +2260,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         {
             var result = new ExportResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))
@@ -2369,7 +2369,7 @@ namespace Peldavia.MapGISCitySvr.WelriTra
         {
             var result = new ExportResult();
             result.success = false;
-            WebOperationContext.Current.OutgoingResponse.Format = WebMessageFormat.Json;
+            WebOperationContext.Current.OutgoingResponse.SetFormat(WebMessageFormat.Json);
 
             string gisConnectString;
             if (!GetConfigString("Connection", out gisConnectString) || string.IsNullOrEmpty(gisConnectString))

@@ -4,7 +4,8 @@
 // values, comma-separated); the features of a layer by their OIDs (geomIDs, comma-separated; all for
 // none) and an attribute condition (searchText); features deleted by "layer,oid,oid;layer,oid". A
 // feature is answered as a row of its layer's id (LayerID), OID, geometry type (GeomType), fields and
-// coordinates (xyPoints, "x,y,x,y" with parts after '|').
+// coordinates (xyPoints, "x,y,x,y" with parts after '|'). A layer's fields with the values its features hold
+// (GVP_EditOper.FieldExt: a row each, ID, Name, Alias and ValueEnum comma-separated, after the row of its OID).
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
@@ -16,6 +17,19 @@ static class EditEntityOper
         operations["GVP_EditOper.AddEntity"] = AddEntity;
         operations["GVP_EditOper.IDAsk"] = IDAsk;
         operations["GVP_EditOper.BatchDel"] = BatchDel;
+        operations["GVP_EditOper.FieldExt"] = FieldExt;
+    }
+
+    static string FieldExt(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerById(request.Long("layerID"));
+            var fields = new[] { new Field { name = "OID" } }.Concat(layer.fields).ToList();
+            var rows = fields.Select((f, i) => new[] { Xml.V("ID", i), Xml.V("Name", f.name), Xml.V("Alias", f.alias ?? f.name),
+                Xml.V("ValueEnum", string.Join(",", layer.features.Select(e => e.Value(f.name)).Where(v => !string.IsNullOrEmpty(v)).Distinct())) });
+            return fields.Count + "#" + Xml.Rows("FieldExt", "Field", rows);
+        });
     }
 
     static string Row(Layer layer, Feature feature, IEnumerable<string> fields, bool geometry)

@@ -105,8 +105,8 @@ namespace System.ServiceModel.Web
                 return empty;
             }
             Stream stream = result as Stream;
-            // An operation that set OutgoingResponse.Format to Json answers in JSON (OutgoingWebResponseFormat.cs).
-            if (stream == null && result != null && WebOperationContext.Current != null && WebOperationContext.Current.OutgoingResponse.Format == WebMessageFormat.Json)
+            // An operation that set OutgoingResponse's format to Json answers in JSON (OutgoingWebResponseFormat.cs).
+            if (stream == null && result != null && WebOperationContext.Current != null && WebOperationContext.Current.OutgoingResponse.GetFormat() == WebMessageFormat.Json)
             {
                 MemoryStream json = new MemoryStream();
                 new System.Runtime.Serialization.Json.DataContractJsonSerializer(result.GetType()).WriteObject(json, result);
