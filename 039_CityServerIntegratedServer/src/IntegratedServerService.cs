@@ -4,19 +4,14 @@ using System.Collections.Generic;
 using System.ServiceModel.Activation;
 using CityServer.DataTypes;
 using Newtonsoft.Json;
-using CityServer.DataTypes.WaterControl;
 using CityServer.Lawer;
 using CityServer.AICares;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
 using CityServer.MapServer;
-using HttpUtilLib;
 using System.Web.Script.Serialization;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 using CityServer.ExportExcel;
-using CityWorkFlow.BusinessLogic;
 
 namespace CityServer.IntegratedServer
 {

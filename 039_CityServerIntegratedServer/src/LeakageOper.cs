@@ -12,6 +12,7 @@ using Information = CityServer.IntegratedServer.PeltaTra.PeltaTraData.Informatio
 using MonitorNum = CityServer.IntegratedServer.PeltaTra.PeltaTraData.MonitorNum;
 using ScadaMonitorItemPds = CityServer.IntegratedServer.PeltaTra.PeltaTraData.ScadaMonitorItemPds;
 using AlarmList = CityServer.IntegratedServer.PeltaTra.PeltaTraData.AlarmList;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {
@@ -645,7 +646,7 @@ namespace CityServer.IntegratedServer
                     //监控信息赋值
                     ScadaMonitorItemPds item1 = rspn.getMe.Find(g => g.stationID == stationID );
                     //传感器信息赋值
-                    SensorInfo sensor1 = ScadaHelper.GetSensorInfo(row);
+                    CityServer.DataTypes.SensorInfo sensor1 = ScadaHelper.GetSensorInfo(row);
                     //传感器类别名称
                     string className = QuickConvert.ToStringSafe(row["sensorTypeName"], "");
                     //去掉最大、最小和平均值
@@ -659,7 +660,7 @@ namespace CityServer.IntegratedServer
                     if (item1.sensorItems.ContainsKey(className))
                         item1.sensorItems[className].Add(sensor1);
                     else
-                        item1.sensorItems.Add(className, new List<SensorInfo> { sensor1 });
+                        item1.sensorItems.Add(className, new List<CityServer.DataTypes.SensorInfo> { sensor1 });
                     //处理当前数据为空的情况
                     if (!aa.Contains(stationID))
                     {

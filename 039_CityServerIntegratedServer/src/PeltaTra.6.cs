@@ -1,8 +1,5 @@
 using CityServer.DataTypes;
 using CityServer.Lawer;
-using CityWorkFlow.WrokflowServer;
-using CityWorkFlow.WrokflowServer.Model;
-using HttpUtillib;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json.Linq;
 using System;

@@ -11,14 +11,13 @@ using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses;
 using CityServer.MapServer.supportClasses;
 using System.ServiceModel;
-using CityServer.Lawer.HiKConfigAPI;
 using Newtonsoft.Json;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
-using HttpUtillib;
 using CityServer.Lawer.GISServerK9.supportClasses.Analysis;
+using CityServer.Lawer.HiKConfigAPI;
 
 namespace CityServer.IntegratedServer
 {

@@ -1,3 +1,4 @@
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 namespace CityServer.IntegratedServer
 {
     using System;

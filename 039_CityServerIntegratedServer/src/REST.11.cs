@@ -1,12 +1,10 @@
 using System.IO;
-using CityServer.Lawer.Attributes;
 using CityServer.Lawer;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Web;
-using CityServer.Lawer.Tables;
 
 namespace CityServer.IntegratedServer
 {

@@ -2,7 +2,6 @@ using System.ServiceModel.Activation;
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using System.ServiceModel.Discovery;
 using System.IO;
 using CityWorkFlow;
 using CityServer.Lawer;

@@ -1,12 +1,7 @@
-using Apache.NMS;
-using ChargeSystem;
-using CitiWorkFlow.Model.DTO;
 using CityServer.DataTypes;
 using CityServer.Lawer;
 using CityServer.WorkFlow;
-using CityWorkFlow.BLL;
 using CityWorkFlow.Model;
-using CityWorkFlow.Model.Message;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HPSF;
@@ -14,7 +9,6 @@ using NPOI.HSSF.UserModel;
 using NPOI.POIFS.FileSystem;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using Polybool.Net.Objects;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,6 +31,7 @@ using System.Xml;
 using CityServer.ExportExcel;
 using CityServer.MapServer;
 using System.Xml.Serialization;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

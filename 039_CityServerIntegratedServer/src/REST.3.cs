@@ -1,18 +1,13 @@
 using System;
 using System.Data;
 using System.Linq;
-using Peldavia.Lawcase.Core;
-using CitySever.FindData;
 using System.Web;
-using CitySever.WorkFlow;
 using System.ServiceModel.Activation;
 using CityServer.DataTypes;
 
 using System.Collections.Generic;
 using Peldavia.Security;
 using System.ServiceModel;
-using KwMZAPI;
-using Server;
 using Peldavia.Common;
 
 using CityServer.Lawer;
@@ -20,19 +15,13 @@ using CityServer.MapServer;
 using CityServer.AICares;
 
 using Newtonsoft.Json;
-using CityServer.ExportExcelHelper;
-using MapGIS_API;
 
 
 namespace CityServer.IntegratedServer
 {
     #region 字段及构造函数
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class REST : IREST
     {
-        public List<String> order = new List<String>();
         /// <summary>
         /// Builds one plant's snapshot: location, tip labels, and three groups (boilers, turbines,
         /// heating network). Each unit becomes one ReDianChangRow. A plant with no matching rows

@@ -1,19 +1,13 @@
 using System.ServiceModel.Activation;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using CityServer.IntegratedServer.dyyh;
-using CityServer.IntegratedServer.PeltaTra;
+using static CityServer.IntegratedServer.PeltaTra;
 using System.Data.SqlClient;
 using System.Runtime.Serialization.Json;
 using System.Data;
 using MySql.Data.MySqlClient;
-using CityServer.IntegratedServer.BanShiTing;
 using System.ServiceModel;
-using CityServer.IntegratedServer.PeltaTra.Manager;
-using CityServer.IntegratedServer.Statistics;
-using CityServer.IntegratedServer.Lawer;
 using CityServer.Lawer;
-using CityServer.IntegratedServer.LawerTask;
 using System;
 using UserAirData = CityServer.IntegratedServer.PeltaTra.PeltaTraData.UserAirData;
 using WarnData = CityServer.IntegratedServer.PeltaTra.PeltaTraData.WarnData;
@@ -24,9 +18,6 @@ using WarnData_xiaoqu = CityServer.IntegratedServer.PeltaTra.PeltaTraData.WarnDa
 
 namespace CityServer.IntegratedServer
 {
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 1024 * 64 * 1000)]
-    //AJAJ官方提示的Session不丢失
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class REST : IREST
     {
         public List<string> order = new List<string>() { "NO", "Name", "USER_ID", "ADDRESS", "HOME_PHONE", "MOBILE_PHONE", "LAST_CHARGE_DATE", "BALANCE", "AVG_DAY_VOL" };//生成报告时的字段顺序

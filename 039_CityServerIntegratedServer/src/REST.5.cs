@@ -11,8 +11,8 @@ using Newtonsoft.Json;
 using System.Data.SqlClient;
 using System.IO;
 using CityServer.Lawer;
-using Peldavia.CitySvrManage;
 using CityServer.MapServer;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

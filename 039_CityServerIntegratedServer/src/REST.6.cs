@@ -11,9 +11,11 @@ using Newtonsoft.Json;
 using Apache.NMS;
 using Apache.NMS.Util;
 using Apache.NMS.ActiveMQ;
+using ISession = Apache.NMS.ISession;
 using CityServer.DataTypes;
 using System.IO;
 using System.Data;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {
@@ -571,7 +573,7 @@ namespace CityServer.IntegratedServer
             DateTime proDate = Convert.ToDateTime(year.ToString() + '-' + month.ToString() + "-01");
 
 
-            using (Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp gdh = new GISServerK9.directOperateGISDatabase.GisDataHelp())
+            using (Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp gdh = new Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp())
             {
                 tableNameResultT = gdh.GetTableName(gdbcTableName, Lawer.GISServerK9.directOperateGISDatabase.ClsType.MULTIPLE, Lawer.GISServerK9.directOperateGISDatabase.TableType.USERDATA);
                 tableNameResultT1 = gdh.GetTableName(gdbcTableName1, Lawer.GISServerK9.directOperateGISDatabase.ClsType.MULTIPLE, Lawer.GISServerK9.directOperateGISDatabase.TableType.USERDATA);
@@ -705,7 +707,7 @@ namespace CityServer.IntegratedServer
             DateTime proDate = Convert.ToDateTime(year + "-" + month + "-01");
             TimeSpan t = proDate.AddMonths(1) - proDate;
 
-            using (Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp gdh = new GISServerK9.directOperateGISDatabase.GisDataHelp())
+            using (Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp gdh = new Lawer.GISServerK9.directOperateGISDatabase.GisDataHelp())
             {
                 tableNameResultT = gdh.GetTableName(gdbcTableName, Lawer.GISServerK9.directOperateGISDatabase.ClsType.MULTIPLE, Lawer.GISServerK9.directOperateGISDatabase.TableType.USERDATA);
 

@@ -1,6 +1,6 @@
 using System.Data.SqlClient;
 using System.Text;
-using CityServer.IntegratedDataSource;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {
@@ -16,7 +16,6 @@ namespace CityServer.IntegratedServer
     using System.Data;
     using NPOI.HSSF.UserModel;
     using NPOI.HSSF.Util;
-    using NPOI.HSSF.AddIn;
     using NPOI.SS.Util;
     using NPOI.XSSF.UserModel;
     using NPOI.POIFS.FileSystem;
@@ -211,19 +210,19 @@ namespace CityServer.IntegratedServer
             mergedRegCellStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
             mergedRegCellStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.None;
             mergedRegCellStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.None;
-            mergedRegCellStyle.FillForegroundColor = HSSFColor.WHITE.index;
+            mergedRegCellStyle.FillForegroundColor = HSSFColor.White.Index;
             mergedRegCellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             titleCellStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.None;
             titleCellStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
             titleCellStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.None;
             titleCellStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.None;
-            titleCellStyle.FillForegroundColor = HSSFColor.WHITE.index;
+            titleCellStyle.FillForegroundColor = HSSFColor.White.Index;
             titleCellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             cellStyle.BorderBottom = sheet.GetRow(9).GetCell(1).CellStyle.BorderBottom;
             cellStyle.BorderTop = sheet.GetRow(9).GetCell(1).CellStyle.BorderTop;
             cellStyle.BorderLeft = sheet.GetRow(9).GetCell(1).CellStyle.BorderLeft;
             cellStyle.BorderRight = sheet.GetRow(9).GetCell(1).CellStyle.BorderRight;
-            cellStyle.FillForegroundColor = HSSFColor.WHITE.index;
+            cellStyle.FillForegroundColor = HSSFColor.White.Index;
             cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             cellStyle.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
             cellStyle.DataFormat = hssfworkbook.CreateDataFormat().GetFormat("@");//文本样式

@@ -16,14 +16,10 @@ using CityServer.Lawer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using CityServer.CaseManage;
-using Peldavia.CaseConModal;
-using CityServer.CulturalRelics;
 using CityServer.WorkFlow;
 using CityServer.AICares;
-using CityServer.Environment;
-using CityServer.DataTypes.ExportPlanReport;
 using CityServer.IntegratedServer.supportClasses;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

@@ -10,26 +10,21 @@ using System.ServiceModel.Activation;
 using CityServer.Lawer;
 using Newtonsoft.Json;
 using CityServer.IntegratedServer;
-using CityServer.DataPro;
 using System.Data;
 using Newtonsoft.Json.Linq;
-using System.EnterpriseServices;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Web;
 using MySql.Data.MySqlClient;
-using TelnoDex.Group6_CreateCaseManage;
-using CityServer.Lawer.NXLawer;
 using NPOI.POIFS.FileSystem;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using CityServer.ExportExcel;
 using TelnoDex;
-using TelnoDex.Group1_EventAndCaseRes;
 using System.Net;
 using CityServer.IntegratedServer.supportClasses;
-using CityServer.IntegratedServer.PeltaTra.PeltaTraData;
+using static CityServer.IntegratedServer.PeltaTra.PeltaTraData;
 using System.Web.Script.Serialization;
 using CityServer.MapServer;
 using System.Net.Http;
@@ -38,6 +33,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Net.Cache;
 using System.Net.Http.Headers;
 using System.Web.Security;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {
@@ -72,9 +68,8 @@ namespace CityServer.IntegratedServer
             // date compares against an empty string.
             string selectSql = "SELECT * FROM ("+ table +")t WHERE exec_time >= '" + EscapeSqlText(startDate) + "' AND exec_time < '" + EscapeSqlText(endDate) + "' AND stores_name = '" + EscapeSqlText(dept_name) + "' and user_type='"+ EscapeSqlText(user_type) +"'";
             dtExcel = DataBaseHelper.ExecuteDataTable(selectSql, ConnectionStringManager.GetConnString("gas"), out statusCode);
-            // The statusCode from the query is passed by ref into the export, so a failed query is
-            // not returned to the caller and the export runs on whatever table came back.
-            NPOI.XSSF.UserModel.XSSFWorkbook workbook = ExportOper.Export2ExcelForStream(dtExcel, fileName, ref info, ref statusCode);
+            // A failed query is not returned to the caller: the export runs on whatever table came back.
+            NPOI.XSSF.UserModel.XSSFWorkbook workbook = ExportOper.Export2ExcelForStream(dtExcel, fileName, out statusCode, out info);
             MemoryStream ms = new MemoryStream();
             workbook.Write(ms);
             // The file name is URL-encoded as UTF-8 to match the RFC 5987 form filename*=UTF-8''

@@ -9,7 +9,6 @@ using CityWorkFlow;
 using CityWorkFlow.Entity;
 using TelnoDex;
 using NPOI.HSSF.UserModel;
-using HttpUtillib;
 using CityServer.DataTypes;
 using CityServer.IntegratedServer.supportClasses;
 using CityServer.IntegratedServer;

@@ -1,6 +1,7 @@
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 namespace CityServer.IntegratedServer
 {
-    using global::CityServer.IntegratedServer.PeltaTra.PeltaTraData;
+    using static global::CityServer.IntegratedServer.PeltaTra.PeltaTraData;
     using global::CityServer.Lawer;
     using System;
     using System.Data;

@@ -62,6 +62,97 @@ namespace CityServer.Lawer
         }
 
         /// <summary>
+        /// Runs the handler of the calling operation: the public static method named as the caller, with
+        /// as many parameters as args, of a class of the module (assemblyName) in the caller's namespace,
+        /// each argument converted to its parameter's type; its result is returned. A service's operations
+        /// hand on to their module's handlers this way. No such handler: an exception.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static object Invoke(string assemblyName, params object[] args)
+        {
+            args = args ?? new object[0];
+            System.Reflection.MethodBase caller = new System.Diagnostics.StackFrame(1, false).GetMethod();
+            System.Reflection.Assembly module = Array.Find(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == assemblyName)
+                ?? caller.DeclaringType.Assembly;
+            foreach (Type type in module.GetTypes())
+            {
+                if (type == caller.DeclaringType || type.Namespace != caller.DeclaringType.Namespace)
+                {
+                    continue;
+                }
+                foreach (System.Reflection.MethodInfo method in type.GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                {
+                    System.Reflection.ParameterInfo[] parameters = method.GetParameters();
+                    if (method.Name != caller.Name || parameters.Length != args.Length)
+                    {
+                        continue;
+                    }
+                    object[] values = new object[args.Length];
+                    for (int i = 0; i < args.Length; i++)
+                    {
+                        Type target = parameters[i].ParameterType;
+                        values[i] = args[i] == null || target.IsInstanceOfType(args[i])
+                            ? args[i]
+                            : Convert.ChangeType(args[i], Nullable.GetUnderlyingType(target) ?? target);
+                    }
+                    try
+                    {
+                        return method.Invoke(null, values);
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        throw e.InnerException;
+                    }
+                }
+            }
+            throw new MissingMethodException(caller.DeclaringType.Namespace, caller.Name);
+        }
+
+        /// <summary>
+        /// The rows of a table as objects of T: each property or field of T takes the value of the column of
+        /// its name (any case), converted to its type; DBNull and missing columns leave it unset. No table: none.
+        /// </summary>
+        public static System.Collections.Generic.List<T> TableToEntity<T>(System.Data.DataTable table) where T : new()
+        {
+            var list = new System.Collections.Generic.List<T>();
+            if (table == null)
+            {
+                return list;
+            }
+            foreach (System.Data.DataRow row in table.Rows)
+            {
+                T item = new T();
+                foreach (System.Reflection.MemberInfo member in typeof(T).GetMembers(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+                {
+                    var property = member as System.Reflection.PropertyInfo;
+                    var field = member as System.Reflection.FieldInfo;
+                    if ((property == null || !property.CanWrite) && field == null)
+                    {
+                        continue;
+                    }
+                    int column = table.Columns.IndexOf(member.Name);
+                    if (column < 0 || row.IsNull(column))
+                    {
+                        continue;
+                    }
+                    Type type = property != null ? property.PropertyType : field.FieldType;
+                    type = Nullable.GetUnderlyingType(type) ?? type;
+                    object value = type.IsInstanceOfType(row[column]) ? row[column] : Convert.ChangeType(row[column], type);
+                    if (property != null)
+                    {
+                        property.SetValue(item, value, null);
+                    }
+                    else
+                    {
+                        field.SetValue(item, value);
+                    }
+                }
+                list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>
         /// Milliseconds from 1970-01-01 UTC; local times are converted to UTC first.
         /// </summary>
         public static double ToMilliseconds1970(DateTime time)

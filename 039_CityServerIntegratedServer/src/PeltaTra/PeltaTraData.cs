@@ -3,8 +3,11 @@ using System.Web;
 using CityServer.DataTypes;
 
 
-namespace CityServer.IntegratedServer.PeltaTra
+namespace CityServer.IntegratedServer
 {
+    // The PeltaTra data shapes and the district alarms, within PeltaTra (the service's gas class of that name).
+    public static partial class PeltaTra
+    {
     /// <summary>
     /// 数据接口
     /// </summary>
@@ -448,7 +451,7 @@ namespace CityServer.IntegratedServer.PeltaTra
             /// <summary>
             /// 站点传感器列表，共有中文和英文两组标识集合       
             /// </summary>
-            public Dictionary<string, List<SensorInfo>> sensorItems;
+            public Dictionary<string, List<CityServer.DataTypes.SensorInfo>> sensorItems;
             /// <summary>
             /// 经度  
             /// </summary>
@@ -471,7 +474,7 @@ namespace CityServer.IntegratedServer.PeltaTra
             /// </summary>
             public ScadaMonitorItemPds()
             {
-                sensorItems = new Dictionary<string, List<SensorInfo>>();
+                sensorItems = new Dictionary<string, List<CityServer.DataTypes.SensorInfo>>();
             }
         }
         /// <summary>
@@ -613,4 +616,5 @@ namespace CityServer.IntegratedServer.PeltaTra
 
         }
     }
+}
 }

@@ -7,8 +7,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 
-namespace CityServer.IntegratedServer.PeltaTra
+namespace CityServer.IntegratedServer
 {
+    // The PeltaTra data shapes and the district alarms, within PeltaTra (the service's gas class of that name).
+    public static partial class PeltaTra
+    {
     public class XiaoQuAlarmOper
     {
         private static string cisdb;
@@ -585,4 +588,5 @@ namespace CityServer.IntegratedServer.PeltaTra
             return reResult;
         }
     }
+}
 }

@@ -12,6 +12,7 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         OCLS,
         ANN,
         Line = SFCLS,
+        MULTIPLE = SFCLS,
         Pipeline = SFCLS,
         管线 = SFCLS
     }
@@ -21,6 +22,7 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         MA,
         MF,
         Attribute = MA,
+        USERDATA = MA,
         Health = MA,
         管长表 = MA
     }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GarteRel.Report.ReportData.Model;
+using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {

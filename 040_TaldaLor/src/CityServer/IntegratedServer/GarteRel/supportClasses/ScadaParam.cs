@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Web;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
-using GarteRel.ScadaDB.DAO;
 
 namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
 {
