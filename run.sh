@@ -1,6 +1,6 @@
 #!/bin/bash
 # The back end's one entry point.
-#   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql)
+#   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql), Redis and MariaDB (schema/mysql)
 #                    and the GIS server stand-in (stubs/GisServer), then serve http://127.0.0.1:8117/CityInterface
 #   ./run.sh stop    stop what start started
 #   ./run.sh test    build, start, run the tests, stop; exits non-zero on any failure
@@ -18,11 +18,11 @@ export LD_LIBRARY_PATH="$ROOT/web/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 
 missing() {
     local m=""
-    for c in dotnet mono nginx fastcgi-mono-server4 cc redis-server; do
+    for c in dotnet mono nginx fastcgi-mono-server4 cc redis-server mariadbd mariadb-install-db; do
         command -v "$c" >/dev/null 2>&1 || m="$m $c"
     done
     if [ -n "$m" ]; then
-        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light gcc redis-server; dotnet SDK)" >&2
+        echo "missing:$m (Debian: mono-complete mono-fastcgi-server4 nginx-light gcc redis-server mariadb-server; dotnet SDK)" >&2
         return 1
     fi
 }
@@ -103,6 +103,36 @@ start_redis() {
     return 1
 }
 
+# MariaDB (the services' MySQL databases) on 127.0.0.1:3306: a data directory of its own under run/, made afresh at
+# each start, with the databases and tables of schema/mysql/*.sql. It runs as the user who starts it (root too) and
+# without grant tables, so any user name and password that a connection string gives is let in. Its collations all
+# answer with an ID (old mode NO_NULL_COLLATION_IDS): the MySql.Data client reads SHOW COLLATION's IDs as it connects.
+start_mariadb() {
+    local data="$RUN/mariadb" f
+    rm -rf "$data"
+    mkdir -p "$data"
+    mariadb-install-db --no-defaults --datadir="$data/db" --user="$(id -un)" --skip-test-db > "$RUN/mariadb.log" 2>&1 || {
+        echo "MariaDB's data directory could not be made; see $RUN/mariadb.log" >&2; cat "$RUN/mariadb.log" >&2; return 1; }
+    nohup mariadbd --no-defaults --datadir="$data/db" --user="$(id -un)" --bind-address=127.0.0.1 --port=3306 \
+        --socket="$data/mysqld.sock" --pid-file="$data/mariadbd.pid" --skip-grant-tables --skip-log-bin --old-mode=UTF8_IS_UTF8MB3,NO_NULL_COLLATION_IDS \
+        --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci >> "$RUN/mariadb.log" 2>&1 &
+    echo $! > "$RUN/mariadb.pid"
+    for i in $(seq 1 30); do
+        if mariadb-admin --no-defaults --socket="$data/mysqld.sock" ping >/dev/null 2>&1; then
+            for f in "$ROOT"/schema/mysql/*.sql; do
+                [ -f "$f" ] || continue
+                mariadb --no-defaults --socket="$data/mysqld.sock" < "$f" || { echo "$f could not be loaded into MariaDB" >&2; return 1; }
+            done
+            return 0
+        fi
+        kill -0 "$(cat "$RUN/mariadb.pid")" 2>/dev/null || break
+        sleep 1
+    done
+    echo "MariaDB did not start; see $RUN/mariadb.log" >&2
+    cat "$RUN/mariadb.log" >&2
+    return 1
+}
+
 start() {
     missing || return 1
     build || return 1
@@ -114,6 +144,7 @@ start() {
     start_sqlserver || return 1
     start_gisserver || return 1
     start_redis || return 1
+    start_mariadb || return 1
     # The Oracle databases of the Oracle stand-in (stubs/Oci), for the program and the tests: each data source's file in run/oracle,
     # made afresh at each start from schema/oracle.
     rm -rf "$RUN/oracle"
@@ -154,7 +185,8 @@ stop() {
     [ -f "$RUN/sqlserver.pid" ] && kill "$(cat "$RUN/sqlserver.pid")" 2>/dev/null
     [ -f "$RUN/gisserver.pid" ] && kill "$(cat "$RUN/gisserver.pid")" 2>/dev/null
     [ -f "$RUN/redis.pid" ] && kill "$(cat "$RUN/redis.pid")" 2>/dev/null
-    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid" "$RUN/redis.pid"
+    [ -f "$RUN/mariadb.pid" ] && kill "$(cat "$RUN/mariadb.pid")" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid" "$RUN/redis.pid" "$RUN/mariadb.pid"
     echo "stopped"
 }
 

@@ -445,7 +445,7 @@ namespace CityServer.IntegratedServer
         OperResult SetOnDuty(string user, string dutymen, string business);
 
         [OperationContract]
-        [WebGet(UriTemplate = "GetChangeDutys?", ResponseFormat = WebMessageFormat.Json)]
+        [WebGet(UriTemplate = "GetChangeDutys", ResponseFormat = WebMessageFormat.Json)]
         List<ChangeDuty> GetChangeDutys();
 
         [OperationContract]
