@@ -6,7 +6,6 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.ServiceModel.Channels;
 using CityServer.IntegratedServer.supportClasses;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
 using BoosterResult = CityServer.Common.BoosterResult;
 

@@ -12,7 +12,7 @@ using Information = CityServer.IntegratedServer.PeltaTra.PeltaTraData.Informatio
 using MonitorNum = CityServer.IntegratedServer.PeltaTra.PeltaTraData.MonitorNum;
 using ScadaMonitorItemPds = CityServer.IntegratedServer.PeltaTra.PeltaTraData.ScadaMonitorItemPds;
 using AlarmList = CityServer.IntegratedServer.PeltaTra.PeltaTraData.AlarmList;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

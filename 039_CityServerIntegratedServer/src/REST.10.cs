@@ -1,4 +1,4 @@
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 namespace CityServer.IntegratedServer
 {
     using System;

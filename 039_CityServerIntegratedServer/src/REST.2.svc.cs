@@ -31,7 +31,7 @@ using System.Xml;
 using CityServer.ExportExcel;
 using CityServer.MapServer;
 using System.Xml.Serialization;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

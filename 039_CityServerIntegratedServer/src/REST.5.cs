@@ -12,7 +12,7 @@ using System.Data.SqlClient;
 using System.IO;
 using CityServer.Lawer;
 using CityServer.MapServer;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

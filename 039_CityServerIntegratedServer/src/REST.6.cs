@@ -15,7 +15,7 @@ using ISession = Apache.NMS.ISession;
 using CityServer.DataTypes;
 using System.IO;
 using System.Data;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

@@ -1,6 +1,6 @@
 using System.Data.SqlClient;
 using System.Text;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

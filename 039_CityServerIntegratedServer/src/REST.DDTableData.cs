@@ -19,7 +19,7 @@ using Newtonsoft.Json.Linq;
 using CityServer.WorkFlow;
 using CityServer.AICares;
 using CityServer.IntegratedServer.supportClasses;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

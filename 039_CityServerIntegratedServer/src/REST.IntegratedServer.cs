@@ -33,7 +33,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Net.Cache;
 using System.Net.Http.Headers;
 using System.Web.Security;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer
 {

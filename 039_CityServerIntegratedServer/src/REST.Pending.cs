@@ -5,7 +5,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using CityServer.DataTypes;
 using CityServer.IntegratedServer.supportClasses;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
 using BoosterResult = CityServer.Common.BoosterResult;
 

@@ -1,4 +1,3 @@
-using AlarmExport;
 using System;
 
 namespace CityServer.IntegratedServer.GarteRel

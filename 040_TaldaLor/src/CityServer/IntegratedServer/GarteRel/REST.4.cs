@@ -13,10 +13,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
-using SpatialQuery;
 using System.Data;
-using AlarmExport;
-using SpatialQuery.Arithmetic;
 using System.Data.SqlClient;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
 
@@ -38,7 +35,7 @@ namespace CityServer.IntegratedServer.GarteRel
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         #region 总供水
 

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 
-namespace TaldaLor.IntegratedServer.GarteRel
+namespace CityServer.IntegratedServer.GarteRel
 {
     /// <summary>
     /// 快速拆接SQL

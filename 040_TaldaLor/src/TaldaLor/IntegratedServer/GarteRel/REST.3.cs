@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using System.IO;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 using System.ServiceModel.Web;
 using System.Web;
 using System.Dynamic;
@@ -15,15 +15,13 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
-namespace TaldaLor.IntegratedServer.GarteRel
+namespace CityServer.IntegratedServer.GarteRel
 {
     /// <summary>
     /// ConcurrencyMode.Multiple lets calls run at the same time. Each method uses only locals and
     /// its own connection.
     /// </summary>
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         //插入月度报表数据（末梢水，厂出水（管网水），原水，污水）
         /// <summary>

@@ -8,14 +8,12 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using Newtonsoft.Json;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
-namespace TaldaLor.IntegratedServer.GarteRel
+namespace CityServer.IntegratedServer.GarteRel
 {
-    [System.ServiceModel.Activation.AspNetCompatibilityRequirements(RequirementsMode = System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
-    [System.ServiceModel.ServiceBehavior(ConcurrencyMode = System.ServiceModel.ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
     public partial class REST : IREST
     {
         #region 供水——公司生产成本

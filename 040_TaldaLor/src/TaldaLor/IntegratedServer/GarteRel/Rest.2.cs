@@ -4,23 +4,21 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
-using TaldaLor.Lawer;
+using CityServer.Lawer;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Serialization;
 using Newtonsoft.Json.Linq;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
-namespace TaldaLor.IntegratedServer.GarteRel
+using CityServer.IntegratedServer.GarteRel.supportClasses;
+namespace CityServer.IntegratedServer.GarteRel
 {
     /// <summary>
     /// Concurrent calls are allowed; both report methods keep all state in locals, so one request
     /// never sees another's rows. The raised MaxItemsInObjectGraph lets a full month of wide rows
     /// plus summary rows serialize.
     /// </summary>
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class REST : IREST
+    public partial class REST : IREST
     {
         #region 二水厂
         /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 
 namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {

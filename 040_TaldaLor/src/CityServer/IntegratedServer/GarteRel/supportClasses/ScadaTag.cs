@@ -1,7 +1,7 @@
 namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     using CityServer.Lawer;
-    using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+    using CityServer.IntegratedServer.GarteRel.supportClasses;
     using System.Runtime.Serialization;
 
     [DataContract(Namespace="http://www.vendor.example/civ")]

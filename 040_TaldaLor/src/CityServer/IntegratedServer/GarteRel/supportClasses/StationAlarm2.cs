@@ -3,7 +3,7 @@ namespace CityServer.IntegratedServer.GarteRel.supportClasses
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using CityServer.Lawer;
-    using TaldaLor.IntegratedServer.GarteRel.supportClasses;
+    using CityServer.IntegratedServer.GarteRel.supportClasses;
 
     [DataContract]
     public class StationAlarm2

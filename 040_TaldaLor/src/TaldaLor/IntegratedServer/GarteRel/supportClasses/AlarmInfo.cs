@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// No Order or Name is given, so each field's own name is its wire name. Renaming one breaks

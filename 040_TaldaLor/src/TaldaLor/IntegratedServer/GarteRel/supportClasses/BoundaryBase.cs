@@ -1,6 +1,6 @@
 using System;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Holds the six bounds as text. All start blank rather than null.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// 摄像头

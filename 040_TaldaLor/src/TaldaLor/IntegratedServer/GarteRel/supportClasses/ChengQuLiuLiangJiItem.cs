@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Holds one reading list per flow-meter point in this set, plus the station name. Each point

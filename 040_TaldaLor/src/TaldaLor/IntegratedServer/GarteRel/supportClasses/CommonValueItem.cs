@@ -1,6 +1,6 @@
 using System;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// One sensor reading as shown on a report. Every value, including time and alarm flag, is held

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Holds one list of readings per secondary-supply station. Names ending in ZY, GY or CGY are

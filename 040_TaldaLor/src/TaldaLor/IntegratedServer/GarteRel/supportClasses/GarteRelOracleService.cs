@@ -3,10 +3,10 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TaldaLor.IntegratedServer.GarteRel;
+using CityServer.IntegratedServer.GarteRel;
 using System.Linq.Expressions;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// 二模结果数据结构
@@ -131,7 +131,7 @@ namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
 
 ///////////////////////////////////////////////实时监控图////////////////////////////////////////////////////
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// 返回实时监控的数据结构

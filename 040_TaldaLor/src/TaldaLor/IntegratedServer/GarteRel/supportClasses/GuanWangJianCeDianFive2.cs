@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Holds one reading list per monitoring point in this group, plus the station name. Unlike

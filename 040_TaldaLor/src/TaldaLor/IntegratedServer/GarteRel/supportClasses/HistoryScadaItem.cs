@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// 历史上水数据对象类

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// 通用类扩展，实现sql语句快速拼接

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Groups per-station alarms under one parameter. Stations starts empty, so it serialises as an

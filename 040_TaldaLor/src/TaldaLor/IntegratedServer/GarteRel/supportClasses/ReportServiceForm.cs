@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// One report row keyed by column name, with its time.

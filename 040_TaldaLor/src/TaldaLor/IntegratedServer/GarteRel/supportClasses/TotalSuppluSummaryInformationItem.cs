@@ -1,4 +1,4 @@
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// No constructor, so all three figures are 0.0 until set. summary is not derived from city and

@@ -1,4 +1,4 @@
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Unlike FactorySupplyCurveItem, value is a double here, and time is null until set.

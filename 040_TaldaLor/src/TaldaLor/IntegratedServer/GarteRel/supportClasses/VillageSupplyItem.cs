@@ -1,6 +1,6 @@
 using System;
 
-namespace TaldaLor.IntegratedServer.GarteRel.supportClasses
+namespace CityServer.IntegratedServer.GarteRel.supportClasses
 {
     /// <summary>
     /// Auto-properties with no constructor. supply and percent are 0 until set.
