@@ -357,3 +357,22 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// 316's usings.
+namespace MelveTec.Base.Entity { }
+namespace MelveTec.Base.Support { }
+namespace MelveTec.Base.Application { }
+namespace MelveTec.Base.Security.Login { }
+namespace MelveTec.Base.Security.Entity { }
+namespace MelveTec.Base.CommonWrapper { }
+namespace MelveTec.Base.PortalXTHD { }
+namespace MelveTec.Base.Exceptions { }
+namespace MelveTec.Base.Config { }
+namespace MelveTec.Base.Base.Common { }
+namespace MelveTec.Base.Platform.Module.Message { }
+namespace SyraTix.CommonManage { }
+namespace SyraTix.Utils { }
+namespace Peldavia.MapGISCitySvr.Lawer.Security { }
+namespace VelroMex.Code.Helper.DataHelper { }
+namespace VelroMex.Code.Helper.CommHelper { }
+namespace VelroMex.Code.Entity.TastList { }
+namespace VelroMex.Code.Entity.DbSource { }

@@ -5,6 +5,7 @@ using DingTalk.Api.Request;
 using DingTalk.Api.Response;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -5,6 +5,7 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Security.Cryptography;
 using Robot;
+using CityServer.Lawer;
 
 using VelroMex.Code.Common;
 using CityWorkFlow.Entity;

@@ -1,6 +1,7 @@
 using MelveTec.Base.Entity;
 using MelveTec.Base.Support;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

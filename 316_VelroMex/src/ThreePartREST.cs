@@ -10,6 +10,7 @@ using MelveTec.Base.Entity;
 using MelveTec.Base.Platform.Module.Message;
 using MelveTec.Base.Support;
 using Robot;
+using CityServer.Lawer;
 using SyraTix;
 using SyraTix.CommonManage;
 using SyraTix.Entity;

@@ -9,6 +9,7 @@ using System.Net;
 using System.IO;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using SyraTix.Entity;
 using TelnoDex;
 

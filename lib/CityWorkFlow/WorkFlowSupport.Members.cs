@@ -20,6 +20,16 @@ namespace CityWorkFlow.Module
     /// </summary>
     public partial class WorkFlowSupport
     {
+        /// <summary>
+        /// Hands the case's step on to the next activity with one undertaker (316's and 178's patrol plans:
+        /// a plan's case handed to its patroller); the user, case, flow and activity given are the step's own.
+        /// "" when done, else the error.
+        /// </summary>
+        public static string CaseHandOver(string userID, string trueName, long ID0, string caseNo, int flowID, int activeID, string nextUserID, string option)
+        {
+            return WFCaseHandOver(ID0, nextUserID, 1, option);
+        }
+
         /// <summary>The user's name, "" for an unknown user.</summary>
         public static string GetUserNameByID(int userID)
         {

@@ -43,7 +43,7 @@ namespace MelveTec.EgovInterface.DataProvider
         {
             List<object> values = new List<object>();
             string where = Where(values);
-            int pageSize = Number(QueryFilterEnum.PageSize, 0);
+            int pageSize = Number(QueryFilterEnum.PageSize, Number(QueryFilterEnum.QueryWithLimitedNum, 0));
             int pageIndex = Number(QueryFilterEnum.PageIndex, 0);
             string order = "ID0";
             QueryFilter orderFilter = Find(QueryFilterEnum.OrderField);
@@ -115,6 +115,9 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.AbsoluteDoneStep: parts.Add("历史标志 = 1"); break;
                     case QueryFilterEnum.Supervised: parts.Add("督办ID > 0"); break;
                     case QueryFilterEnum.ExcludeBinded: parts.Add("(分组ID IS NULL OR 分组ID = 0)"); break;
+                    case QueryFilterEnum.QueryWithNoChild: parts.Add("(母流程入口ID0 IS NULL OR 母流程入口ID0 = 0)"); break;
+                    case QueryFilterEnum.FilterByNoDealTs: parts.Add("现状标志 = 1 AND (历史标志 IS NULL OR 历史标志 = 0)"); break;
+                    case QueryFilterEnum.QueryWithLimitedNum: break;
                     case QueryFilterEnum.CustomeQueryCondition: parts.Add("(" + f.CustomQueryCondition + ")"); break;
                     case QueryFilterEnum.PageSize:
                     case QueryFilterEnum.PageIndex:

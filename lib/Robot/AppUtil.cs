@@ -1,3 +1,4 @@
+using System.Configuration;
 using CityServer.LogManager;
 
 namespace Robot
@@ -10,6 +11,15 @@ namespace Robot
         public static void WriteLog(string message)
         {
             Logger.Append("Robot", "Robot", 0, "err", message, "");
+        }
+
+        /// <summary>
+        /// The address of the server whose OGCProxy/proxy.ashx forwards the outside web APIs' requests
+        /// (316's DingTalk and WeChat calls): the setting OGCProxyAddr; none, and they go direct.
+        /// </summary>
+        public static string GetOGCProxyAddr()
+        {
+            return ConfigurationManager.AppSettings["OGCProxyAddr"];
         }
     }
 }

@@ -10,6 +10,14 @@ namespace Robot
     /// </summary>
     public static class DatabaseHelperRef
     {
+        public static int ParameterExecuteNoQuery(this DatabaseHelper db, string sql, List<System.Data.Common.DbParameter> parameters, CommandType ct, ref string errMsg)
+        {
+            string err;
+            int result = db.ParameterExecuteNoQuery(sql, parameters, ct, out err);
+            errMsg = err;
+            return result;
+        }
+
         public static DataTable ExecuteDataTable(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
         {
             string err;

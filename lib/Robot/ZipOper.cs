@@ -24,5 +24,13 @@ namespace Robot
             new FastZip().CreateZip(zipPath, directory, true, null);
             return zipPath;
         }
+
+        /// <summary>
+        /// The zip file's bytes (316's feedback pictures, kept in the database).
+        /// </summary>
+        public byte[] GetZipToByte(string zipPath)
+        {
+            return File.ReadAllBytes(zipPath);
+        }
     }
 }

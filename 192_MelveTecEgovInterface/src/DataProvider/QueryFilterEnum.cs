@@ -61,7 +61,14 @@ public enum FieldEnum
     BoxStatus,
     BoxFinishTime,
     BusinessType,
-    Citys
+    Citys,
+    // The names of the mobile task list (316's MyFlowTask) for the same fields.
+    Name = CaseName,
+    TaskType = FlowName,
+    TaskRequset = ActiveName,
+    UserName = UnderTakenManName,
+    TaskTs = UnderTakenTime,
+    TaskRemind = ActiveLimit
 }
 
 public enum FiledDataSourceEnum
@@ -120,7 +127,14 @@ public enum QueryFilterEnum
     FilterTaskQueryMode = GeneralDoingStep,
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
-    FilterPageBeginIndex = PageIndex
+    FilterPageBeginIndex = PageIndex,
+    // The names the mobile task list (316's MyFlowTask) uses: a flow's steps, the user's own steps,
+    // steps outside sub-flows, steps not yet handled, at most a number of steps.
+    FilterByCaseTagWFlowId = FlowID,
+    UserIDFinishID = TransactorID,
+    QueryWithNoChild = 1000,
+    FilterByNoDealTs,
+    QueryWithLimitedNum
 }
 
 public enum QueryOperate

@@ -814,6 +814,8 @@ namespace MelveTec.WorkFlowDotNet {
         InToSubFlow = 5,
         OutFromSubFlow = -5,
         BackToAllocate = -2,
+        // A hand-over whose caller names no direction (316's hand-back to the previous step's activity).
+        Undefined = 3,
         // The names the case hand-over control and the flow manager use for the same directions.
         BACK = Back,
         LOCAL = Local,

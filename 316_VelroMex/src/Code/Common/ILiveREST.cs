@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using VelroMex.Code.Entity.Live;
 using VelroMex.Code.Module;

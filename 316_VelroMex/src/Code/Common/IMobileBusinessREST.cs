@@ -1,6 +1,7 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using System.Collections.Generic;
 using VelroMex.Code.Entity.FlowCase;
 using VelroMex.Code.Entity.FeedBack;

@@ -1,6 +1,7 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using VelroMex.Code.Entity.FlowCase;
 using VelroMex.Code.Entity.FeedBack;
 using VelroMex.Code.Entity;

@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.SessionState;
 using VelroMex.Code.Entity.Live;
 using Robot;
+using CityServer.Lawer;
 namespace VelroMex.Code.Common
 {
     public class LiveREST : ILiveREST

@@ -5,6 +5,7 @@ using System.Web;
 using System.ServiceModel.Web;
 using System.Data.SqlClient;
 using Robot;
+using CityServer.Lawer;
 using VelroMex.Code.Entity.MyPlan;
 using VelroMex.Code.Module;
 using VelroMex.Code.Entity;

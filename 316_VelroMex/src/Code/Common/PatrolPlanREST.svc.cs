@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.SessionState;
 using VelroMex.Code.Entity.PatrolPlan;
 using Robot;
+using CityServer.Lawer;
 namespace VelroMex.Code.Common
 {
     public class PatrolPlanREST : IPatrolPlanREST

@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using VelroMex.Code.Entity;
 using System.Collections.Generic;
 using System.Data;

@@ -5,6 +5,7 @@ using System.Data.OracleClient;
 using System.Data.Common;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using VelroMex.Code.Entity.Matrial;
 using TelnoDex;

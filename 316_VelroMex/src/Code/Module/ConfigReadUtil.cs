@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Robot;
+using CityServer.Lawer;
 
 namespace VelroMex.Code.Module
 {

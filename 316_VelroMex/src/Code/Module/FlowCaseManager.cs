@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using VelroMex.Code.Entity.FlowCase;
 using Robot;
+using CityServer.Lawer;
 
 namespace VelroMex.Code.Module
 {

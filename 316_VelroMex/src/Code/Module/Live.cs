@@ -2,6 +2,8 @@ using VelroMex.Code.Entity;
 using VelroMex.Code.Entity.Live;
 using System;
 using Robot;
+using CityServer.Lawer;
+using DbPara = Robot.DbPara;
 
 namespace VelroMex.Code.Module
 {

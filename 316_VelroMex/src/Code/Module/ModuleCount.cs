@@ -5,6 +5,7 @@ using System.Data.OracleClient;
 using VelroMex.Code.Entity.FlowCase;
 using VelroMex.Code.Entity.MyPlan;
 using Robot;
+using CityServer.Lawer;
 
 namespace VelroMex.Code.Module
 {

@@ -8,6 +8,7 @@ using VelroMex.Code.Helper.DataHelper;
 using VelroMex.Code.Helper.CommHelper;
 
 using Robot;
+using CityServer.Lawer;
 using System.Data.Common;
 
 namespace VelroMex.Code.Module

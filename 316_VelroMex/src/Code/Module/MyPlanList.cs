@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Configuration;
 using System.Data;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Web;
 using Robot;
+using CityServer.Lawer;
 
 namespace VelroMex.Code.Module
 {
@@ -20,7 +21,7 @@ namespace VelroMex.Code.Module
             // GetTaskNum always puts exactly one value in DataList, and that value is 0 on every
             // failure path, so callers can read DataList[0] without checking the result code
             // first.
-            ResultData<int> res = new Robot.ResultData<int>();
+            ResultData<int> res = new ResultData<int>();
             string errMsg = "";
             if (string.IsNullOrWhiteSpace(UserID))
             {
@@ -114,9 +115,9 @@ namespace VelroMex.Code.Module
         /// <param name="TaskID">任务ID</param>
         /// <param name="Index">设备索引</param>
         /// <returns></returns>
-        public Robot.ResultWithoutData ReportArrived(int TaskID,int Index)
+        public ResultWithoutData ReportArrived(int TaskID,int Index)
         {
-            Robot.ResultWithoutData rs = new Robot.ResultWithoutData();
+            ResultWithoutData rs = new ResultWithoutData();
             try
             {
                 // TaskID 0 is accepted; only negative values are rejected.

@@ -11,7 +11,7 @@ using MelveTec.WorkFlowDotNet;
 using MelveTec.EgovInterface.Runtime;
 using MelveTec.EgovInterface.DataProvider;
 using MelveTec.WorkFlowModel.Entity;
-using MelveTec.EgovInterface.SysObjects;
+using static MelveTec.EgovInterface.SysObjects;
 namespace VelroMex.Code.Module
 {
     /// <summary>

@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Robot;
+using CityServer.Lawer;
 using SyraTix;
 using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.Security;

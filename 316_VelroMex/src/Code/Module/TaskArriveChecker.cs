@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 using SyraTix;
 using System.Text.RegularExpressions;
 using MelveTec.WorkFlowDotNet.Utility;

@@ -25,7 +25,7 @@ namespace VelroMex.Code.Entity.Live
     /// <summary>
     /// 添加信息接口返回值
     /// </summary>
-    public class ResultInfoData : Robot.ResultWithoutData
+    public class ResultInfoData : CityServer.Lawer.ResultWithoutData
     {
         /// <summary>
         /// The stream name and jid returned after adding a live record, so the client can start

@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using VelroMex.Code.Entity.FlowCase;
 
 namespace VelroMex.Code.Module.Notification

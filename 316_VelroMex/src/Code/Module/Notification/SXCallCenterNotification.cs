@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using VelroMex.Code.Common;
 using VelroMex.Code.Entity.TastList;
 
