@@ -60,7 +60,7 @@ namespace VelroMex
             string err;
             string sql = "select top " + size + " ID, MSG, SENDER, RECEIVER, SENDTIME from CIV_CHAT_MSG where (RECEIVER = @key or SENDER = @key)"
                 + (before > 0 ? " and ID < @before" : "") + " order by ID desc";
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out err, DbParam.New("@key", key), DbParam.New("@before", before));
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out err, DbParam.New("key", key), DbParam.New("before", before));
             if (dt == null)
             {
                 result.ResultMessage = err;
@@ -87,7 +87,7 @@ namespace VelroMex
                 return "消息、发送人和接收人不能为空";
             string err;
             int n = DatabaseHelper.Instance.ExecuteNonQuery("insert into CIV_CHAT_MSG(MSG, SENDER, RECEIVER, SENDTIME) values(@msg, @sender, @receiver, @time)",
-                out err, DbParam.New("@msg", msg), DbParam.New("@sender", sender), DbParam.New("@receiver", receiver), DbParam.New("@time", DateTime.Now));
+                out err, DbParam.New("msg", msg), DbParam.New("sender", sender), DbParam.New("receiver", receiver), DbParam.New("time", DateTime.Now));
             return n > 0 ? "OK" : err;
         }
 
@@ -98,10 +98,10 @@ namespace VelroMex
                 return "用户名或时间不正确";
             string err;
             int n = DatabaseHelper.Instance.ExecuteNonQuery("update CIV_CHAT_USEROFFLINE set OFFLINETIME = @time where USERNAME = @user",
-                out err, DbParam.New("@time", time), DbParam.New("@user", userName));
+                out err, DbParam.New("time", time), DbParam.New("user", userName));
             if (n == 0 && string.IsNullOrEmpty(err))
                 n = DatabaseHelper.Instance.ExecuteNonQuery("insert into CIV_CHAT_USEROFFLINE(USERNAME, OFFLINETIME) values(@user, @time)",
-                    out err, DbParam.New("@time", time), DbParam.New("@user", userName));
+                    out err, DbParam.New("time", time), DbParam.New("user", userName));
             return n > 0 ? "OK" : err;
         }
     }

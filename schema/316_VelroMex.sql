@@ -1,0 +1,25 @@
+-- 316 VelroMex: the mobile live video records (LiveREST) and the chat room's messages and users' offline times (ThreePartREST's WebSocket jobs).
+CREATE TABLE LIVE_RECORD (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    用户ID int,
+    直播流 nvarchar(100),
+    位置 nvarchar(100),
+    预览图 nvarchar(500),
+    直播状态 int,
+    开播时间 nvarchar(30),
+    结束时间 nvarchar(30),
+    JID nvarchar(100)
+);
+
+CREATE TABLE CIV_CHAT_MSG (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MSG nvarchar(max),
+    SENDER nvarchar(100),
+    RECEIVER nvarchar(100),
+    SENDTIME datetime
+);
+
+CREATE TABLE CIV_CHAT_USEROFFLINE (
+    USERNAME nvarchar(100) PRIMARY KEY,
+    OFFLINETIME datetime
+);
