@@ -376,3 +376,11 @@ namespace VelroMex.Code.Helper.DataHelper { }
 namespace VelroMex.Code.Helper.CommHelper { }
 namespace VelroMex.Code.Entity.TastList { }
 namespace VelroMex.Code.Entity.DbSource { }
+// 060's usings.
+namespace SyraTix.BLL { }
+namespace VelroMex.BLL { }
+namespace VelroMex.Entity { }
+namespace CityWorkFlow.BLL { }
+namespace CityServer.OMS.BLL { }
+namespace CityServer.OMS.Entity { }
+namespace CityServer.MobileServer.Model { }

@@ -23,3 +23,13 @@ CREATE TABLE CIV_CHAT_USEROFFLINE (
     USERNAME nvarchar(100) PRIMARY KEY,
     OFFLINETIME datetime
 );
+
+-- The burst analysis's display fields (MobileBusinessREST's and 060's GetBurstDisplayFields).
+CREATE TABLE BURST_ANALYZE_DISPLAY_CONFIG (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    BurstType nvarchar(50),
+    FeatureMetaTypeName nvarchar(100),
+    LayerName nvarchar(100),
+    DisplayFields nvarchar(1000),
+    MobileDisplayFields nvarchar(1000)
+);

@@ -17,6 +17,9 @@ using CityWorkFlow.BLL;
 using CityWorkFlow.Entity;
 using CityServer.OMS.BLL;
 using CityServer.OMS.Entity;
+using CityServer.Lawer;
+// The burst analysis's display fields are 316's (the same members; 060's copy, Model/BurstDisplayFieldConfig.cs, stays out).
+using BurstDisplayFieldConfig = VelroMex.Code.Module.BurstDisplayFieldConfig;
 
 namespace CityServer.MobileServer
 {

@@ -1,0 +1,41 @@
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 060's mobile server (rest/services/mobileserver.svc): the burst analysis's display fields and the
+    /// WeChat login's refusal of an app with no settings.
+    /// </summary>
+    [TestFixture]
+    public class MobileServerTests
+    {
+        private const string Service = "/rest/services/mobileserver.svc/";
+
+        [Test]
+        public void BurstDisplayFieldsByType()
+        {
+            WorkflowData.Execute("DELETE FROM BURST_ANALYZE_DISPLAY_CONFIG WHERE LayerName = N'阀门060'");
+            WorkflowData.Execute("INSERT INTO BURST_ANALYZE_DISPLAY_CONFIG (BurstType, FeatureMetaTypeName, LayerName, DisplayFields, MobileDisplayFields) VALUES (N'燃气爆管分析', N'阀门', N'阀门060', N'编号|口径', N'编号')");
+            JObject gas = JObject.Parse(Site.Get(Service + "BurstAnalyze/GAS/BurstDisplayFields"));
+            Assert.That((int)gas["ResultCode"], Is.EqualTo(200));
+            Assert.That(gas["DataList"].ToString(), Does.Contain("阀门060").And.Contain("编号|口径"));
+            JObject pipe = JObject.Parse(Site.Get(Service + "BurstAnalyze/pipe/BurstDisplayFields"));
+            Assert.That(pipe["DataList"].ToString(), Does.Not.Contain("阀门060"));
+            // The same job on 316's mobile business service.
+            Assert.That(Site.Get("/VelroMex.Code.Common/MobileBusinessREST.svc/BurstAnalyze/gas/BurstDisplayFields"), Does.Contain("阀门060"));
+
+            JObject other = JObject.Parse(Site.Get(Service + "BurstAnalyze/water/BurstDisplayFields"));
+            Assert.That((int)other["ResultCode"], Is.EqualTo(-100));
+            Assert.That((string)other["ResultMessage"], Does.Contain("未知类型"));
+        }
+
+        [Test]
+        public void WeChatLoginRefusesAnAppWithoutSettings()
+        {
+            JObject answer = JObject.Parse(Site.Get(Service + "WX/GetWXUserUserBean?code=c1&appName=" + System.Uri.EscapeDataString("无此应用060")));
+            Assert.That((int)answer["ResultCode"], Is.EqualTo(-100));
+            Assert.That((string)answer["ResultMessage"], Does.Contain("请先配置无此应用060微应用"));
+        }
+    }
+}
