@@ -7,6 +7,7 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Text;
+using System.Data.OracleClient;
 using CityServer.Lawer;
 using CityServer.OMS.InfoExchange.supportClasses;
 using Newtonsoft.Json;
