@@ -384,3 +384,5 @@ namespace CityWorkFlow.BLL { }
 namespace CityServer.OMS.BLL { }
 namespace CityServer.OMS.Entity { }
 namespace CityServer.MobileServer.Model { }
+// 007's usings.
+namespace CityServer.CaseCenter.Model.ViewModel { }

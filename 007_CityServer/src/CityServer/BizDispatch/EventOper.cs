@@ -1,4 +1,5 @@
 using System;
+using Robot;
 using Newtonsoft.Json;
 using System.Data;
 using System.Collections.Generic;

@@ -1,10 +1,12 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Robot;
-using TaldaLor.BizDispatch.DAL;
-using TaldaLor.BizDispatch.Model;
-using TaldaLor.CaseCenter;
-using TaldaLor.Lawer;
+// The classes these name stand under CityServer.* (the service's contract, its models and DAL, the case centre, the Lawer).
+using CityServer.BizDispatch;
+using CityServer.BizDispatch.DAL;
+using CityServer.BizDispatch.Model;
+using CityServer.CaseCenter;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
