@@ -8,6 +8,9 @@ using System.ServiceModel.Web;
 using CityServer.Lawer;
 using CityServer.DataTypes;
 using CityServer.PatrolServer.supportClasses;
+// The station statistics' items are 007's (patrol mileage against the pipes, and arrivals, feedbacks and coverage by station).
+using MileItem = CityServer.BizDispatch.MileItem;
+using TaskItem = CityServer.BizDispatch.TaskItem;
 using System.Xml.Serialization;
 using System.Data.OleDb;
 using NPOI.SS.UserModel;

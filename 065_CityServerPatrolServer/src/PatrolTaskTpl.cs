@@ -83,7 +83,7 @@ namespace CityServer.PatrolServer
                     // 改标题样式
                     ICellStyle cellStyleTitle = workbook.CreateCellStyle() as HSSFCellStyle;
                     IFont font = workbook.CreateFont() as HSSFFont;
-                    font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                    font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                     cellStyleTitle.SetFont(font);
                     // Title cells are bold and text-formatted.
                     cellStyleTitle.DataFormat = (short)NPOI.SS.UserModel.BuiltinFormats.GetBuiltinFormat("text");
