@@ -386,3 +386,11 @@ namespace CityServer.OMS.Entity { }
 namespace CityServer.MobileServer.Model { }
 // 007's usings.
 namespace CityServer.CaseCenter.Model.ViewModel { }
+// 064's usings.
+namespace CityWorkFlow.CITY { }
+namespace CityWorkFlow.CITY.Businessbase { }
+namespace CityWorkFlow.CITY.Interface { }
+namespace CityServer.Utility { }
+namespace CityWorkFlow.TaskControl { }
+namespace CityWorkFlow.TaskControl.Mode { }
+namespace CityServer.OMS.Manager { }

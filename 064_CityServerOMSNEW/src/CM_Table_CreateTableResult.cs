@@ -8,6 +8,6 @@ namespace CityServer.OMSNew
     /// </summary>
     public class CM_Table_CreateTableResult:BaseResult
     {
-        public REST.Table tableInfo;
+        public CityServer.OMS.CaseManager.Table tableInfo;
     }
 }

@@ -15,6 +15,7 @@ using CityServer.OMSNEW.WorkFlow;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using EncryptHelper = CityServer.Lawer.EncryptHelper;
 
 namespace CityServer.OMSNew
 {
@@ -859,8 +860,8 @@ namespace CityServer.OMSNew
                         return;
                     }
                 }
-                int iCount1 = DataBaseHelper.ExecuteNonQuery("update 设备关系配置表 set 设备名称='" + Name + "',父设备名称='" + parentName + "' where ID='" + ID + "' ", out errMsg);
-                if (iCount1 < 1 || errMsg != "")
+                int iCount2 = DataBaseHelper.ExecuteNonQuery("update 设备关系配置表 set 设备名称='" + Name + "',父设备名称='" + parentName + "' where ID='" + ID + "' ", out errMsg);
+                if (iCount2 < 1 || errMsg != "")
                 {
                     errMsg = "更新错误:" + errMsg;
                     statusCode = "Update1001";
@@ -995,7 +996,7 @@ namespace CityServer.OMSNew
             list2.OpenComplexPwdLogin = 0;
             list2.UserPasswordSolution = 0;
             list2.SimplePasswordLogin = "";
-            if (TokenManager.IsOpenComplexPwdLogin())
+            if (TokenManager.NeedComplexPassword())
             {
                 list2.OpenComplexPwdLogin = 1;
             }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using CityServer.Lawer;
-using REST;
+// using REST; (no part declares a namespace REST; Table is the case manager's, imported below)
 using CityServer.OMS.CaseManager;
 
 namespace CityServer.OMSNew.CaseManager
