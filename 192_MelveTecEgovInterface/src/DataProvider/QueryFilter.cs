@@ -37,7 +37,7 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.DoingCase:
                 case QueryFilterEnum.CaseBoxNewFlag:
                 case QueryFilterEnum.CaseBoxDoneFlag:
-                case QueryFilterEnum.IsFinished:
+                case QueryFilterEnum.FilterByNoDealTs:
                 case QueryFilterEnum.HasHandOverAthourity:
                     break;
                 default:

@@ -62,6 +62,13 @@ public enum FieldEnum
     BoxFinishTime,
     BusinessType,
     Citys,
+    // The names of the mobile task list (316's MyFlowTask) for the same fields.
+    Name = CaseName,
+    TaskType = FlowName,
+    TaskRequset = ActiveName,
+    UserName = UnderTakenManName,
+    TaskTs = UnderTakenTime,
+    TaskRemind = ActiveLimit,
     // The names 259's mobile plug-in uses for its own tasks: the case's opinion and the step's begin; the
     // flow's system (FLOWCTRLTBL.所属系统) and the case's reported position (EVENTINFO.PATROLPOSITION).
     CaseOption = Opinion,
@@ -127,13 +134,20 @@ public enum QueryFilterEnum
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
     FilterPageBeginIndex = PageIndex,
-    // The names 259's mobile plug-in uses for its own tasks: the flow, the user's steps, the most listed;
-    // the current steps of cases not archived, and those that are no co-worker's (会办标志 0), which may be handed on.
+    // The names the mobile task list (316's MyFlowTask) uses: a flow's steps, the user's own steps,
+    // steps outside sub-flows, steps not yet handled, at most a number of steps.
+    FilterByCaseTagWFlowId = FlowID,
+    UserIDFinishID = TransactorID,
+    QueryWithNoChild = 1000,
+    FilterByNoDealTs,
+    QueryWithLimitedNum,
+    // The names 259's mobile plug-in uses for its own tasks: the flow, the user's steps, the most listed, the
+    // steps not yet handled (316's FilterByNoDealTs); and those that are no co-worker's (会办标志 0), which may be handed on.
     FlowId = FlowID,
     UserHaveGroup = TransactorID,
     MaxNumber = PageSize,
-    IsFinished = 100,
-    HasHandOverAthourity = 101
+    IsFinished = FilterByNoDealTs,
+    HasHandOverAthourity = 1010
 }
 
 public enum QueryOperate
