@@ -1,7 +1,7 @@
 #!/bin/bash
 # The back end's one entry point.
 #   ./run.sh start   build if needed, start the SQL Server stand-in on a fresh database (schema/*.sql)
-#                    and the GIS server stand-in (stubs/GisServer), then serve http://127.0.0.1:8117/CityInterface
+#                    the GIS server stand-in (stubs/GisServer) and the MongoDB stand-in (stubs/MongoDB), then serve http://127.0.0.1:8117/CityInterface
 #   ./run.sh stop    stop what start started
 #   ./run.sh test    build, start, run the tests, stop; exits non-zero on any failure
 set -u
@@ -12,6 +12,7 @@ FASTCGI_PORT=9000
 SQLSERVER_PORT=1433
 SQLSERVER="$ROOT/stubs/SqlServer"
 GISSERVER="$ROOT/stubs/GisServer"
+MONGODB="$ROOT/stubs/MongoDB"
 export MONO_IOMAP=all
 # The program runs from a shadow copy: the native stand-ins it maps (CityInterface.dll.config) are found in web/bin through this.
 export LD_LIBRARY_PATH="$ROOT/web/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
@@ -29,7 +30,7 @@ missing() {
 
 build() {
     if [ ! -f "$ROOT/web/bin/CityInterface.dll" ] || \
-       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o -path "$GISSERVER" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
+       [ -n "$(find "$ROOT" -path "$ROOT/web/bin" -prune -o -path "$ROOT/tests" -prune -o -path "$SQLSERVER" -prune -o -path "$GISSERVER" -prune -o -path "$MONGODB" -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$ROOT/web/bin/CityInterface.dll" -print -quit)" ]; then
         dotnet build "$ROOT/CityInterface.csproj" -nologo -v q || return 1
     fi
     # The kernel32 stand-in (stubs/Kernel32) beside the program, where CityInterface.dll.config maps it.
@@ -47,6 +48,10 @@ build() {
     if [ ! -f "$GISSERVER/bin/GisServer.dll" ] || \
        [ -n "$(find "$GISSERVER" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$GISSERVER/bin/GisServer.dll" -print -quit)" ]; then
         dotnet build "$GISSERVER/GisServer.csproj" -nologo -v q -o "$GISSERVER/bin" || return 1
+    fi
+    if [ ! -f "$MONGODB/bin/MongoDBServer.dll" ] || \
+       [ -n "$(find "$MONGODB" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$MONGODB/bin/MongoDBServer.dll" -print -quit)" ]; then
+        dotnet build "$MONGODB/MongoDB.csproj" -nologo -v q -o "$MONGODB/bin" || return 1
     fi
 }
 
@@ -103,6 +108,25 @@ start_redis() {
     return 1
 }
 
+# The MongoDB stand-in (the file server that the data dictionary's 文件服务器地址 names, the mongodb connection of
+# ConnectionString.xml) on 127.0.0.1 at the port that connection names, its documents in run/mongodb, empty at each start.
+start_mongodb() {
+    local port
+    port="$(grep -o 'dbType="mongodb"[^>]*>mongodb://127\.0\.0\.1:[0-9]*' "$ROOT/ConfCenter/default/ConnectionString.xml" | grep -o '[0-9]*$' | head -1)"
+    [ -z "$port" ] && return 0
+    rm -rf "$RUN/mongodb"
+    nohup dotnet "$MONGODB/bin/MongoDBServer.dll" --port "$port" --data "$RUN/mongodb" > "$RUN/mongodb.log" 2>&1 &
+    echo $! > "$RUN/mongodb.pid"
+    for i in $(seq 1 30); do
+        grep -q "listening on" "$RUN/mongodb.log" && return 0
+        kill -0 "$(cat "$RUN/mongodb.pid")" 2>/dev/null || break
+        sleep 1
+    done
+    echo "the MongoDB stand-in did not start; see $RUN/mongodb.log" >&2
+    cat "$RUN/mongodb.log" >&2
+    return 1
+}
+
 start() {
     missing || return 1
     build || return 1
@@ -110,10 +134,13 @@ start() {
     # The Lawer's folders of files to download and uploaded files (EnvironmentTool.OutFilesDownloadPath, OutFilesUploadPath), which
     # the older services' plug-ins write into as they are deployed.
     mkdir -p "$ROOT/BufFile/OutFiles/DownLoadFiles" "$ROOT/BufFile/OutFiles/UpLoadFiles"
+    # The solution's folder of kept files (CityTemp/<solution>, ConfCenter/app.xml), which 062's transfer to MongoDB moves with the uploads.
+    mkdir -p "$ROOT/CityTemp/$(sed -n 's#.*<solutionname>\(.*\)</solutionname>.*#\1#p' "$ROOT/ConfCenter/app.xml")"
     stop >/dev/null 2>&1
     start_sqlserver || return 1
     start_gisserver || return 1
     start_redis || return 1
+    start_mongodb || return 1
     # The Oracle databases of the Oracle stand-in (stubs/Oci), for the program and the tests: each data source's file in run/oracle,
     # made afresh at each start from schema/oracle.
     rm -rf "$RUN/oracle"
@@ -154,7 +181,8 @@ stop() {
     [ -f "$RUN/sqlserver.pid" ] && kill "$(cat "$RUN/sqlserver.pid")" 2>/dev/null
     [ -f "$RUN/gisserver.pid" ] && kill "$(cat "$RUN/gisserver.pid")" 2>/dev/null
     [ -f "$RUN/redis.pid" ] && kill "$(cat "$RUN/redis.pid")" 2>/dev/null
-    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid" "$RUN/redis.pid"
+    [ -f "$RUN/mongodb.pid" ] && kill "$(cat "$RUN/mongodb.pid")" 2>/dev/null
+    rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/sqlserver.pid" "$RUN/gisserver.pid" "$RUN/redis.pid" "$RUN/mongodb.pid"
     echo "stopped"
 }
 

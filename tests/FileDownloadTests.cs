@@ -15,9 +15,56 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
+    /// The MongoDB file server that the data dictionary names (通用配置/文件服务器地址): the stand-in at the
+    /// filecenter connection of ConfCenter/default/ConnectionString.xml. 022's file center reads it once, at the
+    /// program's first file job: FirstConversion names it and makes that job before all tests, then takes the
+    /// node out again; the OMS's MongoDB jobs read the node at each call, so their tests name it themselves.
+    /// </summary>
+    public static class MongoFileServer
+    {
+        private const int Settings = 2500, Node = 2501;
+
+        public static string Url
+        {
+            get
+            {
+                string file = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default", "ConnectionString.xml");
+                return System.Xml.Linq.XDocument.Load(file).Root.Element("filecenter").Value;
+            }
+        }
+
+        public static void Name()
+        {
+            Forget();
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (@p0, -1, N'通用配置', '')", Settings);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (@p0, @p1, N'文件服务器地址', @p2)", Node, Settings, Url);
+        }
+
+        public static void Forget()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (@p0, @p1)", Settings, Node);
+        }
+
+        /// <summary>The program's first file job made while the dictionary names the file server.</summary>
+        public static void BindFileCenter()
+        {
+            Name();
+            try
+            {
+                Site.Get("/rest/services/filedownload.svc/getFilesList?pageNum=1&pageSize=1");
+            }
+            finally
+            {
+                Forget();
+            }
+        }
+    }
+
+    /// <summary>
     /// 022_CityServerFileDownload at rest/services/filedownload.svc: files put into the file center
-    /// (no MongoDB is configured, so the local folders), fetched, previewed, listed and deleted; the
-    /// file manager's tree (FILECONTENT) for users with tokens; 021's Excel export.
+    /// (the MongoDB file server, MongoFileServer; the local folders for a file kept only there),
+    /// fetched, previewed, listed and deleted; the file manager's tree (FILECONTENT) for users with
+    /// tokens; 021's Excel export.
     /// </summary>
     [TestFixture]
     public class FileDownloadTests
@@ -154,8 +201,9 @@ namespace CityInterface.Tests
         [Test]
         public void FolderListsItsFilesAndFoldersAndAMissingFolderIsRefused()
         {
-            Post("/uploadBigFile/" + run + "/list/a.txt", Encoding.ASCII.GetBytes("a"));
-            Post("/uploadBigFile/" + run + "/list/sub/b.txt", Encoding.ASCII.GetBytes("b"));
+            // The folders are the local ones: the files are kept only there (onlyFile), not in the file server.
+            Multipart("/uploadFile/" + run + "/list/a.txt?onlyFile=true", "a.txt", Encoding.ASCII.GetBytes("a"));
+            Multipart("/uploadFile/" + run + "/list/sub/b.txt?onlyFile=true", "b.txt", Encoding.ASCII.GetBytes("b"));
             JObject folder = JObject.Parse(Text("/openFolder/" + run + "/list"));
             Assert.That(folder["files"].Select(f => (string)f), Is.EqualTo(new[] { "\\" + run + "\\list\\a.txt" }));
             Assert.That(folder["folders"].Select(f => (string)f), Is.EqualTo(new[] { "\\" + run + "\\list\\sub" }));
@@ -214,10 +262,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void MongoFileListsAreRefusedWithoutAFileServerAndBadTimesBeforeThat()
+        public void FilesKeptInTheFileServerAreListedByFolderAndBadTimesAreRefused()
         {
-            JObject reply = JObject.Parse(Text("/getFilesList?folderFullName=/a&pageNum=1&pageSize=10"));
-            Assert.That((string)reply["say"]["errMsg"], Is.EqualTo("未配置MongoDB文件服务器"));
+            Post("/uploadBigFile/" + run + "/mongo/a.txt", Encoding.ASCII.GetBytes("in GridFS"));
+            Assert.That(File.Exists(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "BufFile", "OutFiles", "UpLoadFiles", run, "mongo", "a.txt")), Is.False);
+            JObject reply = JObject.Parse(Text("/getFilesList?folderFullName=/" + run + "/mongo&pageNum=1&pageSize=10"));
+            Assert.That(reply["getMe"].Select(f => (string)f["fileFullName"] + ":" + (long)f["length"]), Is.EqualTo(new[] { "\\" + run + "\\mongo\\a.txt:9" }));
+            JToken tree = JObject.Parse(Text("/GetFilesFoldersTree"))["getMe"].Single(f => (string)f["folderName"] == run);
+            Assert.That(tree["children"].Select(f => (string)f["folderFullName"] + ":" + (int)f["fileCount"]), Does.Contain("\\" + run + "\\mongo:1"));
             JObject badTime = JObject.Parse(Text("/FilesOverView?timeFrom=yesterday"));
             Assert.That((string)badTime["say"]["errMsg"], Is.EqualTo("时间格式无效"));
         }

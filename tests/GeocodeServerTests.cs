@@ -14,7 +14,8 @@ namespace CityInterface.Tests
     /// (ConfCenter\default\trans_params.json: WGS84, central meridian 114, no shift).
     /// GetLocline reads the location lines of the GIS server's map (tests/GisMaps/sample.json); the oracle search is not tested here.
     /// </summary>
-    /// <summary>What the program reads once (on its first coordinate conversion; the mobile settings), put in before all tests.</summary>
+    /// <summary>What the program reads once (on its first coordinate conversion; the mobile settings; the file center's
+    /// MongoDB file server, on its first file job), put in before all tests.</summary>
     [SetUpFixture]
     public class FirstConversion
     {
@@ -23,6 +24,7 @@ namespace CityInterface.Tests
         {
             GeocodeServerTests.HandheldParameters();
             MobileSettings.Ensure();
+            MongoFileServer.BindFileCenter();
         }
     }
 

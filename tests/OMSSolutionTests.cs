@@ -124,8 +124,9 @@ namespace CityInterface.Tests
                 Q("S_EditMongoDBConnString?oldName=omsmongo&name=omsmongo&ip=127.0.0.1&port=27999&dbName=files2&type=replica&userName=u&password=p&replicaSet=rs0&keyID=");
                 var listed = Q("S_GetMongoDBConnString?publicKey=")["root"].Single(c => (string)c["name"] == "omsmongo");
                 Assert.That(new[] { (string)listed["port"], (string)listed["dbName"], (string)listed["type"], (string)listed["replicaSet"], (string)listed["password"] }, Is.EqualTo(new[] { "27999", "files2", "replica", "rs0", "*" }));
-                // No MongoDB server runs here: the ping finds none.
+                // No MongoDB server runs at that port: the ping finds none; it finds the stand-in at the shipped file server's.
                 Assert.That((bool)Q("S_MongoDBConnectionTest?name=omsmongo")["success"], Is.False);
+                Assert.That((string)Q("S_MongoDBConnectionTest?name=filecenter")["message"], Is.EqualTo("连接成功"));
             });
         }
 
@@ -362,24 +363,33 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void StoredFilesAreCountedAndTheirTransferNeedsMongoDB()
+        public void StoredFilesAreCountedAndMovedIntoTheFileServerTheDictionaryNames()
         {
             string folder = Path.Combine(Root, "BufFile", "OutFiles", "UpLoadFiles", "omstest");
             int before = int.Parse((string)Q("S_GetTFCountFromLocal")["message"]);
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "moved");
             try
             {
                 Assert.That(int.Parse((string)Q("S_GetTFCountFromLocal")["message"]), Is.EqualTo(before + 1));
-                // The data dictionary names no MongoDB file server here.
                 Assert.That((string)Q("S_GetTFCountFromMongo")["message"], Is.EqualTo("未配置MongoDB文件服务器"));
                 Assert.That((string)Q("S_TransferFilesToMongoDB?localTransFilesCount=1")["message"], Is.EqualTo("未配置MongoDB文件服务器"));
+                Assert.That(File.Exists(Path.Combine(folder, "a.txt")), Is.True);
+
+                MongoFileServer.Name();
+                int stored = int.Parse((string)Q("S_GetTFCountFromMongo")["message"]);
+                Assert.That((string)Q("S_TransferFilesToMongoDB?localTransFilesCount=" + (before + 1))["message"], Is.EqualTo("转储完成"));
+                Assert.That(int.Parse((string)Q("S_GetTFCountFromMongo")["message"]), Is.EqualTo(stored + before + 1));
+                Assert.That(int.Parse((string)Q("S_GetTFCountFromLocal")["message"]), Is.EqualTo(0));
+                Assert.That(Site.Get("/rest/services/filedownload.svc/download/omstest/a.txt"), Is.EqualTo("moved"));
+                Assert.That((string)Q("S_GetTransferLog")["message"], Does.Contain("本地文件" + (before + 1) + "个"));
                 Assert.That((bool)Q("S_DeleteTransferLogInfo")["success"], Is.True);
                 Assert.That((string)Q("S_GetTransferLog")["message"], Is.Empty);
             }
             finally
             {
-                Directory.Delete(folder, true);
+                MongoFileServer.Forget();
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
     }

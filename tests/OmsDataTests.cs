@@ -132,8 +132,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheMongoDictionaryNeedsTheFileServerTheDictionaryNames()
+        public void TheMongoDictionaryIsKeptInTheFileServerTheDictionaryNames()
         {
+            MongoFileServer.Name();
+            try
+            {
+                Ok(Get("D_InitMongoDBDataDictionary"));
+                Assert.That(Get("D_GetMongoDBDataDictionaryList")["root"].Select(d => (string)d["Key"]).Take(2), Is.EqualTo(new[] { "PointRadius", "PolylineRadius" }));
+                Assert.That((string)Get("D_AddMongoDBDataDictionary?description=d&label=l&key=mdk&value=v")["message"], Is.EqualTo("14"));
+                Refused(Get("D_AddMongoDBDataDictionary?description=d&label=l&key=mdk&value=v"), "已经存在");
+                Ok(Get("D_EditMongoDBDataDictionary?id=14&description=d2&label=l2&key=mdk&value=v2"));
+                Refused(Get("D_EditMongoDBDataDictionary?id=14&description=d&label=l&key=PointRadius&value=v"), "已经存在");
+                Assert.That((string)Get("D_GetMongoDBDataDictionary?key=mdk")["root"]["Value"], Is.EqualTo("v2"));
+                Ok(Get("D_DeleteMongoDBDataDictionary?key=mdk"));
+                Refused(Get("D_DeleteMongoDBDataDictionary?key=mdk"), "不存在");
+            }
+            finally
+            {
+                MongoFileServer.Forget();
+            }
             WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'文件服务器地址'");
             foreach (string operation in new[] { "D_GetMongoDBDataDictionaryList", "D_GetMongoDBDataDictionary?key=PointRadius", "D_AddMongoDBDataDictionary?description=d&label=l&key=k&value=v",
                                                  "D_EditMongoDBDataDictionary?id=1&description=d&label=l&key=k&value=v", "D_DeleteMongoDBDataDictionary?key=k", "D_InitMongoDBDataDictionary" })
