@@ -49,6 +49,10 @@ class Commands
         {
             return new BsonDocument { { "ok", 0.0 }, { "errmsg", e.Message }, { "code", e.Code }, { "codeName", e.CodeName } };
         }
+        catch (Exception e) when (e is InvalidCastException || e is KeyNotFoundException || e is FormatException || e is IOException)
+        {
+            return new BsonDocument { { "ok", 0.0 }, { "errmsg", name + ": " + e.Message }, { "code", 8 }, { "codeName", "UnknownError" } };
+        }
     }
 
     BsonDocument Dispatch(string name, BsonDocument command, string database, int connection)
