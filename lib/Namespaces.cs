@@ -388,3 +388,49 @@ namespace CityServer.Lawer.proxy { }
 namespace CityWorkFlow.workflow.taskhandler { }
 namespace Peldavia.Security.Core.UIHandler { }
 namespace TelnoDex.Excel { }
+// Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
+namespace MelveTec.EgovGlobalization { }
+namespace MelveTec.EgovInterface.Model { }
+namespace MelveTec.EgovLawerController { }
+namespace MelveTec.WorkFlowDotNet.Flow { }
+namespace Peldavia.UGCMap { }
+// 259's imports of 104's sub-namespaces, which no part declares.
+namespace DatabaseDAL.DatabaseObjectType { }
+namespace DatabaseDAL.DatabaseCommand { }
+// 316's usings.
+namespace MelveTec.Base.Entity { }
+namespace MelveTec.Base.Support { }
+namespace MelveTec.Base.Application { }
+namespace MelveTec.Base.Security.Login { }
+namespace MelveTec.Base.Security.Entity { }
+namespace MelveTec.Base.CommonWrapper { }
+namespace MelveTec.Base.PortalXTHD { }
+namespace MelveTec.Base.Exceptions { }
+namespace MelveTec.Base.Config { }
+namespace MelveTec.Base.Base.Common { }
+namespace MelveTec.Base.Platform.Module.Message { }
+namespace SyraTix.CommonManage { }
+namespace SyraTix.Utils { }
+namespace Peldavia.MapGISCitySvr.Lawer.Security { }
+namespace VelroMex.Code.Helper.DataHelper { }
+namespace VelroMex.Code.Helper.CommHelper { }
+namespace VelroMex.Code.Entity.TastList { }
+namespace VelroMex.Code.Entity.DbSource { }
+// 060's usings.
+namespace SyraTix.BLL { }
+namespace VelroMex.BLL { }
+namespace VelroMex.Entity { }
+namespace CityWorkFlow.BLL { }
+namespace CityServer.OMS.BLL { }
+namespace CityServer.OMS.Entity { }
+namespace CityServer.MobileServer.Model { }
+// 007's usings.
+namespace CityServer.CaseCenter.Model.ViewModel { }
+// 064's usings.
+namespace CityWorkFlow.CITY { }
+namespace CityWorkFlow.CITY.Businessbase { }
+namespace CityWorkFlow.CITY.Interface { }
+namespace CityServer.Utility { }
+namespace CityWorkFlow.TaskControl { }
+namespace CityWorkFlow.TaskControl.Mode { }
+namespace CityServer.OMS.Manager { }

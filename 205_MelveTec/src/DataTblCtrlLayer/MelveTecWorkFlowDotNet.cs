@@ -814,6 +814,8 @@ namespace MelveTec.WorkFlowDotNet {
         InToSubFlow = 5,
         OutFromSubFlow = -5,
         BackToAllocate = -2,
+        // A hand-over whose caller names no direction (316's hand-back to the previous step's activity).
+        Undefined = 3,
         // The names the case hand-over control and the flow manager use for the same directions.
         BACK = Back,
         LOCAL = Local,
@@ -839,6 +841,9 @@ namespace MelveTec.WorkFlowDotNet {
         通常移交 = Forward,
         前向移交 = Forward,
         拒绝返回 = Back,
+        // The names 259's mobile plug-in uses: a hand-over to the next step, a case sent back.
+        Approve = Forward,
+        Revert = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,
