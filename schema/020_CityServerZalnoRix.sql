@@ -62,15 +62,3 @@ CREATE TABLE [事件短信发送记录表] (
     [短信发送时间] nvarchar(50),
     [短信发送状态] int
 );
-
--- 302's links between events (a child event and the parent it was raised from, FlowConfigOper), which the
--- event box that 020 lists through 302's EventManageOper counts for each event.
-CREATE TABLE [工单事件关联表] (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    [父事件名称] nvarchar(50),
-    [父事件编号] nvarchar(50),
-    [父事件主表] nvarchar(50),
-    [子事件名称] nvarchar(50),
-    [子事件编号] nvarchar(50),
-    [子事件主表] nvarchar(50)
-);

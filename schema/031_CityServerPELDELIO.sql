@@ -24,12 +24,3 @@ CREATE TABLE [巡检维修养护工单表] (
     [处理人员] nvarchar(100),
     [耗材] nvarchar(200)
 );
-
--- The cases a user follows, which the case overview marks (关注) for a user; the parts that follow cases
--- (025, 310) make the table in this form when it is missing.
-CREATE TABLE [工单用户关注表] (
-    [ID] bigint IDENTITY(1,1) PRIMARY KEY,
-    [用户ID] int NULL,
-    [流程名称] varchar(200) NULL,
-    [工单编号] varchar(200) NULL
-);

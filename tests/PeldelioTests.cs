@@ -24,10 +24,16 @@ namespace CityInterface.Tests
             return Uri.EscapeDataString(value);
         }
 
+        private bool madeFollows;
+
         [OneTimeSetUp]
         public void Configuration()
         {
             RemoveConfiguration();
+            // The cases users follow, which the overview marks: a table 062's case manager upgrade makes (CaseManager/Initialization.cs).
+            madeFollows = Scalar("SELECT OBJECT_ID('工单用户关注表')") == DBNull.Value;
+            if (madeFollows)
+                Execute("CREATE TABLE [工单用户关注表] ([ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY, [用户ID] int NULL, [流程名称] varchar(200) NULL, [工单编号] varchar(200) NULL)");
             EnsureUsers();
             Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'PD', N'测试', 0, 1, @p2)", FlowId, Flow, DateTime.Now.Year);
             string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
@@ -48,6 +54,8 @@ namespace CityInterface.Tests
         [OneTimeTearDown]
         public void RemoveConfiguration()
         {
+            if (madeFollows)
+                Execute("DROP TABLE IF EXISTS [工单用户关注表]");
             Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM LANDFLOWGLOB WHERE 流程ID = @p0", FlowId);
             Execute("DELETE FROM 工单流程状态表 WHERE 事件名称 = @p0; DELETE FROM " + EventTable + " WHERE 事件名称 = @p0", EventName);
             Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", EventTable);

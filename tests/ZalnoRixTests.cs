@@ -196,6 +196,8 @@ namespace CityInterface.Tests
             RemoveSettings();
             Execute("DROP TABLE IF EXISTS " + table);
             Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报时间 datetime, 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            // The job reads every event type that starts no flow: others' types are set aside while it runs.
+            Execute("UPDATE 工单事件配置表 SET 是否发起 = -20 WHERE 是否发起 = 0");
             Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否发起) VALUES (N'ZR短信事件', N'ZR短信', @p0, 0)", table);
             Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 上报人名称, 上报时间, 是否删除) VALUES ('ZR-E1', N'ZR短信事件', N'待处理', N'上报甲', @p0, 0), ('ZR-E2', N'ZR短信事件', N'处理中', N'上报乙', @p0, 0)",
                 new DateTime(2031, 1, 2, 8, 0, 0));
@@ -220,6 +222,7 @@ namespace CityInterface.Tests
             {
                 RemoveSettings();
                 Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", table);
+                Execute("UPDATE 工单事件配置表 SET 是否发起 = 0 WHERE 是否发起 = -20");
                 Execute("DROP TABLE IF EXISTS " + table);
             }
         }
@@ -258,6 +261,24 @@ namespace CityInterface.Tests
         }
 
         private static void EventBox()
+        {
+            // The links between events, which the box counts for each event: a table 062's case manager upgrade makes (CaseManager/Initialization.cs).
+            bool madeLinks = Scalar("SELECT OBJECT_ID('工单事件关联表')") == DBNull.Value;
+            if (madeLinks)
+                Execute("CREATE TABLE [工单事件关联表] ([ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY, [父事件名称] varchar(50) NULL, [父事件编号] varchar(50) NULL, [父事件主表] varchar(50) NULL, " +
+                    "[子事件名称] varchar(50) NULL, [子事件编号] varchar(50) NULL, [子事件主表] varchar(50) NULL)");
+            try
+            {
+                Box();
+            }
+            finally
+            {
+                if (madeLinks)
+                    Execute("DROP TABLE IF EXISTS [工单事件关联表]");
+            }
+        }
+
+        private static void Box()
         {
             string filter = "&userID=" + UserA + "&businessType=" + Q(BizType) + "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=";
             string box = "EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc" + filter + "&area=&sysType=" + Q("业务系统") + "&timeType=";
