@@ -4,7 +4,7 @@ using System.IO;
 using System.ServiceModel;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 
 namespace Peldavia.MapGISCitySvr.Plug.DynamicTile
 {
