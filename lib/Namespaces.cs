@@ -26,6 +26,8 @@ namespace MelveTec.WorkFlowModel.DAO { }
 namespace MelveTec.WorkFlowModel.DataBase { }
 namespace MelveTec.WorkFlowModel.Flow { }
 namespace MembershipMgt { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
 namespace ZalraVia.Commons.BaseLogger { }
 namespace ZalraVia.Commons.Events { }
 namespace ZalraVia.Commons.Exceptions { }

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Lawer.CtlCenter;
@@ -28,7 +28,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         {
             // The current time is added to the query string so that every request gets a distinct
             // URL.
-            WebRequest wrtokenServer = WebRequest.Create("http://203.0.113.10:9091/token/tokentest.ashx?datetime=" + DateTime.Now.ToString());
+            WebRequest wrtokenServer = WebRequest.Create((System.Configuration.ConfigurationManager.AppSettings["SelveLiaTokenUrl"] ?? "http://203.0.113.10:9091/token/tokentest.ashx") + "?datetime=" + DateTime.Now.ToString());
             wrtokenServer.Credentials = CredentialCache.DefaultCredentials;
             HttpWebResponse Tokenhttpres;
             try
@@ -69,7 +69,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
             // level, row and col are concatenated into the URL without escaping, in level/row/col
             // order.
-            WebRequest wrtokenServer = WebRequest.Create("http://203.0.113.11:8089/ServiceEngine/ecity/rest/services/dxt/MapServer/tile/" + level + "/" + row + "/" + col + "?token=" + ecitytoken);
+            WebRequest wrtokenServer = WebRequest.Create((System.Configuration.ConfigurationManager.AppSettings["SelveLiaTileUrl"] ?? "http://203.0.113.11:8089/ServiceEngine/ecity/rest/services/dxt/MapServer/tile/") + level + "/" + row + "/" + col + "?token=" + ecitytoken);
             wrtokenServer.Credentials = CredentialCache.DefaultCredentials;
             HttpWebResponse Tokenhttpres;
             try
