@@ -28,6 +28,11 @@ namespace MelveTec.WorkFlowModel.Flow { }
 namespace MembershipMgt { }
 namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
 namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.CSets { }
+namespace Peldavia.MapGISCitySvr.Lawer.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.CSets { }
+namespace Peldavia.MapGISCitySvr.Diagnostic { }
+namespace Peldavia.MapGISCitySvr.Log { }
 namespace ZalraVia.Commons.BaseLogger { }
 namespace ZalraVia.Commons.Events { }
 namespace ZalraVia.Commons.Exceptions { }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.IO;
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Log;
