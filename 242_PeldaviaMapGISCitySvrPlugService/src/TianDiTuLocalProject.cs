@@ -1,4 +1,4 @@
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.IO;
 using Peldavia.MapGISCitySvr.Lawer.Map;
@@ -37,7 +37,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // negative value or an empty tile name yields null instead of an exception.
             if (string.IsNullOrEmpty(tileName) || int.Parse(level) < 0 || int.Parse(row) < 0 || int.Parse(col) < 0) return null;
 
-            return WMTSHelper.GetTile(tileName, level, row, col);
+            return WMTSLocalHelper.GetTile(tileName, level, row, col);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // Only the name and bbox are checked here; size, format and the spatial references go
             // to the helper unchanged.
             if (string.IsNullOrEmpty(tileServerName) || string.IsNullOrEmpty(bbox)) return null;
-            return WMTSHelper.GetTileByBound(tileServerName, bbox, size, format, transparent, imageSR, bboxSR, f);
+            return WMTSLocalHelper.GetTileByBound(tileServerName, bbox, size, format, transparent, imageSR, bboxSR, f);
         }
     }
 }

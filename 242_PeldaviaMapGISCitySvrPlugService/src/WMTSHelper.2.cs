@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;  // the pictures' format, not the Lawer's Map.ImageFormat
 using System.IO;
 using System.Net;
 
@@ -10,11 +11,14 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Lawer.Tile;
 using Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans;
-using Peldavia.MapGISCitySvr.Plug.ServiceManage.Geometry;
+using PointD = Plug.Tile.GoogleLocalProject.CoordTrans.PointD;  // 239's, the same points as this part's Geometry/PointD.cs
+using PointPair = Plug.Tile.GoogleLocalProject.CoordTrans.PointPair;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
-    public class WMTSHelper
+    // 271's plug-in holds a WMTSHelper of its own (Gauss projection from Aux1 "middle line,x offset,y offset"); this one, the local
+    // projection from the point pairs of Aux3, goes by its own name so that both are built.
+    public class WMTSLocalHelper
     {
         private static Dictionary<string, WMTSTileRequestBuilder> wmtsTileRequestDic = new Dictionary<string, WMTSTileRequestBuilder>();//存储瓦片请求构建器和瓦片名称
         private static Dictionary<string, TianDiTuTileLocalProject> wmtsTileProjectDic = new Dictionary<string, TianDiTuTileLocalProject>();//存储瓦片投影和瓦片名称

@@ -3,7 +3,7 @@ using Peldavia.MapGISCitySvr.Lawer.Map;
 using System;
 using System.IO;
 using System.Web;
-using Peldavia.MapGISCitySvr.Tile;
+using Peldavia.MapGISCitySvr.Sample;  // 146's tile service holds ITileFactory
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {

@@ -7,6 +7,7 @@ using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Lawer.Tile;
 using System.Drawing;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;  // the pictures' format, not the Lawer's Map.ImageFormat
 using System.Drawing.Drawing2D;
 using Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans;
 

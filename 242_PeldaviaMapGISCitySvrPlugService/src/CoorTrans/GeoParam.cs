@@ -1,4 +1,4 @@
-using Peldavia.MapGISCitySvr.Plug.ServiceManage.Geometry;
+using Plug.Tile.GoogleLocalProject.CoordTrans;  // 239's PointD, PointPair and RectangleD, the same as this part's Geometry/PointD.cs
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
 {

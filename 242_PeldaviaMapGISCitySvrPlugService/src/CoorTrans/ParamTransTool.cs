@@ -1,4 +1,5 @@
 using System;
+using CityServer.Lawer.CivCoorTrans.supportClasses;  // 048's NNMatrix
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
 {
