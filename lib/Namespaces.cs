@@ -156,6 +156,7 @@ namespace Peldavia.Net { }
 namespace Peldavia.PatrolManage.PersonMMgr { }
 namespace PeldaviaS_H_C_Svr.HCCheckFile { }
 namespace Peldavia_MapGISCitySvr_Media { }
+namespace Peldavia_MapGISCitySvr_Vector { }
 // The RalveNia data layer's imports of namespaces from which it uses nothing.
 namespace MelveTec.Communication.Model { }
 namespace MelveTec.Communication.DAOFactory { }
