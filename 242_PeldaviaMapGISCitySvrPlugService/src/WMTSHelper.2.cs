@@ -393,7 +393,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 Directory.CreateDirectory(path);
             }
             path = path + col + "_p.png";
-            return path;
+            // The picture is written and read by GDI+, which takes the path with the system's own separator.
+            return path.Replace('\\', Path.DirectorySeparatorChar);
         }
         /// <summary>
         /// 判断路径是否位于指定目录之内
@@ -404,7 +405,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         private static bool IsPathUnderDir(string path, string dir)
         {
             string fullDir = Path.GetFullPath(dir);
-            if (!fullDir.EndsWith("\\")) fullDir = fullDir + "\\";
+            // The full path ends with the system's own separator (on this host not "\\").
+            if (!fullDir.EndsWith(Path.DirectorySeparatorChar.ToString())) fullDir = fullDir + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullDir, StringComparison.OrdinalIgnoreCase);
         }

@@ -235,6 +235,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             resultImage.Save(ms, ImageFormat.Png);
             resultImage.Dispose();
             resultGraphics.Dispose();
+            // From its start, or the reply is empty (as GetTile below does).
+            ms.Position = 0;
             return ms;
         }
 
@@ -436,7 +438,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 Directory.CreateDirectory(absFilePath);
             }
             absFilePath += col + "_p.png";
-            return absFilePath;
+            // The picture is written and read by GDI+, which takes the path with the system's own separator.
+            return absFilePath.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
