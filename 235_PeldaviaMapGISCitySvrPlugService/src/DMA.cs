@@ -690,7 +690,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             string _DsName;
             //地图及数据源数据信息
             int _nPort;
-            if (filterCon == null || filterCon.ConType != MapGISCitySvr.Lawer.Map.FILTER_CON.FilterConEnum.Attribute.ToString())
+            if (filterCon == null || filterCon.ConType != MapGISCitySvr.Lawer.Map.FILTER_CON.FilterConEnum.LAYERQUERY.ToString())
             {
                 throw new FaultException("查询条件非法");
             }
@@ -772,7 +772,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 case "Polyline":
                     {
                         _pwQueryOpr.nGeomType =
-                        Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_BYPOLYGON);
+                        Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_POLYGON);
                         MapPoint[] queryPolygonMapPoints =
                             filterCon.GeomCon.GetQueryPolygon().Pts(0);
                         List<MapgisK9.GisSever.Client.BasDefine.D_Dot> ps = new List<MapgisK9.GisSever.Client.BasDefine.D_Dot>();
@@ -791,12 +791,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     if (filterCon.GeomCon.Bufdistance > 0)
                     {
                         _pwQueryOpr.nGeomType =
-                            Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_BYCIRCLE);
+                            Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_CIRCLE);
                     }
                     else
                     {
                         _pwQueryOpr.nGeomType =
-                            Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_BYPOINT);
+                            Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_POINT);
                     }
                     {
                         MapgisK9.GisSever.Client.BasDefine.D_Dot Dot = new MapgisK9.GisSever.Client.BasDefine.D_Dot();
@@ -814,7 +814,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     break;
                 case "Circle":
                     {
-                        _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_BYCIRCLE);
+                        _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_CIRCLE);
                         MapgisK9.GisSever.Client.BasDefine.D_Dot Dot = new MapgisK9.GisSever.Client.BasDefine.D_Dot();
                         MapPoint point = new MapPoint();
                         double dis = 0;
@@ -829,7 +829,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     break;
                 case "Envelope":
-                    _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_BYRECT);
+                    _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_RECT);
                     MapgisK9.GisSever.Client.BasDefine.D_Rect rect = new MapgisK9.GisSever.Client.BasDefine.D_Rect();
                     rect.xmin = filterCon.GeomCon.GetQueryEnvelope().XMin;
                     rect.ymin = filterCon.GeomCon.GetQueryEnvelope().YMin;
@@ -838,13 +838,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     _pwQueryOpr.rect = rect;
                     break;
                 default:
-                    _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.NONE);
+                    _pwQueryOpr.nGeomType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_RTYPE.QUERY_ALL);
                     break;
             }
 
 
             //查询类型
-            _pwQueryOpr.nQueryType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_FLG.Both);
+            _pwQueryOpr.nQueryType = Convert.ToInt16(MapGISCitySvr.DMA.QUERY_FLG.QUERY_FIRST);
 
             if (filterCon.ResultCon.ReturnGeometry)
             {
@@ -1154,11 +1154,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             string connStr = meterReferencedUserinfo.connStr;
 
             string sqlStr = "1=1 ";
-            Dictionary<string, Geometry> dic = new Dictionary<string, Geometry>();
+            Dictionary<string, Lawer.Base.Geometry> dic = new Dictionary<string, Lawer.Base.Geometry>();
             foreach (Feature item in findResult.Features)
             {
                 string str = item.Attributes.Atts[equipField];
-                Geometry geo = item.GeomTry;
+                Lawer.Base.Geometry geo = item.GeomTry;
                 dic.Add(str, geo);
             }
             if (!string.IsNullOrWhiteSpace(where))
@@ -1558,7 +1558,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 SqlDataReader dr = cmd_query.ExecuteReader();
                                 if (dr.Read())
                                 {
-                                    oneResult r;
+                                    oneResult r = new oneResult();
                                     r.Date = dateTimeToString(dt);
                                     r.Value = float.Parse(dr[0].ToString());
                                     r.Rate = float.Parse(dr[1].ToString());
@@ -1699,7 +1699,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                     }
 
-                    oneResult r;
+                    oneResult r = new oneResult();
                     
                     r.Value = validWaterUse-invalidWaterUse<=0?0:validWaterUse-invalidWaterUse;
                     r.Rate = sw <= 0 ? 0 : (validWaterUse - invalidWaterUse) / sw;
