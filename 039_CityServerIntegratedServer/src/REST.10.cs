@@ -1,3 +1,4 @@
+using CityServer.IntegratedServer.GarteRel.supportClasses;
 namespace CityServer.IntegratedServer
 {
     using System;

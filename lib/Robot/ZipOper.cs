@@ -8,7 +8,7 @@ namespace Robot
     /// <summary>
     /// Zips and unzips the files the parts keep: ExportOper's exports with pictures (a folder), the pictures
     /// the mobile side sends (some files of a folder, kept in the database as one zip's bytes) and those it is
-    /// given back (a zip's bytes unpacked into a folder). 259 and 260 name it CIVClient.ZipOper (stubs/CIVClient).
+    /// given back (a zip's bytes unpacked into a folder); 316 zips its feedback pictures as 259 does. 259 and 260 name it CIVClient.ZipOper (stubs/CIVClient).
     /// </summary>
     public class ZipOper
     {
@@ -37,7 +37,7 @@ namespace Robot
             return zipPath;
         }
 
-        /// <summary>The zip's bytes.</summary>
+        /// <summary>The zip's bytes (316's and 259's feedback pictures, kept in the database).</summary>
         public byte[] GetZipToByte(string zipPath)
         {
             return File.ReadAllBytes(zipPath);
