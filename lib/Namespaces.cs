@@ -394,3 +394,13 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 019's usings.
+namespace CityServer.DMA2.DataService { }
+namespace CityServer.DMA2.DataService.Handler { }
+namespace CityServer.DMA2.Handler { }
+namespace CityServer.DMA2.IDAL { }
+namespace CityServer.Lawer.SPBS { }
+namespace CityServer.Lawer.LayerMapOperation { }
+namespace TelnoDex.LayerOperation { }
+namespace DMA2.SupportClasses { }
+namespace DMA2.SupportClasses.Biz { }

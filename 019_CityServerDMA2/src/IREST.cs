@@ -1,6 +1,12 @@
 using CityServer.DMA.SupportClasses;
 using CityServer.DMA2.Model;
 using CityServer.DMA2.SupportClasses;
+using DMABalance = CityServer.DMA2.SupportClasses.DMABalance;
+using DayTimeRange = CityServer.DMA2.SupportClasses.DayTimeRange;
+using MnfTimeRange = CityServer.DMA2.SupportClasses.MnfTimeRange;
+using MonthSupplyCycle = CityServer.DMA2.SupportClasses.MonthSupplyCycle;
+using MonthSaleCycle = CityServer.DMA2.SupportClasses.MonthSaleCycle;
+using LeakEvalParam = CityServer.DMA2.SupportClasses.LeakEvalParam;
 using CityServer.Lawer;
 using System;
 using System.Collections.Generic;

@@ -8,6 +8,12 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using CityServer.Lawer;
 using CityServer.DMA2.SupportClasses;
+using DMABalance = CityServer.DMA2.SupportClasses.DMABalance;
+using DayTimeRange = CityServer.DMA2.SupportClasses.DayTimeRange;
+using MnfTimeRange = CityServer.DMA2.SupportClasses.MnfTimeRange;
+using MonthSupplyCycle = CityServer.DMA2.SupportClasses.MonthSupplyCycle;
+using MonthSaleCycle = CityServer.DMA2.SupportClasses.MonthSaleCycle;
+using LeakEvalParam = CityServer.DMA2.SupportClasses.LeakEvalParam;
 using System.Data;
 using CityServer.DMA.SupportClasses;
 using CityServer.DMA2.Model;
@@ -1323,7 +1329,7 @@ namespace CityServer.DMA2
         /// </summary>
         /// <param name="name"></param>
         /// <returns></returns>
-        public Results<saleDepartModal> GetSaleDepartmentOfSelmeNix(string name, string year)
+        public Results<saleDepartModal> GetSaleDepartmentOfJingZhou(string name, string year)
         {
             DMAQuery obj = new DMAQuery();
             return obj.GetSaleDepartmentOfSelmeNix(name, year);

@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Web;
-using static CityServer.DMA2.DAL.SensorDAL;
 
 namespace CityServer.DMA2.DAL
 {
@@ -128,7 +127,7 @@ namespace CityServer.DMA2.DAL
         /// <returns></returns>
         public static Boolean IsPolygonContainPoint(string xy, string area)
         {
-            TelnoDex.Point pt = new TelnoDex.Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
+            SyraTix.Code.Entity.Point pt = new SyraTix.Code.Entity.Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
 
             //parse json string   
             string containerStr = area.Split(':')[1].Split('}')[0];
@@ -138,12 +137,12 @@ namespace CityServer.DMA2.DAL
             // multi-part area are ignored.
             List<List<double>> land = ((List<List<List<double>>>)serializer.ReadObject(mStream))[0];//取第一个面要素的点   
 
-            List<TelnoDex.Point> polyPts = new List<TelnoDex.Point>();
+            List<SyraTix.Code.Entity.Point> polyPts = new List<SyraTix.Code.Entity.Point>();
             // Each coordinate pair needs at least two numbers; only the first two are read as X
             // and Y.
             for (int i = 0; i < land.Count; i++)
             {
-                TelnoDex.Point pi = new TelnoDex.Point(land[i][0], land[i][1]);
+                SyraTix.Code.Entity.Point pi = new SyraTix.Code.Entity.Point(land[i][0], land[i][1]);
                 polyPts.Add(pi);
             }
 
@@ -152,10 +151,10 @@ namespace CityServer.DMA2.DAL
             int j = 0;
             for (int i = 0; i < polyPts.Count; i++)
             {
-                TelnoDex.Point pi = polyPts[i];
+                SyraTix.Code.Entity.Point pi = polyPts[i];
                 // The modulo wraps the last vertex back to the first, so the ring is closed even
                 // when the closing point is not repeated in the data.
-                TelnoDex.Point pj = polyPts[(i + 1) % polyPts.Count];
+                SyraTix.Code.Entity.Point pj = polyPts[(i + 1) % polyPts.Count];
                 // if y is crossing the line   
                 if (((pi.Y != pj.Y) && (pt.Y >= Math.Min(pi.Y, pj.Y)) && (pt.Y < Math.Max(pi.Y, pj.Y))) && ((pt.Y - pi.Y) * (pj.X - pi.X)) / (pj.Y - pi.Y) + pi.X > pt.X)
                 {

@@ -18,13 +18,6 @@ namespace CityServer.DMA2.DAL
         /// </summary>
         private static readonly string[] SqlCompareOperators = { "=", "<>", "!=", ">", "<", ">=", "<=" };
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Single quotes are doubled so a value stays inside its quoted SQL string literal. A
-            // null value is returned as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static bool IsSqlCompareOperator(string value)
         {
             // The operator is trimmed before matching, so " >= " passes. The untrimmed value is

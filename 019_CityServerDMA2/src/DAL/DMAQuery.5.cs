@@ -556,15 +556,5 @@ namespace CityServer.DMA2.DAL
             }
             return result;
         }
-
-        /// <summary>
-        /// 转义SQL字符串字面量中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote keeps a value inside a quoted SQL string literal. null
-            // passes through as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -250,7 +250,7 @@ namespace CityServer.DMA2.DAL
         /// <summary>
         /// Plain Euclidean distance in the points' own units.
         /// </summary>
-        public static double GetPointToPointlength(TelnoDex.Point p1, TelnoDex.Point p2)
+        public static double GetPointToPointlength(SyraTix.Code.Entity.Point p1, SyraTix.Code.Entity.Point p2)
         {
             return Math.Sqrt(Math.Pow(p1.X - p2.X, 2) + Math.Pow(p1.Y - p2.Y, 2));
         }
@@ -258,7 +258,7 @@ namespace CityServer.DMA2.DAL
         /// <summary>
         /// Distance from point to the segment p1-p2, not to the infinite line.
         /// </summary>
-        public static double GetPointToLinelength(TelnoDex.Point point, TelnoDex.Point p1, TelnoDex.Point p2)
+        public static double GetPointToLinelength(SyraTix.Code.Entity.Point point, SyraTix.Code.Entity.Point p1, SyraTix.Code.Entity.Point p2)
         {
             double point_p1 = GetPointToPointlength(point, p1);
             double point_p2 = GetPointToPointlength(point, p2);
@@ -296,15 +296,15 @@ namespace CityServer.DMA2.DAL
         /// The point counts as inside if ray casting finds it within the polygon, or if it lies
         /// closer than diff to any edge. An empty polygon returns false.
         /// </summary>
-        public static bool IsPolygonContainPoint(TelnoDex.Point point, List<TelnoDex.Point> polygon, int diff)
+        public static bool IsPolygonContainPoint(SyraTix.Code.Entity.Point point, List<SyraTix.Code.Entity.Point> polygon, int diff)
         {
             int cross = 0;
             for (int i = 0; i < polygon.Count; i++)
             {
-                TelnoDex.Point p1 = polygon[i];
+                SyraTix.Code.Entity.Point p1 = polygon[i];
                 // The modulo wraps the last vertex back to the first, closing the ring without a
                 // repeated point.
-                TelnoDex.Point p2 = polygon[(i + 1) % polygon.Count];
+                SyraTix.Code.Entity.Point p2 = polygon[(i + 1) % polygon.Count];
                 // Horizontal edges never cross a horizontal ray, and skipping them also avoids
                 // dividing by zero below.
                 if (p1.Y == p2.Y)
@@ -338,8 +338,8 @@ namespace CityServer.DMA2.DAL
             // tolerance.
             for (int i = 0; i < polygon.Count; i++)
             {
-                TelnoDex.Point p1 = polygon[i];
-                TelnoDex.Point p2 = polygon[(i + 1) % polygon.Count];
+                SyraTix.Code.Entity.Point p1 = polygon[i];
+                SyraTix.Code.Entity.Point p2 = polygon[(i + 1) % polygon.Count];
                 double len = GetPointToLinelength(point, p1, p2);
                 if (len < diff)
                 {
@@ -427,15 +427,6 @@ namespace CityServer.DMA2.DAL
                 res.getMe.Add(item);
             });
             return res;
-        }
-
-        /// <summary>
-        /// Doubles single quotes so a value can sit inside a T-SQL string literal. null becomes an
-        /// empty string.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Peldavia.Object;
 using CityServer.Lawer;
 
 namespace CityServer.DMA2.SupportClasses
