@@ -767,7 +767,7 @@ namespace CityServer.DMA2.DAL
                       using CIV_DMA2_SYSCONFIG s
                       on t.ID=s.ID and t.Year='" + EscapeSql(year) + @"'
                       when matched then update set t.ParentId=s.ParentId,t.ConfigName=s.ConfigName,t.ConfigDes=s.ConfigDes,t.ConfigVal=s.ConfigVal
-                      when not matched then insert (ParentId,ConfigName,ConfigDes,ConfigVal,Year) values(s.ParentId,s.ConfigName,s.ConfigDes,s.ConfigVal,'" + EscapeSql(year) + "');";
+                      when not matched then insert (ID,ParentId,ConfigName,ConfigDes,ConfigVal,Year) values(s.ID,s.ParentId,s.ConfigName,s.ConfigDes,s.ConfigVal,'" + EscapeSql(year) + "');";
                 DataBaseHelper.ExecuteNonQuery(SQlStr, connect, out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
