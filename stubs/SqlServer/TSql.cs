@@ -553,11 +553,19 @@ static class TSql
             if (t.Type == T.Param && (t.Text.Equals("@@identity", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("last_insert_rowid()")); continue; }
             if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
             if (t.Is("current_timestamp") && !(Next(toks, i + 1) is int p0 && toks[p0].IsOp("("))) { r.AddRange(Tokenize("getdate()")); continue; }
+            // COLLATE Chinese_PRC_CI_AS: a SQL Server collation, case-insensitive (_CI) or not, is SQLite's NOCASE or BINARY.
+            if (t.Is("collate") && Next(toks, i + 1) is int coll && toks[coll].Type == T.Word && toks[coll].Text.Contains('_'))
+            {
+                r.AddRange(toks.GetRange(i, coll - i));
+                r.Add(W(toks[coll].Text.IndexOf("_CS", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "NOCASE"));
+                i = coll;
+                continue;
+            }
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
-            // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...): the part is a word in T-SQL, a string here.
-            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
+            // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...), DATENAME(hh, ...): the part is a word in T-SQL, a string here.
+            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
                 r.AddRange(toks.GetRange(i, part - i));
                 r.Add(new Tok(T.Str, "'" + toks[part].Text + "'"));
@@ -999,6 +1007,9 @@ static class TSql
         c.CreateFunction<string, object>("month", s => Part("month", s), true);
         c.CreateFunction<string, object>("day", s => Part("day", s), true);
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
+        // DATENAME as the code's server (Simplified Chinese) answers it: a month's name is its two digits ("03", which
+        // the callers compare with), the other parts their numbers as text.
+        c.CreateFunction<string, string, string>("datename", (p, s) => p.ToLowerInvariant() is "month" or "mm" or "m" ? (Part(p, s) is int m ? m.ToString("00") : null) : Part(p, s)?.ToString(), true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
         // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
