@@ -134,7 +134,7 @@ namespace CityInterface.Tests
 
             Assert.That(Get("GetStationType")["getMe"].Select(t => (string)t), Does.Contain(inside.type));
             Assert.That(Get("GetUnbindStationInArea?areaID=" + area + "&stationType=&diff=1")["getMe"].Select(s => (string)s), Does.Contain(inside.station.ToString()).And.Not.Contain(outside.station.ToString()));
-            Ok(Mount(area, inside.station, inside.sensor, "入口", "瞬时流量"));
+            Ok(Get("MountSensor?areaID=" + area + "&stationID=" + inside.station + "&man=u&manID=1&stationType=&meterPosition=" + Q("入口") + "&sensorID=" + inside.sensor + "&sensorType=" + Q("瞬时流量")));
             Ok(Post("BindSensorDataPost", "areaID=" + area + "&stationID=" + outside.station + "&meterPosition=" + Q("出口") + "&sensorID=" + outside.sensor + "&DMASensorType=" + Q("压力")));
             Assert.That(Get("GetUnbindStationInArea?areaID=" + area + "&stationType=&diff=1")["getMe"].Select(s => (string)s), Does.Not.Contain(inside.station.ToString()));
 
@@ -145,6 +145,9 @@ namespace CityInterface.Tests
             Assert.That((string)Get("GetSensorRealTimeValue?sensorID=" + inside.sensor)["getMe"][0], Is.EqualTo("12.5"));
             JToken point = Get("QueryDMAMonitorPoint?IDs=" + area)["getMe"].Single(p => (string)p["ID"] == inside.station.ToString());
             Assert.That((double)point["sensor"][0]["lastValue"], Is.EqualTo(12.5));
+            JToken now = Dict(Get("GetAreaNowFlow?areas=" + area))[area.ToString()];
+            Assert.That((double)now["real"] + "," + (string)now["sensor"], Is.EqualTo("12.5,0"));
+            Assert.That(Get("GetSensorList?ID=" + outside.station + "&areaID=")["getMe"].Select(s => (string)s["sensorID"]), Is.EqualTo(new[] { outside.sensor }));
             Assert.That(Get("GetSensorList?ID=&areaID=" + area)["getMe"].Select(s => (string)s["sensorID"]), Is.EquivalentTo(new[] { inside.sensor, outside.sensor }));
             Assert.That((string)Get("GetSensorListOfStationID?IDs=" + area + "&sensorTypes=&DMASensorTypes=" + Q("压力"))["getMe"].Single()["sensorID"], Is.EqualTo(outside.sensor));
 
@@ -159,6 +162,15 @@ namespace CityInterface.Tests
             Ok(Get("BindDeviceToStation?stationID=" + inside.station + "&gisNum=G1&layerName=" + Q("流量计") + "&OID=7&X=151&Y=152"));
             JToken bound = Get("GetStationList")["getMe"].Single(s => (string)s["ID"] == inside.station.ToString());
             Assert.That((string)bound["gisLayer"] + "," + (string)bound["X"], Is.EqualTo("流量计,151"));
+            // The bound stations placed at their device in the GIS database's layer (its number in the field named).
+            int fcls = new Random().Next(800000, 900000);
+            string layer = Unique("流量计层");
+            WorkflowData.Execute("insert into MPDB_FCLS(FCLSID,Name) values(@p0,@p1)", fcls, layer);
+            WorkflowData.Execute("CREATE TABLE MA" + fcls + " (编号 nvarchar(50), 横坐标 float, 纵坐标 float)");
+            WorkflowData.Execute("insert into MA" + fcls + "(编号,横坐标,纵坐标) values('G1',160,170)");
+            Ok(Get("SyncStationBindInfo?dbName=&layerName=" + Q(layer) + "&gisNumField=" + Q("编号")));
+            Assert.That((string)Get("GetStationList")["getMe"].Single(s => (string)s["ID"] == inside.station.ToString())["Y"], Is.EqualTo("170"));
+            Assert.That((string)Get("SyncStationBindInfo?dbName=&layerName=" + Q(Unique("无此层")) + "&gisNumField=" + Q("编号"))["errMsg"], Is.EqualTo("图层不存在"));
             Ok(Get("UnbindDeviceToStation?stationID=" + inside.station));
             Assert.That((string)Get("GetStationList")["getMe"].Single(s => (string)s["ID"] == inside.station.ToString())["gisLayer"], Is.Empty);
 
@@ -202,6 +214,10 @@ namespace CityInterface.Tests
             Ok(Get("DmaOper/UpdateUserToArea?areaName=" + Q(name)));
             Assert.That(Get("GetUsersMount?areaID=" + area + "&pageIndex=1&pageSize=5&info=")["getMe"].Select(u => (string)u["UserNo"]), Is.EquivalentTo(new[] { a.no, b.no }));
             Assert.That((int)Get("HomeOper/GetUserProportionList?areaName=" + Q(name))["list"].Single()["count"], Is.EqualTo(2));
+            WorkflowData.Execute("update CIV_DMA2_AREA set AreaUserCount=0 where ID=@p0", area);
+            Ok(Get("SyncAreaTotalData?areaID=" + area));
+            Assert.That((int)Get("GetAreaData?dmaid=" + area)["getMe"][0]["areaUserCount"], Is.EqualTo(2));
+            Assert.That((string)Get("SyncAreaTotalData?areaID=999999")["errMsg"], Is.EqualTo("区域不存在"));
 
             Ok(Get("UnMountUser?areaID=" + area + "&userNo=" + a.no + "&LinkId=&info=&isAll=false"));
             Assert.That((string)Get("UnMountUser?areaID=" + area + "&userNo=" + a.no + "&LinkId=" + a.oid + "&info=&isAll=false")["errMsg"], Is.EqualTo("该用户未挂接"));
@@ -247,15 +263,15 @@ namespace CityInterface.Tests
         [Test]
         public void AnAreasDailyFlowIsItsInletLessItsOutletAndItsNightFlowIsGraded()
         {
-            const string day = "2041-05-14";
+            const string day = "2011-05-14";
             var (area, name) = MeteredArea(day);
-            Ok(Get("DmaOper/UpdateDayHIS?startTime=" + day + "&endTime=" + day + "&isAll=false"));
+            Ok(Get("DmaOper/InsertDayHIS?day=" + day));
             Assert.That(Dict(Get("GetWaterFlows?dayFrom=" + day + "&dayTo=" + day + "&areaID=" + area + "&index=1"))[name][day].Value<double>(), Is.EqualTo(744));
             Assert.That(Dict(Get("GetWaterFlows?dayFrom=" + day + "&dayTo=" + day + "&areaID=" + area + "&index=0"))[name].ToObject<System.Collections.Generic.Dictionary<string, double>>(),
                 Is.EquivalentTo(new System.Collections.Generic.Dictionary<string, double> { { "02时", 20 }, { "04时", 13 }, { "12时", 60 } }));
             Assert.That((double)Dict(Get("GetAreaFlowData?areaID=" + area + "&dayFrom=" + day + "&dayTo=" + day + "&SensorId=&index=0&showDate="))["04时"][day], Is.EqualTo(13));
             Assert.That((double)Dict(Get("GetAllAreaDailyUseFlow?dayFrom=" + day + "&dayTo=" + day + "&type=day"))[day], Is.EqualTo(93));
-            JToken flow = Get("EvaluationOper/GetFlowDataList?areaName=" + Q(name) + "&startTime=" + day + "&endTime=2041-05-15")["list"].Single();
+            JToken flow = Get("EvaluationOper/GetFlowDataList?areaName=" + Q(name) + "&startTime=" + day + "&endTime=2011-05-15")["list"].Single();
             Assert.That((double)flow["flowAmount"] + "," + (double)flow["minFlowAmount"], Is.EqualTo("744,13"));
             JToken daily = Get("QuerySummaryDailyReport?level=" + Q("全部") + "&queryDate=" + day + "&buildStatus=&filterOffice=").Single(r => (string)r["id"] == area.ToString());
             Assert.That((double)daily["currentSupply"] + "," + (double)daily["currentMnf"] + "," + (string)daily["appearTime"], Is.EqualTo("744,13,04时"));
@@ -265,6 +281,8 @@ namespace CityInterface.Tests
             Ok(Get("DmaOper/UpdateSTOCKLEAKAGEWithDay?day=" + day));
             JToken index = Get("EvaluationOper/GetStockLeakageList?areaName=" + Q(name) + "&startTime=" + day + "&endTime=" + day)["list"].Single();
             Assert.That((double)index["minAmount"] + "," + (double)index["netflowAmount"], Is.EqualTo("0.4194,6.5"));
+            Assert.That(Get("HomeOper/GetIndexStatisticsList?areaName=&level=&date=" + day)["list"].Select(s => (string)s["name"] + ":" + (string)s["evaluate"] + ":" + (int)s["count"]),
+                Is.EquivalentTo(new[] { "单位管长夜间净流量:B:1", "夜间最小流量/日平均流量:C:1" }));
             JToken graded = Get("monitorAlarm/GetStockleakage?type=1&areaId=" + area + "&startTime=" + day + "&endTime=" + day + " 23:59:59")["list"].Single();
             Assert.That((string)graded["score"], Is.EqualTo("C"));
             Ok(Get("monitorAlarm/CloseAlarm?type=1&ID=" + (int)graded["ID"] + "&startTime="));
@@ -311,6 +329,7 @@ namespace CityInterface.Tests
             Assert.That((string)Get("DmaOper/UpdateWaterBalanceInfo?month=2043-13&areaName=&updateSell=false")["errMsg"], Is.EqualTo("月份无效"));
             Assert.That((string)Get("DmaOper/UpdateWaterBalanceInfo?month=2039-03&areaName=" + Q(name) + "&updateSell=true")["errMsg"], Is.EqualTo("未找到用水量表WaterUseInfo2039"));
 
+            Assert.That((double)Get("QuerySummaryYearReport?level=" + Q("全部") + "&queryYear=2043&buildStatus=&filterOffice=").Single(r => (string)r["id"] == area.ToString())["supply"], Is.EqualTo(1480));
             Ok(Get("DmaOper/UpdateWaterBalanceInfoOfYear?year=2043&areaName=" + Q(name)));
             Assert.That((double)Get("GetDMA2WaterBalance?dmaid=" + area + "&queryMonth=2043-06-01&type=year")["getMe"].Single()["allSupportWater"], Is.EqualTo(1480));
             Assert.That((string)Get("DmaOper/UpdateWaterBalanceInfoOfYear?year=x&areaName=")["errMsg"], Is.EqualTo("年份无效"));
@@ -385,6 +404,8 @@ namespace CityInterface.Tests
 
             // The area's inlet volume of each hour from its cumulative meters.
             JToken hours = Get("GetAreaWaterAnalysisForms?areaName=" + Q(name) + "&type=day&time=" + day)["getMe"];
+            WorkflowData.Execute("insert into daycachedata(SensorID,PT,PV) values(@p0,'2045-07-01 00:00:00',1000),(@p0,'2045-07-02 00:00:00',1040)", meter.sensor);
+            Assert.That((string)Get("GetAreaWaterAnalysisForms?areaName=" + Q(name) + "&type=month&time=" + day)["getMe"].Single(h => (string)h["时间"] == "2045-07-01")["进水合计"], Is.EqualTo("40"));
             Assert.That((string)hours.Single(h => (string)h["时间"] == "01:00~02:00")["进水合计"] + "," + (string)hours.Single(h => (string)h["时间"] == "04:00~05:00")["进水合计"], Is.EqualTo("10,"));
         }
 
