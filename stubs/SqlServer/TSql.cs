@@ -554,7 +554,7 @@ static class TSql
             if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
             if (t.Is("current_timestamp") && !(Next(toks, i + 1) is int p0 && toks[p0].IsOp("("))) { r.AddRange(Tokenize("getdate()")); continue; }
             // COLLATE Chinese_PRC_CI_AS: a SQL Server collation, case-insensitive (_CI) or not, is SQLite's NOCASE or BINARY.
-            if (t.Is("collate") && Next(toks, i + 1) is int coll && toks[coll].Type == T.Word && toks[coll].Text.Contains('_'))
+            if (t.Is("collate") && Next(toks, i + 1) is int coll && toks[coll].Type == T.Word && toks[coll].Text.Contains('_') && !toks[coll].Text.StartsWith("tsql_"))
             {
                 r.AddRange(toks.GetRange(i, coll - i));
                 r.Add(W(toks[coll].Text.IndexOf("_CS", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "NOCASE"));
@@ -1007,9 +1007,14 @@ static class TSql
         c.CreateFunction<string, object>("month", s => Part("month", s), true);
         c.CreateFunction<string, object>("day", s => Part("day", s), true);
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
-        // DATENAME as the code's server (Simplified Chinese) answers it: a month's name is its two digits ("03", which
-        // the callers compare with), the other parts their numbers as text.
-        c.CreateFunction<string, string, string>("datename", (p, s) => p.ToLowerInvariant() is "month" or "mm" or "m" ? (Part(p, s) is int m ? m.ToString("00") : null) : Part(p, s)?.ToString(), true);
+        // DATENAME as the code's server (Simplified Chinese) answers it: a month's name is its two digits ("03"), a
+        // weekday's 星期日..星期六 (which the callers compare with), the other parts their numbers as text.
+        c.CreateFunction<string, string, string>("datename", (p, s) => Part(p, s) is int n ? p.ToLowerInvariant() switch
+        {
+            "month" or "mm" or "m" => n.ToString("00"),
+            "weekday" or "dw" => "星期" + "日一二三四五六"[n - 1],
+            _ => n.ToString(),
+        } : null, true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
         // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
