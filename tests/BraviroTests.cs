@@ -10,7 +10,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 034_CityServerBRAVIRO at rest/services/braviro.svc: the meters of a district metered area and
     /// those not in it (the water user database UserCharge, the usercharge connection, whose meter and
-    /// link tables the test makes), the area alarms (the DMA tables of schema/034), and the hourly and
+    /// link tables the test makes), the area alarms (019's DMA tables), and the hourly and
     /// daily caches of the SCADA readings (HISyyyyMMdd into hourcachedata and daycachedata).
     /// </summary>
     [TestFixture]
