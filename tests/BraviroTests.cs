@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -9,30 +8,14 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 034_CityServerBRAVIRO at rest/services/braviro.svc: the meters of a district metered area and
-    /// those not in it (the water user database UserCharge, the usercharge connection, whose meter and
-    /// link tables the test makes), the area alarms (019's DMA tables), and the hourly and
-    /// daily caches of the SCADA readings (HISyyyyMMdd into hourcachedata and daycachedata).
+    /// those not in it (the usercharge connection's WaterMeterInfo and 019's links CIV_DMA2_AREA_WATERMETER),
+    /// the area alarms (019's DMA tables), and the hourly and daily caches of the SCADA readings
+    /// (HISyyyyMMdd into hourcachedata and daycachedata).
     /// </summary>
     [TestFixture]
     public class BraviroTests
     {
         private const string Service = "/rest/services/braviro.svc/";
-
-        private static readonly string UserCharge = new SqlConnectionStringBuilder(ConnectionString) { InitialCatalog = "UserCharge" }.ConnectionString;
-
-        private static void UserDb(string sql, params object[] values)
-        {
-            using (var conn = new SqlConnection(UserCharge))
-            {
-                conn.Open();
-                using (var cmd = new SqlCommand(sql, conn))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                    cmd.ExecuteNonQuery();
-                }
-            }
-        }
 
         private static JObject Get(string path)
         {
@@ -44,33 +27,31 @@ namespace CityInterface.Tests
         [Test]
         public void TheMetersOfAnAreaAndThoseLeftToLinkArePagedAndSearched()
         {
-            UserDb("DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS CIV_DMA2_AREA_WATERMETER");
-            UserDb("CREATE TABLE WaterMeterInfo (OID int PRIMARY KEY, 用户号 varchar(50), sys_GISLinkKey varchar(200), 用户名 nvarchar(200), 联系人 nvarchar(50), 主要联系电话 varchar(50), 备用联系电话 varchar(50), " +
-                "用户状态 nvarchar(50), 用户类型 nvarchar(50), 用户类型ID int, 水表厂家 nvarchar(50), 水表类型 nvarchar(50), 水表口径 varchar(50), 用户地址 nvarchar(500), 水表号 varchar(50), 水表地址 nvarchar(200), " +
-                "水表条形码 varchar(200), 水表钢印号 varchar(200), 抄表方式 nvarchar(50), 抄表方式ID int, 抄表周期 nvarchar(50), 装表日期 datetime, 通水日期 datetime, 停用日期 datetime, 所属营业所 nvarchar(50), " +
-                "X float, Y float, Lon float, Lat float)");
-            UserDb("CREATE TABLE CIV_DMA2_AREA_WATERMETER (ID int IDENTITY(1,1) PRIMARY KEY, AreaId int, LinkId int, LinkState int)");
+            const int area = 993400;
+            Execute("DELETE FROM WaterMeterInfo WHERE OID BETWEEN 9903401 AND 9903404; DELETE FROM CIV_DMA2_AREA_WATERMETER WHERE AreaId IN (@p0, @p1)", area, area + 1);
             try
             {
                 for (int i = 1; i <= 4; i++)
-                    UserDb("INSERT INTO WaterMeterInfo (OID, 用户号, 用户名, 用户地址, 水表号, X, Y) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 20)", i, "340" + i, "用户" + i, i % 2 == 0 ? "长江路" : "黄河路", "M" + i, 10.5 * i);
-                UserDb("INSERT INTO CIV_DMA2_AREA_WATERMETER (AreaId, LinkId, LinkState) VALUES (34, 1, 1), (34, 2, 1), (34, 3, 0), (35, 4, 1)");
+                    Execute("INSERT INTO WaterMeterInfo (OID, 用户号, 用户名, 用户地址, 水表号, 水表地址, X, Y) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, 20)",
+                        9903400 + i, "BR340" + i, "用户" + i, i % 2 == 0 ? "BR长江路" : "BR黄河路", "M" + i, "表井" + i, 10.5 * i);
+                Execute("INSERT INTO CIV_DMA2_AREA_WATERMETER (AreaId, LinkId, LinkState) VALUES (@p0, '9903401', 1), (@p0, '9903402', 1), (@p0, '9903403', 0), (@p1, '9903404', 1)", area, area + 1);
 
-                JObject mounted = Get("DMAOper/GetUsersMount?areaID=34&pageIndex=&pageSize=&info=");
+                JObject mounted = Get("DMAOper/GetUsersMount?areaID=" + area + "&pageIndex=&pageSize=&info=");
                 Assert.That((string)mounted["say"]["statusCode"], Is.EqualTo("0000"), mounted.ToString());
-                Assert.That(mounted["getMe"].Select(u => (string)u["UserNo"]), Is.EquivalentTo(new[] { "3401", "3402" }), "linked, not unlinked");
-                Assert.That((double)mounted["getMe"].Single(u => (string)u["UserNo"] == "3402")["X"], Is.EqualTo(21));
-                Assert.That(Get("DMAOper/GetUsersMount?areaID=34&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("黄河"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3401" }));
+                Assert.That(mounted["getMe"].Select(u => (string)u["UserNo"]), Is.EquivalentTo(new[] { "BR3401", "BR3402" }), "linked, not unlinked");
+                JToken second = mounted["getMe"].Single(u => (string)u["UserNo"] == "BR3402");
+                Assert.That((double)second["X"] + " " + (string)second["WMBookAddr"], Is.EqualTo("21 表井2"));
+                Assert.That(Get("DMAOper/GetUsersMount?areaID=" + area + "&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("BR黄河"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "BR3401" }));
 
-                JObject tree = Get("DMAOper/GetUsersTree?areaID=34&pageIndex=1&pageSize=2&info=");
+                JObject tree = Get("DMAOper/GetUsersTree?areaID=" + area + "&pageIndex=1&pageSize=1&info=BR34");
                 Assert.That((int)tree["totalRcdNum"], Is.EqualTo(2), "the meters not in the area");
-                Assert.That(tree["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3404", "3403" }), "a page, the newest first");
-                Assert.That(Get("DMAOper/GetUsersTree?areaID=34&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("长江"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "3404" }));
-                Assert.That(Get("DMAOper/GetUsersMount?areaID=99&pageIndex=&pageSize=&info=")["getMe"], Is.Empty);
+                Assert.That(tree["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "BR3404" }), "a page, the newest first");
+                Assert.That(Get("DMAOper/GetUsersTree?areaID=" + area + "&pageIndex=&pageSize=&info=" + Uri.EscapeDataString("BR长江"))["getMe"].Select(u => (string)u["UserNo"]), Is.EqualTo(new[] { "BR3404" }));
+                Assert.That(Get("DMAOper/GetUsersMount?areaID=" + (area + 2) + "&pageIndex=&pageSize=&info=")["getMe"], Is.Empty);
             }
             finally
             {
-                UserDb("DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS CIV_DMA2_AREA_WATERMETER");
+                Execute("DELETE FROM WaterMeterInfo WHERE OID BETWEEN 9903401 AND 9903404; DELETE FROM CIV_DMA2_AREA_WATERMETER WHERE AreaId IN (@p0, @p1)", area, area + 1);
             }
         }
 
