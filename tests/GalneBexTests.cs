@@ -59,8 +59,8 @@ namespace CityInterface.Tests
             string worker = "阀门工" + prefix, other = "巡检员" + prefix;
             foreach (string name in new[] { worker, other })
                 Execute("insert into FLOW_USERS (名称, 工号) values (@p0, @p0)", name);
-            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 1)", "管网所" + prefix);
-            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 2)", "站点_" + prefix);
+            Execute("insert into FLOW_GROUPS (名称, 类型, 编码) values (@p0, 1, @p1)", "管网所" + prefix, prefix + "-1");
+            Execute("insert into FLOW_GROUPS (名称, 类型, 编码) values (@p0, 2, @p1)", "站点_" + prefix, prefix + "-2");
             Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select u.用户ID, g.机构ID from FLOW_USERS u, FLOW_GROUPS g where u.名称 = @p0 and g.名称 in (@p1, @p2)", worker, "管网所" + prefix, "站点_" + prefix);
             Action<string, string, string, DateTime> operate = (valve, oper, person, time) =>
                 Execute("insert into 阀门开关信息表 (编号, GIS图层, 口径, 坐标位置, 操作类型, 操作人, 操作时间) values (@p0, N'阀门', '300', '100,200', @p1, @p2, @p3)", valve, oper, person, time);

@@ -60,7 +60,7 @@ namespace CityInterface.Tests
             Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (@p0, @p1, @p2); DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p1, @p2); DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p3, @p4, @p5)",
                 first, second, third, department, other, station);
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'部门甲一'), (@p1, N'部门甲二'), (@p2, N'部门乙一')", first, second, third);
-            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'044管网部', 1), (@p1, N'044营业部', 1), (@p2, N'站点_044', 2)", department, other, station);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, N'044管网部', 1, '044-1'), (@p1, N'044营业部', 1, '044-2'), (@p2, N'站点_044', 2, '044-3')", department, other, station);
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p3), (@p1, @p3), (@p2, @p4), (@p0, @p5)", first, second, third, department, other, station);
 
             JObject two = JObject.Parse(Site.Get(Service + "JM_GetDepartment?userList=" + Q("部门甲一,部门甲二")));
