@@ -357,3 +357,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 29 (072_CityServerSCADAServer): imports of namespaces that no part declares.
+namespace CityServer.Lawer.EngineResult { }
+namespace Robot.Json.Tools { }
+namespace CityWorkFlow.Works { }
+namespace CityWorkFlow.SDK { }
+namespace CityWorkFlow.SDK.QueryLib { }
+namespace Peldavia.MapGISCitySvr.City { }

@@ -7,9 +7,11 @@ namespace CityServer.DataTypes
 	/// </summary>
 	public class AlarmCount
 	{
+        public string name;
         public string stationName;
 
         public double count;
+        public int sensorCount;
 
 	}
 }

@@ -18,6 +18,7 @@ namespace CityServer.DataTypes
     /// </summary>
     public class HistoryScadaItem
     {
+        public string sensorID { get; set; }
         public double value { get; set; }
 
         public string valueTime { get; set; }

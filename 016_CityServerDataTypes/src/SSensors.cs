@@ -13,6 +13,7 @@ namespace CityServer.DataTypes
             sensors = new List<SensorInfo>();
         }
         public string name;
+        public string aliasName;
 
         public string id;
 

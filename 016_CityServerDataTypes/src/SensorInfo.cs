@@ -17,6 +17,7 @@ namespace CityServer.DataTypes
         public string lowlimit;
         public string delay;
         public string mutation;
+        public string alarmState;
         public int disable;
 
         public string shortSensorName;
@@ -47,6 +48,7 @@ namespace CityServer.DataTypes
         public int alarm;
         public string delay;
         public string mutation;
+        public string alarmState;
         public int disable;
         public string stationID;
 

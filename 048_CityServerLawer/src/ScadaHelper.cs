@@ -1134,6 +1134,43 @@ namespace CityServer.Lawer
         }
 
         /// <summary>
+        /// The history alarms of one district too (072's lists): the query above, with the station's
+        /// areaName equal to area when one is given.
+        /// </summary>
+        public static string GetAlarmHistorySql(string area, string stationTypeName, string stationName, string startTime, string endTime, string sensorID, int alarmType)
+        {
+            string strSql = GetAlarmHistorySql(stationTypeName, stationName, startTime, endTime, sensorID, alarmType);
+            if (!string.IsNullOrEmpty(area))
+                strSql = strSql + " and c.areaName = '" + SqlText(area) + "'";
+            return strSql;
+        }
+
+        /// <summary>
+        /// The current alarms of one district and sensor type too (072's lists): the query above with
+        /// its station's areaName, filtered by the district and the sensor types given.
+        /// </summary>
+        public static string GetCurrentAlarmSql(string area, string stationTypeName, string sensorTypeName, string stationName, string startTime, string endTime, string sensorID)
+        {
+            string strSql = @"select x.*,s.areaName from (" + GetCurrentAlarmSql(stationTypeName, stationName, startTime, endTime, sensorID) + @") x
+                                left join Station s on x.stationID = s.ID
+                                where 1=1";
+            if (!string.IsNullOrEmpty(area))
+                strSql = strSql + " and s.areaName = '" + SqlText(area) + "'";
+            if (!string.IsNullOrEmpty(sensorTypeName))
+                strSql = strSql + " and x.sensorTypeName in ('" + SqlText(sensorTypeName).Replace(",", "','") + "')";
+            return strSql;
+        }
+
+        /// <summary>
+        /// The current alarms counted by one of their columns (groupField: areaName, stationTypeName,
+        /// sensorTypeName...), as rows of that column and count.
+        /// </summary>
+        public static string GetCurrentAlarmCountSql(string area, string stationTypeName, string sensorTypeName, string stationName, string startTime, string endTime, string sensorID, string groupField)
+        {
+            return "select y." + groupField + ",count(1) [count] from (" + GetCurrentAlarmSql(area, stationTypeName, sensorTypeName, stationName, startTime, endTime, sensorID) + ") y group by y." + groupField;
+        }
+
+        /// <summary>
         /// Turns alarm query rows into AlarmData. When the group table exists, only granted sensors
         /// are kept, so an empty grant list returns nothing. Any error is rethrown with only its
         /// message kept.

@@ -1,4 +1,5 @@
 using CityServer.Lawer;
+using CityServer.AICares.SupportClass;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -12,7 +12,7 @@ using System.ServiceModel.Web;
 
 namespace CityServer.SCADAServer
 {
-    public static class Product
+    public static partial class Product
     {
         #region scada
         /// <summary>

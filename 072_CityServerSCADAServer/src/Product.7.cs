@@ -563,10 +563,5 @@ namespace CityServer.SCADAServer
             return result;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
     }
 }

@@ -26,7 +26,7 @@ namespace CityServer.SCADAServer
             try
             {
                 string stationTypeID = "6";
-                string deviceAddr = ToSqlLiteral(data.deviceAddr);
+                string deviceAddr = ToSqlText(data.deviceAddr);
                 // This merge only inserts. A station that already exists under this stationNo and
                 // type 6 keeps its old name and coordinates, and X and Y are written only the
                 // first time a device is seen.
@@ -190,8 +190,8 @@ namespace CityServer.SCADAServer
             try
             {
                 string stationTypeID = "7";//消防栓类型ID
-                string imei = ToSqlLiteral(data.imei);
-                string id = ToSqlLiteral(data.id);
+                string imei = ToSqlText(data.imei);
+                string id = ToSqlText(data.id);
 
                 //判断站点是否已存在，存在则更新站号
                 sql = @"update Station set stationNo = '" + imei + "' where stationNo = '"+ id +"' and stationTypeID = '"+ stationTypeID + "'";
@@ -210,7 +210,7 @@ namespace CityServer.SCADAServer
                 sql = @"merge into Station local
                          using(
                             select 
-                                '" + imei + "' stationNo,'" + ToSqlLiteral(data.name) + "' Name,'" + ToSqlLiteral(data.address) + @"' Address,
+                                '" + imei + "' stationNo,'" + ToSqlText(data.name) + "' Name,'" + ToSqlText(data.address) + @"' Address,
                                 " + ToSqlNumber(data.longitude) + @" X,
                                 " + ToSqlNumber(data.latitude) + @" Y," + (stationTypeID) + @" stationTypeID
                          ) remote
@@ -302,7 +302,7 @@ namespace CityServer.SCADAServer
                 
                 // monitorTime is placed into the SQL as text after quote escaping, so its format
                 // must be one the database can convert to a time.
-                string endTime = ToSqlLiteral(data.monitorTime);
+                string endTime = ToSqlText(data.monitorTime);
 
                 sql = string.Format(@"merge into SensorRealTime local
                          using(
@@ -353,7 +353,7 @@ namespace CityServer.SCADAServer
         /// A null value becomes an empty string, and each single quote is doubled so the value can
         /// sit inside a quoted SQL literal.
         /// </summary>
-        private static string ToSqlLiteral(string value)
+        private static string ToSqlText(string value)
         {
             return (value ?? "").Replace("'", "''");
         }

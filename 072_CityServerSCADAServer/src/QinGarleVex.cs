@@ -1376,7 +1376,7 @@ order by StationID,SensorID";
                                 if (dr2["phone"] != null && !string.IsNullOrWhiteSpace(dr2["phone"].ToString())
                                        && System.Text.RegularExpressions.Regex.IsMatch(dr2["phone"].ToString(), @"^[1][358]\d{9}$"))
                                 {
-                                    new CityServer.AlSMSService.ShortMessageService().SendScadaAlarmInfo(dr2["phone"].ToString(), num, stationName, sensorName, startTime, flag, ref errMsg, ref sql);
+                                    new CityServer.AlSMSService.ShortMessageService().SendScadaAlarmInfo(dr2["phone"].ToString(), num, stationName, sensorName, startTime, flag, out string smsStatusCode, out errMsg);
                                 }
                             }
                             string updateSql1 = "update SensorAlertHistory set status = '1' where ID = '" + alarmID + "'";
