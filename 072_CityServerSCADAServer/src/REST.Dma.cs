@@ -24,17 +24,17 @@ namespace CityServer.SCADAServer
 
         private static DataTable DmaQuery(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteDataTable(sql, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteDataTable(sql, Fresh(ps), out errMsg);
         }
 
         private static int DmaExecute(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteNonQuery(sql, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteNonQuery(sql, Fresh(ps), out errMsg);
         }
 
         private static object DmaScalar(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteScalar(sql, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteScalar(sql, Fresh(ps), out errMsg);
         }
 
         private static DataRow DmaArea(object areaId)

@@ -28,19 +28,27 @@ namespace CityServer.SCADAServer
             return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(value), "application/json; charset=utf-8");
         }
 
+        /// <summary>
+        /// Copies of the parameters: a command keeps the ones it was given, so each call gets its own.
+        /// </summary>
+        private static SqlParameter[] Fresh(IEnumerable<SqlParameter> ps)
+        {
+            return ps.Select(p => (SqlParameter)((ICloneable)p).Clone()).ToArray();
+        }
+
         private static DataTable ScadaQuery(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteDataTable(sql, ConnectionStringManager.SCADAConnectionString, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteDataTable(sql, ConnectionStringManager.SCADAConnectionString, Fresh(ps), out errMsg);
         }
 
         private static int ScadaExecute(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteNonQuery(sql, ConnectionStringManager.SCADAConnectionString, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteNonQuery(sql, ConnectionStringManager.SCADAConnectionString, Fresh(ps), out errMsg);
         }
 
         private static object ScadaScalar(string sql, List<SqlParameter> ps, out string errMsg)
         {
-            return DataBaseHelper.ExecuteScalar(sql, ConnectionStringManager.SCADAConnectionString, ps.ToArray(), out errMsg);
+            return DataBaseHelper.ExecuteScalar(sql, ConnectionStringManager.SCADAConnectionString, Fresh(ps), out errMsg);
         }
 
         /// <summary>
