@@ -18,7 +18,20 @@ CREATE TABLE CIV_DMA_AREA (
     营业所 nvarchar(100),
     最小服务压力 float,
     排序 int,
-    是否删除 int DEFAULT 0
+    是否删除 int DEFAULT 0,
+    -- 072's metering areas and DMA pages: code, level, meters' brand, transmission, target leakage rate (%),
+    -- night flow limit and background leakage, pipe material, start, creator
+    Code nvarchar(50),
+    区域等级 nvarchar(20),
+    水表品牌 nvarchar(50),
+    传输方式 nvarchar(50),
+    目标漏损率 float,
+    控制损失 float,
+    背景损失 float,
+    管道材料 nvarchar(50),
+    开始时间 datetime,
+    创建人 nvarchar(50),
+    创建时间 datetime
 );
 
 CREATE TABLE CIV_DMA_SENSOR (
@@ -108,7 +121,23 @@ CREATE TABLE CIV_DMA_WATER_BALANCE (
     创建日期 datetime,
     修改人 nvarchar(50),
     修改日期 datetime,
-    是否删除 int DEFAULT 0
+    是否删除 int DEFAULT 0,
+    -- 072's water balance entry and DMA pages: the losses and their kinds, warning values
+    实际漏损 float,
+    漏失水量 float,
+    计量损失水量 float,
+    其他损失水量 float,
+    明漏水量 float,
+    暗漏水量 float,
+    背景漏失 float,
+    水箱水池渗漏水量 float,
+    居民用户总分表差损失水量 float,
+    非居民用户表具误差损失水量 float,
+    未知因素损失水量 float,
+    产销差警戒值 float,
+    可降漏空间警戒值 float,
+    最近修改人 nvarchar(50),
+    最近修改日期 datetime
 );
 
 CREATE TABLE GISMeterRelation (
@@ -131,7 +160,37 @@ CREATE TABLE WaterMeterInfo (
     USERID float,
     BOOKNO nvarchar(50),
     STATIONNAME nvarchar(50),
-    WATERNATURE nvarchar(50)
+    WATERNATURE nvarchar(50),
+    -- 072's meter records and their areas (HandleWaterMeterInfo, BindUserToArea, GetAbnormalMeters)
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MeterID nvarchar(50),
+    MeterName nvarchar(100),
+    ParentID int,
+    OID int,
+    Geometry nvarchar(max),
+    AreaID nvarchar(20),
+    CheckSensorID nvarchar(50),
+    ChargeMode nvarchar(50),
+    PhoneNumber nvarchar(50),
+    Address nvarchar(200),
+    MeterRadeMethod nvarchar(50),
+    MeterReadMethod nvarchar(50),
+    OpenAccountDate nvarchar(20),
+    TransferDate nvarchar(20),
+    CancelDate nvarchar(20),
+    MeterRadeFreq nvarchar(20),
+    Type nvarchar(50),
+    Model nvarchar(50),
+    Caliber nvarchar(20),
+    OverloadQ nvarchar(20),
+    MinQ nvarchar(20),
+    StartQ nvarchar(20),
+    NormalQ nvarchar(20),
+    BoundaryQ nvarchar(20),
+    Kh nvarchar(20),
+    InstallDate nvarchar(20),
+    X float,
+    Y float
 );
 
 -- The month's water balance (SelveLia): the plants' supply of each day (SG_PRODUCE_QSGS, one column a plant)
@@ -186,7 +245,11 @@ CREATE TABLE station (
     SiteImg varchar(100),
     gisNum varchar(max),
     gisLayer varchar(max),
-    OID varchar(max)
+    OID varchar(max),
+    -- 072's scene: the station's view inside; its place in longitude and latitude
+    insideViewParam varchar(max),
+    Lon float,
+    Lat float
 );
 
 CREATE TABLE sensortype (
@@ -218,7 +281,11 @@ CREATE TABLE sensor (
     [Order] int DEFAULT 9999,
     -- 062's SCADA management: alarm switch, connection name
     alarmState varchar(max),
-    ConName varchar(100)
+    ConName varchar(100),
+    -- 072's scene: the sensor's place
+    X float,
+    Y float,
+    Z float
 );
 
 CREATE TABLE SensorAlertHistory (
@@ -230,7 +297,11 @@ CREATE TABLE SensorAlertHistory (
     Value float,
     LimitValue float,
     -- 012's alarm list: the value before the alarm
-    FirstValue float
+    FirstValue float,
+    -- 072's alarms: handled (1) or not, the reason given, reported (1) or not
+    Status int,
+    AlarmReason varchar(500),
+    IsReport int
 );
 
 CREATE TABLE hourcachedata (

@@ -14,6 +14,15 @@ namespace CityServer.SCADAServer
     /// </summary>
     public partial class REST
     {
+        /// <summary>
+        /// The SCADA helper that the handed-on jobs read the monitoring tables through is loaded once, before
+        /// the service's first job (its connection string, and the columns and tables it adds where missing).
+        /// </summary>
+        static REST()
+        {
+            ScadaHelper.ReLoad();
+        }
+
         public DataTypes.RealTimeScadaData GetRealTimeScadaForTip(string stationID, string userId)
         {
             return Product.GetRealTimeScadaForTip(stationID, userId);

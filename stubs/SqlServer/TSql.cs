@@ -194,6 +194,20 @@ static class TSql
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
                 break;
             }
+            // CREATE FUNCTION name(@p type, ...) RETURNS type AS BEGIN <IF/ELSE and RETURN> END: a scalar function of the
+            // schema, kept (UserFunctions) as one CASE expression of its parameters, which its calls are replaced by.
+            if ((first.Is("create") || first.Is("alter")) && second.Is("function"))
+            {
+                var all = words.Concat(statements.Skip(statements.IndexOf(stmt) + 1).SelectMany(x => new[] { new Tok(T.Op, ";") }.Concat(x.Where(t => t.Type != T.Space)))).ToList();
+                int open = all.FindIndex(t => t.IsOp("("));
+                string name = all[open - 1].Name;
+                var parameters = Args(all, open, Close(all, open)).Select(a => a.First(t => t.Type == T.Param).Text).ToList();
+                int begin = all.FindIndex(Close(all, open), t => t.Is("begin"));
+                int end = all.FindLastIndex(t => t.Is("end"));
+                int at = begin + 1;
+                UserFunctions[name] = (parameters, FunctionCase(FunctionBlock(all.GetRange(0, end), ref at)));
+                break;
+            }
             // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
             if ((first.Is("exec") || first.Is("execute")) && second.IsOp("(") && words.Count == 4 && words[2].Type == T.Param && words[3].IsOp(")")) { result.Add(new Statement(null, "exec " + words[2].Text.ToLowerInvariant())); continue; }
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
@@ -212,12 +226,15 @@ static class TSql
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
+            // INSERT t (cols) VALUES ...: T-SQL's INTO is optional, SQLite's is not.
+            if (first.Is("insert") && !second.Is("into")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = Names(toks);
+            toks = UserFunctionCalls(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
@@ -241,6 +258,85 @@ static class TSql
             }
         }
         return result;
+    }
+
+    /// <summary>The schema's scalar functions: their parameters and their body as one expression.</summary>
+    static readonly Dictionary<string, (List<string> Params, List<Tok> Body)> UserFunctions = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>A function body's statement: RETURN expr (Return), IF cond stmt [ELSE stmt] (Cond, Then, Else), or BEGIN ... END (Block).</summary>
+    sealed record FunctionStatement(List<Tok> Return = null, List<Tok> Cond = null, FunctionStatement Then = null, FunctionStatement Else = null, List<FunctionStatement> Block = null);
+
+    /// <summary>The statements from toks[at] to the END that closes them (or the end), at skipped past it.</summary>
+    static List<FunctionStatement> FunctionBlock(List<Tok> toks, ref int at)
+    {
+        var list = new List<FunctionStatement>();
+        while (at < toks.Count && !toks[at].Is("end"))
+        {
+            if (toks[at].IsOp(";")) { at++; continue; }
+            list.Add(FunctionStatementAt(toks, ref at));
+        }
+        at++;
+        return list;
+    }
+
+    static FunctionStatement FunctionStatementAt(List<Tok> toks, ref int at)
+    {
+        if (toks[at].Is("begin")) { at++; return new FunctionStatement(Block: FunctionBlock(toks, ref at)); }
+        bool isIf = toks[at].Is("if");
+        at++;
+        var expr = new List<Tok>();
+        for (int depth = 0; at < toks.Count; at++)
+        {
+            var t = toks[at];
+            if (t.IsOp("(")) depth++;
+            if (t.IsOp(")")) depth--;
+            if (depth == 0 && (t.IsOp(";") || t.Is("begin") || t.Is("end") || t.Is("else") || t.Is("if") || t.Is("return"))) break;
+            expr.Add(t);
+        }
+        if (!isIf) return new FunctionStatement(Return: expr);
+        var then = FunctionStatementAt(toks, ref at);
+        while (at < toks.Count && toks[at].IsOp(";")) at++;
+        FunctionStatement otherwise = null;
+        if (at < toks.Count && toks[at].Is("else")) { at++; otherwise = FunctionStatementAt(toks, ref at); }
+        return new FunctionStatement(Cond: expr, Then: then, Else: otherwise);
+    }
+
+    /// <summary>Statements run in turn as one expression: the first RETURN reached, an IF as CASE WHEN cond THEN
+    /// (its branch and what follows) ELSE (what follows) END, NULL at the end.</summary>
+    static List<Tok> FunctionCase(List<FunctionStatement> list)
+    {
+        if (list.Count == 0) return Tokenize("NULL");
+        var first = list[0];
+        var rest = list.Skip(1).ToList();
+        if (first.Return != null) return Tokenize("(").Concat(first.Return).Concat(Tokenize(")")).ToList();
+        if (first.Block != null) return FunctionCase(first.Block.Concat(rest).ToList());
+        var otherwise = first.Else == null ? rest : new[] { first.Else }.Concat(rest).ToList();
+        return Tokenize("(CASE WHEN ").Concat(first.Cond).Concat(Tokenize(" THEN ")).Concat(FunctionCase(new[] { first.Then }.Concat(rest).ToList()))
+            .Concat(Tokenize(" ELSE ")).Concat(FunctionCase(otherwise)).Concat(Tokenize(" END)")).ToList();
+    }
+
+    /// <summary>Calls of the schema's functions replaced by their body, each parameter by the call's argument.</summary>
+    static List<Tok> UserFunctionCalls(List<Tok> toks)
+    {
+        if (UserFunctions.Count == 0) return toks;
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Type == T.Word && UserFunctions.TryGetValue(toks[i].Text, out var f) && Next(toks, i + 1) is int open && toks[open].IsOp("("))
+            {
+                int close = Close(toks, open);
+                var args = Args(toks, open, close).Select(UserFunctionCalls).ToList();
+                r.AddRange(f.Body.SelectMany(t =>
+                {
+                    int k = t.Type == T.Param ? f.Params.FindIndex(p => p.Equals(t.Text, StringComparison.OrdinalIgnoreCase)) : -1;
+                    return k < 0 ? new[] { t, new Tok(T.Space, " ") } : Tokenize("(").Concat(k < args.Count ? args[k] : Tokenize("NULL")).Concat(Tokenize(") "));
+                }));
+                i = close;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
     }
 
     /// <summary>CREATE [UNIQUE] [NON]CLUSTERED INDEX i ON t (cols) [INCLUDE (cols)] [WITH (...)] [ON [PRIMARY]]: SQLite's
@@ -464,7 +560,8 @@ static class TSql
     }
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
-    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...).</summary>
+    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...);
+    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
@@ -480,13 +577,14 @@ static class TSql
                 if (toks[open].IsOp(")")) depth++;
                 else if (toks[open].IsOp("(") && depth-- == 0) break;
             }
-            int select = Next(toks, open + 1).Value, from = select + 1;
+            // A FOR XML query in parentheses (a subquery), or the statement itself.
+            int select = open < 0 ? toks.FindIndex(t => t.Type != T.Space) : Next(toks, open + 1).Value, from = select + 1;
             for (int depth = 0; from < f && !(depth == 0 && toks[from].Is("from")); from++)
             {
                 if (toks[from].IsOp("(")) depth++;
                 else if (toks[from].IsOp(")")) depth--;
             }
-            if (open < 0 || !toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
+            if (!toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
             var r = toks.Take(select + 1).Append(new Tok(T.Space, " ")).Append(W("group_concat")).Append(new Tok(T.Op, "("))
                 .Concat(toks.Skip(select + 1).Take(from - select - 1)).Concat(Tokenize(", '') "))
                 .Concat(toks.Skip(from).Take(f - from)).Concat(toks.Skip(end + 1)).ToList();

@@ -172,10 +172,6 @@ namespace CityServer.SCADAServer.supportClasses
             this.sensorItems = new List<ScadaSensor>();
         }
         /// <summary>
-        /// 区域ID
-        /// </summary>
-        public string divisionID { get; set; }
-        /// <summary>
         /// 区域名称
         /// </summary>
         public string divisionName { get; set; }
@@ -198,10 +194,6 @@ namespace CityServer.SCADAServer.supportClasses
         public ScadaHisStation() {
             sensorItems = new List<ScadaHisSensor>();
         }
-        /// <summary>
-        /// 区域ID
-        /// </summary>
-        public string divisionID { get; set; }
         /// <summary>
         /// 区域名称
         /// </summary>

@@ -1,0 +1,378 @@
+-- Tables of 072_CityServerSCADAServer (CityServer.SCADAServer), on the scada connection (here the one database).
+-- The stations, sensors, their types, data kinds, divisions, real-time values, day tables (HISyyyyMMdd),
+-- hourly and daily caches, alarms and the DMA areas are the tables 012, 018, 083 and 125 make (with the
+-- columns 072 reads added there).
+
+-- The stations a user follows (048's ScadaHelper: follows/, AddStationAttention).
+CREATE TABLE FOLLOW_STATION (
+    UserID nvarchar(50),
+    StationID int,
+    FollowDate datetime
+);
+
+-- The stations each group (FLOW_GROUPS.机构ID) may see.
+CREATE TABLE STATION_ROLE (
+    GroupID int,
+    StationID int
+);
+
+-- A sensor's limits in date and time windows.
+CREATE TABLE SensorLimitValue (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SensorID nvarchar(50),
+    StartDate nvarchar(20),
+    EndDate nvarchar(20),
+    StartTime nvarchar(20),
+    EndTime nvarchar(20),
+    Uplimit float,
+    Lowlimit float,
+    ShortName varchar(100),
+    stationID varchar(100),
+    sensorTypeID varchar(100)
+);
+
+-- Alert plans and their levels.
+CREATE TABLE SCADA_ALERT_PROJECT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    AlertType nvarchar(20),
+    DataKindID nvarchar(20),
+    DataKind nvarchar(50),
+    Sensors nvarchar(max),
+    Stations nvarchar(max),
+    Divisions nvarchar(max),
+    UseFlag nvarchar(10),
+    Person nvarchar(200),
+    Notify nvarchar(200)
+);
+
+CREATE TABLE SCADA_ALERT_PROJECT_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ProjectID int,
+    AlertState nvarchar(50),
+    AlertReferValue float
+);
+
+-- The SCADA areas of the map (Product's AddScadaArea...): a polygon, the stations in it and its area.
+CREATE TABLE Scada_Area (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    AreaPolygon nvarchar(max),
+    StationIDs nvarchar(max),
+    Area float
+);
+
+-- The 3D scene of the stations (TorveZa's, ZallaTo's floors): videos, labels, areas, scenes and their
+-- points, floors, structures and pipes.
+CREATE TABLE VideoTable (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    x varchar(50),
+    y varchar(50),
+    z varchar(50),
+    link nvarchar(500),
+    stationTypeID int
+);
+
+CREATE TABLE LabelTable (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    x varchar(50),
+    y varchar(50),
+    z varchar(50),
+    remarks nvarchar(500),
+    imgUrl nvarchar(500),
+    stationTypeID int,
+    viewParam varchar(max),
+    isRotate int
+);
+
+CREATE TABLE CIV_SCENE_AREA (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaName nvarchar(100),
+    AreaLevel nvarchar(50),
+    Color varchar(50),
+    Alpha varchar(50),
+    Geometry nvarchar(max),
+    parentID int,
+    viewParam varchar(max),
+    linkArea varchar(500)
+);
+
+CREATE TABLE SceneTable (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100)
+);
+
+CREATE TABLE ScenePointTable (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    viewParam varchar(max),
+    jumpTime varchar(50),
+    isRotate int,
+    IsSnow int,
+    imgUrl nvarchar(500),
+    sceneID int,
+    stationTypeID varchar(50),
+    layerNames varchar(5000),
+    color varchar(50),
+    alpha float,
+    [order] int,
+    baseMapName varchar(200),
+    flowLayerNames varchar(5000),
+    baseMapOpacity float,
+    X varchar(50),
+    Y varchar(50),
+    Z varchar(50),
+    HasVideo int,
+    hasArea int
+);
+
+CREATE TABLE FloorDetails (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    floorName nvarchar(100),
+    floorViewParam varchar(max),
+    subItems varchar(max)
+);
+
+CREATE TABLE SensorDivision (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name varchar(100),
+    StationID int,
+    endPoints varchar(200),
+    panelHeight float,
+    heightOffset float,
+    followCamera int,
+    SensorIDs varchar(500)
+);
+
+CREATE TABLE StructureData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    structureName varchar(500),
+    structureView varchar(500),
+    structurePosition varchar(500),
+    stationID int,
+    rooms varchar(max)
+);
+
+CREATE TABLE PipeLineData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name varchar(100),
+    positions varchar(max),
+    type varchar(100),
+    sensorID varchar(100),
+    heightOffset float
+);
+
+-- The DMA areas' crossing points with the pipes, the binding history, the reports' comments and likes.
+CREATE TABLE CIV_DMA_CROSSPOINT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int,
+    Coordinate nvarchar(100),
+    Caliber nvarchar(20),
+    Direction nvarchar(20)
+);
+
+CREATE TABLE CIV_DMA_BIND_HISTORY (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserID nvarchar(50),
+    UserName nvarchar(50),
+    BindType nvarchar(20),
+    BindLayer nvarchar(100),
+    BindUserNum nvarchar(50),
+    BindEquipNum nvarchar(50),
+    BindDatetime datetime
+);
+
+CREATE TABLE CIV_DMA_COMMENT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int,
+    ReportTime nvarchar(20),
+    CommentText nvarchar(max),
+    CommentTime nvarchar(20),
+    CommentName nvarchar(50),
+    ReplyID nvarchar(20)
+);
+
+CREATE TABLE CIV_DMA_FABULOUS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int,
+    ReportTime nvarchar(20),
+    CommentID int,
+    CommentName nvarchar(50)
+);
+
+-- The water balance's raw figures (分类: 供水, 计量, 漏失, 表具误差, 其他损失).
+CREATE TABLE CIV_BALANCE_RAW (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    分类 nvarchar(20),
+    区域名称 nvarchar(100),
+    年月 nvarchar(10),
+    类型 nvarchar(50),
+    计费类型 nvarchar(20),
+    计量类型 nvarchar(20),
+    居民类型 nvarchar(20),
+    水量 float,
+    损失水量 float,
+    漏损率 nvarchar(20),
+    说明 nvarchar(500),
+    创建人 nvarchar(50),
+    创建时间 datetime,
+    最后修改人 nvarchar(50),
+    最后修改时间 datetime
+);
+
+-- The map's drawn graphics.
+CREATE TABLE CIV_GRAPHIC_INFO (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Numbering nvarchar(50),
+    Type nvarchar(50),
+    Geo nvarchar(max),
+    Img nvarchar(500),
+    Color nvarchar(50),
+    Weight nvarchar(20),
+    Name nvarchar(100),
+    Remark nvarchar(500)
+);
+
+-- The research reports: a report, its parts (each with its state 完成状态), the water works' tables, the
+-- reports' events (the editable fields of each table are 062's 工单表字段配置表).
+CREATE TABLE 调研记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    用户ID nvarchar(50),
+    提交时间 datetime,
+    是否提交 nvarchar(10),
+    供水概况完成度 nvarchar(100),
+    水厂基本情况完成度 nvarchar(100),
+    管网基本情况完成度 nvarchar(100),
+    用户基本情况完成度 nvarchar(100),
+    管理基本情况完成度 nvarchar(100),
+    信息化建设完成度 nvarchar(100),
+    现场考察完成度 nvarchar(100),
+    加压泵站配置完成度 nvarchar(100)
+);
+
+CREATE TABLE 供水概况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    供水人口 nvarchar(50),
+    供水能力 nvarchar(50)
+);
+
+CREATE TABLE 管网基本情况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    管网长度 nvarchar(50)
+);
+
+CREATE TABLE 用户基本情况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    用户数量 nvarchar(50)
+);
+
+CREATE TABLE 管理基本情况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    管理机构 nvarchar(100)
+);
+
+CREATE TABLE 信息化建设基本情况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    系统名称 nvarchar(100)
+);
+
+CREATE TABLE 现场考察表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    考察内容 nvarchar(500)
+);
+
+CREATE TABLE 加压泵站配置表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    泵站名称 nvarchar(100)
+);
+
+CREATE TABLE 水厂基本情况调研表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    水厂名称 nvarchar(100)
+);
+
+CREATE TABLE 取供售水量情况表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    水厂ID int,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    取水量 nvarchar(50)
+);
+
+CREATE TABLE 泵房及相关设备设施表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    水厂ID int,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    设备名称 nvarchar(100)
+);
+
+CREATE TABLE 水厂三耗 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    水厂ID int,
+    调研编号 nvarchar(50),
+    完成状态 nvarchar(20),
+    电耗 nvarchar(50)
+);
+
+CREATE TABLE CIV_RESEARCH_EVENT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    调研编号 nvarchar(50),
+    事件名称 nvarchar(100),
+    部门ID int,
+    部门名称 nvarchar(100),
+    用户ID int,
+    用户名称 nvarchar(50),
+    创建时间 datetime
+);
+GO
+-- The SCADA database's check of a reading (as 048's ScadaHelper creates it): 3 a reading late past its delay (minutes)
+-- or changed by more than its mutation since the one before, 2 above its upper limit, 1 below its lower one, else 0.
+CREATE FUNCTION [dbo].[func_checkValue](@value float,@time datetime,@dlow float,@dhigh float,@delay int,@mutation float,@firstValue float)
+RETURNS int
+AS
+BEGIN
+    IF (@delay > 0 AND GETDATE() > DATEADD(mi,@delay,@time))
+    BEGIN
+        RETURN 3;
+    END
+    IF (@mutation > 0 AND ABS(@value-@firstValue) > @mutation)
+    BEGIN
+        RETURN 3;
+    END
+    IF ((@dlow IS NULL AND @dhigh IS NULL) OR (@dlow = 0 AND @dhigh = 0))
+    BEGIN
+        RETURN 0;
+    END
+    ELSE
+    BEGIN
+        IF (@value > @dhigh)
+        BEGIN
+            RETURN 2;
+        END
+        IF (@value < @dlow)
+        BEGIN
+            RETURN 1;
+        END
+    END
+    RETURN 0;
+END

@@ -1,0 +1,505 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CityInterface.Stubs;
+using MELRIMEX;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 072_CityServerSCADAServer at rest/services/scadaserver.svc, a test a job purpose, on stations, sensors,
+    /// readings and areas each test puts in the database stand-in (the scada connection's tables).
+    /// </summary>
+    [TestFixture]
+    public class ScadaServerTests
+    {
+        private const string Service = "/rest/services/scadaserver.svc/";
+        private static readonly Random Ids = new Random(Guid.NewGuid().GetHashCode());
+
+        private static JToken Get(string operation)
+        {
+            return JToken.Parse(Site.Get(Service + operation));
+        }
+
+        private static JToken Post(string operation, string body, string contentType = "application/json")
+        {
+            return JToken.Parse(Site.Post(Service + operation, body, contentType));
+        }
+
+        private static string E(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        private static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        private static string Today(string time)
+        {
+            return DateTime.Today.ToString("yyyy-MM-dd") + " " + time;
+        }
+
+        private static int Station(string name, string typeName, string area = null, string number = null, int division = 0)
+        {
+            object type = WorkflowData.Scalar("SELECT ID FROM StationType WHERE Name = @p0", typeName)
+                ?? WorkflowData.Scalar("INSERT INTO StationType (Name) VALUES (@p0); SELECT SCOPE_IDENTITY()", typeName);
+            return Convert.ToInt32(WorkflowData.Scalar("INSERT INTO Station (Name, StationNO, StationTypeID, X, Y, areaName, DivisionID, 是否停用) VALUES (@p0, @p1, @p2, 1.5, 2.5, @p3, @p4, 0); SELECT SCOPE_IDENTITY()",
+                name, number ?? Unique("N"), Convert.ToInt32(type), area ?? "", division == 0 ? null : division.ToString()));
+        }
+
+        /// <summary>A sensor of the station (its type by name), with its limits and its value now when given.</summary>
+        private static string Sensor(int station, string typeName, double? value, double? up = null, double? low = null, string name = null)
+        {
+            object type = WorkflowData.Scalar("SELECT ID FROM SensorType WHERE Name = @p0", typeName)
+                ?? WorkflowData.Scalar("INSERT INTO SensorType (Name, Unit) VALUES (@p0, 'MPa'); SELECT SCOPE_IDENTITY()", typeName);
+            string id = Ids.Next(100000000, 900000000).ToString();
+            WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, SensorTypeID, Uplimit, Lowlimit, 是否停用) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 0)",
+                id, name ?? typeName, station, Convert.ToInt32(type), up, low);
+            if (value != null)
+                WorkflowData.Execute("INSERT INTO SensorRealTime (SensorID, LastTime, LastValue) VALUES (@p0, @p1, @p2)", int.Parse(id), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), value);
+            return id;
+        }
+
+        /// <summary>Readings in the SCADA's day table HISyyyyMMdd of their day.</summary>
+        private static void Readings(string sensor, params (string time, double value)[] rows)
+        {
+            foreach (var r in rows)
+            {
+                string table = "HIS" + DateTime.Parse(r.time).ToString("yyyyMMdd");
+                WorkflowData.Execute("CREATE TABLE IF NOT EXISTS " + table + " (SensorID nvarchar(50), PT datetime, PV float)");
+                WorkflowData.Execute("INSERT INTO " + table + " (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", sensor, r.time, r.value);
+            }
+        }
+
+        private static int MeteringArea(string name, string level = "一级", string code = null)
+        {
+            JToken added = Get("AddMeteringArea?creator=tester&areaCode=" + (code ?? Unique("C")) + "&areaName=" + E(name) + "&parentId=&geometry=&userCount=10&meterBrand=&transType=&departName=&targetLeakage=12&level=" + E(level));
+            Assert.That((string)added["statusCode"], Is.EqualTo("0000"), (string)added["errMsg"]);
+            return (int)added["info"];
+        }
+
+        [Test]
+        public void StationsAreReadByTheirNumbersWithTheirSensorsAndReadings()
+        {
+            string number = Unique("S");
+            string sensor = Sensor(Station(Unique("站"), "加压泵站", number: number), "出口压力", 0.62, 0.5, 0.2);
+            Readings(sensor, (Today("01:00:00"), 0.3), (Today("02:00:00"), 0.4));
+
+            JToken station = Get("realtimeData?f=json&scadaCodes=" + number).Single();
+            Assert.That((double)station["attributes"][0]["value"], Is.EqualTo(0.62));
+            Assert.That((int)station["attributes"][0]["alarm"], Is.EqualTo(2));
+            Assert.That((string)Get("scadaAttributes?f=json&scadaCode=" + number)[0]["uplimit"], Is.EqualTo("0.5"));
+            JToken history = Get("historyData?f=json&scadaCodes=" + number + "&attNames=" + E("出口压力") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")) + "&dilute=1").Single();
+            Assert.That(history["attributes"][0]["values"].Select(v => (double)v["value"]), Is.EqualTo(new[] { 0.3, 0.4 }));
+
+            Assert.That((string)Get("realtimeData?f=json&scadaCodes=")["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("scadaAttributes?f=json&scadaCode=" + Unique("S"))["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void StationsAndSensorsAreAddedEditedAndDeleted()
+        {
+            string name = Unique("站");
+            JToken added = Get("InsertStation?divisionID=&stationTypeID=&stationNo=" + Unique("N") + "&stationName=" + E(name) + "&address=&x=1&y=2");
+            int station = (int)added["getMe"][0];
+            Assert.That((string)Get("InsertStation?divisionID=&stationTypeID=&stationNo=&stationName=" + E(name) + "&address=&x=1&y=2")["say"]["statusCode"], Is.EqualTo("1004"));
+
+            string sensor = Ids.Next(100000000, 900000000).ToString();
+            Assert.That((string)Get("InsertSensor?sensorID=" + sensor + "&sensorName=" + E("压力") + "&shortName=p&stationID=" + station + "&typeID=")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("InsertSensor?sensorID=" + sensor + "&sensorName=" + E("压力") + "&shortName=p&stationID=" + station + "&typeID=")["say"]["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)Get("InsertSensor?sensorID=" + Ids.Next() + "&sensorName=x&shortName=&stationID=999999&typeID=")["say"]["statusCode"], Is.EqualTo("1003"));
+            Assert.That((string)Get("EditSensor?sensorID=" + sensor + "&sensorName=" + E("进口压力") + "&shortName=&stationID=&typeID=&XY=3,4")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT X FROM Sensor WHERE ID = @p0", sensor)), Is.EqualTo(3));
+            Assert.That((string)Get("EditStation?stationID=" + station + "&divisionID=&stationTypeID=&stationNo=&stationName=" + E(name + "b") + "&address=&x=5&y=6")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", station), Is.EqualTo(name + "b"));
+
+            Assert.That((string)Get("DeleteStation?stationID=" + station)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor WHERE ID = @p0", sensor)), Is.EqualTo(0));
+            Assert.That((string)Get("DeleteStation?stationID=" + station)["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void RealTimeListsAreFilteredByClassAndTheDayIsAnalysed()
+        {
+            int division = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO StationDivision (NAME) VALUES (@p0); SELECT SCOPE_IDENTITY()", Unique("区划")));
+            string sensor = Sensor(Station(Unique("站"), "水厂", division: division), "出厂压力", 0.9, 0.8);
+            Readings(sensor, (Today("01:00:00"), 1), (Today("02:00:00"), 3), (Today("03:00:00"), 5));
+            Readings(sensor, (DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") + " 01:00:00", 2));
+
+            JToken tree = Get("GetStationClass?divisionFlag=true&stationTypeFlag=true&deptFlag=false&attentionFlag=false&sensorTypeFlag=false&dataKindFlag=false&userID=0");
+            Assert.That(tree["division"].Select(d => (string)d["id"]), Does.Contain(division.ToString()));
+            JToken station = Get("GetScadaRealTime?divisionIds=" + division + "&stationIDs=&deptIds=&userID=&dataKindIds=&sensorTypeIds=&stationTypeIds=")["getMe"].Single();
+            Assert.That((string)station["sensorItems"][0]["alarm"]["alarmID"], Is.EqualTo("2"));
+            JToken analysis = Get("GetScadaSensorAnalysis?divisionIds=" + division + "&stationIDs=&deptIds=&userID=&dataKindIds=&sensorTypeIds=&analysisDate=" + DateTime.Today.ToString("yyyy-MM-dd") + "&stationTypeIds=")["getMe"][0]["sensorAnalysis"][0];
+            Assert.That(((double)analysis["todayMaxValue"], (double)analysis["todayMinValue"], (double)analysis["todayAvegValue"], (double)analysis["preDayAvegValue"]), Is.EqualTo((5.0, 1.0, 3.0, 2.0)));
+            Assert.That((double)Get("GetScadaSensorAnalysisTwoDays?divisionIds=" + division + "&deptIds=&userID=&dataKindIds=&sensorTypeIds=&analysisDate=" + DateTime.Today.ToString("yyyy-MM-dd"))["getMe"][0]["todayAmpRatio"], Is.EqualTo(4.0 / 3).Within(0.001));
+
+            Assert.That((string)Get("GetScadaSensorAnalysis?divisionIds=" + division + "&stationIDs=&deptIds=&userID=&dataKindIds=&sensorTypeIds=&analysisDate=x&stationTypeIds=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void GroupsSeeTheirStationsAndUsersFollowStations()
+        {
+            string groupName = Unique("组");
+            int group = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_GROUPS (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", groupName));
+            int station = Station(Unique("站"), "加压泵站");
+            Sensor(station, "出口压力", 0.3);
+            string role = "{\"StationRoleLists\":[{\"GroupID\":" + group + ",\"GroupName\":\"g\",\"StationIDs\":[" + station + "]}]}";
+            Assert.That((string)Post("StationRoleManage", role)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetStationRoleInfo?GroupIDs=" + group)["getMe"][0]["StationIDs"].Select(s => (int)s), Is.EqualTo(new[] { station }));
+            Assert.That((int)Get("GetScadaStationList?GroupName=" + E(groupName))["getMe"].Single()["stationID"], Is.EqualTo(station));
+            Assert.That((string)Post("StationRoleManage", role.Replace("\"GroupID\":" + group, "\"GroupID\":999999"))["say"]["statusCode"], Is.EqualTo("1003"));
+
+            int user = Ids.Next(100000, 999999);
+            Assert.That((string)Get("AddStationAttention?userID=" + user + "&stationID=" + station)["say"]["statusCode"], Is.EqualTo("0000"));
+            string attention = "GetStationClass?divisionFlag=false&stationTypeFlag=false&deptFlag=true&attentionFlag=true&sensorTypeFlag=false&dataKindFlag=false&userID=" + user;
+            Assert.That(Get(attention)["attention"].Select(a => (string)a["id"]), Is.EqualTo(new[] { station.ToString() }));
+            Assert.That((string)Get("CancelStationAttention?userID=" + user + "&stationID=" + station)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get(attention)["attention"], Is.Empty);
+            Assert.That((string)Get("AddStationAttention?userID=&stationID=" + station)["say"]["errMsg"], Is.EqualTo("用户ID不能为空"));
+        }
+
+        [Test]
+        public void AlertPlansRaiseTheLevelsTheirSensorsPass()
+        {
+            string sensor = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", 8);
+            string plan = "{\"ProBaseInfo\":{\"alertName\":\"" + Unique("方案") + "\",\"alertType\":\"上限\",\"sensors\":\"" + sensor + "\",\"useFlag\":\"1\"},"
+                + "\"AlertInfoList\":[{\"alertState\":\"一级\",\"alertReferValue\":\"5\"},{\"alertState\":\"二级\",\"alertReferValue\":\"7\"}]}";
+            int id = (int)Post("AddAlertProject", plan)["getMe"][0];
+            JToken alert = Get("GetScadaAlertRealtime?userID=")["getMe"].Single(a => (int)a["alertProID"] == id);
+            Assert.That(((string)alert["sensorID"], (string)alert["alertState"], (string)alert["alertReferValue"]), Is.EqualTo((sensor, "二级", "7")));
+            Assert.That(Get("GetAlertProjectList?getValues=true&alertID=" + id + "&sensorID=" + sensor + "&stationID=&divisionID=")["getMe"][0]["AlertInfoList"].Count(), Is.EqualTo(2));
+
+            Assert.That((string)Get("ChangeUseAlertProject?projectID=" + id + "&isUse=0")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetScadaAlertRealtime?userID=")["getMe"].Where(a => (int)a["alertProID"] == id), Is.Empty);
+            Assert.That((string)Post("EditAlertProject?prjectID=" + id, plan.Replace(",{\"alertState\":\"二级\",\"alertReferValue\":\"7\"}", ""))["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetAlertProjectList?getValues=true&alertID=" + id + "&sensorID=&stationID=&divisionID=")["getMe"][0]["AlertInfoList"].Count(), Is.EqualTo(1));
+            Assert.That((string)Get("DeleteAlertProject?projectIDs=" + id)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("DeleteAlertProject?projectIDs=" + id)["say"]["statusCode"], Is.EqualTo("1003"));
+            Assert.That((string)Post("AddAlertProject", plan.Replace("\"5\"", "\"x\""))["say"]["errMsg"], Is.EqualTo("报警条件无效"));
+        }
+
+        [Test]
+        public void RecordedAlarmsAreListedHandledReportedAndCounted()
+        {
+            string area = Unique("区");
+            int station = Station(Unique("站"), "管网监测点", area);
+            string sensor = Sensor(station, "管网压力", 0.1, 0.5, 0.2);
+            string start = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            int open = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SensorAlertHistory (SensorID, StartTime, Flag, Value, LimitValue) VALUES (@p0, @p1, 1, 0.1, 0.2); SELECT SCOPE_IDENTITY()", sensor, start));
+            WorkflowData.Execute("INSERT INTO SensorAlertHistory (SensorID, StartTime, EndTime, Flag, Value, LimitValue) VALUES (@p0, @p1, @p1, 2, 0.6, 0.5)", sensor, DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss"));
+
+            JToken[] alerts = Get("GetScadaAlertHistory?userID=&timeFrom=&timeTo=&dataKind=&alertType=&sensors=" + sensor + "&stations=&divisionID=&stationTypeID=")["getMe"].ToArray();
+            Assert.That(alerts.Select(a => (string)a["alertType"]), Is.EqualTo(new[] { "低于阈值", "高于阈值" }));
+            Assert.That(Get("ChangeIsReport?sensorID=" + sensor).Value<int>(), Is.EqualTo(1));
+            Assert.That(Get("ChangeIsReport?sensorID=" + Unique("X")).Value<int>(), Is.EqualTo(-1));
+            Assert.That((bool)Get("EditAlarm?alarmId=" + open + "&alarmReason=" + E("阀门检修") + "&isSolve=1")["success"], Is.True);
+            JToken handled = Get("GetScadaAlertHistory?userID=&timeFrom=&timeTo=&dataKind=&alertType=1&sensors=" + sensor + "&stations=&divisionID=&stationTypeID=")["getMe"].Single();
+            Assert.That(((string)handled["alertStatus"], (string)handled["alertFeedBack"], (string)handled["isReport"]), Is.EqualTo(("已确认", "阀门检修", "1")));
+
+            JToken list = Get("scada/alarmHistory?area=" + E(area) + "&stationTypeName=&stationName=&startTime=&endTime=&sensorID=" + sensor + "&pageSize=10&pageIndex=1&alarmType=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1));
+            JToken count = Get("scada/alarmHistoryAnalysis?area=" + E(area) + "&startTime=" + E(DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd")) + "&endTime=" + E(DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss")) + "&analysisBy=StationName");
+            Assert.That((int)count["getMe"].Single()["count"], Is.EqualTo(2));
+            Assert.That(Get("GetScadaAlertStastistics?userID=")["getMe"].Single(s => (string)s["stastisticsName"] == "高于阈值")["values"].Sum(v => (int)v["counts"]), Is.GreaterThanOrEqualTo(1));
+        }
+
+        [Test]
+        public void CurrentAlarmsAreListedCountedAndMuted()
+        {
+            string area = Unique("区"), name = Unique("站");
+            string sensor = Sensor(Station(name, "管网监测点", area), "管网压力", 0.9, 0.5, 0.2);
+            Sensor(Station(Unique("站"), "管网监测点", area), "管网压力", 0.3, 0.5, 0.2);
+            JToken list = Get("scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1");
+            Assert.That(list["getMe"].Select(a => ((string)a["sensorID"], (int)a["alarm"])), Is.EqualTo(new[] { (sensor, 2) }));
+            JToken count = Get("scada/currentAlarmListCount?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&groupField=area");
+            Assert.That(count["getMe"].Select(c => ((string)c["name"], (double)c["count"])), Is.EqualTo(new[] { (area, 1.0) }));
+
+            string xy = "xyscada/currentAlarmList?stationTypeName=&stationName=" + E(name) + "&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1";
+            Assert.That(Get(xy)["getMe"].Count(), Is.EqualTo(1));
+            Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + sensor + "&isReceive=0")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get(xy)["getMe"], Is.Empty);
+
+            Assert.That((string)Get("scada/currentAlarmListCount?area=&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&groupField=" + E("a b"))["say"]["statusCode"], Is.EqualTo("-200"));
+            Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + Unique("X") + "&isReceive=0")["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void ReadingsAreGivenBySpanWithTheirChangesAndRanges()
+        {
+            string sensor = Sensor(Station(Unique("站"), "管网监测点"), "累计流量", 9, 10, 0);
+            Readings(sensor, (Today("01:00:00"), 1), (Today("02:00:00"), 4), (Today("03:00:00"), 9));
+            string span = "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59"));
+
+            Assert.That(Get("GetHistoryScada?sensorID=" + sensor + span + "&flag=1")["historyItemList"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 1.0, 4, 9 }));
+            JToken named = Get("GetHistoryScadaNew?sensorID=" + sensor + span);
+            Assert.That(((string)named["sensorName"], (string)named["uplimit"], named["historyItemList"].Count()), Is.EqualTo(("累计流量", "10", 3)));
+            Assert.That(Get("GetHistoryScadaChange?sensorID=" + sensor + span)["historyItemList"].Select(i => (string)i["value"]), Is.EqualTo(new[] { "3", "5" }));
+            JToken range = Get("GetScadaSensorHistory?sensorIds=" + sensor + span + "&zoom=1440")["getMe"].Single()["sensorValRange"].Single();
+            Assert.That(((double)range["Max"], (double)range["Min"]), Is.EqualTo((9.0, 1.0)));
+
+            Assert.That((string)Get("GetHistoryScadaNew?sensorID=" + Unique("X") + span)["message"], Is.EqualTo("传感器不存在"));
+            Assert.That((string)Get("GetScadaSensorHistory?sensorIds=" + sensor + "&startTime=x&endTime=&zoom=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void OptionsStatesAndMonitorsShowTheStationsNow()
+        {
+            string type = Unique("泵站"), name = Unique("站");
+            int station = Station(name, type);
+            string pressure = Sensor(station, "进口压力", 0.9, 0.8, 0.1);
+            Sensor(station, "进口压力", 0.5, 0.8, 0.1, "二号进口压力");
+            int flowStation = Station(Unique("站"), "流量站");
+            Sensor(flowStation, "瞬时流量", 12);
+            Sensor(flowStation, "累计流量", 3400);
+
+            string typeId = (string)Get("scada/stationtype/options").Single(o => (string)o["name"] == type)["id"];
+            Assert.That(Get("scada/station/options?stationTypeId=" + typeId).Select(o => (string)o["id"]), Is.EqualTo(new[] { station.ToString() }));
+            Assert.That(Get("scada/sensor/options?stationId=" + station + "&sensorTypeId=").Count(), Is.EqualTo(2));
+            Assert.That((int)Post("scada/sensor/realtime", "[\"" + pressure + "\"]", "text/plain").Single()["state"], Is.EqualTo(1));
+            Assert.That(Post("scada/sensor/realtime", "", "text/plain"), Is.Empty);
+            Assert.That(Get("scada/state")["sensorStates"].Sum(s => int.Parse((string)s["value"])), Is.GreaterThanOrEqualTo(4));
+            Assert.That(Get("scada/pressureMonitor?area=&name=" + E(name) + "&sensorTypes=&stationTypes=").Single()["sensors"].Count(), Is.EqualTo(2));
+            JToken flow = Get("scada/flowMonitor?area=&name=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", flowStation)) + "&pageSize=10&pageIndex=1")["getMe"].Single();
+            Assert.That((flow["shunshiSensor"].Count(), flow["leijiSensor"].Count()), Is.EqualTo((1, 1)));
+
+            JToken threshold = Get("GetPressureThreshold").Single(t => (string)t["stationId"] == station.ToString());
+            Assert.That(new[] { (string)threshold["inletPressure_1"], (string)threshold["inletPressure_2"] }, Is.EquivalentTo(new[] { "0.9", "0.5" }));
+            string change = "[{\"stationId\":\"" + station + "\",\"uplimit_1\":\"1.2\",\"lowlimit_1\":\"0.2\",\"uplimit_2\":\"1.1\",\"lowlimit_2\":\"0.3\",\"delay\":\"15\"}]";
+            Assert.That((string)Get("UpdatePressureThreshold?str=" + E(change))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT SUM(Uplimit) FROM Sensor WHERE StationID = @p0", station)), Is.EqualTo(2.3).Within(1e-9));
+            Assert.That((string)Get("UpdatePressureThreshold?str=x")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void SuppliesAreSummedByStationDayAndMonth()
+        {
+            string stationType = Unique("水厂"), sensorType = Unique("供水量");
+            string sensor = Sensor(Station(Unique("站"), stationType), sensorType, null);
+            foreach (var (day, value) in new[] { ("2031-01-10", 100.0), ("2031-01-11", 50.0), ("2031-02-01", 30.0) })
+                WorkflowData.Execute("INSERT INTO daycachedata (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", sensor, day + " 00:00:00", value);
+            string query = "?stationTypes=" + E(stationType) + "&sensorTypes=" + E(sensorType) + "&startTime=2031-01-01&endTime=2031-02-28";
+            JToken daily = Get("getDailyWaterSupply" + query)["getMe"].Single();
+            Assert.That(((double)daily["supplyWater"], (double)daily["rate"]), Is.EqualTo((180.0, 1.0)));
+            Assert.That(Get("getMonthSupplyWater" + query)["getMe"].Select(m => ((string)m["time"], (double)m["value"])), Is.EqualTo(new[] { ("2031-01", 150.0), ("2031-02", 30.0) }));
+            Assert.That((string)Get("getDailyWaterSupply?stationTypes=&sensorTypes=&startTime=x&endTime=")["say"]["statusCode"], Is.EqualTo("1001"));
+
+            string name = Unique("站");
+            string meter = Sensor(Station(name, "水厂"), "累计流量", 130, name: "出厂累计");
+            Readings(meter, (DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") + " 23:00:00", 100), (Today("01:00:00"), 130));
+            JToken supply = Get("GetStationDailySupply?stationTypeName=" + E("水厂") + "&stationName=" + E(name) + "&waterSensorNames=" + E("出厂累计"));
+            Assert.That(supply.ToDictionary(p => (string)p["Key"], p => (double)p["Value"]), Is.EquivalentTo(new Dictionary<string, double> { { "供水量", 30 }, { "上日指针值", 100 }, { "本日末指针值", 130 } }));
+        }
+
+        [Test]
+        public void SensorLimitsAreSetByTimeWindowAndInBulk()
+        {
+            string sensor = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", 0.4);
+            string limits = "[{\"uplimit\":\"0.6\",\"lowlimit\":\"0.2\",\"startDate\":\"2031-01-01\",\"endDate\":\"2031-12-31\",\"startTime\":\"08:00\",\"endTime\":\"18:00\"}]";
+            Assert.That((bool)Get("setSensorLimitValues?sensorIDs=" + sensor + "&sensorLimits=" + E(limits))["success"], Is.True);
+            JToken limit = Get("getSensorLimitValues?sensorID=" + sensor)["data"].Single();
+            Assert.That(((string)limit["uplimit"], (string)limit["startTime"]), Is.EqualTo(("0.6", "08:00")));
+            Assert.That((bool)Post("setSensorLimitValues?sensorIDs=" + sensor, "sensorLimits=" + E("[]"), "application/x-www-form-urlencoded")["success"], Is.True);
+            Assert.That(Get("getSensorLimitValues?sensorID=" + sensor)["data"], Is.Empty);
+            Assert.That((string)Get("setSensorLimitValues?sensorIDs=" + Unique("X") + "&sensorLimits=" + E(limits))["statusCode"], Is.EqualTo("1003"));
+
+            Assert.That((string)Get("scada/updateSensorLimit?type=" + E("站点") + "&list=" + sensor + "&uplimit=9&lowlimit=1&delay=30&mutation=")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT Uplimit FROM Sensor WHERE ID = @p0", sensor)), Is.EqualTo(9));
+            Assert.That((string)Get("scada/updateSensorLimit?type=" + E("站点") + "&list=&uplimit=9&lowlimit=1&delay=&mutation=")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void MeteringAreasAreAddedFoundChangedAndDeleted()
+        {
+            string name = Unique("计量区"), code = Unique("C"), level = Unique("级");
+            int area = MeteringArea(name, level, code);
+            Assert.That((string)Get("AddMeteringArea?creator=&areaCode=" + code + "&areaName=x&parentId=&geometry=&userCount=&meterBrand=&transType=&departName=&targetLeakage=&level=")["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)Get("AddMeteringArea?creator=&areaCode=&areaName=&parentId=&geometry=&userCount=&meterBrand=&transType=&departName=&targetLeakage=&level=")["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("AddMeteringArea?creator=&areaCode=&areaName=x&parentId=999999&geometry=&userCount=&meterBrand=&transType=&departName=&targetLeakage=&level=")["statusCode"], Is.EqualTo("1003"));
+            Assert.That(Get("GetDMALevels").Select(l => (string)l), Does.Contain(level));
+
+            Assert.That((string)Get("ModifyMeteringArea?id=" + area + "&areaCode=" + code + "&areaName=" + E(name + "b") + "&geometry=&userCount=20&meterBrand=&transType=&departName=&targetLeakage=8")["statusCode"], Is.EqualTo("0000"));
+            JToken found = Get("GetDMAByKeyWord?level=" + E(level) + "&keyWord=" + E(name + "b")).Single();
+            Assert.That(((int)found["userCount"], (double)found["targetLeakage"]), Is.EqualTo((20, 8.0)));
+            Assert.That(Get("GetAreaName?level=" + E(level))["getMe"].Select(n => (string)n), Is.EqualTo(new[] { name + "b" }));
+
+            Assert.That((string)Get("DeleteMeteringArea?id=" + area)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetMeteringArea").Where(a => (int)a["id"] == area), Is.Empty);
+            Assert.That((string)Get("DeleteMeteringArea?id=" + area)["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void SensorsBoundToAnAreaGiveItsNightFlow()
+        {
+            int area = MeteringArea(Unique("计量区"));
+            int station = Station(Unique("站"), "流量站");
+            string inlet = Sensor(station, "瞬时流量", 30, name: "进水"), outlet = Sensor(station, "瞬时流量", 10, name: "出水");
+            Assert.That((string)Get("AddDMASensorRelation?areaId=" + area + "&sensorId=" + inlet + "&direction=" + E("入口") + "&minValue=0")["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("AddDMASensorHRelation?areaId=" + area + "&sensorId=" + outlet + "&SensorType=" + E("流量计") + "&direction=" + E("出口"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("AddDMASensorRelation?areaId=" + area + "&sensorId=" + inlet + "&direction=" + E("入口") + "&minValue=0")["statusCode"], Is.EqualTo("1004"));
+            Assert.That(Get("GetDMARelatedSensor?areaId=" + area).Select(s => (string)s["direction"]), Is.EquivalentTo(new[] { "入口", "出口" }));
+            Assert.That(Get("GetAreaSensorTypeByID?areaIDForSensor=" + area)["getMe"].Single()["senrsorTypeDetailList"].Count(), Is.EqualTo(2));
+
+            string day = "2031-03-05";
+            Readings(inlet, (day + " 02:00:00", 30), (day + " 03:00:00", 25), (day + " 12:00:00", 80));
+            Readings(outlet, (day + " 02:00:00", 10), (day + " 03:00:00", 12), (day + " 12:00:00", 20));
+            JToken night = Get("NightMinFlowAnaly?areaId=" + area + "&stDate=" + day + "&eDate=" + day + "&stTime=01:00:00&eTime=05:00:00").Single();
+            Assert.That(((double)night["minFlow"], (string)night["time"]), Is.EqualTo((13.0, day + " 03:00:00")));
+            Assert.That((string)Get("AreaMinFlowAnal?areaId=" + area + "&startDate=" + day + "&endDate=" + day)["getMe"].Single()["currentValue"], Is.EqualTo("13"));
+            Assert.That((string)Get("NightMinFlowAnaly?areaId=" + area + "&stDate=x&eDate=&stTime=&eTime=")["statusCode"], Is.EqualTo("1001"));
+
+            Assert.That((string)Get("unBindSensorToArea?areaID=" + area + "&sensorID=" + outlet)["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("unBindSensorToArea?areaID=" + area + "&sensorID=" + outlet)["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void DmaPagesGiveTheBalancePressurePassRateAndDailyFlows()
+        {
+            string level = Unique("级");
+            int area = MeteringArea(Unique("计量区"), level);
+            WorkflowData.Execute("UPDATE CIV_DMA_AREA SET 最小服务压力 = 0.2 WHERE ID = @p0", area);
+            int station = Station(Unique("站"), "管网监测点");
+            string gage = Sensor(station, "管网压力", 0.3), flow = Sensor(station, "瞬时流量", 5);
+            string bind = "[{\"areaId\":" + area + ",\"sensorID\":\"" + gage + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"},{\"areaId\":" + area + ",\"sensorID\":\"" + flow + "\",\"SensorType\":\"流量计\",\"type\":\"入口\",\"FlowType\":\"瞬时\"}]";
+            Assert.That((string)Post("BindSensorToArea", bind)["statusCode"], Is.EqualTo("0000"));
+            foreach (var (sensor, time, value) in new[] { (gage, "2031-05-03 08:00:00", 0.3), (gage, "2031-05-03 09:00:00", 0.1), (flow, "2031-05-03 08:00:00", 5.0), (flow, "2031-05-03 09:00:00", 7.0), (flow, "2031-05-04 08:00:00", 4.0) })
+                WorkflowData.Execute("INSERT INTO SensorHistory (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", sensor, time, value);
+
+            Assert.That((double)Get("GetWeakPressurePassedRate?areaId=" + area + "&stmonth=2031-05&endmonth=2031-05")["getMe"].Single()["value"], Is.EqualTo(0.5));
+            JToken daily = Get("GetDayAccumulateFlow?areaId=" + area + "&stdate=2031-05-01&enddate=2031-05-31")["getMe"].Single();
+            Assert.That(daily["list"].Select(d => (double)d["value"]), Is.EqualTo(new[] { 12.0, 4.0 }));
+            Assert.That(Get("GetAlarmInfo?type=" + E("压力") + "&stdate=2031-05-01&enddate=2031-05-31")["getMe"].Count(a => ((string)a["reason"]).Contains("0.1")), Is.EqualTo(1));
+
+            Assert.That((string)Post("WaterBalanceEntry", "{\"areaID\":" + area + ",\"allSupportWater\":1000,\"registerWater\":800,\"createDate\":\"2031-05-01\"}", "text/plain")["info"], Is.EqualTo("2031-05"));
+            JToken leakage = Get("GetLeakageCalculationData?level=" + E(level) + "&time=2031-05")["getMe"].Single();
+            Assert.That(((double)leakage["supplyWaterTotal"], (double)leakage["actualLeakage"], (double)leakage["targetLeakage"]), Is.EqualTo((1000.0, 200.0, 120.0)));
+            JToken node = Get("GetDMAreasTree")["getMe"].Single(a => (int)a["id"] == area);
+            Assert.That(((int)node["linkGage"], (int)node["linkSensor"]), Is.EqualTo((1, 1)));
+
+            Assert.That((string)Get("GetWeakPressurePassedRate?areaId=999999&stmonth=&endmonth=")["say"]["statusCode"], Is.EqualTo("400"));
+            Assert.That((string)Post("WaterBalanceEntry", "{\"areaID\":999999}", "text/plain")["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void MetersAreBoundToAreasAndFoundByTheirBinding()
+        {
+            int area = MeteringArea(Unique("计量区"));
+            string bound = Ids.Next(100000000, 900000000).ToString(), free = Ids.Next(100000000, 900000000).ToString();
+            foreach (string user in new[] { bound, free })
+                WorkflowData.Execute("INSERT INTO WaterMeterInfo (USERID, Address) VALUES (@p0, @p1)", user, "路" + user);
+            Assert.That((string)Post("BindUserToArea", "[{\"userid\":\"" + bound + "\",\"operType\":\"add\",\"areaId\":" + area + "}]")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("queryBindUser?pageNumber=1&pageSize=10&queryState=" + E("已挂接") + "&id=0&userID=0&AreaID=" + area + "&queryInfo=&area=&areaInfo=&isPage=true")["getMe"].Select(u => (string)u["userID"]), Is.EqualTo(new[] { bound }));
+            Assert.That(Get("queryBindUserID?pageNumber=1&pageSize=10&queryState=" + E("未挂接") + "&SensorID=0&queryContent=" + free + "&Type=&AreaID=0")["getMe"].Select(u => (string)u["userID"]), Is.EqualTo(new[] { free }));
+            Assert.That((string)Post("BindUserToArea", "[{\"userid\":\"" + Unique("U") + "\",\"operType\":\"add\",\"areaId\":" + area + "}]")["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void ReportsAreCommentedAndLikedOnce()
+        {
+            int area = MeteringArea(Unique("计量区"));
+            int comment = (int)Get("PostComment?areaId=" + area + "&reportTime=2031-06&commentText=" + E("夜间流量偏高") + "&commentTime=&commentName=" + E("张三") + "&commentId=")["info"];
+            Assert.That((string)Get("GetComment?areaId=" + area + "&reportTime=2031-06&start=0&limit=10")["getMe"].Single()["commentText"], Is.EqualTo("夜间流量偏高"));
+            string like = "{\"AreaId\":\"" + area + "\",\"ReportTime\":\"2031-06\",\"CommentId\":" + comment + ",\"CommentName\":\"李四\"}";
+            Assert.That((string)Post("PostFabulous", like)["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Post("PostFabulous", like)["statusCode"], Is.EqualTo("1004"));
+            Assert.That((int)Get("GetFabulous?ReportTime=2031-06&AreaId=" + area + "&CommentId=" + comment)["getMe"].Single()["FabulousNum"], Is.EqualTo(1));
+            Assert.That((string)Get("PostComment?areaId=999999&reportTime=2031-06&commentText=x&commentTime=&commentName=&commentId=")["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void ResearchReportsAreKeptUpPartByPart()
+        {
+            string number = Unique("DY");
+            int user = Ids.Next(100000, 999999);
+            Assert.That((string)Get("addResreachRecord?numbering=" + number + "&userId=" + user)["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("addResreachRecord?numbering=" + number + "&userId=" + user)["statusCode"], Is.EqualTo("1004"));
+            int works = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO 水厂基本情况调研表 (调研编号, 水厂名称) VALUES (@p0, '一水厂'); SELECT SCOPE_IDENTITY()", number));
+            WorkflowData.Execute("INSERT INTO 取供售水量情况表 (水厂ID, 调研编号) VALUES (@p0, @p1)", works, number);
+            Assert.That((string)Get("GetWaterWorkRecordList?CaseNo=" + number)["getMe"].Single()["QSSQK"], Is.EqualTo("未完成"));
+            Assert.That((string)Get("ChangeWCZTBySCID?scID=" + works + "&numbering=" + number + "&tablename=" + E("取供售水量情况表"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("GetWaterWorkRecordList?CaseNo=" + number)["getMe"].Single()["QSSQK"], Is.EqualTo("已完成"));
+
+            Assert.That((string)Get("editResreachRecord?numbering=" + number + "&wcqk=" + E("已完成") + "&fieldName=" + E("供水概况完成度"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("ChangeTiJiao?numbering=" + number)["statusCode"], Is.EqualTo("0000"));
+            JToken record = Get("CheckResearchRecordByOID?userId=" + user)["getMe"].Single();
+            Assert.That(((string)JObject.Parse((string)record["gongShuiGK_WCD"])["wczt"], (string)record["shifou_TJ"]), Is.EqualTo(("已完成", "是")));
+
+            Assert.That((string)Get("IsHaveEvent?numbering=" + number + "&eventName=" + E("调研报告"))["getMe"][0], Is.EqualTo("0"));
+            Assert.That((string)Get("GetDYBGEventInfo?departID=1&departName=" + E("调度中心") + "&ID=" + user + "&fullName=" + E("张三") + "&numbering=" + number + "&eventName=" + E("调研报告"))["departName"], Is.EqualTo("调度中心"));
+            Assert.That((string)Get("IsHaveEvent?numbering=" + number + "&eventName=" + E("调研报告"))["getMe"][0], Is.EqualTo("1"));
+            Assert.That((string)Get("DownFile?numbering=" + number)["getMe"][0], Does.EndWith("/ResearchReport/" + number + ".xls"));
+
+            Assert.That((string)Get("GetResearchTable?numbering=" + number + "&tableName=" + E("调研记录表"))["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("editResreachRecord?numbering=" + number + "&wcqk=x&fieldName=ID")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void GraphicsAreDrawnChangedAndErased()
+        {
+            string name = Unique("标绘");
+            JToken added = Get("AddGraphicInfo?queryJson=" + E("{\"numbering\":\"A1\",\"type\":\"polygon\",\"geo\":\"1,1;2,2;3,1\",\"name\":\"" + name + "\"}"))["getMe"].Single();
+            int id = (int)added["ID"];
+            Assert.That((string)Get("EditGraphicInfo?queryJson=" + E("{\"ID\":" + id + ",\"geo\":\"1,1;2,2\",\"name\":\"" + name + "b\"}"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("GetGraphicInfo?ID=" + id)["getMe"].Single()["name"], Is.EqualTo(name + "b"));
+            Assert.That((string)Get("DeleteGraphicInfo?ID=" + id)["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("DeleteGraphicInfo?ID=" + id)["statusCode"], Is.EqualTo("1003"));
+            Assert.That((string)Get("AddGraphicInfo?queryJson=" + E("{\"name\":\"x\"}"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void RawBalanceFiguresAreSummedIntoTheAreasMonth()
+        {
+            string name = Unique("计量区");
+            MeteringArea(name);
+            foreach (var (kind, billing, water, loss) in new[] { ("供水", "", 1000.0, 0.0), ("计量", "计费", 600.0, 0.0), ("计量", "免费", 100.0, 0.0), ("漏失", "", 0.0, 200.0) })
+                WorkflowData.Execute("INSERT INTO CIV_BALANCE_RAW (分类, 区域名称, 年月, 计费类型, 水量, 损失水量) VALUES (@p0, @p1, '2031-07', @p2, @p3, @p4)", kind, name, billing, water, loss);
+            Assert.That((double)Get("GetWaterSupply?areaName=" + E(name) + "&type=&time=2031-07&pageSize=10&pageIndex=1")["getMe"].Single()["allSupplyValue"], Is.EqualTo(1000));
+            Assert.That(Get("GetWaterMeasure?areaName=" + E(name) + "&billingType=" + E("计费") + "&meteringType=&time=2031-07&pageSize=10&pageIndex=1")["getMe"].Count(), Is.EqualTo(1));
+            Assert.That((bool)Get("CalcBalanceRawData")["getMe"][0], Is.True);
+            JToken balance = Get("GetBalanceCalcShowData?areaName=" + E(name) + "&time=2031-07")["getMe"].Single();
+            Assert.That(((double)balance["registerWater"], (double)balance["allLeakWater"], (double)balance["lossWater"]), Is.EqualTo((700.0, 300.0, 200.0)));
+            Assert.That((bool)Get("InsertInitStaticData")["getMe"][0], Is.True);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_BALANCE_RAW WHERE 区域名称 = @p0 AND 年月 = @p1", name, DateTime.Today.ToString("yyyy-MM"))), Is.EqualTo(5));
+            Assert.That((string)Get("GetBalanceCalcShowData?areaName=" + E(Unique("区")) + "&time=2031-07")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void SceneVideosLabelsScenesAndFloorsAreKept()
+        {
+            string type = Station(Unique("站"), Unique("水厂")).ToString();
+            string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", int.Parse(type)).ToString();
+            string video = Unique("视频");
+            Assert.That((bool)Get("AddVideo?name=" + E(video) + "&link=rtsp://cam&x=1&y=2&z=3&stationTypeID=" + typeId)["success"], Is.True);
+            Assert.That((bool)Get("AddLabel?name=" + E(Unique("标记")) + "&x=1&y=2&z=3&remarks=&imgUrl=&stationTypeID=" + typeId + "&viewParam=&isRotate=0")["success"], Is.True);
+            Assert.That(Get("GetVideoAndLabelList?stationTypeID=" + typeId)["data"].Select(i => (string)i["type"]), Is.EquivalentTo(new[] { "video", "label" }));
+
+            string scene = Unique("景点");
+            string points = "[{\"name\":\"p1\",\"viewParam\":\"v\",\"jumpTime\":\"3\",\"isRotate\":0,\"isSnow\":0,\"imgUrl\":\"\",\"stationTypeID\":\"" + typeId + "\"}]";
+            Assert.That((bool)Get("AddScene?name=" + E(scene) + "&pointData=" + E(points))["success"], Is.True);
+            Assert.That((string)Get("GetScenePointList?sceneName=" + E(scene))["data"].Single()["name"], Is.EqualTo("p1"));
+            Assert.That((int)Get("GetSceneList?name=" + E(scene))["data"].Single()["count"], Is.EqualTo(1));
+            Assert.That((bool)Get("AddFloorDetail?floorName=" + E(Unique("楼层")) + "&floorViewParam=v&subItems=[]")["success"], Is.True);
+            Assert.That((string)Get("AddScene?name=&pointData=[]")["statusCode"], Is.EqualTo("-1000"));
+        }
+
+        [Test]
+        public void KingScadaTagsAreReadFromTheBroker()
+        {
+            var tags = new List<BrkTagBasicInfo> { new BrkTagBasicInfo { TagID = 7, TagName = "PUMP7.PRESSURE", TagComment = "七号泵出口压力", TagDataType = 5 } };
+            var value = new BrkTagData { QualityStamp = 192, TimeStamp = ConvertHelper.BrkFileTimeFromDateTime(new DateTime(2031, 5, 6, 7, 8, 9, DateTimeKind.Utc)) };
+            value.FieldValue.r8Val = 0.42;
+            using (new ScadaBroker(8125, "scada", "scada-key", tags, new Dictionary<int, BrkTagData> { { 7, value } }))
+            {
+                Assert.That((string)Get("GetKingScadaTags")["getMe"].Single()["TagName"], Is.EqualTo("PUMP7.PRESSURE"));
+                Assert.That((string)Get("GetKingScadaTagsRealTimeDatasByTagNames?tagNames=PUMP7.PRESSURE")["getMe"].Single()["strTagValue"], Is.EqualTo("0.42"));
+                Assert.That((string)Get("GetKingScadaTagsRealTimeDatas?tagIds=7")["getMe"].Single()["strTagValue"], Is.EqualTo("0.42"));
+                Assert.That((string)Get("GetKingScadaTagsRealTimeDatasByTagNames?tagNames=NOSUCH")["say"]["statusCode"], Is.EqualTo("1007"));
+            }
+            Assert.That((string)Get("GetKingScadaTags")["say"]["statusCode"], Is.EqualTo("1005"));
+        }
+    }
+}
