@@ -501,5 +501,92 @@ namespace CityInterface.Tests
             }
             Assert.That((string)Get("GetKingScadaTags")["say"]["statusCode"], Is.EqualTo("1005"));
         }
+
+        [Test]
+        public void StationsSensorsAndSuppliesAreCounted()
+        {
+            string type = Unique("水厂");
+            int station = Station(Unique("站"), type);
+            string meter = Sensor(station, "累计流量", 160);
+            Sensor(station, "出厂压力", 0.9, 0.5);
+            Readings(meter, (Today("00:00:00"), 100), (Today("02:00:00"), 130));
+            Assert.That((string)Get("GetStationCount?area=&stationTypeNames=" + E(type))["data"][0][type], Is.EqualTo("1"));
+            Assert.That(Get("GetSensorCount?stationTypeNames=" + E(type) + "&sensorTypeNames=")["data"].ToDictionary(c => (string)c["alarm"], c => (string)c["count"]),
+                Is.EquivalentTo(new Dictionary<string, string> { { "0", "1" }, { "2", "1" } }));
+            JToken online = Get("GetOnlineSensorCount?sensorTypes=&groupField=stationTypeName")["getMe"].Single(c => (string)c["name"] == type);
+            Assert.That((int)online["sensorCount"], Is.EqualTo(2));
+            JToken supply = Get("GetSupplyWaterData?stationNames=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", station)) + "&sensorTypeNames=" + E("累计流量") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")));
+            Assert.That((string)supply["say"]["statusCode"], Is.EqualTo("0000"), (string)supply["say"]["errMsg"]);
+            Assert.That((string)Get("GetSupplyWaterData?stationNames=&sensorTypeNames=&startTime=2019-01-01&endTime=2019-01-02")["say"]["statusCode"], Is.Not.EqualTo("0000"));
+        }
+
+        [Test]
+        public void MonitorReportsAndSensorHistoryArePagedFromTheDayTables()
+        {
+            string name = Unique("站"), type = Unique("监测点");
+            string sensor = Sensor(Station(name, type), "管网压力", 0.35, 0.5, 0.2);
+            Readings(sensor, (Today("01:00:00"), 0.31), (Today("02:00:00"), 0.33), (Today("03:00:00"), 0.35));
+            JToken monitor = Get("scada/getMonitorData?area=&stationName=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&hideMaxMinAver=&stationTypes=")["getMe"].Single();
+            Assert.That((string)monitor["sensorItems"][0]["Value"][0]["sensorID"], Is.EqualTo(sensor));
+            JToken history = Get("GetSensorHistory?stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=&sensorName=&stime=" + E(Today("00:00:00")) + "&etime=" + E(Today("23:59:59")) + "&start=0&limit=2");
+            Assert.That(((int)history["totalProperty"], history["root"].Count()), Is.EqualTo((3, 2)));
+            Assert.That((string)Get("GetHistoryDataBysensorType?area=&stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=" + E("管网压力") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")) + "&flag=1")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((int)Get("GetSensorHistory?stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=&sensorName=&stime=2019-01-01&etime=2019-01-01&start=0&limit=2")["totalProperty"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ScadaAreasGatherTheStationsInTheirPolygon()
+        {
+            string type = Station(Unique("站"), Unique("水厂")).ToString();
+            string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", int.Parse(type)).ToString();
+            string polygon = "{\"rings\":[[[0,0],[10,0],[10,10],[0,10]]]}";
+            JToken added = Get("AddScadaArea?Name=" + E(Unique("片区")) + "&areaPolygon=" + E(polygon) + "&stationTypeIDs=" + typeId)["getMe"].Single();
+            int id = (int)added["ID"];
+            Assert.That((string)added["StationIDs"], Is.EqualTo(type + ","));
+            Assert.That(Get("FetchScadaAreaList?stationTypeIDs=" + typeId)["getMe"].Select(a => (int)a["ID"]), Does.Contain(id));
+            Assert.That((string)Get("EditScadaArea?ID=" + id + "&areaName=x&areaPolygon=" + E(polygon.Replace("10", "1")) + "&stationTypeIDs=" + typeId)["getMe"].Single()["StationIDs"], Is.EqualTo(""));
+            Assert.That((string)Post("DeleteScadaArea", "ID=" + id, "application/x-www-form-urlencoded")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("AddScadaArea?Name=x&areaPolygon=x&stationTypeIDs=")["say"]["statusCode"], Is.Not.EqualTo("0000"));
+        }
+
+        [Test]
+        public void StationScenesKeepPlacesFloorsStructuresAndPipes()
+        {
+            int station = Station(Unique("站"), "水厂");
+            string sensor = Sensor(station, "出厂压力", 0.4);
+            Assert.That((bool)Get("scada/updateStationPosition?ID=" + station + "&x=1&y=2&z=3&insideViewParam=v")["success"], Is.True);
+            Assert.That((bool)Get("scada/UpdateSensorPosition?ID=" + sensor + "&x=4&y=5&z=6")["success"], Is.True);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT Z FROM Sensor WHERE ID = @p0", sensor)), Is.EqualTo(6));
+            Assert.That((bool)Get("scada/EditSensorDivision?ID=&stationID=" + station + "&name=" + E("一层") + "&endPoints=" + E("[{\"x\":\"0\",\"y\":\"0\",\"z\":\"0\"}]") + "&panelHeight=1&heightOffset=0&followCamera=0&sensorIDs=" + sensor)["success"], Is.True);
+            string floor = (string)Get("scada/GetSensorDivision?stationID=" + station)["data"].Single()["ID"];
+            Assert.That((bool)Get("DeleteSensorDivision?ID=" + floor)["success"], Is.True);
+            Assert.That(Get("scada/GetSensorDivision?stationID=" + station)["data"], Is.Empty);
+            Assert.That((bool)Get("SetStructureData?ID=&stationID=" + station + "&structureName=" + E("清水池") + "&structureView=v&structurePosition=p&rooms=[]")["success"], Is.True);
+            Assert.That((string)Get("GetStructureData?stationID=" + station)["data"].Single()["structureName"], Is.EqualTo("清水池"));
+            Assert.That((bool)Get("SetPipeLineData?ID=&name=" + E("出厂管") + "&positions=1,2;3,4&type=supply&sensorID=" + sensor + "&heightOffset=0.5")["success"], Is.True);
+            Assert.That(Get("GetPipeLineData?ID=")["data"].Count(p => (string)p["sensorID"] == sensor), Is.EqualTo(1));
+            string area = Unique("区域");
+            Assert.That((bool)Get("AddArea?name=" + E(area) + "&level=1&color=red&alpha=0.5&geometry=1,1;2,2&parentID=-1&viewParam=&linkArea=")["success"], Is.True);
+            Assert.That((string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["name"], Is.EqualTo(area));
+            Get("scada/EditSensorDivision?ID=&stationID=" + station + "&name=x&endPoints=0,0&panelHeight=1&heightOffset=0&followCamera=0&sensorIDs=");
+            Assert.That((string)Get("scada/GetSensorDivision?stationID=" + station)["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void FactoriesShowTheirSuppliesAndSensors()
+        {
+            int station = Station(Unique("站"), "水厂");
+            string meter = Sensor(station, "累计流量", 160);
+            string flow = Sensor(station, "瞬时流量", 20);
+            string day = DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd");
+            foreach (var (hour, value) in new[] { (0, 100.0), (23, 150.0), (24, 160.0) })
+                WorkflowData.Execute("INSERT INTO hourcachedata (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", meter, DateTime.Parse(day).AddHours(hour), value);
+            JToken supply = Get("getFactoryWaterSupply?type=day&stationID=" + station + "&startTime=" + day + "&endTime=" + DateTime.Parse(day).AddDays(1).ToString("yyyy-MM-dd"));
+            Assert.That((double)supply["data"].Single(d => (string)d["time"] == day)["value"], Is.EqualTo(60));
+            Readings(flow, (Today("01:00:00"), 18), (Today("02:00:00"), 20));
+            Assert.That((string)Get("getFactoryMajorData?stationID=" + station)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("getStationSensorData?stationTypeID=&hasDisable=true")["data"].Single(s => (string)s["id"] == station.ToString())["sensors"].Count(), Is.EqualTo(2));
+            Assert.That((string)Get("getFactoryWaterSupply?type=day&stationID=" + station + "&startTime=&endTime=")["statusCode"], Is.EqualTo("-1001"));
+        }
     }
 }

@@ -522,9 +522,9 @@ namespace CityServer.SCADAServer
                     return results;
                 }
 
-                // The edited area is read back, but results.getMe still holds the empty list set
-                // earlier, so the reply carries no area data.
+                // The edited area is read back and answered.
                 scadaAreaList = GetScadaAreaList(ID, stationTypeIDs, out statusCode, out errMsg);
+                results.getMe = scadaAreaList;
                 if (!string.IsNullOrEmpty(errMsg))
                 {
                     results.say.errMsg = errMsg;
