@@ -246,10 +246,12 @@ CREATE TABLE station (
     gisNum varchar(max),
     gisLayer varchar(max),
     OID varchar(max),
-    -- 072's scene: the station's view inside; its place in longitude and latitude
+    -- 072's scene: the station's view inside; its place in longitude and latitude; its ground level and elevation
     insideViewParam varchar(max),
     Lon float,
-    Lat float
+    Lat float,
+    地面标高 float,
+    高程 float
 );
 
 CREATE TABLE sensortype (

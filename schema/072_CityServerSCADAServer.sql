@@ -376,3 +376,61 @@ BEGIN
     END
     RETURN 0;
 END
+GO
+-- The booster pump stations by their DTU (PandaDTU is 070's), their repairmen and contacts (FLOW_USERS).
+CREATE TABLE 泵站信息表 (
+    DTU编号 nvarchar(50) PRIMARY KEY,
+    泵站名称 nvarchar(100),
+    自定义泵站名 nvarchar(100),
+    采集频率 nvarchar(20),
+    手机号码 nvarchar(50),
+    数据长度 nvarchar(20),
+    设备类型 nvarchar(50),
+    运行泵数 nvarchar(20),
+    辅泵数量 nvarchar(20),
+    排水泵数 nvarchar(20),
+    读取模式 nvarchar(20),
+    重点监控 nvarchar(20),
+    客户名称 nvarchar(100),
+    省份 nvarchar(50),
+    城市 nvarchar(50),
+    地址 nvarchar(200),
+    限制人数 nvarchar(20),
+    短信提醒 nvarchar(20),
+    创建时间 datetime,
+    预留1 nvarchar(100),
+    预留2 nvarchar(100),
+    预留3 nvarchar(100),
+    预留4 nvarchar(100)
+);
+
+CREATE TABLE 泵站维修人员对应表 (
+    泵站编号 nvarchar(50),
+    用户ID int
+);
+
+CREATE TABLE 泵站联系人员对应表 (
+    泵站编号 nvarchar(50),
+    用户ID int
+);
+
+-- The process pictures of the stations and the grid schemes, each in groups (GroupID: the group it is in, -1 at the top).
+CREATE TABLE CIV_PROCESS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    URL nvarchar(500),
+    Tags nvarchar(max),
+    GroupID int,
+    stationID nvarchar(50),
+    OrderID int,
+    IsExist int
+);
+
+CREATE TABLE CIV_GRIDSCHEME (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(100),
+    GRID nvarchar(max),
+    GroupID int,
+    OrderID int,
+    IsExist int
+);

@@ -588,5 +588,68 @@ namespace CityInterface.Tests
             Assert.That(Get("getStationSensorData?stationTypeID=&hasDisable=true")["data"].Single(s => (string)s["id"] == station.ToString())["sensors"].Count(), Is.EqualTo(2));
             Assert.That((string)Get("getFactoryWaterSupply?type=day&stationID=" + station + "&startTime=&endTime=")["statusCode"], Is.EqualTo("-1001"));
         }
+
+        [Test]
+        public void PumpStationsAreKeptWithTheirDtuRepairmenAndContacts()
+        {
+            string dtu = Unique("DTU"), other = Unique("DTU");
+            foreach (string code in new[] { dtu, other })
+                WorkflowData.Execute("INSERT INTO PandaDTU (终端登录号码, DTU厂家, 是否在线, 是否使用) VALUES (@p0, 'x', 1, 1)", code);
+            int user = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_USERS (名称, 工号, PHONE) VALUES (@p0, 'g1', '13800000000'); SELECT SCOPE_IDENTITY()", Unique("维修")));
+            string station = "{\"dtuCode\":\"" + dtu + "\",\"pumpName\":\"一号泵站\",\"repairMan\":[{\"userID\":\"" + user + "\"}],\"messageMan\":[]}";
+            Assert.That((string)Post("AddPumpStation", "str=" + E(station), "application/x-www-form-urlencoded")["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken info = Get("GetMainPumpStationInfo?dtuCode=" + dtu)["getMe"].Single();
+            Assert.That(((string)info["pumpName"], (string)info["repairMan"].Single()["userPhone"]), Is.EqualTo(("一号泵站", "13800000000")));
+            Assert.That(Get("GetAvailableDtuList").Select(d => (string)d["dtuCode"]).Where(d => d == dtu || d == other), Is.EqualTo(new[] { other }));
+            Assert.That(Get("GetBasePumpStationList?userId=0")["getMe"].Count(p => (string)p["dtuCode"] == dtu), Is.EqualTo(1));
+            Assert.That((string)Post("EditPumpStation", "dtuCode=" + dtu + "&str=" + E(station.Replace("一号泵站", "二号泵站")), "application/x-www-form-urlencoded")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("GetMainPumpStationInfo?dtuCode=" + dtu)["getMe"].Single()["pumpName"], Is.EqualTo("二号泵站"));
+            Assert.That((string)Get("DeletePumpStation?dtuCode=" + dtu)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetMainPumpStationInfo?dtuCode=" + dtu)["getMe"], Is.Empty);
+            Assert.That((string)Post("AddPumpStation", "str=x", "application/x-www-form-urlencoded")["say"]["statusCode"], Is.EqualTo("-2001"));
+        }
+
+        [Test]
+        public void ProcessPicturesAndGridSchemesAreKeptInGroups()
+        {
+            string station = Unique("S"), name = Unique("工艺图");
+            Assert.That(Post("process/add", "name=" + E(name) + "&url=a.svg&tags=t&groupId=-1&stationID=" + station, "text/plain").Value<bool>(), Is.True);
+            JToken process = Get("process?groupId=&stationID=" + station).Single();
+            Assert.That((string)process["url"], Is.EqualTo("a.svg"));
+            Assert.That(Post("process/modify", "id=" + (int)process["id"] + "&name=" + E(name) + "&url=b.svg&tags=t&groupId=-1&stationID=" + station, "text/plain").Value<bool>(), Is.True);
+            Assert.That((string)Get("process?groupId=&stationID=" + station).Single()["url"], Is.EqualTo("b.svg"));
+            Assert.That(Get("process/delete?id=" + (int)process["id"]).Value<bool>(), Is.True);
+            Assert.That(Get("process?groupId=&stationID=" + station), Is.Empty);
+
+            string grid = Unique("网格");
+            Assert.That(Post("gridscheme/add", "name=" + E(grid) + "&grid=" + E("[[1,2]]") + "&groupId=-1", "text/plain").Value<bool>(), Is.True);
+            JToken scheme = Get("gridscheme/" + E(grid));
+            Assert.That((string)scheme["grid"], Is.EqualTo("[[1,2]]"));
+            Assert.That(Get("gridscheme?groupId=").Any(g => (string)g["name"] == grid), Is.True);
+            Assert.That(Get("gridscheme/delete?id=" + (int)scheme["id"]).Value<bool>(), Is.True);
+            Assert.That(Get("gridscheme/" + E(grid)).Type, Is.EqualTo(JTokenType.Null));
+        }
+
+        [Test]
+        public void StationListsMeterRecordsAndAreaTreesAreKept()
+        {
+            string type = Unique("水厂");
+            int station = Station(Unique("站"), type);
+            string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", station).ToString();
+            Assert.That(Get("GetStationList_TELBETRA?stationTypeID=" + typeId).Select(s => (string)s["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+
+            int meter = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO WaterMeterInfo (USERID, MeterID, Address) VALUES (12345, 678, @p0); SELECT SCOPE_IDENTITY()", Unique("路")));
+            JToken page = Get("HandleWaterMeterInfo?id=0&pageNumber=1&pageSize=1000");
+            Assert.That(page["getMe"].Count(m => (int)m["ID"] == meter), Is.EqualTo(1));
+            Assert.That(Get("HandleWaterMeterInfo?id=" + meter + "&pageNumber=1&pageSize=1000")["getMe"].Count(m => (int)m["ID"] == meter), Is.EqualTo(0));
+
+            int parent = MeteringArea(Unique("计量区")), child = MeteringArea(Unique("计量区")), other = MeteringArea(Unique("计量区"));
+            Assert.That((string)Get("MoveAreaToNewArea?tableName=CIV_DMA_AREA&id=" + child + "&parentId=" + parent)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("GetDMAreasTree")["getMe"].Single(a => (int)a["id"] == parent)["children"].Select(c => (int)c["id"]), Is.EqualTo(new[] { child }));
+            Assert.That((string)Get("DeleteDMATree?tableName=CIV_DMA_AREA&id=" + parent)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT 是否删除 FROM CIV_DMA_AREA WHERE ID = @p0", child)), Is.EqualTo(1));
+            Assert.That((string)Get("MoveAreaToNewArea?tableName=CIV_DMA_AREA&id=" + other + "&parentId=999999")["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("DeleteDMATree?tableName=" + E("CIV DMA") + "&id=1")["errMsg"], Is.EqualTo("表名无效"));
+        }
     }
 }
