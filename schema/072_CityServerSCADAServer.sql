@@ -434,3 +434,70 @@ CREATE TABLE CIV_GRIDSCHEME (
     OrderID int,
     IsExist int
 );
+GO
+-- The water plants' daily figures entered by hand (saveReportData) and the daily figures worked out from the
+-- readings (syncDailySupplyData).
+CREATE TABLE 吨水耗电量记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    站点 varchar(50),
+    日期 varchar(50),
+    产水量 float,
+    耗电量 float,
+    照明电 float,
+    产水量调整 float,
+    耗电量调整 float,
+    吨水耗电量 float
+);
+
+CREATE TABLE DailyCacheData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    stationName varchar(50),
+    gsl float,
+    hdl float,
+    zmdhdl float,
+    dh float,
+    yewei varchar(200),
+    date varchar(50)
+);
+
+-- The current alarms closed by hand (CloseAlarm): left out of the current alarms for 30 minutes.
+CREATE TABLE SensorALarmCLosedData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    alarmID int,
+    StationName varchar(50),
+    SensorID varchar(50),
+    SensorName varchar(50),
+    CloseUser varchar(50),
+    CloseTime datetime
+);
+
+-- The marketing figures of each month (Date yyyyMM), entered by hand or synced.
+CREATE TABLE 营销汇总表 (
+    Name varchar(200),
+    Value float,
+    Date varchar(20)
+);
+
+-- Special readings kept by hand, by sensor and time.
+CREATE TABLE SpecialProject (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SensorID varchar(50),
+    PV varchar(200),
+    PT datetime
+);
+
+-- The high-risk alarms that devices report (report_alarm, risk 1).
+CREATE TABLE RecordRisk (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    risk int,
+    alarmTime datetime,
+    sensorID varchar(50),
+    lon varchar(50),
+    lat varchar(50),
+    deviceid varchar(50),
+    userid varchar(50),
+    username varchar(50),
+    location varchar(200),
+    areacontact varchar(100),
+    phone varchar(50)
+);

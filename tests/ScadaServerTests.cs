@@ -224,6 +224,8 @@ namespace CityInterface.Tests
             Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + sensor + "&isReceive=0")["statusCode"], Is.EqualTo("0000"));
             Assert.That(Get(xy)["getMe"], Is.Empty);
 
+            Assert.That((bool)Get("CloseAlarm?alarmId=0&sensorID=" + sensor + "&stationName=" + E(name) + "&sensorName=x&user=u")["success"], Is.True);
+            Assert.That(Get("scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1")["getMe"], Is.Empty);
             Assert.That((string)Get("scada/currentAlarmListCount?area=&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&groupField=" + E("a b"))["say"]["statusCode"], Is.EqualTo("-200"));
             Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + Unique("X") + "&isReceive=0")["statusCode"], Is.EqualTo("1003"));
         }
@@ -650,6 +652,53 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT 是否删除 FROM CIV_DMA_AREA WHERE ID = @p0", child)), Is.EqualTo(1));
             Assert.That((string)Get("MoveAreaToNewArea?tableName=CIV_DMA_AREA&id=" + other + "&parentId=999999")["statusCode"], Is.EqualTo("1001"));
             Assert.That((string)Get("DeleteDMATree?tableName=" + E("CIV DMA") + "&id=1")["errMsg"], Is.EqualTo("表名无效"));
+        }
+
+        [Test]
+        public void PlantReportsAreSavedAndTheDaysCached()
+        {
+            string day = new DateTime(2032, 1, 1).AddDays(Ids.Next(0, 3000)).ToString("yyyy-MM-dd");
+            JToken saved = Get("saveReportData?stationName=" + E("历山") + "&date=" + day + "&csl=1000&hdzl=250&zmdhdzl=10&csltz=5&hdltz=2&dshdl=0.25");
+            Assert.That((bool)saved["success"], Is.True, (string)saved["errMsg"]);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT 产水量 FROM 吨水耗电量记录表 WHERE 站点 = '历山' AND 日期 = @p0", day)), Is.EqualTo(1000));
+            Assert.That((bool)Get("syncDailySupplyData?startTime=" + day + "&endTime=" + day)["success"], Is.True);
+            Assert.That(Get("getDailySupplyDataFromCache?startTime=" + day + "&endTime=" + day)["data"].Select(d => (string)d["stationName"]), Does.Contain("历山"));
+            Assert.That((bool)Get("updateHourCacheData?sensorID=" + Unique("H") + "&pv=3.5&pt=" + E(day + " 01:00:00"))["success"], Is.True);
+            Assert.That((string)Get("getReportData?stationName=" + E("历山") + "&date=" + day + "&sensorIDs=")["errMsg"], Is.EqualTo("获取当月供水班组轮巡配置失败"));
+        }
+
+        [Test]
+        public void SpecialReadingsAndMarketFiguresAreKeptByHand()
+        {
+            string sensor = Unique("SP");
+            Assert.That((bool)Get("updateSpecialProject?sensorID=" + sensor + "&pv=" + E("检修") + "&pt=" + E("2031-09-01 00:00:00"))["success"], Is.True);
+            Assert.That((string)Get("getSpecialProject?sensorIds=" + sensor + "&date=" + E("2031-09-01 00:00:00"))["data"].Single()["value"], Is.EqualTo("检修"));
+            string figure = Unique("售水量");
+            Assert.That((bool)Post("EditMarketSummaryData", "params=" + E("[{\"name\":\"" + figure + "\",\"value\":\"12.5\",\"date\":\"203109\"}]"), "text/plain")["success"], Is.True);
+            Assert.That((string)Get("getMarketSummaryValue?startTime=2031-09-01&endTime=2031-09-30")["data"].Single()[figure], Is.EqualTo("12.5"));
+            Assert.That((string)Get("getMarketSummaryValue?startTime=2031-09-30&endTime=2031-09-01")["errMsg"], Is.EqualTo("传入时间不正确！"));
+        }
+
+        [Test]
+        public void FlowReportChecksAreSignedByDay()
+        {
+            string day = new DateTime(2033, 1, 1).AddDays(Ids.Next(0, 3000)).ToString("yyyy-MM-dd");
+            Assert.That((bool)Get("updateFlowCheckInfo?PersonOnDuty=" + E("张三") + "&PersonOnCheck=" + E("李四") + "&reviewer=" + E("王五") + "&remarks=ok&time=" + day)["success"], Is.True);
+            JToken check = Get("getFlowCheckInfo?time=" + day)["data"].Single();
+            Assert.That(((string)check["PersonOnDuty"], (string)check["reviewer"]), Is.EqualTo(("张三", "王五")));
+            Assert.That(Get("getFlowCheckInfo?time=" + new DateTime(2031, 1, 1).ToString("yyyy-MM-dd"))["data"], Is.Empty);
+        }
+
+        [Test]
+        public void DeviceAlarmsReportedFromOutsideAreRecorded()
+        {
+            string imei = Unique("IMEI");
+            int station = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO Station (Name, StationNO, X, Y, 是否停用) VALUES (@p0, @p1, 1, 2, 0); SELECT SCOPE_IDENTITY()", Unique("站"), imei));
+            JToken reported = Get("report_alarm?service=s&deviceid=d&imei=" + imei + "&userid=u&username=n&location=l&areacontact=a&phone=p&alarminfo=" + E("报警（一级）") + "&reportdate=" + E(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")) + "&lng=1&lat=2&risk=1");
+            Assert.That((string)reported["code"], Is.EqualTo("0"), (string)reported["message"]);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", station + "_alert")), Is.EqualTo(3));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM RecordRisk WHERE sensorID = @p0", station + "_alert")), Is.EqualTo(1));
+            Assert.That((string)Get("report_alarm?service=s&deviceid=d&imei=&userid=u&username=n&location=l&areacontact=a&phone=p&alarminfo=x&reportdate=&lng=1&lat=2&risk=1")["code"], Is.EqualTo("1003"));
         }
     }
 }

@@ -190,7 +190,7 @@ namespace CityServer.SCADAServer
 
         public Message SyncHydrantData(HydrantData data)
         {
-            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(Product.SyncHydrantData(data)), "application/json; charset=utf-8");
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(ZallaTo.SyncHydrantData(data)), "application/json; charset=utf-8");
         }
 
         public Message SyncYYHydrantData(YYHydrantData data)

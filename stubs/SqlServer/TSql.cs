@@ -1231,7 +1231,11 @@ static class TSql
     {
         if (v == null || v is DBNull) return null;
         string s = Convert.ToString(v, CultureInfo.InvariantCulture);
-        if (!(Date(s) is DateTime t) || !s.Contains('-')) return s;
+        // SQL Server's unseparated form yyyyMMdd is a date too (072's marketing figures: CONVERT(datetime, '203109' + '01')).
+        DateTime t;
+        if (s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var unseparated)) t = unseparated;
+        else if (Date(s) is DateTime d && s.Contains('-')) t = d;
+        else return s;
         string f = style switch
         {
             8 or 108 => "HH:mm:ss",
