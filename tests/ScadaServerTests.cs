@@ -132,6 +132,8 @@ namespace CityInterface.Tests
 
             JToken tree = Get("GetStationClass?divisionFlag=true&stationTypeFlag=true&deptFlag=false&attentionFlag=false&sensorTypeFlag=false&dataKindFlag=false&userID=0");
             Assert.That(tree["division"].Select(d => (string)d["id"]), Does.Contain(division.ToString()));
+            Assert.That(Get("GetStationDivision?divisions=" + division).Select(d => (string)d["stationDivisionID"]), Is.EqualTo(new[] { division.ToString() }));
+            Assert.That(Get("GetStationListByDivisionID?stationDivisionIDs=" + division).Count(), Is.EqualTo(1));
             JToken station = Get("GetScadaRealTime?divisionIds=" + division + "&stationIDs=&deptIds=&userID=&dataKindIds=&sensorTypeIds=&stationTypeIds=")["getMe"].Single();
             Assert.That((string)station["sensorItems"][0]["alarm"]["alarmID"], Is.EqualTo("2"));
             JToken analysis = Get("GetScadaSensorAnalysis?divisionIds=" + division + "&stationIDs=&deptIds=&userID=&dataKindIds=&sensorTypeIds=&analysisDate=" + DateTime.Today.ToString("yyyy-MM-dd") + "&stationTypeIds=")["getMe"][0]["sensorAnalysis"][0];
@@ -486,6 +488,14 @@ namespace CityInterface.Tests
             Assert.That((int)Get("GetSceneList?name=" + E(scene))["data"].Single()["count"], Is.EqualTo(1));
             Assert.That((bool)Get("AddFloorDetail?floorName=" + E(Unique("楼层")) + "&floorViewParam=v&subItems=[]")["success"], Is.True);
             Assert.That((string)Get("AddScene?name=&pointData=[]")["statusCode"], Is.EqualTo("-1000"));
+
+            string picture = Unique("工艺图") + ".svg";
+            string folder = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "GongYiTu"));
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, picture), "<svg/>");
+            Assert.That(System.Text.Encoding.UTF8.GetString(Site.GetBytes(Service + "GetGongYiTu/" + E(picture))), Is.EqualTo("<svg/>"));
+            using (var missing = Site.Send("GET", Service + "GetGongYiTu/" + E(Unique("x") + ".svg")))
+                Assert.That((int)missing.StatusCode, Is.EqualTo(404));
         }
 
         [Test]
@@ -699,6 +709,32 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", station + "_alert")), Is.EqualTo(3));
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM RecordRisk WHERE sensorID = @p0", station + "_alert")), Is.EqualTo(1));
             Assert.That((string)Get("report_alarm?service=s&deviceid=d&imei=&userid=u&username=n&location=l&areacontact=a&phone=p&alarminfo=x&reportdate=&lng=1&lat=2&risk=1")["code"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void RealTimeTipsAndFollowsShowAStationsSensors()
+        {
+            string type = Unique("监测点");
+            int station = Station(Unique("站"), type);
+            string sensor = Sensor(station, "管网压力", 0.7, 0.5);
+            JToken tip = Get("GetRealTimeScadaForTip?stationID=" + station + "&userId=")["sensorList"].Single()["Value"].Single()["sensorItemList"].Single();
+            Assert.That(((string)tip["sensorID"], (int)tip["alarm"]), Is.EqualTo((sensor, 2)));
+            Assert.That((string)Get("GetAllRealTimeScadaByStations?stationIDS=" + station)["stationList"].Single()["Value"][0]["sensorItemList"][0]["lastValue"], Is.EqualTo("0.7"));
+            Assert.That((string)Get("GetRealtimeScadaDataByStationTypeName?stationTypeName=" + E(type))["stationList"].Single()["Key"]["stationID"], Is.EqualTo(station.ToString()));
+            using (var zipped = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(Site.GetBytes(Service + "GetRealTimeScadaForTipGzip?stationID=" + station + "&userId=")), System.IO.Compression.CompressionMode.Decompress))
+            using (var reader = new System.IO.StreamReader(zipped))
+                Assert.That((string)JObject.Parse(reader.ReadToEnd())["sensorList"][station.ToString()][0]["sensorItemList"][0]["sensorID"], Is.EqualTo(sensor));
+            string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", station).ToString();
+            Assert.That(Get("GetStationList?stationTypeID=" + typeId).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+
+            string user = Ids.Next(100000, 999999).ToString();
+            Assert.That((string)Post("follows/follow?userID=" + user + "&stationID=" + station, "")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("follows/GetFollowingList?userID=" + user).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            Assert.That((string)Post("follows/unfollow?stationID=" + station + "&userID=" + user, "")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Get("follows/GetFollowingList?userID=" + user), Is.Empty);
+
+            Assert.That((bool)Get("GetRealtimeScadaDataByStationTypeName?stationTypeName=" + E(Unique("型")))["success"], Is.False);
+            Assert.That((string)Post("follows/follow?userID=&stationID=" + station, "")["statusCode"], Is.EqualTo("1001"));
         }
     }
 }

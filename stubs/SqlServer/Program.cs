@@ -26,7 +26,7 @@ CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END COLLATE NOCASE AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
   FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
-CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.type AS type,
+CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.cid + 1 AS colorder, p.type AS type,
   (SELECT c.xusertype FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS xusertype, (SELECT c.prec FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS length,
   CASE WHEN p.""notnull"" THEN 0 ELSE 1 END AS isnullable
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
