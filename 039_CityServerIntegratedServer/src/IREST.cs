@@ -6,6 +6,8 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.ServiceModel.Channels;
 using CityServer.IntegratedServer.supportClasses;
+using CityServer.IntegratedServer.GarteRel.supportClasses;
+using BoosterResult = CityServer.Common.BoosterResult;
 
 namespace CityServer.IntegratedServer
 {
@@ -442,7 +444,7 @@ namespace CityServer.IntegratedServer
         OperResult SetOnDuty(string user, string dutymen, string business);
 
         [OperationContract]
-        [WebGet(UriTemplate = "GetChangeDutys?", ResponseFormat = WebMessageFormat.Json)]
+        [WebGet(UriTemplate = "GetChangeDutys", ResponseFormat = WebMessageFormat.Json)]
         List<ChangeDuty> GetChangeDutys();
 
         [OperationContract]
