@@ -501,3 +501,26 @@ CREATE TABLE RecordRisk (
     areacontact varchar(100),
     phone varchar(50)
 );
+
+-- The DingTalk attendance schedule (who is on which shift of which department, from when to when).
+CREATE TABLE 钉钉考勤排班表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    username nvarchar(50),
+    department nvarchar(100),
+    shift nvarchar(50),
+    dateFrom datetime,
+    dateTo datetime
+);
+
+-- The month's water (or gas) volumes by the users' nature, and the partitions' information that getDMAData lists whole.
+CREATE TABLE WaterVolumData (
+    date nvarchar(20),
+    WaterNature nvarchar(50),
+    WaterVolum float
+);
+
+CREATE TABLE 汇中分区信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    分区编码 nvarchar(50),
+    分区名称 nvarchar(100)
+);

@@ -28,6 +28,37 @@ namespace CityInterface.Tests
             return JToken.Parse(Site.Post(Service + operation, body, contentType));
         }
 
+        /// <summary>
+        /// The cookie of a new signed-in user whose group is granted the sensors: where the monitoring lists are limited
+        /// to the user's grants (the table FLOW_SENSOR_ROLE, which 062's OMS makes, is there), the tests read them as him.
+        /// </summary>
+        private static string Grant(params string[] sensors)
+        {
+            string token = Guid.NewGuid().ToString("N");
+            int group = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_GROUPS (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", Unique("组")));
+            int user = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_USERS (名称, token, 状态) VALUES (@p0, @p1, '正常'); SELECT SCOPE_IDENTITY()", Unique("用户"), token));
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, group);
+            if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM sysobjects WHERE name = 'FLOW_SENSOR_ROLE'")) > 0)
+                foreach (string sensor in sensors)
+                    WorkflowData.Execute("INSERT INTO FLOW_SENSOR_ROLE (SensorID, 机构ID) VALUES (@p0, @p1)", sensor, group);
+            return "token_5=" + token;
+        }
+
+        private static JToken GetAs(string cookie, string operation)
+        {
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + operation);
+            request.Headers[System.Net.HttpRequestHeader.Cookie] = cookie;
+            try
+            {
+                using (var response = (System.Net.HttpWebResponse)request.GetResponse())
+                    return JToken.Parse(Site.Read(response));
+            }
+            catch (System.Net.WebException ex) when (ex.Response != null)
+            {
+                return JToken.Parse(Site.Read((System.Net.HttpWebResponse)ex.Response));
+            }
+        }
+
         private static string E(string value)
         {
             return Uri.EscapeDataString(value);
@@ -215,19 +246,20 @@ namespace CityInterface.Tests
         {
             string area = Unique("区"), name = Unique("站");
             string sensor = Sensor(Station(name, "管网监测点", area), "管网压力", 0.9, 0.5, 0.2);
-            Sensor(Station(Unique("站"), "管网监测点", area), "管网压力", 0.3, 0.5, 0.2);
-            JToken list = Get("scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1");
+            string calm = Sensor(Station(Unique("站"), "管网监测点", area), "管网压力", 0.3, 0.5, 0.2);
+            string me = Grant(sensor, calm);
+            JToken list = GetAs(me, "scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1");
             Assert.That(list["getMe"].Select(a => ((string)a["sensorID"], (int)a["alarm"])), Is.EqualTo(new[] { (sensor, 2) }));
             JToken count = Get("scada/currentAlarmListCount?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&groupField=area");
             Assert.That(count["getMe"].Select(c => ((string)c["name"], (double)c["count"])), Is.EqualTo(new[] { (area, 1.0) }));
 
             string xy = "xyscada/currentAlarmList?stationTypeName=&stationName=" + E(name) + "&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1";
-            Assert.That(Get(xy)["getMe"].Count(), Is.EqualTo(1));
+            Assert.That(GetAs(me, xy)["getMe"].Count(), Is.EqualTo(1));
             Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + sensor + "&isReceive=0")["statusCode"], Is.EqualTo("0000"));
-            Assert.That(Get(xy)["getMe"], Is.Empty);
+            Assert.That(GetAs(me, xy)["getMe"], Is.Empty);
 
             Assert.That((bool)Get("CloseAlarm?alarmId=0&sensorID=" + sensor + "&stationName=" + E(name) + "&sensorName=x&user=u")["success"], Is.True);
-            Assert.That(Get("scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1")["getMe"], Is.Empty);
+            Assert.That(GetAs(me, "scada/currentAlarmList?area=" + E(area) + "&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&pageSize=10&pageIndex=1")["getMe"], Is.Empty);
             Assert.That((string)Get("scada/currentAlarmListCount?area=&stationTypeName=&sensorTypeName=&stationName=&sensorID=&startTime=&endTime=&groupField=" + E("a b"))["say"]["statusCode"], Is.EqualTo("-200"));
             Assert.That((string)Get("xyscada/editSensorInfo?sensorID=" + Unique("X") + "&isReceive=0")["statusCode"], Is.EqualTo("1003"));
         }
@@ -520,14 +552,14 @@ namespace CityInterface.Tests
             string type = Unique("水厂");
             int station = Station(Unique("站"), type);
             string meter = Sensor(station, "累计流量", 160);
-            Sensor(station, "出厂压力", 0.9, 0.5);
+            string me = Grant(meter, Sensor(station, "出厂压力", 0.9, 0.5));
             Readings(meter, (Today("00:00:00"), 100), (Today("02:00:00"), 130));
-            Assert.That((string)Get("GetStationCount?area=&stationTypeNames=" + E(type))["data"][0][type], Is.EqualTo("1"));
-            Assert.That(Get("GetSensorCount?stationTypeNames=" + E(type) + "&sensorTypeNames=")["data"].ToDictionary(c => (string)c["alarm"], c => (string)c["count"]),
+            Assert.That((string)GetAs(me, "GetStationCount?area=&stationTypeNames=" + E(type))["data"][0][type], Is.EqualTo("1"));
+            Assert.That(GetAs(me, "GetSensorCount?stationTypeNames=" + E(type) + "&sensorTypeNames=")["data"].ToDictionary(c => (string)c["alarm"], c => (string)c["count"]),
                 Is.EquivalentTo(new Dictionary<string, string> { { "0", "1" }, { "2", "1" } }));
-            JToken online = Get("GetOnlineSensorCount?sensorTypes=&groupField=stationTypeName")["getMe"].Single(c => (string)c["name"] == type);
+            JToken online = GetAs(me, "GetOnlineSensorCount?sensorTypes=&groupField=stationTypeName")["getMe"].Single(c => (string)c["name"] == type);
             Assert.That((int)online["sensorCount"], Is.EqualTo(2));
-            JToken supply = Get("GetSupplyWaterData?stationNames=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", station)) + "&sensorTypeNames=" + E("累计流量") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")));
+            JToken supply = GetAs(me, "GetSupplyWaterData?stationNames=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", station)) + "&sensorTypeNames=" + E("累计流量") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")));
             Assert.That((string)supply["say"]["statusCode"], Is.EqualTo("0000"), (string)supply["say"]["errMsg"]);
             Assert.That((string)Get("GetSupplyWaterData?stationNames=&sensorTypeNames=&startTime=2019-01-01&endTime=2019-01-02")["say"]["statusCode"], Is.Not.EqualTo("0000"));
         }
@@ -538,11 +570,12 @@ namespace CityInterface.Tests
             string name = Unique("站"), type = Unique("监测点");
             string sensor = Sensor(Station(name, type), "管网压力", 0.35, 0.5, 0.2);
             Readings(sensor, (Today("01:00:00"), 0.31), (Today("02:00:00"), 0.33), (Today("03:00:00"), 0.35));
-            JToken monitor = Get("scada/getMonitorData?area=&stationName=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&hideMaxMinAver=&stationTypes=")["getMe"].Single();
+            string me = Grant(sensor);
+            JToken monitor = GetAs(me, "scada/getMonitorData?area=&stationName=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&hideMaxMinAver=&stationTypes=")["getMe"].Single();
             Assert.That((string)monitor["sensorItems"][0]["Value"][0]["sensorID"], Is.EqualTo(sensor));
-            JToken history = Get("GetSensorHistory?stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=&sensorName=&stime=" + E(Today("00:00:00")) + "&etime=" + E(Today("23:59:59")) + "&start=0&limit=2");
+            JToken history = GetAs(me, "GetSensorHistory?stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=&sensorName=&stime=" + E(Today("00:00:00")) + "&etime=" + E(Today("23:59:59")) + "&start=0&limit=2");
             Assert.That(((int)history["totalProperty"], history["root"].Count()), Is.EqualTo((3, 2)));
-            Assert.That((string)Get("GetHistoryDataBysensorType?area=&stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=" + E("管网压力") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")) + "&flag=1")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)GetAs(me, "GetHistoryDataBysensorType?area=&stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=" + E("管网压力") + "&startTime=" + E(Today("00:00:00")) + "&endTime=" + E(Today("23:59:59")) + "&flag=1")["say"]["statusCode"], Is.EqualTo("0000"));
             Assert.That((int)Get("GetSensorHistory?stationTypeName=" + E(type) + "&stationName=" + E(name) + "&sensorTypeName=&sensorName=&stime=2019-01-01&etime=2019-01-01&start=0&limit=2")["totalProperty"], Is.EqualTo(0));
         }
 
@@ -717,24 +750,43 @@ namespace CityInterface.Tests
             string type = Unique("监测点");
             int station = Station(Unique("站"), type);
             string sensor = Sensor(station, "管网压力", 0.7, 0.5);
-            JToken tip = Get("GetRealTimeScadaForTip?stationID=" + station + "&userId=")["sensorList"].Single()["Value"].Single()["sensorItemList"].Single();
+            string me = Grant(sensor);
+            JToken tip = GetAs(me, "GetRealTimeScadaForTip?stationID=" + station + "&userId=")["sensorList"].Single()["Value"].Single()["sensorItemList"].Single();
             Assert.That(((string)tip["sensorID"], (int)tip["alarm"]), Is.EqualTo((sensor, 2)));
-            Assert.That((string)Get("GetAllRealTimeScadaByStations?stationIDS=" + station)["stationList"].Single()["Value"][0]["sensorItemList"][0]["lastValue"], Is.EqualTo("0.7"));
-            Assert.That((string)Get("GetRealtimeScadaDataByStationTypeName?stationTypeName=" + E(type))["stationList"].Single()["Key"]["stationID"], Is.EqualTo(station.ToString()));
-            using (var zipped = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(Site.GetBytes(Service + "GetRealTimeScadaForTipGzip?stationID=" + station + "&userId=")), System.IO.Compression.CompressionMode.Decompress))
+            Assert.That((string)GetAs(me, "GetAllRealTimeScadaByStations?stationIDS=" + station)["stationList"].Single()["Value"][0]["sensorItemList"][0]["lastValue"], Is.EqualTo("0.7"));
+            Assert.That((string)GetAs(me, "GetRealtimeScadaDataByStationTypeName?stationTypeName=" + E(type))["stationList"].Single()["Key"]["stationID"], Is.EqualTo(station.ToString()));
+            var zip = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + "GetRealTimeScadaForTipGzip?stationID=" + station + "&userId=");
+            zip.Headers[System.Net.HttpRequestHeader.Cookie] = me;
+            using (var response = zip.GetResponse())
+            using (var zipped = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress))
             using (var reader = new System.IO.StreamReader(zipped))
                 Assert.That((string)JObject.Parse(reader.ReadToEnd())["sensorList"][station.ToString()][0]["sensorItemList"][0]["sensorID"], Is.EqualTo(sensor));
             string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", station).ToString();
-            Assert.That(Get("GetStationList?stationTypeID=" + typeId).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            Assert.That(GetAs(me, "GetStationList?stationTypeID=" + typeId).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
 
             string user = Ids.Next(100000, 999999).ToString();
             Assert.That((string)Post("follows/follow?userID=" + user + "&stationID=" + station, "")["statusCode"], Is.EqualTo("0000"));
-            Assert.That(Get("follows/GetFollowingList?userID=" + user).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            Assert.That(GetAs(me, "follows/GetFollowingList?userID=" + user).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
             Assert.That((string)Post("follows/unfollow?stationID=" + station + "&userID=" + user, "")["statusCode"], Is.EqualTo("0000"));
             Assert.That(Get("follows/GetFollowingList?userID=" + user), Is.Empty);
 
             Assert.That((bool)Get("GetRealtimeScadaDataByStationTypeName?stationTypeName=" + E(Unique("型")))["success"], Is.False);
             Assert.That((string)Post("follows/follow?userID=&stationID=" + station, "")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void ShiftsVolumesAndPartitionsAreListed()
+        {
+            string person = Unique("值班"), partition = Unique("分区");
+            WorkflowData.Execute("INSERT INTO 钉钉考勤排班表 (username, department, shift, dateFrom, dateTo) VALUES (@p0, '调度中心', '早班', '2031-10-02 08:00:00', '2031-10-02 16:00:00')", person);
+            JToken shift = Get("getShiftDataNew?stationName=" + E("调度中心") + "&name=" + E(person) + "&startTime=2031-10-01&endTime=2031-10-31")["data"].Single();
+            Assert.That((string)shift["shift"], Is.EqualTo("早班"));
+            string month = Unique("M");
+            WorkflowData.Execute("INSERT INTO WaterVolumData (date, WaterNature, WaterVolum) VALUES (@p0, '居民', 120.5)", month);
+            Assert.That((string)Get("GetGasVolumData?date=" + month)["data"].Single()["居民"], Is.EqualTo("120.5"));
+            WorkflowData.Execute("INSERT INTO 汇中分区信息表 (分区编码, 分区名称) VALUES ('P1', @p0)", partition);
+            Assert.That(Get("getDMAData")["data"].Count(d => (string)d["分区名称"] == partition), Is.EqualTo(1));
+            Assert.That((string)Get("getShiftDataNew?stationName=&name=&startTime=x&endTime=")["statusCode"], Is.EqualTo("-1002"));
         }
     }
 }

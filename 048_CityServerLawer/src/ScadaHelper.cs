@@ -1529,8 +1529,8 @@ namespace CityServer.Lawer
         }
 
         /// <summary>
-        /// Only reads the cache that LoadLinkSensorIds fills. A user not cached yet gets an empty
-        /// list, which LoadStationDatas treats as no filter.
+        /// Reads the cache that LoadLinkSensorIds fills, filling it first for a user not cached yet.
+        /// A request without a signed-in user gets an empty list, which LoadStationDatas treats as no filter.
         /// </summary>
         public static List<string> GetSensorIdsByToken()
         {
@@ -1555,6 +1555,11 @@ namespace CityServer.Lawer
                                 return sensorIds;
                             }
                             string userId = result.ToString();
+                            // A user's grants are cached at the user's first request.
+                            if (!tokenSensorIdDict.ContainsKey(userId))
+                            {
+                                LoadLinkSensorIds();
+                            }
                             if (tokenSensorIdDict.ContainsKey(userId))
                             {
                                 // Returns the cached list itself, so changes made by callers alter
