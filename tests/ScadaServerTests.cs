@@ -628,7 +628,8 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("INSERT INTO hourcachedata (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", meter, DateTime.Parse(day).AddHours(hour), value);
             JToken supply = Get("getFactoryWaterSupply?type=day&stationID=" + station + "&startTime=" + day + "&endTime=" + DateTime.Parse(day).AddDays(1).ToString("yyyy-MM-dd"));
             Assert.That((double)supply["data"].Single(d => (string)d["time"] == day)["value"], Is.EqualTo(60));
-            Readings(flow, (Today("01:00:00"), 18), (Today("02:00:00"), 20));
+            Readings(flow, (Today("01:00:00"), 18), (Today("23:59:59"), 20));
+            // The factory's flow now against the day's latest readings (its own are the latest of the day table).
             Assert.That((string)Get("getFactoryMajorData?stationID=" + station)["statusCode"], Is.EqualTo("0000"));
             Assert.That(Get("getStationSensorData?stationTypeID=&hasDisable=true")["data"].Single(s => (string)s["id"] == station.ToString())["sensors"].Count(), Is.EqualTo(2));
             Assert.That((string)Get("getFactoryWaterSupply?type=day&stationID=" + station + "&startTime=&endTime=")["statusCode"], Is.EqualTo("-1001"));
