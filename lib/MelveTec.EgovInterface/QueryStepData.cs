@@ -114,6 +114,7 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.GeneralDoneStep: parts.Add("(历史标志 = 1 OR 现状标志 = 0)"); break;
                     case QueryFilterEnum.AbsoluteDoneStep: parts.Add("历史标志 = 1"); break;
                     case QueryFilterEnum.Supervised: parts.Add("督办ID > 0"); break;
+                    case QueryFilterEnum.HasHandOverAthourity: parts.Add("(会办标志 IS NULL OR 会办标志 = 0)"); break;
                     case QueryFilterEnum.ExcludeBinded: parts.Add("(分组ID IS NULL OR 分组ID = 0)"); break;
                     case QueryFilterEnum.QueryWithNoChild: parts.Add("(母流程入口ID0 IS NULL OR 母流程入口ID0 = 0)"); break;
                     case QueryFilterEnum.FilterByNoDealTs: parts.Add("现状标志 = 1 AND (历史标志 IS NULL OR 历史标志 = 0)"); break;
