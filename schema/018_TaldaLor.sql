@@ -161,12 +161,11 @@ CREATE TABLE WaterMeterInfo (
     BOOKNO nvarchar(50),
     STATIONNAME nvarchar(50),
     WATERNATURE nvarchar(50),
-    -- 072's meter records and their areas (HandleWaterMeterInfo, BindUserToArea, GetAbnormalMeters)
+    -- 072's meter records and their areas (HandleWaterMeterInfo, BindUserToArea, GetAbnormalMeters; 019's file adds OID, X and Y)
     ID int IDENTITY(1,1) PRIMARY KEY,
     MeterID nvarchar(50),
     MeterName nvarchar(100),
     ParentID int,
-    OID int,
     Geometry nvarchar(max),
     AreaID nvarchar(20),
     CheckSensorID nvarchar(50),
@@ -188,9 +187,7 @@ CREATE TABLE WaterMeterInfo (
     NormalQ nvarchar(20),
     BoundaryQ nvarchar(20),
     Kh nvarchar(20),
-    InstallDate nvarchar(20),
-    X float,
-    Y float
+    InstallDate nvarchar(20)
 );
 
 -- The month's water balance (SelveLia): the plants' supply of each day (SG_PRODUCE_QSGS, one column a plant)
@@ -300,8 +297,7 @@ CREATE TABLE SensorAlertHistory (
     LimitValue float,
     -- 012's alarm list: the value before the alarm
     FirstValue float,
-    -- 072's alarms: handled (1) or not, the reason given, reported (1) or not
-    Status int,
+    -- 072's alarms: the reason given, reported (1) or not (019's file adds whether it was handled, Status)
     AlarmReason varchar(500),
     IsReport int
 );
