@@ -396,6 +396,13 @@ namespace CityServer.Lawer.proxy { }
 namespace CityWorkFlow.workflow.taskhandler { }
 namespace Peldavia.Security.Core.UIHandler { }
 namespace TelnoDex.Excel { }
+// Issue 29 (072_CityServerSCADAServer): imports of namespaces that no part declares.
+namespace CityServer.Lawer.EngineResult { }
+namespace Robot.Json.Tools { }
+namespace CityWorkFlow.Works { }
+namespace CityWorkFlow.SDK { }
+namespace CityWorkFlow.SDK.QueryLib { }
+namespace Peldavia.MapGISCitySvr.City { }
 // Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
 namespace MelveTec.EgovGlobalization { }
 namespace MelveTec.EgovInterface.Model { }
