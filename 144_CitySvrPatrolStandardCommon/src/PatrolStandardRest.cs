@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Peldavia.MapGISCitySvr.Lawer;
