@@ -263,6 +263,9 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.BLL
         {
             return dalComOpr.GetPatrolPlan(PPCName);
         }
+#if PATROL_PLAN_RANGES
+        // The plan ranges and their points below stand on procedures of the Oracle DAL only (PT_P_ADDPTPL...): the SQL Server
+        // DAL holds none of them and no job calls them, so they stay out of the build (see README).
         /// <summary>
         /// 设置巡检计划
         /// </summary>
@@ -338,6 +341,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.BLL
         {
             return dalComOpr.GetPatrolPointPlanFeedBack(PpntID, PpcID);
         }
+#endif
         /// <summary>
         /// 获取阀门清单列表
         /// </summary>

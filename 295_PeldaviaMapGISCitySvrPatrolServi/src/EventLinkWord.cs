@@ -59,5 +59,25 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model
             }
         }
 
+        /// <summary>
+        /// 存储字段名
+        /// </summary>
+        public string WordName { get; set; }
+
+        /// <summary>
+        /// 显示字段名
+        /// </summary>
+        public string WordTitleName { get; set; }
+
+        /// <summary>
+        /// 源表名
+        /// </summary>
+        public string DataSource { get; set; }
+
+        /// <summary>
+        /// 事件ID类型
+        /// </summary>
+        public string IDType { get; set; }
+
     }
 }

@@ -37,6 +37,21 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model
         }
 
         /// <summary>
+        /// 反馈属性标题
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 反馈属性可否为空
+        /// </summary>
+        public bool CanBeNull { get; set; }
+
+        /// <summary>
+        /// 反馈属性默认值
+        /// </summary>
+        public string DefaultValue { get; set; }
+
+        /// <summary>
         /// 该字段是否可以触发事件
         /// </summary>
         public bool CanActiveEvent

@@ -3,6 +3,16 @@ using System.Collections.Generic;
 namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model
 {
     /// <summary>
+    /// 子项的类型（Item.ItemType，DetailValue按它取值）
+    /// </summary>
+    public static class ItemType
+    {
+        public const char CheckBox = '0';
+        public const char TextBox = '1';
+        public const char ComboBox = '2';
+    }
+
+    /// <summary>
     /// 子项
     /// </summary>
     public class Item

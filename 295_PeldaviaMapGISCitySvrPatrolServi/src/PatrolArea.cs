@@ -410,5 +410,15 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model
                 dtmAddTime = value;
             }
         }
+
+        /// <summary>
+        /// 是否已处理
+        /// </summary>
+        public bool BIsProcess { get; set; }
+
+        /// <summary>
+        /// 处理时间
+        /// </summary>
+        public System.DateTime? DtmProcessTime { get; set; }
     }
 }

@@ -119,11 +119,6 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
             return listPatrolPiece;
         }
 
-        private static string QuoteIdentifier(string name)
-        {
-            return "[" + name.Replace("]", "]]") + "]";
-        }
-
         protected string GetLineCompleteRate(string linePlanTableName, int linePlanID)
         {
             string lineRate = "";
@@ -230,10 +225,10 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                     {
                         lstTableColumns.ForEach(temp =>
                         {
-                            if (temp.ColumnName == "多媒体")
-                                temp.Value = row[temp.ColumnName] is DBNull ? new byte[0] : (byte[])row[temp.ColumnName];
+                            if (temp.Name == "多媒体")
+                                temp.Images = row[temp.Name] is DBNull ? new byte[0] : (byte[])row[temp.Name];
                             else
-                                temp.Value = row[temp.ColumnName] is DBNull ? "" : Convert.ToString(row[temp.ColumnName]);
+                                temp.Value = row[temp.Name] is DBNull ? "" : Convert.ToString(row[temp.Name]);
                             rowPlanDetail.Add(temp);
                         });
                     }
