@@ -5,6 +5,8 @@ using System.Data;
 
 using MelveTec.EgovInterface;
 using MelveTec.EgovInterface.DataProvider;
+using MelveTec.WebSysModule;
+using MelveTec.DBBase;
 
 /// <summary>
 /// 数据库操作类
@@ -32,7 +34,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             {
                 Tra.StartTransaction();
                 DataSet dataSet = new DataSet();
-                dataSet = DBHandle.GetDataSetBy(condition, Tra);
+                BaseDataHelper.ExecuteQuery(out dataSet, ConfigInfo.DATASERVER_TYPE, condition, null, "Table_0", Tra.Transaction);
                 Tra.Commit();
                 return dataSet;
             }
@@ -60,7 +62,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             try
             {
                 Tra.StartTransaction();
-                i = DBHandle.ExecuteNonQuery(condition, Tra);
+                i = BaseDataHelper.ExecuteNonQuery(ConfigInfo.DATASERVER_TYPE, condition, null, Tra.Transaction);
                 Tra.Commit();
             }
             catch
@@ -90,7 +92,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             Tra.StartTransaction();
             try
             {
-                DataSet dataSetResult = DBHandle.GetDataSetBy(strCondition, Tra);
+                DataSet dataSetResult;
+                BaseDataHelper.ExecuteQuery(out dataSetResult, ConfigInfo.DATASERVER_TYPE, strCondition, null, "Table_0", Tra.Transaction);
                 Tra.Commit();
                 return dataSetResult;
             }
@@ -104,6 +107,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             }
         }
 
+#if PATROL_EVENTS
         /// <summary>
         /// 根据流程步骤获取数据
         /// </summary>
@@ -171,6 +175,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 return null;
             }
         }
+#endif
 
         #endregion
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web.Hosting;
 using System.IO;
+using DatabaseDAL;
 namespace Peldavia.MapGISCitySvr.PatrolService
 {
     public class DetailProcessor

@@ -24,12 +24,12 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             while (reTryTime < 3) {
                 try
                 {
-                    MelveTec.WebSysModule.UserInfo obj0 = MemberRuntime.UserLogin(userName, passWord, clientID, ref errMsg);
+                    MelveTec.WebSysModule.UserInfo obj0 = MemberRuntime.UserLogin(userName, passWord, clientID, out errMsg);
                     if (!string.IsNullOrEmpty(errMsg))
                         return null;
                     UserInfo obj = new UserInfo();
-                    obj.DepartCode = obj0.DepartCode;
-                    obj.DepartName = obj0.DepartName;
+                    obj.DepartCode = MemberQuery.FilterRoleCode(MemberQuery.GetUserRoles(obj0.GroupCode), 2, false);
+                    obj.DepartName = MemberQuery.GetRoleNameByRoleCode(obj.DepartCode);
                     obj.GroupCode = obj0.GroupCode;
                     obj.IsAdmin = obj0.IsAdmin;
                     obj.IsOnline = obj0.IsOnline;

@@ -243,6 +243,35 @@ namespace MelveTec.DBBase
             Transaction = conn.BeginTransaction();
             return Transaction;
         }
+
+        /// <summary>Commits the work and closes the transaction's connection.</summary>
+        public void Commit()
+        {
+            IDbConnection conn = Transaction.Connection;
+            Transaction.Commit();
+            Dispose(conn);
+        }
+
+        /// <summary>Undoes the work, if the transaction is still open.</summary>
+        public void Rollback()
+        {
+            if (Transaction != null && Transaction.Connection != null)
+                Transaction.Rollback();
+        }
+
+        /// <summary>Closes the transaction's connection.</summary>
+        public void Dispose()
+        {
+            Dispose(Transaction == null ? null : Transaction.Connection);
+        }
+
+        private void Dispose(IDbConnection conn)
+        {
+            if (Transaction != null)
+                Transaction.Dispose();
+            if (conn != null)
+                conn.Close();
+        }
     }
 
     /// <summary>Table and field names as each database writes them.</summary>
