@@ -11,7 +11,9 @@
 //   sent as none (SuppressEntityBody);
 // - a void operation answers with no body, as .NET does; Mono writes a zero-length body and throws;
 // - an operation that answers with a null Message sends an empty reply (202 Accepted); Mono throws,
-//   and the fault it then writes ends the host process.
+//   and the fault it then writes ends the host process;
+// - a wrapped reply holds the operation's out parameters beside its result, and a wrapped request body
+//   its several parameters (WrappedReply.cs).
 // WebHttpTemplateOrderBehavior puts WebDispatchFormatter round each of Mono's formatters and
 // EmptyReplyInvoker round the invoker of each operation that answers with a Message.
 using System.Collections.Generic;
@@ -33,10 +35,15 @@ namespace System.ServiceModel.Web
         private readonly bool returnsStream;
         private readonly bool returnsVoid;
         private readonly QueryStringConverter converter = new QueryStringConverter();
+        // An operation with out parameters answers them beside its result (WrappedReply.cs).
+        private readonly WrappedReply wrapped;
+        private readonly WrappedRequest wrappedRequest;
 
         public WebDispatchFormatter(IDispatchMessageFormatter inner, OperationDescription od)
         {
             this.inner = inner;
+            wrapped = WrappedReply.For(od);
+            wrappedRequest = WrappedRequest.For(od);
             returnsStream = od.Messages.Count > 1 && od.Messages[1].Body.ReturnValue != null && od.Messages[1].Body.ReturnValue.Type == typeof(Stream);
             returnsVoid = od.Messages.Count > 1 && (od.Messages[1].Body.ReturnValue == null || od.Messages[1].Body.ReturnValue.Type == typeof(void));
             WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
@@ -63,6 +70,11 @@ namespace System.ServiceModel.Web
 
         public void DeserializeRequest(Message message, object[] parameters)
         {
+            if (wrappedRequest != null && !message.IsEmpty)
+            {
+                wrappedRequest.Deserialize(message, parameters);
+                return;
+            }
             // A query variable missing from the request binds as null (a value type as its default) in .NET;
             // Mono takes the operation's parameter for the body instead (and throws on a Stream body), so the
             // missing names are handed to Mono with a default value and set back afterwards.
@@ -95,6 +107,8 @@ namespace System.ServiceModel.Web
 
         public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
         {
+            if (wrapped != null)
+                return wrapped.Serialize(inner.SerializeReply(messageVersion, parameters, result), parameters, result);
             if (returnsVoid)
             {
                 Message empty = inner.SerializeReply(messageVersion, parameters, result);
