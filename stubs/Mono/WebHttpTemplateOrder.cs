@@ -24,6 +24,10 @@ namespace System.ServiceModel.Web
         {
             base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
             ParameterInspectingInvoker.Apply(endpointDispatcher.DispatchRuntime);
+            // A new service instance for each call (PerCallInstance.cs).
+            ServiceHostBase host = endpointDispatcher.ChannelDispatcher == null ? null : endpointDispatcher.ChannelDispatcher.Host;
+            if (host != null && host.Description != null && host.Description.ServiceType != null)
+                PerCallInstanceInvoker.Apply(endpointDispatcher.DispatchRuntime, host.Description.ServiceType);
             foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
                 if (!operation.SerializeReply)
                     operation.Invoker = new EmptyReplyInvoker(operation.Invoker);
