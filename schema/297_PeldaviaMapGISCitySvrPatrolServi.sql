@@ -24,12 +24,165 @@ CREATE TABLE PATROLSTATE (
     PATROLERSTATE int NULL
 )
 GO
+-- A gap in a patrol man's track: pending (isexist 1) until it is handled with its reason (isexist 0); its kind in ERRORTYPE.
 CREATE TABLE PATROLERROR (
     PATROLERRID int IDENTITY(1,1) PRIMARY KEY,
     PATROLERID int NULL,
     PATROLERRTYPEID int NULL,
     ERRTIMESTART datetime NULL,
-    ERRTIMEEND datetime NULL
+    ERRTIMEEND datetime NULL,
+    REASON nvarchar(100) NULL,
+    ISEXIST int NULL DEFAULT 1
+)
+GO
+CREATE TABLE ERRORTYPE (
+    CHECKERR_TYPEID int NOT NULL PRIMARY KEY,
+    CHECKERR_DETAIL nvarchar(100) NULL
+)
+GO
+-- The plan types (one table each, made from PatrolPieceModel or from another type's table), their feedback words and the
+-- feedback of their rows, the events linked to a row and the words that link them, the points of a line plan, the plans
+-- handed out (PATROLPLAN) and the area plans (区域巡检); the descriptions of the flows' events (EVENTWORDS).
+CREATE TABLE PTMTTBL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名 nvarchar(128) NULL,
+    计划别名 nvarchar(128) NULL,
+    父类表名 nvarchar(128) NULL,
+    有无子类 int NULL,
+    设备类型 nvarchar(50) NULL,
+    设备图层 int NULL,
+    区域类型 nvarchar(50) NULL,
+    是否需反馈 int NULL,
+    db nvarchar(50) NULL,
+    owner nvarchar(50) NULL,
+    DATABASEUSER nvarchar(50) NULL,
+    是否分组 int NULL
+)
+GO
+CREATE TABLE PatrolPieceModel (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划编号 int NULL,
+    区域 nvarchar(4000) NULL,
+    巡检员编号 int NULL,
+    巡检员名称 nvarchar(50) NULL,
+    巡检单位 nvarchar(100) NULL,
+    计划开始时间 datetime NULL,
+    计划结束时间 datetime NULL,
+    是否已分配 int NULL,
+    分配时间 datetime NULL,
+    分配人 nvarchar(50) NULL,
+    分配类型 nvarchar(50) NULL,
+    是否已获取 int NULL,
+    获取时间 datetime NULL,
+    是否已到位 int NULL,
+    到位时间 datetime NULL,
+    是否已反馈 int NULL,
+    反馈时间 datetime NULL,
+    是否已超时 int NULL,
+    计划录入人 nvarchar(50) NULL,
+    计划录入时间 datetime NULL,
+    是否常规 int NULL,
+    是否启用 int NULL
+)
+GO
+CREATE TABLE PatrolFeedBackWords (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名称 nvarchar(128) NULL,
+    反馈属性名称 nvarchar(128) NULL,
+    反馈属性标题 nvarchar(128) NULL,
+    反馈属性数据类型 nvarchar(50) NULL,
+    反馈属性可否为空 int NULL,
+    反馈属性默认值 nvarchar(256) NULL,
+    反馈属性描述 nvarchar(256) NULL,
+    反馈描述 nvarchar(128) NULL,
+    反馈值类型 nvarchar(50) NULL,
+    反馈分组 nvarchar(128) NULL
+)
+GO
+CREATE TABLE PATROLFEEDBACK (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名称 nvarchar(128) NULL,
+    计划编号 int NULL,
+    反馈描述 nvarchar(128) NULL,
+    反馈值类型 nvarchar(50) NULL,
+    反馈值 nvarchar(4000) NULL,
+    多媒体 image NULL,
+    反馈时间 datetime NULL
+)
+GO
+CREATE TABLE EVENTLINKWORDS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名 nvarchar(128) NULL,
+    存储字段名 nvarchar(128) NULL,
+    显示字段名 nvarchar(128) NULL,
+    源表名 nvarchar(128) NULL,
+    事件ID类型 nvarchar(50) NULL
+)
+GO
+CREATE TABLE EVENTLINK (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名 nvarchar(128) NULL,
+    计划ID int NULL,
+    事件编号 nvarchar(50) NULL,
+    上报时间 datetime NULL,
+    关联字段 nvarchar(128) NULL,
+    字段值 nvarchar(256) NULL,
+    GUID nvarchar(50) NULL
+)
+GO
+CREATE TABLE LINEPOINTS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划表名 nvarchar(128) NULL,
+    计划ID int NULL,
+    区域 nvarchar(100) NULL,
+    位置 nvarchar(256) NULL,
+    备注 nvarchar(256) NULL,
+    开始时间 nvarchar(50) NULL,
+    结束时间 nvarchar(50) NULL,
+    是否已到位 int NULL,
+    到位时间 datetime NULL,
+    是否已超时 int NULL
+)
+GO
+CREATE TABLE PATROLPLAN (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    CHECKUSERID int NULL,
+    ISGET int NULL,
+    PLANTYPEID int NULL
+)
+GO
+CREATE TABLE 区域巡检 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    区域名称 nvarchar(100) NULL,
+    原始区域 nvarchar(4000) NULL,
+    外接矩形 nvarchar(200) NULL,
+    区域格网 image NULL,
+    区域边界 nvarchar(4000) NULL,
+    备注 nvarchar(256) NULL,
+    巡检员编号 int NULL,
+    巡检员名称 nvarchar(50) NULL,
+    巡检单位 nvarchar(100) NULL,
+    计划编号 int NULL,
+    计划开始时间 datetime NULL,
+    计划结束时间 datetime NULL,
+    是否已分配 int NULL,
+    分配时间 datetime NULL,
+    分配人 nvarchar(50) NULL,
+    分配类型 nvarchar(50) NULL,
+    是否已获取 int NULL,
+    获取时间 datetime NULL,
+    是否已到位 int NULL,
+    到位时间 datetime NULL,
+    计划录入人 nvarchar(50) NULL,
+    计划录入时间 datetime NULL,
+    是否已处理 int NULL,
+    处理时间 datetime NULL
+)
+GO
+CREATE TABLE EVENTWORDS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    flowid int NULL,
+    worddetail nvarchar(256) NULL
 )
 GO
 -- The stored procedures the DAL calls, each doing what its caller reads back.
@@ -66,4 +219,35 @@ SELECT PATROLPOSITION FROM PATROLPOSITON WHERE PATROLERID = @PATROLERID
 GO
 CREATE PROCEDURE P67_GETHISLOCATOIN @PATROLERID int, @PATROSTARTLTIME datetime, @PATROLENDTIME datetime AS
 SELECT PATROLTIME, TRACESTR FROM PATROLHISTORY WHERE PATROLERID = @PATROLERID AND PATROLTIME BETWEEN @PATROSTARTLTIME AND @PATROLENDTIME ORDER BY PATROLTIME
+GO
+CREATE PROCEDURE PK9_GetMetaType AS
+SELECT * FROM PTMTTBL ORDER BY ID
+GO
+-- A table's columns, their types and whether they take nulls.
+CREATE PROCEDURE PK9_GetBaseTableColumn @tableName varchar(50) AS
+SELECT A.NAME AS 列名, C.NAME AS 类型, A.ISNULLABLE AS 可为空 FROM SYSCOLUMNS A JOIN SYSOBJECTS B ON A.ID = B.ID JOIN SYSTYPES C ON A.XUSERTYPE = C.XUSERTYPE WHERE B.NAME = @tableName ORDER BY A.COLID
+GO
+-- A plan row's feedback: its words and values, and its pictures (kept without a word).
+CREATE PROCEDURE PK9_GetRowPlanFeedBack @tableName varchar(50), @ID int AS
+SELECT 反馈描述, 反馈值类型, 反馈值 FROM PATROLFEEDBACK WHERE 计划表名称 = @tableName AND 计划编号 = @ID AND 反馈描述 IS NOT NULL ORDER BY ID
+GO
+CREATE PROCEDURE PK9_GetRowPlanFeedMedia @tableName varchar(50), @ID int AS
+SELECT 多媒体 FROM PATROLFEEDBACK WHERE 计划表名称 = @tableName AND 计划编号 = @ID AND 多媒体 IS NOT NULL ORDER BY ID
+GO
+CREATE PROCEDURE PK9_GetAllEventLinkWords @tableName varchar(50) AS
+SELECT ID, 存储字段名 AS 关联字段, 显示字段名, 源表名, 事件ID类型 FROM EVENTLINKWORDS WHERE 计划表名 = @tableName ORDER BY ID
+GO
+CREATE PROCEDURE PK9_GetCaseLinks @tableName varchar(50), @ID int AS
+SELECT ID, 计划ID, 计划表名, 事件编号, 上报时间, 关联字段, 字段值, GUID FROM EVENTLINK WHERE 计划表名 = @tableName AND 计划ID = @ID ORDER BY ID
+GO
+CREATE PROCEDURE PK9_GetPatrolAbnormities AS
+SELECT E.PATROLERRID, M.PATROLMANNAME, M.DEPARTMENT, E.ERRTIMESTART, E.ERRTIMEEND, T.CHECKERR_DETAIL, E.REASON, E.ISEXIST FROM PATROLERROR E
+LEFT JOIN PATROLMEN M ON M.PATROLMANID = E.PATROLERID LEFT JOIN ERRORTYPE T ON T.CHECKERR_TYPEID = E.PATROLERRTYPEID ORDER BY E.ERRTIMESTART
+GO
+CREATE PROCEDURE PK9_DeleteAbnormity @patrolerrid int AS
+DELETE FROM PATROLERROR WHERE PATROLERRID = @patrolerrid
+GO
+-- A gap handled: its reason kept, no longer pending.
+CREATE PROCEDURE PK9_ManageAbnormity @patrolerrid int, @reason varchar(100) AS
+UPDATE PATROLERROR SET REASON = @reason, ISEXIST = 0 WHERE PATROLERRID = @patrolerrid
 GO

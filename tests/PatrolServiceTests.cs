@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -211,6 +213,193 @@ namespace CityInterface.Tests
             XElement run = Get("GetOpeResult?oprstr=" + Q("UPDATE PATROLSHORTMESSAGE SET ISGET = 1 WHERE PATROLERID = " + man));
             Assert.That(new[] { V(run, "GetOpeResultResult"), V(run, "OpeResult") }, Is.EqualTo(new[] { "Success", "1" }));
             Assert.That(V(Get("GetOpeResult?oprstr=" + Q("UPDATE NOSUCHTABLE SET A = 1")), "GetOpeResultResult"), Is.EqualTo("ErrorUnKnow"));
+        }
+
+        /// <summary>Pictures as the handheld keeps them in one field: a GZIP packet of files (name, length, bytes each).</summary>
+        private static byte[] Packet(string name, byte[] data)
+        {
+            var memory = new MemoryStream();
+            using (var zip = new GZipStream(memory, CompressionMode.Compress, true))
+            using (var writer = new BinaryWriter(zip, Encoding.UTF8))
+            {
+                writer.Write(name);
+                writer.Write(data.Length);
+                writer.Write(data);
+            }
+            return memory.ToArray();
+        }
+
+        private static object PlanType(string name, string baseType, bool children)
+        {
+            return new
+            {
+                newTypeName = name, baseTypeName = baseType, areaType = "点范围", equipName = "阀门", layerId = 3, hasChildren = children, isFeedBack = true,
+                linkWords = new[] { new { WordName = "阀门编号", WordTitleName = "编号", DataSource = "阀门", IDType = "GUID" } },
+                feedBacks = new[] { new { GroupName = "", Word = "阀门状态", Name = "状态", DataType = "string", CanBeNull = true, DefaultValue = "" } },
+                tableColumns = new[] { new { Name = "阀门编号", DataType = "varchar", Length = "(50)", CanBeNull = true, DefaultValue = "" } }
+            };
+        }
+
+        [Test]
+        public void PlanTypeIsMadeAndItsRowPlansImportedAssignedShownAndDeleted()
+        {
+            string type = ProjectFlowData.Unique("阀门巡检"), T = Q(type);
+            int man = new Random().Next(9500000, 9599999);
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type, "PatrolPieceModel", true)), "ExecuteCreateProcessResult"), Is.EqualTo("Success"));
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type + "b", "NoSuchBaseTable", true)), "ExecuteCreateProcessResult"), Is.EqualTo("ErrorUnKnow"));
+            XElement meta = All(Get("GetMetaTypePlans"), "PTMTTBL").Single(m => V(m, "StrPlanTableName") == type);
+            Assert.That(new[] { V(meta, "StrParentTabelName"), V(meta, "BHasChildren"), V(meta, "StrEquipmentName") }, Is.EqualTo(new[] { "点范围", "true", "阀门" }));
+            Assert.That(V(All(Get("GetPatrolMetaTypes"), "K9PatrolMetaType").Single(m => V(m, "MetaTypeName") == type), "NeedFeedBack"), Is.EqualTo("true"));
+            Assert.That(All(Get("GetTableColumns?tableName=" + T), "TableColumn").Select(c => V(c, "Name")), Does.Contain("阀门编号").And.Contain("巡检员编号").And.Not.Contain("ID"));
+            Assert.That(V(Get("GetTableColumns?tableName=" + Q(type + "b")), "GetTableColumnsResult"), Is.EqualTo("ErrorUnKnow"));
+            Assert.That(All(Get("GetAllEventLinkWords?tableName=" + T), "EventLinkWord").Select(w => V(w, "Word")), Is.EqualTo(new[] { "阀门编号" }));
+
+            // The handheld's rows come as SQL of its own.
+            string rows = "INSERT INTO [" + type + "] (区域, 阀门编号, 是否已分配, 是否常规, 是否启用, 计划录入时间) VALUES ('1,1', 'FM-1', 0, 0, 1, '2030-05-01 08:00:00');" +
+                          "INSERT INTO [" + type + "] (区域, 阀门编号, 是否已分配, 是否常规, 是否启用, 计划录入时间) VALUES ('2,2', 'FM-2', 0, 0, 1, '2030-05-01 09:00:00')";
+            Assert.That(V(Get("ImportRowPlanToTable?tableName=" + T + "&receivedPlans=" + Q(rows)), "ImportRowPlanToTableResult"), Is.EqualTo("Success"));
+            Assert.That(V(Get("ImportRowPlanToTable?tableName=" + T + "&receivedPlans=" + Q("INSERT INTO [" + type + "] (NOSUCH) VALUES (1)")), "ImportRowPlanToTableResult"), Is.EqualTo("ErrorUnKnow"));
+            XElement[] pieces = All(Get("GetPlanListFromTable?tableName=" + T), "PatrolPieceModel");
+            Assert.That(pieces.Select(p => V(p, "StrGeoArea")), Is.EqualTo(new[] { "2,2", "1,1" }), "latest first");
+            string first = V(pieces[1], "NID"), second = V(pieces[0], "NID");
+
+            var plan = new { PlanTypeID = 1, CheckerID = man, CheckerName = "巡检员", PatrolDept = "一队", Start = "/Date(1903856400000)/", End = "/Date(1903942800000)/",
+                AssignerID = 1, AssignerName = "主管", PointIds = new[] { int.Parse(first) }, IsAll = false, IsNormal = false, IsUsed = true };
+            XElement assigned = Post("AssignPointRowPlan", new { tableName = type, pointPlan = plan });
+            Assert.That(new[] { V(assigned, "AssignPointRowPlanResult"), V(assigned, "changedRowCount") }, Is.EqualTo(new[] { "Success", "1" }));
+            XElement refused = Post("AssignPointRowPlan", new { tableName = type + "b", pointPlan = plan });
+            Assert.That(new[] { V(refused, "AssignPointRowPlanResult"), V(refused, "changedRowCount") }, Is.EqualTo(new[] { "ErrorUnKnow", "-1" }), "no such plan type");
+            XElement mine = All(Get("GetPlanListFromTableByPatrolManID?tableName=" + T + "&patrolmanid=" + man), "PatrolPieceModel").Single();
+            Assert.That(new[] { V(mine, "NID"), V(mine, "BIsAssigned"), V(mine, "StrPatrolManName"), V(mine, "StrAssignMan") }, Is.EqualTo(new[] { first, "true", "巡检员", "主管" }));
+            Assert.That(V(XElement.Parse(V(Get("GetPlanListItemFromTableByID?tableName=" + T + "&id=" + first), "ItemDetail")), "阀门编号"), Is.EqualTo("FM-1"));
+            Assert.That(V(Get("GetPlanListItemFromTableByID?tableName=" + T + "&id=-1"), "GetPlanListItemFromTableByIDResult"), Is.EqualTo("ErrorUnKnow"));
+            Assert.That(V(All(Get("GetRowPlanDetail?tableName=" + T + "&id=" + first), "TableColumn").Single(c => V(c, "Name") == "阀门编号"), "Value"), Is.EqualTo("FM-1"));
+
+            // The row's feedback: its words, and its pictures unpacked where the web serves them.
+            byte[] jpeg = { 255, 216, 255, 224, 9, 8, 7 };
+            WorkflowData.Execute("INSERT INTO PATROLFEEDBACK (计划表名称, 计划编号, 反馈描述, 反馈值类型, 反馈值) VALUES (@p0, @p1, N'阀门状态', 'string', N'正常')", type, int.Parse(first));
+            WorkflowData.Execute("INSERT INTO PATROLFEEDBACK (计划表名称, 计划编号, 多媒体) VALUES (@p0, @p1, @p2)", type, int.Parse(first), Packet("a.jpg", jpeg));
+            XElement[] feedback = All(Get("GetRowPlanFeedBack?tableName=" + T + "&id=" + first), "FeedBackRow");
+            Assert.That(feedback.Select(f => V(f, "Word") + "=" + V(f, "Value")), Is.EqualTo(new[] { "阀门状态=正常", "多媒体=" }));
+            string url = All(feedback[1], "string").Single().Value;
+            Assert.That(Site.GetBytes("/" + url), Is.EqualTo(jpeg));
+            Assert.That(V(Get("GetRowPlanFeedBack?tableName=" + T + "&id=" + second), "GetRowPlanFeedBackResult"), Is.EqualTo("ErrorUnKnow"));
+            WorkflowData.Execute("INSERT INTO [" + type + "_反馈] (计划ID, 反馈时间, 阀门状态) VALUES (@p0, '2030-05-01 10:00:00', N'损坏')", int.Parse(first));
+            Assert.That(All(Get("GetPlanFeedBack?tableName=" + T + "&id=" + first), "FeedBackRow").Select(f => V(f, "Word") + "=" + V(f, "Value")), Does.Contain("阀门状态=损坏"));
+            Assert.That(V(Get("GetPlanFeedBack?tableName=" + T + "&id=" + second), "GetPlanFeedBackResult"), Is.EqualTo("DBOperError"), "no feedback");
+
+            Assert.That(V(Post("DeleteRowPlanFromTable", new { tableName = type, rowPlanIDs = new[] { int.Parse(first), int.Parse(second) }, AreaType = "点范围" }), "DeleteRowPlanFromTableResult"), Is.EqualTo("Success"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM PATROLFEEDBACK WHERE 计划表名称 = @p0", type), Is.EqualTo(0));
+            Assert.That(V(Get("GetPlanListFromTable?tableName=" + T), "GetPlanListFromTableResult"), Is.EqualTo("ErrorUnKnow"));
+            Assert.That(V(Post("DeleteRowPlanFromTable", new { tableName = type, rowPlanIDs = new[] { int.Parse(first) }, AreaType = "点范围" }), "DeleteRowPlanFromTableResult"), Is.EqualTo("ErrorUnKnow"));
+        }
+
+        [Test]
+        public void LinePlanKeepsItsPointsAndItsRowsLinkToEvents()
+        {
+            string type = ProjectFlowData.Unique("管线巡检"), T = Q(type);
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type, "PatrolPieceModel", true)), "ExecuteCreateProcessResult"), Is.EqualTo("Success"));
+            var line = new { TableName = type, Area = "解放路", AddMan = "主管", AddTime = "/Date(1903856400000)/", IsUsed = true, IsNormal = false };
+            var points = new[] { new { CoordernateX = 114.5, CoordernateY = 30.5, Position = "路口", Remark = "", StartTime = "08:00", EndTime = "09:00" },
+                                 new { CoordernateX = 114.6, CoordernateY = 30.6, Position = "桥头", Remark = "", StartTime = "09:00", EndTime = "10:00" } };
+            XElement inserted = Post("InsertLinePlanRow", new { linePlan = line, LinePoints = points });
+            Assert.That(new[] { V(inserted, "InsertLinePlanRowResult"), V(inserted, "pointCount") }, Is.EqualTo(new[] { "Success", "2" }));
+            Assert.That(V(Post("InsertLinePlanRow", new { linePlan = line, LinePoints = new object[0] }), "InsertLinePlanRowResult"), Is.EqualTo("ErrorUnKnow"), "no points");
+            XElement row = All(Get("GetPlanListFromTable?tableName=" + T), "PatrolPieceModel").Single();
+            Assert.That(V(row, "StrCompeteRate"), Is.EqualTo("0 / 2"), "arrived at none of its two points");
+            string id = V(row, "NID");
+            XElement[] linePoints = All(Get("GetLinePoints?tableName=" + T + "&lineID=" + id), "LinePoint");
+            Assert.That(linePoints.Select(p => V(p, "Position") + "@" + V(p, "CoordernateX") + "," + V(p, "CoordernateY")), Is.EqualTo(new[] { "路口@114.5,30.5", "桥头@114.6,30.6" }));
+            Assert.That(All(Get("GetLinePoints?tableName=" + T + "&lineID=-1"), "LinePoint"), Is.Empty);
+
+            // The events the row led to, and the values of its link words.
+            WorkflowData.Execute("UPDATE [" + type + "] SET 阀门编号 = 'FM-9' WHERE ID = @p0", int.Parse(id));
+            WorkflowData.Execute("INSERT INTO EVENTLINK (计划表名, 计划ID, 事件编号, 上报时间, 关联字段, 字段值, GUID) VALUES (@p0, @p1, 'SJ-1', '2030-05-01 10:00:00', N'阀门编号', 'FM-9', 'g-1')", type, int.Parse(id));
+            XElement link = All(Get("GetCaseLinks?tableName=" + T + "&planItemID=" + id), "EventLink").Single();
+            Assert.That(new[] { V(link, "CaseNo"), V(link, "LinkWord"), V(link, "LinkValue") }, Is.EqualTo(new[] { "SJ-1", "阀门编号", "FM-9" }));
+            Assert.That(All(Get("GetCaseLinks?tableName=" + T + "&planItemID=-1"), "EventLink"), Is.Empty);
+            Assert.That(V(Get("GetPointPlanEventLinkInfos?tableName=" + T + "&planItemID=" + id), "linkInfos"), Is.EqualTo("阀门编号:FM-9\n"));
+            Assert.That(V(Get("GetPointPlanEventLinkInfos?tableName=" + T + "&planItemID=-1"), "GetPointPlanEventLinkInfosResult"), Is.EqualTo("ErrorUnKnow"));
+
+            Assert.That(V(Post("DeleteRowPlanFromTable", new { tableName = type, rowPlanIDs = new[] { int.Parse(id) }, AreaType = "线范围" }), "DeleteRowPlanFromTableResult"), Is.EqualTo("Success"));
+            Assert.That(new[] { WorkflowData.Scalar("SELECT COUNT(*) FROM LINEPOINTS WHERE 计划表名 = @p0", type), WorkflowData.Scalar("SELECT COUNT(*) FROM EVENTLINK WHERE 计划表名 = @p0", type) },
+                Is.EqualTo(new object[] { 0, 0 }), "its points and event links go with it");
+        }
+
+        [Test]
+        public void FlowsAreListedWithTheDescriptionsOfTheirEvents()
+        {
+            WorkflowData.EnsureFlow();
+            string words = ProjectFlowData.Unique("井盖丢失");
+            var description = new { FlowID = WorkflowData.FlowId, FlowName = "测试流程", Description = words };
+            Assert.That(V(Post("ModifyFlowDescription", new { flowNameCode = description, operCode = "add" }), "ModifyFlowDescriptionResult"), Is.EqualTo("Success"));
+            XElement[] flows = All(Get("GetFlowNameCodeList?userID=" + WorkflowData.UserA), "FlowNameCode");
+            Assert.That(flows.Where(f => V(f, "FlowID") == WorkflowData.FlowId.ToString()).Select(f => V(f, "FlowName") + ":" + V(f, "Description")), Does.Contain("测试流程:" + words));
+            Assert.That(V(Post("ModifyFlowDescription", new { flowNameCode = description, operCode = "delete" }), "ModifyFlowDescriptionResult"), Is.EqualTo("Success"));
+            Assert.That(V(Post("ModifyFlowDescription", new { flowNameCode = description, operCode = "delete" }), "ModifyFlowDescriptionResult"), Is.EqualTo("ErrorUnKnow"), "already gone");
+        }
+
+        [Test]
+        public void AreaPlansAreDrawnIntoGridsAssignedChangedAndDeleted()
+        {
+            string name = ProjectFlowData.Unique("区域");
+            var area = new { AreaName = name, OriginalArea = "1000,1000|1500,1000|1500,1500|1000,1500|1000,1000|", Remark = "r" };
+            Assert.That(V(Post("CreateAreaPlan", new { area }), "CreateAreaPlanResult"), Is.EqualTo("Success"));
+            Assert.That(V(Post("CreateAreaPlan", new { area = new { AreaName = name, OriginalArea = "1000,1000|3000,1000|", Remark = "" } }), "CreateAreaPlanResult"), Is.EqualTo("Failed"), "not an area");
+            XElement made = All(Get("GetAreaPlanList"), "PatrolArea").Single(a => V(a, "AreaName") == name);
+            int id = int.Parse(V(made, "ID"));
+            Assert.That(V(made, "AreaBoundary"), Does.Contain("|"), "the outline of its grids");
+            string boundary = V(made, "AreaBoundary");
+
+            var changed = new { ID = id, AreaName = name + "改", OriginalArea = "1000,1000|1500,1000|1500,1500|1000,1500|1000,1000|", Remark = "r" };
+            Assert.That(V(Post("UpdateAreaPlan", new { area = changed }), "UpdateAreaPlanResult"), Is.EqualTo("Success"));
+            XElement updated = All(Get("GetAreaPlanList"), "PatrolArea").Single(a => V(a, "ID") == id.ToString());
+            Assert.That(new[] { V(updated, "AreaName"), V(updated, "AreaBoundary") }, Is.EqualTo(new[] { name + "改", boundary }), "the same area, the same outline");
+            Assert.That(V(Post("UpdateAreaPlan", new { area = new { ID = -1, AreaName = "x", OriginalArea = changed.OriginalArea } }), "UpdateAreaPlanResult"), Is.EqualTo("ErrorUnKnow"));
+
+            int man = new Random().Next(9400000, 9499999);
+            var assigned = new { ID = 0, AreaName = name + "甲", OriginalArea = "o", AreaBoundary = "b", CircumRectangle = "c", PatrolManID = man, PatrolManName = "巡检员", BIsAssigned = true,
+                StrAssignMan = "主管", DtmAssignTime = "/Date(1903856400000)/", PlanStartTime = "/Date(1903856400000)/", PlanEndTime = "/Date(1903942800000)/" };
+            Assert.That(V(Post("AssignAreaPlan", new { areas = new[] { assigned } }), "AssignAreaPlanResult"), Is.EqualTo("Success"));
+            XElement given = All(Get("GetAreaPlanList"), "PatrolArea").Single(a => V(a, "AreaName") == name + "甲");
+            Assert.That(new[] { V(given, "PatrolManID"), V(given, "BIsAssigned"), V(given, "StrAssignMan") }, Is.EqualTo(new[] { man.ToString(), "true", "主管" }));
+
+            Assert.That(V(Post("DeleteAreaPlan", new { areaIDs = new[] { id, int.Parse(V(given, "ID")) } }), "DeleteAreaPlanResult"), Is.EqualTo("Success"));
+            Assert.That(V(Post("DeleteAreaPlan", new { areaIDs = new[] { id } }), "DeleteAreaPlanResult"), Is.EqualTo("ErrorUnKnow"));
+        }
+
+        [Test]
+        public void TrackGapsAreListedHandledAndDeleted()
+        {
+            int man = new Random().Next(9300000, 9399999), kind = man;
+            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PHONEID, PATROLMANNAME, EXIST, DEPARTMENT) VALUES (@p0, 0, @p1, 1, N'一队')", man, "巡检员" + man);
+            WorkflowData.Execute("INSERT INTO ERRORTYPE (CHECKERR_TYPEID, CHECKERR_DETAIL) VALUES (@p0, N'信号中断')", kind);
+            WorkflowData.Execute("INSERT INTO PATROLERROR (PATROLERID, PATROLERRTYPEID, ERRTIMESTART, ERRTIMEEND, ISEXIST) VALUES (@p0, @p1, '2030-05-01 09:00:00', '2030-05-01 09:30:00', 1)", man, kind);
+            int gap = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(PATROLERRID) FROM PATROLERROR WHERE PATROLERID = @p0", man));
+            Func<string, XElement[]> mine = t => All(Get("GetAbnormities?abType=" + t + "&endTime=2030-05-02"), "PatrolAbnormity").Where(a => V(a, "PatrolManName") == "巡检员" + man).ToArray();
+            Assert.That(mine("1").Select(a => V(a, "ErrDetail")), Is.EqualTo(new[] { "信号中断" }), "pending");
+            Assert.That(mine("0"), Is.Empty);
+            Assert.That(All(Get("GetAbnormities?abType=2&endTime=2030-05-01T09:10:00"), "PatrolAbnormity").Where(a => V(a, "ID") == gap.ToString()), Is.Empty, "ends after the time asked");
+
+            Assert.That(V(Post("ManageAbnormity", new { abnormity = new { ID = gap, ErrReason = "隧道内" } }), "ManageAbnormityResult"), Is.EqualTo("Success"));
+            Assert.That(mine("0").Select(a => V(a, "ErrReason")), Is.EqualTo(new[] { "隧道内" }), "handled");
+            Assert.That(V(Get("DeleteAbnormity?abID=" + gap), "DeleteAbnormityResult"), Is.EqualTo("Success"));
+            Assert.That(V(Get("DeleteAbnormity?abID=" + gap), "DeleteAbnormityResult"), Is.EqualTo("ErrorUnKnow"));
+            Assert.That(V(Post("ManageAbnormity", new { abnormity = new { ID = gap, ErrReason = "x" } }), "ManageAbnormityResult"), Is.EqualTo("ErrorUnKnow"));
+        }
+
+        [Test]
+        public void PatrolMenAreCountedOverAPeriod()
+        {
+            int man = new Random().Next(9200000, 9299999);
+            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PHONEID, PATROLMANNAME, EXIST, DEPARTMENT) VALUES (@p0, 0, @p1, 1, N'一队')", man, "统计员" + man);
+            WorkflowData.Execute("INSERT INTO EVENTINFO (CHECKER_ID, EVENTDESC, HAPPENTIME) VALUES (@p0, N'漏水', '2030-05-01 10:00:00'), (@p0, N'井盖', '2030-05-01 11:00:00'), (@p0, N'早', '2030-04-01 11:00:00')", man);
+            WorkflowData.Execute("INSERT INTO ERRORTYPE (CHECKERR_TYPEID, CHECKERR_DETAIL) VALUES (@p0, N'信号中断')", man);
+            WorkflowData.Execute("INSERT INTO PATROLERROR (PATROLERID, PATROLERRTYPEID, ERRTIMESTART, ERRTIMEEND, ISEXIST) VALUES (@p0, @p0, '2030-05-01 09:00:00', '2030-05-01 09:30:00', 1)", man);
+            XElement stats = Get("GetPatrolManStatistics?start=2030-05-01&end=2030-05-02");
+            XElement mine = All(stats, "PatrolManStatistics").Single(s => V(s, "PATROLMANID") == man.ToString());
+            Assert.That(new[] { V(mine, "PATROLMANNAME"), V(mine, "REPORTEVENTCOUNT"), V(mine, "NORMALPOINTCOUNT") }, Is.EqualTo(new[] { "统计员" + man, "2", "0/0/0" }));
+            Assert.That(V(mine, "ERRORCOUNT"), Is.EqualTo("信号中断:1次"));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
             if (tableColumns != null && tableColumns.Count > 0)
             {
                 System.Text.StringBuilder tempBiulder = new System.Text.StringBuilder();
-                tableColumns.ForEach(th => { tempBiulder.Append(GetColumnDBProperty(th)); });
+                tableColumns.ForEach(th => { tempBiulder.Append("ALTER TABLE " + newTypeName + " ADD " + GetColumnDBProperty(th)); });
                 sql = sql + tempBiulder.ToString();
             }
             ////3 添加元数据

@@ -422,6 +422,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                 //删除事件相关表
                 if (AreaType == "线范围")
                 {
+                    // The events' links and the line's points name their row by 计划ID.
+                    tempstr2 = tempstr2.Replace("计划编号=", "计划ID=");
                     oprstr = "DELETE FROM EVENTINFO WHERE CASENO IN (SELECT 事件编号 FROM EVENTLINK WHERE 计划表名=@tableName AND (" + tempstr2 + "))";
                     oprstr += "DELETE FROM EVENTLINK WHERE  计划表名=@tableName AND (" + tempstr2 + ");\n";
                     oprstr += "delete from linepoints where 计划表名=@tableName AND (" + tempstr2 + ")";

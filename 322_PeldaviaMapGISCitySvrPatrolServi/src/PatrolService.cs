@@ -1278,11 +1278,14 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 }
                 byte[] buf = new byte[array.Length * 4];
                 System.Buffer.BlockCopy(array, 0, buf, 0, buf.Length);
-                for (int i = 0; i <= buf.Length - 1; i += 2)
+                for (int i = 0; i <= buf.Length - 1; i += 4)
                 {
                     byte pid = buf[i];
-                    buf[i] = buf[i + 1];
-                    buf[i + 1] = pid;
+                    byte nid = buf[i + 1];
+                    buf[i] = buf[i + 3];
+                    buf[i + 3] = pid;
+                    buf[i + 1] = buf[i + 2];
+                    buf[i + 2] = nid;
                 }
                 area.AreaGrid = buf;
                 string ReJson = "";

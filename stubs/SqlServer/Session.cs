@@ -214,6 +214,7 @@ sealed partial class Session
             try
             {
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
                 if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 using var cmd = db.CreateCommand();
                 cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
@@ -258,6 +259,23 @@ sealed partial class Session
         cmd.CommandText = "ALTER TABLE " + names[0] + " RENAME TO " + names[1];
         cmd.Transaction = tx;
         cmd.ExecuteNonQuery();
+    }
+
+    /// <summary>SELECT * INTO target FROM source: a table of source's definition (its IDENTITY column too) named target, with source's rows.</summary>
+    long SelectInto(string arguments)
+    {
+        var names = arguments.Split(',');
+        using var cmd = db.CreateCommand();
+        cmd.Transaction = tx;
+        cmd.CommandText = "SELECT sql FROM sqlite_master WHERE type = 'table' AND name = $t COLLATE NOCASE";
+        cmd.Parameters.AddWithValue("$t", names[1]);
+        string definition = cmd.ExecuteScalar() as string ?? throw new StandInException(208, "Invalid object name '" + names[1] + "'.");
+        string target = "\"" + names[0].Replace("\"", "\"\"") + "\"";
+        cmd.Parameters.Clear();
+        cmd.CommandText = Regex.Replace(definition, @"^\s*CREATE\s+TABLE\s+(""[^""]+""|\[[^\]]+\]|[^\s(]+)", "CREATE TABLE " + target.Replace("$", "$$"), RegexOptions.IgnoreCase);
+        cmd.ExecuteNonQuery();
+        cmd.CommandText = "INSERT INTO " + target + " SELECT * FROM \"" + names[1].Replace("\"", "\"\"") + "\"";
+        return cmd.ExecuteNonQuery();
     }
 
     /// <summary>INSERT INTO t VALUES (...) without a column list: SQL Server leaves out t's IDENTITY column,

@@ -111,6 +111,10 @@ static class TSql
             if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
+            // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
+            if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
+                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("if") || t.Is("declare") || t.Is("create") || t.Is("alter") || t.Is("drop")))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
             {
@@ -178,6 +182,41 @@ static class TSql
                 result.AddRange(Translate(words[from].Text + " TABLE" + (exists ? " IF EXISTS " : " IF NOT EXISTS ") + Join(stmt.Skip(at[from + 2]).Take(at[to] - at[from + 2] + 1))));
                 continue;
             }
+            // IF [NOT] EXISTS (query) DROP TABLE t: whether t is there is what such a check asks before dropping it, so DROP TABLE IF EXISTS t
+            // (322's plan types, checked in sysobjects).
+            if (first.Is("if") && (second.Is("exists") || second.Is("not") && words.Count > 2 && words[2].Is("exists")))
+            {
+                int open = stmt.FindIndex(x => x.IsOp("("));
+                int close = open < 0 ? -1 : Close(stmt, open);
+                var then = close < 0 ? new List<Tok>() : stmt.Skip(close + 1).Where(x => x.Type != T.Space).ToList();
+                if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
+                    throw new NotSupportedException("IF EXISTS " + Join(stmt));
+                result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(stmt.Skip(stmt.IndexOf(then[1]) + 1))));
+                continue;
+            }
+            // SELECT list INTO t FROM ...: SQLite's CREATE TABLE t AS SELECT list FROM ...; SELECT * INTO t FROM s copies s's definition,
+            // with its IDENTITY column, and its rows, as SQL Server does (Session.SelectInto; 322's plan types made from a base type's table).
+            if (first.Is("select"))
+            {
+                int into = -1, depth = 0;
+                for (int k = 0; k < stmt.Count && into < 0; k++)
+                {
+                    if (stmt[k].IsOp("(")) depth++;
+                    else if (stmt[k].IsOp(")")) depth--;
+                    else if (depth == 0 && stmt[k].Is("from")) break;
+                    else if (depth == 0 && stmt[k].Is("into")) into = k;
+                }
+                if (into > 0 && Next(stmt, into + 1) is int target)
+                {
+                    var list = stmt.Take(into).Where(x => x.Type != T.Space).Skip(1).ToList();
+                    var rest = stmt.Skip(target + 1).Where(x => x.Type != T.Space).ToList();
+                    if (list.Count == 1 && list[0].IsOp("*") && rest.Count == 2 && rest[0].Is("from"))
+                        result.Add(new Statement(null, "selectinto " + stmt[target].Name + "," + rest[1].Name));
+                    else
+                        result.AddRange(Translate("CREATE TABLE " + stmt[target].Text + " AS " + Join(stmt.Take(into)) + " " + Join(stmt.Skip(target + 1))));
+                    continue;
+                }
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <statements>: the body is kept in tsql_procedure
@@ -215,6 +254,8 @@ static class TSql
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
+            // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not.
+            if (first.Is("insert") && !second.Is("into")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = Names(toks);
