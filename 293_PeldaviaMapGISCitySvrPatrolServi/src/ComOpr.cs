@@ -342,6 +342,9 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.BLL
             return dalComOpr.GetPatrolPointPlanFeedBack(PpntID, PpcID);
         }
 #endif
+#if PATROL_POINTS
+        // The valves', lines' and fire plugs' points, their feedback and their plans below stand on the SQL Server DAL only: the
+        // Oracle DAL holds none of them and no job calls them, so they stay out of the build (see README).
         /// <summary>
         /// 获取阀门清单列表
         /// </summary>
@@ -486,6 +489,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.BLL
         {
             return dalComOpr.AssignLinePlans(plan);
         }
+#endif
         /// <summary>
         /// 发送巡检短信
         /// </summary>

@@ -8,8 +8,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.DBUtility
 {
     /// <summary>
     /// The SQL Server commands of the patrol service's SqlServerDAL (297): text or stored procedures with their parameters,
-    /// on the program's database (the ConnectionString setting, whose kind DataServerType names). A connection handed in
-    /// closed is opened for the command and closed after it.
+    /// on the program's database (the ConnectionString setting). A connection handed in closed is opened for the command and
+    /// closed after it.
     /// </summary>
     public abstract class SqlHelper
     {
@@ -117,11 +117,12 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.DBUtility
     }
 
     /// <summary>
-    /// The Oracle commands of the patrol service's OracleDAL (296), as SqlHelper does them, on Mono's Oracle client.
+    /// The Oracle commands of the patrol service's OracleDAL (296), as SqlHelper does them, on Mono's Oracle client, on the
+    /// Oracle database of the OracleConnectionString setting.
     /// </summary>
     public abstract class OracleHelper
     {
-        public static readonly string ConnectionStringLocalTransaction = ConfigurationManager.AppSettings["ConnectionString"];
+        public static readonly string ConnectionStringLocalTransaction = ConfigurationManager.AppSettings["OracleConnectionString"];
 
         public static int ExecuteNonQuery(string cmdText)
         {

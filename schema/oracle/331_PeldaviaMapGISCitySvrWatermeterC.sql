@@ -94,9 +94,14 @@ CREATE TABLE 抄表异常 (
 -- The readers (GetPatrolMen, GetPatrolManStatistics) with their phones, and what the statistics count: their
 -- traces (TRACESTR: points "n,x,y" separated by '|'), the events they reported by type, and their readings
 -- (抄表计划: 反馈时间 when fed back).
+-- (PHONE's use and make, and the end of a gap in PATROLERROR, are what 296's patrol DAL reads of the same tables.)
 CREATE TABLE PHONE (
     PHONE_ID NUMBER NOT NULL PRIMARY KEY,
-    PHONE_NUMBER VARCHAR2(20)
+    PHONE_NUMBER VARCHAR2(20),
+    PHONE_USED NUMBER,
+    PHONE_FACTORY VARCHAR2(50),
+    PHONE_MODEL VARCHAR2(20),
+    REMARK VARCHAR2(50)
 );
 
 CREATE TABLE PATROLMEN (
@@ -124,7 +129,8 @@ CREATE TABLE PATROLERROR (
     PATROLERRID NUMBER NOT NULL PRIMARY KEY,
     PATROLERID NUMBER,
     PATROLERRTYPEID NUMBER,
-    ERRTIMESTART DATE
+    ERRTIMESTART DATE,
+    ERRTIMEEND DATE
 );
 
 CREATE TABLE 抄表计划 (

@@ -574,7 +574,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
             {
                 using (OracleConnection conn = new OracleConnection(OracleHelper.ConnectionStringLocalTransaction))
                 {
-                    string sql = "select errtimestart,errtimeend from patrolerror where patrolerid=" + PTManID + " and  errtimestart BETWEEN to_date('" + startTime.ToShortDateString() + " 00:00:00','yyyy-mm-dd hh24:mi:ss') and to_date('" + endTime.ToShortDateString() + " 23:59:59','yyyy-mm-dd hh24:mi:ss')";
+                    string sql = "select errtimestart,errtimeend from patrolerror where patrolerid=" + PTManID + " and  errtimestart BETWEEN to_date('" + startTime.ToString("yyyy-MM-dd") + " 00:00:00','yyyy-mm-dd hh24:mi:ss') and to_date('" + endTime.ToString("yyyy-MM-dd") + " 23:59:59','yyyy-mm-dd hh24:mi:ss')";
                     DataSet ds = OracleHelper.ExecuteDataSet(OracleHelper.ConnectionStringLocalTransaction, CommandType.Text, sql, null);
                     if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                     {
