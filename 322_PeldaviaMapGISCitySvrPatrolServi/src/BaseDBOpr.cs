@@ -107,7 +107,6 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             }
         }
 
-#if PATROL_EVENTS
         /// <summary>
         /// 根据流程步骤获取数据
         /// </summary>
@@ -134,40 +133,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 int num = queryStepData.QueryTotalNum();
 
                 string[] str = queryStepData.Query();
-                //构建返回行
-                FieldCollection fieldstoInculde = new FieldCollection();
-                fieldstoInculde.Add(FieldEnum.CaseId);//案件id
-                fieldstoInculde.Add(FieldEnum.CaseNo);//案件编号
-                fieldstoInculde.Add(FieldEnum.CaseStaff);//当前环节发案人员
-                fieldstoInculde.Add(FieldEnum.IsUrgent);//是否紧急
-                fieldstoInculde.Add(FieldEnum.Title);//标题
-                fieldstoInculde.Add(FieldEnum.TypeName);//流程名称
-                fieldstoInculde.Add(FieldEnum.WorkflowID);//流程ID
-                fieldstoInculde.Add(FieldEnum.MDlname);//地图名称
-                fieldstoInculde.Add(FieldEnum.X);//经度
-                fieldstoInculde.Add(FieldEnum.Y);//纬度
-                fieldstoInculde.Add(FieldEnum.Address);//地址
-                fieldstoInculde.Add(FieldEnum.PollutionSourcePicture);//事件图片
-                fieldstoInculde.Add(FieldEnum.PollutionSource);//事件简要描述
-                fieldstoInculde.Add(FieldEnum.LastStaffNames);//上一环节人员
-                fieldstoInculde.Add(FieldEnum.ActivityDoneDate);//发生时间
-                fieldstoInculde.Add(FieldEnum.WorkflowStep);//当前步骤编号
-                fieldstoInculde.Add(FieldEnum.LastStepNumber);//上一步骤编号
-                fieldstoInculde.Add(FieldEnum.ApprovalOrReject);//审批状态
-                fieldstoInculde.Add(FieldEnum.IsReject);//是否退回（退回编号，-1不退回）
-                fieldstoInculde.Add(FieldEnum.ActivityID);//任务ID
-                fieldstoInculde.Add(FieldEnum.IsReport);//是否生成报表
-                fieldstoInculde.Add(FieldEnum.IsReview);//是否复核
-                fieldstoInculde.Add(FieldEnum.APPEALINGDepartmentsMemberList);//执法队员
-                fieldstoInculde.Add(FieldEnum.LastStepNumber);//上一步骤编号
-                fieldstoInculde.Add(FieldEnum.SenderOrganizationID);//上一部门编号
-                fieldstoInculde.Add(FieldEnum.WorkflowID);//流程ID
-
-                //重新填充
-                FieldStuffing fieldStuffing = new FieldStuffing(str, fieldstoInculde);
-                // The returned table holds only the fields listed above, filled from the raw query
-                // strings.
-                return fieldStuffing.Stuff();
+                return StuffSteps(str);
             }
             catch
             {
@@ -175,7 +141,33 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 return null;
             }
         }
-#endif
+
+        /// <summary>
+        /// The steps (their ID0s) with the fields the event lists read of each.
+        /// </summary>
+        public static DataTable StuffSteps(string[] str)
+        {
+            //构建返回行
+            FieldCollection fieldstoInculde = new FieldCollection();
+            // The fields the event lists read of each step (UndoingEventProcessor, DoneEventProcessor).
+            fieldstoInculde.Add(FieldEnum.ID0);//案件步骤id
+            fieldstoInculde.Add(FieldEnum.CaseNo);//案件编号
+            fieldstoInculde.Add(FieldEnum.CaseName);//标题
+            fieldstoInculde.Add(FieldEnum.FlowName);//流程名称
+            fieldstoInculde.Add(FieldEnum.ActiveID);//任务ID
+            fieldstoInculde.Add(FieldEnum.ActiveName);//当前步骤
+            fieldstoInculde.Add(FieldEnum.ActiveLimit);//时限
+            fieldstoInculde.Add(FieldEnum.ActiveLiveTime);//剩余时间
+            fieldstoInculde.Add(FieldEnum.DelayTime);//延期
+            fieldstoInculde.Add(FieldEnum.UnderTakenTime);//承办时间
+            fieldstoInculde.Add(FieldEnum.PreStepUnderTakenManName);//上一环节人员
+
+            //重新填充
+            FieldStuffing fieldStuffing = new FieldStuffing(str, fieldstoInculde);
+            // The returned table holds only the fields listed above, filled from the raw query
+            // strings.
+            return fieldStuffing.Stuff();
+        }
 
         #endregion
 

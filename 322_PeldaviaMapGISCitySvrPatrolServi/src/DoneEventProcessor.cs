@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 using MelveTec.EgovInterface;
 using MelveTec.EgovInterface.DataProvider;
@@ -43,7 +44,9 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 DoneBox box = new DoneBox();
                 // Reads at most 1000 rows from the start, sorted by "ID0"; any failure gives an
                 // empty list instead of an error.
-                return GetAllEventsFromDataTable(box.GetUserDoneCaseList(userID, "", 1000, 0, "ID0",false, false, false));
+                DataTable done = box.GetUserDoneCaseList(userID, "", 1000, 0, "ID0",false, false, false);
+                // The box's rows are the steps' own columns; its reader reads the step query's fields, with which the steps are filled.
+                return GetAllEventsFromDataTable(BaseDBOpr.StuffSteps(done.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["ID0"])).ToArray()));
             }
             catch
             {
@@ -121,7 +124,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 // The previous handler is looked up only when the row has a value in that column.
                 if (row["PreStepUnderTakenManName"] != null && row["PreStepUnderTakenManName"] != DBNull.Value)
                 {
-                    box.GetPreStepActiveName(ID0, ref preName);
+                    box.GetPreStepActiveName(ID0, out preName);
                     if (!string.IsNullOrEmpty(preName))
                     {
                         detail.PreMan = preName;
@@ -131,7 +134,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
 
                 // The returned string and preActiveID are comma lists read as pairs by position;
                 // recipients beyond the shorter list are skipped.
-                string strT = box.GetPreStepActiveName(ID0, ref preActiveID);
+                string strT = box.GetPreStepActiveName(ID0, out preActiveID);
                 if(!string.IsNullOrEmpty(strT))
                 {
                     string[] str12 = strT.Split(',');

@@ -49,7 +49,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
 
         public List<DoneEvent> GetAllDoingEvents(int userID)
         {
-            return DoingEventProcessor.Instance.GetAllDoingEvents(userID);
+            return DoneEventProcessor.Instance.GetAllDoingEvents(userID);
         }
 
         public StepHandoverInfo GetStepHandoverInfo(long id)

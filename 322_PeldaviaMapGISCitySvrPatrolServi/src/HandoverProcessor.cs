@@ -6,6 +6,7 @@ using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.EgovInterface.DataProvider;
 using MelveTec.Utility;
+using Runtime = MelveTec.EgovInterface.Runtime;
 
 namespace Peldavia.MapGISCitySvr.PatrolService
 {
@@ -57,6 +58,9 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             else return null;
         }
 
+#if PATROL_DOING_STEPS
+        // Nothing calls it, and its filters (Finish, NOPagingFun, PagingFun_*, Equally_Member_ID0) name paging and member options the
+        // engine in the build does not have: out of the build (see README).
         /// <summary>
         /// 获取用户当前活动步骤（未结办）
         /// </summary>
@@ -88,6 +92,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             }
             else return null;
         }
+#endif
         /// <summary>
         /// 获取步骤可以实现的移交（送到）模式
         /// </summary>
@@ -104,7 +109,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 // Directions with no case here map to an empty label.
                 switch (direction)
                 {
-                    case HandoverDirection.Backward:
+                    case HandoverDirection.Back:
                         str = "回退案件";
                         break;
                     case HandoverDirection.HandoverExceptCurrectUnit:
@@ -152,7 +157,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             //该步骤可以回放的步骤
             System.Collections.Hashtable ht = null;
             // Earlier activities are loaded only when backward handover is allowed.
-            if (directions.ContainsKey(HandoverDirection.Backward))
+            if (directions.ContainsKey(HandoverDirection.Back))
                 ht = Runtime.RuntimeQuery.Instance.GetStepFrontActivities(id);
             HandoverDirection direction = HandoverDirection.HandoverToUnit;
             int backID = 0;
@@ -165,7 +170,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                     direction = keyEnum.Current;
                 // For a backward default, the first earlier activity the Hashtable enumerates is
                 // chosen; Hashtable order is not defined.
-                if (direction == HandoverDirection.Backward && ht != null && ht.Count > 0)
+                if (direction == HandoverDirection.Back && ht != null && ht.Count > 0)
                 {
                     System.Collections.IEnumerator valueEnum = ht.Values.GetEnumerator();
                     valueEnum.MoveNext();
@@ -204,7 +209,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
         /// <returns></returns>
         public TreeNodeSerializable GetStepHandoverToUsers(long id, HandoverDirection direction, bool filter, string option, int backID)
         {
-            TreeNodeSerializable tree = new TreeNodeSerializable();
+            MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable tree = new MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable();
             MwCaseStep stepInfo = CaseManage.GetCaseStepInfo(id);
             if (stepInfo == null)
                 return null;//不存在的StepID
@@ -220,14 +225,16 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             bool allImpersonal = false;
             // The tree is passed by ref, so the instance returned can differ from the one created
             // above.
-            string retMessage = SysObjects.workflow.SmartHandOver_FillHandOverTree(info, ref tree, filter, ref allImpersonal,backID);
+            string retMessage = SysObjects.workflow.SmartHandOver_FillHandOverTree(info, ref tree, filter, out allImpersonal,backID);
 
             if (!string.IsNullOrEmpty(retMessage))
             {
                 // Any error text from the workflow gives null, dropping the message.
                 return null;
             }
-            return tree;
+            System.Web.UI.WebControls.TreeNode node = new System.Web.UI.WebControls.TreeNode();
+            tree.ToTreeNode(node);
+            return new TreeNodeSerializable(node);
         }
         /// <summary>
         /// 案件移交

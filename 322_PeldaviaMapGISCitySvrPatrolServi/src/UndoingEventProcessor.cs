@@ -6,6 +6,8 @@ using System.Data;
 using System.Data.SqlClient;
 using MelveTec.EgovInterface;
 using MelveTec.EgovInterface.DataProvider;
+using MelveTec.DBBase;
+using MelveTec.WebSysModule;
 
 namespace Peldavia.MapGISCitySvr.PatrolService
 {
@@ -34,12 +36,12 @@ namespace Peldavia.MapGISCitySvr.PatrolService
                 DataTable UndoEvent = BaseDBOpr.GetDataTableByWFStep(QueryFilterEnum.WFAbleToTackle, userID);
                 if (UndoEvent != null && UndoEvent.Rows.Count > 0)
                 {            
-                    MelveTec.EgovInterface.WebTransaction aTransaction = new MelveTec.EgovInterface.WebTransaction();
+                    WebTransaction aTransaction = new WebTransaction();
                     aTransaction.StartTransaction();
                     DataSet aDataSet = new DataSet();
                     try
                     {
-                        aDataSet = DBHandle.GetDataSetBy("select EVENT_ID,EVENT_ROAD,EVENT_DETAIL,REPORT_NAME,CASENO,HAPPENTIME,event_position from EVENTINFO where CASENO IS NOT NULL", aTransaction);
+                        BaseDataHelper.ExecuteQuery(out aDataSet, ConfigInfo.DATASERVER_TYPE, "select EVENT_ID,EVENT_ROAD,EVENT_DETAIL,REPORT_NAME,CASENO,HAPPENTIME,event_position from EVENTINFO where CASENO IS NOT NULL", null, "Table_0", aTransaction.Transaction);
                         aTransaction.Commit();
 
                         DataTable EventOnly = MergeDataTable1.Join(UndoEvent, aDataSet.Tables[0], "CaseNo", "caseno");

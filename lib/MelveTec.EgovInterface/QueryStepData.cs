@@ -108,6 +108,7 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.CaseBoxDoneFlag: parts.Add("ID0 IN (SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 历史标志 = 1 GROUP BY 案件编号) AND " + InCaseBox); break;
                     case QueryFilterEnum.Sponsor: parts.Add("案件编号 IN (SELECT CASENUMBER FROM CASEBOX WHERE BOXSPONSOR = ?)"); values.Add(f.QueryData); break;
                     case QueryFilterEnum.NewStep: parts.Add("现状标志 = 1 AND 移交方向 > 100000"); break;
+                    case QueryFilterEnum.WFAbleToTackle: parts.Add("现状标志 = 1 AND " + NotArchived); break;
                     case QueryFilterEnum.DoingStep:
                     case QueryFilterEnum.GeneralDoingStep: parts.Add("现状标志 = 1 AND 移交方向 < 100000"); break;
                     case QueryFilterEnum.DoneStep:
@@ -119,6 +120,7 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.PageSize:
                     case QueryFilterEnum.PageIndex:
                     case QueryFilterEnum.OrderField:
+                    case QueryFilterEnum.Order:
                     case QueryFilterEnum.SortAscending: break;
                     default:
                         string column;

@@ -37,6 +37,8 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.DoingCase:
                 case QueryFilterEnum.CaseBoxNewFlag:
                 case QueryFilterEnum.CaseBoxDoneFlag:
+                case QueryFilterEnum.WFAbleToTackle:
+                case QueryFilterEnum.Order:
                     break;
                 default:
                     throw new ArgumentException("非法的构造,请使用其他构造");

@@ -120,7 +120,15 @@ public enum QueryFilterEnum
     FilterTaskQueryMode = GeneralDoingStep,
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
-    FilterPageBeginIndex = PageIndex
+    FilterPageBeginIndex = PageIndex,
+    // The steps a user has in hand, new or under way, of cases not archived (322's patrol service's events to handle), and the
+    // steps in their usual order (no field named).
+    WFAbleToTackle = 100,
+    Order = 101,
+    // The names 322's patrol service gives filters the engine has: the steps a user has done, the page's size, the user.
+    DistinctFlows = GeneralDoneStep,
+    PageCount = PageSize,
+    FilterInnerStaffId = TransactorID
 }
 
 public enum QueryOperate

@@ -839,6 +839,17 @@ namespace MelveTec.WorkFlowDotNet {
         通常移交 = Forward,
         前向移交 = Forward,
         拒绝返回 = Back,
+        // The names 322's patrol service gives the directions its steps offer (RuntimeQuery.GetStepHandoverDirection): lateral,
+        // onward, to the window and back from it, into and out of a subflow, the section chief's allocation and its return, drawing back.
+        HandoverExceptCurrectUnit = Local,
+        HandoverToUnit = Forward,
+        HandoverToSW = ReturnToWin,
+        BackToSW = WinToReturn,
+        IntoSubCourse = InToSubFlow,
+        OutofSubCourse = OutFromSubFlow,
+        HandoverBackTo_CL = Allocate,
+        HandoverBackTo_KYGLY = BackToAllocate,
+        BackToLastActivity = DrawBack,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,

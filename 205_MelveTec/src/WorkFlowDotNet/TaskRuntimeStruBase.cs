@@ -23,6 +23,15 @@ namespace MelveTec.WorkFlowDotNet
         /// </summary>
         public int ID0;
 
+        /// <summary>
+        /// The step's ID0 under the name 322's hand-over sets it by.
+        /// </summary>
+        public long StepID
+        {
+            get { return ID0; }
+            set { ID0 = (int)value; }
+        }
+
 
         /// <summary>
         ///  流程登记表

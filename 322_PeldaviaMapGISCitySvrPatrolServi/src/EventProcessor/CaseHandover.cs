@@ -8,7 +8,8 @@ using Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model;
 using MelveTec.EgovInterface;
 using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Entity;
-using MelveTec.Utility;
+using MelveTec.WorkFlowDotNet.Utility;
+using Runtime = MelveTec.EgovInterface.Runtime;
 
 namespace Peldavia.MapGISCitySvr.PatrolService.EventProcessor
 {
@@ -49,7 +50,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.EventProcessor
         public string GetStepHandoverBackUsers(long StepID, int BackToActivityID, bool userFilter, string Opinion)
         {
             // A backward handover needs the target activity ID; forward handovers pass 0.
-            return GetStepHandoverToUsers(StepID, HandoverDirection.Backward, userFilter, Opinion, BackToActivityID);
+            return GetStepHandoverToUsers(StepID, HandoverDirection.Back, userFilter, Opinion, BackToActivityID);
         }
 
         /// <summary>
@@ -75,7 +76,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.EventProcessor
 
             bool allImpersonal = false;
 
-            string retMessage = SysObjects.workflow.SmartHandOver_FillHandOverTree(hoInfo, ref serTree, userFilter, ref allImpersonal, BackToActivityID);
+            string retMessage = SysObjects.workflow.SmartHandOver_FillHandOverTree(hoInfo, ref serTree, userFilter, out allImpersonal, BackToActivityID);
             
             if (!string.IsNullOrEmpty(retMessage))
             {
