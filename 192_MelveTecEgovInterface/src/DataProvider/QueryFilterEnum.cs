@@ -61,7 +61,14 @@ public enum FieldEnum
     BoxStatus,
     BoxFinishTime,
     BusinessType,
-    Citys
+    Citys,
+    // The names of the mobile task list (316's MyFlowTask) for the same fields.
+    Name = CaseName,
+    TaskType = FlowName,
+    TaskRequset = ActiveName,
+    UserName = UnderTakenManName,
+    TaskTs = UnderTakenTime,
+    TaskRemind = ActiveLimit
 }
 
 public enum FiledDataSourceEnum
@@ -128,7 +135,14 @@ public enum QueryFilterEnum
     // The names 322's patrol service gives filters the engine has: the steps a user has done, the page's size, the user.
     DistinctFlows = GeneralDoneStep,
     PageCount = PageSize,
-    FilterInnerStaffId = TransactorID
+    FilterInnerStaffId = TransactorID,
+    // The names the mobile task list (316's MyFlowTask) uses: a flow's steps, the user's own steps,
+    // steps outside sub-flows, steps not yet handled, at most a number of steps.
+    FilterByCaseTagWFlowId = FlowID,
+    UserIDFinishID = TransactorID,
+    QueryWithNoChild = 1000,
+    FilterByNoDealTs,
+    QueryWithLimitedNum
 }
 
 public enum QueryOperate
