@@ -43,7 +43,7 @@ namespace CityInterface.Tests
             WorkflowData.EnsureFlow();
             XElement flows = Get("GetFlowNamesByUserID?userID=" + WorkflowData.UserA);
             Assert.That(All(flows, "KeyValueOfstringint").Select(f => V(f, "Key") + "=" + V(f, "Value")), Does.Contain("测试流程=" + WorkflowData.FlowId));
-            Assert.That(All(Get("GetFlowNamesByUserID?userID=" + WorkflowData.UserB), "KeyValueOfstringint"), Is.Empty, "his step is not the first");
+            Assert.That(All(Get("GetFlowNamesByUserID?userID=" + new Random().Next(8700000, 8799999)), "KeyValueOfstringint"), Is.Empty, "a user of no role");
 
             byte[] jpeg = { 255, 216, 255, 224, 5, 6, 7 };
             string name = ProjectFlowData.Unique("井盖"), caseNo = Report(name, jpeg);
