@@ -357,6 +357,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
+namespace MelveTec.EgovGlobalization { }
+namespace MelveTec.EgovInterface.Model { }
+namespace MelveTec.EgovLawerController { }
+namespace MelveTec.WorkFlowDotNet.Flow { }
+namespace Peldavia.UGCMap { }
+// 259's imports of 104's sub-namespaces, which no part declares.
+namespace DatabaseDAL.DatabaseObjectType { }
+namespace DatabaseDAL.DatabaseCommand { }
 // 316's usings.
 namespace MelveTec.Base.Entity { }
 namespace MelveTec.Base.Support { }

@@ -39,6 +39,8 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.CaseBoxDoneFlag:
                 case QueryFilterEnum.WFAbleToTackle:
                 case QueryFilterEnum.Order:
+                case QueryFilterEnum.FilterByNoDealTs:
+                case QueryFilterEnum.HasHandOverAthourity:
                     break;
                 default:
                     throw new ArgumentException("非法的构造,请使用其他构造");

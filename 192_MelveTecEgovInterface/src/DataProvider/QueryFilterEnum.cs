@@ -68,7 +68,13 @@ public enum FieldEnum
     TaskRequset = ActiveName,
     UserName = UnderTakenManName,
     TaskTs = UnderTakenTime,
-    TaskRemind = ActiveLimit
+    TaskRemind = ActiveLimit,
+    // The names 259's mobile plug-in uses for its own tasks: the case's opinion and the step's begin; the
+    // flow's system (FLOWCTRLTBL.所属系统) and the case's reported position (EVENTINFO.PATROLPOSITION).
+    CaseOption = Opinion,
+    BeginDate = UnderTakenTime,
+    SysCode = 100,
+    Position = 101
 }
 
 public enum FiledDataSourceEnum
@@ -142,7 +148,14 @@ public enum QueryFilterEnum
     UserIDFinishID = TransactorID,
     QueryWithNoChild = 1000,
     FilterByNoDealTs,
-    QueryWithLimitedNum
+    QueryWithLimitedNum,
+    // The names 259's mobile plug-in uses for its own tasks: the flow, the user's steps, the most listed, the
+    // steps not yet handled (316's FilterByNoDealTs); and those that are no co-worker's (会办标志 0), which may be handed on.
+    FlowId = FlowID,
+    UserHaveGroup = TransactorID,
+    MaxNumber = PageSize,
+    IsFinished = FilterByNoDealTs,
+    HasHandOverAthourity = 1010
 }
 
 public enum QueryOperate

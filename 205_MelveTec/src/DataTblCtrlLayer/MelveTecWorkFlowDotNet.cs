@@ -852,6 +852,9 @@ namespace MelveTec.WorkFlowDotNet {
         HandoverBackTo_CL = Allocate,
         HandoverBackTo_KYGLY = BackToAllocate,
         BackToLastActivity = DrawBack,
+        // The names 259's mobile plug-in uses: a hand-over to the next step, a case sent back.
+        Approve = Forward,
+        Revert = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,
