@@ -1,14 +1,7 @@
--- 259 Plug.Mobile, the mobile service's plug-in: the patrol plan tables a patroller may be given (PTMTTBL),
--- the photos' records (PHOTOINFO) and the landmark checks (FastSlowRecords, written without a column list:
--- circle number, axis, start time, checker). Its events, messages and patrol men are 315's tables.
-CREATE TABLE PTMTTBL (
-    计划表名 nvarchar(100),
-    计划别名 nvarchar(100),
-    是否需反馈 int,
-    区域类型 nvarchar(50),
-    有无子类 int
-);
-
+-- 259 Plug.Mobile, the mobile service's plug-in: the photos' records (PHOTOINFO) and the landmark checks
+-- (FastSlowRecords, written without a column list: circle number, axis, start time, checker). The patrol plan
+-- tables a patroller may be given are the patrol service's PTMTTBL (297_PeldaviaMapGISCitySvrPatrolServi.sql).
+-- Its events, messages and patrol men are 315's tables.
 CREATE TABLE PHOTOINFO (
     GUID nvarchar(50),
     PHOTONAME nvarchar(200),

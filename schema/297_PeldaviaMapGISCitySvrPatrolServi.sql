@@ -50,7 +50,7 @@ CREATE TABLE PTMTTBL (
     父类表名 nvarchar(128) NULL,
     有无子类 int NULL,
     设备类型 nvarchar(50) NULL,
-    设备图层 int NULL,
+    设备图层 int NULL DEFAULT -1,
     区域类型 nvarchar(50) NULL,
     是否需反馈 int NULL,
     db nvarchar(50) NULL,
