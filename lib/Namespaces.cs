@@ -26,6 +26,13 @@ namespace MelveTec.WorkFlowModel.DAO { }
 namespace MelveTec.WorkFlowModel.DataBase { }
 namespace MelveTec.WorkFlowModel.Flow { }
 namespace MembershipMgt { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.CSets { }
+namespace Peldavia.MapGISCitySvr.Lawer.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.CSets { }
+namespace Peldavia.MapGISCitySvr.Diagnostic { }
+namespace Peldavia.MapGISCitySvr.Log { }
 namespace ZalraVia.Commons.BaseLogger { }
 namespace ZalraVia.Commons.Events { }
 namespace ZalraVia.Commons.Exceptions { }
@@ -149,6 +156,7 @@ namespace Peldavia.Net { }
 namespace Peldavia.PatrolManage.PersonMMgr { }
 namespace PeldaviaS_H_C_Svr.HCCheckFile { }
 namespace Peldavia_MapGISCitySvr_Media { }
+namespace Peldavia_MapGISCitySvr_Vector { }
 // The RalveNia data layer's imports of namespaces from which it uses nothing.
 namespace MelveTec.Communication.Model { }
 namespace MelveTec.Communication.DAOFactory { }
@@ -403,3 +411,13 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 019's usings.
+namespace CityServer.DMA2.DataService { }
+namespace CityServer.DMA2.DataService.Handler { }
+namespace CityServer.DMA2.Handler { }
+namespace CityServer.DMA2.IDAL { }
+namespace CityServer.Lawer.SPBS { }
+namespace CityServer.Lawer.LayerMapOperation { }
+namespace TelnoDex.LayerOperation { }
+namespace DMA2.SupportClasses { }
+namespace DMA2.SupportClasses.Biz { }
