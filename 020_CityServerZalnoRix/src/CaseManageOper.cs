@@ -37,7 +37,7 @@ namespace CityServer.ZalnoRix
             // failed sends are retried on the next run.
             DataTable infotable = DataBaseHelper.ExecuteDataTable(@"select t.*,t1.PHONE from FLOWDOINGCASE t left join FLOW_USERS t1 
                                 on t.承办人ID = t1.用户ID where ID0 not in (
-                                select ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
+                                select t2.ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
                                 where t2.流程名称 = t3.流程名称 and t2.活动名称 = t3.活动名称 and t2.承办人 = t3.接收人 and t2.ID0 = t3.ID0 and 短信发送状态 = 1) and t1.PHONE is not null and t1.PHONE <> ''", out errMsg);
             if (errMsg != "")
             {
@@ -63,7 +63,7 @@ namespace CityServer.ZalnoRix
                 string nowuser = DBTool.ToString(dr["承办人"]);
                 string nowdate = DBTool.ToDateString(DateTime.Now);//短信发送时间
 
-                messageservice.SendOutCaseInfo(phone, caseid, typeName, activeName, oldUser, oldDate, ref mess, ref code);
+                messageservice.SendOutCaseInfo(phone, caseid, typeName, activeName, oldUser, oldDate, out mess, out code);
                 // An empty return code counts as success. Any other code stores status 0, so the
                 // row is selected again next time.
                 if (code == "")
@@ -98,7 +98,7 @@ namespace CityServer.ZalnoRix
             // column, so one record row can hold both a text status and a WeChat status.
             DataTable wxtable = DataBaseHelper.ExecuteDataTable(@"select t.*,t1.wxid from FLOWDOINGCASE t left join FLOW_USERS t1 
                                 on t.承办人ID = t1.用户ID where ID0 not in (
-                                select ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
+                                select t2.ID0 from FLOWDOINGCASE t2 left join 工单短信发送记录表 t3 on t2.案件编号 = t3.工单编号 
                                 where t2.流程名称 = t3.流程名称 and t2.活动名称 = t3.活动名称 and t2.承办人 = t3.接收人 and 微信发送状态 = 1) and t1.PHONE is not null and t1.wxid <> ''", out errMsg);
             if (errMsg != "")
             {
@@ -136,7 +136,7 @@ namespace CityServer.ZalnoRix
 
                 string content = string.Format(template, caseid, typeName, activeName, oldUser, oldDate);
 
-                CityServer.Lawer.Status sta = new REST().SendWXTempleMsg_zalnorix("", wxid, content, "4");
+                CityServer.Lawer.Status sta = new CityServer.Common.REST().SendWXTempleMsg_zalnorix("", wxid, content, "4");
                 if (sta.statusCode == "0000")
                 {
                     sentstatus = "1";
@@ -256,7 +256,7 @@ namespace CityServer.ZalnoRix
                 string receiveName = DBTool.ToString(dr["接收人"]);
                 string receivePhone = DBTool.ToString(dr["接收人电话"]);
 
-                messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, ref code, ref ID);
+                messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, out code, out ID);
                 // Here success is judged by an empty ID, not by the return code as in the
                 // work-order sends.
                 if (ID == "")
@@ -342,7 +342,7 @@ namespace CityServer.ZalnoRix
                     string receiveName = DBTool.ToString(photr["NODENAME"]);
                     string receivePhone = DBTool.ToString(photr["NODEVALUE"]);
 
-                    messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, ref code, ref ID);
+                    messageservice.SendOutEventInfo(receivePhone, eventID, eventName, reportPerson, reportTime, out code, out ID);
                     if (ID == "")
                     {
                         sentstatus = "1";

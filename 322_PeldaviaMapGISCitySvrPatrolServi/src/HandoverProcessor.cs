@@ -210,7 +210,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService
         public TreeNodeSerializable GetStepHandoverToUsers(long id, HandoverDirection direction, bool filter, string option, int backID)
         {
             MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable tree = new MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable();
-            MwCaseStep stepInfo = CaseManage.GetCaseStepInfo(id);
+            MwCaseStep stepInfo = MelveTec.EgovInterface.CaseManage.GetCaseStepInfo(id);
             if (stepInfo == null)
                 return null;//不存在的StepID
 

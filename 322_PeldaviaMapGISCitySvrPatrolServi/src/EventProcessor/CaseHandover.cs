@@ -62,7 +62,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.EventProcessor
             TreeNode tree = new TreeNode("list");
             TreeNodeSerializable serTree = new TreeNodeSerializable(tree);
 
-            MwCaseStep stepInfo = CaseManage.GetCaseStepInfo(StepID);
+            MwCaseStep stepInfo = MelveTec.EgovInterface.CaseManage.GetCaseStepInfo(StepID);
             if (stepInfo == null)
                 return null;//不存在的StepID
 
