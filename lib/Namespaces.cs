@@ -394,3 +394,10 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
+namespace CityServer.Lawer.CaseManage { }
+namespace CityServer.Lawer.DailyReport { }
+namespace CityServer.Lawer.Duty { }
+namespace CityServer.Lawer.FourKind { }
+namespace CityServer.Lawer.Coordinate { }
+namespace CityServer.Lawer.Inspection { }

@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 
 namespace CityServer.GARRENIX
 {
