@@ -630,6 +630,15 @@ static class TSql
                 i = close;
                 continue;
             }
+            // STRING_SPLIT(text, separator): the parts as the rows of json_each over a JSON array of them, whose column is
+            // named value as STRING_SPLIT's is (050's export of a plan's points splits their positions).
+            if (t.Is("string_split") && Args(toks, open, close) is var ss && ss.Count == 2)
+            {
+                r.AddRange(Tokenize("json_each('[\"' || replace(replace(replace(").Concat(Functions(ss[0]))
+                    .Concat(Tokenize(", '\\', '\\\\'), '\"', '\\\"'), ")).Concat(Functions(ss[1])).Concat(Tokenize(", '\",\"') || '\"]')")));
+                i = close;
+                continue;
+            }
             // OBJECTPROPERTY(id, 'IsUserTable'): 1 when the object (ids are names) is a table.
             if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim().Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase))
             {

@@ -78,7 +78,7 @@ namespace CityServer.JalneRel.DAL
 
             // The millisecond timestamp makes each file name unique, so an export does not
             // overwrite an earlier one.
-            string filePath = Robot.ExportOper.Export2Excel(dt, "导入详情表"+Utils.ToMilliseconds1970(DateTime.Now), "巡检对象", ylst, ref statusCode, ref errMsg, null);
+            string filePath = Robot.ExportOper.Export2Excel(dt, "导入详情表"+Utils.ToMilliseconds1970(DateTime.Now), "巡检对象", ylst, out statusCode, out errMsg, null);
             // An empty path is the only failure checked here, and it gives -0001 instead of -0002.
             if(string.IsNullOrWhiteSpace(filePath))
             {
