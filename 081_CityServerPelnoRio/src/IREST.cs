@@ -37,6 +37,7 @@ namespace CityServer.PelnoRio
         /// No ResponseFormat is set here, so WCF's default, XML, applies, unlike the JSON
         /// operations around it.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticManage/GetMaintainOfDetailSpssInfo?dateFrom={dateFrom}&dateTo={dateTo}&deptName={deptName}&user={user}")]
         [CityOperationInterceptorAttribute(Peldavia.MapGISCitySvr.Lawer.Base.InterceptionType.Parameters)]
         CityServer.Lawer.Results<StatisticsModel> GetMaintainOfDetailSpssInfo(string dateFrom, string dateTo, string deptName, string user);
@@ -46,10 +47,12 @@ namespace CityServer.PelnoRio
         /// and deptName come from the query string. With the default bare body style, only one
         /// parameter can be taken from the body.
         /// </summary>
+        [OperationContract]
         [WebInvoke(UriTemplate = "StatisticManage/GetOneMaintainOfDetailSpssInfo?userName={userName}&deptName={deptName}", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         [CityOperationInterceptorAttribute(Peldavia.MapGISCitySvr.Lawer.Base.InterceptionType.Parameters)]
         CityServer.Lawer.Results<MaintainOfDetailSpssDetailModel> GetOneMaintainOfDetailSpssInfo(string userName, string deptName, List<string> caseNos);
 
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "PatrolEvent2Web4?eventID={eventID}")]
         [CityOperationInterceptorAttribute(Peldavia.MapGISCitySvr.Lawer.Base.InterceptionType.Parameters)]
         string PatrolEvent2Web4(string eventID);

@@ -13,6 +13,12 @@ namespace Robot
             Logger.Append("Robot", "Robot", 0, "err", message, "");
         }
 
+        /// <summary>The same log, with the message's kind (082's SMS sends log their steps as well as their errors).</summary>
+        public static void WriteLog(string message, bool isError)
+        {
+            Logger.Append("Robot", "Robot", 0, isError ? "err" : "info", message, "");
+        }
+
         /// <summary>
         /// The address of the server whose OGCProxy/proxy.ashx forwards the outside web APIs' requests
         /// (316's DingTalk and WeChat calls): the setting OGCProxyAddr; none, and they go direct.

@@ -9,6 +9,7 @@ namespace CityServer.PelnoRio.DAL
     using System.Threading;
     using System.Globalization;
     using CityWorkFlow.Module;
+    using CityServer.Lawer;
     class CaseManageOper
     {
         /// <summary>
