@@ -9,6 +9,8 @@ using Newtonsoft.Json.Converters;
 using Robot;
 using CityWorkFlow.Module;
 using TelnoDex;
+using CityServer.Lawer;
+using Point = SyraTix.Code.Entity.Point;
 
 namespace CityServer.EvleVik.DAL
 {

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using CityServer.Lawer;
 using TelnoDex;
+using Robot;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -135,7 +136,7 @@ namespace CityServer.EvleVik.DAL
                 }
                 // Removed only after its content has been spread into columns.
                 dtRslt.Columns.Remove("NewAtt");
-                return Robot.ExportOper.Export2Excel(dtRslt, string.Format("GIS更新{0}台账信息", layerName), ref statusCode, ref errMsg, null);
+                return Robot.ExportOper.Export2Excel(dtRslt, string.Format("GIS更新{0}台账信息", layerName), out statusCode, out errMsg, null);
             }
             catch (Exception ex)
             {
@@ -422,7 +423,7 @@ namespace CityServer.EvleVik.DAL
             // names must be equal exactly.
             DataTable dtRslt = Robot.DatabaseHelper.Instance.ExecuteDataTable(query);
             EventManageOper eo = new EventManageOper();
-            List<string> gisGroupNames = eo.GetFieldValueFromTable("工单设备编辑配置表", "GIS图层", "", ref statusCode, ref errMsg);
+            List<string> gisGroupNames = eo.GetFieldValueFromTable("工单设备编辑配置表", "GIS图层", "", out statusCode, out errMsg);
             foreach (string groupName in gisGroupNames)
             {
                 EventItemState item = new EventItemState();
