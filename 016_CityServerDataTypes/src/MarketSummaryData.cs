@@ -11,6 +11,9 @@ namespace CityServer.DataTypes
 
         public string value;
 
+        /// <summary>The value as 090's market summary edit sends it (营销汇总表.CurrentValue).</summary>
+        public string currentValue;
+
         public string date;
     }
 }

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Configuration;
+using CityServer.DataTypes;
 
 namespace CityServer.ZalnoVio
 {

@@ -108,3 +108,54 @@ namespace DingTalk.Api.Response
         }
     }
 }
+
+namespace DingTalk.Api.Request
+{
+    using DingTalk.Api.Response;
+    using Newtonsoft.Json;
+
+    /// <summary>The work notice of the newer API (090's event notices): the agent, the users and the message (JSON).</summary>
+    public class OapiMessageCorpconversationAsyncsendV2Request : BaseDingTalkRequest<OapiMessageCorpconversationAsyncsendV2Response>
+    {
+        public long? AgentId { get; set; }
+        public string UseridList { get; set; }
+        public MsgDomain Msg_ { get; set; }
+
+        public override string GetApiName() { return "dingtalk.oapi.message.corpconversation.asyncsend_v2"; }
+
+        public override IDictionary<string, string> GetParameters()
+        {
+            return new Dictionary<string, string>
+            {
+                { "agent_id", AgentId?.ToString() }, { "userid_list", UseridList },
+                { "msg", Msg_ == null ? null : JsonConvert.SerializeObject(new { msgtype = Msg_.Msgtype, text = Msg_.Text == null ? null : new { content = Msg_.Text.Content } }) },
+            };
+        }
+
+        public class MsgDomain
+        {
+            public string Msgtype { get; set; }
+            public TextDomain Text { get; set; }
+        }
+
+        public class TextDomain
+        {
+            public string Content { get; set; }
+        }
+    }
+}
+
+namespace DingTalk.Api.Response
+{
+    public class OapiMessageCorpconversationAsyncsendV2Response : DingTalkResponse
+    {
+        public long Errcode { get; set; }
+        public string Errmsg { get; set; }
+
+        internal override void Read(JObject reply)
+        {
+            Errcode = (long?)reply["errcode"] ?? -1;
+            Errmsg = (string)reply["errmsg"] ?? reply.ToString();
+        }
+    }
+}
