@@ -36,6 +36,11 @@ namespace CityWorkFlow.Module
             MemberUser user = GetUserInfoByUserID(userID);
             return user == null ? "" : user.UserName;
         }
+        /// <summary>The login name (FLOW_USERS.工号) of the user of that name (084's hotline requests name their users by it), "" for none.</summary>
+        public static string GetUserLoginNameByTrueName(string trueName)
+        {
+            return DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 工号 from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
+        }
         /// <summary>The user (the security module's MemberQuery), null for an unknown user.</summary>
         public static MemberUser GetUserInfoByUserID(int userID)
         {

@@ -971,7 +971,7 @@ namespace CityServer.TZ.DAL
                 }
                 dataTable.Rows.Add(tb);
             }
-            string result = ExportOper.Export2Excel(dataTable, "工单总览", ref statusCode, ref errMsg);
+            string result = ExportOper.Export2Excel(dataTable, "工单总览", out statusCode, out errMsg);
             return result;
             #endregion
         }
@@ -1487,7 +1487,7 @@ namespace CityServer.TZ.DAL
                     tableTds.FieldValue = tableQ.Rows[0][value.FieldName].ToString();
                     if (tableQ.Rows[0].Table.Columns[value.FieldName].DataType.FullName == "System.DateTime")
                     {
-                        tableTds.FieldValue = Robot.DBTool.ToDateString(tableQ.Rows[0][value.FieldName], "yyyy-MM-dd HH:mm:ss");
+                        tableTds.FieldValue = DBTool.ToDateString(tableQ.Rows[0][value.FieldName], "yyyy-MM-dd HH:mm:ss");
                     }
                 }
                 else
