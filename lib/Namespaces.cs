@@ -401,3 +401,9 @@ namespace CityServer.Lawer.Duty { }
 namespace CityServer.Lawer.FourKind { }
 namespace CityServer.Lawer.Coordinate { }
 namespace CityServer.Lawer.Inspection { }
+namespace Peldavia_MapGISCitySvr_Edit { }
+namespace Peldavia.MapGISCitySvr.CaseManage.Domain { }
+namespace Peldavia.MapGISCitySvr.Users.Domain { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace CityServer.CityExecute.Expert { }
+namespace CityServer.ExportExcel.ExportExcel { }

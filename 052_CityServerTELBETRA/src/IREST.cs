@@ -10,7 +10,7 @@ using Peldavia.MapGISCitySvr.CaseManage;
 using Peldavia.MapGISCitySvr.Users;
 using Peldavia.MapGISCitySvr.Users.Domain;
 using Peldavia.MapGISCitySvr.Lawer;
-using Rest = Robot;
+using Rest = CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.IO.Compression;
 using Newtonsoft.Json;

@@ -14,6 +14,9 @@ using CityServer.MapServer.supportClasses;
 using CityWorkFlow;
 using CityServer.TELBETRA.Model;
 using CityServer.TELBETRA.DAL;
+using ScheduleAndParamsInfo = CityServer.TELBETRA.Model.ScheduleAndParamsInfo;
+using ScheduleTask = CityServer.TELBETRA.Model.ScheduleTask;
+using TentativeScheduleTask = CityServer.TELBETRA.Model.TentativeScheduleTask;
 using NPOI.SS.Formula.Functions;
 using System.Collections.Specialized;
 using System.Text;
@@ -232,7 +235,7 @@ namespace CityServer.TELBETRA
         /// <param name="department"></param>
         /// <param name="info"></param>
         /// <returns></returns>
-        public Robot.Results<HydrantEmissionData> GetHydrantEmissionRecord(string dateFrom, string dateTo, string department, string info)
+        public CityServer.Lawer.Results<HydrantEmissionData> GetHydrantEmissionRecord(string dateFrom, string dateTo, string department, string info)
         {
 
             CaseManageOper caseManageOper = new CaseManageOper();
@@ -249,7 +252,7 @@ namespace CityServer.TELBETRA
         /// <param name="sortcolumn"></param>
         /// <param name="sortdirection"></param>
         /// <returns></returns>
-        public Robot.Results<string> ExportHydrantEmissionRecord(string dateFrom, string dateTo, string department, string info,string sortcolumn,string sortdirection)
+        public CityServer.Lawer.Results<string> ExportHydrantEmissionRecord(string dateFrom, string dateTo, string department, string info,string sortcolumn,string sortdirection)
         {
 
             CaseManageOper caseManageOper = new CaseManageOper();

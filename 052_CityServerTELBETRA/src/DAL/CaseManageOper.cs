@@ -629,7 +629,7 @@ namespace CityServer.TELBETRA.DAL
                     statusCode = "CX1001";
                     return null;
                 }
-                return AppConfigXml.SolutionName+"/"+ ExportOper.Export2Excel(dt, "工程管理系统信息",ref statusCode,ref errMsg);
+                return AppConfigXml.SolutionName+"/"+ CityServer.ExportExcel.ExportOper.Export2Excel(dt, "工程管理系统信息",out statusCode,out errMsg);
             }
             catch (Exception ex)
             {
@@ -1121,7 +1121,7 @@ namespace CityServer.TELBETRA.DAL
                     statusCode = "CX1001";
                     return null;
                 }
-                return AppConfigXml.SolutionName+"/"+ CityServer.ExportExcel.ExportOper.Export2Excel(dt, "工程管理系统信息", ref statusCode, ref errMsg);
+                return AppConfigXml.SolutionName+"/"+ CityServer.ExportExcel.ExportOper.Export2Excel(dt, "工程管理系统信息", out statusCode, out errMsg);
             }
             catch (Exception ex)
             {
@@ -1158,7 +1158,7 @@ namespace CityServer.TELBETRA.DAL
                 sql += " and (GIS编号 like @info or 排放人 like @info or 化验员 like @info or 所属道路 like @info or 详细地址 like @info)";
             }
             sql += " order by 录入时间 desc";
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg, parameters);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, parameters);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 rt.say.errMsg = errMsg;
@@ -1225,7 +1225,7 @@ namespace CityServer.TELBETRA.DAL
                 sortColumn = " order by [" + sortcolumn.Trim().Replace("]", "]]") + "] " + safeDirection;
             }
             sql += sortColumn;
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg, parameters);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, parameters);
             if (dt==null||errMsg != "")
             {
                 rt.say.statusCode = "1004";
@@ -1364,7 +1364,7 @@ namespace CityServer.TELBETRA.DAL
             {
                 var model = new AccountModel()
                 {
-                    ID = item["ID"].ToInt()
+                    ID = DBTool.ToInt(item["ID"])
                 };
                 for (int i = 0; i < config.WebShowFieldGroup.Trim(',').Split(',').Length; i++)
                 {
@@ -2888,7 +2888,7 @@ namespace CityServer.TELBETRA.DAL
                 if (string.IsNullOrWhiteSpace(dateFrom) || string.IsNullOrWhiteSpace(dateTo))
                 {
                     DateTime datetime = DateTime.Now;
-                    datetime = datetime.AddMinutes(-minuteNum.ToInt());
+                    datetime = datetime.AddMinutes(-DBTool.ToInt(minuteNum));
                     dateFrom = datetime.ToString("yyyy-MM-dd HH:mm:ss");
                     datetime = DateTime.Now;
                     dateTo = datetime.ToString("yyyy-MM-dd HH:mm:ss");
