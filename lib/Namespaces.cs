@@ -407,3 +407,7 @@ namespace Peldavia.MapGISCitySvr.Users.Domain { }
 namespace Peldavia.MapGISCitySvr.Lawer.Common { }
 namespace CityServer.CityExecute.Expert { }
 namespace CityServer.ExportExcel.ExportExcel { }
+namespace TelnoDex.Utility { }
+namespace CityServer.LogManager.Models { }
+namespace CityWorkFlow.FlowCenter.Transact { }
+namespace CityWorkFlow.FlowCenter.WorkFlow { }

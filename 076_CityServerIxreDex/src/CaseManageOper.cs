@@ -15,6 +15,7 @@ using DatabaseHelper = Robot.DatabaseHelper;
 using ExportOper = Robot.ExportOper;
 using DBTool = CityServer.Lawer.DBTool;
 using Status = CityServer.Lawer.Status;
+using Point = SyraTix.Code.Entity.Point;
 
 namespace CityServer.IxreDex
 {
@@ -134,7 +135,7 @@ namespace CityServer.IxreDex
             List<AccountConfig> ret = new List<AccountConfig>();
 
             sql = string.Format("select top 1 * from 工单台账模型配置表 where 台账名称 = '{0}'", SqlText(accountName));
-            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (table == null || table.Rows.Count < 1)
             {
                 statusCode = "4001";
@@ -157,7 +158,7 @@ namespace CityServer.IxreDex
             model.MobileShowFieldGroup = DBTool.ToString(row["手持显示字段集"]);
             model.InterfaceName = DBTool.ToString(row["接口配置"]);
             model.Order = DBTool.ToInt(row["顺序"]);
-            if (DatabaseHelper.Instance.ExistColumn("工单台账模型配置表", "数据源", ref errMsg))
+            if (DatabaseHelper.Instance.ExistColumn("工单台账模型配置表", "数据源", out errMsg))
             {
                 model.DataSource = DBTool.ToString(row["数据源"]);
             }
@@ -179,7 +180,7 @@ namespace CityServer.IxreDex
                 sql = sql.Trim(',');
                 sql += ")";
 
-                var table1=DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                var table1=DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (table1 != null)
                 {
                     foreach (DataRow dr in table1.Rows)
@@ -225,27 +226,27 @@ namespace CityServer.IxreDex
             var config = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
 
             var sql = string.Format(@"select * from {0} inner join ( select [ID] as 台账ID, [工程编码]as 台账编码, 坐标 as 工程坐标 from  工程台账表) as b on  工程ID=台账ID  where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
-            if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "录入时间", ref errMsg))
+            if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "录入时间", out errMsg))
             {
                 string[] tableName = { config.TableName };
                 string[] insertFields = { "录入时间" };
                 string[] insertTypes = { "datetime" };
                 try
                 {
-                    DatabaseHelper.Instance.InsertColumn(tableName, insertFields, insertTypes, ref errMsg);
+                    DatabaseHelper.Instance.InsertColumn(tableName, insertFields, insertTypes, out errMsg);
                 }
                 catch (Exception ex)
                 { }
             }
 
-            if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "所属站点", ref errMsg))
+            if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "所属站点", out errMsg))
             {
                 string[] tableName = { config.TableName };
                 string[] insertFields = { "所属站点" };
                 string[] insertTypes = { "varchar(1000)" };
                 try
                 {
-                    DatabaseHelper.Instance.InsertColumn(tableName, insertFields, insertTypes, ref errMsg);
+                    DatabaseHelper.Instance.InsertColumn(tableName, insertFields, insertTypes, out errMsg);
                 }
                 catch (Exception ex)
                 { }
@@ -312,14 +313,14 @@ namespace CityServer.IxreDex
             }
 
 
-            totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
                 int startId = pageSize * (pageIndex - 1) + 1;
                 int endId = pageSize * pageIndex + 1;
                 sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, startId, endId, direction == "desc");
             }
-            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
             if (table == null || errMsg != "")
             {
@@ -605,7 +606,7 @@ namespace CityServer.IxreDex
             rowTotal["停留时长（h）"] = Math.Round(model.getMe[0].StopDurationTotal / 3600, 2);
             rowTotal["总时长（h）"] = Math.Round(model.getMe[0].TotalDurationTotal / 3600, 2);
             dt.Rows.Add(rowTotal);
-            return ExportOper.Export2Excel(dt, "人员工作量报表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(dt, "人员工作量报表", out statusCode, out errMsg);
         }
 
         //获取劳务人员工资
@@ -1089,7 +1090,7 @@ namespace CityServer.IxreDex
                 sql += string.Format(@"{0}", sqlWhere);
             }
 
-            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
             if (table == null || errMsg != "")
             {
@@ -1097,7 +1098,7 @@ namespace CityServer.IxreDex
                 return fileUrl;
             }
 
-            string savePath = Robot.ExportOper.Export2Excel(table, "项目人工成本统计表", ref statusCode, ref errMsg);
+            string savePath = Robot.ExportOper.Export2Excel(table, "项目人工成本统计表", out statusCode, out errMsg);
             fileUrl.Add(savePath);
             return fileUrl;
         }
@@ -1135,27 +1136,27 @@ namespace CityServer.IxreDex
                 dh = new DatabaseHelper(config.DataSource, true);
             }
             var sql = string.Format(@"select * from {0} where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
-            if (!dh.ExistColumn(config.TableName, "录入时间", ref errMsg))
+            if (!dh.ExistColumn(config.TableName, "录入时间", out errMsg))
             {
                 string[] tableName = { config.TableName };
                 string[] insertFields = { "录入时间" };
                 string[] insertTypes = { "datetime" };
                 try
                 {
-                    dh.InsertColumn(tableName, insertFields, insertTypes, ref errMsg);
+                    dh.InsertColumn(tableName, insertFields, insertTypes, out errMsg);
                 }
                 catch (Exception ex)
                 { }
             }
 
-            if (!dh.ExistColumn(config.TableName, "所属站点", ref errMsg))
+            if (!dh.ExistColumn(config.TableName, "所属站点", out errMsg))
             {
                 string[] tableName = { config.TableName };
                 string[] insertFields = { "所属站点" };
                 string[] insertTypes = { "varchar(1000)" };
                 try
                 {
-                    dh.InsertColumn(tableName, insertFields, insertTypes, ref errMsg);
+                    dh.InsertColumn(tableName, insertFields, insertTypes, out errMsg);
                 }
                 catch (Exception ex)
                 { }
@@ -1221,14 +1222,14 @@ namespace CityServer.IxreDex
                 }
             }
 
-            totalNum = dh.GetRecordCount(sql, ref errMsg);
+            totalNum = dh.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
                 int startId = pageSize * (pageIndex - 1) + 1;
                 int endId = pageSize * pageIndex + 1;
                 sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, startId, endId, direction == "desc");
             }
-            var table = dh.ExecuteDataTable(sql, ref errMsg);
+            var table = dh.ExecuteDataTable(sql, out errMsg);
 
             if (table == null || errMsg != "")
             {

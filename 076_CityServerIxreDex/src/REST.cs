@@ -24,6 +24,7 @@ using System.Data;
 using System.Data.SqlClient;
 using TelnoDex;
 using MelveTec.WorkFlowModel;
+using EventManageOper = CityServer.IxreDex.DAL.EventManageOper;
 
 namespace CityServer.IxreDex
 {

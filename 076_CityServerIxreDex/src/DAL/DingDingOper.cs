@@ -808,7 +808,7 @@ namespace CityServer.IxreDex.DAL
 
             // Only one config row is read per account name (top 1).
             string sql = "select top 1 * from 工单台账模型配置表 where 台账名称 = '" + SqlEscape(accountName) + "'";
-            DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (dt == null || dt.Rows.Count < 1)
             {
                 statusCode = "4001";
@@ -833,7 +833,7 @@ namespace CityServer.IxreDex.DAL
             accountConfig.Order = DBTool.ToInt(dr["顺序"]);
             // The 数据源 column is optional in the table. It is read only when present, otherwise
             // DataSource is set to empty.
-            if (Robot.DatabaseHelper.Instance.ExistColumn("工单台账模型配置表", "数据源", ref errMsg))
+            if (Robot.DatabaseHelper.Instance.ExistColumn("工单台账模型配置表", "数据源", out errMsg))
             {
                 accountConfig.DataSource = DBTool.ToString(dr["数据源"]);
             }
@@ -854,7 +854,7 @@ namespace CityServer.IxreDex.DAL
                 }
                 sql = sql.Trim(',');
                 sql += ")";
-                DataTable dt1 = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                DataTable dt1 = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (dt1 != null)
                 {
                     foreach (DataRow item in dt1.Rows)

@@ -10,6 +10,7 @@ using System.Threading;
 using CityServer.LogManager;
 using TelnoDex.DAL.CaseOptimization;
 using CityWorkFlow.Module;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.IxreDex.DAL
 {
@@ -784,7 +785,7 @@ namespace CityServer.IxreDex.DAL
             {
                 DateTime eventDateFrom = DateTime.UtcNow;
                 DateTime.TryParse(dateFrom, out eventDateFrom);
-                DateTime eventDateTo = dateTo.GetRightDateTo();
+                DateTime eventDateTo = ToolMethod.GetRightDateTo(dateTo);
                 dateSql = string.Format(@" and 办结时间 >= '{0}' and 办结时间 <= '{1}'", eventDateFrom.ToString(), eventDateTo.ToString());
             }
 
@@ -847,7 +848,7 @@ namespace CityServer.IxreDex.DAL
             {
                 DateTime eventDateFrom = DateTime.UtcNow;
                 DateTime.TryParse(dateFrom, out eventDateFrom);
-                DateTime eventDateTo = dateTo.GetRightDateTo();
+                DateTime eventDateTo = ToolMethod.GetRightDateTo(dateTo);
                 sql += string.Format(@" and 办结时间 >= '{0}' and 办结时间 <= '{1}'", eventDateFrom.ToString(), eventDateTo.ToString());
             }
 
@@ -1247,7 +1248,7 @@ namespace CityServer.IxreDex.DAL
                 // so the text format in the SQL follows that culture. The change stays on the
                 // thread after the call.
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                DateTime eventDateTo = dateTo.GetRightDateTo();
+                DateTime eventDateTo = ToolMethod.GetRightDateTo(dateTo);
                 sql += string.Format(@" and 承办时间 >= '{0}' and 承办时间 <= '{1}'", eventDateFrom.ToString(), eventDateTo.ToString());
             }
             //上报时间区间
@@ -1256,7 +1257,7 @@ namespace CityServer.IxreDex.DAL
                 DateTime eventReporDateFrom = DateTime.UtcNow;
                 DateTime.TryParse(reporDateFrom, out eventReporDateFrom);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                DateTime eventReporDateTo = reporDateTo.GetRightDateTo();
+                DateTime eventReporDateTo = ToolMethod.GetRightDateTo(reporDateTo);
                 sql += string.Format(@" and 上报时间 >= '{0}' and 上报时间 <= '{1}'", eventReporDateFrom.ToString(), eventReporDateTo.ToString());
             }
             if (!string.IsNullOrWhiteSpace(operType))

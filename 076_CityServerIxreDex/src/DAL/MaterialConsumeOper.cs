@@ -319,7 +319,7 @@ namespace CityServer.IxreDex.DAL
                                 AND ((year = @currentYear AND month = @currentMonth) OR (year = @nextYear AND month = @nextMonth))
                             ORDER BY material_id";
 
-            DataTable dataTable = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref msg, parameters);
+            DataTable dataTable = DatabaseHelper.Instance.ExecuteDataTable(strSql, out msg, parameters);
             if (!string.IsNullOrWhiteSpace(msg))
             {
                 throw new BizException("1004", msg);
@@ -646,7 +646,7 @@ namespace CityServer.IxreDex.DAL
             {
                 //计划用料
                 string strSql = "select * from sx_project_material_consume where project_no=@projectNo";
-                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref msg,
+                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSql, out msg,
                     new List<DbParam>() { DbParam.New("projectNo", projectNo ?? "") });
                 if (!string.IsNullOrWhiteSpace(msg))
                 {
@@ -659,7 +659,7 @@ namespace CityServer.IxreDex.DAL
                 //月度用料
                 strSql = "select t1.*,t.actual_amount,t.plan_amount,t.material_id from sx_project_material_monthly_progress t1 left join sx_project_material_monthly_consume t on t.project_no=t1.project_no and t.year=t1.year and t.month=t1.month "
                     + " where t1.project_no=@projectNo and t1.year=@year  order by t.year,t.month desc ";
-                DataTable dt_monthly = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref msg,
+                DataTable dt_monthly = DatabaseHelper.Instance.ExecuteDataTable(strSql, out msg,
                     new List<DbParam>() { DbParam.New("projectNo", projectNo ?? ""), DbParam.New("year", year ?? "") });
                 if (!string.IsNullOrWhiteSpace(msg))
                 {
