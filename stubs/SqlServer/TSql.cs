@@ -556,6 +556,14 @@ static class TSql
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
+            // DATEPART is an int in SQL Server, compared with a text (092's "datepart(year, 在线日期) = '2031'") as a number:
+            // the integer affinity of a CAST lets SQLite do the same.
+            if (t.Is("datepart") && Next(toks, open + 1) is int dp && toks[dp].Type == T.Word && Args(toks, open, close) is var dpArgs && dpArgs.Count == 2)
+            {
+                r.AddRange(Tokenize("CAST(datepart('" + toks[dp].Text + "', ").Concat(Functions(dpArgs[1])).Concat(Tokenize(") AS INTEGER)")));
+                i = close;
+                continue;
+            }
             // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...): the part is a word in T-SQL, a string here.
             if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
