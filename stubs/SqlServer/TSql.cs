@@ -809,6 +809,8 @@ static class TSql
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
+            // A comma after the last column (SQL Server takes "..., [Sale] FLOAT NOT NULL,\n)", 093's table) goes.
+            if (t.IsOp(",") && Next(toks, i + 1) is int cp && toks[cp].IsOp(")")) continue;
             if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
             if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
             if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
