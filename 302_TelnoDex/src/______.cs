@@ -754,6 +754,13 @@ namespace TelnoDex
         public static CaseManagerInjection GetInjection(string dllName)
         {
             Assembly assem;
+            // The parts are built into this one assembly: the hooks a name gives are the subclass in
+            // the namespace of that name ("CityServer.GARRENIX.dll": CityServer.GARRENIX.PatrolInterface).
+            Type own = OwnInjection(Path.GetFileNameWithoutExtension(dllName));
+            if (own != null)
+            {
+                return (CaseManagerInjection)Activator.CreateInstance(own);
+            }
             // Assembly.Load takes a display name, so a directory or extension left in dllName
             // would make the load fail. A null dllName makes Path.GetFileNameWithoutExtension
             // return null, and Assembly.Load then throws.
@@ -778,6 +785,27 @@ namespace TelnoDex
             // An assembly with no subclass throws instead of falling back to the default hooks, so
             // every call that names this dllName fails.
             throw new NotImplementedException("接口DLL中没有派生自 CaseManagerInjection 的对象。");
+        }
+
+        private static Type OwnInjection(string name)
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(CaseManagerInjection).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types;
+            }
+            foreach (Type t in types)
+            {
+                if (t != null && t.Namespace == name && t.IsSubclassOf(typeof(CaseManagerInjection)))
+                {
+                    return t;
+                }
+            }
+            return null;
         }
 
         #region 事件相关
