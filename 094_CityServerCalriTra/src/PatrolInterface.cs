@@ -87,6 +87,8 @@ namespace CityServer.CalriTra
                     // The code from the Authorize call is sent as a header, not in the body, so
                     // this POST has an empty body.
                     request.Headers["Code"] = code;
+                    // The body is empty: its length is said, as this host's client sends none of its own.
+                    request.ContentLength = 0;
                     StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8);
                     string result = sr.ReadToEnd();
                     sr.Close();
