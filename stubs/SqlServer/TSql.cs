@@ -222,6 +222,8 @@ static class TSql
             toks = TrailingSpaces(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = ForXmlPath(toks);
+            // A join hint ([INNER|LEFT ...] HASH|MERGE|LOOP JOIN, 081's overview box) only tells SQL Server how to join: it goes.
+            toks = toks.Where((t, k) => !((t.Is("hash") || t.Is("merge") || t.Is("loop")) && Next(toks, k + 1) is int j && toks[j].Is("join"))).ToList();
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
