@@ -2,11 +2,10 @@ namespace CityServer.EvleVik.Model
 {
     /// <summary>
     /// A case of the overview boxes (EventManageOperSY fills it): the case manager's case item with the
-    /// repair's review columns of the leak repair cases.
+    /// repair's review columns of the leak repair cases (its state is the case item's caseState).
     /// </summary>
     public class CaseItemSY : TelnoDex.CaseItem
     {
-        public string caseState;
         public string repairTime;
         public string repairPlace;
         public string material;
