@@ -1083,8 +1083,10 @@ static class TSql
         _ => null,
     };
 
+    // SQL Server also reads the unseparated form yyyyMMdd (090's market summary months, "date + '01'").
     public static DateTime? Date(string s) =>
-        s != null && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : null;
+        s != null && (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t)
+            || s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out t)) ? t : null;
 
     static object Part(string part, string s)
     {
@@ -1154,7 +1156,7 @@ static class TSql
     {
         if (v == null || v is DBNull) return null;
         string s = Convert.ToString(v, CultureInfo.InvariantCulture);
-        if (!(Date(s) is DateTime t) || !s.Contains('-')) return s;
+        if (!(Date(s) is DateTime t) || !s.Contains('-') && !(s.Length == 8 && s.All(char.IsDigit))) return s;
         string f = style switch
         {
             8 or 108 => "HH:mm:ss",
