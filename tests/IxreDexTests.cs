@@ -1,0 +1,77 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 076_CityServerIxreDex at rest/services/ixredex.svc: the labour's people (added once each, changed, listed and
+    /// removed) and the applications to extend a hidden danger rectification case's deadline (one waiting at a time,
+    /// listed for its undertakers), on people, cases and users the tests put in.
+    /// </summary>
+    [TestFixture]
+    public class IxreDexTests
+    {
+        const string Svc = "ixredex";
+        const int Applicant = 7601, Undertaker = 7602, Dept = 7601;
+
+        [OneTimeSetUp]
+        public void Data()
+        {
+            Remove();
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'IX申请人'), (@p1, N'IX承办人')", Applicant, Undertaker);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'IX安全科', 1); INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p1, @p0)", Dept, Applicant);
+            WorkflowData.Execute("INSERT INTO 隐患整改工单表 (工单编号, 整改期限) VALUES ('IX-C1', '2031-10-01')");
+        }
+
+        [OneTimeTearDown]
+        public void Remove()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p1); DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p2", Applicant, Undertaker, Dept);
+            WorkflowData.Execute("DELETE FROM 隐患整改工单表 WHERE 工单编号 LIKE 'IX-%'; DELETE FROM 隐患整改延期申请表 WHERE 工单编号 LIKE 'IX-%'; DELETE FROM 劳务人员信息记录表 WHERE 用户ID LIKE 'IX%'");
+        }
+
+        static string Person(string id, string name, string mobile, string imgUrl = "")
+        {
+            return "{\"userId\":\"" + id + "\",\"name\":\"" + name + "\",\"sex\":\"男\",\"age\":35,\"IDCard\":\"320100199001011234\",\"address\":\"南京\",\"mobile\":\"" + mobile + "\",\"date\":\"2031-10-01\",\"imgUrl\":\"" + imgUrl + "\"}";
+        }
+
+        static JToken People()
+        {
+            return JsonService.Get(Svc, "LaoWuOper/GetUserInfoList");
+        }
+
+        [Test]
+        public void TheLabourIsAddedOnceChangedListedAndRemoved()
+        {
+            Assert.That((string)JsonService.Post(Svc, "LaoWuOper/AddUserInfo", "[" + Person("IX1", "IX工人甲", "13900007601") + "," + Person("", "IX无编号", "") + "]")["statusCode"], Is.EqualTo("0000"));
+            JsonService.Post(Svc, "LaoWuOper/AddUserInfo", "[" + Person("IX1", "IX重复", "13900000000") + "]");
+            Assert.That(People().Where(p => ((string)p["userId"]).StartsWith("IX")).Select(p => (string)p["name"] + ":" + (string)p["mobile"] + ":" + (string)p["date"]), Is.EqualTo(new[] { "IX工人甲:13900007601:2031-10-01" }), "once, and not without its number");
+
+            Assert.That((string)JsonService.Post(Svc, "LaoWuOper/EditUserInfo", "[" + Person("IX1", "IX工人甲", "13900007699") + "]")["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)People().Single(p => (string)p["userId"] == "IX1")["mobile"], Is.EqualTo("13900007699"));
+
+            JToken refused = JsonService.Post(Svc, "LaoWuOper/AddUserInfo", "[" + Person("IX2", "IX工人乙", "13900007602", "ftp://127.0.0.1/face.jpg") + "]");
+            Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Is.EqualTo("1004错误：头像地址无效"));
+
+            Assert.That((string)JsonService.Post(Svc, "LaoWuOper/DelUserInfo", "[\"IX1\"]")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(People().Where(p => ((string)p["userId"]).StartsWith("IX")), Is.Empty);
+        }
+
+        [Test]
+        public void AnApplicationToExtendADeadlineWaitsOneAtATime()
+        {
+            string apply = "ApplyOverTime?caseNo=IX-C1&flowName=" + JsonService.Q("隐患整改流程") + "&underTakeId=" + Undertaker + "&applyId=" + Applicant + "&time=2031-10-15&reason=" + JsonService.Q("材料未到");
+            JToken done = JsonService.Get(Svc, apply);
+            Assert.That((string)done["say"]["statusCode"], Is.EqualTo("0000"), done.ToString());
+            JToken list = JsonService.Get(Svc, "GetApplyOverTimeInfo?userId=" + Undertaker + "&pageIndex=1&pageSize=10&timeFrom=&timeTo=&state=" + JsonService.Q("待审核") + "&searchInfo=IX-C1");
+            JToken item = list["getMe"].Single();
+            Assert.That((string)item["applyMan"] + ":" + (string)item["applyDept"] + ":" + System.DateTime.Parse((string)item["planTime"], System.Globalization.CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + ":" + (string)item["yqTime"] + ":" + (string)item["applyReason"],
+                Is.EqualTo("IX申请人:IX安全科:2031-10-01:2031-10-15:材料未到"), list.ToString());
+
+            JToken again = JsonService.Get(Svc, apply);
+            Assert.That((string)again["say"]["statusCode"] + (string)again["say"]["errMsg"], Is.EqualTo("1000该工单已有正在处理的延期申请！"));
+            Assert.That(JsonService.Get(Svc, "GetApplyOverTimeInfo?userId=" + Applicant + "&pageIndex=1&pageSize=10&timeFrom=&timeTo=&state=&searchInfo=IX-C1")["getMe"], Is.Empty, "listed for its undertakers");
+        }
+    }
+}
