@@ -24,8 +24,9 @@ namespace CityInterface.Tests
             Remove();
             WorkflowData.EnsureUsers();
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报, 事件接口配置) VALUES (@p0, N'CT业务', N'巡检维修事件表', N'事发地址', N',业务系统', 0, 1, 'CityServer.CalriTra.dll')", EventName);
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'热线系统IP', '127.0.0.1:8120', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
+            // The dictionary's first 通用配置 node is the one read: a node of the test's own only when there is none.
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (9401, N'热线系统IP', '127.0.0.1:8120', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'CT维修部', 1); INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p1, @p0)", Department, WorkflowData.UserA);
         }
 
@@ -33,7 +34,7 @@ namespace CityInterface.Tests
         public void Remove()
         {
             WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0; DELETE FROM 巡检维修事件表 WHERE 事件名称 = @p0", EventName);
-            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'热线系统IP'");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (9400, 9401)");
             WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", Department);
         }
 
