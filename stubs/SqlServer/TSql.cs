@@ -217,13 +217,14 @@ static class TSql
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
+            toks = OpenQuery(toks);
             toks = Names(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
+            toks = BitLiterals(toks);
+            toks = JoinHints(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = ForXmlPath(toks);
-            // A join hint ([INNER|LEFT ...] HASH|MERGE|LOOP JOIN, 081's overview box) only tells SQL Server how to join: it goes.
-            toks = toks.Where((t, k) => !((t.Is("hash") || t.Is("merge") || t.Is("loop")) && Next(toks, k + 1) is int j && toks[j].Is("join"))).ToList();
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
@@ -360,6 +361,9 @@ static class TSql
                 i += 2;
                 continue;
             }
+            // owner.table after FROM, JOIN, UPDATE, INTO or TABLE ([DLGW].[MPDB_FCLS], the GIS database's owner that 045 names): every table is dbo's here.
+            if ((t.Type == T.Word || t.Type == T.Quoted) && i + 2 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].Type == T.Word || toks[i + 2].Type == T.Quoted)
+                && (i + 3 == toks.Count || !toks[i + 3].IsOp(".")) && Prev(r) is Tok owner && (owner.Is("from") || owner.Is("join") || owner.Is("update") || owner.Is("into") || owner.Is("table"))) { i++; continue; }
             if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && Next(toks, h + 1) is int close && toks[close].IsOp(")"))
             {
                 if (Prev(r).Is("with")) r.RemoveAt(r.FindLastIndex(x => x.Type != T.Space));
@@ -407,6 +411,78 @@ static class TSql
         {
             var p = Prev(r);
             r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
+        }
+        return r;
+    }
+
+    /// <summary>A bit column compared with 'True' or 'False' (a .NET bool written into the SQL, 020's IsHB = 'True'): SQL Server
+    /// converts the text to the bit, SQLite keeps the bit as 1 or 0, so x = 'True' becomes x IN ('True', 1) (a text column still matches its text).</summary>
+    static List<Tok> BitLiterals(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            string value = t.Type == T.Str ? t.Text.Trim('\'').ToLowerInvariant() : null;
+            if ((value == "true" || value == "false") && p.Type == T.Op && p.Text is "=" or "<>" or "!=")
+            {
+                r.RemoveAt(r.LastIndexOf(p));
+                r.AddRange(Tokenize((p.Text == "=" ? "IN (" : "NOT IN (") + t.Text + ", " + (value == "true" ? "1" : "0") + ")"));
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>OPENQUERY(linked, 'query'): a linked server's query (045's billing system, SQL_ORACLE) is run on the
+    /// stand-in's own database, where the linked server's tables stand, as the derived table (query); INSERT
+    /// OPENQUERY(linked, 'SELECT a, b FROM t') inserts into t (a, b).</summary>
+    static List<Tok> OpenQuery(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Is("openquery") && Next(toks, i + 1) is int o && toks[o].IsOp("(") && Next(toks, o + 1) is int n && Next(toks, n + 1) is int c && toks[c].IsOp(",")
+                && Next(toks, c + 1) is int q && toks[q].Type == T.Str && Next(toks, q + 1) is int e && toks[e].IsOp(")"))
+            {
+                string query = toks[q].Text.Substring(1, toks[q].Text.Length - 2).Replace("''", "'");
+                // INSERT OPENQUERY(linked, 'SELECT a, b FROM t') SELECT ...: the rows go into t's columns a, b (024's messages).
+                var inner = Tokenize(query);
+                int from = inner.FindIndex(x => x.Is("from"));
+                if (Prev(r).Is("insert") && inner.Count > 0 && inner.First(x => x.Type != T.Space).Is("select") && from > 0)
+                {
+                    r.AddRange(Tokenize(" INTO "));
+                    r.AddRange(inner.Skip(from + 1).TakeWhile(x => !x.Is("where")));
+                    r.AddRange(Tokenize(" ("));
+                    r.AddRange(inner.Take(from).SkipWhile(x => !x.Is("select")).Skip(1));
+                    r.AddRange(Tokenize(") "));
+                    i = e;
+                    continue;
+                }
+                r.Add(new Tok(T.Op, "("));
+                r.AddRange(OpenQuery(Tokenize(query)));
+                r.Add(new Tok(T.Op, ")"));
+                i = e;
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A join hint (INNER HASH JOIN, LEFT LOOP JOIN, ... 031's and 044's case overviews) goes: SQLite picks its own join.</summary>
+    static List<Tok> JoinHints(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            var p = Prev(r);
+            if ((t.Is("hash") || t.Is("loop") || t.Is("merge") || t.Is("remote")) && Next(toks, i + 1) is int j && toks[j].Is("join")
+                && (p.Is("inner") || p.Is("left") || p.Is("right") || p.Is("full") || p.Is("outer"))) continue;
+            r.Add(t);
         }
         return r;
     }
@@ -811,7 +887,8 @@ static class TSql
 
     /// <summary>CREATE TABLE / ALTER TABLE ADD: IDENTITY columns become INTEGER PRIMARY KEY AUTOINCREMENT
     /// (any other key of that table becomes UNIQUE), (max) and SQL Server's storage clauses go, text
-    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses.</summary>
+    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses,
+    /// a ',' before the closing ')' (which SQL Server lets pass, 020's SupplySaleWaterVolume) goes.</summary>
     static List<Tok> TableDefinition(List<Tok> toks)
     {
         bool identity = toks.Any(t => t.Is("identity"));
@@ -819,8 +896,7 @@ static class TSql
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
-            // A comma after the last column (SQL Server takes "..., [Sale] FLOAT NOT NULL,\n)", 093's table) goes.
-            if (t.IsOp(",") && Next(toks, i + 1) is int cp && toks[cp].IsOp(")")) continue;
+            if (t.IsOp(",") && Next(toks, i + 1) is int tc && toks[tc].IsOp(")")) continue;
             if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
             if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
             if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
