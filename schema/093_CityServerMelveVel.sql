@@ -3,21 +3,12 @@
 -- yyyy-MM, YSL the water used, XZJE the charge, 滞纳金 the late fee); the hourly readings of the supply sensors are
 -- 018's HourCacheData; SupplySaleWaterVolume (the months' supply and sale entered by hand) the service makes itself.
 -- On the main connection: the hotline's reported events and the patrollers' reported events.
-CREATE TABLE WaterMeterData (
-    GS nvarchar(50) PRIMARY KEY,
-    用户分类 nvarchar(50),
-    用户性质 nvarchar(50),
-    交款方式 nvarchar(50),
-    用户状态 nvarchar(50)
-);
-
-CREATE TABLE WaterMeterMonthUseData (
-    GS nvarchar(50),
-    R1 nvarchar(10),
-    YSL float,
-    XZJE float,
-    滞纳金 float
-);
+-- WaterMeterData and WaterMeterMonthUseData stand in 020_CityServerZalnoRix.sql: the columns 093 reads are added.
+ALTER TABLE WaterMeterData ADD 用户分类 nvarchar(50) NULL;
+ALTER TABLE WaterMeterData ADD 用户性质 nvarchar(50) NULL;
+ALTER TABLE WaterMeterData ADD 交款方式 nvarchar(50) NULL;
+ALTER TABLE WaterMeterData ADD 用户状态 nvarchar(50) NULL;
+ALTER TABLE WaterMeterMonthUseData ADD 滞纳金 float NULL;
 
 CREATE TABLE 热线上报事件表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
