@@ -781,6 +781,14 @@ static class TSql
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
+            // DATEPART is an int in SQL Server, compared with a text (092's "datepart(year, 在线日期) = '2031'") as a number:
+            // the integer affinity of a CAST lets SQLite do the same.
+            if (t.Is("datepart") && Next(toks, open + 1) is int dp && toks[dp].Type == T.Word && Args(toks, open, close) is var dpArgs && dpArgs.Count == 2)
+            {
+                r.AddRange(Tokenize("CAST(datepart('" + toks[dp].Text + "', ").Concat(Functions(dpArgs[1])).Concat(Tokenize(") AS INTEGER)")));
+                i = close;
+                continue;
+            }
             // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...), DATENAME(hh, ...): the part is a word in T-SQL, a string here.
             if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
@@ -852,6 +860,15 @@ static class TSql
                 string property = Join(cp[2]).Trim().Trim('\'').ToLowerInvariant();
                 string column = property == "scale" ? "scale" : property == "isidentity" ? "isidentity" : "prec";
                 r.AddRange(Tokenize("(SELECT " + column + " FROM tsql_columns WHERE id = (").Concat(Functions(cp[0])).Concat(Tokenize(") AND name = (")).Concat(Functions(cp[1])).Concat(Tokenize("))")));
+                i = close;
+                continue;
+            }
+            // STRING_SPLIT(text, separator): the parts as the rows of json_each over a JSON array of them, whose column is
+            // named value as STRING_SPLIT's is (050's export of a plan's points splits their positions).
+            if (t.Is("string_split") && Args(toks, open, close) is var ss && ss.Count == 2)
+            {
+                r.AddRange(Tokenize("json_each('[\"' || replace(replace(replace(").Concat(Functions(ss[0]))
+                    .Concat(Tokenize(", '\\', '\\\\'), '\"', '\\\"'), ")).Concat(Functions(ss[1])).Concat(Tokenize(", '\",\"') || '\"]')")));
                 i = close;
                 continue;
             }
@@ -1297,8 +1314,10 @@ static class TSql
         _ => null,
     };
 
+    // SQL Server also reads the unseparated form yyyyMMdd (090's market summary months, "date + '01'").
     public static DateTime? Date(string s) =>
-        s != null && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : null;
+        s != null && (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t)
+            || s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out t)) ? t : null;
 
     static object Part(string part, string s)
     {
