@@ -471,12 +471,7 @@ CREATE TABLE SensorALarmCLosedData (
     CloseTime datetime
 );
 
--- The marketing figures of each month (Date yyyyMM), entered by hand or synced.
-CREATE TABLE 营销汇总表 (
-    Name varchar(200),
-    Value float,
-    Date varchar(20)
-);
+-- The marketing figures of each month (营销汇总表: Name, Value, Date yyyyMM) stand in 090's file, with its columns.
 
 -- Special readings kept by hand, by sensor and time.
 CREATE TABLE SpecialProject (
@@ -502,15 +497,7 @@ CREATE TABLE RecordRisk (
     phone varchar(50)
 );
 
--- The DingTalk attendance schedule (who is on which shift of which department, from when to when).
-CREATE TABLE 钉钉考勤排班表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    username nvarchar(50),
-    department nvarchar(100),
-    shift nvarchar(50),
-    dateFrom datetime,
-    dateTo datetime
-);
+-- The DingTalk attendance schedule (钉钉考勤排班表: username, department, shift, dateFrom, dateTo) stands in 090's file.
 
 -- The month's water (or gas) volumes by the users' nature, and the partitions' information that getDMAData lists whole.
 CREATE TABLE WaterVolumData (
