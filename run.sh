@@ -14,6 +14,9 @@ SQLSERVER="$ROOT/stubs/SqlServer"
 GISSERVER="$ROOT/stubs/GisServer"
 MONGODB="$ROOT/stubs/MongoDB"
 export MONO_IOMAP=all
+# The thread pool's least number of threads, per core: Mono keeps one a core, and a synchronous call of the program that waits on
+# asynchronous work (an outside request, the MongoDB and Redis clients) then waits for the pool to grow, which is slow on few cores.
+export MONO_THREADS_PER_CPU=16
 # The program runs from a shadow copy: the native stand-ins it maps (CityInterface.dll.config) are found in web/bin through this.
 export LD_LIBRARY_PATH="$ROOT/web/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 

@@ -50,7 +50,9 @@ namespace CityInterface.Tests
             Site.Get(Oms + "D_DeleteVectorService?serviceName=" + Name);
             foreach (string file in new[] { Path.Combine(Servers, Name + ".xml"), Path.Combine(Root, "ConfCenter", "default", "MapServers", Name + ".civs") })
                 if (File.Exists(file)) File.Delete(file);
-            File.WriteAllText(Path.Combine(Servers, "ServiceConfig.xml"), oldConfig);
+            // Put back whole at once (a rename): the program reads the file again as it changes.
+            File.WriteAllText(Path.Combine(Servers, "ServiceConfig.xml.test"), oldConfig);
+            File.Replace(Path.Combine(Servers, "ServiceConfig.xml.test"), Path.Combine(Servers, "ServiceConfig.xml"), null);
             Site.Get(Oms + "I_RefreshMapServiceCache");
         }
 

@@ -265,13 +265,11 @@ static class TSql
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
-            // INSERT t (cols) VALUES ...: T-SQL's INTO is optional, SQLite's is not.
-            if (first.Is("insert") && !second.Is("into")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
+            // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not (INSERT OPENQUERY(...) is OpenQuery's).
+            if (first.Is("insert") && !second.Is("into") && !second.Is("openquery")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
-            // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not.
-            if (first.Is("insert") && !second.Is("into")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = OpenQuery(toks);

@@ -37,11 +37,12 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             //验证文档
             settings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(settings_ValidationEventHandler);
             //创建验证实例
-            XmlReader reader = XmlReader.Create(strXmlName, settings);
-            while (reader.Read())
+            using (XmlReader reader = XmlReader.Create(strXmlName, settings))
             {
+                while (reader.Read())
+                {
+                }
             }
-            reader.Close();
             return Validate;
         }
 

@@ -37,9 +37,8 @@ namespace CityServer.OMS
             // A null target namespace makes the schema's own targetNamespace apply.
             settings.Schemas.Add(null, strXsdName);
             settings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(settings_ValidationEventHandler);
-            XmlReader reader = XmlReader.Create(strXmlName, settings);
-            while (reader.Read()) ;
-            reader.Close();
+            using (XmlReader reader = XmlReader.Create(strXmlName, settings))
+                while (reader.Read()) ;
             return Validate;
         }
 
