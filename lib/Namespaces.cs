@@ -403,3 +403,19 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 260's (the NewPatrol plug-in's) imports of namespaces that no part declares.
+namespace PeldaviaWorkFlow { }
+namespace Robot.MQServer { }
+namespace Robot.Base { }
+namespace _CitySvrClient.ServiceManage { }
+namespace Peldavia.MapGISCitySvr.TaskProcess { }
+namespace Peldavia.MapGISCitySvr.Lawer.DataBaseManager { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolProtocol { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolProtocol.URProtocol { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolBLL { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolBLL.BLL { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.SortModel { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.CityWorkFlow.WorkFlowBLL { }
+namespace Peldavia.MapGISCitySvr.Plug.RobotRecord.BLL { }
+namespace FileUtilHelper { }
+namespace DatabaseDAL.DBUtility { }

@@ -118,9 +118,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                     string readFilePath = EnvironmentTool.OutFilesDownloadPath + "DownPic"; //存储图片路径
                                     ZipOper oper = new ZipOper();
                                     //将byte[]转换成zip.gzip文件
-                                    byte[] zipBytes = oper.GetByteToZip(Image, ZipFilePhysicalPath);
+                                    string zipPath = oper.GetByteToZip(Image, ZipFilePhysicalPath);
                                     //读取zip文件将其压缩文件写入指定路径
-                                    td.value = oper.ZipToFile(zipBytes, readFilePath, Image.Length);
+                                    td.value = oper.ZipToFile(zipPath, readFilePath, Image.Length);
                                 }
                                 else
                                 {

@@ -6,6 +6,7 @@ using System.IO;
 using DatabaseDAL;
 using System.Data;
 using Robot;
+using DatabaseHelper = DatabaseDAL.DatabaseHelper;
 
 namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 {
@@ -636,8 +637,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 string itemPath = AppDomain.CurrentDomain.BaseDirectory;
                 // The file root is two directory levels above the application base directory.
                 itemPath = Directory.GetParent(Directory.GetParent(itemPath).FullName).FullName;
-                string bigImgPath = @"BufFile/OutFiles/UpLoadFiles/" + CitySupport.PathManager.GetPathByFlag("CR_PEBP");
-                string soundPath = @"BufFile/OutFiles/UpLoadFiles/" + CitySupport.PathManager.GetPathByFlag("CR_PES");
+                string bigImgPath = @"BufFile/OutFiles/UpLoadFiles/" + SyraTix.Util.PathManager.GetPathByFlag("CR_PEBP");
+                string soundPath = @"BufFile/OutFiles/UpLoadFiles/" + SyraTix.Util.PathManager.GetPathByFlag("CR_PES");
                 for (int i = 0; i < dt_file.Rows.Count; i++)
                 {
                     string type = dt_file.Rows[i]["FILETYPE"].ToString();

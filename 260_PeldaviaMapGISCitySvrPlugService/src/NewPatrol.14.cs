@@ -20,6 +20,9 @@ using Peldavia.MapGISCitySvr.Lawer.Config;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using DatabaseDAL;
 using Robot;
+using DatabaseHelper = DatabaseDAL.DatabaseHelper;
+using ExportOper = CitySupport.ExportOper;
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;
 

@@ -495,14 +495,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         }
 
         /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 只保留ID列表中的数字、逗号、负号和空格
         /// </summary>
         private static string KeepIdListChars(string value)

@@ -20,16 +20,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
     public partial class NewPatrol : INewPatrolFactory, IServiceFactory, ICloneable
     {
         /// <summary>
-        /// 文本值中的单引号转义
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            // Doubling single quotes keeps a value inside its quoted SQL literal, so "O'Neil"
-            // becomes "O''Neil". A null value is returned as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 数值或以逗号分隔的数值列表，只保留数字相关字符
         /// </summary>
         private static string FilterSqlNumbers(string value)

@@ -330,7 +330,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
             }
             #endregion
-            CityServer.LogManager.Logger.Append(DateTime.Now, "CalcOnlineTime", "Plug.NewPatrol.dll", 1, "在线时长重算", "重算在线时长结束", Robot.DBTool.GetClientIP());
+            CityServer.LogManager.Logger.Append(DateTime.Now, "CalcOnlineTime", "Plug.NewPatrol.dll", 1, "在线时长重算", "重算在线时长结束", CityServer.Lawer.DBTool.GetClientIP());
             return true;
         }
         /// <summary>
@@ -484,7 +484,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                         {
                                             continue;//排除随机轨迹的垃圾数据
                                         }
-                                        traceTable.Rows.Add(1, Convert.ToInt32(OneLine.PerID), Convert.ToDateTime(tArr[0]), Convert.ToDouble(tArr[1]), Convert.ToDouble(tArr[2]), Convert.ToDouble(tArr[9]), Convert.ToDouble(tArr[10]), tArr[8], Convert.ToDouble(tArr[7]), Robot.DBTool.ToDouble(tArr[6]), tArr[3], tArr[5], tArr[4]);
+                                        traceTable.Rows.Add(1, Convert.ToInt32(OneLine.PerID), Convert.ToDateTime(tArr[0]), Convert.ToDouble(tArr[1]), Convert.ToDouble(tArr[2]), Convert.ToDouble(tArr[9]), Convert.ToDouble(tArr[10]), tArr[8], Convert.ToDouble(tArr[7]), CityServer.Lawer.DBTool.ToDouble(tArr[6]), tArr[3], tArr[5], tArr[4]);
                                     }
                                     else
                                         traceTable.Rows.Add(1, Convert.ToInt32(OneLine.PerID), Convert.ToDateTime(tArr[0]), Convert.ToDouble(tArr[1]), Convert.ToDouble(tArr[2]), 0d, 0d, "", 0d, 0d, "", "", "");

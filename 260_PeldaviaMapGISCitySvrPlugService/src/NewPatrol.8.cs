@@ -11,7 +11,6 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using NPOI.HSSF.UserModel;
 using System.Data.SqlClient;
 using Peldavia.MapGISCitySvr.Plug;
-using WorkFlow;
 using DatabaseDAL;
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Data;
 
 namespace Plug.NewPatrol.Code
