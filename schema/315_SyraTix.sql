@@ -29,6 +29,8 @@ CREATE TABLE PATROLMANLOG (
 );
 
 CREATE TABLE PATROLSTATISTICS (
+    -- 260's online time recount updates a row by its key.
+    ID int IDENTITY(1,1) PRIMARY KEY,
     用户编号 int,
     在线日期 nvarchar(10),
     前一时间 nvarchar(30),
@@ -42,6 +44,8 @@ CREATE TABLE PATROLSTATISTICS (
 );
 
 CREATE TABLE WORKTIMESET (
+    -- 260's working hours answer each period with its key.
+    TIMEID int IDENTITY(1,1) PRIMARY KEY,
     TIMESTART nvarchar(10),
     TIMEEND nvarchar(10),
     REMARK nvarchar(50)

@@ -476,8 +476,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         eventinfo.eventAddr = dt.Rows[i]["EVENTADDR"].ToString();
                         eventlist.eventdesc.Add(eventinfo);
                     }
+                    eventlist.rntinfo.IsSuccess = true;
                 }
-                eventlist.rntinfo.IsSuccess = true;
                 #endregion
             }
             catch (Exception exp)

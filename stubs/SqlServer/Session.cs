@@ -260,23 +260,22 @@ sealed partial class Session
         cmd.ExecuteNonQuery();
     }
 
-    /// <summary>INSERT INTO t VALUES (...) without a column list: SQL Server leaves out t's IDENTITY column,
-    /// SQLite fills every column, so the others are named.</summary>
+    /// <summary>INSERT [INTO] t VALUES (...) or INSERT [INTO] t SELECT ... without a column list: SQL Server leaves out
+    /// t's IDENTITY column, SQLite fills every column, so the others are named (and INTO, which T-SQL may leave out).</summary>
     string IdentityColumnsLeftOut(string sql)
     {
-        var m = Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\[[^\]]+\]|[^\s(]+)\s+VALUES\s*\(", RegexOptions.IgnoreCase);
+        var m = Regex.Match(sql, @"^\s*INSERT\s+(INTO\s+)?(""[^""]+""|\[[^\]]+\]|[^\s(]+)\s+(VALUES\s*\(|SELECT\b)", RegexOptions.IgnoreCase);
         if (!m.Success) return sql;
         using var cmd = db.CreateCommand();
         cmd.Transaction = tx;
         cmd.CommandText = "SELECT p.name FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND m.name = $t COLLATE NOCASE " +
                           "AND instr(upper(m.sql), 'AUTOINCREMENT') > 0 AND NOT (p.pk = 1 AND upper(p.type) = 'INTEGER') ORDER BY p.cid";
-        cmd.Parameters.AddWithValue("$t", m.Groups[1].Value.Trim('"', '[', ']'));
+        cmd.Parameters.AddWithValue("$t", m.Groups[2].Value.Trim('"', '[', ']'));
         var columns = new List<string>();
         using (var reader = cmd.ExecuteReader())
             while (reader.Read()) columns.Add("\"" + reader.GetString(0) + "\"");
-        if (columns.Count == 0) return sql;
-        int values = sql.IndexOf("VALUES", m.Groups[1].Index + m.Groups[1].Length, StringComparison.OrdinalIgnoreCase);
-        return sql.Substring(0, values) + "(" + string.Join(", ", columns) + ") " + sql.Substring(values);
+        if (columns.Count == 0) return m.Groups[1].Success ? sql : "INSERT INTO " + sql.Substring(m.Groups[2].Index);
+        return "INSERT INTO " + m.Groups[2].Value + " (" + string.Join(", ", columns) + ") " + sql.Substring(m.Groups[3].Index);
     }
 
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>

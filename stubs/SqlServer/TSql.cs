@@ -588,7 +588,18 @@ static class TSql
                     r.AddRange(length == null ? str : Tokenize("substr(").Concat(str).Concat(Tokenize(", 1, " + length + ")")));
                 }
                 else if (typeName == "date")
+                {
                     r.AddRange(Tokenize("date(").Concat(inner).Concat(Tokenize(")")));
+                    // CONVERT(date, x) >= '2030-04-02 23:59:59': SQL Server makes the literal a date to compare it.
+                    if (Next(toks, close + 1) is int cmp && toks[cmp].Type == T.Op && (toks[cmp].Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+                        && Next(toks, cmp + 1) is int lit && toks[lit].Type == T.Str && System.Text.RegularExpressions.Regex.IsMatch(toks[lit].Text, @"^'\d{4}-\d{1,2}-\d{1,2}[ T]"))
+                    {
+                        r.AddRange(toks.GetRange(close + 1, lit - close - 1));
+                        r.AddRange(Tokenize("date(" + toks[lit].Text + ")"));
+                        i = lit;
+                        continue;
+                    }
+                }
                 // CONVERT(datetime, '2016-8-1 9:00:00', 120): a datetime, kept as the stand-in stores datetimes.
                 else if (typeName is "datetime" or "datetime2" or "smalldatetime")
                     r.AddRange(Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", 121)")));
