@@ -140,7 +140,13 @@ namespace CityInterface.Tests
 
             Assert.That(V(Post("UpdatePatrolArea?f=", "AreaID=" + V(child, "AreaID") + "&AreaName=" + E(name + "子") + "&AreaRings=" + E("6,6;8,8;6,6") + "&PatrolmanID=&ParentID=" + parent), "AreaRings"), Is.EqualTo("6,6;8,8;6,6"));
             Assert.That(V(Call("UpdatePatrolArea?AreaID=" + V(child, "AreaID") + "&AreaName=" + E(name + "子") + "&AreaRings=" + E("7,7;8,8;7,7") + "&PatrolmanID=9501&ParentID=" + parent + "&f="), "PatrolmanID"), Is.EqualTo("9501"));
+            Assert.That(V(Call("PatrolHookZXArea?PatrolIds=9501,9502&AreaID=" + second), "IsSuccess"), Is.EqualTo("true"));
+            XElement hooked = All(Call("GetPatrolZXAreaList?AreaName=" + E(name + "乙") + "&AreaType=3"), "PatrolAreaInfo").Single();
+            Assert.That(new[] { V(hooked, "AreaID"), V(hooked, "PatrolmanID") }, Is.EqualTo(new[] { second, "9501,9502" }));
+            Assert.That(All(Call("GetPatrolZXAreaList?AreaName=" + E(name + "乙") + "&AreaType=1"), "PatrolAreaInfo"), Is.Empty, "another kind");
+            Assert.That(V(Call("PatrolHookZXArea?PatrolIds=9501&AreaID=-5"), "Msg"), Is.EqualTo("区域不存在"));
             Assert.That(V(Call("DeletePatrolArea?AreaID=" + second + "&f="), "Success"), Is.EqualTo("true"));
+            Assert.That(V(Call("PatrolHookZXArea?PatrolIds=9501&AreaID=" + second), "IsSuccess"), Is.EqualTo("false"), "a deleted area");
             Assert.That(All(Call("GetPatrolAreaList?AreaType=-1&ParentID=" + parent + "&f="), "PatrolAreaInfo").Select(a => V(a, "AreaName")), Is.EqualTo(new[] { name + "子" }));
         }
 

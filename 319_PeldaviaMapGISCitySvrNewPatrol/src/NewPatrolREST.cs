@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Net;
 using System.Runtime.Serialization.Json;
@@ -168,9 +169,75 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
             return _GetPatrolAreaList(AreaType, ParentID, f);
         }
 
-        public GetPatrolAreaListResult GetPatrolZXAreaList(string AreaName, string AreaType) => throw Pending();
+        /// <summary>
+        /// 读取区域列表及其ID：名称含 AreaName、类型为 AreaType 的巡检区域（两者为空不限）
+        /// </summary>
+        public GetPatrolAreaListResult GetPatrolZXAreaList(string AreaName, string AreaType)
+        {
+            GetPatrolAreaListResult result = new GetPatrolAreaListResult();
+            DatabaseDAL.DatabaseHelper db = DatabaseDAL.DatabaseHelper.PatrolDBInstance;
+            List<DbParameter> pars = new List<DbParameter>();
+            string sql = "select ID, AREANAME, AREARANGE, PATROLMANID, PARENTID, FILLCOLOR, FILLALPHA from PATROL_PLANAREA where ISEXIT = 1";
+            if (!string.IsNullOrEmpty(AreaName))
+            {
+                sql += " and AREANAME like " + db.Oper.GetDbParameter("name");
+                pars.Add(Op.GetDbParameter("name", "%" + AreaName + "%"));
+            }
+            if (!string.IsNullOrEmpty(AreaType))
+            {
+                int type;
+                if (!int.TryParse(AreaType, out type))
+                {
+                    result.Errmsg = "区域类型不正确";
+                    return result;
+                }
+                sql += " and AREATYPE = " + db.Oper.GetDbParameter("type");
+                pars.Add(Op.GetDbParameter("type", type));
+            }
+            string error;
+            DataSet ds = db.ParameterExecuteDataSet(sql + " order by ID", pars.ToArray(), out error);
+            if (ds == null || ds.Tables.Count == 0 || error != "")
+            {
+                result.Errmsg = error;
+                return result;
+            }
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                PatrolAreaInfo area = new PatrolAreaInfo(row["ID"].ToString(), row["AREANAME"].ToString(), row["AREARANGE"].ToString(), row["PATROLMANID"].ToString(), row["PARENTID"].ToString());
+                area.FillColor = row["FILLCOLOR"].ToString();
+                area.FillAlpha = row["FILLALPHA"].ToString();
+                result.PatrolAreaList.Add(area);
+            }
+            result.Success = true;
+            return result;
+        }
 
-        public Rnt PatrolHookZXArea(string PatrolIds, string AreaID) => throw Pending();
+        /// <summary>
+        /// 指定巡检人对应片区：区域 AreaID 的巡检人为 PatrolIds（逗号分隔的人员ID）
+        /// </summary>
+        public Rnt PatrolHookZXArea(string PatrolIds, string AreaID)
+        {
+            Rnt rnt = new Rnt();
+            int area;
+            if (!int.TryParse(AreaID, out area))
+            {
+                rnt.Msg = "区域ID不正确";
+                return rnt;
+            }
+            DatabaseDAL.DatabaseHelper db = DatabaseDAL.DatabaseHelper.PatrolDBInstance;
+            string error;
+            int rows = db.ParameterExecuteNoQuery("update PATROL_PLANAREA set PATROLMANID = " + db.Oper.GetDbParameter("ids") + " where ISEXIT = 1 and ID = " + db.Oper.GetDbParameter("id"),
+                new List<DbParameter> { Op.GetDbParameter("ids", PatrolIds ?? ""), Op.GetDbParameter("id", area) }, CommandType.Text, out error);
+            rnt.IsSuccess = rows > 0;
+            rnt.Msg = rows > 0 ? "" : error != "" ? error : "区域不存在";
+            return rnt;
+        }
+
+        /// <summary>巡检库的语法（参数名与参数）</summary>
+        private static CityServer.Lawer.Database.IDefaultOperation Op
+        {
+            get { return (CityServer.Lawer.Database.IDefaultOperation)DatabaseDAL.DatabaseHelper.PatrolDBInstance.Oper; }
+        }
         #endregion
 
         #region 巡检人
