@@ -365,6 +365,37 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 31's small CityServer services (010-046): imports of namespaces from which they use nothing.
+namespace CityServer.BO { }
+namespace CityServer.BF { }
+namespace Oracle.DataAccess.Client { }
+namespace Peldavia.Security.Core { }
+namespace Peldavia.Diagnostics { }
+namespace Peldavia.Server { }
+namespace Peldavia.Server.ClusterService { }
+namespace Peldavia.Server.Geodatabase { }
+namespace Peldavia.Server.GMClient { }
+namespace Peldavia.Server.MapService { }
+namespace Peldavia.Server.MapService.DataSource { }
+namespace Peldavia.Server.MapService.Resources { }
+namespace Peldavia.Server.ParamCovert { }
+namespace Peldavia.CaseManage.Entity { }
+namespace Peldavia.CaseManage.Service { }
+namespace Peldavia.MapGISCitySvr.Service { }
+namespace CityWorkFlow.FlowObject { }
+namespace CityServer.VALVORIO.JmBusinessLayer { }
+namespace CityServer.LogManager.COMM { }
+namespace MapGIS.WA.BLL { }
+namespace CityServer.BraraNo.InterFace { }
+namespace Peldavia.MapGISCitySvr.Lawer.DB { }
+namespace Peldavia.CtrlSrvCallInterface { }
+namespace Peldavia.CtrlSrvCall { }
+namespace CityWorkFlow.WorkflowManager.BaseData.Module.Common { }
+namespace CityServer.DataTypes.RequestResult { }
+namespace CityServer.Lawer.proxy { }
+namespace CityWorkFlow.workflow.taskhandler { }
+namespace Peldavia.Security.Core.UIHandler { }
+namespace TelnoDex.Excel { }
 // Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
 namespace MelveTec.EgovGlobalization { }
 namespace MelveTec.EgovInterface.Model { }
