@@ -1,4 +1,4 @@
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum; // SharpZipLib 1.x names it Checksum (0.86: Checksums)
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.IO;
@@ -111,10 +111,10 @@ namespace ZipDecompData
                     FileStream fs = File.OpenRead(file);
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
-                    string[] SFind = file.Split('\\');
+                    string[] SFind = file.Split('\\', '/');
                     // The entry name keeps the parent folder's name plus the file name, e.g.
-                    // C:\a\docs\x.txt becomes "docs\x.txt", so unpacking recreates that one folder
-                    // level. Only top-level files are read; subfolders are not walked.
+                    // C:\a\docs\x.txt (or /a/docs/x.txt) becomes "docs\x.txt", so unpacking recreates
+                    // that one folder level. Only top-level files are read; subfolders are not walked.
                     string EntryName = SFind[SFind.Length - 2] + "\\" + SFind[SFind.Length - 1];
                     //建立压缩实体
                     ZipEntry entry = new ZipEntry(EntryName);
@@ -214,6 +214,9 @@ namespace ZipDecompData
 
         private static bool IsInsideFolder(string baseFolder, string path)
         {
+            // Either separator may stand in the paths given; both are compared as this system's.
+            baseFolder = baseFolder.Replace('\\', Path.DirectorySeparatorChar);
+            path = path.Replace('\\', Path.DirectorySeparatorChar);
             string root = Path.GetFullPath(baseFolder);
             // The trailing separator keeps a sibling such as "C:\out2" from matching the root
             // "C:\out" by prefix.

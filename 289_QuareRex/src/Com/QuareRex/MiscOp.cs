@@ -12,7 +12,7 @@ using System.Security.Cryptography;
 using System.Drawing.Imaging;
 using System.Net;
 
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum; // SharpZipLib 1.x names it Checksum (0.86: Checksums)
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace Com.QuareRex
