@@ -19,8 +19,8 @@ namespace CityInterface.Tests
         [OneTimeSetUp]
         public void Engine()
         {
-            // The workflow engine's settings, as the program has them (web/conf), from this process's folder (tests/bin).
-            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/conf/SysDictionary.Config";
+            // The workflow engine's settings, as the program has them (web/fx_apps/CityInterface/conf), from this process's folder (tests/bin).
+            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/fx_apps/CityInterface/conf/SysDictionary.Config";
         }
 
         [Test]

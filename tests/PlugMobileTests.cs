@@ -87,8 +87,8 @@ namespace CityInterface.Tests
         [Test]
         public void APatrollersOwnTasksAreTheCurrentStepsHeHolds()
         {
-            // The engine's settings, as the program has them (web/conf), from this process's folder (tests/bin).
-            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/conf/SysDictionary.Config";
+            // The engine's settings, as the program has them (web/fx_apps/CityInterface/conf), from this process's folder (tests/bin).
+            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/fx_apps/CityInterface/conf/SysDictionary.Config";
             new OfflineTaskEditTests().OfflineTaskFlow();
             string caseNo = (string)Newtonsoft.Json.Linq.JToken.Parse(Site.Get("/Services/Peldavia_MapGISCitySvr_OfflineTaskEdit/REST/OfflineTaskEditREST.svc/createOfflineEditTask?userId=" +
                 WorkflowData.UserA + "&taskName=" + Uri.EscapeDataString("移动巡检任务") + "&taskState=new&option=" + Uri.EscapeDataString("请尽快") + "&quyu=a"))["caseNO"];

@@ -124,8 +124,8 @@ namespace CityInterface.Tests
         public void CaseCreatedAndHandedOverShowsItsStepsByName()
         {
             WorkflowData.EnsureFlow();
-            // The engine's settings, as the program has them (web/conf), from this process's folder (tests/bin).
-            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/conf/SysDictionary.Config";
+            // The engine's settings, as the program has them (web/fx_apps/CityInterface/conf), from this process's folder (tests/bin).
+            ZalraVia.Configuration.DefaultConfig.Config_Path = "../../web/fx_apps/CityInterface/conf/SysDictionary.Config";
             var creator = new FlowCaseBaseOpera(WorkflowData.UserA.ToString());
             string caseNo = creator.createCaseAndHandOver("RT工程案卷", WorkflowData.FlowId.ToString(), WorkflowData.UserB.ToString());
             Assert.That(caseNo, Is.Not.Empty);

@@ -446,7 +446,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             {
                                 ziplist = info1.Tables[0].Rows[0][9].ToString();
                                 string appPath = AppDomain.CurrentDomain.BaseDirectory + "bin\\ZipDecompData.exe";
-                                string args = " -D " + filepath;
+                                string args = " -D \"" + filepath + "\"";
                                 system(appPath, args);
                             }
                             else
@@ -463,7 +463,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         if (info.iszip)
                         {
                             string appPath = AppDomain.CurrentDomain.BaseDirectory + "bin\\ZipDecompData.exe";
-                            string args = " -Z " + strPath.Substring(0, strPath.Length - 1);
+                            string args = " -Z \"" + strPath.Substring(0, strPath.Length - 1) + "\"";
                             system(appPath, args);
                             mediapath.HasFolder = false;
                             mediapath.Pathroot = Uid + ".zip";
@@ -1138,7 +1138,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             {
                                 ziplist = info1.Tables[0].Rows[0][9].ToString();
                                 string appPath = AppDomain.CurrentDomain.BaseDirectory + "bin\\ZipDecompData.exe";
-                                string args = " -D " + filepath;
+                                string args = " -D \"" + filepath + "\"";
                                 system(appPath, args);
                             }
                             else
@@ -1155,7 +1155,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         if (iszip)
                         {
                             string appPath = AppDomain.CurrentDomain.BaseDirectory + "bin\\ZipDecompData.exe";
-                            string args = " -Z " + strPath.Substring(0, strPath.Length - 1);
+                            string args = " -Z \"" + strPath.Substring(0, strPath.Length - 1) + "\"";
                             system(appPath, args);
                             mediapath.HasFolder = false;
                             mediapath.Pathroot = Uid + ".zip";

@@ -765,10 +765,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                 }
 
-                // ZipDecompData.exe must exist under bin. It is passed the folder to zip, and the
+                // ZipDecompData.exe must exist under bin. It is passed the folder to zip (quoted: a
+                // program started under Mono takes an unquoted backslash as an escape), and the
                 // archive path used below is that folder plus ".zip".
                 string appPath = AppDomain.CurrentDomain.BaseDirectory + @"bin\ZipDecompData.exe";
-                string appParam = " -Z " + Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + resultString;
+                string appParam = " -Z \"" + Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + resultString + "\"";
                 system(appPath, appParam);
 
                 DateTime exectime1 = DateTime.Now.AddMinutes(10);
