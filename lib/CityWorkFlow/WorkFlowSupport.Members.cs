@@ -30,6 +30,19 @@ namespace CityWorkFlow.Module
             return WFCaseHandOver(ID0, nextUserID, 1, option);
         }
 
+        /// <summary>
+        /// Hands the case's step (ID0) on to the activity given (0: the first of the next ones) with the undertakers given
+        /// (comma-separated; none: all of the activity's), in the direction given (1 on, 0 across, -1 back), with the option
+        /// (306's notices). "" when done, else the error.
+        /// </summary>
+        public static string CaseHandOver2(string userID, string trueName, long ID0, string nextActiveID, string undertakeMen, int direction, string option)
+        {
+            long activeID;
+            long.TryParse(nextActiveID, out activeID);
+            string[] men = string.IsNullOrEmpty(undertakeMen) ? new string[0] : undertakeMen.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            return WFCaseHandOver(ID0, activeID, men, direction, option);
+        }
+
         /// <summary>The user's name, "" for an unknown user.</summary>
         public static string GetUserNameByID(int userID)
         {

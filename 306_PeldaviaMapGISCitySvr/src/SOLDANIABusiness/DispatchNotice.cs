@@ -9,6 +9,7 @@ using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.WorkFlowDotNet.Entity;
 using BelteRen;
 using Peldavia.MapGISCitySvr.SOLDANIAEmergency;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
 {
@@ -52,7 +53,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
             // With no matching row ExecuteScalar yields null and Convert.ToInt64 gives 0, so the
             // handover lookup runs against id 0.
             long id = Convert.ToInt64(DatabaseHelper.Instance.ExecuteScalar(strSql));//当前案件在FLOWDOINGCASE表主键
-            HandoverDirection direction = HandoverDirection.Next;//选择向下个流程的接收者进行传递 
+            HandoverDirection direction = HandoverDirection.NEXT;//选择向下个流程的接收者进行传递 
             return WorkFlowSupport.GetStepHandoverToUsers(id, direction, false, "", -1);
         }
 

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using Peldavia.MapGISCitySvr.SOLDANIAEmergency;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
 {

@@ -18,6 +18,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
 {
@@ -938,7 +939,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     noticeRow["状态"] = Status1;
                     noticeTable.Rows.Add(noticeRow);
                 }
-                string excelFileName = ExportOper.Export2Excel(noticeTable, "", ref code, ref strError, null);
+                string excelFileName = ExportOper.Export2Excel(noticeTable, "", out code, out strError, null);
                 if (code == "0000" && strError == "")
                 {
                     result.DataList.Add(excelFileName);

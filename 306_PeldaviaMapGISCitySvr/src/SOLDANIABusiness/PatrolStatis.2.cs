@@ -8,6 +8,7 @@ using System.Linq.Expressions;
 using System.ServiceModel.Channels;
 using Peldavia.MapGISCitySvr.MIS;
 using Robot;
+using CityServer.Lawer;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
 {

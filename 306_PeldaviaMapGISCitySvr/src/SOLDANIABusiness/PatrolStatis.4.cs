@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.SOLDANIAEntity;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness

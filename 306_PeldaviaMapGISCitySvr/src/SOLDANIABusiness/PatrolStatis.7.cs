@@ -44,7 +44,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                 {
                     foreach (DataRow row in userTable.Rows)
                     {
-                        userIDList.Add(Robot.DBTool.ToString(row["用户ID"]));
+                        userIDList.Add(CityServer.Lawer.DBTool.ToString(row["用户ID"]));
                     }
                 }
 
@@ -57,7 +57,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                         // UserIDs is a comma-separated list. The match is an exact string
                         // comparison, so an entry with surrounding spaces will not match a
                         // department user.
-                        string[] userIDsInTask = Robot.DBTool.ToString(row["UserIDs"]).Split(',');
+                        string[] userIDsInTask = CityServer.Lawer.DBTool.ToString(row["UserIDs"]).Split(',');
                         for (int i = 0; i < userIDsInTask.Length; i++)
                         {
                             for (int j = 0; j < userIDList.Count; j++)
@@ -74,7 +74,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                         {
                             // Each ID is followed by a comma, e.g. "12,15,". The trailing comma is
                             // trimmed off before the IN list is built.
-                            taskIDs += Robot.DBTool.ToString(row["ID"]) + ",";
+                            taskIDs += CityServer.Lawer.DBTool.ToString(row["ID"]) + ",";
                         }
                     }
                 }

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Data;
 using Robot;
 using Peldavia.MapGISCitySvr.SOLDANIAEmergency;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
 {

@@ -5,7 +5,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
     using System.Text;
     using System.Xml.Linq;
 
-    public class PatrolStatis
+    public partial class PatrolStatis
     {
         public string GetInfoItem(string configName, string key)
         {

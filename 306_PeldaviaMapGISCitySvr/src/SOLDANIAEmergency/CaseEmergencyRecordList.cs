@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Peldavia.MapGISCitySvr.EFModel;
 using Peldavia.MapGISCitySvr.EFModel.FlowOperate;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {

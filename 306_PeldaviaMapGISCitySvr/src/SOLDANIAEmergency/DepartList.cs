@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 using Peldavia.MapGISCitySvr.EFModel;
 using Peldavia.MapGISCitySvr.EFModel.FlowOperate;
 using Peldavia.MapGISCitySvr.PartDepartment;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {

@@ -10,6 +10,7 @@ using MelveTec.WorkFlowDotNet.Utility;
 using TelnoDex;
 using TalreLia;
 using Robot;
+using CityServer.Lawer;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Peldavia.MapGISCitySvr.EFModel;
+using TalreLia;
 
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {

@@ -17,10 +17,12 @@ using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 using Peldavia.MapgisK9.GisSever.Client.SerialDefine;
 namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
 {
+    // The Lawer's Geometry, not the namespace Peldavia.MapGISCitySvr.Geometry (122) that the one assembly also holds.
+    using Geometry = Peldavia.MapGISCitySvr.Lawer.Base.Geometry;
     /// <summary>
     /// SOLDANIAEmergencyService(燃气事故分析类)
     /// </summary>
-    public class SOLDANIAEmergencyService : IServiceLawer, IDisposable, IServiceBehavior
+    public class SOLDANIAEmergencyService : IServiceLawer, IDisposable, IServiceBehavior, IGHRQEmergencyFactory
     {
         /// <summary>
         /// 获取当前动态库的路径
@@ -427,7 +429,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
         {
             // The condition type is compared against the enum member's name as a string, so
             // ConType must carry that exact name.
-            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.点.ToString())
+            if (filterCon == null || filterCon.ConType != FILTER_CON.FilterConEnum.IDENTIFY.ToString())
             {
                 throw new FaultException("查询条件非法");
             }

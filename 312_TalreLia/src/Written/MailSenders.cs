@@ -53,6 +53,34 @@ namespace TalreLia.Code
             service.Url = ZsxlSms.Url("SOLDANIA");
             return service.AddSendNoteLong(Mobile, Message, Type, Ext);
         }
+
+        // 306's MailManage sends and reads through these too, in two forms: the plain ones for its "in" messages, the _Ex
+        // ones otherwise. No file names a second service, so both reach the one mail service of conf/TalreLia/SOLDANIA.xml.
+        public int AddSendNoteLong_Ex(string Mobile, string Message, int Type, string Ext)
+        {
+            return AddSendNoteLong(Mobile, Message, Type, Ext);
+        }
+
+        /// <summary>A page of the messages sent (the service's GetSendNote): ID, Mobile, Message, SendTime, Status, CodeType, SendBetch.</summary>
+        public System.Data.DataSet GetSendNote(int PageSize, int PageIndex, string Mobile, string BDate, string EDate, int Status, int Type)
+        {
+            MailService service = new MailService();
+            service.Url = ZsxlSms.Url("SOLDANIA");
+            return service.GetSendNote(PageSize, PageIndex, Mobile, BDate, EDate, Status, Type);
+        }
+
+        public System.Data.DataSet GetSendNote_Ex(int PageSize, int PageIndex, string Mobile, string BDate, string EDate, int Status, int Type)
+        {
+            return GetSendNote(PageSize, PageIndex, Mobile, BDate, EDate, Status, Type);
+        }
+
+        /// <summary>The number of the messages sent that the conditions select (the service's GetSendNoteCount).</summary>
+        public int GetSendNoteCount_Ex(string Mobile, string BDate, string EDate, int Status, int Type)
+        {
+            MailService service = new MailService();
+            service.Url = ZsxlSms.Url("SOLDANIA");
+            return service.GetSendNoteCount(Mobile, BDate, EDate, Status, Type);
+        }
     }
 
     public class MailForSYGS : MailSuper

@@ -100,8 +100,8 @@ namespace TalreLia.SOLDANIAMailService
 {
     /// <summary>
     /// The client of the SOLDANIA mail (SMS) web service (SOAP), which the reference above names and no part holds, with
-    /// the one call its callers make (MailForSOLDANIA, as 306's MailManage calls it): AddSendNoteLong, one message to one
-    /// number, answering 0 when it is taken. Its address is the sender's to set (Url).
+    /// the calls its callers make (MailForSOLDANIA, as 306's MailManage calls it): AddSendNoteLong, one message to one
+    /// number, answering 0 when it is taken; GetSendNote and GetSendNoteCount, the messages sent (the reference's operations). Its address is the sender's to set (Url).
     /// </summary>
     [WebServiceBinding(Name = "MailServiceSoap", Namespace = "http://tempuri.org/")]
     public class MailService : SoapHttpClientProtocol
@@ -111,6 +111,22 @@ namespace TalreLia.SOLDANIAMailService
         public int AddSendNoteLong(string Mobile, string Message, int Type, string Ext)
         {
             object[] results = Invoke("AddSendNoteLong", new object[] { Mobile, Message, Type, Ext });
+            return (int)results[0];
+        }
+
+        [SoapDocumentMethod("http://tempuri.org/GetSendNote", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
+            Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public System.Data.DataSet GetSendNote(int PageSize, int PageIndex, string Mobile, string BDate, string EDate, int Status, int Type)
+        {
+            object[] results = Invoke("GetSendNote", new object[] { PageSize, PageIndex, Mobile, BDate, EDate, Status, Type });
+            return (System.Data.DataSet)results[0];
+        }
+
+        [SoapDocumentMethod("http://tempuri.org/GetSendNoteCount", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
+            Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public int GetSendNoteCount(string Mobile, string BDate, string EDate, int Status, int Type)
+        {
+            object[] results = Invoke("GetSendNoteCount", new object[] { Mobile, BDate, EDate, Status, Type });
             return (int)results[0];
         }
     }
