@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Metadata;
 using Peldavia.MapGISCitySvr.Lawer;
+using CityServer.Lawer;
 
 namespace TordaNia
 {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Web;
 using System.Text.RegularExpressions;
 using System.ServiceModel.Web;
+using CityServer.Lawer;
 namespace TordaNia
 {
     public class DarkLeakAndGateStaticManageOper

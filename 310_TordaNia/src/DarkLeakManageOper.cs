@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using MelveTec.WorkFlowModel.Entity;
 using MelveTec.EgovInterface;
 using TordaNia.Code.Model;
+using CityServer.Lawer;
 
 namespace TordaNia
 {
@@ -1386,7 +1387,7 @@ namespace TordaNia
                 tempDr["报漏形式"] = dt.Rows[i]["报漏形式"];
                 tempDt.Rows.Add(tempDr);
             }
-            string addUrl = Robot.ExportOper.Export2Excel(tempDt, "暗漏维修工单列表", ref statusCode, ref errMsg, null);
+            string addUrl = Robot.ExportOper.Export2Excel(tempDt, "暗漏维修工单列表", out statusCode, out errMsg, null);
             urls.Add(addUrl);
             return urls;
         }
@@ -1483,7 +1484,7 @@ namespace TordaNia
                 tempDt.Rows.Add(tempDr);
             }
             // The export returns a one-element list holding the address of the Excel file.
-            string addUrl = Robot.ExportOper.Export2Excel(tempDt, "暗漏维修工作单列表", ref statusCode, ref errMsg, null);
+            string addUrl = Robot.ExportOper.Export2Excel(tempDt, "暗漏维修工作单列表", out statusCode, out errMsg, null);
             urls.Add(addUrl);
             return urls;
         }
@@ -2016,7 +2017,7 @@ namespace TordaNia
             tempDr1["签证"] = EventOrderStatisticReport[0].签证合计;
             dt.Rows.Add(tempDr1);
 
-            string addUrl = Robot.ExportOper.Export2Excel(dt, "事件工单过程统计报表", ref statusCode, ref errMsg, null);
+            string addUrl = Robot.ExportOper.Export2Excel(dt, "事件工单过程统计报表", out statusCode, out errMsg, null);
             urls.Add(addUrl);
             return urls;
         }
@@ -2149,7 +2150,7 @@ namespace TordaNia
                 tempDr["上报时间"] = EventOrderStatisticReport[i].上报时间;
                 dt.Rows.Add(tempDr);
             }
-            string addUrl = Robot.ExportOper.Export2Excel(dt, "事件工单过程统计报表详情", ref statusCode, ref errMsg, null);
+            string addUrl = Robot.ExportOper.Export2Excel(dt, "事件工单过程统计报表详情", out statusCode, out errMsg, null);
             urls.Add(addUrl);
             return urls;
         }

@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using TelnoDex;
 using VelmeTec;
+using CityServer.Lawer;
 
 namespace TordaNia
 {
@@ -440,28 +441,28 @@ namespace TordaNia
             {
                 DataRow row = dt.Rows[i];
                 GateCaseOverviewInfo GateCaseOver = new GateCaseOverviewInfo();
-                GateCaseOver.CaseNo = Robot.DBTool.ToString(row["工单编号"]);
-                GateCaseOver.工单编号 = Robot.DBTool.ToString(row["工单编号"]);
-                GateCaseOver.EventCode = Robot.DBTool.ToString(row["事件编号"]); //统一事件编号
-                GateCaseOver.EventName = Robot.DBTool.ToString(row["事件名称"]); //选填的事件名称
-                GateCaseOver.EventState = Robot.DBTool.ToString(row["事件状态"]);
-                GateCaseOver.Station = Robot.DBTool.ToString(row["处理站点"]);
+                GateCaseOver.CaseNo = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                GateCaseOver.工单编号 = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                GateCaseOver.EventCode = CityServer.Lawer.DBTool.ToString(row["事件编号"]); //统一事件编号
+                GateCaseOver.EventName = CityServer.Lawer.DBTool.ToString(row["事件名称"]); //选填的事件名称
+                GateCaseOver.EventState = CityServer.Lawer.DBTool.ToString(row["事件状态"]);
+                GateCaseOver.Station = CityServer.Lawer.DBTool.ToString(row["处理站点"]);
                 GateCaseOver.ReportTime = DBTool.ToDateString(row["上报时间"]);
-                GateCaseOver.ReporterName = Robot.DBTool.ToString(row["上报人名称"]);
-                GateCaseOver.ReporterDepart = Robot.DBTool.ToString(row["上报人部门"]);
-                GateCaseOver.XY = Robot.DBTool.ToString(row["坐标位置"]);//坐标位置 点击定位的时候根据此位置坐标定位
-                GateCaseOver.StepID = Robot.DBTool.ToString(row["ID0"]);
-                GateCaseOver.FlowName = Robot.DBTool.ToString(row["流程名称"]);
-                GateCaseOver.FlowID = Robot.DBTool.ToString(row["流程ID"]);
-                GateCaseOver.ActiveID = Robot.DBTool.ToString(row["活动ID"]);
+                GateCaseOver.ReporterName = CityServer.Lawer.DBTool.ToString(row["上报人名称"]);
+                GateCaseOver.ReporterDepart = CityServer.Lawer.DBTool.ToString(row["上报人部门"]);
+                GateCaseOver.XY = CityServer.Lawer.DBTool.ToString(row["坐标位置"]);//坐标位置 点击定位的时候根据此位置坐标定位
+                GateCaseOver.StepID = CityServer.Lawer.DBTool.ToString(row["ID0"]);
+                GateCaseOver.FlowName = CityServer.Lawer.DBTool.ToString(row["流程名称"]);
+                GateCaseOver.FlowID = CityServer.Lawer.DBTool.ToString(row["流程ID"]);
+                GateCaseOver.ActiveID = CityServer.Lawer.DBTool.ToString(row["活动ID"]);
                 // NextNodeID is always "0" here.
                 GateCaseOver.NextNodeID = "0";  //这个字段跳转的时候用，现跳转的最新的活动
-                GateCaseOver.ActiveName = Robot.DBTool.ToString(row["节点名称"]);
+                GateCaseOver.ActiveName = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
                 GateCaseOver.UnderTakeTime = DBTool.ToDateString(row["承办时间"]);
-                GateCaseOver.UnderTakeMan = Robot.DBTool.ToString(row["承办人"]);
-                GateCaseOver.Direction = Robot.DBTool.ToString(row["移交方向"]);
-                GateCaseOver.Opinion = Robot.DBTool.ToString(row["承办意见"]);
-                GateCaseOver.BusinessType = Robot.DBTool.ToString(row["业务类型"]);
+                GateCaseOver.UnderTakeMan = CityServer.Lawer.DBTool.ToString(row["承办人"]);
+                GateCaseOver.Direction = CityServer.Lawer.DBTool.ToString(row["移交方向"]);
+                GateCaseOver.Opinion = CityServer.Lawer.DBTool.ToString(row["承办意见"]);
+                GateCaseOver.BusinessType = CityServer.Lawer.DBTool.ToString(row["业务类型"]);
                 List<string> strList = new List<string>();
                 if (!dic.ContainsKey(GateCaseOver.EventName))
                 {
@@ -499,10 +500,10 @@ namespace TordaNia
                 {
                     GateCaseOver.Summary = GateCaseOver.Summary.Remove(index).Trim();
                 }
-                GateCaseOver.DoingPage = Robot.DBTool.ToString(row["办理页面"]);
-                GateCaseOver.MobileDoingPage = Robot.DBTool.ToString(row["手持办理页面"]);
-                GateCaseOver.CloseEvent = Robot.DBTool.ToInt(row["关闭事件"]);
-                GateCaseOver.OperType = Robot.DBTool.ToString(row["操作类型"]);
+                GateCaseOver.DoingPage = CityServer.Lawer.DBTool.ToString(row["办理页面"]);
+                GateCaseOver.MobileDoingPage = CityServer.Lawer.DBTool.ToString(row["手持办理页面"]);
+                GateCaseOver.CloseEvent = CityServer.Lawer.DBTool.ToInt(row["关闭事件"]);
+                GateCaseOver.OperType = CityServer.Lawer.DBTool.ToString(row["操作类型"]);
 
                 // Each row makes its own overtime query and, below, its own read-time query, so
                 // the number of database calls grows with the page size.
@@ -511,13 +512,13 @@ namespace TordaNia
                 GateCaseOver.IsOverTime = ls[0];
                 GateCaseOver.OverTimeInfo = ls[1];
                 GateCaseOver.ReadCaseTime = GetReadCaseTime(GateCaseOver.CaseNo, GateCaseOver.ActiveName);
-                GateCaseOver.BusinessCode = Robot.DBTool.ToString(row["业务编码"]);
-                GateCaseOver.EventMainTable = Robot.DBTool.ToString(row["事件主表"]);
-                GateCaseOver.FieldGroup = Robot.DBTool.ToString(row["字段集"]);
-                GateCaseOver.SummaryField = Robot.DBTool.ToString(row["摘要字段"]);
-                GateCaseOver.EventPurview = Robot.DBTool.ToString(row["事件权限"]);
-                GateCaseOver.IsCreate = Robot.DBTool.ToString(row["是否发起"]);
-                GateCaseOver.IsReport = Robot.DBTool.ToString(row["是否上报"]);
+                GateCaseOver.BusinessCode = CityServer.Lawer.DBTool.ToString(row["业务编码"]);
+                GateCaseOver.EventMainTable = CityServer.Lawer.DBTool.ToString(row["事件主表"]);
+                GateCaseOver.FieldGroup = CityServer.Lawer.DBTool.ToString(row["字段集"]);
+                GateCaseOver.SummaryField = CityServer.Lawer.DBTool.ToString(row["摘要字段"]);
+                GateCaseOver.EventPurview = CityServer.Lawer.DBTool.ToString(row["事件权限"]);
+                GateCaseOver.IsCreate = CityServer.Lawer.DBTool.ToString(row["是否发起"]);
+                GateCaseOver.IsReport = CityServer.Lawer.DBTool.ToString(row["是否上报"]);
                 // 工单状态 shows the current node name of the workflow.
                 GateCaseOver.工单状态 = DBTool.ToString(row["节点名称"]);
                 GateCaseOver.原始单编号 = DBTool.ToString(row["原始单编号"]);
@@ -928,7 +929,7 @@ namespace TordaNia
             }
 
             // The list always holds exactly one entry, the path returned by the export.
-            string path = ExportOper.Export2Excel(expDt, "闸门工单列表", ref statusCode, ref errMsg, null);
+            string path = ExportOper.Export2Excel(expDt, "闸门工单列表", out statusCode, out errMsg, null);
             filePath.Add(path);
             return filePath;
         }
@@ -1030,7 +1031,7 @@ namespace TordaNia
                 expDt.Rows.Add(dataRow);
             }
 
-            string path = ExportOper.Export2Excel(expDt, "闸门工作单列表", ref statusCode, ref errMsg, null);
+            string path = ExportOper.Export2Excel(expDt, "闸门工作单列表", out statusCode, out errMsg, null);
             filePath.Add(path);
             return filePath;
         }
@@ -1114,27 +1115,27 @@ namespace TordaNia
             {
                 DataRow row = dt.Rows[i];
                 GateOperationRecord gateOper = new GateOperationRecord();
-                gateOper.CaseNo = Robot.DBTool.ToString(row["工单编号"]);
-                gateOper.工单编号 = Robot.DBTool.ToString(row["工单编号"]);
-                gateOper.EventCode = Robot.DBTool.ToString(row["事件编号"]); //统一事件编号
-                gateOper.EventName = Robot.DBTool.ToString(row["事件名称"]); //选填的事件名称
-                gateOper.EventState = Robot.DBTool.ToString(row["事件状态"]);
-                gateOper.Station = Robot.DBTool.ToString(row["处理站点"]);
+                gateOper.CaseNo = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                gateOper.工单编号 = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                gateOper.EventCode = CityServer.Lawer.DBTool.ToString(row["事件编号"]); //统一事件编号
+                gateOper.EventName = CityServer.Lawer.DBTool.ToString(row["事件名称"]); //选填的事件名称
+                gateOper.EventState = CityServer.Lawer.DBTool.ToString(row["事件状态"]);
+                gateOper.Station = CityServer.Lawer.DBTool.ToString(row["处理站点"]);
                 gateOper.ReportTime = DBTool.ToDateString(row["上报时间"]);
-                gateOper.ReporterName = Robot.DBTool.ToString(row["上报人名称"]);
-                gateOper.ReporterDepart = Robot.DBTool.ToString(row["上报人部门"]);
-                gateOper.XY = Robot.DBTool.ToString(row["坐标位置"]);//坐标位置 点击定位的时候根据此位置坐标定位
-                gateOper.StepID = Robot.DBTool.ToString(row["ID0"]);
-                gateOper.FlowName = Robot.DBTool.ToString(row["流程名称"]);
-                gateOper.FlowID = Robot.DBTool.ToString(row["流程ID"]);
-                gateOper.ActiveID = Robot.DBTool.ToString(row["活动ID"]);
+                gateOper.ReporterName = CityServer.Lawer.DBTool.ToString(row["上报人名称"]);
+                gateOper.ReporterDepart = CityServer.Lawer.DBTool.ToString(row["上报人部门"]);
+                gateOper.XY = CityServer.Lawer.DBTool.ToString(row["坐标位置"]);//坐标位置 点击定位的时候根据此位置坐标定位
+                gateOper.StepID = CityServer.Lawer.DBTool.ToString(row["ID0"]);
+                gateOper.FlowName = CityServer.Lawer.DBTool.ToString(row["流程名称"]);
+                gateOper.FlowID = CityServer.Lawer.DBTool.ToString(row["流程ID"]);
+                gateOper.ActiveID = CityServer.Lawer.DBTool.ToString(row["活动ID"]);
                 gateOper.NextNodeID = "0";  //这个字段跳转的时候用，现跳转的最新的活动
-                gateOper.ActiveName = Robot.DBTool.ToString(row["节点名称"]);
+                gateOper.ActiveName = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
                 gateOper.UnderTakeTime = DBTool.ToDateString(row["承办时间"]);
-                gateOper.UnderTakeMan = Robot.DBTool.ToString(row["承办人"]);
-                gateOper.Direction = Robot.DBTool.ToString(row["移交方向"]);
-                gateOper.Opinion = Robot.DBTool.ToString(row["承办意见"]);
-                gateOper.BusinessType = Robot.DBTool.ToString(row["业务类型"]);
+                gateOper.UnderTakeMan = CityServer.Lawer.DBTool.ToString(row["承办人"]);
+                gateOper.Direction = CityServer.Lawer.DBTool.ToString(row["移交方向"]);
+                gateOper.Opinion = CityServer.Lawer.DBTool.ToString(row["承办意见"]);
+                gateOper.BusinessType = CityServer.Lawer.DBTool.ToString(row["业务类型"]);
                 List<string> strList = new List<string>();
                 // Summary labels are cached per event name, as in GetGateCaseListWithPaging.
                 if (!dic.ContainsKey(gateOper.EventName))
@@ -1167,34 +1168,34 @@ namespace TordaNia
                 {
                     gateOper.Summary = gateOper.Summary.Remove(index).Trim();
                 }
-                gateOper.DoingPage = Robot.DBTool.ToString(row["办理页面"]);
-                gateOper.MobileDoingPage = Robot.DBTool.ToString(row["手持办理页面"]);
-                gateOper.CloseEvent = Robot.DBTool.ToInt(row["关闭事件"]);
-                gateOper.OperType = Robot.DBTool.ToString(row["操作类型"]);
+                gateOper.DoingPage = CityServer.Lawer.DBTool.ToString(row["办理页面"]);
+                gateOper.MobileDoingPage = CityServer.Lawer.DBTool.ToString(row["手持办理页面"]);
+                gateOper.CloseEvent = CityServer.Lawer.DBTool.ToInt(row["关闭事件"]);
+                gateOper.OperType = CityServer.Lawer.DBTool.ToString(row["操作类型"]);
 
                 List<string> ls = EventMethod.OverTimeQuery(gateOper.CaseNo, gateOper.ActiveName);
                 gateOper.IsOverTime = ls[0];
                 gateOper.OverTimeInfo = ls[1];
                 gateOper.ReadCaseTime = GetReadCaseTime(gateOper.CaseNo, gateOper.ActiveName);
-                gateOper.BusinessCode = Robot.DBTool.ToString(row["业务编码"]);
-                gateOper.EventMainTable = Robot.DBTool.ToString(row["事件主表"]);
-                gateOper.FieldGroup = Robot.DBTool.ToString(row["字段集"]);
-                gateOper.SummaryField = Robot.DBTool.ToString(row["摘要字段"]);
-                gateOper.EventPurview = Robot.DBTool.ToString(row["事件权限"]);
-                gateOper.IsCreate = Robot.DBTool.ToString(row["是否发起"]);
-                gateOper.IsReport = Robot.DBTool.ToString(row["是否上报"]);
-                gateOper.闸门编号 = Robot.DBTool.ToString(row["闸门编号"]);
-                gateOper.口径 = Robot.DBTool.ToString(row["口径"]);
-                gateOper.闸门类型 = Robot.DBTool.ToString(row["闸门类型"]);
-                gateOper.闸门类别 = Robot.DBTool.ToString(row["闸门类别"]);
-                gateOper.闸门状态 = Robot.DBTool.ToString(row["闸门状态"]);
-                gateOper.闸门转数 = Robot.DBTool.ToString(row["闸门转数"]);
+                gateOper.BusinessCode = CityServer.Lawer.DBTool.ToString(row["业务编码"]);
+                gateOper.EventMainTable = CityServer.Lawer.DBTool.ToString(row["事件主表"]);
+                gateOper.FieldGroup = CityServer.Lawer.DBTool.ToString(row["字段集"]);
+                gateOper.SummaryField = CityServer.Lawer.DBTool.ToString(row["摘要字段"]);
+                gateOper.EventPurview = CityServer.Lawer.DBTool.ToString(row["事件权限"]);
+                gateOper.IsCreate = CityServer.Lawer.DBTool.ToString(row["是否发起"]);
+                gateOper.IsReport = CityServer.Lawer.DBTool.ToString(row["是否上报"]);
+                gateOper.闸门编号 = CityServer.Lawer.DBTool.ToString(row["闸门编号"]);
+                gateOper.口径 = CityServer.Lawer.DBTool.ToString(row["口径"]);
+                gateOper.闸门类型 = CityServer.Lawer.DBTool.ToString(row["闸门类型"]);
+                gateOper.闸门类别 = CityServer.Lawer.DBTool.ToString(row["闸门类别"]);
+                gateOper.闸门状态 = CityServer.Lawer.DBTool.ToString(row["闸门状态"]);
+                gateOper.闸门转数 = CityServer.Lawer.DBTool.ToString(row["闸门转数"]);
                 // 操作转数 is filled from the 本次操作转数 column.
-                gateOper.操作转数 = Robot.DBTool.ToString(row["本次操作转数"]);
-                gateOper.故障类别 = Robot.DBTool.ToString(row["故障类别"]);
-                gateOper.操作类别 = Robot.DBTool.ToString(row["操作类别"]);
-                gateOper.操作人员 = Robot.DBTool.ToString(row["操作人员"]);
-                gateOper.操作原因 = Robot.DBTool.ToString(row["操作原因"]);
+                gateOper.操作转数 = CityServer.Lawer.DBTool.ToString(row["本次操作转数"]);
+                gateOper.故障类别 = CityServer.Lawer.DBTool.ToString(row["故障类别"]);
+                gateOper.操作类别 = CityServer.Lawer.DBTool.ToString(row["操作类别"]);
+                gateOper.操作人员 = CityServer.Lawer.DBTool.ToString(row["操作人员"]);
+                gateOper.操作原因 = CityServer.Lawer.DBTool.ToString(row["操作原因"]);
                 gateOper.操作时间 = DBTool.ToDateString(row["操作时间"]);
                 // "是" is shown as "成功" and "否" as "失败". Any other non-blank value leaves the field
                 // unset, and a blank value is copied as is.
@@ -1459,7 +1460,7 @@ namespace TordaNia
                 }
                 expDt.Rows.Add(dataRow);
             }
-            string path = ExportOper.Export2Excel(expDt, "闸门操作记录列表", ref statusCode, ref errMsg, null);
+            string path = ExportOper.Export2Excel(expDt, "闸门操作记录列表", out statusCode, out errMsg, null);
             filePath.Add(path);
             return filePath;
         }

@@ -8,6 +8,7 @@ using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using TelnoDex;
 using TordaNia.Code.Model;
+using CityServer.Lawer;
 
 namespace TordaNia
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelnoDex;
+// The ref forms of DatabaseHelper's calls (DatabaseHelperRef's extensions).
+using Robot;
 
 namespace TordaNia
 {
@@ -79,25 +81,25 @@ namespace TordaNia
             {
                 DataRow row = dt.Rows[i];
                 SubDeviceCaseItem model = new SubDeviceCaseItem();
-                model.CaseNo = Robot.DBTool.ToString(row["工单编号"]);
-                model.EventCode = Robot.DBTool.ToString(row["事件编号"]);
-                model.EventName = Robot.DBTool.ToString(row["事件名称"]);
-                model.IsOver = Robot.DBTool.ToString(row["是否结束"]);
-                model.EventState = Robot.DBTool.ToString(row["事件状态"]);
-                model.Station = Robot.DBTool.ToString(row["处理站点"]);
-                model.ReportTime = Robot.DBTool.ToDateString(row["上报时间"]);
-                model.ReporterName = Robot.DBTool.ToString(row["上报人名称"]);
-                model.ReporterDepart = Robot.DBTool.ToString(row["上报人部门"]);
-                model.StepID = Robot.DBTool.ToString(row["ID0"]);
+                model.CaseNo = CityServer.Lawer.DBTool.ToString(row["工单编号"]);
+                model.EventCode = CityServer.Lawer.DBTool.ToString(row["事件编号"]);
+                model.EventName = CityServer.Lawer.DBTool.ToString(row["事件名称"]);
+                model.IsOver = CityServer.Lawer.DBTool.ToString(row["是否结束"]);
+                model.EventState = CityServer.Lawer.DBTool.ToString(row["事件状态"]);
+                model.Station = CityServer.Lawer.DBTool.ToString(row["处理站点"]);
+                model.ReportTime = CityServer.Lawer.DBTool.ToDateString(row["上报时间"]);
+                model.ReporterName = CityServer.Lawer.DBTool.ToString(row["上报人名称"]);
+                model.ReporterDepart = CityServer.Lawer.DBTool.ToString(row["上报人部门"]);
+                model.StepID = CityServer.Lawer.DBTool.ToString(row["ID0"]);
                 //出现了两个流程名称 一个是CityServer.FLOWCTRLTBL 一个是工单流程状态表 需要排除一下工单流程状态表的 把CityServer.FLOWCTRLTBL流程名称去了
-                model.FlowName = Robot.DBTool.ToString(row["流程名称"]);
-                model.FlowID = Robot.DBTool.ToString(row["流程ID"]);
-                model.ActiveID = Robot.DBTool.ToString(row["活动ID"]);
+                model.FlowName = CityServer.Lawer.DBTool.ToString(row["流程名称"]);
+                model.FlowID = CityServer.Lawer.DBTool.ToString(row["流程ID"]);
+                model.ActiveID = CityServer.Lawer.DBTool.ToString(row["活动ID"]);
                 model.NextNodeID = "0";
-                model.ActiveName = Robot.DBTool.ToString(row["节点名称"]);
-                model.UnderTakeTime = Robot.DBTool.ToDateString(row["承办时间"]);
-                model.UnderTakeMan = Robot.DBTool.ToString(row["承办人"]);
-                model.Opinion = Robot.DBTool.ToString(row["承办意见"]);
+                model.ActiveName = CityServer.Lawer.DBTool.ToString(row["节点名称"]);
+                model.UnderTakeTime = CityServer.Lawer.DBTool.ToDateString(row["承办时间"]);
+                model.UnderTakeMan = CityServer.Lawer.DBTool.ToString(row["承办人"]);
+                model.Opinion = CityServer.Lawer.DBTool.ToString(row["承办意见"]);
                 List<string> listFieldName = new List<string>();
                 // Summary field labels are looked up once per distinct event name and cached for
                 // the rest of the rows. This avoids one lookup per row.
@@ -137,8 +139,8 @@ namespace TordaNia
                 {
                     model.Summary = model.Summary.Remove(lastIdx).Trim();
                 }
-                model.DoingPage = Robot.DBTool.ToString(row["办理页面"]);
-                model.OperType = Robot.DBTool.ToString(row["操作类型"]);
+                model.DoingPage = CityServer.Lawer.DBTool.ToString(row["办理页面"]);
+                model.OperType = CityServer.Lawer.DBTool.ToString(row["操作类型"]);
                 // Element 0 is the overtime flag and element 1 is its description. The list must
                 // hold at least two entries.
                 List<string> temp = EventMethod.OverTimeQuery(model.CaseNo, model.ActiveName);
@@ -147,11 +149,11 @@ namespace TordaNia
                 // The read time is looked up per row. Each row costs one extra database call here
                 // and in OverTimeQuery.
                 model.ReadCaseTime = eventOpe.GetReadCaseTime(model.CaseNo, model.ActiveName, "");
-                model.SummaryField = Robot.DBTool.ToString(row["摘要字段"]);
-                model.设施类别 = Robot.DBTool.ToString(row["设施类别"]);
-                model.维护内容 = Robot.DBTool.ToString(row["维护内容"]);
-                model.设施口径 = Robot.DBTool.ToString(row["设施口径"]);
-                model.派工时间 = Robot.DBTool.ToString(row["派工时间"]);
+                model.SummaryField = CityServer.Lawer.DBTool.ToString(row["摘要字段"]);
+                model.设施类别 = CityServer.Lawer.DBTool.ToString(row["设施类别"]);
+                model.维护内容 = CityServer.Lawer.DBTool.ToString(row["维护内容"]);
+                model.设施口径 = CityServer.Lawer.DBTool.ToString(row["设施口径"]);
+                model.派工时间 = CityServer.Lawer.DBTool.ToString(row["派工时间"]);
                 result.Add(model);
             }
             return result;
@@ -204,7 +206,7 @@ namespace TordaNia
                 // It is not only for this statement, so later formatting on the same thread also
                 // uses zh-CN.
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(qzdateFrom) && !string.IsNullOrEmpty(qzdateTo))
             {
@@ -214,7 +216,7 @@ namespace TordaNia
                 DateTime.TryParse(qzdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(tddateFrom) && !string.IsNullOrEmpty(tddateTo))
             {
@@ -224,7 +226,7 @@ namespace TordaNia
                 DateTime.TryParse(tddateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(hfdateFrom) && !string.IsNullOrEmpty(hfdateTo))
             {
@@ -234,7 +236,7 @@ namespace TordaNia
                 DateTime.TryParse(hfdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             return strSql;
         }
@@ -277,7 +279,7 @@ namespace TordaNia
                 DateTime.TryParse(pgdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(qzdateFrom) && !string.IsNullOrEmpty(qzdateTo))
             {
@@ -287,7 +289,7 @@ namespace TordaNia
                 DateTime.TryParse(qzdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(tddateFrom) && !string.IsNullOrEmpty(tddateTo))
             {
@@ -297,7 +299,7 @@ namespace TordaNia
                 DateTime.TryParse(tddateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(hfdateFrom) && !string.IsNullOrEmpty(hfdateTo))
             {
@@ -307,7 +309,7 @@ namespace TordaNia
                 DateTime.TryParse(hfdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             return strSql;
         }
@@ -351,7 +353,7 @@ namespace TordaNia
                 DateTime.TryParse(pgdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 派工时间 >= '{0}' and 派工时间 <'{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(qzdateFrom) && !string.IsNullOrEmpty(qzdateTo))
             {
@@ -361,7 +363,7 @@ namespace TordaNia
                 DateTime.TryParse(qzdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 签证时间 >= '{0}' and 签证时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(tddateFrom) && !string.IsNullOrEmpty(tddateTo))
             {
@@ -371,7 +373,7 @@ namespace TordaNia
                 DateTime.TryParse(tddateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 填单时间 >= '{0}' and 填单时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             if (!string.IsNullOrEmpty(hfdateFrom) && !string.IsNullOrEmpty(hfdateTo))
             {
@@ -381,7 +383,7 @@ namespace TordaNia
                 DateTime.TryParse(hfdateTo, out tDate);
                 tDate = tDate.AddDays(1);
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
-                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", Robot.DBTool.ToDateString(fDate), Robot.DBTool.ToDateString(tDate));
+                strSql += string.Format(@" and 回复时间 >= '{0}' and 回复时间 < '{1}'", CityServer.Lawer.DBTool.ToDateString(fDate), CityServer.Lawer.DBTool.ToDateString(tDate));
             }
             return strSql;
         }
@@ -1077,12 +1079,12 @@ namespace TordaNia
             string[] tempFiledArr = tempFiled.Split(',');
             foreach (DataRow row in dr.Rows)
             {
-                string filedName = Robot.DBTool.ToString(row["name"]);
+                string filedName = CityServer.Lawer.DBTool.ToString(row["name"]);
                 // These names are excluded because T or the join already provides them. Duplicates
                 // would break "select mainTable.*" over the derived table.
                 if (!tempFiledArr.Contains(filedName) && filedName!="ID" && filedName != "工单编号")
                 {
-                    listRet.Add("T2." + Robot.DBTool.ToString(row["name"]));
+                    listRet.Add("T2." + CityServer.Lawer.DBTool.ToString(row["name"]));
                 }
             }
             return string.Join(",",listRet);
@@ -1107,7 +1109,7 @@ namespace TordaNia
             }
             foreach (DataRow row in dt.Rows)
             {
-                result.Add(Robot.DBTool.ToString(row["上报人部门"]));
+                result.Add(CityServer.Lawer.DBTool.ToString(row["上报人部门"]));
             }
             return result;
         }
@@ -1129,7 +1131,7 @@ namespace TordaNia
             }
             foreach (DataRow row in dt.Rows)
             {
-                result.Add(Robot.DBTool.ToString(row["设施类别"]));
+                result.Add(CityServer.Lawer.DBTool.ToString(row["设施类别"]));
             }
             return result;
         }
@@ -1163,7 +1165,7 @@ namespace TordaNia
             string fileName = "附属设施" + DateTime.Now.ToString("yyyy-MM-dd"); ;
             // This returns null when the query fails. Otherwise it returns what Export2Excel
             // returns.
-            return Robot.ExportOper.Export2Excel(dt, fileName, ref skey, ref ret, null);
+            return Robot.ExportOper.Export2Excel(dt, fileName, out skey, out ret, null);
         }
         /// <summary>
         /// 设施所 工单根据
@@ -1186,8 +1188,8 @@ namespace TordaNia
             List<string> retList = new List<string>();
             foreach (DataRow row in dt.Rows)
             {
-                string ajid = Robot.DBTool.ToString(row["案件编号"]);
-                int dealID = Robot.DBTool.ToInt(row["承办人ID"]);
+                string ajid = CityServer.Lawer.DBTool.ToString(row["案件编号"]);
+                int dealID = CityServer.Lawer.DBTool.ToInt(row["承办人ID"]);
                 // The count uses the in-memory table, so no extra query is needed per row.
                 if (dt.Select("案件编号='" + ajid + "'").Length == 1)
                 {
@@ -1204,7 +1206,7 @@ namespace TordaNia
                                         ) and 类型 = 2 and 名称 like '站点_%'", dealID);
                 DataTable chuzhanDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(s2);
                 string selectSql = "select 处理站点 from [附属设施事件表] where [工单编号]='" + ajid + "'";
-                string chuzhanjid = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(selectSql));
+                string chuzhanjid = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(selectSql));
                 // A case with no processing station on record is never touched.
                 if (string.IsNullOrWhiteSpace(chuzhanjid))
                 {

@@ -10,6 +10,7 @@ using System.Web.Configuration;
 using CityWorkFlow;
 using TelnoDex;
 using MelveTec.WorkFlowDotNet;
+using CityServer.Lawer;
 
 namespace TordaNia
 {

@@ -6,6 +6,7 @@ using MelveTec.WorkFlowModel.Entity;
 using MelveTec.EgovInterface;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 
 namespace TordaNia
 {
@@ -637,7 +638,7 @@ namespace TordaNia
 
             }
             // The list always holds one entry: the path returned by the export.
-            string xlsPath = Robot.ExportOper.Export2Excel(excelDt, "在办工单列表", ref statusCode, ref errMsg);
+            string xlsPath = Robot.ExportOper.Export2Excel(excelDt, "在办工单列表", out statusCode, out errMsg);
             ret.Add(xlsPath);
             return ret;
         }
@@ -964,7 +965,7 @@ namespace TordaNia
 
 
             }
-            string xlsPath = Robot.ExportOper.Export2Excel(excelDt, "工单总览列表", ref statusCode, ref errMsg);
+            string xlsPath = Robot.ExportOper.Export2Excel(excelDt, "工单总览列表", out statusCode, out errMsg);
             ret.Add(xlsPath);
             return ret;
         }

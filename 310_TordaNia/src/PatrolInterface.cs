@@ -1059,7 +1059,7 @@ namespace TordaNia
                 }
                 Peldavia.MapgisK9.GisSever.Client.GisSeverClient server = new Peldavia.MapgisK9.GisSever.Client.GisSeverClient();
                 server.InitWebSvr(mapInfo.LayersInfo.MapDataSource.DSN, int.Parse(mapInfo.LayersInfo.MapDataSource.Aux1), "", false);
-                MapGISCitySvr_Patrol_Standard.Module.PwEditLayerAttOper updateOP = new MapGISCitySvr_Patrol_Standard.Module.PwEditLayerAttOper();
+                Peldavia.MapGISCitySvr.Edit.PwEditLayerAttOper updateOP = new Peldavia.MapGISCitySvr.Edit.PwEditLayerAttOper();
                 updateOP.opName = "GVP_LordaZoPlus.ChangeFldVal";
                 updateOP.mapName = mapInfo.LayersInfo.MapDataSource.Aux2;
                 updateOP.strLayerName = layerName;

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading;
 using TelnoDex;
 using TordaNia.Code.Model;
+using CityServer.Lawer;
 
 namespace TordaNia
 {
@@ -1436,7 +1437,7 @@ namespace TordaNia
                 dr["完成时间"] = dt.Rows[i]["完成时间"];
                 resultTable.Rows.Add(dr);
             }
-            string downloadUrl = ExportOper.Export2Excel(resultTable, "管道维修工单列表", ref statusCode, ref errMsg);
+            string downloadUrl = ExportOper.Export2Excel(resultTable, "管道维修工单列表", out statusCode, out errMsg);
             urlList.Add(downloadUrl);
             return urlList;
         }
@@ -1495,7 +1496,7 @@ namespace TordaNia
                 dr["故障类别"] = dt.Rows[i]["故障类别"];
                 resultTable.Rows.Add(dr);
             }
-            string downloadUrl = ExportOper.Export2Excel(resultTable, "管道维修工作单列表", ref statusCode, ref errMsg);
+            string downloadUrl = ExportOper.Export2Excel(resultTable, "管道维修工作单列表", out statusCode, out errMsg);
             urlList.Add(downloadUrl);
             return urlList;
         }
@@ -2017,7 +2018,7 @@ namespace TordaNia
             }
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(resultTable, "已办箱", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(resultTable, "已办箱", out statusCode, out errMsg);
         }
         #endregion
 

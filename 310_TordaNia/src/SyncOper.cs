@@ -5,6 +5,7 @@ using TelnoDex;
 using Robot;
 using Newtonsoft.Json;
 using CityServer.LogManager;
+using CityServer.Lawer;
 
 namespace TordaNia
 {

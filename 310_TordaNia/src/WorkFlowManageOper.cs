@@ -539,7 +539,7 @@ namespace TordaNia
 
             // The same main query supplies the counts here and the total in the paged list, so the
             // two stay consistent.
-            List<EventItemState> list = EventMethod.GetStateNumBySql(StaticManageOper.GetEventOverviewSqlMain(userID, sysType, station, businessType, eventState,
+            List<EventItemState> list = EventMethod.GetStateNumBySql(EventMethod.GetEventOverviewSqlMain(userID, sysType, station, businessType, eventState,
              eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation), eventState);
             if (list == null || list.Count == 0)
             {
@@ -577,7 +577,7 @@ namespace TordaNia
         {
             totalNum = 0;
             string sql = "";
-            string mainSql = StaticManageOper.GetEventOverviewSqlMain(userID, sysType, station, businessType, eventState,
+            string mainSql = EventMethod.GetEventOverviewSqlMain(userID, sysType, station, businessType, eventState,
             eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation);
             totalNum = DatabaseHelper.Instance.GetRecordCount(mainSql, out errMsg);
             if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
@@ -586,12 +586,12 @@ namespace TordaNia
                 // 61. The end appears to be exclusive, which depends on GetEventOverviewSql.
                 int start = pageSize * (pageNum - 1) + 1;
                 int end = pageSize * (pageNum) + 1;
-                sql = StaticManageOper.GetEventOverviewSql(userID, sysType, station, businessType, eventState,
+                sql = EventMethod.GetEventOverviewSql(userID, sysType, station, businessType, eventState,
              eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, sortFields, start, end, direction);
             }
             else
             {
-                sql = StaticManageOper.GetEventOverviewSql(userID, sysType, station, businessType, eventState,
+                sql = EventMethod.GetEventOverviewSql(userID, sysType, station, businessType, eventState,
              eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, "", 0, 0, "");
             }
 

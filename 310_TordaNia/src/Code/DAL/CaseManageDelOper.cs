@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using Robot;
 using TelnoDex;
+using CityServer.Lawer;
 
 namespace TordaNia.Code.DAL
 {

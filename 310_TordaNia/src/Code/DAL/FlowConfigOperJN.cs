@@ -11,6 +11,7 @@ using TelnoDex;
 using TelnoDex.DAL.CaseOptimization;
 using VelmeTec.Module;
 using MelveTec.EgovInterface;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace TordaNia.Code.DAL
 {
@@ -70,7 +71,7 @@ namespace TordaNia.Code.DAL
                 listFlowConfig.Add(infoConfig);
             }
             
-            DataTable dtFieldConfig = FlowConfigOper.DTTableFieldConfigQuery(listFlowConfig[0].TableName, listFlowConfig[0].FieldGroup);
+            DataTable dtFieldConfig = ToolMethod.DTTableFieldConfigQuery(listFlowConfig[0].TableName, listFlowConfig[0].FieldGroup);
             if (dtFieldConfig == null || dtFieldConfig.Rows.Count == 0)
             {
                 statusCode = "1004";
@@ -382,14 +383,14 @@ namespace TordaNia.Code.DAL
 
                     if (string.IsNullOrEmpty(param.caseInfo.Undertakeman))
                     {
-                        param.caseInfo.Undertakeman = WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, param.caseInfo.Station, (handOverType == "移交默认人"));
+                        param.caseInfo.Undertakeman = TelnoDex.WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, param.caseInfo.Station, (handOverType == "移交默认人"));
                     }
 
                     if (string.IsNullOrEmpty(param.caseInfo.Undertakeman) && !string.IsNullOrWhiteSpace(param.caseInfo.Station))
                     {
                         if ("移交默认人" == handOverType ) //根据配置判断是否采用默承办人的岗位，如果不符合，则根据工作组和系统角色，重新查询默承办人
                         {
-                            param.caseInfo.Undertakeman = WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, "", (handOverType == "移交默认人"));
+                            param.caseInfo.Undertakeman = TelnoDex.WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, "", (handOverType == "移交默认人"));
                         }
                     }
 
@@ -530,11 +531,11 @@ namespace TordaNia.Code.DAL
                     int FlowNodeType = FlowMethod.GetFlowNodeType(param.caseInfo.FlowName, param.caseInfo.NodeName);
                     if (FlowNodeType == 1)
                     {
-                        undertakeman = WorkFlowManageOper.WFGetSecondNodeMenByStation(param.caseInfo.FlowName, param.caseInfo.UserID.ToString(), param.caseInfo.Station, param.flowNodeMeta.Values, handOverDefault, param.caseInfo.Direction);
+                        undertakeman = TelnoDex.WorkFlowManageOper.WFGetSecondNodeMenByStation(param.caseInfo.FlowName, param.caseInfo.UserID.ToString(), param.caseInfo.Station, param.flowNodeMeta.Values, handOverDefault, param.caseInfo.Direction);
                     }
                     if (FlowNodeType == 0)
                     {
-                        undertakeman = WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, param.caseInfo.Station, handOverDefault);
+                        undertakeman = TelnoDex.WorkFlowManageOper.GetHandoverMen(param.caseInfo.StepID, param.caseInfo.Direction, param.caseInfo.Station, handOverDefault);
                     }
                 }
                 if (string.IsNullOrEmpty(undertakeman))
@@ -583,7 +584,7 @@ namespace TordaNia.Code.DAL
                     }
                 }
 
-                undertakemanNotExite = WorkFlowManageOper.WFGetSecondNodeMenByStationAndRole(param.caseInfo.FlowName, param.caseInfo.UserID.ToString(), param.caseInfo.Station, param.caseInfo.AddappointHandRols);
+                undertakemanNotExite = TelnoDex.WorkFlowManageOper.WFGetSecondNodeMenByStationAndRole(param.caseInfo.FlowName, param.caseInfo.UserID.ToString(), param.caseInfo.Station, param.caseInfo.AddappointHandRols);
 
                 if (string.IsNullOrEmpty(undertakemanNotExite))
                 {

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Web;
 using Newtonsoft.Json;
 using TelnoDex;
+using CityServer.Lawer;
 
 namespace TordaNia.Code.DAL
 {

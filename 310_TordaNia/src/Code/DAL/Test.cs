@@ -8,6 +8,7 @@ using System.IO;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.Util;
+using CityServer.Lawer;
 
 namespace TordaNia.Code.DAL
 {
