@@ -1613,7 +1613,7 @@ UriTemplate = "CaseManage/deleteLateCase")]
         [Description("上报材料使用情况")]
         [OperationContract]
         [WebInvoke(Method = "POST",
-           UriTemplate = "AddGatesHistoryRecord?")]
+           UriTemplate = "AddGatesHistoryRecord")]
         [CityOperationInterceptor(InterceptionType.All)]
         Status AddGatesHistoryRecord(GatesHistoryModel materials);
 
