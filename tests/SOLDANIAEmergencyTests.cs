@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using CityInterface.Stubs;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 306's gas emergency and business service (Services/Peldavia_MapGISCitySvr_SOLDANIAEmergency/REST/SOLDANIAEmergencyREST.svc):
+    /// the SMS address book (BRARILIN_分组表, 人员表, 关联表), the gas cut-off SMS templates (停气短信模板) and the messages sent
+    /// through the SOLDANIA mail service (the HTTP stand-in's /SOLDANIA/MailService.asmx), the users picked by their address
+    /// (WATERUSERINFO), a department's saved patrol month report (CIV_REPORT_PATROLSTATISTICS), the map files' times
+    /// (ConfCenter/CityInterface/Conf/BelteRen/MapUpdate.xml) and an operation no file holds.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class SOLDANIAEmergencyTests
+    {
+        private const string Svc = "/Services/Peldavia_MapGISCitySvr_SOLDANIAEmergency/REST/SOLDANIAEmergencyREST.svc/";
+        private static readonly string Root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        private static string Value(XElement e, string name)
+        {
+            XElement found = e.Descendants().FirstOrDefault(d => d.Name.LocalName == name);
+            return found == null ? null : found.Value;
+        }
+
+        /// <summary>IsSuccess|Msg of an answer (XML or JSON).</summary>
+        private static string Result(string answer)
+        {
+            if (answer.StartsWith("{"))
+            {
+                var json = Newtonsoft.Json.Linq.JObject.Parse(answer);
+                return ((bool)json["IsSuccess"]).ToString().ToLower() + "|" + (string)json["Msg"];
+            }
+            XElement root = XElement.Parse(answer);
+            return Value(root, "IsSuccess") + "|" + Value(root, "Msg");
+        }
+
+        private static int Int(string answer)
+        {
+            return int.Parse(answer.StartsWith("<") ? XElement.Parse(answer).Value : answer);
+        }
+
+        private static string Form(string op, string body)
+        {
+            return Site.Post(Svc + op, body, "text/plain");
+        }
+
+        [Test]
+        public void TheAddressBookKeepsGroupsAndTheirPeople()
+        {
+            string name = "抢修组" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            int group = Int(Site.Get(Svc + "addMailGroup?groupName=" + Q(name)));
+            Assert.That(group, Is.GreaterThan(0));
+            Assert.That(Int(Site.Get(Svc + "addMailGroup?groupName=" + Q(name))), Is.EqualTo(-1));
+            int person = Int(Form("addMailUser", "GroupID=" + group + "&Name=" + Q("张工") + "&Phone=13900000306&Sex=" + Q("男") + "&Unit=" + Q("一所") + "&Email=&Address="));
+            Assert.That(person, Is.GreaterThan(0));
+
+            XElement book = XElement.Parse(Site.Get(Svc + "GetMailGroupData"));
+            XElement mine = book.Descendants().Single(e => e.Name.LocalName == "MailGroup" && Value(e, "GroupName") == name);
+            Assert.That(Value(mine, "Name") + "|" + Value(mine, "Phone"), Is.EqualTo("张工|13900000306"));
+
+            Assert.That(Result(Form("editMailUser", "ID=" + person + "&Name=" + Q("张工") + "&Phone=")), Is.EqualTo("false|手机号不能为空"));
+            Assert.That(Result(Site.Get(Svc + "deleteGroup?groupID=" + group)), Is.EqualTo("false|该分组下还有存在联系人"));
+            Assert.That(Result(Site.Get(Svc + "clearGroupUser?groupID=" + group)), Is.EqualTo("true|"));
+            Assert.That(Result(Site.Get(Svc + "deleteGroup?groupID=" + group)), Is.EqualTo("true|"));
+            Assert.That(XElement.Parse(Site.Get(Svc + "GetMailGroupData")).Descendants().Any(e => e.Name.LocalName == "GroupName" && e.Value == name), Is.False);
+        }
+
+        [Test]
+        public void GasTemplatesAreKeptAndCutOffMessagesSentToTheUsersOfAnEstate()
+        {
+            string estate = "小区" + Guid.NewGuid().ToString("N").Substring(0, 6), template = "停气" + estate;
+            WorkflowData.Execute("INSERT INTO WATERUSERINFO (用户号, 用户编号, 小区, 楼栋, 单元, 室号, 电话, 地址) VALUES (@p0, @p0, @p1, '1幢', '2单元', '301', '13900000307', @p2)", estate + "a", estate, estate + "1幢301");
+            WorkflowData.Execute("INSERT INTO WATERUSERINFO (用户号, 用户编号, 小区, 楼栋, 单元, 室号, 电话, 地址) VALUES (@p0, @p0, @p1, '2幢', '1单元', '102', '13900000308', @p2)", estate + "b", estate, estate + "2幢102");
+            int id = Int(Form("addGasMailTemplate", "Name=" + Q(template) + "&Content=" + Q("<$#客户地址$>明日停气") + "&Level=1&IsEnable=1"));
+            try
+            {
+                Assert.That(id, Is.GreaterThan(0));
+                Assert.That(Int(Form("addGasMailTemplate", "Name=" + Q(template) + "&Content=x&Level=1&IsEnable=1")), Is.EqualTo(-1));
+                Assert.That(Result(Form("editGasMailTemplate", "ID=" + id + "&Name=&Content=x&Level=1&IsEnable=1")), Is.EqualTo("false|模板名称不能为空"));
+                Assert.That(XElement.Parse(Site.Get(Svc + "GetUsingGasTemplate")).Descendants().Count(e => e.Name.LocalName == "Name" && e.Value == template), Is.EqualTo(1));
+
+                Assert.That(XElement.Parse(Site.Get(Svc + "GetUserXqList")).Descendants().Count(e => e.Name.LocalName == "Xq" && e.Value == estate), Is.EqualTo(1));
+                Assert.That(XElement.Parse(Site.Get(Svc + "GetUserChListByXq?xq=" + Q(estate))).Descendants().Where(e => e.Name.LocalName == "DisLbl").Select(e => e.Value),
+                    Is.EquivalentTo(new[] { estate + "1幢", estate + "2幢" }));
+                Assert.That(Result(Site.Get(Svc + "GetUserChListByXq?xq=")), Is.EqualTo("false|传递小区名称为空"));
+
+                using (var gateway = new SmsGateway("http://127.0.0.1:8120/").SendNote("/SOLDANIA/MailService.asmx"))
+                {
+                    string range = "[{\"Xq\":\"" + estate + "\",\"Ch\":\"1幢\"}]";
+                    string tpl = "{\"Content\":\"<$#客户地址$>明日停气\"}";
+                    Assert.That(Result(Form("SendGasMailByTemplate", "template=" + Q(tpl) + "&userRange=" + Q(range))), Is.EqualTo("true|提交成功：1条，失败：0条"));
+                    Assert.That(Result(Site.Get(Svc + "SendMail?content=" + Q("抢修通知") + "&phones=13900000309,12345&type=")), Is.EqualTo("true|提交成功：1条，失败：1条"));
+                    Assert.That(gateway.SendNotes.Select(m => m.Key + ":" + m.Value),
+                        Is.EqualTo(new[] { "13900000307:" + estate + "1幢301明日停气", "13900000309:抢修通知" }));
+                }
+                Assert.That(Result(Site.Get(Svc + "DeleteGasTemplate?templateID=" + id)), Is.EqualTo("true|"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WATERUSERINFO WHERE 小区 = @p0", estate);
+                WorkflowData.Execute("DELETE FROM 停气短信模板 WHERE 模板名称 = @p0", template);
+            }
+        }
+
+        [Test]
+        public void ADepartmentsSavedMonthReportIsReadAndAMonthWithoutOneGivesOnlyItsTeam()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORT_PATROLSTATISTICS WHERE DEPARTID = 30601");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 30601");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (30601, N'巡检一队', 1, '1-30601', 1, 1, 0)");
+            WorkflowData.Execute("INSERT INTO CIV_REPORT_PATROLSTATISTICS (DEPARTID, DEPARTNAME, YEAR, MONTH, ISEDIT, XX_GG_GY, XX_PE_DY) VALUES (30601, N'巡检一队', 2024, 3, 1, 12.5, 4)");
+
+            XElement saved = XElement.Parse(Site.Get(Svc + "GetDepartMonthStatisticsData?departID=30601&reportMonth=2024-03"));
+            Assert.That(Value(saved, "team") + "|" + Value(saved, "reportMonth"), Is.EqualTo("巡检一队|2024年3月"));
+            XElement general = saved.Elements().Single(e => e.Name.LocalName == "patrolGeneralData");
+            Assert.That(Value(general, "GG_Gy") + "|" + Value(general, "PE_Dy"), Is.EqualTo("12.5|4"));
+
+            XElement empty = XElement.Parse(Site.Get(Svc + "GetDepartMonthStatisticsData?departID=30601&reportMonth=2024/04"));
+            Assert.That(Value(empty, "team") + "|" + Value(empty, "reportMonth"), Is.EqualTo("巡检一队|2024年4月"));
+            Assert.That(Value(empty.Elements().Single(e => e.Name.LocalName == "patrolGeneralData"), "GG_Gy"), Is.Empty);
+            Assert.That(Value(XElement.Parse(Site.Get(Svc + "GetDepartMonthStatisticsData?departID=x&reportMonth=2024-03")), "team"), Is.Empty);
+        }
+
+        [Test]
+        public void TheMapFilesGiveTheirLastChange()
+        {
+            string folder = Path.Combine(Root, "web", "Services", "BelteRen", "Maps"), file = Path.Combine(folder, "BelteRen.zip");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(file, "map");
+            File.SetLastWriteTime(file, new DateTime(2024, 5, 6, 7, 8, 9));
+            try
+            {
+                var times = XElement.Parse(Site.Get(Svc + "GetMapFileModifyTime")).Elements()
+                    .ToDictionary(e => Value(e, "Key"), e => Value(e, "Value"));
+                Assert.That(times["DownLoadUrl"], Is.EqualTo("Services/BelteRen/Maps/"));
+                Assert.That(times["BelteRen.zip"], Is.EqualTo("2024-05-06 07:08:09"));
+            }
+            finally
+            {
+                Directory.Delete(Path.Combine(Root, "web", "Services", "BelteRen"), true);
+            }
+        }
+
+        [Test]
+        public void AnOperationThatNoFileHoldsAnswersNotImplemented()
+        {
+            using (var response = Site.Send("GET", Svc + "GetPatrolDeparts"))
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+        }
+    }
+}
