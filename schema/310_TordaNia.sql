@@ -1,0 +1,76 @@
+-- 310 TordaNia's tables: the repairs of pipes (管道维修), hidden leaks (暗漏维修) and facilities (附属设施), each an event
+-- table and an order (工单) table joined through 083's 工单流程状态表 by 事件编号/工单编号, and the materials an order uses.
+-- Plainest form: the columns the jobs tried read and write.
+CREATE TABLE 管道维修事件表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    热线工单号 varchar(50),
+    漏水地址 nvarchar(255),
+    上报人部门 nvarchar(100)
+);
+CREATE TABLE 管道维修工单表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    事件编号 varchar(50),
+    定点编号 varchar(50),
+    坐标位置 varchar(100),
+    漏水原因 nvarchar(100),
+    材料安装明细 nvarchar(2000),
+    填单时间 datetime,
+    GIS编号 varchar(50),
+    GIS图层 nvarchar(100)
+);
+CREATE TABLE 暗漏维修事件表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    定点编号 varchar(50),
+    漏水地址 nvarchar(255),
+    上报人部门 nvarchar(100)
+);
+CREATE TABLE 暗漏维修工单表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    事件编号 varchar(50),
+    坐标位置 varchar(100),
+    漏水原因 nvarchar(100),
+    材料安装明细 nvarchar(2000),
+    填表日期 datetime,
+    GIS编号 varchar(50),
+    GIS图层 nvarchar(100)
+);
+CREATE TABLE 附属设施事件表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    上报人部门 nvarchar(100)
+);
+CREATE TABLE 附属设施工单表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    事件编号 varchar(50),
+    设施类别 nvarchar(50),
+    材料安装明细 nvarchar(2000)
+);
+-- The materials an order uses (MaterialOper: added, listed with the order's event, their summary written to the order).
+CREATE TABLE 工单材料使用表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    材料类型 nvarchar(50),
+    材料编号 varchar(50),
+    材料名称 nvarchar(100),
+    材质 nvarchar(50),
+    规格 nvarchar(50),
+    单位 nvarchar(20),
+    价格 float,
+    数量 float,
+    厂商 nvarchar(100),
+    供货方式 nvarchar(50),
+    添加人员 nvarchar(50),
+    添加时间 varchar(50),
+    总价 float,
+    使用情况 nvarchar(50)
+);
+-- The stock of materials (062's 工单材料库表): their texture, size, unit and price, which the material picker lists.
+ALTER TABLE 工单材料库表 ADD 材质 nvarchar(50);
+ALTER TABLE 工单材料库表 ADD 规格 nvarchar(50);
+ALTER TABLE 工单材料库表 ADD 单位 nvarchar(20);
+ALTER TABLE 工单材料库表 ADD 价格 float;
