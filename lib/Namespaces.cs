@@ -396,6 +396,13 @@ namespace CityServer.Lawer.proxy { }
 namespace CityWorkFlow.workflow.taskhandler { }
 namespace Peldavia.Security.Core.UIHandler { }
 namespace TelnoDex.Excel { }
+// Issue 29 (072_CityServerSCADAServer): imports of namespaces that no part declares.
+namespace CityServer.Lawer.EngineResult { }
+namespace Robot.Json.Tools { }
+namespace CityWorkFlow.Works { }
+namespace CityWorkFlow.SDK { }
+namespace CityWorkFlow.SDK.QueryLib { }
+namespace Peldavia.MapGISCitySvr.City { }
 // Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
 namespace MelveTec.EgovGlobalization { }
 namespace MelveTec.EgovInterface.Model { }
@@ -442,6 +449,23 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
+namespace CityServer.Lawer.CaseManage { }
+namespace CityServer.Lawer.DailyReport { }
+namespace CityServer.Lawer.Duty { }
+namespace CityServer.Lawer.FourKind { }
+namespace CityServer.Lawer.Coordinate { }
+namespace CityServer.Lawer.Inspection { }
+namespace Peldavia_MapGISCitySvr_Edit { }
+namespace Peldavia.MapGISCitySvr.CaseManage.Domain { }
+namespace Peldavia.MapGISCitySvr.Users.Domain { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace CityServer.CityExecute.Expert { }
+namespace CityServer.ExportExcel.ExportExcel { }
+namespace TelnoDex.Utility { }
+namespace CityServer.LogManager.Models { }
+namespace CityWorkFlow.FlowCenter.Transact { }
+namespace CityWorkFlow.FlowCenter.WorkFlow { }
 // 019's usings.
 namespace CityServer.DMA2.DataService { }
 namespace CityServer.DMA2.DataService.Handler { }
