@@ -158,12 +158,12 @@ UriTemplate = "CaseManage/GetCaseOverdueBoxWithPaging?pageSize={pageSize}" +
             string projectName, string projectAddress, string jiayatype, string forequip, string shenpiNO, string equipToWork);
 
         /// <summary>
-        /// The trailing "?" in the template still matches a plain POST to SaveOneData. The
-        /// historyData body is deserialised by WCF using the endpoint's default body format, since
+        /// The template is a plain POST to SaveOneData (Mono's UriTemplate refuses the empty query
+        /// of "SaveOneData?", which matches the same requests). The historyData body is deserialised by WCF using the endpoint's default body format, since
         /// no RequestFormat is given.
         /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "POST", UriTemplate = "SaveOneData?")]
+        [WebInvoke(Method = "POST", UriTemplate = "SaveOneData")]
         [CityOperationInterceptor(Peldavia.MapGISCitySvr.Lawer.Base.InterceptionType.Monitor)]
         Results<string> SaveOneData(historyData data);
 

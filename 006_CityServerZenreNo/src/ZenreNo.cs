@@ -48,7 +48,7 @@ namespace CityServer.ZenreNo
                         if (!applyed.Contains(base_nodeName_tmp))//如果当前节点没有审批，则审批，避免重复审批
                         {
                             applyed.Add(base_nodeName_tmp);
-                            int userID = WorkFlowSupport.GetNextActives(base_caseID_tmp)[0].ID;
+                            int userID = WorkFlowSupport.WFGetNextActives(base_caseID_tmp)[0].ID;
                             errMsg += WorkFlowSupport.WFCaseHandOver(base_caseID_tmp, userID + "/" + param.caseInfo.UserID, 1, "");
                             if (!string.IsNullOrWhiteSpace(errMsg)) return false;
                         }
@@ -552,7 +552,7 @@ namespace CityServer.ZenreNo
         public Status BackFillInfo(BackFillModal data)
         {
             Status st = new Status();
-            Logger.Append(DateTime.Now, "BackFillInfo", "短信回填", 0, "开始", "参数信息：" + Newtonsoft.Json.JsonConvert.SerializeObject(data), Robot.DBTool.GetClientIP());
+            Logger.Append(DateTime.Now, "BackFillInfo", "短信回填", 0, "开始", "参数信息：" + Newtonsoft.Json.JsonConvert.SerializeObject(data), DBTool.GetClientIP());
             try
             {
                 List<DataDict> sendInterface = WorkFlowSupport.getDataDict("短信发送接口配置");
@@ -605,7 +605,7 @@ namespace CityServer.ZenreNo
             }
             catch (Exception ex)
             {
-                Logger.Append(DateTime.Now, "BackFillInfo", "短信回填", 0, "接口抛出异常", "错误信息：" + ex.Message, Robot.DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, "BackFillInfo", "短信回填", 0, "接口抛出异常", "错误信息：" + ex.Message, DBTool.GetClientIP());
             }
             return st;
         }

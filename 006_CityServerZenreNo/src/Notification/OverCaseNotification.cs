@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using TelnoDex;
 
@@ -25,7 +26,7 @@ namespace CityServer.ZenreNo.Notification
             //获取参数
             if (tag.Contains("="))//新的方式（参数键值对方式拼装）
             {
-                Dictionary<string, string> tagArr = Robot.DBTool.ResolveTagParams(tag);
+                Dictionary<string, string> tagArr = DBTool.ResolveTagParams(tag);
                 if (tagArr != null)
                 {
                     if (tagArr.ContainsKey("sysType")) tagArr.TryGetValue("sysType", out sysType);
@@ -67,7 +68,7 @@ namespace CityServer.ZenreNo.Notification
                 if (DBTool.ToInt(dr["时限记录"]) > 0)//存在时限记录
                 {
                     //查看是否超期
-                    string[] isReaded = EventMethod.OverTimeQuery(caseNo, nodeName1);
+                    List<string> isReaded = EventMethod.OverTimeQuery(caseNo, nodeName1);
                     if (isReaded[0] == "1")//已超期
                         overCount++;
                 }
@@ -95,7 +96,7 @@ namespace CityServer.ZenreNo.Notification
             //获取参数
             if (tag.Contains("="))//新的方式（参数键值对方式拼装）
             {
-                Dictionary<string, string> tagArr = Robot.DBTool.ResolveTagParams(tag);
+                Dictionary<string, string> tagArr = DBTool.ResolveTagParams(tag);
                 if (tagArr != null)
                 {
                     if (tagArr.ContainsKey("sysType")) tagArr.TryGetValue("sysType", out sysType);
