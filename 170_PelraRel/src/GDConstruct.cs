@@ -1,18 +1,18 @@
 using MelveTec.EgovInterface;
 using MelveTec.WorkFlowModel.Entity;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using CitySupport.Module;
 
 namespace PelraRel
 {
     public class GDConstruct
     {
-        public static Robot.Results<GDConstructEvent> FetchGDConstructList(string flowName, string keyWrod, string fbTable)
+        public static Results<GDConstructEvent> FetchGDConstructList(string flowName, string keyWrod, string fbTable)
         {
-            Robot.Results<GDConstructEvent> result = new Results<GDConstructEvent>();
+            Results<GDConstructEvent> result = new Results<GDConstructEvent>();
             try
             {
                 string strErr = "";

@@ -1,4 +1,3 @@
-using CommClass;
 using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.WorkFlowModel;
@@ -6,6 +5,7 @@ using PelraRel.Code.DAL;
 using PelraRel.Code.Model;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -456,7 +457,7 @@ namespace PelraRel
                 return path;
             }
 
-            string strEXCEL = ExportOper.Export2Excel(dt, "户表报装设计图信息表", ref statusCode, ref errMsg, null);
+            string strEXCEL = ExportOper.Export2Excel(dt, "户表报装设计图信息表", out statusCode, out errMsg, null);
             path.Add(strEXCEL);
             return path;
         }
@@ -804,7 +805,7 @@ namespace PelraRel
                 return path;
             }
 
-            string strEXCEL = ExportOper.Export2Excel(dt, "户表报装用户水表表", ref statusCode, ref errMsg, null);
+            string strEXCEL = ExportOper.Export2Excel(dt, "户表报装用户水表表", out statusCode, out errMsg, null);
             path.Add(strEXCEL);
             return path;
         }
@@ -868,7 +869,7 @@ namespace PelraRel
 
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    string acceptCode = Robot.DBTool.ToString(dr["受理编号"]);
+                    string acceptCode = DBTool.ToString(dr["受理编号"]);
                     if (caseNos.Contains(acceptCode))
                     {
                         continue;
@@ -876,15 +877,15 @@ namespace PelraRel
                     caseNos.Add(acceptCode);
                     WatermeterPoj poj = new WatermeterPoj();
                     poj.acceptCode = acceptCode;
-                    poj.pojID = Robot.DBTool.ToString(dr["ID"]);
-                    poj.caseno = Robot.DBTool.ToString(dr["工单编号"]);
-                    poj.eventCode = Robot.DBTool.ToString(dr["事件编号"]);
-                    poj.pojAdd = Robot.DBTool.ToString(dr["工程地址"]);
-                    poj.pojName = Robot.DBTool.ToString(dr["工程名称"]);
-                    poj.xyStr = Robot.DBTool.ToString(dr["坐标位置"]);
-                    poj.doingTime = Robot.DBTool.ToString(dr["承办时间"]).Replace('-', ' ');
-                    poj.userCount = Robot.DBTool.ToString(dt2.Select(string.Format("工单编号='{0}'", poj.caseno)).Length);
-                    poj.hasLinkCount = Robot.DBTool.ToString(dt2.Select(string.Format("工单编号='{0}' and 装表状态='已安装'", poj.caseno)).Length);
+                    poj.pojID = DBTool.ToString(dr["ID"]);
+                    poj.caseno = DBTool.ToString(dr["工单编号"]);
+                    poj.eventCode = DBTool.ToString(dr["事件编号"]);
+                    poj.pojAdd = DBTool.ToString(dr["工程地址"]);
+                    poj.pojName = DBTool.ToString(dr["工程名称"]);
+                    poj.xyStr = DBTool.ToString(dr["坐标位置"]);
+                    poj.doingTime = DBTool.ToString(dr["承办时间"]).Replace('-', ' ');
+                    poj.userCount = DBTool.ToString(dt2.Select(string.Format("工单编号='{0}'", poj.caseno)).Length);
+                    poj.hasLinkCount = DBTool.ToString(dt2.Select(string.Format("工单编号='{0}' and 装表状态='已安装'", poj.caseno)).Length);
                     retList.Add(poj);
                 }
 
@@ -959,16 +960,16 @@ namespace PelraRel
                 {
 
                     CheckWatermeterPoj poj = new CheckWatermeterPoj();
-                    poj.acceptCode = Robot.DBTool.ToString(dr["受理编号"]);
-                    poj.pojID = Robot.DBTool.ToString(dr["ID"]);
-                    poj.caseno = Robot.DBTool.ToString(dr["工单编号"]);
-                    poj.eventCode = Robot.DBTool.ToString(dr["事件编号"]);
-                    poj.pojAdd = Robot.DBTool.ToString(dr["工程地址"]);
-                    poj.pojName = Robot.DBTool.ToString(dr["工程名称"]);
-                    poj.xyStr = Robot.DBTool.ToString(dr["坐标位置"]);
-                    poj.doingTime = Robot.DBTool.ToString(dr["承办时间"]).Replace('-', ' ');
-                    poj.hasCheckUserCount = Robot.DBTool.ToString(dt2.Select(string.Format("工单编号='{0}' and 审核状态='已审核'", poj.caseno)).Length);
-                    poj.hasLinkUserCount = Robot.DBTool.ToString(dt2.Select(string.Format("工单编号='{0}'", poj.caseno)).Length);
+                    poj.acceptCode = DBTool.ToString(dr["受理编号"]);
+                    poj.pojID = DBTool.ToString(dr["ID"]);
+                    poj.caseno = DBTool.ToString(dr["工单编号"]);
+                    poj.eventCode = DBTool.ToString(dr["事件编号"]);
+                    poj.pojAdd = DBTool.ToString(dr["工程地址"]);
+                    poj.pojName = DBTool.ToString(dr["工程名称"]);
+                    poj.xyStr = DBTool.ToString(dr["坐标位置"]);
+                    poj.doingTime = DBTool.ToString(dr["承办时间"]).Replace('-', ' ');
+                    poj.hasCheckUserCount = DBTool.ToString(dt2.Select(string.Format("工单编号='{0}' and 审核状态='已审核'", poj.caseno)).Length);
+                    poj.hasLinkUserCount = DBTool.ToString(dt2.Select(string.Format("工单编号='{0}'", poj.caseno)).Length);
                     retList.Add(poj);
                 }
 

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 using PelraRel.WebReference;
 using CityServer.LogManager;

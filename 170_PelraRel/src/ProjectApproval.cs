@@ -1,11 +1,11 @@
 using CityWorkFlow.Module;
-using MelveTec.WorkFlowDotNet.ObjectModel.Model.BasicData;
 /*
 项目功能描述：工程审批
 时间：2018-05-02
 作用：工程审批业务
 */
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -295,7 +295,7 @@ namespace PelraRel
             string eventName = dt.Rows[0]["事件名称"].ToString();
             string tableName = dt.Rows[0]["事件主表"].ToString();
             // The configured 是否发起 flag is passed on to the case as IsCreate.
-            int IsCreate = Robot.DBTool.ToInt(dt.Rows[0]["是否发起"]);
+            int IsCreate = DBTool.ToInt(dt.Rows[0]["是否发起"]);
             EventInfoPostParam eventInfo = new EventInfoPostParam();
             eventInfo.BizCode = bizCode;
             eventInfo.TableName = tableName;
@@ -303,7 +303,7 @@ namespace PelraRel
 
             //创建户表工程任务
             FlowInfoPostParam infoParam = new FlowInfoPostParam();
-            infoParam.caseInfo.UserID = Robot.DBTool.ToInt(userId) ;
+            infoParam.caseInfo.UserID = DBTool.ToInt(userId) ;
 
             eventInfo.DataParam = infoParam;
 
@@ -440,7 +440,7 @@ namespace PelraRel
             string bizType = dt.Rows[0]["业务类型"].ToString();
             string eventName = dt.Rows[0]["事件名称"].ToString();
             string tableName = dt.Rows[0]["事件主表"].ToString();
-            int IsCreate = Robot.DBTool.ToInt(dt.Rows[0]["是否发起"]);
+            int IsCreate = DBTool.ToInt(dt.Rows[0]["是否发起"]);
             EventInfoPostParam eventInfo = new EventInfoPostParam();
             eventInfo.BizCode = bizCode;
             eventInfo.TableName = tableName;
@@ -448,7 +448,7 @@ namespace PelraRel
 
             //创建工程任务
             FlowInfoPostParam infoParam = new FlowInfoPostParam();
-            infoParam.caseInfo.UserID = Robot.DBTool.ToInt(userId) ;
+            infoParam.caseInfo.UserID = DBTool.ToInt(userId) ;
 
             eventInfo.DataParam = infoParam;
 
@@ -461,7 +461,7 @@ namespace PelraRel
             string station = lstStations[0];
 
             string nowtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(Robot.DBTool.ToInt(userId));
+            string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userId));
 
             //创建案例
             string applySql = "select * from 户表报装申请 where 工单编号 = '{0}'";
@@ -645,7 +645,7 @@ namespace PelraRel
             {
                 ProjectApprovalModel pt = new ProjectApprovalModel();
                 pt.ID = Convert.ToInt32(row["ID"]);
-                pt.更新时间 = Robot.DBTool.ToDateString(row["更新时间"]);
+                pt.更新时间 = DBTool.ToDateString(row["更新时间"]);
                 pt.工程编号 = row["工单编号"].ToString();
                 pt.工程名称 = row["工程名称"].ToString();
                 pt.事件编号 = row["事件编号"].ToString();
@@ -660,7 +660,7 @@ namespace PelraRel
                 pt.业务性质 = row["业务性质"].ToString();
                 pt.图片 = row["现场图片"].ToString();
                 pt.录音 = row["现场录音"].ToString();
-                pt.上报时间 = Robot.DBTool.ToDateString(row["上报时间"]);
+                pt.上报时间 = DBTool.ToDateString(row["上报时间"]);
                 lstProjectApprovalModels.Add(pt);
             }
 

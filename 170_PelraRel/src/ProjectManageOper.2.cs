@@ -2,29 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using MelveTec.EgovInterface;
-using Peldavia.MapGISCitySvr.Model;
 using System.Data;
 using System.Data.Common;
 using System.IO;
-using CityWorkFlow.WorkFlowServiceInterface;
-using Peldavia.MapGISCitySvr.AtlServer;
-using Peldavia.MapGISCitySvr.Model.AtlService;
 using CityServer.LogManager;
-using MapgisCity_Bridge.Helper;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using MelveTec.WorkFlowDotNet;
-using CityWorkFlow_DLL;
 using CityWorkFlow.Entity;
 using TelnoDex;
 using CityWorkFlow.Module;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Xml.Serialization;
-using MapgisCity_BidAndFinance_BH;
 
 namespace PelraRel
 {
@@ -97,7 +91,7 @@ namespace PelraRel
 
             sql = string.Format(@"select 工程名称 from [dbo].[户表报装申请] where 工单编号 = '{0}'",EscapeSqlValue(caseno));
             string name = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql,ref errMsg));
-            string file = ExportOper.Export2Excel(dtResult, name + "(" + caseno + ")", ref statusCode, ref errMsg);
+            string file = ExportOper.Export2Excel(dtResult, name + "(" + caseno + ")", out statusCode, out errMsg);
 
             outResult.Add(file);
             return outResult;
@@ -129,7 +123,7 @@ namespace PelraRel
                 return outResult;
             }
 
-            string file = ExportOper.Export2Excel(dtResult, "户表报装用户水表信息", ref statusCode, ref errMsg);
+            string file = ExportOper.Export2Excel(dtResult, "户表报装用户水表信息", out statusCode, out errMsg);
 
             outResult.Add(file);
             return outResult;

@@ -2,6 +2,7 @@ using CityWorkFlow;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,16 +13,8 @@ using TelnoDex;
 
 namespace PelraRel
 {
-    public class ProjectManageOper
+    public partial class ProjectManageOper
     {
-        /// <summary>
-        /// 返工下附表需要同步的信息
-        /// 只存储了生产明细表下的所有附表名以及不等价的字段
-        /// </summary>
-        private static Dictionary<string, List<string>> allNeedSyncDic = new Dictionary<string, List<string>>()
-            {
-            };
-
         /// <summary>
         /// 转义SQL字符串中的单引号
         /// </summary>

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 
 namespace PelraRel
 {
     public partial class ProjectManageOper
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public List<ReworkModel> GetExamineTableData(string caseNo, out string statusCode, out string errMsg)
         {
             statusCode = "0000";

@@ -1,13 +1,13 @@
 using CityServer.LogManager;
 using CityWorkFlow.Module;
 using PelraRel.WebReference;
-using MelveTec.WorkFlowDotNet.DAL;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Peldavia.MapGISCitySvr.Lawer;
 using TelnoDex;
+using CityServer.Lawer;
 
 namespace PelraRel
 {
@@ -63,6 +63,45 @@ namespace PelraRel
                 errMsg = "该工程用户水表信息为空";
                 return 0;
             }
+            return SyncUserMeters(waterCard, out statusCode, out errMsg);
+        }
+
+        /// <summary>
+        /// 同步用户表与户表报装用户水表表信息：工单中该档案编号（及用户名称）的用户水表
+        /// </summary>
+        public int UserMeterDataSync(string caseNo, string fileCode, string userName, out string statusCode, out string errMsg)
+        {
+            statusCode = "0000";
+            errMsg = "";
+            List<Robot.DbParam> paras = new List<Robot.DbParam> { Robot.DbParam.New("caseNo", caseNo ?? ""), Robot.DbParam.New("fileCode", fileCode ?? "") };
+            string sql = @"select * from [dbo].[户表报装用户水表表] t1
+                                      left join dbo.工单流程状态表 t2 on t1.工单编号=t2.工单编号 
+                                      left join dbo.户表报装申请 t4  on t2.事件编号=t4.事件编号 
+                                       where t1.工单编号 = @caseNo and t1.档案编号 = @fileCode";
+            if (!string.IsNullOrWhiteSpace(userName))
+            {
+                sql += " and t1.用户名称 = @userName";
+                paras.Add(Robot.DbParam.New("userName", userName));
+            }
+            DataTable waterCard = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, paras);
+            if (waterCard == null || waterCard.Rows.Count < 1)
+            {
+                statusCode = "4001";
+                errMsg = "该工程用户水表信息为空";
+                return 0;
+            }
+            return SyncUserMeters(waterCard, out statusCode, out errMsg);
+        }
+
+        /// <summary>
+        /// 用户水表写入营业数据库（用户档案、水表档案、户位）
+        /// </summary>
+        private int SyncUserMeters(DataTable waterCard, out string statusCode, out string errMsg)
+        {
+            statusCode = "0000";
+            errMsg = "";
+            int res = 0;
+            string sql;
 
             //测试数据库连接，连接不上不允许操作
             string ip2 = WorkFlowSupport.getDataDictValue("营业数据库IP");
@@ -108,14 +147,14 @@ namespace PelraRel
                         kj = dr["安装水表口径"].ToString().Split('N')[1];
                     }
 
-                    if (Robot.DBTool.ToString(dr["档案编号"]) != "")
+                    if (DBTool.ToString(dr["档案编号"]) != "")
                     {
                         int yhbh = 0;
                         #region 用户档案
                         comm.Parameters.Clear();
                         comm.CommandText = "select * from [dbo].[YHDA] where bh=@bh ";
                         AddParameter(comm, "@bh", dr["档案编号"].ToString().Trim());
-                        yhbh = Robot.DBTool.ToInt(comm.ExecuteScalar());
+                        yhbh = DBTool.ToInt(comm.ExecuteScalar());
                         if (yhbh > 0 && Convert.ToInt32(dr["档案编号"]) > 110000)
                         {
                             sql = @"update [dbo].[YHDA] set lxr='',yysh='1',zhbh='',sffs=2,gsmph='',ycwq=0,sshy=1,swdjh='',fDZBM=@fDZBM,fYHXZ='',fLH_YJSF=0,fLH_YJCLF=0,                                                    fTF_ZNJ=1,fUpWSFBZ=0,fNew_CardBH=@fNewCardBH,fNew_FLAG='0',hth='',Mpn1=@Mpn1,TZDSF=2  where bh=@bh";
@@ -133,7 +172,7 @@ namespace PelraRel
                         comm.Parameters.Clear();
                         comm.CommandText = "select sbid from [dbo].[SBDA] where bbh=@bbh ";
                         AddParameter(comm, "@bbh", dr["档案编号"].ToString().Trim());
-                        int sbbh = Robot.DBTool.ToInt(comm.ExecuteScalar());
+                        int sbbh = DBTool.ToInt(comm.ExecuteScalar());
                         if (sbbh > 0 && Convert.ToInt32(dr["档案编号"]) > 110000)
                         {
                             string address = "";
@@ -170,7 +209,7 @@ namespace PelraRel
                         comm.Parameters.Clear();
                         comm.CommandText = "select * from [bhhwc].[dbo].[hwda] where Yhbh=@yhbh ";
                         AddParameter(comm, "@yhbh", dr["档案编号"].ToString().Trim());
-                        hwid = Robot.DBTool.ToInt(comm.ExecuteScalar());
+                        hwid = DBTool.ToInt(comm.ExecuteScalar());
                         if (hwid < 1 && Convert.ToInt32(dr["档案编号"]) > 110000)
                         {
                             sql = @"insert into [bhhwc].[dbo].[hwda] (yhid,hwid,yhbh,bz,khrq,fn_djljfbz,yysh) 
@@ -290,7 +329,7 @@ namespace PelraRel
                 }
 
                 //写入日志
-                Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步信息", string.Join(",", thotlineDblst), Robot.DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步信息", string.Join(",", thotlineDblst), DBTool.GetClientIP());
 
 
                 mDNO_XFS = mDNO_XFS.Trim(',');
@@ -404,7 +443,7 @@ namespace PelraRel
                         sMstring = sMstring + mString + ",";
                         myEventInfo.DataParam.flowNodeMeta.Values.Add(new TableValue("事件内容", mString));
 
-                        mString = Robot.DBTool.ToDateString((tSAif.SityFYSJ));  //添加上报时间
+                        mString = DBTool.ToDateString((tSAif.SityFYSJ));  //添加上报时间
                         sMstring = sMstring + mString + ",";
                         myEventInfo.DataParam.flowNodeMeta.Values.Add(new TableValue("上报时间", mString));
 
@@ -505,7 +544,7 @@ namespace PelraRel
                             , Event_ID, tropcastGISID, updatetime, myEventInfo.TableName);
                         Robot.DatabaseHelper.Instance.ExecuteNonQuery(strsql);
                         //写入日志
-                        Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步成功", "同步信息：" + sMstring, Robot.DBTool.GetClientIP());
+                        Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步成功", "同步信息：" + sMstring, DBTool.GetClientIP());
                         eventCount++;
                     }
                 }
@@ -514,7 +553,7 @@ namespace PelraRel
             {
                 errMsg = ex.Message;
                 //写入日志
-                Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步失败", "失败原因：" + errMsg, Robot.DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, "热线事件同步", "GetHotlineEventInfo", 1, "同步失败", "失败原因：" + errMsg, DBTool.GetClientIP());
             }
             return eventCount;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using System.Data;
 using MelveTec.WorkFlowDotNet;

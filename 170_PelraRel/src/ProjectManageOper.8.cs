@@ -1,9 +1,8 @@
-using CityCommon;
-using CitySupport.Module;
 using CityWorkFlow.Module;
 using MelveTec.EgovInterface;
 using MelveTec.WorkFlowModel.Entity;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

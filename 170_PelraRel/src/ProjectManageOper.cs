@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
-using MapGIS.WebBase.CaseManage.LogLib.EnumData;
-using MapgisCity_WorkFlowApp_BH;
+using CityServer.Lawer;
 using System.Dynamic;
 using MelveTec.WorkFlowDotNet;
-using MapGIS.WebBase.CaseManage.CaseManageLib;
 using MelveTec.EgovInterface;
-using Peldavia.MapGISCitySvr.Lawer.DBAccess.ExecuteSQL;
-using Peldavia.MapGISCitySvr.Lawer.CallWebService.MapGISCitySvr;
 using MelveTec;
-using Peldavia.MapGISCitySvr.Lawer.BLL.BllImp;
-using Peldavia.MapGISCitySvr.Lawer.BLL.BllInf;
-using Peldavia.MapGISCitySvr.Lawer.CallWebService.MapGISCitySvr.PartAddr;
 
 namespace PelraRel
 {
@@ -22,7 +15,7 @@ namespace PelraRel
     /// Each query method reports its outcome through statusCode and errMsg: "0000" means success,
     /// and "1004", "0001" or "1001" mark the failure or duplicate cases described at each method.
     /// </summary>
-    public class ProjectManageOper
+    public partial class ProjectManageOper
     {
         /// <summary>
         /// 转义SQL字符串中的单引号

@@ -5,6 +5,7 @@ using System.Linq;
 using CityWorkFlow;
 using MelveTec.WorkFlowModel;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using TelnoDex;
 using CitySupport;

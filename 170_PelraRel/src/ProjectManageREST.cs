@@ -9,11 +9,11 @@ namespace PelraRel
     using System.ServiceModel.Activation;
     using System.ServiceModel.Web;
     using PelraRel.Code;
-    using PelraRel.Code.BLL;
     using PelraRel.Code.DAL;
     using PelraRel.Code.Model;
     using MelveTec.WorkFlowDotNet.Utility;
     using Robot;
+    using CityServer.Lawer;
     using TelnoDex;
 
     /// <summary>
@@ -1043,7 +1043,7 @@ namespace PelraRel
 
                 // A missing row yields a null scalar, and that is converted to a string here
                 // rather than throwing.
-                return Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(query));
+                return DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(query));
             }
         }
 

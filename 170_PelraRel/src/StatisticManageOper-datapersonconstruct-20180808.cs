@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel
 {

@@ -4,6 +4,7 @@ namespace PelraRel
     using System.Collections.Generic;
     using System.Data;
     using Robot;
+    using CityServer.Lawer;
 
     using TelnoDex;
 
@@ -25,7 +26,7 @@ namespace PelraRel
             statusCode = "0000";
             errMsg = "";
             List<InstallMaterNumberModel> list = new List<InstallMaterNumberModel>();
-            int querystart = Robot.DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
+            int querystart = DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
             if (querystart == 0)
             {
                 statusCode = "4001";
@@ -37,18 +38,18 @@ namespace PelraRel
             {
                 if (string.IsNullOrWhiteSpace(month))//月份为空，按年统计
                 {
-                    dateFrom = querystart > 15 ? Robot.DBTool.ToDateString(Convert.ToDateTime(year + "-12-" + querystart).AddYears(-1)) : year + "-01-" + querystart;
-                    dateTo = Robot.DBTool.ToDateString(Convert.ToDateTime(dateFrom).AddYears(1));
+                    dateFrom = querystart > 15 ? DBTool.ToDateString(Convert.ToDateTime(year + "-12-" + querystart).AddYears(-1)) : year + "-01-" + querystart;
+                    dateTo = DBTool.ToDateString(Convert.ToDateTime(dateFrom).AddYears(1));
                 }
                 else
                 {
-                    dateFrom = querystart > 15 ? Robot.DBTool.ToDateString(Convert.ToDateTime(year + "-" + month + "-" + querystart).AddMonths(-1)) : Robot.DBTool.ToDateString(year + "-" + month + "-" + querystart);
-                    dateTo = Robot.DBTool.ToDateString(Convert.ToDateTime(dateFrom).AddMonths(1));
+                    dateFrom = querystart > 15 ? DBTool.ToDateString(Convert.ToDateTime(year + "-" + month + "-" + querystart).AddMonths(-1)) : DBTool.ToDateString(year + "-" + month + "-" + querystart);
+                    dateTo = DBTool.ToDateString(Convert.ToDateTime(dateFrom).AddMonths(1));
                 }
             }
             else
             {
-                dateTo = Robot.DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
             }
             sql += string.Format(@"select 安装水表口径,
                             COUNT(CASE When t3.施工队='地角队' then 1 end) 地角队,
@@ -64,7 +65,7 @@ namespace PelraRel
                             left join dbo.工单流程状态表 t2 on  t2.事件编号=t3.事件编号 
                             left join [dbo].[户表报装用户水表表] t1  on t1.工单编号=t2.工单编号
                             where 装表提交时间 between '{0}' and '{1}' and t3.事件状态 <> '注销' group by 安装水表口径 
-                            order by convert(int,substring(安装水表口径,3,len(安装水表口径))) ", Robot.DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), Robot.DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
+                            order by convert(int,substring(安装水表口径,3,len(安装水表口径))) ", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (dt == null || dt.Rows.Count < 1 || !string.IsNullOrEmpty(errMsg))
             {
@@ -77,16 +78,16 @@ namespace PelraRel
                 foreach (DataRow item in dt.Rows)
                 {
                     InstallMaterNumberModel info = new InstallMaterNumberModel();
-                    info.一队 = Robot.DBTool.ToInt(item["一队"]);
-                    info.地角队 = Robot.DBTool.ToInt(item["地角队"]);
-                    info.散户队 = Robot.DBTool.ToInt(item["散户队"]);
+                    info.一队 = DBTool.ToInt(item["一队"]);
+                    info.地角队 = DBTool.ToInt(item["地角队"]);
+                    info.散户队 = DBTool.ToInt(item["散户队"]);
                     info.水表口径 = item["安装水表口径"].ToString();
-                    info.二队 = Robot.DBTool.ToInt(item["二队"]);
-                    info.三队 = Robot.DBTool.ToInt(item["三队"]);
-                    info.管网所南所 = Robot.DBTool.ToInt(item["管网所_南所"]);
-                    info.管网所东所 = Robot.DBTool.ToInt(item["管网所_东所"]);
-                    info.管网所西所 = Robot.DBTool.ToInt(item["管网所_西所"]);
-                    info.合计 = Robot.DBTool.ToInt(item["合计"]);
+                    info.二队 = DBTool.ToInt(item["二队"]);
+                    info.三队 = DBTool.ToInt(item["三队"]);
+                    info.管网所南所 = DBTool.ToInt(item["管网所_南所"]);
+                    info.管网所东所 = DBTool.ToInt(item["管网所_东所"]);
+                    info.管网所西所 = DBTool.ToInt(item["管网所_西所"]);
+                    info.合计 = DBTool.ToInt(item["合计"]);
                     info.其他 = info.合计 - info.管网所东所 - info.管网所南所 - info.二队 - info.散户队 - info.地角队 - info.一队 - info.三队 - info.管网所西所;
                     list.Add(info);
                 }
@@ -131,7 +132,7 @@ namespace PelraRel
             statusCode = "0000";
             errMsg = "";
             List<ConstractReportModel> list = new List<ConstractReportModel>();
-            int querystart = Robot.DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
+            int querystart = DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
             if (querystart == 0)
             {
                 statusCode = "4001";
@@ -151,7 +152,7 @@ namespace PelraRel
                                                         (select COUNT(t.工单编号) 监管上报记录 from ( select 工单编号 from dbo.管道工程施工监管表 where 上报时间 between '{0}' and '{1}') t ) as a,
                                                         (select COUNT(t.工单编号) 监管上报工单 from ( select distinct 工单编号 from dbo.管道工程施工监管表 where 上报时间 between '{0}' and '{1}') t ) as b,
                                                         (select COUNT(t.工单编号) 施工上报记录 from ( select 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as c,
-                                                        (select COUNT(t.工单编号) 施工上报工单 from ( select distinct 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as d ", Robot.DBTool.ToDateString(from, "yyyy-MM-dd"), Robot.DBTool.ToDateString(to, "yyyy-MM-dd"));
+                                                        (select COUNT(t.工单编号) 施工上报工单 from ( select distinct 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as d ", DBTool.ToDateString(from, "yyyy-MM-dd"), DBTool.ToDateString(to, "yyyy-MM-dd"));
                     }
                     else
                     {
@@ -161,7 +162,7 @@ namespace PelraRel
                                                         (select COUNT(t.工单编号) 监管上报工单 from ( select distinct 工单编号 from dbo.管道工程施工监管表 where 上报时间 between '{0}' and '{1}') t ) as b,
                                                         (select COUNT(t.工单编号) 施工上报记录 from ( select 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as c,
                                                         (select COUNT(t.工单编号) 施工上报工单 from ( select distinct 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as d  ",
-                                                         Robot.DBTool.ToDateString(from, "yyyy-MM-dd"), Robot.DBTool.ToDateString(to, "yyyy-MM-dd"));
+                                                         DBTool.ToDateString(from, "yyyy-MM-dd"), DBTool.ToDateString(to, "yyyy-MM-dd"));
                     }
                 }
             }
@@ -171,7 +172,7 @@ namespace PelraRel
                                                         (select COUNT(t.工单编号) 监管上报记录 from ( select 工单编号 from dbo.管道工程施工监管表 where 上报时间 between '{0}' and '{1}') t ) as a,
                                                         (select COUNT(t.工单编号) 监管上报工单 from ( select distinct 工单编号 from dbo.管道工程施工监管表 where 上报时间 between '{0}' and '{1}') t ) as b,
                                                         (select COUNT(t.工单编号) 施工上报记录 from ( select 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as c,
-                                                        (select COUNT(t.工单编号) 施工上报工单 from ( select distinct 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as d ", Robot.DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), Robot.DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
+                                                        (select COUNT(t.工单编号) 施工上报工单 from ( select distinct 工单编号 from dbo.管道工程施工过程表 where 上报时间 between '{0}' and '{1}') t ) as d ", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
             }
             else
             {
@@ -198,11 +199,11 @@ namespace PelraRel
                         info.时间 = index++ + "月";
                     }
                     else
-                        info.时间 = Robot.DBTool.ToDateString(dateFrom, "yyyy-MM-dd") + "--" + Robot.DBTool.ToDateString(dateTo, "yyyy-MM-dd");
-                    info.施工上报工单 = Robot.DBTool.ToInt(item["施工上报工单"]);
-                    info.施工上报记录 = Robot.DBTool.ToInt(item["施工上报记录"]);
-                    info.监管上报工单 = Robot.DBTool.ToInt(item["监管上报工单"]);
-                    info.监管上报记录 = Robot.DBTool.ToInt(item["监管上报记录"]);
+                        info.时间 = DBTool.ToDateString(dateFrom, "yyyy-MM-dd") + "--" + DBTool.ToDateString(dateTo, "yyyy-MM-dd");
+                    info.施工上报工单 = DBTool.ToInt(item["施工上报工单"]);
+                    info.施工上报记录 = DBTool.ToInt(item["施工上报记录"]);
+                    info.监管上报工单 = DBTool.ToInt(item["监管上报工单"]);
+                    info.监管上报记录 = DBTool.ToInt(item["监管上报记录"]);
                     list.Add(info);
                 }
                 if (!string.IsNullOrWhiteSpace(year) && string.IsNullOrWhiteSpace(dateFrom) && string.IsNullOrWhiteSpace(dateTo) && dt.Rows.Count > 0)
@@ -249,7 +250,7 @@ namespace PelraRel
             errMsg = "";
             List<ProjectItem> caseItems = new List<ProjectItem>();
 
-            int querystart = Robot.DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
+            int querystart = DBTool.ToInt(CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("查询统计起始日"));
             //配置值为空，取默认22日
             if (querystart == 0) querystart = 22;
             DateTime from;

@@ -1,5 +1,6 @@
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,6 +4,7 @@ using System.Linq;
 using CityWorkFlow.Module;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel
 {

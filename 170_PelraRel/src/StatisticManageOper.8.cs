@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel
 {

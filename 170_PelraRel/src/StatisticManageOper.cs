@@ -1,23 +1,18 @@
 using CityServer.LogManager;
 using CityWorkFlow.Module;
-using MapgisCitySvrConst;
 using MelveTec.WorkFlowDotNet;
-using MelveTec.WorkFlowDotNet.DBQuery;
 using MelveTec.WorkFlowDotNet.Flow;
 using MelveTec.WorkFlowModel;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
-using Peldavia.Object;
 using TelnoDex;
-using TelnoDex.Oper;
-using PeldaviaGisDatabaseBaseOpr;
-using PeldaviaGisServiceBaseOpr;
 
 namespace PelraRel
 {

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using CityServer.Lawer;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WorkFlowModel.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
@@ -49,9 +50,9 @@ namespace PelraRel
             }
             //验证编辑“迁移”的工单，只能下一步进入结案归档
             sqlStr = string.Format("select 业务性质 from {0} where 事件编号 = '{1}'", caseInfo.EventMainTable, EscapeSql(caseInfo.EventCode));
-            string YWXZ = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlStr));
+            string YWXZ = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlStr));
             string sqlStr2 = string.Format("select 申报业务类型 from {0} where 事件编号 = '{1}'", caseInfo.EventMainTable, EscapeSql(caseInfo.EventCode));
-            string SBYWLX = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlStr2));
+            string SBYWLX = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlStr2));
             if (String.IsNullOrEmpty(station))//路线规则制定错误
             {
                 if (caseInfo.FlowName == "户表报装流程" && caseInfo.NodeName == "办理前期手续")
@@ -490,7 +491,7 @@ namespace PelraRel
             {
                 string sql = @"select count(*) from 户表报装申请
                                   where 事件编号='" + EscapeSql(EventCode) + "' and 申请来源='微信公众号'";
-                return (Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) > 0);
+                return (DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) > 0);
             }
             catch
             {
@@ -542,12 +543,12 @@ namespace PelraRel
             catch (Exception ex)
             {
                 CityServer.LogManager.Logger.Append(System.DateTime.Now, "微信公众号状态回填",
-                        "SyncState2WX", (double)1, "回填失败", "工单编号：" + caseNo + ":" + ex.Message + ";" + url, Robot.DBTool.GetClientIP());
+                        "SyncState2WX", (double)1, "回填失败", "工单编号：" + caseNo + ":" + ex.Message + ";" + url, DBTool.GetClientIP());
                 return false;
             }
 
             CityServer.LogManager.Logger.Append(System.DateTime.Now, "微信公众号状态回填",
-                            "SyncState2WX", (double)1, "回填成功", "工单编号：" + caseNo, Robot.DBTool.GetClientIP());
+                            "SyncState2WX", (double)1, "回填成功", "工单编号：" + caseNo, DBTool.GetClientIP());
             return true;
 
         }
@@ -563,7 +564,7 @@ namespace PelraRel
             try
             {
                 CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-                "GGHBEventReport", (double)1, "开始", "从数据库中获取信息", Robot.DBTool.GetClientIP());
+                "GGHBEventReport", (double)1, "开始", "从数据库中获取信息", DBTool.GetClientIP());
                 CityWorkFlow.Entity.DataDict tempNodeItem = CityWorkFlow.Module.WorkFlowSupport.getNodeFromDataDic("工改中间库", "工改系统对接");
                 string mySqlConn = tempNodeItem != null ? tempNodeItem.NODEVALUE : "";
                 if (string.IsNullOrWhiteSpace(mySqlConn))
@@ -578,7 +579,7 @@ namespace PelraRel
                 catch (Exception ex)
                 {
                     CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-               "GGHBEventReport", (double)1, "打开数据库失败", "", Robot.DBTool.GetClientIP());
+               "GGHBEventReport", (double)1, "打开数据库失败", "", DBTool.GetClientIP());
                     return "连接mysql数据库失败:" + ex.Message;
                 }
                 //获取从工改系统给过来的数据
@@ -593,7 +594,7 @@ namespace PelraRel
                 CityWorkFlow.Entity.DataDict accessNodeItem = CityWorkFlow.Module.WorkFlowSupport.getNodeFromDataDic("接入服务", "工改系统对接");
                 if (null != accessNodeItem) accessType = accessNodeItem.NODEVALUE;
                 string sqlNameToId = "select 用户ID from Flow_Users where 名称 = '" + EscapeSql(receiveUser) + "'";
-                reveiverUserId = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlNameToId));
+                reveiverUserId = DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sqlNameToId));
                 if (reveiverUserId <= 0)
                 {
                     return "请在系统中配置工改系统上报流程的用户账号";
@@ -611,21 +612,21 @@ namespace PelraRel
                     }
                 }
                 CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-                "GGHBEventReport", (double)1, "获取数据成功", "一共有" + dataTable.Rows.Count + "条数据。", Robot.DBTool.GetClientIP());
+                "GGHBEventReport", (double)1, "获取数据成功", "一共有" + dataTable.Rows.Count + "条数据。", DBTool.GetClientIP());
                 foreach (System.Data.DataRow row in dataTable.Rows)
                 {
 
                     //获取其中有用的字段
                     string time = "";
                     time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                    string rowguid = Robot.DBTool.ToString(row["rowguid"]);
-                    string projectname = Robot.DBTool.ToString(row["projectname"]);
-                    string constructionsite = Robot.DBTool.ToString(row["constructionsite"]);
-                    string applyername = Robot.DBTool.ToString(row["applyername"]);
-                    string contactperson = Robot.DBTool.ToString(row["contactperson"]);
-                    string phone = Robot.DBTool.ToString(row["phone"]);
-                    string flowsn = Robot.DBTool.ToString(row["flowsn"]);
-                    string type = Robot.DBTool.ToString(row["type"]);
+                    string rowguid = DBTool.ToString(row["rowguid"]);
+                    string projectname = DBTool.ToString(row["projectname"]);
+                    string constructionsite = DBTool.ToString(row["constructionsite"]);
+                    string applyername = DBTool.ToString(row["applyername"]);
+                    string contactperson = DBTool.ToString(row["contactperson"]);
+                    string phone = DBTool.ToString(row["phone"]);
+                    string flowsn = DBTool.ToString(row["flowsn"]);
+                    string type = DBTool.ToString(row["type"]);
                     string bizType = type == "1" ? consultType : accessType;
                     //1同步数据信息
                     string sqlselectMaterialInfo = "select * from material_info where baseguid = @baseguid";
@@ -659,13 +660,13 @@ namespace PelraRel
                         //保存文件到指定位置
                         foreach (System.Data.DataRow row3 in table2.Rows)
                         {
-                            string fileUrl = Robot.DBTool.ToString(row3["fileurl"]);
+                            string fileUrl = DBTool.ToString(row3["fileurl"]);
                             if (string.IsNullOrWhiteSpace(fileUrl))
                             {
                                 continue;
                             }
                             //下载附件
-                            string fileName = ToAttachmentFileName(Robot.DBTool.ToString(row3["filename"]));
+                            string fileName = ToAttachmentFileName(DBTool.ToString(row3["filename"]));
                             //保存的文件地址名
                             string applyFileUrl = "/户表报装申请/附件/" + System.Guid.NewGuid() + "/" + fileName;
                             try
@@ -676,7 +677,7 @@ namespace PelraRel
                             catch (Exception ex)
                             {
                                 CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-                                "GGHBEventReport", (double)1, "上传附件", "办件编号：" + flowsn + "失败！" + ex.Message, Robot.DBTool.GetClientIP());
+                                "GGHBEventReport", (double)1, "上传附件", "办件编号：" + flowsn + "失败！" + ex.Message, DBTool.GetClientIP());
                             }
 
                             fileNameList.Add(applyFileUrl);
@@ -718,8 +719,8 @@ namespace PelraRel
 
                     param.DataParam.flowNodeMeta.Values = values;
                     CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-               "GGHBEventReport", (double)1, "上报事件", "办件编号：" + flowsn + "参数为:" + JsonConvert.SerializeObject(param), Robot.DBTool.GetClientIP());
-                    Robot.Results<string> result = new ProjectManageREST().PostEventData(param);
+               "GGHBEventReport", (double)1, "上报事件", "办件编号：" + flowsn + "参数为:" + JsonConvert.SerializeObject(param), DBTool.GetClientIP());
+                    Results<string> result = new ProjectManageREST().PostEventData(param);
                     if (result.say.errMsg != "")
                     {
                         resultStr += "办件编号为：" + flowsn + "的数据上报户表报装事件失败;" + result.say.errMsg + ",";
@@ -727,7 +728,7 @@ namespace PelraRel
                     else
                     {
                         CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
-                "GGHBEventReport", (double)1, "上报事件成功", "办件编号：" + flowsn + "事件编号：" + result.getMe[1], Robot.DBTool.GetClientIP());
+                "GGHBEventReport", (double)1, "上报事件成功", "办件编号：" + flowsn + "事件编号：" + result.getMe[1], DBTool.GetClientIP());
                         //如果成功，则回写给工改系统
                         string sqlTmp = "update base_info set status = 1 where rowguid = @rowguid";
                         MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(sqlTmp, myConn);

@@ -7,6 +7,7 @@ using System.Web;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using PelraRel.Code.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

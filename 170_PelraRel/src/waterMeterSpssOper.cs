@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using PelraRel.Code.Model;
 

@@ -11,6 +11,7 @@ using System.Linq;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel.Code.DAL
 {

@@ -1,6 +1,7 @@
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
