@@ -6,7 +6,7 @@
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int);
+CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int, 热线工单编号 varchar(50));
 CREATE TABLE 事件拆改移上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
@@ -42,7 +42,7 @@ CREATE TABLE CIV_PATROL_ATT_PROJECT (
 
 -- The work orders of the events (each joined to its event through 工单流程状态表) and the maintenance and
 -- inspection tasks with their devices (the task's 计划ID is the device's ID), that the task report counts.
-CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 巡线计划描述 nvarchar(500), 施工详情 nvarchar(500));
 CREATE TABLE 碰接执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 管网及设备维修执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 拆改移执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
