@@ -486,12 +486,15 @@ CREATE TABLE [工单用户关注表] (
     [工单编号] NVARCHAR(200) NULL
 );
 
--- The time limits set on a case (by 工单时限规则配置表's rules).
+-- The time limits set on a case by 工单时限规则配置表's rules (302's case manager writes them as the case moves; 170's and 006's boxes read them).
 CREATE TABLE [工单时限记录表] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [工单编号] NVARCHAR(200) NULL,
-    [规则ID] NVARCHAR(200) NULL,
-    [预计完成时间] DATETIME NULL
+    [规则ID] INT NULL,
+    [工单编号] NVARCHAR(50) NULL,
+    [开始时间] DATETIME NULL,
+    [预计完成时间] DATETIME NULL,
+    [实际完成时间] DATETIME NULL,
+    [现状标志] INT NULL
 );
 
 -- The installation flow's time limits by business type (ywType), nature (ywXz) and node.

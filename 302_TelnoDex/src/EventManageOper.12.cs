@@ -343,7 +343,7 @@ namespace TelnoDex
                     //待做环节 数据库时限配置查询
                     try
                     {
-                        System.Reflection.Assembly assembly1 = System.Reflection.Assembly.Load("PelraRel");
+                        System.Reflection.Assembly assembly1 = typeof(EventManageOper).Assembly; // 170 (PelraRel) is built into this assembly
                         System.Type type = assembly1.GetType("PelraRel.Code.DAL.TimeSettingOper");
                         System.Reflection.MethodInfo methodInfo1 = type.GetMethod("GetOutTimeInfo");
                         object[] parameter1 = new object[] { projInstance.FlowName, projInstance.ActiveName, projInstance.CaseNo };
@@ -468,7 +468,7 @@ namespace TelnoDex
                     //待做环节 数据库时限配置查询
                     try
                     {
-                        System.Reflection.Assembly assembly1 = System.Reflection.Assembly.Load("PelraRel");
+                        System.Reflection.Assembly assembly1 = typeof(EventManageOper).Assembly; // 170 (PelraRel) is built into this assembly
                         System.Type type = assembly1.GetType("PelraRel.Code.DAL.TimeSettingOper");
                         System.Reflection.MethodInfo methodInfo1 = type.GetMethod("GetOutTimeInfo");
                         object[] parameter1 = new object[] { projInstance.FlowName, projInstance.ActiveName, projInstance.CaseNo };

@@ -757,7 +757,12 @@ namespace TelnoDex
             // Assembly.Load takes a display name, so a directory or extension left in dllName
             // would make the load fail. A null dllName makes Path.GetFileNameWithoutExtension
             // return null, and Assembly.Load then throws.
-            assem = Assembly.Load(Path.GetFileNameWithoutExtension(dllName));
+            string name = Path.GetFileNameWithoutExtension(dllName);
+            // The parts are built into this program's one assembly: a part's DLL that is not there is
+            // the namespace of its hooks in this assembly (CityServer.ZenreNo.dll, PelraRel.dll).
+            Assembly own = typeof(CaseManagerInjection).Assembly;
+            try { assem = Assembly.Load(name); }
+            catch (FileNotFoundException) { assem = own; }
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot be
             // loaded, even a type that does not derive from the base, so a single broken
             // dependency stops every hook.
@@ -767,7 +772,7 @@ namespace TelnoDex
                 // subclasses and for abstract ones, and CreateInstance on an abstract type throws.
                 // When several subclasses exist, the pick follows GetTypes order, which the
                 // runtime does not guarantee.
-                if (t.IsSubclassOf(typeof(CaseManagerInjection)))
+                if (t.IsSubclassOf(typeof(CaseManagerInjection)) && (assem != own || t.Namespace == name))
                 {
                     // The derived type needs a public parameterless constructor. An exception
                     // thrown inside that constructor reaches the caller wrapped in

@@ -342,7 +342,7 @@ static class TSql
 
     /// <summary>[dbo]. and db.dbo. prefixes go, and so does CityInterface. (the database's name as the
     /// owner of the GIS database's tables); INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
-    /// table hints (WITH (NOLOCK)) go; @parameters are matched without case.</summary>
+    /// table hints (WITH (NOLOCK)) and join hints (INNER HASH JOIN) go; @parameters are matched without case.</summary>
     static List<Tok> Names(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -364,6 +364,7 @@ static class TSql
                 i = close;
                 continue;
             }
+            if ((t.Is("hash") || t.Is("loop") || t.Is("merge") || t.Is("remote")) && Next(toks, i + 1) is int j && toks[j].Is("join")) continue;
             if (t.Type == T.Param && !t.Text.StartsWith("@@")) t = new Tok(T.Param, t.Text.ToLowerInvariant());
             r.Add(t);
         }

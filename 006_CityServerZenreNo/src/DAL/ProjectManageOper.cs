@@ -68,7 +68,7 @@ namespace CityServer.ZenreNo.DAL
                 }
                 if (!string.IsNullOrWhiteSpace(projectInfo))
                 {
-                    _sql = _sql + string.Format(" and (t1.工程名称 like '%{0}%' or t1.工程地址 like '%{0}%')", EscapeSql(projectInfo.Trim()));
+                    _sql = _sql + string.Format(" and (t1.项目名称 like '%{0}%' or t1.工程地址 like '%{0}%')", EscapeSql(projectInfo.Trim()));
                 }
                 if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
                 {
