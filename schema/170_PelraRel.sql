@@ -186,6 +186,11 @@ CREATE TABLE [户表报装验收表] (
 CREATE TABLE [户表报装竣工图信息表] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
     [工单编号] NVARCHAR(200) NULL,
+    [受理编号] NVARCHAR(200) NULL,
+    [工程名称] NVARCHAR(200) NULL,
+    [工程地址] NVARCHAR(200) NULL,
+    [上报人] NVARCHAR(200) NULL,
+    [上报日期] DATETIME NULL,
     [竣工图] NVARCHAR(200) NULL,
     [竣工图编号] NVARCHAR(200) NULL
 );
@@ -428,7 +433,11 @@ CREATE TABLE [管道工程支出管理信息表] (
     [工单编号] NVARCHAR(200) NULL,
     [支出类别] NVARCHAR(200) NULL,
     [拨款金额] FLOAT NULL,
-    [拨款单位] NVARCHAR(200) NULL
+    [收款单位] NVARCHAR(200) NULL,
+    [收款单位负责人] NVARCHAR(200) NULL,
+    [负责人电话] NVARCHAR(200) NULL,
+    [拨款备注] NVARCHAR(200) NULL,
+    [拨款申请表] NVARCHAR(200) NULL
 );
 
 -- A pipeline project's construction reports.

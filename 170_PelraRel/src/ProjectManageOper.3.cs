@@ -272,7 +272,7 @@ namespace PelraRel
                                   right join 管道招标结算 t2
                                   on t1.工单编号 = t2.工单编号
                                   union
-                                  select t1.*,t3.质保金,t3.质保金到期日期,t3.保质金到期确认 from  [管道招标立项事件] t1
+                                  select t1.*,t3.质保金,t3.质保金到期日期,t3.保质金到期确认 from  [管道自建立项事件] t1
                                   right join 管道自建结算 t3
                                   on t1.工单编号 = t3.工单编号) T where 1=1  and T.质保金到期日期<='{0}' and 保质金到期确认<> '{1}' ";
             strSql = string.Format(strSql, EscapeSql(time), EscapeSql(state));
