@@ -259,7 +259,8 @@ CREATE TABLE [返工事件] (
     [是否删除] INT NULL,
     [更新时间] DATETIME NULL,
     [更新状态] NVARCHAR(50) NULL,
-    [户表工程编号] NVARCHAR(200) NULL
+    [户表工程编号] NVARCHAR(200) NULL,
+    [发起返工原因] NVARCHAR(500) NULL
 );
 
 -- Partial installation audits (户表工单编号: the project's work order).
@@ -278,7 +279,8 @@ CREATE TABLE [部分装表审核事件表] (
     [是否删除] INT NULL,
     [更新时间] DATETIME NULL,
     [更新状态] NVARCHAR(50) NULL,
-    [户表工单编号] NVARCHAR(200) NULL
+    [户表工单编号] NVARCHAR(200) NULL,
+    [报装备注] NVARCHAR(500) NULL
 );
 
 -- Account confusion events.
@@ -323,7 +325,8 @@ CREATE TABLE [管道招标立项事件] (
     [工程性质] NVARCHAR(200) NULL,
     [立项日期] DATETIME NULL,
     [竣工图] NVARCHAR(200) NULL,
-    [竣工图编号] NVARCHAR(200) NULL
+    [竣工图编号] NVARCHAR(200) NULL,
+    [工程区域] NVARCHAR(200) NULL
 );
 
 -- The self-built pipeline projects (管道工程自建流程's events).
@@ -348,7 +351,8 @@ CREATE TABLE [管道自建立项事件] (
     [工程性质] NVARCHAR(200) NULL,
     [立项日期] DATETIME NULL,
     [竣工图] NVARCHAR(200) NULL,
-    [竣工图编号] NVARCHAR(200) NULL
+    [竣工图编号] NVARCHAR(200) NULL,
+    [工程区域] NVARCHAR(200) NULL
 );
 
 -- A tendered project's deposits.

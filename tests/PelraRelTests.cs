@@ -200,5 +200,82 @@ namespace CityInterface.Tests
             Assert.That(due.Select(e => Field(e, "工程编号") + "/" + Field(e, "质保金金额")), Is.EquivalentTo(new[] { tender + "/50", self + "/60" }));
             Assert.That(Items(Get("ProjectManage/GetQualityGuaranteeDepositNoPaging?time=2031-04-01&state=" + Q("确认"))).Where(e => Field(e, "工程名称") == "PR结算" + Run), Is.Empty);
         }
+
+        [Test]
+        public void CompletionDrawingsAreListedForTheirHandlerAndCopied()
+        {
+            EnsureUsers();
+            string caseNo = Install("PR竣工" + Run, "竣工图审核");
+            Execute("INSERT INTO 户表报装验收表 (工单编号, 验收时间, 验收状态, 竣工图编号, 竣工图) VALUES (@p0, @p1, N'合格', N'JG-7', N'竣工图/7.dwg')", caseNo, DateTime.Now);
+            Execute("INSERT INTO 户表报装工程信息表 (工单编号, 施工队, 竣工图负责人) VALUES (@p0, N'二队', N'测试甲')", caseNo);
+            Execute("INSERT INTO GIS更新工单表 (工单编号, 工程编号) VALUES (@p0, @p1)", NewCaseNo("GIS"), caseNo);
+            string list = "ProjectManage/GetCompletionFigureInfoWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&state=&activeName=&bizType=&projectInfo=" + caseNo + "&dateFrom=&dateTo=&userid=";
+            XElement item = Items(Get(list + UserA)).Single();
+            Assert.That(new[] { Field(item, "CaseNO"), Field(item, "ActiveName") }, Is.EqualTo(new[] { caseNo, "竣工图审核" }));
+            Assert.That(Items(Get(list + UserB)), Is.Empty, "the drawing is A's");
+
+            // The acceptance's drawing to the application and the GIS update order.
+            Assert.That(Items(Get("ProjectManage/CompletionFigureInfoSync?caseno=" + caseNo + "&flowName=" + Q("户表报装流程") + "&nodeName=" + Q("竣工图绘制"))).Single().Value, Is.EqualTo("success"));
+            Assert.That(Scalar("SELECT 竣工图编号 + '|' + 竣工图 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("JG-7|竣工图/7.dwg"));
+            Assert.That(Scalar("SELECT 竣工图编号 FROM GIS更新工单表 WHERE 工程编号 = @p0", caseNo), Is.EqualTo("JG-7"));
+            XElement none = Get("ProjectManage/CompletionFigureInfoSync?caseno=" + NewCaseNo("PR") + "&flowName=" + Q("户表报装流程") + "&nodeName=");
+            Assert.That(new[] { Status(none), Field(none, "errMsg") }, Is.EqualTo(new[] { "0001", "无相关信息" }));
+
+            // An edit of the drawing goes to each table named.
+            var meta = new JObject { ["Values"] = new JArray(
+                new JObject { ["FieldName"] = "工单编号", ["FieldValue"] = caseNo }, new JObject { ["FieldName"] = "竣工图编号", ["FieldValue"] = "JG-8" }, new JObject { ["FieldName"] = "竣工图", ["FieldValue"] = "竣工图/8.dwg" }) };
+            XElement edited = Post("ProjectManage/CompletionFigureEidtDate?tableName=" + Q("户表报装工程信息表,户表报装申请,GIS更新工单表") + "&id=", meta);
+            Assert.That(Items(edited).Single().Value, Is.EqualTo("3"));
+            Assert.That(Scalar("SELECT 竣工图编号 FROM 户表报装工程信息表 WHERE 工单编号 = @p0", caseNo) + "/" + Scalar("SELECT 竣工图 FROM GIS更新工单表 WHERE 工程编号 = @p0", caseNo), Is.EqualTo("JG-8/竣工图/8.dwg"));
+
+            // The pipeline projects' drawings, by the construction's drawing handler.
+            string pipe = Pipeline("管道自建立项事件", "自建工程", "PR竣工" + Run, "竣工图绘制");
+            Execute("INSERT INTO 管道自建施工 (工单编号, 竣工图负责人) VALUES (@p0, N'测试甲')", pipe);
+            string gd = "ProjectManage/GetCompletionFigureInfoOfGDWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&state=&activeName=&bizType=&projectInfo=" + pipe + "&dateFrom=&dateTo=&flowName=" + Q("管道工程自建流程") + "&userid=";
+            Assert.That(Items(Get(gd + UserA)).Select(e => Field(e, "CaseNO")), Is.EqualTo(new[] { pipe }));
+            Assert.That(Items(Get(gd + UserB)), Is.Empty);
+        }
+
+        [Test]
+        public void ACasesRecordsOfDepositsCancellationsReworkAndAudit()
+        {
+            EnsureFlow();
+            string caseNo = Install("PR记录" + Run, "施工");
+            int step = random.Next(600000000, 700000000);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办时间) VALUES (@p0, @p1, @p2, @p3, @p4)", step, caseNo, FlowId, StartActivity, DateTime.Now.AddDays(-1));
+            Execute("UPDATE FLOW_GROUPS SET 类型 = 1 WHERE 机构ID = @p0", UserA);
+            Execute("INSERT INTO FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀意见, 沉淀时间) VALUES (@p0, @p1, @p2, N'等图纸', @p3)", step + 1, step, UserA, DateTime.Now);
+            XElement deposit = Items(Get("ProjectManage/GetDepositTableData?caseNo=" + caseNo)).Single();
+            Assert.That(new[] { Field(deposit, "OperOpinion"), Field(deposit, "OperMan"), Field(deposit, "NodeName"), Field(deposit, "Depart") }, Is.EqualTo(new[] { "等图纸", "测试甲", "受理", "受理岗" }));
+
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向, 描述) VALUES (@p0, N'施工', N'测试乙', @p1, -3, N'重复申请'), (@p0, N'施工', N'测试乙', @p1, 1, N'移交')", caseNo, DateTime.Now);
+            Assert.That(Items(Get("ProjectManage/GetCancelTableData?caseNo=" + caseNo)).Select(e => Field(e, "OperOpinion")), Is.EqualTo(new[] { "重复申请" }));
+
+            string rework = NewCaseNo("RW"), audit = NewCaseNo("PA");
+            Execute("INSERT INTO 返工事件 (事件编号, 事件状态, 工单编号, 户表工程编号, 上报人名称, 发起返工原因) VALUES (@p0, N'处理中', @p0, @p1, N'测试甲', N'漏水')", rework, caseNo);
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称, 承办人) VALUES (@p0, @p1, N'施工整改', N'甲'), (@p2, @p1, N'施工整改', N'乙')", random.Next(700000000, 800000000), rework, random.Next(800000000, 900000000));
+            XElement reworked = Items(Get("ProjectManage/GetReworkTableData?caseNo=" + caseNo)).Single();
+            Assert.That(new[] { Field(reworked, "caseNo"), Field(reworked, "Reason"), Field(reworked, "currentNode") }, Is.EqualTo(new[] { rework, "漏水", "施工整改" }));
+            Execute("INSERT INTO 部分装表审核事件表 (事件编号, 事件状态, 工单编号, 户表工单编号, 上报人名称, 报装备注) VALUES (@p0, N'处理中', @p0, @p1, N'测试甲', N'先装三户')", audit, caseNo);
+            Assert.That(Items(Get("ProjectManage/GetExamineTableData?caseNo=" + caseNo)).Select(e => Field(e, "Reason")), Is.EqualTo(new[] { "先装三户" }));
+
+            // The meters whose file numbers an account confusion event names.
+            string file = "PF" + random.Next(100000, 999999);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称) VALUES (@p0, @p1, N'错乱户'), (@p0, @p2, N'正常户')", caseNo, file, file + "9");
+            Execute("INSERT INTO 立户信息错乱事件 (事件编号, 工单编号, 错乱用户档案编号) VALUES (@p0, @p0, @p1)", NewCaseNo("LH"), file);
+            Assert.That(Items(Get("ProjectManage/GetUserTableData?caseNo=" + caseNo)).Select(e => Field(e, "UserName")), Is.EqualTo(new[] { "错乱户" }));
+            Assert.That(Items(Get("ProjectManage/GetReworkTableData?caseNo=" + NewCaseNo("PR"))), Is.Empty);
+        }
+
+        [Test]
+        public void AMetersTeamIsItsProjects()
+        {
+            string caseNo = Install("PR施工队" + Run, "安装水表");
+            Execute("INSERT INTO 户表报装工程信息表 (工单编号, 施工队) VALUES (@p0, N'三队')", caseNo);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称) VALUES (@p0, N'甲户')", caseNo);
+            object id = Scalar("SELECT ID FROM 户表报装用户水表表 WHERE 工单编号 = @p0", caseNo);
+            Assert.That(Get("ProjectManage/GetSGD?ID=" + id).Value, Is.EqualTo("三队"));
+            Assert.That(Get("ProjectManage/GetSGD?ID=" + id + "a").Value, Is.Empty);
+        }
     }
 }

@@ -465,7 +465,8 @@ static class TSql
     }
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
-    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...).</summary>
+    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...); so does
+    /// a whole statement SELECT expr FROM ... FOR XML PATH('') (170's lists of work orders).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
@@ -487,7 +488,7 @@ static class TSql
                 if (toks[from].IsOp("(")) depth++;
                 else if (toks[from].IsOp(")")) depth--;
             }
-            if (open < 0 || !toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
+            if (!toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
             var r = toks.Take(select + 1).Append(new Tok(T.Space, " ")).Append(W("group_concat")).Append(new Tok(T.Op, "("))
                 .Concat(toks.Skip(select + 1).Take(from - select - 1)).Concat(Tokenize(", '') "))
                 .Concat(toks.Skip(from).Take(f - from)).Concat(toks.Skip(end + 1)).ToList();
