@@ -50,7 +50,11 @@ CREATE TABLE [户表报装申请] (
     [短信发送时间] DATETIME NULL,
     [用户评价] NVARCHAR(50) NULL,
     [用户评价时间] DATETIME NULL,
-    [评价内容] NVARCHAR(200) NULL
+    [评价内容] NVARCHAR(200) NULL,
+    [施工人员] NVARCHAR(50) NULL,
+    [施工负责人] NVARCHAR(50) NULL,
+    [现场图片] NVARCHAR(2000) NULL,
+    [现场录音] NVARCHAR(2000) NULL
 );
 
 -- The users and meters of an installation project (one row a meter).
@@ -260,7 +264,13 @@ CREATE TABLE [返工事件] (
     [更新时间] DATETIME NULL,
     [更新状态] NVARCHAR(50) NULL,
     [户表工程编号] NVARCHAR(200) NULL,
-    [发起返工原因] NVARCHAR(500) NULL
+    [发起返工原因] NVARCHAR(500) NULL,
+    [发起返工时间] DATETIME NULL,
+    [发起返工人姓名] NVARCHAR(200) NULL,
+    [原施工人姓名] NVARCHAR(200) NULL,
+    [工程地址] NVARCHAR(200) NULL,
+    [联系人姓名] NVARCHAR(200) NULL,
+    [联系人电话号码] NVARCHAR(200) NULL
 );
 
 -- Partial installation audits (户表工单编号: the project's work order).
@@ -280,7 +290,17 @@ CREATE TABLE [部分装表审核事件表] (
     [更新时间] DATETIME NULL,
     [更新状态] NVARCHAR(50) NULL,
     [户表工单编号] NVARCHAR(200) NULL,
-    [报装备注] NVARCHAR(500) NULL
+    [报装备注] NVARCHAR(500) NULL,
+    [工程名称] NVARCHAR(200) NULL,
+    [工程地址] NVARCHAR(200) NULL,
+    [工程区域] NVARCHAR(200) NULL,
+    [申报人电话号码] NVARCHAR(200) NULL,
+    [报装申请人姓名] NVARCHAR(200) NULL,
+    [申报业务类型] NVARCHAR(200) NULL,
+    [用户名称] NVARCHAR(200) NULL,
+    [施工人员] NVARCHAR(200) NULL,
+    [施工队] NVARCHAR(200) NULL,
+    [施工负责人] NVARCHAR(200) NULL
 );
 
 -- Account confusion events.

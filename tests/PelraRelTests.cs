@@ -277,5 +277,66 @@ namespace CityInterface.Tests
             Assert.That(Get("ProjectManage/GetSGD?ID=" + id).Value, Is.EqualTo("三队"));
             Assert.That(Get("ProjectManage/GetSGD?ID=" + id + "a").Value, Is.Empty);
         }
+
+        /// <summary>
+        /// A partial audit and a rework launched from an installation: each a case of its event (部分装表审核, 返工事件) on the
+        /// test flow, created through 302's case manager by user A (of the station 站点_PR) and handed to B, naming the meters it takes.
+        /// </summary>
+        [Test]
+        public void PartialAuditsAndReworksAreLaunchedForTheMetersGiven()
+        {
+            EnsureFlow();
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 95170");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (95170, N'站点_PR', 2, '2-95170')");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 95170)", UserA);
+            string caseNo = Install("PR部分审核" + Run, "安装水表");
+            Execute("UPDATE 户表报装申请 SET 联系人姓名 = N'联系人', 施工队 = N'一队', 施工人员 = N'张工' WHERE 工单编号 = @p0", caseNo);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称) VALUES (@p0, N'一户'), (@p0, N'二户'), (@p0, N'三户')", caseNo);
+            string[] ids = Enumerable.Range(0, 3).Select(i => Convert.ToString(Scalar("SELECT ID FROM 户表报装用户水表表 WHERE 工单编号 = @p0 ORDER BY ID LIMIT 1 OFFSET " + i, caseNo))).ToArray();
+            string launch = "caseNo=" + caseNo + "&undertakeMen=" + CheckActivity + "/" + UserB + "&userId=" + UserA + "&opinion=" + Q("先审两户") + "&ids=" + ids[0] + "," + ids[1];
+
+            XElement refused = Get("LaunchPartAudit?" + launch);
+            Assert.That(new[] { Status(refused), Field(refused, "errMsg") }, Is.EqualTo(new[] { "12001", "部分装表审核事件未配置" }));
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 业务编码, 事件主表, 是否发起) VALUES (N'部分装表审核', N'PR户表', 'PRBF', N'部分装表审核事件表', 1), (N'返工事件', N'PR户表', 'PRFG', N'返工事件', 1)");
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (N'部分装表审核', N'测试流程'), (N'返工事件', N'测试流程')");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'测试流程', N'受理', N'上报'), (N'测试流程', N'审核', N'审核')");
+            try
+            {
+                XElement launched = Get("LaunchPartAudit?" + launch);
+                Assert.That(Status(launched), Is.Not.EqualTo("12001"), launched.ToString());
+                string audit = Convert.ToString(Scalar("SELECT 工单编号 FROM 部分装表审核事件表 WHERE 户表工单编号 = @p0", caseNo));
+                Assert.That(audit, Is.Not.Empty);
+                Assert.That(Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", audit), Is.EqualTo(UserB), "at 审核");
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 部分审核工单编号 = @p0 AND 部分审核发起状态 = N'已发起'", audit), Is.EqualTo(2));
+                Assert.That(Items(Get("ProjectManage/GetExamineTableData?caseNo=" + caseNo)).Select(e => Field(e, "caseNo")), Is.EqualTo(new[] { audit }));
+
+                Assert.That(Status(Get("LaunchBackWork?" + launch.Replace("&ids=" + ids[0] + "," + ids[1], "&ids=" + ids[2]))), Is.Not.EqualTo("12001"));
+                string rework = Convert.ToString(Scalar("SELECT 工单编号 FROM 返工事件 WHERE 户表工程编号 = @p0", caseNo));
+                Assert.That(Scalar("SELECT 施工返工工单编号 + '/' + 施工返工状态 FROM 户表报装用户水表表 WHERE ID = @p0", ids[2]), Is.EqualTo(rework + "/施工整改中"));
+                Assert.That(Scalar("SELECT 原施工人姓名 + '/' + 发起返工原因 FROM 返工事件 WHERE 工单编号 = @p0", rework), Is.EqualTo("张工/先审两户"));
+                Assert.That(Scalar("SELECT 事件状态 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("返工中"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'部分装表审核', N'返工事件')");
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 IN (N'部分装表审核', N'返工事件')");
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            }
+        }
+
+        [Test]
+        public void ApplicationsWithoutAWorkOrderAreListedAndDeleted()
+        {
+            string reporter = "PR上报人" + Run;
+            Execute("INSERT INTO 户表报装申请 (事件编号, 受理编号, 工程名称, 上报人名称, 上报时间, 联系人电话号码) VALUES (@p0, @p1, N'未派工程', @p2, @p3, '13900000001')", NewCaseNo("EV"), "SL" + Run, reporter, DateTime.Now);
+            string list = "GetLaunchNoHandlerEvent?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&state=&eventInfo=&caseNo=&dateFrom=&dateTo=&userName=";
+            XElement item = Items(Get(list + Q(reporter))).Single();
+            Assert.That(new[] { Field(item, "工程名称"), Field(item, "申报人电话号码") }, Is.EqualTo(new[] { "未派工程", "13900000001" }));
+            Assert.That(Items(Post("DeleteLaunchNoHandlerEvent", new JObject { ["ID"] = int.Parse(Field(item, "ID")) })).Single().Value, Is.EqualTo("1"));
+            Assert.That(Items(Get(list + Q(reporter))), Is.Empty);
+            XElement again = Post("DeleteLaunchNoHandlerEvent", new JObject { ["ID"] = int.Parse(Field(item, "ID")) });
+            Assert.That(new[] { Status(again), Field(again, "errMsg") }, Is.EqualTo(new[] { "1001", "没有删除成功" }));
+        }
     }
 }
