@@ -508,7 +508,12 @@ CREATE TABLE [阀门开关信息表] (
     [开阀人] NVARCHAR(200) NULL,
     [开阀时间] DATETIME NULL,
     [关阀人] NVARCHAR(200) NULL,
-    [关阀时间] DATETIME NULL
+    [关阀时间] DATETIME NULL,
+    [工单编号] NVARCHAR(50) NULL,
+    [开阀图片] NVARCHAR(2000) NULL,
+    [开阀描述] NVARCHAR(500) NULL,
+    [关阀图片] NVARCHAR(2000) NULL,
+    [关阀描述] NVARCHAR(500) NULL
 );
 
 -- The cases a user follows.

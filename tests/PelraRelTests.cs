@@ -338,5 +338,93 @@ namespace CityInterface.Tests
             XElement again = Post("DeleteLaunchNoHandlerEvent", new JObject { ["ID"] = int.Parse(Field(item, "ID")) });
             Assert.That(new[] { Status(again), Field(again, "errMsg") }, Is.EqualTo(new[] { "1001", "没有删除成功" }));
         }
+
+        [Test]
+        public void ValvesOfAnEventAreReportedOnceAndCounted()
+        {
+            string eventCode = NewCaseNo("GF");
+            Execute("INSERT INTO 关阀事件表 (事件编号, 事件名称) VALUES (@p0, N'关阀事件')", eventCode);
+            object id = Scalar("SELECT ID FROM 关阀事件表 WHERE 事件编号 = @p0", eventCode);
+            var valves = new JArray(new JObject { ["编号"] = "FM-2", ["GIS图层"] = "阀门", ["位置"] = "东路口", ["开关状态"] = "关" }, new JObject { ["编号"] = "FM-1", ["GIS图层"] = "阀门", ["位置"] = "西路口", ["开关状态"] = "开" });
+            Assert.That(Status(Post("AddValveOrderInfo?eventid=" + id, valves)), Is.EqualTo("0000"));
+            XElement one = Post("AddOneValveInfo?eventCode=" + eventCode, new JObject { ["编号"] = "FM-3", ["GIS图层"] = "阀门", ["位置"] = "南路口", ["开关状态"] = "关" });
+            Assert.That(Status(one), Is.EqualTo("0000"));
+            Assert.That(Items(Get("GetValveOrderInfo?eventCode=" + eventCode + "&info=")).Select(v => Field(v, "编号")), Is.EqualTo(new[] { "FM-1", "FM-2", "FM-3" }));
+            Assert.That(Items(Get("GetValveOrderInfo?eventCode=" + eventCode + "&info=" + Q("南"))).Select(v => Field(v, "编号")), Is.EqualTo(new[] { "FM-3" }));
+            Assert.That(Get("GetValveNotifyInfo?eventCode=" + eventCode).Value, Is.EqualTo("该事件一共关联3个阀门，当前开启状态有1个，关闭状态有2个；请先核查阀门状态，再进行工单移交。"));
+            // A valve reported again is refused, and so is a report without an event.
+            XElement again = Post("AddOneValveInfo?eventCode=" + eventCode, new JObject { ["编号"] = "FM-3", ["开关状态"] = "开" });
+            Assert.That(new[] { Status(again), Field(again, "errMsg") }, Is.EqualTo(new[] { "3004", "EX3004：该阀门已经上报过，请重新选择！" }));
+            Assert.That(Status(Post("AddValveOrderInfo?eventid=", valves)), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void TimeLimitsAreSetEditedAndDeleted()
+        {
+            string type = "PR新装" + Run;
+            var limit = new JObject { ["groupName"] = "PR组", ["ywType"] = type, ["ywXz"] = "单位用户", ["nodeName"] = "报装申请", ["time"] = "3", ["unit"] = "天" };
+            Assert.That(Get("TimeOper/GetNodeNameByFlow?flowName=x").Name.LocalName, Is.EqualTo("ArrayOfstring"));
+            Assert.That(XElement.Parse(Site.Post(Service + "TimeOper/AddTimeSetting", limit.ToString())).Value, Is.Empty);
+            Assert.That(XElement.Parse(Site.Post(Service + "TimeOper/AddTimeSetting", limit.ToString())).Value, Is.EqualTo("已存在该配置，请检查！"));
+            limit["nodeName"] = "勘察设计";
+            Site.Post(Service + "TimeOper/AddTimeSetting", limit.ToString());
+            List<XElement> set = Get("TimeOper/GetTimeSettingList?group=&xz=&node=&type=" + Q(type)).Elements().ToList();
+            Assert.That(set.Select(e => Field(e, "nodeName") + "/" + Field(e, "sortId")), Is.EqualTo(new[] { "报装申请/1", "勘察设计/2" }));
+
+            var edited = new JArray(new JObject { ["id"] = Field(set[0], "id"), ["groupName"] = "PR组", ["ywType"] = type, ["ywXz"] = "单位用户", ["nodeName"] = "报装申请", ["time"] = "5", ["sortId"] = "1", ["unit"] = "天" });
+            Site.Post(Service + "TimeOper/EditTimeSetting", edited.ToString());
+            Site.Get(Service + "TimeOper/DelTimeSetting?id=" + Field(set[1], "id"));
+            set = Get("TimeOper/GetTimeSettingList?group=&xz=&node=&type=" + Q(type)).Elements().ToList();
+            Assert.That(set.Select(e => Field(e, "nodeName") + "/" + Field(e, "time")), Is.EqualTo(new[] { "报装申请/5" }));
+        }
+
+        /// <summary>
+        /// The SMS of an installation's flow (its flow, nature and type named in the dictionary's 短信发送流程控制配置 and
+        /// 户表报装流程控制配置), sent to the SMS platform's stand-in at the dictionary's URL地址; the user's reply rates it and an
+        /// unanswered one is marked so after the valid hours.
+        /// </summary>
+        [Test]
+        public void MessagesAreSentRatedAndTimedOut()
+        {
+            Dictionary(86100, "短信发送流程控制配置", new[] { "户表报装流程", "1" });
+            Dictionary(86120, "户表报装流程控制配置", new[] { "单位用户", "新装" });
+            Dictionary(86140, "短信发送内容配置", new[] { "户表工程管理系统", "您的报装已受理" }, new[] { "工单维修系统", "您的维修已受理" });
+            Dictionary(86160, "短信发送接口配置", new[] { "有效时长", "24" }, new[] { "企业名称", "PR水务" }, new[] { "用户名", "prsms" }, new[] { "签名", "水务" },
+                new[] { "addSerial", "" }, new[] { "secretKey", "pr-key" }, new[] { "URL地址", "http://127.0.0.1:8120/sms/norsubmit" });
+            Dictionary(86180, "短信回填表配置", new[] { "户表报装申请", "1" });
+            string caseNo = Install("PR短信" + Run, "报装申请"), other = Install("PR短信" + Run, "报装申请", "散户");
+            var messages = new List<KeyValuePair<string, string>>();
+            using (new SmsGateway("http://127.0.0.1:8120/").NorSubmit("PR水务", "prsms", "pr-key", messages))
+            {
+                Site.Get(Service + "MessageOper/SendMessageTest?caseNo=" + caseNo + "&eventCode=" + caseNo);
+                using (var refused = Site.Send("GET", Service + "MessageOper/SendMessageTest?caseNo=" + other + "&eventCode=" + other))
+                    Assert.That(Site.Read(refused), Does.Contain("未配置短信发送"));
+            }
+            Assert.That(messages, Is.EqualTo(new[] { new KeyValuePair<string, string>("13900000000", "您的报装已受理") }));
+            Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装申请 WHERE 工单编号 = @p0 AND 短信发送时间 IS NOT NULL", caseNo), Is.EqualTo(1));
+            Assert.That(Scalar("SELECT 短信发送时间 FROM 户表报装申请 WHERE 工单编号 = @p0", other), Is.EqualTo(DBNull.Value));
+
+            string mobile = "137" + random.Next(10000000, 99999999);
+            Execute("UPDATE 户表报装申请 SET 联系人电话号码 = @p0 WHERE 工单编号 = @p1", mobile, caseNo);
+            Site.Post(Service + "MessageOper/BackFillInfo", new JObject { ["mobile"] = mobile, ["smsContent"] = "满意", ["sendTime"] = "2031-02-03 08:00:00" }.ToString());
+            Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"));
+
+            Execute("UPDATE 户表报装申请 SET 短信发送时间 = @p0 WHERE 工单编号 = @p1", DateTime.Now.AddDays(-2), other);
+            Site.Get(Service + "MessageOper/UpdateOutTimeMessageInfo");
+            Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", other), Is.EqualTo("超时未评价"));
+            Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"));
+        }
+
+        /// <summary>A top node of the data dictionary with its children (name, value), made afresh.</summary>
+        private static void Dictionary(int id, string name, params string[][] children)
+        {
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = @p0 OR PARENTID = @p1 OR NODEID = @p1", name, id);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, '', -1)", id, name);
+            for (int i = 0; i < children.Length; i++)
+            {
+                Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = @p0", id + 1 + i);
+                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) VALUES (@p0, @p1, @p2, @p3, @p4)", id + 1 + i, children[i][0], children[i][1], id, i);
+            }
+        }
     }
 }

@@ -107,8 +107,8 @@ static class TSql
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
-            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
-            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+            // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
