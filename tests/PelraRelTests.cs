@@ -426,5 +426,68 @@ namespace CityInterface.Tests
                 Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) VALUES (@p0, @p1, @p2, @p3, @p4)", id + 1 + i, children[i][0], children[i][1], id, i);
             }
         }
+
+        [Test]
+        public void AProjectsUsersAreListedCheckedExportedAndImported()
+        {
+            string caseNo = Install("PR用户" + Run, "立户审核");
+            string file = "PU" + random.Next(100000, 999999);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称, 用户地址, 表身号, 审核状态, 户表审核负责人, CID) VALUES (@p0, @p1, N'甲户', N'海景路2-1', 'BS-1', NULL, N'审核人', NULL), " +
+                    "(@p0, @p2, N'乙户', N'海景路2-2', 'BS-2', N'已审核', N'审核人', 'C-2')", caseNo, file, file + "2");
+            string list = "ProjectManage/GetPrjUserInfoWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&fileNo=&isOnFlow=&subcaseno=&userInfo=&checkMan=&isBack=0&caseno=" + caseNo;
+            Assert.That(Items(Get(list + "&isSync=&state=")).Select(u => Field(u, "UserName")), Is.EqualTo(new[] { "甲户", "乙户" }));
+            Assert.That(Items(Get(list + "&isSync=&state=" + Q("未审核"))).Select(u => Field(u, "FileCode")), Is.EqualTo(new[] { file }));
+            Assert.That(Items(Get(list + "&isSync=" + Q("已同步") + "&state=")).Select(u => Field(u, "CID")), Is.EqualTo(new[] { "C-2" }));
+            Assert.That(Status(Get(list.Replace("sortFields=ID", "sortFields=" + Q("ID;--")) + "&isSync=&state=")), Is.EqualTo("1004"));
+
+            XElement taken = Get("ProjectManage/GetPrjUserInfoByFileCode?fileCode=" + file + "&caseNo=" + caseNo);
+            Assert.That(new[] { Status(taken), Items(taken).Single().Value }, Is.EqualTo(new[] { "1001", "1" }));
+            Assert.That(Status(Get("ProjectManage/GetPrjUserInfoByFileCode?fileCode=" + file + "9&caseNo=" + caseNo)), Is.EqualTo("0000"));
+            Assert.That(Field(Items(Get("ProjectManage/GetUserInfoByFileCode?fileCode=" + file)).Single(), "watermeterNo"), Is.EqualTo("BS-1"));
+            Assert.That(Status(Get("ProjectManage/GetUserInfoByFileCode?fileCode=" + file + "9")), Is.EqualTo("4001"));
+            Assert.That(Items(Get("ProjectManage/ExportUserMeterPrint?caseno=" + caseNo)).Select(u => Field(u, "MeterNumber")), Is.EqualTo(new[] { "BS-1", "BS-2" }));
+
+            foreach (string export in new[] { "ProjectManage/ExportUserInfo?id=&caseno=", "ProjectManage/ExportUserMeterInfo?caseno=" })
+            {
+                XElement exported = Get(export + caseNo);
+                Assert.That(Status(exported), Is.EqualTo("0000"), exported.ToString());
+                Assert.That(File.Exists(Path.Combine(Root, Items(exported).Single().Value.Replace('\\', '/').TrimStart('/'))), Items(exported).Single().Value);
+            }
+            Assert.That(Status(Get("ProjectManage/ExportUserMeterInfo?caseno=" + NewCaseNo("PR"))), Is.EqualTo("1004"));
+
+            // A workbook of users: the row with an ID updates it, a row without one is added.
+            string book = "pr-users-" + Run + ".xls";
+            Workbook(book, new[] { "ID", "用户名称", "档案编号", "用户地址" }, new[] { Convert.ToString(Scalar("SELECT ID FROM 户表报装用户水表表 WHERE 档案编号 = @p0", file)), "甲户改", file, "新址1" },
+                new[] { "", "丙户", file + "3", "新址3" });
+            XElement imported = Get("ProjectManage/ImportUserInfo?caseno=" + caseNo + "&filePath=" + book);
+            Assert.That(Status(imported), Is.EqualTo("0000"), imported.ToString());
+            Assert.That(Scalar("SELECT 用户名称 + '/' + 用户地址 FROM 户表报装用户水表表 WHERE 档案编号 = @p0", file), Is.EqualTo("甲户改/新址1"));
+            Assert.That(Scalar("SELECT 用户地址 FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 用户名称 = N'丙户'", caseNo), Is.EqualTo("新址3"));
+            Assert.That(Status(Get("ProjectManage/ImportUserInfo?caseno=" + caseNo + "&filePath=" + Q("../../web/web.config"))), Is.EqualTo("1007"));
+
+            Execute("INSERT INTO olduser (s01_bzbh, s01_yhmc, s01_dz, s06_yhbh, s07_bsh) VALUES ('BZ-1', @p0, N'旧址', 'OLD-1', 'OBS-1')", "PR旧户" + Run);
+            XElement old = Items(Get("ProjectManage/GetOldUserInfoWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userInfo=" + Q("PR旧户" + Run))).Single();
+            Assert.That(new[] { Field(old, "FileCode"), Field(old, "watermeterNo") }, Is.EqualTo(new[] { "OLD-1", "OBS-1" }));
+        }
+
+        private static readonly string Root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+
+        /// <summary>A workbook of one sheet (a header row, then the rows) in the folder of uploaded files.</summary>
+        private static void Workbook(string name, string[] heads, params string[][] rows)
+        {
+            string folder = Path.Combine(Root, "BufFile", "OutFiles", "UpLoadFiles");
+            Directory.CreateDirectory(folder);
+            var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            var sheet = book.CreateSheet("用户");
+            var head = sheet.CreateRow(0);
+            for (int i = 0; i < heads.Length; i++) head.CreateCell(i).SetCellValue(heads[i]);
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = sheet.CreateRow(r + 1);
+                for (int i = 0; i < rows[r].Length; i++) row.CreateCell(i).SetCellValue(rows[r][i]);
+            }
+            using (var stream = File.Create(Path.Combine(folder, name)))
+                book.Write(stream);
+        }
     }
 }
