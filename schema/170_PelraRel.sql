@@ -106,7 +106,15 @@ CREATE TABLE [户表报装用户水表表] (
     [部分审核发起状态] NVARCHAR(20) NULL,
     [部分审核工单编号] NVARCHAR(50) NULL,
     [施工返工工单编号] NVARCHAR(50) NULL,
-    [施工返工状态] NVARCHAR(20) NULL
+    [施工返工状态] NVARCHAR(20) NULL,
+    [施工队] NVARCHAR(200) NULL,
+    [表位合理性] NVARCHAR(200) NULL,
+    [表身号一致性] NVARCHAR(200) NULL,
+    [表径相符性] NVARCHAR(200) NULL,
+    [实际用水性质] NVARCHAR(200) NULL,
+    [重复装表审核] NVARCHAR(200) NULL,
+    [表后管错乱] NVARCHAR(200) NULL,
+    [抄表审核意见] NVARCHAR(200) NULL
 );
 -- An installation project's construction record: its team, start and completion drawing.
 CREATE TABLE [户表报装工程信息表] (

@@ -489,5 +489,58 @@ namespace CityInterface.Tests
             using (var stream = File.Create(Path.Combine(folder, name)))
                 book.Write(stream);
         }
+
+        [Test]
+        public void MetersAreDispatchedInstalledCheckedAndImported()
+        {
+            string caseNo = Install("PR装表" + Run, "安装水表"), checkCase = Install("PR立户" + Run, "立户审核");
+            string installer = "装表工" + Run, checker = "审核员" + Run;
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称, 档案编号, 装表状态) VALUES (@p0, N'一户', 'IM-1', NULL), (@p0, N'二户', 'IM-2', N'已安装'), (@p0, N'三户', 'IM-3', NULL), (@p1, N'四户', 'IM-4', NULL)", caseNo, checkCase);
+            string[] ids = Enumerable.Range(1, 4).Select(i => Convert.ToString(Scalar("SELECT ID FROM 户表报装用户水表表 WHERE 档案编号 = @p0 AND 工单编号 IN (@p1, @p2)", "IM-" + i, caseNo, checkCase))).ToArray();
+
+            Assert.That(Status(Get("ProjectManage/InstallWaterMeterDispatch?personName=" + Q(installer) + "&idArray=" + ids[0] + "," + ids[1])), Is.EqualTo("0000"));
+            XElement poj = Items(Get("ProjectManage/GetInstallWaterMeterPojWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userName=" + Q(installer))).Single();
+            Assert.That(new[] { Field(poj, "caseno"), Field(poj, "userCount"), Field(poj, "hasLinkCount") }, Is.EqualTo(new[] { caseNo, "2", "1" }));
+            string meters = "ProjectManage/GetInstallWaterMeterWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&isOnFlow=&subcaseno=&keyWord=&caseno=" + caseNo;
+            Assert.That(Items(Get(meters + "&state=" + Q("未安装") + "&installMan=")).Select(m => Field(m, "档案编号")), Is.EqualTo(new[] { "IM-1", "IM-3" }));
+            Assert.That(Items(Get(meters + "&state=" + Q("未安装") + "&installMan=" + Q(installer))).Count, Is.EqualTo(1));
+            Assert.That(Status(Get("ProjectManage/waterMeterCheck?personName=" + Q(checker) + "&idArray=" + ids[3])), Is.EqualTo("0000"));
+            Assert.That(Items(Get("ProjectManage/GetCheckWaterMeterPojWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userName=" + Q(checker))).Select(p => Field(p, "caseno")), Is.EqualTo(new[] { checkCase }));
+            // No meter named: nothing is dispatched.
+            XElement refused = Get("ProjectManage/InstallWaterMeterDispatch?personName=" + Q(installer) + "&idArray=x");
+            Assert.That(new[] { Status(refused), Field(refused, "errMsg") }, Is.EqualTo(new[] { "3001", "EX3001：装表人分派失败" }));
+
+            XElement exported = Get("ProjectManage/ExportInstallWaterMeterInfo?id=&isOnFlow=&subcaseno=&state=&installMan=&keyWord=&caseNo=" + caseNo);
+            Assert.That(File.Exists(Path.Combine(Root, Items(exported).Single().Value.Replace('\\', '/').TrimStart('/'))), exported.ToString());
+            // A workbook of the installation: by each row's project and ID.
+            string book = "pr-install-" + Run + ".xls";
+            Workbook(book, new[] { "ID", "工程编号", "用户名称", "表身号", "装表状态" }, new[] { ids[2], caseNo, "三户", "BS-33", "已安装" }, new[] { ids[0], NewCaseNo("PR"), "一户", "BS-11", "已安装" });
+            XElement imported = Get("ProjectManage/ImportInstallWaterMeterInfo?caseno=" + caseNo + "&filePath=" + book);
+            Assert.That(Items(imported).Select(e => e.Value), Is.EqualTo(new[] { "用户一户：工程编号信息有误" }));
+            Assert.That(Scalar("SELECT 表身号 + '/' + 装表状态 FROM 户表报装用户水表表 WHERE ID = @p0", ids[2]), Is.EqualTo("BS-33/已安装"));
+            Assert.That(Scalar("SELECT 表身号 FROM 户表报装用户水表表 WHERE ID = @p0", ids[0]), Is.EqualTo(DBNull.Value));
+        }
+
+        [Test]
+        public void DesignDrawingPipesAreAddedExportedDeletedAndImported()
+        {
+            string caseNo = Install("PR设计" + Run, "设计图纸");
+            Execute("INSERT INTO 户表报装勘察设计表 (工单编号, 设计图编号) VALUES (@p0, N'SJ-9')", caseNo);
+            foreach (var pipe in new[] { new[] { "PE", "DN100", "30" }, new[] { "钢管", "DN50", "12" } })
+                Assert.That(Status(Post("ProjectManage/AddDesignPaperMaintain", new JObject { ["工单编号"] = caseNo, ["管材"] = pipe[0], ["管径"] = pipe[1], ["管长"] = pipe[2], ["设计图号"] = "SJ-9" })), Is.EqualTo("0000"));
+            string list = "ProjectManage/GetDesignPaperMaintainWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseno=" + caseNo;
+            List<XElement> pipes = Items(Get(list));
+            Assert.That(pipes.Select(p => Field(p, "管材") + "/" + Field(p, "设计图号")), Is.EqualTo(new[] { "PE/SJ-9", "钢管/SJ-9" }));
+
+            XElement exported = Get("ProjectManage/ExportDesignPaperMaintainInfo?id=" + Field(pipes[0], "ID") + "," + Field(pipes[1], "ID"));
+            Assert.That(File.Exists(Path.Combine(Root, Items(exported).Single().Value.Replace('\\', '/').TrimStart('/'))), exported.ToString());
+            Assert.That(Items(Post("ProjectManage/DeleteDesignPaperMaintain", new JArray(new JObject { ["ID"] = int.Parse(Field(pipes[1], "ID")) }))).Single().Value, Is.EqualTo("1"));
+
+            string book = "pr-design-" + Run + ".xls";
+            Workbook(book, new[] { "管材", "管径", "管长", "设计图号" }, new[] { "球墨铸铁", "DN200", "8", "SJ-9" });
+            Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=" + book)), Is.EqualTo("0000"));
+            Assert.That(Items(Get(list)).Select(p => Field(p, "管材")), Is.EqualTo(new[] { "球墨铸铁" }), "the workbook's pipes in place of the project's");
+            Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=" + Q("pr-none-" + Run + ".xls"))), Is.EqualTo("1007"));
+        }
     }
 }
