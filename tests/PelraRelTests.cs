@@ -542,5 +542,58 @@ namespace CityInterface.Tests
             Assert.That(Items(Get(list)).Select(p => Field(p, "管材")), Is.EqualTo(new[] { "球墨铸铁" }), "the workbook's pipes in place of the project's");
             Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=" + Q("pr-none-" + Run + ".xls"))), Is.EqualTo("1007"));
         }
+
+        /// <summary>
+        /// The 工改 system's applications: those of its middle database (MariaDB, the dictionary's 工改系统对接/工改中间库) not yet
+        /// reported become installation applications of its receiver (工改系统报装受理人), of the business type its kind names,
+        /// and are marked reported there.
+        /// </summary>
+        [Test]
+        public void GongGaiApplicationsAreReportedOnce()
+        {
+            EnsureUsers();
+            Dictionary(86200, "工改系统对接", new[] { "工改系统报装受理人", "测试甲" }, new[] { "咨询服务", "PR用水征询" }, new[] { "接入服务", "PR施工用水" });
+            Assert.That(Get("GGHBEventReport").Value, Is.EqualTo("请在数据字典配置工改中间库"));
+            Dictionary(86200, "工改系统对接", new[] { "工改系统报装受理人", "测试甲" }, new[] { "咨询服务", "PR用水征询" }, new[] { "接入服务", "PR施工用水" },
+                new[] { "工改中间库", "Server=127.0.0.1;Port=3306;Database=gonggai;Uid=root;Pwd=;CharSet=utf8mb4;SslMode=none" });
+            string flowsn = "GG" + Run;
+            using (var conn = new MySql.Data.MySqlClient.MySqlConnection("Server=127.0.0.1;Port=3306;Database=gonggai;Uid=root;Pwd=;CharSet=utf8mb4;SslMode=none"))
+            {
+                conn.Open();
+                var cmd = conn.CreateCommand();
+                cmd.CommandText = "INSERT INTO base_info (rowguid, projectname, constructionsite, applyername, contactperson, phone, flowsn, type, status) VALUES " +
+                                  "(@g1, '工改工程', '滨海路9号', '申请单位', '联系人', '13900000009', @f1, '1', NULL), (@g2, '已报工程', '滨海路10号', '申请单位', '联系人', '13900000010', @f2, '2', '1')";
+                cmd.Parameters.AddWithValue("@g1", "g1-" + Run);
+                cmd.Parameters.AddWithValue("@g2", "g2-" + Run);
+                cmd.Parameters.AddWithValue("@f1", flowsn);
+                cmd.Parameters.AddWithValue("@f2", flowsn + "-done");
+                cmd.ExecuteNonQuery();
+                Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 业务编码, 事件主表, 是否发起, 是否上报) VALUES (N'户表报装申请', N'PR户表', 'HBBZ', N'户表报装申请', 0, 1)");
+                try
+                {
+                    string answer = Get("GGHBEventReport").Value;
+                    Assert.That(answer, Is.Empty, answer);
+                }
+                finally
+                {
+                    Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装申请' AND 业务类型 = N'PR户表'");
+                }
+                Assert.That(Scalar("SELECT 工程名称 + '/' + 申报业务类型 + '/' + 上报人名称 FROM 户表报装申请 WHERE 办件编号 = @p0", flowsn), Is.EqualTo("工改工程/PR用水征询/测试甲"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装申请 WHERE 办件编号 = @p0", flowsn + "-done"), Is.EqualTo(0));
+                cmd.CommandText = "SELECT status FROM base_info WHERE rowguid = @g1";
+                Assert.That(Convert.ToString(cmd.ExecuteScalar()), Is.EqualTo("1"));
+            }
+            // Reported once: a second run finds nothing to report.
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 业务编码, 事件主表, 是否发起, 是否上报) VALUES (N'户表报装申请', N'PR户表', 'HBBZ', N'户表报装申请', 0, 1)");
+            try
+            {
+                Get("GGHBEventReport");
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装申请' AND 业务类型 = N'PR户表'");
+            }
+            Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装申请 WHERE 办件编号 = @p0", flowsn), Is.EqualTo(1));
+        }
     }
 }
