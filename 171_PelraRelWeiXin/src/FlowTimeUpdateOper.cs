@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel_WeiXin
 {
     public class FlowTimeUpdateOper
     {
-        internal static Robot.Status FlowTimeUpdate(List<FlowTimeItem> items)
+        internal static Status FlowTimeUpdate(List<FlowTimeItem> items)
         {
-            var status = new Robot.Status();
+            var status = new Status();
 
             foreach (var item in items)
             {
@@ -37,9 +38,9 @@ namespace PelraRel_WeiXin
             return status;
         }
 
-        internal static Robot.Status CaseFormTimeUpdate(string casenos)
+        internal static Status CaseFormTimeUpdate(string casenos)
         {
-            var status = new Robot.Status();
+            var status = new Status();
             string[] arr = casenos.Split(',');
             foreach (var caseNo in arr)
             {

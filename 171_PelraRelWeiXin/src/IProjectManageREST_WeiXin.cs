@@ -5,6 +5,7 @@ using System.ServiceModel.Web;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 
 namespace PelraRel_WeiXin
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using TelnoDex;
+using CityServer.Lawer;
 
 namespace PelraRel_WeiXin
 {
@@ -46,12 +47,12 @@ namespace PelraRel_WeiXin
         }
 
 
-        public Robot.Status FlowTimeUpdate(List<FlowTimeItem> items)
+        public Status FlowTimeUpdate(List<FlowTimeItem> items)
         {
             return FlowTimeUpdateOper.FlowTimeUpdate(items);
         }
 
-        public Robot.Status CaseFormTimeUpdate(string casenos)
+        public Status CaseFormTimeUpdate(string casenos)
         {
             return FlowTimeUpdateOper.CaseFormTimeUpdate(casenos);
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 using PelraRel;
 using System.Threading;
 using CityWorkFlow.Module;
@@ -183,7 +184,7 @@ namespace PelraRel_WeiXin
                 ProjectApproval service = new ProjectApproval();
                 string pcode = "";
                 string message = "";
-                string applyNo = service.CaseHandOver(fipp2, ref pcode, ref message);
+                string applyNo = service.CaseHandOver(fipp2, out message, out pcode);
                 if (string.IsNullOrWhiteSpace(applyNo))
                 {
                     throw new Exception("网络不通，请联系管理员");
