@@ -138,7 +138,9 @@ CREATE TABLE [户表报装勘察设计表] (
     [设计图编号] NVARCHAR(200) NULL,
     [建设工程名称] NVARCHAR(200) NULL,
     [建设单位] NVARCHAR(200) NULL,
-    [工程区域] NVARCHAR(200) NULL
+    [工程区域] NVARCHAR(200) NULL,
+    [校对时间] DATETIME NULL,
+    [审核时间] DATETIME NULL
 );
 
 -- Its budget.
@@ -158,7 +160,18 @@ CREATE TABLE [户表报装资料录入] (
     [工程地址] NVARCHAR(200) NULL,
     [工程区域] NVARCHAR(200) NULL,
     [用水押金] FLOAT NULL,
-    [消防预付款] FLOAT NULL
+    [消防预付款] FLOAT NULL,
+    [房屋及身份证件] NVARCHAR(2000) NULL,
+    [其他资料] NVARCHAR(2000) NULL
+);
+
+-- Its meter installation's opinions (171's form times).
+CREATE TABLE [户表报装装表意见表] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [工单编号] NVARCHAR(50) NULL,
+    [水表安装汇报时间] DATETIME NULL,
+    [装表审核时间] DATETIME NULL,
+    [装表营业审核时间] DATETIME NULL
 );
 
 -- Its settlement.
@@ -173,7 +186,9 @@ CREATE TABLE [户表报装结算表] (
 CREATE TABLE [户表报装合同] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
     [工单编号] NVARCHAR(200) NULL,
-    [工程名称] NVARCHAR(200) NULL
+    [工程名称] NVARCHAR(200) NULL,
+    [合同签订时间] DATETIME NULL,
+    [合同制定时间] DATETIME NULL
 );
 
 -- Its preliminary formalities.
@@ -191,7 +206,9 @@ CREATE TABLE [户表报装验收表] (
     [验收状态] NVARCHAR(200) NULL,
     [竣工图] NVARCHAR(200) NULL,
     [竣工图编号] NVARCHAR(200) NULL,
-    [竣工图审核] NVARCHAR(200) NULL
+    [竣工图审核] NVARCHAR(200) NULL,
+    [点线表上传时间] DATETIME NULL,
+    [竣工图挂接时间] DATETIME NULL
 );
 
 -- Its completion drawings.

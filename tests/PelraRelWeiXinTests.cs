@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 171_PelraRelWeiXin at PelraRel_WeiXin/ProjectManageREST_WeiXin.svc (answers XML): the WeChat business hall's
+    /// installation applications, their materials, meters and steps, and the tools that set a work order's step and form times.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class PelraRelWeiXinTests
+    {
+        private const string Service = "/PelraRel_WeiXin/ProjectManageREST_WeiXin.svc/";
+        private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
+        private static readonly Random random = new Random();
+
+        private static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Service + path));
+        }
+
+        private static XElement Post(string path, JToken body)
+        {
+            return XElement.Parse(Site.Post(Service + path, body.ToString()));
+        }
+
+        private static string Field(XElement e, string name)
+        {
+            return e.Descendants().Where(c => c.Name.LocalName == name).Select(c => c.Value).FirstOrDefault();
+        }
+
+        private static JArray Values(params string[] pairs)
+        {
+            var values = new JArray();
+            for (int i = 0; i < pairs.Length; i += 2)
+                values.Add(new JObject { ["FieldName"] = pairs[i], ["FieldValue"] = pairs[i + 1] });
+            return values;
+        }
+
+        /// <summary>An installation application with its work order at the node given.</summary>
+        private static string Application(string nature, string declarer, string node)
+        {
+            string caseNo = "WX-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Execute("INSERT INTO 户表报装申请 (事件编号, 工单编号, 工程名称, 业务性质, 申报人姓名, 上报时间, 是否删除) VALUES (@p0, @p0, N'微信工程', @p1, @p2, @p3, 0)", caseNo, nature, declarer, DateTime.Now);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称, 是否结束) VALUES (@p0, @p0, N'户表报装流程', 0)", caseNo);
+            Execute("INSERT INTO FLOW_CASEINFO (案件编号, 开始时间, 历史标志) VALUES (@p0, @p1, 0)", caseNo, DateTime.Now);
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称, 承办时间) VALUES (@p0, @p1, @p2, @p3)", random.Next(100000000, 300000000), caseNo, node, DateTime.Now);
+            return caseNo;
+        }
+
+        [Test]
+        public void TestAnswersSuccess()
+        {
+            Assert.That(Get("CaseManage/test").Value, Is.EqualTo("success"));
+        }
+
+        [Test]
+        public void AnApplicationsStatusIsItsStep()
+        {
+            string caseNo = Application("散户", "申报人", "勘察设计");
+            XElement status = Get("GetPojStatus?applyNo=" + caseNo);
+            Assert.That(new[] { Field(status, "status"), Field(status, "errMsg") }, Is.EqualTo(new[] { "勘察设计", "" }));
+            Assert.That(Field(Get("GetPojStatus?applyNo=WX-none-" + Run), "errMsg"), Is.EqualTo("申请号不存在"));
+            Assert.That(Field(Get("GetPojStatus?applyNo="), "errMsg"), Is.EqualTo("申请号不能为空"));
+        }
+
+        /// <summary>A single user's meter is saved under the application's declarer; a company's application takes no meter this way.</summary>
+        [Test]
+        public void MetersOfASingleUsersApplicationAreSavedUnderItsDeclarer()
+        {
+            string single = Application("散户", "王申报" + Run, "报装资料录入"), company = Application("单位用户", "单位" + Run, "报装资料录入");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表'");
+            int order = 0;
+            foreach (string field in new[] { "工单编号", "用户名称", "用户地址", "安装水表口径" })
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装用户水表表', @p0, @p0, N'用户', N'文本', N'文本框', 0, 1, @p1)", field, ++order);
+            XElement saved = Post("AddWatermeterInfo?applyNo=" + single, Values("用户名称", "别人", "用户地址", "海景路5号", "安装水表口径", "DN20"));
+            Assert.That(saved.Value, Is.Empty);
+            Assert.That(Scalar("SELECT 用户名称 + '/' + 用户地址 + '/' + 安装水表口径 FROM 户表报装用户水表表 WHERE 工单编号 = @p0", single), Is.EqualTo("王申报" + Run + "/海景路5号/DN20"));
+            Assert.That(Post("AddWatermeterInfo?applyNo=" + company, Values("用户名称", "别人")).Value, Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0", company), Is.EqualTo(0));
+            Assert.That(Post("AddWatermeterInfo?applyNo=", Values("用户名称", "别人")).Value, Is.EqualTo("申请号不能为空"));
+        }
+
+        /// <summary>An application from the hall is refused without a project, or with a business type or nature the dictionary does not list.</summary>
+        [Test]
+        public void ApplicationsAreCheckedBeforeTheyAreReported()
+        {
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'申报业务类型', N'业务性质') OR PARENTID IN (86300, 86310)");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86300, N'申报业务类型', '', -1), (86301, N'新装', '', 86300), (86310, N'业务性质', '', -1), (86311, N'散户', '', 86310)");
+            Assert.That(Field(Post("WatermeterPojApply", Values("工程地址", "海景路6号")), "errMsg"), Is.EqualTo("工程名称不能为空"));
+            Assert.That(Field(Post("WatermeterPojApply", Values("工程名称", "微信报装", "工程地址", "海景路6号", "申报业务类型", "改装", "业务性质", "散户")), "errMsg"), Is.EqualTo("申报业务类型传入不正确"));
+            Assert.That(Field(Post("WatermeterPojApply", Values("工程名称", "微信报装", "工程地址", "海景路6号", "申报业务类型", "新装", "业务性质", "单位")), "errMsg"), Is.EqualTo("业务性质传入不正确"));
+            Assert.That(Field(Post("TwoSuppliesWork_BH", new JArray()), "errMsg"), Is.EqualTo("申请信息不能为空"));
+        }
+
+        /// <summary>
+        /// The times given for a work order (its start, then each step's hand-over, 0 when its last step is not done): from its last
+        /// step back along PRESTEP, each step taken and done at the times around it; the case and its application started at the first.
+        /// </summary>
+        [Test]
+        public void AWorkOrdersStepTimesAreRewritten()
+        {
+            string caseNo = Application("散户", "申报人", "施工");
+            int first = random.Next(300000000, 400000000);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, PRESTEP, 承办时间, 办结时间) VALUES (@p0, @p2, 0, '2030-01-01 09:00', '2030-01-01 10:00'), (@p1, @p2, @p0, '2030-01-01 10:00', NULL)", first, first + 1, caseNo);
+            Execute("UPDATE FLOW_CASEINFO SET 办结时间 = '2030-01-01 10:00' WHERE 案件编号 = @p0", caseNo);
+            var items = new JArray(new JObject { ["caseNo"] = caseNo, ["timestrs"] = "2024-03-01 08:00:00,2024-03-02 08:00:00,2024-03-03 08:00:00,0" });
+            XElement status = Post("FlowTimeUpdate", items);
+            Assert.That(Field(status, "errMsg"), Is.Empty, status.ToString());
+            Assert.That(Scalar("SELECT 承办时间 FROM LANDFLOWGLOB WHERE ID0 = @p0", first + 1), Is.EqualTo(new DateTime(2024, 3, 3, 8, 0, 0)));
+            Assert.That(Scalar("SELECT 办结时间 FROM LANDFLOWGLOB WHERE ID0 = @p0", first), Is.EqualTo(new DateTime(2024, 3, 3, 8, 0, 0)));
+            Assert.That(Scalar("SELECT 承办时间 FROM LANDFLOWGLOB WHERE ID0 = @p0", first), Is.EqualTo(new DateTime(2024, 3, 2, 8, 0, 0)));
+            Assert.That(Scalar("SELECT 上报时间 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo(new DateTime(2024, 3, 1, 8, 0, 0)));
+            Assert.That(Scalar("SELECT 开始时间 FROM FLOW_CASEINFO WHERE 案件编号 = @p0", caseNo), Is.EqualTo(new DateTime(2024, 3, 1, 8, 0, 0)));
+            // A work order given one time only: refused with its reason.
+            Assert.That(Field(Post("FlowTimeUpdate", new JArray(new JObject { ["caseNo"] = caseNo, ["timestrs"] = "2024-03-01" })), "errMsg"), Does.StartWith(caseNo + ":"));
+        }
+
+        /// <summary>The form times of a work order of the installation flow (流程ID 22, as the tool names it): each form's date from the day its step was done, its time of day kept.</summary>
+        [Test]
+        public void FormTimesFollowTheirStepsDoneDays()
+        {
+            string caseNo = Application("散户", "申报人", "竣工验收");
+            int survey = 2200000 + random.Next(1000, 9999);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称) VALUES (@p0, 22, 1, N'勘察设计')", survey);
+            try
+            {
+                Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 活动ID, 承办时间, 办结时间) VALUES (@p0, @p1, @p2, '2024-04-01 09:00', '2024-04-05 16:30')", random.Next(400000000, 500000000), caseNo, survey);
+                Execute("INSERT INTO 户表报装勘察设计表 (工单编号, 勘察时间, 设计时间) VALUES (@p0, '2024-04-02 10:15:00', NULL)", caseNo);
+                Get("CaseFormTimeUpdate?casenos=" + caseNo + "," + "WX-none-" + Run);
+                Assert.That(Scalar("SELECT 勘察时间 FROM 户表报装勘察设计表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo(new DateTime(2024, 4, 5, 10, 15, 0)));
+                Assert.That(Scalar("SELECT 设计时间 FROM 户表报装勘察设计表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo(DBNull.Value), "a time not yet set stays unset");
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWNODE WHERE 活动ID = @p0", survey);
+            }
+        }
+    }
+}
