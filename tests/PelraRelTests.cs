@@ -595,5 +595,51 @@ namespace CityInterface.Tests
             }
             Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装申请 WHERE 办件编号 = @p0", flowsn), Is.EqualTo(1));
         }
+
+        /// <summary>
+        /// The project boxes over the events of 工单事件配置表 (the business type asked for): an installation whose work order
+        /// runs on the test flow, created through the workflow engine; a user's followed cases.
+        /// </summary>
+        [Test]
+        public void ProjectBoxesListTheCasesAndTheFollowedOnes()
+        {
+            EnsureFlow();
+            const string type = "PR户表箱", eventName = "PR户表报装申请";
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, @p1, N'户表报装申请', N'工程名称', N',业务系统', 1)", eventName, type);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", eventName);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'测试流程', 'project.html')");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'测试流程', N'受理', N'处理'), (N'测试流程', N'审核', N'审核')");
+            try
+            {
+                string caseNo = "PRB-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+                string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                    "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>户表工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+                Assert.That(created, Is.EqualTo(caseNo));
+                Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
+                Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'箱中工程', N'测试甲', @p2, 0)", caseNo, eventName, DateTime.Now);
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'测试流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+
+                string box = "CaseManage/GetCaseOverviewBoxWithPagingForBH?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&operType=&station=&eventState=&dateFrom=&dateTo=&flowNodeName=&flowName=&fileCode=&userName=&telephone=&meterNo=&isDone=&isComplete=&isOverTime=" +
+                             "&eventInfo=" + caseNo + "&userID=" + UserA + "&businessType=";
+                XElement item = Items(Get(box + Q(type) + "&isFav=")).Single();
+                Assert.That(new[] { Field(item, "CaseNo"), Field(item, "ActiveName") }, Is.EqualTo(new[] { caseNo, "受理" }));
+                Assert.That(Items(Get(box + Q("PR无此业务") + "&isFav=")), Is.Empty);
+
+                string follow = "FavoriteCase?userID=" + UserA + "&flowName=" + Q("测试流程") + "&caseNo=" + caseNo + "&oper=";
+                Assert.That(Status(Get(follow + "1")), Is.EqualTo("0000"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 工单用户关注表 WHERE 用户ID = @p0 AND 工单编号 = @p1", UserA, caseNo), Is.EqualTo(1));
+                Assert.That(Items(Get(box + Q(type) + "&isFav=1")).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }));
+                Assert.That(Status(Get(follow + "2")), Is.EqualTo("0000"));
+                Assert.That(Status(Get(follow + "2")), Is.EqualTo("1001"), "no longer followed");
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            }
+        }
     }
 }
