@@ -641,5 +641,31 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
             }
         }
+
+        /// <summary>
+        /// The installation statistics over a period no other test reports in: companies' projects started (their budget) and
+        /// settled, the projects accepted, and the construction and supervision reports by reporter.
+        /// </summary>
+        [Test]
+        public void InstallationStatisticsCountThePeriodsProjectsAndReports()
+        {
+            string a = Install("PR统计", "施工"), b = Install("PR统计", "施工"), single = Install("PR统计", "施工", "散户");
+            Execute("UPDATE 户表报装申请 SET 预算总价 = 1000, 工程造价 = 800 WHERE 工单编号 IN (@p0, @p1, @p2)", a, b, single);
+            Execute("INSERT INTO 户表报装工程信息表 (工单编号, 实际开工时间) VALUES (@p0, '2033-03-05'), (@p1, '2033-04-05'), (@p2, '2033-03-06')", a, b, single);
+            Execute("INSERT INTO 户表报装结算表 (工单编号, 收费时间) VALUES (@p0, '2033-03-20')", a);
+            Execute("INSERT INTO 户表报装验收表 (工单编号, 验收时间, 验收状态) VALUES (@p0, '2033-03-21', N'合格'), (@p1, '2033-03-22', N'不合格')", a, b);
+            string reporter = "PR施工员" + Run;
+            Execute("INSERT INTO 管道工程施工过程表 (工单编号, 上报人名称, 上报时间) VALUES (@p0, @p2, '2033-03-10'), (@p0, @p2, '2033-03-11'), (@p1, @p2, '2033-03-12')", a, b, reporter);
+            Execute("INSERT INTO 管道工程施工监管表 (工单编号, 上报人名称, 上报时间) VALUES (@p0, @p1, '2033-03-13')", a, reporter);
+
+            string period = "&year=&dateFrom=2033-03-01&dateTo=2033-03-31";
+            XElement started = Items(Get("StatisticManage/GetStartWorkList?" + period)).Single();
+            Assert.That(new[] { Field(started, "开工项目数目"), Field(started, "工程预算费用"), Field(started, "工程结算项目数"), Field(started, "工程结算费用") }, Is.EqualTo(new[] { "1", "1000", "1", "800" }));
+            Assert.That(Field(Items(Get("StatisticManage/GetFinishWorkList?" + period)).Single(), "验收工程数目"), Is.EqualTo("1"));
+            XElement person = Items(Get("StatisticManage/GetPersonConstructReportAmountList?month=" + period)).Single(e => Field(e, "上报人名称") == reporter);
+            Assert.That(new[] { Field(person, "施工上报工单数"), Field(person, "施工上报记录数"), Field(person, "监管上报工单数"), Field(person, "监管上报记录数") }, Is.EqualTo(new[] { "2", "3", "1", "1" }));
+            // A period the statistics cannot read: refused.
+            Assert.That(Status(Get("StatisticManage/GetStartWorkList?year=&dateFrom=2033-03-01&dateTo=" + Q("三月"))), Is.EqualTo("4001"));
+        }
     }
 }
