@@ -541,23 +541,23 @@ CREATE TABLE [阀门开关信息表] (
     [关阀描述] NVARCHAR(500) NULL
 );
 
--- The cases a user follows.
+-- The cases a user follows, as 062's case manager defines them.
 CREATE TABLE [工单用户关注表] (
-    [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [用户ID] NVARCHAR(200) NULL,
-    [流程名称] NVARCHAR(200) NULL,
-    [工单编号] NVARCHAR(200) NULL
+    [ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [用户ID] int NULL,
+    [流程名称] varchar(200) NULL,
+    [工单编号] varchar(200) NULL
 );
 
--- The time limits set on a case by 工单时限规则配置表's rules (302's case manager writes them as the case moves; 170's and 006's boxes read them).
+-- The time limits set on a case by 工单时限规则配置表's rules (302's case manager writes them as the case moves; 170's and 006's boxes read them), as 062's case manager defines them.
 CREATE TABLE [工单时限记录表] (
-    [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [规则ID] INT NULL,
-    [工单编号] NVARCHAR(50) NULL,
-    [开始时间] DATETIME NULL,
-    [预计完成时间] DATETIME NULL,
-    [实际完成时间] DATETIME NULL,
-    [现状标志] INT NULL
+    [ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [规则ID] bigint NULL,
+    [工单编号] varchar(50) NULL,
+    [开始时间] datetime NULL,
+    [预计完成时间] datetime NULL,
+    [实际完成时间] datetime NULL,
+    [现状标志] int NULL
 );
 
 -- The installation flow's time limits by business type (ywType), nature (ywXz) and node.
@@ -572,11 +572,11 @@ CREATE TABLE [户表报装流程_时限配置表] (
     [unit] NVARCHAR(200) NULL
 );
 
--- Holidays and working days.
+-- Holidays (the time limits counted in working days skip them), as 062's case manager defines them.
 CREATE TABLE [节假日申请表] (
-    [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [节假日期] DATETIME NULL,
-    [工作日] NVARCHAR(200) NULL
+    [ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [节假名称] varchar(100) NULL,
+    [节假日期] date NULL
 );
 
 -- The sequences of the file numbers (FilesNOCreate).

@@ -26,14 +26,14 @@ namespace CityInterface.Tests
         {
             Assert.That((bool)Get("CM_GetCaseMangerState")["success"], Is.False);
             string check = (string)Get("CM_Table_Upgrade")["message"];
-            Assert.That(check, Does.Contain("创建 [工单用户关注表]"));
+            Assert.That(check, Does.Contain("创建 [工单事件模板表]"));
             Assert.That(check, Does.Contain("MI_LANDFLOWGLOB_NEXTSTEP"));
 
             // The repair creates the tables that are missing (its keyless definitions, CIV_PATROL_TASK and 设备养护审核表, are the schema's: 329 and 302).
             string repair = (string)Get("CM_Table_UpdateDataBase")["message"];
             Assert.That(repair, Does.Not.Contain("创建时发生错误"));
             check = (string)Get("CM_Table_Upgrade")["message"];
-            Assert.That(check, Does.Not.Contain("工单用户关注表").And.Not.Contain("LANDFLOWGLOB"));
+            Assert.That(check, Does.Not.Contain("工单事件模板表").And.Not.Contain("LANDFLOWGLOB"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM sys.indexes WHERE name = 'MI_LANDFLOWGLOB_DONESTEP'"), Is.EqualTo(1));
         }
 

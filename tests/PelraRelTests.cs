@@ -690,5 +690,64 @@ namespace CityInterface.Tests
             // A period of no known kind: refused.
             Assert.That(Status(Get("Statistics/GetValveMaintenanceStatistic?swTime=&dateFrom=&dateTo=&flag=9&timeType=&depart=&caliber=")), Is.EqualTo("1004"));
         }
+
+        /// <summary>
+        /// The flow hooks (接口配置 PelraRel.dll) of the installation flow, as 302's case manager hands a case on from 装表通知: refused
+        /// while a user of the project has no file number; handed on to 安装水表 once all have one, the meters' 装表通知提交时间 then set.
+        /// </summary>
+        [Test]
+        public void TheInstallationFlowsHooksHoldAHandOverUntilTheUsersHaveFileNumbers()
+        {
+            EnsureFlow();
+            const int flow = 95172, notice = 9517201, install = 9517202;
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", notice, install);
+            Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 1, 'HB', N'测试', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            Execute(node, notice, flow, 1, "装表通知", 1);
+            Execute(node, install, flow, 2, "安装水表", 0);
+            Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", notice, UserA, install, UserB);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面, 接口配置) VALUES (N'户表报装流程', 'install.html', 'PelraRel.dll')");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'装表通知', N'处理', N'户表报装工程信息表'), (N'户表报装流程', N'安装水表', N'处理', N'户表报装工程信息表')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装工程信息表'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装工程信息表', N'施工队', N'施工队', N'工程', N'文本', N'文本框', 0, 1, 1)");
+            try
+            {
+                string caseNo = "PRH-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+                string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                    "<UserID>" + UserA + "</UserID><FlowID>" + flow + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>户表工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+                Assert.That(created, Is.EqualTo(caseNo));
+                Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报时间, 是否删除) VALUES (@p0, N'户表报装申请', N'处理中', @p0, N'通知工程', @p1, 0)", caseNo, DateTime.Now);
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, N'户表报装申请', N'户表报装流程', @p1, 0)", caseNo, DateTime.Now);
+                Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称, 档案编号) VALUES (@p0, N'有号户', 'HN-1'), (@p0, N'无号户', NULL)", caseNo);
+                int step = Convert.ToInt32(Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+                var body = new JObject
+                {
+                    ["caseInfo"] = new JObject { ["FlowName"] = "户表报装流程", ["NodeName"] = "装表通知", ["CaseNo"] = caseNo, ["StepID"] = step, ["EventCode"] = caseNo, ["EventName"] = "户表报装申请",
+                        ["EventMainTable"] = "户表报装申请", ["UserID"] = UserA, ["Undertakeman"] = install + "/" + UserB, ["Direction"] = 1, ["Opinion"] = "请装表" },
+                    ["flowNodeMeta"] = new JObject { ["Values"] = new JArray(new JObject { ["FieldName"] = "施工队", ["FieldValue"] = "一队" }) }
+                };
+                const string post = "/Services/TelnoDex/REST/CaseManageREST.svc/PostFlowNodeData?reportSingleEvent=";
+                JObject refused = JObject.Parse(Site.Post(post, body.ToString()));
+                Assert.That((string)refused["errMsg"], Does.Contain("该工程存在未生成的用户档案编号，无法移交"), refused.ToString());
+                Assert.That(Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("装表通知"));
+
+                Execute("UPDATE 户表报装用户水表表 SET 档案编号 = 'HN-2' WHERE 工单编号 = @p0 AND 档案编号 IS NULL", caseNo);
+                JObject answer = JObject.Parse(Site.Post(post, body.ToString()));
+                Assert.That((string)answer["errMsg"], Is.Empty, answer.ToString());
+                Assert.That(Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(UserB), "at 安装水表");
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 装表通知提交时间 IS NOT NULL", caseNo), Is.EqualTo(2));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+            }
+        }
     }
 }

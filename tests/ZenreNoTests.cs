@@ -194,13 +194,14 @@ namespace CityInterface.Tests
             Assert.That(Field(item, "FlowName"), Is.EqualTo(TestFlow));
             Assert.That(Xml(overview + Q("ZN无此事件"), "CaseItem"), Is.Empty);
 
-            // The handler's box of overdue cases: a case past its time limit at 受理, not one within it.
+            // The handler's box of overdue cases: a case past its time limit at 受理, not one within it. (The box reads the
+            // events of the flow asked for: an event configured elsewhere with no main table would break a box of all events.)
             string inTime = OpenCase(false);
             Execute("INSERT INTO 工单时限规则配置表 (流程名称, 规则名称, 开始节点, 结束节点, 默认时限) VALUES (@p0, @p1, N'受理', N'受理', 1)", TestFlow, "ZN受理时限" + Run);
             object rule = Scalar("SELECT ID FROM 工单时限规则配置表 WHERE 规则名称 = @p0", "ZN受理时限" + Run);
             Execute("INSERT INTO 工单时限记录表 (规则ID, 工单编号, 开始时间, 预计完成时间, 现状标志) VALUES (@p0, @p1, @p2, @p3, 1), (@p0, @p4, @p2, @p5, 1)",
                 rule, caseNo, DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1), inTime, DateTime.Now.AddDays(1));
-            string doing = "/CaseBox/StardOverTimeForWFY?pageSize=10&pageIndex=1&sortFields=" + Q("承办时间") + "&direction=desc&sysType=&businessType=&operType=&eventState=&caseStatus=&flowName=&flowNodeName=&eventInfo=" +
+            string doing = "/CaseBox/StardOverTimeForWFY?pageSize=10&pageIndex=1&sortFields=" + Q("承办时间") + "&direction=desc&sysType=&businessType=&operType=&eventState=&caseStatus=&flowName=" + Q(TestFlow) + "&flowNodeName=&eventInfo=" +
                            "ZNC-&dateFrom=&dateTo=&isReaded=&isFav=&userID=";
             Assert.That(Xml(doing + UserA, "CaseItem").Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }));
             Assert.That(Xml(doing + UserB, "CaseItem"), Is.Empty);

@@ -156,7 +156,9 @@ sealed partial class Session
         catch (SqliteException) { return null; }
     }
 
-    /// <summary>BEGIN (5), COMMIT (7), ROLLBACK (8) and SAVE (9) of SqlConnection.BeginTransaction and SqlTransaction.</summary>
+    /// <summary>BEGIN (5), COMMIT (7), ROLLBACK (8) and SAVE (9) of SqlConnection.BeginTransaction and SqlTransaction. A transaction
+    /// takes SQLite's write lock at its first write, as SQL Server takes its locks when it touches data: one begun and not yet
+    /// written to does not hold up another connection's writes (302's hand-over begins one before the engine's own writes).</summary>
     void Transaction(byte[] msg)
     {
         var r = new TokenReader(msg);
@@ -168,7 +170,7 @@ sealed partial class Session
         {
             case 5:
                 tx?.Rollback();
-                tx = db.BeginTransaction(deferred: false);
+                tx = db.BeginTransaction(deferred: true);
                 descriptor = BitConverter.GetBytes(++txId);
                 w.EnvChange(8, descriptor, Array.Empty<byte>());
                 break;
@@ -282,7 +284,7 @@ sealed partial class Session
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>
     void TextTransaction(string verb)
     {
-        if (verb == "begin") { tx ??= db.BeginTransaction(deferred: false); return; }
+        if (verb == "begin") { tx ??= db.BeginTransaction(deferred: true); return; }
         if (tx == null) throw new StandInException(3902, "The " + verb.ToUpperInvariant() + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
         if (verb == "commit") tx.Commit(); else tx.Rollback();
         tx.Dispose();
