@@ -6,7 +6,9 @@
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int, 热线工单编号 varchar(50));
+-- The third-party works also as 170 takes the hotline's cases in (GetHotlineEventInfo) and reports their handling back (受理编号).
+CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int, 热线工单编号 varchar(50),
+    受理编号 varchar(50), 事件类型 varchar(50), 事件内容 varchar(200), 事发地址 varchar(200), 事件描述 varchar(500), 用户电话 varchar(50), 用户名称 varchar(50), 事件来源 varchar(50), 上报人部门 varchar(50), 上报站点 varchar(200), 更新状态 varchar(50));
 CREATE TABLE 事件拆改移上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);

@@ -415,6 +415,56 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"));
         }
 
+        /// <summary>
+        /// The hotline's cases (the hotline system's stand-in): those of a kind the events take come in once as events, at the
+        /// station of their department, the others stay out; an event's state set to 已处理 (302's EditEventState, the event's
+        /// 事件接口配置 PelraRel.dll) accepts its case for that department and reports its handling. An event whose case the
+        /// hotline does not hold changes state with nothing reported; with the hotline out of reach nothing comes in.
+        /// </summary>
+        [Test]
+        public void HotlineCasesComeInAsEventsAndTheirHandlingIsReported()
+        {
+            int mid = random.Next(100000000, 200000000);
+            var desk = new SmsGateway.HotlineDesk();
+            desk.Cases.Add(new SmsGateway.HotlineCase { Mid = mid, Kind = "第三方施工", Detail = "挖掘施工", Address = "北部湾路" + Run, Content = "施工挖到水管", Department = "管网所_东所", Contact = "王先生", Phone = "13700000001", Reported = new DateTime(2031, 3, 4, 9, 0, 0) });
+            desk.Cases.Add(new SmsGateway.HotlineCase { Mid = mid + 1, Kind = "电费问题", Detail = "电费", Address = "北部湾路" + Run, Content = "咨询", Department = "营业处", Contact = "李女士", Phone = "13700000002", Reported = new DateTime(2031, 3, 4, 10, 0, 0) });
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 事件接口配置) VALUES (N'第三方施工', N'PR热线', N'第三方施工事件表', 'PelraRel.dll')");
+            // The hotline's account (user 66), that reports the cases it takes in.
+            if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 用户ID = 66")) == 0)
+                Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (66, N'热线公众号', 'hotline', 66)");
+            try
+            {
+                const string edit = "/Services/TelnoDex/REST/CaseManageREST.svc/EditEventState?eventMainTable=" + "%E7%AC%AC%E4%B8%89%E6%96%B9%E6%96%BD%E5%B7%A5%E4%BA%8B%E4%BB%B6%E8%A1%A8" + "&eventID=&opinion=&userId=&eventStatus=%E5%B7%B2%E5%A4%84%E7%90%86&eventCode=";
+                string unknown = NewCaseNo("PRH");
+                Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件名称, 事件状态, 处理站点, 上报时间, 热线工单编号) VALUES (@p0, N'第三方施工', N'处理中', N'站点_管网所_西所', @p1, @p2)", unknown, DateTime.Now, (mid + 2).ToString());
+                using (new SmsGateway("http://127.0.0.1:8120/").SityMobileService(desk))
+                {
+                    Assert.That(Field(Get("GetHotlineEventInfo"), "errMsg"), Is.Empty);
+                    Assert.That(Field(Get("GetHotlineEventInfo"), "errMsg"), Is.Empty);
+                    Assert.That(Scalar("SELECT COUNT(*) FROM 第三方施工事件表 WHERE 热线工单编号 = @p0", mid.ToString()), Is.EqualTo(1));
+                    foreach (var column in new[] { new[] { "事件状态", "待处理" }, new[] { "处理站点", "站点_管网所_东所" }, new[] { "事件描述", "施工挖到水管" }, new[] { "用户电话", "13700000001" } })
+                        Assert.That(Scalar("SELECT " + column[0] + " FROM 第三方施工事件表 WHERE 热线工单编号 = @p0", mid.ToString()), Is.EqualTo(column[1]));
+                    Assert.That(Scalar("SELECT COUNT(*) FROM 第三方施工事件表 WHERE 热线工单编号 = @p0", (mid + 1).ToString()), Is.EqualTo(0));
+
+                    Site.Get(edit + Q((string)Scalar("SELECT 事件编号 FROM 第三方施工事件表 WHERE 热线工单编号 = @p0", mid.ToString())));
+                    Assert.That(desk.Accepted, Is.EqualTo(new[] { Tuple.Create(mid, 2001, 1001) }));
+                    Assert.That(desk.Reports.Select(r => new[] { r["SityMID"], r["SitySLBH"], r["SityDJR"] }), Is.EqualTo(new[] { new[] { mid.ToString(), "1001", "2001" } }));
+                    Assert.That(Scalar("SELECT 事件状态 FROM 第三方施工事件表 WHERE 热线工单编号 = @p0", mid.ToString()), Is.EqualTo("已处理"));
+
+                    Site.Get(edit + Q(unknown));
+                    Assert.That(desk.Accepted.Count, Is.EqualTo(1));
+                    Assert.That(desk.Reports.Count, Is.EqualTo(1));
+                    Assert.That(Scalar("SELECT 事件状态 FROM 第三方施工事件表 WHERE 事件编号 = @p0", unknown), Is.EqualTo("已处理"));
+                }
+                desk.Cases[0].Mid = mid + 3;
+                Assert.That(Field(Get("GetHotlineEventInfo"), "errMsg"), Is.Not.Empty);
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'第三方施工' AND 业务类型 = N'PR热线'");
+            }
+        }
+
         /// <summary>A top node of the data dictionary with its children (name, value), made afresh.</summary>
         private static void Dictionary(int id, string name, params string[][] children)
         {

@@ -8,15 +8,15 @@ namespace PelraRel.WebReference
     /// beside it holds and whose client no part holds, with the calls 170's hotline jobs make: the hotline's accepted
     /// cases (SityMobile_GetAcceptInfo, by kind, state and page), an acceptance of one (SityMobileAcceptInfoInsert,
     /// answering its acceptance number, 0 or less on failure, and a message) and the report of its handling
-    /// (SityMobileHTInfoInsert, answering whether it was taken and a message). Its address is the setting
-    /// PelraRel_WebReference_SityMobileService (Properties/Settings.cs).
+    /// (SityMobileHTInfoInsert, answering whether it was taken and a message). Its address is the appSetting
+    /// PelraRel_WebReference_SityMobileService, else that setting's default (Properties/Settings.cs).
     /// </summary>
     [WebServiceBinding(Name = "SityMobileServiceSoap", Namespace = "http://tempuri.org/")]
     public class SityMobileService : SoapHttpClientProtocol
     {
         public SityMobileService()
         {
-            Url = Properties.Settings.Default.PelraRel_WebReference_SityMobileService;
+            Url = System.Configuration.ConfigurationManager.AppSettings["PelraRel_WebReference_SityMobileService"] ?? Properties.Settings.Default.PelraRel_WebReference_SityMobileService;
         }
 
         [SoapDocumentMethod("http://tempuri.org/SityMobile_GetAcceptInfo", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
