@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using CityInterface.Stubs;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -95,6 +97,60 @@ namespace CityInterface.Tests
             Assert.That(Field(Post("WatermeterPojApply", Values("工程名称", "微信报装", "工程地址", "海景路6号", "申报业务类型", "改装", "业务性质", "散户")), "errMsg"), Is.EqualTo("申报业务类型传入不正确"));
             Assert.That(Field(Post("WatermeterPojApply", Values("工程名称", "微信报装", "工程地址", "海景路6号", "申报业务类型", "新装", "业务性质", "单位")), "errMsg"), Is.EqualTo("业务性质传入不正确"));
             Assert.That(Field(Post("TwoSuppliesWork_BH", new JArray()), "errMsg"), Is.EqualTo("申请信息不能为空"));
+        }
+
+        /// <summary>
+        /// An application from the hall: its event saved and its work order started by the hall's account (user 290, as the code names
+        /// it) and handed to the users of the flow's second step whom the dictionary's 微信报装受理人 names; the hall told it awaits audit.
+        /// </summary>
+        [Test]
+        public void AnApplicationFromTheHallStartsItsWorkOrder()
+        {
+            EnsureFlow();
+            const int flow = 95173, apply = 9517301, accept = 9517302, hall = 290;
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", apply, accept);
+            Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 1, 'WXB', N'测试', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            Execute(node, apply, flow, 1, "报装申请", 1);
+            Execute(node, accept, flow, 2, "受理", 0);
+            Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", apply, UserA, accept, UserB);
+            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", hall);
+            if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 用户ID = @p0", hall)) == 0)
+                Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (@p0, N'微信公众号', 'wechat', @p0)", hall);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", hall, UserA);
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'申报业务类型', N'业务性质', N'微信报装受理人') OR PARENTID IN (86300, 86310)");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86300, N'申报业务类型', '', -1), (86301, N'新装', '', 86300), (86310, N'业务性质', '', -1), (86311, N'散户', '', 86310)");
+            // The hall's handlers, in the dictionary's common settings (通用配置).
+            object common = Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            if (common == null)
+                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86320, N'通用配置', '', -1)");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86321, N'微信报装受理人', N'测试乙', @p0)", common ?? 86320);
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装申请'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'报装申请', N'处理', N'户表报装申请')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装申请' AND 字段名 = N'工程名称'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装申请', N'工程名称', N'工程名称', N'工程', N'文本', N'文本框', 0, 1, 1)");
+            var states = new List<KeyValuePair<string, string>>();
+            try
+            {
+                XElement reply;
+                using (new SmsGateway("http://*:8121/").WeiXinCallBack(a => Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 户表报装申请 WHERE 工单编号 = @p0 AND 申请来源 = N'微信公众号'", a)) > 0, states))
+                    reply = Post("WatermeterPojApply", Values("工程名称", "微信报装" + Run, "工程地址", "海景路7号", "申报业务类型", "新装", "业务性质", "散户", "申报人姓名", "王申报", "联系人电话号码", "13800000007"));
+                string applyNo = Field(reply, "applyNo");
+                Assert.That(Field(reply, "errMsg"), Is.Empty, reply.ToString());
+                Assert.That(Scalar("SELECT 工程名称 FROM 户表报装申请 WHERE 工单编号 = @p0", applyNo), Is.EqualTo("微信报装" + Run));
+                Assert.That(Scalar("SELECT 活动名称 + '/' + CAST(承办人ID AS varchar(10)) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", applyNo), Is.EqualTo("受理/" + UserB));
+                Assert.That(states, Is.EqualTo(new[] { new KeyValuePair<string, string>(applyNo, "待审核") }));
+            }
+            finally
+            {
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装申请'");
+            }
         }
 
         /// <summary>

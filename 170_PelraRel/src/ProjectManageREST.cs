@@ -91,8 +91,7 @@ namespace PelraRel
             string statusCode = "";
             string flag = "";
             FlowConfigOper fc = new FlowConfigOper();
-            // 302's PostEventData answers the saved event's ID (and the number of work orders made in statusCode).
-            flag = fc.PostEventData(param, out statusCode, out errMsg).ToString();
+            fc.PostEventData(param, out flag, out errMsg);
 
             string caseNo = "";
             // The table name is spliced into the SQL text because identifiers cannot be passed as
