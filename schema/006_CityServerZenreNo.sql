@@ -28,7 +28,19 @@ CREATE TABLE [北海_二次供水项目审批事件工单表] (
     [建设单位] NVARCHAR(100) NULL,
     [户表工程设计号] NVARCHAR(50) NULL,
     [水表档案编号] NVARCHAR(50) NULL,
-    [申请来源] NVARCHAR(50) NULL
+    [申请来源] NVARCHAR(50) NULL,
+    -- What an application from the WeChat hall (171's TwoSuppliesWork_BH) brings.
+    [办结时限] NVARCHAR(50) NULL,
+    [用户名称] NVARCHAR(100) NULL,
+    [联系人] NVARCHAR(50) NULL,
+    [联系手机] NVARCHAR(50) NULL,
+    [单位座机] NVARCHAR(50) NULL,
+    [联系邮箱] NVARCHAR(100) NULL,
+    [备注信息] NVARCHAR(500) NULL,
+    [受理部门] NVARCHAR(50) NULL,
+    [受理人] NVARCHAR(50) NULL,
+    [给排水施工图全套] NVARCHAR(2000) NULL,
+    [二次供水设备方案] NVARCHAR(2000) NULL
 );
 
 CREATE TABLE [北海_无负压项目审批事件工单表] (
@@ -57,7 +69,19 @@ CREATE TABLE [北海_无负压项目审批事件工单表] (
     [建设单位] NVARCHAR(100) NULL,
     [户表工程设计号] NVARCHAR(50) NULL,
     [水表档案编号] NVARCHAR(50) NULL,
-    [申请来源] NVARCHAR(50) NULL
+    [申请来源] NVARCHAR(50) NULL,
+    -- What an application from the WeChat hall (171's TwoSuppliesWork_BH) brings.
+    [办结时限] NVARCHAR(50) NULL,
+    [用户名称] NVARCHAR(100) NULL,
+    [联系人] NVARCHAR(50) NULL,
+    [联系手机] NVARCHAR(50) NULL,
+    [单位座机] NVARCHAR(50) NULL,
+    [联系邮箱] NVARCHAR(100) NULL,
+    [备注信息] NVARCHAR(500) NULL,
+    [受理部门] NVARCHAR(50) NULL,
+    [受理人] NVARCHAR(50) NULL,
+    [给排水施工图全套] NVARCHAR(2000) NULL,
+    [二次供水设备方案] NVARCHAR(2000) NULL
 );
 
 CREATE TABLE [北海_二供历史数据表] (

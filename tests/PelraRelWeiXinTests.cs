@@ -54,6 +54,46 @@ namespace CityInterface.Tests
             return caseNo;
         }
 
+        private const int HallPost = 9529;
+
+        /// <summary>The hall's account (user 290 named 微信公众号, as the code names it), the one user of a post of its own.</summary>
+        private static void HallAccount()
+        {
+            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 290 OR 机构ID = @p0", HallPost);
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", HallPost);
+            if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 用户ID = 290")) == 0)
+                Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (290, N'微信公众号', 'wechat', 290)");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'微信岗', 2, '2-9529', 1, 3, 0)", HallPost);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (290, @p0)", HallPost);
+        }
+
+        /// <summary>A setting of the dictionary's common settings (通用配置), made afresh.</summary>
+        private static void Common(int id, string name, string value)
+        {
+            object common = Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            if (common == null)
+                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86320, N'通用配置', '', -1)");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = @p0 OR NODENAME = @p1", id, name);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2, @p3)", id, name, value, common ?? 86320);
+        }
+
+        /// <summary>A flow of the engine with its first node (started by the hall's post) and second (user B's), made afresh.</summary>
+        private static void Flow(int flow, string name, string first, string second)
+        {
+            EnsureFlow();
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", flow * 100 + 1, flow * 100 + 2);
+            Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'WX', N'测试', 0, 1, @p2)", flow, name, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            Execute(node, flow * 100 + 1, flow, 1, first, 1);
+            Execute(node, flow * 100 + 2, flow, 2, second, 0);
+            Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", flow * 100 + 1, HallPost, flow * 100 + 2, UserB);
+        }
+
         [Test]
         public void TestAnswersSuccess()
         {
@@ -87,6 +127,63 @@ namespace CityInterface.Tests
             Assert.That(Post("AddWatermeterInfo?applyNo=", Values("用户名称", "别人")).Value, Is.EqualTo("申请号不能为空"));
         }
 
+        /// <summary>
+        /// An application of a no-negative-pressure (无负压) project from the hall: its event saved with its acceptance number and
+        /// time limit (the dictionary's 无负压默认办结时限) and its approval started by the hall's account, handed to the flow's second
+        /// step's users; without its pressurising mode, refused.
+        /// </summary>
+        [Test]
+        public void ASecondSupplyApplicationFromTheHallStartsItsApproval()
+        {
+            const int flow = 95174;
+            Flow(flow, "无负压项目审批流程", "申报受理", "审核");
+            HallAccount();
+            Common(86322, "二供默认办结时限", "30");
+            Common(86323, "无负压默认办结时限", "20");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'无负压项目审批流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'无负压项目审批流程', N'申报受理', N'处理', N'北海_无负压项目审批事件工单表')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'北海_无负压项目审批事件工单表'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'北海_无负压项目审批事件工单表', N'项目名称', N'项目名称', N'项目', N'文本', N'文本框', 0, 1, 1)");
+            try
+            {
+                XElement reply = Post("TwoSuppliesWork_BH", Values("业务类型", "新建", "用户名称", "海景小区" + Run, "联系人", "陈先生", "联系手机", "13900000008", "项目名称", "无负压" + Run, "工程地址", "海景路8号", "加压方式", "无负压"));
+                string applyNo = Field(reply, "applyNo");
+                Assert.That(Field(reply, "errMsg"), Is.Empty, reply.ToString());
+                Assert.That(Scalar("SELECT 项目名称 + '/' + 办结时限 + '/' + 申请来源 FROM 北海_无负压项目审批事件工单表 WHERE 工单编号 = @p0", applyNo), Is.EqualTo("无负压" + Run + "/20/微信公众号"));
+                Assert.That(Scalar("SELECT 活动名称 + '/' + CAST(承办人ID AS varchar(10)) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", applyNo), Is.EqualTo("审核/" + UserB));
+                Assert.That(Field(Post("TwoSuppliesWork_BH", Values("项目名称", "无负压" + Run)), "errMsg"), Is.EqualTo("加压方式不能为空"));
+            }
+            finally
+            {
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'无负压项目审批流程'");
+            }
+        }
+
+        /// <summary>An application's materials from the hall are saved in its 报装资料录入 form; without an application number or materials, refused.</summary>
+        [Test]
+        public void AnApplicationsMaterialsAreSavedInItsForm()
+        {
+            string caseNo = Application("散户", "申报人", "报装资料录入");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装资料录入'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'报装资料录入', N'处理', N'户表报装资料录入')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装资料录入'");
+            int order = 0;
+            foreach (string field in new[] { "工单编号", "工程名称", "工程区域" })
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装资料录入', @p0, @p0, N'资料', N'文本', N'文本框', 0, 1, @p1)", field, ++order);
+            try
+            {
+                Assert.That(Post("WatermeterPojPlug?applyNo=" + caseNo, Values("工程名称", "微信资料" + Run, "工程区域", "海城区")).Value, Is.Empty);
+                Assert.That(Scalar("SELECT 工程名称 + '/' + 工程区域 FROM 户表报装资料录入 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("微信资料" + Run + "/海城区"));
+                Assert.That(Post("WatermeterPojPlug?applyNo=", Values("工程名称", "微信资料")).Value, Is.EqualTo("申请号不能为空"));
+                Assert.That(Post("WatermeterPojPlug?applyNo=" + caseNo, new JArray()).Value, Is.EqualTo("没有需要保存的数据"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装资料录入'");
+            }
+        }
+
         /// <summary>An application from the hall is refused without a project, or with a business type or nature the dictionary does not list.</summary>
         [Test]
         public void ApplicationsAreCheckedBeforeTheyAreReported()
@@ -106,30 +203,12 @@ namespace CityInterface.Tests
         [Test]
         public void AnApplicationFromTheHallStartsItsWorkOrder()
         {
-            EnsureFlow();
-            const int flow = 95173, apply = 9517301, accept = 9517302, hall = 290;
-            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", apply, accept);
-            Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
-            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
-            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
-            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 1, 'WXB', N'测试', 0, 1, @p1)", flow, DateTime.Now.Year);
-            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
-                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
-            Execute(node, apply, flow, 1, "报装申请", 1);
-            Execute(node, accept, flow, 2, "受理", 0);
-            Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
-            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", apply, UserA, accept, UserB);
-            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", hall);
-            if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 用户ID = @p0", hall)) == 0)
-                Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (@p0, N'微信公众号', 'wechat', @p0)", hall);
-            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", hall, UserA);
-            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'申报业务类型', N'业务性质', N'微信报装受理人') OR PARENTID IN (86300, 86310)");
+            const int flow = 95173;
+            Flow(flow, "户表报装流程", "报装申请", "受理");
+            HallAccount();
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'申报业务类型', N'业务性质') OR PARENTID IN (86300, 86310)");
             Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86300, N'申报业务类型', '', -1), (86301, N'新装', '', 86300), (86310, N'业务性质', '', -1), (86311, N'散户', '', 86310)");
-            // The hall's handlers, in the dictionary's common settings (通用配置).
-            object common = Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
-            if (common == null)
-                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86320, N'通用配置', '', -1)");
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86321, N'微信报装受理人', N'测试乙', @p0)", common ?? 86320);
+            Common(86321, "微信报装受理人", "测试乙");
             Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装申请'");
             Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'报装申请', N'处理', N'户表报装申请')");
             Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装申请' AND 字段名 = N'工程名称'");
