@@ -520,44 +520,12 @@ CREATE TABLE [olduser] (
     [s07_zbrq] NVARCHAR(200) NULL
 );
 
--- The valves an event opens and closes.
-CREATE TABLE [阀门开关信息表] (
-    [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [事件编号] NVARCHAR(200) NULL,
-    [GIS图层] NVARCHAR(200) NULL,
-    [阀门编号] NVARCHAR(200) NULL,
-    [设备规格] NVARCHAR(200) NULL,
-    [位置] NVARCHAR(200) NULL,
-    [坐标] NVARCHAR(200) NULL,
-    [开关状态] NVARCHAR(200) NULL,
-    [开阀人] NVARCHAR(200) NULL,
-    [开阀时间] DATETIME NULL,
-    [关阀人] NVARCHAR(200) NULL,
-    [关阀时间] DATETIME NULL,
-    [工单编号] NVARCHAR(50) NULL,
-    [开阀图片] NVARCHAR(2000) NULL,
-    [开阀描述] NVARCHAR(500) NULL,
-    [关阀图片] NVARCHAR(2000) NULL,
-    [关阀描述] NVARCHAR(500) NULL
-);
-
 -- The cases a user follows, as 062's case manager defines them.
 CREATE TABLE [工单用户关注表] (
     [ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [用户ID] int NULL,
     [流程名称] varchar(200) NULL,
     [工单编号] varchar(200) NULL
-);
-
--- The time limits set on a case by 工单时限规则配置表's rules (302's case manager writes them as the case moves; 170's and 006's boxes read them), as 062's case manager defines them.
-CREATE TABLE [工单时限记录表] (
-    [ID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [规则ID] bigint NULL,
-    [工单编号] varchar(50) NULL,
-    [开始时间] datetime NULL,
-    [预计完成时间] datetime NULL,
-    [实际完成时间] datetime NULL,
-    [现状标志] int NULL
 );
 
 -- The installation flow's time limits by business type (ywType), nature (ywXz) and node.
@@ -1315,17 +1283,3 @@ CREATE TABLE [巡检排气阀巡查记录表] (
     [更换配件] NVARCHAR(200) NULL
 );
 
-CREATE TABLE [巡检消防栓记录表] (
-    [ID] INT IDENTITY(1,1) PRIMARY KEY,
-    [GIS图层] NVARCHAR(200) NULL,
-    [设备编号] NVARCHAR(200) NULL,
-    [反馈人] NVARCHAR(200) NULL,
-    [反馈时间] DATETIME NULL,
-    [是否完好] NVARCHAR(200) NULL,
-    [是否转动保养] NVARCHAR(200) NULL,
-    [是否加油] NVARCHAR(200) NULL,
-    [是否换螺丝] NVARCHAR(200) NULL,
-    [是否加填料] NVARCHAR(200) NULL,
-    [是否更换配件] NVARCHAR(200) NULL,
-    [更换配件] NVARCHAR(200) NULL
-);

@@ -754,15 +754,17 @@ namespace TelnoDex
         public static CaseManagerInjection GetInjection(string dllName)
         {
             Assembly assem;
+            // The parts are built into this one assembly: the hooks a name gives are the subclass in
+            // the namespace of that name ("CityServer.GARRENIX.dll": CityServer.GARRENIX.PatrolInterface).
+            Type own = OwnInjection(Path.GetFileNameWithoutExtension(dllName));
+            if (own != null)
+            {
+                return (CaseManagerInjection)Activator.CreateInstance(own);
+            }
             // Assembly.Load takes a display name, so a directory or extension left in dllName
             // would make the load fail. A null dllName makes Path.GetFileNameWithoutExtension
             // return null, and Assembly.Load then throws.
-            string name = Path.GetFileNameWithoutExtension(dllName);
-            // The parts are built into this program's one assembly: a part's DLL that is not there is
-            // the namespace of its hooks in this assembly (CityServer.ZenreNo.dll, PelraRel.dll).
-            Assembly own = typeof(CaseManagerInjection).Assembly;
-            try { assem = Assembly.Load(name); }
-            catch (FileNotFoundException) { assem = own; }
+            assem = Assembly.Load(Path.GetFileNameWithoutExtension(dllName));
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot be
             // loaded, even a type that does not derive from the base, so a single broken
             // dependency stops every hook.
@@ -772,7 +774,7 @@ namespace TelnoDex
                 // subclasses and for abstract ones, and CreateInstance on an abstract type throws.
                 // When several subclasses exist, the pick follows GetTypes order, which the
                 // runtime does not guarantee.
-                if (t.IsSubclassOf(typeof(CaseManagerInjection)) && (assem != own || t.Namespace == name))
+                if (t.IsSubclassOf(typeof(CaseManagerInjection)))
                 {
                     // The derived type needs a public parameterless constructor. An exception
                     // thrown inside that constructor reaches the caller wrapped in
@@ -783,6 +785,27 @@ namespace TelnoDex
             // An assembly with no subclass throws instead of falling back to the default hooks, so
             // every call that names this dllName fails.
             throw new NotImplementedException("接口DLL中没有派生自 CaseManagerInjection 的对象。");
+        }
+
+        private static Type OwnInjection(string name)
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(CaseManagerInjection).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types;
+            }
+            foreach (Type t in types)
+            {
+                if (t != null && t.Namespace == name && t.IsSubclassOf(typeof(CaseManagerInjection)))
+                {
+                    return t;
+                }
+            }
+            return null;
         }
 
         #region 事件相关
