@@ -54,7 +54,8 @@ CREATE TABLE [户表报装申请] (
     [施工人员] NVARCHAR(50) NULL,
     [施工负责人] NVARCHAR(50) NULL,
     [现场图片] NVARCHAR(2000) NULL,
-    [现场录音] NVARCHAR(2000) NULL
+    [现场录音] NVARCHAR(2000) NULL,
+    [工程用水科监理人] NVARCHAR(50) NULL
 );
 
 -- The users and meters of an installation project (one row a meter).
@@ -240,7 +241,10 @@ CREATE TABLE [户表报装施工过程表] (
     [工单编号] NVARCHAR(200) NULL,
     [上报人名称] NVARCHAR(200) NULL,
     [上报时间] DATETIME NULL,
-    [施工进度百分比] NVARCHAR(200) NULL
+    [施工进度百分比] NVARCHAR(200) NULL,
+    [施工状态] NVARCHAR(200) NULL,
+    [上报图片] NVARCHAR(2000) NULL,
+    [上报坐标] NVARCHAR(200) NULL
 );
 
 -- Its supervision reports.
@@ -248,7 +252,10 @@ CREATE TABLE [户表报装施工监管表] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
     [工单编号] NVARCHAR(200) NULL,
     [上报人名称] NVARCHAR(200) NULL,
-    [上报时间] DATETIME NULL
+    [上报时间] DATETIME NULL,
+    [监管类型] NVARCHAR(200) NULL,
+    [上报图片] NVARCHAR(2000) NULL,
+    [上报坐标] NVARCHAR(200) NULL
 );
 
 -- Its progress reports.
@@ -495,7 +502,10 @@ CREATE TABLE [管道工程施工过程表] (
     [工单编号] NVARCHAR(200) NULL,
     [上报人名称] NVARCHAR(200) NULL,
     [上报时间] DATETIME NULL,
-    [施工进度百分比] NVARCHAR(200) NULL
+    [施工进度百分比] NVARCHAR(200) NULL,
+    [施工状态] NVARCHAR(200) NULL,
+    [上报图片] NVARCHAR(2000) NULL,
+    [上报坐标] NVARCHAR(200) NULL
 );
 
 -- A pipeline project's supervision reports.
@@ -503,7 +513,10 @@ CREATE TABLE [管道工程施工监管表] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
     [工单编号] NVARCHAR(200) NULL,
     [上报人名称] NVARCHAR(200) NULL,
-    [上报时间] DATETIME NULL
+    [上报时间] DATETIME NULL,
+    [监管类型] NVARCHAR(200) NULL,
+    [上报图片] NVARCHAR(2000) NULL,
+    [上报坐标] NVARCHAR(200) NULL
 );
 
 -- The former system's users.

@@ -416,6 +416,74 @@ namespace CityInterface.Tests
         }
 
         /// <summary>
+        /// An installation's construction: its process and supervision reports (by work order and days), its latest progress, and a
+        /// builder's list of the projects at a step from 施工 to 竣工验收 with their reports counted; a project type or construction
+        /// business the code does not name is refused.
+        /// </summary>
+        [Test]
+        public void AnInstallationsConstructionIsReportedAndListed()
+        {
+            string caseNo = Install("PR施工" + Run, "施工"), builder = "施工员" + Run;
+            Execute("UPDATE 户表报装申请 SET 施工人员 = @p0, 设计图编号 = 'SJ-1' WHERE 工单编号 = @p1", builder, caseNo);
+            Execute("INSERT INTO 户表报装施工过程表 (工单编号, 上报人名称, 上报时间, 施工状态) VALUES (@p0, @p1, '2031-05-02 09:00', N'开挖'), (@p0, @p1, '2031-05-20 09:00', N'回填')", caseNo, builder);
+            Execute("INSERT INTO 户表报装施工监管表 (工单编号, 上报人名称, 上报时间, 监管类型) VALUES (@p0, N'监理', '2031-05-03 10:00', N'安全')", caseNo);
+            Execute("INSERT INTO 户表报装施工进度表 (工单编号, 上报人名称, 上报时间, 施工进度百分比) VALUES (@p0, @p1, '2031-05-02 09:00', '30'), (@p0, @p1, '2031-05-04 09:00', '60')", caseNo, builder);
+            string paged = "pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&caseNo=" + caseNo + "&type=" + Q("户表工程");
+            Assert.That(Items(Get("ProjectManage/GetPrjProcessWithPaging?" + paged + "&dateFrom=2031-05-01&dateTo=2031-05-10")).Select(e => Field(e, "ConstructState")), Is.EqualTo(new[] { "开挖" }));
+            Assert.That(Items(Get("ProjectManage/GetPrjSupervisionWithPaging?" + paged + "&dateFrom=&dateTo=")).Select(e => Field(e, "Type")), Is.EqualTo(new[] { "安全" }));
+            Assert.That(Items(Get("GetProjectProgress?type=" + Q("户表工程") + "&caseNo=" + caseNo)).Select(e => e.Value), Is.EqualTo(new[] { "60" }));
+            Assert.That(Status(Get("GetProjectProgress?type=" + Q("其他工程") + "&caseNo=" + caseNo)), Is.EqualTo("1001"));
+
+            const int flow = 95175;
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程状态, 编号前缀, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 1, 'PRS', 0, 1, 2031)", flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p1, @p0, 1, N'施工', 5), (@p2, @p0, 2, N'竣工验收', 6), (@p3, @p0, 3, N'归档', 7)", flow, flow * 100 + 1, flow * 100 + 2, flow * 100 + 3);
+            try
+            {
+                string other = Install("PR归档" + Run, "归档");
+                Execute("UPDATE 户表报装申请 SET 施工人员 = @p0 WHERE 工单编号 = @p1", builder, other);
+                Execute("UPDATE FLOWDOINGCASE SET 活动ID = @p0 WHERE 案件编号 = @p1", flow * 100 + 1, caseNo);
+                Execute("UPDATE FLOWDOINGCASE SET 活动ID = @p0 WHERE 案件编号 = @p1", flow * 100 + 3, other);
+                string list = "FetchBHConstructList?flowName=" + Q("户表报装流程") + "&constructMan=" + Q(builder) + "&keyWord=&bizName=";
+                XElement building = Get(list + Q("户表报装施工过程"));
+                Assert.That(Items(building).Select(e => Field(e, "caseno") + "/" + Field(e, "fbCount") + "/" + Field(e, "designNo")), Is.EqualTo(new[] { caseNo + "/2/SJ-1" }), building.ToString());
+                Assert.That(Field(Get(list + Q("户表报装验收")), "errMsg"), Is.EqualTo("施工业务不正确"));
+            }
+            finally
+            {
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+            }
+        }
+
+        /// <summary>
+        /// A self-built pipeline project's construction: the projects at hand of the flow, found by the summary fields its event
+        /// configuration names, with the reports of the table asked counted; its process reports; a flow of no pipeline project refused.
+        /// </summary>
+        [Test]
+        public void APipelineProjectsConstructionIsListed()
+        {
+            string name = "PR自建施工" + Run, caseNo = Pipeline("管道自建立项事件", "自建工程", name, "施工");
+            Execute("INSERT INTO 管道工程施工过程表 (工单编号, 上报人名称, 上报时间, 施工状态) VALUES (@p0, N'施工员', '2031-06-01 09:00', N'铺管'), (@p0, N'施工员', '2031-06-02 09:00', N'试压')", caseNo);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段) VALUES (@p0, N'PR管道', N'管道自建立项事件', N'工程名称,工程地址')", "PR自建立项" + Run);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 业务类型, 流程名称) VALUES (@p0, N'PR管道', N'管道工程自建流程')", "PR自建立项" + Run);
+            try
+            {
+                string list = "FetchGDConstructList?flowName=" + Q("管道工程自建流程") + "&fbTable=" + Q("管道工程施工过程表") + "&keyWord=";
+                Assert.That(Items(Get(list + Q(name))).Select(e => Field(e, "caseno") + "/" + Field(e, "reportCount")), Is.EqualTo(new[] { caseNo + "/2" }));
+                Assert.That(Items(Get(list + Q("PR无此工程" + Run))), Is.Empty);
+                Assert.That(Field(Get("FetchGDConstructList?flowName=" + Q("户表报装流程") + "&fbTable=&keyWord="), "errMsg"), Is.EqualTo("流程名称错误"));
+                string paged = "ProjectManage/GetPrjProcessWithPaging?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=asc&caseNo=" + caseNo + "&type=" + Q("管道工程") + "&dateFrom=&dateTo=";
+                Assert.That(Items(Get(paged)).Select(e => Field(e, "ConstructState")), Is.EqualTo(new[] { "铺管", "试压" }));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", "PR自建立项" + Run);
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", "PR自建立项" + Run);
+            }
+        }
+
+        /// <summary>
         /// The hotline's cases (the hotline system's stand-in): those of a kind the events take come in once as events, at the
         /// station of their department, the others stay out; an event's state set to 已处理 (302's EditEventState, the event's
         /// 事件接口配置 PelraRel.dll) accepts its case for that department and reports its handling. An event whose case the
