@@ -743,6 +743,15 @@ namespace CityInterface.Tests
                 XElement item = Items(Get(box + Q(type) + "&isFav=")).Single();
                 Assert.That(new[] { Field(item, "CaseNo"), Field(item, "ActiveName") }, Is.EqualTo(new[] { caseNo, "受理" }));
                 Assert.That(Items(Get(box + Q("PR无此业务") + "&isFav=")), Is.Empty);
+                // The same over the events of the business type with their account confusions (LHCL) and partial installations.
+                foreach (string other in new[] { "GetCaseOverviewBoxLHCLWithPaging", "GetPartCaseOverviewBoxWithPagingForBH" })
+                {
+                    string overview = "CaseManage/" + other + "?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&userID=" + UserA + "&isFav=&operType=&station=&eventState=&dateFrom=&dateTo=" +
+                                      "&flowNodeName=&flowName=&fileCode=&meterNo=&isDone=&eventInfo=" + caseNo + "&businessType=";
+                    XElement reply = Get(overview + Q(type));
+                    Assert.That(Items(reply).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }), other + reply);
+                    Assert.That(Items(Get(overview + Q("PR无此业务"))), Is.Empty, other);
+                }
 
                 string follow = "FavoriteCase?userID=" + UserA + "&flowName=" + Q("测试流程") + "&caseNo=" + caseNo + "&oper=";
                 Assert.That(Status(Get(follow + "1")), Is.EqualTo("0000"));
