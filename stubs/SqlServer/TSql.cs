@@ -107,8 +107,8 @@ static class TSql
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
-            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
-            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+            // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
@@ -678,7 +678,7 @@ static class TSql
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
     /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...);
-    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names).</summary>
+    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names; 170's lists of work orders).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
