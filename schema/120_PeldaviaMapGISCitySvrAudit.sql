@@ -18,6 +18,15 @@ CREATE TABLE ATTR_AUDIT (
     几何范围 nvarchar(max) NULL,
     描述 nvarchar(2000) NULL,
     EVENT_ID nvarchar(50) NULL,
-    CASENO nvarchar(50) NULL
+    CASENO nvarchar(50) NULL,
+    -- 114's (CityServer.FeatureServer) audit: the map service and layer id of the edit, its operation's alias, the
+    -- reporter's department (and its short name) and station, the first reviewer.
+    服务名 nvarchar(100) NULL,
+    图层ID int NULL,
+    操作别名 nvarchar(100) NULL,
+    提交部门 nvarchar(100) NULL,
+    部门简写 nvarchar(50) NULL,
+    提交站点 nvarchar(100) NULL,
+    初审人 nvarchar(50) NULL
 )
 GO

@@ -1,7 +1,9 @@
 // The feature edits of the GIS server stand-in: the location lines (GVP_EditOper.G_AddLocLin,
 // G_DelLocLin, G_EditLocLin, G_MoveLocLin): the map's location lines (the layer 定位线) are polygons whose LocName holds their
 // levels, each after a ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer
-// ring (pXY); and a feature's attributes (GVP_QueryOper.EditEleAtt: Att is "field,field|value,value").
+// ring (pXY); a feature's attributes (GVP_QueryOper.EditEleAtt: Att is "field,field|value,value"); the attributes of the
+// features of a layer that a condition and area select (GVP_EditOper.G_BatchEditAtt: strAtt is "field,value|field,value"), or
+// those copied from one of them (GVP_EditOper.G_ParamBrush: all fields but OID of the feature nOID).
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 
@@ -16,6 +18,41 @@ static class EditOper
         operations["GVP_EditOper.G_EditLocLin"] = EditLocLin;
         operations["GVP_EditOper.G_MoveLocLin"] = MoveLocLin;
         operations["GVP_QueryOper.EditEleAtt"] = EditEleAtt;
+        operations["GVP_EditOper.G_BatchEditAtt"] = BatchEditAtt;
+        operations["GVP_EditOper.G_ParamBrush"] = ParamBrush;
+    }
+
+    /// <summary>Sets strAtt ("field,value|field,value") on the features of the layer nLayerID that strCon and the area
+    /// select: the number changed.</summary>
+    static string BatchEditAtt(Request request)
+    {
+        var pairs = (request.Str("strAtt") ?? "").Split('|').Select(p => p.Split(new[] { ',' }, 2)).ToList();
+        if (pairs.Any(p => p.Length != 2 || p[0] == "")) throw new GisError("ErrParam", "属性串无效：" + request.Str("strAtt"));
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerById(request.Long("nLayerID"));
+            foreach (var pair in pairs)
+                if (!layer.Known(pair[0]) || pair[0] == "OID") throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + pair[0]);
+            var features = layer.Select(request.Str("strCon"), request.Region("nGeomType")).ToList();
+            foreach (Feature feature in features)
+                foreach (var pair in pairs) feature.attributes[pair[0]] = pair[1];
+            return features.Count.ToString();
+        });
+    }
+
+    /// <summary>Copies the attributes of the feature nOID onto the other features of its layer nLayerID that strCon and the
+    /// area select: the number changed.</summary>
+    static string ParamBrush(Request request)
+    {
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerById(request.Long("nLayerID"));
+            Feature source = layer.Feature(request.Long("nOID"));
+            var features = layer.Select(request.Str("strCon"), request.Region("nGeomType")).Where(f => f.OID != source.OID).ToList();
+            foreach (Feature feature in features)
+                foreach (var pair in source.attributes.ToList()) feature.attributes[pair.Key] = pair.Value?.DeepClone();
+            return features.Count.ToString();
+        });
     }
 
     /// <summary>Sets the attributes Att ("field,field|value,value") of the feature OID of the layer LayerID.</summary>

@@ -32,9 +32,32 @@ namespace CityServer.Lawer.GISServer10
             }
         }
 
+        /// <summary>
+        /// 条件与范围选中的记录（QueryIds、QueryByIds），只留outFields（逗号分隔；空或*为全部）中的字段
+        /// </summary>
         public FeatureSet Query(Geometry geometry, string where, string outFields)
         {
-            return null;
+            List<long> ids = QueryIds(geometry, where);
+            FeatureSet featureSet = ids.Count > 0 ? QueryByIds(string.Join(",", ids)) : new FeatureSet()
+            {
+                layerName = layerInfo.name,
+                displayFieldName = layerInfo.objectIdFieldName,
+                fieldAliases = layerInfo.fields.ToDictionary(f => f.name, f => f.alias),
+                fields = layerInfo.fields,
+                geometryType = layerInfo.geometryType,
+                features = new List<Feature>()
+            };
+            if (!string.IsNullOrEmpty(outFields) && outFields.Trim() != "*")
+            {
+                List<string> names = outFields.Split(',').Select(n => n.Trim()).ToList();
+                featureSet.fields = featureSet.fields.Where(f => names.Contains(f.name)).ToList();
+                featureSet.fieldAliases = featureSet.fields.ToDictionary(f => f.name, f => f.alias);
+                foreach (Feature ft in featureSet.features)
+                {
+                    ft.attributes = ft.attributes.Where(a => names.Contains(a.Key)).ToDictionary(a => a.Key, a => a.Value);
+                }
+            }
+            return featureSet;
         }
 
         public List<long> QueryIds(Geometry geometry, string where)
