@@ -166,7 +166,9 @@ CREATE TABLE 工单流程节点配置表 (
     可否平级移交 int,
     显示事件信息 int,
     关联事件 varchar(500),
-    回退方式 int DEFAULT 0 NOT NULL
+    回退方式 int DEFAULT 0 NOT NULL,
+    -- 064's flow users: whether the node may copy its case to others (set when its copy-to groups are bound).
+    可否抄送 int
 );
 
 -- wsReport: a day's run parameters of the plant's equipment (label, value).

@@ -1086,7 +1086,7 @@ namespace CityServer.OMSNew
             int flag = (dt.Rows.Count > 0) ? 1 : 0;
 
             string sql2 = string.Format("update 工单流程节点配置表 set 可否抄送={0}", flag);
-            DataBaseHelper.ExecuteNonQuery(sql);
+            DataBaseHelper.ExecuteNonQuery(sql2);
         }
 
         public static int WMUpdateFlowUserBindInfo(int activeID, string rolename, string name, int delete, bool isCC, string purviewTable)

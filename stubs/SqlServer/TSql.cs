@@ -262,6 +262,17 @@ static class TSql
                     continue;
                 }
             }
+            // ALTER TABLE t ADD CONSTRAINT n DEFAULT (expr) FOR c: SQLite gives no column a default afterwards, so a trigger
+            // fills c with the expression where an insert leaves it empty (064's case manager's feedback tables).
+            int wadd = words.FindIndex(x => x.Is("add")), wdef = words.FindIndex(x => x.Is("default")), wfor = words.FindLastIndex(x => x.Is("for"));
+            if (first.Is("alter") && second.Is("table") && wadd > 2 && wadd + 1 < words.Count && words[wadd + 1].Is("constraint") && wdef > wadd && wfor > wdef && wfor + 1 < words.Count)
+            {
+                string table = words[wadd - 1].Name, column = words[wfor + 1].Name;
+                string expr = Join(Functions(words.GetRange(wdef + 1, wfor - wdef - 1)));
+                result.Add(new Statement($"CREATE TRIGGER [tsql_df_{table}_{column}] AFTER INSERT ON [{table}] FOR EACH ROW WHEN NEW.[{column}] IS NULL " +
+                    $"BEGIN UPDATE [{table}] SET [{column}] = {expr} WHERE rowid = NEW.rowid; END"));
+                continue;
+            }
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
