@@ -94,6 +94,24 @@ namespace CityServer.Lawer
             return false;
         }
 
+        /// <summary>
+        /// The token of the user of the login name: the one given while it has not expired (its expiration
+        /// tokenExpiration), else a new one valid for 30 days, kept in FLOW_USERS.
+        /// </summary>
+        public static UserToken GetToken(string loginName, string client, string token, string tokenExpiration)
+        {
+            double expires;
+            if (!string.IsNullOrEmpty(token) && double.TryParse(tokenExpiration, out expires) && expires >= Utils.ToMilliseconds1970(DateTime.Now))
+            {
+                return new UserToken { token = token, tokenexpiration = tokenExpiration };
+            }
+            UserToken issued = new UserToken { token = Guid.NewGuid().ToString("N"), tokenexpiration = Utils.ToMilliseconds1970(DateTime.Now.AddDays(30)).ToString() };
+            DataBaseHelper.ExecuteNonQuery("update FLOW_USERS set token = @token, tokenexpiration = @expiration where 工号 = @loginName",
+                new[] { new System.Data.SqlClient.SqlParameter("@token", issued.token), new System.Data.SqlClient.SqlParameter("@expiration", issued.tokenexpiration),
+                    new System.Data.SqlClient.SqlParameter("@loginName", loginName ?? "") });
+            return issued;
+        }
+
         private static List<string> Column(string sql, params DbPara[] paras)
         {
             List<string> values = new List<string>();
@@ -107,5 +125,14 @@ namespace CityServer.Lawer
             }
             return values;
         }
+    }
+
+    /// <summary>
+    /// A user's token and its expiration (milliseconds since 1970).
+    /// </summary>
+    public class UserToken
+    {
+        public string token;
+        public string tokenexpiration;
     }
 }

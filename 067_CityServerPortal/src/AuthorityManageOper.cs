@@ -39,7 +39,7 @@ namespace CityServer.Portal
                 int num = DBTool.ToInt(sitedt.Rows[0]["ID"]);
                 string code = DBTool.ToString(sitedt.Rows[0]["站点代码"]);
                 sql = "insert into [CIV_门户_企业信息表](管理员ID,企业名称,注册时间,企业类型,所属城市,站点ID,企业代码) values" + string.Format("('{0}','{1}','{2}','{3}','{4}','{5}','{6}');SELECT @@IDENTITY;", EscapeSql(userID), EscapeSql(enterpriseName), DateTime.Now, EscapeSql(type), EscapeSql(city), num, EscapeSql(code));
-                groupsID = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg));
+                groupsID = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg));
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
                     statusCode = "1002";
@@ -98,7 +98,7 @@ namespace CityServer.Portal
                     errMsg = "EX1004：获取企业信息列表失败";
                     return groupsID;
                 }
-                 sql = string.Format("insert into [CIV_门户_用户信息扩展表](用户ID,加入企业时间,申请渠道,所属企业ID,是否为管理员,登陆时间) values('{0}','{1}','前端','{2}',0,'{3}')", EscapeSql(userID), DateTime.Now, Robot.DBTool.ToInt(dt.Rows[0]["所属企业ID"]), DateTime.Now);
+                 sql = string.Format("insert into [CIV_门户_用户信息扩展表](用户ID,加入企业时间,申请渠道,所属企业ID,是否为管理员,登陆时间) values('{0}','{1}','前端','{2}',0,'{3}')", EscapeSql(userID), DateTime.Now, DBTool.ToInt(dt.Rows[0]["所属企业ID"]), DateTime.Now);
                 groupsID = DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
             }
             return groupsID;
@@ -134,7 +134,7 @@ namespace CityServer.Portal
                 errMsg = "获取企业信息列表失败";
                 return result;
             }
-             sql = string.Format("insert into [CIV_门户_用户信息扩展表](用户ID,名称,加入企业时间,申请渠道,所属企业ID,是否为管理员,登陆时间) values('{0}','{1}','{2}','前端','{3}',0,'{4}')", EscapeSql(userID), EscapeSql(userName), DateTime.Now, Robot.DBTool.ToInt(dt.Rows[0]["所属企业ID"]), DateTime.Now);
+             sql = string.Format("insert into [CIV_门户_用户信息扩展表](用户ID,名称,加入企业时间,申请渠道,所属企业ID,是否为管理员,登陆时间) values('{0}','{1}','{2}','前端','{3}',0,'{4}')", EscapeSql(userID), EscapeSql(userName), DateTime.Now, DBTool.ToInt(dt.Rows[0]["所属企业ID"]), DateTime.Now);
              result = DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
             if (dt == null || errMsg != "")
             {
@@ -165,7 +165,7 @@ namespace CityServer.Portal
             }
             foreach (DataRow dr in dt.Rows)
             {
-                enterpriseInfo.ID = Robot.DBTool.ToInt(dr["ID"]);
+                enterpriseInfo.ID = DBTool.ToInt(dr["ID"]);
                 enterpriseInfo.verfiyMan = DBTool.ToString(dr["注册人姓名"]);
                 enterpriseInfo.verfiyTime = DBTool.ToDateString(dr["注册时间"]);
                 enterpriseInfo.EnterpriseShortName = DBTool.ToString(dr["企业名称"]);
@@ -196,7 +196,7 @@ namespace CityServer.Portal
             foreach (DataRow dr in dt.Rows)
             {
 
-                enterpriseInfo.ID = Robot.DBTool.ToInt(dr["ID"]);
+                enterpriseInfo.ID = DBTool.ToInt(dr["ID"]);
                 enterpriseInfo.verfiyMan = DBTool.ToString(dr["注册人姓名"]);
                 enterpriseInfo.EnterpriseShortName = DBTool.ToString(dr["企业名称"]);
                 enterpriseInfo.EnterpriseNo = DBTool.ToString(dr["企业代码"]);

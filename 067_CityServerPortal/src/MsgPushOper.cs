@@ -2,8 +2,12 @@ using CityServer.LogManager;
 using CityServer.Portal.Model;
 using Platform.Common.Entity;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
+// The WeChat push's reply (errcode, errmsg, msgid) is the portal's WXPushRet.
+using FWHPushRet = CityServer.Portal.WXPushRet;
 using VelroMex;
 using System;
+using System.Json;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Xml.XPath;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CityServer.Portal;
 using CityServer.LogManager;
 
@@ -112,25 +113,25 @@ namespace CityServer.Portal
             {
                 var item = new StationEntityItem();
                 item.OID = i1++; //1号站点留给演示实例
-                item.entityID = Robot.DBTool.ToInt(dr["entityID"]);
-                item.entityName = Robot.DBTool.ToString(dr["entityName"]);
-                item.serverPort = Robot.DBTool.ToString(dr["serverPort"]);
-                item.enterpriseID = Robot.DBTool.ToString(dr["enterpriseID"]);
-                item.enterpriseName = Robot.DBTool.ToString(dr["enterpriseName"]);
-                item.enterpriseCode = Robot.DBTool.ToString(dr["enterpriseCode"]);
-                item.createTime = Robot.DBTool.ToString(dr["createTime"]);
-                item.storage = Robot.DBTool.ToInt(dr["storage"]);
-                item.managerID = Robot.DBTool.ToString(dr["managerID"]);
-                item.manager = Robot.DBTool.ToString(dr["manager"]);
-                item.managerLoginName = Robot.DBTool.ToString(dr["loginName"]);
+                item.entityID = DBTool.ToInt(dr["entityID"]);
+                item.entityName = DBTool.ToString(dr["entityName"]);
+                item.serverPort = DBTool.ToString(dr["serverPort"]);
+                item.enterpriseID = DBTool.ToString(dr["enterpriseID"]);
+                item.enterpriseName = DBTool.ToString(dr["enterpriseName"]);
+                item.enterpriseCode = DBTool.ToString(dr["enterpriseCode"]);
+                item.createTime = DBTool.ToString(dr["createTime"]);
+                item.storage = DBTool.ToInt(dr["storage"]);
+                item.managerID = DBTool.ToString(dr["managerID"]);
+                item.manager = DBTool.ToString(dr["manager"]);
+                item.managerLoginName = DBTool.ToString(dr["loginName"]);
                 //ServerInfo
-                item.server.serverID = Robot.DBTool.ToInt(dr["serverID"]);
-                item.server.serverName = Robot.DBTool.ToString(dr["serverName"]);
-                item.server.serverIP = Robot.DBTool.ToString(dr["serverIP"]);
-                item.server.serverCode = Robot.DBTool.ToString(dr["serverCode"]);
-                item.server.serverMac = Robot.DBTool.ToString(dr["serverMac"]);
-                item.server.sRemark = Robot.DBTool.ToString(dr["sRemark"]);
-                string tempstr = Robot.DBTool.ToString(dr["是否已释放"]);
+                item.server.serverID = DBTool.ToInt(dr["serverID"]);
+                item.server.serverName = DBTool.ToString(dr["serverName"]);
+                item.server.serverIP = DBTool.ToString(dr["serverIP"]);
+                item.server.serverCode = DBTool.ToString(dr["serverCode"]);
+                item.server.serverMac = DBTool.ToString(dr["serverMac"]);
+                item.server.sRemark = DBTool.ToString(dr["sRemark"]);
+                string tempstr = DBTool.ToString(dr["是否已释放"]);
                 if (!string.IsNullOrEmpty(tempstr))
                 {
                     if (tempstr == "0")
@@ -139,9 +140,9 @@ namespace CityServer.Portal
                     }
                     else
                     {
-                        tempstr = Robot.DBTool.ToString(dr["释放原因"]);
-                        item.commitDismissTime = Robot.DBTool.ToDateString(dr["请求释放时间"]);
-                        item.dismissTime = Robot.DBTool.ToDateString(dr["彻底释放时间"]);
+                        tempstr = DBTool.ToString(dr["释放原因"]);
+                        item.commitDismissTime = DBTool.ToDateString(dr["请求释放时间"]);
+                        item.dismissTime = DBTool.ToDateString(dr["彻底释放时间"]);
                     }
                 }
                 else
@@ -178,12 +179,12 @@ namespace CityServer.Portal
                         {
                             break;
                         }
-                        serveritem.serverID = Robot.DBTool.ToInt(dt2.Rows[0]["serverID"]);
-                        serveritem.serverName = Robot.DBTool.ToString(dt2.Rows[0]["serverName"]);
-                        serveritem.serverIP = Robot.DBTool.ToString(dt2.Rows[0]["serverIP"]);
-                        serveritem.serverCode = Robot.DBTool.ToString(dt2.Rows[0]["serverCode"]);
-                        serveritem.serverMac = Robot.DBTool.ToString(dt2.Rows[0]["serverMac"]);
-                        serveritem.sRemark = Robot.DBTool.ToString(dt2.Rows[0]["sRemark"]);
+                        serveritem.serverID = DBTool.ToInt(dt2.Rows[0]["serverID"]);
+                        serveritem.serverName = DBTool.ToString(dt2.Rows[0]["serverName"]);
+                        serveritem.serverIP = DBTool.ToString(dt2.Rows[0]["serverIP"]);
+                        serveritem.serverCode = DBTool.ToString(dt2.Rows[0]["serverCode"]);
+                        serveritem.serverMac = DBTool.ToString(dt2.Rows[0]["serverMac"]);
+                        serveritem.sRemark = DBTool.ToString(dt2.Rows[0]["sRemark"]);
                         break;
                     }
                 }
@@ -321,16 +322,16 @@ namespace CityServer.Portal
             {
                 ServerInfo serverInfo = new ServerInfo();
                 serverInfo.OID = i1++;
-                serverInfo.baseInfo.serverID = Robot.DBTool.ToInt(dr["serverID"]);
-                serverInfo.baseInfo.serverName = Robot.DBTool.ToString(dr["serverName"]);
-                serverInfo.baseInfo.serverIP = Robot.DBTool.ToString(dr["serverIP"]);
-                serverInfo.baseInfo.serverCode = Robot.DBTool.ToString(dr["serverCode"]);
-                serverInfo.baseInfo.serverMac = Robot.DBTool.ToString(dr["serverMac"]);
-                serverInfo.baseInfo.sRemark = Robot.DBTool.ToString(dr["sRemark"]);
+                serverInfo.baseInfo.serverID = DBTool.ToInt(dr["serverID"]);
+                serverInfo.baseInfo.serverName = DBTool.ToString(dr["serverName"]);
+                serverInfo.baseInfo.serverIP = DBTool.ToString(dr["serverIP"]);
+                serverInfo.baseInfo.serverCode = DBTool.ToString(dr["serverCode"]);
+                serverInfo.baseInfo.serverMac = DBTool.ToString(dr["serverMac"]);
+                serverInfo.baseInfo.sRemark = DBTool.ToString(dr["sRemark"]);
                 //EntityInfo
                 string tmpstr = "";
                 string _errMsg = "";
-                serverInfo.entityInfo = GetStationEntites(userID, Robot.DBTool.ToString(dr["serverID"]), "", "", "", out _errMsg, out tmpstr);
+                serverInfo.entityInfo = GetStationEntites(userID, DBTool.ToString(dr["serverID"]), "", "", "", out _errMsg, out tmpstr);
                 if (serverInfo.entityInfo.totalNum > 0)
                 {
                     inUse += 1;
@@ -1071,18 +1072,18 @@ namespace CityServer.Portal
             foreach (DataRow dr in dt.Rows)
             {
                 //只返回有站点的企业
-                if (!string.IsNullOrEmpty(Robot.DBTool.ToString(dr["站点ID"])))
+                if (!string.IsNullOrEmpty(DBTool.ToString(dr["站点ID"])))
                 {
                     StationEntityMembers item = new StationEntityMembers();
-                    item.entityID = Robot.DBTool.ToInt(dr["站点ID"]);
-                    item.entityName = Robot.DBTool.ToString(dr["站点名称"]);
-                    item.enterpriseID = Robot.DBTool.ToString(dr["企业ID"]);
-                    item.enterpriseName = Robot.DBTool.ToString(dr["企业名称"]);
-                    item.enterpriseCode = Robot.DBTool.ToString(dr["企业代码"]);
-                    item.createTime = Robot.DBTool.ToDateString(dr["注册时间"]);
-                    item.manager = Robot.DBTool.ToString(dr["管理员"]);
-                    item.managerID = Robot.DBTool.ToString(dr["管理员ID"]);
-                    item.membersCount = Robot.DBTool.ToInt(dr["成员数"]);
+                    item.entityID = DBTool.ToInt(dr["站点ID"]);
+                    item.entityName = DBTool.ToString(dr["站点名称"]);
+                    item.enterpriseID = DBTool.ToString(dr["企业ID"]);
+                    item.enterpriseName = DBTool.ToString(dr["企业名称"]);
+                    item.enterpriseCode = DBTool.ToString(dr["企业代码"]);
+                    item.createTime = DBTool.ToDateString(dr["注册时间"]);
+                    item.manager = DBTool.ToString(dr["管理员"]);
+                    item.managerID = DBTool.ToString(dr["管理员ID"]);
+                    item.membersCount = DBTool.ToInt(dr["成员数"]);
                     if (getMemberList)
                     {
                         List<EnterpriseUserItem> members = GetUserListByEnterpriseID(userID, item.enterpriseID, "", out errMsg);
@@ -1164,25 +1165,25 @@ namespace CityServer.Portal
             }
             foreach (DataRow dr in dt.Rows)
             {
-                int cIndex = queryEnterpriseUserItemFromList(retObj, Robot.DBTool.ToInt(dr["用户ID"]));
+                int cIndex = queryEnterpriseUserItemFromList(retObj, DBTool.ToInt(dr["用户ID"]));
                 if (cIndex < 0)
                 {
                     EnterpriseUserItem item = new EnterpriseUserItem();
-                    item.UID = Robot.DBTool.ToInt(dr["用户ID"]);
-                    item.UName = Robot.DBTool.ToString(dr["用户名称"]);
-                    item.UCode = Robot.DBTool.ToString(dr["工号"]);
-                    item.UPhone = Robot.DBTool.ToString(dr["联系电话"]);
-                    item.UEmail = Robot.DBTool.ToString(dr["邮箱"]);
-                    item.UDingding = Robot.DBTool.ToString(dr["钉钉账号"]);
-                    item.UWeixin = Robot.DBTool.ToString(dr["微信号"]);
-                    item.UWeixinImg = Robot.DBTool.ToString(dr["微信头像"]);
-                    item.IsManager = (Robot.DBTool.ToString(dr["是否为管理员"]) == "1");
-                    item.UEnterpriseID = Robot.DBTool.ToString(dr["企业ID"]);
-                    item.UEnterpriseName = Robot.DBTool.ToString(dr["企业名称"]);
-                    item.ULastLoginTime = Robot.DBTool.ToDateString(dr["最后登陆时间"]);
+                    item.UID = DBTool.ToInt(dr["用户ID"]);
+                    item.UName = DBTool.ToString(dr["用户名称"]);
+                    item.UCode = DBTool.ToString(dr["工号"]);
+                    item.UPhone = DBTool.ToString(dr["联系电话"]);
+                    item.UEmail = DBTool.ToString(dr["邮箱"]);
+                    item.UDingding = DBTool.ToString(dr["钉钉账号"]);
+                    item.UWeixin = DBTool.ToString(dr["微信号"]);
+                    item.UWeixinImg = DBTool.ToString(dr["微信头像"]);
+                    item.IsManager = (DBTool.ToString(dr["是否为管理员"]) == "1");
+                    item.UEnterpriseID = DBTool.ToString(dr["企业ID"]);
+                    item.UEnterpriseName = DBTool.ToString(dr["企业名称"]);
+                    item.ULastLoginTime = DBTool.ToDateString(dr["最后登陆时间"]);
                     //最后登录判断：30天未登陆属于异常
-                    if (string.IsNullOrEmpty(Robot.DBTool.ToString(dr["dayfromLastlogin"])) ||
-                        Robot.DBTool.ToInt(dr["dayfromLastlogin"]) < 30)
+                    if (string.IsNullOrEmpty(DBTool.ToString(dr["dayfromLastlogin"])) ||
+                        DBTool.ToInt(dr["dayfromLastlogin"]) < 30)
                     {
                         item.ULastLoginAlert = false;
                     }
@@ -1194,9 +1195,9 @@ namespace CityServer.Portal
                 }
                 else
                 {
-                    retObj[cIndex].IsManager = (Robot.DBTool.ToString(dr["是否为管理员"]) == "1") || retObj[cIndex].IsManager;
-                    retObj[cIndex].UEnterpriseID += "," + Robot.DBTool.ToString(dr["企业ID"]);
-                    retObj[cIndex].UEnterpriseName += "," + Robot.DBTool.ToString(dr["企业名称"]);
+                    retObj[cIndex].IsManager = (DBTool.ToString(dr["是否为管理员"]) == "1") || retObj[cIndex].IsManager;
+                    retObj[cIndex].UEnterpriseID += "," + DBTool.ToString(dr["企业ID"]);
+                    retObj[cIndex].UEnterpriseName += "," + DBTool.ToString(dr["企业名称"]);
                 }
             }
             return retObj;
@@ -1230,9 +1231,9 @@ namespace CityServer.Portal
             foreach (DataRow dr in dt.Rows)
             {
                 GroupStatisticsItem item = new GroupStatisticsItem();
-                item.groupID = Robot.DBTool.ToInt(dr["机构ID"]);
-                item.groupName = Robot.DBTool.ToString(dr["名称"]);
-                item.memberCount = Robot.DBTool.ToInt(dr["人员数"]);
+                item.groupID = DBTool.ToInt(dr["机构ID"]);
+                item.groupName = DBTool.ToString(dr["名称"]);
+                item.memberCount = DBTool.ToInt(dr["人员数"]);
                 retObj.Add(item);
                 _count += item.memberCount;
             }

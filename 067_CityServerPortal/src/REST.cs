@@ -1,4 +1,5 @@
 using System;
+using System.Json;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -20,10 +21,17 @@ using Robot;
 using System.Configuration;
 using CityServer.Portal;
 using QCloudAPI_SDK.Module;
+// The WeChat account of the QCloud helper (316's VelroMex holds a WeChat Work user of the same name).
+using WXUserInfo = QCloudAPI_SDK.Module.WXUserInfo;
+// The Lawer's record parameters and hash (Robot and the OMS hold others of the same names).
+using DbPara = CityServer.Lawer.DbPara;
+using EncryptHelper = CityServer.Lawer.EncryptHelper;
 using CityServer.LogManager;
 
 namespace CityServer.Portal
 {
+    // The OMS's helpers (the namespace CityServer.Utility, which other parts import, would hide them).
+    using Utility = CityServer.OMS.Utility;
     /// <summary>
     /// portal为本平台提供服务，主要接口为企业站点管理接口（创建，解散，升级）
     /// 本接口聚合其他xx接口供门户功能调用

@@ -1,4 +1,4 @@
-// Stand-in for what 008's BridgeServer calls of Apache Thrift's earlier C# library, whose synchronous
+// Stand-in for what 008's BridgeServer (and 067's portal, its TSocket) calls of Apache Thrift's earlier C# library, whose synchronous
 // server and socket classes (TServerSocket, TThreadPoolServer, TSocket, TServer.Serve, TTransport.Open)
 // no served version holds: each hands on to the served ApacheThrift package's asynchronous ones.
 using System.Threading;
@@ -20,6 +20,11 @@ namespace Thrift.Transport
     public class TSocket : Client.TSocketTransport
     {
         public TSocket(string host, int port, int timeout) : base(host, port, false, new TConfiguration(), timeout)
+        {
+        }
+
+        /// <summary>067's form: no timeout.</summary>
+        public TSocket(string host, int port) : this(host, port, 0)
         {
         }
     }

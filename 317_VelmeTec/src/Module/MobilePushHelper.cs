@@ -14,6 +14,8 @@ using cn.jpush.api.push.notification;
 
 namespace VelmeTec.Module
 {
+    // The push SDK's Platform (the global namespace Platform is the host platform's entities, 067's).
+    using Platform = cn.jpush.api.push.mode.Platform;
     public class MobilePushHelper
     {
 

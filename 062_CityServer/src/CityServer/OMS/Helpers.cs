@@ -16,6 +16,15 @@ namespace CityServer.OMS
     public static class Utility
     {
         /// <summary>
+        /// A password that the complex password rule takes (TokenManager.IsComplexPassword).
+        /// </summary>
+        public static bool UserPasswordValid(string password)
+        {
+            string message;
+            return TokenManager.IsComplexPassword(password, out message);
+        }
+
+        /// <summary>
         /// Loads the XML file into the document.
         /// </summary>
         public static void LoadEx(XmlDocument doc, string path)

@@ -101,16 +101,7 @@ namespace CityServer.OMS
         /// </summary>
         public Message U_AddOU(string pid, string OUName, string description, string comment)
         {
-            return Run(() =>
-            {
-                if (string.IsNullOrWhiteSpace(OUName))
-                    return Refuse("部门名称不能为空");
-                if (DbOper.GetOUID(OUName) != "")
-                    return Refuse("部门名称已存在");
-                if (DbOper.CheckOUID(pid == "-1" ? "1" : pid) == "0")
-                    return Refuse("上级部门不存在");
-                return new AddOUResult { success = true, OUID = DbOper.AddOU(pid, OUName, description ?? "", comment ?? "") };
-            });
+            return Run(() => AddOU__Internal(pid, OUName, description, comment));
         }
 
         public Message U_GetOneOUInfo(string OUID)
