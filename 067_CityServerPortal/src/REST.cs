@@ -1674,11 +1674,12 @@ namespace CityServer.Portal
                     return SimulateWxScanCodeAfterLogin(state);
                 }
 
-                data = QCloudHelper.GetWXUserInfo(code, state);
-                if (data == null)
+                WXUserInfo account = QCloudHelper.GetWXUserInfo(code, state);
+                if (account == null)
                 {
                     throw new Exception("微信服务器返回异常");
                 }
+                data = account;
                 return SimulateWxScanCode(data.userid,state,data);
 
             }

@@ -832,11 +832,7 @@ namespace CityServer.OMS
     {
         //得到的用户id
         public int userID;
-        /// <summary>
-        /// This field hides the inherited BaseResult.token. Code holding the object as BaseResult
-        /// reads and writes the base field, not this one.
-        /// </summary>
-        public string token;
+        // Its token is BaseResult's (a second field of that name made the answers' serializer fail on a duplicate member).
         public string wxid;
     }
 

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using CityInterface.Stubs;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 067's portal (rest/services/portal.svc): the enterprises on their sites, the verification codes and WeChat
+    /// sign-ins through the QCloud helper's stand-in (the SMS stand-in's /qcloud routes, port 8120), and the platform's
+    /// servers with the host management peer's stand-in (Thrift, port 10086 of the host the connection string names).
+    /// </summary>
+    [TestFixture]
+    public class PortalTests
+    {
+        private const string Service = "/rest/services/portal.svc/";
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value ?? "");
+        }
+
+        private static JObject Get(string path)
+        {
+            return JObject.Parse(Site.Get(Service + path));
+        }
+
+        private static string Code(JObject answer)
+        {
+            JToken say = answer["say"] ?? answer;
+            return (string)say["statusCode"] + ((string)say["errMsg"] == "" ? "" : ":" + say["errMsg"]);
+        }
+
+        private static void User(int id, string loginName, string name)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, @p1, @p2, N'正常')", id, name, loginName);
+        }
+
+        [Test]
+        public void AnEnterpriseTakesAFreeSiteWithItsAdministratorAndAnOutsiderCannotSwitchToIt()
+        {
+            User(96701, "pt067a", "企业管理员067");
+            User(96702, "pt067b", "外人067");
+            WorkflowData.Execute("DELETE FROM CIV_门户_站点资源表 WHERE 站点代码 LIKE 'pt067%'");
+            WorkflowData.Execute("INSERT INTO CIV_门户_站点资源表 (站点代码, 站点名称, 服务器地址, 服务器端口号, 是否可用) VALUES ('pt067s', N'站点067', '127.0.0.1', '8117', 1)");
+            JObject added = Get("AuthorityManage/AddEnterpriseInfo?userID=96701&userName=" + Q("企业管理员067") + "&enterpriseName=" + Q("企业067") + "&type=" + Q("水务") + "&inviter=&site=&city=" + Q("杭州"));
+            Assert.That(Code(added), Is.EqualTo("0000"), added.ToString());
+            int enterprise = int.Parse((string)added["info"]);
+            string site = (string)WorkflowData.Scalar("SELECT s.站点代码 FROM CIV_门户_企业信息表 e JOIN CIV_门户_站点资源表 s ON e.站点ID = s.ID WHERE e.ID = @p0", enterprise);
+            Assert.That(WorkflowData.Scalar("SELECT 是否可用 FROM CIV_门户_站点资源表 WHERE 站点代码 = @p0", site), Is.EqualTo(0), "the site is taken");
+            Assert.That(WorkflowData.Scalar("SELECT 是否为管理员 FROM CIV_门户_用户信息扩展表 WHERE 用户ID = 96701 AND 所属企业ID = @p0", enterprise), Is.EqualTo(1));
+            Assert.That((string)Get("AuthorityManage/GetOUNameBystationNo?stationNo=" + Q(site))["info"], Is.EqualTo("企业067"));
+            Assert.That((string)Get("AuthorityManage/GetstationNoByID?id=" + enterprise)["info"], Is.EqualTo(site));
+            Assert.That(Code(Get("AuthorityManage/GetOUNameBystationNo?stationNo=pt067none")), Does.StartWith("0001"));
+
+            Assert.That(Code(Get("AuthorityManage/ChangeGroup?groupID=" + enterprise + "&userID=96701")), Is.EqualTo("0000"));
+            Assert.That(Code(Get("AuthorityManage/ChangeGroup?groupID=" + enterprise + "&userID=96702")), Does.StartWith("1001"));
+        }
+
+        [Test]
+        public void AVerificationCodeIsTextedToAMobileAndAnotherNumberIsRefused()
+        {
+            using (var gateway = new SmsGateway("http://127.0.0.1:8120/").QCloud(new Dictionary<string, string[]>()))
+            {
+                JObject sent = Get("SendVerificationCode?phoneNumber=13800067000");
+                Assert.That((int)sent["result"], Is.EqualTo(0), sent.ToString());
+                KeyValuePair<string, string> message = gateway.QCloudSmsReceived.Single();
+                Assert.That(message.Key, Is.EqualTo("13800067000"));
+                Assert.That(Regex.IsMatch(message.Value, @"\d{6}"), Is.True, message.Value);
+                Assert.That((int)Get("SendVerificationCode?phoneNumber=12345")["result"], Is.EqualTo(1016));
+                Assert.That(gateway.QCloudSmsReceived.Count, Is.EqualTo(1));
+            }
+        }
+
+        [Test]
+        public void AWeChatSignInIsKeptForItsStateWithItsAccountAndAnUnknownCodeIsRefused()
+        {
+            User(96703, "pt067c", "微信用户067");
+            WorkflowData.Execute("UPDATE FLOW_USERS SET wxid = 'wx067' WHERE 用户ID = 96703");
+            var accounts = new Dictionary<string, string[]> { ["code067"] = new[] { "wx067", "微信昵称067", "http://img/067.png" } };
+            using (new SmsGateway("http://127.0.0.1:8120/").QCloud(accounts))
+            {
+                JObject signedIn = Get("GetWXUserInfo?code=code067&state=st067");
+                Assert.That((int)signedIn["ResultCode"], Is.EqualTo(200), signedIn.ToString());
+                Assert.That((string)signedIn["userid"] + "," + signedIn["CivUserID"], Is.EqualTo("wx067,96703"));
+                Assert.That((string)signedIn["CivToken"], Is.Not.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT 帐号昵称 FROM CIV_门户_第三方帐号表 WHERE 帐号ID = 'wx067'"), Is.EqualTo("微信昵称067"));
+
+                // The page asks again with the state alone (no code): the sign-in kept for it.
+                JObject again = Get("GetWXUserInfo?code=&state=st067");
+                Assert.That((string)again["userid"] + "," + again["CivUserID"], Is.EqualTo("wx067,96703"), again.ToString());
+
+                JObject refused = Get("GetWXUserInfo?code=bad067&state=st067b");
+                Assert.That((int)refused["ResultCode"], Is.EqualTo(-200));
+                Assert.That((string)refused["ResultMessage"], Does.Contain("微信服务器返回异常"));
+            }
+        }
+
+        [Test]
+        public void TheServersReportTheirHostAndTheirSitesAreCreatedAndDestroyedByAnOperationsAdministrator()
+        {
+            User(96704, "pt067d", "运维管理员067");
+            User(96705, "pt067e", "普通用户067");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 96701");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (96701, N'客户运维管理员', 2, '2-96701', 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (96704, 96701)");
+            WorkflowData.Execute("DELETE FROM CIV_运维_服务器资源表 WHERE 服务器代码 = 'srv067'");
+            WorkflowData.Execute("INSERT INTO CIV_运维_服务器资源表 (服务器名称, 服务器代码, IP地址, MAC地址) VALUES (N'主机067', 'srv067', '127.0.0.1', '00-00')");
+            using (var peer = new HostPeer(10086, "h067", "127.0.0.1"))
+            {
+                JObject servers = Get("OMManage/GetServers?userID=96704&serverID=&serverIP=127.0.0.1&queryKey=srv067&getSource=true");
+                Assert.That(Code(servers), Is.EqualTo("0000"), servers.ToString());
+                JToken server = servers["getMe"].Single();
+                Assert.That((string)server["hostInfo"]["Hostid"], Is.EqualTo("h067"));
+                Assert.That((int)server["sourceInfo"]["process"], Is.GreaterThan(0), "the processes of this machine");
+                Assert.That((double)server["sourceInfo"]["storage"], Is.InRange(0.0, 100.0));
+                Assert.That(Code(Get("OMManage/GetServers?userID=96705&serverID=&serverIP=&queryKey=&getSource=true")), Does.Contain("权限验证失败"));
+
+                JObject history = Get("OMManage/GetServerSourceHistory?userID=96704&hostID=h067&timeFrom=2000-01-01&timeTo=2100-01-01&keys=cpu,storage");
+                Assert.That(Code(history), Is.EqualTo("0000"), history.ToString());
+                Assert.That(history["getMe"][0]["values"].Select(v => (string)v["sourceType"]), Does.Contain("cpu"));
+
+                JObject created = Get("OMManage/CreateSite?userID=96704&server=127.0.0.1");
+                Assert.That(Code(created), Is.EqualTo("0000"), created.ToString());
+                string service = (string)created["info"];
+                Assert.That(Code(Get("OMManage/DestroySite?userID=96704&entityName=" + service + "&server=127.0.0.1")), Is.EqualTo("0000"));
+                Assert.That(Code(Get("OMManage/DestroySite?userID=96704&entityName=" + service + "&server=127.0.0.1")), Does.Contain("服务不存在"));
+            }
+        }
+
+        [Test]
+        public void ARegisteredUserGetsTheTemplateUsersRolesAndATakenLoginNameOrASignInItsNameIsRefused()
+        {
+            User(96706, "pt067tpl", "模板067");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 96702");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, visible) VALUES (96702, N'巡检员067', 2, '2-96702', 1, 'webgis')");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (96706, 96702)");
+            // The department the registered users go to.
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) SELECT 96703, N'一般用户', 1, '1-96703', 1 WHERE NOT EXISTS (SELECT 1 FROM FLOW_GROUPS WHERE 名称 = N'一般用户' AND 类型 = 1)");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (SELECT 用户ID FROM FLOW_USERS WHERE 工号 = 'pt067new')");
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = 'pt067new'");
+            string register = "AddUserSimple?loginName=pt067new&password=" + Q("Abc12345!") + "&userName=" + Q("新用户067") + "&phone=13900067001&wxid=wx067n&role=pt067tpl";
+            JObject added = Get(register);
+            Assert.That((bool)added["success"], Is.True, added.ToString());
+            int user = (int)added["userID"];
+            Assert.That(WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = @p0 AND 工号 = 'pt067new'", user), Is.EqualTo("wx067n"));
+            Assert.That(WorkflowData.Scalar("SELECT count(*) FROM FLOW_USER_ROLE WHERE 用户ID = @p0 AND 机构ID = 96702", user), Is.EqualTo(1), "the template user's role");
+
+            JObject taken = Get(register.Replace("wx067n", "wx067m"));
+            Assert.That((bool)taken["success"], Is.False);
+            Assert.That((string)taken["message"] + "," + taken["wxid"], Is.EqualTo("登录名称已被占用,wx067n"));
+            Assert.That((string)Get(register.Replace("pt067new", Q("pt067|x")))["message"], Does.Contain("特殊字符"));
+        }
+    }
+}
