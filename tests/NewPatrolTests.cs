@@ -405,6 +405,21 @@ namespace CityInterface.Tests
         [Test]
         public void TraceSettingsAreKeptPerUser()
         {
+            // The plug-in keeps its settings in a file of the tree: put back as it was after the test.
+            string file = System.IO.Path.GetFullPath(System.IO.Path.Combine(NUnit.Framework.TestContext.CurrentContext.TestDirectory, "..", "..", "web", "Services", "Peldavia_MapGISCitySvr_NewPatrol", "Conf", "TraceSettings.xml"));
+            string kept = System.IO.File.ReadAllText(file);
+            try
+            {
+                TraceSettingsOfAUser();
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(file, kept);
+            }
+        }
+
+        private void TraceSettingsOfAUser()
+        {
             string user = new Random(Guid.NewGuid().GetHashCode()).Next(8000000, 8999999).ToString();
             Assert.That(Xml(Site.Post(Svc + "UpdateTraceSettings?f=", "Settings=" + E("interval*30|accuracy*50") + "&UserID=" + user, "text/plain")).Value, Is.EqualTo("1"));
             Assert.That(Xml(Site.Post(Svc + "UpdateTraceSettings?f=", "Settings=" + E("interval*60") + "&UserID=" + user, "text/plain")).Value, Is.EqualTo("1"));

@@ -63,36 +63,49 @@ namespace CityInterface.Stubs
                 {
                     return;
                 }
-                NameValueCollection parameters = new NameValueCollection(context.Request.QueryString);
-                string body;
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                {
-                    body = reader.ReadToEnd();
-                    parameters.Add(ParseQuery(body));
-                }
-                lock (received) received.Add(parameters);
-                Func<HttpListenerContext, NameValueCollection, string, string> route = null;
-                lock (routes)
-                    foreach (var r in routes)
-                        if (context.Request.Url.AbsolutePath.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase)) route = r.Value;
-                string answer;
-                context.Response.ContentType = "application/json; charset=utf-8";
-                // Each test starts and closes its own listener on the port: a connection kept open for the next
-                // request would reach a listener that is gone.
-                context.Response.KeepAlive = false;
                 try
                 {
-                    answer = route != null ? route(context, parameters, body) : Answer(parameters);
+                    Answer(context);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    answer = ex.Message;
-                    context.Response.StatusCode = 500;
+                    // The caller went away before it was answered (a request of the program that timed out): nothing to
+                    // answer; an exception on this thread would end the test process.
                 }
-                byte[] reply = Encoding.UTF8.GetBytes(answer);
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-                context.Response.Close();
             }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            NameValueCollection parameters = new NameValueCollection(context.Request.QueryString);
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+            {
+                body = reader.ReadToEnd();
+                parameters.Add(ParseQuery(body));
+            }
+            lock (received) received.Add(parameters);
+            Func<HttpListenerContext, NameValueCollection, string, string> route = null;
+            lock (routes)
+                foreach (var r in routes)
+                    if (context.Request.Url.AbsolutePath.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase)) route = r.Value;
+            string answer;
+            context.Response.ContentType = "application/json; charset=utf-8";
+            // Each test starts and closes its own listener on the port: a connection kept open for the next
+            // request would reach a listener that is gone.
+            context.Response.KeepAlive = false;
+            try
+            {
+                answer = route != null ? route(context, parameters, body) : Answer(parameters);
+            }
+            catch (Exception ex)
+            {
+                answer = ex.Message;
+                context.Response.StatusCode = 500;
+            }
+            byte[] reply = Encoding.UTF8.GetBytes(answer);
+            context.Response.OutputStream.Write(reply, 0, reply.Length);
+            context.Response.Close();
         }
 
         /// <summary>The names and values of a query or form text. Not System.Web's HttpUtility: under Mono
