@@ -4,6 +4,7 @@ using System.Data;
 using Robot;
 using CityServer.DataTypes;
 using CityServer.LogManager;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard
 {

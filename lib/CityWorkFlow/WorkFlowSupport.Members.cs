@@ -41,6 +41,11 @@ namespace CityWorkFlow.Module
         {
             return DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 工号 from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
         }
+        /// <summary>The ID of the user of that name (181's plans name their creators by it), 0 for none.</summary>
+        public static int GetUserIDByTrueName(string trueName)
+        {
+            return DBTool.ToInt(DataBaseHelper.ExecuteScalar("select top 1 用户ID from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
+        }
         /// <summary>The user (the security module's MemberQuery), null for an unknown user.</summary>
         public static MemberUser GetUserInfoByUserID(int userID)
         {

@@ -55,6 +55,9 @@ namespace Robot
     {
         public StatusEx say { get; set; } = new StatusEx();
         public List<T> getMe { get; set; } = new List<T>();
+        /// <summary>The page answered and the count of all records (181's paged lists).</summary>
+        public int currentPageIndex { get; set; }
+        public int totalRcdNum { get; set; }
     }
 
     /// <summary>

@@ -15,6 +15,9 @@ using MapGISCitySvr_Patrol_Standard.Entity;
 using TelnoDex;
 using CityWorkFlow;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using TaskInfo = MapGISCitySvr_Patrol_Standard.Entity.TaskInfo;
+using UserInfo = MapGISCitySvr_Patrol_Standard.Entity.UserInfo;
+using MapGISCitySvr_Patrol_Standard.SvrForModule;
 namespace MapGISCitySvr_Patrol_Standard.Common
 {
     /// <summary>
@@ -34,9 +37,9 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 快捷操作
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<String> HelloWorld()
+        public CityServer.Lawer.ResultData<String> HelloWorld()
         {
-            Robot.ResultData<String> rst = new Robot.ResultData<String>();
+            CityServer.Lawer.ResultData<String> rst = new CityServer.Lawer.ResultData<String>();
 
             rst.ResultCode = 200;
             rst.ResultMessage = "Congratulations！";
@@ -88,22 +91,22 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     if (Robot.DatabaseHelper.Instance.ExistColumn(devMaintainInfo.devTaskTblName, "计划ID", out strColName))
                     {
                         CityServer.LogManager.Logger.Append(DateTime.Now, "设备养护", "CreateAllDevMaintainTask", 1d, "info", devMaintainInfo.maintainName + "任务生成开始",
-                                    Robot.DBTool.GetClientIP());
+                                    CityServer.Lawer.DBTool.GetClientIP());
 
                         iisEngine.CreateLedgerTask(devMaintainInfo.maintainName, "");
 
                         CityServer.LogManager.Logger.Append(DateTime.Now, "设备养护", "CreateAllDevMaintainTask", 1d, "info", devMaintainInfo.maintainName + "任务生成结束",
-                                    Robot.DBTool.GetClientIP());
+                                    CityServer.Lawer.DBTool.GetClientIP());
                     }
                     else if (Robot.DatabaseHelper.Instance.ExistColumn(devMaintainInfo.devTaskTblName, "设备ID", out strColName))
                     {
                         CityServer.LogManager.Logger.Append(DateTime.Now, "场站养护", "CreateAllDevMaintainTask", 1d, "info", devMaintainInfo.maintainName + "任务生成开始",
-                                    Robot.DBTool.GetClientIP());
+                                    CityServer.Lawer.DBTool.GetClientIP());
 
                         iisEngine.CreateStationTask(devMaintainInfo.maintainName, "", "");
 
                         CityServer.LogManager.Logger.Append(DateTime.Now, "场站养护", "CreateAllDevMaintainTask", 1d, "info", devMaintainInfo.maintainName + "任务生成结束",
-                                    Robot.DBTool.GetClientIP());
+                                    CityServer.Lawer.DBTool.GetClientIP());
                     }
                 }
 
@@ -533,7 +536,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="planId">巡检计划Id</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<CheckEqment> GetCheckKeyPointEqmentList(String planId)
+        public CityServer.Lawer.Results<CheckEqment> GetCheckKeyPointEqmentList(String planId)
         {
             return MyPlan.GetCheckKeyPointEqmentList(planId);
         }
@@ -543,7 +546,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<PlanPointInfo> GetExoprtEqumentList(String planId)
+        public CityServer.Lawer.Results<PlanPointInfo> GetExoprtEqumentList(String planId)
         {
             return MyPlan.GetExoprtEqumentList(planId);
         }
@@ -780,7 +783,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
             if (!Robot.DatabaseHelper.Instance.ExistColumn("CIV_PATROL_PLAN", "Condition", out str))
             {
                 Robot.DatabaseHelper.Instance.InsertColumn(new string[] { "CIV_PATROL_PLAN" }, new string[] { "Condition" }
-                    , new string[] { "VarChar(50)" }, ref str);
+                    , new string[] { "VarChar(50)" }, out str);
             }
 
             //创建发起计划的巡视类型
@@ -788,12 +791,12 @@ namespace MapGISCitySvr_Patrol_Standard.Common
             if (!Robot.DatabaseHelper.Instance.ExistColumn("CIV_PATROL_PLAN", "PatrolType", out strPatrolType))
             {
                 Robot.DatabaseHelper.Instance.InsertColumn(new string[] { "CIV_PATROL_PLAN" }, new string[] { "PatrolType" }
-                    , new string[] { "VarChar(50)" }, ref strPatrolType);
+                    , new string[] { "VarChar(50)" }, out strPatrolType);
             }
             if (!Robot.DatabaseHelper.Instance.ExistColumn("CIV_PATROL_TASK", "PatrolType", out strPatrolType))
             {
                 Robot.DatabaseHelper.Instance.InsertColumn(new string[] { "CIV_PATROL_TASK" }, new string[] { "PatrolType" }
-                    , new string[] { "VarChar(50)" }, ref strPatrolType);
+                    , new string[] { "VarChar(50)" }, out strPatrolType);
             }
             #endregion
 
@@ -1090,7 +1093,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
             StreamReader reader = new StreamReader(stream, Encoding.Default);
             System.Collections.Specialized.NameValueCollection parameters = System.Web.HttpUtility.ParseQueryString(reader.ReadToEnd());
 
-            return MyPlan.FetchTasklist(Robot.DBTool.ToInt(parameters["pageIndex"]), Robot.DBTool.ToInt(parameters["pageSize"]),
+            return MyPlan.FetchTasklist(CityServer.Lawer.DBTool.ToInt(parameters["pageIndex"]), CityServer.Lawer.DBTool.ToInt(parameters["pageSize"]),
                 parameters["sortFields"], parameters["direction"], parameters["myUser"], parameters["type"], parameters["name"], parameters["regName"], parameters["filter"],
                 parameters["cycleName"], parameters["dateFrom"], parameters["dateTo"], parameters["station"], parameters["description"],
                 parameters["creator"], parameters["patroler"], parameters["checkState"], parameters["sqlWhere"], parameters["sysType"], parameters["isSend"], parameters["department"], parameters["patrolType"]);
@@ -1353,7 +1356,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">当前用户ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<TaskInfo> FetchCurrentTask(int userID)
+        public CityServer.Lawer.ResultData<TaskInfo> FetchCurrentTask(int userID)
         {
             return MobileTask.FetchCurrentTask(userID);
         }
@@ -1363,7 +1366,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData ChangePartolMan(String taskID, String oldMan, String newMan)
+        public CityServer.Lawer.ResultWithoutData ChangePartolMan(String taskID, String oldMan, String newMan)
         {
             return MobileTask.ChangePartolMan(taskID, oldMan, newMan);
         }
@@ -1374,7 +1377,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">当前用户ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<TaskInfo> FetchPatrolTaskByGisCode(int userID, String gisCode)
+        public CityServer.Lawer.ResultData<TaskInfo> FetchPatrolTaskByGisCode(int userID, String gisCode)
         {
             return MobileTask.FetchPatrolTaskByGisCode(userID, gisCode);
         }
@@ -1385,7 +1388,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">当前用户ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<TaskInfo> FetchCurrentTaskNoPoints(int userID, String existIDs, String patrolType, int requireUnbrokenLine)
+        public CityServer.Lawer.ResultData<TaskInfo> FetchCurrentTaskNoPoints(int userID, String existIDs, String patrolType, int requireUnbrokenLine)
         {
             return MobileTask.FetchCurrentTaskNoPoints(userID, existIDs, patrolType, requireUnbrokenLine == 1);
         }
@@ -1396,7 +1399,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">当前用户ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<TaskInfo> FetchCurrentTaskNoPointsV2(int userID, String existIDs, String patrolType, int requireUnbrokenLine)
+        public CityServer.Lawer.ResultData<TaskInfo> FetchCurrentTaskNoPointsV2(int userID, String existIDs, String patrolType, int requireUnbrokenLine)
         {
             return MobileTask.FetchCurrentTaskNoPointsV2(userID, existIDs, patrolType, requireUnbrokenLine == 1);
         }
@@ -1407,7 +1410,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="taskID">任务ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.None)]
-        public Robot.ResultData<String> FetchPointsByZip(int taskID)
+        public CityServer.Lawer.ResultData<String> FetchPointsByZip(int taskID)
         {
             return MobileTask.FetchPointsByZip(taskID);
         }
@@ -1440,7 +1443,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="filterID">过滤条件ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<FeedbackDicItem> FetchFeedbackDicItems(int planID, int filterID)
+        public CityServer.Lawer.ResultData<FeedbackDicItem> FetchFeedbackDicItems(int planID, int filterID)
         {
             return MobileTask.FetchFeedbackDicItems(planID, filterID);
         }
@@ -1451,7 +1454,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="taskID">任务ID</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<KeyPoint> FetchKeyPoints(int taskID)
+        public CityServer.Lawer.ResultData<KeyPoint> FetchKeyPoints(int taskID)
         {
             return MobileTask.FetchKeyPoints(taskID);
         }
@@ -1463,7 +1466,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">巡视人ID</param>
         /// <param name="arriveTime">到位时间</param>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData ArriveKeyPoint(int id, int userID, string arriveTime)
+        public CityServer.Lawer.ResultWithoutData ArriveKeyPoint(int id, int userID, string arriveTime)
         {
             return MobileTask.ArriveKeyPoint(id, userID, arriveTime);
         }
@@ -1474,7 +1477,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <param name="userID">巡视人ID</param>
         [OperationContract, WebInvoke(UriTemplate = "ArriveKeyPoints?userID={userID}"), CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData ArriveKeyPoints(int userID, List<ArrivedTask> taskList)
+        public CityServer.Lawer.ResultWithoutData ArriveKeyPoints(int userID, List<ArrivedTask> taskList)
         {
             return MobileTask.ArriveKeyPoints(userID, taskList);
         }
@@ -1486,7 +1489,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">巡视人ID</param>
         /// <param name="items">反馈信息</param>
         [OperationContract, WebInvoke(UriTemplate = "Feedback?pointID={pointID}&userID={userID}"), CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData Feedback(int pointID, int userID, List<FeedbackItem> items)
+        public CityServer.Lawer.ResultWithoutData Feedback(int pointID, int userID, List<FeedbackItem> items)
         {
             return MobileTask.Feedback(pointID, userID, items);
         }
@@ -1495,7 +1498,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 轨迹上报
         /// </summary>
         [OperationContract, WebInvoke(UriTemplate = "ReportTrace?userID={userID}"), CityOperationInterceptor(InterceptionType.Log)]
-        Robot.ResultWithoutData ReportTrace(int userID, List<TracePoint> points)
+        CityServer.Lawer.ResultWithoutData ReportTrace(int userID, List<TracePoint> points)
         {
             return MobileTrace.ReportTrace(userID, points);
         }
@@ -1506,7 +1509,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">当前用户ID</param>
         /// <returns></returns>
         [OperationContract, WebInvoke(UriTemplate = "BatchReportTrace?userID={userID}&version={version}"), CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<int> BatchReportTrace(int userID, string version, List<TracePoint> points)
+        public CityServer.Lawer.ResultData<int> BatchReportTrace(int userID, string version, List<TracePoint> points)
         {
             version = "v4";//FTP录像上传数据出了问题
             if (!String.IsNullOrWhiteSpace(version) && version == "v2")
@@ -1523,7 +1526,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     lstPnts.Add(points[i]);
                 }
 
-                Robot.ResultData<int> rst = new Robot.ResultData<int>();
+                CityServer.Lawer.ResultData<int> rst = new CityServer.Lawer.ResultData<int>();
                 foreach (String key in dicPoints.Keys)
                 {
                     rst = MobileTrace.BatchReportTrace2(userID, dicPoints[key]);
@@ -1552,7 +1555,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     lstPnts.Add(points[i]);
                 }
 
-                Robot.ResultData<int> rst = new Robot.ResultData<int>();
+                CityServer.Lawer.ResultData<int> rst = new CityServer.Lawer.ResultData<int>();
                 foreach (String key in dicPoints.Keys)
                 {
                     rst = MobileTrace.BatchReportTrace2(userID, dicPoints[key]);
@@ -1576,7 +1579,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     } 
                 }
 
-                Robot.ResultData<int> rst = new Robot.ResultData<int>();
+                CityServer.Lawer.ResultData<int> rst = new CityServer.Lawer.ResultData<int>();
                 foreach (String key in dicPoints.Keys)
                 {
                     rst = MobileTrace.BatchReportTrace4(userID, dicPoints[key]);
@@ -1588,7 +1591,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                 //添加轨迹缓存的支持
                 if (PatrolStandardRest.cacheLocus)
                 {
-                    Robot.ResultData<int> rst = MobileTrace.CacheLocus(userID, points, cacheLocusTable);
+                    CityServer.Lawer.ResultData<int> rst = MobileTrace.CacheLocus(userID, points, cacheLocusTable);
                     if (rst != null && rst.ResultCode == 200)
                     {
                         return rst;
@@ -1602,7 +1605,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
 
 
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<int> WriteLocusCache2DB()
+        public CityServer.Lawer.ResultData<int> WriteLocusCache2DB()
         {
             return MobileTrace.WriteLocusCache2DB(cacheLocusTable);
         }
@@ -1612,7 +1615,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <param name="id">临时计划为0表示当天计划，新增传ID</param>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData FinishTask(int id)
+        public CityServer.Lawer.ResultWithoutData FinishTask(int id)
         {
             return MobileTask.FinishTask(id);
         }
@@ -1624,7 +1627,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID">巡视人ID</param>
         /// <param name="feedbackID">选项ID</param>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData FeedbackTask(int id, int userID, int feedbackID)
+        public CityServer.Lawer.ResultWithoutData FeedbackTask(int id, int userID, int feedbackID)
         {
             return MobileTask.FeedbackTask(id, userID, feedbackID);
         }
@@ -1637,7 +1640,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="taskPointId">任务巡视点ID</param>
         /// <param name="feedbackData">反馈数据</param>
         [OperationContract, WebInvoke(UriTemplate = "PatrolPointFeedback?userId={userId}&taskPointId={taskPointId}"), CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<int> PatrolPointFeedback(int userId, int taskPointId, FeedbackData feedbackData)
+        public CityServer.Lawer.Results<int> PatrolPointFeedback(int userId, int taskPointId, FeedbackData feedbackData)
         {
             return MobileTask.PatrolPointFeedback(userId, taskPointId, feedbackData);
         }
@@ -1652,7 +1655,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="userID"></param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<NoteInfo> FetchTodayNote(int userID)
+        public CityServer.Lawer.ResultData<NoteInfo> FetchTodayNote(int userID)
         {
             return MobileTask.FetchTodayNote(userID);
         }
@@ -1663,7 +1666,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 视频日志取计划内工单Code
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<LogInfo> FetchLogListByCode(String code)
+        public CityServer.Lawer.ResultData<LogInfo> FetchLogListByCode(String code)
         {
             return PatrolOper.FetchLogListByCode(code);
         }
@@ -1676,7 +1679,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="remark">备注</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData ReportTodayNoteRemark(String userID, String detail, String remark)
+        public CityServer.Lawer.ResultWithoutData ReportTodayNoteRemark(String userID, String detail, String remark)
         {
             return MobileTask.ReportTodayNoteRemark(userID, detail, remark);
         }
@@ -1686,7 +1689,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<TracePoint> FetchTraceStatistics(int userID, string start, string end)
+        public CityServer.Lawer.ResultData<TracePoint> FetchTraceStatistics(int userID, string start, string end)
         {
             return MobileTrace.FetchTraceStatistics(userID, start, end);
         }
@@ -1699,7 +1702,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         public Stream FetchRealtimePosition(int isOnlyOnline, String callback)
         {
             System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
-            Robot.ResultData<TracePoint> rst = MobileTrace.FetchRealtimePosition(isOnlyOnline);
+            CityServer.Lawer.ResultData<TracePoint> rst = MobileTrace.FetchRealtimePosition(isOnlyOnline);
             string json = String.Format("/**/{0}({1})", ToCallbackName(callback), jss.Serialize(rst));
 
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
@@ -1714,7 +1717,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         [OperationContract, WebGet(ResponseFormat = WebMessageFormat.Json)]
         public Stream FetchHistoryTrace(String loginName, String startTime, String endTime, int isOptimize, String callback)
         {
-            Robot.ResultData<TracePoint> rst = MobileTrace.FetchHistoryTrace(loginName, startTime, endTime, isOptimize);
+            CityServer.Lawer.ResultData<TracePoint> rst = MobileTrace.FetchHistoryTrace(loginName, startTime, endTime, isOptimize);
             System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
             string json = String.Format("/**/{0}({1})", ToCallbackName(callback), jss.Serialize(rst));
 
@@ -1738,7 +1741,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="day">日期yyyy-MM-dd</param>
         /// <returns></returns>
         [OperationContract, Description("根据轨迹自动计算未到位巡线点到位情况，默认当天所有计划"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<String> CheckByTrace(String day)
+        public CityServer.Lawer.ResultData<String> CheckByTrace(String day)
         {
             TaskArriveChecker checker = new TaskArriveChecker();
             return checker.CheckByTrace(day);
@@ -1749,7 +1752,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("单条计划的根据轨迹校正未到位巡线点，不传时间默认使用计划时间"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData CheckOneTask(int taskID, String start, String end)
+        public CityServer.Lawer.ResultWithoutData CheckOneTask(int taskID, String start, String end)
         {
             TaskArriveChecker checker = new TaskArriveChecker();
             return checker.CheckOneTask(taskID, start, end);
@@ -1761,7 +1764,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("获取巡线日志列表"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<NoteInfo> FetchPatrolNotes(int pageSize, int pageNum, String sortFields, String direction)
+        public CityServer.Lawer.ResultData<NoteInfo> FetchPatrolNotes(int pageSize, int pageNum, String sortFields, String direction)
         {
             MobileTask engine = new MobileTask();
             return engine.FetchPatrolNotes(pageSize, pageNum, sortFields, direction);
@@ -1772,7 +1775,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("获取轨迹聚集点"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<ClusterPoint> ClusterTrace(int userID, String startTime, String endTime)
+        public CityServer.Lawer.ResultData<ClusterPoint> ClusterTrace(int userID, String startTime, String endTime)
         {
             return MobileTrace.Cluster(userID, startTime, endTime);
         }
@@ -1782,7 +1785,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("获取多用户轨迹聚集点"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<ClusterPointUserList> ClusterTraceList(String userInfo, String startTime, String endTime)
+        public CityServer.Lawer.ResultData<ClusterPointUserList> ClusterTraceList(String userInfo, String startTime, String endTime)
         {
             return MobileTrace.ClusterList(userInfo, startTime, endTime);
         }
@@ -1824,7 +1827,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("开启现场视频直播"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData StartLive(int userID, string userName, string streamID, string previewImage)
+        public CityServer.Lawer.ResultWithoutData StartLive(int userID, string userName, string streamID, string previewImage)
         {
             LiveMonitor engine = new LiveMonitor();
             return engine.StartLive(userID, userName, streamID, previewImage);
@@ -1835,7 +1838,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("停止现场视频直播"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData StopLive(int userID)
+        public CityServer.Lawer.ResultWithoutData StopLive(int userID)
         {
             LiveMonitor engine = new LiveMonitor();
             return engine.StopLive(userID);
@@ -1846,7 +1849,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("获取正在直播用户列表"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultData<LiveUserInfo> FetchLiveUsers()
+        public CityServer.Lawer.ResultData<LiveUserInfo> FetchLiveUsers()
         {
             LiveMonitor engine = new LiveMonitor();
             return engine.FetchLiveUsers();
@@ -1857,7 +1860,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("唤醒用户启动直播功能"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData AwakenLive(int userID)
+        public CityServer.Lawer.ResultWithoutData AwakenLive(int userID)
         {
             LiveMonitor engine = new LiveMonitor();
             return engine.AwakenLive(userID);
@@ -1868,7 +1871,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, Description("检查直播状态，维系最后更新时间和检查是否需要被唤醒"), WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData CheckLiveState(int userID, int isLive)
+        public CityServer.Lawer.ResultWithoutData CheckLiveState(int userID, int isLive)
         {
             LiveMonitor engine = new LiveMonitor();
             return engine.CheckLiveState(userID, isLive);
@@ -2020,7 +2023,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 修改临时任务巡视点属性信息[废弃不用]
         /// </summary>
         [OperationContract, WebInvoke, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Status EditTempTaskPointAttr(List<KeyPoint> points)
+        public CityServer.Lawer.Status EditTempTaskPointAttr(List<KeyPoint> points)
         {
             return MyPlan.EditTempTaskPointAttr(points);
         }
@@ -2554,9 +2557,9 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="caseNo">指定流程ID则仅处理指定流程，没有指定参数则处理全部</param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData CorrectGisPropertyUpdate(String caseNo)
+        public CityServer.Lawer.ResultWithoutData CorrectGisPropertyUpdate(String caseNo)
         {
-            Robot.ResultWithoutData rsp = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData rsp = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 string strSql = "";
@@ -2590,7 +2593,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     try
                     {
                         strSql = "UPDATE CIV_PATROL_ATT_REPORT SET ISUPDATE=2 WHERE 工单编号='" + item.Replace("'", "''") + "'";
-                        rows = Robot.DatabaseHelper.Instance.ExecuteNonQuery(strSql, ref errMsg);
+                        rows = Robot.DatabaseHelper.Instance.ExecuteNonQuery(strSql, out errMsg);
                         if ( rows < 1)
                         {
                             continue;
@@ -2606,7 +2609,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
                     finally
                     {
                         strSql = "UPDATE CIV_PATROL_ATT_REPORT SET ISUPDATE=1 WHERE 工单编号='" + item.Replace("'", "''") + "'";
-                        Robot.DatabaseHelper.Instance.ExecuteNonQuery(strSql, ref errMsg);
+                        Robot.DatabaseHelper.Instance.ExecuteNonQuery(strSql, out errMsg);
                     }
                 }
 
@@ -2655,7 +2658,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="projectID">项目ID</param>
         /// <returns>True表示成功，False表示失败</returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData GisGatherOperLocName(String projectID)
+        public CityServer.Lawer.ResultWithoutData GisGatherOperLocName(String projectID)
         {
             return MyPlan.GisGatherOperLocName(projectID);
         }
@@ -3157,9 +3160,9 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// <param name="taskid"></param>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData SetPatroloPlanState(String taskid, string taskState)
+        public CityServer.Lawer.ResultWithoutData SetPatroloPlanState(String taskid, string taskState)
         {
-            Robot.ResultWithoutData rsp = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData rsp = new CityServer.Lawer.ResultWithoutData();
             PatrolOper engine = new PatrolOper();
             bool brst = engine.SetPatroloPlanState(taskid, taskState);
             if (!brst)
@@ -3340,7 +3343,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData XJSynchronizationYH(string regionalName, string level)
+        public CityServer.Lawer.ResultWithoutData XJSynchronizationYH(string regionalName, string level)
         {
             MaintainTaskMng iisEngine = new MaintainTaskMng();
             return iisEngine.XJSynchronizationYH(regionalName, level);
@@ -3351,7 +3354,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData DWXSynchronizationXJ(string mapServerName, string keyfield, string station)
+        public CityServer.Lawer.ResultWithoutData DWXSynchronizationXJ(string mapServerName, string keyfield, string station)
         {
             MaintainTaskMng iisEngine = new MaintainTaskMng();
             return iisEngine.DWXSynchronizationXJ(mapServerName, keyfield, station);
@@ -3362,7 +3365,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData GetXZName(string keyword)
+        public CityServer.Lawer.ResultWithoutData GetXZName(string keyword)
         {
             MaintainTaskMng iisEngine = new MaintainTaskMng();
             return iisEngine.GetXZName(keyword);
@@ -3373,7 +3376,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebInvoke, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData XZSynchronizationXJ(System.IO.Stream stream)
+        public CityServer.Lawer.ResultWithoutData XZSynchronizationXJ(System.IO.Stream stream)
         {
             MaintainTaskMng iisEngine = new MaintainTaskMng();
             return iisEngine.XZSynchronizationXJ(stream);
@@ -3384,7 +3387,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebInvoke, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.ResultWithoutData BDChangeGW(string coords)
+        public CityServer.Lawer.ResultWithoutData BDChangeGW(string coords)
         {
             MaintainTaskMng iisEngine = new MaintainTaskMng();
             return iisEngine.BDChangeGW(coords);
@@ -3395,7 +3398,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<string> GetPriorAreaList()
+        public CityServer.Lawer.Results<string> GetPriorAreaList()
         {
             return MyPlan.GetPriorAreaList();
         }
@@ -3406,9 +3409,9 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<string> GetPatrolLayerName()
+        public CityServer.Lawer.Results<string> GetPatrolLayerName()
         {
-            Robot.Results<string> rz = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> rz = new CityServer.Lawer.Results<string>();
             rz.say.errMsg = "";
             rz.say.statusCode = "0000";
 
@@ -3423,7 +3426,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
             }
             foreach (DataRow dr in dtCheck.Rows)
             {
-                rz.getMe.Add(Robot.DBTool.ToString(dr["图层名称"]));
+                rz.getMe.Add(CityServer.Lawer.DBTool.ToString(dr["图层名称"]));
             }
             return rz;
         }
@@ -3435,7 +3438,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log)]
-        public Robot.Results<string> ReportCheckedOrAll(int pageIndex, int pageSize, String sortFields, String direction,
+        public CityServer.Lawer.Results<string> ReportCheckedOrAll(int pageIndex, int pageSize, String sortFields, String direction,
             String myUser, String type, String name, String regName, String filter, String cycleName, String dateFrom,
             String dateTo, String station, String description, String creator, String patroler, String checkState, String sqlWhere, String sysType, String isSend, string department
             , string idArr)
@@ -3465,7 +3468,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("获取机构列表")]
-        public Robot.Results<Departsinfo> GetDeparts()
+        public CityServer.Lawer.Results<Departsinfo> GetDeparts()
         {
             return PatrolStatistic.GetDeparts();
         }
@@ -3477,7 +3480,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// </summary>
         /// <returns></returns>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("上下线记录")]
-        public Robot.Results<LogTimeInfo> StatisticLog(String userid,String stime,String endtime)
+        public CityServer.Lawer.Results<LogTimeInfo> StatisticLog(String userid,String stime,String endtime)
         {
             PatrolStatistic cls = new PatrolStatistic();
             return cls.StaticLog(userid,stime,endtime);
@@ -3497,7 +3500,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 获得时长统计报表 
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("获取有效在线时长统计分析")]
-        public Robot.Results<StaticRealTime> StaticRealTimeLenByPer3(String unit, String sttime, String endtime, String departID)
+        public CityServer.Lawer.Results<StaticRealTime> StaticRealTimeLenByPer3(String unit, String sttime, String endtime, String departID)
         {
             PatrolStatistic cls = new PatrolStatistic();
             return cls.StaticRealTimeLenByPer3(unit, sttime, endtime,departID);
@@ -3511,7 +3514,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         ///     * 9.计算里程
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("有效在线时长构成图")]
-        public Robot.Results<StaticParameter> StaticRealTimeLenSum3(String unit, String sttime, String endtime, int step,String departID)
+        public CityServer.Lawer.Results<StaticParameter> StaticRealTimeLenSum3(String unit, String sttime, String endtime, int step,String departID)
         {
             PatrolStatistic cls = new PatrolStatistic();
             return cls.StaticRealTimeLenSum3(unit, sttime, endtime, 1,departID);
@@ -3521,7 +3524,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 获得巡检里程统计报表 
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("获取巡检里程统计分析")]
-        public Robot.Results<StaticRealMil> StaticRealMilByPer3(String unit, String stime, String endtime, String departID)
+        public CityServer.Lawer.Results<StaticRealMil> StaticRealMilByPer3(String unit, String stime, String endtime, String departID)
         {
             PatrolStatistic cls = new PatrolStatistic();
             return cls.StaticRealMilByPer3(unit, stime, endtime,departID);
@@ -3531,7 +3534,7 @@ namespace MapGISCitySvr_Patrol_Standard.Common
         /// 计算巡检里程
         /// </summary>
         [OperationContract, WebGet, CityOperationInterceptor(InterceptionType.Log), Description("巡检里程构成图")]
-        public Robot.Results<StaticParameter> StaticRealMilSum3(String unit, String stime, String endtime, int step,String departID)
+        public CityServer.Lawer.Results<StaticParameter> StaticRealMilSum3(String unit, String stime, String endtime, int step,String departID)
         {
             PatrolStatistic cls = new PatrolStatistic();
             return cls.StaticRealMilSum3(unit, stime, endtime, step,departID);

@@ -6,6 +6,7 @@ using CityServer.DataTypes;
 using CityServer.LogManager;
 using System.Reflection;
 using CityServer.SQLDatabase;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

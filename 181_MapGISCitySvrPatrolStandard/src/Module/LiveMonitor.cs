@@ -2,6 +2,7 @@ using MapGISCitySvr_Patrol_Standard.Entity;
 using Robot;
 using System;
 using System.Data;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -1,6 +1,7 @@
 using Robot;
 using System.Collections.Generic;
 using TelnoDex;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -8,6 +8,9 @@ using TelnoDex;
 using System.IO;
 using System.Web;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using Point = SyraTix.Code.Entity.Point;
+using DBTool = CityServer.Lawer.DBTool;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -641,16 +644,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 return results;
             }
             return results;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            // Only single quotes are doubled, for example O'Neil becomes O''Neil. A null input
-            // becomes "".
-            return value == null ? "" : value.Replace("'", "''");
         }
     }
 }

@@ -8,6 +8,7 @@ using Robot;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

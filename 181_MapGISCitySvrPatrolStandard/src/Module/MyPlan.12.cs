@@ -8,12 +8,11 @@ using MapGISCitySvr_Patrol_Standard.Module;
 using iPlug4BIGIS;
 using Peldavia.MapGISCitySvr.CaseManage.Entity;
 using MapGISCitySvr_Patrol_Standard.Model;
-using Peldavia.Geometry.Esri;
 using Peldavia.MapGISCitySvr.Lawer.Entity;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
-    public class MyPlan
+    public partial class MyPlan
     {
         private static string EscapeSql(string value)
         {

@@ -5,6 +5,7 @@ using System.Linq;
 using Robot;
 using CityWorkFlow.Module;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -8,6 +8,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using TelnoDex;
 using CityWorkFlow.Module;
+using DBTool = CityServer.Lawer.DBTool;
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
     public partial class MyPlan
@@ -742,18 +743,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 return null;
             }
             return resultTable;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlText(string value)
-        {
-            // Doubling single quotes keeps a value inside its SQL string literal. Null is passed
-            // through unchanged.
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Linq;
 using Robot;
-using Peldavia.MapGIS.Json;
 using Peldavia.MapGISCitySvr.DataBase;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapgisK9.GisSever.Client.Model;
@@ -45,7 +44,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             List<string> lstUrl = new List<string>();
             // The result is read only at index 0, and that single summary item carries both the
             // per-team list and every column total used below.
-            Robot.Results<LFThirdPartyMonthReportSumInfo> value = MyPlan.FetchLFThirdPartyConstructMonthReport(dateFrom, dateTo);
+            ResultsEx<LFThirdPartyMonthReportSumInfo> value = MyPlan.FetchLFThirdPartyConstructMonthReport(dateFrom, dateTo);
             LFThirdPartyMonthReportSumInfo lfInfo = value.getMe[0];
             // A null summary returns an empty URL list with status 0001, so no directory or
             // workbook is created.

@@ -19,9 +19,9 @@ using System.Runtime.Serialization.Json;
 using CityServer.CataLogManager.Operation;
 using CityServer.DataTypes;
 using CityServer.DataTypes.CataLog;
-using Peldavia.CityServer.Common;
 using MapGISCitySvr_Patrol_Standard.Common;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -80,7 +80,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 // The user's stations are fetched once, before the loop, and every row is checked
                 // against them.
-                Robot.Results<string> stations = WorkFlowManageOper.GetStation(userID, "0", "");
+                CityServer.Lawer.Results<string> stations = WorkFlowManageOper.GetStation(userID, "0", "");
                 string errMsg = "";
                 // A null, empty or 0 delete flag all count as not deleted.
                 string sql = "select * from 工单设备反馈配置表 where (是否删除 is null or 是否删除 = '' or 是否删除 = 0)  order by 顺序,GIS图层,图层名称";

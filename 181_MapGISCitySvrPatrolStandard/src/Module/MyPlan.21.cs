@@ -24,7 +24,6 @@ using MapGISCitySvr_Patrol_Standard.Entity.DBEntity;
 using System.Reflection;
 using Newtonsoft.Json;
 using MongoDB.Driver;
-using Peldavia.Newtonsoft.Json;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
 using NPOI.SS.UserModel;

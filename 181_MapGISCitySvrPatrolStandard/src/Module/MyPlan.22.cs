@@ -10,6 +10,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
     using System.Data;
     using System.IO;
     using TelnoDex;
+    using DBTool = CityServer.Lawer.DBTool;
+    using NPOI;
 
     public partial class MyPlan
     {

@@ -14,6 +14,7 @@ using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using System.Web.Script.Serialization;
 using Peldavia.MapGISCitySvr.Media;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -448,7 +449,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     catch (Exception err)
                     {
                         Robot.AppUtil.WriteLog("多媒体更新失败！"+err.Message);
-                        CityServer.LogManager.Logger.Append(System.DateTime.Now, "GIS多媒体更新", "UpdateGisPropertyData", 1, "更新失败", "失败原因："+ err.Message+"；", Robot.DBTool.GetClientIP());
+                        CityServer.LogManager.Logger.Append(System.DateTime.Now, "GIS多媒体更新", "UpdateGisPropertyData", 1, "更新失败", "失败原因："+ err.Message+"；", CityServer.Lawer.DBTool.GetClientIP());
                     }
                 }
                 catch (Exception e1)
@@ -535,7 +536,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     }
                 }
                 mdata.strBase64s = "";
-                bool useMongo = CityServer.FileDownload.MongoDBHelper.Instance.Database != null;
+                bool useMongo = CityServer.Lawer.MongoDBHelper.Instance.Database != null;
                 // When MongoDB is configured, each photo is first copied from GridFS into the
                 // local upload buffer, then uploaded and deleted afterwards.
                 if (useMongo)
@@ -545,7 +546,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         Stream strea = null;
                         try
                         {
-                            strea = CityServer.FileDownload.MongoDBHelper.Instance.GridFS.OpenRead(listpath);
+                            strea = CityServer.Lawer.MongoDBHelper.Instance.GridFS.OpenRead(listpath);
                         }
                         catch (Exception e)
                         {
@@ -554,7 +555,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                             string path2 = listpath.Replace('/', '\\');
                             try
                             {
-                                strea = CityServer.FileDownload.MongoDBHelper.Instance.GridFS.OpenRead(path2);
+                                strea = CityServer.Lawer.MongoDBHelper.Instance.GridFS.OpenRead(path2);
                             }
                             catch (Exception e2)
                             {
@@ -866,16 +867,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 return null;
             }
             return fullPath;
-        }
-
-        /// <summary>
-        /// SQL字符串值转义
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            // Single quotes are doubled for use inside T-SQL string literals. Null passes through
-            // unchanged.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using TelnoDex;
 using System.Configuration;
 using CityServer.LogManager;
 using CityWorkFlow;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -265,7 +266,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             string uNames = model.UserNames == "" ? "" : "," + model.UserNames + ",";
 
             //计算面积
-            List<TelnoDex.Point> _point = new List<TelnoDex.Point>();
+            List<SyraTix.Code.Entity.Point> _point = new List<SyraTix.Code.Entity.Point>();
             var polygons = model.AreaPolygon;
             if (!string.IsNullOrWhiteSpace(polygons))
             {
@@ -281,7 +282,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     if (!polygon.Contains(","))
                         continue;
-                    _point.Add(new TelnoDex.Point(Convert.ToDouble(polygon.Split(',')[0]), Convert.ToDouble(polygon.Split(',')[1])));
+                    _point.Add(new SyraTix.Code.Entity.Point(Convert.ToDouble(polygon.Split(',')[0]), Convert.ToDouble(polygon.Split(',')[1])));
                 }
                 model.Area = CalculateArea(_point);
             }
@@ -447,7 +448,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             string stations = model.Station == "" ? "" : "," + model.Station + ",";
 
             //计算面积
-            List<TelnoDex.Point> _point = new List<TelnoDex.Point>();
+            List<SyraTix.Code.Entity.Point> _point = new List<SyraTix.Code.Entity.Point>();
             var polygons = model.AreaPolygon;
             if (!string.IsNullOrWhiteSpace(polygons))
             {
@@ -461,7 +462,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     if (!polygon.Contains(","))
                         continue;
-                    _point.Add(new TelnoDex.Point(Convert.ToDouble(polygon.Split(',')[0]), Convert.ToDouble(polygon.Split(',')[1])));
+                    _point.Add(new SyraTix.Code.Entity.Point(Convert.ToDouble(polygon.Split(',')[0]), Convert.ToDouble(polygon.Split(',')[1])));
                 }
                 model.Area = CalculateArea(_point);
             }
@@ -492,18 +493,5 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             return result;
         }
         #endregion
-
-        /// <summary>
-        /// 转义SQL字符串字面量中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Single quotes are doubled, so O'Brien becomes O''Brien inside a '...' literal. This
-            // matters only for values that are placed inside quotes. Null passes through
-            // unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -11,6 +11,7 @@ using MapGISCitySvr_Patrol_Standard;
 using MapGISCitySvr_Patrol_Standard.Entity;
 using System.Data.SqlClient;
 using System.Web;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -311,10 +311,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 rf.调压器设备是否锈蚀 = row["调压器设备是否锈蚀"].ToString();
                 rf.进口压力 = row["进口压力"].ToString();
                 rf.过滤器压力表 = row["过滤器压力表"].ToString();
-                rf.过滤器排污时间 = Robot.DBTool.ToDateString(row["过滤器排污时间"].ToString());
+                rf.过滤器排污时间 = CityServer.Lawer.DBTool.ToDateString(row["过滤器排污时间"].ToString());
                 rf.出口压力 = row["出口压力"].ToString();
-                rf.主辅路切换时间 = Robot.DBTool.ToDateString(row["主辅路切换时间"].ToString());
-                rf.大修时间 = Robot.DBTool.ToDateString(row["大修时间"].ToString());
+                rf.主辅路切换时间 = CityServer.Lawer.DBTool.ToDateString(row["主辅路切换时间"].ToString());
+                rf.大修时间 = CityServer.Lawer.DBTool.ToDateString(row["大修时间"].ToString());
                 rf.出口压力 = row["出口压力"].ToString();
                 rf.备注 = row["备注"].ToString();
                 rfList.Add(rf);

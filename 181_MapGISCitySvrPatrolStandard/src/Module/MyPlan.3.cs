@@ -19,6 +19,7 @@ using MapGISCitySvr_Patrol_Standard.BLL;
 using Robot.ExcelSpace;
 using SynevexMapGISCitySvr_Patrol_Simple.Module.PatrolController;
 using Newtonsoft.Json;
+using DBTool = CityServer.Lawer.DBTool;
 
 
 namespace MapGISCitySvr_Patrol_Standard.Module

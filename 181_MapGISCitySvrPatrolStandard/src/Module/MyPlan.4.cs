@@ -12,6 +12,7 @@ using TelnoDex;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;
 using MapGIS_City_Server.plugController;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -285,7 +286,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     results.say.statusCode = "1001";
                 }
             }
-            List<TelnoDex.Point> points = new List<TelnoDex.Point>();
+            List<SyraTix.Code.Entity.Point> points = new List<SyraTix.Code.Entity.Point>();
             string areaPolygon = tempInfo.AreaPolygon;
 
             if (!string.IsNullOrWhiteSpace(areaPolygon))
@@ -299,7 +300,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     if (!tempPoint.Contains(","))
                         continue;
 
-                    points.Add(new TelnoDex.Point(Convert.ToDouble(tempPoint.Split(new char[] { ',' })[0]),
+                    points.Add(new SyraTix.Code.Entity.Point(Convert.ToDouble(tempPoint.Split(new char[] { ',' })[0]),
                     Convert.ToDouble(tempPoint.Split(new char[] { ',' })[1])));
                 }
                 tempInfo.Area = CalculateArea(points);
@@ -743,16 +744,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 			}
 			return ret;
 		}
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 
 }

@@ -9,6 +9,7 @@ using Peldavia.MapGISCitySvr.Lawer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.IO;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -516,7 +517,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             ResultsEx<PlanPointInfo> results = new ResultsEx<PlanPointInfo>();
             try
             {
-                Peldavia.MapGISCitySvr.Lawer.Base.HttpMultipartParser parser = new Peldavia.MapGISCitySvr.Lawer.Base.HttpMultipartParser(stream, "filedata");
+                CityServer.Lawer.HttpMultipartParser parser = new CityServer.Lawer.HttpMultipartParser(stream, "filedata");
                 string companyname = parser.Filename.Split('.')[0] + System.Guid.NewGuid();
 
                 //没有文件夹先建立文件夹

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using CityServer.LogManager;
 using Robot;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -569,13 +570,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
             Coordinate = Coordinate.Trim(new char[] { ';' });
             return Coordinate;
-        }
-
-        private static string EscapeSqlText(string value)
-        {
-            if (value == null)
-                return null;
-            return value.Replace("'", "''");
         }
 
         public static ResultsEx<TaskItemState> GetTaskInfoStateNum(string myUser, string type, string name, string regName, string filter, string cycleName, string dateFrom, string dateTo, string station,

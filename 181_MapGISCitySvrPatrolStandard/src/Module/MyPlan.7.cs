@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Entity = MapGISCitySvr_Patrol_Standard.Entity;
 using System.Data;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module {
     public partial class MyPlan {
@@ -657,24 +658,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module {
                 status.statusCode = "1001";
             }
             return status;
-        }
-
-        //转义SQL字符串中的单引号
-        private static string EscapeSqlText(string value) {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        //只保留数字ID，以逗号连接
-        private static string ToSqlIdList(string ids) {
-            if (ids == null)
-                return "";
-            var list = new List<string>();
-            foreach (var id in ids.Split(',')) {
-                long number;
-                if (long.TryParse(id.Trim(), out number))
-                    list.Add(number.ToString());
-            }
-            return string.Join(",", list);
         }
     }
 }

@@ -13,6 +13,7 @@ using System.ServiceModel.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -847,16 +848,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             return AddNewArea(area, keyPoints, isDutyStation, userNames, patrolType);
         }
         #endregion    
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            // Single quotes are doubled so the value can sit inside a '...' SQL literal, so O'Neil
-            // becomes O''Neil. Null stays null.
-            return value == null ? null : value.Replace("'", "''");
-        }
     
     }
 }

@@ -18,6 +18,7 @@ using CityServer.DataTypes.Map;
 using CityWorkFlow;
 using MapGISCitySvr_Patrol_Standard.Entity;
 using System.Web;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -95,7 +96,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             // 如果图形数据是多边形，则自动计算面积，自动闭合
             if (!string.IsNullOrWhiteSpace(areaInfo.AreaPolygon))
             {
-                List<TelnoDex.Point> pointList = new List<TelnoDex.Point>();
+                List<SyraTix.Code.Entity.Point> pointList = new List<SyraTix.Code.Entity.Point>();
                 Rings ring = JsonConvert.DeserializeObject<Rings>(areaInfo.AreaPolygon);
                 if (ring != null)
                 {
@@ -103,7 +104,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     // for closing and area.
                     foreach (List<double> item in ring.rings[0])
                     {
-                        pointList.Add(new TelnoDex.Point(item[0], item[1]));
+                        pointList.Add(new SyraTix.Code.Entity.Point(item[0], item[1]));
                     }
                 }
                 
@@ -114,7 +115,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     // ring and the stored JSON is updated to match.
                     if (!pointList[0].Equals(pointList[pointList.Count - 1])) //如果未闭合，则自动闭合
                     {
-                        pointList.Add(new TelnoDex.Point(pointList[0].X, pointList[0].Y));
+                        pointList.Add(new SyraTix.Code.Entity.Point(pointList[0].X, pointList[0].Y));
                         ring.rings[0].Add(new List<double>() { pointList[0].X, pointList[0].Y });
                         areaInfo.AreaPolygon = JsonConvert.SerializeObject(ring);
                     }
@@ -336,13 +337,13 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             // 如果图形数据是多边形，则自动计算面积，自动闭合
             if (!string.IsNullOrWhiteSpace(areaInfo.AreaPolygon))
             {
-                List<TelnoDex.Point> pointList = new List<TelnoDex.Point>();
+                List<SyraTix.Code.Entity.Point> pointList = new List<SyraTix.Code.Entity.Point>();
                 Rings ring = JsonConvert.DeserializeObject<Rings>(areaInfo.AreaPolygon);
                 if (ring != null)
                 {
                     foreach (List<double> item in ring.rings[0])
                     {
-                        pointList.Add(new TelnoDex.Point(item[0], item[1]));
+                        pointList.Add(new SyraTix.Code.Entity.Point(item[0], item[1]));
                     }
                 }
 
@@ -350,7 +351,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     if (!pointList[0].Equals(pointList[pointList.Count - 1])) //如果未闭合，则自动闭合
                     {
-                        pointList.Add(new TelnoDex.Point(pointList[0].X, pointList[0].Y));
+                        pointList.Add(new SyraTix.Code.Entity.Point(pointList[0].X, pointList[0].Y));
                         ring.rings[0].Add(new List<double>() { pointList[0].X, pointList[0].Y });
                         areaInfo.AreaPolygon = JsonConvert.SerializeObject(ring);
                     }
@@ -632,16 +633,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
 
             return EditAreaInfo(areaInfo);
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            // Null passes through unchanged. Doubling each quote keeps the text inside a
-            // single-quoted SQL literal.
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Web;
 using CityServer.DataTypes.Entity;
 using Peldavia.MapGISCitySvr.Lawer;
 using Newtonsoft.Json;
+using CityServer.Lawer;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -58,7 +58,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             };
             string errMsg = "";
             DateTime dtLastReportTime;
-            object objResult = DatabaseHelper.Instance.ExecuteScalar(sqlCmd, ref errMsg, paramList);
+            object objResult = DatabaseHelper.Instance.ExecuteScalar(sqlCmd, out errMsg, paramList);
             // Returns the sentinel when the inspector has not reported yet that day. Callers use
             // the sentinel to decide between inserting and appending.
             if (objResult == null || !DateTime.TryParse(Convert.ToString(objResult), out dtLastReportTime))

@@ -28,6 +28,8 @@ using System.IO;
 using Newtonsoft.Json;
 using CityServer.Lawer;
 using CityWorkFlow.Module;
+using Point = SyraTix.Code.Entity.Point;
+using System.Json;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -1108,7 +1110,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
                 // 获取GIS服务初始化对象
                 GisSeverClient mGisClient = new GisSeverClient();
-                mGisClient.InitWebSvr(mapInfo.LayersInfo.MapDataSource.DSN, Int32.Parse(mapInfo.LayersInfo.MapDataSource.Aux1), "", isRegUsr: false);
+                mGisClient.InitWebSvr(mapInfo.LayersInfo.MapDataSource.DSN, Int32.Parse(mapInfo.LayersInfo.MapDataSource.Aux1), "");
 
                 // 从数据表加载GIS资源,传入过滤条件
                 PwSingleLayerQueryOpr pRequest = new PwSingleLayerQueryOpr { opName = "GVP_QueryOper.SingleLayerQuery" };
@@ -1375,9 +1377,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     queryOpr.nPolyLen = dotList.Count;
                 }
 
-                CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点开始", "直连GIS生成任务开始：" + gisLayerName, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点开始", "直连GIS生成任务开始：" + gisLayerName, CityServer.Lawer.DBTool.GetClientIP());
                 GisSeverClient mGisClient = new GisSeverClient();
-                mGisClient.InitWebSvr(mapInfo.LayersInfo.MapDataSource.DSN, Int32.Parse(mapInfo.LayersInfo.MapDataSource.Aux1), "", isRegUsr: false);
+                mGisClient.InitWebSvr(mapInfo.LayersInfo.MapDataSource.DSN, Int32.Parse(mapInfo.LayersInfo.MapDataSource.Aux1), "");
 
                 // 查询GIS数据
                 BaseResultInfo result = mGisClient.SendRequest(queryOpr);
@@ -1431,7 +1433,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 DataTable tc1 = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(sql_FCLSID, cidataConn, out _err);
                 if (!(tc1 != null && tc1.Rows[0] != null) || _err != "")
                 {
-                    CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败：" + _err + ",sql:" + sql_FCLSID, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败：" + _err + ",sql:" + sql_FCLSID, CityServer.Lawer.DBTool.GetClientIP());
                     return null;
                 }
                 string FCLSID = tc1.Rows[0]["FCLSID"].ToString();
@@ -1446,7 +1448,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 DataTable dttable = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(sql1, cidataConn, out _err);
                 if(dttable == null || !string.IsNullOrWhiteSpace(_err))
                 {
-                    CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败，查询gis数据失败：" + _err + ",sql:" + sql1, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(System.DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败，查询gis数据失败：" + _err + ",sql:" + sql1, CityServer.Lawer.DBTool.GetClientIP());
                     return null;
                 }
 
@@ -1547,10 +1549,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
             catch (Exception zc)
             {
-                CityServer.LogManager.Logger.Append(DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败：" + zc.Message, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点失败", "直连GIS生成任务失败：" + zc.Message, CityServer.Lawer.DBTool.GetClientIP());
                 return null;
             }
-            CityServer.LogManager.Logger.Append(DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点成功", "直连GIS生成任务成功，任务点条数：" + keyPointInfo.keyPointList.Count, Robot.DBTool.GetClientIP());
+            CityServer.LogManager.Logger.Append(DateTime.Now, "创建巡检任务", "CreatePatrolTask", 1, "直连GIS生成任务点成功", "直连GIS生成任务成功，任务点条数：" + keyPointInfo.keyPointList.Count, CityServer.Lawer.DBTool.GetClientIP());
             return keyPointInfo;
         }
 
@@ -2857,7 +2859,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 object objID = DatabaseHelper.Instance.ExecuteScalar(strSql, out err);
                 if (null == objID || !string.IsNullOrWhiteSpace(err))
                 {
-                    CityServer.LogManager.Logger.Append(DateTime.Now, "nTaskID", "CreatePatrolTask", 1, "巡检信息", err + ":" + strSql, Robot.DBTool.GetClientIP());
+                    CityServer.LogManager.Logger.Append(DateTime.Now, "nTaskID", "CreatePatrolTask", 1, "巡检信息", err + ":" + strSql, CityServer.Lawer.DBTool.GetClientIP());
                     return taskID;
                 }
                 taskID = DBTool.ToInt(objID);
@@ -2880,7 +2882,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
             catch (Exception zc)
             {
-                CityServer.LogManager.Logger.Append(DateTime.Now, "nTaskID", "CreatePatrolTask", 1, "巡检信息", zc.Message, Robot.DBTool.GetClientIP());
+                CityServer.LogManager.Logger.Append(DateTime.Now, "nTaskID", "CreatePatrolTask", 1, "巡检信息", zc.Message, CityServer.Lawer.DBTool.GetClientIP());
                 return -1;
             }
         }

@@ -11,6 +11,7 @@ using MapGISCitySvr_Patrol_Standard.Entity;
 using System.Configuration;
 using Robot;
 using System.Xml.Linq;
+using CityServer.Lawer;
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
     /// <summary>
@@ -335,7 +336,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             HSSFFont topCellFont = book.CreateFont() as HSSFFont;
             // FontHeight is measured in twentieths of a point, so 18 * 18 = 324 gives 16.2 points.
             topCellFont.FontHeight = 18 * 18;
-            topCellFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            topCellFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             topCellStyle.SetFont(topCellFont);
             topCell.CellStyle = topCellStyle;
             // Merges the title across columns 0 to 4 of row 0, matching the five data columns.
@@ -343,7 +344,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
             HSSFCellStyle cellStyle = book.CreateCellStyle() as HSSFCellStyle;
             HSSFFont cellFont = book.CreateFont() as HSSFFont;
-            cellFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            cellFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             cellStyle.SetFont(cellFont);
 
             //在第二行输入表头
@@ -664,7 +665,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             topCellStyle.Alignment = HorizontalAlignment.Center;
             HSSFFont topCellFont = book.CreateFont() as HSSFFont;
             topCellFont.FontHeight = 18 * 18;
-            topCellFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            topCellFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             topCellStyle.SetFont(topCellFont);
             topCell.CellStyle = topCellStyle;
             // Merges the title across columns 0 to 3, matching the four distance columns.
@@ -672,7 +673,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
             HSSFCellStyle cellStyle = book.CreateCellStyle() as HSSFCellStyle;
             HSSFFont cellFont = book.CreateFont() as HSSFFont;
-            cellFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            cellFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             cellStyle.SetFont(cellFont);
 
             //在第二行输入表头

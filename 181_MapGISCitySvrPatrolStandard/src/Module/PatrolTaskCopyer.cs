@@ -120,11 +120,11 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     // Task points are deleted before their tasks because the subquery finds them
                     // through the LSXJ task codes.
                     sql = @"DELETE FROM DBO.CIV_PATROL_TASK_POINT WHERE TASKID IN (SELECT ID FROM CIV_PATROL_TASK WHERE CODE LIKE 'LSXJ%')";
-                    int ret = db.ExecuteNonQuery(sql, ref msg);
+                    int ret = db.ExecuteNonQuery(sql, out msg);
                     Robot.AppUtil.WriteLog("清除" + ret + "条历史导入任务点记录");
 
                     sql = @"DELETE FROM CIV_PATROL_TASK WHERE CODE LIKE 'LSXJ%'";
-                    ret = db.ExecuteNonQuery(sql, ref msg);
+                    ret = db.ExecuteNonQuery(sql, out msg);
                     Robot.AppUtil.WriteLog("清除" + ret + "条历史导入任务记录");
                 }
 
@@ -398,9 +398,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         if (newRecordID > 0)
                         {
                             sql = "DELETE FROM CIV_PATROL_TASK_POINT WHERE TaskID=" + newRecordID;
-                            int cc = db.ExecuteNonQuery(sql, ref msg);
+                            int cc = db.ExecuteNonQuery(sql, out msg);
                             sql = @"DELETE FROM CIV_PATROL_TASK WHERE ID=" + newRecordID;
-                            cc = db.ExecuteNonQuery(sql, ref msg);
+                            cc = db.ExecuteNonQuery(sql, out msg);
                         }
 
                         msg = ex.Message;

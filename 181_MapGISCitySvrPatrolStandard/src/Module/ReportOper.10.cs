@@ -196,10 +196,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     {
                         Entity.EquipmentMaintanceInfo em = new Entity.EquipmentMaintanceInfo();
 
-                        em.Station = Robot.DBTool.ToString(row["站点"]);
-                        em.维护员 = Robot.DBTool.ToString(row["名称"]);
-                        em.完成调压器保养次数 = Robot.DBTool.ToInt(row["调压器保养次数"]);
-                        em.激励积分 = Robot.DBTool.ToDouble(row["调压器积分"]);
+                        em.Station = CityServer.Lawer.DBTool.ToString(row["站点"]);
+                        em.维护员 = CityServer.Lawer.DBTool.ToString(row["名称"]);
+                        em.完成调压器保养次数 = CityServer.Lawer.DBTool.ToInt(row["调压器保养次数"]);
+                        em.激励积分 = CityServer.Lawer.DBTool.ToDouble(row["调压器积分"]);
                         //统计积分
                         jf += em.激励积分;
                         //维护员信息
@@ -322,7 +322,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 Entity.CaseType type = new Entity.CaseType
                 {
-                    type = Robot.DBTool.ToString(row["分组类型"])
+                    type = CityServer.Lawer.DBTool.ToString(row["分组类型"])
                 };
 
                 results.getMe.Add(type);
@@ -517,24 +517,24 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             foreach (DataRow row in normalDt.Rows)
             {
                 Entity.PatrolAndKeyPointArriveStatic info = new Entity.PatrolAndKeyPointArriveStatic();
-                info.TaskID = Robot.DBTool.ToString(row["ID"]);
-                info.TaskName = Robot.DBTool.ToString(row["Name"]);
+                info.TaskID = CityServer.Lawer.DBTool.ToString(row["ID"]);
+                info.TaskName = CityServer.Lawer.DBTool.ToString(row["Name"]);
                 // The comma wrapping is trimmed so the report shows plain comma-separated lists.
-                info.UserNames = Robot.DBTool.ToString(row["UserNames"]).Trim(',');
-                info.planCreator = Robot.DBTool.ToString(row["Creator"]).Trim(',');
-                info.Station = Robot.DBTool.ToString(row["Station"]).Trim(',');
-                info.TaskState = Robot.DBTool.ToString(row["TaskState"]);
+                info.UserNames = CityServer.Lawer.DBTool.ToString(row["UserNames"]).Trim(',');
+                info.planCreator = CityServer.Lawer.DBTool.ToString(row["Creator"]).Trim(',');
+                info.Station = CityServer.Lawer.DBTool.ToString(row["Station"]).Trim(',');
+                info.TaskState = CityServer.Lawer.DBTool.ToString(row["TaskState"]);
                 //情况记录
-                info.ArriveNum = Robot.DBTool.ToString(row["ArriveSum"]);
-                info.ArriveTotalNum = Robot.DBTool.ToString(row["TotalSum"]);
-                info.FeedbackNum = Robot.DBTool.ToString(row["FeedbackSum"]);
+                info.ArriveNum = CityServer.Lawer.DBTool.ToString(row["ArriveSum"]);
+                info.ArriveTotalNum = CityServer.Lawer.DBTool.ToString(row["TotalSum"]);
+                info.FeedbackNum = CityServer.Lawer.DBTool.ToString(row["FeedbackSum"]);
                 // When no feedback total is recorded, the point total is used as the feedback
                 // denominator.
-                info.FeedbackTotalNum = Robot.DBTool.ToInt(row["TotalFBSum"]) == 0 ? Robot.DBTool.ToString(row["TotalSum"]) : Robot.DBTool.ToString(row["TotalFBSum"]);
+                info.FeedbackTotalNum = CityServer.Lawer.DBTool.ToInt(row["TotalFBSum"]) == 0 ? CityServer.Lawer.DBTool.ToString(row["TotalSum"]) : CityServer.Lawer.DBTool.ToString(row["TotalFBSum"]);
                 // Lengths are stored in metres and shown in kilometres to 2 places: 12345 m
                 // becomes "12.35".
-                info.CoverLineLength = Math.Round((Robot.DBTool.ToDouble(row["PipeLenth"]) / 1000), 2).ToString();
-                info.CoverLineTotalLength = Math.Round((Robot.DBTool.ToDouble(row["TotalLenth"]) / 1000), 2).ToString();
+                info.CoverLineLength = Math.Round((CityServer.Lawer.DBTool.ToDouble(row["PipeLenth"]) / 1000), 2).ToString();
+                info.CoverLineTotalLength = Math.Round((CityServer.Lawer.DBTool.ToDouble(row["TotalLenth"]) / 1000), 2).ToString();
 
                 // The string compare against "0" avoids dividing by a zero point total.
                 if (info.ArriveTotalNum == "0")
@@ -543,7 +543,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
                 else
                 {
-                    info.ArriveRate = Convert.ToString(Math.Round((Robot.DBTool.ToDouble(row["ArriveSum"]) / Robot.DBTool.ToDouble(row["TotalSum"])) * 100, 2)) + "%";
+                    info.ArriveRate = Convert.ToString(Math.Round((CityServer.Lawer.DBTool.ToDouble(row["ArriveSum"]) / CityServer.Lawer.DBTool.ToDouble(row["TotalSum"])) * 100, 2)) + "%";
                 }
 
                 if (info.FeedbackTotalNum == "0")
@@ -552,7 +552,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
                 else
                 {
-                    info.FeedbackRate = Convert.ToString(Math.Round((Robot.DBTool.ToDouble(row["FeedbackSum"]) / Robot.DBTool.ToDouble(info.FeedbackTotalNum)) * 100, 2)) + "%";
+                    info.FeedbackRate = Convert.ToString(Math.Round((CityServer.Lawer.DBTool.ToDouble(row["FeedbackSum"]) / CityServer.Lawer.DBTool.ToDouble(info.FeedbackTotalNum)) * 100, 2)) + "%";
                 }
 
                 // The test uses the rounded kilometre string, so a total under 5 m shows as "0"
@@ -565,11 +565,11 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     // The rate divides the rounded kilometre values. For example, 1.23 / 2.50
                     // gives 49.2%.
-                    info.CoverLineRate = Convert.ToString(Math.Round((Robot.DBTool.ToDouble(info.CoverLineLength) / Robot.DBTool.ToDouble(info.CoverLineTotalLength)) * 100, 2)) + "%";
+                    info.CoverLineRate = Convert.ToString(Math.Round((CityServer.Lawer.DBTool.ToDouble(info.CoverLineLength) / CityServer.Lawer.DBTool.ToDouble(info.CoverLineTotalLength)) * 100, 2)) + "%";
                 }
 
-                info.StartTime = Robot.DBTool.ToDateString(row["StartTime"]);
-                info.EndTime = Robot.DBTool.ToDateString(row["EndTime"]);
+                info.StartTime = CityServer.Lawer.DBTool.ToDateString(row["StartTime"]);
+                info.EndTime = CityServer.Lawer.DBTool.ToDateString(row["EndTime"]);
 
                 if (zhenggaishuju == "1")
                 {
@@ -578,10 +578,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         // Null counts from the left joins become "0". If any step in this block
                         // throws, it is swallowed and the remaining rate fields stay unset for
                         // that task.
-                        info.QualifyFectificationNum = Robot.DBTool.ToString(row["已整改"]) == "" ? "0" : Robot.DBTool.ToString(row["已整改"]);
-                        info.FectificationNum = Robot.DBTool.ToString(row["整改数"]) == "" ? "0" : Robot.DBTool.ToString(row["整改数"]);
-                        info.CheckNum = Robot.DBTool.ToString(row["抽查数"]) == "" ? "0" : Robot.DBTool.ToString(row["抽查数"]);
-                        info.CheckIntactNum = Robot.DBTool.ToString(row["抽查整改数"]) == "" ? "0" : Robot.DBTool.ToString(row["抽查整改数"]);
+                        info.QualifyFectificationNum = CityServer.Lawer.DBTool.ToString(row["已整改"]) == "" ? "0" : CityServer.Lawer.DBTool.ToString(row["已整改"]);
+                        info.FectificationNum = CityServer.Lawer.DBTool.ToString(row["整改数"]) == "" ? "0" : CityServer.Lawer.DBTool.ToString(row["整改数"]);
+                        info.CheckNum = CityServer.Lawer.DBTool.ToString(row["抽查数"]) == "" ? "0" : CityServer.Lawer.DBTool.ToString(row["抽查数"]);
+                        info.CheckIntactNum = CityServer.Lawer.DBTool.ToString(row["抽查整改数"]) == "" ? "0" : CityServer.Lawer.DBTool.ToString(row["抽查整改数"]);
 
                         if (info.FeedbackTotalNum == "0")
                         {
@@ -594,7 +594,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                             // The good rate is 100 minus the share of unresolved rectifications in
                             // the feedback total. For example, 5 raised, 3 done and 40 feedback
                             // points give 100 − 5 = 95%.
-                            info.EquipmentGoodRate = Convert.ToString(100 - Math.Round((Robot.DBTool.ToDouble(info.FectificationNum) - Robot.DBTool.ToDouble(info.QualifyFectificationNum)) / Robot.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
+                            info.EquipmentGoodRate = Convert.ToString(100 - Math.Round((CityServer.Lawer.DBTool.ToDouble(info.FectificationNum) - CityServer.Lawer.DBTool.ToDouble(info.QualifyFectificationNum)) / CityServer.Lawer.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
                         }
 
                         if (info.CheckNum == "0")
@@ -603,7 +603,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         }
                         else
                         {
-                            info.CheckIntactRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(info.CheckIntactNum) / Robot.DBTool.ToDouble(info.CheckNum) * 100, 2)) + "%";
+                            info.CheckIntactRate = Convert.ToString(Math.Round(CityServer.Lawer.DBTool.ToDouble(info.CheckIntactNum) / CityServer.Lawer.DBTool.ToDouble(info.CheckNum) * 100, 2)) + "%";
                         }
 
                         if (info.FeedbackTotalNum == "0")
@@ -612,7 +612,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         }
                         else
                         {
-                            info.CheckRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(info.CheckNum) / Robot.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
+                            info.CheckRate = Convert.ToString(Math.Round(CityServer.Lawer.DBTool.ToDouble(info.CheckNum) / CityServer.Lawer.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
                         }
 
                         if (info.FeedbackTotalNum == "0")
@@ -621,7 +621,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         }
                         else
                         {
-                            info.IntactRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(info.FectificationNum) / Robot.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
+                            info.IntactRate = Convert.ToString(Math.Round(CityServer.Lawer.DBTool.ToDouble(info.FectificationNum) / CityServer.Lawer.DBTool.ToDouble(info.FeedbackTotalNum) * 100, 2)) + "%";
                         }
                     }
                     catch

@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using Peldavia_MapGISCitySvr_Edit;
 using TelnoDex;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -891,7 +892,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
             // noPicture is passed through to the writer, which decides whether pictures are
             // exported.
-            return ExportOper.Export2ExcelForFeedBack(dataTable, "巡检及关键点反馈详情", noPicture, ref statusCode, ref errMsg, null);
+            return ExportOper.Export2ExcelForFeedBack(dataTable, "巡检及关键点反馈详情", noPicture, out statusCode, out errMsg, null);
         }
 
         #endregion

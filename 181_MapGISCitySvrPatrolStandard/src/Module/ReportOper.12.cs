@@ -99,8 +99,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             List<string> param2List = new List<string>();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string patrolTableName = Robot.DBTool.ToString(dt.Rows[i]["反馈表名"]);
-                string fieldsSource = Robot.DBTool.ToString(dt.Rows[i]["字段集"]);
+                string patrolTableName = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["反馈表名"]);
+                string fieldsSource = CityServer.Lawer.DBTool.ToString(dt.Rows[i]["字段集"]);
                 List<FieldSchema> fieldSchema = ToolMethod.GetFieldSchemaByTableName(patrolTableName, fieldsSource);
                 // fieldsSource is reused from here on to build a "t."-prefixed column list. The
                 // raw field set has already been consumed by the schema lookup above.

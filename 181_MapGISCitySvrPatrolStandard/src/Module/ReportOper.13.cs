@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using Robot;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -11,7 +12,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
     /// Builds the daily operations dashboard. It uses the shared DatabaseHelper instance, runs many
     /// count queries per day, and returns one entry per day.
     /// </summary>
-    class ReportOper
+    partial class ReportOper
     {
         /// <summary>
         /// 运营管理平台数据统计

@@ -76,7 +76,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 GasInfo gas = new GasInfo();
                 gas.Group = item["班组"].ToString();
-                gas.GasNum = Robot.DBTool.ToInt(item["带气数量"]);
+                gas.GasNum = CityServer.Lawer.DBTool.ToInt(item["带气数量"]);
                 // Each team scans every grouped level row. With T teams, L level rows and K kind
                 // rows this costs T×(L+K) comparisons, which stays small because the group-by
                 // results are small. Grade or kind text outside the four known values is skipped,
@@ -87,19 +87,19 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     {
                         if (row["碰接等级"].ToString() == "一级")
                         {
-                            gas.Level1Num = Robot.DBTool.ToInt(row["级别数量"]);
+                            gas.Level1Num = CityServer.Lawer.DBTool.ToInt(row["级别数量"]);
                         }
                         else if (row["碰接等级"].ToString() == "二级")
                         {
-                            gas.Level2Num = Robot.DBTool.ToInt(row["级别数量"]);
+                            gas.Level2Num = CityServer.Lawer.DBTool.ToInt(row["级别数量"]);
                         }
                         else if (row["碰接等级"].ToString() == "三级")
                         {
-                            gas.Level3Num = Robot.DBTool.ToInt(row["级别数量"]);
+                            gas.Level3Num = CityServer.Lawer.DBTool.ToInt(row["级别数量"]);
                         }
                         else if (row["碰接等级"].ToString() == "四级")
                         {
-                            gas.Level4Num = Robot.DBTool.ToInt(row["级别数量"]);
+                            gas.Level4Num = CityServer.Lawer.DBTool.ToInt(row["级别数量"]);
                         }
                     }
                 }
@@ -109,19 +109,19 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     {
                         if (row["工程性质"].ToString() == "连接")
                         {
-                            gas.Type1Num = Robot.DBTool.ToInt(row["类型数量"]);
+                            gas.Type1Num = CityServer.Lawer.DBTool.ToInt(row["类型数量"]);
                         }
                         else if (row["工程性质"].ToString() == "盲断")
                         {
-                            gas.Type2Num = Robot.DBTool.ToInt(row["类型数量"]);
+                            gas.Type2Num = CityServer.Lawer.DBTool.ToInt(row["类型数量"]);
                         }
                         else if (row["工程性质"].ToString() == "改线")
                         {
-                            gas.Type3Num = Robot.DBTool.ToInt(row["类型数量"]);
+                            gas.Type3Num = CityServer.Lawer.DBTool.ToInt(row["类型数量"]);
                         }
                         else if (row["工程性质"].ToString() == "维修")
                         {
-                            gas.Type4Num = Robot.DBTool.ToInt(row["类型数量"]);
+                            gas.Type4Num = CityServer.Lawer.DBTool.ToInt(row["类型数量"]);
                         }
                     }
                 }
@@ -419,7 +419,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 gas.Group = item["班组"].ToString();
                 // For this query GasNum holds the count for the chosen grade, not the overall
                 // total. The level fields are left at their defaults.
-                gas.GasNum = Robot.DBTool.ToInt(item["级别数量"]);
+                gas.GasNum = CityServer.Lawer.DBTool.ToInt(item["级别数量"]);
                 gasLst.Add(gas);
             }
             ret.getMe = gasLst;
@@ -469,7 +469,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 GasInfo gas = new GasInfo();
                 gas.Group = item["班组"].ToString();
                 // GasNum here is the count for the chosen job kind only.
-                gas.GasNum = Robot.DBTool.ToInt(item["类型数量"]);
+                gas.GasNum = CityServer.Lawer.DBTool.ToInt(item["类型数量"]);
                 gasLst.Add(gas);
             }
             ret.getMe = gasLst;
@@ -556,15 +556,15 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 EventTypeStatisInfo eventMsg = new EventTypeStatisInfo();
                 eventMsg.分公司 = item["上报人部门"].ToString();
-                // Null counts from the left joins are passed through Robot.DBTool.ToInt, so a
+                // Null counts from the left joins are passed through CityServer.Lawer.DBTool.ToInt, so a
                 // department with no reports of one type shows that column as whatever ToInt
                 // returns for DBNull.
-                eventMsg.消防巡线完成量 = Robot.DBTool.ToInt(item["消防栓问题"]);
-                eventMsg.阀门巡线完成量 = Robot.DBTool.ToInt(item["阀门问题"]);
-                eventMsg.水表完成量 = Robot.DBTool.ToInt(item["水表问题"]);
-                eventMsg.管段巡线完成量 = Robot.DBTool.ToInt(item["管段问题"]);
-                eventMsg.巡线施工工地上报记录 = Robot.DBTool.ToInt(item["基建问题"]);
-                eventMsg.巡线测压点上报记录 = Robot.DBTool.ToInt(item["测压点问题"]);
+                eventMsg.消防巡线完成量 = CityServer.Lawer.DBTool.ToInt(item["消防栓问题"]);
+                eventMsg.阀门巡线完成量 = CityServer.Lawer.DBTool.ToInt(item["阀门问题"]);
+                eventMsg.水表完成量 = CityServer.Lawer.DBTool.ToInt(item["水表问题"]);
+                eventMsg.管段巡线完成量 = CityServer.Lawer.DBTool.ToInt(item["管段问题"]);
+                eventMsg.巡线施工工地上报记录 = CityServer.Lawer.DBTool.ToInt(item["基建问题"]);
+                eventMsg.巡线测压点上报记录 = CityServer.Lawer.DBTool.ToInt(item["测压点问题"]);
                 eventTyLst.Add(eventMsg);
             }
             ret.getMe = eventTyLst;

@@ -343,17 +343,17 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 var font = workbook.CreateFont() as HSSFFont;
                 // The bold 12pt font is used for the title and the header cells. Data cells use
                 // the 10pt font defined further down.
-                font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 font.FontName = "宋体";
                 font.FontHeightInPoints = 12;
 
                 //设置单元格对齐方式/换行  
-                cellStyle.Alignment = HorizontalAlignment.CENTER;
-                cellStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                cellStyle.Alignment = HorizontalAlignment.Center;
+                cellStyle.VerticalAlignment = VerticalAlignment.Center;
                 cellStyle.WrapText = true;
                 cellStyle.SetFont(font);
 
-                cellStyle.BorderLeft = cellStyle.BorderBottom = cellStyle.BorderRight = cellStyle.BorderTop = BorderStyle.THIN;
+                cellStyle.BorderLeft = cellStyle.BorderBottom = cellStyle.BorderRight = cellStyle.BorderTop = BorderStyle.Thin;
 
 
                 //创建其它单元格式  
@@ -361,7 +361,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 // Cloning copies the font, borders and wrapping from the header style, so only the
                 // differences need to be set afterwards.
                 cellStyle1.CloneStyleFrom(cellStyle);
-                cellStyle1.Alignment = HorizontalAlignment.LEFT;
+                cellStyle1.Alignment = HorizontalAlignment.Left;
 
                 var cellStyle2 = workbook.CreateCellStyle() as HSSFCellStyle;
                 cellStyle2.CloneStyleFrom(cellStyle);
@@ -372,20 +372,20 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 cellStyle2.FillBackgroundColor = (short)22;
                 var cellStyle3 = workbook.CreateCellStyle() as HSSFCellStyle;
                 cellStyle3.CloneStyleFrom(cellStyle2);
-                cellStyle3.BorderLeft = cellStyle3.BorderBottom = cellStyle3.BorderRight = cellStyle3.BorderTop = BorderStyle.NONE;
+                cellStyle3.BorderLeft = cellStyle3.BorderBottom = cellStyle3.BorderRight = cellStyle3.BorderTop = BorderStyle.None;
 
                 var cellStyle4 = workbook.CreateCellStyle() as HSSFCellStyle;
                 var font1 = workbook.CreateFont() as HSSFFont;
                 font1.FontName = "宋体";
                 font1.FontHeightInPoints = 10;
-                cellStyle4.BorderLeft = cellStyle4.BorderBottom = cellStyle4.BorderRight = cellStyle4.BorderTop = BorderStyle.THIN;
+                cellStyle4.BorderLeft = cellStyle4.BorderBottom = cellStyle4.BorderRight = cellStyle4.BorderTop = BorderStyle.Thin;
                 cellStyle4.WrapText = true;
-                cellStyle4.Alignment = HorizontalAlignment.CENTER;
-                cellStyle4.VerticalAlignment = VerticalAlignment.CENTER;
+                cellStyle4.Alignment = HorizontalAlignment.Center;
+                cellStyle4.VerticalAlignment = VerticalAlignment.Center;
                 cellStyle4.SetFont(font1);
                 var cellStyle5 = workbook.CreateCellStyle() as HSSFCellStyle;
                 cellStyle5.CloneStyleFrom(cellStyle4);
-                cellStyle5.BorderLeft = cellStyle5.BorderBottom = cellStyle5.BorderRight = cellStyle5.BorderTop = BorderStyle.NONE;
+                cellStyle5.BorderLeft = cellStyle5.BorderBottom = cellStyle5.BorderRight = cellStyle5.BorderTop = BorderStyle.None;
 
 
                 //表头  

@@ -6,6 +6,7 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using TelnoDex;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

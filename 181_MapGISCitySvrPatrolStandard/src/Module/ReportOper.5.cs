@@ -7,6 +7,7 @@ using System.Web;
 using Robot;
 using MapGISCitySvr_Patrol_Standard.Entity;
 using TelnoDex;
+using DBTool = CityServer.Lawer.DBTool;
 
 
 namespace MapGISCitySvr_Patrol_Standard.Module

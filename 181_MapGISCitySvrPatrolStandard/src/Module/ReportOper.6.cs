@@ -78,18 +78,18 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 NPOI.HSSF.UserModel.HSSFCellStyle titleStyle = wk.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                 NPOI.HSSF.UserModel.HSSFFont font = wk.CreateFont() as NPOI.HSSF.UserModel.HSSFFont;
                 // Boldweight is a short in this NPOI API, so the enum value is converted.
-                font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);
+                font.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);
                 font.FontName = "宋体";
                 font.FontHeightInPoints = 12;//设置字体大小
-                titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;//水平居中
-                titleStyle.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;//垂直居中
+                titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;//水平居中
+                titleStyle.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;//垂直居中
                 titleStyle.WrapText = true;   //自动换行
 
 
 
 
                 titleStyle.SetFont(font);
-                titleStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.THIN;
+                titleStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
                 // Chained assignments copy the thin left border to all four sides, so changing
                 // BorderLeft alone changes every side.
                 titleStyle.BorderBottom = titleStyle.BorderLeft;
@@ -99,7 +99,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 // CloneStyleFrom copies the font and borders of titleStyle, and only the alignment
                 // is overridden afterwards. Later edits to titleStyle do not flow into this copy.
                 titleStyle1.CloneStyleFrom(titleStyle);
-                titleStyle1.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+                titleStyle1.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
                 NPOI.HSSF.UserModel.HSSFCellStyle titleStyle2 = wk.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                 // titleStyle2 is the shaded header style used for every column header cell.
                 titleStyle2.CloneStyleFrom(titleStyle);
@@ -112,10 +112,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 NPOI.HSSF.UserModel.HSSFCellStyle tableTitleStyle = wk.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                 // tableTitleStyle keeps the shading of titleStyle2 and drops all borders.
                 tableTitleStyle.CloneStyleFrom(titleStyle2);
-                tableTitleStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.NONE;
-                tableTitleStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.NONE;
-                tableTitleStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.NONE;
-                tableTitleStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                tableTitleStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.None;
+                tableTitleStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.None;
+                tableTitleStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.None;
+                tableTitleStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 #region 创建内容居中样式B
                 //创建内容样式
                 //创建表格内容单元格样式B
@@ -124,20 +124,20 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 fontB.FontName = "宋体";
                 fontB.FontHeightInPoints = 10;//设置字体大小
 
-                cellStyleB.BorderLeft = NPOI.SS.UserModel.BorderStyle.THIN;
+                cellStyleB.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
                 cellStyleB.BorderBottom = cellStyleB.BorderLeft;
                 cellStyleB.BorderRight = cellStyleB.BorderBottom;
                 cellStyleB.BorderTop = cellStyleB.BorderRight;
                 cellStyleB.WrapText = true;
-                cellStyleB.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
-                cellStyleB.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleB.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
+                cellStyleB.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 cellStyleB.SetFont(fontB);
 
                 // The data rows use this borderless copy of cellStyleB, so body cells show no grid
                 // lines of their own.
                 NPOI.HSSF.UserModel.HSSFCellStyle cellStyleB1 = wk.CreateCellStyle() as NPOI.HSSF.UserModel.HSSFCellStyle;
                 cellStyleB1.CloneStyleFrom(cellStyleB);
-                cellStyleB1.BorderLeft = NPOI.SS.UserModel.BorderStyle.NONE;
+                cellStyleB1.BorderLeft = NPOI.SS.UserModel.BorderStyle.None;
                 cellStyleB1.BorderBottom = cellStyleB1.BorderLeft;
                 cellStyleB1.BorderRight = cellStyleB1.BorderBottom;
                 cellStyleB1.BorderTop = cellStyleB1.BorderRight;

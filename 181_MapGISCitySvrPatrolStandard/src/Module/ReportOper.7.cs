@@ -9,8 +9,8 @@ using Peldavia.UGDB;
 using Peldavia.CityWKFlow;
 using Peldavia.CityWKFlow.WorkFlowBiz;
 using MapGISCitySvr_Patrol_Standard.WebService;
-using Peldavia.Data.OperableGdb;
 using Peldavia.Comm.Model;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

@@ -9,6 +9,7 @@ using NPOI.SS.UserModel;
 using Robot;
 using NPOI.HPSF;
 using MapGISCitySvr_Patrol_Standard.Entity;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
@@ -71,52 +72,52 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 //给sheet1添加第一行的头部标题
                 HSSFCellStyle flStyle = book.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font1 = book.CreateFont() as HSSFFont;
-                font1.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.BOLD);//字加粗
+                font1.Boldweight = Convert.ToInt16(NPOI.SS.UserModel.FontBoldWeight.Bold);//字加粗
                 font1.FontName = "宋体";
                 font1.FontHeightInPoints = 12;
                 flStyle.SetFont(font1);
                 flStyle.WrapText = true;//字体折叠
-                flStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;//水平居中
-                flStyle.VerticalAlignment = VerticalAlignment.CENTER;//垂直方向
-                flStyle.BorderTop = BorderStyle.THIN;
-                flStyle.BorderLeft = BorderStyle.THIN;
-                flStyle.BorderRight = BorderStyle.THIN;
-                flStyle.BorderBottom = BorderStyle.THIN;
+                flStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;//水平居中
+                flStyle.VerticalAlignment = VerticalAlignment.Center;//垂直方向
+                flStyle.BorderTop = BorderStyle.Thin;
+                flStyle.BorderLeft = BorderStyle.Thin;
+                flStyle.BorderRight = BorderStyle.Thin;
+                flStyle.BorderBottom = BorderStyle.Thin;
 
                 //第一小列
                 HSSFCellStyle cellStyle1 = book.CreateCellStyle() as HSSFCellStyle;
                 cellStyle1.CloneStyleFrom(flStyle);
-                cellStyle1.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+                cellStyle1.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
                 HSSFCellStyle cellStyle2 = book.CreateCellStyle() as HSSFCellStyle;
                 cellStyle2.CloneStyleFrom(flStyle);
                 cellStyle2.FillForegroundColor = 22;
-                cellStyle2.FillPattern = NPOI.SS.UserModel.FillPattern.LEAST_DOTS;
+                cellStyle2.FillPattern = NPOI.SS.UserModel.FillPattern.LeastDots;
                 cellStyle2.FillBackgroundColor = 22;
                 HSSFCellStyle cellStyle3 = book.CreateCellStyle() as HSSFCellStyle;
                 cellStyle3.CloneStyleFrom(cellStyle2);
-                cellStyle3.BorderTop = BorderStyle.NONE;
-                cellStyle3.BorderLeft = BorderStyle.NONE;
-                cellStyle3.BorderRight = BorderStyle.NONE;
-                cellStyle3.BorderBottom = BorderStyle.NONE;
+                cellStyle3.BorderTop = BorderStyle.None;
+                cellStyle3.BorderLeft = BorderStyle.None;
+                cellStyle3.BorderRight = BorderStyle.None;
+                cellStyle3.BorderBottom = BorderStyle.None;
                 HSSFCellStyle cellData = book.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont fontData = book.CreateFont() as HSSFFont;
                 fontData.FontName = "宋体";
                 fontData.FontHeightInPoints = 10;
-                cellData.BorderTop = BorderStyle.THIN;
-                cellData.BorderLeft = BorderStyle.THIN;
-                cellData.BorderRight = BorderStyle.THIN;
-                cellData.BorderBottom = BorderStyle.THIN;
+                cellData.BorderTop = BorderStyle.Thin;
+                cellData.BorderLeft = BorderStyle.Thin;
+                cellData.BorderRight = BorderStyle.Thin;
+                cellData.BorderBottom = BorderStyle.Thin;
                 cellData.WrapText = true;
-                cellData.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
-                cellData.VerticalAlignment = VerticalAlignment.CENTER;
+                cellData.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
+                cellData.VerticalAlignment = VerticalAlignment.Center;
                 cellData.SetFont(fontData);
 
                 HSSFCellStyle lastRowCellData = book.CreateCellStyle() as HSSFCellStyle;
                 lastRowCellData.CloneStyleFrom(cellData);
-                lastRowCellData.BorderTop = BorderStyle.NONE;
-                lastRowCellData.BorderLeft = BorderStyle.NONE;
-                lastRowCellData.BorderRight = BorderStyle.NONE;
-                lastRowCellData.BorderBottom = BorderStyle.NONE;
+                lastRowCellData.BorderTop = BorderStyle.None;
+                lastRowCellData.BorderLeft = BorderStyle.None;
+                lastRowCellData.BorderRight = BorderStyle.None;
+                lastRowCellData.BorderBottom = BorderStyle.None;
                 //行
                 int rowIndex = 0;
                 sheet1.CreateRow(0).CreateCell(0).CellStyle = flStyle;

@@ -8,6 +8,7 @@ using System.Data;
 using Peldavia.MapGISCitySvr.NewPatrol;
 using MapGISCitySvr_Patrol_Standard.Entity;
 using Robot;
+using CityServer.Lawer;
 
 
 namespace MapGISCitySvr_Patrol_Standard.Module

@@ -8,7 +8,8 @@ using Robot;
 using System.IO;
 using System.Collections.Specialized;
 using System.Web;
-using Point = TelnoDex.Point;
+using Point = SyraTix.Code.Entity.Point;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapGISCitySvr_Patrol_Standard.Module
 {

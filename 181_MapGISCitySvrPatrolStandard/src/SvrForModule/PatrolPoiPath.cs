@@ -6,6 +6,7 @@ using System.Data;
 using Robot;
 using System.Xml;
 using System.IO;
+using DBTool = CityServer.Lawer.DBTool;
 
 //* [input]  userId--String--用户名
 //* [input]  isShowAllDept,isShowSelfStation,roleFilter -- String -- 上层传递的机构筛选条件
