@@ -1111,4 +1111,84 @@ namespace MapGISCitySvr_Patrol_Standard.Entity
         public int 取消合计 { get; set; }
         public int 延迟恢复供气合计 { get; set; }
     }
+
+    /// <summary>
+    /// 离线到位的巡检点（点ID与到位时间）
+    /// </summary>
+    public class ArrivedTask
+    {
+        public ArrivedTask()
+        {
+            ArriveTime = "";
+        }
+        public int ID { get; set; }
+        public string ArriveTime { get; set; }
+    }
+
+    /// <summary>
+    /// 轨迹点（手持上报的点；查询时带人员）
+    /// </summary>
+    public class TracePoint
+    {
+        public TracePoint()
+        {
+            ReportTime = "";
+            UserName = "";
+            Provider = "";
+            CPU = "";
+            Memory = "";
+            Battery = "";
+        }
+        public int UserID { get; set; }
+        public string UserName { get; set; }
+        public string ReportTime { get; set; }
+        public DateTime ReportDateTime { get; set; }
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Longitude { get; set; }
+        public double Latitude { get; set; }
+        public string Provider { get; set; }
+        public double Accuracy { get; set; }
+        public double Speed { get; set; }
+        public string CPU { get; set; }
+        public string Memory { get; set; }
+        public string Battery { get; set; }
+        public double Distance { get; set; }
+    }
+
+    /// <summary>
+    /// 轨迹聚集点（停留点）
+    /// </summary>
+    public class ClusterPoint
+    {
+        public ClusterPoint()
+        {
+            StartTime = "";
+            EndTime = "";
+        }
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double CentroidX { get; set; }
+        public double CentroidY { get; set; }
+        public double Radius { get; set; }
+        public int Count { get; set; }
+        public string StartTime { get; set; }
+        public string EndTime { get; set; }
+        public double Duration { get; set; }
+    }
+
+    /// <summary>
+    /// 一个人员的轨迹聚集点
+    /// </summary>
+    public class ClusterPointUserList
+    {
+        public ClusterPointUserList()
+        {
+            UserName = "";
+            ClusterPoints = new List<ClusterPoint>();
+        }
+        public int UserID { get; set; }
+        public string UserName { get; set; }
+        public List<ClusterPoint> ClusterPoints { get; set; }
+    }
 }
