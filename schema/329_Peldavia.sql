@@ -34,7 +34,18 @@ CREATE TABLE CIV_PATROL_TASK (
     Description nvarchar(500) NULL,
     IsExist int NULL,
     TaskState varchar(100) NULL,
-    Condition nvarchar(2000) NULL
+    Condition nvarchar(2000) NULL,
+    -- 181's patrol standard: the task's code and patrol type, its sending for examination and the examination.
+    Code nvarchar(50) NULL,
+    PatrolType nvarchar(50) NULL,
+    senderID nvarchar(50) NULL,
+    senderName nvarchar(50) NULL,
+    SendTime datetime NULL,
+    SendRemark nvarchar(500) NULL,
+    ExaminerID nvarchar(50) NULL,
+    ExaminerName nvarchar(50) NULL,
+    ExamineTime datetime NULL,
+    ExamineRemark nvarchar(500) NULL
 )
 GO
 CREATE TABLE CIV_PATROL_TASK_POINT (
@@ -54,7 +65,13 @@ CREATE TABLE CIV_PATROL_TASK_POINT (
     FeedbackID int NULL,
     GisLayer nvarchar(200) NULL,
     Remark nvarchar(500) NULL,
-    Radius int NULL
+    Radius int NULL,
+    -- 181's patrol standard: who fed the point back and when, the point's class and its check.
+    FeedbackMan int NULL,
+    FeedbackTime datetime NULL,
+    Class nvarchar(100) NULL,
+    IsCheck int NULL,
+    Remark1 nvarchar(500) NULL
 )
 GO
 -- The index by task that 062's case manager looks for on the points (its check of the patrol tables).
