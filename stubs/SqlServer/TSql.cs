@@ -281,7 +281,7 @@ static class TSql
             toks = TrailingSpaces(toks);
             toks = BitLiterals(toks);
             toks = JoinHints(toks);
-            if (first.Is("update")) toks = UpdateFrom(toks);
+            if (first.Is("update")) toks = UpdateFrom(UpdateSelf(toks));
             toks = ForXmlPath(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
@@ -622,6 +622,75 @@ static class TSql
             r.Add(t);
         }
         return r;
+    }
+
+    /// <summary>UPDATE t SET c = v, ... FROM ... t [alias] ... [WHERE w], whose FROM names the updated table itself (T-SQL takes that
+    /// occurrence as the row updated, SQLite would join a second copy; 181's task counts and plan stations): each value becomes a
+    /// subquery of the FROM for the row, UPDATE t SET c = (SELECT v FROM ... WHERE (w) AND k.rowid = t.rowid), ... WHERE rowid IN
+    /// (SELECT k.rowid FROM ... WHERE w), k the occurrence's alias (one is given to an occurrence without).</summary>
+    static List<Tok> UpdateSelf(List<Tok> toks)
+    {
+        int u = toks.FindIndex(t => t.Is("update"));
+        if (!(Next(toks, u + 1) is int a) || !(Next(toks, a + 1) is int set) || !toks[set].Is("set")) return toks;
+        var table = toks[a];
+        int from = -1, where = -1, depth = 0;
+        for (int i = set; i < toks.Count; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            else if (toks[i].IsOp(")")) depth--;
+            else if (depth == 0 && from < 0 && toks[i].Is("from")) from = i;
+            else if (depth == 0 && from >= 0 && toks[i].Is("where")) { where = i; break; }
+        }
+        if (from < 0) return toks;
+        int end = where < 0 ? toks.Count : where;
+        int occ = -1;
+        depth = 0;
+        for (int i = from + 1; i < end && occ < 0; i++)
+        {
+            if (toks[i].IsOp("(")) depth++;
+            else if (toks[i].IsOp(")")) depth--;
+            else if (depth == 0 && toks[i].Is(table.Name) && Prev(toks.GetRange(0, i)) is var p && (p.Is("from") || p.IsOp(",") || p.Is("join"))
+                && !(Next(toks, i + 1) is int d && toks[d].IsOp("."))) occ = i;
+        }
+        if (occ < 0) return toks;
+        var keywords = new[] { "left", "right", "inner", "outer", "full", "cross", "join", "on", "where", "group", "order", "with" };
+        int n = Next(toks, occ + 1) ?? toks.Count;
+        if (n < end && toks[n].Is("as")) n = Next(toks, n + 1) ?? toks.Count;
+        bool hasAlias = n < end && toks[n].Type == T.Word && !keywords.Any(k => toks[n].Is(k));
+        string alias = hasAlias ? toks[n].Text : "__t";
+        List<Tok> Rename(IEnumerable<Tok> part)
+        {
+            var list = part.ToList();
+            if (hasAlias) return list;
+            // Only the statement's own level: a subquery's name of the table is its own.
+            for (int i = 0, level = 0; i + 1 < list.Count; i++)
+            {
+                if (list[i].IsOp("(")) level++;
+                else if (list[i].IsOp(")")) level--;
+                else if (level == 0 && list[i].Is(table.Name) && list[i + 1].IsOp(".")) list[i] = W(alias);
+            }
+            return list;
+        }
+        var items = Rename(toks.GetRange(from + 1, end - from - 1));
+        if (!hasAlias) items.InsertRange(occ - from, Tokenize(" AS " + alias));
+        string fromText = Join(items), whereText = where < 0 ? "1=1" : Join(Rename(toks.Skip(where + 1)));
+        var assigns = new List<string>();
+        var sets = Rename(toks.GetRange(set + 1, from - set - 1));
+        int startAssign = 0;
+        depth = 0;
+        for (int i = 0; i <= sets.Count; i++)
+        {
+            if (i < sets.Count && sets[i].IsOp("(")) depth++;
+            else if (i < sets.Count && sets[i].IsOp(")")) depth--;
+            if (i < sets.Count && !(depth == 0 && sets[i].IsOp(","))) continue;
+            var assign = sets.GetRange(startAssign, i - startAssign);
+            int eq = assign.FindIndex(x => x.IsOp("="));
+            if (eq < 0) return toks;
+            var column = assign.Take(eq).Where(x => x.Type != T.Space).ToList();
+            assigns.Add(column.Last().Text + " = (SELECT " + Join(assign.Skip(eq + 1)) + " FROM " + fromText + " WHERE (" + whereText + ") AND " + alias + ".rowid = " + table.Text + ".rowid)");
+            startAssign = i + 1;
+        }
+        return Tokenize("UPDATE " + table.Text + " SET " + string.Join(", ", assigns) + " WHERE rowid IN (SELECT " + alias + ".rowid FROM " + fromText + " WHERE " + whereText + ")");
     }
 
     /// <summary>UPDATE alias SET alias.col = ... FROM a x, table alias, ... WHERE ... becomes SQLite's

@@ -150,6 +150,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 + "       管线长度:" + task.PipeLenth + "/" + task.TotalLength;
             string err;
             DataTable area = DatabaseHelper.Instance.ExecuteDataTable("select * from CIV_PATROL_AREA where ID = @id", out err, DbParam.New("id", task.AreaID));
+            task.Area = new AreaInfo();
             if (area != null && area.Rows.Count > 0)
             {
                 DataRow a = area.Rows[0];
@@ -437,7 +438,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     return result;
                 }
                 DataRow p = point.Rows[0];
-                string table = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select top 1 反馈表名 from 工单设备反馈配置表 where 图层名称 = @layer or GIS图层 = @gis order by ID", out err,
+                string table = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select top 1 反馈表名 from 工单设备反馈配置表 where 图层名称 = @layer or GIS图层 = @gis order by case when 图层名称 = @layer then 0 else 1 end, ID", out err,
                     DbParam.New("layer", DBTool.ToString(p["LayerName"])), DbParam.New("gis", DBTool.ToString(p["GisLayer"]))));
                 if (string.IsNullOrEmpty(table) || !DatabaseHelper.Instance.ExistTable(table, out err))
                 {
