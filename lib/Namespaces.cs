@@ -548,3 +548,6 @@ namespace SynevexMapGISCitySvr_Patrol_Simple.Module.PatrolController { }
 namespace SyraTix.EventRelease.EventRegist.InterfaceEx { }
 namespace TimerClass { }
 namespace iPlug4BIGIS { }
+// 246's (PatrolInterface's) imports of namespaces from which it uses nothing (089's models, not yet brought in, and a web service proxy's).
+namespace CityServer.galtara.Model { }
+namespace MapGISCitySvr_Patrol_StandardProxy.HYDMSrv { }

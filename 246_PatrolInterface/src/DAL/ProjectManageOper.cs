@@ -47,9 +47,9 @@ namespace PatrolInterface.DAL
                 Model.MileageData mileageData = new Model.MileageData();               
                 DateTime dateTimeS = Convert.ToDateTime(year + "-" + month + "-01");
                 DateTime nextMonthDay = dateTimeS.AddMonths(1).AddDays(-1);
-                string timeS = Robot.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
-                string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                string dateString = Robot.DBTool.ToDateString(dateTimeS) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                string timeS = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
+                string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                string dateString = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                 ResultsEx<PersonnelWorkSumInfo> ret = MyPlan.PersonnelWorkReportByStation("", timeS, timeE, "", "", "", "", "", "", "");
                 mileageData.date = dateString;
                 mileageData.mileage = ret.getMe[0].onLineRoadSumTotal + "";
@@ -82,9 +82,9 @@ namespace PatrolInterface.DAL
                     Model.MileageData mileageData = new Model.MileageData();
                     DateTime dateTime = dateTimeS.AddMonths(i);
                     DateTime nextMonthDay = dateTime.AddMonths(1).AddDays(-1);
-                    string timeS = Robot.DBTool.ToDateString(dateTime) + " " + "00:00:00";
-                    string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                    string dateString = Robot.DBTool.ToDateString(dateTime) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                    string timeS = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + "00:00:00";
+                    string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                    string dateString = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                     ResultsEx<PersonnelWorkSumInfo> ret = MyPlan.PersonnelWorkReportByStation("", timeS, timeE, "", "", "", "", "", "", "");
                     mileageData.date = dateString;
                     mileageData.mileage = ret.getMe[0].onLineRoadSumTotal + "";
@@ -127,9 +127,9 @@ namespace PatrolInterface.DAL
                 Model.CaseNum caseNum = new Model.CaseNum();
                 DateTime dateTimeS = Convert.ToDateTime(year + "-" + month + "-01");
                 DateTime nextMonthDay = dateTimeS.AddMonths(1).AddDays(-1);
-                string timeS = Robot.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
-                string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                string dateString = Robot.DBTool.ToDateString(dateTimeS) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                string timeS = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
+                string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                string dateString = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                 string sqlWhere = TelnoDex.EventMethod.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "", "", "", timeS, timeE, flowName,"","","","","");
                 int num = CityServer.Lawer.DataBaseHelper.GetRecordCount(sqlWhere, out errMsg);
                 caseNum.caseNum = num + "";
@@ -162,9 +162,9 @@ namespace PatrolInterface.DAL
                     Model.CaseNum caseNum = new Model.CaseNum();
                     DateTime dateTime = dateTimeS.AddMonths(i);
                     DateTime nextMonthDay = dateTime.AddMonths(1).AddDays(-1);
-                    string timeS = Robot.DBTool.ToDateString(dateTime) + " " + "00:00:00";
-                    string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                    string dateString = Robot.DBTool.ToDateString(dateTime) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                    string timeS = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + "00:00:00";
+                    string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                    string dateString = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                     string sqlWhere = TelnoDex.EventMethod.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "", "", "", timeS, timeE, flowName, "", "", "", "", "");
                     int num = CityServer.Lawer.DataBaseHelper.GetRecordCount(sqlWhere, out errMsg);
                     caseNum.date = dateString;
@@ -208,9 +208,9 @@ namespace PatrolInterface.DAL
                 Model.ArriveRate arriveRate = new Model.ArriveRate();
                 DateTime dateTimeS = Convert.ToDateTime(year + "-" + month + "-01");
                 DateTime nextMonthDay = dateTimeS.AddMonths(1).AddDays(-1);
-                string timeS = Robot.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
-                string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                string dateString = Robot.DBTool.ToDateString(dateTimeS) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                string timeS = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
+                string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                string dateString = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                 ResultsEx<TaskStatisticalSum> ret = MyPlan.TaskStatisticalReport("", station, timeS, timeE, "", "", "", "", "", "");
                 arriveRate.date = dateString;
                 arriveRate.arriveRate = ret.getMe[0].arriveRateSum ?? "";
@@ -243,9 +243,9 @@ namespace PatrolInterface.DAL
                     Model.ArriveRate arriveRate = new Model.ArriveRate();
                     DateTime dateTime = dateTimeS.AddMonths(i);
                     DateTime nextMonthDay = dateTime.AddMonths(1).AddDays(-1);
-                    string timeS = Robot.DBTool.ToDateString(dateTime) + " " + "00:00:00";
-                    string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                    string dateString = Robot.DBTool.ToDateString(dateTime) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                    string timeS = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + "00:00:00";
+                    string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                    string dateString = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                     ResultsEx<TaskStatisticalSum> ret = MyPlan.TaskStatisticalReport("", station, timeS, timeE, "", "", "", "", "", "");
                     arriveRate.date = dateString;
                     arriveRate.arriveRate = ret.getMe[0].arriveRateSum ?? "";
@@ -284,9 +284,9 @@ namespace PatrolInterface.DAL
                 Model.TimelyRate timelyRate = new Model.TimelyRate();
                 DateTime dateTimeS = Convert.ToDateTime(year + "-" + month + "-01");
                 DateTime nextMonthDay = dateTimeS.AddMonths(1).AddDays(-1);
-                string timeS = Robot.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
-                string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                string dateString = Robot.DBTool.ToDateString(dateTimeS) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                string timeS = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + "00:00:00";
+                string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                string dateString = CityServer.Lawer.DBTool.ToDateString(dateTimeS) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                 EventManageOper eventManageOper = new EventManageOper();
                 List<EventItemState> eventItemStates = eventManageOper.GetEventStatesOverviewNum("", "", timeS, timeE, "业务系统", "", out statusCode, out errMsg);
                 if (eventItemStates == null)
@@ -347,9 +347,9 @@ namespace PatrolInterface.DAL
                     Model.TimelyRate timelyRate = new Model.TimelyRate();
                     DateTime dateTime = dateTimeS.AddMonths(i);
                     DateTime nextMonthDay = dateTime.AddMonths(1).AddDays(-1);
-                    string timeS = Robot.DBTool.ToDateString(dateTime) + " " + "00:00:00";
-                    string timeE = Robot.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
-                    string dateString = Robot.DBTool.ToDateString(dateTime) + " " + Robot.DBTool.ToDateString(nextMonthDay);
+                    string timeS = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + "00:00:00";
+                    string timeE = CityServer.Lawer.DBTool.ToDateString(nextMonthDay) + " " + "23:59:59";
+                    string dateString = CityServer.Lawer.DBTool.ToDateString(dateTime) + " " + CityServer.Lawer.DBTool.ToDateString(nextMonthDay);
                     EventManageOper eventManageOper = new EventManageOper();
                     List<EventItemState> eventItemStates = eventManageOper.GetEventStatesOverviewNum("", "", timeS, timeE, "业务系统", "", out statusCode, out errMsg);
                     if (eventItemStates == null)
@@ -461,7 +461,7 @@ namespace PatrolInterface.DAL
             ///数据
             List<Model.RealtimeLocation> patrolLocations = new List<Model.RealtimeLocation>();
             NewPatrolREST eventsCore = new NewPatrolREST();
-            PatrolerPosition res = eventsCore.GetPatrolerPosition("");
+            PatrolerPosition res = eventsCore.GetPatrolerPosition("", "");
             if (res.rntinfo.Msg != "")
             {
                 errMsg = res.rntinfo.Msg;
@@ -490,8 +490,7 @@ namespace PatrolInterface.DAL
                         sql = sql + str;
                     }
                 }
-                DbAccessor accessor = DbAccessorFactory.GetAccessor();
-                DataTable dataTable = accessor.Query(sql, "", out errMsg);
+                DataTable dataTable = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 departNames = new string[dataTable.Rows.Count];
                 for (int i = 0; i < dataTable.Rows.Count; i++)
                 {
