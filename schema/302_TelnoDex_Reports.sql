@@ -6,7 +6,9 @@
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int);
+-- 第三方施工事件表 with the columns 181's third-party construction list reads (the site, station, reporter's ID and department, source, place, kind, position, remark).
+CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int,
+    施工点名称 varchar(200), 站点名称 varchar(200), 上报人ID int, 上报人部门 varchar(50), 上报来源 varchar(50), 施工地点 varchar(200), 施工类型 varchar(50), 坐标位置 varchar(100), 备注 varchar(500));
 CREATE TABLE 事件拆改移上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
