@@ -8,6 +8,7 @@ using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using TelnoDex;
 using TordaNia.Code.Model;
+using CityServer.Lawer;
 
 namespace TordaNia
 {
@@ -1612,7 +1613,7 @@ UriTemplate = "CaseManage/deleteLateCase")]
         [Description("上报材料使用情况")]
         [OperationContract]
         [WebInvoke(Method = "POST",
-           UriTemplate = "AddGatesHistoryRecord?")]
+           UriTemplate = "AddGatesHistoryRecord")]
         [CityOperationInterceptor(InterceptionType.All)]
         Status AddGatesHistoryRecord(GatesHistoryModel materials);
 
