@@ -551,3 +551,7 @@ namespace iPlug4BIGIS { }
 // 246's (PatrolInterface's) imports of namespaces from which it uses nothing (089's models, not yet brought in, and a web service proxy's).
 namespace CityServer.galtara.Model { }
 namespace MapGISCitySvr_Patrol_StandardProxy.HYDMSrv { }
+namespace MelteRa.Method { }
+namespace MelteRa.res { }
+namespace MelteRa.MapXyTrans { }
+namespace CityServer.Lawer.Methods { }

@@ -80,6 +80,28 @@ namespace CityWorkFlow.Module
                 "where d.案件编号 = @caseNo order by ID0";
             return DataBaseHelper.ExecuteDataTable(sql, DbPara.New("caseNo", caseNo ?? ""));
         }
+        /// <summary>
+        /// The steps of a case as WFFetchCaseProcedureTB gives them, each with the minutes it took
+        /// (处理时长: from its 承办时间 to its 办完时间, or to now for a step at hand).
+        /// </summary>
+        public static DataTable WFFetchCaseProcedureTBNew(string caseNo)
+        {
+            DataTable dt = WFFetchCaseProcedureTB(caseNo);
+            dt.Columns.Add("处理时长", typeof(string));
+            foreach (DataRow row in dt.Rows)
+            {
+                DateTime start, end;
+                if (DateTime.TryParse(DBTool.ToString(row["承办时间"]), out start))
+                {
+                    if (!DateTime.TryParse(DBTool.ToString(row["办完时间"]), out end))
+                    {
+                        end = DateTime.Now;
+                    }
+                    row["处理时长"] = Math.Round((end - start).TotalMinutes, 2).ToString();
+                }
+            }
+            return dt;
+        }
         /// <summary>The children of a top node of SYSDATADICTIONARY (getDataDict).</summary>
         public static List<DataDict> GetSysDictionary(string pName)
         {

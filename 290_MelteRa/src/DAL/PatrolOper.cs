@@ -70,7 +70,7 @@ namespace MelteRa.DAL
             {
                 type = "wgs";
             }
-            PatrolerPosition patroler = new NewPatrolREST().GetPatrolerPosition("");
+            PatrolerPosition patroler = new NewPatrolREST().GetPatrolerPosition("", "");
             JObject json = new JObject();
             JArray jsonListP = new JArray();
             double x = 0;//GIS平面X坐标
@@ -310,7 +310,7 @@ namespace MelteRa.DAL
         public Message GetPatrolDepartTree(string roleFilter, string type)
         {
             JObject _json = new JObject();
-            PatrolerPosition patroler = new NewPatrolREST().GetPatrolerPosition("");
+            PatrolerPosition patroler = new NewPatrolREST().GetPatrolerPosition("", "");
             if (!patroler.rntinfo.IsSuccess || patroler.rntinfo.Msg != "")
             {
                 _json["success"] = false;

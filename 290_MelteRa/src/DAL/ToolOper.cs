@@ -10,7 +10,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Xml;
 using MelteRa.res;
-using MelteRa.Model.XYModal;
+using static MelteRa.Model.XYModal;
 using System.IO;
 using System.Data;
 using MelteRa.MapXyTrans;

@@ -119,6 +119,36 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
         }
 
         /// <summary>
+        /// WGS84 to GCJ-02, latitude first; the result is {lon, lat} (290's map extents).
+        /// </summary>
+        public static double[] Wgs2gcj(double lat, double lon)
+        {
+            double mgLon, mgLat;
+            ToGCJ02(lon, lat, out mgLon, out mgLat);
+            return new double[] { mgLon, mgLat };
+        }
+
+        /// <summary>
+        /// WGS84 to BD-09, latitude first; the result is {lon, lat} (290's map extents).
+        /// </summary>
+        public static double[] Wgs2bd(double lat, double lon)
+        {
+            double bdLon, bdLat;
+            ToBaidu09(lon, lat, out bdLon, out bdLat);
+            return new double[] { bdLon, bdLat };
+        }
+
+        /// <summary>
+        /// Web Mercator metres to longitude/latitude; the result is {lon, lat}.
+        /// </summary>
+        public static double[] Mercator2Lonlat(double x, double y)
+        {
+            double lon, lat;
+            FromMercator(x, y, out lon, out lat);
+            return new double[] { lon, lat };
+        }
+
+        /// <summary>
         /// Longitude/latitude to web Mercator metres; the result is {x, y}.
         /// </summary>
         public static double[] Lonlat2Mercator(double lon, double lat)
