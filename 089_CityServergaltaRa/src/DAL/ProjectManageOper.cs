@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using Peldavia.MapGISCitySvr.NewPatrol;
 using TelnoDex;
 using static MapGISCitySvr_Patrol_Standard.Module.MyPlan;
-using DBTool = Robot.DBTool;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.galtaRa.DAL
 {
@@ -157,9 +157,9 @@ namespace CityServer.galtaRa.DAL
 
                     // The count query covers the ten stations and five workflows between the day
                     // bounds. The answer is the number of rows it matches.
-                    string sql = CityServer.Maintenance.Zallato.CaseManageOper.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "站点_松陵,站点_平望,站点_汾湖,站点_盛泽,站点_震泽,站点_桃源,站点_七都,站点_管网部,站点_工程部,站点_二次供水运营部", "",
+                    string sql = TelnoDex.EventMethod.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "站点_松陵,站点_平望,站点_汾湖,站点_盛泽,站点_震泽,站点_桃源,站点_七都,站点_管网部,站点_工程部,站点_二次供水运营部", "",
                                                                         "", monthfirstdayStr, monthlastdayStr,
-                                                                        "巡线上报处理流程,热线派单流程,施工区域监管流程,阀门启闭更新流程,测绘流程", "", "", "", "", "", "", "");
+                                                                        "巡线上报处理流程,热线派单流程,施工区域监管流程,阀门启闭更新流程,测绘流程", "", "", "", "", "");
                     int OverviewNum = DataBaseHelper.GetRecordCount(sql, out errMsg);
                     value.value = OverviewNum.ToString();
                     value.time = time;
@@ -194,9 +194,9 @@ namespace CityServer.galtaRa.DAL
                     string monthlastdayStr = DBTool.ToDateString(monthlastday, "yyyy-MM-dd") + " 23:59:59";
                     string time = DBTool.ToDateString(data, "yyyy-MM-dd") + " " + DBTool.ToDateString(monthlastday, "yyyy-MM-dd");
 
-                    string sql = CityServer.Maintenance.Zallato.CaseManageOper.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "站点_松陵,站点_平望,站点_汾湖,站点_盛泽,站点_震泽,站点_桃源,站点_七都,站点_管网部,站点_工程部,站点_二次供水运营部", "",
+                    string sql = TelnoDex.EventMethod.GetCaseOverviewBoxSqlV2("业务系统", "", "", "", "站点_松陵,站点_平望,站点_汾湖,站点_盛泽,站点_震泽,站点_桃源,站点_七都,站点_管网部,站点_工程部,站点_二次供水运营部", "",
                                                                         "", monthfirstdayStr, monthlastdayStr,
-                                                                        "巡线上报处理流程,热线派单流程,施工区域监管流程,阀门启闭更新流程,测绘流程", "", "", "", "", "", "", "");
+                                                                        "巡线上报处理流程,热线派单流程,施工区域监管流程,阀门启闭更新流程,测绘流程", "", "", "", "", "");
                     int OverviewNum = DataBaseHelper.GetRecordCount(sql, out errMsg);
                     value.time = time;
                     value.value = OverviewNum.ToString();
@@ -496,7 +496,7 @@ namespace CityServer.galtaRa.DAL
             List<RealtimeLocation> getMe = new List<RealtimeLocation>();
             NewPatrolREST npOper = new NewPatrolREST();
             // An empty argument asks for all patrollers.
-            var result = npOper.GetPatrolerPosition("");
+            var result = npOper.GetPatrolerPosition("", "");
             // Any non-empty message fails the whole call, and no partial list is returned.
             if (result.rntinfo.Msg != "")
             {
