@@ -555,3 +555,4 @@ namespace MelteRa.Method { }
 namespace MelteRa.res { }
 namespace MelteRa.MapXyTrans { }
 namespace CityServer.Lawer.Methods { }
+namespace CityServer.TorroTia.CallService { }

@@ -215,7 +215,7 @@ namespace CityServer.TorroTia
                                       "</params>";
                 // The auth code is masked before the request is written to the log.
                 LogManager.Logger.Append(DateTime.Now, "示范热线回填", "AfterEventReport", 1, "开始", "参数：" + requestPara.Replace(authCode, "******"), DBTool.GetClientIP());
-                var proxy = new EvleVel.CallService();
+                var proxy = new CityServer.TZ.TZHotLineWebService.CallServicePortTypeClient();
                 string result = proxy.dealAcceptBillPublic(requestPara);
 
                 //Crlf XML时报不能有字符串错误

@@ -14,6 +14,7 @@ using CityWorkFlow.Module;
 using Robot;
 using MapGISCitySvr_Patrol_Standard.Entity;
 using MapGISCitySvr_Patrol_Standard.Module;
+using DbPara = CityServer.Lawer.DbPara;
 
 namespace CityServer.TorroTia.DAL
 {
