@@ -8,6 +8,7 @@ using Robot;
 using Peldavia_MapGISCitySvr_NewPatrol;
 using CityServer.DataTypes;
 using TelnoDex;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {
@@ -15,7 +16,7 @@ namespace EvleVel
     /// Reads and maintains the station/company/sensor mapping table. It also builds daily gas
     /// volume series per sensor, per station and per company, and writes them to an Excel workbook.
     /// </summary>
-    public class GasManageOper
+    public partial class GasManageOper
     {
 
         /// <summary>
@@ -501,7 +502,7 @@ namespace EvleVel
             EventManageOper EMOper = new EventManageOper();
             // The company list comes from the mapping table. Each value becomes a sheet name, so
             // duplicates or names Excel does not accept land in the catch below.
-            List<string> order = EMOper.GetFieldValueFromTable(tableName, field, filter, ref statusCode, ref errMsg);
+            List<string> order = EMOper.GetFieldValueFromTable(tableName, field, filter, out statusCode, out errMsg);
 
             string year = Convert.ToDateTime(dateFrom).Year.ToString();
             string month = Convert.ToDateTime(dateFrom).Month.ToString();

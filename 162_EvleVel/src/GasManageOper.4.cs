@@ -6,27 +6,28 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 
 using Peldavia.MapGISCitySvr.Lawer;
-using Peldavia.MapGISCitySvr.OtherInput;
-using Peldavia.MapGISCitySvr.Plfk;
-using Peldavia.MapGISCitySvr.Problem;
-using Peldavia.MapGISCitySvr.Task;
-using Peldavia.MapGISCitySvr.News;
-using Peldavia.Geometry;
+// using Peldavia.MapGISCitySvr.OtherInput; (no part declares it)
+// using Peldavia.MapGISCitySvr.Plfk; (no part declares it)
+// using Peldavia.MapGISCitySvr.Problem; (no part declares it)
+// using Peldavia.MapGISCitySvr.Task; (no part declares it)
+// using Peldavia.MapGISCitySvr.News; (no part declares it)
+// using Peldavia.Geometry; (no part declares it)
 using Peldavia.MapGISCitySvr;
-using Peldavia.MapGISCitySvr.Patrol;
-using Peldavia.MapGISCitySvr.Complaint;
+// using Peldavia.MapGISCitySvr.Patrol; (no part declares it)
+// using Peldavia.MapGISCitySvr.Complaint; (no part declares it)
 using Robot;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
 using NPOI.HPSF;
-using Peldavia.MapGISCitySvr.Query;
+// using Peldavia.MapGISCitySvr.Query; (no part declares it)
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Peldavia.MapGISCitySvr.NewPatrol;
 using Utility;
-using Peldavia.MapGISCitySvr.QuesryStatistics;
+// using Peldavia.MapGISCitySvr.QuesryStatistics; (no part declares it)
 using EvleVel;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {

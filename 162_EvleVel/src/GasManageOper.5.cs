@@ -1,4 +1,4 @@
-using CityWorkFlow.DataModel;
+// using CityWorkFlow.DataModel; (no part declares it)
 using Newtonsoft.Json;
 using NPOI.HPSF;
 using NPOI.HSSF.UserModel;
@@ -13,6 +13,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using Peldavia.MapGISCitySvr.Lawer;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {

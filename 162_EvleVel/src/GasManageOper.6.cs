@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Robot;
 using System.Data;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {

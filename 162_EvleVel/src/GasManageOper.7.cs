@@ -1,4 +1,4 @@
-using BaseCommon;
+// using BaseCommon; (no part declares it)
 using CityServer.DataTypes;
 using CityServer.Lawer;
 using NPOI.HPSF;
@@ -7,17 +7,17 @@ using NPOI.POIFS.FileSystem;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
-using P2F2L_Mapgis_Dll;
+// using P2F2L_Mapgis_Dll; (no part declares it)
 using System;
 using System.Collections.Generic;
 using System.Web;
-using PeldaviaCyber.Application.PIPP.Interface;
+// using PeldaviaCyber.Application.PIPP.Interface; (no part declares it)
 using Peldavia.MapGISCitySvr.Lawer;
 using System.Data.SqlClient;
 using System.IO;
-using PeldaviaCyber.Application.CoreService.Support;
-using PeldaviaCyber.Application.AppQueryService.Common.Manager;
-using PeldaviaCyber.Application.TFCommprocess.Manager;
+// using PeldaviaCyber.Application.CoreService.Support; (no part declares it)
+// using PeldaviaCyber.Application.AppQueryService.Common.Manager; (no part declares it)
+// using PeldaviaCyber.Application.TFCommprocess.Manager; (no part declares it)
 using TelnoDex;
 
 namespace EvleVel
@@ -82,25 +82,25 @@ namespace EvleVel
             HSSFCellStyle style = work.CreateCellStyle() as HSSFCellStyle;
 
             HSSFFont boldFont15 = work.CreateFont() as HSSFFont;
-            boldFont15.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            boldFont15.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             boldFont15.FontName = "宋体";
             boldFont15.FontHeightInPoints = 12;
                        
-            style.Alignment = HorizontalAlignment.CENTER;
-            style.VerticalAlignment = VerticalAlignment.CENTER;
+            style.Alignment = HorizontalAlignment.Center;
+            style.VerticalAlignment = VerticalAlignment.Center;
             style.WrapText = true;
             style.SetFont(boldFont15);
-            style.BorderLeft = BorderStyle.THIN;
-            style.BorderBottom = BorderStyle.THIN;
-            style.BorderRight = BorderStyle.THIN;
-            style.BorderTop = BorderStyle.THIN;
+            style.BorderLeft = BorderStyle.Thin;
+            style.BorderBottom = BorderStyle.Thin;
+            style.BorderRight = BorderStyle.Thin;
+            style.BorderTop = BorderStyle.Thin;
 
             // style1 copies style and adds a grey dotted fill.
             HSSFCellStyle style1 = work.CreateCellStyle() as HSSFCellStyle;
             style1.CloneStyleFrom(style);
-            style1.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index; 
-            style1.FillPattern = NPOI.SS.UserModel.FillPattern.LEAST_DOTS;
-            style1.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index;
+            style1.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index; 
+            style1.FillPattern = NPOI.SS.UserModel.FillPattern.LeastDots;
+            style1.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index;
 
 
             // style2 is the unbordered 18-point title style.
@@ -111,8 +111,8 @@ namespace EvleVel
             boldFont18.FontHeightInPoints = 18;
 
             style2.WrapText = true;
-            style2.Alignment = HorizontalAlignment.CENTER;
-            style2.VerticalAlignment = VerticalAlignment.CENTER;
+            style2.Alignment = HorizontalAlignment.Center;
+            style2.VerticalAlignment = VerticalAlignment.Center;
             style2.SetFont(boldFont18);
 
             // style3 is the bordered 11-point centred style used for most data and sub-header
@@ -121,13 +121,13 @@ namespace EvleVel
             HSSFFont boldFont9 = work.CreateFont() as HSSFFont;
             boldFont9.FontName = "宋体";
             boldFont9.FontHeightInPoints = 11;
-            style3.BorderLeft = BorderStyle.THIN;
-            style3.BorderBottom = BorderStyle.THIN;
-            style3.BorderRight = BorderStyle.THIN;
-            style3.BorderTop = BorderStyle.THIN;
+            style3.BorderLeft = BorderStyle.Thin;
+            style3.BorderBottom = BorderStyle.Thin;
+            style3.BorderRight = BorderStyle.Thin;
+            style3.BorderTop = BorderStyle.Thin;
             style3.WrapText = true;
-            style3.Alignment = HorizontalAlignment.CENTER;
-            style3.VerticalAlignment = VerticalAlignment.CENTER;
+            style3.Alignment = HorizontalAlignment.Center;
+            style3.VerticalAlignment = VerticalAlignment.Center;
             style3.SetFont(boldFont9);
 
             // style4 is the same as style3 but with a 10-point font, for the meter readings, which
@@ -136,54 +136,54 @@ namespace EvleVel
             HSSFFont boldFont10 = work.CreateFont() as HSSFFont;
             boldFont10.FontName = "宋体";
             boldFont10.FontHeightInPoints = 10;
-            style4.BorderLeft = BorderStyle.THIN;
-            style4.BorderBottom = BorderStyle.THIN;
-            style4.BorderRight = BorderStyle.THIN;
-            style4.BorderTop = BorderStyle.THIN;
+            style4.BorderLeft = BorderStyle.Thin;
+            style4.BorderBottom = BorderStyle.Thin;
+            style4.BorderRight = BorderStyle.Thin;
+            style4.BorderTop = BorderStyle.Thin;
             style4.WrapText = true;
-            style4.Alignment = HorizontalAlignment.CENTER;
-            style4.VerticalAlignment = VerticalAlignment.CENTER;
+            style4.Alignment = HorizontalAlignment.Center;
+            style4.VerticalAlignment = VerticalAlignment.Center;
             style4.SetFont(boldFont10);
             
             // style5 is right-aligned without borders, for the unit note and the preparation date.
             HSSFCellStyle style5 = work.CreateCellStyle() as HSSFCellStyle;
             style5.CloneStyleFrom(style3);
-            style5.Alignment = HorizontalAlignment.RIGHT;
-            style5.BorderLeft = BorderStyle.NONE;
-            style5.BorderBottom = BorderStyle.NONE;
-            style5.BorderRight = BorderStyle.NONE;
-            style5.BorderTop = BorderStyle.NONE;
+            style5.Alignment = HorizontalAlignment.Right;
+            style5.BorderLeft = BorderStyle.None;
+            style5.BorderBottom = BorderStyle.None;
+            style5.BorderRight = BorderStyle.None;
+            style5.BorderTop = BorderStyle.None;
 
             // style6 is left-aligned with borders, for the free-text remark so long text reads
             // from the left.
             HSSFCellStyle style6 = work.CreateCellStyle() as HSSFCellStyle;
             style6.CloneStyleFrom(style3);
-            style6.Alignment = HorizontalAlignment.LEFT;
+            style6.Alignment = HorizontalAlignment.Left;
 
             // style7 has only a right border and closes the table edge next to empty cells.
             HSSFCellStyle style7 = work.CreateCellStyle() as HSSFCellStyle;
             style7.CloneStyleFrom(style3);
-            style7.BorderLeft = BorderStyle.NONE;
-            style7.BorderBottom = BorderStyle.NONE;
-            style7.BorderTop = BorderStyle.NONE;
-            style7.BorderRight = BorderStyle.THIN;
+            style7.BorderLeft = BorderStyle.None;
+            style7.BorderBottom = BorderStyle.None;
+            style7.BorderTop = BorderStyle.None;
+            style7.BorderRight = BorderStyle.Thin;
 
             // style8 is left-aligned without borders, for the buyer and supplier lines.
             HSSFCellStyle style8 = work.CreateCellStyle() as HSSFCellStyle;
             style8.CloneStyleFrom(style3);
-            style8.Alignment = HorizontalAlignment.LEFT;
-            style8.BorderLeft = BorderStyle.NONE;
-            style8.BorderBottom = BorderStyle.NONE;
-            style8.BorderRight = BorderStyle.NONE;
-            style8.BorderTop = BorderStyle.NONE;
+            style8.Alignment = HorizontalAlignment.Left;
+            style8.BorderLeft = BorderStyle.None;
+            style8.BorderBottom = BorderStyle.None;
+            style8.BorderRight = BorderStyle.None;
+            style8.BorderTop = BorderStyle.None;
 
             // style9 is centred without borders, for the period line.
             HSSFCellStyle style9 = work.CreateCellStyle() as HSSFCellStyle;
             style9.CloneStyleFrom(style3);
-            style9.BorderLeft = BorderStyle.NONE;
-            style9.BorderBottom = BorderStyle.NONE;
-            style9.BorderTop = BorderStyle.NONE;
-            style9.BorderRight = BorderStyle.NONE;
+            style9.BorderLeft = BorderStyle.None;
+            style9.BorderBottom = BorderStyle.None;
+            style9.BorderTop = BorderStyle.None;
+            style9.BorderRight = BorderStyle.None;
 
             // The period strings must start with "yyyy-MM-dd HH:mm". Splitting the first 16
             // characters on '-' and ' ' gives four parts, so "2023-10-16 08:00:00" becomes
@@ -243,7 +243,7 @@ namespace EvleVel
                     // cell in the region. Only cell 0 of row 0 was created explicitly, so the loop
                     // below relies on this call coming first; moving the loop above it would make
                     // GetCell return null for columns 1–6.
-                    sheet.SetEnclosedBorderOfRegion(region, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region, BorderStyle.Thin, 8);
                     for (int i = 0; i <= 6; i++)
                     {
                         // This style replaces whatever the border call left on each cell of the
@@ -258,7 +258,7 @@ namespace EvleVel
                     sheet.GetRow(row).Height = 800;
                     CellRangeAddress region0 = new CellRangeAddress(row, row, 0, 6);
                     sheet.AddMergedRegion(region0);
-                    sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.Thin, 8);
                     for (int i = 0; i <= 6; i++)
                     {
                         sheet.GetRow(row).GetCell(i).CellStyle = style9;
@@ -270,7 +270,7 @@ namespace EvleVel
                     // together they span the same seven columns as the title.
                     CellRangeAddress region1 = new CellRangeAddress(row, row, 0, 4);
                     sheet.AddMergedRegion(region1);
-                    sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.Thin, 8);
                     for (int i = 0; i <= 4; i++)
                     {
                         sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -279,7 +279,7 @@ namespace EvleVel
                     sheet.GetRow(row).GetCell(5).SetCellValue("单位：立方米、元");
                     CellRangeAddress region2 = new CellRangeAddress(row, row, 5, 6);
                     sheet.AddMergedRegion(region2);
-                    sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.Thin, 8);
                     for (int i = 5; i <= 6; i++)
                     {
                         sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -297,7 +297,7 @@ namespace EvleVel
                     // filled in by later steps.
                     CellRangeAddress region3 = new CellRangeAddress(row, row + 2, 0, 0);
                     sheet.AddMergedRegion(region3);
-                    sheet.SetEnclosedBorderOfRegion(region3, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region3, BorderStyle.Thin, 8);
                     for (int i = 0; i <= 2; i++)
                     {
                         sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -309,7 +309,7 @@ namespace EvleVel
                     sheet.GetRow(row).GetCell(1).SetCellValue("本周提取的天然气量");
                     CellRangeAddress region4 = new CellRangeAddress(row, row, 1, 6);
                     sheet.AddMergedRegion(region4);
-                    sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.Thin, 8);
                     sheet.GetRow(row).Height = 720;
 
                     row++;
@@ -319,17 +319,17 @@ namespace EvleVel
                     // column 1 empty and starts its labels at column 2.
                     CellRangeAddress region5 = new CellRangeAddress(row, row + 1, 1, 1);
                     sheet.AddMergedRegion(region5);
-                    sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.Thin, 8);
                     sheet.GetRow(row).CreateCell(2).CellStyle = style3;
                     sheet.GetRow(row).GetCell(2).SetCellValue("不合格气量");
                     CellRangeAddress region6 = new CellRangeAddress(row, row, 2, 3);
                     sheet.AddMergedRegion(region6);
-                    sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.Thin, 8);
                     sheet.GetRow(row).CreateCell(4).CellStyle = style3;
                     sheet.GetRow(row).GetCell(4).SetCellValue("补提气量");
                     CellRangeAddress region7 = new CellRangeAddress(row, row, 4, 6);
                     sheet.AddMergedRegion(region7);
-                    sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.Thin, 8);
                     sheet.GetRow(row).Height = 600;
 
 
@@ -428,7 +428,7 @@ namespace EvleVel
                     // 1 stands alone without inner grid lines.
                     CellRangeAddress region17 = new CellRangeAddress(row, row, 2, 6);
                     sheet.AddMergedRegion(region17);
-                    sheet.SetEnclosedBorderOfRegion(region17, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region17, BorderStyle.Thin, 8);
 
                     sheet.GetRow(row).Height = 600;
 
@@ -444,7 +444,7 @@ namespace EvleVel
                     // since style6 wraps.
                     CellRangeAddress region18 = new CellRangeAddress(row, row, 1, 6);
                     sheet.AddMergedRegion(region18);
-                    sheet.SetEnclosedBorderOfRegion(region18, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region18, BorderStyle.Thin, 8);
 
                     sheet.GetRow(row).Height = 1600;
 
@@ -457,7 +457,7 @@ namespace EvleVel
                     sheet.GetRow(row).GetCell(0).SetCellValue("供气单位：绍兴天然气投资有限公司");
                     CellRangeAddress region20 = new CellRangeAddress(row, row, 0, 2);
                     sheet.AddMergedRegion(region20);
-                    sheet.SetEnclosedBorderOfRegion(region20, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region20, BorderStyle.Thin, 8);
                     for (int i = 0; i <= 2; i++)
                     {
                         sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -468,7 +468,7 @@ namespace EvleVel
                     sheet.GetRow(row).GetCell(4).SetCellValue("编制日期：" + wearkGas.bzrq);
                     CellRangeAddress region21 = new CellRangeAddress(row, row, 4, 6);
                     sheet.AddMergedRegion(region21);
-                    sheet.SetEnclosedBorderOfRegion(region21, BorderStyle.THIN, 8);
+                    sheet.SetEnclosedBorderOfRegion(region21, BorderStyle.Thin, 8);
                     for (int i = 4; i <= 6; i++)
                     {
                         sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -519,7 +519,7 @@ namespace EvleVel
                 // width set above.
                 CellRangeAddress region = new CellRangeAddress(row, row, 0, 8);
                 sheet.AddMergedRegion(region);
-                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 8; i++)
                 {
                     sheet.GetRow(0).GetCell(i).CellStyle = style2;
@@ -531,7 +531,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 800;
                 CellRangeAddress region0 = new CellRangeAddress(row, row, 0, 8);
                 sheet.AddMergedRegion(region0);
-                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 8; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style9;
@@ -542,7 +542,7 @@ namespace EvleVel
                 // The buyer line takes columns 0–5 and the unit note takes columns 6–8.
                 CellRangeAddress region1 = new CellRangeAddress(row, row, 0, 5);
                 sheet.AddMergedRegion(region1);
-                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 5; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -551,7 +551,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(6).SetCellValue("单位：立方米、元");
                 CellRangeAddress region2 = new CellRangeAddress(row, row, 6, 8);
                 sheet.AddMergedRegion(region2);
-                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.Thin, 8);
                 for (int i = 6; i <= 8; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -572,7 +572,7 @@ namespace EvleVel
                 // amounts in column 1.
                 CellRangeAddress region4 = new CellRangeAddress(row, row, 2, 8);
                 sheet.AddMergedRegion(region4);
-                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 800;
 
                 row++;
@@ -607,17 +607,17 @@ namespace EvleVel
                 sheet.GetRow(4).GetCell(3).SetCellValue("FIQ-1401");
                 CellRangeAddress region5 = new CellRangeAddress(4, 4, 3, 4);
                 sheet.AddMergedRegion(region5);
-                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.Thin, 8);
                 sheet.GetRow(4).CreateCell(5).CellStyle = style3;
                 sheet.GetRow(4).GetCell(5).SetCellValue("FIQ-1402");
                 CellRangeAddress region6 = new CellRangeAddress(4, 4, 5, 6);
                 sheet.AddMergedRegion(region6);
-                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.Thin, 8);
                 sheet.GetRow(4).CreateCell(7).CellStyle = style3;
                 sheet.GetRow(4).GetCell(7).SetCellValue("FIQ-1403");
                 CellRangeAddress region7 = new CellRangeAddress(4, 4, 7, 8);
                 sheet.AddMergedRegion(region7);
-                sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.Thin, 8);
 
 
                 // Column 2 of rows 5 and 6 holds the reading labels. The readings of meter 1, 2
@@ -669,7 +669,7 @@ namespace EvleVel
                 // CreateRow.
                 CellRangeAddress region9 = new CellRangeAddress(row, row + 1, 0, 0);
                 sheet.AddMergedRegion(region9);
-                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.Thin, 8);
                 for (int i = 0; i < 2; i++)
                 {
                     sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -681,7 +681,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue("上期购气款" + wearkGas.sqgqk + "元。");
                 CellRangeAddress region10 = new CellRangeAddress(row, row, 1, 8);
                 sheet.AddMergedRegion(region10);
-                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 600;
 
                 row++;
@@ -689,7 +689,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue(wearkGas.mark);
                 CellRangeAddress region11 = new CellRangeAddress(row, row, 1, 8);
                 sheet.AddMergedRegion(region11);
-                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 1600;
 
                 sheet.CreateRow(row + 1);
@@ -700,7 +700,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("供气单位：绍兴天然气投资有限公司");
                 CellRangeAddress region13 = new CellRangeAddress(row, row, 0, 2);
                 sheet.AddMergedRegion(region13);
-                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 2; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -711,7 +711,7 @@ namespace EvleVel
                 // nine-column layout.
                 CellRangeAddress region14 = new CellRangeAddress(row, row, 5, 8);
                 sheet.AddMergedRegion(region14);
-                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.Thin, 8);
                 for (int i = 5; i <= 8; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -747,7 +747,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 1000;
                 CellRangeAddress region = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region);
-                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(0).GetCell(i).CellStyle = style2;
@@ -759,7 +759,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 800;
                 CellRangeAddress region0 = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region0);
-                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style9;
@@ -769,7 +769,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("用气单位：示例丁公司");
                 CellRangeAddress region1 = new CellRangeAddress(row, row, 0, 4);
                 sheet.AddMergedRegion(region1);
-                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 4; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -778,7 +778,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(5).SetCellValue("单位：立方米、元");
                 CellRangeAddress region2 = new CellRangeAddress(row, row, 5, 6);
                 sheet.AddMergedRegion(region2);
-                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.Thin, 8);
                 for (int i = 5; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -797,7 +797,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(2).SetCellValue("天然气计量读数抄见表（Nm³）");
                 CellRangeAddress region4 = new CellRangeAddress(row, row, 2, 6);
                 sheet.AddMergedRegion(region4);
-                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 800;
 
                 row++;
@@ -825,12 +825,12 @@ namespace EvleVel
                 sheet.GetRow(4).GetCell(3).SetCellValue("FIQ-29101");
                 CellRangeAddress region5 = new CellRangeAddress(4, 4, 3, 4);
                 sheet.AddMergedRegion(region5);
-                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.Thin, 8);
                 sheet.GetRow(4).CreateCell(5).CellStyle = style3;
                 sheet.GetRow(4).GetCell(5).SetCellValue("FIQ-29102");
                 CellRangeAddress region6 = new CellRangeAddress(4, 4, 5, 6);
                 sheet.AddMergedRegion(region6);
-                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.Thin, 8);
 
 
                 sheet.GetRow(5).CreateCell(2).CellStyle = style3;
@@ -870,7 +870,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("备  注");
                 CellRangeAddress region9 = new CellRangeAddress(row, row + 1, 0, 0);
                 sheet.AddMergedRegion(region9);
-                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.Thin, 8);
                 for (int i = 0; i < 2; i++)
                 {
                     sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -880,7 +880,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue("上期购气款" + wearkGas.hdsqgqk + "元。");
                 CellRangeAddress region10 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region10);
-                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 600;
 
                 row++;
@@ -888,7 +888,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue(wearkGas.mark);
                 CellRangeAddress region11 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region11);
-                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 1600;
 
                 sheet.CreateRow(row + 1);
@@ -899,7 +899,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("供气单位：绍兴天然气投资有限公司");
                 CellRangeAddress region13 = new CellRangeAddress(row, row, 0, 2);
                 sheet.AddMergedRegion(region13);
-                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 2; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -910,7 +910,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(3).SetCellValue("编制日期：" + wearkGas.bzrq);
                 CellRangeAddress region14 = new CellRangeAddress(row, row, 3, 6);
                 sheet.AddMergedRegion(region14);
-                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.Thin, 8);
                 for (int i = 3; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -939,7 +939,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 1000;
                 CellRangeAddress region = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region);
-                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(0).GetCell(i).CellStyle = style2;
@@ -951,7 +951,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 800;
                 CellRangeAddress region0 = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region0);
-                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style9;
@@ -961,7 +961,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("用气单位：示例戊公司");
                 CellRangeAddress region1 = new CellRangeAddress(row, row, 0, 4);
                 sheet.AddMergedRegion(region1);
-                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 4; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -970,7 +970,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(5).SetCellValue("单位：立方米、元");
                 CellRangeAddress region2 = new CellRangeAddress(row, row, 5, 6);
                 sheet.AddMergedRegion(region2);
-                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.Thin, 8);
                 for (int i = 5; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -989,7 +989,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(2).SetCellValue("天然气计量读数抄见表（Nm³）");
                 CellRangeAddress region4 = new CellRangeAddress(row, row, 2, 6);
                 sheet.AddMergedRegion(region4);
-                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 800;
 
                 row++;
@@ -1015,12 +1015,12 @@ namespace EvleVel
                 sheet.GetRow(4).GetCell(3).SetCellValue("FIQ-27301");
                 CellRangeAddress region5 = new CellRangeAddress(4, 4, 3, 4);
                 sheet.AddMergedRegion(region5);
-                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.Thin, 8);
                 sheet.GetRow(4).CreateCell(5).CellStyle = style3;
                 sheet.GetRow(4).GetCell(5).SetCellValue("FIQ-27302");
                 CellRangeAddress region6 = new CellRangeAddress(4, 4, 5, 6);
                 sheet.AddMergedRegion(region6);
-                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.Thin, 8);
 
 
                 sheet.GetRow(5).CreateCell(2).CellStyle = style3;
@@ -1056,7 +1056,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("备  注");
                 CellRangeAddress region9 = new CellRangeAddress(row, row + 1, 0, 0);
                 sheet.AddMergedRegion(region9);
-                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region9, BorderStyle.Thin, 8);
                 for (int i = 0; i < 2; i++)
                 {
                     sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -1066,7 +1066,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue("上期购气款" + wearkGas.qbsqgqk + "元。");
                 CellRangeAddress region10 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region10);
-                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region10, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 600;
 
                 row++;
@@ -1074,7 +1074,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue(wearkGas.mark);
                 CellRangeAddress region11 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region11);
-                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region11, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 1600;
 
                 sheet.CreateRow(row + 1);
@@ -1085,7 +1085,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("供气单位：绍兴天然气投资有限公司");
                 CellRangeAddress region13 = new CellRangeAddress(row, row, 0, 2);
                 sheet.AddMergedRegion(region13);
-                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region13, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 2; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -1094,7 +1094,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(3).SetCellValue("编制日期：" + wearkGas.bzrq);
                 CellRangeAddress region14 = new CellRangeAddress(row, row, 3, 6);
                 sheet.AddMergedRegion(region14);
-                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region14, BorderStyle.Thin, 8);
                 for (int i = 3; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -1126,7 +1126,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 1200;
                 CellRangeAddress region = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region);
-                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(0).GetCell(i).CellStyle = style2;
@@ -1138,7 +1138,7 @@ namespace EvleVel
                 sheet.GetRow(row).Height = 800;
                 CellRangeAddress region0 = new CellRangeAddress(row, row, 0, 6);
                 sheet.AddMergedRegion(region0);
-                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region0, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style9;
@@ -1148,7 +1148,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("用气单位：示例己公司");
                 CellRangeAddress region1 = new CellRangeAddress(row, row, 0, 4);
                 sheet.AddMergedRegion(region1);
-                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region1, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 4; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -1157,7 +1157,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(5).SetCellValue("单位：立方米、元");
                 CellRangeAddress region2 = new CellRangeAddress(row, row, 5, 6);
                 sheet.AddMergedRegion(region2);
-                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.Thin, 8);
                 for (int i = 5; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;
@@ -1170,7 +1170,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("结算单");
                 CellRangeAddress region3 = new CellRangeAddress(row, row + 2, 0, 0);
                 sheet.AddMergedRegion(region3);
-                sheet.SetEnclosedBorderOfRegion(region3, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region3, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 2; i++)
                 {
                     sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -1180,24 +1180,24 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(1).SetCellValue("本周提取的天然气量");
                 CellRangeAddress region4 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region4);
-                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region4, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 600;
                 row++;
                 sheet.GetRow(row).CreateCell(1).CellStyle = style3;
                 sheet.GetRow(row).GetCell(1).SetCellValue("合格气量");
                 CellRangeAddress region5 = new CellRangeAddress(row, row + 1, 1, 1);
                 sheet.AddMergedRegion(region5);
-                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region5, BorderStyle.Thin, 8);
                 sheet.GetRow(row).CreateCell(2).CellStyle = style3;
                 sheet.GetRow(row).GetCell(2).SetCellValue("不合格气量");
                 CellRangeAddress region6 = new CellRangeAddress(row, row, 2, 3);
                 sheet.AddMergedRegion(region6);
-                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region6, BorderStyle.Thin, 8);
                 sheet.GetRow(row).CreateCell(4).CellStyle = style3;
                 sheet.GetRow(row).GetCell(4).SetCellValue("补提气量");
                 CellRangeAddress region7 = new CellRangeAddress(row, row, 4, 6);
                 sheet.AddMergedRegion(region7);
-                sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region7, BorderStyle.Thin, 8);
                 sheet.GetRow(row).Height = 600;
 
                 row++;
@@ -1314,7 +1314,7 @@ namespace EvleVel
 
                 CellRangeAddress region17 = new CellRangeAddress(row, row, 2, 6);
                 sheet.AddMergedRegion(region17);
-                sheet.SetEnclosedBorderOfRegion(region17, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region17, BorderStyle.Thin, 8);
 
                 sheet.GetRow(row).Height = 600;
                 row++;
@@ -1325,7 +1325,7 @@ namespace EvleVel
                 // mark. The border call creates the second row, which the next GetRow relies on.
                 CellRangeAddress region192 = new CellRangeAddress(row, row + 1, 0, 0);
                 sheet.AddMergedRegion(region192);
-                sheet.SetEnclosedBorderOfRegion(region192, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region192, BorderStyle.Thin, 8);
                 for (int i = 0; i < 2; i++)
                 {
                     sheet.GetRow(row + i).GetCell(0).CellStyle = style;
@@ -1335,7 +1335,7 @@ namespace EvleVel
 
                 CellRangeAddress region191 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region191);
-                sheet.SetEnclosedBorderOfRegion(region191, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region191, BorderStyle.Thin, 8);
 
                 sheet.GetRow(row).Height = 600;
                 row++;
@@ -1344,7 +1344,7 @@ namespace EvleVel
 
                 CellRangeAddress region18 = new CellRangeAddress(row, row, 1, 6);
                 sheet.AddMergedRegion(region18);
-                sheet.SetEnclosedBorderOfRegion(region18, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region18, BorderStyle.Thin, 8);
 
                 sheet.GetRow(row).Height = 1600;
 
@@ -1356,7 +1356,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(0).SetCellValue("供气单位：绍兴天然气投资有限公司");
                 CellRangeAddress region20 = new CellRangeAddress(row, row, 0, 2);
                 sheet.AddMergedRegion(region20);
-                sheet.SetEnclosedBorderOfRegion(region20, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region20, BorderStyle.Thin, 8);
                 for (int i = 0; i <= 2; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style8;
@@ -1365,7 +1365,7 @@ namespace EvleVel
                 sheet.GetRow(row).GetCell(4).SetCellValue("编制日期：" + wearkGas.bzrq);
                 CellRangeAddress region21 = new CellRangeAddress(row, row, 4, 6);
                 sheet.AddMergedRegion(region21);
-                sheet.SetEnclosedBorderOfRegion(region21, BorderStyle.THIN, 8);
+                sheet.SetEnclosedBorderOfRegion(region21, BorderStyle.Thin, 8);
                 for (int i = 4; i <= 6; i++)
                 {
                     sheet.GetRow(row).GetCell(i).CellStyle = style5;

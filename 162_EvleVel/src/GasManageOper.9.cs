@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
+using DBTool = CityServer.Lawer.DBTool;
 
 
 namespace EvleVel
@@ -174,7 +175,7 @@ namespace EvleVel
 
             foreach (DataRow dr in sqlDT4.Rows)
             {
-                string tempS = Robot.DBTool.ToString(dr["Name"]);
+                string tempS = DBTool.ToString(dr["Name"]);
                 // Leading zeros are dropped so "FIQS_007" maps to "FIQ(7)". An all-zero number
                 // becomes "FIQ()".
                 string num = reg.Match(tempS).ToString().TrimStart('0');

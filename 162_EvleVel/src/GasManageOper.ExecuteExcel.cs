@@ -9,6 +9,7 @@ using System.IO;
 using System.Data;
 using Robot;
 using NPOI.SS.UserModel;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {

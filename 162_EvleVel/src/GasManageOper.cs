@@ -5,10 +5,11 @@ using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
 using Newtonsoft.Json;
 using System.Data;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace EvleVel
 {
-    public class GasManageOper
+    public partial class GasManageOper
     {
         #region 气量管理
         /// <summary>
@@ -47,28 +48,28 @@ namespace EvleVel
             foreach (DataRow dr in dt.Rows)
             {
                 GasInfoModel model = new GasInfoModel();
-                model.ID = Robot.DBTool.ToInt(dr["ID"]);
-                model.SetTime = Robot.DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
+                model.ID = DBTool.ToInt(dr["ID"]);
+                model.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
                 DateTime SetTimeTemp = Convert.ToDateTime(model.SetTime);
                 model.SetStartTime = SetTimeTemp.ToString("yyyy-MM-dd") + " 8:00:00";
                 model.SetEndTime = SetTimeTemp.AddDays(1).ToString("yyyy-MM-dd") + " 8:00:00";
-                model.ReportGas = Robot.DBTool.ToFloat(dr["上报气量"]);
-                model.ReportChangeGas = Robot.DBTool.ToFloat(dr["上报变更气量"]);
-                model.ReportVerifyGas = Robot.DBTool.ToFloat(dr["上报审批气量"]);
-                model.WeekPredictGas = Robot.DBTool.ToFloat(dr["周预测气量"]);
-                model.WeekPredictVerifyGas = Robot.DBTool.ToFloat(dr["周预测审批气量"]);
-                model.MonthPredictGas = Robot.DBTool.ToFloat(dr["月预测气量"]);
-                model.MonthPredictVerifyGas = Robot.DBTool.ToFloat(dr["周预测审批气量"]);
-                model.ReportMan = Robot.DBTool.ToString(dr["上报人"]);
-                model.ReportDeparment = Robot.DBTool.ToString(dr["上报部门"]);
-                model.PredictMan = Robot.DBTool.ToString(dr["预测人"]);
-                model.VerifyReportMan = Robot.DBTool.ToString(dr["审批上报人"]);
-                model.VerifyDepartment = Robot.DBTool.ToString(dr["审批部门"]);
-                model.VerifyPredictMan = Robot.DBTool.ToString(dr["审批预测人"]);
-                model.UseGas = Robot.DBTool.ToFloat(dr["实际用气量"]);
-                model.ReportVerifyState = Robot.DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["上报审批状态"]);
-                model.PredictVerifyState = Robot.DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["预测审批状态"]);
-                model.ReportRemark = Robot.DBTool.ToString(dr["上报气量备注"]);
+                model.ReportGas = DBTool.ToFloat(dr["上报气量"]);
+                model.ReportChangeGas = DBTool.ToFloat(dr["上报变更气量"]);
+                model.ReportVerifyGas = DBTool.ToFloat(dr["上报审批气量"]);
+                model.WeekPredictGas = DBTool.ToFloat(dr["周预测气量"]);
+                model.WeekPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
+                model.MonthPredictGas = DBTool.ToFloat(dr["月预测气量"]);
+                model.MonthPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
+                model.ReportMan = DBTool.ToString(dr["上报人"]);
+                model.ReportDeparment = DBTool.ToString(dr["上报部门"]);
+                model.PredictMan = DBTool.ToString(dr["预测人"]);
+                model.VerifyReportMan = DBTool.ToString(dr["审批上报人"]);
+                model.VerifyDepartment = DBTool.ToString(dr["审批部门"]);
+                model.VerifyPredictMan = DBTool.ToString(dr["审批预测人"]);
+                model.UseGas = DBTool.ToFloat(dr["实际用气量"]);
+                model.ReportVerifyState = DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["上报审批状态"]);
+                model.PredictVerifyState = DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["预测审批状态"]);
+                model.ReportRemark = DBTool.ToString(dr["上报气量备注"]);
 
 
 
@@ -161,7 +162,7 @@ namespace EvleVel
 
             sql += " order by 指定时间 desc";
 
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
@@ -175,24 +176,24 @@ namespace EvleVel
             foreach (DataRow dr in dt.Rows)
             {
                 GasInfoModel model = new GasInfoModel();
-                model.ID = Robot.DBTool.ToInt(dr["ID"]);
-                model.SetTime = Robot.DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
+                model.ID = DBTool.ToInt(dr["ID"]);
+                model.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
                 DateTime SetTimeTemp = Convert.ToDateTime(model.SetTime);
                 model.SetStartTime = SetTimeTemp.ToString("yyyy-MM-dd") + " 8:00:00";
                 model.SetEndTime = SetTimeTemp.AddDays(1).ToString("yyyy-MM-dd") + " 8:00:00";
-                model.ReportGas = Robot.DBTool.ToFloat(dr["上报气量"]);
-                model.ReportChangeGas = Robot.DBTool.ToFloat(dr["上报变更气量"]);
-                model.ReportVerifyGas = Robot.DBTool.ToFloat(dr["上报审批气量"]);
-                model.ReportMan = Robot.DBTool.ToString(dr["上报人"]);
-                model.ReportDeparment = Robot.DBTool.ToString(dr["上报部门"]);
-                model.PredictMan = Robot.DBTool.ToString(dr["预测人"]);
-                model.VerifyReportMan = Robot.DBTool.ToString(dr["审批上报人"]);
-                model.VerifyDepartment = Robot.DBTool.ToString(dr["审批部门"]);
-                model.VerifyPredictMan = Robot.DBTool.ToString(dr["审批预测人"]);
-                model.UseGas = Robot.DBTool.ToFloat(dr["实际用气量"]);
-                model.ReportVerifyState = Robot.DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["上报审批状态"]);
-                model.PredictVerifyState = Robot.DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["预测审批状态"]);
-                model.ReportRemark = Robot.DBTool.ToString(dr["上报气量备注"]);
+                model.ReportGas = DBTool.ToFloat(dr["上报气量"]);
+                model.ReportChangeGas = DBTool.ToFloat(dr["上报变更气量"]);
+                model.ReportVerifyGas = DBTool.ToFloat(dr["上报审批气量"]);
+                model.ReportMan = DBTool.ToString(dr["上报人"]);
+                model.ReportDeparment = DBTool.ToString(dr["上报部门"]);
+                model.PredictMan = DBTool.ToString(dr["预测人"]);
+                model.VerifyReportMan = DBTool.ToString(dr["审批上报人"]);
+                model.VerifyDepartment = DBTool.ToString(dr["审批部门"]);
+                model.VerifyPredictMan = DBTool.ToString(dr["审批预测人"]);
+                model.UseGas = DBTool.ToFloat(dr["实际用气量"]);
+                model.ReportVerifyState = DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["上报审批状态"]);
+                model.PredictVerifyState = DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["预测审批状态"]);
+                model.ReportRemark = DBTool.ToString(dr["上报气量备注"]);
 
                 retList.Add(model);
             }
@@ -238,7 +239,7 @@ namespace EvleVel
 
             sql += " order by 指定时间 asc";
 
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
@@ -252,29 +253,29 @@ namespace EvleVel
             foreach (DataRow dr in dt.Rows)
             {
                 GasInfoModel model = new GasInfoModel();
-                model.ID = Robot.DBTool.ToInt(dr["ID"]);
-                model.SetTime = Robot.DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
+                model.ID = DBTool.ToInt(dr["ID"]);
+                model.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
                 DateTime SetTimeTemp = Convert.ToDateTime(model.SetTime);
                 model.SetStartTime = SetTimeTemp.ToString("yyyy-MM-dd") + " 8:00:00";
                 model.SetEndTime = SetTimeTemp.AddDays(1).ToString("yyyy-MM-dd") + " 8:00:00";
-                model.ReportGas = Robot.DBTool.ToString(dr["上报气量"]) == "" ? 0 : Robot.DBTool.ToFloat(dr["上报气量"]);
-                model.ReportChangeGas = Robot.DBTool.ToString(dr["上报变更气量"]) == "" ? 0 : Robot.DBTool.ToFloat(dr["上报变更气量"]);
-                model.ReportVerifyGas = Robot.DBTool.ToFloat(dr["上报审批气量"]);
-                model.WeekPredictGas = Robot.DBTool.ToFloat(dr["周预测气量"]);
-                model.WeekPredictVerifyGas = Robot.DBTool.ToFloat(dr["周预测审批气量"]);
-                model.MonthPredictGas = Robot.DBTool.ToFloat(dr["月预测气量"]);
-                model.MonthPredictVerifyGas = Robot.DBTool.ToFloat(dr["月预测审批气量"]);
-                model.ReportMan = Robot.DBTool.ToString(dr["上报人"]);
-                model.ReportDeparment = Robot.DBTool.ToString(dr["上报部门"]);
-                model.PredictMan = Robot.DBTool.ToString(dr["预测人"]);
-                model.VerifyReportMan = Robot.DBTool.ToString(dr["审批上报人"]);
-                model.VerifyDepartment = Robot.DBTool.ToString(dr["审批部门"]);
-                model.VerifyPredictMan = Robot.DBTool.ToString(dr["审批预测人"]);
-                model.UseGas = Robot.DBTool.ToFloat(dr["实际用气量"]);
-                model.ReportVerifyState = Robot.DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["上报审批状态"]);
-                model.PredictVerifyState = Robot.DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["预测审批状态"]);
-                model.ReportRemark = Robot.DBTool.ToString(dr["上报气量备注"]);
-                model.ReportTime = Robot.DBTool.ToDateString(dr["上报时间"], "yyyy-MM-dd HH:mm:ss");
+                model.ReportGas = DBTool.ToString(dr["上报气量"]) == "" ? 0 : DBTool.ToFloat(dr["上报气量"]);
+                model.ReportChangeGas = DBTool.ToString(dr["上报变更气量"]) == "" ? 0 : DBTool.ToFloat(dr["上报变更气量"]);
+                model.ReportVerifyGas = DBTool.ToFloat(dr["上报审批气量"]);
+                model.WeekPredictGas = DBTool.ToFloat(dr["周预测气量"]);
+                model.WeekPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
+                model.MonthPredictGas = DBTool.ToFloat(dr["月预测气量"]);
+                model.MonthPredictVerifyGas = DBTool.ToFloat(dr["月预测审批气量"]);
+                model.ReportMan = DBTool.ToString(dr["上报人"]);
+                model.ReportDeparment = DBTool.ToString(dr["上报部门"]);
+                model.PredictMan = DBTool.ToString(dr["预测人"]);
+                model.VerifyReportMan = DBTool.ToString(dr["审批上报人"]);
+                model.VerifyDepartment = DBTool.ToString(dr["审批部门"]);
+                model.VerifyPredictMan = DBTool.ToString(dr["审批预测人"]);
+                model.UseGas = DBTool.ToFloat(dr["实际用气量"]);
+                model.ReportVerifyState = DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["上报审批状态"]);
+                model.PredictVerifyState = DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["预测审批状态"]);
+                model.ReportRemark = DBTool.ToString(dr["上报气量备注"]);
+                model.ReportTime = DBTool.ToDateString(dr["上报时间"], "yyyy-MM-dd HH:mm:ss");
 
                 retList.Add(model);
             }
@@ -302,7 +303,7 @@ namespace EvleVel
             DateTime.TryParse(strSetTime, out dtTime);
 
             string recordSql = "select ID from sxttpipe.dbo.气量管理信息表 where 指定时间='" + dtTime.ToString("yyyy-MM-dd") + "'and 上报部门='" + EscapeSql(item.ReportDeparment) + "' and 上报气量 is not null";
-            object isExist = Robot.DatabaseHelper.Instance.ExecuteScalar(recordSql, ref errMsg);
+            object isExist = Robot.DatabaseHelper.Instance.ExecuteScalar(recordSql, out errMsg);
 
             int hour = DateTime.Now.Hour;
 
@@ -449,7 +450,7 @@ namespace EvleVel
                 }
             }
 
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 
             if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
@@ -471,28 +472,28 @@ namespace EvleVel
             foreach (DataRow dr in dt.Rows)
             {
                 GasInfoModel model = new GasInfoModel();
-                model.ID = Robot.DBTool.ToInt(dr["ID"]);
-                model.SetTime = Robot.DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
+                model.ID = DBTool.ToInt(dr["ID"]);
+                model.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
                 DateTime SetTimeTemp = Convert.ToDateTime(model.SetTime);
                 model.SetStartTime = SetTimeTemp.ToString("yyyy-MM-dd") + " 8:00:00";
                 model.SetEndTime = SetTimeTemp.AddDays(1).ToString("yyyy-MM-dd") + " 8:00:00";
-                model.ReportGas = Robot.DBTool.ToFloat(dr["上报气量"]);
-                model.ReportChangeGas = Robot.DBTool.ToFloat(dr["上报变更气量"]);
-                model.ReportVerifyGas = Robot.DBTool.ToFloat(dr["上报审批气量"]);
-                model.WeekPredictGas = Robot.DBTool.ToFloat(dr["周预测气量"]);
-                model.WeekPredictVerifyGas = Robot.DBTool.ToFloat(dr["周预测审批气量"]);
-                model.MonthPredictGas = Robot.DBTool.ToFloat(dr["月预测气量"]);
-                model.MonthPredictVerifyGas = Robot.DBTool.ToFloat(dr["月预测审批气量"]);
-                model.ReportMan = Robot.DBTool.ToString(dr["上报人"]);
-                model.ReportDeparment = Robot.DBTool.ToString(dr["上报部门"]);
-                model.PredictMan = Robot.DBTool.ToString(dr["预测人"]);
-                model.VerifyReportMan = Robot.DBTool.ToString(dr["审批上报人"]);
-                model.VerifyPredictMan = Robot.DBTool.ToString(dr["审批预测人"]);
-                model.VerifyDepartment = Robot.DBTool.ToString(dr["审批部门"]);
-                model.UseGas = Robot.DBTool.ToFloat(dr["实际用气量"]);
-                model.ReportVerifyState = Robot.DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["上报审批状态"]);
-                model.PredictVerifyState = Robot.DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["预测审批状态"]);
-                model.ReportRemark = Robot.DBTool.ToString(dr["上报气量备注"]);
+                model.ReportGas = DBTool.ToFloat(dr["上报气量"]);
+                model.ReportChangeGas = DBTool.ToFloat(dr["上报变更气量"]);
+                model.ReportVerifyGas = DBTool.ToFloat(dr["上报审批气量"]);
+                model.WeekPredictGas = DBTool.ToFloat(dr["周预测气量"]);
+                model.WeekPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
+                model.MonthPredictGas = DBTool.ToFloat(dr["月预测气量"]);
+                model.MonthPredictVerifyGas = DBTool.ToFloat(dr["月预测审批气量"]);
+                model.ReportMan = DBTool.ToString(dr["上报人"]);
+                model.ReportDeparment = DBTool.ToString(dr["上报部门"]);
+                model.PredictMan = DBTool.ToString(dr["预测人"]);
+                model.VerifyReportMan = DBTool.ToString(dr["审批上报人"]);
+                model.VerifyPredictMan = DBTool.ToString(dr["审批预测人"]);
+                model.VerifyDepartment = DBTool.ToString(dr["审批部门"]);
+                model.UseGas = DBTool.ToFloat(dr["实际用气量"]);
+                model.ReportVerifyState = DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["上报审批状态"]);
+                model.PredictVerifyState = DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["预测审批状态"]);
+                model.ReportRemark = DBTool.ToString(dr["上报气量备注"]);
 
                 retList.Add(model);
             }
@@ -551,7 +552,7 @@ namespace EvleVel
 
             sql += " order by 指定时间 desc";
 
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
@@ -565,28 +566,28 @@ namespace EvleVel
             foreach (DataRow dr in dt.Rows)
             {
                 GasInfoModel model = new GasInfoModel();
-                model.ID = Robot.DBTool.ToInt(dr["ID"]);
-                model.SetTime = Robot.DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
+                model.ID = DBTool.ToInt(dr["ID"]);
+                model.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
                 DateTime SetTimeTemp = Convert.ToDateTime(model.SetTime);
                 model.SetStartTime = SetTimeTemp.ToString("yyyy-MM-dd") + " 8:00:00";
                 model.SetEndTime = SetTimeTemp.AddDays(1).ToString("yyyy-MM-dd") + " 8:00:00";
-                model.ReportGas = Robot.DBTool.ToFloat(dr["上报气量"]);
-                model.ReportChangeGas = Robot.DBTool.ToFloat(dr["上报变更气量"]);
-                model.ReportVerifyGas = Robot.DBTool.ToFloat(dr["上报审批气量"]);
-                model.WeekPredictGas = Robot.DBTool.ToFloat(dr["周预测气量"]);
-                model.WeekPredictVerifyGas = Robot.DBTool.ToFloat(dr["周预测审批气量"]);
-                model.MonthPredictGas = Robot.DBTool.ToFloat(dr["月预测气量"]);
-                model.MonthPredictVerifyGas = Robot.DBTool.ToFloat(dr["月预测审批气量"]);
-                model.ReportMan = Robot.DBTool.ToString(dr["上报人"]);
-                model.ReportDeparment = Robot.DBTool.ToString(dr["上报部门"]);
-                model.PredictMan = Robot.DBTool.ToString(dr["预测人"]);
-                model.VerifyReportMan = Robot.DBTool.ToString(dr["审批上报人"]);
-                model.VerifyPredictMan = Robot.DBTool.ToString(dr["审批预测人"]);
-                model.VerifyDepartment = Robot.DBTool.ToString(dr["审批部门"]);
-                model.UseGas = Robot.DBTool.ToFloat(dr["实际用气量"]);
-                model.ReportVerifyState = Robot.DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["上报审批状态"]);
-                model.PredictVerifyState = Robot.DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : Robot.DBTool.ToString(dr["预测审批状态"]);
-                model.ReportRemark = Robot.DBTool.ToString(dr["上报气量备注"]);
+                model.ReportGas = DBTool.ToFloat(dr["上报气量"]);
+                model.ReportChangeGas = DBTool.ToFloat(dr["上报变更气量"]);
+                model.ReportVerifyGas = DBTool.ToFloat(dr["上报审批气量"]);
+                model.WeekPredictGas = DBTool.ToFloat(dr["周预测气量"]);
+                model.WeekPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
+                model.MonthPredictGas = DBTool.ToFloat(dr["月预测气量"]);
+                model.MonthPredictVerifyGas = DBTool.ToFloat(dr["月预测审批气量"]);
+                model.ReportMan = DBTool.ToString(dr["上报人"]);
+                model.ReportDeparment = DBTool.ToString(dr["上报部门"]);
+                model.PredictMan = DBTool.ToString(dr["预测人"]);
+                model.VerifyReportMan = DBTool.ToString(dr["审批上报人"]);
+                model.VerifyPredictMan = DBTool.ToString(dr["审批预测人"]);
+                model.VerifyDepartment = DBTool.ToString(dr["审批部门"]);
+                model.UseGas = DBTool.ToFloat(dr["实际用气量"]);
+                model.ReportVerifyState = DBTool.ToString(dr["上报审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["上报审批状态"]);
+                model.PredictVerifyState = DBTool.ToString(dr["预测审批状态"]) == "" ? "未审批" : DBTool.ToString(dr["预测审批状态"]);
+                model.ReportRemark = DBTool.ToString(dr["上报气量备注"]);
 
                 retList.Add(model);
             }
@@ -653,9 +654,9 @@ namespace EvleVel
                 }
                 foreach (DataRow dr in dtGas.Rows)
                 {
-                    int id = Robot.DBTool.ToInt(dr["ID"]);
-                    double valSelf = Math.Floor(Robot.DBTool.ToDouble(dr["当日累计类"]));  // 本身的累计值
-                    double valNext = Math.Floor(Robot.DBTool.ToDouble(dr["第二天累计量"]));    // 第二天的累计值
+                    int id = DBTool.ToInt(dr["ID"]);
+                    double valSelf = Math.Floor(DBTool.ToDouble(dr["当日累计类"]));  // 本身的累计值
+                    double valNext = Math.Floor(DBTool.ToDouble(dr["第二天累计量"]));    // 第二天的累计值
                     double valCalc = valNext - valSelf;   // 两个相差就是用气量
                     string strUpdate = string.Format("update 传感器日气量表 set PV={0} where ID={1}", valCalc, id);
                     Robot.DatabaseHelper.Instance.ExecuteNonQuery(strUpdate);
@@ -663,11 +664,6 @@ namespace EvleVel
                 dtFrom = dtFromNext;
             }
 
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using CityServer.bllTypes;
+// using CityServer.bllTypes; (no part declares it)
 using Robot;
 using System.ServiceModel;
 using Peldavia.MapGISCitySvr.NewPatrol;

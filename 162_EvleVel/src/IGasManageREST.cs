@@ -7,11 +7,11 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.NewPatrol;
 using Robot;
 using CityServer.DataTypes;
-using CityServer.ScadaAlarm;
+// using CityServer.ScadaAlarm; (no part declares it)
 using CityWorkFlow;
 using Newtonsoft.Json;
 using CityServer.Lawer;
-using Peldavia.MapGISCitySvr.CaseMaragement;
+// using Peldavia.MapGISCitySvr.CaseMaragement; (no part declares it)
 
 namespace EvleVel
 {
@@ -427,7 +427,7 @@ namespace EvleVel
         [WebInvoke(Method = "GET",
               UriTemplate = "SyncStationInfo")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status SyncStationInfo();
+        Status SyncStationInfo();
 
 
         /// <summary>
@@ -438,19 +438,17 @@ namespace EvleVel
         [WebInvoke(Method = "GET",
               UriTemplate = "SyncSensorInfo")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status SyncSensorInfo();
+        Status SyncSensorInfo();
 
         /// <summary>
         /// The sync routes live at the service root without a prefix, so their templates must stay
-        /// distinct from every other root template. They return the Robot-qualified Status, while
-        /// other operations use the unqualified Status that the usings resolve. A new using that
-        /// brings in another Status would make those unqualified references ambiguous.
+        /// distinct from every other root template.
         /// </summary>
         [OperationContract]
         [WebInvoke(Method = "GET",
               UriTemplate = "SyncSensorRealTime")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status SyncSensorRealTime();
+        Status SyncSensorRealTime();
 
         /// <summary>
         /// Results come back in the CarInfoResult type rather than the Results wrapper.
@@ -478,7 +476,7 @@ namespace EvleVel
         [WebInvoke(Method = "GET",
               UriTemplate = "GetSensorRealTimeData")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Results<string> GetSensorRealTimeData();
+        Results<string> GetSensorRealTimeData();
 
         /// <summary>
         /// The station data is returned as strings in Robot.Results, like the sensor data.
@@ -487,7 +485,7 @@ namespace EvleVel
         [WebInvoke(Method = "GET",
             UriTemplate = "GetStationDatas")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Results<string> GetStationDatas();
+        Results<string> GetStationDatas();
 
         /// <summary>
         /// 获取实时传感器数据
@@ -505,7 +503,7 @@ namespace EvleVel
             [WebInvoke(Method = "GET",
             UriTemplate = "GetStationDataOfCompany")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Results<string> GetStationDataOfCompany();
+        Results<string> GetStationDataOfCompany();
 
         /// <summary>
         /// The day value arrives as an unparsed string. Calling the route again for the same day

@@ -4,24 +4,15 @@ using System.Data;
 using Newtonsoft.Json;
 using CityWorkFlow.Module;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
-namespace MapgisCity_PelbeNo
+namespace EvleVel
 {
     /// <summary>
     /// 调用燃气管理模块的类
     /// </summary> 
     public partial class GasManageOper
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(object value)
-        {
-            // Doubles every single quote so the value can sit inside a '...' SQL literal. A null
-            // becomes an empty string, so callers always get a string back.
-            return value == null ? "" : value.ToString().Replace("'", "''");
-        }
-
         /// <summary>
         /// 只保留表中实际存在的排序字段
         /// </summary>

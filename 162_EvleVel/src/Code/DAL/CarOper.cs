@@ -12,6 +12,7 @@ namespace EvleVel.Code.DAL
     using System.Security.Cryptography;
     using System.Text;
     using Peldavia.MapGISCitySvr.NewPatrol;
+    using DBTool = CityServer.Lawer.DBTool;
 
     /// <summary>
     /// 巡查车：获取车辆轨迹
