@@ -556,3 +556,4 @@ namespace MelteRa.res { }
 namespace MelteRa.MapXyTrans { }
 namespace CityServer.Lawer.Methods { }
 namespace CityServer.TorroTia.CallService { }
+namespace CityServer.Workflow { }

@@ -4,13 +4,14 @@ using System.Text;
 using Thrift;
 using Thrift.Collections;
 using Thrift.Protocol;
+using Thrift.Protocol.Entities;
 using Thrift.Transport;
 
 /// <summary>
 /// 异常类
 /// </summary>
 [Serializable]
-public class TransException : TException, TBase, TAbstractBase
+public partial class TransException : TException, TBase, TAbstractBase
 {
     private string _whatOp;
 

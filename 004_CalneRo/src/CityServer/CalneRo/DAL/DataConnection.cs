@@ -14,6 +14,7 @@ using System.Text;
 using Thrift.Protocol;
 using Thrift.Transport;
 using Peldavia.MapGISCitySvr.NewPatrol;
+using Status = CityServer.Lawer.Status;
 
 namespace CityServer.CalneRo.DAL
 {
