@@ -1,5 +1,5 @@
 using CityServer.ELNOTOR.DAL;
-using CityServer.ELNOTOR.Module;
+// using CityServer.ELNOTOR.Module; (no part declares it)
 using CityServer.Lawer;
 using CityWorkFlow;
 using CityWorkFlow.Entity;
@@ -16,7 +16,7 @@ using TelnoDex;
 using SyraTix.Module;
 using CityServer.GeocodeServer;
 using CityServer.DataTypes;
-using Point = TelnoDex.Point;
+using Point = SyraTix.Code.Entity.Point;
 using Polygon = CityServer.DataTypes.Polygon;
 
 namespace CityServer.ELNOTOR
@@ -81,7 +81,7 @@ namespace CityServer.ELNOTOR
             {
                 string quyu = "";
                 string mapServer = System.Configuration.ConfigurationManager.AppSettings["MapServerName"];
-                List<LoclineInfo> qys = new REST().GetLoclineStr(mapServer, "");
+                List<LoclineInfo> qys = new CityServer.GeocodeServer.REST().GetLoclineStr(mapServer, "");
                 // Expects the coordinate field as "x,y". With no coordinate field, Split gives a
                 // single part and indexing [1] throws.
                 Point pd = new Point(Convert.ToDouble(zb.Split(',')[0]), Convert.ToDouble(zb.Split(',')[1]));
@@ -269,13 +269,13 @@ namespace CityServer.ELNOTOR
         /// <param name="point">检测点</param>
         /// <param name="polygon">多边形的顶点</param>
         /// <returns></returns>
-        public static bool IsPolygonContainPoint(TelnoDex.Point point, List<TelnoDex.Point> polygon)
+        public static bool IsPolygonContainPoint(SyraTix.Code.Entity.Point point, List<SyraTix.Code.Entity.Point> polygon)
         {
             int n = 0; //交点个数
             for (int i=0;i< polygon.Count; i++)
             {
-                TelnoDex.Point pointA = polygon[i];
-                TelnoDex.Point pointB = polygon[(i + 1)%polygon.Count];
+                SyraTix.Code.Entity.Point pointA = polygon[i];
+                SyraTix.Code.Entity.Point pointB = polygon[(i + 1)%polygon.Count];
                 // Horizontal edges are skipped because the horizontal ray never crosses them at a
                 // single point.
                 if (pointA.Y == pointB.Y) //AB是水平的直线

@@ -19,6 +19,9 @@ using CityServer.LogManager;
 using CityServer.Lawer;
 using CityWorkFlow.Module;
 using TaskInfo = MapGISCitySvr_Patrol_Standard.Entity.TaskInfo;
+using UserInfo = MapGISCitySvr_Patrol_Standard.Entity.UserInfo;
+using DbPara = CityServer.Lawer.DbPara;
+using TraceFenceOper = MapGISCitySvr_Patrol_Standard.TraceFenceOper;
 
 namespace CityServer.Leak
 {

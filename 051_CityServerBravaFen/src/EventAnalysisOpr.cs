@@ -1,7 +1,7 @@
 using CityServer.BravaFen.Model;
 using CityServer.Lawer;
 using MapGISCitySvr_Patrol_Standard.Module;
-using MapGISCitySvr_Patrol_Standard.Serializable;
+// using MapGISCitySvr_Patrol_Standard.Serializable; (no part declares it)
 using Robot;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,13 @@
-using CityServer.BravaFen.Dao;
+// using CityServer.BravaFen.Dao; (no part declares it)
 using CityServer.BravaFen.Model;
 using CityServer.Lawer;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Collections.Generic;
-using Peldavia.MobileDataAcquisition;
-using Peldavia.City.Application.VOWorkFlow;
-using CityServer.BravaFen.Service;
-using MapGIS.Egov.WorkFlow;
+// using Peldavia.MobileDataAcquisition; (no part declares it)
+// using Peldavia.City.Application.VOWorkFlow; (no part declares it)
+// using CityServer.BravaFen.Service; (no part declares it)
+// using MapGIS.Egov.WorkFlow; (no part declares it)
 
 
 namespace CityServer.BravaFen

@@ -5,7 +5,7 @@ using System.Data;
 using MapGISCitySvr_Patrol_Standard.Module;
 using Robot;
 using CityServer.BravaFen.Model;
-using MapGISCitySvr_Patrol_Standard.Serializable;
+// using MapGISCitySvr_Patrol_Standard.Serializable; (no part declares it)
 using CityServer.BravaFen.DAL;
 using TelnoDex;
 

@@ -4,6 +4,7 @@ using Robot;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.ELNOTOR.DAL
 {

@@ -6,13 +6,14 @@ using System.Data.SqlClient;
 using TelnoDex;
 using System.Web.Configuration;
 using CityWorkFlow.Module;
-using MelveTec.WorkFlow.Module;
-using MelveTec.WorkFlow;
-using MelveTec.WorkFlowTools;
+// using MelveTec.WorkFlow.Module; (no part declares it)
+// using MelveTec.WorkFlow; (no part declares it)
+// using MelveTec.WorkFlowTools; (no part declares it)
 using Robot;
 using System.Threading;
-using Peldavia_MapGISCitySvr_Realtime;
-using Peldavia_MapGISCitySvr_DevModel;
+// using Peldavia_MapGISCitySvr_Realtime; (no part declares it)
+// using Peldavia_MapGISCitySvr_DevModel; (no part declares it)
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.BravaFen.DAL
 {

@@ -11,12 +11,12 @@ using System.ServiceModel;
 
 
 using System.ServiceModel.Channels;
-using CityServer.Lawer.Models;
+// using CityServer.Lawer.Models; (no part declares it)
 
 
-using Models;
+// using Models; (no part declares it)
 using CityWorkFlow.Module;
-using CityServer.BravaFen.Models;
+// using CityServer.BravaFen.Models; (no part declares it)
 using CityServer.BravaFen.DAL;
 using Robot;
 using TelnoDex;
