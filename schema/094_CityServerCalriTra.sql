@@ -19,5 +19,12 @@ CREATE TABLE 巡检维修事件表 (
     更新状态 nvarchar(200),
     坐标位置 nvarchar(100),
     是否置顶 int,
-    是否删除 int
+    是否删除 int,
+    -- 004's one picture: the event's grade (一级, 二级, 三级).
+    级别 nvarchar(20),
+    -- 091's hotline backfill: the hotline's bill, the handling and its photos.
+    热线ID nvarchar(50),
+    处理结果 nvarchar(500),
+    现场图片 nvarchar(2000),
+    完工照片 nvarchar(2000)
 );
