@@ -390,15 +390,15 @@ namespace EvleVel
             }
             else if (depart == "昆仑公司" || depart == "天实公司")
             {
-                sql = "delete from dbo.周结算单昆仑公司 where 编号= '" + SafeSql(id) + "'";
+                sql = "delete from dbo.周结算单昆仑 where 编号= '" + SafeSql(id) + "'";
             }
             else if (depart == "永盛公司")
             {
-                sql = "delete from dbo.周结算单永盛公司 where 编号= '" + SafeSql(id) + "'";
+                sql = "delete from dbo.周结算单永盛 where 编号= '" + SafeSql(id) + "'";
             }
             else if (depart == "鸿大公司")
             {
-                sql = "delete from dbo.周结算单鸿大公司 where 编号= '" + SafeSql(id) + "'";
+                sql = "delete from dbo.周结算单鸿大 where 编号= '" + SafeSql(id) + "'";
             }
             // count is the number of rows affected. Zero rows with no error still returns status
             // 0000, so the caller cannot tell "not found" from success by the status alone.
