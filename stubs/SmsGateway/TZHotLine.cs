@@ -2,7 +2,8 @@
 // http://service.webservice.com, the web.config client endpoint /TZHotLine/CallService). Each operation takes one XML
 // text (<params><param name='...'>value</param>...</params>) and answers one (<result><success>..</success>...</result>).
 // It serves the bills the test gives (bill number and state): getBillStatus answers a bill's state, addDealMaterial keeps
-// the materials it is given for a bill and answers the batch number it gives them; a bill it does not hold gets success
+// the materials it is given for a bill and answers the batch number it gives them, dealAcceptBillPublic (091's backfill of a
+// finished repair) keeps the deal it is given for a bill (its remark, state and files); a bill it does not hold gets success
 // false and the reason.
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,13 @@ namespace CityInterface.Stubs
     {
         private readonly List<string[]> hotlineMaterials = new List<string[]>();
         private int hotlineBatch;
+        private readonly List<string[]> hotlineDeals = new List<string[]>();
+
+        /// <summary>The (bill, remark, state, files) of the deals the hotline took.</summary>
+        public List<string[]> HotlineDeals
+        {
+            get { lock (hotlineDeals) return new List<string[]>(hotlineDeals); }
+        }
 
         /// <summary>The (bill, batch, material name, number) of the materials the hotline took.</summary>
         public List<string[]> HotlineMaterials
@@ -41,6 +49,11 @@ namespace CityInterface.Stubs
                             hotlineMaterials.Add(new[] { bill, batch, material.Elements("param").First(e => (string)e.Attribute("name") == "materialname").Value.Trim(),
                                 material.Elements("param").First(e => (string)e.Attribute("name") == "num").Value.Trim() });
                     result = "<success>true</success><batch>" + batch + "</batch>";
+                }
+                else if (call.Name.LocalName == "dealAcceptBillPublic")
+                {
+                    lock (hotlineDeals) hotlineDeals.Add(new[] { bill, param("remark"), param("state"), param("othersystemfilestr") });
+                    result = "<success>true</success><error></error>";
                 }
                 else result = "<success>false</success><error>未知操作</error>";
                 context.Response.ContentType = "text/xml; charset=utf-8";
