@@ -144,3 +144,141 @@ CREATE TABLE 公告管理信息表 (
     发起时间 datetime,
     附件 nvarchar(1000)
 );
+-- The companies' stations and their sensors, and the companies' weekly reports with each sensor's readings.
+CREATE TABLE 燃气站点对应表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    所属公司 nvarchar(50),
+    站点名称 nvarchar(100),
+    传感器 nvarchar(100)
+);
+CREATE TABLE 公司周报表记录 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    公司名称 nvarchar(50),
+    统计人名称 nvarchar(50),
+    统计时间 datetime,
+    状态 nvarchar(20),
+    起始日期 datetime,
+    结束日期 datetime,
+    确认人名称 nvarchar(50),
+    确认时间 datetime,
+    备注 nvarchar(500)
+);
+CREATE TABLE 公司周报表详情 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    报表ID int,
+    传感器 nvarchar(100),
+    本期PV nvarchar(50),
+    上期PV nvarchar(50),
+    本期新表PV nvarchar(50),
+    上期新表PV nvarchar(50),
+    总计 nvarchar(50),
+    备注 nvarchar(500)
+);
+-- The bills of 永盛, 鸿大 and 旗滨 (the period's volume, price and payments, and their meters' readings).
+CREATE TABLE 周结算单永盛 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50),
+    公司名称 nvarchar(50),
+    起始日期 datetime,
+    终止日期 datetime,
+    本期用气量 nvarchar(50),
+    单价 nvarchar(50),
+    本结算期气款 nvarchar(50),
+    上期购气款余额 nvarchar(50),
+    本期应付购气款 nvarchar(50),
+    本期应补购气款 nvarchar(50),
+    利息 nvarchar(50),
+    应付款总额 nvarchar(50),
+    备注 nvarchar(500),
+    上期购气款 nvarchar(50),
+    编制日期 nvarchar(50),
+    FIQ_1401上期主表PV nvarchar(50),
+    FIQ_1401上期次表PV nvarchar(50),
+    FIQ_1401本期主表PV nvarchar(50),
+    FIQ_1401本期次表PV nvarchar(50),
+    FIQ_1402上期主表PV nvarchar(50),
+    FIQ_1402上期次表PV nvarchar(50),
+    FIQ_1402本期主表PV nvarchar(50),
+    FIQ_1402本期次表PV nvarchar(50),
+    FIQ_1403上期主表PV nvarchar(50),
+    FIQ_1403上期次表PV nvarchar(50),
+    FIQ_1403本期主表PV nvarchar(50),
+    FIQ_1403本期次表PV nvarchar(50),
+    是否删除 nvarchar(10),
+    结算单状态 nvarchar(20)
+);
+CREATE TABLE 周结算单鸿大 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50),
+    公司名称 nvarchar(50),
+    起始日期 datetime,
+    终止日期 datetime,
+    本期用气量 nvarchar(50),
+    单价 nvarchar(50),
+    本结算期气款 nvarchar(50),
+    上期购气款余额 nvarchar(50),
+    本期应付购气款 nvarchar(50),
+    本期应补购气款 nvarchar(50),
+    利息 nvarchar(50),
+    应付款总额 nvarchar(50),
+    备注 nvarchar(500),
+    上期购气款 nvarchar(50),
+    编制日期 nvarchar(50),
+    FIQ_29101上期主表PV nvarchar(50),
+    FIQ_29101上期次表PV nvarchar(50),
+    FIQ_29101本期主表PV nvarchar(50),
+    FIQ_29101本期次表PV nvarchar(50),
+    FIQ_29102上期主表PV nvarchar(50),
+    FIQ_29102上期次表PV nvarchar(50),
+    FIQ_29102本期主表PV nvarchar(50),
+    FIQ_29102本期次表PV nvarchar(50),
+    是否删除 nvarchar(10),
+    结算单状态 nvarchar(20)
+);
+CREATE TABLE 周结算单旗滨 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50),
+    公司名称 nvarchar(50),
+    起始日期 datetime,
+    终止日期 datetime,
+    本期用气量 nvarchar(50),
+    单价 nvarchar(50),
+    本结算期气款 nvarchar(50),
+    上期购气款余额 nvarchar(50),
+    本期应付购气款 nvarchar(50),
+    本期应补购气款 nvarchar(50),
+    利息 nvarchar(50),
+    应付款总额 nvarchar(50),
+    备注 nvarchar(500),
+    上期购气款 nvarchar(50),
+    编制日期 nvarchar(50),
+    FIQ_27301上期主表PV nvarchar(50),
+    FIQ_27301上期次表PV nvarchar(50),
+    FIQ_27301本期主表PV nvarchar(50),
+    FIQ_27301本期次表PV nvarchar(50),
+    FIQ_27302上期主表PV nvarchar(50),
+    FIQ_27302上期次表PV nvarchar(50),
+    FIQ_27302本期主表PV nvarchar(50),
+    FIQ_27302本期次表PV nvarchar(50),
+    是否删除 nvarchar(10),
+    结算单状态 nvarchar(20)
+);
+-- The sensors' cumulative readings of each day (PT) and their day volumes, and the stations' cumulative volumes.
+CREATE TABLE 传感器日气量累计表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    传感器 nvarchar(100),
+    PV float,
+    PT datetime
+);
+CREATE TABLE 传感器日气量表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    传感器 nvarchar(100),
+    PV float,
+    PT datetime,
+    备注 nvarchar(500)
+);
+CREATE TABLE 站点气量累计表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    累计点名称 nvarchar(100),
+    累计气量 float
+);

@@ -68,5 +68,35 @@ namespace CityInterface.Tests
             Assert.That(All(Call(list + Q("昆仑公司") + "&reporter="), "PublicMessageInfoModel").Select(m => V(m, "Content")), Is.EqualTo(new[] { "停气" }));
             Assert.That(All(Call(list + Q("永盛公司") + "&reporter="), "PublicMessageInfoModel"), Is.Empty);
         }
+        [Test]
+        public void ACompanysStationsNameTheSensorsOfItsWeeklyReportWhichIsThenConfirmed()
+        {
+            string company = ProjectFlowData.Unique("公司");
+            Assert.That(V(Call("GasManage/AddGasStationInfo", "{\"Company\":\"" + company + "\",\"StationName\":\"门站\",\"Sensor\":\"" + company + "FIQ\"}"), "statusCode"), Is.EqualTo("0000"));
+            string stations = "GasManage/GetGasStationListWithPaging?pageSize=10&pageIndex=1&direction=asc&company=" + Q(company) + "&sortFields=";
+            Assert.That(All(Call(stations + "ID"), "GasStationModel").Select(m => V(m, "StationName") + ":" + V(m, "Sensor")), Is.EqualTo(new[] { "门站:" + company + "FIQ" }));
+            Assert.That(V(Call(stations + Q("ID;--")), "statusCode"), Is.EqualTo("1001"));
+            XElement reported = Call("GasManage/ReportWeekGasData?department=" + Q(company) + "&dateFrom=2031-03-01&dateTo=2031-03-07&userId=0",
+                "[{\"传感器\":\"" + company + "FIQ\",\"本期PV\":\"120\",\"上期PV\":\"100\",\"总计\":\"20\"}]");
+            Assert.That(V(reported, "statusCode"), Is.EqualTo("0000"), V(reported, "errMsg"));
+            string id = Convert.ToString(WorkflowData.Scalar("SELECT ID FROM 公司周报表记录 WHERE 公司名称 = @p0", company));
+            XElement report = Call("GasManage/QueryWeekGasData?id=" + id);
+            Assert.That(V(report, "状态") + "|" + V(report, "站点名称") + "|" + V(report, "总计"), Is.EqualTo("待确认|门站|20"));
+            Assert.That(V(Call("GasManage/EditWeekGasState?id=" + id + "&state=1&userID=0"), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(V(Call("GasManage/QueryWeekGasData?id=" + id), "状态"), Is.EqualTo("已确认"));
+            Assert.That(V(Call("GasManage/QueryWeekGasData?id=0"), "statusCode"), Is.EqualTo("3001"));
+        }
+        [Test]
+        public void ASensorsDayVolumeIsTheRiseOfItsCumulativeReadingToTheNextDay()
+        {
+            int n = Random.Next(10000, 99999);
+            string day = new DateTime(2045, 1, 1).AddDays(Random.Next(0, 3000)).ToString("yyyy-MM-dd");
+            string next = DateTime.Parse(day).AddDays(1).ToString("yyyy-MM-dd");
+            WorkflowData.Execute("INSERT INTO Sensor (ID, Name) VALUES (@p0, @p1)", 1620000 + n, "FIQS_0" + n);
+            WorkflowData.Execute("INSERT INTO 传感器日气量累计表 (传感器, PV, PT) VALUES (@p0, 1000, @p1), (@p0, 1250.5, @p2)", "FIQ(" + n + ")", day, next);
+            Assert.That(V(Call("SyncQLDayCache?day=" + day), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT PV FROM 传感器日气量表 WHERE 传感器 = @p0 AND PT = @p1", "FIQ(" + n + ")", day)), Is.EqualTo(250.5));
+            Assert.That(V(Call("SyncQLDayCache?day=" + Q("不是日期")), "errMsg"), Is.EqualTo("日期格式错误"));
+        }
     }
 }
