@@ -1,8 +1,9 @@
 -- Tables of 039_CityServerIntegratedServer (CityServer.IntegratedServer), on the connections of the solution
 -- (ConfCenter/default/ConnectionString.xml), all in this database here:
 --   scada: the duty rosters (业务类型, 当班人员, 当班信息) and the main valves (主控阀门);
---   cis:   the gas users' monthly consumption (chanzhi_mx);
---   gas:   the gas suppliers (supplier).
+--   cis:   the gas users' monthly consumption (chanzhi_mx) and its alarm rates (AlertLimitSetting);
+--   gas:   the gas suppliers (supplier), their daily intake (Daily_Inlet), the readings (cbmx, dzmx).
+-- 用气报警记录 is made by the service itself (UserAlarmOper.CalQlAlarmPre).
 -- The hotline, video link and emergency tables (HotlineCase, VideoLinkData, 应急物资...) are made by the service itself.
 CREATE TABLE 业务类型 (
     编号 int IDENTITY(1,1) PRIMARY KEY,
@@ -45,7 +46,98 @@ CREATE TABLE chanzhi_mx (
     yhh nvarchar(50),
     nian int,
     yue int,
-    ql float
+    ql float,
+    -- the monthly count of the readings (UserAlarmOper.Statistics_chanzhimx) and the alarms read from it
+    fgs varchar(50),
+    jlql float,
+    tjql float,
+    jfql float,
+    cz float,
+    cust_type_name varchar(50),
+    cust_subtype_name varchar(50),
+    meter_type varchar(50),
+    community varchar(50),
+    real_read_date datetime,
+    staff_name varchar(50),
+    mr_staff_id varchar(50),
+    minPrice float,
+    maxPrice float,
+    read_period varchar(50),
+    pro_name varchar(100),
+    read_way varchar(50)
+);
+
+-- cis: the monthly alarm rates (UserAlarmOper.RecordLimitVal, GetGasLimit)
+CREATE TABLE AlertLimitSetting (
+    nian int,
+    yue int,
+    addLimit varchar(50),
+    misLimit varchar(50)
+);
+
+-- gas: the readings' details (cbmx) and the users' addresses (dzmx) of the over-read households (GetCBHS)
+CREATE TABLE cbmx (
+    user_no varchar(50),
+    cust_name varchar(100),
+    cust_type int,
+    real_read_date datetime,
+    this_read_condition varchar(50),
+    staff_name varchar(50),
+    mr_staff_id varchar(50),
+    this_qty float,
+    adjust_qty float,
+    billing_qty float,
+    payable_amt float,
+    unit_price1 float,
+    unit_price2 float,
+    unit_price3 float,
+    read_period varchar(50),
+    pro_name varchar(100),
+    read_way varchar(50)
+);
+
+CREATE TABLE dzmx (
+    user_no varchar(50),
+    community varchar(100),
+    dept_name varchar(100),
+    street varchar(100)
+);
+
+-- gas: the suppliers' daily intake (QuaviRo's EditDailyInLet)
+CREATE TABLE Daily_Inlet (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    supplierID varchar(50),
+    fillingTime varchar(50),
+    fillingMan varchar(50),
+    yesterdayInlet varchar(50),
+    tomorrowReply varchar(50),
+    gasType varchar(50),
+    readme varchar(200),
+    name varchar(100),
+    gasline varchar(100)
+);
+
+-- scada: the special safety checks (安全专项管理)
+CREATE TABLE 安全专项管理 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    被检查单位 nvarchar(100),
+    检查类型 nvarchar(50),
+    检查时间 varchar(50),
+    检查内容 nvarchar(1000),
+    整改内容 nvarchar(1000),
+    复查结果 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 varchar(50),
+    上报部门 nvarchar(100)
+);
+
+-- scada ([PIMS]): the heat plants' indexes, each a unit's (SHB) reading (NR) at a sensor (TagName)
+CREATE TABLE SelectIndex (
+    DC nvarchar(100),
+    CHQ nvarchar(50),
+    SHB nvarchar(100),
+    NR nvarchar(50),
+    TagName nvarchar(50)
 );
 
 CREATE TABLE supplier (

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -6,8 +7,9 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// 040_TaldaLor at rest/services/integratedserver/garterel.svc: the plants' production costs by day, on rows the
-    /// test puts in the database stand-in itself.
+    /// 040_TaldaLor at rest/services/integratedserver/garterel.svc: the plants' production costs by day, the SCADA
+    /// platform's tags (their readings, history and growth by area; 039's same operations hand on to them) and the
+    /// water works' report form, on rows the test puts in the database stand-in itself.
     /// </summary>
     [TestFixture]
     public class GarteRelTests
@@ -33,6 +35,39 @@ namespace CityInterface.Tests
 
             using (var response = Site.Send("GET", Service + "FactoryCostResultSelect?year=1999&month=13&perT=0"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+        [Test]
+        public void ScadaTagsReadingsAndAreaGrowthAreRead()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4001, '监测点4001', '东区'), (4002, '监测点4001', '东区')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (40011, 4001, '累计流量', 'm3'), (40021, 4002, '累计流量', 'm3')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_HISTORYDATA (TagID, Time, PV) VALUES (40011, '2039-01-01 00:00:00', 100), (40011, '2039-01-02 00:00:00', 130), (40021, '2039-01-01 00:00:00', 5), (40021, '2039-01-02 00:00:00', 15)");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_REALTIMEDATA (TagID, Time, PV) VALUES (40011, '2039-01-02 00:00:00', 130)");
+
+            JArray history = JArray.Parse(Site.Get(Service + "ScadaHistory?tagIDs=40011&fromDate=2039-01-01&toDate=2039-01-03"));
+            Assert.That(history, Has.Count.EqualTo(2));
+            Assert.That((double)history[1]["PV"], Is.EqualTo(130));
+            Assert.That((double)JArray.Parse(Site.Get("/rest/services/integratedserver.svc/ScadaRealtime?tagIDs=40011"))[0]["PV"], Is.EqualTo(130));
+            JArray areas = JArray.Parse(Site.Get(Service + "ScadaAreaSummaryDeltaByParamName?category=" + Uri.EscapeDataString("监测点4001") + "&paramName=" + Uri.EscapeDataString("累计流量") + "&fromDate=2039-01-01&toDate=2039-01-03"));
+            Assert.That((string)areas[0]["StationArea"], Is.EqualTo("东区"));
+            Assert.That((double)areas[0]["Delta"], Is.EqualTo(40));
+
+            using (var response = Site.Send("GET", Service + "ScadaHistory?tagIDs=x&fromDate=2039-01-01&toDate=2039-01-03"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void WaterWorksReportFormIsGivenRowByTime()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4001'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_DATA (StationName, ParamName, Value, Time, FormType) VALUES ('水厂4001', '浊度', '0.3', '2039-02-01 08:00:00', '生产日报'), ('水厂4001', '余氯', '0.5', '2039-02-01 08:00:00', '生产日报'), ('水厂4001', '浊度', '0.4', '2039-02-02 08:00:00', '生产日报')");
+
+            string query = "GetWaterWorksReportForm?dateFrom=2039-02-01&dateTo=2039-02-03&FormType=" + Uri.EscapeDataString("生产日报") + "&StationName=";
+            JArray rows = JArray.Parse(Site.Get(Service + query + Uri.EscapeDataString("水厂4001")));
+            Assert.That(rows, Has.Count.EqualTo(2));
+            Assert.That((string)rows[0]["Row"].First(r => (string)r["Key"] == "余氯")["Value"], Is.EqualTo("0.5"));
+            Assert.That(JArray.Parse(Site.Get(Service + query + Uri.EscapeDataString("无此水厂"))), Is.Empty);
         }
     }
 }

@@ -19,9 +19,10 @@ namespace CityServer.IntegratedServer
         /// <returns></returns>
         public Message AddEmergencyData(string jsonAll)
         {
-            // The raw JSON text goes to the handler unchanged and is not parsed or checked here. A
-            // malformed body shows up only as whatever the handler returns or throws.
-            object execResult = CityServer.Lawer.Utils.Invoke(_assmblyName, jsonAll);
+            // The JSON is one emergency point (oid, guid, position, data, type), as AddEmergencyDataList takes
+            // each of its list; a malformed text throws.
+            EmergencyData item = Newtonsoft.Json.JsonConvert.DeserializeObject<EmergencyData>(jsonAll);
+            object execResult = Product.AddEmergencyData(item.oid, item.guid, item.position, item.data, item.type);
             // SerializeObject writes a null result as the JSON literal null, so an empty outcome
             // still sends a body with HTTP success and not an error status.
             string deResult = Newtonsoft.Json.JsonConvert.SerializeObject(execResult);
@@ -645,8 +646,9 @@ namespace CityServer.IntegratedServer
         /// <returns></returns>
         public Message EditDailyInLet(string ID, string supplierID, string fillingTime, string fillingMan, string yesterdayInlet, string tomorrowReply, string gasType, string readme)
         {
-            // Eight fields go through by position. yesterdayInlet and tomorrowReply stay text.
-            var execResult = CityServer.Lawer.Utils.Invoke(_assmblyName, ID, supplierID, fillingTime, fillingMan, yesterdayInlet, tomorrowReply, gasType, readme);
+            // Eight fields go through by position. yesterdayInlet and tomorrowReply stay text; the name and gas
+            // line, which the query does not carry, stay empty.
+            var execResult = QuaviRo.EditDailyInLet(ID, supplierID, fillingTime, fillingMan, yesterdayInlet, tomorrowReply, gasType, readme, null, null);
             string deResult = Newtonsoft.Json.JsonConvert.SerializeObject(execResult);
             return WebOperationContext.Current.CreateTextResponse(deResult, "application/json; charset=utf-8");
         }

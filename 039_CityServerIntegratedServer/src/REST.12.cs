@@ -436,14 +436,15 @@ namespace CityServer.IntegratedServer
 		/// </summary>
 		public System.ServiceModel.Channels.Message GetGasSupplyRateByMonth(string year, string month)
         {
-            var result = Utils.Invoke(_assmblyName, year, month);
+            // The month's rates are the handler's of all departments (GetGasSupplyRateByMonth2 with none named).
+            var result = PeltaTra.GetGasSupplyRateByMonth2(year, month, null);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
         }
 
 		public System.ServiceModel.Channels.Message GetGasSupplyRateByYear(string year, string departName)
         {
 
-            var result = Utils.Invoke(_assmblyName, year, departName);
+            var result = PeltaTra.GetGasSupplyRateByYear2(year, departName);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
 
         }
@@ -451,7 +452,7 @@ namespace CityServer.IntegratedServer
 		public System.ServiceModel.Channels.Message GetGasChargeData(string startDate, string endDate, string departName)
         {
 
-            var result = Utils.Invoke(_assmblyName, startDate, endDate, departName);
+            var result = PeltaTra.GetGasChargeDataNew(startDate, endDate, departName);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
 
         }
@@ -462,20 +463,22 @@ namespace CityServer.IntegratedServer
 		/// </summary>
 		public System.ServiceModel.Channels.Message GetGasSupplyRateByKhlx(string year, string month)
         {
-            var result = Utils.Invoke(_assmblyName, year, month);
+            // The gas of each customer kind and branch in the month.
+            var result = PeltaTra.GetGasByKhlxAndFgs(year, month);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
         }
 
 		public System.ServiceModel.Channels.Message GetGasSupplyRateByKhlxAndDate(string startDate, string endDate)
         {
-            var result = Utils.Invoke(_assmblyName, startDate, endDate);
+            // The same items month by month over the period (each carries its year-month).
+            var result = GasByKhlxAndFgs(startDate, endDate);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
         }
 
 		public System.ServiceModel.Channels.Message GetGasUserNumberByKhlx(string year, string month)
         {
 
-            var result = Utils.Invoke(_assmblyName, year, month);
+            var result = PeltaTra.GetUserCount(year, month);
             return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
 
         }

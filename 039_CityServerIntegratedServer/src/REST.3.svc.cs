@@ -591,7 +591,8 @@ namespace CityServer.IntegratedServer
 
         public Message HiK_API_POST_EVLENOR(string uri, string body, string conf)
         {
-            object oResult = Utils.Invoke(_assmblyName, new object[] { uri, body, conf });
+            // One video platform is configured (HiKApiUrl): the body goes to it as HiK_API_POST sends it.
+            object oResult = Product.HiK_API_POST(uri, body);
             return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(oResult),
                                     "application/json; charset=utf-8");
         }
@@ -612,9 +613,8 @@ namespace CityServer.IntegratedServer
 
         public Message GeneratSubToken(string userName, string dbConnectionName)
         {
-            object oResult = Utils.Invoke(_assmblyName, new object[] { userName, dbConnectionName });
-            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(oResult),
-                                   "application/json; charset=utf-8");
+            // The token is the platform services' (rest/services.svc GeneratSubToken).
+            return new CityServer.Services.REST().GeneratSubToken(userName, dbConnectionName);
         }
 
         public Message SetHiKRegionLocation(string code, string geometry, string type)

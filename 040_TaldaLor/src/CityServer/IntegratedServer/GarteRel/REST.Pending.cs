@@ -30,11 +30,8 @@ namespace CityServer.IntegratedServer.GarteRel
         public ScadaStation[] ScadaStations(string stationIDs, string names, string categories) => throw Pending();
         public ScadaTag[] ScadaTags(string tagIDs, string equipIDs, string equipTypes, string equipCodes, string stationIDs, string stationNames, string paramIDs, string paramNames) => throw Pending();
         public ScadaTag[] ScadaTagsPost(Stream stream) => throw Pending();
-        public ScadaRealtimeData[] ScadaRealtime(string tagIDs) => throw Pending();
-        public ScadaHistoryData[] ScadaHistory(string tagIDs, string fromDate, string toDate) => throw Pending();
         public CameraStation[] CameraStations(string stationIDs, string names) => throw Pending();
         public Camera[] Cameras(string stationIDs, string stationNames) => throw Pending();
-        public ScadaSummaryDeltaByParamNameData[] ScadaAreaSummaryDeltaByParamName(string category, string paramName, string fromDate, string toDate) => throw Pending();
         public Dictionary<string, Dictionary<string, BoundaryBase>> GetStationBoundary(string stationType) => throw Pending();
         public Message GetBoundaryForWQMS() => throw Pending();
         public string SaveBoundaryForWQMS(string value) => throw Pending();
@@ -44,7 +41,6 @@ namespace CityServer.IntegratedServer.GarteRel
         public string SaveStationBoundaryPost(Stream stream) => throw Pending();
         public TagAlarm[] GetAlarmInfo(string time) => throw Pending();
         public AlarmInfo[] GetAlarmHistory(string StationName, string ParamName, string AlarmTimeFrom, string AlarmTimeTo, string DurationFrom, string DurationTo, string Flag) => throw Pending();
-        public FormRowData[] GetWaterWorksReportForm(string dateFrom, string dateTo,string FormType,string StationName) => throw Pending();
         public RealAlarm[] GetRealAlarmInfo(string stationid, string starttime, string endtime) => throw Pending();
         public Message GetDDTableDataNew2() => throw Pending();
         public List<string> GetHotlineDeparts(string t) => throw Pending();
