@@ -53,6 +53,10 @@ namespace CityInterface.Tests
             Assert.That((string)areas[0]["StationArea"], Is.EqualTo("东区"));
             Assert.That((double)areas[0]["Delta"], Is.EqualTo(40));
 
+            JToken curve = JToken.Parse(Site.Get("/rest/services/integratedserver.svc/GetHistoryScada?sensorID=40011&from=2039-01-01&to=2039-01-03&delta=5"));
+            Assert.That(curve["itemList"], Has.Count.EqualTo(2), curve.ToString());
+            Assert.That((bool)JToken.Parse(Site.Get("/rest/services/integratedserver.svc/GetHistoryScada?sensorID=40011&from=2039-01-01&to=2039-01-03&delta=7"))["success"], Is.False);
+
             using (var response = Site.Send("GET", Service + "ScadaHistory?tagIDs=x&fromDate=2039-01-01&toDate=2039-01-03"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }

@@ -38,7 +38,6 @@ namespace CityServer.IntegratedServer
         public GetWaterSupplySummaryResult GetWaterSupplySummary() => throw Pending();
         public GetWaterSupplyRealTimeResult GetWaterSupplyRealTime() => throw Pending();
         public GetRealTimeScadaResult GetRealTimeScada(string category) => throw Pending();
-        public GetHistoryScadaResult GetHistoryScada(string sensorID,string from,string to,string delta) => throw Pending();
         public GetRawWaterInfoResult GetRawWaterInfo(string stationID) => throw Pending();
         public GetClassByCategoryResult GetClassByCategory(string Category) => throw Pending();
         public System.ServiceModel.Channels.Message GetDDDisplay() => throw Pending();
@@ -141,8 +140,6 @@ namespace CityServer.IntegratedServer
         public List<PipeSummaryData> PipeSummary(string dateFrom, string dateTo) => throw Pending();
         public List<ScadaThematicMapData> ScadaThematicMap(string category) => throw Pending();
         public HistoryCurvResult HistoryCurvQuery(string sensorID, string dateFrom, string dateTo) => throw Pending();
-        public List<ScadaSensorItem> TableMonitoring(string sensorIDs) => throw Pending();
-        public List<ScadaSensorItem> TableMonitoringPost(string sensorIDs) => throw Pending();
         public List<FactorySupply> FactorySupplyMonthReport(string year, string month) => throw Pending();
         public List<AreaSupply> AreaSupplyMonthReport(string year, string month) => throw Pending();
         public List<BusinessAreaSupply> BusinessAreaSupplyMonthReport(string year, string month) => throw Pending();

@@ -10,6 +10,7 @@ using System.ServiceModel.Web;
 using System.Text;
 using System.Web;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
+using CityServer.IntegratedServer.supportClasses;
 using CityServer.Lawer;
 using Newtonsoft.Json;
 using BoosterResult = CityServer.Common.BoosterResult;
@@ -425,6 +426,27 @@ namespace CityServer.IntegratedServer
             return new CityServer.Common.REST().ShuiLiangMonitorProduct();
         }
 
+        /// <summary>The sensors' current readings (072's real-time query of the sensors), in its order.</summary>
+        public List<ScadaSensorItem> TableMonitoring(string sensorIDs)
+        {
+            string errMsg, stationName;
+            Dictionary<string, List<CityServer.DataTypes.Sensor>> stations = CityServer.SCADAServer.Product.GetRealTimeScada("", sensorIDs, out errMsg, out stationName);
+            if (!string.IsNullOrEmpty(errMsg))
+            {
+                throw new Exception(errMsg);
+            }
+            return stations.Values.SelectMany(s => s).SelectMany(s => s.sensorItemList).Select(s => new ScadaSensorItem
+            {
+                id = s.sensorID, name = s.sensorName, time = s.lastTime, value = DBTool.ToDouble(s.lastValue), unit = s.unit,
+                formatValue = s.formatValue, state = ScadaHelper.GetAlarmState(s.alarm.ToString())
+            }).ToList();
+        }
+
+        public List<ScadaSensorItem> TableMonitoringPost(string sensorIDs)
+        {
+            return TableMonitoring(sensorIDs);
+        }
+
         public Message GetIsolinePressure(string mapServerName, string vtime)
         {
             return new CityServer.Common.REST().GetIsolinePressure(mapServerName, vtime);
@@ -593,6 +615,13 @@ namespace CityServer.IntegratedServer
             result.success = statis.say.statusCode == "0000";
             result.data = (statis.getMe ?? new List<CityServer.BizDispatch.MonthData>()).Select(m => new MonthDatas { year = m.year, month = m.month, count = m.count }).ToList();
             return result;
+        }
+
+        /// <summary>A tag's history (040's GetHistoryScada: delta 5, 60 or 1440 minutes picks the table).</summary>
+        public GetHistoryScadaResult GetHistoryScada(string sensorID, string from, string to, string delta)
+        {
+            var history = new CityServer.IntegratedServer.GarteRel.REST().GetHistoryScada(sensorID, from, to, delta);
+            return JsonConvert.DeserializeObject<GetHistoryScadaResult>(JsonConvert.SerializeObject(history));
         }
 
         /// <summary>The SCADA platform's tags (040's).</summary>
