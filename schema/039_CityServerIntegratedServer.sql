@@ -64,7 +64,79 @@ CREATE TABLE chanzhi_mx (
     maxPrice float,
     read_period varchar(50),
     pro_name varchar(100),
-    read_way varchar(50)
+    read_way varchar(50),
+    -- gas: the month's gas by branch and customer kind (GetGasByKhlxAndFgs)
+    fgs_id int,
+    khlx_id int,
+    khlxdl_id int
+);
+
+-- cis: the users' meters (bjmx) and the IoT meters' billing at the meter (wlw_bdjf) and the centre (wlw_zxjf),
+-- which the monthly count (Statistics_chanzhimx) reads with the readings (cbmx)
+CREATE TABLE bjmx (
+    user_no varchar(50),
+    cust_name varchar(100),
+    dept_name varchar(100),
+    meter_no varchar(50),
+    meter_type varchar(50),
+    community varchar(100),
+    cust_type varchar(10),
+    cust_type_name varchar(50),
+    cust_subtype_name varchar(50),
+    staff_name varchar(50),
+    mr_staff_id varchar(50),
+    mr_plan_no varchar(50),
+    mr_plan_name varchar(100),
+    read_order varchar(50),
+    cust_mobile varchar(50),
+    last_docimasy_date datetime
+);
+
+CREATE TABLE wlw_bdjf (
+    meter_no varchar(50),
+    cumulate_amt float,
+    cumulate_qty float,
+    price float,
+    create_time datetime
+);
+
+CREATE TABLE wlw_zxjf (
+    meter_no varchar(50),
+    CREDIT_AMT float,
+    CREDIT_QTY float,
+    price float,
+    create_time datetime
+);
+
+-- gas: the branches (fgs), the customer kinds (kehulx) and the registered users by kind (用户统计表)
+CREATE TABLE fgs (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    fgs_idx int,
+    mc nvarchar(100)
+);
+
+CREATE TABLE kehulx (
+    khlx_idx int,
+    khlxdl_id int,
+    mc nvarchar(50)
+);
+
+CREATE TABLE 用户统计表 (
+    分公司 nvarchar(100),
+    年 int,
+    月 int,
+    总入册合计 int,
+    工商 int,
+    居民 int,
+    壁挂炉 int,
+    低保 int,
+    工业 int,
+    公福 int,
+    加气站 int,
+    民用 int,
+    商业 int,
+    小商业 int,
+    直供 int
 );
 
 -- cis: the monthly alarm rates (UserAlarmOper.RecordLimitVal, GetGasLimit)
