@@ -466,6 +466,22 @@ namespace TelnoDex.Utility { }
 namespace CityServer.LogManager.Models { }
 namespace CityWorkFlow.FlowCenter.Transact { }
 namespace CityWorkFlow.FlowCenter.WorkFlow { }
+// 260's (the NewPatrol plug-in's) imports of namespaces that no part declares.
+namespace PeldaviaWorkFlow { }
+namespace Robot.MQServer { }
+namespace Robot.Base { }
+namespace _CitySvrClient.ServiceManage { }
+namespace Peldavia.MapGISCitySvr.TaskProcess { }
+namespace Peldavia.MapGISCitySvr.Lawer.DataBaseManager { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolProtocol { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolProtocol.URProtocol { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolBLL { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.NewPatrolBLL.BLL { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.SortModel { }
+namespace Peldavia.MapGISCitySvr.NewPatrol.CityWorkFlow.WorkFlowBLL { }
+namespace Peldavia.MapGISCitySvr.Plug.RobotRecord.BLL { }
+namespace FileUtilHelper { }
+namespace DatabaseDAL.DBUtility { }
 // 019's usings.
 namespace CityServer.DMA2.DataService { }
 namespace CityServer.DMA2.DataService.Handler { }

@@ -2,6 +2,7 @@ using CityWorkFlow;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,16 +13,8 @@ using TelnoDex;
 
 namespace PelraRel
 {
-    public class ProjectManageOper
+    public partial class ProjectManageOper
     {
-        /// <summary>
-        /// 返工下附表需要同步的信息
-        /// 只存储了生产明细表下的所有附表名以及不等价的字段
-        /// </summary>
-        private static Dictionary<string, List<string>> allNeedSyncDic = new Dictionary<string, List<string>>()
-            {
-            };
-
         /// <summary>
         /// 转义SQL字符串中的单引号
         /// </summary>
@@ -279,7 +272,7 @@ namespace PelraRel
                                   right join 管道招标结算 t2
                                   on t1.工单编号 = t2.工单编号
                                   union
-                                  select t1.*,t3.质保金,t3.质保金到期日期,t3.保质金到期确认 from  [管道招标立项事件] t1
+                                  select t1.*,t3.质保金,t3.质保金到期日期,t3.保质金到期确认 from  [管道自建立项事件] t1
                                   right join 管道自建结算 t3
                                   on t1.工单编号 = t3.工单编号) T where 1=1  and T.质保金到期日期<='{0}' and 保质金到期确认<> '{1}' ";
             strSql = string.Format(strSql, EscapeSql(time), EscapeSql(state));
