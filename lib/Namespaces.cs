@@ -452,3 +452,10 @@ namespace CityServer.Lawer.LayerMapOperation { }
 namespace TelnoDex.LayerOperation { }
 namespace DMA2.SupportClasses { }
 namespace DMA2.SupportClasses.Biz { }
+// Issue 33 (h-biz): the business services' usings.
+namespace CityWorkFlow.FlowProcesser { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace TelnoDex.Business { }
+namespace MelveTec.Security.Auth { }

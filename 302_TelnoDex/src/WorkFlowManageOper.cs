@@ -16,7 +16,7 @@ using TelnoDex.Entity.CaseOptimization;
 
 namespace TelnoDex
 {
-    public class WorkFlowManageOper
+    public partial class WorkFlowManageOper
     {
         /// <summary>
         /// Null is sent as "" so the parameter always has a value.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using System.Data;
 using System.Net;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using CityServer.LogManager;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 using System.ServiceModel.Web;
 using System.ServiceModel;
@@ -39,7 +40,7 @@ namespace MelsaRio
         /// <param name="flowNodeName">当前工作流节点名称</param>
         /// <param name="userName">当前办理人账号</param>
         /// <returns>办件对象</returns>
-        public Results<CZ_CaseItem> GetCaseOverviewBoxWithPagingForCZ(string pageSize,
+        public Results<CaseItem> GetCaseOverviewBoxWithPagingForCZ(string pageSize,
                                                     string pageIndex,
                                                     string sortFields,
                                                     string direction,
@@ -55,7 +56,7 @@ namespace MelsaRio
                                                     string flowNodeName,
                                                     string userName)
         {
-            Results<CZ_CaseItem> self = new Results<CZ_CaseItem>();
+            Results<CaseItem> self = new Results<CaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -453,12 +454,12 @@ namespace MelsaRio
         /// <param name="area"></param>
         /// <param name="sysType">来源系统</param>
         /// <returns>用于事件总览</returns>
-        public Results<CZ_EventItem> GetEventBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState,
+        public Results<EventItem> GetEventBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState,
                                                                  string eventName, string eventInfo, string reportDepart, string reporter,
                                                                  string dateFrom, string dateTo, string area, string sysType)
         {
 
-            Results<CZ_EventItem> result = new Results<CZ_EventItem>();
+            Results<EventItem> result = new Results<EventItem>();
             string statusCode = "";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -469,7 +470,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
 
             EventManageOper oper = new EventManageOper();
-            List<CZ_EventItem> eventList = oper.GetEventBoxWithPaging(pageSizeInt, pageIndexInt, sortFields, direction,
+            List<EventItem> eventList = oper.GetEventBoxWithPaging(pageSizeInt, pageIndexInt, sortFields, direction,
                 userID, businessType, eventState, eventName, eventInfo,
                 reportDepart, reporter, dateFrom, dateTo, area, sysType, out totalCount, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
@@ -529,13 +530,13 @@ namespace MelsaRio
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.ResultData<string> GetProcessInfo(string caseNo)
+        public CityServer.Lawer.ResultData<string> GetProcessInfo(string caseNo)
         {
             string outMessage = "";
             string statusCode = "";
             EventManageOper eventManageOper = new EventManageOper();
 
-            Robot.ResultData<string> results = eventManageOper.GetProcessInfo(caseNo, out statusCode, out outMessage);
+            CityServer.Lawer.ResultData<string> results = eventManageOper.GetProcessInfo(caseNo, out statusCode, out outMessage);
 
             return results;
         }
@@ -545,13 +546,13 @@ namespace MelsaRio
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public Robot.ResultData<string> GetFeedbackInfo(string caseNo)
+        public CityServer.Lawer.ResultData<string> GetFeedbackInfo(string caseNo)
         {
             string outMessage = "";
             string statusCode = "";
             EventManageOper eventManageOper = new EventManageOper();
 
-            Robot.ResultData<string> results = eventManageOper.GetFeedbackInfo(caseNo, out statusCode, out outMessage);
+            CityServer.Lawer.ResultData<string> results = eventManageOper.GetFeedbackInfo(caseNo, out statusCode, out outMessage);
 
             return results;
         }
@@ -821,7 +822,7 @@ namespace MelsaRio
 
 
 
-        public Results<CZ_CaseItem> GetCaseOverviewBoxWithPaging(string pageSize,
+        public Results<CaseItem> GetCaseOverviewBoxWithPaging(string pageSize,
                                                     string pageIndex,
                                                     string sortFields,
                                                     string direction,
@@ -837,7 +838,7 @@ namespace MelsaRio
                                                     string flowName,
                                                     string flowNodeName)
         {
-            Results<CZ_CaseItem> self = new Results<CZ_CaseItem>();
+            Results<CaseItem> self = new Results<CaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -847,7 +848,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
             int.TryParse(pageSize, out pageSizeInt);
 
-            CaseManageOper oper = new CaseManageOper();
+            EventManageOper oper = new EventManageOper();
 
             self.getMe = oper.GetCaseOverviewBoxWithPaging(pageSizeInt,
                                                            pageIndexInt,
@@ -897,7 +898,7 @@ namespace MelsaRio
         /// <param name="flowNodeName">当前工作流节点名称</param>
         /// <param name="isDelay">是否延期</param>
         /// <returns>办件对象</returns>
-        public Results<CZ_CaseItem> GetCaseOverviewForDelayBoxWithPaging(string pageSize,
+        public Results<CaseItem> GetCaseOverviewForDelayBoxWithPaging(string pageSize,
                                                       string pageIndex,
                                                       string sortFields,
                                                       string direction,
@@ -914,7 +915,7 @@ namespace MelsaRio
                                                       string flowNodeName,
                                                       string isDelay)
         {
-            Results<CZ_CaseItem> self = new Results<CZ_CaseItem>();
+            Results<CaseItem> self = new Results<CaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -924,7 +925,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
             int.TryParse(pageSize, out pageSizeInt);
 
-            CaseManageOper oper = new CaseManageOper();
+            EventManageOper oper = new EventManageOper();
 
             self.getMe = oper.GetCaseOverviewForDelayBoxWithPaging(pageSizeInt,
                                                            pageIndexInt,
@@ -972,12 +973,12 @@ namespace MelsaRio
         /// <param name="sameStation">0-所有机构，1-当前机构，2-下级机构</param>
         /// <param name="sysType">来源系统</param>
         /// <returns>用于事件总览</returns>
-        public Results<CZ_EventItem> GetEventOverviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState,
+        public Results<EventItem> GetEventOverviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState,
                                                                 string eventName, string eventInfo, string reportDepart, string reporter,
                                                                 string dateFrom, string dateTo, string sameStation, string sysType)
         {
 
-            Results<CZ_EventItem> result = new Results<CZ_EventItem>();
+            Results<EventItem> result = new Results<EventItem>();
             string statusCode = "";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -988,7 +989,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
 
             EventManageOper oper = new EventManageOper();
-            List<CZ_EventItem> eventList = oper.GetEventOverviewWithPaging(pageSizeInt, pageIndexInt, sortFields, direction,
+            List<EventItem> eventList = oper.GetEventOverviewWithPaging(pageSizeInt, pageIndexInt, sortFields, direction,
                 userID, station, businessType, eventState, eventName, eventInfo,
                 reportDepart, reporter, dateFrom, dateTo, sameStation, sysType, out totalCount, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
@@ -1011,7 +1012,7 @@ namespace MelsaRio
         /// <param name="pageSize">每页数据</param>
         /// <param name="pageIndex">当前页码</param>
         /// <returns></returns>
-        public Results<CZ_CaseItem> GetStardEventDoingBox(string userID,
+        public Results<CaseItem> GetStardEventDoingBox(string userID,
                                               string pageSize,
                                               string pageIndex,
                                               string sortFields,
@@ -1027,7 +1028,7 @@ namespace MelsaRio
                                               string dateTo,
                                               string isReaded)
         {
-            Results<CZ_CaseItem> self = new Results<CZ_CaseItem>();
+            Results<CaseItem> self = new Results<CaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -1037,7 +1038,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
             int.TryParse(pageSize, out pageSizeInt);
 
-            CaseManageOper oper = new CaseManageOper();
+            EventManageOper oper = new EventManageOper();
             self.getMe = oper.GetCurrentUserDoingBox(userID,
                                                      pageSizeInt,
                                                      pageIndexInt,
@@ -1079,7 +1080,7 @@ namespace MelsaRio
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
-        public Results<CZ_CaseItem> GetStardEventDoneBox(string userID,
+        public Results<CaseItem> GetStardEventDoneBox(string userID,
                                                string pageSize,
                                                string pageIndex,
                                                string sortFields,
@@ -1095,7 +1096,7 @@ namespace MelsaRio
                                                string dateTo)
         {
 
-            Results<CZ_CaseItem> self = new Results<CZ_CaseItem>();
+            Results<CaseItem> self = new Results<CaseItem>();
             string statusCode = "";
             string errMsg = "";
             int pageSizeInt = 0;
@@ -1105,7 +1106,7 @@ namespace MelsaRio
             int.TryParse(pageIndex, out pageIndexInt);
             int.TryParse(pageSize, out pageSizeInt);
 
-            CaseManageOper oper = new CaseManageOper();
+            EventManageOper oper = new EventManageOper();
             self.getMe = oper.GetCurrentUserDoneBox(userID,
                                                      pageSizeInt,
                                                      pageIndexInt,

@@ -51,7 +51,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = @"CaseManage/GetCaseOverviewBoxWithPagingForCZ?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&businessType={businessType}&operType={operType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&flowName={flowName}&flowNodeName={flowNodeName}&userName={userName}")]
-        Robot.Results<CZ_CaseItem> GetCaseOverviewBoxWithPagingForCZ(string pageSize,
+        CityServer.Lawer.Results<CaseItem> GetCaseOverviewBoxWithPagingForCZ(string pageSize,
                                                               string pageIndex,
                                                               string sortFields,
                                                               string direction,
@@ -82,7 +82,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = @"EventManage/GetEventBoxWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userID={userID}&businessType={businessType}&eventState={eventState}&eventName={eventName}&eventInfo={eventInfo}&reportDepart={reportDepart}&reporter={reporter}&dateFrom={dateFrom}&dateTo={dateTo}&area={area}&sysType={sysType}")]
-        Robot.Results<CZ_EventItem> GetEventBoxWithPaging(string pageSize,
+        CityServer.Lawer.Results<EventItem> GetEventBoxWithPaging(string pageSize,
                                                            string pageIndex,
                                                            string sortFields,
                                                            string direction,
@@ -137,7 +137,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetProcessInfo?caseNo={caseNo}")]
-        Robot.ResultData<string> GetProcessInfo(string caseNo);
+        CityServer.Lawer.ResultData<string> GetProcessInfo(string caseNo);
 
         /// <summary>
         /// 获取反馈信息结果
@@ -147,7 +147,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetFeedbackInfo?caseNo={caseNo}")]
-        Robot.ResultData<string> GetFeedbackInfo(string caseNo);
+        CityServer.Lawer.ResultData<string> GetFeedbackInfo(string caseNo);
 
         /// <summary>
         /// eventName and eventCode are both optional in the query string. Either one left out binds
@@ -165,7 +165,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/getTrueFlowInfo?flowName={flowName}&eventCode={eventCode}")]
-        Robot.Results<string> getTrueFlowInfo(string flowName, string eventCode);
+        CityServer.Lawer.Results<string> getTrueFlowInfo(string flowName, string eventCode);
 
 
         #region 案件办理历史信息 - 针对Web端
@@ -178,7 +178,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "POST", UriTemplate = "WorkFlow/GetHandoverTreeForWeb")]
-        Robot.Results<TreeNodeSerializable> GetHandoverTreeForWeb(TelnoDex.CaseInfo caseInfo);
+        CityServer.Lawer.Results<TreeNodeSerializable> GetHandoverTreeForWeb(TelnoDex.CaseInfo caseInfo);
 
         #endregion
 
@@ -324,7 +324,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetApplyBackListInfo?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<ApplyBackModel> GetApplyBackListInfo(string pageSize,
+        CityServer.Lawer.Results<ApplyBackModel> GetApplyBackListInfo(string pageSize,
                                                         string pageIndex,
                                                         string sortFields,
                                                         string direction,
@@ -346,7 +346,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetApplyPostponeListInfo?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<ApplyPostponeModel> GetApplyPostponeListInfo(string pageSize,
+        CityServer.Lawer.Results<ApplyPostponeModel> GetApplyPostponeListInfo(string pageSize,
                                                         string pageIndex,
                                                         string sortFields,
                                                         string direction,
@@ -396,7 +396,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetTimeOutCaseInfo?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<CaseTimeOutModel> GetTimeOutCaseInfo(string pageSize,
+        CityServer.Lawer.Results<CaseTimeOutModel> GetTimeOutCaseInfo(string pageSize,
                                                         string pageIndex,
                                                         string sortFields,
                                                         string direction,
@@ -412,7 +412,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "POST", UriTemplate = "CaseManage/Back2JDY")]
-        Robot.Status Back2JDY(TelnoDex.FlowInfoPostParam param);
+        CityServer.Lawer.Status Back2JDY(TelnoDex.FlowInfoPostParam param);
 
         /// <summary>
         /// 返回任意节点可选择的列表
@@ -423,7 +423,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetRollbackArbitrarilyNodeInfo?caseNo={caseNo}&flowName={flowName}")]
-        Robot.Results<string> GetRollbackArbitrarilyNodeInfo(string caseNo, string flowName);
+        CityServer.Lawer.Results<string> GetRollbackArbitrarilyNodeInfo(string caseNo, string flowName);
 
         /// <summary>
         /// 返回任意节点
@@ -433,7 +433,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "POST", UriTemplate = "BackToEveryNodeData")]
-        Robot.Status BackToEveryNodeData(TelnoDex.FlowInfoPostParam param);
+        CityServer.Lawer.Status BackToEveryNodeData(TelnoDex.FlowInfoPostParam param);
 
         /// <summary>
         /// 获取区级管理员案件签收情况
@@ -444,7 +444,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetAreaAdministratorAcceptCaseInfo?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<AreaAdministratorAccept> GetAreaAdministratorAcceptCaseInfo(
+        CityServer.Lawer.Results<AreaAdministratorAccept> GetAreaAdministratorAcceptCaseInfo(
                                                               string dateFrom,
                                                               string dateTo);
 
@@ -458,7 +458,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetRepairRecordStaticsList?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<string> GetRepairRecordStaticsList(string dateFrom,
+        CityServer.Lawer.Results<string> GetRepairRecordStaticsList(string dateFrom,
                                                                 string dateTo);
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetRepairRecordStaticsListExport?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<string> GetRepairRecordStaticsListExport(string dateFrom,
+        CityServer.Lawer.Results<string> GetRepairRecordStaticsListExport(string dateFrom,
                                                                 string dateTo);
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetPatrolReportEventList?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<string> GetPatrolReportEventList(string dateFrom,
+        CityServer.Lawer.Results<string> GetPatrolReportEventList(string dateFrom,
                                                                 string dateTo);
 
         /// <summary>
@@ -488,7 +488,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetHotlineEventTypeList?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<string> GetHotlineEventTypeList(string dateFrom,
+        CityServer.Lawer.Results<string> GetHotlineEventTypeList(string dateFrom,
                                                                 string dateTo);
 
         /// <summary>
@@ -498,7 +498,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetHotlineEventByAreaList?dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<string> GetHotlineEventByAreaList(string dateFrom,
+        CityServer.Lawer.Results<string> GetHotlineEventByAreaList(string dateFrom,
                                                                 string dateTo);
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "GetHotlineCaseList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&timeType={timeType}&dateFrom={dateFrom}&dateTo={dateTo}&keyInfo={keyInfo}")]
-        Robot.Results<HotlineCase> GetHotlineCaseList(string pageSize,
+        CityServer.Lawer.Results<HotlineCase> GetHotlineCaseList(string pageSize,
                                                                 string pageIndex,
                                                                 string sortFields,
                                                                 string direction,
@@ -527,7 +527,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "ExportHotlineCaseList?timeType={timeType}&dateFrom={dateFrom}&dateTo={dateTo}&keyInfo={keyInfo}")]
-        Robot.Results<HotlineCase> ExportHotlineCaseList(string timeType,
+        CityServer.Lawer.Results<HotlineCase> ExportHotlineCaseList(string timeType,
                                                                 string dateFrom,
                                                                 string dateTo,
                                                                 string keyInfo);
@@ -541,7 +541,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "CaseManage/GetCaseOverviewBoxWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&operType={operType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&flowName={flowName}&flowNodeName={flowNodeName}")]
-        Robot.Results<CZ_CaseItem> GetCaseOverviewBoxWithPaging(string pageSize,
+        CityServer.Lawer.Results<CaseItem> GetCaseOverviewBoxWithPaging(string pageSize,
                                                               string pageIndex,
                                                               string sortFields,
                                                               string direction,
@@ -566,7 +566,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = "CaseManage/GetCaseOverviewForDelayBoxWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&operType={operType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&flowName={flowName}&flowNodeName={flowNodeName}&isDelay={isDelay}")]
-        Robot.Results<CZ_CaseItem> GetCaseOverviewForDelayBoxWithPaging(string pageSize,
+        CityServer.Lawer.Results<CaseItem> GetCaseOverviewForDelayBoxWithPaging(string pageSize,
                                                               string pageIndex,
                                                               string sortFields,
                                                               string direction,
@@ -592,7 +592,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = @"EventManage/GetEventOverviewWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userID={userID}&station={station}&businessType={businessType}&eventState={eventState}&eventName={eventName}&eventInfo={eventInfo}&reportDepart={reportDepart}&reporter={reporter}&dateFrom={dateFrom}&dateTo={dateTo}&sameStation={sameStation}&sysType={sysType}")]
-        Robot.Results<CZ_EventItem> GetEventOverviewWithPaging(string pageSize,
+        CityServer.Lawer.Results<EventItem> GetEventOverviewWithPaging(string pageSize,
                                                            string pageIndex,
                                                            string sortFields,
                                                            string direction,
@@ -624,7 +624,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = @"CaseBox/{userID}/StardEventDoingBox?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&businessType={businessType}&operType={operType}&eventState={eventState}&flowName={flowName}&flowNodeName={flowNodeName}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&isReaded={isReaded}")]
-        Robot.Results<CZ_CaseItem> GetStardEventDoingBox(string userID,
+        CityServer.Lawer.Results<CaseItem> GetStardEventDoingBox(string userID,
                                                             string pageSize,
                                                             string pageIndex,
                                                             string sortFields,
@@ -657,7 +657,7 @@ namespace MelsaRio
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
         [WebInvoke(Method = "GET", UriTemplate = @"CaseBox/{userID}/StardEventDoneBox?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&flowName={flowName}&flowNodeName={flowNodeName}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
-        Robot.Results<CZ_CaseItem> GetStardEventDoneBox(string userID,
+        CityServer.Lawer.Results<CaseItem> GetStardEventDoneBox(string userID,
                                                             string pageSize,
                                                             string pageIndex,
                                                             string sortFields,

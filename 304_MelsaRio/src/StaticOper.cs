@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 
 namespace MelsaRio
 {
@@ -220,7 +221,7 @@ namespace MelsaRio
                     throw new Exception(erMsg);
                 }
 
-                var fileExport=ExportOper.Export2Excel(dataTable,"抢修记录报表", @"\BufFile\OutFiles\DownLoadFiles\PDA升级", ref statusCode, ref errMsg);
+                var fileExport=ExportOper.Export2Excel(dataTable,"抢修记录报表", @"\BufFile\OutFiles\DownLoadFiles\PDA升级", out statusCode, out errMsg);
                 if(string.IsNullOrWhiteSpace(fileExport)){
                     throw new Exception(errMsg);
                 }
