@@ -459,3 +459,22 @@ namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }
 namespace Peldavia.MapGISCitySvr.Lawer.Common { }
 namespace TelnoDex.Business { }
 namespace MelveTec.Security.Auth { }
+// 179's usings.
+namespace MapgisCity_WorkFlowForm.MIRADEX.CaseManageWcf { }
+namespace MapgisCity_WorkFlowForm.Code.Entity { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.App { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage.CommonArea { }
+namespace MapgisCity_WorkFlowForm.Code.BLLFactory { }
+namespace MapgisCity_BRITENIX_Product.Common { }
+namespace DatabaseDAL.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseDataOpr { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
+namespace RalveNia.DAL.Common.Base { }

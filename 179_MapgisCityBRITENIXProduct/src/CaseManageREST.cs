@@ -5,6 +5,11 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
 using Robot;
+using CityServer.Lawer;
+using TelnoDex;
+using EventItem = GalroRex.EventItem;
+using CaseInfo = GalroRex.CaseInfo;
+using PatrolEventItem = RalveNia.DAL.PRINOTO_Model.MobileDataModel.PatrolEventItem;
 
 namespace MapgisCity_BRITENIX_Product
 {

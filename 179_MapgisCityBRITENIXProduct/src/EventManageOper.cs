@@ -5,6 +5,11 @@ using System.Data;
 using Peldavia.MapGISCitySvr.Lawer.CaseDataOpr;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
+using TelnoDex;
+using EventItem = GalroRex.EventItem;
+using CaseInfo = GalroRex.CaseInfo;
+using PatrolEventItem = RalveNia.DAL.PRINOTO_Model.MobileDataModel.PatrolEventItem;
 using CityWorkFlow.Module;
 
 namespace MapgisCity_BRITENIX_Product
@@ -254,7 +259,7 @@ namespace MapgisCity_BRITENIX_Product
             string excelTitle = "事件列表";
             // statusCode and errMsg are reset before the export so that Export2Excel can overwrite
             // them by ref with its own outcome.
-            return ExportOper.Export2Excel(dt, excelTitle, ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, excelTitle, out statusCode, out errMsg, null);
         }
 
         /// <summary>

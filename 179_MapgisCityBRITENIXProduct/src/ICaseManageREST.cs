@@ -22,13 +22,18 @@ using Newtonsoft.Json.Linq;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer;
-using MelveTec.WorkFlow;
-using MelveTec.WorkFlow.BLL;
-using MelveTec.WorkFlow.WFInstance;
+// using MelveTec.WorkFlow; (no part declares it, and a namespace MelveTec.WorkFlow would hide the engine's class WorkFlow from MelveTec's namespaces)
+// using MelveTec.WorkFlow.BLL; (as MelveTec.WorkFlow)
+// using MelveTec.WorkFlow.WFInstance; (as MelveTec.WorkFlow)
 using CityWorkFlow;
 using CityWorkFlow.Model;
-using CityWorkFlow.WorkFlow;
+// using CityWorkFlow.WorkFlow; (no part declares it, and a namespace CityWorkFlow.WorkFlow would hide the engine's class WorkFlow from CityWorkFlow's namespaces)
 using Robot;
+using CityServer.Lawer;
+using TelnoDex;
+using EventItem = GalroRex.EventItem;
+using CaseInfo = GalroRex.CaseInfo;
+using PatrolEventItem = RalveNia.DAL.PRINOTO_Model.MobileDataModel.PatrolEventItem;
 using MapgisCity_BRITENIX_Product.Common;
 using Newtonsoft.Json;
 using MapgisCity_WorkFlowForm.Code.BLL.SystemManage.CommonArea;

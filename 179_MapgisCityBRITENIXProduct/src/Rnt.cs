@@ -141,7 +141,7 @@ namespace MapgisCity_BRITENIX_Product
         public string IMAGE;
     }
 
-    public class ConstructionDetailResult : Robot.ResultWithoutData
+    public class ConstructionDetailResult : CityServer.Lawer.ResultWithoutData
     {
         /// <summary>
         /// Entity is created up front so a result always holds an object, even when it has no data.

@@ -208,6 +208,11 @@ namespace GalroRex
             set { _Reason = value; }
             get { return _Reason; }
         }
+
+        /// <summary>
+        /// 退回人 (179's event list sets it from BACKMAN)
+        /// </summary>
+        public string Backman { get; set; }
         #endregion
     }
 }

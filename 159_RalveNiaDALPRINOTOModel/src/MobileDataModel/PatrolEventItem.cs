@@ -6,6 +6,10 @@ namespace RalveNia.DAL.PRINOTO_Model.MobileDataModel
     public class PatrolEventItem
     {
         /// <summary>
+        /// 事件来源 (179's patrol event list sets it)
+        /// </summary>
+        public string EventSource;
+        /// <summary>
         /// 报修类型；附属物异常报修/设施异常报修
         /// </summary>
         public string EventState;

@@ -7,6 +7,7 @@ using System.Text;
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Data.Common;
 

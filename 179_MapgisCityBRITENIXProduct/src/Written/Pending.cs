@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using System.Net;
+using System.ServiceModel.Web;
+using CityServer.Lawer;
+using TelnoDex;
+using CaseInfo = GalroRex.CaseInfo;
+
+namespace MapgisCity_BRITENIX_Product
+{
+    /// <summary>
+    /// The data classes that 179's service calls and no file holds; their jobs answer 501 until written
+    /// (README.md, 179's row).
+    /// </summary>
+    static class Pending179
+    {
+        internal static WebFaultException Of() => new WebFaultException(HttpStatusCode.NotImplemented);
+    }
+
+    /// <summary>the maintenance work orders (the web product's case lists, counts, hand-overs): not yet written.</summary>
+    public class CaseManage
+    {
+        public static string CaseDrawBack(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseFinish(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseHandBack(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseHandOver(CaseInfo caseInfo) => throw Pending179.Of();
+        public string ExportWorkBillInfo(int userID, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetAllWorkBillInfo(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetAllWorkBillInfoForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, string depart, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetCurrentUserActiveNames(string UserID, string whereType, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetDisPatchManList(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetFeedbackDepartExisted(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetGongDanBaseInfo(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetHandoverTree(int stepID, int direction, string nextActiveName) => throw Pending179.Of();
+        public List<MenuInfoReturns> GetHomePageCountInfos(List<HomePage> menuInfos, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetMaintenanceDoingCaseList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetMaintenanceDoingCaseListForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetMaintenanceDoneCaseList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetMaintenanceDoneCaseListForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string feedbackDepart, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItem> GetMaintenanceTimerEventList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<WorkBillProcess> GetWorkBillState(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int ReportPatrolEvent(PatrolEvent pEvent, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>the second form of the maintenance work orders: not yet written.</summary>
+    public class CaseManageV2
+    {
+        public static string CaseDrawBack(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseFinish(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseHandBack(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string CaseHandOver(CaseInfo caseInfo) => throw Pending179.Of();
+        public static string EventVerifyNoPass(string caseID, string userID, string opinion) => throw Pending179.Of();
+        public static string EventVerifyOnePass(string caseID, string userID, string opinion) => throw Pending179.Of();
+        public static string EventVerifyPass(string eventID, string userID, string opinion) => throw Pending179.Of();
+        public string ExportWorkBillInfo(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemV2> GetAllWorkBillInfo(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemState> GetAllWorkBillInfoState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseBackInfo> GetCaseBackInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseDelayInfo> GetCaseDelayInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseReportInfo> GetCaseReportInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseDelayVerifyInfo> GetDelayVerifyCaseList(int pIndex, int pSize, string sortFields, string direction, string verifyState, string reportType, string caseCode, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetDepartmentList(out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetDisPatchManListV2(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<TreeData> GetEventTypeTree(string parentName, string leafName, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemV2> GetGongDanBaseInfoV2(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<MenuInfoReturns> GetHomePageCountInfos(List<HomePage> menuInfos, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemV2> GetMaintenanceDoingCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemState> GetMaintenanceDoingCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemV2> GetMaintenanceDoneCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemState> GetMaintenanceDoneCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetRepairManExistedV2(string UserID, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<WorkBillProcess> GetWorkBillStateV2(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int ReportPatrolEvent(PatrolEvent pEvent, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public void UpdateDelayVerifyState(string delayID, string state, string verifyMan, string verifyGroup, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>the patrol departments and their users: not yet written.</summary>
+    public class DepartUserOper
+    {
+        public DepartListResult GetPatrolDeparts() => throw Pending179.Of();
+        public DepartUserListResult GetPatrolUserListByDepartID(string departID) => throw Pending179.Of();
+    }
+
+    /// <summary>the second form of the event box: not yet written.</summary>
+    public class EventManageOperV2
+    {
+        public void EditCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportEventTable(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseVerifyItem> GetCaseVerifyInfo(string eventID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventItemV2> GetEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventItemV2> GetEventBoxWithPagingForQZ(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventItemState> GetEventStateNum(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventItemV2> GetVerifyEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventType, string eventClass, string eventInfo, string eventDepart, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public void LaunchWXFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string caseID, string eventID, string opinion, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseItemV2> SaveCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public void SaveEventInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>the carried material library: not yet written.</summary>
+    public class MaterialLibManage
+    {
+        public int AddMaterial(MaterialLib ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int DeleteMaterial(string DeleteIds, int isRealDeleted, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int EditMaterial(MaterialLib ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GenerateMaterialXlsTemplate(string statusCode, string statusMsg) => throw Pending179.Of();
+        public List<MaterialLib> GetMaterialByLevel(string type, string name, string spec, out string statusMsg) => throw Pending179.Of();
+        public List<MaterialLib> GetMaterialLibList(string UserID, string Type, string Name, string Spec, int pIndex, int pSize, string sortFields, string direction, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<MaterialLib> GetRepositoryList() => throw Pending179.Of();
+        public int ImportMaterial(string userID, string userName, string fileName, string filePath, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>the statistics of events, work orders and patrols: not yet written.</summary>
+    public class StatisticManage
+    {
+        public string ExportCaseListV1(int pageIndex, int pageSize, string sortFields, string direction, string dateFrom, string dateTo, string depart, string name, out int totalRcdNum, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportEventStatic(string dateFrom, string dateTo, string depart, int bExportAllHead, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportPatrolArriveAndFeedbackRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportPatrolDistanceStat(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportPatrolOnlineRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public string ExportPersonOnlineRate(string dateFrom, string dateTo, string patrolerID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> GetDepartmentList(out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventTypeStatModel> GetEventTypeStatList(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> QueryCaseDealDepartV1(out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> QueryCaseDealPersonV1(string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<MaintanceCase> QueryCaseListV1(int pageIndex, int pageSize, string sortFields, string direction, string dateFrom, string dateTo, string depart, string name, string onTimeDeadline, string replyTimeDeadline, out int totalRcdNum, out string statusCode, out string statusMsg, out double statisticNum_1, out double statisticNum_2) => throw Pending179.Of();
+        public List<MaintanceDealNum> QueryCaseNumByPersonV1(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<MaintanceDealNum> QueryCaseTotalNumV1(string dateFrom, string dateTo, string depart, string doneTimeDeadline, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventTypeStatModel> QueryOnePersonDayReportInfo(string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventTypeStatModel> QueryOnePersonDetailInfo(string userName, string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<string> QueryOnlineStatDepart(out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<PatrolOnlineRateModel> QueryPatrolArriveAndFeedbackRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<PatrolDistanceModel> QueryPatrolDistanceStat(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<PatrolOnlineRateModel> QueryPatrolOnlineRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>the statistic reports: not yet written.</summary>
+    public class StatisticReportManage
+    {
+        public List<CaseDealByManModel> GetCaseDealByManList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<CaseDealReportModel> GetCaseDealReportList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventReportModel> GetEventReportList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<PatrolWorkloadModel> GetPatrolWorkloadList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+    /// <summary>a business's carried material: not yet written.</summary>
+    public class BizMaterialManage
+    {
+        public int AddBizMaterial(BizMaterial ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int DeleteBizMaterial(string DeleteIds, int isRealDeleted, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int EditBizMaterial(BizMaterial ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<BizMaterial> GetBizMaterialByLevel(string CaseId, string type, string name, string spec, out string statusMsg) => throw Pending179.Of();
+        public List<BizMaterial> GetBizRepositoryList(string CaseId) => throw Pending179.Of();
+        public List<BizMaterial> GetAllBizMaterialList(string CaseId, string UserID, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<BizMaterial> GetBizMaterialList(string UserID, string CaseId, string Type, string Name, string Spec, int pIndex, int pSize, string sortFields, string direction, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+
+}
+
+namespace MapgisCity_BRITENIX_Product.Code.DAL.GisGather
+{
+    using System.Collections.Generic;
+    using CityServer.Lawer;
+    using TelnoDex;
+    /// <summary>The GIS data gathering projects and their flow: not yet written.</summary>
+    public class GisGatherManage
+    {
+        public static string GisGatherCaseHandOver(GalroRex.CaseInfo caseInfo) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
+        public static string GisGatherCaseDrawBack(GalroRex.CaseInfo caseInfo) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
+        public static string GisGatherCaseHandBack(GalroRex.CaseInfo caseInfo) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
+        public static string GisGatherCaseFinish(GalroRex.CaseInfo caseInfo) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
+        public static CityServer.Lawer.Status GisDataCommit(string projectID) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
+        public ResultData<string> CommitProject(int id) => throw Pending179.Of();
+        public string CreateNewCase() => throw Pending179.Of();
+        public ResultWithoutData DeleteGatherDataProject(string CaseNO) => throw Pending179.Of();
+        public ResultDataTable FetchGatherAllList(int userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string workBillCode, string dispatchMan, string isRead, string dateFrom, string dateTo) => throw Pending179.Of();
+        public ResultDataTable FetchGatherDetail(int id) => throw Pending179.Of();
+        public ResultDataTable FetchGatherDoingList(int userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo) => throw Pending179.Of();
+        public ResultDataTable FetchGatherDoneList(int userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo) => throw Pending179.Of();
+        public ResultData<string> FetchGatherHistoryList(int userID, int startIndex, int endIndex) => throw Pending179.Of();
+        public ResultData<string> FetchGatherReporters() => throw Pending179.Of();
+        public ResultData<string> GatherDataCreateNewCase(GatherProjectBean bean, int userID) => throw Pending179.Of();
+        public ResultWithoutData GatherDataReport(GatherProjectBean bean, int userID, string Position, string Desc, string Addr, string imgUrls) => throw Pending179.Of();
+        public ResultWithoutData GatherDataUpdateReport(GatherProjectBean bean) => throw Pending179.Of();
+        public List<GisGahterElementItem> GetElementInfoList(string projectID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public ResultData<string> GetFeedbackAttr(string Type) => throw Pending179.Of();
+        public ResultData<GatherDataLayer> GetGatherDataLayer() => throw Pending179.Of();
+        public ResultData<GatherProjectBean> GetGatherDataProject(int UserID) => throw Pending179.Of();
+        public ResultData<GatherProjectBean> GetGatherDataProjectDone(int UserID) => throw Pending179.Of();
+        public List<GisGahterCaseItem> GetGisGatherActiveNamesByWhereType(string UserID, string whereType, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<GisGahterCaseItem> GetGisGatherAllCase(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventClass, string reportInfo, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<GisGahterCaseItem> GetGisGatherBasicInfo(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<GisGahterCaseItem> GetGisGatherDoingCase(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventClass, string reportInfo, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<GisGahterCaseItem> GetGisGatherDoneCase(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventClass, string reportInfo, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<GisGahterEventItem> GetGisGatherEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string eventState, string eventClass, string eventInfo, string eventDepart, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public List<EventItemState> GetGisGatherEventStateNum(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetHandOverUser() => throw Pending179.Of();
+        public ResultData<string> GetProjectElement(int ID) => throw Pending179.Of();
+        public void LaunchGisGatherFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string projectID, string eventID, string opinion, out string statusCode, out string statusMsg) => throw Pending179.Of();
+    }
+}
