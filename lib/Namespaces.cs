@@ -478,3 +478,4 @@ namespace Peldavia.MapGISCitySvr.Lawer.CaseDataOpr { }
 namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
 namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
 namespace RalveNia.DAL.Common.Base { }
+namespace Peldavia.MapGISCityWebSvr.CaseManage.Entity { }

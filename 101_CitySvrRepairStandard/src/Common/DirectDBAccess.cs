@@ -4,6 +4,7 @@ using System.ServiceModel.Web;
 using CitySvr_Repair_Standard.Util;
 using MapgisCity_BRITENIX_Product;
 using Robot;
+using CityServer.Lawer;
 
 namespace CitySvr_Repair_Standard.Common
 {

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using System.ComponentModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Data;

@@ -4,6 +4,7 @@ using System.Data.Common;
 using Newtonsoft.Json;
 using Peldavia.MapGISCitySvr.Lawer;
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Repair_Standard.Util;
 
 namespace CitySvr_Repair_Standard.Module

@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Repair_Standard.Entity;
 using Newtonsoft.Json;
 using CitySvr_Repair_Standard.Util;

@@ -2,6 +2,7 @@ using System;
 using Peldavia.MapGISCitySvr.Lawer;
 using MapgisCity_BRITENIX_Product;
 using Robot;
+using CityServer.Lawer;
 namespace CitySvr_Repair_Standard.Module
 {
     class CaseProcedure

@@ -1,5 +1,6 @@
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Repair_Standard.Entity;
 using CitySvr_Repair_Standard.Entity.CaseManageEntity;
 using CitySvr_Repair_Standard.Common;

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using CitySvr_Repair_Standard.Entity;
 using Robot;
+using CityServer.Lawer;
+using CaseManageEntity = CitySvr_Repair_Standard.Entity.CaseManageEntity;
 using MapgisCity_BRITENIX_Product;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;

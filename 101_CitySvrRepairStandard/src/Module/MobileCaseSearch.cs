@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CitySvr_Repair_Standard.Entity;
 using Robot;
+using CityServer.Lawer;
 
 namespace CitySvr_Repair_Standard.Module
 {

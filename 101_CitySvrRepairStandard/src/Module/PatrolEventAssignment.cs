@@ -13,6 +13,7 @@ using MapgisCity_BRITENIX_Product;
 
 using Peldavia.MapGISCitySvr.Lawer;
 using Robot;
+using CityServer.Lawer;
 
 
 namespace CitySvr_Repair_Standard.Module

@@ -1,5 +1,6 @@
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_BRITENIX_Product;
 using CitySvr_Repair_Standard.Common;
 namespace CitySvr_Repair_Standard.Module

@@ -3,6 +3,7 @@ using Peldavia.MapGISCitySvr.Lawer;
 using MapgisCity_BRITENIX_Product;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 
 namespace CitySvr_Repair_Standard.Module
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Repair_Standard.Util;
 using CitySvr_Repair_Standard.Common;
 using MapgisCity_BRITENIX_Product;

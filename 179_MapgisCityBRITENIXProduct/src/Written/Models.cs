@@ -6,12 +6,11 @@ namespace MapgisCity_BRITENIX_Product
     // The answers' items that the contract names and no file holds. Those of the jobs that answer 501
     // (Written/Pending.cs) hold nothing: no file shows what they carry.
 
-    /// <summary>A node of the event type tree (GetEventTypeTree): its name and its children.</summary>
+    /// <summary>A node of the event type tree (GetEventTypeTree): its name and its children, as 101 reads them.</summary>
     public class TreeData
     {
-        public string id { get; set; } = "";
-        public string text { get; set; } = "";
-        public List<TreeData> children { get; set; } = new List<TreeData>();
+        public string Text { get; set; } = "";
+        public List<TreeData> Children { get; set; } = new List<TreeData>();
     }
 
     /// <summary>Results with the two figures of the case statistics (QueryCaseListV1).</summary>
