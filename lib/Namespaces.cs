@@ -479,3 +479,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
 namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
 namespace RalveNia.DAL.Common.Base { }
 namespace Peldavia.MapGISCityWebSvr.CaseManage.Entity { }
+// 176's and 233's usings.
+namespace MapgisCity_BRITENIX_GL_MOBILE { }
+namespace CitySvr_Repair_Standard.ExceptionHandler { }
+namespace CitySvr_Repair_Standard.Entity.SystemManage { }
+namespace CitySvr_Repair_Standard.Entity.DailyCares { }
+namespace CityWorkFlow.Business { }

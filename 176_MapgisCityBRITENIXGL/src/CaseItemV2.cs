@@ -1,5 +1,6 @@
 using MapgisCity_BRITENIX_GL_MOBILE;
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Repair_Standard;
 using System.ServiceModel;
 using System.ServiceModel.Channels;

@@ -7,6 +7,9 @@ using MapgisCity_BRITENIX_Product;
 using MelveTec.Security;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
+using CaseInfo = GalroRex.CaseInfo;
+using EventItemV2 = TelnoDex.EventItemV2;
 using System;
 using System.Data;
 using System.IO;
@@ -1591,9 +1594,9 @@ namespace MapgisCity_BRITENIX_GL
         /// 创建热线任务（单独创建或创建并派发）
         /// </summary>
         /// <returns></returns>
-        public static Robot.ResultWithoutData CreatedlAndpq(string uid, MapgisCity_BRITENIX_GL.Code.Model.ReportInfo reportInfo)
+        public static CityServer.Lawer.ResultWithoutData CreatedlAndpq(string uid, MapgisCity_BRITENIX_GL.Code.Model.ReportInfo reportInfo)
         {
-            Robot.ResultWithoutData res = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData res = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 var method = (reportInfo.mobileDLObj.DLType == 0) ? "createdl" : "createdlandpq";
@@ -1605,7 +1608,7 @@ namespace MapgisCity_BRITENIX_GL
                 req.Method = "POST";
                 req.ContentType = "application/x-www-form-urlencoded";
 
-                reportInfo.mobileDLObj.CreateTime = Robot.DBTool.ConvertDateTimeInt(System.DateTime.Now);
+                reportInfo.mobileDLObj.CreateTime = CityServer.Lawer.DBTool.ConvertDateTimeInt(System.DateTime.Now);
                 string p = JsonConvert.SerializeObject(reportInfo.ConvertReportInfo());
                 string responseText = "";
 
@@ -1631,7 +1634,7 @@ namespace MapgisCity_BRITENIX_GL
                 return res;
             }
         }
-        public static Robot.ResultWithoutData FinishEvent()
+        public static CityServer.Lawer.ResultWithoutData FinishEvent()
         {
             ResultWithoutData result = new ResultWithoutData();
             string sql = @"select T1.ID
@@ -1691,9 +1694,9 @@ namespace MapgisCity_BRITENIX_GL
 
             return result;
         }
-        public static Robot.ResultWithoutData HandOverFinishCase()
+        public static CityServer.Lawer.ResultWithoutData HandOverFinishCase()
         {
-            Robot.ResultWithoutData res = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData res = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 string sql = "select FLOWDOINGCASE.*,CIV_GD_WX_CASELIST.CASEID as 工单ID from \r\n                        FLOWDOINGCASE \r\n                        join CIV_GD_WX_CASELIST on FLOWDOINGCASE.案件编号 = CIV_GD_WX_CASELIST.CASENO\r\n                        join CIV_GD_WX_FEEDBACK on CIV_GD_WX_CASELIST.CASEID = CIV_GD_WX_FEEDBACK.CASEID\r\n                        where 流程名称 = '维修工单流程' and 处理状态 = '已完工'";
@@ -1945,9 +1948,9 @@ namespace MapgisCity_BRITENIX_GL
         /// 将WGS84转换为四参数坐标
         /// </summary>
         /// <returns></returns>
-        public static Robot.ResultWithoutData ConvertUserInfoXY(string oid)
+        public static CityServer.Lawer.ResultWithoutData ConvertUserInfoXY(string oid)
         {
-            Robot.ResultWithoutData res = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData res = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 var radian = "111";
@@ -2008,9 +2011,9 @@ namespace MapgisCity_BRITENIX_GL
         /// 将CGCS转换为WGS84
         /// </summary>
         /// <returns></returns>
-        public static Robot.ResultWithoutData ConvertUserInfoXYV2(string oid)
+        public static CityServer.Lawer.ResultWithoutData ConvertUserInfoXYV2(string oid)
         {
-            Robot.ResultWithoutData res = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData res = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 var radian = "111";

@@ -4,6 +4,7 @@ using CitySvr_Repair_Standard.Entity.CaseManageEntity;
 using CitySvr_Repair_Standard.ExceptionHandler;
 using CitySvr_Repair_Standard.Entity.SystemManage;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using CitySvr_Repair_Standard.Entity.DailyCares;
 

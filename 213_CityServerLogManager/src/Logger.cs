@@ -115,7 +115,7 @@ namespace CityServer.LogManager
         /// <param name="processCost">耗时</param>
         /// <param name="logType">日志类型[DEBUG, ERROR]</param>
         /// <param name="logMessage">日志信息</param>
-        public static void Append(DateTime time, string requestMethod, string dllName, double processCost, string logType, string logMessage, string clientIP)
+        public static void Append(DateTime time, string requestMethod, string dllName, double processCost, string logType, string logMessage = "", string clientIP = "")
         {
             // Logging is silently skipped while the main database is unavailable.
             if (!_avalible)

@@ -6,6 +6,8 @@ using System.Data;
 using DatabaseDAL;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
+using DbPara = Robot.DbPara;
 using CityWorkFlow.Module;
 using Newtonsoft.Json.Serialization;
 using Peldavia.MapGISCitySvr.CoorTrans;

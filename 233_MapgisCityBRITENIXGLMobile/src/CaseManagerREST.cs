@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DatabaseDAL;
 using Peldavia.MapGISCitySvr.CoorTrans;
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_BRITENIX_Product;
 
 namespace MapgisCity_BRITENIX_GL_Mobile

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data.SqlClient;
 using System.Data;
 using System.ServiceModel;

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_BRITENIX_Product;
 using MapgisCity_BRITENIX_GL_Mobile;
 using CityWorkFlow;

@@ -90,7 +90,7 @@ namespace MapgisCity_BRITENIX_Product
         public List<EventItemV2> GetEventBoxWithPagingForQZ(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemState> GetEventStateNum(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemV2> GetVerifyEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventType, string eventClass, string eventInfo, string eventDepart, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public void LaunchWXFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string caseID, string eventID, string opinion, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int LaunchWXFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string caseID, string eventID, string opinion, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<CaseItemV2> SaveCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public void SaveEventInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }

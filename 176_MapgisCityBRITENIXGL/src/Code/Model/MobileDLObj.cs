@@ -4,6 +4,7 @@
 
 using System;
 using Robot;
+using CityServer.Lawer;
 
 namespace MapgisCity_BRITENIX_GL.Code.Model
 {
