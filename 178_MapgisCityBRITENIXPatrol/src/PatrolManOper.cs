@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 using CitySupport;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

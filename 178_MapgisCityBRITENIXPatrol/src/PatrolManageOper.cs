@@ -605,7 +605,7 @@ namespace MapgisCity_BRITENIX_Patrol
             {
                 direction = string.Equals(direction.Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "desc" : "asc";
             }
-            DataTable dtRes = Robot.DBTool.GetPagedDatatable(strSQL, pageNum, pageSize, sortField, direction, out totalNum, out errMsg);
+            DataTable dtRes = CityServer.Lawer.DBTool.GetPagedDatatable(strSQL, pageNum, pageSize, sortField, direction, out totalNum, out errMsg);
             if (dtRes == null || errMsg != "")
             {
                 statusCode = "1004";

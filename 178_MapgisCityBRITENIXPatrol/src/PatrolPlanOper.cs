@@ -5,6 +5,7 @@ using System.Text;
 using System.Data;
 using System.Data.Common;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using MelveTec.WorkFlowDotNet.Utility;
 using System.IO;
