@@ -485,3 +485,4 @@ namespace CitySvr_Repair_Standard.ExceptionHandler { }
 namespace CitySvr_Repair_Standard.Entity.SystemManage { }
 namespace CitySvr_Repair_Standard.Entity.DailyCares { }
 namespace CityWorkFlow.Business { }
+namespace MelveTec.EgovInterface.Domain { }

@@ -1,6 +1,14 @@
 using System;
 
 using System.Collections.Generic;
+using CityServer.Lawer;
+using CaseItem = MapgisCity_BRITENIX_Product.CaseItem;
+using WorkBillProcess = MapgisCity_BRITENIX_Product.WorkBillProcess;
+using PatrolEvent = MapgisCity_BRITENIX_Product.PatrolEvent;
+using MenuInfoReturns = MapgisCity_BRITENIX_Product.MenuInfoReturns;
+using HomePage = MapgisCity_BRITENIX_Product.HomePage;
+using CaseManage = MapgisCity_BRITENIX_Product.CaseManage;
+using EventManageOper = MapgisCity_ELRINIX.EventManageOper;
 
 
 

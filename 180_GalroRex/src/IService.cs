@@ -1,6 +1,12 @@
 using System;
 
 using System.Collections.Generic;
+using CityServer.Lawer;
+using CaseItem = MapgisCity_BRITENIX_Product.CaseItem;
+using WorkBillProcess = MapgisCity_BRITENIX_Product.WorkBillProcess;
+using PatrolEvent = MapgisCity_BRITENIX_Product.PatrolEvent;
+using MenuInfoReturns = MapgisCity_BRITENIX_Product.MenuInfoReturns;
+using HomePage = MapgisCity_BRITENIX_Product.HomePage;
 
 
 

@@ -5,6 +5,8 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using DatabaseDAL;
+using GalroRex;
+using CaseItem = MapgisCity_BRITENIX_Product.CaseItem;
 
 namespace MapgisCity_ELRINIX
 {
