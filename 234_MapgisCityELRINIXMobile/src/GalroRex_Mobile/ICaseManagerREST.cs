@@ -6,8 +6,16 @@ using System.ServiceModel.Web;
 
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Robot;
+using CityServer.Lawer;
 
 #endregion
+using MapgisCity_BRITENIX_GL_Mobile;
+using CaseItem = MapgisCity_BRITENIX_GL_Mobile.CaseItem;
+using EventType = MapgisCity_BRITENIX_GL_Mobile.EventType;
+using MsgCountItem = MapgisCity_BRITENIX_GL_Mobile.MsgCountItem;
+using ReportItem = MapgisCity_ELRINIX_Mobile.ReportItem;
+using EventItem = MapgisCity_ELRINIX_Mobile.EventItem;
+
 namespace GalroRex_Mobile {
     /// <summary>
     /// 案件管理接口

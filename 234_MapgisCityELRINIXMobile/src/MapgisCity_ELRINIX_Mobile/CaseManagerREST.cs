@@ -6,6 +6,15 @@ using System.ServiceModel.Activation;
 using Peldavia.MapGISCitySvr.Lawer;
 using System.ServiceModel.Channels;
 using Robot;
+using CityServer.Lawer;
+
+using MapgisCity_BRITENIX_GL_Mobile;
+using CaseItem = MapgisCity_BRITENIX_GL_Mobile.CaseItem;
+using EventType = MapgisCity_BRITENIX_GL_Mobile.EventType;
+using MsgCountItem = MapgisCity_BRITENIX_GL_Mobile.MsgCountItem;
+using GalroRex_Mobile;
+using CaseManage = GalroRex_Mobile.CaseManage;
+using ICaseManagerREST = GalroRex_Mobile.ICaseManagerREST;
 
 namespace MapgisCity_ELRINIX_Mobile
 {

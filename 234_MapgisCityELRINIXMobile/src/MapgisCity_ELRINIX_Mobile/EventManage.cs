@@ -6,6 +6,11 @@ using MapgisCity_ELRINIX;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;
 
+using MapgisCity_BRITENIX_GL_Mobile;
+using CaseItem = MapgisCity_BRITENIX_GL_Mobile.CaseItem;
+using EventType = MapgisCity_BRITENIX_GL_Mobile.EventType;
+using MsgCountItem = MapgisCity_BRITENIX_GL_Mobile.MsgCountItem;
+
 namespace MapgisCity_ELRINIX_Mobile
 {
     public class EventManage
@@ -146,7 +151,7 @@ namespace MapgisCity_ELRINIX_Mobile
             EventManageOper _oper = new EventManageOper();
 
             
-            MapgisCity_ELRINIX.CaseItem _case = new MapgisCity_ELRINIX.CaseItem();
+            MapgisCity_BRITENIX_Product.CaseItem _case = new MapgisCity_BRITENIX_Product.CaseItem();
             _case.EventID = item.ID;//事件ID
             _case.EventSource = "巡线上报";
             _case.ReportMan = item.ReportName;
@@ -167,7 +172,7 @@ namespace MapgisCity_ELRINIX_Mobile
            
 
 
-            List<MapgisCity_ELRINIX.CaseItem> caseList = _oper.SaveCaseInfo(_case, ref StrFileName, ref ErrMessage);
+            List<MapgisCity_BRITENIX_Product.CaseItem> caseList = _oper.SaveCaseInfo(_case, out StrFileName, out ErrMessage);
             if (!String.IsNullOrEmpty(ErrMessage) || caseList.Count < 1)
             {
                 ret.ResultCode = -1;
@@ -178,7 +183,7 @@ namespace MapgisCity_ELRINIX_Mobile
 
             //发起流程
             int taskid = _oper.LaunchWXFlow(dispatchMan, dispatchManID,
-                "维修工单流程", dispatchManID.ToString(), EventID.ToString(), caseList[0].CaseID, "", ref StrFileName, ref ErrMessage);
+                "维修工单流程", dispatchManID.ToString(), EventID.ToString(), caseList[0].CaseID, "", out StrFileName, out ErrMessage);
             if (taskid < 1)
             {
                 ret.ResultCode = -1;
