@@ -486,3 +486,4 @@ namespace CitySvr_Repair_Standard.Entity.SystemManage { }
 namespace CitySvr_Repair_Standard.Entity.DailyCares { }
 namespace CityWorkFlow.Business { }
 namespace MelveTec.EgovInterface.Domain { }
+namespace PeldaviaLawer { }

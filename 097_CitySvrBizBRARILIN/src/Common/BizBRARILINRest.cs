@@ -4,6 +4,7 @@ using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using MapgisCity_WorkFlowForm.Code.Module;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 
 namespace CitySvr_Biz_BRARILIN.Entity
 {

@@ -1,6 +1,7 @@
 using CitySvr_Biz_BRARILIN.Entity;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using CitySvr_Biz_BRARILIN.Entity;
 using Robot;
+using CityServer.Lawer;
 using Newtonsoft.Json;
 using System.Data;
 

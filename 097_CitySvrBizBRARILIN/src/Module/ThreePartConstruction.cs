@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using System.Data;
 using CitySvr_Biz_BRARILIN.Entity;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using System.Collections.Generic;
 
 namespace CitySvr_Biz_BRARILIN.Module
