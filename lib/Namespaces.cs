@@ -487,3 +487,8 @@ namespace CitySvr_Repair_Standard.Entity.DailyCares { }
 namespace CityWorkFlow.Business { }
 namespace MelveTec.EgovInterface.Domain { }
 namespace PeldaviaLawer { }
+// 100's usings.
+namespace CitySvr_Biz_VELRONIA.CommonFunc { }
+namespace Peldavia_MapGISCitySvr_Audit { }
+namespace MapGIS_CitySvr_Authority { }
+namespace Peldavia.AuditPlatform.Config { }

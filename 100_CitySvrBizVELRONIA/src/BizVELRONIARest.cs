@@ -6,6 +6,8 @@ using System.Text;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
+using Status = CityServer.Lawer.Status;
 using Peldavia.MapGISCitySvr.CoorTrans;
 using CitySvr_Biz_VELRONIA.Entity;
 using CitySvr_Biz_VELRONIA.CommonFunc;

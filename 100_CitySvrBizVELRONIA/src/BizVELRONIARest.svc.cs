@@ -10,6 +10,7 @@ using System.Xml.Serialization;
 using CitySvr_Biz_VELRONIA.DAL;
 using CitySvr_Biz_VELRONIA.Entity;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.CoorTrans;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia_MapGISCitySvr_Audit;
@@ -49,7 +50,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventBoxWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userID={userID}&businessType={businessType}&eventState={eventState}&eventType={eventType}&eventName={eventName}&eventInfo={eventInfo}&reportDateFrom={reportDateFrom}&reportDateTo={reportDateTo}&updateDateFrom={updateDateFrom}&updateDateTo={updateDateTo}&finishDateFrom={finishDateFrom}&finishDateTo={finishDateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<EventItem> GetEventBoxWithPaging(
+        CityServer.Lawer.Results<EventItem> GetEventBoxWithPaging(
             string pageSize,
             string pageIndex,
             string sortFields,
@@ -91,7 +92,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventBoxWithPagingByMap?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userID={userID}&businessType={businessType}&eventState={eventState}&eventType={eventType}&eventName={eventName}&eventInfo={eventInfo}&reportDateFrom={reportDateFrom}&reportDateTo={reportDateTo}&updateDateFrom={updateDateFrom}&updateDateTo={updateDateTo}&finishDateFrom={finishDateFrom}&finishDateTo={finishDateTo}&station={station}&hiddenTroubleLevel={hiddenTroubleLevel}&constructStatus={constructStatus}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<EventItem> GetEventBoxWithPagingByMap(
+        CityServer.Lawer.Results<EventItem> GetEventBoxWithPagingByMap(
             string pageSize,
             string pageIndex,
             string sortFields,
@@ -134,7 +135,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/ExportEventBoxInfo?sortFields={sortFields}&direction={direction}&userID={userID}&businessType={businessType}&eventState={eventState}&eventType={eventType}&eventName={eventName}&eventInfo={eventInfo}&reportDateFrom={reportDateFrom}&reportDateTo={reportDateTo}&updateDateFrom={updateDateFrom}&updateDateTo={updateDateTo}&finishDateFrom={finishDateFrom}&finishDateTo={finishDateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<string> ExportEventBoxInfoV1(
+        CityServer.Lawer.Results<string> ExportEventBoxInfoV1(
             string sortFields,
             string direction,
             string userID,
@@ -170,7 +171,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventStateNum?userID={userID}&businessType={businessType}&eventState={eventState}&eventType={eventType}&eventName={eventName}&eventInfo={eventInfo}&reportDateFrom={reportDateFrom}&reportDateTo={reportDateTo}&updateDateFrom={updateDateFrom}&updateDateTo={updateDateTo}&finishDateFrom={finishDateFrom}&finishDateTo={finishDateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<EventItemState> GetEventStateNum(
+        CityServer.Lawer.Results<EventItemState> GetEventStateNum(
             string userID,
             string businessType,
             string eventState,
@@ -194,7 +195,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "POST", UriTemplate = "GetEventMetaData?userID={userID}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<DealFlowInfo> GetEventMetaData(EventItem item, string userID);
+        CityServer.Lawer.Results<DealFlowInfo> GetEventMetaData(EventItem item, string userID);
 
 
 
@@ -209,7 +210,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/EditEventState?eventMainTable={eventMainTable}&eventCode={eventCode}&eventState={eventState}&opinion={opinion}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status EditEventState(
+        CityServer.Lawer.Status EditEventState(
             string eventMainTable,
             string eventCode,
             string eventState,
@@ -223,7 +224,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventBoxType")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<String> GetEventBoxType();
+        CityServer.Lawer.Results<String> GetEventBoxType();
 
 
 
@@ -242,7 +243,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetHiddenDangerArriveInfo?id={id}&eventCode={eventCode}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<HiddenArrive> GetHiddenDangerArriveInfo(string id, string eventCode);
+        CityServer.Lawer.Results<HiddenArrive> GetHiddenDangerArriveInfo(string id, string eventCode);
 
 
         /// <summary>
@@ -254,7 +255,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetHiddenMessageInfo?id={id}&eventCode={eventCode}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<HiddenMessage> GetHiddenMessageInfo(string id, string eventCode);
+        CityServer.Lawer.Results<HiddenMessage> GetHiddenMessageInfo(string id, string eventCode);
 
 
         /// <summary>
@@ -265,7 +266,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetHiddenMessageandFeedbackInfo?eventCode={eventCode}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<HiddenMessageFeedback> GetHiddenMessageandFeedbackInfo(string eventCode);
+        CityServer.Lawer.Results<HiddenMessageFeedback> GetHiddenMessageandFeedbackInfo(string eventCode);
 
 
         /// <summary>
@@ -277,7 +278,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "UpdateArriveStatus?id={id}&arriveStatus={arriveStatus}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status UpdateArriveStatus(string id, string arriveStatus);
+        CityServer.Lawer.Status UpdateArriveStatus(string id, string arriveStatus);
 
 
         /// <summary>
@@ -287,7 +288,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "UpdateArriveFeedState")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status UpdateArriveFeedState();
+        CityServer.Lawer.Status UpdateArriveFeedState();
 
 
         /// <summary>
@@ -297,7 +298,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "SyncHiddenDangerEvent")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status SyncHiddenDangerEvent();
+        CityServer.Lawer.Status SyncHiddenDangerEvent();
 
 
         /// <summary>
@@ -307,7 +308,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "AutoCreateReformEvent")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status AutoCreateReformEvent();
+        CityServer.Lawer.Status AutoCreateReformEvent();
 
 
 
@@ -318,7 +319,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "AutoSendRtxAndMessage")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status AutoSendRtxAndMessage();
+        CityServer.Lawer.Status AutoSendRtxAndMessage();
 
         /// <summary>
         /// 获取处理中的护管员数据
@@ -328,7 +329,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "{userID}/GetAllDoingCaseCoor")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.ResultData<CaseCoordinate> GetAllDoingCaseCoor(string userID);
+        CityServer.Lawer.ResultData<CaseCoordinate> GetAllDoingCaseCoor(string userID);
 
 
         /// <summary>
@@ -339,7 +340,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "POST", UriTemplate = "ReportInFence")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.ResultWithoutData ReportInFence(ArriveInRecord data);
+        CityServer.Lawer.ResultWithoutData ReportInFence(ArriveInRecord data);
 
         /// <summary>
         /// 获取事件定位信息 
@@ -350,7 +351,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetSinglePointLocate?userID={userID}&eventCode={eventCode}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<EventItem> GetSinglePointLocate(string userID, string eventCode);
+        CityServer.Lawer.Results<EventItem> GetSinglePointLocate(string userID, string eventCode);
 
         #endregion
 
@@ -363,7 +364,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.ResultWithoutData InsertAttr(AttEditInfo info);
+        CityServer.Lawer.ResultWithoutData InsertAttr(AttEditInfo info);
         #endregion
 
 
@@ -385,7 +386,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "CaseManage/GetRectificationInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userId={userId}&station={station}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<CaseRectificationModel> GetRectificationInfoList(
+        CityServer.Lawer.Results<CaseRectificationModel> GetRectificationInfoList(
             string pageSize,
             string pageIndex,
             string sortFields,
@@ -408,7 +409,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "CaseManage/ExportCaseBoxInfo?userId={userId}&station={station}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<string> ExportCaseBoxInfo(string userId, string station, string eventInfo, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<string> ExportCaseBoxInfo(string userId, string station, string eventInfo, string dateFrom, string dateTo);
         #endregion
 
 
@@ -423,7 +424,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.ResultData<string> CheckByTraceForLeak(string day);
+        CityServer.Lawer.ResultData<string> CheckByTraceForLeak(string day);
         #endregion
 
         #region 抢修突发
@@ -437,7 +438,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.ResultData<RepairGis> GetRepairGis(string eventid);
+        CityServer.Lawer.ResultData<RepairGis> GetRepairGis(string eventid);
         #endregion
 
         #region 抢修统计反馈
@@ -456,7 +457,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<string> GetRepairGisStatisticsInfo(string pageSize, string pageIndex, string sortFields, string direction, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<string> GetRepairGisStatisticsInfo(string pageSize, string pageIndex, string sortFields, string direction, string dateFrom, string dateTo);
 
 
         /// <summary>
@@ -469,7 +470,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<string> ExportRepairGisStatisticsInfo(string dateFrom, string dateTo);
+        CityServer.Lawer.Results<string> ExportRepairGisStatisticsInfo(string dateFrom, string dateTo);
 
 
         #endregion
@@ -484,7 +485,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetValveOrderInfo?eventCode={eventCode}&info={info}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<ValveModel> GetValveOrderInfo(string eventCode, string info);
+        CityServer.Lawer.Results<ValveModel> GetValveOrderInfo(string eventCode, string info);
 
 
 
@@ -503,7 +504,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "GET", UriTemplate = "GetValveOrderInfoWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&eventCode={eventCode}&info={info}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<ValveModel> GetValveOrderInfoWithPaging(
+        CityServer.Lawer.Results<ValveModel> GetValveOrderInfoWithPaging(
             string pageSize,
             string pageIndex,
             string sortFields,
@@ -523,7 +524,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebInvoke(Method = "POST", UriTemplate = "AddValveOrderInfo?eventid={eventid}")]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Status AddValveOrderInfo(string eventid, List<ValveModel> items);
+        CityServer.Lawer.Status AddValveOrderInfo(string eventid, List<ValveModel> items);
 
 
 
@@ -555,7 +556,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<Booster> GetBoosterTroubleInfoWithPaging(string pageSize, string pageIndex, string eventType, string area, string startTime, string endTime);
+        CityServer.Lawer.Results<Booster> GetBoosterTroubleInfoWithPaging(string pageSize, string pageIndex, string eventType, string area, string startTime, string endTime);
 
         /// <summary>
         /// 导出故障泵站列表
@@ -568,7 +569,7 @@ namespace CitySvr_Biz_VELRONIA
         [WebGet]
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.Context)]
-        Robot.Results<String> ExportBoosterTroubleInfo(string area, string startTime, string endTime);
+        CityServer.Lawer.Results<String> ExportBoosterTroubleInfo(string area, string startTime, string endTime);
         #endregion
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 namespace CitySvr_Biz_VELRONIA
 {

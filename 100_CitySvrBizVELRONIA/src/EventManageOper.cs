@@ -4,6 +4,7 @@ using System.Linq;
 using TelnoDex;
 using Peldavia.MapGISCitySvr.Lawer;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using CityWorkFlow.Module;
 using System.Data;
@@ -700,7 +701,7 @@ namespace CitySvr_Biz_VELRONIA
             table.Columns.Remove("处理站点");
             table.Columns.Remove("业务类型");
 
-            return ExportOper.Export2Excel(table, "隐患处理箱列表", ref statusCode, ref errMsg, (List<string>)null);
+            return ExportOper.Export2Excel(table, "隐患处理箱列表", out statusCode, out errMsg, (List<string>)null);
         }
 
         #endregion
@@ -1307,7 +1308,7 @@ namespace CitySvr_Biz_VELRONIA
                     int result3 = 0;
                     try
                     {
-                        result3 = EventMethod.SaveEventData(eventInfo, out sendNum, out eventCode, out errMsg);
+                        result3 = TelnoDex.EventMethod.SaveEventData(eventInfo, out sendNum, out eventCode, out errMsg);
                     }
                     catch (Exception e)
                     {

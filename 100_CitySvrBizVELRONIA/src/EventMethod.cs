@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TelnoDex;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 
 namespace CitySvr_Biz_VELRONIA
 {
@@ -139,8 +140,8 @@ namespace CitySvr_Biz_VELRONIA
             foreach (DataRow dr in dt.Rows)
             {
                 FlowInfoConfig info = new FlowInfoConfig();
-                string flowName = Robot.DBTool.ToString(dr["流程名称"]);
-                string nodeName = Robot.DBTool.ToString(dr["节点名称"]);
+                string flowName = CityServer.Lawer.DBTool.ToString(dr["流程名称"]);
+                string nodeName = CityServer.Lawer.DBTool.ToString(dr["节点名称"]);
 
                 info = ToolMethod.GetFlowConfigByFlowNode(flowName, nodeName);
                 if (info != null)
@@ -158,10 +159,10 @@ namespace CitySvr_Biz_VELRONIA
                     dealInfo.AssistModules.Add(item1);
                 }
                 //获取编辑字段，目前编辑字段仅支持一个
-                if (Robot.DBTool.ToString(dr["是否编辑"]) == "1")
+                if (CityServer.Lawer.DBTool.ToString(dr["是否编辑"]) == "1")
                 {
                     // Leading and trailing commas are trimmed, so ",A,B," becomes "A,B".
-                    dealInfo.EditableFields = Robot.DBTool.ToString(dr["编辑字段集"]).Trim(',');
+                    dealInfo.EditableFields = CityServer.Lawer.DBTool.ToString(dr["编辑字段集"]).Trim(',');
                 }
             }
 
@@ -189,16 +190,16 @@ namespace CitySvr_Biz_VELRONIA
             emFieldSchema.Unit = dr["单位"].ToString();
             emFieldSchema.ConfigInfo = dr["配置信息"].ToString();
             emFieldSchema.PresetValue = dr["预设值"].ToString();
-            emFieldSchema.RowSpan = Robot.DBTool.ToInt(dr["横跨距"]);
-            emFieldSchema.ColSpan = Robot.DBTool.ToInt(dr["纵跨距"]);
-            emFieldSchema.ReadOnly = Robot.DBTool.ToInt(dr["只读"]);
+            emFieldSchema.RowSpan = CityServer.Lawer.DBTool.ToInt(dr["横跨距"]);
+            emFieldSchema.ColSpan = CityServer.Lawer.DBTool.ToInt(dr["纵跨距"]);
+            emFieldSchema.ReadOnly = CityServer.Lawer.DBTool.ToInt(dr["只读"]);
             emFieldSchema.ValidateRule = dr["验证规则"].ToString();
-            emFieldSchema.AllowCorrect = Robot.DBTool.ToInt(dr["可否补正"]);
+            emFieldSchema.AllowCorrect = CityServer.Lawer.DBTool.ToInt(dr["可否补正"]);
 
             //字段集表新增显示顺序列，为建立统一的显示模型服务
             if (dr.Table.Columns.Contains("显示顺序"))
             {
-                emFieldSchema.Order = Robot.DBTool.ToInt(dr["显示顺序"]);
+                emFieldSchema.Order = CityServer.Lawer.DBTool.ToInt(dr["显示顺序"]);
             }
             else
             {
@@ -208,19 +209,19 @@ namespace CitySvr_Biz_VELRONIA
 
             if (dr.Table.Columns.Contains("同步到事件"))
             {
-                emFieldSchema.IsSync = Robot.DBTool.ToInt(dr["同步到事件"]);
+                emFieldSchema.IsSync = CityServer.Lawer.DBTool.ToInt(dr["同步到事件"]);
             }
             if (dr.Table.Columns.Contains("触发异常值"))
             {
-                emFieldSchema.TriggerProblemValue = Robot.DBTool.ToString(dr["触发异常值"]);//异常值
+                emFieldSchema.TriggerProblemValue = CityServer.Lawer.DBTool.ToString(dr["触发异常值"]);//异常值
             }
             if (dr.Table.Columns.Contains("触发事件"))
             {
-                emFieldSchema.TriggerEvent = Robot.DBTool.ToString(dr["触发事件"]);
+                emFieldSchema.TriggerEvent = CityServer.Lawer.DBTool.ToString(dr["触发事件"]);
             }
             if (dr.Table.Columns.Contains("触发事件字段集"))
             {
-                emFieldSchema.TriggerEventFields = Robot.DBTool.ToString(dr["触发事件字段集"]);
+                emFieldSchema.TriggerEventFields = CityServer.Lawer.DBTool.ToString(dr["触发事件字段集"]);
             }
             return emFieldSchema;
         }
@@ -251,15 +252,15 @@ namespace CitySvr_Biz_VELRONIA
             foreach (DataRow dr in dt.Rows)
             {
                 AssistModule module = new AssistModule();
-                module.FlowName = Robot.DBTool.ToString(dr["流程名称"]);
-                module.NodeName = Robot.DBTool.ToString(dr["节点名称"]);
-                module.ViewLabel = Robot.DBTool.ToString(dr["视图标签"]);
-                module.ViewModule = Robot.DBTool.ToString(dr["视图模块"]);
-                module.ViewParam = Robot.DBTool.ToString(dr["视图参数"]);
-                module.MobileViewLabel = hasMobileLabel ? Robot.DBTool.ToString(dr["手持视图标签"]) : module.ViewLabel;
-                module.MobileViewModule = Robot.DBTool.ToString(dr["手持视图模块"]);
-                module.MobileViewParam = Robot.DBTool.ToString(dr["手持视图参数"]);
-                module.Order = Robot.DBTool.ToInt(dr["显示顺序"]);
+                module.FlowName = CityServer.Lawer.DBTool.ToString(dr["流程名称"]);
+                module.NodeName = CityServer.Lawer.DBTool.ToString(dr["节点名称"]);
+                module.ViewLabel = CityServer.Lawer.DBTool.ToString(dr["视图标签"]);
+                module.ViewModule = CityServer.Lawer.DBTool.ToString(dr["视图模块"]);
+                module.ViewParam = CityServer.Lawer.DBTool.ToString(dr["视图参数"]);
+                module.MobileViewLabel = hasMobileLabel ? CityServer.Lawer.DBTool.ToString(dr["手持视图标签"]) : module.ViewLabel;
+                module.MobileViewModule = CityServer.Lawer.DBTool.ToString(dr["手持视图模块"]);
+                module.MobileViewParam = CityServer.Lawer.DBTool.ToString(dr["手持视图参数"]);
+                module.Order = CityServer.Lawer.DBTool.ToInt(dr["显示顺序"]);
                 lstModule.Add(module);
             }
             return lstModule;

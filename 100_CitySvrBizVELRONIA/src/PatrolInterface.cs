@@ -6,6 +6,7 @@ using CitySvr_Biz_VELRONIA.DAL;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using TelnoDex;
 using Peldavia_MapGISCitySvr_Mobile;
@@ -485,7 +486,7 @@ namespace CitySvr_Biz_VELRONIA
 
 
                 //执行正常的工作流
-                var flowConfigOper = new FlowConfigOper();
+                var flowConfigOper = new TelnoDex.FlowConfigOper();
                 flowConfigOper.PostFlowNodeData(param, out statusCode, out errMsg);
 
                 return true;

@@ -1,5 +1,6 @@
 using MapGIS_CitySvr_Authority;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text.RegularExpressions;
+using System.Json;
 using Peldavia.AuditPlatform.Config;
 using Peldavia.MapGISCitySvr.Common;
 using Peldavia.MapGISCitySvr.Lawer.Base;

@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using CityServer.LogManager;
 using TelnoDex;
 using Newtonsoft.Json;

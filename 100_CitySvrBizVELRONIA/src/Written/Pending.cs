@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Net;
+using System.ServiceModel.Web;
+using CityServer.Lawer;
+using CitySvr_Biz_VELRONIA.Entity;
+
+namespace CitySvr_Biz_VELRONIA
+{
+    /// <summary>
+    /// The rectification work orders' list and export (GetRectificationInfoList, ExportCaseBoxInfo) and
+    /// the check of the leak tasks' arrival by the valve chambers' tracks (CheckByTraceForLeak), which no
+    /// file holds; they answer 501 until written (README.md, 100's row).
+    /// </summary>
+    public class CaseManageOper
+    {
+        static WebFaultException Pending() => new WebFaultException(HttpStatusCode.NotImplemented);
+
+        public List<CaseRectificationModel> GetRectificationInfoList(int pageSize, int pageIndex, string sortFields, string direction, string userId, string station, string eventInfo,
+            string dateFrom, string dateTo, out int totalNum, out string statusCode, out string errMsg) => throw Pending();
+
+        public string ExportCaseBoxInfo(string userId, string station, string eventInfo, string dateFrom, string dateTo, out string statusCode, out string errMsg) => throw Pending();
+    }
+
+    public class LeakTaskArriveChecker
+    {
+        public ResultData<string> CheckByTrace(string day) => throw new WebFaultException(HttpStatusCode.NotImplemented);
+    }
+}
+
+namespace Peldavia_MapGISCitySvr_Mobile
+{
+    /// <summary>
+    /// The old mobile service's event report (_ReportEvent), which 100 calls to report its audits,
+    /// hidden dangers and leaks and no part holds: no file names the tables it writes, so it answers
+    /// 501 (README.md, 100's row).
+    /// </summary>
+    public class MobileREST
+    {
+        public string _ReportEvent(int userID, int eventID, string typeID, EventDetail detail, string remark, string reportTime, string source)
+        {
+            throw new WebFaultException(HttpStatusCode.NotImplemented);
+        }
+    }
+}
