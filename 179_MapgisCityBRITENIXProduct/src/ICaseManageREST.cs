@@ -370,7 +370,7 @@ namespace MapgisCity_BRITENIX_Product
         /// parameters. Any count it returns cannot depend on values sent in the URL.
         /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventUnreadNum?")]
+        [WebInvoke(Method = "GET", UriTemplate = "EventManage/GetEventUnreadNum")]
         [CityOperationInterceptor(InterceptionType.Authorized)]
         Results<string> GetEventUnreadNum();
 

@@ -307,7 +307,7 @@ namespace MelsaRio
         /// <returns></returns>
         [OperationContract]
         [CityOperationInterceptor(InterceptionType.HandleAll)]
-        [WebInvoke(Method = "GET", UriTemplate = "CaseManage/InsertTimeOutCaseInfo?")]
+        [WebInvoke(Method = "GET", UriTemplate = "CaseManage/InsertTimeOutCaseInfo")]
         string InsertTimeOutCaseInfo();
 
         /// <summary>
