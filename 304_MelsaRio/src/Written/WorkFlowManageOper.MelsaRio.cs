@@ -112,14 +112,14 @@ namespace TelnoDex
             return "";
         }
 
-        /// <summary>The nodes a case has been handled at before its step at hand, each once, the latest first.</summary>
+        /// <summary>The nodes a case has been handled at (its steps no longer current), but the node at hand, each once, the latest first.</summary>
         public List<string> GetRollbackArbitrarilyNodeInfo(string caseNo, string flowName, out string statusCode, out string errMsg)
         {
             statusCode = "0000";
             List<string> nodes = new List<string>();
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(
                 "select n.节点名称, max(l.ID0) as 步骤 from LANDFLOWGLOB l join FLOWNODE n on n.活动ID = l.活动ID join FLOWCTRLTBL f on f.流程ID = l.流程ID " +
-                "where l.案件编号 = @caseNo and (@flowName = '' or f.流程名称 = @flowName) and l.历史标志 = 1 " +
+                "where l.案件编号 = @caseNo and (@flowName = '' or f.流程名称 = @flowName) and (l.现状标志 is null or l.现状标志 = 0) " +
                 "and n.节点名称 not in (select 活动名称 from FLOWDOINGCASE where 案件编号 = @caseNo) group by n.节点名称 order by max(l.ID0) desc",
                 out errMsg, NewPara("caseNo", caseNo ?? ""), NewPara("flowName", flowName ?? ""));
             if (dt == null)
