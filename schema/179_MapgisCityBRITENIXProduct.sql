@@ -36,9 +36,11 @@ CREATE TABLE [CIV_GD_PATROLEVENT] (
     [纬度] FLOAT NULL
 );
 
--- The work orders (a case of the maintenance flow each, CASENO its case number).
+-- The work orders (a case of the maintenance flow each, CASENO its case number; CASEID the ID its saving gives it; the
+-- order read back names the reported area 反应区域, the order saved 反映区域).
 CREATE TABLE [CIV_GD_WX_CASELIST] (
-    [CASEID] INT IDENTITY(1,1) PRIMARY KEY,
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [CASEID] INT NULL,
     [CASENO] NVARCHAR(500) NULL,
     [CASECODE] NVARCHAR(500) NULL,
     [EVENTID] INT NULL,
@@ -54,6 +56,7 @@ CREATE TABLE [CIV_GD_WX_CASELIST] (
     [反映人部门] NVARCHAR(500) NULL,
     [反映内容] NVARCHAR(500) NULL,
     [反映区域] NVARCHAR(500) NULL,
+    [反应区域] NVARCHAR(500) NULL,
     [反映单位] NVARCHAR(500) NULL,
     [反映形式] NVARCHAR(500) NULL,
     [反映来源] NVARCHAR(500) NULL,

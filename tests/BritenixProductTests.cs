@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 179_MapgisCityBRITENIXProduct's case service (Services/MapgisCity_BRITENIX_Product/REST/CaseManageREST.svc,
+    /// answers XML) on the product's tables (schema/179_MapgisCityBRITENIXProduct.sql): the box of reported events,
+    /// a work order made from an event and dispatched into WorkflowData's flow (测试流程), the patrol events by
+    /// reporter and department, the third-party construction projects and their follow-ups.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class BritenixProductTests
+    {
+        const string Svc = "/Services/MapgisCity_BRITENIX_Product/REST/CaseManageREST.svc/";
+
+        static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path));
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        static string Field(XElement e, string name)
+        {
+            XElement f = e.DescendantsAndSelf().FirstOrDefault(d => d.Name.LocalName == name);
+            return f == null ? null : f.Value;
+        }
+
+        static XElement[] List(XElement answer, string name)
+        {
+            XElement list = answer.Elements().First(e => e.Name.LocalName == name);
+            return list.Elements().ToArray();
+        }
+
+        static int AddEvent(string state, string description, string group = "BP巡检一组", string reporter = "测试甲", string time = null)
+        {
+            WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTSOURCE, EVENTSTATE, EVENTTYPE, EVENTCLASS, ADDRESS, DESCRIPTION, REPORTERID, REPORTERNAME, REPORTERGROUP, REPORTTIME, EXIST) " +
+                "VALUES (N'巡线上报', @p0, N'漏水', N'明漏', N'BP路1号', @p1, @p2, @p3, @p4, @p5, 1)", state, description, WorkflowData.UserA, reporter, group, time ?? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_GD_PATROLEVENT WHERE DESCRIPTION = @p0", description));
+        }
+
+        [TearDown]
+        public void RemoveRows()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_GD_PATROLEVENT WHERE DESCRIPTION LIKE 'BP-%'");
+            WorkflowData.Execute("DELETE FROM CIV_GD_WX_FEEDBACK WHERE CaseID IN (SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE 事件描述 LIKE 'BP-%')");
+            WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE 事件描述 LIKE 'BP-%')");
+            WorkflowData.Execute("DELETE FROM CIV_GD_WX_CASELIST WHERE 事件描述 LIKE 'BP-%'");
+            WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE 备注 LIKE 'BP-%'");
+            WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTRUCTION WHERE 工程名称 LIKE 'BP-%'");
+        }
+
+        [Test]
+        public void TheEventBoxListsTheLiveEventsOfTheStatesAskedAndKeepsTheirStateAndReading()
+        {
+            int open = AddEvent("未处理", "BP-open");
+            int given = AddEvent("已分派", "BP-given");
+            AddEvent("已处理", "BP-done");
+            int removed = AddEvent("未处理", "BP-removed");
+            WorkflowData.Execute("UPDATE CIV_GD_PATROLEVENT SET EXIST = 0 WHERE ID = @p0", removed);
+
+            XElement box = Get("EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&eventState=" + Q("未处理,已分派") + "&eventType=&eventInfo=BP-&eventDepart=&dateFrom=&dateTo=");
+            Assert.That(Field(box, "statusCode"), Is.EqualTo("0000"), box.ToString());
+            Assert.That(List(box, "getMe").Select(e => Field(e, "Description")), Is.EqualTo(new[] { "BP-open", "BP-given" }));
+            Assert.That(Field(box, "totalRcdNum"), Is.EqualTo("2"));
+
+            Assert.That(Field(Get("EventManage/EditEventState?eventID=" + given + "&eventState=" + Q("已处理") + "&opinion=" + Q("已修复")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT REASON FROM CIV_GD_PATROLEVENT WHERE ID = @p0", given), Is.EqualTo("已修复"));
+
+            int unread = int.Parse(List(Get("EventManage/GetEventUnreadNum"), "getMe").Single().Value);
+            Assert.That(Field(Get("EventManage/AddEventReadState?EventID=" + open), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(int.Parse(List(Get("EventManage/GetEventUnreadNum"), "getMe").Single().Value), Is.EqualTo(unread - 1), "read");
+
+            Assert.That(List(Get("EventManage/ExportEventTable?eventState=&eventType=&eventInfo=BP-&eventDepart=&dateFrom=&dateTo="), "getMe").Single().Value, Does.EndWith(".xlsx"));
+            Assert.That(List(Get("EventManage/DelEvents?ID=" + open + "," + given), "getMe").Single().Value, Is.EqualTo("2"));
+            Assert.That(Field(Get("EventManage/DelEvents?ID="), "statusCode"), Is.EqualTo("EX31001"));
+            Assert.That(WorkflowData.Scalar("SELECT EXIST FROM CIV_GD_PATROLEVENT WHERE ID = @p0", open).ToString(), Is.EqualTo("0"), "kept, marked removed");
+
+            Assert.That(Field(Get("EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&eventState=&eventType=&eventInfo=" + Q("x' or 1=1 --") + "&eventDepart=&dateFrom=&dateTo="), "statusCode"), Is.EqualTo("4001"));
+            Assert.That(Field(Get("EventManage/EditEventState?eventID=0&eventState=a&opinion=b"), "statusCode"), Is.EqualTo("2001"));
+        }
+
+        [Test]
+        public void AWorkOrderMadeFromAnEventIsDispatchedIntoTheFlowToItsRepairer()
+        {
+            WorkflowData.EnsureFlow();
+            int eventId = AddEvent("未处理", "BP-order");
+            JObject order = new JObject { ["EventSource"] = "巡线上报", ["EventID"] = eventId.ToString(), ["Level"] = "紧急", ["ReportMan"] = "测试甲", ["Address"] = "BP路1号", ["Description"] = "BP-order", ["OccurTime"] = "2031-01-02 03:04:05" };
+            XElement saved = XElement.Parse(Site.Post(Svc + "EventManage/SaveCaseInfo", order.ToString()));
+            Assert.That(Field(saved, "statusCode"), Is.EqualTo("0000"), saved.ToString());
+            XElement item = List(saved, "getMe").Single();
+            string caseId = Field(item, "CaseID");
+            Assert.That(Field(item, "BillCode"), Is.EqualTo(DateTime.Now.ToString("yy") + int.Parse(caseId).ToString("0000000")));
+
+            XElement found = List(Get("EventManage/GetCaseInfoByEventID?eventID=" + eventId), "getMe").Single();
+            Assert.That(Field(found, "Level"), Is.EqualTo("紧急"));
+
+            order["CaseID"] = caseId;
+            order["Description"] = "BP-order 已查明";
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "EventManage/EditCaseInfo", order.ToString())), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 事件描述 FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", int.Parse(caseId)), Is.EqualTo("BP-order 已查明"));
+            order["Remark"] = "'; drop table x --";
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "EventManage/EditCaseInfo", order.ToString())), "statusCode"), Is.EqualTo("4003"));
+
+            XElement launched = Get("EventManage/LaunchWXFlow?dispatchMan=" + Q("测试甲") + "&dispatchManID=" + WorkflowData.UserA + "&flowName=" + Q("测试流程") + "&underTakeMan=" + WorkflowData.UserB +
+                "&caseID=" + caseId + "&eventID=" + eventId + "&opinion=" + Q("请修复"));
+            Assert.That(Field(launched, "statusCode"), Is.EqualTo("0000"), launched.ToString());
+            string caseNo = (string)WorkflowData.Scalar("SELECT MAX(CASENO) FROM CIV_GD_WX_CASELIST WHERE EVENTID = @p0", eventId);
+            Assert.That(caseNo, Is.Not.Null.And.Not.Empty, "the copy of the order holds the flow's case");
+            Assert.That(WorkflowData.Scalar("SELECT 维修人员 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = (SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0)", caseNo), Is.EqualTo("测试乙"));
+            Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = @p0", eventId), Is.EqualTo("已分派"));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo)), Is.GreaterThan(0));
+
+            XElement refused = Get("EventManage/LaunchWXFlow?dispatchMan=a&dispatchManID=" + WorkflowData.UserA + "&flowName=" + Q("BP无此流程") + "&underTakeMan=" + WorkflowData.UserB +
+                "&caseID=" + caseId + "&eventID=" + eventId + "&opinion=");
+            Assert.That(Field(refused, "statusCode"), Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void PatrolEventsAreListedByReporterAndByTheirDepartmentsUsers()
+        {
+            AddEvent("未处理", "BP-p1", reporter: "测试甲", time: "2031-05-01 08:00:00");
+            AddEvent("未处理", "BP-p2", reporter: "测试乙", time: "2031-05-02 08:00:00");
+            AddEvent("未处理", "BP-p3", reporter: "测试甲", time: "2031-05-03 08:00:00");
+            WorkflowData.EnsureUsers();
+
+            XElement byReporter = Get("GetPatrolEventList?pageSize=1&pageIndex=2&startTime=2031-05-01&endTime=2031-05-31&reporterName=" + Q("测试甲") + "&departName=");
+            Assert.That(Field(byReporter, "totalRcdNum"), Is.EqualTo("2"), byReporter.ToString());
+            Assert.That(List(byReporter, "getMe").Select(e => Field(e, "Description")), Is.EqualTo(new[] { "BP-p1" }), "the second page of one, the newest first");
+
+            XElement byDepart = Get("GetPatrolEventList?pageSize=10&pageIndex=1&startTime=2031-05-01&endTime=2031-05-31&reporterName=&departName=" + Q("审核岗"));
+            Assert.That(List(byDepart, "getMe").Select(e => Field(e, "Description")), Is.EqualTo(new[] { "BP-p2" }), "测试乙 is of 审核岗");
+
+            Assert.That(List(Get("GetPatrolEventList?pageSize=10&pageIndex=2&startTime=2031-05-01&endTime=2031-05-31&reporterName=&departName="), "getMe"), Is.Empty, "no second page");
+        }
+
+        [Test]
+        public void AConstructionProjectIsListedWithItsFollowUpsAndTakesANewOne()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTRUCTION (事件编号, 工程名称, 施工地点, 工程状态, 上报人, 上报人ID, 上报时间, 是否存在) VALUES ('BP-C1', N'BP-地铁三号线', N'BP路', N'施工中', N'测试甲', @p0, '2031-06-01', 1)", WorkflowData.UserA);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_THREEPART_CONSTRUCTION WHERE 事件编号 = 'BP-C1'"));
+
+            string follow = new JObject { ["CONSTRUCTIONID"] = id.ToString(), ["GJSJ"] = "2031-06-02 09:00:00", ["SBR"] = "测试甲", ["SBRID"] = WorkflowData.UserA.ToString(), ["state"] = "已完工", ["BZ"] = "BP-已交底", ["XCJD"] = "是" }.ToString();
+            XElement reported = XElement.Parse(Site.Post(Svc + "FollowReport", follow));
+            Assert.That(Field(reported, "ResultCode"), Is.EqualTo("200"), reported.ToString());
+
+            XElement list = Get("FetchConstructList?uid=" + WorkflowData.UserA + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BP-地铁") + "&reportName=");
+            XElement project = List(list, "DataList").Single();
+            Assert.That(Field(project, "address"), Is.EqualTo("BP路"));
+            Assert.That(Field(project, "state"), Is.EqualTo("已完工"));
+            Assert.That(Field(project, "followCount"), Is.EqualTo("1"));
+
+            XElement last = List(Get("GetLastFollowInfo?constructID=" + id), "DataList").Single();
+            Assert.That(Field(last, "BZ"), Is.EqualTo("BP-已交底"));
+            XElement detail = Get("GetConstructionDetaiByID?id=" + id);
+            Assert.That(Field(detail, "pojName"), Is.EqualTo("BP-地铁三号线"));
+            Assert.That(Field(detail, "state"), Is.EqualTo("已完工"), "the follow-up's state is the project's");
+            Assert.That(Field(detail, "doneTime"), Is.Not.Empty);
+
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "FollowReport", follow)), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id)), Is.EqualTo(1), "a finished project takes no more follow-ups");
+            Assert.That(List(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BP-地铁") + "&reportName="), "DataList"), Is.Empty, "another reporter's");
+        }
+    }
+}
