@@ -49,6 +49,7 @@ namespace CityInterface.Tests
         [TearDown]
         public void RemoveRows()
         {
+            BritenixFlowData.Remove("BP-");
             WorkflowData.Execute("DELETE FROM CIV_GD_PATROLEVENT WHERE DESCRIPTION LIKE 'BP-%'");
             WorkflowData.Execute("DELETE FROM CIV_GD_WX_FEEDBACK WHERE CaseID IN (SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE 事件描述 LIKE 'BP-%')");
             WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE 事件描述 LIKE 'BP-%')");
@@ -121,6 +122,48 @@ namespace CityInterface.Tests
             XElement refused = Get("EventManage/LaunchWXFlow?dispatchMan=a&dispatchManID=" + WorkflowData.UserA + "&flowName=" + Q("BP无此流程") + "&underTakeMan=" + WorkflowData.UserB +
                 "&caseID=" + caseId + "&eventID=" + eventId + "&opinion=");
             Assert.That(Field(refused, "statusCode"), Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void ADispatchedOrderIsListedAtHandDoneAndAmongAllAndMovesThroughTheFlow()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("BP-flow", "BP路9号");
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_REPORT (CaseID, 类型名, 上报人, 上报时间, 描述) VALUES (@p0, N'到场', N'测试乙', @p1, N'已到场')", caseId, DateTime.Now);
+            string filters = "&activeName=&eventType=&reportInfo=" + Q("BP路9") + "&dispatchMan=&isRead=&dateFrom=&dateTo=";
+
+            XElement doing = Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters);
+            XElement order = List(doing, "getMe").Single();
+            Assert.That(Field(order, "ActiveName") + Field(order, "State") + Field(order, "RepairMan"), Is.EqualTo("工单维修未接受测试乙"), doing.ToString());
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DoneCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters), "getMe").Select(o => Field(o, "CaseID")), Is.EqualTo(new[] { caseId.ToString() }), "A dispatched it");
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters), "getMe"), Is.Empty);
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/AllWorkBill?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=" + Q("工单维修") + "&eventType=&workBillCode=&dateFrom=&dateTo=&dispatchMan=" + Q("测试甲") + "&isRead=0"), "getMe").Select(o => Field(o, "CaseID")), Has.Member(caseId.ToString()));
+            Assert.That(Field(List(Get("CaseManage/GongDanInfo?CaseID=" + caseId), "getMe").Single(), "Address"), Is.EqualTo("BP路9号"));
+            Assert.That(List(Get("CaseManage/WorkBillState?CaseID=" + caseId), "getMe").Select(p => Field(p, "WorkBillState") + Field(p, "Remark")), Is.EqualTo(new[] { "到场已到场" }));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/ActiveNames?whereType=Doing"), "getMe").Select(o => Field(o, "ActiveName")), Has.Member("工单维修"));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DispatchMans"), "getMe").Select(e => e.Value), Has.Member("测试甲"));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/ExportWorkBillInfo?sortFields=&direction=&activeName=&eventType=&workBillCode=&dateFrom=&dateTo=&dispatchMan=&isRead="), "getMe").Single().Value, Does.EndWith(".xlsx"));
+
+            string step = Field(order, "ID0");
+            string handover = new JObject { ["stepID"] = int.Parse(step), ["nextActiveID"] = BritenixFlowData.Check.ToString(), ["undertakeman"] = WorkflowData.UserA.ToString(), ["direction"] = 1, ["opinion"] = "已修复" }.ToString();
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandOver", handover)).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单审核"));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters), "getMe").Select(o => Field(o, "ActiveName")), Is.EqualTo(new[] { "工单审核" }));
+
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandOver", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤或下一环节无效"));
+            Assert.That(Field(Get("CaseManage/" + WorkflowData.UserA + "/ActiveNames?whereType=x"), "statusCode"), Is.EqualTo("1001"));
+            Assert.That(Field(Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=" + Q("CASEID;") + "&direction=desc" + filters), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void AnEventReportedIsKeptUnhandled()
+        {
+            string body = new JObject { ["EventSource"] = "巡线上报", ["EventType"] = "漏水", ["EventClass"] = "暗漏", ["Address"] = "BP路2号", ["Description"] = "BP-reported", ["ReporterID"] = WorkflowData.UserA.ToString(), ["ReporterName"] = "测试甲" }.ToString();
+            XElement reported = XElement.Parse(Site.Post(Svc + "CaseManage/PatrolEvent", body));
+            int id = int.Parse(List(reported, "getMe").Single().Value);
+            Assert.That(id, Is.GreaterThan(0), reported.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = @p0", id), Is.EqualTo("未处理"));
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseManage/PatrolEvent", new JObject { ["Description"] = "BP-x" }.ToString())), "statusCode"), Is.EqualTo("1001"));
         }
 
         [Test]

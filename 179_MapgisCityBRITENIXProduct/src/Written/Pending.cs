@@ -16,31 +16,6 @@ namespace MapgisCity_BRITENIX_Product
         internal static WebFaultException Of() => new WebFaultException(HttpStatusCode.NotImplemented);
     }
 
-    /// <summary>the maintenance work orders (the web product's case lists, counts, hand-overs): not yet written.</summary>
-    public class CaseManage
-    {
-        public static string CaseDrawBack(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseFinish(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseHandBack(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseHandOver(CaseInfo caseInfo) => throw Pending179.Of();
-        public string ExportWorkBillInfo(int userID, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetAllWorkBillInfo(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetAllWorkBillInfoForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string subCenter, string workBillCode, string dateFrom, string dateTo, string dispatchMan, string isRead, string depart, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetCurrentUserActiveNames(string UserID, string whereType, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetDisPatchManList(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetFeedbackDepartExisted(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetGongDanBaseInfo(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetHandoverTree(int stepID, int direction, string nextActiveName) => throw Pending179.Of();
-        public List<MenuInfoReturns> GetHomePageCountInfos(List<HomePage> menuInfos, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetMaintenanceDoingCaseList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetMaintenanceDoingCaseListForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetMaintenanceDoneCaseList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetMaintenanceDoneCaseListForValtaza(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string feedbackDepart, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItem> GetMaintenanceTimerEventList(int userid, int pIndex, int pSize, string sortFields, string direction, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<WorkBillProcess> GetWorkBillState(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public int ReportPatrolEvent(PatrolEvent pEvent, out string statusCode, out string statusMsg) => throw Pending179.Of();
-    }
-
     /// <summary>the second form of the maintenance work orders: not yet written.</summary>
     public class CaseManageV2
     {
