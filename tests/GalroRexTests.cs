@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 180_GalroRex's case service (Services/GalroRex/REST/CaseManagerREST.svc, answers XML) on the product's
+    /// tables: its event box and the work order made from an event and dispatched (its own EventManageOper),
+    /// the orders at hand and their moves (179's CaseManage).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class GalroRexTests
+    {
+        const string Svc = "/Services/GalroRex/REST/CaseManagerREST.svc/";
+
+        static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path));
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        static string Field(XElement e, string name)
+        {
+            XElement f = e.DescendantsAndSelf().FirstOrDefault(d => d.Name.LocalName == name);
+            return f == null ? null : f.Value;
+        }
+
+        static XElement[] List(XElement answer)
+        {
+            return answer.Elements().First(e => e.Name.LocalName == "getMe").Elements().ToArray();
+        }
+
+        [TearDown]
+        public void RemoveRows()
+        {
+            BritenixFlowData.Remove("GR-");
+        }
+
+        [Test]
+        public void AnEventOfTheBoxBecomesAWorkOrderDispatchedIntoTheFlow()
+        {
+            BritenixFlowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTSOURCE, EVENTSTATE, EVENTTYPE, ADDRESS, DESCRIPTION, REPORTERNAME, REPORTTIME, EXIST) VALUES (N'巡线上报', N'未处理', N'漏水', N'GR路', 'GR-event', N'测试甲', @p0, 1)", DateTime.Now);
+            int eventId = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_GD_PATROLEVENT WHERE DESCRIPTION = 'GR-event'"));
+
+            XElement box = Get("EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&eventState=" + Q("未处理") + "&eventType=&eventInfo=GR-");
+            Assert.That(List(box).Select(e => Field(e, "Description")), Is.EqualTo(new[] { "GR-event" }), box.ToString());
+
+            string order = new JObject { ["EventSource"] = "巡线上报", ["EventID"] = eventId.ToString(), ["Level"] = "一般", ["Address"] = "GR路", ["Description"] = "GR-event", ["OccurTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }.ToString();
+            XElement saved = XElement.Parse(Site.Post(Svc + "EventManage/SaveCaseInfo", order));
+            string caseId = Field(List(saved).Single(), "CaseID");
+            Assert.That(List(Get("EventManage/GetCaseInfoByEventID?eventID=" + eventId)).Select(c => Field(c, "CaseID")), Has.Member(caseId));
+
+            XElement launched = Get("EventManage/LaunchWXFlow?dispatchMan=" + Q("测试甲") + "&dispatchManID=" + WorkflowData.UserA + "&flowName=" + Q(BritenixFlowData.Flow) + "&underTakeMan=" + Q(BritenixFlowData.Repair + "/" + WorkflowData.UserB) +
+                "&caseID=" + caseId + "&eventID=" + eventId + "&opinion=" + Q("请修复"));
+            Assert.That(Field(launched, "statusCode"), Is.EqualTo("0000"), launched.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = @p0", eventId), Is.EqualTo("已分派"));
+
+            XElement doing = Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=");
+            XElement atHand = List(doing).Single();
+            Assert.That(Field(atHand, "ActiveName"), Is.EqualTo("工单维修"), doing.ToString());
+
+            XElement tree = XElement.Parse(Site.Post(Svc + "WorkFlow/GetHandoverTree", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")), ["direction"] = 1, ["nextActiveName"] = "" }.ToString()));
+            Assert.That(tree.ToString(), Does.Contain("测试甲"), "the check's undertaker");
+            string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")) }.ToString())).Value;
+            Assert.That(finished, Is.Empty);
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")), Is.Empty);
+
+            Assert.That(Field(Get("EventManage/EditEventState?eventID=0&eventState=a&opinion=b"), "statusCode"), Is.EqualTo("2001"));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤无效"));
+        }
+    }
+}
