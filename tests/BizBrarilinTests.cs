@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 097_CitySvrBizBRARILIN (Services/CitySvr_Biz_BRARILIN/REST/BizBRARILINRest.svc, answers XML): the patrol
+    /// task units done, the apps a device reports, a case's feedbacks and readers, the valve jobs of a
+    /// connection with their feedbacks, and the third-party construction projects (its own ThreePartConstruction).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class BizBrarilinTests
+    {
+        const string Svc = "/Services/CitySvr_Biz_BRARILIN/REST/BizBRARILINRest.svc/";
+
+        static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path));
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        static string Field(XElement e, string name)
+        {
+            XElement f = e.DescendantsAndSelf().FirstOrDefault(d => d.Name.LocalName == name);
+            return f == null ? null : f.Value;
+        }
+
+        static XElement[] Data(XElement answer)
+        {
+            return answer.Elements().First(e => e.Name.LocalName == "DataList").Elements().ToArray();
+        }
+
+        [Test]
+        public void PatrolTaskUnitsAreSetDoneByTheirTasks()
+        {
+            // SetTaskStateDone has no [OperationContract]: it is no operation of the service, as in its source.
+            // Three units of a plan flow of the test's own (PLANFLOWID 97000), the third of another plan kind (PLANLB 1).
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97000");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, TASKSTATE, PLANLB) VALUES (97000, 0, 0), (97000, 0, 0), (97000, 0, 1)");
+            try
+            {
+                int first = Convert.ToInt32(WorkflowData.Scalar("SELECT MIN(TASK_ID) FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97000"));
+                int second = first + 1, third = first + 2;
+                Func<int, string> state = id => WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE TASK_ID = @p0", id).ToString();
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "CompletePatrolTask?IDList=" + Q(first + "," + third) + "&userId=1", "")), "ResultCode"), Is.EqualTo("1"));
+                Assert.That(state(first), Is.EqualTo("100"));
+                Assert.That(state(third), Is.EqualTo("0"), "a unit of another plan kind");
+                // The units done again, or of no such task: nothing changes, and the call says so.
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "CompletePatrolTask?IDList=" + Q((third + 1000) + "") + "&userId=1", "")), "ResultCode"), Is.EqualTo("-1"));
+                Assert.That(state(second), Is.EqualTo("0"));
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "CompletePatrolTask?IDList=" + Q("1;drop") + "&userId=1", "")), "ResultMessage"), Is.EqualTo("传递巡线任务ID无效"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97000");
+            }
+        }
+
+        [Test]
+        public void ADevicesAppsReplaceItsEarlierList()
+        {
+            string device = "BB-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            JArray apps = new JArray(new JObject { ["deviceSerialNum"] = device, ["appName"] = "巡检", ["packageName"] = "a.b", ["versionName"] = "1.0" },
+                                     new JObject { ["deviceSerialNum"] = device, ["appName"] = "地图", ["packageName"] = "c.d", ["versionName"] = "2.0" });
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "ReportAppInfo", apps.ToString())), "ResultCode"), Is.EqualTo("1"));
+            apps.RemoveAt(1);
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "ReportAppInfo", apps.ToString())), "ResultCode"), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM APPLICATION_INFO WHERE DEVICE_SERIAL_NUM = @p0", device).ToString(), Is.EqualTo("1"), "the device's list as last reported");
+            Assert.That(WorkflowData.Scalar("SELECT 应用名称 FROM APPLICATION_INFO WHERE DEVICE_SERIAL_NUM = @p0", device), Is.EqualTo("巡检"));
+            WorkflowData.Execute("DELETE FROM APPLICATION_INFO WHERE DEVICE_SERIAL_NUM = @p0", device);
+        }
+
+        [Test]
+        public void ACasesFeedbacksAndReadersAreKept()
+        {
+            string caseNo = "BB-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO CIV_GD_CASEFEEDBACK (CASENO) VALUES (@p0), (@p0)", caseNo);
+            XElement list = Get("FetchFeedbackList?caseNo=" + caseNo);
+            Assert.That(JArray.Parse(Data(list).Single().Value).Count, Is.EqualTo(2), list.ToString());
+            Assert.That(JArray.Parse(Data(Get("FetchFeedbackList?caseNo=BB-无此案卷")).Single().Value), Is.Empty, "a case of no feedbacks");
+
+            Assert.That(Field(Get("ReadCase?caseNo=" + caseNo + "&flowName=" + Q("处置流程") + "&userID=" + WorkflowData.UserA + "&userName=" + Q("测试甲")), "ResultCode"), Is.EqualTo("200"));
+            Get("ReadCase?caseNo=" + caseNo + "&flowName=" + Q("处置流程") + "&userID=" + WorkflowData.UserA + "&userName=" + Q("测试甲"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_READRECORD WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"), "read once");
+            WorkflowData.Execute("DELETE FROM CIV_GD_CASEFEEDBACK WHERE CASENO = @p0", caseNo);
+            WorkflowData.Execute("DELETE FROM CIV_GD_READRECORD WHERE CASENO = @p0", caseNo);
+        }
+
+        [Test]
+        public void AValveManListsHisOpenJobsWithTheirFeedbacksAndClosesOne()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_TOUCHPASS (碰通日期, 事件状态, 是否存在) VALUES (@p0, 0, 1)", DateTime.Today);
+            int touch = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_TOUCHPASS"));
+            WorkflowData.Execute("INSERT INTO 阀门事件表 (碰通ID, 工程名称, 阀门人员ID, 阀门人员, 状态) VALUES (@p0, N'BB-管道改线', '97', N'测试甲', '0'), (@p0, N'BB-已办', '97', N'测试甲', '1')", touch);
+            int job = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM 阀门事件表 WHERE 工程名称 = N'BB-管道改线'"));
+            WorkflowData.Execute("INSERT INTO 阀门碰通反馈表 (阀门事件ID, 阀门名称, 阀门编号, 开关操作人员, 新旧阀门) VALUES (@p0, N'一号阀', 'FM-97', N'测试乙', N'新')", job);
+            try
+            {
+                XElement jobs = Get("GetFMEventList?userId=97");
+                Assert.That(Data(jobs).Select(j => Field(j, "projectName")), Is.EqualTo(new[] { "BB-管道改线" }), jobs.ToString());
+                XElement feedbacks = Get("GetFMfkList?ptID=" + touch);
+                Assert.That(feedbacks.Descendants().Where(e => e.Name.LocalName == "bh").Select(e => e.Value), Is.EqualTo(new[] { "FM-97" }), feedbacks.ToString());
+
+                Assert.That(Field(Get("UpdateFMState?id=" + job + "&state=1"), "ResultCode"), Is.EqualTo("200"));
+                Assert.That(Data(Get("GetFMEventList?userId=97")), Is.Empty);
+                Assert.That(Field(Get("UpdateFMState?id=0&state=1"), "ResultCode"), Is.EqualTo("-100"), "no such job");
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 阀门碰通反馈表 WHERE 阀门事件ID = @p0", job);
+                WorkflowData.Execute("DELETE FROM 阀门事件表 WHERE 碰通ID = @p0", touch);
+                WorkflowData.Execute("DELETE FROM CIV_TOUCHPASS WHERE ID = @p0", touch);
+            }
+        }
+
+        [Test]
+        public void ConstructionProjectsOfAReporterAreListedWithTheirFollowUps()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTRUCTION (事件编号, 工程名称, 施工地点, 工程状态, 上报人, 上报人ID, 上报时间, 是否存在) VALUES ('BB-C1', N'BB-燃气改迁', N'BB路', N'施工中', N'测试甲', @p0, '2031-08-01', 1)", WorkflowData.UserA);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_THREEPART_CONSTRUCTION WHERE 事件编号 = 'BB-C1'"));
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTUCTION_FOLLOW (CONSTRUCTIONID, 跟进时间, 工程状态, 备注, 是否存在) VALUES (@p0, '2031-08-02', N'施工中', N'BB-已插旗', 1)", id);
+            try
+            {
+                XElement list = Get("FetchConstructList?uid=" + WorkflowData.UserA + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BB-燃气") + "&reportName=");
+                XElement project = Data(list).Single();
+                Assert.That(Field(project, "followCount"), Is.EqualTo("1"), list.ToString());
+                Assert.That(Field(Data(Get("GetLastFollowInfo?constructID=" + id)).Single(), "BZ"), Is.EqualTo("BB-已插旗"));
+                Assert.That(Data(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BB-燃气") + "&reportName=")), Is.Empty);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id);
+                WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTRUCTION WHERE ID = @p0", id);
+            }
+        }
+    }
+}
