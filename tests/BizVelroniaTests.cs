@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 100_CitySvrBizVELRONIA (Services/CitySvr_Biz_VELRONIA/REST/BizVELRONIARest.svc; asked for JSON with f=json): a
+    /// guard's arrival at a hidden danger's order (the fence report, the doing orders' coordinates, the arrivals and their
+    /// check), the opinions and feedbacks on a hidden danger, and the valves a valve order opens and closes. Its own
+    /// department (kind 1) and guard: 10000 and 10001 (护管甲).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class BizVelroniaTests
+    {
+        const string Svc = "/Services/CitySvr_Biz_VELRONIA/REST/BizVELRONIARest.svc/";
+        const int Depart = 10000, Guard = 10001;
+
+        static JObject Get(string path)
+        {
+            return JObject.Parse(Site.Get(Svc + path + (path.Contains("?") ? "&" : "?") + "f=json"));
+        }
+
+        static JObject Post(string path, JToken body)
+        {
+            return JObject.Parse(Site.Post(Svc + path + (path.Contains("?") ? "&" : "?") + "f=json", body.ToString()));
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        static int Id(string sql, params object[] values)
+        {
+            return Convert.ToInt32(WorkflowData.Scalar(sql, values));
+        }
+
+        [OneTimeSetUp]
+        public void Guards()
+        {
+            Clean();
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (@p0, N'护管甲', 'vl.a')", Guard);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, N'VL-一站', 1, '1-10000', 1)", Depart);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", Guard, Depart);
+        }
+
+        [OneTimeTearDown]
+        public void Clean()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", Guard);
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0", Guard);
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", Depart);
+            WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 LIKE 'VL-%'");
+            foreach (string table in new[] { "绍兴隐患事件表", "绍兴隐患处置意见表", "工单流程状态表", "开关阀指令事件表", "开关阀指令执行记录表" })
+                WorkflowData.Execute("DELETE FROM " + table + " WHERE 事件编号 LIKE 'VL-%'");
+            foreach (string table in new[] { "绍兴隐患工单表", "绍兴隐患到位表", "绍兴隐患反馈表" })
+                WorkflowData.Execute("DELETE FROM " + table + " WHERE 工单编号 LIKE 'VL-%'");
+        }
+
+        /// <summary>A hidden danger (事件编号 VL-YHn) with its order (VL-GDn) at the guard's hand.</summary>
+        static void Danger(int n)
+        {
+            WorkflowData.Execute("INSERT INTO 绍兴隐患事件表 (事件编号, 事件名称, 事件类型, 隐患位置, 坐标位置, 区域位置, 事件状态) VALUES (@p0, N'隐患事件', N'隐患点', N'VL路2号', '100,200', '0,0,1,1', N'处理中')", "VL-YH" + n);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间) VALUES (@p0, @p1, N'绍兴隐患事件', N'隐患处置', GETDATE())", "VL-YH" + n, "VL-GD" + n);
+            WorkflowData.Execute("INSERT INTO 绍兴隐患工单表 (工单编号) VALUES (@p0)", "VL-GD" + n);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 承办人ID, 承办人) VALUES (@p0, @p1, @p2, N'护管甲')", 1000000 + n, "VL-GD" + n, Guard);
+        }
+
+        [Test]
+        public void AGuardsArrivalInTheFenceIsRecordedListedAndChecked()
+        {
+            Danger(1);
+            var arrival = new JObject { ["CaseNo"] = "VL-GD1", ["XY"] = "100,200", ["Area"] = "0,0,1,1", ["UserID"] = Guard, ["UserName"] = "护管甲", ["ArriveTime"] = "2031-05-05 09:00:00", ["ArriveXY"] = "100.5,200.5" };
+            JObject reported = Post("ReportInFence", arrival);
+            Assert.That((int)reported["ResultCode"], Is.EqualTo(200), reported.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT 是否已到位 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH1'").ToString(), Is.EqualTo("1"));
+            arrival["CaseNo"] = "";
+            Assert.That((int)Post("ReportInFence", arrival)["ResultCode"], Is.Not.EqualTo(200), "no order");
+            arrival["CaseNo"] = "VL-无此工单";
+            Assert.That((string)Post("ReportInFence", arrival)["ResultMessage"], Does.Contain("更新事件表失败"), "an order of no hidden danger");
+
+            JObject doing = Get(Guard + "/GetAllDoingCaseCoor");
+            Assert.That(doing["DataList"].Select(d => (string)d["CaseNo"] + "@" + (string)d["XY"]), Is.EqualTo(new[] { "VL-GD1@100,200" }), doing.ToString());
+            Assert.That((int)Get("x/GetAllDoingCaseCoor")["ResultCode"], Is.Not.EqualTo(200));
+
+            JObject arrivals = Get("GetHiddenDangerArriveInfo?id=&eventCode=VL-YH1");
+            JToken got = arrivals["getMe"].Single();
+            Assert.That((string)got["group"], Is.EqualTo("VL-一站"), arrivals.ToString());
+            Assert.That((string)got["address"], Is.EqualTo("VL路2号"));
+            Assert.That((string)got["arriveStatus"], Is.EqualTo("已到位"));
+            Get("UpdateArriveStatus?id=" + (string)got["ID"] + "&arriveStatus=" + Q("无效到位"));
+            Assert.That((string)Get("GetHiddenDangerArriveInfo?id=" + (string)got["ID"] + "&eventCode=")["getMe"].Single()["arriveStatus"], Is.EqualTo("无效到位"));
+            Assert.That(Get("GetHiddenDangerArriveInfo?id=&eventCode=VL-无此事件")["getMe"], Is.Empty.Or.Null.Or.InstanceOf<JValue>());
+        }
+
+        [Test]
+        public void TheOpinionsAndFeedbacksOnAHiddenDangerAreListedInTimeOrder()
+        {
+            Danger(2);
+            WorkflowData.Execute("INSERT INTO 绍兴隐患处置意见表 (事件编号, 处置意见, 发送人名称, 发送时间, 接收人, 发送方式) VALUES ('VL-YH2', N'加强盯防', N'护管甲', '2031-05-05 08:00', N'施工方', N'短信')");
+            WorkflowData.Execute("INSERT INTO 绍兴隐患反馈表 (工单编号, 是否到位, 现场描述, 上报时间, 上报人) VALUES ('VL-GD2', N'已到位', N'现场已围挡', '2031-05-05 10:00', N'护管甲'), ('VL-GD2', N'已到位', N'已删除的', '2031-05-05 11:00', N'护管甲')");
+            WorkflowData.Execute("UPDATE 绍兴隐患反馈表 SET 是否删除 = 1 WHERE 现场描述 = N'已删除的'");
+
+            JObject messages = Get("GetHiddenMessageInfo?id=&eventCode=VL-YH2");
+            Assert.That(messages["getMe"].Select(m => (string)m["Opinion"]), Is.EqualTo(new[] { "加强盯防" }), messages.ToString());
+            Assert.That((string)messages["getMe"][0]["SendWay"], Is.EqualTo("短信"));
+
+            JObject both = Get("GetHiddenMessageandFeedbackInfo?eventCode=VL-YH2");
+            Assert.That(both["getMe"].Select(m => (string)m["t7"]), Is.EqualTo(new[] { "处置意见", "反馈" }), both.ToString());
+            Assert.That((string)both["getMe"][1]["t3"], Is.EqualTo("现场已围挡"), "the deleted feedback left out");
+            JToken none = Get("GetHiddenMessageandFeedbackInfo?eventCode=VL-无此事件")["getMe"];
+            Assert.That(none == null || none.Type == JTokenType.Null || !none.Any(), none?.ToString());
+        }
+
+        [Test]
+        public void AValveOrdersValvesAreAddedInTheirOrderAndFound()
+        {
+            WorkflowData.Execute("INSERT INTO 开关阀指令事件表 (事件编号) VALUES ('VL-KG1')");
+            int order = Id("SELECT ID FROM 开关阀指令事件表 WHERE 事件编号 = 'VL-KG1'");
+            var valves = new JArray(
+                new JObject { ["GIS图层"] = "阀门", ["阀门编号"] = "FM-2", ["GIS编号"] = "1002", ["规格"] = "DN300", ["位置"] = "VL路口", ["X"] = "1", ["Y"] = "2", ["开关状态"] = "开", ["指令内容"] = "开启", ["操作顺序"] = 2 },
+                new JObject { ["GIS图层"] = "阀门", ["阀门编号"] = "FM-1", ["GIS编号"] = "1001", ["规格"] = "DN200", ["位置"] = "VL桥头", ["X"] = "3", ["Y"] = "4", ["开关状态"] = "关", ["指令内容"] = "关闭", ["操作顺序"] = 1 });
+            Assert.That((string)Post("AddValveOrderInfo?eventid=" + order, valves)["statusCode"], Is.EqualTo("0000"));
+
+            JObject found = Get("GetValveOrderInfo?eventCode=VL-KG1&info=");
+            Assert.That(found["getMe"].Select(v => (string)v["阀门编号"]), Is.EqualTo(new[] { "FM-1", "FM-2" }), found.ToString());
+            Assert.That(Get("GetValveOrderInfo?eventCode=VL-KG1&info=" + Q("桥头"))["getMe"].Select(v => (string)v["规格"]), Is.EqualTo(new[] { "DN200" }));
+            JObject paged = Get("GetValveOrderInfoWithPaging?pageSize=1&pageIndex=2&sortFields=" + Q("操作顺序") + "&direction=asc&eventCode=VL-KG1&info=&dateFrom=&dateTo=");
+            Assert.That(paged["getMe"].Select(v => (string)v["阀门编号"]), Is.EqualTo(new[] { "FM-2" }), paged.ToString());
+            Assert.That((int)paged["totalRcdNum"], Is.EqualTo(2));
+
+            Assert.That((string)Post("AddValveOrderInfo?eventid=", valves)["statusCode"], Is.EqualTo("1004"), "no order");
+            Assert.That((string)Get("GetValveOrderInfo?eventCode=&info=")["say"]["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)Get("GetValveOrderInfoWithPaging?pageSize=1&pageIndex=1&sortFields=" + Q("无此列") + "&direction=asc&eventCode=VL-KG1&info=&dateFrom=&dateTo=")["say"]["statusCode"], Is.EqualTo("1004"));
+            Post("AddValveOrderInfo?eventid=0", valves);
+            Assert.That(Id("SELECT COUNT(*) FROM 开关阀指令执行记录表 WHERE 事件编号 LIKE 'VL-%'"), Is.EqualTo(2), "nothing for an order that is not there");
+        }
+    }
+}
