@@ -167,6 +167,10 @@ CREATE TABLE [CIV_GD_CASEDELAY] (
     [APPLYFINISHTIME] DATETIME NULL,
     [REASON] NVARCHAR(500) NULL,
     [STATE] NVARCHAR(500) NULL,
+    -- Its check (179's CaseManageV2.UpdateDelayVerifyState, on 176's review of the hotline too).
+    [VERIFYMAN] NVARCHAR(500) NULL,
+    [VERIFYGROUP] NVARCHAR(500) NULL,
+    [VERIFYTIME] DATETIME NULL,
     [Applicator] NVARCHAR(500) NULL,
     [ApplicationTime] DATETIME NULL,
     [CurrentEndTime] DATETIME NULL,

@@ -156,6 +156,83 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheSecondFormListsAnOrderByItsContentAndDispatchAndCountsItsState()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("BP-v2", "BP路8号");
+            string filters(string state) => "&activeName=&eventType=&eventClass=" + Q("漏水") + "&reportInfo=" + Q("BP路8") + "&dateFrom=&dateTo=&dispatchDateFrom=&dispatchDateTo=&dispatchMan=&isRead=&state=" + Q(state);
+
+            XElement doing = Get("CaseManageV2/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters(""));
+            XElement order = List(doing, "getMe").Single();
+            Assert.That(Field(order, "CaseID") + Field(order, "ActiveName") + Field(order, "State"), Is.EqualTo(caseId + "工单维修未接受"), doing.ToString());
+            XElement states = Get("CaseManageV2/" + WorkflowData.UserB + "/DoingWorkBillState?activeName=&eventType=&eventClass=" + Q("漏水") + "&reportInfo=" + Q("BP路8") + "&dateFrom=&dateTo=&dispatchDateFrom=&dispatchDateTo=&dispatchMan=&isRead=&state=");
+            Assert.That(List(states, "getMe").Select(e => Field(e, "Status") + Field(e, "Num")), Is.EqualTo(new[] { "未接受1" }), states.ToString());
+            Assert.That(List(Get("CaseManageV2/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc" + filters("已完工")), "getMe"), Is.Empty, "of another state");
+            Assert.That(Field(List(Get("CaseManageV2/GongDanInfo?CaseID=" + caseId), "getMe").Single(), "Address"), Is.EqualTo("BP路8号"));
+            Assert.That(Field(Get("CaseManageV2/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=" + Q("CASEID;") + "&direction=desc" + filters("")), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void APostponementAskedIsListedCheckedAndMovesTheOrdersDueDate()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("BP-delay", "BP路7号");
+            WorkflowData.Execute("INSERT INTO CIV_GD_CASEDELAY (CASEID, APPLYMAN, APPLYGROUP, APPLYTIME, APPLYFINISHTIME, STATE, REASON) VALUES (@p0, N'测试乙', N'审核岗', GETDATE(), '2031-06-01', N'待审核', N'BP-缺料')", caseId);
+            try
+            {
+                XElement asked = Get("CaseManageV2/GetDelayVerifyCaseList?pageIndex=1&pageSize=10&sortFields=ID&direction=desc&verifyState=" + Q("待审核") + "&reportType=&caseCode=");
+                XElement delay = List(asked, "getMe").Single(d => Field(d, "CaseID") == caseId.ToString());
+                Assert.That(Field(delay, "Address") + Field(delay, "Reason"), Is.EqualTo("BP路7号BP-缺料"), asked.ToString());
+                Assert.That(Field(Get("CaseManageV2/UpdateDelayVerifyState?delayID=" + Field(delay, "ID") + "&state=" + Q("审核通过") + "&verifyMan=" + Q("测试甲") + "&verifyGroup=" + Q("受理岗")), "statusCode"), Is.EqualTo("0000"));
+                XElement checkedOne = List(Get("CaseManageV2/GetCaseDelayInfoList?CaseID=" + caseId), "getMe").Single();
+                Assert.That(Field(checkedOne, "State") + Field(checkedOne, "VerifyMan"), Is.EqualTo("审核通过测试甲"));
+                Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 延期完成时间 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId)), Is.EqualTo(new DateTime(2031, 6, 1)));
+                Assert.That(Field(Get("CaseManageV2/UpdateDelayVerifyState?delayID=0&state=" + Q("审核通过") + "&verifyMan=a&verifyGroup=b"), "statusCode"), Is.EqualTo("1003"), "no such postponement");
+                Assert.That(Field(Get("CaseManageV2/GetCaseDelayInfoList?CaseID=x"), "statusCode"), Is.EqualTo("1001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_GD_CASEDELAY WHERE CASEID = @p0", caseId);
+            }
+        }
+
+        [Test]
+        public void TheReportTypesAreATreeOfTheirContentsAndTheDepartmentsListTheirUsers()
+        {
+            int top = Convert.ToInt32(WorkflowData.Scalar("SELECT ISNULL(MAX(NODEID), 0) FROM SYSDATADICTIONARY")) + 2000, id0 = Convert.ToInt32(WorkflowData.Scalar("SELECT ISNULL(MAX(ID0), 0) FROM SYSDATADICTIONARY")) + 2000;
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (ID0, NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) VALUES (@p0, @p1, N'BP-类型', '', 0, 1), (@p0 + 1, @p1 + 1, N'BP-内容', '', 0, 2), " +
+                "(@p0 + 2, @p1 + 2, N'BP-漏水', N'BP-漏水', @p1, 1), (@p0 + 3, @p1 + 3, N'BP-漏水', N'BP-明漏', @p1 + 1, 1), (@p0 + 4, @p1 + 4, N'BP-漏水', N'BP-暗漏', @p1 + 1, 2)", id0, top);
+            try
+            {
+                XElement tree = Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-类型") + "&leafName=" + Q("BP-内容"));
+                XElement type = List(tree, "getMe").Single();
+                Assert.That(type.Elements().Single(e => e.Name.LocalName == "Text").Value, Is.EqualTo("BP-漏水"), tree.ToString());
+                Assert.That(type.Descendants().Where(e => e.Name.LocalName == "Children").SelectMany(c => c.Elements()).Select(c => Field(c, "Text")), Is.EqualTo(new[] { "BP-明漏", "BP-暗漏" }));
+                Assert.That(List(Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-无此类型") + "&leafName="), "getMe"), Is.Empty);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE ID0 BETWEEN @p0 AND @p0 + 4", id0);
+            }
+
+            WorkflowData.EnsureUsers();
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 17900");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (17900, N'BP-巡查部', 1, '1-17900', 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 17900)", WorkflowData.UserA);
+            try
+            {
+                XElement departs = Get("GetPatrolDeparts");
+                Assert.That(departs.Descendants().Where(e => e.Name.LocalName == "NAME").Select(e => e.Value), Has.Member("BP-巡查部"), departs.ToString());
+                XElement users = Get("GetPatrolUserListByDepartID?departID=17900");
+                Assert.That(users.Descendants().Where(e => e.Name.LocalName == "userName").Select(e => e.Value), Is.EqualTo(new[] { "测试甲" }), users.ToString());
+                Assert.That(Field(Get("GetPatrolUserListByDepartID?departID=x"), "IsSuccess"), Is.EqualTo("false"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID = 17900");
+                WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 17900");
+            }
+        }
+
+        [Test]
         public void AnEventReportedIsKeptUnhandled()
         {
             string body = new JObject { ["EventSource"] = "巡线上报", ["EventType"] = "漏水", ["EventClass"] = "暗漏", ["Address"] = "BP路2号", ["Description"] = "BP-reported", ["ReporterID"] = WorkflowData.UserA.ToString(), ["ReporterName"] = "测试甲" }.ToString();

@@ -22,7 +22,7 @@ namespace MapgisCity_BRITENIX_Product
     /// </summary>
     public class CaseManage
     {
-        const string OrderSql = @"select c.CASEID, c.工单编号, c.CASENO, c.EVENTID, c.EVENTSOURCE, c.信息编号, c.接报时间, c.处理级别, c.反映人, c.反映人部门, c.联系电话, c.手机,
+        internal const string OrderSql = @"select c.CASEID, c.工单编号, c.CASENO, c.EVENTID, c.EVENTSOURCE, c.信息编号, c.接报时间, c.处理级别, c.反映人, c.反映人部门, c.联系电话, c.手机,
             c.反映类别, c.反映内容, c.发生地址, c.事件描述, c.受理备注, c.坐标, c.图片, c.录音, c.派单员, c.派单员ID, c.用户编号, c.用户电话, c.用户姓名, c.发生时间,
             f.处理状态, f.维修人员, f.维修人员部门, f.阅单时间, f.接单时间, f.修复时间, f.分派时间,
             s.ID0, s.流程名称, s.活动名称, s.活动ID, s.承办人ID, s.承办人, s.承办时间, s.移交方向, s.承办意见
@@ -30,7 +30,7 @@ namespace MapgisCity_BRITENIX_Product
             left join FLOWDOINGCASE s on s.案件编号 = c.CASENO
             where c.EXIST = 1 and c.CASENO is not null and c.CASENO <> ''";
 
-        static List<DbParam> Filters(ref string sql, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo)
+        internal static List<DbParam> Filters(ref string sql, string activeName, string eventType, string reportInfo, string dispatchMan, string isRead, string dateFrom, string dateTo)
         {
             List<DbParam> ps = new List<DbParam>();
             if (!string.IsNullOrWhiteSpace(activeName)) { sql += " and s.活动名称 = @activeName"; ps.Add(DbParam.New("activeName", activeName)); }
@@ -49,7 +49,7 @@ namespace MapgisCity_BRITENIX_Product
             return ps;
         }
 
-        static List<CaseItem> Page(string sql, List<DbParam> ps, int pageIndex, int pageSize, string sortFields, string direction, out int totalrcd, out string statusCode, out string statusMsg)
+        internal static List<CaseItem> Page(string sql, List<DbParam> ps, int pageIndex, int pageSize, string sortFields, string direction, out int totalrcd, out string statusCode, out string statusMsg)
         {
             totalrcd = DatabaseHelper.Instance.GetRecordCount(sql, out statusMsg, ps.ToArray());
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
@@ -78,7 +78,7 @@ namespace MapgisCity_BRITENIX_Product
             return dt.AsEnumerable().Select(Item).ToList();
         }
 
-        static CaseItem Item(DataRow r)
+        internal static CaseItem Item(DataRow r)
         {
             CaseItem item = new CaseItem();
             item.CaseID = DBTool.ToString(r["CASEID"]);
@@ -276,7 +276,7 @@ namespace MapgisCity_BRITENIX_Product
             return Distinct("select distinct 维修人员部门 from CIV_GD_WX_FEEDBACK where 维修人员部门 is not null and 维修人员部门 <> '' order by 维修人员部门", out statusCode, out statusMsg);
         }
 
-        static List<string> Distinct(string sql, out string statusCode, out string statusMsg)
+        internal static List<string> Distinct(string sql, out string statusCode, out string statusMsg)
         {
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out statusMsg);
             if (dt == null || !string.IsNullOrEmpty(statusMsg))

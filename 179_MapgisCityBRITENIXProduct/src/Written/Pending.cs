@@ -16,43 +16,17 @@ namespace MapgisCity_BRITENIX_Product
         internal static WebFaultException Of() => new WebFaultException(HttpStatusCode.NotImplemented);
     }
 
-    /// <summary>the second form of the maintenance work orders: not yet written.</summary>
-    public class CaseManageV2
+    /// <summary>
+    /// the second form of the maintenance work orders (the rest is Written/CaseManageV2.cs): the event checks, whose
+    /// record (CaseVerifyItem, GetCaseVerifyInfo) and effect on the event no file names, and the home page counts, whose
+    /// menu items (HomePage) say nothing of what they count.
+    /// </summary>
+    public partial class CaseManageV2
     {
-        public static string CaseDrawBack(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseFinish(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseHandBack(CaseInfo caseInfo) => throw Pending179.Of();
-        public static string CaseHandOver(CaseInfo caseInfo) => throw Pending179.Of();
         public static string EventVerifyNoPass(string caseID, string userID, string opinion) => throw Pending179.Of();
         public static string EventVerifyOnePass(string caseID, string userID, string opinion) => throw Pending179.Of();
         public static string EventVerifyPass(string eventID, string userID, string opinion) => throw Pending179.Of();
-        public string ExportWorkBillInfo(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemV2> GetAllWorkBillInfo(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemState> GetAllWorkBillInfoState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string depart, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseBackInfo> GetCaseBackInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseDelayInfo> GetCaseDelayInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseReportInfo> GetCaseReportInfoList(string caseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseDelayVerifyInfo> GetDelayVerifyCaseList(int pIndex, int pSize, string sortFields, string direction, string verifyState, string reportType, string caseCode, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetDepartmentList(out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetDisPatchManListV2(string UserID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<TreeData> GetEventTypeTree(string parentName, string leafName, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemV2> GetGongDanBaseInfoV2(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<MenuInfoReturns> GetHomePageCountInfos(List<HomePage> menuInfos, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemV2> GetMaintenanceDoingCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemState> GetMaintenanceDoingCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemV2> GetMaintenanceDoneCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemState> GetMaintenanceDoneCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetRepairManExistedV2(string UserID, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<WorkBillProcess> GetWorkBillStateV2(string CaseID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public int ReportPatrolEvent(PatrolEvent pEvent, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public void UpdateDelayVerifyState(string delayID, string state, string verifyMan, string verifyGroup, out string statusCode, out string statusMsg) => throw Pending179.Of();
-    }
-
-    /// <summary>the patrol departments and their users: not yet written.</summary>
-    public class DepartUserOper
-    {
-        public DepartListResult GetPatrolDeparts() => throw Pending179.Of();
-        public DepartUserListResult GetPatrolUserListByDepartID(string departID) => throw Pending179.Of();
     }
 
     /// <summary>the second form of the event box: not yet written.</summary>
