@@ -30,11 +30,29 @@ namespace CityWorkFlow.Module
             return WFCaseHandOver(ID0, nextUserID, 1, option);
         }
 
+        /// <summary>
+        /// Hands the case's step (ID0) on to the activity given (0: the first of the next ones) with the undertakers given
+        /// (comma-separated; none: all of the activity's), in the direction given (1 on, 0 across, -1 back), with the option
+        /// (306's notices). "" when done, else the error.
+        /// </summary>
+        public static string CaseHandOver2(string userID, string trueName, long ID0, string nextActiveID, string undertakeMen, int direction, string option)
+        {
+            long activeID;
+            long.TryParse(nextActiveID, out activeID);
+            string[] men = string.IsNullOrEmpty(undertakeMen) ? new string[0] : undertakeMen.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            return WFCaseHandOver(ID0, activeID, men, direction, option);
+        }
+
         /// <summary>The user's name, "" for an unknown user.</summary>
         public static string GetUserNameByID(int userID)
         {
             MemberUser user = GetUserInfoByUserID(userID);
             return user == null ? "" : user.UserName;
+        }
+        /// <summary>The login name (FLOW_USERS.工号) of the user of that name (084's hotline requests name their users by it), "" for none.</summary>
+        public static string GetUserLoginNameByTrueName(string trueName)
+        {
+            return DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 工号 from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
         }
         /// <summary>The user (the security module's MemberQuery), null for an unknown user.</summary>
         public static MemberUser GetUserInfoByUserID(int userID)

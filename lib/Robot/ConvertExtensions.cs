@@ -6,17 +6,12 @@ using System.Reflection;
 namespace Robot
 {
     /// <summary>
-    /// The extension forms that 100's statistics and event lists call: a value as a date text (the
-    /// Lawer's DBTool.ToDateString), a text or JSON value as a number, a list of items as a table of their public
+    /// The extension forms that 100's statistics and event lists call (a value as a date text is
+    /// DBToolExtensions.ToDateString): a text or JSON value as a number, a list of items as a table of their public
     /// properties, and a table exported to Excel (ExportOper.Export2Excel) with its outcome by ref.
     /// </summary>
     public static class ConvertExtensions
     {
-        public static string ToDateString(this object value)
-        {
-            return CityServer.Lawer.DBTool.ToDateString(value);
-        }
-
         public static double ToDouble(this object value)
         {
             System.Json.JsonProperty json = value as System.Json.JsonProperty;

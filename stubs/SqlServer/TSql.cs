@@ -107,9 +107,13 @@ static class TSql
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
-            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
-            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+            // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
+            { result.Add(cur); cur = new(); afterValues = false; }
+            // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
+            if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
+                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("if") || t.Is("declare") || t.Is("create") || t.Is("alter") || t.Is("drop")))
             { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
@@ -178,6 +182,41 @@ static class TSql
                 result.AddRange(Translate(words[from].Text + " TABLE" + (exists ? " IF EXISTS " : " IF NOT EXISTS ") + Join(stmt.Skip(at[from + 2]).Take(at[to] - at[from + 2] + 1))));
                 continue;
             }
+            // IF [NOT] EXISTS (query) DROP TABLE t: whether t is there is what such a check asks before dropping it, so DROP TABLE IF EXISTS t
+            // (322's plan types, checked in sysobjects).
+            if (first.Is("if") && (second.Is("exists") || second.Is("not") && words.Count > 2 && words[2].Is("exists")))
+            {
+                int open = stmt.FindIndex(x => x.IsOp("("));
+                int close = open < 0 ? -1 : Close(stmt, open);
+                var then = close < 0 ? new List<Tok>() : stmt.Skip(close + 1).Where(x => x.Type != T.Space).ToList();
+                if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
+                    throw new NotSupportedException("IF EXISTS " + Join(stmt));
+                result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(stmt.Skip(stmt.IndexOf(then[1]) + 1))));
+                continue;
+            }
+            // SELECT list INTO t FROM ...: SQLite's CREATE TABLE t AS SELECT list FROM ...; SELECT * INTO t FROM s copies s's definition,
+            // with its IDENTITY column, and its rows, as SQL Server does (Session.SelectInto; 322's plan types made from a base type's table).
+            if (first.Is("select"))
+            {
+                int into = -1, depth = 0;
+                for (int k = 0; k < stmt.Count && into < 0; k++)
+                {
+                    if (stmt[k].IsOp("(")) depth++;
+                    else if (stmt[k].IsOp(")")) depth--;
+                    else if (depth == 0 && stmt[k].Is("from")) break;
+                    else if (depth == 0 && stmt[k].Is("into")) into = k;
+                }
+                if (into > 0 && Next(stmt, into + 1) is int target)
+                {
+                    var list = stmt.Take(into).Where(x => x.Type != T.Space).Skip(1).ToList();
+                    var rest = stmt.Skip(target + 1).Where(x => x.Type != T.Space).ToList();
+                    if (list.Count == 1 && list[0].IsOp("*") && rest.Count == 2 && rest[0].Is("from"))
+                        result.Add(new Statement(null, "selectinto " + stmt[target].Name + "," + rest[1].Name));
+                    else
+                        result.AddRange(Translate("CREATE TABLE " + stmt[target].Text + " AS " + Join(stmt.Take(into)) + " " + Join(stmt.Skip(target + 1))));
+                    continue;
+                }
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <statements>: the body is kept in tsql_procedure
@@ -192,6 +231,20 @@ static class TSql
                 // As in T-SQL, the body runs to the end of the batch (GO): the statements after the first are the procedure's too.
                 string body = string.Join(";\n", new[] { Join(stmt.Skip(at + 1)).Trim() }.Concat(statements.Skip(statements.IndexOf(stmt) + 1).Select(s => Join(s).Trim())));
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
+                break;
+            }
+            // CREATE FUNCTION name(@p type, ...) RETURNS type AS BEGIN <IF/ELSE and RETURN> END: a scalar function of the
+            // schema, kept (UserFunctions) as one CASE expression of its parameters, which its calls are replaced by.
+            if ((first.Is("create") || first.Is("alter")) && second.Is("function"))
+            {
+                var all = words.Concat(statements.Skip(statements.IndexOf(stmt) + 1).SelectMany(x => new[] { new Tok(T.Op, ";") }.Concat(x.Where(t => t.Type != T.Space)))).ToList();
+                int open = all.FindIndex(t => t.IsOp("("));
+                string name = all[open - 1].Name;
+                var parameters = Args(all, open, Close(all, open)).Select(a => a.First(t => t.Type == T.Param).Text).ToList();
+                int begin = all.FindIndex(Close(all, open), t => t.Is("begin"));
+                int end = all.FindLastIndex(t => t.Is("end"));
+                int at = begin + 1;
+                UserFunctions[name] = (parameters, FunctionCase(FunctionBlock(all.GetRange(0, end), ref at)));
                 break;
             }
             // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
@@ -209,9 +262,22 @@ static class TSql
                     continue;
                 }
             }
+            // ALTER TABLE t ADD CONSTRAINT n DEFAULT (expr) FOR c: SQLite gives no column a default afterwards, so a trigger
+            // fills c with the expression where an insert leaves it empty (064's case manager's feedback tables).
+            int wadd = words.FindIndex(x => x.Is("add")), wdef = words.FindIndex(x => x.Is("default")), wfor = words.FindLastIndex(x => x.Is("for"));
+            if (first.Is("alter") && second.Is("table") && wadd > 2 && wadd + 1 < words.Count && words[wadd + 1].Is("constraint") && wdef > wadd && wfor > wdef && wfor + 1 < words.Count)
+            {
+                string table = words[wadd - 1].Name, column = words[wfor + 1].Name;
+                string expr = Join(Functions(words.GetRange(wdef + 1, wfor - wdef - 1)));
+                result.Add(new Statement($"CREATE TRIGGER [tsql_df_{table}_{column}] AFTER INSERT ON [{table}] FOR EACH ROW WHEN NEW.[{column}] IS NULL " +
+                    $"BEGIN UPDATE [{table}] SET [{column}] = {expr} WHERE rowid = NEW.rowid; END"));
+                continue;
+            }
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
+            // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not (INSERT OPENQUERY(...) is OpenQuery's).
+            if (first.Is("insert") && !second.Is("into") && !second.Is("openquery")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
@@ -219,6 +285,7 @@ static class TSql
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
             toks = OpenQuery(toks);
             toks = Names(toks);
+            toks = UserFunctionCalls(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
             toks = BitLiterals(toks);
@@ -244,6 +311,85 @@ static class TSql
             }
         }
         return result;
+    }
+
+    /// <summary>The schema's scalar functions: their parameters and their body as one expression.</summary>
+    static readonly Dictionary<string, (List<string> Params, List<Tok> Body)> UserFunctions = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>A function body's statement: RETURN expr (Return), IF cond stmt [ELSE stmt] (Cond, Then, Else), or BEGIN ... END (Block).</summary>
+    sealed record FunctionStatement(List<Tok> Return = null, List<Tok> Cond = null, FunctionStatement Then = null, FunctionStatement Else = null, List<FunctionStatement> Block = null);
+
+    /// <summary>The statements from toks[at] to the END that closes them (or the end), at skipped past it.</summary>
+    static List<FunctionStatement> FunctionBlock(List<Tok> toks, ref int at)
+    {
+        var list = new List<FunctionStatement>();
+        while (at < toks.Count && !toks[at].Is("end"))
+        {
+            if (toks[at].IsOp(";")) { at++; continue; }
+            list.Add(FunctionStatementAt(toks, ref at));
+        }
+        at++;
+        return list;
+    }
+
+    static FunctionStatement FunctionStatementAt(List<Tok> toks, ref int at)
+    {
+        if (toks[at].Is("begin")) { at++; return new FunctionStatement(Block: FunctionBlock(toks, ref at)); }
+        bool isIf = toks[at].Is("if");
+        at++;
+        var expr = new List<Tok>();
+        for (int depth = 0; at < toks.Count; at++)
+        {
+            var t = toks[at];
+            if (t.IsOp("(")) depth++;
+            if (t.IsOp(")")) depth--;
+            if (depth == 0 && (t.IsOp(";") || t.Is("begin") || t.Is("end") || t.Is("else") || t.Is("if") || t.Is("return"))) break;
+            expr.Add(t);
+        }
+        if (!isIf) return new FunctionStatement(Return: expr);
+        var then = FunctionStatementAt(toks, ref at);
+        while (at < toks.Count && toks[at].IsOp(";")) at++;
+        FunctionStatement otherwise = null;
+        if (at < toks.Count && toks[at].Is("else")) { at++; otherwise = FunctionStatementAt(toks, ref at); }
+        return new FunctionStatement(Cond: expr, Then: then, Else: otherwise);
+    }
+
+    /// <summary>Statements run in turn as one expression: the first RETURN reached, an IF as CASE WHEN cond THEN
+    /// (its branch and what follows) ELSE (what follows) END, NULL at the end.</summary>
+    static List<Tok> FunctionCase(List<FunctionStatement> list)
+    {
+        if (list.Count == 0) return Tokenize("NULL");
+        var first = list[0];
+        var rest = list.Skip(1).ToList();
+        if (first.Return != null) return Tokenize("(").Concat(first.Return).Concat(Tokenize(")")).ToList();
+        if (first.Block != null) return FunctionCase(first.Block.Concat(rest).ToList());
+        var otherwise = first.Else == null ? rest : new[] { first.Else }.Concat(rest).ToList();
+        return Tokenize("(CASE WHEN ").Concat(first.Cond).Concat(Tokenize(" THEN ")).Concat(FunctionCase(new[] { first.Then }.Concat(rest).ToList()))
+            .Concat(Tokenize(" ELSE ")).Concat(FunctionCase(otherwise)).Concat(Tokenize(" END)")).ToList();
+    }
+
+    /// <summary>Calls of the schema's functions replaced by their body, each parameter by the call's argument.</summary>
+    static List<Tok> UserFunctionCalls(List<Tok> toks)
+    {
+        if (UserFunctions.Count == 0) return toks;
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Type == T.Word && UserFunctions.TryGetValue(toks[i].Text, out var f) && Next(toks, i + 1) is int open && toks[open].IsOp("("))
+            {
+                int close = Close(toks, open);
+                var args = Args(toks, open, close).Select(UserFunctionCalls).ToList();
+                r.AddRange(f.Body.SelectMany(t =>
+                {
+                    int k = t.Type == T.Param ? f.Params.FindIndex(p => p.Equals(t.Text, StringComparison.OrdinalIgnoreCase)) : -1;
+                    return k < 0 ? new[] { t, new Tok(T.Space, " ") } : Tokenize("(").Concat(k < args.Count ? args[k] : Tokenize("NULL")).Concat(Tokenize(") "));
+                }));
+                i = close;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
     }
 
     /// <summary>CREATE [UNIQUE] [NON]CLUSTERED INDEX i ON t (cols) [INCLUDE (cols)] [WITH (...)] [ON [PRIMARY]]: SQLite's
@@ -542,7 +688,8 @@ static class TSql
     }
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
-    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...).</summary>
+    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...);
+    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names; 170's lists of work orders).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
@@ -558,13 +705,14 @@ static class TSql
                 if (toks[open].IsOp(")")) depth++;
                 else if (toks[open].IsOp("(") && depth-- == 0) break;
             }
-            int select = Next(toks, open + 1).Value, from = select + 1;
+            // A FOR XML query in parentheses (a subquery), or the statement itself.
+            int select = open < 0 ? toks.FindIndex(t => t.Type != T.Space) : Next(toks, open + 1).Value, from = select + 1;
             for (int depth = 0; from < f && !(depth == 0 && toks[from].Is("from")); from++)
             {
                 if (toks[from].IsOp("(")) depth++;
                 else if (toks[from].IsOp(")")) depth--;
             }
-            if (open < 0 || !toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
+            if (!toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
             var r = toks.Take(select + 1).Append(new Tok(T.Space, " ")).Append(W("group_concat")).Append(new Tok(T.Op, "("))
                 .Concat(toks.Skip(select + 1).Take(from - select - 1)).Concat(Tokenize(", '') "))
                 .Concat(toks.Skip(from).Take(f - from)).Concat(toks.Skip(end + 1)).ToList();
@@ -642,6 +790,14 @@ static class TSql
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
+            // DATEPART is an int in SQL Server, compared with a text (092's "datepart(year, 在线日期) = '2031'") as a number:
+            // the integer affinity of a CAST lets SQLite do the same.
+            if (t.Is("datepart") && Next(toks, open + 1) is int dp && toks[dp].Type == T.Word && Args(toks, open, close) is var dpArgs && dpArgs.Count == 2)
+            {
+                r.AddRange(Tokenize("CAST(datepart('" + toks[dp].Text + "', ").Concat(Functions(dpArgs[1])).Concat(Tokenize(") AS INTEGER)")));
+                i = close;
+                continue;
+            }
             // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...), DATENAME(hh, ...): the part is a word in T-SQL, a string here.
             if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
@@ -674,7 +830,18 @@ static class TSql
                     r.AddRange(length == null ? str : Tokenize("substr(").Concat(str).Concat(Tokenize(", 1, " + length + ")")));
                 }
                 else if (typeName == "date")
+                {
                     r.AddRange(Tokenize("date(").Concat(inner).Concat(Tokenize(")")));
+                    // CONVERT(date, x) >= '2030-04-02 23:59:59': SQL Server makes the literal a date to compare it.
+                    if (Next(toks, close + 1) is int cmp && toks[cmp].Type == T.Op && (toks[cmp].Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+                        && Next(toks, cmp + 1) is int lit && toks[lit].Type == T.Str && System.Text.RegularExpressions.Regex.IsMatch(toks[lit].Text, @"^'\d{4}-\d{1,2}-\d{1,2}[ T]"))
+                    {
+                        r.AddRange(toks.GetRange(close + 1, lit - close - 1));
+                        r.AddRange(Tokenize("date(" + toks[lit].Text + ")"));
+                        i = lit;
+                        continue;
+                    }
+                }
                 // CONVERT(datetime, '2016-8-1 9:00:00', 120): a datetime, kept as the stand-in stores datetimes.
                 else if (typeName is "datetime" or "datetime2" or "smalldatetime")
                     r.AddRange(Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", 121)")));
@@ -713,6 +880,15 @@ static class TSql
                 string property = Join(cp[2]).Trim().Trim('\'').ToLowerInvariant();
                 string column = property == "scale" ? "scale" : property == "isidentity" ? "isidentity" : "prec";
                 r.AddRange(Tokenize("(SELECT " + column + " FROM tsql_columns WHERE id = (").Concat(Functions(cp[0])).Concat(Tokenize(") AND name = (")).Concat(Functions(cp[1])).Concat(Tokenize("))")));
+                i = close;
+                continue;
+            }
+            // STRING_SPLIT(text, separator): the parts as the rows of json_each over a JSON array of them, whose column is
+            // named value as STRING_SPLIT's is (050's export of a plan's points splits their positions).
+            if (t.Is("string_split") && Args(toks, open, close) is var ss && ss.Count == 2)
+            {
+                r.AddRange(Tokenize("json_each('[\"' || replace(replace(replace(").Concat(Functions(ss[0]))
+                    .Concat(Tokenize(", '\\', '\\\\'), '\"', '\\\"'), ")).Concat(Functions(ss[1])).Concat(Tokenize(", '\",\"') || '\"]')")));
                 i = close;
                 continue;
             }
@@ -1158,8 +1334,10 @@ static class TSql
         _ => null,
     };
 
+    // SQL Server also reads the unseparated form yyyyMMdd (090's market summary months, "date + '01'").
     public static DateTime? Date(string s) =>
-        s != null && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : null;
+        s != null && (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t)
+            || s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out t)) ? t : null;
 
     static object Part(string part, string s)
     {
@@ -1229,7 +1407,11 @@ static class TSql
     {
         if (v == null || v is DBNull) return null;
         string s = Convert.ToString(v, CultureInfo.InvariantCulture);
-        if (!(Date(s) is DateTime t) || !s.Contains('-')) return s;
+        // SQL Server's unseparated form yyyyMMdd is a date too (072's marketing figures: CONVERT(datetime, '203109' + '01')).
+        DateTime t;
+        if (s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var unseparated)) t = unseparated;
+        else if (Date(s) is DateTime d && s.Contains('-')) t = d;
+        else return s;
         string f = style switch
         {
             8 or 108 => "HH:mm:ss",

@@ -37,6 +37,8 @@ namespace MelveTec.EgovInterface.DataProvider
                 case QueryFilterEnum.DoingCase:
                 case QueryFilterEnum.CaseBoxNewFlag:
                 case QueryFilterEnum.CaseBoxDoneFlag:
+                case QueryFilterEnum.WFAbleToTackle:
+                case QueryFilterEnum.Order:
                 case QueryFilterEnum.FilterByNoDealTs:
                 case QueryFilterEnum.HasHandOverAthourity:
                     break;
