@@ -9,7 +9,10 @@ namespace CitySvr_Biz_VELRONIA
     /// <summary>
     /// The rectification work orders' list and export (GetRectificationInfoList, ExportCaseBoxInfo) and
     /// the check of the leak tasks' arrival by the valve chambers' tracks (CheckByTraceForLeak), which no
-    /// file holds; they answer 501 until written (README.md, 100's row).
+    /// file holds. The orders' query is CaseMethod.GetEventBoxSql's, but it joins the GIS database's feature
+    /// tables (<server>.<database>.MPDB_FCLS, MA<id>) of a server and database no setting or caller names, and
+    /// takes the stations as a SQL condition whose form no caller shows; the check names no table of the
+    /// tracks. They answer 501 (README.md, 100's row).
     /// </summary>
     public class CaseManageOper
     {

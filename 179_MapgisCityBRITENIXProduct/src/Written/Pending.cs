@@ -8,8 +8,8 @@ using CaseInfo = GalroRex.CaseInfo;
 namespace MapgisCity_BRITENIX_Product
 {
     /// <summary>
-    /// The data classes that 179's service calls and no file holds; their jobs answer 501 until written
-    /// (README.md, 179's row).
+    /// The data classes that 179's service calls and no file holds, where nothing in the tree shows what they
+    /// read or write (each class says why); their jobs answer 501 (README.md, 179's row).
     /// </summary>
     static class Pending179
     {
@@ -29,7 +29,11 @@ namespace MapgisCity_BRITENIX_Product
         public List<MenuInfoReturns> GetHomePageCountInfos(List<HomePage> menuInfos, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }
 
-    /// <summary>the second form of the event box: not yet written.</summary>
+    /// <summary>
+    /// the second form of the event box: its item (EventItemV2) is held by no file of 179; the one it is built against
+    /// (302's TelnoDex.EventItemV2) carries the case centre's events, not the patrol events, so nothing shows what the
+    /// second box reads or what its case and event saves write beside the first (EventManageOper).
+    /// </summary>
     public class EventManageOperV2
     {
         public void EditCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -44,7 +48,7 @@ namespace MapgisCity_BRITENIX_Product
         public void SaveEventInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }
 
-    /// <summary>the carried material library: not yet written.</summary>
+    /// <summary>the carried material library: its item (MaterialLib) and its table are held and named by no file.</summary>
     public class MaterialLibManage
     {
         public int AddMaterial(MaterialLib ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -57,7 +61,10 @@ namespace MapgisCity_BRITENIX_Product
         public int ImportMaterial(string userID, string userName, string fileName, string filePath, out string statusMsg) => throw Pending179.Of();
     }
 
-    /// <summary>the statistics of events, work orders and patrols: not yet written.</summary>
+    /// <summary>
+    /// the statistics of events, work orders and patrols: their items (MaintanceCase, MaintanceDealNum, PatrolOnlineRateModel,
+    /// PatrolDistanceModel) are held by no file, and no file shows what the lists of departments and persons count.
+    /// </summary>
     public class StatisticManage
     {
         public string ExportCaseListV1(int pageIndex, int pageSize, string sortFields, string direction, string dateFrom, string dateTo, string depart, string name, out int totalRcdNum, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -81,7 +88,7 @@ namespace MapgisCity_BRITENIX_Product
         public List<PatrolOnlineRateModel> QueryPatrolOnlineRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }
 
-    /// <summary>the statistic reports: not yet written.</summary>
+    /// <summary>the statistic reports: their items (CaseDealReportModel, EventReportModel, PatrolWorkloadModel) are held by no file.</summary>
     public class StatisticReportManage
     {
         public List<CaseDealByManModel> GetCaseDealByManList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -90,7 +97,7 @@ namespace MapgisCity_BRITENIX_Product
         public List<PatrolWorkloadModel> GetPatrolWorkloadList(string dateFrom, string dateTo, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }
 
-    /// <summary>a business's carried material: not yet written.</summary>
+    /// <summary>a business's carried material: its item (BizMaterial) and its table are held and named by no file.</summary>
     public class BizMaterialManage
     {
         public int AddBizMaterial(BizMaterial ml, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -109,7 +116,10 @@ namespace MapgisCity_BRITENIX_Product.Code.DAL.GisGather
     using System.Collections.Generic;
     using CityServer.Lawer;
     using TelnoDex;
-    /// <summary>The GIS data gathering projects and their flow: not yet written.</summary>
+    /// <summary>
+    /// The GIS data gathering projects and their flow: their items (GatherProjectBean, GatherDataLayer, GisGahterCaseItem,
+    /// GisGahterEventItem, GisGahterElementItem) are held by no file, nor what a project's elements and reports are kept in.
+    /// </summary>
     public class GisGatherManage
     {
         public static string GisGatherCaseHandOver(GalroRex.CaseInfo caseInfo) => throw MapgisCity_BRITENIX_Product.Pending179.Of();
