@@ -61,6 +61,16 @@ namespace MapgisCity_BRITENIX_Patrol
             return !string.IsNullOrWhiteSpace(value) && value.All(c => char.IsDigit(c) || c == ',') && value.Any(char.IsDigit);
         }
 
+        /// <summary>The ids of a list (digits by commas) as parameters: their names in the SQL.</summary>
+        static string Placeholders(string ids, List<DbParam> ps)
+        {
+            return string.Join(",", ids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(id =>
+            {
+                ps.Add(DbParam.New("id" + ps.Count, ToInt(id)));
+                return "@id" + (ps.Count - 1);
+            }));
+        }
+
         static Status Done(int rows, string statusCode, string errMsg)
         {
             Status say = new Status();
@@ -328,13 +338,13 @@ namespace MapgisCity_BRITENIX_Patrol
                 return result;
             }
             string err;
-            object found = DatabaseHelper.Instance.ExecuteScalar("select count(*) from PATROL_PLANTYPE where ID = " + ID, out err);
+            object found = DatabaseHelper.Instance.ExecuteScalar("select count(*) from PATROL_PLANTYPE where ID = @id", out err, DbParam.New("id", ToInt(ID)));
             if (Convert.ToInt32(found ?? 0) == 0)
             {
                 result.errMsg = "此类型不存在，请更换！";
                 return result;
             }
-            DatabaseHelper.Instance.ExecuteNonQuery("update PATROL_PLANTYPE set PLANTYPE = @planType, LAYERFILTER = @layers where ID = " + ID, out err,
+            DatabaseHelper.Instance.ExecuteNonQuery("update PATROL_PLANTYPE set PLANTYPE = @planType, LAYERFILTER = @layers where ID = @id", out err, DbParam.New("id", ToInt(ID)),
                 DbParam.New("planType", planType), DbParam.New("layers", (layers ?? "").Replace("<", "&lt;").Replace(">", "&gt;")));
             if (!string.IsNullOrEmpty(err))
             {
@@ -353,15 +363,16 @@ namespace MapgisCity_BRITENIX_Patrol
                 result.errMsg = "人员编号不正确";
                 return result;
             }
+            List<DbParam> ps = new List<DbParam>();
             string sql = @"select t1.USERID, t1.STATE, t2.PHONE_NUMBER, t3.名称, t5.名称 as partment
                            from PATROLMAN t1, PATROL_PHONE t2, FLOW_USERS t3, FLOW_USER_ROLE t4, FLOW_GROUPS t5
                            where t1.USERID = t3.用户ID and t1.PHONE_ID = t2.PHONE_ID and t3.用户ID = t4.用户ID and t4.机构ID = t5.机构ID
                            and t5.类型 = 1 and (t1.EXIST = 1 or t1.EXIST is null)";
             if (!string.IsNullOrWhiteSpace(IDList))
-                sql += " and t1.USERID in (" + IDList.Trim(',') + ")";
+                sql += " and t1.USERID in (" + Placeholders(IDList, ps) + ")";
             sql += " order by t1.STATE desc, t3.名称";
             string err;
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out err);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out err, ps.ToArray());
             if (dt == null || !string.IsNullOrEmpty(err))
             {
                 result.errMsg = "查询巡线员信息失败！" + err;
@@ -430,6 +441,7 @@ namespace MapgisCity_BRITENIX_Patrol
         public PatrolAreaOperResult GetPatrolAreaList(string AreaType, string AreaID)
         {
             PatrolAreaOperResult result = new PatrolAreaOperResult();
+            List<DbParam> ps = new List<DbParam>();
             string sql = "select * from PATROL_PLANAREA where ISEXIT = 1";
             if (!string.IsNullOrWhiteSpace(AreaType))
             {
@@ -448,10 +460,10 @@ namespace MapgisCity_BRITENIX_Patrol
                     result.errMsg = "区域编号不正确";
                     return result;
                 }
-                sql += " and ID in (" + AreaID.Trim(',') + ")";
+                sql += " and ID in (" + Placeholders(AreaID, ps) + ")";
             }
             string err;
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql + " order by ID", out err);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql + " order by ID", out err, ps.ToArray());
             if (dt == null || !string.IsNullOrEmpty(err))
             {
                 result.errMsg = "查询巡检区域失败:" + err;
@@ -471,7 +483,7 @@ namespace MapgisCity_BRITENIX_Patrol
         static PatrolAreaInfo AreaByID(string id)
         {
             string err;
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select * from PATROL_PLANAREA where ID = " + id, out err);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select * from PATROL_PLANAREA where ID = @id", out err, DbParam.New("id", ToInt(id)));
             return dt != null && dt.Rows.Count > 0 ? Area(dt.Rows[0]) : null;
         }
 
@@ -525,7 +537,7 @@ namespace MapgisCity_BRITENIX_Patrol
             }
             PatrolAreaInfo old = AreaByID(id);
             string err;
-            object count = DatabaseHelper.Instance.ExecuteScalar("select count(*) from PATROL_PLANAREA where ISEXIT = 1 and AREANAME = @name and ID <> " + id, out err,
+            object count = DatabaseHelper.Instance.ExecuteScalar("select count(*) from PATROL_PLANAREA where ISEXIT = 1 and AREANAME = @name and ID <> @id", out err, DbParam.New("id", ToInt(id)),
                 DbParam.New("name", form["AreaName"] ?? old.AreaName));
             if (Convert.ToInt32(count ?? 0) > 0)
             {
@@ -533,7 +545,7 @@ namespace MapgisCity_BRITENIX_Patrol
                 return result;
             }
             DatabaseHelper.Instance.ExecuteNonQuery(@"update PATROL_PLANAREA set AREANAME = @name, AREARANGE = @rings, PATROLMANID = @man, PARENTID = @parent,
-                FILLCOLOR = @color, FILLALPHA = @alpha where ID = " + id, out err,
+                FILLCOLOR = @color, FILLALPHA = @alpha where ID = @id", out err, DbParam.New("id", ToInt(id)),
                 DbParam.New("name", form["AreaName"] ?? old.AreaName), DbParam.New("rings", form["AreaRings"] ?? old.AreaRings),
                 DbParam.New("man", form["PatrolmanID"] ?? old.PatrolmanID), DbParam.New("parent", form["ParentID"] ?? old.ParentID),
                 DbParam.New("color", form["FillColor"] ?? old.FillColor), DbParam.New("alpha", form["FillAlpha"] ?? old.FillAlpha));
@@ -557,7 +569,7 @@ namespace MapgisCity_BRITENIX_Patrol
                 return result;
             }
             string err;
-            int n = DatabaseHelper.Instance.ExecuteNonQuery("update PATROL_PLANAREA set ISEXIT = 0 where ISEXIT = 1 and ID = " + AreaID, out err);
+            int n = DatabaseHelper.Instance.ExecuteNonQuery("update PATROL_PLANAREA set ISEXIT = 0 where ISEXIT = 1 and ID = @id", out err, DbParam.New("id", ToInt(AreaID)));
             result.isSuccess = n > 0 && string.IsNullOrEmpty(err);
             if (!result.isSuccess)
                 result.errMsg = string.IsNullOrEmpty(err) ? "巡检区域不存在" : err;
@@ -649,7 +661,7 @@ namespace MapgisCity_BRITENIX_Patrol
             }
             string err;
             DataTable task = DatabaseHelper.Instance.ExecuteDataTable(@"select t1.TASK_ID, t1.ISARRIVE, t1.ISFEEDBACK, t3.PLAN_ID, t3.PATROLMANNAME
-                from PATROL_TASKUNIT t1, PATROL_PLANFLOW t3 where t1.PLANFLOWID = t3.ID and t1.TASK_ID = " + ID, out err);
+                from PATROL_TASKUNIT t1, PATROL_PLANFLOW t3 where t1.PLANFLOWID = t3.ID and t1.TASK_ID = @id", out err, DbParam.New("id", ToInt(ID)));
             if (task == null || task.Rows.Count == 0)
             {
                 result.errMsg = "任务不存在";
@@ -667,7 +679,7 @@ namespace MapgisCity_BRITENIX_Patrol
                 from PATROL_PLANTBL t1 left join PATROL_PLANTYPE t2 on t1.PLANTYPEID = t2.ID left join PATROL_PLANTYPE t3 on t2.PID = t3.ID
                 left join PATROL_PLANAREA a on t1.AREAID = a.ID left join PATROL_PLANPATH p on t1.PATHID = p.ID
                 left join PATROL_EQUIPS e on t1.EQUIP_ENTITYIDS = e.ID left join PATROL_EQUIPS x on t1.PIPE_ENTITYIDS = x.ID
-                where t1.ID = " + planID, out err);
+                where t1.ID = @id", out err, DbParam.New("id", ToInt(planID)));
             if (dt == null || dt.Rows.Count == 0)
             {
                 result.errMsg = string.IsNullOrEmpty(err) ? "计划不存在" : err;
@@ -721,7 +733,7 @@ namespace MapgisCity_BRITENIX_Patrol
             {
                 plan.patrolManName = task["PATROLMANNAME"].ToString();
                 plan.path.isArrive = arrived.Any(a => a == "1") ? "1" : "0";
-                DataTable fb = DatabaseHelper.Instance.ExecuteDataTable("select distinct FB_TIME from PATROL_FBRESULTS where TASKID = " + taskID + " order by FB_TIME", out err);
+                DataTable fb = DatabaseHelper.Instance.ExecuteDataTable("select distinct FB_TIME from PATROL_FBRESULTS where TASKID = @id order by FB_TIME", out err, DbParam.New("id", taskID));
                 if (fb != null)
                     foreach (DataRow f in fb.Rows)
                         plan.FBInfo.Add(new FadeBackInfo { taskID = taskID, time = DBTool.ToDateString(f["FB_TIME"]), pointState = 1 });
@@ -748,7 +760,7 @@ namespace MapgisCity_BRITENIX_Patrol
             if (end.TimeOfDay == TimeSpan.Zero)
                 end = end.AddDays(1).AddSeconds(-1);
             string err;
-            object name = DatabaseHelper.Instance.ExecuteScalar("select 名称 from FLOW_USERS where 用户ID = " + ID, out err);
+            object name = DatabaseHelper.Instance.ExecuteScalar("select 名称 from FLOW_USERS where 用户ID = @id", out err, DbParam.New("id", ToInt(ID)));
             if (name == null || name == DBNull.Value)
             {
                 result.errMsg = "人员不存在";
@@ -756,7 +768,7 @@ namespace MapgisCity_BRITENIX_Patrol
             }
             result.userID = ID;
             result.userName = name.ToString();
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select TRACESTR from PATROLHISTORY where PATROLERID = " + ID + " and PATROLTIME >= @start and PATROLTIME <= @end", out err,
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select TRACESTR from PATROLHISTORY where PATROLERID = @id and PATROLTIME >= @start and PATROLTIME <= @end", out err, DbParam.New("id", ToInt(ID)),
                 DbParam.New("start", start.Date), DbParam.New("end", end.Date.AddDays(1).AddSeconds(-1)));
             List<TimeSpan[]> workTimes = new List<TimeSpan[]>();
             if (onlyWorkTime)

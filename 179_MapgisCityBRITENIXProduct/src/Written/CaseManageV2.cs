@@ -35,16 +35,10 @@ namespace MapgisCity_BRITENIX_Product
             return ps;
         }
 
-        static string DoingSql(int userId)
-        {
-            return OrderSqlV2 + " and s.承办人ID = " + userId;
-        }
-
-        static string DoneSql(int userId)
-        {
-            return OrderSqlV2 + " and exists (select 1 from LANDFLOWGLOB l where l.案件编号 = c.CASENO and l.承办人ID = " + userId + " and l.办结时间 is not null)" +
-                " and not exists (select 1 from FLOWDOINGCASE d where d.案件编号 = c.CASENO and d.承办人ID = " + userId + ")";
-        }
+        // The user's orders at hand, or done (@userId).
+        const string DoingWhere = " and s.承办人ID = @userId";
+        const string DoneWhere = " and exists (select 1 from LANDFLOWGLOB l where l.案件编号 = c.CASENO and l.承办人ID = @userId and l.办结时间 is not null)" +
+            " and not exists (select 1 from FLOWDOINGCASE d where d.案件编号 = c.CASENO and d.承办人ID = @userId)";
 
         static CaseItemV2 ItemV2(DataRow r)
         {
@@ -108,30 +102,34 @@ namespace MapgisCity_BRITENIX_Product
         /// <summary>The orders whose step the user holds.</summary>
         public List<CaseItemV2> GetMaintenanceDoingCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg)
         {
-            string sql = DoingSql(DBTool.ToInt(userID));
+            string sql = OrderSqlV2 + DoingWhere;
             var ps = Filters(ref sql, activeName, eventType, eventClass, reportInfo, dateFrom, dateTo, dispatchDateFrom, dispatchDateTo, dispatchMan, "", isRead, state);
+            ps.Add(DbParam.New("userId", DBTool.ToInt(userID)));
             return PageV2(sql, ps, pageIndex, pageSize, sortFields, direction, out totalrcd, out statusCode, out statusMsg);
         }
 
         public List<CaseItemState> GetMaintenanceDoingCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg)
         {
-            string sql = DoingSql(DBTool.ToInt(userID));
+            string sql = OrderSqlV2 + DoingWhere;
             var ps = Filters(ref sql, activeName, eventType, eventClass, reportInfo, dateFrom, dateTo, dispatchDateFrom, dispatchDateTo, dispatchMan, "", isRead, state);
+            ps.Add(DbParam.New("userId", DBTool.ToInt(userID)));
             return States(sql, ps, out totalrcd, out statusCode, out statusMsg);
         }
 
         /// <summary>The orders with a step the user finished and none at hand.</summary>
         public List<CaseItemV2> GetMaintenanceDoneCaseList(string userID, int pageIndex, int pageSize, string sortFields, string direction, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg)
         {
-            string sql = DoneSql(DBTool.ToInt(userID));
+            string sql = OrderSqlV2 + DoneWhere;
             var ps = Filters(ref sql, activeName, eventType, eventClass, reportInfo, dateFrom, dateTo, dispatchDateFrom, dispatchDateTo, dispatchMan, "", isRead, state);
+            ps.Add(DbParam.New("userId", DBTool.ToInt(userID)));
             return PageV2(sql, ps, pageIndex, pageSize, sortFields, direction, out totalrcd, out statusCode, out statusMsg);
         }
 
         public List<CaseItemState> GetMaintenanceDoneCaseListState(string userID, string activeName, string eventType, string eventClass, string reportInfo, string dateFrom, string dateTo, string dispatchDateFrom, string dispatchDateTo, string dispatchMan, string isRead, string state, out int totalrcd, out string statusCode, out string statusMsg)
         {
-            string sql = DoneSql(DBTool.ToInt(userID));
+            string sql = OrderSqlV2 + DoneWhere;
             var ps = Filters(ref sql, activeName, eventType, eventClass, reportInfo, dateFrom, dateTo, dispatchDateFrom, dispatchDateTo, dispatchMan, "", isRead, state);
+            ps.Add(DbParam.New("userId", DBTool.ToInt(userID)));
             return States(sql, ps, out totalrcd, out statusCode, out statusMsg);
         }
 
