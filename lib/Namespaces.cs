@@ -557,3 +557,43 @@ namespace MelteRa.MapXyTrans { }
 namespace CityServer.Lawer.Methods { }
 namespace CityServer.TorroTia.CallService { }
 namespace CityServer.Workflow { }
+// Issue 33 (h-biz): the business services' usings.
+namespace CityWorkFlow.FlowProcesser { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace TelnoDex.Business { }
+namespace MelveTec.Security.Auth { }
+// 179's usings.
+namespace MapgisCity_WorkFlowForm.MIRADEX.CaseManageWcf { }
+namespace MapgisCity_WorkFlowForm.Code.Entity { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.App { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage.CommonArea { }
+namespace MapgisCity_WorkFlowForm.Code.BLLFactory { }
+namespace MapgisCity_BRITENIX_Product.Common { }
+namespace DatabaseDAL.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseDataOpr { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
+namespace RalveNia.DAL.Common.Base { }
+namespace Peldavia.MapGISCityWebSvr.CaseManage.Entity { }
+// 176's and 233's usings.
+namespace MapgisCity_BRITENIX_GL_MOBILE { }
+namespace CitySvr_Repair_Standard.ExceptionHandler { }
+namespace CitySvr_Repair_Standard.Entity.SystemManage { }
+namespace CitySvr_Repair_Standard.Entity.DailyCares { }
+namespace CityWorkFlow.Business { }
+namespace MelveTec.EgovInterface.Domain { }
+namespace PeldaviaLawer { }
+// 100's usings.
+namespace CitySvr_Biz_VELRONIA.CommonFunc { }
+namespace Peldavia_MapGISCitySvr_Audit { }
+namespace MapGIS_CitySvr_Authority { }
+namespace Peldavia.AuditPlatform.Config { }
