@@ -403,3 +403,6 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 175's imports of namespaces from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
+namespace Peldavia.MapGISCitySvr.Lawer.Manage { }

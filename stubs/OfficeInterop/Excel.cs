@@ -1,6 +1,6 @@
 // Stand-in for Microsoft Excel driven through Microsoft.Office.Interop.Excel (a whole desktop program, which no
 // registry serves and this machine can't run): the members that 325's ExcelLib (HTML table to workbook) and
-// ExcelOper (workbook to HTML page) call. A workbook is opened, filled and saved through the NPOI package; saving
+// ExcelOper (workbook to HTML page) and 175's ExcelStatistic (a template's %-marked cells filled) call. A workbook is opened, filled and saved through the NPOI package; saving
 // as HTML writes each sheet as a plain table.
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlBordersIndex { xlEdgeLeft = 7, xlEdgeTop = 8, xlEdgeBottom = 9, xlEdgeRight = 10 }
     public enum XlBorderWeight { xlThin = 2 }
     public enum XlFileFormat { xlHtml = 44 }
-    public enum XlSaveAsAccessMode { xlNoChange = 1 }
+    public enum XlSaveAsAccessMode { xlNoChange = 1, xlExclusive = 3 }
 
     public abstract class _Application
     {
@@ -153,13 +153,27 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range Cells => new Range(sheet, 0, 0, int.MaxValue, int.MaxValue);
 
-        /// <summary>The rectangle between two cells named like "A1" and "C3".</summary>
+        /// <summary>The rectangle between two cells, named like "A1" and "C3" or given as ranges (their first cells).</summary>
         public Range get_Range(object Cell1, object Cell2)
         {
-            CellReference a = new CellReference(Convert.ToString(Cell1));
-            CellReference b = new CellReference(Convert.ToString(Cell2 ?? Cell1));
+            CellReference a = Cell1 is Range r1 ? new CellReference(r1.Row - 1, r1.Column - 1) : new CellReference(Convert.ToString(Cell1));
+            object second = Cell2 ?? Cell1;
+            CellReference b = second is Range r2 ? new CellReference(r2.Row - 1, r2.Column - 1) : new CellReference(Convert.ToString(second));
             return new Range(sheet, Math.Min(a.Row, b.Row), Math.Min(a.Col, b.Col), Math.Max(a.Row, b.Row), Math.Max(a.Col, b.Col));
         }
+
+        /// <summary>Range[Cell1, Cell2], as get_Range.</summary>
+        public RangeOfCells Range => new RangeOfCells(this);
+    }
+
+    /// <summary>The sheet's indexed property Range[Cell1, Cell2].</summary>
+    public class RangeOfCells
+    {
+        private readonly Worksheet sheet;
+
+        internal RangeOfCells(Worksheet sheet) { this.sheet = sheet; }
+
+        public Range this[object Cell1, object Cell2] => sheet.get_Range(Cell1, Cell2);
     }
 
     /// <summary>A rectangle of cells (0-based, inclusive).</summary>
@@ -177,7 +191,7 @@ namespace Microsoft.Office.Interop.Excel
             this.col2 = col2;
         }
 
-        /// <summary>The one cell at a row and column (from 1) of this range.</summary>
+        /// <summary>The one cell at a row and column (from 1) of this range; set, its value.</summary>
         public object this[object RowIndex, object ColumnIndex]
         {
             get
@@ -185,6 +199,35 @@ namespace Microsoft.Office.Interop.Excel
                 int r = row1 + Convert.ToInt32(RowIndex) - 1, c = col1 + Convert.ToInt32(ColumnIndex) - 1;
                 return new Range(sheet, r, c, r, c);
             }
+            set { ((Range)this[RowIndex, ColumnIndex]).set_Value(null, value); }
+        }
+
+        /// <summary>The row and column (from 1) of the range's first cell.</summary>
+        public int Row => row1 + 1;
+        public int Column => col1 + 1;
+
+        /// <summary>The text the first cell shows.</summary>
+        public object Text
+        {
+            get
+            {
+                ICell cell = sheet.GetRow(row1)?.GetCell(col1);
+                return cell == null ? "" : new DataFormatter().FormatCellValue(cell);
+            }
+        }
+
+        public Font Font => new Font(this);
+
+        internal void SetFont(string name, double size)
+        {
+            Restyle(style =>
+            {
+                IFont old = sheet.Workbook.GetFontAt(style.FontIndex);
+                IFont font = sheet.Workbook.CreateFont();
+                font.FontName = name ?? old.FontName;
+                font.FontHeightInPoints = size > 0 ? size : old.FontHeightInPoints;
+                style.SetFont(font);
+            });
         }
 
         public void set_Value(object RangeValueDataType, object value)
@@ -302,6 +345,37 @@ namespace Microsoft.Office.Interop.Excel
         internal Borders(Range range) { this.range = range; }
 
         public Border this[XlBordersIndex index] => new Border(range, index);
+
+        /// <summary>Any line style set draws all four edges thin.</summary>
+        public object LineStyle
+        {
+            get { return 1; }
+            set
+            {
+                foreach (XlBordersIndex edge in Enum.GetValues(typeof(XlBordersIndex)))
+                    range.Border(edge);
+            }
+        }
+    }
+
+    /// <summary>The font of a range's cells: its name and size.</summary>
+    public class Font
+    {
+        private readonly Range range;
+
+        internal Font(Range range) { this.range = range; }
+
+        public object Name
+        {
+            get { return null; }
+            set { range.SetFont(Convert.ToString(value), 0); }
+        }
+
+        public object Size
+        {
+            get { return null; }
+            set { range.SetFont(null, Convert.ToDouble(value)); }
+        }
     }
 
     /// <summary>One edge of a range: any weight set draws it thin, any color black.</summary>

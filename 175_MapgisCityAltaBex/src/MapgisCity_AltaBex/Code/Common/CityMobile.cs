@@ -1,6 +1,7 @@
 using RalveNia.DAL.IxroVex;
 using RalveNia.DAL.ValdaLia;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Data;
 using System.Linq;

@@ -6,11 +6,15 @@ using RalveNia.DAL.ValdaLia;
 using System.Data;
 using DatabaseDAL;
 using Robot;
+using CityServer.Lawer;
 using RalveNia.DAL.IxroVex;
 using RalveNia.Utility;
 
 namespace MapgisCity_AltaBex.Code.Common
 {
+    // The DatabaseHelper of 104 (with BusinessDBInstance), not Robot's.
+    using DatabaseHelper = DatabaseDAL.DatabaseHelper;
+
     /// <summary>
     /// 外勤巡检事件管理服务REST接口
     /// </summary>
@@ -805,7 +809,7 @@ namespace MapgisCity_AltaBex.Code.Common
                         Peldavia.MapGISCitySvr.Plug.ServiceManage.Edit cityEdit=new Peldavia.MapGISCitySvr.Plug.ServiceManage.Edit();
                       
                         
-                        Peldavia.MapGISCitySvr.Plug.Result.EditResultEntity results=cityEdit._Edit(mapServerName,layerID,false,OID, geometry,1,"维修次数", repairCount);
+                        Peldavia.MapGISCitySvr.Lawer.Map.SnapResult results=cityEdit._Edit(mapServerName,layerID,false,OID, geometry,1,"维修次数", repairCount);
 
                         //Mapgis中修改的要素数量大于0才提交事务
                         if(results.results.Length>0)

@@ -12,7 +12,7 @@ using CitySupport;
 
 namespace MapgisCity_AltaBex.Code.Common
 {
-    class ExcelNPOI
+    partial class ExcelNPOI
     {
         public string exportPath = EnvironmentTool.BufFilePath + "OutFiles\\DownLoadFiles\\CityServer_EventManage\\";
         public string templatePath = EnvironmentTool.ConfCenterCityInterface + "Conf\\CityServer_EventManage\\ExcelTemplates\\";
@@ -46,7 +46,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     int startRow = 0;
                     for (int i = 0; i < 100; i++)
                     {
-                        if (sheet.GetRow(i).GetCell(0).CellType.Equals(CellType.STRING))
+                        if (sheet.GetRow(i).GetCell(0).CellType.Equals(CellType.String))
                         {
                             var text = sheet.GetRow(i).GetCell(0).ToString(); //如果为公式，获取公式名
                             if (!string.IsNullOrEmpty(text) && text.IndexOf("%") >= 0)
@@ -106,12 +106,12 @@ namespace MapgisCity_AltaBex.Code.Common
                                 ICell cell = rows.CreateCell(i);
                                 cell.SetCellValue(text);
                                 cell.CellStyle.SetFont(font);
-                                cell.CellStyle.BorderBottom = BorderStyle.THIN;
-                                cell.CellStyle.BorderTop = BorderStyle.THIN;
-                                cell.CellStyle.BorderLeft = BorderStyle.THIN;
-                                cell.CellStyle.BorderRight = BorderStyle.THIN;
-                                cell.CellStyle.Alignment = HorizontalAlignment.CENTER;//水平居中
-                                cell.CellStyle.VerticalAlignment = VerticalAlignment.CENTER;//垂直居中
+                                cell.CellStyle.BorderBottom = BorderStyle.Thin;
+                                cell.CellStyle.BorderTop = BorderStyle.Thin;
+                                cell.CellStyle.BorderLeft = BorderStyle.Thin;
+                                cell.CellStyle.BorderRight = BorderStyle.Thin;
+                                cell.CellStyle.Alignment = HorizontalAlignment.Center;//水平居中
+                                cell.CellStyle.VerticalAlignment = VerticalAlignment.Center;//垂直居中
                             }
                             catch (Exception ex)
                             {
@@ -159,7 +159,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     //获取插入位置
                     for (int i = 0; i < 100; i++)
                     {
-                        if (sheet.GetRow(i).GetCell(0).CellType.Equals(CellType.STRING))
+                        if (sheet.GetRow(i).GetCell(0).CellType.Equals(CellType.String))
                         {
                             var text = sheet.GetRow(i).GetCell(0).ToString(); //如果为公式，获取公式名
                             if (!string.IsNullOrEmpty(text) && text.IndexOf("%") >= 0)
@@ -221,13 +221,13 @@ namespace MapgisCity_AltaBex.Code.Common
                                 cell.CellStyle.SetFont(font);
                                 if (Regex.IsMatch(text, "/[0-9]+/g"))
                                     //不是文本格式
-                                    cell.SetCellType(CellType.NUMERIC);
+                                    cell.SetCellType(CellType.Numeric);
                                 else
                                 {
-                                    cell.SetCellType(CellType.STRING);
+                                    cell.SetCellType(CellType.String);
                                 }
-                                cell.CellStyle.Alignment = HorizontalAlignment.CENTER;//水平居中
-                                cell.CellStyle.VerticalAlignment = VerticalAlignment.CENTER;//垂直居中                                                                
+                                cell.CellStyle.Alignment = HorizontalAlignment.Center;//水平居中
+                                cell.CellStyle.VerticalAlignment = VerticalAlignment.Center;//垂直居中                                                                
                             }
                             catch (Exception ex)
                             {
@@ -372,12 +372,12 @@ namespace MapgisCity_AltaBex.Code.Common
                                 ICell cell = rows.CreateCell(i);
                                 cell.SetCellValue(text);
                                 cell.CellStyle.SetFont(font);
-                                cell.CellStyle.BorderBottom = BorderStyle.THIN;
-                                cell.CellStyle.BorderTop = BorderStyle.THIN;
-                                cell.CellStyle.BorderLeft = BorderStyle.THIN;
-                                cell.CellStyle.BorderRight = BorderStyle.THIN;
-                                cell.CellStyle.Alignment = HorizontalAlignment.CENTER;//水平居中
-                                cell.CellStyle.VerticalAlignment = VerticalAlignment.CENTER;//垂直居中
+                                cell.CellStyle.BorderBottom = BorderStyle.Thin;
+                                cell.CellStyle.BorderTop = BorderStyle.Thin;
+                                cell.CellStyle.BorderLeft = BorderStyle.Thin;
+                                cell.CellStyle.BorderRight = BorderStyle.Thin;
+                                cell.CellStyle.Alignment = HorizontalAlignment.Center;//水平居中
+                                cell.CellStyle.VerticalAlignment = VerticalAlignment.Center;//垂直居中
                             }
                             catch (Exception ex)
                             {

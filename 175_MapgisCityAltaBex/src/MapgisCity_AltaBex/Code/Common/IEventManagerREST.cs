@@ -8,6 +8,7 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer;
 using RalveNia.DAL.IxroVex;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.RealEstate;
 
 
