@@ -184,6 +184,8 @@ start() {
     mkdir -p "$ROOT/web/UpLoadFile"
     # 137's water cut-off workbooks (ExportWaterInfo), written beside the service folders and named by the URL DownLoadFiles/<name>.
     mkdir -p "$ROOT/web/DownLoadFiles"
+    # 175's workbooks of cases and statistics (ExcelNPOI, ExcelStatistic: <BufFile>/OutFiles/DownLoadFiles/CityServer_EventManage).
+    mkdir -p "$ROOT/BufFile/OutFiles/DownLoadFiles/CityServer_EventManage"
     sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FASTCGI_PORT@#$FASTCGI_PORT#g" \
         "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     HOME="$RUN/home" nohup fastcgi-mono-server4 /applications=/CityInterface:"$ROOT/web/" /socket=tcp:127.0.0.1:$FASTCGI_PORT \

@@ -557,7 +557,7 @@ static class TSql
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
             // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...): the part is a word in T-SQL, a string here.
-            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
+            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
                 r.AddRange(toks.GetRange(i, part - i));
                 r.Add(new Tok(T.Str, "'" + toks[part].Text + "'"));
@@ -999,6 +999,13 @@ static class TSql
         c.CreateFunction<string, object>("month", s => Part("month", s), true);
         c.CreateFunction<string, object>("day", s => Part("day", s), true);
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
+        // DATENAME: the part as text; a month's and a weekday's name as the default language (us_english) gives them.
+        c.CreateFunction<string, string, string>("datename", (p, s) => Date(s) is DateTime t ? p.ToLowerInvariant() switch
+        {
+            "month" or "mm" or "m" => t.ToString("MMMM", CultureInfo.InvariantCulture),
+            "weekday" or "dw" => t.DayOfWeek.ToString(),
+            _ => Part(p, s)?.ToString(),
+        } : null, true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
         // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).

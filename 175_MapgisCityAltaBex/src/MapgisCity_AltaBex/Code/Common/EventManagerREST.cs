@@ -780,13 +780,13 @@ namespace MapgisCity_AltaBex.Code.Common
             if (!string.IsNullOrEmpty(sql))
             {
                 //sql语句执行成功则执行Mapgis数据库语句
+                System.Data.Common.DbConnection datbaseConnection = null;
                 try
                 {
                     //业务数据库操作
                     string connectionType = System.Configuration.ConfigurationSettings.AppSettings["DataServerType"];
                     string connectionString = System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"];
 
-                    System.Data.Common.DbConnection datbaseConnection;
                     System.Data.Common.DbCommand dbCommand;
                     if (connectionType.ToUpper() == "ORACLE")
                     {
@@ -834,7 +834,11 @@ namespace MapgisCity_AltaBex.Code.Common
                 }
                 catch (Exception ex)
                 {
-
+                    // Closing rolls back the business database's change that the GIS database did not take.
+                    if (datbaseConnection != null)
+                    {
+                        datbaseConnection.Close();
+                    }
                     resultModel.msg = ex.Message;
                     return resultModel;
                 }
