@@ -406,3 +406,7 @@ namespace CityServer.OMS.Manager { }
 // 175's imports of namespaces from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
 namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
+// 160's imports of namespaces from which it uses nothing.
+namespace MapgisCity.Data { }
+namespace RalveNia.DatabaseDAL.Factory { }
+namespace MelveTec.WorkFlowDotNet.Schema { }

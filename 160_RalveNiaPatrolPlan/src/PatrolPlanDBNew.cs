@@ -52,9 +52,9 @@ namespace RalveNia.PatrolPlan
         /// 创建计划案件
         /// </summary>
         /// <returns></returns>
-        public Robot.ResultData<TreeNode> CreatePlanCase(int userID, string caseName, string planID, string selectDefault)
+        public CityServer.Lawer.ResultData<TreeNode> CreatePlanCase(int userID, string caseName, string planID, string selectDefault)
         {
-            Robot.ResultData<TreeNode> result = new Robot.ResultData<TreeNode>();
+            CityServer.Lawer.ResultData<TreeNode> result = new CityServer.Lawer.ResultData<TreeNode>();
             if ((string.IsNullOrWhiteSpace(planID)))
             {
                 result.ResultCode = -3001;
@@ -121,9 +121,9 @@ namespace RalveNia.PatrolPlan
         /// 转派计划
         /// </summary>
         /// <returns></returns>
-        public Robot.ResultWithoutData DispatchPlan(string userID, string trueName, string caseNo, string taskname, string planIds, string chkPlan, string undertakemanid, string undertakeman, string begintime, string endtime, string desc, string frequency, string cycleID, string weekend)
+        public CityServer.Lawer.ResultWithoutData DispatchPlan(string userID, string trueName, string caseNo, string taskname, string planIds, string chkPlan, string undertakemanid, string undertakeman, string begintime, string endtime, string desc, string frequency, string cycleID, string weekend)
         {
-            Robot.ResultWithoutData result = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData result = new CityServer.Lawer.ResultWithoutData();
             try
             {
                 if( string.IsNullOrWhiteSpace(userID)||string.IsNullOrWhiteSpace(trueName))
