@@ -410,3 +410,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
 namespace MapgisCity.Data { }
 namespace RalveNia.DatabaseDAL.Factory { }
 namespace MelveTec.WorkFlowDotNet.Schema { }
+// 001's imports of namespaces from which it uses nothing.
+namespace MapgisCity.UserManager.BLL { }
+namespace MapgisCity.UserManager.Model { }
+namespace CityManagerNet { }

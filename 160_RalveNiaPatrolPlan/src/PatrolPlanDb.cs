@@ -221,7 +221,7 @@ namespace RalveNia.PatrolPlan
 
         #region 查询
 
-        public DataTable GetPatrolPlan(out int totalnum, int pageNumber, int pageSize)
+        public DataTable GetPatrolPlan(ref int totalnum, int pageNumber, int pageSize)
         {
             string SqlStrServerType = ConfigurationManager.AppSettings["DataServerType"];
             //获取总数
@@ -268,7 +268,7 @@ namespace RalveNia.PatrolPlan
             return null;
         }
 
-        public DataTable GetPatrolPlanByUser(out int totalnum, int pageNumber, int pageSize, string UserID)
+        public DataTable GetPatrolPlanByUser(ref int totalnum, int pageNumber, int pageSize, string UserID)
         {
             string UsersID = UserID;
             string SqlStrServerType = ConfigurationManager.AppSettings["DataServerType"];
@@ -319,7 +319,7 @@ namespace RalveNia.PatrolPlan
             return null;
         }
 
-        public DataTable GetPatrolPlanByTime(string PlanName, string STime, string ETime, int pageNumber, int pageSize, out int totalnum, out string StatusCode, out string ErrMsg)
+        public DataTable GetPatrolPlanByTime(string PlanName, string STime, string ETime, int pageNumber, int pageSize, ref int totalnum, ref string StatusCode, ref string ErrMsg)
         {
             string str = "";
             string sql = "select count(t1.ID) ";
@@ -403,7 +403,7 @@ namespace RalveNia.PatrolPlan
             return dt;
         }
 
-        public static DataTable GetPatrolPlanByCon(string PlanName, string STime, string ETime, string parentType, string childType, string patrolArea, int pageNumber, int pageSize, out int totalnum, out string StatusCode, out string ErrMsg)
+        public static DataTable GetPatrolPlanByCon(string PlanName, string STime, string ETime, string parentType, string childType, string patrolArea, int pageNumber, int pageSize, ref int totalnum, ref string StatusCode, ref string ErrMsg)
         {
             string str = "";
             string sql = "select count(t1.ID) ";
@@ -617,7 +617,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="NewPlanName"></param>
         /// <param name="StatusCode"></param>
         /// <param name="ErrMsg"></param>
-        public static void UpdatePlanName(string PlanID, string OldPlanName, string NewPlanName, out string StatusCode, out string ErrMsg)
+        public static void UpdatePlanName(string PlanID, string OldPlanName, string NewPlanName, ref string StatusCode, ref string ErrMsg)
         {
             //查询是否已存在
             string sql = "select ID from PATROL_PLANTBL where ISEXIT = 1 and PLANNAME = '" + NewPlanName + "'";
@@ -1364,7 +1364,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="PageNum"></param>
         /// <param name="total"></param>
         /// <returns></returns>
-        public System.Data.DataSet GetPlanDone(DataTable AllDone, int PageSize, int PageNum, out int total)
+        public System.Data.DataSet GetPlanDone(DataTable AllDone, int PageSize, int PageNum, ref int total)
         {
             string SqlStrServerType = ConfigurationManager.AppSettings["DataServerType"];
 
@@ -1443,7 +1443,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="PageNum"></param>
         /// <param name="PageIndex"></param>
         /// <returns></returns>
-        public DataTable GetPlanDoneByC(out int total, string ptype, string pname, string cname, string sttime, string endtime, int FlowID, int PageSize, int PageNum, string PageIndex, string userID, bool IsAdmin)
+        public DataTable GetPlanDoneByC(ref int total, string ptype, string pname, string cname, string sttime, string endtime, int FlowID, int PageSize, int PageNum, string PageIndex, string userID, bool IsAdmin)
         {
             string SqlStrServerType = ConfigurationManager.AppSettings["DataServerType"];
             string sql = "select CASENO,PLANNAME,Plan_ID,PLAN_STARTTIME,PLAN_ENDTIME,USERID, PATROLMANNAME,ASSIGN_TIME,ASSIGNER,ISFEEDBACKED, t3.* from   PATROL_PLANTBL t1,PATROL_PLANFLOW t2,FLOWDOINGCASE t3,FLOWCTRLTBL t4, FLOW_USERS t5 where t3.流程ID = t4.流程ID and t3.承办人 = t5.名称 and t1.ID = plan_id and t2.CASENO =t3.案件编号 ";
@@ -1573,7 +1573,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="datas"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        public int InsertFeedbackInfo(string ptypeid, string[] datas, out string msg)
+        public int InsertFeedbackInfo(string ptypeid, string[] datas, ref string msg)
         {
             string sql = "";
             msg = "";
@@ -1659,7 +1659,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="StatusCode"></param>
         /// <param name="ErrMsg"></param>
         /// <returns></returns>
-        public string GetUserDeptCode(string UserID, out string StatusCode, out string ErrMsg)
+        public string GetUserDeptCode(string UserID, ref string StatusCode, ref string ErrMsg)
         {
             string UserDeptCode = "";
             if (string.IsNullOrWhiteSpace(UserID))
@@ -1695,7 +1695,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="IsAll"></param>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public List<string> GetDepartment(string UserID, bool IsAll, out DataTable dt)
+        public List<string> GetDepartment(string UserID, bool IsAll, ref DataTable dt)
         {
             dt = null;
             List<string> Departments = new List<string>();
@@ -1910,7 +1910,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="Departments"></param>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public List<string> GetPatrolmenByDept(string Departments, out DataTable dt)
+        public List<string> GetPatrolmenByDept(string Departments, ref DataTable dt)
         {
             dt = null;
             List<string> users = new List<string>();
@@ -1950,7 +1950,7 @@ namespace RalveNia.PatrolPlan
         /// <param name="Departments"></param>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public List<string> GetUserByDeptExcludePatrolman(string Departments, out DataTable dt)
+        public List<string> GetUserByDeptExcludePatrolman(string Departments, ref DataTable dt)
         {
             dt = null;
             List<string> users = new List<string>();

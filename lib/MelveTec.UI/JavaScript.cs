@@ -33,6 +33,12 @@ namespace MelveTec.UI.Utility
             page.ClientScript.RegisterStartupScript(page.GetType(), "OpenWindow" + url, script);
         }
 
+        /// <summary>The text made safe inside a script's quoted string.</summary>
+        public static string FormatString(string text)
+        {
+            return HttpUtility.JavaScriptStringEncode(text ?? "");
+        }
+
         public static void Hidden(WebControl c)
         {
             c.Style.Add("display", "none");

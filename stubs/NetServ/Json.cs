@@ -138,7 +138,7 @@ namespace NetServ.Net.Json
 
         public int Count { get { return members.Count; } }
 
-        /// <summary>The member's value; null when the object has no such member.</summary>
+        /// <summary>The member's value; null when the object has no such member. Set, the member's value is replaced (added when not there).</summary>
         public IJsonType this[string key]
         {
             get
@@ -147,6 +147,23 @@ namespace NetServ.Net.Json
                     if (m.Key == key) return m.Value;
                 return null;
             }
+            set
+            {
+                for (int i = 0; i < members.Count; i++)
+                    if (members[i].Key == key)
+                    {
+                        members[i] = new KeyValuePair<string, IJsonType>(key, value ?? JsonNull.Null);
+                        return;
+                    }
+                Add(key, value);
+            }
+        }
+
+        public bool ContainsKey(string key)
+        {
+            foreach (KeyValuePair<string, IJsonType> m in members)
+                if (m.Key == key) return true;
+            return false;
         }
 
         public void Add(string key, IJsonType value)

@@ -844,6 +844,9 @@ namespace MelveTec.WorkFlowDotNet {
         // The names 259's mobile plug-in uses: a hand-over to the next step, a case sent back.
         Approve = Forward,
         Revert = Back,
+        // The names 001's patrol pages use: the plan case dispatched to the patrollers of the next step.
+        parallel = Forward,
+        Feedback = Forward,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,

@@ -108,7 +108,7 @@ namespace CityPatrol.ELNOTO
             if (result[4] > 0) rstMsg += "计划制定过程出现未知异常<" + result[4] + ">条;{0}";
 
             jsonRst.Add("success", true);
-            string savePath = EnvironmentTool.OutFilesUploadPath +"ImportPlanForELNOTO\\";
+            string savePath = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath +"ImportPlanForELNOTO\\";
             if (!System.IO.Directory.Exists(savePath))
                 System.IO.Directory.CreateDirectory(savePath);
             string detailFile="" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + ".log";

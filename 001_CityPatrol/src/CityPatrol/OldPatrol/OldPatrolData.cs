@@ -380,8 +380,8 @@ namespace CityPatrol.OldPatrol
                 if (r["FIRSTPICS"].ToString() != "")
                 {
                     byte[] filebytes = (byte[])r["FIRSTPICS"];
-                    string downloadDir = MapgisCity.Environment.EnvironmentTool.OutFilesDownloadPath;
-                    string picdir = MapgisCity.Environment.EnvironmentTool.OutFilesDownloadPath + "EventPics\\";
+                    string downloadDir = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath;
+                    string picdir = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + "EventPics\\";
                     if (!System.IO.Directory.Exists(picdir))
                     {
                         System.IO.Directory.CreateDirectory(picdir);

@@ -558,10 +558,10 @@ namespace CityPatrol.PatrolManager
 
                 var tempfile = "PATROLTASKPREPORT\\" + Guid.NewGuid().ToString() + "\\";
 
-                if (!Directory.Exists(MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile))
-                    Directory.CreateDirectory(MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile);
+                if (!Directory.Exists(Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile))
+                    Directory.CreateDirectory(Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile);
                 tempfile += "反馈明细.xls";
-                string filesname = MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile;
+                string filesname = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile;
                 FileStream file = new FileStream(filesname, FileMode.Create);
                 workbook.Write(file);
                 file.Close();
@@ -707,10 +707,10 @@ namespace CityPatrol.PatrolManager
                 }
                 var tempfile = "PATROLTASKPREPORT\\" + Guid.NewGuid().ToString() + "\\";
 
-                if (!Directory.Exists(MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile))
-                    Directory.CreateDirectory(MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile);
+                if (!Directory.Exists(Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile))
+                    Directory.CreateDirectory(Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile);
                 tempfile += "整改报表.xls";
-                string filesname = MapgisCity.Environment.EnvironmentTool.OutFilesUploadPath + tempfile;
+                string filesname = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + tempfile;
                 FileStream file = new FileStream(filesname, FileMode.Create);
                 workbook.Write(file);
                 file.Close();

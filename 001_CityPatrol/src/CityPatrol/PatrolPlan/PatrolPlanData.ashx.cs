@@ -12,9 +12,11 @@ using System.Xml.Linq;
 using MapgisCity.WorkFlow;
 using System.Configuration;
 using Robot;
+using CityServer.Lawer;
 using MelveTec.WorkFlowDotNet.Utility;
 using MelveTec.WorkFlowDotNet;
 using Newtonsoft.Json;
+using JsonWriter = NetServ.Net.Json.JsonWriter;
 using System.Text.RegularExpressions;
 using System.IO;
 using MapgisCity.Environment;
@@ -53,7 +55,7 @@ namespace CityPatrol.PatrolPlan
             HttpPostedFile file = context.Request.Files["FileData"];
             if (file != null)
             {
-                string updir = EnvironmentTool.OutFilesUploadPath + "ImportPlanForELNOTO\\" + Guid.NewGuid() + "\\";
+                string updir = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + "ImportPlanForELNOTO\\" + Guid.NewGuid() + "\\";
                 if (!Directory.Exists(updir)) Directory.CreateDirectory(updir);
                 string serverpath = updir + file.FileName;
                 file.SaveAs(serverpath);
