@@ -108,7 +108,11 @@ CREATE TABLE EVENTINFO (
     REPORTERID nvarchar(50),
     REPORTER nvarchar(50),
     CASENO nvarchar(50),
-    PATROLPOSITION nvarchar(100)
+    PATROLPOSITION nvarchar(100),
+    -- 001's patrol manager: the pictures' names, an archive of them, the table of the device reported.
+    PICS nvarchar(2000),
+    FIRSTPICS image,
+    TABLENAME nvarchar(100)
 );
 
 CREATE TABLE PATROL_EVENTINFO (

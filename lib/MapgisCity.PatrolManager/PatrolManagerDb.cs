@@ -159,12 +159,12 @@ namespace MapgisCity.PatrolManager
         #endregion
 
         #region 计划
-        /// <summary>The plans matching the handler's condition (a WHERE fragment on the plan's columns, " and ..."), a page of them.</summary>
+        /// <summary>The plans matching the handler's condition (a WHERE condition on the plan's columns, "1=1 and ..."), a page of them.</summary>
         public DataTable GetPatrolPlanByC(string filter, int pageNumber, int pageSize, ref int totalnum)
         {
             string sql = "select * from (select t1.ID as id1, t1.PLANNAME, t8.AREANAME, t3.PLANTYPE as PTYPE, t2.PLANTYPE, t1.PLAN_MAKER, t1.ISFEEDBACK, t1.PLAN_CREATETIME, c.PLANCYCLE "
                 + "from PATROL_PLANTBL t1 left join PATROL_PLANAREA t8 on t1.AREAID = t8.ID left join PATROL_PLANCYCLE c on c.ID = t1.PLANCYCLEID "
-                + "join PATROL_PLANTYPE t2 on t2.ID = t1.PLANTYPEID left join PATROL_PLANTYPE t3 on t3.ID = t2.PID where t1.ISEXIT = 1) p where 1 = 1 " + filter;
+                + "join PATROL_PLANTYPE t2 on t2.ID = t1.PLANTYPEID left join PATROL_PLANTYPE t3 on t3.ID = t2.PID where t1.ISEXIT = 1) p where " + (string.IsNullOrWhiteSpace(filter) ? "1 = 1" : filter);
             object count = DataBaseHelper.ExecuteScalar("select count(*) from (" + sql + ") c");
             totalnum = count == null ? 0 : Convert.ToInt32(count);
             return Query(DataBaseHelper.GetPagedQuerySql2(sql, "id1", (pageNumber - 1) * pageSize + 1, pageNumber * pageSize));
@@ -208,7 +208,7 @@ namespace MapgisCity.PatrolManager
 
         public int InsertEventtype(string source, string etype)
         {
-            return Execute("insert into EVENTTYPE (EVENT_SOURCE, EVENT_TYPE) values (@source, @etype)", DbPara.New("source", source), DbPara.New("etype", etype));
+            return Execute("insert into EVENTTYPE (EVENT_TYPEID, EVENT_SOURCE, EVENT_TYPE) select isnull(max(EVENT_TYPEID), 0) + 1, @source, @etype from EVENTTYPE", DbPara.New("source", source), DbPara.New("etype", etype));
         }
 
         public int UpdateEventtype(string id, string source, string etype)

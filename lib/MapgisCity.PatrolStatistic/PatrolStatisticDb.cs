@@ -75,7 +75,7 @@ namespace MapgisCity.PatrolStatistic
 
         public DataSet GetEventNumData(string userIDs, string start, string end, ref string code, ref string message)
         {
-            return Sum("select REPORTERID as USERID, count(*) as DATA from EVENTINFO where REPORTERID in ({0}) and REPORT_TIME >= @start and REPORT_TIME <= @end group by REPORTERID",
+            return Sum("select REPORTERID as USERID, count(*) as DATA from EVENTINFO where REPORTERID in ({0}) and REPORT_Time >= @start and REPORT_Time <= @end group by REPORTERID",
                 userIDs, start, end, ref code, ref message);
         }
 

@@ -194,11 +194,11 @@ namespace MapgisCity.WorkFlow
             List<DbPara> paras = new List<DbPara>();
             if (!string.IsNullOrWhiteSpace(source)) { sql += " and EVENT_SOURCE = @source"; paras.Add(DbPara.New("source", source)); }
             if (!string.IsNullOrWhiteSpace(address)) { sql += " and EVENTADDR like '%' + @addr + '%'"; paras.Add(DbPara.New("addr", address)); }
-            if (!string.IsNullOrWhiteSpace(startTime)) { sql += " and REPORT_TIME >= @start"; paras.Add(DbPara.New("start", startTime)); }
-            if (!string.IsNullOrWhiteSpace(endTime)) { sql += " and REPORT_TIME <= @end"; paras.Add(DbPara.New("end", endTime)); }
+            if (!string.IsNullOrWhiteSpace(startTime)) { sql += " and REPORT_Time >= @start"; paras.Add(DbPara.New("start", startTime)); }
+            if (!string.IsNullOrWhiteSpace(endTime)) { sql += " and REPORT_Time <= @end"; paras.Add(DbPara.New("end", endTime)); }
             if (!string.IsNullOrWhiteSpace(reporter)) { sql += " and REPORTER like '%' + @reporter + '%'"; paras.Add(DbPara.New("reporter", reporter)); }
             if (!string.IsNullOrWhiteSpace(typeID)) { sql += " and EVENT_TYPEID = @type"; paras.Add(DbPara.New("type", typeID)); }
-            return Page(sql, "REPORT_TIME", pageSize, pageNumber, ref total, paras.ToArray());
+            return Page(sql, "REPORT_Time", pageSize, pageNumber, ref total, paras.ToArray());
         }
 
         /// <summary>The event (by its ID, or by its ID in its source when a source is given).</summary>
@@ -231,7 +231,7 @@ namespace MapgisCity.WorkFlow
         public string InsertEventInfo(string desc, string source, string typeID, string time, string level, string address, string tel, string reporterID, string reporter,
             string position, string caseNo, string pics, string id0, string tableName, string flowID, string sourceID)
         {
-            int n = DataBaseHelper.ExecuteNonQuery("insert into EVENTINFO (EVENT_SID, EVENT_SOURCE, EVENT_TYPEID, EVENTDESC, EVENTADDR, HANDLEVEL, REPORTER, REPORTERID, REPORT_TIME, TEL, PATROLPOSITION, CASENO, PICS, TABLENAME) "
+            int n = DataBaseHelper.ExecuteNonQuery("insert into EVENTINFO (EVENT_SID, EVENT_SOURCE, EVENT_TYPEID, EVENTDESC, EVENTADDR, HANDLEVEL, REPORTER, REPORTERID, REPORT_Time, TEL, PATROLPOSITION, CASENO, PICS, TABLENAME) "
                 + "values (@sid, @source, @type, @desc, @addr, @level, @reporter, @rid, @time, @tel, @pos, @caseNo, @pics, @table)",
                 DbPara.New("sid", sourceID ?? ""), DbPara.New("source", source ?? ""), DbPara.New("type", string.IsNullOrWhiteSpace(typeID) ? (object)DBNull.Value : typeID),
                 DbPara.New("desc", desc ?? ""), DbPara.New("addr", address ?? ""), DbPara.New("level", level ?? ""), DbPara.New("reporter", reporter ?? ""),

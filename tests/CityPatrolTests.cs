@@ -1,0 +1,354 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.IO.Compression;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 001's patrol manager pages (CityPatrol/&lt;folder&gt;/*.aspx, CityPortal/*.aspx) and handlers (*.ashx) with 160's plans:
+    /// event kinds and working hours, holidays, states and leaves, patrol men and their phones, plan kinds, cycles and plans,
+    /// feedback items and their report, the patrol statistics, the pictures of events. Each test uses users 1001xx and names
+    /// of its own, and the year 2032.
+    /// </summary>
+    [TestFixture]
+    public class CityPatrolTests
+    {
+        private const string Patrol = "/CityPatrol/";
+
+        private static string Call(string handler, params string[] pairs)
+        {
+            return Site.Get(Patrol + handler + "?" + Query(pairs));
+        }
+
+        private static string Query(string[] pairs)
+        {
+            return string.Join("&", Enumerable.Range(0, pairs.Length / 2).Select(i => pairs[2 * i] + "=" + Uri.EscapeDataString(pairs[2 * i + 1])));
+        }
+
+        private static JToken Json(string handler, params string[] pairs)
+        {
+            return JToken.Parse(Call(handler, pairs));
+        }
+
+        private static string WithReferer(string handler, params string[] pairs)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(Site.Root + Patrol + handler + "?" + Query(pairs));
+            request.Referer = "http://127.0.0.1:8117/CityInterface/";
+            using (var response = (HttpWebResponse)request.GetResponse())
+                return Site.Read(response);
+        }
+
+        private static void User(int id, string name, int department)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, @p1)", id, name);
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", id, department);
+        }
+
+        private static void Department(int id, string name)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (@p0, @p1, @p2, 1)", id, name, "1-" + id);
+        }
+
+        [Test]
+        public void PagesShowTheirTitleAndControls()
+        {
+            var pages = new[]
+            {
+                new[] { "CityPatrol/ExPages/UnReadMsgTip.aspx", "未读消息提示" },
+                new[] { "CityPatrol/PatrolEvent/PatrolEvents.aspx", "巡检事件", "ok", "cancle" },
+                new[] { "CityPatrol/PatrolManager/AllCase.aspx", "全部案件" },
+                new[] { "CityPatrol/PatrolManager/AllEvents.aspx", "事件上报", "btnReport", "iptFilePath", "fileupload" },
+                new[] { "CityPatrol/PatrolManager/CaseDoing.aspx", "在办案件", "btnEClose" },
+                new[] { "CityPatrol/PatrolManager/CaseDone.aspx", "已办案件" },
+                new[] { "CityPatrol/PatrolManager/CivPatrolTaskDetail.aspx", "巡检任务明细" },
+                new[] { "CityPatrol/PatrolManager/CivPatrolTaskView.aspx", "巡检任务查看" },
+                new[] { "CityPatrol/PatrolManager/PatrolMenManager2.aspx", "巡检员管理" },
+                new[] { "CityPatrol/PatrolManager/ShortMessage.aspx", "短消息" },
+                new[] { "CityPatrol/PatrolManager/TaskInfo_ELNOTO.aspx", "巡检任务信息" },
+                new[] { "CityPatrol/PatrolPlan/PatrolAssigned.aspx", "计划分派" },
+                new[] { "CityPatrol/PatrolPlan/PatrolFeedbakSet.aspx", "反馈项设置" },
+                new[] { "CityPatrol/PatrolPlan/PatrolPlanToDo.aspx", "待办计划" },
+                new[] { "CityPatrol/PatrolStatistic/CommonStatistic.aspx", "巡检统计" },
+                new[] { "CityPatrol/PatrolStatistic/StatisticArrive_BRARILIN.aspx", "到位统计" },
+                new[] { "CityPatrol/PatrolStatistic/StatisticEventSource.aspx", "事件来源统计" },
+                new[] { "CityPatrol/PatrolStatistic/StatisticEventSourceV3.aspx", "事件来源统计" },
+                new[] { "CityPatrol/PatrolStatistic/StatisticRealMilV2.aspx", "有效里程统计" },
+                new[] { "CityPatrol/UserManager/HolidayManager.aspx", "节假日管理", "btnCancel" },
+                new[] { "CityPortal/PatrolMenManager.aspx", "巡检员管理" },
+                new[] { "CityPortal/PatrolPhoneManager.aspx", "巡检手机管理" },
+                new[] { "CityPortal/PatrolPlanCycleMng.aspx", "巡检周期管理" },
+                new[] { "Product/Patrol/cityfw/CityPatrol/PatrolStatistic/StatisticRealMil/JL.aspx", "有效里程统计" },
+                new[] { "Product/Patrol/cityfw/CityPatrol/PatrolStatistic/StatisticRealMil/XX.aspx", "有效里程统计" },
+            };
+            foreach (string[] page in pages)
+            {
+                string html = Site.Get("/" + page[0]);
+                Assert.That(System.Text.RegularExpressions.Regex.IsMatch(html, @"<title>\s*" + page[1] + @"\s*</title>"), Is.True, page[0]);
+                StringAssert.Contains("__VIEWSTATE", html, page[0]);
+                foreach (string control in page.Skip(2))
+                    StringAssert.Contains("id=\"" + control + "\"", html, page[0]);
+            }
+            using (var response = Site.Send("GET", "/CityPatrol/PatrolManager/NoSuchPage.aspx"))
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotFound));
+        }
+
+        private static string Upload(string fileName, byte[] content)
+        {
+            string boundary = "----patrol" + Guid.NewGuid().ToString("N");
+            var body = new MemoryStream();
+            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"fileupload\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+            body.Write(head, 0, head.Length);
+            body.Write(content, 0, content.Length);
+            body.Write(tail, 0, tail.Length);
+            var request = (HttpWebRequest)WebRequest.Create(Site.Root + "/CityPatrol/PatrolManager/AllEvents.aspx");
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
+            byte[] data = body.ToArray();
+            using (var stream = request.GetRequestStream())
+                stream.Write(data, 0, data.Length);
+            using (var response = (HttpWebResponse)request.GetResponse())
+                return Site.Read(response);
+        }
+
+        [Test]
+        public void AnEventsPicturesArePackedForItsReport()
+        {
+            byte[] png;
+            using (var bitmap = new System.Drawing.Bitmap(4, 4))
+            using (var memory = new MemoryStream())
+            {
+                bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Png);
+                png = memory.ToArray();
+            }
+            string page = Upload("现场.png", png);
+            StringAssert.Contains("文件上传成功", page);
+            string zip = System.Text.RegularExpressions.Regex.Match(page, @"#iptFilePath'\)\.val\('([^']+)'\)").Groups[1].Value.Replace("\\\\", "\\");
+            StringAssert.EndsWith(".zip", zip);
+            using (var archive = new ZipArchive(File.OpenRead(zip.Replace('\\', '/'))))
+                Assert.That(archive.Entries.Single().Name, Does.EndWith(".png"));
+
+            // Refused: what is not a picture is not kept; no archive is made.
+            string refused = Upload("notes.txt", Encoding.UTF8.GetBytes("not a picture"));
+            StringAssert.DoesNotContain(".zip", refused);
+        }
+
+        [Test]
+        public void EventKindsAndWorkingHoursAreKept()
+        {
+            const string set = "PatrolManager/PatrolSetData.ashx";
+            Assert.That(Call(set, "method", "InsertEventtype", "source", "巡检上报", "etype", "井盖破损1001"), Is.EqualTo("1"));
+            JToken kind = Json(set, "method", "GetAllPatrolType").Single(k => (string)k["etype"] == "井盖破损1001");
+            Assert.That(Call(set, "method", "UpdateEventtype", "id", (string)kind["id"], "source", "热线上报", "etype", "井盖缺失1001"), Is.EqualTo("1"));
+            Assert.That((string)Json(set, "method", "GetAllPatrolType").Single(k => (string)k["id"] == (string)kind["id"])["source"], Is.EqualTo("热线上报"));
+            Assert.That(Call(set, "method", "DelEventtype", "id", (string)kind["id"]), Is.EqualTo("1"));
+            Assert.That(Call(set, "method", "DelEventtype", "id", (string)kind["id"]), Is.EqualTo("0"));
+
+            Assert.That(Call(set, "method", "InsertWorkTime", "sttime", "07:10", "endtime", "15:10", "remark", "早班1001"), Is.EqualTo("1"));
+            JToken hours = Json(set, "method", "GetAllWorkTime").Single(t => (string)t["remark"] == "早班1001");
+            Assert.That(Call(set, "method", "UpdateWorkTime", "timeid", (string)hours["timeid"], "sttime", "07:30", "endtime", "15:30", "remark", "早班1001"), Is.EqualTo("1"));
+            Assert.That((string)Json(set, "method", "GetAllWorkTime").Single(t => (string)t["remark"] == "早班1001")["sttime"], Is.EqualTo("07:30"));
+            Assert.That(Call(set, "method", "DelWorkTime", "timeid", (string)hours["timeid"]), Is.EqualTo("1"));
+        }
+
+        [Test]
+        public void HolidaysStatesAndLeavesAreKept()
+        {
+            const string users = "UserManager/UserManagerData.ashx";
+            JToken added = Json(users, "method", "AddHoliday", "stime", "2032-10-01", "etime", "2032-10-07", "remark", "国庆1001", "type", "法定");
+            Assert.That((string)added["Say"]["StatusCode"], Is.EqualTo("0000"));
+            JToken holiday = Json(users, "method", "GetHoliday", "stime", "2032-09-30", "etime", "2032-10-02")["rows"].Single(h => (string)h["remark"] == "国庆1001");
+            Assert.That((string)Json(users, "method", "UpdateHoliday", "id", (string)holiday["id"], "stime", "2032-10-01", "etime", "2032-10-08", "remark", "国庆1001", "type", "法定")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Json(users, "method", "DeleteHoliday", "id", (string)holiday["id"])["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(Json(users, "method", "GetHoliday", "stime", "2032-09-30", "etime", "2032-10-02")["rows"].Any(h => (string)h["remark"] == "国庆1001"), Is.False);
+            // Refused: a holiday without its times.
+            JToken refused = Json(users, "method", "AddHoliday", "stime", "", "etime", "2032-10-07");
+            Assert.That((string)refused["Say"]["StatusCode"], Is.EqualTo("3001"));
+
+            Assert.That((string)Json(users, "method", "AddUserState", "sname", "调休1001")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            string state = (string)Json(users, "method", "GetUserState")["rows"].Single(s => (string)s["tname"] == "调休1001")["id"];
+
+            Department(100101, "巡检一班1001");
+            User(100102, "巡检员1001甲", 100101);
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE USERID = 100102");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (USERID, TASKSTART, TASKEND, TASKSTATE) VALUES (100102, '2032-03-02 08:00:00', '2032-03-02 17:00:00', 0)");
+            JToken leave = Json(users, "method", "AddUserLeaveRecordMul", "uid", "100102", "stime", "2032-03-01", "etime", "2032-03-03", "sid", state, "remark", "调休1001");
+            Assert.That((string)leave["Say"]["StatusCode"], Is.EqualTo("0000"));
+            JToken record = Json(users, "method", "GetUserLeaveRecord", "uid", "100102")["rows"].Single();
+            Assert.That((string)record["uname"], Is.EqualTo("巡检员1001甲"));
+            Assert.That((string)record["ltypename"], Is.EqualTo("调休1001"));
+            // The task in the leave is no longer to be done.
+            Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.Not.EqualTo("0"));
+            Assert.That((string)Json(users, "method", "DeleteUserLeaveRecord", "id", (string)record["id"])["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.EqualTo("0"));
+            Assert.That((string)Json(users, "method", "DeleteUserState", "sid", state)["Say"]["StatusCode"], Is.EqualTo("0000"));
+            // Refused: a leave of a kind that is not a number; a password changed by no one signed in.
+            Assert.That((string)Json(users, "method", "AddUserLeaveRecordMul", "uid", "100102", "stime", "2032-03-01", "etime", "2032-03-03", "sid", "x")["Say"]["StatusCode"], Is.EqualTo("5001"));
+            Assert.That((string)Json(users, "method", "UpdatePwd", "OldPwd", "a", "NewPwd", "b")["Say"]["Message"], Is.EqualTo("用户未登录或已自动退出"));
+        }
+
+        [Test]
+        public void PatrolMenAreGivenPhonesFrozenAndDeleted()
+        {
+            const string men = "PatrolManager/DataPatrolMan.ashx";
+            Department(100111, "巡检二班1001");
+            User(100112, "巡检员1001乙", 100111);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = 100112");
+            WorkflowData.Execute("DELETE FROM PATROL_PHONE WHERE PHONE_NUMBER IN ('1390100111', '1390100112')");
+            WorkflowData.Execute("INSERT INTO PATROL_PHONE (PHONE_NUMBER) VALUES ('1390100111'), ('1390100112')");
+            string phone = WorkflowData.Scalar("SELECT PHONE_ID FROM PATROL_PHONE WHERE PHONE_NUMBER = '1390100111'").ToString();
+            string other = WorkflowData.Scalar("SELECT PHONE_ID FROM PATROL_PHONE WHERE PHONE_NUMBER = '1390100112'").ToString();
+
+            Assert.That(Json(men, "method", "GetNousedPhone").Any(p => (string)p["phonenumber"] == "1390100111"), Is.True);
+            Assert.That(Call(men, "method", "RelatePhone", "userid", "100112", "phoneid", phone), Is.EqualTo("1"));
+            JToken man = Json(men, "method", "GetAllPatrolMan").Single(m => (string)m["userid"] == "100112");
+            Assert.That((string)man["PHONE"], Is.EqualTo("1390100111"));
+            Assert.That((string)man["DEPARTMENT"], Is.EqualTo("巡检二班1001"));
+            Assert.That(Json(men, "method", "GetNousedPhone").Any(p => (string)p["phonenumber"] == "1390100111"), Is.False);
+            Assert.That(Call(men, "method", "UpdateRelatePhone", "userid", "100112", "oldphoneid", phone, "newphoneid", other, "extent", ""), Is.EqualTo("1"));
+            Assert.That(Call(men, "method", "UpdatePatrolmanState", "userid", "100112", "state", "2"), Is.Empty);
+
+            Assert.That((string)Json(men, "method", "FrozenPatrolman", "userid", "100112", "phoneid", other)["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Json(men, "method", "GetAllPatrolMan").Single(m => (string)m["userid"] == "100112")["frozen"], Is.EqualTo("0"));
+            Assert.That((string)Json(men, "method", "ActivePatrolman", "userid", "100112", "phoneid", other)["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(Json(men, "method", "GetALLPartment").Any(d => (string)d["departmentname"] == "巡检二班1001"), Is.True);
+            Assert.That((string)Json(men, "method", "GetPersonByPartment", "PartmentID", "100111").Single()["username"], Is.EqualTo("巡检员1001乙"));
+            Assert.That((string)Json(men, "method", "DeletePatrolman", "userid", "100112", "phoneid", other)["Say"]["StatusCode"], Is.EqualTo("0000"));
+            // Refused: a patrol man who is not there; a state that cannot be set.
+            Assert.That((string)Json(men, "method", "DeletePatrolman", "userid", "100112", "phoneid", other)["Say"]["StatusCode"], Is.EqualTo("1003"));
+            Assert.That(Call(men, "method", "UpdatePatrolmanState", "userid", "100112", "state", "2"), Is.EqualTo("修改巡检员状态失败"));
+        }
+
+        [Test]
+        public void PlanKindsCyclesAndPlansAreKeptAndFound()
+        {
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            Assert.That(Call(plans, "method", "InsertPlanType", "pid", "0", "ptype", "管网巡检1001"), Is.EqualTo("1"));
+            string parent = (string)Json(plans, "method", "GetPatrolPType").Single(t => (string)t["name"] == "管网巡检1001")["id"];
+            Assert.That(Call(plans, "method", "InsertPlanType", "pid", parent, "ptype", "阀门巡检1001"), Is.EqualTo("1"));
+            string child = (string)Json(plans, "method", "GetPatrolCType", "pid", parent).Single(t => (string)t["name"] == "阀门巡检1001")["id"];
+            Assert.That(Call(plans, "method", "InsertPlanCycle", "cycle", "每旬1001", "timelen", "10", "timeunit", "天"), Is.EqualTo("1"));
+            JToken cycle = Json(plans, "method", "GetPlanCycle").Single(c => (string)c["cycle"] == "每旬1001");
+
+            WorkflowData.Execute("DELETE FROM PATROL_PLANAREA WHERE AREANAME = N'东区1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANAREA (AREANAME, AREATYPE) VALUES (N'东区1001', 1)");
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'东区阀门1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, AREAID, ISFEEDBACK, PLAN_MAKER, PLAN_CREATETIME, PLANCYCLEID, ISOPEN, ISTEMP, ISEXIT) "
+                + "SELECT N'东区阀门1001', @p0, ID, 1, N'计划员', '2032-04-01 09:00:00', @p1, 1, 0, 1 FROM PATROL_PLANAREA WHERE AREANAME = N'东区1001'", child, (string)cycle["id"]);
+
+            JToken byFilter = Json(plans, "method", "GetPatrolPlanByFilter", "pname", "东区阀门1001", "ptype", parent, "ctype", child, "stime", "", "etime", "", "parea", "0");
+            Assert.That((int)byFilter["total"], Is.EqualTo(1));
+            JToken byC = Json(plans, "method", "GetPatrolPlanByC", "planname", "东区阀门1001");
+            Assert.That((string)byC["rows"].Single()["AREANAME"], Is.EqualTo("东区1001"));
+            Assert.That((string)byC["rows"].Single()["PLANCYCLE"], Is.EqualTo("每旬1001"));
+            Assert.That(Json(plans, "method", "GetPatrolPlanArea2").Any(a => a.ToString().Contains("东区1001")), Is.True);
+            string id = (string)byC["rows"].Single()["ID"];
+            JToken renamed = Json(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001", "newname", "东区阀门1001改");
+            Assert.That(renamed.ToString(), Does.Contain("0000"));
+            Assert.That((int)Json(plans, "method", "GetPatrolPlanByC", "planname", "东区阀门1001改")["total"], Is.EqualTo(1));
+
+            Assert.That(Call(plans, "method", "UpdatePlanCycle", "id", (string)cycle["id"], "cycle", "每旬1001", "timelen", "11", "timeunit", "天"), Is.EqualTo("1"));
+            Assert.That(Call(plans, "method", "DelPlanCycle", "id", (string)cycle["id"]), Is.EqualTo("1"));
+            Assert.That(Call(plans, "method", "UpdatePlanType", "id", child, "pid", parent, "ptype", "闸阀巡检1001"), Is.EqualTo("1"));
+            // Refused: a kind that plans still have; a name another plan has; a plan of no name.
+            Assert.That(Call(plans, "method", "DelPlanType", "id", child), Is.EqualTo("-1"));
+            Assert.That((int)Json(plans, "method", "GetPatrolPlanByC", "planname", "无此计划1001")["total"], Is.EqualTo(0));
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'西区阀门1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, ISEXIT, ISTEMP) VALUES (N'西区阀门1001', @p0, 1, 0)", child);
+            StringAssert.Contains("该计划名称已存在", Call(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001改", "newname", "西区阀门1001"));
+        }
+
+        [Test]
+        public void FeedbackItemsAreSetAndReported()
+        {
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            const string report = "PatrolManager/CivPatrolTaskReportOper.ashx";
+            WorkflowData.Execute("DELETE FROM PATROL_FEEDBACK WHERE PLANTYPEID = 100121");
+            JToken set = Json(plans, "method", "InsertFeedback", "plantypeid", "100121", "datas", "('阀门','text','阀门状态','',0,'')|('阀门','text','是否漏水','漏水',0,'')");
+            Assert.That((bool)set["success"], Is.True);
+            Assert.That(Call(plans, "method", "GetFBSetNumByType", "typeid", "100121"), Is.EqualTo("2"));
+            Assert.That(Json(report, "method", "GetFiledByPlanType", "plantype", "100121").Select(f => (string)f["desc"]), Is.EqualTo(new[] { "阀门状态", "是否漏水" }));
+
+            Department(100122, "巡检三班1001");
+            User(100123, "巡检员1001丙", 100122);
+            WorkflowData.Execute("INSERT INTO PATROL_FEEDBACK (FB_RECORDID, PLANTYPEID, USERID, FB_TIME, FB_DESC, FB_VALUE) VALUES "
+                + "(10012101, 100121, 100123, '2032-07-02 10:00:00', N'阀门状态', N'开'), (10012101, 100121, 100123, '2032-07-02 10:00:00', N'是否漏水', N'是'), "
+                + "(10012102, 100121, 100123, '2032-07-03 10:00:00', N'阀门状态', N'关'), (10012102, 100121, 100123, '2032-07-03 10:00:00', N'是否漏水', N'否')");
+            string[] span = { "plantypeid", "100121", "starttime", "2032-07-01", "endtime", "2032-07-31", "userid", "100123" };
+            JToken grid = Json(report, span.Concat(new[] { "method", "GetFeedBackStruct", "tablename", "tbl", "sql", "" }).ToArray());
+            StringAssert.Contains("field: '是否漏水'", (string)grid["msg"]);
+            JToken leaking = Json(report, span.Concat(new[] { "method", "GetFeedBackList", "sql", "是否漏水,=,是" }).ToArray());
+            Assert.That((int)leaking["total"], Is.EqualTo(1));
+            Assert.That((string)leaking["rows"].Single()["阀门状态"], Is.EqualTo("开"));
+            Assert.That((string)leaking["rows"].Single()["反馈人"], Is.EqualTo("巡检员1001丙"));
+            JToken counts = Json(report, span.Concat(new[] { "method", "GetStaticsList", "sql", "" }).ToArray());
+            Assert.That(counts["rows"].Select(r => (string)r["反馈项"] + (string)r["反馈值"] + (string)r["数量"]), Is.EqualTo(new[] { "是否漏水否1", "是否漏水是1", "阀门状态关1", "阀门状态开1" }));
+            JToken export = JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportDetailToExcel", "sql", "" }).ToArray()));
+            Assert.That((bool)export["success"], Is.True);
+            StringAssert.EndsWith("/反馈明细.xls", (string)export["msg"]);
+            // Refused: a report of no table to show it in; a condition with an operator the report does not know.
+            Assert.That(Call(report, span.Concat(new[] { "method", "GetFeedBackStruct", "tablename", "", "sql", "" }).ToArray()), Is.EqualTo("参数错误"));
+            using (var response = Site.Send("GET", Patrol + report + "?" + Query(span.Concat(new[] { "method", "GetFeedBackList", "sql", "是否漏水,drop,是" }).ToArray())))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void PatrolStatisticsAreCountedAndExported()
+        {
+            const string stats = "PatrolStatistic/PatrolStatisticData2.ashx";
+            WorkflowData.Execute("DELETE FROM PATROLSTATISTICS WHERE 用户编号 = 100131");
+            WorkflowData.Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 在线时长, 有效时长, 在线里程, 有效里程) VALUES (100131, '2032-07-02', 7200, 3600, 5000, 4200), (100131, '2032-07-03', 3600, 3600, 1000, 800)");
+            WorkflowData.Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 100131");
+            WorkflowData.Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, ISOVER) VALUES (100131, '2032-07-02 09:00:00', 1), (100131, '2032-07-02 10:00:00', 0)");
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE USERID = 100131");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (USERID, TASKSTART, TASKEND, ARRIVENUM, POINTNUM, FEEDBACKNUM, FEEDBACKSUM) VALUES (100131, '2032-07-02 08:00:00', '2032-07-02 17:00:00', 3, 4, 2, 4)");
+            string[] who = { "ids", "100131,100132", "name", "甲,乙", "stime", "2032-07-01", "etime", "2032-07-31 23:59:59" };
+            JToken result = Json(stats, who.Concat(new[] { "method", "GetStatisticResult", "code", "255" }).ToArray());
+            Assert.That((string)result["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Func<string, string> row = name => result["rows"].Single(r => (string)r["name"] == name)["u100131"].ToString();
+            Assert.That(row("有效里程"), Is.EqualTo("5000"));
+            Assert.That(row("总里程"), Is.EqualTo("6000"));
+            Assert.That(row("有效在线时长"), Is.EqualTo("2"));
+            Assert.That(row("出圈次数"), Is.EqualTo("1"));
+            Assert.That(row("到位情况"), Is.EqualTo("3/4"));
+            Assert.That(row("反馈情况"), Is.EqualTo("2/4"));
+            Assert.That((string)result["rows"].Single(r => (string)r["name"] == "有效里程")["u100132"], Is.EqualTo("0"));
+            JToken export = JToken.Parse(WithReferer(stats, who.Concat(new[] { "method", "ExportStatisticResult", "code", "3" }).ToArray()));
+            StringAssert.EndsWith("/统计结果.xlsx", (string)export["GetMe"]);
+            // Refused: no users to count.
+            Assert.That((string)Json(stats, "method", "GetStatisticResult", "ids", "", "stime", "2032-07-01", "etime", "2032-07-31", "code", "1")["Say"]["StatusCode"], Is.Not.EqualTo("0000"));
+        }
+
+        [Test]
+        public void AnEventsPicturesAreShownWithTheirNotes()
+        {
+            WorkflowData.Execute("DELETE FROM PATROL_PHOTOINFO WHERE GUID = 'pic1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PHOTOINFO (GUID, REMARK, TIME) VALUES ('pic1001', N'阀门井', '2032-05-01 10:00:00')");
+            var request = (HttpWebRequest)WebRequest.Create(Site.Root + Patrol + "ExPages/ShowPictureData.ashx?method=GetPictures&filenames=" + Uri.EscapeDataString(",pic1001.jpg,") + "&filepath=/pics");
+            request.Referer = "http://127.0.0.1:8117/CityInterface/";
+            string shown;
+            using (var response = (HttpWebResponse)request.GetResponse())
+                shown = Site.Read(response);
+            StringAssert.Contains("/pics/pic1001.jpg", shown);
+            StringAssert.Contains("阀门井", shown);
+            // Refused: an event that has no pictures shows none.
+            StringAssert.DoesNotContain("url", Call("ExPages/ShowPictureData.ashx", "method", "GetPictures", "EventID", "0"));
+        }
+
+        [Test]
+        public void TheCaseHandlerAnswersOnlyASignedInUser()
+        {
+            // The case handler reads the portal's signed-in user (Session UserID); nothing here signs one in.
+            Assert.That(Call("PatrolManager/CaseData.ashx", "method", "GetEventSource"), Is.Empty);
+            Assert.That(Call("PatrolManager/CaseData.ashx", "method", ""), Is.Empty);
+        }
+    }
+}

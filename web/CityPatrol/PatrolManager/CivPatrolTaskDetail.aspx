@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="CityPatrol.PatrolManager.CivPatrolTaskDetail" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8" />
+    <title>巡检任务明细</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <h3>巡检任务明细</h3>
+    </form>
+</body>
+</html>
