@@ -188,3 +188,64 @@ CREATE TABLE FLOWGRAPHLINE (
     STNOD int,
     ENDNOD int
 );
+
+-- The former patrol system's data that 001's OldPatrolData shows (its oldConnectionString, here the main database): its
+-- patrol men, the kinds of points and lines to patrol, the fire plugs, valves and lines planned (and its events, the
+-- columns of 315's EVENTINFO it reads).
+CREATE TABLE PATROLMEN (
+    PATROLMANID int PRIMARY KEY,
+    PATROLMANNAME nvarchar(50),
+    EXIST int DEFAULT 1
+);
+
+CREATE TABLE PATROLTYPE (
+    PATROLTYPEID int PRIMARY KEY,
+    PATROLTYPENAME nvarchar(100)
+);
+
+CREATE TABLE PATROLTYPELINE (
+    PATROLTYPEID int PRIMARY KEY,
+    PATROLTYPENAME nvarchar(100)
+);
+
+CREATE TABLE FIREPLUGPOINTS (
+    FIREPLUGID int IDENTITY(1,1) PRIMARY KEY,
+    PLANTIMESTART datetime,
+    PLANTIMEEND datetime,
+    PATROLTYPEID int,
+    CHECKUSERID int,
+    PATROLPOINTPOSITION nvarchar(200),
+    PATROLDEPT nvarchar(100),
+    ADDBY nvarchar(50),
+    ADDTIME datetime,
+    ASSIGNTIME datetime,
+    POINTX float,
+    POINTY float
+);
+
+CREATE TABLE PATROLPOINTS (
+    PATROLPOINTID int IDENTITY(1,1) PRIMARY KEY,
+    PLANTIMESTART datetime,
+    PLANTIMEEND datetime,
+    PATROLTYPEID int,
+    CHECKUSERID int,
+    PATROLPOINTPOSITION nvarchar(200),
+    PATROLDEPT nvarchar(100),
+    ADDBY nvarchar(50),
+    ADDTIME datetime,
+    ASSIGNTIME datetime,
+    PATROLPOSITONX float,
+    PATROLPOSITONY float
+);
+
+CREATE TABLE PATROLPOINTSLINE (
+    PATROLPOINTID int IDENTITY(1,1) PRIMARY KEY,
+    PATROLTYPEID int,
+    CHECKUSERID int,
+    PATROLPOINTPOSITION nvarchar(200),
+    PATROLDEPT nvarchar(100),
+    ADDBY nvarchar(50),
+    ADDTIME datetime,
+    PATROLPOSITONX float,
+    PATROLPOSITONY float
+);

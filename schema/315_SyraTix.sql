@@ -112,7 +112,14 @@ CREATE TABLE EVENTINFO (
     -- 001's patrol manager: the pictures' names, an archive of them, the table of the device reported.
     PICS nvarchar(2000),
     FIRSTPICS image,
-    TABLENAME nvarchar(100)
+    TABLENAME nvarchar(100),
+    -- 001's old patrol data: the events as the former patrol system kept them.
+    EVENT_ROAD nvarchar(200),
+    REPORT_NAME nvarchar(50),
+    CHECKER_ID int,
+    EVENT_DETAIL nvarchar(1000),
+    EVENT_POSITION nvarchar(100),
+    HAPPENTIME datetime
 );
 
 CREATE TABLE PATROL_EVENTINFO (

@@ -344,6 +344,44 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheFormerPatrolSystemsPlansEventsAndPicturesAreShown()
+        {
+            const string old = "OldPatrol/OldPatrolData.ashx";
+            WorkflowData.Execute("DELETE FROM PATROLMEN WHERE PATROLMANID = 100141");
+            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PATROLMANNAME, EXIST) VALUES (100141, N'老巡检员1001', 1)");
+            WorkflowData.Execute("DELETE FROM PATROLTYPE WHERE PATROLTYPEID = 100141");
+            WorkflowData.Execute("INSERT INTO PATROLTYPE (PATROLTYPEID, PATROLTYPENAME) VALUES (100141, N'消火栓巡检1001')");
+            WorkflowData.Execute("DELETE FROM FIREPLUGPOINTS WHERE CHECKUSERID = 100141");
+            WorkflowData.Execute("INSERT INTO FIREPLUGPOINTS (PATROLTYPEID, CHECKUSERID, PATROLPOINTPOSITION, PATROLDEPT, ADDBY, ADDTIME, POINTX, POINTY) VALUES (100141, 100141, N'南门', N'一班', N'调度', '2032-02-01 09:00:00', 10, 20)");
+            Assert.That(Json(old, "method", "GetUsers").Any(u => (string)u["username"] == "老巡检员1001"), Is.True);
+            JToken plans = Json(old, "method", "GetOldPlanByC", "ptype", "fireplug", "userid", "100141", "stime", "2032-01-01", "etime", "2032-12-31");
+            Assert.That((int)plans["total"], Is.EqualTo(1));
+            Assert.That((string)plans["rows"].Single()["ptype"], Is.EqualTo("消火栓巡检1001"));
+            Assert.That((string)plans["rows"].Single()["ptxy"], Is.EqualTo("10,20"));
+
+            WorkflowData.Execute("DELETE FROM EVENTINFO WHERE CHECKER_ID = 100141");
+            byte[] archive;
+            using (var memory = new MemoryStream())
+            {
+                using (var zip = new ZipArchive(memory, ZipArchiveMode.Create, true))
+                using (var entry = zip.CreateEntry("井盖.jpg").Open())
+                    entry.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                archive = memory.ToArray();
+            }
+            WorkflowData.Execute("INSERT INTO EVENTINFO (CHECKER_ID, REPORT_NAME, EVENT_ROAD, EVENT_DETAIL, HAPPENTIME, CASENO, FIRSTPICS) VALUES (100141, N'老巡检员1001', N'南路', N'井盖缺失', '2032-02-02 10:00:00', 'OLD1001', @p0)", archive);
+            JToken events = Json(old, "method", "GetOldEventByC", "userid", "100141", "stime", "", "etime", "", "caseno", "");
+            Assert.That((string)events["rows"].Single()["detail"], Is.EqualTo("井盖缺失"));
+            string eid = (string)events["rows"].Single()["id"];
+            string shown = Call(old, "method", "GetPictures", "eid", eid);
+            StringAssert.StartsWith("../ExPages/ShowEventPic.aspx?filenames=,", shown);
+            StringAssert.Contains(".jpg,&filepath=/BufFile/OutFiles/DownLoadFiles/EventPics", shown);
+            // Refused: plans of a kind the former system had not; an event that is not there shows no pictures.
+            using (var response = Site.Send("GET", Patrol + old + "?method=GetOldPlanByC&ptype=pump&userid=100141&stime=&etime="))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+            Assert.That(Call(old, "method", "GetPictures", "eid", "0"), Is.Empty);
+        }
+
+        [Test]
         public void TheCaseHandlerAnswersOnlyASignedInUser()
         {
             // The case handler reads the portal's signed-in user (Session UserID); nothing here signs one in.
