@@ -267,6 +267,45 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APlansCaseIsMadeWithThePatrolMenItMayGoTo()
+        {
+            // The plan flow (code 1002, as 160's plan case names it): 计划分派 by the dispatching department, then 巡检反馈 by the patrol's.
+            WorkflowData.EnsureFlow();
+            const int flow = 100150, dispatch = 10015001, feedback = 10015002;
+            Department(100151, "调度室1001");
+            Department(100152, "巡检四班1001");
+            User(100153, "调度员1001", 100151);
+            User(100154, "巡检员1001丁", 100152);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = 100154");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (100154, 0, 1)");
+            WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", dispatch, feedback);
+            WorkflowData.Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
+            WorkflowData.Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0 OR 流程编码 = '1002'", flow);
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'巡检计划', '1002', 5, 1, 'XJ', N'巡检', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) "
+                + "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, dispatch, flow, 1, "计划分派", 1);
+            WorkflowData.Execute(node, feedback, flow, 2, "巡检反馈", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100151)", dispatch);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100152)", feedback);
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP) VALUES (N'北区管网1001', 1, 0)");
+            string plan = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'").ToString();
+
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            JToken made = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", plan, "selectdefault", "0");
+            Assert.That((int)made["ResultCode"], Is.EqualTo(200), made.ToString());
+            string caseNo = (string)made["ResultMessage"];
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("计划分派"));
+            StringAssert.Contains("巡检员1001丁", made["DataList"].ToString());
+            // Refused: a plan's case with no plan chosen.
+            JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
+            Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));
+        }
+
+        [Test]
         public void FeedbackItemsAreSetAndReported()
         {
             const string plans = "PatrolPlan/PatrolPlanData.ashx";
