@@ -27,7 +27,8 @@ namespace CityWorkFlow.Module
         /// </summary>
         public static string CaseHandOver(string userID, string trueName, long ID0, string caseNo, int flowID, int activeID, string nextUserID, string option)
         {
-            return WFCaseHandOver(ID0, nextUserID, 1, option);
+            // The next activity's first step, to the user given (WFCaseHandOver's "activity/user" form needs the activity).
+            return WFCaseHandOver(ID0, 0, new[] { nextUserID }, 1, option);
         }
 
         /// <summary>The user's name, "" for an unknown user.</summary>
