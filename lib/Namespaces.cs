@@ -26,6 +26,13 @@ namespace MelveTec.WorkFlowModel.DAO { }
 namespace MelveTec.WorkFlowModel.DataBase { }
 namespace MelveTec.WorkFlowModel.Flow { }
 namespace MembershipMgt { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
+namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
+namespace Peldavia.MapGISCitySvr.Lawer.Base.CSets { }
+namespace Peldavia.MapGISCitySvr.Lawer.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.CSets { }
+namespace Peldavia.MapGISCitySvr.Diagnostic { }
+namespace Peldavia.MapGISCitySvr.Log { }
 namespace ZalraVia.Commons.BaseLogger { }
 namespace ZalraVia.Commons.Events { }
 namespace ZalraVia.Commons.Exceptions { }
@@ -149,6 +156,7 @@ namespace Peldavia.Net { }
 namespace Peldavia.PatrolManage.PersonMMgr { }
 namespace PeldaviaS_H_C_Svr.HCCheckFile { }
 namespace Peldavia_MapGISCitySvr_Media { }
+namespace Peldavia_MapGISCitySvr_Vector { }
 // The RalveNia data layer's imports of namespaces from which it uses nothing.
 namespace MelveTec.Communication.Model { }
 namespace MelveTec.Communication.DAOFactory { }
@@ -357,6 +365,37 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
+// Issue 31's small CityServer services (010-046): imports of namespaces from which they use nothing.
+namespace CityServer.BO { }
+namespace CityServer.BF { }
+namespace Oracle.DataAccess.Client { }
+namespace Peldavia.Security.Core { }
+namespace Peldavia.Diagnostics { }
+namespace Peldavia.Server { }
+namespace Peldavia.Server.ClusterService { }
+namespace Peldavia.Server.Geodatabase { }
+namespace Peldavia.Server.GMClient { }
+namespace Peldavia.Server.MapService { }
+namespace Peldavia.Server.MapService.DataSource { }
+namespace Peldavia.Server.MapService.Resources { }
+namespace Peldavia.Server.ParamCovert { }
+namespace Peldavia.CaseManage.Entity { }
+namespace Peldavia.CaseManage.Service { }
+namespace Peldavia.MapGISCitySvr.Service { }
+namespace CityWorkFlow.FlowObject { }
+namespace CityServer.VALVORIO.JmBusinessLayer { }
+namespace CityServer.LogManager.COMM { }
+namespace MapGIS.WA.BLL { }
+namespace CityServer.BraraNo.InterFace { }
+namespace Peldavia.MapGISCitySvr.Lawer.DB { }
+namespace Peldavia.CtrlSrvCallInterface { }
+namespace Peldavia.CtrlSrvCall { }
+namespace CityWorkFlow.WorkflowManager.BaseData.Module.Common { }
+namespace CityServer.DataTypes.RequestResult { }
+namespace CityServer.Lawer.proxy { }
+namespace CityWorkFlow.workflow.taskhandler { }
+namespace Peldavia.Security.Core.UIHandler { }
+namespace TelnoDex.Excel { }
 // Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
 namespace MelveTec.EgovGlobalization { }
 namespace MelveTec.EgovInterface.Model { }
@@ -414,3 +453,13 @@ namespace MelveTec.WorkFlowDotNet.Schema { }
 namespace MapgisCity.UserManager.BLL { }
 namespace MapgisCity.UserManager.Model { }
 namespace CityManagerNet { }
+// 019's usings.
+namespace CityServer.DMA2.DataService { }
+namespace CityServer.DMA2.DataService.Handler { }
+namespace CityServer.DMA2.Handler { }
+namespace CityServer.DMA2.IDAL { }
+namespace CityServer.Lawer.SPBS { }
+namespace CityServer.Lawer.LayerMapOperation { }
+namespace TelnoDex.LayerOperation { }
+namespace DMA2.SupportClasses { }
+namespace DMA2.SupportClasses.Biz { }

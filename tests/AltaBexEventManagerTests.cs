@@ -220,7 +220,7 @@ namespace CityInterface.Tests
             JArray byMan = JArray.Parse(Value(Get("EventManage/GetFixManStatisticCaseList?" + range), "fixManJSON"));
             Assert.That((string)byMan.Single(m => (string)m["维修员"] == "维修员175甲")["管道维修"], Is.EqualTo("2"));
             JArray months = JArray.Parse(Value(Get("EventManage/GetHistoryStatisticCaseList?wxlx=&sspq=&date1=2031-06-01&date2=2031-07-31&pageSize=10&pageIndex=1&sortFields=ID&direction=asc"), "ExportJSON"));
-            Assert.That(months.Select(m => (string)m["年月"] + "=" + (string)m["管道维修"]), Is.EqualTo(new[] { "2031.June=3", "2031.July=0" }));
+            Assert.That(months.Select(m => (string)m["年月"] + "=" + (string)m["管道维修"]), Is.EqualTo(new[] { "2031.06=3", "2031.07=0" }));
             JArray manInTime = JArray.Parse(Value(Get("EventManage/GetFixManInTimePercentStatisticCaseList?" + range), "ExportJSON"));
             Assert.That((string)manInTime.Single(m => (string)m["维修员"] == "维修员175乙")["管道维修到场及时率"], Is.EqualTo("0.00%"));
             JArray dptInTime = JArray.Parse(Value(Get("EventManage/GetSendDptInTimePercentStatisticCaseList?" + range), "ExportJSON"));
