@@ -134,6 +134,14 @@ public enum QueryFilterEnum
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
     FilterPageBeginIndex = PageIndex,
+    // The steps a user has in hand, new or under way, of cases not archived (322's patrol service's events to handle), and the
+    // steps in their usual order (no field named).
+    WFAbleToTackle = 100,
+    Order = 101,
+    // The names 322's patrol service gives filters the engine has: the steps a user has done, the page's size, the user.
+    DistinctFlows = GeneralDoneStep,
+    PageCount = PageSize,
+    FilterInnerStaffId = TransactorID,
     // The names the mobile task list (316's MyFlowTask) uses: a flow's steps, the user's own steps,
     // steps outside sub-flows, steps not yet handled, at most a number of steps.
     FilterByCaseTagWFlowId = FlowID,
