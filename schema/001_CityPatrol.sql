@@ -190,14 +190,8 @@ CREATE TABLE FLOWGRAPHLINE (
 );
 
 -- The former patrol system's data that 001's OldPatrolData shows (its oldConnectionString, here the main database): its
--- patrol men, the kinds of points and lines to patrol, the fire plugs, valves and lines planned (and its events, the
--- columns of 315's EVENTINFO it reads).
-CREATE TABLE PATROLMEN (
-    PATROLMANID int PRIMARY KEY,
-    PATROLMANNAME nvarchar(50),
-    EXIST int DEFAULT 1
-);
-
+-- patrol men (297's PATROLMEN), the kinds of points and lines to patrol, the fire plugs, valves and lines planned (and its events, the
+-- columns 322 adds to 315's EVENTINFO).
 CREATE TABLE PATROLTYPE (
     PATROLTYPEID int PRIMARY KEY,
     PATROLTYPENAME nvarchar(100)

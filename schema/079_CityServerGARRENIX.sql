@@ -30,5 +30,15 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     EVENTSTATE nvarchar(20),
     REPORTERID int,
     经度 float,
-    纬度 float
+    纬度 float,
+    -- 175's field events (EventManagerREST: the events waiting to be made cases, their state EVENTSTATE).
+    EventType nvarchar(50),
+    EventClass nvarchar(50),
+    Address nvarchar(200),
+    Description nvarchar(1000),
+    Images nvarchar(1000),
+    ReportTime nvarchar(30),
+    LayerName nvarchar(50),
+    DeviceNo nvarchar(50),
+    PhoneNum nvarchar(50)
 );

@@ -37,23 +37,7 @@ CREATE TABLE CIV_GD_HOTLINEEVENT (
     事项内容 nvarchar(1000)
 );
 
--- The field (patrol) events waiting to be made cases.
-CREATE TABLE CIV_GD_PATROLEVENT (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    EventState nvarchar(20),
-    EventType nvarchar(50),
-    EventClass nvarchar(50),
-    Position nvarchar(200),
-    Address nvarchar(200),
-    Description nvarchar(1000),
-    Images nvarchar(1000),
-    ReporterID int,
-    ReporterName nvarchar(50),
-    ReportTime nvarchar(30),
-    LayerName nvarchar(50),
-    DeviceNo nvarchar(50),
-    PhoneNum nvarchar(50)
-);
+-- The field (patrol) events waiting to be made cases are 079's CIV_GD_PATROLEVENT (with the columns this service reads).
 
 -- A case's delays (DelayCaseNo: the case of the delay flow that approves it).
 CREATE TABLE CIV_GD_CASEDELAY (

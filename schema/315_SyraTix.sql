@@ -109,17 +109,8 @@ CREATE TABLE EVENTINFO (
     REPORTER nvarchar(50),
     CASENO nvarchar(50),
     PATROLPOSITION nvarchar(100),
-    -- 001's patrol manager: the pictures' names, an archive of them, the table of the device reported.
-    PICS nvarchar(2000),
-    FIRSTPICS image,
-    TABLENAME nvarchar(100),
-    -- 001's old patrol data: the events as the former patrol system kept them.
-    EVENT_ROAD nvarchar(200),
-    REPORT_NAME nvarchar(50),
-    CHECKER_ID int,
-    EVENT_DETAIL nvarchar(1000),
-    EVENT_POSITION nvarchar(100),
-    HAPPENTIME datetime
+    -- 001's patrol manager: the pictures' names (their archive, the table of the device and the former patrol system's columns are 322's).
+    PICS nvarchar(2000)
 );
 
 CREATE TABLE PATROL_EVENTINFO (

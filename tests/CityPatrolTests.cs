@@ -396,7 +396,11 @@ namespace CityInterface.Tests
         {
             const string old = "OldPatrol/OldPatrolData.ashx";
             WorkflowData.Execute("DELETE FROM PATROLMEN WHERE PATROLMANID = 100141");
-            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PATROLMANNAME, EXIST) VALUES (100141, N'老巡检员1001', 1)");
+            // A patrol man of 297's PATROLMEN in full (its own service reads each one's user, login name and department).
+            Department(100142, "老巡检班1001");
+            User(100141, "老巡检员1001", 100142);
+            WorkflowData.Execute("UPDATE FLOW_USERS SET 工号 = 'old1001' WHERE 用户ID = 100141");
+            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PHONEID, PATROLMANNAME, EXIST, DEPARTMENT) VALUES (100141, 0, N'老巡检员1001', 1, N'老巡检班1001')");
             WorkflowData.Execute("DELETE FROM PATROLTYPE WHERE PATROLTYPEID = 100141");
             WorkflowData.Execute("INSERT INTO PATROLTYPE (PATROLTYPEID, PATROLTYPENAME) VALUES (100141, N'消火栓巡检1001')");
             WorkflowData.Execute("DELETE FROM FIREPLUGPOINTS WHERE CHECKUSERID = 100141");
