@@ -24,7 +24,19 @@ CREATE TABLE [巡检消防栓记录表] (
     [GIS编号] nvarchar(50),
     [巡检时间] datetime,
     [巡检人] nvarchar(50),
-    [巡检结果] nvarchar(200)
+    [巡检结果] nvarchar(200),
+    -- 170's hydrant maintenance records (its maintenance statistics).
+    [GIS图层] NVARCHAR(200) NULL,
+    [设备编号] NVARCHAR(200) NULL,
+    [反馈人] NVARCHAR(200) NULL,
+    [反馈时间] DATETIME NULL,
+    [是否完好] NVARCHAR(200) NULL,
+    [是否转动保养] NVARCHAR(200) NULL,
+    [是否加油] NVARCHAR(200) NULL,
+    [是否换螺丝] NVARCHAR(200) NULL,
+    [是否加填料] NVARCHAR(200) NULL,
+    [是否更换配件] NVARCHAR(200) NULL,
+    [更换配件] NVARCHAR(200) NULL
 );
 
 CREATE TABLE [设备养护消防栓记录表] (
