@@ -14,7 +14,10 @@ CREATE TABLE PATROL_PLANCYCLE (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PLANCYCLE nvarchar(100) NULL,
     TIMELEN int NULL,
-    TIMEUNIT nvarchar(20) NULL
+    TIMEUNIT nvarchar(20) NULL,
+    -- 001's patrol manager and 160's plans.
+    TIMES int,
+    ISEXIST int DEFAULT 1
 );
 CREATE TABLE PATROL_PLANAREA (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -25,7 +28,9 @@ CREATE TABLE PATROL_PLANAREA (
     PARENTID nvarchar(50) NULL,
     FILLCOLOR nvarchar(50) NULL,
     FILLALPHA nvarchar(50) NULL,
-    ISEXIT int NULL
+    ISEXIT int NULL,
+    -- 001's patrol manager and 160's plans.
+    AREAPOLYGON nvarchar(max)
 );
 CREATE TABLE PATROL_PLANPATH (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -78,7 +83,13 @@ CREATE TABLE PATROL_TASKUNIT (
     TASKSTART datetime NULL,
     TASKEND datetime NULL,
     ISARRIVE nvarchar(max) NULL,
-    ISFEEDBACK nvarchar(max) NULL
+    ISFEEDBACK nvarchar(max) NULL,
+    -- 001's patrol manager and 160's plans.
+    TASKSTATE int DEFAULT 0,
+    ARRIVENUM int DEFAULT 0,
+    POINTNUM int DEFAULT 0,
+    FEEDBACKNUM int DEFAULT 0,
+    FEEDBACKSUM int DEFAULT 0
 );
 CREATE TABLE PATROL_FBRESULTS (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -92,7 +103,12 @@ CREATE TABLE PATROL_FBBASEINFO (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PLANTYPEID int NULL,
     FB_DESC nvarchar(100) NULL,
-    FB_TYPE nvarchar(20) NULL
+    FB_TYPE nvarchar(20) NULL,
+    -- 001's patrol manager and 160's plans.
+    FB_GROUP nvarchar(100),
+    EVENT_DESC nvarchar(200),
+    ISTRIGGER int,
+    TRIG_CONDITION nvarchar(200)
 );
 CREATE TABLE CIV_TRACE_HISTORY (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -117,14 +133,18 @@ CREATE TABLE PATROLMIL (
 );
 CREATE TABLE USERSTATETYPE (
     TYPEID int NULL,
-    TYPENAME nvarchar(50) NULL
+    TYPENAME nvarchar(50) NULL,
+    -- 001's patrol manager and 160's plans.
+    TYPEORDER int
 );
 CREATE TABLE USERLEAVELOG (
     ID int IDENTITY(1,1) PRIMARY KEY,
     USERID int NULL,
     LEAVETYPEID int NULL,
     DATESTART datetime NULL,
-    DATEEND datetime NULL
+    DATEEND datetime NULL,
+    -- 001's patrol manager and 160's plans.
+    REMARK nvarchar(500)
 );
 ALTER TABLE [PATROL_PHONE] ADD [PHONE_FACTORY] NVARCHAR(50) NULL;
 ALTER TABLE [PATROL_PHONE] ADD [PHONE_MODEL] NVARCHAR(50) NULL;

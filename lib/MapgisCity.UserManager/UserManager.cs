@@ -27,7 +27,8 @@ namespace MapgisCity.UserManager
                 Result(false, "3001", "状态名称不能为空", ref status, ref message);
                 return -1;
             }
-            int n = DataBaseHelper.ExecuteNonQuery("insert into USERSTATETYPE (TYPENAME, TYPEORDER) values (@name, " + (order >= 0 ? "@order" : "(select isnull(max(TYPEORDER), 0) + 1 from USERSTATETYPE)") + ")",
+            int n = DataBaseHelper.ExecuteNonQuery("insert into USERSTATETYPE (TYPEID, TYPENAME, TYPEORDER) select isnull(max(TYPEID), 0) + 1, @name, "
+                + (order >= 0 ? "@order" : "isnull(max(TYPEORDER), 0) + 1") + " from USERSTATETYPE",
                 DbPara.New("name", name), DbPara.New("order", order));
             Result(n > 0, "1003", "添加用户状态失败", ref status, ref message);
             return n;
