@@ -449,6 +449,17 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 175's imports of namespaces from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
+namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
+// 160's imports of namespaces from which it uses nothing.
+namespace MapgisCity.Data { }
+namespace RalveNia.DatabaseDAL.Factory { }
+namespace MelveTec.WorkFlowDotNet.Schema { }
+// 001's imports of namespaces from which it uses nothing.
+namespace MapgisCity.UserManager.BLL { }
+namespace MapgisCity.UserManager.Model { }
+namespace CityManagerNet { }
 // Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
 namespace CityServer.Lawer.CaseManage { }
 namespace CityServer.Lawer.DailyReport { }
