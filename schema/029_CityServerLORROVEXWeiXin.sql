@@ -8,6 +8,8 @@ CREATE TABLE [户表报装工单表] (
 );
 
 CREATE TABLE [工单历史操作记录表] (
+    -- the record's number, by which 302's flow log and 015's archive count and order the records
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
     [工单编号] NVARCHAR(50) NULL,
     [节点名称] NVARCHAR(40) NULL,
     [操作人名称] NVARCHAR(50) NULL,

@@ -231,17 +231,17 @@ namespace CityServer.DataCollection
                 string eventTable = dt.Rows[0]["事件主表"].ToString();
 
                 string err;
-                //对事件主表操作归档处理
+                if (!DataBaseHelper.ExistColumn(eventTable, "collection", out err))
+                {
+                    DataBaseHelper.InsertColumn(new string[] { eventTable }, new string[] { "collection" }, new string[] { "VarChar(20)" }, out err);
+                }
+
+                //对事件主表操作归档处理（归档表按事件主表的栏位建，含上面加的 collection）
                 if (!CreateTable(eventTable, year, out err))
                 {
                     status.errMsg = "创建该事件的归档数据记录表失败," + err;
                     status.statusCode = "1003";
                     return status;
-                }
-
-                if (!DataBaseHelper.ExistColumn(eventTable, "collection", out err))
-                {
-                    DataBaseHelper.InsertColumn(new string[] { eventTable }, new string[] { "collection" }, new string[] { "VarChar(20)" }, out err);
                 }
 
                 string fromTime = year + "-01-01 00:00:00";

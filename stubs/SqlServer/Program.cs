@@ -64,7 +64,9 @@ CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT 'CityInterface' A
   CASE WHEN EXISTS (SELECT 1 FROM tsql_bigint_identity b WHERE b.tbl = m.name AND b.col = p.name) THEN 'bigint' WHEN lower(p.type) = 'integer' THEN 'int'
   ELSE lower(CASE WHEN instr(p.type, '(') > 0 THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END) END AS DATA_TYPE,
   CASE WHEN lower(p.type) LIKE '%char%' OR lower(p.type) LIKE '%binary%' THEN
-  CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) ELSE -1 END END AS CHARACTER_MAXIMUM_LENGTH
+  CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) ELSE -1 END END AS CHARACTER_MAXIMUM_LENGTH,
+  CASE WHEN lower(p.type) IN ('int', 'integer') THEN 10 WHEN lower(p.type) = 'bigint' THEN 19 WHEN lower(p.type) IN ('float', 'real') THEN 53
+  WHEN instr(p.type, '(') > 0 AND (lower(p.type) LIKE 'decimal%' OR lower(p.type) LIKE 'numeric%') THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER) END AS NUMERIC_PRECISION
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
 CREATE VIEW IF NOT EXISTS tsql_columns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, CASE WHEN p.""notnull"" THEN 0 ELSE 1 END AS isnullable,
   CASE WHEN EXISTS (SELECT 1 FROM tsql_bigint_identity b WHERE b.tbl = m.name AND b.col = p.name) THEN 'bigint' WHEN lower(p.type) = 'integer' THEN 'int'

@@ -270,6 +270,10 @@ static class TSql
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
+            // DELETE alias FROM t alias JOIN ... WHERE ...: SQLite deletes from a table alone, so the rows are those the
+            // joined query picks (015's archive).
+            if (first.Is("delete") && !second.Is("from") && words.Count > 3 && words[2].Is("from"))
+                toks = Tokenize("DELETE FROM " + words[3].Text + " WHERE rowid IN (SELECT " + second.Text + ".rowid FROM").Concat(stmt.SkipWhile(t => !t.Is("from")).Skip(1)).Append(new Tok(T.Op, ")")).ToList();
             // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not.
             if (first.Is("insert") && !second.Is("into")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
