@@ -1,24 +1,8 @@
 -- 015 DataCollection (rest/services/datacollection.svc): the archive jobs copy a past year's rows into tables named
 -- after the table and the year (made by the jobs from INFORMATION_SCHEMA.COLUMNS) and delete them from these:
--- PATROLHISTORY (315's), CIV_TRACE_HISTORY (the patrol traces the mobile plug-ins write, 259/260), CIV_PATROL_TASK_POINT
+-- PATROLHISTORY (315's), CIV_TRACE_HISTORY (319's), CIV_PATROL_TASK_POINT
 -- (329's), and an event type's main table, its work orders' tables, 工单流程状态表, 工单历史操作记录表, FLOW_CASEINFO and
 -- LANDFLOWGLOB. Each archive is recorded in 数据归档操作记录表.
-CREATE TABLE CIV_TRACE_HISTORY (
-    ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    UserID int NULL,
-    ReportTime datetime NULL,
-    X float NULL,
-    Y float NULL,
-    Longitude float NULL,
-    Latitude float NULL,
-    Provider varchar(50) NULL,
-    Accuracy float NULL,
-    Speed float NULL,
-    CPU varchar(50) NULL,
-    Memory varchar(50) NULL,
-    Battery varchar(50) NULL
-);
-
 CREATE TABLE 数据归档操作记录表 (
     ID int IDENTITY(1,1) NOT NULL,
     归档人 varchar(50) NULL,
