@@ -7,6 +7,7 @@ using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.DB;
 using TelnoDex;
+using UserInfo = CityServer.BraraNo.Model.UserInfo;
 
 namespace CityServer.BraraNo
 {

@@ -568,7 +568,7 @@ namespace CityServer.BraraNo
             string errMsg;
             //根据站点名称查询区域
             EquipmentMaintenance manager = new EquipmentMaintenance();
-            result.getMe = manager.GetAreaNamesRelationToBizName(userID, bizName,station, out statusCode, out errMsg);
+            result.getMe = manager.GetAreasRelationToBizName(userID, bizName,station, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             return result;

@@ -469,6 +469,15 @@ namespace TelnoDex
         public List<int> GetEquipmentMaintenancePlanListID(string userID, string bizName, string dateFrom, string dateTo, string station, string area, string planStatus, string useStatus, string taskInfo,
             out string statusCode, out string errMsg)
         {
+            return GetEquipmentMaintenancePlanListID(userID, bizName, dateFrom, dateTo, station, area, planStatus, useStatus, taskInfo, "", "", "", "", out statusCode, out errMsg);
+        }
+
+        /// <summary>
+        /// 获取所有的计划ID（按阀门类型、过滤条件、设备状态和GIS状态筛选）
+        /// </summary>
+        public List<int> GetEquipmentMaintenancePlanListID(string userID, string bizName, string dateFrom, string dateTo, string station, string area, string planStatus, string useStatus, string taskInfo,
+            string typeValve, string filter, string equipStatus, string gisStatus, out string statusCode, out string errMsg)
+        {
             statusCode = "0000";
             errMsg = "";
             List<int> ids = new List<int>();
@@ -498,7 +507,7 @@ namespace TelnoDex
                 }
             }
             string sql = string.Format("select {0}.ID from {0} where (是否删除 !=1 or 是否删除 is null) ", config.accountTable);
-            sql += GetEquipmentCondition(tableName, area, station, dateFrom, dateTo, planStatus, useStatus, userID, taskInfo, bizName, "", "");
+            sql += GetEquipmentCondition(tableName, area, station, dateFrom, dateTo, planStatus, useStatus, userID, taskInfo, bizName, typeValve, StatusFilter(filter, equipStatus, gisStatus));
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (dt == null || errMsg != "")
             {

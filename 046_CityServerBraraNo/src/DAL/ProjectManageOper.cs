@@ -13,6 +13,7 @@ using System.Threading;
 using TelnoDex.Model;
 using Robot;
 using CityWorkFlow.Module;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.BraraNo.DAL
 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.BraraNo.DAL
 {
@@ -186,7 +187,7 @@ namespace CityServer.BraraNo.DAL
             // The sort column is always qualified with t3, so it must name a column of the event
             // table.
             sql += " order by t3." + SafeColumnName(sortFields) + " " + direction;
-            return ExportOper.Export2Excel(DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg), "第三方施工监管记录台账", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg), "第三方施工监管记录台账", out statusCode, out errMsg, null);
         }
         #endregion
 

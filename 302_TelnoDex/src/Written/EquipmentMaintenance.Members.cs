@@ -567,29 +567,8 @@ namespace TelnoDex
         }
         public List<string> GetAreaNamesRelationToBizName(string userID, string bizName, string station, out string statusCode, out string errMsg)
         {
-            // The areas of a business (设备养护区域表), of the station when one is given, each once:
-            // GetAreaRelationToStation's query with the business.
-            statusCode = "0000";
-            if (string.IsNullOrWhiteSpace(userID) || string.IsNullOrWhiteSpace(bizName))
-            {
-                statusCode = "1001";
-                errMsg = "用户未登录或业务名称不能为空";
-                return new List<string>();
-            }
-            string sql = "select 区域名称 from 设备养护区域表 where isExist = 1 and 业务名称 = @BizName";
-            List<DbParam> paras = new List<DbParam> { DbParam.New("BizName", bizName) };
-            if (!string.IsNullOrWhiteSpace(station))
-            {
-                sql += " and ',' + @Station + ',' like 站点";
-                paras.Add(DbParam.New("Station", station));
-            }
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql + " order by ID", out errMsg, paras);
-            if (dt == null || errMsg != "")
-            {
-                statusCode = "1002";
-                return new List<string>();
-            }
-            return dt.Rows.Cast<DataRow>().Select(r => r["区域名称"].ToString()).Distinct().ToList();
+            // The names of the areas of a business (GetAreasRelationToBizName's), each once.
+            return GetAreasRelationToBizName(userID, bizName, station, out statusCode, out errMsg).Select(a => a.Name).Distinct().ToList();
         }
         public List<string> GetMaintenancePlanCureType(string bizName, out string statusCode, out string errMsg)
         {
