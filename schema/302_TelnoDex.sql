@@ -23,6 +23,15 @@ CREATE TABLE CIV_NOW_LANDFLOWGLOB (
     [办结时间] DATETIME NULL
 );
 
+-- The cases each user follows (the case boxes' 关注: 302's overview and doing boxes, 046's doing box, whose
+-- own creation of it is a script of GO batches that one command can't run).
+CREATE TABLE 工单用户关注表 (
+    ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    用户ID int NULL,
+    流程名称 varchar(200) NULL,
+    工单编号 varchar(200) NULL
+);
+
 -- The field reports of asset edits, an event main table (GisGatherOper's GIS info list, count per layer,
 -- export and update; FlowConfigOper reads a case's report): the layer, the operation, the old and new
 -- geometry and attributes (key:value pairs), and whether the edit is in the map data (IsUpdate 1, 2 closed).

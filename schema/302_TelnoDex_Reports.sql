@@ -6,7 +6,11 @@
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int);
+-- 第三方施工事件表 with the columns 181's third-party construction list reads (the site, station, reporter's ID and department, source, place, kind, position, remark),
+-- and those of 046's list (上报站点) and of its sync of the site's details into the work order (第三方施工工单表's columns of the same names).
+CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 是否删除 int,
+    施工点名称 varchar(200), 站点名称 varchar(200), 上报人ID int, 上报人部门 varchar(50), 上报来源 varchar(50), 施工地点 varchar(200), 施工类型 varchar(50), 坐标位置 varchar(100), 备注 varchar(500),
+    上报站点 varchar(200), 施工行业 varchar(200), 施工方式 varchar(200), 开工时间 datetime, 计划完工时间 datetime, 建设单位 varchar(200), 建设方联系人 varchar(200), 建设方联系人电话 varchar(200), 施工单位 varchar(200), 施工方联系人 varchar(200), 施工方联系人电话 varchar(200), 现场录音 varchar(500), 现场照片 varchar(500), 专项监护方案 varchar(500), 安全交底告知书 varchar(500), 安全警示标识 varchar(500), 安全监护联系卡 varchar(500), 安全保护协议 varchar(500));
 CREATE TABLE 事件拆改移上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
@@ -42,7 +46,8 @@ CREATE TABLE CIV_PATROL_ATT_PROJECT (
 
 -- The work orders of the events (each joined to its event through 工单流程状态表) and the maintenance and
 -- inspection tasks with their devices (the task's 计划ID is the device's ID), that the task report counts.
-CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
+CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50),
+    施工地点 varchar(200), 施工点名称 varchar(200), 施工类型 varchar(200), 施工行业 varchar(200), 施工方式 varchar(200), 开工时间 datetime, 计划完工时间 datetime, 建设单位 varchar(200), 建设方联系人 varchar(200), 建设方联系人电话 varchar(200), 施工单位 varchar(200), 施工方联系人 varchar(200), 施工方联系人电话 varchar(200), 备注 varchar(500), 现场录音 varchar(500), 现场照片 varchar(500), 专项监护方案 varchar(500), 安全交底告知书 varchar(500), 安全警示标识 varchar(500), 安全监护联系卡 varchar(500), 安全保护协议 varchar(500));
 CREATE TABLE 碰接执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 管网及设备维修执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 拆改移执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
