@@ -165,9 +165,6 @@ namespace CityInterface.Tests
         [Test]
         public void APastYearsPatrolTracesAndTaskPointsAreArchived()
         {
-            if (Count("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'CIV_TRACE_HISTORY'") == 0)
-                Execute("CREATE TABLE CIV_TRACE_HISTORY (ID bigint IDENTITY(1,1) PRIMARY KEY, UserID int NULL, ReportTime datetime NULL, X float NULL, Y float NULL, Longitude float NULL, Latitude float NULL, " +
-                    "Provider varchar(50) NULL, Accuracy float NULL, Speed float NULL, CPU varchar(50) NULL, Memory varchar(50) NULL, Battery varchar(50) NULL)");
             Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACEDISTANCE) VALUES (95015, '2002-04-01 08:00:00', 12.5)");
             Execute("INSERT INTO CIV_TRACE_HISTORY (UserID, ReportTime, X, Y) VALUES (95015, '2002-04-01 08:00:00', 1, 2)");
             Assert.That((string)Get("PatrolTraceDataCollection?year=2002"), Is.Empty);
