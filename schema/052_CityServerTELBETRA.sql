@@ -22,3 +22,13 @@ CREATE TABLE 消火栓排放记录表 (
     备注 nvarchar(500),
     录入时间 datetime
 );
+
+-- The gathering work areas (its 采集作业区台账, CollectOper): each area's name, its heads' names and IDs, and its extent
+-- (X1,Y1,X2,Y2...), as CollectModal holds them.
+CREATE TABLE 采集作业区台账 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    作业区名称 nvarchar(100),
+    作业区负责人名称 nvarchar(500),
+    作业区负责人ID nvarchar(500),
+    作业区范围 nvarchar(max)
+);
