@@ -42,3 +42,10 @@ CREATE TABLE 隐患整改延期申请表 (
     领导审核意见 nvarchar(500),
     是否删除 nvarchar(10)
 );
+
+-- The bidding (BiddingOper) on the tables the part's statistics read: the units of each kind (招投标燃气表,
+-- 招投标水务表: 招投标<kind>表), the tenders (招标台账表) and their bidders (招投标单位表).
+CREATE TABLE 招投标燃气表 (ID int IDENTITY(1,1) PRIMARY KEY, 单位 nvarchar(200), 负责人 nvarchar(50), 电话 varchar(50), 是否删除 int);
+CREATE TABLE 招投标水务表 (ID int IDENTITY(1,1) PRIMARY KEY, 单位 nvarchar(200), 负责人 nvarchar(50), 电话 varchar(50), 是否删除 int);
+CREATE TABLE 招标台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 项目编号 varchar(50), 是否删除 int);
+CREATE TABLE 招投标单位表 (ID int IDENTITY(1,1) PRIMARY KEY, 台账ID varchar(50), 项目编号 varchar(50), 单位 nvarchar(200), 负责人 nvarchar(50), 电话 varchar(50), 中标时间 datetime, 是否删除 int);

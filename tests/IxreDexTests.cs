@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -72,6 +73,54 @@ namespace CityInterface.Tests
             JToken again = JsonService.Get(Svc, apply);
             Assert.That((string)again["say"]["statusCode"] + (string)again["say"]["errMsg"], Is.EqualTo("1000该工单已有正在处理的延期申请！"));
             Assert.That(JsonService.Get(Svc, "GetApplyOverTimeInfo?userId=" + Applicant + "&pageIndex=1&pageSize=10&timeFrom=&timeTo=&state=&searchInfo=IX-C1")["getMe"], Is.Empty, "listed for its undertakers");
+        }
+
+        static XElement Xml(string method, string operation)
+        {
+            using (var response = Site.Send(method, "/rest/services/" + Svc + ".svc/" + operation, method == "POST" ? "" : null))
+            {
+                string text = Site.Read(response);
+                Assert.That((int)response.StatusCode, Is.EqualTo(200), text);
+                return XElement.Parse(text);
+            }
+        }
+
+        static string[] Values(XElement answer, string name)
+        {
+            return answer.Descendants().Where(d => d.Name.LocalName == name).Select(d => d.Value).ToArray();
+        }
+
+        /// <summary>A tender's bidders chosen from the gas units, listed, and taken off; a field's values.</summary>
+        [Test]
+        public void ATendersBiddersAreChosenListedAndTakenOff()
+        {
+            WorkflowData.Execute("INSERT INTO 招投标燃气表 (单位, 负责人, 电话) VALUES (N'IX燃气一公司', N'IX甲', '1301'), (N'IX燃气二公司', N'IX乙', '1302')");
+            WorkflowData.Execute("INSERT INTO 招标台账表 (项目编号) VALUES ('IX-ZB1')");
+            string tender = WorkflowData.Scalar("SELECT MAX(ID) FROM 招标台账表 WHERE 项目编号 = 'IX-ZB1'").ToString();
+            try
+            {
+                string choose = "GetBidCompanys?id=" + tender + "&type=" + JsonService.Q("燃气") + "&comInfo=" + JsonService.Q("IX") + "&pageSize=10&pageIndex=1";
+                XElement units = Xml("GET", choose);
+                Assert.That(Values(units, "单位"), Is.EqualTo(new[] { "IX燃气一公司", "IX燃气二公司" }), units.ToString());
+                string first = Values(units, "nodeID")[0];
+                Assert.That(Values(Xml("POST", "SaveBidderInfo?tzID=" + tender + "&type=" + JsonService.Q("燃气") + "&IDs=" + first), "statusCode").Single(), Is.EqualTo("0000"));
+                XElement bidders = Xml("GET", "GetBidCompany?id=" + tender + "&type=" + JsonService.Q("燃气"));
+                Assert.That(Values(bidders, "单位").Single() + "|" + Values(bidders, "负责人").Single(), Is.EqualTo("IX燃气一公司|IX甲"));
+                Assert.That(WorkflowData.Scalar("SELECT 项目编号 FROM 招投标单位表 WHERE 台账ID = @p0", tender), Is.EqualTo("IX-ZB1"));
+                Assert.That(Values(Xml("GET", choose), "单位"), Is.EqualTo(new[] { "IX燃气二公司" }), "a bidder is no more to choose");
+                Assert.That(Values(Xml("GET", "GetBidCompany?id=" + tender + "&type=" + JsonService.Q("无此")), "statusCode").Single(), Is.EqualTo("1001"));
+
+                Assert.That(Values(Xml("POST", "DelBidderInfo?IDs=" + Values(bidders, "nodeID").Single()), "statusCode").Single(), Is.EqualTo("0000"));
+                Assert.That(Values(Xml("GET", "GetBidCompany?id=" + tender + "&type=" + JsonService.Q("燃气")), "单位"), Is.Empty);
+                Assert.That(Values(Xml("POST", "DelBidderInfo?IDs=x"), "statusCode").Single(), Is.EqualTo("1001"));
+
+                Assert.That(JsonService.Get(Svc, "GetTableFieldData?table=" + JsonService.Q("招投标燃气表") + "&field=" + JsonService.Q("负责人"))["getMe"].Select(v => (string)v), Is.SupersetOf(new[] { "IX甲", "IX乙" }));
+                Assert.That((string)JsonService.Get(Svc, "GetTableFieldData?table=" + JsonService.Q("招投标燃气表") + "&field=" + JsonService.Q("无此字段"))["say"]["statusCode"], Is.EqualTo("1001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 招投标燃气表 WHERE 单位 LIKE N'IX%'; DELETE FROM 招标台账表 WHERE 项目编号 = 'IX-ZB1'; DELETE FROM 招投标单位表 WHERE 台账ID = @p0", tender);
+            }
         }
     }
 }
