@@ -16,7 +16,13 @@ CREATE TABLE [消防栓台账表] (
     [生产厂家] nvarchar(100),
     [安装日期] datetime,
     [绑定人] nvarchar(50),
-    [绑定时间] datetime
+    [绑定时间] datetime,
+    -- what the APP scan shows and saves of a hydrant: its managing unit, manager and phone, pressure and state
+    [管理单位] nvarchar(100),
+    [管理人员] nvarchar(50),
+    [联系电话] nvarchar(50),
+    [压力] nvarchar(20),
+    [运行状态] nvarchar(20)
 );
 
 CREATE TABLE [巡检消防栓记录表] (

@@ -56,5 +56,31 @@ namespace CityInterface.Tests
             JObject badType = Get("getHydrantOperations?hydrantCode=QR0421&operateType=9");
             Assert.That((string)badType["say"]["statusCode"], Is.Not.EqualTo("0000"), "no record kind 9");
         }
+
+        /// <summary>
+        /// The APP scan on the map service of the MapServerName setting (mapdrawing, its hydrants H1 at 250,120 and H2 at 60,300):
+        /// a new code scanned beside H1 finds it and binds to it (the ledger gets the code, the hydrant's data), then unbinds.
+        /// </summary>
+        [Test]
+        public void AnAppScanFindsTheHydrantBesideItAndBindsAndUnbindsItsCode()
+        {
+            GisMaps.Put("mapdrawing");
+            JObject found = Get("AppScan/GetHydrantInfo?hydrantCode=QR0431&xy=251,121&tolerance=2");
+            Assert.That((string)found["say"]["statusCode"] + "|" + (string)found["getMe"][0]["gisCode"] + "|" + (string)found["getMe"][0]["gisLayer"] + "|" + (bool)found["getMe"][0]["hasBind"],
+                Is.EqualTo("0000|H1|消火栓|False"), found.ToString());
+            JObject far = Get("AppScan/GetHydrantInfo?hydrantCode=QR0432&xy=150,200&tolerance=1");
+            Assert.That((string)far["say"]["statusCode"], Is.EqualTo("0002"), "no hydrant within the scan's radius");
+
+            string fields = "[{\"FieldName\":\"管理单位\",\"FieldValue\":\"QR供水所\"},{\"FieldName\":\"压力\",\"FieldValue\":\"0.3\"}]";
+            JObject bound = JObject.Parse(Site.Post(Service + "AppScan/BindHydrantInfo?hydrantCode=QR0431&gisCode=H1&userID=" + UserA, fields));
+            Assert.That((string)bound["statusCode"], Is.EqualTo("0000"), bound.ToString());
+            Assert.That(Scalar("SELECT 管理单位 FROM 消防栓台账表 WHERE GIS编号 = 'H1' AND 消防栓识别码 = 'QR0431'"), Is.EqualTo("QR供水所"));
+            Assert.That((bool)Get("AppScan/GetHydrantInfo?hydrantCode=QR0431&xy=251,121&tolerance=2")["getMe"][0]["hasBind"], Is.True);
+            Assert.That((string)JObject.Parse(Site.Post(Service + "AppScan/BindHydrantInfo?hydrantCode=QR0433&gisCode=&userID=" + UserA, fields))["statusCode"], Is.EqualTo("0001"), "no hydrant to bind");
+
+            Assert.That((string)Get("AppScan/UnBindHydrantInfo?hydrantCode=QR0431&gisCode=H1")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT 消防栓识别码 FROM 消防栓台账表 WHERE GIS编号 = 'H1'"), Is.EqualTo(""));
+            Assert.That((string)Get("AppScan/UnBindHydrantInfo?hydrantCode=&gisCode=H1")["statusCode"], Is.EqualTo("0002"));
+        }
     }
 }
