@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -77,6 +78,65 @@ namespace CityInterface.Tests
             JObject minFlow = Get("monitorAlarm/GetMinFlow?areaId=" + parent + "&startTime=2031-07-01&endTime=2031-07-31");
             Assert.That(minFlow["list"].Select(m => (double)m["value"] + "/" + (double)m["criticalValue"]), Is.EqualTo(new[] { "12.5/10" }), "the open alarms of the area");
             Assert.That((int)minFlow["totalNum"], Is.EqualTo(1));
+        }
+
+        private static object UserDb(string sql, params object[] values)
+        {
+            using (var conn = new SqlConnection(new SqlConnectionStringBuilder(ConnectionString) { InitialCatalog = "WaterUser" }.ConnectionString))
+            {
+                conn.Open();
+                using (var cmd = new SqlCommand(sql, conn))
+                {
+                    for (int i = 0; i < values.Length; i++)
+                        cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+                    return cmd.ExecuteScalar();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The billing system's customers and the month's latest reading of each meter (its views VIEW_CUST and
+        /// VIEW_METERREAGIS through the linked server ORCLDBK, tables the test puts in the "user" connection's database,
+        /// WaterUser) synced into the meters and the year's readings.
+        /// </summary>
+        [Test]
+        public void TheBillingSystemsCustomersAndTheMonthsLatestReadingsAreSynced()
+        {
+            string readings = "WaterUseInfo" + DateTime.Now.Year;
+            UserDb("DROP TABLE IF EXISTS VIEW_CUST; DROP TABLE IF EXISTS VIEW_METERREAGIS; DROP TABLE IF EXISTS WaterMeterInfo; DROP TABLE IF EXISTS " + readings);
+            JObject refused = Get("ThirdParty/SyncUserData?date=");
+            Assert.That((string)refused["errMsg"], Does.StartWith("获取营收数据失败"), refused.ToString());
+
+            UserDb("CREATE TABLE VIEW_CUST (YH_ID int, YH_NAME nvarchar(50), YH_TYPE nvarchar(20), YH_STATUS nvarchar(20), YH_ADR nvarchar(100), YH_PHONE varchar(20), SB_ID int, BUILD_NAME nvarchar(100), SB_BRAND nvarchar(50), SB_STATUS nvarchar(20))");
+            UserDb("CREATE TABLE VIEW_METERREAGIS (YH_ID int, SB_ID int, CB_DATE date, SB_SCODE int, SB_ECODE int, CBY nvarchar(20), CBRQ datetime)");
+            UserDb("INSERT INTO VIEW_CUST VALUES (3401, N'李一', N'居民', N'正常', N'珠江路1号', '13800003401', 9401, N'一号楼', N'厂甲', N'正常'), (3402, N'李二', N'商业', N'正常', N'珠江路2号', '13800003402', 9402, N'二号楼', N'厂乙', N'正常')");
+            DateTime first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            UserDb("INSERT INTO VIEW_METERREAGIS VALUES (3401, 9401, @p0, 10, 20, N'抄表甲', @p0), (3401, 9401, @p1, 20, 32, N'抄表甲', @p1), (3402, 9402, @p2, 1, 5, N'抄表乙', @p2)",
+                first.AddHours(8), first.AddDays(1).AddHours(8), first.AddYears(-1));
+            JObject synced = Get("ThirdParty/SyncUserData?date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), synced.ToString());
+            Assert.That(UserDb("SELECT 用户名 + '|' + 水表地址 + '|' + 主要联系电话 FROM WaterMeterInfo WHERE 用户号 = '3401'"), Is.EqualTo("李一|一号楼|13800003401"));
+            Assert.That(Convert.ToInt32(UserDb("SELECT COUNT(*) FROM WaterMeterInfo")), Is.EqualTo(2));
+            Assert.That(Convert.ToDouble(UserDb("SELECT WaterVolume FROM " + readings + " WHERE UserNo = '3401'")), Is.EqualTo(12), "the month's latest reading of the meter");
+            Assert.That(Convert.ToInt32(UserDb("SELECT COUNT(*) FROM " + readings)), Is.EqualTo(1), "last year's reading is not this month's");
+        }
+
+        /// <summary>The open sensor alarms of the stations of an area, with the sensor's type, the station and its place.</summary>
+        [Test]
+        public void TheAreasEquipmentAlarmsAreItsStationsOpenSensorAlerts()
+        {
+            int area = Convert.ToInt32(Scalar("INSERT INTO CIV_DMA2_AREA (AreaName, ParentId) VALUES (N'034设备区', 0); SELECT SCOPE_IDENTITY()"));
+            int type = Convert.ToInt32(Scalar("INSERT INTO sensortype (Name) VALUES (N'034压力'); SELECT SCOPE_IDENTITY()"));
+            int station = Convert.ToInt32(Scalar("INSERT INTO station (Name, X, Y) VALUES (N'034一站', 10, 20); SELECT SCOPE_IDENTITY()"));
+            int elsewhere = Convert.ToInt32(Scalar("INSERT INTO station (Name, X, Y) VALUES (N'034二站', 30, 40); SELECT SCOPE_IDENTITY()"));
+            Execute("INSERT INTO sensor (ID, Name, StationID, SensorTypeID) VALUES ('034-S1', N'034压力一', @p0, @p2), ('034-S2', N'034压力二', @p1, @p2)", station, elsewhere, type);
+            Execute("INSERT INTO CIV_DMA2_AREA_SENSOR (AreaId, StationId, sensorId) VALUES (@p0, @p1, '034-S1')", area, station.ToString());
+            Execute("INSERT INTO SensorAlertHistory (SensorID, StartTime, Flag, Value, Status) VALUES ('034-S1', '2031-07-02 08:00:00', N'超上限', 0.8, 1), ('034-S1', '2031-07-01 08:00:00', N'超上限', 0.9, 0), " +
+                "('034-S2', '2031-07-02 09:00:00', N'超上限', 0.7, 1)");
+            JObject alarms = Get("monitorAlarm/GetEquipment?areaId=" + area + "&startTime=2031-07-01&endTime=2031-07-31");
+            Assert.That(alarms["list"].Select(a => (string)a["sensorId"] + ":" + (string)a["type"] + ":" + (string)a["areaName"] + ":" + (string)a["coordinate"]),
+                Is.EqualTo(new[] { "034-S1:034压力:034设备区:10,20" }), "the open alarm of the area's station only: " + alarms);
+            Assert.That(Get("monitorAlarm/GetEquipment?areaId=" + area + "&startTime=2031-08-01&endTime=2031-08-31")["list"], Is.Empty);
         }
 
         [Test]
