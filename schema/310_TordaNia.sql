@@ -74,3 +74,23 @@ ALTER TABLE 工单材料库表 ADD 材质 nvarchar(50);
 ALTER TABLE 工单材料库表 ADD 规格 nvarchar(50);
 ALTER TABLE 工单材料库表 ADD 单位 nvarchar(20);
 ALTER TABLE 工单材料库表 ADD 价格 float;
+
+-- The gates operated in a case (its gate history records, as GatesHistoryModel holds them; the hooks mark each
+-- record's sync, the gate lists join them to the case): the gate's number, size, kind and turns, this operation's
+-- turns, fault and operation kind, remark, state, the gate's class (1 闸门, 2 消火栓, 3 机井) and its GUID.
+CREATE TABLE 闸门操作内容表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    闸门编号 nvarchar(50),
+    口径 nvarchar(20),
+    闸门类型 nvarchar(50),
+    闸门转数 nvarchar(20),
+    本次操作转数 nvarchar(20),
+    故障类别 nvarchar(50),
+    操作类别 nvarchar(50),
+    备注 nvarchar(500),
+    闸门状态 nvarchar(50),
+    闸门类别 nvarchar(10),
+    GUID varchar(50),
+    是否同步成功 nvarchar(10)
+);
