@@ -1,25 +1,6 @@
 -- 175 MapgisCity_AltaBex (EventManagerREST) and the data layer it hands on to (225's EventManage): the repair
 -- cases of the hotline and field events, their feedback from the site, delays, the devices linked to them.
-CREATE TABLE CIV_GD_WX_CASELIST (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    CaseNo nvarchar(50),
-    流水号 nvarchar(50),
-    EventSource nvarchar(50),
-    EventID nvarchar(50),
-    ProcessTimeLimit nvarchar(50),
-    Position nvarchar(200),
-    Remark nvarchar(500),
-    事件类型 nvarchar(50),
-    上报时间 datetime,
-    客户编号 nvarchar(50),
-    联系电话 nvarchar(50),
-    客户名称 nvarchar(100),
-    客户地址 nvarchar(200),
-    信息类型 nvarchar(50),
-    发送部门 nvarchar(50),
-    事项内容 nvarchar(1000),
-    派单时间 datetime
-);
+-- The cases are 179's CIV_GD_WX_CASELIST (schema/179_MapgisCityBRITENIXProduct.sql), with the columns this service reads.
 
 -- The hotline's events (EventState: the node of 未处理 and the other states in SYSDATADICTIONARY).
 CREATE TABLE CIV_GD_HOTLINEEVENT (
@@ -39,18 +20,7 @@ CREATE TABLE CIV_GD_HOTLINEEVENT (
 
 -- The field (patrol) events waiting to be made cases are 079's CIV_GD_PATROLEVENT (with the columns this service reads).
 
--- A case's delays (DelayCaseNo: the case of the delay flow that approves it).
-CREATE TABLE CIV_GD_CASEDELAY (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    CaseNo nvarchar(50),
-    CaseStep nvarchar(50),
-    DelayCaseNo nvarchar(50),
-    Applicator nvarchar(50),
-    ApplicationTime datetime,
-    CurrentEndTime datetime,
-    DelayTimeLength nvarchar(20),
-    Reason nvarchar(500)
-);
+-- A case's delays are 179's CIV_GD_CASEDELAY (DelayCaseNo: the case of the delay flow that approves it).
 
 -- The site's feedback of a pipe repair (GW) and of a meter repair (SB).
 CREATE TABLE CIV_GD_WX_GW_FEEDBACK (

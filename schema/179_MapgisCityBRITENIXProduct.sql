@@ -2,8 +2,8 @@
 -- and 179's third-party construction): the columns their jobs read and write.
 
 -- The events reported (by patrol, hotline or the mobile client) before they become work orders.
--- (079's schema (079_CityServerGARRENIX.sql) creates the table; the columns it lacks:)
-ALTER TABLE [CIV_GD_PATROLEVENT] ADD [EVENTSOURCE] NVARCHAR(500) NULL, [EVENTTYPE] NVARCHAR(500) NULL, [EVENTCLASS] NVARCHAR(500) NULL, [DISTRICTNAME] NVARCHAR(500) NULL, [USERCODE] NVARCHAR(500) NULL, [USERTEL] NVARCHAR(500) NULL, [USERNAME] NVARCHAR(500) NULL, [ADDRESS] NVARCHAR(500) NULL, [DESCRIPTION] NVARCHAR(500) NULL, [IMAGES] NVARCHAR(500) NULL, [AUDIOS] NVARCHAR(500) NULL, [REPORTERGROUP] NVARCHAR(500) NULL, [REPORTTIME] DATETIME NULL, [REASON] NVARCHAR(500) NULL, [BACKMAN] NVARCHAR(500) NULL, [DEALERGROUP] NVARCHAR(500) NULL, [DEALERNAME] NVARCHAR(500) NULL, [DEALTIME] DATETIME NULL, [EXIST] INT NULL, [ISREAD] INT NULL, [LayerName] NVARCHAR(500) NULL, [FieldName] NVARCHAR(500) NULL, [FieldValue] NVARCHAR(500) NULL;
+-- (079's schema (079_CityServerGARRENIX.sql) creates the table, with 175's columns; the columns it lacks:)
+ALTER TABLE [CIV_GD_PATROLEVENT] ADD [EVENTSOURCE] NVARCHAR(500) NULL, [DISTRICTNAME] NVARCHAR(500) NULL, [USERCODE] NVARCHAR(500) NULL, [USERTEL] NVARCHAR(500) NULL, [USERNAME] NVARCHAR(500) NULL, [AUDIOS] NVARCHAR(500) NULL, [REPORTERGROUP] NVARCHAR(500) NULL, [REASON] NVARCHAR(500) NULL, [BACKMAN] NVARCHAR(500) NULL, [DEALERGROUP] NVARCHAR(500) NULL, [DEALERNAME] NVARCHAR(500) NULL, [DEALTIME] DATETIME NULL, [EXIST] INT NULL, [ISREAD] INT NULL, [FieldName] NVARCHAR(500) NULL, [FieldValue] NVARCHAR(500) NULL;
 
 -- The work orders (a case of the maintenance flow each, CASENO its case number; CASEID the ID its saving gives it; the
 -- order read back names the reported area 反应区域, the order saved 反映区域).
@@ -58,7 +58,11 @@ CREATE TABLE [CIV_GD_WX_CASELIST] (
     [isLook] INT NULL,
     [派遣时间] DATETIME NULL,
     [当前受理人员] NVARCHAR(500) NULL,
-    [派遣备注] NVARCHAR(500) NULL
+    [派遣备注] NVARCHAR(500) NULL,
+    -- 175's (EventManagerREST's) columns of a case.
+    [流水号] NVARCHAR(50) NULL, [ProcessTimeLimit] NVARCHAR(50) NULL, [Position] NVARCHAR(200) NULL, [Remark] NVARCHAR(500) NULL, [事件类型] NVARCHAR(50) NULL,
+    [上报时间] DATETIME NULL, [客户编号] NVARCHAR(50) NULL, [客户名称] NVARCHAR(100) NULL, [客户地址] NVARCHAR(200) NULL, [信息类型] NVARCHAR(50) NULL,
+    [发送部门] NVARCHAR(50) NULL, [事项内容] NVARCHAR(1000) NULL, [派单时间] DATETIME NULL
 );
 
 -- A work order's handling: dispatch, acceptance, arrival, repair and the feedback to the hotline system.

@@ -47,6 +47,8 @@ namespace CityInterface.Tests
             User(96701, "pt067a", "企业管理员067");
             User(96702, "pt067b", "外人067");
             WorkflowData.Execute("DELETE FROM CIV_门户_站点资源表 WHERE 站点代码 LIKE 'pt067%'");
+            // The job takes the first free site: the test's is the only one (another fixture's free site may share its code with a taken one).
+            WorkflowData.Execute("UPDATE CIV_门户_站点资源表 SET 是否可用 = 0 WHERE 是否可用 = 1");
             WorkflowData.Execute("INSERT INTO CIV_门户_站点资源表 (站点代码, 站点名称, 服务器地址, 服务器端口号, 是否可用) VALUES ('pt067s', N'站点067', '127.0.0.1', '8117', 1)");
             JObject added = Get("AuthorityManage/AddEnterpriseInfo?userID=96701&userName=" + Q("企业管理员067") + "&enterpriseName=" + Q("企业067") + "&type=" + Q("水务") + "&inviter=&site=&city=" + Q("杭州"));
             Assert.That(Code(added), Is.EqualTo("0000"), added.ToString());
