@@ -167,6 +167,9 @@ start() {
     # The Lawer's folders of files to download and uploaded files (EnvironmentTool.OutFilesDownloadPath, OutFilesUploadPath), which
     # the older services' plug-ins write into as they are deployed.
     mkdir -p "$ROOT/BufFile/OutFiles/DownLoadFiles" "$ROOT/BufFile/OutFiles/UpLoadFiles"
+    # The code names that folder buffile too (022, 010, 181, 219): one folder under both names, as on a file system that ignores case
+    # (with both as folders, MONO_IOMAP finds a file under the one it was not written to).
+    [ -e "$ROOT/buffile" ] || ln -s BufFile "$ROOT/buffile"
     # The solution's folder of kept files (CityTemp/<solution>, ConfCenter/app.xml), which 062's transfer to MongoDB moves with the uploads.
     mkdir -p "$ROOT/CityTemp/$(sed -n 's#.*<solutionname>\(.*\)</solutionname>.*#\1#p' "$ROOT/ConfCenter/app.xml")"
     stop >/dev/null 2>&1

@@ -32,13 +32,14 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     经度 float,
     纬度 float,
     -- 175's field events (EventManagerREST: the events waiting to be made cases, their state EVENTSTATE).
-    EventType nvarchar(50),
-    EventClass nvarchar(50),
-    Address nvarchar(200),
-    Description nvarchar(1000),
-    Images nvarchar(1000),
-    ReportTime nvarchar(30),
-    LayerName nvarchar(50),
+    -- (spelt as 179's case tables read them)
+    EVENTTYPE nvarchar(500),
+    EVENTCLASS nvarchar(500),
+    ADDRESS nvarchar(500),
+    DESCRIPTION nvarchar(1000),
+    IMAGES nvarchar(1000),
+    REPORTTIME datetime,
+    LayerName nvarchar(500),
     DeviceNo nvarchar(50),
     PhoneNum nvarchar(50)
 );

@@ -20,7 +20,7 @@ namespace CityInterface.Tests
     {
         const string Svc = "/Services/TelnoDex/REST/CaseManageREST.svc/";
         const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
-        const string BizType = "TDM维修", EventTable = "TDM_事件表", FlowEvent = "TDM流程事件", PlainEvent = "TDM登记事件";
+        const string BizType = "TDM维修", EventTable = "TDM_事件表", PlainTable = "TDM_登记事件表", FlowEvent = "TDM流程事件", PlainEvent = "TDM登记事件";
         const string Flow = "TDM流程";
         const int FlowId = 9517, FlowStart = 951701, FlowDeal = 951702;
         const string CaseTable = "TDM_工单表";
@@ -42,9 +42,13 @@ namespace CityInterface.Tests
             WorkflowData.EnsureFlow();
             WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
                 "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
-            foreach (string name in new[] { FlowEvent, PlainEvent })
+            WorkflowData.Execute("CREATE TABLE " + PlainTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime, 工单编号 varchar(50))");
+            // Each type its own main table: 302 decides once a run whether types share one (EventMethod.IsMultEventCommonTable), on what the
+            // database held at its first call.
+            foreach (string[] type in new[] { new[] { FlowEvent, EventTable }, new[] { PlainEvent, PlainTable } })
             {
-                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, @p1, @p2, N'地址', N',业务系统', 1, 0)", name, BizType, EventTable);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, @p1, @p2, N'地址', N',业务系统', 1, 0)", type[0], BizType, type[1]);
             }
             // FlowEvent's work orders run on a flow of this fixture's own, whose first node anyone starts.
             WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'TDM', N'测试', 0, 1, @p2)",
@@ -61,13 +65,14 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'处理意见', N'处理意见', N'处理', N'文本', N'文本框', 0, '', 1, 1)", CaseTable);
             WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", FlowEvent, Flow);
             WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES ('TDM-E-1', @p0, N'待处理', N'长江路7号', N'测试甲', @p1, N'站点_TDM', 0)", FlowEvent, DateTime.Now);
-            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES ('TDM-E-2', @p0, N'待处理', N'黄河路8号', N'测试乙', @p1, N'站点_TDM', 0)", PlainEvent, DateTime.Now);
+            WorkflowData.Execute("INSERT INTO " + PlainTable + " (事件编号, 事件名称, 事件状态, 地址, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES ('TDM-E-2', @p0, N'待处理', N'黄河路8号', N'测试乙', @p1, N'站点_TDM', 0)", PlainEvent, DateTime.Now);
         }
 
         [OneTimeTearDown]
         public void RemoveConfiguration()
         {
             WorkflowData.Execute("DROP TABLE IF EXISTS " + EventTable);
+            WorkflowData.Execute("DROP TABLE IF EXISTS " + PlainTable);
             WorkflowData.Execute("DROP TABLE IF EXISTS " + CaseTable);
             WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", CaseTable);
             WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", Flow);
