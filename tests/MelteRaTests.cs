@@ -63,7 +63,8 @@ namespace CityInterface.Tests
         public void TheDepartmentsOfUsersAndTheTopPatrolAreasAreListed()
         {
             string name = ProjectFlowData.Unique("部门");
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型) VALUES (@p0, 1)", name);
+            // A code of its own: the departments of 类型 1 are looked up by their codes, each once (136's construction units).
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型, 编码) VALUES (@p0, 1, @p0)", name);
             WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p0)", name);
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT MAX(u.用户ID), MAX(g.机构ID) FROM FLOW_USERS u, FLOW_GROUPS g WHERE u.名称 = @p0 AND g.名称 = @p0", name);
             Assert.That(Json("BaseInfo/GetDepartList")["data"].Select(d => (string)d), Does.Contain(name));

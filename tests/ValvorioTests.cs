@@ -113,6 +113,8 @@ namespace CityInterface.Tests
         [Test]
         public void APatrolTraceOverTwoDaysIsSplitAtTheDaysChange()
         {
+            // The job mends every trace since 2021 in the table: only this test's (another part's traces are kept in another form).
+            Execute("DELETE FROM PATROLHISTORY");
             Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR, TRACEDISTANCE, ISOVER, ERRORTYPE) VALUES (4401, '2031-06-02 08:00:00', " +
                 "'2031-06-01 23:59:00,100.12345,200.12345,65_BD-NET|2031-06-02 08:00:00,101.10,201.10,65_BD-NET', 0, 1, 0), " +
                 "(4402, '2031-06-03 08:00:00', '2031-06-03 08:00:00,101.10,201.10,33_BD-GPS', 0, 1, 0)");
