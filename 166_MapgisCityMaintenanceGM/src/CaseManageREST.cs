@@ -1,6 +1,7 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 
@@ -22,11 +23,11 @@ namespace MapgisCity_Maintenance_GM
         /// <param name="dateFrom">开始时间</param>
         /// <param name="dateTo">截止时间</param>
         /// <returns></returns>
-        public Robot.Results<UserSatisfactionInfo> GetUserSatisfactionInfo( string year, string month, string dateFrom, string dateTo)
+        public CityServer.Lawer.Results<UserSatisfactionInfo> GetUserSatisfactionInfo( string year, string month, string dateFrom, string dateTo)
         {
             // The service always returns a Results wrapper; failure is reported through
             // say.statusCode and say.errMsg, not by throwing, so clients must check the code.
-            Robot.Results<UserSatisfactionInfo> results = new Results<UserSatisfactionInfo>();
+            CityServer.Lawer.Results<UserSatisfactionInfo> results = new Results<UserSatisfactionInfo>();
             string statusCode = "";
             string errMsg = "";
             StatisticManageOper op = new StatisticManageOper();

@@ -1,6 +1,7 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 
