@@ -54,6 +54,54 @@ namespace MapgisCity_GCGL_GL_PipeLine_Flex.DAL
         }
 
         /// <summary>
+        /// 保存工程范围: the extent's CityIGS string into the row getProjExtent reads (CIV_GLGD_PIPELINEPRO_GEOM); a new row
+        /// when no geomID is given (or "-1"), else the row of that ID. returnID is the row's ID.
+        /// </summary>
+        public bool savePipeProjExtent(ReportProjExtent reportProjExtent, out string returnID, out string errMsg, out string errDetail)
+        {
+            returnID = "";
+            errMsg = "";
+            errDetail = "";
+            if (reportProjExtent == null || string.IsNullOrWhiteSpace(reportProjExtent.geometry_CityIGSString))
+            {
+                errMsg = "保存工程范围失败";
+                errDetail = "geometry_CityIGSString传入值为null或者空字符串";
+                return false;
+            }
+            string geomID = reportProjExtent.geomID;
+            bool isNew = string.IsNullOrWhiteSpace(geomID) || geomID == "-1";
+            if (!isNew && !isNumericID(geomID))
+            {
+                errMsg = "保存工程范围失败";
+                errDetail = "geomID不是有效的数字";
+                return false;
+            }
+            var parameters = new List<System.Data.Common.DbParameter> { new System.Data.SqlClient.SqlParameter("@geometry", reportProjExtent.geometry_CityIGSString) };
+            if (isNew)
+            {
+                DataSet ds = DatabaseHelper.BusinessDBInstance.ParameterExecuteDataSet("insert into CIV_GLGD_PIPELINEPRO_GEOM (Geometry) values (@geometry); select SCOPE_IDENTITY()", parameters.ToArray(), out errMsg);
+                if (ds == null || errMsg != "" || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                {
+                    errDetail = "工程范围写入数据库失败," + errMsg;
+                    errMsg = "保存工程范围失败";
+                    return false;
+                }
+                returnID = Convert.ToInt64(ds.Tables[0].Rows[0][0]).ToString();
+                return true;
+            }
+            parameters.Add(new System.Data.SqlClient.SqlParameter("@id", long.Parse(geomID)));
+            int num = DatabaseHelper.BusinessDBInstance.ParameterExecuteNoQuery("update CIV_GLGD_PIPELINEPRO_GEOM set Geometry = @geometry where ID = @id", parameters, CommandType.Text, out errMsg);
+            if (num < 1)
+            {
+                errDetail = num < 0 ? "工程范围写入数据库失败," + errMsg : "geomID所指定的工程范围不存在";
+                errMsg = "保存工程范围失败";
+                return false;
+            }
+            returnID = geomID;
+            return true;
+        }
+
+        /// <summary>
         /// 获取所有的在办的管线工程
         /// </summary>
         /// <param name="errMsg"></param>
