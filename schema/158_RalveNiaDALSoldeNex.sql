@@ -119,7 +119,13 @@ CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_WATERINFO (
     MeterReading int NULL,
     GISX float NULL,
     GISY float NULL,
-    IsSupplyWater nvarchar(10) NULL
+    IsSupplyWater nvarchar(10) NULL,
+    S_CID nvarchar(50) NULL,
+    Surveyor nvarchar(50) NULL,
+    SurveyTime datetime NULL,
+    OldBarCode nvarchar(50) NULL,
+    OldSteelSeal nvarchar(50) NULL,
+    OldMeterReading nvarchar(50) NULL
 );
 
 CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
@@ -343,7 +349,8 @@ CREATE TABLE CIV_GCGL_METERPRO_PARTCHECKINFO (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PROJECTID int NULL,
     USERID int NULL,
-    CHECKMAN nvarchar(50) NULL
+    CHECKMAN nvarchar(50) NULL,
+    METERCHECKCASENO nvarchar(50) NULL
 );
 
 CREATE TABLE MobileDigRecord (
@@ -432,7 +439,7 @@ CREATE TABLE CIV_GCGL_PROJECT_STATE_INFO (
     STATEID int NULL,
     REPORTERID nvarchar(50) NULL,
     REPORTER nvarchar(50) NULL,
-    REPORTTIME nvarchar(50) NULL,
+    REPORTTIME datetime NULL,
     POSITION nvarchar(200) NULL,
     PHOTO nvarchar(2000) NULL,
     REMARK nvarchar(500) NULL,
@@ -448,7 +455,7 @@ CREATE TABLE CIV_GCGL_PROJECT_EVENT_INFO (
     MONEY nvarchar(50) NULL,
     REPORTERID nvarchar(50) NULL,
     REPORTER nvarchar(50) NULL,
-    REPORTTIME nvarchar(50) NULL,
+    REPORTTIME datetime NULL,
     POSITION nvarchar(200) NULL,
     PHOTO nvarchar(2000) NULL,
     DETAIL nvarchar(2000) NULL,

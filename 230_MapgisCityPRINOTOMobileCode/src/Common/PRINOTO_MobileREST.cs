@@ -240,7 +240,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             int.TryParse(pageSize, out iPageSize);
             int.TryParse(pageIndex, out iPageIndex);
             
-            List<MeterProjectCaseInfo> list = new MobileBussinessMgr().GetDonigTaskInfo(UserID, applyNo, acceptNo, iPageSize, iPageIndex, sortFields, direction, ref count, ref strErr, ref resultContent);
+            List<MeterProjectCaseInfo> list = new MobileBussinessMgr().GetDonigTaskInfo(UserID, applyNo, acceptNo, iPageSize, iPageIndex, sortFields, direction, out count, out strErr, out resultContent);
             result.ResultCode = 0;
             result.ResultMessage = "获取任务列表成功";
             result.resultContent = list.ToArray();
@@ -261,7 +261,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             int.TryParse(pageSize, out iPageSize);
             int.TryParse(pageIndex, out iPageIndex);
 
-            List<TaskProjectBrief> list = new MobileBussinessMgr().GetDonigProjectList(UserID, ref count, ref strErr, ref resultContent);
+            List<TaskProjectBrief> list = new MobileBussinessMgr().GetDonigProjectList(UserID, out count, out strErr, out resultContent);
             result.ResultCode = 0;
             result.ResultMessage = "获取工程信息列表成功";
             result.resultContent = list.ToArray();
@@ -282,7 +282,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
 
             Result<string> result = new Result<string>();
             //文档结果上报操作
-            if (new MobileBussinessMgr().ReportProjectState(proState, ref strErr))
+            if (new MobileBussinessMgr().ReportProjectState(proState, out strErr))
             {
                 result.ResultCode = 1;
                 result.ResultMessage = "施工状态上报成功";
@@ -313,7 +313,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             string erron = "", resultContent = "";
 
             Result<ProjectState> result = new Result<ProjectState>();
-            var list = new MobileBussinessMgr().GetProjectStateList(projectID, startDate, endDate, pageSize, pageIndex, ref resultContent, ref erron);
+            var list = new MobileBussinessMgr().GetProjectStateList(projectID, startDate, endDate, pageSize, pageIndex, out resultContent, out erron);
 
             result.ResultCode = int.Parse(resultContent);
             result.ResultMessage = "获取工程状态列表成功";
@@ -342,7 +342,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             string erron = "", resultContent = "";
 
             Result<ProjectState> result = new Result<ProjectState>();
-            var list = new MobileBussinessMgr().GetJianGuanReportList(projectID, startDate, endDate, pageSize, pageIndex, ref resultContent, ref erron);
+            var list = new MobileBussinessMgr().GetJianGuanReportList(projectID, startDate, endDate, pageSize, pageIndex, out resultContent, out erron);
 
             result.ResultCode = int.Parse(resultContent);
             result.ResultMessage = "获取监管上报记录列表成功";
@@ -368,7 +368,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             int.TryParse(pageSize, out iPageSize);
             int.TryParse(pageIndex, out iPageIndex);
             //获取水表挂接工程信息列表
-            List<HookProjectItem> list = new MobileBussinessMgr().GetWaterMeterHookProjectList(UserID, ref count, ref strErr, ref resultContent);
+            List<HookProjectItem> list = new MobileBussinessMgr().GetWaterMeterHookProjectList(UserID, out count, out strErr, out resultContent);
             result.ResultCode = 0;
             result.ResultMessage = "获取挂接工程信息列表成功";
             result.resultContent = list.ToArray();
@@ -461,7 +461,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
         {
             Result<string> result = new Result<string>();
             string erron = "", resultContent = "";
-            var geometry = new MobileBussinessMgr().GetProjectExtend(projectId, ref resultContent, ref erron);
+            var geometry = new MobileBussinessMgr().GetProjectExtend(projectId, out resultContent, out erron);
 
             if (geometry != null)
             {
@@ -489,7 +489,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             Result<string> result = new Result<string>();
             string erron = "", resultContent = "";
 
-            var geometry = new MobileBussinessMgr().ReportProjectExtend(projectId, geometryStr, ref resultContent, ref erron);
+            var geometry = new MobileBussinessMgr().ReportProjectExtend(projectId, geometryStr, out resultContent, out erron);
 
             if (geometry)
             {
@@ -545,7 +545,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
             int.TryParse(pageIndex, out iPageIndex);
 
             var list = new MobileBussinessMgr().GetPatrolEventList(pageSize,
-                 pageIndex, startTime, endTime, reporterName, ref iCount);
+                 pageIndex, startTime, endTime, reporterName, out iCount);
             result.ResultCode = iCount;
             result.ResultMessage = "获取工程信息列表成功";
             result.resultContent = list.ToArray();
@@ -561,7 +561,7 @@ namespace MapgisCity_PRINOTO_Mobile.Code.Common
         public Result<HeatMapItem> GetHeatMapGeometryList(string startTime, string endTime, string reporterName)
         {
             int iCount = 0;
-            var list = new MobileBussinessMgr().GetHeatMapGeometryList(startTime, endTime, reporterName, ref iCount);
+            var list = new MobileBussinessMgr().GetHeatMapGeometryList(startTime, endTime, reporterName, out iCount);
 
             Result<HeatMapItem> result = new Result<HeatMapItem>();
             result.ResultCode = iCount;
