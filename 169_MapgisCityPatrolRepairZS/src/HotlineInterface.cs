@@ -2,6 +2,7 @@ using CityWorkFlow.Module;
 using System;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 using CityServer.LogManager;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.ServiceModel;
 using System.ServiceModel.Web;
