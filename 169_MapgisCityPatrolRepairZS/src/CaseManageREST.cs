@@ -236,7 +236,7 @@ xx16, xx17, xx18, xx19, xx20, xx21, xx22, xx23, xx24, xx25, xx26, xx27, xx28, xx
             sql = @"select t.*,t1.事件编号 as 事件编号,t2.事件主表 as 事件主表 from FLOWDOINGCASE t 
                                 left join 工单流程状态表 t1 on t.案件编号 = t1.工单编号 
                                 left join 工单事件配置表 t2 on t1.事件名称 = t2.事件名称
-                                where 活动名称 = '通知' and (t.流程名称 = '调度指令流程' or t.流程名称 = '服务指令流程' or t.流程名称 = '服务异常流程')";
+                                where t.活动名称 = '通知' and (t.流程名称 = '调度指令流程' or t.流程名称 = '服务指令流程' or t.流程名称 = '服务异常流程')";
             // Joined detail rows are loaded once and looked up in memory per case, which avoids a
             // query per case.
             var tbl2 = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);

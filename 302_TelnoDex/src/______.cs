@@ -758,6 +758,8 @@ namespace TelnoDex
             // would make the load fail. A null dllName makes Path.GetFileNameWithoutExtension
             // return null, and Assembly.Load then throws.
             assem = Assembly.Load(Path.GetFileNameWithoutExtension(dllName));
+            // A part built into this one program (named in the MergedAssemblies setting) is the types of its namespace.
+            string part = assem.GetName().Name.Equals(Path.GetFileNameWithoutExtension(dllName), StringComparison.OrdinalIgnoreCase) ? null : Path.GetFileNameWithoutExtension(dllName);
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot be
             // loaded, even a type that does not derive from the base, so a single broken
             // dependency stops every hook.
@@ -767,7 +769,7 @@ namespace TelnoDex
                 // subclasses and for abstract ones, and CreateInstance on an abstract type throws.
                 // When several subclasses exist, the pick follows GetTypes order, which the
                 // runtime does not guarantee.
-                if (t.IsSubclassOf(typeof(CaseManagerInjection)))
+                if (t.IsSubclassOf(typeof(CaseManagerInjection)) && (part == null || t.Namespace == part))
                 {
                     // The derived type needs a public parameterless constructor. An exception
                     // thrown inside that constructor reaches the caller wrapped in

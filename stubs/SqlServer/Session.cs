@@ -168,7 +168,9 @@ sealed partial class Session
         {
             case 5:
                 tx?.Rollback();
-                tx = db.BeginTransaction(deferred: false);
+                // Deferred: it takes the database's lock at its first write, as SQL Server's transaction holds no lock before it
+                // touches a row (302's handover begins one, then hands the case on through another connection before writing in it).
+                tx = db.BeginTransaction(deferred: true);
                 descriptor = BitConverter.GetBytes(++txId);
                 w.EnvChange(8, descriptor, Array.Empty<byte>());
                 break;

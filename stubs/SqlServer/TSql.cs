@@ -343,7 +343,7 @@ static class TSql
 
     static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) { "nolock", "rowlock", "updlock", "readpast", "holdlock", "tablock", "tablockx", "xlock", "nowait", "readuncommitted", "paglock" };
 
-    /// <summary>[dbo]. and db.dbo. prefixes go, and so does CityInterface. (the database's name as the
+    /// <summary>[dbo]., db.dbo. and server.db.dbo. prefixes go, and so does CityInterface. (the database's name as the
     /// owner of the GIS database's tables); INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
     /// table hints (WITH (NOLOCK)) go; @parameters are matched without case.</summary>
     static List<Tok> Names(List<Tok> toks)
@@ -355,7 +355,8 @@ static class TSql
             if (t.Is("CityInterface") && i + 2 < toks.Count && toks[i + 1].IsOp(".") && !Prev(r).IsOp(".")) { i++; continue; }
             if ((t.Is("dbo") || t.Is("INFORMATION_SCHEMA") || t.Is("sys")) && i + 2 < toks.Count && toks[i + 1].IsOp("."))
             {
-                if (r.Count >= 2 && r[^1].IsOp(".") && (r[^2].Type == T.Word || r[^2].Type == T.Quoted)) r.RemoveRange(r.Count - 2, 2);
+                // db.dbo. and a linked server's server.db.dbo. (169's hotline record, a linked server's zs_hotline.dbo.hotxx): its tables stand here.
+                while (r.Count >= 2 && r[^1].IsOp(".") && (r[^2].Type == T.Word || r[^2].Type == T.Quoted)) r.RemoveRange(r.Count - 2, 2);
                 if (t.Is("dbo")) { i++; continue; }
                 r.Add(new Tok(T.Word, t.Name.ToUpperInvariant() == "SYS" ? "sys_" + toks[i + 2].Name : "INFORMATION_SCHEMA_" + toks[i + 2].Name));
                 i += 2;

@@ -1,0 +1,78 @@
+-- Tables of 169_MapgisCityPatrolRepairZS (the hotline's promised service cases): the hotline's events (the event type's main table,
+-- with the time the hotline sent them), the handling records the case's nodes fill in (HOTXX_ fields), and the hotline system's own
+-- record of each event, hotxx, which the case's steps update (the code names it through the linked server
+-- [172.28.192.12].zs_hotline.dbo.hotxx; here it stands in this database).
+CREATE TABLE 热线上报事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50) NULL,
+    事件名称 nvarchar(50) NULL,
+    事件状态 nvarchar(20) NULL,
+    地址 nvarchar(200) NULL,
+    上报人名称 nvarchar(50) NULL,
+    上报人部门 nvarchar(50) NULL,
+    上报时间 datetime NULL,
+    上报站点 nvarchar(50) NULL,
+    处理站点 nvarchar(50) NULL,
+    坐标位置 nvarchar(100) NULL,
+    是否删除 int NULL,
+    更新状态 nvarchar(50) NULL,
+    更新时间 datetime NULL,
+    工单编号 nvarchar(50) NULL,
+    SEND_TIME datetime NULL
+);
+
+CREATE TABLE 热线处理记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50) NULL,
+    HOTXX_16 nvarchar(100) NULL,
+    HOTXX_17 nvarchar(100) NULL,
+    HOTXX_18 nvarchar(100) NULL,
+    HOTXX_19 nvarchar(100) NULL,
+    HOTXX_20 nvarchar(100) NULL,
+    HOTXX_21 nvarchar(100) NULL,
+    HOTXX_22 nvarchar(100) NULL,
+    HOTXX_23 nvarchar(100) NULL,
+    HOTXX_24 nvarchar(100) NULL,
+    HOTXX_25 nvarchar(100) NULL,
+    HOTXX_26 nvarchar(100) NULL,
+    HOTXX_27 nvarchar(100) NULL,
+    HOTXX_29 nvarchar(100) NULL,
+    HOTXX_30 nvarchar(100) NULL,
+    HOTXX_31 nvarchar(100) NULL,
+    HOTXX_32 nvarchar(100) NULL,
+    HOTXX_40 nvarchar(100) NULL,
+    HOTXX_41 nvarchar(100) NULL,
+    HOTXX_47 nvarchar(100) NULL,
+    HOTXX_48 nvarchar(100) NULL
+);
+
+CREATE TABLE hotxx (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SERIAL_NUMBER nvarchar(50) NULL,
+    HOTXX_16 nvarchar(100) NULL,
+    HOTXX_17 nvarchar(100) NULL,
+    HOTXX_18 nvarchar(100) NULL,
+    HOTXX_19 nvarchar(100) NULL,
+    HOTXX_20 nvarchar(100) NULL,
+    HOTXX_21 nvarchar(100) NULL,
+    HOTXX_22 nvarchar(100) NULL,
+    HOTXX_23 nvarchar(100) NULL,
+    HOTXX_24 nvarchar(100) NULL,
+    HOTXX_25 nvarchar(100) NULL,
+    HOTXX_26 nvarchar(100) NULL,
+    HOTXX_27 nvarchar(100) NULL,
+    HOTXX_28 nvarchar(100) NULL,
+    HOTXX_29 nvarchar(100) NULL,
+    HOTXX_30 nvarchar(100) NULL,
+    HOTXX_31 nvarchar(100) NULL,
+    HOTXX_32 nvarchar(100) NULL,
+    HOTXX_46 nvarchar(100) NULL,
+    HOTXX_47 nvarchar(100) NULL,
+    HOTXX_48 nvarchar(100) NULL,
+    HOTXX_49 nvarchar(100) NULL,
+    HOTXX_38 datetime NULL,
+    HOTXX_40 nvarchar(100) NULL,
+    HOTXX_41 datetime NULL,
+    HOTXX_51 nvarchar(50) NULL,
+    HOTXX_52 nvarchar(10) NULL
+);
