@@ -19,7 +19,7 @@ namespace RalveNia.DAL.SoldeNex
     /// returned meter as a negative count) and the projects (CIV_GCGL_PROJECT_MAIN). Stores' rows are deleted
     /// by EXIST = 0. Like 220's facade it reports no status: failures give an empty list or -1.
     /// </summary>
-    public class MeterListMaintenance : IMeterListMaintenance
+    public partial class MeterListMaintenance : IMeterListMaintenance
     {
         private const string Projects = @"select m.PROJECTID as ProjectID, m.CASENO as CaseNO, m.APPLYNO as ApplyNO, m.ACCEPTNO as AcceptNO,
             m.PROJECTNAME as ProjectName, m.PROJECTSTATE as ProjectState from CIV_GCGL_PROJECT_MAIN m where m.EXIST = 1";
