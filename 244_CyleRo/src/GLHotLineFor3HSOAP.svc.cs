@@ -165,7 +165,7 @@ namespace CyleRo
                            where [APPLYNO]='" + safeApplyNo + @"' and [EXIST]=1";
             // ExecuteScalar yields the first column of the first row. The case counts as old only
             // if that value converts to an int greater than zero.
-            int count = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
+            int count = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql));
             return count > 0;
         }
 

@@ -12,6 +12,8 @@
 // - a void operation answers with no body, as .NET does; Mono writes a zero-length body and throws;
 // - an operation that answers with a null Message sends an empty reply (202 Accepted); Mono throws,
 //   and the fault it then writes ends the host process.
+// - a wrapped request body (WebInvoke's BodyStyle Wrapped or WrappedRequest, JSON or XML) gives each parameter the element of its
+//   name; Mono's reader fails past the first element (244's operations);
 // WebHttpTemplateOrderBehavior puts WebDispatchFormatter round each of Mono's formatters and
 // EmptyReplyInvoker round the invoker of each operation that answers with a Message.
 using System.Collections.Generic;
@@ -33,6 +35,10 @@ namespace System.ServiceModel.Web
         private readonly bool returnsStream;
         private readonly bool returnsVoid;
         private readonly QueryStringConverter converter = new QueryStringConverter();
+        // A wrapped request (WebInvoke's BodyStyle) of an operation whose template binds no variable: its parameters are the
+        // wrapper's elements of their names.
+        private readonly OperationDescription wrapped;
+        private readonly bool wrappedRequest;
 
         public WebDispatchFormatter(IDispatchMessageFormatter inner, OperationDescription od)
         {
@@ -42,6 +48,11 @@ namespace System.ServiceModel.Web
             WebGetAttribute get = od.Behaviors.Find<WebGetAttribute>();
             WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
             string template = get != null ? get.UriTemplate : invoke != null ? invoke.UriTemplate : null;
+            if (invoke != null && od.Messages.Count > 1 && (template == null || template.IndexOf('{') < 0))
+            {
+                wrapped = od;
+                wrappedRequest = invoke.BodyStyle == WebMessageBodyStyle.Wrapped || invoke.BodyStyle == WebMessageBodyStyle.WrappedRequest;
+            }
             // A WebGet without a template takes each parameter from the query value of its own name.
             if (template == null && get != null && od.Messages.Count > 0)
                 template = od.Name + "?" + string.Join("&", od.Messages[0].Body.Parts.Select(p => p.Name + "={" + p.Name + "}"));
@@ -63,6 +74,29 @@ namespace System.ServiceModel.Web
 
         public void DeserializeRequest(Message message, object[] parameters)
         {
+            // Mono reads a wrapped request's body wrongly (its reader fails past the first element): each parameter is the element of its name.
+            if (wrappedRequest)
+            {
+                if (message.IsEmpty)
+                    return;
+                object format;
+                bool json = message.Properties.TryGetValue(WebBodyFormatMessageProperty.Name, out format) && ((WebBodyFormatMessageProperty)format).Format == WebContentFormat.Json;
+                MessagePartDescriptionCollection input = wrapped.Messages[0].Body.Parts;
+                using (System.Xml.XmlDictionaryReader reader = message.GetReaderAtBodyContents())
+                {
+                    reader.ReadStartElement();
+                    while (reader.MoveToContent() == System.Xml.XmlNodeType.Element)
+                    {
+                        MessagePartDescription part = input.FirstOrDefault(p => p.Name == reader.LocalName);
+                        if (part == null)
+                            reader.Skip();
+                        else
+                            parameters[part.Index] = json ? new System.Runtime.Serialization.Json.DataContractJsonSerializer(part.Type, reader.LocalName).ReadObject(reader)
+                                : new System.Runtime.Serialization.DataContractSerializer(part.Type, reader.LocalName, reader.NamespaceURI).ReadObject(reader);
+                    }
+                }
+                return;
+            }
             // A query variable missing from the request binds as null (a value type as its default) in .NET;
             // Mono takes the operation's parameter for the body instead (and throws on a Stream body), so the
             // missing names are handed to Mono with a default value and set back afterwards.
