@@ -54,7 +54,7 @@ namespace MapgisCity_ProjectManage_JM
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "StardEventDoingBoxForJM?userID={userID}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&businessType={businessType}&operType={operType}&eventState={eventState}&flowName={flowName}&flowNodeName={flowNodeName}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&isReaded={isReaded}")]
         [CityOperationInterceptor(InterceptionType.Log)]
-        Robot.Results<ProCaseItem> StardEventDoingBoxForJM(string userID, string pageSize, string pageIndex, string sortFields, string direction, string sysType, string businessType, string operType, string eventState, string flowName, string flowNodeName, string eventInfo, string dateFrom, string dateTo, string isReaded);
+        CityServer.Lawer.Results<ProCaseItem> StardEventDoingBoxForJM(string userID, string pageSize, string pageIndex, string sortFields, string direction, string sysType, string businessType, string operType, string eventState, string flowName, string flowNodeName, string eventInfo, string dateFrom, string dateTo, string isReaded);
 
         /// <summary>
         /// 井盖可视化——施工项目揽件监管,获取办理案件信息,分页版本
@@ -77,7 +77,7 @@ namespace MapgisCity_ProjectManage_JM
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "GetCaseOverviewBoxWithPagingForJM?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&operType={operType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&flowName={flowName}&flowNodeName={flowNodeName}")]
         [CityOperationInterceptor(InterceptionType.Log)]
-        Robot.Results<ProCaseItem> GetCaseOverviewBoxWithPagingForJM(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName); //井盖可视化案件待办盒子查询
+        CityServer.Lawer.Results<ProCaseItem> GetCaseOverviewBoxWithPagingForJM(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName); //井盖可视化案件待办盒子查询
 
         /// <summary>
         /// 井盖拖拽功能接口
@@ -87,6 +87,6 @@ namespace MapgisCity_ProjectManage_JM
         [OperationContract]
         [WebInvoke(UriTemplate = "DeleteProjectItem?eventCode={eventCode}&caseNo={caseNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         [CityOperationInterceptor(InterceptionType.Log)]
-        Robot.Status DeleteProjectItem(string eventCode, string caseNo);
+        CityServer.Lawer.Status DeleteProjectItem(string eventCode, string caseNo);
     }
 }

@@ -41,6 +41,7 @@ namespace MapgisCity_ProjectManage_JM
         public string PreUnderTakeMan; //上一承办人
         public string UnderTakeManID; //承办人ID
         public string UnderTakeTime; //承办时间
+        public string CreateTime; //创建时间
         public string FinishTime; //完成时间
         public string Direction;
         public string Opinion;

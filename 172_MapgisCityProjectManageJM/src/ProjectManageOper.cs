@@ -7,6 +7,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Peldavia.MapGISCitySvr.Lawer;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Text.RegularExpressions;
 using System.ServiceModel;
 using System.Web;
@@ -38,10 +39,8 @@ namespace MapgisCity_ProjectManage_JM
             statusCode = "0000";
             errMsg = "";
             List<ProCaseItem> lstResult = new List<ProCaseItem>();
-            int totalUrgeNum, totalOvertimeNum, totalEmergencyNum;
-            // The three counts are not used here. The call can set statusCode and errMsg, and
-            // later code reads errMsg.
-            EventMethod.GetSummaryCount(businessType, out totalUrgeNum, out totalOvertimeNum, out totalEmergencyNum, out statusCode, out errMsg, flowName);
+            // The call can set statusCode and errMsg, and later code reads errMsg.
+            EventMethod.GetSummaryCount(businessType, out statusCode, out errMsg, flowName);
             //非活动名称查询多个与单个分开查，使多个查询查询出来的结果总数从工单编号去重改为活动名称去重
             string strSQL = GetDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName);
             // totalNum comes from this second query, not from strSQL. It has no read/unread
@@ -50,7 +49,7 @@ namespace MapgisCity_ProjectManage_JM
             string strSQLForPaging = GetDoingBoxSqlByNodeName2(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName);
             if (!string.IsNullOrEmpty(isReaded))
             {
-                string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(Robot.DBTool.ToInt(userID));
+                string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
                 // A work order counts as read when this user has a forward (移交方向=0) history record
                 // at the same node; GROUP BY keeps the LEFT JOIN from multiplying rows when there
                 // are several such records.
@@ -172,26 +171,26 @@ namespace MapgisCity_ProjectManage_JM
                     }
                 }
                 //带出办理页面
-                newItem.DoingPage = Robot.DBTool.ToString(dr["办理页面"]);
-                newItem.MobileDoingPage = Robot.DBTool.ToString(dr["手持办理页面"]);
-                newItem.CloseEvent = Robot.DBTool.ToInt(dr["关闭事件"]);
-                newItem.OperType = Robot.DBTool.ToString(dr["操作类型"]);
+                newItem.DoingPage = DBTool.ToString(dr["办理页面"]);
+                newItem.MobileDoingPage = DBTool.ToString(dr["手持办理页面"]);
+                newItem.CloseEvent = DBTool.ToInt(dr["关闭事件"]);
+                newItem.OperType = DBTool.ToString(dr["操作类型"]);
                 // The overtime lookup runs only for cases that have time-limit rows. For other
                 // cases IsOverTime and OverTimeInfo keep their defaults.
-                if(Robot.DBTool.ToInt(dr["时限记录"]) > 0)
+                if(DBTool.ToInt(dr["时限记录"]) > 0)
                 {
                     List<string> result = EventMethod.OverTimeQuery(newItem.CaseNo, newItem.ActiveName);
                     // The first element is the overtime flag and the second is the overtime text.
                     newItem.IsOverTime = result[0];
                     newItem.OverTimeInfo = result[1];
                 }
-                newItem.BusinessCode = Robot.DBTool.ToString(dr["业务编码"]);
-                newItem.EventMainTable = Robot.DBTool.ToString(dr["事件主表"]);
-                newItem.FieldGroup = Robot.DBTool.ToString(dr["字段集"]);
-                newItem.SummaryField = Robot.DBTool.ToString(dr["摘要字段"]);
-                newItem.EventPurview = Robot.DBTool.ToString(dr["事件权限"]);
-                newItem.IsCreate = Robot.DBTool.ToString(dr["是否发起"]);
-                newItem.IsReport = Robot.DBTool.ToString(dr["是否上报"]);
+                newItem.BusinessCode = DBTool.ToString(dr["业务编码"]);
+                newItem.EventMainTable = DBTool.ToString(dr["事件主表"]);
+                newItem.FieldGroup = DBTool.ToString(dr["字段集"]);
+                newItem.SummaryField = DBTool.ToString(dr["摘要字段"]);
+                newItem.EventPurview = DBTool.ToString(dr["事件权限"]);
+                newItem.IsCreate = DBTool.ToString(dr["是否发起"]);
+                newItem.IsReport = DBTool.ToString(dr["是否上报"]);
                 newItem.InterfaceConfig = DBTool.ToString(dr["接口配置"]);//增加接口配置的传输标志
                 // A new EventManageOper is created for every row, and read time is looked up per
                 // case, node and this user.
@@ -363,9 +362,9 @@ namespace MapgisCity_ProjectManage_JM
             }
             // userID is parsed to an integer. An empty value or 0 disables the handler filter and
             // returns every handler's work.
-            if (!string.IsNullOrWhiteSpace(userID) && Robot.DBTool.ToInt(userID) != 0)
+            if (!string.IsNullOrWhiteSpace(userID) && DBTool.ToInt(userID) != 0)
             {
-                sql += string.Format(" and 承办人ID={0}", Robot.DBTool.ToInt(userID));
+                sql += string.Format(" and 承办人ID={0}", DBTool.ToInt(userID));
             }
             // Soft-deleted rows are removed. A NULL flag counts as not deleted.
             sql += " and (是否删除 is null or 是否删除 <> 1)";
@@ -516,9 +515,9 @@ namespace MapgisCity_ProjectManage_JM
                 dtt = dtt.AddDays(1);
                 sql += string.Format(" and 承办时间 > '{0}' and 承办时间 <= '{1}'", dtf.ToString(), dtt.ToString());
             }
-            if (!string.IsNullOrWhiteSpace(userID) && Robot.DBTool.ToInt(userID) != 0)
+            if (!string.IsNullOrWhiteSpace(userID) && DBTool.ToInt(userID) != 0)
             {
-                sql += string.Format(" and 承办人ID={0}", Robot.DBTool.ToInt(userID));
+                sql += string.Format(" and 承办人ID={0}", DBTool.ToInt(userID));
             }
             // 事件状态 may already be filtered above. The else branch limits the count to '处理中' when
             // no state is given.
@@ -535,7 +534,7 @@ namespace MapgisCity_ProjectManage_JM
             // 移交方向>=0, and an unparsable value falls there if ToInt yields 0.
             if (!string.IsNullOrWhiteSpace(isHandback))
             {
-                if (Robot.DBTool.ToInt(isHandback) < 0)
+                if (DBTool.ToInt(isHandback) < 0)
                 {
                     sql +=" and 移交方向<0";
                 }
@@ -667,10 +666,10 @@ namespace MapgisCity_ProjectManage_JM
                     }
                 }
                 //带出办理页面
-                newItem.DoingPage = Robot.DBTool.ToString(dr["办理页面"]);
-                newItem.MobileDoingPage = Robot.DBTool.ToString(dr["手持办理页面"]);
-                newItem.CloseEvent = Robot.DBTool.ToInt(dr["关闭事件"]);
-                newItem.OperType = Robot.DBTool.ToString(dr["操作类型"]);
+                newItem.DoingPage = DBTool.ToString(dr["办理页面"]);
+                newItem.MobileDoingPage = DBTool.ToString(dr["手持办理页面"]);
+                newItem.CloseEvent = DBTool.ToInt(dr["关闭事件"]);
+                newItem.OperType = DBTool.ToString(dr["操作类型"]);
 
                 // Unlike the pending box, the overtime lookup runs for every row.
                 List<string> result = EventMethod.OverTimeQuery(newItem.CaseNo, newItem.ActiveName);
@@ -678,13 +677,13 @@ namespace MapgisCity_ProjectManage_JM
                 newItem.OverTimeInfo = result[1];
                 // Read time is looked up with an empty user ID.
                 newItem.ReadCaseTime = new TelnoDex.EventManageOper().GetReadCaseTime(newItem.CaseNo, newItem.ActiveName, "");
-                newItem.BusinessCode = Robot.DBTool.ToString(dr["业务编码"]);
-                newItem.EventMainTable = Robot.DBTool.ToString(dr["事件主表"]);
-                newItem.FieldGroup = Robot.DBTool.ToString(dr["字段集"]);
-                newItem.SummaryField = Robot.DBTool.ToString(dr["摘要字段"]);
-                newItem.EventPurview = Robot.DBTool.ToString(dr["事件权限"]);
-                newItem.IsCreate = Robot.DBTool.ToString(dr["是否发起"]);
-                newItem.IsReport = Robot.DBTool.ToString(dr["是否上报"]);
+                newItem.BusinessCode = DBTool.ToString(dr["业务编码"]);
+                newItem.EventMainTable = DBTool.ToString(dr["事件主表"]);
+                newItem.FieldGroup = DBTool.ToString(dr["字段集"]);
+                newItem.SummaryField = DBTool.ToString(dr["摘要字段"]);
+                newItem.EventPurview = DBTool.ToString(dr["事件权限"]);
+                newItem.IsCreate = DBTool.ToString(dr["是否发起"]);
+                newItem.IsReport = DBTool.ToString(dr["是否上报"]);
                 lstResult.Add(newItem);
             }
             return lstResult;

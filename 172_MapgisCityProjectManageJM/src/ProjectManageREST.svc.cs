@@ -40,11 +40,11 @@ namespace MapgisCity_ProjectManage_JM
         #region 井盖需求
 
         #region 进行中事件箱
-        public Results<ProCaseItem> StardEventDoingBoxForJM(string userID, string pageSize, string pageIndex, string sortFields,
+        public CityServer.Lawer.Results<ProCaseItem> StardEventDoingBoxForJM(string userID, string pageSize, string pageIndex, string sortFields,
             string direction, string sysType, string businessType, string operType, string eventState,
             string flowName, string flowNodeName, string eventInfo, string dateFrom, string dateTo, string isReaded)
         {
-            Results<ProCaseItem> result = new Results<ProCaseItem>();
+            CityServer.Lawer.Results<ProCaseItem> result = new CityServer.Lawer.Results<ProCaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int PageSize = 0;
@@ -65,11 +65,11 @@ namespace MapgisCity_ProjectManage_JM
         #endregion
 
         #region 完成事件箱
-        public Results<ProCaseItem> GetCaseOverviewBoxWithPagingForJM(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
+        public CityServer.Lawer.Results<ProCaseItem> GetCaseOverviewBoxWithPagingForJM(string pageSize, string pageIndex, string sortFields, string direction, string sysType,
             string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
         string flowName, string flowNodeName)
         {
-            Results<ProCaseItem> result = new Results<ProCaseItem>();
+            CityServer.Lawer.Results<ProCaseItem> result = new CityServer.Lawer.Results<ProCaseItem>();
             string statusCode = "0000";
             string errMsg = "";
             int PageSize = 0;
@@ -93,12 +93,12 @@ namespace MapgisCity_ProjectManage_JM
         #region 删除事件，将标志位设置为true
 
         /// <param name="eventCode">事件编码 必填</param>
-        public Status DeleteProjectItem(string eventCode, string caseNo)
+        public CityServer.Lawer.Status DeleteProjectItem(string eventCode, string caseNo)
         {
             string statusCode = "0000";
             string errMsg = "";
             string sql = "";
-            Status result = new Status();
+            CityServer.Lawer.Status result = new CityServer.Lawer.Status();
             sql = string.Format("update 工程信息管理事件表 set 是否删除 = 1 where 事件编号 = '{0}'", (eventCode ?? "").Replace("'", "''"));
 
             if ((DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg) == 0)
