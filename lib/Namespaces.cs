@@ -41,6 +41,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
 namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
 namespace Peldavia.MapGISCitySvr.Lawer.Base.CSets { }
 namespace Peldavia.MapGISCitySvr.Lawer.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.Lawer { }
 namespace Peldavia.MapGISCitySvr.Lawer.Map.CSets { }
 namespace Peldavia.MapGISCitySvr.Diagnostic { }
 namespace Peldavia.MapGISCitySvr.Lawer.MessageManage { }
@@ -48,6 +49,7 @@ namespace Peldavia.MapGISCitySvr.Log { }
 namespace Peldavia.MapGISCitySvr.SqlSEOper { }
 namespace Peldavia.MapGISCitySvr.SqlServerEngine { }
 namespace Peldavia.MapGISCitySvr.SysInterface { }
+namespace Peldavia.MapGISCityWS.EventManage.Bsinss { }
 namespace Robot.General2000 { }
 namespace System.Starksoft.Net.Ftp { }
 namespace ZalraVia.Commons.BaseLogger { }

@@ -4,6 +4,7 @@ using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -392,7 +393,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             List<string> zipNameList = new List<string>();
             string sql = GetExportCaseOverviewBoxSqlV2(sysType, businessType, operType, station, eventName, eventState, eventInfo, dateFrom, dateTo, flowName, dealDept, caseState);
             DataTable caseTab = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
-            string path = Robot.ExportOper.Export2Excel(caseTab, "工单总览", ref statusCode, ref errMsg);
+            string path = Robot.ExportOper.Export2Excel(caseTab, "工单总览", out statusCode, out errMsg);
             // Drops the last nine characters of the path from Export2Excel. The remainder names
             // the folder that is filled with attachments and then zipped.
             string newPath = path.Substring(0, path.Length - 9);
@@ -712,7 +713,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             for (int i = 0; i < eventBoxTab.Rows.Count; i++)
             {
                 EventItem eventItem = new EventItem();
-                eventItem.ID = Robot.DBTool.ToInt(eventBoxTab.Rows[i]["ID"]);
+                eventItem.ID = CityServer.Lawer.DBTool.ToInt(eventBoxTab.Rows[i]["ID"]);
                 eventItem.EventName = eventBoxTab.Rows[i]["事件名称"].ToString();
                 eventItem.EventType = eventBoxTab.Rows[i]["事件类型"].ToString();
                 eventItem.EventCode = eventBoxTab.Rows[i]["事件编号"].ToString();
@@ -1238,7 +1239,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             }
             eventBoxTab.Columns.Remove("处理站点");
             eventBoxTab.Columns.Remove("业务类型");
-            string path = Robot.ExportOper.Export2Excel(eventBoxTab, "事件调度箱列表", ref statusCode, ref errMsg);
+            string path = Robot.ExportOper.Export2Excel(eventBoxTab, "事件调度箱列表", out statusCode, out errMsg);
             return path;
         }
 
@@ -2219,7 +2220,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             // filled.
             eventOverViewdt.Columns.Remove("业务类型");
             eventOverViewdt.Columns.Remove("处理站点");
-            string path = Robot.ExportOper.Export2Excel(eventOverViewdt, "事件总览列表", ref statusCode, ref errMsg);
+            string path = Robot.ExportOper.Export2Excel(eventOverViewdt, "事件总览列表", out statusCode, out errMsg);
             return path;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCityWS.EventManage.Bsinss;
 using Peldavia.MapGISCitySvr.Lawer;
 using TelnoDex;
@@ -46,7 +47,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
         public Status TestHotlineLink()
         {
             //定义状态码
-            Robot.Status st = new Robot.Status();
+            CityServer.Lawer.Status st = new CityServer.Lawer.Status();
             st.statusCode = "0000";
 
             try
@@ -106,7 +107,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             string station, string eventName, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string dealDept, string caseState)
         {
             // 输出
-            Robot.Results<EVLENOR_CaseItem> changer = new Robot.Results<EVLENOR_CaseItem>();
+            CityServer.Lawer.Results<EVLENOR_CaseItem> changer = new CityServer.Lawer.Results<EVLENOR_CaseItem>();
             string eventStatus = "0000";
             string ErrMessage = "";
             int pageSizePerPage = 0;
@@ -151,7 +152,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             string station, string eventName, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string dealDept, string caseState)
         {
             // 输出
-            Robot.Results<string> changer = new Robot.Results<string>();
+            CityServer.Lawer.Results<string> changer = new CityServer.Lawer.Results<string>();
             string eventStatus = "0000";
             string ErrMessage = "";
             int pageSizePerPage = 0;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.ServiceModel.Web;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
+using TelnoDex;
 using System.Data;
 using System;
 

@@ -37,6 +37,12 @@ namespace Robot
             return zipPath;
         }
 
+        /// <summary>A folder with its subfolders zipped into the file named (167's case exports with their attachments).</summary>
+        public void CreateZip(string directory, string zipPath)
+        {
+            new FastZip().CreateZip(zipPath, directory.TrimEnd('\\', '/'), true, null);
+        }
+
         /// <summary>The zip's bytes (316's and 259's feedback pictures, kept in the database).</summary>
         public byte[] GetZipToByte(string zipPath)
         {

@@ -460,6 +460,7 @@ namespace TelnoDex
         public string 维修人 { get; set; } = "";
         public double 维修工单总数 { get; set; }
         public string 维修部门 { get; set; } = "";
+        public int 无效工单总数 { get; set; }
     }
 
     public class MaintanceConfig
