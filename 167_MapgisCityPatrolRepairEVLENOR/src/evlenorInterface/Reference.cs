@@ -18,36 +18,36 @@ namespace MapgisCity_PatrolRepair_EVLENOR.evlenorInterface
             Url = ConfigurationManager.AppSettings["MapgisCity_PatrolRepair_EVLENOR_evlenorInterface_billService"];
         }
 
-        [SoapRpcMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/")]
-        [return: SoapElement("return")]
+        [SoapDocumentMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return")]
         public string taskStatus(string taskID)
         {
             return (string)Invoke("taskStatus", new object[] { taskID })[0];
         }
 
-        [SoapRpcMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/")]
-        [return: SoapElement("return")]
+        [SoapDocumentMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return")]
         public workForm[] queryWorkFormList()
         {
             return (workForm[])Invoke("queryWorkFormList", new object[0])[0];
         }
 
-        [SoapRpcMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/")]
-        [return: SoapElement("return")]
+        [SoapDocumentMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return")]
         public string taskDispatch(string opDept, string opPerson, string taskID, string dealPersons)
         {
             return (string)Invoke("taskDispatch", new object[] { opDept, opPerson, taskID, dealPersons })[0];
         }
 
-        [SoapRpcMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/")]
-        [return: SoapElement("return")]
+        [SoapDocumentMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return")]
         public string taskFinish(workFormDeal workForm)
         {
             return (string)Invoke("taskFinish", new object[] { workForm })[0];
         }
 
-        [SoapRpcMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/")]
-        [return: SoapElement("return")]
+        [SoapDocumentMethod("", RequestNamespace = "http://service.bill/", ResponseNamespace = "http://service.bill/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement("return")]
         public string taskCancel(string opDept, string opPerson, string taskID)
         {
             return (string)Invoke("taskCancel", new object[] { opDept, opPerson, taskID })[0];
@@ -55,7 +55,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR.evlenorInterface
     }
 
     /// <summary>A work form the hot line hands to the repair: its task, what was received, from whom and where.</summary>
-    [SoapType(Namespace = "http://service.bill/")]
+    [XmlType(Namespace = "http://service.bill/")]
     public class workForm
     {
         public string taskID;
@@ -73,7 +73,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR.evlenorInterface
     }
 
     /// <summary>A work form's handling sent back when the repair is finished.</summary>
-    [SoapType(Namespace = "http://service.bill/")]
+    [XmlType(Namespace = "http://service.bill/")]
     public class workFormDeal
     {
         public string taskID;
