@@ -1,5 +1,8 @@
 // Namespaces that files of the parts import (using) but from which they use nothing; no part
 // declares them, so they are declared here, empty, for those using directives.
+namespace CitySupport.Calc { }
+namespace CityWorkFlow.Query { }
+namespace CityWorkFlow.Table { }
 namespace CityWorkFlow.Util { }
 namespace MapgisCity_EpidemicSituationReport { }
 namespace MelveTec { }
@@ -37,6 +40,7 @@ namespace Peldavia.MapGISCitySvr.Application { }
 namespace Peldavia.MapGISCitySvr.CaseManage { }
 namespace Peldavia.MapGISCitySvr.CityOldYear { }
 namespace Peldavia.MapGISCitySvr.EngineBLL { }
+namespace Peldavia.MapGISCitySvr.Lawer.BP { }
 namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter { }
 namespace Peldavia.MapGISCitySvr.Lawer.CtlCenter.DocConType { }
 namespace Peldavia.MapGISCitySvr.Lawer.Base.CSets { }

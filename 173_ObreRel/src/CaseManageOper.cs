@@ -725,7 +725,7 @@ namespace ObreRel
                 dataTable.Columns.Remove("审核状态");
             }
 
-            var exportUrl = ExportOper.Export2Excel(dataTable, taskTable, out statusCode, out errMsg);
+            var exportUrl = Robot.ExportOper.Export2Excel(dataTable, taskTable, out statusCode, out errMsg);
             retureUrlList.Add(exportUrl);
             return retureUrlList;
         }

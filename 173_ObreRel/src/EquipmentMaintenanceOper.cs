@@ -12,6 +12,7 @@ using System.Data.SqlClient;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using CityWorkFlow.Table;
 using Robot;
+using CityServer.Lawer;
 using CityServer.LogManager;
 using ObreRel.Code.Model;
 using TelnoDex;
@@ -164,16 +165,16 @@ namespace ObreRel
                 foreach (DataRow dr in dt.Rows)
                 {
                     WaterWellMainTaskModel temp = new WaterWellMainTaskModel();
-                    temp.ID = Robot.DBTool.ToInt(dr["ID"]);
-                    temp.taskName = Robot.DBTool.ToString(dr["任务名称"]);
-                    temp.subTaskIDs = Robot.DBTool.ToString(dr["任务ID"]);
-                    temp.createPersonID = Robot.DBTool.ToString(dr["创建人ID"]);
-                    temp.createPersonName = Robot.DBTool.ToString(dr["创建人姓名"]);
-                    temp.executorIDs = Robot.DBTool.ToString(dr["执行人ID"]);
-                    temp.executorNames = Robot.DBTool.ToString(dr["执行人"]);
-                    temp.startTime = Robot.DBTool.ToDateString(dr["计划开始时间"]);
-                    temp.endTime = Robot.DBTool.ToDateString(dr["计划结束时间"]);
-                    temp.remarks = Robot.DBTool.ToString(dr["备注"]);
+                    temp.ID = CityServer.Lawer.DBTool.ToInt(dr["ID"]);
+                    temp.taskName = CityServer.Lawer.DBTool.ToString(dr["任务名称"]);
+                    temp.subTaskIDs = CityServer.Lawer.DBTool.ToString(dr["任务ID"]);
+                    temp.createPersonID = CityServer.Lawer.DBTool.ToString(dr["创建人ID"]);
+                    temp.createPersonName = CityServer.Lawer.DBTool.ToString(dr["创建人姓名"]);
+                    temp.executorIDs = CityServer.Lawer.DBTool.ToString(dr["执行人ID"]);
+                    temp.executorNames = CityServer.Lawer.DBTool.ToString(dr["执行人"]);
+                    temp.startTime = CityServer.Lawer.DBTool.ToDateString(dr["计划开始时间"]);
+                    temp.endTime = CityServer.Lawer.DBTool.ToDateString(dr["计划结束时间"]);
+                    temp.remarks = CityServer.Lawer.DBTool.ToString(dr["备注"]);
                     temp.subTaskIDList = new List<int>();
                     mainTasks.Add(temp);
 
@@ -216,8 +217,8 @@ namespace ObreRel
                     Dictionary<int, bool> dicSubTaskFinish = new Dictionary<int, bool>();
                     foreach (DataRow dr in dtSubTask.Rows)
                     {
-                        int id = Robot.DBTool.ToInt(dr["ID"]);
-                        bool isFinish = string.Equals("1", Robot.DBTool.ToString(dr["是否完成"]));
+                        int id = CityServer.Lawer.DBTool.ToInt(dr["ID"]);
+                        bool isFinish = string.Equals("1", CityServer.Lawer.DBTool.ToString(dr["是否完成"]));
                         dicSubTaskFinish.Add(id, isFinish);
                     }
 

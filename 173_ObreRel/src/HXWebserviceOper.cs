@@ -3,6 +3,7 @@ using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections;
 using System.Collections.Generic;

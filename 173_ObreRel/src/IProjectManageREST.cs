@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +40,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetYearProjectWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<YearProjectModel> GetYearProjectWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string eventInfo, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<YearProjectModel> GetYearProjectWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string eventInfo, string dateFrom, string dateTo);
 
         /// <summary>
         /// 导出年度项目信息列表
@@ -53,7 +54,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/ExportYearProjectInfo?eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&choseData={choseData}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<string> ExportYearProjectInfo(string eventState, string eventInfo, string dateFrom, string dateTo, string choseData);
+        CityServer.Lawer.Results<string> ExportYearProjectInfo(string eventState, string eventInfo, string dateFrom, string dateTo, string choseData);
 
         /// <summary>
         /// 删除年度项目信息
@@ -63,7 +64,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/DeleteYearProjectInfo?ID={ID}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<string> DeleteYearProjectInfo(int ID);
+        CityServer.Lawer.Results<string> DeleteYearProjectInfo(int ID);
 
         /// <summary>
         /// 年度项目收入信息列表
@@ -79,7 +80,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetMoneyIncomeWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&info={info}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<MoneyIncomeModel> GetMoneyIncomeWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<MoneyIncomeModel> GetMoneyIncomeWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
 
         /// <summary>
         /// 年度项目支出信息列表
@@ -95,7 +96,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetMoneyPayWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&info={info}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<MoneyPayModel> GetMoneyPayWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<MoneyPayModel> GetMoneyPayWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
 
         /// <summary>
         /// 科研经费列表
@@ -111,7 +112,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetResearchFundWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&info={info}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<ResearchFundModel> GetResearchFundWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<ResearchFundModel> GetResearchFundWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
 
         /// <summary>
         /// 固定资产清单
@@ -127,7 +128,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetFixedAssetsWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&info={info}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<FixedAssetsModel> GetFixedAssetsWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
+        CityServer.Lawer.Results<FixedAssetsModel> GetFixedAssetsWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string info, string dateFrom, string dateTo);
 
         /// <summary>
         /// 计划任务落实情况列表（导入Excel）
@@ -139,7 +140,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/ImportPlanProjectInfoList?userID={userID}&userName={userName}&filePath={filePath}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<string> ImportPlanProjectInfoList(string userID, string userName, string filePath);
+        CityServer.Lawer.Results<string> ImportPlanProjectInfoList(string userID, string userName, string filePath);
         /// <summary>
         /// 事件件件箱数据
         /// </summary>
@@ -162,7 +163,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetEventBoxWithPagingForTJ?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&userID={userID}&businessType={businessType}&eventState={eventState}&eventName={eventName}&eventInfo={eventInfo}&reportDepart={reportDepart}&reporter={reporter}&dateFrom={dateFrom}&dateTo={dateTo}&area={area}&sysType={sysType}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<EventItemInfo> GetEventBoxWithPagingForTJ(string pageSize, string pageIndex, string sortFields, string direction,
+        CityServer.Lawer.Results<EventItemInfo> GetEventBoxWithPagingForTJ(string pageSize, string pageIndex, string sortFields, string direction,
            string userID, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter,
            string dateFrom, string dateTo, string area, string sysType);
 
@@ -185,7 +186,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/ExportEventBoxInfoForTJ?sortFields={sortFields}&direction={direction}&userID={userID}&sysType={sysType}&businessType={businessType}&eventState={eventState}&eventName={eventName}&eventInfo={eventInfo}&reportDepart={reportDepart}&reporter={reporter}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<string> ExportEventBoxInfoForTJ(string sortFields, string direction, string userID, string sysType,
+        CityServer.Lawer.Results<string> ExportEventBoxInfoForTJ(string sortFields, string direction, string userID, string sysType,
           string businessType, string eventState,
           string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo);
         /// <summary>
@@ -205,7 +206,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetEventBoxStateNumForTJ?userID={userID}&businessType={businessType}&eventState={eventState}&eventName={eventName}&eventInfo={eventInfo}&reportDepart={reportDepart}&reporter={reporter}&dateFrom={dateFrom}&dateTo={dateTo}&sysType={sysType}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<EventItemState> GetEventBoxStateNumForTJ(string userID, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType);
+        CityServer.Lawer.Results<EventItemState> GetEventBoxStateNumForTJ(string userID, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType);
 
         /// <summary>
         /// 天津台账案件总览页面件件箱数据
@@ -229,7 +230,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetCaseOverviewBoxWithPaging?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&operType={operType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&flowName={flowName}&flowNodeName={flowNodeName}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<ProjectItem> GetCaseOverviewBoxWithPaging(string pageSize, string pageIndex, string sortFields,
+        CityServer.Lawer.Results<ProjectItem> GetCaseOverviewBoxWithPaging(string pageSize, string pageIndex, string sortFields,
             string direction, string sysType, string eventType,string businessType, string operType, string station,
             string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName);
 
@@ -265,14 +266,14 @@ namespace ObreRel
         /// <returns>Results<EventItem></returns>
         [OperationContract]
         [WebInvoke(UriTemplate = "EventManage/GetEventInfoList?reporterID={reporterID}&dateFrom={dateFrom}&dateTo={dateTo}&eventType={eventType}&eventClass={eventClass}&eventInfo={eventInfo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
-        Robot.Results<EventItem> GetEventInfoList(string reporterID, string dateFrom, string dateTo, string eventType, string eventClass, string eventInfo);
+        CityServer.Lawer.Results<EventItem> GetEventInfoList(string reporterID, string dateFrom, string dateTo, string eventType, string eventClass, string eventInfo);
         /// <summary>
         /// 同步挖断事件
         /// </summary>
         /// <returns>挖断事件</returns>
         [OperationContract]
         [WebGet(UriTemplate = "GetGDByHXWebService", ResponseFormat = WebMessageFormat.Json)]
-        Robot.Status GetGDByHXWebService();
+        CityServer.Lawer.Status GetGDByHXWebService();
 
 
         /// <summary>
@@ -284,7 +285,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetTableRecordAndID?caseNo={caseNo}&tableName={tableName}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<TableAndIDModel> GetTableRecordAndID(string caseNo, string tableName);
+        CityServer.Lawer.Results<TableAndIDModel> GetTableRecordAndID(string caseNo, string tableName);
 
         /// <summary>
         /// 按台账类型获取对应流程下所有流程阶段名称,台账流程显示时用
@@ -294,7 +295,7 @@ namespace ObreRel
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetFlowNodeNameList?flowName={flowName}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
-        Robot.Results<string> GetFlowNodeNameList(string flowName);
+        CityServer.Lawer.Results<string> GetFlowNodeNameList(string flowName);
 
 
         /// <summary>
@@ -343,7 +344,7 @@ namespace ObreRel
         [WebInvoke(UriTemplate = "ProjectManage/GetProjectProcessList?caseNo={caseNo}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
         [Description("获取某个工程的详细办理过程")]
-        Robot.Results<ProjectProcessModel> GetProjectProcessList(string caseNo);
+        CityServer.Lawer.Results<ProjectProcessModel> GetProjectProcessList(string caseNo);
 
         /// <summary>
         /// 所有流程汇总数量统计获取
@@ -545,7 +546,7 @@ namespace ObreRel
         /// <param name="pageIndex">当前页</param>
         /// <param name="sortFields">排序字段,多个用英文逗号隔开</param>
         /// <param name="direction">排序方向,多个用英文逗号隔开</param>
-        /// <returns>Robot.Results<ProjectStatisticsModel></returns>
+        /// <returns>CityServer.Lawer.Results<ProjectStatisticsModel></returns>
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/GetWaterQualityList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&dateFrom={dateFrom}&dateTo={dateTo}&station={station}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
@@ -559,7 +560,7 @@ namespace ObreRel
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <param name="station"></param>
-        /// <returns>Robot.Results<string></returns>
+        /// <returns>CityServer.Lawer.Results<string></returns>
         [OperationContract]
         [WebInvoke(UriTemplate = "ProjectManage/ExportWaterQualityList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&dateFrom={dateFrom}&dateTo={dateTo}&station={station}", Method = "GET")]
         [CityOperationInterceptor(InterceptionType.LogAll)]

@@ -173,7 +173,7 @@ namespace ObreRel
                 return itemInfos;
             }
 
-            string filePath = ExportOper.Export2Excel(checkedTable, "年度计划表信息", ref statusCode, ref errMsg);
+            string filePath = Robot.ExportOper.Export2Excel(checkedTable, "年度计划表信息", out statusCode, out errMsg);
             itemInfos.Add(filePath);
 
             return itemInfos;
@@ -585,7 +585,7 @@ namespace ObreRel
                 }
 
                 //提取工程计划事情相关信息
-                EventManageOper eventManage = new EventManageOper();
+                TelnoDex.EventManageOper eventManage = new TelnoDex.EventManageOper();
                 List<FlowCenterData> flowResults = eventManage.GetFlowCenterData(userID, "", "", out statusCode, out errMsg);
                 FlowCenterData analyValue = new FlowCenterData();
                 foreach (FlowCenterData result in flowResults)
@@ -1490,7 +1490,7 @@ namespace ObreRel
             checkedTable.Columns.Remove("事件编号");
             checkedTable.Columns.Remove("是否删除");
 
-            string filePath = ExportOper.Export2Excel(checkedTable, "工程中心列表", ref statusCode, ref errMsg);
+            string filePath = Robot.ExportOper.Export2Excel(checkedTable, "工程中心列表", out statusCode, out errMsg);
             return filePath;
         }
         #endregion

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 
 namespace ObreRel
@@ -73,7 +74,7 @@ namespace ObreRel
 
             // The total is counted before paging, so totalNum is the full filtered count and not
             // the page size.
-            totalNum = DatabaseHelper.Instance.GetRecordCount(sqlStr);//获取总记录数
+            totalNum = DatabaseHelper.Instance.GetRecordCount(sqlStr, ref errMsg);//获取总记录数
 
             // Paging needs a positive size, a positive index and a sort field. Otherwise the whole
             // filtered table is returned unsorted.
@@ -189,7 +190,7 @@ namespace ObreRel
             }
 
 
-            string tempFileName = ExportOper.Export2Excel(dt, "水体水质统计", ref statusCode, ref errMsg);
+            string tempFileName = ExportOper.Export2Excel(dt, "水体水质统计", out statusCode, out errMsg);
 
             if (!string.IsNullOrWhiteSpace(errMsg))
             {

@@ -570,6 +570,13 @@ namespace TelnoDex
         public bool isAbnormal { get; set; }
         public string Area { get; set; } = "";
         public string UserID { get; set; } = "";
+        // 173's task list: what the business allows (材料, 采购单, 耗材), the task's delay, whether it was fed back, its check state.
+        public int HasMaterial { get; set; }
+        public int HasCaiGouOrder { get; set; }
+        public int HasConsumable { get; set; }
+        public string DelayTime { get; set; } = "";
+        public string IsFeedBack { get; set; } = "";
+        public string TaskState { get; set; } = "";
     }
 
     public class ScheduleTaskSaveInfo
@@ -595,6 +602,11 @@ namespace TelnoDex
         public string StationName { get; set; } = "";
         public string StationType { get; set; } = "";
         public string TaskCode { get; set; } = "";
+        // 173's station tasks: the business, the device's code and ledger, and the feedback's state.
+        public string BizName { get; set; } = "";
+        public string EquipmentCode { get; set; } = "";
+        public string AccountTable { get; set; } = "";
+        public string FeedBaskState { get; set; } = "";
     }
 
     public class StopGasTask
@@ -621,6 +633,7 @@ namespace TelnoDex
         public string taskName { get; set; } = "";
         public string userID { get; set; } = "";
         public string userName { get; set; } = "";
+        public string remark { get; set; } = "";
     }
 
     public class UserInfo

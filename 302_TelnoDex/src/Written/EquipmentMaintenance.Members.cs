@@ -1236,8 +1236,29 @@ namespace TelnoDex
             }
             return string.Format("insert into {0} ({1}) values ({2}); select SCOPE_IDENTITY()", bizAccountTable, string.Join(",", fields), string.Join(",", fields.Select(f => "@" + f)));
         }
+        /// <summary>
+        /// The hidden dangers reported on a business's tasks (173's task list of 工商户安检): each task's number with the content, type,
+        /// place and description of the danger event linked to it, as 025's MaintenanceOper reads them; "" (and 1000) for a business
+        /// that 设备养护配置表 does not hold.
+        /// </summary>
+        public string GetHiddenEvenSql(string bizType, out string statusCode, out string errMsg)
+        {
+            statusCode = "0000";
+            errMsg = "";
+            if (string.IsNullOrWhiteSpace(bizType))
+                return string.Empty;
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("select TOP 1 设备任务表 from [设备养护配置表] where 业务名称='" + EscapeSql(bizType) + "'", out errMsg);
+            if (dt == null || dt.Rows.Count == 0 || errMsg != "")
+            {
+                statusCode = "1000";
+                return string.Empty;
+            }
+            return @"select t2.任务编号,t1.事件内容+'---'+t1.事件类型+'---'+t1.事发地址+'---'+t1.事件描述 as 隐患内容 from dbo.事件隐患上报表 t1,dbo.工单事件工单关联表 t2
+                        where t1.事件编号 = t2.事件编号 ";
+        }
+
         /// <summary>The fields as a select list named by their aliases: table.field alias, ...</summary>
-        public string GetMultiTableAliasQueryString(List<FieldSchema> lstFieldSchema)
+        public static string GetMultiTableAliasQueryString(List<FieldSchema> lstFieldSchema)
         {
             return string.Join(",", lstFieldSchema.Select(f => f.TableName + "." + f.FieldName + " " + (string.IsNullOrWhiteSpace(f.Alias) ? f.FieldName : f.Alias)));
         }
