@@ -1,0 +1,129 @@
+-- Tables of 173_ObreRel (the project and maintenance services): the planned projects and the year's money plans that its lists read,
+-- and the building water-well business: its ledger and tasks (as 302's maintenance businesses keep theirs, named in 设备养护配置表)
+-- and the main tasks that gather its tasks for their executors.
+CREATE TABLE 工程计划事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50) NULL,
+    工程编号 nvarchar(50) NULL,
+    建设单位 nvarchar(100) NULL,
+    项目名称 nvarchar(200) NULL,
+    责任单位 nvarchar(100) NULL,
+    项目分类 nvarchar(50) NULL,
+    项目性质 nvarchar(50) NULL,
+    用地面积 nvarchar(50) NULL,
+    项目位置 nvarchar(200) NULL,
+    资金来源 nvarchar(100) NULL,
+    总投资 nvarchar(50) NULL,
+    计划开工时间 datetime NULL,
+    计划竣工时间 datetime NULL,
+    建设内容 nvarchar(1000) NULL
+);
+
+CREATE TABLE 工程年度计划 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    项目名称 nvarchar(200) NULL
+);
+
+CREATE TABLE 资金收入计划明细表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50) NULL,
+    项目名称 nvarchar(200) NULL,
+    合同名称 nvarchar(200) NULL,
+    合同编号 nvarchar(50) NULL,
+    合同金额 nvarchar(50) NULL,
+    对方单位 nvarchar(100) NULL,
+    上月计划收入 nvarchar(50) NULL,
+    上月实际收入 nvarchar(50) NULL,
+    上月偏差率 nvarchar(50) NULL,
+    本月计划收入 nvarchar(50) NULL,
+    备注 nvarchar(500) NULL,
+    日期 datetime NULL
+);
+
+CREATE TABLE 资金支出计划明细表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50) NULL,
+    项目名称 nvarchar(200) NULL,
+    项目负责人 nvarchar(50) NULL,
+    合同名称 nvarchar(200) NULL,
+    合同编号 nvarchar(50) NULL,
+    合同金额 nvarchar(50) NULL,
+    合同结算金额 nvarchar(50) NULL,
+    对方单位 nvarchar(100) NULL,
+    上月计划付款 nvarchar(50) NULL,
+    上月实际付款 nvarchar(50) NULL,
+    上月偏差率 nvarchar(50) NULL,
+    本月计划付款 nvarchar(50) NULL,
+    备注 nvarchar(500) NULL,
+    日期 datetime NULL
+);
+
+CREATE TABLE 科研经费明细表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50) NULL,
+    项目名称 nvarchar(200) NULL,
+    项目类别 nvarchar(50) NULL,
+    项目负责人 nvarchar(50) NULL,
+    经费类型 nvarchar(50) NULL,
+    上月计划额 nvarchar(50) NULL,
+    上月发生额 nvarchar(50) NULL,
+    上月偏差率 nvarchar(50) NULL,
+    本月计划额 nvarchar(50) NULL,
+    备注 nvarchar(500) NULL,
+    日期 datetime NULL
+);
+
+CREATE TABLE 固定无形资产资金计划明细表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    资产名称 nvarchar(200) NULL,
+    资产大类 nvarchar(50) NULL,
+    资产类别 nvarchar(50) NULL,
+    使用部门 nvarchar(100) NULL,
+    上月计划额 nvarchar(50) NULL,
+    上月发生额 nvarchar(50) NULL,
+    上月偏差率 nvarchar(50) NULL,
+    本月计划额 nvarchar(50) NULL,
+    备注 nvarchar(500) NULL,
+    日期 datetime NULL
+);
+
+CREATE TABLE 楼宇水暖井台账表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    设备名称 nvarchar(100) NULL,
+    GIS编号 nvarchar(50) NULL,
+    水表编号 nvarchar(50) NULL,
+    坐标位置 nvarchar(100) NULL,
+    所属站点 nvarchar(50) NULL,
+    是否删除 int NULL
+);
+
+CREATE TABLE 楼宇水暖井任务表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务编号 nvarchar(50) NULL,
+    计划ID int NULL,
+    反馈ID int NULL,
+    是否存在 int NULL,
+    是否完成 int NULL,
+    任务养护人 nvarchar(200) NULL,
+    开始时间 datetime NULL,
+    结束时间 datetime NULL,
+    完成时间 datetime NULL,
+    审核状态 nvarchar(20) NULL,
+    养护类型 nvarchar(20) NULL,
+    延期时间 nvarchar(50) NULL,
+    所属站点 nvarchar(50) NULL
+);
+
+CREATE TABLE 楼宇水暖井主任务表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务名称 nvarchar(200) NULL,
+    创建人ID nvarchar(50) NULL,
+    创建人姓名 nvarchar(50) NULL,
+    任务ID nvarchar(2000) NULL,
+    执行人ID nvarchar(200) NULL,
+    执行人 nvarchar(200) NULL,
+    计划开始时间 nvarchar(50) NULL,
+    计划结束时间 nvarchar(50) NULL,
+    备注 nvarchar(500) NULL,
+    是否完成 int NULL
+);

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.ProjectPlanTests;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 173 ObreRel (Services/ObreRel/REST/ProjectManageREST.svc): the planned projects and the money plans listed by their words and
+    /// dates, the building water-well main tasks with their tasks fed back, and a user's tasks of the business through 302's
+    /// YangHuTaskList.FetchYHTaskList (302's FetchYHTaskList operation, which 173's water-well lists call), the patrol statistics;
+    /// on rows and a maintenance business the test puts in.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class ObreRelTests
+    {
+        private const string Svc = "/Services/ObreRel/REST/ProjectManageREST.svc/";
+        private const string Biz = "W173水暖井";
+
+        private static XElement Get(string operation)
+        {
+            return Xml(Site.Get(Svc + operation));
+        }
+
+        [Test]
+        public void PlannedProjectsAndMoneyPlansAreListedByWordsAndDates()
+        {
+            string name = ProjectFlowData.Unique("厂区改造");
+            Execute("INSERT INTO 工程计划事件表 (工程编号, 项目名称, 项目性质, 计划开工时间, 总投资) VALUES (@p0, @p1, N'新建', '2031-03-01', '500')", name + "-1", name);
+            Execute("INSERT INTO 资金收入计划明细表 (编号, 项目名称, 合同名称, 本月计划收入, 日期) VALUES (@p0, @p1, N'供水合同', '80', '2031-03-15')", name + "-2", name);
+            string page = "pageSize=10&pageIndex=1&sortFields=ID&direction=desc";
+            XElement projects = Get("ProjectManage/GetYearProjectWithPaging?" + page + "&eventInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2031-03-01&dateTo=2031-03-31");
+            Assert.That(All(projects, "YearProjectModel").Select(p => V(p, "AllInvest")), Is.EqualTo(new[] { "500" }), projects.ToString());
+            Assert.That(V(projects, "totalRcdNum"), Is.EqualTo("1"));
+            Assert.That(All(Get("ProjectManage/GetYearProjectWithPaging?" + page + "&eventInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2031-04-01&dateTo=2031-04-30"), "YearProjectModel"), Is.Empty, "planned to start before");
+            XElement income = Get("ProjectManage/GetMoneyIncomeWithPaging?" + page + "&info=" + Uri.EscapeDataString(name) + "&dateFrom=2031-03-01&dateTo=2031-03-31");
+            Assert.That(V(income, "totalRcdNum"), Is.EqualTo("1"), income.ToString());
+        }
+
+        [Test]
+        public void WaterWellTasksAreGatheredAndAUsersTasksListed()
+        {
+            EnsureUsers();
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Biz);
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段, 任务字段集) VALUES (@p0, N'楼宇水暖井台账表', N'楼宇水暖井任务表', N'任务编号,水表编号', N'任务编号')", Biz);
+            foreach (var f in new[] { new[] { "楼宇水暖井任务表", "任务编号" }, new[] { "楼宇水暖井台账表", "水表编号" } })
+            {
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0 AND 字段名 = @p1", f[0], f[1]);
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, @p1, @p1, N'任务', N'文本', N'文本框', 0, '', 1, 1)", f[0], f[1]);
+            }
+            string meter = ProjectFlowData.Unique("SB");
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 水表编号) VALUES (N'一号井', @p0); SELECT SCOPE_IDENTITY()", meter));
+            string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 是否完成, 任务养护人, 开始时间, 审核状态) VALUES (@p0, @p1, 1, @p2, @p3, '2031-05-01', @p4); SELECT SCOPE_IDENTITY()";
+            int done = Convert.ToInt32(Scalar(task, meter + "-1", well, 1, "测试甲", "已完成"));
+            int open = Convert.ToInt32(Scalar(task, meter + "-2", well, 0, "测试乙,测试甲", "已分派"));
+            int others = Convert.ToInt32(Scalar(task, meter + "-3", well, 0, "测试乙", "已分派"));
+            Execute("DELETE FROM 楼宇水暖井主任务表 WHERE 执行人ID = ',9501,'");
+            Execute("INSERT INTO 楼宇水暖井主任务表 (任务名称, 任务ID, 执行人ID, 执行人) VALUES (N'五月巡查', @p0, ',9501,', N'测试甲')", done + "," + open);
+
+            XElement main = All(Get("Maintenance/" + UserA + "/GetWaterWellMainTasksList"), "WaterWellMainTaskModel").Single();
+            Assert.That(new[] { V(main, "taskName"), V(main, "feedbackSubTaskCount"), V(main, "unFeedbackSubTaskCount") }, Is.EqualTo(new[] { "五月巡查", "1", "1" }));
+
+            string list = "/Services/TelnoDex/REST/CaseManageREST.svc/FetchYHTaskList?bizName=" + Uri.EscapeDataString(Biz) + "&userID={0}&position=&condition=&taskType={1}&pageSize=0&pageIndex=0&sort=" +
+                Uri.EscapeDataString("任务编号") + "&dateFrom=2031-05-01&dateTo=2031-05-31&accountFilterFields=";
+            JObject all = JObject.Parse(Site.Get(string.Format(list, UserA, "1")));
+            Assert.That((int)all["ResultCode"], Is.EqualTo(200), all.ToString());
+            Assert.That(all["DataList"].Select(t => (string)t["TaskCode"]), Is.EqualTo(new[] { meter + "-1", meter + "-2" }), "测试甲's tasks; a module number selects no state");
+            Assert.That(all["DataList"][0]["MobileRow"].Select(c => (string)c["FieldValue"]), Does.Contain(meter));
+            JObject dispatched = JObject.Parse(Site.Get(string.Format(list, UserA, Uri.EscapeDataString("已分派"))));
+            Assert.That(dispatched["DataList"].Select(t => (int)t["ID"]), Is.EqualTo(new[] { open }));
+            Assert.That((int)JObject.Parse(Site.Get(string.Format(list, 0, "1")))["ResultCode"], Is.EqualTo(-100), "no user");
+        }
+
+        [Test]
+        public void PatrolStatisticsAreAnswered()
+        {
+            JObject arrive = JObject.Parse(Site.Get(Svc + "GetPatrolArriveStat?startTime=2031-01-01&endTime=2031-01-31"));
+            Assert.That((bool)arrive["success"], Is.True);
+            Assert.That(arrive["list"].Count(), Is.EqualTo(6));
+            JObject distance = JObject.Parse(Site.Get(Svc + "GetPatrolDistanceStat?startTime=2031-01-01&endTime=2031-01-31"));
+            Assert.That((double)distance["list"][0]["validRate"], Is.EqualTo(68.7));
+        }
+    }
+}
