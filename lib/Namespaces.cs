@@ -35,6 +35,7 @@ namespace MelveTec.WorkFlowModel.Flow { }
 namespace MelveTec.WorkFlowModel.WorkflowHost { }
 namespace MembershipMgt { }
 namespace Peldavia.AM4.Service { }
+namespace Peldavia.Application { }
 namespace Peldavia.Data { }
 namespace Peldavia.MapGISCitySvr.Application { }
 namespace Peldavia.MapGISCitySvr.CaseManage { }

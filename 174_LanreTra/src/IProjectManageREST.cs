@@ -9,7 +9,8 @@ using System.Web;
 using Peldavia.Application;
 using System.Runtime.Serialization.Json;
 using Robot;
-using Peldavia.Object;
+using CityServer.Lawer;
+// using Peldavia.Object;  (no part declares it; a namespace of that name would hide System.Object in Peldavia.* parts)
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 using TelnoDex;
 using CityWorkFlow.Module;
@@ -2242,57 +2243,57 @@ namespace LanreTra
                 model.Reporter = DBTool.ToString(row["录入人"]);
                 model.Day = DBTool.ToInt(row["当日"]);
                 model.ProjectDesc = DBTool.ToString(row["工程完成情况"]);
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["隐蔽工程"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["隐蔽工程"])))
                 {
-                    model.Photos = "," + Robot.DBTool.ToString(row["隐蔽工程"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["隐蔽工程"]).Split(',').Length; j++)
+                    model.Photos = "," + CityServer.Lawer.DBTool.ToString(row["隐蔽工程"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["隐蔽工程"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",隐蔽工程";
                     }
                 }
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["覆土深度"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["覆土深度"])))
                 {
-                    model.Photos += "," + Robot.DBTool.ToString(row["覆土深度"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["覆土深度"]).Split(',').Length; j++)
+                    model.Photos += "," + CityServer.Lawer.DBTool.ToString(row["覆土深度"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["覆土深度"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",覆土深度";
                     }
                 }
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["回填材料"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["回填材料"])))
                 {
-                    model.Photos += "," + Robot.DBTool.ToString(row["回填材料"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["回填材料"]).Split(',').Length; j++)
+                    model.Photos += "," + CityServer.Lawer.DBTool.ToString(row["回填材料"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["回填材料"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",回填材料";
                     }
                 }
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["管道接点"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["管道接点"])))
                 {
-                    model.Photos += "," + Robot.DBTool.ToString(row["管道接点"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["管道接点"]).Split(',').Length; j++)
+                    model.Photos += "," + CityServer.Lawer.DBTool.ToString(row["管道接点"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["管道接点"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",管道接点";
                     }
                 }
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["管沟深度"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["管沟深度"])))
                 {
-                    model.Photos += "," + Robot.DBTool.ToString(row["管沟深度"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["管沟深度"]).Split(',').Length; j++)
+                    model.Photos += "," + CityServer.Lawer.DBTool.ToString(row["管沟深度"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["管沟深度"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",管沟深度";
                     }
                 }
-                if (!string.IsNullOrWhiteSpace(Robot.DBTool.ToString(row["试验照片"])))
+                if (!string.IsNullOrWhiteSpace(CityServer.Lawer.DBTool.ToString(row["试验照片"])))
                 {
-                    model.Photos += "," + Robot.DBTool.ToString(row["试验照片"]);
-                    for (int j = 0; j < Robot.DBTool.ToString(row["试验照片"]).Split(',').Length; j++)
+                    model.Photos += "," + CityServer.Lawer.DBTool.ToString(row["试验照片"]);
+                    for (int j = 0; j < CityServer.Lawer.DBTool.ToString(row["试验照片"]).Split(',').Length; j++)
                     {
                         model.PhotoDesc += ",试验照片";
                     }
                 }
                 model.Photos = model.Photos.Trim(',');
                 model.PhotoDesc = model.PhotoDesc.Trim(',');
-                model.XY = Robot.DBTool.ToString(row["当前位置"]);
+                model.XY = CityServer.Lawer.DBTool.ToString(row["当前位置"]);
                 list.Add(model);
             }
             return list;
