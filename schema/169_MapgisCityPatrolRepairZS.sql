@@ -18,7 +18,18 @@ CREATE TABLE 热线上报事件表 (
     更新状态 nvarchar(50) NULL,
     更新时间 datetime NULL,
     工单编号 nvarchar(50) NULL,
-    SEND_TIME datetime NULL
+    SEND_TIME datetime NULL,
+    -- 174's hot line statistics: the event's place, type and pipe size, and its coordinates.
+    HOTXX_2 nvarchar(100) NULL,
+    HOTXX_5 nvarchar(100) NULL,
+    HOTXX_7 nvarchar(200) NULL,
+    HOTXX_9 nvarchar(100) NULL,
+    HOTXX_10 nvarchar(100) NULL,
+    HOTXX_16 nvarchar(100) NULL,
+    HOTXX_17 nvarchar(100) NULL,
+    HOTXX_27 nvarchar(50) NULL,
+    X float NULL,
+    Y float NULL
 );
 
 CREATE TABLE 热线处理记录表 (

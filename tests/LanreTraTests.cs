@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.ProjectPlanTests;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 174 LanreTra (Services/LanreTra/REST/ProjectManageREST.svc and its page LanreTra/AjaxReport.aspx): the hot line's events counted
+    /// by type over the days asked, those with a place listed and their details, an operation whose work nothing holds answering 501,
+    /// and the page, on events the test puts in (in 2033, a year of their own).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class LanreTraTests
+    {
+        private const string Svc = "/Services/LanreTra/REST/ProjectManageREST.svc/";
+
+        private static XElement Get(string operation)
+        {
+            return Xml(Site.Get(Svc + operation));
+        }
+
+        [Test]
+        public void HotLineEventsAreCountedByTypeAndTheirPlacesListed()
+        {
+            Execute("DELETE FROM 热线上报事件表 WHERE 上报时间 >= '2033-01-01' AND 上报时间 < '2034-01-01'");
+            string code = ProjectFlowData.Unique("RX");
+            string insert = "INSERT INTO 热线上报事件表 (事件编号, 事件状态, 上报人部门, 上报时间, 处理站点, 坐标位置, HOTXX_9, HOTXX_2) VALUES (@p0, N'处理中', N'客服部', @p1, N'站点_东区', @p2, @p3, N'王先生'); SELECT SCOPE_IDENTITY()";
+            int first = Convert.ToInt32(Scalar(insert, code + "-1", "2033-02-03 09:00:00", "100,200", "漏水"));
+            Scalar(insert, code + "-2", "2033-02-04 09:00:00", null, "漏水");
+            Scalar(insert, code + "-3", "2033-02-05 09:00:00", "300,400", "无水");
+            Scalar(insert, code + "-4", "2033-03-05 09:00:00", "300,400", "水压低");
+
+            XElement byType = Get("ProjectManage/GetHotlineEventStatByType?dateFrom=2033-02-01&dateTo=2033-02-28");
+            Assert.That(All(byType, "HotlineEventByType").Select(t => V(t, "EventType") + V(t, "Sum")).OrderBy(t => t), Is.EqualTo(new[] { "无水1", "漏水2" }.OrderBy(t => t)), byType.ToString());
+
+            XElement placed = Get("ProjectManage/GetHotlineEventInfo?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&dateFrom=2033-02-01&dateTo=2033-02-28");
+            Assert.That(All(placed, "HotlineEventInfo").Select(e => V(e, "XY") + "/" + V(e, "DealDepart")), Is.EqualTo(new[] { "100,200/东区", "300,400/东区" }), "those with a place");
+            XElement detail = All(Get("ProjectManage/GetHotlineEventInfoList?ids=" + first), "HotlineEventDetailInfo").Single();
+            Assert.That(new[] { V(detail, "EventCode"), V(detail, "Name") }, Is.EqualTo(new[] { code + "-1", "王先生" }));
+
+            using (var response = Site.Send("GET", Svc + "StatisticReport/QueryLeakTaskDepart"))
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented), "its work is held by no file");
+        }
+
+        [Test]
+        public void TheReportPageIsServed()
+        {
+            string page = Site.Get("/LanreTra/AjaxReport.aspx");
+            Assert.That(page, Does.Contain("<title>").And.Contain("AjaxReport"));
+            Assert.That(page, Does.Contain("id=\"form1\""));
+        }
+    }
+}
