@@ -1,36 +1,7 @@
--- Tables of 169_MapgisCityPatrolRepairZS (the hotline's promised service cases): the hotline's events (the event type's main table,
--- with the time the hotline sent them), the handling records the case's nodes fill in (HOTXX_ fields), and the hotline system's own
--- record of each event, hotxx, which the case's steps update (the code names it through the linked server
--- [172.28.192.12].zs_hotline.dbo.hotxx; here it stands in this database).
-CREATE TABLE 热线上报事件表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件编号 nvarchar(50) NULL,
-    事件名称 nvarchar(50) NULL,
-    事件状态 nvarchar(20) NULL,
-    地址 nvarchar(200) NULL,
-    上报人名称 nvarchar(50) NULL,
-    上报人部门 nvarchar(50) NULL,
-    上报时间 datetime NULL,
-    上报站点 nvarchar(50) NULL,
-    处理站点 nvarchar(50) NULL,
-    坐标位置 nvarchar(100) NULL,
-    是否删除 int NULL,
-    更新状态 nvarchar(50) NULL,
-    更新时间 datetime NULL,
-    工单编号 nvarchar(50) NULL,
-    SEND_TIME datetime NULL,
-    -- 174's hot line statistics: the event's place, type and pipe size, and its coordinates.
-    HOTXX_2 nvarchar(100) NULL,
-    HOTXX_5 nvarchar(100) NULL,
-    HOTXX_7 nvarchar(200) NULL,
-    HOTXX_9 nvarchar(100) NULL,
-    HOTXX_10 nvarchar(100) NULL,
-    HOTXX_16 nvarchar(100) NULL,
-    HOTXX_17 nvarchar(100) NULL,
-    HOTXX_27 nvarchar(50) NULL,
-    X float NULL,
-    Y float NULL
-);
+-- Tables of 169_MapgisCityPatrolRepairZS (the hotline's promised service cases; its events are 093's 热线上报事件表, with the columns
+-- it reads): the handling records the case's nodes fill in (HOTXX_ fields), and the hotline system's own record of each event, hotxx,
+-- which the case's steps update (the code names it through a linked server, <server>.zs_hotline.dbo.hotxx; here it stands in this
+-- database).
 
 CREATE TABLE 热线处理记录表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
