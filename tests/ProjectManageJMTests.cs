@@ -28,10 +28,12 @@ namespace CityInterface.Tests
             return All(box, "ProCaseItem");
         }
 
+        // Of this event type only: the overview unions the main table of every event type it takes, and other
+        // fixtures configure event types whose tables this database does not hold.
         private static XElement[] Overview(string info)
         {
-            XElement box = Xml(Site.Get(Svc + "GetCaseOverviewBoxWithPagingForJM?pageSize=10&pageIndex=1&sortFields=事件编号&direction=desc&sysType=&eventType=&businessType=&operType=&station=&eventState=&eventInfo=" +
-                Uri.EscapeDataString(info) + "&dateFrom=&dateTo=&flowName=" + Uri.EscapeDataString(Flow) + "&flowNodeName="));
+            XElement box = Xml(Site.Get(Svc + "GetCaseOverviewBoxWithPagingForJM?pageSize=10&pageIndex=1&sortFields=事件编号&direction=desc&sysType=&eventType=" + Uri.EscapeDataString(EventName) +
+                "&businessType=&operType=&station=&eventState=&eventInfo=" + Uri.EscapeDataString(info) + "&dateFrom=&dateTo=&flowName=" + Uri.EscapeDataString(Flow) + "&flowNodeName="));
             Assert.That(V(box, "statusCode"), Is.EqualTo("0000"), V(box, "errMsg"));
             return All(box, "ProCaseItem");
         }

@@ -568,7 +568,9 @@ namespace CityInterface.Tests
             Assert.That(Text(cachedTip, "Count"), Is.EqualTo("1"), "the plug wrote A's count into the cache");
             Assert.That(Text(cachedTip, "Desc"), Is.EqualTo("您有新的在办工单"));
 
-            XmlDocument none = GetXml("ReadCacheNotification?userID=" + WorkflowData.UserB + "&subSystem=" + Q(SubSystem));
+            // A user with no case at hand in any flow (the cache counts every 业务系统 flow's cases, and other
+            // fixtures leave cases with 测试乙), so no cached count.
+            XmlDocument none = GetXml("ReadCacheNotification?userID=9509&subSystem=" + Q(SubSystem));
             Assert.That(Text(none, "ResultCode"), Is.EqualTo("-100"));
             Assert.That(Text(none, "ResultMessage"), Does.Contain("EX3001"));
         }

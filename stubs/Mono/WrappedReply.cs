@@ -24,14 +24,21 @@ namespace System.ServiceModel.Web
             this.parts = parts;
         }
 
-        /// <summary>The wrapped request of an operation whose parameters all come in its body (no URI template), else null.</summary>
+        /// <summary>The wrapped request of an operation whose parameters all come in its body (no URI template, or
+        /// one that names none of them: "AcceptProject"), else null.</summary>
         public static WrappedRequest For(OperationDescription od)
         {
             WebInvokeAttribute invoke = od.Behaviors.Find<WebInvokeAttribute>();
-            if (invoke == null || invoke.UriTemplate != null || od.Messages.Count == 0 || od.Messages[0].Body.Parts.Count < 2
+            if (invoke == null || (invoke.UriTemplate != null && !NamesNone(invoke.UriTemplate)) || od.Messages.Count == 0 || od.Messages[0].Body.Parts.Count < 2
                 || (invoke.BodyStyle != WebMessageBodyStyle.Wrapped && invoke.BodyStyle != WebMessageBodyStyle.WrappedRequest))
                 return null;
             return new WrappedRequest(od.Messages[0].Body.Parts);
+        }
+
+        private static bool NamesNone(string template)
+        {
+            UriTemplate t = new UriTemplate(template);
+            return t.PathSegmentVariableNames.Count == 0 && t.QueryValueVariableNames.Count == 0;
         }
 
         public void Deserialize(Message message, object[] parameters)
