@@ -1,6 +1,7 @@
 // Namespaces that files of the parts import (using) but from which they use nothing; no part
 // declares them, so they are declared here, empty, for those using directives.
 namespace CitySupport.Calc { }
+namespace CityWorkFlow.Common.Flow { }
 namespace CityWorkFlow.Query { }
 namespace CityWorkFlow.Table { }
 namespace CityWorkFlow.Util { }

@@ -9,6 +9,9 @@ using System.Linq;
 
 namespace RalveNia.DAL.SoldeNex
 {
+    // DatabaseDAL.DatabaseHelper is 104's (RalveNia.DAL.DatabaseDAL, a namespace of this program, would hide it).
+    using DatabaseDAL = global::DatabaseDAL;
+
     public class ProjectFinancialMgr
     {
         private static string EscapeSql(string value)

@@ -2,21 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using ZaldeDex.Code.Entity;
-using RaltetecCity.DAL.PRINOTO_Model;
-using RaltetecCity.BLL.PRINOTO_MeterProject;
-using RaltetecCity.DAL.PRINOTO_Model.SH3H;
+using RalveNia.DAL.PRINOTO_Model;
+using RalveNia.BLL.PRINOTO_MeterProject;
+using RalveNia.DAL.PRINOTO_Model.SH3H;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Common.Flow;
 using MelveTec.WorkFlowDotNet.Utility;
-using RaltetecCity.DAL.SoldeNex;
-using RaltetecCity.DAL.PRINOTO_Model.CaseInfo;
+using RalveNia.DAL.SoldeNex;
+using RalveNia.DAL.PRINOTO_Model.CaseInfo;
 using ZaldeDex.Code.Module;
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.FinancialInfo;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.FinancialInfo;
 using System.ServiceModel.Activation;
 using System.ServiceModel;
-using MeterExploreMgr = RaltetecCity.BLL.PRINOTO_MeterProject.MeterExploreMgr;
+using MeterExploreMgr = RalveNia.BLL.PRINOTO_MeterProject.MeterExploreMgr;
+using MeterProjectMgr = RalveNia.BLL.PRINOTO_MeterProject.MeterProjectMgr;
+using AttachmentInfoMgr = RalveNia.BLL.PRINOTO_MeterProject.AttachmentInfoMgr;
 
 namespace ZaldeDex.Code.Common
 {
@@ -99,7 +101,7 @@ namespace ZaldeDex.Code.Common
             Results<string> result = new Results<string>();
             string statusCode = "";
             string errMsg = "";
-            string acceptNO = new MeterExploreMgr().GetAcceptNO(projectID, projectType, ref statusCode, ref errMsg);
+            string acceptNO = new MeterExploreMgr().GetAcceptNO(projectID, projectType, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(acceptNO);
@@ -116,7 +118,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().InsertMeterExploreInfo(info, ref statusCode, ref errMsg);
+            new MeterExploreMgr().InsertMeterExploreInfo(info, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -132,7 +134,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().InsertMeterExploreInfo(info, ref statusCode, ref errMsg);
+            new MeterExploreMgr().InsertMeterExploreInfo(info, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -148,7 +150,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterExploreInfo> result = new Results<MeterExploreInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<MeterExploreInfo> meterExploreInfo = new MeterExploreMgr().GetMeterExploreInfo(projectID, ref statusCode, ref errMsg);
+            List<MeterExploreInfo> meterExploreInfo = new MeterExploreMgr().GetMeterExploreInfo(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -165,7 +167,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().DeleteMeterExploreInfo(projectID, ref statusCode, ref errMsg);
+            new MeterExploreMgr().DeleteMeterExploreInfo(projectID, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -181,7 +183,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().InsertMeterExploreDetail(projectID, details, ref statusCode, ref errMsg);
+            new MeterExploreMgr().InsertMeterExploreDetail(projectID, details, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -197,7 +199,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().DeleteMeterExploreDetail(projectID, ref statusCode, ref errMsg);
+            new MeterExploreMgr().DeleteMeterExploreDetail(projectID, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -207,7 +209,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().DeleteMeterExploreDetailByID(ids, ref statusCode, ref errMsg);
+            new MeterExploreMgr().DeleteMeterExploreDetailByID(ids, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -223,7 +225,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterExploreDetail> result = new Results<MeterExploreDetail>();
             string statusCode = "";
             string errMsg = "";
-            List<MeterExploreDetail> meterExploreInfo = new MeterExploreMgr().GetMeterExploreDetail(projectID, ref statusCode, ref errMsg);
+            List<MeterExploreDetail> meterExploreInfo = new MeterExploreMgr().GetMeterExploreDetail(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -242,7 +244,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().ImportCustomerInfos(fileName, projectID, userTrueName, ref statusCode, ref errMsg);
+            new MeterExploreMgr().ImportCustomerInfos(fileName, projectID, userTrueName, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -259,7 +261,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().InsertCustomerInfos(projectID, customerInfos, ref statusCode, ref errMsg);
+            new MeterExploreMgr().InsertCustomerInfos(projectID, customerInfos, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -270,7 +272,7 @@ namespace ZaldeDex.Code.Common
             Results<int> result = new Results<int>();
             string statusCode = "";
             string errMsg = "";
-            int resultCount = new CustomerInfoAndProjectFeeLogic().DeleteOneCustomerInfo(customerInfo, ref statusCode, ref errMsg);
+            int resultCount = new CustomerInfoAndProjectFeeLogic().DeleteOneCustomerInfo(customerInfo, out statusCode, out errMsg);
             result.getMe.Add(resultCount);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -282,7 +284,7 @@ namespace ZaldeDex.Code.Common
             Results<int> result = new Results<int>();
             string statusCode = "";
             string errMsg = "";
-            int resultCount = new MeterExploreMgr().UpdateCustomerInfo(customerInfo, ref statusCode, ref errMsg);
+            int resultCount = new MeterExploreMgr().UpdateCustomerInfo(customerInfo, out statusCode, out errMsg);
             result.getMe.Add(resultCount);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -299,7 +301,7 @@ namespace ZaldeDex.Code.Common
             Results<CustomerInfo> result = new Results<CustomerInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerInfo(projectID, ref statusCode, ref errMsg);
+            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerInfo(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -323,7 +325,7 @@ namespace ZaldeDex.Code.Common
                 result.say.errMsg = "请求参数错误";
                 return result;
             }
-            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerInfPages(mark, projectID, pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg);
+            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerInfPages(mark, projectID, pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg);
 
            
             result.say.statusCode = statusCode;
@@ -340,7 +342,7 @@ namespace ZaldeDex.Code.Common
             Results<string> result = new Results<string>();
             string statusCode = "";
             string errMsg = "";
-            string singleFile = new MeterExploreMgr().ExportCustomerInfo(ProjectID, mark, ref statusCode, ref errMsg);
+            string singleFile = new MeterExploreMgr().ExportCustomerInfo(ProjectID, mark, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(singleFile);
@@ -354,7 +356,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().UpdateProjectFeeDetail(feeDetails, ref statusCode, ref errMsg);
+            new MeterExploreMgr().UpdateProjectFeeDetail(feeDetails, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -369,7 +371,7 @@ namespace ZaldeDex.Code.Common
             Results<ProjectFeeDetail> result = new Results<ProjectFeeDetail>();
             string statusCode = "";
             string errMsg = "";
-            List<ProjectFeeDetail> meterExploreInfo = new MeterExploreMgr().GetProjectFeeDetail(projectID, ref statusCode, ref errMsg);
+            List<ProjectFeeDetail> meterExploreInfo = new MeterExploreMgr().GetProjectFeeDetail(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -395,7 +397,7 @@ namespace ZaldeDex.Code.Common
             }
 
             MeterExploreMgr mgr = new MeterExploreMgr();
-            List<ProjectFeeDetail> meterExploreInfo = mgr.GetPrjFeeDetailPages(projectID, pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg);
+            List<ProjectFeeDetail> meterExploreInfo = mgr.GetPrjFeeDetailPages(projectID, pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg);
 
 
             result.say.statusCode = statusCode;
@@ -419,7 +421,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new RaltetecCity.DAL.SoldeNex.MeterExploreMgr().ImportProjectFeeInfos(fileName, projectID, userTrueName, ref statusCode, ref errMsg);
+            new RalveNia.DAL.SoldeNex.MeterExploreMgr().ImportProjectFeeInfos(fileName, projectID, userTrueName, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -430,7 +432,7 @@ namespace ZaldeDex.Code.Common
             Results<string> result = new Results<string>();
             string statusCode = "";
             string errMsg = "";
-            string singleFile = new RaltetecCity.DAL.SoldeNex.MeterExploreMgr().ExportProjectFeeInfo(ProjectID, ref statusCode, ref errMsg);
+            string singleFile = new RalveNia.DAL.SoldeNex.MeterExploreMgr().ExportProjectFeeInfo(ProjectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(singleFile);
@@ -447,7 +449,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().InsertProjectFee(projectFee, ref statusCode, ref errMsg);
+            new MeterExploreMgr().InsertProjectFee(projectFee, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -464,7 +466,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterExploreMgr().UpdateProjectFee(projectFee, ref statusCode, ref errMsg);
+            new MeterExploreMgr().UpdateProjectFee(projectFee, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -480,7 +482,7 @@ namespace ZaldeDex.Code.Common
             Results<ProjectFee> result = new Results<ProjectFee>();
             string statusCode = "";
             string errMsg = "";
-            List<ProjectFee> meterExploreInfo = new MeterExploreMgr().GetProjectFee(projectID, ref statusCode, ref errMsg);
+            List<ProjectFee> meterExploreInfo = new MeterExploreMgr().GetProjectFee(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -505,8 +507,8 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageIndex, out pageIndexNum);
 
             List<MeterProjectCaseInfo> projectCaseInfo = new MeterProjectMgr().GetDoingProjectCaseInfo(UserID, applyNo,
-                                                            acceptNo, activeName, pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount,
-                                                            ref statusCode, ref errMsg, ProjectName, distractCenter, queryActiveOnly);
+                                                            acceptNo, activeName, pageSizeNum, pageIndexNum, sortFields, direction, out recordCount,
+                                                            out statusCode, out errMsg, ProjectName, distractCenter, queryActiveOnly);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -528,7 +530,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
             List<MeterProjectCaseInfo> projectCaseInfo = new MeterProjectMgr().GetDoneProjectCaseInfo(UserID, applyNo, acceptNo, activeName,
-                                                        pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg, ProjectName, queryActiveOnly);
+                                                        pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg, ProjectName, queryActiveOnly);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -554,7 +556,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageNum, out pageIndexNum);
 
             List<MeterProjectCaseInfo> projectCaseInfo = new MeterProjectMgr().GetHistoryCaseInfoWithPaging(userid, pageSizeNum, pageIndexNum, sortField,
-                                                            direction, proApplyNo, proAcceptNo, ref recordCount, ref statusCode, ref errMsg, ProjectName, activeName,
+                                                            direction, proApplyNo, proAcceptNo, out recordCount, out statusCode, out errMsg, ProjectName, activeName,
                                                             activeFrom, activeTo, queryActiveOnly, proState, proCustom, applyDateFrom, applyDateTo, settleDateFrom, settleDateTo,
                                                             depositDateFrom, depositDateTo, contractNo, distractCenter, station,
                                                             exploreMan, meterProperty, meterPrjType, depositMan, builder);
@@ -589,7 +591,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageNum, out pageIndexNum);
             List<MeterProjectCaseInfo> projectCaseInfo = new MeterProjectMgr().GetDepositCaseInfoWithPaging(userid, pageSizeNum, pageIndexNum, sortField,
-                                                            direction, proApplyNo, proAcceptNo, ref recordCount, ref statusCode, ref errMsg, ProjectName, activeName);
+                                                            direction, proApplyNo, proAcceptNo, out recordCount, out statusCode, out errMsg, ProjectName, activeName);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = projectCaseInfo;
@@ -615,7 +617,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageNum, out pageIndexNum);
             List<MeterProjectCaseInfo> projectCaseInfo = new MeterProjectMgr().GetCanceledCaseInfoWithPaging(userid, pageSizeNum, pageIndexNum, sortField,
-                                                            direction, proApplyNo, proAcceptNo, ref recordCount, ref statusCode, ref errMsg, ProjectName, activeName);
+                                                            direction, proApplyNo, proAcceptNo, out recordCount, out statusCode, out errMsg, ProjectName, activeName);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = projectCaseInfo;
@@ -640,7 +642,7 @@ namespace ZaldeDex.Code.Common
             Results<int> result = new Results<int>();
             string statusCode = "";
             string errMsg = "";
-            int flag = new MeterProjectMgr().UpdateMeterProjectInfo(projectInfo, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateMeterProjectInfo(projectInfo, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(flag);
@@ -652,7 +654,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterProjectInfo> result = new Results<MeterProjectInfo>();
             string statusCode = "";
             string errMsg = "";
-            MeterProjectInfo info = new MeterProjectMgr().GetMeterProjectInfo(projectID, ref statusCode, ref errMsg);
+            MeterProjectInfo info = new MeterProjectMgr().GetMeterProjectInfo(projectID, out statusCode, out errMsg);
             if (info != null)
                 result.getMe.Add(info);
             result.say.statusCode = statusCode;
@@ -665,7 +667,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterProjectGeoInfo> result = new Results<MeterProjectGeoInfo>();
             string statusCode = "";
             string errMsg = "";
-            MeterProjectGeoInfo info = new MeterProjectMgr().GetProjectKanChaInfo(projectID, ref statusCode, ref errMsg);
+            MeterProjectGeoInfo info = new MeterProjectMgr().GetProjectKanChaInfo(projectID, out statusCode, out errMsg);
             if (info != null)
                 result.getMe.Add(info);
             result.say.statusCode = statusCode;
@@ -678,7 +680,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterProjectGeoInfo> result = new Results<MeterProjectGeoInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<MeterProjectGeoInfo> infos = new MeterProjectMgr().GetProjectGeoInfos(States, ref statusCode, ref errMsg);
+            List<MeterProjectGeoInfo> infos = new MeterProjectMgr().GetProjectGeoInfos(States, out statusCode, out errMsg);
             if (infos != null)
                 result.getMe = infos;
             result.say.statusCode = statusCode;
@@ -691,7 +693,7 @@ namespace ZaldeDex.Code.Common
             Results<int> result = new Results<int>();
             string statusCode = "";
             string errMsg = "";
-            int flag = new MeterProjectMgr().UpdateProjectGeoInfo(info, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateProjectGeoInfo(info, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(flag);
@@ -897,7 +899,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
             List<ContractCaseInfo> projectCaseInfo = new MeterProjectMgr().GetContractProjectListWithPaging(projectName, applyNumber,
-                                                        acceptNumber, pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg);
+                                                        acceptNumber, pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -925,7 +927,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
             List<MeterHookCaseInfo> projectCaseInfo = new MeterProjectMgr().GetMeterHookProjectList(userID, projectName,
-                                                        applyNumber, acceptNumber, pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg);
+                                                        applyNumber, acceptNumber, pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -977,7 +979,7 @@ namespace ZaldeDex.Code.Common
             Results<CustomerInfo> result = new Results<CustomerInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerDetailInfo(projectID, ref statusCode, ref errMsg);
+            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerDetailInfo(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -994,7 +996,7 @@ namespace ZaldeDex.Code.Common
             int pageIndexNum = 0;
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
-            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerDetailInfoWithPaging(projectID, isHook, caseNo, pageSizeNum, pageIndexNum, sortFields, direction, ref totalCount, ref statusCode, ref errMsg);
+            List<CustomerInfo> meterExploreInfo = new MeterExploreMgr().GetCustomerDetailInfoWithPaging(projectID, isHook, caseNo, pageSizeNum, pageIndexNum, sortFields, direction, out totalCount, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = meterExploreInfo;
@@ -1015,7 +1017,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
             List<MeterHookCaseInfo> projectCaseInfo = new MeterProjectMgr().GetDoingMeterHookCaseInfo(UserID, projectName, applyNumber, acceptNumber,
-                                                        pageSizeNum, pageIndexNum, sortFields, direction, ref recordCount, ref statusCode, ref errMsg);
+                                                        pageSizeNum, pageIndexNum, sortFields, direction, out recordCount, out statusCode, out errMsg);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1044,7 +1046,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterHookProjectInfo> result = new Results<MeterHookProjectInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<MeterHookProjectInfo> list = new MeterProjectMgr().GetMeterHookProjectInfo(projectID, ref statusCode, ref errMsg);
+            List<MeterHookProjectInfo> list = new MeterProjectMgr().GetMeterHookProjectInfo(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = list;
@@ -1056,7 +1058,7 @@ namespace ZaldeDex.Code.Common
             Results<MeterCustomerStat> result = new Results<MeterCustomerStat>();
             string statusCode = "";
             string errMsg = "";
-            List<MeterCustomerStat> list = new MeterProjectMgr().GetMeterCustomerStatInfo(projectID, ref statusCode, ref errMsg);
+            List<MeterCustomerStat> list = new MeterProjectMgr().GetMeterCustomerStatInfo(projectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = list;
@@ -1094,7 +1096,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterProjectMgr().UpdateContructInfo(projectID, contructReceiveMan, ref statusCode, ref errMsg);
+            new MeterProjectMgr().UpdateContructInfo(projectID, contructReceiveMan, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -1134,7 +1136,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageNum, out pageIndexNum);
             List<BillInfo> list = new MeterProjectMgr().GetBillInfoWithPaging(pageSizeNum, pageIndexNum, sortFields, direction,
                                                                                 acceptNO, registerMan, registerTimeFrom, registerTimeTo, makeBillTimeFrom, makeBillTimeTo,
-                                                                                state, ref recordCount, ref statusCode, ref errMsg);
+                                                                                state, out recordCount, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = list;
@@ -1168,7 +1170,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterProjectMgr().AddOrUpdateBillInfo(billInfo, ref statusCode, ref errMsg);
+            new MeterProjectMgr().AddOrUpdateBillInfo(billInfo, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -1184,7 +1186,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterProjectMgr().AddOrUpdateMeterInfo(model, ref statusCode, ref errMsg);
+            new MeterProjectMgr().AddOrUpdateMeterInfo(model, out statusCode, out errMsg);
             status.statusCode = statusCode;
             status.errMsg = errMsg;
             return status;
@@ -1339,7 +1341,7 @@ namespace ZaldeDex.Code.Common
             Status status = new Status();
             string statusCode = "";
             string errMsg = "";
-            new MeterProjectMgr().UpdateSettlementProtocolInfo(sePro, ref statusCode, ref errMsg);
+            new MeterProjectMgr().UpdateSettlementProtocolInfo(sePro, out statusCode, out errMsg);
             status.errMsg = errMsg;
             status.statusCode = statusCode;
             return status;
@@ -1350,7 +1352,7 @@ namespace ZaldeDex.Code.Common
             Results<SettlementProtocol> result = new Results<SettlementProtocol>();
             string errMsg = "";
             string statusCode = "";
-            SettlementProtocol info = new MeterProjectMgr().GetSettlementFieldsInfo(projectID, ref statusCode, ref errMsg);
+            SettlementProtocol info = new MeterProjectMgr().GetSettlementFieldsInfo(projectID, out statusCode, out errMsg);
             if (info != null)
                 result.getMe.Add(info);
             result.say.errMsg = errMsg;
@@ -1370,7 +1372,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<int> result = new Results<int>();
-            int flag = new MeterProjectMgr().UpdateFinalAcceptanceInfo(info, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateFinalAcceptanceInfo(info, out statusCode, out errMsg);
             result.getMe.Add(flag);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1381,7 +1383,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<int> result = new Results<int>();
-            int flag = new MeterProjectMgr().UpdateConstructionTeamSettle(info, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateConstructionTeamSettle(info, out statusCode, out errMsg);
             result.getMe.Add(flag);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1393,7 +1395,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<int> result = new Results<int>();
-            int flag = new MeterProjectMgr().UpdateProjectRevnueSituation(info, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateProjectRevnueSituation(info, out statusCode, out errMsg);
             result.getMe.Add(flag);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1403,7 +1405,7 @@ namespace ZaldeDex.Code.Common
         {
             string statusCode = "";
             string errMsg = "";
-            return new MeterProjectMgr().GetFinalAcceptanceInfo(projectID, ref statusCode, ref errMsg);
+            return new MeterProjectMgr().GetFinalAcceptanceInfo(projectID, out statusCode, out errMsg);
         }
 
         public Results<int> UpdateFinancialInfo(FinancialSettle info)
@@ -1411,7 +1413,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<int> result = new Results<int>();
-            int flag = new MeterProjectMgr().UpdateFinancialInfo(info, ref statusCode, ref errMsg);
+            int flag = new MeterProjectMgr().UpdateFinancialInfo(info, out statusCode, out errMsg);
             result.getMe.Add(flag);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1421,7 +1423,7 @@ namespace ZaldeDex.Code.Common
         {
             string statusCode = "";
             string errMsg = "";
-            return new MeterProjectMgr().GetFinancialSettleInfo(projectID, ref statusCode, ref errMsg);
+            return new MeterProjectMgr().GetFinancialSettleInfo(projectID, out statusCode, out errMsg);
         }
         #endregion
 
@@ -1438,8 +1440,8 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageSize, out pageSizeNum);
             Int32.TryParse(pageIndex, out pageIndexNum);
 
-            List<FinancialInfo> projectCaseInfo = ProjectFinancialMgr.GetFinancialProject(UserID, pageSizeNum, pageIndexNum, sortFields, ref recordCount,
-                                                        ref statusCode, ref errMsg, applyNO, acceptNO, projectName);
+            List<FinancialInfo> projectCaseInfo = ProjectFinancialMgr.GetFinancialProject(UserID, pageSizeNum, pageIndexNum, sortFields, out recordCount,
+                                                        out statusCode, out errMsg, applyNO, acceptNO, projectName);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1479,7 +1481,7 @@ namespace ZaldeDex.Code.Common
             Int32.TryParse(pageIndex, out pageIndexNum);
 
             List<FinancialSettle> projectCaseInfo = ProjectFinancialMgr.GetJieSuanDanList(UserID, pageSizeNum, pageIndexNum, sortFields,
-                applyNo, acceptNo, projectName, settleCode, ref recordCount, ref statusCode, ref errMsg);
+                applyNo, acceptNo, projectName, settleCode, out recordCount, out statusCode, out errMsg);
 
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1499,7 +1501,7 @@ namespace ZaldeDex.Code.Common
             Results<FinancialInfo> result = new Results<FinancialInfo>();
             string statusCode = "";
             string errMsg = "";
-            List<FinancialInfo> list = ProjectFinancialMgr.GetJieSuanDetails(settleCode, ref statusCode, ref errMsg);
+            List<FinancialInfo> list = ProjectFinancialMgr.GetJieSuanDetails(settleCode, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe = list;
@@ -1605,7 +1607,7 @@ namespace ZaldeDex.Code.Common
             string errMsg = "";
             Results<string> result = new Results<string>();
             MeterProjectMgr mgr = new MeterProjectMgr();
-            result.getMe=mgr.GetExploreMansForQuery(UserID, ref statusCode, ref errMsg);
+            result.getMe=mgr.GetExploreMansForQuery(UserID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             return result;
@@ -1619,7 +1621,7 @@ namespace ZaldeDex.Code.Common
             Results<string> result = new Results<string>();
             string statusCode = "";
             string errMsg = "";
-            string singleFile = new MeterExploreMgr().ExportMeterHookInfos(ProjectID, ref statusCode, ref errMsg);
+            string singleFile = new MeterExploreMgr().ExportMeterHookInfos(ProjectID, out statusCode, out errMsg);
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
             result.getMe.Add(singleFile);
@@ -1632,7 +1634,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<ConstructionStateModel> result = new Results<ConstructionStateModel>();
-            List<ConstructionStateModel> list = new MeterProjectMgr().GetConstructionState(projectID,ref statusCode,ref errMsg);
+            List<ConstructionStateModel> list = new MeterProjectMgr().GetConstructionState(projectID,out statusCode,out errMsg);
             result.getMe = list;
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;
@@ -1645,7 +1647,7 @@ namespace ZaldeDex.Code.Common
             string statusCode = "";
             string errMsg = "";
             Results<ConstuctionSurpvisionModel> result = new Results<ConstuctionSurpvisionModel>();
-            List<ConstuctionSurpvisionModel> list = new MeterProjectMgr().GetConstructionSupervision(projectID, ref statusCode, ref errMsg);
+            List<ConstuctionSurpvisionModel> list = new MeterProjectMgr().GetConstructionSupervision(projectID, out statusCode, out errMsg);
             result.getMe = list;
             result.say.statusCode = statusCode;
             result.say.errMsg = errMsg;

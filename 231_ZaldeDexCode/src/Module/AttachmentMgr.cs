@@ -1,5 +1,5 @@
-using RaltetecCity.BLL.PRINOTO_MeterProject;
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
+using RalveNia.BLL.PRINOTO_MeterProject;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using ZaldeDex.Code.Entity;
 using System.Collections.Generic;
 
@@ -25,7 +25,7 @@ namespace ZaldeDex.Code.Module
             MeterProjectMgr mpmgr = new MeterProjectMgr();
             // Any exception from the manager is not caught here and reaches the service caller
             // instead of a status code.
-            mpmgr.DeleteAttachmentInfo( ID, ref statusCode, ref  errMess);
+            mpmgr.DeleteAttachmentInfo( ID, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -35,7 +35,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo>  infos = new MeterProjectMgr().GetAttachmentInfo(projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo>  infos = new MeterProjectMgr().GetAttachmentInfo(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             // getMe is assigned unchecked, so a null list from the manager replaces the empty list
@@ -49,7 +49,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterProjectMgr mgr = new MeterProjectMgr();
-            mgr.UpdateAttachmentInfors( infos, ref statusCode, ref  errMess);
+            mgr.UpdateAttachmentInfors( infos, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -63,7 +63,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetAttachmentInfors( projectID, type, parent, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetAttachmentInfors( projectID, type, parent, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             // The count check does not change the result for an empty list; only the null check
@@ -88,7 +88,7 @@ namespace ZaldeDex.Code.Module
             string errMess = "";
             // projectID stays a string here and is passed through unparsed, unlike the int project
             // IDs in the other methods.
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetAttachmentForUpload(projectID, fileType, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetAttachmentForUpload(projectID, fileType, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             if (infos != null && infos.Count > 0)
@@ -109,7 +109,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterProjectMgr mgr = new MeterProjectMgr();
-            mgr.UpdateCADDrawingInfo(infos, ref statusCode, ref errMess);
+            mgr.UpdateCADDrawingInfo(infos, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -123,7 +123,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetCADDrawingInfo(projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetCADDrawingInfo(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = infos;
@@ -137,7 +137,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterProjectMgr mgr = new MeterProjectMgr();
-            mgr.UpdatePsDocInfo( infos, ref statusCode, ref  errMess);
+            mgr.UpdatePsDocInfo( infos, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -147,7 +147,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetPsDocInfo(projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetPsDocInfo(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = infos;
@@ -162,7 +162,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterProjectMgr mgr = new MeterProjectMgr();
-            mgr.UpdateSGDrawingInfo( infos, ref statusCode, ref  errMess);
+            mgr.UpdateSGDrawingInfo( infos, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -172,7 +172,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetSGDrawingInfo(projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetSGDrawingInfo(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = infos;
@@ -186,7 +186,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterProjectMgr mgr = new MeterProjectMgr();
-            mgr.UpdateJGDrawingInfo( infos, ref  statusCode, ref  errMess);
+            mgr.UpdateJGDrawingInfo( infos, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -196,7 +196,7 @@ namespace ZaldeDex.Code.Module
             Results<AttachmentInfo> Results = new Results<AttachmentInfo>();
             string statusCode = "";
             string errMess = "";
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetJGDrawingInfo(projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetJGDrawingInfo(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = infos;
@@ -211,7 +211,7 @@ namespace ZaldeDex.Code.Module
             string errMess = "";
             // The manager method is named in the plural while this wrapper is singular; both
             // return the full list for the project.
-            List<AttachmentInfo> infos = new MeterProjectMgr().GetSettlementProtocolInfos( projectID, ref statusCode, ref errMess);
+            List<AttachmentInfo> infos = new MeterProjectMgr().GetSettlementProtocolInfos( projectID, out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             results.getMe = infos;
@@ -224,7 +224,7 @@ namespace ZaldeDex.Code.Module
             string errMess = "";
             // The variable name does not match its type; it is an ordinary MeterProjectMgr.
             MeterProjectMgr pNotifyMgr = new MeterProjectMgr();
-            pNotifyMgr.UpdateSettleProtocolAttachment(infos, ref statusCode, ref errMess);
+            pNotifyMgr.UpdateSettleProtocolAttachment(infos, out statusCode, out errMess);
             status.statusCode = statusCode;
             status.errMsg = errMess;
             return status;

@@ -1,5 +1,5 @@
-using RaltetecCity.BLL.PRINOTO_MeterProject;
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
+using RalveNia.BLL.PRINOTO_MeterProject;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using ZaldeDex.Code.Entity;
 using System.Collections.Generic;
 
@@ -18,7 +18,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MaterialMgr meterProMgr = new MaterialMgr();
-            meterProMgr.ImportMaterialLib(fileName, type, ref statusCode, ref errMess);
+            meterProMgr.ImportMaterialLib(fileName, type, out statusCode, out errMess);
             status.statusCode = statusCode;
             status.errMsg = errMess;
             return status;
@@ -35,7 +35,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MaterialMgr materMgr = new MaterialMgr();
-            materMgr.DeleteMaterialLib(materialID, ref statusCode, ref errMess);
+            materMgr.DeleteMaterialLib(materialID, out statusCode, out errMess);
             status.statusCode = statusCode;
             status.errMsg = errMess;
             return status;
@@ -61,7 +61,7 @@ namespace ZaldeDex.Code.Module
             // means the paging fields are left unset.
             int.TryParse(pageSize, out pzize);
             int.TryParse(pageNum, out pnum);
-            List<MaterialDetail> details = new MaterialMgr().GetMaterialLib(name, spec, priceTime, type, pzize, pnum, sortField, isDesc, ref totalRcdNum, ref statusCode, ref errMess);
+            List<MaterialDetail> details = new MaterialMgr().GetMaterialLib(name, spec, priceTime, type, pzize, pnum, sortField, isDesc, out totalRcdNum, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = details;
@@ -80,7 +80,7 @@ namespace ZaldeDex.Code.Module
             Results<int> results = new Results<int>();
             string statusCode = "";
             string errMess = "";
-            int count = new MaterialMgr().UpdateMeterMaterialDetail(details,ref statusCode, ref errMess);
+            int count = new MaterialMgr().UpdateMeterMaterialDetail(details,out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             // The affected-row count is returned as the only element of getMe.
@@ -96,7 +96,7 @@ namespace ZaldeDex.Code.Module
             Results<int> results = new Results<int>();
             string statusCode = "";
             string errMess = "";
-            int count = new MaterialMgr().DeleteMeterMaterialDetail(ID, ref statusCode, ref errMess);
+            int count = new MaterialMgr().DeleteMeterMaterialDetail(ID, out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             results.getMe.Add(count);
@@ -112,7 +112,7 @@ namespace ZaldeDex.Code.Module
             MaterialMgr materMgr = new MaterialMgr();
             // getMe is assigned before the status fields, so a null list from the manager also
             // reaches the caller as null.
-            Results.getMe = materMgr.GetMeterMaterialDetail(projectID, type, ref statusCode, ref errMess);
+            Results.getMe = materMgr.GetMeterMaterialDetail(projectID, type, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             return Results;

@@ -1,5 +1,5 @@
-using RaltetecCity.BLL.PRINOTO_MeterProject;
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
+using RalveNia.BLL.PRINOTO_MeterProject;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using ZaldeDex.Code.Entity;
 using System.Collections.Generic;
 
@@ -17,7 +17,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterPayManager payMgr = new MeterPayManager();
-            payMgr.UpdatePayDetail(detail, ref statusCode, ref errMess);
+            payMgr.UpdatePayDetail(detail, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -33,7 +33,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterPayManager payMgr = new MeterPayManager();
-            payMgr.UpdatePayDetail(details, ref statusCode, ref errMess);
+            payMgr.UpdatePayDetail(details, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -46,7 +46,7 @@ namespace ZaldeDex.Code.Module
             string statusCode = "";
             string errMess = "";
             MeterPayManager payMgr = new MeterPayManager();
-            payMgr.DeletePayDetail( pay_Index, ref statusCode, ref errMess);
+            payMgr.DeletePayDetail( pay_Index, out statusCode, out errMess);
             zt.statusCode = statusCode;
             zt.errMsg = errMess;
             return zt;
@@ -61,7 +61,7 @@ namespace ZaldeDex.Code.Module
             Results<MeterPayDetail> Results = new Results<MeterPayDetail>();
             string statusCode = "";
             string errMess = "";
-            List<MeterPayDetail> payDetails = new MeterPayManager().GetPayDetail(projectID, ref statusCode, ref errMess);
+            List<MeterPayDetail> payDetails = new MeterPayManager().GetPayDetail(projectID, out statusCode, out errMess);
             Results.say.statusCode = statusCode;
             Results.say.errMsg = errMess;
             Results.getMe = payDetails;
@@ -78,7 +78,7 @@ namespace ZaldeDex.Code.Module
             Results<MeterPayDetail> results = new Results<MeterPayDetail>();
             string statusCode = "";
             string errMess = "";
-            MeterPayDetail feeInfo = new MeterPayManager().GetFeeInfo(projectId, ref statusCode, ref errMess);
+            MeterPayDetail feeInfo = new MeterPayManager().GetFeeInfo(projectId, out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             // A null fee record gives an empty getMe, which callers must tell apart using

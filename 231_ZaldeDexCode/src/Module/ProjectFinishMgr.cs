@@ -1,5 +1,5 @@
-using RaltetecCity.BLL.PRINOTO_MeterProject;
-using RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
+using RalveNia.BLL.PRINOTO_MeterProject;
+using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using ZaldeDex.Code.Entity;
 
 
@@ -20,7 +20,7 @@ namespace ZaldeDex.Code.Module
             Results<int> results = new Results<int>();
             string statusCode = "";
             string errMess = "";
-            int count = new MeterFinishMgr().UpdateProjectBoolInfo(info, ref statusCode, ref errMess);
+            int count = new MeterFinishMgr().UpdateProjectBoolInfo(info, out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             // getMe holds only the count returned by MeterFinishMgr.
@@ -32,12 +32,12 @@ namespace ZaldeDex.Code.Module
         /// </summary>
         /// <param name="projectID"></param>
         /// <returns></returns>
-        public Results<RaltetecCity.DAL.PRINOTO_Model.HuBiao.ProjectInfo.CompletionData> GetProjectBoolInfo(int projectID)
+        public Results<RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo.CompletionData> GetProjectBoolInfo(int projectID)
         {
             Results<CompletionData> results = new Results<CompletionData>();
             string statusCode = "";
             string errMess = "";
-            CompletionData data = new MeterFinishMgr().GetProjectBoolInfo(projectID, ref statusCode, ref errMess);
+            CompletionData data = new MeterFinishMgr().GetProjectBoolInfo(projectID, out statusCode, out errMess);
             results.say.statusCode = statusCode;
             results.say.errMsg = errMess;
             // When no record exists getMe stays empty instead of holding a null entry.
