@@ -70,6 +70,19 @@ CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT (
     ST2 nvarchar(50) NULL,
     Address nvarchar(255) NULL,
     PROJECTTYPEID nvarchar(50) NULL,
+    MeterNum nvarchar(50) NULL,
+    IsConfirm int NULL,
+    IsEnsure int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MeterType nvarchar(50) NULL,
+    BORE nvarchar(50) NULL,
+    METERNUM int NULL,
+    REMARK nvarchar(500) NULL,
     EXIST int NULL
 );
 
@@ -133,6 +146,14 @@ CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
     PROJECTID int NULL,
     C_ID int NULL,
     楼层 nvarchar(50) NULL,
+    表前管 float NULL,
+    表组 float NULL,
+    上墙管 float NULL,
+    脚手架 float NULL,
+    路面修复 float NULL,
+    路面回填 float NULL,
+    增加表前管 float NULL,
+    增加上墙管 float NULL,
     工程款 float NULL,
     勘查设计费 float NULL,
     其它费用 float NULL,
@@ -318,8 +339,11 @@ CREATE TABLE CIV_GCGL_METERPRO_ACCEPTINFO (
     HASLARGEDIAMETER int NULL,
     ST nvarchar(50) NULL,
     ST2 nvarchar(50) NULL,
-    EMAIL nvarchar(100) NULL,
-    REMARK nvarchar(500) NULL
+    S_EMAIL nvarchar(100) NULL,
+    REMARK nvarchar(500) NULL,
+    C_ID nvarchar(50) NULL,
+    OPERTIME datetime NULL,
+    EXIST int NULL
 );
 
 CREATE TABLE CIV_GCGL_METERPRO_CONTRACTINFO (
@@ -429,7 +453,24 @@ CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL (
     sumFee nvarchar(50) NULL,
     JiesuanRemark nvarchar(500) NULL,
     userID nvarchar(50) NULL,
+    损失水量 float NULL,
+    水损单价 float NULL,
+    水损总价 float NULL,
     EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL_LIST (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    FinancialNO nvarchar(50) NULL,
+    FinancialTime nvarchar(50) NULL,
+    FinancialUser nvarchar(50) NULL,
+    FinancialUserID int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL_PROJECT_JOIN (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ProjectID int NULL,
+    FinancialNO nvarchar(50) NULL
 );
 
 CREATE TABLE CIV_GCGL_PROJECT_STATE_INFO (

@@ -1560,7 +1560,7 @@ namespace RalveNia.DAL.SoldeNex
                 int m_curbegindex = pageSize * (pageIndex - 1) + 1;//当前开始数目
                 int m_curendindex = pageSize * pageIndex + 1;//当前结束数目
                 strSql = DatabaseHelper.PatrolDBInstance.Oper.GetPagedQuerySql2(strSql, sortFields, m_curbegindex
-                        , m_curendindex, direction == "asc");
+                        , m_curendindex, direction == "desc");
             }
             #endregion
 
@@ -2432,7 +2432,7 @@ namespace RalveNia.DAL.SoldeNex
                 int m_curbegindex = pageSize * (pageIndex - 1) + 1;//当前开始数目
                 int m_curendindex = pageSize * pageIndex + 1;//当前结束数目
                 strSql = DatabaseHelper.PatrolDBInstance.Oper.GetPagedQuerySql2(strSql, sortFields, m_curbegindex
-                        , m_curendindex, direction == "asc");
+                        , m_curendindex, direction == "desc");
             }
 
             DataTable dtable = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(strSql, out errMsg);

@@ -51,10 +51,11 @@ namespace RalveNia.DAL.SoldeNex
                 errMsg = "EX53001:申请号已存在";
                 return -1;
             }
-            string[] columns = { "APPLYID", "CUSTOMERNAME", "CONTACTMEN", "ADDRESS", "PHONE", "IDCARD", "APPLYTIME", "EXPLOREPERSON", "EXPLOREORDERTIME", "SUGGESTTYPE", "HASLARGEDIAMETER", "ST", "ST2", "EMAIL", "REMARK" };
+            string[] columns = { "APPLYID", "CUSTOMERNAME", "CONTACTMEN", "ADDRESS", "PHONE", "IDCARD", "APPLYTIME", "EXPLOREPERSON", "EXPLOREORDERTIME", "SUGGESTTYPE", "HASLARGEDIAMETER", "ST", "ST2", "S_EMAIL", "REMARK" };
             object[] values = { info.ApplyNo, info.CustomerName, info.CustomerName, info.Address, info.ContactPhone, info.IDCard, info.ApplyTime, info.ExplorePerson, info.ExploreOrderTime,
                                 info.SuggestType, info.HasLargeDiameter, info.ST, info.ST2, info.S_EMAIL, info.Remark };
-            if (Execute("insert into CIV_GCGL_METERPRO_ACCEPTINFO (" + string.Join(",", columns) + ") values (" + string.Join(",", columns.Select(N)) + ")",
+            // Taken now, and in force (EXIST), as 158's survey reads and writes the application.
+            if (Execute("insert into CIV_GCGL_METERPRO_ACCEPTINFO (" + string.Join(",", columns) + ", OPERTIME, EXIST) values (" + string.Join(",", columns.Select(N)) + ", getdate(), 1)",
                     out errMsg, columns.Select((c, i) => P(c, values[i])).ToArray()) != 1
                 || Execute("insert into CIV_GCGL_PROJECT_MAIN (APPLYNO, PROJECTNAME, PROJECTADDR, ST, PROJECTSTATE, CREATETIME, EXIST) values ("
                     + N("apply") + "," + N("name") + "," + N("addr") + "," + N("st") + ",'申办',getdate(),1)",
