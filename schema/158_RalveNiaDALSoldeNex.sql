@@ -186,6 +186,7 @@ CREATE TABLE CIV_GCGL_METERPROJECT_MATERIAL_GL (
     PRODUCTOR nvarchar(100) NULL,
     PRICETIME nvarchar(50) NULL,
     ISCONFIRM int NULL,
+    REMARK nvarchar(500) NULL,
     EXIST int NULL
 );
 
@@ -456,6 +457,13 @@ CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL (
     损失水量 float NULL,
     水损单价 float NULL,
     水损总价 float NULL,
+    验收日期 nvarchar(50) NULL,
+    施工单位报结算 float NULL,
+    实际工程水表款 float NULL,
+    实际工程材料款 float NULL,
+    管理费 float NULL,
+    已付总金额 float NULL,
+    其他扣款 float NULL,
     EXIST int NULL
 );
 

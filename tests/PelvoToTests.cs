@@ -174,13 +174,13 @@ namespace CityInterface.Tests
         public void AttachmentsArePagedByNameAndUploader()
         {
             foreach (string name in new[] { "施工图A.dwg", "施工图B.dwg", "合同.pdf" })
-                WorkflowData.Execute("INSERT INTO CIV_GCGL_METERPRO_ATTACHMENT (PROJECTID, FILETYPE, FILENAME, UPLOADER, EXIST) VALUES (1, N'施工图', @p0, N'附件甲', 1)", name);
+                WorkflowData.Execute("INSERT INTO CIV_GCGL_PROJECT_FILE_INFO (FILETYPE, FILENAME, UPLOADER, EXIST) VALUES (N'合同模板', @p0, N'附件甲', 1)", name);
             var bll = new RalveNia.BLL.PRINOTO_MeterProject.AttachmentInfoMgr();
 
             Assert.That(bll.GetAttachmentListPaging("施工图", "附件甲", 2, 1, "FILENAME", "asc").Select(a => a.FileName), Is.EqualTo(new[] { "施工图B.dwg" }));
             Assert.That(bll.GetAttachmentListPaging("", "附件甲", 0, 0, "", "").Count, Is.EqualTo(3));
             Assert.That(bll.GetAttachmentListPaging("施工图", "附件乙", 1, 10, "", ""), Is.Empty);
-            Assert.That(bll.GetRecordsCount("CIV_GCGL_METERPRO_ATTACHMENT", "UPLOADER = N'附件甲'"), Is.EqualTo(3));
+            Assert.That(bll.GetRecordsCount("CIV_GCGL_PROJECT_FILE_INFO", "UPLOADER = N'附件甲'"), Is.EqualTo(3));
         }
         static string CaseOf(int project)
         {

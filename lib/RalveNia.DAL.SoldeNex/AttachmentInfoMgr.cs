@@ -9,15 +9,15 @@ using static RalveNia.DAL.SoldeNex.SoldeNexDb;
 namespace RalveNia.DAL.SoldeNex
 {
     /// <summary>
-    /// 工程附件 (the class 224's createAttachmentInfoMgr makes for 220's AttachmentInfoMgr): the projects' files
-    /// (CIV_GCGL_METERPRO_ATTACHMENT, which MeterProjectMgr keeps) found by name and uploader.
+    /// 工程附件 (the class 224's createAttachmentInfoMgr makes for 220's AttachmentInfoMgr): the contract templates
+    /// (CIV_GCGL_PROJECT_FILE_INFO, FILETYPE 合同模板, as 231's service counts them) found by name and uploader.
     /// </summary>
     public class AttachmentInfoMgr : IAttachmentInfoMgr
     {
-        /// <summary>A page of the files whose name holds fileName, uploaded by uploader (either may be empty).</summary>
+        /// <summary>A page of the templates whose name and uploader hold fileName and uploader (either may be empty).</summary>
         public List<AttachmentInfo> GetAttachmentListPaging(string fileName, string uploader, int pageIndex, int pageSize, string orderFields, string direction)
         {
-            string sql = "select * from CIV_GCGL_METERPRO_ATTACHMENT where EXIST = 1";
+            string sql = "select * from CIV_GCGL_PROJECT_FILE_INFO where EXIST = 1 and FILETYPE = '合同模板'";
             List<DbParameter> ps = new List<DbParameter>();
             if (!string.IsNullOrWhiteSpace(fileName))
             {
@@ -26,8 +26,8 @@ namespace RalveNia.DAL.SoldeNex
             }
             if (!string.IsNullOrWhiteSpace(uploader))
             {
-                sql += " and UPLOADER = " + N("uploader");
-                ps.Add(P("uploader", uploader));
+                sql += " and UPLOADER like " + N("uploader");
+                ps.Add(P("uploader", Like(uploader)));
             }
             int total;
             string errMsg;

@@ -244,16 +244,22 @@ namespace RalveNia.DAL.SoldeNex
             int user;
             if (!int.TryParse(userid, out user))
                 return Fail<List<MeterProjectCaseInfo>>(null, "3001", "EX23001:用户未登录或已退出", out statusCode, out errMsg);
-            string sql = "select " + CaseColumns + @", d.ID0 as StepID, d.案件名称 as CaseName, d.活动名称 as ActiveName, d.承办时间 as AcceptTime, d.承办人ID as UserID,
+            // A deposited step has left the steps at hand (the workflow deletes its FLOWDOINGCASE row): it is its LANDFLOWGLOB
+            // step that the deposit (FLOW_DEPOIST) names.
+            string sql = deposited == 1
+                ? "select " + CaseColumns + @", l.ID0 as StepID, l.案件名称 as CaseName, n.节点名称 as ActiveName, l.承办时间 as AcceptTime, l.承办人ID as UserID,
                 dp.沉淀时间 as DepoistTime, dpu.名称 as DepoistMen, dp.沉淀意见 as DepoistOpinion
+                from FLOW_DEPOIST dp join LANDFLOWGLOB l on l.ID0 = dp.案件记录 left join FLOWNODE n on n.活动ID = l.活动ID
+                join CIV_GCGL_PROJECT_MAIN m on l.案件编号 = m.CASENO" + Accept + @" left join FLOW_USERS dpu on dpu.用户ID = dp.沉淀人
+                where m.EXIST = 1 and dp.沉淀状态 = 1 and l.承办人ID = " + N("user")
+                : "select " + CaseColumns + @", d.ID0 as StepID, d.案件名称 as CaseName, d.活动名称 as ActiveName, d.承办时间 as AcceptTime, d.承办人ID as UserID
                 from FLOWDOINGCASE d join CIV_GCGL_PROJECT_MAIN m on d.案件编号 = m.CASENO" + Accept + @"
-                left join FLOW_DEPOIST dp on dp.案件记录 = d.ID0 and dp.沉淀状态 = 1 left join FLOW_USERS dpu on dpu.用户ID = dp.沉淀人
-                where m.EXIST = 1 and d.承办人ID = " + N("user") + (deposited == 1 ? " and dp.沉淀ID is not null" : " and d.案件状态 = '作废'");
+                where m.EXIST = 1 and d.承办人ID = " + N("user") + " and d.案件状态 = '作废'";
             List<DbParameter> ps = new List<DbParameter> { P("user", user) };
             Filter(ref sql, ps, "m.APPLYNO", proApplyNo);
             Filter(ref sql, ps, "m.ACCEPTNO", proAcceptNo);
             Filter(ref sql, ps, "m.PROJECTNAME", ProjectName);
-            Filter(ref sql, ps, "d.活动名称", activeName, false);
+            Filter(ref sql, ps, deposited == 1 ? "n.节点名称" : "d.活动名称", activeName, false);
             return Cases(sql, ps, sortField, direction, pageSize, pageNum, out totalNum, out statusCode, out errMsg);
         }
 

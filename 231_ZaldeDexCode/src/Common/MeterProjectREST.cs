@@ -878,7 +878,7 @@ namespace ZaldeDex.Code.Common
             }
             if (!string.IsNullOrWhiteSpace(applyNumber))
             {
-                where += string.Format(" and APPLYNUMBER like '%{0}%'", applyNumber.Replace("'", "''"));
+                where += string.Format(" and APPLYNO like '%{0}%'", applyNumber.Replace("'", "''"));
             }
             result.currentPageIndex = curPageIndex;
             MeterProjectMgr meterProjectMgr = new MeterProjectMgr();
