@@ -403,6 +403,9 @@ namespace CityInterface.Tests
             Assert.That(Box("MeterProject/" + UserA + "/" + Doing, apply), Is.Empty);
             Assert.That(V(Box("MeterProject/" + UserB + "/" + Doing, apply).Single(), "ActiveName"), Is.EqualTo("表后检查"));
             Assert.That(CaseOperation("CaseHandOver", "{\"stepID\":0}"), Is.EqualTo("数据请求错误"));
+            Assert.That(CaseOperation("CaseFinish", "{\"stepID\":" + V(Box("MeterProject/" + UserB + "/" + Doing, apply).Single(), "StepID") + "}"), Is.Empty);
+            Assert.That(Box("MeterProject/" + UserB + "/" + Doing, apply), Is.Empty, "filed");
+            Assert.That(CaseOperation("CaseFinish", "{\"stepID\":0}"), Is.EqualTo("数据请求错误"));
         }
 
         [Test]
