@@ -8,6 +8,7 @@ using System.Data;
 using System.Web.Services;
 using System.Xml.Serialization;
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_PatrolRepair_Lordazo.Entity;
 using MapgisCity_PatrolRepair_Lordazo.Module;
 using MapgisCity_PatrolRepair_Lordazo.Code.Entity;
@@ -106,12 +107,12 @@ namespace MapgisCity_PatrolRepair_Lordazo
             return CaiGouOrderOper.FetchUsedCaiGouOrderList(caseNo);
         }
 
-        public Robot.ResultData<MapgisCity_PatrolRepair_Lordazo.Code.Entity.CaiGouOrderBean> FetchUsedCaiGouOrderListByEventCode(string eventCode)
+        public CityServer.Lawer.ResultData<MapgisCity_PatrolRepair_Lordazo.Code.Entity.CaiGouOrderBean> FetchUsedCaiGouOrderListByEventCode(string eventCode)
         {
             return CaiGouOrderOper.FetchUsedCaiGouOrderListByEventCode(eventCode);
         }
 
-        public Robot.ResultData<MapgisCity_PatrolRepair_Lordazo.Code.Entity.WuLiaoBean> FetchUsedWuliaoListByEventCode(string eventCode)
+        public CityServer.Lawer.ResultData<MapgisCity_PatrolRepair_Lordazo.Code.Entity.WuLiaoBean> FetchUsedWuliaoListByEventCode(string eventCode)
         {
            return WuLiaoOrderOper.FetchUsedWuliaoListByEventCode(eventCode);
         }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 using Robot.DataDefinition;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapGISCitySvr.LawDcl;

@@ -3,6 +3,8 @@ using System.Configuration;
 using System.Linq;
 using System.Data;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 using CityWorkFlow.Module;
 using TelnoDex;
 using MapgisCity_PatrolRepair_Lordazo.Commercial;

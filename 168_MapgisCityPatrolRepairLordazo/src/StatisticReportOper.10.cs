@@ -77,7 +77,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 where 1=1 ", t3, sql);
 
 
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 
             if ((pageSize > 0) && (pageNum > 0) && (!string.IsNullOrWhiteSpace(sortFields)))
             {
@@ -86,7 +86,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 sql = Robot.DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, minRow, maxRow, direction == "desc");
             }
 
-            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if ((dt == null) || (errMsg != ""))
             {
                 statusCode = "1004";
@@ -97,19 +97,19 @@ namespace MapgisCity_PatrolRepair_Lordazo
             foreach (DataRow row in dt.Rows)
             {
                 EmergencyMaintenanceEvent item = new EmergencyMaintenanceEvent();
-                item.ID = Robot.DBTool.ToInt(row["ID"]);
-                item.EventCode = Robot.DBTool.ToString(row["事件编号"]);
-                item.EventName = Robot.DBTool.ToString(row["事件名称"]);
-                item.Station = Robot.DBTool.ToString(row["处理站点"]);
-                item.EventState = Robot.DBTool.ToString(row["事件状态"]);
-                item.ReportTime = Robot.DBTool.ToDateString(row["上报时间"]);
-                item.Reporter = Robot.DBTool.ToString(row["上报人名称"]);
-                item.Level = Robot.DBTool.ToString(row["抢修分类确认"]);
-                item.Description = Robot.DBTool.ToString(row["事件描述"]);
-                item.Address = Robot.DBTool.ToString(row["事发地址"]);
-                item.TimeDescription = Robot.DBTool.ToString(row["抢修时间描述"]);
-                item.Rescuers = Robot.DBTool.ToString(row["抢险人员"]);
-                item.UpdateTime = Robot.DBTool.ToDateString(row["更新时间"]);
+                item.ID = CityServer.Lawer.DBTool.ToInt(row["ID"]);
+                item.EventCode = CityServer.Lawer.DBTool.ToString(row["事件编号"]);
+                item.EventName = CityServer.Lawer.DBTool.ToString(row["事件名称"]);
+                item.Station = CityServer.Lawer.DBTool.ToString(row["处理站点"]);
+                item.EventState = CityServer.Lawer.DBTool.ToString(row["事件状态"]);
+                item.ReportTime = CityServer.Lawer.DBTool.ToDateString(row["上报时间"]);
+                item.Reporter = CityServer.Lawer.DBTool.ToString(row["上报人名称"]);
+                item.Level = CityServer.Lawer.DBTool.ToString(row["抢修分类确认"]);
+                item.Description = CityServer.Lawer.DBTool.ToString(row["事件描述"]);
+                item.Address = CityServer.Lawer.DBTool.ToString(row["事发地址"]);
+                item.TimeDescription = CityServer.Lawer.DBTool.ToString(row["抢修时间描述"]);
+                item.Rescuers = CityServer.Lawer.DBTool.ToString(row["抢险人员"]);
+                item.UpdateTime = CityServer.Lawer.DBTool.ToDateString(row["更新时间"]);
                 item.BizCode = row["业务编码"].ToString();
                 item.BusinessType = row["业务类型"].ToString();
                 item.EventMainTable = row["事件主表"].ToString();
@@ -117,8 +117,8 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 item.SummaryField = row["摘要字段"].ToString();
                 item.IsCreate = row["是否发起"].ToString();
                 item.IsReport = row["是否上报"].ToString();
-                item.RelateEvents = Robot.DBTool.ToString(row["关联事件"]);
-                item.RelateFields = Robot.DBTool.ToString(row["关联字段集"]);
+                item.RelateEvents = CityServer.Lawer.DBTool.ToString(row["关联事件"]);
+                item.RelateFields = CityServer.Lawer.DBTool.ToString(row["关联字段集"]);
                 //增加字段坐标位置
                 item.XY = row["坐标位置"].ToString().Trim(',');
                 if (item.XY.Split(',').Length != 2)
@@ -191,9 +191,9 @@ namespace MapgisCity_PatrolRepair_Lordazo
 
             
             sql += ") T";
-            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             result.Columns.Remove("更新时间");
-            return Robot.ExportOper.Export2Excel(result, "抢修台账列表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(result, "抢修台账列表", out statusCode, out errMsg);
         }
         #endregion
 
@@ -215,7 +215,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 sql += " and g.VISIBLE = '" + EscapeSqlValue(sysType) + "'";
             }
             sql += " order by g.INDEXORDER";
-            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
             {
                 statusCode = "1004";
@@ -243,7 +243,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             statusCode = "0000";
             errMsg = "";
             var sql = @"select 抢修分类确认 from dbo.事件险情上报表 where 抢修分类确认 is not null group by 抢修分类确认";
-            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var result = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
             {
                 statusCode = "1004";
@@ -391,7 +391,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                               WHERE R.耗材ID=E.ID AND R.耗材类型='物料' AND 物料数量>0 
                               AND R.工单编号 = H.工单编号 AND R.工单编号 = B.工单编号 AND B.事件名称 = C.事件名称
                               AND (R.是否已删除 is null or R.是否已删除 !=1)";
-            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (null == dt || 0 >= dt.Rows.Count || !string.IsNullOrEmpty(errMsg)) 
             {
                 statusCode = "1004";
@@ -404,7 +404,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             {
                 sql = string.Format(@"select 处理站点 from {0} where 事件编号='{1}'
                           and (是否删除 is null or 是否删除 != 1)", ((System.Data.DataRow)row)["事件主表"].ToString(), ((System.Data.DataRow)row)["事件编号"].ToString());
-                matDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                matDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (null == matDt || 0 >= matDt.Rows.Count || errMsg != "") 
                 {
                     statusCode = "1004";
@@ -435,7 +435,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 sql += string.Format(" and H.操作时间 >= '{0}' and H.操作时间 <= '{1}'", EscapeSqlValue(dateFrom), EscapeSqlValue(dateTo));
             }
            
-            var baseTable = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var baseTable = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (null == baseTable || errMsg != "") 
             {
                 statusCode = "1003";
@@ -448,7 +448,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             {
                 sql = string.Format(@"select distinct A.工单编号,B.事件编号,C.事件主表 from CIV_SAP_耗材记录表 A join 工单流程状态表 B on A.工单编号 = B.工单编号
                                       join 工单事件配置表 C on B.事件名称 = C.事件名称 where A.工单编号 = '{0}'", ((System.Data.DataRow)row)["工单编号"].ToString());
-                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (null == getTb || 0>= getTb.Rows.Count || errMsg != "")
                 {
                     statusCode = "1003";
@@ -456,7 +456,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 }
                 sqlTmp = string.Format(@"select 处理站点 from {0} where 事件编号='{1}' and (是否删除 is null or 是否删除 != 1)", getTb.Rows[0]["事件主表"].ToString(), getTb.Rows[0]["事件编号"].ToString());
                     
-                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlTmp, ref errMsg);
+                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlTmp, out errMsg);
                 if (null == getTb || 0>= getTb.Rows.Count || errMsg != "")
                 {
                     statusCode = "1003";
@@ -472,7 +472,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                     {
                         MaterialModel item = new MaterialModel();
                         item.操作人员 = ((System.Data.DataRow)row)["操作人"].ToString();
-                        item.操作时间 = Robot.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
+                        item.操作时间 = CityServer.Lawer.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
                         item.工厂 = ((System.Data.DataRow)row)["工厂代码"].ToString();
                         item.成本中心 = ((System.Data.DataRow)row)["成本中心代码"].ToString();
                         item.物料库 = ((System.Data.DataRow)row)["物料库代码"].ToString();
@@ -488,7 +488,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 {
                     MaterialModel item = new MaterialModel();
                         item.操作人员 = ((System.Data.DataRow)row)["操作人"].ToString();
-                        item.操作时间 = Robot.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
+                        item.操作时间 = CityServer.Lawer.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
                         item.工厂 = ((System.Data.DataRow)row)["工厂代码"].ToString();
                         item.成本中心 = ((System.Data.DataRow)row)["成本中心代码"].ToString();
                         item.物料库 = ((System.Data.DataRow)row)["物料库代码"].ToString();
@@ -537,7 +537,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dr["操作类型"] = oper[i].操作类型;
                 result.Rows.Add(dr);
             }
-            return Robot.ExportOper.Export2Excel(result, "材料报表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(result, "材料报表", out statusCode, out errMsg);
         }
         #endregion
         #endregion
@@ -552,7 +552,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                                 CIV_SAP_工单耗材结果表 R,CIV_SAP_耗材实体表 E,CIV_SAP_耗材记录表 H,工单流程状态表 B,工单事件配置表 C  
                                 WHERE R.耗材ID=E.ID AND R.耗材类型='采购' AND R.工单编号 = H.工单编号 AND R.工单编号 = B.工单编号 AND B.事件名称 = C.事件名称
                                 AND H.操作类型 in ('生成采购订单','删除采购订单')";
-            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (null == dt || 0 >= dt.Rows.Count || !string.IsNullOrEmpty(errMsg)) 
             {
                 statusCode = "1004";
@@ -565,7 +565,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             {
                 sql = string.Format(@"select 处理站点 from {0} where 事件编号='{1}'
                           and (是否删除 is null or 是否删除 != 1)", ((System.Data.DataRow)row)["事件主表"].ToString(), ((System.Data.DataRow)row)["事件编号"].ToString());
-                matDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                matDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (null == matDt || 0 >= matDt.Rows.Count || errMsg != "") 
                 {
                     statusCode = "1004";
@@ -596,7 +596,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 sql += string.Format(" and H.操作时间 >= '{0}' and H.操作时间 <= '{1}'", EscapeSqlValue(dateFrom), EscapeSqlValue(dateTo));
             }
 
-            var baseTable = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+            var baseTable = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (null == baseTable || errMsg != "") 
             {
                 statusCode = "1003";
@@ -609,7 +609,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             {
                 sql = string.Format(@"select distinct A.工单编号,B.事件编号,C.事件主表 from CIV_SAP_耗材记录表 A join 工单流程状态表 B on A.工单编号 = B.工单编号
                                       join 工单事件配置表 C on B.事件名称 = C.事件名称 where A.工单编号 = '{0}'", ((System.Data.DataRow)row)["工单编号"].ToString());
-                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
+                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (null == getTb || 0>= getTb.Rows.Count || errMsg != "")
                 {
                     statusCode = "1003";
@@ -617,7 +617,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 }
                 sqlTmp = string.Format(@"select 处理站点 from {0} where 事件编号='{1}' and (是否删除 is null or 是否删除 != 1)", getTb.Rows[0]["事件主表"].ToString(), getTb.Rows[0]["事件编号"].ToString());
                     
-                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlTmp, ref errMsg);
+                getTb = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlTmp, out errMsg);
                 if (null == getTb || 0>= getTb.Rows.Count || errMsg != "")
                 {
                     statusCode = "1003";
@@ -633,7 +633,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                     {
                         ManualModel item = new ManualModel();
                         item.操作人员 = ((System.Data.DataRow)row)["操作人"].ToString();
-                        item.操作时间 = Robot.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
+                        item.操作时间 = CityServer.Lawer.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
                         item.成本中心 = ((System.Data.DataRow)row)["成本中心代码"].ToString();
                         item.供应商 = ((System.Data.DataRow)row)["供应商名称"].ToString();
                         item.税码 = ((System.Data.DataRow)row)["税码"].ToString();
@@ -646,7 +646,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 {
                     ManualModel item = new ManualModel();
                         item.操作人员 = ((System.Data.DataRow)row)["操作人"].ToString();
-                        item.操作时间 = Robot.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
+                        item.操作时间 = CityServer.Lawer.DBTool.ToDateString(((System.Data.DataRow)row)["操作时间"]);
                         item.成本中心 = ((System.Data.DataRow)row)["成本中心代码"].ToString();
                         item.供应商 = ((System.Data.DataRow)row)["供应商名称"].ToString();
                         item.税码 = ((System.Data.DataRow)row)["税码"].ToString();
@@ -686,7 +686,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dr["操作类型"] = oper[i].操作类型;
                 result.Rows.Add(dr);
             }
-            return Robot.ExportOper.Export2Excel(result, "人工报表", ref statusCode, ref errMsg);
+            return Robot.ExportOper.Export2Excel(result, "人工报表", out statusCode, out errMsg);
         }
         #endregion
         #endregion
@@ -723,27 +723,29 @@ namespace MapgisCity_PatrolRepair_Lordazo
         }
         #endregion
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
+        // Defined once for the partial class: StatisticReportOper.2.cs holds it.
+        // private static string EscapeSqlValue(string value)
+        // {
+        // return value == null ? null : value.Replace("'", "''");
+        // }
 
-        private static string QuoteSortFields(string sortFields)
-        {
-            if (string.IsNullOrWhiteSpace(sortFields))
-            {
-                return sortFields;
-            }
-            return string.Join(",", sortFields.Split(',').Select(f =>
-            {
-                var name = f.Trim();
-                if (name.Length > 1 && name.StartsWith("[") && name.EndsWith("]"))
-                {
-                    name = name.Substring(1, name.Length - 2).Replace("]]", "]");
-                }
-                return "[" + name.Replace("]", "]]") + "]";
-            }).ToArray());
-        }
+        // Defined once for the partial class: StatisticReportOper.2.cs holds its fuller form (dotted names too).
+        // private static string QuoteSortFields(string sortFields)
+        // {
+        // if (string.IsNullOrWhiteSpace(sortFields))
+        // {
+        // return sortFields;
+        // }
+        // return string.Join(",", sortFields.Split(',').Select(f =>
+        // {
+        // var name = f.Trim();
+        // if (name.Length > 1 && name.StartsWith("[") && name.EndsWith("]"))
+        // {
+        // name = name.Substring(1, name.Length - 2).Replace("]]", "]");
+        // }
+        // return "[" + name.Replace("]", "]]") + "]";
+        // }).ToArray());
+        // }
     }
 
 }

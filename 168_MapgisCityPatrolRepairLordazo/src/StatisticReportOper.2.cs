@@ -6,6 +6,8 @@ using System.Data;
 using System.Web;
 using System.Xml.Linq;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapgisCity_PatrolRepair_Lordazo
 {
@@ -578,7 +580,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
             // reports its own result.
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(dt, string.Format("统计分析{0}", sheetName), ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, string.Format("统计分析{0}", sheetName), out statusCode, out errMsg, null);
         }
 
         /// <summary>
@@ -694,7 +696,12 @@ namespace MapgisCity_PatrolRepair_Lordazo
         private static string QuoteSortFields(string sortFields)
         {
             // Each comma-separated sort field is split on dots, and each part is wrapped in square
-            // brackets. For example, "t1.ID, 时间" becomes "[t1].[ID],[时间]".
+            // brackets. For example, "t1.ID, 时间" becomes "[t1].[ID],[时间]". No fields stay as they are
+            // (as the copy in StatisticReportOper.10.cs kept them).
+            if (string.IsNullOrWhiteSpace(sortFields))
+            {
+                return sortFields;
+            }
             return string.Join(",", sortFields.Split(',').Select(f => string.Join(".", f.Trim().Split('.').Select(p =>
             {
                 string part = p.Trim();

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 using System.Reflection;
 using CityWorkFlow.Module;
+using CityServer.IntegratedServer;
 
 namespace MapgisCity_PatrolRepair_Lordazo
 {
@@ -77,7 +80,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
           
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(dt, "统计分析碰接台账表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(dt, "统计分析碰接台账表", out statusCode, out errMsg);
         }
 
         public Results<string> GetStation(string bizName, string eventName, out string statusCode, out string errMsg)
@@ -276,7 +279,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
 
             statusCode = "0000";
             errMsg = "";
-            return ExportOper.Export2Excel(dt, "统计分析置换台账表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(dt, "统计分析置换台账表", out statusCode, out errMsg);
         }
 
         #region 案例统计
@@ -540,7 +543,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dataRow["在线时长(h)"] = lst[i].在线时长;
                 dt.Rows.Add(dataRow);
             }
-            return ExportOper.Export2Excel(dt, "管网巡视", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(dt, "管网巡视", out statusCode, out errMsg);
          
         }
         #endregion

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia.MapGISCitySvr.Lawer;
 using Peldavia.MapGISCitySvr;
 using CityWorkFlow.Module;
@@ -262,7 +264,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dt.Rows.Add(row);
             }
 
-            return ExportOper.Export2Excel(dt, "第三方施工管控", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, "第三方施工管控", out statusCode, out errMsg, null);
         }
 
         /// <summary>
@@ -411,7 +413,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dt.Rows.Add(row);
             }
 
-            return ExportOper.Export2Excel(dt, "工商户抄表", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, "工商户抄表", out statusCode, out errMsg, null);
         }
     }
 }

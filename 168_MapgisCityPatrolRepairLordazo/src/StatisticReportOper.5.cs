@@ -6,6 +6,8 @@ using System.Data;
 using Peldavia.Enginee.DBConn;
 using PeldaviaWebApp_V2;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapgisCity_PatrolRepair_Lordazo
 {
@@ -365,7 +367,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 dr_tmp["险情处理"] = list[i].险情处理总数 + "/" + list[i].险情处理完成数;
                 expData.Rows.Add(dr_tmp);
             }
-            return ExportOper.Export2Excel(expData, "非计划性工作统计报表", ref statusCode, ref errMsg);
+            return ExportOper.Export2Excel(expData, "非计划性工作统计报表", out statusCode, out errMsg);
         }
     }
 }

@@ -1,4 +1,6 @@
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,16 +4,19 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Data;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapgisCity_PatrolRepair_Lordazo
 {
     public partial class StatisticReportOper
     {
 
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
+        // Defined once for the partial class: StatisticReportOper.4.cs holds it.
+        // private static string SqlEscape(string value)
+        // {
+        // return value == null ? null : value.Replace("'", "''");
+        // }
 
         public List<XDepart> GetXDepartInfo(int pageSize, int pageNum, string sortFields, string direction, string depart, string name, string dateFrom, string dateTo, out int totalNum, out string statusCode, out string errMsg)
         {

@@ -7,6 +7,7 @@ using MapgisCity_PatrolRepair_Lordazo.Code.Module;
 using MapgisCity_PatrolRepair_Lordazo.Entity;
 using MapgisCity_PatrolRepair_Lordazo.SAP_Delivery;
 using Robot;
+using CityServer.Lawer;
 
 namespace MapgisCity_PatrolRepair_Lordazo.Module
 {

@@ -20,5 +20,6 @@ namespace TelnoDex.DAL.Xa
         public void SyncCommericalTable(string bizName, string accountTable) => throw Pending.Of("CommercialOper.SyncCommericalTable");
         public string EditUnit(string bizAccountTable, string arg1) => throw Pending.Of("CommercialOper.EditUnit");
         public string AddUnit(string bizAccountTable, string newGUID) => throw Pending.Of("CommercialOper.AddUnit");
+        public string AfterEditEventState(string eventCode) => throw Pending.Of("CommercialOper.AfterEditEventState");
     }
 }

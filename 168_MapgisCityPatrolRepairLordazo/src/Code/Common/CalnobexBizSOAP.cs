@@ -6,8 +6,9 @@ using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
-using MapgisCity_PatrolRepair_Lordazo.Code.Database;
+// using MapgisCity_PatrolRepair_Lordazo.Code.Database; (no part declares it: its MeterInfo is the service's own, MapgisCity_PatrolRepair_Lordazo.MeterInfo in Results.cs)
 
 namespace MapgisCity_PatrolRepair_Lordazo.Code.Common
 {
@@ -243,7 +244,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Common
         /// <param name="info"></param>
         /// <returns></returns>
         [OperationContract]
-        public ResultInfo ProjectAcceptance(ProjectInfo info, List<Database.MeterInfo> meterInfo)
+        public ResultInfo ProjectAcceptance(ProjectInfo info, List<MeterInfo> meterInfo)
         {
             ResultInfo rInfo = new ResultInfo();
             rInfo.status = true;

@@ -1,5 +1,6 @@
 using MapgisCity_PatrolRepair_Lordazo.Code.Entity;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,7 @@
 using MapgisCity_PatrolRepair_Lordazo.Code.Model;
 using Robot;
+using CityServer.Lawer;
+using DbPara = Robot.DbPara;
 using System;
 using System.Collections.Generic;
 using System.Data;

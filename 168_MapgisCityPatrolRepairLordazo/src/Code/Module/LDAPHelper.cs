@@ -6,6 +6,7 @@ using System.Linq;
 using System.Web;
 using MapgisCity_PatrolRepair_Lordazo.Code.Entity;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow;
 using System.Configuration;
 using TelnoDex;
