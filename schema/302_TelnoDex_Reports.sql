@@ -12,8 +12,8 @@ CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编�
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 
 -- The materials records of a work order (生成采购订单, 删除采购订单...) and their lines with their amounts.
-CREATE TABLE CIV_SAP_耗材记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 操作类型 varchar(50), 操作时间 datetime, 是否发料失败 int DEFAULT 0);
-CREATE TABLE CIV_SAP_耗材记录明细表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 金额 decimal(18,2));
+CREATE TABLE CIV_SAP_耗材记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50), 操作类型 varchar(50), 操作时间 datetime, 是否发料失败 int DEFAULT 0, 业务流程编码 nvarchar(50), 操作人 nvarchar(50), 预留号 nvarchar(50), 采购订单号 nvarchar(50), 物料凭证 nvarchar(50));
+CREATE TABLE CIV_SAP_耗材记录明细表 (ID int IDENTITY(1,1) PRIMARY KEY, PID int, 金额 decimal(18,2), 耗材ID int, 物料数量 float, 税码 nvarchar(10));
 
 -- The GIS gathering projects (GisGatherOper; 026 and 028 read them too): the event and work order a project
 -- gathers for, who gathers, whether its gathering is finished with the range it covers, and whether its point

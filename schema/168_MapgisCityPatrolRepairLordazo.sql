@@ -1,0 +1,129 @@
+-- 168 MapgisCity_PatrolRepair_Lordazo: its tables, as its code reads and writes them.
+-- The ERP's (SAP) master data as the part keeps it: materials (WL_BASIC, by works and store in WL_Relation), suppliers (GYS_BASIC,
+-- by company in GYS_Relation), the enterprises, their companies and works, their databases (the master data is distributed to them),
+-- the stations' works, stores and cost centres, the business types (movement types, business area, cost centre wanted), the
+-- purchase organisation of a works.
+CREATE TABLE WL_BASIC (
+    MATNR nvarchar(50) NULL,
+    MAKTX nvarchar(200) NULL,
+    MATKL nvarchar(50) NULL,
+    WGBEZ nvarchar(100) NULL,
+    MEINS nvarchar(20) NULL,
+    MSEHT nvarchar(50) NULL,
+    MTART nvarchar(20) NULL,
+    LVORM nvarchar(10) NULL,
+    STARTTIME datetime NULL,
+    UPDATETIME datetime NULL
+);
+
+CREATE TABLE WL_Relation (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MATNR nvarchar(50) NULL,
+    WERKS nvarchar(50) NULL,
+    NAME1 nvarchar(100) NULL,
+    LGORT nvarchar(50) NULL,
+    LGOBE nvarchar(100) NULL,
+    STARTTIME datetime NULL
+);
+
+CREATE TABLE GYS_BASIC (
+    LIFNR nvarchar(50) NULL,
+    NAME1 nvarchar(200) NULL,
+    LOEVM nvarchar(10) NULL,
+    STARTTIME datetime NULL,
+    UPDATETIME datetime NULL
+);
+
+CREATE TABLE GYS_Relation (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LIFNR nvarchar(50) NULL,
+    BUKRS nvarchar(50) NULL,
+    BUTXT nvarchar(100) NULL,
+    STARTTIME datetime NULL
+);
+
+CREATE TABLE CIV_SAP_企业数据库配置表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    企业代码 nvarchar(50) NULL,
+    企业名称 nvarchar(100) NULL,
+    数据库IP nvarchar(100) NULL,
+    数据库名称 nvarchar(100) NULL,
+    用户名 nvarchar(50) NULL,
+    密码 nvarchar(50) NULL
+);
+
+CREATE TABLE CIV_SAP_企业公司关系表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    企业代码 nvarchar(50) NULL,
+    公司代码 nvarchar(50) NULL,
+    工厂代码 nvarchar(50) NULL
+);
+
+CREATE TABLE CIV_SAP_属地对应表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    站点名称 nvarchar(100) NULL,
+    企业代码 nvarchar(50) NULL,
+    企业名称 nvarchar(100) NULL,
+    公司代码 nvarchar(50) NULL,
+    公司名称 nvarchar(100) NULL,
+    工厂代码 nvarchar(50) NULL,
+    工厂名称 nvarchar(100) NULL,
+    物料库代码 nvarchar(50) NULL,
+    物料库名称 nvarchar(100) NULL,
+    成本中心代码 nvarchar(50) NULL,
+    成本中心名称 nvarchar(100) NULL
+);
+
+CREATE TABLE CIV_SAP_业务类型表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    业务流程编码 nvarchar(200) NULL,
+    操作类型 nvarchar(50) NULL,
+    类型 nvarchar(50) NULL,
+    业务范围 nvarchar(50) NULL,
+    移动类型代码 nvarchar(50) NULL,
+    采购订单物料编号 nvarchar(50) NULL,
+    有无成本中心 int NULL
+);
+
+-- Its first column is what the purchase order reads of a works (SELECT * ... scalar): the purchase organisation.
+CREATE TABLE CIV_SAP_采购组织工厂表 (
+    采购组织 nvarchar(50) NULL,
+    工厂 nvarchar(50) NULL
+);
+
+-- A work order's materials and purchases: the consumables its operations name and what it has taken of each (the operations and
+-- their lines, CIV_SAP_耗材记录表 and _耗材记录明细表, are 302's reports' tables, in schema/302_TelnoDex_Reports.sql, with the
+-- columns 168 writes).
+CREATE TABLE CIV_SAP_耗材实体表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    公司代码 nvarchar(50) NULL,
+    公司名称 nvarchar(100) NULL,
+    工厂代码 nvarchar(50) NULL,
+    工厂名称 nvarchar(100) NULL,
+    成本中心代码 nvarchar(50) NULL,
+    成本中心名称 nvarchar(100) NULL,
+    物料库代码 nvarchar(50) NULL,
+    物料库名称 nvarchar(100) NULL,
+    物料组代码 nvarchar(50) NULL,
+    物料组名称 nvarchar(100) NULL,
+    物料代码 nvarchar(50) NULL,
+    物料名称 nvarchar(200) NULL,
+    物料单位 nvarchar(20) NULL,
+    供应商代码 nvarchar(50) NULL,
+    供应商名称 nvarchar(200) NULL
+);
+
+CREATE TABLE CIV_SAP_工单耗材结果表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50) NULL,
+    耗材ID int NULL,
+    物料数量 float NULL,
+    耗材类型 nvarchar(20) NULL,
+    金额 float NULL,
+    税码 nvarchar(10) NULL,
+    操作时间 nvarchar(50) NULL,
+    操作人 nvarchar(50) NULL,
+    采购订单号 nvarchar(50) NULL,
+    物料凭证 nvarchar(50) NULL,
+    是否已删除 int NULL
+);
