@@ -30,5 +30,12 @@ CREATE TABLE 巡检维修事件表 (
     反映地区 nvarchar(50),
     备注 nvarchar(500),
     错误 nvarchar(500),
-    处理时限 nvarchar(50)
+    处理时限 nvarchar(50),
+    -- 004's one picture: the event's grade (一级, 二级, 三级).
+    级别 nvarchar(20),
+    -- 091's hotline backfill: the hotline's bill, the handling and its photos.
+    热线ID nvarchar(50),
+    处理结果 nvarchar(500),
+    现场图片 nvarchar(2000),
+    完工照片 nvarchar(2000)
 );

@@ -81,7 +81,8 @@ CREATE TABLE PATROL_TASKUNIT (
     ISFEEDBACK nvarchar(max) NULL
 );
 CREATE TABLE PATROL_FBRESULTS (
-    ID int IDENTITY(1,1) PRIMARY KEY,
+    -- The key by the name 062's case manager upgrade (Transfrom) and 178's feedback pictures read (260 names none).
+    FB_RESULTID int IDENTITY(1,1) PRIMARY KEY,
     TASKID int NULL,
     FB_TIME datetime NULL,
     FB_DESC nvarchar(100) NULL,

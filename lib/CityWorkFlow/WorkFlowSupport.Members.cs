@@ -54,6 +54,11 @@ namespace CityWorkFlow.Module
         {
             return DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 工号 from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
         }
+        /// <summary>The ID of the user of that name (181's plans name their creators by it), 0 for none.</summary>
+        public static int GetUserIDByTrueName(string trueName)
+        {
+            return DBTool.ToInt(DataBaseHelper.ExecuteScalar("select top 1 用户ID from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
+        }
         /// <summary>The user (the security module's MemberQuery), null for an unknown user.</summary>
         public static MemberUser GetUserInfoByUserID(int userID)
         {
@@ -74,6 +79,28 @@ namespace CityWorkFlow.Module
                 "d.承办时间, null as 办完时间, d.承办意见, '在办' as 办理状态 from FLOWDOINGCASE d left join FLOWNODE n on n.活动ID = d.活动ID left join FLOW_USERS u on u.用户ID = d.承办人ID " +
                 "where d.案件编号 = @caseNo order by ID0";
             return DataBaseHelper.ExecuteDataTable(sql, DbPara.New("caseNo", caseNo ?? ""));
+        }
+        /// <summary>
+        /// The steps of a case as WFFetchCaseProcedureTB gives them, each with the minutes it took
+        /// (处理时长: from its 承办时间 to its 办完时间, or to now for a step at hand).
+        /// </summary>
+        public static DataTable WFFetchCaseProcedureTBNew(string caseNo)
+        {
+            DataTable dt = WFFetchCaseProcedureTB(caseNo);
+            dt.Columns.Add("处理时长", typeof(string));
+            foreach (DataRow row in dt.Rows)
+            {
+                DateTime start, end;
+                if (DateTime.TryParse(DBTool.ToString(row["承办时间"]), out start))
+                {
+                    if (!DateTime.TryParse(DBTool.ToString(row["办完时间"]), out end))
+                    {
+                        end = DateTime.Now;
+                    }
+                    row["处理时长"] = Math.Round((end - start).TotalMinutes, 2).ToString();
+                }
+            }
+            return dt;
         }
         /// <summary>The children of a top node of SYSDATADICTIONARY (getDataDict).</summary>
         public static List<DataDict> GetSysDictionary(string pName)
