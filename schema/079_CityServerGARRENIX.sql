@@ -31,6 +31,7 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     REPORTERID int,
     经度 float,
     纬度 float,
+    -- 175's field events (EventManagerREST: the events waiting to be made cases, their state EVENTSTATE).
     -- 230's patrol event list and heat map (158's MobileBussinessMgr)
     EventType nvarchar(50),
     EventClass nvarchar(50),
@@ -38,5 +39,8 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     Description nvarchar(1000),
     Images nvarchar(1000),
     Audios nvarchar(1000),
-    ReportTime nvarchar(30)
+    ReportTime nvarchar(30),
+    LayerName nvarchar(50),
+    DeviceNo nvarchar(50),
+    PhoneNum nvarchar(50)
 );
