@@ -52,7 +52,7 @@ CREATE TABLE [工单派遣超时补正表] (
 
 -- The client's event tables: hotline, pipe network department and patrol reports (the return list's address and note, the hotline number, the patrol events' counts).
 -- (093's schema (093_CityServerMelveVel.sql) creates the table; the columns it lacks:)
-ALTER TABLE [热线上报事件表] ADD [事件名称] NVARCHAR(500) NULL, [事件状态] NVARCHAR(500) NULL, [发生地址] NVARCHAR(500) NULL, [受理备注] NVARCHAR(500) NULL, [更新时间] DATETIME NULL, [上报人名称] NVARCHAR(500) NULL, [上报人部门] NVARCHAR(500) NULL, [上报站点] NVARCHAR(500) NULL, [处理站点] NVARCHAR(500) NULL, [更新状态] NVARCHAR(500) NULL, [坐标位置] NVARCHAR(500) NULL, [热线编号] NVARCHAR(500) NULL, [片区] NVARCHAR(500) NULL, [分派片管] NVARCHAR(500) NULL, [口径] NVARCHAR(500) NULL, [抢修类型] NVARCHAR(500) NULL;
+ALTER TABLE [热线上报事件表] ADD [发生地址] NVARCHAR(500) NULL, [受理备注] NVARCHAR(500) NULL, [热线编号] NVARCHAR(500) NULL, [片区] NVARCHAR(500) NULL, [分派片管] NVARCHAR(500) NULL, [口径] NVARCHAR(500) NULL, [抢修类型] NVARCHAR(500) NULL;
 
 CREATE TABLE [管网部上报事件表] (
     [ID] INT IDENTITY(1,1) PRIMARY KEY,
