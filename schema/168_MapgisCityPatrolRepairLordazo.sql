@@ -127,3 +127,45 @@ CREATE TABLE CIV_SAP_工单耗材结果表 (
     物料凭证 nvarchar(50) NULL,
     是否已删除 int NULL
 );
+
+-- The commercial users' indoor replacements that the SOAP service files in an enterprise's database (IndoorReplacement; the
+-- flow interface hands a handled one on), and the meters of a replacement project's acceptance (置换表具记录表 when it is filed,
+-- 工商户置换表具记录表 when it is filed again).
+CREATE TABLE 工商户户内置换事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(50),
+    上报站点 nvarchar(200),
+    上报时间 datetime,
+    处理站点 nvarchar(200),
+    更新时间 datetime,
+    更新状态 nvarchar(200),
+    是否置顶 int,
+    工程编号 nvarchar(50),
+    触发条件 nvarchar(50),
+    发起人 nvarchar(50),
+    用户名称 nvarchar(100),
+    用气地址 nvarchar(200),
+    用户类别 nvarchar(50),
+    联系人 nvarchar(50),
+    联系电话 nvarchar(50),
+    计划开始时间 datetime,
+    计划完成时间 datetime
+);
+
+CREATE TABLE 置换表具记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    类型 nvarchar(50),
+    型号 nvarchar(50)
+);
+
+CREATE TABLE 工商户置换表具记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    类型 nvarchar(50),
+    型号 nvarchar(50)
+);

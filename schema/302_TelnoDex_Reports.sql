@@ -15,7 +15,8 @@ CREATE TABLE 第三方施工事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件�
     安全警示标识 varchar(500), 安全监护联系卡 varchar(500), 安全保护协议 varchar(500), 热线工单编号 varchar(50), 受理编号 varchar(50), 事件类型 varchar(50), 事件内容 varchar(200), 事发地址 varchar(200), 事件描述 varchar(500), 用户电话 varchar(50), 用户名称 varchar(50), 事件来源 varchar(50),
     更新状态 varchar(50));
 CREATE TABLE 事件拆改移上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
+-- 碰接置换事件表 also holds what 168's SOAP service files (the collision application and the acceptance of its project) and its flow interface's state.
+CREATE TABLE 碰接置换事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 上报人部门 nvarchar(50), 上报站点 nvarchar(200), 更新状态 nvarchar(200), 是否置顶 int, 工程编号 nvarchar(50), 工程名称 nvarchar(200), 工程地点 nvarchar(200), 工程范围 nvarchar(200), 工程性质 nvarchar(50), 施工队伍 nvarchar(100), 施工方负责人 nvarchar(50), 设计压力 nvarchar(50), 长度 nvarchar(50), 管道性质 nvarchar(50), 现场管理员 nvarchar(50), 现场管理员电话 nvarchar(50), 现场图片 nvarchar(2000), 已建管道材质及管径 nvarchar(200), 新建管道材质及管径 nvarchar(200), 验收时间 datetime, 验收情况 nvarchar(200), 验收详情 nvarchar(1000), 碰接置换状态 nvarchar(20), 碰接点 nvarchar(200), 碰接点位置 nvarchar(200), 碰接点敷设方式 nvarchar(50), 碰接总体方案 nvarchar(2000), 工程是否具备通气条件 nvarchar(10), 不具备原因 nvarchar(500), 是否立即置换 nvarchar(10), 起止点 nvarchar(200), 申请碰接时间 datetime, 计划碰接开始时间 datetime, 计划碰接结束时间 datetime);
 CREATE TABLE 其他事件上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 
 -- The materials records of a work order (生成采购订单, 删除采购订单...) and their lines with their amounts.

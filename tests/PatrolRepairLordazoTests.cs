@@ -1,6 +1,8 @@
 using System;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Xml.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.ProjectPlanTests;
@@ -119,6 +121,80 @@ namespace CityInterface.Tests
             Assert.That(Code(Post("DelCaiGouOrder", delete)), Is.EqualTo("200"));
             Assert.That(All(Get("FetchUsedCaiGouOrderList?caseNo=" + caseNo), "CaiGouOrderBean"), Is.Empty);
             Assert.That(V(All(Get("FetchUsedCaiGouOrderDetailList?caseNo=" + caseNo), "CaiGouOrderBean").Single(), "IsDel"), Is.EqualTo("1"), "kept as deleted");
+        }
+
+        private const string Tns = "http://tempuri.org/";
+        private const string Dc = "http://schemas.datacontract.org/2004/07/MapgisCity_PatrolRepair_Lordazo";
+
+        /// <summary>A call of the SOAP service (its class is its contract); the parameters' members are given in their order.</summary>
+        private static XElement Soap(string method, params string[] parameters)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(Site.Root + "/Services/MapgisCity_PatrolRepair_Lordazo/CalnobexBizSOAP.svc");
+            request.Method = "POST";
+            request.ContentType = "text/xml; charset=utf-8";
+            request.Headers.Add("SOAPAction", "\"" + Tns + "CalnobexBizSOAP/" + method + "\"");
+            byte[] body = Encoding.UTF8.GetBytes("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><" + method + " xmlns=\"" + Tns + "\">" +
+                string.Concat(parameters) + "</" + method + "></s:Body></s:Envelope>");
+            using (var stream = request.GetRequestStream())
+                stream.Write(body, 0, body.Length);
+            using (var response = (HttpWebResponse)request.GetResponse())
+                return XElement.Parse(Site.Read(response)).Descendants().First(e => e.Name.LocalName == method + "Result");
+        }
+
+        private static string Members(string name, params string[] members)
+        {
+            var text = new StringBuilder("<" + name + " xmlns:a=\"" + Dc + "\">");
+            for (int i = 0; i < members.Length; i += 2)
+                text.Append(members[i + 1].StartsWith("<") ? "<a:" + members[i] + ">" + members[i + 1] + "</a:" + members[i] + ">" : "<a:" + members[i] + ">" + WebUtility.HtmlEncode(members[i + 1]) + "</a:" + members[i] + ">");
+            return text.Append("</" + name + ">").ToString();
+        }
+
+        private static string Answer(XElement result)
+        {
+            return V(result, "status") + ":" + V(result, "errorMessage");
+        }
+
+        [Test]
+        public void AnEnterprisesCollisionAcceptanceAndReplacementAreFiledInItsDatabase()
+        {
+            // The enterprise's database is this one (its platform's tables): its events, users and stations.
+            Execute("DELETE FROM CIV_SAP_企业数据库配置表 WHERE 企业代码 = 'Q168S'");
+            Execute("INSERT INTO CIV_SAP_企业数据库配置表 (企业代码, 企业名称, 数据库IP, 数据库名称, 用户名, 密码) VALUES ('Q168S', N'燃气集团', '127.0.0.1,1433', 'CityInterface', 'sa', 'city')");
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'碰接申请', N'户内置换')");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 事件名称, 事件主表) VALUES ('PJ', N'碰接申请', N'碰接置换事件表'), ('HN', N'户内置换', N'工商户户内置换事件表')");
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16802; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16802; DELETE FROM FLOW_GROUPS WHERE 机构ID = 16811");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (16802, N'工程师168', 'it16802')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (16811, N'工程部168', 1)");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16802, 16811), (16802, 16801)");
+
+            XElement station = Soap("FetchStation", "<qyCode>Q168S</qyCode>", "<gcCode>W168</gcCode>");
+            Assert.That(V(station, "ResultCode") + ":" + All(station, "string").Single().Value, Is.EqualTo("200:站点_ZD168"));
+            Assert.That(V(Soap("FetchStation", "<qyCode>Q168S</qyCode>", "<gcCode>W999</gcCode>"), "ResultMessage"), Is.EqualTo("没有查询到工厂代码对应的站点"));
+
+            string project = ProjectFlowData.Unique("PJ168");
+            string[] apply = { "applyTime", "2024-06-01", "code", project, "collisionPoint", "一号碰接点", "collisionPosition", "解放路", "companyCode", "Q168S",
+                "constructionScheme", "<a:ApplyFileInfo><a:fileName>方案.pdf</a:fileName><a:fileUrl>/files/168a.pdf</a:fileUrl></a:ApplyFileInfo>", "haveCondition", "是",
+                "itcode", "it16802", "layingWay", "埋地", "planEndTime", "2024-06-03", "planStartTime", "2024-06-02", "reason", "", "replaceImmediate", "否", "startEndPoint", "甲至乙" };
+            Assert.That(Answer(Soap("CollisionApply", Members("info", apply))), Is.EqualTo("true:"));
+            Assert.That(Scalar("SELECT 事件编号 + '|' + 上报人名称 + '|' + 上报人部门 + '|' + 处理站点 + '|' + 碰接置换状态 + '|' + 碰接总体方案 FROM 碰接置换事件表 WHERE 工程编号 = @p0", project),
+                Does.Match(@"^PJ\d{9}\|工程师168\|工程部168\|站点_ZD168\|待碰接\|/files/168a\.pdf$"), "filed as an event by the engineer at his station");
+
+            string[] accept = { "address", "解放路", "builder", "施工一队", "checkDetails", "合格", "checkSituation", "通过", "checkTime", "2024-06-05", "code", project, "companyCode", "Q168S",
+                "constructionCaptain", "张工", "designPressure", "0.4", "existingDiameter", "100", "existingMatrial", "钢", "itcode", "it16802", "lenth", "30", "manager", "李四",
+                "managerTel", "13800000000", "name", "解放路置换", "newDiameter", "110", "newMatrial", "PE", "picture", "", "pipeProperty", "中压", "projectProperty", "置换", "range", "全段" };
+            string meters = "<meterInfo xmlns:a=\"" + Dc + "\"><a:MeterInfo><a:meterType>膜式表</a:meterType><a:spec>G4</a:spec></a:MeterInfo></meterInfo>";
+            Assert.That(Answer(Soap("ProjectAcceptance", Members("info", accept), meters)), Is.EqualTo("true:"));
+            Assert.That(Scalar("SELECT 碰接置换状态 + '|' + 工程名称 + '|' + 新建管道材质及管径 FROM 碰接置换事件表 WHERE 工程编号 = @p0", project), Is.EqualTo("交验完成|解放路置换|管材：PE,管径：110"),
+                "the application's event accepted");
+            Assert.That(Scalar("SELECT COUNT(*) FROM 工商户置换表具记录表 r JOIN 碰接置换事件表 e ON e.事件编号 = r.事件编号 WHERE e.工程编号 = @p0 AND r.型号 = 'G4'", project), Is.EqualTo(1));
+
+            string[] replace = { "companyCode", "Q168S", "contactPhone", "13900000000", "gasType", "餐饮", "itcode", "it16802", "projectCode", project, "replaceTime", "2024-06-08",
+                "status", "通气", "unitName", "饭店甲", "unitPosition", "解放路1号", "userContact", "王五" };
+            Assert.That(Answer(Soap("IndoorReplacement", Members("info", replace))), Is.EqualTo("true:"));
+            Assert.That(Scalar("SELECT 事件名称 + '|' + 用户名称 + '|' + 事件状态 FROM 工商户户内置换事件表 WHERE 工程编号 = @p0", project), Is.EqualTo("户内置换|饭店甲|待处理"));
+
+            Assert.That(Answer(Soap("IndoorReplacement", Members("info", "companyCode", ""))), Is.EqualTo("false:企业代码不能为空"));
+            Assert.That(Answer(Soap("CollisionApply", Members("info", "code", project, "companyCode", "Q999"))), Is.EqualTo("false:没有查询到企业代码对应的配置"));
         }
 
         [Test]

@@ -351,7 +351,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Common
                                             长度='{10}', 管道性质='{11}', 现场管理员='{12}', 现场管理员电话='{13}', 
                                             现场图片='{14}', 已建管道材质及管径='{15}', 新建管道材质及管径='{16}', 验收时间='{17}', 
                                             验收情况 = '{18}', 验收详情 = '{19}',
-                                            上报人名称='{20}', 上报人部门='{21}', 上报时间 = '{22}', 更新时间 = '{23}'
+                                            上报人名称='{20}', 上报人部门='{21}', 上报时间 = '{22}', 更新时间 = '{23}', 碰接置换状态 = '{24}'
                                             where 工程编号='{25}'",
                                             eventTable, EscapeSql(station), EscapeSql(info.code), EscapeSql(info.name), EscapeSql(info.address), EscapeSql(info.range), EscapeSql(info.projectProperty), EscapeSql(info.builder), EscapeSql(info.constructionCaptain), EscapeSql(info.designPressure),
                                             EscapeSql(info.lenth), EscapeSql(info.pipeProperty), EscapeSql(info.manager), EscapeSql(info.managerTel), EscapeSql(picture), EscapeSql("管材：" + info.existingMatrial + ",管径：" + info.existingDiameter), EscapeSql("管材：" + info.newMatrial + ",管径：" + info.newDiameter), EscapeSql(info.checkTime),
