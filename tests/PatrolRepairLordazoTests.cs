@@ -58,6 +58,10 @@ namespace CityInterface.Tests
             Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 16801; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", Storekeeper);
             Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (16801, N'站点_ZD168', 2, '2-16801', 1, 1, 0)");
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 16801)", Storekeeper);
+            // The events the SOAP service files, with the part's flow interface.
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'碰接申请', N'户内置换')");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 事件名称, 事件主表, 事件接口配置) VALUES ('PJ', N'碰接申请', N'碰接置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll'), " +
+                "('HN', N'户内置换', N'工商户户内置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll')");
         }
 
         [Test]
@@ -155,13 +159,30 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ACollisionIsFinishedThroughTheFlowInterfaceUnlessItsMaterialsFailed()
+        {
+            string code = ProjectFlowData.Unique("PJ"), caseNo = ProjectFlowData.Unique("WO");
+            Execute("INSERT INTO 碰接置换事件表 (事件编号, 事件名称, 事件状态, 碰接置换状态) VALUES (@p0, N'碰接申请', N'处理中', N'交验完成')", code);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, N'碰接申请', N'碰接置换', GETDATE(), 0)", code, caseNo);
+            Execute("INSERT INTO CIV_SAP_耗材记录表 (工单编号, 操作类型, 是否发料失败) VALUES (@p0, N'领料', 1)", caseNo);
+            string edit = "/Services/TelnoDex/REST/CaseManageREST.svc/EditEventState?eventMainTable=" + Q("碰接置换事件表") + "&eventID=&opinion=&userId=&eventStatus=" + Q("已处理") + "&eventCode=" + code;
+
+            string refused = Site.Get(edit);
+            Assert.That(refused, Does.Contain("\"statusCode\":\"2001\"").And.Contain("该事件关联的工单存在物料发送失败情况，无法关单"), refused);
+            Assert.That(Scalar("SELECT 事件状态 + '|' + 碰接置换状态 FROM 碰接置换事件表 WHERE 事件编号 = @p0", code), Is.EqualTo("处理中|交验完成"));
+
+            Execute("UPDATE CIV_SAP_耗材记录表 SET 是否发料失败 = 0 WHERE 工单编号 = @p0", caseNo);
+            string finished = Site.Get(edit);
+            Assert.That(finished, Does.Contain("\"statusCode\":\"0000\""), finished);
+            Assert.That(Scalar("SELECT 事件状态 + '|' + 碰接置换状态 FROM 碰接置换事件表 WHERE 事件编号 = @p0", code), Is.EqualTo("已处理|已完成"));
+        }
+
+        [Test]
         public void AnEnterprisesCollisionAcceptanceAndReplacementAreFiledInItsDatabase()
         {
             // The enterprise's database is this one (its platform's tables): its events, users and stations.
             Execute("DELETE FROM CIV_SAP_企业数据库配置表 WHERE 企业代码 = 'Q168S'");
             Execute("INSERT INTO CIV_SAP_企业数据库配置表 (企业代码, 企业名称, 数据库IP, 数据库名称, 用户名, 密码) VALUES ('Q168S', N'燃气集团', '127.0.0.1,1433', 'CityInterface', 'sa', 'city')");
-            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'碰接申请', N'户内置换')");
-            Execute("INSERT INTO 工单事件配置表 (业务编码, 事件名称, 事件主表) VALUES ('PJ', N'碰接申请', N'碰接置换事件表'), ('HN', N'户内置换', N'工商户户内置换事件表')");
             Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16802; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16802; DELETE FROM FLOW_GROUPS WHERE 机构ID = 16811");
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (16802, N'工程师168', 'it16802')");
             Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (16811, N'工程部168', 1)");
