@@ -153,7 +153,14 @@ CREATE TABLE 工商户户内置换事件表 (
     联系人 nvarchar(50),
     联系电话 nvarchar(50),
     计划开始时间 datetime,
-    计划完成时间 datetime
+    计划完成时间 datetime,
+    -- the replacement ledger's (StatisticReport/GetPermuteInfo)
+    所属区域 nvarchar(50),
+    位置 nvarchar(200),
+    置换类型 nvarchar(50),
+    工程名称 nvarchar(200),
+    工程地点 nvarchar(200),
+    是否删除 int
 );
 
 CREATE TABLE 置换表具记录表 (

@@ -60,8 +60,13 @@ namespace CityInterface.Tests
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 16801)", Storekeeper);
             // The events the SOAP service files, with the part's flow interface.
             Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'碰接申请', N'户内置换')");
-            Execute("INSERT INTO 工单事件配置表 (业务编码, 事件名称, 事件主表, 事件接口配置) VALUES ('PJ', N'碰接申请', N'碰接置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll'), " +
-                "('HN', N'户内置换', N'工商户户内置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll')");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 事件接口配置) VALUES ('PJ', N'碰接置换', N'碰接申请', N'碰接置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll'), " +
+                "('HN', N'碰接置换', N'户内置换', N'工商户户内置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll')");
+            // An engineer of the station (16801) and of a department.
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16802; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16802; DELETE FROM FLOW_GROUPS WHERE 机构ID = 16811");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (16802, N'工程师168', 'it16802')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (16811, N'工程部168', 1)");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16802, 16811), (16802, 16801)");
         }
 
         [Test]
@@ -183,10 +188,6 @@ namespace CityInterface.Tests
             // The enterprise's database is this one (its platform's tables): its events, users and stations.
             Execute("DELETE FROM CIV_SAP_企业数据库配置表 WHERE 企业代码 = 'Q168S'");
             Execute("INSERT INTO CIV_SAP_企业数据库配置表 (企业代码, 企业名称, 数据库IP, 数据库名称, 用户名, 密码) VALUES ('Q168S', N'燃气集团', '127.0.0.1,1433', 'CityInterface', 'sa', 'city')");
-            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16802; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16802; DELETE FROM FLOW_GROUPS WHERE 机构ID = 16811");
-            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (16802, N'工程师168', 'it16802')");
-            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (16811, N'工程部168', 1)");
-            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16802, 16811), (16802, 16801)");
 
             XElement station = Soap("FetchStation", "<qyCode>Q168S</qyCode>", "<gcCode>W168</gcCode>");
             Assert.That(V(station, "ResultCode") + ":" + All(station, "string").Single().Value, Is.EqualTo("200:站点_ZD168"));
@@ -216,6 +217,36 @@ namespace CityInterface.Tests
 
             Assert.That(Answer(Soap("IndoorReplacement", Members("info", "companyCode", ""))), Is.EqualTo("false:企业代码不能为空"));
             Assert.That(Answer(Soap("CollisionApply", Members("info", "code", project, "companyCode", "Q999"))), Is.EqualTo("false:没有查询到企业代码对应的配置"));
+        }
+
+        [Test]
+        public void TheCollisionAndReplacementLedgersListTheWorkOrdersDone()
+        {
+            string project = ProjectFlowData.Unique("GC168");
+            string[][] ledgers = { new[] { "碰接置换事件表", "碰接执行", "GetBillCollisionInfo", "ExportBillCollisionInfo", "BillCollisionModel", "BillCollisionMan" },
+                new[] { "工商户户内置换事件表", "户内置换", "GetPermuteInfo", "ExportPermuteInfo", "PermuteModel", "PermuteMan" } };
+            foreach (string[] ledger in ledgers)
+            {
+                foreach (string state in new[] { "已处理", "无效" })
+                {
+                    string code = ProjectFlowData.Unique("EV"), caseNo = ProjectFlowData.Unique("WO");
+                    Execute("INSERT INTO " + ledger[0] + " (事件编号, 事件名称, 事件状态, 处理站点, 所属区域, 工程编号, 工程名称, 工程地点) VALUES (@p0, N'碰接申请', @p1, N'站点_ZD168', N'北区', @p2, N'解放路改造', N'解放路')",
+                        code, state, project);
+                    Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 结束时间, 是否结束) VALUES (@p0, @p1, N'碰接申请', @p2, '2024-06-09', '2024-06-10', 1)", code, caseNo, ledger[1]);
+                    Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 流程名称, 操作人名称, 操作时间) VALUES (@p0, N'执行', @p1, N'工程师168', '2024-06-10 15:00')", caseNo, ledger[1]);
+                }
+                string filter = "depart=" + Q("站点_ZD168") + "&name=" + Q("工程师168") + "&caseInfo=" + project + "&dateFrom=2024-06-01&dateTo=2024-06-30";
+                XElement listed = Get("StatisticReport/" + ledger[2] + "?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&" + filter);
+                XElement row = All(listed, ledger[4]).Single();
+                Assert.That(new[] { V(listed, "totalRcdNum"), V(row, "BelongArea"), V(row, ledger[5]) }, Is.EqualTo(new[] { "1", "北区", "工程师168" }), ledger[0] + ": not the event made 无效");
+                Assert.That(All(Get("StatisticReport/" + ledger[2] + "?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&" + filter.Replace("2024-06-30", "2024-06-09")), ledger[4]), Is.Empty,
+                    "done after the days asked");
+                Assert.That(V(Get("StatisticReport/" + ledger[3] + "?" + filter), "string"), Does.EndWith(".xlsx"));
+            }
+            Assert.That(All(Get("StatisticReport/GetAllStationListInfo?bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string").Select(e => e.Value), Does.Contain("站点_ZD168"));
+            Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_ZD168") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string")
+                .Select(e => e.Value), Is.EqualTo(new[] { "工程师168" }));
+            Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_无此站") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string"), Is.Empty);
         }
 
         [Test]
