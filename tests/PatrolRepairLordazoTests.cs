@@ -58,6 +58,12 @@ namespace CityInterface.Tests
             Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 16801; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", Storekeeper);
             Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (16801, N'站点_ZD168', 2, '2-16801', 1, 1, 0)");
             Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 16801)", Storekeeper);
+            // A supplier of the company and a tax code.
+            Execute("DELETE FROM GYS_BASIC WHERE LIFNR = 'S168'; DELETE FROM GYS_Relation WHERE LIFNR = 'S168'");
+            Execute("INSERT INTO GYS_BASIC (LIFNR, NAME1, LOEVM, STARTTIME) VALUES ('S168', N'管材供应商甲', '', GETDATE())");
+            Execute("INSERT INTO GYS_Relation (LIFNR, BUKRS, BUTXT, STARTTIME) VALUES ('S168', 'G168', N'燃气一公司', GETDATE())");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 16801 AND 16803");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) VALUES (16801, N'税码', '', '-1', 1), (16802, N'进项税13%', 'J1', '16801', 1)");
             // The events the SOAP service files, with the part's flow interface.
             Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'碰接申请', N'户内置换')");
             Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 事件接口配置) VALUES ('PJ', N'碰接置换', N'碰接申请', N'碰接置换事件表', 'MapgisCity_PatrolRepair_Lordazo.dll'), " +
@@ -106,12 +112,7 @@ namespace CityInterface.Tests
         [Test]
         public void AWorkOrdersPurchasesAreOrderedAndDeleted()
         {
-            Execute("DELETE FROM GYS_BASIC WHERE LIFNR = 'S168'; DELETE FROM GYS_Relation WHERE LIFNR = 'S168'");
-            Execute("INSERT INTO GYS_BASIC (LIFNR, NAME1, LOEVM, STARTTIME) VALUES ('S168', N'管材供应商甲', '', GETDATE())");
-            Execute("INSERT INTO GYS_Relation (LIFNR, BUKRS, BUTXT, STARTTIME) VALUES ('S168', 'G168', N'燃气一公司', GETDATE())");
             Assert.That(All(Get("FetchGongYinShangByGSCode?gsCode=G168&queryInfo=" + Q("供应商甲")), "SAPBean").Select(s => V(s, "Code")), Is.EqualTo(new[] { "S168" }));
-            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 16801 AND 16803");
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) VALUES (16801, N'税码', '', '-1', 1), (16802, N'进项税13%', 'J1', '16801', 1)");
             Assert.That(All(Get("FetchShuiMaList"), "string").Select(e => e.Value), Does.Contain("进项税13%"));
             CaseFlows.Make(16802, "维修执行168", new[] { "派工", "维修" }, "AB");
             Assert.That(All(Get("FetchPreCodeByFlowName?flowName=" + Q("维修执行168")), "string").Single().Value, Is.EqualTo("CF"));
@@ -247,6 +248,33 @@ namespace CityInterface.Tests
             Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_ZD168") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string")
                 .Select(e => e.Value), Is.EqualTo(new[] { "工程师168" }));
             Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_无此站") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string"), Is.Empty);
+        }
+
+        [Test]
+        public void TheMaterialAndPurchaseReportsShowAStationsWorkOrders()
+        {
+            string code = ProjectFlowData.Unique("EV"), caseNo = ProjectFlowData.Unique("WO");
+            Execute("INSERT INTO 碰接置换事件表 (事件编号, 事件名称, 事件状态, 处理站点) VALUES (@p0, N'碰接申请', N'处理中', N'站点_ZD168R')", code);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, N'碰接申请', N'碰接执行', GETDATE(), 0)", code, caseNo);
+            Assert.That(Code(Post("PostWuLiaoOrder", "{\"CaseNo\":\"" + caseNo + "\",\"FlowCode\":\"RX168\",\"OperType\":\"领料\",\"OperTime\":\"2024-07-01 10:00\",\"OperMan\":\"维修工R\"," +
+                "\"WuLiaoList\":[{\"Code\":\"M1682\",\"Name\":\"燃气表\",\"Unit\":\"个\",\"Num\":2," + Places + ",\"WuLiaoKu\":{\"Code\":\"K168\",\"Name\":\"主库\"},\"WuLiaoZu\":{\"Code\":\"Z168\",\"Name\":\"阀门表具\"}}]}")), Is.EqualTo("200"));
+            Assert.That(Code(Post("AddCaiGouOrder", "{\"CaseNo\":\"" + caseNo + "\",\"FlowCode\":\"RX168\",\"OperTime\":\"2024-07-02 09:00\",\"OperMan\":\"采购员R\",\"Num\":800,\"ShuiMa\":\"进项税13%\"," + Places +
+                ",\"GongYinShang\":{\"Code\":\"S168\",\"Name\":\"管材供应商甲\"}}")), Is.EqualTo("200"));
+
+            const string July = "&dateFrom=2024-07-01&dateTo=2024-07-31";
+            Assert.That(All(Get("StatisticReport/GetMaterialStation"), "string").Select(e => e.Value), Does.Contain("站点_ZD168R"));
+            // The work order's materials stand beside each of its records (its reservation and its purchase order).
+            XElement taken = All(Get("StatisticReport/GetMaterialReportInfo?station=" + Q("站点_ZD168R") + July), "MaterialModel").Single(m => V(m, "操作类型") == "领料");
+            Assert.That(new[] { V(taken, "操作人员"), V(taken, "物料编码"), V(taken, "数量") }, Is.EqualTo(new[] { "维修工R", "M1682", "2" }));
+            Assert.That(V(Get("StatisticReport/ExportMaterialReportInfo?station=" + Q("站点_ZD168R") + July), "string"), Does.EndWith("材料报表.xlsx"));
+            Assert.That(All(Get("StatisticReport/GetManualStation"), "string").Select(e => e.Value), Does.Contain("站点_ZD168R"));
+            XElement bought = All(Get("StatisticReport/GetManualReportInfo?station=" + Q("站点_ZD168R") + July), "ManualModel").Single();
+            Assert.That(new[] { V(bought, "操作人员"), V(bought, "供应商"), V(bought, "操作类型") }, Is.EqualTo(new[] { "采购员R", "管材供应商甲", "生成采购订单" }));
+            Assert.That(V(Get("StatisticReport/ExportManualReportInfo?station=" + Q("站点_ZD168R") + July), "string"), Does.EndWith("人工报表.xlsx"));
+
+            Assert.That(All(Get("StatisticReport/GetMaterialReportInfo?station=" + Q("站点_ZD168R") + "&dateFrom=2024-08-01&dateTo=2024-08-31"), "MaterialModel"), Is.Empty, "not in the days asked");
+            Execute("UPDATE 碰接置换事件表 SET 是否删除 = 1 WHERE 事件编号 = @p0", code);
+            Assert.That(All(Get("StatisticReport/GetManualReportInfo?station=" + Q("站点_ZD168R") + July), "ManualModel"), Is.Empty, "its event deleted");
         }
 
         [Test]
