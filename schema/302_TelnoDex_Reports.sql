@@ -5,7 +5,9 @@
 -- The events of each kind: hazards, faults, dangers, third-party works, small relocations, tie-ins and others.
 CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
-CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime);
+-- 事件险情上报表 also holds what 168's emergency repair ledger reads: the danger's class as confirmed, its description, address and place,
+-- the repair's time and its men, the position and the deletion flag.
+CREATE TABLE 事件险情上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 抢修分类确认 nvarchar(50), 事件描述 nvarchar(1000), 事发地址 nvarchar(200), 险情地点 nvarchar(200), 抢修时间描述 nvarchar(500), 抢险人员 nvarchar(200), 坐标位置 nvarchar(100), 是否删除 int);
 -- 第三方施工事件表 with the columns 181's third-party construction list reads (the site, station, reporter's ID and department, source, place, kind, position, remark),
 -- those of 046's list (上报站点) and of its sync of the site's details into the work order (第三方施工工单表's columns of the same names),
 -- and those with which 170 takes the hotline's cases in (GetHotlineEventInfo) and reports their handling back (受理编号).

@@ -278,6 +278,33 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheEmergencyRepairLedgerListsCountsAndExportsAStationsEvents()
+        {
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 16812; DELETE FROM FLOW_USERS WHERE 用户ID = 16803; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16803; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'险情168'");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16803, N'抢修站长168')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, INDEXORDER) VALUES (16812, N'站点_ZD168E', 2, 1)");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16803, 16812)");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表) VALUES ('XQ', N'抢修', N'险情168', N'事件险情上报表')");
+            Execute("DELETE FROM 事件险情上报表 WHERE 处理站点 = N'站点_ZD168E'");
+            foreach (var e in new[] { new object[] { "待处理", "一级168", 0, "2024-08-02" }, new object[] { "已处理", "二级168", 0, "2024-08-03" }, new object[] { "待处理", "一级168", 1, "2024-08-04" } })
+                Execute("INSERT INTO 事件险情上报表 (事件编号, 事件名称, 事件状态, 处理站点, 上报人名称, 上报时间, 抢修分类确认, 事件描述, 事发地址, 险情地点, 抢险人员, 坐标位置, 是否删除) " +
+                    "VALUES (@p0, N'险情168', @p1, N'站点_ZD168E', N'巡线员', @p2, @p3, N'管道漏气', N'中山路', N'中山路口', N'抢修一班', '100.5,30.2', @p4)", ProjectFlowData.Unique("XQ"), e[0], e[3], e[1], e[2]);
+
+            const string Filter = "&eventInfo=&dateFrom=2024-08-01&dateTo=2024-08-31&sysType=";
+            XElement listed = Get("StatisticReport/GetEmergencyMaintenanceEventWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&eventState=&station=&level=&userID=16803" + Filter);
+            Assert.That(All(listed, "EmergencyMaintenanceEvent").Select(e => V(e, "Level") + "|" + V(e, "Address") + "|" + V(e, "XY")), Is.EquivalentTo(new[] { "一级168|中山路|100.5,30.2", "二级168|中山路|100.5,30.2" }),
+                "the user's station's events, not the deleted");
+            Assert.That(All(Get("StatisticReport/GetEmergencyMaintenanceEventWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&eventState=&station=&level=&userID=16899" + Filter), "EmergencyMaintenanceEvent"),
+                Is.Empty, "a user of no station");
+            Assert.That(All(Get("StatisticReport/GetEmergencyMaintenanceStation?userID=16803&sysType="), "string").Select(e => e.Value), Is.EqualTo(new[] { "站点_ZD168E" }));
+            Assert.That(All(Get("StatisticReport/GetEmergencyMaintenanceLevel"), "string").Select(e => e.Value), Is.SupersetOf(new[] { "一级168", "二级168" }));
+            XElement counted = Get("StatisticReport/GetEmergencyMaintenanceEventStateNum?eventState=&station=" + Q("站点_ZD168E") + "&level=&userID=" + Filter);
+            Assert.That(All(counted, "EventItemState").Where(e => V(e, "Num") != "0").Select(e => V(e, "Status") + ":" + V(e, "Num")), Is.EquivalentTo(new[] { "全部:2", "待处理:1", "已处理:1" }));
+            Assert.That(V(Get("StatisticReport/ExportEmergencyMaintenanceEvent?sortFields=" + Q("上报时间") + "&direction=1&eventState=&station=" + Q("站点_ZD168E") + "&level=" + Q("一级168") + "&userID=" + Filter), "string"),
+                Does.EndWith(".xlsx"));
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";

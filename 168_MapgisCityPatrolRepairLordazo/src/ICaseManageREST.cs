@@ -436,6 +436,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
         Results<string> GetEmergencyMaintenanceLevel();
 
+        [OperationContract]
         [Description("获取抢修事件中各状态下事件的数量")]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticReport/GetEmergencyMaintenanceEventStateNum?eventState={eventState}&station={station}&level={level}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&userID={userID}&sysType={sysType}")]
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
