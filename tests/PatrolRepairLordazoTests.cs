@@ -305,6 +305,32 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThirdPartyConstructionAndUnplannedWorkAreCountedByAreaOverTheYear()
+        {
+            const string Area = "网格168";
+            foreach (string table in new[] { "第三方施工事件表", "其他事件上报表", "碰接置换事件表", "事件隐患上报表", "事件故障上报表", "事件拆改移上报表", "事件险情上报表" })
+                Execute("DELETE FROM " + table + " WHERE 所属区域 = @p0", Area);
+            // Third-party sites: one open from the year before, two reported in the year (one closed in it), one 无效.
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 所属区域, 上报时间, 更新时间, 告知函是否签订, 是否人工开挖确认管位, 施工方案是否获取) VALUES " +
+                "('TP1681', N'处理中', @p0, '2023-11-01', '2023-11-01', N'是', N'否', N'是'), ('TP1682', N'已处理', @p0, '2024-03-01', '2024-04-01', N'是', N'是', N'否'), " +
+                "('TP1683', N'待处理', @p0, '2024-05-01', '2024-05-01', N'否', N'否', N'否'), ('TP1684', N'无效', @p0, '2024-05-02', '2024-05-02', N'是', N'是', N'是')", Area);
+            Execute("INSERT INTO 其他事件上报表 (事件编号, 事件状态, 事件类型, 所属区域, 上报时间, 更新时间) VALUES ('QT1681', N'已处理', N'客户报修', @p0, '2024-02-01', '2024-02-02'), " +
+                "('QT1682', N'待处理', N'客户报修', @p0, '2024-02-03', '2024-02-03'), ('QT1683', N'已处理', N'GIS数据维护', @p0, '2024-06-01', '2024-06-02')", Area);
+            Execute("INSERT INTO 碰接置换事件表 (事件编号, 事件状态, 碰接置换状态, 所属区域, 上报时间, 更新时间) VALUES ('PZ1681', N'已处理', N'已完成', @p0, '2024-07-01', '2024-07-05')", Area);
+            Execute("INSERT INTO 事件险情上报表 (事件编号, 事件状态, 所属区域, 上报时间, 更新时间) VALUES ('XQ1681', N'处理中', @p0, '2024-08-01', '2024-08-01')", Area);
+
+            XElement control = All(Get("StatisticReport/GetThirdConstructControlInfo?area=" + Q(Area) + "&dateFrom=2024-06-30"), "ThirdConstructControl").Single();
+            Assert.That(new[] { "网格", "期初数", "上报数", "关闭数", "总数", "告知函是否签订", "管线定位", "施工方案是否获取" }.Select(f => V(control, f)),
+                Is.EqualTo(new[] { Area, "1", "2", "1", "2", "1", "1", "0" }), "the year of the day given (a year past: the whole year), 无效 left out");
+            Assert.That(V(Get("StatisticReport/ExportThirdConstructControlInfo?area=" + Q(Area) + "&dateFrom=2024-06-30"), "string"), Does.EndWith(".xlsx"));
+
+            XElement work = All(Get("StatisticReport/GetNoPlanWorkStatisticInfo?area=" + Q(Area) + "&dateFrom=2024-06-30"), "NoPlanWorkStatistic").Single();
+            Assert.That(new[] { "客户报修总数", "客户报修完成数", "GIS数据维护完成数", "碰接置换完成数", "险情处理总数", "险情处理完成数", "维修总数" }.Select(f => V(work, f)),
+                Is.EqualTo(new[] { "2", "1", "1", "1", "1", "0", "0" }));
+            Assert.That(All(Get("StatisticReport/GetNoPlanWorkStatisticInfo?area=" + Q("无此网格") + "&dateFrom=2024-06-30"), "NoPlanWorkStatistic"), Is.Empty, "an area no site is in");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";
