@@ -331,6 +331,33 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APatrolAreasCoverageArrivalsSitesAndOnlineTimeAreReported()
+        {
+            const string Key = "管网巡视统计报表-CIV_PATROL_AREA", Area = "网格168P";
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = @p0", Key);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (16805, @p0, N'总区168', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))", Key);
+            Execute("DELETE FROM CIV_PATROL_AREA WHERE ID IN (16801, 16802, 16803); DELETE FROM CIV_PATROL_TASK WHERE ID = 16801; DELETE FROM CIV_PATROL_TASK_POINT WHERE TaskID = 16801");
+            Execute("INSERT INTO CIV_PATROL_AREA (ID, NAME, ISEXIST, ParentID) VALUES (16801, N'总区168', 1, 0), (16802, @p0, 1, 16801), (16803, N'旧网格168', 0, 16801)", Area);
+            Execute("INSERT INTO CIV_PATROL_TASK (ID, AreaID, StartTime, EndTime, IsExist, PipeLenth, TotalLenth, UserNames) VALUES (16801, 16802, '2024-09-01', '2024-09-30', 1, 1500, 3000, N',巡线员168,')");
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (TaskID, LayerName, IsArrive) VALUES (16801, N'关键点', 1), (16801, N'关键点', 0)");
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16804; DELETE FROM PATROLSTATISTICS WHERE 用户编号 = 16804");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16804, N'巡线员168')");
+            Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 在线时长) VALUES (16804, '2024-09-05', 7200000)");
+            Execute("DELETE FROM 第三方施工事件表 WHERE 所属区域 = @p0", Area);
+            string watched = ProjectFlowData.Unique("TP"), caseNo = ProjectFlowData.Unique("WO");
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 所属区域, 上报时间) VALUES (@p0, N'处理中', @p1, '2024-09-03'), (@p2, N'待处理', @p1, '2024-09-04')", watched, Area, ProjectFlowData.Unique("TP"));
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称, 开始时间) VALUES (@p0, @p1, N'第三方施工监护', '2024-09-03')", watched, caseNo);
+            Execute("INSERT INTO 第三方施工监管表 (工单编号) VALUES (@p0)", caseNo);
+
+            Assert.That(All(Get("StatisticReport/GetPipelinePatrolAreaList?key=" + Q(Key)), "string").Select(e => e.Value), Is.EqualTo(new[] { Area }), "the dictionary's area's parts that stand");
+            XElement row = All(Get("StatisticReport/GetPipelinePatrolInfo?area=" + Q(Area) + "&dateFrom=2024-09-01&dateTo=2024-09-30"), "PipelinePatrol").Single();
+            Assert.That(new[] { "网格", "管网覆盖里程", "管线覆盖率", "关键点到位数", "第三方施工点到位率", "在线时长" }.Select(f => V(row, f)), Is.EqualTo(new[] { Area, "1.5", "50%", "1", "50%", "2" }));
+            Assert.That(V(Get("StatisticReport/ExportPipelinePatrolInfo?area=" + Q(Area) + "&dateFrom=2024-09-01&dateTo=2024-09-30"), "string"), Does.EndWith(".xlsx"));
+            Assert.That(All(Get("StatisticReport/GetPipelinePatrolInfo?area=" + Q("旧网格168") + "&dateFrom=2024-09-01&dateTo=2024-09-30"), "PipelinePatrol"), Is.Empty, "an area no longer standing");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";
