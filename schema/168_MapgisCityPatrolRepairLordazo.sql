@@ -176,3 +176,10 @@ CREATE TABLE 工商户置换表具记录表 (
     类型 nvarchar(50),
     型号 nvarchar(50)
 );
+
+-- The collision plans' work orders (by the collision's grade), which the technicians' statistics count (StatisticReport/GetTechRoleInfo).
+CREATE TABLE 碰接方案工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    碰接等级 nvarchar(20)
+);

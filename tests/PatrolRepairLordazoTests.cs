@@ -358,6 +358,39 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADepartmentsTestersAndTechniciansAreCountedByTheWorkTheyClosed()
+        {
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16806; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16806; DELETE FROM FLOW_GROUPS WHERE 机构ID IN (16813, 16814)");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16806, N'检测员168')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (16813, N'站点_ZD168T', 2, '2-16813', 1), (16814, N'检测组168', 1, '1-16814', 1)");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16806, 16813), (16806, 16814)");
+            Action<string, string, string, string> closed = (eventType, flow, node, day) =>
+            {
+                string code = ProjectFlowData.Unique("QT"), caseNo = ProjectFlowData.Unique("WO");
+                if (eventType != null)
+                {
+                    Execute("INSERT INTO 其他事件上报表 (事件编号, 事件状态, 事件类型) VALUES (@p0, N'已处理', @p1)", code, eventType);
+                    Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称) VALUES (@p0, @p1, @p2)", code, caseNo, flow);
+                }
+                if (flow == "碰接方案制定")
+                    Execute("INSERT INTO 碰接方案工单表 (工单编号, 碰接等级) VALUES (@p0, N'A类')", caseNo);
+                Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 移交方向, 操作人名称, 操作时间) VALUES (@p0, @p1, @p2, 1, N'检测员168', @p3)", caseNo, flow, node, day);
+            };
+            closed("阴极保护检测", "事件处理流程", "关单", "2024-10-05");
+            closed("阴极保护检测", "事件处理流程", "关单", "2024-11-05");
+            closed("工程验收", "事件处理流程", "关单", "2024-10-06");
+            closed(null, "维修方案制定", "完成", "2024-10-07");
+            closed(null, "碰接方案制定", "完成", "2024-10-08");
+
+            const string Query = "?pageSize=0&pageIndex=0&sortFields=&direction=&name=&dateFrom=2024-10-01&dateTo=2024-10-31&depart=";
+            XElement tester = All(Get("StatisticReport/GetTestGroupInfo" + Query + Q("站点_ZD168T")), "TestGroup").Single();
+            Assert.That(new[] { "Name", "阴极保护检测", "防腐层检测" }.Select(f => V(tester, f)), Is.EqualTo(new[] { "检测员168", "1", "0" }), "the one closed in the days asked");
+            XElement technician = All(Get("StatisticReport/GetTechRoleInfo" + Query + Q("站点_ZD168T")), "TechRole").Single();
+            Assert.That(new[] { "工程验收", "工商户改管", "碰接置换方案", "设备管理" }.Select(f => V(technician, f)), Is.EqualTo(new[] { "1", "1", "1", "0" }));
+            Assert.That(V(Get("StatisticReport/GetTestGroupInfo" + Query), "errMsg"), Is.EqualTo("EX4001：缺少查询参数，请检查！"), "no department");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";
