@@ -183,3 +183,34 @@ CREATE TABLE 碰接方案工单表 (
     工单编号 nvarchar(50),
     碰接等级 nvarchar(20)
 );
+
+-- The commercial users' meter reading ledger (by maintenance area) and its tasks, as 302's other maintenance ledgers and tasks,
+-- which the meter reading statistics (StatisticReport/GetGSHMeterReadingInfo) and the patrol department statistics count.
+CREATE TABLE 工商户抄表信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    用户名称 nvarchar(100),
+    所属站点 nvarchar(200),
+    区域名称 nvarchar(100),
+    是否删除 int
+);
+
+CREATE TABLE 工商户抄表任务表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务编号 nvarchar(50),
+    计划ID int,
+    是否存在 int DEFAULT 1,
+    是否完成 int,
+    开始时间 datetime,
+    结束时间 datetime,
+    反馈人 nvarchar(50),
+    完成时间 datetime
+);
+
+-- The commercial users' meters verified, removed and fitted (StatisticReport/GetMaintainGroupInfo counts them by person).
+CREATE TABLE 工商户表具检定记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    检定人 nvarchar(50),
+    拆表人 nvarchar(50),
+    装表人 nvarchar(50),
+    检定时间 datetime
+);

@@ -61,10 +61,11 @@ CREATE TABLE 碰接执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编�
 CREATE TABLE 管网及设备维修执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 拆改移执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 阀门台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
-CREATE TABLE 阀门任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 阀门任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
+-- The tasks' feedback person and time are those 168's patrol department statistics count (StatisticReport/GetXDepartInfo).
 CREATE TABLE 调压器台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
-CREATE TABLE 调压器任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 调压器任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
 CREATE TABLE 工商户安检信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
-CREATE TABLE 工商户安检任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);
+CREATE TABLE 工商户安检任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
 CREATE TABLE 工商户表具检定信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
 CREATE TABLE 工商户表具检定任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);

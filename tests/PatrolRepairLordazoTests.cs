@@ -358,7 +358,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void ADepartmentsTestersAndTechniciansAreCountedByTheWorkTheyClosed()
+        public void ADepartmentsPeopleAreCountedByTheWorkTheyDid()
         {
             Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 16806; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16806; DELETE FROM FLOW_GROUPS WHERE 机构ID IN (16813, 16814)");
             Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16806, N'检测员168')");
@@ -388,6 +388,42 @@ namespace CityInterface.Tests
             XElement technician = All(Get("StatisticReport/GetTechRoleInfo" + Query + Q("站点_ZD168T")), "TechRole").Single();
             Assert.That(new[] { "工程验收", "工商户改管", "碰接置换方案", "设备管理" }.Select(f => V(technician, f)), Is.EqualTo(new[] { "1", "1", "1", "0" }));
             Assert.That(V(Get("StatisticReport/GetTestGroupInfo" + Query), "errMsg"), Is.EqualTo("EX4001：缺少查询参数，请检查！"), "no department");
+
+            // The maintenance group's and the patrol department's work of the same person: meters verified, the collisions done,
+            // the commercial users' meters read and valves kept (their tasks fed back by the person), the patrol's coverage.
+            Execute("INSERT INTO 工商户表具检定记录表 (检定人, 拆表人, 检定时间) VALUES (N'检测员168', N'拆表工', '2024-10-09'), (N'装表工', N'检测员168', '2024-10-10'), (N'检测员168', NULL, '2024-12-01')");
+            closed(null, "碰接执行", "碰接完成", "2024-10-11");
+            Execute("INSERT INTO 工商户抄表信息表 (用户名称) VALUES (N'饭店168')");
+            Execute("INSERT INTO 工商户抄表任务表 (计划ID, 反馈人, 完成时间) VALUES ((SELECT MAX(ID) FROM 工商户抄表信息表), N'检测员168', '2024-10-12')");
+            Execute("INSERT INTO 阀门台账表 (设备名称) VALUES (N'阀门168')");
+            Execute("INSERT INTO 阀门任务表 (计划ID, 反馈人, 完成时间) VALUES ((SELECT MAX(ID) FROM 阀门台账表), N'检测员168', '2024-10-13')");
+            Execute("DELETE FROM CIV_PATROL_TASK WHERE ID = 16806");
+            Execute("INSERT INTO CIV_PATROL_TASK (ID, StartTime, EndTime, IsExist, PipeLenth, TotalLenth, UserNames) VALUES (16806, '2024-10-02', '2024-10-20', 1, 400, 1000, N',检测员168,')");
+            XElement maintainer = All(Get("StatisticReport/GetMaintainGroupInfo" + Query + Q("站点_ZD168T")), "MaintainGroup").Single();
+            Assert.That(new[] { "表计检定", "碰接置换" }.Select(f => V(maintainer, f)), Is.EqualTo(new[] { "2", "1" }));
+            XElement patroller = All(Get("StatisticReport/GetXDepartInfo" + Query + Q("站点_ZD168T")), "XDepart").Single();
+            Assert.That(new[] { "管网巡视完成率", "月抄表", "阀门井", "调压器维护", "碰接置换" }.Select(f => V(patroller, f)), Is.EqualTo(new[] { "40", "1", "1", "0", "1" }));
+        }
+
+        [Test]
+        public void TheCommercialUsersMeterReadingIsCountedByArea()
+        {
+            const string Key = "工商户抄表统计报表-设备养护区域表", Biz = "工商户抄表168";
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = @p0", Key);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (16806, @p0, @p1, (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))", Key, Biz);
+            Execute("DELETE FROM 设备养护区域表 WHERE 业务名称 = @p0", Biz);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, IsExist) VALUES (N'抄表总区168', 0, 0, @p0, 1)", Biz);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, IsExist) SELECT N'抄表片168', 1, ID, @p0, 1 FROM 设备养护区域表 WHERE 区域名称 = N'抄表总区168'", Biz);
+            Execute("DELETE FROM 工商户抄表任务表 WHERE 计划ID IN (SELECT ID FROM 工商户抄表信息表 WHERE 区域名称 = N'抄表片168'); DELETE FROM 工商户抄表信息表 WHERE 区域名称 = N'抄表片168'");
+            Execute("INSERT INTO 工商户抄表信息表 (用户名称, 区域名称) VALUES (N'饭店甲168', N'抄表片168'), (N'饭店乙168', N'抄表片168')");
+            Execute("INSERT INTO 工商户抄表任务表 (计划ID, 开始时间, 结束时间, 完成时间) SELECT ID, '2024-11-01', '2024-11-30', CASE WHEN 用户名称 = N'饭店甲168' THEN '2024-11-05' END FROM 工商户抄表信息表 WHERE 区域名称 = N'抄表片168'");
+
+            Assert.That(All(Get("StatisticReport/GetGSHMeterReadingAreaList?key=" + Q(Key)), "string").Select(e => e.Value), Is.EqualTo(new[] { "抄表片168" }));
+            XElement read = All(Get("StatisticReport/GetGSHMeterReadingInfo?area=&dateFrom=2024-11-01&dateTo=2024-11-30"), "GSHMeterReading").Single();
+            Assert.That(new[] { V(read, "area"), V(read, "PlanNum"), V(read, "FinishNum") }, Is.EqualTo(new[] { "抄表片168", "2", "1" }), "two planned, one read");
+            Assert.That(V(All(Get("StatisticReport/GetGSHMeterReadingInfo?area=&dateFrom=2024-12-01&dateTo=2024-12-31"), "GSHMeterReading").Single(), "PlanNum"), Is.EqualTo("0"), "no task in the days asked");
+            Assert.That(V(Get("StatisticReport/ExportGSHMeterReadingInfo?area=&dateFrom=2024-11-01&dateTo=2024-11-30"), "string"), Does.EndWith(".xlsx"));
         }
 
         [Test]

@@ -279,6 +279,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
         Results<string> GetGSHMeterReadingAreaList(string key);
 
+        [OperationContract]
         [Description("工商户抄表")]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticReport/GetGSHMeterReadingInfo?area={area}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]

@@ -202,8 +202,8 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 _MaintainGroup.应急处置 = DBTool.ToInt(_RowInfo["应急处置"]);
                 _MaintainGroup.管线定位 = DBTool.ToInt(_RowInfo["管线定位"]);
                 _MaintainGroup.隐患整改 = DBTool.ToInt(_RowInfo["隐患整改"]);
-                _MaintainGroup.碰接置换 = DBTool.ToInt(_RowInfo["碰接置换"]);
-                _MaintainGroup.应急处置 = DBTool.ToInt(_RowInfo["应急处置"]);
+                _MaintainGroup.表计检定 = DBTool.ToInt(_RowInfo["表计检定"]);
+                _MaintainGroup.设备维修 = DBTool.ToInt(_RowInfo["设备维修"]);
                 _MaintainGroup.表计远传维修 = DBTool.ToInt(_RowInfo["表计远传维修"]);
                 _MaintainGroup.管道刷漆 = DBTool.ToInt(_RowInfo["管道刷漆"]);
                 _MaintainGroup.阀门箱更换 = DBTool.ToInt(_RowInfo["阀门箱更换"]);
