@@ -427,6 +427,31 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheRepairAndRemovalLedgersListTheWorkOrdersDoneWithTheirMaterials()
+        {
+            string fault = ProjectFlowData.Unique("GZ"), repair = ProjectFlowData.Unique("WO"), removal = ProjectFlowData.Unique("CG"), moved = ProjectFlowData.Unique("WO");
+            Execute("INSERT INTO 事件故障上报表 (事件编号, 事件状态, 处理站点, 所属区域, 事发地址, 事件内容, 设备类型) VALUES (@p0, N'已处理', N'站点_ZD168F', N'北区', N'解放路9号', N'阀门漏气', N'阀门')", fault);
+            Execute("INSERT INTO 事件拆改移上报表 (事件编号, 事件状态, 处理站点, 所属区域, 事件描述, 类型) VALUES (@p0, N'已处理', N'站点_ZD168F', N'北区', N'改移表位', N'小型拆改')", removal);
+            foreach (var step in new[] { new[] { fault, repair, "维修执行" }, new[] { removal, moved, "拆改移执行" } })
+            {
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称, 开始时间, 结束时间) VALUES (@p0, @p1, @p2, '2024-12-04', '2024-12-05')", step[0], step[1], step[2]);
+                Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 操作人名称, 操作时间) VALUES (@p0, @p1, N'完成', N'维修工F', '2024-12-05 16:00')", step[1], step[2]);
+            }
+            Assert.That(Code(Post("PostWuLiaoOrder", "{\"CaseNo\":\"" + repair + "\",\"FlowCode\":\"RX168\",\"OperType\":\"领料\",\"OperTime\":\"2024-12-04 10:00\",\"OperMan\":\"维修工F\"," +
+                "\"WuLiaoList\":[{\"Code\":\"M1681\",\"Name\":\"球阀\",\"Unit\":\"个\",\"Num\":2," + Places + ",\"WuLiaoKu\":{\"Code\":\"K168\",\"Name\":\"主库\"},\"WuLiaoZu\":{\"Code\":\"Z168\",\"Name\":\"阀门表具\"}}]}")), Is.EqualTo("200"));
+
+            string filter = "depart=" + Q("站点_ZD168F") + "&name=&caseInfo=&dateFrom=2024-12-01&dateTo=2024-12-31&flowName=";
+            XElement repairs = Get("StatisticReport/GetRepairRemoveChangeinfo?pageSize=0&pageIndex=0&sortFields=&direction=&" + filter + Q("维修执行"));
+            string repaired = All(repairs, "string").Single().Value;
+            Assert.That(new[] { "阀门漏气", "解放路9号", "维修工F", "球阀/2" }.Where(t => !repaired.Contains(t)), Is.Empty, repaired);
+            string removed = All(Get("StatisticReport/GetRepairRemoveChangeinfo?pageSize=0&pageIndex=0&sortFields=&direction=&" + filter + Q("拆改移执行")), "string").Single().Value;
+            Assert.That(removed, Does.Contain("改移表位").And.Contain("小型拆改").And.Not.Contain("阀门漏气"));
+            Assert.That(V(Get("StatisticReport/ExportRepairRemoveChangeinfo?" + filter + Q("维修执行")), "string"), Does.EndWith(".xlsx"));
+            Assert.That(All(Get("StatisticReport/GetRepairRemoveChangeinfo?pageSize=0&pageIndex=0&sortFields=&direction=&" + filter.Replace("2024-12-31", "2024-12-02") + Q("维修执行")), "string"), Is.Empty,
+                "finished after the days asked");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";
