@@ -3,7 +3,9 @@
 -- tasks of its task report, and its GIS gathering projects, in their plainest form.
 
 -- The events of each kind: hazards, faults, dangers, third-party works, small relocations, tie-ins and others.
-CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 所属区域 nvarchar(50));
+-- The hidden dangers found on a device (by its GIS编号, what was found in 事件内容), which 168's valve and commercial safety check statistics count
+-- by the devices' areas (阀门台账表's and 工商户安检信息表's GIS编号 and 区域名称).
+CREATE TABLE 事件隐患上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件类型 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 所属区域 nvarchar(50), GIS编号 nvarchar(50), 事件内容 nvarchar(200));
 -- The fault and removal events hold what 168's repair and removal ledger reads (StatisticReport/GetRepairRemoveChangeinfo).
 CREATE TABLE 事件故障上报表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 varchar(50), 上报时间 datetime, 处理站点 varchar(200), 更新时间 datetime, 所属区域 nvarchar(50), 事发地址 nvarchar(200), GIS图层 nvarchar(100), 设备类型 nvarchar(50), 事件内容 nvarchar(200), 事件描述 nvarchar(1000), 事件类型 nvarchar(50));
 -- 事件险情上报表 also holds what 168's emergency repair ledger reads: the danger's class as confirmed, its description, address and place,
@@ -61,12 +63,12 @@ CREATE TABLE 第三方施工工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单�
 CREATE TABLE 碰接执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 管网及设备维修执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
 CREATE TABLE 拆改移执行工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 varchar(50));
-CREATE TABLE 阀门台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 阀门台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int, GIS编号 nvarchar(50), 区域名称 nvarchar(100));
 CREATE TABLE 阀门任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
 -- The tasks' feedback person and time are those 168's patrol department statistics count (StatisticReport/GetXDepartInfo).
 CREATE TABLE 调压器台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
 CREATE TABLE 调压器任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
-CREATE TABLE 工商户安检信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
+CREATE TABLE 工商户安检信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int, GIS编号 nvarchar(50));
 CREATE TABLE 工商户安检任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime, 反馈人 nvarchar(50), 完成时间 datetime);
 CREATE TABLE 工商户表具检定信息表 (ID int IDENTITY(1,1) PRIMARY KEY, 用户名称 varchar(100), 所属站点 varchar(200), 是否删除 int);
 CREATE TABLE 工商户表具检定任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int DEFAULT 1, 是否完成 int, 开始时间 datetime, 结束时间 datetime);

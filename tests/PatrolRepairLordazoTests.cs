@@ -452,6 +452,44 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ValvesAndCommercialSafetyChecksAreCountedByTheirAreas()
+        {
+            const string Valves = "阀门养护168", Checks = "工商户安检168", Key = "工商户安检统计报表-设备养护区域表";
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 IN (@p0, @p1); DELETE FROM 设备养护区域表 WHERE 业务名称 IN (@p0, @p1)", Valves, Checks);
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (@p0, N'阀门台账表', N'阀门任务表'), (@p1, N'工商户安检信息表', N'工商户安检任务表')", Valves, Checks);
+            foreach (var biz in new[] { new[] { Valves, "阀门片168" }, new[] { Checks, "安检片168" } })
+            {
+                Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, 站点, IsExist) VALUES (@p0, 0, 0, @p1, '', 1)", biz[1] + "总", biz[0]);
+                Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, 站点, IsExist) SELECT @p0, 1, ID, @p1, N',站点_ZD168,', 1 FROM 设备养护区域表 WHERE 区域名称 = @p2", biz[1], biz[0], biz[1] + "总");
+            }
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = @p0", Key);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (16807, @p0, @p1, (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))", Key, Checks);
+
+            // A valve of the area with two dangers found in the year (one 阀体漏气 closed in it) and one task planned and done.
+            Execute("DELETE FROM 事件隐患上报表 WHERE GIS编号 IN ('V168', 'U168')");
+            Execute("DELETE FROM 阀门任务表 WHERE 计划ID IN (SELECT ID FROM 阀门台账表 WHERE 区域名称 = N'阀门片168'); DELETE FROM 阀门台账表 WHERE 区域名称 = N'阀门片168'");
+            Execute("INSERT INTO 阀门台账表 (设备名称, GIS编号, 区域名称) VALUES (N'阀门168', 'V168', N'阀门片168')");
+            Execute("INSERT INTO 阀门任务表 (计划ID, 开始时间, 结束时间, 是否完成) SELECT ID, '2024-03-01', '2024-03-31', 1 FROM 阀门台账表 WHERE GIS编号 = 'V168'");
+            Execute("INSERT INTO 事件隐患上报表 (事件编号, 事件状态, GIS编号, 事件内容, 上报时间, 更新时间) VALUES ('YH1681', N'已处理', 'V168', N'阀体漏气', '2024-04-01', '2024-04-02'), " +
+                "('YH1682', N'待处理', 'V168', N'井盖破损', '2024-05-01', '2024-05-01')");
+            XElement valve = All(Get("StatisticReport/GetValveMaintainceInfo?area=" + Q("阀门片168") + "&bizName=" + Q(Valves) + "&dateFrom=2024-01-01&dateTo=2024-12-31"), "ValveMaintaince").Single();
+            Assert.That(new[] { "网格", "阀体漏气上报数", "阀体漏气关闭数", "其他上报数", "井盖无法开启上报数", "计划数", "完成数" }.Select(f => V(valve, f)), Is.EqualTo(new[] { "阀门片168", "1", "1", "1", "0", "1", "1" }));
+
+            // A commercial user checked: two tasks in the days asked (one done), a danger reported in them and one closed in them.
+            Execute("DELETE FROM 工商户安检任务表 WHERE 计划ID IN (SELECT ID FROM 工商户安检信息表 WHERE GIS编号 = 'U168'); DELETE FROM 工商户安检信息表 WHERE GIS编号 = 'U168'");
+            Execute("INSERT INTO 工商户安检信息表 (用户名称, GIS编号) VALUES (N'饭店168', 'U168')");
+            Execute("INSERT INTO 工商户安检任务表 (计划ID, 开始时间, 结束时间, 是否完成) SELECT ID, '2024-06-01', '2024-06-30', 1 FROM 工商户安检信息表 WHERE GIS编号 = 'U168'");
+            Execute("INSERT INTO 工商户安检任务表 (计划ID, 开始时间, 结束时间, 是否完成) SELECT ID, '2024-06-01', '2024-06-30', 0 FROM 工商户安检信息表 WHERE GIS编号 = 'U168'");
+            Execute("INSERT INTO 事件隐患上报表 (事件编号, 事件状态, GIS编号, 上报时间, 更新时间) VALUES ('YH1683', N'已处理', 'U168', '2024-06-03', '2024-06-04')");
+            Assert.That(All(Get("StatisticReport/GetCommercialSecurityStation?bizName=" + Q(Checks)), "string").Select(e => e.Value), Is.EqualTo(new[] { "安检片168" }));
+            XElement check = All(Get("StatisticReport/GetCommercialSecurityInfo?depart=" + Q("安检片168") + "&dateFrom=2024-05-31&dateTo=2024-07-01"), "CommercialSecurityModel").Single();
+            int planned = int.Parse(V(check, "计划数"));
+            Assert.That(new[] { V(check, "网格"), V(check, "完成数"), V(check, "上报数"), V(check, "关闭数") },
+                Is.EqualTo(new[] { "安检片168", (planned - 1).ToString(), "2", "2" }), "one of the two tasks not done; the danger counted with each of the user's tasks");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";

@@ -308,20 +308,20 @@ namespace MapgisCity_PatrolRepair_Lordazo
                     strSql = string.Format(@"select * from(SELECT distinct [区域名称],[站点]
                                         FROM dbo.设备养护区域表 where 上级区域ID in (select ID from  [设备养护区域表] where 业务名称='{0}'   and 区域类型=0 ) and 区域类型=1 and  IsExist = 1  and 区域名称 in ({3})) t  
                                         left join (select COUNT(*) as 计划数  from dbo.工商户安检任务表 t1 where 开始时间<'{2}' and 结束时间>'{1}') t2 on 1=1
-                                        left join (select COUNT(*) as 完成数 from dbo.工商户安检任务表 t1 where 开始时间<'{2}' and 结束时间>'{1}') t3 on 1=1
+                                        left join (select COUNT(*) as 完成数 from dbo.工商户安检任务表 t1 where 开始时间<'{2}' and 结束时间>'{1}' and 是否完成=1) t3 on 1=1
                                         left join (select COUNT(*) as 期初数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.上报时间<'{1}' and t6.事件状态 <> '无效') t4 on 1=1
                                         left join (select COUNT(*) as 上报数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.上报时间>'{1}' and t6.上报时间<'{2}' and t6.事件状态 <> '无效') t7 on 1=1
-                                        left join (select COUNT(*) as 关闭数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.更新时间<'{2}' and t6.更新时间<'{1}' and t6.事件状态='已处理' and t6.事件状态 <> '无效') t8 on 1=1 ", bizType, EscapeSql(dateFrom), EscapeSql(dateTo), QuoteSqlList(area));
+                                        left join (select COUNT(*) as 关闭数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.更新时间<'{2}' and t6.更新时间>'{1}' and t6.事件状态='已处理' and t6.事件状态 <> '无效') t8 on 1=1 ", bizType, EscapeSql(dateFrom), EscapeSql(dateTo), QuoteSqlList(area));
                 }
                 else
                 {
                     strSql = string.Format(@"select * from(SELECT distinct [区域名称],[站点]
                                         FROM dbo.设备养护区域表 where 上级区域ID in (select ID from  [设备养护区域表] where 业务名称='{0}'   and 区域类型=0 ) and 区域类型=1 and  IsExist = 1 ) t  
                                         left join (select COUNT(*) as 计划数  from dbo.工商户安检任务表 t1 where  开始时间<'{2}' and 结束时间>'{1}') t2 on 1=1
-                                        left join (select COUNT(*) as 完成数 from dbo.工商户安检任务表 t1 where  开始时间<'{2}' and 结束时间>'{1}') t3 on 1=1
+                                        left join (select COUNT(*) as 完成数 from dbo.工商户安检任务表 t1 where  开始时间<'{2}' and 结束时间>'{1}' and 是否完成=1) t3 on 1=1
                                         left join (select COUNT(*) as 期初数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.上报时间<'{1}' and t6.事件状态 <> '无效') t4 on 1=1
                                         left join (select COUNT(*) as 上报数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.上报时间>'{1}' and t6.上报时间<'{2}' and t6.事件状态 <> '无效') t7 on 1=1
-                                        left join (select COUNT(*) as 关闭数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.更新时间<'{2}' and t6.更新时间<'{1}' and t6.事件状态='已处理' and t6.事件状态 <> '无效') t8 on 1=1 ", bizType, EscapeSql(dateFrom), EscapeSql(dateTo));
+                                        left join (select COUNT(*) as 关闭数 from dbo.工商户安检信息表 t5, dbo.工商户安检任务表 t1,dbo.事件隐患上报表 t6 where t1.计划ID = t5.ID and t5.GIS编号=t6.GIS编号 and t6.更新时间<'{2}' and t6.更新时间>'{1}' and t6.事件状态='已处理' and t6.事件状态 <> '无效') t8 on 1=1 ", bizType, EscapeSql(dateFrom), EscapeSql(dateTo));
                 }
             }
 
