@@ -248,6 +248,8 @@ namespace CityInterface.Tests
             Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_ZD168") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string")
                 .Select(e => e.Value), Is.EqualTo(new[] { "工程师168" }));
             Assert.That(All(Get("StatisticReport/GetAllPerformer?station=" + Q("站点_无此站") + "&flowName=" + Q("碰接执行") + "&bizName=" + Q("碰接置换") + "&eventName=" + Q("碰接申请")), "string"), Is.Empty);
+            Assert.That(V(Get("getUserCode?userID=16802"), "string"), Is.EqualTo("it16802"), "the performer's job number");
+            Assert.That(V(Get("getUserCode?userID="), "errMsg"), Is.EqualTo("请正确传入用户ID"));
         }
 
         [Test]
