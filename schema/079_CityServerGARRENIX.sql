@@ -38,6 +38,8 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     ADDRESS nvarchar(500),
     DESCRIPTION nvarchar(1000),
     IMAGES nvarchar(1000),
+    -- 230's patrol event list and heat map (158's MobileBussinessMgr) reads the audios too
+    Audios nvarchar(1000),
     REPORTTIME datetime,
     LayerName nvarchar(500),
     DeviceNo nvarchar(50),

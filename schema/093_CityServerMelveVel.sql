@@ -17,7 +17,30 @@ CREATE TABLE 热线上报事件表 (
     事件类型 nvarchar(50),
     反映区域 nvarchar(50),
     满意度 nvarchar(20),
-    是否删除 int
+    是否删除 int,
+    -- 169's promised service cases (the event type's main table, the hot line's send time) and 174's hot line statistics
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    地址 nvarchar(200),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(50),
+    上报站点 nvarchar(50),
+    处理站点 nvarchar(50),
+    坐标位置 nvarchar(100),
+    更新状态 nvarchar(50),
+    更新时间 datetime,
+    工单编号 nvarchar(50),
+    SEND_TIME datetime,
+    HOTXX_2 nvarchar(100),
+    HOTXX_5 nvarchar(100),
+    HOTXX_7 nvarchar(200),
+    HOTXX_9 nvarchar(100),
+    HOTXX_10 nvarchar(100),
+    HOTXX_16 nvarchar(100),
+    HOTXX_17 nvarchar(100),
+    HOTXX_27 nvarchar(50),
+    X float,
+    Y float
 );
 
 CREATE TABLE 巡检上报事件表 (

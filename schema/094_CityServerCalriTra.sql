@@ -20,6 +20,17 @@ CREATE TABLE 巡检维修事件表 (
     坐标位置 nvarchar(100),
     是否置顶 int,
     是否删除 int,
+    -- 167's hot line work forms taken in as repair events
+    地址 nvarchar(200),
+    工单编号 nvarchar(50),
+    热线工单编号 nvarchar(50),
+    用户编号 nvarchar(50),
+    用户名称 nvarchar(50),
+    处理部门 nvarchar(50),
+    反映地区 nvarchar(50),
+    备注 nvarchar(500),
+    错误 nvarchar(500),
+    处理时限 nvarchar(50),
     -- 004's one picture: the event's grade (一级, 二级, 三级).
     级别 nvarchar(20),
     -- 091's hotline backfill: the hotline's bill, the handling and its photos.

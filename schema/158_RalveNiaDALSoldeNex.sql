@@ -21,6 +21,7 @@ CREATE TABLE CIV_GLGD_PIPELINEPRO_MAIN (
     PROJECTSTATE nvarchar(50) NULL,
     PROJECTCONTENT nvarchar(2000) NULL,
     PROJECTAREA nvarchar(100) NULL,
+    PROJECTPLANTYPE nvarchar(50) NULL,
     GEOMID int NULL,
     EXIST int NULL
 );
@@ -69,6 +70,19 @@ CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT (
     ST2 nvarchar(50) NULL,
     Address nvarchar(255) NULL,
     PROJECTTYPEID nvarchar(50) NULL,
+    MeterNum nvarchar(50) NULL,
+    IsConfirm int NULL,
+    IsEnsure int NULL,
+    EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_EXPLORE_RESULT_DETAIL (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PROJECTID int NULL,
+    MeterType nvarchar(50) NULL,
+    BORE nvarchar(50) NULL,
+    METERNUM int NULL,
+    REMARK nvarchar(500) NULL,
     EXIST int NULL
 );
 
@@ -118,7 +132,13 @@ CREATE TABLE CIV_GCGL_METERPRO_CUSTOMER_WATERINFO (
     MeterReading int NULL,
     GISX float NULL,
     GISY float NULL,
-    IsSupplyWater nvarchar(10) NULL
+    IsSupplyWater nvarchar(10) NULL,
+    S_CID nvarchar(50) NULL,
+    Surveyor nvarchar(50) NULL,
+    SurveyTime datetime NULL,
+    OldBarCode nvarchar(50) NULL,
+    OldSteelSeal nvarchar(50) NULL,
+    OldMeterReading nvarchar(50) NULL
 );
 
 CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
@@ -126,6 +146,14 @@ CREATE TABLE CIV_GCGL_METERPRO_FEE_DETAIL (
     PROJECTID int NULL,
     C_ID int NULL,
     楼层 nvarchar(50) NULL,
+    表前管 float NULL,
+    表组 float NULL,
+    上墙管 float NULL,
+    脚手架 float NULL,
+    路面修复 float NULL,
+    路面回填 float NULL,
+    增加表前管 float NULL,
+    增加上墙管 float NULL,
     工程款 float NULL,
     勘查设计费 float NULL,
     其它费用 float NULL,
@@ -158,6 +186,7 @@ CREATE TABLE CIV_GCGL_METERPROJECT_MATERIAL_GL (
     PRODUCTOR nvarchar(100) NULL,
     PRICETIME nvarchar(50) NULL,
     ISCONFIRM int NULL,
+    REMARK nvarchar(500) NULL,
     EXIST int NULL
 );
 
@@ -311,8 +340,11 @@ CREATE TABLE CIV_GCGL_METERPRO_ACCEPTINFO (
     HASLARGEDIAMETER int NULL,
     ST nvarchar(50) NULL,
     ST2 nvarchar(50) NULL,
-    EMAIL nvarchar(100) NULL,
-    REMARK nvarchar(500) NULL
+    S_EMAIL nvarchar(100) NULL,
+    REMARK nvarchar(500) NULL,
+    C_ID nvarchar(50) NULL,
+    OPERTIME datetime NULL,
+    EXIST int NULL
 );
 
 CREATE TABLE CIV_GCGL_METERPRO_CONTRACTINFO (
@@ -342,7 +374,8 @@ CREATE TABLE CIV_GCGL_METERPRO_PARTCHECKINFO (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PROJECTID int NULL,
     USERID int NULL,
-    CHECKMAN nvarchar(50) NULL
+    CHECKMAN nvarchar(50) NULL,
+    METERCHECKCASENO nvarchar(50) NULL
 );
 
 CREATE TABLE MobileDigRecord (
@@ -421,7 +454,31 @@ CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL (
     sumFee nvarchar(50) NULL,
     JiesuanRemark nvarchar(500) NULL,
     userID nvarchar(50) NULL,
+    损失水量 float NULL,
+    水损单价 float NULL,
+    水损总价 float NULL,
+    验收日期 nvarchar(50) NULL,
+    施工单位报结算 float NULL,
+    实际工程水表款 float NULL,
+    实际工程材料款 float NULL,
+    管理费 float NULL,
+    已付总金额 float NULL,
+    其他扣款 float NULL,
     EXIST int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL_LIST (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    FinancialNO nvarchar(50) NULL,
+    FinancialTime nvarchar(50) NULL,
+    FinancialUser nvarchar(50) NULL,
+    FinancialUserID int NULL
+);
+
+CREATE TABLE CIV_GCGL_METERPRO_FINANCIAL_PROJECT_JOIN (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ProjectID int NULL,
+    FinancialNO nvarchar(50) NULL
 );
 
 CREATE TABLE CIV_GCGL_PROJECT_STATE_INFO (
@@ -431,7 +488,7 @@ CREATE TABLE CIV_GCGL_PROJECT_STATE_INFO (
     STATEID int NULL,
     REPORTERID nvarchar(50) NULL,
     REPORTER nvarchar(50) NULL,
-    REPORTTIME nvarchar(50) NULL,
+    REPORTTIME datetime NULL,
     POSITION nvarchar(200) NULL,
     PHOTO nvarchar(2000) NULL,
     REMARK nvarchar(500) NULL,
@@ -447,7 +504,7 @@ CREATE TABLE CIV_GCGL_PROJECT_EVENT_INFO (
     MONEY nvarchar(50) NULL,
     REPORTERID nvarchar(50) NULL,
     REPORTER nvarchar(50) NULL,
-    REPORTTIME nvarchar(50) NULL,
+    REPORTTIME datetime NULL,
     POSITION nvarchar(200) NULL,
     PHOTO nvarchar(2000) NULL,
     DETAIL nvarchar(2000) NULL,

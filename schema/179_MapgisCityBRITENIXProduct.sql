@@ -2,8 +2,8 @@
 -- and 179's third-party construction): the columns their jobs read and write.
 
 -- The events reported (by patrol, hotline or the mobile client) before they become work orders.
--- (079's schema (079_CityServerGARRENIX.sql) creates the table, with 175's columns; the columns it lacks:)
-ALTER TABLE [CIV_GD_PATROLEVENT] ADD [EVENTSOURCE] NVARCHAR(500) NULL, [DISTRICTNAME] NVARCHAR(500) NULL, [USERCODE] NVARCHAR(500) NULL, [USERTEL] NVARCHAR(500) NULL, [USERNAME] NVARCHAR(500) NULL, [AUDIOS] NVARCHAR(500) NULL, [REPORTERGROUP] NVARCHAR(500) NULL, [REASON] NVARCHAR(500) NULL, [BACKMAN] NVARCHAR(500) NULL, [DEALERGROUP] NVARCHAR(500) NULL, [DEALERNAME] NVARCHAR(500) NULL, [DEALTIME] DATETIME NULL, [EXIST] INT NULL, [ISREAD] INT NULL, [FieldName] NVARCHAR(500) NULL, [FieldValue] NVARCHAR(500) NULL;
+-- (079's schema (079_CityServerGARRENIX.sql) creates the table, with 175's and 230's columns; the columns it lacks:)
+ALTER TABLE [CIV_GD_PATROLEVENT] ADD [EVENTSOURCE] NVARCHAR(500) NULL, [DISTRICTNAME] NVARCHAR(500) NULL, [USERCODE] NVARCHAR(500) NULL, [USERTEL] NVARCHAR(500) NULL, [USERNAME] NVARCHAR(500) NULL, [REPORTERGROUP] NVARCHAR(500) NULL, [REASON] NVARCHAR(500) NULL, [BACKMAN] NVARCHAR(500) NULL, [DEALERGROUP] NVARCHAR(500) NULL, [DEALERNAME] NVARCHAR(500) NULL, [DEALTIME] DATETIME NULL, [EXIST] INT NULL, [ISREAD] INT NULL, [FieldName] NVARCHAR(500) NULL, [FieldValue] NVARCHAR(500) NULL;
 
 -- The work orders (a case of the maintenance flow each, CASENO its case number; CASEID the ID its saving gives it; the
 -- order read back names the reported area 反应区域, the order saved 反映区域).

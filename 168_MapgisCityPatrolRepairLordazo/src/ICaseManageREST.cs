@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.ComponentModel;
 using System.ServiceModel;
@@ -278,6 +279,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
         Results<string> GetGSHMeterReadingAreaList(string key);
 
+        [OperationContract]
         [Description("工商户抄表")]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticReport/GetGSHMeterReadingInfo?area={area}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
@@ -435,6 +437,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]
         Results<string> GetEmergencyMaintenanceLevel();
 
+        [OperationContract]
         [Description("获取抢修事件中各状态下事件的数量")]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticReport/GetEmergencyMaintenanceEventStateNum?eventState={eventState}&station={station}&level={level}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}&userID={userID}&sysType={sysType}")]
         [CityOperationInterceptor(InterceptionType.Logging_Authority_Version)]

@@ -4,16 +4,19 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Data;
 using Robot;
+// DBTool is the Lawer's (the one DBTool; Robot holds none).
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace MapgisCity_PatrolRepair_Lordazo
 {
     public partial class StatisticReportOper
     {
 
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
+        // Defined once for the partial class: StatisticReportOper.4.cs holds it.
+        // private static string SqlEscape(string value)
+        // {
+        // return value == null ? null : value.Replace("'", "''");
+        // }
 
         public List<XDepart> GetXDepartInfo(int pageSize, int pageNum, string sortFields, string direction, string depart, string name, string dateFrom, string dateTo, out int totalNum, out string statusCode, out string errMsg)
         {
@@ -199,8 +202,8 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 _MaintainGroup.应急处置 = DBTool.ToInt(_RowInfo["应急处置"]);
                 _MaintainGroup.管线定位 = DBTool.ToInt(_RowInfo["管线定位"]);
                 _MaintainGroup.隐患整改 = DBTool.ToInt(_RowInfo["隐患整改"]);
-                _MaintainGroup.碰接置换 = DBTool.ToInt(_RowInfo["碰接置换"]);
-                _MaintainGroup.应急处置 = DBTool.ToInt(_RowInfo["应急处置"]);
+                _MaintainGroup.表计检定 = DBTool.ToInt(_RowInfo["表计检定"]);
+                _MaintainGroup.设备维修 = DBTool.ToInt(_RowInfo["设备维修"]);
                 _MaintainGroup.表计远传维修 = DBTool.ToInt(_RowInfo["表计远传维修"]);
                 _MaintainGroup.管道刷漆 = DBTool.ToInt(_RowInfo["管道刷漆"]);
                 _MaintainGroup.阀门箱更换 = DBTool.ToInt(_RowInfo["阀门箱更换"]);

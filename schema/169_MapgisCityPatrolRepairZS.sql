@@ -1,0 +1,60 @@
+-- Tables of 169_MapgisCityPatrolRepairZS (the hotline's promised service cases; its events are 093's 热线上报事件表, with the columns
+-- it reads): the handling records the case's nodes fill in (HOTXX_ fields), and the hotline system's own record of each event, hotxx,
+-- which the case's steps update (the code names it through a linked server, <server>.zs_hotline.dbo.hotxx; here it stands in this
+-- database).
+
+CREATE TABLE 热线处理记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50) NULL,
+    HOTXX_16 nvarchar(100) NULL,
+    HOTXX_17 nvarchar(100) NULL,
+    HOTXX_18 nvarchar(100) NULL,
+    HOTXX_19 nvarchar(100) NULL,
+    HOTXX_20 nvarchar(100) NULL,
+    HOTXX_21 nvarchar(100) NULL,
+    HOTXX_22 nvarchar(100) NULL,
+    HOTXX_23 nvarchar(100) NULL,
+    HOTXX_24 nvarchar(100) NULL,
+    HOTXX_25 nvarchar(100) NULL,
+    HOTXX_26 nvarchar(100) NULL,
+    HOTXX_27 nvarchar(100) NULL,
+    HOTXX_29 nvarchar(100) NULL,
+    HOTXX_30 nvarchar(100) NULL,
+    HOTXX_31 nvarchar(100) NULL,
+    HOTXX_32 nvarchar(100) NULL,
+    HOTXX_40 nvarchar(100) NULL,
+    HOTXX_41 nvarchar(100) NULL,
+    HOTXX_47 nvarchar(100) NULL,
+    HOTXX_48 nvarchar(100) NULL
+);
+
+CREATE TABLE hotxx (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SERIAL_NUMBER nvarchar(50) NULL,
+    HOTXX_16 nvarchar(100) NULL,
+    HOTXX_17 nvarchar(100) NULL,
+    HOTXX_18 nvarchar(100) NULL,
+    HOTXX_19 nvarchar(100) NULL,
+    HOTXX_20 nvarchar(100) NULL,
+    HOTXX_21 nvarchar(100) NULL,
+    HOTXX_22 nvarchar(100) NULL,
+    HOTXX_23 nvarchar(100) NULL,
+    HOTXX_24 nvarchar(100) NULL,
+    HOTXX_25 nvarchar(100) NULL,
+    HOTXX_26 nvarchar(100) NULL,
+    HOTXX_27 nvarchar(100) NULL,
+    HOTXX_28 nvarchar(100) NULL,
+    HOTXX_29 nvarchar(100) NULL,
+    HOTXX_30 nvarchar(100) NULL,
+    HOTXX_31 nvarchar(100) NULL,
+    HOTXX_32 nvarchar(100) NULL,
+    HOTXX_46 nvarchar(100) NULL,
+    HOTXX_47 nvarchar(100) NULL,
+    HOTXX_48 nvarchar(100) NULL,
+    HOTXX_49 nvarchar(100) NULL,
+    HOTXX_38 datetime NULL,
+    HOTXX_40 nvarchar(100) NULL,
+    HOTXX_41 datetime NULL,
+    HOTXX_51 nvarchar(50) NULL,
+    HOTXX_52 nvarchar(10) NULL
+);
