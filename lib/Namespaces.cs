@@ -1,5 +1,7 @@
 // Namespaces that files of the parts import (using) but from which they use nothing; no part
 // declares them, so they are declared here, empty, for those using directives.
+namespace CityServer.Maintenance.DAL { }
+namespace CityServer.Maintenance.Provider { }
 namespace CityWorkFlow.Util { }
 namespace MelveTec { }
 namespace MelveTec.DBBase { }

@@ -705,7 +705,7 @@ namespace CityServer.Maintenance
             return dic;
         }
 
-        private static void FilterLeafGroupItem(Dictionary<string, int> dic, List<maintenanceInfo.GroupItem> groups)
+        private static void FilterLeafGroupItem(Dictionary<string, int> dic, List<Model.maintenanceInfo.GroupItem> groups)
         {
             foreach (var item in groups)
             {

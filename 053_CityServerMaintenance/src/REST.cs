@@ -12,6 +12,7 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using System.Text;
 using TelnoDex;
+using MapGISCitySvr_Patrol_Standard.Entity;
 
 namespace CityServer.Maintenance
 {
@@ -1082,7 +1083,7 @@ namespace CityServer.Maintenance
                 string docName = FlowMethod.GetInterfaceDocByFlowName(param.caseInfo.FlowName);
                 if (!string.IsNullOrWhiteSpace(docName))
                 {
-                    isCustom = Interface.CustomPostFlowNodeData(docName, (FlowInfoPostParam)param, out recordnum, out errMsg);
+                    isCustom = TelnoDex.Interface.CustomPostFlowNodeData(docName, (FlowInfoPostParam)param, out recordnum, out errMsg);
                 }
                 if (!isCustom)
                 {
@@ -1553,7 +1554,7 @@ namespace CityServer.Maintenance
                 
             }
 
-            DataTable table = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref strErr);
+            DataTable table = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out strErr);
             if (table == null)
             {
                 result.say.errMsg = strErr;

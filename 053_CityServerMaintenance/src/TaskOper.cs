@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelnoDex;
+using MapGISCitySvr_Patrol_Standard.Entity;
 namespace CityServer.Maintenance
 {
     public class TaskOper
