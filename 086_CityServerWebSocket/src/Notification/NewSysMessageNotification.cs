@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 
 namespace CityServer.WebSocket.Notification
 {
