@@ -1,12 +1,12 @@
-using CityServer.DataTypes.ValueObject;
+//using CityServer.DataTypes.ValueObject;
 using CityServer.Lawer;
 using CityServer.OMS;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using CityServer.MapServer.Util;
+//using CityServer.MapServer.Util;
 using System.ServiceModel.Channels;
-using CityServer.DataTypes.GEO;
+//using CityServer.DataTypes.GEO;
 using TelnoDex;
 using System.IO;
 using System.Web;

@@ -1,4 +1,4 @@
-using CityServer.DataTypes.Common;
+//using CityServer.DataTypes.Common;
 using System;
 using System.Collections.Generic;
 

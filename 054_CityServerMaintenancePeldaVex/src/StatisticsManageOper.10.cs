@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CityServer.LogMain.OperLOG;
+//using CityServer.LogMain.OperLOG;
 using CityServer.DataAccess;
-using CityServer.DatabaseAccess;
-using CityServer.DataTypes.Query;
+//using CityServer.DatabaseAccess;
+//using CityServer.DataTypes.Query;
 using CityServer.DataTypes;
-using CityServer.MapBasic;
-using CityServer.DataTypes.Enum;
-using CityServer.WebOffice;
+//using CityServer.MapBasic;
+//using CityServer.DataTypes.Enum;
+//using CityServer.WebOffice;
 
 #region Npoi3.6
 using NPOI.HPSF;

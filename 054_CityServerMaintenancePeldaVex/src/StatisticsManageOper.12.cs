@@ -6,7 +6,7 @@ using NPOI.HPSF;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
-using Peldavia.MapGISCitySvr_Patrol.MultiMedia;
+//using Peldavia.MapGISCitySvr_Patrol.MultiMedia;
 
 namespace CityServer.Maintenance.PeldaVex {
     public partial class StatisticsManageOper {

@@ -1,4 +1,4 @@
-using CityServer.DataTypes.PeldaVex;
+//using CityServer.DataTypes.PeldaVex;
 using CityServer.Lawer;
 using Newtonsoft.Json;
 using System;

@@ -7,7 +7,7 @@ using System.Web;
 
 namespace CityServer.Maintenance.PeldaVex
 {
-    public class StatisticsManageOper
+    public partial class StatisticsManageOper
     {
         #region 设备应急处置统计
         public List<FacilityEmergencyDealInfo> GetFacilityEmergencyDealList(int pageSize, int pageIndex, string dateFrom, string dateTo, string facilityType, string eventState, string eventInfo,string station, out int totalNum, out string statusCode, out string errMsg)

@@ -1,4 +1,4 @@
-using CityServer.LogManager.Operation;
+//using CityServer.LogManager.Operation;
 using Newtonsoft.Json;
 using NPOI.HPSF;
 using NPOI.HSSF.Model;

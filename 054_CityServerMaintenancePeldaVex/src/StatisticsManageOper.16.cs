@@ -2,20 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CityServer.Lawer;
-using Peldavia.CitySvrCaseManage;
-using Peldavia.CitySvrPatrolNodeManage;
+//using Peldavia.CitySvrCaseManage;
+//using Peldavia.CitySvrPatrolNodeManage;
 using CityServer.WebSocket;
-using Peldavia.CitySvrCoordSys;
-using Peldavia.CitySvrEntity;
-using Peldavia.MapGISCitySvr.Base.MapWork;
-using Peldavia.CitySvrPublicManage;
-using Peldavia.CitySvrAnalysis;
+//using Peldavia.CitySvrCoordSys;
+//using Peldavia.CitySvrEntity;
+//using Peldavia.MapGISCitySvr.Base.MapWork;
+//using Peldavia.CitySvrPublicManage;
+//using Peldavia.CitySvrAnalysis;
 using System.Data;
-using Peldavia.Business.MapGISCitySvrBusiness.MyHtml;
+//using Peldavia.Business.MapGISCitySvrBusiness.MyHtml;
 
 namespace CityServer.Maintenance.PeldaVex
 {
-    public class StatisticsManageOper
+    public partial class StatisticsManageOper
     {
         /// <summary>
         /// Lists events reported by daily or scheduled inspections that are not flagged as deleted,

@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using CityServer.DataTypes;
 using CityServer.Lawer;
-using MapGIS.WebSvrClient;
+//using MapGIS.WebSvrClient;
 using Newtonsoft.Json;
-using Peldavia.CityWebSocket.Model.CaseManage;
+//using Peldavia.CityWebSocket.Model.CaseManage;
 using CityServer.LogManager;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
@@ -69,84 +69,84 @@ namespace CityServer.Maintenance.PeldaVex
                 // style's font this way does not affect another style.
                 XSSFCellStyle fifteenTitleStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font1 = workbook.CreateFont() as XSSFFont;
-                font1.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font1.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 font1.FontName = "宋体";
                 font1.FontHeightInPoints = 12;
-                fifteenTitleStyle.Alignment = HorizontalAlignment.CENTER;
-                fifteenTitleStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                fifteenTitleStyle.Alignment = HorizontalAlignment.Center;
+                fifteenTitleStyle.VerticalAlignment = VerticalAlignment.Center;
                 fifteenTitleStyle.WrapText = true;
                 fifteenTitleStyle.SetFont(font1);
-                fifteenTitleStyle.BorderBottom = fifteenTitleStyle.BorderLeft = fifteenTitleStyle.BorderRight = fifteenTitleStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.THIN;
+                fifteenTitleStyle.BorderBottom = fifteenTitleStyle.BorderLeft = fifteenTitleStyle.BorderRight = fifteenTitleStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
 
                 XSSFCellStyle firstLineStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font8 = workbook.CreateFont() as XSSFFont;
                 font8.FontName = "仿宋";
                 font8.FontHeightInPoints = 12;
-                font8.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
-                firstLineStyle.BorderBottom = firstLineStyle.BorderLeft = firstLineStyle.BorderRight = firstLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                font8.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
+                firstLineStyle.BorderBottom = firstLineStyle.BorderLeft = firstLineStyle.BorderRight = firstLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 firstLineStyle.WrapText = true;
-                firstLineStyle.Alignment = HorizontalAlignment.LEFT;
-                firstLineStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                firstLineStyle.Alignment = HorizontalAlignment.Left;
+                firstLineStyle.VerticalAlignment = VerticalAlignment.Center;
                 firstLineStyle.SetFont(font8);
 
                 XSSFCellStyle secondLineStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font2 = workbook.CreateFont() as XSSFFont;
-                font2.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font2.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 font2.FontName = "宋体";
                 font2.FontHeightInPoints = 12;
-                secondLineStyle.Alignment = HorizontalAlignment.CENTER;
-                secondLineStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                secondLineStyle.Alignment = HorizontalAlignment.Center;
+                secondLineStyle.VerticalAlignment = VerticalAlignment.Center;
                 secondLineStyle.WrapText = true;
                 secondLineStyle.SetFont(font2);
-                secondLineStyle.BorderBottom = secondLineStyle.BorderLeft = secondLineStyle.BorderRight = secondLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.THIN;
+                secondLineStyle.BorderBottom = secondLineStyle.BorderLeft = secondLineStyle.BorderRight = secondLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
                 // The grey fill is set both as foreground and as background with a sparse dot
                 // pattern.
-                secondLineStyle.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index;
-                secondLineStyle.FillPattern = NPOI.SS.UserModel.FillPattern.LEAST_DOTS;
-                secondLineStyle.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index;
+                secondLineStyle.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index;
+                secondLineStyle.FillPattern = NPOI.SS.UserModel.FillPattern.LeastDots;
+                secondLineStyle.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index;
 
                 XSSFCellStyle thirdLineStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font3 = workbook.CreateFont() as XSSFFont;
-                font3.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font3.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 font3.FontName = "宋体";
                 font3.FontHeightInPoints = 12;
-                thirdLineStyle.Alignment = HorizontalAlignment.CENTER;
-                thirdLineStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                thirdLineStyle.Alignment = HorizontalAlignment.Center;
+                thirdLineStyle.VerticalAlignment = VerticalAlignment.Center;
                 thirdLineStyle.WrapText = true;
                 thirdLineStyle.SetFont(font3);
-                thirdLineStyle.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index;
-                thirdLineStyle.FillPattern = NPOI.SS.UserModel.FillPattern.LEAST_DOTS;
-                thirdLineStyle.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.GREY_25_PERCENT.index;
-                thirdLineStyle.BorderBottom = thirdLineStyle.BorderLeft = thirdLineStyle.BorderRight = thirdLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                thirdLineStyle.FillForegroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index;
+                thirdLineStyle.FillPattern = NPOI.SS.UserModel.FillPattern.LeastDots;
+                thirdLineStyle.FillBackgroundColor = NPOI.HSSF.Util.HSSFColor.Grey25Percent.Index;
+                thirdLineStyle.BorderBottom = thirdLineStyle.BorderLeft = thirdLineStyle.BorderRight = thirdLineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
 
                 XSSFCellStyle tenStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font4 = workbook.CreateFont() as XSSFFont;
                 font4.FontName = "仿宋";
                 font4.FontHeightInPoints = 10;
-                tenStyle.BorderBottom = tenStyle.BorderLeft = tenStyle.BorderRight = tenStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.THIN;
+                tenStyle.BorderBottom = tenStyle.BorderLeft = tenStyle.BorderRight = tenStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
                 tenStyle.WrapText = true;
-                tenStyle.Alignment = HorizontalAlignment.CENTER;
-                tenStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                tenStyle.Alignment = HorizontalAlignment.Center;
+                tenStyle.VerticalAlignment = VerticalAlignment.Center;
                 tenStyle.SetFont(font4);
 
                 XSSFCellStyle nineStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font5 = workbook.CreateFont() as XSSFFont;
                 font5.FontName = "仿宋";
                 font5.FontHeightInPoints = 10;
-                nineStyle.BorderBottom = nineStyle.BorderLeft = nineStyle.BorderRight = nineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                nineStyle.BorderBottom = nineStyle.BorderLeft = nineStyle.BorderRight = nineStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 nineStyle.WrapText = true;
-                nineStyle.Alignment = HorizontalAlignment.CENTER;
-                nineStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                nineStyle.Alignment = HorizontalAlignment.Center;
+                nineStyle.VerticalAlignment = VerticalAlignment.Center;
                 nineStyle.SetFont(font5);
 
                 XSSFCellStyle coverFontStyle = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont coverFont = workbook.CreateFont() as XSSFFont;
                 coverFont.FontName = "黑体";
                 coverFont.FontHeightInPoints = 24;
-                coverFontStyle.BorderBottom = coverFontStyle.BorderLeft = coverFontStyle.BorderRight = coverFontStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                coverFontStyle.BorderBottom = coverFontStyle.BorderLeft = coverFontStyle.BorderRight = coverFontStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 coverFontStyle.WrapText = true;
-                coverFontStyle.Alignment = HorizontalAlignment.CENTER;
-                coverFontStyle.VerticalAlignment = VerticalAlignment.CENTER;
+                coverFontStyle.Alignment = HorizontalAlignment.Center;
+                coverFontStyle.VerticalAlignment = VerticalAlignment.Center;
                 coverFontStyle.SetFont(coverFont);
 
                 #region 封面
@@ -182,10 +182,10 @@ namespace CityServer.Maintenance.PeldaVex
                 XSSFFont font6 = workbook.CreateFont() as XSSFFont;
                 font6.FontName = "黑体";
                 font6.FontHeightInPoints = 20;
-                fontStyle1.BorderBottom = fontStyle1.BorderLeft = fontStyle1.BorderRight = fontStyle1.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                fontStyle1.BorderBottom = fontStyle1.BorderLeft = fontStyle1.BorderRight = fontStyle1.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 fontStyle1.WrapText = true;
-                fontStyle1.Alignment = HorizontalAlignment.CENTER;
-                fontStyle1.VerticalAlignment = VerticalAlignment.CENTER;
+                fontStyle1.Alignment = HorizontalAlignment.Center;
+                fontStyle1.VerticalAlignment = VerticalAlignment.Center;
                 fontStyle1.SetFont(font6);
                 int startRowNumber = 0;
                 var sheet2 = workbook.CreateSheet("说明") as XSSFSheet;
@@ -200,19 +200,19 @@ namespace CityServer.Maintenance.PeldaVex
                 XSSFFont font7 = workbook.CreateFont() as XSSFFont;
                 font7.FontName = "黑体";
                 font7.FontHeightInPoints = 14;
-                fontStyle2.BorderBottom = fontStyle2.BorderLeft = fontStyle2.BorderRight = fontStyle2.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                fontStyle2.BorderBottom = fontStyle2.BorderLeft = fontStyle2.BorderRight = fontStyle2.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 fontStyle2.WrapText = true;
-                fontStyle2.Alignment = HorizontalAlignment.LEFT;
-                fontStyle2.VerticalAlignment = VerticalAlignment.TOP;
+                fontStyle2.Alignment = HorizontalAlignment.Left;
+                fontStyle2.VerticalAlignment = VerticalAlignment.Top;
                 fontStyle2.SetFont(font7);
                 XSSFCellStyle fontStyle3 = workbook.CreateCellStyle() as XSSFCellStyle;
                 XSSFFont font9 = workbook.CreateFont() as XSSFFont;
                 font9.FontName = "宋体";
                 font9.FontHeightInPoints = 14;
-                fontStyle3.BorderBottom = fontStyle3.BorderLeft = fontStyle3.BorderRight = fontStyle3.BorderTop = NPOI.SS.UserModel.BorderStyle.NONE;
+                fontStyle3.BorderBottom = fontStyle3.BorderLeft = fontStyle3.BorderRight = fontStyle3.BorderTop = NPOI.SS.UserModel.BorderStyle.None;
                 fontStyle3.WrapText = true;
-                fontStyle3.Alignment = HorizontalAlignment.LEFT;
-                fontStyle3.VerticalAlignment = VerticalAlignment.TOP;
+                fontStyle3.Alignment = HorizontalAlignment.Left;
+                fontStyle3.VerticalAlignment = VerticalAlignment.Top;
                 fontStyle3.SetFont(font9);
 
                 // Both summary queries pass empty strings for the last two filters. Each call

@@ -9,7 +9,7 @@ using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.HSSF.UserModel;
 using Newtonsoft.Json;
-using CityServer.DataTypes.FineModel;
+//using CityServer.DataTypes.FineModel;
 
 namespace CityServer.Maintenance.PeldaVex
 {

@@ -550,15 +550,5 @@ namespace CityServer.Maintenance.PeldaVex
             }
             return dataList;
         }
-
-        /// <summary>
-        /// Doubles each single quote so a value stays inside its quoted SQL literal. For example,
-        /// O'Brien becomes O''Brien. Null is passed through unchanged, so the IsNullOrWhiteSpace
-        /// checks that follow still treat it as absent.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -5,14 +5,14 @@ using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System;
-using CityServer.DataTypes.Maintenance.PeldaVex;
-using CityServer.DataTypes.Maintenance.PeldaVex.Inspection;
+//using CityServer.DataTypes.Maintenance.PeldaVex;
+//using CityServer.DataTypes.Maintenance.PeldaVex.Inspection;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.ServiceModel.Web;
-using ZR.Data.BaseData;
-using CityServer.Tools;
+//using ZR.Data.BaseData;
+//using CityServer.Tools;
 
 namespace CityServer.Maintenance.PeldaVex
 {

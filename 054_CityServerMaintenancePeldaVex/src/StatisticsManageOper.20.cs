@@ -3,7 +3,7 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Web;
-using Server;
+//using Server;
 using System.Web.Security;
 using CityServer.LogManager;
 using CityServer.DataTypes;
@@ -15,7 +15,7 @@ using System.Drawing;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
-using Peldavia.GXMaintenanceSvr.Setting;
+//using Peldavia.GXMaintenanceSvr.Setting;
 
 namespace CityServer.Maintenance.PeldaVex
 {

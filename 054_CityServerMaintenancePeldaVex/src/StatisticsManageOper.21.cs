@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Peldavia.Application;
+//using Peldavia.Application;
 
 using CityServer.Lawer;
 using Newtonsoft.Json;

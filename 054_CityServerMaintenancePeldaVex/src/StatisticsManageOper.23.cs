@@ -1,14 +1,14 @@
-using CityServer_adr_PeldaVex._02_CoreFx.ComFunForAndr;
-using CityServer_adr_PeldaVex._03_EntityAndFactory.Maintenance_DP;
-using CityServer_adr_PeldaVex._03_EntityAndFactory.Maintenance_DP.Result;
+//using CityServer_adr_PeldaVex._02_CoreFx.ComFunForAndr;
+//using CityServer_adr_PeldaVex._03_EntityAndFactory.Maintenance_DP;
+//using CityServer_adr_PeldaVex._03_EntityAndFactory.Maintenance_DP.Result;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using Peldavia.UFMSII;
-using Peldavia.UGDBSVR.Entity;
-using Peldavia.UGDBSVR.Scheme;
+//using Peldavia.UFMSII;
+//using Peldavia.UGDBSVR.Entity;
+//using Peldavia.UGDBSVR.Scheme;
 
 namespace CityServer.Maintenance.PeldaVex
 {

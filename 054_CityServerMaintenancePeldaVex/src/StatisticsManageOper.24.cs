@@ -10,7 +10,7 @@ using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System.IO;
-using CityServer.MapServer.MapMaker;
+//using CityServer.MapServer.MapMaker;
 
 namespace CityServer.Maintenance.PeldaVex
 {
@@ -150,52 +150,52 @@ namespace CityServer.Maintenance.PeldaVex
 
                 HSSFCellStyle style3 = workbook.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font3 = workbook.CreateFont() as HSSFFont;
-                font3.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                font3.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 font3.FontName = "宋体";
                 font3.FontHeightInPoints = 12;//字号
-                style3.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;//水平居中
-                style3.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;//垂直居中
+                style3.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;//水平居中
+                style3.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;//垂直居中
                 style3.SetFont(font3);
 
-                style3.BorderLeft = style3.BorderRight = style3.BorderTop = style3.BorderBottom = NPOI.SS.UserModel.BorderStyle.THIN;
+                style3.BorderLeft = style3.BorderRight = style3.BorderTop = style3.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
                 style3.WrapText = true;
                 HSSFCellStyle style5 = workbook.CreateCellStyle() as HSSFCellStyle;
                 style5.CloneStyleFrom(style3);
-                style5.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+                style5.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
 
                 HSSFCellStyle style6 = workbook.CreateCellStyle() as HSSFCellStyle;
                 style6.CloneStyleFrom(style3);
                 style6.FillForegroundColor = 22;
-                style6.FillPattern = NPOI.SS.UserModel.FillPattern.LEAST_DOTS;
+                style6.FillPattern = NPOI.SS.UserModel.FillPattern.LeastDots;
                 style6.FillBackgroundColor = 22;
 
                 HSSFCellStyle style7 = workbook.CreateCellStyle() as HSSFCellStyle;
                 style7.CloneStyleFrom(style6);
-                style7.BorderLeft = style7.BorderRight = style7.BorderTop = style7.BorderBottom = NPOI.SS.UserModel.BorderStyle.NONE;
+                style7.BorderLeft = style7.BorderRight = style7.BorderTop = style7.BorderBottom = NPOI.SS.UserModel.BorderStyle.None;
 
                 HSSFCellStyle style8 = workbook.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font8 = workbook.CreateFont() as HSSFFont;
                 font8.FontName = "仿宋";
                 font8.FontHeightInPoints = 10;//字号
-                style8.BorderLeft = style8.BorderRight = style8.BorderTop = style8.BorderBottom = NPOI.SS.UserModel.BorderStyle.THIN;
+                style8.BorderLeft = style8.BorderRight = style8.BorderTop = style8.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
                 style8.WrapText = true;
-                style8.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;//水平居中
-                style8.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;//垂直居中
+                style8.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;//水平居中
+                style8.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;//垂直居中
                 style8.SetFont(font8);
 
                 HSSFCellStyle style9 = workbook.CreateCellStyle() as HSSFCellStyle;
                 style9.CloneStyleFrom(style8);
-                style9.BorderLeft = style9.BorderRight = style9.BorderTop = style9.BorderBottom = NPOI.SS.UserModel.BorderStyle.NONE;
+                style9.BorderLeft = style9.BorderRight = style9.BorderTop = style9.BorderBottom = NPOI.SS.UserModel.BorderStyle.None;
 
 
                 HSSFCellStyle style10 = workbook.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont font10 = workbook.CreateFont() as HSSFFont;
                 font10.FontName = "黑体";
                 font10.FontHeightInPoints = 20;//字号
-                style10.BorderLeft = style10.BorderRight = style10.BorderTop = style10.BorderBottom = NPOI.SS.UserModel.BorderStyle.NONE;
+                style10.BorderLeft = style10.BorderRight = style10.BorderTop = style10.BorderBottom = NPOI.SS.UserModel.BorderStyle.None;
                 style10.WrapText = true;
-                style10.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;//水平居中
-                style10.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;//垂直居中
+                style10.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;//水平居中
+                style10.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;//垂直居中
                 style10.SetFont(font10);
 
                 //获取相关数据列表
@@ -229,7 +229,7 @@ namespace CityServer.Maintenance.PeldaVex
                 // is row 2.
                 CellRangeAddress region = new CellRangeAddress(rowNum, rowNum + 1, 0, 10);
                 Sheet.AddMergedRegion(region); //合并指定区域单元格
-                Sheet.SetEnclosedBorderOfRegion(region, BorderStyle.NONE, (short)HSSFColor.BLACK.index);
+                Sheet.SetEnclosedBorderOfRegion(region, BorderStyle.None, (short)HSSFColor.Black.Index);
                 rowNum += 2;
 
                 Sheet.CreateRow(rowNum);
@@ -242,7 +242,7 @@ namespace CityServer.Maintenance.PeldaVex
                 Sheet.GetRow(rowNum).GetCell(0).SetCellValue("填报单位：                                                                      填报时间：");
                 CellRangeAddress region2 = new CellRangeAddress(rowNum, rowNum, 0, 10);
                 Sheet.AddMergedRegion(region2); //合并指定区域单元格
-                Sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.NONE, (short)HSSFColor.BLACK.index);
+                Sheet.SetEnclosedBorderOfRegion(region2, BorderStyle.None, (short)HSSFColor.Black.Index);
                 rowNum += 1;
 
                 Sheet.CreateRow(rowNum);
@@ -308,7 +308,7 @@ namespace CityServer.Maintenance.PeldaVex
                 Sheet.GetRow(rowNum).CreateCell(0).CellStyle = style5;
                 Sheet.GetRow(rowNum).GetCell(0).SetCellValue("填表人：                                                                         审核人：");
                 Sheet.AddMergedRegion(new CellRangeAddress(rowNum, rowNum, 0, 10)); //合并指定区域单元格
-                Sheet.SetEnclosedBorderOfRegion(new CellRangeAddress(rowNum, rowNum, 0, 10), BorderStyle.NONE, (short)HSSFColor.BLACK.index);
+                Sheet.SetEnclosedBorderOfRegion(new CellRangeAddress(rowNum, rowNum, 0, 10), BorderStyle.None, (short)HSSFColor.Black.Index);
 
                 // Print settings are applied after all rows exist.
                 SetPrintStyle(Sheet);

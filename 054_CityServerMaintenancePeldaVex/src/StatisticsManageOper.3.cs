@@ -1,10 +1,10 @@
 using CityServer.DataTypes;
-using CityServer.DataTypes.DataQuery;
+//using CityServer.DataTypes.DataQuery;
 using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Peldavia.MapGISCitySvr.Patrol_Standard;
+//using Peldavia.MapGISCitySvr.Patrol_Standard;
 using System.Data;
 using Peldavia.MapGISCitySvr.CaseManage;
 

@@ -13,12 +13,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Peldavia.Common;
-using Peldavia.Monitor.MapGISCitySvr.DataOpenCaseManage;
-using Peldavia.Monitor.MapGISCitySvr.SuperMapCaseDataBase;
-using Peldavia.Monitor.MapGISCitySvr.WMSService;
-using Peldavia.Wfs.Serialize;
-using Peldavia.CreateCityLib.BasicDataManage;
-using Peldavia.Maintenance;
+//using Peldavia.Monitor.MapGISCitySvr.DataOpenCaseManage;
+//using Peldavia.Monitor.MapGISCitySvr.SuperMapCaseDataBase;
+//using Peldavia.Monitor.MapGISCitySvr.WMSService;
+//using Peldavia.Wfs.Serialize;
+//using Peldavia.CreateCityLib.BasicDataManage;
+//using Peldavia.Maintenance;
 
 namespace CityServer.Maintenance.PeldaVex
 {

@@ -8,7 +8,7 @@ namespace CityServer.Maintenance.PeldaVex
     /// Reporting queries over periodic well water-level inspection records and their patrol task
     /// points.
     /// </summary>
-    public class StatisticsManageOper
+    public partial class StatisticsManageOper
     {
         /// <summary>
         /// 获得井水位定期检查记录列表

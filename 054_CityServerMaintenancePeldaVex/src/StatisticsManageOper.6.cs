@@ -7,18 +7,18 @@ using NPOI.HSSF.UserModel;
 using NPOI.HPSF;
 using NPOI.HSSF.Util;
 using NPOI.POIFS.FileSystem;
-using Peldavia.AOStruct;
+//using Peldavia.AOStruct;
 using CityServer.DataTypes;
-using Utility;
-using MapGISModelMapping;
-using PatrolObject = CityServer.Maintenance.PeldaVex.PatrolObject;
+//using Utility;
+//using MapGISModelMapping;
+//using PatrolObject = CityServer.Maintenance.PeldaVex.PatrolObject;
 using System.IO.Compression;
-using CityServer.Maintenance.WorkFlow;
-using LogHelper = CityServer.LogManager.LogHelper;
+//using CityServer.Maintenance.WorkFlow;
+//using LogHelper = CityServer.LogManager.LogHelper;
 using CityServer.OMS;
-using Peldavia.MapGISUSERSSVR;
+//using Peldavia.MapGISUSERSSVR;
 using Peldavia.MapGISCitySvr.Common;
-using Peldavia.MapGISCitySvr.Patrol.SuperMap;
+//using Peldavia.MapGISCitySvr.Patrol.SuperMap;
 using TelnoDex;
 using System.Web.Script.Serialization;
 using NPOI.SS.Util;
@@ -27,7 +27,7 @@ using System.Web;
 using CityServer.Lawer;
 using System.Data.SqlClient;
 using Peldavia.MapGISCitySvr;
-using static Peldavia.MapGISCitySvr.Patrol.SuperMap.MapGISCitySvr_Patrol_Standard;
+//using static Peldavia.MapGISCitySvr.Patrol.SuperMap.MapGISCitySvr_Patrol_Standard;
 
 
 namespace CityServer.Maintenance.PeldaVex

@@ -3,24 +3,24 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using Com.ESRI.JSON;
+//using Com.ESRI.JSON;
 using CityServer.DataTypes;
 using CityServer.Lawer;
 using CityServer.MapServer;
 using CityServer.OMS;
-using Json;
+//using Json;
 using NPOI.HPSF;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
-using Peldavia.Database;
-using Peldavia.MapGISCitySvrRef;
-using Peldavia.MapGISCitySvrRef.CaseManagementService;
-using Peldavia.MapGISCitySvrRef.PatrolTaskService;
-using Peldavia.MapGISCitySvrRef.Stat;
-using Peldavia.MapGISCitySvrRef.Stat.Publin;
-using Peldavia.MapGISCitySvrRef.Stat.Thematic;
-using Peldavia.MapGISCitySvrRefCommon.PatrolTaskService;
+//using Peldavia.Database;
+//using Peldavia.MapGISCitySvrRef;
+//using Peldavia.MapGISCitySvrRef.CaseManagementService;
+//using Peldavia.MapGISCitySvrRef.PatrolTaskService;
+//using Peldavia.MapGISCitySvrRef.Stat;
+//using Peldavia.MapGISCitySvrRef.Stat.Publin;
+//using Peldavia.MapGISCitySvrRef.Stat.Thematic;
+//using Peldavia.MapGISCitySvrRefCommon.PatrolTaskService;
 
 namespace CityServer.Maintenance.PeldaVex
 {

@@ -6,7 +6,7 @@ using NPOI.SS.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Peldavia.Framework.DataLayer;
+//using Peldavia.Framework.DataLayer;
 using CityServer.Lawer;
 using System.Data;
 using System.IO;
@@ -146,7 +146,7 @@ namespace CityServer.Maintenance.PeldaVex
 
                 #region 创建详表四：倒虹管
 
-                ISheet sheet = (HSSFSheet)hssfworkbook.CreateSheet("详表-倒虹管") as HSSFSheet;
+                HSSFSheet sheet = (HSSFSheet)hssfworkbook.CreateSheet("详表-倒虹管") as HSSFSheet;
 
                 int rowCount = 0;//当前工作簿的记录行
                 List<InvertedSiphonPatrolInfo> invertedSiphonInfo = this.GetInvertedSiphonInfoList(0, 0, dateFrom, dateTo, location, department, patrolMan, isDisease, out rowCount, out statusCode, out errMsg);

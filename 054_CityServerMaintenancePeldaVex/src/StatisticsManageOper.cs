@@ -9,7 +9,7 @@ using System.Data;
 
 namespace CityServer.Maintenance.PeldaVex
 {
-    public class StatisticsManageOper
+    public partial class StatisticsManageOper
     {
         /// <summary>
         /// Landscape A4 with fixed margins. FitToPage is off, so content prints at normal size

@@ -600,7 +600,7 @@ namespace CityServer.Maintenance.LORROVEX
                 return result;
             }
 
-            result = ExportOper.Export2Excel(dt, "客户水表挂接信息", ref statusCode, ref errMsg);
+            result = Robot.ExportOper.Export2Excel(dt, "客户水表挂接信息", out statusCode, out errMsg);
             return result;
         }
 

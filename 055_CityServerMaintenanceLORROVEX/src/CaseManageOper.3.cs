@@ -7,17 +7,17 @@ using CityServer.Lawer;
 using RalveNia.DAL.PRINOTO_Model;
 using RalveNia.DAL.PRINOTO_Model.MobileDataModel;
 using System.ServiceModel;
-using CityWorkFlow.Business;
+//using CityWorkFlow.Business;
 using MelveTec.WorkFlowDotNet;
-using RalveNia.DAL.PRINOTO_Model.MobileWaterMeterModel;
+//using RalveNia.DAL.PRINOTO_Model.MobileWaterMeterModel;
 using CityWorkFlow.Module;
 using CityServer.LogManager;
 using System.Data.SqlClient;
 using Robot;
 using System.Web;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using System.Configuration;
-using MapGisCity_PRINOTO_Statistic.DAL;
+//using MapGisCity_PRINOTO_Statistic.DAL;
 
 namespace CityServer.Maintenance.LORROVEX
 {
@@ -248,14 +248,14 @@ namespace CityServer.Maintenance.LORROVEX
                         //验证表是否允许入库
                         if (!string.IsNullOrWhiteSpace(hookUserItem.NewBarCode) && !string.IsNullOrWhiteSpace(hookUserItem.AcceptNO))
                         {
-                            fb = sc.GetBarCodeState(ref strMessage, hookUserItem.NewBarCode, hookUserItem.AcceptNO);
+                            fb = sc.GetBarCodeState(out strMessage, hookUserItem.NewBarCode, hookUserItem.AcceptNO);
                             if (!fb.IsResult)
                                 throw new Exception("水表验证失败，错误原因为：" + strMessage);
                         }
                         //获取水表钢号信息(插入)
                         if ((hookUserItem.MeterEditType == "新装" || string.IsNullOrWhiteSpace(hookUserItem.NewGYH)) && !string.IsNullOrWhiteSpace(hookUserItem.NewBarCode))
                         {
-                            fb = sc.GetBarCodeInformation(ref hookUserItem.NewGYH, ref strMessage, hookUserItem.NewBarCode);
+                            fb = sc.GetBarCodeInformation(out hookUserItem.NewGYH, out strMessage, hookUserItem.NewBarCode);
                             if (string.IsNullOrEmpty(hookUserItem.NewGYH))
                             {
                                 throw new Exception("表钢号获取失败：" + fb.ErrorMsg);
@@ -264,7 +264,7 @@ namespace CityServer.Maintenance.LORROVEX
                         //获取水表钢号信息(拆换表)
                         if (string.IsNullOrWhiteSpace(hookUserItem.OldGYH) && !string.IsNullOrWhiteSpace(hookUserItem.OldBarCode))
                         {
-                            fb = sc.GetBarCodeInformation(ref hookUserItem.OldGYH, ref strMessage, hookUserItem.OldBarCode);
+                            fb = sc.GetBarCodeInformation(out hookUserItem.OldGYH, out strMessage, hookUserItem.OldBarCode);
                         }
                         //拆换表时调用接口出库新旧钢印号
                         if (hookUserItem.MeterEditType == "拆表" || hookUserItem.MeterEditType == "换表")
@@ -330,7 +330,7 @@ namespace CityServer.Maintenance.LORROVEX
                 }
 
                 sql = "UPDATE 户表_用户信息整合表 SET IsEnsure=1,IsConfirm=1 WHERE ID=" + hookUserItem.ID;
-                DataBaseHelper.ExecuteNonQuery(sql, new DbPara[] { });
+                DataBaseHelper.ExecuteNonQuery(sql, new CityServer.Lawer.DbPara[] { });
             }
         }
 

@@ -5,14 +5,14 @@ using System.Data;
 using System.Web;
 using TelnoDex;
 using CityServer.Lawer;
-using RalveNia.DAL.PRINOTO.DAL;
+//using RalveNia.DAL.PRINOTO.DAL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Common;
 using Robot;
 using System.Threading;
-using RalveNia.DAL.PRINOTO.Model;
-using RalveNia.DAL.PRINOTO.DataAccess;
+//using RalveNia.DAL.PRINOTO.Model;
+//using RalveNia.DAL.PRINOTO.DataAccess;
 using CityServer.Maintenance.LORROVEX.Model;
 using CityServer.Maintenance.LORROVEX.Model.ProjectModel;
 

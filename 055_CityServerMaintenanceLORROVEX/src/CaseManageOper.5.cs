@@ -7,15 +7,15 @@ using CityServer.Lawer;
 using Robot;
 using RalveNia.DAL.SoldeNex;
 using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
-using RalveNia.DAL.PRINOTO_Model.HuBiao.WaterMeterInfo;
+//using RalveNia.DAL.PRINOTO_Model.HuBiao.WaterMeterInfo;
 using System.Configuration;
 using CityWorkFlow.Module;
 using System.Linq.Expressions;
 using System.Web.UI;
 using Peldavia.MapGISCitySvr.Lawer;
-using Peldavia.Stdnorm;
+//using Peldavia.Stdnorm;
 using System.Data.SqlClient;
-using RalveNia.DAL.PRINOTO_SequenceInterface;
+//using RalveNia.DAL.PRINOTO_SequenceInterface;
 using System.Resources;
 using CityServer.LogManager;
 

@@ -5,18 +5,18 @@ using Lawer = CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer;
 using System.Threading;
 using TelnoDex;
-using SoldeNex;
+//using SoldeNex;
 using DatabaseDAL;
 using System.Data;
-using LORROVEX_CaseManage;
-using Peldavia.MapGisCity.WaterDataSvr;
-using Peldavia.MapGISCitySvr.CityInteface;
+//using LORROVEX_CaseManage;
+//using Peldavia.MapGisCity.WaterDataSvr;
+//using Peldavia.MapGISCitySvr.CityInteface;
 using Newtonsoft.Json;
 using CityServer.Maintenance.LORROVEX.Model.ProjectModel;
-using Peldavia.MapGISCitySvr.MapGisExchange;
-using WFInterface;
-using Peldavia.CityWorkFlow.DataFormat;
-using PRINOTO_Model;
+//using Peldavia.MapGISCitySvr.MapGisExchange;
+//using WFInterface;
+//using Peldavia.CityWorkFlow.DataFormat;
+//using PRINOTO_Model;
 using CityServer.Lawer;
 
 namespace CityServer.Maintenance.LORROVEX

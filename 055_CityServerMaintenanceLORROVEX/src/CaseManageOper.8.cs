@@ -22,7 +22,7 @@ using Newtonsoft.Json;
 namespace CityServer.Maintenance.LORROVEX
 {
     //案件操作
-    public class CaseManageOper
+    public partial class CaseManageOper
     {
 
         /// <summary>
@@ -505,15 +505,6 @@ namespace CityServer.Maintenance.LORROVEX
             else lTable.Add(s);
             return lTable;
         }
-
-        /// <summary>
-        /// Wraps a name in square brackets and doubles any closing bracket inside it, so the name
-        /// stays one identifier. Null becomes [].
-        /// </summary>
-        private static string QuoteIdentifier(string name)
-        {
-            return "[" + (name ?? "").Replace("]", "]]") + "]";
-        }
         #endregion
 
         /// <summary>
@@ -656,7 +647,7 @@ namespace CityServer.Maintenance.LORROVEX
             
             // The returned value from the export is passed back to the caller as the single result
             // item.
-            string addreess = ExportOper.Export2Excel(tb, "户表工程表", out sql, out err);
+            string addreess = Robot.ExportOper.Export2Excel(tb, "户表工程表", out sql, out err);
             result.getMe.Add(addreess);
             return result;
         }

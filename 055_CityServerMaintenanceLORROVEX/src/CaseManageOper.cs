@@ -7,14 +7,14 @@ using CityServer.Lawer;
 using Robot;
 using Newtonsoft.Json;
 using RalveNia.DAL.PRINOTO_Model;
-using ZaldeDex;
+//using ZaldeDex;
 using MelveTec.WorkFlowDotNet;
 using GISInterface_LORROVEX;
 using CitySupport;
 using CityWorkFlow.Module;
 using MelveTec.Security;
 namespace CityServer.Maintenance.LORROVEX{
-public class CaseManageOper {
+public partial class CaseManageOper {
     /// <summary>
     /// 获取水表领用记录信息
     /// </summary>
@@ -608,13 +608,9 @@ EscapeSql(info.工单编号), info.项目工程款, info.勘查设计费, info.�
         }
         if (string.IsNullOrEmpty(type) || type.Equals("export")) {
             //导出
-            jsonString = Robot.ExportOper.Export2Excel(dt, fileName, ref statusCode, ref errMsg, null);
+            jsonString = Robot.ExportOper.Export2Excel(dt, fileName, out statusCode, out errMsg, null);
         }
         return jsonString;
-    }
-
-    private static string EscapeSql(string value) {
-        return value == null ? value : value.Replace("'", "''");
     }
 
     private static string QuoteIdentifier(string name) {

@@ -2,7 +2,7 @@ using CityServer.Lawer;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using GISInterface_LORROVEX;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using System.Collections.Generic;
 using System.Linq;
 using RalveNia.DAL.PRINOTO_Model;
@@ -182,7 +182,7 @@ namespace CityServer.Maintenance.LORROVEX
             logParamStr += $"userName:{userName}； OperTime{DateTime.Now}";
             // listCus is filled by the service with one entry per created customer number, keyed
             // by the S_USERID that was sent, which is the local row ID.
-            funcInfo = client.ConfirmDesign(ref listCus, applyNo, customerInfoList, exploreInfo, userName, "用户确认设计", DateTime.Now);
+            funcInfo = client.ConfirmDesign(out listCus, applyNo, customerInfoList, exploreInfo, userName, "用户确认设计", DateTime.Now);
             // A null response is treated like a reported failure and also resets the order flag.
             if (funcInfo == null || !funcInfo.IsResult)
             {

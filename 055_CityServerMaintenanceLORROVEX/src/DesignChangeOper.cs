@@ -2,7 +2,7 @@ using CityServer.Lawer;
 using CityServer.LogManager;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -109,7 +109,7 @@ namespace CityServer.Maintenance.LORROVEX
             List<BackAddCIDS> newCIDs = new List<BackAddCIDS>();
             // newCIDs is passed by ref and filled by the service with the customer numbers it
             // assigns to rows it created.
-            var result = h3Service.ChangeUsers(ref newCIDs,modifyUsers, operatorName, DateTime.Now);
+            var result = h3Service.ChangeUsers(out newCIDs,modifyUsers, operatorName, DateTime.Now);
             if (result == null)
             {
                 Logger.Append(DateTime.Now, "用户信息变更", "桂林工程管理", 1.0, "用户信息变更失败", "ChangeUsers调用返回异常", DBTool.GetClientIP());
@@ -644,7 +644,7 @@ namespace CityServer.Maintenance.LORROVEX
                 {
                     var S_USERID = DBTool.ToString(dr["USERID"]);
 
-                    var modifyUsers= new GISInterface_LORROVEX.SH3HWebServiceInterface.ModifyUsers();
+                    var modifyUsers= new RalveNia.DAL.SoldeNex.SH3HWebServiceInterface.ModifyUsers();
                     modifyUsers.S_USERID = S_USERID;
                     modifyUsers.S_CID = cid;
                     modifyUsers.I_Type = type;

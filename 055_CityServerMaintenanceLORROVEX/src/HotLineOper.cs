@@ -42,23 +42,23 @@ namespace CityServer.Maintenance.LORROVEX
                 string urlResult = GetUrlResponse(getHFUrl);
                 if (string.IsNullOrWhiteSpace(urlResult))
                 {
-                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", LogManager.Logger.LogRank.一般, "回访信息获取失败", getHFUrl, DBTool.GetClientIP());
+                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", 0, "回访信息获取失败", getHFUrl, DBTool.GetClientIP());
                     continue;
                 }
                 HotLineHF rootData = JsonConvert.DeserializeObject(urlResult, typeof(HotLineHF)) as HotLineHF;
                 if (rootData == null)
                 {
-                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", LogManager.Logger.LogRank.一般, "回访信息获取失败", urlResult, DBTool.GetClientIP());
+                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", 0, "回访信息获取失败", urlResult, DBTool.GetClientIP());
                     continue;
                 }
                 if (rootData.status != 200)
                 {
-                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", LogManager.Logger.LogRank.一般, "回访信息获取失败", "网络异常", DBTool.GetClientIP());
+                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", 0, "回访信息获取失败", "网络异常", DBTool.GetClientIP());
                     continue;
                 }
                 if (rootData.data.code != 0)//返回值不为0
                 {
-                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", LogManager.Logger.LogRank.一般, "回访信息获取失败", rootData.data.msg, DBTool.GetClientIP());
+                    Logger.Append(DateTime.Now, "回访信息", "GetHFInfo", 0, "回访信息获取失败", rootData.data.msg, DBTool.GetClientIP());
                     continue;
                 }
 

@@ -3,8 +3,8 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 
 using CityServer.Lawer;
-using CityServer.Maintenance.LORROVEX.BusinessLayer;
-using RalveNia.DAL.PRINOTO_Model.UploadFile;
+//using CityServer.Maintenance.LORROVEX.BusinessLayer;
+//using RalveNia.DAL.PRINOTO_Model.UploadFile;
 using Newtonsoft.Json;
 using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;

@@ -1,6 +1,6 @@
 using CityServer.Lawer;
 using CityServer.LogManager;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using System;
 using System.Collections.Generic;
 
@@ -110,13 +110,13 @@ namespace CityServer.Maintenance.LORROVEX
             payingInfoArray.Add(payingInfo);
             if (detail.操作类型 == 0)
             {
-                Logger.Append(DateTime.Now, "UpdatePayingDetail", "UpdatePayDetail", LogManager.Logger.LogRank.一般, "交费调用", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, "UpdatePayingDetail", "UpdatePayDetail", 0, "交费调用", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
 
                 info = service.UpdatePayingDetail(applyNo, detail.操作人, payingInfo, "更新报装费用", DateTime.Now);
             }
             else
             {
-                Logger.Append(DateTime.Now, "PayingDetail", "UpdatePayDetail", LogManager.Logger.LogRank.一般, "交费调用", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, "PayingDetail", "UpdatePayDetail", 0, "交费调用", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
 
                 info = service.PayingDetail(applyNo, payingInfoArray, detail.操作人, "报装费用信息", DateTime.Now);
             }
@@ -130,7 +130,7 @@ namespace CityServer.Maintenance.LORROVEX
             {
                 string logName = detail.操作类型 == 0 ? "UpdatePayingDetail" : "PayingDetail";
 
-                Logger.Append(DateTime.Now, logName, "UpdatePayDetail", LogManager.Logger.LogRank.一般, "交费接口调用成功", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
+                Logger.Append(DateTime.Now, logName, "UpdatePayDetail", 0, "交费接口调用成功", "applyNo" + applyNo + ";操作人：" + detail.操作人 + "payingInfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payingInfo), DBTool.GetClientIP());
 
                 return 1;
             }

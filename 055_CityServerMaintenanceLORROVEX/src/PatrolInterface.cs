@@ -1,7 +1,7 @@
 using CityServer.Lawer;
 using CityServer.LogManager;
 using GISInterface_LORROVEX;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 using Newtonsoft.Json;

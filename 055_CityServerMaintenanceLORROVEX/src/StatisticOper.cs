@@ -8,7 +8,7 @@ using CityServer.LORROVEX.WeiXin;
 using CitySupport;
 using CityServer.Maintenance.LORROVEX.Model.SsslStaticModel;
 using System.Web;
-using CityServer.Maintenance.LORROVEX.Model.SGStatisticModel;
+//using CityServer.Maintenance.LORROVEX.Model.SGStatisticModel;
 using CityServer.Maintenance.LORROVEX.Model.JsstatisticModel;
 using Robot;
 using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;

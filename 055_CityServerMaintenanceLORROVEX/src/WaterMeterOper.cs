@@ -1,6 +1,6 @@
 using CityServer.Lawer;
 using CityServer.LogManager;
-using GISInterface_LORROVEX.SH3HWebServiceInterface;
+using RalveNia.DAL.SoldeNex.SH3HWebServiceInterface;
 using RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo;
 using Newtonsoft.Json;
 using System;

@@ -1,4 +1,4 @@
-using Consts;
+//using Consts;
 using DatabaseDAL;
 using Robot;
 using System;

@@ -1,6 +1,7 @@
-using Consts;
+//using Consts;
 using DatabaseDAL;
 using Robot;
+using CityServer.Lawer;
 
 namespace CityServer.Maintenance.LORROVEX.Notification
 {
@@ -33,7 +34,7 @@ namespace CityServer.Maintenance.LORROVEX.Notification
 
             // Commas are added around both the user's name and the assignee list, so only a whole
             // entry matches. For example, "张三" matches ",李四,张三," but not ",张三丰,".
-            object obj = DatabaseHelper.Instance.ExecuteScalar(sql, out error);
+            object obj = Robot.DatabaseHelper.Instance.ExecuteScalar(sql, out error);
 
             // A null result or any error text means this notification type is reported as
             // unavailable, and tip is left untouched.

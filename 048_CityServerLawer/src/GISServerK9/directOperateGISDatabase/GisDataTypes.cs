@@ -5,7 +5,8 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
     // the simple feature classes (SFCLS), object classes (OCLS) and annotation classes (ANN), and a
     // class's tables its attribute table (MA) and its spatial index table (MF). The GP service's
     // pipe and line classes (Line, Pipeline, 管线) are simple feature classes, and the tables it
-    // reads of them (Attribute, Health, 管长表) their attribute tables.
+    // reads of them (Attribute, Health, 管长表) their attribute tables. 054's pipe statistics name a line class's
+    // catalogue Catalog and its attribute table Line.
     public enum ClsType
     {
         SFCLS,
@@ -14,7 +15,8 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         Line = SFCLS,
         MULTIPLE = SFCLS,
         Pipeline = SFCLS,
-        管线 = SFCLS
+        管线 = SFCLS,
+        Catalog = SFCLS
     }
 
     public enum TableType
@@ -24,6 +26,7 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         Attribute = MA,
         USERDATA = MA,
         Health = MA,
-        管长表 = MA
+        管长表 = MA,
+        Line = MA
     }
 }

@@ -1,8 +1,8 @@
 using CityServer.Lawer;
 using RalveNia.DAL.SoldeNex;
-using MelveTec.WorkFlowDotNet.Data;
-using MelveTec.WorkFlowDotNet.WorkFlowActor;
-using MelveTec.WorkFlowDotNet.WorkFlowDefinition;
+//using MelveTec.WorkFlowDotNet.Data;
+//using MelveTec.WorkFlowDotNet.WorkFlowActor;
+//using MelveTec.WorkFlowDotNet.WorkFlowDefinition;
 using System;
 
 namespace CityServer.Maintenance
