@@ -299,7 +299,7 @@ namespace CityServer.Maintenance.PeldaVex
         /// </summary>
         /// <returns></returns>
         [OperationContract]
-        [WebInvoke(UriTemplate = "GetAlarmList?", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "GetAlarmList", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<FloodAlarmModel> GetAlarmList();
 
         /// <summary>
@@ -632,7 +632,7 @@ namespace CityServer.Maintenance.PeldaVex
         /// </summary>
         /// <returns></returns>
         [OperationContract]
-        [WebInvoke(UriTemplate = "GetFXMonitorType?", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "GetFXMonitorType", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<string> GetFXMonitorType();
 
         /// <summary>
@@ -659,17 +659,17 @@ namespace CityServer.Maintenance.PeldaVex
         /// </summary>
         /// <returns></returns>
         [OperationContract]
-        [WebInvoke(UriTemplate = "GetFXYuAnDoc?", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "GetFXYuAnDoc", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<string> GetFXYuAnDoc();
 
 
         /// <summary>
-        /// The only POST here that takes a typed body. The template ends in "?" and declares no
+        /// The only POST here that takes a typed body. The template declares no
         /// variables, so every input arrives in the CM_Table_ReloadFields body. Only ResponseFormat
         /// is set, so the accepted request body format follows the endpoint's defaults.
         /// </summary>
         [OperationContract]
-        [WebInvoke(UriTemplate = "GetFXYuAnMaterials?", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "GetFXYuAnMaterials", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         Results<MaterialStatistics> GetFXYuAnMaterials(CM_Table_ReloadFields fields);
 
 
