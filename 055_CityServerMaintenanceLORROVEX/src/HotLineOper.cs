@@ -15,7 +15,7 @@ namespace CityServer.Maintenance.LORROVEX
     /// <summary>
     /// 热线上报回访操作
     /// </summary>
-    public class HotLineOper
+    public partial class HotLineOper
     {
 
         internal static string GetHFInfo()

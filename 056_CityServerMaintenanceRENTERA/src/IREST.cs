@@ -5,6 +5,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using CityServer.DataTypes;
 using CityServer.Lawer;
+using CityServer.Maintenance.LORROVEX;
 
 namespace CityServer.Maintenance.RENTERA
 {

@@ -1,5 +1,6 @@
 using CityServer.LogManager;
 using CityServer.Lawer;
+using CityServer.Maintenance.LORROVEX;
 using CityServer.Maintenance.RENTERA.DAL;
 using System;
 using System.IO;

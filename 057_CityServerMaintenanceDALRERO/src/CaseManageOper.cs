@@ -2,31 +2,31 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Peldavia.CityServices.CaseManager.Supervise;
-using PeldaviaSecurity;
+//using Peldavia.CityServices.CaseManager.Supervise;
+//using PeldaviaSecurity;
 using System.Data.OleDb;
 using System.IO;
-using Peldavia.CityServices.CaseManager.Permission;
+//using Peldavia.CityServices.CaseManager.Permission;
 using System.Data.Common;
 using Robot;
 using System.ServiceModel.Activation;
 using MelveTec.Util;
-using PeldaviaDictionarySvr;
-using PeldaviaDictionarySvr.Service;
-using Peldavia.CIP.BizWF;
-using Peldavia.CitySvr.Account;
+//using PeldaviaDictionarySvr;
+//using PeldaviaDictionarySvr.Service;
+//using Peldavia.CIP.BizWF;
+//using Peldavia.CitySvr.Account;
 using CityServer.LogManager;
 using CityServer.Lawer;
-using CityServer.Lawer.DEL;
-using PeldaviaDictionarySvr.Model;
-using CityServer.Lawer.Service;
-using Robot.Entity;
-using MelveTec.WorkFlowDotNet.Server.Process.Flow;
+//using CityServer.Lawer.DEL;
+//using PeldaviaDictionarySvr.Model;
+//using CityServer.Lawer.Service;
+//using Robot.Entity;
+//using MelveTec.WorkFlowDotNet.Server.Process.Flow;
 using CitySupport;
 
-using Peldavia.Map.Query;
-using Peldavia.CIP.GISDataRequest;
-using Peldavia.CityClient;
+//using Peldavia.Map.Query;
+//using Peldavia.CIP.GISDataRequest;
+//using Peldavia.CityClient;
 
 namespace CityServer.Maintenance.DALRERO
 {

@@ -2,9 +2,9 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
-using Peldavia.Case.Manage;
-using Peldavia.Case.Flow;
-using Peldavia.Case.ObjectModel;
+//using Peldavia.Case.Manage;
+//using Peldavia.Case.Flow;
+//using Peldavia.Case.ObjectModel;
 using CityServer.Lawer;
 
 namespace CityServer.Maintenance.DALRERO

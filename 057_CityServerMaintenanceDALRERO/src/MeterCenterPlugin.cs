@@ -1,7 +1,7 @@
 using CityServer.Lawer;
 
-using MelveTec.WorkFlowDotNet.BLL;
-using MelveTec.WorkFlowDotNet.DAL;
+//using MelveTec.WorkFlowDotNet.BLL;
+//using MelveTec.WorkFlowDotNet.DAL;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 

@@ -4,8 +4,8 @@ using System.Data;
 using System.Linq;
 using CityServer.Lawer;
 
-using MelveTec.WorkFlowDotNet.BLL;
-using MelveTec.WorkFlowDotNet.DAL;
+//using MelveTec.WorkFlowDotNet.BLL;
+//using MelveTec.WorkFlowDotNet.DAL;
 using MelveTec.WorkFlowDotNet.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 
