@@ -17,7 +17,9 @@ CREATE TABLE FLOW_USERS (
     mark nvarchar(2000),
     failNumber int,
     openTime datetime,
-    lastPwdModifyTime datetime
+    lastPwdModifyTime datetime,
+    -- 055's sync of the office system's users (and 062's GARVEREN_SynUserInfo): the user's login there.
+    OA登录名 nvarchar(50)
 );
 
 CREATE TABLE FLOW_GROUPS (

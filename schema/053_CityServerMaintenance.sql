@@ -148,3 +148,33 @@ CREATE TABLE 设备管理_设备台账表_设备 (
     坐标位置 nvarchar(200),
     是否删除 int
 );
+
+-- A business's device feedback table (设备养护反馈配置表's 设备反馈表; 033's reports read its 设备综合评价): each row a
+-- device point's feedback, by 任务设备点ID.
+CREATE TABLE 设备管理_设备巡检反馈表_设备 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务设备点ID int,
+    设备综合评价 nvarchar(100),
+    检查情况 nvarchar(1000),
+    图片 nvarchar(1000),
+    备注 nvarchar(500)
+);
+
+-- The repair records (an event table: 053's addRepairRecord links its devices by 事件编号, the life cycle's 维修 names a
+-- record by its ID; 033's device services fill the rest).
+CREATE TABLE 设备管理_维修记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工单编号 nvarchar(50),
+    flowId nvarchar(50),
+    资产号 nvarchar(100),
+    设备名称 nvarchar(200),
+    型号规格 nvarchar(100),
+    业务名称 nvarchar(100),
+    故障描述 nvarchar(1000),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报时间 datetime,
+    维修时间 datetime,
+    事件状态 nvarchar(50)
+);
