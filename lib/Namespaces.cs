@@ -451,6 +451,17 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 175's imports of namespaces from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
+namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
+// 160's imports of namespaces from which it uses nothing.
+namespace MapgisCity.Data { }
+namespace RalveNia.DatabaseDAL.Factory { }
+namespace MelveTec.WorkFlowDotNet.Schema { }
+// 001's imports of namespaces from which it uses nothing.
+namespace MapgisCity.UserManager.BLL { }
+namespace MapgisCity.UserManager.Model { }
+namespace CityManagerNet { }
 // Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
 namespace CityServer.Lawer.CaseManage { }
 namespace CityServer.Lawer.DailyReport { }
@@ -553,3 +564,49 @@ namespace iPlug4BIGIS { }
 // 246's (PatrolInterface's) imports of namespaces from which it uses nothing (089's models, not yet brought in, and a web service proxy's).
 namespace CityServer.galtara.Model { }
 namespace MapGISCitySvr_Patrol_StandardProxy.HYDMSrv { }
+namespace MelteRa.Method { }
+namespace MelteRa.res { }
+namespace MelteRa.MapXyTrans { }
+namespace CityServer.Lawer.Methods { }
+namespace CityServer.TorroTia.CallService { }
+namespace CityServer.Workflow { }
+// Issue 33 (h-biz): the business services' usings.
+namespace CityWorkFlow.FlowProcesser { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace TelnoDex.Business { }
+namespace MelveTec.Security.Auth { }
+// 179's usings.
+namespace MapgisCity_WorkFlowForm.MIRADEX.CaseManageWcf { }
+namespace MapgisCity_WorkFlowForm.Code.Entity { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.App { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage.CommonArea { }
+namespace MapgisCity_WorkFlowForm.Code.BLLFactory { }
+namespace MapgisCity_BRITENIX_Product.Common { }
+namespace DatabaseDAL.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseDataOpr { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
+namespace RalveNia.DAL.Common.Base { }
+namespace Peldavia.MapGISCityWebSvr.CaseManage.Entity { }
+// 176's and 233's usings.
+namespace MapgisCity_BRITENIX_GL_MOBILE { }
+namespace CitySvr_Repair_Standard.ExceptionHandler { }
+namespace CitySvr_Repair_Standard.Entity.SystemManage { }
+namespace CitySvr_Repair_Standard.Entity.DailyCares { }
+namespace CityWorkFlow.Business { }
+namespace MelveTec.EgovInterface.Domain { }
+namespace PeldaviaLawer { }
+// 100's usings.
+namespace CitySvr_Biz_VELRONIA.CommonFunc { }
+namespace Peldavia_MapGISCitySvr_Audit { }
+namespace MapGIS_CitySvr_Authority { }
+namespace Peldavia.AuditPlatform.Config { }

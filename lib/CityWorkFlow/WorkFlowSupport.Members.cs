@@ -27,7 +27,8 @@ namespace CityWorkFlow.Module
         /// </summary>
         public static string CaseHandOver(string userID, string trueName, long ID0, string caseNo, int flowID, int activeID, string nextUserID, string option)
         {
-            return WFCaseHandOver(ID0, nextUserID, 1, option);
+            // The next activity's first step, to the user given (WFCaseHandOver's "activity/user" form needs the activity).
+            return WFCaseHandOver(ID0, 0, new[] { nextUserID }, 1, option);
         }
 
         /// <summary>
@@ -79,6 +80,28 @@ namespace CityWorkFlow.Module
                 "d.承办时间, null as 办完时间, d.承办意见, '在办' as 办理状态 from FLOWDOINGCASE d left join FLOWNODE n on n.活动ID = d.活动ID left join FLOW_USERS u on u.用户ID = d.承办人ID " +
                 "where d.案件编号 = @caseNo order by ID0";
             return DataBaseHelper.ExecuteDataTable(sql, DbPara.New("caseNo", caseNo ?? ""));
+        }
+        /// <summary>
+        /// The steps of a case as WFFetchCaseProcedureTB gives them, each with the minutes it took
+        /// (处理时长: from its 承办时间 to its 办完时间, or to now for a step at hand).
+        /// </summary>
+        public static DataTable WFFetchCaseProcedureTBNew(string caseNo)
+        {
+            DataTable dt = WFFetchCaseProcedureTB(caseNo);
+            dt.Columns.Add("处理时长", typeof(string));
+            foreach (DataRow row in dt.Rows)
+            {
+                DateTime start, end;
+                if (DateTime.TryParse(DBTool.ToString(row["承办时间"]), out start))
+                {
+                    if (!DateTime.TryParse(DBTool.ToString(row["办完时间"]), out end))
+                    {
+                        end = DateTime.Now;
+                    }
+                    row["处理时长"] = Math.Round((end - start).TotalMinutes, 2).ToString();
+                }
+            }
+            return dt;
         }
         /// <summary>The children of a top node of SYSDATADICTIONARY (getDataDict).</summary>
         public static List<DataDict> GetSysDictionary(string pName)
