@@ -2,7 +2,10 @@
 // declares them, so they are declared here, empty, for those using directives.
 namespace CityServer.Maintenance.DAL { }
 namespace CityServer.Maintenance.Provider { }
+namespace CityServer.Maintenance.Zallato.Model { }
 namespace CityWorkFlow.Util { }
+namespace CityWorkFlow.FlowEngine { }
+namespace CityWorkFlow.Robot.Lib.Model { }
 namespace MelveTec { }
 namespace MelveTec.DBBase { }
 namespace MelveTec.DataBase { }

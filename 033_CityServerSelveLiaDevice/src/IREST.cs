@@ -3,6 +3,7 @@ using CityServer.SelveLia.Device.Model;
 using CityServer.Lawer;
 using CityServer.Maintenance;
 using CityServer.Maintenance.Model;
+using MapGISCitySvr_Patrol_Standard.Entity;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

@@ -4,6 +4,7 @@ using CityServer.SelveLia.Device.Interface;
 using CityServer.SelveLia.Device.Model;
 using CityServer.Maintenance;
 using CityServer.Maintenance.Model;
+using MapGISCitySvr_Patrol_Standard.Entity;
 using CitySupport;
 using System;
 using System.Collections;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CityWorkFlow.FlowEngine;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 
 namespace CityServer.Maintenance.Zallato
@@ -22,7 +23,7 @@ namespace CityServer.Maintenance.Zallato
                 // appended with a leading space, so the joined SQL stays valid.
                 string strSql="select count(*) from [工单延期申请表] \r\n                               where [延期状态]='已申请'";
                 //获取用户的站点
-                Robot.Results<string> site = WorkFlowManageOper.GetStation(Robot.DBTool.ToString(userID),"","");
+                Results<string> site = WorkFlowManageOper.GetStation(DBTool.ToString(userID),"","");
                 // If the station lookup returns nothing, the station filter is skipped and
                 // requests from every station are counted.
                 if (site != null)
@@ -80,7 +81,7 @@ namespace CityServer.Maintenance.Zallato
                 }
                 // The count is written into the tip, which the caller owns. On success the method
                 // returns true.
-                tip.Count = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(strSql));
+                tip.Count = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(strSql));
                 return true;
             }
             catch

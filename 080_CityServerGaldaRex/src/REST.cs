@@ -461,6 +461,15 @@ namespace CityServer.GaldaRex
             return results;
         }
 
+        public Lawer.Results<CaseManageModal.CaseItemNew> GetCaseOverviewBoxWithPagingPost(Stream requestStream)
+        {
+            using (StreamReader body = new StreamReader(requestStream, Encoding.Default))
+            {
+                NameValueCollection nameValueCollection = HttpUtility.ParseQueryString(body.ReadToEnd());
+                return GetCaseOverviewBoxWithPaging(nameValueCollection["pageSize"], nameValueCollection["pageIndex"], nameValueCollection["sortFields"], nameValueCollection["direction"], nameValueCollection["sysType"], nameValueCollection["eventType"], nameValueCollection["businessType"], nameValueCollection["operType"], nameValueCollection["station"], nameValueCollection["eventState"], nameValueCollection["eventInfo"], nameValueCollection["dateFrom"], nameValueCollection["dateTo"], nameValueCollection["reporDateFrom"], nameValueCollection["reporDateTo"], nameValueCollection["flowName"], nameValueCollection["flowNodeName"], nameValueCollection["caseState"], nameValueCollection["userId"], nameValueCollection["dcMan"]);
+            }
+        }
+
         public Lawer.Results<string> ExportEventBoxInfoByType(string sortFields, string direction, string userID, string sysType, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string exludeStates, string area, string timeType)
         {
             Lawer.Results<string> results = new Lawer.Results<string>();

@@ -36,17 +36,13 @@ namespace Hotline2GISInterface
             // The timestamp uses local server time and a Chinese-format date, and it only feeds
             // allLogstr, which is built here but not written anywhere.
             string nowTimeStr = DateTime.Now.ToString("yyyy年MM月dd日 HH:mm:ss");
-            string sw1log = nowTimeStr + " GetHotlineInfo，hotline.TaskCode:" + hotline.TaskCode + ";";
+            string sw1log = nowTimeStr + " GetHotlineInfo，hotline.TaskNumber:" + hotline.TaskNumber + ";";
             string allLogstr = sw1log;
             // Debug.WriteLine calls are compiled out unless DEBUG is defined, so release builds
             // record nothing from this method.
             Debug.WriteLine("***WriteLog Begin" + "GetHotlineInfo函数:");
-            Debug.WriteLine("    hotline.EventId:" + hotline.EventId);
-            Debug.WriteLine("    enterprisename:" + hotline.enterpriseName);
-            Debug.WriteLine("    hotline.FacilityType:" + hotline.FacilityType);
-            Debug.WriteLine("    hotline.PipType:" + hotline.PipType);
-            Debug.WriteLine("    hotline.ObjectName:" + hotline.ObjectName);
-            Debug.WriteLine("    hotline.TaskCode:" + hotline.TaskCode);
+            Debug.WriteLine("    hotline.SerialNumber:" + hotline.SerialNumber);
+            Debug.WriteLine("    hotline.TaskNumber:" + hotline.TaskNumber);
             Debug.WriteLine("***WriteLog End;tt");
 
             // The result from case handling is returned unchanged, so true means the maintenance
@@ -67,15 +63,11 @@ namespace Hotline2GISInterface
             }
 
             string nowTimeStr = DateTime.Now.ToString("yyyy年MM月dd日 HH:mm:ss");
-            string sw1log = nowTimeStr + " UpdateHotlineInfo，hotline.TaskCode:" + hotline.TaskCode + ";";
+            string sw1log = nowTimeStr + " UpdateHotlineInfo，hotline.TaskNumber:" + hotline.TaskNumber + ";";
             string allLogstr = sw1log;
             Debug.WriteLine("***WriteLog Begin" + "UpdateHotlineInfo函数:");
-            Debug.WriteLine("    hotline.EventId:" + hotline.EventId);
-            Debug.WriteLine("    enterprisename:" + hotline.enterpriseName);
-            Debug.WriteLine("    hotline.FacilityType:" + hotline.FacilityType);
-            Debug.WriteLine("    hotline.PipType:" + hotline.PipType);
-            Debug.WriteLine("    hotline.ObjectName:" + hotline.ObjectName);
-            Debug.WriteLine("    hotline.TaskCode:" + hotline.TaskCode);
+            Debug.WriteLine("    hotline.SerialNumber:" + hotline.SerialNumber);
+            Debug.WriteLine("    hotline.TaskNumber:" + hotline.TaskNumber);
             Debug.WriteLine("***WriteLog End;tt");
 
             // Whether an order has already been accepted is checked by case handling, not here, so
@@ -95,17 +87,17 @@ namespace Hotline2GISInterface
             }
 
             string nowTimeStr = DateTime.Now.ToString("yyyy年MM月dd日 HH:mm:ss");
-            string sw1log = nowTimeStr + " GetDelayReplyInfo，replyInfo.TaskCode:" + replyInfo.HotlineTaskCode + ";";
+            string sw1log = nowTimeStr + " GetDelayReplyInfo，replyInfo.SerialNumber:" + replyInfo.SerialNumber + ";";
             string allLogstr = sw1log;
-            // The reply is logged under HotlineTaskCode, not TaskCode, since this call answers a
-            // deadline extension request and is keyed by the hotline's own task code.
+            // The reply is logged under SerialNumber, the hotline's own number, since this call
+            // answers a deadline extension request.
             Debug.WriteLine("***" + sw1log + "GetDelayReplyInfo函数:");
             Debug.WriteLine("***WriteLog Begin");
-            Debug.WriteLine("    HotlineTaskCode:" + replyInfo.HotlineTaskCode);
-            Debug.WriteLine("    TaskCode:" + replyInfo.TaskCode);
-            Debug.WriteLine("    Accept:" + replyInfo.Accept);
-            Debug.WriteLine("    DelayTime:" + replyInfo.DelayTime);
-            Debug.WriteLine("    CheckPerson:" + replyInfo.CheckPerson);
+            Debug.WriteLine("    SerialNumber:" + replyInfo.SerialNumber);
+            Debug.WriteLine("    TaskNumber:" + replyInfo.TaskNumber);
+            Debug.WriteLine("    Sdtg:" + replyInfo.Sdtg);
+            Debug.WriteLine("    Yqsj:" + replyInfo.Yqsj);
+            Debug.WriteLine("    Pfr:" + replyInfo.Pfr);
             Debug.WriteLine("***WriteLog End;");
 
             return HotlineCaseOper.GetDelayReplyInfo(replyInfo);

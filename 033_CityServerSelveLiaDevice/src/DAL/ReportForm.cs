@@ -7,9 +7,11 @@ using TelnoDex;
 using System.Data;
 using CityServer.Maintenance;
 using CityServer.Maintenance.Model;
+using MapGISCitySvr_Patrol_Standard.Entity;
 using CityWorkFlow;
 using MapGISCitySvr_Patrol_Standard.Module;
 using Robot;
+using DbPara = CityServer.Lawer.DbPara;
 
 using CityServer.SelveLia.Device.Model;
 

@@ -6,6 +6,7 @@ using System.Threading;
 using CityServer.LogManager;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 
 namespace CityServer.Maintenance.Zallato.DAL
@@ -771,7 +772,7 @@ namespace CityServer.Maintenance.Zallato.DAL
 
             if (!string.IsNullOrEmpty(isReaded))
             {
-                string userName = WorkFlowSupport.GetUserNameByID(Robot.DBTool.ToInt(userID));
+                string userName = WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
                 // The join keeps only this user's forward transfers (移交方向 = 0) for each order and
                 // node. A matched row means the user already handled that node.
                 sql = @"SELECT T.* FROM (" + sql + ") T LEFT JOIN (SELECT 工单编号,节点名称 FROM 工单历史操作记录表 WHERE 操作人名称='" + EscapeSql(userName) + "' AND 移交方向=0 GROUP BY 工单编号,节点名称) H ON H.工单编号 = T.案件编号 AND H.节点名称 = T.活动名称";

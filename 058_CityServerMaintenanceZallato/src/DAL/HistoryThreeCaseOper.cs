@@ -293,7 +293,7 @@ namespace CityServer.Maintenance.Zallato.DAL
 
             if (!serialList.Contains(finishInfo.SerialNumber))
             {
-                SH3HHotInterfaceSoapClient client = new SH3HHotInterfaceSoapClient();
+                ELBEVELHotInterfaceSoapClient client = new ELBEVELHotInterfaceSoapClient();
                 // A failed call is logged, but an exception from the client is not caught here and
                 // propagates to RxCaseStatusUpdate.
                 if (client.GetFinishInfo(finishInfo))
@@ -321,7 +321,7 @@ namespace CityServer.Maintenance.Zallato.DAL
             {
                 // Only success is logged inside the try; a false return leaves no log entry, and
                 // only exceptions are logged as failures.
-                SH3HHotInterfaceSoapClient client = new SH3HHotInterfaceSoapClient();
+                ELBEVELHotInterfaceSoapClient client = new ELBEVELHotInterfaceSoapClient();
                 if (client.ChangeGDCheckStatus(SerialNumber, TaskNumber))
                 {
                     Logger.Append(DateTime.Now, "接单信息", "手动接单", 1, "接单成功", "SerialNumber:" + SerialNumber + ";TaskNumber:" + TaskNumber, DBTool.GetClientIP());

@@ -175,10 +175,10 @@ namespace CityServer.Maintenance.Zallato.DAL
                     var person = DBTool.ToString(dtFlow.Rows[j]["承办人"]);
                     var personPart = DBTool.ToString(dtFlow.Rows[j]["承办人部门"]);
                     var time = DBTool.ToString(dtFlow.Rows[j]["办结时间"]) == "" ? "进行中" : DBTool.ToString(dtFlow.Rows[j]["办结时间"]);
-                    var direction = DBTool.ToString(dtFlow.Rows[j]["移交方向"]);
-                    log = log + node + "," + person + "," + personPart + "," + time + "," + direction + ";";
+                    var flowDirection = DBTool.ToString(dtFlow.Rows[j]["移交方向"]);
+                    log = log + node + "," + person + "," + personPart + "," + time + "," + flowDirection + ";";
 
-                    if (direction == "-1" && node == "接单" && time == "进行中")
+                    if (flowDirection == "-1" && node == "接单" && time == "进行中")
                     {
                         index1 = 1;
                     }
@@ -1112,10 +1112,10 @@ namespace CityServer.Maintenance.Zallato.DAL
                     var person = DBTool.ToString(dtFlow.Rows[j]["承办人"]);
                     var personPart = DBTool.ToString(dtFlow.Rows[j]["承办人部门"]);
                     var time = DBTool.ToString(dtFlow.Rows[j]["办结时间"]) == "" ? "进行中" : DBTool.ToString(dtFlow.Rows[j]["办结时间"]);
-                    var direction = DBTool.ToString(dtFlow.Rows[j]["移交方向"]);
-                    log = log + node + "," + person + "," + personPart + "," + time + "," + direction + ";";
+                    var flowDirection = DBTool.ToString(dtFlow.Rows[j]["移交方向"]);
+                    log = log + node + "," + person + "," + personPart + "," + time + "," + flowDirection + ";";
 
-                    if (direction == "-1" && node == "接单" && time == "进行中")
+                    if (flowDirection == "-1" && node == "接单" && time == "进行中")
                     {
                         index1 = 1;
                     }

@@ -1,5 +1,6 @@
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using TelnoDex;
 using System;
 using System.Collections.Generic;
@@ -81,7 +82,7 @@ namespace CityServer.Maintenance.Zallato.DAL
             }
             // Puts the handler list just before the summary column in the sheet.
             dt.Columns["处理人信息"].SetOrdinal(dt.Columns["事件摘要"].Ordinal);
-            return ExportOper.Export2Excel(dt, "事件总览列表", ref statusCode, ref errMsg, null);
+            return ExportOper.Export2Excel(dt, "事件总览列表", out statusCode, out errMsg, null);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using CityServer.Lawer;
-using CityServer.GaldaRex.Model.CaseManageModal;
+using static CityServer.GaldaRex.Model.CaseManageModal;
 using MelveTec.EgovInterface;
 using MelveTec.WorkFlowDotNet;
 using MelveTec.WorkFlowDotNet.Utility;
@@ -215,34 +215,34 @@ namespace CityServer.GaldaRex.DAL
             {
                 DataRow row = dataTable.Rows[i];
                 CaseItemNew item = new CaseItemNew();
-                item.CaseNo = Robot.DBTool.ToString(row["工单编号"]);
-                item.EventCode = Robot.DBTool.ToString(row["事件编号"]);
-                item.EventName = Robot.DBTool.ToString(row["事件名称"]);
-                item.IsOver = Robot.DBTool.ToString(row["是否结束"]);
-                item.EventState = Robot.DBTool.ToString(row["事件状态"]);
-                item.Station = Robot.DBTool.ToString(row["承办部门"]);
-                item.ReportTime = Robot.DBTool.ToDateString(row["上报时间"]);
-                item.ReporterName = Robot.DBTool.ToString(row["上报人名称"]);
-                item.ReporterDepart = Robot.DBTool.ToString(row["上报人部门"]);
-                item.XY = Robot.DBTool.ToString(row["坐标位置"]);
-                item.StepID = Robot.DBTool.ToString(row["ID0"]);
-                item.FlowName = Robot.DBTool.ToString(row["流程名称"]);
-                item.FlowID = Robot.DBTool.ToString(row["流程ID"]);
-                item.ActiveID = Robot.DBTool.ToString(row["活动ID"]);
+                item.CaseNo = DBTool.ToString(row["工单编号"]);
+                item.EventCode = DBTool.ToString(row["事件编号"]);
+                item.EventName = DBTool.ToString(row["事件名称"]);
+                item.IsOver = DBTool.ToString(row["是否结束"]);
+                item.EventState = DBTool.ToString(row["事件状态"]);
+                item.Station = DBTool.ToString(row["承办部门"]);
+                item.ReportTime = DBTool.ToDateString(row["上报时间"]);
+                item.ReporterName = DBTool.ToString(row["上报人名称"]);
+                item.ReporterDepart = DBTool.ToString(row["上报人部门"]);
+                item.XY = DBTool.ToString(row["坐标位置"]);
+                item.StepID = DBTool.ToString(row["ID0"]);
+                item.FlowName = DBTool.ToString(row["流程名称"]);
+                item.FlowID = DBTool.ToString(row["流程ID"]);
+                item.ActiveID = DBTool.ToString(row["活动ID"]);
 
                 if (!string.IsNullOrWhiteSpace(userId))
                 {
-                    item.IsFav = Robot.DBTool.ToInt(row["关注"]);
+                    item.IsFav = DBTool.ToInt(row["关注"]);
                 }
 
                 item.NextNodeID = "0";
-                item.ActiveName = Robot.DBTool.ToString(row["节点名称"]);
-                item.UnderTakeTime = Robot.DBTool.ToDateString(row["承办时间"]);
-                item.UnderTakeMan = Robot.DBTool.ToString(row["承办人"]);
-                item.Direction = Robot.DBTool.ToString(row["移交方向"]);
-                item.Opinion = Robot.DBTool.ToString(row["承办意见"]);
-                item.BusinessType = Robot.DBTool.ToString(row["业务类型"]);//新加字段
-                item.caseState = Robot.DBTool.ToString(row["工单当前状态"]);//新加字段
+                item.ActiveName = DBTool.ToString(row["节点名称"]);
+                item.UnderTakeTime = DBTool.ToDateString(row["承办时间"]);
+                item.UnderTakeMan = DBTool.ToString(row["承办人"]);
+                item.Direction = DBTool.ToString(row["移交方向"]);
+                item.Opinion = DBTool.ToString(row["承办意见"]);
+                item.BusinessType = DBTool.ToString(row["业务类型"]);//新加字段
+                item.caseState = DBTool.ToString(row["工单当前状态"]);//新加字段
 
 
                 List<string> summaryField = new List<string>();
@@ -275,10 +275,10 @@ namespace CityServer.GaldaRex.DAL
                 if (lastLen >= 0 && item.Summary.Trim().Substring(lastLen).Length == 1)
                 { item.Summary = item.Summary.Remove(lastLen).Trim(); }
 
-                item.DoingPage = Robot.DBTool.ToString(row["办理页面"]);
-                item.MobileDoingPage = Robot.DBTool.ToString(row["手持办理页面"]);
-                item.CloseEvent = Robot.DBTool.ToInt(row["关闭事件"]);
-                item.OperType = Robot.DBTool.ToString(row["操作类型"]);
+                item.DoingPage = DBTool.ToString(row["办理页面"]);
+                item.MobileDoingPage = DBTool.ToString(row["手持办理页面"]);
+                item.CloseEvent = DBTool.ToInt(row["关闭事件"]);
+                item.OperType = DBTool.ToString(row["操作类型"]);
 
                 List<string> oT = EventMethod.OverTimeQuery(item.CaseNo, item.ActiveName);
                 item.IsOverTime = oT[0];
@@ -287,13 +287,13 @@ namespace CityServer.GaldaRex.DAL
                 item.delayInfo = flowCaseDetails.Where(d => d.caseNo == item.CaseNo).ToList();
                 item.IsApplyDelay = item.delayInfo.Count > 0 ? "1" : "0";
                 item.ReadCaseTime = GetReadCaseTime(item.CaseNo, item.ActiveName, "");
-                item.BusinessCode = Robot.DBTool.ToString(row["业务编码"]);
-                item.EventMainTable = Robot.DBTool.ToString(row["事件主表"]);
-                item.FieldGroup = Robot.DBTool.ToString(row["字段集"]);
-                item.SummaryField = Robot.DBTool.ToString(row["摘要字段"]);
-                item.EventPurview = Robot.DBTool.ToString(row["事件权限"]);
-                item.IsCreate = Robot.DBTool.ToString(row["是否发起"]);
-                item.IsReport = Robot.DBTool.ToString(row["是否上报"]);
+                item.BusinessCode = DBTool.ToString(row["业务编码"]);
+                item.EventMainTable = DBTool.ToString(row["事件主表"]);
+                item.FieldGroup = DBTool.ToString(row["字段集"]);
+                item.SummaryField = DBTool.ToString(row["摘要字段"]);
+                item.EventPurview = DBTool.ToString(row["事件权限"]);
+                item.IsCreate = DBTool.ToString(row["是否发起"]);
+                item.IsReport = DBTool.ToString(row["是否上报"]);
 
                 ////热线工单查询额外信息
                 if (flowName == "热线工单处理流程")

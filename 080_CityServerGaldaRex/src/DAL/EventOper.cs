@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 using NPOI.HSSF.UserModel;
 using NPOI.HPSF;
 using NPOI.SS.UserModel;

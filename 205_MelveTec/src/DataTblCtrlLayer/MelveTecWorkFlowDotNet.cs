@@ -833,6 +833,8 @@ namespace MelveTec.WorkFlowDotNet {
         HD_TOALLOCA = BackToAllocate,
         HD_MAKEBACK = ReturnToWin,
         HD_DRAW = DrawBack,
+        // 080's name of the hand-over to the next step.
+        HD_NEXT_NODE = Forward,
         // The names the city workflow support class uses (direction 1, 0, -1).
         NEXT = Forward,
         HORIZONTAL = Local,
