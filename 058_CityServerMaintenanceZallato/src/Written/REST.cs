@@ -1,0 +1,543 @@
+// The service class of 058's contract, which no file holds. Each operation hands on to the part's own
+// classes where it has them (the hotline dispatch, delay replies and syncs, the R3 hotline updates, the
+// one-map analyses, the supervision feedback tables, the event and case statistics); the others answer
+// 501, as no file holds their data layer nor names the tables they read and write (README).
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.ServiceModel.Web;
+using CityServer.Lawer;
+using CityServer.Maintenance.Zallato.DAL;
+using TelnoDex;
+
+namespace CityServer.Maintenance.Zallato
+{
+    public class REST : IREST
+    {
+        private static WebFaultException Pending()
+        {
+            return new WebFaultException(HttpStatusCode.NotImplemented);
+        }
+
+        private static Status ToStatus(bool done, string failure)
+        {
+            Status status = new Status();
+            status.statusCode = done ? "0000" : "1000";
+            status.errMsg = done ? "" : failure;
+            return status;
+        }
+
+        public string test()
+        {
+            return "";
+        }
+
+        public string RePort2Hotline(string eventCode)
+        {
+            return Report2HotlineOper.RePort2Hotline(eventCode);
+        }
+
+        public CityServer.Lawer.Results<SuperviseInfo> DeilySuperviseInfo(string eventCode)
+        {
+            throw Pending();
+        }
+
+        public string getLeakReportor()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> GetDepartList()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<GISUpdateModel> gisStatistics(string dateFrom, string dateTo, string department)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<EventTypeStatModel> ReportingEventsStatistics(string depart)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<EventTypeStatModel> DealSithEventStatistics(string depart)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<LeakAccountModel> GetLeakAccountInfo(string pageSize, string pageIndex, string station, string dateFrom, string dateTo, string searchInfo, string sortFields, string direction,string reportMan)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status AddValveOrderInfo(string eventid, List<ValveModel> items)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<ValveModel> GetValveOrderInfo(string eventCode)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status AddValveWithEvent(string eventTable, string eventId, List<ValveModel> items)
+        {
+            throw Pending();
+        }
+
+        public void EstablishTable()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status AddFollowEquipment(string item)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status AddFollowEquipmentPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<FollowEquipmentModel> QueryFollowEquipment(string ID)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status DeleteFollowEquipment(string ID)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> GetMaintenanceMan(string station)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.CaseItem> GetCaseOverviewBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string condition, string maintenMananger, string caseStatus, string department)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.CaseItem> GetCaseOverviewBoxWithPagingPost(Stream stream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventType> GetStationDepartment(string userID, string sysType, string isAll)
+        {
+            throw Pending();
+        }
+
+        public string GetStationByDepartment(string station)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status GetHotlineInfo(Hotline hotline)
+        {
+            return ToStatus(HotlineCaseOper.GetHotlineInfo(hotline), "热线派单失败");
+        }
+
+        public CityServer.Lawer.Status GetHotlineInfoIIS(string startTime, string endTime)
+        {
+            Status status = new Status();
+            status.errMsg = IISHotlineSyncOper.GetHotlineInfo(startTime, endTime);
+            status.statusCode = string.IsNullOrEmpty(status.errMsg) ? "0000" : "1000";
+            return status;
+        }
+
+        public CityServer.Lawer.Status TransformInset(Hotline hotline)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status GetDelayReplyInfo(HotDelay replyInfo)
+        {
+            return ToStatus(HotlineCaseOper.GetDelayReplyInfo(replyInfo), "热线延期批复失败");
+        }
+
+        public CityServer.Lawer.Results<string> AgreeApplyDelay(string ID, string isAgree, string oPinion)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CaseItemNew> GetCaseOverviewBoxWithPaging_WJ(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string repairName, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string eventCode, string department, string readingTime, string reportTimeFrom, string reportTimeTo)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CaseItemNew> GetCaseOverviewBoxWithPaging_WJPost(Stream stream)
+        {
+            throw Pending();
+        }
+
+        public Stream ExportData_WJ(string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string repairName, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string eventCode, string department, string readingTime, string reportTimeFrom, string reportTimeTo, string bbName)
+        {
+            throw Pending();
+        }
+
+        public Stream ExportData_WJPost(Stream stream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> GetRepairNameList(string citeName)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> setMultApplyOverTime(List<TelnoDex.ApplyModel> applyInfo)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> BatchMaintenanceDelayHistoryData(string action)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.ApplyModel> GetApplyOverTimeInfo(string userId, string pageSize, string pageIndex, string sortFields, string direction, string dateFrom, string dateTo, string applyInfo, string applyStates, string whereSql)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.ScheduleTask> GetEquipmentMaintenanceScheduleTasks(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string belongToarea, string isUnusual, string id, string typeValve)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.ScheduleTask> GetEquipmentMaintenanceScheduleTasksPOST(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string deviceID, string feedBackState, int notStartTime, string belongToarea, string isUnusual, string id, string typeValve)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetTaskBoxStateNum(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, int notStartTime, string typeValve, string belongToarea, string isUnusual)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> EquipmentMaintenanceScheduleTasksExport(string userID, string planType, string cureMan, string taskInfo, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string checkState, string station, string area, string gisCode, string belongToarea)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> EquipmentMaintenanceScheduleTasksExportPost(string userID, Stream data)
+        {
+            throw Pending();
+        }
+
+        public System.ServiceModel.Channels.Message GetToken(string token)
+        {
+            throw Pending();
+        }
+
+        public System.ServiceModel.Channels.Message GetTokenPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public System.ServiceModel.Channels.Message LoginOut(string token)
+        {
+            throw Pending();
+        }
+
+        public System.ServiceModel.Channels.Message LoginOutPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<PipeData> GetPipeData(string layerName, string year)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status SavePipeData(string year, string pipiManageData)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status SavePipeDataPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status UpdateTubeAge()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status GisInfoBatchUpdate(GisInfoModel GisInfo)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> WJ_ExportEventOverviewInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> ScheduleTasksDispatch(string userID, string checkState, string taskCodes, string bizName, string area, string content, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string taskInfo, string cureMan, string station)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<AllCodeList> WJ_BatchExport()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.EventItemInfo> GetEventBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.FmCuring> GetFmCuring(string gisCode)
+        {
+            throw Pending();
+        }
+
+        public string ChangeRoundPatrolArea()
+        {
+            throw Pending();
+        }
+
+        public string DisPatchTask()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status DeleteTransformate(string ID)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TransList> GetTransformate(string pageSize, string pageIndex, string sortFields, string direction, string name, string startDate, string endDate, string changeDetail, string protypes)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status TransformateInset(TransList items)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status ValveStateChangeRecord(string OID, string valveID, string geometry, string position, string caliber, string oldState, string newState, string updateMan,string valveType)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<ValveStateChangeModel> GetValveStateChangeRecord(string time)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status CloseValveStateChangeWarn(string ID)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<ValveStateChangeAllModel> GetValveStateChangeAllRecord(string dateFrom, string dateTo, string man)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status AddChangeHistoryOfValve(string OID, string No, string position, string type, string action, string firm, string time, string man)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CityServer.Maintenance.Model.maintenanceInfo.LifeCycleModel> GetLifeCycleOfValve(string No)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<PatrolHistroy> GetPatrolHistroyOfValve(string No)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<CuringHistroy> GetCuringHistroyOfValve(string No)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<ValveStateChangeAllModel> GetSwitchHistroyOfValve(string No)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<ChangeHistroy> GetChangeHistroyOfValve(string No)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> ExportTable(string No, string tableName)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status SyncInitialData(string type, string time)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Status UpdateUndertakingTime()
+        {
+            throw Pending();
+        }
+
+        public string GetHotlineInfoForSS()
+        {
+            return HotlineCaseOper.GetHotlineInfoForSS();
+        }
+
+        public string SynscUserInfoForSS()
+        {
+            return HotlineCaseOper.SynscUserInfoForSS();
+        }
+
+        public string GetHotlineInfoForFailCase()
+        {
+            return HotlineCaseOper.GetHotlineInfoForFailCase();
+        }
+
+        public string GetHotlineInfoForForRxCase()
+        {
+            return HotlineCaseOper.GetHotlineInfoForForRxCase();
+        }
+
+        public string UpdateYQInfoFroSSCase()
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> GetJLFeedbackTableList(string bizName, string caseNo, string projectNo, string type, string eventCode)
+        {
+            Results<string> results = new Results<string>();
+            string statusCode, errMsg;
+            results.getMe = new JLEventManage().GetJLFeedbackTableList(bizName, caseNo, projectNo, eventCode, type, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
+        }
+
+        public CityServer.Lawer.Results<string> ExportTaskInfo(string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<string> ExportAssociation(string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<LineAnalysis> GetOneMapLineAnalysis(string dateFrom, string dateTo, string userID)
+        {
+            Results<LineAnalysis> results = new Results<LineAnalysis>();
+            string statusCode, errMsg;
+            results.getMe = new OneMap().GetOneMapLineAnalysis(dateFrom, dateTo, userID, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
+        }
+
+        public CityServer.Lawer.Results<Transform> GetTransformAnalysis()
+        {
+            Results<Transform> results = new Results<Transform>();
+            string statusCode, errMsg;
+            results.getMe = new OneMap().GetTransformAnalysis(out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
+        }
+
+        public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.EventItemInfo> GetEventBoxWithPagingOfWJ(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
+        {
+            throw Pending();
+        }
+
+        public string QueryName(string mapServerName, string layerId)
+        {
+            return new OneMap().QueryName(mapServerName, layerId);
+        }
+
+        public CityServer.Lawer.ProductResults<CityServer.IntegratedServer.SummaryData> GetCollectData()
+        {
+            return new OneMap().GetCollectData();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItem> GetEventOverviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItem> GetEventOverviewWithPagingPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType, string sameStation)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewStateNumPost(Stream requestStream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventCaseStatModel> GetEventAndCaseStatistic(string userID, string sysType, string reporter)
+        {
+            Results<EventCaseStatModel> results = new Results<EventCaseStatModel>();
+            string statusCode, errMsg;
+            results.getMe = new EventAndCaseOper().GetEventAndCaseStatistic(userID, sysType, reporter, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewNumPost(Stream stream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventStatesOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventStatesOverviewNumPost(Stream stream)
+        {
+            throw Pending();
+        }
+
+        public CityServer.Lawer.Results<TelnoDex.CaseItem> GetStardEventDoneBox(string userID, string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string flowName, string flowNodeName, string eventState, string eventInfo, string dateFrom, string dateTo)
+        {
+            throw Pending();
+        }
+
+        public string RxCaseStatusUpdate(List<string> datas)
+        {
+            return new HistoryThreeCaseOper().RxCaseStatusUpdate(datas);
+        }
+
+        public string RxCaseOverTimeUpdate()
+        {
+            return new HistoryThreeCaseOper().RxCaseOverTimeUpdate();
+        }
+
+        public string RxCaseHandBackUpdate()
+        {
+            return new HistoryThreeCaseOper().RxCaseHandBackUpdate();
+        }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Hotline2GISInterface.Hotline2GisWebService" %>
