@@ -16,7 +16,7 @@ namespace CityInterface.Tests
             request.Method = "POST";
             request.Timeout = 120000;
             request.ContentType = "text/xml; charset=utf-8";
-            request.Headers.Add("SOAPAction", "\"" + serviceNamespace + method + "\"");
+            request.Headers.Add("SOAPAction", "\"" + serviceNamespace + (serviceNamespace.EndsWith("/") ? "" : "/") + method + "\"");
             byte[] data = Encoding.UTF8.GetBytes(body);
             using (var stream = request.GetRequestStream())
                 stream.Write(data, 0, data.Length);

@@ -1,0 +1,73 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// The hotline's delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
+    /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
+    /// time limits (工单时限记录表).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class HotlineTests
+    {
+        const string Svc = "maintenance/zallato";
+        const string Asmx = "/Hotline2GISInterface/Hotline2GisWebService.asmx", Ns = "http://www.gisvendor.example/civ";
+        const string EventTable = "H27_热线派单事件表";
+
+        [OneTimeSetUp]
+        public void Configuration()
+        {
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 热线工单编号 varchar(50))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'热线派单', @p0)", EventTable);
+        }
+
+        [OneTimeTearDown]
+        public void Cleanup()
+        {
+            WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", EventTable);
+            WorkflowData.Execute("DROP TABLE " + EventTable);
+        }
+
+        /// <summary>A hotline case with a delay asked until the given time: the id of its request and of its time limit.</summary>
+        static int[] PendingDelay(string serial, string caseNo, string until)
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 工单编号, 热线工单编号) VALUES (@p0, @p1, @p2)", "E" + caseNo, caseNo, serial);
+            WorkflowData.Execute("INSERT INTO 工单时限记录表 (工单编号, 预计完成时间) VALUES (@p0, '2026-01-01 08:00:00')", caseNo);
+            int limit = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM 工单时限记录表 WHERE 工单编号 = @p0", caseNo));
+            WorkflowData.Execute("INSERT INTO 工单延期申请表 (工单编号, 时限ID, 延期时间, 延期状态) VALUES (@p0, @p1, @p2, N'待审核')", caseNo, limit.ToString(), until);
+            int request = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM 工单延期申请表 WHERE 工单编号 = @p0", caseNo));
+            return new[] { request, limit };
+        }
+
+        [Test]
+        public void AnApprovedDelayMovesTheCasesTimeLimitAndAnUnknownOneIsRefused()
+        {
+            int[] ids = PendingDelay("H27-RX-1", "H27-GD-1", "2026-03-01 10:00:00");
+            var reply = new JObject { ["SerialNumber"] = "H27-RX-1", ["Sdtg"] = "同意", ["Yqsj"] = "2026-03-01 10:00:00", ["Pfr"] = "审批甲", ["Pfbz"] = "准" };
+            JToken answer = JsonService.Post(Svc, "GetDelayReplyInfo", reply.ToString());
+            Assert.That((string)answer["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT 延期状态 + '/' + 审批人 + '/' + 审批意见 FROM 工单延期申请表 WHERE ID = @p0", ids[0]), Is.EqualTo("同意/审批甲/准"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 3, 1, 10, 0, 0)));
+
+            // No delay of that hotline number waits for its reply (this one is answered already).
+            answer = JsonService.Post(Svc, "GetDelayReplyInfo", reply.ToString());
+            Assert.That((string)answer["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
+        {
+            int[] ids = PendingDelay("H27-RX-2", "H27-GD-2", "2026-04-01 10:00:00");
+            string reply = "<replyInfo><SerialNumber>{0}</SerialNumber><TaskNumber /><Pfr>审批乙</Pfr><Pfsj /><Sdtg>不同意</Sdtg><Pfbz>不准</Pfbz>" +
+                           "<Yqsj>2026-04-01 10:00:00</Yqsj><Yqyy /><Sqr /><Sqsj /><Slzd /></replyInfo>";
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "GetDelayReplyInfo", string.Format(reply, "H27-RX-2")), Ns, "GetDelayReplyInfo"), Is.EqualTo("true"));
+            Assert.That(WorkflowData.Scalar("SELECT 延期状态 + '/' + 审批人 FROM 工单延期申请表 WHERE ID = @p0", ids[0]), Is.EqualTo("不同意/审批乙"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 1, 1, 8, 0, 0)));
+
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "GetDelayReplyInfo", string.Format(reply, "")), Ns, "GetDelayReplyInfo"), Is.EqualTo("false"));
+        }
+    }
+}
