@@ -1,0 +1,67 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 033's device service (rest/services/selvelia/device.svc): a patroller's maintenance tasks by state; and
+    /// 287's web service on it (PriteLio/PriteLio.asmx): the office system's stocking of a device bought in the
+    /// device ledger (设备管理_设备台账表_设备 of a business of 设备养护配置表), with its life-cycle record.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class SelveLiaDeviceTests
+    {
+        const string Svc = "selvelia/device";
+        const string Asmx = "/PriteLio/PriteLio.asmx", Ns = "http://www.gisvendor.example/civ";
+        const string Business = "H27办公设备", Ledger = "设备管理_设备台账表_设备";
+
+        [OneTimeSetUp]
+        public void Configuration()
+        {
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表) VALUES (@p0, @p1)", Business, Ledger);
+        }
+
+        [OneTimeTearDown]
+        public void Cleanup()
+        {
+            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Business);
+        }
+
+        static string Sync(string equipNo)
+        {
+            string param = "<param><equipFactory>H27厂</equipFactory><equipName>H27打印机</equipName><specificationModal>M-1</specificationModal><equipNo>" + equipNo +
+                           "</equipNo><receiveDate>2026-02-03</receiveDate><receiveDepartment>H27科</receiveDepartment><remark /><operName>H27员</operName>" +
+                           "<pcUrl>http://pc/1</pcUrl><appUrl>http://app/1</appUrl><operId>27</operId><operTime>2026-02-03 09:00:00</operTime></param>";
+            return Soap.Find(Soap.Call(Asmx, Ns, "SyncEquipInfo", param), Ns, "statusCode").InnerText;
+        }
+
+        [Test]
+        public void ADeviceBoughtIsStockedAndOneNeverBoughtIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 状态) VALUES (@p0, N'待购', 'H27-SB-1', N'采购')", Business);
+            Assert.That(Sync("H27-SB-1"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 设备名称 + '/' + 状态 + '/' + 制造商 + '/' + 所属部门 FROM " + Ledger + " WHERE 设备编号 = 'H27-SB-1'"), Is.EqualTo("H27打印机/启用/H27厂/H27科"));
+            Assert.That(WorkflowData.Scalar("SELECT 操作类型 + '/' + 操作人 + '/' + PCUrl FROM 设备管理_设备生命周期记录表 WHERE 业务类型 = @p0", Business), Is.EqualTo("入库/H27员/http://pc/1"));
+
+            Assert.That(Sync("H27-SB-9"), Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void APatrollersTasksByStateAndAnIdThatIsNoNumberRefused()
+        {
+            const string insert = "INSERT INTO 设备管理_养护任务表 (任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态) VALUES (@p0, @p1, @p2, @p3, ',98727,', @p4)";
+            WorkflowData.Execute(insert, "H27-RW-1", "H27逾期", DateTime.Now.AddDays(-10), DateTime.Now.AddDays(-1), "已分派");
+            WorkflowData.Execute(insert, "H27-RW-2", "H27进行", DateTime.Now.AddDays(-1), DateTime.Now.AddDays(5), "已分派");
+            WorkflowData.Execute(insert, "H27-RW-3", "H27完成", DateTime.Now.AddDays(-9), DateTime.Now.AddDays(-2), "已完成");
+
+            JToken answer = JsonService.Get(Svc, "GetEquipTaskListOfState?userID=98727&state=" + JsonService.Q("已逾期") + "&pageIndex=1&pageSize=10&orderField=&isDesc=&taskSearchKeyword=&dateFrom=&dateTo=");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That((int)answer["totalRcdNum"], Is.EqualTo(1));
+            Assert.That(answer["getMe"].ToString(), Does.Contain("H27-RW-1"));
+
+            answer = JsonService.Get(Svc, "GetEquipTaskListOfState?userID=x27&state=&pageIndex=1&pageSize=10&orderField=&isDesc=&taskSearchKeyword=&dateFrom=&dateTo=");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+    }
+}
