@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The hotline's delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// The hotline's orders queued for dispatch and its delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
     /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
     /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
     /// time limits (工单时限记录表).
@@ -68,6 +68,23 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 1, 1, 8, 0, 0)));
 
             Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "GetDelayReplyInfo", string.Format(reply, "")), Ns, "GetDelayReplyInfo"), Is.EqualTo("false"));
+        }
+
+        [Test]
+        public void AnOrderIsQueuedForItsStationAndResentOnceAndOneOfNoKnownStationIsRefused()
+        {
+            var order = new JObject { ["SerialNumber"] = "H27-RX-5", ["TaskNumber"] = "H27-RW-5", ["Slzd"] = "管网运行部", ["Fynr"] = "爆管" };
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            order["Fynr"] = "爆管'漏水";
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-5'"), Is.EqualTo(1));
+            var queued = JObject.Parse((string)WorkflowData.Scalar("SELECT 热线工单信息 FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-5'"));
+            Assert.That((string)queued["Fynr"], Is.EqualTo("爆管‘漏水"));
+            Assert.That((string)queued["TaskNumber"], Is.EqualTo("H27-RW-5"));
+
+            order = new JObject { ["SerialNumber"] = "H27-RX-6", ["Slzd"] = "H27无此部门" };
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-6'"), Is.EqualTo(0));
         }
     }
 }

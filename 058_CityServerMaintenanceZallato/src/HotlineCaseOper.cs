@@ -377,7 +377,7 @@ namespace CityServer.Maintenance.Zallato
         /// </summary>
         /// <param name="info"></param>
         /// <returns></returns>
-        private static string GetStationByDepartment(string info)
+        internal static string GetStationByDepartment(string info)
         {
             // This department is mapped straight to a fixed station without the role lookup; a
             // null argument throws here.

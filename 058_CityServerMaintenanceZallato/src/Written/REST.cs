@@ -1,5 +1,5 @@
 // The service class of 058's contract, which no file holds. Each operation hands on to the part's own
-// classes where it has them (the hotline dispatch, delay replies and syncs, the R3 hotline updates, the
+// classes where it has them (the hotline dispatch and its station, delay replies and syncs, the R3 hotline updates, the
 // one-map analyses, the supervision feedback tables, the event and case statistics); the others answer
 // 501, as no file holds their data layer nor names the tables they read and write (README).
 using System.Collections.Generic;
@@ -134,7 +134,7 @@ namespace CityServer.Maintenance.Zallato
 
         public string GetStationByDepartment(string station)
         {
-            throw Pending();
+            return HotlineCaseOper.GetStationByDepartment(station);
         }
 
         public CityServer.Lawer.Status GetHotlineInfo(Hotline hotline)
