@@ -1,11 +1,15 @@
 // The service class of 058's contract, which no file holds. Each operation hands on to the part's own
-// classes where it has them (the hotline dispatch and its station, delay replies and syncs, the R3 hotline updates, the
-// one-map analyses, the supervision feedback tables, the event and case statistics); the others answer
-// 501, as no file holds their data layer nor names the tables they read and write (README).
+// classes where it has them (the hotline dispatch and its station, delay replies and syncs, the R3 hotline
+// updates, the one-map analyses, the supervision feedback tables, the event overview, boxes and statistics,
+// the done box, the event export); the others answer 501, as no file holds their data layer nor names the
+// tables they read and write (README).
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.ServiceModel.Web;
+using System.Text;
+using System.Web;
 using CityServer.Lawer;
 using CityServer.Maintenance.Zallato.DAL;
 using TelnoDex;
@@ -17,6 +21,15 @@ namespace CityServer.Maintenance.Zallato
         private static WebFaultException Pending()
         {
             return new WebFaultException(HttpStatusCode.NotImplemented);
+        }
+
+        /// <summary>The form (key=value&amp;...) of a POST form of a GET operation.</summary>
+        private static NameValueCollection Form(Stream stream)
+        {
+            using (StreamReader reader = new StreamReader(stream, Encoding.UTF8))
+            {
+                return HttpUtility.ParseQueryString(reader.ReadToEnd());
+            }
         }
 
         private static Status ToStatus(bool done, string failure)
@@ -277,7 +290,12 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> WJ_ExportEventOverviewInfo(string sortFields, string direction, string userID, string sysType, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation)
         {
-            throw Pending();
+            Results<string> results = new Results<string>();
+            string statusCode, errMsg;
+            results.getMe.Add(new WJEventManageOper().WJ_ExportEventOverviewInfo(sortFields, direction, userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, out statusCode, out errMsg));
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<string> ScheduleTasksDispatch(string userID, string checkState, string taskCodes, string bizName, string area, string content, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string taskInfo, string cureMan, string station)
@@ -292,7 +310,17 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.EventItemInfo> GetEventBoxWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
         {
-            throw Pending();
+            Results<EventItemInfo> results = new Results<EventItemInfo>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = new JLEventManage().GetEventBoxWithPaging(size, index, sortFields, direction, userID, businessType, eventState, eventName, eventInfo, station, reportDepart, reporter, dateFrom, dateTo, area, sysType, timeType, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.FmCuring> GetFmCuring(string gisCode)
@@ -457,7 +485,17 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<CityServer.Maintenance.Zallato.DAL.EventItemInfo> GetEventBoxWithPagingOfWJ(string pageSize, string pageIndex, string sortFields, string direction, string userID, string businessType, string eventState, string eventName, string eventInfo, string station, string reportDepart, string reporter, string dateFrom, string dateTo, string area, string sysType, string timeType)
         {
-            throw Pending();
+            Results<EventItemInfo> results = new Results<EventItemInfo>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = new JLEventManage().GetEventBoxWithPagingOfWJ(size, index, sortFields, direction, userID, businessType, eventState, eventName, eventInfo, station, reportDepart, reporter, dateFrom, dateTo, area, sysType, timeType, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public string QueryName(string mapServerName, string layerId)
@@ -472,22 +510,39 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<TelnoDex.EventItem> GetEventOverviewWithPaging(string pageSize, string pageIndex, string sortFields, string direction, string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sameStation, string sysType)
         {
-            throw Pending();
+            Results<EventItem> results = new Results<EventItem>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = new EventAndCaseOper().GetEventOverviewWithPaging(size, index, sortFields, direction, userID, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, sysType, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItem> GetEventOverviewWithPagingPost(Stream requestStream)
         {
-            throw Pending();
+            NameValueCollection f = Form(requestStream);
+            return GetEventOverviewWithPaging(f["pageSize"], f["pageIndex"], f["sortFields"], f["direction"], f["userID"], f["station"], f["businessType"], f["eventState"], f["eventName"], f["eventInfo"], f["reportDepart"], f["reporter"], f["dateFrom"], f["dateTo"], f["sameStation"], f["sysType"]);
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewStateNum(string userID, string station, string businessType, string eventState, string eventName, string eventInfo, string reportDepart, string reporter, string dateFrom, string dateTo, string sysType, string sameStation)
         {
-            throw Pending();
+            Results<EventItemState> results = new Results<EventItemState>();
+            string statusCode, errMsg;
+            results.getMe = new EventAndCaseOper().GetEventOverviewStateNum(userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewStateNumPost(Stream requestStream)
         {
-            throw Pending();
+            NameValueCollection f = Form(requestStream);
+            return GetEventOverviewStateNum(f["userID"], f["station"], f["businessType"], f["eventState"], f["eventName"], f["eventInfo"], f["reportDepart"], f["reporter"], f["dateFrom"], f["dateTo"], f["sysType"], f["sameStation"]);
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventCaseStatModel> GetEventAndCaseStatistic(string userID, string sysType, string reporter)
@@ -502,27 +557,49 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
         {
-            throw Pending();
+            Results<EventItemState> results = new Results<EventItemState>();
+            string statusCode, errMsg;
+            results.getMe = new EventAndCaseOper().GetEventOverviewEventNum(userID, eventName, dateFrom, dateTo, sysType, station, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventOverviewNumPost(Stream stream)
         {
-            throw Pending();
+            NameValueCollection f = Form(stream);
+            return GetEventOverviewNum(f["userID"], f["eventName"], f["dateFrom"], f["dateTo"], f["sysType"], f["station"]);
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventStatesOverviewNum(string userID, string eventName, string dateFrom, string dateTo, string sysType, string station)
         {
-            throw Pending();
+            Results<EventItemState> results = new Results<EventItemState>();
+            string statusCode, errMsg;
+            results.getMe = new EventAndCaseOper().GetEventStatesOverviewNum(userID, eventName, dateFrom, dateTo, sysType, station, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Results<TelnoDex.EventItemState> GetEventStatesOverviewNumPost(Stream stream)
         {
-            throw Pending();
+            NameValueCollection f = Form(stream);
+            return GetEventStatesOverviewNum(f["userID"], f["eventName"], f["dateFrom"], f["dateTo"], f["sysType"], f["station"]);
         }
 
         public CityServer.Lawer.Results<TelnoDex.CaseItem> GetStardEventDoneBox(string userID, string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string flowName, string flowNodeName, string eventState, string eventInfo, string dateFrom, string dateTo)
         {
-            throw Pending();
+            Results<CaseItem> results = new Results<CaseItem>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = new EventAndCaseOper().GetCurrentUserDoneBox(userID, size, index, sortFields, direction, sysType, eventType, businessType, flowName, flowNodeName, eventState, eventInfo, dateFrom, dateTo, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public string RxCaseStatusUpdate(List<string> datas)
