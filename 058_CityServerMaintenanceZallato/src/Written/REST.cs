@@ -1,8 +1,9 @@
 // The service class of 058's contract, which no file holds. Each operation hands on to the part's own
 // classes where it has them (the hotline dispatch and its station, delay replies and syncs, the R3 hotline
 // updates, the one-map analyses, the supervision feedback tables, the event overview, boxes and statistics,
-// the done box, the event export); the others answer 501, as no file holds their data layer nor names the
-// tables they read and write (README).
+// the done box, the event export), or to 302's case service where its operation takes the same values (the
+// departments, the maintenance tasks' dispatch and export by post); the others answer 501, as no file holds
+// their data layer nor names the tables they read and write (README).
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
@@ -62,7 +63,7 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> GetDepartList()
         {
-            throw Pending();
+            return new CaseManageREST().GetDepartList();
         }
 
         public CityServer.Lawer.Results<GISUpdateModel> gisStatistics(string dateFrom, string dateTo, string department)
@@ -240,7 +241,7 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> EquipmentMaintenanceScheduleTasksExportPost(string userID, Stream data)
         {
-            throw Pending();
+            return new CaseManageREST().EquipmentMaintenanceScheduleTasksExportPost(userID, data);
         }
 
         public System.ServiceModel.Channels.Message GetToken(string token)
@@ -300,7 +301,7 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> ScheduleTasksDispatch(string userID, string checkState, string taskCodes, string bizName, string area, string content, string dateFrom, string dateTo, string endDateFrom, string endDateTo, string taskInfo, string cureMan, string station)
         {
-            throw Pending();
+            return new CaseManageREST().ScheduleTasksDispatch(userID, checkState, taskCodes, bizName, station, area, content, dateFrom, dateTo, endDateFrom, endDateTo, taskInfo, cureMan);
         }
 
         public CityServer.Lawer.Results<AllCodeList> WJ_BatchExport()
