@@ -7,7 +7,8 @@ namespace CityInterface.Tests
     /// <summary>
     /// 033's device service (rest/services/selvelia/device.svc): a patroller's maintenance tasks by state; and
     /// 287's web service on it (PriteLio/PriteLio.asmx): the office system's stocking of a device bought in the
-    /// device ledger (设备管理_设备台账表_设备 of a business of 设备养护配置表), with its life-cycle record.
+    /// device ledger (设备管理_设备台账表_设备 of a business of 设备养护配置表), with its life-cycle record, its system
+    /// change and PDA use applications.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class SelveLiaDeviceTests
@@ -62,6 +63,38 @@ namespace CityInterface.Tests
 
             answer = JsonService.Get(Svc, "GetEquipTaskListOfState?userID=x27&state=&pageIndex=1&pageSize=10&orderField=&isDesc=&taskSearchKeyword=&dateFrom=&dateTo=");
             Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        static string Call(string method, string param)
+        {
+            return Soap.Find(Soap.Call(Asmx, Ns, method, "<param>" + param + "</param>"), Ns, "statusCode").InnerText;
+        }
+
+        [Test]
+        public void ASystemChangeIsRecordedAndOneWithoutApplicantIsRefused()
+        {
+            const string change = "<applyDepartment>H27科</applyDepartment><applyMan>{0}</applyMan><applyId>27</applyId><applyTime>2026-02-06 09:00:00</applyTime>" +
+                                  "<systemName>H27系统</systemName><changeType>扩容</changeType><remark>加内存</remark><equipNo>H27-XT-1</equipNo>" +
+                                  "<pcUrl>http://pc/2</pcUrl><appUrl>http://app/2</appUrl><operName>H27员</operName><operId>27</operId><operTime>2026-02-06 10:00:00</operTime>";
+            Assert.That(Call("SyncSystemChangeInfo", string.Format(change, "H27甲")), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 申请人 + '/' + 系统名称 + '/' + 变更类型 + '/' + AppUrl FROM 设备管理_系统变更记录表 WHERE 设备系统编号 = 'H27-XT-1'"), Is.EqualTo("H27甲/H27系统/扩容/http://app/2"));
+
+            Assert.That(Call("SyncSystemChangeInfo", string.Format(change, "")), Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_系统变更记录表 WHERE 设备系统编号 = 'H27-XT-1'"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void APdaApplicationIsRecordedAndOneWithoutItsPageIsRefused()
+        {
+            const string apply = "<applyDepartment>H27科</applyDepartment><applyMan>H27乙</applyMan><applyId>28</applyId><applyTime>2026-02-07 09:00:00</applyTime>" +
+                                 "<postName>抄表员</postName><workLicenseNo>SG-27</workLicenseNo><copies /><relatedAttachments /><applyType>新申请</applyType>" +
+                                 "<lastApplyTime>2025-02-07 09:00:00</lastApplyTime><useTimes>12</useTimes><explain>换机</explain><equipNo>H27-PDA-1</equipNo>" +
+                                 "<pcUrl>{0}</pcUrl><appUrl>http://app/3</appUrl><operName>H27员</operName><operId>27</operId><operTime>2026-02-07 10:00:00</operTime>";
+            Assert.That(Call("SyncApllyPDAInfo", string.Format(apply, "http://pc/3")), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 申请人 + '/' + 岗位名称 + '/' + 上岗证编号 + '/' + PCUrl FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo("H27乙/抄表员/SG-27/http://pc/3"));
+
+            Assert.That(Call("SyncApllyPDAInfo", string.Format(apply, "")), Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo(1));
         }
     }
 }
