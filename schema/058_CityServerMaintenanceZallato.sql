@@ -14,3 +14,67 @@ CREATE TABLE 热线派单失败数据记录表 (
     热线工单信息 nvarchar(max),
     IsDeal int
 );
+
+-- The hotline's dispatch events and their repair work orders (the dispatch flow's tables; UpdateHotlineInfo sets
+-- the order's fields on both by 热线工单编号, the dispatch photos on the event only).
+CREATE TABLE 热线派单事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工单编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(50),
+    热线工单编号 nvarchar(200),
+    任务编号 nvarchar(200),
+    登录站点 nvarchar(200),
+    受理登录员 nvarchar(200),
+    接报日期 datetime,
+    联系电话 nvarchar(200),
+    反应类别 nvarchar(200),
+    反应内容 nvarchar(1000),
+    反应形式 nvarchar(200),
+    紧急程度 nvarchar(200),
+    处理级别 nvarchar(200),
+    发生日期 datetime,
+    发生地址 nvarchar(200),
+    反应单位 nvarchar(200),
+    反应来源 nvarchar(200),
+    反应人 nvarchar(200),
+    客户编号 nvarchar(200),
+    手机 nvarchar(200),
+    受理备注 nvarchar(1000),
+    反应区名 nvarchar(200),
+    处理截至时间 datetime,
+    爆管信息来源 nvarchar(200),
+    处理站点 nvarchar(200),
+    处理部门 nvarchar(200),
+    热线分派照片 nvarchar(1000)
+);
+
+CREATE TABLE 热线维修工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    热线工单编号 nvarchar(200),
+    任务编号 nvarchar(200),
+    登录站点 nvarchar(200),
+    受理登录员 nvarchar(200),
+    接报日期 datetime,
+    联系电话 nvarchar(200),
+    反应类别 nvarchar(200),
+    反应内容 nvarchar(1000),
+    反应形式 nvarchar(200),
+    紧急程度 nvarchar(200),
+    处理级别 nvarchar(200),
+    发生日期 datetime,
+    发生地址 nvarchar(200),
+    反应单位 nvarchar(200),
+    反应来源 nvarchar(200),
+    反应人 nvarchar(200),
+    客户编号 nvarchar(200),
+    手机 nvarchar(200),
+    受理备注 nvarchar(1000),
+    反应区名 nvarchar(200),
+    处理截至时间 datetime,
+    爆管信息来源 nvarchar(200),
+    处理站点 nvarchar(200),
+    处理部门 nvarchar(200)
+);

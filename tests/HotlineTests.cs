@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The hotline's orders queued for dispatch and its delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// The hotline's orders queued for dispatch, updated, and its delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
     /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
     /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
     /// time limits (工单时限记录表).
@@ -85,6 +85,20 @@ namespace CityInterface.Tests
             order = new JObject { ["SerialNumber"] = "H27-RX-6", ["Slzd"] = "H27无此部门" };
             Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-6'"), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void TheWebServiceUpdatesAnOrdersEventAndWorkOrderAndRefusesAnUnknownOne()
+        {
+            WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-SJ-8', 'H27-RX-8', N'管网运行部', N'漏水')");
+            WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-GD-8', 'H27-RX-8', N'管网运行部', N'漏水')");
+            string order = "<hotline><SerialNumber>{0}</SerialNumber><TaskNumber>H27-RW-8</TaskNumber><Jbsj>2026-02-08 08:00:00</Jbsj><Fynr>大量漏水</Fynr>" +
+                           "<Fsrq>2026-02-08 07:30:00</Fsrq><Jzsj>2026-02-09 08:00:00</Jzsj><Slzd>管网运行部</Slzd></hotline>";
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "UpdateHotlineInfo", string.Format(order, "H27-RX-8")), Ns, "UpdateHotlineInfo"), Is.EqualTo("true"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 + '/' + 处理站点 + '/' + 任务编号 FROM 热线派单事件表 WHERE 热线工单编号 = 'H27-RX-8'"), Is.EqualTo("大量漏水/站点_管网部/H27-RW-8"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 + '/' + 处理站点 FROM 热线维修工单表 WHERE 热线工单编号 = 'H27-RX-8'"), Is.EqualTo("大量漏水/站点_管网部"));
+
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "UpdateHotlineInfo", string.Format(order, "H27-RX-99")), Ns, "UpdateHotlineInfo"), Is.EqualTo("false"));
         }
     }
 }
