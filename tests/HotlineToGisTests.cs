@@ -4,7 +4,8 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 154's web service for the hotline (HotlineToGISWebService/HotlineToGISWebService.asmx): a hotline order
-    /// withdrawn from the event table that 工单事件配置表 names for its event.
+    /// withdrawn from the event table that 工单事件配置表 names for its event, and the orders of a flow reported in a
+    /// period fetched with that table's fields.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class HotlineToGisTests
@@ -15,7 +16,7 @@ namespace CityInterface.Tests
         [OneTimeSetUp]
         public void Configuration()
         {
-            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 热线工单编号 varchar(50), 是否删除 int, 更新状态 nvarchar(200))");
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 热线工单编号 varchar(50), 上报时间 datetime, 是否删除 int, 更新状态 nvarchar(200))");
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, @p1)", EventName, EventTable);
         }
 
@@ -41,6 +42,21 @@ namespace CityInterface.Tests
 
             Assert.That(DrawBack("H27-CH-2", ""), Is.EqualTo("EX1001"));
             Assert.That(WorkflowData.Scalar("SELECT 是否删除 FROM " + EventTable + " WHERE 热线工单编号 = 'H27-CH-2'"), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void AFlowsOrdersOfThePeriodAreFetchedAndACallWithoutFlowIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 热线工单编号, 上报时间) VALUES ('H27-SJ-21', 'H27-CH-21', '2026-02-10 09:00:00'), ('H27-SJ-22', 'H27-CH-22', '2026-03-10 09:00:00')");
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称) VALUES ('H27-SJ-21', 'H27-GD-21', @p0, N'H27热线流程'), ('H27-SJ-22', 'H27-GD-22', @p0, N'H27热线流程')", EventName);
+            var answer = Soap.Call(Asmx, Ns, "FetchCases", "<eventName>" + EventName + "</eventName><flowName>H27热线流程</flowName><startTime>2026-02-01 00:00:00</startTime><endTime>2026-02-28 23:59:59</endTime>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("0000"), answer.OuterXml);
+            var cases = answer.GetElementsByTagName("GisCaseItem");
+            Assert.That(cases.Count, Is.EqualTo(1), answer.OuterXml);
+            Assert.That(cases[0].InnerXml, Does.Contain("H27-GD-21").And.Contain("H27-CH-21"));
+
+            answer = Soap.Call(Asmx, Ns, "FetchCases", "<eventName>" + EventName + "</eventName><flowName></flowName><startTime /><endTime />");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("EX1001"));
         }
     }
 }
