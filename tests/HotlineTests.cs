@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The hotline's orders queued for dispatch, updated, and its delay replies: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// The hotline's orders queued for dispatch, updated, and its delay replies, and the event overview: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
     /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
     /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
     /// time limits (工单时限记录表).
@@ -99,6 +99,35 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT 反应内容 + '/' + 处理站点 FROM 热线维修工单表 WHERE 热线工单编号 = 'H27-RX-8'"), Is.EqualTo("大量漏水/站点_管网部"));
 
             Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "UpdateHotlineInfo", string.Format(order, "H27-RX-99")), Ns, "UpdateHotlineInfo"), Is.EqualTo("false"));
+        }
+
+        [Test]
+        public void TheEventOverviewByPostListsAnEventsReportsAndRefusesAnEventWithoutConfiguration()
+        {
+            const string table = "H27_巡查事件表", name = "H27巡查事件";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                                 "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否置顶 int, 是否删除 int, 地址 nvarchar(200))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限) VALUES (@p0, N'H27巡查', @p1, N'地址', N',业务系统')", name, table);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'地址', N'地址', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", table);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 处理站点, 是否删除, 地址) VALUES " +
+                                     "(@p0, 'H27-XC-1', N'待处理', N'巡查甲', '2026-02-11 09:00:00', N'站点_H27', 0, N'长江路1号'), (@p0, 'H27-XC-2', N'待处理', N'巡查乙', '2026-02-12 09:00:00', N'站点_H27', 0, N'黄河路2号')", name);
+                string form = "pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + JsonService.Q("业务系统");
+                JToken answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q(name)), "application/x-www-form-urlencoded");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                Assert.That((int)answer["totalRcdNum"], Is.EqualTo(2));
+                Assert.That(answer["getMe"].ToString(), Does.Contain("H27-XC-1").And.Contain("黄河路2号"));
+
+                answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q("H27无此事件")), "application/x-www-form-urlencoded");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1003"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
         }
     }
 }
