@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -5,7 +8,8 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 080's service (rest/services/galdarex.svc): a hotline order's other events of the same customer with
-    /// their work orders, review and handling records (热线工单事件表, 巡检维修调度审核表, 热线工单处理过程表).
+    /// their work orders, review and handling records (热线工单事件表, 巡检维修调度审核表, 热线工单处理过程表); the case box
+    /// by its POST form, on a case of WorkflowData's flow (测试流程) that the engine opens for an event of this fixture's own.
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class GaldaRexTests
@@ -47,6 +51,62 @@ namespace CityInterface.Tests
 
             answer = (JArray)JsonService.Get(Svc, "GetEventAndCaseInfoByKHBH?eventName=" + JsonService.Q("热线工单事件") + "&eventCode=H27-SJ-9");
             Assert.That(answer.Count, Is.EqualTo(0));
+        }
+
+        const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
+        const string Flow = "测试流程", EventName = "H27调度事件", EventTable = "H27_调度事件表";
+
+        /// <summary>The case box's answer (XML, the operation's default) to a POST of the form.</summary>
+        static XElement CaseBox(string form)
+        {
+            return XElement.Parse(Site.Post("/rest/services/galdarex.svc/CaseManage/GetCaseOverviewBoxWithPaging", form, "application/x-www-form-urlencoded"));
+        }
+
+        static string Field(XElement e, string name)
+        {
+            XElement f = e.Descendants().FirstOrDefault(d => d.Name.LocalName == name);
+            return f == null ? null : f.Value;
+        }
+
+        [Test]
+        public void TheCaseBoxByPostListsAFlowsCaseAndRefusesAnEventWithoutFlow()
+        {
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'h27.html')", Flow);
+            WorkflowData.Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (@p0, N'受理', N'H27派单')", Flow);
+            WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", EventName, Flow);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, N'H27调度', @p1, N'地址', N',业务系统', 1, 1)", EventName, EventTable);
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                                 "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 地址 nvarchar(200))");
+            string caseNo = "H27-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            try
+            {
+                Assert.That(Soap.Result(Soap.Call(Engine, EngineNs, "CreateNewCase", "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo +
+                            "</CustomCaseNo><CaseName>调度</CaseName>"), EngineNs, "CreateNewCase"), Is.EqualTo(caseNo));
+                WorkflowData.Execute("INSERT INTO " + EventTable + " (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 处理站点, 是否删除, 地址) VALUES (@p0, 'H27-DD-1', N'处理中', N'调度甲', '2026-02-13 09:00:00', N'站点_H27', 0, N'珠江路3号')", EventName);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称) VALUES ('H27-DD-1', @p0, @p1, @p2)", caseNo, EventName, Flow);
+
+                string form = "pageSize=10&pageIndex=1&sortFields=&direction=&sysType=" + JsonService.Q("业务系统") + "&eventType={0}&businessType=&operType=&station=&eventState=&eventInfo=" +
+                              "&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=&dcMan=";
+                XElement answer = CaseBox(string.Format(form, JsonService.Q(EventName)));
+                Assert.That(Field(answer, "statusCode"), Is.EqualTo("0000"), answer.ToString());
+                XElement item = answer.Descendants().FirstOrDefault(e => e.Name.LocalName.EndsWith("CaseItemNew") && Field(e, "CaseNo") == caseNo);
+                Assert.That(item, Is.Not.Null, answer.ToString());
+                Assert.That(Field(item, "ActiveName"), Is.EqualTo("受理"));
+                Assert.That(Field(item, "EventCode"), Is.EqualTo("H27-DD-1"));
+
+                answer = CaseBox(string.Format(form, JsonService.Q("H27无此事件")));
+                Assert.That(Field(answer, "statusCode"), Is.EqualTo("1004"), answer.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+                WorkflowData.Execute("DROP TABLE " + EventTable);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", EventName);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", EventName);
+                WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 操作类型 = N'H27派单'");
+                WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 办理页面 = 'h27.html'");
+            }
         }
     }
 }
