@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Lifetime;
 using MelveTec.WorkFlowDotNet.Entity;
@@ -805,7 +806,10 @@ namespace TelnoDex
                     return t;
                 }
             }
-            return null;
+            // A DLL whose one hook class stands in a namespace under its name (033's CityServer.SelveLia.Device.dll:
+            // CityServer.SelveLia.Device.Interface.PatrolInterface).
+            Type[] under = types.Where(t => t != null && t.Namespace != null && t.Namespace.StartsWith(name + ".") && t.IsSubclassOf(typeof(CaseManagerInjection))).ToArray();
+            return under.Length == 1 ? under[0] : null;
         }
 
         #region 事件相关
