@@ -112,7 +112,7 @@ namespace CityInterface.Tests
         /// <summary>A cycle of one day (the patrol standard's CIV_PATROL_CYCLE).</summary>
         private static int DailyCycle()
         {
-            Execute("insert into CIV_PATROL_CYCLE (Name, CycleLen, Unit, Frequency, IsExist) values (N'每天', 1, N'天', 1, 1)");
+            Execute("insert into CIV_PATROL_CYCLE (Name, CycleLen, Unit, Frequency, IsExist) values (N'每天', 1, N'日', 1, 1)");
             return Convert.ToInt32(Scalar("select max(ID) from CIV_PATROL_CYCLE"));
         }
 
@@ -124,6 +124,8 @@ namespace CityInterface.Tests
             string biz = Business(out type, out sys, out ids);
             int user = random.Next(800000, 899999);
             Execute("insert into FLOW_USERS (用户ID, 名称) values (@p0, N'养护工')", user);
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 1)", "养护班" + user);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select @p0, max(机构ID) from FLOW_GROUPS where 名称 = @p1", user, "养护班" + user);
             Execute("insert into 设备养护反馈配置表 (业务名称, 设备反馈表, 包含字段集) values (@p0, N'设备管理_设备巡检反馈表_设备', N'设备综合评价,检查情况')", biz);
             Execute("insert into 工单表字段配置表 (表名, 字段名, 别名, 类型, 显示顺序) select N'设备管理_设备巡检反馈表_设备', N'设备综合评价', N'综合评价', N'文本', 1 where not exists (select 1 from 工单表字段配置表 where 表名 = N'设备管理_设备巡检反馈表_设备' and 字段名 = N'设备综合评价')");
             Execute("insert into 工单表字段配置表 (表名, 字段名, 别名, 类型, 显示顺序) select N'设备管理_设备巡检反馈表_设备', N'检查情况', N'检查情况', N'文本', 2 where not exists (select 1 from 工单表字段配置表 where 表名 = N'设备管理_设备巡检反馈表_设备' and 字段名 = N'检查情况')");
@@ -164,6 +166,7 @@ namespace CityInterface.Tests
             JToken point = detail["getMe"].First(p => (string)p["设备ID"] == ids[0].ToString());
             Assert.That(new[] { (int)point["是否到位"], (int)point["是否反馈"] }, Is.EqualTo(new[] { 1, 1 }));
             Assert.That((string)point["反馈人"], Is.EqualTo("养护工"));
+            Assert.That((string)point["巡检人部门"], Is.EqualTo("养护班" + user));
             Assert.That(Get("Maintenance/GetDevicesByTaskId?taskId=" + taskId + "&taskFeedbackState=" + Uri.EscapeDataString("未反馈") + "&searchKeyword=&searchBizNames=&dept=")["getMe"].Select(d => (int)d["deviceId"]),
                 Is.EqualTo(new[] { ids[1] }));
             Assert.That(Get("Maintenance/GetDeviceLifecycle?bizName=" + Uri.EscapeDataString(biz) + "&deviceNo=" + deviceNo + "&deviceId=&operType=YH")["getMe"].Count(), Is.EqualTo(1));
@@ -211,9 +214,11 @@ namespace CityInterface.Tests
             string dept = "部门" + random.Next();
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Is.Empty);
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Does.StartWith("已经存在该部门"));
+            // Each row comes as its columns' Key/Value pairs.
             JArray found = JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept)));
-            Assert.That((string)found.Single()["部门名称"], Is.EqualTo(dept));
-            Site.Get(Service + "QrcodeOper/DelDepartQrcode?id=" + (string)found[0]["ID"]);
+            var row = found.Single().ToDictionary(c => (string)c["Key"], c => (string)c["Value"]);
+            Assert.That(row["部门名称"], Is.EqualTo(dept));
+            Site.Get(Service + "QrcodeOper/DelDepartQrcode?id=" + row["ID"]);
             Assert.That(JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept))), Is.Empty);
 
             Execute("insert into 设备管理_养护任务表 (任务名称, 任务状态, 是否删除) values (@p0, N'已分派', 0)", dept);
