@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 086_CityServerWebSocket at rest/services/websocket.svc: the system notices of CIV_系统通知记录表 (recorded, listed,
+    /// marked read) and a patroller's online state.
+    /// </summary>
+    [TestFixture]
+    public class WebSocketTests
+    {
+        private const string Service = "/rest/services/websocket.svc/";
+
+        [Test]
+        public void ANoticeIsRecordedListedUnreadAndMarkedRead()
+        {
+            string user = new Random().Next(900000, 999999).ToString();
+            JObject recorded = JObject.Parse(Site.Post(Service + "WebSocket/RecordSysNofication",
+                JsonConvert.SerializeObject(new { msgType = "工单", msgContent = "新工单" + user, receiver = user })));
+            Assert.That((string)recorded["statusCode"], Is.EqualTo("0000"), recorded.ToString());
+            string id = (string)recorded["info"];
+            JArray unread = JArray.Parse(Site.Get(Service + "GetUnreadNotice?uid=" + user + "&onlySelf=1"));
+            Assert.That(unread.Select(n => (string)n["msgId"]), Is.EqualTo(new[] { id }));
+            Assert.That((string)unread[0]["senderName"], Is.EqualTo("system"));
+
+            Assert.That((string)JObject.Parse(Site.Get(Service + "UpdateNoticeState?uid=" + user + "&noticeIds=" + id))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(JArray.Parse(Site.Get(Service + "GetUnreadNotice?uid=" + user + "&onlySelf=1")), Is.Empty);
+            Assert.That((int)JArray.Parse(Site.Get(Service + "GetAllNotice?uid=" + user + "&onlySelf=1")).Single()["isReaded"], Is.EqualTo(1));
+
+            // Refused: a notice to no one, ids that are no numbers.
+            Assert.That((string)JObject.Parse(Site.Post(Service + "WebSocket/RecordSysNofication", JsonConvert.SerializeObject(new { msgContent = "x" })))["statusCode"], Is.EqualTo("0001"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "UpdateNoticeState?uid=" + user + "&noticeIds=1;2"))["statusCode"], Is.EqualTo("0001"));
+        }
+
+        [Test]
+        public void APatrollersOnlineStateIsSet()
+        {
+            int user = new Random().Next(900000, 999999);
+            Execute("insert into PATROLMAN (USERID, STATE) values (@p0, 0)", user);
+            Assert.That((string)JObject.Parse(Site.Get(Service + "WebSocket/UpdateUserState?uid=" + user + "&isOnline=1"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToInt32(Scalar("select STATE from PATROLMAN where USERID = @p0", user)), Is.EqualTo(1));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "WebSocket/UpdateUserState?uid=" + user + "&isOnline=2"))["statusCode"], Is.EqualTo("0001"));
+        }
+    }
+}
