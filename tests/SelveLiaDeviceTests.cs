@@ -1,11 +1,13 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// 033's device service (rest/services/selvelia/device.svc): a patroller's maintenance tasks by state; and
+    /// 033's device service (rest/services/selvelia/device.svc): a patroller's maintenance tasks by state, the departments'
+    /// patrol report of office devices; and
     /// 287's web service on it (PriteLio/PriteLio.asmx): the office system's stocking of a device bought in the
     /// device ledger (设备管理_设备台账表_设备 of a business of 设备养护配置表), with its life-cycle record, its system
     /// change and PDA use applications.
@@ -95,6 +97,26 @@ namespace CityInterface.Tests
 
             Assert.That(Call("SyncApllyPDAInfo", string.Format(apply, "")), Is.EqualTo("1000"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void TheDepartmentsReportCountsTheirDevicesPatrolledByRatingAndADayMissingIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 所属部门, 状态, 启用时间) VALUES (N'台式机', N'H27电脑', 'H27-TS-1', N'H27信息科', N'启用', '2030-01-01'), " +
+                                 "(N'打印机', N'H27打印', 'H27-DY-1', N'H27信息科', N'报废留用', '2030-01-01')");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (任务编号, 任务名称, 任务开始时间, 任务结束时间, 任务状态) VALUES ('H27-RW-31', N'H27月巡', '2031-03-01', '2031-03-31', N'已分派')");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (任务ID, 设备ID, 设备业务名称) SELECT T.ID, A.ID, A.业务名称 FROM 设备管理_养护任务表 T, " + Ledger + " A " +
+                                 "WHERE T.任务编号 = 'H27-RW-31' AND A.设备编号 IN ('H27-TS-1', 'H27-DY-1')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备巡检反馈表_设备 (任务设备点ID, 设备综合评价) SELECT B.ID, N'差' FROM 设备管理_养护任务设备点表 B JOIN " + Ledger + " A ON A.ID = B.设备ID WHERE A.设备编号 = 'H27-TS-1'");
+
+            JToken answer = JsonService.Get(Svc, "ReportOper/GetZDHReport?dateFrom=2031-03-10&dateTo=2031-03-20");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single(r => (string)r["department"] == "H27信息科");
+            Assert.That(new[] { (int)row["sum1"], (int)row["cha1"], (int)row["lh1"], (int)row["sum2"], (int)row["lh2"] }, Is.EqualTo(new[] { 1, 1, 0, 1, 1 }));
+            Assert.That((string)row["lhl2"], Is.EqualTo("100.00%"));
+
+            answer = JsonService.Get(Svc, "ReportOper/GetZDHReport?dateFrom=&dateTo=2031-03-20");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1000"));
         }
     }
 }
