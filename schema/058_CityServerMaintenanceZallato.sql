@@ -78,3 +78,22 @@ CREATE TABLE 热线维修工单表 (
     处理站点 nvarchar(200),
     处理部门 nvarchar(200)
 );
+
+-- The transfer projects (058's TransList, GetTransformate/TransformInset/DeleteTransformate; OneMap's
+-- GetTransformAnalysis counts and sums them by PROTYPES): the members' names in capitals.
+CREATE TABLE 工单改造情况表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    NAME nvarchar(200),
+    PRODUCENAME nvarchar(200),
+    TIME datetime,
+    CONSTRUCTION nvarchar(200),
+    SUPERVISION nvarchar(200),
+    CHANGEDETAIL nvarchar(500),
+    PROTYPES nvarchar(100),
+    PROSTATUS nvarchar(100),
+    PEOPLENUM int,
+    MONEY decimal(18, 2),
+    PNG nvarchar(1000),
+    AREAPOLYGON nvarchar(max),
+    ISDELETE int
+);

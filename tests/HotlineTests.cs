@@ -1,11 +1,12 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The hotline's orders queued for dispatch, updated, and its delay replies, and the event overview: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// The hotline's orders queued for dispatch, updated, and its delay replies, the event overview and the transfer projects: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
     /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
     /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
     /// time limits (工单时限记录表).
@@ -128,6 +129,46 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
                 WorkflowData.Execute("DROP TABLE " + table);
             }
+        }
+
+        [Test]
+        public void TransferProjectsAreAddedListedSummedAndDeletedAndOneWithoutNameIsRefused()
+        {
+            var project = new JObject { ["name"] = "H27转户一期", ["produceName"] = "H27建设", ["time"] = "2031-05-01", ["changeDetail"] = "已转户", ["protypes"] = "H27老旧小区",
+                                        ["peopleNum"] = "120", ["money"] = "80" };
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("0000"));
+            project["name"] = "H27转户二期";
+            project["peopleNum"] = "30";
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("0000"));
+
+            JToken list = JsonService.Get(Svc, "GetTransformate?pageSize=10&pageIndex=1&name=" + JsonService.Q("H27转户") + "&startDate=2031-04-01&endDate=2031-06-01&sortFields=ID&direction=asc&changeDetail=&protypes=" + JsonService.Q("H27老旧小区"));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), list.ToString());
+            Assert.That((string)list["getMe"][1]["name"], Is.EqualTo("H27转户二期"));
+
+            JToken sums = JsonService.Get(Svc, "GetTransformAnalysis");
+            JToken kind = sums["getMe"].Single(t => (string)t["name"] == "H27老旧小区");
+            Assert.That(new[] { (string)kind["typeNum"], (string)kind["peopleNum"] }, Is.EqualTo(new[] { "2", "150" }));
+
+            Assert.That((string)JsonService.Get(Svc, "DeleteTransformate?ID=" + (string)list["getMe"][0]["ID"])["statusCode"], Is.EqualTo("0000"));
+            list = JsonService.Get(Svc, "GetTransformate?pageSize=10&pageIndex=1&name=" + JsonService.Q("H27转户") + "&startDate=&endDate=&sortFields=&direction=&changeDetail=&protypes=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1));
+
+            project["name"] = "";
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void TheServiceUpdatesAnOrderAndRefusesAnUnknownOne()
+        {
+            WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-SJ-9', 'H27-RX-9', N'管网运行部', N'漏水')");
+            WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-GD-9', 'H27-RX-9', N'管网运行部', N'漏水')");
+            var order = new JObject { ["SerialNumber"] = "H27-RX-9", ["Jbsj"] = "2026-02-09 08:00:00", ["Fsrq"] = "2026-02-09 07:30:00", ["Jzsj"] = "2026-02-10 08:00:00",
+                                      ["Slzd"] = "管网运行部", ["Fynr"] = "路面渗水" };
+            Assert.That((string)JsonService.Post(Svc, "UpdateHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 FROM 热线维修工单表 WHERE 热线工单编号 = 'H27-RX-9'"), Is.EqualTo("路面渗水"));
+
+            order["SerialNumber"] = "H27-RX-98";
+            Assert.That((string)JsonService.Post(Svc, "UpdateHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
         }
     }
 }

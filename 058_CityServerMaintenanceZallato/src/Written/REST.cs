@@ -1,9 +1,10 @@
 // The service class of 058's contract, which no file holds. Each operation hands on to the part's own
-// classes where it has them (the hotline dispatch and its station, delay replies and syncs, the R3 hotline
-// updates, the one-map analyses, the supervision feedback tables, the event overview, boxes and statistics,
-// the done box, the event export), or to 302's case service where its operation takes the same values (the
-// departments, the maintenance tasks' dispatch and export by post); the others answer 501, as no file holds
-// their data layer nor names the tables they read and write (README).
+// classes where it has them (the hotline dispatch, update and station, delay replies and syncs, the R3
+// hotline updates, the one-map analyses, the supervision feedback tables, the event overview, boxes and
+// statistics, the done box, the event export, the transfer projects of 工单改造情况表), or to 302's case
+// service where its operation takes the same values (the departments, the maintenance tasks' dispatch and
+// export by post); the others answer 501, as no file holds their data layer nor names the tables they read
+// and write (README).
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
@@ -166,7 +167,7 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Status TransformInset(Hotline hotline)
         {
-            throw Pending();
+            return ToStatus(HotlineCaseOper.UpdateHotlineInfo(hotline), "热线修改单子信息失败");
         }
 
         public CityServer.Lawer.Status GetDelayReplyInfo(HotDelay replyInfo)
@@ -341,17 +342,27 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Status DeleteTransformate(string ID)
         {
-            throw Pending();
+            return TransformOper.DeleteTransformate(ID);
         }
 
         public CityServer.Lawer.Results<TransList> GetTransformate(string pageSize, string pageIndex, string sortFields, string direction, string name, string startDate, string endDate, string changeDetail, string protypes)
         {
-            throw Pending();
+            Results<TransList> results = new Results<TransList>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = TransformOper.GetTransformate(size, index, sortFields, direction, name, startDate, endDate, changeDetail, protypes, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Status TransformateInset(TransList items)
         {
-            throw Pending();
+            return TransformOper.TransformateInset(items);
         }
 
         public CityServer.Lawer.Status ValveStateChangeRecord(string OID, string valveID, string geometry, string position, string caliber, string oldState, string newState, string updateMan,string valveType)
