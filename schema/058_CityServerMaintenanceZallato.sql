@@ -97,3 +97,10 @@ CREATE TABLE 工单改造情况表 (
     AREAPOLYGON nvarchar(max),
     ISDELETE int
 );
+
+-- The patrol work orders' events (工单编号 of a patrol task as 任务编号) whose feedback GetJLFeedbackTableList lists.
+CREATE TABLE 工单事件工单关联表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务编号 nvarchar(50),
+    事件编号 nvarchar(50)
+);

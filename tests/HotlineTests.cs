@@ -6,7 +6,7 @@ using NUnit.Framework;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The hotline's orders queued for dispatch, updated, and its delay replies, the event overview and the transfer projects: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// The hotline's orders queued for dispatch, updated, and its delay replies, the event overview, a task's feedback and the transfer projects: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
     /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
     /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
     /// time limits (工单时限记录表).
@@ -169,6 +169,36 @@ namespace CityInterface.Tests
 
             order["SerialNumber"] = "H27-RX-98";
             Assert.That((string)JsonService.Post(Svc, "UpdateHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void ATasksFeedbackOfItsRelatedEventsIsListedAndAnEventWithoutTaskIsRefused()
+        {
+            const string feedback = "H27_巡查反馈表";
+            WorkflowData.Execute("CREATE TABLE " + feedback + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 检查情况 nvarchar(200), 是否删除 int)");
+            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 设备反馈表, 前端列表字段) VALUES (N'H27巡查', @p0, N'检查情况')", feedback);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'检查情况', N'检查结果', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", feedback);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES ('H27-JL-1', 'H27-RWGD-1')");
+                WorkflowData.Execute("INSERT INTO 工单事件工单关联表 (任务编号, 事件编号) VALUES ('H27-RWGD-1', 'H27-FK-1')");
+                WorkflowData.Execute("INSERT INTO " + feedback + " (事件编号, 检查情况, 是否删除) VALUES ('H27-FK-1', N'阀门锈蚀', 0), ('H27-FK-1', N'已删除的', 1), ('H27-FK-9', N'别的任务', 0)");
+
+                string query = "GetJLFeedbackTableList?bizName=" + JsonService.Q("H27巡查") + "&caseNo=&projectNo=&type=" + JsonService.Q("前端列表字段") + "&eventCode=";
+                JToken answer = JsonService.Get(Svc, query + "H27-JL-1");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JArray rows = JArray.Parse((string)answer["getMe"].Single());
+                Assert.That(rows.Select(r => (string)r["检查结果"]), Is.EqualTo(new[] { "阀门锈蚀" }));
+
+                answer = JsonService.Get(Svc, query + "H27-JL-9");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("2002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", feedback);
+                WorkflowData.Execute("DELETE FROM 设备养护反馈配置表 WHERE 业务名称 = N'H27巡查'");
+                WorkflowData.Execute("DROP TABLE " + feedback);
+            }
         }
     }
 }
