@@ -1,0 +1,53 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 055_CityServerMaintenanceLORROVEX at rest/services/maintenance/lorrovex.svc: the office system's staff synced into
+    /// the OMS's users (through the linked server OAORCL), and a table's records read as JSON.
+    /// </summary>
+    [TestFixture]
+    public class LorrovexTests
+    {
+        private const string Service = "/rest/services/maintenance/lorrovex.svc/";
+
+        [Test]
+        public void TheOfficeStaffBecomeUsersOnce()
+        {
+            string k = new Random().Next(100000, 999999).ToString();
+            Execute("insert into WV_hrmresource (LOGINID, LASTNAME, MOBILE, EMAIL, STATUS, DSPORDER) values (@p0, N'新员工', N'13800000000', N'a@b.c', N'0', 1)", "oa" + k);
+            Execute("insert into WV_hrmresource (LOGINID, LASTNAME, STATUS, DSPORDER) values (@p0, N'离职者', N'4', 2)", "oaleft" + k);
+            Execute("insert into WV_hrmresource (LOGINID, LASTNAME, STATUS, DSPORDER) values (@p0, N'老员工', N'0', 3)", "oaold" + k);
+            Execute("insert into FLOW_USERS (名称, 工号) values (N'老员工', @p0)", "oaold" + k);
+            // The department new users join.
+            Execute("insert into FLOW_GROUPS (名称, 类型) select N'临时部门', 1 where not exists (select 1 from FLOW_GROUPS where 名称 = N'临时部门' and 类型 = 1)");
+
+            JObject synced = JObject.Parse(Site.Get(Service + "GLProject_SynUserInfo"));
+            Assert.That((string)synced["statusCode"], Is.Not.EqualTo("-1003"), synced.ToString());
+            Assert.That(Scalar("select 名称 + '|' + PHONE from FLOW_USERS where OA登录名 = @p0", "oa" + k), Is.EqualTo("新员工|13800000000"));
+            Assert.That(Scalar("select count(*) from FLOW_USERS where 工号 = @p0", "oaleft" + k), Is.EqualTo(0));
+            // The login that an existing user holds is refused as a new user; that user gets the office login by his number.
+            Assert.That((string)synced["errMsg"], Does.Contain("oaold" + k));
+            Assert.That(Scalar("select count(*) from FLOW_USERS where OA登录名 = @p0", "oaold" + k), Is.EqualTo(1));
+
+            // A second sync adds no one twice.
+            JObject.Parse(Site.Get(Service + "GLProject_SynUserInfo"));
+            Assert.That(Scalar("select count(*) from FLOW_USERS where 工号 = @p0", "oa" + k), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void ATablesRecordsAreReadByAKey()
+        {
+            string caseNo = "LV" + new Random().Next();
+            Execute("insert into 下井申请表 (工单编号, 台账编号) values (@p0, N'5,6')", caseNo);
+            JObject found = JObject.Parse(Site.Get(Service + "GetRecordsFromTable?showFields=" + Uri.EscapeDataString("工单编号,台账编号") + "&tableName=" + Uri.EscapeDataString("下井申请表") + "&key=" + Uri.EscapeDataString("工单编号") + "&value=" + caseNo + "&sortFields="));
+            JArray rows = JArray.Parse((string)found["getMe"][0]);
+            Assert.That((string)rows[0]["台账编号"], Is.EqualTo("5,6"));
+            JObject refused = JObject.Parse(Site.Get(Service + "GetRecordsFromTable?showFields=&tableName=&key=&value=&sortFields="));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+    }
+}
