@@ -34,3 +34,24 @@ CREATE TABLE 检查下井任务表 (
     反馈ID int,
     工单编号 nvarchar(50)
 );
+
+-- The road repair expenses (setExpense's fields; 费用类别 1 direct, 2 indirect), who entered and who last changed each.
+CREATE TABLE 路面修复费用表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    费用类别 nvarchar(20),
+    类型 nvarchar(50),
+    名称 nvarchar(200),
+    收款人 nvarchar(100),
+    初审金额 nvarchar(50),
+    审计调整金额 nvarchar(50),
+    调整时间 nvarchar(50),
+    累计初审金额 nvarchar(50),
+    本次付款金额 nvarchar(50),
+    付款时间 nvarchar(50),
+    累计付款金额 nvarchar(50),
+    说明 nvarchar(1000),
+    登记人 nvarchar(50),
+    登记时间 datetime,
+    修改人 nvarchar(50),
+    修改时间 datetime
+);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -40,6 +41,31 @@ namespace CityInterface.Tests
             Assert.That(new[] { (string)t["AssignDept"], (string)t["Guardian"], (string)t["WaterDepth"], (string)t["FeedbackID"] }, Is.EqualTo(new[] { "排水一队", "王五", "1.2", "901" }));
             JObject none = JObject.Parse(Site.Get(Service + "GetAssignmentTicketList?equipId=78&caseNo=" + caseNo));
             Assert.That((string)none["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void RoadRepairExpensesAreEnteredChangedFoundAndDeleted()
+        {
+            string payee = "施工队" + new Random().Next();
+            string entry = "CaseManage/setExpense?inputer=admin&inputTime=&expenseType=1&type={0}&name={1}&payee=" + Uri.EscapeDataString(payee) + "&primaryAmount=100&adjustedAmount=90&adjustTime=2024-05-01&primaryTotal=100&payment=50&paymentTime=2024-05-02&total=50&desp={2}";
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(entry, Uri.EscapeDataString("油料"), Uri.EscapeDataString("东路修复"), Uri.EscapeDataString("沥青"))))["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(entry, Uri.EscapeDataString("人工"), Uri.EscapeDataString("西路修复"), "")))["statusCode"], Is.EqualTo("0000"));
+            JObject found = JObject.Parse(Site.Get(Service + "CaseManage/queryExpense?type=1&payee=" + Uri.EscapeDataString(payee) + "&content=" + Uri.EscapeDataString("沥青") + "&pageNumber=1&pageSize=10"));
+            Assert.That((int)found["totalRcdNum"], Is.EqualTo(1));
+            int id = (int)found["getMe"][0]["id"];
+            Assert.That((string)found["getMe"][0]["adjustedAmount"], Is.EqualTo("90"));
+
+            Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/updateExpense?updatePerson=auditor&updateTime=&expenseType=1&type=" + Uri.EscapeDataString("油料") + "&name=" + Uri.EscapeDataString("东路修复") + "&payee=" + Uri.EscapeDataString(payee) + "&primaryAmount=100&adjustedAmount=80&adjustTime=2024-05-03&primaryTotal=100&payment=80&paymentTime=2024-05-04&total=80&desp=&id=" + id))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 审计调整金额 + '|' + 修改人 from 路面修复费用表 where ID = @p0", id), Is.EqualTo("80|auditor"));
+            JObject paged = JObject.Parse(Site.Get(Service + "CaseManage/queryExpense?type=&payee=" + Uri.EscapeDataString(payee) + "&content=&pageNumber=2&pageSize=1"));
+            Assert.That(new[] { (int)paged["totalRcdNum"], paged["getMe"].Count() }, Is.EqualTo(new[] { 2, 1 }));
+            Assert.That((string)paged["getMe"][0]["name"], Is.EqualTo("东路修复"));
+
+            Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/delExpense?idArr=" + id))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(JObject.Parse(Site.Get(Service + "CaseManage/getExpenseDict?content=&type=1"))["getMe"].Any(e => (int)e["id"] == id), Is.False);
+            // Refused: ids that are no numbers, a change of an entry that is not there.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/delExpense?idArr=x"))["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/updateExpense?updatePerson=a&updateTime=&expenseType=1&type=&name=&payee=&primaryAmount=&adjustedAmount=&adjustTime=&primaryTotal=&payment=&paymentTime=&total=&desp=&id=" + id))["statusCode"], Is.EqualTo("1002"));
         }
     }
 }

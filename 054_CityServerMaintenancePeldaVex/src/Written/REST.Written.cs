@@ -175,11 +175,6 @@ namespace CityServer.Maintenance.PeldaVex
         // Nothing in the tree shows the tables or services these read or write (see README's 054 row).
         public Results<SiteModel> GetSiteDrainage(int pageNumber, int pageSize, string jobNumber) => throw Pending();
         public Status addSite(string Nature, string Type, string Path, string Length, string Numbers, string id, int operType, string Sewage, string Precipitation, string jobNumber) => throw Pending();
-        public Status setExpense(string inputer, string inputTime, string expenseType, string type, string name, string payee, string primaryAmount, string adjustedAmount, string adjustTime, string primaryTotal, string payment, string paymentTime, string total, string desp) => throw Pending();
-        public Status updateExpense(string updatePerson, string updateTime, string expenseType, string type, string name, string payee, string primaryAmount, string adjustedAmount, string adjustTime, string primaryTotal, string payment, string paymentTime, string total, string desp, int id) => throw Pending();
-        public Results<Expense> queryExpense(string type, string payee, string content, int pageNumber, int pageSize) => throw Pending();
-        public Results<Expense> getExpenseDict(string content, string type) => throw Pending();
-        public Status delExpense(string idArr) => throw Pending();
         public Results<EventStatisticsInfo> GetEventStatisticsInfo(string dateFrom, string dateTo) => throw Pending();
         public Results<string> GetTaskArriveRateInfo(string dateFrom, string dateTo) => throw Pending();
         public Results<string> GetDeviceArriveRateInfo(string dateFrom, string dateTo) => throw Pending();
