@@ -33,5 +33,15 @@ namespace CityInterface.Tests
             // Refused: no handset named.
             Assert.That((string)JObject.Parse(Site.Get(Service + "GetDuiJiangjiPatrol?equipNo=&startTime=&endTime="))["errMsg"], Is.Not.Empty);
         }
+
+        [Test]
+        public void TheMapRequestsGoToTheMapService()
+        {
+            JObject map = JObject.Parse(Site.Get(Service + "pipenet?callback=&client=&token=&f=json&annotation="));
+            Assert.That(map["layers"].Select(l => (string)l["name"]), Does.Contain("给水管线"));
+            // Refused: a map service that is not there.
+            using (var refused = Site.Send("GET", Service + "nosuchmap?callback=&client=&token=&f=json&annotation="))
+                Assert.That((int)refused.StatusCode, Is.EqualTo(500));
+        }
     }
 }
