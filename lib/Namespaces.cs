@@ -10,6 +10,12 @@ namespace CityWorkFlowPublicTableUtilsLib { }
 namespace ImageSecurity { }
 namespace MapgisCity_EpidemicSituationReport { }
 namespace MapgisCity_PatrolRepair_Lordazo.Dao { }
+namespace CityServer.Maintenance.DAL { }
+namespace CityServer.Maintenance.Provider { }
+namespace CityServer.Maintenance.Zallato.Model { }
+namespace CityWorkFlow.Util { }
+namespace CityWorkFlow.FlowEngine { }
+namespace CityWorkFlow.Robot.Lib.Model { }
 namespace MelveTec { }
 namespace MelveTec.DBBase { }
 namespace MelveTec.DataBase { }

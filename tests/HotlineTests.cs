@@ -1,0 +1,204 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// The hotline's orders queued for dispatch, updated, and its delay replies, the event overview, a task's feedback and the transfer projects: 058's service (rest/services/maintenance/zallato.svc, GetDelayReplyInfo) and
+    /// 153's web service on it (Hotline2GISInterface/Hotline2GisWebService.asmx), on a hotline dispatch event
+    /// table of this fixture's own (热线派单 of 工单事件配置表) with its cases' pending delays (工单延期申请表) and
+    /// time limits (工单时限记录表).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class HotlineTests
+    {
+        const string Svc = "maintenance/zallato";
+        const string Asmx = "/Hotline2GISInterface/Hotline2GisWebService.asmx", Ns = "http://www.gisvendor.example/civ";
+        const string EventTable = "H27_热线派单事件表";
+
+        [OneTimeSetUp]
+        public void Configuration()
+        {
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 热线工单编号 varchar(50))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'热线派单', @p0)", EventTable);
+        }
+
+        [OneTimeTearDown]
+        public void Cleanup()
+        {
+            WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", EventTable);
+            WorkflowData.Execute("DROP TABLE " + EventTable);
+        }
+
+        /// <summary>A hotline case with a delay asked until the given time: the id of its request and of its time limit.</summary>
+        static int[] PendingDelay(string serial, string caseNo, string until)
+        {
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 工单编号, 热线工单编号) VALUES (@p0, @p1, @p2)", "E" + caseNo, caseNo, serial);
+            WorkflowData.Execute("INSERT INTO 工单时限记录表 (工单编号, 预计完成时间) VALUES (@p0, '2026-01-01 08:00:00')", caseNo);
+            int limit = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM 工单时限记录表 WHERE 工单编号 = @p0", caseNo));
+            WorkflowData.Execute("INSERT INTO 工单延期申请表 (工单编号, 时限ID, 延期时间, 延期状态) VALUES (@p0, @p1, @p2, N'待审核')", caseNo, limit.ToString(), until);
+            int request = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM 工单延期申请表 WHERE 工单编号 = @p0", caseNo));
+            return new[] { request, limit };
+        }
+
+        [Test]
+        public void AnApprovedDelayMovesTheCasesTimeLimitAndAnUnknownOneIsRefused()
+        {
+            int[] ids = PendingDelay("H27-RX-1", "H27-GD-1", "2026-03-01 10:00:00");
+            var reply = new JObject { ["SerialNumber"] = "H27-RX-1", ["Sdtg"] = "同意", ["Yqsj"] = "2026-03-01 10:00:00", ["Pfr"] = "审批甲", ["Pfbz"] = "准" };
+            JToken answer = JsonService.Post(Svc, "GetDelayReplyInfo", reply.ToString());
+            Assert.That((string)answer["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT 延期状态 + '/' + 审批人 + '/' + 审批意见 FROM 工单延期申请表 WHERE ID = @p0", ids[0]), Is.EqualTo("同意/审批甲/准"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 3, 1, 10, 0, 0)));
+
+            // No delay of that hotline number waits for its reply (this one is answered already).
+            answer = JsonService.Post(Svc, "GetDelayReplyInfo", reply.ToString());
+            Assert.That((string)answer["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
+        {
+            int[] ids = PendingDelay("H27-RX-2", "H27-GD-2", "2026-04-01 10:00:00");
+            string reply = "<replyInfo><SerialNumber>{0}</SerialNumber><TaskNumber /><Pfr>审批乙</Pfr><Pfsj /><Sdtg>不同意</Sdtg><Pfbz>不准</Pfbz>" +
+                           "<Yqsj>2026-04-01 10:00:00</Yqsj><Yqyy /><Sqr /><Sqsj /><Slzd /></replyInfo>";
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "GetDelayReplyInfo", string.Format(reply, "H27-RX-2")), Ns, "GetDelayReplyInfo"), Is.EqualTo("true"));
+            Assert.That(WorkflowData.Scalar("SELECT 延期状态 + '/' + 审批人 FROM 工单延期申请表 WHERE ID = @p0", ids[0]), Is.EqualTo("不同意/审批乙"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 1, 1, 8, 0, 0)));
+
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "GetDelayReplyInfo", string.Format(reply, "")), Ns, "GetDelayReplyInfo"), Is.EqualTo("false"));
+        }
+
+        [Test]
+        public void AnOrderIsQueuedForItsStationAndResentOnceAndOneOfNoKnownStationIsRefused()
+        {
+            var order = new JObject { ["SerialNumber"] = "H27-RX-5", ["TaskNumber"] = "H27-RW-5", ["Slzd"] = "管网运行部", ["Fynr"] = "爆管" };
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            order["Fynr"] = "爆管'漏水";
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-5'"), Is.EqualTo(1));
+            var queued = JObject.Parse((string)WorkflowData.Scalar("SELECT 热线工单信息 FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-5'"));
+            Assert.That((string)queued["Fynr"], Is.EqualTo("爆管‘漏水"));
+            Assert.That((string)queued["TaskNumber"], Is.EqualTo("H27-RW-5"));
+
+            order = new JObject { ["SerialNumber"] = "H27-RX-6", ["Slzd"] = "H27无此部门" };
+            Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-6'"), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void TheWebServiceUpdatesAnOrdersEventAndWorkOrderAndRefusesAnUnknownOne()
+        {
+            WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-SJ-8', 'H27-RX-8', N'管网运行部', N'漏水')");
+            WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-GD-8', 'H27-RX-8', N'管网运行部', N'漏水')");
+            string order = "<hotline><SerialNumber>{0}</SerialNumber><TaskNumber>H27-RW-8</TaskNumber><Jbsj>2026-02-08 08:00:00</Jbsj><Fynr>大量漏水</Fynr>" +
+                           "<Fsrq>2026-02-08 07:30:00</Fsrq><Jzsj>2026-02-09 08:00:00</Jzsj><Slzd>管网运行部</Slzd></hotline>";
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "UpdateHotlineInfo", string.Format(order, "H27-RX-8")), Ns, "UpdateHotlineInfo"), Is.EqualTo("true"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 + '/' + 处理站点 + '/' + 任务编号 FROM 热线派单事件表 WHERE 热线工单编号 = 'H27-RX-8'"), Is.EqualTo("大量漏水/站点_管网部/H27-RW-8"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 + '/' + 处理站点 FROM 热线维修工单表 WHERE 热线工单编号 = 'H27-RX-8'"), Is.EqualTo("大量漏水/站点_管网部"));
+
+            Assert.That(Soap.Result(Soap.Call(Asmx, Ns, "UpdateHotlineInfo", string.Format(order, "H27-RX-99")), Ns, "UpdateHotlineInfo"), Is.EqualTo("false"));
+        }
+
+        [Test]
+        public void TheEventOverviewByPostListsAnEventsReportsAndRefusesAnEventWithoutConfiguration()
+        {
+            const string table = "H27_巡查事件表", name = "H27巡查事件";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                                 "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否置顶 int, 是否删除 int, 地址 nvarchar(200))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限) VALUES (@p0, N'H27巡查', @p1, N'地址', N',业务系统')", name, table);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'地址', N'地址', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", table);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 处理站点, 是否删除, 地址) VALUES " +
+                                     "(@p0, 'H27-XC-1', N'待处理', N'巡查甲', '2026-02-11 09:00:00', N'站点_H27', 0, N'长江路1号'), (@p0, 'H27-XC-2', N'待处理', N'巡查乙', '2026-02-12 09:00:00', N'站点_H27', 0, N'黄河路2号')", name);
+                string form = "pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + JsonService.Q("业务系统");
+                JToken answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q(name)), "application/x-www-form-urlencoded");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                Assert.That((int)answer["totalRcdNum"], Is.EqualTo(2));
+                Assert.That(answer["getMe"].ToString(), Does.Contain("H27-XC-1").And.Contain("黄河路2号"));
+
+                answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q("H27无此事件")), "application/x-www-form-urlencoded");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1003"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
+        }
+
+        [Test]
+        public void TransferProjectsAreAddedListedSummedAndDeletedAndOneWithoutNameIsRefused()
+        {
+            var project = new JObject { ["name"] = "H27转户一期", ["produceName"] = "H27建设", ["time"] = "2031-05-01", ["changeDetail"] = "已转户", ["protypes"] = "H27老旧小区",
+                                        ["peopleNum"] = "120", ["money"] = "80" };
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("0000"));
+            project["name"] = "H27转户二期";
+            project["peopleNum"] = "30";
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("0000"));
+
+            JToken list = JsonService.Get(Svc, "GetTransformate?pageSize=10&pageIndex=1&name=" + JsonService.Q("H27转户") + "&startDate=2031-04-01&endDate=2031-06-01&sortFields=ID&direction=asc&changeDetail=&protypes=" + JsonService.Q("H27老旧小区"));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2), list.ToString());
+            Assert.That((string)list["getMe"][1]["name"], Is.EqualTo("H27转户二期"));
+
+            JToken sums = JsonService.Get(Svc, "GetTransformAnalysis");
+            JToken kind = sums["getMe"].Single(t => (string)t["name"] == "H27老旧小区");
+            Assert.That(new[] { (string)kind["typeNum"], (string)kind["peopleNum"] }, Is.EqualTo(new[] { "2", "150" }));
+
+            Assert.That((string)JsonService.Get(Svc, "DeleteTransformate?ID=" + (string)list["getMe"][0]["ID"])["statusCode"], Is.EqualTo("0000"));
+            list = JsonService.Get(Svc, "GetTransformate?pageSize=10&pageIndex=1&name=" + JsonService.Q("H27转户") + "&startDate=&endDate=&sortFields=&direction=&changeDetail=&protypes=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1));
+
+            project["name"] = "";
+            Assert.That((string)JsonService.Post(Svc, "TransformInset", project.ToString())["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void TheServiceUpdatesAnOrderAndRefusesAnUnknownOne()
+        {
+            WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-SJ-9', 'H27-RX-9', N'管网运行部', N'漏水')");
+            WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号, 处理部门, 反应内容) VALUES ('H27-GD-9', 'H27-RX-9', N'管网运行部', N'漏水')");
+            var order = new JObject { ["SerialNumber"] = "H27-RX-9", ["Jbsj"] = "2026-02-09 08:00:00", ["Fsrq"] = "2026-02-09 07:30:00", ["Jzsj"] = "2026-02-10 08:00:00",
+                                      ["Slzd"] = "管网运行部", ["Fynr"] = "路面渗水" };
+            Assert.That((string)JsonService.Post(Svc, "UpdateHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 反应内容 FROM 热线维修工单表 WHERE 热线工单编号 = 'H27-RX-9'"), Is.EqualTo("路面渗水"));
+
+            order["SerialNumber"] = "H27-RX-98";
+            Assert.That((string)JsonService.Post(Svc, "UpdateHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void ATasksFeedbackOfItsRelatedEventsIsListedAndAnEventWithoutTaskIsRefused()
+        {
+            const string feedback = "H27_巡查反馈表";
+            WorkflowData.Execute("CREATE TABLE " + feedback + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 检查情况 nvarchar(200), 是否删除 int)");
+            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 设备反馈表, 前端列表字段) VALUES (N'H27巡查', @p0, N'检查情况')", feedback);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'检查情况', N'检查结果', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", feedback);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES ('H27-JL-1', 'H27-RWGD-1')");
+                WorkflowData.Execute("INSERT INTO 工单事件工单关联表 (任务编号, 事件编号) VALUES ('H27-RWGD-1', 'H27-FK-1')");
+                WorkflowData.Execute("INSERT INTO " + feedback + " (事件编号, 检查情况, 是否删除) VALUES ('H27-FK-1', N'阀门锈蚀', 0), ('H27-FK-1', N'已删除的', 1), ('H27-FK-9', N'别的任务', 0)");
+
+                string query = "GetJLFeedbackTableList?bizName=" + JsonService.Q("H27巡查") + "&caseNo=&projectNo=&type=" + JsonService.Q("前端列表字段") + "&eventCode=";
+                JToken answer = JsonService.Get(Svc, query + "H27-JL-1");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JArray rows = JArray.Parse((string)answer["getMe"].Single());
+                Assert.That(rows.Select(r => (string)r["检查结果"]), Is.EqualTo(new[] { "阀门锈蚀" }));
+
+                answer = JsonService.Get(Svc, query + "H27-JL-9");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("2002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", feedback);
+                WorkflowData.Execute("DELETE FROM 设备养护反馈配置表 WHERE 业务名称 = N'H27巡查'");
+                WorkflowData.Execute("DROP TABLE " + feedback);
+            }
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 033's device service (rest/services/selvelia/device.svc): a patroller's maintenance tasks by state, the departments'
+    /// patrol report of office devices; and
+    /// 287's web service on it (PriteLio/PriteLio.asmx): the office system's stocking of a device bought in the
+    /// device ledger (设备管理_设备台账表_设备 of a business of 设备养护配置表), with its life-cycle record, its system
+    /// change and PDA use applications.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class SelveLiaDeviceTests
+    {
+        const string Svc = "selvelia/device";
+        const string Asmx = "/PriteLio/PriteLio.asmx", Ns = "http://www.gisvendor.example/civ";
+        const string Business = "H27办公设备", Ledger = "设备管理_设备台账表_设备";
+
+        [OneTimeSetUp]
+        public void Configuration()
+        {
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表) VALUES (@p0, @p1)", Business, Ledger);
+        }
+
+        [OneTimeTearDown]
+        public void Cleanup()
+        {
+            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Business);
+        }
+
+        static string Sync(string equipNo)
+        {
+            string param = "<param><equipFactory>H27厂</equipFactory><equipName>H27打印机</equipName><specificationModal>M-1</specificationModal><equipNo>" + equipNo +
+                           "</equipNo><receiveDate>2026-02-03</receiveDate><receiveDepartment>H27科</receiveDepartment><remark /><operName>H27员</operName>" +
+                           "<pcUrl>http://pc/1</pcUrl><appUrl>http://app/1</appUrl><operId>27</operId><operTime>2026-02-03 09:00:00</operTime></param>";
+            return Soap.Find(Soap.Call(Asmx, Ns, "SyncEquipInfo", param), Ns, "statusCode").InnerText;
+        }
+
+        [Test]
+        public void ADeviceBoughtIsStockedAndOneNeverBoughtIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 状态) VALUES (@p0, N'待购', 'H27-SB-1', N'采购')", Business);
+            Assert.That(Sync("H27-SB-1"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 设备名称 + '/' + 状态 + '/' + 制造商 + '/' + 所属部门 FROM " + Ledger + " WHERE 设备编号 = 'H27-SB-1'"), Is.EqualTo("H27打印机/启用/H27厂/H27科"));
+            Assert.That(WorkflowData.Scalar("SELECT 操作类型 + '/' + 操作人 + '/' + PCUrl FROM 设备管理_设备生命周期记录表 WHERE 业务类型 = @p0", Business), Is.EqualTo("入库/H27员/http://pc/1"));
+
+            Assert.That(Sync("H27-SB-9"), Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void APatrollersTasksByStateAndAnIdThatIsNoNumberRefused()
+        {
+            const string insert = "INSERT INTO 设备管理_养护任务表 (任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态) VALUES (@p0, @p1, @p2, @p3, ',98727,', @p4)";
+            WorkflowData.Execute(insert, "H27-RW-1", "H27逾期", DateTime.Now.AddDays(-10), DateTime.Now.AddDays(-1), "已分派");
+            WorkflowData.Execute(insert, "H27-RW-2", "H27进行", DateTime.Now.AddDays(-1), DateTime.Now.AddDays(5), "已分派");
+            WorkflowData.Execute(insert, "H27-RW-3", "H27完成", DateTime.Now.AddDays(-9), DateTime.Now.AddDays(-2), "已完成");
+
+            JToken answer = JsonService.Get(Svc, "GetEquipTaskListOfState?userID=98727&state=" + JsonService.Q("已逾期") + "&pageIndex=1&pageSize=10&orderField=&isDesc=&taskSearchKeyword=&dateFrom=&dateTo=");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That((int)answer["totalRcdNum"], Is.EqualTo(1));
+            Assert.That(answer["getMe"].ToString(), Does.Contain("H27-RW-1"));
+
+            answer = JsonService.Get(Svc, "GetEquipTaskListOfState?userID=x27&state=&pageIndex=1&pageSize=10&orderField=&isDesc=&taskSearchKeyword=&dateFrom=&dateTo=");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        static string Call(string method, string param)
+        {
+            return Soap.Find(Soap.Call(Asmx, Ns, method, "<param>" + param + "</param>"), Ns, "statusCode").InnerText;
+        }
+
+        [Test]
+        public void ASystemChangeIsRecordedAndOneWithoutApplicantIsRefused()
+        {
+            const string change = "<applyDepartment>H27科</applyDepartment><applyMan>{0}</applyMan><applyId>27</applyId><applyTime>2026-02-06 09:00:00</applyTime>" +
+                                  "<systemName>H27系统</systemName><changeType>扩容</changeType><remark>加内存</remark><equipNo>H27-XT-1</equipNo>" +
+                                  "<pcUrl>http://pc/2</pcUrl><appUrl>http://app/2</appUrl><operName>H27员</operName><operId>27</operId><operTime>2026-02-06 10:00:00</operTime>";
+            Assert.That(Call("SyncSystemChangeInfo", string.Format(change, "H27甲")), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 申请人 + '/' + 系统名称 + '/' + 变更类型 + '/' + AppUrl FROM 设备管理_系统变更记录表 WHERE 设备系统编号 = 'H27-XT-1'"), Is.EqualTo("H27甲/H27系统/扩容/http://app/2"));
+
+            Assert.That(Call("SyncSystemChangeInfo", string.Format(change, "")), Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_系统变更记录表 WHERE 设备系统编号 = 'H27-XT-1'"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void APdaApplicationIsRecordedAndOneWithoutItsPageIsRefused()
+        {
+            const string apply = "<applyDepartment>H27科</applyDepartment><applyMan>H27乙</applyMan><applyId>28</applyId><applyTime>2026-02-07 09:00:00</applyTime>" +
+                                 "<postName>抄表员</postName><workLicenseNo>SG-27</workLicenseNo><copies /><relatedAttachments /><applyType>新申请</applyType>" +
+                                 "<lastApplyTime>2025-02-07 09:00:00</lastApplyTime><useTimes>12</useTimes><explain>换机</explain><equipNo>H27-PDA-1</equipNo>" +
+                                 "<pcUrl>{0}</pcUrl><appUrl>http://app/3</appUrl><operName>H27员</operName><operId>27</operId><operTime>2026-02-07 10:00:00</operTime>";
+            Assert.That(Call("SyncApllyPDAInfo", string.Format(apply, "http://pc/3")), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 申请人 + '/' + 岗位名称 + '/' + 上岗证编号 + '/' + PCUrl FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo("H27乙/抄表员/SG-27/http://pc/3"));
+
+            Assert.That(Call("SyncApllyPDAInfo", string.Format(apply, "")), Is.EqualTo("1000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void TheDepartmentsReportCountsTheirDevicesPatrolledByRatingAndADayMissingIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 所属部门, 状态, 启用时间) VALUES (N'台式机', N'H27电脑', 'H27-TS-1', N'H27信息科', N'启用', '2030-01-01'), " +
+                                 "(N'打印机', N'H27打印', 'H27-DY-1', N'H27信息科', N'报废留用', '2030-01-01')");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (任务编号, 任务名称, 任务开始时间, 任务结束时间, 任务状态) VALUES ('H27-RW-31', N'H27月巡', '2031-03-01', '2031-03-31', N'已分派')");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (任务ID, 设备ID, 设备业务名称) SELECT T.ID, A.ID, A.业务名称 FROM 设备管理_养护任务表 T, " + Ledger + " A " +
+                                 "WHERE T.任务编号 = 'H27-RW-31' AND A.设备编号 IN ('H27-TS-1', 'H27-DY-1')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备巡检反馈表_设备 (任务设备点ID, 设备综合评价) SELECT B.ID, N'差' FROM 设备管理_养护任务设备点表 B JOIN " + Ledger + " A ON A.ID = B.设备ID WHERE A.设备编号 = 'H27-TS-1'");
+
+            JToken answer = JsonService.Get(Svc, "ReportOper/GetZDHReport?dateFrom=2031-03-10&dateTo=2031-03-20");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            JToken row = answer["getMe"].Single(r => (string)r["department"] == "H27信息科");
+            Assert.That(new[] { (int)row["sum1"], (int)row["cha1"], (int)row["lh1"], (int)row["sum2"], (int)row["lh2"] }, Is.EqualTo(new[] { 1, 1, 0, 1, 1 }));
+            Assert.That((string)row["lhl2"], Is.EqualTo("100.00%"));
+
+            answer = JsonService.Get(Svc, "ReportOper/GetZDHReport?dateFrom=&dateTo=2031-03-20");
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1000"));
+        }
+    }
+}
