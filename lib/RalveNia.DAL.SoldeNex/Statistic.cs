@@ -19,7 +19,7 @@ namespace RalveNia.DAL.SoldeNex
     /// application's suggested type (CIV_GCGL_METERPRO_ACCEPTINFO.SUGGESTTYPE), its area and station the project's DISTRACTCENTER and ST,
     /// its builder the project's BUILDER. The workload statistics, whose sources no part names, answer 501.
     /// </summary>
-    public class Statistic
+    public partial class Statistic
     {
         /// <summary>A project with its application (its type, customer and date).</summary>
         private const string Projects = " from CIV_GCGL_PROJECT_MAIN m left join CIV_GCGL_METERPRO_ACCEPTINFO a on a.APPLYID = m.APPLYNO where m.EXIST = 1";

@@ -1,4 +1,4 @@
-// Written from its caller (055's StatisticOper): the paging, the count and the totals row of the
+// Written from its caller (055's StatisticOper; the rest of the class is 165's, lib/RalveNia.DAL.SoldeNex/Statistic.cs): the paging, the count and the totals row of the
 // project statistics' queries, in the namespace the caller names.
 using System;
 using System.Data;
@@ -6,7 +6,7 @@ using CityServer.Lawer;
 
 namespace RalveNia.DAL.SoldeNex
 {
-    public class Statistic
+    public partial class Statistic
     {
         /// <summary>
         /// 查询的记录数
