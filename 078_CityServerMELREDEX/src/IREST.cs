@@ -5,6 +5,7 @@ using System.ServiceModel.Web;
 using CityServer.Lawer;
 using TelnoDex;
 using Peldavia.MapGISCitySvr.NewPatrol;
+using Status = CityServer.Lawer.Status;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Robot;
 using MapGISCitySvr_Patrol_Standard.Entity;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using TelnoDex;
 using Robot;
+using CityServer.Lawer;
 using static CityWorkFlow.Module.WorkFlowSupport;
 
 namespace CityServer.MELREDEX.DAL
@@ -74,7 +75,7 @@ namespace CityServer.MELREDEX.DAL
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem curEvent = new EventItem();
-                curEvent.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                curEvent.ID = DBTool.ToInt(dt.Rows[i]["ID"]);
                 curEvent.EventName = dt.Rows[i]["事件名称"].ToString();
                 curEvent.EventCode = dt.Rows[i]["事件编号"].ToString();
                 curEvent.IsRelatedCase = TelnoDex.EventMethod.GetEventRelatedCaseFlag(curEvent.EventCode);
@@ -101,11 +102,11 @@ namespace CityServer.MELREDEX.DAL
                 {
                     curEvent.XY = "";
                 }
-                curEvent.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                curEvent.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                curEvent.UpdateTime = DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                curEvent.ReportTime = DBTool.ToDateString(dt.Rows[i]["上报时间"]);
 
-                curEvent.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                curEvent.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                curEvent.RelateEvents = DBTool.ToString(dt.Rows[i]["关联事件"]);
+                curEvent.RelateFields = DBTool.ToString(dt.Rows[i]["关联字段集"]);
 
                 string[] strSummaryField = TelnoDex.EventMethod.GetSummaryFieldName(curEvent.BusinessType,
                         curEvent.EventName, "")[0].Split(',');
@@ -190,7 +191,7 @@ namespace CityServer.MELREDEX.DAL
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem curEvent = new EventItem();
-                curEvent.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                curEvent.ID = DBTool.ToInt(dt.Rows[i]["ID"]);
                 curEvent.EventName = dt.Rows[i]["事件名称"].ToString();
                 curEvent.EventCode = dt.Rows[i]["事件编号"].ToString();
                 curEvent.IsRelatedCase = TelnoDex.EventMethod.GetEventRelatedCaseFlag(curEvent.EventCode);
@@ -217,11 +218,11 @@ namespace CityServer.MELREDEX.DAL
                 {
                     curEvent.XY = "";
                 }
-                curEvent.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                curEvent.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                curEvent.UpdateTime = DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                curEvent.ReportTime = DBTool.ToDateString(dt.Rows[i]["上报时间"]);
 
-                curEvent.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                curEvent.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                curEvent.RelateEvents = DBTool.ToString(dt.Rows[i]["关联事件"]);
+                curEvent.RelateFields = DBTool.ToString(dt.Rows[i]["关联字段集"]);
 
                 string[] strSummaryField = TelnoDex.EventMethod.GetSummaryFieldName(curEvent.BusinessType,
                         curEvent.EventName, "")[0].Split(',');
@@ -926,8 +927,8 @@ namespace CityServer.MELREDEX.DAL
             foreach (DataRow info in dtInfo.Rows)
             {
                 CityServer.MELREDEX.Model.FMFormItem item = new CityServer.MELREDEX.Model.FMFormItem();
-                string[] oldAtts = Robot.DBTool.ToString(info["OldAtt"]).Split(',');
-                string[] newAtts = Robot.DBTool.ToString(info["NewAtt"]).Split(',');
+                string[] oldAtts = DBTool.ToString(info["OldAtt"]).Split(',');
+                string[] newAtts = DBTool.ToString(info["NewAtt"]).Split(',');
                 string oldSwitchState = "";
                 string newSwitchState = "";
                 string pointNo = "";
@@ -972,9 +973,9 @@ namespace CityServer.MELREDEX.DAL
                     item.阀井编号 = wellCode;
                     item.所属区域 = areaName;
                     item.压力级别 = pressLevel;
-                    item.上报日期 = Robot.DBTool.ToString(info["上报时间"]);
+                    item.上报日期 = DBTool.ToString(info["上报时间"]);
                     item.开关状态 = oldSwitchState + "->" + newSwitchState;
-                    item.点位 = Robot.DBTool.ToString(info["OldGeom"]);
+                    item.点位 = DBTool.ToString(info["OldGeom"]);
                     totalNum = totalNum + 1;
                     if (string.IsNullOrWhiteSpace(fields) || pointNo.Contains(fields) || wellCode.Contains(fields))
                     {
@@ -1134,25 +1135,25 @@ namespace CityServer.MELREDEX.DAL
                 foreach (DataRow dr in dt.Rows)
                 {
                     MapGISCitySvr_Patrol_Standard.Entity.PatrolAndKeyPointArriveStatic patrolAndKeyPointArriveStatic = new MapGISCitySvr_Patrol_Standard.Entity.PatrolAndKeyPointArriveStatic();
-                    patrolAndKeyPointArriveStatic.TaskID = Robot.DBTool.ToString(dr["ID"]);
-                    patrolAndKeyPointArriveStatic.TaskName = Robot.DBTool.ToString(dr["Name"]);
-                    patrolAndKeyPointArriveStatic.UserNames = Robot.DBTool.ToString(dr["UserNames"]).Trim(',');
-                    patrolAndKeyPointArriveStatic.planCreator = Robot.DBTool.ToString(dr["Creator"]).Trim(',');
-                    patrolAndKeyPointArriveStatic.Station = Robot.DBTool.ToString(dr["Station"]).Trim(',');
-                    patrolAndKeyPointArriveStatic.TaskState = Robot.DBTool.ToString(dr["TaskState"]);
-                    patrolAndKeyPointArriveStatic.ArriveNum = Robot.DBTool.ToString(dr["ArriveSum"]);
-                    patrolAndKeyPointArriveStatic.ArriveTotalNum = Robot.DBTool.ToString(dr["TotalSum"]);
-                    patrolAndKeyPointArriveStatic.FeedbackNum = Robot.DBTool.ToString(dr["FeedbackSum"]);
-                    patrolAndKeyPointArriveStatic.FeedbackTotalNum = Robot.DBTool.ToInt(dr["TotalFBSum"]) == 0 ? Robot.DBTool.ToString(dr["TotalSum"]) : Robot.DBTool.ToString(dr["TotalFBSum"]);
-                    patrolAndKeyPointArriveStatic.CoverLineLength = Math.Round(Robot.DBTool.ToDouble(dr["PipeLenth"]) / 1000.0, 2).ToString();
-                    patrolAndKeyPointArriveStatic.CoverLineTotalLength = Math.Round(Robot.DBTool.ToDouble(dr["TotalLenth"]) / 1000.0, 2).ToString();
+                    patrolAndKeyPointArriveStatic.TaskID = DBTool.ToString(dr["ID"]);
+                    patrolAndKeyPointArriveStatic.TaskName = DBTool.ToString(dr["Name"]);
+                    patrolAndKeyPointArriveStatic.UserNames = DBTool.ToString(dr["UserNames"]).Trim(',');
+                    patrolAndKeyPointArriveStatic.planCreator = DBTool.ToString(dr["Creator"]).Trim(',');
+                    patrolAndKeyPointArriveStatic.Station = DBTool.ToString(dr["Station"]).Trim(',');
+                    patrolAndKeyPointArriveStatic.TaskState = DBTool.ToString(dr["TaskState"]);
+                    patrolAndKeyPointArriveStatic.ArriveNum = DBTool.ToString(dr["ArriveSum"]);
+                    patrolAndKeyPointArriveStatic.ArriveTotalNum = DBTool.ToString(dr["TotalSum"]);
+                    patrolAndKeyPointArriveStatic.FeedbackNum = DBTool.ToString(dr["FeedbackSum"]);
+                    patrolAndKeyPointArriveStatic.FeedbackTotalNum = DBTool.ToInt(dr["TotalFBSum"]) == 0 ? DBTool.ToString(dr["TotalSum"]) : DBTool.ToString(dr["TotalFBSum"]);
+                    patrolAndKeyPointArriveStatic.CoverLineLength = Math.Round(DBTool.ToDouble(dr["PipeLenth"]) / 1000.0, 2).ToString();
+                    patrolAndKeyPointArriveStatic.CoverLineTotalLength = Math.Round(DBTool.ToDouble(dr["TotalLenth"]) / 1000.0, 2).ToString();
                     if (patrolAndKeyPointArriveStatic.ArriveTotalNum == "0")
                     {
                         patrolAndKeyPointArriveStatic.ArriveRate = "0%";
                     }
                     else
                     {
-                        patrolAndKeyPointArriveStatic.ArriveRate = (Convert.ToString(Math.Round(Robot.DBTool.ToDouble(dr["ArriveSum"]) / Robot.DBTool.ToDouble(dr["TotalSum"]) * 100.0, 2))) + "%";
+                        patrolAndKeyPointArriveStatic.ArriveRate = (Convert.ToString(Math.Round(DBTool.ToDouble(dr["ArriveSum"]) / DBTool.ToDouble(dr["TotalSum"]) * 100.0, 2))) + "%";
                     }
                     if (patrolAndKeyPointArriveStatic.FeedbackTotalNum == "0")
                     {
@@ -1160,7 +1161,7 @@ namespace CityServer.MELREDEX.DAL
                     }
                     else
                     {
-                        patrolAndKeyPointArriveStatic.FeedbackRate = (Convert.ToString(Math.Round(Robot.DBTool.ToDouble(dr["FeedbackSum"]) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2))) + "%";
+                        patrolAndKeyPointArriveStatic.FeedbackRate = (Convert.ToString(Math.Round(DBTool.ToDouble(dr["FeedbackSum"]) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2))) + "%";
                     }
                     if (patrolAndKeyPointArriveStatic.CoverLineTotalLength == "0")
                     {
@@ -1168,17 +1169,17 @@ namespace CityServer.MELREDEX.DAL
                     }
                     else
                     {
-                        patrolAndKeyPointArriveStatic.CoverLineRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.CoverLineLength) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.CoverLineTotalLength) * 100.0, 2)) + "%";
+                        patrolAndKeyPointArriveStatic.CoverLineRate = Convert.ToString(Math.Round(DBTool.ToDouble(patrolAndKeyPointArriveStatic.CoverLineLength) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.CoverLineTotalLength) * 100.0, 2)) + "%";
                     }
                     //计算开始时间结束时间
-                    patrolAndKeyPointArriveStatic.StartTime = Robot.DBTool.ToDateString(dr["StartTime"]);
-                    patrolAndKeyPointArriveStatic.EndTime = Robot.DBTool.ToDateString(dr["EndTime"]);
+                    patrolAndKeyPointArriveStatic.StartTime = DBTool.ToDateString(dr["StartTime"]);
+                    patrolAndKeyPointArriveStatic.EndTime = DBTool.ToDateString(dr["EndTime"]);
                     if (showCompleteEquipment == "1")
                     {
-                        patrolAndKeyPointArriveStatic.QualifyFectificationNum = Robot.DBTool.ToString(dr["已整改"]) == "" ? "0" : Robot.DBTool.ToString(dr["已整改"]);
-                        patrolAndKeyPointArriveStatic.FectificationNum = Robot.DBTool.ToString(dr["整改数"]) == "" ? "0" : Robot.DBTool.ToString(dr["整改数"]);
-                        patrolAndKeyPointArriveStatic.CheckNum = Robot.DBTool.ToString(dr["抽查数"]) == "" ? "0" : Robot.DBTool.ToString(dr["抽查数"]);
-                        patrolAndKeyPointArriveStatic.CheckIntactNum = Robot.DBTool.ToString(dr["抽查整改数"]) == "" ? "0" : Robot.DBTool.ToString(dr["抽查整改数"]);
+                        patrolAndKeyPointArriveStatic.QualifyFectificationNum = DBTool.ToString(dr["已整改"]) == "" ? "0" : DBTool.ToString(dr["已整改"]);
+                        patrolAndKeyPointArriveStatic.FectificationNum = DBTool.ToString(dr["整改数"]) == "" ? "0" : DBTool.ToString(dr["整改数"]);
+                        patrolAndKeyPointArriveStatic.CheckNum = DBTool.ToString(dr["抽查数"]) == "" ? "0" : DBTool.ToString(dr["抽查数"]);
+                        patrolAndKeyPointArriveStatic.CheckIntactNum = DBTool.ToString(dr["抽查整改数"]) == "" ? "0" : DBTool.ToString(dr["抽查整改数"]);
 
                         if (patrolAndKeyPointArriveStatic.FeedbackTotalNum == "0")
                         {
@@ -1186,7 +1187,7 @@ namespace CityServer.MELREDEX.DAL
                         }
                         else
                         {
-                            patrolAndKeyPointArriveStatic.EquipmentGoodRate = Convert.ToString(100 - Math.Round((Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FectificationNum) - Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.QualifyFectificationNum)) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
+                            patrolAndKeyPointArriveStatic.EquipmentGoodRate = Convert.ToString(100 - Math.Round((DBTool.ToDouble(patrolAndKeyPointArriveStatic.FectificationNum) - DBTool.ToDouble(patrolAndKeyPointArriveStatic.QualifyFectificationNum)) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
                         }
                         if (patrolAndKeyPointArriveStatic.CheckNum == "0")
                         {
@@ -1194,7 +1195,7 @@ namespace CityServer.MELREDEX.DAL
                         }
                         else
                         {
-                            patrolAndKeyPointArriveStatic.CheckIntactRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckIntactNum) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckNum) * 100.0, 2)) + "%";
+                            patrolAndKeyPointArriveStatic.CheckIntactRate = Convert.ToString(Math.Round(DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckIntactNum) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckNum) * 100.0, 2)) + "%";
                         }
                         if (patrolAndKeyPointArriveStatic.FeedbackTotalNum == "0")
                         {
@@ -1202,7 +1203,7 @@ namespace CityServer.MELREDEX.DAL
                         }
                         else
                         {
-                            patrolAndKeyPointArriveStatic.CheckRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckNum) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
+                            patrolAndKeyPointArriveStatic.CheckRate = Convert.ToString(Math.Round(DBTool.ToDouble(patrolAndKeyPointArriveStatic.CheckNum) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
                         }
                         if (patrolAndKeyPointArriveStatic.FeedbackTotalNum == "0")
                         {
@@ -1210,7 +1211,7 @@ namespace CityServer.MELREDEX.DAL
                         }
                         else
                         {
-                            patrolAndKeyPointArriveStatic.IntactRate = Convert.ToString(Math.Round(Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FectificationNum) / Robot.DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
+                            patrolAndKeyPointArriveStatic.IntactRate = Convert.ToString(Math.Round(DBTool.ToDouble(patrolAndKeyPointArriveStatic.FectificationNum) / DBTool.ToDouble(patrolAndKeyPointArriveStatic.FeedbackTotalNum) * 100.0, 2)) + "%";
                         }
                     }
                     patrolAndKeyPointArriveStatics.Add(patrolAndKeyPointArriveStatic);
@@ -1347,8 +1348,8 @@ namespace CityServer.MELREDEX.DAL
                     r.cycle = dr["CycleName"].ToString();
                     r.equipment = dr["FilterName"].ToString().Trim(',');
                     r.totalNum = dr["TotalSum"].ToString();
-                    r.feedbackTotalNum = Robot.DBTool.ToString(dr["TotalFBSum"]);
-                    string[] str = Robot.DBTool.ToString(dr["备注"]).Split(';');
+                    r.feedbackTotalNum = DBTool.ToString(dr["TotalFBSum"]);
+                    string[] str = DBTool.ToString(dr["备注"]).Split(';');
                     foreach (var item in str)
                     {
                         var a = item.Split(':');
@@ -1452,7 +1453,7 @@ namespace CityServer.MELREDEX.DAL
             List<string> list = new List<string>();
             foreach (var dr in drs)
             {
-                list.Add(Robot.DBTool.ToString(dr["站点名称"]));
+                list.Add(DBTool.ToString(dr["站点名称"]));
             }
             return String.Join(",", list);
         }
@@ -1619,21 +1620,21 @@ namespace CityServer.MELREDEX.DAL
             foreach (DataRow info in dtInfo.Rows)
             {
                 CityServer.MELREDEX.Model.FMChangeFormItem item = new CityServer.MELREDEX.Model.FMChangeFormItem();
-                item.ID = Robot.DBTool.ToString(info["ID"]);
-                item.EventCode = Robot.DBTool.ToString(info["事件编号"]);
-                item.上报人 = type == "阀门调度指令" ? Robot.DBTool.ToString(info["调度人名称"]) : Robot.DBTool.ToString(info["上报人名称"]);
-                item.上报时间 = type == "阀门调度指令" ? Robot.DBTool.ToString(info["调度时间"]) : Robot.DBTool.ToString(info["上报时间"]);
-                item.压力级别 = Robot.DBTool.ToString(info["压力级别"]);
-                item.原因 = type == "阀门调度指令" ? Robot.DBTool.ToString(info["阀门启闭原因"]) : Robot.DBTool.ToString(info["申请启闭原因"]);
-                item.开关状态 = Robot.DBTool.ToString(info["GIS开关状态"]) + " => " + Robot.DBTool.ToString(info["目标开关状态"]); ;
-                item.所属区域 = Robot.DBTool.ToString(info["所属区域"]);
-                item.执行人 = Robot.DBTool.ToString(info["操作人名称"]);
-                item.执行时间 = Robot.DBTool.ToString(info["操作时间"]);
-                item.本点号 = Robot.DBTool.ToString(info["本点号"]);
-                item.是否执行成功 = Robot.DBTool.ToString(info["是否执行成功"]);
-                item.点位 = Robot.DBTool.ToString(info["阀门位置"]);
-                item.阀井编号 = Robot.DBTool.ToString(info["阀门编号"]);
-                item.工单编号 = Robot.DBTool.ToString(info["工单编号"]);
+                item.ID = DBTool.ToString(info["ID"]);
+                item.EventCode = DBTool.ToString(info["事件编号"]);
+                item.上报人 = type == "阀门调度指令" ? DBTool.ToString(info["调度人名称"]) : DBTool.ToString(info["上报人名称"]);
+                item.上报时间 = type == "阀门调度指令" ? DBTool.ToString(info["调度时间"]) : DBTool.ToString(info["上报时间"]);
+                item.压力级别 = DBTool.ToString(info["压力级别"]);
+                item.原因 = type == "阀门调度指令" ? DBTool.ToString(info["阀门启闭原因"]) : DBTool.ToString(info["申请启闭原因"]);
+                item.开关状态 = DBTool.ToString(info["GIS开关状态"]) + " => " + DBTool.ToString(info["目标开关状态"]); ;
+                item.所属区域 = DBTool.ToString(info["所属区域"]);
+                item.执行人 = DBTool.ToString(info["操作人名称"]);
+                item.执行时间 = DBTool.ToString(info["操作时间"]);
+                item.本点号 = DBTool.ToString(info["本点号"]);
+                item.是否执行成功 = DBTool.ToString(info["是否执行成功"]);
+                item.点位 = DBTool.ToString(info["阀门位置"]);
+                item.阀井编号 = DBTool.ToString(info["阀门编号"]);
+                item.工单编号 = DBTool.ToString(info["工单编号"]);
 
                 listInfo.Add(item);
             }
@@ -2080,7 +2081,7 @@ namespace CityServer.MELREDEX.DAL
             for (int i = 0; i < dt.Rows.Count; ++i)
             {
                 EventItem curEvent = new EventItem();
-                curEvent.ID = Robot.DBTool.ToInt(dt.Rows[i]["ID"]);
+                curEvent.ID = DBTool.ToInt(dt.Rows[i]["ID"]);
                 curEvent.EventName = dt.Rows[i]["事件名称"].ToString();
                 curEvent.EventCode = dt.Rows[i]["事件编号"].ToString();
                 curEvent.IsRelatedCase = TelnoDex.EventMethod.GetEventRelatedCaseFlag(curEvent.EventCode);
@@ -2107,11 +2108,11 @@ namespace CityServer.MELREDEX.DAL
                 {
                     curEvent.XY = "";
                 }
-                curEvent.UpdateTime = Robot.DBTool.ToDateString(dt.Rows[i]["更新时间"]);
-                curEvent.ReportTime = Robot.DBTool.ToDateString(dt.Rows[i]["上报时间"]);
+                curEvent.UpdateTime = DBTool.ToDateString(dt.Rows[i]["更新时间"]);
+                curEvent.ReportTime = DBTool.ToDateString(dt.Rows[i]["上报时间"]);
 
-                curEvent.RelateEvents = Robot.DBTool.ToString(dt.Rows[i]["关联事件"]);
-                curEvent.RelateFields = Robot.DBTool.ToString(dt.Rows[i]["关联字段集"]);
+                curEvent.RelateEvents = DBTool.ToString(dt.Rows[i]["关联事件"]);
+                curEvent.RelateFields = DBTool.ToString(dt.Rows[i]["关联字段集"]);
 
                 string[] strSummaryField = TelnoDex.EventMethod.GetSummaryFieldName(curEvent.BusinessType,
                         curEvent.EventName, "")[0].Split(',');

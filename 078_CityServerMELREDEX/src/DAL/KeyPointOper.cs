@@ -57,7 +57,7 @@ namespace CityServer.MELREDEX.DAL
         public static bool IsPolygonContainPoint(string xy, string area)
         {
             //解析点坐标
-            TelnoDex.Point p = new TelnoDex.Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
+            Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point p = new Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
             //解析多边形坐标文本为坐标集
             string strPoints = area.Split(':')[1].Split('}')[0];
             System.IO.MemoryStream stream1 = new System.IO.MemoryStream(UTF8Encoding.UTF8.GetBytes(strPoints));
@@ -65,10 +65,10 @@ namespace CityServer.MELREDEX.DAL
             // so holes are not taken into account.
             List<List<List<double>>> points = (List<List<List<double>>>)new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(List<List<List<double>>>)).ReadObject(stream1);
             List<List<double>> boundary = points[0];
-            List<TelnoDex.Point> polygonPoints = new List<TelnoDex.Point>();
+            List<Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point> polygonPoints = new List<Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point>();
             for (int i = 0; i < boundary.Count; i++)
             {
-                TelnoDex.Point point = new TelnoDex.Point(boundary[i][0], boundary[i][1]);
+                Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point point = new Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point(boundary[i][0], boundary[i][1]);
                 polygonPoints.Add(point);
             }
             //是否在多边形内
@@ -78,8 +78,8 @@ namespace CityServer.MELREDEX.DAL
             // which line 76 skips.
             for (int i = 0; i < polygonPoints.Count; i++)
             {
-                TelnoDex.Point p1 = polygonPoints[i];
-                TelnoDex.Point p2 = polygonPoints[(i + 1) % polygonPoints.Count];
+                Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point p1 = polygonPoints[i];
+                Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.Model.Point p2 = polygonPoints[(i + 1) % polygonPoints.Count];
                 if (p1.Y == p2.Y) continue;
                 if (p.Y < Math.Min(p1.Y, p2.Y)) continue;
                 // Lower end inclusive and upper end exclusive, so a ray passing exactly through a

@@ -222,7 +222,7 @@ namespace CityServer.MELREDEX.DAL
             startTime += " 00:00:00";
             endTime += " 23:59:59";
             DataTable dt = MyPlan.PersonnelWorkByStation(station, startTime, endTime, "", "", "", "", "", "", "");
-            ResultLineRode result = MyPlan.PersonnelWorkReport(dt, startTime, endTime);
+            Robot.ResultsEx<MapGISCitySvr_Patrol_Standard.Entity.PersonnelWorkSumInfo> result = MyPlan.PersonnelWorkReport(dt, startTime, endTime);
             // Only the first entry of the report is read; the total comes back already as text
             // with the kilometre unit appended.
             return result.getMe[0].onLineRoadSumTotal + "公里";

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldavia.MapGISCitySvr.NewPatrol;
+using Status = CityServer.Lawer.Status;
 using Newtonsoft.Json;
 using CityServer.Lawer;
 using System.Data;
