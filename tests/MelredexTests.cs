@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 078's services (rest/services/melredex.svc): the Asian Games figures written into the data centre's MySQL database
+    /// (MariaDB, the dictionary's 亚运会MySQL数据库配置/数据中心).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class MelredexTests
+    {
+        private const string MySqlConnection = "Server=127.0.0.1;Port=3306;Database=yayun;Uid=root;Pwd=;CharSet=utf8mb4;SslMode=none";
+
+        private static JToken Get(string operation)
+        {
+            return JsonService.Get("melredex", operation);
+        }
+
+        private static long Snapshots()
+        {
+            using (var conn = new MySqlConnection(MySqlConnection))
+            {
+                conn.Open();
+                return Convert.ToInt64(new MySqlCommand("SELECT COUNT(*) FROM biz_06003160_yyzxzbrqxx", conn).ExecuteScalar());
+            }
+        }
+
+        /// <summary>The figures need the data centre's database named in the dictionary before anything is read.</summary>
+        [Test]
+        public void TheFiguresAreRefusedUntilTheDataCentresDatabaseIsConfigured()
+        {
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (97800, 97801) OR NODENAME = '亚运会MySQL数据库配置'");
+            long before = Snapshots();
+            Assert.That((string)Get("UpdateYYHData")["errMsg"], Is.EqualTo("请在数据字典中配置mysql数据库连接！"));
+            Assert.That(Snapshots(), Is.EqualTo(before));
+        }
+
+        /// <summary>The third-party construction events of a station reported in the period, and those closed in it (deleted ones left out).</summary>
+        [Test]
+        public void AStationsNewAndClosedEventsAreCounted()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string code = station + "-1";
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点, 是否删除) VALUES (@p0, '已处理', '2031-05-02 10:00:00', @p1, NULL), " +
+                    "(@p2, '处理中', '2031-05-03 10:00:00', @p1, 0), (@p3, '处理中', '2031-05-03 11:00:00', @p1, 1), (@p4, '处理中', '2031-06-03 11:00:00', @p1, NULL)",
+                    code, station, station + "-2", station + "-3", station + "-4");
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 结束时间) VALUES (@p0, '2031-05-04 09:00:00')", code);
+            JToken counted = Get("OnePicture/GetNewEventAndCloseEvent?startTime=2031-05-01&endTime=2031-05-31&station=" + JsonService.Q(station));
+            Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]), Is.EqualTo(new[] { "新增=2", "关闭=1" }));
+        }
+    }
+}
