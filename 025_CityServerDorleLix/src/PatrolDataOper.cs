@@ -693,14 +693,14 @@ namespace CityServer.DorleLix
             cellStyle.Alignment = HorizontalAlignment.Center;
             HSSFFont font = book.CreateFont() as HSSFFont;
             font.FontHeight = 18 * 18;
-            font.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            font.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             cellStyle.SetFont(font);
             cell.CellStyle = cellStyle;
             //合并单元格
             sheet1.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(0, 0, 0, 2));
             HSSFCellStyle cellStyle1 = book.CreateCellStyle() as HSSFCellStyle;
             HSSFFont font1 = book.CreateFont() as HSSFFont;
-            font1.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+            font1.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
             cellStyle1.SetFont(font1);
             sheet1.CreateRow(1).CreateCell(0).SetCellValue("巡检人员");
             sheet1.GetRow(1).CreateCell(1).SetCellValue("到位率");

@@ -4,6 +4,7 @@ using System.Linq;
 using TelnoDex;
 using System.Data;
 using CityServer.Lawer;
+using Robot;
 using CityServer.LogManager;
 using MelveTec.WorkFlowDotNet.Entity;
 using MapGISCitySvr_Patrol_Standard.Module;

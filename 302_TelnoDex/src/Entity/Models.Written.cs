@@ -569,6 +569,12 @@ namespace TelnoDex
         public bool isAbnormal { get; set; }
         public string Area { get; set; } = "";
         public string UserID { get; set; } = "";
+        public int HasMaterial { get; set; }
+        public int HasCaiGouOrder { get; set; }
+        public int HasConsumable { get; set; }
+        public string DelayTime { get; set; } = "";
+        public string IsFeedBack { get; set; } = "";
+        public string TaskState { get; set; } = "";
     }
 
     public class ScheduleTaskSaveInfo

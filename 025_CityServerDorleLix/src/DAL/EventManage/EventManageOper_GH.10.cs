@@ -8,6 +8,7 @@ using PeldaviaGlobal;
 using MelveTec.WorkFlowModel;
 using TelnoDex;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Newtonsoft.Json;
 using CityServer.LogManager;
 
@@ -557,14 +558,6 @@ namespace CityServer.DorleLix.DAL.EventManage
                 return res;
             }
             return res;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
         }
 
     }

@@ -1,4 +1,5 @@
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -287,7 +288,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                     dr["事件摘要"] = item.Summary;
                     dataTable.Rows.Add(dr);
                 }
-                return ExportOper.Export2Excel(dataTable, "事件调度箱列表", ref statusCode, ref errMsg, null);
+                return ExportOper.Export2Excel(dataTable, "事件调度箱列表", out statusCode, out errMsg, null);
             }
             else
             {
@@ -374,7 +375,7 @@ namespace CityServer.DorleLix.DAL.EventManage
 
             sql = string.Format("select FClsID from [{0}].[MPDB_FCLS] where Name = '{1}'", nDBName, EscapeSql(name));
 
-            int fclsID = Robot.DBTool.ToInt(CityServer.Lawer.DataBaseHelper.ExecuteScalar(sql, gdb, out errMsg));
+            int fclsID = DBTool.ToInt(CityServer.Lawer.DataBaseHelper.ExecuteScalar(sql, gdb, out errMsg));
             // A missing or non-positive class ID is treated as the layer not being reachable.
             if (fclsID <= 0 || !string.IsNullOrWhiteSpace(errMsg))
             {
@@ -404,7 +405,7 @@ namespace CityServer.DorleLix.DAL.EventManage
             string paramValues = "";
             foreach (DataRow row in dt.Rows)
             {
-                paramValues += "'" + EscapeSql(Robot.DBTool.ToString(row["GIS编号"])) + "',";
+                paramValues += "'" + EscapeSql(DBTool.ToString(row["GIS编号"])) + "',";
             }
             paramValues = paramValues.Trim(',');
 
@@ -422,7 +423,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                 DataRow[] nRows = null;
                 try
                 {
-                    nRows = dataTable.Select(" 编号 = '" + EscapeSql(Robot.DBTool.ToString(row["GIS编号"])) + "'");
+                    nRows = dataTable.Select(" 编号 = '" + EscapeSql(DBTool.ToString(row["GIS编号"])) + "'");
                 }
                 catch { }
                 // Devices whose GIS number is absent from the layer are skipped and not counted.
@@ -430,27 +431,20 @@ namespace CityServer.DorleLix.DAL.EventManage
                 {
                     // The same "x,y" text from the first matching feature is written to both GIS坐标
                     // and 坐标位置.
-                    sql = "update " + quotedTableName + @" set GIS坐标 = '" + EscapeSql(Robot.DBTool.ToString(nRows[0]["横坐标"])) + "," + EscapeSql(Robot.DBTool.ToString(nRows[0]["纵坐标"])) + @"',
-                                    坐标位置 = '" + EscapeSql(Robot.DBTool.ToString(nRows[0]["横坐标"])) + "," + EscapeSql(Robot.DBTool.ToString(nRows[0]["纵坐标"])) + "' where ID = " + Robot.DBTool.ToInt(row["ID"]);
+                    sql = "update " + quotedTableName + @" set GIS坐标 = '" + EscapeSql(DBTool.ToString(nRows[0]["横坐标"])) + "," + EscapeSql(DBTool.ToString(nRows[0]["纵坐标"])) + @"',
+                                    坐标位置 = '" + EscapeSql(DBTool.ToString(nRows[0]["横坐标"])) + "," + EscapeSql(DBTool.ToString(nRows[0]["纵坐标"])) + "' where ID = " + DBTool.ToInt(row["ID"]);
                     // The loop stops at the first failed update. Rows updated before it remain
                     // written, and cnt returns how many they were.
                     if (DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg) < 0 || !string.IsNullOrWhiteSpace(errMsg))
                     {
                         statusCode = "EX1001";
-                        errMsg = "GIS编号：" + Robot.DBTool.ToString(row["GIS编号"]) + " 同步出错！";
+                        errMsg = "GIS编号：" + DBTool.ToString(row["GIS编号"]) + " 同步出错！";
                         return cnt;
                     }
                     cnt++;
                 }
             }
             return cnt;
-        }
-
-        private static string EscapeSql(string value)
-        {
-            // Null passes through unchanged. Otherwise each single quote is doubled so the value
-            // stays inside a SQL string literal.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

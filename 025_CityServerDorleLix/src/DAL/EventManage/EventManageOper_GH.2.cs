@@ -1,4 +1,5 @@
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -6,7 +7,7 @@ using System.Linq;
 
 namespace CityServer.DorleLix.DAL.EventManage
 {
-    class EventManageOper_GH
+    partial class EventManageOper_GH
     {
         /// <summary>
         /// Doubles single quotes so the value can sit inside a SQL string literal. Null is returned

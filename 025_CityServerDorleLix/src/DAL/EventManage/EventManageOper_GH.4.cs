@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using CityWorkFlow.Module;
 using CityServer.DorleLix.Api.ApiModel;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.DorleLix.DAL.EventManage
 {
@@ -342,18 +343,6 @@ namespace CityServer.DorleLix.DAL.EventManage
             }
 
             return sqlForEventView;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value">原始值</param>
-        /// <returns></returns>
-        private static string EscapeSql(string value)
-        {
-            // Doubling single quotes lets a value sit inside a SQL string literal. A null value is
-            // returned as null.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

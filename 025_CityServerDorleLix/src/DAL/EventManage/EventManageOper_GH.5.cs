@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CityServer.Lawer.Model;
 using CityServer.Lawer.QueryPublicResource;
 using CityServer.Lawer.GetLayAppInfoFromDataBase;

@@ -3,6 +3,7 @@ using CityServer.DorleLix.Model;
 using CityWorkFlow.Model;
 using Newtonsoft.Json;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -779,16 +780,6 @@ namespace CityServer.DorleLix.DAL.EventManage
             return correctiveItems;
         }
         #endregion
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubles each single quote so the value stays inside a '...' literal, for example
-            // O'Neil becomes O''Neil. Null stays null.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 检查排序字段是否均为查询结果中的列（可带asc/desc）

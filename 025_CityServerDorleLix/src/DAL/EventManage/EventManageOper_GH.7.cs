@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CitySupport;
 using TelnoDex;
 using System.Data.OleDb;

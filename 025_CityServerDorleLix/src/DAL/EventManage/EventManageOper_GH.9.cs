@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Data.SqlClient;
 using CityServer.DorleLix.Model;
 

@@ -2,6 +2,8 @@ namespace CityServer.DorleLix.DAL.EventManage
 {
     using BllCaseManageDll;
     using Robot;
+    using CityServer.Lawer;
+    using DBTool = CityServer.Lawer.DBTool;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -1,5 +1,6 @@
 using CitySupport;
 using Robot;
+using ExportOper = Robot.ExportOper;
 using System;
 using System.Collections.Generic;
 using System.Data;
