@@ -21,6 +21,7 @@ namespace CityServer.SOLDAFEN
     using Peldavia;
     using DBTool = CityServer.Lawer.DBTool;
     using Status = CityServer.Lawer.Status;
+    using Point = SyraTix.Code.Entity.Point;
 
     //巡检区域管理
     public class AreaManageOper
@@ -99,7 +100,7 @@ namespace CityServer.SOLDAFEN
                     areaInfo.ID = Convert.ToInt32(dr["ID"]);
                     areaInfo.Name = dr["Name"].ToString();
                     areaInfo.AreaPolygon = dr["AreaPolygon"].ToString();
-                    areaInfo.Area = Robot.DBTool.ToFloat(dr["Area"]);
+                    areaInfo.Area = DBTool.ToFloat(dr["Area"]);
                     areaInfo.AreaType = dr["AreaType"].ToString();
                     areaInfo.Station = dr["station"].ToString();
                     if (!String.IsNullOrEmpty(areaInfo.Station))
@@ -250,7 +251,7 @@ namespace CityServer.SOLDAFEN
                     areaInfo.ID = Convert.ToInt32(dr["ID"]);
                     areaInfo.Name = dr["Name"].ToString();
                     areaInfo.AreaPolygon = dr["AreaPolygon"].ToString();
-                    areaInfo.Area = Robot.DBTool.ToFloat(dr["Area"]);
+                    areaInfo.Area = DBTool.ToFloat(dr["Area"]);
                     areaInfo.AreaType = dr["AreaType"].ToString();
                     areaInfo.Station = dr["station"].ToString();
                     if (!String.IsNullOrEmpty(areaInfo.Station))

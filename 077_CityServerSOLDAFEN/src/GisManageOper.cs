@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.ServiceModel.Web;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;
-using MapGIS = Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -293,10 +292,10 @@ namespace CityServer.SOLDAFEN
                 string valveKeys = "";
                 foreach (string geom in arr)
                 {
-                    MapGIS.FILTER_CON fCon = new MapGIS.FILTER_CON(mapServerName.ToLower(), strInfo, geometryType, geom, mapExtent,
+                    Peldavia.MapGISCitySvr.Lawer.Map.FILTER_CON fCon = new Peldavia.MapGISCitySvr.Lawer.Map.FILTER_CON(mapServerName.ToLower(), strInfo, geometryType, geom, mapExtent,
                     imageDisplay, tolerance, sr, true, "json");
 
-                    MapGIS.SnapResult sResult = MapIdentifyPoint(fCon);
+                    Peldavia.MapGISCitySvr.Lawer.Map.SnapResult sResult = MapIdentifyPoint(fCon);
                     if (sResult == null)
                     {
                         LogManager.Logger.Append(System.DateTime.Now, "爆管分析失败", "SquibAnalysis", 1, "点击查询失败", "错误信息：" + "选取的分析点无效" + Newtonsoft.Json.JsonConvert.SerializeObject(sResult), CityServer.Lawer.DBTool.GetClientIP());
@@ -325,7 +324,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="filterCon">查询条件</param>
         /// <returns>查询结果</returns>
-        public MapGIS.SnapResult MapIdentifyPoint(MapGIS.FILTER_CON filterCon)
+        public Peldavia.MapGISCitySvr.Lawer.Map.SnapResult MapIdentifyPoint(Peldavia.MapGISCitySvr.Lawer.Map.FILTER_CON filterCon)
         {
             string[] fieldNams = new string[]{"LayerID", 
                                                    "OID",
@@ -334,11 +333,11 @@ namespace CityServer.SOLDAFEN
                                                    "AuxFlag",
                                                    "CompletedPicFlag"};
 
-            if (filterCon == null || filterCon.ConType != MapGIS.FILTER_CON.FilterConEnum.Spatial.ToString())
+            if (filterCon == null || filterCon.ConType != Peldavia.MapGISCitySvr.Lawer.Map.FILTER_CON.FilterConEnum.IDENTIFY.ToString())
                 throw new FaultException("查询条件非法");
             if (filterCon.GeomCon.GeometryType != "Point")
                 throw new FaultException("点击查询传入参数非法");
-            MapGIS.MapInfo mapInfo111 = SvrTool.GetMapInfo(filterCon.ServerName);
+            Peldavia.MapGISCitySvr.Lawer.Map.MapInfo mapInfo111 = SvrTool.GetMapInfo(filterCon.ServerName);
             if (mapInfo111 == null)
                 throw new FaultException("服务不存在");
 
@@ -357,7 +356,7 @@ namespace CityServer.SOLDAFEN
 
             Envelope me = new Envelope();
             me = filterCon.GeomCon.MapExtent;
-            MapGIS.Screen ms = new MapGIS.Screen();
+            Peldavia.MapGISCitySvr.Lawer.Map.Screen ms = new Peldavia.MapGISCitySvr.Lawer.Map.Screen();
             ms = filterCon.GeomCon.ImageDisplay;
             // dScale is map units per screen pixel on the coarser axis. For example, an extent
             // 1000 wide on 500 px and 600 high on 400 px gives max(2, 1.5) = 2. The query takes
@@ -410,13 +409,13 @@ namespace CityServer.SOLDAFEN
                 }
 
                 //构造返回的结果集
-                List<MapGIS.SnapResultItem> items = new List<MapGIS.SnapResultItem>();
+                List<Peldavia.MapGISCitySvr.Lawer.Map.SnapResultItem> items = new List<Peldavia.MapGISCitySvr.Lawer.Map.SnapResultItem>();
                 string[] objs = strIDandCount.Split(',');
                 if (objs.Length != 3)
                     throw new FaultException("点击查询返回格式非法");
 
-                MapGIS.SnapResultItem item = new MapGIS.SnapResultItem();
-                MapGIS.FeatureLayer feaLayer = mapInfo111.GetFeatureLayerByID(Convert.ToInt32(objs[1]));
+                Peldavia.MapGISCitySvr.Lawer.Map.SnapResultItem item = new Peldavia.MapGISCitySvr.Lawer.Map.SnapResultItem();
+                Peldavia.MapGISCitySvr.Lawer.Map.FeatureLayer feaLayer = mapInfo111.GetFeatureLayerByID(Convert.ToInt32(objs[1]));
                 item.layerId = objs[1];
                 item.layerName = feaLayer.FeatureName;
                 item.displayFieldName = feaLayer.DisplayField;
@@ -444,9 +443,9 @@ namespace CityServer.SOLDAFEN
                     string geomStr = dtTemp.Rows[0]["xyPoints"].ToString();
                     geomStr = geomStr.Replace(";", ",");
                     if (!string.IsNullOrEmpty(geomStr))
-                        item.GeomTry = MapGIS.Filter_Con_Geom.StringToGeom(item.geometryType, geomStr, filterCon.GeomCon.Geom.SpatialReference.ReferenceID);
+                        item.GeomTry = Peldavia.MapGISCitySvr.Lawer.Map.Filter_Con_Geom.StringToGeom(item.geometryType, geomStr, filterCon.GeomCon.Geom.SpatialReference.ReferenceID);
                 }
-                MapGIS.SnapResult pSnapResult = new MapGIS.SnapResult();
+                Peldavia.MapGISCitySvr.Lawer.Map.SnapResult pSnapResult = new Peldavia.MapGISCitySvr.Lawer.Map.SnapResult();
                 items.Add(item);
                 pSnapResult.results = items.ToArray();
                 return pSnapResult;

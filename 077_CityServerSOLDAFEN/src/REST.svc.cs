@@ -34,6 +34,8 @@ using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses;
 using VelroMex.Code.Entity.CallCenter;
 using Robot;
+using DataDict = CityWorkFlow.Entity.DataDict;
+using TaskInfo = MapGISCitySvr_Patrol_Standard.Entity.TaskInfo;
 namespace CityServer.SOLDAFEN
 {
     public class REST : IREST

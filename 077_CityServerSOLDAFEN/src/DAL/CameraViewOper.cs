@@ -123,7 +123,7 @@ namespace CityServer.SOLDAFEN.DAL
                     double x, y;
                     // The transform writes y before x, so lat and lon come back as y and x in that
                     // order. Swapping the out arguments would mirror every point.
-                    CivCoorTrans.CoorTrans.CoorTransForward(lat, lon, out y, out x);
+                    CityServer.Lawer.CivCoorTrans.CoorTrans.CoorTransForward(lat, lon, out y, out x);
                     string startFrame = DBTool.ToString(dr["STARTFRAME"]);
                     string endFrame = DBTool.ToString(dr["ENDFRAME"]);
                     string gpsTime = DBTool.ToString(dr["GPSTIME"]);
@@ -168,7 +168,7 @@ namespace CityServer.SOLDAFEN.DAL
                     double lon = DBTool.ToDouble(dr["LON"]);
                     //通过经纬度计算x,y
                     double x,y;
-                    CivCoorTrans.CoorTrans.CoorTransForward(lat, lon,out y, out x);
+                    CityServer.Lawer.CivCoorTrans.CoorTrans.CoorTransForward(lat, lon,out y, out x);
 
                     string frame = DBTool.ToString(dr["FRAME"]);
                     string address = DBTool.ToString(dr["ADDRESS"]);
