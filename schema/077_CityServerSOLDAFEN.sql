@@ -1,0 +1,17 @@
+-- 077 SOLDAFEN: the temporary repair events (绍兴临时事件表) that a device's history lists: those of the device (its
+-- layer and GIS number) or reported within 50 of its place, not deleted and not void, of the kinds the history counts.
+CREATE TABLE 绍兴临时事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件状态 nvarchar(20),
+    类型 nvarchar(50),
+    GIS编号 nvarchar(50),
+    GIS图层 nvarchar(50),
+    坐标位置 nvarchar(100),
+    地址 nvarchar(200),
+    事件描述 nvarchar(500),
+    现场图片 nvarchar(1000),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    是否删除 int
+);
