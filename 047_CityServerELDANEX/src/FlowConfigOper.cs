@@ -9,7 +9,8 @@ using TelnoDex;
 using CityServer.LogManager;
 using CityWorkFlow.Module;
 using CityServer.Lawer;
-using DBTool = Robot.DBTool;
+using DBTool = CityServer.Lawer.DBTool;
+using DbPara = Robot.DbPara;
 
 
 namespace CityServer.ELDANEX
@@ -107,7 +108,7 @@ namespace CityServer.ELDANEX
             // @@IDENTITY returns the identity value generated in this session, so the insert and
             // the select must run as one batch on the same connection.
             insertSql += ";SELECT @@IDENTITY;";
-            int id = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(insertSql, ref errMsg));
+            int id = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(insertSql, ref errMsg));
             // A failed insert, or a table without an identity column, gives id <= 0. That case
             // returns -1, unlike the 0 returned for validation failures.
             if (id <= 0)

@@ -10,6 +10,7 @@ using TelnoDex;
 using Robot;
 using CityServer.GISProject;
 using Status = CityServer.Lawer.Status;
+using Station = CityServer.ELDANEX.Model.Station;
 
 namespace CityServer.ELDANEX
 {
@@ -165,7 +166,7 @@ namespace CityServer.ELDANEX
 
         [OperationContract]
         [WebGet(UriTemplate = "CreateEmergencyEvent", ResponseFormat = WebMessageFormat.Json)]
-        Robot.Status CreateEmergencyEvent();
+        Status CreateEmergencyEvent();
       
         [OperationContract]
         [WebGet(UriTemplate = "SyncUserInfoOfType",ResponseFormat=WebMessageFormat.Json)]

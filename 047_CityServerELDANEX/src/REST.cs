@@ -381,10 +381,10 @@ namespace CityServer.ELDANEX
         /// 写入紧急事件记录
         /// </summary>
         /// <returns>执行是否成功</returns>
-        public Robot.Status CreateEmergencyEvent()
+        public Status CreateEmergencyEvent()
         {
             ScadaHeplerYJ schelper = new ScadaHeplerYJ();
-            Robot.Status ret = schelper.CreateEmergencyEvent();
+            Status ret = schelper.CreateEmergencyEvent();
             return ret;
         }
 
@@ -498,7 +498,7 @@ namespace CityServer.ELDANEX
         /// <param name="dateTo">截至日期</param>
         public Results<ProjectInfo> GetProjectList(string userId, string station, string gisGatherMan, string gisProjectStatus, string gisProjectInfo, string gisProjectIds, string dateFrom, string dateTo, string pageIndex, string pageSize, bool isDXB = false, string type = "")
         {
-            var retList = AccountOper.GetProjectList(userId, station, gisGatherMan, gisProjectStatus, gisProjectInfo, gisProjectIds, dateFrom, dateTo, pageIndex, pageSize, isDXB, type);
+            var retList = ProjectQueryOper.GetProjectList(userId, station, gisGatherMan, gisProjectStatus, gisProjectInfo, gisProjectIds, dateFrom, dateTo, pageIndex, pageSize, isDXB, type);
 
             return retList;
         }

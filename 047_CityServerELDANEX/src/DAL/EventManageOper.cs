@@ -9,6 +9,7 @@ using System.Web.Script.Serialization;
 #endif
 using CityServer.GISProject;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using Peldavia_MapGISCitySvr_PatrolClass;
 using Peldavia_MapGISCitySvr_PatrolClass.FacIns;
 using CityWorkFlow;
@@ -108,7 +109,7 @@ namespace CityServer.ELDANEX.DAL
                 string eventCode = (item.EventCode ?? "").Replace("'", "''");
                 string strWhere = $@"select A.事件编号 from 工单流程状态表 A join 第三方施工反馈表 B on A.工单编号 = B.工单编号 where A.事件编号 = '{eventCode}'
                                     and B.上报时间 > '{DateTime.Now.ToString("yyyy-MM-dd")} 00:00:00' and B.上报时间 < '{DateTime.Now.ToString("yyyy-MM-dd")} 23:59:59'";
-                string test = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(strWhere));
+                string test = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(strWhere));
                 if (test != "")
                 {
                     item.EventState = "已处理";

@@ -849,7 +849,7 @@ namespace CityServer.ELDANEX.DAL
                                     if (!string.IsNullOrWhiteSpace(lon) && !string.IsNullOrWhiteSpace(lat))
                                     {
                                         double destX, destY;
-                                        CivCoorTrans.CoorTrans.CoorTransForward(double.Parse(lat), double.Parse(lon), out destX, out destY);
+                                        CityServer.Lawer.CivCoorTrans.CoorTrans.CoorTransForward(double.Parse(lat), double.Parse(lon), out destX, out destY);
                                         tableValue = new TelnoDex.TableValue();
                                         tableValue.FieldName = "坐标位置";
                                         tableValue.FieldValue = destY + "," + destX;

@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using CityServer.Lawer;
 using CityWorkFlow.Module;
 using CityServer.ELDANEX.Model;
-using DBTool = Robot.DBTool;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.ELDANEX.Interface
 {
