@@ -53,5 +53,25 @@ namespace CityInterface.Tests
             JToken counted = Get("OnePicture/GetNewEventAndCloseEvent?startTime=2031-05-01&endTime=2031-05-31&station=" + JsonService.Q(station));
             Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]), Is.EqualTo(new[] { "新增=2", "关闭=1" }));
         }
+
+        /// <summary>
+        /// The key points of the eastern low-pressure patrol area that lie outside its boundary are removed, those inside
+        /// stay; a boundary that is no polygon is answered with the failure.
+        /// </summary>
+        [Test]
+        public void TheKeyPointsOutsideTheEasternAreaAreRemoved()
+        {
+            Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = '城东区域低压日常巡检'");
+            Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON) VALUES ('城东区域低压日常巡检', 'no polygon')");
+            int area = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM CIV_PATROL_AREA WHERE NAME = '城东区域低压日常巡检'"));
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO CIV_PATROL_KEYPOINT (Geometry, AreaID, AreaName) VALUES ('5,5', @p0, @p1), ('15,5', @p0, @p1), ('2,9', @p0, @p1)", area, tag);
+            Assert.That(Get("UpdateAreaKeyPoints").ToString(), Does.StartWith("程序异常："));
+            Execute("UPDATE CIV_PATROL_AREA SET AREAPOLYGON = @p0 WHERE ID = @p1",
+                    "{\"rings\":[[[0,0],[10,0],[10,10],[0,10],[0,0]]]}", area);
+            Assert.That(Get("UpdateAreaKeyPoints").ToString(), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0 AND Geometry <> '15,5'", tag), Is.EqualTo(2));
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0", tag), Is.EqualTo(2));
+        }
     }
 }
