@@ -41,5 +41,23 @@ namespace CityInterface.Tests
             Assert.That(Update(code, "阀门反馈状态", "已完成"), Is.EqualTo("0000 "));
             Assert.That(Scalar("SELECT 阀门反馈状态 + '/' + 调压器反馈状态 FROM CIV_TOUCHPASS WHERE 事件编号 = @p0", code), Is.EqualTo("已完成/已完成"));
         }
+
+        /// <summary>
+        /// A regulator's rectification items are those of its open orders (not finished, not deleted, items not
+        /// deleted); a request without the regulator is refused.
+        /// </summary>
+        [Test]
+        public void ARegulatorsOpenRectificationItemsAreListed()
+        {
+            string code = "TYQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 调压器整改工单事件表 (调压器编号, 工单编号, 是否删除) VALUES (@p0, @p1, NULL), (@p0, @p2, NULL), (@p0, @p3, 1)", code, code + "-open", code + "-done", code + "-deleted");
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 是否结束) VALUES (@p0, 0), (@p1, 1), (@p2, NULL)", code + "-open", code + "-done", code + "-deleted");
+            Execute("INSERT INTO 调压器整改反馈表 (工单编号, 整改项, 是否删除) VALUES (@p0, '换膜', NULL), (@p0, '撤销项', 1), (@p1, '已结', NULL), (@p2, '删单', NULL)", code + "-open", code + "-done", code + "-deleted");
+            JToken items = Get("DeviceManage/GetTYQDeviceCorrectiveItems?gisCode=" + code + "&userId=1");
+            Assert.That((string)items["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(items["getMe"].Select(i => (string)i["TYQGisCode"] + "/" + (string)i["CaseNo"] + "/" + (string)i["Name"]), Is.EqualTo(new[] { code + "/" + code + "-open/换膜" }));
+            JToken refused = Get("DeviceManage/GetTYQDeviceCorrectiveItems?gisCode=&userId=1");
+            Assert.That((string)refused["say"]["statusCode"] + " " + (string)refused["say"]["errMsg"], Is.EqualTo("1001 查询失败：查询参数不能为空"));
+        }
     }
 }
