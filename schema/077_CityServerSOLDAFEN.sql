@@ -15,3 +15,7 @@ CREATE TABLE 绍兴临时事件表 (
     上报时间 datetime,
     是否删除 int
 );
+
+-- Whether a patrol area (030's CIV_PATROL_AREA) is patrolled (巡检) and leak-checked (检漏): the area list reads them,
+-- SetArea2Type sets them.
+ALTER TABLE CIV_PATROL_AREA ADD 巡检 int, 检漏 int;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
 
@@ -46,6 +47,29 @@ namespace CityInterface.Tests
             Assert.That(V(Call("CaseManage/GetDeviceRepairHis?layerName=&gisKeyValue=" + device + "&gisPos=81230,52310"), "errMsg"), Is.EqualTo("设备图层名称不能为空"));
             Assert.That(V(Call("CaseManage/GetDeviceRepairHis?layerName=x&gisKeyValue=&gisPos=81230,52310"), "errMsg"), Is.EqualTo("设备编号或GUID不能为空"));
             Assert.That(V(Call("CaseManage/GetDeviceRepairHis?layerName=x&gisKeyValue=" + device + "&gisPos="), "errMsg"), Is.EqualTo("设备坐标位置不能为空"));
+        }
+
+        /// <summary>
+        /// An area of the user's station is listed with its key points once set patrolled; an area that does not exist
+        /// cannot be set.
+        /// </summary>
+        [Test]
+        public void AnAreaSetPatrolledIsListedWithItsKeyPoints()
+        {
+            int id = new Random().Next(7700000, 7799999);
+            string station = "站" + id;
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (@p0, @p1, @p1)", id, "巡" + id);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, @p1, 2)", id, station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", id);
+            Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, AREATYPE, ISEXIST, Station, ParentID, Area) VALUES (@p0, '', 1, 1, @p1, 0, 12.5)", "区" + id, "," + station + ",");
+            int area = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM CIV_PATROL_AREA WHERE NAME = @p0", "区" + id));
+            Execute("INSERT INTO CIV_PATROL_KEYPOINT (Geometry, AreaID) VALUES ('1,2', @p0), ('3,4', @p0)", area);
+            JToken set = JsonService.Get("soldafen", "SetArea2Type?areaId=" + area + "&checkedflag=true&type=" + JsonService.Q("巡检") + "&uid=" + id + "&userName=x");
+            Assert.That((string)set["statusCode"], Is.EqualTo("0000"), set.ToString());
+            JToken info = JsonService.Get("soldafen", "FetchAreaList?UserID=" + id + "&station=" + JsonService.Q(station) + "&areaType=1")["getMe"].Single();
+            Assert.That(new[] { (string)info["Name"], (string)info["isPatrol"], (string)info["Points"] }, Is.EqualTo(new[] { "区" + id, "1", "1,2|3,4" }));
+            JToken refused = JsonService.Get("soldafen", "SetArea2Type?areaId=" + (area + 100000) + "&checkedflag=true&type=" + JsonService.Q("巡检") + "&uid=" + id + "&userName=x");
+            Assert.That((string)refused["statusCode"] + " " + (string)refused["errMsg"], Is.EqualTo("0001 当前区域异常"));
         }
     }
 }
