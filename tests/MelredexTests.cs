@@ -73,5 +73,22 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0 AND Geometry <> '15,5'", tag), Is.EqualTo(2));
             Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0", tag), Is.EqualTo(2));
         }
+
+        /// <summary>
+        /// A station's open third-party construction events are counted for each safety document they hold (and all of
+        /// them for the electronic archive); closed and deleted ones are not.
+        /// </summary>
+        [Test]
+        public void AStationsOpenEventsAreCountedByTheirSafetyDocuments()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 处理站点, 是否删除, 专项监护方案, 安全交底告知书, 安全保护协议书) VALUES " +
+                    "(@p0, '待处理', @p1, NULL, 'a.pdf', '', 'b.pdf'), (@p2, '处理中', @p1, 0, 'c.pdf', NULL, NULL), " +
+                    "(@p3, '已处理', @p1, NULL, 'd.pdf', 'e.pdf', NULL), (@p4, '待处理', @p1, 1, 'f.pdf', 'g.pdf', NULL)",
+                    station + "-1", station, station + "-2", station + "-3", station + "-4");
+            JToken counted = Get("OnePicture/GetThreeEventFJ?startTime=&endTime=&station=" + JsonService.Q(station));
+            Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]),
+                Is.EqualTo(new[] { "专项监护方案=2", "安全交底告知书=0", "安全警示标识=0", "安全监护联系卡=0", "安全保护协议书=1", "电子安全监管档案=2" }));
+        }
     }
 }
