@@ -59,5 +59,27 @@ namespace CityInterface.Tests
             JToken refused = Get("DeviceManage/GetTYQDeviceCorrectiveItems?gisCode=&userId=1");
             Assert.That((string)refused["say"]["statusCode"] + " " + (string)refused["say"]["errMsg"], Is.EqualTo("1001 查询失败：查询参数不能为空"));
         }
+
+        /// <summary>
+        /// A connection's test is done once both its 24-hour check and its week's recheck are in; another check type and
+        /// an unknown connection are refused.
+        /// </summary>
+        [Test]
+        public void AConnectionsTestIsDoneAfterBothChecks()
+        {
+            string code = "PC" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Execute("INSERT INTO CIV_TOUCHPASS (事件编号, 检测状态) VALUES (@p0, '未完成')", code);
+            Func<string, int, string> check = (c, type) =>
+            {
+                JToken answer = Get("EventManage/SyncTouchPassCheckState?eventCode=" + JsonService.Q(c) + "&checkType=" + type);
+                return (string)answer["statusCode"] + " " + (string)answer["errMsg"];
+            };
+            Assert.That(check(code, 3), Is.EqualTo("1001 操作失败：参数有误"));
+            Assert.That(check(code + "X", 1), Is.EqualTo("1001 操作失败：未查询到相应的碰通事件信息"));
+            Assert.That(check(code, 2), Is.EqualTo("0000 "));
+            Assert.That(Scalar("SELECT 检测状态 FROM CIV_TOUCHPASS WHERE 事件编号 = @p0", code), Is.EqualTo("未完成"));
+            Assert.That(check(code, 1), Is.EqualTo("0000 "));
+            Assert.That(Scalar("SELECT 检测状态 FROM CIV_TOUCHPASS WHERE 事件编号 = @p0", code), Is.EqualTo("已完成"));
+        }
     }
 }
