@@ -1,3 +1,9 @@
--- 078 MELREDEX: the safety protection agreement (安全保护协议书) of a third-party construction event (302's
--- 第三方施工事件表), one of the five documents its one-picture board counts. (After 302's file, which creates the table.)
-ALTER TABLE 第三方施工事件表 ADD 安全保护协议书 varchar(500);
+-- 078 MELREDEX: the columns of 302's event tables that its jobs read. The third-party construction events
+-- (第三方施工事件表): the safety protection agreement (安全保护协议书), one of the five documents its one-picture board
+-- counts, and the device an event is of (GIS图层, GIS编号), by which a device's repairs are listed. The fault reports
+-- (事件故障上报表): the device, place, pictures and recording, address and description a device's repairs list, whether
+-- deleted, and whether related to the Asian Games (是否亚运相关), which its Asian Games figures count.
+-- (After 302's file, which creates the tables.)
+ALTER TABLE 第三方施工事件表 ADD 安全保护协议书 varchar(500), GIS图层 varchar(100), GIS编号 varchar(100);
+ALTER TABLE 事件故障上报表 ADD GIS图层 varchar(100), GIS编号 varchar(100), 坐标位置 varchar(100), 现场图片 varchar(1000), 现场录音 varchar(500),
+    事发地址 varchar(200), 事件描述 varchar(500), 是否删除 int, 是否亚运相关 varchar(10);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -19,6 +20,16 @@ namespace CityInterface.Tests
         private static JToken Get(string operation)
         {
             return JsonService.Get("melredex", operation);
+        }
+
+        private static XElement Xml(string operation)
+        {
+            return XElement.Parse(Site.Get("/rest/services/melredex.svc/" + operation));
+        }
+
+        private static string Field(XElement e, string name)
+        {
+            return e.Descendants().First(d => d.Name.LocalName == name).Value;
         }
 
         private static long Snapshots()
@@ -89,6 +100,26 @@ namespace CityInterface.Tests
             JToken counted = Get("OnePicture/GetThreeEventFJ?startTime=&endTime=&station=" + JsonService.Q(station));
             Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]),
                 Is.EqualTo(new[] { "专项监护方案=2", "安全交底告知书=0", "安全警示标识=0", "安全监护联系卡=0", "安全保护协议书=1", "电子安全监管档案=2" }));
+        }
+
+        /// <summary>
+        /// A device's repairs are its fault reports and its third-party construction events, newest first (void and
+        /// deleted ones left out); a request without the layer or the device is refused.
+        /// </summary>
+        [Test]
+        public void ADevicesRepairsAreItsFaultReportsAndConstructionEvents()
+        {
+            string device = "D" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 事件故障上报表 (事件编号, 事件状态, 上报时间, GIS图层, GIS编号, 事发地址, 事件描述, 是否删除) VALUES " +
+                    "(@p0, '处理中', '2031-02-01', '阀门', @p1, '北门', '漏气', NULL), (@p2, '无效', '2031-02-02', '阀门', @p1, '', '', NULL), (@p3, '处理中', '2031-02-03', '阀门', @p1, '', '', 1)",
+                    device + "-f1", device, device + "-void", device + "-deleted");
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, GIS图层, GIS编号) VALUES (@p0, '处理中', '2031-02-05', '阀门', @p1), (@p2, '处理中', '2031-02-06', '管线', @p1)",
+                    device + "-c1", device, device + "-other");
+            XElement repairs = Xml("CaseManage/GetDeviceRepair?layerName=" + JsonService.Q("阀门") + "&gisNumber=" + device);
+            Assert.That(repairs.Descendants().Where(d => d.Name.LocalName == "DeviceRepairInfo").Select(r => Field(r, "eventCode") + "/" + Field(r, "eventType") + "/" + Field(r, "eventDes")),
+                Is.EqualTo(new[] { device + "-f1/事件上报/北门;漏气", device + "-c1/第三方施工记录/;;" }));
+            Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=&gisNumber=" + device), "errMsg"), Is.EqualTo("设备图层名称不能为空"));
+            Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=x&gisNumber="), "errMsg"), Is.EqualTo("设备编号不能为空"));
         }
     }
 }
