@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using MySql.Data.MySqlClient;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 078's services (rest/services/melredex.svc): the Asian Games figures written into the data centre's MySQL database
+    /// (MariaDB, the dictionary's 亚运会MySQL数据库配置/数据中心).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class MelredexTests
+    {
+        private const string MySqlConnection = "Server=127.0.0.1;Port=3306;Database=yayun;Uid=root;Pwd=;CharSet=utf8mb4;SslMode=none";
+
+        private static JToken Get(string operation)
+        {
+            return JsonService.Get("melredex", operation);
+        }
+
+        private static XElement Xml(string operation)
+        {
+            return XElement.Parse(Site.Get("/rest/services/melredex.svc/" + operation));
+        }
+
+        private static string Field(XElement e, string name)
+        {
+            return e.Descendants().First(d => d.Name.LocalName == name).Value;
+        }
+
+        private static long Snapshots()
+        {
+            using (var conn = new MySqlConnection(MySqlConnection))
+            {
+                conn.Open();
+                return Convert.ToInt64(new MySqlCommand("SELECT COUNT(*) FROM biz_06003160_yyzxzbrqxx", conn).ExecuteScalar());
+            }
+        }
+
+        /// <summary>The figures need the data centre's database named in the dictionary before anything is read.</summary>
+        [Test]
+        public void TheFiguresAreRefusedUntilTheDataCentresDatabaseIsConfigured()
+        {
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (97800, 97801) OR NODENAME = '亚运会MySQL数据库配置'");
+            long before = Snapshots();
+            Assert.That((string)Get("UpdateYYHData")["errMsg"], Is.EqualTo("请在数据字典中配置mysql数据库连接！"));
+            Assert.That(Snapshots(), Is.EqualTo(before));
+        }
+
+        /// <summary>The third-party construction events of a station reported in the period, and those closed in it (deleted ones left out).</summary>
+        [Test]
+        public void AStationsNewAndClosedEventsAreCounted()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string code = station + "-1";
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点, 是否删除) VALUES (@p0, '已处理', '2031-05-02 10:00:00', @p1, NULL), " +
+                    "(@p2, '处理中', '2031-05-03 10:00:00', @p1, 0), (@p3, '处理中', '2031-05-03 11:00:00', @p1, 1), (@p4, '处理中', '2031-06-03 11:00:00', @p1, NULL)",
+                    code, station, station + "-2", station + "-3", station + "-4");
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 结束时间) VALUES (@p0, '2031-05-04 09:00:00')", code);
+            JToken counted = Get("OnePicture/GetNewEventAndCloseEvent?startTime=2031-05-01&endTime=2031-05-31&station=" + JsonService.Q(station));
+            Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]), Is.EqualTo(new[] { "新增=2", "关闭=1" }));
+        }
+
+        /// <summary>
+        /// The key points of the eastern low-pressure patrol area that lie outside its boundary are removed, those inside
+        /// stay; a boundary that is no polygon is answered with the failure.
+        /// </summary>
+        [Test]
+        public void TheKeyPointsOutsideTheEasternAreaAreRemoved()
+        {
+            Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = '城东区域低压日常巡检'");
+            Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON) VALUES ('城东区域低压日常巡检', 'no polygon')");
+            int area = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM CIV_PATROL_AREA WHERE NAME = '城东区域低压日常巡检'"));
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO CIV_PATROL_KEYPOINT (Geometry, AreaID, AreaName) VALUES ('5,5', @p0, @p1), ('15,5', @p0, @p1), ('2,9', @p0, @p1)", area, tag);
+            Assert.That(Get("UpdateAreaKeyPoints").ToString(), Does.StartWith("程序异常："));
+            Execute("UPDATE CIV_PATROL_AREA SET AREAPOLYGON = @p0 WHERE ID = @p1",
+                    "{\"rings\":[[[0,0],[10,0],[10,10],[0,10],[0,0]]]}", area);
+            Assert.That(Get("UpdateAreaKeyPoints").ToString(), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0 AND Geometry <> '15,5'", tag), Is.EqualTo(2));
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_KEYPOINT WHERE AreaName = @p0", tag), Is.EqualTo(2));
+        }
+
+        /// <summary>
+        /// A station's open third-party construction events are counted for each safety document they hold (and all of
+        /// them for the electronic archive); closed and deleted ones are not.
+        /// </summary>
+        [Test]
+        public void AStationsOpenEventsAreCountedByTheirSafetyDocuments()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 处理站点, 是否删除, 专项监护方案, 安全交底告知书, 安全保护协议书) VALUES " +
+                    "(@p0, '待处理', @p1, NULL, 'a.pdf', '', 'b.pdf'), (@p2, '处理中', @p1, 0, 'c.pdf', NULL, NULL), " +
+                    "(@p3, '已处理', @p1, NULL, 'd.pdf', 'e.pdf', NULL), (@p4, '待处理', @p1, 1, 'f.pdf', 'g.pdf', NULL)",
+                    station + "-1", station, station + "-2", station + "-3", station + "-4");
+            JToken counted = Get("OnePicture/GetThreeEventFJ?startTime=&endTime=&station=" + JsonService.Q(station));
+            Assert.That(counted["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]),
+                Is.EqualTo(new[] { "专项监护方案=2", "安全交底告知书=0", "安全警示标识=0", "安全监护联系卡=0", "安全保护协议书=1", "电子安全监管档案=2" }));
+        }
+
+        /// <summary>
+        /// A device's repairs are its fault reports and its third-party construction events, newest first (void and
+        /// deleted ones left out); a request without the layer or the device is refused.
+        /// </summary>
+        [Test]
+        public void ADevicesRepairsAreItsFaultReportsAndConstructionEvents()
+        {
+            string device = "D" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 事件故障上报表 (事件编号, 事件状态, 上报时间, GIS图层, GIS编号, 事发地址, 事件描述, 是否删除) VALUES " +
+                    "(@p0, '处理中', '2031-02-01', '阀门', @p1, '北门', '漏气', NULL), (@p2, '无效', '2031-02-02', '阀门', @p1, '', '', NULL), (@p3, '处理中', '2031-02-03', '阀门', @p1, '', '', 1)",
+                    device + "-f1", device, device + "-void", device + "-deleted");
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, GIS图层, GIS编号) VALUES (@p0, '处理中', '2031-02-05', '阀门', @p1), (@p2, '处理中', '2031-02-06', '管线', @p1)",
+                    device + "-c1", device, device + "-other");
+            XElement repairs = Xml("CaseManage/GetDeviceRepair?layerName=" + JsonService.Q("阀门") + "&gisNumber=" + device);
+            Assert.That(repairs.Descendants().Where(d => d.Name.LocalName == "DeviceRepairInfo").Select(r => Field(r, "eventCode") + "/" + Field(r, "eventType") + "/" + Field(r, "eventDes")),
+                Is.EqualTo(new[] { device + "-f1/事件上报/北门;漏气", device + "-c1/第三方施工记录/;;" }));
+            Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=&gisNumber=" + device), "errMsg"), Is.EqualTo("设备图层名称不能为空"));
+            Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=x&gisNumber="), "errMsg"), Is.EqualTo("设备编号不能为空"));
+        }
+    }
+}
