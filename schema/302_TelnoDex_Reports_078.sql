@@ -3,7 +3,7 @@
 -- counts, and the device an event is of (GIS图层, GIS编号), by which a device's repairs are listed. The fault reports
 -- (事件故障上报表): the device, place, pictures and recording, address and description a device's repairs list, whether
 -- deleted, and whether related to the Asian Games (是否亚运相关), which its Asian Games figures count.
--- (After 302's file, which creates the tables.)
+-- (After 302's file, which creates the tables with some of them: GIS图层, 事发地址, 事件描述 of the fault reports.)
 ALTER TABLE 第三方施工事件表 ADD 安全保护协议书 varchar(500), GIS图层 varchar(100), GIS编号 varchar(100);
-ALTER TABLE 事件故障上报表 ADD GIS图层 varchar(100), GIS编号 varchar(100), 坐标位置 varchar(100), 现场图片 varchar(1000), 现场录音 varchar(500),
-    事发地址 varchar(200), 事件描述 varchar(500), 是否删除 int, 是否亚运相关 varchar(10);
+ALTER TABLE 事件故障上报表 ADD GIS编号 varchar(100), 坐标位置 varchar(100), 现场图片 varchar(1000), 现场录音 varchar(500),
+    是否删除 int, 是否亚运相关 varchar(10);
