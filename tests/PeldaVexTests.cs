@@ -67,5 +67,15 @@ namespace CityInterface.Tests
             Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/delExpense?idArr=x"))["statusCode"], Is.EqualTo("1004"));
             Assert.That((string)JObject.Parse(Site.Get(Service + "CaseManage/updateExpense?updatePerson=a&updateTime=&expenseType=1&type=&name=&payee=&primaryAmount=&adjustedAmount=&adjustTime=&primaryTotal=&payment=&paymentTime=&total=&desp=&id=" + id))["statusCode"], Is.EqualTo("1002"));
         }
+
+        [Test]
+        public void AnAreasPolygonIsFoundByName()
+        {
+            string area = "片区" + new Random().Next();
+            Execute("insert into CIV_PATROL_AREA (Name, AreaPolygon, AreaType, IsExist) values (@p0, N'1,1;5,1;5,5;1,1', 1, 1)", area);
+            JObject found = JObject.Parse(Site.Get(Service + "MaintenanceStatistics/GetAreaPoints?area=" + Uri.EscapeDataString(area)));
+            Assert.That(found["getMe"].Select(p => (string)p), Is.EqualTo(new[] { "1,1;5,1;5,5;1,1" }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "MaintenanceStatistics/GetAreaPoints?area=" + Uri.EscapeDataString("无此" + area)))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
     }
 }

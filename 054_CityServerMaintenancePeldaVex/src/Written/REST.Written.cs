@@ -172,6 +172,25 @@ namespace CityServer.Maintenance.PeldaVex
             return new CityServer.MapServer.REST().ExportPost(mapServerName, requestStream);
         }
 
+        /// <summary>
+        /// 获取片区范围: the polygon of a patrol area of CIV_PATROL_AREA (the areas SynPatrolArea keeps) by its name
+        /// </summary>
+        public Results<string> GetAreaPoints(string area)
+        {
+            var result = new Results<string>();
+            string err;
+            object polygon = DataBaseHelper.ExecuteScalar("select AreaPolygon from CIV_PATROL_AREA where Name = @area and IsExist = 1",
+                new[] { new System.Data.SqlClient.SqlParameter("@area", (object)area ?? DBNull.Value) }, out err);
+            if (polygon == null || err != "")
+            {
+                result.say.statusCode = "1004";
+                result.say.errMsg = "EX1004：片区不存在" + err;
+                return result;
+            }
+            result.getMe.Add(DBTool.ToString(polygon));
+            return result;
+        }
+
         // Nothing in the tree shows the tables or services these read or write (see README's 054 row).
         public Results<SiteModel> GetSiteDrainage(int pageNumber, int pageSize, string jobNumber) => throw Pending();
         public Status addSite(string Nature, string Type, string Path, string Length, string Numbers, string id, int operType, string Sewage, string Precipitation, string jobNumber) => throw Pending();
@@ -186,7 +205,6 @@ namespace CityServer.Maintenance.PeldaVex
         public Results<MainPlanInfo> GetMaintenancePlanListMonth(string pageSize, string pageIndex, string direction, string sortFields, string dateFrom, string dateTo) => throw Pending();
         public Results<SpecialPlanInfo> GetMaintenancePlanListSpecial(string pageSize, string pageIndex, string direction, string sortFields, string dateFrom, string dateTo) => throw Pending();
         public Results<MainPlanPro> GetMainPlanComInfo(string dateFrom, string dateTo) => throw Pending();
-        public Results<string> GetAreaPoints(string area) => throw Pending();
         public Results<MainPlanPro> GetFacilityDealCom() => throw Pending();
         public Results<MainPlanPro> GetIllegalDeal() => throw Pending();
         public Results<TunnelPumpingPatrolPlan> GetTunnelPumpingPatrolPlan(int pageSize, int pageIndex, string dateFrom, string dateTo) => throw Pending();
