@@ -256,5 +256,43 @@ namespace CityInterface.Tests
             Assert.That((string)Get("Maintenance/addRepairRecord?tableName=" + Uri.EscapeDataString("设备管理_维修记录表") + "&eventID=NONE&eqInfo=" + ids[0] + "-" + Uri.EscapeDataString(biz) + "&userName=x")["statusCode"], Is.EqualTo("1002"));
             Assert.That(Code(Get("Maintenance/GetRepairNumber?date=abc")), Is.EqualTo("1001"));
         }
+
+        /// <summary>A workbook of one sheet named after the business, the header row and one device, put where the import reads it.</summary>
+        private static string Workbook(string biz, params string[][] rows)
+        {
+            string name = "ledger" + random.Next() + ".xls";
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            var sheet = book.CreateSheet(biz);
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < rows[r].Length; c++)
+                    (sheet.GetRow(r) ?? sheet.CreateRow(r)).CreateCell(c).SetCellValue(rows[r][c]);
+            using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                book.Write(file);
+            return name;
+        }
+
+        [Test]
+        public void ALedgerWorkbookIsImported()
+        {
+            string type, sys;
+            int[] ids;
+            string biz = Business(out type, out sys, out ids);
+            foreach (string field in new[] { "设备名称", "设备编号", "状态" })
+                Execute("insert into 工单表字段配置表 (表名, 字段名, 别名, 类型) select @p0, @p1, @p1, N'文本' where not exists (select 1 from 工单表字段配置表 where 表名 = @p0 and 字段名 = @p1)", Ledger, field);
+            string[] header = { "设备类别", "设备名称", "设备编号", "状态" };
+            string no = "IM" + biz.Substring(3);
+            string good = Workbook(biz, header, new[] { type, "导入泵", no, "启用" });
+            JObject imported = JObject.Parse(Site.Get(Service + "Maintenance/ImportTemplateData?userName=admin&filePath=" + good));
+            Assert.That((string)imported["statusCode"], Is.EqualTo("0000"), imported.ToString());
+            Assert.That(Scalar("select 设备名称 + '|' + 状态 + '|' + 业务名称 from " + Ledger + " where 设备编号 = @p0", no), Is.EqualTo("导入泵|启用|" + biz));
+            // Refused: a state the ledger does not know, a device number that is there already.
+            JObject badState = JObject.Parse(Site.Get(Service + "Maintenance/ImportTemplateData?userName=admin&filePath=" + Workbook(biz, header, new[] { type, "坏泵", no + "x", "坏了" })));
+            Assert.That((string)badState["errMsg"], Does.Contain("状态"));
+            JObject twice = JObject.Parse(Site.Get(Service + "Maintenance/ImportTemplateData?userName=admin&filePath=" + good));
+            Assert.That((string)twice["statusCode"], Is.EqualTo("EX1001"));
+            Assert.That(Scalar("select count(*) from " + Ledger + " where 设备编号 = @p0", no), Is.EqualTo(1));
+        }
     }
 }
