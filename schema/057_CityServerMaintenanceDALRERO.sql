@@ -14,3 +14,63 @@ CREATE TABLE 表务中心消息表 (
     录入时间 datetime,
     流程名称 nvarchar(100)
 );
+
+-- The engineering logs that getLogSuperviseInfo lists together (the site reports, the inspection logs, the contact sheets'
+-- logs), with the columns it reads of each.
+CREATE TABLE 工程现场上报表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    现场图片 nvarchar(1000),
+    质量情况 nvarchar(500),
+    安全情况 nvarchar(500),
+    施工现场情况 nvarchar(500),
+    文明施工情况 nvarchar(500),
+    安全隐患描述 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 datetime,
+    当前进度 nvarchar(100),
+    管道完成长度 nvarchar(50)
+);
+
+CREATE TABLE 工程稽查日志表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    照片 nvarchar(1000),
+    质量情况 nvarchar(500),
+    安全情况 nvarchar(500),
+    施工现场情况 nvarchar(500),
+    文明施工情况 nvarchar(500),
+    描述 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 datetime,
+    当前进度 nvarchar(100)
+);
+
+CREATE TABLE 工程类工程联系单日志表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    照片 nvarchar(1000),
+    施工现场情况 nvarchar(500),
+    描述 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 datetime,
+    当前进度 nvarchar(100)
+);
+
+-- The quality supervision orders (getGualityControlInfo, deleteQualityInfo).
+CREATE TABLE 质量监管工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50),
+    描述 nvarchar(1000),
+    照片 nvarchar(1000),
+    备注 nvarchar(500),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    整改结果 nvarchar(500),
+    整改时限 nvarchar(50),
+    不合格项 nvarchar(500),
+    整改人 nvarchar(50),
+    整改照片 nvarchar(1000),
+    整改时间 datetime
+);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -37,6 +38,29 @@ namespace CityInterface.Tests
             Assert.That((string)JObject.Parse(Site.Get(Service + "updateNoticeState?id=" + id + "&state=1"))["statusCode"], Is.EqualTo("0000"));
             Assert.That(Convert.ToInt32(Scalar("select 是否已读 from 表务中心消息表 where ID = @p0", id)), Is.EqualTo(1));
             Assert.That((string)JObject.Parse(Site.Get(Service + "updateNoticeState?id=0&state=1"))["statusCode"], Is.EqualTo("4001"));
+        }
+
+        [Test]
+        public void TheEngineeringLogsAndQualityOrdersAreListedAndDeleted()
+        {
+            string caseNo = "GC" + new Random().Next();
+            Execute("insert into 工程现场上报表 (工单编号, 安全隐患描述, 上报人, 上报时间, 管道完成长度) values (@p0, N'沟槽未支护', N'甲', '2024-06-01 10:00:00', N'120')", caseNo);
+            Execute("insert into 工程稽查日志表 (工单编号, 描述, 上报人, 上报时间) values (@p0, N'稽查正常', N'乙', '2024-06-02 10:00:00')", caseNo);
+            Execute("insert into 工程类工程联系单日志表 (工单编号, 描述, 上报人, 上报时间) values (@p0, N'联系单', N'丙', '2024-07-01 10:00:00')", caseNo);
+            string logs = "getLogSuperviseInfo?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("上报时间") + "&direction=desc&flowName=&projectNo=" + caseNo + "&dateFrom={0}&dateTo={1}&logSuper={2}&logInfo=";
+            JObject june = JObject.Parse(Site.Get(Service + string.Format(logs, "2024-06-01", "2024-06-30", "")));
+            Assert.That((int)june["totalRcdNum"], Is.EqualTo(2));
+            Assert.That(june["getMe"].Select(l => (string)l["tableName"]), Is.EqualTo(new[] { "工程稽查日志表", "工程现场上报表" }));
+            Assert.That((string)june["getMe"][1]["condition"], Is.EqualTo("沟槽未支护"));
+            Assert.That((string)june["getMe"][1]["complatePro"], Is.EqualTo("120"));
+            Assert.That(JObject.Parse(Site.Get(Service + string.Format(logs, "", "", Uri.EscapeDataString("工程类工程联系单日志表"))))["getMe"].Single()["reportMan"].ToString(), Is.EqualTo("丙"));
+
+            Execute("insert into 质量监管工单表 (工单编号, 工程编号, 描述, 整改人) values (@p0, @p0, N'焊口不合格', N'丁')", caseNo);
+            JObject quality = JObject.Parse(Site.Get(Service + "getGualityControlInfo?pageSize=&pageIndex=&sortFields=&direction=&flowName=&projectNo=" + caseNo + "&dateFrom=&dateTo=&logInfo=" + Uri.EscapeDataString("焊口")));
+            string id = (string)quality["getMe"].Single()["ID"];
+            Assert.That((string)JObject.Parse(Site.Get(Service + "deleteQualityInfo?ID=" + id))["say"]["statusCode"], Is.EqualTo("0000"));
+            // Refused: an order that is not there (any more).
+            Assert.That((string)JObject.Parse(Site.Get(Service + "deleteQualityInfo?ID=" + id))["say"]["statusCode"], Is.EqualTo("1008"));
         }
     }
 }
