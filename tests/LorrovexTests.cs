@@ -49,5 +49,27 @@ namespace CityInterface.Tests
             JObject refused = JObject.Parse(Site.Get(Service + "GetRecordsFromTable?showFields=&tableName=&key=&value=&sortFields="));
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void AnApplicationThe3HInterfaceRefusesIsKeptListedAndDealtWith()
+        {
+            string applyNo = "SQ3H" + new Random().Next();
+            Execute("insert into 户表报装事件表 (事件编号, 申请号, 是否删除) values (@p0, @p0, 0)", applyNo);
+            // 218's AcceptProject refuses an application number that an event holds already, and keeps the refusal.
+            JObject refused = JObject.Parse(Site.Post(Service + "AcceptProjectInterface", new JObject
+            {
+                ["acceptedInfo"] = new JObject { ["ApplyNo"] = applyNo, ["ApplyMan"] = "张三", ["SuggestType"] = "06" },
+                ["listMaterialInfo"] = new JArray(), ["operTime"] = "2024-06-01 09:00:00"
+            }.ToString()));
+            Assert.That((bool)refused["IsResult"], Is.False);
+            Assert.That((string)refused["ErrorMsg"], Does.Contain("申请号已存在"));
+
+            string list = Site.Get(Service + "GET3HErrorMessageList?pageIndex=1&pageSize=10&dateFrom=&dateTo=&fields=" + applyNo);
+            Assert.That(list, Does.Contain(applyNo).And.Contain("张三"));
+            int id = Convert.ToInt32(Scalar("select ID from 三高接口业务受理失败信息表 where ApplyNo = @p0", applyNo));
+            Assert.That(Site.Get(Service + "ChangeDealStatus?id=" + id), Does.Contain("0000"));
+            Assert.That(Scalar("select DealStatus from 三高接口业务受理失败信息表 where ID = @p0", id), Is.EqualTo(1));
+            Assert.That(Site.Get(Service + "ChangeDealStatus?id=0"), Does.Contain("1008"));
+        }
     }
 }
