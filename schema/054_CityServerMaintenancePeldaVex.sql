@@ -55,3 +55,11 @@ CREATE TABLE 路面修复费用表 (
     修改人 nvarchar(50),
     修改时间 datetime
 );
+
+-- The weather warnings of the flood season: each issued at a level, open until released (one open at a time).
+CREATE TABLE 气象预警表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    发布时间 datetime,
+    解除时间 datetime,
+    预警等级 nvarchar(50)
+);

@@ -77,5 +77,21 @@ namespace CityInterface.Tests
             Assert.That(found["getMe"].Select(p => (string)p), Is.EqualTo(new[] { "1,1;5,1;5,5;1,1" }));
             Assert.That((string)JObject.Parse(Site.Get(Service + "MaintenanceStatistics/GetAreaPoints?area=" + Uri.EscapeDataString("无此" + area)))["say"]["statusCode"], Is.EqualTo("1004"));
         }
+
+        [Test]
+        public void AFloodWarningIsIssuedListedAndReleased()
+        {
+            string level = "蓝色" + new Random().Next();
+            JObject started = JObject.Parse(Site.Get(Service + "StartFloodAlarm?alarmLevel=" + Uri.EscapeDataString(level) + "&planID="));
+            Assert.That((string)started["say"]["statusCode"], Is.EqualTo("0000"), started.ToString());
+            JToken issued = JObject.Parse(Site.Get(Service + "GetAlarmList"))["getMe"].Single(a => (string)a["AlarmLevel"] == level);
+            Assert.That((string)issued["AlarmState"], Is.EqualTo("预警中"));
+            // A second warning releases the first; then it is released itself.
+            string next = "橙色" + new Random().Next();
+            JObject.Parse(Site.Get(Service + "StartFloodAlarm?alarmLevel=" + Uri.EscapeDataString(next) + "&planID="));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "EndFloodAlarm?endMissions=true"))["say"]["statusCode"], Is.EqualTo("0000"));
+            JArray alarms = (JArray)JObject.Parse(Site.Get(Service + "GetAlarmList"))["getMe"];
+            Assert.That(alarms.Where(a => (string)a["AlarmLevel"] == level || (string)a["AlarmLevel"] == next).Select(a => (string)a["AlarmState"]), Is.EqualTo(new[] { "已解除", "已解除" }));
+        }
     }
 }
