@@ -46,5 +46,22 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(Scalar("select STATE from PATROLMAN where USERID = @p0", user)), Is.EqualTo(1));
             Assert.That((string)JObject.Parse(Site.Get(Service + "WebSocket/UpdateUserState?uid=" + user + "&isOnline=2"))["statusCode"], Is.EqualTo("0001"));
         }
+
+        [Test]
+        public void TheNewMessageTipFollowsTheDictionary()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'开启推送'");
+            Assert.That(Site.Get(Service + "WebSocket/IsAbleNewMessageTip"), Is.EqualTo("false"));
+            Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'开启推送', N'是', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            try
+            {
+                Assert.That(Site.Get(Service + "WebSocket/IsAbleNewMessageTip"), Is.EqualTo("true"));
+            }
+            finally
+            {
+                Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'开启推送'");
+            }
+        }
     }
 }
