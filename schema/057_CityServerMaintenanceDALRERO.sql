@@ -74,3 +74,23 @@ CREATE TABLE 质量监管工单表 (
     整改照片 nvarchar(1000),
     整改时间 datetime
 );
+
+-- The billing system's customers (BHMIS.da_khxx, read through the linked server BHMIS; the stand-in's linked servers are
+-- its own database): customer number KHH, name, account name, mobile, collection number, charge type, phone, account,
+-- balance, address, bank branch and number, ID card, mail.
+CREATE TABLE da_khxx (
+    KHH nvarchar(50),
+    KHMC nvarchar(100),
+    KHM nvarchar(100),
+    SJHM nvarchar(50),
+    TSH nvarchar(50),
+    SFLX nvarchar(50),
+    LXDH nvarchar(50),
+    ZH nvarchar(50),
+    ZHYE nvarchar(50),
+    TXDZ nvarchar(200),
+    YHFLC nvarchar(100),
+    YHBH nvarchar(50),
+    SFZBH nvarchar(50),
+    EMAIL nvarchar(100)
+);

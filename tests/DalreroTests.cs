@@ -62,5 +62,18 @@ namespace CityInterface.Tests
             // Refused: an order that is not there (any more).
             Assert.That((string)JObject.Parse(Site.Get(Service + "deleteQualityInfo?ID=" + id))["say"]["statusCode"], Is.EqualTo("1008"));
         }
+
+        [Test]
+        public void ACustomerIsReadFromTheBillingSystem()
+        {
+            string code = "KH" + new Random().Next();
+            Execute("insert into da_khxx (KHH, KHMC, SJHM, TXDZ, ZHYE) values (@p0, N'李四', N'13700000000', N'东街1号', N'12.5')", code);
+            JObject found = JObject.Parse(Site.Get(Service + "getUserInfoByUserCode?userCode=" + code));
+            JToken user = found["getMe"].Single();
+            Assert.That(new[] { (string)user["客户号"], (string)user["客户名称"], (string)user["手机号码"], (string)user["通讯地址"], (string)user["账户余额"] },
+                Is.EqualTo(new[] { code, "李四", "13700000000", "东街1号", "12.5" }));
+            // Refused: a customer the billing system does not know.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "getUserInfoByUserCode?userCode=" + code + "X"))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
     }
 }
