@@ -44,10 +44,17 @@ namespace CityInterface.Tests
                 try { context = listener.GetContext(); }
                 catch (HttpListenerException) { return; }
                 catch (ObjectDisposedException) { return; }
-                byte[] body = Encoding.UTF8.GetBytes(context.Request.RawUrl);
-                context.Response.StatusCode = context.Request.RawUrl.StartsWith("/missing") ? 404 : 200;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                try
+                {
+                    byte[] body = Encoding.UTF8.GetBytes(context.Request.RawUrl);
+                    context.Response.StatusCode = context.Request.RawUrl.StartsWith("/missing") ? 404 : 200;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+                catch (Exception)
+                {
+                    // The caller went away before it was answered: an exception on this thread would end the test process.
+                }
             }
         }
 

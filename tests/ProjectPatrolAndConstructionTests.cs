@@ -47,6 +47,8 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (9536, 9537, 9538)");
             WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (9537, 9538)");
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9536, N'施工单位', 1, 'S9536', 1, 1, 0)");
+            // The units are looked up by their codes, each once (GetAllDepartmentList): departments other fixtures made without one get theirs.
+            WorkflowData.Execute("UPDATE FLOW_GROUPS SET 编码 = '1-' + CAST(机构ID AS varchar(20)) WHERE 类型 = 1 AND (编码 IS NULL OR 编码 = '')");
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9537, N'施工一队', 1, 'S9536-1', 2, 1, 0)");
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9538, N'工程施工管理角色', 2, 'R9538', 1, 1, 0)");
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 9537)", WorkflowData.UserA);

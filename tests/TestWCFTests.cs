@@ -93,6 +93,9 @@ namespace CityInterface.Tests
             Point(counted, 2, "0,0", 2.25);
             Point(counted, 1, "0,0", 3.5);
             Point(unmeasured, 2, "0,0", 4);
+            // The job counts again every task since 2016 with a length: only this test's (another part's task without points
+            // has no sum to count).
+            WorkflowData.Execute("UPDATE CIV_PATROL_TASK SET TotalLenth = 0 WHERE ID <> @p0", counted);
             try
             {
                 Assert.That(Answer("ExportTraceAccuracy?start=&end=&names=&span=0"), Does.StartWith("更新行数："));

@@ -16,6 +16,18 @@ namespace System.ServiceModel.Web
 {
     public class WebHttpTemplateOrderBehavior : WebHttpBehavior
     {
+        // Mono's host keeps two pool threads of each opened service waiting for its next request (its channel listener's
+        // accept and dequeue); with some hundreds of services the pool's minimum is soon all waiting there, and other work
+        // (the reply of a request the program makes, a timer) waits for the pool to grow, slowly, beyond it: under load past
+        // the gateway's timeout. So the minimum leaves each service its waiters, as the threads of IIS's host are not taken.
+        static WebHttpTemplateOrderBehavior()
+        {
+            int workers, ports, maxWorkers, maxPorts;
+            Threading.ThreadPool.GetMinThreads(out workers, out ports);
+            Threading.ThreadPool.GetMaxThreads(out maxWorkers, out maxPorts);
+            Threading.ThreadPool.SetMinThreads(Math.Max(workers, Math.Min(1000, maxWorkers)), ports);
+        }
+
         // Mono's dispatcher never calls the operations' parameter inspectors, and its fault
         // replies end the host: have the inspectors run around each operation's invoker
         // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
