@@ -34,9 +34,17 @@ namespace CityWorkFlow.Module
             return DataBaseUtil.GetCommonDataDictValue(nodeName);
         }
 
-        /// <summary>The children of a top node of SYSDATADICTIONARY (the Lawer's GetSysDictionary), in their order.</summary>
+        /// <summary>
+        /// The children of a top node of SYSDATADICTIONARY (the Lawer's GetSysDictionary), in their order;
+        /// without a name every entry of the dictionary (131's dictionaryValues).
+        /// </summary>
         public static List<CityWorkFlow.Entity.DataDict> getDataDict(string nodeName)
         {
+            if (string.IsNullOrEmpty(nodeName))
+            {
+                DataTable dt = DataBaseHelper.ExecuteDataTable("select NODEID,NODENAME,NODEVALUE,PARENTID,ORDERID from SYSDATADICTIONARY order by ORDERID,NODEID");
+                return (dt ?? new DataTable()).Rows.Cast<DataRow>().Select(r => new CityWorkFlow.Entity.DataDict { NODEID = Convert.ToInt32(r["NODEID"]), NODENAME = Convert.ToString(r["NODENAME"]), NODEVALUE = Convert.ToString(r["NODEVALUE"]), PARENTID = Convert.ToString(r["PARENTID"]), ORDERID = Convert.ToString(r["ORDERID"]) }).ToList();
+            }
             return BizCommon.GetSysDictionary(nodeName).Select(d => new CityWorkFlow.Entity.DataDict { NODEID = d.NODEID, NODENAME = d.NODENAME, NODEVALUE = d.NODEVALUE, PARENTID = d.PARENTID, ORDERID = d.ORDERID }).ToList();
         }
 

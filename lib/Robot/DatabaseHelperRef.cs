@@ -50,6 +50,14 @@ namespace Robot
             return result;
         }
 
+        public static object ExecuteScalar(this DatabaseHelper db, string sql, ref string errMsg, List<DbParam> dbParams)
+        {
+            string err;
+            object result = db.ExecuteScalar(sql, out err, dbParams);
+            errMsg = err;
+            return result;
+        }
+
         public static int GetRecordCount(this DatabaseHelper db, string sql, ref string errMsg, params DbParam[] dbParams)
         {
             string err;

@@ -841,6 +841,10 @@ namespace MelveTec.WorkFlowDotNet {
         通常移交 = Forward,
         前向移交 = Forward,
         拒绝返回 = Back,
+        // The names 131's workflow service uses (direction 1, 0, -1).
+        Forword = Forward,
+        Original = Local,
+        Rollback = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,

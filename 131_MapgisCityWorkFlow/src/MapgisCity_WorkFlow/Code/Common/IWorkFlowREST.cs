@@ -6,7 +6,7 @@ using MapgisCity_WorkFlow.Code.Entity;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using Peldavia.MapGISCitySvr.Lawer.Base;//添加后台日志记录
-using ZY.Lawer.Db;
+using CityServer.Lawer;
 using Robot;
 
 namespace MapgisCity_WorkFlow.Code.Common

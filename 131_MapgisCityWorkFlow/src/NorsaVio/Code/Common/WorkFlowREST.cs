@@ -6,12 +6,14 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;
 using Newtonsoft.Json;
-using NorsaVio.Code.Entity;
+using MapgisCity_WorkFlow.Code.Entity;
+using Mapper = RalveNia.DAL.DBUtility.Mapper;
 
-namespace NorsaVio.Code.Common
+namespace MapgisCity_WorkFlow.Code.Common
 {
     public class WorkFlowREST : IWorkFlowREST
     {
@@ -185,7 +187,7 @@ namespace NorsaVio.Code.Common
         public List<FlowNode> WFGetNextActives(long ID0)
         {
             List<FlowNode> list = new List<FlowNode>();
-            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.WFGetNextActives(ID0);
+            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.WFGetNextActives(ID0).ToList();
             foreach (MelveTec.WorkFlowModel.Entity.MwFlowNode T_node in T_list)
             {
                 FlowNode node = new FlowNode();
@@ -771,7 +773,7 @@ namespace NorsaVio.Code.Common
         {
             List<FlowNode> resultNodeList = new List<FlowNode>();
 
-            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.GetNextActives(stepID);
+            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.GetNextActives(stepID).ToList();
             foreach (MelveTec.WorkFlowModel.Entity.MwFlowNode T_node in T_list)
             {
                 FlowNode node = new FlowNode();
@@ -798,7 +800,7 @@ namespace NorsaVio.Code.Common
         {
             List<FlowNode> resultNodeList = new List<FlowNode>();
 
-            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.GetNextActives(stepID);
+            List<MelveTec.WorkFlowModel.Entity.MwFlowNode> T_list = WorkFlowSupport.GetNextActives(stepID).ToList();
             foreach (MelveTec.WorkFlowModel.Entity.MwFlowNode T_node in T_list)
             {
                 FlowNode node = new FlowNode();
