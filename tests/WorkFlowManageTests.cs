@@ -9,7 +9,7 @@ namespace CityInterface.Tests
     /// <summary>
     /// 102_CityWorkFlow's flow design (CityWorkFlow.Module.WorkFlowManage over WorkFlowSupport's
     /// flow design members), on the SQL Server stand-in, in this process: no service in the build
-    /// reaches it (its caller is 131's WorkFlowREST). A designed flow's case runs through the
+    /// reaches it but 131's WorkFlowREST (MapgisCityWorkFlowTests). A designed flow's case runs through the
     /// started program's engine service.
     /// </summary>
     [TestFixture, Category("SqlServer")]

@@ -777,7 +777,7 @@ namespace CityServer.WorkflowBase
                 handInfoStru.CaseNo = currentCase.CaseNo;
                 handInfoStru.CurrentManCode = currentCase.UnderTakeManID;
                 handInfoStru.CurrentnManName = "";
-                handInfoStru.CaseOption = currentCase.UnderTakeManOpinion;
+                handInfoStru.CaseOption = currentCase.UnderTakeManOpinion ?? "";
                 handInfoStru.FlowID = currentCase.FlowID;
                 handInfoStru.HandDirect = HandoverDirection.PRE;
                 handInfoStru.ID0 = Convert.ToInt32(ID0);

@@ -96,6 +96,17 @@ namespace System.ServiceModel.Web
                 return true;
             }
 
+            private static bool SamePath(UriTemplate a, UriTemplate b)
+            {
+                return string.Equals(a.ToString().Split('?')[0], b.ToString().Split('?')[0], StringComparison.OrdinalIgnoreCase);
+            }
+
+            private static int NamedQuery(UriTemplate template, Uri to)
+            {
+                var sent = to.Query.TrimStart('?').Split('&').Select(q => Uri.UnescapeDataString(q.Split('=')[0]));
+                return template.QueryValueVariableNames.Count(n => sent.Contains(n, StringComparer.OrdinalIgnoreCase));
+            }
+
             private static int LiteralSegments(UriTemplate template)
             {
                 string path = template.ToString().Split('?')[0];
@@ -116,6 +127,8 @@ namespace System.ServiceModel.Web
                 Uri to = message.Headers.To;
                 if (request != null && to != null)
                 {
+                    KeyValuePair<UriTemplate, OperationDescription>? chosen = null;
+                    UriTemplateMatch chosenMatch = null;
                     foreach (var p in operations)
                     {
                         string method = Method(p.Value);
@@ -124,10 +137,20 @@ namespace System.ServiceModel.Web
                         UriTemplateMatch match = p.Key.Match(baseUri, to);
                         if (match != null && WholeSegments(p.Key, to) && QueryLiterals(p.Key, to))
                         {
-                            uriMatched = true;
-                            message.Properties["UriTemplateMatchResults"] = match;
-                            return p.Value.Name;
+                            // Of the templates with the same path, the one whose query variables the request names
+                            // (131's "dictionaryValues" and "dictionaryValues?nodeName=&parentNodeName=").
+                            if (chosen == null || (SamePath(chosen.Value.Key, p.Key) && NamedQuery(p.Key, to) > NamedQuery(chosen.Value.Key, to)))
+                            {
+                                chosen = p;
+                                chosenMatch = match;
+                            }
                         }
+                    }
+                    if (chosen != null)
+                    {
+                        uriMatched = true;
+                        message.Properties["UriTemplateMatchResults"] = chosenMatch;
+                        return chosen.Value.Value.Name;
                     }
                 }
                 return base.SelectOperation(ref message, out uriMatched);

@@ -395,7 +395,8 @@ namespace CityWorkFlow.Module
                 dt = WorkFlowSupport.getWorkFlowDataTable("LANDFLOWGLOB", "移交方向", "", false, where);
                 if (dt.Rows.Count > 0)
                 {
-                    handOverDiretion = int.Parse(dt.Rows[0][0].ToString());
+                    // A new case goes forward: the engine keeps the case's query code in its first step's 移交方向.
+                    handOverDiretion = (int)HandoverDirection.Forward;
                     preStep = null;
                 }
                 else

@@ -78,7 +78,7 @@ namespace MelveTec.WorkFlowDotNet
                     foreach (LANDFLOWGLOB tmp in stepList)
                     {
                         // 已有主承办人，则说明已经被抢先办理了。
-                        if (tmp.MelveVelBanRen > 0)
+                        if (tmp.MelveVelBanRen > 0 && tmp.MelveVelBanRen != ManCode)
                         {
                             strMainMan = tmp.MelveVelBanRen.ToString();
                             break;
