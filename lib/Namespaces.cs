@@ -394,3 +394,11 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 300_ValsaTix's imports of namespaces from which it uses nothing.
+namespace Lib.Flow { }
+namespace MapgisCity_CaseManage.EF.Entities { }
+namespace ValsaTix.Model { }
+namespace CityWorkFlow.Interface { }
+namespace MelveTec.WorkFlowDotNet.Model { }
+namespace Peldavia_MapgisCity_WorkFlow { }
+namespace MapgisCity_WorkFlow.WorkFlowSoap { }

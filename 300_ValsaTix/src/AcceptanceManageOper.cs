@@ -1,5 +1,6 @@
 using Lib.Flow;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -419,8 +420,8 @@ namespace ValsaTix
             }
             string StepName1 = "综验任务分派";
             string StepName2 = "回填验收意见";
-            int StepID = CityWorkFlow.Module.WorkFlowSupport.GetFirstActiveIDByFlowID(prjFlowID);
-            string DefaultUndertaker = CityWorkFlow.Module.WorkFlowSupport.GetDefaultUndertakeman(Convert.ToInt32(StepID));
+            var StepID = CityWorkFlow.Module.WorkFlowSupport.GetFirstActiveIDByFlowID(prjFlowID);
+            var DefaultUndertaker = CityWorkFlow.Module.WorkFlowSupport.GetDefaultUndertakeman(Convert.ToInt32(StepID));
 
             string CaseNO = "";
             int userid = 0;
@@ -985,7 +986,7 @@ namespace ValsaTix
         {
             // 计时详细
             ProjectCaseTimer timer = new ProjectCaseTimer();
-            Lib.Flow.CaseInfo limitInfo = StartFlowManage.GetCaseNodeLimit(caseinfo.FlowName, caseinfo.ActiveName);
+            CaseInfo limitInfo = StartFlowManage.GetCaseNodeLimit(caseinfo.FlowName, caseinfo.ActiveName);
             if (limitInfo.ActiveLimit > 0)
             {
                 double interval = limitInfo.ActiveLimit * 60 * 1000 * 60 * 24;

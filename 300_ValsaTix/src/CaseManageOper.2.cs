@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Collections.Generic;
 
 namespace ValsaTix

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -647,14 +648,6 @@ namespace ValsaTix
             return retList;
         }
         #endregion
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 将逗号分隔的值列表转换为带引号的SQL IN列表

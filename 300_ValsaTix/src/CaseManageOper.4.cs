@@ -720,42 +720,5 @@ namespace ValsaTix
         }
         #endregion
 
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            // A null value becomes an empty string, so a quoted condition built from it compares
-            // against the empty literal.
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
-        /// <summary>
-        /// 将数值条件转换为SQL安全的文本，非数值时返回NULL
-        /// </summary>
-        private static string NumericSqlValue(string value)
-        {
-            long number;
-            // Parsing is culture-sensitive and rejects decimals, so "12.0" becomes NULL. The value
-            // is written back as a plain integer with no surrounding quotes.
-            return long.TryParse(value, out number) ? number.ToString() : "NULL";
-        }
-
-        /// <summary>
-        /// 判断排序字段是否只由列名、逗号及空白组成
-        /// </summary>
-        private static bool IsSortFieldList(string value)
-        {
-            // An empty string passes this check, but the callers reach it only when sortFields is
-            // non-blank.
-            foreach (char c in value)
-            {
-                if (!char.IsLetterOrDigit(c) && c != '_' && c != '.' && c != ',' && !char.IsWhiteSpace(c))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 }

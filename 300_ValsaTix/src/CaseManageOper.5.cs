@@ -2,6 +2,7 @@ using CityWorkFlow.Module;
 using MapgisCity_WorkFlow.WorkFlowSoap;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -412,7 +413,7 @@ namespace ValsaTix
             }
 
             //2.根据工程的所属单位ID 取出上级(大一级)单位的名称（也就是首先要新建的单位)= 也就是监理的单位的名称
-            string[] splitArr = Robot.DBTool.ToString(datatable.Rows[0]["编码"]).Split('-');
+            string[] splitArr = CityServer.Lawer.DBTool.ToString(datatable.Rows[0]["编码"]).Split('-');
             string groupDeptCode = "";
 
             if (splitArr.Length > 2)
@@ -441,8 +442,8 @@ namespace ValsaTix
             {
                 DataRow datarow = datatable1.Rows[i];
                 Option option = new Option();
-                option.value = Robot.DBTool.ToString(datarow["用户ID"]);
-                option.text = Robot.DBTool.ToString(datarow["名称"]);
+                option.value = CityServer.Lawer.DBTool.ToString(datarow["用户ID"]);
+                option.text = CityServer.Lawer.DBTool.ToString(datarow["名称"]);
                 optionList.Add(option);
             }
 
@@ -460,8 +461,8 @@ namespace ValsaTix
             for (int i = 0; i < datatable2.Rows.Count; i++)
             {
                 DataRow datarow = datatable2.Rows[i];
-                string value = Robot.DBTool.ToString(datarow["用户ID"]);
-                string text = Robot.DBTool.ToString(datarow["名称"]);
+                string value = CityServer.Lawer.DBTool.ToString(datarow["用户ID"]);
+                string text = CityServer.Lawer.DBTool.ToString(datarow["名称"]);
 
                 Option option = new Option();
                 option.value = value;

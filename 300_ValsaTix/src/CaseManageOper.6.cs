@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data.Common;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using MelveTec.WorkFlowModel;
 using CityWorkFlow.Module;
 using CityWorkFlow.Entity;

@@ -2,6 +2,7 @@ using CityWorkFlow.Module;
 using MapgisCity_CaseManage.EF.Entities;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -538,11 +539,11 @@ namespace ValsaTix
                     string type = dtgetXitongPz.Rows[i]["PARENTNAME"].ToString();
                     if (type == "监理工程数目上限")
                     {
-                        JG_lider = Robot.DBTool.ToInt(dtgetXitongPz.Rows[i]["NODEVALUE"]);
+                        JG_lider = CityServer.Lawer.DBTool.ToInt(dtgetXitongPz.Rows[i]["NODEVALUE"]);
                     }
                     if (type == "施工班组长工程上限")
                     {
-                        GLSG_lider = Robot.DBTool.ToInt(dtgetXitongPz.Rows[i]["NODEVALUE"]);
+                        GLSG_lider = CityServer.Lawer.DBTool.ToInt(dtgetXitongPz.Rows[i]["NODEVALUE"]);
                     }
                 }
             }

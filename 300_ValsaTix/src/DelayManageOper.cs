@@ -7,6 +7,7 @@ using System.Web;
 using CityWorkFlow.Interface;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {
@@ -273,16 +274,16 @@ namespace ValsaTix
             {
                 StartProjectInfo project = new StartProjectInfo();
                 DataRow row = dt.Rows[i];
-                project.ProjectID = Robot.DBTool.ToString(row["ID0"]);
-                project.ProjectName = Robot.DBTool.ToString(row["PROJECTNAME"]);
-                project.EasCode = Robot.DBTool.ToString(row["EASCODE"]);
-                project.ProjectPlace = Robot.DBTool.ToString(row["PROJECTADDR"]);
-                project.ProjectState = Robot.DBTool.ToString(row["PROJECTSTATE"]);
-                project.ProjectNO = Robot.DBTool.ToString(row["PROJECTCODE"]);
-                project.UseGasType = Robot.DBTool.ToString(row["projecttype"]);
-                project.ApprovalMan = Robot.DBTool.ToString(row["CREATEUSER"]);
-                project.ApprovalTime = Robot.DBTool.ToDateString(row["CREATETIME"]);
-                project.FlowStatus = Robot.DBTool.ToString(row["FlowStatus"]);
+                project.ProjectID = CityServer.Lawer.DBTool.ToString(row["ID0"]);
+                project.ProjectName = CityServer.Lawer.DBTool.ToString(row["PROJECTNAME"]);
+                project.EasCode = CityServer.Lawer.DBTool.ToString(row["EASCODE"]);
+                project.ProjectPlace = CityServer.Lawer.DBTool.ToString(row["PROJECTADDR"]);
+                project.ProjectState = CityServer.Lawer.DBTool.ToString(row["PROJECTSTATE"]);
+                project.ProjectNO = CityServer.Lawer.DBTool.ToString(row["PROJECTCODE"]);
+                project.UseGasType = CityServer.Lawer.DBTool.ToString(row["projecttype"]);
+                project.ApprovalMan = CityServer.Lawer.DBTool.ToString(row["CREATEUSER"]);
+                project.ApprovalTime = CityServer.Lawer.DBTool.ToDateString(row["CREATETIME"]);
+                project.FlowStatus = CityServer.Lawer.DBTool.ToString(row["FlowStatus"]);
                 // Replaces the simple stop-based restart date from the list query with the one
                 // that includes approved delays. This runs one extra query per row.
                 project.OldPlanRestartTime = GetLatestOldPlanRestartTime("", project.ProjectID);
@@ -484,12 +485,12 @@ namespace ValsaTix
                         pd.ID = Regex.IsMatch(row["ID"].ToString(), @"^\d+$") ? Convert.ToInt32(row["ID"].ToString()) : 0;
                         pd.CaseNO = row["CaseNO"].ToString();
                         pd.ProjectID = Regex.IsMatch(row["ProjectID"].ToString(), @"^\d+$") ? Convert.ToInt32(row["ProjectID"].ToString()) : 0;
-                        pd.PlanStopTime = Robot.DBTool.ToDateString(row["PlanStopTime"].ToString(), "yyyy-MM-dd");
+                        pd.PlanStopTime = CityServer.Lawer.DBTool.ToDateString(row["PlanStopTime"].ToString(), "yyyy-MM-dd");
                         pd.PlanStopDays = Regex.IsMatch(row["PlanStopDays"].ToString(), @"^\d+$") ? Convert.ToInt32(row["PlanStopDays"].ToString()) : 0;
                         pd.DelayReason = row["DelayReason"].ToString();
                         pd.OperateMan = row["OperateMan"].ToString();
                         pd.OperateManID = Regex.IsMatch(row["OperateManID"].ToString(), @"^\d+$") ? Convert.ToInt32(row["OperateManID"].ToString()) : 0;
-                        pd.OperateTime = Robot.DBTool.ToDateString(row["OperateTime"].ToString());
+                        pd.OperateTime = CityServer.Lawer.DBTool.ToDateString(row["OperateTime"].ToString());
                         pd.Supervisor = row["Supervisor"].ToString();
                         pd.SupervisorID = row["SupervisorID"].ToString();
                         pd.SuperviseTime = row["SuperviseTime"].ToString();

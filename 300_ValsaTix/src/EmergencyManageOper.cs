@@ -1,4 +1,5 @@
 using System;
+using Robot;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -70,7 +71,7 @@ namespace ValsaTix
                 string eventName = dtyijz.Rows[0]["事件名称"].ToString();
                 string mainTable = dtyijz.Rows[0]["事件主表"].ToString();       
                 string station = "";
-                Robot.Results<string> result = TelnoDex.WorkFlowManageOper.GetStation(UserID.ToString(), "", "");
+                CityServer.Lawer.Results<string> result = TelnoDex.WorkFlowManageOper.GetStation(UserID.ToString(), "", "");
                 // A user with no station is still accepted. The station field is then written as
                 // an empty string, both in the form and in the case.
                 if (result.getMe.Count < 1)

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -376,9 +377,9 @@ namespace ValsaTix
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchCaseProcedure(string caseNo)
+        public static CityServer.Lawer.ResultDataTable FetchCaseProcedure(string caseNo)
         {
-            Robot.ResultDataTable rdt = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable rdt = new CityServer.Lawer.ResultDataTable();
             if (!string.IsNullOrWhiteSpace(caseNo))
             {
                 return CityWorkFlow.Module.WorkFlowSupport.WFFetchCaseProcedure(caseNo);

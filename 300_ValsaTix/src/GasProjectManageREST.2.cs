@@ -4,6 +4,7 @@ using MelveTec.WorkFlowDotNet.Model;
 using System.Collections.Generic;
 using MelveTec.WorkFlowDotNet;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

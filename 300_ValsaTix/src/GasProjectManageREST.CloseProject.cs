@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {

@@ -1,5 +1,6 @@
 using System.IO;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {

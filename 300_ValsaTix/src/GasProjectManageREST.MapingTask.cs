@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix

@@ -2,6 +2,7 @@ using System.ServiceModel.Activation;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 
 using Robot;
+using CityServer.Lawer;
 using MapgisCity_WorkFlow.Code.Entity;
 
 namespace ValsaTix

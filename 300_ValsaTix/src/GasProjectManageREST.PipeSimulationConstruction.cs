@@ -2,6 +2,7 @@ using System.ServiceModel.Activation;
 using MapgisCity_WorkFlow.Code.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

@@ -2,6 +2,7 @@ using System.ServiceModel.Activation;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

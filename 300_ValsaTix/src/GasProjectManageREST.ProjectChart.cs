@@ -1,5 +1,6 @@
 using System.ServiceModel.Activation;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

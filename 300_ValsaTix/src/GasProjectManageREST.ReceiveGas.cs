@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ServiceModel.Activation;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

@@ -1,6 +1,7 @@
 using System.ServiceModel.Activation;
 using System.Collections.Generic;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     public partial class GasProjectManageREST : IGasProjectManageREST

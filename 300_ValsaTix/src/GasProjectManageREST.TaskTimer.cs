@@ -1,6 +1,7 @@
 using System;
 using System.Timers;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {

@@ -1,5 +1,6 @@
 using System.ServiceProcess;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using MapgisCity_WorkFlow.Code.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 using Robot;
+using CityServer.Lawer;
 namespace ValsaTix
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]

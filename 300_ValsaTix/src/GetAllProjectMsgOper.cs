@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -61,25 +62,25 @@ namespace ValsaTix
                 ProjectCaseInfo pcInfo = new ProjectCaseInfo();
                 DataRow dr = dateTable.Rows[i];
                 //创建事件的id
-                pcInfo.ProjectID = Robot.DBTool.ToString(dr["ID"]);
+                pcInfo.ProjectID = CityServer.Lawer.DBTool.ToString(dr["ID"]);
                 //创建事件的名称
-                pcInfo.ProjectName = Robot.DBTool.ToString(dr["PROJECTNAME"]);
+                pcInfo.ProjectName = CityServer.Lawer.DBTool.ToString(dr["PROJECTNAME"]);
                 //创建事件的Eas代码
-                pcInfo.EasCode = Robot.DBTool.ToString(dr["EASCODE"]);
+                pcInfo.EasCode = CityServer.Lawer.DBTool.ToString(dr["EASCODE"]);
                 //创建事件的CaseNO
-                pcInfo.CaseNO = Robot.DBTool.ToString(dr["CASENO"]);
+                pcInfo.CaseNO = CityServer.Lawer.DBTool.ToString(dr["CASENO"]);
                 //创建事件的Place
-                pcInfo.ProjectPlace = Robot.DBTool.ToString(dr["PROJECTADDR"]);
+                pcInfo.ProjectPlace = CityServer.Lawer.DBTool.ToString(dr["PROJECTADDR"]);
                 //创建事件的状态
-                pcInfo.ProjectState = Robot.DBTool.ToString(dr["PROJECTSTATE"]);
+                pcInfo.ProjectState = CityServer.Lawer.DBTool.ToString(dr["PROJECTSTATE"]);
                 //创建事件的事件类型
-                pcInfo.UseGasType = Robot.DBTool.ToString(dr["PROJECTTYPE"]);
+                pcInfo.UseGasType = CityServer.Lawer.DBTool.ToString(dr["PROJECTTYPE"]);
                 //创建事件的请准人
-                pcInfo.ApprovalMan = Robot.DBTool.ToString(dr["CREATEUSER"]);
+                pcInfo.ApprovalMan = CityServer.Lawer.DBTool.ToString(dr["CREATEUSER"]);
                 //创建事件的请准时间
-                pcInfo.ApprovalTime = Robot.DBTool.ToDateString(dr["CREATETIME"]);
+                pcInfo.ApprovalTime = CityServer.Lawer.DBTool.ToDateString(dr["CREATETIME"]);
                 //创建事件的竣工时间
-                pcInfo.PlanFinishTime = Robot.DBTool.ToDateString(dr["PLANFINISHTIME"]);
+                pcInfo.PlanFinishTime = CityServer.Lawer.DBTool.ToDateString(dr["PLANFINISHTIME"]);
                 result.Add(pcInfo);
             }
             return result;

@@ -8,9 +8,10 @@ using System.ServiceModel.Web;
 using MapgisCity_WorkFlow.Code.Entity;
 using MelveTec.WorkFlowDotNet.Utility;
 using Robot;
+using CityServer.Lawer;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using FlowNode = MapgisCity_WorkFlow.Code.Entity.FlowNode;
-using Status = Robot.Status;
+using Status = CityServer.Lawer.Status;
 
 #endregion
 

@@ -7,6 +7,7 @@ using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.Xml;
 using System.Globalization;
 using Robot;
+using CityServer.Lawer;
 
 namespace ValsaTix
 {

@@ -1,6 +1,7 @@
 namespace ValsaTix
 {
     using Robot;
+    using DBTool = CityServer.Lawer.DBTool;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -93,7 +94,7 @@ namespace ValsaTix
             {
                 sqlQuery += string.Format(" and MeetingTime <='{0}'", SqlLiteral(dataTo));
             }
-            var dataTable = Robot.DBTool.GetPagedDatatable(sqlQuery, pageNum, pageSize, sortFields, direction, out totalNum, out errMsg);
+            var dataTable = CityServer.Lawer.DBTool.GetPagedDatatable(sqlQuery, pageNum, pageSize, sortFields, direction, out totalNum, out errMsg);
             // A null table is treated as a failure only when errMsg is non-empty.
             if (dataTable == null && errMsg != "")
             {

@@ -4,6 +4,7 @@ namespace ValsaTix
     using System.Collections.Generic;
     using System.Data;
     using Robot;
+    using DBTool = CityServer.Lawer.DBTool;
 
     public class OverTimeTaskOper
     {

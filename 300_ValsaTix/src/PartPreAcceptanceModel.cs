@@ -110,7 +110,7 @@ namespace ValsaTix
         /// Flow messages for the case. This list is not initialized here, so it is null until a
         /// caller assigns it.
         /// </summary>
-        public List<TelnoDex.ProjectMessageInfo> FlowMessages
+        public List<ProjectMessageInfo> FlowMessages
         {
             get;
             set;

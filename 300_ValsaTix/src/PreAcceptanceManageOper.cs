@@ -5,6 +5,7 @@ using System.Web;
 using System.Data;
 using System.Data.SqlClient;
 using Robot;
+using CityServer.Lawer;
 using CityWorkFlow.Module;
 using System.Text.RegularExpressions;
 
@@ -171,8 +172,8 @@ namespace ValsaTix
                 return "";
             }
 
-            int firstActiveID = WorkFlowSupport.GetFirstActiveIDByFlowID(flowID);
-            Int32 undeTake = WorkFlowSupport.GetDefaultUndertakeman(Convert.ToInt32(firstActiveID));
+            var firstActiveID = WorkFlowSupport.GetFirstActiveIDByFlowID(flowID);
+            var undeTake = WorkFlowSupport.GetDefaultUndertakeman(Convert.ToInt32(firstActiveID));
             string newCaseID = "";
             int iUser = 0;
             // A non-numeric userID leaves iUser at 0, and that value is passed to case creation.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -26,7 +27,7 @@ namespace ValsaTix
                     PreAcceptanceReport pp = new PreAcceptanceReport();
                     pp.CaseNO = dr["CASENO"].ToString();
                     pp.Description = dr["DESCRIPTION"].ToString();
-                    pp.LaunchTime = Robot.DBTool.ToDateString(dr["LAUNCHTIME"]);
+                    pp.LaunchTime = CityServer.Lawer.DBTool.ToDateString(dr["LAUNCHTIME"]);
                     pp.LaunchUnit = dr["LAUNCHUNIT"].ToString();
                     pp.竣工日期 = dr["办结时间"].ToString();
                     pList.Add(pp);

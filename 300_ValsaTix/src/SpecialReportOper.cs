@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -28,7 +29,7 @@ namespace ValsaTix
             {
                 sqlstr += string.Format(" and SendTime <='{0}'", dataTo.Replace("'", "''"));
             }
-            DataTable dt = Robot.DBTool.GetPagedDatatable(sqlstr, pageNum, pageSize, sortField, direction, out totalNum, out errMsg);
+            DataTable dt = CityServer.Lawer.DBTool.GetPagedDatatable(sqlstr, pageNum, pageSize, sortField, direction, out totalNum, out errMsg);
             if (dt == null &&errMsg !="")
             {
                 statusCode = "1004";
@@ -69,16 +70,16 @@ namespace ValsaTix
                     {
                         DataRow dr = dt.Rows[i];
                         Attachment att = new Attachment();
-                        att.ProjectID = Robot.DBTool.ToString(dr["PROJECTID"]);
-                        att.ID = Robot.DBTool.ToString(dr["ID"]);
-                        att.FileName = Robot.DBTool.ToString(dr["FILENAME"]);
-                        att.FileCode = Robot.DBTool.ToString(dr["FILECODE"]);
-                        att.FileSize = Robot.DBTool.ToString(dr["FILESIZE"]);
-                        att.FilePath = Robot.DBTool.ToString(dr["URL"]);
-                        att.Uploader = Robot.DBTool.ToString(dr["UPLOADER"]);
-                        att.UploadTime = Robot.DBTool.ToDateString(dr["UPLOADTIME"]);
-                        att.IsFullPath = Robot.DBTool.ToString(dr["ISFULLPATH"]);
-                        att.EXIST = Robot.DBTool.ToString(dr["EXIST"]);
+                        att.ProjectID = CityServer.Lawer.DBTool.ToString(dr["PROJECTID"]);
+                        att.ID = CityServer.Lawer.DBTool.ToString(dr["ID"]);
+                        att.FileName = CityServer.Lawer.DBTool.ToString(dr["FILENAME"]);
+                        att.FileCode = CityServer.Lawer.DBTool.ToString(dr["FILECODE"]);
+                        att.FileSize = CityServer.Lawer.DBTool.ToString(dr["FILESIZE"]);
+                        att.FilePath = CityServer.Lawer.DBTool.ToString(dr["URL"]);
+                        att.Uploader = CityServer.Lawer.DBTool.ToString(dr["UPLOADER"]);
+                        att.UploadTime = CityServer.Lawer.DBTool.ToDateString(dr["UPLOADTIME"]);
+                        att.IsFullPath = CityServer.Lawer.DBTool.ToString(dr["ISFULLPATH"]);
+                        att.EXIST = CityServer.Lawer.DBTool.ToString(dr["EXIST"]);
                         attachments.Add(att);
                     }
 

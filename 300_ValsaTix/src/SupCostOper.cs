@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -33,7 +34,7 @@ namespace ValsaTix
         public List<SupCostModel> GetProSupCost(int pageSize, int pageNum, string sortFields, string direction, out int totalNum, out string statusCode, out string errMsg, string projectID, string userID)
         {
             totalNum = 0;
-            DataTable dt = Robot.DBTool.GetPagedDatatable(string.Format(@"SELECT supcost.*,main.PROJECTNAME,main.EASCODE,users.名称 as 费用录入人员
+            DataTable dt = CityServer.Lawer.DBTool.GetPagedDatatable(string.Format(@"SELECT supcost.*,main.PROJECTNAME,main.EASCODE,users.名称 as 费用录入人员
             FROM [CIV_RENTELIN_PROJECT_SUPCOST] supcost
             left join CIV_RENTELIN_PROJECT_MAIN main on main.ID = supcost.PROJECTID
             left join FLOW_USERS users on users.用户ID = supcost.USERID  where  PROJECTID='{0}'", (projectID ?? "").Replace("'", "''")), pageNum, pageSize, sortFields, direction, out totalNum, out errMsg);
@@ -210,17 +211,17 @@ namespace ValsaTix
             {
                 ProjectCaseInfo pcInfo = new ProjectCaseInfo();
                 DataRow dr = dataTable.Rows[i];
-                pcInfo.ProjectID = Robot.DBTool.ToString(dr["ID"]);
-                pcInfo.ProjectName = Robot.DBTool.ToString(dr["PROJECTNAME"]);
-                pcInfo.EasCode = Robot.DBTool.ToString(dr["EASCODE"]);
-                pcInfo.CaseNO = Robot.DBTool.ToString(dr["CASENO"]);
-                pcInfo.ProjectPlace = Robot.DBTool.ToString(dr["PROJECTADDR"]);
-                pcInfo.ProjectState = Robot.DBTool.ToString(dr["PROJECTSTATE"]);
-                pcInfo.UseGasType = Robot.DBTool.ToString(dr["PROJECTTYPE"]);
-                pcInfo.ApprovalMan = Robot.DBTool.ToString(dr["CREATEUSER"]);
-                pcInfo.ApprovalManID = Robot.DBTool.ToString(dr["CREATEUSERID"]);
-                pcInfo.ApprovalTime = Robot.DBTool.ToDateString(dr["CREATETIME"]);
-                pcInfo.PlanFinishTime = Robot.DBTool.ToDateString(dr["PLANFINISHTIME"]);
+                pcInfo.ProjectID = CityServer.Lawer.DBTool.ToString(dr["ID"]);
+                pcInfo.ProjectName = CityServer.Lawer.DBTool.ToString(dr["PROJECTNAME"]);
+                pcInfo.EasCode = CityServer.Lawer.DBTool.ToString(dr["EASCODE"]);
+                pcInfo.CaseNO = CityServer.Lawer.DBTool.ToString(dr["CASENO"]);
+                pcInfo.ProjectPlace = CityServer.Lawer.DBTool.ToString(dr["PROJECTADDR"]);
+                pcInfo.ProjectState = CityServer.Lawer.DBTool.ToString(dr["PROJECTSTATE"]);
+                pcInfo.UseGasType = CityServer.Lawer.DBTool.ToString(dr["PROJECTTYPE"]);
+                pcInfo.ApprovalMan = CityServer.Lawer.DBTool.ToString(dr["CREATEUSER"]);
+                pcInfo.ApprovalManID = CityServer.Lawer.DBTool.ToString(dr["CREATEUSERID"]);
+                pcInfo.ApprovalTime = CityServer.Lawer.DBTool.ToDateString(dr["CREATETIME"]);
+                pcInfo.PlanFinishTime = CityServer.Lawer.DBTool.ToDateString(dr["PLANFINISHTIME"]);
                 if (isLeader(userID, "工程录入员"))
                 {
                     pcInfo.isApprovalMan = "工程录入员";

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 
 namespace ValsaTix
@@ -11,7 +12,7 @@ namespace ValsaTix
         public List<TimelyMsg> GetAllTimelyMsg(string userID, int pageSize, int pageNum, string sortField, string direction, out int totalNum, out string statusCode, out string errMsg)
         {
             totalNum = 0;
-            DataTable dt = Robot.DBTool.GetPagedDatatable(string.Format(@"select msg.*,users.名称 as 接收人,users.用户ID as 接收人ID,users2.名称 as 发送人 from  [PATROLSHORTMESSAGE]  msg
+            DataTable dt = CityServer.Lawer.DBTool.GetPagedDatatable(string.Format(@"select msg.*,users.名称 as 接收人,users.用户ID as 接收人ID,users2.名称 as 发送人 from  [PATROLSHORTMESSAGE]  msg
             left join [FLOW_USERS] users
             on msg.PATROLERID = users.用户ID
             left join [FLOW_USERS] users2

@@ -7,6 +7,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Web;
 using Robot;
+using CityServer.Lawer;
 using NetServ.Net.Json;
 namespace ValsaTix
 {

@@ -106,6 +106,13 @@ namespace CityWorkFlow.Module
             return result;
         }
 
+        /// <summary>The name of the flow of that ID (300's gas project flows), "" when there is none.</summary>
+        public static string GetFlowNameByID(string flowID)
+        {
+            long id;
+            return long.TryParse(flowID, out id) ? MelveTec.EgovInterface.FlowManage.GetFlowNameByFlowID(id) ?? "" : "";
+        }
+
         /// <summary>The activities a case's step may go on to (WFGetNextActives).</summary>
         public static MwFlowNode[] GetNextActives(long stepID)
         {

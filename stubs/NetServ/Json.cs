@@ -149,6 +149,11 @@ namespace NetServ.Net.Json
             }
         }
 
+        public bool ContainsKey(string key)
+        {
+            return members.Exists(m => m.Key == key);
+        }
+
         public void Add(string key, IJsonType value)
         {
             members.Add(new KeyValuePair<string, IJsonType>(key, value ?? JsonNull.Null));

@@ -845,6 +845,9 @@ namespace MelveTec.WorkFlowDotNet {
         Forword = Forward,
         Original = Local,
         Rollback = Back,
+        // The names 300's gas project flows use for the hand-in forward and in place.
+        CASE_HANDIN = Forward,
+        CASE_HANDIN_LOCAL = Local,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,

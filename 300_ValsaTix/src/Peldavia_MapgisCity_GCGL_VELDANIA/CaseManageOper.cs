@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using CityWorkFlow.Module;
 using Robot;
+using CityServer.Lawer;
 using System.Data.Common;
 using System.Data;
 
-namespace Peldavia_MapgisCity_GCGL_VELDANIA
+namespace ValsaTix
 {
     /// <summary>
     /// 案件管理操作类
