@@ -82,6 +82,170 @@ namespace CityInterface.Tests
             Assert.That((string)Me(Get("VisaManage/" + UserA + "/GetLatestPrjVisaInfo?projectID=" + project + "&" + Paging())).Single()["CUSTOMEROPINION"], Is.EqualTo("同意"));
             Assert.That(Me(Get("VisaManage/" + UserA + "/GetLatestPrjVisaInfo?projectID=" + project + "&sortFields=ID;drop&pageSize=1&pageIndex=1"), "EX310002"), Is.Empty);
         }
+
+        [Test]
+        public void GasReceivingAndSendingTasksGoThroughTheirFlows()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("接气", 9613);
+            ValsaTixData.Flow("送气", 9614);
+            string name = ValsaTixData.Name(project);
+            Assert.That(Me(Get("ReceiveGasManage/" + UserA + "/GetAllSecondGasProject?taskName=&projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
+            Assert.That(Me(Get("ReceiveGasManage/%20/GetAllSecondGasProject?taskName=&projectName=" + name + "&" + Paging()), "EX21001"), Is.Empty);
+
+            int receive = ValsaTixData.Record("CIV_RENTELIN_PROJECT_RECEIVE_GAS_TASK", "PROJECTID, LAUNCHMAN, LAUNCHMANID, LAUNCHTIME, TASKNAME", project, "测试甲", WorkflowData.UserA, "2024-04-01 10:00:00", "接气一");
+            string receiveCase = (string)Me(Post("ReceiveGasManage/" + UserA + "/CreatePrjReceiveGasFlow", new { ID = receive, ProjectID = project, NextUserID = UserB }))[0];
+            Assert.That(ProjectFlowData.Holder(receiveCase), Is.EqualTo(WorkflowData.UserB));
+            JToken task = Me(Get("ReceiveGasManage/" + UserA + "/GetLatestPrjReceiveGasInfoWithPaging?stage=&projectID=" + project + "&planStartDateFrom=2024-03-01&planStartDateTo=2024-05-01&caseStatus=办理中&CaseNO=&" + Paging())).Single();
+            Assert.That((string)task["CaseNO"], Is.EqualTo(receiveCase));
+            Assert.That((string)task["ProjectName"], Is.EqualTo(name));
+            Assert.That(Me(Get("ReceiveGasManage/" + UserA + "/GetLatestPrjReceiveGasInfoWithPaging?stage=&projectID=" + project + "&caseStatus=办理完成&" + Paging())), Is.Empty);
+
+            int send = ValsaTixData.Record("CIV_RENTELIN_PROJECT_TRANSPORT_GAS_TASK", "PROJECTID, LAUNCHMAN, LAUNCHMANID, LAUNCHTIME, TASKNAME", project, "测试甲", WorkflowData.UserA, "2024-04-02 10:00:00", "送气一");
+            string sendCase = (string)Me(Post("ReceiveGasManage/" + UserA + "/CreatePrjSendGasFlow", new { ID = send, ProjectID = project, NextUserID = UserB }))[0];
+            Assert.That((string)Me(Post("ReceiveGasManage/x/CreatePrjSendGasFlow", new { ID = send, ProjectID = project, NextUserID = UserB }), "EX21001")[0], Is.Empty);
+            Assert.That((string)Me(Get("ReceiveGasManage/" + UserA + "/GetLatestPrjSendGasInfoWithPaging?projectID=" + project + "&CaseNO=" + sendCase + "&" + Paging())).Single()["TASKNAME"], Is.EqualTo("送气一"));
+            Assert.That(Me(Get("ReceiveGasManage/" + UserA + "/GetProjectGasDetails?projectID=" + project + "&changeType=全部")).Select(d => (string)d["QueryType"]), Is.EquivalentTo(new[] { "接气", "送气" }));
+
+            int unit = ValsaTixData.Units();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_DEPART (PROJECTID, TYPE, COMPANYTYPE, GROUPID, CASENO, EXIST) VALUES (@p0, N'施工单位', N'管道安装施工单位', @p1, '', 1)", project, unit + 1);
+            JToken option = Get("ReceiveGasManage/" + UserA + "/GetScdDeptsByProjectID?projectID=" + project + "&topRoleName=施工单位").Single();
+            Assert.That((string)option["text"], Is.EqualTo("管道安装施工单位"));
+            Assert.That((string)option["value"], Is.EqualTo((unit + 1).ToString()));
+            Assert.That(Get("ReceiveGasManage/" + UserA + "/GetScdDeptsByProjectID?projectID=" + project + "&topRoleName=监理单位"), Is.Empty);
+            Assert.That(Get("ReceiveGasManage/" + UserA + "/GetDepartUsers?departName=测试施工单位").Select(u => (string)u["UserName"]), Is.EqualTo(new[] { "测试甲" }));
+        }
+
+        [Test]
+        public void AProjectsStartSurveyRegistrationAndProgressAreKept()
+        {
+            int project = ValsaTixData.Project("待开工");
+            ValsaTixData.Flow("开工报告", 9615);
+            string name = ValsaTixData.Name(project);
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetAllSecondProject?taskName=&projectName=" + name + "&" + Paging())).Single()["FlowStatus"].ToString(), Is.EqualTo("未发起"));
+            int survey = ValsaTixData.Record("CIV_RENTELIN_PROJECT_SURVEY", "PROJECTID, STARTMAN, STARTMANID, SURVEYTIME, PLANSTARTTIME", project, "测试甲", WorkflowData.UserA, "2024-05-01 08:00:00", "2024-05-10");
+            string caseNo = (string)Me(Post("StartManage/" + UserA + "/StartPrjSurvey", new { ID = survey, ProjectID = project, NextUserID = UserB }))[0];
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetAllSecondProject?taskName=&projectName=" + name + "&" + Paging())).Single()["FlowStatus"], Is.EqualTo("办理中"));
+            Assert.That((int)Me(Get("StartManage/" + UserA + "/GetLatestPrjSurveyInfo?caseNO=&projectID=" + project)).Single()["ID"], Is.EqualTo(survey));
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetLatestPrjSurveyInfo?caseNO=none&projectID="), "EX21001"), Is.Empty);
+
+            JToken step = Me(Get("StartManage/" + UserA + "/GetStartCaseInfo?caseNo=" + caseNo)).Single();
+            Assert.That((string)step["activeName"], Is.EqualTo("审核"));
+            Assert.That((string)step["userID"], Is.EqualTo(UserB));
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetStartCaseInfo?caseNo=none"), "EX21001"), Is.Empty);
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetUndertakeManInfoByActiveID?activeID=961502")).Select(u => (string)u["UserName"]), Is.EqualTo(new[] { "测试乙" }));
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetUndertakeManInfoByActiveID?activeID=x"), "EX21001"), Is.Empty);
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetProjectReportDetails?projectID=" + project + "&changeType=开工报告")).Single()["ActiveName"], Is.EqualTo("审核"));
+
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_SURVEY_DETAIL", "PROJECTID, SURVEYMAN, ISAPPROVED", project, "测试乙", "是");
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetProjectSurveyDetailsByID?caseNO=" + caseNo)).Single()["SurveyMan"], Is.EqualTo("测试乙"));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_FEEDBACK_INFO", "PROJECTID, CASENO, FLOWNAME, STEPNAME, USERID, FEEDBACKOPINION, FEEDBACKTIME, EXIST", project, caseNo, "开工报告", "审核", WorkflowData.UserB, "现场可开工", "2024-05-02 09:00:00", 1);
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetProjectMobileFeedbacks?projectID=" + project + "&caseNO=&FeedbackUserID=" + UserB + "&flowName=开工报告&activeName=")).Single()["FEEDBACKOPINION"], Is.EqualTo("现场可开工"));
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetProjectMobileFeedbacks?projectID=" + project + "&caseNO=&FeedbackUserID=" + UserA + "&flowName=&activeName=")), Is.Empty);
+
+            WorkflowData.Execute("UPDATE CIV_RENTELIN_PROJECT_MAIN SET PROJECTSTATE = N'在建' WHERE ID = @p0", project);
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetAllSecondStartProject?taskName=&projectName=" + name + "&" + Paging())).Single()["CaseNO"].ToString(), Is.EqualTo(caseNo));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_REGISTER", "PROJECTID, ISREGISTERED, ISQUALIFIED, OPERATEMAN", project, "是", "合格", "测试甲");
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetAllSecondProjectRegister?taskName=&projectName=" + name + "&" + Paging())).Single()["IsRegistered"], Is.EqualTo("是"));
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetLatestPrjRegisterInfo?projectID=" + project + "&" + Paging())).Single()["IsQualified"], Is.EqualTo("合格"));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_PROGRESS", "PROJECTID, PROGRESS, OPERATEMAN", project, "1012", "测试甲");
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetLatestPrjProgressInfo?projectID=" + project)).Single()["Progress"], Is.EqualTo("1012"));
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetLatestPrjProgressInfo?projectID=-1")), Is.Empty);
+
+            int top = ValsaTixData.Units();
+            JToken tree = Get("StartManage/" + UserA + "/GetDepartTree?departID=" + top);
+            Assert.That(tree["ChildNodes"].Select(n => (string)n["Text"]), Is.EquivalentTo(new[] { "测试施工单位", "测试监理单位" }));
+        }
+
+        [Test]
+        public void DesignChangesAreSavedSentAndConfirmed()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("施工设计变更", 9616);
+            ValsaTixData.Flow("客户设计变更", 9617);
+            string name = ValsaTixData.Name(project);
+            Assert.That(Me(Get("DesignChange/" + UserA + "/ContactProjects?projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
+
+            int id = (int)Me(Post("DesignChange/ConstructionInfo", new { ProjectID = project.ToString(), LaunchMan = "测试甲", LaunchManID = UserA, AmountConfirm = "增加 10 米" }))[0];
+            Assert.That((int)Me(Post("DesignChange/ConstructionInfo", new { LaunchManID = UserA }), "EX21001")[0], Is.EqualTo(0), "no project");
+            Assert.That((string)Me(Get("DesignChange/" + UserA + "/GetConsInfo?projectID=" + project + "&caseNO=")).Single()["AmountConfirm"], Is.EqualTo("增加 10 米"));
+            Assert.That((int)Me(Post("DesignChange/ConstructionInfo", new { ID = id, ProjectID = project.ToString(), LaunchManID = UserA, MarketPriveligeID = UserB }))[0], Is.EqualTo(id));
+            Assert.That((int)Me(Post("DesignChange/ConstructionFlow", new { ID = id, ProjectID = project.ToString(), LaunchManID = UserA, NextUsers = UserB }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("DesignChange/ConstructionFlow", new { ProjectID = project.ToString(), LaunchManID = UserA }), "EX21001")[0], Is.EqualTo(-1), "not saved");
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_RENTELIN_PROJECT_CONSTRUCTION_DESIGNCHANGE WHERE ID = @p0", id);
+            Assert.That(ProjectFlowData.Holder(caseNo), Is.EqualTo(WorkflowData.UserB));
+
+            Assert.That((int)Me(Post("DesignChange/SupervisionOpinion", new { CaseNO = caseNo, SupervisionConfirm = "同意", SupervisionOpinion = "按图" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("DesignChange/MarketDevelopSure", new { CaseNO = caseNo, MarketIsQualified = "是" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("DesignChange/TwiceSure", new { CaseNO = caseNo, FinalOpinion = "确认" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("DesignChange/ConsDesignDeptSure", new { CaseNO = "none", ConsManageSure = "是" }), "EX21000")[0], Is.EqualTo(-1));
+            JToken change = Me(Get("DesignChange/" + UserA + "/GetConsInfo?projectID=&caseNO=" + caseNo)).Single();
+            Assert.That((string)change["SupervisionOpinion"], Is.EqualTo("按图"));
+            Assert.That((string)change["FinalOpinion"], Is.EqualTo("确认"));
+            Assert.That((string)change["ActiveName"], Is.EqualTo("审核"));
+            Assert.That(Me(Get("DesignChange/" + UserA + "/ConsDesignChangeTasks?projectName=&" + Paging() + "&projectID=" + project)).Count, Is.EqualTo(1));
+            Assert.That(Me(Get("DesignChange/" + UserA + "/DesignChangeQuery?projectName=" + name + "&JL=测试乙&" + Paging())).Count, Is.EqualTo(1));
+            Assert.That(Me(Get("DesignChange/" + UserA + "/DesignChangeQuery?projectName=" + name + "&JL=没有这人&" + Paging())), Is.Empty);
+
+            int customer = (int)Me(Post("DesignChange/CustomerDesignChangeInfo", new { ProjectID = project.ToString(), LaunchManID = UserA, Images = "a.jpg" }))[0];
+            Assert.That((int)Me(Post("DesignChange/CustomerDesignChangeFlow", new { ID = customer, ProjectID = project.ToString(), LaunchManID = UserA, NextUsers = UserB }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("DesignChange/CustomerDesignDeptSure", new { ID = customer, DesignQualified = "是" }))[0], Is.EqualTo(1));
+            Assert.That((string)Me(Get("DesignChange/" + UserA + "/CustomerDesignChangeTasks?projectName=&" + Paging() + "&projectID=" + project)).Single()["DesignQualified"], Is.EqualTo("是"));
+            Assert.That(Me(Get("DesignChange/" + UserA + "/CustomerDesignInfo?projectID=" + project + "&caseNO="), "EX21001"), Is.Empty, "sent already");
+            Assert.That(Me(Get("DesignChange/FixQuery?projectID=" + project + "&changeType=客户设计变更")).Single()["TaskState"].ToString(), Is.EqualTo("办理中"));
+
+            int top = ValsaTixData.Units();
+            Assert.That(Get("DesignChange/" + UserA + "/MarketDevelopProjects?projectName=" + name + "&" + Paging())["getMe"].Count(), Is.EqualTo(1));
+            Assert.That(Get("UserTopDeptInfo?userID=" + UserA).Single(kv => (string)kv["Key"] == "名称")["Value"].ToString(), Is.EqualTo("测试燃气集团"));
+            Assert.That(Get("DeptNames?projectID=&deptName=测试施").Select(o => (string)o["value"]), Is.EqualTo(new[] { (top + 1).ToString() }));
+            Assert.That(Get("DeptEmployees?groupID=" + (top + 1) + "&role=").Select(o => (string)o["text"]), Is.EqualTo(new[] { "测试甲" }));
+            Assert.That(Get("DeptEmployees?groupID=" + (top + 1) + "&role=审核岗"), Is.Empty, "测试甲 holds 受理岗");
+        }
+
+        [Test]
+        public void MappingTasksAndAsBuiltReviewsGoThroughTheirFlows()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("测绘任务", 9618);
+            ValsaTixData.Flow("竣工资料测绘审核", 9619);
+            string name = ValsaTixData.Name(project);
+            Assert.That(Me(Get("MapingTask/" + UserA + "/MapingProjects?projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
+
+            int task = (int)Me(Post("MapingTask/BaseMapingTask", new { ProjectID = project.ToString(), LaunchMan = "测试甲", LaunchManID = UserA, MapingCode = "CH-1", MapingType = "标志桩", PressLevel = "中压" }))[0];
+            Assert.That((string)WorkflowData.Scalar("SELECT MAPPINGCODE FROM CIV_RENTELIN_PROJECT_MAPPING_INFO WHERE ID = @p0", task), Is.EqualTo("CH-1"));
+            Assert.That((int)Me(Post("MapingTask/BaseMapingTask", new { ProjectID = project.ToString() }), "EX21001")[0], Is.EqualTo(0));
+            Assert.That((string)Me(Get("MapingTask/MapingTaskInfo?userID=" + UserA + "&projectID=" + project + "&caseNO=")).Single()["MapingType"], Is.EqualTo("标志桩"));
+            Assert.That((int)Me(Post("MapingTask/StartMapingTask", new { ID = task, ProjectID = project.ToString(), LaunchManID = UserA, PriveligeMan = UserB }))[0], Is.EqualTo(1));
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_RENTELIN_PROJECT_MAPPING_INFO WHERE ID = @p0", task);
+            Assert.That(Me(Get("MapingTask/" + UserA + "/TaskLists?taskCode=CH-1&taskType=&pressLevel=中压&mapingMan=&projectID=" + project + "&" + Paging())).Single()["CaseNO"].ToString(), Is.EqualTo(caseNo));
+            Assert.That(Me(Get("MapingTask/" + UserA + "/TaskLists?taskCode=CH-2&projectID=" + project + "&" + Paging())), Is.Empty);
+            Assert.That(Me(Get("MapingTask/" + UserA + "/MapingCheckedProjects?projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_FEEDBACK_INFO", "PROJECTID, CASENO, STEPNAME, FEEDBACKOPINION, FEEDBACKTIME, EXIST", project, caseNo, "现场测绘", "已测", "2024-06-01 09:00:00", 1);
+            Assert.That(Me(Get("MapingTask/FeedBackInfo?caseNO=" + caseNo + "&ID0=&stepName=现场测绘")).Count, Is.EqualTo(1));
+            Assert.That(Me(Get("MapingTask/FixQuery?projectID=" + project + "&flowName=测绘任务")).Single()["ActiveName"].ToString(), Is.EqualTo("审核"));
+            Assert.That((int)Me(Post("MapingTask/InvalidTask", new { ID = task, UnMapReason = "取消" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("MapingTask/InvalidTask", new { ID = task }), "EX21000")[0], Is.EqualTo(-1), "invalid already");
+            using (var gis = Site.Send("GET", Svc + "MapingTask/" + UserA + "/mappingGis?caseNO=" + caseNo))
+                Assert.That((int)gis.StatusCode, Is.EqualTo(501));
+
+            string code = ProjectFlowData.Unique("FM");
+            int review = (int)Me(Post("MapingTask/ImportFinishMapingTask", new { ProjectID = project.ToString(), TaskCode = code, LaunchMan = "测试甲", LaunchManID = UserA, DrawingSendMan = "测试甲" }))[0];
+            Assert.That((int)Me(Post("MapingTask/HumanInputFinishMapingTask", new { ProjectID = project.ToString(), TaskCode = code, LaunchManID = UserA }), "EX21003")[0], Is.EqualTo(0), "the code is held");
+            Assert.That((string)Me(Get("MapingTask/" + UserA + "/WaitSendFinshMapingTasks?projectName=" + name + "&" + Paging())).Single()["TaskState"], Is.EqualTo("待下发"));
+            Assert.That((int)Me(Post("MapingTask/EditFinishMapingTask", new { ID = review, FigureNO = "T-01" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("MapingTask/FinishMapingTaskSend", new { ID = review, ProjectID = project.ToString(), LaunchManID = UserA, ReceiveManID = UserB }))[0], Is.EqualTo(1));
+            string reviewCase = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_RENTELIN_PROJECT_MAPPING_REVIEW WHERE ID = @p0", review);
+            Assert.That((int)Me(Post("MapingTask/FinishMapingTaskAudit", new { CaseNO = reviewCase, AuditOpinion = "齐全" }))[0], Is.EqualTo(1));
+            JToken item = Me(Get("MapingTask/FinishMapingTaskItem?ID=&caseNO=" + reviewCase)).Single();
+            Assert.That((string)item["TaskState"], Is.EqualTo("审核中"));
+            Assert.That((string)item["FigureNO"], Is.EqualTo("T-01"));
+            Assert.That((int)Me(Post("MapingTask/FinishMapingTaskReAudit", new { ID = review, ReviewOpinion = "复核" }))[0], Is.EqualTo(1));
+            Assert.That((string)Me(Get("MapingTask/" + UserA + "/FinishMapingTasksQuery?projectName=&taskCode=" + code + "&" + Paging() + "&projectID=")).Single()["TaskState"], Is.EqualTo("复核中"));
+            Assert.That(Me(Get("MapingTask/FinishMapingTaskItem?ID=&caseNO="), "EX21001"), Is.Empty);
+            Assert.That(Me(Get("MapingTask/" + UserA + "/NoFinishMapingProjects?projectName=" + name + "&" + Paging())), Is.Empty, "it has a review");
+            ValsaTixData.Units();
+            Assert.That(Me(Get("MapingTask/" + UserA + "/FinishCheckMapingProjects?projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
+        }
     }
 
     /// <summary>
@@ -108,6 +272,23 @@ namespace CityInterface.Tests
         {
             WorkflowData.Execute("INSERT INTO " + table + " (" + columns + ") VALUES (" + string.Join(", ", values.Select((v, i) => "@p" + i)) + ")", values);
             return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM " + table));
+        }
+
+        /// <summary>
+        /// The units of the tests' users (FLOW_GROUPS of type 1): 测试燃气集团 (its ID returned), and under it 测试施工单位
+        /// (ID + 1, 测试甲's) and 测试监理单位 (ID + 2, 测试乙's); WorkflowData.EnsureUsers takes the users' units away.
+        /// </summary>
+        public static int Units()
+        {
+            const int top = 9620;
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p0, @p1, @p2)", top, top + 1, top + 2);
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (@p0, @p1, @p2)", top, top + 1, top + 2);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'测试燃气集团', 1, '9-96', 1, 1, 0)", top);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'测试施工单位', 1, '9-96-1', 2, 1, 0)", top + 1);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, N'测试监理单位', 1, '9-96-2', 2, 2, 0)", top + 2);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", WorkflowData.UserA, top + 1);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", WorkflowData.UserB, top + 2);
+            return top;
         }
 
         public static string Name(int project)

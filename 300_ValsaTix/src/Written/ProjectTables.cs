@@ -123,7 +123,7 @@ namespace ValsaTix
         }
 
         /// <summary>
-        /// What a step of a module's flow fills in (the model's properties that are columns, given, not null; its
+        /// What a step of a module's flow fills in (the model's properties that are columns, given, not null or empty; its
         /// ID, case number and project stay) written to its record: by its ID, else by its case number. The rows
         /// written, -1 on an error, 0 when neither names a record.
         /// </summary>
@@ -131,7 +131,7 @@ namespace ValsaTix
         {
             errMsg = "";
             string[] keep = { "ID", "CASENO", "PROJECTID" };
-            string[] fields = Simple(model.GetType()).Where(p => !keep.Contains(p.Name, StringComparer.OrdinalIgnoreCase) && p.GetValue(model, null) != null
+            string[] fields = Simple(model.GetType()).Where(p => !keep.Contains(p.Name, StringComparer.OrdinalIgnoreCase) && p.GetValue(model, null) != null && !"".Equals(p.GetValue(model, null))
                 && !(p.PropertyType.IsValueType && p.GetValue(model, null).Equals(Activator.CreateInstance(p.PropertyType)))).Select(p => p.Name).ToArray();
             if (id > 0)
                 return Update(table, model, "ID", id, out errMsg, fields);
