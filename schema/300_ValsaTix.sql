@@ -35,6 +35,7 @@ CREATE TABLE CIV_RENTELIN_PROJECT_MAIN (
     CUSTOMERCONTACT nvarchar(500),
     WORKAMOUNT nvarchar(500),
     ROADLENGTH nvarchar(500),
+    ISFOCUS nvarchar(500),
     EXIST int
 );
 
@@ -100,17 +101,12 @@ CREATE TABLE CIV_RENTELIN_PROJECT_USER_CHANGE_RECORD (
 CREATE TABLE CIV_RENTELIN_PROJECT_GEOM (
     ID int IDENTITY(1,1) PRIMARY KEY,
     PROJECTID int,
-    PROJECTNAME nvarchar(500),
-    EASCODE nvarchar(500),
     TYPE nvarchar(500),
     GEOMETRY nvarchar(max),
     XMIN float,
     YMIN float,
     XMAX float,
-    YMAX float,
-    AREAID int,
-    AREARINGS nvarchar(max),
-    EXTENT nvarchar(500)
+    YMAX float
 );
 
 -- The projects a leader follows.
@@ -148,6 +144,7 @@ CREATE TABLE CIV_RENTELIN_PROJECT_FEEDBACK_INFO (
     TYPE nvarchar(500),
     UserName nvarchar(500),
     UserID int,
+    FEEDBACKMANID int,
     FEEDBACKTIME datetime,
     IMAGE nvarchar(max),
     RECORD nvarchar(500),
@@ -620,7 +617,6 @@ CREATE TABLE CIV_RENTELIN_PROJECT_MAPPING_INFO (
     MAPCOMPANYID int,
     MAPPERSON nvarchar(500),
     MAPPERSONID int,
-    EASCODE nvarchar(500),
     EXIST int
 );
 
@@ -931,7 +927,7 @@ CREATE TABLE CIV_RENTELIN_PROJECT_MEETING_MANAGE (
     ACCEPTERID int,
     ACCEPTDEPARTMENT nvarchar(500),
     DETAILS nvarchar(max),
-    GUID int
+    GUID nvarchar(100)
 );
 
 -- 部落通讯's special reports (SpecialReport).
@@ -945,7 +941,7 @@ CREATE TABLE CIV_RENTELIN_PROJECT_SPECIAL_REPORT (
     ACCEPTERID int,
     ACCEPTDEPARTMENT nvarchar(500),
     DETAILS nvarchar(max),
-    GUID int
+    GUID nvarchar(100)
 );
 
 -- The middle table of the EAS projects given by party A (手动更新中间表(M_EASGONGCHENG)), by ProjectApproval's fields.
@@ -1013,4 +1009,36 @@ CREATE TABLE V_EAS_OtherIssue (
     项目名称 nvarchar(500),
     项目附加说明 nvarchar(500),
     领用部门 nvarchar(500)
+);
+
+-- The EAS system's materials taken by the project (its view, as CaseManageOper reads it).
+CREATE TABLE V_EAS_Material (
+    EAS项目代码 nvarchar(500),
+    单据创建时间 datetime,
+    单据编号 nvarchar(500),
+    批次 nvarchar(500),
+    数量 nvarchar(500),
+    物料名称 nvarchar(500),
+    物料编码 nvarchar(500),
+    规格型号 nvarchar(500),
+    计量单位 nvarchar(500),
+    项目名称 nvarchar(500),
+    项目附加说明 nvarchar(500),
+    领用部门 nvarchar(500)
+);
+
+-- The EAS projects' material requisitions kept here (M_EAS_Material: asked, taken, left and returned).
+CREATE TABLE M_EAS_Material (
+    EAS项目代码 nvarchar(500),
+    单据编号 nvarchar(500),
+    单据创建时间 datetime,
+    单据类型 nvarchar(500),
+    物料名称 nvarchar(500),
+    物料编码 nvarchar(500),
+    计量单位 nvarchar(500),
+    规格型号 nvarchar(500),
+    申请数量 nvarchar(500),
+    实领数量 nvarchar(500),
+    剩余数量 nvarchar(500),
+    退回数量 nvarchar(500)
 );

@@ -13,27 +13,34 @@ namespace CityInterface.Tests
     /// flows (受理 by 测试甲 → 审核 by 测试乙) under the names the modules start.
     /// </summary>
     [TestFixture, Category("SqlServer")]
-    public class ValsaTixTests
+    public partial class ValsaTixTests
     {
         internal const string Svc = "/ValsaTix/GasProjectManageREST.svc/";
         internal static readonly string UserA = WorkflowData.UserA.ToString(), UserB = WorkflowData.UserB.ToString();
 
         internal static JToken Get(string path)
         {
-            string answer = Site.Get(Svc + path + (path.Contains("?") ? "&" : "?") + "f=json");
-            try { return JToken.Parse(answer); } catch (JsonReaderException) { Assert.Fail(path + ": " + answer); return null; }
+            return Parse(path, Site.Get(Svc + path + (path.Contains("?") ? "&" : "?") + "f=json"));
         }
 
         internal static JToken Post(string path, object body)
         {
-            string answer = Site.Post(Svc + path + "?f=json", JsonConvert.SerializeObject(body));
+            return Parse(path, Site.Post(Svc + path + "?f=json", JsonConvert.SerializeObject(body)));
+        }
+
+        /// <summary>The JSON answer; a null one (the host writes it as XML, i:nil) as a JSON null.</summary>
+        internal static JToken Parse(string path, string answer)
+        {
+            if (answer.StartsWith("<") && answer.Contains("i:nil=\"true\"")) return JValue.CreateNull();
             try { return JToken.Parse(answer); } catch (JsonReaderException) { Assert.Fail(path + ": " + answer); return null; }
         }
 
         /// <summary>The list of a Results answer, after its status is checked.</summary>
         internal static JArray Me(JToken results, string status = "")
         {
-            Assert.That((string)results["say"]["statusCode"], Is.EqualTo(status), results.ToString());
+            // Success is "" (some modules answer 0000 or 200).
+            string code = (string)results["say"]["statusCode"];
+            Assert.That(status == "" && (code == "0000" || code == "200") ? "" : code, Is.EqualTo(status), results.ToString());
             return (JArray)results["getMe"];
         }
 
@@ -246,6 +253,78 @@ namespace CityInterface.Tests
             ValsaTixData.Units();
             Assert.That(Me(Get("MapingTask/" + UserA + "/FinishCheckMapingProjects?projectName=" + name + "&" + Paging())).Count, Is.EqualTo(1));
         }
+
+        [Test]
+        public void ProjectsAreSetUpImportedFromEasAndSentToDispatch()
+        {
+            int built = ValsaTixData.Project("在建");
+            ValsaTixData.Units();
+            string name = ProjectFlowData.Unique("新立项");
+            int id = (int)Me(Post("CreateFreshProject", new { ProjectName = name, ProjectPlace = "测试路 2 号", UseGasType = "商业", ApprovalMan = "测试甲", ApprovalManID = UserA }))[0];
+            Assert.That((int)Me(Post("CreateFreshProject", new { ApprovalManID = UserA }), "EX21001")[0], Is.EqualTo(0), "no name");
+            Assert.That((string)Me(Get("GasPipe/" + UserA + "/UserApproval?projectName=" + name + "&filter=立项&" + Paging())).Single()["UseGasType"], Is.EqualTo("商业"));
+            Assert.That((int)Me(Post("BaseProjectInfo", new { ProjectID = id.ToString(), ProjectPlace = "测试路 3 号" }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("BaseProjectInfo", new { ProjectID = "-1", ProjectPlace = "x" }), "EX21000")[0], Is.EqualTo(-1));
+            Assert.That((string)Me(Get("MainInfo?projectID=" + id)).Single()["ProjectPlace"], Is.EqualTo("测试路 3 号"));
+            Assert.That(Me(Get("MainInfo?projectID=-1"), "EX21001"), Is.Empty);
+
+            Assert.That((int)Me(Post("StartProjectCreateFlow", new { ProjectID = id.ToString() }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("StartProjectCreateFlow", new { ProjectID = id.ToString() }), "EX21000")[0], Is.EqualTo(-1), "not 立项 any more");
+            Assert.That((string)Me(Get("GasPipe/" + UserA + "/UserDispatch?projectName=" + name + "&" + Paging())).Single()["ProjectState"], Is.EqualTo("待分配"));
+            Assert.That((int)Me(Post("DelBaseProject", new { ProjectID = id.ToString() }))[0], Is.EqualTo(1));
+            Assert.That(Me(Get("GasPipe/" + UserA + "/UserDispatch?projectName=" + name + "&" + Paging())), Is.Empty);
+            Assert.That((int)Me(Post("DelBaseProject", new { ProjectID = built.ToString() }), "EX21000")[0], Is.EqualTo(-1), "a project under way stays");
+
+            string eas = ProjectFlowData.Unique("EAS");
+            WorkflowData.Execute("INSERT INTO M_EASGONGCHENG (EasCode, ProjectName, UseGasType, ApprovalMan, ApprovalManID) VALUES (@p0, @p1, N'居民', N'测试甲', @p2)", eas, eas + "工程", UserA);
+            JToken given = Me(Get("GasPipe/" + UserA + "/GivenEasProjects?easCode=" + eas + "&" + Paging())).Single();
+            Assert.That((int)Me(Post("ImportEasProject", new[] { new { EasCode = eas, ProjectName = (string)given["ProjectName"], ApprovalManID = UserA } }))[0], Is.EqualTo(1));
+            Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE EASCODE = @p0", eas), Is.EqualTo("待分配"));
+            Assert.That(Me(Get("GasPipe/" + UserA + "/GivenEasProjects?easCode=" + eas + "&" + Paging())), Is.Empty, "imported");
+            Assert.That((int)Me(Post("ImportEasProject", new[] { new { ProjectName = "x", ApprovalManID = UserA } }), "EX21001")[0], Is.EqualTo(0));
+            using (var oa = Site.Send("GET", Svc + "GasPipe/" + UserA + "/UpdateOAEasData"))
+                Assert.That((int)oa.StatusCode, Is.EqualTo(501));
+
+            Assert.That(Get("ConstructionCompany?companyType=测试燃气集团").Select(o => (string)o["text"]), Is.EqualTo(new[] { "测试施工单位", "测试监理单位" }));
+            Assert.That(Get("ConstructionCompany?companyType=没有"), Is.Empty);
+            Assert.That(Get("ChargeMen?projectID=" + built + "&roles=受理岗&deptName=测试施工单位").Select(o => (string)o["text"]), Is.EqualTo(new[] { "测试甲" }));
+            Assert.That(Get("ChargeMen?projectID=" + built + "&roles=审核岗&deptName=测试施工单位"), Is.Empty);
+        }
+
+        [Test]
+        public void AProjectsUnitsAreDispatchedWithAndWithoutFlows()
+        {
+            ValsaTixData.Flow("合肥管道_施工二级分派", 9621);
+            ValsaTixData.Flow("合肥管道_监理二级分派", 9622);
+            int project = ValsaTixData.Project("待分配"), other = ValsaTixData.Project("待分配");
+            int top = ValsaTixData.Units();
+            var dispatch = new { ProjectID = project.ToString(), DispatchMan = "测试甲", DispatchManID = UserA, ChargeMan = UserA, CheckMan = UserB, GuanDao = (top + 1).ToString(), JianLi = (top + 2).ToString() };
+            Assert.That((int)Me(Post("FirstDispatch", dispatch))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Post("FirstDispatch", dispatch), "EX31002")[0], Is.EqualTo(-1), "dispatched already");
+            JToken total = Me(Get("DispatchTotalInfo?projectID=" + project)).Single();
+            Assert.That((string)total["GuanDao"], Is.EqualTo((top + 1).ToString()));
+            Assert.That((string)total["ChargeManText"], Is.EqualTo("测试甲"));
+            Assert.That((int)total["Flag"], Is.EqualTo(1));
+            Assert.That(Me(Get("DispatchInfo?projectID=" + project)).Count, Is.EqualTo(1));
+            Assert.That(Me(Get("DispatchInfo?projectID=-1"), "EX21001"), Is.Empty);
+
+            string guanDao = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_RENTELIN_PROJECT_DEPART WHERE PROJECTID = @p0 AND COMPANYTYPE = N'管道安装施工单位' AND EXIST = 1", project);
+            string jianLi = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_RENTELIN_PROJECT_DEPART WHERE PROJECTID = @p0 AND COMPANYTYPE = N'监理单位' AND EXIST = 1", project);
+            Assert.That(ProjectFlowData.Holder(guanDao), Is.EqualTo(WorkflowData.UserA), "the pipe builder's unit");
+            Assert.That(ProjectFlowData.Holder(jianLi), Is.EqualTo(WorkflowData.UserB), "the supervisor's unit");
+            Assert.That(XElement.Parse(Site.Get(Svc + "CompanyType?caseNO=" + guanDao)).Value, Is.EqualTo("管道安装施工单位"));
+            Assert.That(XElement.Parse(Site.Get(Svc + "CompanyType?caseNO=none")).Value, Is.Empty);
+            JToken count = Me(Get("SupervisionCount?caseNO=" + jianLi + "&userRole=专业监理工程师&projectStatus=待分配")).Single();
+            Assert.That((string)count["userID"], Is.EqualTo(UserB));
+            Assert.That((string)count["ProjectCount"], Is.EqualTo("1"));
+            Assert.That(Me(Get("SupervisionCount?caseNO=none&userRole=&projectStatus="), "EX21001"), Is.Empty);
+
+            Assert.That((int)Me(Post("FirstDispatchOutFlow", new { ProjectID = other.ToString(), DispatchMan = "测试甲", DispatchManID = UserA, GuanDao = (top + 1).ToString() }))[0], Is.EqualTo(1));
+            Assert.That((int)Me(Get("DispatchTotalInfo?projectID=" + other)).Single()["Flag"], Is.EqualTo(0), "no flows");
+            Assert.That((int)Me(Post("FirstDispatchOutFlow", new { ProjectID = other.ToString() }), "EX21001")[0], Is.EqualTo(-1));
+            Assert.That((int)Me(Post("RepeatFirstDispatch", new { ProjectID = other.ToString(), DispatchMan = "测试甲", DispatchManID = UserA, JianLi = (top + 2).ToString() }))[0], Is.EqualTo(1));
+            Assert.That((string)Me(Get("DispatchTotalInfo?projectID=" + other)).Single()["JianLi"], Is.EqualTo((top + 2).ToString()));
+        }
     }
 
     /// <summary>
@@ -276,7 +355,8 @@ namespace CityInterface.Tests
 
         /// <summary>
         /// The units of the tests' users (FLOW_GROUPS of type 1): 测试燃气集团 (its ID returned), and under it 测试施工单位
-        /// (ID + 1, 测试甲's) and 测试监理单位 (ID + 2, 测试乙's); WorkflowData.EnsureUsers takes the users' units away.
+        /// (ID + 1, 测试甲's) and 测试监理单位 (ID + 2, 测试乙's); WorkflowData.EnsureUsers (Project, Flow) takes the users'
+        /// units away, so they come after them.
         /// </summary>
         public static int Units()
         {
@@ -296,8 +376,8 @@ namespace CityInterface.Tests
             return (string)WorkflowData.Scalar("SELECT PROJECTNAME FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project);
         }
 
-        /// <summary>A flow of the name (受理 by 测试甲 → 审核 by 测试乙), made anew under its ID.</summary>
-        public static void Flow(string name, int flowId)
+        /// <summary>A flow of the name (受理 by 测试甲 → 审核 by 测试乙, or the steps given, the first 测试甲's, the others 测试乙's), made anew under its ID.</summary>
+        public static void Flow(string name, int flowId, params string[] steps)
         {
             WorkflowData.EnsureFlow();
             WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (SELECT 活动ID FROM FLOWNODE WHERE 流程ID = @p0)", flowId);
@@ -306,7 +386,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0 OR 流程名称 = @p1", flowId, name);
             WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'GAS', N'工程', 0, 1, @p2)",
                 flowId, name, DateTime.Now.Year);
-            string[] steps = { "受理", "审核" };
+            if (steps.Length == 0) steps = new[] { "受理", "审核" };
             for (int i = 0; i < steps.Length; i++)
             {
                 int active = flowId * 100 + i + 1;
@@ -314,7 +394,8 @@ namespace CityInterface.Tests
                                      "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)", active, flowId, i + 1, steps[i], i == 0 ? 1 : 0);
                 WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", active, i == 0 ? WorkflowData.UserA : WorkflowData.UserB);
             }
-            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flowId);
+            for (int i = 1; i < steps.Length; i++)
+                WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, @p1, @p1, @p2, 0, 0, 0)", flowId, i, i + 1);
         }
     }
 }

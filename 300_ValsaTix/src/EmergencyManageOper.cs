@@ -25,7 +25,13 @@ namespace ValsaTix
             int result = 0;
             int eventID = 0;
             string strEventCode = "";
-            List<ValsaTix.EmergencyInfo> infos = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ValsaTix.EmergencyInfo>>(param);
+            List<ValsaTix.EmergencyInfo> infos = string.IsNullOrWhiteSpace(param) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<List<ValsaTix.EmergencyInfo>>(param);
+            if (infos == null)
+            {
+                statusCode = "1001";
+                errMsg = "EX1001：事件信息为空";
+                return 0;
+            }
             //表单插入数据
             foreach (EmergencyInfo info in infos)
             {

@@ -31,7 +31,8 @@ namespace ValsaTix
         {
             ProjectCaseProcedureOper apo = new ProjectCaseProcedureOper();
             Results<ProjectCaseProcedure> result = new Results<ProjectCaseProcedure>();
-            apo.ProjectCaseProcedure(CaseNO);
+            // The steps read are the answer (they were read and left out of it).
+            result.getMe = apo.ProjectCaseProcedure(CaseNO);
             return result;
         }
         #endregion

@@ -10,7 +10,17 @@ namespace ValsaTix
         public string ServiceTest(string test)
         {
             string result = "";
-            foreach (ServiceController service in ServiceController.GetServices())
+            ServiceController[] services;
+            try
+            {
+                services = ServiceController.GetServices();
+            }
+            catch (System.NotImplementedException)
+            {
+                // The Windows services' list: Mono has no service control manager to read it from.
+                throw new System.ServiceModel.Web.WebFaultException(System.Net.HttpStatusCode.NotImplemented);
+            }
+            foreach (ServiceController service in services)
             {
                 string serviceName = service.ServiceName;
                 result = result + serviceName + ",";

@@ -180,8 +180,16 @@ namespace ValsaTix
                 errMsg = "导入的信息为空";
                 return -1;
             }
-            ProjectIDPermissionControl(int.Parse(userID));
-            return DatabaseHelper.Instance.ExecuteNonQuery(userID, out errMsg);
+            // The user's permission level (1 all projects, 2 the top unit's, 3 the user's own), which the leader's
+            // list is filtered by; the statement run here was the user's ID itself, which no database runs.
+            int id;
+            if (!int.TryParse(userID, out id))
+            {
+                statusCode = "EX21001";
+                errMsg = "用户ID有误";
+                return -1;
+            }
+            return JudgePermissionLevel(id);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn;
@@ -14,6 +15,14 @@ sealed partial class Session
     SqliteConnection db;
     SqliteTransaction tx;
     long txId;
+    string file;
+    // The session whose open transaction has written (SQLite has one writer: see Target), and the savepoint of it that stands
+    // for this session's own transaction, begun while the other's was open.
+    static volatile Session holder;
+    Session joined;
+    string savepoint;
+    bool wrote;
+    static long savepoints;
 
     public Session(Stream stream, string database) { tds = new TdsStream(stream); this.database = database; }
 
@@ -24,7 +33,7 @@ sealed partial class Session
             while (tds.Read(out byte type, out byte status) is byte[] msg)
             {
                 // The pool's "reset connection" bit ends whatever the previous user left open.
-                if ((status & 0x08) != 0 && tx != null) { tx.Rollback(); tx = null; }
+                if ((status & 0x08) != 0 && (tx != null || joined != null)) End(false);
                 switch (type)
                 {
                     case TdsStream.PreLogin: PreLogin(); break;
@@ -41,8 +50,11 @@ sealed partial class Session
         catch (IOException) { }
         finally
         {
-            tx?.Dispose();
-            db?.Dispose();
+            if (db != null)
+            {
+                if (tx != null || joined != null) End(false);
+                db.Dispose();
+            }
         }
     }
 
@@ -73,7 +85,7 @@ sealed partial class Session
         string catalog = dbLen > 0 ? r.Unicode(dbLen) : "CityInterface";
 
         // A database other than the stand-in's own (Initial Catalog) is a SQLite file of that name beside it, with the same catalog views.
-        string file = catalog.Equals("CityInterface", StringComparison.OrdinalIgnoreCase) ? database
+        file = catalog.Equals("CityInterface", StringComparison.OrdinalIgnoreCase) ? database
             : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(database)), catalog + ".db");
         db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false, DefaultTimeout = 60 }.ToString());
         db.Open();
@@ -167,19 +179,17 @@ sealed partial class Session
         switch (request)
         {
             case 5:
-                tx?.Rollback();
-                tx = db.BeginTransaction(deferred: false);
+                if (tx != null || joined != null) End(false);
+                Begin();
                 descriptor = BitConverter.GetBytes(++txId);
                 w.EnvChange(8, descriptor, Array.Empty<byte>());
                 break;
             case 7:
             case 8:
                 {
-                    string savepoint = r.End ? "" : r.BVarChar();
-                    if (request == 8 && savepoint != "") { tx?.Rollback(savepoint); break; }
-                    if (request == 7) tx?.Commit(); else tx?.Rollback();
-                    tx?.Dispose();
-                    tx = null;
+                    string name = r.End ? "" : r.BVarChar();
+                    if (request == 8 && name != "") { tx?.Rollback(name); break; }
+                    End(request == 7);
                     w.EnvChange(request == 7 ? 9 : 10, Array.Empty<byte>(), descriptor);
                     break;
                 }
@@ -215,21 +225,41 @@ sealed partial class Session
             {
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
-                using var cmd = db.CreateCommand();
-                cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
-                cmd.Transaction = tx;
-                foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
-                using var reader = cmd.ExecuteReader();
-                if (reader.FieldCount > 0)
+                var (owner, conn, t) = Target();
+                lock (conn)
                 {
-                    long rows = Results.Write(db, s.Sql, reader, w);
-                    w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, rows);
-                }
-                else
-                {
-                    while (reader.Read()) { }
-                    int changed = reader.RecordsAffected;
-                    w.Done(done, TokenWriter.DoneMore | (changed >= 0 ? TokenWriter.DoneCount : 0), Math.Max(changed, 0));
+                    // The other session ended its transaction meanwhile: the statement runs on the session's own.
+                    if (owner != this && owner.tx != t) (owner, conn, t) = (this, db, tx);
+                    using var cmd = conn.CreateCommand();
+                    cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
+                    cmd.Transaction = t;
+                    foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+                    SqliteDataReader reader;
+                    try { reader = cmd.ExecuteReader(); }
+                    catch (SqliteException e) when (e.SqliteExtendedErrorCode == 517 && owner == this && t != null && !wrote)
+                    {
+                        // The transaction read before another session's write was committed (SQLite's stale snapshot): it has
+                        // written nothing, so it begins again, where SQL Server's reads (read committed) hold nothing.
+                        t.Rollback();
+                        t.Dispose();
+                        tx = t = db.BeginTransaction(deferred: true);
+                        cmd.Transaction = t;
+                        reader = cmd.ExecuteReader();
+                    }
+                    using var _ = reader;
+                    if (reader.FieldCount > 0)
+                    {
+                        long rows = Results.Write(conn, s.Sql, reader, w);
+                        w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, rows);
+                    }
+                    else
+                    {
+                        while (reader.Read()) { }
+                        int changed = reader.RecordsAffected;
+                        w.Done(done, TokenWriter.DoneMore | (changed >= 0 ? TokenWriter.DoneCount : 0), Math.Max(changed, 0));
+                    }
+                    // The session's own transaction has written: it holds SQLite's writer lock from now on (see Target).
+                    if (owner == this && t != null && reader.FieldCount == 0) { wrote = true; holder = this; }
                 }
             }
             catch (Exception e) when (e is SqliteException or InvalidOperationException or FormatException or StandInException)
@@ -282,11 +312,84 @@ sealed partial class Session
     /// <summary>BEGIN TRAN / COMMIT / ROLLBACK written in the SQL text.</summary>
     void TextTransaction(string verb)
     {
-        if (verb == "begin") { tx ??= db.BeginTransaction(deferred: false); return; }
-        if (tx == null) throw new StandInException(3902, "The " + verb.ToUpperInvariant() + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-        if (verb == "commit") tx.Commit(); else tx.Rollback();
-        tx.Dispose();
-        tx = null;
+        if (verb == "begin") { if (tx == null && joined == null) Begin(); return; }
+        if (verb.StartsWith("save ") || verb.StartsWith("rollback "))
+        {
+            var (_, conn, t) = Target();
+            if (t == null) throw new StandInException(3903, "The " + verb.Split(' ')[0].ToUpperInvariant() + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+            string name = "tsql_" + verb.Substring(verb.IndexOf(' ') + 1);
+            lock (conn)
+                if (verb.StartsWith("save ")) t.Save(name); else t.Rollback(name);
+            return;
+        }
+        if (tx == null && joined == null) throw new StandInException(3902, "The " + verb.ToUpperInvariant() + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+        End(verb == "commit");
+    }
+
+    /// <summary>
+    /// The session's transaction begun: its own (SQLite's writer lock taken); or, while another session's is open on
+    /// the same database, a savepoint of that one (see Target), which its commit releases and its rollback undoes.
+    /// </summary>
+    void Begin()
+    {
+        var h = holder;
+        if (h != null && h != this && h.file == file)
+            lock (h.db)
+                if (h.tx != null && holder == h)
+                {
+                    savepoint = "session" + Interlocked.Increment(ref savepoints);
+                    h.tx.Save(savepoint);
+                    joined = h;
+                    return;
+                }
+        // Deferred: SQLite's writer lock is taken by the first write, so a transaction that only reads (or is left
+        // open) keeps no other session from writing, as SQL Server's row locks would not.
+        tx = db.BeginTransaction(deferred: true);
+        wrote = false;
+    }
+
+    void End(bool commit)
+    {
+        if (joined != null)
+        {
+            var h = joined;
+            joined = null;
+            lock (h.db)
+                if (h.tx != null)
+                    try
+                    {
+                        if (!commit) h.tx.Rollback(savepoint);
+                        h.tx.Release(savepoint);
+                    }
+                    catch (SqliteException) { } // the other session's transaction ended first, and the savepoint with it
+            return;
+        }
+        if (tx == null) return;
+        lock (db)
+        {
+            if (commit) tx.Commit(); else tx.Rollback();
+            tx.Dispose();
+            tx = null;
+            wrote = false;
+            if (holder == this) holder = null;
+        }
+    }
+
+    /// <summary>
+    /// The connection and transaction a statement runs on: the session's own; or, when the session has no
+    /// transaction and another session's open transaction has written to the same database, that session's. SQLite has
+    /// one writer, so a statement of a second connection would wait for the transaction to end, where SQL Server
+    /// lets it run beside it (other rows, other tables); the session holding the transaction may be waiting for
+    /// this statement's client (a request that calls the workflow engine between its transaction's statements).
+    /// The statement then sees the transaction's rows and ends with it; a transaction the session begins meanwhile is a
+    /// savepoint of that one (Begin).
+    /// </summary>
+    (Session, SqliteConnection, SqliteTransaction) Target()
+    {
+        if (joined != null) return (joined, joined.db, joined.tx);
+        var h = holder;
+        if (tx == null && h != null && h != this && h.tx != null && h.file == file) return (h, h.db, h.tx);
+        return (this, db, tx);
     }
 
     static object ForSqlite(object v) => v switch

@@ -112,7 +112,8 @@ static class TSql
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
-                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if")))
+                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if") ||
+                 t.Is("save") || t.Is("commit") || t.Is("rollback") || t.Is("begin")))
             {
                 result.Add(cur); cur = new(); afterValues = false;
             }
@@ -136,9 +137,21 @@ static class TSql
             var first = words[0];
             var second = words.Count > 1 ? words[1] : default;
             if (first.Is("set") && second.Type == T.Word || first.Is("use") || first.Is("print")) continue;
-            if (first.Is("begin") && (second.Is("tran") || second.Is("transaction"))) { result.Add(new Statement(null, "begin")); continue; }
+            if (first.Is("begin") && (second.Is("tran") || second.Is("transaction")))
+            {
+                result.Add(new Statement(null, "begin"));
+                // "BEGIN TRANSACTION insert into ...": without a ';', the statement after it.
+                if (words.Count > 2 && words[2].Type == T.Word && new[] { "insert", "update", "delete", "select", "set", "declare", "if", "exec", "execute", "save", "commit", "rollback" }.Any(k => words[2].Is(k)))
+                    result.AddRange(Translate(Join(stmt.Skip(Enumerable.Range(0, stmt.Count).Where(k => stmt[k].Type != T.Space).ElementAt(2)))));
+                continue;
+            }
             if (first.Is("commit")) { result.Add(new Statement(null, "commit")); continue; }
+            // SAVE TRAN name and ROLLBACK TRAN name: a savepoint of the transaction, and back to it.
+            if (first.Is("save") && (second.Is("tran") || second.Is("transaction")) && words.Count > 2) { result.Add(new Statement(null, "save " + words[2].Name)); continue; }
+            if (first.Is("rollback") && (second.Is("tran") || second.Is("transaction")) && words.Count > 2) { result.Add(new Statement(null, "rollback " + words[2].Name)); continue; }
             if (first.Is("rollback")) { result.Add(new Statement(null, "rollback")); continue; }
+            // IF @@ERROR <> 0 <statement>: the stand-in ends the batch at a failed statement, so @@ERROR is 0 here.
+            if (first.Is("if") && second.Type == T.Param && second.Text.Equals("@@error", StringComparison.OrdinalIgnoreCase)) continue;
             // A text pointer (DECLARE @p binary(16); SELECT @p = TEXTPTR(col) FROM t WHERE ...) and
             // UPDATETEXT t.col @p NULL 0 @data, which appends the data to the text, become
             // UPDATE t SET col = IFNULL(col, '') || @data WHERE ... (other offsets and lengths are not taken).

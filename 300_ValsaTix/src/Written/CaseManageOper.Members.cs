@@ -71,7 +71,19 @@ namespace ValsaTix
                 errMsg = "工程写入失败," + errMsg;
                 return 0;
             }
-            return DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID) from CIV_RENTELIN_PROJECT_MAIN", out errMsg));
+            int id = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID) from CIV_RENTELIN_PROJECT_MAIN", out errMsg));
+            LinkArea(id, pap.GeoID);
+            return id;
+        }
+
+        /// <summary>The project's area drawn on the map (SaveProjectArea's CIV_RENTELIN_PROJECT_GEOM row, GeoID) given to the project.</summary>
+        private static void LinkArea(int projectID, string geoID)
+        {
+            int geo;
+            if (projectID < 1 || !int.TryParse(geoID, out geo))
+                return;
+            string err;
+            DatabaseHelper.Instance.ExecuteNonQuery("update CIV_RENTELIN_PROJECT_GEOM set PROJECTID = @project where ID = @geo", out err, new DbParam("project", projectID), new DbParam("geo", geo));
         }
 
         /// <summary>The project's base information given written: 1, or -1 with the reason.</summary>
@@ -89,6 +101,7 @@ namespace ValsaTix
                 return -1;
             }
             errMsg = "";
+            LinkArea(DBTool.ToInt(pap.ProjectID), pap.GeoID);
             return 1;
         }
 

@@ -177,7 +177,7 @@ namespace ValsaTix
         /// The projects (CIV_RENTELIN_PROJECT_MAIN, in use) with the latest record of the module's table (its
         /// CASENO as MODULE_CASENO) and the state of that record's flow (FLOWSTATUS: 未发起, 办理中, 办理完成),
         /// filtered by the list's values; crewCondition (with @userID and the extra values' names) is the user's part in the project, states
-        /// the project states taken (none: all).
+        /// the project states taken (none: all); a module without flows (table null) gives no record.
         /// </summary>
         public static DataTable ModuleProjects(string table, string crewCondition, string[] states, string userID, string projectName, string easCode, string useGasType, string approvalMan, string dateFrom, string dateTo,
             int pageSize, int pageIndex, string sortFields, string direction, out int totalNum, out string statusCode, out string errMsg, params DbParam[] extra)
@@ -193,7 +193,9 @@ namespace ValsaTix
             }
             List<DbParam> ps = new List<DbParam> { new DbParam("userID", userID) };
             ps.AddRange(extra);
-            string sql = @"select MAIN.ID AS ID0, MODULE.CASENO AS MODULE_CASENO, FLOW.FINISHFLAG,
+            string sql = table == null
+                ? "select MAIN.ID AS ID0, '' AS MODULE_CASENO, null AS FINISHFLAG, '未发起' AS FLOWSTATUS, MAIN.* from CIV_RENTELIN_PROJECT_MAIN MAIN where MAIN.EXIST = 1"
+                : @"select MAIN.ID AS ID0, MODULE.CASENO AS MODULE_CASENO, FLOW.FINISHFLAG,
                 CASE WHEN FLOW.FINISHFLAG IS NULL THEN '未发起' WHEN FLOW.FINISHFLAG = 0 THEN '办理中' ELSE '办理完成' END AS FLOWSTATUS, MAIN.*
                 from CIV_RENTELIN_PROJECT_MAIN MAIN
                 left join (select * from " + table + " where ID in (select max(ID) from " + table + @" group by PROJECTID)) MODULE on MAIN.ID = MODULE.PROJECTID

@@ -105,7 +105,7 @@ namespace ValsaTix
             string useGasType, string approvalMan, string dateFrom, string dateTo, out int totalNum, out string statusCode, out string errMsg)
         {
             string crew = ProjectTables.Crew("") + " and MAIN.ID in (select PROJECTID from " + Table + " where EXIST = 1)";
-            DataTable dt = ProjectTables.ModuleProjects(Table, crew, null, userID, projectName, easCode, useGasType, approvalMan, dateFrom, dateTo, pageSize, pageIndex, sortFields, direction,
+            DataTable dt = ProjectTables.ModuleProjects(null, crew, null, userID, projectName, easCode, useGasType, approvalMan, dateFrom, dateTo, pageSize, pageIndex, sortFields, direction,
                 out totalNum, out statusCode, out errMsg);
             return dt == null ? new List<ProjectCaseInfo>() : dt.Rows.Cast<DataRow>().Select(ProjectTables.CaseProject).ToList();
         }
