@@ -108,12 +108,14 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.CaseBoxDoneFlag: parts.Add("ID0 IN (SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 历史标志 = 1 GROUP BY 案件编号) AND " + InCaseBox); break;
                     case QueryFilterEnum.Sponsor: parts.Add("案件编号 IN (SELECT CASENUMBER FROM CASEBOX WHERE BOXSPONSOR = ?)"); values.Add(f.QueryData); break;
                     case QueryFilterEnum.NewStep: parts.Add("现状标志 = 1 AND 移交方向 > 100000"); break;
+                    case QueryFilterEnum.WFAbleToTackle: parts.Add("现状标志 = 1 AND " + NotArchived); break;
                     case QueryFilterEnum.DoingStep:
                     case QueryFilterEnum.GeneralDoingStep: parts.Add("现状标志 = 1 AND 移交方向 < 100000"); break;
                     case QueryFilterEnum.DoneStep:
                     case QueryFilterEnum.GeneralDoneStep: parts.Add("(历史标志 = 1 OR 现状标志 = 0)"); break;
                     case QueryFilterEnum.AbsoluteDoneStep: parts.Add("历史标志 = 1"); break;
                     case QueryFilterEnum.Supervised: parts.Add("督办ID > 0"); break;
+                    case QueryFilterEnum.HasHandOverAthourity: parts.Add("(会办标志 IS NULL OR 会办标志 = 0)"); break;
                     case QueryFilterEnum.ExcludeBinded: parts.Add("(分组ID IS NULL OR 分组ID = 0)"); break;
                     case QueryFilterEnum.QueryWithNoChild: parts.Add("(母流程入口ID0 IS NULL OR 母流程入口ID0 = 0)"); break;
                     case QueryFilterEnum.FilterByNoDealTs: parts.Add("现状标志 = 1 AND (历史标志 IS NULL OR 历史标志 = 0)"); break;
@@ -122,6 +124,7 @@ namespace MelveTec.EgovInterface.DataProvider
                     case QueryFilterEnum.PageSize:
                     case QueryFilterEnum.PageIndex:
                     case QueryFilterEnum.OrderField:
+                    case QueryFilterEnum.Order:
                     case QueryFilterEnum.SortAscending: break;
                     default:
                         string column;

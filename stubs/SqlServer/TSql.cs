@@ -111,6 +111,10 @@ static class TSql
             if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
+            // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
+            if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
+                (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("if") || t.Is("declare") || t.Is("create") || t.Is("alter") || t.Is("drop")))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if") ||
                  t.Is("save") || t.Is("commit") || t.Is("rollback") || t.Is("begin")))
@@ -191,6 +195,41 @@ static class TSql
                 result.AddRange(Translate(words[from].Text + " TABLE" + (exists ? " IF EXISTS " : " IF NOT EXISTS ") + Join(stmt.Skip(at[from + 2]).Take(at[to] - at[from + 2] + 1))));
                 continue;
             }
+            // IF [NOT] EXISTS (query) DROP TABLE t: whether t is there is what such a check asks before dropping it, so DROP TABLE IF EXISTS t
+            // (322's plan types, checked in sysobjects).
+            if (first.Is("if") && (second.Is("exists") || second.Is("not") && words.Count > 2 && words[2].Is("exists")))
+            {
+                int open = stmt.FindIndex(x => x.IsOp("("));
+                int close = open < 0 ? -1 : Close(stmt, open);
+                var then = close < 0 ? new List<Tok>() : stmt.Skip(close + 1).Where(x => x.Type != T.Space).ToList();
+                if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
+                    throw new NotSupportedException("IF EXISTS " + Join(stmt));
+                result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(stmt.Skip(stmt.IndexOf(then[1]) + 1))));
+                continue;
+            }
+            // SELECT list INTO t FROM ...: SQLite's CREATE TABLE t AS SELECT list FROM ...; SELECT * INTO t FROM s copies s's definition,
+            // with its IDENTITY column, and its rows, as SQL Server does (Session.SelectInto; 322's plan types made from a base type's table).
+            if (first.Is("select"))
+            {
+                int into = -1, depth = 0;
+                for (int k = 0; k < stmt.Count && into < 0; k++)
+                {
+                    if (stmt[k].IsOp("(")) depth++;
+                    else if (stmt[k].IsOp(")")) depth--;
+                    else if (depth == 0 && stmt[k].Is("from")) break;
+                    else if (depth == 0 && stmt[k].Is("into")) into = k;
+                }
+                if (into > 0 && Next(stmt, into + 1) is int target)
+                {
+                    var list = stmt.Take(into).Where(x => x.Type != T.Space).Skip(1).ToList();
+                    var rest = stmt.Skip(target + 1).Where(x => x.Type != T.Space).ToList();
+                    if (list.Count == 1 && list[0].IsOp("*") && rest.Count == 2 && rest[0].Is("from"))
+                        result.Add(new Statement(null, "selectinto " + stmt[target].Name + "," + rest[1].Name));
+                    else
+                        result.AddRange(Translate("CREATE TABLE " + stmt[target].Text + " AS " + Join(stmt.Take(into)) + " " + Join(stmt.Skip(target + 1))));
+                    continue;
+                }
+            }
             // MERGE: an UPDATE ... FROM and an INSERT ... SELECT ... WHERE NOT EXISTS (see Merge).
             if (first.Is("merge")) { foreach (var part in Merge(stmt)) result.AddRange(Translate(Join(part))); continue; }
             // CREATE PROCEDURE name @p type, ... AS <statements>: the body is kept in tsql_procedure
@@ -205,6 +244,20 @@ static class TSql
                 // As in T-SQL, the body runs to the end of the batch (GO): the statements after the first are the procedure's too.
                 string body = string.Join(";\n", new[] { Join(stmt.Skip(at + 1)).Trim() }.Concat(statements.Skip(statements.IndexOf(stmt) + 1).Select(s => Join(s).Trim())));
                 result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
+                break;
+            }
+            // CREATE FUNCTION name(@p type, ...) RETURNS type AS BEGIN <IF/ELSE and RETURN> END: a scalar function of the
+            // schema, kept (UserFunctions) as one CASE expression of its parameters, which its calls are replaced by.
+            if ((first.Is("create") || first.Is("alter")) && second.Is("function"))
+            {
+                var all = words.Concat(statements.Skip(statements.IndexOf(stmt) + 1).SelectMany(x => new[] { new Tok(T.Op, ";") }.Concat(x.Where(t => t.Type != T.Space)))).ToList();
+                int open = all.FindIndex(t => t.IsOp("("));
+                string name = all[open - 1].Name;
+                var parameters = Args(all, open, Close(all, open)).Select(a => a.First(t => t.Type == T.Param).Text).ToList();
+                int begin = all.FindIndex(Close(all, open), t => t.Is("begin"));
+                int end = all.FindLastIndex(t => t.Is("end"));
+                int at = begin + 1;
+                UserFunctions[name] = (parameters, FunctionCase(FunctionBlock(all.GetRange(0, end), ref at)));
                 break;
             }
             // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
@@ -225,14 +278,20 @@ static class TSql
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
             var toks = stmt;
+            // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not (INSERT OPENQUERY(...) is OpenQuery's).
+            if (first.Is("insert") && !second.Is("into") && !second.Is("openquery")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
             // INSERT INTO t (cols) (SELECT ...): SQL Server takes the SELECT in parentheses, SQLite does not (302's case optimization).
             if (first.Is("insert")) toks = InsertSelectParentheses(toks);
+            toks = OpenQuery(toks);
             toks = Names(toks);
+            toks = UserFunctionCalls(toks);
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
+            toks = BitLiterals(toks);
+            toks = JoinHints(toks);
             if (first.Is("update")) toks = UpdateFrom(toks);
             toks = ForXmlPath(toks);
             toks = Functions(toks);
@@ -254,6 +313,85 @@ static class TSql
             }
         }
         return result;
+    }
+
+    /// <summary>The schema's scalar functions: their parameters and their body as one expression.</summary>
+    static readonly Dictionary<string, (List<string> Params, List<Tok> Body)> UserFunctions = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>A function body's statement: RETURN expr (Return), IF cond stmt [ELSE stmt] (Cond, Then, Else), or BEGIN ... END (Block).</summary>
+    sealed record FunctionStatement(List<Tok> Return = null, List<Tok> Cond = null, FunctionStatement Then = null, FunctionStatement Else = null, List<FunctionStatement> Block = null);
+
+    /// <summary>The statements from toks[at] to the END that closes them (or the end), at skipped past it.</summary>
+    static List<FunctionStatement> FunctionBlock(List<Tok> toks, ref int at)
+    {
+        var list = new List<FunctionStatement>();
+        while (at < toks.Count && !toks[at].Is("end"))
+        {
+            if (toks[at].IsOp(";")) { at++; continue; }
+            list.Add(FunctionStatementAt(toks, ref at));
+        }
+        at++;
+        return list;
+    }
+
+    static FunctionStatement FunctionStatementAt(List<Tok> toks, ref int at)
+    {
+        if (toks[at].Is("begin")) { at++; return new FunctionStatement(Block: FunctionBlock(toks, ref at)); }
+        bool isIf = toks[at].Is("if");
+        at++;
+        var expr = new List<Tok>();
+        for (int depth = 0; at < toks.Count; at++)
+        {
+            var t = toks[at];
+            if (t.IsOp("(")) depth++;
+            if (t.IsOp(")")) depth--;
+            if (depth == 0 && (t.IsOp(";") || t.Is("begin") || t.Is("end") || t.Is("else") || t.Is("if") || t.Is("return"))) break;
+            expr.Add(t);
+        }
+        if (!isIf) return new FunctionStatement(Return: expr);
+        var then = FunctionStatementAt(toks, ref at);
+        while (at < toks.Count && toks[at].IsOp(";")) at++;
+        FunctionStatement otherwise = null;
+        if (at < toks.Count && toks[at].Is("else")) { at++; otherwise = FunctionStatementAt(toks, ref at); }
+        return new FunctionStatement(Cond: expr, Then: then, Else: otherwise);
+    }
+
+    /// <summary>Statements run in turn as one expression: the first RETURN reached, an IF as CASE WHEN cond THEN
+    /// (its branch and what follows) ELSE (what follows) END, NULL at the end.</summary>
+    static List<Tok> FunctionCase(List<FunctionStatement> list)
+    {
+        if (list.Count == 0) return Tokenize("NULL");
+        var first = list[0];
+        var rest = list.Skip(1).ToList();
+        if (first.Return != null) return Tokenize("(").Concat(first.Return).Concat(Tokenize(")")).ToList();
+        if (first.Block != null) return FunctionCase(first.Block.Concat(rest).ToList());
+        var otherwise = first.Else == null ? rest : new[] { first.Else }.Concat(rest).ToList();
+        return Tokenize("(CASE WHEN ").Concat(first.Cond).Concat(Tokenize(" THEN ")).Concat(FunctionCase(new[] { first.Then }.Concat(rest).ToList()))
+            .Concat(Tokenize(" ELSE ")).Concat(FunctionCase(otherwise)).Concat(Tokenize(" END)")).ToList();
+    }
+
+    /// <summary>Calls of the schema's functions replaced by their body, each parameter by the call's argument.</summary>
+    static List<Tok> UserFunctionCalls(List<Tok> toks)
+    {
+        if (UserFunctions.Count == 0) return toks;
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Type == T.Word && UserFunctions.TryGetValue(toks[i].Text, out var f) && Next(toks, i + 1) is int open && toks[open].IsOp("("))
+            {
+                int close = Close(toks, open);
+                var args = Args(toks, open, close).Select(UserFunctionCalls).ToList();
+                r.AddRange(f.Body.SelectMany(t =>
+                {
+                    int k = t.Type == T.Param ? f.Params.FindIndex(p => p.Equals(t.Text, StringComparison.OrdinalIgnoreCase)) : -1;
+                    return k < 0 ? new[] { t, new Tok(T.Space, " ") } : Tokenize("(").Concat(k < args.Count ? args[k] : Tokenize("NULL")).Concat(Tokenize(") "));
+                }));
+                i = close;
+                continue;
+            }
+            r.Add(toks[i]);
+        }
+        return r;
     }
 
     /// <summary>CREATE [UNIQUE] [NON]CLUSTERED INDEX i ON t (cols) [INCLUDE (cols)] [WITH (...)] [ON [PRIMARY]]: SQLite's
@@ -371,6 +509,9 @@ static class TSql
                 i += 2;
                 continue;
             }
+            // owner.table after FROM, JOIN, UPDATE, INTO or TABLE ([DLGW].[MPDB_FCLS], the GIS database's owner that 045 names): every table is dbo's here.
+            if ((t.Type == T.Word || t.Type == T.Quoted) && i + 2 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].Type == T.Word || toks[i + 2].Type == T.Quoted)
+                && (i + 3 == toks.Count || !toks[i + 3].IsOp(".")) && Prev(r) is Tok owner && (owner.Is("from") || owner.Is("join") || owner.Is("update") || owner.Is("into") || owner.Is("table"))) { i++; continue; }
             if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && Next(toks, h + 1) is int close && toks[close].IsOp(")"))
             {
                 if (Prev(r).Is("with")) r.RemoveAt(r.FindLastIndex(x => x.Type != T.Space));
@@ -418,6 +559,78 @@ static class TSql
         {
             var p = Prev(r);
             r.Add(t.Type == T.Str && t.Text.EndsWith(" '") && p.Type == T.Op && p.Text is "=" or "<>" or "!=" ? new Tok(T.Str, t.Text.TrimEnd('\'').TrimEnd() + "'") : t);
+        }
+        return r;
+    }
+
+    /// <summary>A bit column compared with 'True' or 'False' (a .NET bool written into the SQL, 020's IsHB = 'True'): SQL Server
+    /// converts the text to the bit, SQLite keeps the bit as 1 or 0, so x = 'True' becomes x IN ('True', 1) (a text column still matches its text).</summary>
+    static List<Tok> BitLiterals(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        foreach (var t in toks)
+        {
+            var p = Prev(r);
+            string value = t.Type == T.Str ? t.Text.Trim('\'').ToLowerInvariant() : null;
+            if ((value == "true" || value == "false") && p.Type == T.Op && p.Text is "=" or "<>" or "!=")
+            {
+                r.RemoveAt(r.LastIndexOf(p));
+                r.AddRange(Tokenize((p.Text == "=" ? "IN (" : "NOT IN (") + t.Text + ", " + (value == "true" ? "1" : "0") + ")"));
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>OPENQUERY(linked, 'query'): a linked server's query (045's billing system, SQL_ORACLE) is run on the
+    /// stand-in's own database, where the linked server's tables stand, as the derived table (query); INSERT
+    /// OPENQUERY(linked, 'SELECT a, b FROM t') inserts into t (a, b).</summary>
+    static List<Tok> OpenQuery(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            if (t.Is("openquery") && Next(toks, i + 1) is int o && toks[o].IsOp("(") && Next(toks, o + 1) is int n && Next(toks, n + 1) is int c && toks[c].IsOp(",")
+                && Next(toks, c + 1) is int q && toks[q].Type == T.Str && Next(toks, q + 1) is int e && toks[e].IsOp(")"))
+            {
+                string query = toks[q].Text.Substring(1, toks[q].Text.Length - 2).Replace("''", "'");
+                // INSERT OPENQUERY(linked, 'SELECT a, b FROM t') SELECT ...: the rows go into t's columns a, b (024's messages).
+                var inner = Tokenize(query);
+                int from = inner.FindIndex(x => x.Is("from"));
+                if (Prev(r).Is("insert") && inner.Count > 0 && inner.First(x => x.Type != T.Space).Is("select") && from > 0)
+                {
+                    r.AddRange(Tokenize(" INTO "));
+                    r.AddRange(inner.Skip(from + 1).TakeWhile(x => !x.Is("where")));
+                    r.AddRange(Tokenize(" ("));
+                    r.AddRange(inner.Take(from).SkipWhile(x => !x.Is("select")).Skip(1));
+                    r.AddRange(Tokenize(") "));
+                    i = e;
+                    continue;
+                }
+                r.Add(new Tok(T.Op, "("));
+                r.AddRange(OpenQuery(Tokenize(query)));
+                r.Add(new Tok(T.Op, ")"));
+                i = e;
+                continue;
+            }
+            r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>A join hint (INNER HASH JOIN, LEFT LOOP JOIN, ... 031's and 044's case overviews) goes: SQLite picks its own join.</summary>
+    static List<Tok> JoinHints(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            var t = toks[i];
+            var p = Prev(r);
+            if ((t.Is("hash") || t.Is("loop") || t.Is("merge") || t.Is("remote")) && Next(toks, i + 1) is int j && toks[j].Is("join")
+                && (p.Is("inner") || p.Is("left") || p.Is("right") || p.Is("full") || p.Is("outer"))) continue;
+            r.Add(t);
         }
         return r;
     }
@@ -477,7 +690,8 @@ static class TSql
     }
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
-    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...).</summary>
+    /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...);
+    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
@@ -493,13 +707,14 @@ static class TSql
                 if (toks[open].IsOp(")")) depth++;
                 else if (toks[open].IsOp("(") && depth-- == 0) break;
             }
-            int select = Next(toks, open + 1).Value, from = select + 1;
+            // A FOR XML query in parentheses (a subquery), or the statement itself.
+            int select = open < 0 ? toks.FindIndex(t => t.Type != T.Space) : Next(toks, open + 1).Value, from = select + 1;
             for (int depth = 0; from < f && !(depth == 0 && toks[from].Is("from")); from++)
             {
                 if (toks[from].IsOp("(")) depth++;
                 else if (toks[from].IsOp(")")) depth--;
             }
-            if (open < 0 || !toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
+            if (!toks[select].Is("select") || from >= f) throw new NotSupportedException("FOR XML " + Join(toks));
             var r = toks.Take(select + 1).Append(new Tok(T.Space, " ")).Append(W("group_concat")).Append(new Tok(T.Op, "("))
                 .Concat(toks.Skip(select + 1).Take(from - select - 1)).Concat(Tokenize(", '') "))
                 .Concat(toks.Skip(from).Take(f - from)).Concat(toks.Skip(end + 1)).ToList();
@@ -566,11 +781,27 @@ static class TSql
             if (t.Type == T.Param && (t.Text.Equals("@@identity", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("last_insert_rowid()")); continue; }
             if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
             if (t.Is("current_timestamp") && !(Next(toks, i + 1) is int p0 && toks[p0].IsOp("("))) { r.AddRange(Tokenize("getdate()")); continue; }
+            // COLLATE Chinese_PRC_CI_AS: a SQL Server collation, case-insensitive (_CI) or not, is SQLite's NOCASE or BINARY.
+            if (t.Is("collate") && Next(toks, i + 1) is int coll && toks[coll].Type == T.Word && toks[coll].Text.Contains('_') && !toks[coll].Text.StartsWith("tsql_"))
+            {
+                r.AddRange(toks.GetRange(i, coll - i));
+                r.Add(W(toks[coll].Text.IndexOf("_CS", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "NOCASE"));
+                i = coll;
+                continue;
+            }
             if (t.Type != T.Word || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) { r.Add(t); continue; }
             int close = Close(toks, open);
             if (Renamed.TryGetValue(t.Text, out var name)) { r.Add(W(name)); continue; }
-            // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...): the part is a word in T-SQL, a string here.
-            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
+            // DATEPART is an int in SQL Server, compared with a text (092's "datepart(year, 在线日期) = '2031'") as a number:
+            // the integer affinity of a CAST lets SQLite do the same.
+            if (t.Is("datepart") && Next(toks, open + 1) is int dp && toks[dp].Type == T.Word && Args(toks, open, close) is var dpArgs && dpArgs.Count == 2)
+            {
+                r.AddRange(Tokenize("CAST(datepart('" + toks[dp].Text + "', ").Concat(Functions(dpArgs[1])).Concat(Tokenize(") AS INTEGER)")));
+                i = close;
+                continue;
+            }
+            // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...), DATENAME(hh, ...): the part is a word in T-SQL, a string here.
+            if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
                 r.AddRange(toks.GetRange(i, part - i));
                 r.Add(new Tok(T.Str, "'" + toks[part].Text + "'"));
@@ -640,6 +871,15 @@ static class TSql
                 string property = Join(cp[2]).Trim().Trim('\'').ToLowerInvariant();
                 string column = property == "scale" ? "scale" : property == "isidentity" ? "isidentity" : "prec";
                 r.AddRange(Tokenize("(SELECT " + column + " FROM tsql_columns WHERE id = (").Concat(Functions(cp[0])).Concat(Tokenize(") AND name = (")).Concat(Functions(cp[1])).Concat(Tokenize("))")));
+                i = close;
+                continue;
+            }
+            // STRING_SPLIT(text, separator): the parts as the rows of json_each over a JSON array of them, whose column is
+            // named value as STRING_SPLIT's is (050's export of a plan's points splits their positions).
+            if (t.Is("string_split") && Args(toks, open, close) is var ss && ss.Count == 2)
+            {
+                r.AddRange(Tokenize("json_each('[\"' || replace(replace(replace(").Concat(Functions(ss[0]))
+                    .Concat(Tokenize(", '\\', '\\\\'), '\"', '\\\"'), ")).Concat(Functions(ss[1])).Concat(Tokenize(", '\",\"') || '\"]')")));
                 i = close;
                 continue;
             }
@@ -797,7 +1037,8 @@ static class TSql
 
     /// <summary>CREATE TABLE / ALTER TABLE ADD: IDENTITY columns become INTEGER PRIMARY KEY AUTOINCREMENT
     /// (any other key of that table becomes UNIQUE), (max) and SQL Server's storage clauses go, text
-    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses.</summary>
+    /// columns compare without case as in SQL Server's default collation, DEFAULT f() gets its parentheses,
+    /// a ',' before the closing ')' (which SQL Server lets pass, 020's SupplySaleWaterVolume) goes.</summary>
     static List<Tok> TableDefinition(List<Tok> toks)
     {
         bool identity = toks.Any(t => t.Is("identity"));
@@ -805,6 +1046,7 @@ static class TSql
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
+            if (t.IsOp(",") && Next(toks, i + 1) is int tc && toks[tc].IsOp(")")) continue;
             if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
             if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
             if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
@@ -1012,6 +1254,14 @@ static class TSql
         c.CreateFunction<string, object>("month", s => Part("month", s), true);
         c.CreateFunction<string, object>("day", s => Part("day", s), true);
         c.CreateFunction<string, string, object>("datepart", (p, s) => Part(p, s), true);
+        // DATENAME as the code's server (Simplified Chinese) answers it: a month's name is its two digits ("03"), a
+        // weekday's 星期日..星期六 (which the callers compare with), the other parts their numbers as text.
+        c.CreateFunction<string, string, string>("datename", (p, s) => Part(p, s) is int n ? p.ToLowerInvariant() switch
+        {
+            "month" or "mm" or "m" => n.ToString("00"),
+            "weekday" or "dw" => "星期" + "日一二三四五六"[n - 1],
+            _ => n.ToString(),
+        } : null, true);
         c.CreateFunction<string, double, string, string>("dateadd", DateAdd, true);
         c.CreateFunction<string, string, string, object>("datediff", DateDiff, true);
         // OBJECT_NAME(id): ids are the names. tsql_rows(table): its row count (sysindexes.rows).
@@ -1075,8 +1325,10 @@ static class TSql
         _ => null,
     };
 
+    // SQL Server also reads the unseparated form yyyyMMdd (090's market summary months, "date + '01'").
     public static DateTime? Date(string s) =>
-        s != null && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : null;
+        s != null && (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t)
+            || s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out t)) ? t : null;
 
     static object Part(string part, string s)
     {
@@ -1146,7 +1398,11 @@ static class TSql
     {
         if (v == null || v is DBNull) return null;
         string s = Convert.ToString(v, CultureInfo.InvariantCulture);
-        if (!(Date(s) is DateTime t) || !s.Contains('-')) return s;
+        // SQL Server's unseparated form yyyyMMdd is a date too (072's marketing figures: CONVERT(datetime, '203109' + '01')).
+        DateTime t;
+        if (s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var unseparated)) t = unseparated;
+        else if (Date(s) is DateTime d && s.Contains('-')) t = d;
+        else return s;
         string f = style switch
         {
             8 or 108 => "HH:mm:ss",

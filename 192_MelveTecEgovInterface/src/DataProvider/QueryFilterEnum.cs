@@ -68,7 +68,13 @@ public enum FieldEnum
     TaskRequset = ActiveName,
     UserName = UnderTakenManName,
     TaskTs = UnderTakenTime,
-    TaskRemind = ActiveLimit
+    TaskRemind = ActiveLimit,
+    // The names 259's mobile plug-in uses for its own tasks: the case's opinion and the step's begin; the
+    // flow's system (FLOWCTRLTBL.所属系统) and the case's reported position (EVENTINFO.PATROLPOSITION).
+    CaseOption = Opinion,
+    BeginDate = UnderTakenTime,
+    SysCode = 100,
+    Position = 101
 }
 
 public enum FiledDataSourceEnum
@@ -128,13 +134,28 @@ public enum QueryFilterEnum
     FilterTaskExecutor = TransactorID,
     FilterPageMaxSum = PageSize,
     FilterPageBeginIndex = PageIndex,
+    // The steps a user has in hand, new or under way, of cases not archived (322's patrol service's events to handle), and the
+    // steps in their usual order (no field named).
+    WFAbleToTackle = 100,
+    Order = 101,
+    // The names 322's patrol service gives filters the engine has: the steps a user has done, the page's size, the user.
+    DistinctFlows = GeneralDoneStep,
+    PageCount = PageSize,
+    FilterInnerStaffId = TransactorID,
     // The names the mobile task list (316's MyFlowTask) uses: a flow's steps, the user's own steps,
     // steps outside sub-flows, steps not yet handled, at most a number of steps.
     FilterByCaseTagWFlowId = FlowID,
     UserIDFinishID = TransactorID,
     QueryWithNoChild = 1000,
     FilterByNoDealTs,
-    QueryWithLimitedNum
+    QueryWithLimitedNum,
+    // The names 259's mobile plug-in uses for its own tasks: the flow, the user's steps, the most listed, the
+    // steps not yet handled (316's FilterByNoDealTs); and those that are no co-worker's (会办标志 0), which may be handed on.
+    FlowId = FlowID,
+    UserHaveGroup = TransactorID,
+    MaxNumber = PageSize,
+    IsFinished = FilterByNoDealTs,
+    HasHandOverAthourity = 1010
 }
 
 public enum QueryOperate

@@ -848,6 +848,20 @@ namespace MelveTec.WorkFlowDotNet {
         // The names 300's gas project flows use for the hand-in forward and in place.
         CASE_HANDIN = Forward,
         CASE_HANDIN_LOCAL = Local,
+        // The names 322's patrol service gives the directions its steps offer (RuntimeQuery.GetStepHandoverDirection): lateral,
+        // onward, to the window and back from it, into and out of a subflow, the section chief's allocation and its return, drawing back.
+        HandoverExceptCurrectUnit = Local,
+        HandoverToUnit = Forward,
+        HandoverToSW = ReturnToWin,
+        BackToSW = WinToReturn,
+        IntoSubCourse = InToSubFlow,
+        OutofSubCourse = OutFromSubFlow,
+        HandoverBackTo_CL = Allocate,
+        HandoverBackTo_KYGLY = BackToAllocate,
+        BackToLastActivity = DrawBack,
+        // The names 259's mobile plug-in uses: a hand-over to the next step, a case sent back.
+        Approve = Forward,
+        Revert = Back,
         // The further names the workflow web service's direction list tests for.
         Backward = 10,
         SideLeft = 11,
