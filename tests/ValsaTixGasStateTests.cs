@@ -93,10 +93,12 @@ namespace CityInterface.Tests
             Assert.That(Get("StartManage/" + UserA + "/GetDepartTree?departID=0").Type, Is.EqualTo(JTokenType.Null));
 
             ValsaTixData.Flow("工程联系单", 9611, "受理", "审核", "复核");
+            var menus = new[] { new { MenuName = "工程联系单", UserID = UserB }, new { MenuName = "无此菜单", UserID = UserB } };
+            int before = (int)Post("MainPage/DoingNum", menus)[0]["MenuNum"];
             ContactCase(project);
-            JToken counted = Post("MainPage/DoingNum", new[] { new { MenuName = "工程联系单", UserID = UserB }, new { MenuName = "受理", UserID = UserB } });
-            Assert.That((string)counted[0]["MenuNum"], Is.Not.EqualTo("0"));
-            Assert.That((string)counted[1]["MenuNum"], Is.EqualTo("0"), "测试乙 has none at 受理");
+            JToken counted = Post("MainPage/DoingNum", menus);
+            Assert.That((int)counted[0]["MenuNum"], Is.EqualTo(before + 1), "测试乙's cases of the flow");
+            Assert.That((string)counted[1]["MenuNum"], Is.EqualTo("0"));
             Assert.That(Me(Post("AcceptManage/" + UserA + "/FillTaskTimer", new { ProjectID = project.ToString(), FlowName = "工程联系单", ActiveName = "审核" })).Count, Is.EqualTo(1), "a timer of the step's time limit");
             Assert.That(Me(Post("AcceptManage/" + UserA + "/FillTaskTimer", new { ProjectID = project.ToString(), FlowName = "无此流程", ActiveName = "审核" })), Is.Empty, "no time limit");
 
