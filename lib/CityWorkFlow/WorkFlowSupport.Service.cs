@@ -128,14 +128,6 @@ namespace CityWorkFlow.Module
             return WFCaseHandOver(stepID, undertakeman, direction, option ?? "");
         }
 
-        /// <summary>The step handed on to the activity nextActiveID: the undertakers are user ids (or "activity/user" codes).</summary>
-        public static string CaseHandOver2(string userID, string userTrueName, long stepID, string nextActiveID, string undertakeman, int direction, string option)
-        {
-            string codes = string.Join(",", (undertakeman ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(u => u.Contains("/") ? u.Trim() : nextActiveID.Trim() + "/" + u.Trim()));
-            return WFCaseHandOver(stepID, codes, direction, option ?? "");
-        }
-
         /// <summary>
         /// The mobile client's hand-over of its step forward: to the activity nextActiveID when one is named
         /// (undertakers user ids), else to the undertakers' "activity/user" codes.

@@ -107,8 +107,8 @@ static class TSql
                 head[0].Is("set") && head[1].Type == T.Word && (t.Is("insert") || t.Is("select") || t.Is("update") || t.Is("delete"))))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
-            // at the top of an UPDATE or DELETE, an INSERT, UPDATE or DELETE starts the next statement.
-            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete")) && t.Type == T.Word &&
+            // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select")) && t.Type == T.Word &&
                 (t.Is("insert") || t.Is("update") || t.Is("delete")))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
@@ -274,6 +274,17 @@ static class TSql
                     foreach (var column in columns) result.AddRange(Translate(Join(stmt.Take(add + 1)) + " " + Join(column)));
                     continue;
                 }
+            }
+            // ALTER TABLE t ADD CONSTRAINT n DEFAULT (expr) FOR c: SQLite gives no column a default afterwards, so a trigger
+            // fills c with the expression where an insert leaves it empty (064's case manager's feedback tables).
+            int wadd = words.FindIndex(x => x.Is("add")), wdef = words.FindIndex(x => x.Is("default")), wfor = words.FindLastIndex(x => x.Is("for"));
+            if (first.Is("alter") && second.Is("table") && wadd > 2 && wadd + 1 < words.Count && words[wadd + 1].Is("constraint") && wdef > wadd && wfor > wdef && wfor + 1 < words.Count)
+            {
+                string table = words[wadd - 1].Name, column = words[wfor + 1].Name;
+                string expr = Join(Functions(words.GetRange(wdef + 1, wfor - wdef - 1)));
+                result.Add(new Statement($"CREATE TRIGGER [tsql_df_{table}_{column}] AFTER INSERT ON [{table}] FOR EACH ROW WHEN NEW.[{column}] IS NULL " +
+                    $"BEGIN UPDATE [{table}] SET [{column}] = {expr} WHERE rowid = NEW.rowid; END"));
+                continue;
             }
             // ALTER TABLE t ALTER COLUMN c type: SQLite keeps any value in any column, so the column stays as it is.
             if (first.Is("alter") && words.Where((x, k) => x.Is("alter") && k > 0 && k + 1 < words.Count && words[k + 1].Is("column")).Any()) continue;
@@ -691,7 +702,7 @@ static class TSql
 
     /// <summary>(SELECT expr FROM ... FOR XML PATH('')), T-SQL's way to join the values of a subquery into one text
     /// (302's event box: the undertakers of an event's open work orders), becomes (SELECT group_concat(expr, '') FROM ...);
-    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names).</summary>
+    /// so does a statement that is such a SELECT itself (072's research reports: a table's field names; 170's lists of work orders).</summary>
     static List<Tok> ForXmlPath(List<Tok> toks)
     {
         while (true)
@@ -832,7 +843,18 @@ static class TSql
                     r.AddRange(length == null ? str : Tokenize("substr(").Concat(str).Concat(Tokenize(", 1, " + length + ")")));
                 }
                 else if (typeName == "date")
+                {
                     r.AddRange(Tokenize("date(").Concat(inner).Concat(Tokenize(")")));
+                    // CONVERT(date, x) >= '2030-04-02 23:59:59': SQL Server makes the literal a date to compare it.
+                    if (Next(toks, close + 1) is int cmp && toks[cmp].Type == T.Op && (toks[cmp].Text is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=")
+                        && Next(toks, cmp + 1) is int lit && toks[lit].Type == T.Str && System.Text.RegularExpressions.Regex.IsMatch(toks[lit].Text, @"^'\d{4}-\d{1,2}-\d{1,2}[ T]"))
+                    {
+                        r.AddRange(toks.GetRange(close + 1, lit - close - 1));
+                        r.AddRange(Tokenize("date(" + toks[lit].Text + ")"));
+                        i = lit;
+                        continue;
+                    }
+                }
                 // CONVERT(datetime, '2016-8-1 9:00:00', 120): a datetime, kept as the stand-in stores datetimes.
                 else if (typeName is "datetime" or "datetime2" or "smalldatetime")
                     r.AddRange(Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", 121)")));
