@@ -33,12 +33,14 @@ namespace CityWorkFlow.Module
         /// <summary>
         /// Hands the case's step (ID0) on to the activity given (0: the first of the next ones) with the undertakers given
         /// (comma-separated; none: all of the activity's), in the direction given (1 on, 0 across, -1 back), with the option
-        /// (306's notices). Undertakers given as "activity/user" codes (131's) name their activities themselves. "" when done, else the error.
+        /// (306's notices); undertakers given as "activity/user" codes (131's) name their activities themselves. "" when done, else the error.
         /// </summary>
         public static string CaseHandOver2(string userID, string trueName, long ID0, string nextActiveID, string undertakeMen, int direction, string option)
         {
-            if (!string.IsNullOrEmpty(undertakeMen) && undertakeMen.Contains("/"))
-                return WFCaseHandOver(ID0, undertakeMen, direction, option ?? "");
+            // Undertakers given: each as its "activity/user" code (the hand-over that keeps the option as the step's opinion).
+            if (!string.IsNullOrWhiteSpace(undertakeMen))
+                return WFCaseHandOver(ID0, string.Join(",", undertakeMen.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(u => u.Contains("/") ? u.Trim() : (nextActiveID ?? "").Trim() + "/" + u.Trim())), direction, option ?? "");
             long activeID;
             long.TryParse(nextActiveID, out activeID);
             string[] men = string.IsNullOrEmpty(undertakeMen) ? new string[0] : undertakeMen.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
