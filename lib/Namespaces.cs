@@ -457,6 +457,17 @@ namespace CityWorkFlow.Interface { }
 namespace MelveTec.WorkFlowDotNet.Model { }
 namespace Peldavia_MapgisCity_WorkFlow { }
 namespace MapgisCity_WorkFlow.WorkFlowSoap { }
+// 175's imports of namespaces from which it uses nothing.
+namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
+namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
+// 160's imports of namespaces from which it uses nothing.
+namespace MapgisCity.Data { }
+namespace RalveNia.DatabaseDAL.Factory { }
+namespace MelveTec.WorkFlowDotNet.Schema { }
+// 001's imports of namespaces from which it uses nothing.
+namespace MapgisCity.UserManager.BLL { }
+namespace MapgisCity.UserManager.Model { }
+namespace CityManagerNet { }
 // Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
 namespace CityServer.Lawer.CaseManage { }
 namespace CityServer.Lawer.DailyReport { }
@@ -500,3 +511,108 @@ namespace CityServer.Lawer.LayerMapOperation { }
 namespace TelnoDex.LayerOperation { }
 namespace DMA2.SupportClasses { }
 namespace DMA2.SupportClasses.Biz { }
+// 181's (the patrol standard's) imports of namespaces that no part declares.
+namespace CityMapSvr { }
+namespace CityMode.Models { }
+namespace CityServer.CataLogManager.Operation { }
+namespace CityServer.DataTypes.CataLog { }
+namespace CityServer.DataTypes.Entity { }
+namespace CityServer.DataTypes.Map { }
+namespace CityServer.FileDownload.CityService { }
+namespace CityServer.MultiMedia { }
+namespace CityServer.SQLDatabase { }
+namespace IGS.OGMS.MobileService.BVTVMap { }
+namespace IMobileMapGISCityServer { }
+namespace MapGISCitySvr_Patrol_Standard.BLL { }
+namespace MapGISCitySvr_Patrol_Standard.DAL { }
+namespace MapGISCitySvr_Patrol_Standard.Data { }
+namespace MapGISCitySvr_Patrol_Standard.Entity.DBEntity { }
+namespace MapGISCitySvr_Patrol_Standard.Entity.Event { }
+namespace MapGISCitySvr_Patrol_Standard.ExtendFile { }
+namespace MapGISCitySvr_Patrol_Standard.Handler.Event { }
+namespace MapGISCitySvr_Patrol_Standard.IOper { }
+namespace MapGISCitySvr_Patrol_Standard.Model { }
+namespace MapGISCitySvr_Patrol_Standard.TraceMaintainStation.Overly { }
+namespace MapGISCitySvr_Patrol_Standard.Util { }
+namespace MapGISCitySvr_Patrol_Standard.WebService { }
+namespace MapGIS_City_Server.plugController { }
+namespace PatrolWithFlow.Module { }
+namespace Peldavia.CityPluginServer.Entity { }
+namespace Peldavia.CityWKFlow.WorkFlowBiz { }
+namespace Peldavia.Comm.Model { }
+namespace Peldavia.MapGISCitySvr.BaseManager { }
+namespace Peldavia.MapGISCitySvr.CaseManage.Entity { }
+namespace Peldavia.MapGISCitySvr.DataBase { }
+namespace Peldavia.MapGISCitySvr.GroupServer { }
+namespace Peldavia.MapGISCitySvr.Lawer.Entity { }
+namespace Peldavia.MapGISCitySvr.Lawer.Redis { }
+namespace Peldavia.MapGISK9.GisSever.Client { }
+namespace Peldavia.MapgisK9.GisSever.Client.Model { }
+namespace Peldavia.MapgisK9.GisSever.Client.ServiceReferenceK9 { }
+namespace Peldavia.MapgisSKECity.AppLogic { }
+namespace Peldavia.MapgisSKECity.EntLib { }
+namespace Peldavia.PipelineData { }
+namespace Peldavia.UGDB { }
+namespace Peldavia_MapGISCitySvr_Edit.Entity { }
+namespace Peldavia_MapGISCitySvr_Edit.Handler { }
+namespace Peldavia_MapGISCitySvr_Map.Interface { }
+namespace Peldavia_MapGISCitySvr_Media.Handler { }
+namespace Peldavia_MapGISCitySvr_NewPatrol.Interface { }
+namespace Plug.NewPatrol.BLL { }
+namespace Plug.NewPatrol.UBill { }
+namespace ReportGenerate { }
+namespace Robot.ExcelSpace { }
+namespace Robot.RobotCali { }
+namespace SynevexMapGISCitySvr_Patrol_Simple.Module.PatrolController { }
+namespace SyraTix.EventRelease.EventRegist.InterfaceEx { }
+namespace TimerClass { }
+namespace iPlug4BIGIS { }
+// 246's (PatrolInterface's) imports of namespaces from which it uses nothing (089's models, not yet brought in, and a web service proxy's).
+namespace CityServer.galtara.Model { }
+namespace MapGISCitySvr_Patrol_StandardProxy.HYDMSrv { }
+namespace MelteRa.Method { }
+namespace MelteRa.res { }
+namespace MelteRa.MapXyTrans { }
+namespace CityServer.Lawer.Methods { }
+namespace CityServer.TorroTia.CallService { }
+namespace CityServer.Workflow { }
+// Issue 33 (h-biz): the business services' usings.
+namespace CityWorkFlow.FlowProcesser { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }
+namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }
+namespace Peldavia.MapGISCitySvr.Lawer.Common { }
+namespace TelnoDex.Business { }
+namespace MelveTec.Security.Auth { }
+// 179's usings.
+namespace MapgisCity_WorkFlowForm.MIRADEX.CaseManageWcf { }
+namespace MapgisCity_WorkFlowForm.Code.Entity { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.App { }
+namespace MapgisCity_WorkFlowForm.Code.Entity.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.IBLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.App { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.Base { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage { }
+namespace MapgisCity_WorkFlowForm.Code.BLL.SystemManage.CommonArea { }
+namespace MapgisCity_WorkFlowForm.Code.BLLFactory { }
+namespace MapgisCity_BRITENIX_Product.Common { }
+namespace DatabaseDAL.Database { }
+namespace Peldavia.MapGISCitySvr.Lawer.CaseDataOpr { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client { }
+namespace Peldavia.MapGISCitySvr.Lawer.Map.Client.WebAPI { }
+namespace RalveNia.DAL.Common.Base { }
+namespace Peldavia.MapGISCityWebSvr.CaseManage.Entity { }
+// 176's and 233's usings.
+namespace MapgisCity_BRITENIX_GL_MOBILE { }
+namespace CitySvr_Repair_Standard.ExceptionHandler { }
+namespace CitySvr_Repair_Standard.Entity.SystemManage { }
+namespace CitySvr_Repair_Standard.Entity.DailyCares { }
+namespace CityWorkFlow.Business { }
+namespace MelveTec.EgovInterface.Domain { }
+namespace PeldaviaLawer { }
+// 100's usings.
+namespace CitySvr_Biz_VELRONIA.CommonFunc { }
+namespace Peldavia_MapGISCitySvr_Audit { }
+namespace MapGIS_CitySvr_Authority { }
+namespace Peldavia.AuditPlatform.Config { }
