@@ -161,13 +161,6 @@ namespace NetServ.Net.Json
 
         public bool ContainsKey(string key)
         {
-            foreach (KeyValuePair<string, IJsonType> m in members)
-                if (m.Key == key) return true;
-            return false;
-        }
-
-        public bool ContainsKey(string key)
-        {
             return members.Exists(m => m.Key == key);
         }
 
