@@ -616,3 +616,6 @@ namespace CitySvr_Biz_VELRONIA.CommonFunc { }
 namespace Peldavia_MapGISCitySvr_Audit { }
 namespace MapGIS_CitySvr_Authority { }
 namespace Peldavia.AuditPlatform.Config { }
+// 098's and 099's imports of namespaces from which they use nothing.
+namespace CitySvr_Biz_MiveLor.Enums { }
+namespace MelveTec.Membership.Web { }

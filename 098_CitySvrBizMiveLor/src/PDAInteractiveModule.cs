@@ -4,6 +4,7 @@ using MelveTec.WorkFlowModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using Robot;
 using System.Data;
 using System.Data.Common;
 
@@ -37,7 +38,7 @@ namespace CitySvr_Biz_MiveLor
             string sql = @"SELECT TOP(1) [工单状态] FROM [CIV_GD_WX_CASELIST] WHERE [CASENO]='{0}' AND [是否存在]=1 ORDER BY ID DESC";
             sql = string.Format(sql, SqlText(caseNo));
             string error = "";
-            int status = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
+            int status = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
             if (!string.IsNullOrWhiteSpace(error))
             {
                 return error;
@@ -71,7 +72,7 @@ namespace CitySvr_Biz_MiveLor
             // Takes the newest record for the case number whether or not 是否存在 is set.
             sql = string.Format(sql, SqlText(caseNo));
             string error = "";
-            int id = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
+            int id = CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
             if (!string.IsNullOrWhiteSpace(error))
             {
                 return error;
@@ -86,7 +87,7 @@ namespace CitySvr_Biz_MiveLor
             // Maps the order ID to the case number of the registration linked through the task
             // point.
             sql = string.Format(sql, id);
-            string caseno = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
+            string caseno = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref error));
             if (!string.IsNullOrWhiteSpace(error))
             {
                 return error;
@@ -156,7 +157,7 @@ namespace CitySvr_Biz_MiveLor
                                                select top(1) ID from [CIV_GD_WX_CASELIST] where CASENO='{0}' and [是否存在]=1 order by ID desc
                                               )";
             sql = string.Format(sql, SqlText(caseNo));
-            string CaseNo = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref err));
+            string CaseNo = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref err));
             // When nothing is linked, err is returned, which stays empty if the lookup simply
             // found no row.
             if (string.IsNullOrWhiteSpace(CaseNo))
@@ -167,7 +168,7 @@ namespace CitySvr_Biz_MiveLor
             sql = string.Format(sql, SqlText(CaseNo));
             // The pending-case count must be non-zero, otherwise the workflow has ended and the
             // order cannot be returned.
-            if (Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)//虚拟步表中无记录，说明工单流程结束了，无法退单;
+            if (CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)//虚拟步表中无记录，说明工单流程结束了，无法退单;
             {
                 return "工单已完成，无法回退";
             }
@@ -241,7 +242,7 @@ namespace CitySvr_Biz_MiveLor
             // success.
             string sql = @"select count(*) from CIV_GD_ApplyBack where 一级平台CASENO='{0}' and 审核状态=0";
             sql = string.Format(sql, SqlText(caseNo));
-            if (Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)
+            if (CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)
             {
                 return "";
             }
@@ -249,7 +250,7 @@ namespace CitySvr_Biz_MiveLor
             // second-level platform.
             sql = "select count(*) from CIV_GD_WX_CASELIST where CASENO='{0}' and 工单状态=5";
             sql = string.Format(sql, SqlText(caseNo));
-            if (Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)
+            if (CityServer.Lawer.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar(sql)) == 0)
             {
                 //任务状态不是退单状态，说明二级平台的退单还未办结，无法执行
                 return "";
@@ -325,7 +326,7 @@ namespace CitySvr_Biz_MiveLor
                                                select top(1) ID from [CIV_GD_WX_CASELIST] where CASENO='{0}' and [是否存在]=1 order by ID desc
                                               )";
             sql = string.Format(sql, SqlText(caseNo));
-            string CaseNo = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref err));
+            string CaseNo = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref err));
             // With no linked registration only the order rows are deleted, outside any
             // transaction.
             if (string.IsNullOrWhiteSpace(CaseNo)) //虚拟步表中无对应数据;

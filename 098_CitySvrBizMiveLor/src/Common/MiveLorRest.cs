@@ -1,6 +1,7 @@
 using CitySvr_Biz_MiveLor.Entity;
 using CitySvr_Biz_MiveLor.Module;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using CitySvr_Biz_MiveLor.Enums;
@@ -549,7 +550,7 @@ namespace CitySvr_Biz_MiveLor.Common
             ResultData<string> rsData = new ResultData<string>();
             string sql = "select top(1) id from [CIV_GD_WX_CASELIST] where [CASENO]='{0}' and [是否存在]=1 order by id desc";
             sql = string.Format(sql, caseNo == null ? null : caseNo.Replace("'", "''"));
-            int gdid = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql));
+            int gdid = CityServer.Lawer.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql));
             if (gdid <= 0)
             {
                 rsData.Exception(new Exception("案件不存在"));
@@ -579,7 +580,7 @@ namespace CitySvr_Biz_MiveLor.Common
             ResultData<string> rsData = new ResultData<string>();
             string sql = "select top(1) id from [CIV_GD_WX_CASELIST] where [CASENO]='{0}' and [是否存在]=1 order by id desc";
             sql = string.Format(sql, caseNo == null ? null : caseNo.Replace("'", "''"));
-            int gdid = Robot.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql));
+            int gdid = CityServer.Lawer.DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql));
             if (gdid <= 0)
             {
                 rsData.Exception(new Exception("案件不存在"));

@@ -9,7 +9,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// <param name="level">用户级别</param>
         /// <param name="departCode">当前用户机构编码</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchAllHasApplyTDGDList(int uid, int level, string departCode) {
+        public static CityServer.Lawer.ResultDataTable FetchAllHasApplyTDGDList(int uid, int level, string departCode) {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("uid");
             dbp1.Value = uid;
             System.Data.Common.DbParameter dbp2 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("level");

@@ -9,7 +9,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// <param name="level">用户级别</param>
         /// <param name="departCode">当前用户机构编码</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchAllHasApplyYQGDList(int uid, int level, string departCode)
+        public static CityServer.Lawer.ResultDataTable FetchAllHasApplyYQGDList(int uid, int level, string departCode)
         {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("uid");
             dbp1.Value = uid;
@@ -25,7 +25,7 @@ namespace CitySvr_Biz_MiveLor.Module
             dbp1.Value = ad.CaseNO;
             return Util.Utils.GetTableByProc("GD_Proc_GetDelayData", dbp1);
         }
-        public static Robot.ResultDataTable GetSomeGDApplyTDOrYQDetail(int GDID,int type) 
+        public static CityServer.Lawer.ResultDataTable GetSomeGDApplyTDOrYQDetail(int GDID,int type) 
         {
             System.Data.Common.DbParameter dbp = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("GDID");
             dbp.Value = GDID;

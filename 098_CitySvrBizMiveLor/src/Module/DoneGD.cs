@@ -9,7 +9,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// <param name="uid">维修点ID</param>
         /// <param name="departCode">登录用户机构编码</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable GetAllDoneGDList(string level, string uid, string departCode)
+        public static CityServer.Lawer.ResultDataTable GetAllDoneGDList(string level, string uid, string departCode)
         {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("level");
             dbp1.Value = level;

@@ -10,7 +10,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// </summary>
         /// <param name="GDID"></param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchSomeGDAllFeedBack(int GDID) 
+        public static CityServer.Lawer.ResultDataTable FetchSomeGDAllFeedBack(int GDID) 
         {
             return FetchSomeGDAllFeedBack(GDID,0);
         }
@@ -21,7 +21,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// <param name="GDID"></param>
         /// <param name="isImgFullPath"></param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchSomeGDAllFeedBack(int GDID, int isImgFullPath) 
+        public static CityServer.Lawer.ResultDataTable FetchSomeGDAllFeedBack(int GDID, int isImgFullPath) 
         {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("GDID");
             dbp1.Value = GDID;
@@ -29,7 +29,7 @@ namespace CitySvr_Biz_MiveLor.Module
             dbp2.Value = isImgFullPath;
             return Util.Utils.GetByProc("GD_PROC_GetSomeGDAllFB", dbp1, dbp2);
         }
-        public static Robot.ResultWithoutData AddInfo(CitySvr_Biz_MiveLor.Entity.AreaAndMaterial info)
+        public static CityServer.Lawer.ResultWithoutData AddInfo(CitySvr_Biz_MiveLor.Entity.AreaAndMaterial info)
         {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetStringDbParameter("caseNO", 50);
             dbp1.Value = info.caseNO;

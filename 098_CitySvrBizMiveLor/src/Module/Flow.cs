@@ -1,4 +1,5 @@
 using System;
+using Robot;
 
 namespace CitySvr_Biz_MiveLor.Module
 {
@@ -36,7 +37,7 @@ namespace CitySvr_Biz_MiveLor.Module
         /// </summary>
         /// <param name="GDID"></param>
         /// <returns></returns>
-        public static Robot.ResultDataTable FetchSomeGDFlows(int GDID)
+        public static CityServer.Lawer.ResultDataTable FetchSomeGDFlows(int GDID)
         {
             System.Data.Common.DbParameter dbp1 = Robot.DatabaseHelper.Instance.Oper.GetIntDbParameter("GDID");
             dbp1.Value = GDID;

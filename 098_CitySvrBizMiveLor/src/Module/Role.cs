@@ -1,4 +1,6 @@
 using Robot;
+using CityServer.Lawer;
+using Utils = CitySvr_Biz_MiveLor.Util.Utils;
 using System.Data.Common;
 using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;

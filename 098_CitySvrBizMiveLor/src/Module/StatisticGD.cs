@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
+using Utils = CitySvr_Biz_MiveLor.Util.Utils;
 using CitySvr_Biz_MiveLor.Util;
 
 namespace CitySvr_Biz_MiveLor.Module
@@ -117,7 +119,7 @@ namespace CitySvr_Biz_MiveLor.Module
                         result.ResultCode = -404;
                         return result;
                     }
-                    string excelUrl = ExportOper.Export2Excel(dt, "维修工单统计", "", ref ResultCode, ref error);
+                    string excelUrl = ExportOper.Export2Excel(dt, "维修工单统计", "", out ResultCode, out error);
                     // Both the "0000" code and an empty error are required; either one alone is
                     // treated as a failure.
                     if (ResultCode == "0000" && string.IsNullOrEmpty(error))
@@ -215,7 +217,7 @@ namespace CitySvr_Biz_MiveLor.Module
                         result.ResultCode = -404;
                         return result;
                     }
-                    string excelUrl = ExportOper.Export2Excel(dt, "接单统计", "", ref ResultCode, ref error);
+                    string excelUrl = ExportOper.Export2Excel(dt, "接单统计", "", out ResultCode, out error);
                     if (ResultCode == "0000" && string.IsNullOrEmpty(error))
                     {
                         result.ResultMessage = excelUrl;

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
+using Utils = CitySvr_Biz_MiveLor.Util.Utils;
 using CitySvr_Biz_MiveLor.Util;
 using Newtonsoft.Json;
 

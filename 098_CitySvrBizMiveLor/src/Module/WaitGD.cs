@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Data;
 using Robot;
+using CityServer.Lawer;
 using CitySvr_Biz_MiveLor.Util;
 using Newtonsoft.Json;
 

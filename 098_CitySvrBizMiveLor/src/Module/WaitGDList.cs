@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using Robot;
+using CityServer.Lawer;
+using Utils = CitySvr_Biz_MiveLor.Util.Utils;
 using CitySvr_Biz_MiveLor.Util;
 using CitySvr_Biz_MiveLor.Entity;
 using System.Configuration;

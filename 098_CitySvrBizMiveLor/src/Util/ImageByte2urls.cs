@@ -1,4 +1,5 @@
 using System;
+using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using System.IO;
 

@@ -1,4 +1,5 @@
 using System;
+using Robot;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -185,9 +186,9 @@ namespace CitySvr_Biz_MiveLor.Util
         /// <param name="ProcName">存储过程名称</param>
         /// <param name="ps">输入输出参数集合</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable EXECProc(string ProcName, params System.Data.Common.DbParameter[] ps)
+        public static CityServer.Lawer.ResultDataTable EXECProc(string ProcName, params System.Data.Common.DbParameter[] ps)
         {
-            Robot.ResultDataTable ret = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable ret = new CityServer.Lawer.ResultDataTable();
             try
             {
                 string err = "";
@@ -226,9 +227,9 @@ namespace CitySvr_Biz_MiveLor.Util
         /// <param name="ProcName">存储名字</param>
         /// <param name="ps">存储参数</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable GetByProc(string ProcName,params System.Data.Common.DbParameter[] ps) 
+        public static CityServer.Lawer.ResultDataTable GetByProc(string ProcName,params System.Data.Common.DbParameter[] ps) 
         {
-            Robot.ResultDataTable ret = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable ret = new CityServer.Lawer.ResultDataTable();
             try 
             {
                 string err = "";
@@ -262,9 +263,9 @@ namespace CitySvr_Biz_MiveLor.Util
         /// <param name="ProcName">存储名字</param>
         /// <param name="ps">存储参数</param>
         /// <returns></returns>
-        public static Robot.ResultDataTable GetByProc(string ProcName, string filterDisct, params System.Data.Common.DbParameter[] ps)
+        public static CityServer.Lawer.ResultDataTable GetByProc(string ProcName, string filterDisct, params System.Data.Common.DbParameter[] ps)
         {
-            Robot.ResultDataTable ret = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable ret = new CityServer.Lawer.ResultDataTable();
             try
             {
                 string err = "";
@@ -319,9 +320,9 @@ namespace CitySvr_Biz_MiveLor.Util
             }
         }
 
-        public static Robot.ResultDataTable GetByProcForPageBehind(string ProcName, params System.Data.Common.DbParameter[] ps)
+        public static CityServer.Lawer.ResultDataTable GetByProcForPageBehind(string ProcName, params System.Data.Common.DbParameter[] ps)
         {
-            Robot.ResultDataTable ret = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable ret = new CityServer.Lawer.ResultDataTable();
             try
             {
                 string err = "";
@@ -419,9 +420,9 @@ namespace CitySvr_Biz_MiveLor.Util
         }
 
 
-        public static Robot.ResultDataTable GetBySql(string sql)
+        public static CityServer.Lawer.ResultDataTable GetBySql(string sql)
         {
-            Robot.ResultDataTable ret = new Robot.ResultDataTable();
+            CityServer.Lawer.ResultDataTable ret = new CityServer.Lawer.ResultDataTable();
             try
             {
                 string err = "";
@@ -554,9 +555,9 @@ namespace CitySvr_Biz_MiveLor.Util
         /// <param name="ProcName"></param>
         /// <param name="ps"></param>
         /// <returns></returns>
-        public static Robot.ResultWithoutData OnlyEXECPro(string ProcName, params System.Data.Common.DbParameter[] ps) 
+        public static CityServer.Lawer.ResultWithoutData OnlyEXECPro(string ProcName, params System.Data.Common.DbParameter[] ps) 
         {
-            Robot.ResultWithoutData ret = new Robot.ResultWithoutData();
+            CityServer.Lawer.ResultWithoutData ret = new CityServer.Lawer.ResultWithoutData();
             string err = "";
             List<System.Data.Common.DbParameter> lstp = new List<System.Data.Common.DbParameter>(ps);
             Robot.DatabaseHelper.Instance.ParameterExecuteNoQuery(ProcName, lstp, System.Data.CommandType.StoredProcedure, ref err);

@@ -2,6 +2,7 @@ namespace CitySvr_Biz_FenvoLor.Common
 {
     using Newtonsoft.Json;
     using Robot;
+    using CityServer.Lawer;
     using System;
     using System.Collections.Generic;
     using System.Data.SqlTypes;

@@ -7,11 +7,13 @@ namespace CitySvr_Biz_FenvoLor.Module
     using MelveTec.WebSysModule;
     using ZalraVia.Commons.Security;
     using Robot;
+    using CityServer.Lawer;
     using System;
     using System.Configuration;
     using System.Data;
     using System.Reflection;
     using SyraTix.Entity;
+    using UserInfo = MelveTec.WebSysModule.UserInfo;
 
     public class MobileLogin
     {
@@ -26,7 +28,7 @@ namespace CitySvr_Biz_FenvoLor.Module
             if (!string.IsNullOrEmpty(serialnumber))
             {
                 string msg = "";
-                string serialNmuber = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 工作电话 from FLOW_USER_HISTORY where [工号]='" + SqlEscape(userName) + "'", ref msg));
+                string serialNmuber = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 工作电话 from FLOW_USER_HISTORY where [工号]='" + SqlEscape(userName) + "'", ref msg));
                 if (!string.IsNullOrWhiteSpace(msg))
                 {
                     data.ResultCode = -100;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Robot;
+using CityServer.Lawer;
 using System.Reflection;
 using Newtonsoft.Json;
 using MapgisCity_WorkFlowForm.Code.Module;

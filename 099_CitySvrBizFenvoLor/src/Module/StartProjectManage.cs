@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Robot;
+using CityServer.Lawer;
 using System.Data;
 using Newtonsoft.Json;
 using Newtonsoft;

@@ -1,6 +1,7 @@
 using CityWorkFlow.Module;
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 
