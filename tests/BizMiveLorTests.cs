@@ -1,0 +1,126 @@
+using System;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 098_CitySvrBizMiveLor (Services/CitySvr_Biz_MiveLor/REST/MiveLorRest.svc, the URL 304 calls; answers XML):
+    /// the first platform's review of the delay and return requests its crews make of an order (CIV_GD_WX_CASELIST,
+    /// its task point's case on the second platform), the crew's return and the order drawn back.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class BizMiveLorTests
+    {
+        const string Svc = "/Services/CitySvr_Biz_MiveLor/REST/MiveLorRest.svc/";
+
+        static string Call(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path)).Value;
+        }
+
+        static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        /// <summary>An order of the test's own in the given state, its task point on a second-platform case; its ID.</summary>
+        static int Order(string caseNo, int state, string secondCase)
+        {
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_CASELIST (CASENO, 工单状态, 是否存在) VALUES (@p0, @p1, 1)", caseNo, state);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo));
+            if (secondCase != null)
+                WorkflowData.Execute("INSERT INTO CIV_GD_TaskPoint (GDID, CaseNo) VALUES (@p0, @p1)", id, secondCase);
+            return id;
+        }
+
+        static string Key()
+        {
+            return "ML-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        [Test]
+        public void ADelayIsReviewedOnceAsAgreedOrNot()
+        {
+            string caseNo = Key(), refused = Key();
+            WorkflowData.Execute("INSERT INTO CIV_GD_ApplyDelay (一级平台CASENO, 审核状态) VALUES (@p0, 0), (@p1, 0)", caseNo, refused);
+            Assert.That(Call("PDAVerifyDelay/1?caseNo=" + caseNo + "&verifyMan=" + Q("张三") + "&opinion=" + Q("同意")), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyDelay WHERE 一级平台CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT 审核人用户名 FROM CIV_GD_ApplyDelay WHERE 一级平台CASENO = @p0", caseNo), Is.EqualTo("张三"));
+            // Reviewed already: a second answer changes nothing.
+            Call("PDAVerifyDelay/0?caseNo=" + caseNo + "&verifyMan=x&opinion=y");
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyDelay WHERE 一级平台CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Call("PDAVerifyDelay/0?caseNo=" + refused + "&verifyMan=x&opinion=" + Q("不同意"));
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyDelay WHERE 一级平台CASENO = @p0", refused).ToString(), Is.EqualTo("2"));
+        }
+
+        [Test]
+        public void AReturnIsReviewedOnlyOnceTheSecondPlatformHasReturnedTheOrder()
+        {
+            string agreed = Key(), refused = Key(), notYet = Key();
+            Order(agreed, 5, null);
+            Order(refused, 5, null);
+            Order(notYet, 4, null);
+            WorkflowData.Execute("INSERT INTO CIV_GD_ApplyBack (一级平台CASENO, 审核状态) VALUES (@p0, 0), (@p1, 0), (@p2, 0)", agreed, refused, notYet);
+
+            Assert.That(Call("PDAVerifyBack/1?caseNo=" + agreed + "&verifyMan=a&opinion=b"), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", agreed).ToString(), Is.EqualTo("0"), "an agreed return deletes the order");
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyBack WHERE 一级平台CASENO = @p0", agreed).ToString(), Is.EqualTo("1"));
+
+            Call("PDAVerifyBack/0?caseNo=" + refused + "&verifyMan=a&opinion=b");
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", refused).ToString(), Is.EqualTo("1"), "a refused return is a draft again");
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyBack WHERE 一级平台CASENO = @p0", refused).ToString(), Is.EqualTo("2"));
+
+            // The second platform has not returned it (state 4): nothing is reviewed.
+            Call("PDAVerifyBack/1?caseNo=" + notYet + "&verifyMan=a&opinion=b");
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", notYet).ToString(), Is.EqualTo("4"));
+            Assert.That(WorkflowData.Scalar("SELECT 审核状态 FROM CIV_GD_ApplyBack WHERE 一级平台CASENO = @p0", notYet).ToString(), Is.EqualTo("0"));
+        }
+
+        [Test]
+        public void ACrewReturnsAnOrderWhoseCaseIsStillInWork()
+        {
+            string caseNo = Key(), second = Key(), ended = Key(), endedSecond = Key();
+            Order(caseNo, 3, second);
+            Order(ended, 3, endedSecond);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号) SELECT COALESCE(MAX(ID0), 0) + 1, @p0 FROM FLOWDOINGCASE", second);
+            try
+            {
+                Assert.That(Call("SetPDA2CaseBack?caseNo=" + caseNo + "&opinion=" + Q("地址不对")), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("7"));
+                Assert.That(WorkflowData.Scalar("SELECT PDA退单意见 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo), Is.EqualTo("地址不对"));
+                Assert.That(Call("SetPDA2CaseBack?caseNo=" + ended + "&opinion=x"), Is.EqualTo("工单已完成，无法回退"));
+                Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", ended).ToString(), Is.EqualTo("3"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", second);
+            }
+        }
+
+        [Test]
+        public void AnOrderDrawnBackTakesItsSecondPlatformCaseWithIt()
+        {
+            string caseNo = Key(), second = Key(), alone = Key();
+            Order(caseNo, 1, second);
+            Order(alone, 1, null);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号) SELECT COALESCE(MAX(ID0), 0) + 1, @p0 FROM FLOWDOINGCASE", second);
+            WorkflowData.Execute("INSERT INTO FLOW_CASEINFO (案件编号) VALUES (@p0)", second);
+            Assert.That(Call("PDADrawBack?caseNo=" + caseNo), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_TaskPoint WHERE CaseNo = @p0", second).ToString(), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", second).ToString(), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_CASEINFO WHERE 案件编号 = @p0", second).ToString(), Is.EqualTo("0"));
+            // An order with no case on the second platform: only the order goes.
+            Assert.That(Call("PDADrawBack?caseNo=" + alone), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", alone).ToString(), Is.EqualTo("0"));
+        }
+
+        [Test]
+        public void TheFeedbackOfNoOrderIsRefused()
+        {
+            // The feedback and steps of an order run procedures no file holds (README, 098's row); an unknown case is refused before them.
+            Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
+        }
+    }
+}
