@@ -20,6 +20,13 @@ namespace System.ServiceModel.Web
         // replies end the host: have the inspectors run around each operation's invoker
         // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
         // (WebFaultReplyErrorHandler); a null Message reply goes out empty (EmptyReplyInvoker).
+        public override void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+        {
+            // The class's non-public operations, which Mono's description leaves out (NonPublicOperations.cs).
+            NonPublicOperations.Add(endpoint);
+            base.AddBindingParameters(endpoint, bindingParameters);
+        }
+
         public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
             base.ApplyDispatchBehavior(endpoint, endpointDispatcher);

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 099_CitySvrBizFenvoLor (Services/CitySvr_Biz_FenvoLor/REST/FenvoLorRest.svc, answers XML): the mobile client of
+    /// 300's gas pipe projects: the projects a crew member reports on, the weld tests' batches and the supervisor on
+    /// site, the survey's hand-over check, the pre-acceptance records, on 300's tables.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class BizFenvoLorTests
+    {
+        const string Svc = "/Services/CitySvr_Biz_FenvoLor/REST/FenvoLorRest.svc/";
+
+        static XElement Get(string path)
+        {
+            return XElement.Parse(Site.Get(Svc + path));
+        }
+
+        static string Field(XElement e, string name)
+        {
+            XElement f = e.Elements().FirstOrDefault(d => d.Name.LocalName == name);
+            return f == null ? null : f.Value;
+        }
+
+        static string Data(XElement answer)
+        {
+            return string.Concat(answer.Elements().First(e => e.Name.LocalName == "DataList").Elements().Select(e => e.Value));
+        }
+
+        static string Key()
+        {
+            return "FL-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        static int Project(string name, string state)
+        {
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_MAIN (PROJECTNAME, PROJECTTYPE, USEGASTYPE, PROJECTSTATE, EXIST) VALUES (@p0, N'庭院', N'民用', @p1, 1)", name, state);
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_RENTELIN_PROJECT_MAIN WHERE PROJECTNAME = @p0", name));
+        }
+
+        [Test]
+        public void ACrewMemberReportsOnTheOpenProjectsOfHisCrew()
+        {
+            string open = Key(), closed = Key();
+            int user = 990000 + new Random().Next(9999);
+            foreach (int id in new[] { Project(open, "在建"), Project(closed, "关闭") })
+                WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_CREW (PROJECTID, UNIT, TYPE, USERID, EXIST) VALUES (@p0, N'管道安装施工单位', N'施工员', @p1, 1)", id, user);
+            XElement answer = Get("FetchNeedReportList?userID=" + user);
+            Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+            Assert.That(Data(answer), Does.Contain(open));
+            Assert.That(Data(answer), Does.Not.Contain(closed));
+            Assert.That(Site.Send("GET", Svc + "FetchNeedReportList?userID=x").StatusCode, Is.Not.EqualTo(System.Net.HttpStatusCode.OK), "a user's ID is a number");
+        }
+
+        [Test]
+        public void AWeldTestsNextBatchCountsTheBatchesDone()
+        {
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_INFO (CASENO) VALUES (@p0)", caseNo);
+            object ndt = WorkflowData.Scalar("SELECT ID FROM CIV_RENTELIN_PROJECT_NDT_INFO WHERE CASENO = @p0", caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_DETAIL (NDTID, CODE) VALUES (@p0, N'焊口1'), (@p0, N'焊口2')", ndt);
+            WorkflowData.Execute("UPDATE CIV_RENTELIN_PROJECT_NDT_DETAIL SET ISSTANDARD = '1' WHERE NDTID = @p0 AND CODE = N'焊口2'", ndt);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_RECORD (WELDID) SELECT ID FROM CIV_RENTELIN_PROJECT_NDT_DETAIL WHERE NDTID = @p0", ndt);
+
+            Assert.That(Data(Get("GetTestNumber?caseno=" + caseNo)), Is.EqualTo("1"));
+            Assert.That(Field(Get("TestNumberAdd?caseno=" + caseNo), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(Data(Get("GetTestNumber?caseno=" + caseNo)), Is.EqualTo("2"));
+            // The welds still to test: those not up to standard.
+            string welds = Data(Get("FetchNDTTestList?caseno=" + caseNo));
+            Assert.That(welds, Does.Contain("焊口1"));
+            Assert.That(welds, Does.Not.Contain("焊口2"));
+            // A case with no welds has nothing to count.
+            XElement refused = Get("TestNumberAdd?caseno=" + Key());
+            Assert.That(Field(refused, "ResultCode"), Is.EqualTo("-100"));
+            Assert.That(Field(refused, "ResultMessage"), Does.Contain("检测失败，请重新检测"));
+        }
+
+        [Test]
+        public void TheSupervisorIsSetOnSiteOfAWeldTestThatIs()
+        {
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_INFO (CASENO) VALUES (@p0)", caseNo);
+            Assert.That(Field(Get("SetIsInsite?caseno=" + caseNo + "&inInsite=1"), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT ISSUPERVISORARRIVE FROM CIV_RENTELIN_PROJECT_NDT_INFO WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Assert.That(Field(Get("SetIsInsite?caseno=" + Key() + "&inInsite=1"), "ResultCode"), Is.EqualTo("-100"));
+        }
+
+        [Test]
+        public void ASurveyIsHandedOverOnlyWhenEachSurveyorFoundItQualified()
+        {
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称, 承办人ID, 承办人) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, N'开工报告', N'勘察确认', 991, N'甲' FROM FLOWDOINGCASE", caseNo);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称, 承办人ID, 承办人) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, N'开工报告', N'勘察确认', 992, N'乙' FROM FLOWDOINGCASE", caseNo);
+            try
+            {
+                Func<string, int, string> feedback = (result, user) =>
+                {
+                    WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_FEEDBACK_INFO (FLOWNAME, STEPNAME, CASENO, UserID, RESULT) VALUES (N'开工报告', N'勘察确认', @p0, @p1, @p2)", caseNo, user, result);
+                    return Field(Get("ProjectIsHandover?caseno=" + caseNo), "ResultCode");
+                };
+                Assert.That(Field(Get("ProjectIsHandover?caseno=" + caseNo), "ResultCode"), Is.EqualTo("100"), "no feedback yet");
+                Assert.That(feedback("合格", 991), Is.EqualTo("400"), "乙 has not fed back");
+                Assert.That(feedback("不合格", 992), Is.EqualTo("300"));
+                Assert.That(feedback("合格", 992), Is.EqualTo("200"), "the last feedback of each counts");
+                Assert.That(Field(Get("ProjectIsHandover?caseno=" + Key()), "ResultMessage"), Does.Contain("不存在该记录"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+            }
+        }
+
+        [Test]
+        public void APreAcceptancesRecordsAreReadByItsProject()
+        {
+            string caseNo = Key();
+            int project = Project(Key(), "在建");
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_PREACCEPTANCE_RECORD (PROJECTID, CASENO, PREACCEPTANCE_CONTENT, ISQUALIFIED) VALUES (@p0, @p1, N'管道试压', N'合格')", project, caseNo);
+            XElement answer = Get("FetchPreCheckRecord?projectID=" + project + "&caseno=" + caseNo);
+            Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+            Assert.That(Data(answer), Does.Contain("管道试压"));
+            Assert.That(Field(Get("FetchPreCheckRecord?projectID=x&caseno=" + caseNo), "ResultMessage"), Does.Contain("工程不存在"));
+        }
+    }
+}
