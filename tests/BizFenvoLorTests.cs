@@ -125,5 +125,66 @@ namespace CityInterface.Tests
             Assert.That(Data(answer), Does.Contain("管道试压"));
             Assert.That(Field(Get("FetchPreCheckRecord?projectID=x&caseno=" + caseNo), "ResultMessage"), Does.Contain("工程不存在"));
         }
+        [Test]
+        public void ASurveyorsTasksAreTheSurveysAtHisConfirmation()
+        {
+            int project = Project(Key(), "在建");
+            string caseNo = Key();
+            int user = 990000 + new Random().Next(9999);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_SURVEY (CASENO, PROJECTID) VALUES (@p0, @p1)", caseNo, project);
+            int task = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_RENTELIN_PROJECT_SURVEY WHERE CASENO = @p0", caseNo));
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称, 承办人ID) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, N'开工报告', N'勘察确认', @p1 FROM FLOWDOINGCASE", caseNo, user);
+            try
+            {
+                XElement answer = Get("FetchProsfectDoingList?uid=" + user + "&startIndex=1&endIndex=10");
+                Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+                Assert.That(Data(answer), Does.Contain("\"taskID\":" + task));
+                Assert.That(Field(Get("FetchProsfectDoingList?uid=" + user + "&startIndex=a&endIndex=10"), "ResultMessage"), Does.Contain("传递参数有误"));
+                Assert.That(Data(Get("GetProspectTask/" + task)), Does.Contain(caseNo));
+                Assert.That(Field(Get("GetProspectTask/x"), "ResultMessage"), Does.Contain("传递参数有误"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+            }
+        }
+
+        [Test]
+        public void TheContactFormsToConfirmAreThoseAgreedAndFinishedNotYetConfirmed()
+        {
+            int project = Project(Key(), "在建");
+            string agreed = Key(), confirmed = Key(), refused = Key();
+            foreach (string c in new[] { agreed, confirmed, refused })
+            {
+                WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_CONTACT_LIST (PROJECTID, CASENO, CONTENT, BUILD_AGREE, SUPER_AGREE) VALUES (@p0, @p1, @p1, N'同意', @p2)", project, c, c == refused ? "不同意" : "同意");
+                WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_CASEFLOW (PROJECTID, CASENO, FINISHFLAG, EXIST) VALUES (@p0, @p1, 1, 1)", project, c);
+            }
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_QUANTITY_CONFRIM (PROJECTID, CASENO, CONTACT_CASENO) VALUES (@p0, @p1, @p2)", project, Key(), confirmed);
+            string list = Data(Get("FetchNeedGCLXDList?projectid=" + project));
+            Assert.That(list, Does.Contain(agreed));
+            Assert.That(list, Does.Not.Contain(confirmed));
+            Assert.That(list, Does.Not.Contain(refused));
+            Assert.That(Field(Get("FetchNeedGCLXDList?projectid=x"), "ResultMessage"), Does.Contain("传递参数有误"));
+        }
+
+        [Test]
+        public void ACaseIsFinishedAndItsProjectPausedOnlyOnceItsStepHasFedBack()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("工程联系单", 9911);
+            string caseNo = ValsaTixTests.ContactCase(project);
+            int step = ValsaTixTests.StepOf(caseNo);
+            XElement refused = Get("CaseFinishAndChangeStateTask?ID0=" + step + "&caseno=" + caseNo + "&projectID=" + project);
+            // Refused (no feedback of the case yet; the task's answer keeps its own empty error, not the finish's message).
+            Assert.That(Field(refused, "ResultCode"), Is.EqualTo("-100"));
+            Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("在建"));
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("审核"));
+
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_FEEDBACK_INFO (PROJECTID, CASENO, FLOWNAME, STEPNAME, RESULT) VALUES (@p0, @p1, N'工程联系单', N'审核', N'同意')", project, caseNo);
+            Assert.That(Field(Get("CaseFinishAndChangeStateTask?ID0=" + step + "&caseno=" + caseNo + "&projectID=" + project), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(ProjectFlowData.Step(caseNo), Is.Null);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT FinishFlag FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE CaseNO = @p0", caseNo)), Is.EqualTo(1));
+            Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("暂缓开工"));
+        }
     }
 }
