@@ -122,5 +122,19 @@ namespace CityInterface.Tests
             // The feedback and steps of an order run procedures no file holds (README, 098's row); an unknown case is refused before them.
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
         }
+        [Test]
+        public void AnOrderAndADictionarysValuesAreReadByTheirKeys()
+        {
+            string caseNo = Key(), node = Key();
+            int id = Order(caseNo, 1, null);
+            XElement order = XElement.Parse(Site.Get(Svc + "FetchOneWaitGD?ID=" + id));
+            Assert.That(order.ToString(), Does.Contain(caseNo));
+            Assert.That(Site.Send("GET", Svc + "FetchOneWaitGD?ID=x").StatusCode, Is.Not.EqualTo(System.Net.HttpStatusCode.OK), "an order's ID is a number");
+
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (@p0, '', 0)", node);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'一', N'抢修一队', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = @p0", node);
+            Assert.That(XElement.Parse(Site.Get(Svc + "GetDicByName?nodeName=" + node)).ToString(), Does.Contain("抢修一队"));
+            Assert.That(XElement.Parse(Site.Get(Svc + "GetDicByName?nodeName=" + Key())).ToString(), Does.Not.Contain("抢修一队"));
+        }
     }
 }
