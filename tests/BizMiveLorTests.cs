@@ -136,5 +136,13 @@ namespace CityInterface.Tests
             Assert.That(XElement.Parse(Site.Get(Svc + "GetDicByName?nodeName=" + node)).ToString(), Does.Contain("抢修一队"));
             Assert.That(XElement.Parse(Site.Get(Svc + "GetDicByName?nodeName=" + Key())).ToString(), Does.Not.Contain("抢修一队"));
         }
+        [Test]
+        public void AnOrderIsMadeUrgentByItsID()
+        {
+            int id = Order(Key(), 1, null);
+            Assert.That(XElement.Parse(Site.Get(Svc + "SetEmergency?gdid=" + id)).ToString(), Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT IsEmergency FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id).ToString(), Is.EqualTo("1"));
+            Assert.That(XElement.Parse(Site.Get(Svc + "SetEmergency?gdid=x")).ToString(), Does.Contain(">-100<"), "no such order");
+        }
     }
 }
