@@ -186,5 +186,53 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT FinishFlag FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE CaseNO = @p0", caseNo)), Is.EqualTo(1));
             Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("暂缓开工"));
         }
+        static string Controls(params string[] nameValues)
+        {
+            Newtonsoft.Json.Linq.JArray controls = new Newtonsoft.Json.Linq.JArray();
+            for (int i = 0; i < nameValues.Length; i += 2)
+                controls.Add(new Newtonsoft.Json.Linq.JObject { ["Name"] = nameValues[i], ["Type"] = "", ["Value"] = nameValues[i + 1] });
+            return controls.ToString();
+        }
+
+        static XElement Report(int project, int step, string caseNo, string flow, string stepName, string table, string controls)
+        {
+            return XElement.Parse(Site.Post(Svc + "ReportFeedback?testNumber=&projectID=" + project + "&ID0=" + step + "&caseNo=" + caseNo + "&flowName=" + Uri.EscapeDataString(flow) +
+                                            "&stepName=" + Uri.EscapeDataString(stepName) + "&tableName=" + table, controls));
+        }
+
+        [Test]
+        public void AStepsFeedbackIsKeptAsItsLastReport()
+        {
+            string caseNo = Key();
+            const string table = "CIV_RENTELIN_PROJECT_FEEDBACK_INFO";
+            Assert.That(Field(Report(1, 1, caseNo, "工程联系单", "审核", table, Controls("RESULT", "不同意", "UserID", "5")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(Field(Report(1, 1, caseNo, "工程联系单", "审核", table, Controls("RESULT", "同意", "UserID", "5")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_FEEDBACK_INFO WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT RESULT FROM CIV_RENTELIN_PROJECT_FEEDBACK_INFO WHERE CASENO = @p0 AND FLOWNAME = N'工程联系单' AND STEPNAME = N'审核'", caseNo), Is.EqualTo("同意"));
+            Assert.That(Field(Report(1, 1, caseNo, "工程联系单", "审核", table, Controls("NO_SUCH_FIELD", "x")), "ResultCode"), Is.EqualTo("-200"));
+        }
+
+        [Test]
+        public void APreAcceptanceOnSiteIsRecordedAndFinishesItsCase()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("工程联系单", 9912);
+            string caseNo = ValsaTixTests.ContactCase(project);
+            int step = ValsaTixTests.StepOf(caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_PREACCEPTANCE (PROJECTID, CASENO, LAUNCHUNIT, LAUNCHMAN, LAUNCHMANID, LAUNCHTIME) VALUES (@p0, @p1, N'测试施工单位', N'测试甲', @p2, '2024-03-01 09:00:00')", project, caseNo, WorkflowData.UserA);
+            const string table = "CIV_RENTELIN_PROJECT_PREACCEPTANCE";
+
+            XElement refused = Report(project, step, caseNo, "竣工验收预验", "现场确认", table, Controls("UserID", WorkflowData.UserB.ToString(), "ISQUALIFIED", "不合格"));
+            Assert.That(Field(refused, "ResultMessage"), Does.Contain("意见不合格时原因不能为空"));
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("审核"));
+
+            XElement done = Report(project, step, caseNo, "竣工验收预验", "现场确认", table,
+                Controls("UserID", WorkflowData.UserB.ToString(), "UserName", "测试乙", "ISQUALIFIED", "合格", "PREACCEPTANCE_CONTENT", "管道试压"));
+            Assert.That(Field(done, "ResultCode"), Is.EqualTo("2000"));
+            Assert.That(WorkflowData.Scalar("SELECT CHECK_FLAG FROM CIV_RENTELIN_PROJECT_PREACCEPTANCE_RECORD WHERE CASENO = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT PREACCEPTANCE_MAN FROM CIV_RENTELIN_PROJECT_PREACCEPTANCE_RECORD WHERE CASENO = @p0", caseNo), Is.EqualTo("测试乙"));
+            Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("待综验"));
+            Assert.That(ProjectFlowData.Step(caseNo), Is.Null);
+        }
     }
 }
