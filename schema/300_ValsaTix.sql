@@ -878,7 +878,10 @@ CREATE TABLE CIV_RENTELIN_PROJECT_NDT_RECORD (
     ISQUALIFIED nvarchar(500),
     PLATENUM nvarchar(500),
     IMAGE nvarchar(max),
-    UNQUALIFIEDREASON nvarchar(500)
+    UNQUALIFIEDREASON nvarchar(500),
+    SUPERVISOR nvarchar(500),
+    SUPERVISETIME datetime,
+    SUPERVISEIMAGE nvarchar(max)
 );
 
 -- The feedbacks of old pipes deleted (OldPipeDelFeedbackModel).

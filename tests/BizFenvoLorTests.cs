@@ -234,5 +234,44 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("待综验"));
             Assert.That(ProjectFlowData.Step(caseNo), Is.Null);
         }
+        [Test]
+        public void AProjectsWeldsAreListedWithTheirTestsTheLatestFirst()
+        {
+            int project = Project(Key(), "在建");
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_INFO (PROJECTID, CASENO) VALUES (@p0, @p1)", project, caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_DETAIL (NDTID, PROJECTID, CODE, NUMBER) SELECT ID, @p0, N'焊口9', '3' FROM CIV_RENTELIN_PROJECT_NDT_INFO WHERE CASENO = @p1", project, caseNo);
+            object weld = WorkflowData.Scalar("SELECT ID FROM CIV_RENTELIN_PROJECT_NDT_DETAIL WHERE PROJECTID = @p0", project);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_NDT_RECORD (WELDID, SUPERVISOR, TESTBATCH) VALUES (@p0, N'测试乙', '2')", weld);
+            string answer = XElement.Parse(Site.Get(Svc + "GetNDT_RECORDList?projectID=" + project)).ToString();
+            Assert.That(answer, Does.Contain("焊口9"));
+            Assert.That(answer, Does.Contain("测试乙"));
+            Assert.That(answer, Does.Contain(">2<"), "its test batch");
+            Assert.That(XElement.Parse(Site.Get(Svc + "GetNDT_RECORDList?projectID=" + (project + 100000))).ToString(), Does.Not.Contain("焊口9"));
+        }
+
+        [Test]
+        public void AContactFormsConfirmationShowsWhatItsStepHasSaid()
+        {
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_QUANTITY_CONFRIM (CASENO, CONS_CONTENT) VALUES (@p0, N'管道 20 米')", caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_FEEDBACK_INFO (CASENO, FEEDBACKOPINION) VALUES (@p0, N'属实')", caseNo);
+            Assert.That(Data(Get("GetGCXLDContent?caseno=" + caseNo + "&nodeName=" + Uri.EscapeDataString("监理单位确认"))), Is.EqualTo("管道 20 米"));
+            Assert.That(Data(Get("GetGCXLDContent?caseno=" + caseNo + "&nodeName=" + Uri.EscapeDataString("建设单位二次确认"))), Is.EqualTo("属实"));
+            Assert.That(Field(Get("GetGCXLDContent?caseno=" + caseNo + "&nodeName="), "ResultMessage"), Does.Contain("nodeName不能为空"));
+        }
+
+        [Test]
+        public void ACompositeChecksFailedItemsAreThoseOfItsLastRound()
+        {
+            int project = Project(Key(), "在建");
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_ACCEPTANCE_FEEDBACK (PROJECTID, CASENO, ACCEPTANCE_ITEM, PARTICIPATINGOPINION, PICI) VALUES (@p0, @p1, N'阀门井', N'不合格', 1), (@p0, @p1, N'标志桩', N'不合格', 2), (@p0, @p1, N'警示带', N'合格', 2)", project, caseNo);
+            string items = Data(Get("FetchCompositeCheckRecord?projectID=" + project + "&caseno=" + caseNo));
+            Assert.That(items, Does.Contain("标志桩"));
+            Assert.That(items, Does.Not.Contain("阀门井"));
+            Assert.That(items, Does.Not.Contain("警示带"));
+            Assert.That(Field(Get("FetchCompositeCheckRecord?projectID=x&caseno=" + caseNo), "ResultMessage"), Does.Contain("工程不存在"));
+        }
     }
 }
