@@ -273,5 +273,18 @@ namespace CityInterface.Tests
             Assert.That(items, Does.Not.Contain("警示带"));
             Assert.That(Field(Get("FetchCompositeCheckRecord?projectID=x&caseno=" + caseNo), "ResultMessage"), Does.Contain("工程不存在"));
         }
+        [Test]
+        public void ALeaderSeesThePageOfTheProjectsHeFollows()
+        {
+            int leader = 980000 + new Random().Next(9999);
+            string followed = Key(), dropped = Key();
+            int a = Project(followed, "在建"), b = Project(dropped, "在建");
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_LEADERFOCUS (LEADERID, PROJECTID, ISFOCUS) VALUES (@p0, @p1, 1), (@p0, @p2, 0)", leader, a, b);
+            string page = Data(Get("FetchLeadAttentionProject?uid=" + leader + "&startIndex=1&endIndex=10"));
+            Assert.That(page, Does.Contain(followed));
+            Assert.That(page, Does.Not.Contain(dropped));
+            Assert.That(Data(Get("FetchLeadAttentionProject?uid=" + leader + "&startIndex=2&endIndex=10")), Does.Not.Contain(followed), "the second row on");
+            Assert.That(Field(Get("FetchLeadAttentionProject?uid=x&startIndex=1&endIndex=10"), "ResultMessage"), Does.Contain("传递参数有误"));
+        }
     }
 }

@@ -6,8 +6,8 @@ namespace CitySvr_Biz_FenvoLor.Module
 
     /// <summary>
     /// The mobile client's modules that FenvoLorRest calls and no file holds: a case's form values and
-    /// attachments, its hand-over tree, the projects near a place, the events and logs reported, the
-    /// projects sent and those the leaders follow. No file names the tables or forms they read, so
+    /// attachments, its hand-over tree, the projects near a place, the events and logs reported and the
+    /// projects sent. No file names the tables or forms they read, so
     /// they answer 501 (README.md, 099's row).
     /// </summary>
     public static class CommonModule
@@ -32,9 +32,4 @@ namespace CitySvr_Biz_FenvoLor.Module
         public static ResultData<string> FetchHasSendProject(string uid, string startIndex, string endIndex) => throw Pending();
     }
 
-    public static class LeadAttention
-    {
-        static WebFaultException Pending() => new WebFaultException(HttpStatusCode.NotImplemented);
-        public static ResultData<string> FetchLeadAttentionProject(string uid, string startIndex, string endIndex) => throw Pending();
-    }
 }
