@@ -144,5 +144,21 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT IsEmergency FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id).ToString(), Is.EqualTo("1"));
             Assert.That(XElement.Parse(Site.Get(Svc + "SetEmergency?gdid=x")).ToString(), Does.Contain(">-100<"), "no such order");
         }
+        [Test]
+        public void AStationHeadsOrdersAreThoseOfHisCompanyReceivedThisYear()
+        {
+            string mine = Key(), old = Key(), others = Key(), urgent = "YJYA" + Key();
+            foreach (string[] o in new[] { new[] { mine, "萨德站", "0" }, new[] { old, "萨德站", "400" }, new[] { others, "霞辉站", "0" }, new[] { urgent, "萨德站", "0" } })
+            {
+                int id = Order(o[0], 1, null);
+                WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET 当前受理人员 = @p0, 接报日期 = @p1 WHERE ID = @p2", o[1], DateTime.Now.AddDays(-int.Parse(o[2])), id);
+            }
+            string list = Site.Get(Svc + "FetchAllWaitList?role=" + Q("萨德站长") + "&level=1&departCode=&uid=5&isEmergency=0");
+            Assert.That(list, Does.Contain(mine));
+            Assert.That(list, Does.Not.Contain(old), "received over a year ago");
+            Assert.That(list, Does.Not.Contain(others), "another company's");
+            Assert.That(list, Does.Not.Contain(urgent), "an emergency order is listed apart");
+            Assert.That(Site.Get(Svc + "FetchAllWaitList?role=" + Q("萨德站长") + "&level=1&departCode=&uid=5&isEmergency=1"), Does.Contain(urgent));
+        }
     }
 }

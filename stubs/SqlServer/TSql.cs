@@ -1017,7 +1017,16 @@ static class TSql
                 if (toks[at].IsOp(")") && --depth < 0) break;
                 if (depth == 0 && (toks[at].IsOp(";") || toks[at].Is("union") || toks[at].Is("except") || toks[at].Is("intersect"))) break;
             }
-            toks.InsertRange(at, new[] { new Tok(T.Space, " "), W("LIMIT"), new Tok(T.Space, " ") }.Concat(count).Append(new Tok(T.Space, " ")));
+            // A member of a UNION, EXCEPT or INTERSECT takes no LIMIT of its own in SQLite: it becomes
+            // SELECT * FROM (the member LIMIT n).
+            int before = i - 1;
+            while (before >= 0 && toks[before].Type == T.Space) before--;
+            bool member = at < toks.Count && (toks[at].Is("union") || toks[at].Is("except") || toks[at].Is("intersect"))
+                || before >= 0 && (toks[before].Is("union") || toks[before].Is("all") || toks[before].Is("except") || toks[before].Is("intersect"));
+            toks.InsertRange(at, new[] { new Tok(T.Space, " "), W("LIMIT"), new Tok(T.Space, " ") }.Concat(count).Append(new Tok(T.Space, " "))
+                .Concat(member ? new[] { new Tok(T.Op, ")"), new Tok(T.Space, " ") } : new Tok[0]));
+            if (member)
+                toks.InsertRange(i, new[] { W("SELECT"), new Tok(T.Space, " "), new Tok(T.Op, "*"), new Tok(T.Space, " "), W("FROM"), new Tok(T.Space, " "), new Tok(T.Op, "("), new Tok(T.Space, " ") });
         }
         return toks;
     }
