@@ -160,5 +160,19 @@ namespace CityInterface.Tests
             Assert.That(list, Does.Not.Contain(urgent), "an emergency order is listed apart");
             Assert.That(Site.Get(Svc + "FetchAllWaitList?role=" + Q("萨德站长") + "&level=1&departCode=&uid=5&isEmergency=1"), Does.Contain(urgent));
         }
+        [Test]
+        public void ACrewFinishesAnOrderByItsSecondPlatformCase()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("工程联系单", 9813);
+            string second = ValsaTixTests.ContactCase(project), caseNo = Key(), alone = Key();
+            int id = Order(caseNo, 3, second), other = Order(alone, 3, null);
+            Assert.That(Call("SetPDA2CaseFinish?caseNo=" + caseNo + "&opinion=" + Q("已修复")), Is.Empty);
+            Assert.That(ProjectFlowData.Step(second), Is.Null, "its case finished");
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id).ToString(), Is.EqualTo("10"));
+            // No case on the second platform: nothing to finish, the order stays as it is.
+            Assert.That(Call("SetPDA2CaseFinish?caseNo=" + alone + "&opinion=x"), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", other).ToString(), Is.EqualTo("3"));
+        }
     }
 }
