@@ -161,7 +161,9 @@ namespace NetServ.Net.Json
 
         public bool ContainsKey(string key)
         {
-            return members.Exists(m => m.Key == key);
+            foreach (KeyValuePair<string, IJsonType> m in members)
+                if (m.Key == key) return true;
+            return false;
         }
 
         public void Add(string key, IJsonType value)
