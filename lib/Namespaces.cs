@@ -497,6 +497,14 @@ namespace CityServer.Utility { }
 namespace CityWorkFlow.TaskControl { }
 namespace CityWorkFlow.TaskControl.Mode { }
 namespace CityServer.OMS.Manager { }
+// 300_ValsaTix's imports of namespaces from which it uses nothing.
+namespace Lib.Flow { }
+namespace MapgisCity_CaseManage.EF.Entities { }
+namespace ValsaTix.Model { }
+namespace CityWorkFlow.Interface { }
+namespace MelveTec.WorkFlowDotNet.Model { }
+namespace Peldavia_MapgisCity_WorkFlow { }
+namespace MapgisCity_WorkFlow.WorkFlowSoap { }
 // 175's imports of namespaces from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.RealEstate { }
 namespace Peldavia.MapGISCitySvr.Lawer.Manage { }
@@ -656,3 +664,6 @@ namespace CitySvr_Biz_VELRONIA.CommonFunc { }
 namespace Peldavia_MapGISCitySvr_Audit { }
 namespace MapGIS_CitySvr_Authority { }
 namespace Peldavia.AuditPlatform.Config { }
+// 098's and 099's imports of namespaces from which they use nothing.
+namespace CitySvr_Biz_MiveLor.Enums { }
+namespace MelveTec.Membership.Web { }

@@ -1,4 +1,5 @@
 using System;
+using Robot;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -24,7 +25,13 @@ namespace ValsaTix
             int result = 0;
             int eventID = 0;
             string strEventCode = "";
-            List<ValsaTix.EmergencyInfo> infos = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ValsaTix.EmergencyInfo>>(param);
+            List<ValsaTix.EmergencyInfo> infos = string.IsNullOrWhiteSpace(param) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<List<ValsaTix.EmergencyInfo>>(param);
+            if (infos == null)
+            {
+                statusCode = "1001";
+                errMsg = "EX1001：事件信息为空";
+                return 0;
+            }
             //表单插入数据
             foreach (EmergencyInfo info in infos)
             {
@@ -70,7 +77,7 @@ namespace ValsaTix
                 string eventName = dtyijz.Rows[0]["事件名称"].ToString();
                 string mainTable = dtyijz.Rows[0]["事件主表"].ToString();       
                 string station = "";
-                Robot.Results<string> result = TelnoDex.WorkFlowManageOper.GetStation(UserID.ToString(), "", "");
+                CityServer.Lawer.Results<string> result = TelnoDex.WorkFlowManageOper.GetStation(UserID.ToString(), "", "");
                 // A user with no station is still accepted. The station field is then written as
                 // an empty string, both in the form and in the case.
                 if (result.getMe.Count < 1)

@@ -32,6 +32,13 @@ namespace System.ServiceModel.Web
         // replies end the host: have the inspectors run around each operation's invoker
         // (ParameterInspectingInvoker) and answer errors as .NET's web behavior does
         // (WebFaultReplyErrorHandler); a null Message reply goes out empty (EmptyReplyInvoker).
+        public override void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+        {
+            // The class's non-public operations, which Mono's description leaves out (NonPublicOperations.cs).
+            NonPublicOperations.Add(endpoint);
+            base.AddBindingParameters(endpoint, bindingParameters);
+        }
+
         public override void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
             base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
@@ -112,6 +119,17 @@ namespace System.ServiceModel.Web
                 return true;
             }
 
+            private static bool SamePath(UriTemplate a, UriTemplate b)
+            {
+                return string.Equals(a.ToString().Split('?')[0], b.ToString().Split('?')[0], StringComparison.OrdinalIgnoreCase);
+            }
+
+            private static int NamedQuery(UriTemplate template, Uri to)
+            {
+                var sent = to.Query.TrimStart('?').Split('&').Select(q => Uri.UnescapeDataString(q.Split('=')[0]));
+                return template.QueryValueVariableNames.Count(n => sent.Contains(n, StringComparer.OrdinalIgnoreCase));
+            }
+
             private static int LiteralSegments(UriTemplate template)
             {
                 string path = template.ToString().Split('?')[0];
@@ -132,6 +150,8 @@ namespace System.ServiceModel.Web
                 Uri to = message.Headers.To;
                 if (request != null && to != null)
                 {
+                    KeyValuePair<UriTemplate, OperationDescription>? chosen = null;
+                    UriTemplateMatch chosenMatch = null;
                     foreach (var p in operations)
                     {
                         string method = Method(p.Value);
@@ -140,10 +160,20 @@ namespace System.ServiceModel.Web
                         UriTemplateMatch match = p.Key.Match(baseUri, to);
                         if (match != null && WholeSegments(p.Key, to) && QueryLiterals(p.Key, to))
                         {
-                            uriMatched = true;
-                            message.Properties["UriTemplateMatchResults"] = match;
-                            return p.Value.Name;
+                            // Of the templates with the same path, the one whose query variables the request names
+                            // (131's "dictionaryValues" and "dictionaryValues?nodeName=&parentNodeName=").
+                            if (chosen == null || (SamePath(chosen.Value.Key, p.Key) && NamedQuery(p.Key, to) > NamedQuery(chosen.Value.Key, to)))
+                            {
+                                chosen = p;
+                                chosenMatch = match;
+                            }
                         }
+                    }
+                    if (chosen != null)
+                    {
+                        uriMatched = true;
+                        message.Properties["UriTemplateMatchResults"] = chosenMatch;
+                        return chosen.Value.Value.Name;
                     }
                 }
                 return base.SelectOperation(ref message, out uriMatched);

@@ -843,6 +843,13 @@ namespace MelveTec.WorkFlowDotNet {
         通常移交 = Forward,
         前向移交 = Forward,
         拒绝返回 = Back,
+        // The names 131's workflow service uses (direction 1, 0, -1).
+        Forword = Forward,
+        Original = Local,
+        Rollback = Back,
+        // The names 300's gas project flows use for the hand-in forward and in place.
+        CASE_HANDIN = Forward,
+        CASE_HANDIN_LOCAL = Local,
         // The names 322's patrol service gives the directions its steps offer (RuntimeQuery.GetStepHandoverDirection): lateral,
         // onward, to the window and back from it, into and out of a subflow, the section chief's allocation and its return, drawing back.
         HandoverExceptCurrectUnit = Local,
