@@ -22,5 +22,15 @@ CREATE TABLE CIV_PATROL_AREA (
     NAME nvarchar(100),
     AREAPOLYGON nvarchar(max),
     AREATYPE int,
-    ISEXIST int
+    ISEXIST int,
+    -- 181's patrol standard: the area's route, station, patrollers, parent area, fill and size.
+    PathPolygon nvarchar(max),
+    Station nvarchar(500),
+    UserIDs nvarchar(500),
+    UserNames nvarchar(500),
+    ParentID int DEFAULT 0,
+    FillColor nvarchar(50),
+    FillAlpha nvarchar(50),
+    Area float,
+    PatrolType nvarchar(50)
 );

@@ -9,7 +9,9 @@ CREATE TABLE CIV_PATROL_PLAN_POINT (
     FieldName nvarchar(100),
     FieldValue nvarchar(200),
     Position nvarchar(100),
-    Remark nvarchar(500)
+    Remark nvarchar(500),
+    -- 181's task making reads the point's GIS layer.
+    GisLayer nvarchar(200)
 );
 
 CREATE TABLE 工单时限记录表 (

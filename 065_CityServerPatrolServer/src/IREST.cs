@@ -8,6 +8,9 @@ using System.ServiceModel.Web;
 using CityServer.Lawer;
 using CityServer.DataTypes;
 using CityServer.PatrolServer.supportClasses;
+// The patrollers, departments, trace settings, work time, events and traces are 319's models (its service answers them).
+using Peldavia.MapGISCitySvr.NewPatrol;
+using Status = Peldavia.MapGISCitySvr.NewPatrol.Status;
 // The station statistics' items are 007's (patrol mileage against the pipes, and arrivals, feedbacks and coverage by station).
 using MileItem = CityServer.BizDispatch.MileItem;
 using TaskItem = CityServer.BizDispatch.TaskItem;
