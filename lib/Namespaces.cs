@@ -492,3 +492,14 @@ namespace CityServer.Lawer.LayerMapOperation { }
 namespace TelnoDex.LayerOperation { }
 namespace DMA2.SupportClasses { }
 namespace DMA2.SupportClasses.Biz { }
+// 028's usings.
+namespace CityServer.BLL { }
+namespace CityServer.Common.Constant { }
+namespace CityServer.Models.GisProject { }
+namespace CityServer.Models.GisProject.Shp { }
+namespace CityServer.Models.SystemSetting { }
+namespace CityServer.Services.Method { }
+namespace CityServer.Services.Method.Method { }
+namespace CityServer.Lawer.SQLServerTools { }
+namespace LayerCfgTool { }
+namespace CityServer.GISProject.PatrolWeb.Data { }

@@ -266,7 +266,7 @@ namespace CityServer.GISProject
                 HSSFSheet pojSheetObj = hssfworkbook.CreateSheet(pojSheet) as HSSFSheet;
                 HSSFCellStyle pojHeadCellStyle = hssfworkbook.CreateCellStyle() as HSSFCellStyle;
                 HSSFFont pojHeadFont = hssfworkbook.CreateFont() as HSSFFont;
-                pojHeadFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                pojHeadFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                 pojHeadCellStyle.SetFont(pojHeadFont);
                 // Format 49 is the built-in text format ("@"), so entered values such as point
                 // numbers are kept as text.
@@ -297,7 +297,7 @@ namespace CityServer.GISProject
                     HSSFSheet sheet = hssfworkbook.CreateSheet(layerName) as HSSFSheet;
                     HSSFCellStyle headCellStyle = hssfworkbook.CreateCellStyle() as HSSFCellStyle;
                     HSSFFont headFont = hssfworkbook.CreateFont() as HSSFFont;
-                    headFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                    headFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                     headCellStyle.SetFont(headFont);
                     headCellStyle.DataFormat = 49; //字符类型
                     for (int i = 0; i < headList.Count; i++)
@@ -460,7 +460,7 @@ namespace CityServer.GISProject
                     HSSFSheet sheet = hssfworkbook.CreateSheet(layerName) as HSSFSheet;
                     HSSFCellStyle headCellStyle = hssfworkbook.CreateCellStyle() as HSSFCellStyle;
                     HSSFFont headFont = hssfworkbook.CreateFont() as HSSFFont;
-                    headFont.Boldweight = Convert.ToInt16(FontBoldWeight.BOLD);
+                    headFont.Boldweight = Convert.ToInt16(FontBoldWeight.Bold);
                     headCellStyle.SetFont(headFont);
                     headCellStyle.DataFormat = 49; //字符类型
                     for (int ii = 0; ii < headList.Count; ii++)
@@ -1375,8 +1375,8 @@ namespace CityServer.GISProject
             }
             DataRow row = dt.Rows[0];
             FourParam param = new FourParam();
-            ProjectInfo infoFrom = new ProjectInfo();
-            ProjectInfo infoTo = new ProjectInfo();
+            CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo infoFrom = new CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo();
+            CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo infoTo = new CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo();
 
             infoFrom.L0 = DBTool.ToDouble(row["投影参数"]);
             infoFrom.EllipsoidType = DBTool.ToString(row["源椭球体系"]);

@@ -37,6 +37,22 @@ namespace Robot
             return zipPath;
         }
 
+        /// <summary>
+        /// Zips all the files of the folder with its subfolders (028's exports of several projects) at the level given
+        /// (0-9) into zipDir, named zipName with ".zip" (made aside first, as zipDir may be the folder zipped); returns its path.
+        /// </summary>
+        public string ZipFileFromDirectoryAllFiles(string directory, string zipDir, int level, string zipName)
+        {
+            string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            FastZip zip = new FastZip { CompressionLevel = (ICSharpCode.SharpZipLib.Zip.Compression.Deflater.CompressionLevel)Math.Max(0, Math.Min(9, level)) };
+            zip.CreateZip(temp, directory.TrimEnd('\\', '/'), true, null);
+            Directory.CreateDirectory(zipDir);
+            string zipPath = Path.Combine(zipDir.TrimEnd('\\', '/'), zipName + ".zip");
+            File.Copy(temp, zipPath, true);
+            File.Delete(temp);
+            return zipPath;
+        }
+
         /// <summary>The zip's bytes (316's and 259's feedback pictures, kept in the database).</summary>
         public byte[] GetZipToByte(string zipPath)
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CityServer.Lawer;
 using Robot;
 using TelnoDex;
 
