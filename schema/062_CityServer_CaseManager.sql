@@ -280,7 +280,10 @@ CREATE TABLE 工单设备编辑配置表 (
     GIS过滤条件 varchar(200),
     图层类型 int,
     所属站点 varchar(200),
-    分组 varchar(50)
+    分组 varchar(50),
+    -- 028's gathering layers: their legend and order.
+    图例 varchar(200),
+    序号 int
 );
 
 CREATE TABLE 工单台账模型配置表 (

@@ -60,7 +60,9 @@ CREATE TABLE CIV_PATROL_ATT_REPORT (
     经纬度 varchar(200),
     OldLayerName varchar(50),
     FieldName varchar(200),
-    FieldValue varchar(max)
+    FieldValue varchar(max),
+    -- 028's imports: where the report came from.
+    来源 varchar(50)
 );
 
 -- The maintenance areas of a business (EquipmentMaintenance's area names of a business and of a station,

@@ -39,7 +39,23 @@ CREATE TABLE CIV_PATROL_ATT_PROJECT (
     BoundRect varchar(max),
     IsGatherFinish int DEFAULT 0,
     IsExportedPointLineTable varchar(10),
-    是否删除 int
+    是否删除 int,
+    -- 028's gathering projects: the project's place, range and network class, the stations it was reported from, where
+    -- it came from (来源: 点线表导入, 历史成果导入, 开放接口), who audited it and for which department it was committed,
+    -- who handled its pipes' connection and hook-up conflicts and when.
+    坐标位置 varchar(200),
+    采集范围 varchar(max),
+    NetworkClass varchar(50),
+    上报站点 varchar(200),
+    来源 varchar(50),
+    审批人 varchar(50),
+    审批时间 datetime,
+    审批意见 varchar(500),
+    审核部门 varchar(200),
+    连接人 varchar(50),
+    连接时间 datetime,
+    挂接人 varchar(50),
+    挂接时间 datetime
 );
 
 -- The work orders of the events (each joined to its event through 工单流程状态表) and the maintenance and

@@ -23,8 +23,12 @@ namespace Robot
             Directory.CreateDirectory(zipDir);
             if (string.IsNullOrEmpty(fileNames))
             {
+                // Made aside first: zipDir may be the folder zipped (028's workbook exports), whose zip would read itself.
                 string folderZip = Path.Combine(zipDir, Path.GetFileName(directory) + ".zip");
-                new FastZip().CreateZip(folderZip, directory, true, null);
+                string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+                new FastZip().CreateZip(temp, directory, true, null);
+                File.Copy(temp, folderZip, true);
+                File.Delete(temp);
                 return folderZip;
             }
             List<string> files = new List<string>();

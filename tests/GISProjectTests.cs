@@ -1,0 +1,280 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using Newtonsoft.Json.Linq;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 028's GIS gathering projects (rest/services/gisproject.svc): the projects of a station with their points and lines
+    /// (302's CIV_PATROL_ATT_PROJECT and CIV_PATROL_ATT_REPORT), their commit, audit, return and deletion, the gathering
+    /// layers (工单设备编辑配置表), the history results imported from the template, the exports, the saved query conditions
+    /// and export records, the pipe conflicts' handling, the union lines and the gatherer's notice.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class GISProjectTests
+    {
+        private const string Service = "/rest/services/gisproject.svc/";
+        private static readonly string CityTemp = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default"));
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value ?? "");
+        }
+
+        private static JToken Get(string path)
+        {
+            return JToken.Parse(Site.Get(Service + path));
+        }
+
+        private static string Code(JToken status)
+        {
+            return (string)(status["say"] ?? status)["statusCode"];
+        }
+
+        private static string Error(JToken status)
+        {
+            return (string)(status["say"] ?? status)["errMsg"];
+        }
+
+        /// <summary>A gatherer of a station of their own (站点_name): their ID.</summary>
+        private static int Gatherer(string name)
+        {
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(2000000, 2999999);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", user, name);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, @p1, 2, @p2)", user, "站点_" + name, "G" + user);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", user);
+            return user;
+        }
+
+        /// <summary>
+        /// A project of the gatherer's station in the state given, with the valves P1 (0,0), P2 (6,8) and P3 (50,50) and the
+        /// pipe P2-P1 (10 long) of the layers 阀门 and 管段: its number.
+        /// </summary>
+        private static string Project(string name, string state)
+        {
+            string pojNo = "GP" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 采集人名称, 处理站点, 上报时间, 更新时间, 是否删除) VALUES (@p0, @p1, @p2, @p3, @p4, '2031-03-01', '2031-03-02', 0)",
+                pojNo, name + "工程", state, name, "站点_" + name);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo));
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (ProjectID, 事件编号, Operation, GeomType, LayerName, NewGeom, NewAtt, 更新时间, 是否删除) VALUES " +
+                "(@p0, 'P1', N'新增', N'管点', N'阀门', '0,0', N'本点号:P1,口径:100', '2031-03-01', 0), (@p0, 'P2', N'新增', N'管点', N'阀门', '6,8', N'本点号:P2,口径:200', '2031-03-01', 0), " +
+                "(@p0, 'P3', N'新增', N'管点', N'阀门', '50,50', N'本点号:P3', '2031-03-01', 0), (@p0, 'P2-P1', N'新增', N'管线', N'管段', '0,0|6,8', N'本点号:P2,上点号:P1,材质:PE', '2031-03-01', 0)", id);
+            return pojNo;
+        }
+
+        private static string Layers(string name)
+        {
+            return "?userId=&station=" + Q("站点_" + name) + "&gisGatherMan=&gisProjectStatus=&gisProjectIds=&gisProjectInfo=&dateFrom=&dateTo=&pageIndex=1&pageSize=10";
+        }
+
+        [Test]
+        public void TheProjectsOfAStationAreListedWithTheirPointsAndLines()
+        {
+            string name = ProjectFlowData.Unique("采集");
+            string pojNo = Project(name, "采集中");
+            JToken list = Get("GisPorject/GetProjectList" + Layers(name) + "&isDXB=false&type=");
+            JToken project = list["getMe"].Single();
+            Assert.That((string)project["pojNo"] + "," + project["pojStatus"] + "," + project["gatheror"], Is.EqualTo(pojNo + ",采集中," + name));
+            Assert.That((int)project["staticsInfo"]["dotNum"] + "," + (int)project["staticsInfo"]["lineNum"] + "," + (double)project["staticsInfo"]["lineLen"], Is.EqualTo("3,1,10"));
+            Assert.That(Get("GisPorject/GetProjectList" + Layers(name) + "&isDXB=false&type=Point")["getMe"], Is.Empty, "it has a line");
+            Assert.That(Get("GisPorject/GetProjectList" + Layers(name) + "&isDXB=true&type=")["getMe"], Is.Empty, "not imported from point and line tables");
+
+            Assert.That(Get("GisPorject/GetProjectGisData?pojNo=" + pojNo + "&userId=")["getMe"].Select(g => (string)g["事件编号"]), Is.EqualTo(new[] { "P1", "P2", "P3", "P2-P1" }));
+            JToken lines = Get("GisPorject/GetProjectsGisData?pojNo=" + pojNo + ",none&gisType=" + Q("管线"))["getMe"].Single();
+            Assert.That((string)lines["LayerName"] + "," + (double)lines["LineLen"], Is.EqualTo("管段,10"));
+            Assert.That(Code(Get("GisPorject/GetProjectGisData?pojNo=none&userId=")), Is.EqualTo("0004"));
+
+            JToken isolated = Get("GisPorject/CheckIsolatedPoint?pojNo=" + pojNo);
+            Assert.That(Code(isolated) + ":" + Error(isolated), Is.EqualTo("0001:存在1个孤立管点：P3"));
+            Assert.That(Get("GisPorject/GetProjectIsolatedGisData?pojNo=" + pojNo)["getMe"].Select(g => (string)g["NewGeom"]), Is.EqualTo(new[] { "50,50" }));
+
+            JToken gathered = Get("GisPorject/GetProjectGatherData?pojNo=" + pojNo + "&userId=");
+            JToken valves = gathered["getMe"].Single(t => (string)t["layerName"] == "阀门");
+            Assert.That(valves["head"].Select(h => (string)h), Is.EqualTo(new[] { "本点号", "口径" }));
+            Assert.That(valves["rowData"].Select(r => string.Join("/", r["rowData"].Select(v => (string)v))), Is.EqualTo(new[] { "P1/100", "P2/200", "P3/" }));
+
+            Assert.That(Get("GisPorjectDisplay/GetProjectDisplay?userId=&station=" + Q("站点_" + name) + "&gisProjectStatus=&dateFrom=&dateTo=")["getMe"].Single()["gisData"].Count(), Is.EqualTo(4));
+            Assert.That(Get("ProjectSelectIsAll?pojNo=" + pojNo)["getMe"].Select(p => (string)p), Is.EqualTo(new[] { pojNo }));
+        }
+
+        [Test]
+        public void AProjectIsCommittedAuditedReturnedAndDeleted()
+        {
+            string name = ProjectFlowData.Unique("审核");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "采集中");
+            Func<string> state = () => Convert.ToString(WorkflowData.Scalar("SELECT 工程状态 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo));
+
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectOk?pojNo=" + pojNo + "&checkInfo=x")), Is.EqualTo("0003"), "not committed yet");
+            Assert.That(Code(Get("GisPorject/" + user + "/CommitProject?pojNo=" + pojNo + "&auditDept=" + Q("测绘所"))), Is.EqualTo("0000"));
+            Assert.That(state() + "," + WorkflowData.Scalar("SELECT 审核部门 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo), Is.EqualTo("待审核,测绘所"));
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectRemove?pojNo=" + pojNo + "&oPinion=" + Q("缺管线"))), Is.EqualTo("0000"));
+            Assert.That(state() + "," + WorkflowData.Scalar("SELECT 审批意见 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo), Is.EqualTo("采集中,缺管线"));
+            Get("GisPorject/" + user + "/CommitProject?pojNo=" + pojNo + "&auditDept=");
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectOk?pojNo=" + pojNo + "&checkInfo=" + Q("合格"))), Is.EqualTo("0000"));
+            Assert.That(state() + "," + WorkflowData.Scalar("SELECT 审批人 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo), Is.EqualTo("已审核," + name));
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectRemoveWareHousing?pojNo=" + pojNo + "&oPinion=x")), Is.EqualTo("0000"));
+            Assert.That(state(), Is.EqualTo("采集中"));
+            Assert.That(Code(Get("GisPorject/-1/CommitProject?pojNo=" + pojNo + "&auditDept=")), Is.EqualTo("0001"));
+
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已入库' WHERE 事件编号 = @p0", pojNo);
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectDelete?pojNo=" + pojNo)), Is.EqualTo("0003"), "in the GIS already");
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'采集中' WHERE 事件编号 = @p0", pojNo);
+            Assert.That(Code(Get("GisPorject/" + user + "/ProjectDelete?pojNo=" + pojNo)), Is.EqualTo("0000"));
+            Assert.That(Code(Get("GisPorject/GetProjectGisData?pojNo=" + pojNo + "&userId=")), Is.EqualTo("0004"));
+
+            // The gatherer's notice counts their projects being gathered.
+            string other = Project(name, "采集中");
+            var doc = new XmlDocument();
+            doc.LoadXml(Site.Get("/AldeLia/NewNotificationREST.svc/GetMyNotifications?userID=" + user + "&subSystem=" + Q("手持系统") + "&tag="));
+            XmlNode tip = doc.DocumentElement.ChildNodes.Cast<XmlNode>().Single(n => n.LocalName == "DataList").ChildNodes.Cast<XmlNode>()
+                .Single(t => t.ChildNodes.Cast<XmlNode>().Any(c => c.LocalName == "ModuleName" && c.InnerText == "采集工程"));
+            Assert.That(tip.ChildNodes.Cast<XmlNode>().Single(c => c.LocalName == "Count").InnerText, Is.EqualTo("1"), other);
+        }
+
+        [Test]
+        public void TheGatheringLayersAreConfiguredAndOrdered()
+        {
+            string name = ProjectFlowData.Unique("图层");
+            int user = Gatherer(name);
+            string station = "站点_" + name;
+            JToken added = JToken.Parse(Site.Post(Service + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"" + station + "\",\"图层名称\":\"阀门\",\"反馈表名\":\"\",\"字段集\":\"口径,材质\",\"GIS图层\":\"" + name + "阀\",\"图层类型\":\"1\",\"图例\":\"\"}"));
+            Assert.That(Code(added), Is.EqualTo("0000"));
+            Site.Post(Service + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"" + station + "\",\"图层名称\":\"管段\",\"字段集\":\"材质\",\"GIS图层\":\"" + name + "线\",\"图层类型\":\"2\"}");
+            JArray configs = (JArray)Get("PorjectSetting/GetLayerConfigs?userId=" + user)["getMe"];
+            Assert.That(configs.Select(c => (string)c["GIS图层"] + (string)c["字段集"]), Is.EqualTo(new[] { name + "阀,口径,材质,", name + "线,材质," }));
+            int valve = (int)configs[0]["ID"], pipe = (int)configs[1]["ID"];
+
+            Site.Post(Service + "PorjectSetting/UpdateLayerConfigOrder", "[{\"ID\":" + valve + ",\"order\":2},{\"ID\":" + pipe + ",\"order\":1}]");
+            Assert.That(Get("PorjectSetting/GetLayerConfigs?userId=" + user)["getMe"].Select(c => (int)c["ID"]), Is.EqualTo(new[] { pipe, valve }));
+            Site.Post(Service + "PorjectSetting/UpdateLayerConfig", "{\"ID\":" + valve + ",\"所属站点\":\"" + station + "\",\"图层名称\":\"阀门\",\"字段集\":\"口径\",\"GIS图层\":\"" + name + "阀\",\"图层类型\":\"1\",\"图例\":\"\"}");
+            Assert.That((string)Get("PorjectSetting/GetLayerConfigs?userId=" + user)["getMe"][1]["字段集"], Is.EqualTo(",口径,"));
+            Get("PorjectSetting/DelLayerConfigs?Id=" + pipe);
+            Assert.That(Get("PorjectSetting/GetLayerConfigs?userId=" + user)["getMe"].Select(c => (int)c["ID"]), Is.EqualTo(new[] { valve }));
+        }
+
+        [Test]
+        public void HistoryResultsAreImportedFromTheTemplateAsAProjectToAudit()
+        {
+            string name = ProjectFlowData.Unique("历史");
+            int user = Gatherer(name);
+            string station = "站点_" + name;
+            Site.Post(Service + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"" + station + "\",\"图层名称\":\"阀门\",\"字段集\":\"口径\",\"GIS图层\":\"" + name + "阀\",\"图层类型\":\"1\"}");
+            Site.Post(Service + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"" + station + "\",\"图层名称\":\"管段\",\"字段集\":\"材质\",\"GIS图层\":\"" + name + "线\",\"图层类型\":\"2\"}");
+            IWorkbook book = new HSSFWorkbook(new MemoryStream(Site.GetBytes(Service + "ProjectImport/DownImportTpl?userId=" + user)));
+            Assert.That(book.GetSheet(name + "阀").GetRow(0).Cells.Select(c => c.StringCellValue), Is.EqualTo(new[] { "经度", "纬度", "本点号", "高程", "口径" }));
+            Assert.That(book.GetSheet(name + "线").GetRow(0).Cells.Select(c => c.StringCellValue), Is.EqualTo(new[] { "本点号", "上点号", "高程", "材质" }));
+
+            Action<ISheet, int, string[]> row = (sheet, r, values) => { IRow line = sheet.CreateRow(r); for (int i = 0; i < values.Length; i++) line.CreateCell(i).SetCellValue(values[i]); };
+            row(book.GetSheet("工程信息"), 1, new[] { name + "成果", name, "2020-05-01", "" });
+            row(book.GetSheet(name + "阀"), 1, new[] { "114.1", "30.1", "H1", "21", "100" });
+            row(book.GetSheet(name + "阀"), 2, new[] { "114.2", "30.1", "H2", "22", "150" });
+            row(book.GetSheet(name + "线"), 1, new[] { "H2", "H1", "", "PE" });
+            string file = name + ".xls";
+            Directory.CreateDirectory(CityTemp);
+            using (FileStream fs = File.Create(Path.Combine(CityTemp, file)))
+                book.Write(fs);
+            JToken imported = Get("ProjectImport/" + user + "/ImportGatherPoj?filePath=" + Q(file));
+            Assert.That(Code(imported), Is.EqualTo("0000"), Error(imported));
+            string pojNo = (string)imported["info"];
+            Assert.That(WorkflowData.Scalar("SELECT 工程名称 + ',' + 工程状态 + ',' + 来源 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo), Is.EqualTo(name + "成果,待审核,历史成果导入"));
+            JArray data = (JArray)Get("GisPorject/GetProjectGisData?pojNo=" + pojNo + "&userId=")["getMe"];
+            Assert.That(data.Select(d => (string)d["事件编号"] + "@" + d["经纬度"]), Is.EqualTo(new[] { "H1@114.1,30.1,21", "H2@114.2,30.1,22", "H2-H1@114.1,30.1,21|114.2,30.1,22" }));
+            Assert.That((string)data[0]["NewAtt"], Is.EqualTo("本点号:H1,高程:21,口径:100"));
+
+            row(book.GetSheet(name + "线"), 1, new[] { "H2", "H9", "", "PE" });
+            using (FileStream fs = File.Create(Path.Combine(CityTemp, file)))
+                book.Write(fs);
+            JToken refused = Get("ProjectImport/" + user + "/ImportGatherPoj?filePath=" + Q(file));
+            Assert.That(Code(refused) + ":" + Error(refused), Is.EqualTo("0003:管线H2-H9的端点不在管点数据中"));
+            Assert.That(Code(Get("ProjectImport/" + user + "/ImportGatherPoj?filePath=none.xls")), Is.EqualTo("0002"));
+        }
+
+        [Test]
+        public void AProjectIsExportedAsAWorkbookWithTheFourParametersOfItsStation()
+        {
+            string name = ProjectFlowData.Unique("导出");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "已审核");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_转换参数管理台账 (转换参数名称, 所属站点, 投影参数, 源椭球体系, 北平移, 东平移, 旋转角, 比例因子, 高程修正h, 是否删除) VALUES (@p0, @p1, 114, 'WGS84', 0, 0, 0, 1, 0, 0)",
+                name + "参数", "站点_" + name);
+            Assert.That(Get("PorjectExport/" + user + "/GetFourParamsList")["getMe"].Select(p => (string)p), Does.Contain(name + "参数"));
+
+            byte[] zip = Site.GetBytes(Service + "PorjectExport/" + user + "/DownExcel?pojNo=" + pojNo + "&exportParams=&noFile=true");
+            using (ZipArchive archive = new ZipArchive(new MemoryStream(zip)))
+            {
+                ZipArchiveEntry entry = archive.Entries.Single(e => e.Name.EndsWith(".xls"));
+                MemoryStream xls = new MemoryStream();
+                entry.Open().CopyTo(xls);
+                xls.Position = 0;
+                IWorkbook book = new HSSFWorkbook(xls);
+                Assert.That(Enumerable.Range(0, book.NumberOfSheets).Select(i => book.GetSheetName(i)), Is.EquivalentTo(new[] { "阀门", "管段" }));
+                Assert.That(book.GetSheet("阀门").LastRowNum, Is.EqualTo(3), "three valves under the head");
+            }
+            Assert.That(Site.GetBytes(Service + "PorjectExport/" + user + "/DownExcel?pojNo=" + pojNo + "&exportParams=" + Q("无此参数") + "&noFile=true"), Is.Empty);
+        }
+
+        [Test]
+        public void QueryConditionsAndExportsAreRecorded()
+        {
+            string layer = ProjectFlowData.Unique("查询");
+            string rule = Convert.ToBase64String(Encoding.Default.GetBytes(Uri.EscapeDataString("口径>100")));
+            Assert.That(Code(Get("AddQueryRecord?layerName=" + Q(layer) + "&queryLabel=" + Q("大口径") + "&queryRule=" + Q(rule) + "&saveUser=a&saveTime=" + Q("2031-01-01"))), Is.EqualTo("0000"));
+            JToken saved = Get("GetQueryRecord?layerName=" + Q(layer))["getMe"].Single();
+            Assert.That((string)saved["QueryLabel"] + ":" + saved["QueryRule"], Is.EqualTo("大口径:口径>100"));
+            Get("DelQueryRecord?recordID=" + (string)saved["ID"]);
+            Assert.That(Get("GetQueryRecord?layerName=" + Q(layer))["getMe"], Is.Empty);
+
+            string user = ProjectFlowData.Unique("导出人");
+            Assert.That(Code(Get("SaveExportRecord?userID=1&userName=" + Q(user) + "&systemName=" + Q("供水管网系统") + "&widgetName=" + Q("管线日检"))), Is.EqualTo("0000"));
+            Get("SaveExportRecord?userID=1&userName=" + Q(user) + "&systemName=" + Q("排水管网系统") + "&widgetName=" + Q("巡检完成"));
+            JToken records = Get("GetExportRecordList?exportTime=" + Q(DateTime.Now.ToString("yyyy-MM-dd")) + "&operateWidget=&exportUser=" + Q(user) + "&info=" + Q("排水") + "&pageIndex=1&pageSize=10&sortFields=&direction=");
+            Assert.That(records["getMe"].Select(r => (string)r["widgetName"]), Is.EqualTo(new[] { "巡检完成" }));
+            Assert.That(Code(Get("GetExportRecordList?exportTime=x&operateWidget=&exportUser=&info=&pageIndex=1&pageSize=10&sortFields=&direction=")), Is.EqualTo("EX1001"));
+        }
+
+        [Test]
+        public void PipeConflictsAreHandledAndUnionLinesAdded()
+        {
+            string name = ProjectFlowData.Unique("冲突");
+            string pojNo = Project(name, "已入库");
+            Assert.That(Get("GisPorject/GetProjectListCon" + Layers(name))["getMe"].Select(p => (string)p["pojNo"]), Is.EqualTo(new[] { pojNo }));
+            Assert.That(Code(Get("ConnectHandle?username=" + Q(name) + "&eventCode=" + pojNo)), Is.EqualTo("0000"));
+            Assert.That(Get("GisPorject/GetProjectListCon" + Layers(name))["getMe"], Is.Empty, "its connection conflicts handled");
+            Get("HandUpHandle?username=" + Q(name) + "&eventCode=" + pojNo);
+            Assert.That(Get("GisPorject/GetProjectListHandUp" + Layers(name))["getMe"], Is.Empty);
+
+            string id = Convert.ToString(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo));
+            JToken union = JToken.Parse(Site.Post(Service + "PostUnionLineData?projectID=" + id + "&reportr=" + Q(name) + "&reportrDept=" + Q("测绘所") + "&reportTime=" + Q("2031-03-05"),
+                "{\"事件编号\":\"P3-P2\",\"LayerName\":\"管段\",\"NewGeom\":\"6,8|50,50\",\"NewAtt\":\"材质:PE\"}"));
+            Assert.That(Code(union), Is.EqualTo("0000"), Error(union));
+            Assert.That(WorkflowData.Scalar("SELECT Operation + ',' + 上报人部门 FROM CIV_PATROL_ATT_REPORT WHERE ID = @p0", (int)union["getMe"][0]["ID"]), Is.EqualTo("接线,测绘所"));
+            Assert.That(Code(JToken.Parse(Site.Post(Service + "PostUnionLineData?projectID=x&reportr=&reportrDept=&reportTime=", "{}"))), Is.EqualTo("1002"));
+
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_REPORT SET 事件编号 = 'tmp' WHERE ProjectID = @p0 AND 事件编号 = 'P1'", id);
+            JToken codes = Get("UpdatePointCode?projectId=" + id);
+            Assert.That(Code(codes) + ":" + Error(codes), Is.EqualTo("0000:更正1条"));
+            Assert.That(Code(Get("UpdatePointCode?projectId=x")), Is.EqualTo("1002"));
+        }
+
+        [Test]
+        public void OnlyAnAuditedProjectGoesIntoTheGisDatabase()
+        {
+            string name = ProjectFlowData.Unique("入库");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "待审核");
+            JToken refused = Get("Porject2GIS/" + user + "/sample/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=" + Q("给水网络"));
+            Assert.That(Code(refused), Is.EqualTo("0003"), Error(refused));
+            Assert.That(Code(Get("Porject2GIS/-1/sample/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=")), Is.EqualTo("0001"));
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已审核' WHERE 事件编号 = @p0", pojNo);
+            Assert.That(Code(Get("Porject2GIS/" + user + "/sample/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=")), Is.EqualTo("0006"), "no network class");
+        }
+    }
+}
