@@ -275,6 +275,31 @@ namespace CityInterface.Tests
             Assert.That(Code(Get("Porject2GIS/-1/sample/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=")), Is.EqualTo("0001"));
             WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已审核' WHERE 事件编号 = @p0", pojNo);
             Assert.That(Code(Get("Porject2GIS/" + user + "/sample/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=")), Is.EqualTo("0006"), "no network class");
+
+            // Into the sample map (published for the edit service): its valves and the pipe between two of them, by their 编号.
+            using (var service = new OldMapService())
+            {
+                WorkflowData.Execute("UPDATE CIV_PATROL_ATT_REPORT SET LayerName = N'给水管线', NewAtt = N'编号:L12' WHERE 事件编号 = 'P2-P1' AND ProjectID = (SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0)", pojNo);
+                WorkflowData.Execute("UPDATE CIV_PATROL_ATT_REPORT SET NewAtt = N'编号:V' + 事件编号 WHERE GeomType = N'管点' AND ProjectID = (SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0)", pojNo);
+                JToken imported = Get("Porject2GIS/" + user + "/" + service.Name + "/" + Q("给水网络") + "/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=");
+                Assert.That(Code(imported), Is.EqualTo("0000"), Error(imported));
+                Assert.That(WorkflowData.Scalar("SELECT 工程状态 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", pojNo), Is.EqualTo("已入库"));
+                JObject map = JObject.Parse(GisMaps.Read("sample"));
+                Assert.That(map["layers"][0]["features"].Select(f => (string)f["attributes"]["编号"]), Is.EqualTo(new[] { "V1", "V2", "VP1", "VP2", "VP3" }));
+                JToken pipe = map["layers"][1]["features"].Last();
+                Assert.That((string)pipe["attributes"]["编号"] + ":" + pipe["geometry"]["paths"].ToString(Newtonsoft.Json.Formatting.None), Is.EqualTo("L12:[[[0,0],[6,8]]]"));
+                Assert.That(Code(Get("Porject2GIS/" + user + "/" + service.Name + "/GatherData2GIS?pojNo=" + pojNo + "&serverIp=&serverPort=&targetServerName=x")), Is.EqualTo("0003"), "once only");
+
+                // The open interface's points and lines become a project of their own, put in at once.
+                string open = Service + "Porject2GIS/" + user + "/" + service.Name + "/GatherData2GISOpen?pojName=" + Q(name + "开放") + "&targetServerName=" + Q("给水网络") + "&serverIp=&serverPort=";
+                string points = "{\"pointDatas\":[{\"layerName\":\"阀门\",\"pointAttr\":[{\"bdh\":\"K1\",\"xy\":\"1,1\",\"height\":3,\"attrs\":[{\"FieldName\":\"编号\",\"FieldValue\":\"K1\"}]}," +
+                    "{\"bdh\":\"K2\",\"xy\":\"4,5\",\"height\":3,\"attrs\":[]}]}],\"lineDatas\":[{\"layerName\":\"给水管线\",\"lineAttr\":[{\"bdh\":\"K2\",\"sdh\":\"K1\",\"attrs\":[{\"FieldName\":\"编号\",\"FieldValue\":\"LK\"}]}]}]}";
+                JToken opened = JToken.Parse(Site.Post(open, points));
+                Assert.That(Code(opened), Is.EqualTo("0000"), Error(opened));
+                Assert.That(WorkflowData.Scalar("SELECT 工程名称 + ',' + 工程状态 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", (string)opened["message"]), Is.EqualTo(name + "开放,已入库"));
+                Assert.That(JObject.Parse(GisMaps.Read("sample"))["layers"][1]["features"].Last()["geometry"]["paths"].ToString(Newtonsoft.Json.Formatting.None), Is.EqualTo("[[[1,1],[4,5]]]"));
+                Assert.That(Code(JToken.Parse(Site.Post(open, points.Replace("\"sdh\":\"K1\"", "\"sdh\":\"K9\"")))), Is.EqualTo("0004"));
+            }
         }
     }
 }

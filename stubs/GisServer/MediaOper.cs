@@ -54,7 +54,7 @@ static class MediaOper
 
     /// <summary>A local path as the server's (Windows) file system finds it: '\\' separates, and a name matches
     /// in any case.</summary>
-    static string LocalPath(string url)
+    public static string LocalPath(string url)
     {
         string[] parts = url.Replace('\\', '/').Split('/');
         var paths = new List<string> { parts[0] == "" ? "/" : parts[0] };

@@ -47,6 +47,7 @@ static class Program
         IncidentOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
+        OuterDataImportOper.Register(Operations);
         VirtualMeterOper.Register(Operations);
         TaskOper.Register(Operations);
         // The map service's export and tiles (087's maps, 088's tiles, 059's maps): drawn maps.
