@@ -140,6 +140,32 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStationsProjectsAreCountedByLayerWithTheirGatherers()
+        {
+            string name = ProjectFlowData.Unique("统计");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "采集中");
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_REPORT SET LayerName = @p1 WHERE GeomType = N'管点' AND ProjectID = (SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0)", pojNo, name + "阀");
+            Site.Post(Service + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"站点_" + name + "\",\"图层名称\":\"阀门\",\"字段集\":\"口径\",\"GIS图层\":\"" + name + "阀\",\"图层类型\":\"1\"}");
+            JToken statis = Get("GisPorject/ProjecStatis?userId=&station=" + Q("站点_" + name) + "&gisGatherMan=&gisProjectStatus=&dateFrom=&dateTo=")["getMe"].Single();
+            Assert.That((string)statis["pojName"] + ":" + statis["points"].Single(p => (string)p["Key"] == name + "阀")["Value"], Is.EqualTo(name + "工程:3"));
+            Assert.That(Get("GetSameStationCollectPeople?userId=&station=" + Q("站点_" + name))["getMe"].Select(p => (string)p), Is.EqualTo(new[] { name }));
+            Assert.That(Code(Get("GetSameStationCollectPeople?userId=&station=")), Is.EqualTo("1001"));
+
+            string legends = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "Web4", "assets", "images", "gisgather");
+            Directory.CreateDirectory(legends);
+            File.WriteAllBytes(Path.Combine(legends, name + ".png"), new byte[] { 1 });
+            try
+            {
+                Assert.That(Get("PorjectSetting/GetLayerLegends")["getMe"].Select(l => (string)l["value"]), Does.Contain("assets/images/gisgather/" + name + ".png"));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(legends, name + ".png"));
+            }
+        }
+
+        [Test]
         public void TheGatheringLayersAreConfiguredAndOrdered()
         {
             string name = ProjectFlowData.Unique("图层");
