@@ -503,3 +503,11 @@ namespace CityServer.Services.Method.Method { }
 namespace CityServer.Lawer.SQLServerTools { }
 namespace LayerCfgTool { }
 namespace CityServer.GISProject.PatrolWeb.Data { }
+// 043's usings.
+namespace MelveTec.security { }
+namespace MelveTec.Security.Util { }
+namespace CityServer.DataTypes.CityWorkFlow { }
+namespace CityServer.MapServer.MapService { }
+namespace CityServer.OperationalAnalysis { }
+namespace MapServer { }
+namespace YSSL { }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using CityWorkFlow.Module;
+using CityServer.Lawer;
 using Robot;
 
 namespace CityServer.FenlaVo

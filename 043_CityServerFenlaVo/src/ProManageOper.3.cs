@@ -15,18 +15,6 @@ namespace CityServer.FenlaVo
     public partial class ProManageOper
     {
         /// <summary>
-        /// SQL字符串值转义
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling single quotes keeps a value inside its SQL string literal. Null is passed
-            // through unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 判断路径是否位于指定目录内
         /// </summary>
         /// <param name="baseDir"></param>

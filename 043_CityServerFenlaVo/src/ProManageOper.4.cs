@@ -13,14 +13,6 @@ namespace CityServer.FenlaVo
     public partial class ProManageOper
     {
         /// <summary>
-        /// 转义SQL字符串值中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 只保留数字列表中允许的字符
         /// </summary>
         private static string FilterSqlNumberList(string value)

@@ -13,10 +13,6 @@ namespace CityServer.FenlaVo
 {
     public partial class ProManageOper
     {
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         /// <summary>
         /// 施工管理
         /// </summary>

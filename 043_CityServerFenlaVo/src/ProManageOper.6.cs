@@ -7,7 +7,7 @@ using CityServer.Lawer;
 using CityServer.Common;
 using CityServer.MapServer;
 using CityServer.GISProject;
-using CityServer.Robot;
+using Robot;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;

@@ -301,13 +301,6 @@ namespace CityServer.FenlaVo
             return data;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles single quotes so the value stays inside one SQL string literal; null passes
-            // through unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// True for an empty name, since no character fails the check.
         /// </summary>

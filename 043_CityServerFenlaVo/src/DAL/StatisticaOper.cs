@@ -13,7 +13,7 @@ namespace CityServer.FenlaVo.DAL
     /// This class builds life-cycle statistics from the project tables and the GIS layer tables.
     /// Lengths are reported in kilometres and counts as distinct project codes.
     /// </summary>
-    public class StatisticaOper
+    public partial class StatisticaOper
     {
 
         /// <summary>
