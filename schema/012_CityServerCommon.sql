@@ -16,7 +16,8 @@ CREATE TABLE WebMapMarkTBL (
     ctreateTime bigint,
     站点 nvarchar(100),
     symbol nvarchar(255),
-    permission nvarchar(20)
+    permission nvarchar(20),
+    分组ID int
 );
 
 CREATE TABLE CIV_COMPLEXITEM (

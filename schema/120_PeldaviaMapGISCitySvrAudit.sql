@@ -27,6 +27,22 @@ CREATE TABLE ATTR_AUDIT (
     提交部门 nvarchar(100) NULL,
     部门简写 nvarchar(50) NULL,
     提交站点 nvarchar(100) NULL,
-    初审人 nvarchar(50) NULL
+    初审人 nvarchar(50) NULL,
+    -- 043's (CityServer.FenlaVo) geometry errors: their event type and source, address, phone, station to handle them,
+    -- the reporter's and auditor's names, the layers and features concerned, the geometry as audited and the files
+    -- before, during and after the audit.
+    事件类型 nvarchar(50) NULL,
+    事件来源 nvarchar(50) NULL,
+    地址 nvarchar(255) NULL,
+    联系电话 nvarchar(50) NULL,
+    处理站点 nvarchar(100) NULL,
+    提交人姓名 nvarchar(50) NULL,
+    审核人姓名 nvarchar(50) NULL,
+    图层IDs nvarchar(500) NULL,
+    设备IDs nvarchar(2000) NULL,
+    改后几何 nvarchar(max) NULL,
+    审核前文件 nvarchar(500) NULL,
+    审核中文件 nvarchar(500) NULL,
+    审核后文件 nvarchar(500) NULL
 )
 GO
