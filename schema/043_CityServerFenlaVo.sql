@@ -27,6 +27,7 @@ CREATE TABLE PROJECT_INFO_GIS (
     DesignStatus varchar(100),
     Designer varchar(100),
     DesignReviewer varchar(100),
+    BuildReviewer varchar(100),
     BuildStatus varchar(100),
     BuildRate varchar(100),
     ProjectStage varchar(100),
@@ -125,7 +126,7 @@ CREATE TABLE PROJECT_AUDITOR_INFO (
     AuditoOperation varchar(100),
     AuditoOpinion varchar(500)
 );
--- the CAD files uploaded for a project's stage
+-- the CAD files uploaded for a project's stage (read as the result files are)
 CREATE TABLE PROJECT_CAD_INFO (
     ID int IDENTITY(1,1) PRIMARY KEY,
     ProjectCode varchar(100),
@@ -133,7 +134,9 @@ CREATE TABLE PROJECT_CAD_INFO (
     Uploader varchar(100),
     UploadDate datetime,
     FielUrl varchar(500),
-    IsSurvey int
+    IsSurvey int,
+    ResultType varchar(100),
+    PipeLength float
 );
 -- the result files uploaded for a project's stage
 CREATE TABLE PROJECT_BUILD_RESULT_INFO (

@@ -1,0 +1,186 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 043's engineering projects (rest/services/fenlavo.svc): the projects through their stages and audits
+    /// (PROJECT_INFO_GIS, PROJECT_AUDITOR_INFO), the points, lines and areas drawn for them, the files uploaded,
+    /// the map marks with their groups and the geometry errors reported for audit (120's ATTR_AUDIT).
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class FenlaVoTests
+    {
+        private const string Service = "/rest/services/fenlavo.svc/";
+        private const string Sketch = "草图管理";
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value ?? "");
+        }
+
+        private static JToken Get(string path)
+        {
+            return JToken.Parse(Site.Get(Service + path));
+        }
+
+        private static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>A sketch (规划) project created by the user given: its code.</summary>
+        private static string Project(string creater)
+        {
+            JToken added = Get("AddProtData?proName=" + Q(creater + "工程") + "&region=R1&creater=" + Q(creater) + "&createDate=2031-01-01&station=S&planner=p" +
+                "&proType=&projectClient=&entrustContacts=&parentCode=&projectSource=&associatedNumber=&addNotes=" + Q("备注"));
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+            StringAssert.StartsWith("GH", (string)added["info"]);
+            return (string)added["info"];
+        }
+
+        private static JToken List(string proNode, string userName, string isCheck)
+        {
+            return Get("GetProData?proNode=" + Q(proNode) + "&proStatus=&proName=&userName=" + Q(userName) + "&isCheck=" + isCheck +
+                "&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=" +
+                "&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=&isMeasureReview=");
+        }
+
+        [Test]
+        public void AProjectIsAddedListedSubmittedAndDeleted()
+        {
+            string creater = Unique("规划员");
+            string auditor = Unique("审核员");
+            string code = Project(creater);
+
+            JToken mine = List(Sketch, creater, "0");
+            Assert.AreEqual(1, (int)mine["totalRcdNum"]);
+            Assert.AreEqual(code, (string)mine["getMe"][0]["proCode"]);
+            Assert.AreEqual("未审核", (string)mine["getMe"][0]["auditStatus"]);
+            Assert.AreEqual("备注", (string)mine["getMe"][0]["notes"]);
+
+            JToken sent = Get("ChangeProState?proNode=" + Q(Sketch) + "&toProStatus=" + Q("待审核") + "&proCode=" + code + "&auditor=" + Q("," + auditor + ",") +
+                "&opinion=" + Q("请审核") + "&fileUrl=&submitter=" + Q(creater));
+            Assert.AreEqual("0000", (string)sent["statusCode"], (string)sent["errMsg"]);
+            Assert.AreEqual(0, (int)List(Sketch, creater, "0")["totalRcdNum"]);
+            JToken waiting = List(Sketch, auditor, "1");
+            Assert.AreEqual(code, (string)waiting["getMe"].Single()["proCode"]);
+            JToken submitted = Get("GetProSubmitInfo?proCode=" + code + "&proNode=" + Q(Sketch));
+            Assert.AreEqual("请审核", (string)submitted["getMe"].Single()["submitteOpinion"]);
+
+            JToken deleted = Get("DeleteProData?proCode=" + code + "&proName=" + Q(creater + "工程") + "&proDeleter=" + Q(creater) + "&proNode=" + Q(Sketch));
+            Assert.AreEqual("0000", (string)deleted["statusCode"], (string)deleted["errMsg"]);
+            Assert.AreEqual(0, (int)List(Sketch, auditor, "1")["totalRcdNum"]);
+            Assert.AreEqual(1, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM PROJECT_DEL_RECORD WHERE ProjectCode = @p0 AND Deleter = @p1", code, creater)));
+        }
+
+        [Test]
+        public void AProjectIsNotDeletedWithoutItsNameNorSentToBuildAuditWithoutASupervisor()
+        {
+            string creater = Unique("规划员");
+            string code = Project(creater);
+            JToken refused = Get("DeleteProData?proCode=" + code + "&proName=&proDeleter=x&proNode=" + Q(Sketch));
+            Assert.AreEqual("EX1001", (string)refused["statusCode"]);
+            Assert.AreEqual(1, (int)List(Sketch, creater, "0")["totalRcdNum"]);
+
+            JToken noAuditor = Get("ChangeProState?proNode=" + Q("施工管理") + "&toProStatus=" + Q("待审核") + "&proCode=" + code + "&auditor=&opinion=&fileUrl=&submitter=" + Q(creater));
+            Assert.AreEqual("EX1001", (string)noAuditor["statusCode"]);
+            StringAssert.StartsWith("获取监理单位用户失败", (string)noAuditor["errMsg"]);
+        }
+
+        [Test]
+        public void AProjectsPointsLinesAndAreaAreDrawnAndAPointGoesWithItsLines()
+        {
+            string code = Project(Unique("规划员"));
+            string points = string.Join(",", new[] { "P1:0,0", "P2:3,4", "P3:9,9" }.Select(p => "{\"proCode\":\"" + code + "\",\"proNode\":\"" + Sketch +
+                "\",\"geomType\":\"civGeometryPoint\",\"geometry\":\"" + p.Split(':')[1] + "\",\"layerName\":\"阀门\",\"pointNo\":\"" + p.Split(':')[0] + "\"}"));
+            string line = "{\"proCode\":\"" + code + "\",\"proNode\":\"" + Sketch + "\",\"geomType\":\"civGeometryPolyline\",\"geometry\":\"0,0|3,4\"," +
+                "\"firstPoint\":\"0,0\",\"lastPoint\":\"3,4\",\"distance\":\"5\",\"layerName\":\"管段\",\"fieldNames\":\"材质\",\"fieldValues\":\"PE\"}";
+            JToken added = JToken.Parse(Site.Post(Service + "AddPointLineData", "[" + points + "," + line + "]"));
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+            Assert.AreEqual("0000", (string)Get("AddRegion?proCode=" + code + "&geomType=civGeometryPolygon&geometry=" + Q("0,0|9,0|9,9"))["statusCode"]);
+
+            JToken map = Get("GetProMapData?proCode=" + code + "&proNode=" + Q(Sketch))["getMe"];
+            CollectionAssert.AreEquivalent(new[] { "P1", "P2", "P3", "P1-P2", "QY000000" }.Select(c => c.StartsWith("QY") ? "QY" : c),
+                map.Select(f => ((string)f["code"]).StartsWith("QY") ? "QY" : (string)f["code"]));
+            Assert.AreEqual("5", (string)map.Single(f => (string)f["code"] == "P1-P2")["distance"]);
+            Assert.AreEqual("工程区域", (string)map.Single(f => ((string)f["code"]).StartsWith("QY"))["layerName"]);
+
+            Assert.AreEqual("0000", (string)Get("DelPointLineData?proCode=" + code + "&pipeCode=P2&geomType=civGeometryPoint")["statusCode"]);
+            map = Get("GetProMapData?proCode=" + code + "&proNode=" + Q(Sketch))["getMe"];
+            CollectionAssert.AreEquivalent(new[] { "P1", "P3" }, map.Where(f => (string)f["layerName"] != "工程区域").Select(f => (string)f["code"]));
+        }
+
+        [Test]
+        public void AProjectsFilesAreUploadedAndListed()
+        {
+            string code = Project(Unique("设计员"));
+            JToken added = Get("AddProFileData?proCode=" + code + "&uploader=u1&uploadDate=2031-01-02&fileUrl=" + Q("cad/a.dwg") + "&proNode=" + Q("设计管理") +
+                "&isCAD=1&resultType=&pipeLength=&isSurvey=0");
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+            JToken files = Get("GetProFileData?proCode=" + code + "&proNode=" + Q("设计管理") + "&isCAD=1&isSurvey=0");
+            Assert.AreEqual("0000", (string)files["say"]["statusCode"], (string)files["say"]["errMsg"]);
+            Assert.AreEqual(1, files["getMe"].Count());
+            Assert.AreEqual(0, Get("GetProFileData?proCode=" + code + "&proNode=" + Q("设计管理") + "&isCAD=0&isSurvey=0")["getMe"].Count());
+        }
+
+        [Test]
+        public void MarksAreGroupedSeenByTheirOwnerAndRemoved()
+        {
+            string group = Unique("分组");
+            JToken made = Get("addGroup?name=" + Q(group));
+            Assert.AreEqual("0000", (string)made["statusCode"], (string)made["errMsg"]);
+            Assert.AreEqual("1002", (string)Get("addGroup?name=" + Q(group))["statusCode"]);
+            string groupId = (string)made["info"];
+            Assert.IsTrue(Get("GetGroupAll").Any(g => (string)g["name"] == group));
+
+            string owner = Unique("u");
+            string name = Unique("标注");
+            JToken mark = Get("AddMapMark2?gonghao=" + owner + "&markName=" + Q(name) + "&station=S&geometry=" + Q("{\"x\":1,\"y\":2}") +
+                "&geometryType=civGeometryPoint&symbol=s&permission=" + Q("私有") + "&groupId=" + groupId);
+            Assert.IsNotNull(mark["success"], mark.ToString());
+            string list = "GetMapMarkList2?gonghao=&keyWords=" + Q(name) + "&station=S&geometry=&geometryType=&currentUser=";
+            JToken seen = Get(list + owner).Single();
+            Assert.AreEqual(groupId, (string)seen["groupid"]);
+            Assert.AreEqual(2.0, (double)seen["geometry"]["y"]);
+            Assert.AreEqual(0, Get(list + Unique("u")).Count());
+
+            string id = (string)seen["id"];
+            Assert.IsNotNull(Get("EditMapMark?id=" + id + "&groupId=" + int.MaxValue)["error"]);
+            Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["success"]);
+            Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["error"]);
+            Assert.AreEqual(0, Get(list + owner).Count());
+        }
+
+        [Test]
+        public void AGeometryErrorIsReportedAuditedAndCounted()
+        {
+            string auditor = Unique("a");
+            string station = Unique("站点");
+            string report = "map/reportGeometryErrorByAudit?reporter=u1&auditor=" + auditor + "&jhxx=civGeometryPoint&errorDescription=" + Q("错位") +
+                "&operAliasName=o&chushen=&reporterStation=" + Q(station) + "&eventType=" + Q("漏测") + "&eventSource=s&address=ad&contactNumber=1&reporterDepart=d" +
+                "&layerIds=1&objectIds=2&reporterName=n&auditorName=an&tablePrefix=&handleStation=" + Q(station) + "&jhfw=";
+            Assert.IsNotNull(Get(report)["error"]);
+            JToken reported = Get(report + Q("{\"x\":1,\"y\":2}"));
+            Assert.IsTrue((bool)reported["success"], reported.ToString());
+            string id = (string)reported["id"];
+
+            string waiting = "map/getUpdateGraphForAudit?auditor=" + auditor + "&reporter=&starttime=&endtime=&operAliasName=&reporterDepart=&reporttime=&layerName=" +
+                "&chushen=&eventstate=&eventType=&tablePrefix=";
+            JToken error = Get(waiting).Single();
+            Assert.AreEqual("未审核", (string)error["auditState"]);
+            Assert.AreEqual("漏测", (string)error["eventType"]);
+
+            Assert.IsNotNull(Get("map/auditUpdateGraph?id=" + int.MaxValue + "&opinion=ok&auditState=&gj=&auditAfterFileUrl=&tablePrefix=")["error"]);
+            JToken audited = Get("map/auditUpdateGraph?id=" + id + "&opinion=ok&auditState=&gj=" + Q("1,3") + "&auditAfterFileUrl=after.png&tablePrefix=");
+            Assert.IsTrue((bool)audited["success"], audited.ToString());
+            JToken stat = Get("map/getErrorStat?starttime=2020-01-01&endtime=2099-01-01&tablePrefix=&station=" + Q(station)).Single();
+            Assert.AreEqual(1, (int)stat["audited"]);
+            Assert.AreEqual(0, (int)stat["waiting"]);
+
+            StringAssert.Contains("表名前缀无效", Site.Get(Service + waiting + Q("a;b")));
+        }
+    }
+}
