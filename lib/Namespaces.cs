@@ -576,3 +576,6 @@ namespace MelteRa.MapXyTrans { }
 namespace CityServer.Lawer.Methods { }
 namespace CityServer.TorroTia.CallService { }
 namespace CityServer.Workflow { }
+// 071's usings.
+namespace CityServer.Lawer.GIS { }
+namespace CityServer.GIS { }
