@@ -44,6 +44,7 @@ CREATE TABLE PROJECT_INFO_GIS (
     MeasurementUnit varchar(100),
     SupervisionUnit varchar(100),
     CompleteStatus varchar(100),
+    Complete1Reviewer varchar(100),
     Complete2Reviewer varchar(100),
     EngineerConstruction varchar(100),
     MajorRepairNum varchar(100),

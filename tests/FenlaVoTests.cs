@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -111,6 +112,91 @@ namespace CityInterface.Tests
             Assert.AreEqual("0000", (string)Get("DelPointLineData?proCode=" + code + "&pipeCode=P2&geomType=civGeometryPoint")["statusCode"]);
             map = Get("GetProMapData?proCode=" + code + "&proNode=" + Q(Sketch))["getMe"];
             CollectionAssert.AreEquivalent(new[] { "P1", "P3" }, map.Where(f => (string)f["layerName"] != "工程区域").Select(f => (string)f["code"]));
+        }
+
+        /// <summary>A project of the build stage (施工管理): its code.</summary>
+        private static string BuildProject(string creater)
+        {
+            JToken added = Get("AddProtData?proName=" + Q(creater + "工程") + "&region=R1&creater=" + Q(creater) + "&createDate=2031-01-01&station=S&planner=p" +
+                "&proType=" + Q("给水") + "&projectClient=c&entrustContacts=e&parentCode=&projectSource=" + Q("规划") + "&associatedNumber=&addNotes=");
+            StringAssert.StartsWith("GC", (string)added["info"]);
+            return (string)added["info"];
+        }
+
+        [Test]
+        public void TheBuildRateIsTheLengthBuiltOverTheLengthDesignedInTheGis()
+        {
+            string creater = Unique("施工员");
+            string code = BuildProject(creater);
+            JToken line = JToken.Parse(Site.Post(Service + "AddPointLineData", "[{\"proCode\":\"" + code + "\",\"proNode\":\"施工管理\",\"geomType\":\"civGeometryPolyline\"," +
+                "\"geometry\":\"0,0|0,2\",\"upperNo\":\"A\",\"pointNo\":\"B\",\"distance\":\"2000米\",\"layerName\":\"管段\"}]"));
+            Assert.AreEqual("0000", (string)line["statusCode"], (string)line["errMsg"]);
+            string list = "GetProData?proNode=" + Q("施工管理") + "&proStatus=&proName=" + Q(creater) + "&userName=&isCheck=3&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=" +
+                "&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=&isMeasureReview=";
+
+            // 设计管网 (the map service sheji) holds the project's designed pipe, 4 long.
+            Directory.CreateDirectory(GisMaps.Folder);
+            string map = Path.Combine(GisMaps.Folder, "sheji.json");
+            File.Delete(map);
+            JToken unknown = Get(list)["getMe"].Single();
+            Assert.AreEqual("2", (string)unknown["resultLength"]);
+            Assert.IsNull((string)unknown["designLength"]);
+            File.WriteAllText(map, "{\"layers\":[{\"id\":0,\"name\":\"设计管线\",\"geometryType\":\"line\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
+                "{\"name\":\"工程编号\",\"type\":\"civFieldTypeString\"},{\"name\":\"管长\",\"type\":\"civFieldTypeDouble\"}],\"features\":[" +
+                "{\"OID\":1,\"attributes\":{\"编号\":\"L1\",\"工程编号\":\"" + code + "\",\"管长\":4},\"geometry\":{\"paths\":[[[0,0],[0,4]]]}}," +
+                "{\"OID\":2,\"attributes\":{\"编号\":\"L2\",\"工程编号\":\"X" + code + "\",\"管长\":9},\"geometry\":{\"paths\":[[[0,0],[0,9]]]}}]}]}");
+            try
+            {
+                JToken project = Get(list)["getMe"].Single();
+                Assert.AreEqual("4", (string)project["designLength"]);
+                Assert.AreEqual("50%", (string)project["buildRate"]);
+            }
+            finally
+            {
+                File.Delete(map);
+            }
+        }
+
+        [Test]
+        public void BuildResultsAreUploadedNamedEditedSentForAuditAndDeleted()
+        {
+            string code = BuildProject(Unique("施工员"));
+            string node = "&proNode=" + Q("施工管理");
+            JToken added = Get("AddBuildFileData?proCode=" + code + "&uploader=u1&uploadDate=2031-01-02&pFileUrl=p.xls&lFileUrl=l.xls&pictureUrl=a.png" + node + "&pipeLength=3&sectionName=s1");
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+            string id = (string)added["info"];
+            string files = "GetBuildFileData?userName=&proCode=" + code + node + "&dateStart=&dateEnd=&type=&isReview=0";
+            Assert.AreEqual(id, (string)Get(files)["getMe"].Single()["ID"]);
+
+            Assert.AreEqual("0000", (string)Get("AddSectionName?sectionName=s2&fileID=" + id)["statusCode"]);
+            Assert.AreEqual("0000", (string)Get("EditBuildFileData?proCode=" + code + node + "&fileID=" + id + "&reviser=r&reviseDate=2031-01-03&pFileUrl=p2.xls&lFileUrl=l2.xls")["statusCode"]);
+            Assert.AreEqual("0000", (string)Get("BuildFileCheck?proCode=" + code + "&fileID=" + id + "&auditoType=t&auditInitiationTime=2031-01-03&initiatingAuditor=a1")["statusCode"]);
+            JToken file = Get(files)["getMe"].Single();
+            Assert.AreEqual("l2.xls", (string)file["lineFielUrl"]);
+            Assert.AreEqual("a1", (string)file["InitiatingAuditor"]);
+            Assert.AreEqual("s2", Convert.ToString(WorkflowData.Scalar("SELECT SectionName FROM PROJECT_BUILD_RESULT_RECORD WHERE ID = @p0", int.Parse(id))));
+
+            Assert.AreEqual("0000", (string)Get("DeleteBuildFile?proCode=" + code + node + "&fileID=" + id)["statusCode"]);
+            Assert.AreEqual(0, Get(files)["getMe"].Count());
+        }
+
+        [Test]
+        public void PipesToScrapAreAddedMarkedDugOutAndDeleted()
+        {
+            string code = "BF" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            JToken added = Get("AddProScrapData?layerID=1&layerName=" + Q("给水管线") + "&oIDs=" + Q("11|12") + "&gisCodes=" + Q("G11|G12") + "&geomType=civGeometryPolyline" +
+                "&geometrys=" + Q("0,0,1,1|1,1,2,2") + "&IsDigOut=0&ProjectCode=" + code + "&distances=" + Q("1.5|2"));
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+            JToken scraps = Get("GetProScrapData?proCode=" + code)["getMe"];
+            CollectionAssert.AreEquivalent(new[] { "G11", "G12" }, scraps.Select(s => (string)s["gisCode"]));
+            string first = (string)scraps.Single(s => (string)s["gisCode"] == "G11")["ID"];
+            string second = (string)scraps.Single(s => (string)s["gisCode"] == "G12")["ID"];
+
+            Assert.AreEqual("0000", (string)Get("BatchEditScrapAttrValue?IDs=" + first + "&attrValue=1")["statusCode"]);
+            Assert.AreEqual("0000", (string)Get("BatchDeleteScrapData?IDs=" + second)["statusCode"]);
+            JToken left = Get("GetProScrapData?proCode=" + code)["getMe"].Single();
+            Assert.AreEqual("G11", (string)left["gisCode"]);
+            Assert.AreEqual("1", (string)left["isDigOut"]);
         }
 
         [Test]
