@@ -42,9 +42,9 @@ namespace CityInterface.Tests
             return (string)added["info"];
         }
 
-        private static JToken List(string proNode, string userName, string isCheck)
+        private static JToken List(string proNode, string userName, string isCheck, string proName = "")
         {
-            return Get("GetProData?proNode=" + Q(proNode) + "&proStatus=&proName=&userName=" + Q(userName) + "&isCheck=" + isCheck +
+            return Get("GetProData?proNode=" + Q(proNode) + "&proStatus=&proName=" + Q(proName) + "&userName=" + Q(userName) + "&isCheck=" + isCheck +
                 "&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=" +
                 "&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=&isMeasureReview=");
         }
@@ -199,6 +199,51 @@ namespace CityInterface.Tests
             Assert.AreEqual("1", (string)left["isDigOut"]);
         }
 
+        /// <summary>A design project (设计管理) of the designer given, edited to its name and sent to the auditor: the ID of its audit record.</summary>
+        private static string SentDesign(string designer, string auditor, out string code)
+        {
+            JToken added = Get("AddProtData?proName=x&region=R1&creater=" + Q(designer) + "&createDate=2031-01-01&station=S&planner=p&proType=" + Q("给水") +
+                "&projectClient=c&entrustContacts=e&parentCode=&projectSource=&associatedNumber=&addNotes=");
+            code = (string)added["info"];
+            Assert.AreEqual("0000", (string)Get("EditProtData?proCode=" + code + "&proName=" + Q(designer + "设计") + "&region=R2&creater=" + Q(designer) + "&createDate=2031-01-01" +
+                "&planner=p&proType=" + Q("给水") + "&projectClient=c&entrustContacts=e&parentCode=&associatedNumber=&addNotes=")["statusCode"]);
+            Assert.AreEqual("0000", (string)Get("ChangeProState?proNode=" + Q("设计管理") + "&toProStatus=" + Q("待审核") + "&proCode=" + code + "&auditor=" + Q("," + auditor + ",") +
+                "&opinion=&fileUrl=&submitter=" + Q(designer))["statusCode"]);
+            return (string)Get("GetProSubmitInfo?proCode=" + code + "&proNode=" + Q("设计管理"))["getMe"].Single()["id"];
+        }
+
+        private static JToken Check(string proNode, string code, string state, string id, string auditor, string operation)
+        {
+            return Get("ProCheck?proNode=" + Q(proNode) + "&toProStatus=&proCode=" + code + "&opinion=" + Q(operation + "意见") + "&state=" + Q(state) + "&id=" + id +
+                "&actualAuditor=" + Q(auditor) + "&auditoDate=2031-01-05&operation=" + Q(operation) + "&isReview=0&comReviewStatus=&comReviewOption=&buildCompleteder=" +
+                "&transferToReview=&buildToCompleteReviewer=&buildToCompleteStatus=&manageToCompleteReviewer=&manageToCompleteStatus=&isWholeReview=0" +
+                "&buildToCompleteOpinion=&manageToCompleteOpinion=");
+        }
+
+        [Test]
+        public void ADesignIsApprovedIntoTheBuildStageOrReturnedToItsDesigner()
+        {
+            string designer = Unique("设计员");
+            string auditor = Unique("审核员");
+            string approved, returned;
+            string approvedId = SentDesign(designer, auditor, out approved);
+            string returnedId = SentDesign(designer, auditor, out returned);
+            Assert.AreEqual(2, (int)List("设计管理", auditor, "1")["totalRcdNum"]);
+
+            Assert.AreEqual("0000", (string)Check("施工管理", approved, "未审核", approvedId, auditor, "批准")["statusCode"]);
+            Assert.AreEqual("0000", (string)Check("设计管理", returned, "驳回", returnedId, auditor, "驳回")["statusCode"]);
+
+            Assert.AreEqual(0, (int)List("设计管理", auditor, "1")["totalRcdNum"]);
+            JToken back = List("设计管理", designer, "0", designer)["getMe"].Single(p => (string)p["proCode"] == returned);
+            Assert.AreEqual("驳回", (string)back["auditStatus"]);
+            Assert.AreEqual("驳回意见", (string)back["auditOpinion"]);
+            Assert.AreEqual(designer + "设计", (string)back["proName"]);
+            Assert.AreEqual("设计完成|" + auditor + "|施工管理", string.Join("|", WorkflowData.Scalar("SELECT DesignStatus FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", approved),
+                WorkflowData.Scalar("SELECT DesignReviewer FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", approved), WorkflowData.Scalar("SELECT ProjectNode FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", approved)));
+            JToken record = Get("GetProSubmitInfo?proCode=" + approved + "&proNode=" + Q("设计管理"))["getMe"].Single();
+            Assert.AreEqual(auditor + "|批准|批准意见", (string)record["actualAuditor"] + "|" + (string)record["auditoOperation"] + "|" + (string)record["auditoOpinion"]);
+        }
+
         [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
@@ -220,7 +265,9 @@ namespace CityInterface.Tests
             Assert.AreEqual("0000", (string)made["statusCode"], (string)made["errMsg"]);
             Assert.AreEqual("1002", (string)Get("addGroup?name=" + Q(group))["statusCode"]);
             string groupId = (string)made["info"];
-            Assert.IsTrue(Get("GetGroupAll").Any(g => (string)g["name"] == group));
+            Assert.AreEqual("0000", (string)Get("UpdateGroupsName?id=" + groupId + "&name=" + Q(group + "改"))["statusCode"]);
+            Assert.IsTrue(Get("GetGroupAll").Any(g => (string)g["name"] == group + "改"));
+            Assert.AreEqual("1002", (string)Get("UpdateGroupsName?id=" + int.MaxValue + "&name=x")["statusCode"]);
 
             string owner = Unique("u");
             string name = Unique("标注");
@@ -238,6 +285,8 @@ namespace CityInterface.Tests
             Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["success"]);
             Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["error"]);
             Assert.AreEqual(0, Get(list + owner).Count());
+            Assert.AreEqual("0000", (string)Get("deleteGroupByID?id=" + groupId)["statusCode"]);
+            Assert.AreEqual("1002", (string)Get("deleteGroupByID?id=" + groupId)["statusCode"]);
         }
 
         [Test]
@@ -267,6 +316,45 @@ namespace CityInterface.Tests
             Assert.AreEqual(0, (int)stat["waiting"]);
 
             StringAssert.Contains("表名前缀无效", Site.Get(Service + waiting + Q("a;b")));
+        }
+
+        [Test]
+        public void AFirstReviewedErrorGoesToItsAuditorWithItsPicturesIntoTheHistoryAndItsExport()
+        {
+            string auditor = Unique("a");
+            string reporter = Unique("r");
+            JToken reported = Get("map/reportGeometryErrorByAudit?reporter=" + reporter + "&auditor=" + auditor + "&jhxx=civGeometryPoint&jhfw=" + Q("{\"x\":1,\"y\":2}") +
+                "&errorDescription=e&operAliasName=o&chushen=c1&reporterStation=S&eventType=t&eventSource=s&address=" + Q("东街1号") + "&contactNumber=1&reporterDepart=d" +
+                "&layerIds=1&objectIds=2&reporterName=n&auditorName=an&tablePrefix=&handleStation=S");
+            string id = (string)reported["id"];
+            string waiting = "map/getUpdateGraphForAudit?auditor=" + auditor + "&reporter=&starttime=&endtime=&operAliasName=&reporterDepart=&reporttime=&layerName=" +
+                "&chushen=&eventstate=&eventType=&tablePrefix=";
+            Assert.AreEqual("未审核_初审", (string)Get(waiting).Single()["auditState"]);
+            Assert.IsTrue((bool)Get("map/auditUpdateGraph_chushen?id=" + id + "&opinion=" + Q("初审过") + "&auditState=&tablePrefix=")["success"]);
+            Assert.AreEqual("未审核", (string)Get(waiting).Single()["auditState"]);
+            Assert.IsTrue((bool)Get("map/sendPic?id=" + id + "&auditBeforeFileUrl=b.png&auditAfterFileUrl=&errorFileUrl=e.png&tablePrefix=")["success"]);
+            Assert.IsTrue((bool)Get("map/auditUpdateGraph?id=" + id + "&opinion=ok&auditState=&gj=" + Q("1,3") + "&auditAfterFileUrl=after.png&tablePrefix=")["success"]);
+
+            string history = "&starttime=&endtime=&auditState=&reporter=" + reporter + "&operAliasName=&reporterDepart=&audittime=&auditMan=&layerName=&station=&objectId=" +
+                "&eventType=&eventSource=&address=" + Q("东街") + "&contactNumber=&gj=&tablePrefix=";
+            JToken done = Get("map/getAuditHistory?operators=" + history).Single();
+            Assert.AreEqual("已审核|b.png|e.png|after.png|1,3", string.Join("|", new[] { "auditState", "auditBeforeFileUrl", "errorFileUrl", "auditAfterFileUrl", "gj" }.Select(k => (string)done[k])));
+            JToken export = Get("map/exportErrorRecordsXls?auditor=" + history);
+            Assert.IsTrue((bool)export["success"], export.ToString());
+            Assert.IsTrue(File.Exists(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + Uri.UnescapeDataString((string)export["url"])));
+        }
+
+        [Test]
+        public void AnAttributeEditIsKeptForAuditOnlyWithAValueForEachField()
+        {
+            string reporter = Unique("r");
+            string edit = "map/3/updateAtt?objectId=5&fieldNames=" + Q("口径,材质") + "&oldValues=" + Q("100,PE") + "&operName=" + Q("属性修改") + "&reporter=" + reporter +
+                "&auditor=a1&operAliasName=o&reporterDepart=d&identifier=i&chushen=&reporterStation=S&eventSource=s&newValues=";
+            Assert.IsNotNull(Get(edit + Q("200"))["error"]);
+            JToken kept = Get(edit + Q("200,PVC"));
+            Assert.IsTrue((bool)kept["success"], kept.ToString());
+            Assert.AreEqual("200,PVC|未审核|3", string.Join("|", WorkflowData.Scalar("SELECT 新值 FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"]),
+                WorkflowData.Scalar("SELECT 审核状态 FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"]), WorkflowData.Scalar("SELECT 图层ID FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"])));
         }
     }
 }
