@@ -345,6 +345,47 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnErrorReportedByFormKeepsItsAttachments()
+        {
+            string reporter = Unique("r");
+            string form = "reporter=" + reporter + "&auditor=a1&jhxx=civGeometryPoint&jhfw=" + Q("{\"x\":3,\"y\":4}") + "&errorDescription=e&eventType=t&tablePrefix=";
+            JToken reported = JToken.Parse(Site.Post(Service + "map/reportGeometryErrorByAudit", form, "application/x-www-form-urlencoded"));
+            Assert.IsTrue((bool)reported["success"], reported.ToString());
+            string id = (string)reported["id"];
+            Assert.AreEqual(reporter, Convert.ToString(WorkflowData.Scalar("SELECT 提交人 FROM ATTR_AUDIT WHERE ID = @p0", int.Parse(id))));
+
+            string folder = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "FeatureServer", "GeometryError", id);
+            const string boundary = "----fv43";
+            string body = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"filedata\"; filename=\"现场.txt\"\r\nContent-Type: text/plain\r\n\r\n错位\r\n--" + boundary + "--\r\n";
+            try
+            {
+                JToken uploaded = JToken.Parse(Site.Post(Service + "map/uploadGeometryErrorAttachment/" + id, body, "multipart/form-data; boundary=" + boundary));
+                Assert.IsTrue((bool)uploaded["success"], uploaded.ToString());
+                Assert.IsNotNull(JToken.Parse(Site.Post(Service + "map/uploadGeometryErrorAttachment/" + int.MaxValue, body, "multipart/form-data; boundary=" + boundary))["error"]);
+                StringAssert.Contains("现场.txt", Site.Get(Service + "map/getGeometryErrorAttachmentList?id=" + id));
+                Assert.AreEqual("错位", Site.Get(Service + "map/getAttachmentDetail/" + id + "/" + Q("现场.txt")));
+            }
+            finally
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Test]
+        public void TheInstallersOfACompanyAreTheUsersOfItsDepartments()
+        {
+            string company = Unique("建设单位");
+            int id = new Random(Guid.NewGuid().GetHashCode()).Next(3000000, 3999999);
+            string code = "FV" + id;
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, @p1, 1, @p2), (@p3, @p4, 1, @p5)", id, company, code, id + 1, company + "一队", code + "-01");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常'), (@p2, @p3, N'正常')", id, company + "甲", id + 1, company + "乙");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0), (@p1, @p1)", id, id + 1);
+            Assert.AreEqual(new[] { company + "乙" }, Get("queryInstall?company=" + Q(company)).Select(u => (string)u).ToArray());
+            Assert.AreEqual(new[] { company + "乙" }, Get("queryInstall?company=" + Q(company + "一队")).Select(u => (string)u).ToArray());
+            Assert.AreEqual(0, Get("queryInstall?company=" + Q(company + "无")).Count());
+        }
+
+        [Test]
         public void AnAttributeEditIsKeptForAuditOnlyWithAValueForEachField()
         {
             string reporter = Unique("r");

@@ -229,6 +229,7 @@ namespace CityServer.FenlaVo
         /// The HTTP method "GET" is given through WebInvoke. The returned list is serialised as a
         /// JSON array of strings.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "queryInstall?company={company}")]
         List<string> queryInstall(string company);
 
@@ -842,6 +843,7 @@ namespace CityServer.FenlaVo
         /// <param name="mapServerName"></param>
         /// <param name="requestStream"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json,
             UriTemplate = "{mapServerName}/reportGeometryErrorByAudit")]
         Message ReportGeometryErrorByAuditPost(string mapServerName,Stream requestStream);
@@ -853,6 +855,7 @@ namespace CityServer.FenlaVo
         /// <param name="id"></param>
         /// <param name="stream"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json, 
             UriTemplate = "{mapServerName}/uploadGeometryErrorAttachment/{id}")]
         Message UploadGeometryErrorAttachment(string mapServerName, string id, Stream stream);
@@ -863,6 +866,7 @@ namespace CityServer.FenlaVo
         /// <param name="mapServerName"></param>
         /// <param name="id"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json, UriTemplate = "{mapServerName}/getGeometryErrorAttachmentList?id={id}")]
         Message GetGeometryErrorAttachmentList(string mapServerName, string id);
 
