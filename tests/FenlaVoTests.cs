@@ -109,6 +109,20 @@ namespace CityInterface.Tests
             Assert.AreEqual("5", (string)map.Single(f => (string)f["code"] == "P1-P2")["distance"]);
             Assert.AreEqual("工程区域", (string)map.Single(f => ((string)f["code"]).StartsWith("QY"))["layerName"]);
 
+            JToken moved = JToken.Parse(Site.Post(Service + "movePoint", "[{\"proCode\":\"" + code + "\",\"layerName\":\"阀门\",\"geomType\":\"civGeometryPoint\"," +
+                "\"oldGeometry\":\"9,9\",\"newGeometry\":\"8,8\"},{\"proCode\":\"" + code + "\",\"layerName\":\"管段\",\"geomType\":\"civGeometryPolyline\"," +
+                "\"oldGeometry\":\"0,0|3,4\",\"newGeometry\":\"0,0|6,8\",\"distance\":\"10\"}]"));
+            Assert.AreEqual("0000", (string)moved["statusCode"], (string)moved["errMsg"]);
+            Assert.AreEqual("0000", (string)Get("EditPipeAttData?proCode=" + code + "&pipeCode=P1-P2&geomType=civGeometryPolyline&fieldNames=" + Q("材质") +
+                "&fieldValues=PVC&remarks=" + Q("改材质"))["statusCode"]);
+            Assert.AreEqual("0000", (string)JToken.Parse(Site.Post(Service + "EditPipeAttData", "proCode=" + code + "&pipeCode=P1&geomType=civGeometryPoint&fieldNames=" +
+                Q("口径") + "&fieldValues=300&remarks=r", "application/x-www-form-urlencoded"))["statusCode"]);
+            Assert.AreEqual("EX1001", (string)Get("EditPipeAttData?proCode=" + code + "&pipeCode=P1&geomType=civGeometryPolygon&fieldNames=a&fieldValues=b&remarks=")["statusCode"]);
+            map = Get("GetProMapData?proCode=" + code + "&proNode=" + Q(Sketch))["getMe"];
+            Assert.AreEqual("8,8", (string)map.Single(f => (string)f["code"] == "P3")["geometry"]);
+            Assert.AreEqual("0,0|6,8|10|PVC|改材质", string.Join("|", new[] { "geometry", "distance", "fieldValues", "remarks" }.Select(k => (string)map.Single(f => (string)f["code"] == "P1-P2")[k])));
+            Assert.AreEqual("300", (string)map.Single(f => (string)f["code"] == "P1")["fieldValues"]);
+
             Assert.AreEqual("0000", (string)Get("DelPointLineData?proCode=" + code + "&pipeCode=P2&geomType=civGeometryPoint")["statusCode"]);
             map = Get("GetProMapData?proCode=" + code + "&proNode=" + Q(Sketch))["getMe"];
             CollectionAssert.AreEquivalent(new[] { "P1", "P3" }, map.Where(f => (string)f["layerName"] != "工程区域").Select(f => (string)f["code"]));
