@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using NPOI.HSSF.UserModel;
 using NUnit.Framework;
 
 namespace CityInterface.Tests
@@ -256,6 +258,44 @@ namespace CityInterface.Tests
                 WorkflowData.Scalar("SELECT DesignReviewer FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", approved), WorkflowData.Scalar("SELECT ProjectNode FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", approved)));
             JToken record = Get("GetProSubmitInfo?proCode=" + approved + "&proNode=" + Q("设计管理"))["getMe"].Single();
             Assert.AreEqual(auditor + "|批准|批准意见", (string)record["actualAuditor"] + "|" + (string)record["auditoOperation"] + "|" + (string)record["auditoOpinion"]);
+        }
+
+        [Test]
+        public void ThePlansInProgressAndDoneAreCountedWithTheirLengthsInAPeriodAndExported()
+        {
+            int year = new Random(Guid.NewGuid().GetHashCode()).Next(3000, 9000);
+            string going = Unique("GH"), done = Unique("GH");
+            WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, PlanStatus, CreateDate, Region) VALUES " +
+                "(@p0, N'进行中的规划', N'规划管理', N'委托设计', @p2, N'R1'), (@p1, N'完成的规划', N'规划管理', N'规划转设计', @p2, N'R1')", going, done, year + "-03-01");
+            WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1500米'), (@p0, N'0.5公里'), (@p1, N'长3公里')", going, done);
+
+            // The running stage is counted in the GIS databases of the areas the data dictionary names (统计分析功能配置信息/区域名称).
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'统计分析功能配置信息', '', -1 " +
+                "WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'统计分析功能配置信息')");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'区域名称', N'R1', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'统计分析功能配置信息' " +
+                "AND NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'区域名称')");
+            string period = "&startTime=" + year + "-01-01&endTime=" + (year + 1) + "-01-01";
+            JToken inProgress = Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + period)["data"];
+            JToken finished = Get("StatisticalManage/GetStageQuantity?status=" + Q("已完成") + period)["data"];
+            Assert.AreEqual("1|2|1|3", (string)inProgress["planCount"] + "|" + (string)inProgress["planLen"] + "|" + (string)finished["planCount"] + "|" + (string)finished["planLen"]);
+            Assert.AreEqual(0, (int)Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + "&startTime=" + (year + 1) + "-01-01&endTime=" + (year + 2) + "-01-01")["data"]["planCount"]);
+
+            string export = "LifeCycleDataExport?startTime=" + year + "-01-01&endTime=" + year + "-12-31&statisticsType=" + Q("按状态统计") + "&timeDimension=";
+            Assert.IsFalse((bool)Get(export + Q("周"))["success"]);
+            JToken exported = Get(export + Q("年"));
+            Assert.IsTrue((bool)exported["success"], exported.ToString());
+            string zip = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", (string)exported["subFolder"], (string)exported["fileName"]);
+            using (ZipArchive archive = ZipFile.OpenRead(zip))
+            using (Stream entry = archive.Entries.Single().Open())
+            using (MemoryStream xls = new MemoryStream())
+            {
+                entry.CopyTo(xls);
+                xls.Position = 0;
+                var sheet = new HSSFWorkbook(xls).GetSheetAt(0);
+                Assert.AreEqual(year + "年|已完成|1|3", string.Join("|", sheet.GetRow(1).GetCell(0).StringCellValue, sheet.GetRow(1).GetCell(1).StringCellValue,
+                    sheet.GetRow(1).GetCell(2).NumericCellValue, sheet.GetRow(1).GetCell(3).NumericCellValue));
+                Assert.AreEqual("进行中|1|2", string.Join("|", sheet.GetRow(2).GetCell(1).StringCellValue, sheet.GetRow(2).GetCell(2).NumericCellValue, sheet.GetRow(2).GetCell(3).NumericCellValue));
+            }
         }
 
         [Test]
