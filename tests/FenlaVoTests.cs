@@ -299,6 +299,38 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AProjectsPointsAndLinesAreQueuedAndPutIntoTheGis()
+        {
+            string creater = Unique("规划员");
+            string code = Project(creater);
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(4000000, 4999999);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", user, creater);
+            string item = "{\"proCode\":\"" + code + "\",\"proNode\":\"" + Sketch + "\",";
+            JToken added = JToken.Parse(Site.Post(Service + "AddPointLineData", "[" + item + "\"geomType\":\"civGeometryPoint\",\"geometry\":\"X:0,Y:0\",\"layerName\":\"阀门\",\"pointNo\":\"Q1\",\"fieldNames\":\"编号,本点号,横坐标,纵坐标\",\"fieldValues\":\"VQ1,,,\"}," +
+                item + "\"geomType\":\"civGeometryPoint\",\"geometry\":\"X:6,Y:8\",\"layerName\":\"阀门\",\"pointNo\":\"Q2\",\"fieldNames\":\"编号,本点号,横坐标,纵坐标\",\"fieldValues\":\"VQ2,,,\"}," +
+                item + "\"geomType\":\"civGeometryPolyline\",\"geometry\":\"0,0|6,8\",\"upperNo\":\"Q1\",\"pointNo\":\"Q2\",\"distance\":\"10\",\"layerName\":\"给水管线\",\"fieldNames\":\"编号,上点号,本点号\",\"fieldValues\":\"LQ,,\"}]"));
+            Assert.AreEqual("0000", (string)added["statusCode"], (string)added["errMsg"]);
+
+            using (var service = new OldMapService())
+            {
+                string draw = "/" + service.Name + "/DrawData2Gis?serverIp=&serverPort=&netName=" + Q("给水网络") + "&proCode=";
+                Assert.AreEqual("0001", (string)Get("-1" + draw + code)["statusCode"]);
+                Assert.AreEqual("0002", (string)Get(user + draw + Project(creater))["statusCode"]);
+                JToken queued = Get(user + draw + code);
+                Assert.AreEqual("0000", (string)queued["statusCode"], (string)queued["errMsg"]);
+                Assert.AreEqual(1, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM PORJECT_DATA2GISINFO WHERE pojCode = @p0 AND toGISTime IS NULL", code)));
+
+                JToken done = Get("IISDrawData2Gis?proCode=" + code);
+                Assert.AreEqual("0000", (string)done["statusCode"], (string)done["errMsg"]);
+                JObject map = JObject.Parse(GisMaps.Read("sample"));
+                CollectionAssert.IsSubsetOf(new[] { "VQ1", "VQ2" }, map["layers"][0]["features"].Select(f => (string)f["attributes"]["编号"]));
+                JToken pipe = map["layers"][1]["features"].Last();
+                Assert.AreEqual("LQ:[[[0,0],[6,8]]]", (string)pipe["attributes"]["编号"] + ":" + pipe["geometry"]["paths"].ToString(Newtonsoft.Json.Formatting.None));
+                Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM PORJECT_DATA2GISINFO WHERE pojCode = @p0 AND toGISTime IS NULL", code)));
+            }
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));

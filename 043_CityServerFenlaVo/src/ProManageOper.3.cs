@@ -561,11 +561,11 @@ namespace CityServer.FenlaVo
                     }
                     if (field == "本点号" && String.IsNullOrWhiteSpace(fieldValue))
                     {
-                        fieldValue = codes[0];
+                        fieldValue = codes[codes.Length - 1];
                     }
                     if (field == "上点号" && String.IsNullOrWhiteSpace(fieldValue))
                     {
-                        fieldValue = codes[1];
+                        fieldValue = codes[0];
                     }
                     if ((field == "横坐标" || field == "横座标") && String.IsNullOrWhiteSpace(fieldValue))
                     {

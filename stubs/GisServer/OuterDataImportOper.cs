@@ -4,7 +4,8 @@
 // layer map (strLayerMap: "layer,layer,2,0|1;field,field,0,2|..." per layer, '#' between layers) gives each source layer
 // its map layer and the fields carried over (those the map layer has). A point is placed at its 横坐标, 纵坐标; a line
 // runs from the point of its 上点号 to that of its 本点号 (a point of the same import, else a feature of the map with
-// that 本点号). The reply is "1" once every row is added.
+// that 本点号). A file whose rows name no 组分类型 (043's point file) goes to the layer the map gives for its kind (the
+// fourth value of the layer's entry: 0 points, 1 lines). The reply is "1" once every row is added.
 using System.Text;
 
 namespace GisServerStandIn;
@@ -42,15 +43,15 @@ static class OuterDataImportOper
     {
         var maps = (request.Str("strLayerMap") ?? "").Split('#', StringSplitOptions.RemoveEmptyEntries).Select(m => m.Split(';'))
             .Where(m => m.Length == 2 && m[0].Split(',').Length >= 2)
-            .ToDictionary(m => m[0].Split(',')[0], m => (target: m[0].Split(',')[1], fields: m[1].Split('|').Select(f => f.Split(',')).Where(f => f.Length >= 2).ToList()));
+            .ToDictionary(m => m[0].Split(',')[0], m => (target: m[0].Split(',')[1], kind: m[0].Split(',').ElementAtOrDefault(3), fields: m[1].Split('|').Select(f => f.Split(',')).Where(f => f.Length >= 2).ToList()));
         var points = Csv(request.Str("strDotUrl"));
         var lines = Csv(request.Str("strLinUrl"));
         return MapDocument.Use(request, true, map =>
         {
             var placed = new Dictionary<string, List<double>>();
-            Feature Add(Dictionary<string, string> row)
+            Feature Add(Dictionary<string, string> row, string kind)
             {
-                string source = row.TryGetValue("组分类型", out string s) ? s : "";
+                string source = row.TryGetValue("组分类型", out string s) ? s : maps.Where(m => m.Value.kind == kind).Select(m => m.Key).SingleOrDefault() ?? "";
                 if (!maps.TryGetValue(source, out var map1)) throw new GisError("ErrParam", "图层映射中没有图层：" + source);
                 Layer layer = map.LayerByName(map1.target);
                 var feature = new Feature { OID = layer.features.Count == 0 ? 1 : layer.features.Max(f => f.OID) + 1 };
@@ -62,7 +63,7 @@ static class OuterDataImportOper
             foreach (var row in points)
             {
                 double x = Xml.Number(row.GetValueOrDefault("横坐标")), y = Xml.Number(row.GetValueOrDefault("纵坐标"));
-                Add(row).geometry = new Geometry { x = x, y = y };
+                Add(row, "0").geometry = new Geometry { x = x, y = y };
                 placed[row.GetValueOrDefault("本点号") ?? ""] = new List<double> { x, y };
             }
             List<double> At(string code)
@@ -73,7 +74,7 @@ static class OuterDataImportOper
                 return new List<double> { known.geometry.x.Value, known.geometry.y.Value };
             }
             foreach (var row in lines)
-                Add(row).geometry = new Geometry { paths = new List<List<List<double>>> { new List<List<double>> { At(row.GetValueOrDefault("上点号")), At(row.GetValueOrDefault("本点号")) } } };
+                Add(row, "1").geometry = new Geometry { paths = new List<List<List<double>>> { new List<List<double>> { At(row.GetValueOrDefault("上点号")), At(row.GetValueOrDefault("本点号")) } } };
             return "1";
         });
     }
