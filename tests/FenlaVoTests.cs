@@ -331,6 +331,40 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheStagesListsAndCountsShowTheirProjects()
+        {
+            string name = Unique("列表");
+            Project(name);
+            Project(name);
+            JToken plans = Get("GetPlanProjectList?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc&cycle=");
+            Assert.AreEqual(2, (int)plans["totalRcdNum"]);
+            Assert.AreEqual("草图", (string)plans["getMe"][0]["state"]);
+            Assert.AreEqual("-0002", (string)Get("GetPlanProjectList?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info=&pageIndex=1&pageSize=10&sortFields=&direction=&cycle=")["say"]["statusCode"]);
+            JToken planCounts = JToken.Parse((string)Get("GetCountNumOfStateType?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info="));
+            Assert.AreEqual("2|2|0", (string)planCounts["total"] + "|" + (string)planCounts["CTNum"] + "|" + (string)planCounts["SHNum"]);
+
+            string design;
+            SentDesign(name, Unique("审核员"), out design);
+            Assert.AreEqual("0000", (string)Get("ProChangeStateEdit?proCode=" + design)["statusCode"]);
+            JToken designs = Get("GetDesignProjectList?areaName=&createTime=&wtf=&type=&info=" + Q(name) + "&pageIndex=1&pageSize=10&sortFields=ID&direction=asc");
+            // Sent for audit and changed, it is listed under both states.
+            CollectionAssert.AreEquivalent(new[] { design + "设计审核", design + "设计变更" }, designs["getMe"].Select(d => (string)d["projectNo"] + (string)d["projectStatus"]));
+            Assert.AreEqual(1, (int)Get("GetCountNumOfDesignStateType?areaName=&createTime=&wtf=&type=&info=" + Q(name))["designChangeNum"]);
+
+            string build = BuildProject(name);
+            string unit = Unique("勘测");
+            JToken edited = Get("EditBuilData?proCode=" + build + "&builState=" + Q("施工中") + "&builManage=&builCompany=bc&installBuilCompany=ib&constructor=k&builContact=t" +
+                "&builRemarks=r&measure=" + Q(unit) + "&supervisor=" + Q(unit + "监理") + "&engineerConstruction=ec&majorRepairNum=1&entrustingDate=2031-01-01&engineeringStatus=es");
+            Assert.AreEqual("0000", (string)edited["statusCode"], (string)edited["errMsg"]);
+            JToken builds = Get("GetBuildProjectList?areaName=&createTime=&measurementUnit=" + Q(unit) + "&supervisionUnit=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc");
+            JToken listed = builds["getMe"].Single();
+            Assert.AreEqual(build + "|" + unit + "监理", (string)listed["planNo"] + "|" + (string)listed["supervisionUnit"]);
+            JToken buildCounts = JToken.Parse((string)Get("GetCountNumOfBuildStateType?areaName=&createTime=&measurementUnit=" + Q(unit) + "&supervisionUnit=&info="));
+            Assert.AreEqual("1", (string)buildCounts["total"]);
+            StringAssert.Contains(unit, (string)Get("GetSelectValueOfBuildProject"));
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
