@@ -30,5 +30,16 @@ CREATE TABLE CIV_GD_PATROLEVENT (
     EVENTSTATE nvarchar(20),
     REPORTERID int,
     经度 float,
-    纬度 float
+    纬度 float,
+    -- 175's field events (EventManagerREST: the events waiting to be made cases, their state EVENTSTATE).
+    -- (spelt as 179's case tables read them)
+    EVENTTYPE nvarchar(500),
+    EVENTCLASS nvarchar(500),
+    ADDRESS nvarchar(500),
+    DESCRIPTION nvarchar(1000),
+    IMAGES nvarchar(1000),
+    REPORTTIME datetime,
+    LayerName nvarchar(500),
+    DeviceNo nvarchar(50),
+    PhoneNum nvarchar(50)
 );

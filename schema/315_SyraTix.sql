@@ -112,7 +112,9 @@ CREATE TABLE EVENTINFO (
     REPORTERID nvarchar(50),
     REPORTER nvarchar(50),
     CASENO nvarchar(50),
-    PATROLPOSITION nvarchar(100)
+    PATROLPOSITION nvarchar(100),
+    -- 001's patrol manager: the pictures' names (their archive, the table of the device and the former patrol system's columns are 322's).
+    PICS nvarchar(2000)
 );
 
 CREATE TABLE PATROL_EVENTINFO (
