@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NUnit.Framework;
@@ -18,6 +20,8 @@ namespace CityInterface.Tests
     {
         private const string Service = "/rest/services/fenlavo.svc/";
         private const string Sketch = "草图管理";
+        /// <summary>The IDs of the data dictionary's nodes the tests put in (Settings to Settings + 9).</summary>
+        private const int Settings = 4304300;
 
         private static string Q(string value)
         {
@@ -270,31 +274,36 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1500米'), (@p0, N'0.5公里'), (@p1, N'长3公里')", going, done);
 
             // The running stage is counted in the GIS databases of the areas the data dictionary names (统计分析功能配置信息/区域名称).
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'统计分析功能配置信息', '', -1 " +
-                "WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'统计分析功能配置信息')");
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'区域名称', N'R1', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'统计分析功能配置信息' " +
-                "AND NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'区域名称')");
-            string period = "&startTime=" + year + "-01-01&endTime=" + (year + 1) + "-01-01";
-            JToken inProgress = Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + period)["data"];
-            JToken finished = Get("StatisticalManage/GetStageQuantity?status=" + Q("已完成") + period)["data"];
-            Assert.AreEqual("1|2|1|3", (string)inProgress["planCount"] + "|" + (string)inProgress["planLen"] + "|" + (string)finished["planCount"] + "|" + (string)finished["planLen"]);
-            Assert.AreEqual(0, (int)Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + "&startTime=" + (year + 1) + "-01-01&endTime=" + (year + 2) + "-01-01")["data"]["planCount"]);
-
-            string export = "LifeCycleDataExport?startTime=" + year + "-01-01&endTime=" + year + "-12-31&statisticsType=" + Q("按状态统计") + "&timeDimension=";
-            Assert.IsFalse((bool)Get(export + Q("周"))["success"]);
-            JToken exported = Get(export + Q("年"));
-            Assert.IsTrue((bool)exported["success"], exported.ToString());
-            string zip = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", (string)exported["subFolder"], (string)exported["fileName"]);
-            using (ZipArchive archive = ZipFile.OpenRead(zip))
-            using (Stream entry = archive.Entries.Single().Open())
-            using (MemoryStream xls = new MemoryStream())
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'统计分析功能配置信息', '', -1), (@p1, N'区域名称', N'R1', @p0)",
+                Settings, Settings + 1);
+            try
             {
-                entry.CopyTo(xls);
-                xls.Position = 0;
-                var sheet = new HSSFWorkbook(xls).GetSheetAt(0);
-                Assert.AreEqual(year + "年|已完成|1|3", string.Join("|", sheet.GetRow(1).GetCell(0).StringCellValue, sheet.GetRow(1).GetCell(1).StringCellValue,
-                    sheet.GetRow(1).GetCell(2).NumericCellValue, sheet.GetRow(1).GetCell(3).NumericCellValue));
-                Assert.AreEqual("进行中|1|2", string.Join("|", sheet.GetRow(2).GetCell(1).StringCellValue, sheet.GetRow(2).GetCell(2).NumericCellValue, sheet.GetRow(2).GetCell(3).NumericCellValue));
+                string period = "&startTime=" + year + "-01-01&endTime=" + (year + 1) + "-01-01";
+                JToken inProgress = Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + period)["data"];
+                JToken finished = Get("StatisticalManage/GetStageQuantity?status=" + Q("已完成") + period)["data"];
+                Assert.AreEqual("1|2|1|3", (string)inProgress["planCount"] + "|" + (string)inProgress["planLen"] + "|" + (string)finished["planCount"] + "|" + (string)finished["planLen"]);
+                Assert.AreEqual(0, (int)Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + "&startTime=" + (year + 1) + "-01-01&endTime=" + (year + 2) + "-01-01")["data"]["planCount"]);
+
+                string export = "LifeCycleDataExport?startTime=" + year + "-01-01&endTime=" + year + "-12-31&statisticsType=" + Q("按状态统计") + "&timeDimension=";
+                Assert.IsFalse((bool)Get(export + Q("周"))["success"]);
+                JToken exported = Get(export + Q("年"));
+                Assert.IsTrue((bool)exported["success"], exported.ToString());
+                string zip = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", (string)exported["subFolder"], (string)exported["fileName"]);
+                using (ZipArchive archive = ZipFile.OpenRead(zip))
+                using (Stream entry = archive.Entries.Single().Open())
+                using (MemoryStream xls = new MemoryStream())
+                {
+                    entry.CopyTo(xls);
+                    xls.Position = 0;
+                    var sheet = new HSSFWorkbook(xls).GetSheetAt(0);
+                    Assert.AreEqual(year + "年|已完成|1|3", string.Join("|", sheet.GetRow(1).GetCell(0).StringCellValue, sheet.GetRow(1).GetCell(1).StringCellValue,
+                        sheet.GetRow(1).GetCell(2).NumericCellValue, sheet.GetRow(1).GetCell(3).NumericCellValue));
+                    Assert.AreEqual("进行中|1|2", string.Join("|", sheet.GetRow(2).GetCell(1).StringCellValue, sheet.GetRow(2).GetCell(2).NumericCellValue, sheet.GetRow(2).GetCell(3).NumericCellValue));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings, Settings + 9);
             }
         }
 
@@ -362,6 +371,35 @@ namespace CityInterface.Tests
             JToken buildCounts = JToken.Parse((string)Get("GetCountNumOfBuildStateType?areaName=&createTime=&measurementUnit=" + Q(unit) + "&supervisionUnit=&info="));
             Assert.AreEqual("1", (string)buildCounts["total"]);
             StringAssert.Contains(unit, (string)Get("GetSelectValueOfBuildProject"));
+        }
+
+        [Test]
+        public void TheAuditorsAreTextedOnceAboutTheirNewAuditsThroughTheSmsPlatform()
+        {
+            string designer = Unique("设计员");
+            string auditor = Unique("审核员");
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(5000000, 5999999);
+            string phone = "139" + user.ToString("D8");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态, PHONE) VALUES (@p0, @p1, N'正常', @p2)", user, auditor, phone);
+            string code;
+            SentDesign(designer, auditor, out code);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'短信平台对接配置', '', -1), (@p1, N'用户账号', 'fv043', @p0), (@p2, N'用户密码', 'pw043', @p0)",
+                Settings + 2, Settings + 3, Settings + 4);
+            try
+            {
+                using (var gateway = new SmsGateway("http://*:8121/").SendBatch("fv043", "pw043"))
+                {
+                    Assert.AreEqual("0000", (string)Get("FlowNodeSendMessage")["statusCode"]);
+                    Assert.AreEqual("0000", (string)Get("FlowNodeSendMessage")["statusCode"]);
+                    KeyValuePair<string, string> sent = gateway.SendBatchReceived.Single(m => m.Key == phone);
+                    StringAssert.StartsWith("您在 设计管理 节点有新的待办事项，编号：" + code + "，", sent.Value);
+                }
+                Assert.AreEqual(1, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM PROJECT_MESSAGE_SENDING WHERE ProjectCode = @p0 AND SendType = N'待审核'", code)));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 2, Settings + 4);
+            }
         }
 
         [Test]
