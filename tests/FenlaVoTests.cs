@@ -196,6 +196,19 @@ namespace CityInterface.Tests
             Assert.AreEqual("a1", (string)file["InitiatingAuditor"]);
             Assert.AreEqual("s2", Convert.ToString(WorkflowData.Scalar("SELECT SectionName FROM PROJECT_BUILD_RESULT_RECORD WHERE ID = @p0", int.Parse(id))));
 
+            // The section's points and lines drawn from its files, then its audit (returned, so open to edits) and the building unit's review.
+            JToken drawn = JToken.Parse(Site.Post(Service + "AddPointLineData", "[{\"proCode\":\"" + code + "\",\"proNode\":\"施工管理\",\"geomType\":\"civGeometryPoint\"," +
+                "\"geometry\":\"1,1\",\"layerName\":\"阀门\",\"pointNo\":\"S1\",\"fileID\":\"" + id + "\"},{\"proCode\":\"" + code + "\",\"proNode\":\"施工管理\"," +
+                "\"geomType\":\"civGeometryPoint\",\"geometry\":\"2,2\",\"layerName\":\"阀门\",\"pointNo\":\"S9\",\"fileID\":\"0\"}]"));
+            Assert.AreEqual("0000", (string)drawn["statusCode"], (string)drawn["errMsg"]);
+            Assert.AreEqual("S1", (string)Get("GettBuildMapData?proCode=" + code + node + "&fileID=" + id)["getMe"].Single()["code"]);
+            string check = "BuilStageCheck?fileID=" + id + "&auditoType=" + Q("成果审核") + "&auditor=a1&operation=" + Q("不合格") + "&totalAuditor=&manageReviewOpinions=&manageReviewer=" +
+                "&buildReviewOpinions=" + Q("同意") + "&reviewCheck=1&proCode=" + code;
+            Assert.AreEqual("0000", (string)Get(check + "&state=" + Q("驳回") + "&buildReviewer=&isReview=0")["statusCode"]);
+            Assert.AreEqual("0000", (string)Get(check + "&state=&buildReviewer=b1&isReview=1")["statusCode"]);
+            JToken audited = Get(files)["getMe"].Single();
+            Assert.AreEqual("驳回|a1|不合格|1|b1|同意", string.Join("|", new[] { "auditStatus", "actualAuditor", "auditOpinion", "isEdit", "buildReviewer", "buildReviewOpinions" }.Select(k => (string)audited[k])));
+
             Assert.AreEqual("0000", (string)Get("DeleteBuildFile?proCode=" + code + node + "&fileID=" + id)["statusCode"]);
             Assert.AreEqual(0, Get(files)["getMe"].Count());
         }
