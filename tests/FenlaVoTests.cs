@@ -416,6 +416,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AScrapProjectIsListedSummedAndAmongTheProjectsParameters()
+        {
+            string creater = Unique("报废员");
+            JToken added = Get("AddProtData?proName=" + Q(creater + "报废") + "&region=R1&creater=" + Q(creater) + "&createDate=2031-01-01&station=S&planner=p&proType=" + Q("报废") +
+                "&projectClient=&entrustContacts=&parentCode=&projectSource=&associatedNumber=&addNotes=");
+            string code = (string)added["info"];
+            StringAssert.StartsWith("BF", code);
+            JToken scraps = Get("GetScrapProjectList?areaName=&createTime=&createMan=" + Q(creater) + "&auditor=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc");
+            Assert.AreEqual(code + "|待提交审核", (string)scraps["getMe"].Single()["projectCode"] + "|" + (string)scraps["getMe"].Single()["state"]);
+            JToken summary = Get("GetScrapSummary?areaName=&createTime=&createMan=" + Q(creater) + "&auditor=&info=");
+            Assert.AreEqual("1|1|0", (string)summary["zs"] + "|" + (string)summary["dtjsh"] + "|" + (string)summary["dsh"]);
+            JToken parameters = Get("GetProParameter?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&projectName=" + Q(creater) + "&projectStage=&region=&planStart=&planEnd=" +
+                "&designStart=&designEnd=&completionStart=&completionEnd=&Planner=&PlanningAuditor=&Designer=&DesignReviewer=&builder=&ConstructionAuditor=");
+            Assert.AreEqual(code + "|报废管理", (string)parameters["getMe"].Single()["ProjectNum"] + "|" + (string)parameters["getMe"].Single()["EngineeringPhase"]);
+            Assert.AreEqual(0, Get("GetScrapProjectList?areaName=&createTime=&createMan=" + Q(creater + "无") + "&auditor=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc")["getMe"].Count());
+        }
+
+        [Test]
+        public void AnAreasExtentIsThatOfItsRingsOrOfItsPoint()
+        {
+            JToken area = Get("map/GetAreaRespon?rings=" + Q("[[[0,0],[4,0],[4,3]]]") + "&xy=");
+            Assert.AreEqual("0|0|4|3", string.Join("|", new[] { "xmin", "ymin", "xmax", "ymax" }.Select(k => (string)area[k])));
+            JToken point = Get("map/GetAreaRespon?rings=&xy=" + Q("1,2"));
+            Assert.AreEqual("1|2|1|2", string.Join("|", new[] { "xmin", "ymin", "xmax", "ymax" }.Select(k => (string)point[k])));
+            Assert.IsNotNull(Get("map/GetAreaRespon?rings=&xy=")["error"]);
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
