@@ -444,6 +444,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ImportedPointsAndLinesAreCheckedForMissingAndRepeatedPointNumbers()
+        {
+            string P(string no) { return "{\"geomType\":\"civGeometryPoint\",\"layerName\":\"阀门\",\"geometry\":\"1,1\",\"pointNo\":\"" + no + "\"}"; }
+            string L(string upper, string no) { return "{\"geomType\":\"civGeometryPolyline\",\"layerName\":\"管段\",\"upperNo\":\"" + upper + "\",\"pointNo\":\"" + no + "\"}"; }
+            JToken good = JToken.Parse(Site.Post(Service + "GisDataCheck", "[" + P("A") + "," + P("B") + "," + L("A", "B") + "]"));
+            Assert.AreEqual("0000|检查完成|0", (string)good["statusCode"] + "|" + (string)good["msg"] + "|" + good["errorList"].Count());
+
+            JToken lines = JToken.Parse(Site.Post(Service + "GisDataCheck", "[" + P("A") + "," + P("B") + "," + L("A", "C") + "," + L("B", "B") + "]"));
+            Assert.AreEqual("EX1001", (string)lines["statusCode"]);
+            CollectionAssert.AreEqual(new[] { "点表中无对应点", "上点号和本点号相同" }, lines["errorList"].Select(e => ((string)e).Split(';').Last()));
+            JToken points = JToken.Parse(Site.Post(Service + "GisDataCheck", "[" + P("A") + "," + P("A") + "]"));
+            Assert.AreEqual("EX1002|存在重复值", (string)points["statusCode"] + "|" + ((string)points["errorList"][0]).Split(';').Last());
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
