@@ -281,14 +281,14 @@ namespace CityInterface.Tests
         public void ThePlansInProgressAndDoneAreCountedWithTheirLengthsInAPeriodAndExported()
         {
             int year = new Random(Guid.NewGuid().GetHashCode()).Next(3000, 9000);
-            string going = Unique("GH"), done = Unique("GH");
+            string going = Unique("GH"), done = Unique("GH"), area = Unique("区");
             WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, PlanStatus, CreateDate, Region) VALUES " +
-                "(@p0, N'进行中的规划', N'规划管理', N'委托设计', @p2, N'R1'), (@p1, N'完成的规划', N'规划管理', N'规划转设计', @p2, N'R1')", going, done, year + "-03-01");
+                "(@p0, N'进行中的规划', N'规划管理', N'委托设计', @p2, @p3), (@p1, N'完成的规划', N'规划管理', N'规划转设计', @p2, @p3)", going, done, year + "-03-01", area);
             WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1500米'), (@p0, N'0.5公里'), (@p1, N'长3公里')", going, done);
 
             // The running stage is counted in the GIS databases of the areas the data dictionary names (统计分析功能配置信息/区域名称).
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'统计分析功能配置信息', '', -1), (@p1, N'区域名称', N'R1', @p0)",
-                Settings, Settings + 1);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'统计分析功能配置信息', '', -1), (@p1, N'区域名称', @p2, @p0)",
+                Settings, Settings + 1, area);
             try
             {
                 string period = "&startTime=" + year + "-01-01&endTime=" + (year + 1) + "-01-01";
@@ -296,6 +296,11 @@ namespace CityInterface.Tests
                 JToken finished = Get("StatisticalManage/GetStageQuantity?status=" + Q("已完成") + period)["data"];
                 Assert.AreEqual("1|2|1|3", (string)inProgress["planCount"] + "|" + (string)inProgress["planLen"] + "|" + (string)finished["planCount"] + "|" + (string)finished["planLen"]);
                 Assert.AreEqual(0, (int)Get("StatisticalManage/GetStageQuantity?status=" + Q("进行中") + "&startTime=" + (year + 1) + "-01-01&endTime=" + (year + 2) + "-01-01")["data"]["planCount"]);
+
+                // By area (the dictionary's areas): the area's plans done and in progress, whenever they were made.
+                JToken byArea = Get("StatisticalManage/GetAreaAnalyseData")["data"].Single();
+                Assert.AreEqual(area + "|1|3|1|2", string.Join("|", (string)byArea["area"], (string)byArea["complete"]["planCount"], (string)byArea["complete"]["planLen"],
+                    (string)byArea["proceed"]["planCount"], (string)byArea["proceed"]["planLen"]));
 
                 string export = "LifeCycleDataExport?startTime=" + year + "-01-01&endTime=" + year + "-12-31&statisticsType=" + Q("按状态统计") + "&timeDimension=";
                 Assert.IsFalse((bool)Get(export + Q("周"))["success"]);
