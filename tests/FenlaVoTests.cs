@@ -501,8 +501,21 @@ namespace CityInterface.Tests
 
             string id = (string)seen["id"];
             Assert.IsNotNull(Get("EditMapMark?id=" + id + "&groupId=" + int.MaxValue)["error"]);
+
+            // A second mark by form, and both out of the group at once (by form), then in it again (by the list of IDs).
+            string form = "application/x-www-form-urlencoded";
+            Assert.IsNotNull(JToken.Parse(Site.Post(Service + "AddMapMark2", "gonghao=" + owner + "&markName=" + Q(name + "二") + "&station=S&geometry=" + Q("{\"x\":3,\"y\":4}") +
+                "&geometryType=civGeometryPoint&symbol=s&permission=" + Q("私有") + "&groupId=" + groupId, form))["success"]);
+            string both = string.Join(",", Get(list + owner).Select(m => (string)m["id"]));
+            Assert.IsNotNull(JToken.Parse(Site.Post(Service + "editMapMarks", "id=" + Q(both) + "&groupId=", form))["success"]);
+            Assert.IsTrue(Get(list + owner).All(m => string.IsNullOrEmpty((string)m["groupid"])));
+            Assert.IsNotNull(Get("EditMapMarks?id=" + Q(both) + "&groupId=" + groupId)["success"]);
+            Assert.IsTrue(Get(list + owner).All(m => (string)m["groupid"] == groupId));
+            Assert.IsNotNull(Get("EditMapMarks?id=&groupId=" + groupId)["error"]);
+
             Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["success"]);
             Assert.IsNotNull(Get("RemoveMapMark2?id=" + id)["error"]);
+            Assert.IsNotNull(JToken.Parse(Site.Post(Service + "RemoveMapMark2", "id=" + both.Split(',').Last(), form))["success"]);
             Assert.AreEqual(0, Get(list + owner).Count());
             Assert.AreEqual("0000", (string)Get("deleteGroupByID?id=" + groupId)["statusCode"]);
             Assert.AreEqual("1002", (string)Get("deleteGroupByID?id=" + groupId)["statusCode"]);
