@@ -230,6 +230,17 @@ namespace CityInterface.Tests
             JToken left = Get("GetProScrapData?proCode=" + code)["getMe"].Single();
             Assert.AreEqual("G11", (string)left["gisCode"]);
             Assert.AreEqual("1", (string)left["isDigOut"]);
+
+            // The same by their POST forms: a pipe added (JSON), marked and deleted (forms).
+            JToken posted = JToken.Parse(Site.Post(Service + "AddProScrapData", "{\"layerID\":\"1\",\"layerName\":\"给水管线\",\"oIDs\":\"13\",\"gisCodes\":\"G13\"," +
+                "\"geomType\":\"civGeometryPolyline\",\"geometrys\":\"2,2,3,3\",\"IsDigOut\":\"0\",\"ProjectCode\":\"" + code + "\",\"distances\":\"1\"}"));
+            Assert.AreEqual("0000", (string)posted["statusCode"], (string)posted["errMsg"]);
+            string third = (string)Get("GetProScrapData?proCode=" + code)["getMe"].Single(x => (string)x["gisCode"] == "G13")["ID"];
+            string form = "application/x-www-form-urlencoded";
+            Assert.AreEqual("0000", (string)JToken.Parse(Site.Post(Service + "BatchEditScrapAttrValue", "IDs=" + third + "&attrValue=1", form))["statusCode"]);
+            Assert.AreEqual("1", (string)Get("GetProScrapData?proCode=" + code)["getMe"].Single(x => (string)x["gisCode"] == "G13")["isDigOut"]);
+            Assert.AreEqual("0000", (string)JToken.Parse(Site.Post(Service + "BatchDeleteScrapData", "IDs=" + Q(first + "," + third), form))["statusCode"]);
+            Assert.AreEqual(0, Get("GetProScrapData?proCode=" + code)["getMe"].Count());
         }
 
         /// <summary>A design project (设计管理) of the designer given, edited to its name and sent to the auditor: the ID of its audit record.</summary>
@@ -473,6 +484,8 @@ namespace CityInterface.Tests
             JToken files = Get("GetProFileData?proCode=" + code + "&proNode=" + Q("设计管理") + "&isCAD=1&isSurvey=0");
             Assert.AreEqual("0000", (string)files["say"]["statusCode"], (string)files["say"]["errMsg"]);
             Assert.AreEqual(1, files["getMe"].Count());
+            Assert.AreEqual("0000", (string)Get("DeleteProFile?fielID=" + (string)files["getMe"][0]["ID"] + "&isCAD=1")["statusCode"]);
+            Assert.AreEqual(0, Get("GetProFileData?proCode=" + code + "&proNode=" + Q("设计管理") + "&isCAD=1&isSurvey=0")["getMe"].Count());
             Assert.AreEqual(0, Get("GetProFileData?proCode=" + code + "&proNode=" + Q("设计管理") + "&isCAD=0&isSurvey=0")["getMe"].Count());
         }
 
