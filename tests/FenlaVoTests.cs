@@ -475,6 +475,37 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCompanysDepartmentsAndUsersAreTakenFromTheOrganisationPlatform()
+        {
+            string company = Unique("公司");
+            string account = Unique("zh");
+            JArray departments = new JArray(new JObject { ["_id"] = "d1", ["name"] = company, ["remark"] = "r",
+                ["children"] = new JArray(new JObject { ["_id"] = "d2", ["name"] = company + "一部", ["remark"] = "" }) });
+            JArray users = new JArray(new JObject { ["_id"] = "u1", ["account"] = account, ["name"] = account + "名", ["mobile"] = "13900000001", ["group"] = "d2" },
+                new JObject { ["_id"] = "u2", ["account"] = account + "x", ["name"] = "无部门", ["group"] = "d9" });
+            // The organisation's root (机构ID 1), under which the platform's top departments go, and a user already there.
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) SELECT 1, N'全部', 1, '1', 0 WHERE NOT EXISTS (SELECT 1 FROM FLOW_GROUPS WHERE 机构ID = 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, @p1, @p1, N'正常')", new Random(Guid.NewGuid().GetHashCode()).Next(6000000, 6999999), account + "旧");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'组织机构同步接口配置', '', -1), (@p1, 'clientId', 'c043', @p0), " +
+                "(@p2, 'key', 'k043', @p0), (@p3, 'url', 'http://org.example', @p0)", Settings + 5, Settings + 6, Settings + 7, Settings + 8);
+            try
+            {
+                using (new SmsGateway("http://*:8121/").OrgSync("c043", "other", departments, users))
+                    Assert.AreEqual("获取组织架构失败！err:token无效", (string)Get("SyncCompanyGroupsAndUsers?detail="));
+                using (new SmsGateway("http://*:8121/").OrgSync("c043", "k043", departments, users))
+                    Assert.AreEqual("", (string)Get("SyncCompanyGroupsAndUsers?detail="));
+                Assert.AreEqual(company + "一部", Convert.ToString(WorkflowData.Scalar("SELECT g.名称 FROM FLOW_USERS u JOIN FLOW_USER_ROLE r ON u.用户ID = r.用户ID JOIN FLOW_GROUPS g ON r.机构ID = g.机构ID WHERE u.工号 = @p0", account)));
+                Assert.AreEqual(company, Convert.ToString(WorkflowData.Scalar("SELECT p.名称 FROM FLOW_GROUPS g JOIN FLOW_GROUPS p ON g.编码 LIKE p.编码 + '-%' WHERE g.名称 = @p0 AND p.名称 = @p1", company + "一部", company)));
+                Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 工号 = @p0", account + "x")));
+                Assert.AreEqual(new[] { account + "名" }, Get("queryInstall?company=" + Q(company)).Select(u => (string)u).ToArray());
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 5, Settings + 8);
+            }
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
