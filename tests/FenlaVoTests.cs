@@ -506,6 +506,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnApprovedPlanIsOfferedToTheGisOnceADesignIsEntrustedFromIt()
+        {
+            string planner = Unique("规划员");
+            string plan = Project(planner);
+            Assert.AreEqual("0000", (string)Check("规划管理", plan, "通过", "", Unique("审核员"), "批准")["statusCode"]);
+            string offered = "GetPlanToGisData?proName=&creater=" + Q(planner) + "&planner=&region=&dateStart=&dateEnd=";
+            Assert.AreEqual(0, Get(offered)["getMe"].Count());
+
+            JToken design = Get("AddProtData?proName=" + Q(planner + "设计") + "&region=R1&creater=" + Q(planner) + "&createDate=2031-01-01&station=S&planner=p&proType=" + Q("给水") +
+                "&projectClient=c&entrustContacts=e&parentCode=" + plan + "&projectSource=&associatedNumber=&addNotes=");
+            Assert.AreEqual("0000", (string)design["statusCode"], (string)design["errMsg"]);
+            Assert.AreEqual(plan, (string)Get(offered)["getMe"].Single()["proCode"]);
+
+            // The build and completion stages' projects (GetProDatas): a build project entrusted from the plan.
+            string build = BuildProject(planner);
+            JToken datas = Get("GetProDatas?proNode=" + Q("施工管理") + "&proStatus=&proName=" + Q(planner) + "&userName=&isCheck=3&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=" +
+                "&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=");
+            Assert.AreEqual(build + "|施工管理", (string)datas["getMe"].Single()["proCode"] + "|" + (string)datas["getMe"].Single()["projectNode"]);
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
