@@ -611,6 +611,8 @@ namespace CityInterface.Tests
             JToken stat = Get("map/getErrorStat?starttime=2020-01-01&endtime=2099-01-01&tablePrefix=&station=" + Q(station)).Single();
             Assert.AreEqual(1, (int)stat["audited"]);
             Assert.AreEqual(0, (int)stat["waiting"]);
+            JToken workbook = Get("map/getErrorStatXls?starttime=2020-01-01&endtime=2099-01-01&tablePrefix=&station=" + Q(station));
+            Assert.IsTrue(File.Exists(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + Uri.UnescapeDataString((string)workbook["url"])), workbook.ToString());
 
             StringAssert.Contains("表名前缀无效", Site.Get(Service + waiting + Q("a;b")));
         }
