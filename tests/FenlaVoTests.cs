@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -161,7 +162,7 @@ namespace CityInterface.Tests
             JToken unknown = Get(list)["getMe"].Single();
             Assert.AreEqual("2", (string)unknown["resultLength"]);
             Assert.IsNull((string)unknown["designLength"]);
-            File.WriteAllText(map, "{\"layers\":[{\"id\":0,\"name\":\"设计管线\",\"geometryType\":\"line\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
+            File.WriteAllText(map, "{\"layers\":[{\"id\":1,\"name\":\"设计管线\",\"geometryType\":\"line\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
                 "{\"name\":\"工程编号\",\"type\":\"civFieldTypeString\"},{\"name\":\"管长\",\"type\":\"civFieldTypeDouble\"}],\"features\":[" +
                 "{\"OID\":1,\"attributes\":{\"编号\":\"L1\",\"工程编号\":\"" + code + "\",\"管长\":4},\"geometry\":{\"paths\":[[[0,0],[0,4]]]}}," +
                 "{\"OID\":2,\"attributes\":{\"编号\":\"L2\",\"工程编号\":\"X" + code + "\",\"管长\":9},\"geometry\":{\"paths\":[[[0,0],[0,9]]]}}]}]}");
@@ -524,6 +525,33 @@ namespace CityInterface.Tests
             JToken datas = Get("GetProDatas?proNode=" + Q("施工管理") + "&proStatus=&proName=" + Q(planner) + "&userName=&isCheck=3&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=" +
                 "&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=");
             Assert.AreEqual(build + "|施工管理", (string)datas["getMe"].Single()["proCode"] + "|" + (string)datas["getMe"].Single()["projectNode"]);
+        }
+
+        [Test]
+        public void TheMapExportDrawsOnlyThePipesBeingDesigned()
+        {
+            // 设计管网 (the map service sheji): a pipe being designed at y 50, a finished one at y 300.
+            Directory.CreateDirectory(GisMaps.Folder);
+            string map = Path.Combine(GisMaps.Folder, "sheji.json");
+            File.WriteAllText(map, "{\"layers\":[{\"id\":1,\"name\":\"设计管线\",\"geometryType\":\"line\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
+                "{\"name\":\"设计状态\",\"type\":\"civFieldTypeString\"}],\"features\":[{\"OID\":1,\"attributes\":{\"编号\":\"L1\",\"设计状态\":\"设计中\"},\"geometry\":{\"paths\":[[[0,50],[400,50]]]}}," +
+                "{\"OID\":2,\"attributes\":{\"编号\":\"L2\",\"设计状态\":\"已完成\"},\"geometry\":{\"paths\":[[[0,300],[400,300]]]}}]}]}");
+            try
+            {
+                string export = "sheji/export?f=image&bbox=0,0,400,400&size=400,400&dpi=&imageSR=&bboxSR=&format=png&layerDefs=&transparent=true&time=&layerTimeOptions=" +
+                    "&dynamicLayers=&gdbVersion=&mapScale=&annotation=&disableCache=&token=&layers=";
+                using (Bitmap image = new Bitmap(new MemoryStream(Site.GetBytes(Service + export + "show:1"))))
+                {
+                    Assert.AreEqual(Color.Blue.ToArgb(), image.GetPixel(200, 400 - 50).ToArgb(), "the pipe being designed");
+                    Assert.AreEqual(0, image.GetPixel(200, 400 - 300).A, "the finished pipe is left out");
+                }
+                using (var refused = Site.Send("GET", Service + export))
+                    Assert.AreNotEqual(System.Net.HttpStatusCode.OK, refused.StatusCode, "no layer to hold the condition");
+            }
+            finally
+            {
+                File.Delete(map);
+            }
         }
 
         [Test]
