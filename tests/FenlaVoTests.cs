@@ -555,6 +555,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ASubmissionIsRecordedForTheUsersOfTheNextAuditsRoles()
+        {
+            string planner = Unique("规划员");
+            string code = Project(planner);
+            string region = Unique("区");
+            WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET Region = @p1 WHERE ProjectCode = @p0", code, region);
+            // The sketch's audit: the users of the roles 规划管理 and 草图审核.
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(7000000, 7999999);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'草图审核', 2)", user);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", user, planner + "审");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", user);
+            Assert.AreEqual("0000", (string)Get("AddAuditorRecord?proCode=" + code + "&currentNode=" + Q(Sketch) + "&submitter=" + Q(planner) + "&operation=")["statusCode"]);
+            JToken record = Get("GetProSubmitInfo?proCode=" + code + "&proNode=" + Q("规划管理"))["getMe"].Single();
+            Assert.AreEqual(planner, (string)record["submitter"]);
+            StringAssert.Contains("," + planner + "审,", Convert.ToString(WorkflowData.Scalar("SELECT Auditor FROM PROJECT_AUDITOR_INFO WHERE ProjectCode = @p0", code)));
+
+            // The final completion audit goes to the role of the project's region (<region>竣工终审), which has no users here.
+            JToken refused = Get("AddAuditorRecord?proCode=" + code + "&currentNode=" + Q("竣工初审") + "&submitter=" + Q(planner) + "&operation=" + Q("批准"));
+            Assert.AreEqual("EX1001", (string)refused["statusCode"]);
+            StringAssert.Contains(region + "竣工终审", (string)refused["errMsg"]);
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
