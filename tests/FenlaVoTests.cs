@@ -533,9 +533,9 @@ namespace CityInterface.Tests
             // 设计管网 (the map service sheji): a pipe being designed at y 50, a finished one at y 300.
             Directory.CreateDirectory(GisMaps.Folder);
             string map = Path.Combine(GisMaps.Folder, "sheji.json");
-            File.WriteAllText(map, "{\"layers\":[{\"id\":1,\"name\":\"设计管线\",\"geometryType\":\"line\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
-                "{\"name\":\"设计状态\",\"type\":\"civFieldTypeString\"}],\"features\":[{\"OID\":1,\"attributes\":{\"编号\":\"L1\",\"设计状态\":\"设计中\"},\"geometry\":{\"paths\":[[[0,50],[400,50]]]}}," +
-                "{\"OID\":2,\"attributes\":{\"编号\":\"L2\",\"设计状态\":\"已完成\"},\"geometry\":{\"paths\":[[[0,300],[400,300]]]}}]}]}");
+            File.WriteAllText(map, "{\"layers\":[{\"id\":1,\"name\":\"设计管线\",\"geometryType\":\"line\",\"annotation\":\"编号\",\"fields\":[{\"name\":\"编号\",\"type\":\"civFieldTypeString\"}," +
+                "{\"name\":\"设计状态\",\"type\":\"civFieldTypeString\"}],\"features\":[{\"OID\":1,\"attributes\":{\"编号\":\"L1\",\"设计状态\":\"设计中\"},\"geometry\":{\"paths\":[[[0,50],[200,50],[400,50]]]}}," +
+                "{\"OID\":2,\"attributes\":{\"编号\":\"L2\",\"设计状态\":\"已完成\"},\"geometry\":{\"paths\":[[[0,300],[200,300],[400,300]]]}}]}]}");
             try
             {
                 string export = "sheji/export?f=image&bbox=0,0,400,400&size=400,400&dpi=&imageSR=&bboxSR=&format=png&layerDefs=&transparent=true&time=&layerTimeOptions=" +
@@ -544,6 +544,14 @@ namespace CityInterface.Tests
                 {
                     Assert.AreEqual(Color.Blue.ToArgb(), image.GetPixel(200, 400 - 50).ToArgb(), "the pipe being designed");
                     Assert.AreEqual(0, image.GetPixel(200, 400 - 300).A, "the finished pipe is left out");
+                }
+                // Its annotation, for the layer's condition given (its first pipe): the label at the line's middle vertex.
+                string labels = "sheji/exportDynamicAnnotation?f=image&bbox=0,0,400,400&size=400,400&dpi=&imageSR=&bboxSR=&format=png&transparent=true&time=&layerTimeOptions=" +
+                    "&layers=show:1&gdbVersion=&mapScale=&layerDefs=" + Q("1:OID<2");
+                using (Bitmap image = new Bitmap(new MemoryStream(Site.GetBytes(Service + labels))))
+                {
+                    Assert.AreEqual(Color.Black.ToArgb(), image.GetPixel(204, 400 - 50).ToArgb());
+                    Assert.AreEqual(0, image.GetPixel(204, 400 - 300).A);
                 }
                 using (var refused = Site.Send("GET", Service + export))
                     Assert.AreNotEqual(System.Net.HttpStatusCode.OK, refused.StatusCode, "no layer to hold the condition");
