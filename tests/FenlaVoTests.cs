@@ -586,6 +586,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCompletedProjectsAreListedWithTheirStateAndLength()
+        {
+            string auditor = Unique("终审");
+            string code = Unique("GC");
+            WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, CompleteStatus, Complete2Reviewer, CreateDate) VALUES (@p0, N'竣工的工程', N'竣工管理', N'竣工完结', @p1, '2031-01-01')",
+                code, auditor);
+            WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1.5公里'), (@p0, N'长500米')", code);
+            string list = "GetCompletedProjectList?areaName=&createTime=&measurementUnit=&supervisionUnit=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc&completeAuditor=";
+            JToken done = Get(list + Q(auditor))["getMe"].Single();
+            Assert.AreEqual(code + "|竣工验收|2", (string)done["planNo"] + "|" + (string)done["state"] + "|" + (string)done["distance"]);
+            Assert.AreEqual(0, Get(list + Q(auditor + "无"))["getMe"].Count());
+        }
+
+        [Test]
         public void AProjectsFilesAreUploadedAndListed()
         {
             string code = Project(Unique("设计员"));
