@@ -758,16 +758,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AnAttributeEditIsKeptForAuditOnlyWithAValueForEachField()
+        public void AnAttributeEditIsKeptForAuditOnlyWithAValueForEachFieldAndWrittenOnTheFeatureWhenAudited()
         {
+            GisMaps.Put("sample");
             string reporter = Unique("r");
-            string edit = "map/3/updateAtt?objectId=5&fieldNames=" + Q("口径,材质") + "&oldValues=" + Q("100,PE") + "&operName=" + Q("属性修改") + "&reporter=" + reporter +
+            string edit = "sample/0/updateAtt?objectId=1&fieldNames=" + Q("编号") + "&oldValues=V1&operName=" + Q("属性修改") + "&reporter=" + reporter +
                 "&auditor=a1&operAliasName=o&reporterDepart=d&identifier=i&chushen=&reporterStation=S&eventSource=s&newValues=";
-            Assert.IsNotNull(Get(edit + Q("200"))["error"]);
-            JToken kept = Get(edit + Q("200,PVC"));
+            Assert.IsNotNull(Get(edit + Q("V43,X"))["error"]);
+            JToken kept = Get(edit + "V43");
             Assert.IsTrue((bool)kept["success"], kept.ToString());
-            Assert.AreEqual("200,PVC|未审核|3", string.Join("|", WorkflowData.Scalar("SELECT 新值 FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"]),
-                WorkflowData.Scalar("SELECT 审核状态 FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"]), WorkflowData.Scalar("SELECT 图层ID FROM ATTR_AUDIT WHERE ID = @p0", (int)kept["id"])));
+            int id = (int)kept["id"];
+            Assert.AreEqual("V43|未审核|0", string.Join("|", WorkflowData.Scalar("SELECT 新值 FROM ATTR_AUDIT WHERE ID = @p0", id),
+                WorkflowData.Scalar("SELECT 审核状态 FROM ATTR_AUDIT WHERE ID = @p0", id), WorkflowData.Scalar("SELECT 图层ID FROM ATTR_AUDIT WHERE ID = @p0", id)));
+
+            string audit = "sample/0/auditUpdateAttr?objectId=&fieldNames=&fieldValues=&opinion=" + Q("同意") + "&auditState=&id=" + id;
+            Assert.IsTrue((bool)Get(audit)["success"]);
+            Assert.AreEqual("V43", (string)JObject.Parse(GisMaps.Read("sample"))["layers"][0]["features"].Single(f => (int)f["OID"] == 1)["attributes"]["编号"]);
+            Assert.IsNotNull(Get(audit)["error"], "audited once only");
         }
     }
 }
