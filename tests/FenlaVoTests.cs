@@ -313,6 +313,14 @@ namespace CityInterface.Tests
                 JToken byArea = Get("StatisticalManage/GetAreaAnalyseData")["data"].Single();
                 Assert.AreEqual(area + "|1|3|1|2", string.Join("|", (string)byArea["area"], (string)byArea["complete"]["planCount"], (string)byArea["complete"]["planLen"],
                     (string)byArea["proceed"]["planCount"], (string)byArea["proceed"]["planLen"]));
+                // The year's overview of the area's completions: a project completed that year.
+                string completed = Unique("GC");
+                WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, CompleteStatus, CreateDate, Region) VALUES (@p0, N'竣工', N'竣工管理', N'竣工完结', @p1, @p2)",
+                    completed, year + "-05-01", area);
+                WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'2公里')", completed);
+                JToken overview = Get("StatisticalManage/GetAreaAnalyseOverViewData?year=" + year)["data"].Single();
+                Assert.AreEqual(area + "|1|2|1", string.Join("|", (string)overview["area"], (string)overview["recordNum"], (string)overview["recordLen"], (string)overview["sum"]));
+                Assert.AreEqual(0, (int)Get("StatisticalManage/GetAreaAnalyseOverViewData?year=" + (year + 1))["data"].Single()["sum"]);
 
                 string export = "LifeCycleDataExport?startTime=" + year + "-01-01&endTime=" + year + "-12-31&statisticsType=" + Q("按状态统计") + "&timeDimension=";
                 Assert.IsFalse((bool)Get(export + Q("周"))["success"]);
@@ -381,6 +389,7 @@ namespace CityInterface.Tests
             Assert.AreEqual("-0002", (string)Get("GetPlanProjectList?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info=&pageIndex=1&pageSize=10&sortFields=&direction=&cycle=")["say"]["statusCode"]);
             JToken planCounts = JToken.Parse((string)Get("GetCountNumOfStateType?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info="));
             Assert.AreEqual("2|2|0", (string)planCounts["total"] + "|" + (string)planCounts["CTNum"] + "|" + (string)planCounts["SHNum"]);
+            StringAssert.Contains(name, (string)Get("GetSelectValueOfPlanProject"), "the creators to choose from");
 
             string design;
             SentDesign(name, Unique("审核员"), out design);
@@ -447,6 +456,7 @@ namespace CityInterface.Tests
             JToken parameters = Get("GetProParameter?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&projectName=" + Q(creater) + "&projectStage=&region=&planStart=&planEnd=" +
                 "&designStart=&designEnd=&completionStart=&completionEnd=&Planner=&PlanningAuditor=&Designer=&DesignReviewer=&builder=&ConstructionAuditor=");
             Assert.AreEqual(code + "|报废管理", (string)parameters["getMe"].Single()["ProjectNum"] + "|" + (string)parameters["getMe"].Single()["EngineeringPhase"]);
+            StringAssert.Contains(creater, (string)Get("GetSelectValueOfScrapProject"), "the creators to choose from");
             Assert.AreEqual(0, Get("GetScrapProjectList?areaName=&createTime=&createMan=" + Q(creater + "无") + "&auditor=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc")["getMe"].Count());
         }
 
