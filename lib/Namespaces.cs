@@ -559,6 +559,25 @@ namespace CityServer.Lawer.LayerMapOperation { }
 namespace TelnoDex.LayerOperation { }
 namespace DMA2.SupportClasses { }
 namespace DMA2.SupportClasses.Biz { }
+// 028's usings.
+namespace CityServer.BLL { }
+namespace CityServer.Common.Constant { }
+namespace CityServer.Models.GisProject { }
+namespace CityServer.Models.GisProject.Shp { }
+namespace CityServer.Models.SystemSetting { }
+namespace CityServer.Services.Method { }
+namespace CityServer.Services.Method.Method { }
+namespace CityServer.Lawer.SQLServerTools { }
+namespace LayerCfgTool { }
+namespace CityServer.GISProject.PatrolWeb.Data { }
+// 043's usings.
+namespace MelveTec.security { }
+namespace MelveTec.Security.Util { }
+namespace CityServer.DataTypes.CityWorkFlow { }
+namespace CityServer.MapServer.MapService { }
+namespace CityServer.OperationalAnalysis { }
+namespace MapServer { }
+namespace YSSL { }
 // 181's (the patrol standard's) imports of namespaces that no part declares.
 namespace CityMapSvr { }
 namespace CityMode.Models { }
@@ -624,6 +643,9 @@ namespace MelteRa.MapXyTrans { }
 namespace CityServer.Lawer.Methods { }
 namespace CityServer.TorroTia.CallService { }
 namespace CityServer.Workflow { }
+// 071's usings.
+namespace CityServer.Lawer.GIS { }
+namespace CityServer.GIS { }
 // Issue 33 (h-biz): the business services' usings.
 namespace CityWorkFlow.FlowProcesser { }
 namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }

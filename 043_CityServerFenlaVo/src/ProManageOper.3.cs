@@ -15,18 +15,6 @@ namespace CityServer.FenlaVo
     public partial class ProManageOper
     {
         /// <summary>
-        /// SQL字符串值转义
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling single quotes keeps a value inside its SQL string literal. Null is passed
-            // through unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 判断路径是否位于指定目录内
         /// </summary>
         /// <param name="baseDir"></param>
@@ -573,11 +561,11 @@ namespace CityServer.FenlaVo
                     }
                     if (field == "本点号" && String.IsNullOrWhiteSpace(fieldValue))
                     {
-                        fieldValue = codes[0];
+                        fieldValue = codes[codes.Length - 1];
                     }
                     if (field == "上点号" && String.IsNullOrWhiteSpace(fieldValue))
                     {
-                        fieldValue = codes[1];
+                        fieldValue = codes[0];
                     }
                     if ((field == "横坐标" || field == "横座标") && String.IsNullOrWhiteSpace(fieldValue))
                     {

@@ -40,19 +40,3 @@ namespace CityServer.ELDANEX.Interface
         }
     }
 }
-
-namespace CityWorkFlow.Module
-{
-    /// <summary>
-    /// A case's procedure as the JSON list of its steps (047's finish hook reads it as its Datasflow list), which the
-    /// finish hook calls and no file holds: no file shows which of the flow's steps and columns it answers, so it
-    /// answers 501 Not Implemented.
-    /// </summary>
-    public partial class WorkFlowSupport
-    {
-        public static CityServer.Lawer.ResultData<string> FetchCaseProcedureNew(string caseNo)
-        {
-            throw new WebFaultException(HttpStatusCode.NotImplemented);
-        }
-    }
-}
