@@ -301,14 +301,17 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("计划分派"));
             StringAssert.Contains("巡检员1001丁", made["DataList"].ToString());
 
-            // Dispatched, the case goes on to the patrol man's feedback (the plan's own record of it is left: README).
+            // Dispatched, the case goes on to the patrol man's feedback, and the plan keeps its record of it with his department.
             WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'");
             WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天1001', 1, N'天', 1, 1)");
             string cycle = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'").ToString();
             JToken dispatched = Json(plans, "method", "DispatchPlan", "caseno", caseNo, "taskname", "", "planIds", plan, "chkPlan", "北区管网1001", "undertakemanid", "100154",
                 "undertakeman", "巡检员1001丁", "begintime", "2032-08-01", "endtime", "2032-08-31", "desc", "请巡检", "count", "1", "cid", cycle, "weekend", "0", "UserID", "100153", "UserTrueName", "调度员1001");
+            Assert.That((int)dispatched["ResultCode"], Is.EqualTo(200), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("巡检反馈"), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("100154"));
+            Assert.That(WorkflowData.Scalar("SELECT CAST(USERID AS nvarchar(20)) + '|' + PATROLMANNAME + '|' + PATROL_AGENCY + '|' + ASSIGNER FROM PATROL_PLANFLOW WHERE Plan_ID = @p0 AND CASENO = @p1", plan, caseNo),
+                Is.EqualTo("100154|巡检员1001丁|巡检四班1001|调度员1001"), dispatched.ToString());
             // Refused: a plan's case with no plan chosen.
             JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
             Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));

@@ -61,7 +61,7 @@ namespace CityInterface.Tests
         internal static void Department(int id, string name)
         {
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", id);
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, @p1, 1, @p2, 0, 1, 0)", id, name, "1-" + id);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (@p0, @p1, 1, @p2, 1, 1, 0)", id, name, "1-" + id);
         }
 
         private static int AddPhone(string number)
