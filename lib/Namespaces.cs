@@ -689,3 +689,17 @@ namespace Peldavia.AuditPlatform.Config { }
 // 098's and 099's imports of namespaces from which they use nothing.
 namespace CitySvr_Biz_MiveLor.Enums { }
 namespace MelveTec.Membership.Web { }
+namespace PeldaviaCom.AICares.Utils { }
+namespace CityServer.TELRALIA.WGS { }
+namespace Peldavia.CaresApply.DAL { }
+namespace Peldavia.CaresApply.DAL.Common { }
+namespace Peldavia.CaresWorkFlow.DataSerializableInfo { }
+namespace CityServer.AICares.Model { }
+namespace CityServer.TELRALIA.DAL.FileExcel { }
+namespace CityServer.Lawer.Server { }
+namespace CityServer.Megw.DataAccess { }
+namespace CityServer.Megw.DataAccess.DataModel { }
+namespace CityServer.Megw.FlowChart { }
+namespace CityServer.Normal { }
+namespace ServerInformation { }
+namespace Peldavia.MapGISCitySvr.DataModel { }

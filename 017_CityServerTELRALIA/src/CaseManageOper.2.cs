@@ -549,15 +549,15 @@ namespace CityServer.TELRALIA
 		private static CoorTransConfig CreateCoorTransConfig(string paramName)
 		{
 			CoorTransConfig coorTransConfig = new CoorTransConfig();
-			DataTable dataTable = DataBaseHelper.ExecuteDataTable("select * from [CIV_PATROL_ATT_转换参数管理台账]\r\n                            where [转换参数名称]='" + CaseManageOper.EscapeSqlLiteral(paramName) + "' and (是否删除=0 or 是否删除 is null)", new DbPara[0]);
+			DataTable dataTable = DataBaseHelper.ExecuteDataTable("select * from [CIV_PATROL_ATT_转换参数管理台账]\r\n                            where [转换参数名称]='" + CaseManageOper.EscapeSqlLiteral(paramName) + "' and (是否删除=0 or 是否删除 is null)", new CityServer.Lawer.DbPara[0]);
 			if (dataTable == null || dataTable.Rows.Count != 1)
 			{
 				return null;
 			}
 			DataRow dataRow = dataTable.Rows[0];
 			FourParam fourParam = new FourParam();
-			ProjectInfo projectInfo = new ProjectInfo();
-			ProjectInfo projectInfo2 = new ProjectInfo();
+			CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo projectInfo = new CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo();
+			CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo projectInfo2 = new CityServer.Lawer.CivCoorTrans.supportClasses.ProjectInfo();
 			projectInfo.L0 = DBTool.ToDouble(dataRow["投影参数"]);
 			projectInfo.EllipsoidType = DBTool.ToString(dataRow["源椭球体系"]);
 			projectInfo2.DX = 0.0;
@@ -578,14 +578,6 @@ namespace CityServer.TELRALIA
 		private static string EscapeSqlLiteral(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
-		}
-
-		private static string QuoteSortFields(string sortFields)
-		{
-			SqlCommandBuilder builder = new SqlCommandBuilder();
-			return string.Join(",", (from f in (sortFields ?? "").Split(new char[] { ',' })
-				where f.Trim().Length > 0
-				select builder.QuoteIdentifier(f.Trim())).ToArray());
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;

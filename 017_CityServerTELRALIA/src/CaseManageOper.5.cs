@@ -2,6 +2,8 @@ using CityServer.TELRALIA.Model;
 using Newtonsoft.Json.Linq;
 using Robot;
 using System;
+using DBTool = CityServer.Lawer.DBTool;
+using CityServer.Lawer;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

@@ -3,7 +3,7 @@ namespace CityServer.TELRALIA
     using CityServer.AICares.Model;
     using CityServer.DataTypes;
     using CityServer.TELRALIA.DAL;
-    using CityServer.TELRALIA.DAL.CaseOptimization;
+    using static CityServer.TELRALIA.DAL.CaseOptimization;
     using CityServer.TELRALIA.DAL.FileExcel;
     using CityServer.TELRALIA.Model;
     using CityServer.GISProject;
@@ -29,6 +29,7 @@ namespace CityServer.TELRALIA
     using Robot;
     using ServerInformation;
     using System;
+    using DBTool = CityServer.Lawer.DBTool;
     using System.Collections.Generic;
     using System.Data;
     using System.Data.SqlClient;
@@ -395,44 +396,37 @@ $@"
             if (!string.IsNullOrWhiteSpace(caseState))
             {
                 // Each state is converted to an integer, so it is placed unquoted in the IN list.
-                querySql += string.Format(" and 是否结束 in ({0})", string.Join(",", caseState.Split(',').Select(a => Robot.DBTool.ToInt(a))));
+                querySql += string.Format(" and 是否结束 in ({0})", string.Join(",", caseState.Split(',').Select(a => DBTool.ToInt(a))));
             }
 
             if (!string.IsNullOrWhiteSpace(type) && !string.IsNullOrWhiteSpace(GJlength))
             {
                 // The value 500 is special. Sizes above DN500 are stored as the text 'DN500以上',
                 // and its extracted number is also 500, so the text column separates '=' from '>'.
-                if (Robot.DBTool.ToInt(GJlength) == 500 && type == ">")
+                if (DBTool.ToInt(GJlength) == 500 && type == ">")
                 {
                     querySql += string.Format(" and 管径1 = 'DN500以上' ", type, GJlength);
                 }
-                else if (Robot.DBTool.ToInt(GJlength) == 500 && type == ">=")
+                else if (DBTool.ToInt(GJlength) == 500 && type == ">=")
                 {
                     querySql += string.Format(" and (管径1 = 'DN500以上' or  管径 = 500) ", type, GJlength);
                 }
-                else if (Robot.DBTool.ToInt(GJlength) == 500 && type == "=")
+                else if (DBTool.ToInt(GJlength) == 500 && type == "=")
                 {
                     querySql += string.Format(" and 管径1 = 'DN500' ", type, GJlength);
                 }
-                else if (Robot.DBTool.ToInt(GJlength) == 500 && type == "<=")
+                else if (DBTool.ToInt(GJlength) == 500 && type == "<=")
                 {
                     querySql += string.Format(" and (管径1 = 'DN500' or  管径 < 500) ", type, GJlength);
                 }
                 else if (new[] { ">", ">=", "=", "<=", "<", "<>" }.Contains(type))
                 {
-                    querySql += string.Format(" and 管径 {0} {1}", type, Robot.DBTool.ToInt(GJlength));
+                    querySql += string.Format(" and 管径 {0} {1}", type, DBTool.ToInt(GJlength));
                 }
             }
 
             return querySql;
 
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            // null passes through unchanged. Single quotes are doubled so a value cannot end the
-            // SQL string literal.
-            return value == null ? value : value.Replace("'", "''");
         }
     }
 }

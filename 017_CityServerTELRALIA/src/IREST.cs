@@ -465,7 +465,7 @@ namespace CityServer.TELRALIA
         [OperationContract]
         [WebGet(UriTemplate = "GetStationTree?areaID={areaID}&diff={diff}&stationType={stationType}",
          ResponseFormat = WebMessageFormat.Json)]
-        CityServer.Lawer.Results<CityServer.TELRALIA.DAL.DmaDataOper.StationData> GetStationTree(string areaID, int diff, string stationType);
+        CityServer.Lawer.Results<CityServer.DMA2.SupportClasses.StationData> GetStationTree(string areaID, int diff, string stationType);
 
         /// <summary>
         /// Paging values are strings, and this operation takes no filter arguments.
@@ -473,7 +473,7 @@ namespace CityServer.TELRALIA
         [OperationContract]
         [WebInvoke(UriTemplate = "GetStationList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}", 
             Method = "GET", ResponseFormat = WebMessageFormat.Json)]
-        CityServer.Lawer.Results<CityServer.TELRALIA.DAL.DmaDataOper.StationData> GetStationList(string pageSize, string pageIndex, string sortFields,
+        CityServer.Lawer.Results<CityServer.DMA2.SupportClasses.StationData> GetStationList(string pageSize, string pageIndex, string sortFields,
             string direction);
 
         #endregion

@@ -8,6 +8,10 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Collections.Generic;
 using CityServer.DMA2.Model;
+using MaterialOper = CityServer.TELRALIA.DAL.MaterialOper;
+using KeyValue = CityServer.TELRALIA.Model.KeyValue;
+using ConstructItem = CityServer.TELRALIA.Model.ConstructItem;
+using MonthlyAverageLeakageModal = CityServer.TELRALIA.Model.MonthlyAverageLeakageModal;
 using System.Web;
 using TelnoDex;
 using System.ServiceModel.Web;
@@ -797,7 +801,7 @@ namespace CityServer.TELRALIA
         /// </summary>
         /// <param name="areaID"></param>
         /// <returns></returns>
-        public Results<DmaDataOper.StationData> GetStationTree(string areaID, int diff, string stationType)
+        public Results<CityServer.DMA2.SupportClasses.StationData> GetStationTree(string areaID, int diff, string stationType)
         {
 
             DmaDataOper operInstance = new DmaDataOper();
@@ -813,7 +817,7 @@ namespace CityServer.TELRALIA
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
-        public Results<DmaDataOper.StationData> GetStationList(string pageSize, string pageIndex, string sortFields, string direction)
+        public Results<CityServer.DMA2.SupportClasses.StationData> GetStationList(string pageSize, string pageIndex, string sortFields, string direction)
         {
             int intPageSize = 0;
             int intPageIndex = 0;

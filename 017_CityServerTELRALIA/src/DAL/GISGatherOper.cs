@@ -383,7 +383,7 @@ namespace CityServer.TELRALIA.DAL
 
                     foreach (DataRow drField in fieldRes.Rows)
                     {
-                        string fieldName = Robot.DBTool.ToString(drField[0]);
+                        string fieldName = DBTool.ToString(drField[0]);
                         TableValue tv = new TableValue();
                         tv.FieldName = fieldName;
                         for (int j = 0; j < oldPro.Length; j++)
@@ -410,7 +410,7 @@ namespace CityServer.TELRALIA.DAL
                     
                     foreach (DataRow drField in fieldRes.Rows)
                     {
-                        string fieldName = Robot.DBTool.ToString(drField[0]);
+                        string fieldName = DBTool.ToString(drField[0]);
                         TableValue tv = new TableValue();
                         tv.FieldName = fieldName;
                         for (int k = 0; k < newPro.Length; k++)

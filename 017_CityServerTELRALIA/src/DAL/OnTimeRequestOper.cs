@@ -9,6 +9,7 @@ using CityServer.Lawer;
 using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses;
 using TelnoDex;
+using Point = SyraTix.Code.Entity.Point;
 using Newtonsoft.Json.Linq;
 using System.Threading;
 using System.Runtime.Serialization.Json;
@@ -127,7 +128,7 @@ namespace CityServer.TELRALIA.DAL
         {
             string dmaAreas = "";
             string sql = "select * from CIV_DMA2_AREA where (IsDel is NULL or IsDel <> '1')";
-            TelnoDex.Point point = new TelnoDex.Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
+            Point point = new Point(Convert.ToDouble(xy.Split(',')[0]), Convert.ToDouble(xy.Split(',')[1]));
             string ex = "";
             foreach (DataRow dr in DataBaseHelper.ExecuteDataTable(sql , connect , out ex).Rows)
             {

@@ -1,4 +1,5 @@
 using System;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -79,35 +80,35 @@ namespace CityServer.TELRALIA.DAL
             foreach (DataRow r in dt.Rows)
             {
                 PatrolAndKeyPointFeedbackInfo info = new PatrolAndKeyPointFeedbackInfo();
-                info.ID = Robot.DBTool.ToString(r["ID"]);
-                info.FeedbackMan = Robot.DBTool.ToString(r["反馈人名"]);
-                info.Company = Robot.DBTool.ToString(r["分公司"]);
-                info.FeedbackTime = Robot.DBTool.ToDateString(r["FeedbackTime"]);
-                info.GISNo = Robot.DBTool.ToString(r["GIS编号"]);
-                info.Remark1 = Robot.DBTool.ToString(r["Remark1"]);
-                info.LayerName = Robot.DBTool.ToString(r["GIS图层"]);
-                info.Position = Robot.DBTool.ToString(r["GIS坐标"]);
-                info.Address = Robot.DBTool.ToString(r["到位位置"]);
-                info.IsCheck = Robot.DBTool.ToString(r["IsCheck"]);
-                info.AreaName = Robot.DBTool.ToString(r["AreaName"]);
+                info.ID = DBTool.ToString(r["ID"]);
+                info.FeedbackMan = DBTool.ToString(r["反馈人名"]);
+                info.Company = DBTool.ToString(r["分公司"]);
+                info.FeedbackTime = DBTool.ToDateString(r["FeedbackTime"]);
+                info.GISNo = DBTool.ToString(r["GIS编号"]);
+                info.Remark1 = DBTool.ToString(r["Remark1"]);
+                info.LayerName = DBTool.ToString(r["GIS图层"]);
+                info.Position = DBTool.ToString(r["GIS坐标"]);
+                info.Address = DBTool.ToString(r["到位位置"]);
+                info.IsCheck = DBTool.ToString(r["IsCheck"]);
+                info.AreaName = DBTool.ToString(r["AreaName"]);
                 foreach (string showField in showFields)
                 {
                     TableColumn tColumn = new TableColumn();
                     if (showField == "反馈距离")
                     {
                         tColumn.FieldName = "反馈距离(米)";
-                        tColumn.FieldValue = Robot.DBTool.ToString(r["反馈距离"]);
+                        tColumn.FieldValue = DBTool.ToString(r["反馈距离"]);
                     }
                     else
                     {
                         tColumn.FieldName = showField;
-                        tColumn.FieldValue = Robot.DBTool.ToString(r[showField]);
+                        tColumn.FieldValue = DBTool.ToString(r[showField]);
                     }
                     // The type lookup uses the source column name; DateTime values are
                     // reformatted, replacing the value set above.
                     if (r.Table.Columns[showField].DataType.FullName == "System.DateTime")
                     {
-                        tColumn.FieldValue = Robot.DBTool.ToDateString(r[showField], "yyyy-MM-dd HH:mm:ss");
+                        tColumn.FieldValue = DBTool.ToDateString(r[showField], "yyyy-MM-dd HH:mm:ss");
                     }
                     info.WebRow.Add(tColumn);
                 }
@@ -158,7 +159,7 @@ namespace CityServer.TELRALIA.DAL
             List<string> tableNames = new List<string>();
             for (int i = 0; i < dtTableInfo.Rows.Count; i++)
             {
-                string tableName = Robot.DBTool.ToString(dtTableInfo.Rows[i]["反馈表名"]);
+                string tableName = DBTool.ToString(dtTableInfo.Rows[i]["反馈表名"]);
                 if (!tableNames.Contains(tableName))
                 {
                     tableNames.Add(tableName);
@@ -180,7 +181,7 @@ namespace CityServer.TELRALIA.DAL
 
                 foreach (DataRow tplimitesTableName in dt5.Rows)
                 {
-                    string fieldName = Robot.DBTool.ToString(tplimitesTableName["NAME"]);
+                    string fieldName = DBTool.ToString(tplimitesTableName["NAME"]);
                     // ID, GIS编号 and GIS图层 are also selected from tp under those aliases; keeping
                     // them out of the list avoids duplicate column names in the union.
                     if (fieldName == "ID" || fieldName == "GIS编号" || fieldName == "GIS图层")
@@ -192,12 +193,12 @@ namespace CityServer.TELRALIA.DAL
             }
             for (int i = 0; i < dtTableInfo.Rows.Count; i++)
             {
-                string tableName = Robot.DBTool.ToString(dtTableInfo.Rows[i]["反馈表名"]);
-                string fieldsValue = Robot.DBTool.ToString(dtTableInfo.Rows[i]["字段集"]);
+                string tableName = DBTool.ToString(dtTableInfo.Rows[i]["反馈表名"]);
+                string fieldsValue = DBTool.ToString(dtTableInfo.Rows[i]["字段集"]);
                 DataTable dt4 = ToolMethod.DTTableFieldConfigQuery(tableName, fieldsValue); //工单设备反馈配置表
                 foreach (DataRow row in dt4.Rows)
                 {
-                    string fieldName = Robot.DBTool.ToString(row["字段名"]);
+                    string fieldName = DBTool.ToString(row["字段名"]);
                     // These names are covered by the fixed tp/user columns and the export's own
                     // columns, so they are kept out of the dynamic list.
                     if (!string.Equals(fieldName, "GIS编号") &&
@@ -222,8 +223,8 @@ namespace CityServer.TELRALIA.DAL
             foreach (var dr in dtTableInfo.Rows)
             {
                 DataRow r = (DataRow)dr;
-                string tableName = Robot.DBTool.ToString(r["反馈表名"]);
-                string layerTitleName = Robot.DBTool.ToString(r["图层名称"]);
+                string tableName = DBTool.ToString(r["反馈表名"]);
+                string layerTitleName = DBTool.ToString(r["图层名称"]);
 
                 List<string> tmpFileds = new List<string>();
                 // Every branch selects the same list in the same order so the UNION columns line
@@ -358,14 +359,14 @@ namespace CityServer.TELRALIA.DAL
                 DataRow dr2 = p.NewRow();
                 // 序号 is a 1-based running number in the sorted order.
                 dr2["序号"] = (i + 1).ToString();
-                dr2["反馈人"] = Robot.DBTool.ToString(dr["反馈人名"]);
-                dr2["部门"] =Robot.DBTool.ToString(dr["分公司"]);
-                dr2["GIS编号"] = Robot.DBTool.ToString(dr["GIS编号"]);
-                dr2["GIS图层"] = Robot.DBTool.ToString(dr["GIS图层"]);
-                dr2["GIS坐标"] = Robot.DBTool.ToString(dr["GIS坐标"]);
-                dr2["反馈时间"] = Robot.DBTool.ToString(dr["FeedbackTime"]);
-                dr2["所属区域"] = Robot.DBTool.ToString(dr["AreaName"]);
-                dr2["是否查看"] = Robot.DBTool.ToString(dr["IsCheck"]);
+                dr2["反馈人"] = DBTool.ToString(dr["反馈人名"]);
+                dr2["部门"] =DBTool.ToString(dr["分公司"]);
+                dr2["GIS编号"] = DBTool.ToString(dr["GIS编号"]);
+                dr2["GIS图层"] = DBTool.ToString(dr["GIS图层"]);
+                dr2["GIS坐标"] = DBTool.ToString(dr["GIS坐标"]);
+                dr2["反馈时间"] = DBTool.ToString(dr["FeedbackTime"]);
+                dr2["所属区域"] = DBTool.ToString(dr["AreaName"]);
+                dr2["是否查看"] = DBTool.ToString(dr["IsCheck"]);
 
                 for (int j = 0; j < showFields.Count; j++)
                 {
@@ -376,11 +377,11 @@ namespace CityServer.TELRALIA.DAL
                     }
                     // The value is read by the source name and written under the renamed 反馈距离(米)
                     // column.
-                    dr2[showField] = Robot.DBTool.ToString(dr[showFields[j]]);
+                    dr2[showField] = DBTool.ToString(dr[showFields[j]]);
                 }
                 p.Rows.Add(dr2);
             }
-            return Robot.ExportOper.Export2Excel(p,"巡检及关键点反馈详情", ref statusCode, ref errMsg);
+            return Robot.ConvertExtensions.Export2Excel(p,"巡检及关键点反馈详情", ref statusCode, ref errMsg);
         }
     }
 }
