@@ -27,7 +27,7 @@ namespace CityServer.TELRALIA.DAL
         public Results<StationData> GetStationList(int pageSize, int pageIndex, string sortFields, string direction)
         {
             Results<StationData> res = new DMAQuery().GetStationList();
-            var props = (sortFields ?? "").Split(',').Select(f => typeof(StationData).GetProperty(f.Trim())).Where(p => p != null).ToList();
+            var props = (sortFields ?? "").Split(',').Select(f => typeof(StationData).GetField(f.Trim())).Where(p => p != null).ToList();
             if (props.Count > 0)
             {
                 Func<StationData, string> key = s => string.Join("\u0001", props.Select(p => Convert.ToString(p.GetValue(s))));

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 017's service (rest/services/telralia.svc): the repair materials (the library 维修_材料库 as a type, name, spec, unit
+    /// tree; the materials a case used, 维修_工单材料使用表), the stations' list paged on 019's stations, and a job that
+    /// no file holds answering 501.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class TelraliaTests
+    {
+        private const string Service = "/rest/services/telralia.svc/";
+
+        private static JToken Get(string path)
+        {
+            return JToken.Parse(Site.Get(Service + path));
+        }
+
+        private static string Unique(string name)
+        {
+            return name + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        [Test]
+        public void MaterialLibraryIsATypeNameSpecUnitTree()
+        {
+            string type = Unique("管材");
+            WorkflowData.Execute("insert into 维修_材料库(材料类型,材料名称,材料规格,单位) values(@p0,N'PE管',N'DN100',N'米'),(@p0,N'PE管',N'DN200',N'米'),(@p0,N'阀',N'DN100',N'个')", type);
+            WorkflowData.Execute("insert into 维修_材料库(材料类型,材料名称,材料规格,单位,是否删除) values(@p0,N'旧管',N'DN50',N'米',1)", type);
+            JToken item = Get("GetAllMaterialInfo")["getMe"].Single(t => (string)t["name"] == type);
+            Assert.That(item["subItems"].Select(n => (string)n["name"] + ":" + string.Join("|", n["subItems"].Select(s => (string)s["name"] + "/" + (string)s["subItems"][0]["name"]))),
+                Is.EqualTo(new[] { "PE管:DN100/米|DN200/米", "阀:DN100/个" }));
+        }
+
+        [Test]
+        public void CaseMaterialsAreSavedListedAndTheirNumberChanged()
+        {
+            string caseNo = Unique("T");
+            string saved = Site.Post(Service + "SaveMaterialInfo",
+                new JObject { ["caseNo"] = caseNo, ["materialNub"] = "3", ["materialType"] = "管材", ["materialName"] = "PE管", ["materialSpec"] = "DN100", ["materialUnit"] = "米", ["user"] = "张三" }.ToString());
+            Assert.That(saved, Does.Contain("<statusCode>0000</statusCode>"));
+            JToken row = Get("GetMaterialInfoList?caseNo=" + caseNo + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc")["getMe"].Single();
+            Assert.That((string)row["materialName"] + "," + (string)row["materialNub"], Is.EqualTo("PE管,3"));
+
+            Assert.That((string)Get("updateMateiralNum?id=" + (int)row["id"] + "&num=5")["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("GetMaterialInfoList?caseNo=" + caseNo + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc")["getMe"][0]["materialNub"], Is.EqualTo("5"));
+            JToken refused = Get("updateMateiralNum?id=abc&num=5");
+            Assert.That((string)refused["statusCode"] + "," + (string)refused["errMsg"], Is.EqualTo("1007,修改信息添加失败！"));
+        }
+
+        [Test]
+        public void StationListIsPagedAndSortedOnTheStations()
+        {
+            string name = "\uFFEE" + Guid.NewGuid().ToString("N");
+            int type = Convert.ToInt32(WorkflowData.Scalar("insert into stationtype(Name) values(@p0);select SCOPE_IDENTITY()", Unique("站型")));
+            WorkflowData.Execute("insert into station(Name,StationTypeID,X,Y) values(@p0,@p2,1,1),(@p1,@p2,2,2)", name + "1", name + "2", type);
+            Assert.That(Get("GetStationList?pageSize=1&pageIndex=1&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "2" }));
+            Assert.That(Get("GetStationList?pageSize=1&pageIndex=2&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "1" }));
+        }
+
+        [Test]
+        public void JobsNoFileHoldsAnswerNotImplemented()
+        {
+            using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
+            {
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+            }
+        }
+    }
+}
