@@ -64,6 +64,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void HiddenLeakFormCountsTheHandledLeaksOfACompanyByMonthPartAndDiameter()
+        {
+            string company = Unique("分公司");
+            string sql = "insert into 检漏_暗漏事件表(开挖时间,管径,部位,降低漏失量,事件状态,分公司) values(@p0,@p1,@p2,@p3,@p4,@p5)";
+            WorkflowData.Execute(sql, "2026-03-05", "DN300", "管体", 2.5, "已处理", company);
+            WorkflowData.Execute(sql, "2026-03-20", "DN500", "管件", 1.5, "已处理", company);
+            WorkflowData.Execute(sql, "2026-04-01", "DN100", "管体", 9, "处理中", company);
+            WorkflowData.Execute(sql, "2025-03-01", "DN100", "管体", 9, "已处理", company);
+            JToken form = Get("ALFormList?company=" + Uri.EscapeDataString(company) + "&year=2026&flowName=" + Uri.EscapeDataString("检漏核量暗漏流程"));
+            Assert.That((string)form["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(form["getMe"].Select(m => (string)m["month"] + ":" + (int)m["sum"] + "/" + (float)m["lsSum"] + " " + (int)m["LessFour"]["gtSum"] + "," + (int)m["ThanFour"]["gjSum"]),
+                Is.EqualTo(new[] { "03月:2/4 1,1", "合计:2/4 1,1" }));
+            // The visible-leak table (any other flow) holds none of the company's leaks.
+            Assert.That(Get("ALFormList?company=" + Uri.EscapeDataString(company) + "&year=2026&flowName=x")["getMe"].Select(m => (string)m["month"] + ":" + (int)m["sum"]),
+                Is.EqualTo(new[] { "合计:0" }));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))

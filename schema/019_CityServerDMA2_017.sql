@@ -1,0 +1,5 @@
+-- 017's leak reports (rest/services/telralia.svc ALFormList, MLCompanyByMonth, ALLeakByYear, GetAllLeakage, GetLeakageBy*):
+-- the columns they read of 019's leak events: when it was dug, the pipe's diameter (DN..), the part, the branch company,
+-- the event's state, how it was handled and the cause found.
+ALTER TABLE 检漏_明漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
+ALTER TABLE 检漏_暗漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
