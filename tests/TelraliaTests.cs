@@ -82,6 +82,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void GisUpdatesOfALayerAreListedWithTheirState()
+        {
+            string layer = Unique("阀门");
+            string sql = "insert into CIV_PATROL_ATT_REPORT(工单编号,LayerName,IsUpdate,事件状态,上报人名称,上报时间,Operation,NewGeom,OldGeom,NewAtt) values(@p0,@p1,@p2,@p3,N'张三','2026-05-01',@p4,@p5,N'1,1',N'{}')";
+            WorkflowData.Execute(sql, layer + "A", layer, 1, "已处理", "新增", "5,6");
+            WorkflowData.Execute(sql, layer + "B", layer, 0, "已处理", "编辑", "");
+            WorkflowData.Execute(sql, layer + "C", layer, 0, "无效", "新增", "7,8");
+            JToken list = Get("GisUpdate/GetGISInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&layerName=" + Uri.EscapeDataString(layer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=&checkState=");
+            Assert.That(list["getMe"].Select(g => (string)g["CaseNo"] + ":" + (string)g["UpdateState"] + ":" + (string)g["XY"]),
+                Is.EqualTo(new[] { layer + "A:已更新:5,6", layer + "B:未更新:1,1" }));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
