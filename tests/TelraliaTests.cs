@@ -96,6 +96,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void GatheringProjectsOfAStationAreCountedByPointLayerWithTheirWidestPipe()
+        {
+            string name = Unique("采集");
+            string point = Unique("TL阀门"), line = Unique("TL管段");
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, GIS图层, 图层类型) VALUES (@p0, @p0, 1), (@p1, @p1, 2)", point, line);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 采集人名称, 处理站点, 上报时间, 是否删除) VALUES (@p0, @p1, N'采集中', @p2, @p3, '2031-03-01', 0)",
+                Unique("GP"), name + "工程", name, "站点_" + name);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 工程名称 = @p0", name + "工程"));
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (ProjectID, 事件编号, Operation, GeomType, LayerName, NewGeom, NewAtt, 是否删除) VALUES " +
+                "(@p0, 'P1', N'新增', N'管点', @p1, '0,0', N'本点号:P1', 0), (@p0, 'P2', N'新增', N'管点', @p1, '6,8', N'本点号:P2', 0), (@p0, 'P3', N'新增', N'管点', @p1, '', N'本点号:P3', 0), " +
+                "(@p0, 'L1', N'新增', N'管线', @p2, '0,0|6,8', N'管径:300,材质:PE', 0), (@p0, 'L2', N'新增', N'管线', @p2, '6,8|9,9', N'管径:150', 0)", id, point, line);
+            JToken stat = Get("GisPorject/ProjecStatis?userId=&station=" + Uri.EscapeDataString("站点_" + name) + "&gisGatherMan=&gisProjectStatus=&dateFrom=&dateTo=")["getMe"].Single();
+            Assert.That((string)stat["pojName"] + "," + (string)stat["people"] + "," + (string)stat["gj"], Is.EqualTo(name + "工程," + name + ",300"));
+            Assert.That((int)stat["points"].Single(k => (string)k["Key"] == point)["Value"], Is.EqualTo(2));
+            Assert.That((double)stat["lines"].Single(k => (string)k["Key"] == line)["Value"], Is.EqualTo(0));
+            Assert.That(Get("GisPorject/ProjecStatis?userId=&station=" + Uri.EscapeDataString("站点_" + name) + "&gisGatherMan=" + Uri.EscapeDataString(Unique("无此人")) + "&gisProjectStatus=&dateFrom=&dateTo=")["getMe"], Is.Empty);
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
