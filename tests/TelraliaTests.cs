@@ -93,6 +93,9 @@ namespace CityInterface.Tests
             Assert.That(list["getMe"].Select(g => (string)g["CaseNo"] + ":" + (string)g["UpdateState"] + ":" + (string)g["XY"]),
                 Is.EqualTo(new[] { layer + "A:已更新:5,6", layer + "B:未更新:1,1" }));
             Assert.That((int)list["totalRcdNum"], Is.EqualTo(2));
+            // Read once, those neither updated nor closed wait for their audit.
+            Assert.That(Get("GisUpdate/GetGISInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&layerName=" + Uri.EscapeDataString(layer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=&checkState=" + Uri.EscapeDataString("待审核"))["getMe"]
+                .Select(g => (string)g["CaseNo"]), Is.EqualTo(new[] { layer + "B" }));
         }
 
         [Test]
