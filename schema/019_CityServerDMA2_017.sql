@@ -3,3 +3,7 @@
 -- the event's state, how it was handled and the cause found.
 ALTER TABLE 检漏_明漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
 ALTER TABLE 检漏_暗漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
+
+-- 017's repair statistics (CaseManage/GetMaintenanceList): the repair cases' work order and event numbers, who built the
+-- repair (施工者), whether it belongs to the water company (是否归属自来水) and the station that handled it.
+ALTER TABLE 维修_抢维修事件工单表 ADD 工单编号 nvarchar(50), 事件编号 nvarchar(50), 施工者 nvarchar(200), 是否归属自来水 nvarchar(10), 处理站点 nvarchar(200);

@@ -96,6 +96,11 @@ namespace CityInterface.Tests
             // Read once, those neither updated nor closed wait for their audit.
             Assert.That(Get("GisUpdate/GetGISInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&layerName=" + Uri.EscapeDataString(layer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=&checkState=" + Uri.EscapeDataString("待审核"))["getMe"]
                 .Select(g => (string)g["CaseNo"]), Is.EqualTo(new[] { layer + "B" }));
+
+            // The update audited: its auditor, state and opinion; without a case number it is refused.
+            Assert.That((string)Get("GisUpdate/7/CheckProject?state=" + Uri.EscapeDataString("已审核") + "&checkInfo=ok&caseNo=" + layer + "B"), Is.Empty);
+            Assert.That((string)WorkflowData.Scalar("select 审核人 + ',' + 审核状态 + ',' + 审核意见 from CIV_PATROL_ATT_REPORT where 工单编号 = @p0", layer + "B"), Is.EqualTo("7,已审核,ok"));
+            Assert.That((string)Get("GisUpdate/7/CheckProject?state=1&checkInfo=ok&caseNo="), Is.EqualTo("工程编号不能为空！"));
         }
 
         [Test]
