@@ -123,6 +123,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void HiddenLeaksOfTwoYearsAreSetSideBySideByDetectionCompany()
+        {
+            string outside = Unique("检漏公司"), branch = Unique("分公司");
+            string sql = "insert into 检漏_暗漏事件表(开挖时间,降低漏失量,事件状态,检漏公司) values(@p0,@p1,N'已处理',@p2)";
+            WorkflowData.Execute(sql, "2041-02-01", 48, outside);
+            WorkflowData.Execute(sql, "2041-03-01", 24, outside);
+            WorkflowData.Execute(sql, "2040-02-01", 24, outside);
+            WorkflowData.Execute(sql, "2041-02-01", 12, branch);
+            JToken year = Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=2040-01-01&lastEndDate=2040-12-31");
+            Assert.That((string)year["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken company = year["getMe"].Single(c => (string)c["company"] == outside);
+            // The reduced leakage is summed over 24 (per hour); the gap is this year's less last year's.
+            Assert.That((int)company["thisYearSum"]["sum"] + "," + (float)company["thisYearSum"]["lsSum"] + "," + (int)company["gapSum"]["sum"] + "," + (float)company["gapSum"]["lsSum"], Is.EqualTo("2,3,1,2"));
+            Assert.That(year["getMe"].Select(c => (string)c["company"]), Has.None.EqualTo(branch));
+            Assert.That((int)year["getMe"].Single(c => (string)c["company"] == "各分公司自检合计")["thisYearSum"]["sum"], Is.EqualTo(1));
+            Assert.That((string)Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=&lastEndDate=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
