@@ -142,6 +142,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void VisibleLeaksOfAYearAreSummedByHandlingCauseAndPart()
+        {
+            string way = Unique("开挖");
+            string sql = "insert into 检漏_明漏事件表(开挖时间,降低漏失量,事件状态,处理方式,分析原因,部位) values(@p0,@p1,@p2,@p3,N'老化',N'管体')";
+            WorkflowData.Execute(sql, "2042-02-01", 1.5, "已处理", way);
+            WorkflowData.Execute(sql, "2042-05-01", 2, "已处理", way);
+            WorkflowData.Execute(sql, "2042-06-01", 9, "处理中", way);
+            WorkflowData.Execute(sql, "2043-01-01", 9, "已处理", way);
+            JToken props = Get("GetLeakageByProps?year=2042&flowName=x");
+            Assert.That((string)props["say"]["statusCode"], Is.EqualTo("0000"));
+            JArray result = JArray.Parse((string)props["getMe"][0]);
+            Assert.That(result.Select(p => ((JObject)p).Properties().Single().Name), Is.EqualTo(new[] { "处理方式", "分析原因", "部位" }));
+            JToken byWay = JArray.Parse((string)result[0]["处理方式"]).Single(w => ((JObject)w).Properties().Single().Name == way);
+            Assert.That((double)byWay[way], Is.EqualTo(3.5));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
