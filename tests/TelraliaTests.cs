@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 017's service (rest/services/telralia.svc): the repair materials (the library 维修_材料库 as a type, name, spec, unit
+    /// tree; the materials a case used, 维修_工单材料使用表), the stations' list paged on 019's stations, and a job that
+    /// no file holds answering 501.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class TelraliaTests
+    {
+        private const string Service = "/rest/services/telralia.svc/";
+
+        private static JToken Get(string path)
+        {
+            return JToken.Parse(Site.Get(Service + path));
+        }
+
+        private static string Unique(string name)
+        {
+            return name + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        [Test]
+        public void MaterialLibraryIsATypeNameSpecUnitTree()
+        {
+            string type = Unique("管材");
+            WorkflowData.Execute("insert into 维修_材料库(材料类型,材料名称,材料规格,单位) values(@p0,N'PE管',N'DN100',N'米'),(@p0,N'PE管',N'DN200',N'米'),(@p0,N'阀',N'DN100',N'个')", type);
+            WorkflowData.Execute("insert into 维修_材料库(材料类型,材料名称,材料规格,单位,是否删除) values(@p0,N'旧管',N'DN50',N'米',1)", type);
+            JToken item = Get("GetAllMaterialInfo")["getMe"].Single(t => (string)t["name"] == type);
+            Assert.That(item["subItems"].Select(n => (string)n["name"] + ":" + string.Join("|", n["subItems"].Select(s => (string)s["name"] + "/" + (string)s["subItems"][0]["name"]))),
+                Is.EqualTo(new[] { "PE管:DN100/米|DN200/米", "阀:DN100/个" }));
+        }
+
+        [Test]
+        public void CaseMaterialsAreSavedListedAndTheirNumberChanged()
+        {
+            string caseNo = Unique("T");
+            string saved = Site.Post(Service + "SaveMaterialInfo",
+                new JObject { ["caseNo"] = caseNo, ["materialNub"] = "3", ["materialType"] = "管材", ["materialName"] = "PE管", ["materialSpec"] = "DN100", ["materialUnit"] = "米", ["user"] = "张三" }.ToString());
+            Assert.That(saved, Does.Contain("<statusCode>0000</statusCode>"));
+            JToken row = Get("GetMaterialInfoList?caseNo=" + caseNo + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc")["getMe"].Single();
+            Assert.That((string)row["materialName"] + "," + (string)row["materialNub"], Is.EqualTo("PE管,3"));
+
+            Assert.That((string)Get("updateMateiralNum?id=" + (int)row["id"] + "&num=5")["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("GetMaterialInfoList?caseNo=" + caseNo + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc")["getMe"][0]["materialNub"], Is.EqualTo("5"));
+            JToken refused = Get("updateMateiralNum?id=abc&num=5");
+            Assert.That((string)refused["statusCode"] + "," + (string)refused["errMsg"], Is.EqualTo("1007,修改信息添加失败！"));
+        }
+
+        [Test]
+        public void StationListIsPagedAndSortedOnTheStations()
+        {
+            string name = "\uFFEE" + Guid.NewGuid().ToString("N");
+            int type = Convert.ToInt32(WorkflowData.Scalar("insert into stationtype(Name) values(@p0);select SCOPE_IDENTITY()", Unique("站型")));
+            WorkflowData.Execute("insert into station(Name,StationTypeID,X,Y) values(@p0,@p2,1,1),(@p1,@p2,2,2)", name + "1", name + "2", type);
+            Assert.That(Get("GetStationList?pageSize=1&pageIndex=1&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "2" }));
+            Assert.That(Get("GetStationList?pageSize=1&pageIndex=2&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "1" }));
+        }
+
+        [Test]
+        public void HiddenLeakFormCountsTheHandledLeaksOfACompanyByMonthPartAndDiameter()
+        {
+            string company = Unique("分公司");
+            string sql = "insert into 检漏_暗漏事件表(开挖时间,管径,部位,降低漏失量,事件状态,分公司) values(@p0,@p1,@p2,@p3,@p4,@p5)";
+            WorkflowData.Execute(sql, "2026-03-05", "DN300", "管体", 2.5, "已处理", company);
+            WorkflowData.Execute(sql, "2026-03-20", "DN500", "管件", 1.5, "已处理", company);
+            WorkflowData.Execute(sql, "2026-04-01", "DN100", "管体", 9, "处理中", company);
+            WorkflowData.Execute(sql, "2025-03-01", "DN100", "管体", 9, "已处理", company);
+            JToken form = Get("ALFormList?company=" + Uri.EscapeDataString(company) + "&year=2026&flowName=" + Uri.EscapeDataString("检漏核量暗漏流程"));
+            Assert.That((string)form["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(form["getMe"].Select(m => (string)m["month"] + ":" + (int)m["sum"] + "/" + (float)m["lsSum"] + " " + (int)m["LessFour"]["gtSum"] + "," + (int)m["ThanFour"]["gjSum"]),
+                Is.EqualTo(new[] { "03月:2/4 1,1", "合计:2/4 1,1" }));
+            // The visible-leak table (any other flow) holds none of the company's leaks.
+            Assert.That(Get("ALFormList?company=" + Uri.EscapeDataString(company) + "&year=2026&flowName=x")["getMe"].Select(m => (string)m["month"] + ":" + (int)m["sum"]),
+                Is.EqualTo(new[] { "合计:0" }));
+        }
+
+        [Test]
+        public void GisUpdatesOfALayerAreListedWithTheirState()
+        {
+            string layer = Unique("阀门");
+            string sql = "insert into CIV_PATROL_ATT_REPORT(工单编号,LayerName,IsUpdate,事件状态,上报人名称,上报时间,Operation,NewGeom,OldGeom,NewAtt) values(@p0,@p1,@p2,@p3,N'张三','2026-05-01',@p4,@p5,N'1,1',N'{}')";
+            WorkflowData.Execute(sql, layer + "A", layer, 1, "已处理", "新增", "5,6");
+            WorkflowData.Execute(sql, layer + "B", layer, 0, "已处理", "编辑", "");
+            WorkflowData.Execute(sql, layer + "C", layer, 0, "无效", "新增", "7,8");
+            JToken list = Get("GisUpdate/GetGISInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&layerName=" + Uri.EscapeDataString(layer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=&checkState=");
+            Assert.That(list["getMe"].Select(g => (string)g["CaseNo"] + ":" + (string)g["UpdateState"] + ":" + (string)g["XY"]),
+                Is.EqualTo(new[] { layer + "A:已更新:5,6", layer + "B:未更新:1,1" }));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(2));
+            // Read once, those neither updated nor closed wait for their audit.
+            Assert.That(Get("GisUpdate/GetGISInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&layerName=" + Uri.EscapeDataString(layer) + "&updateState=&info=&operation=&dateFrom=&dateTo=&userID=&checkState=" + Uri.EscapeDataString("待审核"))["getMe"]
+                .Select(g => (string)g["CaseNo"]), Is.EqualTo(new[] { layer + "B" }));
+
+            // The update audited: its auditor, state and opinion; without a case number it is refused.
+            Assert.That((string)Get("GisUpdate/7/CheckProject?state=" + Uri.EscapeDataString("已审核") + "&checkInfo=ok&caseNo=" + layer + "B"), Is.Empty);
+            Assert.That((string)WorkflowData.Scalar("select 审核人 + ',' + 审核状态 + ',' + 审核意见 from CIV_PATROL_ATT_REPORT where 工单编号 = @p0", layer + "B"), Is.EqualTo("7,已审核,ok"));
+            Assert.That((string)Get("GisUpdate/7/CheckProject?state=1&checkInfo=ok&caseNo="), Is.EqualTo("工程编号不能为空！"));
+        }
+
+        [Test]
+        public void GatheringProjectsOfAStationAreCountedByPointLayerWithTheirWidestPipe()
+        {
+            string name = Unique("采集");
+            string point = Unique("TL阀门"), line = Unique("TL管段");
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, GIS图层, 图层类型) VALUES (@p0, @p0, 1), (@p1, @p1, 2)", point, line);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 采集人名称, 处理站点, 上报时间, 是否删除) VALUES (@p0, @p1, N'采集中', @p2, @p3, '2031-03-01', 0)",
+                Unique("GP"), name + "工程", name, "站点_" + name);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 工程名称 = @p0", name + "工程"));
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (ProjectID, 事件编号, Operation, GeomType, LayerName, NewGeom, NewAtt, 是否删除) VALUES " +
+                "(@p0, 'P1', N'新增', N'管点', @p1, '0,0', N'本点号:P1', 0), (@p0, 'P2', N'新增', N'管点', @p1, '6,8', N'本点号:P2', 0), (@p0, 'P3', N'新增', N'管点', @p1, '', N'本点号:P3', 0), " +
+                "(@p0, 'L1', N'新增', N'管线', @p2, '0,0|6,8', N'管径:300,材质:PE', 0), (@p0, 'L2', N'新增', N'管线', @p2, '6,8|9,9', N'管径:150', 0)", id, point, line);
+            JToken stat = Get("GisPorject/ProjecStatis?userId=&station=" + Uri.EscapeDataString("站点_" + name) + "&gisGatherMan=&gisProjectStatus=&dateFrom=&dateTo=")["getMe"].Single();
+            Assert.That((string)stat["pojName"] + "," + (string)stat["people"] + "," + (string)stat["gj"], Is.EqualTo(name + "工程," + name + ",300"));
+            Assert.That((int)stat["points"].Single(k => (string)k["Key"] == point)["Value"], Is.EqualTo(2));
+            Assert.That((double)stat["lines"].Single(k => (string)k["Key"] == line)["Value"], Is.EqualTo(0));
+            Assert.That(Get("GisPorject/ProjecStatis?userId=&station=" + Uri.EscapeDataString("站点_" + name) + "&gisGatherMan=" + Uri.EscapeDataString(Unique("无此人")) + "&gisProjectStatus=&dateFrom=&dateTo=")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void HiddenLeaksOfTwoYearsAreSetSideBySideByDetectionCompany()
+        {
+            string outside = Unique("检漏公司"), branch = Unique("分公司");
+            string sql = "insert into 检漏_暗漏事件表(开挖时间,降低漏失量,事件状态,检漏公司) values(@p0,@p1,N'已处理',@p2)";
+            WorkflowData.Execute(sql, "2041-02-01", 48, outside);
+            WorkflowData.Execute(sql, "2041-03-01", 24, outside);
+            WorkflowData.Execute(sql, "2040-02-01", 24, outside);
+            WorkflowData.Execute(sql, "2041-02-01", 12, branch);
+            JToken year = Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=2040-01-01&lastEndDate=2040-12-31");
+            Assert.That((string)year["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken company = year["getMe"].Single(c => (string)c["company"] == outside);
+            // The reduced leakage is summed over 24 (per hour); the gap is this year's less last year's.
+            Assert.That((int)company["thisYearSum"]["sum"] + "," + (float)company["thisYearSum"]["lsSum"] + "," + (int)company["gapSum"]["sum"] + "," + (float)company["gapSum"]["lsSum"], Is.EqualTo("2,3,1,2"));
+            Assert.That(year["getMe"].Select(c => (string)c["company"]), Has.None.EqualTo(branch));
+            Assert.That((int)year["getMe"].Single(c => (string)c["company"] == "各分公司自检合计")["thisYearSum"]["sum"], Is.EqualTo(1));
+            Assert.That((string)Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=&lastEndDate=")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void VisibleLeaksOfAYearAreSummedByHandlingCauseAndPart()
+        {
+            string way = Unique("开挖");
+            string sql = "insert into 检漏_明漏事件表(开挖时间,降低漏失量,事件状态,处理方式,分析原因,部位) values(@p0,@p1,@p2,@p3,N'老化',N'管体')";
+            WorkflowData.Execute(sql, "2042-02-01", 1.5, "已处理", way);
+            WorkflowData.Execute(sql, "2042-05-01", 2, "已处理", way);
+            WorkflowData.Execute(sql, "2042-06-01", 9, "处理中", way);
+            WorkflowData.Execute(sql, "2043-01-01", 9, "已处理", way);
+            JToken props = Get("GetLeakageByProps?year=2042&flowName=x");
+            Assert.That((string)props["say"]["statusCode"], Is.EqualTo("0000"));
+            JArray result = JArray.Parse((string)props["getMe"][0]);
+            Assert.That(result.Select(p => ((JObject)p).Properties().Single().Name), Is.EqualTo(new[] { "处理方式", "分析原因", "部位" }));
+            JToken byWay = JArray.Parse((string)result[0]["处理方式"]).Single(w => ((JObject)w).Properties().Single().Name == way);
+            Assert.That((double)byWay[way], Is.EqualTo(3.5));
+        }
+
+        [Test]
+        public void JobsNoFileHoldsAnswerNotImplemented()
+        {
+            using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))
+            {
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+            }
+        }
+    }
+}
