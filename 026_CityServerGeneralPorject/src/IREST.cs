@@ -112,22 +112,22 @@ namespace CityServer.GeneralPorject
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "AgainSubmitFlowInfoOfEldeTor")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status AgainSubmitFlowInfoOfEldeTor();
+        Status AgainSubmitFlowInfoOfEldeTor();
 
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "SyncPatrolTaskInfoOfEldeTor")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status SyncPatrolTaskInfoOfEldeTor();
+        Status SyncPatrolTaskInfoOfEldeTor();
 
         [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "PostBackCaseInfo")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status PostBackCaseInfo(List<TableValue> data);
+        Status PostBackCaseInfo(List<TableValue> data);
 
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "AgainSubmitFlowInfoToGuoDe")]
         [CityOperationInterceptor(InterceptionType.All)]
-        Robot.Status AgainSubmitFlowInfoToGuoDe();
+        Status AgainSubmitFlowInfoToGuoDe();
 
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "GetTokenByThreeTokenForXinShao?token={token}")]

@@ -18,6 +18,7 @@ using CityServer.Lawer;
 using CityServer.Maintenance.Model.maintenanceInfo;
 using TelnoDex;
 using Peldavia.MapGISCitySvr.NewPatrol;
+using Status = CityServer.Lawer.Status;
 
 #endregion
 

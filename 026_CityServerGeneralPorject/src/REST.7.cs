@@ -157,9 +157,9 @@ namespace CityServer.GeneralPorject
 
                 string sql = "UPDATE " + fatherTable + " SET " + strUp + " WHERE [OID]=@ID";
                 string backMsg = null;
-                List<Robot.DbPara> paralist = new List<Robot.DbPara>();
-                paralist.Add(Robot.DbPara.New("OID", ID));
-                int n = Robot.DatabaseHelper.Instance.ExecuteNonQuery(sql, ref backMsg, paralist.ToArray());
+                List<Robot.DbParam> paralist = new List<Robot.DbParam>();
+                paralist.Add(Robot.DbParam.New("ID", ID));
+                int n = Robot.DatabaseHelperRef.ExecuteNonQuery(Robot.DatabaseHelper.Instance, sql, ref backMsg, paralist.ToArray());
                 if (n != 1)
                 {
                     throw new Exception(backMsg);
@@ -855,15 +855,6 @@ namespace CityServer.GeneralPorject
             return result;
         }
 
-        /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 将字段名包装为SQL标识符

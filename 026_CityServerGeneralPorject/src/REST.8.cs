@@ -122,8 +122,8 @@ namespace CityServer.GeneralPorject
                         var _array = ToolMethod.SplitGISStr(data.OldAttr);
                         foreach (DataRow _row in _dt.Rows)
                         {
-                            string _alias = Robot.DBTool.ToString(_row[0]);
-                            string _fieldName = Robot.DBTool.ToString(_row[1]);
+                            string _alias = DBTool.ToString(_row[0]);
+                            string _fieldName = DBTool.ToString(_row[1]);
                             var _property = new TableValue();
                             _property.FieldName = _alias;
                             for (int j = 0; j < _array.Length; j++)
@@ -152,8 +152,8 @@ namespace CityServer.GeneralPorject
                         var _array = ToolMethod.SplitGISStr(data.NewAttr);
                         foreach (DataRow _row in _dt.Rows)
                         {
-                            string _alias = Robot.DBTool.ToString(_row[0]);
-                            string _fieldName = Robot.DBTool.ToString(_row[1]);
+                            string _alias = DBTool.ToString(_row[0]);
+                            string _fieldName = DBTool.ToString(_row[1]);
                             var _property = new TableValue();
                             _property.FieldName = _alias;
                             for (int j = 0; j < _array.Length; j++)

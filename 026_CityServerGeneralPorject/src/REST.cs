@@ -11,6 +11,8 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using TelnoDex;
 using Robot;
+using Status = CityServer.Lawer.Status;
+using DBTool = CityServer.Lawer.DBTool;
 
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -123,13 +125,13 @@ namespace CityServer.GeneralPorject
 
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string name = Robot.DBTool.ToString(dr["name"]);
-                    string parentid = Robot.DBTool.ToString(dr["parent_id"]);
-                    string parentName = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(@"SELECT name FROM OPENQUERY (SQL, 'select name from tb_sys_org where id = " + parentid + "')"));
+                    string name = DBTool.ToString(dr["name"]);
+                    string parentid = DBTool.ToString(dr["parent_id"]);
+                    string parentName = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(@"SELECT name FROM OPENQUERY (SQL, 'select name from tb_sys_org where id = " + parentid + "')"));
                    
-                    string parentGisId = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select 机构ID from flow_groups where 名称 = '" + parentName.Replace("'", "''") + "'"));
+                    string parentGisId = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select 机构ID from flow_groups where 名称 = '" + parentName.Replace("'", "''") + "'"));
 
-                    string allowSubmit = Robot.DBTool.ToString(dr["remark"]);
+                    string allowSubmit = DBTool.ToString(dr["remark"]);
 
                     operObj.AddOU(parentGisId, name, "", allowSubmit);
                 }
@@ -149,12 +151,12 @@ namespace CityServer.GeneralPorject
                 //遍历用户列表
                 foreach (DataRow dr in userListTable.Rows)
                 {
-                    string name = Robot.DBTool.ToString(dr["real_name"]);
-                    string gh = Robot.DBTool.ToString(dr["username"]);
-                    string userRemark = Robot.DBTool.ToString(dr["id"]);
-                    string tel = Robot.DBTool.ToString(dr["mobile"]);
-                    string email = Robot.DBTool.ToString(dr["email"]);
-                    string remark = Robot.DBTool.ToString(dr["remark"]);
+                    string name = DBTool.ToString(dr["real_name"]);
+                    string gh = DBTool.ToString(dr["username"]);
+                    string userRemark = DBTool.ToString(dr["id"]);
+                    string tel = DBTool.ToString(dr["mobile"]);
+                    string email = DBTool.ToString(dr["email"]);
+                    string remark = DBTool.ToString(dr["remark"]);
 
                     string gisPwd = "09C1117C67F03EA4F530BC36E0B9A87081E2233E";//系统暂时不存储密码，统一设置成默认密码
 
@@ -177,9 +179,9 @@ namespace CityServer.GeneralPorject
 
                         foreach (DataRow urDr in urTable.Rows)
                         {
-                            string strRoleName = Robot.DBTool.ToString(urDr["name"]);
+                            string strRoleName = DBTool.ToString(urDr["name"]);
 
-                            string gisRoleId = Robot.DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select 机构ID from flow_groups where 名称 = '" + strRoleName.Replace("'", "''") + "'"));
+                            string gisRoleId = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("select 机构ID from flow_groups where 名称 = '" + strRoleName.Replace("'", "''") + "'"));
 
                             if (!string.IsNullOrWhiteSpace(gisRoleId))
                             {
@@ -203,7 +205,7 @@ namespace CityServer.GeneralPorject
         /// 失败再次发起工单流程
         /// </summary>
         /// <returns></returns>
-        public Robot.Status AgainSubmitFlowInfoOfEldeTor()
+        public Status AgainSubmitFlowInfoOfEldeTor()
         {
             Status result = new Status();
             string errMsg = "";
@@ -217,46 +219,46 @@ namespace CityServer.GeneralPorject
                     List<TableValue> data = new List<TableValue>();
                     TableValue tb = new TableValue();
                     tb.FieldName = "eventNum";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件编号"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件编号"]);
 
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventType";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件类型"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件类型"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventContent";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件内容"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件内容"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventAddress";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["坐标位置"]);
+                    tb.FieldValue = DBTool.ToString(dr["坐标位置"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventIncidAddr";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事发地址"]);
+                    tb.FieldValue = DBTool.ToString(dr["事发地址"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventDescription";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件描述"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件描述"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventReportTime";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["上报时间"]);
+                    tb.FieldValue = DBTool.ToString(dr["上报时间"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "eventReportName";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["上报人名称"]);
+                    tb.FieldValue = DBTool.ToString(dr["上报人名称"]);
                     data.Add(tb);
 
-                    Status res = SubmitFlowInfoOfEldeTor(Robot.DBTool.ToString(dr["事件编号"]), data);
+                    Status res = SubmitFlowInfoOfEldeTor(DBTool.ToString(dr["事件编号"]), data);
 
                     if(res.statusCode != "0000")
                     {
@@ -524,60 +526,60 @@ namespace CityServer.GeneralPorject
                     List<TableValue> data = new List<TableValue>();
                     TableValue tb = new TableValue();
                     tb.FieldName = "sjleixing";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件类型"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件类型"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sjneirong";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件内容"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件内容"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sfdingzhi";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事发地址"]);
+                    tb.FieldValue = DBTool.ToString(dr["事发地址"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sfmiaoshu";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["事件描述"]);
+                    tb.FieldValue = DBTool.ToString(dr["事件描述"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sbrbumen";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["上报人部门"]);
+                    tb.FieldValue = DBTool.ToString(dr["上报人部门"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sbrmingcheng";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["上报人名称"]);
+                    tb.FieldValue = DBTool.ToString(dr["上报人名称"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "sbsj";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["上报时间"]);
+                    tb.FieldValue = DBTool.ToString(dr["上报时间"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "cardno";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["用户编号"]);
+                    tb.FieldValue = DBTool.ToString(dr["用户编号"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "cardname";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["用户名称"]);
+                    tb.FieldValue = DBTool.ToString(dr["用户名称"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "phone";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["用户电话"]);
+                    tb.FieldValue = DBTool.ToString(dr["用户电话"]);
                     data.Add(tb);
 
                     tb = new TableValue();
                     tb.FieldName = "zuobiaoweizhi";
-                    tb.FieldValue = Robot.DBTool.ToString(dr["坐标位置"]);
+                    tb.FieldValue = DBTool.ToString(dr["坐标位置"]);
                     data.Add(tb);
 
-                    Status res = SubmitFlowInfoToTelbeVo(Robot.DBTool.ToString(dr["事件编号"]), data);
+                    Status res = SubmitFlowInfoToTelbeVo(DBTool.ToString(dr["事件编号"]), data);
                     if (res.statusCode != "0000")
                     {
                         result.errMsg = "重新发送事件信息出错";

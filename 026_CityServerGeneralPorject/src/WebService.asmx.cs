@@ -17,7 +17,6 @@ using Game;
 using Newtonsoft.Json;
 using Peldavia.MapGISCitySvr.ArcGISAPI;
 using Peldavia.MapGisCitySvr.EditTable;
-using Peldavia.Object;
 using Peldavia_CITYSVR_FUNC.MapGISAPI;
 using CityServer.MapAPI;
 using CityServer.FileDownload;

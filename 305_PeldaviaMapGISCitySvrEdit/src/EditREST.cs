@@ -92,6 +92,12 @@ namespace Peldavia.MapGISCitySvr.Edit
             return _Edit2(ServerName.ToLower(), layerID, strFindVal, addnew, breakLine, geomID, geometry, inSR,  fieldkey,fieldvalue,log);
         }
 
+        public SnapResult Edit2(string ServerName, string layerID, string strFindVal, bool addnew, bool breakLine, string geomID, string geometry,
+            int inSR, string fieldkey, string fieldvalue, string limitPolygon, string limitType, int limitSR, string log, string m_strLastModifyFld)
+        {
+            return _Edit2(ServerName.ToLower(), layerID, strFindVal, addnew, breakLine, geomID, geometry, inSR, fieldkey, fieldvalue, log, m_strLastModifyFld);
+        }
+
         public SnapResult Edit3(string ServerName, string layerID, bool addnew, bool bBreakLin, string geomID, string geometry,
             int inSR, string fieldkey, string fieldvalue, string limitPolygon, string limitType, int limitSR, string log)
         {
@@ -321,6 +327,11 @@ namespace Peldavia.MapGISCitySvr.Edit
         public OuterDataImportResult OuterDataImport(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID)
         {
             return _OuterDataImport(mapServerName, dotFileName, lineFileName, dateType, netName, layerMap, executeID);
+        }
+
+        public OuterDataImportResult OuterDataImport2(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID, string strLastModifyFlds)
+        {
+            return _OuterDataImport2(mapServerName, dotFileName, lineFileName, dateType, netName, layerMap, executeID, strLastModifyFlds);
         }
         /// <summary>
         /// 外业数据导入处理（POST方式）
@@ -572,6 +583,16 @@ namespace Peldavia.MapGISCitySvr.Edit
                 return false;
 
             return true;
+        }
+
+        /// <summary>
+        /// 管点类型变更，返回变更后要素的OID ("0" when it fails), as 026's type change reads it. The GIS server's batch
+        /// type change (ChangePipePointType) answers only success or failure, and no file shows how the new feature's
+        /// OID is had, so this answers 501 Not Implemented.
+        /// </summary>
+        public string ChangePipePointType2(string mapServerName, long nSrcLayerID, string strSrcOid, long nDesLayerID)
+        {
+            throw new WebFaultException(System.Net.HttpStatusCode.NotImplemented);
         }
 
         #region 管网打断

@@ -89,6 +89,11 @@ namespace Peldavia.MapGISCitySvr.Edit
             IEditFactory paramObject = this.InstanceEdit(ServerName);
             return paramObject._Edit2(ServerName, layerID, strFindVal, addnew, breakLine, geomID, geometry, inSR, fieldkey, fieldvalue, log);
         }
+        protected SnapResult _Edit2(string ServerName, string layerID, string strFindVal, bool addnew, bool breakLine, string geomID, string geometry, int inSR, string fieldkey, string fieldvalue, string log, string m_strLastModifyFld)
+        {
+            IEditFactory paramObject = this.InstanceEdit(ServerName);
+            return paramObject._Edit2(ServerName, layerID, strFindVal, addnew, breakLine, geomID, geometry, inSR, fieldkey, fieldvalue, log, m_strLastModifyFld);
+        }
         protected SnapResult _Edit3(string ServerName, string layerID, bool addnew, bool bBreakLin,string geomID, string geometry, int inSR, string fieldkey, string fieldvalue,string log)
         {
             IEditFactory paramObject = this.InstanceEdit(ServerName);
@@ -180,6 +185,11 @@ namespace Peldavia.MapGISCitySvr.Edit
         {
             IEditFactory serviceObject = this.InstanceEdit(mapServerName);
             return serviceObject._OuterDataImport(mapServerName, dotFileName, lineFileName, dateType, netName, layerMap,executeID);
+        }
+        protected OuterDataImportResult _OuterDataImport2(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID, string strLastModifyFlds)
+        {
+            IEditFactory serviceObject = this.InstanceEdit(mapServerName);
+            return serviceObject._OuterDataImport2(mapServerName, dotFileName, lineFileName, dateType, netName, layerMap, executeID, strLastModifyFlds);
         }
 
         protected OuterDataImportResult _OuterDataImportNew(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID)

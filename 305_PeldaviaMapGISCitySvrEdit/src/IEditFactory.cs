@@ -17,6 +17,7 @@ namespace Peldavia.MapGISCitySvr.Edit
         FieldExt[] _FieldExt(string ServerName, string layerID);
         SnapResult _Edit(string ServerName, string layerID, bool addnew, string geomID, string geometry, int inSR, string fieldkey, string fieldvalue);
         SnapResult _Edit2(string ServerName, string layerID, string strFindVal, bool addnew, bool breakLine, string geomID, string geometry, int inSR, string fieldkey, string fieldvalue, string log);
+        SnapResult _Edit2(string ServerName, string layerID, string strFindVal, bool addnew, bool breakLine, string geomID, string geometry, int inSR, string fieldkey, string fieldvalue, string log, string m_strLastModifyFld);
         SnapResult _Edit3(string ServerName, string layerID, bool addnew, bool bBreakLin, string geomID, string geometry, int inSR, string fieldkey, string fieldvalue, string log);
         /// <summary>
         /// bRemoveLine is an int here, not a bool, and arrives exactly as the caller sent it.
@@ -59,6 +60,7 @@ namespace Peldavia.MapGISCitySvr.Edit
         OuterDataCheckResult _OuterDataCheckNew(string mapServerName, string dotFileName, string lineFileName, string checkAll, string checkType);
 
         OuterDataImportResult _OuterDataImport(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName,string layerMap,string executeID);
+        OuterDataImportResult _OuterDataImport2(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID, string strLastModifyFlds);
 
         OuterDataImportResult _OuterDataImportNew(string mapServerName, string dotFileName, string lineFileName, string dateType, string netName, string layerMap, string executeID);
 

@@ -116,5 +116,13 @@ namespace Robot
             }
             return spell.ToString();
         }
+
+        /// <summary>An image file's bytes as Base64 (026's media copy); empty when the file is not there.</summary>
+        public static string Img2Base64Str(string path)
+        {
+            if (!File.Exists(path))
+                return "";
+            return Convert.ToBase64String(File.ReadAllBytes(path));
+        }
     }
 }

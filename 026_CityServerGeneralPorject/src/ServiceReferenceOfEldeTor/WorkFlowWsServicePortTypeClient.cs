@@ -56,7 +56,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getUserWeChatnoRequest inValue = new getUserWeChatnoRequest();
             inValue.data = data;
             getUserWeChatnoResponse retVal = ((WorkFlowWsServicePortType)(this)).getUserWeChatno(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -104,7 +104,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             updateMsrStatusRequest inValue = new updateMsrStatusRequest();
             inValue.param = param;
             updateMsrStatusResponse retVal = ((WorkFlowWsServicePortType)(this)).updateMsrStatus(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -347,7 +347,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getGridInfoRequest inValue = new getGridInfoRequest();
             inValue.data = data;
             getGridInfoResponse retVal = ((WorkFlowWsServicePortType)(this)).getGridInfo(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -555,7 +555,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             uploadsqlFileRequest inValue = new uploadsqlFileRequest();
             inValue.data = data;
             uploadsqlFileResponse retVal = ((WorkFlowWsServicePortType)(this)).uploadsqlFile(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -627,7 +627,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             updateProjectDataseRequest inValue = new updateProjectDataseRequest();
             inValue.data = data;
             updateProjectDataseResponse retVal = ((WorkFlowWsServicePortType)(this)).updateProjectDatase(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -641,7 +641,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             inValue.json = json;
             inValue.service = service;
             operationResponse retVal = ((WorkFlowWsServicePortType)(this)).operation(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -653,7 +653,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             checkSubmitFlowRequest inValue = new checkSubmitFlowRequest();
             inValue.data = data;
             checkSubmitFlowResponse retVal = ((WorkFlowWsServicePortType)(this)).checkSubmitFlow(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -701,7 +701,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getFlowStepByFlowCodeRequest inValue = new getFlowStepByFlowCodeRequest();
             inValue.data = data;
             getFlowStepByFlowCodeResponse retVal = ((WorkFlowWsServicePortType)(this)).getFlowStepByFlowCode(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -725,7 +725,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             peopleChangeDealBillRequest inValue = new peopleChangeDealBillRequest();
             inValue.data = data;
             peopleChangeDealBillResponse retVal = ((WorkFlowWsServicePortType)(this)).peopleChangeDealBill(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -737,7 +737,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getStopHisRequest inValue = new getStopHisRequest();
             inValue.data = data;
             getStopHisResponse retVal = ((WorkFlowWsServicePortType)(this)).getStopHis(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -749,7 +749,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getFeeinfosRequest inValue = new getFeeinfosRequest();
             inValue.param = param;
             getFeeinfosResponse retVal = ((WorkFlowWsServicePortType)(this)).getFeeinfos(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -773,7 +773,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getBusApproveBillistRequest inValue = new getBusApproveBillistRequest();
             inValue.data = data;
             getBusApproveBillistResponse retVal = ((WorkFlowWsServicePortType)(this)).getBusApproveBillist(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -833,7 +833,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             appUpliadFilesRequest inValue = new appUpliadFilesRequest();
             inValue.data = data;
             appUpliadFilesResponse retVal = ((WorkFlowWsServicePortType)(this)).appUpliadFiles(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -869,7 +869,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getNoassignTaskRequest inValue = new getNoassignTaskRequest();
             inValue.data = data;
             getNoassignTaskResponse retVal = ((WorkFlowWsServicePortType)(this)).getNoassignTask(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -890,7 +890,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             inValue.filesuffix = filesuffix;
             inValue.fileName = fileName;
             GenerateImageResponse retVal = ((WorkFlowWsServicePortType)(this)).GenerateImage(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -999,7 +999,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getWeChatChangeRequest inValue = new getWeChatChangeRequest();
             inValue.data = data;
             getWeChatChangeResponse retVal = ((WorkFlowWsServicePortType)(this)).getWeChatChange(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1024,7 +1024,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             inValue.workno = workno;
             inValue.mainbillno = mainbillno;
             getSonWorkNoResponse retVal = ((WorkFlowWsServicePortType)(this)).getSonWorkNo(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1120,7 +1120,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             peopleChangeSubmitRequest inValue = new peopleChangeSubmitRequest();
             inValue.data = data;
             peopleChangeSubmitResponse retVal = ((WorkFlowWsServicePortType)(this)).peopleChangeSubmit(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1156,7 +1156,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             submitRequest inValue = new submitRequest();
             inValue.data = data;
             submitResponse retVal = ((WorkFlowWsServicePortType)(this)).submit(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1191,7 +1191,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             addBuildLogDataRequest inValue = new addBuildLogDataRequest();
             inValue.data = data;
             addBuildLogDataResponse retVal = ((WorkFlowWsServicePortType)(this)).addBuildLogData(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1227,7 +1227,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             chargeWorkFeeRequest inValue = new chargeWorkFeeRequest();
             inValue.param = param;
             chargeWorkFeeResponse retVal = ((WorkFlowWsServicePortType)(this)).chargeWorkFee(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1362,7 +1362,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             dealBillRequest inValue = new dealBillRequest();
             inValue.data = data;
             dealBillResponse retVal = ((WorkFlowWsServicePortType)(this)).dealBill(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -1386,7 +1386,7 @@ namespace CityServer.GeneralPorject.ServiceReferenceOfEldeTor {
             getProjectFinishListRequest inValue = new getProjectFinishListRequest();
             inValue.data = data;
             getProjectFinishListResponse retVal = ((WorkFlowWsServicePortType)(this)).getProjectFinishList(inValue);
-            return retVal.@return;
+            return (string)retVal.@return;
         }
     }
 }

@@ -9,7 +9,7 @@ using System.Linq;
 using CityServer.Lawer;
 using TelnoDex;
 
-namespace CityServer.Maintenance
+namespace CityServer.Maintenance.DAL
 {
     public class CareOper
     {

@@ -139,16 +139,6 @@ namespace CityServer.Maintenance.Model
     }
 
     /// <summary>
-    /// 台账列表的分组参数
-    /// </summary>
-    public class AccountParams
-    {
-        public string station { get; set; }
-        public string dept { get; set; }
-        public string groupValue { get; set; }
-    }
-
-    /// <summary>
     /// 导入耦合设备台账
     /// </summary>
     public class ImportCoupling
@@ -331,6 +321,16 @@ namespace CityServer.Maintenance.Model
 
 namespace CityServer.Maintenance.Model.maintenanceInfo
 {
+    /// <summary>
+    /// 台账列表的分组参数
+    /// </summary>
+    public class AccountParams
+    {
+        public string station { get; set; }
+        public string dept { get; set; }
+        public string groupValue { get; set; }
+    }
+
     /// <summary>
     /// 系统下的设备类型及数量
     /// </summary>

@@ -10,7 +10,7 @@ using CityWorkFlow.Module;
 using CityWorkFlow.Entity;
 using CityServer.FileDownload;
 using Newtonsoft.Json;
-using CityServer.GeneralPorject.Model.青岛.ProjectInfoQd;
+using static CityServer.GeneralPorject.Model.青岛.ProjectInfoQd;
 using CityServer.LogManager;
 
 namespace CityServer.GeneralPorject.DAL.青岛

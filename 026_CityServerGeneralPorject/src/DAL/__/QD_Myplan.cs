@@ -1,6 +1,7 @@
 using CityServer.GeneralPorject.Model.青岛;
 using CityServer.LogManager;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;

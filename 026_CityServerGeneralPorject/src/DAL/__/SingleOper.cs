@@ -17,6 +17,7 @@ using System.Data.SqlClient;
 using TelnoDex;
 using System.Data;
 using CityServer.Lawer;
+using Point = CityServer.Maintenance.Point;
 
 namespace CityServer.GeneralPorject.DAL.青岛
 {

@@ -15,6 +15,7 @@ using Peldavia.MapGISCitySvr.Edit;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
 using Peldavia.MapGISCitySvr.Media;
+using Tools = CityServer.GISProject.Tools;
 
 
 namespace CityServer.GeneralPorject.DAL.阳新

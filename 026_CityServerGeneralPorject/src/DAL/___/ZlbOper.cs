@@ -1,5 +1,6 @@
 using CityServer.LogManager;
 using CityServer.Lawer;
+using CivCoorTrans = CityServer.Lawer.CivCoorTrans;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;
 using Newtonsoft.Json;

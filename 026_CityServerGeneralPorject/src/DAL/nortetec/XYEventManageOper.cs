@@ -1,5 +1,6 @@
 using CityServer.GPServer.supportClasses;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -219,7 +220,7 @@ namespace CityServer.GeneralPorject.DAL.nortetec
                 // required to be non-blank to enter this branch.
                 if (!string.IsNullOrEmpty(sameStation) && sameStation == "1" && !string.IsNullOrEmpty(userID)) //如果是1直接表示按照当前登录人站点查询，不用传站点信息，传用户编号
                 {
-                    Robot.Results<string> results = WorkFlowManageOper.GetStation(userID, "", "");
+                    CityServer.Lawer.Results<string> results = WorkFlowManageOper.GetStation(userID, "", "");
                     if (results.getMe.Count > 0)
                     {
                         List<string> stations = new List<string>();

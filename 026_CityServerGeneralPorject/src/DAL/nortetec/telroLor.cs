@@ -5,6 +5,7 @@ using System.Web;
 using System.Text;
 using System.Data;
 using CityServer.Lawer;
+using DbPara = CityServer.Lawer.DbPara;
 using Robot;
 using CityServer.GeneralPorject.Model;
 using System.Threading;
@@ -25,7 +26,7 @@ using NPOI.HSSF.UserModel;
 using System.IO;
 using System.Globalization;
 using NPOI.XSSF.UserModel;
-using DBTool = Robot.DBTool;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.GeneralPorject.DAL.nortetec
 {

@@ -3,6 +3,7 @@ using System.Data;
 using Robot;
 using System.Collections.Generic;
 using CityServer.Lawer;
+using DbPara = CityServer.Lawer.DbPara;
 using CityServer.GeneralPorject.Model;
 using TelnoDex;
 using System.Linq;
@@ -104,7 +105,7 @@ namespace CityServer.GeneralPorject.DAL.nortetec
                 EventItem item = new EventItem();
 
                 //ID,Name
-                item.ID = Robot.DBTool.ToInt(table.Rows[i]["ID"]);
+                item.ID = DBTool.ToInt(table.Rows[i]["ID"]);
                 item.EventName = table.Rows[i]["事件名称"].ToString();
                 //EventCode
                 item.EventCode = table.Rows[i]["事件编号"].ToString();
