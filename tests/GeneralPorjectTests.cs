@@ -1,0 +1,110 @@
+using System;
+using System.Net;
+using System.Xml;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 026's general project service (rest/services/generalporject.svc): the burst pipes' frequency colours
+    /// (BURST_SHOW_SETTING), the valves of a valve open/close request event (阀门启闭申请事件表, its valves in 阀门开关信息表
+    /// with the event's order), a job whose classes no file holds (501), and its empty ASMX service.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class GeneralPorjectTests
+    {
+        private const string Service = "/rest/services/generalporject.svc/";
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value ?? "");
+        }
+
+        /// <summary>The burst colours' answer (XML).</summary>
+        private static XmlDocument Burst(string path)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Site.Get(Service + path));
+            return doc;
+        }
+
+        private const string Model = "http://schemas.datacontract.org/2004/07/CityServer.GeneralPorject.Model";
+
+        private static string Text(XmlDocument doc, string name)
+        {
+            var nodes = doc.GetElementsByTagName(name);
+            return nodes.Count > 0 ? nodes[0].InnerText : null;
+        }
+
+        private static XmlElement Item(XmlDocument doc, string min, string max)
+        {
+            foreach (XmlElement item in doc.GetElementsByTagName("BurstShowBG", Model))
+            {
+                if (item["burstmin", Model].InnerText == min && item["burstmax", Model].InnerText == max)
+                    return item;
+            }
+            return null;
+        }
+
+        [Test]
+        public void BurstColourIsAddedListedChangedAndDeleted()
+        {
+            string min = new Random(Guid.NewGuid().GetHashCode()).Next(100000, 999999).ToString(), max = min + "9";
+            Assert.AreEqual("0", Text(Burst("AddBurstShowItem?burstmax=" + max + "&burstmin=" + min + "&color=" + Q("#ff0000") + "&remark=r"), "statusCode"));
+            XmlElement item = Item(Burst("GetBurstShowList"), min, max);
+            Assert.IsNotNull(item);
+            Assert.AreEqual("#ff0000", item["color", Model].InnerText);
+            string id = item["ID", Model].InnerText;
+
+            Assert.AreEqual("0", Text(Burst("UpdateBurstShowItem?ID=" + id + "&burstmax=" + max + "&burstmin=" + min + "&color=blue&remark=r2"), "statusCode"));
+            Assert.AreEqual("blue", Item(Burst("GetBurstShowList"), min, max)["color", Model].InnerText);
+
+            Assert.AreEqual("0", Text(Burst("DeleteBurstShowItem?ID=" + id), "statusCode"));
+            Assert.IsNull(Item(Burst("GetBurstShowList"), min, max));
+            // Refused: an item no longer there, and a colour left empty.
+            Assert.AreEqual("-1", Text(Burst("DeleteBurstShowItem?ID=" + id), "statusCode"));
+            Assert.AreEqual("-1", Text(Burst("AddBurstShowItem?burstmax=" + max + "&burstmin=" + min + "&color=&remark=r"), "statusCode"));
+        }
+
+        [Test]
+        public void ValvesOfARequestEventAreKeptWithItsOrder()
+        {
+            string code = "GPV" + Guid.NewGuid().ToString("N").Substring(0, 10), caseNo = "C" + code;
+            WorkflowData.Execute("INSERT INTO 阀门启闭申请事件表 (事件编号) VALUES (@p0)", code);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1)", code, caseNo);
+            string id = Convert.ToString(WorkflowData.Scalar("SELECT ID FROM 阀门启闭申请事件表 WHERE 事件编号 = @p0", code));
+
+            var status = JObject.Parse(Site.Post(Service + "AddValveOrderInfo?eventid=" + id,
+                "[{\"编号\":\"FM-1\",\"GIS图层\":\"阀门\",\"口径\":\"DN200\",\"阀门类型\":\"闸阀\",\"操作类型\":\"关阀\",\"开度要求\":\"全关\"}]"));
+            Assert.AreEqual("0000", (string)status["statusCode"]);
+
+            var order = JObject.Parse(Site.Get(Service + "GetValveOrderInfo?eventCode=" + Q(code)));
+            Assert.AreEqual("FM-1", (string)order["getMe"][0]["编号"]);
+            Assert.AreEqual("DN200", (string)order["getMe"][0]["口径"]);
+            var byCase = JObject.Parse(Site.Get(Service + "GetValveInfo?eventCode=&caseNo=" + Q(caseNo)));
+            Assert.AreEqual("FM-1", (string)byCase["getMe"][0]["valveNo"]);
+            Assert.AreEqual("关阀", (string)byCase["getMe"][0]["operateType"]);
+
+            // Refused: an event that is not there, and a query with neither event nor order.
+            status = JObject.Parse(Site.Post(Service + "AddValveOrderInfo?eventid=-1", "[{\"编号\":\"FM-2\"}]"));
+            Assert.AreEqual("1004", (string)status["statusCode"]);
+            Assert.AreEqual("1001", (string)JObject.Parse(Site.Get(Service + "GetValveInfo?eventCode=&caseNo="))["say"]["statusCode"]);
+        }
+
+        [Test]
+        public void JobWhoseClassesNoFileHoldsAnswers501()
+        {
+            using (var response = Site.Send("GET", Service + "GetCCTVImages?road=a&sdh=b&bdh=c"))
+                Assert.AreEqual(HttpStatusCode.NotImplemented, response.StatusCode);
+        }
+
+        [Test]
+        public void AsmxServiceDescribesItself()
+        {
+            StringAssert.Contains("definitions", Site.Get("/GeneralPorject/WebService.asmx?wsdl"));
+            using (var response = Site.Send("GET", "/GeneralPorject/WebService.asmx/Nothing"))
+                Assert.AreNotEqual(HttpStatusCode.OK, response.StatusCode);
+        }
+    }
+}
