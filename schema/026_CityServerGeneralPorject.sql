@@ -13,3 +13,21 @@ CREATE TABLE 阀门启闭申请事件表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 varchar(50)
 );
+
+-- The water meters and valves of a meter box (表箱, a gathered point of 302's CIV_PATROL_ATT_REPORT by its 业务编码, its
+-- counts in its NewAtt): GetMeterBoxInnerDevice, UpdateMeterBoxInnerDeviceCount, DeleteWaterMeterDevice, DeleteValveDevice.
+-- The shown attributes beyond these are the data dictionary's 手持参数配置/表箱水表显示字段 and 表箱阀门显示字段.
+CREATE TABLE 表箱内水表属性信息 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    业务编码 varchar(50),
+    父级业务编码 varchar(50),
+    水表口径 varchar(50)
+);
+
+CREATE TABLE 表箱内阀门属性信息 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    业务编码 varchar(50),
+    父级业务编码 varchar(50),
+    水表业务编码 varchar(50),
+    阀门口径 varchar(50)
+);

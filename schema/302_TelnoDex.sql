@@ -54,6 +54,8 @@ CREATE TABLE CIV_PATROL_ATT_REPORT (
     -- its project, geometry kind (管点, 管线), source, coordinates and the field an edit changed.
     ProjectID int,
     业务编码 varchar(50),
+    -- 026's meter boxes: 0 while the point's 业务编码 is its current one.
+    IsBizNoStale int DEFAULT 0,
     GeomType varchar(20),
     NewGeomProvider varchar(50),
     LatLng varchar(200),

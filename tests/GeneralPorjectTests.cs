@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Xml;
 using Newtonsoft.Json.Linq;
@@ -90,6 +91,36 @@ namespace CityInterface.Tests
             status = JObject.Parse(Site.Post(Service + "AddValveOrderInfo?eventid=-1", "[{\"编号\":\"FM-2\"}]"));
             Assert.AreEqual("1004", (string)status["statusCode"]);
             Assert.AreEqual("1001", (string)JObject.Parse(Site.Get(Service + "GetValveInfo?eventCode=&caseNo="))["say"]["statusCode"]);
+        }
+
+        [Test]
+        public void MeterBoxDevicesAreListedCountedAndDeleted()
+        {
+            string box = "GPB" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (业务编码, NewAtt) VALUES (@p0, @p1)", box, "口径:100,水表数量:1");
+            WorkflowData.Execute("INSERT INTO 表箱内水表属性信息 (业务编码, 父级业务编码, 水表口径) VALUES (@p0, @p1, 'DN20')", box + "-M1", box);
+            WorkflowData.Execute("INSERT INTO 表箱内水表属性信息 (业务编码, 父级业务编码, 水表口径) VALUES (@p0, @p1, 'DN25')", box + "-M2", box);
+            WorkflowData.Execute("INSERT INTO 表箱内阀门属性信息 (业务编码, 父级业务编码, 水表业务编码, 阀门口径) VALUES (@p0, @p1, @p2, 'DN20')", box + "-V1", box, box + "-M1");
+
+            // The meters, each followed by its valves.
+            var devices = (JArray)JObject.Parse(Site.Get(Service + "GetMeterBoxInnerDevice?meterBoxBizNo=" + Q(box)))["getMe"];
+            CollectionAssert.AreEqual(new[] { box + "-M1", box + "-V1", box + "-M2" }, devices.Select(d => (string)d["bizNo"]).ToArray());
+            Assert.AreEqual(box + "-M1", (string)devices[1]["parentBizNo"]);
+
+            var status = JObject.Parse(Site.Post(Service + "UpdateMeterBoxInnerDeviceCount?meterBoxBizNo=" + Q(box) + "&meterCount=2&valveCount=1", ""));
+            Assert.AreEqual("0000", (string)status["statusCode"]);
+            Assert.AreEqual("口径:100,水表数量:2,阀门数量:1", WorkflowData.Scalar("SELECT NewAtt FROM CIV_PATROL_ATT_REPORT WHERE 业务编码 = @p0", box));
+
+            // A meter goes with its valves.
+            Assert.AreEqual("0000", (string)JObject.Parse(Site.Post(Service + "DeleteWaterMeterDevice?bizNo=" + Q(box + "-M1"), ""))["statusCode"]);
+            devices = (JArray)JObject.Parse(Site.Get(Service + "GetMeterBoxInnerDevice?meterBoxBizNo=" + Q(box)))["getMe"];
+            CollectionAssert.AreEqual(new[] { box + "-M2" }, devices.Select(d => (string)d["bizNo"]).ToArray());
+
+            // Refused: a negative count, a box that is not there, a meter already deleted, no box named.
+            Assert.AreEqual("1001", (string)JObject.Parse(Site.Post(Service + "UpdateMeterBoxInnerDeviceCount?meterBoxBizNo=" + Q(box) + "&meterCount=-1&valveCount=1", ""))["statusCode"]);
+            Assert.AreEqual("1004", (string)JObject.Parse(Site.Post(Service + "UpdateMeterBoxInnerDeviceCount?meterBoxBizNo=" + Q(box + "X") + "&meterCount=1&valveCount=1", ""))["statusCode"]);
+            Assert.AreEqual("1004", (string)JObject.Parse(Site.Post(Service + "DeleteWaterMeterDevice?bizNo=" + Q(box + "-M1"), ""))["statusCode"]);
+            Assert.AreEqual("1001", (string)JObject.Parse(Site.Get(Service + "GetMeterBoxInnerDevice?meterBoxBizNo="))["say"]["statusCode"]);
         }
 
         [Test]
