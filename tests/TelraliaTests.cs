@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
@@ -59,8 +60,10 @@ namespace CityInterface.Tests
             string name = "\uFFEE" + Guid.NewGuid().ToString("N");
             int type = Convert.ToInt32(WorkflowData.Scalar("insert into stationtype(Name) values(@p0);select SCOPE_IDENTITY()", Unique("站型")));
             WorkflowData.Execute("insert into station(Name,StationTypeID,X,Y) values(@p0,@p2,1,1),(@p1,@p2,2,2)", name + "1", name + "2", type);
-            Assert.That(Get("GetStationList?pageSize=1&pageIndex=1&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "2" }));
-            Assert.That(Get("GetStationList?pageSize=1&pageIndex=2&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { name + "1" }));
+            // Other fixtures' stations stand in the list too: the test's two in their order, and a page of one the list's second.
+            List<string> all = Get("GetStationList?pageSize=10000&pageIndex=1&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]).ToList();
+            Assert.That(all.IndexOf(name + "2"), Is.GreaterThanOrEqualTo(0).And.LessThan(all.IndexOf(name + "1")));
+            Assert.That(Get("GetStationList?pageSize=1&pageIndex=2&sortFields=name&direction=desc")["getMe"].Select(s => (string)s["name"]), Is.EqualTo(new[] { all[1] }));
         }
 
         [Test]
