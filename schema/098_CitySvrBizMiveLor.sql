@@ -38,3 +38,45 @@ CREATE TABLE [CIV_GD_ApplyBack] (
     [同意退单时间] DATETIME NULL,
     [审核备注] NVARCHAR(500) NULL
 );
+GO
+-- The stored procedures of its jobs that their callers show (the parameters they pass, the rows they take back).
+-- A crew's delay request of an order that stands: the request (as its PDA_UPGRADE path writes it) and the order's state 4;
+-- the request read back (ApplyDelay takes a row as done, none as refused).
+CREATE PROCEDURE GD_PROC_ApplyDelay @uid int, @userName varchar(50), @GDID int, @CaseNoOne varchar(50), @delayTo varchar(50), @delayReason varchar(200) AS
+INSERT INTO [CIV_GD_ApplyDelay] ([GDID], [一级平台CASENO], [申请延期用户ID], [申请延期用户名], [申请延期时间], [延期至], [延期原因], [审核状态], [是否存在])
+SELECT [ID], @CaseNoOne, @uid, @userName, GETDATE(), @delayTo, @delayReason, 0, '是' FROM [CIV_GD_WX_CASELIST] WHERE [ID] = @GDID AND [是否存在] = 1;
+UPDATE [CIV_GD_WX_CASELIST] SET [工单状态] = 4 WHERE [ID] = @GDID AND [是否存在] = 1;
+SELECT TOP(1) * FROM [CIV_GD_ApplyDelay] WHERE [GDID] = @GDID AND [审核状态] = 0 ORDER BY [ID] DESC
+GO
+-- A crew's return request of an order that stands (level 1): the request and the order's state 5; the request read back.
+CREATE PROCEDURE GD_PROC_ApplyBack @uid int, @userName varchar(50), @GDID int, @CaseNoOne varchar(50), @backReason varchar(200) AS
+INSERT INTO [CIV_GD_ApplyBack] ([GDID], [一级平台CASENO], [申请退单用户ID], [申请退单用户名], [申请退单时间], [退单原因], [审核状态], [是否存在])
+SELECT [ID], @CaseNoOne, @uid, @userName, GETDATE(), @backReason, 0, '是' FROM [CIV_GD_WX_CASELIST] WHERE [ID] = @GDID AND [是否存在] = 1;
+UPDATE [CIV_GD_WX_CASELIST] SET [工单状态] = 5 WHERE [ID] = @GDID AND [是否存在] = 1;
+SELECT TOP(1) * FROM [CIV_GD_ApplyBack] WHERE [GDID] = @GDID AND [审核状态] = 0 ORDER BY [ID] DESC
+GO
+-- The orders whose delay is asked and not yet reviewed (still in state 4: those finished meanwhile are left out), with the
+-- request and their second-platform case; a user's own requests, all of them for the administrator (level 0).
+CREATE PROCEDURE GD_PROC_GetApplyDelayGDList @uid int, @level int, @departCode varchar(50) AS
+SELECT g.*, t.[CaseNo] AS 二级平台CASENO, d.[申请延期用户名], d.[申请延期时间], d.[延期至], d.[延期原因]
+FROM [CIV_GD_ApplyDelay] d INNER JOIN [CIV_GD_WX_CASELIST] g ON d.[GDID] = g.[ID] LEFT JOIN [CIV_GD_TaskPoint] t ON t.[GDID] = g.[ID]
+WHERE d.[审核状态] = 0 AND g.[是否存在] = 1 AND g.[工单状态] = 4 AND (@level = 0 OR d.[申请延期用户ID] = @uid)
+ORDER BY d.[ID] DESC
+GO
+-- The orders whose return is asked and not yet reviewed (state 5), as the delays.
+CREATE PROCEDURE GD_PROC_GetApplyBackGDList @uid int, @level int, @departCode varchar(50) AS
+SELECT g.*, t.[CaseNo] AS 二级平台CASENO, d.[申请退单用户名], d.[申请退单时间], d.[退单原因]
+FROM [CIV_GD_ApplyBack] d INNER JOIN [CIV_GD_WX_CASELIST] g ON d.[GDID] = g.[ID] LEFT JOIN [CIV_GD_TaskPoint] t ON t.[GDID] = g.[ID]
+WHERE d.[审核状态] = 0 AND g.[是否存在] = 1 AND g.[工单状态] = 5 AND (@level = 0 OR d.[申请退单用户ID] = @uid)
+ORDER BY d.[ID] DESC
+GO
+-- An order's feedbacks (179's CIV_GD_WX_FEEDBACK, by the order's CaseID as 233 and 234 join them), in their order.
+CREATE PROCEDURE GD_PROC_GetSomeGDAllFB @GDID int, @fullPath int AS
+SELECT f.* FROM [CIV_GD_WX_FEEDBACK] f INNER JOIN [CIV_GD_WX_CASELIST] g ON f.[CaseID] = g.[CASEID] WHERE g.[ID] = @GDID ORDER BY f.[ID]
+GO
+-- An order's flow: the steps of its task points' cases on the second platform, in their order, with the node and handler named.
+CREATE PROCEDURE GD_PRO_FetchSomeGDFlows @GDID int AS
+SELECT l.[ID0], l.[案件编号], l.[活动ID], n.[节点名称], l.[承办人ID], u.[名称] AS 承办人, l.[承办时间], l.[办结时间], l.[承办意见]
+FROM [LANDFLOWGLOB] l INNER JOIN [CIV_GD_TaskPoint] t ON t.[CaseNo] = l.[案件编号] LEFT JOIN [FLOWNODE] n ON n.[活动ID] = l.[活动ID] LEFT JOIN [FLOW_USERS] u ON u.[用户ID] = l.[承办人ID]
+WHERE t.[GDID] = @GDID ORDER BY l.[ID0]
+GO

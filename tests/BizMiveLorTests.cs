@@ -117,10 +117,56 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheFeedbackOfNoOrderIsRefused()
+        public void AnOrdersFeedbacksAndStepsAreReadByItsCaseNumber()
         {
-            // The feedback and steps of an order run procedures no file holds (README, 098's row); an unknown case is refused before them.
+            string caseNo = Key(), second = Key();
+            int id = Order(caseNo, 3, second);
+            WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET CASEID = @p0 WHERE ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (CaseID, 处理状态, fbContent) VALUES (@p0, N'已到场', @p1)", id, caseNo + "-fb");
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办意见, 承办时间) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, 4, 9, @p1, GETDATE() FROM LANDFLOWGLOB", second, caseNo + "-step");
+            Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + caseNo), Does.Contain(caseNo + "-fb"));
+            Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + caseNo), Does.Contain(caseNo + "-step"));
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
+            Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + Key()), Does.Contain("案件不存在"));
+        }
+        [Test]
+        public void ACrewAsksADelayAndAReturnOfAnOrderThatStands()
+        {
+            string delayed = Key(), back = Key();
+            int d = Order(delayed, 3, null), b = Order(back, 3, null), uid = new Random().Next(100000, 999999);
+            string answer = Site.Post(Svc + "ApplyDelay", "{\"CaseNO\":\"" + delayed + "\",\"uid\":" + uid + ",\"name\":\"a\",\"GDID\":" + d + ",\"meto\":\"rain\",\"delayTime\":\"2031-01-02\"}");
+            Assert.That(answer, Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", d).ToString(), Is.EqualTo("4"));
+            Assert.That(Site.Get(Svc + "FetchAllHasApplyYQGDList?uid=" + uid + "&level=2&departCode="), Does.Contain(delayed));
+            Assert.That(Site.Post(Svc + "ApplyBack", "{\"level\":1,\"CaseNO\":\"" + back + "\",\"uid\":" + uid + ",\"name\":\"a\",\"GDID\":" + b + ",\"meto\":\"wrong\"}"), Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", b).ToString(), Is.EqualTo("5"));
+            string backs = Site.Get(Svc + "FetchAllHasApplyTDGDList?uid=" + uid + "&level=2&departCode=");
+            Assert.That(backs, Does.Contain(back));
+            Assert.That(backs, Does.Not.Contain(delayed));
+            // No such order: nothing is asked.
+            Assert.That(Site.Post(Svc + "ApplyDelay", "{\"CaseNO\":\"x\",\"uid\":" + uid + ",\"GDID\":-5,\"delayTime\":\"2031-01-02\"}"), Does.Contain("申请延期错误"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_ApplyDelay WHERE GDID = -5").ToString(), Is.EqualTo("0"));
+        }
+        [Test]
+        public void AnOrderDispatchedAlreadyIsCountedApart()
+        {
+            string taken = Key(), loose = Key();
+            int t = Order(taken, 3, null), l = Order(loose, 2, null);
+            string answer = Site.Post(Svc + "Assign", "[{\"level\":\"2\",\"uid\":5,\"GDID\":" + t + ",\"toID\":3,\"meto\":\"x\"},{\"level\":\"2\",\"uid\":5,\"GDID\":" + l + ",\"toID\":3,\"meto\":\"x\"}]");
+            // The first is a crew leader's already; the second has no step on the second platform to hand on.
+            Assert.That(answer, Does.Contain("共2条记录;成功0条;失败1条;其他1条单子已被他人分派"));
+            Assert.That(Site.Post(Svc + "Assign", "[]"), Does.Contain("参数不正确"));
+        }
+        [Test]
+        public void APlugInsFeedbackIsWrittenToTheFirstPlatformsOrder()
+        {
+            string caseNo = "WX" + Key();
+            int id = Order(caseNo, 3, null);
+            WorkflowData.Execute("INSERT INTO 维修养护工单表 (工单编号) VALUES (@p0)", caseNo);
+            Assert.That(Site.Post(Svc + "FBInfoPlug?gdid=" + id, "{\"qxd\":\"一队\",\"kj\":\"DN100\",\"meto\":\"修好\",\"cz\":\"PE\"}"), Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 维修队名 FROM 维修养护工单表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("一队"));
+            Assert.That(WorkflowData.Scalar("SELECT 管径 FROM 维修养护工单表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("DN100"));
+            Assert.That(Site.Post(Svc + "FBInfoPlug?gdid=-7", "{\"qxd\":\"一队\"}"), Does.Contain(">-100<"), "no such order");
         }
         [Test]
         public void AnOrderAndADictionarysValuesAreReadByTheirKeys()

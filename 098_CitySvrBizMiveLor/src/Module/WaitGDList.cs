@@ -702,7 +702,11 @@ namespace CitySvr_Biz_MiveLor.Module
                 CaseNo.Value = ad.CaseNO;
                 DbParameter backReason = DatabaseHelper.Instance.Oper.GetStringDbParameter("backReason", 200);
                 backReason.Value = ad.meto;
-                return Utils.EXECProc("GD_PROC_ApplyBack", uid, name, GDID, CaseNo, backReason);
+                // The answer is declared ResultWithoutData: the procedure's table (a type its serializer does not know) is left out.
+                ResultDataTable back = Utils.EXECProc("GD_PROC_ApplyBack", uid, name, GDID, CaseNo, backReason);
+                resultDataTable.ResultCode = back.ResultCode;
+                resultDataTable.ResultMessage = back.ResultMessage;
+                return resultDataTable;
             }
             //二级平台 施工队长和驾驶员
             WorkFlowREST wt = new WorkFlowREST();
