@@ -186,6 +186,45 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT FinishFlag FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE CaseNO = @p0", caseNo)), Is.EqualTo(1));
             Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("暂缓开工"));
         }
+        [Test]
+        public void ARestartsApprovalIsWrittenToItsRecord()
+        {
+            string caseNo = Key();
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_RESTART (CASENO, PROJECTID) VALUES (@p0, 1)", caseNo);
+            Assert.That(Field(Report(1, 1, caseNo, "复工报告", "复工审批", "CIV_RENTELIN_PROJECT_RESTART", Controls("ISDIRECTORAPPROVED", "同意", "SUPERVISEDESCRIPTION", "可以复工")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT SUPERVISEDESCRIPTION FROM CIV_RENTELIN_PROJECT_RESTART WHERE CASENO = @p0", caseNo), Is.EqualTo("可以复工"));
+            // No record of the case: nothing is written.
+            Assert.That(Field(Report(1, 1, Key(), "复工报告", "复工审批", "CIV_RENTELIN_PROJECT_RESTART", Controls("ISDIRECTORAPPROVED", "同意")), "ResultCode"), Is.EqualTo("-100"));
+        }
+        [Test]
+        public void ACasesFormIsFilledFromItsRecord()
+        {
+            string caseNo = Key(), source = Key();
+            string file = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "ConfCenter", "CityInterface", "Conf", "MapgisCity_WorkFlowForm", source + ".txt");
+            System.IO.File.WriteAllText(file, "{\"TableName\":\"CIV_RENTELIN_PROJECT_RESTART\",\"Groups\":[{\"Name\":\"复工\",\"Controls\":[{\"Name\":\"SUPERVISEDESCRIPTION\",\"Type\":\"文本框\"}]}]}");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_RESTART (CASENO, SUPERVISEDESCRIPTION) VALUES (@p0, @p1)", caseNo, caseNo + "-desc");
+                XElement form = Get("GetFromValueByCaseno?CaseNo=" + caseNo + "&source=" + source);
+                Assert.That(Field(form, "ResultCode"), Is.EqualTo("200"));
+                Assert.That(form.ToString(), Does.Contain(caseNo + "-desc"));
+                Assert.That(Field(Get("GetFromValueByCaseno?CaseNo=" + Key() + "&source=" + source), "ResultMessage"), Does.Contain("案件不存在"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+        [Test]
+        public void AnEventOnAProjectIsReportedForItsAudit()
+        {
+            string text = Key();
+            XElement answer = XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"projectid\":\"77\",\"EventType\":\"质量\",\"Description\":\"" + text + "\",\"money\":\"300\",\"CHECKEDDEPT\":\"一队\",\"ReportID\":\"5\"}"));
+            int id = int.Parse(Field(answer, "ResultCode"));
+            Assert.That(id, Is.GreaterThan(0));
+            Assert.That(WorkflowData.Scalar("SELECT MONEY FROM CIV_GD_RENTELIN_PROJECT_EVENTANDLOG WHERE ID = @p0 AND DESCRIPTION = @p1 AND PROJECTID = 77 AND EXIST = 1", id, text), Is.EqualTo("300"));
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"Description\":\"x\"}")), "ResultMessage"), Is.EqualTo("工程为空"));
+        }
         static string Controls(params string[] nameValues)
         {
             Newtonsoft.Json.Linq.JArray controls = new Newtonsoft.Json.Linq.JArray();

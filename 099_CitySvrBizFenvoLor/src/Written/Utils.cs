@@ -7,8 +7,8 @@ namespace CitySvr_Biz_FenvoLor.Util
 
     /// <summary>
     /// The form helpers ProjectManage and ReportManage call (no file held them). Those that stand on the
-    /// forms' configuration (which table's flow a report starts, the update of a flow node's table,
-    /// the attachments kept for a form), which no file holds, answer 501 (README.md, 099's row).
+    /// forms' configuration (which table's flow a report starts, the attachments kept for a form), which
+    /// no file holds, answer 501 (README.md, 099's row).
     /// </summary>
     public static class Utils
     {
@@ -36,7 +36,26 @@ namespace CitySvr_Biz_FenvoLor.Util
             return controls;
         }
 
-        public static string getFlowNodeUpdateSql(string caseNo, string tableName, List<GDControlBase> controls) => throw Pending();
+        /// <summary>
+        /// The update of a flow node's record (the table's row of the case) with the form's values, each control
+        /// its column as 232's forms write them (files, "文件传输", left out; a name once); empty when nothing is
+        /// left to set (the caller answers "请检查配置文件").
+        /// </summary>
+        public static string getFlowNodeUpdateSql(string caseNo, string tableName, List<GDControlBase> controls)
+        {
+            List<string> names = new List<string>(), sets = new List<string>();
+            if (controls != null)
+                foreach (GDControlBase gdc in controls)
+                {
+                    if (gdc.Type == "文件传输" || string.IsNullOrEmpty(gdc.Name) || names.Contains(gdc.Name))
+                        continue;
+                    names.Add(gdc.Name);
+                    sets.Add("[" + gdc.Name.Replace("]", "]]") + "]='" + (gdc.Value ?? "").Replace("'", "''") + "'");
+                }
+            if (sets.Count == 0 || string.IsNullOrEmpty(tableName))
+                return "";
+            return "update [" + tableName.Replace("]", "]]") + "] set " + string.Join(",", sets) + " where [CASENO]='" + (caseNo ?? "").Replace("'", "''") + "'";
+        }
 
         public static string getFlowNameByTablename(string tableName, out string err) => throw Pending();
 
