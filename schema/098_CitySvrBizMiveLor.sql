@@ -38,6 +38,15 @@ CREATE TABLE [CIV_GD_ApplyBack] (
     [同意退单时间] DATETIME NULL,
     [审核备注] NVARCHAR(500) NULL
 );
+-- The site pictures a case's handheld sends, one zip's bytes a case (TransImg unpacks them under DownPic/<case>/ and
+-- names them on the order's 现场图片), with the error of their unpacking.
+CREATE TABLE [ImageTemp] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [caseno] NVARCHAR(50) NULL,
+    [现场图片] VARBINARY(MAX) NULL,
+    [exist] INT NULL,
+    [loginfo] NVARCHAR(500) NULL
+);
 GO
 -- The stored procedures of its jobs that their callers show (the parameters they pass, the rows they take back).
 -- A crew's delay request of an order that stands: the request (as its PDA_UPGRADE path writes it) and the order's state 4;

@@ -158,6 +158,47 @@ namespace CityInterface.Tests
             Assert.That(Site.Post(Svc + "Assign", "[]"), Does.Contain("参数不正确"));
         }
         [Test]
+        public void ACasesPicturesAreUnpackedAndNamedOnItsOrder()
+        {
+            string caseNo = Key(), none = Key();
+            Order(caseNo, 3, null);
+            Order(none, 3, null);
+            byte[] zip;
+            using (var memory = new System.IO.MemoryStream())
+            {
+                using (var archive = new System.IO.Compression.ZipArchive(memory, System.IO.Compression.ZipArchiveMode.Create, true))
+                using (var entry = new System.IO.StreamWriter(archive.CreateEntry("a.jpg").Open()))
+                    entry.Write("jpg");
+                zip = memory.ToArray();
+            }
+            WorkflowData.Execute("INSERT INTO ImageTemp (caseno, 现场图片, exist) VALUES (@p0, @p1, 1)", caseNo, zip);
+            Assert.That(XElement.Parse(Site.Get(Svc + "TransImg?caseno=" + caseNo)).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 现场图片 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo).ToString(), Does.StartWith("DownPic/" + caseNo + "/").And.EndWith("_a.jpg"));
+            // No pictures sent: the order keeps none.
+            Assert.That(XElement.Parse(Site.Get(Svc + "TransImg?caseno=" + none)).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 现场图片 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", none), Is.EqualTo(DBNull.Value));
+        }
+        [Test]
+        public void AnUploadedPictureIsAnsweredAsBase64()
+        {
+            string name = Key() + ".png";
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "buffile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            using (var bitmap = new System.Drawing.Bitmap(2, 2))
+                bitmap.Save(System.IO.Path.Combine(folder, name), System.Drawing.Imaging.ImageFormat.Png);
+            try
+            {
+                XElement answer = XElement.Parse(Site.Get(Svc + "ImgToBase64String?imgUrl=" + name));
+                Assert.That(answer.ToString(), Does.Contain(">200<"));
+                Assert.That(answer.ToString(), Does.Contain("iVBORw0KGgo"), "a PNG's bytes");
+                Assert.That(XElement.Parse(Site.Get(Svc + "ImgToBase64String?imgUrl=" + Key() + ".png")).ToString(), Does.Contain(">-400<"), "no such picture");
+            }
+            finally
+            {
+                System.IO.File.Delete(System.IO.Path.Combine(folder, name));
+            }
+        }
+        [Test]
         public void APlugInsFeedbackIsWrittenToTheFirstPlatformsOrder()
         {
             string caseNo = "WX" + Key();
