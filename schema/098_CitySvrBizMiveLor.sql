@@ -47,6 +47,12 @@ CREATE TABLE [ImageTemp] (
     [exist] INT NULL,
     [loginfo] NVARCHAR(500) NULL
 );
+-- The task points handed to a department (the order's task points a department sees, as 098's GetTaskPointSql joins them).
+CREATE TABLE [CIV_EVENT_TASKDISPATCH] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [TaskID] INT NULL,
+    [DisPatchToID] INT NULL
+);
 GO
 -- The stored procedures of its jobs that their callers show (the parameters they pass, the rows they take back).
 -- A crew's delay request of an order that stands: the request (as its PDA_UPGRADE path writes it) and the order's state 4;
@@ -88,4 +94,23 @@ CREATE PROCEDURE GD_PRO_FetchSomeGDFlows @GDID int AS
 SELECT l.[ID0], l.[案件编号], l.[活动ID], n.[节点名称], l.[承办人ID], u.[名称] AS 承办人, l.[承办时间], l.[办结时间], l.[承办意见]
 FROM [LANDFLOWGLOB] l INNER JOIN [CIV_GD_TaskPoint] t ON t.[CaseNo] = l.[案件编号] LEFT JOIN [FLOWNODE] n ON n.[活动ID] = l.[活动ID] LEFT JOIN [FLOW_USERS] u ON u.[用户ID] = l.[承办人ID]
 WHERE t.[GDID] = @GDID ORDER BY l.[ID0]
+GO
+-- An order's task points: all of them for an area head (level 1), else those handed to the user's departments (as GetTaskPointSql).
+CREATE PROCEDURE GD_PROC_WAIT_DISPACT_TASKPOINT @GDID int, @uid int, @level int AS
+SELECT t.* FROM [CIV_GD_TaskPoint] t WHERE t.[GDID] = @GDID AND (@level = 1 OR t.[ID] IN (SELECT d.[TaskID] FROM [CIV_EVENT_TASKDISPATCH] d
+WHERE d.[DisPatchToID] IN (SELECT r.[机构ID] FROM [FLOW_USER_ROLE] r WHERE r.[用户ID] = @uid))) ORDER BY t.[ID]
+GO
+-- The repair objects an area head (level 1) or an area's member dispatches to, as GetQXZOrQXYsSql names them: the departments under
+-- the user's department, or the users of the department but its station heads (those of a 站长 group).
+CREATE PROCEDURE GetQXZOrQXRY_Proc @level int, @uid int, @departCode varchar(50) AS
+SELECT [机构ID] AS RepaireObjectID, [名称] AS RepaireObjectName FROM [FLOW_GROUPS] WHERE @level = 1 AND [编码] LIKE @departCode + '%' AND [编码] <> @departCode
+UNION ALL
+SELECT u.[用户ID] AS RepaireObjectID, u.[名称] AS RepaireObjectName FROM [FLOW_USERS] u WHERE @level <> 1
+AND u.[用户ID] IN (SELECT r.[用户ID] FROM [FLOW_USER_ROLE] r WHERE r.[机构ID] = (SELECT TOP(1) g.[机构ID] FROM [FLOW_GROUPS] g WHERE g.[编码] = @departCode))
+AND u.[用户ID] NOT IN (SELECT r.[用户ID] FROM [FLOW_USER_ROLE] r INNER JOIN [FLOW_GROUPS] g ON g.[机构ID] = r.[机构ID] WHERE g.[名称] LIKE '%站长%')
+GO
+-- The station heads of an area (the users of the 站长 groups under the area's department), whom a dispatch hands the order to (GetUnderTakeMan).
+CREATE PROCEDURE Gd_getsomeqxzzz @QXZID int AS
+SELECT DISTINCT u.[用户ID], u.[名称] FROM [FLOW_USERS] u INNER JOIN [FLOW_USER_ROLE] r ON r.[用户ID] = u.[用户ID] INNER JOIN [FLOW_GROUPS] g ON g.[机构ID] = r.[机构ID]
+INNER JOIN [FLOW_GROUPS] q ON q.[机构ID] = @QXZID WHERE g.[编码] LIKE q.[编码] + '%' AND g.[名称] LIKE '%站长%'
 GO

@@ -198,6 +198,46 @@ namespace CityInterface.Tests
                 System.IO.File.Delete(System.IO.Path.Combine(folder, name));
             }
         }
+        static int Group(string name, string code)
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p1, 0)", name, code);
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(机构ID) FROM FLOW_GROUPS WHERE 编码 = @p0", code));
+        }
+        static int User(string name, int group)
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称) VALUES (@p0)", name);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0", name));
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", id, group);
+            return id;
+        }
+        [Test]
+        public void TheRepairObjectsAreTheAreasStationsOrItsMembersButTheStationHeads()
+        {
+            string code = Key(), member = Key(), head = Key();
+            int area = Group("区" + code, code);
+            Group("站" + code, code + "01");
+            User(member, area);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", User(head, Group(code + "站长", code + "02")), area);
+            string stations = Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=1&departCode=" + code + "&uid=1");
+            Assert.That(stations, Does.Contain("站" + code));
+            Assert.That(stations, Does.Not.Contain("区" + code), "not the area itself");
+            string members = Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=2&departCode=" + code + "&uid=1");
+            Assert.That(members, Does.Contain(member));
+            Assert.That(members, Does.Not.Contain(head), "a station head");
+            Assert.That(Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=1&departCode=" + Key() + "&uid=1"), Does.Contain("没有查询到工单"));
+        }
+        [Test]
+        public void AnOrdersTaskPointsAreThoseHandedToTheUsersDepartment()
+        {
+            string caseNo = Key(), second = Key(), code = Key();
+            int id = Order(caseNo, 2, second);
+            int point = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_GD_TaskPoint WHERE GDID = @p0", id));
+            int crew = Group("队" + code, code), mine = User(Key(), crew), other = User(Key(), Group("队" + code, code + "9"));
+            WorkflowData.Execute("INSERT INTO CIV_EVENT_TASKDISPATCH (TaskID, DisPatchToID) VALUES (@p0, @p1)", point, crew);
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=1&departCode=&uid=" + other), Does.Contain(second));
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=2&departCode=&uid=" + mine), Does.Contain(second));
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=2&departCode=&uid=" + other), Does.Not.Contain(second), "not handed to his department");
+        }
         [Test]
         public void APlugInsFeedbackIsWrittenToTheFirstPlatformsOrder()
         {
