@@ -225,6 +225,20 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT MONEY FROM CIV_GD_RENTELIN_PROJECT_EVENTANDLOG WHERE ID = @p0 AND DESCRIPTION = @p1 AND PROJECTID = 77 AND EXIST = 1", id, text), Is.EqualTo("300"));
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"Description\":\"x\"}")), "ResultMessage"), Is.EqualTo("工程为空"));
         }
+        [Test]
+        public void AProjectCasesHandOverTreeHoldsTheProjectsPeople()
+        {
+            int project = ValsaTixData.Project("在建");
+            ValsaTixData.Flow("工程联系单", 9914, "受理", "审核", "复核");
+            string caseNo = ValsaTixTests.ContactCase(project);
+            int step = ValsaTixTests.StepOf(caseNo);
+            int unit = ValsaTixData.Units();
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (991403, @p0)", unit + 2);
+            string tree = Site.Post(Svc + "WorkFlow/GetHandoverTree?projectID=" + project, "{\"stepID\":" + step + ",\"direction\":1,\"nextActiveID\":\"\",\"caseNo\":\"" + caseNo + "\"}");
+            Assert.That(tree, Does.Contain("测试乙"));
+            // Nothing sent of the case: no tree.
+            Assert.That(Site.Post(Svc + "WorkFlow/GetHandoverTree?projectID=" + project, "null"), Does.Not.Contain("测试乙"));
+        }
         static string Controls(params string[] nameValues)
         {
             Newtonsoft.Json.Linq.JArray controls = new Newtonsoft.Json.Linq.JArray();

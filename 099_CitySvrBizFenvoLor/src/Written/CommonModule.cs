@@ -41,5 +41,28 @@ namespace CitySvr_Biz_FenvoLor.Module
             }
             return result;
         }
+
+        /// <summary>
+        /// The hand-over tree of a project's case step: 300's tree filtered by the project's units and people
+        /// (its GetHandoverFilterTree, whose case carries the project; 131's, which the mobile client sends, does not).
+        /// </summary>
+        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetHandoverTree(string projectID, MapgisCity_WorkFlow.Code.Entity.CaseInfo caseInfo)
+        {
+            if (caseInfo == null)
+                return null;
+            ValsaTix.CaseInfo info = new ValsaTix.CaseInfo();
+            info.projectID = projectID;
+            info.userID = caseInfo.userID;
+            info.userTrueName = caseInfo.userTrueName;
+            info.stepID = caseInfo.stepID;
+            info.CaseNO = caseInfo.caseNo;
+            info.flowID = caseInfo.flowID;
+            info.activeID = caseInfo.activeID;
+            info.activeName = caseInfo.activeName;
+            info.nextActiveID = caseInfo.nextActiveID;
+            info.direction = caseInfo.direction;
+            info.caseName = caseInfo.caseName;
+            return ValsaTix.FlowManageOper.GetHandOverTreeFilterByConditions(info);
+        }
     }
 }

@@ -6,16 +6,15 @@ namespace CitySvr_Biz_FenvoLor.Module
 
     /// <summary>
     /// The mobile client's modules that FenvoLorRest calls and no file holds: a case's
-    /// attachments, its hand-over tree, the projects near a place, the kinds of events and logs and the
+    /// attachments, the projects near a place, the kinds of events and logs and the
     /// projects sent. No file names the tables or forms they read, so
-    /// they answer 501 (README.md, 099's row); a case's form values (CommonModule.cs) and the events and logs
+    /// they answer 501 (README.md, 099's row); a case's form values and hand-over tree (CommonModule.cs) and the events and logs
     /// reported (EventAndLog.cs) are written.
     /// </summary>
     public static partial class CommonModule
     {
         static WebFaultException Pending() => new WebFaultException(HttpStatusCode.NotImplemented);
         public static ResultData<string> FetchAttachmentList(string caseno) => throw Pending();
-        public static MelveTec.WorkFlowDotNet.Utility.TreeNodeSerializable GetHandoverTree(string projectID, MapgisCity_WorkFlow.Code.Entity.CaseInfo caseInfo) => throw Pending();
         public static ResultData<string> FetchNearByProject(string loaction, double radius, string uid) => throw Pending();
     }
 
