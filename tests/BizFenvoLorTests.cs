@@ -190,7 +190,7 @@ namespace CityInterface.Tests
         public void ARestartsApprovalIsWrittenToItsRecord()
         {
             string caseNo = Key();
-            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_RESTART (CASENO, PROJECTID) VALUES (@p0, 1)", caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_RENTELIN_PROJECT_RESTART (CASENO) VALUES (@p0)", caseNo);
             Assert.That(Field(Report(1, 1, caseNo, "复工报告", "复工审批", "CIV_RENTELIN_PROJECT_RESTART", Controls("ISDIRECTORAPPROVED", "同意", "SUPERVISEDESCRIPTION", "可以复工")), "ResultCode"), Is.EqualTo("200"));
             Assert.That(WorkflowData.Scalar("SELECT SUPERVISEDESCRIPTION FROM CIV_RENTELIN_PROJECT_RESTART WHERE CASENO = @p0", caseNo), Is.EqualTo("可以复工"));
             // No record of the case: nothing is written.
@@ -219,10 +219,12 @@ namespace CityInterface.Tests
         public void AnEventOnAProjectIsReportedForItsAudit()
         {
             string text = Key();
-            XElement answer = XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"projectid\":\"77\",\"EventType\":\"质量\",\"Description\":\"" + text + "\",\"money\":\"300\",\"CHECKEDDEPT\":\"一队\",\"ReportID\":\"5\"}"));
+            // A project ID of its own, far from the projects other fixtures make.
+            int project = new Random().Next(970000000, 980000000);
+            XElement answer = XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"projectid\":\"" + project + "\",\"EventType\":\"质量\",\"Description\":\"" + text + "\",\"money\":\"300\",\"CHECKEDDEPT\":\"一队\",\"ReportID\":\"5\"}"));
             int id = int.Parse(Field(answer, "ResultCode"));
             Assert.That(id, Is.GreaterThan(0));
-            Assert.That(WorkflowData.Scalar("SELECT MONEY FROM CIV_GD_RENTELIN_PROJECT_EVENTANDLOG WHERE ID = @p0 AND DESCRIPTION = @p1 AND PROJECTID = 77 AND EXIST = 1", id, text), Is.EqualTo("300"));
+            Assert.That(WorkflowData.Scalar("SELECT MONEY FROM CIV_GD_RENTELIN_PROJECT_EVENTANDLOG WHERE ID = @p0 AND DESCRIPTION = @p1 AND PROJECTID = @p2 AND EXIST = 1", id, text, project), Is.EqualTo("300"));
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "ReportEventAndLog", "{\"Description\":\"x\"}")), "ResultMessage"), Is.EqualTo("工程为空"));
         }
         [Test]

@@ -121,9 +121,11 @@ namespace CityInterface.Tests
         {
             string caseNo = Key(), second = Key();
             int id = Order(caseNo, 3, second);
-            WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET CASEID = @p0 WHERE ID = @p0", id);
-            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (CaseID, 处理状态, fbContent) VALUES (@p0, N'已到场', @p1)", id, caseNo + "-fb");
-            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办意见, 承办时间) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, 4, 9, @p1, GETDATE() FROM LANDFLOWGLOB", second, caseNo + "-step");
+            // A CaseID and a step of their own, far from those other fixtures give theirs.
+            int caseId = new Random().Next(970000000, 980000000);
+            WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET CASEID = @p0 WHERE ID = @p1", caseId, id);
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (CaseID, 处理状态, fbContent) VALUES (@p0, N'已到场', @p1)", caseId, caseNo + "-fb");
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 承办意见, 承办时间) VALUES (@p0, @p1, @p2, GETDATE())", new Random().Next(970000000, 980000000), second, caseNo + "-step");
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + caseNo), Does.Contain(caseNo + "-fb"));
             Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + caseNo), Does.Contain(caseNo + "-step"));
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
