@@ -117,10 +117,139 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheFeedbackOfNoOrderIsRefused()
+        public void AnOrdersFeedbacksAndStepsAreReadByItsCaseNumber()
         {
-            // The feedback and steps of an order run procedures no file holds (README, 098's row); an unknown case is refused before them.
+            string caseNo = Key(), second = Key();
+            int id = Order(caseNo, 3, second);
+            // A CaseID and a step of their own, far from those other fixtures give theirs.
+            int caseId = new Random().Next(970000000, 980000000);
+            WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET CASEID = @p0 WHERE ID = @p1", caseId, id);
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (CaseID, 处理状态, fbContent) VALUES (@p0, N'已到场', @p1)", caseId, caseNo + "-fb");
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 承办意见, 承办时间) VALUES (@p0, @p1, @p2, GETDATE())", new Random().Next(970000000, 980000000), second, caseNo + "-step");
+            Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + caseNo), Does.Contain(caseNo + "-fb"));
+            Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + caseNo), Does.Contain(caseNo + "-step"));
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
+            Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + Key()), Does.Contain("案件不存在"));
+        }
+        [Test]
+        public void ACrewAsksADelayAndAReturnOfAnOrderThatStands()
+        {
+            string delayed = Key(), back = Key();
+            int d = Order(delayed, 3, null), b = Order(back, 3, null), uid = new Random().Next(100000, 999999);
+            string answer = Site.Post(Svc + "ApplyDelay", "{\"CaseNO\":\"" + delayed + "\",\"uid\":" + uid + ",\"name\":\"a\",\"GDID\":" + d + ",\"meto\":\"rain\",\"delayTime\":\"2031-01-02\"}");
+            Assert.That(answer, Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", d).ToString(), Is.EqualTo("4"));
+            Assert.That(Site.Get(Svc + "FetchAllHasApplyYQGDList?uid=" + uid + "&level=2&departCode="), Does.Contain(delayed));
+            Assert.That(Site.Post(Svc + "ApplyBack", "{\"level\":1,\"CaseNO\":\"" + back + "\",\"uid\":" + uid + ",\"name\":\"a\",\"GDID\":" + b + ",\"meto\":\"wrong\"}"), Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", b).ToString(), Is.EqualTo("5"));
+            string backs = Site.Get(Svc + "FetchAllHasApplyTDGDList?uid=" + uid + "&level=2&departCode=");
+            Assert.That(backs, Does.Contain(back));
+            Assert.That(backs, Does.Not.Contain(delayed));
+            // No such order: nothing is asked.
+            Assert.That(Site.Post(Svc + "ApplyDelay", "{\"CaseNO\":\"x\",\"uid\":" + uid + ",\"GDID\":-5,\"delayTime\":\"2031-01-02\"}"), Does.Contain("申请延期错误"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_ApplyDelay WHERE GDID = -5").ToString(), Is.EqualTo("0"));
+        }
+        [Test]
+        public void AnOrderDispatchedAlreadyIsCountedApart()
+        {
+            string taken = Key(), loose = Key();
+            int t = Order(taken, 3, null), l = Order(loose, 2, null);
+            string answer = Site.Post(Svc + "Assign", "[{\"level\":\"2\",\"uid\":5,\"GDID\":" + t + ",\"toID\":3,\"meto\":\"x\"},{\"level\":\"2\",\"uid\":5,\"GDID\":" + l + ",\"toID\":3,\"meto\":\"x\"}]");
+            // The first is a crew leader's already; the second has no step on the second platform to hand on.
+            Assert.That(answer, Does.Contain("共2条记录;成功0条;失败1条;其他1条单子已被他人分派"));
+            Assert.That(Site.Post(Svc + "Assign", "[]"), Does.Contain("参数不正确"));
+        }
+        [Test]
+        public void ACasesPicturesAreUnpackedAndNamedOnItsOrder()
+        {
+            string caseNo = Key(), none = Key();
+            Order(caseNo, 3, null);
+            Order(none, 3, null);
+            byte[] zip;
+            using (var memory = new System.IO.MemoryStream())
+            {
+                using (var archive = new System.IO.Compression.ZipArchive(memory, System.IO.Compression.ZipArchiveMode.Create, true))
+                using (var entry = new System.IO.StreamWriter(archive.CreateEntry("a.jpg").Open()))
+                    entry.Write("jpg");
+                zip = memory.ToArray();
+            }
+            WorkflowData.Execute("INSERT INTO ImageTemp (caseno, 现场图片, exist) VALUES (@p0, @p1, 1)", caseNo, zip);
+            Assert.That(XElement.Parse(Site.Get(Svc + "TransImg?caseno=" + caseNo)).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 现场图片 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", caseNo).ToString(), Does.StartWith("DownPic/" + caseNo + "/").And.EndWith("_a.jpg"));
+            // No pictures sent: the order keeps none.
+            Assert.That(XElement.Parse(Site.Get(Svc + "TransImg?caseno=" + none)).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 现场图片 FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0", none), Is.EqualTo(DBNull.Value));
+        }
+        [Test]
+        public void AnUploadedPictureIsAnsweredAsBase64()
+        {
+            string name = Key() + ".png";
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "buffile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            using (var bitmap = new System.Drawing.Bitmap(2, 2))
+                bitmap.Save(System.IO.Path.Combine(folder, name), System.Drawing.Imaging.ImageFormat.Png);
+            try
+            {
+                XElement answer = XElement.Parse(Site.Get(Svc + "ImgToBase64String?imgUrl=" + name));
+                Assert.That(answer.ToString(), Does.Contain(">200<"));
+                Assert.That(answer.ToString(), Does.Contain("iVBORw0KGgo"), "a PNG's bytes");
+                Assert.That(XElement.Parse(Site.Get(Svc + "ImgToBase64String?imgUrl=" + Key() + ".png")).ToString(), Does.Contain(">-400<"), "no such picture");
+            }
+            finally
+            {
+                System.IO.File.Delete(System.IO.Path.Combine(folder, name));
+            }
+        }
+        static int Group(string name, string code)
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p1, 0)", name, code);
+            return Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(机构ID) FROM FLOW_GROUPS WHERE 编码 = @p0", code));
+        }
+        static int User(string name, int group)
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称) VALUES (@p0)", name);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0", name));
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", id, group);
+            return id;
+        }
+        [Test]
+        public void TheRepairObjectsAreTheAreasStationsOrItsMembersButTheStationHeads()
+        {
+            string code = Key(), member = Key(), head = Key();
+            int area = Group("区" + code, code);
+            Group("站" + code, code + "01");
+            User(member, area);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", User(head, Group(code + "站长", code + "02")), area);
+            string stations = Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=1&departCode=" + code + "&uid=1");
+            Assert.That(stations, Does.Contain("站" + code));
+            Assert.That(stations, Does.Not.Contain("区" + code), "not the area itself");
+            string members = Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=2&departCode=" + code + "&uid=1");
+            Assert.That(members, Does.Contain(member));
+            Assert.That(members, Does.Not.Contain(head), "a station head");
+            Assert.That(Site.Get(Svc + "FetchAllQXZOrQXYList?role=&level=1&departCode=" + Key() + "&uid=1"), Does.Contain("没有查询到工单"));
+        }
+        [Test]
+        public void AnOrdersTaskPointsAreThoseHandedToTheUsersDepartment()
+        {
+            string caseNo = Key(), second = Key(), code = Key();
+            int id = Order(caseNo, 2, second);
+            int point = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_GD_TaskPoint WHERE GDID = @p0", id));
+            int crew = Group("队" + code, code), mine = User(Key(), crew), other = User(Key(), Group("队" + code, code + "9"));
+            WorkflowData.Execute("INSERT INTO CIV_EVENT_TASKDISPATCH (TaskID, DisPatchToID) VALUES (@p0, @p1)", point, crew);
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=1&departCode=&uid=" + other), Does.Contain(second));
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=2&departCode=&uid=" + mine), Does.Contain(second));
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllTask?GDID=" + id + "&level=2&departCode=&uid=" + other), Does.Not.Contain(second), "not handed to his department");
+        }
+        [Test]
+        public void APlugInsFeedbackIsWrittenToTheFirstPlatformsOrder()
+        {
+            string caseNo = "WX" + Key();
+            int id = Order(caseNo, 3, null);
+            WorkflowData.Execute("INSERT INTO 维修养护工单表 (工单编号) VALUES (@p0)", caseNo);
+            Assert.That(Site.Post(Svc + "FBInfoPlug?gdid=" + id, "{\"qxd\":\"一队\",\"kj\":\"DN100\",\"meto\":\"修好\",\"cz\":\"PE\"}"), Does.Contain(">200<"));
+            Assert.That(WorkflowData.Scalar("SELECT 维修队名 FROM 维修养护工单表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("一队"));
+            Assert.That(WorkflowData.Scalar("SELECT 管径 FROM 维修养护工单表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("DN100"));
+            Assert.That(Site.Post(Svc + "FBInfoPlug?gdid=-7", "{\"qxd\":\"一队\"}"), Does.Contain(">-100<"), "no such order");
         }
         [Test]
         public void AnOrderAndADictionarysValuesAreReadByTheirKeys()
