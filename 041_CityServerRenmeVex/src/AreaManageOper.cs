@@ -71,16 +71,16 @@ namespace CityServer.RenmeVex
             {
                 // Takes the text after the first colon of the stored outline, the part holding the
                 // rings array, so each row must contain a colon or indexing [1] throws.
-                string strPolygon = Robot.DBTool.ToString(dr["AreaPolygon"]).Split(':')[1];
+                string strPolygon = CityServer.Lawer.DBTool.ToString(dr["AreaPolygon"]).Split(':')[1];
 
                 // Drops the first character and the last three of that part, leaving just the ring
                 // list to append; outlines shorter than four characters make Substring throw.
                 area_polygon += strPolygon.Substring(1, strPolygon.Length - 1).Substring(0, strPolygon.Substring(1, strPolygon.Length - 1).Length - 3) + "],";
                 // Area values are summed as integers, so any fractional part of each source area
                 // is dropped by ToInt before adding.
-                area1 += Robot.DBTool.ToInt(dr["Area"]);
+                area1 += CityServer.Lawer.DBTool.ToInt(dr["Area"]);
 
-                station += Robot.DBTool.ToString(dr["station"]).Trim(',') + ",";
+                station += CityServer.Lawer.DBTool.ToString(dr["station"]).Trim(',') + ",";
             }
 
             area_polygon = area_polygon.Trim(',');
@@ -151,10 +151,10 @@ namespace CityServer.RenmeVex
                                           values('{0}','{1}','{2}',
                                                   {3},'{4}','{5}',
                                                  '{6}',{7},1,'{8}','{9}',
-                                                 '{10}') select @@IDENTITY;", EscapeSqlLiteral(Robot.DBTool.ToString(dr["Name"])), EscapeSqlLiteral(Robot.DBTool.ToString(dr["PathPolygon"])), EscapeSqlLiteral(Robot.DBTool.ToString(dr["AreaPolygon"])),
-        Robot.DBTool.ToString(dr["AreaType"]), EscapeSqlLiteral(Robot.DBTool.ToString(dr["station"])), EscapeSqlLiteral(Robot.DBTool.ToString(dr["UserIDs"])),
-        EscapeSqlLiteral(Robot.DBTool.ToString(dr["UserNames"])), Robot.DBTool.ToInt(parentID), EscapeSqlLiteral(Robot.DBTool.ToString(dr["Area"])), EscapeSqlLiteral(Robot.DBTool.ToString(dr["PipeLen"])),
-        EscapeSqlLiteral(Robot.DBTool.ToString(dr["CoverPipeLen"])));
+                                                 '{10}') select @@IDENTITY;", EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["Name"])), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["PathPolygon"])), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["AreaPolygon"])),
+        CityServer.Lawer.DBTool.ToString(dr["AreaType"]), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["station"])), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["UserIDs"])),
+        EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["UserNames"])), CityServer.Lawer.DBTool.ToInt(parentID), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["Area"])), EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["PipeLen"])),
+        EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr["CoverPipeLen"])));
 
                     object areaID = Robot.DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg);
                     if (errMsg != "")
@@ -162,7 +162,7 @@ namespace CityServer.RenmeVex
 
                         // This replaces any earlier message, and the copy continues with areaID
                         // possibly null, which ToInt then turns into the key-point area id.
-                        errMsg =  "二级区域" + Robot.DBTool.ToString(dr["Name"]) + "同步失败," + errMsg;
+                        errMsg =  "二级区域" + CityServer.Lawer.DBTool.ToString(dr["Name"]) + "同步失败," + errMsg;
                     }
 
                     DataRow[] drr = null;
@@ -171,7 +171,7 @@ namespace CityServer.RenmeVex
                     {
                         // Key points are matched by the old area id and reattached to the copy,
                         // labelled with the new merged area name.
-                        drr = dt5.Select(string.Format(" AreaID = {0}", Robot.DBTool.ToInt(dr["ID"])));
+                        drr = dt5.Select(string.Format(" AreaID = {0}", CityServer.Lawer.DBTool.ToInt(dr["ID"])));
                     }
                     catch
                     {
@@ -185,14 +185,14 @@ namespace CityServer.RenmeVex
                             foreach (DataRow dr1 in drr)
                             {
                                 sql = string.Format(@"insert into CIV_PATROL_KEYPOINT(Geometry,AreaID,AreaName,Class,LayerName,Remark) 
-                                                  values('{0}',{1},'{2}',1,'关键点','{3}')", EscapeSqlLiteral(Robot.DBTool.ToString(dr1["Geometry"])),
-                     Robot.DBTool.ToInt(areaID), safeAreaName, EscapeSqlLiteral(Robot.DBTool.ToString(dr1["Remark"])));
+                                                  values('{0}',{1},'{2}',1,'关键点','{3}')", EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr1["Geometry"])),
+                     CityServer.Lawer.DBTool.ToInt(areaID), safeAreaName, EscapeSqlLiteral(CityServer.Lawer.DBTool.ToString(dr1["Remark"])));
 
                                 int iresult = Robot.DatabaseHelper.Instance.ExecuteNonQuery(sql);
 
                                 if (iresult <= 0)
                                 {
-                                    errMsg += "关键点 " + Robot.DBTool.ToString(dr1["Geometry"]) + "插入失败,";
+                                    errMsg += "关键点 " + CityServer.Lawer.DBTool.ToString(dr1["Geometry"]) + "插入失败,";
 
                                 }
                             }

@@ -1086,12 +1086,12 @@ namespace CityServer.RenmeVex
         /// <param name="statusCode"></param>
         /// <param name="errMsg"></param>
         /// <returns></returns>
-        public List<Model.ReviewRate> GetGisRecheck(string sysType, string eventType, string dateFrom, string dateTo, string userId, string reportMan, out int totalNum, out string statusCode, out string errMsg)
+        public List<ReviewRate> GetGisRecheck(string sysType, string eventType, string dateFrom, string dateTo, string userId, string reportMan, out int totalNum, out string statusCode, out string errMsg)
         {
             totalNum = 0;
             statusCode = "0000";
             errMsg = "";
-            List<Model.ReviewRate> dicGis = new List<Model.ReviewRate>();
+            List<ReviewRate> dicGis = new List<ReviewRate>();
             string sql = GetGISBoxSql_JN(sysType, eventType, dateFrom, dateTo, userId, "", "", "", "", "", reportMan);
             CaseThreadMethod thread = new CaseThreadMethod();
             thread.sqlCount = sql;
@@ -1124,7 +1124,7 @@ namespace CityServer.RenmeVex
             double total6 = 0;//吻合比率总计
             for (int i = 0; i < repotList.Length; i++)
             {
-                Model.ReviewRate gisRate = new Model.ReviewRate();
+                ReviewRate gisRate = new ReviewRate();
                 gisRate.department = repotList[i];
                 string department = EscapeSql(repotList[i]);
                 gisRate.recheckNum = dt.Select(@" 上报人部门 = '" + department + "' and 是否核对 = 1 ").Length;
@@ -1147,7 +1147,7 @@ namespace CityServer.RenmeVex
                 dicGis.Add(gisRate);
             }
 
-            Model.ReviewRate gisRateTotal = new Model.ReviewRate();
+            ReviewRate gisRateTotal = new ReviewRate();
             gisRateTotal.department = "汇总";
             gisRateTotal.recheckNum = total1;
             gisRateTotal.reviewRate = total3;

@@ -1087,11 +1087,11 @@ namespace CityServer.RenmeVex
         [OperationContract]
         [WebGet(UriTemplate = "GetFaultAccountPageList?schemeName={schemeName}&userid={userid}&orderWhere={orderWhere}&dateFrom={dateFrom}&dateTo={dateTo}&info={info}&type={type}&pageSize={pageSize}&pageIndex={pageIndex}&caseStatus={caseStatus}",
             ResponseFormat = WebMessageFormat.Json)]
-        Robot.Results<FaultAccountModel> GetFaultAccountPageList(string schemeName, string userid, string orderWhere, string dateFrom, string dateTo, string info, string type, int pageSize, int pageIndex, string caseStatus);
+        Results<FaultAccountModel> GetFaultAccountPageList(string schemeName, string userid, string orderWhere, string dateFrom, string dateTo, string info, string type, int pageSize, int pageIndex, string caseStatus);
         [OperationContract]
         [WebGet(UriTemplate = "GetFaultAccountTypeList?schemeName={schemeName}",
             ResponseFormat = WebMessageFormat.Json)]
-        Robot.Results<string> GetFaultAccountTypeList(string schemeName);
+        Results<string> GetFaultAccountTypeList(string schemeName);
         [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ExportFaultAccountList?schemeName={schemeName}&userid={userid}&orderWhere={orderWhere}&dateFrom={dateFrom}&dateTo={dateTo}&info={info}&type={type}&label={label}&tempId={tempId}&caseStatus={caseStatus}")]
         [CityOperationInterceptor(InterceptionType.Runtime)]

@@ -517,7 +517,7 @@ namespace CityServer.RenmeVex
 
                 string mapName = System.Configuration.ConfigurationManager.AppSettings["MapServerName"].ToString();
                 TordaNia.PatrolInterface patrolInterface = new TordaNia.PatrolInterface();
-                bool resul = patrolInterface.UpdateGisDataFldValEx(mapName, "阀门", "开关状态", valveStatus, "本点编号='" + EscapeSql(gisIDTab.FieldValue) + "'", ref errMsg);
+                bool resul = patrolInterface.UpdateGisDataFldValEx(mapName, "阀门", "开关状态", valveStatus, "本点编号='" + EscapeSql(gisIDTab.FieldValue) + "'", out errMsg);
                 if (!resul)
                 {
                     statusCode = "1004";

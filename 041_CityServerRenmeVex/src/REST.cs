@@ -1,8 +1,8 @@
 using CityServer.DataTypes;
 using CityServer.RenmeVex.DAL.PartialModificationManage;
-using CityServer.RenmeVex.Entity.PartialModificationManage;
+//using CityServer.RenmeVex.Entity.PartialModificationManage;
 using CityServer.RenmeVex.Model;
-using CityServer.RenmeVex.PartialModifyManage;
+//using CityServer.RenmeVex.PartialModifyManage;
 using CityServer.Lawer;
 using CityServer.LogManager;
 using CityServer.Services;
@@ -23,7 +23,7 @@ using System.Web.Script.Serialization;
 
 namespace CityServer.RenmeVex
 {
-    public partial class REST : CityServer.DataTypes.IREST
+    public partial class REST : IREST
     {
         /// <summary>
         /// 接口测试方法，

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TelnoDex;
 
 namespace CityServer.RenmeVex
 {

@@ -322,6 +322,15 @@ namespace CityServer.Services
             return Run(() => QuickToken(loginName));
         }
 
+        /// <summary>
+        /// The token of an account the calling part has checked (041's AESDecryptToken); empty when no user has that name.
+        /// </summary>
+        public string GenerateTokenStrQuick(string loginName)
+        {
+            DataRow user = UserByName(loginName);
+            return user == null ? "" : IssueToken(user, null);
+        }
+
         public Message GenerateTokenQuickPost(Stream requestStream)
         {
             return GenerateTokenQuick(Field(Body(requestStream), "loginName"));

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CityServer.Lawer;
 using CitySupport;
+using ExportOper = Robot.ExportOper;
 using Robot;
 using TelnoDex;
 
@@ -468,7 +469,7 @@ namespace CityServer.RenmeVex.DAL
                 sql = sql + " union all " + sql1 + " union all " + sql2 + " union all " + sql3;
             }
             var sql4 = "select * from (" + sql + ") T" + " order by 检查时间";
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql4, ref errMsg, pm);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql4, out errMsg, pm);
             if (dt == null || errMsg != "")
             {
                 statusCode = "1004";
@@ -621,7 +622,7 @@ namespace CityServer.RenmeVex.DAL
 
             var sql = @"select 表达式 from 报表视图配置表 where 方案名=@schemeName and 视图名='T'";
             pm.Add(DbParam.New("schemeName", schemeName));
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg, pm);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, pm);
             string schemeWhere = $"select 查询数据库 from dbo.报表方案配置表 where 方案名 = '{SqlText(schemeName)}'";
             string dbname = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(schemeWhere));
             var connectstring = ConnectionStringManager.GetConnString(dbname);
@@ -635,7 +636,7 @@ namespace CityServer.RenmeVex.DAL
             if (!string.IsNullOrWhiteSpace(dbname))
             {
                 DatabaseHelper helper = new DatabaseHelper(connectstring);
-                dt = helper.ExecuteDataTable(schemeStr, dbname, ref errMsg);
+                dt = helper.ExecuteDataTable(schemeStr, dbname, out errMsg);
             }
             else
             {
@@ -674,11 +675,11 @@ namespace CityServer.RenmeVex.DAL
 
             var sql = @"select 表达式 from 报表视图配置表 where 方案名=@schemeName and 视图名='T'";
             pm.Add(DbParam.New("schemeName", schemeName));
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg, pm);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, pm);
             string schemeStr = DBTool.ToString(dt.Rows[0]["表达式"]);
 
             sql = @"select 表达式 from 报表视图子句配置表 where 方案名=@schemeName order by 子句名";
-            dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg, pm);
+            dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg, pm);
             string schemeWhere = string.Empty;
             if (!string.IsNullOrWhiteSpace(dateFrom))
             {
@@ -755,7 +756,7 @@ namespace CityServer.RenmeVex.DAL
                 schemeStr = $"select * from ({schemeStr})s @orderWhere";
                 pm.Add(DbParam.New("orderWhere", orderWhere));
             }
-            dt = DatabaseHelper.Instance.ExecuteDataTable(schemeStr, ref errMsg, pm);
+            dt = DatabaseHelper.Instance.ExecuteDataTable(schemeStr, out errMsg, pm);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "-0001";

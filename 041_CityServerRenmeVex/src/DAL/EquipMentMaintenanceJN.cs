@@ -6,6 +6,7 @@ using System.Data;
 using System.IO;
 using TelnoDex;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CitySupport;
 using CityWorkFlow.Module;
 

@@ -4,6 +4,7 @@ using System.Data;
 using System.Collections.Generic;
 
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using CitySupport;
 using Peldavia.MapGISCitySvr.Lawer;
 using TelnoDex;

@@ -1,6 +1,6 @@
 using CityServer.DataTypes;
-using CityServer.RenmeVex.Base.Common;
-using CityServer.RenmeVex.DALFactory;
+//using CityServer.RenmeVex.Base.Common;
+//using CityServer.RenmeVex.DALFactory;
 using CityServer.Lawer;
 using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses;
@@ -13,8 +13,8 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.Web;
-using static GisManageModel;
-using RegionModel = CityServer.RenmeVex.BLL.GisManageModel.RegionModel;
+//using static GisManageModel;
+using RegionModel = CityServer.RenmeVex.RegionModel;
 
 namespace CityServer.RenmeVex.DAL
 {

@@ -2,6 +2,7 @@ using MapGISCitySvr_Patrol_Standard.Entity;
 using MapGISCitySvr_Patrol_Standard.Module;
 using Newtonsoft.Json;
 using Robot;
+using Point = SyraTix.Code.Entity.Point;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,6 +6,8 @@ using System.Text;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using Robot;
+using System.Json;
+using DBTool = CityServer.Lawer.DBTool;
 using System.Xml;
 using CityWorkFlow.Module;
 using TelnoDex;
@@ -306,7 +308,7 @@ namespace CityServer.RenmeVex.DAL
                         {
                             fileName = schemeName;
                         }
-                        string backPath = Robot.ExportOper.Export2Excel(dt, fileName, ref outputPath, ref errMsg, null);
+                        string backPath = Robot.ExportOper.Export2Excel(dt, fileName, out outputPath, out errMsg, null);
                         if (!string.IsNullOrWhiteSpace(errMsg))
                         {
                             return null;

@@ -1,5 +1,6 @@
 using CityServer.RenmeVex.Model;
 using CityServer.Lawer;
+using CityServer.DataTypes;
 using CityServer.Services;
 using CityWorkFlow.Entity;
 using CityWorkFlow.Module;

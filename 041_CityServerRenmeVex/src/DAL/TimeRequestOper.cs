@@ -210,7 +210,7 @@ namespace CityServer.RenmeVex.DAL
                 return strResult;
             }
             //各区域的面数据
-            List<List<TelnoDex.Point>> list = new List<List<TelnoDex.Point>>();
+            List<List<SyraTix.Code.Entity.Point>> list = new List<List<SyraTix.Code.Entity.Point>>();
             //执法队的面数据从视图civ_patrol_area获取
             string sql = @"select AreaPolygon from civ_patrol_area where Name in ('天桥所','历下区','市中区','槐荫所','西客站管网所')";
             DataTable dt = DataBaseHelper.ExecuteDataTable(sql);
@@ -229,10 +229,10 @@ namespace CityServer.RenmeVex.DAL
                 List<List<List<double>>> polygonlist = (List<List<List<double>>>)serializer.ReadObject(stream);
                 // Only the first ring is used as the boundary. Any further rings are ignored.
                 List<List<double>> temlist = polygonlist[0];
-                List<TelnoDex.Point> polygonpoint = new List<TelnoDex.Point>();
+                List<SyraTix.Code.Entity.Point> polygonpoint = new List<SyraTix.Code.Entity.Point>();
                 for (int i = 0; i < temlist.Count; i++)
                 {
-                    TelnoDex.Point point = new TelnoDex.Point(temlist[i][0], temlist[i][1]);
+                    SyraTix.Code.Entity.Point point = new SyraTix.Code.Entity.Point(temlist[i][0], temlist[i][1]);
                     polygonpoint.Add(point);
                 }
                 list.Add(polygonpoint);
@@ -257,7 +257,7 @@ namespace CityServer.RenmeVex.DAL
                 foreach (DataRow item in dtSFS.Rows)
                 {
                     //当前设施点
-                    TelnoDex.Point point_ = new TelnoDex.Point(DBTool.ToDouble(item["横座标"]), DBTool.ToDouble(item["纵座标"]));
+                    SyraTix.Code.Entity.Point point_ = new SyraTix.Code.Entity.Point(DBTool.ToDouble(item["横座标"]), DBTool.ToDouble(item["纵座标"]));
                     int num = -1;
                     // The first polygon that contains the point wins.
                     for (int i = 0; i < list.Count; i++)
@@ -286,16 +286,16 @@ namespace CityServer.RenmeVex.DAL
             }
             return strResult;
         }
-        public static bool IsPolygonContainPoint(TelnoDex.Point point, List<TelnoDex.Point> polygon)
+        public static bool IsPolygonContainPoint(SyraTix.Code.Entity.Point point, List<SyraTix.Code.Entity.Point> polygon)
         {
             int intersectionCount = 0;
             for (int i = 0; i < polygon.Count; i++)
             {
-                TelnoDex.Point p1 = polygon[i];
+                SyraTix.Code.Entity.Point p1 = polygon[i];
                 // The modulo wraps the last vertex back to the first, so the ring is always
                 // closed. If the ring already repeats its first point, the extra edge has equal Y
                 // ends and is skipped below.
-                TelnoDex.Point p2 = polygon[(i + 1) % polygon.Count];
+                SyraTix.Code.Entity.Point p2 = polygon[(i + 1) % polygon.Count];
 
                 // 跳过水平边
                 if (p1.Y == p2.Y) continue;

@@ -1,10 +1,10 @@
 using CityServer.CaseCenter.Model;
-using CityServer.RenmeVex.interfaceData.Model;
+//using CityServer.RenmeVex.interfaceData.Model;
 using CityServer.LogManager;
 using CityServer.LogManager.DataType;
-using CityServer.RenmeVex.Common;
-using CityServer.RenmeVex.DataTypes.JsonConfigModel;
-using CityServer.RenmeVex.DataTypes.JsonDataModel;
+//using CityServer.RenmeVex.Common;
+//using CityServer.RenmeVex.DataTypes.JsonConfigModel;
+//using CityServer.RenmeVex.DataTypes.JsonDataModel;
 using MelveTec.WorkFlowDotNet;
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,8 @@ using System.Data;
 using CityServer.Lawer;
 using Robot;
 using Peldavia.MapGISCitySvr.Lawer.Base;
+using DbPara = CityServer.Lawer.DbPara;
+using System.Json;
 
 namespace CityServer.RenmeVex.DAL.PartialModificationManage
 {
@@ -1163,7 +1165,7 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
             {
                 return points.ToArray();
             }
-            var objj = Robot.JsonObject.Parse(areaStr);
+            var objj = JsonObject.Parse(areaStr);
             var coordinates = objj["rings"][0];
             foreach (JsonProperty point in coordinates)
             {

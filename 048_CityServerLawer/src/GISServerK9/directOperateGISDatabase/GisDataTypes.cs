@@ -6,7 +6,8 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
     // class's tables its attribute table (MA) and its spatial index table (MF). The GP service's
     // pipe and line classes (Line, Pipeline, 管线) are simple feature classes, and the tables it
     // reads of them (Attribute, Health, 管长表) their attribute tables. 054's pipe statistics name a line class's
-    // catalogue Catalog and its attribute table Line.
+    // catalogue Catalog and its attribute table Line. 041's pipe change curve names a feature class 空间数据 and
+    // the table it counts by its time field (an attribute) 系统表.
     public enum ClsType
     {
         SFCLS,
@@ -16,7 +17,8 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         MULTIPLE = SFCLS,
         Pipeline = SFCLS,
         管线 = SFCLS,
-        Catalog = SFCLS
+        Catalog = SFCLS,
+        空间数据 = SFCLS
     }
 
     public enum TableType
@@ -27,6 +29,7 @@ namespace CityServer.Lawer.GISServerK9.directOperateGISDatabase
         USERDATA = MA,
         Health = MA,
         管长表 = MA,
-        Line = MA
+        Line = MA,
+        系统表 = MA
     }
 }
