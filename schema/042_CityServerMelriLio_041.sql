@@ -1,0 +1,28 @@
+-- 041's reads of 042's hydrant tables: a hydrant's GUID, area and deleted flag, and its maintenance feedback's fields
+-- (StatisticsManageOper.GetHydrantsMaintenanceInfo, FirePlugOper's statistics).
+ALTER TABLE 消防栓台账表 ADD GUID varchar(50) NULL;
+ALTER TABLE 消防栓台账表 ADD 区域名称 nvarchar(100) NULL;
+ALTER TABLE 消防栓台账表 ADD 是否删除 int NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 消防栓是否完好 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 放水量 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 使用状态 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 到场拍照 nvarchar(1000) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 结束拍照 nvarchar(1000) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 维护耗材 nvarchar(200) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD GIS图层 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 备注 nvarchar(500) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 到场时间 datetime NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 反馈坐标 nvarchar(100) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 余氯 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 浊度 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD PH nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 反馈人 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 压力 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 管网所 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 消防栓具体位置 nvarchar(200) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 形式 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 有无消防闸门 nvarchar(20) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 发现问题 nvarchar(500) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 消防使用性质 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 放水时间 nvarchar(50) NULL;
+ALTER TABLE 设备养护消防栓记录表 ADD 与GIS吻合情况 nvarchar(50) NULL;

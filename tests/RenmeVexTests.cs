@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 041_CityServerRenmeVex at rest/services/renmevex.svc: a work order's valve operation records, the valve
+    /// records' push check, a hydrant's maintenance records, the hydrant flushing statistics of a
+    /// first-level area, on rows each test puts in the database stand-in itself (own keys).
+    /// </summary>
+    [TestFixture]
+    public class RenmeVexTests
+    {
+        private const string Service = "/rest/services/renmevex.svc/";
+
+        private static JToken Call(string method, string operation)
+        {
+            using (var response = Site.Send(method, Service + operation, method == "POST" ? "" : null))
+            {
+                string body = Site.Read(response);
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.OK), body);
+                return JToken.Parse(body);
+            }
+        }
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        [Test]
+        public void ValveOperationRecordsAreListedByWorkOrderAndDeleted()
+        {
+            string caseNo = "RV041-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 闸门操作内容表 (工单编号, 闸门编号, 口径, 操作类别, 闸门状态, GUID, 设备选择, 所属分区) VALUES (@p0, 'ZM-1', 'DN300', '关闭', '关', 'g-041', '120.5,36.1', '东区')", caseNo);
+            JToken list = Call("GET", "GetValveStateChangeRecord?caseNo=" + Q(caseNo));
+            Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken record = list["getMe"].Single();
+            Assert.That((string)record["valveNo"], Is.EqualTo("ZM-1"));
+            Assert.That((string)record["belongArea"], Is.EqualTo("东区"));
+
+            JToken deleted = Call("POST", "DeleteValveStateChangeRecord?recordId=" + (int)record["id"]);
+            Assert.That((string)deleted["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Call("GET", "GetValveStateChangeRecord?caseNo=" + Q(caseNo))["getMe"], Is.Empty);
+
+            Assert.That((string)Call("GET", "GetValveStateChangeRecord?caseNo=")["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Call("POST", "DeleteValveStateChangeRecord?recordId=abc")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void ValveRecordsPushCheckTellsWhichValvesHaveARecordInTheirPeriod()
+        {
+            string gis = "RV041-V" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 设备养护阀门记录表 (GIS编号, 到场时间) VALUES (@p0, '2026-03-05 10:00:00')", gis);
+            JToken result = Call("GET", "JN_TabPushTest?gisNode=" + Q(gis + "," + gis) + "&dateFrom=" + Q("2026-03-01,2026-04-01") + "&dateTo=" + Q("2026-03-31,2026-04-30"));
+            Assert.That((string)result["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(result["getMe"].Select(item => (int)item["isPush"]), Is.EqualTo(new[] { 1, 0 }));
+
+            JToken refused = Call("GET", "JN_TabPushTest?gisNode=" + Q(gis + "," + gis) + "&dateFrom=2026-03-01&dateTo=2026-03-31");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("EX1001"));
+        }
+
+        [Test]
+        public void MaintenanceRecordsOfAHydrantComeByItsGuid()
+        {
+            string guid = Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO 消防栓台账表 (GIS编号, GUID) VALUES ('RV041-H', @p0)", guid);
+            object account = WorkflowData.Scalar("SELECT ID FROM 消防栓台账表 WHERE GUID = @p0", guid);
+            WorkflowData.Execute("INSERT INTO 设备养护消防栓记录表 (GIS编号, 放水量, 反馈人, 到场时间) VALUES (@p0, '12', '张工', '2026-03-05 10:00:00')", guid);
+            object record = WorkflowData.Scalar("SELECT ID FROM 设备养护消防栓记录表 WHERE GIS编号 = @p0", guid);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (任务编号, 计划ID, 反馈ID) VALUES (@p0, @p1, @p2)", "T-" + guid, account, record);
+
+            JToken hydrant = Call("GET", "Maintenance/GetHydrantsMaintenanceInfo?GUID=" + guid);
+            Assert.That((string)hydrant["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = hydrant["getMe"].Single();
+            Assert.That((string)item["放水量"], Is.EqualTo("12"));
+            Assert.That((string)item["片区管网管理员"], Is.EqualTo("张工"));
+            Assert.That((string)item["任务编号"], Is.EqualTo("T-" + guid));
+
+            Assert.That(Call("GET", "Maintenance/GetHydrantsMaintenanceInfo?GUID=" + Guid.NewGuid().ToString("N"))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void HydrantFlushingStatisticsCountTheTasksOfAFirstLevelAreasSubareas()
+        {
+            string area = "RV041区" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 业务名称, IsExist) VALUES (@p0, 0, '消防栓放水', 1)", area);
+            object parent = WorkflowData.Scalar("SELECT ID FROM 设备养护区域表 WHERE 区域名称 = @p0", area);
+            WorkflowData.Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 业务名称, 上级区域ID, IsExist) VALUES (@p0, 1, '消防栓放水', @p1, 1)", area + "-1", parent);
+            WorkflowData.Execute("INSERT INTO 消防栓台账表 (GIS编号, 区域名称) VALUES (@p0, @p1)", area, area + "-1");
+            object account = WorkflowData.Scalar("SELECT ID FROM 消防栓台账表 WHERE GIS编号 = @p0", area);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (计划ID, 开始时间, 结束时间, 是否完成) VALUES (@p0, '2026-03-01', '2026-03-10', 1)", account);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (计划ID, 开始时间, 结束时间, 是否完成) VALUES (@p0, '2026-03-01', '2026-03-10', 0)", account);
+
+            XDocument reply = XDocument.Parse(Site.Get(Service + "FirePlug/GetFirePlugTaskStatistic?dateFrom=2026-03-01&dateTo=2026-03-31&oneLevelAreaName=" + Q(area)));
+            Func<string, string> value = name => reply.Descendants().First(e => e.Name.LocalName == name).Value;
+            Assert.That(value("statusCode"), Is.EqualTo("0000"));
+            Assert.That(value("oneLevelAreaName"), Is.EqualTo(area));
+            Assert.That(value("planCount"), Is.EqualTo("2"));
+            Assert.That(value("finishCount"), Is.EqualTo("1"));
+        }
+    }
+}
