@@ -80,3 +80,29 @@ CREATE TABLE 子系统用户关联关系表 (
     wxgonghao varchar(50),
     名称 varchar(50)
 );
+
+-- The work flow's processes and the survey ledger's attributes of each (REST.UpdatePCAccountInfo copies a
+-- process's case number and flow name by ProcessID; the contract's comments name these tables and columns).
+CREATE TABLE node_wF_ProcessInfo (
+    ProcessID int PRIMARY KEY,
+    CaseNo nvarchar(50),
+    FlowName nvarchar(100)
+);
+
+CREATE TABLE node_wF_AOAttr (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ProcessID int,
+    CaseNo nvarchar(50),
+    FlowName nvarchar(100),
+    WFFinishState nvarchar(50),
+    FlowNodeName nvarchar(100)
+);
+
+-- The local network renewal events (RegionCase.GetRegionAnalysisCase reads them beside the repair events).
+CREATE TABLE 局部管网改造事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    事件名称 nvarchar(50),
+    坐标位置 varchar(100),
+    是否删除 int
+);

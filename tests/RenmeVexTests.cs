@@ -103,5 +103,30 @@ namespace CityInterface.Tests
             Assert.That(value("planCount"), Is.EqualTo("2"));
             Assert.That(value("finishCount"), Is.EqualTo("1"));
         }
+        [Test]
+        public void RegionAnalysisFindsTheRepairEventsInsideTheRing()
+        {
+            string inside = "RV041-E" + Guid.NewGuid().ToString("N").Substring(0, 8), outside = inside + "X";
+            WorkflowData.Execute("INSERT INTO 管道维修事件表 (事件编号, 事件名称, 坐标位置, 是否删除) VALUES (@p0, '管道维修', '987655.5,123457.5', 0)", inside);
+            WorkflowData.Execute("INSERT INTO 暗漏维修事件表 (事件编号, 事件名称, 坐标位置) VALUES (@p0, '暗漏维修', '987665.5,123457.5')", outside);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 开始时间) VALUES (@p0, '2026-03-01 08:00:00')", inside);
+
+            JToken found = Call("GET", "GetRegionAnalysisCase?rings=" + Q("[[987654,123456],[987660,123456],[987660,123460],[987654,123460]]"));
+            Assert.That((string)found["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = found["getMe"].Single(e => ((string)e["caseNo"]).StartsWith("RV041-E"));
+            Assert.That((string)item["caseNo"], Is.EqualTo(inside));
+            Assert.That((string)item["caseName"], Is.EqualTo("管道维修"));
+        }
+
+        [Test]
+        public void SurveyLedgerAttributesTakeTheCaseNumberAndFlowOfTheirProcess()
+        {
+            int process = new Random().Next(100000000, 200000000);
+            WorkflowData.Execute("INSERT INTO node_wF_ProcessInfo (ProcessID, CaseNo, FlowName) VALUES (@p0, @p1, '普查问题上报')", process, "PC" + process);
+            WorkflowData.Execute("INSERT INTO node_wF_AOAttr (ProcessID) VALUES (@p0)", process);
+            Assert.That((string)Call("GET", "UpdatePCAccountInfo?isUpdateAll=true"), Is.EqualTo(""));
+            Assert.That(WorkflowData.Scalar("SELECT CaseNo FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("PC" + process));
+            Assert.That(WorkflowData.Scalar("SELECT FlowName FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("普查问题上报"));
+        }
     }
 }

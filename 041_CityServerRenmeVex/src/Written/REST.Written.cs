@@ -7,6 +7,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Net;
+using System.Text;
+using System.Web;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using CityServer.Lawer;
@@ -253,6 +255,18 @@ namespace CityServer.RenmeVex
             return new CaseManageOper().PcWFGetSecondNodeMenTreeByStation(flowName, userID, station, values);
         }
 
+        public string UpdatePCAccountInfo(bool isUpdateAll)
+        {
+            // 按 ProcessID 把 node_wF_ProcessInfo 的 CaseNo、FlowName 写到 node_wF_AOAttr；isUpdateAll 为假时只更新最近（ProcessID 最大）的10000条
+            string scope = isUpdateAll ? "" : " and ProcessID in (select top 10000 ProcessID from node_wF_AOAttr order by ProcessID desc)";
+            string err;
+            DataBaseHelper.ExecuteNonQuery(@"update node_wF_AOAttr set
+                CaseNo = (select top 1 p.CaseNo from node_wF_ProcessInfo p where p.ProcessID = node_wF_AOAttr.ProcessID),
+                FlowName = (select top 1 p.FlowName from node_wF_ProcessInfo p where p.ProcessID = node_wF_AOAttr.ProcessID)
+                where ProcessID in (select ProcessID from node_wF_ProcessInfo)" + scope, out err);
+            return string.IsNullOrWhiteSpace(err) ? "" : "程序异常：消息为：" + err;
+        }
+
         public Results<TelnoDex.AccountModel> GetAccountPageList(string type, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction, string accountName, string info, string sqlWhere, string userId, string faultState, string procesState)
         {
             int total; string code, err;
@@ -367,6 +381,21 @@ namespace CityServer.RenmeVex
             return Wrap(list, code, err);
         }
 
+        public Message GetMapInfo(string mapServerName, string callback, string client, string token, string f, string annotation)
+        {
+            return new CityServer.MapServer.REST().GetMapInfo(mapServerName, callback, client, token, f, annotation);
+        }
+
+        public Stream Export(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string layers, string transparent, string time, string layerTimeOptions, string dynamicLayers, string gdbVersion, string mapScale, string annotation, string disableCache, string token)
+        {
+            return new CityServer.MapServer.REST().Export(mapServerName, f, bbox, size, dpi, imageSR, bboxSR, format, layerDefs, layers, transparent, time, layerTimeOptions, dynamicLayers, gdbVersion, mapScale, annotation, disableCache, token);
+        }
+
+        public Stream WMS(string mapServerName, string wms, string request, string version, string format, string layers, string styles, string bbox, string crs, string width, string height, string transparent, string bgcolor, string time, string elevation, string size)
+        {
+            return new CityServer.WMSServer.REST().WMS(mapServerName, wms, request, version, format, layers, styles, bbox, crs, width, height, transparent, bgcolor, time, elevation, size, null);
+        }
+
         public string UpdateSFSNumberOnTime(string layerName)
         {
             return new TimeRequestOper().UpdateSFSNumberOnTime(layerName);
@@ -389,6 +418,18 @@ namespace CityServer.RenmeVex
             int total; string code, err;
             var list = new EquipmentMaintenanceXFS().GetEquipScheduleTasks(userID, planType, cureMan, taskInfo, DBTool.ToInt(pageSize), DBTool.ToInt(pageIndex), sortFields, direction, bizName, dateFrom, dateTo, endDateFrom, endDateTo, checkState, station, area, gisCode, deviceID, feedBackState, notStartTime, id, typeValve, pageType, taskField, isFangshui, out total, out code, out err);
             return Wrap(list, code, err, total, DBTool.ToInt(pageIndex));
+        }
+
+        public Results<TelnoDex.ScheduleTask> GetEquipmentMaintenanceScheduleTasksForXFSPOST(Stream request, string userID)
+        {
+            using (StreamReader receiveStream = new StreamReader(request, Encoding.Default))
+            {
+                var nvc = HttpUtility.ParseQueryString(receiveStream.ReadToEnd());
+                return GetEquipmentMaintenanceScheduleTasksForXFS(userID, nvc["planType"], nvc["cureMan"], nvc["taskInfo"], nvc["pageSize"],
+                    nvc["pageIndex"], nvc["sortFields"], nvc["direction"], nvc["bizName"], nvc["dateFrom"], nvc["dateTo"], nvc["endDateFrom"],
+                    nvc["endDateTo"], nvc["checkState"], nvc["station"], nvc["area"], nvc["gisCode"], nvc["deviceID"], nvc["feedBackState"],
+                    Convert.ToInt32(nvc["notStartTime"]), nvc["id"], nvc["typeValve"], nvc["pageType"], nvc["taskField"], nvc["isFangshui"]);
+            }
         }
 
         public Results<string> GetNatureOfUseKind()
@@ -429,6 +470,11 @@ namespace CityServer.RenmeVex
         public Lawer.Status SyncHydrantsFeedBack(string startTime, string endTime, string isAll)
         {
             return new CaseManageOper().SyncHydrantsFeedBack(startTime, endTime, isAll);
+        }
+
+        public string SyncGroupsAndUserForDaData()
+        {
+            return new GroupsAndUserOper().SyncCompanyGroupsAndUsers();
         }
 
         public string SyncGroupsAndUserForLocal()
@@ -511,20 +557,14 @@ namespace CityServer.RenmeVex
         public Lawer.Status StatisticalScore(string layerName, string yearFieldName) => throw Pending();
         public Message GetStatisticalScoreData(string layerName, string outFields, string where, int pageIndex, int pageCount) => throw Pending();
         public Model.PCTaskDetailModal GetPCTaskDetail(string layerName, string gisCode, string guid) => throw Pending();
-        public string UpdatePCAccountInfo(bool isUpdateAll) => throw Pending();
         public string UpdatePCAccountInfoForAreaName(bool isUpdateAll) => throw Pending();
         public Lawer.Status SetCompanyKpiData(string dateFrom, string dateTo) => throw Pending();
         public Lawer.Status SyncGslAndHs(string mysqlCon) => throw Pending();
         public string UpdateFaultAndProcess(bool isUpdateAll) => throw Pending();
-        public Message GetMapInfo(string mapServerName, string callback, string client, string token, string f, string annotation) => throw Pending();
-        public Stream Export(string mapServerName, string f, string bbox, string size, string dpi, string imageSR, string bboxSR, string format, string layerDefs, string layers, string transparent, string time, string layerTimeOptions, string dynamicLayers, string gdbVersion, string mapScale, string annotation, string disableCache, string token) => throw Pending();
-        public Stream WMS(string mapServerName, string wms, string request, string version, string format, string layers, string styles, string bbox, string crs, string width, string height, string transparent, string bgcolor, string time, string elevation, string size) => throw Pending();
-        public Results<TelnoDex.ScheduleTask> GetEquipmentMaintenanceScheduleTasksForXFSPOST(Stream request, string userID) => throw Pending();
         public string UploadXFSQrcode(Model.UploadModal data, string name) => throw Pending();
         public Stream ExportXFSQrcode(string userID, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string station, string area, string planStatus, string useStatus, string taskInfo, string typeValve, string filter, string hasCode) => throw Pending();
         public Message GetWebSiteConfig(string client, string token,string isShowAllMenu) => throw Pending();
         public string UpdatePatrolPlanHistory() => throw Pending();
-        public string SyncGroupsAndUserForDaData() => throw Pending();
     }
 }
 
