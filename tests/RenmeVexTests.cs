@@ -128,5 +128,18 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT CaseNo FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("PC" + process));
             Assert.That(WorkflowData.Scalar("SELECT FlowName FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("普查问题上报"));
         }
+        [Test]
+        public void FeedbackOfAWorkOrderIsItsFeedbackStepsHandling()
+        {
+            int activity = new Random().Next(410000000, 419999999);
+            string caseNo = "RV041-F" + activity;
+            WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点名称) VALUES (@p0, 4101, '反馈')", activity);
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 活动ID, 承办人ID, 承办时间, 办结时间) VALUES (@p0, @p1, @p0, 9501, '2026-03-01 08:00:00', '2026-03-02 09:00:00')", activity, caseNo);
+            JToken feedback = Call("GET", "GetFeedbackInfo?CaseNo=" + Q(caseNo));
+            Assert.That((string)feedback["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)feedback["getMe"].Single()["userID"], Is.EqualTo("9501"));
+
+            Assert.That((string)Call("GET", "GetFeedbackInfo?CaseNo=" + Q(caseNo + "N"))["say"]["statusCode"], Is.EqualTo("1002"));
+        }
     }
 }
