@@ -141,5 +141,21 @@ namespace CityInterface.Tests
 
             Assert.That((string)Call("GET", "GetFeedbackInfo?CaseNo=" + Q(caseNo + "N"))["say"]["statusCode"], Is.EqualTo("1002"));
         }
+        [Test]
+        public void SignedInUserComesWithDepartmentAndRolesByToken()
+        {
+            int id = new Random().Next(41000000, 41999999);
+            string token = "rv041" + Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (@p0, 'RV041部门', 'RV041', 1)", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, token, 状态, EMAIL, phone) VALUES (@p0, '任测试', @p1, @p2, '正常', 'rv@041', '123')", id, "rv" + id, token);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", id);
+            JToken user = Call("GET", "getUserInfo?token=" + token).Single();
+            Assert.That((string)user["loginName"], Is.EqualTo("rv" + id));
+            Assert.That((string)user["depart"]["name"], Is.EqualTo("RV041部门"));
+            Assert.That(user["roles"].Select(r => (int)r["OID"]), Is.EqualTo(new[] { id }));
+
+            using (var response = Site.Send("GET", Service + "getUserInfo?token=" + token + "x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
     }
 }
