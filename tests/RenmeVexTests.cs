@@ -82,6 +82,10 @@ namespace CityInterface.Tests
             Assert.That((string)item["任务编号"], Is.EqualTo("T-" + guid));
 
             Assert.That(Call("GET", "Maintenance/GetHydrantsMaintenanceInfo?GUID=" + Guid.NewGuid().ToString("N"))["getMe"], Is.Empty);
+
+            XDocument list = XDocument.Parse(Site.Get(Service + "Statistics/GetHydrantRecord?pageSize=10&pageIndex=1&sortFields=&direction=&dateFrom=&dateTo=&department=&person=&eventInfo=" + guid + "&nature=&situation="));
+            Assert.That(list.Descendants().First(e => e.Name.LocalName == "totalRcdNum").Value, Is.EqualTo("1"));
+            StringAssert.Contains("张工", list.Descendants().First(e => e.Name.LocalName == "string").Value);
         }
 
         [Test]
