@@ -161,5 +161,26 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "getUserInfo?token=" + token + "x"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
+        [Test]
+        public void CustodyLogOfAWorkOrderTellsItsReportsAndTheFencesDay()
+        {
+            int id = new Random().Next(42000000, 42999999);
+            string caseNo = "RV041-C" + id, name = "监护员" + id;
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, @p1, @p2, '正常')", id, name, "c" + id);
+            WorkflowData.Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES (@p0, '', @p1, 1, 0)", caseNo, id);
+            object fence = WorkflowData.Scalar("SELECT ID FROM CIV_TRACE_FENCE WHERE 任务编号 = @p0", caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_TRACE_FENCE_DAY (围栏ID, 到场时间, 离场时间, 区域内时长, 区域内里程, 记录日期) VALUES (@p0, '2026-03-05 08:00:00', '2026-03-05 10:00:00', 7200, 1500, '2026-03-05')", fence);
+            WorkflowData.Execute("INSERT INTO 监护管理日志 (工单编号, 上报人, 上报时间, 市政施工进度) VALUES (@p0, @p1, '2026-03-05 09:00:00', '开挖50%')", caseNo, name);
+
+            JToken log = Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo));
+            Assert.That((string)log["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = log["getMe"].Single();
+            Assert.That((string)item["userID"], Is.EqualTo(id.ToString()));
+            Assert.That((string)item["schedule"], Is.EqualTo("开挖50%"));
+            Assert.That((string)item["regionTime"], Is.EqualTo("120"));
+            Assert.That((string)item["regionMileage"], Is.EqualTo("1.5"));
+
+            Assert.That(Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo + "N"))["getMe"], Is.Empty);
+        }
     }
 }
