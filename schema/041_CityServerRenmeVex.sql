@@ -98,11 +98,13 @@ CREATE TABLE node_wF_AOAttr (
     FlowNodeName nvarchar(100)
 );
 
--- The local network renewal events (RegionCase.GetRegionAnalysisCase reads them beside the repair events).
+-- The local network renewal events (RegionCase.GetRegionAnalysisCase reads them beside the repair events; the event
+-- statistics read an event's main table's number, name, time and position).
 CREATE TABLE 局部管网改造事件表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 varchar(50),
     事件名称 nvarchar(50),
+    上报时间 datetime,
     坐标位置 varchar(100),
     是否删除 int
 );

@@ -182,5 +182,17 @@ namespace CityInterface.Tests
 
             Assert.That(Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo + "N"))["getMe"], Is.Empty);
         }
+        [Test]
+        public void EventStatisticsCountAnEventsReportsInThePeriod()
+        {
+            string eventName = "RV041事件" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, '局部管网改造事件表')", eventName);
+            WorkflowData.Execute("INSERT INTO 局部管网改造事件表 (事件编号, 事件名称, 上报时间, 坐标位置) VALUES (@p0, @p1, '2026-03-05 09:00:00', '1000.5,2000.5')", eventName + "-1", eventName);
+            WorkflowData.Execute("INSERT INTO 局部管网改造事件表 (事件编号, 事件名称, 上报时间, 坐标位置) VALUES (@p0, @p1, '2026-05-05 09:00:00', '1000.5,2000.5')", eventName + "-2", eventName);
+
+            string period = "startTime=2026-03-01&endTime=2026-03-31&eventNames=" + Q(eventName) + "&area=";
+            Assert.That((int)Call("GET", "EventStatics/GetEventCount?" + period)["getMe"].Single()["eventCount"], Is.EqualTo(1));
+            Assert.That((int)Call("GET", "EventStatics/GetEventCount?startTime=&endTime=&eventNames=" + Q(eventName) + "&area=")["getMe"].Single()["eventCount"], Is.EqualTo(2));
+        }
     }
 }
