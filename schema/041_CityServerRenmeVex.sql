@@ -108,3 +108,22 @@ CREATE TABLE 局部管网改造事件表 (
     坐标位置 varchar(100),
     是否删除 int
 );
+
+-- A construction site's custody work order (PojOper.GetPojList, the custody box and its logs' filters).
+CREATE TABLE 工程监护工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报时间 datetime,
+    工程名称 nvarchar(200),
+    工程类型 nvarchar(50),
+    施工区域 varchar(max),
+    监护路段 nvarchar(200),
+    是否已经打印图纸 nvarchar(10),
+    集团公司是否进行供水管线改造 nvarchar(10),
+    是否有施工交底记录 nvarchar(10),
+    管线保护协议签订情况 nvarchar(50),
+    监护方案 nvarchar(500),
+    监护状态 nvarchar(50)
+);

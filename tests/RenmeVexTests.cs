@@ -194,5 +194,16 @@ namespace CityInterface.Tests
             Assert.That((int)Call("GET", "EventStatics/GetEventCount?" + period)["getMe"].Single()["eventCount"], Is.EqualTo(1));
             Assert.That((int)Call("GET", "EventStatics/GetEventCount?startTime=&endTime=&eventNames=" + Q(eventName) + "&area=")["getMe"].Single()["eventCount"], Is.EqualTo(2));
         }
+        [Test]
+        public void ConstructionProjectsUnderCustodyComeWithTheirAreaAndState()
+        {
+            string caseNo = "RV041-P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 工程监护工单表 (工单编号, 工程名称, 施工区域, 上报时间) VALUES (@p0, @p1, '{\"rings\":[]}', '2031-03-05 09:00:00')", caseNo, "工程" + caseNo);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (工单编号, 是否结束) VALUES (@p0, 1)", caseNo);
+            XDocument list = XDocument.Parse(Site.Get(Service + "PojManage/GetPojList?startTime=2031-03-01&endTime=2031-03-31"));
+            XElement project = list.Descendants().Single(e => e.Name.LocalName == "PojStatu" && e.Elements().Any(c => c.Name.LocalName == "pojName" && c.Value == "工程" + caseNo));
+            Assert.That(project.Elements().Single(c => c.Name.LocalName == "status").Value, Is.EqualTo("已完工"));
+            Assert.That(XDocument.Parse(Site.Get(Service + "PojManage/GetPojList?startTime=2031-04-01&endTime=2031-04-30")).Descendants().Any(e => e.Value == "工程" + caseNo), Is.False);
+        }
     }
 }
