@@ -127,3 +127,13 @@ CREATE TABLE 工程监护工单表 (
     监护方案 nvarchar(500),
     监护状态 nvarchar(50)
 );
+
+-- The survey ledger: a surveyed device by its GIS number and the road (patrol area) it stands on
+-- (PCPatrolOper.GetPCStatisticsInfo, GetPCStatisticsDetailInfo).
+CREATE TABLE 普查台账表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    GIS编号 nvarchar(50),
+    道路名称 nvarchar(100),
+    检查时间 datetime,
+    是否删除 int
+);

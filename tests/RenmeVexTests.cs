@@ -205,5 +205,36 @@ namespace CityInterface.Tests
             Assert.That(project.Elements().Single(c => c.Name.LocalName == "status").Value, Is.EqualTo("已完工"));
             Assert.That(XDocument.Parse(Site.Get(Service + "PojManage/GetPojList?startTime=2031-04-01&endTime=2031-04-30")).Descendants().Any(e => e.Value == "工程" + caseNo), Is.False);
         }
+        [Test]
+        public void SurveyStatisticsCountEachAreasProblemsByStateAndLayer()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410100 AND 410109");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410100, '普查统计配置', '', -1)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410101, '统计设备图层', 'RV041阀门,RV041消防栓', 410100)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410102, '阀门图层', 'RV041阀门', 410100)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410103, '消防栓图层', 'RV041消防栓', 410100)");
+            string road = "RV041路" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, IsExist) VALUES (@p0, 1)", road + "片");
+            object parent = WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE Name = @p0", road + "片");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, ParentID, IsExist) VALUES (@p0, @p1, 1)", road, parent);
+            string[] layers = { "RV041阀门", "RV041消防栓", "RV041阀门" }, states = { "已处理", "已处理", "未处理" };
+            for (int i = 0; i < 3; i++)
+            {
+                WorkflowData.Execute("INSERT INTO 普查台账表 (GIS编号, 道路名称) VALUES (@p0, @p1)", road + i, road);
+                WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (GIS编号, GIS图层, 事件状态, 上报时间) VALUES (@p0, @p1, @p2, '2026-03-05 09:00:00')", road + i, layers[i], states[i]);
+            }
+
+            JToken stats = Call("GET", "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=2026-03-01&dateTo=2026-03-31")["getMe"].Single();
+            Assert.That((int)stats["planNum"], Is.EqualTo(3));
+            Assert.That((int)stats["finishNum"], Is.EqualTo(2));
+            Assert.That((int)stats["finishValveNum"], Is.EqualTo(1));
+            Assert.That((int)stats["finishHydrantNum"], Is.EqualTo(1));
+            Assert.That((int)stats["unfinishValveNum"], Is.EqualTo(1));
+            Assert.That(stats["datas"].Single()["areaName"].ToString(), Is.EqualTo(road));
+
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410100 AND 410109");
+            using (var response = Site.Send("GET", Service + "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=&dateTo="))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
     }
 }
