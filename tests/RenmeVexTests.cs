@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 041_CityServerRenmeVex at rest/services/renmevex.svc: a work order's valve operation records, the valve
+    /// records' push check, a hydrant's maintenance records, the hydrant flushing statistics of a
+    /// first-level area, on rows each test puts in the database stand-in itself (own keys).
+    /// </summary>
+    [TestFixture]
+    public class RenmeVexTests
+    {
+        private const string Service = "/rest/services/renmevex.svc/";
+
+        private static JToken Call(string method, string operation)
+        {
+            using (var response = Site.Send(method, Service + operation, method == "POST" ? "" : null))
+            {
+                string body = Site.Read(response);
+                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.OK), body);
+                return JToken.Parse(body);
+            }
+        }
+
+        private static string Q(string value)
+        {
+            return Uri.EscapeDataString(value);
+        }
+
+        [Test]
+        public void ValveOperationRecordsAreListedByWorkOrderAndDeleted()
+        {
+            string caseNo = "RV041-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 闸门操作内容表 (工单编号, 闸门编号, 口径, 操作类别, 闸门状态, GUID, 设备选择, 所属分区) VALUES (@p0, 'ZM-1', 'DN300', '关闭', '关', 'g-041', '120.5,36.1', '东区')", caseNo);
+            JToken list = Call("GET", "GetValveStateChangeRecord?caseNo=" + Q(caseNo));
+            Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken record = list["getMe"].Single();
+            Assert.That((string)record["valveNo"], Is.EqualTo("ZM-1"));
+            Assert.That((string)record["belongArea"], Is.EqualTo("东区"));
+
+            JToken deleted = Call("POST", "DeleteValveStateChangeRecord?recordId=" + (int)record["id"]);
+            Assert.That((string)deleted["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Call("GET", "GetValveStateChangeRecord?caseNo=" + Q(caseNo))["getMe"], Is.Empty);
+
+            Assert.That((string)Call("GET", "GetValveStateChangeRecord?caseNo=")["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Call("POST", "DeleteValveStateChangeRecord?recordId=abc")["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void ValveRecordsPushCheckTellsWhichValvesHaveARecordInTheirPeriod()
+        {
+            string gis = "RV041-V" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 设备养护阀门记录表 (GIS编号, 到场时间) VALUES (@p0, '2026-03-05 10:00:00')", gis);
+            JToken result = Call("GET", "JN_TabPushTest?gisNode=" + Q(gis + "," + gis) + "&dateFrom=" + Q("2026-03-01,2026-04-01") + "&dateTo=" + Q("2026-03-31,2026-04-30"));
+            Assert.That((string)result["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(result["getMe"].Select(item => (int)item["isPush"]), Is.EqualTo(new[] { 1, 0 }));
+
+            JToken refused = Call("GET", "JN_TabPushTest?gisNode=" + Q(gis + "," + gis) + "&dateFrom=2026-03-01&dateTo=2026-03-31");
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("EX1001"));
+        }
+
+        [Test]
+        public void MaintenanceRecordsOfAHydrantComeByItsGuid()
+        {
+            string guid = Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO 消防栓台账表 (GIS编号, GUID) VALUES ('RV041-H', @p0)", guid);
+            object account = WorkflowData.Scalar("SELECT ID FROM 消防栓台账表 WHERE GUID = @p0", guid);
+            WorkflowData.Execute("INSERT INTO 设备养护消防栓记录表 (GIS编号, 放水量, 反馈人, 到场时间) VALUES (@p0, '12', '张工', '2026-03-05 10:00:00')", guid);
+            object record = WorkflowData.Scalar("SELECT ID FROM 设备养护消防栓记录表 WHERE GIS编号 = @p0", guid);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (任务编号, 计划ID, 反馈ID) VALUES (@p0, @p1, @p2)", "T-" + guid, account, record);
+
+            JToken hydrant = Call("GET", "Maintenance/GetHydrantsMaintenanceInfo?GUID=" + guid);
+            Assert.That((string)hydrant["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = hydrant["getMe"].Single();
+            Assert.That((string)item["放水量"], Is.EqualTo("12"));
+            Assert.That((string)item["片区管网管理员"], Is.EqualTo("张工"));
+            Assert.That((string)item["任务编号"], Is.EqualTo("T-" + guid));
+
+            Assert.That(Call("GET", "Maintenance/GetHydrantsMaintenanceInfo?GUID=" + Guid.NewGuid().ToString("N"))["getMe"], Is.Empty);
+
+            XDocument list = XDocument.Parse(Site.Get(Service + "Statistics/GetHydrantRecord?pageSize=10&pageIndex=1&sortFields=&direction=&dateFrom=&dateTo=&department=&person=&eventInfo=" + guid + "&nature=&situation="));
+            Assert.That(list.Descendants().First(e => e.Name.LocalName == "totalRcdNum").Value, Is.EqualTo("1"));
+            StringAssert.Contains("张工", list.Descendants().First(e => e.Name.LocalName == "string").Value);
+        }
+
+        [Test]
+        public void HydrantFlushingStatisticsCountTheTasksOfAFirstLevelAreasSubareas()
+        {
+            string area = "RV041区" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 业务名称, IsExist) VALUES (@p0, 0, '消防栓放水', 1)", area);
+            object parent = WorkflowData.Scalar("SELECT ID FROM 设备养护区域表 WHERE 区域名称 = @p0", area);
+            WorkflowData.Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 业务名称, 上级区域ID, IsExist) VALUES (@p0, 1, '消防栓放水', @p1, 1)", area + "-1", parent);
+            WorkflowData.Execute("INSERT INTO 消防栓台账表 (GIS编号, 区域名称) VALUES (@p0, @p1)", area, area + "-1");
+            object account = WorkflowData.Scalar("SELECT ID FROM 消防栓台账表 WHERE GIS编号 = @p0", area);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (计划ID, 开始时间, 结束时间, 是否完成) VALUES (@p0, '2026-03-01', '2026-03-10', 1)", account);
+            WorkflowData.Execute("INSERT INTO 消防栓任务表 (计划ID, 开始时间, 结束时间, 是否完成) VALUES (@p0, '2026-03-01', '2026-03-10', 0)", account);
+
+            XDocument reply = XDocument.Parse(Site.Get(Service + "FirePlug/GetFirePlugTaskStatistic?dateFrom=2026-03-01&dateTo=2026-03-31&oneLevelAreaName=" + Q(area)));
+            Func<string, string> value = name => reply.Descendants().First(e => e.Name.LocalName == name).Value;
+            Assert.That(value("statusCode"), Is.EqualTo("0000"));
+            Assert.That(value("oneLevelAreaName"), Is.EqualTo(area));
+            Assert.That(value("planCount"), Is.EqualTo("2"));
+            Assert.That(value("finishCount"), Is.EqualTo("1"));
+        }
+        [Test]
+        public void RegionAnalysisFindsTheRepairEventsInsideTheRing()
+        {
+            string inside = "RV041-E" + Guid.NewGuid().ToString("N").Substring(0, 8), outside = inside + "X";
+            WorkflowData.Execute("INSERT INTO 管道维修事件表 (事件编号, 事件名称, 坐标位置, 是否删除) VALUES (@p0, '管道维修', '987655.5,123457.5', 0)", inside);
+            WorkflowData.Execute("INSERT INTO 暗漏维修事件表 (事件编号, 事件名称, 坐标位置) VALUES (@p0, '暗漏维修', '987665.5,123457.5')", outside);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 开始时间) VALUES (@p0, '2026-03-01 08:00:00')", inside);
+
+            JToken found = Call("GET", "GetRegionAnalysisCase?rings=" + Q("[[987654,123456],[987660,123456],[987660,123460],[987654,123460]]"));
+            Assert.That((string)found["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = found["getMe"].Single(e => ((string)e["caseNo"]).StartsWith("RV041-E"));
+            Assert.That((string)item["caseNo"], Is.EqualTo(inside));
+            Assert.That((string)item["caseName"], Is.EqualTo("管道维修"));
+        }
+
+        [Test]
+        public void SurveyLedgerAttributesTakeTheCaseNumberAndFlowOfTheirProcess()
+        {
+            int process = new Random().Next(100000000, 200000000);
+            WorkflowData.Execute("INSERT INTO node_wF_ProcessInfo (ProcessID, CaseNo, FlowName) VALUES (@p0, @p1, '普查问题上报')", process, "PC" + process);
+            WorkflowData.Execute("INSERT INTO node_wF_AOAttr (ProcessID) VALUES (@p0)", process);
+            Assert.That((string)Call("GET", "UpdatePCAccountInfo?isUpdateAll=true"), Is.EqualTo(""));
+            Assert.That(WorkflowData.Scalar("SELECT CaseNo FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("PC" + process));
+            Assert.That(WorkflowData.Scalar("SELECT FlowName FROM node_wF_AOAttr WHERE ProcessID = @p0", process), Is.EqualTo("普查问题上报"));
+        }
+        [Test]
+        public void FeedbackOfAWorkOrderIsItsFeedbackStepsHandling()
+        {
+            int activity = new Random().Next(410000000, 419999999);
+            string caseNo = "RV041-F" + activity;
+            WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点名称) VALUES (@p0, 4101, '反馈')", activity);
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 活动ID, 承办人ID, 承办时间, 办结时间) VALUES (@p0, @p1, @p0, 9501, '2026-03-01 08:00:00', '2026-03-02 09:00:00')", activity, caseNo);
+            JToken feedback = Call("GET", "GetFeedbackInfo?CaseNo=" + Q(caseNo));
+            Assert.That((string)feedback["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)feedback["getMe"].Single()["userID"], Is.EqualTo("9501"));
+
+            Assert.That((string)Call("GET", "GetFeedbackInfo?CaseNo=" + Q(caseNo + "N"))["say"]["statusCode"], Is.EqualTo("1002"));
+        }
+        [Test]
+        public void SignedInUserComesWithDepartmentAndRolesByToken()
+        {
+            int id = new Random().Next(41000000, 41999999);
+            string token = "rv041" + Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (@p0, 'RV041部门', 'RV041', 1)", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, token, 状态, EMAIL, phone) VALUES (@p0, '任测试', @p1, @p2, '正常', 'rv@041', '123')", id, "rv" + id, token);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", id);
+            JToken user = Call("GET", "getUserInfo?token=" + token).Single();
+            Assert.That((string)user["loginName"], Is.EqualTo("rv" + id));
+            Assert.That((string)user["depart"]["name"], Is.EqualTo("RV041部门"));
+            Assert.That(user["roles"].Select(r => (int)r["OID"]), Is.EqualTo(new[] { id }));
+
+            using (var response = Site.Send("GET", Service + "getUserInfo?token=" + token + "x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+        [Test]
+        public void CustodyLogOfAWorkOrderTellsItsReportsAndTheFencesDay()
+        {
+            int id = new Random().Next(42000000, 42999999);
+            string caseNo = "RV041-C" + id, name = "监护员" + id;
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, @p1, @p2, '正常')", id, name, "c" + id);
+            WorkflowData.Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES (@p0, '', @p1, 1, 0)", caseNo, id);
+            object fence = WorkflowData.Scalar("SELECT ID FROM CIV_TRACE_FENCE WHERE 任务编号 = @p0", caseNo);
+            WorkflowData.Execute("INSERT INTO CIV_TRACE_FENCE_DAY (围栏ID, 到场时间, 离场时间, 区域内时长, 区域内里程, 记录日期) VALUES (@p0, '2026-03-05 08:00:00', '2026-03-05 10:00:00', 7200, 1500, '2026-03-05')", fence);
+            WorkflowData.Execute("INSERT INTO 监护管理日志 (工单编号, 上报人, 上报时间, 市政施工进度) VALUES (@p0, @p1, '2026-03-05 09:00:00', '开挖50%')", caseNo, name);
+
+            JToken log = Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo));
+            Assert.That((string)log["say"]["statusCode"], Is.EqualTo("0000"));
+            JToken item = log["getMe"].Single();
+            Assert.That((string)item["userID"], Is.EqualTo(id.ToString()));
+            Assert.That((string)item["schedule"], Is.EqualTo("开挖50%"));
+            Assert.That((string)item["regionTime"], Is.EqualTo("120"));
+            Assert.That((string)item["regionMileage"], Is.EqualTo("1.5"));
+
+            Assert.That(Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo + "N"))["getMe"], Is.Empty);
+        }
+        [Test]
+        public void EventStatisticsCountAnEventsReportsInThePeriod()
+        {
+            string eventName = "RV041事件" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, '局部管网改造事件表')", eventName);
+            WorkflowData.Execute("INSERT INTO 局部管网改造事件表 (事件编号, 事件名称, 上报时间, 坐标位置) VALUES (@p0, @p1, '2026-03-05 09:00:00', '1000.5,2000.5')", eventName + "-1", eventName);
+            WorkflowData.Execute("INSERT INTO 局部管网改造事件表 (事件编号, 事件名称, 上报时间, 坐标位置) VALUES (@p0, @p1, '2026-05-05 09:00:00', '1000.5,2000.5')", eventName + "-2", eventName);
+
+            string period = "startTime=2026-03-01&endTime=2026-03-31&eventNames=" + Q(eventName) + "&area=";
+            Assert.That((int)Call("GET", "EventStatics/GetEventCount?" + period)["getMe"].Single()["eventCount"], Is.EqualTo(1));
+            Assert.That((int)Call("GET", "EventStatics/GetEventCount?startTime=&endTime=&eventNames=" + Q(eventName) + "&area=")["getMe"].Single()["eventCount"], Is.EqualTo(2));
+        }
+        [Test]
+        public void ConstructionProjectsUnderCustodyComeWithTheirAreaAndState()
+        {
+            string caseNo = "RV041-P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 工程监护工单表 (工单编号, 工程名称, 施工区域, 上报时间) VALUES (@p0, @p1, '{\"rings\":[]}', '2031-03-05 09:00:00')", caseNo, "工程" + caseNo);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (工单编号, 是否结束) VALUES (@p0, 1)", caseNo);
+            XDocument list = XDocument.Parse(Site.Get(Service + "PojManage/GetPojList?startTime=2031-03-01&endTime=2031-03-31"));
+            XElement project = list.Descendants().Single(e => e.Name.LocalName == "PojStatu" && e.Elements().Any(c => c.Name.LocalName == "pojName" && c.Value == "工程" + caseNo));
+            Assert.That(project.Elements().Single(c => c.Name.LocalName == "status").Value, Is.EqualTo("已完工"));
+            Assert.That(XDocument.Parse(Site.Get(Service + "PojManage/GetPojList?startTime=2031-04-01&endTime=2031-04-30")).Descendants().Any(e => e.Value == "工程" + caseNo), Is.False);
+        }
+        [Test]
+        public void SurveyStatisticsCountEachAreasProblemsByStateAndLayer()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410100 AND 410109");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410100, '普查统计配置', '', -1)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410101, '统计设备图层', 'RV041阀门,RV041消防栓', 410100)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410102, '阀门图层', 'RV041阀门', 410100)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410103, '消防栓图层', 'RV041消防栓', 410100)");
+            string road = "RV041路" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, IsExist) VALUES (@p0, 1)", road + "片");
+            object parent = WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE Name = @p0", road + "片");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, ParentID, IsExist) VALUES (@p0, @p1, 1)", road, parent);
+            string[] layers = { "RV041阀门", "RV041消防栓", "RV041阀门" }, states = { "已处理", "已处理", "未处理" };
+            for (int i = 0; i < 3; i++)
+            {
+                WorkflowData.Execute("INSERT INTO 普查台账表 (GIS编号, 道路名称) VALUES (@p0, @p1)", road + i, road);
+                WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (GIS编号, GIS图层, 事件状态, 上报时间) VALUES (@p0, @p1, @p2, '2026-03-05 09:00:00')", road + i, layers[i], states[i]);
+            }
+
+            JToken stats = Call("GET", "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=2026-03-01&dateTo=2026-03-31")["getMe"].Single();
+            Assert.That((int)stats["planNum"], Is.EqualTo(3));
+            Assert.That((int)stats["finishNum"], Is.EqualTo(2));
+            Assert.That((int)stats["finishValveNum"], Is.EqualTo(1));
+            Assert.That((int)stats["finishHydrantNum"], Is.EqualTo(1));
+            Assert.That((int)stats["unfinishValveNum"], Is.EqualTo(1));
+            Assert.That(stats["datas"].Single()["areaName"].ToString(), Is.EqualTo(road));
+
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410100 AND 410109");
+            using (var response = Site.Send("GET", Service + "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=&dateTo="))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+    }
+}
