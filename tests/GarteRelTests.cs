@@ -62,6 +62,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void StationBoundsAreGivenByStationAndParameter()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID = 4011; DELETE FROM CIV_MONITOR_TAG WHERE TagID = 40111; DELETE FROM CIV_MONITOR_BOUNDARY WHERE TagID = 40111");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4011, '泵站4011', '西区')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (40111, 4011, '出口压力', 'MPa')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_BOUNDARY (TagID, dLow, dHigh, nLow, nHigh, containValue) VALUES (40111, 0.2, 0.5, 0.1, 0.4, '1')");
+
+            JArray stations = JArray.Parse(Site.Get(Service + "GetStationBoundary?stationType=" + Uri.EscapeDataString("泵站4011")));
+            Assert.That((string)stations.Single()["Key"], Is.EqualTo("4011"), stations.ToString());
+            JToken bound = stations[0]["Value"].Single(p => (string)p["Key"] == "出口压力")["Value"];
+            Assert.That((string)bound["dMax"], Is.EqualTo("0.5"));
+            Assert.That((string)bound["nMin"], Is.EqualTo("0.1"));
+            Assert.That(JArray.Parse(Site.Get(Service + "GetStationBoundary?stationType=" + Uri.EscapeDataString("无此类型4011"))), Is.Empty);
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetBoundaryForWQMS"))["4011"]["出口压力"]["nMax"], Is.EqualTo("0.4"));
+        }
+
+        [Test]
         public void WaterWorksReportFormIsGivenRowByTime()
         {
             WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4001'");

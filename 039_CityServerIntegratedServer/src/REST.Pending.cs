@@ -93,8 +93,6 @@ namespace CityServer.IntegratedServer
         public OperResult ModifyDangerRecord(Stream stream) => throw Pending();
         public OperResult DeleteDangerRecord(string id) => throw Pending();
         public DangerRecordResult GetDangerRecords(string target, string type, string start, string end, string from, string to) => throw Pending();
-        public System.ServiceModel.Channels.Message GetBoosterAttachment(string boosterId) => throw Pending();
-        public Stream GetBoosterAttachmentFile(string type,string boosterId,string fileName) => throw Pending();
         public System.ServiceModel.Channels.Message GetBoosterBasicInfo(string boosterId) => throw Pending();
         public System.ServiceModel.Channels.Message GetBoosterBaoYang(string boosterId) => throw Pending();
         public System.ServiceModel.Channels.Message GetBoosterWeiXiu(string boosterId) => throw Pending();
@@ -119,13 +117,7 @@ namespace CityServer.IntegratedServer
         public int BuildEmergencePlan(string stationName,string title,string content,string reporter,string department) => throw Pending();
         public int BuildEmergencePlanPost(Stream stream) => throw Pending();
         public System.ServiceModel.Channels.Message YeWeiMonitorProduct() => throw Pending();
-        public System.ServiceModel.Channels.Message GuanWangShuiCaiYangDian() => throw Pending();
-        public System.ServiceModel.Channels.Message ChuChangShuiCaiYangDian() => throw Pending();
-        public System.ServiceModel.Channels.Message ChuChangShuiCaiYangTable(string code) => throw Pending();
         public System.ServiceModel.Channels.Message GetCaiYangHistoryCurve(string xid, string sid, string time) => throw Pending();
-        public System.ServiceModel.Channels.Message YuanShuiCaiYangDian() => throw Pending();
-        public System.ServiceModel.Channels.Message GuanWangShuiCaiYangTable(string code) => throw Pending();
-        public System.ServiceModel.Channels.Message YuanShuiCaiYangTable(string code) => throw Pending();
         public System.ServiceModel.Channels.Message GetPressureValue() => throw Pending();
         public System.ServiceModel.Channels.Message monitorSCTeamShift(string lastTime) => throw Pending();
         public System.ServiceModel.Channels.Message monitorSCTeamShiftPost(Stream requestStream) => throw Pending();

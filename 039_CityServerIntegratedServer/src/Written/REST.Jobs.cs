@@ -509,6 +509,35 @@ namespace CityServer.IntegratedServer
                 boosterList = new List<CityServer.Common.Booster>(), propertyList = new List<CityServer.Common.Property>()
             };
         }
+
+        /// <summary>A booster's files: those of its folder CityTemp\方案名\Booster\站点ID\ (pictures\, as 012's booster list
+        /// reads its images, and docs\).</summary>
+        private static string BoosterFolder(params string[] parts)
+        {
+            return ResolveUnder(Path.Combine(AppHome.CityTemp, AppConfigXml.SolutionName, "Booster"), parts);
+        }
+
+        public Message GetBoosterAttachment(string boosterId)
+        {
+            CityServer.Common.BoosterAttachment result = new CityServer.Common.BoosterAttachment();
+            string folder = BoosterFolder(boosterId ?? "");
+            Func<string, List<string>> files = type => Directory.Exists(Path.Combine(folder, type))
+                ? Directory.GetFiles(Path.Combine(folder, type)).Select(f => Path.GetFileName(f)).OrderBy(f => f).ToList() : new List<string>();
+            result.pictures = files("pictures");
+            result.docs = files("docs");
+            return JsonText(result);
+        }
+
+        public Stream GetBoosterAttachmentFile(string type, string boosterId, string fileName)
+        {
+            string file = BoosterFolder(boosterId, type, fileName);
+            if (!File.Exists(file))
+            {
+                throw new WebFaultException(System.Net.HttpStatusCode.NotFound);
+            }
+            WebOperationContext.Current.OutgoingResponse.ContentType = MimeMapping.GetMimeMapping(fileName);
+            return File.OpenRead(file);
+        }
         #endregion
 
         #region 水质采样: the samples of 出厂水, 管网水 and 原水 as 012's sync keeps them (WATERQUALITY_SAMPLE)
@@ -521,18 +550,21 @@ namespace CityServer.IntegratedServer
             return JsonText(dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList());
         }
 
-        /// <summary>The samples of a kind at a time: one item a sampling point (采样点, 采样时间 and its indexes' values).</summary>
-        private static List<Dictionary<string, string>> Samples(string kind, string time, out string message)
+        /// <summary>The samples of a kind at a time, or of a sampling point at every time: one item a point and time
+        /// (采样点, 采样时间 and its indexes' values).</summary>
+        private static List<Dictionary<string, string>> Samples(string kind, string time, out string message, string point = null)
         {
             message = "";
             string err;
-            DataTable dt = DataBaseHelper.ExecuteDataTable("select POINT, SAMPLETIME, ITEM, VALUE from WATERQUALITY_SAMPLE where KIND = @kind and SAMPLETIME = @time order by POINT, ID",
-                new SqlParameter[] { new SqlParameter("@kind", kind), new SqlParameter("@time", (object)time ?? DBNull.Value) }, out err);
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select POINT, SAMPLETIME, ITEM, VALUE from WATERQUALITY_SAMPLE where KIND = @kind and "
+                + (point == null ? "SAMPLETIME = @time" : "POINT = @point") + " order by POINT, SAMPLETIME, ID",
+                new SqlParameter[] { new SqlParameter("@kind", kind), new SqlParameter("@time", (object)time ?? DBNull.Value), new SqlParameter("@point", (object)point ?? DBNull.Value) }, out err);
             List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
-            foreach (var point in dt.Rows.Cast<DataRow>().GroupBy(r => r["POINT"].ToString()))
+            foreach (var sampled in dt.Rows.Cast<DataRow>().GroupBy(r => r["POINT"].ToString() + "\n" + r["SAMPLETIME"].ToString()))
             {
-                Dictionary<string, string> sample = new Dictionary<string, string> { { "采样点", point.Key }, { "采样时间", point.First()["SAMPLETIME"].ToString() } };
-                foreach (DataRow r in point)
+                var first = sampled.First();
+                Dictionary<string, string> sample = new Dictionary<string, string> { { "采样点", first["POINT"].ToString() }, { "采样时间", first["SAMPLETIME"].ToString() } };
+                foreach (DataRow r in sampled)
                 {
                     sample[r["ITEM"].ToString()] = r["VALUE"].ToString();
                 }
@@ -582,6 +614,54 @@ namespace CityServer.IntegratedServer
             result.list = Samples("原水", time, out result.message);
             result.success = result.list.Count > 0;
             return JsonText(result);
+        }
+
+        /// <summary>The sampling points of a kind (采样点 as the samples name them).</summary>
+        private static Message SamplePoints(string kind)
+        {
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select distinct POINT from WATERQUALITY_SAMPLE where KIND = @kind order by POINT",
+                new SqlParameter[] { new SqlParameter("@kind", kind) }, out err);
+            return JsonText(dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList());
+        }
+
+        /// <summary>A sampling point's samples at every time (code: the point as the points' list gives it).</summary>
+        private static Message PointSamples(string kind, string code)
+        {
+            ChuChangShuiCaiYangAllResult result = new ChuChangShuiCaiYangAllResult();
+            result.list = Samples(kind, null, out result.message, code ?? "");
+            result.success = result.list.Count > 0;
+            return JsonText(result);
+        }
+
+        public Message ChuChangShuiCaiYangDian()
+        {
+            return SamplePoints("出厂水");
+        }
+
+        public Message GuanWangShuiCaiYangDian()
+        {
+            return SamplePoints("管网水");
+        }
+
+        public Message YuanShuiCaiYangDian()
+        {
+            return SamplePoints("原水");
+        }
+
+        public Message ChuChangShuiCaiYangTable(string code)
+        {
+            return PointSamples("出厂水", code);
+        }
+
+        public Message GuanWangShuiCaiYangTable(string code)
+        {
+            return PointSamples("管网水", code);
+        }
+
+        public Message YuanShuiCaiYangTable(string code)
+        {
+            return PointSamples("原水", code);
         }
         #endregion
 

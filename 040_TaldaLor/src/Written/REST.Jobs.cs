@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.ServiceModel.Web;
 using System.Web;
 using CityServer.IntegratedServer.GarteRel.supportClasses;
 using CityServer.Lawer;
@@ -126,6 +127,44 @@ select StationArea, a.ParamName, SUM(pvCount) as Delta, a.ParamUnit from t,CIV_M
                 rows.Last().Row[QuickConvert.ToStringSafe(r["ParamName"], "")] = QuickConvert.ToStringSafe(r["Value"], "");
             }
             return rows.ToArray();
+        }
+
+        /// <summary>
+        /// The alarm bounds of the stations' tags (CIV_MONITOR_BOUNDARY, as the dispatch table reads them: day dLow/dHigh,
+        /// night nLow/nHigh), by station ID and parameter; of one station category, or of all stations when none is given.
+        /// </summary>
+        private static Dictionary<string, Dictionary<string, BoundaryBase>> Boundaries(string stationType)
+        {
+            List<SqlParameter> parameters = new List<SqlParameter> { new SqlParameter("@stationType", (object)stationType ?? DBNull.Value) };
+            DataTable dt = Select(@"select c.StationID, b.ParamName, a.dLow, a.dHigh, a.nLow, a.nHigh from CIV_MONITOR_BOUNDARY a, CIV_MONITOR_TAG b, CIV_DIC_STATION c
+where a.TagID=b.TagID and b.StationID=c.StationID and (@stationType is null or c.StationCategory=@stationType) order by c.StationID, b.ParamName", parameters);
+            Dictionary<string, Dictionary<string, BoundaryBase>> result = new Dictionary<string, Dictionary<string, BoundaryBase>>();
+            foreach (DataRow r in dt.Rows)
+            {
+                string station = QuickConvert.ToStringSafe(r["StationID"], "");
+                if (!result.ContainsKey(station))
+                {
+                    result[station] = new Dictionary<string, BoundaryBase>();
+                }
+                result[station][QuickConvert.ToStringSafe(r["ParamName"], "")] = new BoundaryBase
+                {
+                    dMin = QuickConvert.ToStringSafe(r["dLow"], ""), dMax = QuickConvert.ToStringSafe(r["dHigh"], ""),
+                    nMin = QuickConvert.ToStringSafe(r["nLow"], ""), nMax = QuickConvert.ToStringSafe(r["nHigh"], "")
+                };
+            }
+            return result;
+        }
+
+        /// <summary>获取所有的站点边界: the bounds of the stations of a category.</summary>
+        public Dictionary<string, Dictionary<string, BoundaryBase>> GetStationBoundary(string stationType)
+        {
+            return Boundaries(stationType ?? "");
+        }
+
+        /// <summary>获取所有的站点边界，采用json格式返回</summary>
+        public System.ServiceModel.Channels.Message GetBoundaryForWQMS()
+        {
+            return WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(Boundaries(null)), "application/json; charset=utf-8");
         }
     }
 }
