@@ -224,3 +224,168 @@ CREATE TABLE supplier (
     gasline nvarchar(100),
     upFileList nvarchar(max)
 );
+
+-- scada: the duty shift's handover items (交换班: GetChangeDutys, AddChangeDutys, DeleteChangeDuty, UpadteChangeDuty)
+CREATE TABLE 交换班 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    创建时间 varchar(50),
+    创建人 nvarchar(50),
+    创建人部门 nvarchar(100),
+    类型 nvarchar(50),
+    详情 nvarchar(1000),
+    是否完成 int,
+    可见部门 nvarchar(500),
+    是否删除 int
+);
+
+-- scada: the production safety checks (安全生产检查) and the anti-terror checks (安全反恐管理), as the special ones
+CREATE TABLE 安全生产检查 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    被检查单位 nvarchar(100),
+    检查时间 varchar(50),
+    检查内容 nvarchar(1000),
+    整改内容 nvarchar(1000),
+    复查结果 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 varchar(50),
+    上报部门 nvarchar(100)
+);
+
+CREATE TABLE 安全反恐管理 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    被检查单位 nvarchar(100),
+    检查时间 varchar(50),
+    检查内容 nvarchar(1000),
+    整改内容 nvarchar(1000),
+    复查结果 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 varchar(50),
+    上报部门 nvarchar(100)
+);
+
+-- gas: the emergency resources, files, teams, drill plans, processes, summaries and improvements (QuaviRo's)
+CREATE TABLE EmergencyResources (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    firstLevel nvarchar(100),
+    secondaryLevel nvarchar(100),
+    quantity nvarchar(50),
+    site nvarchar(200),
+    director nvarchar(50),
+    phone nvarchar(50)
+);
+
+CREATE TABLE EmergencyFile (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    type nvarchar(50),
+    summary nvarchar(1000),
+    enclosureUrl nvarchar(500),
+    remark nvarchar(500),
+    editTime varchar(50),
+    Editor nvarchar(50),
+    fileId nvarchar(100)
+);
+
+CREATE TABLE EmergencyResponseTeam (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    contents nvarchar(1000),
+    leader nvarchar(50),
+    phone nvarchar(50),
+    members nvarchar(1000)
+);
+
+CREATE TABLE EmergencyDrillPlan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    purpose nvarchar(1000),
+    principle nvarchar(1000),
+    requirement nvarchar(1000),
+    planCategory nvarchar(100),
+    department nvarchar(100),
+    drillType nvarchar(100),
+    drillTime varchar(50),
+    remarks nvarchar(1000),
+    drillsOrNot nvarchar(50)
+);
+
+CREATE TABLE EmergencyDrillProcess (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmDisposal nvarchar(1000),
+    consoleDisposal nvarchar(1000),
+    emergencyResources nvarchar(1000),
+    headquartersDisposal nvarchar(1000),
+    emergencyManagement nvarchar(1000),
+    [end] nvarchar(1000),
+    principle nvarchar(1000)
+);
+
+CREATE TABLE DrillSummary (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmResults nvarchar(1000),
+    alarmDuration nvarchar(50),
+    consoleResults nvarchar(1000),
+    consoleDuration nvarchar(50),
+    usage nvarchar(1000),
+    confirmationDuration nvarchar(50),
+    headquartersResults nvarchar(1000),
+    headquartersDuration nvarchar(50),
+    responseResults nvarchar(1000),
+    responseDuration nvarchar(50),
+    disposalResults nvarchar(1000),
+    disposalDuration nvarchar(50)
+);
+
+CREATE TABLE ImprovementMeasures (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmOptimization nvarchar(1000),
+    consoleOptimization nvarchar(1000),
+    resourceOptimization nvarchar(1000),
+    headquartersOptimization nvarchar(1000),
+    responseOptimization nvarchar(1000)
+);
+
+-- gas: the suppliers' yearly plans (Supplier_Plan) and the week's supply plan (Daily_Plan)
+CREATE TABLE Supplier_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    supplierID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50)
+);
+
+CREATE TABLE Daily_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    yesterdaySupply nvarchar(50),
+    yesterdayInlet nvarchar(50),
+    fillingTime varchar(50),
+    fillingMan nvarchar(50),
+    todayPlan nvarchar(50),
+    day1Plan nvarchar(50),
+    day2Plan nvarchar(50),
+    day3Plan nvarchar(50),
+    day4Plan nvarchar(50),
+    day5Plan nvarchar(50),
+    day6Plan nvarchar(50),
+    readme nvarchar(1000),
+    yesterdayStoCNG nvarchar(50),
+    yesterdayStoLNG nvarchar(50),
+    yesterdayStoPIPE nvarchar(50)
+);
