@@ -58,3 +58,15 @@ CREATE TABLE CIV_REPORTFORM_DATA (
     Unit nvarchar(20),
     ThresholdValue nvarchar(50)
 );
+
+-- The report forms' blank templates (the month and daily check forms read them when no values are kept): each
+-- parameter of a form and station with its unit and limit.
+CREATE TABLE CIV_REPORTFORM_INIT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    StationName nvarchar(50),
+    Type nvarchar(50),
+    ParamName nvarchar(50),
+    FormType nvarchar(50),
+    Unit nvarchar(20),
+    ThresholdValue nvarchar(50)
+);

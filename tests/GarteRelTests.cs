@@ -79,6 +79,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void RawWaterMonthFormIsGivenFromItsTemplateAndSaved()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_INIT WHERE StationName = '水厂4021'; DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4021'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_INIT (StationName, ParamName, FormType, Unit, ThresholdValue) VALUES ('水厂4021', '浊度', '原水月检表', 'NTU', '3')");
+            string query = Service + "GetWaterBeforeHandlerMonthForm?dateFrom=2039-04-01&dateTo=2039-04-30&stationName=" + Uri.EscapeDataString("水厂4021");
+
+            JToken blank = JToken.Parse(Site.Get(query));
+            Assert.That((string)blank["List"].Single()["标准限值"], Is.EqualTo("3"), blank.ToString());
+            Assert.That((string)blank["List"][0]["检测结果"], Is.Empty);
+
+            string form = "{\"StationName\":\"水厂4021\",\"备注\":\"r\",\"取样日期\":[\"2039\",\"04\",\"05\"],\"List\":[{\"检测项目\":\"浊度\",\"检测结果\":\"1.2\",\"标准限值\":\"3\",\"单位\":\"NTU\"}]}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterBeforeHandlerMonthForm", form)).ToString(), Is.EqualTo("保存成功"));
+            Assert.That((string)JToken.Parse(Site.Get(query))["List"].Single()["检测结果"], Is.EqualTo("1.2"));
+
+            using (var response = Site.Send("POST", Service + "SaveWaterBeforeHandlerMonthForm", form.Replace("\"04\"", "\"x\"")))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void WaterWorksReportFormIsGivenRowByTime()
         {
             WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4001'");
