@@ -389,3 +389,35 @@ CREATE TABLE Daily_Plan (
     yesterdayStoLNG nvarchar(50),
     yesterdayStoPIPE nvarchar(50)
 );
+
+-- The video platform's regions: their shapes and the stations they hang on (Product's SetHiKRegionLocation,
+-- SetHiKLocationHangup, GetHiKRegionLocation; the last adds stationID, name and stationName where they lack)
+CREATE TABLE civ_hik_regions (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    code nvarchar(100),
+    geometry nvarchar(max),
+    stationID int,
+    name varchar(500),
+    stationName varchar(500)
+);
+
+-- workflow: the projects' investment information (IxraLin's UpdateInvestInfo, DeleteInvestInfo, GetInvestInfo)
+CREATE TABLE 工程项目信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工程编码 nvarchar(100),
+    工程名称 nvarchar(200),
+    施工员 nvarchar(50),
+    项目负责部门 nvarchar(100),
+    工程责任人 nvarchar(50),
+    工程类型 nvarchar(50),
+    工程状态 nvarchar(50),
+    工程级别 nvarchar(50),
+    管理组织 nvarchar(100),
+    建设单位 nvarchar(100),
+    工程地址 nvarchar(200),
+    坐标 nvarchar(max),
+    开工时间 varchar(50),
+    成本 nvarchar(50),
+    验收时间 varchar(50),
+    竣工资料 nvarchar(500)
+);
