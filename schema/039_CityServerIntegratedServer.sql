@@ -421,3 +421,27 @@ CREATE TABLE 工程项目信息表 (
     验收时间 varchar(50),
     竣工资料 nvarchar(500)
 );
+
+-- gas: the branches' gas use by meter kind and month (GasUseData: GetGasUseData) and the readings' state by month
+-- (GasReadData: GetReadDataByMonth)
+CREATE TABLE GasUseData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    bj nvarchar(50),
+    rq datetime,
+    ql float,
+    cust_type nvarchar(50),
+    dept_name nvarchar(100),
+    community nvarchar(100)
+);
+
+CREATE TABLE GasReadData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    [date] datetime,
+    zt nvarchar(50),
+    [state] nvarchar(50),
+    hs int,
+    ql float,
+    cust_type nvarchar(50),
+    dept_name nvarchar(100),
+    community nvarchar(100)
+);
