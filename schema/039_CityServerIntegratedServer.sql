@@ -445,3 +445,55 @@ CREATE TABLE GasReadData (
     dept_name nvarchar(100),
     community nvarchar(100)
 );
+
+-- The dispatch day report (DayReportQuery, DayReportSave, ExportDayReport): the plants' production (水厂), the
+-- quality by department (水质), the water moved between areas (区域调水) and the totals and notes (汇总及说明)
+CREATE TABLE 水厂 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    制水量 nvarchar(50),
+    供水量 nvarchar(50),
+    电耗 nvarchar(50),
+    矾耗 nvarchar(50),
+    氯耗 nvarchar(50),
+    氧耗 nvarchar(50),
+    浊度竞赛标准 nvarchar(50),
+    浊度基本标准 nvarchar(50),
+    浊度均值 nvarchar(50),
+    pH均值 nvarchar(50),
+    pH合格率 nvarchar(50),
+    余氯均值 nvarchar(50),
+    余氯合格率 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 水质 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    浊度均值 nvarchar(50),
+    [浊度≤1NTU] nvarchar(50),
+    [浊度浮动+0.4] nvarchar(50),
+    余氯均值 nvarchar(50),
+    余氯合格率 nvarchar(50),
+    压力均值 nvarchar(50),
+    压力合格率 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 区域调水 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    调水量 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 汇总及说明 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    总制水量 nvarchar(50),
+    总供水量 nvarchar(50),
+    水厂生产及供水情况 nvarchar(2000),
+    备注 nvarchar(2000),
+    日期 varchar(50),
+    编制人 nvarchar(50),
+    校核人 nvarchar(50)
+);
