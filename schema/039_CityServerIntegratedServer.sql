@@ -497,3 +497,51 @@ CREATE TABLE 汇总及说明 (
     编制人 nvarchar(50),
     校核人 nvarchar(50)
 );
+
+-- gas: the large users (large_customer, the kind "big" of QuaviRo.GetUserTable) and their yearly plans
+-- (LargeCustomer_Plan, GetUserPlanTable's); the other kinds' tables (gxq_..._customer, gxq_..._Plan) have the same columns
+CREATE TABLE large_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE LargeCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
