@@ -545,3 +545,30 @@ CREATE TABLE LargeCustomer_Plan (
     december nvarchar(50),
     upFileList nvarchar(1000)
 );
+
+-- The project custody events (工程监护事件表: RenmeVex/GetProjectCustodyTypeNum, ...WithPaging) and the local pipe
+-- rebuilding events (局部管网改造事件表: the ...Process operations, by 改管原因)
+CREATE TABLE 工程监护事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工程名称 nvarchar(200),
+    工程类型 nvarchar(50),
+    处理站点 nvarchar(100),
+    事件状态 nvarchar(50),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    施工区域 nvarchar(200),
+    施工单位 nvarchar(200)
+);
+
+CREATE TABLE 局部管网改造事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工程名称 nvarchar(200),
+    改管原因 nvarchar(100),
+    处理站点 nvarchar(100),
+    事件状态 nvarchar(50),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    施工区域 nvarchar(200)
+);
