@@ -572,3 +572,37 @@ CREATE TABLE 局部管网改造事件表 (
     上报时间 datetime,
     施工区域 nvarchar(200)
 );
+
+-- The gas volume statistics (PeltaTra's getGasVolume, getGasAlarmInfos, getGasVolumeAndIncome, getGasNatureProportion,
+-- getCompanyList, getWaterNatureType): the branches' monthly volumes by kind, their volume and income, the kinds and
+-- the branches
+CREATE TABLE WaterSumVolume (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadDate datetime,
+    AreaName nvarchar(100),
+    xiaoqu nvarchar(100),
+    用水性质 nvarchar(50),
+    sumVolume float,
+    sumVolumeLastMonth float,
+    sumVolumeLastYearM float,
+    avgVolLastY float
+);
+
+CREATE TABLE WaterVolumeAndIncome (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadDate varchar(50),
+    AreaName nvarchar(100),
+    WaterNature nvarchar(50),
+    sumVolume float,
+    sumActualCharge float
+);
+
+CREATE TABLE WaterNatureType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    WaterNature nvarchar(50)
+);
+
+CREATE TABLE WaterAreaType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    areaName nvarchar(100)
+);
