@@ -606,3 +606,30 @@ CREATE TABLE WaterAreaType (
     ID int IDENTITY(1,1) PRIMARY KEY,
     areaName nvarchar(100)
 );
+
+-- scada: the dispatch logs (调度日志: SendLog, GetLogInfo, GetHisLogInfo, DeleteLog), their kinds of a business
+-- (日志类型: GetLogTypes) and the logs each user pinned or hid (日志置顶隐藏: HideTopLogs, ShowTopLogs)
+CREATE TABLE 调度日志 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    发布内容 nvarchar(2000),
+    发布时间 varchar(50),
+    发布人 nvarchar(50),
+    当班人员 nvarchar(200),
+    日志类型 int,
+    是否置顶 int,
+    是否删除 int,
+    可见部门 nvarchar(500),
+    交接班编号 int
+);
+
+CREATE TABLE 日志类型 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    日志类型 nvarchar(50),
+    业务类型 int
+);
+
+CREATE TABLE 日志置顶隐藏 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    日志编号 int,
+    登录名 nvarchar(50)
+);
