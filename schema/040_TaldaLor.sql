@@ -11,6 +11,17 @@ CREATE TABLE 制水成本信息表 (
     水厂名称 nvarchar(50)
 );
 
+-- The sewage plants' daily costs (DirtyFactoryCostSelect, DirtyFactoryCostResultReport, DirtyFactoryExportToExcel).
+CREATE TABLE 污水处理成本信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    日期 datetime,
+    耗电量 float,
+    聚合硫酸铁 float,
+    聚合氯化铝 float,
+    聚丙烯酰胺 float,
+    污水厂名称 nvarchar(50)
+);
+
 -- The SCADA platform's stations, tags and readings (GetDDTableDataNew, VillageSupply, ScadaHistory...).
 CREATE TABLE CIV_DIC_STATION (
     StationID int PRIMARY KEY,

@@ -37,6 +37,24 @@ namespace CityInterface.Tests
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
         [Test]
+        public void SewagePlantCostsAreSavedAndListedDayByDay()
+        {
+            WorkflowData.Execute("DELETE FROM 污水处理成本信息表 WHERE 日期 >= '1999-04-01' AND 日期 < '1999-05-01'");
+            JArray month = JArray.Parse(Site.Get(Service + "DirtyFactoryCostSelect?year=1999&month=4"));
+            Assert.That(month, Has.Count.EqualTo(30));
+            month[1]["wscELEC"] = "800";
+            month[1]["wscPAM"] = "2";
+            string form = "year=1999&month=4&table=" + WebUtility.UrlEncode(month.ToString(Newtonsoft.Json.Formatting.None));
+            Assert.That(Site.Post(Service + "DirtyFactoryCostResultReport", form, "application/x-www-form-urlencoded"), Is.EqualTo("true"));
+            JArray saved = JArray.Parse(Site.Get(Service + "DirtyFactoryCostSelect?year=1999&month=4"));
+            Assert.That((string)saved[1]["wscELEC"], Is.EqualTo("800"));
+            Assert.That((string)saved[1]["wscPAM"], Is.EqualTo("2"));
+
+            using (var response = Site.Send("GET", Service + "DirtyFactoryCostSelect?year=1999&month=13"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void ScadaTagsReadingsAndAreaGrowthAreRead()
         {
             WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
