@@ -55,6 +55,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThirdPlantsDayReportHasEachDayOfTheMonth()
+        {
+            JArray days = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2039-02-10"));
+            Assert.That(days.Select(d => (string)d["Time"]).Where(t => t != null && t.StartsWith("2039-2-")), Has.Exactly(28).Items, days.ToString());
+            using (var response = Site.Send("GET", Service + "GetSC3DayReport?day=x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void ScadaTagsReadingsAndAreaGrowthAreRead()
         {
             WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
