@@ -13,11 +13,12 @@ CREATE TABLE 业务类型 (
 CREATE TABLE 当班人员 (
     编号 int PRIMARY KEY,
     姓名 nvarchar(50),
-    部门 nvarchar(100)
+    部门 nvarchar(100),
+    业务类型 int
 );
 
 CREATE TABLE 当班信息 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 int IDENTITY(1,1) PRIMARY KEY,
     换班时间 datetime,
     当班人员 int,
     登录名 nvarchar(50),
