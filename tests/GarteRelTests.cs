@@ -64,6 +64,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TotalSupplyIsTheGrowthOfTheCitysMeters()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID = 354 AND Time >= '2041-03-01' AND Time < '2041-03-03'");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_HISTORYDATA (TagID, Time, PV) VALUES (354, '2041-03-01 09:00:00', 100), (354, '2041-03-01 20:00:00', 160)");
+            JToken total = JArray.Parse(Site.Get(Service + "TotalSupplySummaryInformation?startTime=2041-03-01&endTime=2041-03-02")).Single();
+            Assert.That((double)total["city"], Is.EqualTo(60), total.ToString());
+            Assert.That(JArray.Parse(Site.Get(Service + "TotalSupplySummaryInformation?startTime=2010-01-01&endTime=2010-01-02")), Is.Empty);
+        }
+
+        [Test]
         public void ScadaTagsReadingsAndAreaGrowthAreRead()
         {
             WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
