@@ -74,6 +74,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DailyCheckFormIsSavedAndReadDayByDay()
+        {
+            string cell = "{\"StationName\":\"二水厂\",\"ParamName\":\"浑浊度_出厂水\",\"Time\":\"2042-01-05\",\"Value\":\"0.3\",\"Unit\":\"NTU\",\"ThresholdValue\":\"1\"}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterFactoryDailyTestData", "{\"formDataList\":[" + cell + "],\"备注\":\"r\"}")).ToString(), Is.EqualTo("保存成功"));
+            JArray days = JArray.Parse(Site.Get(Service + "GetSecondWaterworksReportForm?dateFrom=2042-01-01&dateTo=2042-01-31"));
+            Assert.That(days.Select(d => (string)d["浑浊度_出厂水"]), Has.Member("0.3"), days.ToString());
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterFactoryDailyTestData", "{\"formDataList\":[],\"备注\":\"r\"}")).ToString(), Is.EqualTo("无数据保存"));
+        }
+
+        [Test]
         public void ScadaTagsReadingsAndAreaGrowthAreRead()
         {
             WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
