@@ -9,7 +9,8 @@ namespace CityInterface.Tests
     /// <summary>
     /// 040_TaldaLor at rest/services/integratedserver/garterel.svc: the plants' production costs by day, the SCADA
     /// platform's tags (their readings, history and growth by area; 039's same operations hand on to them) and the
-    /// water works' report form, on rows the test puts in the database stand-in itself.
+    /// water works' report form, the stations' alarm bounds, the check forms, the sewage plant costs and the total supply, on rows
+    /// the test puts in the database stand-in itself.
     /// </summary>
     [TestFixture]
     public class GarteRelTests
