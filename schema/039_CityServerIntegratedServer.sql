@@ -13,11 +13,12 @@ CREATE TABLE 业务类型 (
 CREATE TABLE 当班人员 (
     编号 int PRIMARY KEY,
     姓名 nvarchar(50),
-    部门 nvarchar(100)
+    部门 nvarchar(100),
+    业务类型 int
 );
 
 CREATE TABLE 当班信息 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 int IDENTITY(1,1) PRIMARY KEY,
     换班时间 datetime,
     当班人员 int,
     登录名 nvarchar(50),
@@ -223,4 +224,413 @@ CREATE TABLE supplier (
     pipename nvarchar(100),
     gasline nvarchar(100),
     upFileList nvarchar(max)
+);
+
+-- scada: the duty shift's handover items (交换班: GetChangeDutys, AddChangeDutys, DeleteChangeDuty, UpadteChangeDuty)
+CREATE TABLE 交换班 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    创建时间 varchar(50),
+    创建人 nvarchar(50),
+    创建人部门 nvarchar(100),
+    类型 nvarchar(50),
+    详情 nvarchar(1000),
+    是否完成 int,
+    可见部门 nvarchar(500),
+    是否删除 int
+);
+
+-- scada: the production safety checks (安全生产检查) and the anti-terror checks (安全反恐管理), as the special ones
+CREATE TABLE 安全生产检查 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    被检查单位 nvarchar(100),
+    检查时间 varchar(50),
+    检查内容 nvarchar(1000),
+    整改内容 nvarchar(1000),
+    复查结果 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 varchar(50),
+    上报部门 nvarchar(100)
+);
+
+CREATE TABLE 安全反恐管理 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    被检查单位 nvarchar(100),
+    检查时间 varchar(50),
+    检查内容 nvarchar(1000),
+    整改内容 nvarchar(1000),
+    复查结果 nvarchar(1000),
+    上报人 nvarchar(50),
+    上报时间 varchar(50),
+    上报部门 nvarchar(100)
+);
+
+-- gas: the emergency resources, files, teams, drill plans, processes, summaries and improvements (QuaviRo's)
+CREATE TABLE EmergencyResources (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    firstLevel nvarchar(100),
+    secondaryLevel nvarchar(100),
+    quantity nvarchar(50),
+    site nvarchar(200),
+    director nvarchar(50),
+    phone nvarchar(50)
+);
+
+CREATE TABLE EmergencyFile (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    type nvarchar(50),
+    summary nvarchar(1000),
+    enclosureUrl nvarchar(500),
+    remark nvarchar(500),
+    editTime varchar(50),
+    Editor nvarchar(50),
+    fileId nvarchar(100)
+);
+
+CREATE TABLE EmergencyResponseTeam (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    contents nvarchar(1000),
+    leader nvarchar(50),
+    phone nvarchar(50),
+    members nvarchar(1000)
+);
+
+CREATE TABLE EmergencyDrillPlan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    purpose nvarchar(1000),
+    principle nvarchar(1000),
+    requirement nvarchar(1000),
+    planCategory nvarchar(100),
+    department nvarchar(100),
+    drillType nvarchar(100),
+    drillTime varchar(50),
+    remarks nvarchar(1000),
+    drillsOrNot nvarchar(50)
+);
+
+CREATE TABLE EmergencyDrillProcess (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmDisposal nvarchar(1000),
+    consoleDisposal nvarchar(1000),
+    emergencyResources nvarchar(1000),
+    headquartersDisposal nvarchar(1000),
+    emergencyManagement nvarchar(1000),
+    [end] nvarchar(1000),
+    principle nvarchar(1000)
+);
+
+CREATE TABLE DrillSummary (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmResults nvarchar(1000),
+    alarmDuration nvarchar(50),
+    consoleResults nvarchar(1000),
+    consoleDuration nvarchar(50),
+    usage nvarchar(1000),
+    confirmationDuration nvarchar(50),
+    headquartersResults nvarchar(1000),
+    headquartersDuration nvarchar(50),
+    responseResults nvarchar(1000),
+    responseDuration nvarchar(50),
+    disposalResults nvarchar(1000),
+    disposalDuration nvarchar(50)
+);
+
+CREATE TABLE ImprovementMeasures (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    name nvarchar(100),
+    alarmOptimization nvarchar(1000),
+    consoleOptimization nvarchar(1000),
+    resourceOptimization nvarchar(1000),
+    headquartersOptimization nvarchar(1000),
+    responseOptimization nvarchar(1000)
+);
+
+-- gas: the suppliers' yearly plans (Supplier_Plan) and the week's supply plan (Daily_Plan)
+CREATE TABLE Supplier_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    supplierID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50)
+);
+
+CREATE TABLE Daily_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    yesterdaySupply nvarchar(50),
+    yesterdayInlet nvarchar(50),
+    fillingTime varchar(50),
+    fillingMan nvarchar(50),
+    todayPlan nvarchar(50),
+    day1Plan nvarchar(50),
+    day2Plan nvarchar(50),
+    day3Plan nvarchar(50),
+    day4Plan nvarchar(50),
+    day5Plan nvarchar(50),
+    day6Plan nvarchar(50),
+    readme nvarchar(1000),
+    yesterdayStoCNG nvarchar(50),
+    yesterdayStoLNG nvarchar(50),
+    yesterdayStoPIPE nvarchar(50)
+);
+
+-- The video platform's regions: their shapes and the stations they hang on (Product's SetHiKRegionLocation,
+-- SetHiKLocationHangup, GetHiKRegionLocation; the last adds stationID, name and stationName where they lack)
+CREATE TABLE civ_hik_regions (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    code nvarchar(100),
+    geometry nvarchar(max),
+    stationID int,
+    name varchar(500),
+    stationName varchar(500)
+);
+
+-- workflow: the projects' investment information (IxraLin's UpdateInvestInfo, DeleteInvestInfo, GetInvestInfo)
+CREATE TABLE 工程项目信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工程编码 nvarchar(100),
+    工程名称 nvarchar(200),
+    施工员 nvarchar(50),
+    项目负责部门 nvarchar(100),
+    工程责任人 nvarchar(50),
+    工程类型 nvarchar(50),
+    工程状态 nvarchar(50),
+    工程级别 nvarchar(50),
+    管理组织 nvarchar(100),
+    建设单位 nvarchar(100),
+    工程地址 nvarchar(200),
+    坐标 nvarchar(max),
+    开工时间 varchar(50),
+    成本 nvarchar(50),
+    验收时间 varchar(50),
+    竣工资料 nvarchar(500)
+);
+
+-- gas: the branches' gas use by meter kind and month (GasUseData: GetGasUseData) and the readings' state by month
+-- (GasReadData: GetReadDataByMonth)
+CREATE TABLE GasUseData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    bj nvarchar(50),
+    rq datetime,
+    ql float,
+    cust_type nvarchar(50),
+    dept_name nvarchar(100),
+    community nvarchar(100)
+);
+
+CREATE TABLE GasReadData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    [date] datetime,
+    zt nvarchar(50),
+    [state] nvarchar(50),
+    hs int,
+    ql float,
+    cust_type nvarchar(50),
+    dept_name nvarchar(100),
+    community nvarchar(100)
+);
+
+-- The dispatch day report (DayReportQuery, DayReportSave, ExportDayReport): the plants' production (水厂), the
+-- quality by department (水质), the water moved between areas (区域调水) and the totals and notes (汇总及说明)
+CREATE TABLE 水厂 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    制水量 nvarchar(50),
+    供水量 nvarchar(50),
+    电耗 nvarchar(50),
+    矾耗 nvarchar(50),
+    氯耗 nvarchar(50),
+    氧耗 nvarchar(50),
+    浊度竞赛标准 nvarchar(50),
+    浊度基本标准 nvarchar(50),
+    浊度均值 nvarchar(50),
+    pH均值 nvarchar(50),
+    pH合格率 nvarchar(50),
+    余氯均值 nvarchar(50),
+    余氯合格率 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 水质 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    浊度均值 nvarchar(50),
+    [浊度≤1NTU] nvarchar(50),
+    [浊度浮动+0.4] nvarchar(50),
+    余氯均值 nvarchar(50),
+    余氯合格率 nvarchar(50),
+    压力均值 nvarchar(50),
+    压力合格率 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 区域调水 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    部门 nvarchar(50),
+    调水量 nvarchar(50),
+    日期 varchar(50)
+);
+
+CREATE TABLE 汇总及说明 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    总制水量 nvarchar(50),
+    总供水量 nvarchar(50),
+    水厂生产及供水情况 nvarchar(2000),
+    备注 nvarchar(2000),
+    日期 varchar(50),
+    编制人 nvarchar(50),
+    校核人 nvarchar(50)
+);
+
+-- gas: the large users (large_customer, the kind "big" of QuaviRo.GetUserTable) and their yearly plans
+-- (LargeCustomer_Plan, GetUserPlanTable's); the other kinds' tables (gxq_..._customer, gxq_..._Plan) have the same columns
+CREATE TABLE large_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE LargeCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+-- The project custody events (工程监护事件表: RenmeVex/GetProjectCustodyTypeNum, ...WithPaging) and the local pipe
+-- rebuilding events (局部管网改造事件表: the ...Process operations, by 改管原因)
+CREATE TABLE 工程监护事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工程名称 nvarchar(200),
+    工程类型 nvarchar(50),
+    处理站点 nvarchar(100),
+    事件状态 nvarchar(50),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    施工区域 nvarchar(200),
+    施工单位 nvarchar(200)
+);
+
+CREATE TABLE 局部管网改造事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工程名称 nvarchar(200),
+    改管原因 nvarchar(100),
+    处理站点 nvarchar(100),
+    事件状态 nvarchar(50),
+    上报人名称 nvarchar(50),
+    上报时间 datetime,
+    施工区域 nvarchar(200)
+);
+
+-- The gas volume statistics (PeltaTra's getGasVolume, getGasAlarmInfos, getGasVolumeAndIncome, getGasNatureProportion,
+-- getCompanyList, getWaterNatureType): the branches' monthly volumes by kind, their volume and income, the kinds and
+-- the branches
+CREATE TABLE WaterSumVolume (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadDate datetime,
+    AreaName nvarchar(100),
+    xiaoqu nvarchar(100),
+    用水性质 nvarchar(50),
+    sumVolume float,
+    sumVolumeLastMonth float,
+    sumVolumeLastYearM float,
+    avgVolLastY float
+);
+
+CREATE TABLE WaterVolumeAndIncome (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadDate varchar(50),
+    AreaName nvarchar(100),
+    WaterNature nvarchar(50),
+    sumVolume float,
+    sumActualCharge float
+);
+
+CREATE TABLE WaterNatureType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    WaterNature nvarchar(50)
+);
+
+CREATE TABLE WaterAreaType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    areaName nvarchar(100)
+);
+
+-- scada: the dispatch logs (调度日志: SendLog, GetLogInfo, GetHisLogInfo, DeleteLog), their kinds of a business
+-- (日志类型: GetLogTypes) and the logs each user pinned or hid (日志置顶隐藏: HideTopLogs, ShowTopLogs)
+CREATE TABLE 调度日志 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    发布内容 nvarchar(2000),
+    发布时间 varchar(50),
+    发布人 nvarchar(50),
+    当班人员 nvarchar(200),
+    日志类型 int,
+    是否置顶 int,
+    是否删除 int,
+    可见部门 nvarchar(500),
+    交接班编号 int
+);
+
+CREATE TABLE 日志类型 (
+    编号 int IDENTITY(1,1) PRIMARY KEY,
+    日志类型 nvarchar(50),
+    业务类型 int
+);
+
+CREATE TABLE 日志置顶隐藏 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    日志编号 int,
+    登录名 nvarchar(50)
 );

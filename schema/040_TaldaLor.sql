@@ -11,6 +11,17 @@ CREATE TABLE 制水成本信息表 (
     水厂名称 nvarchar(50)
 );
 
+-- The sewage plants' daily costs (DirtyFactoryCostSelect, DirtyFactoryCostResultReport, DirtyFactoryExportToExcel).
+CREATE TABLE 污水处理成本信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    日期 datetime,
+    耗电量 float,
+    聚合硫酸铁 float,
+    聚合氯化铝 float,
+    聚丙烯酰胺 float,
+    污水厂名称 nvarchar(50)
+);
+
 -- The SCADA platform's stations, tags and readings (GetDDTableDataNew, VillageSupply, ScadaHistory...).
 CREATE TABLE CIV_DIC_STATION (
     StationID int PRIMARY KEY,
@@ -54,6 +65,18 @@ CREATE TABLE CIV_REPORTFORM_DATA (
     ParamName nvarchar(50),
     Value nvarchar(50),
     Time datetime,
+    FormType nvarchar(50),
+    Unit nvarchar(20),
+    ThresholdValue nvarchar(50)
+);
+
+-- The report forms' blank templates (the month and daily check forms read them when no values are kept): each
+-- parameter of a form and station with its unit and limit.
+CREATE TABLE CIV_REPORTFORM_INIT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    StationName nvarchar(50),
+    Type nvarchar(50),
+    ParamName nvarchar(50),
     FormType nvarchar(50),
     Unit nvarchar(20),
     ThresholdValue nvarchar(50)

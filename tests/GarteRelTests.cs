@@ -9,7 +9,8 @@ namespace CityInterface.Tests
     /// <summary>
     /// 040_TaldaLor at rest/services/integratedserver/garterel.svc: the plants' production costs by day, the SCADA
     /// platform's tags (their readings, history and growth by area; 039's same operations hand on to them) and the
-    /// water works' report form, on rows the test puts in the database stand-in itself.
+    /// water works' report form, the stations' alarm bounds, the check forms, the sewage plant costs and the total supply, on rows
+    /// the test puts in the database stand-in itself.
     /// </summary>
     [TestFixture]
     public class GarteRelTests
@@ -37,6 +38,53 @@ namespace CityInterface.Tests
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
         [Test]
+        public void SewagePlantCostsAreSavedAndListedDayByDay()
+        {
+            WorkflowData.Execute("DELETE FROM 污水处理成本信息表 WHERE 日期 >= '1999-04-01' AND 日期 < '1999-05-01'");
+            JArray month = JArray.Parse(Site.Get(Service + "DirtyFactoryCostSelect?year=1999&month=4"));
+            Assert.That(month, Has.Count.EqualTo(30));
+            month[1]["wscELEC"] = "800";
+            month[1]["wscPAM"] = "2";
+            string form = "year=1999&month=4&table=" + WebUtility.UrlEncode(month.ToString(Newtonsoft.Json.Formatting.None));
+            Assert.That(Site.Post(Service + "DirtyFactoryCostResultReport", form, "application/x-www-form-urlencoded"), Is.EqualTo("true"));
+            JArray saved = JArray.Parse(Site.Get(Service + "DirtyFactoryCostSelect?year=1999&month=4"));
+            Assert.That((string)saved[1]["wscELEC"], Is.EqualTo("800"));
+            Assert.That((string)saved[1]["wscPAM"], Is.EqualTo("2"));
+
+            using (var response = Site.Send("GET", Service + "DirtyFactoryCostSelect?year=1999&month=13"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void ThirdPlantsDayReportHasEachDayOfTheMonth()
+        {
+            JArray days = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2039-02-10"));
+            Assert.That(days.Select(d => (string)d["Time"]).Where(t => t != null && t.StartsWith("2039-2-")), Has.Exactly(28).Items, days.ToString());
+            using (var response = Site.Send("GET", Service + "GetSC3DayReport?day=x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void TotalSupplyIsTheGrowthOfTheCitysMeters()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID = 354 AND Time >= '2041-03-01' AND Time < '2041-03-03'");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_HISTORYDATA (TagID, Time, PV) VALUES (354, '2041-03-01 09:00:00', 100), (354, '2041-03-01 20:00:00', 160)");
+            JToken total = JArray.Parse(Site.Get(Service + "TotalSupplySummaryInformation?startTime=2041-03-01&endTime=2041-03-02")).Single();
+            Assert.That((double)total["city"], Is.EqualTo(60), total.ToString());
+            Assert.That(JArray.Parse(Site.Get(Service + "TotalSupplySummaryInformation?startTime=2010-01-01&endTime=2010-01-02")), Is.Empty);
+        }
+
+        [Test]
+        public void DailyCheckFormIsSavedAndReadDayByDay()
+        {
+            string cell = "{\"StationName\":\"二水厂\",\"ParamName\":\"浑浊度_出厂水\",\"Time\":\"2042-01-05\",\"Value\":\"0.3\",\"Unit\":\"NTU\",\"ThresholdValue\":\"1\"}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterFactoryDailyTestData", "{\"formDataList\":[" + cell + "],\"备注\":\"r\"}")).ToString(), Is.EqualTo("保存成功"));
+            JArray days = JArray.Parse(Site.Get(Service + "GetSecondWaterworksReportForm?dateFrom=2042-01-01&dateTo=2042-01-31"));
+            Assert.That(days.Select(d => (string)d["浑浊度_出厂水"]), Has.Member("0.3"), days.ToString());
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterFactoryDailyTestData", "{\"formDataList\":[],\"备注\":\"r\"}")).ToString(), Is.EqualTo("无数据保存"));
+        }
+
+        [Test]
         public void ScadaTagsReadingsAndAreaGrowthAreRead()
         {
             WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID IN (4001, 4002); DELETE FROM CIV_MONITOR_TAG WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (40011, 40021); DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 40011");
@@ -58,6 +106,42 @@ namespace CityInterface.Tests
             Assert.That((bool)JToken.Parse(Site.Get("/rest/services/integratedserver.svc/GetHistoryScada?sensorID=40011&from=2039-01-01&to=2039-01-03&delta=7"))["success"], Is.False);
 
             using (var response = Site.Send("GET", Service + "ScadaHistory?tagIDs=x&fromDate=2039-01-01&toDate=2039-01-03"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void StationBoundsAreGivenByStationAndParameter()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID = 4011; DELETE FROM CIV_MONITOR_TAG WHERE TagID = 40111; DELETE FROM CIV_MONITOR_BOUNDARY WHERE TagID = 40111");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4011, '泵站4011', '西区')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (40111, 4011, '出口压力', 'MPa')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_BOUNDARY (TagID, dLow, dHigh, nLow, nHigh, containValue) VALUES (40111, 0.2, 0.5, 0.1, 0.4, '1')");
+
+            JArray stations = JArray.Parse(Site.Get(Service + "GetStationBoundary?stationType=" + Uri.EscapeDataString("泵站4011")));
+            Assert.That((string)stations.Single()["Key"], Is.EqualTo("4011"), stations.ToString());
+            JToken bound = stations[0]["Value"].Single(p => (string)p["Key"] == "出口压力")["Value"];
+            Assert.That((string)bound["dMax"], Is.EqualTo("0.5"));
+            Assert.That((string)bound["nMin"], Is.EqualTo("0.1"));
+            Assert.That(JArray.Parse(Site.Get(Service + "GetStationBoundary?stationType=" + Uri.EscapeDataString("无此类型4011"))), Is.Empty);
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetBoundaryForWQMS"))["4011"]["出口压力"]["nMax"], Is.EqualTo("0.4"));
+        }
+
+        [Test]
+        public void RawWaterMonthFormIsGivenFromItsTemplateAndSaved()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_INIT WHERE StationName = '水厂4021'; DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4021'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_INIT (StationName, ParamName, FormType, Unit, ThresholdValue) VALUES ('水厂4021', '浊度', '原水月检表', 'NTU', '3')");
+            string query = Service + "GetWaterBeforeHandlerMonthForm?dateFrom=2039-04-01&dateTo=2039-04-30&stationName=" + Uri.EscapeDataString("水厂4021");
+
+            JToken blank = JToken.Parse(Site.Get(query));
+            Assert.That((string)blank["List"].Single()["标准限值"], Is.EqualTo("3"), blank.ToString());
+            Assert.That((string)blank["List"][0]["检测结果"], Is.Empty);
+
+            string form = "{\"StationName\":\"水厂4021\",\"备注\":\"r\",\"取样日期\":[\"2039\",\"04\",\"05\"],\"List\":[{\"检测项目\":\"浊度\",\"检测结果\":\"1.2\",\"标准限值\":\"3\",\"单位\":\"NTU\"}]}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterBeforeHandlerMonthForm", form)).ToString(), Is.EqualTo("保存成功"));
+            Assert.That((string)JToken.Parse(Site.Get(query))["List"].Single()["检测结果"], Is.EqualTo("1.2"));
+
+            using (var response = Site.Send("POST", Service + "SaveWaterBeforeHandlerMonthForm", form.Replace("\"04\"", "\"x\"")))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
 
