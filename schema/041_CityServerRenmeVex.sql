@@ -100,14 +100,10 @@ CREATE TABLE node_wF_AOAttr (
 
 -- The local network renewal events (RegionCase.GetRegionAnalysisCase reads them beside the repair events; the event
 -- statistics read an event's main table's number, name, time and position).
-CREATE TABLE 局部管网改造事件表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    事件编号 varchar(50),
-    事件名称 nvarchar(50),
-    上报时间 datetime,
-    坐标位置 varchar(100),
-    是否删除 int
-);
+-- The table is 039's: the columns 041 reads that 039's has not.
+ALTER TABLE 局部管网改造事件表 ADD 事件名称 nvarchar(50) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 坐标位置 varchar(100) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 是否删除 int NULL;
 
 -- A construction site's custody work order (PojOper.GetPojList, the custody box and its logs' filters).
 CREATE TABLE 工程监护工单表 (
