@@ -1,7 +1,8 @@
-// The feature editing operations (GVP_EditOper.AddEntity, IDAsk, BatchDel) of the GIS server stand-in
-// that 305's edit service sends through its plug (252): a feature added to a layer, or a feature's
+// The feature editing operations (GVP_EditOper.AddEntity, AddMSEntity, DelMSEntity, IDAsk, BatchDel) of the GIS server
+// stand-in that 305's edit service sends through its plug (252): a feature added to a layer, or a feature's
 // geometry and attributes changed (its coordinates pXY; fieldkey and fieldvalue the fields and their
-// values, comma-separated); the features of a layer by their OIDs (geomIDs, comma-separated; all for
+// values, comma-separated; the feature by its OID geomID, or, for AddMSEntity without one, by its unique key
+// strFindVal, the 编号 or GUID that 181's map edits name; DelMSEntity deletes the feature of that key); the features of a layer by their OIDs (geomIDs, comma-separated; all for
 // none) and an attribute condition (searchText); features deleted by "layer,oid,oid;layer,oid". A
 // feature is answered as a row of its layer's id (LayerID), OID, geometry type (GeomType), fields and
 // coordinates (xyPoints, "x,y,x,y" with parts after '|'). A layer's fields with the values its features hold
@@ -15,6 +16,13 @@ static class EditEntityOper
     public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
         operations["GVP_EditOper.AddEntity"] = AddEntity;
+        operations["GVP_EditOper.AddMSEntity"] = AddEntity;
+        operations["GVP_EditOper.DelMSEntity"] = r => MapDocument.Use(r, true, map =>
+        {
+            Layer layer = map.LayerById(r.Long("layerID"));
+            layer.features.Remove(ByKey(layer, r.Str("strFindVal")));
+            return "1";
+        });
         operations["GVP_EditOper.IDAsk"] = IDAsk;
         operations["GVP_EditOper.BatchDel"] = BatchDel;
         operations["GVP_EditOper.FieldExt"] = FieldExt;
@@ -59,9 +67,13 @@ static class EditEntityOper
                 feature = new Feature { OID = layer.features.Count == 0 ? 1 : layer.features.Max(f => f.OID) + 1 };
                 layer.features.Add(feature);
             }
+            else if (!long.TryParse(request.Str("geomID"), out long oid) && request.Has("strFindVal"))
+            {
+                feature = ByKey(layer, request.Str("strFindVal"));
+            }
             else
             {
-                feature = layer.Feature(long.TryParse(request.Str("geomID"), out long oid) ? oid : 0);
+                feature = layer.Feature(oid);
             }
             if (xy.Count > 0)
             {
@@ -76,6 +88,13 @@ static class EditEntityOper
             }
             return feature.OID + "#" + "<Features>" + Row(layer, feature, layer.fields.Select(f => f.name), true) + "</Features>";
         });
+    }
+
+    /// <summary>The feature whose unique key (编号, or GUID) is the value; refused when none holds it.</summary>
+    static Feature ByKey(Layer layer, string key)
+    {
+        return layer.features.FirstOrDefault(f => !string.IsNullOrEmpty(key) && (f.Value("编号") == key || f.Value("GUID") == key))
+            ?? throw new GisError("ErrFeatureNotExist", "图层" + layer.name + "中没有要素：" + key);
     }
 
     static string IDAsk(Request request)

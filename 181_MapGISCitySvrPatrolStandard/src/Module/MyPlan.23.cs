@@ -790,6 +790,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
         /// </summary>
         private static string GetCityServerIp(string gisServerIp)
         {
+            // A GIS server at a loopback address is on this machine, which the host's entry (its interfaces' addresses) leaves out.
+            IPAddress gisAddress;
+            if (IPAddress.TryParse(gisServerIp, out gisAddress) && IPAddress.IsLoopback(gisAddress))
+            {
+                return gisServerIp;
+            }
             string hostName = Dns.GetHostName();//本机名   
             IPHostEntry ipEntry = Dns.GetHostEntry(hostName);
             string cityServerIp = null;
