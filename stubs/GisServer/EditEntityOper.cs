@@ -2,8 +2,9 @@
 // stand-in that 305's edit service sends through its plug (252): a feature added to a layer, or a feature's
 // geometry and attributes changed (its coordinates pXY; fieldkey and fieldvalue the fields and their
 // values, comma-separated; the feature by its OID geomID, or, for AddMSEntity without one, by its unique key
-// strFindVal, the 编号 or GUID that 181's map edits name; DelMSEntity deletes the feature of that key); the features of a layer by their OIDs (geomIDs, comma-separated; all for
-// none) and an attribute condition (searchText); features deleted by "layer,oid,oid;layer,oid". A
+// strFindVal, the 编号 or GUID that 181's map edits name; DelMSEntity deletes the feature of that key); the
+// features of a layer by their OIDs (geomIDs, comma-separated; all for none) and an attribute condition
+// (searchText); features deleted by "layer,oid,oid;layer,oid". A
 // feature is answered as a row of its layer's id (LayerID), OID, geometry type (GeomType), fields and
 // coordinates (xyPoints, "x,y,x,y" with parts after '|'). A layer's fields with the values its features hold
 // (GVP_EditOper.FieldExt: a row each, ID, Name, Alias and ValueEnum comma-separated, after the row of its OID).
