@@ -129,3 +129,40 @@ CREATE TABLE PATROLPOINTSLINE (
     PATROLPOSITONX float,
     PATROLPOSITONY float
 );
+GO
+-- A dispatched plan's task units (160's and 001's DispatchPlan, 178's and 316's task making): the span of the case's latest plan flow
+-- for the user cut by the cycle as 178's task preview (GetPatrolTaskPreviewInfo) cuts it: units of TIMELEN days, weeks or months
+-- (ONCE: the whole span), the last one ending a second after the span; the cycle's TIMES units in each; none over a holiday
+-- (HOLIDAYTBL), none of a day on a Saturday or Sunday, or of two days from a Saturday, unless @vweekend is 1. Each unit holds a 0 a
+-- point of the plan (its equipment, '|' or ',' between them, else its path's segments) in ISARRIVE and ISFEEDBACK. The units of the
+-- cycle made before for the case and user are made again. (Times are compared by DATEDIFF: the stand-in keeps them as texts.) (@oRtn: the stand-in hands no output parameter back.)
+CREATE PROCEDURE InitTaskTBL @icaseno nvarchar(50), @iuserid nvarchar(50), @cycleid int, @vweekend int, @oRtn int OUTPUT AS
+DELETE FROM PATROL_TASKUNIT WHERE TASKCYCLEID = @cycleid AND PLANFLOWID IN (SELECT ID FROM PATROL_PLANFLOW WHERE CASENO = @icaseno AND USERID = @iuserid);
+WITH F AS (
+    SELECT f.ID, f.USERID, f.PLAN_STARTTIME AS S0, f.PLAN_ENDTIME AS E0, UPPER(c.TIMEUNIT) AS UNIT, c.TIMELEN AS LEN0, ISNULL(c.TIMES, 1) AS TIMES,
+        CASE WHEN ISNULL(e.EQUIP_ENTITIES, '') <> '' THEN LEN(REPLACE(e.EQUIP_ENTITIES, '|', ',')) - LEN(REPLACE(REPLACE(e.EQUIP_ENTITIES, '|', ''), ',', '')) + 1
+             WHEN ISNULL(p.PATHRANGE, '') <> '' THEN (LEN(p.PATHRANGE) - LEN(REPLACE(p.PATHRANGE, '],[', ''))) / 3 + 1 ELSE 0 END AS POINTS
+    FROM PATROL_PLANFLOW f JOIN PATROL_PLANCYCLE c ON c.ID = @cycleid LEFT JOIN PATROL_PLANTBL t ON t.ID = f.PLAN_ID
+        LEFT JOIN PATROL_EQUIPS e ON e.ID = t.EQUIP_ENTITYIDS LEFT JOIN PATROL_PLANPATH p ON p.ID = t.PATHID
+    WHERE f.ID = (SELECT MAX(ID) FROM PATROL_PLANFLOW WHERE CASENO = @icaseno AND USERID = @iuserid)
+        AND UPPER(c.TIMEUNIT) IN ('DAY', 'WEEK', 'MONTH', 'ONCE') AND (UPPER(c.TIMEUNIT) = 'ONCE' OR c.TIMELEN > 0)
+), U (S, E) AS (
+    SELECT S0, CASE UNIT WHEN 'DAY' THEN DATEADD(day, LEN0, S0) WHEN 'WEEK' THEN DATEADD(day, 7 * LEN0, S0) WHEN 'MONTH' THEN DATEADD(month, LEN0, S0) ELSE E0 END FROM F WHERE DATEDIFF(second, S0, E0) >= 0
+    UNION ALL
+    SELECT U.E, CASE F.UNIT WHEN 'DAY' THEN DATEADD(day, F.LEN0, U.E) WHEN 'WEEK' THEN DATEADD(day, 7 * F.LEN0, U.E) ELSE DATEADD(month, F.LEN0, U.E) END
+    FROM U, F WHERE DATEDIFF(second, U.E, F.E0) >= 0 AND F.UNIT <> 'ONCE'
+), C (S, E) AS (
+    SELECT U.S, CASE WHEN DATEDIFF(second, F.E0, U.E) > 0 OR F.UNIT = 'ONCE' THEN DATEADD(second, 1, F.E0) ELSE U.E END FROM U, F
+), K (N) AS (
+    SELECT 1 UNION ALL SELECT N + 1 FROM K, F WHERE N < F.TIMES
+), Z (N, FLAGS) AS (
+    SELECT 1, '0' FROM F WHERE F.POINTS > 0 UNION ALL SELECT Z.N + 1, Z.FLAGS + ',0' FROM Z, F WHERE Z.N < F.POINTS
+)
+INSERT INTO PATROL_TASKUNIT (PLANFLOWID, USERID, TASKSTART, TASKEND, ISARRIVE, ISFEEDBACK, TASKSTATE, POINTNUM, TASKCYCLEID)
+SELECT F.ID, F.USERID, C.S, C.E, (SELECT FLAGS FROM Z WHERE Z.N = F.POINTS), (SELECT FLAGS FROM Z WHERE Z.N = F.POINTS), 0, F.POINTS, @cycleid
+FROM C, F, K
+WHERE NOT EXISTS (SELECT 1 FROM HOLIDAYTBL h WHERE DATEDIFF(second, h.DATESTART, C.S) >= 0 AND DATEDIFF(second, C.E, h.DATEEND) >= -1)
+    AND NOT (ISNULL(@vweekend, 0) = 0 AND ((DATEDIFF(second, C.S, C.E) = 86400 AND DATEPART(weekday, C.S) IN (1, 7))
+        OR (DATEDIFF(second, C.S, C.E) = 172800 AND DATEPART(weekday, C.S) = 7)))
+ORDER BY C.S, K.N
+GO

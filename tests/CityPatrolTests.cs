@@ -291,7 +291,9 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100151)", dispatch);
             WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100152)", feedback);
             WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'");
-            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP) VALUES (N'北区管网1001', 1, 0)");
+            WorkflowData.Execute("DELETE FROM PATROL_EQUIPS WHERE EQUIP_TYPE = N'阀门1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_EQUIPS (EQUIP_TYPE, EQUIP_ENTITIES) VALUES (N'阀门1001', 'F1,F2|F3')");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP, EQUIP_ENTITYIDS) SELECT N'北区管网1001', 1, 0, MAX(ID) FROM PATROL_EQUIPS WHERE EQUIP_TYPE = N'阀门1001'");
             string plan = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'").ToString();
 
             const string plans = "PatrolPlan/PatrolPlanData.ashx";
@@ -303,15 +305,20 @@ namespace CityInterface.Tests
 
             // Dispatched, the case goes on to the patrol man's feedback, and the plan keeps its record of it with his department.
             WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'");
-            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天1001', 1, N'天', 1, 1)");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天1001', 1, 'DAY', 1, 1)");
             string cycle = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'").ToString();
             JToken dispatched = Json(plans, "method", "DispatchPlan", "caseno", caseNo, "taskname", "", "planIds", plan, "chkPlan", "北区管网1001", "undertakemanid", "100154",
-                "undertakeman", "巡检员1001丁", "begintime", "2032-08-01", "endtime", "2032-08-31", "desc", "请巡检", "count", "1", "cid", cycle, "weekend", "0", "UserID", "100153", "UserTrueName", "调度员1001");
+                "undertakeman", "巡检员1001丁", "begintime", "2032-08-06", "endtime", "2032-08-09", "desc", "请巡检", "count", "1", "cid", cycle, "weekend", "0", "UserID", "100153", "UserTrueName", "调度员1001");
             Assert.That((int)dispatched["ResultCode"], Is.EqualTo(200), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("巡检反馈"), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("100154"));
             Assert.That(WorkflowData.Scalar("SELECT CAST(USERID AS nvarchar(20)) + '|' + PATROLMANNAME + '|' + PATROL_AGENCY + '|' + ASSIGNER FROM PATROL_PLANFLOW WHERE Plan_ID = @p0 AND CASENO = @p1", plan, caseNo),
                 Is.EqualTo("100154|巡检员1001丁|巡检四班1001|调度员1001"), dispatched.ToString());
+            // Its task units (InitTaskTBL): a day each from Friday to the last day, the weekend left out, a 0 for each of the plan's three valves.
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo).ToString(), Is.EqualTo("2"));
+            Assert.That(WorkflowData.Scalar("SELECT MIN(CAST(u.USERID AS nvarchar(20)) + '|' + ISARRIVE + '|' + CAST(POINTNUM AS nvarchar(20))) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo), Is.EqualTo("100154|0,0,0|3"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MAX(TASKSTART) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 9)));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MIN(TASKEND) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 7)));
             // Refused: a plan's case with no plan chosen.
             JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
             Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));
