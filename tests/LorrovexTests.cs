@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -36,6 +37,25 @@ namespace CityInterface.Tests
             // A second sync adds no one twice.
             JObject.Parse(Site.Get(Service + "GLProject_SynUserInfo"));
             Assert.That(Scalar("select count(*) from FLOW_USERS where 工号 = @p0", "oa" + k), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void TheWaterLossStatisticIsPagedWithItsTotalOnTheLastPage()
+        {
+            string builder = "LV施工" + new Random().Next();
+            foreach (var project in new[] { new object[] { "-1", 100.5m }, new object[] { "-2", 20m } })
+            {
+                Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 施工单位, 水损总价) values (@p0, @p0, N'工程', @p1, @p2)", builder + project[0], builder, project[1]);
+                Execute("insert into 户表报装事件表 (工单编号, 受理时间) values (@p0, '2033-03-01')", builder + project[0]);
+            }
+            string ask = Service + "Statistic/1/GCSSSLStatistic?areaID=&stationID=&projectTypeID=&acceptNo=&settlementerID=&SlstartDate=&SlendDate=&pageSize=1&sortFields=" + Uri.EscapeDataString("受理号") + "&direction=desc&builder=";
+            JObject first = JObject.Parse(Site.Get(ask + Uri.EscapeDataString(builder) + "&pageIndex=1"));
+            Assert.That((int)first["totalRcdNum"], Is.EqualTo(2), first.ToString());
+            Assert.That((string)first["getMe"].Single()["受理号"], Is.EqualTo(builder + "-2"));
+            JObject last = JObject.Parse(Site.Get(ask + Uri.EscapeDataString(builder) + "&pageIndex=2"));
+            Assert.That(last["getMe"].Select(r => (string)r["受理号"] + "/" + double.Parse((string)r["水损总价"])), Is.EqualTo(new[] { builder + "-1/100.5", "合计/120.5" }), last.ToString());
+            JObject none = JObject.Parse(Site.Get(ask + "LV-none&pageIndex=1"));
+            Assert.That((string)none["say"]["errMsg"], Is.EqualTo("无数据"));
         }
 
         [Test]

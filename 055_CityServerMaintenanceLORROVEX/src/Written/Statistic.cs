@@ -30,7 +30,7 @@ namespace RalveNia.DAL.SoldeNex
         }
 
         /// <summary>
-        /// 合计行：查询全部记录的各数值列之和，第一列为统计名称（如“新工程预算明细”）的合计
+        /// 合计行：查询全部记录的各数值列之和，第一列（文字时）为“合计”
         /// </summary>
         public DataRow AddSumByTargetFieldsViaSql(string name, string sql)
         {
@@ -60,6 +60,8 @@ namespace RalveNia.DAL.SoldeNex
             {
                 sum[0] = "合计";
             }
+            // Added to its table: the caller imports it into the page's rows (DataTable.ImportRow leaves a detached row out).
+            dt.Rows.Add(sum);
             return sum;
         }
     }
