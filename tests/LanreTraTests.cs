@@ -47,6 +47,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCasesWithoutPicturesAreListed()
+        {
+            string code = ProjectFlowData.Unique("RXP");
+            Execute("INSERT INTO 热线上报事件表 (事件编号, 坐标位置) VALUES (@p0, N'1.jpg'), (@p1, NULL), (@p2, '')", code + "-1", code + "-2", code + "-3");
+            string missing = Site.Get(Svc + "CaseManage/QueryAllMissImgCases?tableName=" + Uri.EscapeDataString("热线上报事件表") + "&imgField=" + Uri.EscapeDataString("坐标位置") + "&retField=" + Uri.EscapeDataString("事件编号"));
+            Assert.That(missing, Does.Contain(code + "-2").And.Contain(code + "-3").And.Not.Contain(code + "-1"));
+            string refused = Site.Get(Svc + "CaseManage/QueryAllMissImgCases?tableName=" + Uri.EscapeDataString("热线上报事件表;drop") + "&imgField=x&retField=y");
+            Assert.That(refused, Does.Contain("EX1001"));
+        }
+
+        [Test]
         public void TheReportPageIsServed()
         {
             string page = Site.Get("/LanreTra/AjaxReport.aspx");

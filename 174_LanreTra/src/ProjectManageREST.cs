@@ -717,9 +717,25 @@ namespace LanreTra
             throw Pending();
         }
 
+        /// <summary>
+        /// 获取不合格案件: the values of retField of the records of tableName whose imgField (their pictures) is empty, joined by
+        /// commas; names that are not plain names of a table or column are refused (the error's text).
+        /// </summary>
         public string QueryAllMissImgCases(string tableName, string imgField, string retField)
         {
-            throw Pending();
+            foreach (string name in new[] { tableName, imgField, retField })
+            {
+                if (string.IsNullOrWhiteSpace(name) || !System.Text.RegularExpressions.Regex.IsMatch(name, @"^[\w\u4e00-\u9fa5]+$"))
+                    return "EX1001：表名或字段名无效";
+            }
+            string errMsg = "";
+            System.Data.DataTable table = Robot.DatabaseHelperRef.ExecuteDataTable(Robot.DatabaseHelper.Instance, string.Format("select {2} from {0} where {1} is null or {1} = ''", tableName, imgField, retField), ref errMsg);
+            if (table == null || errMsg != "")
+                return "EX1004：" + errMsg;
+            List<string> values = new List<string>();
+            foreach (System.Data.DataRow row in table.Rows)
+                values.Add(DBTool.ToString(row[0]));
+            return string.Join(",", values);
         }
 
         public Status CloseWork_ZS()
