@@ -47,6 +47,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void LeakAndRepairEventsAreCountedByStation()
+        {
+            string station = ProjectFlowData.Unique("LT站");
+            string leak = "INSERT INTO 检漏维修事件表 (事件编号, 事件类型, 事件内容, 上报站点, 处理站点, 上报时间, 口径, 口径_验证) VALUES (@p0, @p1, @p2, @p3, @p3, @p4, @p5, @p6)";
+            Execute(leak, station + "-1", "明漏", "管道漏水", station, "2034-04-02 09:00:00", "DN100", null);
+            Execute(leak, station + "-2", "暗漏", "施工损坏", station, "2034-04-03 09:00:00", "DN50", "DN600");
+            Execute(leak, station + "-3", "明漏", "管道漏水", station, "2034-05-10 09:00:00", "DN100", null);
+            Execute("INSERT INTO 热线上报事件表 (事件编号, 上报站点, 上报时间, HOTXX_10) VALUES (@p0, @p1, '2034-04-05 09:00:00', N'爆管')", station + "-4", station);
+            const string april = "?dateFrom=2034-04-01&dateTo=2034-04-30";
+
+            XElement leaks = All(Get("ProjectManage/GetLeakEventStatisticInfo" + april), "LeakEventStatisticModel").Single(m => V(m, "ReprotStation") == station);
+            Assert.That(new[] { "DN100_300", "DN300_600", "Leak_In", "Leak_Out", "Total" }.Select(n => V(leaks, n)), Is.EqualTo(new[] { "1", "1", "1", "1", "2" }), leaks.ToString());
+            XElement repairs = All(Get("ProjectManage/GetRepairEventStatisticInfo" + april), "RepairEventStatisticModel").Single(m => V(m, "ReprotStation") == station);
+            Assert.That(new[] { V(repairs, "ThirdParty"), V(repairs, "SelfCheck"), V(repairs, "Squib") }, Is.EqualTo(new[] { "1", "1", "1" }), repairs.ToString());
+            XElement bursts = Get("ProjectManage/GetTubeEventForFlexWithPaging?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("事件编号") + "&direction=asc&eventName=&pipeDN=&dealStation=" + Uri.EscapeDataString(station) + "&dateFrom=2034-04-01&dateTo=2034-05-31");
+            Assert.That(All(bursts, "TubeEventModel").Select(e => V(e, "EventCode") + "/" + V(e, "PipeDN")), Is.EqualTo(new[] { station + "-1/", station + "-3/" }), bursts.ToString());
+
+            Assert.That(V(Get("ProjectManage/GetRepairEventStatisticInfo?dateFrom=&dateTo="), "statusCode"), Is.EqualTo("4001"), "no days asked");
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
