@@ -145,6 +145,9 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(all, "totalRecordCount"), V(All(all, "WaterMeterStorsge").Single(), "Price") }, Is.EqualTo(new[] { "1", "120" }));
             Assert.That(All(Get("MeterStorage/1/QueryCondition"), "string").Select(e => e.Value), Does.Contain("2031-06"));
             Assert.That(All(Get("ProjectMaterialStorage/1/ExportAllMeter?spec=" + spec + "&priceTime=&sortFields=&direction="), "getMe").Single().Value, Does.EndWith("水表库.xlsx"));
+            // The choices of a field among the rows of the spec chosen; a field it does not know gives none.
+            Assert.That(All(Get("MeterListMaintenance/1/GainFieldValue?spec=" + spec + "&priceTime=&price=&typeCode=priceTime"), "string").Select(e => e.Value), Is.EqualTo(new[] { "2031-06" }));
+            Assert.That(All(Get("MeterListMaintenance/1/GainFieldValue?spec=" + spec + "&priceTime=&price=&typeCode=colour"), "string"), Is.Empty);
             Assert.That(Site.Get(Svc + "MeterStorage/1/DeleteRecords?idArray=" + id), Does.Contain(">1<"));
             Assert.That(All(Get("MeterStorage/1/AllMeter?spec=" + spec + "&priceTime=&pageIndex=1&pageSize=10&sortFields=&direction="), "WaterMeterStorsge"), Is.Empty);
             Assert.That(Site.Get(Svc + "MeterStorage/1/DeleteRecords?idArray=x"), Does.Contain(">-1<"), "no ids");
@@ -168,6 +171,11 @@ namespace CityInterface.Tests
             string use = "{\"ProjectID\":" + project + ",\"Type\":\"管材\",\"MaterialName\":\"PE管\",\"Spec\":\"DE63\",\"Count\":6,\"Price\":30}";
             Assert.That(Site.Post(Svc + "MaterialListMaintenance/1/AddMaterialUseRecord", use), Does.Contain(">1<"));
             Assert.That(All(Get("MaterialListMaintenance/1/GetProjectMaterialSumList?projectID=" + project), "MaterialMaintenanceSum").Select(m => V(m, "SumCount")), Is.EqualTo(new[] { "6" }));
+            Assert.That(All(Get("MaterialListMaintenance/1/GetProjectMaterialList?projectID=" + project), "MaterialMaintenance").Select(m => V(m, "MaterialName") + V(m, "Count")), Is.EqualTo(new[] { "PE管6" }));
+            Assert.That(All(Get("MaterialListMaintenance/1/GetMaterialUseList?projectName=" + Q(name) + "&applyNumber=&pageIndex=1&pageSize=10&sortFields=&direction="), "MaterialProjectCaseInfo")
+                .Select(p => V(p, "ProjectID")), Is.EqualTo(new[] { project.ToString() }));
+            Execute("INSERT INTO CIV_GCGL_METERPRO_MATERIAL_LIB (TYPE, MATERIALNAME, SPEC, PRICE, SUREPRICETIME, EXIST) VALUES (N'管材', @p0, 'DE63', '30', '2031-07', 1)", name);
+            Assert.That(All(Get("MaterialListMaintenance/1/GainMaterialFieldValue?type=&materialName=" + Q(name) + "&priceTime=&spec=&price=&typeCode=spec"), "string").Select(e => e.Value), Is.EqualTo(new[] { "DE63" }));
 
             Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 16400001");
             Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称, 承办人ID, 承办时间) VALUES (16400001, @p0, N'户表流程', N'材料维护', 16401, GETDATE())", name);
