@@ -41,6 +41,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThePaymentResearchAndAssetPlansAreListedAndTheYearsProjectsExportedAndDeleted()
+        {
+            string name = ProjectFlowData.Unique("资金计划");
+            Execute("INSERT INTO 资金支出计划明细表 (编号, 项目名称, 本月计划付款, 日期) VALUES (@p0, @p0, '60', '2031-03-15')", name);
+            Execute("INSERT INTO 科研经费明细表 (编号, 项目名称, 本月计划额, 日期) VALUES (@p0, @p0, '20', '2031-03-15')", name);
+            Execute("INSERT INTO 固定无形资产资金计划明细表 (资产名称, 本月计划额, 日期) VALUES (@p0, '30', '2031-03-15')", name);
+            string page = "?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&info=" + Uri.EscapeDataString(name) + "&dateFrom=2031-03-01&dateTo=";
+            foreach (string list in new[] { "GetMoneyPayWithPaging", "GetResearchFundWithPaging", "GetFixedAssetsWithPaging" })
+            {
+                XElement march = Get("ProjectManage/" + list + page + "2031-03-31");
+                Assert.That(V(march, "totalRcdNum"), Is.EqualTo("1"), list + march);
+                Assert.That(V(Get("ProjectManage/" + list + page.Replace("2031-03-01", "2031-04-01") + "2031-04-30"), "totalRcdNum"), Is.EqualTo("0"), list + ": another month");
+            }
+
+            int id = Convert.ToInt32(Scalar("INSERT INTO 工程年度计划 (工程编号, 项目名称, 计划开始时间) VALUES (@p0, @p0, '2031-03-02'); SELECT SCOPE_IDENTITY()", name));
+            XElement exported = Get("ProjectManage/ExportYearProjectInfo?eventState=&eventInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2031-03-01&dateTo=2031-03-31&choseData=" + Uri.EscapeDataString(name));
+            Assert.That(V(exported, "statusCode"), Is.EqualTo("0000"), exported.ToString());
+            Assert.That(All(exported, "string").Single().Value, Does.Contain("年度计划表信息"));
+            Get("ProjectManage/DeleteYearProjectInfo?ID=" + id);
+            Assert.That(Scalar("SELECT COUNT(*) FROM 工程年度计划 WHERE ID = @p0", id).ToString(), Is.EqualTo("0"));
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
