@@ -64,6 +64,37 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AProjectsFlowStepsAndRecordsAreShown()
+        {
+            const int flowId = 1730101;
+            string flow = ProjectFlowData.Unique("O173流程"), caseNo = ProjectFlowData.Unique("O173GC");
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p0, @p1, @p2, @p3, @p2)";
+            Execute(node, flowId * 10 + 1, flowId, 1, "工程立项");
+            Execute(node, flowId * 10 + 2, flowId, 2, "施工");
+            Execute(node, flowId * 10 + 3, flowId, 3, "验收");
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES (@p0, @p1, 0)", caseNo, flow);
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称) VALUES (@p0, @p1, @p2, N'施工')", flowId, caseNo, flow);
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 移交方向, 操作人部门, 操作人名称, 操作时间, 描述) VALUES (@p0, @p1, N'工程立项', 1, N'工程部', N'测试甲', '2031-03-02 10:00:00', N'同意')", caseNo, flow);
+            try
+            {
+                Assert.That(All(Get("ProjectManage/GetFlowNodeNameList?flowName=" + Uri.EscapeDataString(flow)), "string").Select(e => e.Value), Is.EqualTo(new[] { "施工", "验收" }), "its nodes but the project's own");
+                XElement steps = Get("ProjectManage/GetProjectProcessList?caseNo=" + caseNo);
+                Assert.That(All(steps, "ProjectProcessModel").Select(m => V(m, "NodeName") + "/" + V(m, "NodeState") + "/" + V(m, "Undertaker")),
+                    Is.EqualTo(new[] { "工程立项/已办/测试甲", "施工/在办/", "验收/待办/" }), steps.ToString());
+                Assert.That(V(Get("ProjectManage/GetProjectProcessList?caseNo="), "statusCode"), Is.EqualTo("2001"));
+                XElement records = Get("ProjectManage/GetTableRecordAndID?caseNo=" + caseNo + "&tableName=" + Uri.EscapeDataString("工单流程状态表,户表报装事件表"));
+                Assert.That(All(records, "TableAndIDModel").Select(m => V(m, "tableName") + V(m, "isExsist")), Is.EqualTo(new[] { "工单流程状态表1", "户表报装事件表0" }), records.ToString());
+                Assert.That(V(Get("ProjectManage/GetTableRecordAndID?caseNo=&tableName=x"), "statusCode"), Is.EqualTo("1001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = @p0", flowId);
+            }
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
