@@ -330,6 +330,7 @@ namespace CityInterface.Tests
             Assert.That(new[] { "客户报修总数", "客户报修完成数", "GIS数据维护完成数", "碰接置换完成数", "险情处理总数", "险情处理完成数", "维修总数" }.Select(f => V(work, f)),
                 Is.EqualTo(new[] { "2", "1", "1", "1", "1", "0", "0" }));
             Assert.That(All(Get("StatisticReport/GetNoPlanWorkStatisticInfo?area=" + Q("无此网格") + "&dateFrom=2024-06-30"), "NoPlanWorkStatistic"), Is.Empty, "an area no site is in");
+            Assert.That(V(Get("StatisticReport/ExportNoPlanWorkStatisticInfo?area=" + Q(Area) + "&dateFrom=2024-06-30"), "string"), Does.EndWith(".xlsx"));
         }
 
         [Test]
