@@ -68,6 +68,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStationsProjectsAreListedWithTheirSiteLogsAndCountedByKind()
+        {
+            string station = ProjectFlowData.Unique("LT工区");
+            string project = "INSERT INTO 工程管理项目表 (工单编号, 项目类别, 项目名称, 处理站点, 是否重大项目, 上报时间) VALUES (@p0, @p1, @p0, @p2, @p3, '2034-06-01')";
+            Execute(project, station + "-1", "技改", station, "是");
+            Execute(project, station + "-2", "大修理", station, null);
+            string log = "INSERT INTO 工程管理现场信息表 (工单编号, 当日日期, 完成进度, 隐蔽工程, 工程完成情况) VALUES (@p0, @p1, @p2, @p3, N'铺管')";
+            Execute(log, station + "-1", "2034-06-02", "30", null);
+            Execute(log, station + "-1", "2034-06-03", "60", "a.jpg,b.jpg");
+            Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17400001");
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (17400001, @p0, N'施工')", station + "-1");
+            try
+            {
+                string list = "ProjectManage/GetProjectForFlexWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&projectType=&dealStation=" + Uri.EscapeDataString(station) + "&projectInfo=&dateFrom=&dateTo=&isBigProject=";
+                XElement projects = Get(list);
+                Assert.That(All(projects, "ProjectInfoModel").Select(p => V(p, "CaseNo") + "/" + V(p, "ConstructProgress") + "/" + V(p, "Photo") + "/" + V(p, "ActiveName")),
+                    Is.EqualTo(new[] { station + "-1/60%/a.jpg/施工", station + "-2/未开工//工程已竣工" }), projects.ToString());
+                Assert.That(All(Get(list + Uri.EscapeDataString("是")), "ProjectInfoModel").Select(p => V(p, "CaseNo")), Is.EqualTo(new[] { station + "-1" }), "the major ones");
+                XElement kinds = Get("ProjectManage/GetProjectTypeNum?dealStation=" + Uri.EscapeDataString(station) + "&projectType=&projectInfo=&dateFrom=&dateTo=");
+                Assert.That(All(kinds, "ProjectTypeNum").Select(k => V(k, "ProjectType") + V(k, "Num")), Is.EquivalentTo(new[] { "全部2", "外来资金0", "技改1", "大修理1", "重大项目1" }), kinds.ToString());
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17400001");
+            }
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
