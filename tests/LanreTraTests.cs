@@ -96,6 +96,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AProjectsSiteLogsAreListedByYearAndMonth()
+        {
+            string caseNo = ProjectFlowData.Unique("LT日志");
+            string log = "INSERT INTO 工程管理现场信息表 (工单编号, 当日日期, 完成进度, 隐蔽工程, 工程完成情况, 录入人) VALUES (@p0, @p1, @p2, @p3, @p4, N'测试甲')";
+            Execute(log, caseNo, "2034-03-05", "20", "a.jpg,b.jpg", "开挖");
+            Execute(log, caseNo, "2034-03-20", "40", null, "铺管");
+            Execute(log, caseNo, "2034-04-02", "70", "c.jpg", "回填");
+
+            XElement logs = Get("ProjectManage/GetReportLogInfoWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + caseNo + "&dateFrom=2034-03-01&dateTo=2034-03-31");
+            Assert.That(All(logs, "ReportLogModel").Select(l => V(l, "ProjectFinishInfo")), Is.EqualTo(new[] { "开挖", "铺管" }), logs.ToString());
+            Assert.That(Get("ProjectManage/GetProgressByCaseNO?caseno=" + caseNo).Value, Does.Contain("70"));
+            Assert.That(All(Get("ProjectManage/GetProjectLogYearList?caseNo=" + caseNo), "string").Select(e => e.Value), Is.EqualTo(new[] { "2034" }));
+            XElement months = Get("ProjectManage/GetProjectLogByYearList?caseNo=" + caseNo + "&year=2034");
+            Assert.That(All(months, "ProjectLogByYearModel").Select(m => V(m, "Month") + "/" + V(m, "LogNum") + "/" + V(m, "Progress") + "/" + V(m, "PhotoNum")),
+                Is.EqualTo(new[] { "3/2/40/2", "4/1/70/1" }), months.ToString());
+            XElement days = Get("ProjectManage/GetProjectLogByMonthList?caseNo=" + caseNo + "&year=2034&month=3");
+            Assert.That(All(days, "ProjectLogByMonthModel").Select(d => V(d, "Day") + "/" + V(d, "ProjectDesc")), Is.EqualTo(new[] { "5/开挖", "20/铺管" }), days.ToString());
+            Assert.That(V(Get("ProjectManage/GetProjectLogByYearList?caseNo=" + caseNo + "&year=2035"), "statusCode"), Is.EqualTo("3001"), "no log that year");
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
