@@ -66,3 +66,135 @@ CREATE TABLE 工程管理现场信息表 (
     录音说明 nvarchar(2000),
     录入人 nvarchar(50)
 );
+
+-- The other project records its project jobs list: the plans, the progress payments, the equipment bought, the former projects, the
+-- odd (small) projects with their GIS update state, and the major projects' progress.
+CREATE TABLE 工程管理计划表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    项目类别 nvarchar(50),
+    项目名称 nvarchar(200),
+    计划资金 nvarchar(50),
+    计划区域 nvarchar(200),
+    计划开始实施时间 datetime,
+    计划结束实施时间 datetime,
+    工程概况 nvarchar(2000),
+    计划制定人 nvarchar(50),
+    计划制定时间 datetime,
+    是否发起 nvarchar(10)
+);
+CREATE TABLE 工程管理进度款信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    支付类型 nvarchar(50),
+    支付单位 nvarchar(200),
+    支付金额 nvarchar(50),
+    支付日期 datetime,
+    相关附件 nvarchar(2000),
+    备注 nvarchar(2000),
+    录入人 nvarchar(50)
+);
+CREATE TABLE 工程管理设备采购进度表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    名称 nvarchar(200),
+    采购日期 datetime,
+    采购清单 nvarchar(2000),
+    支出金额 float,
+    支出说明 nvarchar(2000),
+    是否项目计划中 nvarchar(10),
+    发票 nvarchar(2000),
+    录入人 nvarchar(50)
+);
+CREATE TABLE 工程管理项目情况表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    项目类型 nvarchar(50),
+    工程名称 nvarchar(200),
+    建设单位 nvarchar(200),
+    项目部 nvarchar(100),
+    合同编号 nvarchar(100),
+    合同金额 nvarchar(50),
+    预收款 nvarchar(50),
+    工程成本 nvarchar(50),
+    劳务支出 nvarchar(50),
+    决算金额 nvarchar(50),
+    工程状态 nvarchar(50),
+    备注 nvarchar(2000)
+);
+CREATE TABLE 工程管理零星工程信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    项目类型 nvarchar(50),
+    项目名称 nvarchar(200),
+    工程地点 nvarchar(200),
+    施工区域 nvarchar(200),
+    施工日期 datetime,
+    预计工程金额 nvarchar(50),
+    结算工程金额 nvarchar(50),
+    工程状态 nvarchar(50),
+    GIS完成情况 nvarchar(20),
+    附件 nvarchar(2000),
+    备注 nvarchar(2000)
+);
+CREATE TABLE 工程管理重大工程进度表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程进度情况 nvarchar(2000),
+    附件 nvarchar(2000),
+    录入人 nvarchar(50),
+    录入时间 datetime
+);
+
+-- The safety hazards reported, the device faults with their repair work orders and the water works' water quality events with
+-- theirs (each work order joined through 工单流程状态表's 事件编号).
+CREATE TABLE 安全隐患上报表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    隐患级别 nvarchar(20),
+    隐患内容 nvarchar(2000),
+    产生原因 nvarchar(2000),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报时间 datetime,
+    处理站点 nvarchar(100),
+    坐标位置 nvarchar(100),
+    是否删除 int
+);
+CREATE TABLE 故障上报事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    设备名称 nvarchar(200),
+    保管地点 nvarchar(200),
+    故障问题 nvarchar(2000),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报时间 datetime
+);
+CREATE TABLE 维修执行工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    受理人 nvarchar(50),
+    受理时间 datetime,
+    维修内容 nvarchar(2000)
+);
+CREATE TABLE 水厂水质事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    异常情况 nvarchar(2000),
+    发生原因 nvarchar(2000),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报站点 nvarchar(100),
+    上报时间 datetime,
+    更新时间 datetime,
+    处理人 nvarchar(50)
+);
+CREATE TABLE 水厂水质事件工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    解决措施 nvarchar(2000)
+);

@@ -117,6 +117,55 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheProjectsPlansPaymentsPurchasesAndProgressAreListed()
+        {
+            string name = ProjectFlowData.Unique("LT工程");
+            const string page = "pageSize=10&pageIndex=1&sortFields=ID&direction=asc";
+            Execute("INSERT INTO 工程管理计划表 (项目类别, 项目名称, 计划制定时间) VALUES (N'技改', @p0, '2034-07-01')", name);
+            Assert.That(All(Get("ProjectManage/GetProjectPlanWithPaging?" + page + "&projectType=&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-07-01&dateTo=2034-07-31"), "ProjectPlanModel").Select(m => V(m, "ProjectName")), Is.EqualTo(new[] { name }));
+            Assert.That(All(Get("ProjectManage/GetProjectPlanWithPaging?" + page + "&projectType=&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-08-01&dateTo=2034-08-31"), "ProjectPlanModel"), Is.Empty, "made in another month");
+
+            Execute("INSERT INTO 工程管理项目表 (工单编号, 项目名称, 计划资金) VALUES (@p0, @p0, '200')", name);
+            Execute("INSERT INTO 工程管理进度款信息表 (工单编号, 支付类型, 支付金额) VALUES (@p0, N'预付款', '50'), (@p0, N'进度款', '30')", name);
+            Assert.That(All(Get("ProjectManage/GetPaymentInfoWithPaging?" + page + "&caseNo=" + Uri.EscapeDataString(name) + "&payType=" + Uri.EscapeDataString("进度款") + "&payInfo="), "PaymentModel").Select(m => V(m, "PayMoney")), Is.EqualTo(new[] { "30" }));
+            Execute("INSERT INTO 工程管理设备采购进度表 (工单编号, 名称, 支出金额) VALUES (@p0, N'阀门', 30), (@p0, N'水表', 20)", name);
+            Assert.That(All(Get("ProjectManage/GetDevicePaymentInfoWithPaging?" + page + "&caseNo=" + Uri.EscapeDataString(name)), "DevicePaymentModel").Select(m => V(m, "Name")), Is.EqualTo(new[] { "阀门", "水表" }));
+            Assert.That(Get("ProjectManage/GetDevicePaymentProgress?caseNo=" + Uri.EscapeDataString(name)).Value, Is.EqualTo("25.00"), "spent of the planned money, in percent");
+            Execute("INSERT INTO 工程管理重大工程进度表 (工单编号, 工程进度情况, 录入时间) VALUES (@p0, N'主管完成', '2034-07-05')", name);
+            Assert.That(All(Get("ProjectManage/GetProgressInfoWithPaging?" + page + "&caseNo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-07-01&dateTo=2034-07-31"), "ProgressInfoModel").Select(m => V(m, "ProgressInfo")), Is.EqualTo(new[] { "主管完成" }));
+
+            Execute("INSERT INTO 工程管理项目情况表 (项目类型, 工程名称, 合同金额) VALUES (N'安装', @p0, '90')", name);
+            Assert.That(All(Get("ProjectManage/GetProjectHistoryInfoWithPaging?" + page + "&projectType=&projectInfo=" + Uri.EscapeDataString(name)), "ProjectHistoryModel").Select(m => V(m, "ContractCost")), Is.EqualTo(new[] { "90" }));
+            int odd = Convert.ToInt32(Scalar("INSERT INTO 工程管理零星工程信息表 (项目名称, 施工日期, GIS完成情况) VALUES (@p0, '2034-07-03', N'未更新'); SELECT SCOPE_IDENTITY()", name));
+            string odds = "ProjectManage/GetOddProjectInfoWithPaging?" + page + "&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-07-01&dateTo=2034-07-31";
+            Assert.That(All(Get(odds), "OddProjectModel").Select(m => V(m, "GISState")), Is.EqualTo(new[] { "未更新" }));
+            Get("ProjectManage/UpdateGISState?id=" + odd);
+            Assert.That(All(Get(odds), "OddProjectModel").Select(m => V(m, "GISState")), Is.EqualTo(new[] { "已更新" }), "the map updated");
+            Assert.That(V(Get("ProjectManage/UpdateGISState?id=0"), "statusCode"), Is.EqualTo("2001"), "no such project");
+        }
+
+        [Test]
+        public void SafetyHazardsDeviceFaultsAndWaterQualityEventsAreListedWithTheirWorkOrders()
+        {
+            string code = ProjectFlowData.Unique("LT事件"), depart = ProjectFlowData.Unique("LT部门");
+            Execute("INSERT INTO 安全隐患上报表 (事件编号, 隐患级别, 上报人部门, 隐患内容, 上报时间) VALUES (@p0, N'一级', @p1, N'井盖缺失', '2034-08-02'), (@p2, N'二级', @p1, N'护栏损坏', '2034-08-03')", code + "-1", depart, code + "-2");
+            XElement hazards = Get("ProjectManage/GetSafetyEventForFlex?level=" + Uri.EscapeDataString("一级") + "&depart=" + Uri.EscapeDataString(depart) + "&dateFrom=2034-08-01&dateTo=2034-08-31&info=");
+            Assert.That(All(hazards, "SafetyEventModel").Select(m => V(m, "EventCode") + "/" + V(m, "Content")), Is.EqualTo(new[] { code + "-1/井盖缺失" }), hazards.ToString());
+
+            Execute("INSERT INTO 故障上报事件表 (事件编号, 事件状态, 上报人部门, 设备名称, 上报时间) VALUES (@p0, N'处理中', @p1, N'水泵', '2034-08-04')", code + "-3", depart);
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 事件编号) VALUES (@p0, @p1), (@p2, @p3)", code + "-G3", code + "-3", code + "-G4", code + "-4");
+            Execute("INSERT INTO 维修执行工单表 (工单编号, 受理人, 维修内容) VALUES (@p0, N'维修甲', N'换泵')", code + "-G3");
+            XElement faults = Get("ProjectManage/GetDeviceFaultList?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("事件编号") + "&direction=asc&depart=" + Uri.EscapeDataString(depart) + "&eventState=&dateFrom=2034-08-01&dateTo=2034-08-31");
+            Assert.That(All(faults, "DeviceFault").Select(m => V(m, "EventCode") + "/" + V(m, "Dealer")), Is.EqualTo(new[] { code + "-3/维修甲" }), faults.ToString());
+
+            Execute("INSERT INTO 水厂水质事件表 (事件编号, 事件状态, 上报站点, 异常情况, 上报时间) VALUES (@p0, N'已处理', @p1, N'浊度高', '2034-08-05')", code + "-4", depart);
+            Execute("INSERT INTO 水厂水质事件工单表 (工单编号, 解决措施) VALUES (@p0, N'加药')", code + "-G4");
+            XElement quality = Get("ProjectManage/GetWaterQualityEventList?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("事件编号") + "&direction=asc&depart=" + Uri.EscapeDataString(depart) + "&eventState=" + Uri.EscapeDataString("已处理") + "&dateFrom=2034-08-01&dateTo=2034-08-31");
+            Assert.That(All(quality, "WaterQuality").Select(m => V(m, "EventCode") + "/" + V(m, "FeedbackInfo")), Is.EqualTo(new[] { code + "-4/加药" }), quality.ToString());
+            Assert.That(All(Get("ProjectManage/GetWaterQualityEventList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&depart=" + Uri.EscapeDataString(depart) + "&eventState=" + Uri.EscapeDataString("处理中") + "&dateFrom=&dateTo="), "WaterQuality"), Is.Empty);
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
