@@ -166,6 +166,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void PipeBurstsAreCountedByMonthStationAndDiameterAndLeaksByDay()
+        {
+            // September and October 2034 are this test's own.
+            string station = ProjectFlowData.Unique("LT爆管站");
+            string leak = "INSERT INTO 检漏维修事件表 (事件编号, 事件类型, 事件内容, 上报站点, 处理站点, 上报时间, 口径_验证) VALUES (@p0, @p1, @p2, @p3, @p3, @p4, 'DN100')";
+            Execute(leak, station + "-1", "明漏", "管道漏水", station, "2034-09-03 09:00:00");
+            Execute(leak, station + "-2", "暗漏", "施工损坏", station, "2034-09-04 09:00:00");
+            Execute("INSERT INTO 热线上报事件表 (事件编号, 上报站点, 处理站点, 上报时间, HOTXX_20, HOTXX_27) VALUES (@p0, @p1, @p1, '2034-10-06 09:00:00', N'爆管', '200')", station + "-3", station);
+            Execute("INSERT INTO 热线上报事件表 (事件编号, 上报站点, 上报时间, HOTXX_10) VALUES (@p0, @p1, '2034-09-05 09:00:00', N'爆管')", station + "-4", station);
+            const string autumn = "?dateFrom=2034-09-01&dateTo=2034-10-31";
+
+            XElement months = Get("ProjectManage/GetTubeEventStatByMonth" + autumn + "&eventName=");
+            Assert.That(All(months, "TubeEventByMonth").Select(m => V(m, "Month") + "/" + V(m, "Sum")), Is.EqualTo(new[] { "9/1", "10/1" }), months.ToString());
+            XElement stations = Get("ProjectManage/GetTubeEventStatByStation" + autumn);
+            Assert.That(All(stations, "TubeEventByStation").Where(m => V(m, "Station") == station).Select(m => V(m, "Sum")), Is.EqualTo(new[] { "2" }), stations.ToString());
+            XElement diameters = Get("ProjectManage/GetTubeEventStatByDN" + autumn);
+            Assert.That(All(diameters, "TubeEventByDN").Select(m => V(m, "Diameter") + "/" + V(m, "LeakSum") + "/" + V(m, "HotlineSum")), Is.EqualTo(new[] { "DN100/1/0", "DN200/0/1" }), diameters.ToString());
+            Assert.That(All(Get("ProjectManage/GetTubeEventPipeDN"), "string").Select(e => e.Value), Does.Contain("DN100").And.Contain("DN200"));
+            Assert.That(All(Get("ProjectManage/GetTubeEventDealStation"), "string").Select(e => e.Value), Does.Contain(station));
+
+            XElement leaks = All(Get("ProjectManage/GetLeakEventMonthInfo?year=2034&month=9"), "LeakEventMonthModel").Single(m => V(m, "ReporterStation") == station);
+            Assert.That(All(leaks, "TimeData").Where(d => V(d, "Value") != "0").Select(d => V(d, "Date")), Is.EqualTo(new[] { "2034-09-03", "2034-09-04" }), leaks.ToString());
+            XElement repairs = All(Get("ProjectManage/GetRepairEventMonthInfo?year=2034&month=9"), "LeakEventMonthModel").Single(m => V(m, "ReporterStation") == station);
+            Assert.That(All(repairs, "TimeData").Where(d => V(d, "Value") != "0").Select(d => V(d, "Date")), Is.EqualTo(new[] { "2034-09-03", "2034-09-04", "2034-09-05" }), "the bursts the hot line took too");
+            Assert.That(V(Get("ProjectManage/GetLeakEventMonthInfo?year=2036&month=2"), "statusCode"), Is.EqualTo("1004"), "a month with none");
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
