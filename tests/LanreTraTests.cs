@@ -37,6 +37,11 @@ namespace CityInterface.Tests
             XElement byType = Get("ProjectManage/GetHotlineEventStatByType?dateFrom=2033-02-01&dateTo=2033-02-28");
             Assert.That(All(byType, "HotlineEventByType").Select(t => V(t, "EventType") + V(t, "Sum")).OrderBy(t => t), Is.EqualTo(new[] { "无水1", "漏水2" }.OrderBy(t => t)), byType.ToString());
 
+            XElement byMonth = Get("ProjectManage/GetHotlineEventStatByMonth?eventType=&dateFrom=2033-02-01&dateTo=2033-03-31");
+            Assert.That(All(byMonth, "HotlineEventByMonth").Select(m => V(m, "Month") + "/" + V(m, "Sum")), Is.EqualTo(new[] { "2/3", "3/1" }), byMonth.ToString());
+            XElement byStation = Get("ProjectManage/GetHotlineEventStatByStation?dateFrom=2033-02-01&dateTo=2033-02-28");
+            Assert.That(All(byStation, "HotlineEventByStation").Select(m => V(m, "Station") + "/" + V(m, "Sum") + "/" + V(m, "Percent")), Is.EqualTo(new[] { "站点_东区/3/100" }), byStation.ToString());
+
             XElement placed = Get("ProjectManage/GetHotlineEventInfo?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&dateFrom=2033-02-01&dateTo=2033-02-28");
             Assert.That(All(placed, "HotlineEventInfo").Select(e => V(e, "XY") + "/" + V(e, "DealDepart")), Is.EqualTo(new[] { "100,200/东区", "300,400/东区" }), "those with a place");
             XElement detail = All(Get("ProjectManage/GetHotlineEventInfoList?ids=" + first), "HotlineEventDetailInfo").Single();
@@ -191,6 +196,30 @@ namespace CityInterface.Tests
             XElement repairs = All(Get("ProjectManage/GetRepairEventMonthInfo?year=2034&month=9"), "LeakEventMonthModel").Single(m => V(m, "ReporterStation") == station);
             Assert.That(All(repairs, "TimeData").Where(d => V(d, "Value") != "0").Select(d => V(d, "Date")), Is.EqualTo(new[] { "2034-09-03", "2034-09-04", "2034-09-05" }), "the bursts the hot line took too");
             Assert.That(V(Get("ProjectManage/GetLeakEventMonthInfo?year=2036&month=2"), "statusCode"), Is.EqualTo("1004"), "a month with none");
+        }
+
+        [Test]
+        public void ProjectsAreListedByKindAndThoseUnderWayForTheirLogs()
+        {
+            string name = ProjectFlowData.Unique("LT项目");
+            string project = "INSERT INTO 工程管理项目表 (工单编号, 项目类别, 项目名称, 是否重大项目, 立项会签部门, 上报时间) VALUES (@p0, @p1, @p2, @p3, N'工程部', '2034-11-02')";
+            Execute(project, name + "-1", "技改", name, "是");
+            Execute(project, name + "-2", "大修理", name, "否");
+            Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17400002");
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (17400002, @p0, N'施工建设')", name + "-2");
+            try
+            {
+                string filter = "pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userId=&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-11-01&dateTo=2034-11-30&isBig=&projectType=";
+                Assert.That(All(Get("ProjectManage/GetProjectInfoWithPaging?" + filter + Uri.EscapeDataString("技改,大修理")), "ProjectInfoModel").Select(p => V(p, "CaseNo")), Is.EqualTo(new[] { name + "-1", name + "-2" }));
+                Assert.That(All(Get("ProjectManage/GetProjectInfoWithPaging?" + filter.Replace("isBig=", "isBig=" + Uri.EscapeDataString("是"))), "ProjectInfoModel").Select(p => V(p, "CaseNo")), Is.EqualTo(new[] { name + "-1" }));
+                Assert.That(All(Get("ProjectManage/GetProjectInfoForLogWithPaging?" + filter), "ProjectInfoModel").Select(p => V(p, "CaseNo") + "/" + V(p, "ActiveName")), Is.EqualTo(new[] { name + "-2/施工建设" }), "those at a building step");
+                XElement replies = Get("ProjectManage/GetReplyFormWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&projectType=" + Uri.EscapeDataString("技改") + "&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=2034-11-01&dateTo=2034-11-30");
+                Assert.That(All(replies, "ReplyFormModel").Select(p => V(p, "ProjectName") + "/" + V(p, "ApprovalSignDepart")), Is.EqualTo(new[] { name + "/工程部" }), replies.ToString());
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17400002");
+            }
         }
 
         [Test]
