@@ -223,6 +223,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AProjectsFlowStepsShowWhichAreDone()
+        {
+            const int flowId = 1740101;
+            string flow = ProjectFlowData.Unique("LT流程"), caseNo = ProjectFlowData.Unique("LT工单");
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p0, @p1, 1, N'立项', 1), (@p2, @p1, 2, N'施工', 2)", flowId * 10 + 1, flowId, flowId * 10 + 2);
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES (@p0, @p1, 0)", caseNo, flow);
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (@p0, @p1, N'施工')", flowId, caseNo);
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 移交方向, 操作人名称, 操作时间) VALUES (@p0, @p1, N'立项', 1, N'测试甲', '2034-12-01 08:00:00')", caseNo, flow);
+            try
+            {
+                XElement steps = Get("ProjectManage/GetProjectProcessList?caseNo=" + caseNo);
+                Assert.That(All(steps, "ProjectProcessModel").Select(m => V(m, "NodeName") + "/" + V(m, "NodeState") + "/" + V(m, "Undertaker")), Is.EqualTo(new[] { "立项/已办/测试甲", "施工/在办/" }), steps.ToString());
+                Assert.That(V(Get("ProjectManage/GetProjectProcessList?caseNo="), "statusCode"), Is.EqualTo("2001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = @p0", flowId);
+            }
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
