@@ -250,6 +250,15 @@ namespace CityInterface.Tests
             Assert.That((string)byC["rows"].Single()["AREANAME"], Is.EqualTo("东区1001"));
             Assert.That((string)byC["rows"].Single()["PLANCYCLE"], Is.EqualTo("每旬1001"));
             Assert.That(Json(plans, "method", "GetPatrolPlanArea2").Any(a => a.ToString().Contains("东区1001")), Is.True);
+            // The choices of the plan pages: cycles, kinds under a parent, areas (all of them; the patrol's own, type 0, after 全部), feedback items of a kind.
+            Assert.That(Json(plans, "method", "GetPatrolPlanCycle").Select(c => (string)c["PLANCYCLE"]), Does.Contain("每旬1001"));
+            Assert.That(Json(plans, "method", "GetPatrolPlanType").Select(c => (string)c["PLANTYPE"]), Does.Contain("阀门巡检1001").And.Not.Contain("管网巡检1001"));
+            Assert.That(Json(plans, "method", "GetPatrolPlanArea").Select(c => (string)c["AREANAME"]), Does.Contain("东区1001"));
+            JToken own = Json(plans, "method", "GetPatrolPlanArea3");
+            Assert.That(new[] { (string)own[0]["name"], own.Any(a => (string)a["name"] == "东区1001").ToString() }, Is.EqualTo(new[] { "全部", "False" }));
+            WorkflowData.Execute("INSERT INTO PATROL_FBBASEINFO (PLANTYPEID, FB_DESC, FB_TYPE, FB_GROUP, EVENT_DESC) VALUES (@p0, N'阀门状态', 'text', N'阀门', N'阀门损坏')", child);
+            Assert.That(Json(plans, "method", "GetFBItemByTypeID", "typeid", child).Select(i => (string)i["fieldname"] + "/" + (string)i["eventdesc"]), Is.EqualTo(new[] { "阀门状态/阀门损坏" }));
+            Assert.That(Json(plans, "method", "GetFBItemByTypeID", "typeid", ""), Is.Empty, "no kind");
             string id = (string)byC["rows"].Single()["ID"];
             JToken renamed = Json(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001", "newname", "东区阀门1001改");
             Assert.That(renamed.ToString(), Does.Contain("0000"));
@@ -264,6 +273,11 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'西区阀门1001'");
             WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, ISEXIT, ISTEMP) VALUES (N'西区阀门1001', @p0, 1, 0)", child);
             StringAssert.Contains("该计划名称已存在", Call(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001改", "newname", "西区阀门1001"));
+            // A plan deleted is kept out of use (ISEXIT 0).
+            string west = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'西区阀门1001'").ToString();
+            Assert.That(Call(plans, "method", "DeletePlanById", "id", west), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT ISEXIT FROM PATROL_PLANTBL WHERE ID = @p0", west).ToString(), Is.EqualTo("0"));
+            WorkflowData.Execute("DELETE FROM PATROL_FBBASEINFO WHERE PLANTYPEID = @p0", child);
         }
 
         [Test]
