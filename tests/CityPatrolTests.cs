@@ -228,6 +228,35 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void PatrolUsersAreSetFrozenActivatedAndDeleted()
+        {
+            const string men = "PatrolManager/DataPatrolMan.ashx";
+            Department(100161, "巡检五班1001");
+            User(100162, "巡检员1001戊", 100161);
+            User(100163, "职员1001己", 100161);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID IN (100162, 100163)");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (100162, 0, 1)");
+            Func<string> man = () => WorkflowData.Scalar("SELECT CAST(ISNULL(PHONE_ID, 0) AS nvarchar(10)) + '|' + ISNULL(TYPE, '') + '|' + CAST(EXIST AS nvarchar(10)) FROM PATROLMAN WHERE USERID = 100162")?.ToString();
+
+            Assert.That(Json(men, "method", "GetPersonByDepartment", "PartmentID", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "巡检员1001戊", "职员1001己" }));
+            Assert.That(Json(men, "method", "GetCommonUserByDept", "deptid", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "职员1001己" }), "not a patrol man yet");
+            Assert.That((string)Json(men, "method", "UpdatePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(man(), Is.EqualTo("5|2|1"));
+            Json(men, "method", "FrozenPatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.EqualTo("5|2|0"));
+            Json(men, "method", "ActivePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.EqualTo("5|2|1"));
+            Assert.That(Call(men, "method", "DelRelatePhone", "userid", "100162", "phoneid", "5"), Is.EqualTo("1"));
+            Assert.That(man(), Is.EqualTo("0|2|1"));
+            Assert.That((string)Json(men, "method", "FrozenUser", "userid", "100163", "phoneid", "")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 状态 FROM FLOW_USERS WHERE 用户ID = 100163").ToString(), Is.EqualTo("冻结"));
+            Json(men, "method", "DeletePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.Null);
+            // Refused: no user named.
+            StringAssert.Contains("EX13001", Json(men, "method", "UpdatePatrolUser", "userid", "", "phoneid", "5", "usertype", "2")["Say"].ToString());
+        }
+
+        [Test]
         public void PlanKindsCyclesAndPlansAreKeptAndFound()
         {
             const string plans = "PatrolPlan/PatrolPlanData.ashx";
