@@ -240,6 +240,10 @@ namespace CityInterface.Tests
 
             Assert.That(Json(men, "method", "GetPersonByDepartment", "PartmentID", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "巡检员1001戊", "职员1001己" }));
             Assert.That(Json(men, "method", "GetCommonUserByDept", "deptid", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "职员1001己" }), "not a patrol man yet");
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            Assert.That(Json(plans, "method", "GetPatrolmanByDept", "deptid", "100161").Select(u => (string)u["username"]), Does.Contain("巡检员1001戊"));
+            Assert.That(Json(plans, "method", "GetUserByDept", "deptid", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "全部", "职员1001己" }));
+            Assert.That(Json(plans, "method", "GetPatrolDepartment").Select(d => (string)d["Department"]), Does.Contain("巡检五班1001"), "a patrol man's department");
             Assert.That((string)Json(men, "method", "UpdatePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2")["Say"]["StatusCode"], Is.EqualTo("0000"));
             Assert.That(man(), Is.EqualTo("5|2|1"));
             Json(men, "method", "FrozenPatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
