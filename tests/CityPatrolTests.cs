@@ -189,6 +189,12 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.Not.EqualTo("0"));
             Assert.That((string)Json(users, "method", "DeleteUserLeaveRecord", "id", (string)record["id"])["Say"]["StatusCode"], Is.EqualTo("0000"));
             Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.EqualTo("0"));
+            // One user's leave; refused without its days.
+            Assert.That((string)Json(users, "method", "AddUserLeaveRecord", "uid", "100102", "stime", "2032-04-01", "etime", "2032-04-02", "sid", state, "remark", "病假1001")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            JToken single = Json(users, "method", "GetUserLeaveRecord", "uid", "100102")["rows"].Single();
+            Assert.That((string)single["ltypename"], Is.EqualTo("调休1001"));
+            Json(users, "method", "DeleteUserLeaveRecord", "id", (string)single["id"]);
+            Assert.That((string)Json(users, "method", "AddUserLeaveRecord", "uid", "100102", "stime", "", "etime", "2032-04-02", "sid", state)["Say"]["StatusCode"], Is.EqualTo("3001"));
             Assert.That((string)Json(users, "method", "DeleteUserState", "sid", state)["Say"]["StatusCode"], Is.EqualTo("0000"));
             // Refused: a leave of a kind that is not a number; a password changed by no one signed in.
             Assert.That((string)Json(users, "method", "AddUserLeaveRecordMul", "uid", "100102", "stime", "2032-03-01", "etime", "2032-03-03", "sid", "x")["Say"]["StatusCode"], Is.EqualTo("5001"));
