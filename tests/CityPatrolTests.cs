@@ -415,6 +415,7 @@ namespace CityInterface.Tests
         public void PatrolStatisticsAreCountedAndExported()
         {
             const string stats = "PatrolStatistic/PatrolStatisticData2.ashx";
+            User(100131, "巡检员1001庚", 100101);
             WorkflowData.Execute("DELETE FROM PATROLSTATISTICS WHERE 用户编号 = 100131");
             WorkflowData.Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 在线时长, 有效时长, 在线里程, 有效里程) VALUES (100131, '2032-07-02', 7200, 3600, 5000, 4200), (100131, '2032-07-03', 3600, 3600, 1000, 800)");
             WorkflowData.Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 100131");
@@ -432,6 +433,12 @@ namespace CityInterface.Tests
             Assert.That(row("到位情况"), Is.EqualTo("3/4"));
             Assert.That(row("反馈情况"), Is.EqualTo("2/4"));
             Assert.That((string)result["rows"].Single(r => (string)r["name"] == "有效里程")["u100132"], Is.EqualTo("0"));
+            // The grid's script with a column for each user, and the chart of an item.
+            string table = Call(stats, who.Concat(new[] { "method", "GetStatisticTable", "code", "255", "height", "300" }).ToArray());
+            Assert.That(table, Does.Contain("0000").And.Contain("u100131").And.Contain("u100132"));
+            string chart = Call(stats, who.Concat(new[] { "method", "PaintChart", "code", "1", "title", "里程1001" }).ToArray());
+            Assert.That(chart, Does.Contain("0000").And.Contain("里程1001").And.Contain("<set label='巡检员1001庚' value='5'/>").And.Contain("<set label='乙' value='0'/>"));
+            Assert.That(Call(stats, "method", "GetStatisticTable", "ids", "100131,100132", "name", "甲", "code", "1"), Does.Contain("5001"), "a name for each user");
             JToken export = JToken.Parse(WithReferer(stats, who.Concat(new[] { "method", "ExportStatisticResult", "code", "3" }).ToArray()));
             StringAssert.EndsWith("/统计结果.xlsx", (string)export["GetMe"]);
             // Refused: no users to count.

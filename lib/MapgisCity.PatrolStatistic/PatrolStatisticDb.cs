@@ -8,7 +8,7 @@ namespace MapgisCity.PatrolStatistic
 {
     /// <summary>
     /// The patrol men's statistics between two times (001's statistics handler), written from its calls: each a table of
-    /// USERID and DATA (ARRIVE/ARRIVESUM, FEEDBACK/FEEDBACKSUM) for the users given (comma-separated), from their daily
+    /// USERID, NAME and DATA (ARRIVE/ARRIVESUM, FEEDBACK/FEEDBACKSUM) for the users given (comma-separated), from their daily
     /// distances and times online (315's PATROLSTATISTICS: metres, seconds), their trace (PATROLHISTORY: ISOVER when out
     /// of their area), their events (EVENTINFO) and their tasks (PATROL_TASKUNIT: points arrived at, feedback given).
     /// </summary>
@@ -31,6 +31,14 @@ namespace MapgisCity.PatrolStatistic
                 code = "1004";
                 message = "查询统计数据失败";
                 return null;
+            }
+            // Each row's user by name too (NAME), as the chart labels its values.
+            DataTable names = DataBaseHelper.ExecuteDataTable(string.Format("select 用户ID, 名称 from FLOW_USERS where 用户ID in ({0})", string.Join(",", users.Select((u, i) => "@u" + i))), paras.ToArray());
+            dt.Columns.Add("NAME", typeof(string));
+            foreach (DataRow row in dt.Rows)
+            {
+                DataRow user = names == null ? null : names.AsEnumerable().FirstOrDefault(n => Convert.ToString(n["用户ID"]) == Convert.ToString(row["USERID"]));
+                row["NAME"] = user == null ? "" : Convert.ToString(user["名称"]);
             }
             code = "0000";
             message = "";
