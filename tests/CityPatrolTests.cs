@@ -293,6 +293,9 @@ namespace CityInterface.Tests
             Assert.That(Json(plans, "method", "GetPatrolPlanCycle").Select(c => (string)c["PLANCYCLE"]), Does.Contain("每旬1001"));
             Assert.That(Json(plans, "method", "GetPatrolPlanType").Select(c => (string)c["PLANTYPE"]), Does.Contain("阀门巡检1001").And.Not.Contain("管网巡检1001"));
             Assert.That(Json(plans, "method", "GetPatrolPlanArea").Select(c => (string)c["AREANAME"]), Does.Contain("东区1001"));
+            Assert.That(Json(plans, "method", "GetPtype").Select(c => (string)c["text"]), Does.Contain("管网巡检1001").And.Not.Contain("阀门巡检1001"), "the parent kinds");
+            JToken tree = Json(plans, "method", "GetPlanType").Single(t => (string)t["text"] == "管网巡检1001");
+            Assert.That(tree["children"].Select(c => (string)c["text"]), Is.EqualTo(new[] { "阀门巡检1001" }));
             JToken own = Json(plans, "method", "GetPatrolPlanArea3");
             Assert.That(new[] { (string)own[0]["name"], own.Any(a => (string)a["name"] == "东区1001").ToString() }, Is.EqualTo(new[] { "全部", "False" }));
             WorkflowData.Execute("INSERT INTO PATROL_FBBASEINFO (PLANTYPEID, FB_DESC, FB_TYPE, FB_GROUP, EVENT_DESC) VALUES (@p0, N'阀门状态', 'text', N'阀门', N'阀门损坏')", child);
@@ -405,6 +408,11 @@ namespace CityInterface.Tests
             JToken export = JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportDetailToExcel", "sql", "" }).ToArray()));
             Assert.That((bool)export["success"], Is.True);
             StringAssert.EndsWith("/反馈明细.xls", (string)export["msg"]);
+            // The rectification report of the feedback items marked 是 (是否漏水), and the report page's departments.
+            JToken rectify = JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportStaticsToExcel", "sql", "", "filter", "是否漏水" }).ToArray()));
+            StringAssert.EndsWith("/整改报表.xls", (string)rectify["msg"]);
+            JToken depts = Json(report, "method", "GetDept");
+            Assert.That(new[] { (string)depts[0]["deptname"], depts.Any(d => (string)d["deptname"] == "巡检三班1001").ToString() }, Is.EqualTo(new[] { "全部", "True" }));
             // Refused: a report of no table to show it in; a condition with an operator the report does not know.
             Assert.That(Call(report, span.Concat(new[] { "method", "GetFeedBackStruct", "tablename", "", "sql", "" }).ToArray()), Is.EqualTo("参数错误"));
             using (var response = Site.Send("GET", Patrol + report + "?" + Query(span.Concat(new[] { "method", "GetFeedBackList", "sql", "是否漏水,drop,是" }).ToArray())))
