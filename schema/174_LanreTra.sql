@@ -13,6 +13,8 @@ CREATE TABLE 检漏维修事件表 (
     上报站点 nvarchar(100),
     上报时间 datetime,
     处理站点 nvarchar(100),
+    -- 039's patrol summary reads its area too.
+    所属区域 nvarchar(100),
     口径 nvarchar(20),
     口径_验证 nvarchar(20),
     漏点位置 nvarchar(200),
