@@ -189,6 +189,12 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.Not.EqualTo("0"));
             Assert.That((string)Json(users, "method", "DeleteUserLeaveRecord", "id", (string)record["id"])["Say"]["StatusCode"], Is.EqualTo("0000"));
             Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE USERID = 100102").ToString(), Is.EqualTo("0"));
+            // One user's leave; refused without its days.
+            Assert.That((string)Json(users, "method", "AddUserLeaveRecord", "uid", "100102", "stime", "2032-04-01", "etime", "2032-04-02", "sid", state, "remark", "病假1001")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            JToken single = Json(users, "method", "GetUserLeaveRecord", "uid", "100102")["rows"].Single();
+            Assert.That((string)single["ltypename"], Is.EqualTo("调休1001"));
+            Json(users, "method", "DeleteUserLeaveRecord", "id", (string)single["id"]);
+            Assert.That((string)Json(users, "method", "AddUserLeaveRecord", "uid", "100102", "stime", "", "etime", "2032-04-02", "sid", state)["Say"]["StatusCode"], Is.EqualTo("3001"));
             Assert.That((string)Json(users, "method", "DeleteUserState", "sid", state)["Say"]["StatusCode"], Is.EqualTo("0000"));
             // Refused: a leave of a kind that is not a number; a password changed by no one signed in.
             Assert.That((string)Json(users, "method", "AddUserLeaveRecordMul", "uid", "100102", "stime", "2032-03-01", "etime", "2032-03-03", "sid", "x")["Say"]["StatusCode"], Is.EqualTo("5001"));
@@ -228,6 +234,39 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void PatrolUsersAreSetFrozenActivatedAndDeleted()
+        {
+            const string men = "PatrolManager/DataPatrolMan.ashx";
+            Department(100161, "巡检五班1001");
+            User(100162, "巡检员1001戊", 100161);
+            User(100163, "职员1001己", 100161);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID IN (100162, 100163)");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (100162, 0, 1)");
+            Func<string> man = () => WorkflowData.Scalar("SELECT CAST(ISNULL(PHONE_ID, 0) AS nvarchar(10)) + '|' + ISNULL(TYPE, '') + '|' + CAST(EXIST AS nvarchar(10)) FROM PATROLMAN WHERE USERID = 100162")?.ToString();
+
+            Assert.That(Json(men, "method", "GetPersonByDepartment", "PartmentID", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "巡检员1001戊", "职员1001己" }));
+            Assert.That(Json(men, "method", "GetCommonUserByDept", "deptid", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "职员1001己" }), "not a patrol man yet");
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            Assert.That(Json(plans, "method", "GetPatrolmanByDept", "deptid", "100161").Select(u => (string)u["username"]), Does.Contain("巡检员1001戊"));
+            Assert.That(Json(plans, "method", "GetUserByDept", "deptid", "100161").Select(u => (string)u["username"]), Is.EqualTo(new[] { "全部", "职员1001己" }));
+            Assert.That(Json(plans, "method", "GetPatrolDepartment").Select(d => (string)d["Department"]), Does.Contain("巡检五班1001"), "a patrol man's department");
+            Assert.That((string)Json(men, "method", "UpdatePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(man(), Is.EqualTo("5|2|1"));
+            Json(men, "method", "FrozenPatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.EqualTo("5|2|0"));
+            Json(men, "method", "ActivePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.EqualTo("5|2|1"));
+            Assert.That(Call(men, "method", "DelRelatePhone", "userid", "100162", "phoneid", "5"), Is.EqualTo("1"));
+            Assert.That(man(), Is.EqualTo("0|2|1"));
+            Assert.That((string)Json(men, "method", "FrozenUser", "userid", "100163", "phoneid", "")["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 状态 FROM FLOW_USERS WHERE 用户ID = 100163").ToString(), Is.EqualTo("冻结"));
+            Json(men, "method", "DeletePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
+            Assert.That(man(), Is.Null);
+            // Refused: no user named.
+            StringAssert.Contains("EX13001", Json(men, "method", "UpdatePatrolUser", "userid", "", "phoneid", "5", "usertype", "2")["Say"].ToString());
+        }
+
+        [Test]
         public void PlanKindsCyclesAndPlansAreKeptAndFound()
         {
             const string plans = "PatrolPlan/PatrolPlanData.ashx";
@@ -246,10 +285,24 @@ namespace CityInterface.Tests
 
             JToken byFilter = Json(plans, "method", "GetPatrolPlanByFilter", "pname", "东区阀门1001", "ptype", parent, "ctype", child, "stime", "", "etime", "", "parea", "0");
             Assert.That((int)byFilter["total"], Is.EqualTo(1));
+            JToken byFilter2 = Json(plans, "method", "GetPatrolPlanByFilter2", "pname", "东区阀门1001", "ptype", parent, "ctype", child, "stime", "", "etime", "", "parea", "0");
+            Assert.That(byFilter2.ToString(), Does.Contain("东区1001"), byFilter2.ToString());
             JToken byC = Json(plans, "method", "GetPatrolPlanByC", "planname", "东区阀门1001");
             Assert.That((string)byC["rows"].Single()["AREANAME"], Is.EqualTo("东区1001"));
             Assert.That((string)byC["rows"].Single()["PLANCYCLE"], Is.EqualTo("每旬1001"));
             Assert.That(Json(plans, "method", "GetPatrolPlanArea2").Any(a => a.ToString().Contains("东区1001")), Is.True);
+            // The choices of the plan pages: cycles, kinds under a parent, areas (all of them; the patrol's own, type 0, after 全部), feedback items of a kind.
+            Assert.That(Json(plans, "method", "GetPatrolPlanCycle").Select(c => (string)c["PLANCYCLE"]), Does.Contain("每旬1001"));
+            Assert.That(Json(plans, "method", "GetPatrolPlanType").Select(c => (string)c["PLANTYPE"]), Does.Contain("阀门巡检1001").And.Not.Contain("管网巡检1001"));
+            Assert.That(Json(plans, "method", "GetPatrolPlanArea").Select(c => (string)c["AREANAME"]), Does.Contain("东区1001"));
+            Assert.That(Json(plans, "method", "GetPtype").Select(c => (string)c["text"]), Does.Contain("管网巡检1001").And.Not.Contain("阀门巡检1001"), "the parent kinds");
+            JToken tree = Json(plans, "method", "GetPlanType").Single(t => (string)t["text"] == "管网巡检1001");
+            Assert.That(tree["children"].Select(c => (string)c["text"]), Is.EqualTo(new[] { "阀门巡检1001" }));
+            JToken own = Json(plans, "method", "GetPatrolPlanArea3");
+            Assert.That(new[] { (string)own[0]["name"], own.Any(a => (string)a["name"] == "东区1001").ToString() }, Is.EqualTo(new[] { "全部", "False" }));
+            WorkflowData.Execute("INSERT INTO PATROL_FBBASEINFO (PLANTYPEID, FB_DESC, FB_TYPE, FB_GROUP, EVENT_DESC) VALUES (@p0, N'阀门状态', 'text', N'阀门', N'阀门损坏')", child);
+            Assert.That(Json(plans, "method", "GetFBItemByTypeID", "typeid", child).Select(i => (string)i["fieldname"] + "/" + (string)i["eventdesc"]), Is.EqualTo(new[] { "阀门状态/阀门损坏" }));
+            Assert.That(Json(plans, "method", "GetFBItemByTypeID", "typeid", ""), Is.Empty, "no kind");
             string id = (string)byC["rows"].Single()["ID"];
             JToken renamed = Json(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001", "newname", "东区阀门1001改");
             Assert.That(renamed.ToString(), Does.Contain("0000"));
@@ -264,6 +317,11 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'西区阀门1001'");
             WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, ISEXIT, ISTEMP) VALUES (N'西区阀门1001', @p0, 1, 0)", child);
             StringAssert.Contains("该计划名称已存在", Call(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001改", "newname", "西区阀门1001"));
+            // A plan deleted is kept out of use (ISEXIT 0).
+            string west = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'西区阀门1001'").ToString();
+            Assert.That(Call(plans, "method", "DeletePlanById", "id", west), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT ISEXIT FROM PATROL_PLANTBL WHERE ID = @p0", west).ToString(), Is.EqualTo("0"));
+            WorkflowData.Execute("DELETE FROM PATROL_FBBASEINFO WHERE PLANTYPEID = @p0", child);
         }
 
         [Test]
@@ -291,7 +349,9 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100151)", dispatch);
             WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 100152)", feedback);
             WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'");
-            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP) VALUES (N'北区管网1001', 1, 0)");
+            WorkflowData.Execute("DELETE FROM PATROL_EQUIPS WHERE EQUIP_TYPE = N'阀门1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_EQUIPS (EQUIP_TYPE, EQUIP_ENTITIES) VALUES (N'阀门1001', 'F1,F2|F3')");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP, EQUIP_ENTITYIDS) SELECT N'北区管网1001', 1, 0, MAX(ID) FROM PATROL_EQUIPS WHERE EQUIP_TYPE = N'阀门1001'");
             string plan = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'北区管网1001'").ToString();
 
             const string plans = "PatrolPlan/PatrolPlanData.ashx";
@@ -303,15 +363,20 @@ namespace CityInterface.Tests
 
             // Dispatched, the case goes on to the patrol man's feedback, and the plan keeps its record of it with his department.
             WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'");
-            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天1001', 1, N'天', 1, 1)");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天1001', 1, 'DAY', 1, 1)");
             string cycle = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'").ToString();
             JToken dispatched = Json(plans, "method", "DispatchPlan", "caseno", caseNo, "taskname", "", "planIds", plan, "chkPlan", "北区管网1001", "undertakemanid", "100154",
-                "undertakeman", "巡检员1001丁", "begintime", "2032-08-01", "endtime", "2032-08-31", "desc", "请巡检", "count", "1", "cid", cycle, "weekend", "0", "UserID", "100153", "UserTrueName", "调度员1001");
+                "undertakeman", "巡检员1001丁", "begintime", "2032-08-06", "endtime", "2032-08-09", "desc", "请巡检", "count", "1", "cid", cycle, "weekend", "0", "UserID", "100153", "UserTrueName", "调度员1001");
             Assert.That((int)dispatched["ResultCode"], Is.EqualTo(200), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("巡检反馈"), dispatched.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("100154"));
             Assert.That(WorkflowData.Scalar("SELECT CAST(USERID AS nvarchar(20)) + '|' + PATROLMANNAME + '|' + PATROL_AGENCY + '|' + ASSIGNER FROM PATROL_PLANFLOW WHERE Plan_ID = @p0 AND CASENO = @p1", plan, caseNo),
                 Is.EqualTo("100154|巡检员1001丁|巡检四班1001|调度员1001"), dispatched.ToString());
+            // Its task units (InitTaskTBL): a day each from Friday to the last day, the weekend left out, a 0 for each of the plan's three valves.
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo).ToString(), Is.EqualTo("2"));
+            Assert.That(WorkflowData.Scalar("SELECT MIN(CAST(u.USERID AS nvarchar(20)) + '|' + ISARRIVE + '|' + CAST(POINTNUM AS nvarchar(20))) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo), Is.EqualTo("100154|0,0,0|3"));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MAX(TASKSTART) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 9)));
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MIN(TASKEND) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 7)));
             // Refused: a plan's case with no plan chosen.
             JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
             Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));
@@ -345,6 +410,11 @@ namespace CityInterface.Tests
             JToken export = JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportDetailToExcel", "sql", "" }).ToArray()));
             Assert.That((bool)export["success"], Is.True);
             StringAssert.EndsWith("/反馈明细.xls", (string)export["msg"]);
+            // The rectification report of the feedback items marked 是 (是否漏水), and the report page's departments.
+            JToken rectify = JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportStaticsToExcel", "sql", "", "filter", "是否漏水" }).ToArray()));
+            StringAssert.EndsWith("/整改报表.xls", (string)rectify["msg"]);
+            JToken depts = Json(report, "method", "GetDept");
+            Assert.That(new[] { (string)depts[0]["deptname"], depts.Any(d => (string)d["deptname"] == "巡检三班1001").ToString() }, Is.EqualTo(new[] { "全部", "True" }));
             // Refused: a report of no table to show it in; a condition with an operator the report does not know.
             Assert.That(Call(report, span.Concat(new[] { "method", "GetFeedBackStruct", "tablename", "", "sql", "" }).ToArray()), Is.EqualTo("参数错误"));
             using (var response = Site.Send("GET", Patrol + report + "?" + Query(span.Concat(new[] { "method", "GetFeedBackList", "sql", "是否漏水,drop,是" }).ToArray())))
@@ -355,6 +425,7 @@ namespace CityInterface.Tests
         public void PatrolStatisticsAreCountedAndExported()
         {
             const string stats = "PatrolStatistic/PatrolStatisticData2.ashx";
+            User(100131, "巡检员1001庚", 100101);
             WorkflowData.Execute("DELETE FROM PATROLSTATISTICS WHERE 用户编号 = 100131");
             WorkflowData.Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 在线时长, 有效时长, 在线里程, 有效里程) VALUES (100131, '2032-07-02', 7200, 3600, 5000, 4200), (100131, '2032-07-03', 3600, 3600, 1000, 800)");
             WorkflowData.Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 100131");
@@ -372,6 +443,12 @@ namespace CityInterface.Tests
             Assert.That(row("到位情况"), Is.EqualTo("3/4"));
             Assert.That(row("反馈情况"), Is.EqualTo("2/4"));
             Assert.That((string)result["rows"].Single(r => (string)r["name"] == "有效里程")["u100132"], Is.EqualTo("0"));
+            // The grid's script with a column for each user, and the chart of an item.
+            string table = Call(stats, who.Concat(new[] { "method", "GetStatisticTable", "code", "255", "height", "300" }).ToArray());
+            Assert.That(table, Does.Contain("0000").And.Contain("u100131").And.Contain("u100132"));
+            string chart = Call(stats, who.Concat(new[] { "method", "PaintChart", "code", "1", "title", "里程1001" }).ToArray());
+            Assert.That(chart, Does.Contain("0000").And.Contain("里程1001").And.Contain("<set label='巡检员1001庚' value='5'/>").And.Contain("<set label='乙' value='0'/>"));
+            Assert.That(Call(stats, "method", "GetStatisticTable", "ids", "100131,100132", "name", "甲", "code", "1"), Does.Contain("5001"), "a name for each user");
             JToken export = JToken.Parse(WithReferer(stats, who.Concat(new[] { "method", "ExportStatisticResult", "code", "3" }).ToArray()));
             StringAssert.EndsWith("/统计结果.xlsx", (string)export["GetMe"]);
             // Refused: no users to count.
