@@ -1,0 +1,91 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 054_CityServerMaintenancePeldaVex's statistics (StatisticsManageOper, Statistics/...) on the tables of
+    /// schema/054_CityServerMaintenancePeldaVex_stats.sql, each test with its own patroller, place or text.
+    /// </summary>
+    [TestFixture]
+    public class PeldaVexStatisticsTests
+    {
+        private const string Service = "/rest/services/maintenance/peldavex.svc/Statistics/";
+
+        private static JObject Get(string path) => JObject.Parse(Site.Get(Service + path));
+
+        private static readonly Random Rnd = new Random();
+
+        private static string Own(string prefix) => prefix + Rnd.Next(100000, 999999);
+
+        [Test]
+        public void ThePeriodicChecksOfWellsSiphonsAndPipesAreListedByPatroller()
+        {
+            string man = Own("巡查员"), who = Uri.EscapeDataString(man);
+            Execute("insert into 检查井定期巡查表 (GIS编号, 位置, 反馈人, 反馈时间, 水位) values (N'J1', N'东路', @p0, '2024-05-01 09:00:00', N'1.5')", man);
+            Execute("insert into 倒虹管定期检查记录表 (上游井号, 下游井号, 位置, 反馈人, 反馈时间) values (N'S1', N'S2', N'东路', @p0, '2024-05-01 10:00:00')", man);
+            Execute("insert into 管道定期检查记录表 (GIS编号, 位置, 反馈人, 反馈时间, 病害) values (N'G1', N'东路', @p0, '2024-05-01 11:00:00', N'破损')", man);
+
+            JObject wells = Get("GetCheckWellDrainageFacilityList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&station=&location=&department=&patrolMan=" + who + "&isDisease=");
+            Assert.That((int)wells["totalRcdNum"], Is.EqualTo(1), wells.ToString());
+            Assert.That((string)wells["getMe"][0]["检查人员"], Is.EqualTo(man));
+            JObject siphons = Get("GetInvertedSiphonInfoList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&location=&department=&patrolMan=" + who + "&isDisease=");
+            Assert.That((string)siphons["getMe"][0]["上游井号"], Is.EqualTo("S1"), siphons.ToString());
+            JObject pipes = Get("GetDrainageFacilityList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&location=&department=&patrolMan=" + who + "&isDisease=&deviceType=" + Uri.EscapeDataString("管道"));
+            Assert.That((int)pipes["totalRcdNum"], Is.EqualTo(1), pipes.ToString());
+            JObject export = Get("ExportCheckWellDrainageFacilityUrl?dateFrom=&dateTo=&station=&location=&department=&patrolMan=" + who + "&isDisease=");
+            Assert.That((string)export["getMe"][0], Does.EndWith(".xls"), export.ToString());
+            // Refused: a facility list without its device type names no table.
+            Assert.That((string)Get("GetDrainageFacilityList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&location=&department=&patrolMan=" + who + "&isDisease=&deviceType=")["say"]["statusCode"], Is.EqualTo("1008"));
+        }
+
+        [Test]
+        public void IllegalDrainageAtSitesIsListedWithoutVoidEvents()
+        {
+            string man = Own("巡查员"), site = Own("工地");
+            Execute("insert into 违法排水问题事件表 (事件编号, 工地名称, 工地类别, 上报人名称, 上报时间, 事件状态) values (@p0, @p1, N'地铁工地', @p2, '2024-05-02 09:00:00', N'已处理')", Own("WF"), site, man);
+            Execute("insert into 违法排水问题事件表 (事件编号, 工地名称, 上报人名称, 上报时间, 事件状态) values (@p0, N'作废工地', @p1, '2024-05-02 10:00:00', N'无效')", Own("WF"), man);
+            JObject list = Get("GetConstructAndIllegalDetailList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&patrolMan=" + Uri.EscapeDataString(man) + "&eventInfo=&illegalType=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That((string)list["getMe"][0]["工程名称"], Is.EqualTo(site));
+        }
+
+        [Test]
+        public void FloodRescuesAndLargeMaintenanceProjectsAreListedWithoutRemovedOnes()
+        {
+            string text = Own("积水"), project = Own("XM");
+            Execute("insert into 警情信息表 (事件编号, 事件内容, 上报人名称, 上报时间, 事件状态) values (@p0, @p1, N'李四', '2024-06-01 09:00:00', N'已处理')", Own("JQ"), text);
+            Execute("insert into 警情信息表 (事件编号, 事件内容, 上报人名称, 上报时间, 事件状态, 是否删除) values (@p0, @p1, N'李四', '2024-06-01 10:00:00', N'已处理', 1)", Own("JQ"), text);
+            JObject rescues = Get("GetFloodRiskDealList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&station=&eventInfo=" + Uri.EscapeDataString(text));
+            Assert.That((int)rescues["totalRcdNum"], Is.EqualTo(1), rescues.ToString());
+
+            string order = Own("GD");
+            Execute("insert into 大型养护事件信息表 (事件编号, 项目编号, 养护维修任务名称, 计划开始时间, 计划结束时间, 事件状态, 工单编号) values (@p0, @p1, N'隧道清淤', '2024-06-01', '2024-06-30', N'处理中', @p2)", Own("DX"), project, order);
+            Execute("insert into 大型养护处理信息表 (养护维修人名称, 养护维修单位, 负责人名称, 工单编号) values (N'王五', N'养护一队', N'赵六', @p0)", order);
+            JObject tasks = Get("GetSpecialTunnelTaskList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=&eventInfo=" + project);
+            Assert.That((string)tasks["getMe"][0]["实施单位"], Is.EqualTo("养护一队"), tasks.ToString());
+            // A project with no handling record is not listed.
+            Execute("insert into 大型养护事件信息表 (事件编号, 项目编号, 事件状态, 工单编号) values (@p0, @p1, N'处理中', @p2)", Own("DX"), project + "N", Own("GD"));
+            Assert.That((int)Get("GetSpecialTunnelTaskList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=&eventInfo=" + project + "N")["totalRcdNum"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void TheFacilitiesMaintainedInAPeriodAreCountedByPlace()
+        {
+            string place = Own("路段");
+            Execute("insert into 检查井台账表 (位置, GIS图层) values (@p0, N'雨水井')", place);
+            object well = Scalar("select ID from 检查井台账表 where 位置 = @p0", place);
+            Execute("insert into 检查井任务表 (计划ID, 任务编号, 开始时间, 结束时间) values (@p0, @p1, '2024-07-01', '2024-07-31')", well, Own("RW"));
+            JObject counts = Get("GetFacilityStatisticalInfo?dateFrom=2024-07-01&dateTo=2024-07-31&facilityType=&location=&eventInfo=");
+            JToken row = null;
+            foreach (JToken r in counts["getMe"]) if ((string)r["位置"] == place) row = r;
+            Assert.That(row, Is.Not.Null, counts.ToString());
+            Assert.That(new[] { (int)row["检查井"], (int)row["雨水井"], (int)row["污水井"] }, Is.EqualTo(new[] { 1, 1, 0 }));
+            // Outside the period its task is not counted.
+            JObject before = Get("GetFacilityStatisticalInfo?dateFrom=2024-01-01&dateTo=2024-01-31&facilityType=&location=&eventInfo=");
+            foreach (JToken r in before["getMe"]) if ((string)r["位置"] == place) Assert.That((int)r["检查井"], Is.EqualTo(0));
+        }
+    }
+}
