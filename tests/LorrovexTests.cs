@@ -71,5 +71,20 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select DealStatus from 三高接口业务受理失败信息表 where ID = @p0", id), Is.EqualTo(1));
             Assert.That(Site.Get(Service + "ChangeDealStatus?id=0"), Does.Contain("1008"));
         }
+
+        [Test]
+        public void AnOrdersWaterLossIsCountedInItsAcceptancePeriod()
+        {
+            string order = "GD" + new Random().Next(), accept = "SL" + new Random().Next();
+            Execute("insert into 户表报装事件表 (工单编号, 受理时间) values (@p0, '2024-03-05 09:00:00')", order);
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 损失水量, 水损单价, 水损总价) values (@p0, @p1, N'东路户表', 10, 2.5, 25)", order, accept);
+            string query = "Statistic/1/GCSSSLStatistic?areaID=&stationID=&projectTypeID=&acceptNo={0}&settlementerID=&builder=&SlstartDate=2024-03-01&SlendDate={1}&pageIndex=1&pageSize=10&sortFields=" + Uri.EscapeDataString("受理号") + "&direction=asc";
+            JObject found = JObject.Parse(Site.Get(Service + string.Format(query, accept, "2024-03-31")));
+            Assert.That((string)found["getMe"][0]["工程名称"], Is.EqualTo("东路户表"), found.ToString());
+            Assert.That((decimal)found["getMe"][0]["水损总价"], Is.EqualTo(25m));
+            // Refused: accepted after the period's end, it has no data.
+            JObject none = JObject.Parse(Site.Get(Service + string.Format(query, accept, "2024-03-04")));
+            Assert.That((string)none["say"]["errMsg"], Is.EqualTo("无数据"), none.ToString());
+        }
     }
 }
