@@ -1,14 +1,21 @@
 -- 055 LORROVEX: the columns its statistics (StatisticOper: the settlements, water losses, meters taken, reviews) read
--- from the installation orders and events (029's and 055's tables), and the meters taken for an order (户表_水表领用记录表).
+-- from the installation orders and events (029's and 055's tables), and the meters budgeted, taken and returned for an order
+-- (户表_水表领用记录表, its columns in the order of the part's positional inserts: 类型 0 budget, 1 taken, -1 returned).
 
 CREATE TABLE 户表_水表领用记录表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     工单编号 nvarchar(200),
     水表名称 nvarchar(200),
     表径 nvarchar(200),
-    个数 decimal(18, 2),
     单价 decimal(18, 2),
-    操作时间 datetime
+    厂家 nvarchar(200),
+    个数 int,
+    备注 nvarchar(200),
+    总价 decimal(18, 2),
+    操作人 nvarchar(200),
+    操作时间 datetime,
+    类型 int,
+    是否删除 int
 );
-ALTER TABLE 户表报装工单表 ADD 受理号 nvarchar(200) NULL, 施工单位 nvarchar(200) NULL, 站点 nvarchar(200) NULL, 分中心 nvarchar(200) NULL, 建议性质 nvarchar(200) NULL, 工程名称 nvarchar(200) NULL, 工程地址 nvarchar(200) NULL, 损失水量 decimal(18, 2) NULL, 水损单价 decimal(18, 2) NULL, 水损总价 decimal(18, 2) NULL, 结算人 nvarchar(200) NULL, 用户结算金额 decimal(18, 2) NULL, 签订合同工程款 decimal(18, 2) NULL, 拟标协议付款金额 decimal(18, 2) NULL, 最终工程造价 decimal(18, 2) NULL, 实际工程材料款 decimal(18, 2) NULL, 水表维护汇总价格 decimal(18, 2) NULL, 管理费 decimal(18, 2) NULL, 施工进度款已付总金额 decimal(18, 2) NULL, 其他扣款 decimal(18, 2) NULL, 结算编号 nvarchar(200) NULL, 最终结算金额 decimal(18, 2) NULL, 盈亏情况 nvarchar(200) NULL, 结算时间 datetime NULL, 二次加压形式 nvarchar(200) NULL, 二供设备厂家 nvarchar(200) NULL, 计划结束时间 datetime NULL, 预计设计完成时间 datetime NULL, 合同工期 nvarchar(200) NULL, 是否按合同工期完成 nvarchar(200) NULL, 调整后的合同工期 nvarchar(200) NULL, 合同工期相关资料上传 nvarchar(200) NULL, 备注详情 nvarchar(200) NULL;
-ALTER TABLE 户表报装事件表 ADD 受理时间 datetime NULL;
+ALTER TABLE 户表报装工单表 ADD 受理号 nvarchar(200) NULL, 施工单位 nvarchar(200) NULL, 站点 nvarchar(200) NULL, 分中心 nvarchar(200) NULL, 建议性质 nvarchar(200) NULL, 工程名称 nvarchar(200) NULL, 工程地址 nvarchar(200) NULL, 损失水量 decimal(18, 2) NULL, 水损单价 decimal(18, 2) NULL, 水损总价 decimal(18, 2) NULL, 结算人 nvarchar(200) NULL, 用户结算金额 decimal(18, 2) NULL, 签订合同工程款 decimal(18, 2) NULL, 拟标协议付款金额 decimal(18, 2) NULL, 最终工程造价 decimal(18, 2) NULL, 实际工程材料款 decimal(18, 2) NULL, 水表维护汇总价格 decimal(18, 2) NULL, 管理费 decimal(18, 2) NULL, 施工进度款已付总金额 decimal(18, 2) NULL, 其他扣款 decimal(18, 2) NULL, 结算编号 nvarchar(200) NULL, 最终结算金额 decimal(18, 2) NULL, 盈亏情况 nvarchar(200) NULL, 结算时间 datetime NULL, 二次加压形式 nvarchar(200) NULL, 二供设备厂家 nvarchar(200) NULL, 计划结束时间 datetime NULL, 预计设计完成时间 datetime NULL, 合同工期 nvarchar(200) NULL, 是否按合同工期完成 nvarchar(200) NULL, 调整后的合同工期 nvarchar(200) NULL, 合同工期相关资料上传 nvarchar(200) NULL, 备注详情 nvarchar(200) NULL, 是否需要挂表验证 nvarchar(200) NULL, 允许挂表 nvarchar(200) NULL, 当前挂接人 nvarchar(200) NULL, 水表预算汇总价格 decimal(18, 2) NULL;
+ALTER TABLE 户表报装事件表 ADD 受理时间 datetime NULL, 联系人 nvarchar(200) NULL, 联系电话 nvarchar(200) NULL;

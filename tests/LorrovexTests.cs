@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -85,6 +86,27 @@ namespace CityInterface.Tests
             // Refused: accepted after the period's end, it has no data.
             JObject none = JObject.Parse(Site.Get(Service + string.Format(query, accept, "2024-03-04")));
             Assert.That((string)none["say"]["errMsg"], Is.EqualTo("无数据"), none.ToString());
+        }
+
+        [Test]
+        public void MetersAreTakenChangedAndReturnedForAnOrder()
+        {
+            string order = "GDM" + new Random().Next(), meter = "水表" + new Random().Next();
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE, MAKER, SUREPRICETIME) values (@p0, 'DN20', '120', N'厂甲', '2024-05')", meter);
+            object lib = Scalar("select ID from CIV_GCGL_METERPRO_METER_LIB where MATERIALNAME = @p0", meter);
+            JObject taken = JObject.Parse(Site.Get(Service + "InsertMeterInfo?ID=" + lib + "&count=2&caseNo=" + order + "&name=admin"));
+            Assert.That((string)taken["say"]["statusCode"], Is.EqualTo("0000"), taken.ToString());
+            Assert.That(new[] { (int)taken["getMe"][0]["num"], (int)taken["getMe"][0]["totalPrice"] }, Is.EqualTo(new[] { 2, 240 }));
+            int id = (int)taken["getMe"][0]["ID"];
+            JObject changed = JObject.Parse(Site.Get(Service + "UpdateMeterInfo?ID=" + id + "&caseNo=" + order + "&count=3&totalPrice=360"));
+            Assert.That((int)changed["getMe"][0]["num"], Is.EqualTo(3), changed.ToString());
+            JObject back = JObject.Parse(Site.Get(Service + "BackMeterInfo?ID=" + id + "&count=1&name=admin"));
+            Assert.That(back["getMe"].Count(), Is.EqualTo(2), back.ToString());
+            JObject used = JObject.Parse(Site.Get(Service + "GetUsedMeterInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + order + "&nodeName=" + Uri.EscapeDataString("水表维护")));
+            Assert.That((int)used["totalRcdNum"], Is.EqualTo(2), used.ToString());
+            // The budget's list does not hold the meters taken.
+            JObject budget = JObject.Parse(Site.Get(Service + "GetUsedMeterInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + order + "&nodeName=" + Uri.EscapeDataString("水表预算")));
+            Assert.That((int)budget["totalRcdNum"], Is.EqualTo(0));
         }
     }
 }
