@@ -19,3 +19,63 @@ CREATE TABLE 户表_水表领用记录表 (
 );
 ALTER TABLE 户表报装工单表 ADD 受理号 nvarchar(200) NULL, 施工单位 nvarchar(200) NULL, 站点 nvarchar(200) NULL, 分中心 nvarchar(200) NULL, 建议性质 nvarchar(200) NULL, 工程名称 nvarchar(200) NULL, 工程地址 nvarchar(200) NULL, 损失水量 decimal(18, 2) NULL, 水损单价 decimal(18, 2) NULL, 水损总价 decimal(18, 2) NULL, 结算人 nvarchar(200) NULL, 用户结算金额 decimal(18, 2) NULL, 签订合同工程款 decimal(18, 2) NULL, 拟标协议付款金额 decimal(18, 2) NULL, 最终工程造价 decimal(18, 2) NULL, 实际工程材料款 decimal(18, 2) NULL, 水表维护汇总价格 decimal(18, 2) NULL, 管理费 decimal(18, 2) NULL, 施工进度款已付总金额 decimal(18, 2) NULL, 其他扣款 decimal(18, 2) NULL, 结算编号 nvarchar(200) NULL, 最终结算金额 decimal(18, 2) NULL, 盈亏情况 nvarchar(200) NULL, 结算时间 datetime NULL, 二次加压形式 nvarchar(200) NULL, 二供设备厂家 nvarchar(200) NULL, 计划结束时间 datetime NULL, 预计设计完成时间 datetime NULL, 合同工期 nvarchar(200) NULL, 是否按合同工期完成 nvarchar(200) NULL, 调整后的合同工期 nvarchar(200) NULL, 合同工期相关资料上传 nvarchar(200) NULL, 备注详情 nvarchar(200) NULL, 是否需要挂表验证 nvarchar(200) NULL, 允许挂表 nvarchar(200) NULL, 当前挂接人 nvarchar(200) NULL, 水表预算汇总价格 decimal(18, 2) NULL;
 ALTER TABLE 户表报装事件表 ADD 受理时间 datetime NULL, 联系人 nvarchar(200) NULL, 联系电话 nvarchar(200) NULL;
+
+-- An order's customers and their meters (the design's user list, hooked up on site: 是否挂接, 挂接人, 条形码, 钢印号, 水表度数;
+-- their partial acceptance 局验工单编号, the 3H interface's customer number 客户号, the fees of a customer), as 055 and 218 read and write them.
+CREATE TABLE 户表_用户信息整合表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    PROJECTID nvarchar(50),
+    开账分类 nvarchar(50),
+    客户号 nvarchar(50),
+    客户名称 nvarchar(200),
+    客户地址 nvarchar(500),
+    手机号码 nvarchar(50),
+    分中心 nvarchar(50),
+    站点 nvarchar(50),
+    表务类型 nvarchar(50),
+    METEREDITTYPE nvarchar(50),
+    水表类型 nvarchar(100),
+    表径 nvarchar(50),
+    简号 nvarchar(50),
+    水表集号 nvarchar(50),
+    册本号 nvarchar(50),
+    GISX nvarchar(50),
+    GISY nvarchar(50),
+    GIS工单编号 nvarchar(50),
+    条形码 nvarchar(100),
+    原表条形码 nvarchar(100),
+    钢印号 nvarchar(100),
+    原表钢印号 nvarchar(100),
+    水表度数 nvarchar(50),
+    原表底数 nvarchar(50),
+    是否挂接 nvarchar(10),
+    挂接时间 datetime,
+    挂接人 nvarchar(50),
+    是否立即供水 nvarchar(10),
+    是否签字 nvarchar(500),
+    是否验收 nvarchar(10),
+    是否发起局部验收 nvarchar(10),
+    局验工单编号 nvarchar(50),
+    楼层 int,
+    标准工程款 decimal(18, 2),
+    增加其他费用 decimal(18, 2),
+    勘察设计费 decimal(18, 2),
+    批减 decimal(18, 2),
+    合计 decimal(18, 2),
+    总金额 decimal(18, 2),
+    备注 nvarchar(500),
+    IsEnsure int,
+    IsConfirm int,
+    EXIST int,
+    是否删除 int
+);
+
+-- The partial acceptances of an order (主工单编号) that its customers' 局验工单编号 name.
+CREATE TABLE 户表局部验收事件工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工单编号 nvarchar(50),
+    主工单编号 nvarchar(50),
+    事件状态 nvarchar(50)
+);

@@ -108,5 +108,25 @@ namespace CityInterface.Tests
             JObject budget = JObject.Parse(Site.Get(Service + "GetUsedMeterInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + order + "&nodeName=" + Uri.EscapeDataString("水表预算")));
             Assert.That((int)budget["totalRcdNum"], Is.EqualTo(0));
         }
+
+        [Test]
+        public void ACustomersMeterIsHookedUpOnceByItsBarCode()
+        {
+            int hookMan = new Random().Next(7000000, 7999999);
+            string order = "GDH" + hookMan, code = "TXM" + hookMan;
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (@p0, N'挂接员', @p1, '', 1)", hookMan, "gj" + hookMan);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接) values (@p0, 'C1', N'张三', N'新装', N'否')", order);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接) values (@p0, 'C2', N'李四', N'新装', N'否')", order);
+            JArray users = (JArray)JObject.Parse(Site.Get(Service + "GetHookUserList?caseNo=" + order + "&sortFields=ID&direction=asc"))["getMe"];
+            Assert.That(users.Count, Is.EqualTo(2), users.ToString());
+            string hook = "{{\"ID\":{0},\"CaseNo\":\"" + order + "\",\"S_CID\":\"{1}\",\"NewBarCode\":\"" + code + "\",\"NewGYH\":\"G1\",\"NewDS\":\"3\",\"IsSupplyWaterNow\":\"是\",\"MeterEditType\":\"新装\",\"HookMan\":\"" + hookMan + "\"}}";
+            JObject hooked = JObject.Parse(Site.Post(Service + "ReportHook", string.Format(hook, (int)users[0]["ID"], "C1")));
+            Assert.That((string)hooked["statusCode"], Is.EqualTo("0000"), hooked.ToString());
+            JToken first = JObject.Parse(Site.Get(Service + "GetHookUserList?caseNo=" + order + "&sortFields=ID&direction=asc"))["getMe"][0];
+            Assert.That(new[] { (string)first["IsHooked"], (string)first["NewBarCode"], (string)first["HookMan"] }, Is.EqualTo(new[] { "是", code, "挂接员" }));
+            // Refused: the same bar code on the order's other customer.
+            JObject twice = JObject.Parse(Site.Post(Service + "ReportHook", string.Format(hook, (int)users[1]["ID"], "C2")));
+            Assert.That((string)twice["statusCode"], Is.EqualTo("1004"), twice.ToString());
+        }
     }
 }
