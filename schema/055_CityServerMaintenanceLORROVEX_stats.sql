@@ -79,3 +79,6 @@ CREATE TABLE 户表局部验收事件工单表 (
     主工单编号 nvarchar(50),
     事件状态 nvarchar(50)
 );
+
+-- Whether an order's meters may be fitted (IsAdbleLinkWaterMeter): its check before fitting and the secondary pressurisation it needs.
+ALTER TABLE 户表报装工单表 ADD 是否需要二次加压 nvarchar(10) NULL;

@@ -128,5 +128,18 @@ namespace CityInterface.Tests
             JObject twice = JObject.Parse(Site.Post(Service + "ReportHook", string.Format(hook, (int)users[1]["ID"], "C2")));
             Assert.That((string)twice["statusCode"], Is.EqualTo("1004"), twice.ToString());
         }
+
+        [Test]
+        public void MetersAreFittedOnlyWhenAllowedAndPressurisationIsAccepted()
+        {
+            string order = "GDL" + new Random().Next(), pressurised = order + "P";
+            Execute("insert into 户表报装工单表 (工单编号, 是否需要挂表验证) values (@p0, N'是')", order);
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + order), Does.Contain("<a:string>否</a:string>"));
+            Assert.That(Site.Get(Service + "AbleLinkMeter?caseNo=" + order), Does.Contain("<statusCode>0000</statusCode>"));
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + order), Does.Contain("<a:string>是</a:string>"));
+            // Refused: secondary pressurisation needed and not yet accepted.
+            Execute("insert into 户表报装工单表 (工单编号, 是否需要二次加压) values (@p0, N'是')", pressurised);
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + pressurised), Does.Contain("<a:string>否</a:string>"));
+        }
     }
 }
