@@ -141,5 +141,17 @@ namespace CityInterface.Tests
             Execute("insert into 户表报装工单表 (工单编号, 是否需要二次加压) values (@p0, N'是')", pressurised);
             Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + pressurised), Does.Contain("<a:string>否</a:string>"));
         }
+
+        [Test]
+        public void AnOrdersUsersAreNoLongerEditedOnceAPartialAcceptanceIsDone()
+        {
+            string order = "GDA" + new Random().Next(), partial = order + "J";
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 表务类型, 局验工单编号) values (@p0, 'C1', N'新装', @p1)", order, partial);
+            Execute("insert into 户表局部验收事件工单表 (工单编号, 主工单编号, 事件状态) values (@p0, @p1, N'处理中')", partial, order);
+            Assert.That(Site.Get(Service + "DesignChange/AllowEditUserInfo?caseNo=" + order), Does.Contain(">true<"));
+            // Refused once the partial acceptance is dealt with.
+            Execute("update 户表局部验收事件工单表 set 事件状态 = N'已处理' where 工单编号 = @p0", partial);
+            Assert.That(Site.Get(Service + "DesignChange/AllowEditUserInfo?caseNo=" + order), Does.Contain(">false<"));
+        }
     }
 }
