@@ -87,5 +87,36 @@ namespace CityInterface.Tests
             JObject before = Get("GetFacilityStatisticalInfo?dateFrom=2024-01-01&dateTo=2024-01-31&facilityType=&location=&eventInfo=");
             foreach (JToken r in before["getMe"]) if ((string)r["位置"] == place) Assert.That((int)r["检查井"], Is.EqualTo(0));
         }
+
+        [Test]
+        public void TheWellWaterLevelsFedBackByPatrolTasksAreListed()
+        {
+            string man = Own("巡查员"), well = Own("SW");
+            Execute("insert into 井水位定期检查记录表 (GIS编号, 位置, 反馈人, 反馈时间, 水位) values (@p0, N'东路', @p1, '2024-05-03 09:00:00', N'0.8')", well, man);
+            object id = Scalar("select ID from 井水位定期检查记录表 where GIS编号 = @p0", well);
+            Execute("insert into CIV_PATROL_TASK_POINT (FeedbackID, FieldValue) values (@p0, @p1)", id, well);
+            // A record no patrol task fed back is not listed.
+            Execute("insert into 井水位定期检查记录表 (GIS编号, 位置, 反馈人, 反馈时间) values (@p0, N'东路', @p1, '2024-05-03 10:00:00')", well + "X", man);
+            JObject levels = Get("GetPipelineWaterLevelList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&location=&department=&patrolMan=" + Uri.EscapeDataString(man));
+            Assert.That((int)levels["totalRcdNum"], Is.EqualTo(1), levels.ToString());
+        }
+
+        [Test]
+        public void SpecialRepairsAndFloodSeasonChecksAreListedByTheirText()
+        {
+            string text = Own("专项"), order = Own("GD");
+            Execute("insert into 专项维修立项信息表 (事件编号, 事件状态, 任务来源, 立项编号, 立项申请项目名称, 项目描述, 立项时间, 工单编号) values (@p0, N'处理中', N'计划', @p1, N'泵站维修', @p2, '2024-05-04', @p3)", Own("ZX"), Own("LX"), text, order);
+            Execute("insert into 专项维修调度审核表 (工单编号, 施工单位, 项目负责人) values (@p0, N'维修一队', N'赵六')", order);
+            JObject repairs = Get("GetFacilitySpecialTasksList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&taskSource=&eventInfo=" + Uri.EscapeDataString(text) + "&station=");
+            Assert.That((string)repairs["getMe"][0]["实施单位"], Is.EqualTo("维修一队"), repairs.ToString());
+            Assert.That((int)Get("GetFacilitySpecialTasksList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&taskSource=" + Uri.EscapeDataString("应急") + "&eventInfo=" + Uri.EscapeDataString(text) + "&station=")["totalRcdNum"], Is.EqualTo(0));
+
+            string check = Own("汛前");
+            Execute("insert into 防汛准备立项信息表 (事件编号, 事件名称, 防汛准备内容, 立项时间, 事件状态, 工单编号) values (@p0, N'防汛准备', @p1, '2024-05-05', N'处理中', @p2)", Own("FX"), check, Own("GD"));
+            Execute("insert into 汛前设备保养事件表 (事件编号, 事件名称, 保养要求, 上报时间, 事件状态, 工单编号) values (@p0, N'设备保养', @p1, '2024-05-05', N'处理中', @p2)", Own("BY"), check, Own("GD"));
+            Execute("insert into 汛前设备保养事件表 (事件编号, 事件名称, 保养要求, 上报时间, 事件状态) values (@p0, N'设备保养', @p1, '2024-05-05', N'无效')", Own("BY"), check);
+            JObject checks = Get("GetFloodControlCheckList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=&eventInfo=" + Uri.EscapeDataString(check));
+            Assert.That((int)checks["totalRcdNum"], Is.EqualTo(2), checks.ToString());
+        }
     }
 }
