@@ -32,5 +32,20 @@ namespace CityInterface.Tests
 
             Assert.That(PayCost(""), Is.EqualTo("false"));
         }
+
+        [Test]
+        public void AllowedBuildingNamesTheCustomersAndIsRefusedWithoutApplicationOrCase()
+        {
+            string order = "H27-AB-" + new Random().Next();
+            WorkflowData.Execute("INSERT INTO 户表_用户信息整合表 (工单编号, 客户名称, 表务类型) VALUES (@p0, N'待定', N'新装')", order);
+            object id = WorkflowData.Scalar("SELECT ID FROM 户表_用户信息整合表 WHERE 工单编号 = @p0", order);
+            var answer = Soap.Call(Asmx, Ns, "AllowBuilding", "<ApplyNo>" + order + "</ApplyNo><listCustRelnfo><CustRelationInfo><S_CID>K1001</S_CID><S_HM>王五;赵六</S_HM>" +
+                                   "<S_DZ>东路1号</S_DZ><S_ZD_TOKEN>" + id + "</S_ZD_TOKEN></CustRelationInfo></listCustRelnfo><OperTime>2026-02-05T10:00:00</OperTime>");
+            // No case of the application waits at payment: the customers are named, building is not allowed.
+            Assert.That(Soap.Find(answer, Ns, "ErrorMsg").InnerText, Is.EqualTo("获取案件信息失败，不允许施工"));
+            Assert.That(WorkflowData.Scalar("SELECT 客户号 + '|' + 客户名称 + '|' + 客户地址 FROM 户表_用户信息整合表 WHERE ID = @p0", id), Is.EqualTo("K1001|王五,赵六|东路1号"));
+            var none = Soap.Call(Asmx, Ns, "AllowBuilding", "<ApplyNo></ApplyNo><OperTime>2026-02-05T10:00:00</OperTime>");
+            Assert.That(Soap.Find(none, Ns, "ErrorMsg").InnerText, Is.EqualTo("申请号为空"));
+        }
     }
 }
