@@ -93,5 +93,32 @@ namespace CityInterface.Tests
             JArray alarms = (JArray)JObject.Parse(Site.Get(Service + "GetAlarmList"))["getMe"];
             Assert.That(alarms.Where(a => (string)a["AlarmLevel"] == level || (string)a["AlarmLevel"] == next).Select(a => (string)a["AlarmState"]), Is.EqualTo(new[] { "已解除", "已解除" }));
         }
+
+        [Test]
+        public void PatrolPlansAreListedByLayerAndType()
+        {
+            string layer = "图层" + new Random().Next(), area = "片区" + new Random().Next();
+            Execute("insert into CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST) values (@p0, '1,1;2,2;3,1', 1)", area);
+            object areaId = Scalar("select ID from CIV_PATROL_AREA where NAME = @p0", area);
+            Execute("insert into CIV_PATROL_PLAN (Name, AreaID, FilterNames, PatrolType, IsExist, StartTime, EndTime) values (N'雨水井巡检', @p0, @p1, N'日常巡检', 1, '2024-05-01', '2024-05-31')", areaId, layer);
+            Execute("insert into CIV_PATROL_PLAN (Name, AreaID, FilterNames, PatrolType, IsExist) values (N'已删计划', @p0, @p1, N'日常巡检', 0)", areaId, layer);
+            JObject plans = JObject.Parse(Site.Get(Service + "PatrolStatistics/GetPatrolPlanListInfo?pageSize=10&pageIndex=1&planType=" + Uri.EscapeDataString("日常巡检") + "&layerName=" + Uri.EscapeDataString(layer) + "&dateFrom=&dateTo="));
+            Assert.That((int)plans["totalRcdNum"], Is.EqualTo(1), plans.ToString());
+            Assert.That((string)plans["getMe"][0]["AreaName"], Is.EqualTo(area));
+            // Another type, or a period the plan does not reach, lists none.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "PatrolStatistics/GetPatrolPlanListInfo?pageSize=10&pageIndex=1&planType=" + Uri.EscapeDataString("专项") + "&layerName=" + Uri.EscapeDataString(layer) + "&dateFrom=&dateTo="))["totalRcdNum"], Is.EqualTo(0));
+            Assert.That((int)JObject.Parse(Site.Get(Service + "PatrolStatistics/GetPatrolPlanListInfo?pageSize=10&pageIndex=1&planType=&layerName=" + Uri.EscapeDataString(layer) + "&dateFrom=2024-06-01&dateTo=2024-06-30"))["totalRcdNum"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ADictionaryNodesItemsAreListedAndANamelessNodeRefused()
+        {
+            string node = "选项" + new Random().Next();
+            Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (@p0, '', -1)", node);
+            Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'雨水', N'1', NODEID FROM SYSDATADICTIONARY WHERE NODENAME = @p0", node);
+            JObject items = JObject.Parse(Site.Get(Service + "dictionary/GetSelectItemList?nodeName=" + Uri.EscapeDataString(node)));
+            Assert.That((string)items["getMe"][0]["NODENAME"], Is.EqualTo("雨水"), items.ToString());
+            Assert.That((string)JObject.Parse(Site.Get(Service + "dictionary/GetSelectItemList?nodeName="))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
     }
 }
