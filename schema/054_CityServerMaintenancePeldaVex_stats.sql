@@ -1,7 +1,8 @@
 -- 054 PeldaVex: the tables its statistics (StatisticsManageOper) read, with the columns their SQL and readers name:
 -- the drainage facilities' ledgers, their maintenance tasks and periodic check records, the problem events of the devices,
 -- tunnels, pump stations and weirs with their work orders, the illegal drainage and construction-site events, the police
--- (waterlogging) reports and their rescue orders, the flood-season preparations and the large maintenance projects.
+-- (waterlogging) reports and their rescue orders, the flood-season preparations and the large maintenance projects;
+-- and the devices' defect records that EquipmentOpr reads (their number and place; it lists whatever other columns they hold).
 
 CREATE TABLE 违法排水问题事件表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -40,12 +41,16 @@ CREATE TABLE 建设工地事件表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     工地类别 nvarchar(200),
     工单编号 nvarchar(200),
-    事件编号 nvarchar(200)
+    事件编号 nvarchar(200),
+    工地地点 nvarchar(200)
 );
 
 CREATE TABLE 建设工地工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    工单编号 nvarchar(200)
+    工单编号 nvarchar(200),
+    工地名称 nvarchar(200),
+    施工单位 nvarchar(200),
+    施工单位联系人 nvarchar(200)
 );
 
 CREATE TABLE 井水位定期检查记录表 (
@@ -64,7 +69,8 @@ CREATE TABLE 井水位定期检查记录表 (
     水位 nvarchar(200),
     水至路面 nvarchar(200),
     管段口径 nvarchar(200),
-    运行状况 nvarchar(200)
+    运行状况 nvarchar(200),
+    监测日期 datetime
 );
 
 CREATE TABLE 检查井定期巡查表 (
@@ -523,3 +529,24 @@ CREATE TABLE X1 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     站点 nvarchar(200)
 );
+
+CREATE TABLE 检查井缺陷基本信息 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    检查井编号 nvarchar(200),
+    坐标位置 nvarchar(200)
+);
+
+CREATE TABLE 雨水口缺陷基本信息 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    雨水口编号 nvarchar(200),
+    坐标位置 nvarchar(200)
+);
+
+CREATE TABLE 管段缺陷基本信息 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    管段编号 nvarchar(200),
+    坐标位置 nvarchar(200)
+);
+
+-- The well-entry check tasks (schema/054) by their task number (GetGasFeedBackIDInfo).
+ALTER TABLE 检查下井任务表 ADD 任务编号 nvarchar(50) NULL;

@@ -92,11 +92,11 @@ namespace CityInterface.Tests
         public void TheWellWaterLevelsFedBackByPatrolTasksAreListed()
         {
             string man = Own("巡查员"), well = Own("SW");
-            Execute("insert into 井水位定期检查记录表 (GIS编号, 位置, 反馈人, 反馈时间, 水位) values (@p0, N'东路', @p1, '2024-05-03 09:00:00', N'0.8')", well, man);
+            Execute("insert into 井水位定期检查记录表 (GIS编号, GIS坐标, 位置, 反馈人, 反馈时间, 水位) values (@p0, '1,1', N'东路', @p1, '2024-05-03 09:00:00', N'0.8')", well, man);
             object id = Scalar("select ID from 井水位定期检查记录表 where GIS编号 = @p0", well);
             Execute("insert into CIV_PATROL_TASK_POINT (FeedbackID, FieldValue) values (@p0, @p1)", id, well);
             // A record no patrol task fed back is not listed.
-            Execute("insert into 井水位定期检查记录表 (GIS编号, 位置, 反馈人, 反馈时间) values (@p0, N'东路', @p1, '2024-05-03 10:00:00')", well + "X", man);
+            Execute("insert into 井水位定期检查记录表 (GIS编号, GIS坐标, 位置, 反馈人, 反馈时间) values (@p0, '1,1', N'东路', @p1, '2024-05-03 10:00:00')", well + "X", man);
             JObject levels = Get("GetPipelineWaterLevelList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&location=&department=&patrolMan=" + Uri.EscapeDataString(man));
             Assert.That((int)levels["totalRcdNum"], Is.EqualTo(1), levels.ToString());
         }

@@ -120,5 +120,58 @@ namespace CityInterface.Tests
             Assert.That((string)items["getMe"][0]["NODENAME"], Is.EqualTo("雨水"), items.ToString());
             Assert.That((string)JObject.Parse(Site.Get(Service + "dictionary/GetSelectItemList?nodeName="))["say"]["statusCode"], Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void AWellEntryTasksFeedbackIsFoundAndItsRecordsTiedToItsCase()
+        {
+            string task = "RW" + new Random().Next(), caseNo = "XJ" + new Random().Next();
+            Execute("insert into 检查下井任务表 (任务编号, 反馈ID, 工单编号) values (@p0, 55, @p1)", task, caseNo);
+            JObject feedback = JObject.Parse(Site.Get(Service + "GetGasFeedBackIDInfo?taskNO=" + task));
+            Assert.That((string)feedback["getMe"][0], Is.EqualTo("55"), feedback.ToString());
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetGasFeedBackIDInfo?taskNO=" + task + "N"))["say"]["statusCode"], Is.EqualTo("1004"));
+            Execute("insert into 下井作业票 (台账ID, 作业单位) values (-1, @p0)", task);
+            object ticket = Scalar("select ID from 下井作业票 where 作业单位 = @p0", task);
+            string tie = "AssociateCaseToFBRecord?taskTable=" + Uri.EscapeDataString("检查下井任务表") + "&taskCode=" + task + "&feedbackTable=" + Uri.EscapeDataString("下井作业票") + "&feedbackIds=";
+            Assert.That((string)JObject.Parse(Site.Get(Service + tie + ticket))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 工单编号 from 下井作业票 where ID = @p0", ticket), Is.EqualTo(caseNo));
+            // Refused: feedback ids that are no numbers.
+            Assert.That((string)JObject.Parse(Site.Get(Service + tie + "x"))["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void ADevicesDefectRecordsAreReadByTypeAndNumber()
+        {
+            string well = "JC" + new Random().Next();
+            Execute("insert into 检查井缺陷基本信息 (检查井编号, 坐标位置) values (@p0, '120.1,30.2')", well);
+            JObject found = JObject.Parse(Site.Get(Service + "EquipmentOpr/GetEquipmentInfo?deviceType=" + Uri.EscapeDataString("检查井") + "&deviceNo=" + well));
+            Assert.That((string)found["getMe"][0]["pos"], Is.EqualTo("120.1,30.2"), found.ToString());
+            Assert.That((string)found["getMe"][0]["data"]["equipmentInfo"]["检查井编号"], Is.EqualTo(well));
+            // Another number has no record.
+            Assert.That(JObject.Parse(Site.Get(Service + "EquipmentOpr/GetEquipmentInfo?deviceType=" + Uri.EscapeDataString("检查井") + "&deviceNo=" + well + "N"))["getMe"].Count(), Is.EqualTo(0));
+        }
+
+        [Test]
+        public void EachWellsLatestWaterLevelIsMapped()
+        {
+            string well = "SW" + new Random().Next();
+            Execute("insert into 井水位定期检查记录表 (GIS编号, GIS坐标, 水位, 监测日期) values (@p0, '120.5,30.5', N'0.4', '2024-05-01')", well);
+            Execute("insert into 井水位定期检查记录表 (GIS编号, GIS坐标, 水位, 监测日期) values (@p0, '120.5,30.5', N'0.9', '2024-05-02')", well);
+            JArray wells = JArray.Parse(Site.Get(Service + "GetInspectionWellInfo"));
+            var mine = wells.Where(w => (string)w["attributes"]["GIS编号"] == well).ToList();
+            Assert.That(mine.Count, Is.EqualTo(1), wells.ToString());
+            Assert.That(new[] { (string)mine[0]["attributes"]["水位"], (string)mine[0]["geometry"]["x"] }, Is.EqualTo(new[] { "0.9", "120.5" }));
+        }
+
+        [Test]
+        public void AConstructionSitesEventIsReadWithItsOrder()
+        {
+            string evt = "GDSJ" + new Random().Next(), order = evt + "G";
+            Execute("insert into 工单流程状态表 (事件编号, 工单编号) values (@p0, @p1)", evt, order);
+            Execute("insert into 建设工地工单表 (工单编号, 工地名称, 施工单位, 施工单位联系人) values (@p0, N'地铁三号线', N'市政一公司', N'孙七')", order);
+            Execute("insert into 建设工地事件表 (事件编号, 工单编号, 工地类别, 工地地点) values (@p0, @p1, N'地铁工地', N'东路')", evt, order);
+            JToken site = JObject.Parse(Site.Get(Service + "GetJsgdInfoByCaseno?Caseno=" + evt))["getMe"][0];
+            Assert.That(new[] { (string)site["GdName"], (string)site["GdType"], (string)site["Fixer"] }, Is.EqualTo(new[] { "地铁三号线", "地铁工地", "孙七" }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetJsgdInfoByCaseno?Caseno=" + evt + "N"))["say"]["statusCode"], Is.EqualTo("EX0001"));
+        }
     }
 }
