@@ -173,5 +173,22 @@ namespace CityInterface.Tests
             Assert.That(new[] { (string)site["GdName"], (string)site["GdType"], (string)site["Fixer"] }, Is.EqualTo(new[] { "地铁三号线", "地铁工地", "孙七" }));
             Assert.That((string)JObject.Parse(Site.Get(Service + "GetJsgdInfoByCaseno?Caseno=" + evt + "N"))["say"]["statusCode"], Is.EqualTo("EX0001"));
         }
+
+        [Test]
+        public void AWarningLevelsPlansAreFoundAndItsWarningsCountedByMonth()
+        {
+            string level = "红色" + new Random().Next(), cycle = "每日" + new Random().Next();
+            Execute("insert into CIV_PATROL_CYCLE (Name, CycleLen, Unit) values (@p0, 1, N'天')", cycle);
+            Execute("insert into CIV_PATROL_PLAN (Name, CycleID, FilterNames, UserNames, fangxunLevel, IsExist, UseFlag) select N'泵站值守', ID, N'泵站', N'王五', @p0, 1, 1 from CIV_PATROL_CYCLE where Name = @p1", level, cycle);
+            JObject plans = JObject.Parse(Site.Get(Service + "GetFloodAlarmMissions?alarmLevel=" + Uri.EscapeDataString(level)));
+            Assert.That(new[] { (string)plans["getMe"][0]["PlanName"], (string)plans["getMe"][0]["PlanCycle"] }, Is.EqualTo(new[] { "泵站值守", cycle }), plans.ToString());
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetFloodAlarmMissions?alarmLevel=" + Uri.EscapeDataString(level + "N")))["say"]["statusCode"], Is.EqualTo("EX0001"));
+
+            Execute("insert into 气象预警表 (发布时间, 预警等级) values ('2091-06-03 08:00:00', @p0), ('2091-06-20 08:00:00', @p0), ('2091-07-01 08:00:00', @p0), ('2091-11-01 08:00:00', @p0)", level);
+            JToken counted = JObject.Parse(Site.Get(Service + "GetAlertStatisticsByYear?year=2091&monthFrom=&monthTo="))["getMe"].Single(a => (string)a["alertLevel"] == level);
+            Assert.That(counted["statisticsList"].Select(m => (int)m["month"] + ":" + (int)m["count"]), Is.EqualTo(new[] { "6:2", "7:1" }));
+            // Refused: a month that is no number.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetAlertStatisticsByYear?year=2091&monthFrom=x&monthTo="))["say"]["statusCode"], Is.EqualTo("2001"));
+        }
     }
 }
