@@ -82,3 +82,6 @@ CREATE TABLE 户表局部验收事件工单表 (
 
 -- Whether an order's meters may be fitted (IsAdbleLinkWaterMeter): its check before fitting and the secondary pressurisation it needs.
 ALTER TABLE 户表报装工单表 ADD 是否需要二次加压 nvarchar(10) NULL;
+
+-- The order's contract sum its payments are shown with (GetPayRecordInfoList; the payments' columns are in schema/152).
+ALTER TABLE 户表报装工单表 ADD 合同工程款 decimal(18, 2) NULL;

@@ -11,3 +11,6 @@ CREATE TABLE 户表_用户付费信息表 (
 );
 
 ALTER TABLE 户表报装工单表 ADD 应收工程款 decimal(18, 2) NULL, 已收总金额 decimal(18, 2) NULL, 未收总金额 decimal(18, 2) NULL, 剩余总金额 decimal(18, 2) NULL;
+
+-- The payment records' columns that 055 enters and lists (AddPayRecordInfo, GetPayRecordInfoList).
+ALTER TABLE 户表_用户付费信息表 ADD 项目工程款 decimal(18, 2) NULL, 勘查设计费 decimal(18, 2) NULL, 管道建设工程款 decimal(18, 2) NULL, 付费截止日期 datetime NULL, 通知日期 datetime NULL, 付费说明 nvarchar(500) NULL, 操作人 nvarchar(50) NULL, 操作时间 datetime NULL;

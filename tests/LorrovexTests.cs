@@ -153,5 +153,20 @@ namespace CityInterface.Tests
             Execute("update 户表局部验收事件工单表 set 事件状态 = N'已处理' where 工单编号 = @p0", partial);
             Assert.That(Site.Get(Service + "DesignChange/AllowEditUserInfo?caseNo=" + order), Does.Contain(">false<"));
         }
+
+        [Test]
+        public void AnOrdersPaymentsAreListedWithItsSums()
+        {
+            string order = "GDP" + new Random().Next();
+            Execute("insert into 户表报装工单表 (工单编号, 工程名称, 应收工程款, 签订合同工程款, 已收总金额, 未收总金额) values (@p0, N'西路户表', 1000, 1000, 600, 300)", order);
+            Execute("insert into 户表报装事件表 (工单编号) values (@p0)", order);
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计, 项目工程款) values (@p0, 'F1', N'已付费', 600, 600), (@p0, 'F2', N'未付费', 300, 300)", order);
+            JObject paid = JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("户表报装")));
+            JToken record = paid["getMe"][0];
+            Assert.That(record["付费记录"].Select(r => (string)r["付费编号"]), Is.EqualTo(new[] { "F2", "F1" }), paid.ToString());
+            Assert.That(new[] { (string)record["工程名称"], (string)record["剩余总金额"] }, Is.EqualTo(new[] { "西路户表", "100" }));
+            // Refused: a flow whose order table the code does not know.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("其他")))["say"]["statusCode"], Is.EqualTo("1008"));
+        }
     }
 }
