@@ -32,9 +32,7 @@ CREATE TABLE 违法问题处置信息表 (
     核实时间 datetime,
     整改中图片 nvarchar(1000),
     整改后图片 nvarchar(1000),
-    核实意见 nvarchar(1000),
-    工地类别 nvarchar(200),
-    事件编号 nvarchar(200)
+    核实意见 nvarchar(1000)
 );
 
 CREATE TABLE 建设工地事件表 (
@@ -344,9 +342,7 @@ CREATE TABLE 隧道设备维修过程表 (
 
 CREATE TABLE 截污堰台账表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    名称 nvarchar(200),
-    开始时间 datetime,
-    设备类型 nvarchar(200)
+    名称 nvarchar(200)
 );
 
 CREATE TABLE 截污堰设备台账表 (
@@ -373,9 +369,7 @@ CREATE TABLE 截污堰设备养护任务表 (
 
 CREATE TABLE 泵站台账表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    名称 nvarchar(200),
-    开始时间 datetime,
-    设备类型 nvarchar(200)
+    名称 nvarchar(200)
 );
 
 CREATE TABLE 泵站设备台账表 (
@@ -402,9 +396,7 @@ CREATE TABLE 泵站设备养护任务表 (
 
 CREATE TABLE 隧道台账表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    名称 nvarchar(200),
-    开始时间 datetime,
-    设备类型 nvarchar(200)
+    名称 nvarchar(200)
 );
 
 CREATE TABLE 隧道设备台账表 (
@@ -523,11 +515,6 @@ CREATE TABLE 大型养护处理信息表 (
     养护维修单位 nvarchar(200),
     负责人名称 nvarchar(200),
     工单编号 nvarchar(200)
-);
-
-CREATE TABLE X1 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    站点 nvarchar(200)
 );
 
 CREATE TABLE 检查井缺陷基本信息 (
