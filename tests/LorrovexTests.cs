@@ -91,5 +91,101 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select DealStatus from 三高接口业务受理失败信息表 where ID = @p0", id), Is.EqualTo(1));
             Assert.That(Site.Get(Service + "ChangeDealStatus?id=0"), Does.Contain("1008"));
         }
+
+        [Test]
+        public void AnOrdersWaterLossIsCountedInItsAcceptancePeriod()
+        {
+            string order = "GD" + new Random().Next(), accept = "SL" + new Random().Next();
+            Execute("insert into 户表报装事件表 (工单编号, 受理时间) values (@p0, '2024-03-05 09:00:00')", order);
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 损失水量, 水损单价, 水损总价) values (@p0, @p1, N'东路户表', 10, 2.5, 25)", order, accept);
+            string query = "Statistic/1/GCSSSLStatistic?areaID=&stationID=&projectTypeID=&acceptNo={0}&settlementerID=&builder=&SlstartDate=2024-03-01&SlendDate={1}&pageIndex=1&pageSize=10&sortFields=" + Uri.EscapeDataString("受理号") + "&direction=asc";
+            JObject found = JObject.Parse(Site.Get(Service + string.Format(query, accept, "2024-03-31")));
+            Assert.That((string)found["getMe"][0]["工程名称"], Is.EqualTo("东路户表"), found.ToString());
+            Assert.That((decimal)found["getMe"][0]["水损总价"], Is.EqualTo(25m));
+            // Refused: accepted after the period's end, it has no data.
+            JObject none = JObject.Parse(Site.Get(Service + string.Format(query, accept, "2024-03-04")));
+            Assert.That((string)none["say"]["errMsg"], Is.EqualTo("无数据"), none.ToString());
+        }
+
+        [Test]
+        public void MetersAreTakenChangedAndReturnedForAnOrder()
+        {
+            string order = "GDM" + new Random().Next(), meter = "水表" + new Random().Next();
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE, MAKER, SUREPRICETIME) values (@p0, 'DN20', '120', N'厂甲', '2024-05')", meter);
+            object lib = Scalar("select ID from CIV_GCGL_METERPRO_METER_LIB where MATERIALNAME = @p0", meter);
+            JObject taken = JObject.Parse(Site.Get(Service + "InsertMeterInfo?ID=" + lib + "&count=2&caseNo=" + order + "&name=admin"));
+            Assert.That((string)taken["say"]["statusCode"], Is.EqualTo("0000"), taken.ToString());
+            Assert.That(new[] { (int)taken["getMe"][0]["num"], (int)taken["getMe"][0]["totalPrice"] }, Is.EqualTo(new[] { 2, 240 }));
+            int id = (int)taken["getMe"][0]["ID"];
+            JObject changed = JObject.Parse(Site.Get(Service + "UpdateMeterInfo?ID=" + id + "&caseNo=" + order + "&count=3&totalPrice=360"));
+            Assert.That((int)changed["getMe"][0]["num"], Is.EqualTo(3), changed.ToString());
+            JObject back = JObject.Parse(Site.Get(Service + "BackMeterInfo?ID=" + id + "&count=1&name=admin"));
+            Assert.That(back["getMe"].Count(), Is.EqualTo(2), back.ToString());
+            JObject used = JObject.Parse(Site.Get(Service + "GetUsedMeterInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + order + "&nodeName=" + Uri.EscapeDataString("水表维护")));
+            Assert.That((int)used["totalRcdNum"], Is.EqualTo(2), used.ToString());
+            // The budget's list does not hold the meters taken.
+            JObject budget = JObject.Parse(Site.Get(Service + "GetUsedMeterInfoList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&caseNo=" + order + "&nodeName=" + Uri.EscapeDataString("水表预算")));
+            Assert.That((int)budget["totalRcdNum"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ACustomersMeterIsHookedUpOnceByItsBarCode()
+        {
+            int hookMan = new Random().Next(7000000, 7999999);
+            string order = "GDH" + hookMan, code = "TXM" + hookMan;
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (@p0, N'挂接员', @p1, '', 1)", hookMan, "gj" + hookMan);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接) values (@p0, 'C1', N'张三', N'新装', N'否')", order);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接) values (@p0, 'C2', N'李四', N'新装', N'否')", order);
+            JArray users = (JArray)JObject.Parse(Site.Get(Service + "GetHookUserList?caseNo=" + order + "&sortFields=ID&direction=asc"))["getMe"];
+            Assert.That(users.Count, Is.EqualTo(2), users.ToString());
+            string hook = "{{\"ID\":{0},\"CaseNo\":\"" + order + "\",\"S_CID\":\"{1}\",\"NewBarCode\":\"" + code + "\",\"NewGYH\":\"G1\",\"NewDS\":\"3\",\"IsSupplyWaterNow\":\"是\",\"MeterEditType\":\"新装\",\"HookMan\":\"" + hookMan + "\"}}";
+            JObject hooked = JObject.Parse(Site.Post(Service + "ReportHook", string.Format(hook, (int)users[0]["ID"], "C1")));
+            Assert.That((string)hooked["statusCode"], Is.EqualTo("0000"), hooked.ToString());
+            JToken first = JObject.Parse(Site.Get(Service + "GetHookUserList?caseNo=" + order + "&sortFields=ID&direction=asc"))["getMe"][0];
+            Assert.That(new[] { (string)first["IsHooked"], (string)first["NewBarCode"], (string)first["HookMan"] }, Is.EqualTo(new[] { "是", code, "挂接员" }));
+            // Refused: the same bar code on the order's other customer.
+            JObject twice = JObject.Parse(Site.Post(Service + "ReportHook", string.Format(hook, (int)users[1]["ID"], "C2")));
+            Assert.That((string)twice["statusCode"], Is.EqualTo("1004"), twice.ToString());
+        }
+
+        [Test]
+        public void MetersAreFittedOnlyWhenAllowedAndPressurisationIsAccepted()
+        {
+            string order = "GDL" + new Random().Next(), pressurised = order + "P";
+            Execute("insert into 户表报装工单表 (工单编号, 是否需要挂表验证) values (@p0, N'是')", order);
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + order), Does.Contain("<a:string>否</a:string>"));
+            Assert.That(Site.Get(Service + "AbleLinkMeter?caseNo=" + order), Does.Contain("<statusCode>0000</statusCode>"));
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + order), Does.Contain("<a:string>是</a:string>"));
+            // Refused: secondary pressurisation needed and not yet accepted.
+            Execute("insert into 户表报装工单表 (工单编号, 是否需要二次加压) values (@p0, N'是')", pressurised);
+            Assert.That(Site.Get(Service + "IsAdbleLinkWaterMeter?caseNo=" + pressurised), Does.Contain("<a:string>否</a:string>"));
+        }
+
+        [Test]
+        public void AnOrdersUsersAreNoLongerEditedOnceAPartialAcceptanceIsDone()
+        {
+            string order = "GDA" + new Random().Next(), partial = order + "J";
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 表务类型, 局验工单编号) values (@p0, 'C1', N'新装', @p1)", order, partial);
+            Execute("insert into 户表局部验收事件工单表 (工单编号, 主工单编号, 事件状态) values (@p0, @p1, N'处理中')", partial, order);
+            Assert.That(Site.Get(Service + "DesignChange/AllowEditUserInfo?caseNo=" + order), Does.Contain(">true<"));
+            // Refused once the partial acceptance is dealt with.
+            Execute("update 户表局部验收事件工单表 set 事件状态 = N'已处理' where 工单编号 = @p0", partial);
+            Assert.That(Site.Get(Service + "DesignChange/AllowEditUserInfo?caseNo=" + order), Does.Contain(">false<"));
+        }
+
+        [Test]
+        public void AnOrdersPaymentsAreListedWithItsSums()
+        {
+            string order = "GDP" + new Random().Next();
+            Execute("insert into 户表报装工单表 (工单编号, 工程名称, 应收工程款, 签订合同工程款, 已收总金额, 未收总金额) values (@p0, N'西路户表', 1000, 1000, 600, 300)", order);
+            Execute("insert into 户表报装事件表 (工单编号) values (@p0)", order);
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计, 项目工程款) values (@p0, 'F1', N'已付费', 600, 600), (@p0, 'F2', N'未付费', 300, 300)", order);
+            JObject paid = JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("户表报装")));
+            JToken record = paid["getMe"][0];
+            Assert.That(record["付费记录"].Select(r => (string)r["付费编号"]), Is.EqualTo(new[] { "F2", "F1" }), paid.ToString());
+            Assert.That(new[] { (string)record["工程名称"], (string)record["剩余总金额"] }, Is.EqualTo(new[] { "西路户表", "100" }));
+            // Refused: a flow whose order table the code does not know.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("其他")))["say"]["statusCode"], Is.EqualTo("1008"));
+        }
     }
 }
