@@ -37,9 +37,3 @@ CREATE TABLE 三高接口业务受理失败信息表 (
     ErrorReson nvarchar(2000),
     DealStatus int DEFAULT 0
 );
-
--- The project statistics' columns of the installation orders (029's 户表报装工单表) that 055's water loss statistic (GCSSSLStatistic) reads.
-ALTER TABLE 户表报装工单表 ADD 受理号 nvarchar(50) NULL, 建议性质 nvarchar(50) NULL, 工程名称 nvarchar(200) NULL, 工程地址 nvarchar(200) NULL,
-    施工单位 nvarchar(100) NULL, 损失水量 decimal(18, 2) NULL, 水损单价 decimal(18, 2) NULL, 水损总价 decimal(18, 2) NULL, 分中心 nvarchar(50) NULL,
-    站点 nvarchar(50) NULL, 结算人 nvarchar(50) NULL;
-ALTER TABLE 户表报装事件表 ADD 受理时间 datetime NULL;
