@@ -104,3 +104,12 @@ CREATE TABLE 工单事件工单关联表 (
     任务编号 nvarchar(50),
     事件编号 nvarchar(50)
 );
+
+-- The valves of an event as 058's ValveModel holds them (AddValveOrderInfo, AttachValveWithEvent, GetValveOrderInfo):
+-- 011's 阀门开关信息表 with the columns this model adds.
+ALTER TABLE 阀门开关信息表 ADD 地理位置 nvarchar(200) NULL;
+ALTER TABLE 阀门开关信息表 ADD 最新阀门状态 nvarchar(50) NULL;
+ALTER TABLE 阀门开关信息表 ADD 开关圈数 nvarchar(50) NULL;
+ALTER TABLE 阀门开关信息表 ADD 最新开关圈数 nvarchar(50) NULL;
+ALTER TABLE 阀门开关信息表 ADD 开关度数 nvarchar(50) NULL;
+ALTER TABLE 阀门开关信息表 ADD 最新开关度数 nvarchar(50) NULL;

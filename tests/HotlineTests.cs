@@ -59,6 +59,43 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DelaysAskedTogetherAreApprovedByIdAndAnEmptyBatchOrAnUnknownIdIsRefused()
+        {
+            var asked = new JArray(new JObject { ["caseNo"] = "H27-GD-5", ["timeID"] = "H27-5", ["applyTime"] = "2026-05-01 10:00:00", ["applyMan"] = "申请丙", ["applyReason"] = "缺料" },
+                                   new JObject { ["caseNo"] = "H27-GD-6", ["timeID"] = "H27-6", ["applyTime"] = "2026-05-02 10:00:00", ["applyMan"] = "申请丙" });
+            JToken answer = JsonService.Post(Svc, "setMultApplyOverTime", asked.ToString());
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 工单延期申请表 WHERE 工单编号 IN ('H27-GD-5', 'H27-GD-6') AND 延期状态 = N'已申请'"), Is.EqualTo(2));
+            Assert.That((string)JsonService.Post(Svc, "setMultApplyOverTime", "[]")["say"]["statusCode"], Is.EqualTo("1004"));
+
+            int[] ids = PendingDelay("H27-RX-7", "H27-GD-7", "2026-06-01 10:00:00");
+            answer = JsonService.Get(Svc, "AgreeApplyDelay?ID=" + ids[0] + "&isAgree=1&oPinion=" + JsonService.Q("准"));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 6, 1, 10, 0, 0)));
+            Assert.That((string)JsonService.Get(Svc, "AgreeApplyDelay?ID=-27&isAgree=1&oPinion=")["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void AnEventsValvesAreKeptWithItsCaseAndListedAndAnUnknownEventIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO 阀门启闭申请事件表 (事件编号) VALUES ('H27-FM-1')");
+            string id = Convert.ToString(WorkflowData.Scalar("SELECT MAX(ID) FROM 阀门启闭申请事件表 WHERE 事件编号 = 'H27-FM-1'"));
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES ('H27-FM-1', 'H27-FMGD-1')");
+            var valves = new JArray(new JObject { ["编号"] = "H27-F1", ["GIS图层"] = "阀门", ["口径"] = "DN200", ["阀门状态"] = "开", ["开关圈数"] = "12" },
+                                    new JObject { ["编号"] = "H27-F2", ["GIS图层"] = "阀门", ["地理位置"] = "一路" });
+            Assert.That((string)JsonService.Post(Svc, "AddValveOrderInfo?eventid=" + id, valves.ToString())["statusCode"], Is.EqualTo("0000"));
+            valves = new JArray(new JObject { ["编号"] = "H27-F3", ["GIS图层"] = "排气阀" });
+            Assert.That((string)JsonService.Post(Svc, "AttachValveWithEvent?eventTable=" + JsonService.Q("阀门启闭申请事件表") + "&eventId=" + id, valves.ToString())["statusCode"], Is.EqualTo("0000"));
+
+            JToken list = JsonService.Get(Svc, "GetValveOrderInfo?eventCode=H27-FM-1")["getMe"];
+            Assert.That(list.Select(v => (string)v["编号"] + "/" + (string)v["工单编号"]), Is.EqualTo(new[] { "H27-F1/H27-FMGD-1", "H27-F2/H27-FMGD-1", "H27-F3/H27-FMGD-1" }));
+            Assert.That((string)list[0]["开关圈数"] + (string)list[1]["地理位置"], Is.EqualTo("12一路"));
+
+            Assert.That((string)JsonService.Post(Svc, "AddValveOrderInfo?eventid=-27", valves.ToString())["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)JsonService.Get(Svc, "GetValveOrderInfo?eventCode=")["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
         {
             int[] ids = PendingDelay("H27-RX-2", "H27-GD-2", "2026-04-01 10:00:00");

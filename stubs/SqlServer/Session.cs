@@ -227,7 +227,8 @@ sealed partial class Session
             {
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
-                if (s.Transaction != null) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("unless ") && Exists(s.Transaction.Substring(7), parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && !s.Transaction.StartsWith("unless ")) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 var (owner, conn, t) = Target();
                 lock (conn)
                 {
@@ -291,6 +292,17 @@ sealed partial class Session
         cmd.CommandText = "ALTER TABLE " + names[0] + " RENAME TO " + names[1];
         cmd.Transaction = tx;
         cmd.ExecuteNonQuery();
+    }
+
+    /// <summary>Whether the query finds a row (IF [NOT] EXISTS (query)).</summary>
+    bool Exists(string sql, Dictionary<string, object> parameters)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.Transaction = tx;
+        cmd.CommandText = sql;
+        foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+        using var reader = cmd.ExecuteReader();
+        return reader.Read();
     }
 
     /// <summary>SELECT * INTO target FROM source: a table of source's definition (its IDENTITY column too) named target, with source's rows.</summary>

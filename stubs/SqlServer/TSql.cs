@@ -202,6 +202,15 @@ static class TSql
                 int open = stmt.FindIndex(x => x.IsOp("("));
                 int close = open < 0 ? -1 : Close(stmt, open);
                 var then = close < 0 ? new List<Tok>() : stmt.Skip(close + 1).Where(x => x.Type != T.Space).ToList();
+                // IF NOT EXISTS (query) ALTER TABLE t ADD c type (302's ColExistAndInsert, asking syscolumns): the ALTER, run unless the query finds a row.
+                if (second.Is("not") && then.Count > 3 && then[0].Is("alter") && then[1].Is("table"))
+                {
+                    var query = Translate(Join(stmt.Skip(open + 1).Take(close - open - 1)));
+                    var alter = Translate(Join(stmt.Skip(stmt.IndexOf(then[0]))));
+                    if (query.Count != 1 || alter.Count != 1 || query[0].Sql == null || alter[0].Sql == null) throw new NotSupportedException("IF NOT EXISTS " + Join(stmt));
+                    result.Add(new Statement(alter[0].Sql, "unless " + query[0].Sql));
+                    continue;
+                }
                 if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
                     throw new NotSupportedException("IF EXISTS " + Join(stmt));
                 result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(stmt.Skip(stmt.IndexOf(then[1]) + 1))));

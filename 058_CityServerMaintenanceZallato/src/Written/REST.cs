@@ -89,17 +89,22 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Status AddValveOrderInfo(string eventid, List<ValveModel> items)
         {
-            throw Pending();
+            return ValveOper.AddValveWithEvent("阀门启闭申请事件表", eventid, items);
         }
 
         public CityServer.Lawer.Results<ValveModel> GetValveOrderInfo(string eventCode)
         {
-            throw Pending();
+            Results<ValveModel> results = new Results<ValveModel>();
+            string statusCode, errMsg;
+            results.getMe = ValveOper.GetValveOrderInfo(eventCode, out statusCode, out errMsg);
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Status AddValveWithEvent(string eventTable, string eventId, List<ValveModel> items)
         {
-            throw Pending();
+            return ValveOper.AddValveWithEvent(eventTable, eventId, items);
         }
 
         public void EstablishTable()
@@ -177,7 +182,7 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> AgreeApplyDelay(string ID, string isAgree, string oPinion)
         {
-            throw Pending();
+            return new CaseManageREST().AgreeApplyDelay(ID, null, isAgree, oPinion);
         }
 
         public CityServer.Lawer.Results<CaseItemNew> GetCaseOverviewBoxWithPaging_WJ(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string repairName, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string eventCode, string department, string readingTime, string reportTimeFrom, string reportTimeTo)
@@ -207,7 +212,22 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<string> setMultApplyOverTime(List<TelnoDex.ApplyModel> applyInfo)
         {
-            throw Pending();
+            Results<string> results = new Results<string>();
+            if (applyInfo == null || applyInfo.Count == 0)
+            {
+                results.say.statusCode = "1004";
+                results.say.errMsg = "延期申请为空";
+                return results;
+            }
+            foreach (ApplyModel apply in applyInfo)
+            {
+                results = new CaseManageREST().setApplyOverTime(apply);
+                if (results.say.statusCode != "0000")
+                {
+                    break;
+                }
+            }
+            return results;
         }
 
         public CityServer.Lawer.Results<string> BatchMaintenanceDelayHistoryData(string action)
