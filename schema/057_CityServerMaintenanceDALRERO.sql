@@ -94,3 +94,63 @@ CREATE TABLE da_khxx (
     SFZBH nvarchar(50),
     EMAIL nvarchar(100)
 );
+
+-- The meter hook-up lists (getMeterHookInfo): the meters installed (工程发表单), the users they are hooked to
+-- (工程发表用户信息表, by 水表用户号) and the orders of those users' projects, by their kind.
+CREATE TABLE 工程发表单 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    装表位置 nvarchar(200),
+    发表凭证 nvarchar(200),
+    装表人 nvarchar(50),
+    装表时间 datetime,
+    水表口径 nvarchar(50),
+    表身号 nvarchar(50),
+    水表低度 nvarchar(50),
+    用途 nvarchar(50),
+    水表用户号 nvarchar(50)
+);
+
+CREATE TABLE 工程发表用户信息表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    水表用户号 nvarchar(50),
+    用户名 nvarchar(100),
+    用户手机 nvarchar(50),
+    用户身份证号 nvarchar(50),
+    工单编号 nvarchar(50)
+);
+
+CREATE TABLE 居民新装与改装工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    用户名 nvarchar(100)
+);
+
+CREATE TABLE 单位用户工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    用户名 nvarchar(100)
+);
+
+CREATE TABLE 改造工程工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程名称 nvarchar(100)
+);
+
+-- A case's users' meters (getUserMeterInfo, ImportUserInfo, getBackUserMeterInfo, BackUserMeter; the flow hook sets
+-- their 水表状态 as the case moves on).
+CREATE TABLE 居民用户水表表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    申请人 nvarchar(100),
+    申请人电话 nvarchar(50),
+    申请人身份证 nvarchar(50),
+    申请人地址 nvarchar(200),
+    表身号 nvarchar(50),
+    材质 nvarchar(50),
+    类别 nvarchar(50),
+    水表口径 nvarchar(50),
+    型号 nvarchar(50),
+    水表状态 nvarchar(50),
+    更新时间 datetime
+);

@@ -75,5 +75,38 @@ namespace CityInterface.Tests
             // Refused: a customer the billing system does not know.
             Assert.That((string)JObject.Parse(Site.Get(Service + "getUserInfoByUserCode?userCode=" + code + "X"))["say"]["statusCode"], Is.EqualTo("1004"));
         }
+    
+
+        [Test]
+        public void TheMetersInstalledAreListedWithTheirUsersProjectsAndABadSortIsRefused()
+        {
+            string k = "FB" + new Random().Next();
+            Execute("insert into 居民新装与改装工单表 (工单编号, 用户名) values (@p0, N'王五')", k);
+            Execute("insert into 工程发表用户信息表 (水表用户号, 用户名, 用户手机, 工单编号) values (@p0, N'王五', N'13600000000', @p1)", "U" + k, k);
+            Execute("insert into 工程发表单 (表身号, 水表口径, 装表人, 水表用户号) values (@p0, N'DN20', N'装表甲', @p1), (@p2, N'DN20', N'装表甲', null)", k + "-1", "U" + k, k + "-2");
+            string list = "getMeterHookInfo?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&dateFrom=&dateTo=&ProjectType=&MeterUser=" + Uri.EscapeDataString("装表甲") +
+                          "&ConnectUser={0}&MeterSize=DN20&MeterInfo=" + k;
+            JToken hooked = JObject.Parse(Site.Get(Service + string.Format(list, Uri.EscapeDataString("已关联"))))["getMe"].Single();
+            Assert.That(new[] { (string)hooked["meterCode"], (string)hooked["applyMan"], (string)hooked["projectName"], (string)hooked["projecttype"], (string)hooked["projectCode"] },
+                Is.EqualTo(new[] { k + "-1", "王五", "王五", "居民新装与改装", k }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(list, Uri.EscapeDataString("未关联"))))["getMe"].Single()["meterCode"], Is.EqualTo(k + "-2"));
+            // Refused: a sort by a column the list has not.
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(list, "").Replace("sortFields=ID", "sortFields=NoSuchColumn")))["say"]["statusCode"], Is.EqualTo("1008"));
+        }
+
+        [Test]
+        public void ACasesMetersAreListedAndOneSentIsTakenBackAndAnUnknownOneIsRefused()
+        {
+            string caseNo = "TB" + new Random().Next();
+            Execute("insert into 居民用户水表表 (工单编号, 申请人, 表身号, 水表状态) values (@p0, N'赵六', N'T1', N'已发表'), (@p0, N'钱七', N'T2', N'已配表')", caseNo);
+            string query = "?pageSize=&pageIndex=&sortFields=&direction=&dateFrom=&dateTo=&caseNo=" + caseNo + "&userMeterInfo=";
+            Assert.That(JObject.Parse(Site.Get(Service + "getUserMeterInfo" + query))["getMe"].Select(m => (string)m["meterCode"]), Is.EquivalentTo(new[] { "T1", "T2" }));
+            JToken sent = JObject.Parse(Site.Get(Service + "getBackUserMeterInfo" + query))["getMe"].Single();
+            Assert.That((string)sent["applyMan"], Is.EqualTo("赵六"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "BackUserMeter?ID=" + (int)sent["ID"]))["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "getBackUserMeterInfo" + query))["getMe"].Single()["meterState"], Is.EqualTo("退表中"));
+            // Refused: a meter that is not there.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "BackUserMeter?ID=0"))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
     }
 }
