@@ -173,6 +173,25 @@ namespace CityInterface.Tests
             JObject maintained = Get("Maintenance/GetMaintainRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0]);
             Assert.That(maintained["getMe"].Any(m => (int)m["taskId"] == taskId && (int)m["isFeedback"] == 1), Is.True);
 
+            // The handset's device by its number or ID with its tasks and attributes, the feedback form by the device's ID,
+            // the plan's devices, the task's businesses and its devices by department, the cycles.
+            string byNo = "Maintenance/" + user + "/{0}?bizName=" + Uri.EscapeDataString(biz) + "&deviceNo={1}";
+            JToken info = Get(string.Format(byNo, "GetDeviceInfo", deviceNo))["getMe"][0];
+            Assert.That(info["Values"].First(v => (string)v["FieldName"] == "设备编号")["FieldValue"].ToString(), Is.EqualTo(deviceNo));
+            Assert.That(Get(string.Format(byNo, "GetDeviceAndTasks", deviceNo))["getMe"][0]["tasks"].Select(t => (string)t["taskNo"]), Does.Contain(taskNo));
+            Assert.That(Get("Maintenance/" + user + "/GetDeviceAndTasksById?bizName=" + Uri.EscapeDataString(biz) + "&deviceId=" + ids[0])["getMe"][0]["tasks"].Select(t => (string)t["taskNo"]), Does.Contain(taskNo));
+            Assert.That((string)Get(string.Format(byNo, "GetDeviceAttributeInfo", deviceNo) + "&deviceId=")["getMe"].First(a => (string)a["key"] == "设备编号")["value"], Is.EqualTo(deviceNo));
+            Assert.That(Get("Maintenance/GetFeedbackSchemaByDeviceId?deviceId=" + ids[0] + "&taskNo=" + taskNo)["getMe"][0]["Groups"][0]["Schema"].Select(f => (string)f["FieldName"]), Does.Contain("检查情况"));
+            Assert.That(Get("Maintenance/GetYHPlanEquipmentList?planId=" + plan)["getMe"].Select(d => (int)d["ID"]), Is.EquivalentTo(ids));
+            Assert.That(Get("Maintenance/GetDeviceBizNamesByTaskId?taskId=" + taskId + "&deptName=")["getMe"].Select(b => (string)b), Is.EqualTo(new[] { biz }));
+            JArray departs = JArray.Parse(Site.Get(Service + "TaskOper/GetTaskDepartDetail?taskId=" + taskId));
+            Assert.That(departs.Single()["yhDetail"].Select(d => (string)d["设备ID"]), Is.EquivalentTo(ids.Select(i => i.ToString())));
+            Assert.That(Get("Maintenance/FetchPlanCycleList?userID=" + user)["getMe"].Select(c => (string)c["ID"]), Does.Contain(cycle.ToString()));
+            Assert.That(Get("Maintenance/GetPatrilerExecuter")["getMe"].Select(n => (string)n), Does.Contain("养护工"));
+            Assert.That(Code(Get(string.Format(byNo, "GetDeviceAndTasks", "NONE"))), Is.EqualTo("1002"));
+            Assert.That(Code(Get("Maintenance/GetFeedbackSchemaByDeviceId?deviceId=0&taskNo=" + taskNo)), Is.EqualTo("1005"));
+            Assert.That(Code(Get("Maintenance/GetYHPlanEquipmentList?planId=0")), Is.EqualTo("1001"));
+
             // Refused: a plan that does not exist, a device that is in no task.
             Assert.That((string)Get("Maintenance/" + user + "/CreateTask?planId=0")["statusCode"], Is.EqualTo("0001"));
             Assert.That(Code(Get("Maintenance/GetFeedbackSchemaByDeviceNo?deviceNo=NONE&taskNo=" + taskNo)), Is.EqualTo("1005"));
