@@ -79,6 +79,11 @@ namespace CityInterface.Tests
             Assert.That((int)equipment["getMe"][0]["ID"], Is.EqualTo(ids[1]));
             Assert.That(Get("Maintenance/getEquipmentType?bizName=" + Uri.EscapeDataString(biz))["getMe"].Select(t => (string)t), Is.EqualTo(new[] { type }));
 
+            // The businesses with their categories, and the departments of a category's ledgers (none for a category that has none).
+            Assert.That((string)Get("Maintenance/GetBizInfoData")["getMe"].Single(b => (string)b["bizName"] == biz)["parent"], Is.EqualTo(type));
+            Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { type }))).Select(d => (string)d), Does.Contain("一站"));
+            Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { "无此类" + type }))), Is.Empty);
+
             // A business without a ledger is refused.
             JObject refused = Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString("无此业务") + "&emId=1");
             Assert.That(Code(refused), Is.EqualTo("1001"));
@@ -188,6 +193,18 @@ namespace CityInterface.Tests
             Assert.That(departs.Single()["yhDetail"].Select(d => (string)d["设备ID"]), Is.EquivalentTo(ids.Select(i => i.ToString())));
             Assert.That(Get("Maintenance/FetchPlanCycleList?userID=" + user)["getMe"].Select(c => (string)c["ID"]), Does.Contain(cycle.ToString()));
             Assert.That(Get("Maintenance/GetPatrilerExecuter")["getMe"].Select(n => (string)n), Does.Contain("养护工"));
+            // The tasks' states: done once each device that needs its feedback has it, not before.
+            Assert.That(JToken.Parse(Site.Get(Service + "Maintenance/UpdateTaskState")).ToString(), Is.Empty);
+            Assert.That(Scalar("select 任务状态 from 设备管理_养护任务表 where ID = @p0", taskId), Is.EqualTo("已分派"));
+            string otherNo = (string)Scalar("select 设备编号 from " + Ledger + " where ID = @p0", ids[1]);
+            Get("Maintenance/" + user + "/DeviceArriveByNo?deviceNo=" + otherNo);
+            Assert.That(Code(Post("Maintenance/" + user + "/DeviceFeedback?deviceNo=" + otherNo + "&deviceId=&taskNo=" + taskNo, feedback)), Is.EqualTo("0000"));
+            Site.Get(Service + "Maintenance/UpdateTaskState");
+            Assert.That(Scalar("select 任务状态 from 设备管理_养护任务表 where ID = @p0", taskId), Is.EqualTo("已完成"));
+            // The patrol persons of the stations (groups of type 2 named 站点_...).
+            Execute("insert into FLOW_GROUPS (名称, 类型, VISIBLE) values (@p0, 2, 'all')", "站点_养护" + user);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select @p0, max(机构ID) from FLOW_GROUPS where 名称 = @p1", user, "站点_养护" + user);
+            Assert.That((string)Get("Maintenance/GetPatrolerInfoList?deptName=")["getMe"].Single(p => (int)p["ID"] == user)["StationName"], Is.EqualTo("站点_养护" + user));
             Assert.That(Code(Get(string.Format(byNo, "GetDeviceAndTasks", "NONE"))), Is.EqualTo("1002"));
             Assert.That(Code(Get("Maintenance/GetFeedbackSchemaByDeviceId?deviceId=0&taskNo=" + taskNo)), Is.EqualTo("1005"));
             Assert.That(Code(Get("Maintenance/GetYHPlanEquipmentList?planId=0")), Is.EqualTo("1001"));
@@ -234,9 +251,14 @@ namespace CityInterface.Tests
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Is.Empty);
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Does.StartWith("已经存在该部门"));
             // Each row comes as its columns' Key/Value pairs.
+            // A department's QR code picture kept in the file centre, its path on the department; a name that is no file name is refused.
+            Assert.That(Site.Post(Service + "QrcodeOper/AddEquipmentQRCodeNew", JsonConvert.SerializeObject(new[] { dept + "-data:image/jpeg;base64,/9j/AAAA" })), Is.EqualTo("\"\""));
+            Assert.That((string)JToken.Parse(Site.Post(Service + "QrcodeOper/AddEquipmentQRCodeNew", JsonConvert.SerializeObject(new[] { "a/b-data:image/jpeg;base64,/9j/AAAA" }))), Does.StartWith("失败部门名称有误"));
             JArray found = JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept)));
             var row = found.Single().ToDictionary(c => (string)c["Key"], c => (string)c["Value"]);
             Assert.That(row["部门名称"], Is.EqualTo(dept));
+            Assert.That(row["二维码"], Does.EndWith("部门二维码\\" + dept + ".jpg"));
+
             Site.Get(Service + "QrcodeOper/DelDepartQrcode?id=" + row["ID"]);
             Assert.That(JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept))), Is.Empty);
 
