@@ -84,6 +84,11 @@ namespace CityInterface.Tests
             Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { type }))).Select(d => (string)d), Does.Contain("一站"));
             Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { "无此类" + type }))), Is.Empty);
 
+            // A device's QR code picture kept in the file centre, its path on the device; a device of no number is refused.
+            Assert.That(Code(Post("Maintenance/addEquipmentQRCode", new[] { new { bizName = biz, id = ids[1].ToString(), qrcode = "data:image/jpeg;base64,/9j/AAAA" } })), Is.EqualTo("0000"));
+            Assert.That((string)Scalar("select 二维码 from " + Ledger + " where ID = @p0", ids[1]), Does.EndWith(biz + "-" + ids[1] + ".jpg"));
+            Assert.That(Code(Post("Maintenance/addEquipmentQRCode", new[] { new { bizName = biz, id = "0", qrcode = "/9j/AAAA" } })), Is.EqualTo("1001"));
+
             // A business without a ledger is refused.
             JObject refused = Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString("无此业务") + "&emId=1");
             Assert.That(Code(refused), Is.EqualTo("1001"));
@@ -286,6 +291,8 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select 故障 from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo("故障"));
             JObject records = Get("Maintenance/9/GetRepairRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0]);
             Assert.That((string)records["getMe"].Single()["EventCode"], Is.EqualTo(code));
+            string deviceNo = (string)Scalar("select 设备编号 from " + Ledger + " where ID = @p0", ids[0]);
+            Assert.That((string)Get("Maintenance/GetDeviceRepairRecord?bizName=" + Uri.EscapeDataString(biz) + "&deviceNo=" + deviceNo + "&deviceId=")["getMe"].Single()["EventCode"], Is.EqualTo(code));
             Assert.That(Get("Maintenance/GetEventEqmentList?eventType=&tableName=" + Uri.EscapeDataString("设备管理_维修记录表") + "&eventCode=" + code)["getMe"].Select(e => (int)e["ID"]), Is.EqualTo(new[] { ids[0] }));
 
             JObject faults = Get("Maintenance/GetEquipmentFaultNumber?bizName=" + Uri.EscapeDataString(biz));
