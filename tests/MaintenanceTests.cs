@@ -220,6 +220,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThePlansAreEditedAndTheSchedulerMakesTheirTasksToBeDispatched()
+        {
+            string type, sys;
+            int[] ids;
+            string biz = Business(out type, out sys, out ids);
+            JObject created = Post("Maintenance/CreatePlan", new
+            {
+                creatorID = "9", cycleID = DailyCycle().ToString(), startTime = DateTime.Today.ToString("yyyy-MM-dd"), endTime = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd 23:59:59"),
+                planName = "自动" + biz, userIDs = "9", userNames = "养护工", idInfos = ids[0] + "-" + biz, station = "一站"
+            });
+            int plan = int.Parse((string)created["errMsg"]);
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = plan.ToString(), planName = "改名" + biz, startTime = DateTime.Today.ToString("yyyy-MM-dd"),
+                endTime = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd 23:59:59"), remarks = "改" })["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 计划名称 from 设备管理_养护计划模板表 where ID = @p0", plan), Is.EqualTo("改名" + biz));
+
+            Assert.That((string)Get("Maintenance/CreateTaskAuto?dispatchTask=0")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select count(*) from 设备管理_养护任务表 where 计划ID = @p0 and 任务状态 = N'待分派'", plan), Is.GreaterThanOrEqualTo(1));
+            // Refused: a plan that is not there, an end before the start.
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = "0", planName = "x", startTime = "2024-01-01", endTime = "2024-01-02" })["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = plan.ToString(), planName = "x", startTime = "2024-01-02", endTime = "2024-01-01" })["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void TasksAreCountedByStateDispatchedEditedAndDeleted()
         {
             string type, sys;
