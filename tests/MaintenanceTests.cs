@@ -345,6 +345,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADeviceIsAddedCoupledFromAWorkbookAndRelinkedToItsCategory()
+        {
+            string type, sys;
+            int[] ids;
+            string biz = Business(out type, out sys, out ids);
+            foreach (string field in new[] { "业务名称", "设备名称", "设备编号" })
+                Execute("insert into 工单表字段配置表 (表名, 字段名, 别名, 类型) select @p0, @p1, @p1, N'文本' where not exists (select 1 from 工单表字段配置表 where 表名 = @p0 and 字段名 = @p1)", Ledger, field);
+            string no = "OU" + biz.Substring(3);
+            var form = new { Values = new[] { new { FieldName = "业务名称", FieldValue = biz }, new { FieldName = "设备名称", FieldValue = "耦合泵" }, new { FieldName = "设备编号", FieldValue = no } } };
+            JObject saved = Post("Maintenance/SaveTableDataInfo?tableName=" + Uri.EscapeDataString(Ledger) + "&userId=9", form);
+            Assert.That(Code(saved), Is.EqualTo("0000"), saved.ToString());
+            int id = (int)saved["getMe"][0];
+            Assert.That(Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + id)["getMe"].Select(l => (string)l["operType"]), Is.EqualTo(new[] { "入库" }));
+            Assert.That(Code(Post("Maintenance/SaveTableDataInfo?tableName=" + Uri.EscapeDataString(Ledger) + "&userId=9", new { Values = new object[0] })), Is.EqualTo("2001"));
+
+            // The device of the workbook coupled under the first device; a device number the ledger has not is refused.
+            var coupling = new { filePath = Workbook(biz, new[] { "业务名称", "设备编号" }, new[] { biz, no }), idInfos = new[] { ids[0] + "-" + biz } };
+            Assert.That(Code(Post("Maintenance/ImportCoupling?userId=9", coupling)), Is.EqualTo("0000"));
+            Assert.That(Scalar("select 父设备ID from " + Ledger + " where ID = @p0", id), Is.EqualTo(ids[0]));
+            Assert.That(Code(Post("Maintenance/ImportCoupling?userId=9", new { filePath = Workbook(biz, new[] { "业务名称", "设备编号" }, new[] { biz, no + "X" }), idInfos = coupling.idInfos })), Is.EqualTo("1002"));
+
+            // The ledger's records relinked to their category of 设备关系配置表; a business without a ledger is refused.
+            Assert.That((string)Get("Maintenance/9/InitSonAccountTable?bizName=" + Uri.EscapeDataString(biz))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select TYPEID from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo(Scalar("select ID from 设备关系配置表 where 设备名称 = @p0", biz)));
+            Assert.That((string)Get("Maintenance/9/InitSonAccountTable?bizName=" + Uri.EscapeDataString("无此业务" + biz))["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ALedgerWorkbookIsImported()
         {
             string type, sys;
