@@ -392,6 +392,15 @@ namespace CityInterface.Tests
             JObject twice = JObject.Parse(Site.Get(Service + "Maintenance/ImportTemplateData?userName=admin&filePath=" + good));
             Assert.That((string)twice["statusCode"], Is.EqualTo("EX1001"));
             Assert.That(Scalar("select count(*) from " + Ledger + " where 设备编号 = @p0", no), Is.EqualTo(1));
+
+            // The business's template: a sheet of its ledger's fields under the download folder; a business without a ledger is refused.
+            Execute("update 设备养护配置表 set 台账字段集 = N'设备名称,设备编号,状态' where 业务名称 = @p0", biz);
+            JObject exported = Post("Maintenance/ExportTemplate?exportName=" + Uri.EscapeDataString("模板" + biz), new[] { biz });
+            Assert.That(Code(exported), Is.EqualTo("0000"), exported.ToString());
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            using (var file = System.IO.File.OpenRead(root + ((string)exported["getMe"][0]).Replace('\\', '/')))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheet(biz), Is.Not.Null);
+            Assert.That(Code(Post("Maintenance/ExportTemplate?exportName=x", new[] { "无此业务" + biz })), Is.EqualTo("1001"));
         }
     }
 }
