@@ -112,6 +112,12 @@ namespace CityInterface.Tests
             Assert.That(life["getMe"].Select(l => (string)l["operType"]), Is.EqualTo(new[] { "报废", "变更负责人" }));
             Assert.That((string)life["getMe"][1]["operDesc"], Does.Contain("李四"));
 
+            // Its transfers among the life cycle's records (设备管理_设备生命周期记录表); a business without a ledger is refused.
+            Execute("insert into 设备管理_设备生命周期记录表 (业务类型, 设备ID, 操作类型, 操作人, 操作描述, 操作时间) values (@p0, @p1, N'调拨', N'调度员', N'调往二站', '2024-05-01')", biz, ids[0]);
+            JToken moved = Get("Maintenance/9/GetAllocationRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0])["getMe"].Single();
+            Assert.That((string)moved["allocationPerson"] + "|" + (string)moved["operDesc"], Is.EqualTo("调度员|调往二站"));
+            Assert.That(Code(Get("Maintenance/9/GetAllocationRecordData?bizName=" + Uri.EscapeDataString("无此业务") + "&emId=" + ids[0])), Is.EqualTo("1001"));
+
             Assert.That(Code(Post("Maintenance/DeleteEquips?userId=9", new[] { device })), Is.EqualTo("0000"));
             Assert.That(Scalar("select 是否删除 from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo(1));
             // A state the ledger does not know, and a device that is not "ID-业务名称", are refused.
