@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -88,6 +90,49 @@ namespace CityInterface.Tests
             Assert.That((string)History(" ")["say"]["statusCode"], Is.EqualTo("0001"));
             Assert.That((string)History(applyNo)["say"]["statusCode"], Is.EqualTo("0002"));
             Assert.That((string)History("SQ-none")["say"]["statusCode"], Is.EqualTo("0002"));
+        }
+    
+
+        /// <summary>055's hook (CityServer.Maintenance.LORROVEX.dll, the 接口配置 of the flow 户表报装) pushes an installation order's new
+        /// step to the WeChat business hall (PojStatus2WeiXin) when 302's case manager hands the case on and the dictionary names the
+        /// hall's host; without the host nothing is pushed.</summary>
+        [Test, Category("SqlServer")]
+        public void AnOrdersStepIsPushedToTheHallWhenItsCaseIsHandedOn()
+        {
+            const int flow = 2910;
+            const string eventName = "户表报装029", events = "W29_户表报装事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 事件状态 nvarchar(20), 是否删除 int)");
+            CaseFlows.Make(flow, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
+            CaseFlows.Configure(eventName, events, "户表报装", "CityServer.Maintenance.LORROVEX.dll", "户表报装工单表", "用户申请", "申请号");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9100, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (2901, N'微信掌上营业厅地址', '127.0.0.1:8120', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
+            var steps = new List<string[]>();
+            try
+            {
+                using (new SmsGateway("http://127.0.0.1:8120/").WeiXinHall(steps))
+                {
+                    string applyNo = "SQ" + random.Next(100000, 999999), eventCode = "HB" + random.Next(100000, 999999), other = eventCode + "X";
+                    Execute("insert into " + events + " (事件编号, 事件状态, 是否删除) values (@p0, N'处理中', 0), (@p1, N'处理中', 0)", eventCode, other);
+                    string caseNo = CaseFlows.Open(flow, eventCode, eventName, "户表报装");
+                    Execute("insert into [户表报装工单表] (工单编号, 申请号, 是否删除) values (@p0, @p1, 0)", caseNo, applyNo);
+                    string handed = CaseFlows.Step("户表报装", "用户申请", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 1), UserB, "申请号", applyNo);
+                    Assert.That(handed, Does.Contain("\"errMsg\":\"\""), handed);
+                    string[] step = steps.Single();
+                    Assert.That(step.Take(2), Is.EqualTo(new[] { applyNo, "现场勘查" }));
+
+                    // Without the hall's host in the dictionary nothing is pushed.
+                    Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");
+                    string otherCase = CaseFlows.Open(flow, other, eventName, "户表报装");
+                    CaseFlows.Step("户表报装", "用户申请", otherCase, other, eventName, events, UserA, CaseFlows.Activity(flow, 1), UserB, "申请号", "");
+                    Assert.That(steps.Count, Is.EqualTo(1));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+            }
         }
     }
 }
