@@ -113,3 +113,39 @@ ALTER TABLE 阀门开关信息表 ADD 开关圈数 nvarchar(50) NULL;
 ALTER TABLE 阀门开关信息表 ADD 最新开关圈数 nvarchar(50) NULL;
 ALTER TABLE 阀门开关信息表 ADD 开关度数 nvarchar(50) NULL;
 ALTER TABLE 阀门开关信息表 ADD 最新开关度数 nvarchar(50) NULL;
+
+-- The leak reports (检漏事件上报's event table: the flow hook numbers their 漏点编号 by day and sends them to the hotline), whose
+-- rows are the leak ledger (GetLeakAccountInfo, the columns of LeakAccountModel).
+CREATE TABLE 检漏事件上报表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    工单编号 nvarchar(50),
+    事件状态 nvarchar(50),
+    热线工单编号 nvarchar(200),
+    上报时间 datetime,
+    上报人名称 nvarchar(50),
+    上报人电话 nvarchar(50),
+    上报人部门 nvarchar(100),
+    处理部门 nvarchar(100),
+    漏点编号 nvarchar(50),
+    反应区名 nvarchar(200),
+    漏点地址 nvarchar(200),
+    管材 nvarchar(50),
+    管径 nvarchar(50),
+    埋深 nvarchar(50),
+    漏口位置 nvarchar(100),
+    腐蚀情况 nvarchar(100),
+    结垢情况 nvarchar(100),
+    漏点类型 nvarchar(50),
+    报漏日期 datetime,
+    是否已开挖 nvarchar(10),
+    修漏日期 datetime,
+    审核前面积 nvarchar(50),
+    审核后面积 nvarchar(50),
+    信息编号 nvarchar(50),
+    是否为小区 nvarchar(10),
+    估算漏量 nvarchar(50),
+    审核后漏量 nvarchar(50),
+    备注 nvarchar(500),
+    是否删除 int
+);

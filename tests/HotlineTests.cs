@@ -96,6 +96,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheLeakLedgerPagesAStationsLiveLeakReportsAndASortWithSqlInItIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO 检漏事件上报表 (漏点编号, 漏点地址, 反应区名, 管径, 报漏日期, 上报时间, 上报人名称, 处理部门, 是否删除) VALUES " +
+                "('H27LD01', N'一路', N'东区', 'DN100', '2031-03-02', '2031-03-02 09:00:00', N'检漏甲', N'H27站', 0), " +
+                "('H27LD02', N'二路', N'东区', 'DN200', '2031-03-05', '2031-03-05 09:00:00', N'检漏甲', N'H27站', 0), " +
+                "('H27LD03', N'三路', N'东区', 'DN300', '2031-03-06', '2031-03-06 09:00:00', N'检漏甲', N'H27站', 1), " +
+                "('H27LD04', N'四路', N'东区', 'DN300', '2031-04-06', '2031-04-06 09:00:00', N'检漏甲', N'H27站', 0)");
+            string query = "GetLeakAccountInfo?pageSize=1&pageIndex={0}&station=" + JsonService.Q("H27站") + "&dateFrom=2031-03-01&dateTo=2031-03-31&searchInfo=H27LD&sortFields={1}&direction=desc&reportMan=" + JsonService.Q("检漏甲");
+            JToken first = JsonService.Get(Svc, string.Format(query, 1, "漏点编号"));
+            Assert.That((int)first["totalRcdNum"], Is.EqualTo(2), first.ToString());
+            JToken leak = first["getMe"].Single();
+            Assert.That(new[] { (string)leak["漏点编号"], (string)leak["漏点地址"], (string)leak["管径"] }, Is.EqualTo(new[] { "H27LD02", "二路", "DN200" }));
+            Assert.That(DateTime.Parse((string)leak["报漏日期"]), Is.EqualTo(new DateTime(2031, 3, 5)));
+            Assert.That((string)JsonService.Get(Svc, string.Format(query, 2, "漏点编号"))["getMe"].Single()["漏点编号"], Is.EqualTo("H27LD01"));
+            // A sort by what is no column of the ledger falls back to the report time; the service's parameter check refuses a value with SQL in it.
+            Assert.That((string)JsonService.Get(Svc, string.Format(query, 1, "x"))["getMe"].Single()["漏点编号"], Is.EqualTo("H27LD02"));
+            using (var refused = JsonService.Send(Svc, "GET", string.Format(query, 1, JsonService.Q("x;drop"))))
+                Assert.That(Site.Read(refused), Does.Contain("非法字符"));
+        }
+
+        [Test]
         public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
         {
             int[] ids = PendingDelay("H27-RX-2", "H27-GD-2", "2026-04-01 10:00:00");

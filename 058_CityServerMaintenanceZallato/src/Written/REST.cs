@@ -84,7 +84,17 @@ namespace CityServer.Maintenance.Zallato
 
         public CityServer.Lawer.Results<LeakAccountModel> GetLeakAccountInfo(string pageSize, string pageIndex, string station, string dateFrom, string dateTo, string searchInfo, string sortFields, string direction,string reportMan)
         {
-            throw Pending();
+            Results<LeakAccountModel> results = new Results<LeakAccountModel>();
+            int size, index, total;
+            string statusCode, errMsg;
+            int.TryParse(pageSize, out size);
+            int.TryParse(pageIndex, out index);
+            results.getMe = LeakAccountOper.GetLeakAccountInfo(size, index, station, dateFrom, dateTo, searchInfo, sortFields, direction, reportMan, out total, out statusCode, out errMsg);
+            results.totalRcdNum = total;
+            results.currentPageIndex = index;
+            results.say.statusCode = statusCode;
+            results.say.errMsg = errMsg;
+            return results;
         }
 
         public CityServer.Lawer.Status AddValveOrderInfo(string eventid, List<ValveModel> items)
