@@ -178,6 +178,14 @@ namespace CityInterface.Tests
                 Assert.That((int)answer["totalRcdNum"], Is.EqualTo(2));
                 Assert.That(answer["getMe"].ToString(), Does.Contain("H27-XC-1").And.Contain("黄河路2号"));
 
+                // Its events counted by state, and exported to a workbook.
+                JToken states = JsonService.Get(Svc, "EventManage/GetEventOverviewStateNum?userID=&station=&businessType=&eventState=&eventName=" + JsonService.Q(name) +
+                    "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + JsonService.Q("业务系统") + "&sameStation=");
+                Assert.That(states["getMe"].Where(t => (string)t["Status"] == "全部" || (string)t["Status"] == "待处理").Select(t => (int)t["Num"]), Is.EqualTo(new[] { 2, 2 }), states.ToString());
+                JToken exported = JsonService.Get(Svc, "EventManage/WJ_ExportEventOverviewInfo?sortFields=ID&direction=asc&userID=&sysType=" + JsonService.Q("业务系统") +
+                    "&station=&businessType=&eventState=&eventName=" + JsonService.Q(name) + "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=");
+                Assert.That((string)exported["getMe"].Single(), Does.EndWith("事件总览列表.xlsx"), exported.ToString());
+
                 answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q("H27无此事件")), "application/x-www-form-urlencoded");
                 Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1003"));
             }
