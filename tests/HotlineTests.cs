@@ -144,6 +144,9 @@ namespace CityInterface.Tests
             order = new JObject { ["SerialNumber"] = "H27-RX-6", ["Slzd"] = "H27无此部门" };
             Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-6'"), Is.EqualTo(0));
+            // The station that takes a department's orders; none for a department that is not there.
+            Assert.That((string)JsonService.Get(Svc, "GetStationByDepartment?station=" + JsonService.Q("管网运行部")), Is.EqualTo("站点_管网部"));
+            Assert.That((string)JsonService.Get(Svc, "GetStationByDepartment?station=" + JsonService.Q("H27无此部门")), Is.Empty);
         }
 
         [Test]
