@@ -149,3 +149,19 @@ CREATE TABLE 检漏事件上报表 (
     备注 nvarchar(500),
     是否删除 int
 );
+
+-- The hotline's water delivery orders (GetHotlineInfo keeps an order of 送水 by its 热线工单编号, the order as JSON in 数据信息,
+-- IsDeal cleared when it is sent again; GetHotlineInfoForSS posts those not dealt with into 送水流程 and sets IsDeal 1).
+CREATE TABLE 热线送水数据记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    热线工单编号 nvarchar(50),
+    数据信息 nvarchar(max),
+    IsDeal int
+);
+
+-- The time an event's order was first taken (the flow hook's RecordJdTime, read back for the time limit of the closing).
+CREATE TABLE 接单时间记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    eventCode nvarchar(50),
+    接单时间 datetime
+);
