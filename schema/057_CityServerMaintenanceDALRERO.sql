@@ -122,13 +122,15 @@ CREATE TABLE 工程发表用户信息表 (
 CREATE TABLE 居民新装与改装工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     工单编号 nvarchar(50),
-    用户名 nvarchar(100)
+    用户名 nvarchar(100),
+    工程编号 nvarchar(50)
 );
 
 CREATE TABLE 单位用户工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     工单编号 nvarchar(50),
-    用户名 nvarchar(100)
+    用户名 nvarchar(100),
+    工程编号 nvarchar(50)
 );
 
 CREATE TABLE 改造工程工单表 (
@@ -153,4 +155,64 @@ CREATE TABLE 居民用户水表表 (
     型号 nvarchar(50),
     水表状态 nvarchar(50),
     更新时间 datetime
+);
+
+-- The meter centre's flows' order tables that the flow hook (PatrolInterface) numbers (工程编号, by year or by year and month)
+-- and, for 故障调表 and 销户, merges into 表务中心消息表 (the user and the site's pictures, video and feedback).
+CREATE TABLE 故障调表工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50),
+    事件名称 nvarchar(100),
+    用户名 nvarchar(100),
+    用户号 nvarchar(50),
+    用户地址 nvarchar(200),
+    用水地址 nvarchar(200),
+    现场图片 nvarchar(1000),
+    拆表视频 nvarchar(1000),
+    反馈备注 nvarchar(1000)
+);
+
+CREATE TABLE 销户工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50),
+    事件名称 nvarchar(100),
+    用户名 nvarchar(100),
+    用户号 nvarchar(50),
+    用户地址 nvarchar(200),
+    用水地址 nvarchar(200),
+    现场图片 nvarchar(1000),
+    拆表视频 nvarchar(1000),
+    反馈备注 nvarchar(1000)
+);
+
+CREATE TABLE 改造工程事件工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50)
+);
+
+CREATE TABLE 市政工程事件工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50)
+);
+
+CREATE TABLE 污水入网工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50)
+);
+
+CREATE TABLE 污水征询工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50)
+);
+
+CREATE TABLE 用户管道工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    工程编号 nvarchar(50)
 );

@@ -108,5 +108,37 @@ namespace CityInterface.Tests
             // Refused: a meter that is not there.
             Assert.That((string)JObject.Parse(Site.Get(Service + "BackUserMeter?ID=0"))["say"]["statusCode"], Is.EqualTo("1004"));
         }
+    
+
+        /// <summary>The part's flow hook (CityServer.Maintenance.DALRERO.dll, the 接口配置 of 故障调表): a fault meter change handed on
+        /// from 营业部验收 tells the meter centre (表务中心消息表: the order's user and the site's pictures, video and feedback), once for
+        /// the order; a hand-on from another node tells nothing.</summary>
+        [Test, Category("SqlServer")]
+        public void AFaultMeterChangePassedByTheBusinessOfficeTellsTheMeterCentreOnce()
+        {
+            const int flow = 5701;
+            const string eventName = "故障调表057", flowName = "故障调表", events = "D57_故障调表事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 事件状态 nvarchar(20), 是否删除 int)");
+            CaseFlows.Make(flow, flowName, new[] { "现场调表", "营业部验收", "归档" }, "AAB");
+            CaseFlows.Configure(eventName, events, flowName, "CityServer.Maintenance.DALRERO.dll", "故障调表工单表", "现场调表", "反馈备注", "营业部验收", "反馈备注");
+            try
+            {
+                string eventCode = "TB" + new Random().Next(100000, 999999);
+                Execute("insert into " + events + " (事件编号, 事件状态, 是否删除) values (@p0, N'处理中', 0)", eventCode);
+                string caseNo = CaseFlows.Open(flow, eventCode, eventName, flowName);
+                Execute("insert into 故障调表工单表 (工单编号, 事件名称, 用户名, 用户号, 现场图片, 拆表视频) values (@p0, @p1, N'周八', N'U8', N'a.jpg', N'b.mp4')", caseNo, eventName);
+                string first = CaseFlows.Step(flowName, "现场调表", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 1), UserA, "反馈备注", "表已换");
+                Assert.That(first, Does.Contain("\"errMsg\":\"\""), first);
+                Assert.That(Scalar("select count(*) from 表务中心消息表 where 工单编号 = @p0", caseNo), Is.EqualTo(0), "not from 现场调表");
+                string passed = CaseFlows.Step(flowName, "营业部验收", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 2), UserB, "反馈备注", "验收通过");
+                Assert.That(passed, Does.Contain("\"errMsg\":\"\""), passed);
+                Assert.That(Scalar("select 用户名 + '|' + 现场视频 + '|' + 现场反馈 + '|' + 流程名称 + '|' + CAST(是否已读 AS varchar(2)) from 表务中心消息表 where 工单编号 = @p0", caseNo),
+                    Is.EqualTo("周八|b.mp4|验收通过|" + eventName + "|0"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p1", flowName, eventName);
+            }
+        }
     }
 }
