@@ -119,6 +119,13 @@ ALTER TABLE 阀门开关信息表 ADD 最新开关度数 nvarchar(50) NULL;
 CREATE TABLE 检漏事件上报表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    更新时间 datetime,
+    更新状态 nvarchar(50),
+    上报站点 nvarchar(100),
+    处理站点 nvarchar(100),
+    坐标位置 nvarchar(100),
+    是否置顶 int,
     工单编号 nvarchar(50),
     事件状态 nvarchar(50),
     热线工单编号 nvarchar(200),

@@ -116,6 +116,36 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(refused), Does.Contain("非法字符"));
         }
 
+        /// <summary>The part's hook (302's event report runs it for 事件接口配置 CityServer.Maintenance.Zallato.dll): a leak reported into
+        /// 检漏事件上报表 gets the day's next 漏点编号; the 101st of a day is refused.</summary>
+        [Test]
+        public void AReportedLeakIsNumberedByTheDayAndTheHundredAndFirstOfADayIsRefused()
+        {
+            const string name = "H27检漏上报";
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报, 事件接口配置) VALUES (@p0, N'H27检漏', N'检漏事件上报表', N'漏点地址', N',业务系统', 0, 1, 'CityServer.Maintenance.Zallato.dll')", name);
+            try
+            {
+                string body = "{\"BizCode\":\"JL\",\"EventName\":\"" + name + "\",\"TableName\":\"检漏事件上报表\",\"DataParam\":{\"caseInfo\":{\"UserID\":" + WorkflowData.UserA + "}," +
+                    "\"flowNodeMeta\":{\"Values\":[{\"FieldName\":\"漏点编号\",\"FieldValue\":\"\"},{\"FieldName\":\"漏点地址\",\"FieldValue\":\"{0}\"}]}}}";
+                string today = DateTime.Now.ToString("yyyyMMdd");
+                int before = Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 检漏事件上报表 WHERE 上报时间 > @p0 AND 上报时间 < @p1", today.Insert(6, "-").Insert(4, "-") + " 00:00:00", today.Insert(6, "-").Insert(4, "-") + " 23:59:59"));
+                JObject reported = JObject.Parse(Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostEventData", body.Replace("{0}", "H27漏点一")));
+                Assert.That((string)reported["errMsg"], Is.Empty, reported.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 漏点编号 FROM 检漏事件上报表 WHERE 漏点地址 = N'H27漏点一'"), Is.EqualTo(today + (before + 1).ToString("d2")));
+
+                for (int i = before + 1; i < 100; i++)
+                    WorkflowData.Execute("INSERT INTO 检漏事件上报表 (漏点地址, 上报时间, 是否删除) VALUES (N'H27填充', @p0, 1)", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                JObject refused = JObject.Parse(Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostEventData", body.Replace("{0}", "H27漏点百一")));
+                Assert.That((string)refused["errMsg"], Does.Contain("BeforeEventReport"), refused.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 检漏事件上报表 WHERE 漏点地址 = N'H27漏点百一'"), Is.EqualTo(0));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+            }
+        }
+
         [Test]
         public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
         {

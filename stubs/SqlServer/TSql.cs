@@ -549,10 +549,10 @@ static class TSql
         return r;
     }
 
-    static readonly System.Text.RegularExpressions.Regex LooseDate = new(@"^'(?:(?<y>\d{4})-(?<m>\d{1,2})-(?<d>\d{1,2})|(?<m>\d{1,2})/(?<d>\d{1,2})/(?<y>\d{4}))( (?<h>\d{1,2}):(?<n>\d{1,2})(:(?<s>\d{1,2}))?)?'$");
+    static readonly System.Text.RegularExpressions.Regex LooseDate = new(@"^'(?:(?<y>\d{4})-(?<m>\d{1,2})-(?<d>\d{1,2})|(?<m>\d{1,2})/(?<d>\d{1,2})/(?<y>\d{4})|(?<y>\d{4})(?<m>\d{2})(?<d>\d{2})(?= \d))( (?<h>\d{1,2}):(?<n>\d{1,2})(:(?<s>\d{1,2}))?)?'$");
 
     /// <summary>A date literal compared with a value ("ValueTime >= '2021-1-1'", "PT >= '02/28/2035 23:00:00'",
-    /// month first as SQL Server reads it) is a datetime in SQL Server; it is written as the stand-in stores
+    /// month first as SQL Server reads it, "上报时间 > '20261214 00:00:00'", unseparated with its time) is a datetime in SQL Server; it is written as the stand-in stores
     /// datetimes, its parts padded ('2021-01-01'), so that it compares with the stored text.</summary>
     static List<Tok> DateLiterals(List<Tok> toks)
     {
