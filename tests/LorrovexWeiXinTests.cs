@@ -104,7 +104,9 @@ namespace CityInterface.Tests
             Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 事件状态 nvarchar(20), 是否删除 int)");
             CaseFlows.Make(flow, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
             CaseFlows.Configure(eventName, events, "户表报装", "CityServer.Maintenance.LORROVEX.dll", "户表报装工单表", "用户申请", "申请号");
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9100, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            bool madeParent = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'")) == 0;
+            if (madeParent)
+                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (2900, N'通用配置', '', -1)");
             Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");
             Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (2901, N'微信掌上营业厅地址', '127.0.0.1:8120', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
             var steps = new List<string[]>();
@@ -131,6 +133,8 @@ namespace CityInterface.Tests
             finally
             {
                 Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");
+                if (madeParent)
+                    Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2900");
                 Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
             }
         }
