@@ -75,5 +75,70 @@ namespace CityInterface.Tests
             // Refused: a customer the billing system does not know.
             Assert.That((string)JObject.Parse(Site.Get(Service + "getUserInfoByUserCode?userCode=" + code + "X"))["say"]["statusCode"], Is.EqualTo("1004"));
         }
+    
+
+        [Test]
+        public void TheMetersInstalledAreListedWithTheirUsersProjectsAndABadSortIsRefused()
+        {
+            string k = "FB" + new Random().Next();
+            Execute("insert into 居民新装与改装工单表 (工单编号, 用户名) values (@p0, N'王五')", k);
+            Execute("insert into 工程发表用户信息表 (水表用户号, 用户名, 用户手机, 工单编号) values (@p0, N'王五', N'13600000000', @p1)", "U" + k, k);
+            Execute("insert into 工程发表单 (表身号, 水表口径, 装表人, 水表用户号) values (@p0, N'DN20', N'装表甲', @p1), (@p2, N'DN20', N'装表甲', null)", k + "-1", "U" + k, k + "-2");
+            string list = "getMeterHookInfo?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&dateFrom=&dateTo=&ProjectType=&MeterUser=" + Uri.EscapeDataString("装表甲") +
+                          "&ConnectUser={0}&MeterSize=DN20&MeterInfo=" + k;
+            JToken hooked = JObject.Parse(Site.Get(Service + string.Format(list, Uri.EscapeDataString("已关联"))))["getMe"].Single();
+            Assert.That(new[] { (string)hooked["meterCode"], (string)hooked["applyMan"], (string)hooked["projectName"], (string)hooked["projecttype"], (string)hooked["projectCode"] },
+                Is.EqualTo(new[] { k + "-1", "王五", "王五", "居民新装与改装", k }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(list, Uri.EscapeDataString("未关联"))))["getMe"].Single()["meterCode"], Is.EqualTo(k + "-2"));
+            // Refused: a sort by a column the list has not.
+            Assert.That((string)JObject.Parse(Site.Get(Service + string.Format(list, "").Replace("sortFields=ID", "sortFields=NoSuchColumn")))["say"]["statusCode"], Is.EqualTo("1008"));
+        }
+
+        [Test]
+        public void ACasesMetersAreListedAndOneSentIsTakenBackAndAnUnknownOneIsRefused()
+        {
+            string caseNo = "TB" + new Random().Next();
+            Execute("insert into 居民用户水表表 (工单编号, 申请人, 表身号, 水表状态) values (@p0, N'赵六', N'T1', N'已发表'), (@p0, N'钱七', N'T2', N'已配表')", caseNo);
+            string query = "?pageSize=&pageIndex=&sortFields=&direction=&dateFrom=&dateTo=&caseNo=" + caseNo + "&userMeterInfo=";
+            Assert.That(JObject.Parse(Site.Get(Service + "getUserMeterInfo" + query))["getMe"].Select(m => (string)m["meterCode"]), Is.EquivalentTo(new[] { "T1", "T2" }));
+            JToken sent = JObject.Parse(Site.Get(Service + "getBackUserMeterInfo" + query))["getMe"].Single();
+            Assert.That((string)sent["applyMan"], Is.EqualTo("赵六"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "BackUserMeter?ID=" + (int)sent["ID"]))["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "getBackUserMeterInfo" + query))["getMe"].Single()["meterState"], Is.EqualTo("退表中"));
+            // Refused: a meter that is not there.
+            Assert.That((string)JObject.Parse(Site.Get(Service + "BackUserMeter?ID=0"))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+    
+
+        /// <summary>The part's flow hook (CityServer.Maintenance.DALRERO.dll, the 接口配置 of 故障调表): a fault meter change handed on
+        /// from 营业部验收 tells the meter centre (表务中心消息表: the order's user and the site's pictures, video and feedback), once for
+        /// the order; a hand-on from another node tells nothing.</summary>
+        [Test, Category("SqlServer")]
+        public void AFaultMeterChangePassedByTheBusinessOfficeTellsTheMeterCentreOnce()
+        {
+            const int flow = 5701;
+            const string eventName = "故障调表057", flowName = "故障调表", events = "D57_故障调表事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 工单编号 varchar(50), 事件状态 nvarchar(20), 是否删除 int)");
+            CaseFlows.Make(flow, flowName, new[] { "现场调表", "营业部验收", "归档" }, "AAB");
+            CaseFlows.Configure(eventName, events, flowName, "CityServer.Maintenance.DALRERO.dll", "故障调表工单表", "现场调表", "反馈备注", "营业部验收", "反馈备注");
+            try
+            {
+                string eventCode = "TB" + new Random().Next(100000, 999999);
+                Execute("insert into " + events + " (事件编号, 事件状态, 是否删除) values (@p0, N'处理中', 0)", eventCode);
+                string caseNo = CaseFlows.Open(flow, eventCode, eventName, flowName);
+                Execute("insert into 故障调表工单表 (工单编号, 事件名称, 用户名, 用户号, 现场图片, 拆表视频) values (@p0, @p1, N'周八', N'U8', N'a.jpg', N'b.mp4')", caseNo, eventName);
+                string first = CaseFlows.Step(flowName, "现场调表", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 1), UserA, "反馈备注", "表已换");
+                Assert.That(first, Does.Contain("\"errMsg\":\"\""), first);
+                Assert.That(Scalar("select count(*) from 表务中心消息表 where 工单编号 = @p0", caseNo), Is.EqualTo(0), "not from 现场调表");
+                string passed = CaseFlows.Step(flowName, "营业部验收", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 2), UserB, "反馈备注", "验收通过");
+                Assert.That(passed, Does.Contain("\"errMsg\":\"\""), passed);
+                Assert.That(Scalar("select 用户名 + '|' + 现场视频 + '|' + 现场反馈 + '|' + 流程名称 + '|' + CAST(是否已读 AS varchar(2)) from 表务中心消息表 where 工单编号 = @p0", caseNo),
+                    Is.EqualTo("周八|b.mp4|验收通过|" + eventName + "|0"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p1", flowName, eventName);
+            }
+        }
     }
 }

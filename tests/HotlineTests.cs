@@ -59,6 +59,94 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DelaysAskedTogetherAreApprovedByIdAndAnEmptyBatchOrAnUnknownIdIsRefused()
+        {
+            var asked = new JArray(new JObject { ["caseNo"] = "H27-GD-5", ["timeID"] = "H27-5", ["applyTime"] = "2026-05-01 10:00:00", ["applyMan"] = "申请丙", ["applyReason"] = "缺料" },
+                                   new JObject { ["caseNo"] = "H27-GD-6", ["timeID"] = "H27-6", ["applyTime"] = "2026-05-02 10:00:00", ["applyMan"] = "申请丙" });
+            JToken answer = JsonService.Post(Svc, "setMultApplyOverTime", asked.ToString());
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 工单延期申请表 WHERE 工单编号 IN ('H27-GD-5', 'H27-GD-6') AND 延期状态 = N'已申请'"), Is.EqualTo(2));
+            Assert.That((string)JsonService.Post(Svc, "setMultApplyOverTime", "[]")["say"]["statusCode"], Is.EqualTo("1004"));
+
+            int[] ids = PendingDelay("H27-RX-7", "H27-GD-7", "2026-06-01 10:00:00");
+            answer = JsonService.Get(Svc, "AgreeApplyDelay?ID=" + ids[0] + "&isAgree=1&oPinion=" + JsonService.Q("准"));
+            Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+            Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE ID = @p0", ids[1])), Is.EqualTo(new DateTime(2026, 6, 1, 10, 0, 0)));
+            Assert.That((string)JsonService.Get(Svc, "AgreeApplyDelay?ID=-27&isAgree=1&oPinion=")["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void AnEventsValvesAreKeptWithItsCaseAndListedAndAnUnknownEventIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO 阀门启闭申请事件表 (事件编号) VALUES ('H27-FM-1')");
+            string id = Convert.ToString(WorkflowData.Scalar("SELECT MAX(ID) FROM 阀门启闭申请事件表 WHERE 事件编号 = 'H27-FM-1'"));
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES ('H27-FM-1', 'H27-FMGD-1')");
+            var valves = new JArray(new JObject { ["编号"] = "H27-F1", ["GIS图层"] = "阀门", ["口径"] = "DN200", ["阀门状态"] = "开", ["开关圈数"] = "12" },
+                                    new JObject { ["编号"] = "H27-F2", ["GIS图层"] = "阀门", ["地理位置"] = "一路" });
+            Assert.That((string)JsonService.Post(Svc, "AddValveOrderInfo?eventid=" + id, valves.ToString())["statusCode"], Is.EqualTo("0000"));
+            valves = new JArray(new JObject { ["编号"] = "H27-F3", ["GIS图层"] = "排气阀" });
+            Assert.That((string)JsonService.Post(Svc, "AttachValveWithEvent?eventTable=" + JsonService.Q("阀门启闭申请事件表") + "&eventId=" + id, valves.ToString())["statusCode"], Is.EqualTo("0000"));
+
+            JToken list = JsonService.Get(Svc, "GetValveOrderInfo?eventCode=H27-FM-1")["getMe"];
+            Assert.That(list.Select(v => (string)v["编号"] + "/" + (string)v["工单编号"]), Is.EqualTo(new[] { "H27-F1/H27-FMGD-1", "H27-F2/H27-FMGD-1", "H27-F3/H27-FMGD-1" }));
+            Assert.That((string)list[0]["开关圈数"] + (string)list[1]["地理位置"], Is.EqualTo("12一路"));
+
+            Assert.That((string)JsonService.Post(Svc, "AddValveOrderInfo?eventid=-27", valves.ToString())["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)JsonService.Get(Svc, "GetValveOrderInfo?eventCode=")["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void TheLeakLedgerPagesAStationsLiveLeakReportsAndASortWithSqlInItIsRefused()
+        {
+            WorkflowData.Execute("INSERT INTO 检漏事件上报表 (漏点编号, 漏点地址, 反应区名, 管径, 报漏日期, 上报时间, 上报人名称, 处理部门, 是否删除) VALUES " +
+                "('H27LD01', N'一路', N'东区', 'DN100', '2031-03-02', '2031-03-02 09:00:00', N'检漏甲', N'H27站', 0), " +
+                "('H27LD02', N'二路', N'东区', 'DN200', '2031-03-05', '2031-03-05 09:00:00', N'检漏甲', N'H27站', 0), " +
+                "('H27LD03', N'三路', N'东区', 'DN300', '2031-03-06', '2031-03-06 09:00:00', N'检漏甲', N'H27站', 1), " +
+                "('H27LD04', N'四路', N'东区', 'DN300', '2031-04-06', '2031-04-06 09:00:00', N'检漏甲', N'H27站', 0)");
+            string query = "GetLeakAccountInfo?pageSize=1&pageIndex={0}&station=" + JsonService.Q("H27站") + "&dateFrom=2031-03-01&dateTo=2031-03-31&searchInfo=H27LD&sortFields={1}&direction=desc&reportMan=" + JsonService.Q("检漏甲");
+            JToken first = JsonService.Get(Svc, string.Format(query, 1, "漏点编号"));
+            Assert.That((int)first["totalRcdNum"], Is.EqualTo(2), first.ToString());
+            JToken leak = first["getMe"].Single();
+            Assert.That(new[] { (string)leak["漏点编号"], (string)leak["漏点地址"], (string)leak["管径"] }, Is.EqualTo(new[] { "H27LD02", "二路", "DN200" }));
+            Assert.That(DateTime.Parse((string)leak["报漏日期"]), Is.EqualTo(new DateTime(2031, 3, 5)));
+            Assert.That((string)JsonService.Get(Svc, string.Format(query, 2, "漏点编号"))["getMe"].Single()["漏点编号"], Is.EqualTo("H27LD01"));
+            // A sort by what is no column of the ledger falls back to the report time; the service's parameter check refuses a value with SQL in it.
+            Assert.That((string)JsonService.Get(Svc, string.Format(query, 1, "x"))["getMe"].Single()["漏点编号"], Is.EqualTo("H27LD02"));
+            using (var refused = JsonService.Send(Svc, "GET", string.Format(query, 1, JsonService.Q("x;drop"))))
+                Assert.That(Site.Read(refused), Does.Contain("非法字符"));
+        }
+
+        /// <summary>The part's hook (302's event report runs it for 事件接口配置 CityServer.Maintenance.Zallato.dll): a leak reported into
+        /// 检漏事件上报表 gets the day's next 漏点编号; the 101st of a day is refused.</summary>
+        [Test]
+        public void AReportedLeakIsNumberedByTheDayAndTheHundredAndFirstOfADayIsRefused()
+        {
+            const string name = "H27检漏上报";
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报, 事件接口配置) VALUES (@p0, N'H27检漏', N'检漏事件上报表', N'漏点地址', N',业务系统', 0, 1, 'CityServer.Maintenance.Zallato.dll')", name);
+            try
+            {
+                string body = "{\"BizCode\":\"JL\",\"EventName\":\"" + name + "\",\"TableName\":\"检漏事件上报表\",\"DataParam\":{\"caseInfo\":{\"UserID\":" + WorkflowData.UserA + "}," +
+                    "\"flowNodeMeta\":{\"Values\":[{\"FieldName\":\"漏点编号\",\"FieldValue\":\"\"},{\"FieldName\":\"漏点地址\",\"FieldValue\":\"{0}\"}]}}}";
+                string today = DateTime.Now.ToString("yyyyMMdd");
+                int before = Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 检漏事件上报表 WHERE 上报时间 > @p0 AND 上报时间 < @p1", today.Insert(6, "-").Insert(4, "-") + " 00:00:00", today.Insert(6, "-").Insert(4, "-") + " 23:59:59"));
+                JObject reported = JObject.Parse(Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostEventData", body.Replace("{0}", "H27漏点一")));
+                Assert.That((string)reported["errMsg"], Is.Empty, reported.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 漏点编号 FROM 检漏事件上报表 WHERE 漏点地址 = N'H27漏点一'"), Is.EqualTo(today + (before + 1).ToString("d2")));
+
+                for (int i = before + 1; i < 100; i++)
+                    WorkflowData.Execute("INSERT INTO 检漏事件上报表 (漏点地址, 上报时间, 是否删除) VALUES (N'H27填充', @p0, 1)", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                JObject refused = JObject.Parse(Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostEventData", body.Replace("{0}", "H27漏点百一")));
+                Assert.That((string)refused["errMsg"], Does.Contain("BeforeEventReport"), refused.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 检漏事件上报表 WHERE 漏点地址 = N'H27漏点百一'"), Is.EqualTo(0));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+            }
+        }
+
+        [Test]
         public void TheWebServiceRefusesADelayAndRefusesAReplyWithoutItsHotlineNumber()
         {
             int[] ids = PendingDelay("H27-RX-2", "H27-GD-2", "2026-04-01 10:00:00");
@@ -86,6 +174,9 @@ namespace CityInterface.Tests
             order = new JObject { ["SerialNumber"] = "H27-RX-6", ["Slzd"] = "H27无此部门" };
             Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", order.ToString())["statusCode"], Is.EqualTo("1000"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = 'H27-RX-6'"), Is.EqualTo(0));
+            // The station that takes a department's orders; none for a department that is not there.
+            Assert.That((string)JsonService.Get(Svc, "GetStationByDepartment?station=" + JsonService.Q("管网运行部")), Is.EqualTo("站点_管网部"));
+            Assert.That((string)JsonService.Get(Svc, "GetStationByDepartment?station=" + JsonService.Q("H27无此部门")), Is.Empty);
         }
 
         [Test]
@@ -119,6 +210,14 @@ namespace CityInterface.Tests
                 Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
                 Assert.That((int)answer["totalRcdNum"], Is.EqualTo(2));
                 Assert.That(answer["getMe"].ToString(), Does.Contain("H27-XC-1").And.Contain("黄河路2号"));
+
+                // Its events counted by state, and exported to a workbook.
+                JToken states = JsonService.Get(Svc, "EventManage/GetEventOverviewStateNum?userID=&station=&businessType=&eventState=&eventName=" + JsonService.Q(name) +
+                    "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + JsonService.Q("业务系统") + "&sameStation=");
+                Assert.That(states["getMe"].Where(t => (string)t["Status"] == "全部" || (string)t["Status"] == "待处理").Select(t => (int)t["Num"]), Is.EqualTo(new[] { 2, 2 }), states.ToString());
+                JToken exported = JsonService.Get(Svc, "EventManage/WJ_ExportEventOverviewInfo?sortFields=ID&direction=asc&userID=&sysType=" + JsonService.Q("业务系统") +
+                    "&station=&businessType=&eventState=&eventName=" + JsonService.Q(name) + "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=");
+                Assert.That((string)exported["getMe"].Single(), Does.EndWith("事件总览列表.xlsx"), exported.ToString());
 
                 answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", string.Format(form, JsonService.Q("H27无此事件")), "application/x-www-form-urlencoded");
                 Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1003"));

@@ -79,6 +79,16 @@ namespace CityInterface.Tests
             Assert.That((int)equipment["getMe"][0]["ID"], Is.EqualTo(ids[1]));
             Assert.That(Get("Maintenance/getEquipmentType?bizName=" + Uri.EscapeDataString(biz))["getMe"].Select(t => (string)t), Is.EqualTo(new[] { type }));
 
+            // The businesses with their categories, and the departments of a category's ledgers (none for a category that has none).
+            Assert.That((string)Get("Maintenance/GetBizInfoData")["getMe"].Single(b => (string)b["bizName"] == biz)["parent"], Is.EqualTo(type));
+            Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { type }))).Select(d => (string)d), Does.Contain("一站"));
+            Assert.That(JArray.Parse(Site.Post(Service + "Maintenance/GetDerpartmentQrcode", JsonConvert.SerializeObject(new[] { "无此类" + type }))), Is.Empty);
+
+            // A device's QR code picture kept in the file centre, its path on the device; a device of no number is refused.
+            Assert.That(Code(Post("Maintenance/addEquipmentQRCode", new[] { new { bizName = biz, id = ids[1].ToString(), qrcode = "data:image/jpeg;base64,/9j/AAAA" } })), Is.EqualTo("0000"));
+            Assert.That((string)Scalar("select 二维码 from " + Ledger + " where ID = @p0", ids[1]), Does.EndWith(biz + "-" + ids[1] + ".jpg"));
+            Assert.That(Code(Post("Maintenance/addEquipmentQRCode", new[] { new { bizName = biz, id = "0", qrcode = "/9j/AAAA" } })), Is.EqualTo("1001"));
+
             // A business without a ledger is refused.
             JObject refused = Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString("无此业务") + "&emId=1");
             Assert.That(Code(refused), Is.EqualTo("1001"));
@@ -101,6 +111,12 @@ namespace CityInterface.Tests
             JObject life = Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0]);
             Assert.That(life["getMe"].Select(l => (string)l["operType"]), Is.EqualTo(new[] { "报废", "变更负责人" }));
             Assert.That((string)life["getMe"][1]["operDesc"], Does.Contain("李四"));
+
+            // Its transfers among the life cycle's records (设备管理_设备生命周期记录表); a business without a ledger is refused.
+            Execute("insert into 设备管理_设备生命周期记录表 (业务类型, 设备ID, 操作类型, 操作人, 操作描述, 操作时间) values (@p0, @p1, N'调拨', N'调度员', N'调往二站', '2024-05-01')", biz, ids[0]);
+            JToken moved = Get("Maintenance/9/GetAllocationRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0])["getMe"].Single();
+            Assert.That((string)moved["allocationPerson"] + "|" + (string)moved["operDesc"], Is.EqualTo("调度员|调往二站"));
+            Assert.That(Code(Get("Maintenance/9/GetAllocationRecordData?bizName=" + Uri.EscapeDataString("无此业务") + "&emId=" + ids[0])), Is.EqualTo("1001"));
 
             Assert.That(Code(Post("Maintenance/DeleteEquips?userId=9", new[] { device })), Is.EqualTo("0000"));
             Assert.That(Scalar("select 是否删除 from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo(1));
@@ -173,9 +189,63 @@ namespace CityInterface.Tests
             JObject maintained = Get("Maintenance/GetMaintainRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0]);
             Assert.That(maintained["getMe"].Any(m => (int)m["taskId"] == taskId && (int)m["isFeedback"] == 1), Is.True);
 
+            // The handset's device by its number or ID with its tasks and attributes, the feedback form by the device's ID,
+            // the plan's devices, the task's businesses and its devices by department, the cycles.
+            string byNo = "Maintenance/" + user + "/{0}?bizName=" + Uri.EscapeDataString(biz) + "&deviceNo={1}";
+            JToken info = Get(string.Format(byNo, "GetDeviceInfo", deviceNo))["getMe"][0];
+            Assert.That(info["Values"].First(v => (string)v["FieldName"] == "设备编号")["FieldValue"].ToString(), Is.EqualTo(deviceNo));
+            Assert.That(Get(string.Format(byNo, "GetDeviceAndTasks", deviceNo))["getMe"][0]["tasks"].Select(t => (string)t["taskNo"]), Does.Contain(taskNo));
+            Assert.That(Get("Maintenance/" + user + "/GetDeviceAndTasksById?bizName=" + Uri.EscapeDataString(biz) + "&deviceId=" + ids[0])["getMe"][0]["tasks"].Select(t => (string)t["taskNo"]), Does.Contain(taskNo));
+            Assert.That((string)Get(string.Format(byNo, "GetDeviceAttributeInfo", deviceNo) + "&deviceId=")["getMe"].First(a => (string)a["key"] == "设备编号")["value"], Is.EqualTo(deviceNo));
+            Assert.That(Get("Maintenance/GetFeedbackSchemaByDeviceId?deviceId=" + ids[0] + "&taskNo=" + taskNo)["getMe"][0]["Groups"][0]["Schema"].Select(f => (string)f["FieldName"]), Does.Contain("检查情况"));
+            Assert.That(Get("Maintenance/GetYHPlanEquipmentList?planId=" + plan)["getMe"].Select(d => (int)d["ID"]), Is.EquivalentTo(ids));
+            Assert.That(Get("Maintenance/GetDeviceBizNamesByTaskId?taskId=" + taskId + "&deptName=")["getMe"].Select(b => (string)b), Is.EqualTo(new[] { biz }));
+            JArray departs = JArray.Parse(Site.Get(Service + "TaskOper/GetTaskDepartDetail?taskId=" + taskId));
+            Assert.That(departs.Single()["yhDetail"].Select(d => (string)d["设备ID"]), Is.EquivalentTo(ids.Select(i => i.ToString())));
+            Assert.That(Get("Maintenance/FetchPlanCycleList?userID=" + user)["getMe"].Select(c => (string)c["ID"]), Does.Contain(cycle.ToString()));
+            Assert.That(Get("Maintenance/GetPatrilerExecuter")["getMe"].Select(n => (string)n), Does.Contain("养护工"));
+            // The tasks' states: done once each device that needs its feedback has it, not before.
+            Assert.That(JToken.Parse(Site.Get(Service + "Maintenance/UpdateTaskState")).ToString(), Is.Empty);
+            Assert.That(Scalar("select 任务状态 from 设备管理_养护任务表 where ID = @p0", taskId), Is.EqualTo("已分派"));
+            string otherNo = (string)Scalar("select 设备编号 from " + Ledger + " where ID = @p0", ids[1]);
+            Get("Maintenance/" + user + "/DeviceArriveByNo?deviceNo=" + otherNo);
+            Assert.That(Code(Post("Maintenance/" + user + "/DeviceFeedback?deviceNo=" + otherNo + "&deviceId=&taskNo=" + taskNo, feedback)), Is.EqualTo("0000"));
+            Site.Get(Service + "Maintenance/UpdateTaskState");
+            Assert.That(Scalar("select 任务状态 from 设备管理_养护任务表 where ID = @p0", taskId), Is.EqualTo("已完成"));
+            // The patrol persons of the stations (groups of type 2 named 站点_...).
+            Execute("insert into FLOW_GROUPS (名称, 类型, VISIBLE) values (@p0, 2, 'all')", "站点_养护" + user);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select @p0, max(机构ID) from FLOW_GROUPS where 名称 = @p1", user, "站点_养护" + user);
+            Assert.That((string)Get("Maintenance/GetPatrolerInfoList?deptName=")["getMe"].Single(p => (int)p["ID"] == user)["StationName"], Is.EqualTo("站点_养护" + user));
+            Assert.That(Code(Get(string.Format(byNo, "GetDeviceAndTasks", "NONE"))), Is.EqualTo("1002"));
+            Assert.That(Code(Get("Maintenance/GetFeedbackSchemaByDeviceId?deviceId=0&taskNo=" + taskNo)), Is.EqualTo("1005"));
+            Assert.That(Code(Get("Maintenance/GetYHPlanEquipmentList?planId=0")), Is.EqualTo("1001"));
+
             // Refused: a plan that does not exist, a device that is in no task.
             Assert.That((string)Get("Maintenance/" + user + "/CreateTask?planId=0")["statusCode"], Is.EqualTo("0001"));
             Assert.That(Code(Get("Maintenance/GetFeedbackSchemaByDeviceNo?deviceNo=NONE&taskNo=" + taskNo)), Is.EqualTo("1005"));
+        }
+
+        [Test]
+        public void ThePlansAreEditedAndTheSchedulerMakesTheirTasksToBeDispatched()
+        {
+            string type, sys;
+            int[] ids;
+            string biz = Business(out type, out sys, out ids);
+            JObject created = Post("Maintenance/CreatePlan", new
+            {
+                creatorID = "9", cycleID = DailyCycle().ToString(), startTime = DateTime.Today.ToString("yyyy-MM-dd"), endTime = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd 23:59:59"),
+                planName = "自动" + biz, userIDs = "9", userNames = "养护工", idInfos = ids[0] + "-" + biz, station = "一站"
+            });
+            int plan = int.Parse((string)created["errMsg"]);
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = plan.ToString(), planName = "改名" + biz, startTime = DateTime.Today.ToString("yyyy-MM-dd"),
+                endTime = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd 23:59:59"), remarks = "改" })["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 计划名称 from 设备管理_养护计划模板表 where ID = @p0", plan), Is.EqualTo("改名" + biz));
+
+            Assert.That((string)Get("Maintenance/CreateTaskAuto?dispatchTask=0")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select count(*) from 设备管理_养护任务表 where 计划ID = @p0 and 任务状态 = N'待分派'", plan), Is.GreaterThanOrEqualTo(1));
+            // Refused: a plan that is not there, an end before the start.
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = "0", planName = "x", startTime = "2024-01-01", endTime = "2024-01-02" })["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Post("Maintenance/EditPlan", new { planId = plan.ToString(), planName = "x", startTime = "2024-01-02", endTime = "2024-01-01" })["statusCode"], Is.EqualTo("1001"));
         }
 
         [Test]
@@ -215,9 +285,14 @@ namespace CityInterface.Tests
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Is.Empty);
             Assert.That(JToken.Parse(Site.Get(Service + "QrcodeOper/AddDepartQrcode?name=" + Uri.EscapeDataString(dept) + "&creator=admin")).ToString(), Does.StartWith("已经存在该部门"));
             // Each row comes as its columns' Key/Value pairs.
+            // A department's QR code picture kept in the file centre, its path on the department; a name that is no file name is refused.
+            Assert.That(Site.Post(Service + "QrcodeOper/AddEquipmentQRCodeNew", JsonConvert.SerializeObject(new[] { dept + "-data:image/jpeg;base64,/9j/AAAA" })), Is.EqualTo("\"\""));
+            Assert.That((string)JToken.Parse(Site.Post(Service + "QrcodeOper/AddEquipmentQRCodeNew", JsonConvert.SerializeObject(new[] { "a/b-data:image/jpeg;base64,/9j/AAAA" }))), Does.StartWith("失败部门名称有误"));
             JArray found = JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept)));
             var row = found.Single().ToDictionary(c => (string)c["Key"], c => (string)c["Value"]);
             Assert.That(row["部门名称"], Is.EqualTo(dept));
+            Assert.That(row["二维码"], Does.EndWith("部门二维码\\" + dept + ".jpg"));
+
             Site.Get(Service + "QrcodeOper/DelDepartQrcode?id=" + row["ID"]);
             Assert.That(JArray.Parse(Site.Get(Service + "QrcodeOper/GetDepartQrcode?departmentName=" + Uri.EscapeDataString(dept))), Is.Empty);
 
@@ -245,6 +320,8 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select 故障 from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo("故障"));
             JObject records = Get("Maintenance/9/GetRepairRecordData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + ids[0]);
             Assert.That((string)records["getMe"].Single()["EventCode"], Is.EqualTo(code));
+            string deviceNo = (string)Scalar("select 设备编号 from " + Ledger + " where ID = @p0", ids[0]);
+            Assert.That((string)Get("Maintenance/GetDeviceRepairRecord?bizName=" + Uri.EscapeDataString(biz) + "&deviceNo=" + deviceNo + "&deviceId=")["getMe"].Single()["EventCode"], Is.EqualTo(code));
             Assert.That(Get("Maintenance/GetEventEqmentList?eventType=&tableName=" + Uri.EscapeDataString("设备管理_维修记录表") + "&eventCode=" + code)["getMe"].Select(e => (int)e["ID"]), Is.EqualTo(new[] { ids[0] }));
 
             JObject faults = Get("Maintenance/GetEquipmentFaultNumber?bizName=" + Uri.EscapeDataString(biz));
@@ -274,6 +351,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADeviceIsAddedCoupledFromAWorkbookAndRelinkedToItsCategory()
+        {
+            string type, sys;
+            int[] ids;
+            string biz = Business(out type, out sys, out ids);
+            foreach (string field in new[] { "业务名称", "设备名称", "设备编号" })
+                Execute("insert into 工单表字段配置表 (表名, 字段名, 别名, 类型) select @p0, @p1, @p1, N'文本' where not exists (select 1 from 工单表字段配置表 where 表名 = @p0 and 字段名 = @p1)", Ledger, field);
+            string no = "OU" + biz.Substring(3);
+            var form = new { Values = new[] { new { FieldName = "业务名称", FieldValue = biz }, new { FieldName = "设备名称", FieldValue = "耦合泵" }, new { FieldName = "设备编号", FieldValue = no } } };
+            JObject saved = Post("Maintenance/SaveTableDataInfo?tableName=" + Uri.EscapeDataString(Ledger) + "&userId=9", form);
+            Assert.That(Code(saved), Is.EqualTo("0000"), saved.ToString());
+            int id = (int)saved["getMe"][0];
+            Assert.That(Get("Maintenance/GetLifeCycleData?bizName=" + Uri.EscapeDataString(biz) + "&emId=" + id)["getMe"].Select(l => (string)l["operType"]), Is.EqualTo(new[] { "入库" }));
+            Assert.That(Code(Post("Maintenance/SaveTableDataInfo?tableName=" + Uri.EscapeDataString(Ledger) + "&userId=9", new { Values = new object[0] })), Is.EqualTo("2001"));
+
+            // The device of the workbook coupled under the first device; a device number the ledger has not is refused.
+            var coupling = new { filePath = Workbook(biz, new[] { "业务名称", "设备编号" }, new[] { biz, no }), idInfos = new[] { ids[0] + "-" + biz } };
+            Assert.That(Code(Post("Maintenance/ImportCoupling?userId=9", coupling)), Is.EqualTo("0000"));
+            Assert.That(Scalar("select 父设备ID from " + Ledger + " where ID = @p0", id), Is.EqualTo(ids[0]));
+            Assert.That(Code(Post("Maintenance/ImportCoupling?userId=9", new { filePath = Workbook(biz, new[] { "业务名称", "设备编号" }, new[] { biz, no + "X" }), idInfos = coupling.idInfos })), Is.EqualTo("1002"));
+
+            // The ledger's records relinked to their category of 设备关系配置表; a business without a ledger is refused.
+            Assert.That((string)Get("Maintenance/9/InitSonAccountTable?bizName=" + Uri.EscapeDataString(biz))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select TYPEID from " + Ledger + " where ID = @p0", ids[0]), Is.EqualTo(Scalar("select ID from 设备关系配置表 where 设备名称 = @p0", biz)));
+            Assert.That((string)Get("Maintenance/9/InitSonAccountTable?bizName=" + Uri.EscapeDataString("无此业务" + biz))["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void ALedgerWorkbookIsImported()
         {
             string type, sys;
@@ -293,6 +398,15 @@ namespace CityInterface.Tests
             JObject twice = JObject.Parse(Site.Get(Service + "Maintenance/ImportTemplateData?userName=admin&filePath=" + good));
             Assert.That((string)twice["statusCode"], Is.EqualTo("EX1001"));
             Assert.That(Scalar("select count(*) from " + Ledger + " where 设备编号 = @p0", no), Is.EqualTo(1));
+
+            // The business's template: a sheet of its ledger's fields under the download folder; a business without a ledger is refused.
+            Execute("update 设备养护配置表 set 台账字段集 = N'设备名称,设备编号,状态' where 业务名称 = @p0", biz);
+            JObject exported = Post("Maintenance/ExportTemplate?exportName=" + Uri.EscapeDataString("模板" + biz), new[] { biz });
+            Assert.That(Code(exported), Is.EqualTo("0000"), exported.ToString());
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            using (var file = System.IO.File.OpenRead(root + ((string)exported["getMe"][0]).Replace('\\', '/')))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheet(biz), Is.Not.Null);
+            Assert.That(Code(Post("Maintenance/ExportTemplate?exportName=x", new[] { "无此业务" + biz })), Is.EqualTo("1001"));
         }
     }
 }
