@@ -3,6 +3,9 @@
 -- the event's state, how it was handled and the cause found.
 ALTER TABLE 检漏_明漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
 ALTER TABLE 检漏_暗漏事件表 ADD 开挖时间 datetime, 管径 nvarchar(20), 部位 nvarchar(50), 分公司 nvarchar(100), 事件状态 nvarchar(20), 处理方式 nvarchar(50), 分析原因 nvarchar(100);
+-- The case manager's fields of the leak events that the leak workflows report (ImportHistoryDataByExcel's cases).
+ALTER TABLE 检漏_明漏事件表 ADD 事件编号 nvarchar(50), 事件名称 nvarchar(50), 工单编号 nvarchar(50), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新时间 datetime, 更新状态 nvarchar(50);
+ALTER TABLE 检漏_暗漏事件表 ADD 事件编号 nvarchar(50), 事件名称 nvarchar(50), 工单编号 nvarchar(50), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新时间 datetime, 更新状态 nvarchar(50);
 
 -- 017's repair statistics (CaseManage/GetMaintenanceList): the repair cases' work order and event numbers, who built the
 -- repair (施工者), whether it belongs to the water company (是否归属自来水) and the station that handled it.

@@ -162,6 +162,44 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void HistoryLeaksOfASheetStartTheirWorkflows()
+        {
+            const string Flow = "检漏核量明漏流程", Table = "检漏_明漏事件表";
+            CaseFlows.Make(1701, Flow, new[] { "明漏上报", "明漏复核", "归档" }, "ABA");
+            CaseFlows.Configure("明漏上报", Table, Flow, "", Table, "明漏上报", "分公司,检漏公司", "明漏复核", "处理方式");
+            // The import's two users: 李四 makes the cases (the first node's role), 张三 takes them at the next node.
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_USERS WHERE 用户ID IN (1701, 1702)");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (1701, N'张三', 'tl.zs', '', 1), (1702, N'李四', 'tl.ls', '', 2)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (1701, @p0), (1702, @p1)", WorkflowData.UserB, WorkflowData.UserA);
+            string company = Unique("分公司");
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            Func<string[], string> sheet = headers =>
+            {
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                var rows = book.CreateSheet("明漏");
+                var head = rows.CreateRow(0);
+                for (int c = 0; c < headers.Length; c++)
+                    head.CreateCell(c).SetCellValue(headers[c]);
+                var data = rows.CreateRow(1);
+                data.CreateCell(0).SetCellValue(company);
+                data.CreateCell(1).SetCellValue("甲检漏");
+                string name = Unique("明漏") + ".xls";
+                using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                    book.Write(file);
+                return name;
+            };
+            JToken made = Get("ImportHistoryDataByExcel?filePath=" + Uri.EscapeDataString(sheet(new[] { "分公司", "检漏公司" })) + "&type=" + Uri.EscapeDataString("明漏"));
+            Assert.That((string)made["errMsg"], Is.Null.Or.Empty);
+            string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 检漏_明漏事件表 where 分公司 = @p0 and 检漏公司 = N'甲检漏'", company);
+            Assert.That(caseNo, Is.Not.Null.And.Not.Empty);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("select count(*) from 工单流程状态表 where 工单编号 = @p0 and 流程名称 = @p1", caseNo, Flow)), Is.EqualTo(1));
+            // A column the event table's configuration does not hold is refused before any case is made.
+            JToken refused = Get("ImportHistoryDataByExcel?filePath=" + Uri.EscapeDataString(sheet(new[] { "分公司", "无此字段" })) + "&type=" + Uri.EscapeDataString("明漏"));
+            Assert.That((string)refused["statusCode"] + "," + (string)refused["errMsg"], Is.EqualTo("1000,【无此字段】字段不属于【检漏_明漏事件表】请修改后重新导入！"));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))

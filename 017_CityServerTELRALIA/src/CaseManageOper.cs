@@ -39,7 +39,7 @@ namespace CityServer.TELRALIA
                 // The resolved path must still start with the upload directory, so a name
                 // containing ".." that climbs out of it yields null. This only holds when baseDir
                 // ends with a separator, as the caller's does.
-                return full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) ? full : null;
+                return full.StartsWith(Path.GetFullPath(baseDir), StringComparison.OrdinalIgnoreCase) ? full : null;
             }
             catch
             {

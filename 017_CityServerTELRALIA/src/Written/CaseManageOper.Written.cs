@@ -53,10 +53,42 @@ namespace CityServer.TELRALIA
             throw new WebFaultException(HttpStatusCode.NotImplemented);
         }
 
-        /// <summary>A leak case's workflow from a sheet's row: no file holds the flow or the fields it starts with.</summary>
+        /// <summary>
+        /// A leak case's workflow from a sheet's row (as the repair case's visible leak is reported in PatrolInterface):
+        /// the row's columns are the event table's fields, the case is made at the flow's first node by 李四 and handed
+        /// to 张三 at the node its line leads to; answers the error, empty when made.
+        /// </summary>
         private string GoToFlow(DataRow row, List<string> columns, string type)
         {
-            throw new WebFaultException(HttpStatusCode.NotImplemented);
+            bool visible = type == "明漏";
+            string flowName = visible ? "检漏核量明漏流程" : "检漏核量暗漏流程";
+            int handlerId = DBTool.ToInt(DataBaseHelper.ExecuteScalar("select 用户ID from flow_users where 名称 = '张三'"));
+            int faqiId = DBTool.ToInt(DataBaseHelper.ExecuteScalar("select 用户ID from flow_users where 名称 = '李四'"));
+            DataTable nodes = DataBaseHelper.ExecuteDataTable(@"select A.节点名称, C.活动ID from flownode A join flowctrltbl B on A.流程ID = B.流程ID
+                join flowtemprla L on L.流程ID = A.流程ID and L.STNOD = A.节点ID join flownode C on C.流程ID = A.流程ID and C.节点ID = L.ENDNOD
+                where B.流程名称 = @flowName and B.流程状态 = 1 and A.节点类型 = 1", new List<SqlParameter> { new SqlParameter("@flowName", flowName) });
+            if (nodes == null || nodes.Rows.Count == 0)
+                return "流程【" + flowName + "】未配置";
+            FlowInfoPostParam flowParam = new FlowInfoPostParam();
+            flowParam.caseInfo = new CaseInfo();
+            flowParam.flowNodeMeta = new FlowNodeMeta();
+            flowParam.caseInfo.BizCode = visible ? "ML" : "AL";
+            flowParam.caseInfo.EventMainTable = visible ? "检漏_明漏事件表" : "检漏_暗漏事件表";
+            flowParam.caseInfo.EventName = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 事件名称 from 工单事件流程配置表 where 流程名称 = @flowName", new[] { new SqlParameter("@flowName", flowName) }));
+            flowParam.caseInfo.FlowName = flowName;
+            flowParam.caseInfo.IsCreate = 1;
+            flowParam.caseInfo.NodeName = DBTool.ToString(nodes.Rows[0]["节点名称"]);
+            flowParam.caseInfo.Opinion = "";
+            flowParam.caseInfo.TableGroup = "";
+            flowParam.caseInfo.Undertakeman = DBTool.ToString(nodes.Rows[0]["活动ID"]) + "/" + handlerId;
+            flowParam.caseInfo.UserID = faqiId;
+            flowParam.flowNodeMeta.Values = new List<TableValue>();
+            foreach (string column in columns)
+                flowParam.flowNodeMeta.Values.Add(new TableValue(column, DBTool.ToString(row[column])));
+            string caseNo, errMsg;
+            if (new FlowConfigOper().PostFlowNodeData(flowParam, out caseNo, out errMsg) < 1 && string.IsNullOrWhiteSpace(errMsg))
+                errMsg = "流程创建失败";
+            return errMsg;
         }
     }
 
