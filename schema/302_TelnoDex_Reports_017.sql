@@ -31,5 +31,17 @@ CREATE TABLE 工程管理事件表 (
     录入人员 nvarchar(50),
     成功入库情况 nvarchar(50),
     备案号 nvarchar(50),
-    是否删除 int
+    是否删除 int,
+    -- the case manager's fields of an event (the project workflow's cases: UpdateProcessNode, GoBackNode)
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(50),
+    上报时间 datetime,
+    上报站点 nvarchar(50),
+    处理站点 nvarchar(50),
+    更新时间 datetime,
+    更新状态 nvarchar(50),
+    工单编号 nvarchar(50),
+    坐标位置 nvarchar(100)
 );

@@ -200,6 +200,33 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAuditedProjectIsHandedOnToItsHookingUpAndBack()
+        {
+            ProjectFlowData.Ensure("工程管理", "工程采集", "工程审核", "工程挂接");
+            CaseFlows.Configure("工程管理", "工程管理事件表", "工程管理", "", "工程管理事件表", "工程采集", "工程名称", "工程审核", "审核情况", "工程挂接", "审核情况");
+            string name = Unique("挂接");
+            string eventCode = Unique("GE");
+            string posted = CaseFlows.Step("工程管理", "工程采集", "", eventCode, "工程管理", "工程管理事件表", WorkflowData.UserA, ProjectFlowData.FlowId * 100 + 2, WorkflowData.UserA, "工程名称", name);
+            string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 工单流程状态表 where 事件编号 = @p0", eventCode);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"), posted);
+            // The event's type, as the project's report names it (the case boxes join on it).
+            WorkflowData.Execute("UPDATE 工程管理事件表 SET 事件名称 = N'工程管理' WHERE 事件编号 = @p0", eventCode);
+            string pojNo = Unique("GP");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 审批人, 审批时间, 审批意见, 工程事件编号, 是否删除) VALUES (@p0, @p1, N'采集中', N'测试甲', '2026-05-02 10:00:00', N'合格', @p2, 0)", pojNo, name, eventCode);
+            // Not yet audited, the project stays at its review.
+            Get("UpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
+
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已审核' WHERE 事件编号 = @p0", pojNo);
+            Get("UpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
+            Assert.That((string)WorkflowData.Scalar("select 审核人员 + ',' + 审核情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,合格"));
+            // Sent back, it returns to its review with the auditor's opinion.
+            Get("GoBackNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))

@@ -189,7 +189,8 @@ namespace CityWorkFlow.Module
             {
                 return "获取当前步骤失败";
             }
-            if (string.IsNullOrWhiteSpace(backToNode))
+            // "(上一节点)" (017's and 084's callers) names the step before, as no node does.
+            if (string.IsNullOrWhiteSpace(backToNode) || backToNode == "(上一节点)")
             {
                 string err = WFCaseHandBack(stepID, opinion);
                 if (string.IsNullOrEmpty(err))
