@@ -200,30 +200,40 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AnAuditedProjectIsHandedOnToItsHookingUpAndBack()
+        public void AProjectIsHandedOnByItsStatesAndBack()
         {
-            ProjectFlowData.Ensure("工程管理", "工程采集", "工程审核", "工程挂接");
-            CaseFlows.Configure("工程管理", "工程管理事件表", "工程管理", "", "工程管理事件表", "工程采集", "工程名称", "工程审核", "审核情况", "工程挂接", "审核情况");
-            string name = Unique("挂接");
-            string eventCode = Unique("GE");
-            string posted = CaseFlows.Step("工程管理", "工程采集", "", eventCode, "工程管理", "工程管理事件表", WorkflowData.UserA, ProjectFlowData.FlowId * 100 + 2, WorkflowData.UserA, "工程名称", name);
+            ProjectFlowData.Ensure("工程管理", "工程上报", "工程采集", "工程审核", "工程挂接", "工程入库", "归档");
+            CaseFlows.Configure("工程管理", "工程管理事件表", "工程管理", "", "工程管理事件表", "工程上报", "工程名称", "工程采集", "审核情况", "工程审核", "审核情况", "工程挂接", "审核情况", "工程入库", "审核情况");
+            string name = Unique("挂接"), eventCode = Unique("GE");
+            string posted = CaseFlows.Step("工程管理", "工程上报", "", eventCode, "工程管理", "工程管理事件表", WorkflowData.UserA, ProjectFlowData.FlowId * 100 + 2, WorkflowData.UserA, "工程名称", name);
             string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 工单流程状态表 where 事件编号 = @p0", eventCode);
-            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"), posted);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程采集"), posted);
             // The event's type, as the project's report names it (the case boxes join on it).
             WorkflowData.Execute("UPDATE 工程管理事件表 SET 事件名称 = N'工程管理' WHERE 事件编号 = @p0", eventCode);
             string pojNo = Unique("GP");
-            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 审批人, 审批时间, 审批意见, 工程事件编号, 是否删除) VALUES (@p0, @p1, N'采集中', N'测试甲', '2026-05-02 10:00:00', N'合格', @p2, 0)", pojNo, name, eventCode);
-            // Not yet audited, the project stays at its review.
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 采集人名称, 审批人, 审批时间, 审批意见, 工程事件编号, 是否删除) VALUES (@p0, @p1, N'采集中', N'测试甲', N'测试甲', '2026-05-02 10:00:00', N'合格', @p2, 0)", pojNo, name, eventCode);
+
+            // Its gatherer commits it for review; a user that is no number is refused.
+            Assert.That((string)Get("GisPorject/abc/CommitProject?pojNo=" + pojNo)["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("GisPorject/" + WorkflowData.UserA + "/CommitProject?pojNo=" + pojNo)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(ProjectFlowData.Step(caseNo) + "," + WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("工程审核,待审核"));
+            // Not yet audited, it stays at its review; audited, it goes on to its hooking up with the audit on its event.
             Get("UpdateProcessNode?pojNo=" + pojNo);
             Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
-
             WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已审核' WHERE 事件编号 = @p0", pojNo);
             Get("UpdateProcessNode?pojNo=" + pojNo);
             Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
             Assert.That((string)WorkflowData.Scalar("select 审核人员 + ',' + 审核情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,合格"));
-            // Sent back, it returns to its review with the auditor's opinion.
+            // Sent back, it returns to its review.
             Get("GoBackNode?pojNo=" + pojNo);
             Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
+            // Stored, it goes on from where it stands, its event marked stored by its auditor.
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已入库' WHERE 事件编号 = @p0", pojNo);
+            Get("WareHousingUpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
+            Assert.That((string)WorkflowData.Scalar("select 录入人员 + ',' + 成功入库情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,成功入库"));
+            Get("UpdateGISTaskToUnwanted?pojNo=" + pojNo);
+            Assert.That(WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("无需入库"));
         }
 
         [Test]
