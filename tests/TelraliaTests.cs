@@ -22,6 +22,13 @@ namespace CityInterface.Tests
             return JToken.Parse(Site.Get(Service + path));
         }
 
+        /// <summary>The fields of each item of an XML answer (the boxes that name no JSON), joined by ':'.</summary>
+        private static IEnumerable<string> Items(string xml, string item, params string[] fields)
+        {
+            return System.Xml.Linq.XElement.Parse(xml).Descendants().Where(e => e.Name.LocalName == item)
+                .Select(e => string.Join(":", fields.Select(f => e.Elements().Where(x => x.Name.LocalName == f).Select(x => x.Value).FirstOrDefault()))).ToList();
+        }
+
         private static string Unique(string name)
         {
             return name + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -232,6 +239,14 @@ namespace CityInterface.Tests
             Get("WareHousingUpdateProcessNode?pojNo=" + pojNo);
             Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
             Assert.That((string)WorkflowData.Scalar("select 录入人员 + ',' + 成功入库情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,成功入库"));
+            // The project boxes list the case with its project's name; another event type's box does not.
+            string box = "?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("工单编号") + "&direction=asc&sysType=" + Uri.EscapeDataString("业务系统") + "&eventType={0}&businessType=&operType=&station=&eventState=&eventInfo=" + eventCode +
+                "&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=&belongBusiness=";
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingForProject" + string.Format(box, Uri.EscapeDataString("工程管理"))), "CaseItemProjcet", "CaseNo", "ActiveName", "projectMC"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接:" + name }));
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("工程管理"))), "CaseItemZL", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("无此事件"))), "CaseItemZL", "CaseNo"), Is.Empty);
             Get("UpdateGISTaskToUnwanted?pojNo=" + pojNo);
             Assert.That(WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("无需入库"));
         }
