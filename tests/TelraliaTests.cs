@@ -247,6 +247,11 @@ namespace CityInterface.Tests
             Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("工程管理"))), "CaseItemZL", "CaseNo", "ActiveName"),
                 Is.EqualTo(new[] { caseNo + ":工程挂接" }));
             Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("无此事件"))), "CaseItemZL", "CaseNo"), Is.Empty);
+            // The case boxes of all configured events, by GET and by a POST form.
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingWXZL" + string.Format(box, Uri.EscapeDataString("工程管理")) + "&type=&GJlength="), "CaseItem", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            Assert.That(Items(Site.Post(Service + "GetCaseOverviewBoxWithPaging", string.Format(box, Uri.EscapeDataString("工程管理")).Substring(1) + "&type=&GJlength=", "application/x-www-form-urlencoded"), "CaseItemDL", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
             Get("UpdateGISTaskToUnwanted?pojNo=" + pojNo);
             Assert.That(WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("无需入库"));
         }
