@@ -10,3 +10,6 @@ ALTER TABLE 检漏_暗漏事件表 ADD 事件编号 nvarchar(50), 事件名称 n
 -- 017's repair statistics (CaseManage/GetMaintenanceList): the repair cases' work order and event numbers, who built the
 -- repair (施工者), whether it belongs to the water company (是否归属自来水) and the station that handled it.
 ALTER TABLE 维修_抢维修事件工单表 ADD 工单编号 nvarchar(50), 事件编号 nvarchar(50), 施工者 nvarchar(200), 是否归属自来水 nvarchar(10), 处理站点 nvarchar(200);
+-- 017's repair event boxes (EventManage/GetEventOverview, ...ForHeat): the case manager's fields of the repair events and
+-- the pipe's diameter (DN..).
+ALTER TABLE 维修_抢维修事件工单表 ADD 事件名称 nvarchar(50), 上报人部门 nvarchar(50), 上报站点 nvarchar(50), 更新时间 datetime, 更新状态 nvarchar(50), 是否置顶 int, 管径 nvarchar(20);

@@ -32,7 +32,7 @@ CREATE TABLE 工程管理事件表 (
     成功入库情况 nvarchar(50),
     备案号 nvarchar(50),
     是否删除 int,
-    -- the case manager's fields of an event (the project workflow's cases: UpdateProcessNode, GoBackNode)
+    -- the case manager's fields of an event (the project workflow's cases: UpdateProcessNode, GoBackNode; the case and event boxes)
     事件名称 nvarchar(50),
     事件状态 nvarchar(20),
     上报人名称 nvarchar(50),
@@ -43,5 +43,6 @@ CREATE TABLE 工程管理事件表 (
     更新时间 datetime,
     更新状态 nvarchar(50),
     工单编号 nvarchar(50),
-    坐标位置 nvarchar(100)
+    坐标位置 nvarchar(100),
+    是否置顶 int
 );

@@ -26,7 +26,7 @@ namespace CityInterface.Tests
         private static IEnumerable<string> Items(string xml, string item, params string[] fields)
         {
             return System.Xml.Linq.XElement.Parse(xml).Descendants().Where(e => e.Name.LocalName == item)
-                .Select(e => string.Join(":", fields.Select(f => e.Elements().Where(x => x.Name.LocalName == f).Select(x => x.Value).FirstOrDefault()))).ToList();
+                .Select(e => fields.Length == 0 ? e.Value : string.Join(":", fields.Select(f => e.Elements().Where(x => x.Name.LocalName == f).Select(x => x.Value).FirstOrDefault()))).ToList();
         }
 
         private static string Unique(string name)
@@ -252,8 +252,33 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { caseNo + ":工程挂接" }));
             Assert.That(Items(Site.Post(Service + "GetCaseOverviewBoxWithPaging", string.Format(box, Uri.EscapeDataString("工程管理")).Substring(1) + "&type=&GJlength=", "application/x-www-form-urlencoded"), "CaseItemDL", "CaseNo", "ActiveName"),
                 Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            // The event box: the project's event with its place.
+            WorkflowData.Execute("UPDATE 工程管理事件表 SET 坐标位置 = '12.5,30.25' WHERE 事件编号 = @p0", eventCode);
+            string events = "EventManage/GetEventOverviewWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=" + eventCode +
+                "&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + Uri.EscapeDataString("业务系统") + "&companys=&engineering=&zdDepartment=";
+            Assert.That(Items(Site.Get(Service + string.Format(events, Uri.EscapeDataString("工程管理"))), "EventItem", "EventCode", "XY"), Is.EqualTo(new[] { eventCode + ":12.5,30.25" }));
             Get("UpdateGISTaskToUnwanted?pojNo=" + pojNo);
             Assert.That(WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("无需入库"));
+        }
+
+        [Test]
+        public void RepairEventsAreListedByOwnershipAndDiameterAndMappedByPlace()
+        {
+            string name = Unique("TL抢修");
+            CaseFlows.Configure(name, "维修_抢维修事件工单表", Unique("TL流程"), "", "维修_抢维修事件工单表");
+            string sql = "insert into 维修_抢维修事件工单表(事件编号,事件名称,事件状态,是否归属自来水,管径,坐标位置,上报人名称,上报时间,是否删除) values(@p0,@p1,N'待处理',@p2,@p3,@p4,N'张三','2026-05-01',0)";
+            WorkflowData.Execute(sql, name + "A", name, "是", "DN300", "1.5,2.5");
+            WorkflowData.Execute(sql, name + "B", name, "否", "DN100", "3.5,4.5");
+            WorkflowData.Execute(sql, name + "C", name, "是", "DN500以上", "");
+            string list = "?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" +
+                Uri.EscapeDataString("业务系统") + "&condition={1}&type={2}&gjlength={3}";
+            Func<string, string, string, IEnumerable<string>> events = (condition, type, length) => Items(Site.Get(Service + "EventManage/GetEventOverview" +
+                string.Format(list, Uri.EscapeDataString(name), Uri.EscapeDataString(condition), Uri.EscapeDataString(type), length)), "DLEventItem", "EventCode");
+            Assert.That(events("是", "", ""), Is.EqualTo(new[] { name + "A", name + "C" }));
+            Assert.That(events("", ">", "500"), Is.EqualTo(new[] { name + "C" }));
+            // The heat map takes the places that are a point.
+            Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverviewWithPagingForHeat" + string.Format(list, Uri.EscapeDataString(name), "", "", "")), "string"), Is.EqualTo(new[] { "1.5,2.5", "3.5,4.5" }));
+            Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverview" + string.Format(list, Uri.EscapeDataString(Unique("无此事件")), "", "", "")), "statusCode"), Is.EqualTo(new[] { "1003" }));
         }
 
         [Test]

@@ -1352,6 +1352,23 @@ static class TSql
         c.CreateFunction<object, int, string>("tsql_datestyle", DateStyle, true);
         c.CreateFunction<string, string, object>("charindex", (a, b) => a == null || b == null ? null : b.IndexOf(a, StringComparison.OrdinalIgnoreCase) + 1, true);
         c.CreateFunction<string, string, long, object>("charindex", (a, b, s) => a == null || b == null ? null : b.IndexOf(a, (int)Math.Max(0, s - 1), StringComparison.OrdinalIgnoreCase) + 1, true);
+        // PATINDEX: where a LIKE pattern ('%[0-9]%') first matches, 0 where it does not.
+        c.CreateFunction<string, string, object>("patindex", (p, s) =>
+        {
+            if (p == null || s == null) return null;
+            var re = new StringBuilder(p.StartsWith("%") ? "" : "^");
+            string inner = p.Trim('%');
+            for (int i = 0; i < inner.Length; i++)
+            {
+                char ch = inner[i];
+                int close = ch == '[' ? inner.IndexOf(']', i + 1) : -1;
+                if (close > 0) { string set = inner.Substring(i + 1, close - i - 1); re.Append('[').Append(set.StartsWith("^") ? "^" + System.Text.RegularExpressions.Regex.Escape(set.Substring(1)) : System.Text.RegularExpressions.Regex.Escape(set)).Append(']'); i = close; }
+                else re.Append(ch == '%' ? ".*?" : ch == '_' ? "." : System.Text.RegularExpressions.Regex.Escape(ch.ToString()));
+            }
+            if (!p.EndsWith("%")) re.Append('$');
+            var m = System.Text.RegularExpressions.Regex.Match(s, re.ToString(), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return m.Success ? m.Index + 1 : 0;
+        }, true);
         c.CreateFunction<string, long, long, string, object>("stuff", (s, at, len, with) => s == null ? null : s.Remove((int)at - 1, (int)Math.Min(len, s.Length - at + 1)).Insert((int)at - 1, with ?? ""), true);
         c.CreateFunction<string, long, string>("left", (s, n) => s?.Substring(0, (int)Math.Min(n, s.Length)), true);
         c.CreateFunction<string, long, string>("right", (s, n) => s?.Substring(s.Length - (int)Math.Min(n, s.Length)), true);
