@@ -282,6 +282,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void YearAverageNrwIsTheMeanOfAnAreasMonths()
+        {
+            string area = Unique("分区");
+            WorkflowData.Execute("insert into CIV_DMA2_SaleForms_HIS(fisrtAreaName,AreaName,yearTime,Nrw) values(@p0,@p0,'2044',N'10,20,,30')", area);
+            Assert.That((double)Get("GetYearAveNrw?area=" + Uri.EscapeDataString(area) + "&time=2044-01-01")["getMe"].Single(), Is.EqualTo(20));
+            Assert.That((string)Get("GetYearAveNrw?area=" + Uri.EscapeDataString(area) + "&time=x")["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void JobsNoFileHoldsAnswerNotImplemented()
         {
             using (HttpWebResponse response = Site.Send("GET", Service + "GetQWXEventByXY?xy=1,2"))

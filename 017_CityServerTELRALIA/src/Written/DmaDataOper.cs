@@ -14,8 +14,8 @@ namespace CityServer.TELRALIA.DAL
     /// <summary>
     /// The district metered areas' jobs of the service: handed on to 019's classes that hold them (DMAQuery,
     /// HomeOper, EvaluationOper, OnTimeRequestOper) and 045's meter places; the station list paged and sorted
-    /// by the fields of StationData that sortFields names. The revenue imports, the yearly non-revenue average,
-    /// the alarm history syncs and the sale import from Excel are held by no file: they answer 501.
+    /// by the fields of StationData that sortFields names; the alarm history's sync is 072's. The yearly NRW average is the mean of
+    /// 019's monthly NRW forms. The revenue imports, the sound and light alarms' sync and the pressure import from Excel are held by no file: they answer 501.
     /// </summary>
     public class DmaDataOper
     {
@@ -77,8 +77,38 @@ namespace CityServer.TELRALIA.DAL
         public Results<string> GetRevenueDataImporter() { throw NotHeld(); }
         public Results<string> GetRevenueDataImportHistroy(string man, string startTime, string endTime) { throw NotHeld(); }
         public Status AddImportRecord(string userID, string fileName, string startTime, string endTime, string notes) { throw NotHeld(); }
-        public Results<double> GetYearAveNrw(string area, string time) { throw NotHeld(); }
-        public Status SyncSensorAlertHistory() { throw NotHeld(); }
+        /// <summary>年平均产销差: the mean of an area's monthly NRW (产销差, tons) of the year in 019's NRW forms (CIV_DMA2_SaleForms_HIS).</summary>
+        public Results<double> GetYearAveNrw(string area, string time)
+        {
+            Results<double> res = new Results<double>();
+            int year;
+            if (string.IsNullOrWhiteSpace(area) || time == null || time.Length < 4 || !int.TryParse(time.Substring(0, 4), out year))
+            {
+                res.say.statusCode = "1001";
+                res.say.errMsg = "参数有误";
+                return res;
+            }
+            string err;
+            System.Data.DataTable dt = DataBaseHelper.ExecuteDataTable("select Nrw from CIV_DMA2_SaleForms_HIS where AreaName = @area and yearTime = @year", DMAQuery.DMA,
+                new[] { new System.Data.SqlClient.SqlParameter("@area", area), new System.Data.SqlClient.SqlParameter("@year", year.ToString()) }, out err);
+            if (!string.IsNullOrWhiteSpace(err))
+            {
+                res.say.statusCode = "1004";
+                res.say.errMsg = err;
+                return res;
+            }
+            double value;
+            List<double> months = dt.Rows.Cast<System.Data.DataRow>().SelectMany(r => Convert.ToString(r["Nrw"]).Split(','))
+                .Where(v => double.TryParse(v, out value)).Select(double.Parse).ToList();
+            res.getMe.Add(months.Count > 0 ? Math.Round(months.Average(), 2) : 0);
+            return res;
+        }
+        /// <summary>同步报警历史数据: 072's job of that name (Product.SyncAlarmHisData), yesterday's readings replayed into SensorAlertHistory.</summary>
+        public Status SyncSensorAlertHistory()
+        {
+            ProductResults<string> res = (ProductResults<string>)CityServer.SCADAServer.Product.SyncAlarmHisData();
+            return new Status { statusCode = res.statusCode, errMsg = res.errMsg ?? "" };
+        }
         public object SyncAlarmHisData(string day) { throw NotHeld(); }
 
         private static WebFaultException NotHeld()
