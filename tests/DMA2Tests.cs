@@ -93,6 +93,41 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAreasMetersAndThisYearsLeaksAreShown()
+        {
+            string name = Unique("监测区");
+            int area = Area(name);
+            var flow = Station("瞬时流量", 3, 4);
+            var press = Station("压力", 5, 6);
+            Ok(Mount(area, flow.station, flow.sensor, "入口", "瞬时流量"));
+            Ok(Mount(area, press.station, press.sensor, "入口", "压力"));
+            WorkflowData.Execute("insert into 检漏_明漏事件表(确认点地址,坐标位置,上报时间,DMA分区) values(N'东街',N'7,8',@p0,@p1),(N'旧街',N'9,9','2001-01-01',@p1)", DateTime.Now.Year + "-06-01", "," + name + ",");
+            // The meters are the stations of the types named 流量计 and 压力计 (the test's own types, named so for the while).
+            string rename = "update stationtype set Name = @p1 where ID = (select StationTypeID from station where ID = @p0)";
+            WorkflowData.Execute(rename, flow.station, "流量计");
+            WorkflowData.Execute(rename, press.station, "压力计");
+            try
+            {
+                JToken shown = Get("HomeOper/GetSensorGJNum?areaName=" + Q(name))["data"];
+                Assert.That((string)shown["flow"].Single()["position"] + ";" + (string)shown["press"].Single()["position"] + ";" + (string)shown["leak"].Single()["name"], Is.EqualTo("3,4;5,6;东街"), shown.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute(rename, flow.station, flow.type);
+                WorkflowData.Execute(rename, press.station, press.type);
+            }
+            JToken none = Get("HomeOper/GetSensorGJNum?areaName=" + Q(Unique("无此区")))["data"];
+            Assert.That(none["flow"].Concat(none["press"]).Concat(none["leak"]), Is.Empty);
+        }
+
+        [Test]
+        public void TheServiceAnswersWithAUsersName()
+        {
+            WorkflowData.EnsureUsers();
+            Assert.That((string)Get("CaseManage/test"), Is.EqualTo((string)WorkflowData.Scalar("select top 1 名称 from FLOW_USERS")));
+        }
+
+        [Test]
         public void AreasAreAddedEditedMovedAndDeleted()
         {
             string name = Unique("区");
@@ -349,6 +384,14 @@ namespace CityInterface.Tests
             Assert.That((double)Get("EvaluationOper/GetWaterSupplyAndSaleList?areaName=" + Q(name) + "&startTime=2043-02-01&endTime=2043-02-01")["list"].Single()["salesVolume"], Is.EqualTo(700));
             JToken leak = Get("HomeOper/GetLeakageList?startTime=2043-02-01&endTime=2043-03-01&areaName=&isDMA=&onlyHasSon=")["list"].Single(l => (string)l["name"] == name);
             Assert.That((double)leak["sum"] + "," + (double)leak["quantitySum"], Is.EqualTo("1480,730"));
+            JToken evaluated = Get("EvaluationOper/GetLeakageList?startTime=2043-02-01&endTime=2043-03-01&areaName=&isDMA=&onlyHasSon=")["list"].Single(l => (string)l["name"] == name);
+            Assert.That((double)evaluated["sum"] + "," + (double)evaluated["quantitySum"], Is.EqualTo("1480,730"));
+            JToken byArea = Get("EvaluationOper/GetWaterSupplyAndSaleByAreaList?areaName=" + Q(name) + "&startTime=2043-02-01&endTime=2043-02-01");
+            Assert.That((double)byArea["data"]["supplySum"] + "," + (double)byArea["data"]["saleSum"], Is.EqualTo("1000,700"), byArea.ToString());
+            Assert.That((string)Get("EvaluationOper/GetWaterSupplyAndSaleByAreaList?areaName=&startTime=&endTime=")["errMsg"], Is.EqualTo("区域名称不能为空！"));
+            // The settings the reports read back.
+            JToken night = Get("QueryMnfTimeRange");
+            Assert.That((string)night["start"] + "-" + (string)night["end"] + "," + (string)Get("QueryMonthSupplyCycle")["start"], Is.EqualTo("01:00:00-05:00:00,自然月开始"));
 
             // The leakage rate of a month: the loss share less the corrections (R2 at its least, -0.03, with no DN75 pipes).
             JToken rate = Get("GetAreaLeakageRateAndParameter?areaID=" + area + "&time=2043-02&type=month")["data"];
