@@ -618,6 +618,64 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SceneItemsAreEditedAndDeleted()
+        {
+            string typeId = Ids.Next(100000, 900000).ToString();
+            string video = (string)Get("AddVideo?name=" + E(Unique("视频")) + "&link=rtsp://a&x=1&y=2&z=3&stationTypeID=" + typeId)["data"];
+            Assert.That((bool)Get("EditVideo?ID=" + video + "&name=" + E("新视频") + "&link=rtsp://b&x=1&y=2&z=3&stationTypeID=" + typeId)["success"], Is.True);
+            Assert.That((string)Get("GetVideoList")["data"].Single(v => (string)v["ID"] == video)["link"], Is.EqualTo("rtsp://b"));
+            Assert.That((bool)Get("DeleteVideo?ID=" + video)["success"], Is.True);
+            Assert.That(Get("GetVideoList")["data"].Where(v => (string)v["ID"] == video), Is.Empty);
+
+            string label = (string)Get("AddLabel?name=" + E(Unique("标记")) + "&x=1&y=2&z=3&remarks=&imgUrl=&stationTypeID=" + typeId + "&viewParam=&isRotate=0")["data"];
+            Assert.That((bool)Get("EditLabel?ID=" + label + "&name=n&x=1&y=2&z=3&remarks=" + E("改过") + "&imgUrl=&stationTypeID=" + typeId + "&viewParam=&isRotate=1")["success"], Is.True);
+            Assert.That((string)Get("GetLabelList")["data"].Single(v => (string)v["ID"] == label)["remarks"], Is.EqualTo("改过"));
+            Assert.That((bool)Get("DeleteLabel?ID=" + label)["success"], Is.True);
+            Assert.That(Get("GetLabelList")["data"].Where(v => (string)v["ID"] == label), Is.Empty);
+
+            string scene = Unique("景点");
+            string points = "[{\"name\":\"p1\",\"viewParam\":\"v\",\"jumpTime\":\"3\",\"isRotate\":0,\"isSnow\":0,\"imgUrl\":\"\",\"stationTypeID\":\"" + typeId + "\"}]";
+            Get("AddScene?name=" + E(scene) + "&pointData=" + E(points));
+            string sceneId = (string)Get("GetSceneList?name=" + E(scene))["data"].Single()["ID"];
+            string point = (string)Get("AddScenePoint?name=p2&sceneID=" + sceneId + "&viewParam=v&jumpTime=5&isRotate=0&isSnow=0&imgUrl=&stationTypeID=" + typeId + "&baseMapName=&flowLayerNames=&baseMapOpacity=1")["data"];
+            Assert.That(Get("GetScenePointList?sceneName=" + E(scene))["data"].Select(v => (string)v["name"]), Is.EquivalentTo(new[] { "p1", "p2" }));
+            point = (string)Get("GetScenePointList?sceneName=" + E(scene))["data"].Single(v => (string)v["name"] == "p2")["ID"];
+            Assert.That((bool)Get("EditScenePoint?ID=" + point + "&name=p3&viewParam=v&jumpTime=5&isRotate=0&isSnow=0&imgUrl=&stationTypeID=" + typeId + "&baseMapName=&flowLayerNames=&baseMapOpacity=1")["success"], Is.True);
+            Assert.That((bool)Get("DeleteScenePoint?ID=" + Get("GetScenePointList?sceneName=" + E(scene))["data"].Single(v => (string)v["name"] == "p1")["ID"])["success"], Is.True);
+            Assert.That(Get("GetScenePointList?sceneName=" + E(scene))["data"].Select(v => (string)v["name"]), Is.EqualTo(new[] { "p3" }));
+            // Edited with its points: the one named by its ID kept, one of no such ID added.
+            string renamed = Unique("景点");
+            string kept = (string)Get("GetScenePointList?sceneName=" + E(scene))["data"].Single()["ID"];
+            string edited = "[" + points.Trim('[', ']').Replace("{", "{\"ID\":\"" + kept + "\",").Replace("p1", "p3") + "," + points.Trim('[', ']').Replace("{", "{\"ID\":\"new\",").Replace("p1", "p4") + "]";
+            Assert.That((bool)Get("EditScene?ID=" + sceneId + "&name=" + E(renamed) + "&pointData=" + E(edited))["success"], Is.True);
+            Assert.That(Get("GetSceneList?name=" + E(renamed))["data"].Single()["pointData"].Select(v => (string)v["name"]), Is.EquivalentTo(new[] { "p3", "p4" }));
+            Assert.That((bool)Get("DeleteScene?ID=" + sceneId)["success"], Is.True);
+            Assert.That(Get("GetSceneList?name=" + E(renamed))["data"], Is.Empty);
+
+            string floorName = Unique("楼层");
+            Get("AddFloorDetail?floorName=" + E(floorName) + "&floorViewParam=v&subItems=[]");
+            string floor = (string)Get("GetFloorDetails")["data"].Single(f => (string)f["floorName"] == floorName)["ID"];
+            Assert.That((bool)Get("EditFloorDetail?ID=" + floor + "&floorName=" + E(floorName) + "&floorViewParam=w&subItems=[]")["success"], Is.True);
+            Assert.That((string)Get("GetFloorDetails")["data"].Single(f => (string)f["ID"] == floor)["floorViewParam"], Is.EqualTo("w"));
+            Assert.That((bool)Get("DeleteFloorDetail?ID=" + floor)["success"], Is.True);
+            Assert.That(Get("GetFloorDetails")["data"].Where(f => (string)f["ID"] == floor), Is.Empty);
+
+            string area = Unique("区域");
+            Get("AddArea?name=" + E(area) + "&level=1&color=red&alpha=0.5&geometry=1,1&parentID=-1&viewParam=&linkArea=");
+            string areaId = (string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["ID"];
+            Assert.That((bool)Get("EditArea?ID=" + areaId + "&name=" + E(area) + "&level=1&color=blue&alpha=0.5&geometry=1,1&viewParam=&linkArea=")["success"], Is.True);
+            Assert.That((string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["color"], Is.EqualTo("blue"));
+            Assert.That((bool)Get("DeleteArea?ID=" + areaId)["success"], Is.True);
+            Assert.That(Get("GetAreaList?name=" + E(area) + "&level=")["data"], Is.Empty);
+
+            int station = Station(Unique("站"), "水厂");
+            Get("SetStructureData?ID=&stationID=" + station + "&structureName=" + E("清水池") + "&structureView=v&structurePosition=p&rooms=[]");
+            string structure = (string)Get("GetStructureData?stationID=" + station)["data"].Single()["ID"];
+            Assert.That((bool)Get("DeleteStructureData?ID=" + structure)["success"], Is.True);
+            Assert.That(Get("GetStructureData?stationID=" + station)["data"], Is.Empty);
+        }
+
+        [Test]
         public void FactoriesShowTheirSuppliesAndSensors()
         {
             int station = Station(Unique("站"), "水厂");
