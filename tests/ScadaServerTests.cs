@@ -421,6 +421,40 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DmaAreasListTheirBoundSensorsAndFlows()
+        {
+            string level = Unique("级");
+            string areaName = Unique("计量区");
+            int area = MeteringArea(areaName, level);
+            int station = Station(Unique("站"), "管网监测点");
+            string gage = Sensor(station, "管网压力", 0.3), flow = Sensor(station, "瞬时流量", 5);
+            string bind = "[{\"areaId\":" + area + ",\"sensorID\":\"" + gage + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"},{\"areaId\":" + area + ",\"sensorID\":\"" + flow + "\",\"SensorType\":\"流量计\",\"type\":\"入口\",\"FlowType\":\"瞬时\"}]";
+            Assert.That((string)Post("BindSensorToArea", bind)["statusCode"], Is.EqualTo("0000"));
+            Readings(flow, ("2031-06-03 02:00:00", 6), ("2031-06-03 12:00:00", 9));
+            JToken overview = Get("GetDMAAreaOverview?level=" + E(level) + "&time=&completionStatus=")["getMe"].Single();
+            Assert.That((string)overview["counts"], Is.EqualTo("1"));
+            JToken calculation = Get("GetAreaLeakageCalculationData?areaIdList=" + area + "&time=2031-06")["getMe"].Single();
+            Assert.That((string)calculation["monthDate"] + "," + (double)calculation["targetLeakageRate"], Is.EqualTo("2031-06,12"));
+            Assert.That(Get("GetAreaLeakageCalculationData?areaIdList=999999&time=2031-06")["getMe"], Is.Empty);
+            Assert.That(Get("GetDMASensor?level=" + E(level) + "&time=&areaID=" + area)["getMe"].Select(x => (string)x["dmaSensorInf"]["direction"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            Assert.That(Get("GetAreaListAttachSensor?level=" + E(level))["getMe"].Select(a => (string)a["areaName"]).Distinct(), Is.EqualTo(new[] { areaName }));
+            // The inlet's readings of the day within the hours asked.
+            Assert.That(Get("RealTimeFlow?sensorID=" + flow + "&startDate=2031-06-03&endDate=2031-06-03&startTime=00:00:00&endTime=23:59:59&areaID=" + area)["getMe"].Select(r => (string)r["currentValue"]), Is.EqualTo(new[] { "6", "9" }));
+            Assert.That(Get("RealTimeFlow?sensorID=" + flow + "&startDate=2031-06-03&endDate=2031-06-03&startTime=00:00:00&endTime=05:00:00&areaID=" + area)["getMe"].Select(r => (string)r["currentValue"]), Is.EqualTo(new[] { "6" }));
+            Assert.That((string)Get("RealTimeFlow?sensorID=" + flow + "&startDate=x&endDate=&startTime=&endTime=&areaID=" + area)["say"]["statusCode"], Is.Not.EqualTo("0000"));
+            Assert.That(Get("GetStationListForTipDMA?areaIDForSensor=" + area)["getMe"].Single()["sensorDMA"].Select(x => (string)x["direction"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            Assert.That(Get("queryBindSensor?pageNumber=1&pageSize=10&queryState=" + E("已挂接") + "&SensorID=0&queryContent=&Type=&AreaID=" + area)["getMe"].Select(x => (string)x["type"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            JToken prior = Get("GetPriorDMAreas")["getMe"].Single(a => (int)a["id"] == area);
+            Assert.That((int)prior["linkGage"] + "," + (int)prior["linkSensor"], Is.EqualTo("1,1"));
+
+            // The meters' binding history.
+            string who = Unique("挂接人");
+            Assert.That(Site.Post(Service + "BindUserHistory", "[{\"userId\":\"7\",\"userName\":\"" + who + "\",\"bindType\":\"add\",\"bindLayer\":\"水表\",\"bindUserNum\":\"3\",\"bindEquipNum\":\"0\"}]"), Does.Contain(">1<"));
+            Assert.That((string)Get("GetBindUserHistory?startTime=2000-01-01&endTime=2100-01-01")["getMe"].First(h => (string)h["userName"] == who)["bindUserNum"], Is.EqualTo("3"));
+            Assert.That(Site.Post(Service + "BindUserHistory", "[]"), Does.Contain("挂接记录不能为空"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
