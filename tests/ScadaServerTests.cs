@@ -535,6 +535,19 @@ namespace CityInterface.Tests
             Assert.That((bool)Get("InsertInitStaticData")["getMe"][0], Is.True);
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_BALANCE_RAW WHERE 区域名称 = @p0 AND 年月 = @p1", name, DateTime.Today.ToString("yyyy-MM"))), Is.EqualTo(5));
             Assert.That((string)Get("GetBalanceCalcShowData?areaName=" + E(Unique("区")) + "&time=2031-07")["say"]["statusCode"], Is.EqualTo("1001"));
+
+            // The losses by kind: leaks and other losses by their type, the meters' errors by the residents' type.
+            string kinds = "INSERT INTO CIV_BALANCE_RAW (分类, 区域名称, 年月, 类型, 居民类型, 水量, 损失水量) VALUES (@p0, @p1, '2031-08', @p2, @p3, @p4, @p5)";
+            WorkflowData.Execute(kinds, "漏失", name, "明漏", "", 0, 30);
+            WorkflowData.Execute(kinds, "漏失", name, "暗漏", "", 0, 40);
+            WorkflowData.Execute(kinds, "表具误差", name, "", "居民", 500, 5);
+            WorkflowData.Execute(kinds, "其他损失", name, "冲洗", "", 0, 7);
+            string page = "?areaName=" + E(name) + "&time=2031-08&pageSize=10&pageIndex=1&type=";
+            Assert.That(Get("GetWaterLeakage" + page)["getMe"].Select(l => (double)l["leakageWater"]), Is.EquivalentTo(new[] { 30.0, 40.0 }));
+            Assert.That(Get("GetWaterLeakage" + page + E("暗漏"))["getMe"].Select(l => (double)l["leakageWater"]), Is.EqualTo(new[] { 40.0 }));
+            Assert.That((double)Get("GetWateMeterDeviation" + page + E("居民"))["getMe"].Single()["lossWater"], Is.EqualTo(5));
+            Assert.That(Get("GetWateMeterDeviation" + page + E("非居民"))["getMe"], Is.Empty);
+            Assert.That((double)Get("GetOtherLosed" + page)["getMe"].Single()["losedWater"], Is.EqualTo(7));
         }
 
         [Test]
