@@ -455,6 +455,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SensorsAreMonitoredByTableAndDeletedInBulk()
+        {
+            int station = Station(Unique("站"), "管网监测点");
+            string a = Sensor(station, "管网压力", 0.35, up: 0.3), b = Sensor(station, "管网压力", 0.2);
+            JToken row = JToken.Parse(Site.Get(Service + "GetTableMonitoringData")).Single(t => (string)t["stationId"] == station.ToString());
+            Assert.That(row["sensors"].Select(x => (string)x["sensorId"] + ":" + (string)x["fAlarm"]).OrderBy(x => x), Is.EqualTo(new[] { a + ":2", b + ":0" }.OrderBy(x => x)));
+            Assert.That((string)Get("DeleteSensors?sensorID=" + a + "," + b)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor WHERE StationID = @p0", station), Is.EqualTo(0));
+            Assert.That((string)Get("DeleteSensors?sensorID=" + a)["say"]["statusCode"], Is.EqualTo("1003"));
+            Assert.That((string)Get("DeleteSensors?sensorID=")["say"]["statusCode"], Is.EqualTo("1001"));
+            WorkflowData.EnsureUsers();
+            Assert.That((string)Get("GetGroupInfoList")["getMe"].Single(g => (int)g["GroupID"] == WorkflowData.UserA)["GroupName"], Is.EqualTo("受理岗"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
