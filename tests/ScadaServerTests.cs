@@ -470,6 +470,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DmaOperationPagesListAnAreasMonths()
+        {
+            string name = Unique("计量区");
+            int area = MeteringArea(name);
+            // One row a month asked for (their figures are read where the balance's 年月 compares as a date with the month's first day).
+            Assert.That(Get("GetDMAOperOverView?stmonth=2025-05&endmonth=2025-07&areaId=" + area)["getMe"].Select(m => (string)m["areaName"] + ":" + (string)m["date"]),
+                Is.EqualTo(new[] { name + ":2025-05", name + ":2025-06", name + ":2025-07" }));
+            Assert.That((string)Get("GetDMAOperOverView?stmonth=&endmonth=&areaId=x")["say"]["statusCode"], Is.EqualTo("400"));
+            Assert.That((string)Get("GetDMAWaterBalance?areaId=x&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+            WorkflowData.EnsureUsers();
+            Assert.That(Get("GetUserList")["getMe"].Select(u => (string)u), Does.Contain("测试甲"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
