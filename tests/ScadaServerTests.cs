@@ -723,6 +723,8 @@ namespace CityInterface.Tests
             Assert.That((string)Get("GetStructureData?stationID=" + station)["data"].Single()["structureName"], Is.EqualTo("清水池"));
             Assert.That((bool)Get("SetPipeLineData?ID=&name=" + E("出厂管") + "&positions=1,2;3,4&type=supply&sensorID=" + sensor + "&heightOffset=0.5")["success"], Is.True);
             Assert.That(Get("GetPipeLineData?ID=")["data"].Count(p => (string)p["sensorID"] == sensor), Is.EqualTo(1));
+            Assert.That((bool)Get("DeletePipeLineData?ID=" + Get("GetPipeLineData?ID=")["data"].Single(p => (string)p["sensorID"] == sensor)["ID"])["success"], Is.True);
+            Assert.That(Get("GetPipeLineData?ID=")["data"].Count(p => (string)p["sensorID"] == sensor), Is.EqualTo(0));
             string area = Unique("区域");
             Assert.That((bool)Get("AddArea?name=" + E(area) + "&level=1&color=red&alpha=0.5&geometry=1,1;2,2&parentID=-1&viewParam=&linkArea=")["success"], Is.True);
             Assert.That((string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["name"], Is.EqualTo(area));
@@ -835,6 +837,10 @@ namespace CityInterface.Tests
             Assert.That((string)process["url"], Is.EqualTo("a.svg"));
             Assert.That(Post("process/modify", "id=" + (int)process["id"] + "&name=" + E(name) + "&url=b.svg&tags=t&groupId=-1&stationID=" + station, "text/plain").Value<bool>(), Is.True);
             Assert.That((string)Get("process?groupId=&stationID=" + station).Single()["url"], Is.EqualTo("b.svg"));
+            // Moved into a group, first of the order given.
+            int group = Ids.Next(100000, 900000);
+            Assert.That(Post("process/move", "id=" + (int)process["id"] + "&groupId=" + group + "&orderIds=" + (int)process["id"], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Get("process?groupId=" + group + "&stationID=" + station).Select(x => (int)x["id"]), Is.EqualTo(new[] { (int)process["id"] }));
             Assert.That(Get("process/delete?id=" + (int)process["id"]).Value<bool>(), Is.True);
             Assert.That(Get("process?groupId=&stationID=" + station), Is.Empty);
 
@@ -843,6 +849,10 @@ namespace CityInterface.Tests
             JToken scheme = Get("gridscheme/" + E(grid));
             Assert.That((string)scheme["grid"], Is.EqualTo("[[1,2]]"));
             Assert.That(Get("gridscheme?groupId=").Any(g => (string)g["name"] == grid), Is.True);
+            Assert.That(Post("gridscheme/modify", "id=" + (int)scheme["id"] + "&name=" + E(grid) + "&grid=" + E("[[3,4]]") + "&groupId=-1", "text/plain").Value<bool>(), Is.True);
+            Assert.That((string)Get("gridscheme/" + E(grid))["grid"], Is.EqualTo("[[3,4]]"));
+            Assert.That(Post("gridscheme/move", "id=" + (int)scheme["id"] + "&groupId=" + group + "&orderIds=" + (int)scheme["id"], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Get("gridscheme?groupId=" + group).Select(g => (string)g["name"]), Is.EqualTo(new[] { grid }));
             Assert.That(Get("gridscheme/delete?id=" + (int)scheme["id"]).Value<bool>(), Is.True);
             Assert.That(Get("gridscheme/" + E(grid)).Type, Is.EqualTo(JTokenType.Null));
         }
