@@ -521,6 +521,28 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStationsDayIsCountedReportedAndItsAreaAlarmsListed()
+        {
+            string typeName = Unique("站型"), name = Unique("站");
+            int station = Station(name, typeName);
+            string p = Sensor(station, "出厂压力", 0.4, up: 0.3), f = Sensor(station, "瞬时流量", 20);
+            string today = DateTime.Today.ToString("yyyy-MM-dd"), day = "&startTime=" + today + "&endTime=" + today + " 23:59:59";
+            Readings(f, (today + " 00:30:00", 10), (today + " 01:30:00", 30));
+            int area = MeteringArea(Unique("计量区"));
+            Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + p + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"}]");
+
+            Assert.That((int)Get("scada/alarmAnalysis?" + day.Substring(1))["getMe"].Single(a => (string)a["name"] == typeName)["sensorCount"], Is.EqualTo(2));
+            Assert.That((double)Get("getFlowTodays?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName) + "&stime=" + today + "&etime=" + today + " 23:59:59")["data"].Single()["value"], Is.EqualTo(20));
+            Assert.That((string)Get("GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"], Is.EqualTo("20.00"));
+            Assert.That(Get("GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
+            Assert.That(Get("GetHistoryDMA?sensorID=" + f + day)["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
+            // The area's bound gage above its limit is among the alarms.
+            Assert.That((string)Get("GetAlarmList?pageSize=100000&pageIndex=1")["getMe"].Single(a => (string)a["id"] == p)["flag"], Is.EqualTo("2"));
+            Assert.That(Site.Get(Service + "abc?a=2&b=3"), Is.EqualTo("5"));
+            Assert.That((string)Get("GetNullField?numbering=1&tableName=" + Unique("x"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
