@@ -300,6 +300,16 @@ namespace CityInterface.Tests
             Assert.That(Post("scada/sensor/realtime", "", "text/plain"), Is.Empty);
             Assert.That(Get("scada/state")["sensorStates"].Sum(s => int.Parse((string)s["value"])), Is.GreaterThanOrEqualTo(4));
             Assert.That(Get("scada/pressureMonitor?area=&name=" + E(name) + "&sensorTypes=&stationTypes=").Single()["sensors"].Count(), Is.EqualTo(2));
+            Assert.That(Get("scada/pump").Single(s => (string)s["stationName"] == name)["sensors"].Count(), Is.EqualTo(2));
+            string quality = Unique("站"), booster = Unique("站");
+            Sensor(Station(quality, Unique("水质站")), "余氯", 0.5);
+            string boosterArea = Unique("片区");
+            Sensor(Station(booster, Unique("加压站"), boosterArea), "出口压力", 0.35, 0.6, 0.2);
+            Assert.That(Get("scada/waterQualityMonitor?area=&name=" + E(quality)).Single()["sensors"].Single()["value"].ToString(), Is.EqualTo("0.5"));
+            Assert.That(Get("scada/waterQualityMonitor?area=&name=" + E(name)), Is.Empty);
+            JToken boosted = Get("scada/boosterMonitor?area=&name=" + E(booster) + "&type=").Single();
+            Assert.That((string)boosted["sensorName"] + ":" + (string)boosted["lastValue"] + ":" + (int)boosted["alarm"], Is.EqualTo("出口压力:0.35:0"));
+            Assert.That(Get("scada/boosterList").Select(b => (string)b), Does.Contain(boosterArea));
             JToken flow = Get("scada/flowMonitor?area=&name=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", flowStation)) + "&pageSize=10&pageIndex=1")["getMe"].Single();
             Assert.That((flow["shunshiSensor"].Count(), flow["leijiSensor"].Count()), Is.EqualTo((1, 1)));
 
