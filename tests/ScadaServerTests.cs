@@ -977,6 +977,17 @@ namespace CityInterface.Tests
                 Assert.That((string)JObject.Parse(reader.ReadToEnd())["sensorList"][station.ToString()][0]["sensorItemList"][0]["sensorID"], Is.EqualTo(sensor));
             string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", station).ToString();
             Assert.That(GetAs(me, "GetStationList?stationTypeID=" + typeId).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            var listZip = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + "GetStationListGzip?stationTypeID=" + typeId);
+            listZip.Headers[System.Net.HttpRequestHeader.Cookie] = me;
+            using (var response = listZip.GetResponse())
+            using (var zipped = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress))
+            using (var reader = new System.IO.StreamReader(zipped))
+                Assert.That(JArray.Parse(reader.ReadToEnd()).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            // The station's scales on the map, by a POST form and refused when they are no list.
+            string scales = "[{\"stationID\":\"" + station + "\",\"minScale\":\"100\",\"maxScale\":\"5000\"}]";
+            Assert.That((string)Post("SetStationScale", "scales=" + E(scales), "application/x-www-form-urlencoded")["info"], Is.EqualTo("1"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT MaxScale FROM Station WHERE ID = @p0", station)), Is.EqualTo(5000));
+            Assert.That((string)Get("SetStationScale?scales=x")["statusCode"], Is.EqualTo("1001"));
 
             string user = Ids.Next(100000, 999999).ToString();
             Assert.That((string)Post("follows/follow?userID=" + user + "&stationID=" + station, "")["statusCode"], Is.EqualTo("0000"));
