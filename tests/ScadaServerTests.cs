@@ -553,6 +553,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAreasInletGivesItsNightMinimumAndFlowHistory()
+        {
+            int area = MeteringArea(Unique("计量区"));
+            string flow = Sensor(Station(Unique("站"), "管网监测点"), "瞬时流量", 5);
+            Assert.That((string)Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + flow + "\",\"SensorType\":\"流量计\",\"type\":\"入口\",\"FlowType\":\"瞬时\"}]")["statusCode"], Is.EqualTo("0000"));
+            foreach (var (time, value) in new[] { ("2025-05-03 02:30:00", 5.0), ("2025-05-03 03:00:00", 3.0), ("2025-05-03 12:00:00", 9.0) })
+                WorkflowData.Execute("INSERT INTO SensorHistory (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", flow, time, value);
+            JToken night = Get("GetNightMinFlow?areaId=" + area + "&stdate=2025-05-03&enddate=2025-05-03")["getMe"].Single();
+            Assert.That((string)night["category"] + ":" + string.Join(",", night["list"].Select(v => (string)v["time"] + "=" + (double)v["value"])), Is.EqualTo("入口:2025-05-03=3"));
+            Assert.That((string)Get("GetNightMinFlow?areaId=999999&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+            // The inlet's flows of the days asked (a day to come reads as this week).
+            Assert.That(Get("GetDMAHistoryFlow?areaId=" + area + "&stdate=2025-05-03&enddate=2025-05-03")["getMe"].Select(v => (double)v["value"]), Is.EqualTo(new[] { 5.0, 3.0, 9.0 }));
+            Assert.That((string)Get("GetDMAHistoryFlow?areaId=x&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
