@@ -511,3 +511,21 @@ CREATE TABLE 汇中分区信息表 (
     分区编码 nvarchar(50),
     分区名称 nvarchar(100)
 );
+
+-- The DMA pages' abnormal meters (GetAbnormalMeters): a meter's abnormal state and the advice on a day, and the users'
+-- water use over a period (joined on WaterMeterInfo's MeterID and UserID).
+CREATE TABLE AbnormalMeterHistory (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    MeterID nvarchar(50),
+    State nvarchar(50),
+    Suggest nvarchar(200),
+    Date datetime
+);
+
+CREATE TABLE WaterUseHistory (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserID float,
+    WaterVolume float,
+    StartDate datetime,
+    EndDate datetime
+);

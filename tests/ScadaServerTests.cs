@@ -566,6 +566,16 @@ namespace CityInterface.Tests
             // The inlet's flows of the days asked (a day to come reads as this week).
             Assert.That(Get("GetDMAHistoryFlow?areaId=" + area + "&stdate=2025-05-03&enddate=2025-05-03")["getMe"].Select(v => (double)v["value"]), Is.EqualTo(new[] { 5.0, 3.0, 9.0 }));
             Assert.That((string)Get("GetDMAHistoryFlow?areaId=x&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+
+            // A meter of the area found abnormal on a day, with its use of the days.
+            string meter = Unique("M");
+            int user = Ids.Next(100000, 900000);
+            WorkflowData.Execute("INSERT INTO WaterMeterInfo (USERID, MeterID, AreaID, Model, Caliber) VALUES (@p0, @p1, @p2, 'LXS', 'DN20')", user, meter, area.ToString());
+            WorkflowData.Execute("INSERT INTO AbnormalMeterHistory (MeterID, State, Suggest, Date) VALUES (@p0, N'零水量', N'检查水表', '2025-05-02 00:00:00')", meter);
+            WorkflowData.Execute("INSERT INTO WaterUseHistory (UserID, WaterVolume, StartDate, EndDate) VALUES (@p0, 12.5, '2025-05-01', '2025-05-03')", user);
+            JToken abnormal = Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-05-01&enddate=2025-05-03")["getMe"].Single();
+            Assert.That((string)abnormal["meterid"] + "," + (string)abnormal["state"] + "," + (double)abnormal["usage"], Is.EqualTo(meter + ",零水量,12.5"));
+            Assert.That(Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-04-01&enddate=2025-04-30")["getMe"], Is.Empty);
         }
 
         [Test]
