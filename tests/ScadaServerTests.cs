@@ -576,6 +576,15 @@ namespace CityInterface.Tests
             JToken abnormal = Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-05-01&enddate=2025-05-03")["getMe"].Single();
             Assert.That((string)abnormal["meterid"] + "," + (string)abnormal["state"] + "," + (double)abnormal["usage"], Is.EqualTo(meter + ",零水量,12.5"));
             Assert.That(Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-04-01&enddate=2025-04-30")["getMe"], Is.Empty);
+
+            // The pressure map: the least favourable point's pressures of the hours asked, with the area's least service pressure.
+            WorkflowData.Execute("UPDATE CIV_DMA_AREA SET 最小服务压力 = 0.2 WHERE ID = @p0", area);
+            string gage = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", 0.3);
+            Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + gage + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"}]");
+            WorkflowData.Execute("INSERT INTO SensorHistory (SensorID, PT, PV) VALUES (@p0, '2025-05-03 08:00:00', 0.25), (@p0, '2025-05-04 08:00:00', 0.15)", gage);
+            JToken map = Get("GetDMAOperPressureMap?areaId=" + area + "&sttime=" + E("2025-05-03 00:00:00") + "&endtime=" + E("2025-05-03 23:59:59"))["getMe"].Single();
+            Assert.That((double)map["minPressure"] + ":" + string.Join(",", map["weakPressure"].Select(v => (double)v["value"])) + ":" + map["entryPressure"].Count(), Is.EqualTo("0.2:0.25:0"));
+            Assert.That((string)Get("GetDMAOperPressureMap?areaId=x&sttime=&endtime=")["say"]["statusCode"], Is.EqualTo("400"));
         }
 
         [Test]
