@@ -44,6 +44,11 @@ namespace CityInterface.Tests
             return "token_5=" + token;
         }
 
+        private static string GetAsText(string cookie, string operation)
+        {
+            return GetAs(cookie, operation).ToString(Newtonsoft.Json.Formatting.None).Trim('"');
+        }
+
         private static JToken GetAs(string cookie, string operation)
         {
             var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + operation);
@@ -500,34 +505,35 @@ namespace CityInterface.Tests
             int station = Station(name, typeName);
             string p = Sensor(station, "出厂压力", 0.4, up: 0.3), f = Sensor(station, "瞬时流量", 20);
             string sensorType = WorkflowData.Scalar("SELECT SensorTypeID FROM Sensor WHERE ID = @p0", int.Parse(p)).ToString();
+            string me = Grant(p, f);
             string today = DateTime.Today.ToString("yyyy-MM-dd");
             Readings(f, (today + " 00:30:00", 10), (today + " 01:30:00", 30));
             Readings(p, (today + " 00:30:00", 0.2), (today + " 01:30:00", 0.4));
             string station_ = station.ToString();
 
-            Assert.That(Get("scada/sensortype/options?stationId=" + station).Select(t => (string)t["name"]), Is.EquivalentTo(new[] { "出厂压力", "瞬时流量" }));
-            Assert.That(Get("scada/getSensorTypeList")["getMe"].Select(t => (string)t["name"]), Does.Contain("出厂压力").And.Contain("瞬时流量"));
-            Assert.That(Get("scada/getStationSensors")["getMe"].Single(st => (string)st["id"] == station_)["sensors"].Select(x => (string)x["sensorID"]), Is.EquivalentTo(new[] { p, f }));
-            Assert.That(Get("scada/getSensorTypeSensors")["getMe"].Single(t => (string)t["id"] == sensorType)["sensors"].Select(x => (string)x["sensorID"]), Does.Contain(p));
-            Assert.That(Get("scada/getSensors?stationNames=" + E(name) + "&sensorNames=")["getMe"].Select(x => (string)x), Is.EquivalentTo(new[] { p, f }));
-            Assert.That(Get("getSensorTypeSensorData?sensorTypeID=" + sensorType)["data"].Select(x => (string)x["sensorID"]), Does.Contain(p).And.Not.Contain(f));
+            Assert.That(GetAs(me, "scada/sensortype/options?stationId=" + station).Select(t => (string)t["name"]), Is.EquivalentTo(new[] { "出厂压力", "瞬时流量" }));
+            Assert.That(GetAs(me, "scada/getSensorTypeList")["getMe"].Select(t => (string)t["name"]), Does.Contain("出厂压力").And.Contain("瞬时流量"));
+            Assert.That(GetAs(me, "scada/getStationSensors")["getMe"].Single(st => (string)st["id"] == station_)["sensors"].Select(x => (string)x["sensorID"]), Is.EquivalentTo(new[] { p, f }));
+            Assert.That(GetAs(me, "scada/getSensorTypeSensors")["getMe"].Single(t => (string)t["id"] == sensorType)["sensors"].Select(x => (string)x["sensorID"]), Does.Contain(p));
+            Assert.That(GetAs(me, "scada/getSensors?stationNames=" + E(name) + "&sensorNames=")["getMe"].Select(x => (string)x), Is.EquivalentTo(new[] { p, f }));
+            Assert.That(GetAs(me, "getSensorTypeSensorData?sensorTypeID=" + sensorType)["data"].Select(x => (string)x["sensorID"]), Does.Contain(p).And.Not.Contain(f));
             // By the station's type and name: its flow now, its key sensors (the gage above its limit), its type.
-            Assert.That(Site.Get(Service + "GetStationCurrentDaySupply?stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&waterSensorNames=" + E("瞬时流量")), Is.EqualTo("20"));
-            Assert.That(Get("GetStationRealKeySensors?stationTypeName=" + E(typeName) + "&stationName=" + E(name)).Select(x => (string)x["sensorID"] + ":" + (int)x["alarm"]), Is.EquivalentTo(new[] { p + ":1", f + ":0" }));
-            Assert.That(Get("GetStationType?types=" + E(typeName)).Select(t => (string)t["stationTypeName"]), Is.EqualTo(new[] { typeName }));
-            Assert.That(Get("GetRealtimeScadaDataByStationTypeNames?stationTypeName=" + E(typeName))["stationList"].Select(st => (string)st["Key"]["stationName"]), Is.EqualTo(new[] { name }));
+            Assert.That(GetAsText(me, "GetStationCurrentDaySupply?stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&waterSensorNames=" + E("瞬时流量")), Is.EqualTo("20"));
+            Assert.That(GetAs(me, "GetStationRealKeySensors?stationTypeName=" + E(typeName) + "&stationName=" + E(name)).Select(x => (string)x["sensorID"] + ":" + (int)x["alarm"]), Is.EquivalentTo(new[] { p + ":1", f + ":0" }));
+            Assert.That(GetAs(me, "GetStationType?types=" + E(typeName)).Select(t => (string)t["stationTypeName"]), Is.EqualTo(new[] { typeName }));
+            Assert.That(GetAs(me, "GetRealtimeScadaDataByStationTypeNames?stationTypeName=" + E(typeName))["stationList"].Select(st => (string)st["Key"]["stationName"]), Is.EqualTo(new[] { name }));
             // The real-time values of all its sensors, or of those asked, and the station for a company's list.
-            Assert.That(Get("GetRealTimeScadaAll?stationID=" + station)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["lastValue"]), Is.EquivalentTo(new[] { "0.4", "20" }));
-            Assert.That(Get("GetRealTimeScadaAllForCompany?stationID=" + station + "&sensorIDs=" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
-            Assert.That(Get("GetStaionListForCompany?stationIDs=" + station).Select(st => (string)st["stationName"]), Is.EqualTo(new[] { name }));
+            Assert.That(GetAs(me, "GetRealTimeScadaAll?stationID=" + station)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["lastValue"]), Is.EquivalentTo(new[] { "0.4", "20" }));
+            Assert.That(GetAs(me, "GetRealTimeScadaAllForCompany?stationID=" + station + "&sensorIDs=" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
+            Assert.That(GetAs(me, "GetStaionListForCompany?stationIDs=" + station).Select(st => (string)st["stationName"]), Is.EqualTo(new[] { name }));
             // The day's readings: the flow's history, the factory's day with its mean, the remote meters' page.
-            Assert.That(Get("scada/history?sensorID=" + f + "&startTime=" + today + "&endTime=" + today + " 23:59:59")["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
-            JToken factory = Get("scada/getFactoryMonitorData?stationTypes=" + E(typeName) + "&sensorTypes=")["getMe"].Single()["sensorItems"].Single(x => (string)x["sensorID"] == p);
+            Assert.That(GetAs(me, "scada/history?sensorID=" + f + "&startTime=" + today + "&endTime=" + today + " 23:59:59")["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
+            JToken factory = GetAs(me, "scada/getFactoryMonitorData?stationTypes=" + E(typeName) + "&sensorTypes=")["getMe"].Single()["sensorItems"].Single(x => (string)x["sensorID"] == p);
             Assert.That((double)factory["averageValue"] + "," + (double)factory["currentValue"], Is.EqualTo("0.3,0.4"));
-            Assert.That(Get("scada/getRemoteMeterMonitorData?area=&filter=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&stationTypes=" + E(typeName))["getMe"].Single()["sensorItems"].Select(k => (string)k["Key"]),
+            Assert.That(GetAs(me, "scada/getRemoteMeterMonitorData?area=&filter=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&stationTypes=" + E(typeName))["getMe"].Single()["sensorItems"].Select(k => (string)k["Key"]),
                 Is.EquivalentTo(new[] { "出厂压力", "瞬时流量" }));
-            Assert.That(Get("getFlowToday?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName))["data"].Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { f }));
-            Assert.That(Get("scada/getSensors?stationNames=" + E(Unique("无此站")) + "&sensorNames=")["getMe"], Is.Empty);
+            Assert.That(GetAs(me, "getFlowToday?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName))["data"].Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { f }));
+            Assert.That(GetAs(me, "scada/getSensors?stationNames=" + E(Unique("无此站")) + "&sensorNames=")["getMe"], Is.Empty);
         }
 
         [Test]
@@ -536,20 +542,21 @@ namespace CityInterface.Tests
             string typeName = Unique("站型"), name = Unique("站");
             int station = Station(name, typeName);
             string p = Sensor(station, "出厂压力", 0.4, up: 0.3), f = Sensor(station, "瞬时流量", 20);
+            string me = Grant(p, f);
             string today = DateTime.Today.ToString("yyyy-MM-dd"), day = "&startTime=" + today + "&endTime=" + today + " 23:59:59";
             Readings(f, (today + " 00:30:00", 10), (today + " 01:30:00", 30));
             int area = MeteringArea(Unique("计量区"));
             Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + p + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"}]");
 
-            Assert.That((int)Get("scada/alarmAnalysis?" + day.Substring(1))["getMe"].Single(a => (string)a["name"] == typeName)["sensorCount"], Is.EqualTo(2));
-            Assert.That((double)Get("getFlowTodays?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName) + "&stime=" + today + "&etime=" + today + " 23:59:59")["data"].Single()["value"], Is.EqualTo(20));
-            Assert.That((string)Get("GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"], Is.EqualTo("20.00"));
-            Assert.That(Get("GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
-            Assert.That(Get("GetHistoryDMA?sensorID=" + f + day)["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
+            Assert.That((int)GetAs(me, "scada/alarmAnalysis?" + day.Substring(1))["getMe"].Single(a => (string)a["name"] == typeName)["sensorCount"], Is.EqualTo(2));
+            Assert.That((double)GetAs(me, "getFlowTodays?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName) + "&stime=" + today + "&etime=" + today + " 23:59:59")["data"].Single()["value"], Is.EqualTo(20));
+            Assert.That((string)GetAs(me, "GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"], Is.EqualTo("20.00"));
+            Assert.That(GetAs(me, "GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
+            Assert.That(GetAs(me, "GetHistoryDMA?sensorID=" + f + day)["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
             // The area's bound gage above its limit is among the alarms.
-            Assert.That((string)Get("GetAlarmList?pageSize=100000&pageIndex=1")["getMe"].Single(a => (string)a["id"] == p)["flag"], Is.EqualTo("2"));
-            Assert.That(Site.Get(Service + "abc?a=2&b=3"), Is.EqualTo("5"));
-            Assert.That((string)Get("GetNullField?numbering=1&tableName=" + Unique("x"))["say"]["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)GetAs(me, "GetAlarmList?pageSize=100000&pageIndex=1")["getMe"].Single(a => (string)a["id"] == p)["flag"], Is.EqualTo("2"));
+            Assert.That(GetAsText(me, "abc?a=2&b=3"), Is.EqualTo("5"));
+            Assert.That((string)GetAs(me, "GetNullField?numbering=1&tableName=" + Unique("x"))["say"]["statusCode"], Is.EqualTo("1001"));
         }
 
         [Test]

@@ -174,10 +174,17 @@ namespace CityInterface.Tests
             const string Flow = "检漏核量明漏流程", Table = "检漏_明漏事件表";
             CaseFlows.Make(1701, Flow, new[] { "明漏上报", "明漏复核", "归档" }, "ABA");
             CaseFlows.Configure("明漏上报", Table, Flow, "", Table, "明漏上报", "分公司,检漏公司", "明漏复核", "处理方式");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'确认点地址' WHERE 事件名称 = N'明漏上报'");
             // The import's two users: 李四 makes the cases (the first node's role), 张三 takes them at the next node.
-            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_USERS WHERE 用户ID IN (1701, 1702)");
+            // (their own groups, given the flow's first node and the next; taken away again at the end, as other fixtures list users).
+            const string Leave = "DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_USERS WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_GROUPS WHERE 机构ID IN (1701, 1702)";
+            WorkflowData.Execute(Leave);
             WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (1701, N'张三', 'tl.zs', '', 1), (1702, N'李四', 'tl.ls', '', 2)");
-            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (1701, @p0), (1702, @p1)", WorkflowData.UserB, WorkflowData.UserA);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (1701, N'TL处理岗', 2, '2-1701', 1, 1, 0), (1702, N'TL上报岗', 2, '2-1702', 1, 2, 0)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (1701, 1701), (1702, 1702)");
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 1702), (@p1, 1701)", CaseFlows.Activity(1701, 0), CaseFlows.Activity(1701, 1));
+            try
+            {
             string company = Unique("分公司");
             string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
             System.IO.Directory.CreateDirectory(folder);
@@ -204,6 +211,11 @@ namespace CityInterface.Tests
             // A column the event table's configuration does not hold is refused before any case is made.
             JToken refused = Get("ImportHistoryDataByExcel?filePath=" + Uri.EscapeDataString(sheet(new[] { "分公司", "无此字段" })) + "&type=" + Uri.EscapeDataString("明漏"));
             Assert.That((string)refused["statusCode"] + "," + (string)refused["errMsg"], Is.EqualTo("1000,【无此字段】字段不属于【检漏_明漏事件表】请修改后重新导入！"));
+            }
+            finally
+            {
+                WorkflowData.Execute(Leave);
+            }
         }
 
         [Test]
@@ -211,6 +223,7 @@ namespace CityInterface.Tests
         {
             ProjectFlowData.Ensure("工程管理", "工程上报", "工程采集", "工程审核", "工程挂接", "工程入库", "归档");
             CaseFlows.Configure("工程管理", "工程管理事件表", "工程管理", "", "工程管理事件表", "工程上报", "工程名称", "工程采集", "审核情况", "工程审核", "审核情况", "工程挂接", "审核情况", "工程入库", "审核情况");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'工程名称' WHERE 事件名称 = N'工程管理'");
             string name = Unique("挂接"), eventCode = Unique("GE");
             string posted = CaseFlows.Step("工程管理", "工程上报", "", eventCode, "工程管理", "工程管理事件表", WorkflowData.UserA, ProjectFlowData.FlowId * 100 + 2, WorkflowData.UserA, "工程名称", name);
             string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 工单流程状态表 where 事件编号 = @p0", eventCode);
@@ -266,6 +279,7 @@ namespace CityInterface.Tests
         {
             string name = Unique("TL抢修");
             CaseFlows.Configure(name, "维修_抢维修事件工单表", Unique("TL流程"), "", "维修_抢维修事件工单表");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'详细地址' WHERE 事件名称 = @p0", name);
             string sql = "insert into 维修_抢维修事件工单表(事件编号,事件名称,事件状态,是否归属自来水,管径,坐标位置,上报人名称,上报时间,是否删除) values(@p0,@p1,N'待处理',@p2,@p3,@p4,N'张三','2026-05-01',0)";
             WorkflowData.Execute(sql, name + "A", name, "是", "DN300", "1.5,2.5");
             WorkflowData.Execute(sql, name + "B", name, "否", "DN100", "3.5,4.5");
