@@ -44,6 +44,11 @@ namespace CityInterface.Tests
             return "token_5=" + token;
         }
 
+        private static string GetAsText(string cookie, string operation)
+        {
+            return GetAs(cookie, operation).ToString(Newtonsoft.Json.Formatting.None).Trim('"');
+        }
+
         private static JToken GetAs(string cookie, string operation)
         {
             var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + operation);
@@ -300,6 +305,16 @@ namespace CityInterface.Tests
             Assert.That(Post("scada/sensor/realtime", "", "text/plain"), Is.Empty);
             Assert.That(Get("scada/state")["sensorStates"].Sum(s => int.Parse((string)s["value"])), Is.GreaterThanOrEqualTo(4));
             Assert.That(Get("scada/pressureMonitor?area=&name=" + E(name) + "&sensorTypes=&stationTypes=").Single()["sensors"].Count(), Is.EqualTo(2));
+            Assert.That(Get("scada/pump").Single(s => (string)s["stationName"] == name)["sensors"].Count(), Is.EqualTo(2));
+            string quality = Unique("站"), booster = Unique("站");
+            Sensor(Station(quality, Unique("水质站")), "余氯", 0.5);
+            string boosterArea = Unique("片区");
+            Sensor(Station(booster, Unique("加压站"), boosterArea), "出口压力", 0.35, 0.6, 0.2);
+            Assert.That(Get("scada/waterQualityMonitor?area=&name=" + E(quality)).Single()["sensors"].Single()["value"].ToString(), Is.EqualTo("0.5"));
+            Assert.That(Get("scada/waterQualityMonitor?area=&name=" + E(name)), Is.Empty);
+            JToken boosted = Get("scada/boosterMonitor?area=&name=" + E(booster) + "&type=").Single();
+            Assert.That((string)boosted["sensorName"] + ":" + (string)boosted["lastValue"] + ":" + (int)boosted["alarm"], Is.EqualTo("出口压力:0.35:0"));
+            Assert.That(Get("scada/boosterList").Select(b => (string)b), Does.Contain(boosterArea));
             JToken flow = Get("scada/flowMonitor?area=&name=" + E((string)WorkflowData.Scalar("SELECT Name FROM Station WHERE ID = @p0", flowStation)) + "&pageSize=10&pageIndex=1")["getMe"].Single();
             Assert.That((flow["shunshiSensor"].Count(), flow["leijiSensor"].Count()), Is.EqualTo((1, 1)));
 
@@ -421,6 +436,165 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DmaAreasListTheirBoundSensorsAndFlows()
+        {
+            string level = Unique("级");
+            string areaName = Unique("计量区");
+            int area = MeteringArea(areaName, level);
+            int station = Station(Unique("站"), "管网监测点");
+            string gage = Sensor(station, "管网压力", 0.3), flow = Sensor(station, "瞬时流量", 5);
+            string bind = "[{\"areaId\":" + area + ",\"sensorID\":\"" + gage + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"},{\"areaId\":" + area + ",\"sensorID\":\"" + flow + "\",\"SensorType\":\"流量计\",\"type\":\"入口\",\"FlowType\":\"瞬时\"}]";
+            Assert.That((string)Post("BindSensorToArea", bind)["statusCode"], Is.EqualTo("0000"));
+            Readings(flow, ("2031-06-03 02:00:00", 6), ("2031-06-03 12:00:00", 9));
+            JToken overview = Get("GetDMAAreaOverview?level=" + E(level) + "&time=&completionStatus=")["getMe"].Single();
+            Assert.That((string)overview["counts"], Is.EqualTo("1"));
+            JToken calculation = Get("GetAreaLeakageCalculationData?areaIdList=" + area + "&time=2031-06")["getMe"].Single();
+            Assert.That((string)calculation["monthDate"] + "," + (double)calculation["targetLeakageRate"], Is.EqualTo("2031-06,12"));
+            Assert.That(Get("GetAreaLeakageCalculationData?areaIdList=999999&time=2031-06")["getMe"], Is.Empty);
+            Assert.That(Get("GetDMASensor?level=" + E(level) + "&time=&areaID=" + area)["getMe"].Select(x => (string)x["dmaSensorInf"]["direction"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            Assert.That(Get("GetAreaListAttachSensor?level=" + E(level))["getMe"].Select(a => (string)a["areaName"]).Distinct(), Is.EqualTo(new[] { areaName }));
+            // The inlet's readings of the day within the hours asked.
+            Assert.That(Get("RealTimeFlow?sensorID=" + flow + "&startDate=2031-06-03&endDate=2031-06-03&startTime=00:00:00&endTime=23:59:59&areaID=" + area)["getMe"].Select(r => (string)r["currentValue"]), Is.EqualTo(new[] { "6", "9" }));
+            Assert.That(Get("RealTimeFlow?sensorID=" + flow + "&startDate=2031-06-03&endDate=2031-06-03&startTime=00:00:00&endTime=05:00:00&areaID=" + area)["getMe"].Select(r => (string)r["currentValue"]), Is.EqualTo(new[] { "6" }));
+            Assert.That((string)Get("RealTimeFlow?sensorID=" + flow + "&startDate=x&endDate=&startTime=&endTime=&areaID=" + area)["say"]["statusCode"], Is.Not.EqualTo("0000"));
+            Assert.That(Get("GetStationListForTipDMA?areaIDForSensor=" + area)["getMe"].Single()["sensorDMA"].Select(x => (string)x["direction"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            Assert.That(Get("queryBindSensor?pageNumber=1&pageSize=10&queryState=" + E("已挂接") + "&SensorID=0&queryContent=&Type=&AreaID=" + area)["getMe"].Select(x => (string)x["type"]), Is.EquivalentTo(new[] { "最不利点", "入口" }));
+            JToken prior = Get("GetPriorDMAreas")["getMe"].Single(a => (int)a["id"] == area);
+            Assert.That((int)prior["linkGage"] + "," + (int)prior["linkSensor"], Is.EqualTo("1,1"));
+
+            // The meters' binding history.
+            string who = Unique("挂接人");
+            Assert.That(Site.Post(Service + "BindUserHistory", "[{\"userId\":\"7\",\"userName\":\"" + who + "\",\"bindType\":\"add\",\"bindLayer\":\"水表\",\"bindUserNum\":\"3\",\"bindEquipNum\":\"0\"}]"), Does.Contain(">1<"));
+            Assert.That((string)Get("GetBindUserHistory?startTime=2000-01-01&endTime=2100-01-01")["getMe"].First(h => (string)h["userName"] == who)["bindUserNum"], Is.EqualTo("3"));
+            Assert.That(Site.Post(Service + "BindUserHistory", "[]"), Does.Contain("挂接记录不能为空"));
+        }
+
+        [Test]
+        public void SensorsAreMonitoredByTableAndDeletedInBulk()
+        {
+            int station = Station(Unique("站"), "管网监测点");
+            string a = Sensor(station, "管网压力", 0.35, up: 0.3), b = Sensor(station, "管网压力", 0.2);
+            JToken row = JToken.Parse(Site.Get(Service + "GetTableMonitoringData")).Single(t => (string)t["stationId"] == station.ToString());
+            Assert.That(row["sensors"].Select(x => (string)x["sensorId"] + ":" + (string)x["fAlarm"]).OrderBy(x => x), Is.EqualTo(new[] { a + ":2", b + ":0" }.OrderBy(x => x)));
+            Assert.That((string)Get("DeleteSensors?sensorID=" + a + "," + b)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor WHERE StationID = @p0", station), Is.EqualTo(0));
+            Assert.That((string)Get("DeleteSensors?sensorID=" + a)["say"]["statusCode"], Is.EqualTo("1003"));
+            Assert.That((string)Get("DeleteSensors?sensorID=")["say"]["statusCode"], Is.EqualTo("1001"));
+            WorkflowData.EnsureUsers();
+            Assert.That((string)Get("GetGroupInfoList")["getMe"].Single(g => (int)g["GroupID"] == WorkflowData.UserA)["GroupName"], Is.EqualTo("受理岗"));
+        }
+
+        [Test]
+        public void DmaOperationPagesListAnAreasMonths()
+        {
+            string name = Unique("计量区");
+            int area = MeteringArea(name);
+            // One row a month asked for (their figures are read where the balance's 年月 compares as a date with the month's first day).
+            Assert.That(Get("GetDMAOperOverView?stmonth=2025-05&endmonth=2025-07&areaId=" + area)["getMe"].Select(m => (string)m["areaName"] + ":" + (string)m["date"]),
+                Is.EqualTo(new[] { name + ":2025-05", name + ":2025-06", name + ":2025-07" }));
+            Assert.That((string)Get("GetDMAOperOverView?stmonth=&endmonth=&areaId=x")["say"]["statusCode"], Is.EqualTo("400"));
+            Assert.That((string)Get("GetDMAWaterBalance?areaId=x&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+            WorkflowData.EnsureUsers();
+            Assert.That(Get("GetUserList")["getMe"].Select(u => (string)u), Does.Contain("测试甲"));
+        }
+
+        [Test]
+        public void AStationsSensorsAreListedByTypeNameAndCompany()
+        {
+            string typeName = Unique("站型"), name = Unique("站");
+            int station = Station(name, typeName);
+            string p = Sensor(station, "出厂压力", 0.4, up: 0.3), f = Sensor(station, "瞬时流量", 20);
+            string sensorType = WorkflowData.Scalar("SELECT SensorTypeID FROM Sensor WHERE ID = @p0", int.Parse(p)).ToString();
+            string me = Grant(p, f);
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            Readings(f, (today + " 00:30:00", 10), (today + " 01:30:00", 30));
+            Readings(p, (today + " 00:30:00", 0.2), (today + " 01:30:00", 0.4));
+            string station_ = station.ToString();
+
+            Assert.That(GetAs(me, "scada/sensortype/options?stationId=" + station).Select(t => (string)t["name"]), Is.EquivalentTo(new[] { "出厂压力", "瞬时流量" }));
+            Assert.That(GetAs(me, "scada/getSensorTypeList")["getMe"].Select(t => (string)t["name"]), Does.Contain("出厂压力").And.Contain("瞬时流量"));
+            Assert.That(GetAs(me, "scada/getStationSensors")["getMe"].Single(st => (string)st["id"] == station_)["sensors"].Select(x => (string)x["sensorID"]), Is.EquivalentTo(new[] { p, f }));
+            Assert.That(GetAs(me, "scada/getSensorTypeSensors")["getMe"].Single(t => (string)t["id"] == sensorType)["sensors"].Select(x => (string)x["sensorID"]), Does.Contain(p));
+            Assert.That(GetAs(me, "scada/getSensors?stationNames=" + E(name) + "&sensorNames=")["getMe"].Select(x => (string)x), Is.EquivalentTo(new[] { p, f }));
+            Assert.That(GetAs(me, "getSensorTypeSensorData?sensorTypeID=" + sensorType)["data"].Select(x => (string)x["sensorID"]), Does.Contain(p).And.Not.Contain(f));
+            // By the station's type and name: its flow now, its key sensors (the gage above its limit), its type.
+            Assert.That(GetAsText(me, "GetStationCurrentDaySupply?stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&waterSensorNames=" + E("瞬时流量")), Is.EqualTo("20"));
+            Assert.That(GetAs(me, "GetStationRealKeySensors?stationTypeName=" + E(typeName) + "&stationName=" + E(name)).Select(x => (string)x["sensorID"] + ":" + (int)x["alarm"]), Is.EquivalentTo(new[] { p + ":1", f + ":0" }));
+            Assert.That(GetAs(me, "GetStationType?types=" + E(typeName)).Select(t => (string)t["stationTypeName"]), Is.EqualTo(new[] { typeName }));
+            Assert.That(GetAs(me, "GetRealtimeScadaDataByStationTypeNames?stationTypeName=" + E(typeName))["stationList"].Select(st => (string)st["Key"]["stationName"]), Is.EqualTo(new[] { name }));
+            // The real-time values of all its sensors, or of those asked, and the station for a company's list.
+            Assert.That(GetAs(me, "GetRealTimeScadaAll?stationID=" + station)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["lastValue"]), Is.EquivalentTo(new[] { "0.4", "20" }));
+            Assert.That(GetAs(me, "GetRealTimeScadaAllForCompany?stationID=" + station + "&sensorIDs=" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
+            Assert.That(GetAs(me, "GetStaionListForCompany?stationIDs=" + station).Select(st => (string)st["stationName"]), Is.EqualTo(new[] { name }));
+            // The day's readings: the flow's history, the factory's day with its mean, the remote meters' page.
+            Assert.That(GetAs(me, "scada/history?sensorID=" + f + "&startTime=" + today + "&endTime=" + today + " 23:59:59")["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
+            JToken factory = GetAs(me, "scada/getFactoryMonitorData?stationTypes=" + E(typeName) + "&sensorTypes=")["getMe"].Single()["sensorItems"].Single(x => (string)x["sensorID"] == p);
+            Assert.That((double)factory["averageValue"] + "," + (double)factory["currentValue"], Is.EqualTo("0.3,0.4"));
+            Assert.That(GetAs(me, "scada/getRemoteMeterMonitorData?area=&filter=" + E(name) + "&pageSize=10&pageIndex=1&sensorTypes=&stationTypes=" + E(typeName))["getMe"].Single()["sensorItems"].Select(k => (string)k["Key"]),
+                Is.EquivalentTo(new[] { "出厂压力", "瞬时流量" }));
+            Assert.That(GetAs(me, "getFlowToday?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName))["data"].Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { f }));
+            Assert.That(GetAs(me, "scada/getSensors?stationNames=" + E(Unique("无此站")) + "&sensorNames=")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AStationsDayIsCountedReportedAndItsAreaAlarmsListed()
+        {
+            string typeName = Unique("站型"), name = Unique("站");
+            int station = Station(name, typeName);
+            string p = Sensor(station, "出厂压力", 0.4, up: 0.3), f = Sensor(station, "瞬时流量", 20);
+            string me = Grant(p, f);
+            string today = DateTime.Today.ToString("yyyy-MM-dd"), day = "&startTime=" + today + "&endTime=" + today + " 23:59:59";
+            Readings(f, (today + " 00:30:00", 10), (today + " 01:30:00", 30));
+            int area = MeteringArea(Unique("计量区"));
+            Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + p + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"}]");
+
+            Assert.That((int)GetAs(me, "scada/alarmAnalysis?" + day.Substring(1))["getMe"].Single(a => (string)a["name"] == typeName)["sensorCount"], Is.EqualTo(2));
+            Assert.That((double)GetAs(me, "getFlowTodays?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName) + "&stime=" + today + "&etime=" + today + " 23:59:59")["data"].Single()["value"], Is.EqualTo(20));
+            Assert.That((string)GetAs(me, "GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"], Is.EqualTo("20.00"));
+            Assert.That(GetAs(me, "GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
+            Assert.That(GetAs(me, "GetHistoryDMA?sensorID=" + f + day)["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
+            // The area's bound gage above its limit is among the alarms.
+            Assert.That((string)GetAs(me, "GetAlarmList?pageSize=100000&pageIndex=1")["getMe"].Single(a => (string)a["id"] == p)["flag"], Is.EqualTo("2"));
+            Assert.That(GetAsText(me, "abc?a=2&b=3"), Is.EqualTo("5"));
+            Assert.That((string)GetAs(me, "GetNullField?numbering=1&tableName=" + Unique("x"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void AnAreasInletGivesItsNightMinimumAndFlowHistory()
+        {
+            int area = MeteringArea(Unique("计量区"));
+            string flow = Sensor(Station(Unique("站"), "管网监测点"), "瞬时流量", 5);
+            Assert.That((string)Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + flow + "\",\"SensorType\":\"流量计\",\"type\":\"入口\",\"FlowType\":\"瞬时\"}]")["statusCode"], Is.EqualTo("0000"));
+            foreach (var (time, value) in new[] { ("2025-05-03 02:30:00", 5.0), ("2025-05-03 03:00:00", 3.0), ("2025-05-03 12:00:00", 9.0) })
+                WorkflowData.Execute("INSERT INTO SensorHistory (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", flow, time, value);
+            JToken night = Get("GetNightMinFlow?areaId=" + area + "&stdate=2025-05-03&enddate=2025-05-03")["getMe"].Single();
+            Assert.That((string)night["category"] + ":" + string.Join(",", night["list"].Select(v => (string)v["time"] + "=" + (double)v["value"])), Is.EqualTo("入口:2025-05-03=3"));
+            Assert.That((string)Get("GetNightMinFlow?areaId=999999&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+            // The inlet's flows of the days asked (a day to come reads as this week).
+            Assert.That(Get("GetDMAHistoryFlow?areaId=" + area + "&stdate=2025-05-03&enddate=2025-05-03")["getMe"].Select(v => (double)v["value"]), Is.EqualTo(new[] { 5.0, 3.0, 9.0 }));
+            Assert.That((string)Get("GetDMAHistoryFlow?areaId=x&stdate=&enddate=")["say"]["statusCode"], Is.EqualTo("400"));
+
+            // A meter of the area found abnormal on a day, with its use of the days.
+            string meter = Unique("M");
+            int user = Ids.Next(100000, 900000);
+            WorkflowData.Execute("INSERT INTO WaterMeterInfo (USERID, MeterID, AreaID, Model, Caliber) VALUES (@p0, @p1, @p2, 'LXS', 'DN20')", user, meter, area.ToString());
+            WorkflowData.Execute("INSERT INTO AbnormalMeterHistory (MeterID, State, Suggest, Date) VALUES (@p0, N'零水量', N'检查水表', '2025-05-02 00:00:00')", meter);
+            WorkflowData.Execute("INSERT INTO WaterUseHistory (UserID, WaterVolume, StartDate, EndDate) VALUES (@p0, 12.5, '2025-05-01', '2025-05-03')", user);
+            JToken abnormal = Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-05-01&enddate=2025-05-03")["getMe"].Single();
+            Assert.That((string)abnormal["meterid"] + "," + (string)abnormal["state"] + "," + (double)abnormal["usage"], Is.EqualTo(meter + ",零水量,12.5"));
+            Assert.That(Get("GetAbnormalMeters?areaId=" + area + "&stdate=2025-04-01&enddate=2025-04-30")["getMe"], Is.Empty);
+
+            // The pressure map: the least favourable point's pressures of the hours asked, with the area's least service pressure.
+            WorkflowData.Execute("UPDATE CIV_DMA_AREA SET 最小服务压力 = 0.2 WHERE ID = @p0", area);
+            string gage = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", 0.3);
+            Post("BindSensorToArea", "[{\"areaId\":" + area + ",\"sensorID\":\"" + gage + "\",\"SensorType\":\"压力计\",\"type\":\"最不利点\"}]");
+            WorkflowData.Execute("INSERT INTO SensorHistory (SensorID, PT, PV) VALUES (@p0, '2025-05-03 08:00:00', 0.25), (@p0, '2025-05-04 08:00:00', 0.15)", gage);
+            JToken map = Get("GetDMAOperPressureMap?areaId=" + area + "&sttime=" + E("2025-05-03 00:00:00") + "&endtime=" + E("2025-05-03 23:59:59"))["getMe"].Single();
+            Assert.That((double)map["minPressure"] + ":" + string.Join(",", map["weakPressure"].Select(v => (double)v["value"])) + ":" + map["entryPressure"].Count(), Is.EqualTo("0.2:0.25:0"));
+            Assert.That((string)Get("GetDMAOperPressureMap?areaId=x&sttime=&endtime=")["say"]["statusCode"], Is.EqualTo("400"));
+        }
+
+        [Test]
         public void MetersAreBoundToAreasAndFoundByTheirBinding()
         {
             int area = MeteringArea(Unique("计量区"));
@@ -501,6 +675,19 @@ namespace CityInterface.Tests
             Assert.That((bool)Get("InsertInitStaticData")["getMe"][0], Is.True);
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_BALANCE_RAW WHERE 区域名称 = @p0 AND 年月 = @p1", name, DateTime.Today.ToString("yyyy-MM"))), Is.EqualTo(5));
             Assert.That((string)Get("GetBalanceCalcShowData?areaName=" + E(Unique("区")) + "&time=2031-07")["say"]["statusCode"], Is.EqualTo("1001"));
+
+            // The losses by kind: leaks and other losses by their type, the meters' errors by the residents' type.
+            string kinds = "INSERT INTO CIV_BALANCE_RAW (分类, 区域名称, 年月, 类型, 居民类型, 水量, 损失水量) VALUES (@p0, @p1, '2031-08', @p2, @p3, @p4, @p5)";
+            WorkflowData.Execute(kinds, "漏失", name, "明漏", "", 0, 30);
+            WorkflowData.Execute(kinds, "漏失", name, "暗漏", "", 0, 40);
+            WorkflowData.Execute(kinds, "表具误差", name, "", "居民", 500, 5);
+            WorkflowData.Execute(kinds, "其他损失", name, "冲洗", "", 0, 7);
+            string page = "?areaName=" + E(name) + "&time=2031-08&pageSize=10&pageIndex=1&type=";
+            Assert.That(Get("GetWaterLeakage" + page)["getMe"].Select(l => (double)l["leakageWater"]), Is.EquivalentTo(new[] { 30.0, 40.0 }));
+            Assert.That(Get("GetWaterLeakage" + page + E("暗漏"))["getMe"].Select(l => (double)l["leakageWater"]), Is.EqualTo(new[] { 40.0 }));
+            Assert.That((double)Get("GetWateMeterDeviation" + page + E("居民"))["getMe"].Single()["lossWater"], Is.EqualTo(5));
+            Assert.That(Get("GetWateMeterDeviation" + page + E("非居民"))["getMe"], Is.Empty);
+            Assert.That((double)Get("GetOtherLosed" + page)["getMe"].Single()["losedWater"], Is.EqualTo(7));
         }
 
         [Test]
@@ -610,11 +797,71 @@ namespace CityInterface.Tests
             Assert.That((string)Get("GetStructureData?stationID=" + station)["data"].Single()["structureName"], Is.EqualTo("清水池"));
             Assert.That((bool)Get("SetPipeLineData?ID=&name=" + E("出厂管") + "&positions=1,2;3,4&type=supply&sensorID=" + sensor + "&heightOffset=0.5")["success"], Is.True);
             Assert.That(Get("GetPipeLineData?ID=")["data"].Count(p => (string)p["sensorID"] == sensor), Is.EqualTo(1));
+            Assert.That((bool)Get("DeletePipeLineData?ID=" + Get("GetPipeLineData?ID=")["data"].Single(p => (string)p["sensorID"] == sensor)["ID"])["success"], Is.True);
+            Assert.That(Get("GetPipeLineData?ID=")["data"].Count(p => (string)p["sensorID"] == sensor), Is.EqualTo(0));
             string area = Unique("区域");
             Assert.That((bool)Get("AddArea?name=" + E(area) + "&level=1&color=red&alpha=0.5&geometry=1,1;2,2&parentID=-1&viewParam=&linkArea=")["success"], Is.True);
             Assert.That((string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["name"], Is.EqualTo(area));
             Get("scada/EditSensorDivision?ID=&stationID=" + station + "&name=x&endPoints=0,0&panelHeight=1&heightOffset=0&followCamera=0&sensorIDs=");
             Assert.That((string)Get("scada/GetSensorDivision?stationID=" + station)["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void SceneItemsAreEditedAndDeleted()
+        {
+            string typeId = Ids.Next(100000, 900000).ToString();
+            string video = (string)Get("AddVideo?name=" + E(Unique("视频")) + "&link=rtsp://a&x=1&y=2&z=3&stationTypeID=" + typeId)["data"];
+            Assert.That((bool)Get("EditVideo?ID=" + video + "&name=" + E("新视频") + "&link=rtsp://b&x=1&y=2&z=3&stationTypeID=" + typeId)["success"], Is.True);
+            Assert.That((string)Get("GetVideoList")["data"].Single(v => (string)v["ID"] == video)["link"], Is.EqualTo("rtsp://b"));
+            Assert.That((bool)Get("DeleteVideo?ID=" + video)["success"], Is.True);
+            Assert.That(Get("GetVideoList")["data"].Where(v => (string)v["ID"] == video), Is.Empty);
+
+            string label = (string)Get("AddLabel?name=" + E(Unique("标记")) + "&x=1&y=2&z=3&remarks=&imgUrl=&stationTypeID=" + typeId + "&viewParam=&isRotate=0")["data"];
+            Assert.That((bool)Get("EditLabel?ID=" + label + "&name=n&x=1&y=2&z=3&remarks=" + E("改过") + "&imgUrl=&stationTypeID=" + typeId + "&viewParam=&isRotate=1")["success"], Is.True);
+            Assert.That((string)Get("GetLabelList")["data"].Single(v => (string)v["ID"] == label)["remarks"], Is.EqualTo("改过"));
+            Assert.That((bool)Get("DeleteLabel?ID=" + label)["success"], Is.True);
+            Assert.That(Get("GetLabelList")["data"].Where(v => (string)v["ID"] == label), Is.Empty);
+
+            string scene = Unique("景点");
+            string points = "[{\"name\":\"p1\",\"viewParam\":\"v\",\"jumpTime\":\"3\",\"isRotate\":0,\"isSnow\":0,\"imgUrl\":\"\",\"stationTypeID\":\"" + typeId + "\"}]";
+            Get("AddScene?name=" + E(scene) + "&pointData=" + E(points));
+            string sceneId = (string)Get("GetSceneList?name=" + E(scene))["data"].Single()["ID"];
+            string point = (string)Get("AddScenePoint?name=p2&sceneID=" + sceneId + "&viewParam=v&jumpTime=5&isRotate=0&isSnow=0&imgUrl=&stationTypeID=" + typeId + "&baseMapName=&flowLayerNames=&baseMapOpacity=1")["data"];
+            Assert.That(Get("GetScenePointList?sceneName=" + E(scene))["data"].Select(v => (string)v["name"]), Is.EquivalentTo(new[] { "p1", "p2" }));
+            point = (string)Get("GetScenePointList?sceneName=" + E(scene))["data"].Single(v => (string)v["name"] == "p2")["ID"];
+            Assert.That((bool)Get("EditScenePoint?ID=" + point + "&name=p3&viewParam=v&jumpTime=5&isRotate=0&isSnow=0&imgUrl=&stationTypeID=" + typeId + "&baseMapName=&flowLayerNames=&baseMapOpacity=1")["success"], Is.True);
+            Assert.That((bool)Get("DeleteScenePoint?ID=" + Get("GetScenePointList?sceneName=" + E(scene))["data"].Single(v => (string)v["name"] == "p1")["ID"])["success"], Is.True);
+            Assert.That(Get("GetScenePointList?sceneName=" + E(scene))["data"].Select(v => (string)v["name"]), Is.EqualTo(new[] { "p3" }));
+            // Edited with its points: the one named by its ID kept, one of no such ID added.
+            string renamed = Unique("景点");
+            string kept = (string)Get("GetScenePointList?sceneName=" + E(scene))["data"].Single()["ID"];
+            string edited = "[" + points.Trim('[', ']').Replace("{", "{\"ID\":\"" + kept + "\",").Replace("p1", "p3") + "," + points.Trim('[', ']').Replace("{", "{\"ID\":\"new\",").Replace("p1", "p4") + "]";
+            Assert.That((bool)Get("EditScene?ID=" + sceneId + "&name=" + E(renamed) + "&pointData=" + E(edited))["success"], Is.True);
+            Assert.That(Get("GetSceneList?name=" + E(renamed))["data"].Single()["pointData"].Select(v => (string)v["name"]), Is.EquivalentTo(new[] { "p3", "p4" }));
+            Assert.That((bool)Get("DeleteScene?ID=" + sceneId)["success"], Is.True);
+            Assert.That(Get("GetSceneList?name=" + E(renamed))["data"], Is.Empty);
+
+            string floorName = Unique("楼层");
+            Get("AddFloorDetail?floorName=" + E(floorName) + "&floorViewParam=v&subItems=[]");
+            string floor = (string)Get("GetFloorDetails")["data"].Single(f => (string)f["floorName"] == floorName)["ID"];
+            Assert.That((bool)Get("EditFloorDetail?ID=" + floor + "&floorName=" + E(floorName) + "&floorViewParam=w&subItems=[]")["success"], Is.True);
+            Assert.That((string)Get("GetFloorDetails")["data"].Single(f => (string)f["ID"] == floor)["floorViewParam"], Is.EqualTo("w"));
+            Assert.That((bool)Get("DeleteFloorDetail?ID=" + floor)["success"], Is.True);
+            Assert.That(Get("GetFloorDetails")["data"].Where(f => (string)f["ID"] == floor), Is.Empty);
+
+            string area = Unique("区域");
+            Get("AddArea?name=" + E(area) + "&level=1&color=red&alpha=0.5&geometry=1,1&parentID=-1&viewParam=&linkArea=");
+            string areaId = (string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["ID"];
+            Assert.That((bool)Get("EditArea?ID=" + areaId + "&name=" + E(area) + "&level=1&color=blue&alpha=0.5&geometry=1,1&viewParam=&linkArea=")["success"], Is.True);
+            Assert.That((string)Get("GetAreaList?name=" + E(area) + "&level=")["data"].Single()["color"], Is.EqualTo("blue"));
+            Assert.That((bool)Get("DeleteArea?ID=" + areaId)["success"], Is.True);
+            Assert.That(Get("GetAreaList?name=" + E(area) + "&level=")["data"], Is.Empty);
+
+            int station = Station(Unique("站"), "水厂");
+            Get("SetStructureData?ID=&stationID=" + station + "&structureName=" + E("清水池") + "&structureView=v&structurePosition=p&rooms=[]");
+            string structure = (string)Get("GetStructureData?stationID=" + station)["data"].Single()["ID"];
+            Assert.That((bool)Get("DeleteStructureData?ID=" + structure)["success"], Is.True);
+            Assert.That(Get("GetStructureData?stationID=" + station)["data"], Is.Empty);
         }
 
         [Test]
@@ -664,6 +911,10 @@ namespace CityInterface.Tests
             Assert.That((string)process["url"], Is.EqualTo("a.svg"));
             Assert.That(Post("process/modify", "id=" + (int)process["id"] + "&name=" + E(name) + "&url=b.svg&tags=t&groupId=-1&stationID=" + station, "text/plain").Value<bool>(), Is.True);
             Assert.That((string)Get("process?groupId=&stationID=" + station).Single()["url"], Is.EqualTo("b.svg"));
+            // Moved into a group, first of the order given.
+            int group = Ids.Next(100000, 900000);
+            Assert.That(Post("process/move", "id=" + (int)process["id"] + "&groupId=" + group + "&orderIds=" + (int)process["id"], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Get("process?groupId=" + group + "&stationID=" + station).Select(x => (int)x["id"]), Is.EqualTo(new[] { (int)process["id"] }));
             Assert.That(Get("process/delete?id=" + (int)process["id"]).Value<bool>(), Is.True);
             Assert.That(Get("process?groupId=&stationID=" + station), Is.Empty);
 
@@ -672,6 +923,10 @@ namespace CityInterface.Tests
             JToken scheme = Get("gridscheme/" + E(grid));
             Assert.That((string)scheme["grid"], Is.EqualTo("[[1,2]]"));
             Assert.That(Get("gridscheme?groupId=").Any(g => (string)g["name"] == grid), Is.True);
+            Assert.That(Post("gridscheme/modify", "id=" + (int)scheme["id"] + "&name=" + E(grid) + "&grid=" + E("[[3,4]]") + "&groupId=-1", "text/plain").Value<bool>(), Is.True);
+            Assert.That((string)Get("gridscheme/" + E(grid))["grid"], Is.EqualTo("[[3,4]]"));
+            Assert.That(Post("gridscheme/move", "id=" + (int)scheme["id"] + "&groupId=" + group + "&orderIds=" + (int)scheme["id"], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Get("gridscheme?groupId=" + group).Select(g => (string)g["name"]), Is.EqualTo(new[] { grid }));
             Assert.That(Get("gridscheme/delete?id=" + (int)scheme["id"]).Value<bool>(), Is.True);
             Assert.That(Get("gridscheme/" + E(grid)).Type, Is.EqualTo(JTokenType.Null));
         }
@@ -764,6 +1019,17 @@ namespace CityInterface.Tests
                 Assert.That((string)JObject.Parse(reader.ReadToEnd())["sensorList"][station.ToString()][0]["sensorItemList"][0]["sensorID"], Is.EqualTo(sensor));
             string typeId = WorkflowData.Scalar("SELECT StationTypeID FROM Station WHERE ID = @p0", station).ToString();
             Assert.That(GetAs(me, "GetStationList?stationTypeID=" + typeId).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            var listZip = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Site.Root + Service + "GetStationListGzip?stationTypeID=" + typeId);
+            listZip.Headers[System.Net.HttpRequestHeader.Cookie] = me;
+            using (var response = listZip.GetResponse())
+            using (var zipped = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress))
+            using (var reader = new System.IO.StreamReader(zipped))
+                Assert.That(JArray.Parse(reader.ReadToEnd()).Select(t => (string)t["stationID"]), Is.EqualTo(new[] { station.ToString() }));
+            // The station's scales on the map, by a POST form and refused when they are no list.
+            string scales = "[{\"stationID\":\"" + station + "\",\"minScale\":\"100\",\"maxScale\":\"5000\"}]";
+            Assert.That((string)Post("SetStationScale", "scales=" + E(scales), "application/x-www-form-urlencoded")["info"], Is.EqualTo("1"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT MaxScale FROM Station WHERE ID = @p0", station)), Is.EqualTo(5000));
+            Assert.That((string)Get("SetStationScale?scales=x")["statusCode"], Is.EqualTo("1001"));
 
             string user = Ids.Next(100000, 999999).ToString();
             Assert.That((string)Post("follows/follow?userID=" + user + "&stationID=" + station, "")["statusCode"], Is.EqualTo("0000"));

@@ -22,6 +22,13 @@ namespace CityInterface.Tests
             return JToken.Parse(Site.Get(Service + path));
         }
 
+        /// <summary>The fields of each item of an XML answer (the boxes that name no JSON), joined by ':'.</summary>
+        private static IEnumerable<string> Items(string xml, string item, params string[] fields)
+        {
+            return System.Xml.Linq.XElement.Parse(xml).Descendants().Where(e => e.Name.LocalName == item)
+                .Select(e => fields.Length == 0 ? e.Value : string.Join(":", fields.Select(f => e.Elements().Where(x => x.Name.LocalName == f).Select(x => x.Value).FirstOrDefault()))).ToList();
+        }
+
         private static string Unique(string name)
         {
             return name + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -159,6 +166,142 @@ namespace CityInterface.Tests
             Assert.That(result.Select(p => ((JObject)p).Properties().Single().Name), Is.EqualTo(new[] { "处理方式", "分析原因", "部位" }));
             JToken byWay = JArray.Parse((string)result[0]["处理方式"]).Single(w => ((JObject)w).Properties().Single().Name == way);
             Assert.That((double)byWay[way], Is.EqualTo(3.5));
+        }
+
+        [Test]
+        public void HistoryLeaksOfASheetStartTheirWorkflows()
+        {
+            const string Flow = "检漏核量明漏流程", Table = "检漏_明漏事件表";
+            CaseFlows.Make(1701, Flow, new[] { "明漏上报", "明漏复核", "归档" }, "ABA");
+            CaseFlows.Configure("明漏上报", Table, Flow, "", Table, "明漏上报", "分公司,检漏公司", "明漏复核", "处理方式");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'确认点地址' WHERE 事件名称 = N'明漏上报'");
+            // The import's two users: 李四 makes the cases (the first node's role), 张三 takes them at the next node.
+            // (their own groups, given the flow's first node and the next; taken away again at the end, as other fixtures list users).
+            const string Leave = "DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_USERS WHERE 用户ID IN (1701, 1702); DELETE FROM FLOW_GROUPS WHERE 机构ID IN (1701, 1702)";
+            WorkflowData.Execute(Leave);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, INDEXORDER) VALUES (1701, N'张三', 'tl.zs', '', 1), (1702, N'李四', 'tl.ls', '', 2)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (1701, N'TL处理岗', 2, '2-1701', 1, 1, 0), (1702, N'TL上报岗', 2, '2-1702', 1, 2, 0)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (1701, 1701), (1702, 1702)");
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 1702), (@p1, 1701)", CaseFlows.Activity(1701, 0), CaseFlows.Activity(1701, 1));
+            try
+            {
+            string company = Unique("分公司");
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            Func<string[], string> sheet = headers =>
+            {
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                var rows = book.CreateSheet("明漏");
+                var head = rows.CreateRow(0);
+                for (int c = 0; c < headers.Length; c++)
+                    head.CreateCell(c).SetCellValue(headers[c]);
+                var data = rows.CreateRow(1);
+                data.CreateCell(0).SetCellValue(company);
+                data.CreateCell(1).SetCellValue("甲检漏");
+                string name = Unique("明漏") + ".xls";
+                using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                    book.Write(file);
+                return name;
+            };
+            JToken made = Get("ImportHistoryDataByExcel?filePath=" + Uri.EscapeDataString(sheet(new[] { "分公司", "检漏公司" })) + "&type=" + Uri.EscapeDataString("明漏"));
+            Assert.That((string)made["errMsg"], Is.Null.Or.Empty);
+            string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 检漏_明漏事件表 where 分公司 = @p0 and 检漏公司 = N'甲检漏'", company);
+            Assert.That(caseNo, Is.Not.Null.And.Not.Empty);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("select count(*) from 工单流程状态表 where 工单编号 = @p0 and 流程名称 = @p1", caseNo, Flow)), Is.EqualTo(1));
+            // A column the event table's configuration does not hold is refused before any case is made.
+            JToken refused = Get("ImportHistoryDataByExcel?filePath=" + Uri.EscapeDataString(sheet(new[] { "分公司", "无此字段" })) + "&type=" + Uri.EscapeDataString("明漏"));
+            Assert.That((string)refused["statusCode"] + "," + (string)refused["errMsg"], Is.EqualTo("1000,【无此字段】字段不属于【检漏_明漏事件表】请修改后重新导入！"));
+            }
+            finally
+            {
+                WorkflowData.Execute(Leave);
+            }
+        }
+
+        [Test]
+        public void AProjectIsHandedOnByItsStatesAndBack()
+        {
+            ProjectFlowData.Ensure("工程管理", "工程上报", "工程采集", "工程审核", "工程挂接", "工程入库", "归档");
+            CaseFlows.Configure("工程管理", "工程管理事件表", "工程管理", "", "工程管理事件表", "工程上报", "工程名称", "工程采集", "审核情况", "工程审核", "审核情况", "工程挂接", "审核情况", "工程入库", "审核情况");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'工程名称' WHERE 事件名称 = N'工程管理'");
+            string name = Unique("挂接"), eventCode = Unique("GE");
+            string posted = CaseFlows.Step("工程管理", "工程上报", "", eventCode, "工程管理", "工程管理事件表", WorkflowData.UserA, ProjectFlowData.FlowId * 100 + 2, WorkflowData.UserA, "工程名称", name);
+            string caseNo = (string)WorkflowData.Scalar("select 工单编号 from 工单流程状态表 where 事件编号 = @p0", eventCode);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程采集"), posted);
+            // The event's type, as the project's report names it (the case boxes join on it).
+            WorkflowData.Execute("UPDATE 工程管理事件表 SET 事件名称 = N'工程管理' WHERE 事件编号 = @p0", eventCode);
+            string pojNo = Unique("GP");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 采集人名称, 审批人, 审批时间, 审批意见, 工程事件编号, 是否删除) VALUES (@p0, @p1, N'采集中', N'测试甲', N'测试甲', '2026-05-02 10:00:00', N'合格', @p2, 0)", pojNo, name, eventCode);
+
+            // Its gatherer commits it for review; a user that is no number is refused.
+            Assert.That((string)Get("GisPorject/abc/CommitProject?pojNo=" + pojNo)["statusCode"], Is.EqualTo("1001"));
+            Assert.That((string)Get("GisPorject/" + WorkflowData.UserA + "/CommitProject?pojNo=" + pojNo)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(ProjectFlowData.Step(caseNo) + "," + WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("工程审核,待审核"));
+            // Not yet audited, it stays at its review; audited, it goes on to its hooking up with the audit on its event.
+            Get("UpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已审核' WHERE 事件编号 = @p0", pojNo);
+            Get("UpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
+            Assert.That((string)WorkflowData.Scalar("select 审核人员 + ',' + 审核情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,合格"));
+            // Sent back, it returns to its review.
+            Get("GoBackNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程审核"));
+            // Stored, it goes on from where it stands, its event marked stored by its auditor.
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程状态 = N'已入库' WHERE 事件编号 = @p0", pojNo);
+            Get("WareHousingUpdateProcessNode?pojNo=" + pojNo);
+            Assert.That(ProjectFlowData.Step(caseNo), Is.EqualTo("工程挂接"));
+            Assert.That((string)WorkflowData.Scalar("select 录入人员 + ',' + 成功入库情况 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo("测试甲,成功入库"));
+            // The project boxes list the case with its project's name; another event type's box does not.
+            string box = "?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("工单编号") + "&direction=asc&sysType=" + Uri.EscapeDataString("业务系统") + "&eventType={0}&businessType=&operType=&station=&eventState=&eventInfo=" + eventCode +
+                "&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=&belongBusiness=";
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingForProject" + string.Format(box, Uri.EscapeDataString("工程管理"))), "CaseItemProjcet", "CaseNo", "ActiveName", "projectMC"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接:" + name }));
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("工程管理"))), "CaseItemZL", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingZL" + string.Format(box, Uri.EscapeDataString("无此事件"))), "CaseItemZL", "CaseNo"), Is.Empty);
+            // The case boxes of all configured events, by GET and by a POST form.
+            Assert.That(Items(Site.Get(Service + "CaseManage/GetCaseOverviewBoxWithPagingWXZL" + string.Format(box, Uri.EscapeDataString("工程管理")) + "&type=&GJlength="), "CaseItem", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            Assert.That(Items(Site.Post(Service + "GetCaseOverviewBoxWithPaging", string.Format(box, Uri.EscapeDataString("工程管理")).Substring(1) + "&type=&GJlength=", "application/x-www-form-urlencoded"), "CaseItemDL", "CaseNo", "ActiveName"),
+                Is.EqualTo(new[] { caseNo + ":工程挂接" }));
+            // The event box: the project's event with its place.
+            WorkflowData.Execute("UPDATE 工程管理事件表 SET 坐标位置 = '12.5,30.25' WHERE 事件编号 = @p0", eventCode);
+            string events = "EventManage/GetEventOverviewWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=" + eventCode +
+                "&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + Uri.EscapeDataString("业务系统") + "&companys=&engineering=&zdDepartment=";
+            Assert.That(Items(Site.Get(Service + string.Format(events, Uri.EscapeDataString("工程管理"))), "EventItem", "EventCode", "XY"), Is.EqualTo(new[] { eventCode + ":12.5,30.25" }));
+            Get("UpdateGISTaskToUnwanted?pojNo=" + pojNo);
+            Assert.That(WorkflowData.Scalar("select 工程状态 from CIV_PATROL_ATT_PROJECT where 事件编号 = @p0", pojNo), Is.EqualTo("无需入库"));
+        }
+
+        [Test]
+        public void RepairEventsAreListedByOwnershipAndDiameterAndMappedByPlace()
+        {
+            string name = Unique("TL抢修");
+            CaseFlows.Configure(name, "维修_抢维修事件工单表", Unique("TL流程"), "", "维修_抢维修事件工单表");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'详细地址' WHERE 事件名称 = @p0", name);
+            string sql = "insert into 维修_抢维修事件工单表(事件编号,事件名称,事件状态,是否归属自来水,管径,坐标位置,上报人名称,上报时间,是否删除) values(@p0,@p1,N'待处理',@p2,@p3,@p4,N'张三','2026-05-01',0)";
+            WorkflowData.Execute(sql, name + "A", name, "是", "DN300", "1.5,2.5");
+            WorkflowData.Execute(sql, name + "B", name, "否", "DN100", "3.5,4.5");
+            WorkflowData.Execute(sql, name + "C", name, "是", "DN500以上", "");
+            string list = "?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" +
+                Uri.EscapeDataString("业务系统") + "&condition={1}&type={2}&gjlength={3}";
+            Func<string, string, string, IEnumerable<string>> events = (condition, type, length) => Items(Site.Get(Service + "EventManage/GetEventOverview" +
+                string.Format(list, Uri.EscapeDataString(name), Uri.EscapeDataString(condition), Uri.EscapeDataString(type), length)), "DLEventItem", "EventCode");
+            Assert.That(events("是", "", ""), Is.EqualTo(new[] { name + "A", name + "C" }));
+            Assert.That(events("", ">", "500"), Is.EqualTo(new[] { name + "C" }));
+            // The heat map takes the places that are a point.
+            Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverviewWithPagingForHeat" + string.Format(list, Uri.EscapeDataString(name), "", "", "")), "string"), Is.EqualTo(new[] { "1.5,2.5", "3.5,4.5" }));
+            Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverview" + string.Format(list, Uri.EscapeDataString(Unique("无此事件")), "", "", "")), "statusCode"), Is.EqualTo(new[] { "1003" }));
+        }
+
+        [Test]
+        public void YearAverageNrwIsTheMeanOfAnAreasMonths()
+        {
+            string area = Unique("分区");
+            WorkflowData.Execute("insert into CIV_DMA2_SaleForms_HIS(fisrtAreaName,AreaName,yearTime,Nrw) values(@p0,@p0,'2044',N'10,20,,30')", area);
+            Assert.That((double)Get("GetYearAveNrw?area=" + Uri.EscapeDataString(area) + "&time=2044-01-01")["getMe"].Single(), Is.EqualTo(20));
+            Assert.That((string)Get("GetYearAveNrw?area=" + Uri.EscapeDataString(area) + "&time=x")["say"]["statusCode"], Is.EqualTo("1001"));
         }
 
         [Test]
