@@ -149,6 +149,40 @@ namespace CityInterface.Tests
             Assert.That(Site.Post(Svc + "ApplyDelay", "{\"CaseNO\":\"x\",\"uid\":" + uid + ",\"GDID\":-5,\"delayTime\":\"2031-01-02\"}"), Does.Contain("申请延期错误"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_GD_ApplyDelay WHERE GDID = -5").ToString(), Is.EqualTo("0"));
         }
+        /// <summary>The first platform's repair flow (流程ID 4, as the dispatch names it): the duty officer's 8, the station head's 9, the crew's 10.</summary>
+        static void RepairFlow(int officers, int heads, int crews)
+        {
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (8, 9, 10); DELETE FROM FLOWTEMPRLA WHERE 流程ID = 4; DELETE FROM FLOWNODE WHERE 流程ID = 4; DELETE FROM FLOWCTRLTBL WHERE 流程ID = 4");
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (4, N'ML抢修流程', 4, 5, 1, 'ML', N'测试', 0, 1, @p0)", DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, 4, @p1, @p2, @p3, 1, 1, 2, 0, 0, 0, 0, 0, @p1, 1)";
+            WorkflowData.Execute(node, 8, 1, "值班员派遣", 1);
+            WorkflowData.Execute(node, 9, 2, "站长派遣", 0);
+            WorkflowData.Execute(node, 10, 3, "施工队处理", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (4, 1, 1, 2, 0, 0, 0), (4, 2, 2, 3, 0, 0, 0)");
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (8, @p0), (9, @p1), (10, @p2)", officers, heads, crews);
+        }
+        [Test]
+        public void AnOrderIsDispatchedToItsAreasStationHeadAndOnToACrew()
+        {
+            string code = Key(), caseNo = Key(), headName = Key();
+            int area = Group("区" + code, code), heads = Group(code + "站长", code + "01"), crews = Group("队" + code, code + "02");
+            int officer = User(Key(), Group("值班" + code, Key())), head = User(headName, heads), crew = User(Key(), crews);
+            RepairFlow(Convert.ToInt32(WorkflowData.Scalar("SELECT 机构ID FROM FLOW_USER_ROLE WHERE 用户ID = @p0", officer)), heads, crews);
+            int id = Order(caseNo, 1, "");
+            string first = "[{\"level\":\"1\",\"uid\":" + officer + ",\"GDID\":" + id + ",\"toID\":" + area + ",\"meto\":\"x\",\"innerAreaManagerID\":\"" + head + "\"}]";
+            Assert.That(Site.Post(Svc + "Assign", first), Does.Contain("共1条记录;成功1条;<"));
+            string second = WorkflowData.Scalar("SELECT CaseNo FROM CIV_GD_TaskPoint WHERE GDID = @p0", id).ToString();
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0 AND 活动ID = 9", second).ToString(), Is.EqualTo(head.ToString()), "handed to the area's station head");
+            Assert.That(WorkflowData.Scalar("SELECT 所属区域 + '/' + 内部片管名称 + '/' + CAST(工单状态 AS varchar) FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id), Is.EqualTo("区" + code + "/" + headName + "/2"));
+            // Dispatched already by a duty officer: counted apart.
+            Assert.That(Site.Post(Svc + "Assign", first), Does.Contain("其他1条单子已被他人分派"));
+
+            Assert.That(Site.Post(Svc + "Assign", "[{\"level\":\"2\",\"uid\":" + head + ",\"GDID\":" + id + ",\"toID\":" + crew + ",\"meto\":\"y\"}]"), Does.Contain("成功1条;<"));
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0 AND 活动ID = 10", second).ToString(), Is.EqualTo(crew.ToString()), "handed on to the crew");
+            Assert.That(WorkflowData.Scalar("SELECT 站长派遣时间 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id), Is.Not.EqualTo(DBNull.Value));
+        }
         [Test]
         public void AnOrderDispatchedAlreadyIsCountedApart()
         {
