@@ -241,6 +241,23 @@ namespace CityInterface.Tests
             // Nothing sent of the case: no tree.
             Assert.That(Site.Post(Svc + "WorkFlow/GetHandoverTree?projectID=" + project, "null"), Does.Not.Contain("测试乙"));
         }
+        [Test]
+        public void AnInspectionsFilesAreKeptAsTheProjectsAttachments()
+        {
+            WorkflowData.EnsureUsers();
+            int project = ValsaTixData.Project("在建");
+            string text = Key(), plan = DateTime.Now.AddDays(5).ToString("yyyy-MM-dd 12:00:00");
+            string path = "ReportGDForm?uid=" + WorkflowData.UserA + "&recordid=&table=CIV_RENTELIN_PROJECT_INSPECTION_INFO&ID=" + project;
+            XElement answer = XElement.Parse(Site.Post(Svc + path, Controls("PLANACCEPTANCETIME", plan, "CONTENTINFO", text, "ATTACHMENT", "upload/" + text + "/a.jpg,upload/" + text + "/b.pdf")));
+            Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+            string ids = WorkflowData.Scalar("SELECT ATTACHMENT FROM CIV_RENTELIN_PROJECT_INSPECTION_INFO WHERE CONTENTINFO = @p0 AND PROJECTID = @p1", text, project).ToString();
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_FILEINFO WHERE PROJECTID = @p0 AND FILETYPE = N'施工报验' AND UPLOADER = N'测试甲' AND EXIST = 1 AND URL LIKE @p1 AND ',' + @p2 + ',' LIKE '%,' + CAST(ID AS varchar) + ',%'",
+                project, "upload/" + text + "/%", ids).ToString(), Is.EqualTo("2"), "the form holds its files' IDs");
+            // A plan too soon is refused before any file is kept.
+            answer = XElement.Parse(Site.Post(Svc + path, Controls("PLANACCEPTANCETIME", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), "ATTACHMENT", "upload/" + text + "/c.jpg")));
+            Assert.That(Field(answer, "ResultCode"), Is.EqualTo("-100"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_FILEINFO WHERE URL = @p0", "upload/" + text + "/c.jpg").ToString(), Is.EqualTo("0"));
+        }
         static string Controls(params string[] nameValues)
         {
             Newtonsoft.Json.Linq.JArray controls = new Newtonsoft.Json.Linq.JArray();

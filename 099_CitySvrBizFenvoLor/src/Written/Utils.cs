@@ -6,9 +6,8 @@ namespace CitySvr_Biz_FenvoLor.Util
     using MapgisCity_WorkFlowForm.Code.Entity.GD;
 
     /// <summary>
-    /// The form helpers ProjectManage and ReportManage call (no file held them). Those that stand on the
-    /// forms' configuration (which table's flow a report starts, the attachments kept for a form), which
-    /// no file holds, answer 501 (README.md, 099's row).
+    /// The form helpers ProjectManage and ReportManage call (no file held them). Which table's flow a report
+    /// starts stands on a configuration no file holds: it answers 501 (README.md, 099's row).
     /// </summary>
     public static class Utils
     {
@@ -59,6 +58,27 @@ namespace CitySvr_Biz_FenvoLor.Util
 
         public static string getFlowNameByTablename(string tableName, out string err) => throw Pending();
 
-        public static List<GDControlBase> UpdateControls(List<GDControlBase> controls, string name, string ID, string flowName, string uid) => throw Pending();
+        /// <summary>
+        /// A form's files (the control of that name, the paths sent, comma separated) kept as 300 keeps a project's
+        /// attachments: rows of CIV_RENTELIN_PROJECT_FILEINFO of the project, their type the flow, by the user
+        /// (FlowManageOper.UpdateAttachmentsInfo), the control's value their IDs, as 300's forms hold them
+        /// (GetAttachmentsByIDs). A control without files stays as it is.
+        /// </summary>
+        public static List<GDControlBase> UpdateControls(List<GDControlBase> controls, string name, string ID, string flowName, string uid)
+        {
+            GDControlBase files = controls == null ? null : controls.Find(gdc => gdc.Name == name && !string.IsNullOrWhiteSpace(gdc.Value));
+            if (files == null)
+                return controls;
+            string err, statusCode;
+            string uploader = CityServer.Lawer.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select top(1) 名称 from FLOW_USERS where 用户ID = @uid", out err, new Robot.DbParam("uid", CityServer.Lawer.DBTool.ToInt(uid))));
+            List<ValsaTix.Attachment> infos = new List<ValsaTix.Attachment>();
+            foreach (string path in files.Value.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+                infos.Add(new ValsaTix.Attachment { ProjectID = ID, FileType = flowName, FileName = System.IO.Path.GetFileName(path.Trim().Replace('\\', '/')), FilePath = path.Trim(), Uploader = uploader });
+            string ids = new ValsaTix.FlowManageOper().UpdateAttachmentsInfo(infos, out statusCode, out err);
+            if (!string.IsNullOrEmpty(statusCode))
+                throw new System.Exception(err);
+            files.Value = ids;
+            return controls;
+        }
     }
 }
