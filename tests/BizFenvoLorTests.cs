@@ -258,6 +258,35 @@ namespace CityInterface.Tests
             Assert.That(Field(answer, "ResultCode"), Is.EqualTo("-100"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_FILEINFO WHERE URL = @p0", "upload/" + text + "/c.jpg").ToString(), Is.EqualTo("0"));
         }
+        [Test]
+        public void AReportsRecordStartsTheFlowWhoseFormNamesItsTable()
+        {
+            const int flowId = 9943;
+            const string flow = "FL复工流程", table = "CIV_RENTELIN_PROJECT_RESTART";
+            CaseFlows.Make(flowId, flow, new[] { "发起", "审核" }, "AB");
+            int project = ValsaTixData.Project("在建");
+            string text = Key();
+            string file = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "ConfCenter", "CityInterface", "Conf", "MapgisCity_WorkFlowForm", flow + "_发起.txt");
+            System.IO.File.WriteAllText(file, "{\"TableName\":\"" + table + "\",\"Groups\":[]}");
+            try
+            {
+                XElement answer = XElement.Parse(Site.Post(Svc + "ReportGDForm?uid=" + WorkflowData.UserA + "&recordid=&table=" + table + "&ID=" + project, Controls("DESCRIPTION", text)));
+                Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+                object id = WorkflowData.Scalar("SELECT ID FROM " + table + " WHERE DESCRIPTION = @p0 AND PROJECTID = @p1", text, project);
+                answer = Get("CreateAndHandOver?recordid=" + id + "&uid=" + WorkflowData.UserA + "&projectID=" + project + "&table=" + table);
+                Assert.That(Field(answer, "ResultCode"), Is.EqualTo("200"));
+                string caseNo = WorkflowData.Scalar("SELECT CASENO FROM " + table + " WHERE ID = @p0", id).ToString();
+                Assert.That(WorkflowData.Scalar("SELECT 流程ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo(flowId.ToString()));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE PROJECTID = @p0 AND CASENO = @p1", project, caseNo).ToString(), Is.EqualTo("1"));
+                // A table no form names starts no flow.
+                answer = XElement.Parse(Site.Post(Svc + "ReportGDForm?uid=" + WorkflowData.UserA + "&recordid=&table=CIV_RENTELIN_PROJECT_VISA&ID=" + project, Controls("DESCRIPTION", text)));
+                Assert.That(Field(answer, "ResultMessage"), Does.Contain("未找到业务表"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
         static string Controls(params string[] nameValues)
         {
             Newtonsoft.Json.Linq.JArray controls = new Newtonsoft.Json.Linq.JArray();

@@ -1,18 +1,14 @@
 namespace CitySvr_Biz_FenvoLor.Util
 {
     using System.Collections.Generic;
-    using System.Net;
-    using System.ServiceModel.Web;
     using MapgisCity_WorkFlowForm.Code.Entity.GD;
 
     /// <summary>
-    /// The form helpers ProjectManage and ReportManage call (no file held them). Which table's flow a report
-    /// starts stands on a configuration no file holds: it answers 501 (README.md, 099's row).
+    /// The form helpers ProjectManage and ReportManage call (no file held them), on 232's form configuration
+    /// and 300's project files.
     /// </summary>
     public static class Utils
     {
-        static WebFaultException Pending() => new WebFaultException(HttpStatusCode.NotImplemented);
-
         /// <summary>
         /// The value of the form's control of that name; empty when the form has none.
         /// </summary>
@@ -56,7 +52,34 @@ namespace CitySvr_Biz_FenvoLor.Util
             return "update [" + tableName.Replace("]", "]]") + "] set " + string.Join(",", sets) + " where [CASENO]='" + (caseNo ?? "").Replace("'", "''") + "'";
         }
 
-        public static string getFlowNameByTablename(string tableName, out string err) => throw Pending();
+        /// <summary>
+        /// The flow a table's report starts: the flow of the form configuration that names the table (232's
+        /// `Conf/MapgisCity_WorkFlowForm/<flow>_<step>.txt`, GetGDFormByFlowStep, its "TableName"; the project's own
+        /// `<项目名称>/表单配置/` first, as 232 reads them); err when no form names it.
+        /// </summary>
+        public static string getFlowNameByTablename(string tableName, out string err)
+        {
+            err = "";
+            string dir = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.ConfCenterCityInterface + "Conf\\MapgisCity_WorkFlowForm\\";
+            string project = CityWorkFlow.Module.WorkFlowSupport.getDataDictValue("项目名称");
+            foreach (string folder in new[] { string.IsNullOrEmpty(project) ? null : dir + project + "\\表单配置\\", dir })
+            {
+                if (folder == null || !System.IO.Directory.Exists(folder))
+                    continue;
+                string[] files = System.IO.Directory.GetFiles(folder, "*_*.txt");
+                System.Array.Sort(files, System.StringComparer.Ordinal);
+                foreach (string file in files)
+                {
+                    string table = System.Text.RegularExpressions.Regex.Match(System.IO.File.ReadAllText(file), @"""TableName"" {0,}: {0,}""(.*?)""").Groups[1].Value.Trim();
+                    string name = file.Substring(file.LastIndexOfAny(new[] { '/', '\\' }) + 1);
+                    name = name.Substring(0, name.Length - 4);
+                    if (string.Equals(table, tableName, System.StringComparison.OrdinalIgnoreCase))
+                        return name.Substring(0, name.LastIndexOf('_'));
+                }
+            }
+            err = "未找到业务表<" + tableName + ">对应的流程表单配置";
+            return "";
+        }
 
         /// <summary>
         /// A form's files (the control of that name, the paths sent, comma separated) kept as 300 keeps a project's
