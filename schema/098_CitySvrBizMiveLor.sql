@@ -85,6 +85,16 @@ FROM [CIV_GD_ApplyBack] d INNER JOIN [CIV_GD_WX_CASELIST] g ON d.[GDID] = g.[ID]
 WHERE d.[审核状态] = 0 AND g.[是否存在] = 1 AND g.[工单状态] = 5 AND (@level = 0 OR d.[申请退单用户ID] = @uid)
 ORDER BY d.[ID] DESC
 GO
+-- An order's earlier requests with their reviews (GetSomeGDApplyTDOrYQDetail: YQ the delays, type 1, TD the returns, type 2,
+-- as the YQ and TD lists name them), in their order.
+CREATE PROCEDURE GD_Proc_GetSomeGDApplyTDOrYQDetail @GDID int, @type int AS
+SELECT [ID], [GDID], [一级平台CASENO], [申请延期用户名] AS 申请人, [申请延期时间] AS 申请时间, [延期原因] AS 原因, [延期至], [审核状态], [审核人用户名], [同意延期时间] AS 审核时间, [审核备注]
+FROM [CIV_GD_ApplyDelay] WHERE @type = 1 AND [GDID] = @GDID
+UNION ALL
+SELECT [ID], [GDID], [一级平台CASENO], [申请退单用户名], [申请退单时间], [退单原因], NULL, [审核状态], [审核人用户名], [同意退单时间], [审核备注]
+FROM [CIV_GD_ApplyBack] WHERE @type = 2 AND [GDID] = @GDID
+ORDER BY [ID]
+GO
 -- An order's feedbacks (179's CIV_GD_WX_FEEDBACK, by the order's CaseID as 233 and 234 join them), in their order.
 CREATE PROCEDURE GD_PROC_GetSomeGDAllFB @GDID int, @fullPath int AS
 SELECT f.* FROM [CIV_GD_WX_FEEDBACK] f INNER JOIN [CIV_GD_WX_CASELIST] g ON f.[CaseID] = g.[CASEID] WHERE g.[ID] = @GDID ORDER BY f.[ID]

@@ -184,6 +184,18 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT 站长派遣时间 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", id), Is.Not.EqualTo(DBNull.Value));
         }
         [Test]
+        public void AnOrdersEarlierDelaysAndReturnsAreReadByKind()
+        {
+            string delay = Key(), back = Key();
+            int id = Order(Key(), 4, null), other = Order(Key(), 4, null);
+            WorkflowData.Execute("INSERT INTO CIV_GD_ApplyDelay (GDID, 延期原因, 审核状态, 审核备注) VALUES (@p0, @p1, 2, N'不同意')", id, delay);
+            WorkflowData.Execute("INSERT INTO CIV_GD_ApplyBack (GDID, 退单原因, 审核状态) VALUES (@p0, @p1, 0)", id, back);
+            string delays = Site.Get(Svc + "GetSomeGDApplyTDOrYQDetail?GDID=" + id + "&type=1");
+            Assert.That(delays, Does.Contain(delay).And.Contain("不同意").And.Not.Contain(back));
+            Assert.That(Site.Get(Svc + "GetSomeGDApplyTDOrYQDetail?GDID=" + id + "&type=2"), Does.Contain(back).And.Not.Contain(delay));
+            Assert.That(Site.Get(Svc + "GetSomeGDApplyTDOrYQDetail?GDID=" + other + "&type=1"), Does.Not.Contain(delay), "another order's");
+        }
+        [Test]
         public void AnOrderDispatchedAlreadyIsCountedApart()
         {
             string taken = Key(), loose = Key();
