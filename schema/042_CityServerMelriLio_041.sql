@@ -28,3 +28,5 @@ ALTER TABLE 设备养护消防栓记录表 ADD 放水时间 nvarchar(50) NULL;
 ALTER TABLE 设备养护消防栓记录表 ADD 与GIS吻合情况 nvarchar(50) NULL;
 -- The layer of a survey problem's device (PCPatrolOper.GetPCStatisticsInfo counts valves and hydrants by it).
 ALTER TABLE 普查问题上报事件表 ADD GIS图层 nvarchar(50) NULL;
+-- The work order of the facilities' event that a survey problem belongs to (041's WorkContextSync).
+ALTER TABLE 普查问题上报事件表 ADD 附属设施工单编号 varchar(50) NULL;

@@ -236,5 +236,84 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=&dateTo="))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void AccountsListTheCheckedRowsOfTheConfiguredLedgerAndAnUnknownLedgerIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string table = "RV041台账" + key, name = "RV041台账名" + key;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 设施编号 nvarchar(50), GIS图层 nvarchar(50), 检查时间 datetime, 是否删除 int, 所属站点 nvarchar(100), 录入时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 检索字段集, 前端显示字段集) VALUES (@p0, @p1, '设施编号', '设施编号,检查时间')", name, table);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设施编号', '设施编号', '文本框'), (@p0, '检查时间', '检查时间', '日期')", table);
+                WorkflowData.Execute("INSERT INTO " + table + " (设施编号, GIS图层, 检查时间) VALUES ('FM-1', '阀门', '2026-03-05 10:00:00'), ('FM-2', '阀门', NULL), ('XF-1', '消火栓', '2026-03-06 10:00:00')");
+                JToken list = Call("GET", "GetAccountPageList?type=" + Q("阀门") + "&accountName=" + Q(name) + "&info=FM&pageSize=10&pageIndex=1&sortFields=ID&direction=desc");
+                Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
+                JToken row = list["getMe"].Single()["WebRow"];
+                Assert.That(row.Select(c => (string)c["FieldValue"]), Is.EqualTo(new[] { "FM-1", "2026-03-05 10:00:00" }));
+                Assert.That((string)Call("GET", "GetAccountPageList?accountName=" + Q(name + "X") + "&pageSize=10&pageIndex=1")["say"]["statusCode"], Is.EqualTo("4001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+            }
+        }
+
+        [Test]
+        public void FaultAccountTypesAreTheKindsItsSchemesViewGivesAndABrokenViewIsRefused()
+        {
+            string scheme = "RV041故障台账" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', @p1)", scheme, "select N'阀门' as 设施类别 union all select N'消火栓' union all select N'阀门'");
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', 'select 设施类别 from RV041无此表')", scheme + "坏");
+            JToken types = Call("GET", "GetFaultAccountTypeList?schemeName=" + Q(scheme));
+            Assert.That((string)types["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(types["getMe"].Select(t => (string)t).OrderBy(t => t), Is.EqualTo(new[] { "消火栓", "阀门" }.OrderBy(t => t)));
+            Assert.That((string)Call("GET", "GetFaultAccountTypeList?schemeName=" + Q(scheme + "坏"))["say"]["statusCode"], Is.EqualTo("-0001"));
+        }
+
+        [Test]
+        public void PatrolWorkOrdersTakeTheirSurveyProblemAsRemarkAndOthersAreLeft()
+        {
+            string caseNo = "RV041-W" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 附属设施事件表 (工单编号, 信息来源, 备注) VALUES (@p0, '巡检系统', ''), (@p1, '热线', '')", caseNo, caseNo + "R");
+            WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (GIS编号, 附属设施工单编号) VALUES (@p0, @p0), (@p1, @p1)", caseNo, caseNo + "R");
+            object problem = WorkflowData.Scalar("SELECT ID FROM 普查问题上报事件表 WHERE 附属设施工单编号 = @p0", caseNo);
+            XDocument status = XDocument.Parse(Site.Get(Service + "WorkContextSync"));
+            Assert.That(status.Root.Elements().Single(e => e.Name.LocalName == "errMsg").Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 备注 FROM 附属设施事件表 WHERE 工单编号 = @p0", caseNo).ToString(), Is.EqualTo(problem.ToString()));
+            Assert.That(WorkflowData.Scalar("SELECT 备注 FROM 附属设施事件表 WHERE 工单编号 = @p0", caseNo + "R").ToString(), Is.Empty);
+        }
+
+        [Test]
+        public void UsersKnownToTheRepairSystemAreLinkedOnce()
+        {
+            string number = "rv041." + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号, 状态) VALUES (N'RV041人', @p0, N'正常')", number);
+            try
+            {
+                Assert.That((string)Call("GET", "SyncUserForSonSystem")["statusCode"], Is.EqualTo("0000"));
+                Assert.That((string)Call("GET", "SyncUserForSonSystem")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 子系统用户关联关系表 WHERE gonghao = @p0 AND wxgonghao = @p0", number)), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = @p0", number);
+            }
+        }
+
+        [Test]
+        public void MapRequestsAreTheMapServersAnswersAndAnUnknownMapIsRefused()
+        {
+            GisMaps.Put("mapdrawing");
+            JObject info = JObject.Parse(Site.Get(Service + "mapdrawing?f=json"));
+            Assert.That(info["layers"].Select(l => (string)l["name"]), Does.Contain("阀门"));
+            byte[] image = Site.GetBytes(Service + "mapdrawing/export?f=image&bbox=0,0,400,400&size=400,400&format=png");
+            Assert.That(image.Take(4), Is.EqualTo(new byte[] { 0x89, 0x50, 0x4E, 0x47 }));
+            using (var response = Site.Send("GET", Service + "RV041无此图?f=json"))
+                Assert.That(Site.Read(response), Does.Contain("数据服务不存在"));
+        }
     }
 }
