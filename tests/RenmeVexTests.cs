@@ -315,5 +315,34 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "RV041无此图?f=json"))
                 Assert.That(Site.Read(response), Does.Contain("数据服务不存在"));
         }
+
+        [Test]
+        public void MaintenancePlansAndTheirTasksAreListedByAreaAndAnUnknownBusinessIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string biz = "RV041养护" + key, account = "RV041养护台账" + key, tasks = "RV041养护任务" + key;
+            WorkflowData.Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), GIS图层 nvarchar(50), 坐标位置 varchar(100), 所属站点 nvarchar(50), 是否删除 int, 状态 nvarchar(20), 区域名称 nvarchar(50))");
+            WorkflowData.Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 计划类型 nvarchar(20), 开始时间 datetime, 结束时间 datetime, 审核状态 nvarchar(20), " +
+                "任务养护人 nvarchar(50), 养护人ID varchar(20), 是否存在 int, 反馈ID int, 延期时间 varchar(20), 完成时间 datetime, 所属站点 nvarchar(50))");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 台账字段集, 任务字段集, 任务显示字段集, 任务编码前缀) VALUES (@p0, @p1, @p2, N'设备名称', N'设备名称,GIS编号', N'任务编号', N'任务编号,设备名称', 'RVT')", biz, account, tasks);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设备名称', '设备名称', '文本框'), (@p0, 'GIS编号', 'GIS编号', '文本框'), (@p1, '任务编号', '任务编号', '文本框')", account, tasks);
+                WorkflowData.Execute("INSERT INTO " + account + " (设备名称, GIS编号, GIS图层, 坐标位置, 区域名称) VALUES (N'栓1', 'RVX1', N'消防栓', '1,1', N'东区'), (N'栓2', 'RVX2', N'消防栓', '2,2', N'西区')");
+                WorkflowData.Execute("INSERT INTO " + tasks + " (任务编号, 计划ID, 开始时间, 审核状态, 是否存在) SELECT 'RVT-' + GIS编号, ID, '2026-03-05 09:00:00', N'待审核', 1 FROM " + account);
+                Func<string, string[]> codes = path => XDocument.Parse(Site.Get(Service + "Maintenance/0/" + path)).Descendants().Where(e => e.Name.LocalName == "GisCode").Select(e => e.Value).ToArray();
+                Assert.That(codes("ScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz) + "&area=" + Q("东区")), Is.EqualTo(new[] { "RVX1" }));
+                Assert.That(codes("ScheduleTasksForXFS?pageSize=10&pageIndex=1&notStartTime=0&bizName=" + Q(biz) + "&taskInfo=RVX2"), Is.EqualTo(new[] { "RVX2" }));
+                XDocument refused = XDocument.Parse(Site.Get(Service + "Maintenance/0/ScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz + "X")));
+                Assert.That(refused.Descendants().Single(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("1003"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + account);
+                WorkflowData.Execute("DROP TABLE " + tasks);
+                WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 IN (@p0, @p1)", account, tasks);
+            }
+        }
     }
 }
