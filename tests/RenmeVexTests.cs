@@ -344,5 +344,44 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 IN (@p0, @p1)", account, tasks);
             }
         }
+
+        [Test]
+        public void EventBoxListsTheEventsOfTheFlowsTheUserStartsWithTheirFaultAndAnotherUserIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string biz = "RV041业务" + key, table = "RV041事件表" + key, eventName = "RV041事件" + key, flow = "RV041流程" + key;
+            int user = 4141000 + new Random().Next(900), group = user, flowId = user, node = user * 10;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, N'RV041调度', @p1, N'正常'), (@p2, N'RV041旁人', @p3, N'正常')", user, "rv" + key, user + 1, "rv2" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, @p1, 2, @p1, 1)", group, "RV041岗" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, group);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, @p1, @p2, N'地址', N',业务系统', 1, 0)", eventName, biz, table);
+                WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'case.html')", flow);
+                WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", eventName, flow);
+                WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'RV', N'测试', 0, 1, @p2)", flowId, flow, DateTime.Now.Year);
+                WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'上报', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", node, flowId);
+                WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", node, group);
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 地址, 上报时间, 处理站点, 是否删除) VALUES (@p0, @p1, N'待处理', N'长江路1号', '2031-01-01 08:00:00', @p2, 0)", "RVE-" + key, eventName, "RV041岗" + key);
+                WorkflowData.Execute("INSERT INTO 工单事件工单关联表 (事件编号, 事件名称, 业务类型) VALUES (@p0, N'普查问题上报', N'是否有护栏-否')", "RVE-" + key);
+                string box = "EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&businessType=" + Q(biz) + "&sysType=" + Q("业务系统") + "&userID=";
+                JToken events = Call("GET", box + user);
+                Assert.That((string)events["say"]["statusCode"], Is.EqualTo("0000"), events.ToString());
+                JToken item = events["getMe"].Single();
+                Assert.That((string)item["EventCode"] + ":" + (string)item["fault"], Is.EqualTo("RVE-" + key + ":护栏"), item.ToString());
+                Assert.That((string)Call("GET", box + (user + 1))["say"]["statusCode"], Is.EqualTo("1004"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM 工单事件工单关联表 WHERE 事件编号 = @p0", "RVE-" + key);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", node, flowId);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 业务类型 = @p1", flow, biz);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p1)", user, user + 1);
+            }
+        }
     }
 }
