@@ -383,5 +383,20 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p1)", user, user + 1);
             }
         }
+
+        [Test]
+        public void ReportCentreFillsItsSchemesTemplateWithTheViewsAndAnUnknownSchemeGivesNothing()
+        {
+            string scheme = "RV041报表" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 报表方案配置表 (方案名, 导出模板) VALUES (@p0, 'RepairOrder')", scheme);
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, '(属性视图)', @p1), (@p0, '材料', @p2)", scheme, "select N'" + scheme + "' as 编号", "select N'RV041阀门' as 名称, '2' as 数量");
+            string body = "data=" + Uri.EscapeDataString("{\"录入时间\":\"2026-03-01,2026-03-31\"}");
+            string html = Site.Post(Service + "ReportCenter/QueryReportResult?schemeName=" + Q(scheme) + "&userid=&orderWhere=", body, "application/x-www-form-urlencoded");
+            Assert.That(html, Does.Contain("工单号：" + scheme).And.Contain("RV041阀门"));
+            using (var response = Site.Send("POST", Service + "ReportCenter/ExportExcel?schemeName=" + Q(scheme) + "&fileName=rv&userid=", body, "application/x-www-form-urlencoded"))
+                Assert.That(response.ContentType, Does.StartWith("application/vnd.ms-excel"));
+            using (var response = Site.Send("POST", Service + "ReportCenter/QueryReportResult?schemeName=" + Q(scheme + "X") + "&userid=&orderWhere=", body, "application/x-www-form-urlencoded"))
+                Assert.That(Site.Read(response), Is.Empty);
+        }
     }
 }
