@@ -236,5 +236,167 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "GetPCStatisticsInfo?parentID=" + parent + "&areaType=&dateFrom=&dateTo="))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void AccountsListTheCheckedRowsOfTheConfiguredLedgerAndAnUnknownLedgerIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string table = "RV041台账" + key, name = "RV041台账名" + key;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 设施编号 nvarchar(50), GIS图层 nvarchar(50), 检查时间 datetime, 是否删除 int, 所属站点 nvarchar(100), 录入时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 检索字段集, 前端显示字段集) VALUES (@p0, @p1, '设施编号', '设施编号,检查时间')", name, table);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设施编号', '设施编号', '文本框'), (@p0, '检查时间', '检查时间', '日期')", table);
+                WorkflowData.Execute("INSERT INTO " + table + " (设施编号, GIS图层, 检查时间) VALUES ('FM-1', '阀门', '2026-03-05 10:00:00'), ('FM-2', '阀门', NULL), ('XF-1', '消火栓', '2026-03-06 10:00:00')");
+                JToken list = Call("GET", "GetAccountPageList?type=" + Q("阀门") + "&accountName=" + Q(name) + "&info=FM&pageSize=10&pageIndex=1&sortFields=ID&direction=desc");
+                Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
+                JToken row = list["getMe"].Single()["WebRow"];
+                Assert.That(row.Select(c => (string)c["FieldValue"]), Is.EqualTo(new[] { "FM-1", "2026-03-05 10:00:00" }));
+                Assert.That((string)Call("GET", "GetAccountPageList?accountName=" + Q(name + "X") + "&pageSize=10&pageIndex=1")["say"]["statusCode"], Is.EqualTo("4001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+            }
+        }
+
+        [Test]
+        public void FaultAccountTypesAreTheKindsItsSchemesViewGivesAndABrokenViewIsRefused()
+        {
+            string scheme = "RV041故障台账" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', @p1)", scheme, "select N'阀门' as 设施类别 union all select N'消火栓' union all select N'阀门'");
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', 'select 设施类别 from RV041无此表')", scheme + "坏");
+            JToken types = Call("GET", "GetFaultAccountTypeList?schemeName=" + Q(scheme));
+            Assert.That((string)types["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(types["getMe"].Select(t => (string)t).OrderBy(t => t), Is.EqualTo(new[] { "消火栓", "阀门" }.OrderBy(t => t)));
+            Assert.That((string)Call("GET", "GetFaultAccountTypeList?schemeName=" + Q(scheme + "坏"))["say"]["statusCode"], Is.EqualTo("-0001"));
+        }
+
+        [Test]
+        public void PatrolWorkOrdersTakeTheirSurveyProblemAsRemarkAndOthersAreLeft()
+        {
+            string caseNo = "RV041-W" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 附属设施事件表 (工单编号, 信息来源, 备注) VALUES (@p0, '巡检系统', ''), (@p1, '热线', '')", caseNo, caseNo + "R");
+            WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (GIS编号, 附属设施工单编号) VALUES (@p0, @p0), (@p1, @p1)", caseNo, caseNo + "R");
+            object problem = WorkflowData.Scalar("SELECT ID FROM 普查问题上报事件表 WHERE 附属设施工单编号 = @p0", caseNo);
+            XDocument status = XDocument.Parse(Site.Get(Service + "WorkContextSync"));
+            Assert.That(status.Root.Elements().Single(e => e.Name.LocalName == "errMsg").Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 备注 FROM 附属设施事件表 WHERE 工单编号 = @p0", caseNo).ToString(), Is.EqualTo(problem.ToString()));
+            Assert.That(WorkflowData.Scalar("SELECT 备注 FROM 附属设施事件表 WHERE 工单编号 = @p0", caseNo + "R").ToString(), Is.Empty);
+        }
+
+        [Test]
+        public void UsersKnownToTheRepairSystemAreLinkedOnce()
+        {
+            string number = "rv041." + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号, 状态) VALUES (N'RV041人', @p0, N'正常')", number);
+            try
+            {
+                Assert.That((string)Call("GET", "SyncUserForSonSystem")["statusCode"], Is.EqualTo("0000"));
+                Assert.That((string)Call("GET", "SyncUserForSonSystem")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM 子系统用户关联关系表 WHERE gonghao = @p0 AND wxgonghao = @p0", number)), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = @p0", number);
+            }
+        }
+
+        [Test]
+        public void MapRequestsAreTheMapServersAnswersAndAnUnknownMapIsRefused()
+        {
+            GisMaps.Put("mapdrawing");
+            JObject info = JObject.Parse(Site.Get(Service + "mapdrawing?f=json"));
+            Assert.That(info["layers"].Select(l => (string)l["name"]), Does.Contain("阀门"));
+            byte[] image = Site.GetBytes(Service + "mapdrawing/export?f=image&bbox=0,0,400,400&size=400,400&format=png");
+            Assert.That(image.Take(4), Is.EqualTo(new byte[] { 0x89, 0x50, 0x4E, 0x47 }));
+            using (var response = Site.Send("GET", Service + "RV041无此图?f=json"))
+                Assert.That(Site.Read(response), Does.Contain("数据服务不存在"));
+        }
+
+        [Test]
+        public void MaintenancePlansAndTheirTasksAreListedByAreaAndAnUnknownBusinessIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string biz = "RV041养护" + key, account = "RV041养护台账" + key, tasks = "RV041养护任务" + key;
+            WorkflowData.Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), GIS图层 nvarchar(50), 坐标位置 varchar(100), 所属站点 nvarchar(50), 是否删除 int, 状态 nvarchar(20), 区域名称 nvarchar(50))");
+            WorkflowData.Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 计划类型 nvarchar(20), 开始时间 datetime, 结束时间 datetime, 审核状态 nvarchar(20), " +
+                "任务养护人 nvarchar(50), 养护人ID varchar(20), 是否存在 int, 反馈ID int, 延期时间 varchar(20), 完成时间 datetime, 所属站点 nvarchar(50))");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 台账字段集, 任务字段集, 任务显示字段集, 任务编码前缀) VALUES (@p0, @p1, @p2, N'设备名称', N'设备名称,GIS编号', N'任务编号', N'任务编号,设备名称', 'RVT')", biz, account, tasks);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设备名称', '设备名称', '文本框'), (@p0, 'GIS编号', 'GIS编号', '文本框'), (@p1, '任务编号', '任务编号', '文本框')", account, tasks);
+                WorkflowData.Execute("INSERT INTO " + account + " (设备名称, GIS编号, GIS图层, 坐标位置, 区域名称) VALUES (N'栓1', 'RVX1', N'消防栓', '1,1', N'东区'), (N'栓2', 'RVX2', N'消防栓', '2,2', N'西区')");
+                WorkflowData.Execute("INSERT INTO " + tasks + " (任务编号, 计划ID, 开始时间, 审核状态, 是否存在) SELECT 'RVT-' + GIS编号, ID, '2026-03-05 09:00:00', N'待审核', 1 FROM " + account);
+                Func<string, string[]> codes = path => XDocument.Parse(Site.Get(Service + "Maintenance/0/" + path)).Descendants().Where(e => e.Name.LocalName == "GisCode").Select(e => e.Value).ToArray();
+                Assert.That(codes("ScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz) + "&area=" + Q("东区")), Is.EqualTo(new[] { "RVX1" }));
+                Assert.That(codes("ScheduleTasksForXFS?pageSize=10&pageIndex=1&notStartTime=0&bizName=" + Q(biz) + "&taskInfo=RVX2"), Is.EqualTo(new[] { "RVX2" }));
+                XDocument refused = XDocument.Parse(Site.Get(Service + "Maintenance/0/ScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz + "X")));
+                Assert.That(refused.Descendants().Single(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("1003"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + account);
+                WorkflowData.Execute("DROP TABLE " + tasks);
+                WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 IN (@p0, @p1)", account, tasks);
+            }
+        }
+
+        [Test]
+        public void EventBoxListsTheEventsOfTheFlowsTheUserStartsWithTheirFaultAndAnotherUserIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string biz = "RV041业务" + key, table = "RV041事件表" + key, eventName = "RV041事件" + key, flow = "RV041流程" + key;
+            int user = 4141000 + new Random().Next(900), group = user, flowId = user, node = user * 10;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, N'RV041调度', @p1, N'正常'), (@p2, N'RV041旁人', @p3, N'正常')", user, "rv" + key, user + 1, "rv2" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, @p1, 2, @p1, 1)", group, "RV041岗" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, group);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, @p1, @p2, N'地址', N',业务系统', 1, 0)", eventName, biz, table);
+                WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'case.html')", flow);
+                WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", eventName, flow);
+                WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'RV', N'测试', 0, 1, @p2)", flowId, flow, DateTime.Now.Year);
+                WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'上报', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", node, flowId);
+                WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", node, group);
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 地址, 上报时间, 处理站点, 是否删除) VALUES (@p0, @p1, N'待处理', N'长江路1号', '2031-01-01 08:00:00', @p2, 0)", "RVE-" + key, eventName, "RV041岗" + key);
+                WorkflowData.Execute("INSERT INTO 工单事件工单关联表 (事件编号, 事件名称, 业务类型) VALUES (@p0, N'普查问题上报', N'是否有护栏-否')", "RVE-" + key);
+                string box = "EventManage/GetEventBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&businessType=" + Q(biz) + "&sysType=" + Q("业务系统") + "&userID=";
+                JToken events = Call("GET", box + user);
+                Assert.That((string)events["say"]["statusCode"], Is.EqualTo("0000"), events.ToString());
+                JToken item = events["getMe"].Single();
+                Assert.That((string)item["EventCode"] + ":" + (string)item["fault"], Is.EqualTo("RVE-" + key + ":护栏"), item.ToString());
+                Assert.That((string)Call("GET", box + (user + 1))["say"]["statusCode"], Is.EqualTo("1004"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM 工单事件工单关联表 WHERE 事件编号 = @p0", "RVE-" + key);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", node, flowId);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 业务类型 = @p1", flow, biz);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p1)", user, user + 1);
+            }
+        }
+
+        [Test]
+        public void ReportCentreFillsItsSchemesTemplateWithTheViewsAndAnUnknownSchemeGivesNothing()
+        {
+            string scheme = "RV041报表" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 报表方案配置表 (方案名, 导出模板) VALUES (@p0, 'RepairOrder')", scheme);
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, '(属性视图)', @p1), (@p0, '材料', @p2)", scheme, "select N'" + scheme + "' as 编号", "select N'RV041阀门' as 名称, '2' as 数量");
+            string body = "data=" + Uri.EscapeDataString("{\"录入时间\":\"2026-03-01,2026-03-31\"}");
+            string html = Site.Post(Service + "ReportCenter/QueryReportResult?schemeName=" + Q(scheme) + "&userid=&orderWhere=", body, "application/x-www-form-urlencoded");
+            Assert.That(html, Does.Contain("工单号：" + scheme).And.Contain("RV041阀门"));
+            using (var response = Site.Send("POST", Service + "ReportCenter/ExportExcel?schemeName=" + Q(scheme) + "&fileName=rv&userid=", body, "application/x-www-form-urlencoded"))
+                Assert.That(response.ContentType, Does.StartWith("application/vnd.ms-excel"));
+            using (var response = Site.Send("POST", Service + "ReportCenter/QueryReportResult?schemeName=" + Q(scheme + "X") + "&userid=&orderWhere=", body, "application/x-www-form-urlencoded"))
+                Assert.That(Site.Read(response), Is.Empty);
+        }
     }
 }
