@@ -529,3 +529,20 @@ CREATE TABLE WaterUseHistory (
     StartDate datetime,
     EndDate datetime
 );
+
+-- The GIS database's catalog of pipe networks (on the gdb connection): a network's edges and nodes stand in tables
+-- MNE<NClsID> and MNN<NClsID>, whose FClsID names the classes (059's MPDB_FCLS) of its features (GetLineModel,
+-- GetPonitModel, GetLineTableData, GetPonitTableData, GetGISDataChanges, GetStaffWorkload).
+CREATE TABLE MPDB_NCLS (
+    NClsID int PRIMARY KEY,
+    Name nvarchar(100)
+);
+
+-- The unattended stations' dispatch instructions, made by the system (getDispatchLog's 调度指令查询, getReportData).
+CREATE TABLE 无人值守调度指令记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    站点 nvarchar(100),
+    生成时间 datetime,
+    调度指令内容 nvarchar(500),
+    反馈内容 nvarchar(500)
+);

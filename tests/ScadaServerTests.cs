@@ -1055,5 +1055,74 @@ namespace CityInterface.Tests
             Assert.That(Get("getDMAData")["data"].Count(d => (string)d["分区名称"] == partition), Is.EqualTo(1));
             Assert.That((string)Get("getShiftDataNew?stationName=&name=&startTime=x&endTime=")["statusCode"], Is.EqualTo("-1002"));
         }
+
+        [Test]
+        public void NetworkClassesGiveTheirModelsTablesAndEdits()
+        {
+            int net = Ids.Next(100000, 900000), line = Ids.Next(100000, 900000), point = line + 1;
+            string name = Unique("管网"), user = Unique("编辑");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name, 模型颜色) VALUES (@p0, @p1, '管|1,2,3'), (@p2, @p3, '点|4,5,6')", line, name + "管线", point, name + "阀门");
+            WorkflowData.Execute("CREATE TABLE MNE" + net + " (FClsID int)");
+            WorkflowData.Execute("CREATE TABLE MNN" + net + " (FClsID int)");
+            WorkflowData.Execute("INSERT INTO MNE" + net + " (FClsID) VALUES (@p0)", line);
+            WorkflowData.Execute("INSERT INTO MNN" + net + " (FClsID) VALUES (@p0)", point);
+            foreach (int cls in new[] { line, point })
+                WorkflowData.Execute("CREATE TABLE MA" + cls + " (CREATETIME datetime, CREATEUSER nvarchar(50), LASTMODIFYTIME datetime, LASTMODIFYUSER nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO MA" + line + " VALUES ('2030-05-01 10:00:00', @p0, '2030-05-02 10:00:00', @p0), ('2030-05-01 11:00:00', @p0, NULL, NULL)", user);
+            WorkflowData.Execute("INSERT INTO MPDB_NCLS (NClsID, Name) VALUES (@p0, @p1)", net, name);
+
+            Assert.That(Get("GetLineModel")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "管|1,2,3" }));
+            Assert.That(Get("GetPonitModel")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[1]), Is.EqualTo(new[] { name + "阀门" }));
+            Assert.That(Get("GetLineTableData")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "MA" + line }));
+            Assert.That(Get("GetPonitTableData")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "MA" + point }));
+            JToken changes = Get("GetGISDataChanges?strMapName=" + E(name) + "&listTime=2030-05-01,2030-05-02")["getMe"];
+            Assert.That(changes.Select(d => string.Join("|", d["listInfo"].Single(c => (string)c[0] == name + "管线"))), Is.EqualTo(new[] { name + "管线|2|0", name + "管线|0|1" }));
+            Assert.That((string)Get("GetGISDataChanges?strMapName=" + E(Unique("管网")) + "&listTime=2030-05-01")["say"]["statusCode"], Is.EqualTo("1003"));
+            JToken work = Get("GetStaffWorkload?strMapName=" + E(name) + "&strUserName=" + E(user) + "&strFromTime=2030-05-01&strToTime=2030-05-02")["getMe"];
+            Assert.That(work.Select(w => string.Join("|", w["listInfo"].Single())), Is.EqualTo(new[] { name + "管线|2", name + "管线|1" }));
+            Assert.That((string)Get("GetStaffWorkload?strMapName=&strUserName=x&strFromTime=2030-05-01&strToTime=2030-05-02")["say"]["statusCode"], Is.EqualTo("0001"));
+        }
+
+        [Test]
+        public void DispatchInstructionsAndHandoversAreLogged()
+        {
+            string station = Unique("水厂"), order = Unique("增压");
+            WorkflowData.Execute("INSERT INTO 事件工单表调度指令 (事件编号, 事件状态, 上报人名称, 上报时间, 调度指令内容, 增压数值, 水站水源地, 回复人, 内容回复, 回复时间) VALUES (@p0, '已处理', '调度员', '2030-06-01 09:00:00', @p1, 0.05, @p2, '值班员', '已执行', '2030-06-01 09:10:00')", Unique("E"), order, station);
+            WorkflowData.Execute("INSERT INTO 无人值守调度指令记录表 (站点, 生成时间, 调度指令内容, 反馈内容) VALUES (@p0, '2030-06-01 10:00:00', '开泵', '已开')", station);
+            WorkflowData.Execute("INSERT INTO 事件工单表调度交接班 (事件编号, 事件状态, 上报人名称, 上报时间, 上报人部门, 接班人, 接班时间, 交班签字) VALUES (@p0, '已处理', '甲', '2030-06-01 17:20:00', @p1, '乙', '2030-06-01 17:30:00', 'sig')", Unique("E"), station);
+
+            JToken orders = Get("getDispatchLog?type=" + E("调度指令查询") + "&startTime=2030-06-01&endTime=2030-06-02&station=" + E(station) + "&handoverMan=&receiveMan=&dispatch=")["data"];
+            Assert.That(orders.Select(o => (string)o["指令内容"]), Is.EquivalentTo(new[] { order + "0.05", "开泵" }));
+            Assert.That((string)orders.Single(o => (string)o["无人值守"] == "1")["回复内容"], Is.EqualTo("已开"));
+            JToken shift = Get("getDispatchLog?type=" + E("交接班") + "&startTime=2030-06-01&endTime=2030-06-02&station=" + E(station) + "&handoverMan=&receiveMan=&dispatch=")["data"].Single();
+            Assert.That(((string)shift["班次"], (string)shift["按时交接班"], (string)shift["交班签字"]), Is.EqualTo(("白-夜", "是", "是")));
+            Assert.That((bool)Get("getDispatchLog?type=x&startTime=2030-06-01&endTime=2030-06-02&station=&handoverMan=&receiveMan=&dispatch=")["success"], Is.False);
+        }
+
+        [Test]
+        public void HydrantsReportedFromOutsideBecomeStationsAndReadings()
+        {
+            if (WorkflowData.Scalar("SELECT ID FROM StationType WHERE Name = '物联消防栓'") == null)
+                WorkflowData.Execute("INSERT INTO StationType (Name) VALUES ('物联消防栓')");
+            string id = Unique("H");
+            JToken synced = Post("SyncHydrantData", "{\"id\":\"" + id + "\",\"name\":\"" + id + "\",\"address\":\"a\",\"longitude\":\"1.5\",\"latitude\":\"2.5\",\"bodyPre\":0.31,\"pipePre\":0.28,\"bodyPreMax\":0.6,\"bodyPreMin\":0.1,\"monitorTime\":\"2030-07-01 08:00:00\",\"voltage\":3.6}");
+            Assert.That((int)synced["code"], Is.EqualTo(0), (string)synced["codeInfo"]);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", "xfs_" + id + "_bodypre")), Is.EqualTo(0.31));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor s JOIN Station t ON s.StationID = t.ID WHERE t.Name = @p0", id)), Is.EqualTo(7));
+            Assert.That((int)Post("SyncHydrantData", "null")["code"], Is.EqualTo(6));
+        }
+
+        [Test]
+        public void AMonthsDailyIntakeAndSupplyAreTheMetersDifferences()
+        {
+            DateTime month = new DateTime(1980, 1, 1).AddMonths(Ids.Next(0, 240));
+            string day1 = month.ToString("yyyy-MM-dd "), day2 = month.AddDays(1).ToString("yyyy-MM-dd ");
+            Readings("ZJ_Z_flowadd", (day1 + "08:30:00", 100), (day2 + "08:30:00", 150));
+            Readings("KF2_KFQ2_FLOWADDH", (day1 + "08:10:00", 10), (day2 + "08:20:00", 40));
+            JToken data = Get("getDailyWaterData?time=" + month.ToString("yyyy-MM"))["data"];
+            Assert.That((double)data.Single(d => (string)d["type"] == "取水量")["data"][0], Is.EqualTo(50));
+            Assert.That((double)data.Single(d => (string)d["type"] == "供水量")["data"][0], Is.EqualTo(30));
+            Assert.That((bool)Get("getDailyWaterData?time=x")["success"], Is.False);
+        }
     }
 }
