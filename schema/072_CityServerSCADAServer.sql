@@ -546,3 +546,9 @@ CREATE TABLE 无人值守调度指令记录表 (
     调度指令内容 nvarchar(500),
     反馈内容 nvarchar(500)
 );
+
+-- The flow reports by day, month and year (updateFlowReport writes the day's, and sums it into the month's and the
+-- year's; getWaterSupplyDataQhd reads one by name): a station's value at a time, as the job makes the table it writes.
+CREATE TABLE FlowDayReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+CREATE TABLE FlowMonthReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+CREATE TABLE FlowYearReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);

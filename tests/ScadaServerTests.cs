@@ -1124,5 +1124,30 @@ namespace CityInterface.Tests
             Assert.That((double)data.Single(d => (string)d["type"] == "供水量")["data"][0], Is.EqualTo(30));
             Assert.That((bool)Get("getDailyWaterData?time=x")["success"], Is.False);
         }
+
+        [Test]
+        public void ASensorsRawReadingsAreGivenDayByDay()
+        {
+            string sensor = Unique("R");
+            DateTime day = new DateTime(2040, 1, 1).AddDays(Ids.Next(0, 3000));
+            Readings(sensor, (day.ToString("yyyy-MM-dd 01:00:00"), 1.25), (day.AddDays(1).ToString("yyyy-MM-dd 02:00:00"), 2.5));
+            JToken history = Get("GetHistoryScadaForSensorIDs?sensorIDs=" + sensor + "&startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&flag=1")["data"].Single();
+            Assert.That(history["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 1.25, 2.5 }));
+            Assert.That((bool)Get("GetHistoryScadaForSensorIDs?sensorIDs=&startTime=2040-01-01&endTime=2040-01-02&flag=1")["success"], Is.False);
+        }
+
+        [Test]
+        public void FlowReportsAreWrittenByDayAndReadBack()
+        {
+            string name = Unique("站");
+            int station = Station(name, "水厂");
+            string day = new DateTime(2041, 1, 1).AddDays(Ids.Next(0, 3000)).ToString("yyyy-MM-dd");
+            string rows = "[{\"stationName\":\"" + name + "\",\"stationID\":\"" + station + "\",\"data\":[{\"time\":\"" + day + " 01:00:00\",\"value\":\"2.5\"},{\"time\":\"" + day + " 02:00:00\",\"value\":\"3\"}]}]";
+            string span = "startTime=" + E(day + " 00:00:00") + "&endTime=" + E(day + " 23:59:59");
+            Assert.That((bool)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "params=" + E(rows), "text/plain")["success"], Is.True);
+            JToken read = Get("getWaterSupplyDataQhd?" + span + "&tableName=FlowDayReport")["data"].Single(d => (string)d["stationName"] == name);
+            Assert.That(read["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
+            Assert.That((string)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "x=1", "text/plain")["statusCode"], Is.EqualTo("-1002"));
+        }
     }
 }
