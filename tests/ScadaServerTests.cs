@@ -1149,5 +1149,33 @@ namespace CityInterface.Tests
             Assert.That(read["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
             Assert.That((string)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "x=1", "text/plain")["statusCode"], Is.EqualTo("-1002"));
         }
+
+        [Test]
+        public void AnAreasCrossingsAndUnboundSensorsAreListed()
+        {
+            string level = Unique("级");
+            int area = MeteringArea(Unique("区"), level);
+            WorkflowData.Execute("INSERT INTO CIV_DMA_CROSSPOINT (AreaID, Coordinate, Caliber, Direction) VALUES (@p0, '1,2', 'DN300', '入')", area);
+            JToken cross = Get("GetDMACross?level=" + E(level) + "&time=")["getMe"].Single();
+            Assert.That(((string)cross["dmaCrossPointDetail"]["caliber"], (int)cross["dmaCrossPointDetail"]["areaId"]), Is.EqualTo(("DN300", area)));
+            Assert.That(Get("GetDMACross?level=" + E(Unique("级")) + "&time=")["getMe"], Is.Empty);
+
+            string bound = Sensor(Station(Unique("站"), "流量计"), "流量", 1), free = Sensor(Station(Unique("站"), "流量计"), "流量", 1);
+            WorkflowData.Execute("INSERT INTO CIV_DMA_SENSOR (区域ID, SensorID, SensorType) VALUES (@p0, @p1, '流量')", area, bound);
+            List<string> unbound = Get("GetDMANonHSensor?areaID=" + area)["getMe"].Select(d => (string)d["dmaSensorInf"]["id"]).ToList();
+            Assert.That(unbound, Does.Contain(free).And.Not.Contain(bound));
+            Assert.That((string)Get("GetDMANonHSensor?areaID=999999999")["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void AResearchPartsEmptyEditableFieldsAreCounted()
+        {
+            if (WorkflowData.Scalar("SELECT COUNT(*) FROM 工单表字段配置表 WHERE 表名 = '水厂基本情况调研表' AND 字段名 = '水厂名称' AND 只读 = 0").ToString() == "0")
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 只读) VALUES ('水厂基本情况调研表', '水厂名称', 0)");
+            string number = Unique("DY");
+            WorkflowData.Execute("INSERT INTO 水厂基本情况调研表 (调研编号, 水厂名称) VALUES (@p0, ''), (@p0, '二水厂'), (@p0, NULL)", number);
+            Assert.That((int)Get("GetNullField?numbering=" + number + "&tableName=" + E("水厂基本情况调研表"))["getMe"][0], Is.EqualTo(2));
+            Assert.That((string)Get("GetNullField?numbering=" + number + "&tableName=" + E("调研记录表"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
     }
 }
