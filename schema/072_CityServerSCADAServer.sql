@@ -552,3 +552,6 @@ CREATE TABLE 无人值守调度指令记录表 (
 CREATE TABLE FlowDayReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
 CREATE TABLE FlowMonthReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
 CREATE TABLE FlowYearReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+
+-- The stations' stake mark (桩号), which the daily pressure report (getDailyPressureData) gives beside the pipe's elevation Z.
+ALTER TABLE station ADD 桩号 nvarchar(50);

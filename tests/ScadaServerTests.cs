@@ -1177,5 +1177,38 @@ namespace CityInterface.Tests
             Assert.That((int)Get("GetNullField?numbering=" + number + "&tableName=" + E("水厂基本情况调研表"))["getMe"][0], Is.EqualTo(2));
             Assert.That((string)Get("GetNullField?numbering=" + number + "&tableName=" + E("调研记录表"))["say"]["statusCode"], Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void SuppliesAreTheMetersDayToDayDifferences()
+        {
+            string name = Unique("站");
+            string sensor = Sensor(Station(name, "水厂"), "累计流量", 1);
+            DateTime day = new DateTime(2042, 1, 1).AddDays(Ids.Next(0, 3000));
+            foreach (var (time, value) in new[] { (day.AddHours(1), 100.0), (day.AddHours(23), 150.0), (day.AddHours(25), 160.0), (day.AddHours(48), 200.0) })
+                WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", sensor, time.ToString("yyyy-MM-dd HH:mm:ss"), value);
+            JToken supply = Get("getWaterSupplyData?type=day&stationName=" + E(name) + "&stationTypeName=&sensorTypeName=&sensorName=&startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&diffHour=")["data"];
+            Assert.That(supply.Select(d => (double)d["value"]), Is.EqualTo(new[] { 60.0, 40.0 }));
+            Assert.That((string)Get("getWaterSupplyData?type=day&stationName=&stationTypeName=&sensorTypeName=&sensorName=&startTime=2042-01-05&endTime=2042-01-01&diffHour=")["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void PlantsAndDailyPressuresAreMonitored()
+        {
+            string plant = Unique("水厂");
+            Sensor(Station(plant, "水厂"), "出厂压力", 0.4);
+            Assert.That(Get("getFactoryMontiorData")["data"].Select(d => (string)d["stationName"]), Does.Contain(plant));
+
+            int year = Ids.Next(2100, 2900);
+            int station = Station(Unique("站"), "监测点");
+            WorkflowData.Execute("UPDATE Station SET 桩号 = 'K1+200', Z = 12 WHERE ID = @p0", station);
+            string sensor = Unique("P");
+            WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, SensorTypeID, 是否停用) VALUES (@p0, '压力', @p1, 1, 0)", sensor, station);
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS HIS" + year + " (SensorID nvarchar(50), PT datetime, PV float)");
+            WorkflowData.Execute("INSERT INTO HIS" + year + " (SensorID, PT, PV) VALUES (@p0, @p1, 0.3), (@p0, @p2, 0.5)", sensor, year + "-03-01 01:00:00", year + "-03-01 02:00:00");
+            WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES (@p0, @p1, 0.4)", sensor, year + "-03-01 01:00:00");
+            JToken pressure = Get("getDailyPressureData?startTime=" + E(year + "-03-01 00:00:00") + "&endTime=" + E(year + "-03-01 23:59:59"))["data"].Single(d => (string)d["sensorID"] == sensor);
+            Assert.That(((string)pressure["stakeMark"], (string)pressure["dailyMax"], (string)pressure["dailyMin"], (string)pressure["data"].Single()["value"]), Is.EqualTo(("K1+200", "0.5", "0.3", "0.4")));
+            Assert.That((string)Get("getDailyPressureData?startTime=" + E("2999-03-01 00:00:00") + "&endTime=x")["statusCode"], Is.EqualTo("-1003"));
+        }
     }
 }
