@@ -555,3 +555,8 @@ CREATE TABLE FlowYearReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, St
 
 -- The stations' stake mark (桩号), which the daily pressure report (getDailyPressureData) gives beside the pipe's elevation Z.
 ALTER TABLE station ADD 桩号 nvarchar(50);
+
+-- The sum meters' sensors (总表测点), whose hourly values the report history (getReportHistoryData) gives as not editable.
+CREATE TABLE sumConnect (
+    sensorID nvarchar(50)
+);

@@ -1210,5 +1210,16 @@ namespace CityInterface.Tests
             Assert.That(((string)pressure["stakeMark"], (string)pressure["dailyMax"], (string)pressure["dailyMin"], (string)pressure["data"].Single()["value"]), Is.EqualTo(("K1+200", "0.5", "0.3", "0.4")));
             Assert.That((string)Get("getDailyPressureData?startTime=" + E("2999-03-01 00:00:00") + "&endTime=x")["statusCode"], Is.EqualTo("-1003"));
         }
+
+        [Test]
+        public void ReportHistoryKeepsTheSumMetersUneditable()
+        {
+            string sum = Unique("S"), part = Unique("S"), time = "2043-04-05 08:00:00";
+            WorkflowData.Execute("INSERT INTO sumConnect (sensorID) VALUES (@p0)", sum);
+            WorkflowData.Execute("INSERT INTO hourcachedata (SensorID, PT, PV) VALUES (@p0, @p2, 12.345), (@p1, @p2, 3)", sum, part, time);
+            JToken data = Get("getReportHistoryData?sensorIds=" + sum + "," + part + "&date=" + E(time))["data"];
+            Assert.That(data.OrderBy(d => (string)d["sensorId"] == sum).Select(d => ((string)d["value"], (bool)d["edit"])), Is.EqualTo(new[] { ("3", true), ("12.35", false) }));
+            Assert.That(Post("getReportHistoryData", "sensorIds=" + part + "&date=" + E("2043-04-05 09:00:00"), "application/x-www-form-urlencoded")["data"], Is.Empty);
+        }
     }
 }
