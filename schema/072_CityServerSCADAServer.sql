@@ -560,3 +560,6 @@ ALTER TABLE station ADD 桩号 nvarchar(50);
 CREATE TABLE sumConnect (
     sensorID nvarchar(50)
 );
+
+-- The sensor types' second name, which the Yiyuan hydrant sync (SyncYYHydrantData) writes with the name.
+ALTER TABLE sensortype ADD Name2 nvarchar(50);

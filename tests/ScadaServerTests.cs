@@ -1110,6 +1110,14 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", "xfs_" + id + "_bodypre")), Is.EqualTo(0.31));
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor s JOIN Station t ON s.StationID = t.ID WHERE t.Name = @p0", id)), Is.EqualTo(7));
             Assert.That((int)Post("SyncHydrantData", "null")["code"], Is.EqualTo(6));
+
+            string imei = Unique("IMEI"), old = Unique("H");
+            int renamed = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO Station (Name, StationNO, StationTypeID, 是否停用) VALUES (@p0, @p1, 7, 0); SELECT SCOPE_IDENTITY()", old, old));
+            JToken yy = Post("SyncYYHydrantData", "{\"id\":\"" + old + "\",\"name\":\"" + old + "\",\"address\":\"b\",\"imei\":\"" + imei + "\",\"longitude\":\"1.5\",\"latitude\":\"2.5\",\"bodyPre\":0.42,\"monitorTime\":\"2030-07-01 08:00:00\"}");
+            Assert.That((int)yy["code"], Is.EqualTo(0), (string)yy["codeInfo"]);
+            Assert.That(WorkflowData.Scalar("SELECT StationNO FROM Station WHERE ID = @p0", renamed), Is.EqualTo(imei));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT StationID FROM Sensor WHERE ID = @p0", "xfs_" + old + "_bodypre")), Is.EqualTo(renamed));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", "xfs_" + old + "_bodypre")), Is.EqualTo(0.42));
         }
 
         [Test]

@@ -284,7 +284,7 @@ namespace CityServer.SCADAServer
                          )remote on local.ID = remote.ID
                          when not matched then insert(ID,Name,ShortName,SensorTypeID,StationID,Uplimit,Lowlimit) 
                          values(remote.ID,remote.Name,remote.ShortName,remote.SensorTypeID,remote.StationID,remote.Uplimit,remote.Lowlimit);",
-                         id, ToSqlNumber(data.bodyPreMax), ToSqlNumber(data.bodyPreMin), id, ToSqlNumber(data.pipePreMax), ToSqlNumber(data.pipePreMin), id, id, id, id, id, id);
+                         id, ToSqlNumber(data.bodyPreMax), ToSqlNumber(data.bodyPreMin), id, ToSqlNumber(data.pipePreMax), ToSqlNumber(data.pipePreMin), id, id, id, id, id, imei);
 
                 DataBaseHelper.ExecuteNonQuery(sql, ConnectionStringManager.SCADAConnectionString, out errMsg);
                 if (!string.IsNullOrEmpty(errMsg))//如果同步报错，那么等待3s再尝试同步
