@@ -1097,6 +1097,7 @@ namespace CityInterface.Tests
             JToken shift = Get("getDispatchLog?type=" + E("交接班") + "&startTime=2030-06-01&endTime=2030-06-02&station=" + E(station) + "&handoverMan=&receiveMan=&dispatch=")["data"].Single();
             Assert.That(((string)shift["班次"], (string)shift["按时交接班"], (string)shift["交班签字"]), Is.EqualTo(("白-夜", "是", "是")));
             Assert.That((bool)Get("getDispatchLog?type=x&startTime=2030-06-01&endTime=2030-06-02&station=&handoverMan=&receiveMan=&dispatch=")["success"], Is.False);
+            Assert.That((string)Get("getDispatchInstructionByStation?stationName=" + E(station) + "&startTime=2030-06-01&endTime=2030-06-02")["data"].Single(), Is.EqualTo("09:00，指令：" + order.Replace("增压", "增压0.05") + "；09:10，处理：已执行；"));
         }
 
         [Test]
@@ -1228,6 +1229,19 @@ namespace CityInterface.Tests
             JToken data = Get("getReportHistoryData?sensorIds=" + sum + "," + part + "&date=" + E(time))["data"];
             Assert.That(data.OrderBy(d => (string)d["sensorId"] == sum).Select(d => ((string)d["value"], (bool)d["edit"])), Is.EqualTo(new[] { ("3", true), ("12.35", false) }));
             Assert.That(Post("getReportHistoryData", "sensorIds=" + part + "&date=" + E("2043-04-05 09:00:00"), "application/x-www-form-urlencoded")["data"], Is.Empty);
+        }
+
+        [Test]
+        public void AnAreasAlarmsAreCountedByDayAndMonth()
+        {
+            string area = Unique("区");
+            string sensor = Sensor(Station(Unique("站"), "管网监测点", area), "管网压力", 0.1, 0.5, 0.2);
+            foreach (string start in new[] { "2030-08-01 01:00:00", "2030-08-01 05:00:00", "2030-08-03 01:00:00" })
+                WorkflowData.Execute("INSERT INTO SensorAlertHistory (SensorID, StartTime, EndTime, Flag, Value, LimitValue) VALUES (@p0, @p1, @p1, 2, 0.6, 0.5)", sensor, start);
+            string span = "area=" + E(area) + "&startTime=2030-08-01&endTime=2030-08-31";
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?" + span + "&analysisBy=day")["getMe"].Select(c => (string)c["name"] + ":" + (int)c["count"]), Is.EqualTo(new[] { "2030-08-01:2", "2030-08-03:1" }));
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?" + span + "&analysisBy=month")["getMe"].Select(c => (string)c["name"] + ":" + (int)c["count"]), Is.EqualTo(new[] { "2030-08:3" }));
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?area=" + E(Unique("区")) + "&startTime=2030-08-01&endTime=2030-08-31&analysisBy=day")["getMe"], Is.Empty);
         }
     }
 }
