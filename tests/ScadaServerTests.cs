@@ -1243,5 +1243,17 @@ namespace CityInterface.Tests
             Assert.That(Get("scada/alarmHistoryAnalysisByDate?" + span + "&analysisBy=month")["getMe"].Select(c => (string)c["name"] + ":" + (int)c["count"]), Is.EqualTo(new[] { "2030-08:3" }));
             Assert.That(Get("scada/alarmHistoryAnalysisByDate?area=" + E(Unique("区")) + "&startTime=2030-08-01&endTime=2030-08-31&analysisBy=day")["getMe"], Is.Empty);
         }
+
+        [Test]
+        public void APlantsDailySupplyIsItsMetersRise()
+        {
+            if (WorkflowData.Scalar("SELECT ID FROM Sensor WHERE ID = '7-ljll'") == null)
+                WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, 是否停用) VALUES ('7-ljll', '累计流量', @p0, 0)", Station(Unique("站"), "水厂"));
+            DateTime day = new DateTime(1990, 1, 1).AddDays(Ids.Next(0, 3000));
+            WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES ('7-ljll', @p0, 100), ('7-ljll', @p1, 180)", day.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss"), day.AddHours(23).ToString("yyyy-MM-dd HH:mm:ss"));
+            JToken supply = Get("getDailySupplyData?startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.ToString("yyyy-MM-dd"));
+            Assert.That((string)supply["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.EqualTo("80.00"));
+            Assert.That((string)Get("getDailySupplyData?startTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd"))["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.Empty);
+        }
     }
 }
