@@ -1247,13 +1247,29 @@ namespace CityInterface.Tests
         [Test]
         public void APlantsDailySupplyIsItsMetersRise()
         {
-            if (WorkflowData.Scalar("SELECT ID FROM Sensor WHERE ID = '7-ljll'") == null)
-                WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, 是否停用) VALUES ('7-ljll', '累计流量', @p0, 0)", Station(Unique("站"), "水厂"));
             DateTime day = new DateTime(1990, 1, 1).AddDays(Ids.Next(0, 3000));
-            WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES ('7-ljll', @p0, 100), ('7-ljll', @p1, 180)", day.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss"), day.AddHours(23).ToString("yyyy-MM-dd HH:mm:ss"));
+            LishanMeter((day.AddHours(1), 100), (day.AddHours(23), 180));
             JToken supply = Get("getDailySupplyData?startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.ToString("yyyy-MM-dd"));
             Assert.That((string)supply["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.EqualTo("80.00"));
             Assert.That((string)Get("getDailySupplyData?startTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd"))["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.Empty);
+        }
+
+        /// <summary>The Lishan plant's flow meter (the fixed id 7-ljll that the supply reports read) with hourly readings.</summary>
+        private static void LishanMeter(params (DateTime time, double value)[] rows)
+        {
+            if (WorkflowData.Scalar("SELECT ID FROM Sensor WHERE ID = '7-ljll'") == null)
+                WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, 是否停用) VALUES ('7-ljll', '累计流量', @p0, 0)", Station(Unique("站"), "水厂"));
+            foreach (var r in rows)
+                WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES ('7-ljll', @p0, @p1)", r.time.ToString("yyyy-MM-dd HH:mm:ss"), r.value);
+        }
+
+        [Test]
+        public void TheMonthsSupplyIsSyncedIntoTheMarketFigures()
+        {
+            DateTime month = new DateTime(1980, 1, 1).AddMonths(Ids.Next(0, 96));
+            LishanMeter((month.AddHours(1), 10), (month.AddDays(9).AddHours(1), 60));
+            Assert.That((bool)Get("syncMarketData?time=" + month.ToString("yyyy-MM"))["success"], Is.True);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM 营销汇总表 WHERE Name = '自来水供水量' AND Date = @p0", month.ToString("yyyyMM"))), Is.EqualTo(50));
         }
     }
 }
