@@ -529,3 +529,37 @@ CREATE TABLE WaterUseHistory (
     StartDate datetime,
     EndDate datetime
 );
+
+-- The GIS database's catalog of pipe networks (on the gdb connection): a network's edges and nodes stand in tables
+-- MNE<NClsID> and MNN<NClsID>, whose FClsID names the classes (059's MPDB_FCLS) of its features (GetLineModel,
+-- GetPonitModel, GetLineTableData, GetPonitTableData, GetGISDataChanges, GetStaffWorkload).
+CREATE TABLE MPDB_NCLS (
+    NClsID int PRIMARY KEY,
+    Name nvarchar(100)
+);
+
+-- The unattended stations' dispatch instructions, made by the system (getDispatchLog's 调度指令查询, getReportData).
+CREATE TABLE 无人值守调度指令记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    站点 nvarchar(100),
+    生成时间 datetime,
+    调度指令内容 nvarchar(500),
+    反馈内容 nvarchar(500)
+);
+
+-- The flow reports by day, month and year (updateFlowReport writes the day's, and sums it into the month's and the
+-- year's; getWaterSupplyDataQhd reads one by name): a station's value at a time, as the job makes the table it writes.
+CREATE TABLE FlowDayReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+CREATE TABLE FlowMonthReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+CREATE TABLE FlowYearReport (ID int IDENTITY(1,1) PRIMARY KEY, StationID int, StationName varchar(50), PT varchar(50), PV float);
+
+-- The stations' stake mark (桩号), which the daily pressure report (getDailyPressureData) gives beside the pipe's elevation Z.
+ALTER TABLE station ADD 桩号 nvarchar(50);
+
+-- The sum meters' sensors (总表测点), whose hourly values the report history (getReportHistoryData) gives as not editable.
+CREATE TABLE sumConnect (
+    sensorID nvarchar(50)
+);
+
+-- The sensor types' second name, which the Yiyuan hydrant sync (SyncYYHydrantData) writes with the name.
+ALTER TABLE sensortype ADD Name2 nvarchar(50);

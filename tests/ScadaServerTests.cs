@@ -1055,5 +1055,221 @@ namespace CityInterface.Tests
             Assert.That(Get("getDMAData")["data"].Count(d => (string)d["分区名称"] == partition), Is.EqualTo(1));
             Assert.That((string)Get("getShiftDataNew?stationName=&name=&startTime=x&endTime=")["statusCode"], Is.EqualTo("-1002"));
         }
+
+        [Test]
+        public void NetworkClassesGiveTheirModelsTablesAndEdits()
+        {
+            int net = Ids.Next(100000, 900000), line = Ids.Next(100000, 900000), point = line + 1;
+            string name = Unique("管网"), user = Unique("编辑");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name, 模型颜色) VALUES (@p0, @p1, '管|1,2,3'), (@p2, @p3, '点|4,5,6')", line, name + "管线", point, name + "阀门");
+            WorkflowData.Execute("CREATE TABLE MNE" + net + " (FClsID int)");
+            WorkflowData.Execute("CREATE TABLE MNN" + net + " (FClsID int)");
+            WorkflowData.Execute("INSERT INTO MNE" + net + " (FClsID) VALUES (@p0)", line);
+            WorkflowData.Execute("INSERT INTO MNN" + net + " (FClsID) VALUES (@p0)", point);
+            foreach (int cls in new[] { line, point })
+                WorkflowData.Execute("CREATE TABLE MA" + cls + " (CREATETIME datetime, CREATEUSER nvarchar(50), LASTMODIFYTIME datetime, LASTMODIFYUSER nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO MA" + line + " VALUES ('2030-05-01 10:00:00', @p0, '2030-05-02 10:00:00', @p0), ('2030-05-01 11:00:00', @p0, NULL, NULL)", user);
+            WorkflowData.Execute("INSERT INTO MPDB_NCLS (NClsID, Name) VALUES (@p0, @p1)", net, name);
+
+            Assert.That(Get("GetLineModel")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "管|1,2,3" }));
+            Assert.That(Get("GetPonitModel")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[1]), Is.EqualTo(new[] { name + "阀门" }));
+            Assert.That(Get("GetLineTableData")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "MA" + line }));
+            Assert.That(Get("GetPonitTableData")["getMe"].Where(r => (string)r[0] == name).Select(r => (string)r[2]), Is.EqualTo(new[] { "MA" + point }));
+            JToken changes = Get("GetGISDataChanges?strMapName=" + E(name) + "&listTime=2030-05-01,2030-05-02")["getMe"];
+            Assert.That(changes.Select(d => string.Join("|", d["listInfo"].Single(c => (string)c[0] == name + "管线"))), Is.EqualTo(new[] { name + "管线|2|0", name + "管线|0|1" }));
+            Assert.That((string)Get("GetGISDataChanges?strMapName=" + E(Unique("管网")) + "&listTime=2030-05-01")["say"]["statusCode"], Is.EqualTo("1003"));
+            JToken work = Get("GetStaffWorkload?strMapName=" + E(name) + "&strUserName=" + E(user) + "&strFromTime=2030-05-01&strToTime=2030-05-02")["getMe"];
+            Assert.That(work.Select(w => string.Join("|", w["listInfo"].Single())), Is.EqualTo(new[] { name + "管线|2", name + "管线|1" }));
+            Assert.That((string)Get("GetStaffWorkload?strMapName=&strUserName=x&strFromTime=2030-05-01&strToTime=2030-05-02")["say"]["statusCode"], Is.EqualTo("0001"));
+        }
+
+        [Test]
+        public void DispatchInstructionsAndHandoversAreLogged()
+        {
+            string station = Unique("水厂"), order = Unique("增压");
+            WorkflowData.Execute("INSERT INTO 事件工单表调度指令 (事件编号, 事件状态, 上报人名称, 上报时间, 调度指令内容, 增压数值, 水站水源地, 回复人, 内容回复, 回复时间) VALUES (@p0, '已处理', '调度员', '2030-06-01 09:00:00', @p1, 0.05, @p2, '值班员', '已执行', '2030-06-01 09:10:00')", Unique("E"), order, station);
+            WorkflowData.Execute("INSERT INTO 无人值守调度指令记录表 (站点, 生成时间, 调度指令内容, 反馈内容) VALUES (@p0, '2030-06-01 10:00:00', '开泵', '已开')", station);
+            WorkflowData.Execute("INSERT INTO 事件工单表调度交接班 (事件编号, 事件状态, 上报人名称, 上报时间, 上报人部门, 接班人, 接班时间, 交班签字) VALUES (@p0, '已处理', '甲', '2030-06-01 17:20:00', @p1, '乙', '2030-06-01 17:30:00', 'sig')", Unique("E"), station);
+
+            JToken orders = Get("getDispatchLog?type=" + E("调度指令查询") + "&startTime=2030-06-01&endTime=2030-06-02&station=" + E(station) + "&handoverMan=&receiveMan=&dispatch=")["data"];
+            Assert.That(orders.Select(o => (string)o["指令内容"]), Is.EquivalentTo(new[] { order + "0.05", "开泵" }));
+            Assert.That((string)orders.Single(o => (string)o["无人值守"] == "1")["回复内容"], Is.EqualTo("已开"));
+            JToken shift = Get("getDispatchLog?type=" + E("交接班") + "&startTime=2030-06-01&endTime=2030-06-02&station=" + E(station) + "&handoverMan=&receiveMan=&dispatch=")["data"].Single();
+            Assert.That(((string)shift["班次"], (string)shift["按时交接班"], (string)shift["交班签字"]), Is.EqualTo(("白-夜", "是", "是")));
+            Assert.That((bool)Get("getDispatchLog?type=x&startTime=2030-06-01&endTime=2030-06-02&station=&handoverMan=&receiveMan=&dispatch=")["success"], Is.False);
+            Assert.That((string)Get("getDispatchInstructionByStation?stationName=" + E(station) + "&startTime=2030-06-01&endTime=2030-06-02")["data"].Single(), Is.EqualTo("09:00，指令：" + order.Replace("增压", "增压0.05") + "；09:10，处理：已执行；"));
+        }
+
+        [Test]
+        public void HydrantsReportedFromOutsideBecomeStationsAndReadings()
+        {
+            if (WorkflowData.Scalar("SELECT ID FROM StationType WHERE Name = '物联消防栓'") == null)
+                WorkflowData.Execute("INSERT INTO StationType (Name) VALUES ('物联消防栓')");
+            string id = Unique("H");
+            JToken synced = Post("SyncHydrantData", "{\"id\":\"" + id + "\",\"name\":\"" + id + "\",\"address\":\"a\",\"longitude\":\"1.5\",\"latitude\":\"2.5\",\"bodyPre\":0.31,\"pipePre\":0.28,\"bodyPreMax\":0.6,\"bodyPreMin\":0.1,\"monitorTime\":\"2030-07-01 08:00:00\",\"voltage\":3.6}");
+            Assert.That((int)synced["code"], Is.EqualTo(0), (string)synced["codeInfo"]);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", "xfs_" + id + "_bodypre")), Is.EqualTo(0.31));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM Sensor s JOIN Station t ON s.StationID = t.ID WHERE t.Name = @p0", id)), Is.EqualTo(7));
+            Assert.That((int)Post("SyncHydrantData", "null")["code"], Is.EqualTo(6));
+
+            string imei = Unique("IMEI"), old = Unique("H");
+            int renamed = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO Station (Name, StationNO, StationTypeID, 是否停用) VALUES (@p0, @p1, 7, 0); SELECT SCOPE_IDENTITY()", old, old));
+            JToken yy = Post("SyncYYHydrantData", "{\"id\":\"" + old + "\",\"name\":\"" + old + "\",\"address\":\"b\",\"imei\":\"" + imei + "\",\"longitude\":\"1.5\",\"latitude\":\"2.5\",\"bodyPre\":0.42,\"monitorTime\":\"2030-07-01 08:00:00\"}");
+            Assert.That((int)yy["code"], Is.EqualTo(0), (string)yy["codeInfo"]);
+            Assert.That(WorkflowData.Scalar("SELECT StationNO FROM Station WHERE ID = @p0", renamed), Is.EqualTo(imei));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT StationID FROM Sensor WHERE ID = @p0", "xfs_" + old + "_bodypre")), Is.EqualTo(renamed));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", "xfs_" + old + "_bodypre")), Is.EqualTo(0.42));
+        }
+
+        [Test]
+        public void AMonthsDailyIntakeAndSupplyAreTheMetersDifferences()
+        {
+            DateTime month = new DateTime(1980, 1, 1).AddMonths(Ids.Next(0, 240));
+            string day1 = month.ToString("yyyy-MM-dd "), day2 = month.AddDays(1).ToString("yyyy-MM-dd ");
+            Readings("ZJ_Z_flowadd", (day1 + "08:30:00", 100), (day2 + "08:30:00", 150));
+            Readings("KF2_KFQ2_FLOWADDH", (day1 + "08:10:00", 10), (day2 + "08:20:00", 40));
+            JToken data = Get("getDailyWaterData?time=" + month.ToString("yyyy-MM"))["data"];
+            Assert.That((double)data.Single(d => (string)d["type"] == "取水量")["data"][0], Is.EqualTo(50));
+            Assert.That((double)data.Single(d => (string)d["type"] == "供水量")["data"][0], Is.EqualTo(30));
+            Assert.That((bool)Get("getDailyWaterData?time=x")["success"], Is.False);
+        }
+
+        [Test]
+        public void ASensorsRawReadingsAreGivenDayByDay()
+        {
+            string sensor = Unique("R");
+            DateTime day = new DateTime(2040, 1, 1).AddDays(Ids.Next(0, 3000));
+            Readings(sensor, (day.ToString("yyyy-MM-dd 01:00:00"), 1.25), (day.AddDays(1).ToString("yyyy-MM-dd 02:00:00"), 2.5));
+            JToken history = Get("GetHistoryScadaForSensorIDs?sensorIDs=" + sensor + "&startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&flag=1")["data"].Single();
+            Assert.That(history["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 1.25, 2.5 }));
+            Assert.That((bool)Get("GetHistoryScadaForSensorIDs?sensorIDs=&startTime=2040-01-01&endTime=2040-01-02&flag=1")["success"], Is.False);
+        }
+
+        [Test]
+        public void FlowReportsAreWrittenByDayAndReadBack()
+        {
+            string name = Unique("站");
+            int station = Station(name, "水厂");
+            string day = new DateTime(2041, 1, 1).AddDays(Ids.Next(0, 3000)).ToString("yyyy-MM-dd");
+            string rows = "[{\"stationName\":\"" + name + "\",\"stationID\":\"" + station + "\",\"data\":[{\"time\":\"" + day + " 01:00:00\",\"value\":\"2.5\"},{\"time\":\"" + day + " 02:00:00\",\"value\":\"3\"}]}]";
+            string span = "startTime=" + E(day + " 00:00:00") + "&endTime=" + E(day + " 23:59:59");
+            Assert.That((bool)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "params=" + E(rows), "text/plain")["success"], Is.True);
+            JToken read = Get("getWaterSupplyDataQhd?" + span + "&tableName=FlowDayReport")["data"].Single(d => (string)d["stationName"] == name);
+            Assert.That(read["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
+            Assert.That((string)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "x=1", "text/plain")["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void AnAreasCrossingsAndUnboundSensorsAreListed()
+        {
+            string level = Unique("级");
+            int area = MeteringArea(Unique("区"), level);
+            WorkflowData.Execute("INSERT INTO CIV_DMA_CROSSPOINT (AreaID, Coordinate, Caliber, Direction) VALUES (@p0, '1,2', 'DN300', '入')", area);
+            JToken cross = Get("GetDMACross?level=" + E(level) + "&time=")["getMe"].Single();
+            Assert.That(((string)cross["dmaCrossPointDetail"]["caliber"], (int)cross["dmaCrossPointDetail"]["areaId"]), Is.EqualTo(("DN300", area)));
+            Assert.That(Get("GetDMACross?level=" + E(Unique("级")) + "&time=")["getMe"], Is.Empty);
+
+            string bound = Sensor(Station(Unique("站"), "流量计"), "流量", 1), free = Sensor(Station(Unique("站"), "流量计"), "流量", 1);
+            WorkflowData.Execute("INSERT INTO CIV_DMA_SENSOR (区域ID, SensorID, SensorType) VALUES (@p0, @p1, '流量')", area, bound);
+            List<string> unbound = Get("GetDMANonHSensor?areaID=" + area)["getMe"].Select(d => (string)d["dmaSensorInf"]["id"]).ToList();
+            Assert.That(unbound, Does.Contain(free).And.Not.Contain(bound));
+            Assert.That((string)Get("GetDMANonHSensor?areaID=999999999")["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void AResearchPartsEmptyEditableFieldsAreCounted()
+        {
+            if (WorkflowData.Scalar("SELECT COUNT(*) FROM 工单表字段配置表 WHERE 表名 = '水厂基本情况调研表' AND 字段名 = '水厂名称' AND 只读 = 0").ToString() == "0")
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 只读) VALUES ('水厂基本情况调研表', '水厂名称', 0)");
+            string number = Unique("DY");
+            WorkflowData.Execute("INSERT INTO 水厂基本情况调研表 (调研编号, 水厂名称) VALUES (@p0, ''), (@p0, '二水厂'), (@p0, NULL)", number);
+            Assert.That((int)Get("GetNullField?numbering=" + number + "&tableName=" + E("水厂基本情况调研表"))["getMe"][0], Is.EqualTo(2));
+            Assert.That((string)Get("GetNullField?numbering=" + number + "&tableName=" + E("调研记录表"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void SuppliesAreTheMetersDayToDayDifferences()
+        {
+            string name = Unique("站");
+            string sensor = Sensor(Station(name, "水厂"), "累计流量", 1);
+            DateTime day = new DateTime(2042, 1, 1).AddDays(Ids.Next(0, 3000));
+            foreach (var (time, value) in new[] { (day.AddHours(1), 100.0), (day.AddHours(23), 150.0), (day.AddHours(25), 160.0), (day.AddHours(48), 200.0) })
+                WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES (@p0, @p1, @p2)", sensor, time.ToString("yyyy-MM-dd HH:mm:ss"), value);
+            JToken supply = Get("getWaterSupplyData?type=day&stationName=" + E(name) + "&stationTypeName=&sensorTypeName=&sensorName=&startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&diffHour=")["data"];
+            Assert.That(supply.Select(d => (double)d["value"]), Is.EqualTo(new[] { 60.0, 40.0 }));
+            Assert.That((string)Get("getWaterSupplyData?type=day&stationName=&stationTypeName=&sensorTypeName=&sensorName=&startTime=2042-01-05&endTime=2042-01-01&diffHour=")["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void PlantsAndDailyPressuresAreMonitored()
+        {
+            string plant = Unique("水厂");
+            Sensor(Station(plant, "水厂"), "出厂压力", 0.4);
+            Assert.That(Get("getFactoryMontiorData")["data"].Select(d => (string)d["stationName"]), Does.Contain(plant));
+
+            int year = Ids.Next(2100, 2900);
+            int station = Station(Unique("站"), "监测点");
+            WorkflowData.Execute("UPDATE Station SET 桩号 = 'K1+200', Z = 12 WHERE ID = @p0", station);
+            string sensor = Unique("P");
+            WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, SensorTypeID, 是否停用) VALUES (@p0, '压力', @p1, 1, 0)", sensor, station);
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS HIS" + year + " (SensorID nvarchar(50), PT datetime, PV float)");
+            WorkflowData.Execute("INSERT INTO HIS" + year + " (SensorID, PT, PV) VALUES (@p0, @p1, 0.3), (@p0, @p2, 0.5)", sensor, year + "-03-01 01:00:00", year + "-03-01 02:00:00");
+            WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES (@p0, @p1, 0.4)", sensor, year + "-03-01 01:00:00");
+            JToken pressure = Get("getDailyPressureData?startTime=" + E(year + "-03-01 00:00:00") + "&endTime=" + E(year + "-03-01 23:59:59"))["data"].Single(d => (string)d["sensorID"] == sensor);
+            Assert.That(((string)pressure["stakeMark"], (string)pressure["dailyMax"], (string)pressure["dailyMin"], (string)pressure["data"].Single()["value"]), Is.EqualTo(("K1+200", "0.5", "0.3", "0.4")));
+            Assert.That((string)Get("getDailyPressureData?startTime=" + E("2999-03-01 00:00:00") + "&endTime=x")["statusCode"], Is.EqualTo("-1003"));
+        }
+
+        [Test]
+        public void ReportHistoryKeepsTheSumMetersUneditable()
+        {
+            string sum = Unique("S"), part = Unique("S"), time = "2043-04-05 08:00:00";
+            WorkflowData.Execute("INSERT INTO sumConnect (sensorID) VALUES (@p0)", sum);
+            WorkflowData.Execute("INSERT INTO hourcachedata (SensorID, PT, PV) VALUES (@p0, @p2, 12.345), (@p1, @p2, 3)", sum, part, time);
+            JToken data = Get("getReportHistoryData?sensorIds=" + sum + "," + part + "&date=" + E(time))["data"];
+            Assert.That(data.OrderBy(d => (string)d["sensorId"] == sum).Select(d => ((string)d["value"], (bool)d["edit"])), Is.EqualTo(new[] { ("3", true), ("12.35", false) }));
+            Assert.That(Post("getReportHistoryData", "sensorIds=" + part + "&date=" + E("2043-04-05 09:00:00"), "application/x-www-form-urlencoded")["data"], Is.Empty);
+        }
+
+        [Test]
+        public void AnAreasAlarmsAreCountedByDayAndMonth()
+        {
+            string area = Unique("区");
+            string sensor = Sensor(Station(Unique("站"), "管网监测点", area), "管网压力", 0.1, 0.5, 0.2);
+            foreach (string start in new[] { "2030-08-01 01:00:00", "2030-08-01 05:00:00", "2030-08-03 01:00:00" })
+                WorkflowData.Execute("INSERT INTO SensorAlertHistory (SensorID, StartTime, EndTime, Flag, Value, LimitValue) VALUES (@p0, @p1, @p1, 2, 0.6, 0.5)", sensor, start);
+            string span = "area=" + E(area) + "&startTime=2030-08-01&endTime=2030-08-31";
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?" + span + "&analysisBy=day")["getMe"].Select(c => (string)c["name"] + ":" + (int)c["count"]), Is.EqualTo(new[] { "2030-08-01:2", "2030-08-03:1" }));
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?" + span + "&analysisBy=month")["getMe"].Select(c => (string)c["name"] + ":" + (int)c["count"]), Is.EqualTo(new[] { "2030-08:3" }));
+            Assert.That(Get("scada/alarmHistoryAnalysisByDate?area=" + E(Unique("区")) + "&startTime=2030-08-01&endTime=2030-08-31&analysisBy=day")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void APlantsDailySupplyIsItsMetersRise()
+        {
+            DateTime day = new DateTime(1990, 1, 1).AddDays(Ids.Next(0, 3000));
+            LishanMeter((day.AddHours(1), 100), (day.AddHours(23), 180));
+            JToken supply = Get("getDailySupplyData?startTime=" + day.ToString("yyyy-MM-dd") + "&endTime=" + day.ToString("yyyy-MM-dd"));
+            Assert.That((string)supply["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.EqualTo("80.00"));
+            Assert.That((string)Get("getDailySupplyData?startTime=" + day.AddDays(1).ToString("yyyy-MM-dd") + "&endTime=" + day.AddDays(1).ToString("yyyy-MM-dd"))["data"].Single(d => (string)d["stationName"] == "历山")["gsl"], Is.Empty);
+        }
+
+        /// <summary>The Lishan plant's flow meter (the fixed id 7-ljll that the supply reports read) with hourly readings.</summary>
+        private static void LishanMeter(params (DateTime time, double value)[] rows)
+        {
+            if (WorkflowData.Scalar("SELECT ID FROM Sensor WHERE ID = '7-ljll'") == null)
+                WorkflowData.Execute("INSERT INTO Sensor (ID, Name, StationID, 是否停用) VALUES ('7-ljll', '累计流量', @p0, 0)", Station(Unique("站"), "水厂"));
+            foreach (var r in rows)
+                WorkflowData.Execute("INSERT INTO HourCacheData (SensorID, PT, PV) VALUES ('7-ljll', @p0, @p1)", r.time.ToString("yyyy-MM-dd HH:mm:ss"), r.value);
+        }
+
+        [Test]
+        public void TheMonthsSupplyIsSyncedIntoTheMarketFigures()
+        {
+            DateTime month = new DateTime(1980, 1, 1).AddMonths(Ids.Next(0, 96));
+            LishanMeter((month.AddHours(1), 10), (month.AddDays(9).AddHours(1), 60));
+            Assert.That((bool)Get("syncMarketData?time=" + month.ToString("yyyy-MM"))["success"], Is.True);
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM 营销汇总表 WHERE Name = '自来水供水量' AND Date = @p0", month.ToString("yyyyMM"))), Is.EqualTo(50));
+        }
     }
 }
