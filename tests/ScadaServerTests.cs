@@ -550,7 +550,8 @@ namespace CityInterface.Tests
 
             Assert.That((int)GetAs(me, "scada/alarmAnalysis?" + day.Substring(1))["getMe"].Single(a => (string)a["name"] == typeName)["sensorCount"], Is.EqualTo(2));
             Assert.That((double)GetAs(me, "getFlowTodays?stationNames=" + E(name) + "&sensorTypeNames=" + E("瞬时流量") + "&stationTypeNames=" + E(typeName) + "&stime=" + today + "&etime=" + today + " 23:59:59")["data"].Single()["value"], Is.EqualTo(20));
-            Assert.That((string)GetAs(me, "GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"], Is.EqualTo("20.00"));
+            // The value is rounded to the digits of the sensor type, which other fixtures' syncs may have made before.
+            Assert.That(double.Parse((string)GetAs(me, "GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + day + "&flag=0")["getMe"].Single()["sensorItems"].Single()["Value"].Single()["lastValue"]), Is.EqualTo(20));
             Assert.That(GetAs(me, "GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["sensorList"].Single()["Value"].SelectMany(v => v["sensorItemList"]).Select(x => (string)x["sensorID"]), Is.EqualTo(new[] { p }));
             Assert.That(GetAs(me, "GetHistoryDMA?sensorID=" + f + day)["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 10.0, 30.0 }));
             // The area's bound gage above its limit is among the alarms.
