@@ -195,7 +195,10 @@ namespace CityInterface.Tests
             Assert.That((string)single["ltypename"], Is.EqualTo("调休1001"));
             Json(users, "method", "DeleteUserLeaveRecord", "id", (string)single["id"]);
             Assert.That((string)Json(users, "method", "AddUserLeaveRecord", "uid", "100102", "stime", "", "etime", "2032-04-02", "sid", state)["Say"]["StatusCode"], Is.EqualTo("3001"));
+            // The patrol men's states of the map's legend: frozen, normal and the kinds kept here, with their codes.
+            Assert.That(Json("PatrolManager/DataPatrolMan.ashx", "method", "GetPatrolmanStateList")["GetMe"].Select(s => (string)s["PState"] + "/" + (string)s["PStateCode"]), Does.Contain("调休1001/" + state).And.Contain("冻结/-1"));
             Assert.That((string)Json(users, "method", "DeleteUserState", "sid", state)["Say"]["StatusCode"], Is.EqualTo("0000"));
+            Assert.That(Json("PatrolManager/DataPatrolMan.ashx", "method", "GetPatrolmanStateList")["GetMe"].Select(s => (string)s["PState"]), Does.Not.Contain("调休1001"));
             // Refused: a leave of a kind that is not a number; a password changed by no one signed in.
             Assert.That((string)Json(users, "method", "AddUserLeaveRecordMul", "uid", "100102", "stime", "2032-03-01", "etime", "2032-03-03", "sid", "x")["Say"]["StatusCode"], Is.EqualTo("5001"));
             Assert.That((string)Json(users, "method", "UpdatePwd", "OldPwd", "a", "NewPwd", "b")["Say"]["Message"], Is.EqualTo("用户未登录或已自动退出"));
@@ -360,6 +363,13 @@ namespace CityInterface.Tests
             string caseNo = (string)made["ResultMessage"];
             Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("计划分派"));
             StringAssert.Contains("巡检员1001丁", made["DataList"].ToString());
+            // The tree of whom the dispatching step may hand the plan to: the patrol's department and its man; no tree for a step that is not there.
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            JToken tree = Json(plans, "method", "GetDispatchTree", "ID0", step);
+            Assert.That((bool)tree["success"], Is.True);
+            StringAssert.Contains("巡检员1001丁", tree["tree"].ToString());
+            using (var response = Site.Send("GET", Patrol + plans + "?method=GetDispatchTree&ID0=0"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
 
             // Dispatched, the case goes on to the patrol man's feedback, and the plan keeps its record of it with his department.
             WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天1001'");
@@ -380,6 +390,59 @@ namespace CityInterface.Tests
             // Refused: a plan's case with no plan chosen.
             JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
             Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));
+        }
+
+        [Test]
+        public void AllPlansInUseAreListedNewestFirst()
+        {
+            const string plans = "PatrolPlan/PatrolPlanData.ashx";
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME LIKE N'全部计划1001%'");
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTYPE WHERE PLANTYPE IN (N'全部管网1001', N'全部阀门1001')");
+            WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'全部周期1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTYPE (PID, PLANTYPE, EXIST) VALUES (0, N'全部管网1001', 1)");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTYPE (PID, PLANTYPE, EXIST) SELECT ID, N'全部阀门1001', 1 FROM PATROL_PLANTYPE WHERE PLANTYPE = N'全部管网1001'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'全部周期1001', 1, 'DAY', 1, 1)");
+            string insert = "INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, PLANCYCLEID, ISFEEDBACK, PLAN_MAKER, PLAN_CREATETIME, ISOPEN, ISTEMP, ISEXIT) "
+                + "SELECT @p0, t.ID, c.ID, 0, N'计划员1001', '2099-01-01 09:00:00', 1, @p1, 1 FROM PATROL_PLANTYPE t, PATROL_PLANCYCLE c WHERE t.PLANTYPE = N'全部阀门1001' AND c.PLANCYCLE = N'全部周期1001'";
+            WorkflowData.Execute(insert, "全部计划1001", 0);
+            WorkflowData.Execute(insert, "全部计划1001临时", 1);
+            JToken all = JToken.Parse(Site.Post(Patrol + plans + "?method=GetAllPlan", "page=1&rows=20", "application/x-www-form-urlencoded"));
+            JToken plan = all["rows"].First();
+            Assert.That(new[] { (string)plan["PLANNAME"], (string)plan["PTYPE"], (string)plan["PLANTYPE"], (string)plan["PLANCYCLE"], (string)plan["ISFEEDBACK"] },
+                Is.EqualTo(new[] { "全部计划1001", "全部管网1001", "全部阀门1001", "全部周期1001", "否" }), all.ToString());
+            Assert.That((int)all["total"], Is.GreaterThanOrEqualTo(1));
+            // Refused: a temporary plan is not one of the plans.
+            Assert.That(all["rows"].Any(r => (string)r["PLANNAME"] == "全部计划1001临时"), Is.False);
+        }
+
+        [Test]
+        public void TheFeedbacksEventKindsAreThePatrolsOwn()
+        {
+            WorkflowData.Execute("DELETE FROM EVENTTYPE WHERE EVENT_TYPEID IN (100171, 100172)");
+            WorkflowData.Execute("INSERT INTO EVENTTYPE (EVENT_TYPEID, EVENT_TYPE, EVENT_SOURCE) VALUES (100171, N'井盖破损1001', N'巡检上报'), (100172, N'热线投诉1001', N'热线')");
+            JToken kinds = Json("PatrolPlan/PatrolPlanData.ashx", "method", "GetFbEvent");
+            Assert.That(kinds.Single(k => (string)k["id"] == "100171")["text"].ToString(), Is.EqualTo("井盖破损1001"));
+            // Refused: a kind another source reports.
+            Assert.That(kinds.Any(k => (string)k["id"] == "100172"), Is.False);
+        }
+
+        [Test]
+        public void ThePatrolMenAreShownUnderTheirDepartments()
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) SELECT 1, N'全部', 1, '1', 0 WHERE NOT EXISTS (SELECT 1 FROM FLOW_GROUPS WHERE 机构ID = 1)");
+            string root = WorkflowData.Scalar("SELECT 机构ID FROM FLOW_GROUPS WHERE 编码 = '1'").ToString();
+            Department(100181, "巡检五班1001");
+            Department(100182, "巡检六班1001");
+            User(100183, "巡检员1001戊", 100181);
+            User(100184, "巡检员1001己", 100182);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID IN (100183, 100184)");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (100183, 0, 1), (100184, 0, 0)");
+            JToken tree = Json("PatrolStatistic/PatrolStatisticData2.ashx", "method", "GetPatrolmanTree");
+            JToken unit = tree["children"].Single(d => (string)d["id"] == "d" + root);
+            JToken team = unit["children"].Single(d => (string)d["text"] == "巡检五班1001");
+            Assert.That(team["children"].Select(u => (string)u["id"] + "/" + (string)u["text"]), Is.EqualTo(new[] { "u100183/巡检员1001戊" }));
+            // Refused: a patrol man no longer in the patrol (EXIST 0), and his department with him.
+            Assert.That(tree.ToString(), Does.Not.Contain("巡检员1001己").And.Not.Contain("巡检六班1001"));
         }
 
         [Test]
