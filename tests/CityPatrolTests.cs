@@ -387,6 +387,26 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT MIN(CAST(u.USERID AS nvarchar(20)) + '|' + ISARRIVE + '|' + CAST(POINTNUM AS nvarchar(20))) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo), Is.EqualTo("100154|0,0,0|3"));
             Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MAX(TASKSTART) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 9)));
             Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT MIN(TASKEND) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo)), Is.EqualTo(new DateTime(2032, 8, 7)));
+            // The dispatcher's boxes, signed in through the portal: the plan's case done (with its plan), drawn back to his new cases, deleted.
+            WorkflowData.Execute("UPDATE FLOW_USERS SET 工号 = 'patrol1001.d', PASSWORD = @p0 WHERE 用户ID = 100153", ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash("pw1001"));
+            var browser = new MelveTecMessageTests.Browser();
+            browser.SignIn("patrol1001.d", "pw1001");
+            string box = Patrol + plans + "?method=";
+            JToken done = JToken.Parse(browser.Send(box + "GetPlanDone", "page=1&rows=100"));
+            StringAssert.Contains(caseNo, done.ToString());
+            Assert.That((string)JToken.Parse(browser.Send(box + "PlanDoneDesc&caseno=" + caseNo)).Single()["pname"], Is.EqualTo("北区管网1001"));
+            string doneStep = (string)done["rows"].Single(r => (string)r["caseno"] == caseNo)["id"];
+            Assert.That(browser.Send(box + "PlanDoneDrowBack&id=" + doneStep), Is.Empty);
+            JToken undone = JToken.Parse(browser.Send(box + "GetPlanUndone", "page=1&rows=100"));
+            Assert.That((string)undone["rows"].Single(r => (string)r["caseno"] == caseNo)["cname"], Is.EqualTo("北区管网1001"));
+            StringAssert.Contains(caseNo, browser.Send(Patrol + "PatrolManager/DataPatrolMan.ashx?method=GetAllNewCase&FlowCode=1002"));
+            // Taken in hand (a hand-over direction under 100000, as the engine keeps a case opened), it is in his doing box.
+            WorkflowData.Execute("UPDATE FLOWDOINGCASE SET 移交方向 = 1 WHERE 案件编号 = @p0", caseNo);
+            StringAssert.Contains(caseNo, browser.Send(box + "GetPlanTodone", "page=1&rows=100"));
+            // Refused: no one signed in has no boxes.
+            Assert.That(Call(plans, "method", "GetPlanUndone").Contains(caseNo), Is.False);
+            Assert.That(browser.Send(box + "DelPlanUndone&caseno=" + caseNo), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"));
             // Refused: a plan's case with no plan chosen.
             JToken refused = Json(plans, "method", "CreatePlanCase", "UserID", "100153", "planCaseName", "北区管网1001", "planid", "");
             Assert.That((int)refused["ResultCode"], Is.EqualTo(-3001));

@@ -21,7 +21,7 @@ namespace CityInterface.Tests
         private const string Pages = "/MelveTec/Modules/Message/";
 
         /// <summary>A browser: the session's and the sign-in's cookies kept, a page's form posted back.</summary>
-        private sealed class Browser
+        internal sealed class Browser
         {
             private readonly CookieContainer cookies = new CookieContainer();
 

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web;
 using System.Web.Security;
+using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
@@ -23,7 +24,7 @@ namespace CityPatrol.PatrolManager
     /// <summary>
     /// DataPatrolMan 的摘要说明
     /// </summary>
-    public class DataPatrolMan : IHttpHandler
+    public class DataPatrolMan : IHttpHandler, IRequiresSessionState
     {
         protected int nTotalNum = 0;
         protected int nPageNum = 1;
