@@ -493,6 +493,39 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheDaysProductionIsCountedByStation()
+        {
+            // The report takes the first configuration row named 调压器养护 and 阀门养护 (other fixtures make such names too):
+            // its own rows go first (the lowest IDs), on 302's regulator and valve ledgers and tasks.
+            const string Station = "站点_日报168";
+            Execute("DELETE FROM 设备养护配置表 WHERE ID IN (-16811, -16812)");
+            Execute("INSERT INTO 设备养护配置表 (ID, 业务名称, 设备台账表, 设备任务表) VALUES (-16811, N'调压器养护', N'调压器台账表', N'调压器任务表'), (-16812, N'阀门养护', N'阀门台账表', N'阀门任务表')");
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (16811, 16812, 16813); DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 16814; DELETE FROM FLOW_USERS WHERE 用户ID = 16814");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 级别) VALUES (16811, @p0, 2, 1), (16812, N'巡线班168', 2, 2), (16813, N'日报站168', 2, 1)", Station);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16814, N'巡线员168')");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16814, 16811), (16814, 16812), (16814, 16813)");
+            // The patrol man online an hour of the day; a regulator task of the day done and audited; a valve task of the month sent back.
+            Execute("DELETE FROM PATROLSTATISTICS WHERE 用户编号 = 16814");
+            Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 有效时长) VALUES (16814, '2031-05-29', 3600000)");
+            foreach (var device in new[] { "调压器", "阀门" })
+            {
+                Execute("DELETE FROM " + device + "任务表 WHERE 所属站点 = @p0; DELETE FROM " + device + "台账表 WHERE 所属站点 = @p0", Station);
+                Execute("INSERT INTO " + device + "台账表 (设备名称, 所属站点) VALUES (N'日报168', @p0)", Station);
+            }
+            Execute("INSERT INTO 调压器任务表 (计划ID, 所属站点, 是否存在, 是否完成, 审核状态, 开始时间, 结束时间, 完成时间) SELECT ID, 所属站点, 1, 1, N'已完成', '2031-05-29 08:00:00', '2031-05-29 18:00:00', '2031-05-29 12:00:00' FROM 调压器台账表 WHERE 所属站点 = @p0", Station);
+            Execute("INSERT INTO 阀门任务表 (计划ID, 所属站点, 是否存在, 是否完成, 审核状态, 开始时间, 结束时间) SELECT ID, 所属站点, 1, 0, N'退单', '2031-05-27 08:00:00', '2031-05-28 18:00:00' FROM 阀门台账表 WHERE 所属站点 = @p0", Station);
+
+            XElement[] rows = All(Get("StatisticReport/GetProductDailyInfo?dateFrom=2031-05-29"), "ProductDaily");
+            XElement day = rows.Single(r => V(r, "站点") == Station);
+            string[] fields = { "巡线员应上线人数", "巡线员实际上线人数", "日均在线时长低于5点5小时", "调压器维护日计划总数", "调压器维护日完成", "调压器维护本月计划数", "调压器维护本月累计完成", "阀门维护本月计划数", "阀门维护本月退单数", "阀门维护当月完成比例" };
+            Assert.That(fields.Select(f => V(day, f)), Is.EqualTo(new[] { "1", "1", "1", "1", "1", "1", "1", "1", "1", "0%" }));
+            // Refused: a group that is no station (not named 站点_...) has no row.
+            Assert.That(rows.Any(r => V(r, "站点") == "日报站168"), Is.False);
+            Assert.That(V(Get("StatisticReport/ExportProductDailyInfo?dateFrom=2031-05-29"), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            Execute("DELETE FROM 设备养护配置表 WHERE ID IN (-16811, -16812)");
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";

@@ -322,6 +322,7 @@ static class TSql
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
             toks = OrderByNames(toks);
+            toks = UnionParentheses(toks);
             toks = Top(toks);
             toks = SelectAliases(toks);
             toks = OffsetFetch(toks);
@@ -998,6 +999,24 @@ static class TSql
             r.Add(t);
         }
         return r;
+    }
+
+    /// <summary>(SELECT ...) UNION (SELECT ...): SQL Server takes a member of a UNION, EXCEPT or INTERSECT in parentheses,
+    /// SQLite does not; each such member becomes SELECT * FROM (SELECT ...) (168's day production report).</summary>
+    static List<Tok> UnionParentheses(List<Tok> toks)
+    {
+        bool Set(int? k) => k is int x && (toks[x].Is("union") || toks[x].Is("all") || toks[x].Is("except") || toks[x].Is("intersect"));
+        for (int o = 0; o < toks.Count; o++)
+        {
+            if (!toks[o].IsOp("(") || !(Next(toks, o + 1) is int s && toks[s].Is("select"))) continue;
+            int before = o - 1;
+            while (before >= 0 && toks[before].Type == T.Space) before--;
+            bool opens = before < 0 || toks[before].IsOp("(") || Set(before);
+            if (!opens || !(Set(before) || Set(Next(toks, Close(toks, o) + 1)))) continue;
+            toks.InsertRange(o, new[] { W("SELECT"), new Tok(T.Space, " "), new Tok(T.Op, "*"), new Tok(T.Space, " "), W("FROM"), new Tok(T.Space, " ") });
+            o += 6;
+        }
+        return toks;
     }
 
     /// <summary>SELECT [DISTINCT] TOP n / TOP (n) ... becomes SELECT ... LIMIT n at the end of that SELECT.</summary>
