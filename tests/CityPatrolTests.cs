@@ -404,7 +404,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("UPDATE FLOWDOINGCASE SET 移交方向 = 1 WHERE 案件编号 = @p0", caseNo);
             StringAssert.Contains(caseNo, browser.Send(box + "GetPlanTodone", "page=1&rows=100"));
             // Refused: no one signed in has no boxes.
-            Assert.That(Call(plans, "method", "GetPlanUndone").Contains(caseNo), Is.False);
+            Assert.That(Call(plans, "method", "GetPlanTodone").Contains(caseNo), Is.False);
             Assert.That(browser.Send(box + "DelPlanUndone&caseno=" + caseNo), Is.EqualTo("1"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"));
             // Refused: a plan's case with no plan chosen.

@@ -526,6 +526,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCourtyardBusinessGivesARowForEachOfItsAreas()
+        {
+            // The business's ledger and tasks as its configuration names them (302's valve tables here), its two areas.
+            const string Biz = "庭院管168";
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0; DELETE FROM 设备养护区域表 WHERE 业务名称 = @p0", Biz);
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (@p0, N'阀门台账表', N'阀门任务表')", Biz);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, 站点, IsExist) VALUES (N'庭院东168', 1, 0, @p0, N',站点_TY168,', 1), (N'庭院西168', 1, 0, @p0, N',站点_TY168,', 1)", Biz);
+            string query = "StatisticReport/GetCourtyardBizInfo?area={0}&bizName=" + Q(Biz) + "&dateFrom=2024-01-01&dateTo=2024-12-31";
+            Assert.That(All(Get(string.Format(query, "")), "CourtyardBizModel").Length, Is.EqualTo(2));
+            Assert.That(All(Get(string.Format(query, Q("庭院东168"))), "CourtyardBizModel").Length, Is.EqualTo(1));
+            // Refused: an area the business has not.
+            using (var response = Site.Send("GET", Svc + string.Format(query, Q("无此片168"))))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void TheMasterDataIsHandedToAnEnterprisesDatabase()
         {
             const string Catalog = "ZD168Enterprise";
