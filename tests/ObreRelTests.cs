@@ -26,6 +26,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APatrolMansEventsAreListed()
+        {
+            Execute("DELETE FROM CIV_GD_PATROLEVENT WHERE REPORTERID = 17391");
+            Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTCODE, EVENTTYPE, EVENTCLASS, EVENTSTATE, REPORTERID, REPORTERNAME, ADDRESS, REPORTTIME, EXIST) VALUES " +
+                "('E17391', N'漏水', N'明漏173', N'待处理', 17391, N'巡查员173', N'东路1号', '2031-07-02 09:00:00', 1), ('E17392', N'管网普查', N'普查173', N'待处理', 17391, N'巡查员173', N'东路2号', '2031-07-02 10:00:00', 1), " +
+                "('E17393', N'漏水', N'明漏173', N'待处理', 17391, N'巡查员173', N'东路3号', '2031-07-02 11:00:00', 0)");
+            string list = "EventManage/GetEventInfoList?reporterID={0}&dateFrom=2031-07-01&dateTo=2031-07-02&eventType=&eventClass=&eventInfo=";
+            JObject events = JObject.Parse(Site.Get(Svc + string.Format(list, "17391")));
+            Assert.That(events["getMe"].Select(e => (string)e["EventCode"] + "/" + (string)e["Address"]), Is.EqualTo(new[] { "E17391/东路1号" }), events.ToString());
+            // Refused: a reporter with no events (the census and the deleted ones are none of the list).
+            Assert.That((string)JObject.Parse(Site.Get(Svc + string.Format(list, "17399")))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void PlannedProjectsAndMoneyPlansAreListedByWordsAndDates()
         {
             string name = ProjectFlowData.Unique("厂区改造");
