@@ -40,6 +40,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCustomerFlowsCasesAreCountedInTheDays()
+        {
+            // Two cases of a customer service flow begun in the days asked, one before them; a flow of another business is not counted.
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID IN (17395, 17396); DELETE FROM FLOW_CASEINFO WHERE 流程ID IN (17395, 17396); DELETE FROM 工单事件流程配置表 WHERE 流程名称 IN (N'W173报装', N'W173巡检')");
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称) VALUES (17395, N'W173报装'), (17396, N'W173巡检')");
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (N'客户服务', N'W173报装', N'W173报装'), (N'巡检', N'W173巡检', N'W173巡检')");
+            Execute("INSERT INTO FLOW_CASEINFO (案件编号, 案件名称, 流程ID, 开始时间) VALUES ('W173-1', N'W173报装', 17395, '2031-08-02'), ('W173-2', N'W173报装', 17395, '2031-08-03'), " +
+                "('W173-3', N'W173报装', 17395, '2031-07-30'), ('W173-4', N'W173巡检', 17396, '2031-08-02')");
+            XElement counts = Get("CaseManage/GetFlowOverviewNum?dateFrom=2031-08-01&dateTo=2031-08-31");
+            Assert.That(All(counts, "EventItemState").Where(c => V(c, "Status").StartsWith("W173")).Select(c => V(c, "Status") + "/" + V(c, "Num")), Is.EqualTo(new[] { "W173报装/2" }), counts.ToString());
+            // Refused: days with no case.
+            Assert.That(V(Get("CaseManage/GetFlowOverviewNum?dateFrom=1999-01-01&dateTo=1999-01-02"), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void PlannedProjectsAndMoneyPlansAreListedByWordsAndDates()
         {
             string name = ProjectFlowData.Unique("厂区改造");
