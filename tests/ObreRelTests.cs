@@ -26,6 +26,35 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APatrolMansEventsAreListed()
+        {
+            Execute("DELETE FROM CIV_GD_PATROLEVENT WHERE REPORTERID = 17391");
+            Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTCODE, EVENTTYPE, EVENTCLASS, EVENTSTATE, REPORTERID, REPORTERNAME, ADDRESS, REPORTTIME, EXIST) VALUES " +
+                "('E17391', N'漏水', N'明漏173', N'待处理', 17391, N'巡查员173', N'东路1号', '2031-07-02 09:00:00', 1), ('E17392', N'管网普查', N'普查173', N'待处理', 17391, N'巡查员173', N'东路2号', '2031-07-02 10:00:00', 1), " +
+                "('E17393', N'漏水', N'明漏173', N'待处理', 17391, N'巡查员173', N'东路3号', '2031-07-02 11:00:00', 0)");
+            string list = "EventManage/GetEventInfoList?reporterID={0}&dateFrom=2031-07-01&dateTo=2031-07-02&eventType=&eventClass=&eventInfo=";
+            JObject events = JObject.Parse(Site.Get(Svc + string.Format(list, "17391")));
+            Assert.That(events["getMe"].Select(e => (string)e["EventCode"] + "/" + (string)e["Address"]), Is.EqualTo(new[] { "E17391/东路1号" }), events.ToString());
+            // Refused: a reporter with no events (the census and the deleted ones are none of the list).
+            Assert.That((string)JObject.Parse(Site.Get(Svc + string.Format(list, "17399")))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void TheCustomerFlowsCasesAreCountedInTheDays()
+        {
+            // Two cases of a customer service flow begun in the days asked, one before them; a flow of another business is not counted.
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID IN (17395, 17396); DELETE FROM FLOW_CASEINFO WHERE 流程ID IN (17395, 17396); DELETE FROM 工单事件流程配置表 WHERE 流程名称 IN (N'W173报装', N'W173巡检')");
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称) VALUES (17395, N'W173报装'), (17396, N'W173巡检')");
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (N'客户服务', N'W173报装', N'W173报装'), (N'巡检', N'W173巡检', N'W173巡检')");
+            Execute("INSERT INTO FLOW_CASEINFO (案件编号, 案件名称, 流程ID, 开始时间) VALUES ('W173-1', N'W173报装', 17395, '2031-08-02'), ('W173-2', N'W173报装', 17395, '2031-08-03'), " +
+                "('W173-3', N'W173报装', 17395, '2031-07-30'), ('W173-4', N'W173巡检', 17396, '2031-08-02')");
+            XElement counts = Get("CaseManage/GetFlowOverviewNum?dateFrom=2031-08-01&dateTo=2031-08-31");
+            Assert.That(All(counts, "EventItemState").Where(c => V(c, "Status").StartsWith("W173")).Select(c => V(c, "Status") + "/" + V(c, "Num")), Is.EqualTo(new[] { "W173报装/2" }), counts.ToString());
+            // Refused: days with no case.
+            Assert.That(V(Get("CaseManage/GetFlowOverviewNum?dateFrom=1999-01-01&dateTo=1999-01-02"), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void PlannedProjectsAndMoneyPlansAreListedByWordsAndDates()
         {
             string name = ProjectFlowData.Unique("厂区改造");
