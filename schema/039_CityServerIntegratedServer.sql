@@ -173,7 +173,8 @@ CREATE TABLE dzmx (
     user_no varchar(50),
     community varchar(100),
     dept_name varchar(100),
-    street varchar(100)
+    street varchar(100),
+    addr_status varchar(10)
 );
 
 -- gas: the suppliers' daily intake (QuaviRo's EditDailyInLet)
@@ -633,4 +634,138 @@ CREATE TABLE 日志置顶隐藏 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     日志编号 int,
     登录名 nvarchar(50)
+);
+
+-- The plant's equipment archive (WeldaTro; the JiMo/ queries GetSBQX, GetYFWHData, GetDQGZData, GetJXJLData, whose own SQL
+-- names these tables, JXJL and SBBM under the owner JSERP8): the equipment codes with their code path (SBBM_BMGX, "A/B/C"),
+-- the defects and their dictionaries, the preventive maintenance, the regular work and the repair records.
+CREATE TABLE SBBM (
+    SBBM_SBBM nvarchar(50) PRIMARY KEY,
+    SBBM_BMGX nvarchar(500)
+);
+
+CREATE TABLE SBJBXX (SBJBXX_SBID nvarchar(50) PRIMARY KEY);
+CREATE TABLE SBQXBZ (SBQXBZ_BZBH nvarchar(50) PRIMARY KEY, SBQXBZ_BZMC nvarchar(100), SBQXBZ_ZYID nvarchar(50));
+CREATE TABLE SBQXYY (SBQXYY_YYID nvarchar(50) PRIMARY KEY, SBQXYY_YYJS nvarchar(200));
+CREATE TABLE SBQXXX (SBQXXX_XXID nvarchar(50) PRIMARY KEY, SBQXXX_QXXX nvarchar(200));
+CREATE TABLE SBQXLB (SBQXLB_LBID nvarchar(50) PRIMARY KEY, SBQXLB_LBMC nvarchar(100));
+CREATE TABLE SBQXCLQK (SBQXCLQK_QKID nvarchar(50) PRIMARY KEY, SBQXCLQK_CLQK nvarchar(200), SBQXCLQK_YXQX nvarchar(50));
+CREATE TABLE YXZY (YXZY_ZYID nvarchar(50) PRIMARY KEY, YXZY_ZYMC nvarchar(100));
+CREATE TABLE SBQXCLCS (SBQXCLCS_CSID nvarchar(50) PRIMARY KEY, SBQXCLCS_CSMC nvarchar(200));
+CREATE TABLE SBSLJZ (SBSLJZ_SLJZID nvarchar(50) PRIMARY KEY, SBSLJZ_SLJZMC nvarchar(100));
+CREATE TABLE GC (GC_GCID nvarchar(50) PRIMARY KEY, GC_GCMC nvarchar(100));
+
+CREATE TABLE SBQX (
+    SBQX_QXID nvarchar(50) PRIMARY KEY,
+    SBQX_FXSJ datetime, SBQX_FXBZ nvarchar(50), SBQX_FXR nvarchar(50), SBQX_SBID nvarchar(50), SBQX_SBBM nvarchar(50),
+    SBQX_QXBW nvarchar(200), SBQX_QXLB nvarchar(50), SBQX_SSZY nvarchar(50), SBQX_KFGJ nvarchar(50), SBQX_XXID nvarchar(50),
+    SBQX_XXMS nvarchar(500), SBQX_APQX nvarchar(50), SBQX_YXQZ nvarchar(50), SBQX_LXSJ datetime, SBQX_LXBZ nvarchar(50),
+    SBQX_LXR nvarchar(50), SBQX_QXZD nvarchar(50), SBQX_JHXQSJ datetime, SBQX_XQKSSJ datetime, SBQX_XQJSSJ datetime,
+    SBQX_XQZYNR nvarchar(500), SBQX_XQFZR nvarchar(50), SBQX_CLQK nvarchar(50), SBQX_XYTS nvarchar(50), SBQX_SLCD nvarchar(50),
+    SBQX_CSID nvarchar(50), SBQX_WFHANDLER nvarchar(50), SBQX_YYID nvarchar(50), SBQX_SBMC nvarchar(100),
+    SBQX_YXYSYJ nvarchar(200), SBQX_YXYSQZ nvarchar(50), SBQX_YXYSCS nvarchar(200), SBQX_YXYSSJ datetime, SBQX_JXYSYJ nvarchar(200),
+    SBQX_SLJZ nvarchar(50), SBQX_JXYSQZ nvarchar(50), SBQX_JXYSSJ datetime, SBQX_DJYSQZ nvarchar(50), SBQX_DJYSSJ datetime,
+    SBQX_DOCGRPID nvarchar(50), SBQX_FJS int, SBQX_GCID nvarchar(50), SBQX_GDWHBZ nvarchar(1), SBQX_SFBZ nvarchar(1)
+);
+
+CREATE TABLE SBYFWHJL (
+    SBYFWHJL_WFID nvarchar(50), SBYFWHJL_WFINST nvarchar(50), SBYFWHJL_GZRQ datetime, SBYFWHJL_XH int, SBYFWHJL_XMBH nvarchar(50),
+    SBYFWHJL_XMMC nvarchar(100), SBYFWHJL_FLID nvarchar(50), SBYFWHJL_WHNR nvarchar(500), SBYFWHJL_WHBZ nvarchar(500),
+    SBYFWHJL_SBBM nvarchar(50), SBYFWHJL_SBMC nvarchar(100), SBYFWHJL_ZRBM nvarchar(50), SBYFWHJL_BZBH nvarchar(50),
+    SBYFWHJL_CLR nvarchar(50), SBYFWHJL_CLSJ datetime, SBYFWHJL_FXWT nvarchar(500), SBYFWHJL_CLJG nvarchar(500),
+    SBYFWHJL_DOCGRPID nvarchar(50), SBYFWHJL_FJS int, SBYFWHJL_BZ nvarchar(500), SBYFWHJL_WHR nvarchar(50),
+    SBYFWHJL_WHRID nvarchar(50), SBYFWHJL_WHSJ datetime
+);
+
+CREATE TABLE YXDQGZQK (
+    YXDQGZQK_DQGZID nvarchar(50) PRIMARY KEY, YXDQGZQK_GZRQ datetime, YXDQGZQK_BC nvarchar(50), YXDQGZQK_BCMC nvarchar(50),
+    YXDQGZQK_ZBID nvarchar(50), YXDQGZQK_ZBMC nvarchar(50), YXDQGZQK_GZQK nvarchar(500), YXDQGZQK_CZR nvarchar(50),
+    YXDQGZQK_CZSJ datetime, YXDQGZQK_JSSJ datetime, YXDQGZQK_JHR nvarchar(50), YXDQGZQK_SHR nvarchar(50), YXDQGZQK_SHRQ datetime,
+    YXDQGZQK_GCID nvarchar(50), YXDQGZQK_DOCGRPID nvarchar(50), YXDQGZQK_FJS int, YXDQGZQK_WHR nvarchar(50),
+    YXDQGZQK_WHRID nvarchar(50), YXDQGZQK_WHSJ datetime, YXDQGZQK_WFID nvarchar(50), YXDQGZQK_WFINST nvarchar(50)
+);
+
+CREATE TABLE YXDQGZNR (YXDQGZNR_DQGZID nvarchar(50), YXDQGZNR_SBBM nvarchar(50), YXDQGZNR_GZNR nvarchar(500));
+
+CREATE TABLE JXJL (
+    JXJL_JXJLBH nvarchar(50) PRIMARY KEY, JXJL_JXFLBM nvarchar(50), JXJL_BMID nvarchar(50), JXJL_BZBH nvarchar(50),
+    JXJL_ZRRGH nvarchar(50), JXJL_ZRRID nvarchar(50), JXJL_ZRR nvarchar(50), JXJL_ZYID nvarchar(50), JXJL_JZID nvarchar(50),
+    JXJL_SBBM nvarchar(50), JXJL_SBMC nvarchar(100), JXJL_JXKSSJ datetime, JXJL_JXJSSJ datetime, JXJL_XQZT nvarchar(50),
+    JXJL_JXNR nvarchar(500), JXJL_QXCS nvarchar(500), JXJL_YLWT nvarchar(500), JXJL_BZ nvarchar(500), JXJL_WHR nvarchar(50),
+    JXJL_WHRID nvarchar(50), JXJL_WHSJ datetime, JXJL_FJS int, JXJL_DOCGRPID nvarchar(50)
+);
+
+-- The water sales' statistics (Product: GetWaterChargeType, GetWaterUserCountByUserType, GetUserChangeData, GetSalesVolumeHistory...;
+-- IxraLin: GetWaterBusinessData), on the main connection: the ways of paying, the branch centres (a meter's regionID is a
+-- WaterRegionType's ID), the meters' business orders (opening, change, cancel: businessType) and 018's meters' kind of user
+-- (ishb), centre and nature of use (WaterNatureID, a WaterNatureType's ID, whose 用水性质 Product reads).
+CREATE TABLE WaterChargeModeType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    缴费方式 nvarchar(50)
+);
+
+CREATE TABLE WaterRegionType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    regionName nvarchar(50),
+    regionTypeID int
+);
+
+CREATE TABLE WaterMeterBusiness (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserID float,
+    businessType nvarchar(50),
+    changeTime datetime,
+    createTime datetime,
+    endTime datetime
+);
+
+ALTER TABLE WaterMeterInfo ADD ishb nvarchar(50) NULL;
+ALTER TABLE WaterMeterInfo ADD regionID int NULL;
+ALTER TABLE WaterMeterInfo ADD WaterNatureID int NULL;
+ALTER TABLE WaterNatureType ADD 用水性质 nvarchar(50) NULL;
+
+-- gas: the branches (area: a customer's ownership code starts with its dept_out_code), the customer system's work
+-- orders (cisgd) and their kinds (workorder_type), the residential communities with the ring (area) each is put in
+-- (jmxqmx) and the monthly reading book (cbbc: households to read, billed gas, reading period yyyymm..., the reader);
+-- read by GetPdsAreaList, GetVillageList, EditVillageArea, GetJmLargeGasData, GetCisNumByType, GetworkNumByStaion,
+-- GetCisCount and GetCaseManageNum; an address's state (dzmx.addr_status) by GetCisCount.
+CREATE TABLE area (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    dept_id varchar(20),
+    dept_name varchar(100),
+    dept_out_code varchar(50)
+);
+
+CREATE TABLE workorder_type (
+    id varchar(20) PRIMARY KEY,
+    name varchar(100)
+);
+
+CREATE TABLE cisgd (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    user_no varchar(50),
+    type_id varchar(20),
+    ownership varchar(50),
+    create_time datetime
+);
+
+CREATE TABLE jmxqmx (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    dept_id varchar(20),
+    dept_name varchar(100),
+    street varchar(100),
+    community varchar(100),
+    area varchar(50)
+);
+
+CREATE TABLE cbbc (
+    dept_id varchar(20),
+    street varchar(100),
+    community varchar(100),
+    stores_name varchar(100),
+    staff_name varchar(50),
+    cust_type varchar(10),
+    read_period varchar(20),
+    real_num float,
+    billing_qty float
 );
