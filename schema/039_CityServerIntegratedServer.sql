@@ -769,3 +769,441 @@ CREATE TABLE cbbc (
     real_num float,
     billing_qty float
 );
+
+-- gas: the large users' readings (QuaviRo's UpdateLargeGas, GetLargeGasList: CustomerUse_Info for the kind big and an
+-- unknown kind), and the other kinds' users, plans and readings (GetUserTable, GetUserPlanTable, GetUseGasTable: the
+-- kinds ordinary, gas, rl (heat, with its heat station), common, resident, rg (read), jzgr (central heating)), as big's.
+CREATE TABLE CustomerUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ordinary_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_gas_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_heat_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_common_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_resident_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_read_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeat_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_OrdinaryCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_GasCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_HeatCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_CommonCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_ResidentCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_ReadCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_centralHeat_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_OrdinaryUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_GasUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_HeatUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_CommonUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ResidentUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ReadUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeat_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
