@@ -113,10 +113,12 @@ CREATE TABLE wlw_zxjf (
 CREATE TABLE fgs (
     id int IDENTITY(1,1) PRIMARY KEY,
     fgs_idx int,
-    mc nvarchar(100)
+    mc nvarchar(100),
+    fgs_id varchar(50)
 );
 
 CREATE TABLE kehulx (
+    khlx_id varchar(50),
     khlx_idx int,
     khlxdl_id int,
     mc nvarchar(50)
@@ -1206,4 +1208,62 @@ CREATE TABLE gxq_centralHeat_Info (
     userName nvarchar(100),
     useGasVolume nvarchar(50),
     useLine nvarchar(100)
+);
+
+-- gas: the branches' output (chanzhi) and the yearly and monthly plans (jihua_n, jihua_y), in the layout that the import
+-- (PeltaTra's ImportExcel) creates them with (its czid ... dj2, cz_nian, cz_yue; the plans as it names them); the
+-- statistics (GetGasQlData, GetGasUseByYear, GetGasUseReportData, GetGasUse, GetGasSupplyRate...2) read chanzhi by year
+-- and month as nian, yue, with the branch's name dept_name and the customers' kind KHLXDL_DES, CUST_SUB_NAME; a branch's
+-- plans join fgs by its fgs_id and kehulx by khlx_id.
+CREATE TABLE chanzhi (
+    czid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    cz_nian varchar(50),
+    cz_yue varchar(50),
+    ql float,
+    ljql float,
+    cz float,
+    ljcz float,
+    dj1 float,
+    dj2 float,
+    nian varchar(50),
+    yue varchar(50),
+    dept_name varchar(100),
+    KHLXDL_DES varchar(50),
+    CUST_SUB_NAME varchar(50)
+);
+
+CREATE TABLE jihua_n (
+    jhid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    jh_nian varchar(50),
+    jhqnql float,
+    jhqncz float,
+    qnsjql float,
+    qnsjcz float
+);
+
+CREATE TABLE jihua_y (
+    jhid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    jh_nian varchar(50),
+    jh_yue varchar(50),
+    jhdyql float,
+    jhdycz float,
+    qntqql float,
+    qntqljql float,
+    qntqcz float,
+    qntqljcz float
 );
