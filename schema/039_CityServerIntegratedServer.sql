@@ -1267,3 +1267,28 @@ CREATE TABLE jihua_y (
     qntqcz float,
     qntqljcz float
 );
+
+-- The video links (Product's getVideoLinkList/addVideoLink by the layer's id, ...OfLayerName by its name; each makes
+-- the table with its own key when none is there, so the other's jobs found no column): both keys, the other's left at
+-- its default.
+CREATE TABLE VideoLinkData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    layerId int NOT NULL DEFAULT 0,
+    layerName varchar(100) NOT NULL DEFAULT '',
+    objectId int NOT NULL,
+    videoFile varchar(500),
+    subtitleFile varchar(500),
+    direction bit NOT NULL DEFAULT 1,
+    date varchar(50)
+);
+
+-- gas: the A-class users and the 创源 users whose tie to the company (position) PeltaTra/UpdataPosition sets, by user number.
+CREATE TABLE chanzhi_user (
+    yhh varchar(50),
+    position varchar(50)
+);
+
+CREATE TABLE chanzhi_user_cy (
+    yhh varchar(50),
+    position varchar(50)
+);
