@@ -1292,3 +1292,25 @@ CREATE TABLE chanzhi_user_cy (
     yhh varchar(50),
     position varchar(50)
 );
+
+-- scada: the SCADA alarm log that GetFactoryData and GetFactoryProcessFlowChart read (an alarm of a tag, its transitions
+-- ALM/ACK/RTN with their comment).
+CREATE TABLE AlarmMaster (
+    AlarmId int PRIMARY KEY,
+    TagName nvarchar(200),
+    Time datetime
+);
+
+CREATE TABLE AlarmDetail (
+    AlarmId int,
+    AlarmTransition nvarchar(10),
+    CommentId int
+);
+
+CREATE TABLE Comment (
+    CommentId int PRIMARY KEY,
+    Comment nvarchar(500)
+);
+
+-- The sensors' item number that GetFactoryData and GetFactoryProcessFlowChart read with each sensor (018's sensor).
+ALTER TABLE sensor ADD itemNo nvarchar(50) NULL;
