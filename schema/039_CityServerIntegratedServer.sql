@@ -90,7 +90,10 @@ CREATE TABLE bjmx (
     mr_plan_name varchar(100),
     read_order varchar(50),
     cust_mobile varchar(50),
-    last_docimasy_date datetime
+    last_docimasy_date datetime,
+    -- the address's state and the meter's place (GetUserData)
+    addr_status varchar(10),
+    install_position_name varchar(50)
 );
 
 CREATE TABLE wlw_bdjf (
@@ -176,7 +179,12 @@ CREATE TABLE dzmx (
     community varchar(100),
     dept_name varchar(100),
     street varchar(100),
-    addr_status varchar(10)
+    addr_status varchar(10),
+    -- the users' kinds and reader (GetUseCount, GetUserData)
+    cust_type varchar(10),
+    cust_type_name varchar(50),
+    cust_subtype_name varchar(50),
+    staff_name varchar(50)
 );
 
 -- gas: the suppliers' daily intake (QuaviRo's EditDailyInLet)
