@@ -1276,6 +1276,44 @@ CREATE TABLE jihua_y (
     qntqljcz float
 );
 
+-- gas: each kind's readings summed (GetChargeSystem: the state-taxed kinds' and the residents' gas of a line by day,
+-- GetTotalGas: with the other kinds' readings), the day of the readings, their gas and the gas line.
+
+CREATE TABLE CustomerUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_OrdinaryUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_CommonUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeatUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ResidentUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
 -- The video links (Product's getVideoLinkList/addVideoLink by the layer's id, ...OfLayerName by its name; each makes
 -- the table with its own key when none is there, so the other's jobs found no column): both keys, the other's left at
 -- its default.

@@ -1408,6 +1408,10 @@ static class TSql
         // SQUARE(x) and SQRT(x): 311's point tips are ordered by their distance from the view's centre.
         c.CreateFunction<object, object>("square", v => Number(v) is double d ? d * d : null, true);
         c.CreateFunction<object, object>("sqrt", v => Number(v) is double d && d >= 0 ? Math.Sqrt(d) : null, true);
+        // FORMAT(value, pattern): .NET's format of a date or number (039's FORMAT(ReadTime, 'yyyy-MM-dd') groups readings by day),
+        // where SQLite's own format() is printf's.
+        c.CreateFunction<object, string, object>("format", (v, f) => v is string s && Date(s) is DateTime t ? t.ToString(f, CultureInfo.InvariantCulture)
+            : Number(v) is double d ? d.ToString(f, CultureInfo.InvariantCulture) : v?.ToString(), true);
         // LIKE as SQL Server reads its pattern: [abc], [a-z] and [^abc] are sets ('站点[_]%' is a
         // literal underscore), without case; like(pattern, value[, escape]) is what SQLite's LIKE calls.
         c.CreateFunction<string, string, object>("like", (p, v) => p == null || v == null ? null : LikeRegex(p, null).IsMatch(v), true);
