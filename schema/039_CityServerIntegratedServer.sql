@@ -1339,6 +1339,15 @@ CREATE TABLE chanzhi_user_cy (
     position varchar(50)
 );
 
+-- gas: all the users with their branch, address and community, which the users' alarm list (PeltaTra/GetWarnList) joins.
+CREATE TABLE chanzhi_user_all (
+    yhh varchar(50),
+    fgs varchar(100),
+    yhdz nvarchar(200),
+    community nvarchar(100),
+    position varchar(50)
+);
+
 -- scada: the SCADA alarm log that GetFactoryData and GetFactoryProcessFlowChart read (an alarm of a tag, its transitions
 -- ALM/ACK/RTN with their comment).
 CREATE TABLE AlarmMaster (
