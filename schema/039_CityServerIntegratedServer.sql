@@ -1314,6 +1314,49 @@ CREATE TABLE gxq_ResidentUse_Sum (
     useLine nvarchar(100)
 );
 
+-- gas: the month's controlled gas by branch (monthPlan: planned, monthUse: used, monthXianQuUse: the counties' use) and
+-- the day's use by station (dailyUse), kept and listed by EditGasData and GetGasList (the used month also read by
+-- GetGasSupplyRateByYear2).
+
+CREATE TABLE monthPlan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE monthUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE monthXianQuUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE dailyUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    zq_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    date varchar(20),
+    editTime datetime
+);
+
 -- The video links (Product's getVideoLinkList/addVideoLink by the layer's id, ...OfLayerName by its name; each makes
 -- the table with its own key when none is there, so the other's jobs found no column): both keys, the other's left at
 -- its default.
