@@ -90,7 +90,10 @@ CREATE TABLE bjmx (
     mr_plan_name varchar(100),
     read_order varchar(50),
     cust_mobile varchar(50),
-    last_docimasy_date datetime
+    last_docimasy_date datetime,
+    -- the address's state and the meter's place (GetUserData)
+    addr_status varchar(10),
+    install_position_name varchar(50)
 );
 
 CREATE TABLE wlw_bdjf (
@@ -113,10 +116,12 @@ CREATE TABLE wlw_zxjf (
 CREATE TABLE fgs (
     id int IDENTITY(1,1) PRIMARY KEY,
     fgs_idx int,
-    mc nvarchar(100)
+    mc nvarchar(100),
+    fgs_id varchar(50)
 );
 
 CREATE TABLE kehulx (
+    khlx_id varchar(50),
     khlx_idx int,
     khlxdl_id int,
     mc nvarchar(50)
@@ -173,7 +178,13 @@ CREATE TABLE dzmx (
     user_no varchar(50),
     community varchar(100),
     dept_name varchar(100),
-    street varchar(100)
+    street varchar(100),
+    addr_status varchar(10),
+    -- the users' kinds and reader (GetUseCount, GetUserData)
+    cust_type varchar(10),
+    cust_type_name varchar(50),
+    cust_subtype_name varchar(50),
+    staff_name varchar(50)
 );
 
 -- gas: the suppliers' daily intake (QuaviRo's EditDailyInLet)
@@ -634,3 +645,770 @@ CREATE TABLE 日志置顶隐藏 (
     日志编号 int,
     登录名 nvarchar(50)
 );
+
+-- The plant's equipment archive (WeldaTro; the JiMo/ queries GetSBQX, GetYFWHData, GetDQGZData, GetJXJLData, whose own SQL
+-- names these tables, JXJL and SBBM under the owner JSERP8): the equipment codes with their code path (SBBM_BMGX, "A/B/C"),
+-- the defects and their dictionaries, the preventive maintenance, the regular work and the repair records.
+CREATE TABLE SBBM (
+    SBBM_SBBM nvarchar(50) PRIMARY KEY,
+    SBBM_BMGX nvarchar(500)
+);
+
+CREATE TABLE SBJBXX (SBJBXX_SBID nvarchar(50) PRIMARY KEY);
+CREATE TABLE SBQXBZ (SBQXBZ_BZBH nvarchar(50) PRIMARY KEY, SBQXBZ_BZMC nvarchar(100), SBQXBZ_ZYID nvarchar(50));
+CREATE TABLE SBQXYY (SBQXYY_YYID nvarchar(50) PRIMARY KEY, SBQXYY_YYJS nvarchar(200));
+CREATE TABLE SBQXXX (SBQXXX_XXID nvarchar(50) PRIMARY KEY, SBQXXX_QXXX nvarchar(200));
+CREATE TABLE SBQXLB (SBQXLB_LBID nvarchar(50) PRIMARY KEY, SBQXLB_LBMC nvarchar(100));
+CREATE TABLE SBQXCLQK (SBQXCLQK_QKID nvarchar(50) PRIMARY KEY, SBQXCLQK_CLQK nvarchar(200), SBQXCLQK_YXQX nvarchar(50));
+CREATE TABLE YXZY (YXZY_ZYID nvarchar(50) PRIMARY KEY, YXZY_ZYMC nvarchar(100));
+CREATE TABLE SBQXCLCS (SBQXCLCS_CSID nvarchar(50) PRIMARY KEY, SBQXCLCS_CSMC nvarchar(200));
+CREATE TABLE SBSLJZ (SBSLJZ_SLJZID nvarchar(50) PRIMARY KEY, SBSLJZ_SLJZMC nvarchar(100));
+CREATE TABLE GC (GC_GCID nvarchar(50) PRIMARY KEY, GC_GCMC nvarchar(100));
+
+CREATE TABLE SBQX (
+    SBQX_QXID nvarchar(50) PRIMARY KEY,
+    SBQX_FXSJ datetime, SBQX_FXBZ nvarchar(50), SBQX_FXR nvarchar(50), SBQX_SBID nvarchar(50), SBQX_SBBM nvarchar(50),
+    SBQX_QXBW nvarchar(200), SBQX_QXLB nvarchar(50), SBQX_SSZY nvarchar(50), SBQX_KFGJ nvarchar(50), SBQX_XXID nvarchar(50),
+    SBQX_XXMS nvarchar(500), SBQX_APQX nvarchar(50), SBQX_YXQZ nvarchar(50), SBQX_LXSJ datetime, SBQX_LXBZ nvarchar(50),
+    SBQX_LXR nvarchar(50), SBQX_QXZD nvarchar(50), SBQX_JHXQSJ datetime, SBQX_XQKSSJ datetime, SBQX_XQJSSJ datetime,
+    SBQX_XQZYNR nvarchar(500), SBQX_XQFZR nvarchar(50), SBQX_CLQK nvarchar(50), SBQX_XYTS nvarchar(50), SBQX_SLCD nvarchar(50),
+    SBQX_CSID nvarchar(50), SBQX_WFHANDLER nvarchar(50), SBQX_YYID nvarchar(50), SBQX_SBMC nvarchar(100),
+    SBQX_YXYSYJ nvarchar(200), SBQX_YXYSQZ nvarchar(50), SBQX_YXYSCS nvarchar(200), SBQX_YXYSSJ datetime, SBQX_JXYSYJ nvarchar(200),
+    SBQX_SLJZ nvarchar(50), SBQX_JXYSQZ nvarchar(50), SBQX_JXYSSJ datetime, SBQX_DJYSQZ nvarchar(50), SBQX_DJYSSJ datetime,
+    SBQX_DOCGRPID nvarchar(50), SBQX_FJS int, SBQX_GCID nvarchar(50), SBQX_GDWHBZ nvarchar(1), SBQX_SFBZ nvarchar(1)
+);
+
+CREATE TABLE SBYFWHJL (
+    SBYFWHJL_WFID nvarchar(50), SBYFWHJL_WFINST nvarchar(50), SBYFWHJL_GZRQ datetime, SBYFWHJL_XH int, SBYFWHJL_XMBH nvarchar(50),
+    SBYFWHJL_XMMC nvarchar(100), SBYFWHJL_FLID nvarchar(50), SBYFWHJL_WHNR nvarchar(500), SBYFWHJL_WHBZ nvarchar(500),
+    SBYFWHJL_SBBM nvarchar(50), SBYFWHJL_SBMC nvarchar(100), SBYFWHJL_ZRBM nvarchar(50), SBYFWHJL_BZBH nvarchar(50),
+    SBYFWHJL_CLR nvarchar(50), SBYFWHJL_CLSJ datetime, SBYFWHJL_FXWT nvarchar(500), SBYFWHJL_CLJG nvarchar(500),
+    SBYFWHJL_DOCGRPID nvarchar(50), SBYFWHJL_FJS int, SBYFWHJL_BZ nvarchar(500), SBYFWHJL_WHR nvarchar(50),
+    SBYFWHJL_WHRID nvarchar(50), SBYFWHJL_WHSJ datetime
+);
+
+CREATE TABLE YXDQGZQK (
+    YXDQGZQK_DQGZID nvarchar(50) PRIMARY KEY, YXDQGZQK_GZRQ datetime, YXDQGZQK_BC nvarchar(50), YXDQGZQK_BCMC nvarchar(50),
+    YXDQGZQK_ZBID nvarchar(50), YXDQGZQK_ZBMC nvarchar(50), YXDQGZQK_GZQK nvarchar(500), YXDQGZQK_CZR nvarchar(50),
+    YXDQGZQK_CZSJ datetime, YXDQGZQK_JSSJ datetime, YXDQGZQK_JHR nvarchar(50), YXDQGZQK_SHR nvarchar(50), YXDQGZQK_SHRQ datetime,
+    YXDQGZQK_GCID nvarchar(50), YXDQGZQK_DOCGRPID nvarchar(50), YXDQGZQK_FJS int, YXDQGZQK_WHR nvarchar(50),
+    YXDQGZQK_WHRID nvarchar(50), YXDQGZQK_WHSJ datetime, YXDQGZQK_WFID nvarchar(50), YXDQGZQK_WFINST nvarchar(50)
+);
+
+CREATE TABLE YXDQGZNR (YXDQGZNR_DQGZID nvarchar(50), YXDQGZNR_SBBM nvarchar(50), YXDQGZNR_GZNR nvarchar(500));
+
+CREATE TABLE JXJL (
+    JXJL_JXJLBH nvarchar(50) PRIMARY KEY, JXJL_JXFLBM nvarchar(50), JXJL_BMID nvarchar(50), JXJL_BZBH nvarchar(50),
+    JXJL_ZRRGH nvarchar(50), JXJL_ZRRID nvarchar(50), JXJL_ZRR nvarchar(50), JXJL_ZYID nvarchar(50), JXJL_JZID nvarchar(50),
+    JXJL_SBBM nvarchar(50), JXJL_SBMC nvarchar(100), JXJL_JXKSSJ datetime, JXJL_JXJSSJ datetime, JXJL_XQZT nvarchar(50),
+    JXJL_JXNR nvarchar(500), JXJL_QXCS nvarchar(500), JXJL_YLWT nvarchar(500), JXJL_BZ nvarchar(500), JXJL_WHR nvarchar(50),
+    JXJL_WHRID nvarchar(50), JXJL_WHSJ datetime, JXJL_FJS int, JXJL_DOCGRPID nvarchar(50)
+);
+
+-- The water sales' statistics (Product: GetWaterChargeType, GetWaterUserCountByUserType, GetUserChangeData, GetSalesVolumeHistory...;
+-- IxraLin: GetWaterBusinessData), on the main connection: the ways of paying, the branch centres (a meter's regionID is a
+-- WaterRegionType's ID), the meters' business orders (opening, change, cancel: businessType) and 018's meters' kind of user
+-- (ishb), centre and nature of use (WaterNatureID, a WaterNatureType's ID, whose 用水性质 Product reads).
+CREATE TABLE WaterChargeModeType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    缴费方式 nvarchar(50)
+);
+
+CREATE TABLE WaterRegionType (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    regionName nvarchar(50),
+    regionTypeID int
+);
+
+CREATE TABLE WaterMeterBusiness (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserID float,
+    businessType nvarchar(50),
+    changeTime datetime,
+    createTime datetime,
+    endTime datetime
+);
+
+ALTER TABLE WaterMeterInfo ADD ishb nvarchar(50) NULL;
+ALTER TABLE WaterMeterInfo ADD regionID int NULL;
+ALTER TABLE WaterMeterInfo ADD WaterNatureID int NULL;
+ALTER TABLE WaterNatureType ADD 用水性质 nvarchar(50) NULL;
+
+-- gas: the branches (area: a customer's ownership code starts with its dept_out_code), the customer system's work
+-- orders (cisgd) and their kinds (workorder_type), the residential communities with the ring (area) each is put in
+-- (jmxqmx) and the monthly reading book (cbbc: households to read, billed gas, reading period yyyymm..., the reader);
+-- read by GetPdsAreaList, GetVillageList, EditVillageArea, GetJmLargeGasData, GetCisNumByType, GetworkNumByStaion,
+-- GetCisCount and GetCaseManageNum; an address's state (dzmx.addr_status) by GetCisCount.
+CREATE TABLE area (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    dept_id varchar(20),
+    dept_name varchar(100),
+    dept_out_code varchar(50)
+);
+
+CREATE TABLE workorder_type (
+    id varchar(20) PRIMARY KEY,
+    name varchar(100)
+);
+
+CREATE TABLE cisgd (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    user_no varchar(50),
+    type_id varchar(20),
+    ownership varchar(50),
+    create_time datetime
+);
+
+CREATE TABLE jmxqmx (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    dept_id varchar(20),
+    dept_name varchar(100),
+    street varchar(100),
+    community varchar(100),
+    area varchar(50)
+);
+
+CREATE TABLE cbbc (
+    dept_id varchar(20),
+    street varchar(100),
+    community varchar(100),
+    stores_name varchar(100),
+    staff_name varchar(50),
+    cust_type varchar(10),
+    read_period varchar(20),
+    real_num float,
+    billing_qty float
+);
+
+-- gas: the large users' readings (QuaviRo's UpdateLargeGas, GetLargeGasList: CustomerUse_Info for the kind big and an
+-- unknown kind), and the other kinds' users, plans and readings (GetUserTable, GetUserPlanTable, GetUseGasTable: the
+-- kinds ordinary, gas, rl (heat, with its heat station), common, resident, rg (read), jzgr (central heating)), as big's.
+CREATE TABLE CustomerUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ordinary_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_gas_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_heat_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_common_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_resident_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_read_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeat_customer (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    userNo nvarchar(50),
+    contractNo nvarchar(50),
+    Openvolume nvarchar(50),
+    meterNo nvarchar(50),
+    username nvarchar(100),
+    usertype nvarchar(50),
+    meterbookNo nvarchar(50),
+    Usetype nvarchar(50),
+    contacts nvarchar(50),
+    tel nvarchar(50),
+    wechat nvarchar(50),
+    address nvarchar(200),
+    openDate varchar(50),
+    transferDate varchar(50),
+    closeDate varchar(50),
+    Region nvarchar(100),
+    GISkey nvarchar(100),
+    upFileList nvarchar(1000),
+    Useline nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_OrdinaryCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_GasCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_HeatCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_CommonCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_ResidentCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_ReadCustomer_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_centralHeat_Plan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    LargeCustomerID nvarchar(50),
+    fillingTime varchar(50),
+    fillingManID nvarchar(50),
+    annualPlan nvarchar(50),
+    readme nvarchar(1000),
+    january nvarchar(50),
+    february nvarchar(50),
+    march nvarchar(50),
+    april nvarchar(50),
+    may nvarchar(50),
+    june nvarchar(50),
+    july nvarchar(50),
+    august nvarchar(50),
+    september nvarchar(50),
+    october nvarchar(50),
+    november nvarchar(50),
+    december nvarchar(50),
+    upFileList nvarchar(1000)
+);
+
+CREATE TABLE gxq_OrdinaryUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_GasUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_HeatUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100),
+    heatStation nvarchar(100)
+);
+
+CREATE TABLE gxq_CommonUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ResidentUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ReadUse_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeat_Info (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    UserNo nvarchar(50),
+    meterNo nvarchar(50),
+    ReadTime datetime,
+    Reader nvarchar(50),
+    ReaderID int,
+    EndMark nvarchar(50),
+    ShouldCharge nvarchar(50),
+    userName nvarchar(100),
+    useGasVolume nvarchar(50),
+    useLine nvarchar(100)
+);
+
+-- gas: the branches' output (chanzhi) and the yearly and monthly plans (jihua_n, jihua_y), in the layout that the import
+-- (PeltaTra's ImportExcel) creates them with (its czid ... dj2, cz_nian, cz_yue; the plans as it names them); the
+-- statistics (GetGasQlData, GetGasUseByYear, GetGasUseReportData, GetGasUse, GetGasSupplyRate...2) read chanzhi by year
+-- and month as nian, yue, with the branch's name dept_name and the customers' kind KHLXDL_DES, CUST_SUB_NAME; a branch's
+-- plans join fgs by its fgs_id and kehulx by khlx_id.
+CREATE TABLE chanzhi (
+    czid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    cz_nian varchar(50),
+    cz_yue varchar(50),
+    ql float,
+    ljql float,
+    cz float,
+    ljcz float,
+    dj1 float,
+    dj2 float,
+    nian varchar(50),
+    yue varchar(50),
+    dept_name varchar(100),
+    KHLXDL_DES varchar(50),
+    CUST_SUB_NAME varchar(50)
+);
+
+CREATE TABLE jihua_n (
+    jhid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    jh_nian varchar(50),
+    jhqnql float,
+    jhqncz float,
+    qnsjql float,
+    qnsjcz float
+);
+
+CREATE TABLE jihua_y (
+    jhid int IDENTITY(1,1) PRIMARY KEY,
+    czfl_id varchar(50),
+    fgs_id varchar(50),
+    qy_id varchar(50),
+    khlx_id varchar(50),
+    khlxdl_id varchar(50),
+    jh_nian varchar(50),
+    jh_yue varchar(50),
+    jhdyql float,
+    jhdycz float,
+    qntqql float,
+    qntqljql float,
+    qntqcz float,
+    qntqljcz float
+);
+
+-- gas: each kind's readings summed (GetChargeSystem: the state-taxed kinds' and the residents' gas of a line by day,
+-- GetTotalGas: with the other kinds' readings), the day of the readings, their gas and the gas line.
+
+CREATE TABLE CustomerUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_OrdinaryUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_CommonUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_centralHeatUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+CREATE TABLE gxq_ResidentUse_Sum (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ReadTime datetime,
+    useGasVolume float,
+    useLine nvarchar(100)
+);
+
+-- gas: the month's controlled gas by branch (monthPlan: planned, monthUse: used, monthXianQuUse: the counties' use) and
+-- the day's use by station (dailyUse), kept and listed by EditGasData and GetGasList (the used month also read by
+-- GetGasSupplyRateByYear2).
+
+CREATE TABLE monthPlan (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE monthUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE monthXianQuUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    fgs_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    year int,
+    month int,
+    editTime datetime
+);
+
+CREATE TABLE dailyUse (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    zq_id varchar(50),
+    name nvarchar(100),
+    ql float,
+    date varchar(20),
+    editTime datetime
+);
+
+-- The video links (Product's getVideoLinkList/addVideoLink by the layer's id, ...OfLayerName by its name; each makes
+-- the table with its own key when none is there, so the other's jobs found no column): both keys, the other's left at
+-- its default.
+CREATE TABLE VideoLinkData (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    layerId int NOT NULL DEFAULT 0,
+    layerName varchar(100) NOT NULL DEFAULT '',
+    objectId int NOT NULL,
+    videoFile varchar(500),
+    subtitleFile varchar(500),
+    direction bit NOT NULL DEFAULT 1,
+    date varchar(50)
+);
+
+-- gas: the A-class users and the 创源 users whose tie to the company (position) PeltaTra/UpdataPosition sets, by user number.
+CREATE TABLE chanzhi_user (
+    yhh varchar(50),
+    position varchar(50)
+);
+
+CREATE TABLE chanzhi_user_cy (
+    yhh varchar(50),
+    position varchar(50)
+);
+
+-- gas: all the users with their branch, address and community, which the users' alarm list (PeltaTra/GetWarnList) joins.
+CREATE TABLE chanzhi_user_all (
+    yhh varchar(50),
+    fgs varchar(100),
+    yhdz nvarchar(200),
+    community nvarchar(100),
+    position varchar(50)
+);
+
+-- scada: the SCADA alarm log that GetFactoryData and GetFactoryProcessFlowChart read (an alarm of a tag, its transitions
+-- ALM/ACK/RTN with their comment).
+CREATE TABLE AlarmMaster (
+    AlarmId int PRIMARY KEY,
+    TagName nvarchar(200),
+    Time datetime
+);
+
+CREATE TABLE AlarmDetail (
+    AlarmId int,
+    AlarmTransition nvarchar(10),
+    CommentId int
+);
+
+CREATE TABLE Comment (
+    CommentId int PRIMARY KEY,
+    Comment nvarchar(500)
+);
+
+-- The sensors' item number that GetFactoryData and GetFactoryProcessFlowChart read with each sensor (018's sensor).
+ALTER TABLE sensor ADD itemNo nvarchar(50) NULL;
