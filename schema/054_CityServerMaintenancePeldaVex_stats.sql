@@ -537,3 +537,21 @@ CREATE TABLE 管段缺陷基本信息 (
 
 -- The well-entry check tasks (schema/054) by their task number (GetGasFeedBackIDInfo).
 ALTER TABLE 检查下井任务表 ADD 任务编号 nvarchar(50) NULL;
+
+-- The manhole maintenance business as 设备养护配置表 names it for GetFacilityMaintenanceList: the ledger's number, place
+-- and station, the tasks' feedback and business, and the feedback table (设备养护反馈配置表's 设备反馈表) with the
+-- columns that list reads and the station UpdateStationByTable fills from the patrol task of its point.
+ALTER TABLE 检查井台账表 ADD GIS编号 nvarchar(200), 坐标位置 nvarchar(500), 所属站点 nvarchar(200);
+ALTER TABLE 检查井任务表 ADD 反馈ID int, 业务名称 nvarchar(200);
+CREATE TABLE 检查井养护反馈表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    养护描述 nvarchar(1000),
+    反馈时间 datetime,
+    人工 nvarchar(200),
+    材料 nvarchar(200),
+    机械 nvarchar(200),
+    养护前拍照 nvarchar(1000),
+    养护中拍照 nvarchar(1000),
+    养护后拍照 nvarchar(1000),
+    站点 nvarchar(200)
+);

@@ -721,7 +721,7 @@ namespace CityServer.Maintenance.PeldaVex
                     DataBaseHelper.ExecuteNonQuery(string.Format(@" update {0} set 站点 = (select c.Station from CIV_PATROL_TASK_POINT b
                                         join {1} a on a.ID = b.FeedbackID and a.ID={2}
                                         join CIV_PATROL_TASK c on b.TaskID = c.ID
-                                        where b.feedbackTable = '{3}')  where 站点 = '' or 站点 is null", tableName, tableName, id, tableName), out errMsg);
+                                        where b.feedbackTable = '{3}')  where ID = {2} and (站点 = '' or 站点 is null)", tableName, tableName, id, tableName), out errMsg);
                     // A failure for one ID is logged and the loop continues with the next, so
                     // errMsg at the end reflects only the last statement run.
                     if (errMsg != "")

@@ -1,0 +1,83 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 054_CityServerMaintenancePeldaVex's jobs that pick their tables from configuration (设备养护配置表, 工单事件配置表)
+    /// or keep the patrol areas' and feedback rows' stations, each test with its own configuration rows and names.
+    /// </summary>
+    [TestFixture]
+    public class PeldaVexJobsTests
+    {
+        private const string Service = "/rest/services/maintenance/peldavex.svc/";
+
+        private static JObject Get(string path) => JObject.Parse(Site.Get(Service + path));
+
+        private static readonly Random Rnd = new Random();
+
+        private static string Own(string prefix) => prefix + Rnd.Next(100000, 999999);
+
+        [Test]
+        public void AMaintenanceBusinessIsListedFromItsConfiguredTables()
+        {
+            string biz = Own("井养护"), place = Own("西路");
+            Execute("insert into 设备养护配置表 (业务名称, 设备台账表, 设备任务表) values (@p0, '检查井台账表', '检查井任务表')", biz);
+            Execute("insert into 设备养护反馈配置表 (业务名称, 设备反馈表) values (@p0, '检查井养护反馈表')", biz);
+            Execute("insert into 检查井台账表 (位置, GIS编号) values (@p0, N'J9')", place);
+            Execute("insert into 检查井养护反馈表 (养护描述, 反馈时间, 养护前拍照, 站点) values (N'清淤', '2024-05-01 09:00:00', N'a.jpg', N'一站')");
+            Execute("insert into 检查井任务表 (计划ID, 反馈ID, 业务名称) values ((select max(ID) from 检查井台账表 where 位置 = @p0), (select max(ID) from 检查井养护反馈表), @p1)", place, biz);
+            JObject list = Get("Statistics/GetFacilityMaintenanceList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&facilityType=" + Uri.EscapeDataString(biz) + "&location=" + Uri.EscapeDataString(place) + "&eventInfo=&station=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["业务名称"], (string)list["getMe"][0]["GIS编号"], (string)list["getMe"][0]["问题描述"] }, Is.EqualTo(new[] { biz, "J9", "清淤" }));
+            // Refused: a business the configuration does not hold.
+            Assert.That((string)Get("Statistics/GetFacilityMaintenanceList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&facilityType=" + Uri.EscapeDataString("无" + biz) + "&location=&eventInfo=&station=")["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void AFeedbackRowTakesTheStationOfItsPatrolTask()
+        {
+            string station = Own("站");
+            Execute("insert into 检查井养护反馈表 (养护描述) values (@p0)", station);
+            int fb = Convert.ToInt32(Scalar("select ID from 检查井养护反馈表 where 养护描述 = @p0", station));
+            Execute("insert into CIV_PATROL_TASK (Station, Description) values (@p0, @p0)", station);
+            Execute("insert into CIV_PATROL_TASK_POINT (TaskID, FeedbackID, FeedbackTable) values ((select max(ID) from CIV_PATROL_TASK where Description = @p0), @p1, '检查井养护反馈表')", station, fb);
+            Assert.That((string)Get("Statistics/UpdateStationByTable?tableName=检查井养护反馈表")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 站点 from 检查井养护反馈表 where ID = @p0", fb), Is.EqualTo(station));
+            // Refused: a table name that is no plain name.
+            Assert.That((string)Get("Statistics/UpdateStationByTable?tableName=" + Uri.EscapeDataString("a;b"))["errMsg"], Is.EqualTo("无效的表名"));
+        }
+
+        [Test]
+        public void APatrolAreaTakesTheStationsOfItsPatrollers()
+        {
+            string r = Rnd.Next(100000, 999999).ToString(), man = "巡" + r, area = "区" + r;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 2)", "站点_" + r);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) values ((select max(用户ID) from FLOW_USERS where 名称 = @p0), (select max(机构ID) from FLOW_GROUPS where 名称 = @p1))", man, "站点_" + r);
+            Execute("insert into CIV_PATROL_AREA (Name, UserNames, IsExist) values (@p0, @p1, 1)", area, "," + man + ",");
+            Execute("insert into CIV_PATROL_AREA (Name, UserNames, IsExist) values (@p0, @p1, 0)", "旧" + area, "," + man + ",");
+            Assert.That((string)Get("RefreshTable")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select Station from CIV_PATROL_AREA where Name = @p0", area), Is.EqualTo(",站点_" + r + ","));
+            // An area no longer in use keeps no station.
+            Assert.That(Scalar("select Station from CIV_PATROL_AREA where Name = @p0", "旧" + area), Is.EqualTo(DBNull.Value));
+        }
+
+        [Test]
+        public void TunnelProblemsAreListedWithTheirRepairs()
+        {
+            string ev = Own("隧道问题"), kind = Own("风机"), code = Own("SD");
+            Execute("insert into 工单事件配置表 (业务类型, 事件名称, 事件主表) values (N'设备问题管理', @p0, '隧道问题事件表')", ev);
+            Execute("insert into 隧道问题事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 故障设施类型, 事件类型) values (@p0, @p1, N'待处理', N'张三', '2024-05-01 09:00:00', @p2, N'损坏')", ev, code, kind);
+            Execute("insert into 工单流程状态表 (事件编号, 工单编号) values (@p0, @p0)", code);
+            Execute("insert into 隧道设备维修过程表 (工单编号, 维修后照片, 处理人员) values (@p0, N'b.jpg', N'李四')", code);
+            JObject list = Get("Statistics/GetTunnelPatrolAndDealList?pageSize=10&pageIndex=1&dateFrom=2024-04-01&dateTo=2024-06-01&eventType=" + Uri.EscapeDataString(ev) + "&eventInfo=" + Uri.EscapeDataString(kind));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["事件编号"], (string)list["getMe"][0]["处置后照片"] }, Is.EqualTo(new[] { code, "b.jpg" }));
+            // An event kind the configuration does not hold lists nothing.
+            Assert.That(Get("Statistics/GetTunnelPatrolAndDealList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=" + Uri.EscapeDataString("无" + ev) + "&eventInfo=")["getMe"], Is.Empty);
+        }
+    }
+}
