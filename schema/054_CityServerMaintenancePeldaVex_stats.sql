@@ -543,6 +543,10 @@ ALTER TABLE 检查下井任务表 ADD 任务编号 nvarchar(50) NULL;
 -- columns that list reads and the station UpdateStationByTable fills from the patrol task of its point.
 ALTER TABLE 检查井台账表 ADD GIS编号 nvarchar(200), 坐标位置 nvarchar(500), 所属站点 nvarchar(200);
 ALTER TABLE 检查井任务表 ADD 反馈ID int, 业务名称 nvarchar(200);
+-- CreateMultPlanInfo's plan of a ledger row (its dates and maintainers) and the task 302's MultiTentativeInfoSave
+-- writes from it into the business's task table.
+ALTER TABLE 检查井台账表 ADD 计划养护开始时间 datetime, 计划养护结束时间 datetime, 养护人 nvarchar(500);
+ALTER TABLE 检查井任务表 ADD 计划类型 nvarchar(50), 审核状态 nvarchar(20), 任务养护人 nvarchar(500), 养护人ID nvarchar(500), 是否存在 int, 养护类型 nvarchar(50), 所属站点 nvarchar(200), 养护任务名称 varchar(200);
 CREATE TABLE 检查井养护反馈表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     养护描述 nvarchar(1000),

@@ -37,6 +37,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void LedgerRowsGetTheirPlannedMaintenanceTasks()
+        {
+            string biz = Own("井计划"), man = Own("养护员");
+            Execute("insert into 设备养护配置表 (业务名称, 任务编码前缀, 设备台账表, 设备任务表) values (@p0, 'JP', '检查井台账表', '检查井任务表')", biz);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into 检查井台账表 (位置, GIS编号, 所属站点, 计划养护开始时间, 计划养护结束时间, 养护人) values (@p0, N'J7', N'一站', '2024-05-01', '2024-05-08', @p0)", man);
+            object ledger = Scalar("select ID from 检查井台账表 where 位置 = @p0", man);
+            JObject made = Get("CreateMultPlanInfo?data=" + Uri.EscapeDataString(biz + ":" + ledger) + "&keepType=" + Uri.EscapeDataString("清淤"));
+            Assert.That((string)made["say"]["statusCode"], Is.EqualTo("0000"), made.ToString());
+            string code = (string)made["getMe"][0][0];
+            Assert.That(code, Does.StartWith("JP"));
+            Assert.That(Scalar("select 审核状态 + '|' + 任务养护人 + '|' + 养护类型 from 检查井任务表 where 任务编号 = @p0", code), Is.EqualTo("已分派|" + man + "|清淤"));
+            // Refused: a business the configuration does not hold.
+            Assert.That((string)Get("CreateMultPlanInfo?data=" + Uri.EscapeDataString("无" + biz + ":" + ledger) + "&keepType=")["say"]["statusCode"], Is.EqualTo("1005"));
+        }
+
+        [Test]
         public void AFeedbackRowTakesTheStationOfItsPatrolTask()
         {
             string station = Own("站");
