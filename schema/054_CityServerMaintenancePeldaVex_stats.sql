@@ -559,3 +559,8 @@ CREATE TABLE 检查井养护反馈表 (
     养护后拍照 nvarchar(1000),
     站点 nvarchar(200)
 );
+
+-- SynPatrolArea: a site order's patrol area (its ring, patrollers and the CIV_PATROL_AREA row it keeps) and the site's
+-- point, which the area's key point takes.
+ALTER TABLE 建设工地工单表 ADD AreaID int, 位置区域 nvarchar(max), 巡查人员 nvarchar(500);
+ALTER TABLE 建设工地事件表 ADD 坐标位置 nvarchar(500);

@@ -83,6 +83,28 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ASiteUnderSupervisionGetsItsPatrolAreaAndKeyPoint()
+        {
+            string r = Rnd.Next(100000, 999999).ToString(), man = "工巡" + r, order = "GD" + r, idle = "GX" + r;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 2)", "站点_工" + r);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) values ((select max(用户ID) from FLOW_USERS where 名称 = @p0), (select max(机构ID) from FLOW_GROUPS where 名称 = @p1))", man, "站点_工" + r);
+            foreach (string[] o in new[] { new[] { order, "工地监管" }, new[] { idle, "工地登记" } })
+            {
+                Execute("insert into 建设工地工单表 (工单编号, 工地名称, 位置区域, 巡查人员) values (@p0, @p1, '{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}', @p2)", o[0], "工地" + o[0], man);
+                Execute("insert into 建设工地事件表 (工单编号, 事件编号, 工地类别, 坐标位置) values (@p0, @p0, N'房建', N'5,5')", o[0]);
+                Execute("insert into 工单流程状态表 (事件编号, 工单编号, 流程名称, 是否结束) values (@p0, @p0, N'工地流程', 0)", o[0]);
+                Execute("insert into FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称) select coalesce(max(ID0), 0) + 1, @p0, N'工地流程', @p1 from FLOWDOINGCASE", o[0], o[1]);
+            }
+            Assert.That((string)Get("SynPatrolArea")["statusCode"], Is.EqualTo("0000"));
+            string name = "工地" + order + "|" + order + "|房建";
+            Assert.That(Scalar("select UserNames + '|' + cast(AreaType as varchar) from CIV_PATROL_AREA where Name = @p0 and IsExist = 1", name), Is.EqualTo("," + man + ",|1"));
+            Assert.That(Scalar("select k.Geometry from CIV_PATROL_KEYPOINT k join 建设工地工单表 t on t.AreaID = k.AreaID where t.工单编号 = @p0", order), Is.EqualTo("5,5"));
+            // A site whose case is not under supervision gets no area.
+            Assert.That(Scalar("select AreaID from 建设工地工单表 where 工单编号 = @p0", idle), Is.EqualTo(DBNull.Value));
+        }
+
+        [Test]
         public void TunnelProblemsAreListedWithTheirRepairs()
         {
             string ev = Own("隧道问题"), kind = Own("风机"), code = Own("SD");
