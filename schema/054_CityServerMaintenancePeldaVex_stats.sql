@@ -564,3 +564,7 @@ CREATE TABLE 检查井养护反馈表 (
 -- point, which the area's key point takes.
 ALTER TABLE 建设工地工单表 ADD AreaID int, 位置区域 nvarchar(max), 巡查人员 nvarchar(500);
 ALTER TABLE 建设工地事件表 ADD 坐标位置 nvarchar(500);
+
+-- The police reports as an event of the event box (GetEventOverviewWithPagingForPoliceEvent): the event columns that box
+-- selects from each configured main table.
+ALTER TABLE 警情信息表 ADD 事件名称 nvarchar(200), 更新时间 datetime, 上报站点 nvarchar(200), 更新状态 nvarchar(200), 坐标位置 nvarchar(500), 是否置顶 int;

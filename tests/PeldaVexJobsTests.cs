@@ -105,6 +105,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void PoliceReportsAreListedInTheEventBox()
+        {
+            string ev = Own("警情"), code = Own("JQ");
+            Execute("insert into 工单事件配置表 (业务类型, 事件名称, 事件主表, 是否上报, 摘要字段) values (N'排水事件', @p0, '警情信息表', 1, N'事发地址')", ev);
+            Execute("insert into 警情信息表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 更新时间, 事发地址, 积水深度, 坐标位置) values (@p0, @p1, N'待处理', N'王五', '2024-05-01 09:00:00', '2024-05-01 09:00:00', N'北路', N'0.3', N'5,6')", ev, code);
+            string box = "EventManage/GetEventOverviewWithPagingForPoliceEvent?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("上报时间") + "&direction=desc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=";
+            JObject list = Get(string.Format(box, Uri.EscapeDataString(ev)));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["EventCode"], (string)list["getMe"][0]["积水深度"], (string)list["getMe"][0]["积水面积"], (string)list["getMe"][0]["XY"] }, Is.EqualTo(new[] { code, "0.3", "0", "5,6" }));
+            // Refused: an event the configuration does not hold.
+            Assert.That((string)Get(string.Format(box, Uri.EscapeDataString("无" + ev)))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void TunnelProblemsAreListedWithTheirRepairs()
         {
             string ev = Own("隧道问题"), kind = Own("风机"), code = Own("SD");
