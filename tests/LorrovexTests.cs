@@ -187,5 +187,20 @@ namespace CityInterface.Tests
             // Refused: a flow whose order table the code does not know.
             Assert.That((string)JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("其他")))["say"]["statusCode"], Is.EqualTo("1008"));
         }
+
+        [Test]
+        public void APaymentNoticeIsEnteredAndTheOrdersSumsKept()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "FF" + r, flow = "户表流程" + r;
+            Execute("insert into 工单流程节点配置表 (流程名称, 节点名称, 表名) values (@p0, N'通知缴费', '户表报装工单表')", flow);
+            Execute("insert into 户表报装工单表 (工单编号, 应收工程款) values (@p0, 1000)", order);
+            string path = Service + "AddPayRecordInfo?nodeName=" + Uri.EscapeDataString("通知缴费") + "&flowName=" + Uri.EscapeDataString(flow);
+            JObject added = JObject.Parse(Site.Post(path, "{\"工单编号\":\"" + order + "\",\"项目工程款\":300,\"总计\":300,\"付费截止日期\":\"2024-06-01\",\"付费说明\":\"\",\"操作人\":\"admin\"}"));
+            Assert.That(new[] { (string)added["statusCode"], (string)added["errMsg"] }, Is.EqualTo(new[] { "0000", "" }), added.ToString());
+            Assert.That(Scalar("select 付费状态 from 户表_用户付费信息表 where 工单编号 = @p0 and 付费编号 like '2%'", order), Is.EqualTo("未付费"));
+            Assert.That(Scalar("select cast(cast(未收总金额 as int) as varchar) + '|' + cast(cast(剩余总金额 as int) as varchar) from 户表报装工单表 where 工单编号 = @p0", order), Is.EqualTo("300|700"));
+            // Refused: an order the flow's table does not hold keeps no sums.
+            Assert.That((string)JObject.Parse(Site.Post(path, "{\"工单编号\":\"无" + order + "\",\"总计\":1}"))["errMsg"], Does.Contain("失败"));
+        }
     }
 }
