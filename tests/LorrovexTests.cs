@@ -202,5 +202,23 @@ namespace CityInterface.Tests
             // Refused: an order the flow's table does not hold keeps no sums.
             Assert.That((string)JObject.Parse(Site.Post(path, "{\"工单编号\":\"无" + order + "\",\"总计\":1}"))["errMsg"], Does.Contain("失败"));
         }
+
+        [Test]
+        public void AnOrdersMeterBudgetIsPricedFromTheMeterLibrary()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "YS" + r, meter = "表型" + r;
+            Execute("insert into 户表报装工单表 (工单编号) values (@p0)", order);
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE) values (@p0, 'DN20', '40')", meter);
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE) values (@p0, 'DN20', '50')", meter);
+            foreach (string kind in new[] { "新装", "换表", "拆表" })
+                Execute("insert into 户表_用户信息整合表 (工单编号, 水表类型, 表径, 表务类型, 是否删除) values (@p0, @p1, 'DN20', @p2, 0)", order, meter, kind);
+            string path = Service + "GetMeterBudgetInfo?caseNo=" + order + "&name=admin&nodeName=";
+            JObject budget = JObject.Parse(Site.Get(path + Uri.EscapeDataString("水表预算")));
+            Assert.That(budget["getMe"].Count(), Is.EqualTo(1), budget.ToString());
+            Assert.That(new[] { (double)budget["getMe"][0]["num"], (double)budget["getMe"][0]["unitPrice"], (double)budget["getMe"][0]["totalPrice"] }, Is.EqualTo(new[] { 2.0, 50, 100 }));
+            Assert.That(Convert.ToDouble(Scalar("select 水表预算汇总价格 from 户表报装工单表 where 工单编号 = @p0", order)), Is.EqualTo(100));
+            // Another step lists the meters taken and returned, not the budget.
+            Assert.That(JObject.Parse(Site.Get(path + Uri.EscapeDataString("水表领用")))["getMe"], Is.Empty);
+        }
     }
 }
