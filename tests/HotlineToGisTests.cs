@@ -16,7 +16,7 @@ namespace CityInterface.Tests
         [OneTimeSetUp]
         public void Configuration()
         {
-            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 热线工单编号 varchar(50), 上报时间 datetime, 是否删除 int, 更新状态 nvarchar(200))");
+            WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 热线工单编号 varchar(50), 上报时间 datetime, 是否删除 int, 更新状态 nvarchar(200), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报站点 nvarchar(200), 处理站点 nvarchar(200), 更新时间 datetime)");
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, @p1)", EventName, EventTable);
         }
 
@@ -57,6 +57,19 @@ namespace CityInterface.Tests
 
             answer = Soap.Call(Asmx, Ns, "FetchCases", "<eventName>" + EventName + "</eventName><flowName></flowName><startTime /><endTime />");
             Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("EX1001"));
+        }
+
+        [Test]
+        public void AHotlineEventIsReportedByItsReporterAndOneWithoutOrderIsRefused()
+        {
+            string call(string code) => Soap.Call(Asmx, Ns, "HotlineEventReport", "<eventName>" + EventName + "</eventName><flowName></flowName><hotlineCode>" + code +
+                "</hotlineCode><data><TableValue><FieldName>上报时间</FieldName><FieldValue>2026-04-01 08:00:00</FieldValue></TableValue></data>").OuterXml;
+            string answer = call("H27-RX-1");
+            Assert.That(answer, Does.Contain("<statusCode>0000</statusCode>"), answer);
+            // The answer names the new event's number.
+            object code = WorkflowData.Scalar("SELECT 事件编号 FROM " + EventTable + " WHERE 热线工单编号 = 'H27-RX-1' AND 上报时间 = '2026-04-01 08:00:00'");
+            Assert.That(answer, Does.Contain("<info>" + code + "</info>"));
+            Assert.That(call(""), Does.Contain("<statusCode>EX1001</statusCode>"));
         }
     }
 }
