@@ -108,5 +108,19 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 办理页面 = 'h27.html'");
             }
         }
+
+        [Test]
+        public void TheEventOverviewListsAConfiguredEventAndRefusesOneNotConfigured()
+        {
+            string ev = "总览" + new Random().Next(100000, 999999), code = "ZL" + ev.Substring(2);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (业务类型, 事件名称, 事件主表, 是否上报, 摘要字段) VALUES (N'排水事件', @p0, '警情信息表', 1, N'事发地址')", ev);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名) VALUES ('警情信息表', N'事发地址', N'事发地址')");
+            WorkflowData.Execute("INSERT INTO 警情信息表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 更新时间, 事发地址) VALUES (@p0, @p1, N'待处理', N'赵六', '2024-05-02 09:00:00', '2024-05-02 09:00:00', N'南路')", ev, code);
+            string box = "/rest/services/galdarex.svc/EventManage/GetEventOverviewWithPaging?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("上报时间") + "&direction=desc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=";
+            XElement list = XElement.Parse(Site.Get(string.Format(box, Uri.EscapeDataString(ev))));
+            Assert.That(Field(list, "totalRcdNum"), Is.EqualTo("1"), list.ToString());
+            Assert.That(new[] { Field(list, "EventCode"), Field(list, "ReporterName"), Field(list, "Summary") }, Is.EqualTo(new[] { code, "赵六", "南路" }));
+            Assert.That(Field(XElement.Parse(Site.Get(string.Format(box, Uri.EscapeDataString("无" + ev)))), "statusCode"), Is.EqualTo("1003"));
+        }
     }
 }
