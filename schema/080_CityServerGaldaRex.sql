@@ -40,3 +40,28 @@ CREATE TABLE 热线工单处理过程表 (
     处理描述 nvarchar(500),
     处理备注 nvarchar(500)
 );
+
+-- ReceiveWork's source: the hotline system's order view (linked server ORCL, tazls.view_gis_order; the stand-in's
+-- linked servers are its own database) with the columns it reads; and the event columns that the event report it
+-- hands on to (154's HotlineEventReport, 302's event save) writes: the hotline order, stations and update.
+CREATE TABLE view_gis_order (
+    ORDERID nvarchar(50),
+    OCCTIME nvarchar(50),
+    PHONE nvarchar(50),
+    REFMODE nvarchar(50),
+    REFAREA nvarchar(100),
+    REFTYPE nvarchar(100),
+    REFCONTENT nvarchar(1000),
+    METERSTATE nvarchar(50),
+    INRESOURCE nvarchar(50),
+    PRETIME nvarchar(50),
+    CONNUM nvarchar(50),
+    REMARK nvarchar(500),
+    ADDRESS nvarchar(200),
+    DISLEVEL nvarchar(50),
+    CUSERDEPT nvarchar(100),
+    CUSERNAME nvarchar(50),
+    MOBILEPHONE nvarchar(50),
+    STATE nvarchar(50)
+);
+ALTER TABLE 热线工单事件表 ADD 热线工单编号 varchar(100), 上报站点 nvarchar(200), 更新时间 datetime, 更新状态 nvarchar(200);

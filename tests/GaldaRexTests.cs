@@ -122,5 +122,19 @@ namespace CityInterface.Tests
             Assert.That(new[] { Field(list, "EventCode"), Field(list, "ReporterName"), Field(list, "Summary") }, Is.EqualTo(new[] { code, "赵六", "南路" }));
             Assert.That(Field(XElement.Parse(Site.Get(string.Format(box, Uri.EscapeDataString("无" + ev)))), "statusCode"), Is.EqualTo("1003"));
         }
+
+        [Test]
+        public void TheHotlinesOrdersAreReceivedAsEventsOnceAndTheirStateFollowed()
+        {
+            string order = "RX" + new Random().Next(100000, 999999);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (业务类型, 事件名称, 事件主表, 是否发起) SELECT N'热线', N'热线工单事件', '热线工单事件表', 0 WHERE NOT EXISTS (SELECT 1 FROM 工单事件配置表 WHERE 事件名称 = N'热线工单事件')");
+            WorkflowData.Execute("INSERT INTO view_gis_order (ORDERID, PHONE, REFCONTENT, ADDRESS, STATE) VALUES (@p0, '13800000000', N'水压低', N'东街1号', N'处理中')", order);
+            Site.Get("/rest/services/galdarex.svc/HotlineOper/ReceiveWork");
+            Assert.That(WorkflowData.Scalar("SELECT 反映内容 + '|' + 事件状态 FROM 热线工单事件表 WHERE 热线编号 = @p0", order), Is.EqualTo("水压低|待处理"));
+            // Received again once handled: no second event, the event handled.
+            WorkflowData.Execute("UPDATE view_gis_order SET STATE = N'已处理' WHERE ORDERID = @p0", order);
+            Site.Get("/rest/services/galdarex.svc/HotlineOper/ReceiveWork");
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线工单事件表 WHERE 热线编号 = @p0 AND 事件状态 = N'已处理'", order), Is.EqualTo(1));
+        }
     }
 }
