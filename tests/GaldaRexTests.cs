@@ -78,7 +78,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, N'H27调度', @p1, N'地址', N',业务系统', 1, 1)", EventName, EventTable);
             WorkflowData.Execute("CREATE TABLE " + EventTable + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
                                  "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 地址 nvarchar(200))");
-            string caseNo = "H27-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string caseNo = "H27-" + Guid.NewGuid().ToString("N").Substring(0, 12), department = "H27部门" + caseNo.Substring(4);
             try
             {
                 Assert.That(Soap.Result(Soap.Call(Engine, EngineNs, "CreateNewCase", "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo +
@@ -97,10 +97,20 @@ namespace CityInterface.Tests
 
                 answer = CaseBox(string.Format(form, JsonService.Q("H27无此事件")));
                 Assert.That(Field(answer, "statusCode"), Is.EqualTo("1004"), answer.ToString());
+
+                // The department case box lists the same case by its handler's department, and refuses the same unknown event.
+                WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型) VALUES (@p0, 1)", department);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT @p0, MAX(机构ID) FROM FLOW_GROUPS WHERE 名称 = @p1", WorkflowData.UserA, department);
+                string dept = "/rest/services/galdarex.svc/CaseManage/GetCaseOverviewBoxWithPagingGaldaRex?pageSize=10&pageIndex=1&sortFields=&direction=&sysType=" + JsonService.Q("业务系统") +
+                              "&eventType={0}&businessType=&operType=&department=" + JsonService.Q(department) + "&eventState=&eventInfo=&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=&underDept=";
+                answer = XElement.Parse(Site.Get(string.Format(dept, JsonService.Q(EventName))));
+                Assert.That(answer.Descendants().Any(e => e.Name.LocalName.EndsWith("CaseItemNew") && Field(e, "CaseNo") == caseNo), Is.True, answer.ToString());
+                Assert.That(Field(XElement.Parse(Site.Get(string.Format(dept, JsonService.Q("H27无此事件")))), "statusCode"), Is.EqualTo("1004"));
             }
             finally
             {
                 WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (SELECT 机构ID FROM FLOW_GROUPS WHERE 名称 = @p0)", department);
                 WorkflowData.Execute("DROP TABLE " + EventTable);
                 WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", EventName);
                 WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", EventName);
