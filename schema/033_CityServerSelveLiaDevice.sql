@@ -40,3 +40,34 @@ CREATE TABLE 设备管理_系统变更记录表 (
     操作时间 datetime,
     录入时间 datetime
 );
+
+-- 287's SyncEquipAllocateInfo: a device handed to another user and department, reported as the event 设备调拨 (the
+-- values it hands on, and the event columns 302's event save writes).
+CREATE TABLE 设备管理_调拨记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    上报人名称 nvarchar(50),
+    上报人部门 nvarchar(100),
+    上报时间 datetime,
+    更新时间 datetime,
+    上报站点 nvarchar(200),
+    处理站点 nvarchar(200),
+    更新状态 nvarchar(200),
+    是否删除 int,
+    接收人名称 nvarchar(50),
+    接收部门 nvarchar(100),
+    原部门 nvarchar(100),
+    原使用人 nvarchar(50),
+    调拨备注 nvarchar(500),
+    设备编号 nvarchar(100),
+    接收人ID nvarchar(50),
+    原使用人ID nvarchar(50),
+    操作时间 datetime,
+    操作人ID nvarchar(50),
+    PcUrl nvarchar(1000),
+    AppUrl nvarchar(1000),
+    设备名称 nvarchar(200),
+    规格型号 nvarchar(100)
+);

@@ -51,6 +51,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADeviceHandedOverChangesHandsAndOneWithoutReceiverIsRefused()
+        {
+            // The sync reports its event as the user 1 (the platform's administrator).
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 规格型号, 所属部门, 责任人) VALUES (@p0, N'H27电脑', 'H27-DB-1', 'P-2', N'H27甲科', N'H27甲')", Business);
+            string allocate = "<param><equipName>H27电脑</equipName><equipNo>H27-DB-1</equipNo><oldDepartment>H27甲科</oldDepartment><newDepartment>H27乙科</newDepartment><oldUser>H27甲</oldUser>" +
+                              "<newUser>{0}</newUser><remark /><operName>H27员</operName><pcUrl>http://pc/2</pcUrl><appUrl>http://app/2</appUrl><operTime>2026-02-04 09:00:00</operTime><oldUserId>1</oldUserId><newUserId>2</newUserId><operId>27</operId></param>";
+            var answer = Soap.Call(Asmx, Ns, "SyncEquipAllocateInfo", string.Format(allocate, "H27乙"));
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("0000"), answer.OuterXml);
+            Assert.That(WorkflowData.Scalar("SELECT 所属部门 + '/' + 责任人 FROM " + Ledger + " WHERE 设备编号 = 'H27-DB-1'"), Is.EqualTo("H27乙科/H27乙"));
+            Assert.That(WorkflowData.Scalar("SELECT 接收部门 + '/' + 规格型号 + '/' + 事件名称 FROM 设备管理_调拨记录表 WHERE 设备编号 = 'H27-DB-1'"), Is.EqualTo("H27乙科/P-2/设备调拨"));
+            Assert.That(WorkflowData.Scalar("SELECT 操作类型 FROM 设备管理_设备生命周期记录表 WHERE 操作详情记录表 = N'设备管理_调拨记录表' AND 业务类型 = @p0", Business), Is.EqualTo("调拨"));
+            Assert.That(Soap.Find(Soap.Call(Asmx, Ns, "SyncEquipAllocateInfo", string.Format(allocate, "")), Ns, "statusCode").InnerText, Is.EqualTo("1000"));
+        }
+
+        [Test]
         public void APatrollersTasksByStateAndAnIdThatIsNoNumberRefused()
         {
             const string insert = "INSERT INTO 设备管理_养护任务表 (任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态) VALUES (@p0, @p1, @p2, @p3, ',98727,', @p4)";
