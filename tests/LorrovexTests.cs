@@ -220,5 +220,35 @@ namespace CityInterface.Tests
             // Another step lists the meters taken and returned, not the budget.
             Assert.That(JObject.Parse(Site.Get(path + Uri.EscapeDataString("水表领用")))["getMe"], Is.Empty);
         }
+
+        [Test]
+        public void AnOrdersCustomersAreImportedFromAWorkbookAndExported()
+        {
+            string order = "DR" + new Random().Next(100000, 999999);
+            string upload(params string[][] rows)
+            {
+                string name = "customers" + order + rows.Length + ".xls";
+                string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+                System.IO.Directory.CreateDirectory(folder);
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                var sheet = book.CreateSheet("用户");
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < rows[r].Length; c++)
+                        (sheet.GetRow(r) ?? sheet.CreateRow(r)).CreateCell(c).SetCellValue(rows[r][c]);
+                using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                    book.Write(file);
+                return Service + "ImportRecordsToTable?filePath=" + name + "&tableName=" + Uri.EscapeDataString("户表_用户信息整合表") + "&caseNo=" + order + "&operUid=1";
+            }
+            string[] head = { "ID", "客户名称", "客户地址", "水表类型" };
+            JObject imported = JObject.Parse(Site.Get(upload(head, new[] { "", "张三", "东街1号", "LXS-20" })));
+            Assert.That((string)imported["say"]["statusCode"], Is.EqualTo("0000"), imported.ToString());
+            string export = Service + "ExportRecordsFromTable?exportFields=" + Uri.EscapeDataString("客户名称,客户地址") + "&tableName=" + Uri.EscapeDataString("户表_用户信息整合表") + "&fileName=&caseNo=" + order + "&sortFields=&sort=&type=";
+            JObject printed = JObject.Parse(Site.Get(export + "print"));
+            Assert.That((string)printed["getMe"][0], Does.Contain("张三").And.Contain("东街1号"), printed.ToString());
+            Assert.That((string)JObject.Parse(Site.Get(export + "export"))["getMe"][0], Does.EndWith(".xlsx"));
+            // Refused: a customer without address, an export without table.
+            Assert.That((string)JObject.Parse(Site.Get(upload(head, new[] { "", "李四", "", "" }, new[] { "", "王五", "西街", "" })))["say"]["statusCode"], Is.EqualTo("1008"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "ExportRecordsFromTable?exportFields=&tableName=&fileName=&caseNo=&sortFields=&sort=&type=print"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
     }
 }
