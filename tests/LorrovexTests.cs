@@ -250,5 +250,19 @@ namespace CityInterface.Tests
             Assert.That((string)JObject.Parse(Site.Get(upload(head, new[] { "", "李四", "", "" }, new[] { "", "王五", "西街", "" })))["say"]["statusCode"], Is.EqualTo("1008"));
             Assert.That((string)JObject.Parse(Site.Get(Service + "ExportRecordsFromTable?exportFields=&tableName=&fileName=&caseNo=&sortFields=&sort=&type=print"))["say"]["statusCode"], Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void TheSecondPressureChecksAreCountedWithTheirExaminerAndAcceptor()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "EG" + r, accept = "SL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 二次加压形式, 二供设备厂家) values (@p0, @p1, N'花园小区', N'变频', N'甲厂')", order, accept);
+            Execute("insert into 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) values (@p0, N'二次加压确认', N'审核员', '2024-05-01 09:00:00', 1), (@p0, N'二供验收', N'验收员', '2024-05-03 09:00:00', 1)", order);
+            string path = Service + "GetCheckStatisticsInfo?dateFrom={0}&dateTo={1}&form=&manufactor=&examinePer=&checkPer=&pageIndex=1&pageSize=10&sortFields=&direction=&caseInfo=" + accept;
+            var found = System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-05-01", "2024-05-31")));
+            string field(System.Xml.Linq.XElement e, string name) => e.Descendants().Where(d => d.Name.LocalName == name).Select(d => d.Value).FirstOrDefault();
+            Assert.That(new[] { field(found, "totalRcdNum"), field(found, "审核人"), field(found, "验收负责人"), field(found, "核定加压形式") }, Is.EqualTo(new[] { "1", "审核员", "验收员", "变频" }), found.ToString());
+            // Accepted outside the period: not counted.
+            Assert.That(field(System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-06-01", "2024-06-30"))), "totalRcdNum"), Is.EqualTo("0"));
+        }
     }
 }
