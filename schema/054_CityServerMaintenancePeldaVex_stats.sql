@@ -537,3 +537,34 @@ CREATE TABLE 管段缺陷基本信息 (
 
 -- The well-entry check tasks (schema/054) by their task number (GetGasFeedBackIDInfo).
 ALTER TABLE 检查下井任务表 ADD 任务编号 nvarchar(50) NULL;
+
+-- The manhole maintenance business as 设备养护配置表 names it for GetFacilityMaintenanceList: the ledger's number, place
+-- and station, the tasks' feedback and business, and the feedback table (设备养护反馈配置表's 设备反馈表) with the
+-- columns that list reads and the station UpdateStationByTable fills from the patrol task of its point.
+ALTER TABLE 检查井台账表 ADD GIS编号 nvarchar(200), 坐标位置 nvarchar(500), 所属站点 nvarchar(200);
+ALTER TABLE 检查井任务表 ADD 反馈ID int, 业务名称 nvarchar(200);
+-- CreateMultPlanInfo's plan of a ledger row (its dates and maintainers) and the task 302's MultiTentativeInfoSave
+-- writes from it into the business's task table.
+ALTER TABLE 检查井台账表 ADD 计划养护开始时间 datetime, 计划养护结束时间 datetime, 养护人 nvarchar(500);
+ALTER TABLE 检查井任务表 ADD 计划类型 nvarchar(50), 审核状态 nvarchar(20), 任务养护人 nvarchar(500), 养护人ID nvarchar(500), 是否存在 int, 养护类型 nvarchar(50), 所属站点 nvarchar(200), 养护任务名称 varchar(200);
+CREATE TABLE 检查井养护反馈表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    养护描述 nvarchar(1000),
+    反馈时间 datetime,
+    人工 nvarchar(200),
+    材料 nvarchar(200),
+    机械 nvarchar(200),
+    养护前拍照 nvarchar(1000),
+    养护中拍照 nvarchar(1000),
+    养护后拍照 nvarchar(1000),
+    站点 nvarchar(200)
+);
+
+-- SynPatrolArea: a site order's patrol area (its ring, patrollers and the CIV_PATROL_AREA row it keeps) and the site's
+-- point, which the area's key point takes.
+ALTER TABLE 建设工地工单表 ADD AreaID int, 位置区域 nvarchar(max), 巡查人员 nvarchar(500);
+ALTER TABLE 建设工地事件表 ADD 坐标位置 nvarchar(500);
+
+-- The police reports as an event of the event box (GetEventOverviewWithPagingForPoliceEvent): the event columns that box
+-- selects from each configured main table.
+ALTER TABLE 警情信息表 ADD 事件名称 nvarchar(200), 更新时间 datetime, 上报站点 nvarchar(200), 更新状态 nvarchar(200), 坐标位置 nvarchar(500), 是否置顶 int;

@@ -187,5 +187,82 @@ namespace CityInterface.Tests
             // Refused: a flow whose order table the code does not know.
             Assert.That((string)JObject.Parse(Site.Get(Service + "GetPayRecordInfoList?caseNo=" + order + "&nodeName=&flowName=" + Uri.EscapeDataString("其他")))["say"]["statusCode"], Is.EqualTo("1008"));
         }
+
+        [Test]
+        public void APaymentNoticeIsEnteredAndTheOrdersSumsKept()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "FF" + r, flow = "户表流程" + r;
+            Execute("insert into 工单流程节点配置表 (流程名称, 节点名称, 表名) values (@p0, N'通知缴费', '户表报装工单表')", flow);
+            Execute("insert into 户表报装工单表 (工单编号, 应收工程款) values (@p0, 1000)", order);
+            string path = Service + "AddPayRecordInfo?nodeName=" + Uri.EscapeDataString("通知缴费") + "&flowName=" + Uri.EscapeDataString(flow);
+            JObject added = JObject.Parse(Site.Post(path, "{\"工单编号\":\"" + order + "\",\"项目工程款\":300,\"总计\":300,\"付费截止日期\":\"2024-06-01\",\"付费说明\":\"\",\"操作人\":\"admin\"}"));
+            Assert.That(new[] { (string)added["statusCode"], (string)added["errMsg"] }, Is.EqualTo(new[] { "0000", "" }), added.ToString());
+            Assert.That(Scalar("select 付费状态 from 户表_用户付费信息表 where 工单编号 = @p0 and 付费编号 like '2%'", order), Is.EqualTo("未付费"));
+            Assert.That(Scalar("select cast(cast(未收总金额 as int) as varchar) + '|' + cast(cast(剩余总金额 as int) as varchar) from 户表报装工单表 where 工单编号 = @p0", order), Is.EqualTo("300|700"));
+            // Refused: an order the flow's table does not hold keeps no sums.
+            Assert.That((string)JObject.Parse(Site.Post(path, "{\"工单编号\":\"无" + order + "\",\"总计\":1}"))["errMsg"], Does.Contain("失败"));
+        }
+
+        [Test]
+        public void AnOrdersMeterBudgetIsPricedFromTheMeterLibrary()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "YS" + r, meter = "表型" + r;
+            Execute("insert into 户表报装工单表 (工单编号) values (@p0)", order);
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE) values (@p0, 'DN20', '40')", meter);
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE) values (@p0, 'DN20', '50')", meter);
+            foreach (string kind in new[] { "新装", "换表", "拆表" })
+                Execute("insert into 户表_用户信息整合表 (工单编号, 水表类型, 表径, 表务类型, 是否删除) values (@p0, @p1, 'DN20', @p2, 0)", order, meter, kind);
+            string path = Service + "GetMeterBudgetInfo?caseNo=" + order + "&name=admin&nodeName=";
+            JObject budget = JObject.Parse(Site.Get(path + Uri.EscapeDataString("水表预算")));
+            Assert.That(budget["getMe"].Count(), Is.EqualTo(1), budget.ToString());
+            Assert.That(new[] { (double)budget["getMe"][0]["num"], (double)budget["getMe"][0]["unitPrice"], (double)budget["getMe"][0]["totalPrice"] }, Is.EqualTo(new[] { 2.0, 50, 100 }));
+            Assert.That(Convert.ToDouble(Scalar("select 水表预算汇总价格 from 户表报装工单表 where 工单编号 = @p0", order)), Is.EqualTo(100));
+            // Another step lists the meters taken and returned, not the budget.
+            Assert.That(JObject.Parse(Site.Get(path + Uri.EscapeDataString("水表领用")))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AnOrdersCustomersAreImportedFromAWorkbookAndExported()
+        {
+            string order = "DR" + new Random().Next(100000, 999999);
+            string upload(params string[][] rows)
+            {
+                string name = "customers" + order + rows.Length + ".xls";
+                string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+                System.IO.Directory.CreateDirectory(folder);
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                var sheet = book.CreateSheet("用户");
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < rows[r].Length; c++)
+                        (sheet.GetRow(r) ?? sheet.CreateRow(r)).CreateCell(c).SetCellValue(rows[r][c]);
+                using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                    book.Write(file);
+                return Service + "ImportRecordsToTable?filePath=" + name + "&tableName=" + Uri.EscapeDataString("户表_用户信息整合表") + "&caseNo=" + order + "&operUid=1";
+            }
+            string[] head = { "ID", "客户名称", "客户地址", "水表类型" };
+            JObject imported = JObject.Parse(Site.Get(upload(head, new[] { "", "张三", "东街1号", "LXS-20" })));
+            Assert.That((string)imported["say"]["statusCode"], Is.EqualTo("0000"), imported.ToString());
+            string export = Service + "ExportRecordsFromTable?exportFields=" + Uri.EscapeDataString("客户名称,客户地址") + "&tableName=" + Uri.EscapeDataString("户表_用户信息整合表") + "&fileName=&caseNo=" + order + "&sortFields=&sort=&type=";
+            JObject printed = JObject.Parse(Site.Get(export + "print"));
+            Assert.That((string)printed["getMe"][0], Does.Contain("张三").And.Contain("东街1号"), printed.ToString());
+            Assert.That((string)JObject.Parse(Site.Get(export + "export"))["getMe"][0], Does.EndWith(".xlsx"));
+            // Refused: a customer without address, an export without table.
+            Assert.That((string)JObject.Parse(Site.Get(upload(head, new[] { "", "李四", "", "" }, new[] { "", "王五", "西街", "" })))["say"]["statusCode"], Is.EqualTo("1008"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "ExportRecordsFromTable?exportFields=&tableName=&fileName=&caseNo=&sortFields=&sort=&type=print"))["say"]["statusCode"], Is.EqualTo("1001"));
+        }
+
+        [Test]
+        public void TheSecondPressureChecksAreCountedWithTheirExaminerAndAcceptor()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "EG" + r, accept = "SL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 二次加压形式, 二供设备厂家) values (@p0, @p1, N'花园小区', N'变频', N'甲厂')", order, accept);
+            Execute("insert into 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) values (@p0, N'二次加压确认', N'审核员', '2024-05-01 09:00:00', 1), (@p0, N'二供验收', N'验收员', '2024-05-03 09:00:00', 1)", order);
+            string path = Service + "GetCheckStatisticsInfo?dateFrom={0}&dateTo={1}&form=&manufactor=&examinePer=&checkPer=&pageIndex=1&pageSize=10&sortFields=&direction=&caseInfo=" + accept;
+            var found = System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-05-01", "2024-05-31")));
+            string field(System.Xml.Linq.XElement e, string name) => e.Descendants().Where(d => d.Name.LocalName == name).Select(d => d.Value).FirstOrDefault();
+            Assert.That(new[] { field(found, "totalRcdNum"), field(found, "审核人"), field(found, "验收负责人"), field(found, "核定加压形式") }, Is.EqualTo(new[] { "1", "审核员", "验收员", "变频" }), found.ToString());
+            // Accepted outside the period: not counted.
+            Assert.That(field(System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-06-01", "2024-06-30"))), "totalRcdNum"), Is.EqualTo("0"));
+        }
     }
 }

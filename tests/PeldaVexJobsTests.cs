@@ -1,0 +1,136 @@
+using System;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 054_CityServerMaintenancePeldaVex's jobs that pick their tables from configuration (设备养护配置表, 工单事件配置表)
+    /// or keep the patrol areas' and feedback rows' stations, each test with its own configuration rows and names.
+    /// </summary>
+    [TestFixture]
+    public class PeldaVexJobsTests
+    {
+        private const string Service = "/rest/services/maintenance/peldavex.svc/";
+
+        private static JObject Get(string path) => JObject.Parse(Site.Get(Service + path));
+
+        private static readonly Random Rnd = new Random();
+
+        private static string Own(string prefix) => prefix + Rnd.Next(100000, 999999);
+
+        [Test]
+        public void AMaintenanceBusinessIsListedFromItsConfiguredTables()
+        {
+            string biz = Own("井养护"), place = Own("西路");
+            Execute("insert into 设备养护配置表 (业务名称, 设备台账表, 设备任务表) values (@p0, '检查井台账表', '检查井任务表')", biz);
+            Execute("insert into 设备养护反馈配置表 (业务名称, 设备反馈表) values (@p0, '检查井养护反馈表')", biz);
+            Execute("insert into 检查井台账表 (位置, GIS编号) values (@p0, N'J9')", place);
+            Execute("insert into 检查井养护反馈表 (养护描述, 反馈时间, 养护前拍照, 站点) values (N'清淤', '2024-05-01 09:00:00', N'a.jpg', N'一站')");
+            Execute("insert into 检查井任务表 (计划ID, 反馈ID, 业务名称) values ((select max(ID) from 检查井台账表 where 位置 = @p0), (select max(ID) from 检查井养护反馈表), @p1)", place, biz);
+            JObject list = Get("Statistics/GetFacilityMaintenanceList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&facilityType=" + Uri.EscapeDataString(biz) + "&location=" + Uri.EscapeDataString(place) + "&eventInfo=&station=");
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["业务名称"], (string)list["getMe"][0]["GIS编号"], (string)list["getMe"][0]["问题描述"] }, Is.EqualTo(new[] { biz, "J9", "清淤" }));
+            // Refused: a business the configuration does not hold.
+            Assert.That((string)Get("Statistics/GetFacilityMaintenanceList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&facilityType=" + Uri.EscapeDataString("无" + biz) + "&location=&eventInfo=&station=")["say"]["statusCode"], Is.EqualTo("1003"));
+        }
+
+        [Test]
+        public void LedgerRowsGetTheirPlannedMaintenanceTasks()
+        {
+            string biz = Own("井计划"), man = Own("养护员");
+            Execute("insert into 设备养护配置表 (业务名称, 任务编码前缀, 设备台账表, 设备任务表) values (@p0, 'JP', '检查井台账表', '检查井任务表')", biz);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into 检查井台账表 (位置, GIS编号, 所属站点, 计划养护开始时间, 计划养护结束时间, 养护人) values (@p0, N'J7', N'一站', '2024-05-01', '2024-05-08', @p0)", man);
+            object ledger = Scalar("select ID from 检查井台账表 where 位置 = @p0", man);
+            JObject made = Get("CreateMultPlanInfo?data=" + Uri.EscapeDataString(biz + ":" + ledger) + "&keepType=" + Uri.EscapeDataString("清淤"));
+            Assert.That((string)made["say"]["statusCode"], Is.EqualTo("0000"), made.ToString());
+            string code = (string)made["getMe"][0][0];
+            Assert.That(code, Does.StartWith("JP"));
+            Assert.That(Scalar("select 审核状态 + '|' + 任务养护人 + '|' + 养护类型 from 检查井任务表 where 任务编号 = @p0", code), Is.EqualTo("已分派|" + man + "|清淤"));
+            // Refused: a business the configuration does not hold.
+            Assert.That((string)Get("CreateMultPlanInfo?data=" + Uri.EscapeDataString("无" + biz + ":" + ledger) + "&keepType=")["say"]["statusCode"], Is.EqualTo("1005"));
+        }
+
+        [Test]
+        public void AFeedbackRowTakesTheStationOfItsPatrolTask()
+        {
+            string station = Own("站");
+            Execute("insert into 检查井养护反馈表 (养护描述) values (@p0)", station);
+            int fb = Convert.ToInt32(Scalar("select ID from 检查井养护反馈表 where 养护描述 = @p0", station));
+            Execute("insert into CIV_PATROL_TASK (Station, Description) values (@p0, @p0)", station);
+            Execute("insert into CIV_PATROL_TASK_POINT (TaskID, FeedbackID, FeedbackTable) values ((select max(ID) from CIV_PATROL_TASK where Description = @p0), @p1, '检查井养护反馈表')", station, fb);
+            Assert.That((string)Get("Statistics/UpdateStationByTable?tableName=检查井养护反馈表")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select 站点 from 检查井养护反馈表 where ID = @p0", fb), Is.EqualTo(station));
+            // Refused: a table name that is no plain name.
+            Assert.That((string)Get("Statistics/UpdateStationByTable?tableName=" + Uri.EscapeDataString("a;b"))["errMsg"], Is.EqualTo("无效的表名"));
+        }
+
+        [Test]
+        public void APatrolAreaTakesTheStationsOfItsPatrollers()
+        {
+            string r = Rnd.Next(100000, 999999).ToString(), man = "巡" + r, area = "区" + r;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 2)", "站点_" + r);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) values ((select max(用户ID) from FLOW_USERS where 名称 = @p0), (select max(机构ID) from FLOW_GROUPS where 名称 = @p1))", man, "站点_" + r);
+            Execute("insert into CIV_PATROL_AREA (Name, UserNames, IsExist) values (@p0, @p1, 1)", area, "," + man + ",");
+            Execute("insert into CIV_PATROL_AREA (Name, UserNames, IsExist) values (@p0, @p1, 0)", "旧" + area, "," + man + ",");
+            Assert.That((string)Get("RefreshTable")["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("select Station from CIV_PATROL_AREA where Name = @p0", area), Is.EqualTo(",站点_" + r + ","));
+            // An area no longer in use keeps no station.
+            Assert.That(Scalar("select Station from CIV_PATROL_AREA where Name = @p0", "旧" + area), Is.EqualTo(DBNull.Value));
+        }
+
+        [Test]
+        public void ASiteUnderSupervisionGetsItsPatrolAreaAndKeyPoint()
+        {
+            string r = Rnd.Next(100000, 999999).ToString(), man = "工巡" + r, order = "GD" + r, idle = "GX" + r;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (@p0, 2)", "站点_工" + r);
+            Execute("insert into FLOW_USERS (名称) values (@p0)", man);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) values ((select max(用户ID) from FLOW_USERS where 名称 = @p0), (select max(机构ID) from FLOW_GROUPS where 名称 = @p1))", man, "站点_工" + r);
+            foreach (string[] o in new[] { new[] { order, "工地监管" }, new[] { idle, "工地登记" } })
+            {
+                Execute("insert into 建设工地工单表 (工单编号, 工地名称, 位置区域, 巡查人员) values (@p0, @p1, '{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}', @p2)", o[0], "工地" + o[0], man);
+                Execute("insert into 建设工地事件表 (工单编号, 事件编号, 工地类别, 坐标位置) values (@p0, @p0, N'房建', N'5,5')", o[0]);
+                Execute("insert into 工单流程状态表 (事件编号, 工单编号, 流程名称, 是否结束) values (@p0, @p0, N'工地流程', 0)", o[0]);
+                Execute("insert into FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称) select coalesce(max(ID0), 0) + 1, @p0, N'工地流程', @p1 from FLOWDOINGCASE", o[0], o[1]);
+            }
+            Assert.That((string)Get("SynPatrolArea")["statusCode"], Is.EqualTo("0000"));
+            string name = "工地" + order + "|" + order + "|房建";
+            Assert.That(Scalar("select UserNames + '|' + cast(AreaType as varchar) from CIV_PATROL_AREA where Name = @p0 and IsExist = 1", name), Is.EqualTo("," + man + ",|1"));
+            Assert.That(Scalar("select k.Geometry from CIV_PATROL_KEYPOINT k join 建设工地工单表 t on t.AreaID = k.AreaID where t.工单编号 = @p0", order), Is.EqualTo("5,5"));
+            // A site whose case is not under supervision gets no area.
+            Assert.That(Scalar("select AreaID from 建设工地工单表 where 工单编号 = @p0", idle), Is.EqualTo(DBNull.Value));
+        }
+
+        [Test]
+        public void PoliceReportsAreListedInTheEventBox()
+        {
+            string ev = Own("警情"), code = Own("JQ");
+            Execute("insert into 工单事件配置表 (业务类型, 事件名称, 事件主表, 是否上报, 摘要字段) values (N'排水事件', @p0, '警情信息表', 1, N'事发地址')", ev);
+            Execute("insert into 警情信息表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 更新时间, 事发地址, 积水深度, 坐标位置) values (@p0, @p1, N'待处理', N'王五', '2024-05-01 09:00:00', '2024-05-01 09:00:00', N'北路', N'0.3', N'5,6')", ev, code);
+            string box = "EventManage/GetEventOverviewWithPagingForPoliceEvent?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("上报时间") + "&direction=desc&userID=&station=&businessType=&eventState=&eventName={0}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=";
+            JObject list = Get(string.Format(box, Uri.EscapeDataString(ev)));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["EventCode"], (string)list["getMe"][0]["积水深度"], (string)list["getMe"][0]["积水面积"], (string)list["getMe"][0]["XY"] }, Is.EqualTo(new[] { code, "0.3", "0", "5,6" }));
+            // Refused: an event the configuration does not hold.
+            Assert.That((string)Get(string.Format(box, Uri.EscapeDataString("无" + ev)))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void TunnelProblemsAreListedWithTheirRepairs()
+        {
+            string ev = Own("隧道问题"), kind = Own("风机"), code = Own("SD");
+            Execute("insert into 工单事件配置表 (业务类型, 事件名称, 事件主表) values (N'设备问题管理', @p0, '隧道问题事件表')", ev);
+            Execute("insert into 隧道问题事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 故障设施类型, 事件类型) values (@p0, @p1, N'待处理', N'张三', '2024-05-01 09:00:00', @p2, N'损坏')", ev, code, kind);
+            Execute("insert into 工单流程状态表 (事件编号, 工单编号) values (@p0, @p0)", code);
+            Execute("insert into 隧道设备维修过程表 (工单编号, 维修后照片, 处理人员) values (@p0, N'b.jpg', N'李四')", code);
+            JObject list = Get("Statistics/GetTunnelPatrolAndDealList?pageSize=10&pageIndex=1&dateFrom=2024-04-01&dateTo=2024-06-01&eventType=" + Uri.EscapeDataString(ev) + "&eventInfo=" + Uri.EscapeDataString(kind));
+            Assert.That((int)list["totalRcdNum"], Is.EqualTo(1), list.ToString());
+            Assert.That(new[] { (string)list["getMe"][0]["事件编号"], (string)list["getMe"][0]["处置后照片"] }, Is.EqualTo(new[] { code, "b.jpg" }));
+            // An event kind the configuration does not hold lists nothing.
+            Assert.That(Get("Statistics/GetTunnelPatrolAndDealList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=" + Uri.EscapeDataString("无" + ev) + "&eventInfo=")["getMe"], Is.Empty);
+        }
+    }
+}
