@@ -127,6 +127,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void StationBoundsAreSavedAsTheWQMSGivesThem()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID = 4012; DELETE FROM CIV_MONITOR_TAG WHERE TagID = 40121; DELETE FROM CIV_MONITOR_BOUNDARY WHERE TagID = 40121");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4012, '水质站4012', '西区')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (40121, 4012, '浊度', 'NTU')");
+            Func<string, string> save = json => (string)JToken.Parse(Site.Get(Service + "SaveBoundaryForWQMS?value=" + Uri.EscapeDataString(json)));
+
+            Assert.That(save("{\"4012\":{\"浊度\":{\"dMin\":\"0.1\",\"dMax\":\"1\",\"nMin\":\"\",\"nMax\":\"1.5\"}}}"), Is.EqualTo("保存成功"));
+            Assert.That(save("{\"4012\":{\"浊度\":{\"dMin\":\"0.2\",\"dMax\":\"0.9\",\"nMin\":\"0.1\",\"nMax\":\"1.5\"}}}"), Is.EqualTo("保存成功"));
+            JToken bound = JObject.Parse(Site.Get(Service + "GetBoundaryForWQMS"))["4012"]["浊度"];
+            Assert.That((string)bound["dMin"] + "/" + bound["dMax"] + "/" + bound["nMin"] + "/" + bound["nMax"], Is.EqualTo("0.2/0.9/0.1/1.5"));
+
+            Assert.That(save("{\"4012\":{\"余氯\":{\"dMin\":\"0.3\"}}}"), Is.EqualTo("4012站点无参数余氯"));
+            Assert.That(save("{}"), Is.EqualTo("无数据保存"));
+            Assert.That(save("4012"), Does.StartWith("边界格式不正确"));
+        }
+
+        [Test]
         public void RawWaterMonthFormIsGivenFromItsTemplateAndSaved()
         {
             WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_INIT WHERE StationName = '水厂4021'; DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '水厂4021'");

@@ -98,7 +98,7 @@ namespace CityServer.Common
         /// <summary>
         /// 有某类传感器的站点（可再限站点类型），每站带这类传感器
         /// </summary>
-        private static List<CompressorStationMonitorProductItem> StationsWith(string sensorKind, string stationKind)
+        internal static List<CompressorStationMonitorProductItem> StationsWith(string sensorKind, string stationKind)
         {
             return SensorRows().Where(r => IsKind(r, sensorKind) && (stationKind == null || r.stationTypeName.Contains(stationKind)))
                 .GroupBy(r => r.stationID).Select(g => new CompressorStationMonitorProductItem

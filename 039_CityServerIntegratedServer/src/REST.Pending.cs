@@ -116,7 +116,6 @@ namespace CityServer.IntegratedServer
         public OperResult DeleteProduceRecord(string factory, string tableName, string fileName) => throw Pending();
         public int BuildEmergencePlan(string stationName,string title,string content,string reporter,string department) => throw Pending();
         public int BuildEmergencePlanPost(Stream stream) => throw Pending();
-        public System.ServiceModel.Channels.Message YeWeiMonitorProduct() => throw Pending();
         public System.ServiceModel.Channels.Message GetCaiYangHistoryCurve(string xid, string sid, string time) => throw Pending();
         public System.ServiceModel.Channels.Message GetPressureValue() => throw Pending();
         public System.ServiceModel.Channels.Message monitorSCTeamShift(string lastTime) => throw Pending();

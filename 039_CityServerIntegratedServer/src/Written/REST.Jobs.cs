@@ -426,6 +426,19 @@ namespace CityServer.IntegratedServer
             return new CityServer.Common.REST().ShuiLiangMonitorProduct();
         }
 
+        /// <summary>各站的液位: the stations' sensors of the type 液位 (072's clear water tanks), as 012's pressure and flow products.</summary>
+        public Message YeWeiMonitorProduct()
+        {
+            try
+            {
+                return JsonText(CityServer.Common.REST.StationsWith("液位", null).Select(s => new { s.stationID, s.stationName, s.x, s.y, s.address, sensors = s.ylSensor }));
+            }
+            catch (Exception ex)
+            {
+                return WebOperationContext.Current.CreateTextResponse(Utils.ToJSONFault(ex.Message), "application/json; charset=utf-8");
+            }
+        }
+
         /// <summary>The sensors' current readings (072's real-time query of the sensors), in its order.</summary>
         public List<ScadaSensorItem> TableMonitoring(string sensorIDs)
         {

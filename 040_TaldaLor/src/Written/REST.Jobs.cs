@@ -166,5 +166,63 @@ where a.TagID=b.TagID and b.StationID=c.StationID and (@stationType is null or c
         {
             return WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(Boundaries(null)), "application/json; charset=utf-8");
         }
+
+        /// <summary>
+        /// 保存站点边界: the bounds in GetBoundaryForWQMS's JSON (station ID, parameter, day dMin/dMax, night nMin/nMax; a blank
+        /// bound is none) set on CIV_MONITOR_BOUNDARY for the station's tag of that parameter; nothing is saved when one is unknown.
+        /// </summary>
+        public string SaveBoundaryForWQMS(string value)
+        {
+            Dictionary<string, Dictionary<string, BoundaryBase>> bounds;
+            try
+            {
+                bounds = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, BoundaryBase>>>(value ?? "");
+            }
+            catch (Newtonsoft.Json.JsonException ex)
+            {
+                return "边界格式不正确：" + ex.Message;
+            }
+            if (bounds == null || bounds.Values.All(p => p == null || p.Count == 0))
+            {
+                return "无数据保存";
+            }
+            Dictionary<int, BoundaryBase> tags = new Dictionary<int, BoundaryBase>();
+            foreach (var station in bounds.Where(s => s.Value != null))
+            {
+                foreach (var param in station.Value)
+                {
+                    DataTable dt = Select("select TagID from CIV_MONITOR_TAG where StationID=@StationID and ParamName=@ParamName",
+                        new List<SqlParameter> { new SqlParameter("@StationID", station.Key), new SqlParameter("@ParamName", param.Key) });
+                    if (dt.Rows.Count == 0)
+                    {
+                        return station.Key + "站点无参数" + param.Key;
+                    }
+                    tags[Convert.ToInt32(dt.Rows[0]["TagID"])] = param.Value ?? new BoundaryBase();
+                }
+            }
+            Func<string, object> bound = b => string.IsNullOrWhiteSpace(b) ? (object)DBNull.Value : b;
+            using (SqlConnection conn = new SqlConnection(ConnectionStringManager.SCADAConnectionString))
+            {
+                conn.Open();
+                foreach (var tag in tags)
+                {
+                    using (SqlCommand command = conn.CreateCommand())
+                    {
+                        command.Parameters.AddWithValue("@TagID", tag.Key);
+                        command.Parameters.AddWithValue("@dLow", bound(tag.Value.dMin));
+                        command.Parameters.AddWithValue("@dHigh", bound(tag.Value.dMax));
+                        command.Parameters.AddWithValue("@nLow", bound(tag.Value.nMin));
+                        command.Parameters.AddWithValue("@nHigh", bound(tag.Value.nMax));
+                        command.CommandText = "update CIV_MONITOR_BOUNDARY set dLow=@dLow, dHigh=@dHigh, nLow=@nLow, nHigh=@nHigh where TagID=@TagID";
+                        if (command.ExecuteNonQuery() == 0)
+                        {
+                            command.CommandText = "insert into CIV_MONITOR_BOUNDARY(TagID, dLow, dHigh, nLow, nHigh) values(@TagID, @dLow, @dHigh, @nLow, @nHigh)";
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                }
+            }
+            return "保存成功";
+        }
     }
 }

@@ -32,7 +32,6 @@ namespace CityServer.IntegratedServer.GarteRel
         public ScadaTag[] ScadaTagsPost(Stream stream) => throw Pending();
         public CameraStation[] CameraStations(string stationIDs, string names) => throw Pending();
         public Camera[] Cameras(string stationIDs, string stationNames) => throw Pending();
-        public string SaveBoundaryForWQMS(string value) => throw Pending();
         public ParamAlarm[] GetStationAlarm() => throw Pending();
         public StationAlarm2[] GetStationAlarm2(string stationType) => throw Pending();
         public string SaveStationBoundary(string stationIDs, string paramNames, string values) => throw Pending();
