@@ -58,8 +58,6 @@ namespace CityServer.IntegratedServer
         public GetRealTimeAlarmResult GetRealTimeAlarm(string sensorIDList) => throw Pending();
         public GetHistoryAlarmResult GetHistoryAlarm(string alarmType, string startDate, string endDate) => throw Pending();
         public GetAlarmInfoResult GetAlarmInfo(string stationName, string dataKindName) => throw Pending();
-        public List<string> GetAlarmInfoStationName() => throw Pending();
-        public List<string> GetAlarmInfoDataKindName() => throw Pending();
         public GetGongShuiLiangReportInfoResult GetGongShuiLiangReportInfo(string date) => throw Pending();
         public SetGongShuiLiangReportInfoResult SetGongShuiLiangReportInfo(string date,string info) => throw Pending();
         public SetGongShuiLiangReportInfoResult SetGongShuiLiangReportInfoPost(Stream requestStream) => throw Pending();

@@ -426,6 +426,31 @@ namespace CityServer.IntegratedServer
             return new CityServer.Common.REST().ShuiLiangMonitorProduct();
         }
 
+        #region 调度简报: the alarms' stations and data kinds (SensorAlertHistory of the sensors, as the part's alarm history reads it)
+        private static List<string> AlarmNames(string column)
+        {
+            string message;
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select distinct " + column + @" Name from SensorAlertHistory a join Sensor b on a.SensorID = b.ID
+                            join Station c on b.StationID = c.ID left join SensorType f on b.SensorTypeID = f.ID left join DataKind g on f.DataKindID = g.ID
+                            where " + column + " is not null order by " + column, ConnectionStringManager.SCADAConnectionString, out message);
+            if (!string.IsNullOrEmpty(message))
+            {
+                throw new Exception(message);
+            }
+            return dt.Rows.Cast<DataRow>().Select(r => r["Name"].ToString()).ToList();
+        }
+
+        public List<string> GetAlarmInfoStationName()
+        {
+            return AlarmNames("c.Name");
+        }
+
+        public List<string> GetAlarmInfoDataKindName()
+        {
+            return AlarmNames("g.Name");
+        }
+        #endregion
+
         /// <summary>各站的液位: the stations' sensors of the type 液位 (072's clear water tanks), as 012's pressure and flow products.</summary>
         public Message YeWeiMonitorProduct()
         {
