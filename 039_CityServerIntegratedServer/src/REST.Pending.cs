@@ -127,8 +127,6 @@ namespace CityServer.IntegratedServer
         public System.ServiceModel.Channels.Message SheBeiTaiZhangPost(string stationName) => throw Pending();
         public bool GetArea() => throw Pending();
         public List<PipeSummaryData> PipeSummary(string dateFrom, string dateTo) => throw Pending();
-        public List<ScadaThematicMapData> ScadaThematicMap(string category) => throw Pending();
-        public HistoryCurvResult HistoryCurvQuery(string sensorID, string dateFrom, string dateTo) => throw Pending();
         public List<FactorySupply> FactorySupplyMonthReport(string year, string month) => throw Pending();
         public List<AreaSupply> AreaSupplyMonthReport(string year, string month) => throw Pending();
         public List<BusinessAreaSupply> BusinessAreaSupplyMonthReport(string year, string month) => throw Pending();

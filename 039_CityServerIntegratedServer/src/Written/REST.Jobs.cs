@@ -473,11 +473,75 @@ namespace CityServer.IntegratedServer
             {
                 throw new Exception(errMsg);
             }
-            return stations.Values.SelectMany(s => s).SelectMany(s => s.sensorItemList).Select(s => new ScadaSensorItem
+            return stations.Values.SelectMany(s => s).SelectMany(s => s.sensorItemList).Select(ToScadaSensorItem).ToList();
+        }
+
+        private static ScadaSensorItem ToScadaSensorItem(CityServer.DataTypes.SensorItem s)
+        {
+            return new ScadaSensorItem
             {
                 id = s.sensorID, name = s.sensorName, time = s.lastTime, value = DBTool.ToDouble(s.lastValue), unit = s.unit,
                 formatValue = s.formatValue, state = ScadaHelper.GetAlarmState(s.alarm.ToString())
+            };
+        }
+
+        /// <summary>
+        /// Scada专题图: the stations of a station type (Station's point, scales, area and address) with their sensors'
+        /// current readings by sensor type (072's real-time query of the stations, as 083 groups a category's sensors).
+        /// </summary>
+        public List<ScadaThematicMapData> ScadaThematicMap(string category)
+        {
+            string message;
+            DataTable dt = DataBaseHelper.ExecuteDataTable(@"select s.ID, s.Name, s.X, s.Y, s.MinScale, s.MaxScale, s.areaName, s.Address from Station s join StationType t on s.StationTypeID = t.ID
+                            where t.Name = @category and isnull(s.是否停用, 0) = 0 order by isnull(s.[Order], 99999), s.ID", ConnectionStringManager.SCADAConnectionString,
+                new[] { new SqlParameter("@category", (object)category ?? DBNull.Value) }, out message);
+            if (!string.IsNullOrEmpty(message))
+            {
+                throw new Exception(message);
+            }
+            List<ScadaThematicMapData> result = dt.Rows.Cast<DataRow>().Select(r => new ScadaThematicMapData
+            {
+                stationID = DBTool.ToString(r["ID"]), stationName = DBTool.ToString(r["Name"]), geometry = DBTool.ToString(r["X"]) + "," + DBTool.ToString(r["Y"]),
+                minScale = DBTool.ToString(r["MinScale"]), maxScale = DBTool.ToString(r["MaxScale"]), areaName = DBTool.ToString(r["areaName"]), address = DBTool.ToString(r["Address"])
             }).ToList();
+            if (result.Count == 0)
+            {
+                return result;
+            }
+            string errMsg, stationName;
+            var sensors = CityServer.SCADAServer.Product.GetRealTimeScada(string.Join(",", result.Select(st => st.stationID)), "", out errMsg, out stationName);
+            if (!string.IsNullOrEmpty(errMsg))
+            {
+                throw new Exception(errMsg);
+            }
+            foreach (ScadaThematicMapData station in result.Where(st => sensors.ContainsKey(st.stationID)))
+            {
+                station.classes = sensors[station.stationID].Select(c => new ClassesItem { name = c.sensorTypeName, sensors = c.sensorItemList.Select(ToScadaSensorItem).ToList() }).ToList();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 历史曲线: a sensor's history over the period (072's history: minutes of a day, hours of a week, days beyond) with
+        /// its period and each value formatted as its data kind gives.
+        /// </summary>
+        public HistoryCurvResult HistoryCurvQuery(string sensorID, string dateFrom, string dateTo)
+        {
+            CityServer.DataTypes.HistoryScadaData history = CityServer.SCADAServer.Product.GetHistoryScada(sensorID, dateFrom, dateTo, 0);
+            if (!history.success)
+            {
+                throw new Exception(history.message);
+            }
+            string message;
+            DataTable dt = DataBaseHelper.ExecuteDataTable(@"select k.Format from Sensor b left join SensorType t on b.SensorTypeID = t.ID left join DataKind k on t.DataKindID = k.ID
+                            where b.ID = @id", ConnectionStringManager.SCADAConnectionString, new[] { new SqlParameter("@id", (object)sensorID ?? DBNull.Value) }, out message);
+            string format = dt.Rows.Count > 0 ? DBTool.ToString(dt.Rows[0]["Format"]) : "";
+            HistoryCurvResult result = new HistoryCurvResult { period = history.minPeriod };
+            result.datas = history.historyItemList.Select(h => new dataItem
+            {
+                time = h.valueTime, value = h.value, formatValue = CityServer.SCADAServer.Product.GetFormatValue(h.value.ToString(), format)
+            }).ToList();
+            return result;
         }
 
         public List<ScadaSensorItem> TableMonitoringPost(string sensorIDs)
