@@ -85,7 +85,6 @@ namespace CityServer.IntegratedServer
         public System.ServiceModel.Channels.Message GetDDTableDataNew1() => throw Pending();
         public System.ServiceModel.Channels.Message GetRegionalWaterSupplyData() => throw Pending();
         public System.ServiceModel.Channels.Message GetJianCeDianByArea(string area) => throw Pending();
-        public System.ServiceModel.Channels.Message GetJiaYaZhanByArea(string area) => throw Pending();
         public BoosterResult GetRepairRecordList(string propertyID,string start, string end, string from, string to) => throw Pending();
         public OperResult AddDangerRecord(Stream stream) => throw Pending();
         public OperResult ModifyDangerRecord(Stream stream) => throw Pending();

@@ -568,6 +568,12 @@ namespace CityServer.IntegratedServer
             return result;
         }
 
+        /// <summary>加压站 of an area: the boosters whose station is in the area (012's list, as GetBoosterList gives them).</summary>
+        public Message GetJiaYaZhanByArea(string area)
+        {
+            return JsonText(new CityServer.Common.REST().GetBoosterList(area, null, 0, 0, "booster").boosterList);
+        }
+
         public BoosterResult GetPropertyList(string boosterID, string from, string to)
         {
             string err;
