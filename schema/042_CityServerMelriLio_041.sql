@@ -30,3 +30,12 @@ ALTER TABLE 设备养护消防栓记录表 ADD 与GIS吻合情况 nvarchar(50) N
 ALTER TABLE 普查问题上报事件表 ADD GIS图层 nvarchar(50) NULL;
 -- The work order of the facilities' event that a survey problem belongs to (041's WorkContextSync).
 ALTER TABLE 普查问题上报事件表 ADD 附属设施工单编号 varchar(50) NULL;
+-- What a survey problem's assignment to the repair system (041's CaseManageOper.pcAassign) reads of it.
+ALTER TABLE 普查问题上报事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 维护内容 nvarchar(200) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 处结时限 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 联系电话 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 工作内容 nvarchar(500) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 设备选择 nvarchar(200) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 设施编号 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 设施口径 nvarchar(50) NULL;

@@ -1,6 +1,9 @@
 using System;
+using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 using System.Net;
+using CityInterface.Stubs;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -301,6 +304,192 @@ namespace CityInterface.Tests
             finally
             {
                 WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = @p0", number);
+            }
+        }
+
+        /// <summary>The organisation platform's interface settings (组织机构同步接口配置): its address the HTTP stand-in on 127.0.0.1.</summary>
+        private static void OrgSyncSettings()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410110 AND 410113");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410110, N'组织机构同步接口配置', '', -1), (410111, 'clientId', 'c041', 410110), " +
+                "(410112, 'key', 'k041', 410110), (410113, 'url', 'http://127.0.0.1:8121', 410110)");
+            // The organisation's root (机构ID 1), under which the top departments go.
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) SELECT 1, N'全部', 1, '1', 0 WHERE NOT EXISTS (SELECT 1 FROM FLOW_GROUPS WHERE 机构ID = 1)");
+        }
+
+        private static string DepartmentOf(string account)
+        {
+            return Convert.ToString(WorkflowData.Scalar("SELECT g.名称 FROM FLOW_USERS u JOIN FLOW_USER_ROLE r ON u.用户ID = r.用户ID JOIN FLOW_GROUPS g ON r.机构ID = g.机构ID WHERE u.工号 = @p0 AND g.类型 = 1", account));
+        }
+
+        [Test]
+        public void TheOrganisationPlatformsDepartmentsAndUsersAreTakenAndAWrongKeyIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string company = "RV041公司" + key, account = "rv041o" + key;
+            JArray departments = new JArray(new JObject { ["_id"] = "d1", ["name"] = company, ["remark"] = "",
+                ["children"] = new JArray(new JObject { ["_id"] = "d2", ["name"] = company + "一部", ["remark"] = "" }) });
+            JArray users = new JArray(new JObject { ["_id"] = "u1", ["account"] = account, ["name"] = "RV041职员", ["mobile"] = "13900000041", ["group"] = "d2" });
+            OrgSyncSettings();
+            try
+            {
+                using (new SmsGateway("http://*:8121/").OrgSync("c041", "other", departments, users))
+                    Assert.That((string)Call("GET", "SyncGroupsAndUserForDaData"), Is.EqualTo("获取组织架构失败！err:token无效"));
+                Assert.That(DepartmentOf(account), Is.Empty);
+                using (new SmsGateway("http://*:8121/").OrgSync("c041", "k041", departments, users))
+                    Assert.That((string)Call("GET", "SyncGroupsAndUserForDaData"), Is.Empty);
+                Assert.That(DepartmentOf(account), Is.EqualTo(company + "一部"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410110 AND 410113");
+            }
+        }
+
+        [Test]
+        public void TheUnitDatabasesDepartmentsAndUsersAreCopiedAndAUserAlreadyHereGetsHisDepartment()
+        {
+            // The unit database (the userDB connection: the stand-in's database UnitDB).
+            Action<string, object[]> unit = (sql, values) =>
+            {
+                using (var conn = new SqlConnection("Data Source=127.0.0.1,1433;Initial Catalog=UnitDB;User ID=sa;Password=city"))
+                using (var cmd = new SqlCommand(sql, conn))
+                {
+                    for (int i = 0; i < values.Length; i++)
+                        cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                }
+            };
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string company = "RV041单位" + key, account = "rv041u" + key;
+            OrgSyncSettings();
+            try
+            {
+                unit("DROP TABLE IF EXISTS FLOW_GROUPS; DROP TABLE IF EXISTS FLOW_USERS; DROP TABLE IF EXISTS FLOW_USER_ROLE", new object[0]);
+                unit("CREATE TABLE FLOW_GROUPS (机构ID int, 名称 nvarchar(100), 编码 nvarchar(50), 类型 int, 级别 int, 备注 nvarchar(128))", new object[0]);
+                unit("CREATE TABLE FLOW_USERS (用户ID int, 名称 nvarchar(50), 工号 nvarchar(50), PHONE nvarchar(50), EMAIL nvarchar(100), PASSWORD nvarchar(128))", new object[0]);
+                unit("CREATE TABLE FLOW_USER_ROLE (用户ID int, 机构ID int)", new object[0]);
+                unit("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型, 级别, 备注) VALUES (11, @p0, '1-11', 1, 1, ''), (12, @p1, '1-11-12', 1, 2, ''), (13, N'一般用户', '1-13', 1, 1, '')",
+                    new object[] { company, company + "二部" });
+                unit("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PHONE, EMAIL, PASSWORD) VALUES (21, N'RV041职员', @p0, '13900000041', '', 'pw041')", new object[] { account });
+                unit("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PHONE, EMAIL, PASSWORD) VALUES (22, N'RV041旧职员', @p0, '', '', 'pw')", new object[] { account + "x" });
+                unit("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (21, 12), (22, 11)", new object[0]);
+                // A user this database has already, without a department: only given the unit's.
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, N'RV041旧职员', @p1, N'正常')", 4142000 + new Random().Next(900), account + "x");
+                Assert.That((string)Call("GET", "SyncGroupsAndUserForLocal"), Is.Empty);
+                Assert.That(DepartmentOf(account), Is.EqualTo(company + "二部"));
+                Assert.That(DepartmentOf(account + "x"), Is.EqualTo(company));
+                Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 工号 = @p0", account), Is.EqualTo("pw041"));
+                Assert.That(Convert.ToString(WorkflowData.Scalar("SELECT p.名称 FROM FLOW_GROUPS g JOIN FLOW_GROUPS p ON g.编码 LIKE p.编码 + '-%' WHERE g.名称 = @p0 AND p.名称 = @p1", company + "二部", company)), Is.EqualTo(company));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410110 AND 410113");
+            }
+        }
+
+        [Test]
+        public void ASurveyProblemIsAssignedToTheRepairServicesFlowAndRefusedWhileThatFlowIsNotConfigured()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string eventCode = "RVPC-" + key;
+            WorkflowData.EnsureUsers();
+            WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (事件编号, 事件类型, 事件状态, 上报站点, 事件地址, GIS编号, 设施口径) VALUES (@p0, N'阀门井盖', N'待处理', N'RV041站', N'长江路2号', @p1, 'DN100')", eventCode, "G" + key);
+            const int flowId = 4141;
+            WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'附属设施处理流程'");
+            JToken refused = Call("GET", "pcAassign?eventCode=" + eventCode + "&userID=" + WorkflowData.UserA + "&station=S&userids=" + Q(CaseFlows.Activity(flowId, 1) + "/" + WorkflowData.UserB));
+            Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Does.StartWith("1000EX1004"));
+
+            // The repair service's flow (310's SyncOper.SyncPcAssignInfo): 附属设施处理流程 from 派单, the event 附属设施维护 in 附属设施事件表.
+            CaseFlows.Make(flowId, "附属设施处理流程", new[] { "派单", "处理" }, "AB");
+            CaseFlows.Configure("附属设施维护", "附属设施事件表", "附属设施处理流程", "", "附属设施事件表", "派单", "上报站点,设施类别,GIS编号,设施口径,信息来源");
+            WorkflowData.Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'附属设施处理流程' AND 节点名称 = N'派单'");
+            JToken assigned = Call("GET", "pcAassign?eventCode=" + eventCode + "&userID=" + WorkflowData.UserA + "&station=S&userids=" + Q(CaseFlows.Activity(flowId, 1) + "/" + WorkflowData.UserB));
+            Assert.That((string)assigned["errMsg"], Is.Empty, assigned.ToString());
+            string id = (string)assigned["statusCode"];
+            Assert.That(WorkflowData.Scalar("SELECT 设施类别 + '|' + GIS编号 + '|' + 设施口径 + '|' + 信息来源 FROM 附属设施事件表 WHERE ID = @p0", id), Is.EqualTo("阀门|G" + key + "|DN100|巡检系统"));
+            string caseNo = Convert.ToString(WorkflowData.Scalar("SELECT 工单编号 FROM 附属设施事件表 WHERE ID = @p0", id));
+            Assert.That(caseNo, Is.Not.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 事件状态 + '|' + 附属设施工单编号 FROM 普查问题上报事件表 WHERE 事件编号 = @p0", eventCode), Is.EqualTo("处理中|" + caseNo));
+        }
+
+        [Test]
+        public void HydrantNumbersComeFromTheirCodesOrTheirAreasPrefixAndAnUnknownLayerIsRefused()
+        {
+            // The GIS database's hydrant layer 市政消防栓 (MA4101, schema/059_CityServerMapServer_041.sql) beside the hydrants' ledger.
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string area = "RV041区" + key, prefix = "RVX" + key;
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410120 AND 410121");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410120, N'消防栓编号对应关系', '', -1), (410121, @p0, @p1, 410120)", area, prefix);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO MA4101 (编号, 消防栓编号, 所属区域) VALUES (@p0, NULL, @p1), (@p2, @p3, NULL)", "RVG1" + key, area, "RVG2" + key, "RVO" + key);
+                WorkflowData.Execute("INSERT INTO 消防栓台账表 (GIS编号, 消防栓编号, 消防栓识别码) VALUES (@p0, NULL, NULL), (@p1, @p2, @p3)", "RVG1" + key, "RVG2" + key, "RVO" + key, "RVC" + key);
+                Assert.That((string)Call("GET", "UpdateSFSNumberOnTime?layerName=" + Q("RV041无此层")), Is.EqualTo("获取RV041无此层对应的gis数据库表失败，请联系gis系统管理员！"));
+                Assert.That((string)Call("GET", "UpdateSFSNumberOnTime?layerName="), Is.Empty);
+                Func<string, string, object> number = (table, gis) => WorkflowData.Scalar("SELECT 消防栓编号 FROM " + table + " WHERE " + (table == "MA4101" ? "编号" : "GIS编号") + " = @p0", gis);
+                Assert.That(new[] { number("MA4101", "RVG1" + key), number("消防栓台账表", "RVG1" + key) }, Is.EqualTo(new[] { prefix + "-0001", prefix + "-0001" }));
+                Assert.That(new[] { number("MA4101", "RVG2" + key), number("消防栓台账表", "RVG2" + key) }, Is.EqualTo(new[] { "RVC" + key, "RVC" + key }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410120 AND 410121");
+                WorkflowData.Execute("DELETE FROM MA4101 WHERE 编号 IN (@p0, @p1)", "RVG1" + key, "RVG2" + key);
+            }
+        }
+
+        [Test]
+        public void HydrantsWithoutAnAreaGetTheDistrictWhosePatrolAreaHoldsThemAndAnUnknownLayerIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME IN (N'天桥所', N'历下区', N'市中区', N'槐荫所', N'西客站管网所')");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON) VALUES (N'天桥所', '{\"rings\":[[[1000,1000],[1100,1000],[1100,1100],[1000,1100]]]}')");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO MA4101 (编号, 横座标, 纵座标) VALUES (@p0, 1050, 1050), (@p1, 5, 5)", "RVA1" + key, "RVA2" + key);
+                Assert.That((string)Call("GET", "UpdateSFSArea?layerName=" + Q("RV041无此层")), Is.EqualTo("获取RV041无此层对应的gis数据库表失败，请联系gis系统管理员！"));
+                Assert.That((string)Call("GET", "UpdateSFSArea?layerName=" + Q("市政消防栓")), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT 所属区域 FROM MA4101 WHERE 编号 = @p0", "RVA1" + key), Is.EqualTo("天桥"));
+                Assert.That(WorkflowData.Scalar("SELECT 所属区域 FROM MA4101 WHERE 编号 = @p0", "RVA2" + key), Is.EqualTo(DBNull.Value));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = N'天桥所'");
+                WorkflowData.Execute("DELETE FROM MA4101 WHERE 编号 IN (@p0, @p1)", "RVA1" + key, "RVA2" + key);
+            }
+        }
+
+        [Test]
+        public void TheDevicesRunningYearsAreReckonedFromTheirBuildDateIntoTheMapAndAnUnknownMapIsRefused()
+        {
+            // The map service rv041map (mapdrawing published as an old map service, as the edit reaches it) whose layer 消火栓 is
+            // the class 4103 of its GIS database (the connection rv041mapDB, schema/059_CityServerMapServer_041.sql); its build date
+            // field is the dictionary's; the stand-in's document is given the field 运行年限.
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410130 AND 410131");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410130, N'rv041map管网年限计算字段配置', '', -1), (410131, N'消火栓', N'建设年代', 410130)");
+            WorkflowData.Execute("DELETE FROM MA4103 WHERE OID IN (1, 2)");
+            WorkflowData.Execute("INSERT INTO MA4103 (OID, 编号, 运行年限, 建设年代) VALUES (1, 'H1', 0, '2015'), (2, 'H2', 0, '')");
+            try
+            {
+                using (new OldMapService("rv041map", "mapdrawing"))
+                {
+                    string doc = Path.Combine(GisMaps.Folder, "mapdrawing.json");
+                    JObject map = JObject.Parse(File.ReadAllText(doc));
+                    ((JArray)map["layers"].Single(l => (string)l["name"] == "消火栓")["fields"]).Add(new JObject { ["name"] = "运行年限", ["type"] = "civFieldTypeString" });
+                    File.WriteAllText(doc, map.ToString());
+                    JToken done = Call("GET", "MaintainEquipRuningLife?mapName=rv041map");
+                    Assert.That((string)done["statusCode"], Is.EqualTo("0000"), done.ToString());
+                }
+                JToken[] hydrants = JObject.Parse(GisMaps.Read("mapdrawing"))["layers"].Single(l => (string)l["name"] == "消火栓")["features"].ToArray();
+                Assert.That(hydrants.Select(f => (string)f["attributes"]["运行年限"]), Is.EqualTo(new[] { (DateTime.Now.Year - 2015).ToString(), null }));
+                JToken refused = Call("GET", "MaintainEquipRuningLife?mapName=RV041无此图");
+                Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Does.StartWith("1000异常：数据服务不存在"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410130 AND 410131");
+                WorkflowData.Execute("DELETE FROM MA4103 WHERE OID IN (1, 2)");
             }
         }
 
