@@ -31,8 +31,7 @@ CREATE TABLE 设备养护阀门记录表 (
     操作是否灵活 nvarchar(20),
     有无异常 nvarchar(20),
     是否与GIS不符 nvarchar(20),
-    闸门编号 nvarchar(50),
-    是否删除 int DEFAULT 0
+    闸门编号 nvarchar(50)
 );
 
 -- A hydrant's maintenance task: its plan (消防栓台账表), feedback (设备养护消防栓记录表) and state

@@ -494,6 +494,49 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnInspectorsDayInsideHisFenceIsRecordedAndADayWithoutTracesRecordsNothing()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            int user = 4143000 + new Random(Guid.NewGuid().GetHashCode()).Next(900);
+            WorkflowData.Execute("INSERT INTO WORKTIMESET (TIMESTART, TIMEEND, REMARK) SELECT '08:00', '18:00', N'监护工作日时长' WHERE NOT EXISTS (SELECT 1 FROM WORKTIMESET WHERE REMARK = N'监护工作日时长')");
+            WorkflowData.Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES (@p0, '{\"rings\":[[[0.5,0.5],[100.5,0.5],[100.5,100.5],[0.5,100.5]]]}', @p1, 1, 0)", "RVF-" + key, user);
+            object fence = WorkflowData.Scalar("SELECT ID FROM CIV_TRACE_FENCE WHERE 任务编号 = @p0", "RVF-" + key);
+            // Two fixes inside the fence five minutes and 10 apart, one outside.
+            WorkflowData.Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR) VALUES (@p0, '2031-03-05 10:00:00', @p1)", user,
+                "2031-03-05 10:00:00,10.5_10.5_0_0_0_0_5_GPS|2031-03-05 10:05:00,20.5_10.5_0_0_0_0_5_GPS|2031-03-05 10:06:00,500.5_10.5_0_0_0_0_5_GPS");
+            try
+            {
+                Assert.That((int)Call("GET", "TraceFence/InFenceDailyStatistic?statDate=2031-03-05")["getMe"][0], Is.GreaterThanOrEqualTo(1));
+                Assert.That(new[] { WorkflowData.Scalar("SELECT 区域内时长 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), WorkflowData.Scalar("SELECT 区域内里程 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence) }.Select(Convert.ToDouble),
+                    Is.EqualTo(new[] { 300.0, 10.0 }));
+                // Another day without traces adds nothing; the same day again takes the place of its record.
+                Call("GET", "TraceFence/InFenceDailyStatistic?statDate=2031-03-06");
+                Call("GET", "TraceFence/InFenceDailyStatistic?statDate=2031-03-05");
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_TRACE_FENCE WHERE ID = @p0; DELETE FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0; DELETE FROM PATROLHISTORY WHERE PATROLERID = @p1", fence, user);
+            }
+        }
+
+        [Test]
+        public void MaintenanceRecordsOfAValveComeByItsGuidAndNoneForADeletedValve()
+        {
+            string guid = Guid.NewGuid().ToString("N"), gone = Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO 阀门台账表 (GIS编号, GUID, 是否删除) VALUES ('RV041-V', @p0, 0), ('RV041-V', @p1, 1)", guid, gone);
+            WorkflowData.Execute("INSERT INTO 设备养护阀门记录表 (GIS编号, 反馈人, 阀门开关状态, 到场时间) VALUES (@p0, N'李工', N'开', '2026-03-05 10:00:00'), (@p1, N'李工', N'关', '2026-03-05 10:00:00')", guid, gone);
+            foreach (string g in new[] { guid, gone })
+                WorkflowData.Execute("INSERT INTO 阀门任务表 (任务编号, 计划ID, 反馈ID, 是否存在) SELECT @p1, a.ID, r.ID, 1 FROM 阀门台账表 a, 设备养护阀门记录表 r WHERE a.GUID = @p0 AND r.GIS编号 = @p0", g, "T-" + g);
+
+            JToken valve = Call("GET", "Maintenance/GetValveMaintenanceInfo?GUID=" + guid);
+            Assert.That((string)valve["say"]["statusCode"], Is.EqualTo("0000"), valve.ToString());
+            JToken item = valve["getMe"].Single();
+            Assert.That((string)item["任务编号"] + "|" + (string)item["推试人"] + "|" + (string)item["阀门开关状态"], Is.EqualTo("T-" + guid + "|李工|开"));
+            Assert.That(Call("GET", "Maintenance/GetValveMaintenanceInfo?GUID=" + gone)["getMe"], Is.Empty);
+        }
+
+        [Test]
         public void MapRequestsAreTheMapServersAnswersAndAnUnknownMapIsRefused()
         {
             GisMaps.Put("mapdrawing");
