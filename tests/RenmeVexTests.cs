@@ -537,6 +537,34 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheWebsitesAreTheMainSystemsAndTheRepairSubsystemsOfTheLinkedUserAndAnUnknownSiteIsRefused()
+        {
+            // The repair subsystem (维修子系统配置: its address, this program, and its website) and its user linked to ours.
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string main = "rv041m" + key, sub = "rv041s" + key;
+            int user = 4144000 + new Random(Guid.NewGuid().GetHashCode()).Next(900);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态, token, tokenexpiration) VALUES (@p0, N'RV041主', @p1, N'正常', @p2, 1e13), (@p3, N'RV041子', @p4, N'正常', @p5, 1e13)",
+                user, "rvw" + key, "tm" + key, user + 1, "rvx" + key, "ts" + key);
+            WorkflowData.Execute("INSERT INTO CIV_WEBSITES (Client, Title) VALUES (@p0, N'RV041主系统'), (@p1, N'RV041维修系统')", main, sub);
+            WorkflowData.Execute("INSERT INTO 子系统用户关联关系表 (gonghao, wxgonghao) VALUES (@p0, @p1)", "rvw" + key, "rvx" + key);
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410140 AND 410142");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410140, N'维修子系统配置', '', -1), (410141, 'IP', @p0, 410140), (410142, 'client', @p1, 410140)",
+                Site.Root.Substring(0, Site.Root.Length - "CityInterface".Length), sub);
+            try
+            {
+                JArray sites = JArray.Parse(Site.Get(Service + "GetWebSiteConfig?client=" + main + "&token=tm" + key + "&isShowAllMenu=true"));
+                Assert.That(sites.Select(site => (string)site["title"]), Is.EqualTo(new[] { "RV041主系统", "RV041维修系统" }));
+                using (var response = Site.Send("GET", Service + "GetWebSiteConfig?client=" + main + "x&token=tm" + key + "&isShowAllMenu=true"))
+                    Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410140 AND 410142");
+                WorkflowData.Execute("DELETE FROM CIV_WEBSITES WHERE Client IN (@p0, @p1)", main, sub);
+            }
+        }
+
+        [Test]
         public void MapRequestsAreTheMapServersAnswersAndAnUnknownMapIsRefused()
         {
             GisMaps.Put("mapdrawing");

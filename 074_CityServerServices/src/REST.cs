@@ -688,16 +688,21 @@ namespace CityServer.Services
         /// </summary>
         public Message GetWebSiteConfig(string client, string token, string isShowAllMenu)
         {
-            return Run(() =>
-            {
-                SystemConfig config = Website(client);
-                bool all = string.Equals(isShowAllMenu, "true", StringComparison.OrdinalIgnoreCase);
-                DataRow user = string.IsNullOrWhiteSpace(token) ? null : SignedIn(token);
-                JObject site = JObject.FromObject(config);
-                site["map"] = JToken.FromObject((object)MapOf(config) ?? new JObject());
-                site["menus"] = JToken.FromObject(user == null && !all ? new List<MenuInfo>() : Menus(client, user, all));
-                return new List<JObject> { site };
-            });
+            return Run(() => WebSiteConfigs(client, token, isShowAllMenu));
+        }
+
+        /// <summary>
+        /// The list GetWebSiteConfig answers (041's portal reads it as the main system's); throws what it answers as an error.
+        /// </summary>
+        public List<JObject> WebSiteConfigs(string client, string token, string isShowAllMenu)
+        {
+            SystemConfig config = Website(client);
+            bool all = string.Equals(isShowAllMenu, "true", StringComparison.OrdinalIgnoreCase);
+            DataRow user = string.IsNullOrWhiteSpace(token) ? null : SignedIn(token);
+            JObject site = JObject.FromObject(config);
+            site["map"] = JToken.FromObject((object)MapOf(config) ?? new JObject());
+            site["menus"] = JToken.FromObject(user == null && !all ? new List<MenuInfo>() : Menus(client, user, all));
+            return new List<JObject> { site };
         }
 
         /// <summary>

@@ -162,7 +162,11 @@ namespace CityServer.RenmeVex.Model
     public class PCTaskDetailModal { }
     /// <summary>上传内容（仅契约名之，其操作未写）</summary>
     public class UploadModal { }
-    /// <summary>网站配置（主系统的网站配置列表 GetWebSiteConfigList 无文件持有，见 README）</summary>
-    public class WebSiteConfig { }
+    /// <summary>网站配置：rest/services.svc/GetWebSiteConfig（074）所答的一个网站（其设置、地图与菜单），成员原样保留</summary>
+    public class WebSiteConfig
+    {
+        [Newtonsoft.Json.JsonExtensionData]
+        public IDictionary<string, Newtonsoft.Json.Linq.JToken> values = new Dictionary<string, Newtonsoft.Json.Linq.JToken>();
+    }
 }
 

@@ -48,11 +48,13 @@ namespace CityServer.RenmeVex
         }
 
         /// <summary>
-        /// 主系统的网站配置列表（SystemOper.GetWebSiteConfig 调用）：无文件显示其内容，答 501
+        /// 主系统的网站配置列表（SystemOper.GetWebSiteConfig 调用）：本程序 rest/services.svc/GetWebSiteConfig（074）所答者，
+        /// 与其向维修子系统所取者同；系统不存在或登录失效时抛出
         /// </summary>
         public List<Model.WebSiteConfig> GetWebSiteConfigList(string client, string token, string isShowAllMenu, out string err)
         {
-            throw Pending();
+            err = "";
+            return Newtonsoft.Json.Linq.JToken.FromObject(new CityServer.Services.REST().WebSiteConfigs(client, token, isShowAllMenu)).ToObject<List<Model.WebSiteConfig>>();
         }
 
         private static DataTable GetExecuteDataTableResult(string sql)
@@ -563,7 +565,10 @@ namespace CityServer.RenmeVex
         public string UpdateFaultAndProcess(bool isUpdateAll) => throw Pending();
         public string UploadXFSQrcode(Model.UploadModal data, string name) => throw Pending();
         public Stream ExportXFSQrcode(string userID, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string station, string area, string planStatus, string useStatus, string taskInfo, string typeValve, string filter, string hasCode) => throw Pending();
-        public Message GetWebSiteConfig(string client, string token,string isShowAllMenu) => throw Pending();
+        public Message GetWebSiteConfig(string client, string token,string isShowAllMenu)
+        {
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(new SystemOper().GetWebSiteConfig(client, token, isShowAllMenu)), "application/json; charset=utf-8");
+        }
         public string UpdatePatrolPlanHistory() => throw Pending();
     }
 }
