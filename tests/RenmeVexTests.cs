@@ -565,6 +565,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AFieldsValuesOfATableAreFoundByTheFilterAndAnUnknownFieldIsRefused()
+        {
+            string guid = Guid.NewGuid().ToString("N");
+            WorkflowData.Execute("INSERT INTO 阀门台账表 (GIS编号, GUID, 是否删除) VALUES ('RV041-F1', @p0, 0), ('RV041-F2', @p0, 1), ('RV041-F3', @p0, NULL)", guid);
+            Func<string, XDocument> get = query => XDocument.Parse(Site.Get(Service + "CommonService/GetFieldValueFromTable?tableName=" + Q("阀门台账表") + "&" + query));
+            // The filter is SQL text (the service's interceptor refuses quotes in values): the rows from this test's first on.
+            object first = WorkflowData.Scalar("SELECT MIN(ID) FROM 阀门台账表 WHERE GUID = @p0", guid);
+            XDocument found = get("fieldName=" + Q("GIS编号") + "&filter=" + Q("ID >= " + first));
+            Assert.That(found.Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value).OrderBy(v => v), Is.EqualTo(new[] { "RV041-F1", "RV041-F3" }));
+            Assert.That(get("fieldName=" + Q("无此字段") + "&filter=").Descendants().Single(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void MapRequestsAreTheMapServersAnswersAndAnUnknownMapIsRefused()
         {
             GisMaps.Put("mapdrawing");

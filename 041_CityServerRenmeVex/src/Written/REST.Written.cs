@@ -546,7 +546,11 @@ namespace CityServer.RenmeVex
         public Results<AssessmentInfo> GetAssessmentInfo(string dateFrom, string dateTo) => throw Pending();
         public Lawer.Status setAssessmentInfo(List<AssessmentInfo> dataInfo) => throw Pending();
         public Results<LeakRepair> GetLeakRepairCaseList(string caseState, string reportDet, string eventinfo, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction, string leakArea, string reportType, string faultType) => throw Pending();
-        public Results<String> GetFieldValueFromTable(string tableName, string fieldName, string filter) => throw Pending();
+        public Results<String> GetFieldValueFromTable(string tableName, string fieldName, string filter)
+        {
+            // 统一查询字段值：302 的同名操作（EventManageOper.GetFieldValueFromTable，不加密的约束）
+            return new TelnoDex.CaseManageREST().GetFieldValueFromTable(tableName, fieldName, filter, "");
+        }
         public Robot.ResultsEx<string> ExportLeakRepairCase(string caseState, string reportDet, string eventinfo, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction, string leakArea, string reportType, string faultType) => throw Pending();
         public Results<CompanyKPI> GetCompanyKPIData(string dateFrom, string dateTo) => throw Pending();
         public Robot.ResultsEx<MapGISCitySvr_Patrol_Standard.Entity.AreaInfo> FetchAreaList(string userID, string areaType, bool flag, string AreaIDs, bool findNoExist, string station, string filter) => throw Pending();
