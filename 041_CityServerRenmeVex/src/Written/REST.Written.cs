@@ -48,11 +48,13 @@ namespace CityServer.RenmeVex
         }
 
         /// <summary>
-        /// 主系统的网站配置列表（SystemOper.GetWebSiteConfig 调用）：无文件显示其内容，答 501
+        /// 主系统的网站配置列表（SystemOper.GetWebSiteConfig 调用）：本程序 rest/services.svc/GetWebSiteConfig（074）所答者，
+        /// 与其向维修子系统所取者同；系统不存在或登录失效时抛出
         /// </summary>
         public List<Model.WebSiteConfig> GetWebSiteConfigList(string client, string token, string isShowAllMenu, out string err)
         {
-            throw Pending();
+            err = "";
+            return Newtonsoft.Json.Linq.JToken.FromObject(new CityServer.Services.REST().WebSiteConfigs(client, token, isShowAllMenu)).ToObject<List<Model.WebSiteConfig>>();
         }
 
         private static DataTable GetExecuteDataTableResult(string sql)
@@ -544,7 +546,11 @@ namespace CityServer.RenmeVex
         public Results<AssessmentInfo> GetAssessmentInfo(string dateFrom, string dateTo) => throw Pending();
         public Lawer.Status setAssessmentInfo(List<AssessmentInfo> dataInfo) => throw Pending();
         public Results<LeakRepair> GetLeakRepairCaseList(string caseState, string reportDet, string eventinfo, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction, string leakArea, string reportType, string faultType) => throw Pending();
-        public Results<String> GetFieldValueFromTable(string tableName, string fieldName, string filter) => throw Pending();
+        public Results<String> GetFieldValueFromTable(string tableName, string fieldName, string filter)
+        {
+            // 统一查询字段值：302 的同名操作（EventManageOper.GetFieldValueFromTable，不加密的约束）
+            return new TelnoDex.CaseManageREST().GetFieldValueFromTable(tableName, fieldName, filter, "");
+        }
         public Robot.ResultsEx<string> ExportLeakRepairCase(string caseState, string reportDet, string eventinfo, string dateFrom, string dateTo, string pageSize, string pageIndex, string sortFields, string direction, string leakArea, string reportType, string faultType) => throw Pending();
         public Results<CompanyKPI> GetCompanyKPIData(string dateFrom, string dateTo) => throw Pending();
         public Robot.ResultsEx<MapGISCitySvr_Patrol_Standard.Entity.AreaInfo> FetchAreaList(string userID, string areaType, bool flag, string AreaIDs, bool findNoExist, string station, string filter) => throw Pending();
@@ -563,7 +569,10 @@ namespace CityServer.RenmeVex
         public string UpdateFaultAndProcess(bool isUpdateAll) => throw Pending();
         public string UploadXFSQrcode(Model.UploadModal data, string name) => throw Pending();
         public Stream ExportXFSQrcode(string userID, string pageSize, string pageIndex, string sortFields, string direction, string bizName, string dateFrom, string dateTo, string station, string area, string planStatus, string useStatus, string taskInfo, string typeValve, string filter, string hasCode) => throw Pending();
-        public Message GetWebSiteConfig(string client, string token,string isShowAllMenu) => throw Pending();
+        public Message GetWebSiteConfig(string client, string token,string isShowAllMenu)
+        {
+            return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(new SystemOper().GetWebSiteConfig(client, token, isShowAllMenu)), "application/json; charset=utf-8");
+        }
         public string UpdatePatrolPlanHistory() => throw Pending();
     }
 }
