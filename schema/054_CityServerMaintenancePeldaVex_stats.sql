@@ -564,6 +564,9 @@ CREATE TABLE 检查井养护反馈表 (
 -- point, which the area's key point takes.
 ALTER TABLE 建设工地工单表 ADD AreaID int, 位置区域 nvarchar(max), 巡查人员 nvarchar(500);
 ALTER TABLE 建设工地事件表 ADD 坐标位置 nvarchar(500);
+-- The sites' key points synced into the GIS layer 工地关键点 (CaseManageOper.SyncSitekeyDataToGIS).
+ALTER TABLE 建设工地工单表 ADD 档案编号 nvarchar(200), 位置 nvarchar(200), 施工单位联系人电话 nvarchar(200);
+ALTER TABLE 建设工地事件表 ADD 工地名称 nvarchar(200), 事件状态 nvarchar(50);
 
 -- The police reports as an event of the event box (GetEventOverviewWithPagingForPoliceEvent): the event columns that box
 -- selects from each configured main table.

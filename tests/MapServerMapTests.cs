@@ -62,7 +62,7 @@ namespace CityInterface.Tests
         public void TheMapInfoListsTheLayersTheLegendTheIconedOnesAndALayersDetailsItsFields()
         {
             JObject info = JObject.Parse(Site.Get(Map + "?f=json"));
-            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区", "消火栓" }));
+            Assert.That(info["layers"].Select(l => (string)l["name"]), Is.EqualTo(new[] { "阀门", "管线", "片区", "消火栓", "工地关键点" }));
             Assert.That((double)info["tileInfo"]["lods"][1]["resolution"], Is.EqualTo(1));
             string script = Site.Get(Map + "?f=json&callback=show");
             Assert.That(script, Does.StartWith("show({").And.EndWith("})"));
@@ -372,7 +372,7 @@ namespace CityInterface.Tests
         public void EveryLayersDevicesAreCollectedOverTheWholeMapAndAnUnknownServiceIsRefused()
         {
             JObject all = JObject.Parse(Site.Get(Map + "/equipmentCollect3"));
-            Assert.That(all["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:2", "管线:600", "片区:1", "消火栓:2" }));
+            Assert.That(all["features"].Select(f => (string)f["attributes"]["图层名称"] + ":" + (string)f["attributes"]["统计结果"]), Is.EqualTo(new[] { "阀门:2", "管线:600", "片区:1", "消火栓:2", "工地关键点:2" }));
             Assert.That(Status("/rest/services/mapserver.svc/nomap059/equipmentCollect3"), Is.Not.EqualTo(HttpStatusCode.OK));
         }
 

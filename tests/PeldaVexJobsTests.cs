@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
@@ -102,6 +103,55 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select k.Geometry from CIV_PATROL_KEYPOINT k join 建设工地工单表 t on t.AreaID = k.AreaID where t.工单编号 = @p0", order), Is.EqualTo("5,5"));
             // A site whose case is not under supervision gets no area.
             Assert.That(Scalar("select AreaID from 建设工地工单表 where 工单编号 = @p0", idle), Is.EqualTo(DBNull.Value));
+        }
+
+        /// <summary>
+        /// SyncSitekeyData: the open sites (事件状态 set, not 无效) kept as points of the layer 工地关键点 of the map service MapServerName
+        /// names (mapdrawing): one the layer's attribute table (MPDB_FCLS's class, MA9541 here) holds takes its state there, a new one is
+        /// added at its 坐标位置, one no longer open is deleted from the layer; without the layer's class in the GIS database refused.
+        /// </summary>
+        [Test]
+        public void SiteKeyPointsAreSyncedIntoTheGisLayer()
+        {
+            string r = Rnd.Next(100000, 999999).ToString(), kept = "GK" + r, added = "GN" + r, dropped = "GX" + r;
+            GisMaps.Put("mapdrawing");
+            Execute("delete from MPDB_FCLS where Name = N'工地关键点' or FCLSID = 9541");
+            Execute("drop table if exists MA9541");
+            Execute("create table MA9541 (OID int, 编号 nvarchar(200), 事件状态 nvarchar(50))");
+            Execute("insert into MA9541 (OID, 编号, 事件状态) values (1, @p0, N'未处理'), (2, @p1, N'处理中')", kept, dropped);
+            foreach (string[] site in new[] { new[] { kept, "处理中", "" }, new[] { added, "未处理", "120,80" }, new[] { dropped, "无效", "" } })
+            {
+                Execute("insert into 建设工地工单表 (工单编号, 档案编号, 位置, 施工单位, 施工单位联系人, 施工单位联系人电话) values (@p0, @p1, N'东路口', N'一公司', N'王五', '13900000000')", site[0], "DA" + site[0]);
+                Execute("insert into 建设工地事件表 (工单编号, 事件编号, 工地名称, 工地类别, 工地地点, 坐标位置, 事件状态) values (@p0, @p0, @p1, N'房建', N'东路', @p2, @p3)", site[0], "工地" + site[0], site[2], site[1]);
+            }
+            Assert.That((string)Get("CaseManageOper/SyncSitekeyData")["say"]["statusCode"], Is.EqualTo("0101"));
+            Execute("insert into MPDB_FCLS (FCLSID, Name) values (9541, N'工地关键点')");
+            Get("CaseManageOper/SyncSitekeyData");
+            Assert.That(Scalar("select 事件状态 from MA9541 where OID = 1"), Is.EqualTo("处理中"));
+            JToken points = JObject.Parse(GisMaps.Read("mapdrawing"))["layers"][4]["features"];
+            Assert.That(points.Select(f => (int)f["OID"]), Does.Contain(1).And.Not.Contain(2));
+            JToken point = points.Single(f => (string)f["attributes"]["编号"] == added);
+            Assert.That((string)point["attributes"]["工地名称"] + "|" + (string)point["attributes"]["施工单位联系人电话"] + "|" + (double)point["geometry"]["x"] + "," + (double)point["geometry"]["y"],
+                Is.EqualTo("工地" + added + "|13900000000|120,80"));
+        }
+
+        /// <summary>
+        /// BlockageAnalysis: the blocks of a map's network (waternet's 给水: pipes P1-P4 in a row, P5 off P3's start, valves V1
+        /// between P1 and P2 and V2 between P3 and P4), each with the valves that close it and the pipes it holds; a network the
+        /// map lacks refused.
+        /// </summary>
+        [Test]
+        public void ANetworksBlocksComeWithTheirValvesAndPipes()
+        {
+            GisMaps.Put("waternet");
+            JObject blocks = Get("CaseManageOper/waternet/BlockageAnalysis?strNetName=" + Uri.EscapeDataString("给水"));
+            JToken found = blocks["getMe"][0];
+            Assert.That((string)found["count"], Is.EqualTo("3"), blocks.ToString());
+            Assert.That(found["layer"].Select(b => string.Join(";", b.Select(f => (string)f["layerID"] + ":" + (string)f["noid"]))),
+                Is.EquivalentTo(new[] { "1:1;0:1", "1:1;1:2;0:2;0:3;0:5", "1:2;0:4" }));
+            JObject refused = Get("CaseManageOper/waternet/BlockageAnalysis?strNetName=" + Uri.EscapeDataString("燃气"));
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1009"));
+            Assert.That(refused["getMe"][0]["layer"], Is.Empty);
         }
 
         [Test]

@@ -1493,7 +1493,7 @@ namespace CityServer.Maintenance.PeldaVex
                 PwBatchDelOper delOper = new PwBatchDelOper();
                 ((BaseSerialOper)delOper).opName = "GVP_EditOper.BatchDel";
                 ((BaseSerialOper)delOper).mapName = mapService.mapName;
-                delOper.delDataInfo = layerID + ":" + oids.Substring(0, oids.Length - 2);
+                delOper.delDataInfo = layerID + ":" + oids.Substring(0, oids.Length - 1);
                 try
                 {
                     client.SendRequest((BaseSerialOper)delOper);

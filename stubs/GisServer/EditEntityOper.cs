@@ -4,7 +4,7 @@
 // values, comma-separated; the feature by its OID geomID, or, for AddMSEntity without one, by its unique key
 // strFindVal, the 编号 or GUID that 181's map edits name; DelMSEntity deletes the feature of that key); the
 // features of a layer by their OIDs (geomIDs, comma-separated; all for none) and an attribute condition
-// (searchText); features deleted by "layer,oid,oid;layer,oid". A
+// (searchText); features deleted by "layer,oid,oid;layer,oid" (or "layer:oid,oid", 054's form). A
 // feature is answered as a row of its layer's id (LayerID), OID, geometry type (GeomType), fields and
 // coordinates (xyPoints, "x,y,x,y" with parts after '|'). A layer's fields with the values its features hold
 // (GVP_EditOper.FieldExt: a row each, ID, Name, Alias and ValueEnum comma-separated, after the row of its OID).
@@ -118,7 +118,7 @@ static class EditEntityOper
     static string BatchDel(Request request)
     {
         var groups = (request.Str("delDataInfo") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries)
-            .Select(g => g.Split(',')).Where(g => g.Length > 1).ToList();
+            .Select(g => g.Replace(':', ',').Split(',')).Where(g => g.Length > 1).ToList();
         if (groups.Count == 0) throw new GisError("ErrParam", "没有要删除的要素");
         return MapDocument.Use(request, true, map =>
         {

@@ -10,6 +10,10 @@
 //                                  GeomType 点/线/面, xyPoints);
 //   GVP_AreaAnly.AreaCalc          the sums of the fields sumFlds over the features sumOIDs of the layers sumLayerIDs, '#', the
 //                                  same for sub*: one row each;
+//   GVP_AreaAnly.NetBlockAnly      the blocks of the network strNetName (the layers whose document names it as their "net"): the
+//                                  pipes that meet without a valve between them, each block with the valves to close that bound it
+//                                  and the pipes they cut off: the number of blocks, '#', a block each ("layer:oid;" its valves,
+//                                  then its pipes), '|' between;
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
@@ -22,6 +26,7 @@ static class NetworkOper
         operations["GVP_PressLine.G_GetStreamInfo"] = StreamInfo;
         operations["GVP_AreaAnly.SearchSubLst"] = SearchSubLst;
         operations["GVP_AreaAnly.AreaCalc"] = AreaCalc;
+        operations["GVP_AreaAnly.NetBlockAnly"] = NetBlockAnly;
     }
 
     static (double x0, double y0, double x1, double y1) Rect(Request request, string field)
@@ -128,6 +133,29 @@ static class NetworkOper
                                           && !(end == start && Ids(request.Str("strOIDs")).Contains(f.OID))).ToList();
             string kind = end.geometryType == "line" ? "线" : end.geometryType == "polygon" ? "面" : "点";
             return found.Count + "#<Features>" + string.Concat(found.Select(f => Row("Feature", end, f, Xml.V("GeomType", kind)))) + "</Features>";
+        });
+    }
+
+    static string NetBlockAnly(Request request)
+    {
+        string name = request.Str("strNetName");
+        return MapDocument.Use(request, false, map =>
+        {
+            if (string.IsNullOrEmpty(name) || !map.layers.Any(l => l.net == name)) throw new GisError("ErrNetNotExist", "管网不存在：" + name);
+            var net = new PipeNetwork(map, l => l.net == name);
+            var valves = new HashSet<string>(net.Nodes.Where(n => PipeNetwork.IsValve(n.Layer)).Select(n => n.Key));
+            var done = new HashSet<PipeNetwork.Pipe>();
+            var blocks = new List<string>();
+            foreach (PipeNetwork.Pipe pipe in net.Pipes.Where(p => !done.Contains(p)))
+            {
+                var (keys, pipes) = net.Trace(new[] { pipe.From, pipe.To }.Where(k => !valves.Contains(k)), valves.Contains);
+                pipes = pipes.Append(pipe).Distinct().ToList();
+                done.UnionWith(pipes);
+                keys.UnionWith(new[] { pipe.From, pipe.To });
+                blocks.Add(string.Concat(net.Nodes.Where(n => valves.Contains(n.Key) && keys.Contains(n.Key) && PipeNetwork.IsValve(n.Layer)).Select(n => n.Layer.id + ":" + n.Feature.OID + ";")
+                    .Concat(pipes.Select(p => p.Layer.id + ":" + p.Feature.OID + ";"))));
+            }
+            return blocks.Count + "#" + string.Join("|", blocks);
         });
     }
 
