@@ -597,11 +597,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheCaseHandlerAnswersOnlyASignedInUser()
+        public void TheCaseHandlerShowsTheSignedInUsersCases()
         {
-            // The case handler reads the portal's signed-in user (Session UserID); nothing here signs one in.
-            Assert.That(Call("PatrolManager/CaseData.ashx", "method", "GetEventSource"), Is.Empty);
-            Assert.That(Call("PatrolManager/CaseData.ashx", "method", ""), Is.Empty);
+            // Signed in through the portal (MelveTec/UI/Logon.aspx), whose session holds UserID, UserName and UserTrueName.
+            const int flow = 100190, step = 10019001;
+            WorkflowData.EnsureFlow();
+            User(100191, "案件员1001", 100151);
+            WorkflowData.Execute("DELETE FROM USERLOGINFO WHERE USERID = 100191");
+            WorkflowData.Execute("UPDATE FLOW_USERS SET 工号 = 'case1001.a', PASSWORD = @p0 WHERE 用户ID = 100191", ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash("pw1001"));
+            WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0 OR 流程编码 = 'CP1001'", flow);
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'案件1001', 'CP1001', 5, 1, 'CP', N'巡检', 0, 1, @p1)", flow, DateTime.Now.Year);
+            WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0", flow);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 案件名称, 流程ID, 流程名称, 活动ID, 活动名称, 承办人, 承办人ID, 承办时间) SELECT COALESCE(MAX(ID0), 0) + 1, 'CP1001-1', N'井盖缺失1001', @p0, N'案件1001', @p1, N'核实', N'案件员1001', 100191, '2032-08-01 09:00:00' FROM FLOWDOINGCASE", flow, step);
+            WorkflowData.Execute("DELETE FROM PATROL_CASECOUNTCONFIG WHERE FLOWID = @p0", flow);
+            WorkflowData.Execute("INSERT INTO PATROL_CASECOUNTCONFIG (FIRSTMENU, SECONDMENU, FLOWID, ACTIVENAME) VALUES (N'案件1001', N'核实', @p0, N'核实')", flow);
+            var browser = new MelveTecMessageTests.Browser();
+            browser.SignIn("case1001.a", "pw1001");
+            string handler = Patrol + "PatrolManager/CaseData.ashx?method=";
+            JToken doing = JToken.Parse(browser.Send(handler + "GetCaseDoing2&FlowCode=CP1001", "page=1&rows=10"));
+            Assert.That((string)doing["rows"].Single()["caseno"] + "|" + (string)doing["rows"].Single()["aname"], Is.EqualTo("CP1001-1|核实"), doing.ToString());
+            JToken counts = JToken.Parse(browser.Send(handler + "GetCaseCountByConf"));
+            Assert.That(counts.Where(c => (string)c["FirstMenu"] == "案件1001").Select(c => (string)c["Count"] + "/" + (string)c["TCount"]), Is.EqualTo(new[] { "1/1" }));
+            // Refused: no one signed in gets nothing.
+            Assert.That(Call("PatrolManager/CaseData.ashx", "method", "GetCaseDoing2", "FlowCode", "CP1001"), Is.Empty);
         }
     }
 }

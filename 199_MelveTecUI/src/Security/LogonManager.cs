@@ -119,6 +119,10 @@ namespace MelveTec.UI.Security
                 sessionMan.SetUserInfoPack(userInfo);
                 sessionMan.SetSsnUserIDForVFD(userInfo.GroupCode);
                 sessionMan["Ssn_UserName"] = userInfo.TrueName;
+                // the signed-in user as the patrol handlers (001) read it
+                sessionMan["UserID"] = userInfo.GroupCode;
+                sessionMan["UserName"] = userInfo.LoginName;
+                sessionMan["UserTrueName"] = userInfo.TrueName;
 
                 #endregion
 
