@@ -16,7 +16,27 @@ CREATE TABLE 工程计划事件表 (
     总投资 nvarchar(50) NULL,
     计划开工时间 datetime NULL,
     计划竣工时间 datetime NULL,
-    建设内容 nvarchar(1000) NULL
+    建设内容 nvarchar(1000) NULL,
+    -- the event's columns, as the case overview and annual plan boxes read an event's main table (工单事件配置表.事件主表)
+    事件名称 nvarchar(50) NULL,
+    事件状态 nvarchar(50) NULL,
+    上报人名称 nvarchar(50) NULL,
+    上报人部门 nvarchar(100) NULL,
+    上报时间 datetime NULL,
+    更新时间 datetime NULL,
+    上报站点 nvarchar(100) NULL,
+    处理站点 nvarchar(100) NULL,
+    更新状态 nvarchar(200) NULL,
+    坐标位置 nvarchar(200) NULL,
+    是否删除 int NULL,
+    -- the annual plan box's project columns
+    项目编号 nvarchar(50) NULL,
+    二级目录 nvarchar(100) NULL,
+    是否重点项目 nvarchar(10) NULL,
+    年度投资 nvarchar(50) NULL,
+    已完成投资 nvarchar(50) NULL,
+    负责人 nvarchar(50) NULL,
+    项目负责人电话 nvarchar(50) NULL
 );
 
 -- The year's planned projects that its export (ExportYearProjectInfo) writes to a workbook, with the columns it reads.

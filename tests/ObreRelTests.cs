@@ -124,6 +124,31 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCaseOverviewBoxListsTheConfiguredBusinesssCases()
+        {
+            // A business configured in 工单事件配置表: its event kept in the planned projects' table, its case at a step of its flow.
+            const int flowId = 1730201;
+            const string biz = "W173概览", evt = "W173计划事件", flow = "W173计划流程", caseNo = "W173C-1";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 工程计划事件表 WHERE 事件名称 = @p1; DELETE FROM 工单流程状态表 WHERE 工单编号 = @p2; DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p2", biz, evt, caseNo);
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p1; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p1", flowId, flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173', @p0, @p1, N'工程计划事件表', N'项目名称', N',工程管理', 0, 1)", biz, evt);
+            Execute("INSERT INTO 工程计划事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 处理站点, 上报时间, 项目名称, 负责人) VALUES (@p0, 'W173E-1', N'处理中', N'计划员173', N'东站173', '2031-09-01 08:00:00', N'东路改管173', N'负责人173')", evt);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p0, @p1, 1, N'计划审核', 1)", flowId * 10 + 1, flowId);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (@p0, N'计划审核', N'审核')", flow);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'plan.html')", flow);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES ('W173E-1', @p0, @p1, @p2, 0)", caseNo, evt, flow);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17391, '2031-09-01 09:00:00', 0)", flowId * 100, caseNo, flowId, flowId * 10 + 1);
+            string box = "ProjectManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") +
+                "&eventType=&businessType={0}&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&flowNodeName=";
+            XElement cases = Get(string.Format(box, Uri.EscapeDataString(biz)));
+            Assert.That(All(cases, "ProjectItem").Select(c => V(c, "CaseNo") + "/" + V(c, "ActiveName") + "/" + V(c, "项目名称") + "/" + V(c, "OperType") + "/" + V(c, "Summary")),
+                Is.EqualTo(new[] { "W173C-1/计划审核/东路改管173/审核/东路改管173" }), cases.ToString());
+            // Refused: a business no row configures.
+            Assert.That(V(Get(string.Format(box, "W173none")), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
