@@ -526,6 +526,56 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void MaintenancePointsAreSharedByTheMenWhoDidTheWork()
+        {
+            // The businesses configured on 302's ledgers and tasks and their feedback tables; the two replacements' events and
+            // their flow's 办理 step (its work order table) configured too. A station's two men: the work of each is shared.
+            const string Station = "站点_绩效168", Flow = "置换流程168";
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 16830; DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (16831, 16832); DELETE FROM FLOW_USERS WHERE 用户ID IN (16831, 16832)");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 级别) VALUES (16830, @p0, 2, 1)", Station);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (16831, N'绩效员168甲'), (16832, N'绩效员168乙')");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (16831, 16830), (16832, 16830)");
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 IN (N'工商户安检', N'工商户表具检定') OR 业务名称 = N'调压器养护' AND ID > 0; DELETE FROM 设备养护反馈配置表 WHERE 业务名称 IN (N'调压器养护', N'工商户安检', N'工商户表具检定')");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (N'调压器养护', N'调压器台账表', N'调压器任务表'), (N'工商户安检', N'工商户安检信息表', N'工商户安检任务表'), (N'工商户表具检定', N'工商户表具检定信息表', N'工商户表具检定任务表')");
+            Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 设备反馈表) VALUES (N'调压器养护', N'调压器养护反馈表'), (N'工商户安检', N'工商户安检反馈表'), (N'工商户表具检定', N'工商户表具检定反馈表')");
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (N'户内置换', N'民用户置换'); DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", Flow);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'户内置换', N'工商户户内置换事件表'), (N'民用户置换', N'碰接置换事件表')");
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (N'户内置换', @p0), (N'民用户置换', @p0)", Flow);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (@p0, N'点火', N'办理', N'工商户置换工单表')", Flow);
+            // Regulators: a gas users' one (10 points) kept by both, its filter cleaned and two buried valves; a commercial one (8) by 甲.
+            Execute("DELETE FROM 调压器任务表 WHERE 计划ID IN (SELECT ID FROM 调压器台账表 WHERE 所属站点 = @p0); DELETE FROM 调压器台账表 WHERE 所属站点 = @p0", Station);
+            Execute("INSERT INTO 调压器台账表 (设备名称, 所属站点, 绩效分值, 用气类别) VALUES (N'绩效168民', @p0, 10, N'民用户'), (N'绩效168商', @p0, 8, N'工商户')", Station);
+            Execute("INSERT INTO 调压器养护反馈表 (维护执行人, 是否进行表前过滤器清洗, 是否完成埋地阀维护, 前后埋地阀数量) VALUES (N'绩效员168甲,绩效员168乙', N'是', N'是', 2)");
+            Execute("INSERT INTO 调压器任务表 (计划ID, 反馈ID, 是否完成, 完成时间) SELECT ID, (SELECT MAX(ID) FROM 调压器养护反馈表), 1, '2031-06-10' FROM 调压器台账表 WHERE 设备名称 = N'绩效168民' AND 所属站点 = @p0", Station);
+            Execute("INSERT INTO 调压器养护反馈表 (维护执行人) VALUES (N'绩效员168甲')");
+            Execute("INSERT INTO 调压器任务表 (计划ID, 反馈ID, 是否完成, 完成时间) SELECT ID, (SELECT MAX(ID) FROM 调压器养护反馈表), 1, '2031-06-11' FROM 调压器台账表 WHERE 设备名称 = N'绩效168商' AND 所属站点 = @p0", Station);
+            // A commercial safety check by both, its meter's filter cleaned; a meter verified by 甲.
+            Execute("DELETE FROM 工商户安检任务表 WHERE 计划ID IN (SELECT ID FROM 工商户安检信息表 WHERE 所属站点 = @p0); DELETE FROM 工商户安检信息表 WHERE 所属站点 = @p0", Station);
+            Execute("INSERT INTO 工商户安检信息表 (用户名称, 所属站点) VALUES (N'绩效168户', @p0)", Station);
+            Execute("INSERT INTO 工商户安检反馈表 (是否完成表具前过滤器清洗) VALUES (N'是')");
+            Execute("INSERT INTO 工商户安检任务表 (计划ID, 反馈ID, 任务养护人, 是否完成, 完成时间) SELECT ID, (SELECT MAX(ID) FROM 工商户安检反馈表), N'绩效员168甲,绩效员168乙', 1, '2031-06-12' FROM 工商户安检信息表 WHERE 所属站点 = @p0", Station);
+            Execute("DELETE FROM 工商户表具检定任务表 WHERE 计划ID IN (SELECT ID FROM 工商户表具检定信息表 WHERE 所属站点 = @p0); DELETE FROM 工商户表具检定信息表 WHERE 所属站点 = @p0", Station);
+            Execute("INSERT INTO 工商户表具检定信息表 (用户名称, 所属站点) VALUES (N'绩效168表', @p0)", Station);
+            Execute("INSERT INTO 工商户表具检定反馈表 (检定人) VALUES (N'绩效员168甲')");
+            Execute("INSERT INTO 工商户表具检定任务表 (计划ID, 反馈ID, 是否完成, 完成时间) SELECT ID, (SELECT MAX(ID) FROM 工商户表具检定反馈表), 1, '2031-06-13' FROM 工商户表具检定信息表 WHERE 所属站点 = @p0", Station);
+            // Gas lit: an indoor replacement's small regulator by 甲 (100), a gas users' replacement's middle one by both (160).
+            Execute("DELETE FROM 工商户户内置换事件表 WHERE 事件编号 = 'JX168-1'; DELETE FROM 碰接置换事件表 WHERE 事件编号 = 'JX168-2'; DELETE FROM 工单流程状态表 WHERE 工单编号 IN ('JXGD168-1', 'JXGD168-2'); DELETE FROM 工商户置换工单表 WHERE 工单编号 IN ('JXGD168-1', 'JXGD168-2')");
+            Execute("INSERT INTO 工商户户内置换事件表 (事件编号, 事件名称, 处理站点) VALUES ('JX168-1', N'户内置换', @p0)", Station);
+            Execute("INSERT INTO 碰接置换事件表 (事件编号, 事件名称, 处理站点) VALUES ('JX168-2', N'民用户置换', @p0)", Station);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 结束时间) VALUES ('JX168-1', 'JXGD168-1', N'户内置换', @p0, '2031-06-14'), ('JX168-2', 'JXGD168-2', N'民用户置换', @p0, '2031-06-15')", Flow);
+            Execute("INSERT INTO 工商户置换工单表 (工单编号, 点火执行人, 调压器大小) VALUES ('JXGD168-1', N'绩效员168甲', N'70及以下'), ('JXGD168-2', N'绩效员168甲,绩效员168乙', N'70以上300以下')");
+
+            string ask = "StatisticReport/GetEquipmentMaintanceInfo?dateFrom={0}&dateTo=2031-06-30&station=" + Uri.EscapeDataString(Station);
+            XElement answer = Get(string.Format(ask, "2031-06-01"));
+            string[] fields = { "民用户维护积分", "点火1档积分", "点火2档积分", "点火3档积分", "表具送检积分", "调压器维护积分", "安检积分", "过滤器维护积分", "阀门维护积分", "合计积分" };
+            Assert.That(All(answer, "EquipmentMaintance").OrderBy(m => V(m, "维修人员"), StringComparer.Ordinal).Select(m => V(m, "维修人员") + ":" + string.Join("/", fields.Select(f => V(m, f)))),
+                Is.EqualTo(new[] { "绩效员168乙:5/0/80/0/0/0/12.5/20/15/132.5", "绩效员168甲:5/100/80/0/200/8/12.5/20/15/440.5" }), answer.ToString());
+            // Refused: days before any of the work give no one points.
+            XElement none = Get(string.Format(ask, "2031-06-20"));
+            Assert.That(V(none, "statusCode") + "/" + All(none, "EquipmentMaintance").Length, Is.EqualTo("0000/0"), none.ToString());
+        }
+
+        [Test]
         public void TheCourtyardBusinessGivesARowForEachOfItsAreas()
         {
             // The business's ledger and tasks as its configuration names them (302's valve tables here), its two areas.

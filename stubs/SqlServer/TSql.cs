@@ -1427,6 +1427,8 @@ static class TSql
         // SQUARE(x) and SQRT(x): 311's point tips are ordered by their distance from the view's centre.
         c.CreateFunction<object, object>("square", v => Number(v) is double d ? d * d : null, true);
         c.CreateFunction<object, object>("sqrt", v => Number(v) is double d && d >= 0 ? Math.Sqrt(d) : null, true);
+        // ISNUMERIC(x): 1 when the value reads as a number (168's ignition points by the regulator's size), else 0.
+        c.CreateFunction<object, long>("isnumeric", v => Number(v) is double ? 1 : 0, true);
         // FORMAT(value, pattern): .NET's format of a date or number (039's FORMAT(ReadTime, 'yyyy-MM-dd') groups readings by day),
         // where SQLite's own format() is printf's.
         c.CreateFunction<object, string, object>("format", (v, f) => v is string s && Date(s) is DateTime t ? t.ToString(f, CultureInfo.InvariantCulture)
