@@ -570,9 +570,11 @@ namespace CityInterface.Tests
             string[] fields = { "民用户维护积分", "点火1档积分", "点火2档积分", "点火3档积分", "表具送检积分", "调压器维护积分", "安检积分", "过滤器维护积分", "阀门维护积分", "合计积分" };
             Assert.That(All(answer, "EquipmentMaintance").OrderBy(m => V(m, "维修人员"), StringComparer.Ordinal).Select(m => V(m, "维修人员") + ":" + string.Join("/", fields.Select(f => V(m, f)))),
                 Is.EqualTo(new[] { "绩效员168乙:5/0/80/0/0/0/12.5/20/15/132.5", "绩效员168甲:5/100/80/0/200/8/12.5/20/15/440.5" }), answer.ToString());
-            // Refused: days before any of the work give no one points.
+            Assert.That(V(Get(string.Format(ask.Replace("/Get", "/Export"), "2031-06-01")), "string"), Does.EndWith("设备维护激励积分报表.xls"));
+            // Refused: days before any of the work give no one points, and no workbook.
             XElement none = Get(string.Format(ask, "2031-06-20"));
             Assert.That(V(none, "statusCode") + "/" + All(none, "EquipmentMaintance").Length, Is.EqualTo("0000/0"), none.ToString());
+            Assert.That(V(Get(string.Format(ask.Replace("/Get", "/Export"), "2031-06-20")), "statusCode"), Is.EqualTo("0001"));
         }
 
         [Test]
