@@ -29,6 +29,7 @@ CREATE TABLE 工程计划事件表 (
     更新状态 nvarchar(200) NULL,
     坐标位置 nvarchar(200) NULL,
     是否删除 int NULL,
+    是否置顶 int NULL,
     -- the annual plan box's project columns
     项目编号 nvarchar(50) NULL,
     二级目录 nvarchar(100) NULL,

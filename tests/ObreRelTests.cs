@@ -149,6 +149,37 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheEventBoxListsAndCountsTheEventsAUserMayBegin()
+        {
+            // A project business's event, begun at the first step of its flow by the user's group, handled at the user's station.
+            const int flowId = 1730301, user = 17394, group = 17394, station = 17395;
+            const string biz = "W173编报", evt = "W173编报事件", flow = "W173编报流程";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 工程计划事件表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p2; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p2", biz, evt, flow);
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p1; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId, flowId * 10 + 1);
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p1, @p2)", user, group, station);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'编报员173')", user);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'W173编报组', 1), (@p1, N'站点_W173', 2)", group, station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2)", user, group, station);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 序号) VALUES (@p0, @p1, 1, N'编报', 1, 1)", flowId * 10 + 1, flowId);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", flowId * 10 + 1, group);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'plan.html')", flow);
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p0, @p1, @p2)", biz, evt, flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173B', @p0, @p1, N'工程计划事件表', N'项目名称', N',工程管理', 0, 1)", biz, evt);
+            Execute("INSERT INTO 工程计划事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 处理站点, 上报时间, 更新时间, 项目名称, 负责人, 总投资) VALUES " +
+                "(@p0, 'W173B-1', N'待处理', N'编报员173', N'站点_W173', '2031-10-01 08:00:00', '2031-10-01 08:00:00', N'西路改管173', N'负责人173', '300'), " +
+                "(@p0, 'W173B-2', N'已处理', N'编报员173', N'站点_他站173', '2031-10-02 08:00:00', '2031-10-02 08:00:00', N'北路改管173', N'负责人173', '200')", evt);
+            string query = "&sortFields=ID&direction=desc&userID={0}&businessType=" + Uri.EscapeDataString(biz) + "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + Uri.EscapeDataString("工程管理");
+            XElement box = Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, user));
+            Assert.That(All(box, "EventItemInfo").Select(e => V(e, "EventCode") + "/" + V(e, "项目名称") + "/" + V(e, "Summary")), Is.EqualTo(new[] { "W173B-1/西路改管173/西路改管173" }), box.ToString());
+            XElement counts = Get("ProjectManage/GetEventBoxStateNumForTJ?" + string.Format(query, user).Replace("&sortFields=ID&direction=desc", ""));
+            Assert.That(All(counts, "EventItemState").Select(c => V(c, "Status") + "/" + V(c, "Num")), Does.Contain("待处理/1"), counts.ToString());
+            Assert.That(V(Get("ProjectManage/ExportEventBoxInfoForTJ?" + string.Format(query, user).Substring(1)), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            // Refused: a user whose groups may begin none of its flows has no events.
+            Assert.That(All(Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, 17399)), "EventItemInfo"), Is.Empty);
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
