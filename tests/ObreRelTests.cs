@@ -144,8 +144,15 @@ namespace CityInterface.Tests
             XElement cases = Get(string.Format(box, Uri.EscapeDataString(biz)));
             Assert.That(All(cases, "ProjectItem").Select(c => V(c, "CaseNo") + "/" + V(c, "ActiveName") + "/" + V(c, "项目名称") + "/" + V(c, "OperType") + "/" + V(c, "Summary")),
                 Is.EqualTo(new[] { "W173C-1/计划审核/东路改管173/审核/东路改管173" }), cases.ToString());
+            // The year's plan box: the planned project with its case at its step (its summary field a field of the table's configuration).
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'工程计划事件表' AND 字段名 = N'项目名称'; INSERT INTO 工单表字段配置表 (表名, 字段名) VALUES (N'工程计划事件表', N'项目名称')");
+            string plans = "ProjectManage/GetAnnualPlanBoxWithPaging?pageSize=0&pageIndex=0&sortFields=&direction=&sysType=" + Uri.EscapeDataString("工程管理") +
+                "&eventType=&businessType={0}&operType=&station=&eventState=&eventInfo=" + Uri.EscapeDataString("东路改管173") + "&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId=&projectState=&isReport=";
+            XElement plan = Get(string.Format(plans, Uri.EscapeDataString(biz)));
+            Assert.That(All(plan, "AnnualPlan").Select(p => V(p, "项目名称") + "/" + V(p, "处理环节") + "/" + V(p, "负责人")), Is.EqualTo(new[] { "东路改管173/计划审核/负责人173" }), plan.ToString());
             // Refused: a business no row configures.
             Assert.That(V(Get(string.Format(box, "W173none")), "statusCode"), Is.EqualTo("1004"));
+            Assert.That(V(Get(string.Format(plans, "W173none")), "statusCode"), Is.EqualTo("1004"));
         }
 
         [Test]
