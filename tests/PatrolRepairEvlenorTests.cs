@@ -55,6 +55,37 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheEventBoxListsCountsAndExportsTheEventsAUserMayBeginAtHisStation()
+        {
+            // A repair business's event begun at the first step of its flow by the user's group, one handled at his station and one elsewhere.
+            const int flowId = 1670301, user = 16731, group = 16731, station = 16732;
+            const string biz = "E167报修", evt = "E167报修事件", flow = "E167报修流程";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 巡检维修事件表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p2; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p2", biz, evt, flow);
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p1; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId, flowId * 10 + 1);
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p3); DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (@p0, @p3); DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p1, @p2)", user, group, station, user + 8);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'报修员167'), (@p1, N'无站员167')", user, user + 8);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'E167报修组', 1), (@p1, N'站点_E167', 2)", group, station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2), (@p3, @p1)", user, group, station, user + 8);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 序号) VALUES (@p0, @p1, 1, N'上报', 1, 1)", flowId * 10 + 1, flowId);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", flowId * 10 + 1, group);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'repair.html')", flow);
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p0, @p1, @p2)", biz, evt, flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('E167', @p0, @p1, N'巡检维修事件表', N'事发地址', N',业务系统', 0, 1)", biz, evt);
+            Execute("INSERT INTO 巡检维修事件表 (事件名称, 事件编号, 事件状态, 事件类型, 事发地址, 上报人名称, 处理站点, 上报时间, 更新时间) VALUES " +
+                "(@p0, 'E167-1', N'待处理', N'漏水', N'南路1号', N'报修员167', N'站点_E167', '2031-10-01 08:00:00', '2031-10-01 08:00:00'), " +
+                "(@p0, 'E167-2', N'待处理', N'漏水', N'南路2号', N'报修员167', N'站点_他站167', '2031-10-02 08:00:00', '2031-10-02 08:00:00')", evt);
+            string query = "userID={0}&businessType=" + Uri.EscapeDataString(biz) + "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + Uri.EscapeDataString("业务系统");
+            JObject box = Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user));
+            Assert.That(box["getMe"].Select(e => (string)e["EventCode"] + "/" + (string)e["EventType"] + "/" + (string)e["Summary"]), Is.EqualTo(new[] { "E167-1/漏水/南路1号" }), box.ToString());
+            JObject counts = Get("GetEventBoxStateNum_EVLENOR?timeType=&" + string.Format(query, user));
+            Assert.That(counts["getMe"].Select(c => (string)c["Status"] + "/" + (string)c["Num"]), Does.Contain("待处理/1"), counts.ToString());
+            Assert.That((string)Get("ExportEventBoxInfo_EVLENOR?sortFields=ID&direction=desc&" + string.Format(query, user))["getMe"].First(), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            // Refused: a user of the group with no station.
+            Assert.That((string)Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user + 8))["say"]["statusCode"], Is.EqualTo("1004"));
+        }
+
+        [Test]
         public void DispatchesAndRepairDepartmentsAreCounted()
         {
             EnsureUsers();
