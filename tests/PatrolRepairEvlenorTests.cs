@@ -81,6 +81,7 @@ namespace CityInterface.Tests
             JObject counts = Get("GetEventBoxStateNum_EVLENOR?timeType=&" + string.Format(query, user));
             Assert.That(counts["getMe"].Select(c => (string)c["Status"] + "/" + (string)c["Num"]), Does.Contain("待处理/1"), counts.ToString());
             Assert.That((string)Get("ExportEventBoxInfo_EVLENOR?sortFields=ID&direction=desc&" + string.Format(query, user))["getMe"].First(), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            Assert.That((string)Get("ExportEventBoxInfoByType_EVLENOR?sortFields=ID&direction=desc&" + string.Format(query, user))["getMe"].First(), Is.Not.Empty);
             // Refused: a user of the group with no station.
             Assert.That((string)Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user + 8))["say"]["statusCode"], Is.EqualTo("1004"));
         }
@@ -101,6 +102,7 @@ namespace CityInterface.Tests
             JToken row = rows.Single(r => (string)r["事件编号"] == code);
             Assert.That(new[] { (string)row["上报地址"], (string)row["处理人"] }, Is.EqualTo(new[] { "江汉路", "测试乙" }));
             Assert.That(Get("GetDispatchInfo?pageSize=10&pageIndex=1&sortFields=事件编号&direction=desc&dateFrom=2031-09-03&dateTo=2031-09-04&dept=")["getMe"], Is.Empty, "reported before");
+            Assert.That((string)Get("ExportDispatchInfo?dateFrom=2031-09-01&dateTo=2031-09-03&dept=")["getMe"].First(), Does.Contain(code));
             Assert.That(Get("GetMaintainDept")["getMe"].Select(d => (string)d), Does.Contain("审核岗"), "测试乙's unit");
         }
     }
