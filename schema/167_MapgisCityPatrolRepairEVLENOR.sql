@@ -17,7 +17,17 @@ CREATE TABLE 巡检维修工单表 (
     审核意见 nvarchar(500) NULL,
     口径 nvarchar(50) NULL,
     材质 nvarchar(50) NULL,
-    年限 nvarchar(50) NULL
+    年限 nvarchar(50) NULL,
+    -- the arrival and the digging, as the case overview's export (ExportCaseOverviewBoxWithPaging) reads them
+    到场照片 nvarchar(1000) NULL,
+    事件是否属实 nvarchar(10) NULL,
+    到场描述 nvarchar(500) NULL,
+    设备类型 nvarchar(50) NULL,
+    开挖时间 datetime NULL,
+    维修时间 datetime NULL,
+    开挖后图片 nvarchar(1000) NULL,
+    处理完成后图片 nvarchar(1000) NULL,
+    恢复现场后图片 nvarchar(1000) NULL
 );
 
 CREATE TABLE 一般维修工单表 (
@@ -37,5 +47,9 @@ CREATE TABLE 一般维修工单表 (
     材质 nvarchar(50) NULL,
     年限 nvarchar(50) NULL,
     现场处理图片 nvarchar(1000) NULL,
-    处理方式 nvarchar(50) NULL
+    处理方式 nvarchar(50) NULL,
+    到场照片 nvarchar(1000) NULL,
+    事件是否属实 nvarchar(10) NULL,
+    到场描述 nvarchar(500) NULL,
+    设备类型 nvarchar(50) NULL
 );

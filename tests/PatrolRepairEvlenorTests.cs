@@ -82,6 +82,17 @@ namespace CityInterface.Tests
             Assert.That(counts["getMe"].Select(c => (string)c["Status"] + "/" + (string)c["Num"]), Does.Contain("待处理/1"), counts.ToString());
             Assert.That((string)Get("ExportEventBoxInfo_EVLENOR?sortFields=ID&direction=desc&" + string.Format(query, user))["getMe"].First(), Does.EndWith(".xls").Or.EndWith(".xlsx"));
             Assert.That((string)Get("ExportEventBoxInfoByType_EVLENOR?sortFields=ID&direction=desc&" + string.Format(query, user))["getMe"].First(), Is.Not.Empty);
+            // The case overview box: the event's case at the step of its flow, and its export.
+            Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 = 'E167C-1'; DELETE FROM LANDFLOWGLOB WHERE 案件编号 = 'E167C-1'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", flow);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (@p0, N'上报', N'办理')", flow);
+            Execute("DELETE FROM 巡检维修工单表 WHERE 工单编号 = 'E167C-1'; INSERT INTO 巡检维修工单表 (工单编号, 维修人员, 事件是否属实) VALUES ('E167C-1', N'维修工167', N'是')");
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES ('E167-1', 'E167C-1', @p0, @p1, 0)", evt, flow);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 历史标志) VALUES (@p0, 'E167C-1', @p1, @p2, @p3, '2031-10-01 09:00:00', 0)", flowId * 100, flowId, flowId * 10 + 1, user);
+            string cases = "CaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("业务系统") + "&businessType={0}&operType=&station=&eventName=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&dealDept=&caseState=";
+            JObject overview = Get("Get" + string.Format(cases, Uri.EscapeDataString(biz)));
+            Assert.That(overview["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["ActiveName"] + "/" + (string)c["UnderTakeMan"]), Is.EqualTo(new[] { "E167C-1/上报/报修员167" }), overview.ToString());
+            Assert.That((string)Get("Export" + string.Format(cases, Uri.EscapeDataString(biz)))["getMe"].First(), Does.EndWith(".zip"));
+            Assert.That((string)Get("Get" + string.Format(cases, "E167none"))["say"]["statusCode"], Is.EqualTo("1004"));
             // Refused: a user of the group with no station.
             Assert.That((string)Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user + 8))["say"]["statusCode"], Is.EqualTo("1004"));
         }

@@ -394,9 +394,9 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             string sql = GetExportCaseOverviewBoxSqlV2(sysType, businessType, operType, station, eventName, eventState, eventInfo, dateFrom, dateTo, flowName, dealDept, caseState);
             DataTable caseTab = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             string path = Robot.ExportOper.Export2Excel(caseTab, "工单总览", out statusCode, out errMsg);
-            // Drops the last nine characters of the path from Export2Excel. The remainder names
-            // the folder that is filled with attachments and then zipped.
-            string newPath = path.Substring(0, path.Length - 9);
+            // The folder of the workbook (Export2Excel answers "<folder>/工单总览.xlsx"), which is filled with
+            // attachments and then zipped.
+            string newPath = path.Substring(0, path.LastIndexOf('/'));
             // Both paths are resolved two directory levels above the application base directory.
             string attachmentPath = System.IO.Directory.GetParent(System.IO.Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName + "/BufFile/OutFiles/UpLoadFiles";
             string newPath2 = System.IO.Directory.GetParent(System.IO.Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName + newPath;
