@@ -48,7 +48,12 @@ CREATE TABLE 工程管理项目表 (
     竣工会签部门 nvarchar(500),
     竣工批复意见 nvarchar(500),
     上报人名称 nvarchar(50),
-    上报时间 datetime
+    上报时间 datetime,
+    -- the project's event, as the project overview (GetProjectOverviewWithPaging) joins it to its configuration
+    事件名称 nvarchar(50),
+    事件编号 nvarchar(50),
+    事件状态 nvarchar(20),
+    上报人部门 nvarchar(100)
 );
 CREATE TABLE 工程管理现场信息表 (
     ID int IDENTITY(1,1) PRIMARY KEY,

@@ -246,6 +246,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheProjectOverviewListsProjectsWithTheirStepAndConfiguration()
+        {
+            // A project kept as the event of a configured business, its case at a step.
+            string name = ProjectFlowData.Unique("总览工程174"), caseNo = name + "-GD";
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'工程总览174'");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表) VALUES ('GC174', N'工程174', N'工程总览174', N'工程管理项目表')");
+            Execute("INSERT INTO 工程管理项目表 (工单编号, 项目类别, 项目名称, 计划资金, 立项申请时间, 处理站点, 事件名称, 事件编号, 事件状态) VALUES (@p0, N'管网改造', @p1, '80', '2034-12-01', N'站点_东区', N'工程总览174', @p1, N'处理中')", caseNo, name);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'工程总览174', N'工程流程174', 0)", name, caseNo);
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称, 承办人) SELECT COALESCE(MAX(ID0), 0) + 1, @p0, N'施工', N'施工员174' FROM FLOWDOINGCASE", caseNo);
+            string ask = "ProjectManage/GetProjectOverviewWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&userId=&projectType={0}&projectInfo=" + Uri.EscapeDataString(name) + "&dateFrom=&dateTo=";
+            XElement overview = Get(string.Format(ask, Uri.EscapeDataString("管网改造")));
+            Assert.That(All(overview, "ProjectOverviewModel").Select(p => V(p, "ProjectName") + "/" + V(p, "ActiveName") + "/" + V(p, "UndertakeMan") + "/" + V(p, "FlowName") + "/" + V(p, "BusinessType")),
+                Is.EqualTo(new[] { name + "/施工/施工员174/工程流程174/工程174" }), overview.ToString());
+            // Refused: projects of another kind.
+            Assert.That(All(Get(string.Format(ask, Uri.EscapeDataString("道路工程"))), "ProjectOverviewModel"), Is.Empty);
+        }
+
+        [Test]
         public void TheCasesWithoutPicturesAreListed()
         {
             string code = ProjectFlowData.Unique("RXP");
