@@ -182,7 +182,11 @@ CREATE TABLE 楼宇水暖井任务表 (
     审核状态 nvarchar(20) NULL,
     养护类型 nvarchar(20) NULL,
     延期时间 nvarchar(50) NULL,
-    所属站点 nvarchar(50) NULL
+    所属站点 nvarchar(50) NULL,
+    -- who fed a task back, its plan's kind and business, as the feedback count by person (StationFeedBackManTotal) reads them
+    反馈人 nvarchar(50) NULL,
+    计划类型 nvarchar(50) NULL,
+    业务名称 nvarchar(50) NULL
 );
 
 CREATE TABLE 楼宇水暖井主任务表 (

@@ -187,6 +187,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheBuildingPatrolsFeedbackIsCountedByPerson()
+        {
+            Execute("DELETE FROM 楼宇水暖井任务表 WHERE 任务编号 LIKE 'FK173-%'");
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, GIS编号) VALUES (N'反馈井173', 'G173'); SELECT SCOPE_IDENTITY()"));
+            string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 反馈人, 开始时间) VALUES (@p0, @p1, @p2, @p3, @p4)";
+            Execute(task, "FK173-1", well, 1, "反馈员173甲", "2031-11-02 08:00:00");
+            Execute(task, "FK173-2", well, 1, "反馈员173甲", "2031-11-03 08:00:00");
+            Execute(task, "FK173-3", well, 1, "反馈员173乙", "2031-11-04 08:00:00");
+            Execute(task, "FK173-4", well, 0, "反馈员173乙", "2031-11-04 08:00:00");
+            Execute(task, "FK173-5", well, 1, "反馈员173乙", "2031-12-04 08:00:00");
+            XElement total = Get("CaseManage/StationFeedBackManTotal?dateFrom=2031-11-01&dateTo=2031-11-30&type=" + Uri.EscapeDataString("楼宇巡检"));
+            JArray people = JArray.Parse(All(total, "string").Single().Value);
+            Assert.That(people.Where(p => ((string)p["人员名称"]).StartsWith("反馈员173")).Select(p => (string)p["人员名称"] + "/" + (string)p["反馈量"]).OrderBy(p => p, StringComparer.Ordinal),
+                Is.EqualTo(new[] { "反馈员173乙/1", "反馈员173甲/2" }), total.ToString());
+            // Refused: days with no feedback give nothing.
+            Assert.That(All(Get("CaseManage/StationFeedBackManTotal?dateFrom=1999-11-01&dateTo=1999-11-30&type=" + Uri.EscapeDataString("楼宇巡检")), "string").SelectMany(e => JArray.Parse(e.Value)), Is.Empty);
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
@@ -218,6 +237,13 @@ namespace CityInterface.Tests
             JObject dispatched = JObject.Parse(Site.Get(string.Format(list, UserA, Uri.EscapeDataString("已分派"))));
             Assert.That(dispatched["DataList"].Select(t => (int)t["ID"]), Is.EqualTo(new[] { open }));
             Assert.That((int)JObject.Parse(Site.Get(string.Format(list, 0, "1")))["ResultCode"], Is.EqualTo(-100), "no user");
+            // 173's own lists of the tasks asked for by their IDs, and by the well's meter.
+            string wells = "Maintenance/" + UserA + "/GetWaterWell{0}bizName=" + Uri.EscapeDataString(Biz) + "&subTaskIDs={1}&position=&condition=&taskType=1&sort=" + Uri.EscapeDataString("任务编号");
+            XElement byIds = Get(string.Format(wells, "TasksList?", done + "," + open + "," + others));
+            Assert.That(All(byIds, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1", meter + "-2" }), byIds.ToString());
+            XElement byMeter = Get(string.Format(wells, "TaskByWaterMeterNo?waterMeterNo=" + meter + "&", done + "," + others));
+            Assert.That(All(byMeter, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1" }), byMeter.ToString());
+            Assert.That(V(Get(string.Format(wells, "TasksList?", "1;drop")), "ResultCode"), Is.EqualTo("-100"), "no task IDs");
         }
 
         [Test]

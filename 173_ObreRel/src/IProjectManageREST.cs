@@ -394,6 +394,7 @@ namespace ObreRel
         /// <param name="dateTo">结束时间</param>
         /// <param name="type">类型</param>
         /// <returns>统计巡视记录</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "CaseManage/StationFeedBackManTotal?dateFrom={dateFrom}&dateTo={dateTo}&type={type}")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
         Results<string> StationFeedBackManTotal(string dateFrom, string dateTo,string type);
@@ -608,6 +609,7 @@ namespace ObreRel
         /// <param name="taskType">任务类型(即专工分配的模块类型:传入值肯定为【1】or【2】,modelType值传入'1' or '2',对应出台的【一期方案上录表(所有表格)20230214更新.JPG】中的‘右边总分类’字段！)</param>
         /// <param name="sort">排序</param>
         /// <returns>Results<ScheduleTask></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "Maintenance/{userID}/GetWaterWellTasksList?bizName={bizName}&subTaskIDs={subTaskIDs}&position={position}&condition={condition}&taskType={taskType}&sort={sort}")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
         [Description("手持获取楼宇水暖井养护任务列表")]
@@ -617,6 +619,7 @@ namespace ObreRel
         /// </summary>
         /// <param name="waterMeterNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "Maintenance/{userID}/GetWaterWellTaskByWaterMeterNo?bizName={bizName}&waterMeterNo={waterMeterNo}&subTaskIDs={subTaskIDs}&position={position}&condition={condition}&taskType={taskType}&sort={sort}")]
         [CityOperationInterceptor(InterceptionType.LogAll)]
         [Description("根据水表号查询楼宇水暖井养护任务")]
