@@ -137,6 +137,7 @@ namespace CityInterface.Tests
             Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p0, @p1, 1, N'计划审核', 1)", flowId * 10 + 1, flowId);
             Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (@p0, N'计划审核', N'审核')", flow);
             Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'plan.html')", flow);
+            Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p1, @p2, @p0)", flow, biz, evt);
             Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES ('W173E-1', @p0, @p1, @p2, 0)", caseNo, evt, flow);
             Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17391, '2031-09-01 09:00:00', 0)", flowId * 100, caseNo, flowId, flowId * 10 + 1);
             string box = "ProjectManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") +
@@ -150,6 +151,13 @@ namespace CityInterface.Tests
                 "&eventType=&businessType={0}&operType=&station=&eventState=&eventInfo=" + Uri.EscapeDataString("东路改管173") + "&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId=&projectState=&isReport=";
             XElement plan = Get(string.Format(plans, Uri.EscapeDataString(biz)));
             Assert.That(All(plan, "AnnualPlan").Select(p => V(p, "项目名称") + "/" + V(p, "处理环节") + "/" + V(p, "负责人")), Is.EqualTo(new[] { "东路改管173/计划审核/负责人173" }), plan.ToString());
+            // The done box of the user who did the step before it.
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 已办事件, 现状标志, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17392, '2031-09-01 08:00:00', '2031-09-01 09:00:00', N'已办', 0, 1)", flowId * 100 - 1, caseNo, flowId, flowId * 10 + 1);
+            string doneBox = "Maintenance/{0}/StardEventDoneBox?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") + "&eventType=&businessType=" + Uri.EscapeDataString(biz) +
+                "&flowName=&flowNodeName=&eventState=&eventInfo=&dateFrom=&dateTo=&caseState=";
+            XElement done = Get(string.Format(doneBox, 17392));
+            Assert.That(All(done, "CaseItem").Select(c => V(c, "CaseNo") + "/" + V(c, "EventCode")), Is.EqualTo(new[] { "W173C-1/W173E-1" }), done.ToString());
+            Assert.That(All(Get(string.Format(doneBox, 17391)), "CaseItem"), Is.Empty, "the step at hand is not done");
             // Refused: a business no row configures.
             Assert.That(V(Get(string.Format(box, "W173none")), "statusCode"), Is.EqualTo("1004"));
             Assert.That(V(Get(string.Format(plans, "W173none")), "statusCode"), Is.EqualTo("1004"));
