@@ -124,6 +124,96 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCaseOverviewBoxListsTheConfiguredBusinesssCases()
+        {
+            // A business configured in 工单事件配置表: its event kept in the planned projects' table, its case at a step of its flow.
+            const int flowId = 1730201;
+            const string biz = "W173概览", evt = "W173计划事件", flow = "W173计划流程", caseNo = "W173C-1";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 工程计划事件表 WHERE 事件名称 = @p1; DELETE FROM 工单流程状态表 WHERE 工单编号 = @p2; DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p2", biz, evt, caseNo);
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p1; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p1", flowId, flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173', @p0, @p1, N'工程计划事件表', N'项目名称', N',工程管理', 0, 1)", biz, evt);
+            Execute("INSERT INTO 工程计划事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 处理站点, 上报时间, 项目名称, 负责人) VALUES (@p0, 'W173E-1', N'处理中', N'计划员173', N'东站173', '2031-09-01 08:00:00', N'东路改管173', N'负责人173')", evt);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 序号) VALUES (@p0, @p1, 1, N'计划审核', 1)", flowId * 10 + 1, flowId);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (@p0, N'计划审核', N'审核')", flow);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'plan.html')", flow);
+            Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p1, @p2, @p0)", flow, biz, evt);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES ('W173E-1', @p0, @p1, @p2, 0)", caseNo, evt, flow);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17391, '2031-09-01 09:00:00', 0)", flowId * 100, caseNo, flowId, flowId * 10 + 1);
+            string box = "ProjectManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") +
+                "&eventType=&businessType={0}&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&flowNodeName=";
+            XElement cases = Get(string.Format(box, Uri.EscapeDataString(biz)));
+            Assert.That(All(cases, "ProjectItem").Select(c => V(c, "CaseNo") + "/" + V(c, "ActiveName") + "/" + V(c, "项目名称") + "/" + V(c, "OperType") + "/" + V(c, "Summary")),
+                Is.EqualTo(new[] { "W173C-1/计划审核/东路改管173/审核/东路改管173" }), cases.ToString());
+            // The year's plan box: the planned project with its case at its step (its summary field a field of the table's configuration).
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'工程计划事件表' AND 字段名 = N'项目名称'; INSERT INTO 工单表字段配置表 (表名, 字段名) VALUES (N'工程计划事件表', N'项目名称')");
+            string plans = "ProjectManage/GetAnnualPlanBoxWithPaging?pageSize=0&pageIndex=0&sortFields=&direction=&sysType=" + Uri.EscapeDataString("工程管理") +
+                "&eventType=&businessType={0}&operType=&station=&eventState=&eventInfo=" + Uri.EscapeDataString("东路改管173") + "&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId=&projectState=&isReport=";
+            XElement plan = Get(string.Format(plans, Uri.EscapeDataString(biz)));
+            Assert.That(All(plan, "AnnualPlan").Select(p => V(p, "项目名称") + "/" + V(p, "处理环节") + "/" + V(p, "负责人")), Is.EqualTo(new[] { "东路改管173/计划审核/负责人173" }), plan.ToString());
+            // The done box of the user who did the step before it.
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 已办事件, 现状标志, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17392, '2031-09-01 08:00:00', '2031-09-01 09:00:00', N'已办', 0, 1)", flowId * 100 - 1, caseNo, flowId, flowId * 10 + 1);
+            string doneBox = "Maintenance/{0}/StardEventDoneBox?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") + "&eventType=&businessType=" + Uri.EscapeDataString(biz) +
+                "&flowName=&flowNodeName=&eventState=&eventInfo=&dateFrom=&dateTo=&caseState=";
+            XElement done = Get(string.Format(doneBox, 17392));
+            Assert.That(All(done, "CaseItem").Select(c => V(c, "CaseNo") + "/" + V(c, "EventCode")), Is.EqualTo(new[] { "W173C-1/W173E-1" }), done.ToString());
+            Assert.That(All(Get(string.Format(doneBox, 17391)), "CaseItem"), Is.Empty, "the step at hand is not done");
+            // Refused: a business no row configures.
+            Assert.That(V(Get(string.Format(box, "W173none")), "statusCode"), Is.EqualTo("1004"));
+            Assert.That(V(Get(string.Format(plans, "W173none")), "statusCode"), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void TheEventBoxListsAndCountsTheEventsAUserMayBegin()
+        {
+            // A project business's event, begun at the first step of its flow by the user's group, handled at the user's station.
+            const int flowId = 1730301, user = 17394, group = 17394, station = 17395;
+            const string biz = "W173编报", evt = "W173编报事件", flow = "W173编报流程";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 工程计划事件表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p2; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p2", biz, evt, flow);
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p1; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId, flowId * 10 + 1);
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p1, @p2)", user, group, station);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'编报员173')", user);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'W173编报组', 1), (@p1, N'站点_W173', 2)", group, station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2)", user, group, station);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, @p1, 1)", flowId, flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 序号) VALUES (@p0, @p1, 1, N'编报', 1, 1)", flowId * 10 + 1, flowId);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", flowId * 10 + 1, group);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'plan.html')", flow);
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p0, @p1, @p2)", biz, evt, flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173B', @p0, @p1, N'工程计划事件表', N'项目名称', N',工程管理', 0, 1)", biz, evt);
+            Execute("INSERT INTO 工程计划事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 处理站点, 上报时间, 更新时间, 项目名称, 负责人, 总投资) VALUES " +
+                "(@p0, 'W173B-1', N'待处理', N'编报员173', N'站点_W173', '2031-10-01 08:00:00', '2031-10-01 08:00:00', N'西路改管173', N'负责人173', '300'), " +
+                "(@p0, 'W173B-2', N'已处理', N'编报员173', N'站点_他站173', '2031-10-02 08:00:00', '2031-10-02 08:00:00', N'北路改管173', N'负责人173', '200')", evt);
+            string query = "&sortFields=ID&direction=desc&userID={0}&businessType=" + Uri.EscapeDataString(biz) + "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + Uri.EscapeDataString("工程管理");
+            XElement box = Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, user));
+            Assert.That(All(box, "EventItemInfo").Select(e => V(e, "EventCode") + "/" + V(e, "项目名称") + "/" + V(e, "Summary")), Is.EqualTo(new[] { "W173B-1/西路改管173/西路改管173" }), box.ToString());
+            XElement counts = Get("ProjectManage/GetEventBoxStateNumForTJ?" + string.Format(query, user).Replace("&sortFields=ID&direction=desc", ""));
+            Assert.That(All(counts, "EventItemState").Select(c => V(c, "Status") + "/" + V(c, "Num")), Does.Contain("待处理/1"), counts.ToString());
+            Assert.That(V(Get("ProjectManage/ExportEventBoxInfoForTJ?" + string.Format(query, user).Substring(1)), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            // Refused: a user whose groups may begin none of its flows has no events.
+            Assert.That(All(Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, 17399)), "EventItemInfo"), Is.Empty);
+        }
+
+        [Test]
+        public void TheBuildingPatrolsFeedbackIsCountedByPerson()
+        {
+            Execute("DELETE FROM 楼宇水暖井任务表 WHERE 任务编号 LIKE 'FK173-%'");
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, GIS编号) VALUES (N'反馈井173', 'G173'); SELECT SCOPE_IDENTITY()"));
+            string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 反馈人, 开始时间) VALUES (@p0, @p1, @p2, @p3, @p4)";
+            Execute(task, "FK173-1", well, 1, "反馈员173甲", "2031-11-02 08:00:00");
+            Execute(task, "FK173-2", well, 1, "反馈员173甲", "2031-11-03 08:00:00");
+            Execute(task, "FK173-3", well, 1, "反馈员173乙", "2031-11-04 08:00:00");
+            Execute(task, "FK173-4", well, 0, "反馈员173乙", "2031-11-04 08:00:00");
+            Execute(task, "FK173-5", well, 1, "反馈员173乙", "2031-12-04 08:00:00");
+            XElement total = Get("CaseManage/StationFeedBackManTotal?dateFrom=2031-11-01&dateTo=2031-11-30&type=" + Uri.EscapeDataString("楼宇巡检"));
+            JArray people = JArray.Parse(All(total, "string").Single().Value);
+            Assert.That(people.Where(p => ((string)p["人员名称"]).StartsWith("反馈员173")).Select(p => (string)p["人员名称"] + "/" + (string)p["反馈量"]).OrderBy(p => p, StringComparer.Ordinal),
+                Is.EqualTo(new[] { "反馈员173乙/1", "反馈员173甲/2" }), total.ToString());
+            // Refused: days with no feedback give nothing.
+            Assert.That(All(Get("CaseManage/StationFeedBackManTotal?dateFrom=1999-11-01&dateTo=1999-11-30&type=" + Uri.EscapeDataString("楼宇巡检")), "string").SelectMany(e => JArray.Parse(e.Value)), Is.Empty);
+        }
+
+        [Test]
         public void WaterWellTasksAreGatheredAndAUsersTasksListed()
         {
             EnsureUsers();
@@ -155,6 +245,13 @@ namespace CityInterface.Tests
             JObject dispatched = JObject.Parse(Site.Get(string.Format(list, UserA, Uri.EscapeDataString("已分派"))));
             Assert.That(dispatched["DataList"].Select(t => (int)t["ID"]), Is.EqualTo(new[] { open }));
             Assert.That((int)JObject.Parse(Site.Get(string.Format(list, 0, "1")))["ResultCode"], Is.EqualTo(-100), "no user");
+            // 173's own lists of the tasks asked for by their IDs, and by the well's meter.
+            string wells = "Maintenance/" + UserA + "/GetWaterWell{0}bizName=" + Uri.EscapeDataString(Biz) + "&subTaskIDs={1}&position=&condition=&taskType=1&sort=" + Uri.EscapeDataString("任务编号");
+            XElement byIds = Get(string.Format(wells, "TasksList?", done + "," + open + "," + others));
+            Assert.That(All(byIds, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1", meter + "-2" }), byIds.ToString());
+            XElement byMeter = Get(string.Format(wells, "TaskByWaterMeterNo?waterMeterNo=" + meter + "&", done + "," + others));
+            Assert.That(All(byMeter, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1" }), byMeter.ToString());
+            Assert.That(V(Get(string.Format(wells, "TasksList?", "1;drop")), "ResultCode"), Is.EqualTo("-100"), "no task IDs");
         }
 
         [Test]
