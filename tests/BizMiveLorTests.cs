@@ -117,7 +117,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AnOrdersFeedbacksAndStepsAreReadByItsCaseNumber()
+        public void AnOrdersFeedbacksAndStepsAreReadByItsCaseNumberAndID()
         {
             string caseNo = Key(), second = Key();
             int id = Order(caseNo, 3, second);
@@ -130,6 +130,10 @@ namespace CityInterface.Tests
             Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + caseNo), Does.Contain(caseNo + "-step"));
             Assert.That(Site.Get(Svc + "PDAFetchFeedback?caseNo=" + Key()), Does.Contain("案件不存在"));
             Assert.That(Site.Get(Svc + "PDAFetchProcedure?caseNo=" + Key()), Does.Contain("案件不存在"));
+            // The same by the order's ID; an order that is not there has none.
+            Assert.That(Site.Get(Svc + "FetchSomeGDAllFeedBack?GDID=" + id), Does.Contain(caseNo + "-fb"));
+            Assert.That(Site.Get(Svc + "FetchSomeGDFlows?GDID=" + id), Does.Contain(caseNo + "-step"));
+            Assert.That(Site.Get(Svc + "FetchSomeGDFlows?GDID=-1"), Does.Contain("<ResultCode>0<"));
         }
         [Test]
         public void ACrewAsksADelayAndAReturnOfAnOrderThatStands()

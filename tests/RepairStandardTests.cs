@@ -105,6 +105,32 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheRepairerArrivesRepairsAndAsksADelayWhichTheOrdersDetailShows()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("RS-arrive");
+            string report = new JObject { ["Desc"] = "RS到场", ["Photo"] = "p.jpg", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("已到场"));
+            report = new JObject { ["Desc"] = "RS维修", ["Photo"] = "", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseRepair?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("处理中"));
+            Assert.That(Field(Get("CaseDelay?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB + "&ApplyFinishTime=2031-01-02&Opinion=" + Q("RS缺料")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT STATE FROM CIV_GD_CASEDELAY WHERE CaseID = @p0 AND REASON = N'RS缺料'", caseId), Is.EqualTo("待审核"));
+
+            XElement detail = Get("FetchCaseDetail?caseID=" + caseId);
+            Assert.That(Field(detail, "ResultCode"), Is.EqualTo("200"), detail.ToString());
+            Assert.That(detail.Descendants().Where(e => e.Name.LocalName == "Remark").Select(e => e.Value), Is.SupersetOf(new[] { "RS到场", "RS维修" }));
+            Assert.That(Field(detail, "Reason"), Is.EqualTo("RS缺料"));
+            Assert.That(Field(Get("FetchCaseDetail?caseID=-1"), "ResultCode"), Is.Not.EqualTo("200"));
+
+            // A repair report that reads as SQL is refused; an order sent back takes no more reports.
+            report = new JObject { ["Desc"] = "1; drop table x", ["Photo"] = "", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseRepair?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-405"));
+            WorkflowData.Execute("DELETE FROM CIV_GD_WX_CASE_FLOW WHERE CaseID = @p0", caseId);
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-408"));
+        }
+
+        [Test]
         public void ReportedEventsAreListedByValidityAndSourceAndTheirStateIsChanged()
         {
             WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTSOURCE, EVENTSTATE, DESCRIPTION, ADDRESS, REPORTTIME, EXIST) VALUES (N'巡线上报', N'未处理', 'RS-valid', N'RS街', '2031-07-01', 1), (N'热线上报', N'无效', 'RS-void', N'RS街', '2031-07-02', 1)");
