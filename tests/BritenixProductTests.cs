@@ -203,7 +203,9 @@ namespace CityInterface.Tests
             try
             {
                 XElement tree = Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-类型") + "&leafName=" + Q("BP-内容"));
-                XElement type = List(tree, "getMe").Single();
+                XElement root = List(tree, "getMe").Single();
+                Assert.That(root.Elements().Single(e => e.Name.LocalName == "Text").Value, Is.EqualTo("BP-类型"), tree.ToString());
+                XElement type = root.Elements().Single(e => e.Name.LocalName == "Children").Elements().Single();
                 Assert.That(type.Elements().Single(e => e.Name.LocalName == "Text").Value, Is.EqualTo("BP-漏水"), tree.ToString());
                 Assert.That(type.Descendants().Where(e => e.Name.LocalName == "Children").SelectMany(c => c.Elements()).Select(c => Field(c, "Text")), Is.EqualTo(new[] { "BP-明漏", "BP-暗漏" }));
                 Assert.That(List(Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-无此类型") + "&leafName="), "getMe"), Is.Empty);

@@ -131,6 +131,38 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheSearchConditionsCarryTheReportTypesWithTheirContents()
+        {
+            int top = Convert.ToInt32(WorkflowData.Scalar("SELECT ISNULL(MAX(NODEID), 0) FROM SYSDATADICTIONARY")) + 3000;
+            // The dictionary's two roots, those of the tests' own where no other stands.
+            object types = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'维修工单上报类型'");
+            object contents = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'维修工单上报内容'");
+            if (types == null || types == DBNull.Value)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, -1, N'维修工单上报类型', '', 1)", types = top + 1);
+            if (contents == null || contents == DBNull.Value)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, -1, N'维修工单上报内容', '', 2)", contents = top + 2);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, @p1, N'RS-类型', '', 1), (@p2, @p3, N'RS-类型', N'RS-内容', 1)", top + 3, types, top + 4, contents);
+            try
+            {
+                XElement cond = Get("FetchSearchCondition");
+                Assert.That(Field(cond, "ResultCode"), Is.EqualTo("200"), cond.ToString());
+                string[] eventTypes = cond.Descendants().First(e => e.Name.LocalName == "EventTypes").Elements().Select(e => e.Value).ToArray();
+                Assert.That(eventTypes[0], Is.EqualTo("全部"));
+                int at = Array.IndexOf(eventTypes, "RS-类型");
+                Assert.That(at, Is.GreaterThan(0), cond.ToString());
+                XElement ours = cond.Descendants().First(e => e.Name.LocalName == "EventContents").Elements().ElementAt(at);
+                Assert.That(ours.Elements().Select(e => e.Value), Is.EqualTo(new[] { "全部", "RS-内容" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", top + 1, top + 4);
+            }
+            // Without the report types (the roots were the test's own) the conditions are refused.
+            if (types.Equals(top + 1))
+                Assert.That(Field(Get("FetchSearchCondition"), "ResultCode"), Is.EqualTo("-400"));
+        }
+
+        [Test]
         public void ReportedEventsAreListedByValidityAndSourceAndTheirStateIsChanged()
         {
             WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTSOURCE, EVENTSTATE, DESCRIPTION, ADDRESS, REPORTTIME, EXIST) VALUES (N'巡线上报', N'未处理', 'RS-valid', N'RS街', '2031-07-01', 1), (N'热线上报', N'无效', 'RS-void', N'RS街', '2031-07-02', 1)");

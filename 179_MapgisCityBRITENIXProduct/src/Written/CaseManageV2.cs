@@ -317,8 +317,9 @@ namespace MapgisCity_BRITENIX_Product
         }
 
         /// <summary>
-        /// The types (the dictionary's children of parentName, e.g. 维修工单上报类型) with their contents (the children of
-        /// leafName, e.g. 维修工单上报内容, whose NODENAME is the type's and NODEVALUE the content), in their order.
+        /// One root, parentName, whose children are the types (the dictionary's children of parentName, e.g. 维修工单上报类型)
+        /// with their contents (the children of leafName, e.g. 维修工单上报内容, whose NODENAME is the type's and NODEVALUE the
+        /// content), in their order, as 101's FetchSearchCondition reads the first root's children; none without types.
         /// </summary>
         public List<TreeData> GetEventTypeTree(string parentName, string leafName, out string statusCode, out string statusMsg)
         {
@@ -332,12 +333,14 @@ namespace MapgisCity_BRITENIX_Product
                 return null;
             }
             statusCode = "0000";
-            return types.AsEnumerable().Select(t => new TreeData
+            if (types.Rows.Count == 0)
+                return new List<TreeData>();
+            return new List<TreeData> { new TreeData { Text = parentName, Children = types.AsEnumerable().Select(t => new TreeData
             {
                 Text = DBTool.ToString(t["NODENAME"]),
                 Children = leaves.AsEnumerable().Where(l => DBTool.ToString(l["NODENAME"]) == DBTool.ToString(t["NODENAME"]))
                     .Select(l => new TreeData { Text = DBTool.ToString(l["NODEVALUE"]) }).ToList()
-            }).ToList();
+            }).ToList() } };
         }
 
         public static string CaseHandOver(CaseInfo caseInfo) => CaseManage.CaseHandOver(caseInfo);
