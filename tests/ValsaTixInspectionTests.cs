@@ -34,6 +34,10 @@ namespace CityInterface.Tests
             JToken flow = Me(Get("QueryProjectInspectFlows?projectID=" + project)).Single();
             Assert.That((string)flow["CaseNO"], Is.EqualTo(caseNo));
             Assert.That((string)flow["DoingMan"], Is.EqualTo("测试乙"));
+            JToken all = Me(Get("QueryAllProjectInspectFlows?process=管道焊接&flowStatus=0&userID=&planDateFrom=&planDateTo=&pageSize=5&pageIndex=1&sortFields=PROJECTID&direction=desc")).First(f => (string)f["CaseNO"] == caseNo);
+            Assert.That((string)all["ActiveNode"], Is.Not.Empty, "in its flow");
+            Assert.That(Me(Get("QueryAllProjectInspectFlows?process=管道焊接&flowStatus=1&userID=&planDateFrom=&planDateTo=&pageSize=&pageIndex=&sortFields=&direction=")).Select(f => (string)f["CaseNO"]), Has.No.Member(caseNo), "not finished");
+            Assert.That(Me(Get("QueryAllProjectInspectFlows?process=&flowStatus=&userID=&planDateFrom=&planDateTo=&pageSize=5&pageIndex=1&sortFields=x;1&direction=desc"), "EX1001"), Is.Empty);
             Assert.That(Me(Get("QueryProjectInspectFlows2?projectID=" + project + "&process=管道焊接&launchManID=&launchDateFrom=&launchDateTo=")).Select(f => (string)f["CaseNO"]), Is.EqualTo(new[] { caseNo }));
             Assert.That(Me(Get("QueryProjectInspectFlows2?projectID=" + project + "&process=管道吹扫&launchManID=&launchDateFrom=&launchDateTo=")), Is.Empty);
 
@@ -91,6 +95,14 @@ namespace CityInterface.Tests
             Me(Post("StartManage/" + UserA + "/UpdateNDTInfo", more), "200");
             Assert.That(WorkflowData.Scalar("SELECT DESIGNDRAWING FROM CIV_RENTELIN_PROJECT_NDT_INFO WHERE ID = @p0", ndtID), Is.EqualTo("图-2"));
             Assert.That(Me(Get("GetReportNDTInfo?caseNO=" + caseNo)).Single()["WeldList"].Select(w => (string)w["Number"]), Is.EqualTo(new[] { "5" }), "the welds given anew");
+
+            // A weld's test written to its record and the weld marked by it; a record that is not there is refused.
+            int weldID = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_RENTELIN_PROJECT_NDT_DETAIL WHERE NDTID = @p0", ndtID));
+            int record = ValsaTixData.Record("CIV_RENTELIN_PROJECT_NDT_RECORD", "WELDID", weldID);
+            Assert.That((string)Get("NDTTestAdd?ID=" + record + "&testManID=" + UserB + "&testMan=测试乙&isQualified=1&plateNum=2&testType=RT&attachment=a.jpg&unReason="), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT TESTMAN FROM CIV_RENTELIN_PROJECT_NDT_RECORD WHERE ID = @p0", record), Is.EqualTo("测试乙"));
+            Assert.That(WorkflowData.Scalar("SELECT ISSTANDARD FROM CIV_RENTELIN_PROJECT_NDT_DETAIL WHERE ID = @p0", weldID).ToString(), Is.EqualTo("1"));
+            Assert.That((string)Get("NDTTestAdd?ID=-1&testManID=1&testMan=x&isQualified=0&plateNum=1&testType=RT&attachment=&unReason="), Is.EqualTo("找不到检测焊缝记录"));
         }
     }
 }
