@@ -249,6 +249,9 @@ namespace CityInterface.Tests
             try
             {
                 Assert.That(Field(Get("GetRollbackArbitrarilyNodeInfo?caseNo=" + caseNo + "&flowName=" + Q("测试流程")), "statusCode"), Is.EqualTo("1001"), "no node before the first");
+                string tree = Site.Post(Svc + "WorkFlow/GetHandoverTreeForMobile", new JObject { ["StepID"] = Step(caseNo), ["Direction"] = 1, ["Station"] = "" }.ToString());
+                Assert.That(tree, Does.Contain("测试乙").And.Contain("审核"));
+                Assert.That(Site.Post(Svc + "WorkFlow/GetHandoverTreeForMobile", new JObject { ["StepID"] = -1, ["Direction"] = 1 }.ToString()), Does.Not.Contain("测试乙"));
                 HandOverToB(caseNo);
                 XElement nodes = Get("GetRollbackArbitrarilyNodeInfo?caseNo=" + caseNo + "&flowName=" + Q("测试流程"));
                 Assert.That(Items(nodes).Select(n => n.Value), Is.EqualTo(new[] { "受理" }));
