@@ -60,6 +60,20 @@ namespace CityInterface.Tests
 
             WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (@p0, @p1) OR PARENTID IN (@p0, @p1)", Types, Contents);
             Assert.That(Content(Get("GetEventType")), Is.Empty, "no types kept");
+
+            // The patrol reports' common phrases, the same way from their two lists.
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (956101, -1, N'巡线上报内容常用语一级列表', '', 1), (956102, -1, N'巡线上报内容常用语二级列表', '', 2), " +
+                "(956103, 956101, N'GM占压', '', 1), (956104, 956102, N'GM占压', N'违章建筑', 1)");
+            try
+            {
+                XElement phrase = Content(Get("GetContentType")).Single(t => Field(t, "NODENNAME") == "GM占压");
+                Assert.That(phrase.Elements().First(e => e.Name.LocalName == "SubItem").Elements().Select(p => Field(p, "NODENNAME")), Is.EqualTo(new[] { "违章建筑" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 956101 AND 956104");
+            }
+            Assert.That(Content(Get("GetContentType")).Select(t => Field(t, "NODENNAME")), Has.No.Member("GM占压"));
         }
 
         [Test]
@@ -75,6 +89,9 @@ namespace CityInterface.Tests
                 Assert.That(WorkflowData.Scalar("SELECT REPORTERGROUP FROM CIV_GD_PATROLEVENT WHERE ID = @p0", id), Is.EqualTo("受理岗"));
                 Assert.That(WorkflowData.Scalar("SELECT EVENTCODE FROM CIV_GD_PATROLEVENT WHERE ID = @p0", id), Is.EqualTo("PE" + DateTime.Now.ToString("yy") + id.ToString("0000000")));
                 Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = @p0", id), Is.EqualTo("未处理"));
+                string period = "&startTime=" + Uri.EscapeDataString(DateTime.Now.AddMinutes(-10).ToString("yyyy-MM-dd HH:mm:ss")) + "&endTime=" + Uri.EscapeDataString(DateTime.Now.AddMinutes(10).ToString("yyyy-MM-dd HH:mm:ss"));
+                Assert.That(Get("FetchPatrolList2?uid=" + WorkflowData.UserA + "&type=" + Uri.EscapeDataString("巡线上报") + period + "&startIndex=1&endIndex=50").ToString(), Does.Contain("GM-report"), "the reporter's of the period");
+                Assert.That(Get("FetchPatrolList2?uid=" + WorkflowData.UserA + "&type=" + Uri.EscapeDataString("无此来源") + "&startTime=&endTime=&startIndex=1&endIndex=9").ToString(), Does.Not.Contain("GM-report"));
             }
             finally
             {
