@@ -100,6 +100,49 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ArrivingRepairingAndAskingADelayAreReportedToTheHotline()
+        {
+            string task = "GL-A-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var tasks = new Dictionary<string, string> { [task] = "GL-" + task };
+            var actions = new List<KeyValuePair<string, JObject>>();
+            using (Hotline(tasks, actions))
+            {
+                NewMessage(task);
+                int caseId = Convert.ToInt32(WorkflowData.Scalar("SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASECODE = @p0", task));
+                string at = "?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB;
+                JObject noPhoto = JObject.Parse(Site.Post(Svc + "CaseArrive" + at, new JObject { ["Desc"] = "到了", ["Photo"] = "" }.ToString()));
+                Assert.That((int)noPhoto["ResultCode"], Is.EqualTo(-405), "no photo");
+                Assert.That(actions, Is.Empty);
+
+                JObject arrived = JObject.Parse(Site.Post(Svc + "CaseArrive" + at, new JObject { ["Desc"] = "到了", ["Photo"] = "GL-a.jpg", ["Record"] = "" }.ToString()));
+                Assert.That((int)arrived["ResultCode"], Is.EqualTo(200), arrived.ToString());
+                Assert.That(actions.Select(a => a.Key), Is.EqualTo(new[] { "PUT " + task + "/files", "PUT " + task + "/arrived" }));
+                Assert.That((string)actions[1].Value["userId"], Is.EqualTo("30176"));
+                Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("已到场"));
+
+                actions.Clear();
+                JObject repaired = JObject.Parse(Site.Post(Svc + "CaseRepair" + at, new JObject { ["Desc"] = "换管", ["Photo"] = "GL-r.jpg", ["Record"] = "" }.ToString()));
+                Assert.That((int)repaired["ResultCode"], Is.EqualTo(200), repaired.ToString());
+                Assert.That(actions.Select(a => a.Key), Is.EqualTo(new[] { "PUT " + task + "/files" }));
+                Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("处理中"));
+
+                actions.Clear();
+                JObject delayed = JObject.Parse(Site.Get(Svc + "CaseDelay" + at + "&ApplyFinishTime=2031-01-02&Opinion=" + Uri.EscapeDataString("缺料")));
+                Assert.That((int)delayed["ResultCode"], Is.EqualTo(200), delayed.ToString());
+                Assert.That(actions.Select(a => a.Key), Is.EqualTo(new[] { "PUT " + task + "/delay" }));
+                Assert.That((string)actions[0].Value["comment"], Is.EqualTo("缺料"));
+                Assert.That(WorkflowData.Scalar("SELECT STATE FROM CIV_GD_CASEDELAY WHERE CaseID = @p0", caseId), Is.EqualTo("待审核"));
+            }
+            using (Hotline(tasks, new List<KeyValuePair<string, JObject>>(), refuse: true))
+            {
+                int caseId = Convert.ToInt32(WorkflowData.Scalar("SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASECODE = @p0", task));
+                JObject refused = JObject.Parse(Site.Get(Svc + "CaseDelay?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB + "&ApplyFinishTime=2031-01-03&Opinion=x"));
+                Assert.That((int)refused["ResultCode"], Is.EqualTo(-405), refused.ToString());
+                Assert.That((string)refused["ResultMessage"], Does.Contain("任务已关闭"));
+            }
+        }
+
+        [Test]
         public void ReceivingAndRejectingAnOrderAreReportedToTheHotline()
         {
             string task = "GL-R-" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -66,6 +66,8 @@ namespace CityInterface.Tests
             XElement doing = Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=");
             XElement atHand = List(doing).Single();
             Assert.That(Field(atHand, "ActiveName"), Is.EqualTo("工单维修"), doing.ToString());
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/ActiveNames?whereType=Doing")).Select(n => Field(n, "ActiveName")), Has.Member("工单维修"));
+            Assert.That(Field(Get("CaseManage/" + WorkflowData.UserB + "/ActiveNames?whereType=x"), "statusCode"), Is.EqualTo("1001"));
 
             XElement tree = XElement.Parse(Site.Post(Svc + "WorkFlow/GetHandoverTree", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")), ["direction"] = 1, ["nextActiveName"] = "" }.ToString()));
             Assert.That(tree.ToString(), Does.Contain("测试甲"), "the check's undertaker");
