@@ -143,6 +143,35 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheHotlinesUnacceptedTasksBecomeOrdersAndAnEventOfFinishedOrdersIsDone()
+        {
+            string task = "GL-U-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var tasks = new Dictionary<string, string> { [task] = "GL-" + task };
+            using (SmsGateway hotline = Hotline(tasks, new List<KeyValuePair<string, JObject>>()))
+            {
+                hotline.Route(Api + "tasksync/task/getPDAUnAccepted", (c, p, b) => new JObject { ["code"] = "0", ["data"] = new JArray(new JObject { ["taskId"] = task, ["userAccount"] = "wftest.b", ["userId"] = "30176" }) }.ToString());
+                Site.Get(Svc + "CaseCreateUnAccepted");
+            }
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASECODE = @p0", task);
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo(WorkflowData.UserB.ToString()), "dispatched to the account's repairer");
+            using (SmsGateway hotline = Hotline(tasks, new List<KeyValuePair<string, JObject>>()))
+            {
+                hotline.Route(Api + "tasksync/task/getPDAUnAccepted", (c, p, b) => new JObject { ["code"] = "1", ["message"] = "无权访问" }.ToString());
+                JObject refused = JObject.Parse(Site.Get(Svc + "CaseCreateUnAccepted"));
+                Assert.That((int)refused["ResultCode"], Is.EqualTo(-405));
+                Assert.That((string)refused["ResultMessage"], Does.Contain("无权访问"));
+            }
+
+            // The order finished: its event is done; an event with an order at hand stays.
+            int caseId = Convert.ToInt32(WorkflowData.Scalar("SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASECODE = @p0", task));
+            int open = BritenixFlowData.DispatchedOrder("GL-open");
+            WorkflowData.Execute("UPDATE CIV_GD_WX_FEEDBACK SET 处理状态 = N'已完工' WHERE CaseID = @p0", caseId);
+            Site.Get(Svc + "FinishEvent");
+            Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = (SELECT EVENTID FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0)", caseId), Is.EqualTo("已处理"));
+            Assert.That(WorkflowData.Scalar("SELECT EVENTSTATE FROM CIV_GD_PATROLEVENT WHERE ID = (SELECT EVENTID FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0)", open), Is.Not.EqualTo("已处理"));
+        }
+
+        [Test]
         public void ReceivingAndRejectingAnOrderAreReportedToTheHotline()
         {
             string task = "GL-R-" + Guid.NewGuid().ToString("N").Substring(0, 8);
