@@ -172,6 +172,28 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AWaterUsersGisPositionIsConvertedToGpsAndWgs84()
+        {
+            int oid = new Random().Next(1760000, 1769999);
+            string user = "GL-U" + oid;
+            WorkflowData.Execute("INSERT INTO WATERUSERINFO (用户号, oid, GISX, GISY) VALUES (@p0, @p1, 38500000.5, 3300000.5)", user, oid);
+            try
+            {
+                JObject gps = JObject.Parse(Site.Get(Svc + "ConvertUserInfoXY?oid=" + oid));
+                Assert.That((int)gps["ResultCode"], Is.EqualTo(200), gps.ToString());
+                Assert.That(Convert.ToString(WorkflowData.Scalar("SELECT GPSX FROM WATERUSERINFO WHERE 用户号 = @p0", user)), Is.Not.Empty);
+                JObject wgs = JObject.Parse(Site.Get(Svc + "ConvertUserInfoXYV2?oid=" + oid));
+                Assert.That((int)wgs["ResultCode"], Is.EqualTo(200), wgs.ToString());
+                Assert.That(Convert.ToString(WorkflowData.Scalar("SELECT WGSY FROM WATERUSERINFO WHERE 用户号 = @p0", user)), Is.Not.Empty);
+                Assert.That((string)JObject.Parse(Site.Get(Svc + "ConvertUserInfoXY?oid=x1"))["ResultMessage"], Is.EqualTo("oid格式错误"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WATERUSERINFO WHERE 用户号 = @p0", user);
+            }
+        }
+
+        [Test]
         public void ReceivingAndRejectingAnOrderAreReportedToTheHotline()
         {
             string task = "GL-R-" + Guid.NewGuid().ToString("N").Substring(0, 8);
