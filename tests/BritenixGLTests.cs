@@ -194,6 +194,33 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AReportIsCreatedOnTheHotlineAsARecordOrARecordDispatched()
+        {
+            var made = new List<string>();
+            bool refuse = false;
+            using (SmsGateway hotline = Hotline(new Dictionary<string, string>(), new List<KeyValuePair<string, JObject>>()))
+            {
+                hotline.Route(Api + "hotline/task/createdl", (c, p, b) =>
+                {
+                    lock (made) made.Add(c.Request.Url.AbsolutePath.Substring((Api + "hotline/task/").Length) + " " + (string)JObject.Parse(b)["HappenedAddress"]);
+                    return refuse ? new JObject { ["code"] = "1", ["message"] = "来电号码无效" }.ToString() : new JObject { ["code"] = "0" }.ToString();
+                });
+                Func<int, JObject> report = type => JObject.Parse(Site.Post(Svc + "CreatedlAndpq?uid=" + WorkflowData.UserB, new JObject
+                {
+                    ["mobileDLObj"] = new JObject { ["Creator"] = "测试乙", ["DLType"] = type }, ["HappenedAddress"] = "GL路9号", ["HappenedTime"] = "2031-01-02 08:00:00",
+                    ["JiebaoTime"] = "2031-01-02 08:05:00", ["YyjsTime"] = "2031-01-02 12:00:00", ["YyksTime"] = "2031-01-02 09:00:00"
+                }.ToString()));
+                Assert.That((int)report(0)["ResultCode"], Is.EqualTo(200));
+                Assert.That((int)report(1)["ResultCode"], Is.EqualTo(200));
+                Assert.That(made, Is.EqualTo(new[] { "createdl GL路9号", "createdlandpq GL路9号" }));
+                refuse = true;
+                JObject refused = report(1);
+                Assert.That((int)refused["ResultCode"], Is.Not.EqualTo(200));
+                Assert.That((string)refused["ResultMessage"], Does.Contain("来电号码无效"));
+            }
+        }
+
+        [Test]
         public void ReceivingAndRejectingAnOrderAreReportedToTheHotline()
         {
             string task = "GL-R-" + Guid.NewGuid().ToString("N").Substring(0, 8);
