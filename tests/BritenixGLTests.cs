@@ -221,6 +221,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnOrderFinishedByItsRepairerIsHandedOnToItsCheck()
+        {
+            int done = BritenixFlowData.DispatchedOrder("GL-done"), open = BritenixFlowData.DispatchedOrder("GL-open");
+            WorkflowData.Execute("UPDATE CIV_GD_WX_FEEDBACK SET 处理状态 = N'已完工' WHERE CaseID = @p0", done);
+            string handed = Site.Get(Svc + "HandOverFinishCase");
+            string at = "SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = (SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0)";
+            Assert.That(WorkflowData.Scalar(at, done), Is.EqualTo("工单审核"), handed);
+            Assert.That(WorkflowData.Scalar(at, open), Is.EqualTo("工单维修"), "not finished");
+        }
+
+        [Test]
         public void ReceivingAndRejectingAnOrderAreReportedToTheHotline()
         {
             string task = "GL-R-" + Guid.NewGuid().ToString("N").Substring(0, 8);

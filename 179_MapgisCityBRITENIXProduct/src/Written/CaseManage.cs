@@ -313,11 +313,11 @@ namespace MapgisCity_BRITENIX_Product
             return eventId;
         }
 
-        /// <summary>The step handed on to the next node (nextActiveID) in the hands of the undertakers named (undertakeman, ids by commas): "" when done.</summary>
+        /// <summary>The step handed on to the next node (nextActiveID; none named, the flow's next, as 101's CaseDone and 176's HandOverFinishCase hand on) in the hands of the undertakers named (undertakeman, ids by commas): "" when done.</summary>
         public static string CaseHandOver(CaseInfo caseInfo)
         {
-            long next;
-            if (caseInfo == null || caseInfo.stepID < 1 || !long.TryParse(caseInfo.nextActiveID, out next))
+            long next = 0;
+            if (caseInfo == null || caseInfo.stepID < 1 || (!string.IsNullOrEmpty(caseInfo.nextActiveID) && !long.TryParse(caseInfo.nextActiveID, out next)))
             {
                 return "工单步骤或下一环节无效";
             }
