@@ -150,6 +150,10 @@ namespace CityInterface.Tests
                 XElement types = Get("PatrolSet/GetReportTypeList");
                 Assert.That(Values(types, "NODENAME"), Does.Contain("BP-漏水"), types.ToString());
                 int type = Id("SELECT ID0 FROM SYSDATADICTIONARY WHERE NODENAME = N'BP-漏水' AND PARENTID = @p0", top);
+                Assert.That(Values(Get("PatrolSet/GetReportMainList?nodeName=" + Q("全部")), "NODENAME"), Does.Contain("BP-漏水"));
+                Assert.That(Value(Get("PatrolSet/SortReportItem?content=" + type + "-7"), "statusCode"), Is.EqualTo("0000"));
+                Assert.That(WorkflowData.Scalar("SELECT ORDERID FROM SYSDATADICTIONARY WHERE ID0 = @p0", type).ToString(), Is.EqualTo("7"));
+                Assert.That(Value(Get("PatrolSet/SortReportItem?content="), "statusCode"), Is.EqualTo("1001"));
                 Assert.That(Value(Get("PatrolSet/EditReportItem?id=" + type + "&nodeName=" + Q("BP-爆管") + "&nodeValue=" + Q("BP-爆管") + "&judgeField=editTypeItem"), "statusCode"), Is.EqualTo("0000"));
                 Assert.That(Values(Get("PatrolSet/GetReportTypeList"), "NODENAME"), Does.Contain("BP-爆管"));
                 Assert.That(Get("PatrolSet/DeleteReportItem?id=" + type + "&judgeField=deleteTypeItem").Value, Is.EqualTo("1"));
@@ -183,6 +187,9 @@ namespace CityInterface.Tests
             XElement ours = men.Descendants().First(e => e.Name.LocalName == "DepartmentNode" && Value(e, "name") == "BP-巡检一部");
             Assert.That(Values(ours, "id"), Is.EqualTo(new[] { Man.ToString() }));
             Assert.That(Values(Get("PatrolSet/GetAllPartmentUsers?Partment_ID=" + Depart + "&pageSize=10&pageIndex=1&sortFields=&direction="), "UserID"), Is.EqualTo(new[] { Man.ToString() }));
+            Assert.That(Values(Get("PatrolSet/GetAllPhoneNumber?P_NAME=" + Q("巡检甲") + "&pageSize=10&pageIndex=1&sortFields=&direction="), "PhoneNumber"), Does.Contain("13900178012"));
+            Assert.That(Values(Get("PatrolSet/GetAllPhoneNumber?P_NAME=" + Q("BP-无此人") + "&pageSize=10&pageIndex=1&sortFields=&direction="), "PhoneNumber"), Is.Empty);
+            Assert.That(Values(Get("PatrolSet/GetAllPartment?pageSize=500&pageIndex=1&sortFields=" + Q("机构ID") + "&direction=desc"), "D_NAME"), Does.Contain("BP-巡检一部"));
 
             Assert.That(Get("PatrolSet/deletePatrolMan?Phone_ID=" + phone).Value, Is.EqualTo("1"));
             Assert.That(Values(Get("PatrolSet/GetAllPatrolMan?station=&pageSize=10&pageIndex=1&sortFields=USERID&direction=asc&searchInfo=" + Q("巡检甲")), "D_NAME"), Is.Empty);
