@@ -267,6 +267,11 @@ namespace CityInterface.Tests
                 Assert.That(Values(units, "arriveState"), Is.EqualTo(new[] { "2/3", "0/3" }).Or.EqualTo(new[] { "0/3", "2/3" }), units.ToString());
                 Assert.That(Values(units, "taskName"), Does.Contain("BP-阀门巡检任务-2031-05-05"));
                 Assert.That(Values(Get("PatrolPlan/TaskIno?userID=" + Man + "&planFlowID=x&parentType="), "statusCode"), Is.EqualTo(new[] { "EX31001" }));
+                string period = "startTime=2031-05-05&endTime=2031-05-07&department=" + Depart + "&patrolMan=&planTypeID=" + type;
+                XElement units2 = Get("PatrolPlan/TaskInfo2?" + period + "&pageIndex=1&pageSize=10&sortFields=&direction=");
+                Assert.That(Values(units2, "taskName"), Does.Contain("BP-阀门巡检任务-2031-05-05"), units2.ToString());
+                Assert.That(Values(Get("PatrolPlan/TaskInfo2?startTime=2031-06-01&endTime=2031-06-02&department=&patrolMan=" + Man + "&planTypeID=&pageIndex=1&pageSize=10&sortFields=&direction="), "taskName"), Is.Empty);
+                Assert.That(Value(Get("PatrolPlan/ExportTaskInfo2?" + period), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
 
                 XElement got = Get("PatrolPlan/GetPatrolPlanByTaskID?ID=" + unit);
                 Assert.That(Values(got, "PointState"), Is.EqualTo(new[] { "1", "0", "1" }), got.ToString());
