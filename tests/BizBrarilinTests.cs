@@ -107,6 +107,10 @@ namespace CityInterface.Tests
                 Assert.That(Data(jobs).Select(j => Field(j, "projectName")), Is.EqualTo(new[] { "BB-管道改线" }), jobs.ToString());
                 XElement feedbacks = Get("GetFMfkList?ptID=" + touch);
                 Assert.That(feedbacks.Descendants().Where(e => e.Name.LocalName == "bh").Select(e => e.Value), Is.EqualTo(new[] { "FM-97" }), feedbacks.ToString());
+                string fb = feedbacks.Descendants().First(e => e.Name.LocalName == "id").Value;
+                Assert.That(Field(Get("GetFMfkDetailByID?id=" + fb), "kgczry"), Is.EqualTo("测试乙"));
+                Assert.That(Field(Get("GetFMfkDetailByID?id=x"), "ResultCode"), Is.Not.EqualTo("200"));
+                Assert.That(Field(Get("GetFMEquipBaseInfo?eventID=" + job), "operater"), Is.EqualTo("测试乙"));
 
                 Assert.That(Field(Get("UpdateFMState?id=" + job + "&state=1"), "ResultCode"), Is.EqualTo("200"));
                 Assert.That(Data(Get("GetFMEventList?userId=97")), Is.Empty);
@@ -116,6 +120,40 @@ namespace CityInterface.Tests
             {
                 WorkflowData.Execute("DELETE FROM 阀门碰通反馈表 WHERE 阀门事件ID = @p0", job);
                 WorkflowData.Execute("DELETE FROM 阀门事件表 WHERE 碰通ID = @p0", touch);
+                WorkflowData.Execute("DELETE FROM CIV_TOUCHPASS WHERE ID = @p0", touch);
+            }
+        }
+
+        [Test]
+        public void ARegulatorManListsHisOpenJobsWithTheirNewAndOldRegulatorsAndClosesOne()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_TOUCHPASS (碰通日期, 事件状态, 是否存在) VALUES (@p0, 0, 1)", DateTime.Today);
+            int touch = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM CIV_TOUCHPASS"));
+            WorkflowData.Execute("INSERT INTO 调压事件表 (碰通ID, 工程名称, 调压人员ID, 调压人员, 状态) VALUES (@p0, N'BB-调压改线', 9797, N'测试甲', '0')", touch);
+            int job = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM 调压事件表 WHERE 碰通ID = @p0", touch));
+            WorkflowData.Execute("INSERT INTO 新增调压器碰通反馈表 (调压事件ID, 调压器名称, 调压器编号, 开通人员) VALUES (@p0, N'新调压器', 'TY-N97', N'测试乙')", job);
+            WorkflowData.Execute("INSERT INTO 老调压器碰通反馈表 (调压事件ID, 日期, 调压器名称, 调压器编号, 开关操作人员) VALUES (@p0, '2031-08-01', N'老调压器', 'TY-O97', N'测试丙')", job);
+            try
+            {
+                XElement jobs = Get("GetTYEventList?userId=9797");
+                Assert.That(Data(jobs).Select(j => Field(j, "projectName")), Is.EqualTo(new[] { "BB-调压改线" }), jobs.ToString());
+                XElement feedbacks = Get("GetTYfkList?ptID=" + touch);
+                XElement[] items = feedbacks.Descendants().Where(e => e.Name.LocalName == "TYfkData").ToArray();
+                Assert.That(items.Select(e => Field(e, "bh") + ":" + Field(e, "isNew")).OrderBy(x => x), Is.EqualTo(new[] { "TY-N97:1", "TY-O97:0" }), feedbacks.ToString());
+                Assert.That(Field(Get("GetTYNewfkDetailByID?id=" + Field(items.Single(e => Field(e, "isNew") == "1"), "id")), "ktry"), Is.EqualTo("测试乙"));
+                Assert.That(Field(Get("GetTYOldfkDetailByID?id=" + Field(items.Single(e => Field(e, "isNew") == "0"), "id")), "kgczry"), Is.EqualTo("测试丙"));
+                Assert.That(Field(Get("GetTYEquipBaseInfo?eventID=" + job), "operater"), Is.EqualTo("测试丙"));
+                Assert.That(Field(Get("GetTYEquipBaseInfo?eventID=x"), "ResultCode"), Is.Not.EqualTo("200"));
+
+                Assert.That(Field(Get("UpdateTYState?id=" + job + "&state=1"), "ResultCode"), Is.EqualTo("200"));
+                Assert.That(Data(Get("GetTYEventList?userId=9797")), Is.Empty);
+                Assert.That(Field(Get("GetTYEventList?userId=x"), "ResultCode"), Is.Not.EqualTo("200"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 新增调压器碰通反馈表 WHERE 调压事件ID = @p0", job);
+                WorkflowData.Execute("DELETE FROM 老调压器碰通反馈表 WHERE 调压事件ID = @p0", job);
+                WorkflowData.Execute("DELETE FROM 调压事件表 WHERE 碰通ID = @p0", touch);
                 WorkflowData.Execute("DELETE FROM CIV_TOUCHPASS WHERE ID = @p0", touch);
             }
         }
