@@ -170,6 +170,12 @@ namespace CityInterface.Tests
                 XElement project = Data(list).Single();
                 Assert.That(Field(project, "followCount"), Is.EqualTo("1"), list.ToString());
                 Assert.That(Field(Data(Get("GetLastFollowInfo?constructID=" + id)).Single(), "BZ"), Is.EqualTo("BB-已插旗"));
+                string mine = "departID=&userID=" + WorkflowData.UserA + "&key=" + Q("BB-燃气") + "&startTime=&endTime=";
+                Assert.That(Data(Get("FetchConstructBaseList?state=0&" + mine)).Select(p => Field(p, "pojName")), Is.EqualTo(new[] { "BB-燃气改迁" }));
+                Assert.That(Data(Get("FetchConstructBaseList?state=3&" + mine)), Is.Empty, "not done");
+                Assert.That(Data(Get("FetchConstructBaseList2?state=0&" + mine)).Select(p => Field(p, "eventNum")), Is.EqualTo(new[] { "BB-C1" }));
+                Assert.That(Data(Get("GetConstructFollowList?constructionID=" + id + "&startTime=&endTime=")).Select(f => Field(f, "BZ")), Is.EqualTo(new[] { "BB-已插旗" }));
+                Assert.That(Data(Get("GetConstructFollowList?constructionID=" + id + "&startTime=2031-09-01&endTime=")), Is.Empty);
                 Assert.That(Data(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BB-燃气") + "&reportName=")), Is.Empty);
             }
             finally
