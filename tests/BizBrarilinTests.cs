@@ -159,6 +159,31 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AReportedConstructionIsKeptWithItsFirstFollowUp()
+        {
+            string name = "BB-报" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Func<string, string, JObject> control = (n, v) => new JObject { ["Name"] = n, ["Value"] = v };
+            var controls = new JArray(control("工程名称", name), control("施工地点", "BB路2号"), control("上报人ID", WorkflowData.UserA.ToString()), control("工程状态", "未完工"),
+                control("插旗", "是"), control("备注", "BB-报备"), control("无此字段", "x"));
+            try
+            {
+                XElement reported = XElement.Parse(Site.Post(Svc + "ReportThreePartGDFormForBRARILIN?table=CIV_THREEPART_CONSTRUCTION", controls.ToString()));
+                Assert.That(Field(reported, "ResultCode"), Is.EqualTo("200"), reported.ToString());
+                int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_THREEPART_CONSTRUCTION WHERE 工程名称 = @p0", name));
+                Assert.That((string)WorkflowData.Scalar("SELECT 事件编号 FROM CIV_THREEPART_CONSTRUCTION WHERE ID = @p0", id), Does.StartWith("SG" + DateTime.Now.ToString("yyyyMMdd")));
+                Assert.That(WorkflowData.Scalar("SELECT 插旗 FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0 AND 备注 = N'BB-报备'", id), Is.EqualTo("是"));
+
+                XElement refused = XElement.Parse(Site.Post(Svc + "ReportThreePartGDFormForBRARILIN?table=BB_无此表", controls.ToString()));
+                Assert.That(Field(refused, "ResultCode"), Is.EqualTo("-200"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID IN (SELECT ID FROM CIV_THREEPART_CONSTRUCTION WHERE 工程名称 = @p0)", name);
+                WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTRUCTION WHERE 工程名称 = @p0", name);
+            }
+        }
+
+        [Test]
         public void ConstructionProjectsOfAReporterAreListedWithTheirFollowUps()
         {
             WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTRUCTION (事件编号, 工程名称, 施工地点, 工程状态, 上报人, 上报人ID, 上报时间, 是否存在) VALUES ('BB-C1', N'BB-燃气改迁', N'BB路', N'施工中', N'测试甲', @p0, '2031-08-01', 1)", WorkflowData.UserA);
