@@ -215,7 +215,8 @@ CREATE TABLE [排水故障上报事件表] (
     [上报人] NVARCHAR(50) NULL,
     [上报站点] NVARCHAR(100) NULL,
     [坐标位置] NVARCHAR(200) NULL,
-    [上报时间] DATETIME NULL
+    [上报时间] DATETIME NULL,
+    [是否删除] INT NULL
 );
 
 -- The RTX messages and short messages queued for their senders (STATE, Sended 0 until sent).

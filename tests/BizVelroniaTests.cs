@@ -137,5 +137,26 @@ namespace CityInterface.Tests
             Post("AddValveOrderInfo?eventid=0", valves);
             Assert.That(Id("SELECT COUNT(*) FROM 开关阀指令执行记录表 WHERE 事件编号 LIKE 'VL-%'"), Is.EqualTo(2), "nothing for an order that is not there");
         }
+
+        [Test]
+        public void TheDrainageFaultsOfAnAreaAreListedAndExported()
+        {
+            string area = "VL-区" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST) VALUES (@p0, '{\"rings\":[[[0,0],[10,0],[10,10],[0,10],[0,0]]]}', 1)", area);
+            WorkflowData.Execute("INSERT INTO 排水故障上报事件表 (事件编号, 泵站名称, 坐标位置, 上报时间, 是否删除) VALUES ('VL-in', N'VL-一号泵站', '5,5', '2031-03-02', 0), ('VL-out', N'VL-二号泵站', '50,50', '2031-03-02', 0), ('VL-gone', N'VL-三号泵站', '6,6', '2031-03-02', 1)");
+            try
+            {
+                string period = "&area=" + Q(area) + "&startTime=2031-03-01&endTime=2031-03-03";
+                JObject list = Get("GetBoosterTroubleInfoWithPaging?pageSize=10&pageIndex=1&eventType=" + period);
+                Assert.That(list["getMe"].Select(b => (string)b["事件编号"]), Is.EqualTo(new[] { "VL-in" }), list.ToString());
+                Assert.That((string)Get("ExportBoosterTroubleInfo?" + period.Substring(1))["getMe"][0], Does.Contain(".xls"));
+                Assert.That((string)Get("GetBoosterTroubleInfoWithPaging?pageSize=10&pageIndex=1&eventType=&area=" + Q("VL-无此区") + "&startTime=2031-03-01&endTime=2031-03-03")["say"]["statusCode"], Is.EqualTo("1002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 排水故障上报事件表 WHERE 事件编号 LIKE 'VL-%'");
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = @p0", area);
+            }
+        }
     }
 }
