@@ -146,6 +146,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ARepairsPipeIsReadFromItsPatrolEvent()
+        {
+            WorkflowData.Execute("INSERT INTO PATROL_EVENTINFO (PIPEID0, TABLENAME) VALUES ('VL-P7', N'给水管线')");
+            int id = Id("SELECT MAX(ID) FROM PATROL_EVENTINFO WHERE PIPEID0 = 'VL-P7'");
+            try
+            {
+                JToken pipe = Get("GetRepairGis?eventid=" + id)["DataList"].Single();
+                Assert.That((string)pipe["gisNO"] + "@" + (string)pipe["layerName"], Is.EqualTo("VL-P7@给水管线"));
+                Assert.That((string)Get("GetRepairGis?eventid=-1")["ResultMessage"], Does.Contain("该任务不存在"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROL_EVENTINFO WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
         public void TheDrainageFaultsOfAnAreaAreListedAndExported()
         {
             string area = "VL-区" + Guid.NewGuid().ToString("N").Substring(0, 6);
