@@ -74,6 +74,10 @@ namespace CityInterface.Tests
 
             Assert.That(Field(Get("EventManage/EditEventState?eventID=" + given + "&eventState=" + Q("已处理") + "&opinion=" + Q("已修复")), "statusCode"), Is.EqualTo("0000"));
             Assert.That(WorkflowData.Scalar("SELECT REASON FROM CIV_GD_PATROLEVENT WHERE ID = @p0", given), Is.EqualTo("已修复"));
+            Assert.That(Field(Get("EventManage/EditEventStateForQZ?eventID=" + given + "&eventState=" + Q("已处理") + "&opinion=" + Q("复查") + "&name=" + Q("测试甲") + "&depart=" + Q("BP巡检二组")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT DEALERNAME FROM CIV_GD_PATROLEVENT WHERE ID = @p0", given), Is.EqualTo("测试甲"), "its handler kept");
+            Assert.That(Field(Get("EventManage/EditEventStateForQZ?eventID=0&eventState=a&opinion=b&name=c&depart=d"), "statusCode"), Is.Not.EqualTo("0000"));
+            Assert.That(List(Get("CaseManage/EventsDepartUser?depart=" + Q("BP巡检一组")), "getMe").Select(u => u.Value), Has.Member("测试甲"), "the reporters of a group");
 
             int unread = int.Parse(List(Get("EventManage/GetEventUnreadNum"), "getMe").Single().Value);
             Assert.That(Field(Get("EventManage/AddEventReadState?EventID=" + open), "statusCode"), Is.EqualTo("0000"));
@@ -187,9 +191,18 @@ namespace CityInterface.Tests
                 Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 延期完成时间 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId)), Is.EqualTo(new DateTime(2031, 6, 1)));
                 Assert.That(Field(Get("CaseManageV2/UpdateDelayVerifyState?delayID=0&state=" + Q("审核通过") + "&verifyMan=a&verifyGroup=b"), "statusCode"), Is.EqualTo("1003"), "no such postponement");
                 Assert.That(Field(Get("CaseManageV2/GetCaseDelayInfoList?CaseID=x"), "statusCode"), Is.EqualTo("1001"));
+
+                // The order's reports and returns beside it.
+                WorkflowData.Execute("INSERT INTO CIV_GD_WX_REPORT (CASEID, 类型名, 上报人ID, 上报人, 上报时间, 描述) VALUES (@p0, N'到场', @p1, N'测试乙', GETDATE(), N'BP-到了')", caseId, WorkflowData.UserB);
+                WorkflowData.Execute("INSERT INTO CIV_GD_CASEBACK (CaseID, ACTIVENAME, BACKMAN, BACKTIME, REASON) VALUES (@p0, N'工单维修', N'测试乙', GETDATE(), N'BP-非本站')", caseId);
+                Assert.That(List(Get("CaseManageV2/GetCaseReportInfoList?CaseID=" + caseId), "getMe").Select(r => Field(r, "TypeName") + Field(r, "Description")), Is.EqualTo(new[] { "到场BP-到了" }));
+                Assert.That(List(Get("CaseManageV2/GetCaseBackInfoList?CaseID=" + caseId), "getMe").Select(r => Field(r, "BackMan") + Field(r, "Reason")), Is.EqualTo(new[] { "测试乙BP-非本站" }));
+                Assert.That(Field(Get("CaseManageV2/GetCaseBackInfoList?CaseID=x"), "statusCode"), Is.EqualTo("1001"));
             }
             finally
             {
+                WorkflowData.Execute("DELETE FROM CIV_GD_WX_REPORT WHERE CASEID = @p0", caseId);
+                WorkflowData.Execute("DELETE FROM CIV_GD_CASEBACK WHERE CaseID = @p0", caseId);
                 WorkflowData.Execute("DELETE FROM CIV_GD_CASEDELAY WHERE CASEID = @p0", caseId);
             }
         }
