@@ -298,6 +298,10 @@ namespace CityInterface.Tests
             Assert.That(Field(detail, "pojName"), Is.EqualTo("BP-地铁三号线"));
             Assert.That(Field(detail, "state"), Is.EqualTo("已完工"), "the follow-up's state is the project's");
             Assert.That(Field(detail, "doneTime"), Is.Not.Empty);
+            string mine = "departID=&userID=" + WorkflowData.UserA + "&key=" + Q("BP-地铁") + "&startTime=&endTime=";
+            Assert.That(List(Get("FetchConstructBaseList?state=3&" + mine), "DataList").Select(p => Field(p, "pojName")), Is.EqualTo(new[] { "BP-地铁三号线" }), "已完工");
+            Assert.That(List(Get("FetchConstructBaseList?state=2&" + mine), "DataList"), Is.Empty, "not paused");
+            Assert.That(List(Get("GetConstructFollowList?constructionID=" + id + "&startTime=&endTime="), "DataList").Select(f => Field(f, "BZ")), Is.EqualTo(new[] { "BP-已交底" }));
 
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "FollowReport", follow)), "ResultCode"), Is.EqualTo("200"));
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id)), Is.EqualTo(1), "a finished project takes no more follow-ups");
