@@ -74,6 +74,12 @@ namespace CityInterface.Tests
             string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")) }.ToString())).Value;
             Assert.That(finished, Is.Empty);
             Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")), Is.Empty);
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoneCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")).Select(c => Field(c, "CaseID")), Is.EqualTo(new[] { caseId }), "done");
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/AllWorkBill?pageIndex=1&pageSize=500&sortFields=CASEID&direction=desc&activeName=&subCenter=&workBillCode=&dateFrom=&dateTo=&dispatchMan=&isRead=")).Select(c => Field(c, "CaseID")), Has.Member(caseId));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DispatchMans")).Select(m => m.Value), Has.Member("测试甲"));
+            Assert.That(Get("CaseManage/GongDanInfo?CaseID=" + caseId).ToString(), Does.Contain("GR路"));
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_REPORT (CASEID, 类型名, 上报人ID, 上报人, 上报时间, 描述) VALUES (@p0, N'完工', @p1, N'测试乙', GETDATE(), N'GR-修好')", int.Parse(caseId), WorkflowData.UserB);
+            Assert.That(List(Get("CaseManage/WorkBillState?CaseID=" + caseId)).Select(r => Field(r, "WorkBillState") + Field(r, "Remark")), Is.EqualTo(new[] { "完工GR-修好" }), "its reports");
 
             Assert.That(Field(Get("EventManage/EditEventState?eventID=0&eventState=a&opinion=b"), "statusCode"), Is.EqualTo("2001"));
             Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤无效"));
