@@ -132,6 +132,14 @@ namespace CityInterface.Tests
                 Assert.That(actions.Select(a => a.Key), Is.EqualTo(new[] { "PUT " + task + "/delay" }));
                 Assert.That((string)actions[0].Value["comment"], Is.EqualTo("缺料"));
                 Assert.That(WorkflowData.Scalar("SELECT STATE FROM CIV_GD_CASEDELAY WHERE CaseID = @p0", caseId), Is.EqualTo("待审核"));
+
+                JObject info = JObject.Parse(Site.Get(Svc + "GongDanInfo?CaseID=" + caseId));
+                Assert.That((string)info["getMe"].Single()["Address"], Is.EqualTo("GL路3号"), info.ToString());
+                string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+                long step = Convert.ToInt64(WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo));
+                JObject done = JObject.Parse(Site.Post(Svc + "CaseDone" + at.Replace("?", "?StepID=" + step + "&"), new JObject { ["Desc"] = "修好", ["Photo"] = "", ["Record"] = "" }.ToString()));
+                Assert.That((int)done["ResultCode"], Is.EqualTo(200), done.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单审核"), "on to its check");
             }
             using (Hotline(tasks, new List<KeyValuePair<string, JObject>>(), refuse: true))
             {
