@@ -123,10 +123,13 @@ namespace CityInterface.Tests
             Assert.That(Field(detail, "Reason"), Is.EqualTo("RS缺料"));
             Assert.That(Field(Get("FetchCaseDetail?caseID=-1"), "ResultCode"), Is.Not.EqualTo("200"));
 
-            // A repair report that reads as SQL is refused; an order sent back takes no more reports.
+            // A repair report that reads as SQL is refused; the order sent back takes no more reports.
             report = new JObject { ["Desc"] = "1; drop table x", ["Photo"] = "", ["Record"] = "" }.ToString();
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseRepair?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-405"));
-            WorkflowData.Execute("DELETE FROM CIV_GD_WX_CASE_FLOW WHERE CaseID = @p0", caseId);
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            Assert.That(Field(Get("CaseBack?UserID=" + WorkflowData.UserB + "&CaseID=" + caseId + "&StepID=" + step + "&Opinion=" + Q("RS非本站")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"), "its flow case gone");
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-408"));
         }
 
