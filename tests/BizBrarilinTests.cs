@@ -201,6 +201,13 @@ namespace CityInterface.Tests
                 Assert.That(Data(Get("FetchConstructBaseList2?state=0&" + mine)).Select(p => Field(p, "eventNum")), Is.EqualTo(new[] { "BB-C1" }));
                 Assert.That(Data(Get("GetConstructFollowList?constructionID=" + id + "&startTime=&endTime=")).Select(f => Field(f, "BZ")), Is.EqualTo(new[] { "BB-已插旗" }));
                 Assert.That(Data(Get("GetConstructFollowList?constructionID=" + id + "&startTime=2031-09-01&endTime=")), Is.Empty);
+
+                string follow = new JObject { ["CONSTRUCTIONID"] = id.ToString(), ["GJSJ"] = "2031-08-03 09:00:00", ["SBR"] = "测试甲", ["SBRID"] = WorkflowData.UserA.ToString(), ["state"] = "已完工", ["BZ"] = "BB-已交底" }.ToString();
+                XElement reported = XElement.Parse(Site.Post(Svc + "FollowReport", follow));
+                Assert.That(Field(reported, "ResultCode"), Is.EqualTo("200"), reported.ToString());
+                XElement detail = Get("GetConstructionDetaiByID?id=" + id);
+                Assert.That(Field(detail, "pojName") + Field(detail, "state"), Is.EqualTo("BB-燃气改迁已完工"), detail.ToString());
+                Assert.That(Field(Get("GetConstructionDetaiByID?id=x"), "ResultCode"), Is.Not.EqualTo("200"));
                 Assert.That(Data(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BB-燃气") + "&reportName=")), Is.Empty);
             }
             finally
