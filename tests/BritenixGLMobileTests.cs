@@ -134,6 +134,20 @@ namespace CityInterface.Tests
             Assert.That(Field(refused, "ResultMessage"), Is.EqualTo("未传入用户ID"));
         }
 
+        [Test]
+        public void ARepairersOrderHandedBackLeavesTheFlow()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("GM-back", "GM路9号");
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            XElement back = XElement.Parse(Site.Post(Svc + "CaseHandBack?CaseID=" + caseId + "&ID0=" + step + "&option=" + Uri.EscapeDataString("非本站"), ""));
+            Assert.That(Field(back, "ResultCode"), Is.EqualTo("200"), back.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId), Is.EqualTo(""), "the order waits to be dispatched again");
+            XElement refused = XElement.Parse(Site.Post(Svc + "CaseHandBack?CaseID=" + caseId + "&ID0=" + step + "&option=x", ""));
+            Assert.That(Field(refused, "ResultCode"), Is.EqualTo("-200"), "its step is gone");
+        }
+
         static bool Count(string path, int caseId)
         {
             return Get(path).Descendants().Where(e => e.Name.LocalName == "string").Any(e => e.Value == caseId.ToString());
