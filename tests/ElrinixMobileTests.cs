@@ -82,5 +82,20 @@ namespace CityInterface.Tests
 
             Assert.That(Field(Get("GetWXCaseList?UserID="), "ResultMessage"), Is.EqualTo("未传入用户ID"));
         }
+
+        [Test]
+        public void ANewOrderIsCountedAndOneHandedBackLeavesTheFlow()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("EM-back", "EM路6号");
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            XElement count = Get("GetNewMsgCount?UserID=" + WorkflowData.UserB);
+            Assert.That(count.Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Has.Member(caseId.ToString()), count.ToString());
+
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseHandBack?CaseID=" + caseId + "&ID0=" + step + "&option=x", "")), "ResultCode"), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"));
+            Assert.That(Get("GetNewMsgCount?UserID=" + WorkflowData.UserB).Descendants().Where(e => e.Name.LocalName == "string").Select(e => e.Value), Has.No.Member(caseId.ToString()), "no longer his");
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseHandBack?CaseID=" + caseId + "&ID0=" + step + "&option=x", "")), "ResultCode"), Is.EqualTo("-1"), "its step is gone");
+        }
     }
 }
