@@ -157,6 +157,10 @@ namespace CityInterface.Tests
             Assert.That((int)Post("CaseFinish2", new { userID = UserB, stepID = 0 })["ResultCode"], Is.EqualTo(-33001));
             Assert.That((int)Post("CaseFinish2", new { userID = UserB, stepID = Step(caseNo) })["ResultCode"], Is.EqualTo(200));
             Assert.That(ProjectFlowData.Step(caseNo), Is.Null);
+            string other = NewCase();
+            Assert.That(Text("CaseFinish", new { userID = "", stepID = Step(other) }), Is.EqualTo("EX23001:用户未登录或已退出"));
+            Assert.That(Text("CaseFinish", new { userID = UserA, stepID = Step(other) }), Is.Empty);
+            Assert.That(ProjectFlowData.Step(other), Is.Null);
         }
 
         [Test]
