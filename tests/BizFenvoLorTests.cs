@@ -185,6 +185,13 @@ namespace CityInterface.Tests
             Assert.That(ProjectFlowData.Step(caseNo), Is.Null);
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT FinishFlag FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE CaseNO = @p0", caseNo)), Is.EqualTo(1));
             Assert.That(WorkflowData.Scalar("SELECT PROJECTSTATE FROM CIV_RENTELIN_PROJECT_MAIN WHERE ID = @p0", project), Is.EqualTo("暂缓开工"));
+
+            // A case finished as it stands (no feedback asked), its project left as it is.
+            string other = ValsaTixTests.ContactCase(project);
+            Assert.That(Field(Get("CaseFinish?ID0=0&caseno=" + other), "ResultMessage"), Does.Contain("该案件不存在"));
+            Assert.That(Field(Get("CaseFinish?ID0=" + ValsaTixTests.StepOf(other) + "&caseno=" + other), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(ProjectFlowData.Step(other), Is.Null);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT FinishFlag FROM CIV_RENTELIN_PROJECT_CASEFLOW WHERE CaseNO = @p0", other)), Is.EqualTo(1));
         }
         [Test]
         public void ARestartsApprovalIsWrittenToItsRecord()
