@@ -71,7 +71,15 @@ namespace CityInterface.Tests
 
             XElement tree = XElement.Parse(Site.Post(Svc + "WorkFlow/GetHandoverTree", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")), ["direction"] = 1, ["nextActiveName"] = "" }.ToString()));
             Assert.That(tree.ToString(), Does.Contain("测试甲"), "the check's undertaker");
-            string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")) }.ToString())).Value;
+            // Handed on to its check and handed back to the repairer.
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", int.Parse(caseId));
+            Func<int> step = () => Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandOver", new JObject { ["stepID"] = step(), ["nextActiveID"] = BritenixFlowData.Check.ToString(), ["undertakeman"] = WorkflowData.UserA.ToString(), ["direction"] = 1 }.ToString())).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单审核"));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandBack", new JObject { ["stepID"] = step(), ["opinion"] = "GR-补拍" }.ToString())).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单维修"));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandBack", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤无效"));
+            string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = step() }.ToString())).Value;
             Assert.That(finished, Is.Empty);
             Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")), Is.Empty);
             Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoneCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")).Select(c => Field(c, "CaseID")), Is.EqualTo(new[] { caseId }), "done");
