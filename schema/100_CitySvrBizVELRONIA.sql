@@ -33,7 +33,10 @@ CREATE TABLE [绍兴隐患事件表] (
     [上报人名称] NVARCHAR(50) NULL,
     [上报人部门] NVARCHAR(100) NULL,
     [是否已到位] NVARCHAR(10) NULL,
-    [是否已反馈] NVARCHAR(10) NULL
+    [是否已反馈] NVARCHAR(10) NULL,
+    -- What an event's state change writes (EditEventState): the change's note, and its pin taken off once dealt with.
+    [更新状态] NVARCHAR(500) NULL,
+    [是否置顶] INT NULL
 );
 
 -- The hidden danger's orders (a flow case of it), as the doing cases' coordinates read them.

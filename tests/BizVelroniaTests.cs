@@ -163,6 +163,26 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AHiddenDangersStateIsChangedAndItsKindsListed()
+        {
+            Danger(3);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'隐患事件', N'绍兴隐患事件表')");
+            try
+            {
+                JObject changed = Get("EventManage/EditEventState?eventMainTable=" + Q("绍兴隐患事件表") + "&eventCode=VL-YH3&eventState=" + Q("已处理") + "&opinion=" + Q("已复查"));
+                Assert.That((string)changed["statusCode"], Is.EqualTo("0000"), changed.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH3'"), Is.EqualTo("已处理"));
+                Assert.That(WorkflowData.Scalar("SELECT 更新状态 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH3'"), Is.EqualTo("已复查"));
+                Assert.That((string)Get("EventManage/EditEventState?eventMainTable=" + Q("BB_无此表") + "&eventCode=VL-YH3&eventState=x&opinion=y")["statusCode"], Is.EqualTo("3001"));
+                Assert.That(Get("EventManage/GetEventBoxType")["getMe"].Select(t => (string)t), Has.Member("隐患点"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'隐患事件' AND 事件主表 = N'绍兴隐患事件表'");
+            }
+        }
+
+        [Test]
         public void TheDrainageFaultsOfAnAreaAreListedAndExported()
         {
             string area = "VL-区" + Guid.NewGuid().ToString("N").Substring(0, 6);
