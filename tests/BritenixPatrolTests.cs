@@ -108,6 +108,9 @@ namespace CityInterface.Tests
             Assert.That(Values(ours, "PLANTYPE").Skip(1), Is.EqualTo(new[] { "BP-阀门巡检", "BP-调压箱巡检" }));
             Assert.That(Values(ours, "LAYERFILTER"), Does.Contain("调压箱"));
             Assert.That(Value(Get("PatrolPlan/UpdatePlanType?ID=999999&planType=x&layers="), "isSuccess"), Is.EqualTo("false"));
+            XElement types = Get("PatrolPlan/GetPlanType");
+            XElement listed = types.Descendants().First(e => e.Name.LocalName == "Plantypebase" && e.Elements().Any(c => c.Name.LocalName == "ID" && c.Value == kind.ToString()));
+            Assert.That(Values(listed, "PLANTYPE"), Is.EqualTo(new[] { "BP-设备巡检", "BP-阀门巡检", "BP-调压箱巡检" }), "the kind with its types");
 
             Assert.That(Get("PatrolSet/DeletePlanType?id=" + type).Value, Is.EqualTo("1"));
             Assert.That(Values(Get("PatrolSet/GetPlanListWithPaging?planType=" + kind + "&pageSize=10&pageIndex=1&sortFields=ID&direction=asc"), "PlanSmallType"), Is.EqualTo(new[] { "BP-阀门巡检" }));
