@@ -95,11 +95,11 @@ namespace CityInterface.Tests
             Assert.That(Get("GetHiddenDangerArriveInfo?id=&eventCode=VL-无此事件")["getMe"], Is.Empty.Or.Null.Or.InstanceOf<JValue>());
 
             // The day's reset: a hidden danger not yet dealt with is to be reached again, one dealt with keeps its arrival.
-            Danger(2);
-            WorkflowData.Execute("UPDATE 绍兴隐患事件表 SET 是否已到位 = '1', 是否已反馈 = '1', 事件状态 = N'已处理' WHERE 事件编号 = 'VL-YH2'");
+            Danger(4);
+            WorkflowData.Execute("UPDATE 绍兴隐患事件表 SET 是否已到位 = '1', 是否已反馈 = '1', 事件状态 = N'已处理' WHERE 事件编号 = 'VL-YH4'");
             Get("UpdateArriveFeedState");
             Assert.That(WorkflowData.Scalar("SELECT 是否已到位 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH1'").ToString(), Is.EqualTo("0"));
-            Assert.That(WorkflowData.Scalar("SELECT 是否已反馈 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH2'").ToString(), Is.EqualTo("1"));
+            Assert.That(WorkflowData.Scalar("SELECT 是否已反馈 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH4'").ToString(), Is.EqualTo("1"));
         }
 
         [Test]
