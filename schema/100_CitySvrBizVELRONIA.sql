@@ -33,7 +33,10 @@ CREATE TABLE [绍兴隐患事件表] (
     [上报人名称] NVARCHAR(50) NULL,
     [上报人部门] NVARCHAR(100) NULL,
     [是否已到位] NVARCHAR(10) NULL,
-    [是否已反馈] NVARCHAR(10) NULL
+    [是否已反馈] NVARCHAR(10) NULL,
+    -- What an event's state change writes (EditEventState): the change's note, and its pin taken off once dealt with.
+    [更新状态] NVARCHAR(500) NULL,
+    [是否置顶] INT NULL
 );
 
 -- The hidden danger's orders (a flow case of it), as the doing cases' coordinates read them.
@@ -215,7 +218,8 @@ CREATE TABLE [排水故障上报事件表] (
     [上报人] NVARCHAR(50) NULL,
     [上报站点] NVARCHAR(100) NULL,
     [坐标位置] NVARCHAR(200) NULL,
-    [上报时间] DATETIME NULL
+    [上报时间] DATETIME NULL,
+    [是否删除] INT NULL
 );
 
 -- The RTX messages and short messages queued for their senders (STATE, Sended 0 until sent).

@@ -93,6 +93,13 @@ namespace CityInterface.Tests
             Get("UpdateArriveStatus?id=" + (string)got["ID"] + "&arriveStatus=" + Q("无效到位"));
             Assert.That((string)Get("GetHiddenDangerArriveInfo?id=" + (string)got["ID"] + "&eventCode=")["getMe"].Single()["arriveStatus"], Is.EqualTo("无效到位"));
             Assert.That(Get("GetHiddenDangerArriveInfo?id=&eventCode=VL-无此事件")["getMe"], Is.Empty.Or.Null.Or.InstanceOf<JValue>());
+
+            // The day's reset: a hidden danger not yet dealt with is to be reached again, one dealt with keeps its arrival.
+            Danger(4);
+            WorkflowData.Execute("UPDATE 绍兴隐患事件表 SET 是否已到位 = '1', 是否已反馈 = '1', 事件状态 = N'已处理' WHERE 事件编号 = 'VL-YH4'");
+            Get("UpdateArriveFeedState");
+            Assert.That(WorkflowData.Scalar("SELECT 是否已到位 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH1'").ToString(), Is.EqualTo("0"));
+            Assert.That(WorkflowData.Scalar("SELECT 是否已反馈 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH4'").ToString(), Is.EqualTo("1"));
         }
 
         [Test]
@@ -136,6 +143,64 @@ namespace CityInterface.Tests
             Assert.That((string)Get("GetValveOrderInfoWithPaging?pageSize=1&pageIndex=1&sortFields=" + Q("无此列") + "&direction=asc&eventCode=VL-KG1&info=&dateFrom=&dateTo=")["say"]["statusCode"], Is.EqualTo("1004"));
             Post("AddValveOrderInfo?eventid=0", valves);
             Assert.That(Id("SELECT COUNT(*) FROM 开关阀指令执行记录表 WHERE 事件编号 LIKE 'VL-%'"), Is.EqualTo(2), "nothing for an order that is not there");
+        }
+
+        [Test]
+        public void ARepairsPipeIsReadFromItsPatrolEvent()
+        {
+            WorkflowData.Execute("INSERT INTO PATROL_EVENTINFO (PIPEID0, TABLENAME) VALUES ('VL-P7', N'给水管线')");
+            int id = Id("SELECT MAX(ID) FROM PATROL_EVENTINFO WHERE PIPEID0 = 'VL-P7'");
+            try
+            {
+                JToken pipe = Get("GetRepairGis?eventid=" + id)["DataList"].Single();
+                Assert.That((string)pipe["gisNO"] + "@" + (string)pipe["layerName"], Is.EqualTo("VL-P7@给水管线"));
+                Assert.That((string)Get("GetRepairGis?eventid=-1")["ResultMessage"], Does.Contain("该任务不存在"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROL_EVENTINFO WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
+        public void AHiddenDangersStateIsChangedAndItsKindsListed()
+        {
+            Danger(3);
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'隐患事件', N'绍兴隐患事件表')");
+            try
+            {
+                JObject changed = Get("EventManage/EditEventState?eventMainTable=" + Q("绍兴隐患事件表") + "&eventCode=VL-YH3&eventState=" + Q("已处理") + "&opinion=" + Q("已复查"));
+                Assert.That((string)changed["statusCode"], Is.EqualTo("0000"), changed.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH3'"), Is.EqualTo("已处理"));
+                Assert.That(WorkflowData.Scalar("SELECT 更新状态 FROM 绍兴隐患事件表 WHERE 事件编号 = 'VL-YH3'"), Is.EqualTo("已复查"));
+                Assert.That((string)Get("EventManage/EditEventState?eventMainTable=" + Q("BB_无此表") + "&eventCode=VL-YH3&eventState=x&opinion=y")["statusCode"], Is.EqualTo("3001"));
+                Assert.That(Get("EventManage/GetEventBoxType")["getMe"].Select(t => (string)t), Has.Member("隐患点"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'隐患事件' AND 事件主表 = N'绍兴隐患事件表'");
+            }
+        }
+
+        [Test]
+        public void TheDrainageFaultsOfAnAreaAreListedAndExported()
+        {
+            string area = "VL-区" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST) VALUES (@p0, '{\"rings\":[[[0,0],[10,0],[10,10],[0,10],[0,0]]]}', 1)", area);
+            WorkflowData.Execute("INSERT INTO 排水故障上报事件表 (事件编号, 泵站名称, 坐标位置, 上报时间, 是否删除) VALUES ('VL-in', N'VL-一号泵站', '5,5', '2031-03-02', 0), ('VL-out', N'VL-二号泵站', '50,50', '2031-03-02', 0), ('VL-gone', N'VL-三号泵站', '6,6', '2031-03-02', 1)");
+            try
+            {
+                string period = "&area=" + Q(area) + "&startTime=2031-03-01&endTime=2031-03-03";
+                JObject list = Get("GetBoosterTroubleInfoWithPaging?pageSize=10&pageIndex=1&eventType=" + period);
+                Assert.That(list["getMe"].Select(b => (string)b["事件编号"]), Is.EqualTo(new[] { "VL-in" }), list.ToString());
+                Assert.That((string)Get("ExportBoosterTroubleInfo?" + period.Substring(1))["getMe"][0], Does.Contain(".xls"));
+                Assert.That((string)Get("GetBoosterTroubleInfoWithPaging?pageSize=10&pageIndex=1&eventType=&area=" + Q("VL-无此区") + "&startTime=2031-03-01&endTime=2031-03-03")["say"]["statusCode"], Is.EqualTo("1002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 排水故障上报事件表 WHERE 事件编号 LIKE 'VL-%'");
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = @p0", area);
+            }
         }
     }
 }

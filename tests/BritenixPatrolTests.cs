@@ -108,6 +108,9 @@ namespace CityInterface.Tests
             Assert.That(Values(ours, "PLANTYPE").Skip(1), Is.EqualTo(new[] { "BP-阀门巡检", "BP-调压箱巡检" }));
             Assert.That(Values(ours, "LAYERFILTER"), Does.Contain("调压箱"));
             Assert.That(Value(Get("PatrolPlan/UpdatePlanType?ID=999999&planType=x&layers="), "isSuccess"), Is.EqualTo("false"));
+            XElement types = Get("PatrolPlan/GetPlanType");
+            XElement listed = types.Descendants().First(e => e.Name.LocalName == "Plantypebase" && e.Elements().Any(c => c.Name.LocalName == "ID" && c.Value == kind.ToString()));
+            Assert.That(Values(listed, "PLANTYPE"), Is.EqualTo(new[] { "BP-设备巡检", "BP-阀门巡检", "BP-调压箱巡检" }), "the kind with its types");
 
             Assert.That(Get("PatrolSet/DeletePlanType?id=" + type).Value, Is.EqualTo("1"));
             Assert.That(Values(Get("PatrolSet/GetPlanListWithPaging?planType=" + kind + "&pageSize=10&pageIndex=1&sortFields=ID&direction=asc"), "PlanSmallType"), Is.EqualTo(new[] { "BP-阀门巡检" }));
@@ -150,6 +153,10 @@ namespace CityInterface.Tests
                 XElement types = Get("PatrolSet/GetReportTypeList");
                 Assert.That(Values(types, "NODENAME"), Does.Contain("BP-漏水"), types.ToString());
                 int type = Id("SELECT ID0 FROM SYSDATADICTIONARY WHERE NODENAME = N'BP-漏水' AND PARENTID = @p0", top);
+                Assert.That(Values(Get("PatrolSet/GetReportMainList?nodeName=" + Q("全部")), "NODENAME"), Does.Contain("BP-漏水"));
+                Assert.That(Value(Get("PatrolSet/SortReportItem?content=" + type + "-7"), "statusCode"), Is.EqualTo("0000"));
+                Assert.That(WorkflowData.Scalar("SELECT ORDERID FROM SYSDATADICTIONARY WHERE ID0 = @p0", type).ToString(), Is.EqualTo("7"));
+                Assert.That(Value(Get("PatrolSet/SortReportItem?content="), "statusCode"), Is.EqualTo("1001"));
                 Assert.That(Value(Get("PatrolSet/EditReportItem?id=" + type + "&nodeName=" + Q("BP-爆管") + "&nodeValue=" + Q("BP-爆管") + "&judgeField=editTypeItem"), "statusCode"), Is.EqualTo("0000"));
                 Assert.That(Values(Get("PatrolSet/GetReportTypeList"), "NODENAME"), Does.Contain("BP-爆管"));
                 Assert.That(Get("PatrolSet/DeleteReportItem?id=" + type + "&judgeField=deleteTypeItem").Value, Is.EqualTo("1"));
@@ -183,6 +190,9 @@ namespace CityInterface.Tests
             XElement ours = men.Descendants().First(e => e.Name.LocalName == "DepartmentNode" && Value(e, "name") == "BP-巡检一部");
             Assert.That(Values(ours, "id"), Is.EqualTo(new[] { Man.ToString() }));
             Assert.That(Values(Get("PatrolSet/GetAllPartmentUsers?Partment_ID=" + Depart + "&pageSize=10&pageIndex=1&sortFields=&direction="), "UserID"), Is.EqualTo(new[] { Man.ToString() }));
+            Assert.That(Values(Get("PatrolSet/GetAllPhoneNumber?P_NAME=" + Q("巡检甲") + "&pageSize=10&pageIndex=1&sortFields=&direction="), "PhoneNumber"), Does.Contain("13900178012"));
+            Assert.That(Values(Get("PatrolSet/GetAllPhoneNumber?P_NAME=" + Q("BP-无此人") + "&pageSize=10&pageIndex=1&sortFields=&direction="), "PhoneNumber"), Is.Empty);
+            Assert.That(Values(Get("PatrolSet/GetAllPartment?pageSize=500&pageIndex=1&sortFields=" + Q("机构ID") + "&direction=desc"), "D_NAME"), Does.Contain("BP-巡检一部"));
 
             Assert.That(Get("PatrolSet/deletePatrolMan?Phone_ID=" + phone).Value, Is.EqualTo("1"));
             Assert.That(Values(Get("PatrolSet/GetAllPatrolMan?station=&pageSize=10&pageIndex=1&sortFields=USERID&direction=asc&searchInfo=" + Q("巡检甲")), "D_NAME"), Is.Empty);
@@ -260,6 +270,11 @@ namespace CityInterface.Tests
                 Assert.That(Values(units, "arriveState"), Is.EqualTo(new[] { "2/3", "0/3" }).Or.EqualTo(new[] { "0/3", "2/3" }), units.ToString());
                 Assert.That(Values(units, "taskName"), Does.Contain("BP-阀门巡检任务-2031-05-05"));
                 Assert.That(Values(Get("PatrolPlan/TaskIno?userID=" + Man + "&planFlowID=x&parentType="), "statusCode"), Is.EqualTo(new[] { "EX31001" }));
+                string period = "startTime=2031-05-05&endTime=2031-05-07&department=" + Depart + "&patrolMan=&planTypeID=" + type;
+                XElement units2 = Get("PatrolPlan/TaskInfo2?" + period + "&pageIndex=1&pageSize=10&sortFields=&direction=");
+                Assert.That(Values(units2, "taskName"), Does.Contain("BP-阀门巡检任务-2031-05-05"), units2.ToString());
+                Assert.That(Values(Get("PatrolPlan/TaskInfo2?startTime=2031-06-01&endTime=2031-06-02&department=&patrolMan=" + Man + "&planTypeID=&pageIndex=1&pageSize=10&sortFields=&direction="), "taskName"), Is.Empty);
+                Assert.That(Value(Get("PatrolPlan/ExportTaskInfo2?" + period), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
 
                 XElement got = Get("PatrolPlan/GetPatrolPlanByTaskID?ID=" + unit);
                 Assert.That(Values(got, "PointState"), Is.EqualTo(new[] { "1", "0", "1" }), got.ToString());

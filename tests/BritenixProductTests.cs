@@ -74,6 +74,10 @@ namespace CityInterface.Tests
 
             Assert.That(Field(Get("EventManage/EditEventState?eventID=" + given + "&eventState=" + Q("已处理") + "&opinion=" + Q("已修复")), "statusCode"), Is.EqualTo("0000"));
             Assert.That(WorkflowData.Scalar("SELECT REASON FROM CIV_GD_PATROLEVENT WHERE ID = @p0", given), Is.EqualTo("已修复"));
+            Assert.That(Field(Get("EventManage/EditEventStateForQZ?eventID=" + given + "&eventState=" + Q("已处理") + "&opinion=" + Q("复查") + "&name=" + Q("测试甲") + "&depart=" + Q("BP巡检二组")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT DEALERNAME FROM CIV_GD_PATROLEVENT WHERE ID = @p0", given), Is.EqualTo("测试甲"), "its handler kept");
+            Assert.That(Field(Get("EventManage/EditEventStateForQZ?eventID=0&eventState=a&opinion=b&name=c&depart=d"), "statusCode"), Is.Not.EqualTo("0000"));
+            Assert.That(List(Get("CaseManage/EventsDepartUser?depart=" + Q("BP巡检一组")), "getMe").Select(u => u.Value), Has.Member("测试甲"), "the reporters of a group");
 
             int unread = int.Parse(List(Get("EventManage/GetEventUnreadNum"), "getMe").Single().Value);
             Assert.That(Field(Get("EventManage/AddEventReadState?EventID=" + open), "statusCode"), Is.EqualTo("0000"));
@@ -187,9 +191,18 @@ namespace CityInterface.Tests
                 Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 延期完成时间 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId)), Is.EqualTo(new DateTime(2031, 6, 1)));
                 Assert.That(Field(Get("CaseManageV2/UpdateDelayVerifyState?delayID=0&state=" + Q("审核通过") + "&verifyMan=a&verifyGroup=b"), "statusCode"), Is.EqualTo("1003"), "no such postponement");
                 Assert.That(Field(Get("CaseManageV2/GetCaseDelayInfoList?CaseID=x"), "statusCode"), Is.EqualTo("1001"));
+
+                // The order's reports and returns beside it.
+                WorkflowData.Execute("INSERT INTO CIV_GD_WX_REPORT (CASEID, 类型名, 上报人ID, 上报人, 上报时间, 描述) VALUES (@p0, N'到场', @p1, N'测试乙', GETDATE(), N'BP-到了')", caseId, WorkflowData.UserB);
+                WorkflowData.Execute("INSERT INTO CIV_GD_CASEBACK (CaseID, ACTIVENAME, BACKMAN, BACKTIME, REASON) VALUES (@p0, N'工单维修', N'测试乙', GETDATE(), N'BP-非本站')", caseId);
+                Assert.That(List(Get("CaseManageV2/GetCaseReportInfoList?CaseID=" + caseId), "getMe").Select(r => Field(r, "TypeName") + Field(r, "Description")), Is.EqualTo(new[] { "到场BP-到了" }));
+                Assert.That(List(Get("CaseManageV2/GetCaseBackInfoList?CaseID=" + caseId), "getMe").Select(r => Field(r, "BackMan") + Field(r, "Reason")), Is.EqualTo(new[] { "测试乙BP-非本站" }));
+                Assert.That(Field(Get("CaseManageV2/GetCaseBackInfoList?CaseID=x"), "statusCode"), Is.EqualTo("1001"));
             }
             finally
             {
+                WorkflowData.Execute("DELETE FROM CIV_GD_WX_REPORT WHERE CASEID = @p0", caseId);
+                WorkflowData.Execute("DELETE FROM CIV_GD_CASEBACK WHERE CaseID = @p0", caseId);
                 WorkflowData.Execute("DELETE FROM CIV_GD_CASEDELAY WHERE CASEID = @p0", caseId);
             }
         }
@@ -203,7 +216,9 @@ namespace CityInterface.Tests
             try
             {
                 XElement tree = Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-类型") + "&leafName=" + Q("BP-内容"));
-                XElement type = List(tree, "getMe").Single();
+                XElement root = List(tree, "getMe").Single();
+                Assert.That(root.Elements().Single(e => e.Name.LocalName == "Text").Value, Is.EqualTo("BP-类型"), tree.ToString());
+                XElement type = root.Elements().Single(e => e.Name.LocalName == "Children").Elements().Single();
                 Assert.That(type.Elements().Single(e => e.Name.LocalName == "Text").Value, Is.EqualTo("BP-漏水"), tree.ToString());
                 Assert.That(type.Descendants().Where(e => e.Name.LocalName == "Children").SelectMany(c => c.Elements()).Select(c => Field(c, "Text")), Is.EqualTo(new[] { "BP-明漏", "BP-暗漏" }));
                 Assert.That(List(Get("CaseManageV2/GetEventTypeTree?parentName=" + Q("BP-无此类型") + "&leafName="), "getMe"), Is.Empty);
@@ -283,6 +298,10 @@ namespace CityInterface.Tests
             Assert.That(Field(detail, "pojName"), Is.EqualTo("BP-地铁三号线"));
             Assert.That(Field(detail, "state"), Is.EqualTo("已完工"), "the follow-up's state is the project's");
             Assert.That(Field(detail, "doneTime"), Is.Not.Empty);
+            string mine = "departID=&userID=" + WorkflowData.UserA + "&key=" + Q("BP-地铁") + "&startTime=&endTime=";
+            Assert.That(List(Get("FetchConstructBaseList?state=3&" + mine), "DataList").Select(p => Field(p, "pojName")), Is.EqualTo(new[] { "BP-地铁三号线" }), "已完工");
+            Assert.That(List(Get("FetchConstructBaseList?state=2&" + mine), "DataList"), Is.Empty, "not paused");
+            Assert.That(List(Get("GetConstructFollowList?constructionID=" + id + "&startTime=&endTime="), "DataList").Select(f => Field(f, "BZ")), Is.EqualTo(new[] { "BP-已交底" }));
 
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "FollowReport", follow)), "ResultCode"), Is.EqualTo("200"));
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id)), Is.EqualTo(1), "a finished project takes no more follow-ups");

@@ -66,12 +66,28 @@ namespace CityInterface.Tests
             XElement doing = Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=");
             XElement atHand = List(doing).Single();
             Assert.That(Field(atHand, "ActiveName"), Is.EqualTo("工单维修"), doing.ToString());
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/ActiveNames?whereType=Doing")).Select(n => Field(n, "ActiveName")), Has.Member("工单维修"));
+            Assert.That(Field(Get("CaseManage/" + WorkflowData.UserB + "/ActiveNames?whereType=x"), "statusCode"), Is.EqualTo("1001"));
 
             XElement tree = XElement.Parse(Site.Post(Svc + "WorkFlow/GetHandoverTree", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")), ["direction"] = 1, ["nextActiveName"] = "" }.ToString()));
             Assert.That(tree.ToString(), Does.Contain("测试甲"), "the check's undertaker");
-            string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = int.Parse(Field(atHand, "ID0")) }.ToString())).Value;
+            // Handed on to its check and handed back to the repairer.
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", int.Parse(caseId));
+            Func<int> step = () => Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandOver", new JObject { ["stepID"] = step(), ["nextActiveID"] = BritenixFlowData.Check.ToString(), ["undertakeman"] = WorkflowData.UserA.ToString(), ["direction"] = 1 }.ToString())).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单审核"));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandBack", new JObject { ["stepID"] = step(), ["opinion"] = "GR-补拍" }.ToString())).Value, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("工单维修"));
+            Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseHandBack", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤无效"));
+            string finished = XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = step() }.ToString())).Value;
             Assert.That(finished, Is.Empty);
             Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoingCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")), Is.Empty);
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserB + "/DoneCase?pageIndex=1&pageSize=10&sortFields=CASEID&direction=desc&activeName=&eventType=&reportInfo=GR-&dispatchMan=&isRead=&dateFrom=&dateTo=")).Select(c => Field(c, "CaseID")), Is.EqualTo(new[] { caseId }), "done");
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/AllWorkBill?pageIndex=1&pageSize=500&sortFields=CASEID&direction=desc&activeName=&subCenter=&workBillCode=&dateFrom=&dateTo=&dispatchMan=&isRead=")).Select(c => Field(c, "CaseID")), Has.Member(caseId));
+            Assert.That(List(Get("CaseManage/" + WorkflowData.UserA + "/DispatchMans")).Select(m => m.Value), Has.Member("测试甲"));
+            Assert.That(Get("CaseManage/GongDanInfo?CaseID=" + caseId).ToString(), Does.Contain("GR路"));
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_REPORT (CASEID, 类型名, 上报人ID, 上报人, 上报时间, 描述) VALUES (@p0, N'完工', @p1, N'测试乙', GETDATE(), N'GR-修好')", int.Parse(caseId), WorkflowData.UserB);
+            Assert.That(List(Get("CaseManage/WorkBillState?CaseID=" + caseId)).Select(r => Field(r, "WorkBillState") + Field(r, "Remark")), Is.EqualTo(new[] { "完工GR-修好" }), "its reports");
 
             Assert.That(Field(Get("EventManage/EditEventState?eventID=0&eventState=a&opinion=b"), "statusCode"), Is.EqualTo("2001"));
             Assert.That(XElement.Parse(Site.Post(Svc + "WorkFlow/CaseFinish", new JObject { ["stepID"] = 0 }.ToString())).Value, Is.EqualTo("工单步骤无效"));

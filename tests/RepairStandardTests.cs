@@ -105,6 +105,67 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheRepairerArrivesRepairsAndAsksADelayWhichTheOrdersDetailShows()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("RS-arrive");
+            string report = new JObject { ["Desc"] = "RS到场", ["Photo"] = "p.jpg", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("已到场"));
+            report = new JObject { ["Desc"] = "RS维修", ["Photo"] = "", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseRepair?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("处理中"));
+            Assert.That(Field(Get("CaseDelay?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB + "&ApplyFinishTime=2031-01-02&Opinion=" + Q("RS缺料")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT STATE FROM CIV_GD_CASEDELAY WHERE CaseID = @p0 AND REASON = N'RS缺料'", caseId), Is.EqualTo("待审核"));
+
+            XElement detail = Get("FetchCaseDetail?caseID=" + caseId);
+            Assert.That(Field(detail, "ResultCode"), Is.EqualTo("200"), detail.ToString());
+            Assert.That(detail.Descendants().Where(e => e.Name.LocalName == "Remark").Select(e => e.Value), Is.SupersetOf(new[] { "RS到场", "RS维修" }));
+            Assert.That(Field(detail, "Reason"), Is.EqualTo("RS缺料"));
+            Assert.That(Field(Get("FetchCaseDetail?caseID=-1"), "ResultCode"), Is.Not.EqualTo("200"));
+
+            // A repair report that reads as SQL is refused; the order sent back takes no more reports.
+            report = new JObject { ["Desc"] = "1; drop table x", ["Photo"] = "", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseRepair?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-405"));
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            Assert.That(Field(Get("CaseBack?UserID=" + WorkflowData.UserB + "&CaseID=" + caseId + "&StepID=" + step + "&Opinion=" + Q("RS非本站")), "ResultCode"), Is.EqualTo("200"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"), "its flow case gone");
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("-408"));
+        }
+
+        [Test]
+        public void TheSearchConditionsCarryTheReportTypesWithTheirContents()
+        {
+            int top = Convert.ToInt32(WorkflowData.Scalar("SELECT ISNULL(MAX(NODEID), 0) FROM SYSDATADICTIONARY")) + 3000;
+            // The dictionary's two roots, those of the tests' own where no other stands.
+            object types = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'维修工单上报类型'");
+            object contents = WorkflowData.Scalar("SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'维修工单上报内容'");
+            if (types == null || types == DBNull.Value)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, -1, N'维修工单上报类型', '', 1)", types = top + 1);
+            if (contents == null || contents == DBNull.Value)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, -1, N'维修工单上报内容', '', 2)", contents = top + 2);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE, ORDERID) VALUES (@p0, @p1, N'RS-类型', '', 1), (@p2, @p3, N'RS-类型', N'RS-内容', 1)", top + 3, types, top + 4, contents);
+            try
+            {
+                XElement cond = Get("FetchSearchCondition");
+                Assert.That(Field(cond, "ResultCode"), Is.EqualTo("200"), cond.ToString());
+                string[] eventTypes = cond.Descendants().First(e => e.Name.LocalName == "EventTypes").Elements().Select(e => e.Value).ToArray();
+                Assert.That(eventTypes[0], Is.EqualTo("全部"));
+                int at = Array.IndexOf(eventTypes, "RS-类型");
+                Assert.That(at, Is.GreaterThan(0), cond.ToString());
+                XElement ours = cond.Descendants().First(e => e.Name.LocalName == "EventContents").Elements().ElementAt(at);
+                Assert.That(ours.Elements().Select(e => e.Value), Is.EqualTo(new[] { "全部", "RS-内容" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", top + 1, top + 4);
+            }
+            // Without the report types (the roots were the test's own) the conditions are refused.
+            if (types.Equals(top + 1))
+                Assert.That(Field(Get("FetchSearchCondition"), "ResultCode"), Is.EqualTo("-400"));
+        }
+
+        [Test]
         public void ReportedEventsAreListedByValidityAndSourceAndTheirStateIsChanged()
         {
             WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTSOURCE, EVENTSTATE, DESCRIPTION, ADDRESS, REPORTTIME, EXIST) VALUES (N'巡线上报', N'未处理', 'RS-valid', N'RS街', '2031-07-01', 1), (N'热线上报', N'无效', 'RS-void', N'RS街', '2031-07-02', 1)");
