@@ -1272,5 +1272,119 @@ namespace CityInterface.Tests
             Assert.That((bool)Get("syncMarketData?time=" + month.ToString("yyyy-MM"))["success"], Is.True);
             Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM 营销汇总表 WHERE Name = '自来水供水量' AND Date = @p0", month.ToString("yyyyMM"))), Is.EqualTo(50));
         }
+            /// <summary>A month's rota (SYSDATADICTIONARY 供水班组轮巡配置, "station_department") and its department's shifts, taken away after.</summary>
+        private static void WithRota(DateTime day, string station, string department, Action test)
+        {
+            int parent = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES ('供水班组轮巡配置', '', -1); SELECT SCOPE_IDENTITY()"));
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2)", day.Month + "月", station + "_" + department, parent);
+            try { test(); }
+            finally { WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = @p0 OR PARENTID = @p0", parent); }
+        }
+
+        [Test]
+        public void TheRotasShiftsAreHandedOverAndCountedInTheWorkLog()
+        {
+            DateTime day = new DateTime(2050, 1, 1).AddMonths(Ids.Next(0, 120)).AddDays(Ids.Next(0, 20));
+            string station = Unique("站"), department = Unique("班组"), first = Unique("甲"), second = Unique("乙"), third = Unique("丙");
+            string shift = "INSERT INTO 钉钉考勤排班表 (userName, department, position, Shift, dateFrom, dateTo) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)";
+            WorkflowData.Execute(shift, first, department, "组长", "白班", day.AddHours(8).ToString("yyyy-MM-dd HH:mm:ss"), day.AddHours(17.5).ToString("yyyy-MM-dd HH:mm:ss"));
+            WorkflowData.Execute(shift, second, department, "", "夜班", day.AddHours(17.5).ToString("yyyy-MM-dd HH:mm:ss"), day.AddHours(31.5).ToString("yyyy-MM-dd HH:mm:ss"));
+            WorkflowData.Execute(shift, third, department, "", "白班", day.AddHours(32).ToString("yyyy-MM-dd HH:mm:ss"), day.AddHours(41.5).ToString("yyyy-MM-dd HH:mm:ss"));
+            string span = "&startTime=" + E(day.ToString("yyyy-MM-dd HH:mm:ss")) + "&endTime=" + E(day.AddDays(2).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+            WithRota(day, station, department, () =>
+            {
+                // The day shift starts by noon (DATENAME's hour compared as a number), the night shift after.
+                JToken shifts = Get("getShiftData?stationName=" + E(station) + span);
+                Assert.That((string)shifts["statusCode"], Is.EqualTo("0000"), (string)shifts["errMsg"]);
+                Assert.That(shifts["data"].Select(d => (string)d["jiaobanren"] + ">" + (string)d["jiebanren"] + "@" + (string)d["time"]),
+                    Is.EqualTo(new[] { first + ">" + second + "@" + day.ToString("yyyy-MM-dd") + " 17:30:00", second + ">" + third + "@" + day.AddDays(1).ToString("yyyy-MM-dd") + " 7:30:00" }));
+                JToken log = Get("GetWorkLogData?stationNames=" + E(station) + span);
+                Assert.That((string)log["statusCode"], Is.EqualTo("0000"), (string)log["errMsg"]);
+                Assert.That(log["data"].Single()["list"].Select(d => (string)d["name"] + ":" + (int)d["dayShiftCount"] + "/" + (int)d["nightShiftCount"]),
+                    Is.EqualTo(new[] { first + ":1/0", second + ":0/1", third + ":1/0" }));
+                JToken report = Get("getReportData?stationName=" + E(station) + "&date=" + day.ToString("yyyy-MM-dd") + "&sensorIDs=" + Unique("R"));
+                Assert.That((string)report["data"].Single(h => (string)h["time"] == "09:00")["caretaker"], Is.EqualTo(first), (string)report["errMsg"]);
+                Assert.That((string)report["data"].Single(h => (string)h["time"] == "20:00")["caretaker"], Is.EqualTo(second));
+                Assert.That((string)report["leader"], Is.EqualTo(first));
+            });
+            Assert.That((string)Get("getShiftData?stationName=" + E(station) + span)["statusCode"], Is.EqualTo("-1001"));
+            Assert.That((string)Get("GetWorkLogData?stationNames=" + E(station) + "&startTime=x&endTime=")["statusCode"], Is.EqualTo("-1002"));
+        }
+
+        [Test]
+        public void TheScadaLayersListTheStationsOnTheirFeatures()
+        {
+            // The layer that ConfCenter/default/ScadaLayer.xml names, in the GIS database's class list with its attribute table.
+            int fcls = Ids.Next(700000, 800000);
+            string code = Unique("SC");
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE Name = '监测点'");
+            Assert.That(Site.Send("GET", Service + "scadaLayers?f=json").StatusCode, Is.EqualTo(System.Net.HttpStatusCode.InternalServerError));
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (@p0, '监测点')", fcls);
+            try
+            {
+                WorkflowData.Execute("CREATE TABLE MA" + fcls + " (站点编号 nvarchar(50), 位置 nvarchar(100), 横坐标 float, 纵坐标 float)");
+                WorkflowData.Execute("INSERT INTO MA" + fcls + " VALUES (@p0, N'东门', 101.5, 202.5), ('', N'无编号', 1, 2)", code);
+                JToken layer = Get("scadaLayers?f=json").Single();
+                Assert.That(((string)layer["layerName"], (int)layer["classId"]), Is.EqualTo(("监测点", fcls)));
+                Assert.That(layer["scadaPoints"].Select(p => (string)p["scadaCode"] + ":" + (string)p["name"] + ":" + (double)p["position"]["x"]), Is.EqualTo(new[] { code + ":东门:101.5" }));
+            }
+            finally { WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = @p0", fcls); }
+        }
+
+        [Test]
+        public void ThePipePointsAreWrittenToTheTestXml()
+        {
+            // The pipe points' database (gssf) on the server the setting GssfDBServer names; the file at GssfXmlPath.
+            string gssf = new System.Data.SqlClient.SqlConnectionStringBuilder(WorkflowData.ConnectionString) { InitialCatalog = "gssf" }.ConnectionString;
+            using (var conn = new System.Data.SqlClient.SqlConnection(gssf))
+            {
+                conn.Open();
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "DROP TABLE IF EXISTS 管网点表";
+                    cmd.ExecuteNonQuery();
+                    JToken none = Get("WriteXML");
+                    Assert.That((string)none["say"]["errMsg"], Does.Contain("管网点表"));
+                    cmd.CommandText = "CREATE TABLE 管网点表 (elemid int, 设备类型 nvarchar(50), x float, y float); INSERT INTO 管网点表 VALUES (7, N'阀门', 1, 2)";
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            JToken written = Get("WriteXML");
+            Assert.That(written["getMe"].Select(m => (string)m).First(), Is.EqualTo("查询成功了"));
+            string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ScadaServerTests).Assembly.Location), "..", "..", "CityTemp", "gssf.xml");
+            Assert.That((string)System.Xml.Linq.XDocument.Load(file).Root.Attribute("BookName"), Is.EqualTo("SampleTest"));
+        }
+
+        [Test]
+        public void TodaysAlarmsAreTextedToTheDispatchGroup()
+        {
+            Assert.That((string)Get("SendAlarmMsg")["statusCode"], Is.EqualTo("1008"));
+            string group = Unique("调度组"), phone = "139" + Ids.Next(10000000, 99999999);
+            int groupId = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_GROUPS (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", group));
+            int user = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO FLOW_USERS (名称, phone, 状态) VALUES (@p0, @p1, '正常'); SELECT SCOPE_IDENTITY()", Unique("用户"), phone));
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, groupId);
+            string stationName = Unique("站");
+            string sensor = Sensor(Station(stationName, "管网监测点"), "管网压力", 0.9, 0.5, 0.2);
+            int alarm = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SensorAlertHistory (SensorID, StartTime, Flag, Value, LimitValue) VALUES (@p0, @p1, 1, 0.9, 0.5); SELECT SCOPE_IDENTITY()", sensor, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+            int menu = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SYSMENUTREE (NODENAME, PAGEURL, VISIBLE, CONFIG) VALUES ('调度', '/', 'dispatch_config', @p0); SELECT SCOPE_IDENTITY()", "{\"sendAlarmMsgUser\":\"" + group + "\"}"));
+            int settings = Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES ('监测报警短信服务参数配置', '', -1); SELECT SCOPE_IDENTITY()"));
+            foreach (var setting in new[] { ("accessKeyId", "scada-key"), ("accessSecret", "secret"), ("SignName", "调度中心"), ("TemplateCode", "SMS_SCADA") })
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2)", setting.Item1, setting.Item2, settings);
+            try
+            {
+                using (var gateway = new SmsGateway("http://127.0.0.1:8120/"))
+                {
+                    Assert.That((bool)Get("SendAlarmMsg")["success"], Is.True);
+                    var sms = gateway.Received.Single(m => JObject.Parse(m["TemplateParam"])["alarmStation"]?.ToString() == stationName);
+                    Assert.That((sms["PhoneNumbers"], sms["TemplateCode"]), Is.EqualTo((phone, "SMS_SCADA")));
+                }
+                Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT Status FROM SensorAlertHistory WHERE ID = @p0", alarm)), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE NODEID = @p0", menu);
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = @p0 OR PARENTID = @p0", settings);
+            }
+        }
     }
 }

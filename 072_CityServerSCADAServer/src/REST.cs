@@ -163,10 +163,10 @@ namespace CityServer.SCADAServer
             string errMessage = "";
             Results<string> rs = new Results<string>();
             List<string> ls = new List<string>();
-            String virconn = "server=192.168.12.6;database='gssf';User id=sa;password=<password>;Integrated Security=false";
+            String virconn = "server=" + (System.Configuration.ConfigurationManager.AppSettings["GssfDBServer"] ?? "192.168.12.6") + ";database='gssf';User id=sa;password=<password>;Integrated Security=false";
             string selPointByNet = "SELECT ROW_NUMBER() OVER(ORDER BY [elemid] asc) as xuhao,[elemid] as id\r\n                            ,[设备类型] as label\r\n                                  ,[x]\r\n                                  ,[y]\r\n                                  ,[设备类型]\r\n                              FROM [gssf].[dbo].[管网点表]";
             DataTable dt = DataBaseHelper.ExecuteDataTable(selPointByNet, virconn, out errMessage);
-            String path = "D:\\gssf.xml";
+            String path = Path.Combine(AppHome.BaseDirectory, System.Configuration.ConfigurationManager.AppSettings["GssfXmlPath"] ?? "D:\\gssf.xml");
             if (dt.Rows.Count > 0)
             {
                 ls.Add("查询成功了");

@@ -895,6 +895,16 @@ static class TSql
                 i = close;
                 continue;
             }
+            // DATENAME is an nvarchar; compared with a number, SQL Server converts it to the number (int ranks above nvarchar), where
+            // SQLite holds any text greater than any number: so compared with one it is cast (072's shifts, "datename(hour,dateFrom) <= 12").
+            if (t.Is("datename") && Next(toks, open + 1) is int dn && toks[dn].Type == T.Word && Args(toks, open, close) is var dnArgs && dnArgs.Count == 2 &&
+                Next(toks, close + 1) is int dnOp && toks[dnOp].Type == T.Op && toks[dnOp].Text is ("=" or "<" or ">" or "<=" or ">=" or "<>" or "!=") &&
+                Next(toks, dnOp + 1) is int dnNum && toks[dnNum].Type == T.Num)
+            {
+                r.AddRange(Tokenize("CAST(datename('" + toks[dn].Text + "', ").Concat(Functions(dnArgs[1])).Concat(Tokenize(") AS INTEGER)")));
+                i = close;
+                continue;
+            }
             // DATEADD(day, ...), DATEDIFF(day, ...), DATEPART(day, ...), DATENAME(hh, ...): the part is a word in T-SQL, a string here.
             if ((t.Is("dateadd") || t.Is("datediff") || t.Is("datepart") || t.Is("datename")) && Next(toks, open + 1) is int part && toks[part].Type == T.Word)
             {
