@@ -1386,5 +1386,33 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = @p0 OR PARENTID = @p0", settings);
             }
         }
+            [Test]
+        public void YesterdaysReadingsAreReplayedIntoTheAlarms()
+        {
+            // The readings of yesterday's day table, round by round (the n-th of each sensor), as a table-valued parameter.
+            string yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            string high = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", null, 0.5, 0.2), calm = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", null, 0.5, 0.2);
+            Readings(high, (yesterday + " 01:00:00", 0.3), (yesterday + " 02:00:00", 0.7), (yesterday + " 03:00:00", 0.8), (yesterday + " 04:00:00", 0.3));
+            Readings(calm, (yesterday + " 01:00:00", 0.3), (yesterday + " 02:00:00", 0.4));
+            JToken synced = Get("SyncAlarmHisData");
+            Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), (string)synced["errMsg"]);
+            // One alarm, opened high at 02:00, its value the last while it lasted, closed when the reading came back at 04:00.
+            object[] alarm = null;
+            using (var conn = new System.Data.SqlClient.SqlConnection(WorkflowData.ConnectionString))
+            using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT Flag, FirstValue, Value, LimitValue, StartTime, EndTime FROM SensorAlertHistory WHERE SensorID = @p0", conn))
+            {
+                conn.Open();
+                cmd.Parameters.AddWithValue("@p0", high);
+                using (var reader = cmd.ExecuteReader())
+                {
+                    Assert.That(reader.Read(), Is.True);
+                    alarm = new object[6];
+                    reader.GetValues(alarm);
+                    Assert.That(reader.Read(), Is.False);
+                }
+            }
+            Assert.That(string.Join(",", alarm.Select(v => v is DateTime t ? t.ToString("HH:mm") : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))), Is.EqualTo("1,0.7,0.8,0.5,02:00,04:00"));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM SensorAlertHistory WHERE SensorID = @p0", calm)), Is.EqualTo(0));
+        }
     }
 }

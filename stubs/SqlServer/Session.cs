@@ -214,8 +214,19 @@ sealed partial class Session
     {
         byte done = rpc ? (byte)0xFF : (byte)0xFD;
         List<Statement> statements;
-        try { statements = TSql.Translate(sql); }
-        catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, new StandInException(102, "Incorrect syntax: " + e.Message)); }
+        try
+        {
+            // A table-valued parameter: a temporary table of its type's columns with its rows, named in the SQL in its place.
+            foreach (var p in parameters.Where(p => p.Value is TableValue).ToList())
+            {
+                string table = "[tsql_tvp_" + p.Key.TrimStart('@') + "]";
+                TableParameter(table, (TableValue)p.Value);
+                sql = Regex.Replace(sql, Regex.Escape(p.Key) + @"\b", table, RegexOptions.IgnoreCase);
+                parameters.Remove(p.Key);
+            }
+            statements = TSql.Translate(sql);
+        }
+        catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, e as StandInException ?? new StandInException(102, "Incorrect syntax: " + e.Message)); }
         // EXEC (@text) in a procedure: the statements of the parameter's SQL in its place.
         if (statements != null && statements.Any(s => s.Transaction?.StartsWith("exec ") == true))
             try { statements = statements.SelectMany(s => s.Transaction?.StartsWith("exec ") == true ? TSql.Translate(Convert.ToString(parameters.TryGetValue(s.Transaction.Substring(5), out var v) ? v : null) ?? "") : new List<Statement> { s }).ToList(); }
@@ -228,7 +239,8 @@ sealed partial class Session
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("unless ") && Exists(s.Transaction.Substring(7), parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
-                if (s.Transaction != null && !s.Transaction.StartsWith("unless ")) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("when ") && !Exists(s.Transaction.Substring(5), parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && !s.Transaction.StartsWith("unless ") && !s.Transaction.StartsWith("when ")) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 var (owner, conn, t) = Target();
                 lock (conn)
                 {
@@ -292,6 +304,31 @@ sealed partial class Session
         cmd.CommandText = "ALTER TABLE " + names[0] + " RENAME TO " + names[1];
         cmd.Transaction = tx;
         cmd.ExecuteNonQuery();
+    }
+
+    /// <summary>A table-valued parameter's temporary table: the columns of its type (CREATE TYPE t AS TABLE, kept as the table
+    /// tsql_type_t) and its rows.</summary>
+    void TableParameter(string table, TableValue value)
+    {
+        var (_, conn, t) = Target();
+        lock (conn)
+        {
+            using var cmd = conn.CreateCommand();
+            cmd.Transaction = t;
+            cmd.CommandText = "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = $t COLLATE NOCASE";
+            cmd.Parameters.AddWithValue("$t", "tsql_type_" + value.TypeName);
+            if ((long)cmd.ExecuteScalar() == 0) throw new StandInException(2715, "Cannot find data type " + value.TypeName + ".");
+            cmd.Parameters.Clear();
+            cmd.CommandText = "DROP TABLE IF EXISTS temp." + table + "; CREATE TEMP TABLE " + table + " AS SELECT * FROM [tsql_type_" + value.TypeName + "] WHERE 0";
+            cmd.ExecuteNonQuery();
+            foreach (var row in value.Rows)
+            {
+                cmd.Parameters.Clear();
+                cmd.CommandText = "INSERT INTO " + table + " VALUES (" + string.Join(", ", row.Select((_, i) => "$p" + i)) + ")";
+                for (int i = 0; i < row.Length; i++) cmd.Parameters.AddWithValue("$p" + i, ForSqlite(row[i]));
+                cmd.ExecuteNonQuery();
+            }
+        }
     }
 
     /// <summary>Whether the query finds a row (IF [NOT] EXISTS (query)).</summary>

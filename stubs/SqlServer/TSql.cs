@@ -91,14 +91,23 @@ static class TSql
     {
         var result = new List<List<Tok>>();
         var cur = new List<Tok>();
-        int depth = 0;
-        bool afterValues = false;
+        int depth = 0, block = 0;
+        bool afterValues = false, dropped = false;
         for (int i = 0; i < toks.Count; i++)
         {
             var t = toks[i];
             if (t.IsOp("(")) depth++;
             if (t.IsOp(")")) depth--;
-            if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; continue; }
+            if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; block = 0; dropped = false; continue; }
+            // IF ... BEGIN ... END [ELSE BEGIN ... END]: after the block that ends it, a statement starts the next one; so does one
+            // after IF ... DROP TABLE|TYPE t (072's alarm replay: no ';' between them). CASE ... END counts as a block.
+            var first = cur.FirstOrDefault(x => x.Type != T.Space);
+            if (depth == 0 && first.Is("if") && t.Type == T.Word && block == 0 &&
+                (Prev(cur).Is("end") && !t.Is("else") || dropped && StatementStarts.Any(t.Is)))
+            { result.Add(cur); cur = new(); afterValues = false; dropped = false; }
+            if (t.Is("case") || t.Is("begin") && !(Next(toks, i + 1) is int tr && (toks[tr].Is("tran") || toks[tr].Is("transaction")))) block++;
+            if (t.Is("end") && block > 0) block--;
+            if (depth == 0 && block == 0 && t.Is("drop") && cur.FirstOrDefault(x => x.Type != T.Space).Is("if")) dropped = true;
             if (depth == 0 && t.Is("values")) afterValues = true;
             // "SET IDENTITY_INSERT t ON insert ... select SCOPE_IDENTITY()SET IDENTITY_INSERT t OFF": a SET at the top of a
             // SELECT, and a statement after a SET option, start a new statement.
@@ -108,8 +117,9 @@ static class TSql
             { result.Add(cur); cur = new(); afterValues = false; }
             // "update t set ... where id='1'  insert into u ...  delete v where ...": T-SQL needs no ';' between statements;
             // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
-            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select")) && t.Type == T.Word &&
-                (t.Is("insert") || t.Is("update") || t.Is("delete")))
+            // So does, at the top of an INSERT ... SELECT, one of those, and a MERGE or IF after any of them (072's alarm replay).
+            if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select") || head[0].Is("insert")) && t.Type == T.Word &&
+                (t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("merge") || t.Is("if")))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
             if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
@@ -128,6 +138,23 @@ static class TSql
     }
 
     static Tok Prev(List<Tok> toks) => toks.LastOrDefault(t => t.Type != T.Space);
+
+    /// <summary>The statements of IF's branch: a BEGIN ... END block's inside, and after it the ELSE's (its block's inside), or null.</summary>
+    static List<Tok> Unwrap(List<Tok> toks, out List<Tok> otherwise)
+    {
+        otherwise = null;
+        int b = toks.FindIndex(t => t.Type != T.Space);
+        if (b < 0 || !toks[b].Is("begin")) return toks;
+        int e = b, block = 0;
+        for (; e < toks.Count; e++)
+        {
+            if (toks[e].Is("begin") || toks[e].Is("case")) block++;
+            else if (toks[e].Is("end") && --block == 0) break;
+        }
+        if (Next(toks, e + 1) is int el && toks[el].Is("else")) otherwise = Unwrap(toks.Skip(el + 1).ToList(), out _);
+        return toks.GetRange(b + 1, Math.Max(0, Math.Min(e, toks.Count) - b - 1));
+    }
+    static readonly string[] StatementStarts = { "create", "if", "insert", "update", "delete", "merge", "select", "drop", "alter" };
 
     /// <summary>Translates one batch; null statements are T-SQL the stand-in can leave out (SET options, USE, PRINT).</summary>
     public static List<Statement> Translate(string batch)
@@ -202,6 +229,26 @@ static class TSql
                 int open = stmt.FindIndex(x => x.IsOp("("));
                 int close = open < 0 ? -1 : Close(stmt, open);
                 var then = close < 0 ? new List<Tok>() : stmt.Skip(close + 1).Where(x => x.Type != T.Space).ToList();
+                // BEGIN ... END [ELSE [BEGIN] ... [END]]: the block's statements, and the ELSE's.
+                List<Tok> body = Unwrap(stmt.Skip(close + 1).ToList(), out var otherwise);
+                then = body.Where(x => x.Type != T.Space).ToList();
+                // IF EXISTS (SELECT * FROM sys.types WHERE name = 't') DROP TYPE t: the table type's definition dropped if it is there.
+                if (!second.Is("not") && otherwise == null && then.Count == 3 && then[0].Is("drop") && then[1].Is("type"))
+                {
+                    result.Add(new Statement("DROP TABLE IF EXISTS [tsql_type_" + then[2].Name + "]"));
+                    continue;
+                }
+                // Any other IF [NOT] EXISTS (query) ... [ELSE ...]: each statement of the block run when the query finds a row (unless it
+                // does, with NOT), each of the ELSE's in the other case (072's alarm replay, by whether SensorLimitValue is there).
+                if (!(then.Count > 2 && (then[0].Is("drop") && then[1].Is("table") || then[0].Is("alter") && then[1].Is("table"))) || otherwise != null)
+                {
+                    var query = Translate(Join(stmt.Skip(open + 1).Take(close - open - 1)));
+                    if (query.Count != 1 || query[0].Sql == null) throw new NotSupportedException("IF EXISTS " + Join(stmt));
+                    foreach (var (part, found) in new[] { (body, !second.Is("not")), (otherwise ?? new List<Tok>(), second.Is("not")) })
+                        foreach (var st in part.Any(x => x.Type != T.Space) ? Translate(Join(part)) : new List<Statement>())
+                            result.Add(st.Transaction == null ? new Statement(st.Sql, (found ? "when " : "unless ") + query[0].Sql) : throw new NotSupportedException("IF EXISTS " + Join(stmt)));
+                    continue;
+                }
                 // IF NOT EXISTS (query) ALTER TABLE t ADD c type (302's ColExistAndInsert, asking syscolumns): the ALTER, run unless the query finds a row.
                 if (second.Is("not") && then.Count > 3 && then[0].Is("alter") && then[1].Is("table"))
                 {
@@ -213,7 +260,18 @@ static class TSql
                 }
                 if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
                     throw new NotSupportedException("IF EXISTS " + Join(stmt));
-                result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(stmt.Skip(stmt.IndexOf(then[1]) + 1))));
+                result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(then.Skip(2))));
+                continue;
+            }
+            // CREATE TYPE t AS TABLE (columns) and DROP TYPE t: a table type, kept as the empty table tsql_type_t, whose columns a
+            // table-valued parameter of the type takes (Session.TableParameter).
+            if ((first.Is("create") || first.Is("drop")) && second.Is("type") && words.Count > 2)
+            {
+                int at = words.FindIndex(x => x.Is("as"));
+                string type = (at > 0 ? words[at - 1] : words[^1]).Name;
+                if (first.Is("drop")) { result.Add(new Statement("DROP TABLE [tsql_type_" + type + "]")); continue; }
+                if (at < 0 || at + 1 >= words.Count || !words[at + 1].Is("table")) throw new NotSupportedException("CREATE TYPE " + Join(stmt));
+                result.AddRange(Translate("CREATE TABLE [tsql_type_" + type + "] " + Join(stmt.Skip(stmt.IndexOf(words[at + 1]) + 1))));
                 continue;
             }
             // SELECT list INTO t FROM ...: SQLite's CREATE TABLE t AS SELECT list FROM ...; SELECT * INTO t FROM s copies s's definition,
@@ -300,6 +358,8 @@ static class TSql
             var toks = stmt;
             // INSERT t (cols) ...: T-SQL's INTO is optional, SQLite's is not (INSERT OPENQUERY(...) is OpenQuery's).
             if (first.Is("insert") && !second.Is("into") && !second.Is("openquery")) toks = Tokenize("INSERT INTO").Concat(stmt.SkipWhile(t => !t.Is("insert")).Skip(1)).ToList();
+            // CREATE TABLE #t: a session's temporary table (SQLite's TEMP table is its connection's).
+            if (first.Is("create") && second.Is("table") && words.Count > 2 && words[2].Text.StartsWith("#")) toks = Tokenize("CREATE TEMP TABLE").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             if (first.Is("truncate") && second.Is("table")) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("table")).Skip(1)).ToList();
             // DELETE table WHERE ...: T-SQL's FROM is optional, SQLite's is not.
             if (first.Is("delete") && !second.Is("from") && !(words.Count > 2 && words[2].Is("from"))) toks = Tokenize("DELETE FROM").Concat(stmt.SkipWhile(t => !t.Is("delete")).Skip(1)).ToList();
@@ -545,6 +605,8 @@ static class TSql
                 continue;
             }
             if (t.Type == T.Param && !t.Text.StartsWith("@@")) t = new Tok(T.Param, t.Text.ToLowerInvariant());
+            // #t, a temporary table's name, is no name to SQLite unless quoted.
+            if (t.Type == T.Word && t.Text.StartsWith("#")) t = new Tok(T.Quoted, "[" + t.Text + "]");
             r.Add(t);
         }
         return r;

@@ -188,6 +188,12 @@ static class Tds
     }
 }
 
+/// <summary>A table-valued parameter's rows, by its columns' places in its table type (CREATE TYPE name AS TABLE).</summary>
+sealed record TableValue(string TypeName)
+{
+    public List<object[]> Rows { get; } = new();
+}
+
 /// <summary>Reads the fields of a client message (login, batch, RPC parameters).</summary>
 sealed class TokenReader
 {
@@ -304,6 +310,46 @@ sealed class TokenReader
                     var data = Plp();
                     isString = true;
                     return data == null ? null : Encoding.Unicode.GetString(data);
+                }
+            case 0xF3:                                               // table-valued parameter
+                {
+                    BVarChar(); BVarChar();
+                    var table = new TableValue(BVarChar());
+                    int count = U16();
+                    var columns = new List<(byte[] typeInfo, bool absent)>();
+                    for (int c = 0; count != 0xFFFF && c < count; c++)
+                    {
+                        U32();
+                        int flags = U16();
+                        int at = Pos;
+                        byte columnType = U8();
+                        Pos += columnType switch
+                        {
+                            0x26 or 0x68 or 0x6D or 0x6E or 0x6F or 0x24 or 0x29 or 0x2A or 0x2B => 1,
+                            0x6A or 0x6C => 3,
+                            0xA5 or 0xAD => 2,
+                            0xA7 or 0xAF or 0xE7 or 0xEF => 7,
+                            _ => 0,
+                        };
+                        columns.Add((b.AsSpan(at, Pos - at).ToArray(), (flags & 0x200) != 0));  // fDefault: no value is sent
+                        BVarChar();
+                    }
+                    // TVP_ORDER_UNIQUE (0x10) and TVP_COLUMN_ORDERING (0x11) are read past; TVP_END_TOKEN (0) ends them.
+                    for (byte token; (token = U8()) != 0;) Pos += U16() * (token == 0x10 ? 3 : 2);
+                    // TVP_ROW (1) tokens, each a value of every column as its TYPE_INFO tells, to TVP_END_TOKEN.
+                    while (U8() == 1)
+                    {
+                        var row = new object[columns.Count];
+                        for (int c = 0; c < columns.Count; c++)
+                        {
+                            if (columns[c].absent) continue;
+                            var value = new TokenReader(columns[c].typeInfo.Concat(b.Skip(Pos)).ToArray());
+                            row[c] = value.TypedValue(out _);
+                            Pos += value.Pos - columns[c].typeInfo.Length;
+                        }
+                        table.Rows.Add(row);
+                    }
+                    return table;
                 }
             default:
                 throw new NotSupportedException("parameter type 0x" + type.ToString("X2") + " is not supported by this stand-in");
