@@ -402,6 +402,8 @@ namespace CityInterface.Tests
             Assert.That(((double)night["minFlow"], (string)night["time"]), Is.EqualTo((13.0, day + " 03:00:00")));
             Assert.That((string)Get("AreaMinFlowAnal?areaId=" + area + "&startDate=" + day + "&endDate=" + day)["getMe"].Single()["currentValue"], Is.EqualTo("13"));
             Assert.That((string)Get("NightMinFlowAnaly?areaId=" + area + "&stDate=x&eDate=&stTime=&eTime=")["statusCode"], Is.EqualTo("1001"));
+            Assert.That(Get("NightMinFlowAnal?areaId=" + area + "&SDt=" + day + "&STm=01:00:00&ETm=05:00:00")["getMe"].Select(s => (string)s["currentValue"]), Is.EquivalentTo(new[] { "25", "10" }));
+            Assert.That((string)Get("NightMinFlowAnal?areaId=" + area + "&SDt=x&STm=&ETm=")["say"]["statusCode"], Is.EqualTo("1001"));
 
             Assert.That((string)Get("unBindSensorToArea?areaID=" + area + "&sensorID=" + outlet)["statusCode"], Is.EqualTo("0000"));
             Assert.That((string)Get("unBindSensorToArea?areaID=" + area + "&sensorID=" + outlet)["statusCode"], Is.EqualTo("1003"));
@@ -1157,6 +1159,10 @@ namespace CityInterface.Tests
             Assert.That((bool)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "params=" + E(rows), "text/plain")["success"], Is.True);
             JToken read = Get("getWaterSupplyDataQhd?" + span + "&tableName=FlowDayReport")["data"].Single(d => (string)d["stationName"] == name);
             Assert.That(read["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
+            Assert.That(Get("getWaterSupplyDataQhd_discard?" + span + "&tableName=FlowDayReport")["data"].Single(d => (string)d["stationName"] == name)["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
+            Assert.That((string)Get("getWaterSupplyDataQhd_discard?" + span + "&tableName=" + E("x y"))["statusCode"], Is.EqualTo("-1002"));
+            Assert.That((string)Get("scada/station?stationID=" + station)["stationName"], Is.EqualTo(name));
+            Assert.That(Get("scada/station?stationID=0").Type, Is.EqualTo(JTokenType.Null));
             Assert.That((string)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "x=1", "text/plain")["statusCode"], Is.EqualTo("-1002"));
         }
 
