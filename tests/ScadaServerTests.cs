@@ -1400,6 +1400,9 @@ namespace CityInterface.Tests
             string high = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", null, 0.5, 0.2), calm = Sensor(Station(Unique("站"), "管网监测点"), "管网压力", null, 0.5, 0.2);
             Readings(high, (yesterday + " 01:00:00", 0.3), (yesterday + " 02:00:00", 0.7), (yesterday + " 03:00:00", 0.8), (yesterday + " 04:00:00", 0.3));
             Readings(calm, (yesterday + " 01:00:00", 0.3), (yesterday + " 02:00:00", 0.4));
+            // Each sensor's latest alarm is taken into a table whose value, flag and limit may not be empty, as the job writes them:
+            // alarms that other jobs recorded without them are given them.
+            WorkflowData.Execute("UPDATE SensorAlertHistory SET Value = ISNULL(Value, 0), Flag = ISNULL(Flag, '0'), LimitValue = ISNULL(LimitValue, 0) WHERE Value IS NULL OR Flag IS NULL OR LimitValue IS NULL");
             JToken synced = Get("SyncAlarmHisData");
             Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), (string)synced["errMsg"]);
             // One alarm, opened high at 02:00, its value the last while it lasted, closed when the reading came back at 04:00.
