@@ -85,3 +85,23 @@ ALTER TABLE 户表报装工单表 ADD 是否需要二次加压 nvarchar(10) NULL
 
 -- The order's contract sum its payments are shown with (GetPayRecordInfoList; the payments' columns are in schema/152).
 ALTER TABLE 户表报装工单表 ADD 合同工程款 decimal(18, 2) NULL;
+
+-- The case boxes (GetProjectQueryviewBoxWithPaging, GetCaseOverviewBoxWithPaging's 分中心, StardEventDoingBox_GL's 预算工程款 over 30000):
+-- an order's contact and designer, and the simple flow's orders (户表简易流程, 工程单号 JYLC), the columns the code reads of both.
+ALTER TABLE 户表报装工单表 ADD 联系人 nvarchar(200) NULL, 联系电话 nvarchar(200) NULL, 设计人姓名 nvarchar(200) NULL, 预算工程款 decimal(18, 2) NULL;
+CREATE TABLE 户表简易流程工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(200),
+    申请号 nvarchar(200),
+    受理号 nvarchar(200),
+    建议性质 nvarchar(200),
+    工程名称 nvarchar(200),
+    工程地址 nvarchar(200),
+    联系人 nvarchar(200),
+    联系电话 nvarchar(200),
+    设计人姓名 nvarchar(200),
+    分中心 nvarchar(200),
+    站点 nvarchar(200),
+    施工单位 nvarchar(200),
+    是否删除 int
+);
