@@ -230,6 +230,53 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>The event box (and its WJ form) of a user's station, each event with its cases' steps (their undertaker and his department), on a case the engine opens.</summary>
+        [TestCase("GetEventBoxWithPaging"), TestCase("GetEventBoxWithPagingOfWJ")]
+        public void TheEventBoxListsAStationsEventWithItsFlowLogAndRefusesAUserWithoutDispatch(string operation)
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6), table = "Z058事件表" + key, name = "Z058事件" + key, flow = "Z058流程" + key, caseNo = "Z058-" + key;
+            int user = 5805000 + new Random().Next(900), station = user, department = user + 1, flowId = user, node = user * 10;
+            const string Engine = "/MelveTec/WFServices/WorkFlowEngine.asmx", EngineNs = "http://MelveTec.WFServices.org/";
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, N'Z058调度', @p1, N'正常'), (@p2, N'Z058旁人', @p3, N'正常')", user, "z" + key, user + 2, "z2" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, @p1, 2, @p1, 1), (@p2, @p3, 1, @p3, 1)", station, "站点_Z058" + key, department, "Z058部门" + key);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2)", user, station, department);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, N'Z058调度', @p1, N'地址', N',业务系统', 1, 0)", name, table);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'地址', N'地址', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", table);
+                WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'z058.html')", flow);
+                WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, @p1)", name, flow);
+                WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'ZL', N'测试', 0, 1, @p2)", flowId, flow, DateTime.Now.Year);
+                WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'派单', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", node, flowId);
+                WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", node, station);
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 地址, 上报时间, 处理站点, 是否删除) VALUES (@p0, @p1, N'待处理', N'淮河路5号', '2031-01-01 08:00:00', @p2, 0)", "E" + caseNo, name, "站点_Z058" + key);
+                Assert.That(Soap.Result(Soap.Call(Engine, EngineNs, "CreateNewCase", "<UserID>" + user + "</UserID><FlowID>" + flowId + "</FlowID><CustomCaseNo>" + caseNo +
+                            "</CustomCaseNo><CaseName>派单</CaseName>"), EngineNs, "CreateNewCase"), Is.EqualTo(caseNo));
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, @p2, @p3, 0)", "E" + caseNo, caseNo, name, flow);
+
+                string box = "EventManage/" + operation + "?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID={0}&businessType=" + JsonService.Q("Z058调度") +
+                             "&eventState=&eventName=&eventInfo=&station=&reportDepart=&reporter=&dateFrom=&dateTo=&area=&sysType=" + JsonService.Q("业务系统") + "&timeType=";
+                JToken events = JsonService.Get(Svc, string.Format(box, user));
+                Assert.That((string)events["say"]["statusCode"], Is.EqualTo("0000"), events.ToString());
+                JToken item = events["getMe"].Single();
+                Assert.That((string)item["EventCode"] + "|" + (string)item["Summary"], Is.EqualTo("E" + caseNo + "|淮河路5号"), item.ToString());
+                Assert.That((string)item["flowLog"], Does.StartWith("派单,Z058调度,Z058部门" + key + ",进行中,"), item.ToString());
+                Assert.That((string)JsonService.Get(Svc, string.Format(box, user + 2))["say"]["statusCode"], Is.EqualTo("1004"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0; DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p0; DELETE FROM 工单流程状态表 WHERE 工单编号 = @p0", caseNo);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", node, flowId);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1; DELETE FROM 工单表字段配置表 WHERE 表名 = @p2", flow, name, table);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p1, @p2); DELETE FROM FLOW_USERS WHERE 用户ID IN (@p0, @p3)", user, station, department, user + 2);
+            }
+        }
+
         [Test]
         public void TransferProjectsAreAddedListedSummedAndDeletedAndOneWithoutNameIsRefused()
         {

@@ -250,6 +250,7 @@ sealed partial class Session
                         cmd.Transaction = t;
                         reader = cmd.ExecuteReader();
                     }
+                    catch (SqliteException e) when (e.Message.Contains("ambiguous column name: ")) { reader = JoinScoped(cmd, e); }
                     using var _ = reader;
                     if (reader.FieldCount > 0)
                     {
@@ -280,6 +281,33 @@ sealed partial class Session
             w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
         }
         else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>A bare name SQLite finds ambiguous in a join's ON (TSql.JoinScope): the statement again with the name of the
+    /// table joined up to that ON that holds it, as SQL Server reads it; else the error stands.</summary>
+    static SqliteDataReader JoinScoped(SqliteCommand cmd, SqliteException e)
+    {
+        for (int tries = 0; tries < 8; tries++)
+        {
+            var m = Regex.Match(e.Message, @"ambiguous column name: ([^'\s]+)");
+            string sql = m.Success ? TSql.JoinScope(cmd.CommandText, m.Groups[1].Value, (table, column) =>
+            {
+                using var look = cmd.Connection.CreateCommand();
+                look.Transaction = cmd.Transaction;
+                look.CommandText = "SELECT (SELECT count(*) FROM sqlite_master WHERE type IN ('table', 'view') AND name = $t COLLATE NOCASE), " +
+                                   "(SELECT count(*) FROM pragma_table_info($t) WHERE name = $c COLLATE NOCASE)";
+                look.Parameters.AddWithValue("$t", table);
+                look.Parameters.AddWithValue("$c", column);
+                using var r = look.ExecuteReader();
+                r.Read();
+                return r.GetInt64(0) == 0 ? null : r.GetInt64(1) > 0;
+            }) : null;
+            if (sql == null) break;
+            cmd.CommandText = sql;
+            try { return cmd.ExecuteReader(); }
+            catch (SqliteException next) when (next.Message.Contains("ambiguous column name: ")) { e = next; }
+        }
+        throw e;
     }
 
     /// <summary>sp_rename's two arguments (quoted names or @parameters): ALTER TABLE old RENAME TO new.</summary>

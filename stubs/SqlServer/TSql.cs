@@ -1097,6 +1097,55 @@ static class TSql
         return r;
     }
 
+    /// <summary>"from a join b on ... join g on g.id = b.gid and 类型 = 1 join n on ...": a bare name in a join's ON is looked for
+    /// by SQL Server in the tables joined up to that ON only, by SQLite in every table of the FROM ("ambiguous column name"
+    /// when a later one holds it too, 058's flow log). The bare name gets the alias of the one table up to that ON that
+    /// holds it (holds: true, false, or null for a name that is no table or view); null when nothing was changed.</summary>
+    public static string JoinScope(string sql, string column, Func<string, string, bool?> holds)
+    {
+        var toks = Tokenize(sql);
+        bool changed = false;
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (!(toks[i].Type == T.Word || toks[i].Type == T.Quoted) || !toks[i].Name.Equals(column, StringComparison.OrdinalIgnoreCase)) continue;
+            if (i > 0 && toks[i - 1].IsOp(".") || i + 1 < toks.Count && toks[i + 1].IsOp(".")) continue;
+            // The ON this name stands in, and the FROM of its scope.
+            int on = -1, from = -1;
+            for (int k = i - 1, depth = 0; k >= 0; k--)
+            {
+                if (toks[k].IsOp(")")) depth++;
+                else if (toks[k].IsOp("(")) { if (depth > 0) depth--; else if (Next(toks, k + 1) is int s && toks[s].Is("select")) break; }
+                else if (depth > 0) continue;
+                else if (on < 0 && toks[k].Is("on")) on = k;
+                else if (on < 0 && (toks[k].Is("join") || toks[k].Is("where") || toks[k].Is("select") || toks[k].Is("group") || toks[k].Is("order"))) break;
+                else if (on >= 0 && toks[k].Is("from")) { from = k; break; }
+            }
+            if (from < 0) continue;
+            // The tables from the FROM up to that ON: (table, alias), a subquery's table null.
+            var tables = new List<(string Table, string Alias)>();
+            for (int k = from; k < on; k++)
+            {
+                if (toks[k].IsOp("(")) { k = Close(toks, k); continue; }
+                if (!(toks[k].Is("from") || toks[k].Is("join") || toks[k].IsOp(",")) || !(Next(toks, k + 1) is int n)) continue;
+                string table = null;
+                if (toks[n].IsOp("(")) n = Close(toks, n);
+                else while (Next(toks, n + 1) is int d && toks[d].IsOp(".")) n = Next(toks, d + 1).Value;
+                if (!toks[n].IsOp(")")) table = toks[n].Name;
+                int? a = Next(toks, n + 1);
+                if (a is int x && toks[x].Is("as")) a = Next(toks, x + 1);
+                string alias = a is int y && (toks[y].Type == T.Quoted || toks[y].Type == T.Word && !Keywords.Contains(toks[y].Text)) ? toks[y].Text : table;
+                tables.Add((table, alias));
+                k = n;
+            }
+            var found = tables.Select(t => (t.Alias, Holds: t.Table == null ? null : holds(t.Table, column))).ToList();
+            if (found.Any(t => t.Holds == null) || found.Count(t => t.Holds == true) != 1) continue;
+            toks.InsertRange(i, Tokenize(found.Single(t => t.Holds == true).Alias + "."));
+            changed = true;
+            i += 2;
+        }
+        return changed ? Join(toks) : null;
+    }
+
     /// <summary>"select t1.ID, ... from a t1 left join b t2 ... order by ID": T-SQL takes a bare name of the
     /// ORDER BY as the select list's column of that name, SQLite finds it ambiguous when both tables hold it;
     /// the select list's column "x.name" (without an alias) that the ORDER BY names gets "AS name".</summary>
