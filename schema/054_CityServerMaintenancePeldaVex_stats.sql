@@ -568,3 +568,7 @@ ALTER TABLE 建设工地事件表 ADD 坐标位置 nvarchar(500);
 -- The police reports as an event of the event box (GetEventOverviewWithPagingForPoliceEvent): the event columns that box
 -- selects from each configured main table.
 ALTER TABLE 警情信息表 ADD 事件名称 nvarchar(200), 更新时间 datetime, 上报站点 nvarchar(200), 更新状态 nvarchar(200), 坐标位置 nvarchar(500), 是否置顶 int;
+
+-- The flood season's pump station ledger (泵站防汛任务 of 设备养护配置表) as the automatic warning tasks read it
+-- (AutoCreateAlarmTaskOper: its GIS number and layer, the warning levels of its upkeep 养护类型, planned start and end, cycle, keeper).
+ALTER TABLE 泵站台账表 ADD GIS编号 nvarchar(200) NULL, GIS图层 nvarchar(200) NULL, 业务名称 nvarchar(200) NULL, 养护类型 nvarchar(200) NULL, 计划养护开始时间 datetime NULL, 计划养护结束时间 datetime NULL, 养护周期 nvarchar(200) NULL, 养护人 nvarchar(200) NULL, 养护人ID nvarchar(200) NULL, 是否删除 int NULL;

@@ -36,6 +36,31 @@ namespace CityInterface.Tests
             Assert.That((string)Get("Statistics/GetFacilityMaintenanceList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&facilityType=" + Uri.EscapeDataString("无" + biz) + "&location=&eventInfo=&station=")["say"]["statusCode"], Is.EqualTo("1003"));
         }
 
+        /// <summary>The automatic pre-warning run (AutoStartPreAlarmTask, a GET that a timed caller starts): every open weather warning of the
+        /// year is released, and the flood-season pump stations whose upkeep names its level get their planned end; one planned already keeps it.</summary>
+        [Test]
+        public void TheAutomaticPreWarningRunEndsItsLevelsPumpStationUpkeepAndReleasesTheWarning()
+        {
+            string level = Own("预警级");
+            Execute("insert into 设备养护配置表 (业务名称, 设备台账表) values (N'泵站防汛任务', '泵站台账表')");
+            object config = Scalar("select max(ID) from 设备养护配置表 where 业务名称 = N'泵站防汛任务'");
+            try
+            {
+                Execute("insert into 泵站台账表 (名称, 养护类型) values (@p0, @p1)", level + "甲", level);
+                Execute("insert into 泵站台账表 (名称, 养护类型, 计划养护结束时间) values (@p0, @p1, '2030-01-01 00:00:00')", level + "乙", level);
+                Execute("insert into 气象预警表 (发布时间, 预警等级) values (@p0, @p1)", DateTime.Now, level);
+                JObject run = Get("AutoStartPreAlarmTask");
+                Assert.That((string)run["getMe"][0], Is.Empty, run.ToString());
+                Assert.That(Convert.ToDateTime(Scalar("select 计划养护结束时间 from 泵站台账表 where 名称 = @p0", level + "甲")).Date, Is.EqualTo(DateTime.Today));
+                Assert.That(Convert.ToDateTime(Scalar("select 计划养护结束时间 from 泵站台账表 where 名称 = @p0", level + "乙")), Is.EqualTo(new DateTime(2030, 1, 1)));
+                Assert.That(Scalar("select count(*) from 气象预警表 where 预警等级 = @p0 and 解除时间 is null", level), Is.EqualTo(0));
+            }
+            finally
+            {
+                Execute("delete from 设备养护配置表 where ID = @p0", config);
+            }
+        }
+
         [Test]
         public void LedgerRowsGetTheirPlannedMaintenanceTasks()
         {
