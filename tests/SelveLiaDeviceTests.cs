@@ -115,6 +115,32 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = 'H27-PDA-1'"), Is.EqualTo(1));
         }
 
+        /// <summary>A repair the office system reports starts a case of the repair flow (设备维修流程, schema/287) as its administrator, which
+        /// is handed over and closed at once: the repair record, its materials, the device's life cycle and its fault cleared.</summary>
+        [Test]
+        public void ARepairRunsThroughTheRepairFlowAndOneWithoutReporterIdIsRefused()
+        {
+            string equip = "H27-WX-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 规格型号, 故障) VALUES (@p0, N'H27交换机', @p1, 'S-8', N'故障')", Business, equip);
+            const string repair = "<reportDepartment>H27科</reportDepartment><reportMan>H27丙</reportMan><equipType>交换机</equipType><specificationModal>S-8</specificationModal><equipNo>{0}</equipNo>" +
+                                  "<repairDate>2026-02-08 09:00:00</repairDate><repairMan>H27修</repairMan><faultCondition>断网</faultCondition><handleProcess>换模块</handleProcess><handleResult>已修复</handleResult>" +
+                                  "<materialConsumption><MaterialConsumption><materialName>光模块</materialName><unit>个</unit><unitPrice>80</unitPrice><count>1</count><money>80</money></MaterialConsumption></materialConsumption>" +
+                                  "<pcUrl>http://pc/4</pcUrl><appUrl>http://app/4</appUrl><repairId>29</repairId><reportId>{1}</reportId><operName>H27员</operName><operId>27</operId><operTime>2026-02-08 10:00:00</operTime>";
+            var answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId></flowId><param>" + string.Format(repair, equip, "30") + "</param>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("0000"), answer.OuterXml);
+            Assert.That(WorkflowData.Scalar("SELECT 设备名称 + '/' + 业务名称 + '/' + 来源 + '/' + 维修原因 FROM 设备管理_维修记录表 WHERE 资产号 = @p0", equip), Is.EqualTo("H27交换机/" + Business + "/OA/断网"));
+            object caseNo = WorkflowData.Scalar("SELECT 工单编号 FROM 设备管理_维修记录表 WHERE 资产号 = @p0", equip);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 活动ID IN (79, 80, 81)", caseNo), Is.EqualTo(3), "reported, handled and closed");
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", caseNo)), Is.EqualTo(1));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(0));
+            Assert.That(WorkflowData.Scalar("SELECT 材料名称 + '/' + 费用消耗 FROM 设备管理_维修耗材记录表 WHERE 设备编号 = @p0", equip), Is.EqualTo("光模块/80"));
+            Assert.That(WorkflowData.Scalar("SELECT 故障 FROM " + Ledger + " WHERE 设备编号 = @p0", equip), Is.EqualTo("正常"));
+
+            answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId></flowId><param>" + string.Format(repair, equip, "") + "</param>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("1000"));
+        }
+
         [Test]
         public void TheDepartmentsReportCountsTheirDevicesPatrolledByRatingAndADayMissingIsRefused()
         {
