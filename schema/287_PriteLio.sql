@@ -5,7 +5,7 @@
 -- by its reporter (维修自处理), closed in the office system (维修OA处理, the activity 81 the sync hands over to), all in the hands of
 -- the office system's repair administrator (OA维修流程管理员) of the role 设备管理系统_OA; the event 设备维修 (SBWX) of 设备管理_维修记录表.
 INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (81, N'OA维修流程管理员', 'oawx', 0);
-INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (81, N'设备管理系统_OA', '2-81', 2);
+INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型, 级别, INDEXORDER, 主管人) VALUES (81, N'设备管理系统_OA', '2-81', 2, 1, 81, 0);
 INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (81, 81);
 INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (8, N'设备维修流程', 8, 5, 1, 'SBWX', N'设备管理', 0, 1, 2026);
 INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) VALUES
