@@ -404,6 +404,8 @@ namespace CityInterface.Tests
             // The repair service's flow (310's SyncOper.SyncPcAssignInfo): 附属设施处理流程 from 派单, the event 附属设施维护 in 附属设施事件表.
             CaseFlows.Make(flowId, "附属设施处理流程", new[] { "派单", "处理" }, "AB");
             CaseFlows.Configure("附属设施维护", "附属设施事件表", "附属设施处理流程", "", "附属设施事件表", "派单", "上报站点,设施类别,GIS编号,设施口径,信息来源");
+            // Its summary is the fault's address (the table has no 地址): every flow's box unions the configured events' summaries.
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'设施故障地址' WHERE 事件名称 = N'附属设施维护'");
             WorkflowData.Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'附属设施处理流程' AND 节点名称 = N'派单'");
             JToken assigned = Call("GET", "pcAassign?eventCode=" + eventCode + "&userID=" + WorkflowData.UserA + "&station=S&userids=" + Q(CaseFlows.Activity(flowId, 1) + "/" + WorkflowData.UserB));
             Assert.That((string)assigned["errMsg"], Is.Empty, assigned.ToString());
