@@ -200,3 +200,51 @@ CREATE TABLE 水厂水质事件工单表 (
     工单编号 nvarchar(50),
     解决措施 nvarchar(2000)
 );
+-- The water plants' three patrols (Feedback/...): the plants (舟山三巡场站台账表) and their patrol points (舟山三巡点台账表, PID the
+-- plant, 巡检类型 '班巡'...), the station maintenance tasks fed back on a point (场站设备养护任务表, 设备ID the point, 是否反馈 1 when fed
+-- back; 302's station maintenance reads its 反馈ID), the month's cache of the teams' patrols and the assets reported faulty by department.
+CREATE TABLE 舟山三巡场站台账表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    名称 nvarchar(100)
+);
+CREATE TABLE 舟山三巡点台账表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PID int,
+    名称 nvarchar(100),
+    编码 nvarchar(50),
+    种类 nvarchar(50),
+    巡检类型 nvarchar(20),
+    状态 nvarchar(20)
+);
+CREATE TABLE 场站设备养护任务表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    任务编号 nvarchar(50),
+    设备ID int,
+    任务养护人 nvarchar(50),
+    开始时间 datetime,
+    完成时间 datetime,
+    是否反馈 int,
+    反馈人 nvarchar(50),
+    反馈ID int
+);
+CREATE TABLE 班组巡查统计分析缓存表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    水厂 nvarchar(100),
+    巡检点名称 nvarchar(100),
+    巡检班次 nvarchar(20),
+    反馈状态 nvarchar(20),
+    开始时间 datetime,
+    结束时间 datetime
+);
+CREATE TABLE 资产报故表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 nvarchar(50),
+    事件名称 nvarchar(50),
+    事件状态 nvarchar(20),
+    使用部门名称 nvarchar(100),
+    故障描述 nvarchar(2000),
+    报故人 nvarchar(50),
+    报故时间 datetime,
+    处理人 nvarchar(50),
+    处理时间 datetime
+);

@@ -263,5 +263,42 @@ namespace CityInterface.Tests
             Assert.That(page, Does.Contain("<title>").And.Contain("AjaxReport"));
             Assert.That(page, Does.Contain("id=\"form1\""));
         }
+
+        [Test]
+        public void AWaterPlantsPatrolPointsShowWhetherTheirTasksWereFedBack()
+        {
+            // May 2020's tasks, on a plant of the test's own.
+            string plant = ProjectFlowData.Unique("LT水厂");
+            int plantId = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡场站台账表 (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", plant));
+            string point = "INSERT INTO 舟山三巡点台账表 (PID, 名称, 种类, 巡检类型, 状态) VALUES (@p0, @p1, @p2, @p3, N'在用'); SELECT SCOPE_IDENTITY()";
+            int pump = Convert.ToInt32(Scalar(point, plantId, "A泵", "泵房", "班巡"));
+            Scalar(point, plantId, "B池", "水池", "班巡");
+            int yard = Convert.ToInt32(Scalar(point, plantId, "C区", "厂区", "厂巡"));
+            string task = "INSERT INTO 场站设备养护任务表 (任务编号, 设备ID, 是否反馈, 完成时间) VALUES (@p0, @p1, @p2, @p3)";
+            Execute(task, plant + "-1", pump, 1, "2020-05-10 10:00:00");
+            Execute(task, plant + "-2", yard, 1, "2020-05-10 18:00:00");
+            Execute(task, plant + "-3", yard, 0, "2020-05-10 09:00:00");
+            Execute("INSERT INTO 班组巡查统计分析缓存表 (水厂, 巡检点名称, 巡检班次, 反馈状态, 开始时间, 结束时间) VALUES (@p0, N'A泵', N'白班', N'正常', '2020-05-10 07:00:00', '2020-05-10 16:00:00')", plant);
+            Execute("INSERT INTO 资产报故表 (事件编号, 事件状态, 使用部门名称, 报故时间) VALUES (@p0, N'处理中', @p1, @p2)", plant + "-F", plant, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            string f = "factoryName=" + Uri.EscapeDataString(plant);
+
+            XElement shift = Get("Feedback/GetFeedbackResultList?" + f + "&dateFrom=2020-05-10&dateTo=2020-05-10");
+            Assert.That(All(shift, "FeedbackModel").Select(m => V(m, "Name") + "/" + V(m, "IsFeedback")), Is.EquivalentTo(new[] { "A泵/已检", "B池/未检" }), shift.ToString());
+            Assert.That(V(Get("Feedback/GetFeedbackResultList?" + f + "&dateFrom=&dateTo="), "statusCode"), Is.EqualTo("2001"), "no days asked");
+            Assert.That(V(Get("Feedback/GetFeedbackDayResultList?factoryName=" + Uri.EscapeDataString(plant + "无")), "statusCode"), Is.EqualTo("2001"), "a plant with no points");
+
+            XElement month = Get("Feedback/GetFeedbackMonthResultList?" + f + "&year=2020&month=5");
+            XElement a = All(month, "FeedbackDayModel").Single(m => V(m, "Name") == "A泵");
+            Assert.That(All(a, "FBResult").Where(r => V(r, "State") != "未检").Select(r => V(r, "JobType") + "/" + V(r, "TimeFrom") + "/" + V(r, "State")), Is.EqualTo(new[] { "白班/2020-05-10 07:00:00/正常" }), month.ToString());
+            XElement yardDay = Get("Feedback/GetFeedbackFactoryDayResultList?" + f + "&dateFrom=2020-05-10&dateTo=2020-05-10");
+            Assert.That(All(yardDay, "FeedbackFactoryDayModel").Select(m => V(m, "Name") + "/" + V(m, "JobType") + "/" + V(m, "IsFeedback")), Is.EquivalentTo(new[] { "C区/早巡/未巡", "C区/晚巡/已检" }), yardDay.ToString());
+            XElement cached = Get("Feedback/GetFeedbackMonthResultListNew?" + f + "&year=2020&month=5");
+            Assert.That(All(cached, "FeedbackDayModel").Select(m => V(m, "Name") + "/" + string.Join(",", All(m, "FBResult").Select(r => V(r, "JobType") + V(r, "State")))), Is.EquivalentTo(new[] { "A泵/白班正常", "B池/" }), cached.ToString());
+            Assert.That(V(Get("Feedback/GetFeedbackMonthResultListNew?" + f + "&year=2020&month=6"), "statusCode"), Is.EqualTo("2001"), "no cache that month");
+            Assert.That(All(Get("Feedback/GetFeedbackDayResultList?" + f), "FeedbackDayModel").Select(m => V(m, "Name") + All(m, "FBResult").Length), Is.EquivalentTo(new[] { "A泵2", "B池2" }));
+
+            XElement total = All(Get("Feedback/GetThreePatrolTotalList"), "ThreePatrolTotal").Single(m => V(m, "factory") == plant);
+            Assert.That(new[] { V(total, "bzxc"), V(total, "wtcz") }, Is.EqualTo(new[] { "0,0,2", "1,0" }), total.ToString());
+        }
     }
 }
