@@ -177,3 +177,23 @@ CREATE TABLE 楼宇水暖井主任务表 (
     备注 nvarchar(500) NULL,
     是否完成 int NULL
 );
+-- The stations of the station maintenance (场站养护: 设备类型 '一级A'...) and their patrol points (PID the station, 父设备类型 the
+-- station's type), which 173 lists with their tasks (174's 场站设备养护任务表), makes each day's tasks for and feeds back on.
+CREATE TABLE 设备养护场站台帐表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    名称 nvarchar(100),
+    编号 nvarchar(50),
+    设备类型 nvarchar(50),
+    是否删除 int
+);
+CREATE TABLE 设备养护巡检点台帐表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PID int,
+    名称 nvarchar(100),
+    编号 nvarchar(50),
+    设备类型 nvarchar(50),
+    父设备类型 nvarchar(50),
+    上次养护时间 datetime,
+    任务养护人 nvarchar(50),
+    是否删除 int
+);

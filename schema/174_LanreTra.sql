@@ -202,7 +202,8 @@ CREATE TABLE 水厂水质事件工单表 (
 );
 -- The water plants' three patrols (Feedback/...): the plants (舟山三巡场站台账表) and their patrol points (舟山三巡点台账表, PID the
 -- plant, 巡检类型 '班巡'...), the station maintenance tasks fed back on a point (场站设备养护任务表, 设备ID the point, 是否反馈 1 when fed
--- back; 302's station maintenance reads its 反馈ID), the month's cache of the teams' patrols and the assets reported faulty by department.
+-- back; 302's station maintenance writes its business, days, maintainer and remark and reads its 反馈ID; 173's station
+-- tasks are its rows too), the month's cache of the teams' patrols and the assets reported faulty by department.
 CREATE TABLE 舟山三巡场站台账表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     名称 nvarchar(100)
@@ -219,10 +220,13 @@ CREATE TABLE 舟山三巡点台账表 (
 CREATE TABLE 场站设备养护任务表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     任务编号 nvarchar(50),
+    业务名称 nvarchar(50),
     设备ID int,
     任务养护人 nvarchar(50),
     开始时间 datetime,
+    结束时间 datetime,
     完成时间 datetime,
+    备注 nvarchar(500),
     是否反馈 int,
     反馈人 nvarchar(50),
     反馈ID int

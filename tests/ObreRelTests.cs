@@ -166,5 +166,39 @@ namespace CityInterface.Tests
             JObject distance = JObject.Parse(Site.Get(Svc + "GetPatrolDistanceStat?startTime=2031-01-01&endTime=2031-01-31"));
             Assert.That((double)distance["list"][0]["validRate"], Is.EqualTo(68.7));
         }
+
+        [Test]
+        public void AStationsPointsGetTheDaysTasksAndTheirTasksAreListed()
+        {
+            string biz = ProjectFlowData.Unique("OR场站"), station = ProjectFlowData.Unique("OR泵站");
+            int stationId = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (@p0, N'一级A'); SELECT SCOPE_IDENTITY()", station));
+            string point = "INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 设备类型, 父设备类型, 任务养护人) VALUES (@p0, @p1, N'泵', N'一级A', @p2); SELECT SCOPE_IDENTITY()";
+            int pump = Convert.ToInt32(Scalar(point, stationId, "1号泵", "养护甲"));
+            int idle = Convert.ToInt32(Scalar(point, stationId, "2号泵", null));
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 任务编码前缀) VALUES (@p0, N'场站设备养护任务表', 'ORT')", biz);
+            Execute("INSERT INTO 设备关系配置表 (业务类型, 级别, 设备台账表) VALUES (@p0, 1, N'设备养护场站台帐表'), (@p0, 2, N'设备养护巡检点台帐表')", biz);
+            Execute("INSERT INTO 场站设备养护任务表 (任务编号, 业务名称, 设备ID, 开始时间, 结束时间, 任务养护人, 是否反馈) VALUES (@p0, @p1, @p2, '2021-03-02 00:00:00', '2021-03-02 23:59:59', N'养护甲', 0)", station + "-T", biz, pump);
+            string list = "CaseManage/1/StationCureTasks?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&stationType=&equipmentName=" + Uri.EscapeDataString(station) +
+                "&equipmentType=&taskCode=&isFeedback=&feedbackUserId=&dateFrom=2021-03-01&dateTo=2021-03-31&bizName=";
+            XElement tasks = Get(list + Uri.EscapeDataString(biz));
+            Assert.That(All(tasks, "StationTaskInfo").Select(t => V(t, "TaskCode") + "/" + V(t, "EquipmentName") + "/" + V(t, "StationType")), Is.EqualTo(new[] { station + "-T/1号泵/一级A" }), tasks.ToString());
+            Assert.That(V(Get(list), "statusCode"), Is.EqualTo("1001"), "no business named");
+
+            // The day's tasks: the business 场站养护, for each point with a maintainer that has none today, once.
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'场站养护'");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 任务编码前缀) VALUES (N'场站养护', N'场站设备养护任务表', 'CZ')");
+            try
+            {
+                Assert.That(V(Get("StationTask/AutoCreate"), "statusCode"), Is.EqualTo("0000"));
+                Assert.That(V(Get("StationTask/AutoCreate"), "statusCode"), Is.EqualTo("1001"), "none left without a task today");
+            }
+            finally
+            {
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'场站养护'");
+            }
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0 AND 业务名称 = N'场站养护' AND 任务养护人 = N'养护甲' AND 任务编号 LIKE 'CZ%' AND 开始时间 >= @p1", pump, today)), Is.EqualTo(1));
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0", idle)), Is.EqualTo(0), "a point with no maintainer");
+        }
     }
 }
