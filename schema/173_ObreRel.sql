@@ -144,6 +144,10 @@ CREATE TABLE 楼宇水暖井台账表 (
     水表编号 nvarchar(50) NULL,
     坐标位置 nvarchar(100) NULL,
     所属站点 nvarchar(50) NULL,
+    用户编号 nvarchar(50) NULL,
+    用户姓名 nvarchar(100) NULL,
+    用户电话 nvarchar(50) NULL,
+    开通水状态 nvarchar(20) NULL,
     是否删除 int NULL
 );
 
@@ -196,4 +200,29 @@ CREATE TABLE 设备养护巡检点台帐表 (
     上次养护时间 datetime,
     任务养护人 nvarchar(50),
     是否删除 int
+);
+-- The GIS users' table MA29 (083's) as User2GisMA29 fills it from the water-well ledger's users: its number, contact and code.
+ALTER TABLE MA29 ADD oid int NULL;
+ALTER TABLE MA29 ADD 联系人电话 nvarchar(50) NULL;
+ALTER TABLE MA29 ADD 编码 nvarchar(20) NULL;
+-- The reclaimed water plant's RO lines' sensor readings (connection sw) and their history, which SyncZSWaterHisData copies.
+CREATE TABLE 再生水1号2号RO数据 (
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    Value nvarchar(50)
+);
+CREATE TABLE 再生水3号4号RO数据 (
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    Value nvarchar(50)
+);
+CREATE TABLE 再生水历史数据 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    ValueTime datetime,
+    Value nvarchar(50)
 );

@@ -200,5 +200,38 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0 AND 业务名称 = N'场站养护' AND 任务养护人 = N'养护甲' AND 任务编号 LIKE 'CZ%' AND 开始时间 >= @p1", pump, today)), Is.EqualTo(1));
             Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0", idle)), Is.EqualTo(0), "a point with no maintainer");
         }
+
+        [Test]
+        public void AStationsWaterQualityIsListedAndExported()
+        {
+            // The station names its own table (<station>水体水质表), which the test makes.
+            string station = ProjectFlowData.Unique("OR水站");
+            Execute("CREATE TABLE [" + station + "水体水质表] (ID int IDENTITY(1,1) PRIMARY KEY, Device_ID int, Name nvarchar(50), checktime datetime, 浊度 nvarchar(20))");
+            Execute("INSERT INTO [" + station + "水体水质表] (Device_ID, Name, checktime, 浊度) VALUES (1, N'1号仪', '2031-05-02 08:00:00', '0.3'), (1, N'1号仪', '2031-06-02 08:00:00', '0.9')");
+            string query = "?pageSize=10&pageIndex=1&sortFields=checktime&direction=asc&dateFrom=2031-05-01&dateTo=2031-05-31&station=" + Uri.EscapeDataString(station);
+            XElement rows = Get("ProjectManage/GetWaterQualityList" + query);
+            Assert.That(All(rows, "TableColumn").Select(c => V(c, "FieldName") + "=" + V(c, "FieldValue")), Is.EqualTo(new[] { "设备名称=1号仪", "监测时间=" + new DateTime(2031, 5, 2, 8, 0, 0), "浊度=0.3" }), rows.ToString());
+            Assert.That(V(Get("ProjectManage/GetWaterQualityList" + query.Replace("=checktime", "=x")), "statusCode"), Is.EqualTo("EX1001"), "a sort field that is no column");
+            Assert.That(V(Get("ProjectManage/GetWaterQualityList" + query + "无"), "statusCode"), Is.EqualTo("EX1001"), "a station with no table");
+            XElement export = Get("ProjectManage/ExportWaterQualityList" + query);
+            Assert.That(V(export, "statusCode") + All(export, "string").Length, Is.EqualTo("00001"), export.ToString());
+        }
+
+        [Test]
+        public void TheReclaimedWatersReadingsAndTheWaterWellsUsersAreCopied()
+        {
+            string sensor = ProjectFlowData.Unique("ORS");
+            Execute("INSERT INTO 再生水1号2号RO数据 (SensorID, SensorName, SensorDesc, Value) VALUES (@p0, N'1号RO', N'产水流量', '12.5')", sensor + "-1");
+            Execute("INSERT INTO 再生水3号4号RO数据 (SensorID, SensorName, SensorDesc, Value) VALUES (@p0, N'3号RO', N'产水流量', '7')", sensor + "-3");
+            Assert.That(V(Get("SyncZSWaterHisData"), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(SensorName + Value) FROM (SELECT SensorName, Value FROM 再生水历史数据 WHERE SensorID LIKE @p0 ORDER BY SensorID)", sensor + "%")), Is.EqualTo("1号RO12.5,3号RO7"));
+
+            string user = ProjectFlowData.Unique("ORU");
+            Execute("INSERT INTO 楼宇水暖井台账表 (用户编号, 用户姓名, 用户电话, 开通水状态) VALUES (@p0, N'住户甲', '5551', N'已开通'), (@p1, N'住户乙', '5552', N'未开通')", user + "-1", user + "-2");
+            Execute("INSERT INTO 楼宇水暖井台账表 (用户编号, 用户姓名, 是否删除) VALUES (@p0, N'住户丙', 1)", user + "-3");
+            Site.Get(Svc + "Maintenance/User2GisMA29");
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(用户编号 + 用户名称 + 使用状态 + ISNULL(联系人电话, '')) FROM (SELECT * FROM MA29 WHERE 用户编号 LIKE @p0 ORDER BY 用户编号)", user + "%")),
+                Is.EqualTo(user + "-1住户甲已开通5551," + user + "-2住户乙未开通5552"), "the deleted user is not copied");
+        }
     }
 }
