@@ -233,5 +233,30 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(用户编号 + 用户名称 + 使用状态 + ISNULL(联系人电话, '')) FROM (SELECT * FROM MA29 WHERE 用户编号 LIKE @p0 ORDER BY 用户编号)", user + "%")),
                 Is.EqualTo(user + "-1住户甲已开通5551," + user + "-2住户乙未开通5552"), "the deleted user is not copied");
         }
+
+        [Test]
+        public void ABusinesssScheduledTasksAreListedCountedByStateAndExported()
+        {
+            string biz = ProjectFlowData.Unique("OR井"), meter = ProjectFlowData.Unique("ORM"), station = ProjectFlowData.Unique("OR站");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, N'楼宇水暖井台账表', N'楼宇水暖井任务表', N'水表编号', N'任务编号,反馈状态', N'任务编号')", biz);
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'楼宇水暖井任务表' AND 字段名 = N'任务编号'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (N'楼宇水暖井任务表', N'任务编号', N'任务编号', N'任务', N'文本', N'文本框', 0, '', 1, 1)");
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 水表编号, GIS编号) VALUES (N'二号井', @p0, @p0); SELECT SCOPE_IDENTITY()", meter));
+            string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 任务养护人, 开始时间, 完成时间, 审核状态, 所属站点) VALUES (@p0, @p1, 1, N'测试甲', '2031-07-02', @p2, @p3, @p4)";
+            Execute(task, meter + "-1", well, "2031-07-03", "已完成", station);
+            Execute(task, meter + "-2", well, null, "已分派", station);
+            string query = "?planType=&cureMan=&taskInfo=&pageSize=0&pageIndex=0&sortFields=&direction=&bizName={0}&dateFrom=2031-07-01&dateTo=2031-07-31&endDateFrom=&endDateTo=&checkState=&station=" +
+                Uri.EscapeDataString(station) + "&area=&gisCode=&normal=&filter=";
+            string b = Uri.EscapeDataString(biz);
+            XElement tasks = Get("Maintenance/1/ScheduleTasks" + string.Format(query, b) + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=");
+            Assert.That(All(tasks, "ScheduleTask").Select(t => V(t, "TaskCode") + "/" + V(t, "IsFeedBack") + "/" + V(t, "GisCode")).OrderBy(t => t),
+                Is.EqualTo(new[] { meter + "-1/已反馈/" + meter, meter + "-2/未反馈/" + meter }), tasks.ToString());
+            Assert.That(V(Get("Maintenance/1/ScheduleTasks" + string.Format(query, b + "无") + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve="), "statusCode"), Is.EqualTo("1002"), "a business with no configuration");
+
+            XElement counts = Get("Maintenance/1/GetTaskBoxStateNum" + string.Format(query, b) + "&notStartTime=0&typeValve=");
+            Assert.That(All(counts, "EventItemState").Where(c => V(c, "Num") != "0").Select(c => V(c, "Status") + V(c, "Num")).OrderBy(c => c), Is.EqualTo(new[] { "全部2", "已分派1", "已完成1" }.OrderBy(c => c)), counts.ToString());
+            XElement export = Get("Maintenance/1/ScheduleTasksExport" + string.Format(query, b));
+            Assert.That(V(export, "statusCode") + All(export, "string").Length, Is.EqualTo("00001"), export.ToString());
+        }
     }
 }
