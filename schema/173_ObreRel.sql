@@ -148,6 +148,9 @@ CREATE TABLE 楼宇水暖井台账表 (
     用户姓名 nvarchar(100) NULL,
     用户电话 nvarchar(50) NULL,
     开通水状态 nvarchar(20) NULL,
+    计划养护开始时间 nvarchar(50) NULL,
+    计划养护结束时间 nvarchar(50) NULL,
+    养护人 nvarchar(200) NULL,
     是否删除 int NULL
 );
 
@@ -165,7 +168,11 @@ CREATE TABLE 楼宇水暖井任务表 (
     审核状态 nvarchar(20) NULL,
     养护类型 nvarchar(20) NULL,
     延期时间 nvarchar(50) NULL,
-    所属站点 nvarchar(50) NULL
+    所属站点 nvarchar(50) NULL,
+    业务名称 nvarchar(50) NULL,
+    计划类型 nvarchar(20) NULL,
+    养护人ID nvarchar(200) NULL,
+    养护任务名称 nvarchar(200) NULL
 );
 
 CREATE TABLE 楼宇水暖井主任务表 (

@@ -258,5 +258,21 @@ namespace CityInterface.Tests
             XElement export = Get("Maintenance/1/ScheduleTasksExport" + string.Format(query, b));
             Assert.That(V(export, "statusCode") + All(export, "string").Length, Is.EqualTo("00001"), export.ToString());
         }
+
+        [Test]
+        public void TentativeTasksAreMadeForWellsUnderOneMainTask()
+        {
+            string biz = ProjectFlowData.Unique("OR临"), name = ProjectFlowData.Unique("OR主任务");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 任务编码前缀) VALUES (@p0, N'楼宇水暖井台账表', N'楼宇水暖井任务表', 'ORL')", biz);
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 所属站点) VALUES (N'三号井', N'东站'); SELECT SCOPE_IDENTITY()"));
+            string body = "{\"flag\":true,\"taskName\":\"" + name + "\",\"createUserID\":\"1\",\"createUserName\":\"管理员\",\"schedule\":{\"ID\":\"" + well + "\",\"bizType\":\"" + biz +
+                "\",\"dateFrom\":\"2031-08-01\",\"dateEnd\":\"{0}\",\"keepType\":\"巡查\",\"userID\":\",9501,\",\"userName\":\"测试甲\"}}";
+            XElement saved = Xml(Site.Post(Svc + "Maintenance/1/MultiTentativeInfoSaveInfo", body.Replace("{0}", "2031-08-31")));
+            Assert.That(V(saved, "statusCode"), Is.EqualTo("0000"), saved.ToString());
+            Assert.That(Convert.ToString(Scalar("SELECT 任务编号 + '/' + 审核状态 + '/' + 所属站点 FROM 楼宇水暖井任务表 WHERE 计划ID = @p0", well)), Does.StartWith("ORL").And.EndWith("/已分派/东站"));
+            Assert.That(Convert.ToString(Scalar("SELECT m.执行人 FROM 楼宇水暖井主任务表 m JOIN 楼宇水暖井任务表 t ON m.任务ID = CAST(t.ID AS varchar(20)) WHERE m.任务名称 = @p0 AND t.计划ID = @p1", name, well)), Is.EqualTo("测试甲"));
+            XElement refused = Xml(Site.Post(Svc + "Maintenance/1/MultiTentativeInfoSaveInfo", body.Replace("{0}", "2031-07-31")));
+            Assert.That(V(refused, "statusCode"), Is.EqualTo("1002"), "it ends before it begins");
+        }
     }
 }
