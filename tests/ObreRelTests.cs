@@ -171,8 +171,8 @@ namespace CityInterface.Tests
         public void AStationsPointsGetTheDaysTasksAndTheirTasksAreListed()
         {
             string biz = ProjectFlowData.Unique("OR场站"), station = ProjectFlowData.Unique("OR泵站");
-            int stationId = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (@p0, N'一级A'); SELECT SCOPE_IDENTITY()", station));
-            string point = "INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 设备类型, 父设备类型, 任务养护人) VALUES (@p0, @p1, N'泵', N'一级A', @p2); SELECT SCOPE_IDENTITY()";
+            int stationId = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (@p0, N'一级B'); SELECT SCOPE_IDENTITY()", station));
+            string point = "INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 设备类型, 父设备类型, 任务养护人) VALUES (@p0, @p1, N'泵', N'一级B', @p2); SELECT SCOPE_IDENTITY()";
             int pump = Convert.ToInt32(Scalar(point, stationId, "1号泵", "养护甲"));
             int idle = Convert.ToInt32(Scalar(point, stationId, "2号泵", null));
             Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 任务编码前缀) VALUES (@p0, N'场站设备养护任务表', 'ORT')", biz);
@@ -181,7 +181,7 @@ namespace CityInterface.Tests
             string list = "CaseManage/1/StationCureTasks?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&stationType=&equipmentName=" + Uri.EscapeDataString(station) +
                 "&equipmentType=&taskCode=&isFeedback=&feedbackUserId=&dateFrom=2021-03-01&dateTo=2021-03-31&bizName=";
             XElement tasks = Get(list + Uri.EscapeDataString(biz));
-            Assert.That(All(tasks, "StationTaskInfo").Select(t => V(t, "TaskCode") + "/" + V(t, "EquipmentName") + "/" + V(t, "StationType")), Is.EqualTo(new[] { station + "-T/1号泵/一级A" }), tasks.ToString());
+            Assert.That(All(tasks, "StationTaskInfo").Select(t => V(t, "TaskCode") + "/" + V(t, "EquipmentName") + "/" + V(t, "StationType")), Is.EqualTo(new[] { station + "-T/1号泵/一级B" }), tasks.ToString());
             Assert.That(V(Get(list), "statusCode"), Is.EqualTo("1001"), "no business named");
 
             // The day's tasks: the business 场站养护, for each point with a maintainer that has none today, once.
@@ -273,6 +273,22 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToString(Scalar("SELECT m.执行人 FROM 楼宇水暖井主任务表 m JOIN 楼宇水暖井任务表 t ON m.任务ID = CAST(t.ID AS varchar(20)) WHERE m.任务名称 = @p0 AND t.计划ID = @p1", name, well)), Is.EqualTo("测试甲"));
             XElement refused = Xml(Site.Post(Svc + "Maintenance/1/MultiTentativeInfoSaveInfo", body.Replace("{0}", "2031-07-31")));
             Assert.That(V(refused, "statusCode"), Is.EqualTo("1002"), "it ends before it begins");
+        }
+
+        [Test]
+        public void TheLiftPumpHousesPointsAreConfiguredForFeedback()
+        {
+            // The stations of type 一级A are this test's alone; 提升泵房's points are fed back on 提升泵房设备反馈表's fields of their group.
+            Execute("UPDATE 设备养护场站台帐表 SET 是否删除 = 1 WHERE 设备类型 = N'一级A'");
+            int station = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (N'提升泵房', N'一级A'); SELECT SCOPE_IDENTITY()"));
+            string point = ProjectFlowData.Unique("OR格栅"), bare = ProjectFlowData.Unique("OR无字段");
+            Execute("INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 父设备类型) VALUES (@p0, @p1, N'一级A'), (@p0, @p2, N'一级A')", station, point, bare);
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 显示顺序) VALUES (N'提升泵房设备反馈表', N'电流', N'电流', @p0, 1), (N'提升泵房设备反馈表', N'噪音', N'噪音', @p0, 2)", point);
+            Assert.That(V(Get("StationTask/AddFeedBackToConfigure"), "statusCode"), Is.EqualTo("EX1001"), "a point whose group has no fields");
+            Execute("UPDATE 设备养护巡检点台帐表 SET 是否删除 = 1 WHERE 名称 = @p0", bare);
+            Assert.That(V(Get("StationTask/AddFeedBackToConfigure"), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(设备反馈表 + 包含字段集) FROM 设备养护反馈配置表 WHERE 业务名称 = N'场站养护' AND 设备名称 = N'一级A巡检点' AND 反馈类型 = @p0", point)),
+                Is.EqualTo("提升泵房设备反馈表,电流,噪音,"));
         }
     }
 }
