@@ -233,3 +233,8 @@ CREATE TABLE 再生水历史数据 (
     ValueTime datetime,
     Value nvarchar(50)
 );
+-- The water wells' patrol feedback, which the scheduled tasks' lists, counts and export filter by (是否正常) through a task's 反馈ID.
+CREATE TABLE 楼宇水暖井设备巡查反馈表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    是否正常 nvarchar(10)
+);

@@ -243,14 +243,17 @@ namespace CityInterface.Tests
             Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (N'楼宇水暖井任务表', N'任务编号', N'任务编号', N'任务', N'文本', N'文本框', 0, '', 1, 1)");
             int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 水表编号, GIS编号) VALUES (N'二号井', @p0, @p0); SELECT SCOPE_IDENTITY()", meter));
             string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 任务养护人, 开始时间, 完成时间, 审核状态, 所属站点) VALUES (@p0, @p1, 1, N'测试甲', '2031-07-02', @p2, @p3, @p4)";
-            Execute(task, meter + "-1", well, "2031-07-03", "已完成", station);
+            int done = Convert.ToInt32(Scalar(task + "; SELECT SCOPE_IDENTITY()", meter + "-1", well, "2031-07-03", "已完成", station));
             Execute(task, meter + "-2", well, null, "已分派", station);
+            Execute("UPDATE 楼宇水暖井任务表 SET 反馈ID = @p0 WHERE ID = @p1", Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井设备巡查反馈表 (是否正常) VALUES (N'否'); SELECT SCOPE_IDENTITY()")), done);
             string query = "?planType=&cureMan=&taskInfo=&pageSize=0&pageIndex=0&sortFields=&direction=&bizName={0}&dateFrom=2031-07-01&dateTo=2031-07-31&endDateFrom=&endDateTo=&checkState=&station=" +
                 Uri.EscapeDataString(station) + "&area=&gisCode=&normal=&filter=";
             string b = Uri.EscapeDataString(biz);
             XElement tasks = Get("Maintenance/1/ScheduleTasks" + string.Format(query, b) + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=");
             Assert.That(All(tasks, "ScheduleTask").Select(t => V(t, "TaskCode") + "/" + V(t, "IsFeedBack") + "/" + V(t, "GisCode")).OrderBy(t => t),
                 Is.EqualTo(new[] { meter + "-1/已反馈/" + meter, meter + "-2/未反馈/" + meter }), tasks.ToString());
+            XElement abnormal = Get("Maintenance/1/ScheduleTasks" + string.Format(query, b).Replace("&normal=", "&normal=" + Uri.EscapeDataString("否")) + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=");
+            Assert.That(All(abnormal, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1" }), "those whose feedback found it not normal");
             Assert.That(V(Get("Maintenance/1/ScheduleTasks" + string.Format(query, b + "无") + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve="), "statusCode"), Is.EqualTo("1002"), "a business with no configuration");
 
             XElement counts = Get("Maintenance/1/GetTaskBoxStateNum" + string.Format(query, b) + "&notStartTime=0&typeValve=");
