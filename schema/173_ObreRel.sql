@@ -165,6 +165,13 @@ CREATE TABLE 楼宇水暖井台账表 (
     水表编号 nvarchar(50) NULL,
     坐标位置 nvarchar(100) NULL,
     所属站点 nvarchar(50) NULL,
+    用户编号 nvarchar(50) NULL,
+    用户姓名 nvarchar(100) NULL,
+    用户电话 nvarchar(50) NULL,
+    开通水状态 nvarchar(20) NULL,
+    计划养护开始时间 nvarchar(50) NULL,
+    计划养护结束时间 nvarchar(50) NULL,
+    养护人 nvarchar(200) NULL,
     是否删除 int NULL
 );
 
@@ -186,7 +193,9 @@ CREATE TABLE 楼宇水暖井任务表 (
     -- who fed a task back, its plan's kind and business, as the feedback count by person (StationFeedBackManTotal) reads them
     反馈人 nvarchar(50) NULL,
     计划类型 nvarchar(50) NULL,
-    业务名称 nvarchar(50) NULL
+    业务名称 nvarchar(50) NULL,
+    养护人ID nvarchar(200) NULL,
+    养护任务名称 nvarchar(200) NULL
 );
 
 CREATE TABLE 楼宇水暖井主任务表 (
@@ -201,4 +210,54 @@ CREATE TABLE 楼宇水暖井主任务表 (
     计划结束时间 nvarchar(50) NULL,
     备注 nvarchar(500) NULL,
     是否完成 int NULL
+);
+-- The stations of the station maintenance (场站养护: 设备类型 '一级A'...) and their patrol points (PID the station, 父设备类型 the
+-- station's type), which 173 lists with their tasks (174's 场站设备养护任务表), makes each day's tasks for and feeds back on.
+CREATE TABLE 设备养护场站台帐表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    名称 nvarchar(100),
+    编号 nvarchar(50),
+    设备类型 nvarchar(50),
+    是否删除 int
+);
+CREATE TABLE 设备养护巡检点台帐表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PID int,
+    名称 nvarchar(100),
+    编号 nvarchar(50),
+    设备类型 nvarchar(50),
+    父设备类型 nvarchar(50),
+    上次养护时间 datetime,
+    任务养护人 nvarchar(50),
+    是否删除 int
+);
+-- The GIS users' table MA29 (083's) as User2GisMA29 fills it from the water-well ledger's users: its number, contact and code.
+ALTER TABLE MA29 ADD oid int NULL;
+ALTER TABLE MA29 ADD 联系人电话 nvarchar(50) NULL;
+ALTER TABLE MA29 ADD 编码 nvarchar(20) NULL;
+-- The reclaimed water plant's RO lines' sensor readings (connection sw) and their history, which SyncZSWaterHisData copies.
+CREATE TABLE 再生水1号2号RO数据 (
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    Value nvarchar(50)
+);
+CREATE TABLE 再生水3号4号RO数据 (
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    Value nvarchar(50)
+);
+CREATE TABLE 再生水历史数据 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    SensorID nvarchar(50),
+    SensorName nvarchar(100),
+    SensorDesc nvarchar(200),
+    ValueTime datetime,
+    Value nvarchar(50)
+);
+-- The water wells' patrol feedback, which the scheduled tasks' lists, counts and export filter by (是否正常) through a task's 反馈ID.
+CREATE TABLE 楼宇水暖井设备巡查反馈表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    是否正常 nvarchar(10)
 );

@@ -263,5 +263,132 @@ namespace CityInterface.Tests
             JObject distance = JObject.Parse(Site.Get(Svc + "GetPatrolDistanceStat?startTime=2031-01-01&endTime=2031-01-31"));
             Assert.That((double)distance["list"][0]["validRate"], Is.EqualTo(68.7));
         }
+
+        [Test]
+        public void AStationsPointsGetTheDaysTasksAndTheirTasksAreListed()
+        {
+            string biz = ProjectFlowData.Unique("OR场站"), station = ProjectFlowData.Unique("OR泵站");
+            int stationId = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (@p0, N'一级B'); SELECT SCOPE_IDENTITY()", station));
+            string point = "INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 设备类型, 父设备类型, 任务养护人) VALUES (@p0, @p1, N'泵', N'一级B', @p2); SELECT SCOPE_IDENTITY()";
+            int pump = Convert.ToInt32(Scalar(point, stationId, "1号泵", "养护甲"));
+            int idle = Convert.ToInt32(Scalar(point, stationId, "2号泵", null));
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 任务编码前缀) VALUES (@p0, N'场站设备养护任务表', 'ORT')", biz);
+            Execute("INSERT INTO 设备关系配置表 (业务类型, 级别, 设备台账表) VALUES (@p0, 1, N'设备养护场站台帐表'), (@p0, 2, N'设备养护巡检点台帐表')", biz);
+            Execute("INSERT INTO 场站设备养护任务表 (任务编号, 业务名称, 设备ID, 开始时间, 结束时间, 任务养护人, 是否反馈) VALUES (@p0, @p1, @p2, '2021-03-02 00:00:00', '2021-03-02 23:59:59', N'养护甲', 0)", station + "-T", biz, pump);
+            string list = "CaseManage/1/StationCureTasks?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&stationType=&equipmentName=" + Uri.EscapeDataString(station) +
+                "&equipmentType=&taskCode=&isFeedback=&feedbackUserId=&dateFrom=2021-03-01&dateTo=2021-03-31&bizName=";
+            XElement tasks = Get(list + Uri.EscapeDataString(biz));
+            Assert.That(All(tasks, "StationTaskInfo").Select(t => V(t, "TaskCode") + "/" + V(t, "EquipmentName") + "/" + V(t, "StationType")), Is.EqualTo(new[] { station + "-T/1号泵/一级B" }), tasks.ToString());
+            Assert.That(V(Get(list), "statusCode"), Is.EqualTo("1001"), "no business named");
+
+            // The day's tasks: the business 场站养护, for each point with a maintainer that has none today, once.
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'场站养护'");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表, 任务编码前缀) VALUES (N'场站养护', N'场站设备养护任务表', 'CZ')");
+            try
+            {
+                Assert.That(V(Get("StationTask/AutoCreate"), "statusCode"), Is.EqualTo("0000"));
+                Assert.That(V(Get("StationTask/AutoCreate"), "statusCode"), Is.EqualTo("1001"), "none left without a task today");
+            }
+            finally
+            {
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'场站养护'");
+            }
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0 AND 业务名称 = N'场站养护' AND 任务养护人 = N'养护甲' AND 任务编号 LIKE 'CZ%' AND 开始时间 >= @p1", pump, today)), Is.EqualTo(1));
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0", idle)), Is.EqualTo(0), "a point with no maintainer");
+        }
+
+        [Test]
+        public void AStationsWaterQualityIsListedAndExported()
+        {
+            // The station names its own table (<station>水体水质表), which the test makes.
+            string station = ProjectFlowData.Unique("OR水站");
+            Execute("CREATE TABLE [" + station + "水体水质表] (ID int IDENTITY(1,1) PRIMARY KEY, Device_ID int, Name nvarchar(50), checktime datetime, 浊度 nvarchar(20))");
+            Execute("INSERT INTO [" + station + "水体水质表] (Device_ID, Name, checktime, 浊度) VALUES (1, N'1号仪', '2031-05-02 08:00:00', '0.3'), (1, N'1号仪', '2031-06-02 08:00:00', '0.9')");
+            string query = "?pageSize=10&pageIndex=1&sortFields=checktime&direction=asc&dateFrom=2031-05-01&dateTo=2031-05-31&station=" + Uri.EscapeDataString(station);
+            XElement rows = Get("ProjectManage/GetWaterQualityList" + query);
+            Assert.That(All(rows, "TableColumn").Select(c => V(c, "FieldName") + "=" + V(c, "FieldValue")), Is.EqualTo(new[] { "设备名称=1号仪", "监测时间=" + new DateTime(2031, 5, 2, 8, 0, 0), "浊度=0.3" }), rows.ToString());
+            Assert.That(V(Get("ProjectManage/GetWaterQualityList" + query.Replace("=checktime", "=x")), "statusCode"), Is.EqualTo("EX1001"), "a sort field that is no column");
+            Assert.That(V(Get("ProjectManage/GetWaterQualityList" + query + "无"), "statusCode"), Is.EqualTo("EX1001"), "a station with no table");
+            XElement export = Get("ProjectManage/ExportWaterQualityList" + query);
+            Assert.That(V(export, "statusCode") + All(export, "string").Length, Is.EqualTo("00001"), export.ToString());
+        }
+
+        [Test]
+        public void TheReclaimedWatersReadingsAndTheWaterWellsUsersAreCopied()
+        {
+            string sensor = ProjectFlowData.Unique("ORS");
+            Execute("INSERT INTO 再生水1号2号RO数据 (SensorID, SensorName, SensorDesc, Value) VALUES (@p0, N'1号RO', N'产水流量', '12.5')", sensor + "-1");
+            Execute("INSERT INTO 再生水3号4号RO数据 (SensorID, SensorName, SensorDesc, Value) VALUES (@p0, N'3号RO', N'产水流量', '7')", sensor + "-3");
+            Assert.That(V(Get("SyncZSWaterHisData"), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(SensorName + Value) FROM (SELECT SensorName, Value FROM 再生水历史数据 WHERE SensorID LIKE @p0 ORDER BY SensorID)", sensor + "%")), Is.EqualTo("1号RO12.5,3号RO7"));
+
+            string user = ProjectFlowData.Unique("ORU");
+            Execute("INSERT INTO 楼宇水暖井台账表 (用户编号, 用户姓名, 用户电话, 开通水状态) VALUES (@p0, N'住户甲', '5551', N'已开通'), (@p1, N'住户乙', '5552', N'未开通')", user + "-1", user + "-2");
+            Execute("INSERT INTO 楼宇水暖井台账表 (用户编号, 用户姓名, 是否删除) VALUES (@p0, N'住户丙', 1)", user + "-3");
+            Site.Get(Svc + "Maintenance/User2GisMA29");
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(用户编号 + 用户名称 + 使用状态 + ISNULL(联系人电话, '')) FROM (SELECT * FROM MA29 WHERE 用户编号 LIKE @p0 ORDER BY 用户编号)", user + "%")),
+                Is.EqualTo(user + "-1住户甲已开通5551," + user + "-2住户乙未开通5552"), "the deleted user is not copied");
+        }
+
+        [Test]
+        public void ABusinesssScheduledTasksAreListedCountedByStateAndExported()
+        {
+            string biz = ProjectFlowData.Unique("OR井"), meter = ProjectFlowData.Unique("ORM"), station = ProjectFlowData.Unique("OR站");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, N'楼宇水暖井台账表', N'楼宇水暖井任务表', N'水表编号', N'任务编号,反馈状态', N'任务编号')", biz);
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'楼宇水暖井任务表' AND 字段名 = N'任务编号'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (N'楼宇水暖井任务表', N'任务编号', N'任务编号', N'任务', N'文本', N'文本框', 0, '', 1, 1)");
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 水表编号, GIS编号) VALUES (N'二号井', @p0, @p0); SELECT SCOPE_IDENTITY()", meter));
+            string task = "INSERT INTO 楼宇水暖井任务表 (任务编号, 计划ID, 是否存在, 任务养护人, 开始时间, 完成时间, 审核状态, 所属站点) VALUES (@p0, @p1, 1, N'测试甲', '2031-07-02', @p2, @p3, @p4)";
+            int done = Convert.ToInt32(Scalar(task + "; SELECT SCOPE_IDENTITY()", meter + "-1", well, "2031-07-03", "已完成", station));
+            Execute(task, meter + "-2", well, null, "已分派", station);
+            Execute("UPDATE 楼宇水暖井任务表 SET 反馈ID = @p0 WHERE ID = @p1", Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井设备巡查反馈表 (是否正常) VALUES (N'否'); SELECT SCOPE_IDENTITY()")), done);
+            string query = "?planType=&cureMan=&taskInfo=&pageSize=0&pageIndex=0&sortFields=&direction=&bizName={0}&dateFrom=2031-07-01&dateTo=2031-07-31&endDateFrom=&endDateTo=&checkState=&station=" +
+                Uri.EscapeDataString(station) + "&area=&gisCode=&normal=&filter=";
+            string b = Uri.EscapeDataString(biz);
+            XElement tasks = Get("Maintenance/1/ScheduleTasks" + string.Format(query, b) + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=");
+            Assert.That(All(tasks, "ScheduleTask").Select(t => V(t, "TaskCode") + "/" + V(t, "IsFeedBack") + "/" + V(t, "GisCode")).OrderBy(t => t),
+                Is.EqualTo(new[] { meter + "-1/已反馈/" + meter, meter + "-2/未反馈/" + meter }), tasks.ToString());
+            XElement abnormal = Get("Maintenance/1/ScheduleTasks" + string.Format(query, b).Replace("&normal=", "&normal=" + Uri.EscapeDataString("否")) + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=");
+            Assert.That(All(abnormal, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1" }), "those whose feedback found it not normal");
+            Assert.That(V(Get("Maintenance/1/ScheduleTasks" + string.Format(query, b + "无") + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve="), "statusCode"), Is.EqualTo("1002"), "a business with no configuration");
+
+            XElement counts = Get("Maintenance/1/GetTaskBoxStateNum" + string.Format(query, b) + "&notStartTime=0&typeValve=");
+            Assert.That(All(counts, "EventItemState").Where(c => V(c, "Num") != "0").Select(c => V(c, "Status") + V(c, "Num")).OrderBy(c => c), Is.EqualTo(new[] { "全部2", "已分派1", "已完成1" }.OrderBy(c => c)), counts.ToString());
+            XElement export = Get("Maintenance/1/ScheduleTasksExport" + string.Format(query, b));
+            Assert.That(V(export, "statusCode") + All(export, "string").Length, Is.EqualTo("00001"), export.ToString());
+        }
+
+        [Test]
+        public void TentativeTasksAreMadeForWellsUnderOneMainTask()
+        {
+            string biz = ProjectFlowData.Unique("OR临"), name = ProjectFlowData.Unique("OR主任务");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 任务编码前缀) VALUES (@p0, N'楼宇水暖井台账表', N'楼宇水暖井任务表', 'ORL')", biz);
+            int well = Convert.ToInt32(Scalar("INSERT INTO 楼宇水暖井台账表 (设备名称, 所属站点) VALUES (N'三号井', N'东站'); SELECT SCOPE_IDENTITY()"));
+            string body = "{\"flag\":true,\"taskName\":\"" + name + "\",\"createUserID\":\"1\",\"createUserName\":\"管理员\",\"schedule\":{\"ID\":\"" + well + "\",\"bizType\":\"" + biz +
+                "\",\"dateFrom\":\"2031-08-01\",\"dateEnd\":\"{0}\",\"keepType\":\"巡查\",\"userID\":\",9501,\",\"userName\":\"测试甲\"}}";
+            XElement saved = Xml(Site.Post(Svc + "Maintenance/1/MultiTentativeInfoSaveInfo", body.Replace("{0}", "2031-08-31")));
+            Assert.That(V(saved, "statusCode"), Is.EqualTo("0000"), saved.ToString());
+            Assert.That(Convert.ToString(Scalar("SELECT 任务编号 + '/' + 审核状态 + '/' + 所属站点 FROM 楼宇水暖井任务表 WHERE 计划ID = @p0", well)), Does.StartWith("ORL").And.EndWith("/已分派/东站"));
+            Assert.That(Convert.ToString(Scalar("SELECT m.执行人 FROM 楼宇水暖井主任务表 m JOIN 楼宇水暖井任务表 t ON m.任务ID = CAST(t.ID AS varchar(20)) WHERE m.任务名称 = @p0 AND t.计划ID = @p1", name, well)), Is.EqualTo("测试甲"));
+            XElement refused = Xml(Site.Post(Svc + "Maintenance/1/MultiTentativeInfoSaveInfo", body.Replace("{0}", "2031-07-31")));
+            Assert.That(V(refused, "statusCode"), Is.EqualTo("1002"), "it ends before it begins");
+        }
+
+        [Test]
+        public void TheLiftPumpHousesPointsAreConfiguredForFeedback()
+        {
+            // The stations of type 一级A are this test's alone; 提升泵房's points are fed back on 提升泵房设备反馈表's fields of their group.
+            Execute("UPDATE 设备养护场站台帐表 SET 是否删除 = 1 WHERE 设备类型 = N'一级A'");
+            int station = Convert.ToInt32(Scalar("INSERT INTO 设备养护场站台帐表 (名称, 设备类型) VALUES (N'提升泵房', N'一级A'); SELECT SCOPE_IDENTITY()"));
+            string point = ProjectFlowData.Unique("OR格栅"), bare = ProjectFlowData.Unique("OR无字段");
+            Execute("INSERT INTO 设备养护巡检点台帐表 (PID, 名称, 父设备类型) VALUES (@p0, @p1, N'一级A'), (@p0, @p2, N'一级A')", station, point, bare);
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 显示顺序) VALUES (N'提升泵房设备反馈表', N'电流', N'电流', @p0, 1), (N'提升泵房设备反馈表', N'噪音', N'噪音', @p0, 2)", point);
+            Assert.That(V(Get("StationTask/AddFeedBackToConfigure"), "statusCode"), Is.EqualTo("EX1001"), "a point whose group has no fields");
+            Execute("UPDATE 设备养护巡检点台帐表 SET 是否删除 = 1 WHERE 名称 = @p0", bare);
+            Assert.That(V(Get("StationTask/AddFeedBackToConfigure"), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(设备反馈表 + 包含字段集) FROM 设备养护反馈配置表 WHERE 业务名称 = N'场站养护' AND 设备名称 = N'一级A巡检点' AND 反馈类型 = @p0", point)),
+                Is.EqualTo("提升泵房设备反馈表,电流,噪音,"));
+        }
     }
 }
