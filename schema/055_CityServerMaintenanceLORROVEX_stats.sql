@@ -85,3 +85,21 @@ ALTER TABLE 户表报装工单表 ADD 是否需要二次加压 nvarchar(10) NULL
 
 -- The order's contract sum its payments are shown with (GetPayRecordInfoList; the payments' columns are in schema/152).
 ALTER TABLE 户表报装工单表 ADD 合同工程款 decimal(18, 2) NULL;
+
+-- The budget, contract and contact columns of an order that its acceptance-budget (GCYSStatistic), signing (GCQFYHStatistic)
+-- and payment-detail (GetPaymentDetailInfoList) statistics read, and the simple-flow orders the payment details take beside them.
+ALTER TABLE 户表报装工单表 ADD 预算工程款 decimal(18, 2) NULL, 预算人姓名 nvarchar(50) NULL, 预算时间 datetime NULL, 合同款批减 decimal(18, 2) NULL, 客户签订合同日期 datetime NULL, 红线外预算 decimal(18, 2) NULL, 设计费 decimal(18, 2) NULL, 监理费 decimal(18, 2) NULL, 联系人 nvarchar(50) NULL, 设计人姓名 nvarchar(50) NULL;
+CREATE TABLE 户表简易流程工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 nvarchar(50),
+    申请号 nvarchar(50),
+    受理号 nvarchar(200),
+    分中心 nvarchar(200),
+    站点 nvarchar(200),
+    建议性质 nvarchar(200),
+    工程名称 nvarchar(200),
+    工程地址 nvarchar(200),
+    联系人 nvarchar(50),
+    联系电话 nvarchar(50),
+    设计人姓名 nvarchar(50)
+);

@@ -264,5 +264,87 @@ namespace CityInterface.Tests
             // Accepted outside the period: not counted.
             Assert.That(field(System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-06-01", "2024-06-30"))), "totalRcdNum"), Is.EqualTo("0"));
         }
+
+        [Test]
+        public void AnOrdersMetersAreListedByHookUpExportedAndTheHookedOnesOfferedForPartialAcceptance()
+        {
+            string order = "HK" + new Random().Next(100000, 999999);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接, 是否发起局部验收, 水表度数) values (@p0, 'C1', N'张三', N'新装', N'是', N'否', '12'), (@p0, 'C2', N'李四', N'换表', N'否', N'否', ''), (@p0, 'C3', N'王五', N'新装', N'是', N'是', '')", order);
+            string list = Service + "{0}?pageSize=10&pageIndex=1&sortFields=ID&direction=&caseNo=" + order + "&isHook=";
+            JObject all = JObject.Parse(Site.Get(string.Format(list, "GetWaterMeterHookInfoList")));
+            Assert.That((int)all["totalRcdNum"], Is.EqualTo(3), all.ToString());
+            Assert.That(JObject.Parse(Site.Get(string.Format(list, "GetWaterMeterHookInfoList") + Uri.EscapeDataString("否")))["getMe"].Select(m => (string)m["客户号"]), Is.EqualTo(new[] { "C2" }));
+            Assert.That(JObject.Parse(Site.Get(string.Format(list, "GetPartialAcceptInfoList")))["getMe"].Select(m => (string)m["客户号"]), Is.EqualTo(new[] { "C1" }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "ExportWaterMeterHookInfoList?caseNo=" + order + "&isHook="))["getMe"][0], Does.EndWith(".xlsx"));
+            // Refused: a report without order, an order with no hooked meter left to accept, one whose installation event is missing.
+            string report = Service + "ReportPartialAcceptInfo?userID=1&undertakeman=a&caseNo=";
+            Assert.That((string)JObject.Parse(Site.Get(report))["errMsg"], Is.EqualTo("工单编号为空！"));
+            Assert.That((string)JObject.Parse(Site.Get(report + "HK-none"))["errMsg"], Is.EqualTo("没有需要验收的水表！"));
+            Assert.That((string)JObject.Parse(Site.Get(report + order))["statusCode"], Is.EqualTo("1008"));
+        }
+
+        [Test]
+        public void TheDepositorsOfCasesAreListed()
+        {
+            int user = new Random().Next(700000, 799999);
+            Execute("insert into FLOW_USERS (用户ID, 名称) values (@p0, @p1)", user, "沉淀人" + user);
+            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态) values (@p0, @p0, @p0, getdate(), 1)", user);
+            Assert.That(JObject.Parse(Site.Get(Service + "GetDepositManList"))["getMe"].Select(n => (string)n), Does.Contain("沉淀人" + user));
+        }
+
+        [Test]
+        public void PaymentDetailsAreListedWithTheirTotalByDesignerAndState()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "PD" + r, accept = "PDSL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称) values (@p0, @p1, N'付费工程')", order, accept);
+            Execute("insert into 户表简易流程工单表 (工单编号, 受理号, 工程名称, 设计人姓名) values (@p0, @p1, N'简易工程', N'设计员')", order + "J", accept + "J");
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计, 项目工程款) values (@p0, 'F1', N'已付费', 100, 100), (@p0, 'F2', N'未付费', 50, 50), (@p1, 'F3', N'已付费', 30, 30)", order, order + "J");
+            string ask = Service + "GetPaymentDetailInfoList?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("付费编号") + "&direction=&subCenter=&station=&acceptNo=" + accept + "&suggestType=&payIndex=&dateFrom=&dateTo=&dateFrom1=&dateTo1=&operMan=&type=";
+            string[] rows(string query) => JObject.Parse(Site.Get(ask + query))["getMe"].Select(p => (string)p["受理号"] + "/" + (double)p["总计"]).OrderBy(p => p).ToArray();
+            // Without designer: the order's own; by designer: the simple-flow order's; by state.
+            Assert.That(rows("&payStatus=&singerName="), Is.EqualTo(new[] { accept + "/100", accept + "/50", "合计/150" }));
+            Assert.That(rows("&payStatus=&singerName=" + Uri.EscapeDataString("设计员")), Is.EqualTo(new[] { accept + "J/30", "合计/30" }));
+            Assert.That(rows("&singerName=&payStatus=" + Uri.EscapeDataString("未付费")), Is.EqualTo(new[] { accept + "/50", "合计/50" }));
+        }
+
+        [Test]
+        public void TheSurveyAndBuildersWorkIsCountedByUserAndBuilder()
+        {
+            string k = new Random().Next(100000, 999999).ToString(), order = "KS" + k, station = "站" + k, surveyor = "勘察员" + k;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (N'设计勘察', 2)");
+            Execute("insert into FLOW_USERS (名称) values (@p0)", surveyor);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select max(用户ID), (select max(机构ID) from FLOW_GROUPS where 名称 = N'设计勘察') from FLOW_USERS where 名称 = @p0", surveyor);
+            Execute("insert into 户表报装工单表 (工单编号, 站点, 施工单位, 建议性质) values (@p0, @p1, @p2, @p3)", order, station, "施工队" + k, "性质" + k);
+            Execute("insert into 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) values (@p0, N'勘察资料', @p1, '2024-05-01', 1), (@p0, N'现场勘察', @p1, '2024-05-02', 1), (@p0, N'现场勘察', @p1, '2024-05-03', 1), (@p0, N'设计图纸', @p1, '2024-05-04', 0)", order, surveyor);
+            JObject survey = JObject.Parse(Site.Get(Service + "KCSJWorksStatistic?area=&startDate=&endDate=&station=" + Uri.EscapeDataString(station)));
+            JArray counts = JArray.Parse((string)survey["getMe"][0]);
+            // A node counts once an order, a handover back not at all.
+            Assert.That(counts.Where(c => (string)c["处理人"] == surveyor || (string)c["处理人"] == "合计").Select(c => (string)c["勘察资料"] + (string)c["现场勘察"] + (string)c["设计图纸"] + "/" + (string)c["合计"]), Is.EqualTo(new[] { "110/2", "110/2" }), survey.ToString());
+
+            // The builders' orders by the nature of the works (dictionaries 户表工程性质 and 工程施工单位).
+            foreach (string parent in new[] { "户表工程性质", "工程施工单位" })
+                Execute("insert into SYSDATADICTIONARY (NODENAME, PARENTID) select @p0, 0 where not exists (select 1 from SYSDATADICTIONARY where NODENAME = @p0)", parent);
+            Execute("insert into SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) select @p0, @p0, NODEID from SYSDATADICTIONARY where NODENAME = N'户表工程性质'", "性质" + k);
+            Execute("insert into SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) select @p0, @p0, NODEID from SYSDATADICTIONARY where NODENAME = N'工程施工单位'", "施工队" + k);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号) values (@p0, 'C1'), (@p0, 'C2')", order);
+            string builders = Service + "Statistic/1/SGDWWorksStatistic?area=&station=&startDate=&endDate=&builder=" + Uri.EscapeDataString("施工队" + k) + "&type=";
+            string count(string type) => (string)JArray.Parse((string)JObject.Parse(Site.Get(builders + type))["jsonOrSql"]).Single(t => (string)t["工程性质"] == "性质" + k)["施工队" + k];
+            Assert.That(new[] { count(""), count(Uri.EscapeDataString("用户水表数")) }, Is.EqualTo(new[] { "1", "2" }));
+        }
+
+        [Test]
+        public void TheOrdersBudgetsAndTheirUnpaidContractSumsAreListed()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "YS" + r, accept = "YSSL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 预算工程款, 预算人姓名, 预算时间, 签订合同工程款, 联系人) values (@p0, @p1, N'预算工程', 500, N'预算员', '2024-05-02', 300, N'联系人甲')", order, accept);
+            Execute("insert into 户表报装事件表 (工单编号, 受理时间) values (@p0, '2024-05-01')", order);
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计) values (@p0, 'F1', N'已付费', 120)", order);
+            JObject budgets = JObject.Parse(Site.Get(Service + "Statistic/1/GCYSStatistic?areaID=&stationID=&builderID=&YsStartDate=2024-05-01&YsEndDate=2024-05-31&projectTypeID=&acceptNo=" + accept + "&designerID=&pageIndex=1&pageSize=10&sortFields=&direction="));
+            Assert.That(budgets["getMe"].Select(b => (string)b["AcceptNo"] + "/" + (string)b["YsMan"]), Does.Contain(accept + "/预算员"), budgets.ToString());
+            JObject signed = JObject.Parse(Site.Get(Service + "Statistic/1/GCQFYHStatistic?areaID=&stationID=&projectTypeID=&acceptNo=" + accept + "&projectStatus=&SlstartDate=&SlendDate=&pageIndex=1&pageSize=10&sortFields=&direction=&workState=&sendStartDate=&sendEndDate="));
+            Assert.That((string)signed["getMe"][0]["收费总金额"] + "/" + (string)signed["getMe"][0]["欠费总金额"], Is.EqualTo("120/180"), signed.ToString());
+            // Budgeted outside the period: not listed.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "Statistic/1/GCYSStatistic?areaID=&stationID=&builderID=&YsStartDate=2024-06-01&YsEndDate=2024-06-30&projectTypeID=&acceptNo=" + accept + "&designerID=&pageIndex=1&pageSize=10&sortFields=&direction="))["totalRcdNum"], Is.EqualTo(0));
+        }
     }
 }

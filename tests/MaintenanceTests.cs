@@ -177,6 +177,11 @@ namespace CityInterface.Tests
             JObject fed = Post("Maintenance/" + user + "/DeviceFeedback?deviceNo=" + deviceNo + "&deviceId=&taskNo=" + taskNo, feedback);
             Assert.That(Code(fed), Is.EqualTo("0000"), fed.ToString());
             Assert.That(Scalar("select 设备综合评价 from 设备管理_设备巡检反馈表_设备 where ID = @p0", (int)fed["getMe"][0]), Is.EqualTo("良好"));
+            // The user's devices of his running tasks by their feedback (GetAllTaskDevices); a user that is no number refused.
+            string devices = "Maintenance/{0}/GetAllTaskDevices?deviceFeedbackState={1}&deviceSearchKeyword=" + Uri.EscapeDataString(biz.Replace("测试泵", "")) + "&deviceNo=";
+            Assert.That(Get(string.Format(devices, user, Uri.EscapeDataString("已反馈")))["getMe"].Select(d => (int)d["device"]["deviceId"]), Is.EqualTo(new[] { ids[0] }));
+            Assert.That(Get(string.Format(devices, user, Uri.EscapeDataString("未反馈")))["getMe"].Select(d => (int)d["device"]["deviceId"]), Is.EqualTo(new[] { ids[1] }));
+            Assert.That(Code(Get(string.Format(devices, "x", ""))), Is.EqualTo("1001"));
 
             JObject detail = Get("Maintenance/GetTaskDetail?taskId=" + taskId);
             JToken point = detail["getMe"].First(p => (string)p["设备ID"] == ids[0].ToString());

@@ -261,6 +261,7 @@ namespace CityServer.Maintenance
         /// <param name="deviceNo"></param>
         /// <param name="deviceSearchKeyword"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "Maintenance/{userID}/GetAllTaskDevices?deviceFeedbackState={deviceFeedbackState}&deviceSearchKeyword={deviceSearchKeyword}&deviceNo={deviceNo}",
                 Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<DeviceTaskInfo> GetAllTaskDevices(string userID, string deviceFeedbackState, string deviceNo, string deviceSearchKeyword);

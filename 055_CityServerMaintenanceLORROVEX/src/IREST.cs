@@ -190,6 +190,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="caseNo"></param>
         /// <param name="isHook"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetWaterMeterHookInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&caseNo={caseNo}&isHook={isHook}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<CustomerWatermeterDetailInfo> GetWaterMeterHookInfoList(string pageSize, string pageIndex, string sortFields, string direction, string caseNo, string isHook);
         /// <summary>
@@ -198,6 +199,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="caseNo"></param>
         /// <param name="isHook"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "ExportWaterMeterHookInfoList?caseNo={caseNo}&isHook={isHook}",
              Method = "GET",
              ResponseFormat = WebMessageFormat.Json)]
@@ -212,6 +214,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="caseNo"></param>
         /// <param name="isHook"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetPartialAcceptInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&caseNo={caseNo}&isHook={isHook}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<CustomerWatermeterDetailInfo> GetPartialAcceptInfoList(string pageSize, string pageIndex, string sortFields, string direction, string caseNo, string isHook);
         /// <summary>
@@ -221,6 +224,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="userID"></param>
         /// <param name="undertakeman"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "ReportPartialAcceptInfo?caseNo={caseNo}&userID={userID}&undertakeman={undertakeman}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Status ReportPartialAcceptInfo( string caseNo, string userID, string undertakeman);
         /// <summary>
@@ -275,6 +279,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// 取得GLProject.DepositBox表中解析出来的经办人列表
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetDepositManList", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<string> GetDepositManList();
         /// <summary>
@@ -292,6 +297,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "CaseManage/GetCaseDepositBoxWithPagingForGL?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&businessType={businessType}&station={station}&projectState={projectState}&depositMan={depositMan}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}",
             Method = "GET",
            ResponseFormat = WebMessageFormat.Json)]
@@ -462,6 +468,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="direction"></param>
         /// <param name="applyNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetMaterialBudgetInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&applyNo={applyNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<MaterialDetailInfo> GetMaterialBudgetInfoList(string pageSize, string pageIndex, string sortFields, string direction, string applyNo);
         /// <summary>
@@ -473,6 +480,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="direction"></param>
         /// <param name="applyNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetMaterialUsedInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&applyNo={applyNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<MaterialDetailInfo> GetMaterialUsedInfoList(string pageSize, string pageIndex, string sortFields, string direction, string applyNo);
         /// <summary>
@@ -481,6 +489,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="caseNo"></param>
         /// <param name="operUid"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "SyncUser3H?caseNo={caseNo}&operUid={operUid}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         ResultWithoutData SyncUser3H(string caseNo, string operUid);
         /// <summary>
@@ -488,6 +497,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "FixSyncUser3H?caseNo={caseNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         ResultWithoutData FixSyncUser3H(string caseNo);
         /// <param name="pageSize"></param>
@@ -579,6 +589,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="operMan">受托人</param>
         /// <param name="singerName">委托人</param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetPaymentDetailInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&subCenter={subCenter}&station={station}&acceptNo={acceptNo}&suggestType={suggestType}&payIndex={payIndex}&payStatus={payStatus}&dateFrom={dateFrom}&dateTo={dateTo}&dateFrom1={dateFrom1}&dateTo1={dateTo1}&operMan={operMan}&singerName={singerName}&type={type}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<PaymentDetailInfo> GetPaymentDetailInfoList(string pageSize, string pageIndex, string sortFields, string direction, string subCenter, string station, string acceptNo, string suggestType, string payIndex, string payStatus, string dateFrom, string dateTo, string dateFrom1, string dateTo1, string operMan, string singerName,string type);
         /// <summary>
@@ -618,6 +629,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="station">站点</param>
         /// <param name="startDate">开始时间</param>
         /// <param name="endDate">结束时间</param>
+        [OperationContract]
         [WebInvoke(UriTemplate = "KCSJWorksStatistic?area={area}&station={station}&startDate={startDate}&endDate={endDate}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<string> KCSJWorksStatistic(string area, string station, string startDate, string endDate);
         /// <summary>
@@ -628,6 +640,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="station">站点</param>
         /// <param name="startDate">开始时间</param>
         /// <param name="endDate">结束时间</param>
+        [OperationContract]
         [WebInvoke(Method = "GET",
             UriTemplate = "Statistic/{userid}/SGDWWorksStatistic?type={type}&area={area}&station={station}&startDate={startDate}&endDate={endDate}&builder={builder}",
             ResponseFormat = WebMessageFormat.Json)]
@@ -726,6 +739,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="sortFields">排序字段</param>
         /// <param name="direction">排序方式</param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "Statistic/{userid}/GCYSStatistic?areaID={areaID}&stationID={stationID}&builderID={builderID}&YsStartDate={YsStartDate}&YsEndDate={YsEndDate}&projectTypeID={projectTypeID}&acceptNo={acceptNo}&designerID={designerID}&pageIndex={pageIndex}&pageSize={pageSize}&sortFields={sortFields}&direction={direction}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         MapGisCity_PRINOTO_Statistic.Code.Results<RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo.GCYSStatisticModel> GCYSStatistic(string userid, string areaID, string stationID, string builderID, string YsStartDate, string YsEndDate, string projectTypeID, string acceptNo, string designerID, int pageIndex, int pageSize, string sortFields, string direction);
 
@@ -765,6 +779,7 @@ namespace CityServer.Maintenance.LORROVEX
         /// <param name="sortFields">排序字段</param>
         /// <param name="direction">排序方式</param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "Statistic/{userid}/GCQFYHStatistic?areaID={areaID}&stationID={stationID}&projectTypeID={projectTypeID}&acceptNo={acceptNo}&projectStatus={projectStatus}&SlstartDate={SlstartDate}&SlendDate={SlendDate}&pageIndex={pageIndex}&pageSize={pageSize}&sortFields={sortFields}&direction={direction}&workState={workState}&sendStartDate={sendStartDate}&sendEndDate={sendEndDate}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         MapGisCity_PRINOTO_Statistic.Code.Results<RalveNia.DAL.PRINOTO_Model.HuBiao.ProjectInfo.GCQFYHStatisticModel> GCQFYHStatistic(string userid, string areaID, string stationID, string projectTypeID, string acceptNo, string projectStatus, string SlstartDate, string SlendDate, int pageIndex, int pageSize, string sortFields, string direction, string workState, string sendStartDate, string sendEndDate);
 
