@@ -103,3 +103,16 @@ CREATE TABLE 户表简易流程工单表 (
     联系电话 nvarchar(50),
     设计人姓名 nvarchar(50)
 );
+
+-- The materials system's tables (connection materialdb) that an application's material budget (the quotation's lines) and
+-- its materials issued and returned (the stock records' lines, by business type 领料/退料) are read from; 申请号 of a project
+-- is the OMS application's number.
+CREATE TABLE AA_Inventory (id int PRIMARY KEY, name nvarchar(200), specification nvarchar(200));
+CREATE TABLE AA_Unit (id int PRIMARY KEY, name nvarchar(50));
+CREATE TABLE AA_Project (id int PRIMARY KEY, Code nvarchar(100), Name nvarchar(200), 申请号 nvarchar(100));
+CREATE TABLE AA_Department (id int PRIMARY KEY, name nvarchar(200));
+CREATE TABLE AA_BusiType (id int PRIMARY KEY, name nvarchar(100));
+CREATE TABLE SA_SaleQuotation (id int PRIMARY KEY, iddepartment int);
+CREATE TABLE SA_SaleQuotation_b (id int IDENTITY(1,1) PRIMARY KEY, idSaleQuotationDTO int, idinventory int, idunit int, idproject int, quantity decimal(18, 4), origDiscountPrice decimal(18, 4));
+CREATE TABLE ST_RDRecord (id int PRIMARY KEY, idbusitype int);
+CREATE TABLE ST_RDRecord_b (id int IDENTITY(1,1) PRIMARY KEY, idRDRecordDTO int, idinventory int, idunit int, idproject int, quantity decimal(18, 4), price decimal(18, 4), amount decimal(18, 4));

@@ -346,5 +346,31 @@ namespace CityInterface.Tests
             // Budgeted outside the period: not listed.
             Assert.That((int)JObject.Parse(Site.Get(Service + "Statistic/1/GCYSStatistic?areaID=&stationID=&builderID=&YsStartDate=2024-06-01&YsEndDate=2024-06-30&projectTypeID=&acceptNo=" + accept + "&designerID=&pageIndex=1&pageSize=10&sortFields=&direction="))["totalRcdNum"], Is.EqualTo(0));
         }
+
+        [Test]
+        public void AnApplicationsMaterialBudgetAndItsMaterialsIssuedAndReturnedAreSummed()
+        {
+            int k = new Random().Next(10000, 99999) * 10;
+            string apply = "MA" + k;
+            Execute("insert into AA_Project (id, Code, Name, 申请号) values (@p0, @p1, @p1, @p1)", k, apply);
+            Execute("insert into AA_Department (id, name) values (@p0, N'材料部')", k);
+            Execute("insert into AA_Unit (id, name) values (@p0, N'米')", k);
+            Execute("insert into AA_Inventory (id, name, specification) values (@p0, N'钢管', 'DN100'), (@p1, N'阀门', 'DN50')", k, k + 1);
+            Execute("insert into SA_SaleQuotation (id, iddepartment) values (@p0, @p0)", k);
+            Execute("insert into SA_SaleQuotation_b (idSaleQuotationDTO, idinventory, idunit, idproject, quantity, origDiscountPrice) values (@p0, @p0, @p0, @p0, 2, 10), (@p0, @p0, @p0, @p0, 3, 10), (@p0, @p1, @p0, @p0, 1, 7.5)", k, k + 1);
+            Execute("insert into AA_BusiType (id, name) values (@p0, N'材料领料'), (@p1, N'材料退料'), (@p2, N'调拨')", k, k + 1, k + 2);
+            Execute("insert into ST_RDRecord (id, idbusitype) values (@p0, @p0), (@p1, @p1), (@p2, @p2)", k, k + 1, k + 2);
+            Execute("insert into ST_RDRecord_b (idRDRecordDTO, idinventory, idunit, idproject, quantity, price, amount) values (@p0, @p0, @p0, @p0, 5, 10, 50), (@p1, @p0, @p0, @p0, -1, 10, -10), (@p2, @p1, @p0, @p0, 1, 7.5, 7.5)", k, k + 1, k + 2);
+            string ask = Service + "{0}?sortFields=&direction=&applyNo={1}&pageIndex=1&pageSize=";
+            JObject budget = JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", apply) + "10"));
+            Assert.That(budget["getMe"].Select(m => (string)m["名称"] + "/" + (double)m["数量"] + "/" + (double)m["总价"]).OrderBy(m => m), Is.EqualTo(new[] { "钢管/5/50", "阀门/1/7.5" }), budget.ToString());
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", apply) + "0"))["getMe"][0]["总价"], Is.EqualTo(57.5));
+            // Issued and returned, not other stock movements; their sum is issued less returned.
+            JObject used = JObject.Parse(Site.Get(string.Format(ask, "GetMaterialUsedInfoList", apply) + "10"));
+            Assert.That(used["getMe"].Select(m => (string)m["领退料类型"] + "/" + (double)m["总价"]).OrderBy(m => m), Is.EqualTo(new[] { "-1/-10", "1/50" }), used.ToString());
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialUsedInfoList", apply) + "0"))["getMe"][0]["总价"], Is.EqualTo(40));
+            // An application the materials system does not hold: nothing.
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", "MA-none") + "0"))["getMe"][0]["总价"], Is.EqualTo(0));
+        }
     }
 }
