@@ -116,3 +116,18 @@ CREATE TABLE SA_SaleQuotation (id int PRIMARY KEY, iddepartment int);
 CREATE TABLE SA_SaleQuotation_b (id int IDENTITY(1,1) PRIMARY KEY, idSaleQuotationDTO int, idinventory int, idunit int, idproject int, quantity decimal(18, 4), origDiscountPrice decimal(18, 4));
 CREATE TABLE ST_RDRecord (id int PRIMARY KEY, idbusitype int);
 CREATE TABLE ST_RDRecord_b (id int IDENTITY(1,1) PRIMARY KEY, idRDRecordDTO int, idinventory int, idunit int, idproject int, quantity decimal(18, 4), price decimal(18, 4), amount decimal(18, 4));
+
+-- The event columns the installation orders' deposit box (CaseManage/GetCaseDepositBoxWithPagingForGL) lists, as the case manager's event tables hold them.
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '事件名称') ALTER TABLE 户表报装事件表 ADD 事件名称 nvarchar(100) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '事件状态') ALTER TABLE 户表报装事件表 ADD 事件状态 nvarchar(50) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '上报人名称') ALTER TABLE 户表报装事件表 ADD 上报人名称 nvarchar(50) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '上报人部门') ALTER TABLE 户表报装事件表 ADD 上报人部门 nvarchar(100) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '更新时间') ALTER TABLE 户表报装事件表 ADD 更新时间 datetime NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '上报站点') ALTER TABLE 户表报装事件表 ADD 上报站点 nvarchar(100) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '处理站点') ALTER TABLE 户表报装事件表 ADD 处理站点 nvarchar(100) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '更新状态') ALTER TABLE 户表报装事件表 ADD 更新状态 int NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '坐标位置') ALTER TABLE 户表报装事件表 ADD 坐标位置 nvarchar(200) NULL;
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '工程名称') ALTER TABLE 户表报装事件表 ADD 工程名称 nvarchar(200) NULL;
+
+-- The order's survey and drawing columns a partial acceptance (ReportPartialAcceptInfo) copies into its event.
+ALTER TABLE 户表报装工单表 ADD 勘察资料填写人员 nvarchar(50) NULL, 联系电话 nvarchar(50) NULL, 工程区域 nvarchar(200) NULL, 定稿设计图 nvarchar(500) NULL, 设计图纸 nvarchar(500) NULL;

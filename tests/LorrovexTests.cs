@@ -288,7 +288,7 @@ namespace CityInterface.Tests
         {
             int user = new Random().Next(700000, 799999);
             Execute("insert into FLOW_USERS (用户ID, 名称) values (@p0, @p1)", user, "沉淀人" + user);
-            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态) values (@p0, @p0, @p0, getdate(), 1)", user);
+            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态) select isnull(max(沉淀ID), 0) + 1, @p0, @p0, getdate(), 1 from FLOW_DEPOIST", user);
             Assert.That(JObject.Parse(Site.Get(Service + "GetDepositManList"))["getMe"].Select(n => (string)n), Does.Contain("沉淀人" + user));
         }
 
@@ -371,6 +371,35 @@ namespace CityInterface.Tests
             Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialUsedInfoList", apply) + "0"))["getMe"][0]["总价"], Is.EqualTo(40));
             // An application the materials system does not hold: nothing.
             Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", "MA-none") + "0"))["getMe"][0]["总价"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ADepositedInstallationCaseIsListedInTheDepositBoxByItsDepositor()
+        {
+            // The flow 户表报装 as 029's hook test makes it (the same flow ID), an event of 户表报装事件表 and its case left deposited.
+            CaseFlows.Make(2910, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
+            string k = new Random().Next(100000, 999999).ToString(), eventName = "户表报装沉淀" + k, eventCode = "HC" + k;
+            Execute("insert into 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段) values (@p0, N'户表报装', N'户表报装事件表', N'工程名称')", eventName);
+            Execute("insert into 工单流程配置表 (流程名称, 办理页面) select N'户表报装', 'case.html' where not exists (select 1 from 工单流程配置表 where 流程名称 = N'户表报装')");
+            Execute("insert into 工单流程节点配置表 (流程名称, 节点名称, 操作类型) select N'户表报装', N'用户申请', N'处理' where not exists (select 1 from 工单流程节点配置表 where 流程名称 = N'户表报装' and 节点名称 = N'用户申请')");
+            string caseNo = CaseFlows.Open(2910, eventCode, eventName, "户表报装");
+            Execute("insert into 户表报装事件表 (事件编号, 事件名称, 工单编号, 事件状态, 上报人名称, 处理站点, 工程名称, 上报时间, 是否删除) values (@p0, @p1, @p2, N'处理中', N'测试甲', N'一站', N'沉淀工程', getdate(), 0)", eventCode, eventName, caseNo);
+            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态, 沉淀意见) select (select isnull(max(沉淀ID), 0) + 1 from FLOW_DEPOIST), max(ID0), @p1, getdate(), 1, N'等资料' from LANDFLOWGLOB where 案件编号 = @p0", caseNo, UserA);
+            string box = Service + "CaseManage/GetCaseDepositBoxWithPagingForGL?pageSize=10&pageIndex=1&sortFields=ID0&direction=&businessType=&station=&projectState=&dateFrom=&dateTo=&eventInfo=" + caseNo + "&depositMan=";
+            JObject found = JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试甲")));
+            Assert.That(found["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["DepositOpinion"] + "/" + (string)c["ActiveName"] + "/" + (string)c["Summary"]), Is.EqualTo(new[] { caseNo + "/等资料/用户申请/沉淀工程" }), found.ToString());
+            // Another depositor's: not listed.
+            Assert.That(JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试乙")))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AnOrdersUsersAreNotSentTo3HBeforeItsCaseAsksForPayment()
+        {
+            string order = "SY" + new Random().Next(100000, 999999);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 表务类型) values (@p0, 'C1', N'新装')", order);
+            // No case of 户表报装 at 通知缴费: nothing is sent to the billing system; the sync and its repair answer success.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "SyncUser3H?operUid=1&caseNo=" + order))["ResultCode"], Is.EqualTo(200));
+            Assert.That((int)JObject.Parse(Site.Get(Service + "FixSyncUser3H?caseNo=" + order))["ResultCode"], Is.EqualTo(200));
         }
     }
 }
