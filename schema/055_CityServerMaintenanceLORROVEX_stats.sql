@@ -86,23 +86,29 @@ ALTER TABLE 户表报装工单表 ADD 是否需要二次加压 nvarchar(10) NULL
 -- The order's contract sum its payments are shown with (GetPayRecordInfoList; the payments' columns are in schema/152).
 ALTER TABLE 户表报装工单表 ADD 合同工程款 decimal(18, 2) NULL;
 
--- The budget, contract and contact columns of an order that its acceptance-budget (GCYSStatistic), signing (GCQFYHStatistic)
--- and payment-detail (GetPaymentDetailInfoList) statistics read, and the simple-flow orders the payment details take beside them.
-ALTER TABLE 户表报装工单表 ADD 预算工程款 decimal(18, 2) NULL, 预算人姓名 nvarchar(50) NULL, 预算时间 datetime NULL, 合同款批减 decimal(18, 2) NULL, 客户签订合同日期 datetime NULL, 红线外预算 decimal(18, 2) NULL, 设计费 decimal(18, 2) NULL, 监理费 decimal(18, 2) NULL, 联系人 nvarchar(50) NULL, 设计人姓名 nvarchar(50) NULL;
+-- The case boxes (GetProjectQueryviewBoxWithPaging, GetCaseOverviewBoxWithPaging's 分中心, StardEventDoingBox_GL's 预算工程款 over 30000):
+-- an order's contact and designer, and the simple flow's orders (户表简易流程, 工程单号 JYLC), the columns the code reads of both.
+ALTER TABLE 户表报装工单表 ADD 联系人 nvarchar(200) NULL, 联系电话 nvarchar(200) NULL, 设计人姓名 nvarchar(200) NULL, 预算工程款 decimal(18, 2) NULL;
 CREATE TABLE 户表简易流程工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
-    工单编号 nvarchar(50),
-    申请号 nvarchar(50),
+    工单编号 nvarchar(200),
+    申请号 nvarchar(200),
     受理号 nvarchar(200),
-    分中心 nvarchar(200),
-    站点 nvarchar(200),
     建议性质 nvarchar(200),
     工程名称 nvarchar(200),
     工程地址 nvarchar(200),
-    联系人 nvarchar(50),
-    联系电话 nvarchar(50),
-    设计人姓名 nvarchar(50)
+    联系人 nvarchar(200),
+    联系电话 nvarchar(200),
+    设计人姓名 nvarchar(200),
+    分中心 nvarchar(200),
+    站点 nvarchar(200),
+    施工单位 nvarchar(200),
+    是否删除 int
 );
+
+-- The budget and contract columns of an order that its acceptance-budget (GCYSStatistic), signing (GCQFYHStatistic)
+-- and payment-detail (GetPaymentDetailInfoList) statistics read (its simple-flow orders, contact and designer are above).
+ALTER TABLE 户表报装工单表 ADD 预算人姓名 nvarchar(50) NULL, 预算时间 datetime NULL, 合同款批减 decimal(18, 2) NULL, 客户签订合同日期 datetime NULL, 红线外预算 decimal(18, 2) NULL, 设计费 decimal(18, 2) NULL, 监理费 decimal(18, 2) NULL;
 
 -- The materials system's tables (connection materialdb) that an application's material budget (the quotation's lines) and
 -- its materials issued and returned (the stock records' lines, by business type 领料/退料) are read from; 申请号 of a project
@@ -130,4 +136,4 @@ IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件
 IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '工程名称') ALTER TABLE 户表报装事件表 ADD 工程名称 nvarchar(200) NULL;
 
 -- The order's survey and drawing columns a partial acceptance (ReportPartialAcceptInfo) copies into its event.
-ALTER TABLE 户表报装工单表 ADD 勘察资料填写人员 nvarchar(50) NULL, 联系电话 nvarchar(50) NULL, 工程区域 nvarchar(200) NULL, 定稿设计图 nvarchar(500) NULL, 设计图纸 nvarchar(500) NULL;
+ALTER TABLE 户表报装工单表 ADD 勘察资料填写人员 nvarchar(50) NULL, 工程区域 nvarchar(200) NULL, 定稿设计图 nvarchar(500) NULL, 设计图纸 nvarchar(500) NULL;
