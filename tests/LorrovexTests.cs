@@ -264,5 +264,142 @@ namespace CityInterface.Tests
             // Accepted outside the period: not counted.
             Assert.That(field(System.Xml.Linq.XElement.Parse(Site.Get(string.Format(path, "2024-06-01", "2024-06-30"))), "totalRcdNum"), Is.EqualTo("0"));
         }
+
+        [Test]
+        public void AnOrdersMetersAreListedByHookUpExportedAndTheHookedOnesOfferedForPartialAcceptance()
+        {
+            string order = "HK" + new Random().Next(100000, 999999);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 客户名称, 表务类型, 是否挂接, 是否发起局部验收, 水表度数) values (@p0, 'C1', N'张三', N'新装', N'是', N'否', '12'), (@p0, 'C2', N'李四', N'换表', N'否', N'否', ''), (@p0, 'C3', N'王五', N'新装', N'是', N'是', '')", order);
+            string list = Service + "{0}?pageSize=10&pageIndex=1&sortFields=ID&direction=&caseNo=" + order + "&isHook=";
+            JObject all = JObject.Parse(Site.Get(string.Format(list, "GetWaterMeterHookInfoList")));
+            Assert.That((int)all["totalRcdNum"], Is.EqualTo(3), all.ToString());
+            Assert.That(JObject.Parse(Site.Get(string.Format(list, "GetWaterMeterHookInfoList") + Uri.EscapeDataString("否")))["getMe"].Select(m => (string)m["客户号"]), Is.EqualTo(new[] { "C2" }));
+            Assert.That(JObject.Parse(Site.Get(string.Format(list, "GetPartialAcceptInfoList")))["getMe"].Select(m => (string)m["客户号"]), Is.EqualTo(new[] { "C1" }));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "ExportWaterMeterHookInfoList?caseNo=" + order + "&isHook="))["getMe"][0], Does.EndWith(".xlsx"));
+            // Refused: a report without order, an order with no hooked meter left to accept, one whose installation event is missing.
+            string report = Service + "ReportPartialAcceptInfo?userID=1&undertakeman=a&caseNo=";
+            Assert.That((string)JObject.Parse(Site.Get(report))["errMsg"], Is.EqualTo("工单编号为空！"));
+            Assert.That((string)JObject.Parse(Site.Get(report + "HK-none"))["errMsg"], Is.EqualTo("没有需要验收的水表！"));
+            Assert.That((string)JObject.Parse(Site.Get(report + order))["statusCode"], Is.EqualTo("1008"));
+        }
+
+        [Test]
+        public void TheDepositorsOfCasesAreListed()
+        {
+            int user = new Random().Next(700000, 799999);
+            Execute("insert into FLOW_USERS (用户ID, 名称) values (@p0, @p1)", user, "沉淀人" + user);
+            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态) select isnull(max(沉淀ID), 0) + 1, @p0, @p0, getdate(), 1 from FLOW_DEPOIST", user);
+            Assert.That(JObject.Parse(Site.Get(Service + "GetDepositManList"))["getMe"].Select(n => (string)n), Does.Contain("沉淀人" + user));
+        }
+
+        [Test]
+        public void PaymentDetailsAreListedWithTheirTotalByDesignerAndState()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "PD" + r, accept = "PDSL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称) values (@p0, @p1, N'付费工程')", order, accept);
+            Execute("insert into 户表简易流程工单表 (工单编号, 受理号, 工程名称, 设计人姓名) values (@p0, @p1, N'简易工程', N'设计员')", order + "J", accept + "J");
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计, 项目工程款) values (@p0, 'F1', N'已付费', 100, 100), (@p0, 'F2', N'未付费', 50, 50), (@p1, 'F3', N'已付费', 30, 30)", order, order + "J");
+            string ask = Service + "GetPaymentDetailInfoList?pageSize=10&pageIndex=1&sortFields=" + Uri.EscapeDataString("付费编号") + "&direction=&subCenter=&station=&acceptNo=" + accept + "&suggestType=&payIndex=&dateFrom=&dateTo=&dateFrom1=&dateTo1=&operMan=&type=";
+            string[] rows(string query) => JObject.Parse(Site.Get(ask + query))["getMe"].Select(p => (string)p["受理号"] + "/" + (double)p["总计"]).OrderBy(p => p).ToArray();
+            // Without designer: the order's own; by designer: the simple-flow order's; by state.
+            Assert.That(rows("&payStatus=&singerName="), Is.EqualTo(new[] { accept + "/100", accept + "/50", "合计/150" }));
+            Assert.That(rows("&payStatus=&singerName=" + Uri.EscapeDataString("设计员")), Is.EqualTo(new[] { accept + "J/30", "合计/30" }));
+            Assert.That(rows("&singerName=&payStatus=" + Uri.EscapeDataString("未付费")), Is.EqualTo(new[] { accept + "/50", "合计/50" }));
+        }
+
+        [Test]
+        public void TheSurveyAndBuildersWorkIsCountedByUserAndBuilder()
+        {
+            string k = new Random().Next(100000, 999999).ToString(), order = "KS" + k, station = "站" + k, surveyor = "勘察员" + k;
+            Execute("insert into FLOW_GROUPS (名称, 类型) values (N'设计勘察', 2)");
+            Execute("insert into FLOW_USERS (名称) values (@p0)", surveyor);
+            Execute("insert into FLOW_USER_ROLE (用户ID, 机构ID) select max(用户ID), (select max(机构ID) from FLOW_GROUPS where 名称 = N'设计勘察') from FLOW_USERS where 名称 = @p0", surveyor);
+            Execute("insert into 户表报装工单表 (工单编号, 站点, 施工单位, 建议性质) values (@p0, @p1, @p2, @p3)", order, station, "施工队" + k, "性质" + k);
+            Execute("insert into 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间, 移交方向) values (@p0, N'勘察资料', @p1, '2024-05-01', 1), (@p0, N'现场勘察', @p1, '2024-05-02', 1), (@p0, N'现场勘察', @p1, '2024-05-03', 1), (@p0, N'设计图纸', @p1, '2024-05-04', 0)", order, surveyor);
+            JObject survey = JObject.Parse(Site.Get(Service + "KCSJWorksStatistic?area=&startDate=&endDate=&station=" + Uri.EscapeDataString(station)));
+            JArray counts = JArray.Parse((string)survey["getMe"][0]);
+            // A node counts once an order, a handover back not at all.
+            Assert.That(counts.Where(c => (string)c["处理人"] == surveyor || (string)c["处理人"] == "合计").Select(c => (string)c["勘察资料"] + (string)c["现场勘察"] + (string)c["设计图纸"] + "/" + (string)c["合计"]), Is.EqualTo(new[] { "110/2", "110/2" }), survey.ToString());
+
+            // The builders' orders by the nature of the works (dictionaries 户表工程性质 and 工程施工单位).
+            foreach (string parent in new[] { "户表工程性质", "工程施工单位" })
+                Execute("insert into SYSDATADICTIONARY (NODENAME, PARENTID) select @p0, 0 where not exists (select 1 from SYSDATADICTIONARY where NODENAME = @p0)", parent);
+            Execute("insert into SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) select @p0, @p0, NODEID from SYSDATADICTIONARY where NODENAME = N'户表工程性质'", "性质" + k);
+            Execute("insert into SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) select @p0, @p0, NODEID from SYSDATADICTIONARY where NODENAME = N'工程施工单位'", "施工队" + k);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号) values (@p0, 'C1'), (@p0, 'C2')", order);
+            string builders = Service + "Statistic/1/SGDWWorksStatistic?area=&station=&startDate=&endDate=&builder=" + Uri.EscapeDataString("施工队" + k) + "&type=";
+            string count(string type) => (string)JArray.Parse((string)JObject.Parse(Site.Get(builders + type))["jsonOrSql"]).Single(t => (string)t["工程性质"] == "性质" + k)["施工队" + k];
+            Assert.That(new[] { count(""), count(Uri.EscapeDataString("用户水表数")) }, Is.EqualTo(new[] { "1", "2" }));
+        }
+
+        [Test]
+        public void TheOrdersBudgetsAndTheirUnpaidContractSumsAreListed()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "YS" + r, accept = "YSSL" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 预算工程款, 预算人姓名, 预算时间, 签订合同工程款, 联系人) values (@p0, @p1, N'预算工程', 500, N'预算员', '2024-05-02', 300, N'联系人甲')", order, accept);
+            Execute("insert into 户表报装事件表 (工单编号, 受理时间) values (@p0, '2024-05-01')", order);
+            Execute("insert into 户表_用户付费信息表 (工单编号, 付费编号, 付费状态, 总计) values (@p0, 'F1', N'已付费', 120)", order);
+            JObject budgets = JObject.Parse(Site.Get(Service + "Statistic/1/GCYSStatistic?areaID=&stationID=&builderID=&YsStartDate=2024-05-01&YsEndDate=2024-05-31&projectTypeID=&acceptNo=" + accept + "&designerID=&pageIndex=1&pageSize=10&sortFields=&direction="));
+            Assert.That(budgets["getMe"].Select(b => (string)b["AcceptNo"] + "/" + (string)b["YsMan"]), Does.Contain(accept + "/预算员"), budgets.ToString());
+            JObject signed = JObject.Parse(Site.Get(Service + "Statistic/1/GCQFYHStatistic?areaID=&stationID=&projectTypeID=&acceptNo=" + accept + "&projectStatus=&SlstartDate=&SlendDate=&pageIndex=1&pageSize=10&sortFields=&direction=&workState=&sendStartDate=&sendEndDate="));
+            Assert.That((string)signed["getMe"][0]["收费总金额"] + "/" + (string)signed["getMe"][0]["欠费总金额"], Is.EqualTo("120/180"), signed.ToString());
+            // Budgeted outside the period: not listed.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "Statistic/1/GCYSStatistic?areaID=&stationID=&builderID=&YsStartDate=2024-06-01&YsEndDate=2024-06-30&projectTypeID=&acceptNo=" + accept + "&designerID=&pageIndex=1&pageSize=10&sortFields=&direction="))["totalRcdNum"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void AnApplicationsMaterialBudgetAndItsMaterialsIssuedAndReturnedAreSummed()
+        {
+            int k = new Random().Next(10000, 99999) * 10;
+            string apply = "MA" + k;
+            Execute("insert into AA_Project (id, Code, Name, 申请号) values (@p0, @p1, @p1, @p1)", k, apply);
+            Execute("insert into AA_Department (id, name) values (@p0, N'材料部')", k);
+            Execute("insert into AA_Unit (id, name) values (@p0, N'米')", k);
+            Execute("insert into AA_Inventory (id, name, specification) values (@p0, N'钢管', 'DN100'), (@p1, N'阀门', 'DN50')", k, k + 1);
+            Execute("insert into SA_SaleQuotation (id, iddepartment) values (@p0, @p0)", k);
+            Execute("insert into SA_SaleQuotation_b (idSaleQuotationDTO, idinventory, idunit, idproject, quantity, origDiscountPrice) values (@p0, @p0, @p0, @p0, 2, 10), (@p0, @p0, @p0, @p0, 3, 10), (@p0, @p1, @p0, @p0, 1, 7.5)", k, k + 1);
+            Execute("insert into AA_BusiType (id, name) values (@p0, N'材料领料'), (@p1, N'材料退料'), (@p2, N'调拨')", k, k + 1, k + 2);
+            Execute("insert into ST_RDRecord (id, idbusitype) values (@p0, @p0), (@p1, @p1), (@p2, @p2)", k, k + 1, k + 2);
+            Execute("insert into ST_RDRecord_b (idRDRecordDTO, idinventory, idunit, idproject, quantity, price, amount) values (@p0, @p0, @p0, @p0, 5, 10, 50), (@p1, @p0, @p0, @p0, -1, 10, -10), (@p2, @p1, @p0, @p0, 1, 7.5, 7.5)", k, k + 1, k + 2);
+            string ask = Service + "{0}?sortFields=&direction=&applyNo={1}&pageIndex=1&pageSize=";
+            JObject budget = JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", apply) + "10"));
+            Assert.That(budget["getMe"].Select(m => (string)m["名称"] + "/" + (double)m["数量"] + "/" + (double)m["总价"]).OrderBy(m => m), Is.EqualTo(new[] { "钢管/5/50", "阀门/1/7.5" }), budget.ToString());
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", apply) + "0"))["getMe"][0]["总价"], Is.EqualTo(57.5));
+            // Issued and returned, not other stock movements; their sum is issued less returned.
+            JObject used = JObject.Parse(Site.Get(string.Format(ask, "GetMaterialUsedInfoList", apply) + "10"));
+            Assert.That(used["getMe"].Select(m => (string)m["领退料类型"] + "/" + (double)m["总价"]).OrderBy(m => m), Is.EqualTo(new[] { "-1/-10", "1/50" }), used.ToString());
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialUsedInfoList", apply) + "0"))["getMe"][0]["总价"], Is.EqualTo(40));
+            // An application the materials system does not hold: nothing.
+            Assert.That((double)JObject.Parse(Site.Get(string.Format(ask, "GetMaterialBudgetInfoList", "MA-none") + "0"))["getMe"][0]["总价"], Is.EqualTo(0));
+        }
+
+        [Test]
+        public void ADepositedInstallationCaseIsListedInTheDepositBoxByItsDepositor()
+        {
+            // The flow 户表报装 as 029's hook test makes it (the same flow ID), an event of 户表报装事件表 and its case left deposited.
+            CaseFlows.Make(2910, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
+            string k = new Random().Next(100000, 999999).ToString(), eventName = "户表报装沉淀" + k, eventCode = "HC" + k;
+            Execute("insert into 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段) values (@p0, N'户表报装', N'户表报装事件表', N'工程名称')", eventName);
+            Execute("insert into 工单流程配置表 (流程名称, 办理页面) select N'户表报装', 'case.html' where not exists (select 1 from 工单流程配置表 where 流程名称 = N'户表报装')");
+            Execute("insert into 工单流程节点配置表 (流程名称, 节点名称, 操作类型) select N'户表报装', N'用户申请', N'处理' where not exists (select 1 from 工单流程节点配置表 where 流程名称 = N'户表报装' and 节点名称 = N'用户申请')");
+            string caseNo = CaseFlows.Open(2910, eventCode, eventName, "户表报装");
+            Execute("insert into 户表报装事件表 (事件编号, 事件名称, 工单编号, 事件状态, 上报人名称, 处理站点, 工程名称, 上报时间, 是否删除) values (@p0, @p1, @p2, N'处理中', N'测试甲', N'一站', N'沉淀工程', getdate(), 0)", eventCode, eventName, caseNo);
+            Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态, 沉淀意见) select (select isnull(max(沉淀ID), 0) + 1 from FLOW_DEPOIST), max(ID0), @p1, getdate(), 1, N'等资料' from LANDFLOWGLOB where 案件编号 = @p0", caseNo, UserA);
+            string box = Service + "CaseManage/GetCaseDepositBoxWithPagingForGL?pageSize=10&pageIndex=1&sortFields=ID0&direction=&businessType=&station=&projectState=&dateFrom=&dateTo=&eventInfo=" + caseNo + "&depositMan=";
+            JObject found = JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试甲")));
+            Assert.That(found["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["DepositOpinion"] + "/" + (string)c["ActiveName"] + "/" + (string)c["Summary"]), Is.EqualTo(new[] { caseNo + "/等资料/用户申请/沉淀工程" }), found.ToString());
+            // Another depositor's: not listed.
+            Assert.That(JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试乙")))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AnOrdersUsersAreNotSentTo3HBeforeItsCaseAsksForPayment()
+        {
+            string order = "SY" + new Random().Next(100000, 999999);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 表务类型) values (@p0, 'C1', N'新装')", order);
+            // No case of 户表报装 at 通知缴费: nothing is sent to the billing system; the sync and its repair answer success.
+            Assert.That((int)JObject.Parse(Site.Get(Service + "SyncUser3H?operUid=1&caseNo=" + order))["ResultCode"], Is.EqualTo(200));
+            Assert.That((int)JObject.Parse(Site.Get(Service + "FixSyncUser3H?caseNo=" + order))["ResultCode"], Is.EqualTo(200));
+        }
     }
 }
