@@ -71,5 +71,92 @@ namespace CityInterface.Tests
             JToken refused = JsonService.Get("soldafen", "SetArea2Type?areaId=" + (area + 100000) + "&checkedflag=true&type=" + JsonService.Q("巡检") + "&uid=" + id + "&userName=x");
             Assert.That((string)refused["statusCode"] + " " + (string)refused["errMsg"], Is.EqualTo("0001 当前区域异常"));
         }
+    
+
+        private static string Text(string query)
+        {
+            return (string)JsonService.Get("soldafen", query);
+        }
+
+        /// <summary>
+        /// A wrong work order is finished in the workflow (no step left in hand) and its state set ended; a number
+        /// the workflow does not hold changes nothing.
+        /// </summary>
+        [Test]
+        public void AWrongCaseIsClosedAndAnUnknownOneIsLeft()
+        {
+            const int flow = 7703;
+            CaseFlows.Make(flow, "错单流程077", new[] { "受理", "办结" }, "AB");
+            string eventCode = "E77" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string caseNo = CaseFlows.Open(flow, eventCode, "错单077", "错单流程077");
+            Assert.That(Text("CloseErrCase?caseNo=" + caseNo), Is.Empty);
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo)), Is.EqualTo(0));
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", caseNo)), Is.EqualTo(1));
+            string unknown = eventCode + "-x";
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p0, N'错单077', N'错单流程077', 0)", unknown);
+            Assert.That(Text("CloseErrCase?caseNo=" + unknown), Is.Empty);
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", unknown)), Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// A hidden danger event in hand whose work order has left the flow is flagged deleted; one with no station is
+        /// skipped.
+        /// </summary>
+        [Test]
+        public void AHiddenDangerWhoseOrderLeftTheFlowIsDeletedAndOneWithoutStationIsSkipped()
+        {
+            string code = "YH77" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            foreach (string e in new[] { code, code + "-s" })
+            {
+                Execute("INSERT INTO 绍兴隐患事件表 (事件编号, 事件状态, 处理站点, 是否删除) VALUES (@p0, N'处理中', @p1, 0)", e, e == code ? "站" + code : "");
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'隐患', N'隐患流程', 0)", e, "W" + e);
+                Assert.That(Text("YHSJ/AutoFixYHHandMan?eventCode=" + e), Is.Empty);
+            }
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否删除 FROM 绍兴隐患事件表 WHERE 事件编号 = @p0", code)), Is.EqualTo(1));
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否删除 FROM 绍兴隐患事件表 WHERE 事件编号 = @p0", code + "-s")), Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// The reporter's department of an event in a configured event table is set to its top-level department; one
+        /// under no top-level department is left.
+        /// </summary>
+        [Test]
+        public void AnEventsSecondLevelDepartmentBecomesItsTopLevelOne()
+        {
+            int id = new Random().Next(7710000, 7799999);
+            const string events = "S77_上报事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 nvarchar(50), 上报人部门 nvarchar(100))");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, @p1, 1, @p2), (@p3, @p4, 2, @p5), (@p6, @p7, 2, @p8)",
+                id, "司" + id, "S" + id, id + 1, "科" + id, "S" + id + "01", id + 2, "办" + id, "X" + id);
+            Execute("INSERT INTO " + events + " (事件编号, 上报人部门) VALUES (@p0, @p1), (@p2, @p3)", "D" + id, "科" + id, "D" + id + "-x", "办" + id);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, @p1)", "部门事件" + id, events);
+            try
+            {
+                Assert.That(Text("EVENT/UpdateDep2OneLeveDep"), Is.Empty);
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", "部门事件" + id);
+            }
+            Assert.That(Scalar("SELECT 上报人部门 FROM " + events + " WHERE 事件编号 = @p0", "D" + id), Is.EqualTo("司" + id));
+            Assert.That(Scalar("SELECT 上报人部门 FROM " + events + " WHERE 事件编号 = @p0", "D" + id + "-x"), Is.EqualTo("办" + id));
+        }
+
+        /// <summary>
+        /// A hydrant task point fed back on 2020-04-14/15 is pointed at a copy of its feedback in the hydrant records; one
+        /// fed back on another day is left.
+        /// </summary>
+        [Test]
+        public void AHydrantFeedbackOfTheFixedDaysIsCopiedAndOthersAreLeft()
+        {
+            string gis = "XF" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int feedback = Convert.ToInt32(Scalar("INSERT INTO 巡检消防栓新记录表 (GIS图层, GIS编号, 备注, 出水情况) VALUES (N'消防栓', @p0, N'完好', N'正常'); SELECT SCOPE_IDENTITY()", gis));
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (LayerName, FieldValue, FeedbackID, FeedbackTime) VALUES (N'消防栓', @p0, @p1, '2020-04-15 09:00:00'), (N'消防栓', @p2, @p1, '2020-04-17 09:00:00')",
+                gis, feedback, gis + "-late");
+            Assert.That(Text("FixxfsPatrolData"), Is.Empty);
+            Assert.That(Scalar("SELECT r.GIS编号 + '|' + r.备注 + '|' + r.出水情况 FROM CIV_PATROL_TASK_POINT p JOIN 巡检消防栓记录表 r ON r.ID = p.FeedbackID WHERE p.FieldValue = @p0", gis),
+                Is.EqualTo(gis + "|完好|正常"));
+            Assert.That(Convert.ToInt32(Scalar("SELECT FeedbackID FROM CIV_PATROL_TASK_POINT WHERE FieldValue = @p0", gis + "-late")), Is.EqualTo(feedback));
+        }
     }
 }

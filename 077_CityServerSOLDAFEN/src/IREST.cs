@@ -134,6 +134,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "Statistics/GetPumpStationFeedbackInfoList?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&department={department}&pumpName={pumpName}&eventInfo={eventInfo}&dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<PumpStationFeedbackInfo> GetPumpStationFeedbackInfoList(string pageSize, string pageIndex, string sortFields, string direction, string department, string pumpName, string eventInfo, string dateFrom, string dateTo);
 
@@ -143,6 +144,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetPumpStationDayTableList?dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<PumpStationRunDayTable> GetPumpStationDayTableList(string dateFrom, string dateTo);
         /// <summary>
@@ -151,6 +153,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="dateFrom"></param>
         /// <param name="dateTo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetPumpStationTargetDayTableList?dateFrom={dateFrom}&dateTo={dateTo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<PumpStationTargetDayTable> GetPumpStationTargetDayTableList(string dateFrom, string dateTo);
         /// <summary>
@@ -158,6 +161,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="items"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "DeletePumInfo", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Status DeletePumInfo(List<PumpStationFeedbackInfo> items);
         /// <summary>
@@ -167,6 +171,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="dateMonth"></param>
         /// <param name="department"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetPumpStationMonthTableList?dateYear={dateYear}&dateMonth={dateMonth}&department={department}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<PumpStationMonthTable> GetPumpStationMonthTableList(string dateYear,string dateMonth,string department);
         /// <summary>
@@ -175,6 +180,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="tableName"></param>
         /// <param name="id"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "ExportPupmStationDetailInfo?tableName={tableName}&id={id}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<string> ExportPupmStationDetailInfo(string tableName,string id);
         #endregion
@@ -184,6 +190,7 @@ namespace CityServer.SOLDAFEN
         /// 将旧的区域类型数据更新到新的区域类型
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "OldArea2New", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string OldArea2New();
 
@@ -191,6 +198,7 @@ namespace CityServer.SOLDAFEN
         /// 将旧的巡检任务表的数据更新到新表中
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "OldPatrolData2NewTable", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string OldPatrolData2NewTable();
 
@@ -198,6 +206,7 @@ namespace CityServer.SOLDAFEN
         /// 将旧的巡检反馈图斑数据更新到新表中
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "OldPatrolFeedBackData2NewTable?fbTables={fbTables}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string OldPatrolFeedBackData2NewTable(string fbTables);
 
@@ -205,6 +214,7 @@ namespace CityServer.SOLDAFEN
         /// 将文本巡检数据更新到新的数据表中
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "PSPatrolData2NewTable", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string PSPatrolData2NewTable();
 
@@ -212,6 +222,7 @@ namespace CityServer.SOLDAFEN
         /// 更新阀门编码信息
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "UpdateValveCode", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string UpdateValveCode();
 
@@ -220,6 +231,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="caseNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "CloseErrCase?caseNo={caseNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string CloseErrCase(string caseNo);
         #endregion
@@ -246,6 +258,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="eventCode"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "YHSJ/AutoFixYHHandMan?eventCode={eventCode}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string AutoFixYHHandMan(string eventCode);
 
@@ -253,6 +266,7 @@ namespace CityServer.SOLDAFEN
         /// 对养护数据中部门是二级部门的修复为一级部门
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "EVENT/UpdateDep2OneLeveDep", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string UpdateDep2OneLeveDep();
         #region 反馈表信息
@@ -263,6 +277,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="bizName"></param>
         /// <param name="caseNo"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetFeedbackTableInfoWithNewestData?bizName={bizName}&caseNo={caseNo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<TelnoDex.FlowNodeMeta> GetTableInfoWithNewestFeedbackData(string bizName, string caseNo);
         #endregion
@@ -270,6 +285,7 @@ namespace CityServer.SOLDAFEN
         /// 修复讯飞巡检数据的几个字段
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "FixxfsPatrolData", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string FixxfsPatrolData();
 
@@ -366,6 +382,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="nodeName"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetSecondNodeList?nodeName={nodeName}&firstNodeName={firstNodeName}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<CityWorkFlow.Entity.DataDict> GetSecondNodeList(string nodeName, string firstNodeName);
 
@@ -373,6 +390,7 @@ namespace CityServer.SOLDAFEN
         /// <para>获取一级节点对应的处理部门信息</para>
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetDeptName?firstNode={firstNode}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<string> GetDeptName(string firstNode);
 
@@ -380,6 +398,7 @@ namespace CityServer.SOLDAFEN
         /// 保存一级节点数据
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "saveFirstNode?parentName={parentName}&nodeInfo={nodeInfo}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Status saveFirstNode(string parentName , string nodeInfo);
 
@@ -388,6 +407,7 @@ namespace CityServer.SOLDAFEN
         /// </summary>
         /// <param name="deptName"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetDeptUserName?deptName={deptName}&nodeName={nodeName}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<UserTree> GetDeptUserName(string deptName,string nodeName);
 
@@ -398,6 +418,7 @@ namespace CityServer.SOLDAFEN
         /// <param name="nodeName"></param>
         /// <param name="nodeValue"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "saveSecondNode?parentName={parentName}&nodeName={nodeName}&nodeValue={nodeValue}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Status saveSecondNode(string parentName, string nodeName, string nodeValue);
 
@@ -405,6 +426,7 @@ namespace CityServer.SOLDAFEN
         /// 更新二级节点
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "updateSecondNode", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Status updateSecondNode();
 

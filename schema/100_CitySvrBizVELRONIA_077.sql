@@ -1,0 +1,3 @@
+-- 077's AutoFixYHHandMan: a hidden danger event whose work order has left the flow is flagged deleted (是否删除), and
+-- only events not deleted are taken.
+ALTER TABLE 绍兴隐患事件表 ADD 是否删除 int;
