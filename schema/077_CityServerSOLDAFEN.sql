@@ -39,3 +39,52 @@ CREATE TABLE 巡检消防栓新记录表 (
 );
 ALTER TABLE [巡检消防栓记录表] ADD 备注 nvarchar(500), 拍照 nvarchar(1000), GIS坐标 nvarchar(100), 反馈坐标 nvarchar(100), 反馈距离 nvarchar(50),
     堆压 nvarchar(50), 进水阀 nvarchar(50), 出水情况 nvarchar(50), 阀门井所处环境 nvarchar(200), 现场情况 nvarchar(500);
+
+-- The binocular cameras' tasks, tracks, events and the events' pipe distances (cameraDB, here the main database), in the
+-- column order of the sync's inserts; the lists read them, ReadCameraEvent sets the events read.
+CREATE TABLE 双目摄像头任务表 (
+    TASKID nvarchar(50),
+    TASKNAME nvarchar(200),
+    STARTTIME nvarchar(50),
+    ENDTIME nvarchar(50),
+    CAR nvarchar(50),
+    TASKSTATUS nvarchar(10),
+    CREATETIME nvarchar(50),
+    UPDATETIME nvarchar(50)
+);
+CREATE TABLE 双目摄像头轨迹表 (
+    TASKID nvarchar(50),
+    FRAME nvarchar(50),
+    ADDRESS nvarchar(200),
+    LAT nvarchar(50),
+    LON nvarchar(50),
+    X nvarchar(50),
+    Y nvarchar(50),
+    GPSTIME nvarchar(50)
+);
+CREATE TABLE 双目摄像头事件表 (
+    EVENTID nvarchar(50),
+    TASKID nvarchar(50),
+    STARTFRAME nvarchar(50),
+    ENDFRAME nvarchar(50),
+    LAT nvarchar(50),
+    LON nvarchar(50),
+    X nvarchar(50),
+    Y nvarchar(50),
+    GPSTIME nvarchar(50),
+    TYPE nvarchar(50),
+    SORTNO nvarchar(50),
+    CAR nvarchar(50),
+    ISWARN nvarchar(10),
+    DISTANCE nvarchar(50),
+    WARNDISTANCE nvarchar(50),
+    IsRead int,
+    CREATETIME nvarchar(50)
+);
+CREATE TABLE 双目摄像头管段距离表 (
+    EVENTID nvarchar(50),
+    LAYERID nvarchar(50),
+    LAYERNAME nvarchar(200),
+    WARNKEY nvarchar(100),
+    WARNDISTANCE nvarchar(50)
+);

@@ -158,5 +158,31 @@ namespace CityInterface.Tests
                 Is.EqualTo(gis + "|完好|正常"));
             Assert.That(Convert.ToInt32(Scalar("SELECT FeedbackID FROM CIV_PATROL_TASK_POINT WHERE FieldValue = @p0", gis + "-late")), Is.EqualTo(feedback));
         }
+    
+
+        /// <summary>
+        /// A binocular camera's finished task is listed with its warnings' images, its located track points and its events
+        /// with their pipe distances, and reading the events sets them read; a task of another state is not listed.
+        /// </summary>
+        [Test]
+        public void ACameraTaskIsListedWithItsTrackAndEventsWhichAreThenRead()
+        {
+            string task = "CT" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 双目摄像头任务表 VALUES (@p0, @p1, '2031-05-01 08:00:00', '2031-05-01 09:00:00', N'车1', '5', '2031-05-01 07:00:00', '2031-05-01 09:30:00')", task, "巡" + task);
+            Execute("INSERT INTO 双目摄像头轨迹表 VALUES (@p0, 'f1', N'甲路', '30.1', '120.2', '81230', '52310', '2031-05-01 08:10:00'), (@p0, 'f2', N'乙路', '', '', '0', '0', '2031-05-01 08:20:00')", task);
+            Execute("INSERT INTO 双目摄像头事件表 VALUES (@p0, @p1, 'f1', 'f9', '30.1', '120.2', '81230', '52310', '2031-05-01 08:10:00', N'占压', '1', N'车1', '1', '3', '5', 0, '2031-05-01 08:10:00')", task + "-e", task);
+            Execute("INSERT INTO 双目摄像头管段距离表 VALUES (@p0, '2', N'给水管', 'k', '5')", task + "-e");
+            string list = "GetCameraTaskList?taskStatus={0}&pageIndex=1&pageSize=10&searchInfo=" + task + "&sTimeF=&sTimeT=&eTimeF=&eTimeT=&cTimeF=&cTimeT=&uTimeF=&uTimeT=";
+            XElement tasks = Call(string.Format(list, "5"));
+            XElement found = tasks.Descendants().Single(d => d.Name.LocalName == "CameraTask");
+            Assert.That(new[] { V(found, "taskStatus"), V(found, "warningCount") }, Is.EqualTo(new[] { "结束", "1" }));
+            Assert.That(V(found, "warningImg"), Does.EndWith("/ai/" + task + "/f9.jpg"));
+            Assert.That(Call(string.Format(list, "1")).Descendants().Count(d => d.Name.LocalName == "CameraTask"), Is.EqualTo(0));
+            Assert.That(Call("GetCameraTraceList?taskId=" + task).Descendants().Where(d => d.Name.LocalName == "frame").Select(d => d.Value), Is.EqualTo(new[] { "f1" }));
+            XElement ev = Call("GetCameraEventList?taskId=" + task).Descendants().Single(d => d.Name.LocalName == "CameraEvent");
+            Assert.That(new[] { V(ev, "type"), V(ev, "layerName"), V(ev, "eImg").Substring(V(ev, "eImg").IndexOf("/ai/")) }, Is.EqualTo(new[] { "占压", "给水管", "/ai/" + task + "/f9.jpg" }));
+            Call("ReadCameraEvent");
+            Assert.That(Convert.ToInt32(Scalar("SELECT IsRead FROM 双目摄像头事件表 WHERE EVENTID = @p0", task + "-e")), Is.EqualTo(1));
+        }
     }
 }
