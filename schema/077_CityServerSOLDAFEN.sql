@@ -88,3 +88,26 @@ CREATE TABLE 双目摄像头管段距离表 (
     WARNKEY nvarchar(100),
     WARNDISTANCE nvarchar(50)
 );
+
+-- The patrol robot's tasks (robotDB, here the main database), in the column order of the sync's insert (the equipment
+-- lists as JSON); GetRobotPatrolTask lists them.
+CREATE TABLE 机器人巡检任务表 (
+    taskid nvarchar(50),
+    taskname nvarchar(200),
+    starttime nvarchar(50),
+    endtime nvarchar(50),
+    totaltime nvarchar(50),
+    taskstate nvarchar(20),
+    taskstateValue nvarchar(50),
+    taskallnum int,
+    taskfinishednum int,
+    taskunfinishednum int,
+    normalnum int,
+    alarmdnum int,
+    unrecognizednum int,
+    temprature nvarchar(50),
+    humidity nvarchar(50),
+    normalList nvarchar(max),
+    alarmList nvarchar(max),
+    unrecognizedList nvarchar(max)
+);

@@ -184,5 +184,25 @@ namespace CityInterface.Tests
             Call("ReadCameraEvent");
             Assert.That(Convert.ToInt32(Scalar("SELECT IsRead FROM 双目摄像头事件表 WHERE EVENTID = @p0", task + "-e")), Is.EqualTo(1));
         }
+    
+
+        /// <summary>
+        /// A patrol robot's task is listed by its state and name with its counts and equipment; one of another state is not.
+        /// </summary>
+        [Test]
+        public void ARobotsPatrolTaskIsListedByStateAndName()
+        {
+            // The robot interface's configuration, which the robot jobs read first (its server is not called by the list).
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 7790 AND 7793");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (7790, '-1', N'机器人巡检接口配置', ''), " +
+                    "(7791, '7790', N'请求Url', 'http://127.0.0.1:20002'), (7792, '7790', N'用户名', 'robot'), (7793, '7790', N'密码', 'robot')");
+            string task = "RT" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 机器人巡检任务表 VALUES (@p0, @p1, '2031-06-01 08:00:00', '2031-06-01 09:00:00', '60', '5', N'已验收', 3, 3, 0, 2, 1, 0, '25', '60', '[]', @p2, '[]')",
+                task, "泵房" + task, "[{\"devicename\":\"电机\",\"status\":\"异常\",\"tem\":81.5}]");
+            string list = "GetRobotPatrolTask?pageIndex=1&pageSize=10&sortField=&desc=&sTimeF=&sTimeT=&eTimeF=&eTimeT=&taskStatus={0}&taskInfo=" + task;
+            XElement found = Call(string.Format(list, "5")).Descendants().Single(d => d.Name.LocalName == "TaskInfoModal2");
+            Assert.That(new[] { V(found, "taskname"), V(found, "alarmdnum"), V(found, "devicename") }, Is.EqualTo(new[] { "泵房" + task, "1", "电机" }));
+            Assert.That(Call(string.Format(list, "2")).Descendants().Count(d => d.Name.LocalName == "TaskInfoModal2"), Is.EqualTo(0));
+        }
     }
 }
