@@ -204,5 +204,37 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(found, "taskname"), V(found, "alarmdnum"), V(found, "devicename") }, Is.EqualTo(new[] { "泵房" + task, "1", "电机" }));
             Assert.That(Call(string.Format(list, "2")).Descendants().Count(d => d.Name.LocalName == "TaskInfoModal2"), Is.EqualTo(0));
         }
+    
+
+        /// <summary>
+        /// A maintenance area with a live sub-area is told to have children, one without is not; a kind the job does not
+        /// know is refused.
+        /// </summary>
+        [Test]
+        public void AMaintenanceAreaHasChildrenWhenALiveSubAreaNamesIt()
+        {
+            string name = "养" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 上级区域ID, IsExist) VALUES (@p0, 0, 1)", name);
+            int parent = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM 设备养护区域表 WHERE 区域名称 = @p0", name));
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 上级区域ID, IsExist) VALUES (@p0, @p1, 1)", name + "-1", parent);
+            Func<int, string, JToken> has = (id, type) => JsonService.Get("soldafen", "GetAreaHasChild?id=" + id + "&type=" + JsonService.Q(type));
+            Assert.That((int)has(parent, "养护")["getMe"].Single(), Is.EqualTo(1));
+            Assert.That((int)has(parent + 1, "养护")["getMe"].Single(), Is.EqualTo(0));
+            Assert.That((string)has(parent, "其他")["say"]["statusCode"], Is.EqualTo("0001"));
+        }
+
+        /// <summary>
+        /// The hidden danger watchers listed are the users of the 隐患盯防 unit; a user of another unit is not.
+        /// </summary>
+        [Test]
+        public void TheHiddenDangerWatchersAreTheUsersOfTheirUnit()
+        {
+            int id = new Random().Next(7800000, 7899999);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (@p0, @p1, @p1), (@p2, @p3, @p3)", id, "盯" + id, id + 1, "别" + id);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'隐患盯防', 2), (@p1, @p2, 2)", id, id + 1, "别组" + id);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0), (@p1, @p1)", id, id + 1);
+            JToken people = JsonService.Get("soldafen", "YHReportForm/GetPeopleList");
+            Assert.That(people.Select(p => (string)p), Does.Contain("盯" + id).And.Not.Contain("别" + id));
+        }
     }
 }
