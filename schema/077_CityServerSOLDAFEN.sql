@@ -111,3 +111,29 @@ CREATE TABLE 机器人巡检任务表 (
     alarmList nvarchar(max),
     unrecognizedList nvarchar(max)
 );
+
+-- The patrol management platform's areas and their key points (SX_AREA_MANAGE, SX_AREA_KEYPOINT): AddNewArea writes them,
+-- GetAreaHasChild reads an area's live sub-areas, setting an area patrolled marks its 巡检.
+CREATE TABLE SX_AREA_MANAGE (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(200),
+    PathPolygon nvarchar(max),
+    AreaPolygon nvarchar(max),
+    AreaType int,
+    station nvarchar(500),
+    UserIDs nvarchar(500),
+    UserNames nvarchar(500),
+    ParentID int,
+    IsExist int,
+    Area float,
+    巡检 int
+);
+CREATE TABLE SX_AREA_KEYPOINT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Geometry nvarchar(max),
+    AreaID int,
+    AreaName nvarchar(200),
+    Class nvarchar(100),
+    LayerName nvarchar(100),
+    Remark nvarchar(500)
+);

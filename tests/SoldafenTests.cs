@@ -236,5 +236,28 @@ namespace CityInterface.Tests
             JToken people = JsonService.Get("soldafen", "YHReportForm/GetPeopleList");
             Assert.That(people.Select(p => (string)p), Does.Contain("盯" + id).And.Not.Contain("别" + id));
         }
+    
+
+        /// <summary>
+        /// A new area is written with its size and key points and its parent then has a child; a second area of the same
+        /// name is refused.
+        /// </summary>
+        [Test]
+        public void ANewAreaIsWrittenWithItsKeyPointsAndASameNamedOneIsRefused()
+        {
+            string name = "区" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Func<string, int, JToken> add = (n, parent) => JsonService.Post("soldafen", "AddNewArea", "Name=" + Uri.EscapeDataString(n) + "&ParentID=" + parent +
+                "&PathPolygon=&AreaPolygon=" + Uri.EscapeDataString("{\"rings\":[[[0,0],[10,0],[10,10],[0,10]]]}") + "&AreaType=1&UserIDs=&UserNames=&Points=&Station=" +
+                "&KeyPoints=" + Uri.EscapeDataString("[{\"Geometry\":\"1,2\",\"Class\":\"阀门\",\"LayerName\":\"阀门\",\"Remark\":\"r\"}]") + "&isDutyStation=0",
+                "application/x-www-form-urlencoded");
+            JToken parentArea = add(name, 0)["getMe"].Single();
+            int parentId = (int)parentArea["ID"];
+            Assert.That((double)parentArea["Area"], Is.EqualTo(100));
+            Assert.That(Scalar("SELECT Class FROM SX_AREA_KEYPOINT WHERE AreaID = @p0", parentId), Is.EqualTo("阀门"));
+            Assert.That((string)add(name + "-1", parentId)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((int)JsonService.Get("soldafen", "GetAreaHasChild?id=" + parentId + "&type=" + JsonService.Q("巡检"))["getMe"].Single(), Is.EqualTo(1));
+            JToken refused = add(name, 0);
+            Assert.That((string)refused["say"]["statusCode"] + " " + (string)refused["say"]["errMsg"], Is.EqualTo("0001 已存在同名区域,请更换名称再进行保存"));
+        }
     }
 }
