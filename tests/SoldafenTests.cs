@@ -259,5 +259,23 @@ namespace CityInterface.Tests
             JToken refused = add(name, 0);
             Assert.That((string)refused["say"]["statusCode"] + " " + (string)refused["say"]["errMsg"], Is.EqualTo("0001 已存在同名区域,请更换名称再进行保存"));
         }
+    
+
+        /// <summary>
+        /// The temporary repair and leak events reported within 50 of a place are given with their kinds and times, oldest
+        /// first; one farther is not.
+        /// </summary>
+        [Test]
+        public void TheEventsNearAPlaceAreGivenWithTheirKindsAndTimes()
+        {
+            string code = "ET" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            double x = new Random().Next(900000, 990000);
+            Execute("INSERT INTO 绍兴临时事件表 (事件编号, 类型, 坐标位置, 上报时间) VALUES (@p0, N'漏水', @p1, '2031-07-02 10:00:00'), (@p2, N'爆管', @p3, '2031-07-03 10:00:00')",
+                code, x + ",62310", code + "-far", (x + 100) + ",62310");
+            Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 漏点类型, 坐标位置, 上报时间) VALUES (@p0, N'明漏', @p1, '2031-07-01 10:00:00')", code + "-leak", (x + 30) + ",62310");
+            JToken times = JsonService.Get("soldafen", "CaseManage/GetEventTypeTime?geometry=" + Uri.EscapeDataString("{\"x\":" + x + ",\"y\":62310}"))["getMe"];
+            Assert.That(times.Select(t => (string)t["type"]), Is.EqualTo(new[] { "明漏", "漏水" }));
+            Assert.That((string)times[0]["time"], Does.Contain("2031"));
+        }
     }
 }
