@@ -71,5 +71,211 @@ namespace CityInterface.Tests
             JToken refused = JsonService.Get("soldafen", "SetArea2Type?areaId=" + (area + 100000) + "&checkedflag=true&type=" + JsonService.Q("巡检") + "&uid=" + id + "&userName=x");
             Assert.That((string)refused["statusCode"] + " " + (string)refused["errMsg"], Is.EqualTo("0001 当前区域异常"));
         }
+    
+
+        private static string Text(string query)
+        {
+            return (string)JsonService.Get("soldafen", query);
+        }
+
+        /// <summary>
+        /// A wrong work order is finished in the workflow (no step left in hand) and its state set ended; a number
+        /// the workflow does not hold changes nothing.
+        /// </summary>
+        [Test]
+        public void AWrongCaseIsClosedAndAnUnknownOneIsLeft()
+        {
+            const int flow = 7703;
+            CaseFlows.Make(flow, "错单流程077", new[] { "受理", "办结" }, "AB");
+            string eventCode = "E77" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string caseNo = CaseFlows.Open(flow, eventCode, "错单077", "错单流程077");
+            Assert.That(Text("CloseErrCase?caseNo=" + caseNo), Is.Empty);
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo)), Is.EqualTo(0));
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", caseNo)), Is.EqualTo(1));
+            string unknown = eventCode + "-x";
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p0, N'错单077', N'错单流程077', 0)", unknown);
+            Assert.That(Text("CloseErrCase?caseNo=" + unknown), Is.Empty);
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", unknown)), Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// A hidden danger event in hand whose work order has left the flow is flagged deleted; one with no station is
+        /// skipped.
+        /// </summary>
+        [Test]
+        public void AHiddenDangerWhoseOrderLeftTheFlowIsDeletedAndOneWithoutStationIsSkipped()
+        {
+            string code = "YH77" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            foreach (string e in new[] { code, code + "-s" })
+            {
+                Execute("INSERT INTO 绍兴隐患事件表 (事件编号, 事件状态, 处理站点, 是否删除) VALUES (@p0, N'处理中', @p1, 0)", e, e == code ? "站" + code : "");
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'隐患', N'隐患流程', 0)", e, "W" + e);
+                Assert.That(Text("YHSJ/AutoFixYHHandMan?eventCode=" + e), Is.Empty);
+            }
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否删除 FROM 绍兴隐患事件表 WHERE 事件编号 = @p0", code)), Is.EqualTo(1));
+            Assert.That(Convert.ToInt32(Scalar("SELECT 是否删除 FROM 绍兴隐患事件表 WHERE 事件编号 = @p0", code + "-s")), Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// The reporter's department of an event in a configured event table is set to its top-level department; one
+        /// under no top-level department is left.
+        /// </summary>
+        [Test]
+        public void AnEventsSecondLevelDepartmentBecomesItsTopLevelOne()
+        {
+            int id = new Random().Next(7710000, 7799999);
+            const string events = "S77_上报事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 nvarchar(50), 上报人部门 nvarchar(100))");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, @p1, 1, @p2), (@p3, @p4, 2, @p5), (@p6, @p7, 2, @p8)",
+                id, "司" + id, "S" + id, id + 1, "科" + id, "S" + id + "01", id + 2, "办" + id, "X" + id);
+            Execute("INSERT INTO " + events + " (事件编号, 上报人部门) VALUES (@p0, @p1), (@p2, @p3)", "D" + id, "科" + id, "D" + id + "-x", "办" + id);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (@p0, @p1)", "部门事件" + id, events);
+            try
+            {
+                Assert.That(Text("EVENT/UpdateDep2OneLeveDep"), Is.Empty);
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", "部门事件" + id);
+            }
+            Assert.That(Scalar("SELECT 上报人部门 FROM " + events + " WHERE 事件编号 = @p0", "D" + id), Is.EqualTo("司" + id));
+            Assert.That(Scalar("SELECT 上报人部门 FROM " + events + " WHERE 事件编号 = @p0", "D" + id + "-x"), Is.EqualTo("办" + id));
+        }
+
+        /// <summary>
+        /// A hydrant task point fed back on 2020-04-14/15 is pointed at a copy of its feedback in the hydrant records; one
+        /// fed back on another day is left.
+        /// </summary>
+        [Test]
+        public void AHydrantFeedbackOfTheFixedDaysIsCopiedAndOthersAreLeft()
+        {
+            string gis = "XF" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int feedback = Convert.ToInt32(Scalar("INSERT INTO 巡检消防栓新记录表 (GIS图层, GIS编号, 备注, 出水情况) VALUES (N'消防栓', @p0, N'完好', N'正常'); SELECT SCOPE_IDENTITY()", gis));
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (LayerName, FieldValue, FeedbackID, FeedbackTime) VALUES (N'消防栓', @p0, @p1, '2020-04-15 09:00:00'), (N'消防栓', @p2, @p1, '2020-04-17 09:00:00')",
+                gis, feedback, gis + "-late");
+            Assert.That(Text("FixxfsPatrolData"), Is.Empty);
+            Assert.That(Scalar("SELECT r.GIS编号 + '|' + r.备注 + '|' + r.出水情况 FROM CIV_PATROL_TASK_POINT p JOIN 巡检消防栓记录表 r ON r.ID = p.FeedbackID WHERE p.FieldValue = @p0", gis),
+                Is.EqualTo(gis + "|完好|正常"));
+            Assert.That(Convert.ToInt32(Scalar("SELECT FeedbackID FROM CIV_PATROL_TASK_POINT WHERE FieldValue = @p0", gis + "-late")), Is.EqualTo(feedback));
+        }
+    
+
+        /// <summary>
+        /// A binocular camera's finished task is listed with its warnings' images, its located track points and its events
+        /// with their pipe distances, and reading the events sets them read; a task of another state is not listed.
+        /// </summary>
+        [Test]
+        public void ACameraTaskIsListedWithItsTrackAndEventsWhichAreThenRead()
+        {
+            string task = "CT" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 双目摄像头任务表 VALUES (@p0, @p1, '2031-05-01 08:00:00', '2031-05-01 09:00:00', N'车1', '5', '2031-05-01 07:00:00', '2031-05-01 09:30:00')", task, "巡" + task);
+            Execute("INSERT INTO 双目摄像头轨迹表 VALUES (@p0, 'f1', N'甲路', '30.1', '120.2', '81230', '52310', '2031-05-01 08:10:00'), (@p0, 'f2', N'乙路', '', '', '0', '0', '2031-05-01 08:20:00')", task);
+            Execute("INSERT INTO 双目摄像头事件表 VALUES (@p0, @p1, 'f1', 'f9', '30.1', '120.2', '81230', '52310', '2031-05-01 08:10:00', N'占压', '1', N'车1', '1', '3', '5', 0, '2031-05-01 08:10:00')", task + "-e", task);
+            Execute("INSERT INTO 双目摄像头管段距离表 VALUES (@p0, '2', N'给水管', 'k', '5')", task + "-e");
+            string list = "GetCameraTaskList?taskStatus={0}&pageIndex=1&pageSize=10&searchInfo=" + task + "&sTimeF=&sTimeT=&eTimeF=&eTimeT=&cTimeF=&cTimeT=&uTimeF=&uTimeT=";
+            XElement tasks = Call(string.Format(list, "5"));
+            XElement found = tasks.Descendants().Single(d => d.Name.LocalName == "CameraTask");
+            Assert.That(new[] { V(found, "taskStatus"), V(found, "warningCount") }, Is.EqualTo(new[] { "结束", "1" }));
+            Assert.That(V(found, "warningImg"), Does.EndWith("/ai/" + task + "/f9.jpg"));
+            Assert.That(Call(string.Format(list, "1")).Descendants().Count(d => d.Name.LocalName == "CameraTask"), Is.EqualTo(0));
+            Assert.That(Call("GetCameraTraceList?taskId=" + task).Descendants().Where(d => d.Name.LocalName == "frame").Select(d => d.Value), Is.EqualTo(new[] { "f1" }));
+            XElement ev = Call("GetCameraEventList?taskId=" + task).Descendants().Single(d => d.Name.LocalName == "CameraEvent");
+            Assert.That(new[] { V(ev, "type"), V(ev, "layerName"), V(ev, "eImg").Substring(V(ev, "eImg").IndexOf("/ai/")) }, Is.EqualTo(new[] { "占压", "给水管", "/ai/" + task + "/f9.jpg" }));
+            Call("ReadCameraEvent");
+            Assert.That(Convert.ToInt32(Scalar("SELECT IsRead FROM 双目摄像头事件表 WHERE EVENTID = @p0", task + "-e")), Is.EqualTo(1));
+        }
+    
+
+        /// <summary>
+        /// A patrol robot's task is listed by its state and name with its counts and equipment; one of another state is not.
+        /// </summary>
+        [Test]
+        public void ARobotsPatrolTaskIsListedByStateAndName()
+        {
+            // The robot interface's configuration, which the robot jobs read first (its server is not called by the list).
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 7790 AND 7793");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (7790, '-1', N'机器人巡检接口配置', ''), " +
+                    "(7791, '7790', N'请求Url', 'http://127.0.0.1:20002'), (7792, '7790', N'用户名', 'robot'), (7793, '7790', N'密码', 'robot')");
+            string task = "RT" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 机器人巡检任务表 VALUES (@p0, @p1, '2031-06-01 08:00:00', '2031-06-01 09:00:00', '60', '5', N'已验收', 3, 3, 0, 2, 1, 0, '25', '60', '[]', @p2, '[]')",
+                task, "泵房" + task, "[{\"devicename\":\"电机\",\"status\":\"异常\",\"tem\":81.5}]");
+            string list = "GetRobotPatrolTask?pageIndex=1&pageSize=10&sortField=&desc=&sTimeF=&sTimeT=&eTimeF=&eTimeT=&taskStatus={0}&taskInfo=" + task;
+            XElement found = Call(string.Format(list, "5")).Descendants().Single(d => d.Name.LocalName == "TaskInfoModal2");
+            Assert.That(new[] { V(found, "taskname"), V(found, "alarmdnum"), V(found, "devicename") }, Is.EqualTo(new[] { "泵房" + task, "1", "电机" }));
+            Assert.That(Call(string.Format(list, "2")).Descendants().Count(d => d.Name.LocalName == "TaskInfoModal2"), Is.EqualTo(0));
+        }
+    
+
+        /// <summary>
+        /// A maintenance area with a live sub-area is told to have children, one without is not; a kind the job does not
+        /// know is refused.
+        /// </summary>
+        [Test]
+        public void AMaintenanceAreaHasChildrenWhenALiveSubAreaNamesIt()
+        {
+            string name = "养" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 上级区域ID, IsExist) VALUES (@p0, 0, 1)", name);
+            int parent = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM 设备养护区域表 WHERE 区域名称 = @p0", name));
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 上级区域ID, IsExist) VALUES (@p0, @p1, 1)", name + "-1", parent);
+            Func<int, string, JToken> has = (id, type) => JsonService.Get("soldafen", "GetAreaHasChild?id=" + id + "&type=" + JsonService.Q(type));
+            Assert.That((int)has(parent, "养护")["getMe"].Single(), Is.EqualTo(1));
+            Assert.That((int)has(parent + 1, "养护")["getMe"].Single(), Is.EqualTo(0));
+            Assert.That((string)has(parent, "其他")["say"]["statusCode"], Is.EqualTo("0001"));
+        }
+
+        /// <summary>
+        /// The hidden danger watchers listed are the users of the 隐患盯防 unit; a user of another unit is not.
+        /// </summary>
+        [Test]
+        public void TheHiddenDangerWatchersAreTheUsersOfTheirUnit()
+        {
+            int id = new Random().Next(7800000, 7899999);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (@p0, @p1, @p1), (@p2, @p3, @p3)", id, "盯" + id, id + 1, "别" + id);
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'隐患盯防', 2), (@p1, @p2, 2)", id, id + 1, "别组" + id);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0), (@p1, @p1)", id, id + 1);
+            JToken people = JsonService.Get("soldafen", "YHReportForm/GetPeopleList");
+            Assert.That(people.Select(p => (string)p), Does.Contain("盯" + id).And.Not.Contain("别" + id));
+        }
+    
+
+        /// <summary>
+        /// A new area is written with its size and key points and its parent then has a child; a second area of the same
+        /// name is refused.
+        /// </summary>
+        [Test]
+        public void ANewAreaIsWrittenWithItsKeyPointsAndASameNamedOneIsRefused()
+        {
+            string name = "区" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Func<string, int, JToken> add = (n, parent) => JsonService.Post("soldafen", "AddNewArea", "Name=" + Uri.EscapeDataString(n) + "&ParentID=" + parent +
+                "&PathPolygon=&AreaPolygon=" + Uri.EscapeDataString("{\"rings\":[[[0,0],[10,0],[10,10],[0,10]]]}") + "&AreaType=1&UserIDs=&UserNames=&Points=&Station=" +
+                "&KeyPoints=" + Uri.EscapeDataString("[{\"Geometry\":\"1,2\",\"Class\":\"阀门\",\"LayerName\":\"阀门\",\"Remark\":\"r\"}]") + "&isDutyStation=0",
+                "application/x-www-form-urlencoded");
+            JToken parentArea = add(name, 0)["getMe"].Single();
+            int parentId = (int)parentArea["ID"];
+            Assert.That((double)parentArea["Area"], Is.EqualTo(100));
+            Assert.That(Scalar("SELECT Class FROM SX_AREA_KEYPOINT WHERE AreaID = @p0", parentId), Is.EqualTo("阀门"));
+            Assert.That((string)add(name + "-1", parentId)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((int)JsonService.Get("soldafen", "GetAreaHasChild?id=" + parentId + "&type=" + JsonService.Q("巡检"))["getMe"].Single(), Is.EqualTo(1));
+            JToken refused = add(name, 0);
+            Assert.That((string)refused["say"]["statusCode"] + " " + (string)refused["say"]["errMsg"], Is.EqualTo("0001 已存在同名区域,请更换名称再进行保存"));
+        }
+    
+
+        /// <summary>
+        /// The temporary repair and leak events reported within 50 of a place are given with their kinds and times, oldest
+        /// first; one farther is not.
+        /// </summary>
+        [Test]
+        public void TheEventsNearAPlaceAreGivenWithTheirKindsAndTimes()
+        {
+            string code = "ET" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            double x = new Random().Next(900000, 990000);
+            Execute("INSERT INTO 绍兴临时事件表 (事件编号, 类型, 坐标位置, 上报时间) VALUES (@p0, N'漏水', @p1, '2031-07-02 10:00:00'), (@p2, N'爆管', @p3, '2031-07-03 10:00:00')",
+                code, x + ",62310", code + "-far", (x + 100) + ",62310");
+            Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 漏点类型, 坐标位置, 上报时间) VALUES (@p0, N'明漏', @p1, '2031-07-01 10:00:00')", code + "-leak", (x + 30) + ",62310");
+            JToken times = JsonService.Get("soldafen", "CaseManage/GetEventTypeTime?geometry=" + Uri.EscapeDataString("{\"x\":" + x + ",\"y\":62310}"))["getMe"];
+            Assert.That(times.Select(t => (string)t["type"]), Is.EqualTo(new[] { "明漏", "漏水" }));
+            Assert.That((string)times[0]["time"], Does.Contain("2031"));
+        }
     }
 }
