@@ -93,7 +93,9 @@ CREATE TABLE bjmx (
     last_docimasy_date datetime,
     -- the address's state and the meter's place (GetUserData)
     addr_status varchar(10),
-    install_position_name varchar(50)
+    install_position_name varchar(50),
+    -- the day the gas was first lit (GetSecurityCheckByYear: the users due a check in a year)
+    fired_date datetime
 );
 
 CREATE TABLE wlw_bdjf (
@@ -739,6 +741,25 @@ ALTER TABLE WaterNatureType ADD 用水性质 nvarchar(50) NULL;
 -- (jmxqmx) and the monthly reading book (cbbc: households to read, billed gas, reading period yyyymm..., the reader);
 -- read by GetPdsAreaList, GetVillageList, EditVillageArea, GetJmLargeGasData, GetCisNumByType, GetworkNumByStaion,
 -- GetCisCount and GetCaseManageNum; an address's state (dzmx.addr_status) by GetCisCount.
+-- gas: the billing system's charges (cost_record: the kind of business, the tenant, the customer's kind, when the charge
+-- was made, when its payment began and when it was paid, its state, the branch dept_id of area), read by
+-- GetGasChargeDataNew (GetGasChargeData). The checks of a year (ajjlx_<year>: user_no, user_name, ajname, stores_name,
+-- safecheck_name, exec_time, user_type, cust_type) and the readings of a year (WaterUseInfo<year>, main connection: ID,
+-- USERID, READDATE, WATERVOLUME, ISCHARGE, SHOULDCHARGE, ACTUALCHARGE, stationName) are made by the billing system's
+-- syncs, one table a year, which no file holds: the service only reads them.
+CREATE TABLE cost_record (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    dept_id varchar(20),
+    business_type varchar(10),
+    tenant_id varchar(50),
+    cust_type varchar(10),
+    state varchar(10),
+    payable_amt float,
+    cost_produce_date datetime,
+    begin_pay_date datetime,
+    pay_time datetime
+);
+
 CREATE TABLE area (
     ID int IDENTITY(1,1) PRIMARY KEY,
     dept_id varchar(20),

@@ -65,6 +65,41 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThirdPlantsDayReportIsSavedThroughItsCommandBuilder()
+        {
+            JArray days = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2038-03-10"));
+            string turbidity = "0." + new Random().Next(100, 999);
+            days.First(d => (string)d["日"] == "4")["浑浊度_出厂水"] = turbidity;
+            // SqlCommandBuilder makes the UPDATE from the select's base table and key, which the stand-in sends.
+            Assert.That(Site.Post(Service + "SetSC3DayReport/2038/3", days.ToString(), "text/plain"), Is.EqualTo("{\"success\":true}"));
+            JArray saved = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2038-03-10"));
+            Assert.That((string)saved.First(d => (string)d["日"] == "4")["浑浊度_出厂水"], Is.EqualTo(turbidity));
+            Assert.That(saved.Where(d => (string)d["日"] != "4").Select(d => (string)d["浑浊度_出厂水"]), Has.None.EqualTo(turbidity));
+            // Nothing changed: no rows to update, refused.
+            using (var response = Site.Send("POST", Service + "SetSC3DayReport/2038/3", saved.ToString(), "text/plain"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void CostsAreExportedIntoTheirTemplate()
+        {
+            WorkflowData.Execute("DELETE FROM 制水成本信息表 WHERE 日期 >= '1998-02-01' AND 日期 < '1998-03-01'; DELETE FROM 污水处理成本信息表 WHERE 日期 >= '1998-02-01' AND 日期 < '1998-03-01'");
+            WorkflowData.Execute("INSERT INTO 制水成本信息表 (日期, 耗电量, 盐酸, 亚氯酸钠, 聚合氯化铝铁, 水厂名称) VALUES ('1998-02-03', 900.5, 3, 4, 5, '第三水厂')");
+            WorkflowData.Execute("INSERT INTO 污水处理成本信息表 (日期, 耗电量, 聚合硫酸铁, 聚合氯化铝, 聚丙烯酰胺, 污水厂名称) VALUES ('1998-02-03', 300, 1, 2, 6, '污水处理厂')");
+
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "CostResultExportToExcel?year=1998&month=2")))
+            {
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0);
+                Assert.That(sheet.GetRow(0).GetCell(0).StringCellValue, Is.EqualTo("成本运行记录表"));
+                // The third day is the template's sixth row after its five header rows: the third plant's power, the sewage plant's PAM.
+                Assert.That(sheet.GetRow(7).GetCell(0).StringCellValue + " " + sheet.GetRow(7).GetCell(5).StringCellValue + " " + sheet.GetRow(7).GetCell(12).StringCellValue, Is.EqualTo("1998-2-3 900.5 6"));
+                Assert.That(sheet.LastRowNum, Is.EqualTo(5 + 27));
+            }
+            using (var response = Site.Send("GET", Service + "CostResultExportToExcel?year=1998&month=13"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void TotalSupplyIsTheGrowthOfTheCitysMeters()
         {
             WorkflowData.Execute("DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID = 354 AND Time >= '2041-03-01' AND Time < '2041-03-03'");

@@ -802,6 +802,7 @@ namespace CityInterface.Tests
             string depart = "PR维修所" + Run, operatorName = "PR阀工" + Run;
             Execute("INSERT INTO 阀门维修过程表 (工单编号, 处理部门, 维修时间, 造成原因, 换阀口径) VALUES ('v1', @p0, '2034-05-02', N'老化', 50), ('v2', @p0, '2034-05-03', N'老化', 60), ('v3', @p0, '2034-05-04', N'外力', 100), ('v4', @p0, '2034-07-04', N'外力', 50)", depart);
             Execute("INSERT INTO 水压处理过程表 (工单编号, 处理部门, 处理时间, 处理方式) VALUES ('w1', @p0, '2034-05-02', N'调压'), ('w2', @p0, '2034-05-05', N'调压')", depart);
+            Execute("INSERT INTO 供水管道维修过程表 (工单编号, 维修部门, 维修时间, 维修方式) VALUES ('g1', @p0, '2034-05-02', N'换管,补焊'), ('g2', @p0, '2034-05-03', N'换管')", depart);
             Execute("INSERT INTO 阀门开关信息表 (事件编号, 阀门编号, 开阀人, 开阀时间, 关阀人, 关阀时间) VALUES ('e1', 'F1', @p0, '2034-05-02', @p0, '2034-05-01'), ('e1', 'F2', NULL, NULL, @p0, '2034-05-01')", operatorName);
             Execute("INSERT INTO 巡检闸阀养护记录表 (GIS图层, 反馈人, 反馈时间, 是否完好) VALUES (N'供水管网_闸阀', @p0, '2034-05-06', N'是')", operatorName);
 
@@ -810,6 +811,9 @@ namespace CityInterface.Tests
             Assert.That(causes.Select(c => Field(c, "type") + "/" + Field(c, "num")), Is.EqualTo(new[] { "老化/2", "合计/2" }));
             List<XElement> ways = Items(Get("Statistics/GetWaterGageMaintenanceWayStatistic?" + period + "&timeType=" + Q("处理时间") + "&depart=" + Q(depart)));
             Assert.That(ways.Select(c => Field(c, "type") + "/" + Field(c, "num")), Is.EqualTo(new[] { "调压/2", "合计/2" }));
+            // The pipes' repair ways, each of a comma list counted once (split on master..spt_values' numbers).
+            List<XElement> pipeWays = Items(Get("Statistics/GetPipeMaintenanceWayStatistic?" + period + "&timeType=" + Q("维修时间") + "&depart=" + Q(depart) + "&caliber=&tubular="));
+            Assert.That(pipeWays.Select(c => Field(c, "type") + "/" + Field(c, "num")), Is.EquivalentTo(new[] { "换管/2", "补焊/1", "合计/3" }));
             XElement valves = Items(Get("Statistics/GetValveSwitchNumStatistic?" + period)).Single(e => Field(e, "操作人员") == operatorName);
             Assert.That(new[] { Field(valves, "开阀门个数"), Field(valves, "关阀门个数") }, Is.EqualTo(new[] { "1", "2" }));
             Assert.That(Items(Get("Statistics/GetMaintenancePersonList?" + period)).Select(e => e.Value), Does.Contain(operatorName));

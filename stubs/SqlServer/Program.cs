@@ -18,7 +18,7 @@ static class Program
     /// row count (its heap row, indid 0). A bigint
     /// IDENTITY column is SQLite's INTEGER PRIMARY KEY: tsql_bigint_identity (filled by TSql) names them, so that
     /// their type reads bigint; the (max) that TSql drops reads as length -1, as SQL Server reports it.
-    /// systypes, sys.types and the columns' types, lengths and nullability in syscolumns and sys.columns (tsql_columns:
+    /// tsql_spt_values stands in master..spt_values. systypes, sys.types and the columns' types, lengths and nullability in syscolumns and sys.columns (tsql_columns:
     /// also precision, scale and identity, as COLUMNPROPERTY reads them); sysdatabases holds the stand-in's one database.</summary>
     internal const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
@@ -77,6 +77,9 @@ CREATE VIEW IF NOT EXISTS tsql_columns AS SELECT m.name COLLATE NOCASE AS id, p.
   CASE WHEN p.pk = 1 AND lower(p.type) = 'integer' THEN 1 ELSE 0 END AS isidentity
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
 CREATE VIEW IF NOT EXISTS systypes AS SELECT DISTINCT xusertype, xusertype AS name FROM tsql_columns;
+-- master..spt_values' numbers (type 'P': 0 to 2047), which the SQL joins with to count 1..n or to split a list.
+CREATE VIEW IF NOT EXISTS tsql_spt_values AS WITH RECURSIVE n(number) AS (SELECT 0 UNION ALL SELECT number + 1 FROM n WHERE number < 2047)
+  SELECT NULL AS name, number, 'P' COLLATE NOCASE AS type, NULL AS low, NULL AS high, 0 AS status FROM n;
 CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT 'CityInterface' AS name, 1 AS dbid;
 CREATE VIEW IF NOT EXISTS sys_indexes AS SELECT tbl_name COLLATE NOCASE AS object_id, name COLLATE NOCASE AS name, rowid AS index_id,
   'NONCLUSTERED' AS type_desc FROM sqlite_master WHERE type = 'index' AND name NOT LIKE 'sqlite%';

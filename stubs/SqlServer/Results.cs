@@ -18,10 +18,12 @@ static class Results
         public bool Max;
     }
 
-    /// <summary>Writes the reader's rows; returns how many.</summary>
-    public static long Write(SqliteConnection db, string sql, SqliteDataReader reader, TokenWriter w)
+    /// <summary>Writes the reader's rows; returns how many. With keyInfo (SET NO_BROWSETABLE ON) the columns' base tables
+    /// and keys follow the columns' metadata (TABNAME, COLINFO), and a table's INTEGER PRIMARY KEY is an identity column.</summary>
+    public static long Write(SqliteConnection db, string sql, SqliteDataReader reader, TokenWriter w, bool keyInfo = false)
     {
         var declared = DeclaredTypes(db, sql, reader.FieldCount);
+        var origins = keyInfo ? Origins(db, sql, reader.FieldCount) : null;
         var columns = Enumerable.Range(0, reader.FieldCount).Select(i => new Column { Name = reader.GetName(i), Declared = declared[i] }).ToArray();
         var rows = new List<object[]>();
         while (reader.Read())
@@ -38,9 +40,26 @@ static class Results
         foreach (var c in columns)
         {
             w.U32(0);
-            w.U16(0x0001 | 0x0008);                 // nullable, read/write
+            w.U16(0x0001 | 0x0008 | (origins != null && origins[Array.IndexOf(columns, c)].identity ? 0x0010 : 0));   // nullable, read/write, identity
             Tds.TypeInfo(w, c.Kind, c.Scale, c.Max);
             w.BVarChar(c.Name);
+        }
+        if (origins != null)
+        {
+            var tables = origins.Where(o => o.table != null).Select(o => o.table).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            w.Sized(0xA4, x => { foreach (var t in tables) { x.U8(1); x.UsVarChar(t); } });
+            w.Sized(0xA5, x =>
+            {
+                for (int i = 0; i < columns.Length; i++)
+                {
+                    var o = origins[i];
+                    bool renamed = o.column != null && !o.column.Equals(columns[i].Name, StringComparison.OrdinalIgnoreCase);
+                    x.U8(i + 1);
+                    x.U8(o.table == null ? 0 : tables.FindIndex(t => t.Equals(o.table, StringComparison.OrdinalIgnoreCase)) + 1);
+                    x.U8((o.table == null ? 0x04 : 0) | (o.key ? 0x08 : 0) | (renamed ? 0x20 : 0));
+                    if (renamed) x.BVarChar(o.column);
+                }
+            });
         }
         foreach (var row in converted)
         {
@@ -65,6 +84,23 @@ static class Results
                         result[i] = "bigint";
                 }
         return result.Select(s => (s ?? "").ToLowerInvariant()).ToArray();
+    }
+
+    /// <summary>Each column's table and column (null for an expression), whether it is of its table's primary key, and whether
+    /// it is the table's INTEGER PRIMARY KEY (an IDENTITY column of the schema).</summary>
+    static (string table, string column, bool key, bool identity)[] Origins(SqliteConnection db, string sql, int count)
+    {
+        var result = new (string, string, bool, bool)[count];
+        if (raw.sqlite3_prepare_v2(db.Handle, sql, out sqlite3_stmt stmt) == raw.SQLITE_OK)
+            using (stmt)
+                for (int i = 0; i < count && i < raw.sqlite3_column_count(stmt); i++)
+                {
+                    string table = raw.sqlite3_column_table_name(stmt, i).utf8_to_string(), column = raw.sqlite3_column_origin_name(stmt, i).utf8_to_string();
+                    if (table == null || column == null) continue;
+                    raw.sqlite3_table_column_metadata(db.Handle, "main", table, column, out var type, out _, out _, out int key, out _);
+                    result[i] = (table, column, key != 0, key != 0 && string.Equals(type, "INTEGER", StringComparison.OrdinalIgnoreCase));
+                }
+        return result;
     }
 
     static bool BigIntIdentity(SqliteConnection db, string table, string column)

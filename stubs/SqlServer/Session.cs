@@ -23,6 +23,8 @@ sealed partial class Session
     string savepoint;
     bool wrote;
     static long savepoints;
+    // SET NO_BROWSETABLE ON: result sets carry their base tables and key columns (TABNAME, COLINFO).
+    bool browse;
 
     public Session(Stream stream, string database) { tds = new TdsStream(stream); this.database = database; }
 
@@ -227,6 +229,7 @@ sealed partial class Session
             {
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("browse ")) { browse = s.Transaction == "browse on"; w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("unless ") && Exists(s.Transaction.Substring(7), parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && !s.Transaction.StartsWith("unless ")) { TextTransaction(s.Transaction); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 var (owner, conn, t) = Target();
@@ -253,7 +256,7 @@ sealed partial class Session
                     using var _ = reader;
                     if (reader.FieldCount > 0)
                     {
-                        long rows = Results.Write(conn, s.Sql, reader, w);
+                        long rows = Results.Write(conn, s.Sql, reader, w, browse);
                         w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, rows);
                     }
                     else

@@ -140,6 +140,8 @@ static class TSql
             var words = stmt.Where(t => t.Type != T.Space).ToList();
             var first = words[0];
             var second = words.Count > 1 ? words[1] : default;
+            // SET NO_BROWSETABLE ON|OFF (SqlClient's CommandBehavior.KeyInfo, as SqlCommandBuilder reads a table's key): the session sends the base tables' information.
+            if (first.Is("set") && second.Is("no_browsetable") && words.Count > 2) { result.Add(new Statement(null, "browse " + words[2].Name.ToLowerInvariant())); continue; }
             if (first.Is("set") && second.Type == T.Word || first.Is("use") || first.Is("print")) continue;
             if (first.Is("begin") && (second.Is("tran") || second.Is("transaction")))
             {
@@ -526,6 +528,14 @@ static class TSql
         {
             var t = toks[i];
             if (t.Is("CityInterface") && i + 2 < toks.Count && toks[i + 1].IsOp(".") && !Prev(r).IsOp(".")) { i++; continue; }
+            // master..spt_values and master.dbo.spt_values: the stand-in's tsql_spt_values (Program.CatalogViews).
+            if (t.Is("master") && i + 3 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].IsOp(".") ? i + 3 : toks[i + 2].Is("dbo") && i + 4 < toks.Count && toks[i + 3].IsOp(".") ? i + 4 : -1) is int sv
+                && sv > 0 && toks[sv].Is("spt_values"))
+            {
+                r.Add(new Tok(T.Word, "tsql_spt_values"));
+                i = sv;
+                continue;
+            }
             if ((t.Is("dbo") || t.Is("INFORMATION_SCHEMA") || t.Is("sys")) && i + 2 < toks.Count && toks[i + 1].IsOp("."))
             {
                 // db.dbo. and a linked server's server.db.dbo. (169's hotline record, a linked server's zs_hotline.dbo.hotxx): its tables stand here.
