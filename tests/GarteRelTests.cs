@@ -192,5 +192,37 @@ namespace CityInterface.Tests
             Assert.That((string)rows[0]["Row"].First(r => (string)r["Key"] == "余氯")["Value"], Is.EqualTo("0.5"));
             Assert.That(JArray.Parse(Site.Get(Service + query + Uri.EscapeDataString("无此水厂"))), Is.Empty);
         }
+
+        [Test]
+        public void FactoryWaterMonthFormIsGivenFromItsTemplateAndSaved()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_INIT WHERE FormType = '出厂水月检表'; DELETE FROM CIV_REPORTFORM_DATA WHERE FormType = '出厂水月检表' AND Time >= '2036-05-01' AND Time < '2036-06-01'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_INIT (ParamName, FormType, Unit, ThresholdValue) VALUES ('浑浊度4031', '出厂水月检表', 'NTU', '1')");
+            string query = Service + "GetOutFromFactoryWaterMonthForm?dateFrom=2036-05-01&dateTo=2036-05-31";
+            JToken blank = JToken.Parse(Site.Get(query))["List"].Single();
+            Assert.That((string)blank["项目"] + " " + (string)blank["标准限值"] + " " + (string)blank["第三水厂"], Is.EqualTo("浑浊度4031 1 "), blank.ToString());
+
+            string form = "{\"表头1\":\"h1\",\"表头2\":\"h2\",\"备注\":\"r4031\",\"采样日期\":[\"2036\",\"05\",\"06\"],\"List\":[{\"项目\":\"浑浊度4031\",\"第二水厂\":\"0.2\",\"第三水厂\":\"0.3\"}]}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveOutFromFactoryWaterMonthForm", form)).ToString(), Is.EqualTo("保存成功"));
+            JToken saved = JToken.Parse(Site.Get(query));
+            Assert.That((string)saved["备注"] + " " + (string)saved["List"].Single()["第二水厂"] + " " + (string)saved["List"][0]["第三水厂"] + " " + (string)saved["List"][0]["单位"], Is.EqualTo("r4031 0.2 0.3 NTU"), saved.ToString());
+
+            using (var response = Site.Send("POST", Service + "SaveOutFromFactoryWaterMonthForm", form.Replace("\"05\"", "\"x\"")))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void SewagePlantsDailyFormHasEachDayAndTheAverage()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '污水厂' AND Time >= '2036-06-01' AND Time < '2036-07-01'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_DATA (StationName, ParamName, Value, Time, FormType) VALUES ('污水厂', 'SS_进水', '10', '2036-06-01', '水厂日检表'), ('污水厂', 'SS_进水', '20', '2036-06-02', '水厂日检表'), ('污水厂', '备注', 'r4032', '2036-06-02', '水厂日检表')");
+
+            JToken form = JToken.Parse(Site.Get(Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=2036-06-30"));
+            Assert.That((string)form["备注"], Is.EqualTo("r4032"));
+            Assert.That(form["List"].Select(d => (string)d["SS_进水"]).Take(2), Is.EqualTo(new[] { "10", "20" }), form.ToString());
+            Assert.That((string)form["List"].Single(d => (string)d["No"] == "平均值")["SS_进水"], Is.EqualTo("15.00"));
+            using (var response = Site.Send("GET", Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
     }
 }
