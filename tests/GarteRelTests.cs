@@ -224,5 +224,16 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=x"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
+
+        [Test]
+        public void SimpleRecordsAreThoseOfTheIntegratedService()
+        {
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS 简易记录4040 (编号 int IDENTITY(1,1) PRIMARY KEY, 资料名称 nvarchar(200), 上报人 nvarchar(50), 上报时间 datetime, 上报部门 nvarchar(50))");
+            WorkflowData.Execute("DELETE FROM 简易记录4040; INSERT INTO 简易记录4040 (资料名称, 上报人, 上报时间, 上报部门) VALUES ('r4040.txt', 'p4040', '2040-01-02', 'd4040')");
+            JToken records = JToken.Parse(Site.Get(Service + "GetSimpleRecords?tableName=" + Uri.EscapeDataString("简易记录4040") + "&start=2040-01-01&end=2040-12-31&from=1&to=10&fileName=r4040"));
+            Assert.That((string)records["records"].Single()["reporter"], Is.EqualTo("p4040"), records.ToString());
+            Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.True);
+            Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.False);
+        }
     }
 }
