@@ -747,6 +747,22 @@ ALTER TABLE WaterNatureType ADD 用水性质 nvarchar(50) NULL;
 -- safecheck_name, exec_time, user_type, cust_type) and the readings of a year (WaterUseInfo<year>, main connection: ID,
 -- USERID, READDATE, WATERVOLUME, ISCHARGE, SHOULDCHARGE, ACTUALCHARGE, stationName) are made by the billing system's
 -- syncs, one table a year, which no file holds: the service only reads them.
+-- The meter reading's month by station (MeterReadHistory: readdate yyyy-MM, the meters to read and those read) and the
+-- stations' service centres (AreaTypes), read by GetMeterReadAnalysisData (getMeterReadAnalysisData).
+CREATE TABLE MeterReadHistory (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    readdate varchar(7),
+    stationName nvarchar(50),
+    ShouldRead int,
+    actualRead int
+);
+
+CREATE TABLE AreaTypes (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    stationName nvarchar(50),
+    areaName nvarchar(50)
+);
+
 CREATE TABLE cost_record (
     ID int IDENTITY(1,1) PRIMARY KEY,
     dept_id varchar(20),
