@@ -95,6 +95,10 @@ namespace CityInterface.Tests
                 Assert.That(sheet.GetRow(7).GetCell(0).StringCellValue + " " + sheet.GetRow(7).GetCell(5).StringCellValue + " " + sheet.GetRow(7).GetCell(12).StringCellValue, Is.EqualTo("1998-2-3 900.5 6"));
                 Assert.That(sheet.LastRowNum, Is.EqualTo(5 + 27));
             }
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "ExportToExcel?year=1998&month=2")))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0).GetRow(5).GetCell(5).StringCellValue, Is.EqualTo("900.5"));
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "DirtyFactoryExportToExcel?year=1998&month=2")))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0).GetRow(5).GetCell(4).StringCellValue, Is.EqualTo("6"));
             using (var response = Site.Send("GET", Service + "CostResultExportToExcel?year=1998&month=13"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
@@ -234,6 +238,22 @@ namespace CityInterface.Tests
             Assert.That((string)records["records"].Single()["reporter"], Is.EqualTo("p4040"), records.ToString());
             Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.True);
             Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.False);
+        }
+
+        [Test]
+        public void DispatchTableShowsThePlantsLatestReadings()
+        {
+            // Tag 359 is the second plant's inflow in the table's own layout.
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID = 4359; DELETE FROM CIV_MONITOR_TAG WHERE TagID = 359; DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 359");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4359, '水厂4359', '东区'); INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (359, 4359, '进水流量', 'm3/h')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_REALTIMEDATA (TagID, Time, PV) VALUES (359, '2040-01-01 00:00:00', 123.5)");
+            foreach (string path in new[] { Service, "/rest/services/integratedserver.svc/" })
+            {
+                JToken table = JToken.Parse(Site.Get(path + "GetDDTableDataNew"));
+                JToken inflow = table["factory"][0]["jinShuiLiuLiang"][0];
+                Assert.That((bool)table["success"], Is.True, table.ToString());
+                Assert.That((string)inflow["lastValue"] + " " + (string)inflow["unit"], Is.EqualTo("123.50 m3/h"), inflow.ToString());
+            }
         }
     }
 }
