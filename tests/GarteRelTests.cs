@@ -65,6 +65,45 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThirdPlantsDayReportIsSavedThroughItsCommandBuilder()
+        {
+            JArray days = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2038-03-10"));
+            string turbidity = "0." + new Random().Next(100, 999);
+            days.First(d => (string)d["日"] == "4")["浑浊度_出厂水"] = turbidity;
+            // SqlCommandBuilder makes the UPDATE from the select's base table and key, which the stand-in sends.
+            Assert.That(Site.Post(Service + "SetSC3DayReport/2038/3", days.ToString(), "text/plain"), Is.EqualTo("{\"success\":true}"));
+            JArray saved = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2038-03-10"));
+            Assert.That((string)saved.First(d => (string)d["日"] == "4")["浑浊度_出厂水"], Is.EqualTo(turbidity));
+            Assert.That(saved.Where(d => (string)d["日"] != "4").Select(d => (string)d["浑浊度_出厂水"]), Has.None.EqualTo(turbidity));
+            // Nothing changed: no rows to update, refused.
+            using (var response = Site.Send("POST", Service + "SetSC3DayReport/2038/3", saved.ToString(), "text/plain"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void CostsAreExportedIntoTheirTemplate()
+        {
+            WorkflowData.Execute("DELETE FROM 制水成本信息表 WHERE 日期 >= '1998-02-01' AND 日期 < '1998-03-01'; DELETE FROM 污水处理成本信息表 WHERE 日期 >= '1998-02-01' AND 日期 < '1998-03-01'");
+            WorkflowData.Execute("INSERT INTO 制水成本信息表 (日期, 耗电量, 盐酸, 亚氯酸钠, 聚合氯化铝铁, 水厂名称) VALUES ('1998-02-03', 900.5, 3, 4, 5, '第三水厂')");
+            WorkflowData.Execute("INSERT INTO 污水处理成本信息表 (日期, 耗电量, 聚合硫酸铁, 聚合氯化铝, 聚丙烯酰胺, 污水厂名称) VALUES ('1998-02-03', 300, 1, 2, 6, '污水处理厂')");
+
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "CostResultExportToExcel?year=1998&month=2")))
+            {
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0);
+                Assert.That(sheet.GetRow(0).GetCell(0).StringCellValue, Is.EqualTo("成本运行记录表"));
+                // The third day is the template's sixth row after its five header rows: the third plant's power, the sewage plant's PAM.
+                Assert.That(sheet.GetRow(7).GetCell(0).StringCellValue + " " + sheet.GetRow(7).GetCell(5).StringCellValue + " " + sheet.GetRow(7).GetCell(12).StringCellValue, Is.EqualTo("1998-2-3 900.5 6"));
+                Assert.That(sheet.LastRowNum, Is.EqualTo(5 + 27));
+            }
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "ExportToExcel?year=1998&month=2")))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0).GetRow(5).GetCell(5).StringCellValue, Is.EqualTo("900.5"));
+            using (var stream = new System.IO.MemoryStream(Site.GetBytes(Service + "DirtyFactoryExportToExcel?year=1998&month=2")))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0).GetRow(5).GetCell(4).StringCellValue, Is.EqualTo("6"));
+            using (var response = Site.Send("GET", Service + "CostResultExportToExcel?year=1998&month=13"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
         public void TotalSupplyIsTheGrowthOfTheCitysMeters()
         {
             WorkflowData.Execute("DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID = 354 AND Time >= '2041-03-01' AND Time < '2041-03-03'");
@@ -174,6 +213,65 @@ namespace CityInterface.Tests
             Assert.That(rows, Has.Count.EqualTo(2));
             Assert.That((string)rows[0]["Row"].First(r => (string)r["Key"] == "余氯")["Value"], Is.EqualTo("0.5"));
             Assert.That(JArray.Parse(Site.Get(Service + query + Uri.EscapeDataString("无此水厂"))), Is.Empty);
+        }
+
+        [Test]
+        public void FactoryWaterMonthFormIsGivenFromItsTemplateAndSaved()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_INIT WHERE FormType = '出厂水月检表'; DELETE FROM CIV_REPORTFORM_DATA WHERE FormType = '出厂水月检表' AND Time >= '2036-05-01' AND Time < '2036-06-01'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_INIT (ParamName, FormType, Unit, ThresholdValue) VALUES ('浑浊度4031', '出厂水月检表', 'NTU', '1')");
+            string query = Service + "GetOutFromFactoryWaterMonthForm?dateFrom=2036-05-01&dateTo=2036-05-31";
+            JToken blank = JToken.Parse(Site.Get(query))["List"].Single();
+            Assert.That((string)blank["项目"] + " " + (string)blank["标准限值"] + " " + (string)blank["第三水厂"], Is.EqualTo("浑浊度4031 1 "), blank.ToString());
+
+            string form = "{\"表头1\":\"h1\",\"表头2\":\"h2\",\"备注\":\"r4031\",\"采样日期\":[\"2036\",\"05\",\"06\"],\"List\":[{\"项目\":\"浑浊度4031\",\"第二水厂\":\"0.2\",\"第三水厂\":\"0.3\"}]}";
+            Assert.That(JToken.Parse(Site.Post(Service + "SaveOutFromFactoryWaterMonthForm", form)).ToString(), Is.EqualTo("保存成功"));
+            JToken saved = JToken.Parse(Site.Get(query));
+            Assert.That((string)saved["备注"] + " " + (string)saved["List"].Single()["第二水厂"] + " " + (string)saved["List"][0]["第三水厂"] + " " + (string)saved["List"][0]["单位"], Is.EqualTo("r4031 0.2 0.3 NTU"), saved.ToString());
+
+            using (var response = Site.Send("POST", Service + "SaveOutFromFactoryWaterMonthForm", form.Replace("\"05\"", "\"x\"")))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void SewagePlantsDailyFormHasEachDayAndTheAverage()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '污水厂' AND Time >= '2036-06-01' AND Time < '2036-07-01'");
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_DATA (StationName, ParamName, Value, Time, FormType) VALUES ('污水厂', 'SS_进水', '10', '2036-06-01', '水厂日检表'), ('污水厂', 'SS_进水', '20', '2036-06-02', '水厂日检表'), ('污水厂', '备注', 'r4032', '2036-06-02', '水厂日检表')");
+
+            JToken form = JToken.Parse(Site.Get(Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=2036-06-30"));
+            Assert.That((string)form["备注"], Is.EqualTo("r4032"));
+            Assert.That(form["List"].Select(d => (string)d["SS_进水"]).Take(2), Is.EqualTo(new[] { "10", "20" }), form.ToString());
+            Assert.That((string)form["List"].Single(d => (string)d["No"] == "平均值")["SS_进水"], Is.EqualTo("15.00"));
+            using (var response = Site.Send("GET", Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=x"))
+                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void SimpleRecordsAreThoseOfTheIntegratedService()
+        {
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS 简易记录4040 (编号 int IDENTITY(1,1) PRIMARY KEY, 资料名称 nvarchar(200), 上报人 nvarchar(50), 上报时间 datetime, 上报部门 nvarchar(50))");
+            WorkflowData.Execute("DELETE FROM 简易记录4040; INSERT INTO 简易记录4040 (资料名称, 上报人, 上报时间, 上报部门) VALUES ('r4040.txt', 'p4040', '2040-01-02', 'd4040')");
+            JToken records = JToken.Parse(Site.Get(Service + "GetSimpleRecords?tableName=" + Uri.EscapeDataString("简易记录4040") + "&start=2040-01-01&end=2040-12-31&from=1&to=10&fileName=r4040"));
+            Assert.That((string)records["records"].Single()["reporter"], Is.EqualTo("p4040"), records.ToString());
+            Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.True);
+            Assert.That((bool)JToken.Parse(Site.Get(Service + "DeleteSimpleRecord?tableName=" + Uri.EscapeDataString("简易记录4040") + "&fileName=r4040.txt"))["success"], Is.False);
+        }
+
+        [Test]
+        public void DispatchTableShowsThePlantsLatestReadings()
+        {
+            // Tag 359 is the second plant's inflow in the table's own layout.
+            WorkflowData.Execute("DELETE FROM CIV_DIC_STATION WHERE StationID = 4359; DELETE FROM CIV_MONITOR_TAG WHERE TagID = 359; DELETE FROM CIV_MONITOR_REALTIMEDATA WHERE TagID = 359");
+            WorkflowData.Execute("INSERT INTO CIV_DIC_STATION (StationID, StationCategory, StationArea) VALUES (4359, '水厂4359', '东区'); INSERT INTO CIV_MONITOR_TAG (TagID, StationID, ParamName, ParamUnit) VALUES (359, 4359, '进水流量', 'm3/h')");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_REALTIMEDATA (TagID, Time, PV) VALUES (359, '2040-01-01 00:00:00', 123.5)");
+            foreach (string path in new[] { Service, "/rest/services/integratedserver.svc/" })
+            {
+                JToken table = JToken.Parse(Site.Get(path + "GetDDTableDataNew"));
+                JToken inflow = table["factory"][0]["jinShuiLiuLiang"][0];
+                Assert.That((bool)table["success"], Is.True, table.ToString());
+                Assert.That((string)inflow["lastValue"] + " " + (string)inflow["unit"], Is.EqualTo("123.50 m3/h"), inflow.ToString());
+            }
         }
     }
 }
