@@ -398,4 +398,125 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, @p1, @p1, @p2, 0, 0, 0)", flowId, i, i + 1);
         }
     }
+    /// <summary>The forms' own writes and lists (members the contract joined as operations late).</summary>
+    public partial class ValsaTixTests
+    {
+        private static object Column(string table, string column, int id)
+        {
+            return WorkflowData.Scalar("SELECT " + column + " FROM " + table + " WHERE ID = @p0", id);
+        }
+
+        [Test]
+        public void StartReportFormsAreWrittenAndUpdated()
+        {
+            int project = ValsaTixData.Project("在建");
+            string tag = "oc" + project;
+            int survey = (int)Me(Post("StartManage/" + UserA + "/InsertPrjSurvey", new { ProjectID = project, Message = tag }))[0];
+            Assert.That(Column("CIV_RENTELIN_PROJECT_SURVEY", "MESSAGE", survey), Is.EqualTo(tag));
+            Assert.That((int)Me(Post("StartManage/%20/InsertPrjSurvey", new { ProjectID = project }), "EX21001")[0], Is.EqualTo(0), "no user");
+            Assert.That((int)Me(Post("StartManage/" + UserA + "/UpdatePrjSurvey", new { ID = survey, PlanDescription = "先挖" }))[0], Is.EqualTo(1));
+            Assert.That(Column("CIV_RENTELIN_PROJECT_SURVEY", "PLANDESCRIPTION", survey), Is.EqualTo("先挖"));
+            Assert.That((int)Me(Post("StartManage/" + UserA + "/UpdatePrjSurvey", new { PlanDescription = "x" }), "EX21000")[0], Is.EqualTo(-1), "no record named");
+
+            foreach (var m in new[] { new[] { "Stop", "CIV_RENTELIN_PROJECT_STOP", "停工发起-入口" }, new[] { "Delay", "CIV_RENTELIN_PROJECT_DELAY", "延时发起-入口" }, new[] { "Restart", "CIV_RENTELIN_PROJECT_RESTART", "复工发起-入口" } })
+            {
+                int id = (int)Me(Post("StartManage/" + UserA + "/InsertPrj" + m[0], new { ProjectID = project, OperateMan = tag, Message = tag }))[0];
+                Assert.That(Column(m[1], "OPERATEMAN", id), Is.EqualTo(tag), m[0]);
+                Assert.That((int)Me(Post("StartManage/" + UserA + "/UpdatePrj" + m[0], new { ID = id, Stage = "无此阶段", OperateMan = "测试乙" }))[0], Is.EqualTo(1), m[0]);
+                Assert.That(Column(m[1], "OPERATEMAN", id), Is.EqualTo(tag), m[0] + ": an unknown stage writes nothing");
+                Assert.That((int)Me(Post("StartManage/" + UserA + "/UpdatePrj" + m[0], new { ID = id, Stage = m[2], OperateMan = "测试乙", OperateManID = WorkflowData.UserB, OperateTime = "2024-06-01 08:00:00" }))[0], Is.EqualTo(1), m[0]);
+                Assert.That(Column(m[1], "OPERATEMAN", id), Is.EqualTo("测试乙"), m[0]);
+            }
+
+            int progress = (int)Me(Post("StartManage/" + UserA + "/InsertPrjProgress", new { ProjectID = project, Progress = "50%" }))[0];
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetLatestPrjProgressInfo?projectID=" + project)).Single()["Progress"], Is.EqualTo("50%"));
+            int register = (int)Me(Post("StartManage/" + UserA + "/InsertPrjRegister", new { ProjectID = project, IsRegistered = "是" }))[0];
+            Assert.That(Column("CIV_RENTELIN_PROJECT_REGISTER", "ISREGISTERED", register), Is.EqualTo("是"));
+            Assert.That(progress, Is.GreaterThan(0));
+        }
+
+        [Test]
+        public void VisaAndGasFormsAreWrittenAndUpdated()
+        {
+            int project = ValsaTixData.Project("在建");
+            string tag = "oc" + project;
+            foreach (var m in new[] { new[] { "VisaManage", "Contact", "CIV_RENTELIN_PROJECT_CONTACT_LIST" }, new[] { "VisaManage", "Confirm", "CIV_RENTELIN_PROJECT_QUANTITY_CONFRIM" },
+                new[] { "VisaManage", "Visa", "CIV_RENTELIN_PROJECT_VISA" }, new[] { "ReceiveGasManage", "ReceiveGas", "CIV_RENTELIN_PROJECT_RECEIVE_GAS_TASK" }, new[] { "ReceiveGasManage", "SendGas", "CIV_RENTELIN_PROJECT_TRANSPORT_GAS_TASK" } })
+            {
+                int id = (int)Me(Post(m[0] + "/" + UserA + "/InsertPrj" + m[1], new { ProjectID = project, LAUNCHMAN = tag }))[0];
+                Assert.That(Column(m[2], "LAUNCHMAN", id), Is.EqualTo(tag), m[1]);
+                Assert.That((int)Me(Post(m[0] + "/%20/InsertPrj" + m[1], new { ProjectID = project }), "EX21001")[0], Is.EqualTo(0), m[1] + ": no user");
+                Assert.That((int)Me(Post(m[0] + "/" + UserA + "/UpdatePrj" + m[1], new { ID = id, LAUNCHUNIT = "监理部" }))[0], Is.EqualTo(1), m[1]);
+                Assert.That(Column(m[2], "LAUNCHUNIT", id), Is.EqualTo("监理部"), m[1]);
+                Assert.That((int)Me(Post(m[0] + "/" + UserA + "/UpdatePrj" + m[1], new { LAUNCHUNIT = "x" }), "EX21000")[0], Is.EqualTo(-1), m[1] + ": no record named");
+            }
+        }
+
+        [Test]
+        public void AcceptanceFormsAreWrittenAndUpdated()
+        {
+            int project = ValsaTixData.Project("在建");
+            string tag = "oc" + project;
+            int pre = (int)Me(Post("PreAcceptManage/" + UserA + "/InsertPrjPreAccept", new { ProjectID = project, DESCRIPTION = tag, CaseNO = tag }))[0];
+            Assert.That(Column("CIV_RENTELIN_PROJECT_PREACCEPTANCE", "DESCRIPTION", pre), Is.EqualTo(tag));
+            Assert.That((int)Me(Post("PreAcceptManage/" + UserA + "/UpdatePrjPreAccept", new { ProjectID = project, CaseNO = tag, Stage = "预验收申请-在办", DESCRIPTION = "已改" }))[0], Is.EqualTo(1));
+            Assert.That(Column("CIV_RENTELIN_PROJECT_PREACCEPTANCE", "DESCRIPTION", pre), Is.EqualTo("已改"));
+            Assert.That((int)Me(Post("PreAcceptManage/" + UserA + "/InsertPrjPreAcceptRecords", new[] { new { ProjectID = project, CaseNO = tag, PREACCEPTANCE_CONTENT = "焊口" }, new { ProjectID = project, CaseNO = tag, PREACCEPTANCE_CONTENT = "埋深" } }))[0], Is.EqualTo(2));
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_PREACCEPTANCE_RECORD WHERE CASENO = @p0", tag)), Is.EqualTo(2));
+            Assert.That((int)Me(Post("PreAcceptManage/" + UserA + "/InsertPrjPreAcceptRecords", new object[0]))[0], Is.EqualTo(0), "no records");
+
+            int accept = (int)Me(Post("AcceptManage/" + UserA + "/InsertPrjAccept", new { LAUNCHMAN = tag, PARTADDRDES = "东段" }))[0];
+            Assert.That(Column("CIV_RENTELIN_PROJECT_ACCEPTANCE", "ISPART", accept), Is.EqualTo("部分综验"));
+            Assert.That((int)Me(Post("AcceptManage/" + UserA + "/UpdatePrjAccept", new { ID = accept, Stage = "任务分派-入口", LAUNCHMAN = "测试乙" }))[0], Is.EqualTo(1));
+            Assert.That(Column("CIV_RENTELIN_PROJECT_ACCEPTANCE", "LAUNCHMAN", accept), Is.EqualTo("测试乙"));
+            int feedback = (int)Me(Post("AcceptManage/" + UserA + "/InsertPrjAcceptFeedback", new { ProjectID = project, CaseNO = tag, PARTICIPATINGOPINION = "合格" }))[0];
+            Assert.That((int)Me(Post("AcceptManage/" + UserA + "/UpdatePrjAcceptFeedback", new { ID = feedback, ProjectID = project, PARTICIPATINGOPINION = "不合格" }))[0], Is.EqualTo(1));
+            Assert.That(Column("CIV_RENTELIN_PROJECT_ACCEPTANCE_FEEDBACK", "PARTICIPATINGOPINION", feedback), Is.EqualTo("不合格"));
+            int detail = ValsaTixData.Record("CIV_RENTELIN_PROJECT_ACCEPTANCE_DETAIL", "PROJECTID, CASENO", project, tag);
+            Assert.That((int)Me(Post("AcceptManage/" + UserA + "/UpdatePrjAcceptReport", new { ProjectID = project, CaseNO = tag, ISQUALIFIED = "是" }))[0], Is.EqualTo(1));
+            Assert.That(Column("CIV_RENTELIN_PROJECT_ACCEPTANCE_DETAIL", "ISQUALIFIED", detail), Is.EqualTo("是"));
+            Assert.That((int)Me(Post("AcceptManage/" + UserA + "/UpdatePrjAcceptReport", new { ProjectID = project, CaseNO = "none", ISQUALIFIED = "是" }))[0], Is.EqualTo(0), "no such case");
+        }
+            [Test]
+        public void ProjectListsMessagesAndClosing()
+        {
+            int project = ValsaTixData.Project("在建");
+            string name = ValsaTixData.Name(project);
+            ValsaTixData.Flow("工程联系单", 9681);
+            int contact = ValsaTixData.Record("CIV_RENTELIN_PROJECT_CONTACT_LIST", "PROJECTID, LAUNCHMAN, LAUNCHMANID", project, "测试甲", WorkflowData.UserA);
+            string caseNo = (string)Me(Post("VisaManage/" + UserA + "/CreatePrjContactFlow", new { ID = contact, ProjectID = project, NextUserID = UserB }))[0];
+            string tasks = "?isQueryNodes=&projectName=" + name + "&easCode=&" + Paging() + "&useGasType=&approvalMan=&dateFrom=&dateTo=&projectState=&caseState=&activeName=&overtime=";
+            Assert.That(Me(Get("GasPipe/" + UserB + "/GetAllProjectTask" + tasks + "&caseNO=")).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("GasPipe/%20/GetAllProjectTask" + tasks + "&caseNO="), "EX21001"), Is.Empty, "no user");
+            Assert.That(Me(Get("GasPipe/" + UserB + "/OverTimeTask" + tasks)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("GasPipe/%20/OverTimeTask" + tasks), "EX21001"), Is.Empty, "no user");
+
+            Assert.That(Me(Get("GasPipe/" + UserA + "/GetChangeDeptRoleUser?firstDeptName=&secondDeptName=&departName=&roleName=&userName=测试甲")).Select(u => (string)u["UserName"]), Does.Contain("测试甲"));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_DEPART", "PROJECTID, TYPE, COMPANYTYPE, EXIST", project, "施工单位", "管道安装施工单位", 1);
+            Assert.That((string)Me(Get("GasPipe/" + UserA + "/GetDispatchedDeptRoleUser?projectID=" + project))[0], Does.Contain("管道安装施工单位"));
+            Assert.That((string)Me(Get("GasPipe/" + UserA + "/GetDispatchedDeptRoleUser?projectID=0"))[0], Is.EqualTo("[]"));
+
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_MESSAGE", "PROJECTID, CASENO, CONTENT, SENDERID, RECEIVEMANID", project, caseNo, "请审核", WorkflowData.UserA, WorkflowData.UserB);
+            Assert.That((string)Me(Get("StartManage/" + UserB + "/GetProjectMessageListWithPaging?projectID=" + project + "&caseNO=&" + Paging())).Single()["CONTENT"], Is.EqualTo("请审核"));
+            Assert.That(Me(Get("StartManage/" + UserB + "/GetProjectMessageListWithPaging?projectID=" + project + "&caseNO=&pageSize=5&pageIndex=1&sortFields=1;drop&direction=desc"), "EX310002"), Is.Empty, "no column list");
+            Assert.That(Me(Get("StartManage/" + UserA + "/GetSentMessage")).Select(m => (string)m["CONTENT"]), Does.Contain("请审核"));
+            Assert.That(Me(Get("StartManage/" + UserB + "/GetSentMessage")).Select(m => (string)m["CONTENT"]), Does.Not.Contain("请审核"));
+
+            Assert.That((int)Me(Post("GasPipe/" + UserA + "/closeProject", new[] { project.ToString() }))[0], Is.EqualTo(1));
+            Assert.That(State(project), Is.EqualTo("关闭"));
+            Assert.That((int)Me(Post("GasPipe/" + UserA + "/closeProject", new[] { project.ToString() }), "EX21000")[0], Is.EqualTo(0), "closed already");
+        }
+
+        [Test]
+        public void AcceptanceListsAnswer()
+        {
+            int project = ValsaTixData.Project("待综验");
+            string list = "?taskName=&projectName=" + ValsaTixData.Name(project) + "&easCode=&" + Paging() + "&useGasType=&approvalMan=&dateFrom=&dateTo=";
+            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptProject" + list)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("AcceptManage/%20/GetAllAcceptProject" + list), "EX21001"), Is.Empty, "no user");
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_ACCEPTANCE_DETAIL", "PROJECTID, CASENO", project, "oc" + project);
+            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptTaskProject" + list)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("AcceptManage/%20/GetAllAcceptTaskProject" + list), "EX21001"), Is.Empty, "no user");
+        }
+    }
 }

@@ -747,6 +747,7 @@ namespace ValsaTix
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "GasPipe/{userID}/GetAllProjectTask?caseNO={caseNO}&isQueryNodes={isQueryNodes}&projectName={projectName}&easCode={easCode}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&useGasType={useGasType}&approvalMan={approvalMan}&dateFrom={dateFrom}&dateTo={dateTo}&projectState={projectState}&caseState={caseState}&activeName={activeName}&overtime={overtime}")]
         [CityOperationInterceptor(InterceptionType.Both)]
         Results<ProjectTaskInfo> GetAllProjectTask(string userID, string caseNO, string isQueryNodes, string projectName, string easCode, string pageSize, string pageIndex, string sortFields, string direction, string useGasType, string approvalMan, string dateFrom, string dateTo, string projectState, string caseState, string activeName,string overtime);
@@ -764,6 +765,7 @@ namespace ValsaTix
         /// <param name="roleName"></param>
         /// <param name="userName"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("人员变更-单位人员角色查询")]
         [WebInvoke(Method = "GET", UriTemplate = "GasPipe/{userID}/GetChangeDeptRoleUser?firstDeptName={firstDeptName}&secondDeptName={secondDeptName}&departName={departName}&roleName={roleName}&userName={userName}")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -775,6 +777,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="projectID"></param>
         /// <returns>field:seniorleader&subleader</returns>
+        [OperationContract]
         [Description("人员变更-工程已分派单位人员角色查询")]
         [WebInvoke(Method = "GET", UriTemplate = "GasPipe/{userID}/GetDispatchedDeptRoleUser?projectID={projectID}")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -880,6 +883,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("开工报告管理入口-新增勘察任务")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjSurvey")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -900,6 +904,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("开工报告管理在办箱-分阶段更新工程勘察任务信息")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/UpdatePrjSurvey")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -992,6 +997,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("停工报告管理入口-新增停工报告")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjStop")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1012,6 +1018,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("停工报告管理在办箱-分阶段更新停工报告信息")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/UpdatePrjStop")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1048,6 +1055,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("延时报告管理入口-新增延时报告")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjDelay")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1068,6 +1076,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("延时报告管理在办箱-分阶段更新延时报告信息")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/UpdatePrjDelay")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1104,6 +1113,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("复工报告管理入口-新增复工报告")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjRestart")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1124,6 +1134,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("复工报告管理在办箱-分阶段更新复工报告信息")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/UpdatePrjRestart")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1147,6 +1158,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="UserID"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程短信管理-发送多条短信")]
         [WebInvoke(Method = "GET", UriTemplate = "StartManage/{userID}/SendMultiMessage")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1157,6 +1169,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="UserID"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程短信管理-获取已发送短信列表")]
         [WebInvoke(Method = "GET", UriTemplate = "StartManage/{userID}/GetSentMessage")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1168,6 +1181,7 @@ namespace ValsaTix
         /// <param name="projectID"></param>
         /// <param name="caseNO"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程短信管理-获取工程短信分页列表")]
         [WebInvoke(Method = "GET", UriTemplate = "StartManage/{userID}/GetProjectMessageListWithPaging?projectID={projectID}&caseNO={caseNO}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1183,6 +1197,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程进度管理入口-新增工程进度")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjProgress")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1208,6 +1223,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程报备管理入口-新增工程报备")]
         [WebInvoke(Method = "POST", UriTemplate = "StartManage/{userID}/InsertPrjRegister")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1642,6 +1658,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理入口-新增工程联系单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/InsertPrjContact")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1651,6 +1668,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理在办箱-更新工程联系单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/UpdatePrjContact")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1660,6 +1678,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理入口-新增工程量确认单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/InsertPrjConfirm")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1669,6 +1688,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理在办箱-更新工程量确认单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/UpdatePrjConfirm")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1679,6 +1699,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理在办箱-新增工程签证单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/InsertPrjVisa")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -1688,6 +1709,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("签证管理在办箱-更新工程签证单")]
         [WebInvoke(Method = "POST", UriTemplate = "VisaManage/{userID}/UpdatePrjVisa")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -2440,6 +2462,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("接气管理入口-新增接气报告")]
         [WebInvoke(Method = "POST", UriTemplate = "ReceiveGasManage/{userID}/InsertPrjReceiveGas")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -2460,6 +2483,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("接气管理在办箱-分阶段更新接气报告信息")]
         [WebInvoke(Method = "POST", UriTemplate = "ReceiveGasManage/{userID}/UpdatePrjReceiveGas")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -2511,6 +2535,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("送气管理入口-新增送气报告")]
         [WebInvoke(Method = "POST", UriTemplate = "ReceiveGasManage/{userID}/InsertPrjSendGas")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -2531,6 +2556,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("送气管理在办箱-分阶段更新送气报告信息")]
         [WebInvoke(Method = "POST", UriTemplate = "ReceiveGasManage/{userID}/UpdatePrjSendGas")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3030,6 +3056,7 @@ namespace ValsaTix
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "GasPipe/{userID}/OverTimeTask?isQueryNodes={isQueryNodes}&projectName={projectName}&easCode={easCode}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&useGasType={useGasType}&approvalMan={approvalMan}&dateFrom={dateFrom}&dateTo={dateTo}&projectState={projectState}&caseState={caseState}&activeName={activeName}&overtime={overtime}")]
         [CityOperationInterceptor(InterceptionType.Both)]
         Results<ProjectTaskInfo> OverTimeTask(string userID, string isQueryNodes, string projectName, string easCode, string pageSize, string pageIndex, string sortFields, string direction, string useGasType, string approvalMan, string dateFrom, string dateTo, string projectState, string caseState, string activeName,string overtime);
@@ -3043,6 +3070,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="idArr">工程ID数组</param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "GasPipe/{userID}/closeProject")]
         [CityOperationInterceptor(InterceptionType.Both)]
         Results<int> closeProject(string userID, List<string> idArr);
@@ -3072,6 +3100,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程预验收入口-新增预验收信息")]
         [WebInvoke(Method = "POST", UriTemplate = "PreAcceptManage/{userID}/InsertPrjPreAccept")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3083,6 +3112,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pbList"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程预验收入口-预验多个项目内容填写")]
         [WebInvoke(Method = "POST", UriTemplate = "PreAcceptManage/{userID}/InsertPrjPreAcceptRecords")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3105,6 +3135,7 @@ namespace ValsaTix
         /// </summary>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程预验收在办箱-分阶段更新预验收信息")]
         [WebInvoke(Method = "POST", UriTemplate = "PreAcceptManage/{userID}/UpdatePrjPreAccept")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3257,6 +3288,7 @@ namespace ValsaTix
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "AcceptManage/{userID}/GetAllAcceptProject?taskName={taskName}&projectName={projectName}&easCode={easCode}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&useGasType={useGasType}&approvalMan={approvalMan}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [Description("工程综验入口-获取未完成综验工程列表")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3273,6 +3305,7 @@ namespace ValsaTix
         /// <param name="sortFields"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "AcceptManage/{userID}/GetAllAcceptTaskProject?taskName={taskName}&projectName={projectName}&easCode={easCode}&pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&useGasType={useGasType}&approvalMan={approvalMan}&dateFrom={dateFrom}&dateTo={dateTo}")]
         [Description("工程综验查询-获取所有综验工程列表")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3296,6 +3329,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程综验收入口-更新综验信息")]
         [WebInvoke(Method = "POST", UriTemplate = "AcceptManage/{userID}/UpdatePrjAccept")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3307,6 +3341,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程综验收入口-新增综验信息")]
         [WebInvoke(Method = "POST", UriTemplate = "AcceptManage/{userID}/InsertPrjAccept")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3319,6 +3354,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程综验收在办箱-新增工程综验回填反馈信息")]
         [WebInvoke(Method = "POST", UriTemplate = "AcceptManage/{userID}/InsertPrjAcceptFeedback")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3329,6 +3365,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程综验收在办箱-修改工程综验回填反馈信息")]
         [WebInvoke(Method = "POST", UriTemplate = "AcceptManage/{userID}/UpdatePrjAcceptFeedback")]
         [CityOperationInterceptor(InterceptionType.Both)]
@@ -3340,6 +3377,7 @@ namespace ValsaTix
         /// <param name="userID"></param>
         /// <param name="pb"></param>
         /// <returns></returns>
+        [OperationContract]
         [Description("工程综验收在办箱-填写工程竣工验收报告")]
         [WebInvoke(Method = "POST", UriTemplate = "AcceptManage/{userID}/UpdatePrjAcceptReport")]
         [CityOperationInterceptor(InterceptionType.Both)]
