@@ -483,12 +483,14 @@ namespace CityInterface.Tests
             int project = ValsaTixData.Project("在建");
             string name = ValsaTixData.Name(project);
             ValsaTixData.Flow("工程联系单", 9681);
+            WorkflowData.Execute("UPDATE FLOWNODE SET 办理时限 = 0, 最短时限 = 0 WHERE 流程ID = 9681"); // due at once
             int contact = ValsaTixData.Record("CIV_RENTELIN_PROJECT_CONTACT_LIST", "PROJECTID, LAUNCHMAN, LAUNCHMANID", project, "测试甲", WorkflowData.UserA);
             string caseNo = (string)Me(Post("VisaManage/" + UserA + "/CreatePrjContactFlow", new { ID = contact, ProjectID = project, NextUserID = UserB }))[0];
             string tasks = "?isQueryNodes=&projectName=" + name + "&easCode=&" + Paging() + "&useGasType=&approvalMan=&dateFrom=&dateTo=&projectState=&caseState=&activeName=&overtime=";
-            Assert.That(Me(Get("GasPipe/" + UserB + "/GetAllProjectTask" + tasks + "&caseNO=")).Count, Is.LessThanOrEqualTo(1));
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_GEOM", "PROJECTID, TYPE", project, "面");
+            Assert.That(Me(Get("GasPipe/" + UserB + "/GetAllProjectTask" + tasks + "&caseNO=")).Select(t => (string)t["CaseNO"]), Is.EqualTo(new[] { caseNo }));
             Assert.That(Me(Get("GasPipe/%20/GetAllProjectTask" + tasks + "&caseNO="), "EX21001"), Is.Empty, "no user");
-            Assert.That(Me(Get("GasPipe/" + UserB + "/OverTimeTask" + tasks)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("GasPipe/" + UserB + "/OverTimeTask" + tasks)).Select(t => (string)t["CaseNO"]), Does.Contain(caseNo));
             Assert.That(Me(Get("GasPipe/%20/OverTimeTask" + tasks), "EX21001"), Is.Empty, "no user");
 
             Assert.That(Me(Get("GasPipe/" + UserA + "/GetChangeDeptRoleUser?firstDeptName=&secondDeptName=&departName=&roleName=&userName=测试甲")).Select(u => (string)u["UserName"]), Does.Contain("测试甲"));
@@ -508,14 +510,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AcceptanceListsAnswer()
+        public void AcceptanceListsShowTheProjectsDue()
         {
             int project = ValsaTixData.Project("待综验");
+            ValsaTixData.Units();
             string list = "?taskName=&projectName=" + ValsaTixData.Name(project) + "&easCode=&" + Paging() + "&useGasType=&approvalMan=&dateFrom=&dateTo=";
-            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptProject" + list)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptProject" + list)).Select(p => (string)p["ProjectID"]), Is.EqualTo(new[] { project.ToString() }));
             Assert.That(Me(Get("AcceptManage/%20/GetAllAcceptProject" + list), "EX21001"), Is.Empty, "no user");
             ValsaTixData.Record("CIV_RENTELIN_PROJECT_ACCEPTANCE_DETAIL", "PROJECTID, CASENO", project, "oc" + project);
-            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptTaskProject" + list)).Count, Is.LessThanOrEqualTo(1));
+            Assert.That(Me(Get("AcceptManage/" + UserA + "/GetAllAcceptTaskProject" + list)).Select(p => (string)p["ProjectID"]), Is.EqualTo(new[] { project.ToString() }));
             Assert.That(Me(Get("AcceptManage/%20/GetAllAcceptTaskProject" + list), "EX21001"), Is.Empty, "no user");
         }
     }
