@@ -40,7 +40,6 @@ namespace CityInterface.Tests
         [Test]
         public void PatrolTaskUnitsAreSetDoneByTheirTasks()
         {
-            // SetTaskStateDone has no [OperationContract]: it is no operation of the service, as in its source.
             // Three units of a plan flow of the test's own (PLANFLOWID 97000), the third of another plan kind (PLANLB 1).
             WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97000");
             WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, TASKSTATE, PLANLB) VALUES (97000, 0, 0), (97000, 0, 0), (97000, 0, 1)");
@@ -138,6 +137,25 @@ namespace CityInterface.Tests
             {
                 WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id);
                 WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTRUCTION WHERE ID = @p0", id);
+            }
+        }
+
+        [Test]
+        public void APatrolTaskUnitIsSetDone()
+        {
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97001");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, TASKSTATE, PLANLB) VALUES (97001, 0, 1)");
+            try
+            {
+                int id = Convert.ToInt32(WorkflowData.Scalar("SELECT MIN(TASK_ID) FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97001"));
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "SetTaskStateDone?taskId=" + id + "&userId=1", "")), "ResultCode"), Is.EqualTo("1"));
+                Assert.That(WorkflowData.Scalar("SELECT TASKSTATE FROM PATROL_TASKUNIT WHERE TASK_ID = @p0", id).ToString(), Is.EqualTo("100"));
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "SetTaskStateDone?taskId=" + (id + 1000) + "&userId=1", "")), "ResultCode"), Is.EqualTo("-1"), "no such unit");
+                Assert.That(Field(XElement.Parse(Site.Post(Svc + "SetTaskStateDone?taskId=1%3Bdrop&userId=1", "")), "ResultMessage"), Is.EqualTo("设置任务表完成状态失败，任务ID无效"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE PLANFLOWID = 97001");
             }
         }
     }

@@ -136,6 +136,7 @@ namespace CitySvr_Biz_BRARILIN.Common
         /// </summary>
         /// <param name="taskId">任务单元一体机上的ID号</param>
         /// <param name="userId">用户编号</param>
+        [OperationContract]
         [WebInvoke(UriTemplate = "SetTaskStateDone?taskId={taskId}&userId={userId}")]
         [CityOperationInterceptorAttribute(InterceptionType.Modify)]
         public ResultWithoutData SetTaskStateDone(string taskId, string userId)
