@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
@@ -326,6 +328,33 @@ namespace CityInterface.Tests
             Assert.That(trace.Descendants().Where(e => e.Name.LocalName == "ArrayOfstring").Select(e => e.Elements().First().Value),
                 Is.EqualTo(new[] { "2031-05-05 09:05:00", "2031-05-05 09:10:00", "2031-05-05 20:00:00" }));
             Assert.That(Value(Get("PatrolPlan/GetPerHisPosition?ID=x&startTime=2031-05-05&endTime=2031-05-05"), "isSuccess"), Is.EqualTo("false"));
+        }
+
+        [Test]
+        public void AFeedbacksPicturesAreUnpackedForDownload()
+        {
+            byte[] archive;
+            using (var memory = new MemoryStream())
+            {
+                using (var zip = new ZipArchive(memory, ZipArchiveMode.Create, true))
+                using (var entry = zip.CreateEntry("阀门.jpg").Open())
+                    entry.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                archive = memory.ToArray();
+            }
+            WorkflowData.Execute("INSERT INTO PATROL_FBRESULTS (TASKID, FB_TIME, FB_DESC, FB_VALUE, FB_IMAGE) VALUES (-17801, '2031-05-05 10:00', N'照片', '', @p0)", archive);
+            try
+            {
+                int fb = Id("SELECT MAX(FB_RESULTID) FROM PATROL_FBRESULTS WHERE TASKID = -17801");
+                string[] pictures = Values(Get("PatrolPlan/FeedBackPic?fbID=" + fb), "string");
+                Assert.That(pictures.Length, Is.EqualTo(1));
+                StringAssert.StartsWith(@"\BufFile\OutFiles\DownLoadFiles\DownPic\", pictures[0]);
+                StringAssert.EndsWith("_阀门.jpg", pictures[0]);
+                Assert.That(Value(Get("PatrolPlan/FeedBackPic?fbID="), "statusCode"), Is.EqualTo("EX31001"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROL_FBRESULTS WHERE TASKID = -17801");
+            }
         }
     }
 }

@@ -2276,7 +2276,7 @@ namespace MapgisCity_BRITENIX_Patrol
                 if (!string.IsNullOrWhiteSpace(tempTable.Rows[i][0].ToString()))
                 {
                     byte[] data = (byte[])tempTable.Rows[i][0];
-                    int idx = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\').LastIndexOf('\\');
+                    int idx = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/').LastIndexOfAny(new[] { '\\', '/' });
                     string pbfPath = AppDomain.CurrentDomain.BaseDirectory.Substring(0, idx);
                     path = pbfPath + @"\BufFile\OutFiles\DownLoadFiles\DownPic\";
                     if (!Directory.Exists(path))
