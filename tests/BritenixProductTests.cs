@@ -288,5 +288,24 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id)), Is.EqualTo(1), "a finished project takes no more follow-ups");
             Assert.That(List(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BP-地铁") + "&reportName="), "DataList"), Is.Empty, "another reporter's");
         }
+
+        [Test]
+        public void AnEventIsGivenBackToTheRepairerWhoFedItBack()
+        {
+            WorkflowData.EnsureFlow();
+            int eventId = AddEvent("未处理", "BP-give back");
+            JObject order = new JObject { ["EventSource"] = "巡线上报", ["EventID"] = eventId.ToString(), ["Level"] = "一般", ["ReportMan"] = "测试甲", ["Address"] = "BP路2号", ["Description"] = "BP-give back", ["OccurTime"] = "2031-01-02 03:04:05" };
+            string caseId = Field(List(XElement.Parse(Site.Post(Svc + "EventManage/SaveCaseInfo", order.ToString())), "getMe").Single(), "CaseID");
+            string back = "EventManage/GiveBackToWorker?dispatchMan=" + Q("测试甲") + "&dispatchManID=" + WorkflowData.UserA + "&flowName=" + Q("测试流程") + "&eventID=" + eventId + "&opinion=" + Q("再修");
+            // No repairer has fed the undispatched order back: nothing is given back.
+            Assert.That(Field(Get(back), "statusCode"), Is.Empty);
+            Assert.That(Convert.ToString(WorkflowData.Scalar("SELECT MAX(CASENO) FROM CIV_GD_WX_CASELIST WHERE EVENTID = @p0", eventId)), Is.Empty);
+
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (CaseID, 维修人员, 维修人员ID) VALUES (@p0, N'测试乙', @p1)", int.Parse(caseId), WorkflowData.UserB.ToString());
+            XElement given = Get(back);
+            Assert.That(Field(given, "statusCode"), Is.EqualTo("0000"), given.ToString());
+            string caseNo = (string)WorkflowData.Scalar("SELECT MAX(CASENO) FROM CIV_GD_WX_CASELIST WHERE EVENTID = @p0", eventId);
+            Assert.That(WorkflowData.Scalar("SELECT 维修人员 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = (SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0)", caseNo), Is.EqualTo("测试乙"));
+        }
     }
 }
