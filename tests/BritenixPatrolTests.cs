@@ -356,5 +356,39 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM PATROL_FBRESULTS WHERE TASKID = -17801");
             }
         }
+
+        [Test]
+        public void ThePatrolersTreeHoldsThePatrolMenOfThePlanFlowsSecondStep()
+        {
+            // A plan flow (巡检计划) of the test's own: its second step 巡检反馈 is the department's, 巡检甲 a patrol man.
+            const int flow = 17890;
+            WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0 OR 流程名称 = N'巡检计划'", flow);
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'巡检计划', 'BP1789', 5, 1, 'BP', N'巡检', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) "
+                + "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, flow * 100 + 1, flow, 1, "计划制定", 1);
+            WorkflowData.Execute(node, flow * 100 + 2, flow, 2, "巡检反馈", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", flow * 100 + 2, Depart);
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (@p0, 0, 1)", Man);
+            try
+            {
+                XElement tree = Get("PatrolPlan/PatrolersTree?userID=" + Man + "&selectDefault=0&planIds=");
+                Assert.That(Values(tree, "Text"), Is.EquivalentTo(new[] { "巡检反馈", "巡检甲" }), tree.ToString());
+                Assert.That(Values(tree, "Value"), Does.Contain((flow * 100 + 2) + "/" + Man));
+                // A user of no department sees no tree.
+                XElement none = Get("PatrolPlan/PatrolersTree?userID=1789999&selectDefault=0&planIds=");
+                Assert.That(Values(none, "Text"), Is.Empty);
+                Assert.That(Value(none, "statusCode"), Is.EqualTo("31002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = @p0", Man);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1)", flow * 100 + 1, flow * 100 + 2);
+                WorkflowData.Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0", flow);
+                WorkflowData.Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+                WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            }
+        }
     }
 }
