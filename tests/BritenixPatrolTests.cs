@@ -390,5 +390,46 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
             }
         }
+
+        [Test]
+        public void PatrolTasksAreListedAndExported()
+        {
+            // A plan flow's case as the engine keeps it: made at 计划制定, at hand at 巡检反馈 with 巡检甲 (flow 17891's nodes).
+            const int flow = 17891;
+            int type = Kind()[1];
+            WorkflowData.Execute("INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT) VALUES (N'BP-每周', 1, N'周')");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, PLANTYPEID, PLANCYCLEID, PLAN_MAKER, ISEXIT, ISTEMP) SELECT N'BP-任务列表', @p0, MAX(ID), N'测试甲', 1, 0 FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'BP-每周'", type);
+            int plan = Id("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'BP-任务列表'");
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) "
+                + "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, flow * 100 + 1, flow, 1, "计划制定", 1);
+            WorkflowData.Execute(node, flow * 100 + 2, flow, 2, "巡检反馈", 0);
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办意见, 承办时间, 现状标志) VALUES (@p0, 'BP-0003', @p1, @p2, @p3, N'按时巡检', '2031-05-05 08:00:00', 0)", flow * 100 + 1, flow, flow * 100 + 1, Man);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 案件名称, 流程ID, 活动ID, 活动名称, 承办人ID, 承办人) VALUES (@p0, 'BP-0003', N'BP-管网巡检任务', @p1, @p2, N'巡检反馈', @p3, N'巡检甲')", flow * 100 + 2, flow, flow * 100 + 2, Man);
+            WorkflowData.Execute("INSERT INTO FLOW_CASEINFO (案件编号, 案件名称) VALUES ('BP-0003', N'BP-管网巡检任务')");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANFLOW (PLAN_ID, CASENO, USERID, PATROLMANNAME, ASSIGN_TIME, PLAN_STARTTIME, PLAN_ENDTIME, ISFEEDBACKED) VALUES (@p0, 'BP-0003', @p1, N'巡检甲', '2031-05-05 08:00:00', '2031-05-05', '2031-05-07', 0)", plan, Man);
+            int planFlow = Id("SELECT ID FROM PATROL_PLANFLOW WHERE CASENO = 'BP-0003'");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, USERID, TASKSTART, TASKEND, ISARRIVE, ISFEEDBACK, ISREAD, TASKSTATE) VALUES (@p0, @p1, '2031-05-05', '2031-05-06', '1', '1', 1, NULL), (@p0, @p1, '2031-05-06', '2031-05-07', '0', '', 0, NULL)", planFlow, Man);
+            try
+            {
+                string query = "planClass=" + type + "&depart=&patroler=" + Man + "&feedBack=&startCreateTime=&endCreateTime=";
+                XElement tasks = Get("PatrolPlan/PatrolTask?" + query + "&pageIndex=1&pageSize=10&sortFields=PLANFLOWID&direction=desc");
+                Assert.That(Values(tasks, "planFlowID"), Is.EqualTo(new[] { planFlow.ToString() }), tasks.ToString());
+                Assert.That(Value(tasks, "taskCount"), Is.EqualTo("2"));
+                Assert.That(Value(tasks, "planCycle"), Is.EqualTo("BP-每周"));
+                Assert.That(Value(tasks, "taskDesc"), Is.EqualTo("按时巡检"));
+                Assert.That(Values(Get("PatrolPlan/PatrolTask?planClass=" + type + "&depart=&patroler=" + Man + "&feedBack=&startCreateTime=2032-01-01&endCreateTime=&pageIndex=1&pageSize=10&sortFields=PLANFLOWID&direction=desc"), "planFlowID"), Is.Empty, "none ends after");
+
+                XElement exported = Get("PatrolPlan/ExportTask?" + query);
+                Assert.That(Value(exported, "statusCode"), Is.EqualTo("0000"), exported.ToString());
+                StringAssert.EndsWith("/巡检任务.xlsx", Value(exported, "string"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = 'BP-0003'");
+                WorkflowData.Execute("DELETE FROM LANDFLOWGLOB WHERE 案件编号 = 'BP-0003'");
+                WorkflowData.Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            }
+        }
     }
 }
