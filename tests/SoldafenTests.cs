@@ -277,5 +277,28 @@ namespace CityInterface.Tests
             Assert.That(times.Select(t => (string)t["type"]), Is.EqualTo(new[] { "明漏", "漏水" }));
             Assert.That((string)times[0]["time"], Does.Contain("2031"));
         }
+
+        /// <summary>
+        /// The temporary repairs, leak repairs and fed-back patrol points whose place lies in the extent are mapped with
+        /// their kinds (one outside it, a void one and one whose place is no number are not); no extent is refused.
+        /// </summary>
+        [Test]
+        public void TheRepairsInAnExtentAreMappedAndAnExtentIsNeeded()
+        {
+            string code = "RP" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int x = new Random().Next(700000, 790000), task = new Random().Next(700000, 790000);
+            Execute("INSERT INTO 绍兴临时事件表 (事件编号, 事件状态, 类型, 坐标位置, 地址) VALUES (@p0, N'处理中', N'漏水', @p1, N'甲路'), " +
+                    "(@p2, N'处理中', N'漏水', @p3, N'乙路'), (@p4, N'无效', N'漏水', @p1, N'丙路'), (@p5, N'处理中', N'漏水', N'甲,乙', N'丁路')",
+                    code, x + ".5,52310", code + "-far", (x + 500) + ",52310", code + "-void", code + "-text");
+            Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 事件状态, 坐标位置, 漏点类型) VALUES (@p0, N'处理中', @p1, N'明漏')", code + "-leak", (x + 10) + ",52320");
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (TaskID, Position, FeedbackID, Remark) VALUES (@p0, @p1, 5, N'反馈'), (@p2, @p1, 0, N'未反馈')", task, (x + 20) + ",52330", task + 1);
+            XElement points = Call("CaseManage/GetDeviceRepairPoints?extent=" + (x - 50) + ",52000," + (x + 50) + ",52400");
+            Assert.That(V(points, "statusCode"), Is.EqualTo("0000"));
+            var mine = points.Descendants().Where(d => d.Name.LocalName == "LeakPoint").Select(d => V(d, "type") + " " + V(d, "eventCode"))
+                .Where(p => p.Contains(code) || p.Contains(task.ToString()) || p.Contains((task + 1).ToString()));
+            Assert.That(mine, Is.EquivalentTo(new[] { "临时维修 " + code, "检漏维修 " + code + "-leak", "巡检反馈 " + task }));
+            XElement refused = Call("CaseManage/GetDeviceRepairPoints?extent=");
+            Assert.That(V(refused, "statusCode") + " " + V(refused, "errMsg"), Is.EqualTo("0004 extent不能为空"));
+        }
     }
 }
