@@ -137,3 +137,10 @@ IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件
 
 -- The order's survey and drawing columns a partial acceptance (ReportPartialAcceptInfo) copies into its event.
 ALTER TABLE 户表报装工单表 ADD 勘察资料填写人员 nvarchar(50) NULL, 工程区域 nvarchar(200) NULL, 定稿设计图 nvarchar(500) NULL, 设计图纸 nvarchar(500) NULL;
+
+-- ReportPartialAcceptInfo's case (户表局部验收): the installation order's fields it fills into the partial acceptance, and
+-- the event columns every flow's box reads from each configured event table.
+ALTER TABLE 户表局部验收事件工单表 ADD 主事件编号 nvarchar(50), 申请号 nvarchar(200), 受理号 nvarchar(200), 联系人 nvarchar(200), 联系电话 nvarchar(200), 建议性质 nvarchar(200),
+    工程区域 nvarchar(200), 工程名称 nvarchar(200), 工程地址 nvarchar(200), 分中心 nvarchar(200), 设计图纸 nvarchar(500),
+    事件名称 nvarchar(100), 上报人名称 nvarchar(50), 上报人部门 nvarchar(100), 上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(100), 处理站点 nvarchar(100),
+    更新状态 int, 坐标位置 nvarchar(200), 是否删除 int;

@@ -401,5 +401,30 @@ namespace CityInterface.Tests
             Assert.That((int)JObject.Parse(Site.Get(Service + "SyncUser3H?operUid=1&caseNo=" + order))["ResultCode"], Is.EqualTo(200));
             Assert.That((int)JObject.Parse(Site.Get(Service + "FixSyncUser3H?caseNo=" + order))["ResultCode"], Is.EqualTo(200));
         }
+
+        /// <summary>
+        /// An order's hooked meters are put to a partial acceptance: a 户表局部验收 case opens on the order's fields and the meters
+        /// carry its number; a second report finds none left.
+        /// </summary>
+        [Test]
+        public void AnOrdersHookedMetersArePutToAPartialAcceptanceCase()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "JY" + r;
+            CaseFlows.Make(5501, "户表局部验收", new[] { "发起局部验收", "验收" }, "AB");
+            CaseFlows.Configure("局部验收", "户表局部验收事件工单表", "户表局部验收", "", "户表局部验收事件工单表", "发起局部验收",
+                "主事件编号,主工单编号,申请号,受理号,联系人,联系电话,建议性质,工程区域,工程名称,工程地址,分中心,设计图纸");
+            // Its summary is the project's address (the table has no 地址): every flow's box unions the configured events' summaries.
+            Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'工程地址' WHERE 事件名称 = N'局部验收'");
+            Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'户表局部验收' AND 节点名称 = N'发起局部验收'");
+            Execute("insert into 户表报装事件表 (事件编号, 工单编号, 申请号) values (@p0, @p1, @p2)", "E" + order, order, "SQ" + r);
+            Execute("insert into 户表报装工单表 (工单编号, 受理号, 工程名称, 工程地址) values (@p0, @p1, N'局验工程', N'甲路1号')", order, "SL" + r);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 表务类型, 是否挂接, 是否发起局部验收) values (@p0, 'C1', N'新装', N'是', N'否')", order);
+            string report = Service + "ReportPartialAcceptInfo?userID=" + WorkflowData.UserA + "&undertakeman=" + CaseFlows.Activity(5501, 1) + "/" + WorkflowData.UserB + "&caseNo=" + order;
+            JObject done = JObject.Parse(Site.Get(report));
+            Assert.That((string)done["errMsg"], Is.Empty, done.ToString());
+            string partial = Convert.ToString(Scalar("select 局验工单编号 from 户表_用户信息整合表 where 工单编号 = @p0", order));
+            Assert.That(Scalar("select 主工单编号 + '|' + 申请号 + '|' + 受理号 + '|' + 工程地址 from 户表局部验收事件工单表 where 工单编号 = @p0", partial), Is.EqualTo(order + "|SQ" + r + "|SL" + r + "|甲路1号"));
+            Assert.That((string)JObject.Parse(Site.Get(report))["errMsg"], Is.EqualTo("没有需要验收的水表！"));
+        }
     }
 }

@@ -1529,8 +1529,9 @@ static class TSql
             return m.Success ? m.Index + 1 : 0;
         }, true);
         c.CreateFunction<string, long, long, string, object>("stuff", (s, at, len, with) => s == null ? null : s.Remove((int)at - 1, (int)Math.Min(len, s.Length - at + 1)).Insert((int)at - 1, with ?? ""), true);
-        c.CreateFunction<string, long, string>("left", (s, n) => s?.Substring(0, (int)Math.Min(n, s.Length)), true);
-        c.CreateFunction<string, long, string>("right", (s, n) => s?.Substring(s.Length - (int)Math.Min(n, s.Length)), true);
+        // LEFT/RIGHT of a NULL text or length is NULL (a group with no code has no length).
+        c.CreateFunction<string, long?, string>("left", (s, n) => n == null ? null : s?.Substring(0, (int)Math.Min(n.Value, s.Length)), true);
+        c.CreateFunction<string, long?, string>("right", (s, n) => n == null ? null : s?.Substring(s.Length - (int)Math.Min(n.Value, s.Length)), true);
         c.CreateFunction<string, object>("year", s => Part("year", s), true);
         c.CreateFunction<string, object>("month", s => Part("month", s), true);
         c.CreateFunction<string, object>("day", s => Part("day", s), true);
