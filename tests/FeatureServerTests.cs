@@ -202,5 +202,30 @@ namespace CityInterface.Tests
                 File.Delete(file);
             }
         }
+
+        [Test]
+        public void AGeometryErrorReportedByFormTakesItsAttachmentsAndListsThem()
+        {
+            string form = "reporter=fs114c&auditor=fs114.au&jhxx=point&jhfw=" + Q("{\"x\":3,\"y\":4}") + "&errorDescription=" + Q("错位") + "&operAliasName=&chushen=&reporterStation=";
+            JObject reported = JObject.Parse(Site.Post(Service + "sample/reportGeometryErrorByAudit", form, "application/x-www-form-urlencoded"));
+            int id = (int)reported["id"];
+            Assert.That(WorkflowData.Scalar("SELECT 提交人 + 审核状态 FROM ATTR_AUDIT WHERE ID = @p0", id), Is.EqualTo("fs114c未审核"));
+            string folder = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", "FeatureServer", "GeometryError", id.ToString());
+            const string multipart = "multipart/form-data; boundary=fs114bound";
+            string body = "--fs114bound\r\nContent-Disposition: form-data; name=\"filedata\"; filename=\"site.txt\"\r\nContent-Type: text/plain\r\n\r\nfs114c\r\n--fs114bound--\r\n";
+            try
+            {
+                Assert.That((bool)JObject.Parse(Site.Post(Service + "sample/uploadGeometryErrorAttachment/" + id, body, multipart))["success"], Is.True);
+                Assert.That(JArray.Parse(Site.Get(Service + "sample/getGeometryErrorAttachmentList?id=" + id)).Select(n => (string)n), Is.EqualTo(new[] { "site.txt" }));
+                Assert.That(Site.Get(Service + "sample/getAttachmentDetail/" + id + "/site.txt"), Is.EqualTo("fs114c"));
+                JObject empty = JObject.Parse(Site.Post(Service + "sample/uploadGeometryErrorAttachment/" + id, "--fs114bound--\r\n", multipart));
+                Assert.That((string)empty["error"]["message"], Does.Contain("filedata"));
+                Assert.That(Refused("sample/getGeometryErrorAttachmentList?id=-1"), Does.Contain("记录不存在"));
+            }
+            finally
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
     }
 }

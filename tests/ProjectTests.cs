@@ -319,5 +319,17 @@ namespace CityInterface.Tests
             Assert.That(Site.Post(Svc + "Project/Flow/" + WorkflowData.UserA + "/Attachment", "{\"fileName\":\"" + file + "\",\"fileSize\":12,\"path\":\"/a\"}"), Does.Contain(">1<"));
             Assert.That(WorkflowData.Scalar("SELECT USERID FROM PROJECTATTACHMENT WHERE FILENAME = @p0", file), Is.EqualTo(WorkflowData.UserA.ToString()));
         }
+
+        [Test]
+        public void TheFirstAcceptanceAndItsReportAreReadByProjectNumber()
+        {
+            string num = ProjectFlowData.Unique("FA-");
+            WorkflowData.Execute("INSERT INTO PROJECTFIRSTACCEPT (PROJECTNUM, ZLPJ) VALUES (@p0, N'合格')", num);
+            WorkflowData.Execute("INSERT INTO PROJECTFIRSTACCEPTREPORT (PROJECTNUM, JSZL) VALUES (@p0, N'齐全')", num);
+            Assert.That(V(Xml(Site.Get(Svc + "Project/FirstAccept/" + num)), "zlpj"), Is.EqualTo("合格"));
+            Assert.That(V(Xml(Site.Get(Svc + "Project/FirstAcceptReport/" + num)), "jszl"), Is.EqualTo("齐全"));
+            Assert.That(Site.Get(Svc + "Project/FirstAccept/" + num + "-none"), Does.Contain("nil=\"true\""), "no such project");
+            Assert.That(Site.Get(Svc + "Project/FirstAcceptReport/" + num + "-none"), Does.Contain("nil=\"true\""), "no such project");
+        }
     }
 }

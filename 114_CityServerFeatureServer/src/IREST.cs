@@ -223,9 +223,9 @@ namespace CityServer.FeatureServer
         Message ReportGeometryErrorByAudit(string mapServerName, string reporter, string auditor, string jhxx, string jhfw, string errorDescription, string operAliasName, string chushen, string reporterStation);
 
         /// <summary>
-        /// This route and the two below lack [OperationContract], so WCF does not expose them as
-        /// operations while that attribute is absent.
+        /// The POST form of reportGeometryErrorByAudit: the same values as a form body.
         /// </summary>
+        [OperationContract]
         [WebInvoke(UriTemplate = "{mapServerName}/reportGeometryErrorByAudit", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         Message ReportGeometryErrorByAuditPost(string mapServerName, Stream requestStream);
 
@@ -233,6 +233,7 @@ namespace CityServer.FeatureServer
         /// Takes the raw request body as the attachment content for the geometry error record
         /// identified by id.
         /// </summary>
+        [OperationContract]
         [WebInvoke(UriTemplate = "{mapServerName}/uploadGeometryErrorAttachment/{id}", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         Message UploadGeometryErrorAttachmentPost(string mapServerName, string id, Stream stream);
 
@@ -240,6 +241,7 @@ namespace CityServer.FeatureServer
         /// Returns the attachments stored for one geometry error record; a file from it is then
         /// fetched by getAttachmentDetail with the same id.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/getGeometryErrorAttachmentList?id={id}", ResponseFormat = WebMessageFormat.Json)]
         Message GetGeometryErrorAttachmentList(string mapServerName, string id);
 

@@ -337,6 +337,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
         /// <summary>
         /// 根据项目编号获取项目一次验收申请单
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "Project/FirstAccept/{projectNum}")]
         [CityOperationInterceptorAttribute(InterceptionType.BusinessOperation)]
         ProjectFirstAcceptanceInfo getProjectFirstAcceptInfo(string projectNum);
@@ -352,6 +353,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_Project
         /// <summary>
         /// 根据项目编号获取项目一次验收申请单
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "Project/FirstAcceptReport/{projectNum}")]
         [CityOperationInterceptorAttribute(InterceptionType.BusinessOperation)]
         ProjectFirstAcceptanceReportInfo getProjectFirstAcceptReportInfo(string projectNum);
