@@ -1,5 +1,5 @@
-// The repair system's web service that 041's survey assignment calls (its reference RenmeVexService_Rapair:
-// SOAP HelloWorld and SyncPcAssignInfo, the setting RenmeVexService_Rapair): no file held the service, only its
+// The repair system's web service that 041's survey assignment calls (its reference RenmeVexService_Rapair,
+// the setting of that name: SyncPcAssignInfo; nothing calls the reference's HelloWorld): no file held the service, only its
 // work (SyncOper.SyncPcAssignInfo, which starts the 附属设施处理流程 case of the assigned survey problem); joined
 // here as 287's service joins its SyncOper. The reference's messages stand in http://www.gis-vendor.example/civ,
 // its actions under http://www.gisvendor.example/civ.
@@ -13,13 +13,6 @@ namespace TordaNia
     [System.ComponentModel.ToolboxItem(false)]
     public class RepairService : System.Web.Services.WebService
     {
-        [WebMethod]
-        [SoapDocumentMethod("http://www.gisvendor.example/civ/HelloWorld")]
-        public string HelloWorld()
-        {
-            return "Hello World";
-        }
-
         /// <summary>
         /// 普查上报分派
         /// </summary>
