@@ -487,5 +487,50 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(time, "StartTime"), V(time, "EndTime") }, Is.EqualTo(new[] { "08:00", "12:00" }));
             Assert.That(V(time, "TimeID"), Is.Not.EqualTo("0"));
         }
+
+        [Test]
+        public void PlanTypesAreChangedListedAndDeletedWithTheirKinds()
+        {
+            string name = ProjectFlowData.Unique("计划类型");
+            string kind = V(Call("InsertPlanType?Pid=0&PlanType=" + E(name)), "ID");
+            string type = V(Call("InsertPlanType?Pid=" + kind + "&PlanType=" + E(name + "子")), "ID");
+            XElement changed = Call("UpdatePlanType?ID=" + type + "&PlanType=" + E(name + "改") + "&LayerFilter=" + E("DN<100"));
+            Assert.That(V(changed, "IsSuccess"), Is.EqualTo("true"), V(changed, "Msg"));
+            Assert.That(V(Call("UpdatePlanType?ID=-1&PlanType=x&LayerFilter="), "Msg"), Is.EqualTo("此类型不存在，请更换！"));
+
+            XElement listed = All(Call("GetPlanType"), "Plantypebase").First(t => V(t, "ID") == kind);
+            XElement child = All(listed, "Plantypebase").Single();
+            Assert.That(new[] { V(child, "ID"), V(child, "PLANTYPE"), V(child, "LAYERFILTER") }, Is.EqualTo(new[] { type, name + "改", "DN&lt;100" }));
+
+            Assert.That(V(Call("DelPlanPlanType?IDList=" + kind), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Id("SELECT COUNT(*) FROM PATROL_PLANTYPE WHERE ID IN (@p0, @p1)", kind, type), Is.EqualTo("0"), "the kind with its types");
+        }
+
+        [Test]
+        public void PlanCyclesAreKeptChangedListedAndDeleted()
+        {
+            string name = ProjectFlowData.Unique("周期");
+            string cycle = V(Call("InsertPlanCycle?PLANCYCLE=" + E(name) + "&TIMELEN=3&TIMEUNIT=2"), "ID");
+            Assert.That(V(Call("InsertPlanCycle?PLANCYCLE=" + E(name) + "&TIMELEN=3&TIMEUNIT=2"), "Msg"), Is.EqualTo("此巡检计划类型已经被存在，请更换！"));
+            Assert.That(V(Call("InsertPlanCycle?PLANCYCLE=" + E(name) + "&TIMELEN=x&TIMEUNIT=2"), "IsSuccess"), Is.EqualTo("false"), "a length that is no number");
+
+            Assert.That(V(Call("UpdatePlanCycle?ID=" + cycle + "&PLANCYCLE=" + E(name) + "&TIMELEN=5&TIMEUNIT=1"), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(V(Call("UpdatePlanCycle?ID=-1&PLANCYCLE=x&TIMELEN=1&TIMEUNIT=1"), "Msg"), Is.EqualTo("此计划类型不存在，请更换！"));
+            XElement found = All(Call("GetPlanCycle?ID=" + cycle), "PlanCyclebase").Single();
+            Assert.That(new[] { V(found, "PLANCYCLE"), V(found, "TIMELEN"), V(found, "TIMEUNIT") }, Is.EqualTo(new[] { name, "5", "1" }));
+            Assert.That(All(Call("GetPlanCycle?ID="), "PlanCyclebase").Select(c => V(c, "ID")), Does.Contain(cycle), "all of them");
+
+            Assert.That(V(Call("DelPlanCycle?ID=" + cycle), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(All(Call("GetPlanCycle?ID=" + cycle), "PlanCyclebase"), Is.Empty);
+        }
+
+        [Test]
+        public void RoutesAreAddedByGet()
+        {
+            string name = ProjectFlowData.Unique("GET路线");
+            XElement added = Call("InsertPlanPath?PATHNAME=" + E(name) + "&PATHRANGE=" + E("1,1;9,9") + "&PATHPOLY=" + E("0,0;9,9"));
+            Assert.That(V(added, "IsSuccess"), Is.EqualTo("true"), V(added, "Msg"));
+            Assert.That(Id("SELECT PATHRANGE + '|' + PATHPOLY FROM PATROL_PLANPATH WHERE ID = @p0 AND PATHNAME = @p1", V(added, "ID"), name), Is.EqualTo("1,1;9,9|0,0;9,9"));
+        }
     }
 }

@@ -50,24 +50,22 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
         [CityOperationInterceptor(0)]
         InsertRnt InsertPlanType(string Pid, string PlanType);
 
-        /// <summary>
-        /// This method has no [OperationContract], so WCF does not expose it as an operation
-        /// despite its WebGet template. The same holds for the plan-type, plan-cycle and
-        /// InsertPlanPath GET members through line 106.
-        /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "DelPlanPlanType?IDList={IDList}")]
         [CityOperationInterceptor(0)]
         Rnt DelPlanPlanType(string IDList);
 
+        [OperationContract]
         [WebGet(UriTemplate = "UpdatePlanType?ID={ID}&PlanType={PlanType}&LayerFilter={LayerFilter}")]
         [CityOperationInterceptor(0)]
         Rnt UpdatePlanType(string ID, string PlanType, string LayerFilter);
 
         /// <summary>
-        /// The trailing "?" leaves the template with no query variables. The path is GetPlanType,
+        /// The template has no query variables. The path is GetPlanType,
         /// and any query string is ignored for binding.
         /// </summary>
-        [WebGet(UriTemplate = "GetPlanType?")]
+        [OperationContract]
+        [WebGet(UriTemplate = "GetPlanType")]
         [CityOperationInterceptor(0)]
         Plantype GetPlanType();
         #endregion
@@ -104,23 +102,28 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
         InsertRnt ImportPlanEquips(string FileName, string LayerName,  string EquipArea, string KeyField = "编号", string XField = "横座标", string YField = "纵座标");
         #endregion
         #region 巡检计划周期REST接口...
+        [OperationContract]
         [WebGet(UriTemplate = "InsertPlanCycle?PLANCYCLE={PLANCYCLE}&TIMELEN={TIMELEN}&TIMEUNIT={TIMEUNIT}")]
         [CityOperationInterceptor(0)]
         InsertRnt InsertPlanCycle(string PLANCYCLE, string TIMELEN, string TIMEUNIT);
 
+        [OperationContract]
         [WebGet(UriTemplate = "DelPlanCycle?ID={ID}")]
         [CityOperationInterceptor(0)]
         Rnt DelPlanCycle(string ID);
 
+        [OperationContract]
         [WebGet(UriTemplate = "UpdatePlanCycle?ID={ID}&PLANCYCLE={PLANCYCLE}&TIMELEN={TIMELEN}&TIMEUNIT={TIMEUNIT}")]
         [CityOperationInterceptor(0)]
         Rnt UpdatePlanCycle(string ID, string PLANCYCLE, string TIMELEN, string TIMEUNIT);
 
+        [OperationContract]
         [WebGet(UriTemplate = "GetPlanCycle?ID={ID}")]
         [CityOperationInterceptor(0)]
         PlanCycle GetPlanCycle(string ID);
         #endregion
         #region 巡检计划路线REST接口...
+        [OperationContract]
         [WebGet(UriTemplate = "InsertPlanPath?PATHNAME={PATHNAME}&PATHRANGE={PATHRANGE}&PATHPOLY={PATHPOLY}")]
         [CityOperationInterceptor(0)]
         InsertRnt InsertPlanPath(string PATHNAME, string PATHRANGE, string PATHPOLY);
@@ -576,8 +579,7 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
         string MakeTracePost(string f, Stream stream);
 
         /// <summary>
-        /// POST on the InsertPlanPath path. The GET member of that name lacks [OperationContract],
-        /// so this is the only operation served there.
+        /// POST on the InsertPlanPath path, beside the GET member of that name.
         /// </summary>
         [OperationContract]
         [WebInvoke(UriTemplate = "InsertPlanPath?f={f}")]
