@@ -89,5 +89,140 @@ namespace CityInterface.Tests
                 StringAssert.Contains("服务名nosuch19b无效", Site.Read(response));
             }
         }
+
+        private static XElement Get(OldMapService map, string op, string query)
+        {
+            return XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/" + op + "?" + query));
+        }
+
+        private static string[] Values(XElement reply, string name)
+        {
+            return reply.Descendants().Where(e => e.Name.LocalName == name).Select(e => e.Value).ToArray();
+        }
+
+        [Test]
+        public void StagingTablesFieldsAndAFieldsMatchingValuesAreRead()
+        {
+            string key = "m" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 用户名) VALUES (@p0, @p1), (@p2, @p3), (@p4, @p1), (@p5, @p6)",
+                key + "1", key + "a", key + "2", key + "b", key + "3", key + "4", "x" + key + "c");
+            try
+            {
+                using (var map = new OldMapService())
+                {
+                    XElement fields = Get(map, "GetTableFieldInfo", "TableName=RealtimeScadaData");
+                    Assert.That(Values(fields, "FieldName"), Does.Contain("sitename").And.Contain("checkvalue"));
+                    Assert.That(Value(Get(map, "GetTableFieldInfo", "TableName="), "Msg"), Is.EqualTo("参数不能为空"));
+
+                    // Values that start with the input come first, then those that hold it, each once.
+                    string query = "TableName=WaterUserInfo&FieldName=" + Uri.EscapeDataString("用户名") + "&InputValue=" + key + "&TopNum=";
+                    Assert.That(Values(Get(map, "GetMatching", query + "3"), "string"), Is.EquivalentTo(new[] { key + "a", key + "b", "x" + key + "c" }));
+                    Assert.That(Values(Get(map, "GetMatching", query + "1"), "string"), Has.Length.EqualTo(1).And.Not.Contains("x" + key + "c"));
+                    Assert.That(Value(Get(map, "GetMatching", query + "two"), "Msg"), Is.EqualTo("TopNum参数不合法，必须为整形数字"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0", key + "%");
+            }
+        }
+
+        [Test]
+        public void UsersWaterUseIsReadTotalledAndSummedByMonth()
+        {
+            // The billing system's sync makes one table a year; this test makes a year of its own.
+            WorkflowData.Execute("CREATE TABLE WASTEWATER_2047 (用户号 nvarchar(50), 抄表日期 datetime, 用水量 float, 抄表员 nvarchar(50), 水表起度 float, 水表止度 float)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO WASTEWATER_2047 VALUES ('U1', '2047-01-05', 12, N'张', 100, 112), ('U1', '2047-02-05', 8, N'张', 112, 120), ('U2', '2047-02-06', 5, N'李', 10, 15)");
+                using (var map = new OldMapService())
+                {
+                    XElement use = Get(map, "QueryWaterUseInfo", "startTime=2047-01-01&endTime=2047-12-31&userId=U1");
+                    Assert.That(Values(use, "Use"), Is.EqualTo(new[] { "12", "8" }));
+                    Assert.That(Values(use, "EndNum"), Is.EqualTo(new[] { "112", "120" }));
+                    Assert.That(Value(Get(map, "QueryWaterUseInfo", "startTime=2046-01-01&endTime=2046-12-31&userId=U1"), "Msg"), Is.EqualTo("数据库中不存在水量表"));
+                    Assert.That(Value(Get(map, "QueryWaterUseInfo", "startTime=2047-01-01&endTime=2047-12-31&userId="), "Msg"), Is.EqualTo("输入的参数不合法，参数不能为空"));
+
+                    // Each meter's latest reading, and their sum.
+                    Assert.That(Value(Get(map, "QueryMetersTotalWaterUse", "startTime=2047-01-01&endTime=2047-12-31&userIds=U1,U2"), "TotalUse"), Is.EqualTo("13"));
+
+                    XElement months = Get(map, "StatisticsTotalWaterUseByMonth", "userIds=U1,U2&startDate=2047-01-01&endDate=2047-02-01");
+                    Assert.That(Values(months, "Date"), Is.EqualTo(new[] { "2047/01", "2047/02" }));
+                    Assert.That(Values(months, "Use"), Is.EqualTo(new[] { "12", "13" }));
+                    Assert.That(Value(Get(map, "StatisticsTotalWaterUseByMonth", "userIds=&startDate=2047-01-01&endDate=2047-02-01"), "Msg"), Is.EqualTo("参数不能为空"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE WASTEWATER_2047");
+            }
+        }
+
+        [Test]
+        public void ScadaSitesMarksRealtimeValuesAndHistoryAreRead()
+        {
+            string site = "s" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO RealtimeScadaData (siteid, areaname, sitename, sname, checktime, checkvalue, minvalue, maxvalue, maxdifference) VALUES "
+                + "(@p0, N'东区', N'一号站', N'压力', '2047-01-01 08:00:00', 0.35, 0.2, 0.5, 0.1), (@p0, N'东区', N'一号站', N'流量', '2047-01-01 08:00:00', 120.5, 0, 300, 50)", site);
+            WorkflowData.Execute("INSERT INTO historyscadadata (siteid, sname, checktime, checkvalue) VALUES "
+                + "(@p0, N'压力', '2047-01-01 09:00:00', 0.4), (@p0, N'压力', '2047-01-01 08:00:00', 0.3), (@p0, N'压力', '2047-01-01 08:30:00', NULL), (@p0, N'压力', '2047-01-02 08:00:00', 0.5)", site);
+            try
+            {
+                using (var map = new OldMapService())
+                {
+                    XElement info = Get(map, "GetScadaInfo", "").Descendants().First(e => e.Name.LocalName == "OneScadaInfo" && Value(e, "SiteId") == site);
+                    Assert.That(Value(info, "SiteName"), Is.EqualTo("一号站"));
+                    Assert.That(Values(info, "string"), Is.EquivalentTo(new[] { "压力", "流量" }));
+
+                    XElement real = Get(map, "QueryScadaRealtimeData", "siteIds=" + site + "&layerNames=" + Uri.EscapeDataString("泵站") + "&policeIsAllShow=1");
+                    XElement values = OldMapService.Find(real, "MarkValues");
+                    Assert.That(Value(real, "Areaname"), Is.EqualTo("东区"));
+                    Assert.That(Value(real, "LayerName"), Is.EqualTo("泵站"));
+                    Assert.That(values.Elements().Select(e => Value(e, "Key") + "=" + Value(e, "Value")), Is.EquivalentTo(new[] { "压力=0.350", "流量=120.500" }));
+                    Assert.That(Value(Get(map, "QueryScadaRealtimeData", "siteIds=&layerNames=&policeIsAllShow=1"), "Msg"), Is.EqualTo("siteIds参数不能为空"));
+
+                    // A mark's values of the period in time order, those without a value left out; the POST form takes the same.
+                    string form = "siteId=" + site + "&sName=" + Uri.EscapeDataString("压力") + "&startTime=2047-01-01 00:00:00&endTime=2047-01-01 23:59:59";
+                    XElement history = Get(map, "QueryScadaHistorySingleData", form.Replace(" ", "%20"));
+                    Assert.That(Values(history, "Time"), Is.EqualTo(new[] { "2047/01/01 08:00:00", "2047/01/01 09:00:00" }));
+                    Assert.That(Values(history, "Value"), Is.EqualTo(new[] { "0.3", "0.4" }));
+                    Assert.That(Values(Post(map.Name + "/WaterAnalysis/QueryScadaHistorySingleData", form), "Value"), Is.EqualTo(new[] { "0.3", "0.4" }));
+                    Assert.That(Value(Post(map.Name + "/WaterAnalysis/QueryScadaHistorySingleData", "siteId=" + site), "Msg"), Is.EqualTo("所有参数必须完整"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM RealtimeScadaData WHERE siteid = @p0", site);
+                WorkflowData.Execute("DELETE FROM historyscadadata WHERE siteid = @p0", site);
+            }
+        }
+
+        [Test]
+        public void MeterProjectsAreAddedListedChangedAndDeletedByTheirGetForms()
+        {
+            string name = "g" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var map = new OldMapService())
+            {
+                Func<string, XElement> list = q => Get(map, "QueryMeterProject", "Name=" + name + "&Type=&BoxNum=&" + q);
+                Assert.That(Value(Get(map, "AddMeterProject", "Name=" + name + "a&Type=A&UserNum=30&BoxNum=3&Area=0,0,1,1&Schedule=s"), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(Value(Get(map, "AddMeterProject", "Name=" + name + "b&Type=A&UserNum=50&BoxNum=5&Area=0,0,1,1&Schedule=s"), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(Value(Get(map, "AddMeterProject", "Name=" + name + "c&Type=&UserNum=1&BoxNum=1&Area=0&Schedule=s"), "Msg"), Is.EqualTo("参数不能为空"));
+
+                // By name, a range of users, paged.
+                Assert.That(Value(list("UserNum=&Paging="), "RcdNum"), Is.EqualTo("2"));
+                Assert.That(Values(list("UserNum=40,60&Paging="), "Name"), Is.EqualTo(new[] { name + "b" }));
+                Assert.That(Values(list("UserNum=&Paging=top:1"), "Name"), Has.Length.EqualTo(1));
+                Assert.That(Value(list("UserNum=&Paging=page2"), "Msg"), Does.StartWith("分页参数不正确"));
+
+                string[] ids = Values(list("UserNum=&Paging="), "ID");
+                Assert.That(Value(Get(map, "EditMeterProject", "ID=" + ids[0] + "&Name=&Type=B&UserNum=&BoxNum=&Area=&Schedule="), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(WorkflowData.Scalar("SELECT 类型 FROM METER_PROJECT WHERE ID = @p0", int.Parse(ids[0])), Is.EqualTo("B"));
+                Assert.That(Value(Get(map, "EditMeterProject", "ID=&Name=x"), "Msg"), Is.EqualTo("参数ID不能为空"));
+
+                Assert.That(Value(Get(map, "DeleteMeterProject", "IDs="), "Msg"), Is.EqualTo("IDs密码不能为空"));
+                Assert.That(Value(Get(map, "DeleteMeterProject", "IDs=" + string.Join(",", ids)), "IsSuccess"), Is.EqualTo("true"));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM METER_PROJECT WHERE 名称 LIKE @p0", name + "%"), Is.EqualTo(0));
+            }
+        }
     }
 }

@@ -155,12 +155,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         [WebInvoke(UriTemplate = "{mapServerName}/WaterAnalysis/ExportUserInfoByUserIDs")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryUserResult ExportUserInfoByUserIDsPost(String MapServerName, Stream stream);
-        /// <summary>
-        /// This method has no OperationContract attribute. On an interface marked ServiceContract,
-        /// WCF exposes only members that have OperationContract, so WebGet alone does not publish
-        /// this route. The same applies to the other members here that carry only WebGet or
-        /// WebInvoke.
-        /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/GetTableFieldInfo?TableName={TableName}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         GetTableFieldInfoResult GetTableFieldInfo(String mapServerName, String TableName);
@@ -169,21 +164,25 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// TopNum is passed as a string, like every query value in this contract, so any numeric
         /// parsing or range check is left to the implementation.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/GetMatching?TableName={TableName}&FieldName={FieldName}&InputValue={InputValue}&TopNum={TopNum}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         GetMatchingResult GetMatching(String mapServerName, String TableName, String FieldName, String InputValue,String TopNum);
 
         //查询持续用水监控量
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/QueryWaterUseInfo?startTime={startTime}&endTime={endTime}&userId={userId}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryWaterUseResult QueryWaterUseInfo(String mapServerName,String startTime,String endTime,String userId);
 
         //查询多个表计总量
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/QueryMetersTotalWaterUse?startTime={startTime}&endTime={endTime}&userIds={userIds}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryMetersTotalWaterUseResult QueryMetersTotalWaterUse(String mapServerName,String startTime,String endTime,String userIds);
 
         //查询scada实时监控
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/QueryScadaRealtimeData?siteIds={siteIds}&layerNames={layerNames}&policeIsAllShow={policeIsAllShow}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryScadaRealDataResult QueryScadaRealtimeData(String mapServerName, String siteIds, String layerNames, String policeIsAllShow);
@@ -195,16 +194,19 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         QueryScadaRealDataResult QueryScadaRealtimeDataPost(String mapServerName, Stream stream);
 
         //根据某一站点Id，查询某一属性值，在某一时刻（或者时间段）的历史数据集合在同一时刻（或者时间段）内，Scada系统的历史记录。
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/QueryScadaHistorySingleData?siteId={siteId}&sName={sName}&startTime={startTime}&endTime={endTime}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryScadaHistorySingleDataResult QueryScadaHistorySingleData(String mapServerName, String siteId, String sName, String startTime, String endTime);
 
         //根据某一站点Id，查询某一属性值，在某一时刻（或者时间段）的历史数据集合
+        [OperationContract]
         [WebInvoke(Method="POST",UriTemplate = "{mapServerName}/WaterAnalysis/QueryScadaHistorySingleData")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryScadaHistorySingleDataResult QueryScadaHistorySingleDataPost(String mapServerName, Stream stream);
         
         //获取 按月统计的总水量
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/StatisticsTotalWaterUseByMonth?userIds={userIds}&startDate={startDate}&endDate={endDate}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         StatisticsTotalWaterUseByMonthResult StatisticsTotalWaterUseByMonth(String mapServerName, String userIds,String startDate,String endDate);
@@ -219,7 +221,8 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         StatisticsTotalWaterUseByMonthResult StatisticsTotalWaterUseByMonthPost(String mapServerName,Stream stream);
 
         //水司设置的scada系统属性 的 字段名与定义，方便后台人员获取值
-        [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/GetScadaInfo?")]
+        [OperationContract]
+        [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/GetScadaInfo")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         GetScadaInfoResult GetScadaInfo(String mapServerName);
 
@@ -227,6 +230,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// Paging is a string whose format is left to the implementation. The Name, Type, UserNum
         /// and BoxNum filters match the fields that AddMeterProject and EditMeterProject accept.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/QueryMeterProject?Name={Name}&Type={Type}&UserNum={UserNum}&BoxNum={BoxNum}&Paging={Paging}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         QueryMeterProjectResult QueryMeterProject(String mapServerName,String Name,String Type,String UserNum,String BoxNum,String Paging);
@@ -235,6 +239,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// This GET route creates a meter project from query values, and the POST form below takes
         /// the same fields in the body Stream.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/AddMeterProject?Name={Name}&Type={Type}&UserNum={UserNum}&BoxNum={BoxNum}&Area={Area}&Schedule={Schedule}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         Rnt AddMeterProject(String mapServerName,String Name,String Type,String UserNum,String BoxNum,String Area,String Schedule);
@@ -250,6 +255,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// <summary>
         /// Same fields as AddMeterProject plus ID, which selects the project to change.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/EditMeterProject?ID={ID}&Name={Name}&Type={Type}&UserNum={UserNum}&BoxNum={BoxNum}&Area={Area}&Schedule={Schedule}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         Rnt EditMeterProject(String mapServerName, String ID, String Name, String Type, String UserNum, String BoxNum, String Area, String Schedule);
@@ -267,6 +273,7 @@ namespace Peldavia.MapGISCitySvr.WaterAnalysis
         /// Clients use the route, so renaming the method does not change the URL. IDs may name
         /// several projects in one string.
         /// </summary>
+        [OperationContract]
         [WebGet(UriTemplate = "{mapServerName}/WaterAnalysis/DeleteMeterProject?IDs={IDs}")]
         [CityOperationInterceptor(InterceptionType.Socket)]
         Rnt DeleteMeterProjects(String mapServerName, String IDs);

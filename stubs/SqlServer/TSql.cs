@@ -1071,8 +1071,9 @@ static class TSql
                 i = close;
                 continue;
             }
-            // OBJECTPROPERTY(id, 'IsUserTable'): 1 when the object (ids are names) is a table.
-            if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim().Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase))
+            // OBJECTPROPERTY(id, 'IsUserTable' | 'IsTable'): 1 when the object (ids are names) is a table (330's water use years ask 'IsTable').
+            if (t.Is("objectproperty") && Args(toks, open, close) is var op && op.Count == 2 && Join(op[1]).Trim() is var prop
+                && (prop.Equals("'IsUserTable'", StringComparison.OrdinalIgnoreCase) || prop.Equals("'IsTable'", StringComparison.OrdinalIgnoreCase)))
             {
                 r.AddRange(Tokenize("(SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = (").Concat(Functions(op[0])).Concat(Tokenize(") COLLATE NOCASE)")));
                 i = close;
