@@ -1,5 +1,4 @@
-using TaldaLor.Lawer;
-using TaldaLor.RestService;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,7 @@ using System.Data.SqlClient;
 using System.Security.Cryptography;
 using Robot;
 
-namespace TaldaLor.SelveLia
+namespace CityServer.SelveLia
 {
     public class REST : IREST
     {
@@ -46,9 +45,9 @@ namespace TaldaLor.SelveLia
         /// <param name="pageSize">页大小</param>
         /// <param name="pageIndex">页码</param>
         /// <returns></returns>
-        public TaldaLor.Lawer.Results<HotLineItem> GetBussinessInfo(string reactType, string bussinessArea, string startTime, string endTime, string pageSize, string pageIndex)
+        public CityServer.Lawer.Results<HotLineItem> GetBussinessInfo(string reactType, string bussinessArea, string startTime, string endTime, string pageSize, string pageIndex)
         {
-            TaldaLor.Lawer.Results<HotLineItem> results = new TaldaLor.Lawer.Results<HotLineItem>();
+            CityServer.Lawer.Results<HotLineItem> results = new CityServer.Lawer.Results<HotLineItem>();
             int nPageSize = 0;
             int nPageIndex = 0;
             int totalRcdNum = 0;
@@ -71,9 +70,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime">开始时间</param>
         /// <param name="endTime">结束时间</param>
         /// <returns></returns>
-        public TaldaLor.Lawer.Results<BrokenlineItem> GetBrokenlineInfo(string fieldName, string fieldValue, string startTime, string endTime)
+        public CityServer.Lawer.Results<BrokenlineItem> GetBrokenlineInfo(string fieldName, string fieldValue, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<BrokenlineItem> results = new TaldaLor.Lawer.Results<BrokenlineItem>();
+            CityServer.Lawer.Results<BrokenlineItem> results = new CityServer.Lawer.Results<BrokenlineItem>();
             int totalRcdNum = 0;
             HotLineOper hotLineOper = new HotLineOper();
             results = hotLineOper.GetBrokenlineInfo(fieldName, fieldValue, startTime, endTime, out totalRcdNum);
@@ -89,9 +88,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime">开始时间</param>
         /// <param name="endTime">结束时间</param>
         /// <returns></returns>
-        public TaldaLor.Lawer.Results<CylindricalGraphItem> GetCylindricalGraphInfo(string groupName, string groupValues, string startTime, string endTime)
+        public CityServer.Lawer.Results<CylindricalGraphItem> GetCylindricalGraphInfo(string groupName, string groupValues, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<CylindricalGraphItem> results = new TaldaLor.Lawer.Results<CylindricalGraphItem>();
+            CityServer.Lawer.Results<CylindricalGraphItem> results = new CityServer.Lawer.Results<CylindricalGraphItem>();
             int totalRcdNum = 0;
             HotLineOper hotLineOper = new HotLineOper();
             results = hotLineOper.GetCylindricalGraphInfo(groupName, groupValues, startTime, endTime, out totalRcdNum);
@@ -105,9 +104,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime">开始时间</param>
         /// <param name="endTime">结束时间</param>
         /// <returns></returns>
-        public TaldaLor.Lawer.Results<CylindricalGraphItem> GetStatisticsInfo(string startTime, string endTime)
+        public CityServer.Lawer.Results<CylindricalGraphItem> GetStatisticsInfo(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<CylindricalGraphItem> results = new TaldaLor.Lawer.Results<CylindricalGraphItem>();
+            CityServer.Lawer.Results<CylindricalGraphItem> results = new CityServer.Lawer.Results<CylindricalGraphItem>();
             string say_statusCode = "0000";
             string say_errMsg = "";
             int totalRcdNum = 0;
@@ -569,7 +568,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<FactoryWaterSupplyData> GetFactoryWaterSupplyData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<FactoryWaterSupplyData> results = new TaldaLor.Lawer.Results<FactoryWaterSupplyData>();
+            CityServer.Lawer.Results<FactoryWaterSupplyData> results = new CityServer.Lawer.Results<FactoryWaterSupplyData>();
             string say_statusCode = "0000";
             string say_errMsg = "";
             ProductionOperationOpr productionOperationOpr = new ProductionOperationOpr();
@@ -587,7 +586,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<TimeValue> GetMonthSupplyWater(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<TimeValue> results = new TaldaLor.Lawer.Results<TimeValue>();
+            CityServer.Lawer.Results<TimeValue> results = new CityServer.Lawer.Results<TimeValue>();
             string say_statusCode = "0000";
             string say_errMsg = "";
             ProductionOperationOpr productionOperationOpr = new ProductionOperationOpr();
@@ -605,7 +604,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<TimeValue> GetYearSupplyWater(string startYear, string endYear)
         {
-            TaldaLor.Lawer.Results<TimeValue> results = new TaldaLor.Lawer.Results<TimeValue>();
+            CityServer.Lawer.Results<TimeValue> results = new CityServer.Lawer.Results<TimeValue>();
             string say_statusCode = "0000";
             string say_errMsg = "";
             ProductionOperationOpr productionOperationOpr = new ProductionOperationOpr();
@@ -625,7 +624,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<StationItem> GetMarketStation(string field)
         {
-            TaldaLor.Lawer.Results<StationItem> results = new TaldaLor.Lawer.Results<StationItem>();
+            CityServer.Lawer.Results<StationItem> results = new CityServer.Lawer.Results<StationItem>();
             MarketOper marketOper = new MarketOper();
             results.getMe = marketOper.GetMarketStation(field);
             return results;
@@ -637,9 +636,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketBizItem> GetBizDataByStation(string startTime, string endTime)
+        public Results<MarketBizItem> GetBizDataByStation(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketBizItem> results = new TaldaLor.Lawer.Results<MarketBizItem>();
+            CityServer.Lawer.Results<MarketBizItem> results = new CityServer.Lawer.Results<MarketBizItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetBizDataByStation(startTime, endTime);
         }
@@ -651,9 +650,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketBizItem> GetBizDataByType(string station, string startTime, string endTime)
+        public Results<MarketBizItem> GetBizDataByType(string station, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketBizItem> results = new TaldaLor.Lawer.Results<MarketBizItem>();
+            CityServer.Lawer.Results<MarketBizItem> results = new CityServer.Lawer.Results<MarketBizItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetBizDataByType(station, startTime, endTime);
         }
@@ -664,9 +663,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketBizTypeItem> GetBizTypeDataByStation(string startTime, string endTime)
+        public Results<MarketBizTypeItem> GetBizTypeDataByStation(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketBizTypeItem> results = new TaldaLor.Lawer.Results<MarketBizTypeItem>();
+            CityServer.Lawer.Results<MarketBizTypeItem> results = new CityServer.Lawer.Results<MarketBizTypeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetBizTypeDataByStation(startTime, endTime);
         }
@@ -679,9 +678,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MonthItem> GetBizMonthData(string station, string type, string startTime, string endTime)
+        public Results<MonthItem> GetBizMonthData(string station, string type, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MonthItem> results = new TaldaLor.Lawer.Results<MonthItem>();
+            CityServer.Lawer.Results<MonthItem> results = new CityServer.Lawer.Results<MonthItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetBizMonthData(station, type, startTime, endTime);
         }
@@ -692,9 +691,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketChargeItem> GetChargeData(string startTime, string endTime)
+        public Results<MarketChargeItem> GetChargeData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketChargeItem> results = new TaldaLor.Lawer.Results<MarketChargeItem>();
+            CityServer.Lawer.Results<MarketChargeItem> results = new CityServer.Lawer.Results<MarketChargeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetStationWaterData(startTime, endTime);
         }
@@ -705,9 +704,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MonthSellChargeItem> GetSellChargeMonthData(string startTime, string endTime)
+        public Results<MonthSellChargeItem> GetSellChargeMonthData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MonthSellChargeItem> results = new TaldaLor.Lawer.Results<MonthSellChargeItem>();
+            CityServer.Lawer.Results<MonthSellChargeItem> results = new CityServer.Lawer.Results<MonthSellChargeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetHistorySellChargeData(startTime, endTime);
         }
@@ -719,9 +718,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketMeterItem> GetMeterData(string startTime, string endTime)
+        public Results<MarketMeterItem> GetMeterData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketMeterItem> results = new TaldaLor.Lawer.Results<MarketMeterItem>();
+            CityServer.Lawer.Results<MarketMeterItem> results = new CityServer.Lawer.Results<MarketMeterItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetMarketMeterData(startTime, endTime);
         }
@@ -732,9 +731,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MonthMeterItem> GetMeterMonthData(string startTime, string endTime)
+        public Results<MonthMeterItem> GetMeterMonthData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MonthMeterItem> results = new TaldaLor.Lawer.Results<MonthMeterItem>();
+            CityServer.Lawer.Results<MonthMeterItem> results = new CityServer.Lawer.Results<MonthMeterItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetHistoryMeterData(startTime, endTime);
         }
@@ -745,9 +744,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MonthItem> GetSellWaterMonthData(string startTime, string endTime)
+        public Results<MonthItem> GetSellWaterMonthData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MonthItem> results = new TaldaLor.Lawer.Results<MonthItem>();
+            CityServer.Lawer.Results<MonthItem> results = new CityServer.Lawer.Results<MonthItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetHistorySellWaterData(startTime, endTime);
         }
@@ -758,9 +757,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startYear"></param>
         /// <param name="endYear"></param>
         /// <returns></returns>
-        public Results<Lawer.MonthSellChargeItem> GetSellWaterDataByYear(string startYear, string endYear, string order = "")
+        public Results<MonthSellChargeItem> GetSellWaterDataByYear(string startYear, string endYear, string order = "")
         {
-            TaldaLor.Lawer.Results<MonthSellChargeItem> results = new TaldaLor.Lawer.Results<MonthSellChargeItem>();
+            CityServer.Lawer.Results<MonthSellChargeItem> results = new CityServer.Lawer.Results<MonthSellChargeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetSellChargeDataByYear(startYear, endYear, order);
         }
@@ -771,9 +770,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketChargeItem> GetWaterIntakeData(string startTime, string endTime)
+        public Results<MarketChargeItem> GetWaterIntakeData(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketChargeItem> results = new TaldaLor.Lawer.Results<MarketChargeItem>();
+            CityServer.Lawer.Results<MarketChargeItem> results = new CityServer.Lawer.Results<MarketChargeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetStationWaterData(startTime, endTime);
         }
@@ -784,9 +783,9 @@ namespace TaldaLor.SelveLia
         /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public Results<Lawer.MarketChargeItem> GetWaterUsedClassify(string startTime, string endTime)
+        public Results<MarketChargeItem> GetWaterUsedClassify(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MarketChargeItem> results = new TaldaLor.Lawer.Results<MarketChargeItem>();
+            CityServer.Lawer.Results<MarketChargeItem> results = new CityServer.Lawer.Results<MarketChargeItem>();
             MarketOper marketOper = new MarketOper();
             return marketOper.GetTypeWaterData(startTime, endTime);
         }
@@ -803,7 +802,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<EngineeringStatisticsItem> GetEngineeringStatistics(string startDate, string endDate)
         {
-            TaldaLor.Lawer.Results<EngineeringStatisticsItem> results = new TaldaLor.Lawer.Results<EngineeringStatisticsItem>();
+            CityServer.Lawer.Results<EngineeringStatisticsItem> results = new CityServer.Lawer.Results<EngineeringStatisticsItem>();
             string statusCode = "0000";
             string errMsg = "";
             ProjectMange projectMange = new ProjectMange();
@@ -821,7 +820,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<ChargeItem> GetChargeInfo(string startDate, string endDate)
         {
-            TaldaLor.Lawer.Results<ChargeItem> results = new TaldaLor.Lawer.Results<ChargeItem>();
+            CityServer.Lawer.Results<ChargeItem> results = new CityServer.Lawer.Results<ChargeItem>();
             string statusCode = "0000";
             string errMsg = "";
             ProjectMange projectMange = new ProjectMange();
@@ -839,7 +838,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<OverdueItem> GetOverdueInfo(string startDate, string endDate)
         {
-            TaldaLor.Lawer.Results<OverdueItem> results = new TaldaLor.Lawer.Results<OverdueItem>();
+            CityServer.Lawer.Results<OverdueItem> results = new CityServer.Lawer.Results<OverdueItem>();
             string statusCode = "0000";
             string errMsg = "";
             ProjectMange projectMange = new ProjectMange();
@@ -857,7 +856,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<Invoice> GetInvoice(string startDate, string endDate)
         {
-            TaldaLor.Lawer.Results<Invoice> results = new TaldaLor.Lawer.Results<Invoice>();
+            CityServer.Lawer.Results<Invoice> results = new CityServer.Lawer.Results<Invoice>();
             string statusCode = "0000";
             string errMsg = "";
             ProjectMange projectMange = new ProjectMange();
@@ -875,7 +874,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<EngineeringStatisticsItem> GetOptimizingBusinessData(string startDate, string endDate)
         {
-            TaldaLor.Lawer.Results<EngineeringStatisticsItem> results = new TaldaLor.Lawer.Results<EngineeringStatisticsItem>();
+            CityServer.Lawer.Results<EngineeringStatisticsItem> results = new CityServer.Lawer.Results<EngineeringStatisticsItem>();
             string statusCode = "0000";
             string errMsg = "";
             ProjectMange projectMange = new ProjectMange();
@@ -894,7 +893,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<StatisticItem> GetEventReport(string eventTypes, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<StatisticItem> results = new TaldaLor.Lawer.Results<StatisticItem>();
+            CityServer.Lawer.Results<StatisticItem> results = new CityServer.Lawer.Results<StatisticItem>();
             ManageOper manageOper = new ManageOper();
             return manageOper.GetEventReport(eventTypes, startTime, endTime);
         }
@@ -923,7 +922,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<StatisticItem> GetCaseStatistic(string stations, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<StatisticItem> results = new TaldaLor.Lawer.Results<StatisticItem>();
+            CityServer.Lawer.Results<StatisticItem> results = new CityServer.Lawer.Results<StatisticItem>();
             ManageOper manageOper = new ManageOper();
             return manageOper.GetCaseStatistic(stations, startTime, endTime);
         }
@@ -936,7 +935,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<MileItem> GetStationValidMile(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<MileItem> results = new TaldaLor.Lawer.Results<MileItem>();
+            CityServer.Lawer.Results<MileItem> results = new CityServer.Lawer.Results<MileItem>();
             ManageOper manageOper = new ManageOper();
             return manageOper.GetStationValidMile(startTime, endTime);
         }
@@ -949,7 +948,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<TaskItem> GetArriveFeedback(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<TaskItem> results = new TaldaLor.Lawer.Results<TaskItem>();
+            CityServer.Lawer.Results<TaskItem> results = new CityServer.Lawer.Results<TaskItem>();
             ManageOper manageOper = new ManageOper();
             return manageOper.GetArriveFeedback(startTime, endTime);
         }
@@ -962,7 +961,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<EngineeringStatisticsItem> GetProjectTypeStatistics(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<EngineeringStatisticsItem> results = new TaldaLor.Lawer.Results<EngineeringStatisticsItem>();
+            CityServer.Lawer.Results<EngineeringStatisticsItem> results = new CityServer.Lawer.Results<EngineeringStatisticsItem>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetProjectTypeStatistics(startTime, endTime);
@@ -976,7 +975,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<EngineeringStatisticsItem> GetProjectCaseTypeStatistics(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<EngineeringStatisticsItem> results = new TaldaLor.Lawer.Results<EngineeringStatisticsItem>();
+            CityServer.Lawer.Results<EngineeringStatisticsItem> results = new CityServer.Lawer.Results<EngineeringStatisticsItem>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetProjectCaseTypeStatistics(startTime, endTime);
@@ -990,7 +989,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<EngineeringStatisticsItem> GetProjectStatusStatistics(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<EngineeringStatisticsItem> results = new TaldaLor.Lawer.Results<EngineeringStatisticsItem>();
+            CityServer.Lawer.Results<EngineeringStatisticsItem> results = new CityServer.Lawer.Results<EngineeringStatisticsItem>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetProjectStatusStatistics(startTime, endTime);
@@ -1004,7 +1003,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<ProjectStatisticData> GetProjectReportStatistics(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<ProjectStatisticData> results = new TaldaLor.Lawer.Results<ProjectStatisticData>();
+            CityServer.Lawer.Results<ProjectStatisticData> results = new CityServer.Lawer.Results<ProjectStatisticData>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetProjectReportStatistics(startTime, endTime);
@@ -1018,7 +1017,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<ProjectCaseData> GetCaseCountByProject(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<ProjectCaseData> results = new TaldaLor.Lawer.Results<ProjectCaseData>();
+            CityServer.Lawer.Results<ProjectCaseData> results = new CityServer.Lawer.Results<ProjectCaseData>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetCaseCountByProject(startTime, endTime);
@@ -1032,7 +1031,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<ProjectData> GetProjectArea(string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<ProjectData> results = new TaldaLor.Lawer.Results<ProjectData>();
+            CityServer.Lawer.Results<ProjectData> results = new CityServer.Lawer.Results<ProjectData>();
 
             ProjectMange projectMange = new ProjectMange();
             return projectMange.GetProjectArea(startTime, endTime);
@@ -1054,7 +1053,7 @@ namespace TaldaLor.SelveLia
         /// <returns></returns>
         public Results<ProjectCaseInfo> GetPipeLineCaseInfo(string projectAbstract, string projectStatus, string projectType, string pageSize, string pageIndex, string sortFields, string direction, string activeName, string startTime, string endTime)
         {
-            TaldaLor.Lawer.Results<ProjectCaseInfo> results = new TaldaLor.Lawer.Results<ProjectCaseInfo>();
+            CityServer.Lawer.Results<ProjectCaseInfo> results = new CityServer.Lawer.Results<ProjectCaseInfo>();
             string say_statusCode = "";
             string say_errMsg = "";
             int totalRcdNum = 0;
