@@ -21,5 +21,7 @@ CREATE TABLE 工单时限记录表 (
     开始时间 datetime,
     预计完成时间 datetime,
     实际完成时间 datetime,
-    现状标志 int
+    现状标志 int,
+    -- 032's overdue counts filter the records by their report time
+    上报时间 datetime
 );

@@ -19,7 +19,11 @@ CREATE TABLE CIV_GLGD_PIPELINEPRO_CASEFLOW (
     ID int IDENTITY(1,1) PRIMARY KEY,
     ProjectID int NULL,
     BIDSECTIONID int NULL,
-    CaseNO nvarchar(50) NULL
+    CaseNO nvarchar(50) NULL,
+    -- 032's project statistics: the flow finished or not, opened and closed
+    FinishFlag int NULL,
+    CreateTime datetime NULL,
+    EndTime datetime NULL
 );
 
 CREATE TABLE CIV_GLGD_PIPELINEPRO_STATE_INFO (

@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 032's service (rest/services/selvelia.svc): the hotline reports on the hotline system's calls
+    /// (SG_VW_HOTLINEINFO), the plants' water supply, the stations of the business dictionary, the pipeline
+    /// projects and house connection statistics, the patrol events and repair feedback counts.
+    /// </summary>
+    [TestFixture]
+    public class SelveLiaTests
+    {
+        private const string Service = "/rest/services/selvelia.svc/";
+
+        private static JObject Get(string path)
+        {
+            return JObject.Parse(Site.Get(Service + path));
+        }
+
+        private static string Q(string s)
+        {
+            return Uri.EscapeDataString(s);
+        }
+
+        [Test]
+        public void HotlineCallsAreListedCountedByMonthGroupedAndMeasured()
+        {
+            string sql = "INSERT INTO SG_VW_HOTLINEINFO (serial_no, task_no, fy_leibie, dl_station, jiebao_time, pq_dc_limittime, dc_time, pq_cl_limittime2, cl_time, hf_state, hf_satisfied_level) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)";
+            WorkflowData.Execute(sql, "S0321", "T0321", "水质问题", "城北分中心", "2041-03-05 08:00", "2041-03-05 12:00", "2041-03-05 10:00", "2041-03-06 12:00", "2041-03-06 09:00", "已回访", "满意");
+            WorkflowData.Execute(sql, "S0322", null, "咨询", "城东分中心", "2041-07-01 09:00", null, null, null, null, null, null);
+            string range = "&startTime=2041-01-01&endTime=2042-01-01";
+
+            JObject list = Get("HotLine/GetBussinessInfo?reactType=" + Q("水质问题,咨询") + "&bussinessArea=" + Q("城北分中心") + range + "&pageSize=10&pageIndex=1");
+            Assert.That((string)list["getMe"].Single()["serial_no"] + list["totalRcdNum"], Is.EqualTo("S03211"));
+
+            JArray months = (JArray)Get("HotLine/GetBrokenlineInfo?fieldName=fy_leibie&fieldValue=" + Q("报修") + range)["getMe"];
+            Assert.That(months.Count, Is.EqualTo(12));
+            Assert.That(string.Join(",", months.Where(m => (int)m["count"] > 0).Select(m => (string)m["month"])), Is.EqualTo("3"));
+
+            JToken groups = Get("HotLine/GetCylindricalGraphInfo?groupName=FY_LEIBIE&groupValues=" + range)["getMe"];
+            Assert.That((int)groups.First(g => (string)g["typeName"] == "报修")["count"] + "|" + groups.First(g => (string)g["typeName"] == "咨询")["count"], Is.EqualTo("1|1"));
+
+            JToken kpis = Get("HotLine/GetStatisticsInfo?" + range.Substring(1))["getMe"];
+            Assert.That(string.Join(",", kpis.Select(k => k["typeName"] + "=" + k["count"])),
+                Is.EqualTo("登录数=2,任务数=1,到场数=1,到场及时数=1,处理完成数=1,处理及时数=1,回访信息数=1,回访满意数=1"));
+
+            JObject refused = Get("HotLine/GetBrokenlineInfo?fieldName=nosuchcolumn&fieldValue=x" + range);
+            Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("-0000"));
+        }
+
+        [Test]
+        public void PlantsSupplyIsSummedWithEachPlantsShare()
+        {
+            WorkflowData.Execute("INSERT INTO SG_PRODUCE_QSGS (dTIME, CB_GS, DZ_GS, DJ_GS, WY_GS) VALUES ('2043-02-03 10:00', 30, 0, 60, 30)");
+            JToken plants = Get("GetFactoryWaterSupplyData?startTime=2043-02-02&endTime=2043-02-03")["getMe"];
+            JToken north = plants.First(p => (string)p["stationName"] == "城北水厂");
+            Assert.That((double)north["supplyWater"] + "|" + (double)north["rate"], Is.EqualTo("30|0.25"));
+
+            JToken years = Get("GetYearSupplyWater?startYear=2043&endYear=2043")["getMe"];
+            Assert.That((string)years.Single()["time"] + "|" + (double)years.Single()["value"], Is.EqualTo("2043|120"));
+
+            Assert.That(Site.Send("GET", Service + "GetFactoryWaterSupplyData?startTime=x&endTime=").StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+        }
+
+        [Test]
+        public void MarketStationsComeFromTheBusinessDictionaryAndItsStatisticsAreNotWritten()
+        {
+            WorkflowData.Execute("INSERT INTO SG_BUSINESS_DICT (Field, Type, SubType) VALUES (N'区域032', N'城北', N'城北分中心032')");
+            JToken station = Get("Market/GetMarketStation?field=" + Q("区域032"))["getMe"].Single();
+            Assert.That((string)station["station"] + "|" + station["aliasName"], Is.EqualTo("城北分中心032|城北"));
+            Assert.That(Get("Market/GetMarketStation?field=" + Q("无此032"))["getMe"], Is.Empty);
+
+            Assert.That(Site.Send("GET", Service + "Market/GetChargeData?startTime=&endTime=").StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
+        }
+
+        [Test]
+        public void PipelineProjectsAreListedWithTheirFlowsStateAndCountedByState()
+        {
+            WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = 32032; DELETE FROM FLOW_CASEINFO WHERE 案件编号 = 'GD0321'");
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (32032, N'桂林管道内审工程', 1)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_CASEINFO (案件编号, 流程ID, 案件名称, 历史标志) VALUES ('GD0321', 32032, N'管道案件032', 0)");
+                WorkflowData.Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_MAIN (PROJECTNAME, PROJECTNO, PROJECTTYPE, APPROVALTIME, EXIST) VALUES (N'管道工程032', 'P032', N'新建', '2042-05-01', 1)");
+                object id = WorkflowData.Scalar("SELECT PROJECTID FROM CIV_GLGD_PIPELINEPRO_MAIN WHERE PROJECTNO = 'P032'");
+                WorkflowData.Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_CASEFLOW (ProjectID, CaseNO, FinishFlag, CreateTime) VALUES (@p0, 'GD0321', 1, '2042-05-02')", id);
+
+                JObject list = Get("Project/GetPipeLineCaseInfo?projectAbstract=P032&projectStatus=&projectType=&pageSize=10&pageIndex=1&sortFields=PROJECTID&direction=desc&activeName=&startTime=&endTime=");
+                JToken project = list["getMe"].Single();
+                Assert.That((string)project["projectName"] + "|" + project["caseNO"] + "|" + project["caseName"] + "|" + project["caseStatus"], Is.EqualTo("管道工程032|GD0321|管道案件032|已完成"));
+
+                JToken states = Get("Project/GetProjectStatusStatistics?startTime=2042-01-01&endTime=2042-12-31")["getMe"];
+                Assert.That((string)states.Single()["type"] + states.Single()["count"], Is.EqualTo("已完成1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = 32032; DELETE FROM FLOW_CASEINFO WHERE 案件编号 = 'GD0321'");
+            }
+        }
+
+        [Test]
+        public void InvoicesAreSummedByPaymentState()
+        {
+            WorkflowData.Execute("INSERT INTO 户表_工程发票记录表 (发票金额, 状态) VALUES (100, N'未付款'), (40, N'已付款'), (10, N'已付款')");
+            JToken sums = Get("ProjectMange/GetInvoice?startDate=&endDate=")["getMe"];
+            Assert.That(string.Join(",", sums.Select(s => s["name"] + "=" + s["value"])), Is.EqualTo("未付款=100,已付款=50"));
+        }
+
+        [Test]
+        public void PatrolEventsAndRepairFeedbackAreCounted()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_GD_PATROLEVENT (EVENTTYPE, REPORTTIME, POSITION, EXIST) VALUES (N'漏水032', '2044-04-01', '10,20', 1), (N'漏水032', '2044-04-02', '0.0,0.0', 1), (N'漏水032', '2044-04-03', '30,40', 0)");
+            string range = "&startTime=2044-01-01&endTime=2044-12-31";
+            JToken report = Get("Manage/GetEventReportStatistic?eventTypes=" + Q("漏水032,无此032") + range)["getMe"].Single();
+            Assert.That((string)report["statName"] + report["count"], Is.EqualTo("漏水0322"));
+            JToken points = Get("Manage/GetEventPoints?eventTypes=" + Q("漏水032") + range)["getMe"];
+            Assert.That(((string)points.Single()).Split('|')[1], Is.EqualTo("10,20"));
+
+            WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (维修部门, 分派时间) VALUES (N'维修032', '2044-05-01')");
+            JToken cases = Get("Manage/GetCaseStatistic?stations=" + Q("维修032") + range)["getMe"].Single();
+            Assert.That((string)cases["statName"] + cases["count"], Is.EqualTo("维修0321"));
+        }
+    }
+}
