@@ -174,7 +174,7 @@ namespace CityServer.SelveLia
             // request is sent.
             cplist.GenerateInMemory = true;
             cplist.ReferencedAssemblies.Add("System.dll");
-            cplist.ReferencedAssemblies.Add("System.XML.dll");
+            cplist.ReferencedAssemblies.Add("System.Xml.dll");
             cplist.ReferencedAssemblies.Add("System.Web.Services.dll");
             cplist.ReferencedAssemblies.Add("System.Data.dll");
             // 编译代码
