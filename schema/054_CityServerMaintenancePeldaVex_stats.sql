@@ -575,3 +575,25 @@ ALTER TABLE 警情信息表 ADD 事件名称 nvarchar(200), 更新时间 datetim
 -- The flood season's pump station ledger (泵站防汛任务 of 设备养护配置表) as the automatic warning tasks read it
 -- (AutoCreateAlarmTaskOper: its GIS number and layer, the warning levels of its upkeep 养护类型, planned start and end, cycle, keeper).
 ALTER TABLE 泵站台账表 ADD GIS编号 nvarchar(200) NULL, GIS图层 nvarchar(200) NULL, 业务名称 nvarchar(200) NULL, 养护类型 nvarchar(200) NULL, 计划养护开始时间 datetime NULL, 计划养护结束时间 datetime NULL, 养护周期 nvarchar(200) NULL, 养护人 nvarchar(200) NULL, 养护人ID nvarchar(200) NULL, 是否删除 int NULL;
+
+-- The pump stations' flood-season upkeep tasks (泵站防汛任务's task table, AutoCreateAlarmTaskOper's yhBizTaskTableDic): the columns
+-- 302's MultiTentativeInfoSave writes and the alarm tasks count, complete and assign by.
+CREATE TABLE 泵站任务表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    计划ID int,
+    计划类型 nvarchar(50),
+    开始时间 datetime,
+    结束时间 datetime,
+    审核状态 nvarchar(20),
+    任务养护人 nvarchar(500),
+    养护人ID nvarchar(500),
+    业务名称 nvarchar(200),
+    是否存在 int,
+    是否完成 int,
+    养护类型 nvarchar(50),
+    所属站点 nvarchar(200),
+    养护任务名称 varchar(200),
+    任务编号 nvarchar(200)
+);
+-- The station 302's MultiTentativeInfoSave gives a ledger's task.
+ALTER TABLE 泵站台账表 ADD 所属站点 nvarchar(200) NULL;

@@ -62,6 +62,102 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>An open weather warning of the test's own level, met first by the automatic alarm runs (they stop at the first warning
+        /// they cannot serve): its ID below every other warning's. With a patrol plan of its level (of today, one fixed point) and a pump
+        /// station ledger whose upkeep names the level (泵站防汛任务, tasks in 泵站任务表) unless plan is false. Answers the warning's and
+        /// the plan's IDs and the ledger's name.</summary>
+        private static object[] OwnWarning(string level, bool plan)
+        {
+            Execute("insert into 气象预警表 (ID, 发布时间, 预警等级) values ((select coalesce(min(ID), 0) - 1 from 气象预警表), @p0, @p1)", DateTime.Now, level);
+            object warning = Scalar("select ID from 气象预警表 where 预警等级 = @p0", level), planId = null;
+            if (plan)
+            {
+                Execute("insert into CIV_PATROL_CYCLE (Name, CycleLen, Unit, Frequency, IsExist) values (@p0, 1, N'日', 1, 1)", level);
+                Execute("insert into CIV_PATROL_AREA (Name, AreaPolygon, AreaType, IsExist, ParentID, Area) values (@p0, '[[[0,0],[100,0],[100,100],[0,0]]]', 0, 1, 0, 5000)", level);
+                Execute("insert into CIV_PATROL_PLAN (Name, CycleID, AreaID, UserIDs, UserNames, StartTime, EndTime, fangxunLevel, IsExist, UseFlag, NeedFeedBack, WeekEndTask) " +
+                        "select @p0, C.ID, A.ID, ',1,', N'防汛员', @p1, @p1, @p0, 1, 1, '1', '1' from CIV_PATROL_CYCLE C, CIV_PATROL_AREA A where C.Name = @p0 and A.Name = @p0", level, DateTime.Today);
+                planId = Scalar("select ID from CIV_PATROL_PLAN where Name = @p0", level);
+                Execute("insert into CIV_PATROL_PLAN_POINT (PlanId, LayerName, GisLayer, FieldName, FieldValue, Position, Remark) values (@p0, N'泵站', N'泵站', N'编号', N'B1', '10,10', '')", planId);
+            }
+            Execute("insert into 设备养护配置表 (业务名称, 任务编码前缀, 设备台账表, 设备任务表, 是否自动派发) values (N'泵站防汛任务', 'FX', '泵站台账表', '泵站任务表', '1')");
+            Execute("insert into 泵站台账表 (名称, 养护类型, 所属站点, 养护人, 养护人ID, GIS编号) values (@p0, @p0, N'一站', N'防汛员', '1', N'B1')", level);
+            return new[] { warning, planId };
+        }
+
+        private static void Release(object warning)
+        {
+            Execute("update 气象预警表 set 解除时间 = @p0 where ID = @p1", DateTime.Now, warning);
+            Execute("delete from 设备养护配置表 where 业务名称 = N'泵站防汛任务' and 设备任务表 = '泵站任务表'");
+        }
+
+        /// <summary>The automatic alarm task run (AutoCreateAlarmTask, a GET a timed caller starts): for an open warning, the patrol plans of
+        /// its level get today's tasks marked with the level, and the pump stations whose upkeep names it an upkeep task of today, assigned;
+        /// a warning of a level without plans stops the run.</summary>
+        [Test]
+        public void TheAutomaticAlarmRunMakesTheWarningLevelsTasks()
+        {
+            string level = Own("汛级");
+            object[] own = OwnWarning(level, true);
+            try
+            {
+                JObject run = JObject.Parse("{\"a\":" + Site.Get(Service + "AutoCreateAlarmTask") + "}");
+                Assert.That(Scalar("select count(*) from CIV_PATROL_TASK where PlanID = @p0 and 防汛级别 = @p1", own[1], level), Is.EqualTo(1), run.ToString());
+                Assert.That(Scalar("select T.审核状态 + '|' + T.养护类型 from 泵站任务表 T join 泵站台账表 L on T.计划ID = L.ID where L.名称 = @p0 and T.是否完成 is null", level), Is.EqualTo("已分派|" + level));
+                Assert.That(Convert.ToDateTime(Scalar("select 计划养护开始时间 from 泵站台账表 where 名称 = @p0", level)).Date, Is.EqualTo(DateTime.Today));
+            }
+            finally
+            {
+                Release(own[0]);
+            }
+            // Refused: a warning of a level without patrol plans.
+            string bare = Own("汛级");
+            own = OwnWarning(bare, false);
+            try
+            {
+                Assert.That(Site.Get(Service + "AutoCreateAlarmTask"), Is.EqualTo("\"获取预警信息失败\""));
+                Assert.That(Scalar("select count(*) from 泵站任务表 T join 泵站台账表 L on T.计划ID = L.ID where L.名称 = @p0", bare), Is.EqualTo(0));
+            }
+            finally
+            {
+                Release(own[0]);
+            }
+        }
+
+        /// <summary>The automatic alarm close (AutoClostAlarmTask): for an open warning, its level's patrol tasks and pump station upkeep tasks
+        /// are finished and the ledger's planned end set; a warning of a level without plans stops the run and keeps its tasks.</summary>
+        [Test]
+        public void TheAutomaticAlarmCloseFinishesTheWarningLevelsTasks()
+        {
+            string level = Own("汛级");
+            object[] own = OwnWarning(level, true);
+            try
+            {
+                Execute("insert into 泵站任务表 (计划ID, 结束时间, 审核状态, 是否存在) select ID, @p1, N'已分派', 1 from 泵站台账表 where 名称 = @p0", level, DateTime.Today.AddHours(23));
+                Execute("insert into CIV_PATROL_TASK (PlanID, Name, IsFinish, IsExist) values (@p0, @p1, 0, 1)", own[1], level);
+                JObject run = JObject.Parse(Site.Get(Service + "AutoClostAlarmTask"));
+                Assert.That(Scalar("select IsFinish from CIV_PATROL_TASK where PlanID = @p0", own[1]), Is.EqualTo(1), run.ToString());
+                Assert.That(Scalar("select T.审核状态 + '|' + cast(T.是否完成 as nvarchar(10)) from 泵站任务表 T join 泵站台账表 L on T.计划ID = L.ID where L.名称 = @p0", level), Is.EqualTo("已完成|1"));
+                Assert.That(Convert.ToDateTime(Scalar("select 计划养护结束时间 from 泵站台账表 where 名称 = @p0", level)).Date, Is.EqualTo(DateTime.Today));
+            }
+            finally
+            {
+                Release(own[0]);
+            }
+            // Refused: a warning of a level without patrol plans; its ledger's task stays open.
+            string bare = Own("汛级");
+            own = OwnWarning(bare, false);
+            try
+            {
+                Execute("insert into 泵站任务表 (计划ID, 审核状态, 是否存在) select ID, N'已分派', 1 from 泵站台账表 where 名称 = @p0", bare);
+                Assert.That((string)JObject.Parse(Site.Get(Service + "AutoClostAlarmTask"))["getMe"][0], Is.EqualTo("获取预警信息失败"));
+                Assert.That(Scalar("select T.审核状态 from 泵站任务表 T join 泵站台账表 L on T.计划ID = L.ID where L.名称 = @p0", bare), Is.EqualTo("已分派"));
+            }
+            finally
+            {
+                Release(own[0]);
+            }
+        }
+
         [Test]
         public void LedgerRowsGetTheirPlannedMaintenanceTasks()
         {
