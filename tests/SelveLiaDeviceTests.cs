@@ -141,6 +141,42 @@ namespace CityInterface.Tests
             Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("1000"));
         }
 
+        /// <summary>A repair case of this system handed to the office system (its flow id on the record, as the hand-over's office push keeps it)
+        /// is updated by the office system's report of that flow id: the record handled, its materials and life-cycle pages kept, the case closed.</summary>
+        [Test]
+        public void ARepairHandedToTheOfficeIsUpdatedByItsFlowIdAndOneWithoutDeviceIsRefused()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6), equip = "H27-GX-" + id, man = "H27戊" + id, flowId = "OA" + id;
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 规格型号, 故障) VALUES (@p0, N'H27路由器', @p1, 'R-2', N'故障')", Business, equip);
+            string made = Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostFlowNodeData?reportSingleEvent=", "{\"caseInfo\":{\"BizCode\":\"SBWX\",\"FlowName\":\"设备维修流程\",\"EventName\":\"设备维修\"," +
+                "\"EventMainTable\":\"设备管理_维修记录表\",\"UserID\":81,\"Undertakeman\":\"80/81\",\"Direction\":1,\"NodeName\":\"设备维修上报\",\"IsCreate\":1,\"Opinion\":\"\"},\"flowNodeMeta\":{\"Values\":[" +
+                "{\"FieldName\":\"上报人名称\",\"FieldValue\":\"" + man + "\"},{\"FieldName\":\"维修原因\",\"FieldValue\":\"掉线\"},{\"FieldName\":\"来源\",\"FieldValue\":\"OA\"}]}}");
+            Assert.That(made, Does.Contain("\"errMsg\":\"\""), made);
+            object record = WorkflowData.Scalar("SELECT ID FROM 设备管理_维修记录表 WHERE 上报人名称 = @p0", man);
+            string eventCode = (string)WorkflowData.Scalar("SELECT 事件编号 FROM 设备管理_维修记录表 WHERE ID = @p0", record);
+            string caseNo = (string)WorkflowData.Scalar("SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 = @p0", eventCode);
+            WorkflowData.Execute("UPDATE 设备管理_维修记录表 SET 资产号 = @p1, 业务名称 = @p2, flowId = @p3 WHERE ID = @p0", record, equip, Business, flowId);
+            WorkflowData.Execute("INSERT INTO 设备管理_设备生命周期记录表 (业务类型, 设备名称, 操作类型, 操作详情记录表, 操作详情记录ID) VALUES (@p0, N'H27路由器', N'维修', N'设备管理_维修记录表', @p1)", Business, record.ToString());
+            string handed = CaseFlows.Step("设备维修流程", "维修自处理", caseNo, eventCode, "设备维修", "设备管理_维修记录表", 81, 81, 81);
+            Assert.That(handed, Does.Contain("\"errMsg\":\"\""), handed);
+
+            const string report = "<reportDepartment>H27科</reportDepartment><reportMan>H27戊</reportMan><equipType>路由器</equipType><specificationModal>R-2</specificationModal><equipNo>{0}</equipNo>" +
+                                  "<repairDate>2026-02-09 09:00:00</repairDate><repairMan>H27工</repairMan><faultCondition>掉线</faultCondition><handleProcess>重置</handleProcess><handleResult>已恢复</handleResult>" +
+                                  "<materialConsumption><MaterialConsumption><materialName>网线</materialName><unit>根</unit><unitPrice>5</unitPrice><count>2</count><money>10</money></MaterialConsumption></materialConsumption>" +
+                                  "<pcUrl>http://pc/5</pcUrl><appUrl>http://app/5</appUrl><repairId>29</repairId><reportId>30</reportId><operName>H27员</operName><operId>27</operId><operTime>2026-02-09 10:00:00</operTime>";
+            var answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId>" + flowId + "</flowId><param>" + string.Format(report, equip) + "</param>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("0000"), answer.OuterXml);
+            Assert.That(WorkflowData.Scalar("SELECT 维修人 + '/' + 处理结果 + '/' + 事件状态 + '/' + PcUrl FROM 设备管理_维修记录表 WHERE ID = @p0", record), Is.EqualTo("H27工/已恢复/已处理/http://pc/5"));
+            Assert.That(WorkflowData.Scalar("SELECT PCUrl FROM 设备管理_设备生命周期记录表 WHERE 操作类型 = N'维修' AND 操作详情记录ID = @p0", record.ToString()), Is.EqualTo("http://pc/5"));
+            Assert.That(WorkflowData.Scalar("SELECT 材料名称 + '/' + 工单编号 FROM 设备管理_维修耗材记录表 WHERE 设备编号 = @p0", equip), Is.EqualTo("网线/" + caseNo));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(0), "closed");
+            Assert.That(WorkflowData.Scalar("SELECT 故障 FROM " + Ledger + " WHERE 设备编号 = @p0", equip), Is.EqualTo("正常"));
+
+            answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId>" + flowId + "</flowId><param>" + string.Format(report, "") + "</param>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("1000"));
+        }
+
         [Test]
         public void TheDepartmentsReportCountsTheirDevicesPatrolledByRatingAndADayMissingIsRefused()
         {
