@@ -144,3 +144,15 @@ ALTER TABLE 户表局部验收事件工单表 ADD 主事件编号 nvarchar(50), 
     工程区域 nvarchar(200), 工程名称 nvarchar(200), 工程地址 nvarchar(200), 分中心 nvarchar(200), 设计图纸 nvarchar(500),
     事件名称 nvarchar(100), 上报人名称 nvarchar(50), 上报人部门 nvarchar(100), 上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(100), 处理站点 nvarchar(100),
     更新状态 int, 坐标位置 nvarchar(200), 是否删除 int;
+
+-- The 3H billing system's users that FixSyncUser3H compares with an order's customers (its customer number and user id, the
+-- columns it reads): one no longer among the order's is removed from the billing system.
+CREATE TABLE 三高用户信息临时表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    客户号 nvarchar(50),
+    USERID nvarchar(50)
+);
+-- A customer's identity and bank account, which the user sync sends to the 3H billing system (DesignChangeOper.CreateModifyUsers).
+ALTER TABLE 户表_用户信息整合表 ADD 身份证号 nvarchar(50) NULL, 开户银行 nvarchar(200) NULL, 银行户名 nvarchar(200) NULL, 银行账号 nvarchar(100) NULL;
+-- The order's sub-centre and station the user sync sends with each customer.
+IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '站点') ALTER TABLE 户表报装事件表 ADD 站点 nvarchar(100) NULL;

@@ -403,6 +403,55 @@ namespace CityInterface.Tests
         }
 
         /// <summary>
+        /// An order whose 户表报装 case is at 通知缴费 sends its users to the 3H billing system (SyncUser3H, on the HTTP stand-in's
+        /// ThreeHBilling route): a new install is added and keeps the customer number the billing system gives, a changed user is sent
+        /// with its own, both confirmed; a user the billing system does not hold is refused. FixSyncUser3H removes from the billing
+        /// system a user of 三高用户信息临时表 no longer among the order's, then drops the order's deleted users.
+        /// </summary>
+        [Test]
+        public void AnOrdersUsersAreSentTo3HWhenItsCaseAsksForPayment()
+        {
+            const int Flow = 5593;
+            string r = new Random().Next(100000, 999999).ToString(), order = "SH" + r, known = "C" + r, gone = "D" + r;
+            var customers = new System.Collections.Generic.HashSet<string> { known, gone };
+            Execute("insert into FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) values (@p0, N'户表报装', @p0, 5, 1, 'SH', N'测试', 0, 1, 2026)", Flow);
+            Execute("insert into FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "values (@p0, @p1, 2, N'通知缴费', 0, 1, 1, 2, 0, 0, 0, 0, 0, 2, 1)", Flow * 100 + 2, Flow);
+            Execute("insert into LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办时间) values (@p0, @p1, @p2, @p3, getdate())", new Random().Next(990000000, 999999999), order, Flow, Flow * 100 + 2);
+            Execute("insert into 户表报装工单表 (工单编号, 申请号, 受理号) values (@p0, @p1, @p2)", order, "SQ" + r, "SL" + r);
+            Execute("insert into 户表报装事件表 (事件编号, 工单编号, 分中心, 站点) values (@p0, @p0, N'一中心', N'一站')", order);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户名称, 表务类型) values (@p0, N'新户', N'新装')", order);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户名称, 客户号, 表务类型, IsConfirm, 是否删除) values (@p0, N'老户', @p1, N'新装', 1, 0)", order, known);
+            Execute("insert into 三高用户信息临时表 (客户号, USERID) values (@p0, '1')", gone);
+            try
+            {
+                using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").ThreeHBilling(customers))
+                {
+                    string synced = Site.Get(Service + "SyncUser3H?operUid=1&caseNo=" + order);
+                    Assert.That(synced, Does.StartWith("{\"ResultCode\":200"));
+                    Assert.That(gateway.ThreeHCalls.Single().Value.Select(u => u[0] + "/" + u[1]), Is.EquivalentTo(new[] { "1/", "0/" + known }));
+                    string added = (string)Scalar("select 客户号 from 户表_用户信息整合表 where 工单编号 = @p0 and 客户名称 = N'新户'", order);
+                    Assert.That(customers, Does.Contain(added).And.Count.EqualTo(3));
+                    Assert.That(Scalar("select count(*) from 户表_用户信息整合表 where 工单编号 = @p0 and IsConfirm = 1", order), Is.EqualTo(2));
+
+                    // Refused: a changed user whose number the billing system does not hold.
+                    Execute("update 户表_用户信息整合表 set 客户号 = @p1 where 工单编号 = @p0 and 客户名称 = N'老户'", order, "X" + r);
+                    Assert.That((int)JObject.Parse(Site.Get(Service + "SyncUser3H?operUid=1&caseNo=" + order))["ResultCode"], Is.Not.EqualTo(200));
+
+                    Execute("update 户表_用户信息整合表 set 是否删除 = 1 where 工单编号 = @p0 and 客户名称 = N'老户'", order);
+                    Assert.That((int)JObject.Parse(Site.Get(Service + "FixSyncUser3H?caseNo=" + order))["ResultCode"], Is.EqualTo(200));
+                    Assert.That(gateway.ThreeHCalls.Last().Value.Select(u => u[0] + "/" + u[1]), Is.EqualTo(new[] { "-1/" + gone }));
+                    Assert.That(customers, Does.Not.Contain(gone));
+                    Assert.That(Scalar("select count(*) from 户表_用户信息整合表 where 工单编号 = @p0", order), Is.EqualTo(1));
+                }
+            }
+            finally
+            {
+                Execute("delete from 三高用户信息临时表 where 客户号 = @p0; delete from FLOWNODE where 流程ID = @p1; delete from FLOWCTRLTBL where 流程ID = @p1", gone, Flow);
+            }
+        }
+
+        /// <summary>
         /// An order's hooked meters are put to a partial acceptance: a 户表局部验收 case opens on the order's fields and the meters
         /// carry its number; a second report finds none left.
         /// </summary>
