@@ -375,6 +375,73 @@ namespace CityInterface.Tests
             Assert.That(V(refused, "statusCode"), Is.EqualTo("1002"), "it ends before it begins");
         }
 
+        /// <summary>A workbook of one sheet, its first row the headers, put where the imports read it: its name.</summary>
+        private static string Workbook(params string[][] rows)
+        {
+            string name = ProjectFlowData.Unique("OR导入") + ".xls";
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            var sheet = book.CreateSheet("Sheet1");
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < rows[r].Length; c++)
+                    (sheet.GetRow(r) ?? sheet.CreateRow(r)).CreateCell(c).SetCellValue(rows[r][c]);
+            using (var file = System.IO.File.Create(System.IO.Path.Combine(folder, name)))
+                book.Write(file);
+            return name;
+        }
+
+        [Test]
+        public void ALedgerIsImportedFromAWorkbook()
+        {
+            // The business's ledger is the test's own table; a record the workbook names by its ID is changed, one with no ID added.
+            string biz = ProjectFlowData.Unique("OR台账"), table = biz + "表";
+            Execute("CREATE TABLE [" + table + "] (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), 业务名称 nvarchar(50), 是否删除 int)");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 台账字段集, 台账显示字段, 能否编辑台账) VALUES (@p0, @p1, N'设备名称', N'设备名称', 1)", biz, table);
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 类型, 形态, 显示顺序) VALUES (@p0, N'设备名称', N'设备名称', N'文本', N'文本框', 1)", table);
+            int old = Convert.ToInt32(Scalar("INSERT INTO [" + table + "] (设备名称) VALUES (N'旧阀'); SELECT SCOPE_IDENTITY()"));
+            string file = Workbook(new[] { "ID", "设备名称" }, new[] { old.ToString(), "东阀" }, new[] { "", "西阀" });
+            string import = "Maintenance/1/ImportScheduleList?bizName={0}&dateFrom=&dateTo=&station=&area=&filePath={1}";
+            XElement done = Get(string.Format(import, Uri.EscapeDataString(biz), file));
+            // The rows are written before the "one map" ledger sync (302's CommercialOper), which is not yet written: its status is that sync's.
+            Assert.That(All(done, "string").Select(e => e.Value), Is.EqualTo(new[] { "" }), done.ToString());
+            Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(设备名称 + '/' + 业务名称 + '/' + ISNULL(CAST(是否删除 AS varchar(5)), '')) FROM (SELECT * FROM [" + table + "] ORDER BY ID)")), Is.EqualTo("东阀/" + biz + "/0,西阀/" + biz + "/"), "the one changed is marked not deleted");
+            // Refused: a business with no configuration, and a file outside the upload folder.
+            Assert.That(V(Get(string.Format(import, Uri.EscapeDataString(biz + "无"), file)), "statusCode"), Is.EqualTo("1003"));
+            Assert.That(V(Get(string.Format(import, Uri.EscapeDataString(biz), Uri.EscapeDataString("../" + file))), "statusCode"), Is.EqualTo("1009"));
+            Assert.That(Scalar("SELECT COUNT(*) FROM [" + table + "]").ToString(), Is.EqualTo("2"));
+        }
+
+        [Test]
+        public void PlannedProjectsAreImportedFromAWorkbookOnceEach()
+        {
+            // The event 工程计划事件, reported without a flow into the planned projects' table by the test's user's group.
+            const int user = 17381;
+            string biz = ProjectFlowData.Unique("OR计划"), name = ProjectFlowData.Unique("OR导入项目");
+            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", user);
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'计划员173'); INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, N'W173计划组', 1); INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", user);
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'工程计划事件'");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 字段集, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES (@p0, @p0, N'工程计划事件', N'工程计划事件表', N'项目编号,项目名称', N'项目名称', N',W173计划组,', 0, 1)", biz);
+            foreach (string field in new[] { "项目编号", "项目名称" })
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 类型) SELECT N'工程计划事件表', @p0, @p0, N'文本' WHERE NOT EXISTS (SELECT 1 FROM 工单表字段配置表 WHERE 表名 = N'工程计划事件表' AND 字段名 = @p0)", field);
+            Execute("INSERT INTO 工程计划事件表 (项目编号, 项目名称) VALUES (@p0, @p1)", name + "-1", name);
+            try
+            {
+                string file = Workbook(new[] { "项目编号", "项目名称" }, new[] { name + "-1", name + "甲" }, new[] { name + "-2", name + "乙" });
+                string import = "ProjectManage/ImportPlanProjectInfoList?userID=" + user + "&userName=" + Uri.EscapeDataString("计划员173") + "&filePath={0}";
+                XElement done = Get(string.Format(import, file));
+                Assert.That(All(done, "string").Select(e => e.Value), Is.EqualTo(new[] { "计划总数为2个，排除重复数据，成功导入1个！" }), done.ToString());
+                Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(项目编号 + '/' + 项目名称) FROM (SELECT * FROM 工程计划事件表 WHERE 项目编号 LIKE @p0 ORDER BY 项目编号)", name + "%")),
+                    Is.EqualTo(name + "-1/" + name + "," + name + "-2/" + name + "乙"), "the project already planned is not imported again");
+                // Refused: a workbook that is not there.
+                Assert.That(V(Get(string.Format(import, "none" + file)), "statusCode"), Is.EqualTo("1007"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0", biz);
+            }
+        }
+
         [Test]
         public void TheLiftPumpHousesPointsAreConfiguredForFeedback()
         {
