@@ -177,7 +177,9 @@ CREATE TABLE 故障上报事件表 (
     故障问题 nvarchar(2000),
     上报人名称 nvarchar(50),
     上报人部门 nvarchar(100),
-    上报时间 datetime
+    上报时间 datetime,
+    更新状态 nvarchar(100),
+    更新时间 datetime
 );
 CREATE TABLE 维修执行工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,

@@ -318,5 +318,61 @@ namespace CityInterface.Tests
             XElement total = All(Get("Feedback/GetThreePatrolTotalList"), "ThreePatrolTotal").Single(m => V(m, "factory") == plant);
             Assert.That(new[] { V(total, "bzxc"), V(total, "wtcz") }, Is.EqualTo(new[] { "0,0,2", "1,0" }), total.ToString());
         }
+
+        [Test]
+        public void AWorkersStationTasksAreListedForTheMobile()
+        {
+            const int user = 17411;
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0; INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'巡检员174')", user);
+            string plant = ProjectFlowData.Unique("LT移动水厂");
+            int plantId = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡场站台账表 (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", plant));
+            int pump = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡点台账表 (PID, 名称, 种类, 编码) VALUES (@p0, N'D泵', N'泵房', 'LT-D'); SELECT SCOPE_IDENTITY()", plantId));
+            string task = "INSERT INTO 场站设备养护任务表 (任务编号, 设备ID, 任务养护人, 是否反馈, 完成时间) VALUES (@p0, @p1, @p2, @p3, @p4)";
+            Execute(task, plant + "-1", pump, "巡检员174", 0, null);
+            Execute(task, plant + "-2", pump, "巡检员174", 1, "2020-06-10 10:00:00");
+            Execute(task, plant + "-3", pump, "他人174", 0, null);
+            string list = "Feedback/GetFeedbackResultListForMobile?pageSize=0&pageIndex=0&sortFields=&direction=&userId=" + user + "&isFeedback=0&dateFrom=&dateTo=&bizName=";
+            XElement mine = Get(list);
+            Assert.That(All(mine, "FeedbackMobileModel").Where(m => V(m, "TaskCode").StartsWith(plant)).Select(m => V(m, "TaskCode") + "/" + V(m, "FactoryName") + "/" + V(m, "Name") + "/" + V(m, "Code") + "/" + V(m, "IsFeedback")),
+                Is.EqualTo(new[] { plant + "-1/" + plant + "/D泵/LT-D/未检" }), "the worker's tasks not fed back: " + mine);
+            // Refused: a business whose ledgers no row of 设备关系配置表 names.
+            Assert.That(V(Get(list + Uri.EscapeDataString(plant + "无")), "statusCode"), Is.EqualTo("00042"));
+        }
+
+        [Test]
+        public void TheOneKeyCloseFinishesTheCasesAtTheRepairFeedbackStep()
+        {
+            // A case at 维修反馈 in the hands of 刘强, the user 241 that CloseWork_ZS finishes as, begun through the engine on a flow of the test's own.
+            const int flowId = 1740501, activity = 17405011, group = 1740502, user = 241;
+            Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p1; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", activity, flowId);
+            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0 OR 机构ID = @p1; DELETE FROM FLOW_USERS WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p1", user, group);
+            WorkflowData.EnsureFlow();
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, N'刘强'); INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p1, N'W174维修组', 2); INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, group);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'W174报故维修', @p0, 5, 1, 'W174', N'测试', 0, 1, @p1)", flowId, DateTime.Now.Year);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                "VALUES (@p0, @p1, 1, N'维修反馈', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", activity, flowId);
+            Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1)", activity, group);
+            // Refused first: a step at 维修反馈 that the engine holds no case of is not finished.
+            Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17405099; INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程名称, 活动名称, 承办人) VALUES (17405099, 'W174-NONE', N'W174报故维修', N'维修反馈', N'刘强')");
+            try
+            {
+                Assert.That(V(Get("CloseWork_ZS"), "statusCode"), Is.EqualTo("1007"));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 17405099");
+            }
+            string caseNo = ProjectFlowData.Unique("W174C"), eventCode = caseNo + "-E";
+            Assert.That(Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase", "<UserID>" + user + "</UserID><FlowID>" + flowId +
+                "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>报故</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase"), Is.EqualTo(caseNo));
+            Assert.That(Scalar("SELECT 活动名称 + '/' + 承办人 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("维修反馈/刘强"));
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称, 是否结束) VALUES (@p0, @p1, N'W174报故维修', 0)", eventCode, caseNo);
+            Execute("INSERT INTO 故障上报事件表 (事件编号, 事件状态) VALUES (@p0, N'处理中')", eventCode);
+            XElement closed = Get("CloseWork_ZS");
+            Assert.That(V(closed, "statusCode"), Is.EqualTo("0000"), closed.ToString());
+            Assert.That(Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString(), Is.EqualTo("0"));
+            Assert.That(Scalar("SELECT 是否结束 FROM 工单流程状态表 WHERE 工单编号 = @p0", caseNo).ToString(), Is.EqualTo("1"));
+            Assert.That(Scalar("SELECT 事件状态 FROM 故障上报事件表 WHERE 事件编号 = @p0", eventCode), Is.EqualTo("已处理"));
+        }
     }
 }
