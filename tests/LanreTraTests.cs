@@ -320,6 +320,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APlantsMonthIsPutInTheCache()
+        {
+            string plant = ProjectFlowData.Unique("LT缓存水厂");
+            int plantId = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡场站台账表 (名称) VALUES (@p0); SELECT SCOPE_IDENTITY()", plant));
+            int pump = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡点台账表 (PID, 名称, 种类, 巡检类型, 状态) VALUES (@p0, N'E泵', N'泵房', N'班巡', N'在用'); SELECT SCOPE_IDENTITY()", plantId));
+            Execute("INSERT INTO 场站设备养护任务表 (任务编号, 设备ID, 是否反馈, 完成时间) VALUES (@p0, @p1, 1, '2020-04-10 10:00:00')", plant + "-1", pump);
+            Execute("INSERT INTO 班组巡查统计分析缓存表 (水厂, 巡检点名称, 巡检班次, 反馈状态, 开始时间, 结束时间) VALUES (@p0, N'E泵', N'白班', N'异常', '2020-04-03 07:00:00', '2020-04-03 16:00:00')", plant);
+            string f = "factoryName=" + Uri.EscapeDataString(plant) + "&year=2020&month=4";
+            Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?" + f), "statusCode"), Is.EqualTo("0000"));
+            XElement cached = All(Get("Feedback/GetFeedbackMonthResultListNew?" + f), "FeedbackDayModel").Single();
+            Assert.That(All(cached, "FBResult").Length, Is.EqualTo(60), "both shifts of each of April's days: " + cached);
+            Assert.That(All(cached, "FBResult").Where(r => V(r, "State") != "未检").Select(r => V(r, "JobType") + V(r, "State")), Is.EqualTo(new[] { "白班正常" }), "the month's former rows replaced");
+            // Refused: a plant with no points.
+            Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?factoryName=" + Uri.EscapeDataString(plant + "无") + "&year=2020&month=4"), "statusCode"), Is.EqualTo("2001"));
+        }
+
+        [Test]
         public void AWorkersStationTasksAreListedForTheMobile()
         {
             const int user = 17411;

@@ -393,9 +393,37 @@ namespace LanreTra
             return result;
         }
 
+        /// <summary>
+        /// The month's cache that GetFeedbackMonthResultListNew reads (班组巡查统计分析缓存表): the plant's rows of the month
+        /// replaced by the shifts GetFeedbackMonthResultList finds, one row a point and shift (水厂, 巡检点名称, 巡检班次, 反馈状态,
+        /// 开始时间, 结束时间: the answer's FactoryName, Name, JobType, State, TimeFrom, TimeTo).
+        /// </summary>
         public Status UpdateFeedbackMonthCacheData(string factoryName, string year, string month)
         {
-            throw Pending();
+            string statusCode;
+            string errMsg;
+            List<FeedbackDayModel> points = new ProjectManageOper().GetFeedbackMonthResultList(factoryName, year, month, out statusCode, out errMsg);
+            if (points == null)
+            {
+                return new Status { statusCode = statusCode, errMsg = errMsg };
+            }
+            DateTime from = new DateTime(int.Parse(year), int.Parse(month), 1);
+            Robot.DatabaseHelper.Instance.ExecuteNonQuery("delete from 班组巡查统计分析缓存表 where 水厂 = @factory and 开始时间 >= @from and 开始时间 < @to", out errMsg,
+                new Robot.DbParam("factory", factoryName), new Robot.DbParam("from", from), new Robot.DbParam("to", from.AddMonths(1)));
+            foreach (FeedbackDayModel point in points)
+            {
+                foreach (FBResult shift in point.Result)
+                {
+                    if (errMsg != "")
+                    {
+                        break;
+                    }
+                    Robot.DatabaseHelper.Instance.ExecuteNonQuery("insert into 班组巡查统计分析缓存表 (水厂, 巡检点名称, 巡检班次, 反馈状态, 开始时间, 结束时间) values (@factory, @name, @shift, @state, @from, @to)", out errMsg,
+                        new Robot.DbParam("factory", point.FactoryName), new Robot.DbParam("name", point.Name), new Robot.DbParam("shift", shift.JobType), new Robot.DbParam("state", shift.State),
+                        new Robot.DbParam("from", shift.TimeFrom), new Robot.DbParam("to", shift.TimeTo));
+                }
+            }
+            return errMsg == "" ? new Status { statusCode = "0000", errMsg = "" } : new Status { statusCode = "1004", errMsg = "EX1004：" + errMsg };
         }
 
         public Results<FeedbackDayModel> GetFeedbackMonthResultListNew(string factoryName, string year, string month)
