@@ -327,13 +327,20 @@ namespace CityInterface.Tests
             int pump = Convert.ToInt32(Scalar("INSERT INTO 舟山三巡点台账表 (PID, 名称, 种类, 巡检类型, 状态) VALUES (@p0, N'E泵', N'泵房', N'班巡', N'在用'); SELECT SCOPE_IDENTITY()", plantId));
             Execute("INSERT INTO 场站设备养护任务表 (任务编号, 设备ID, 是否反馈, 完成时间) VALUES (@p0, @p1, 1, '2020-04-10 10:00:00')", plant + "-1", pump);
             Execute("INSERT INTO 班组巡查统计分析缓存表 (水厂, 巡检点名称, 巡检班次, 反馈状态, 开始时间, 结束时间) VALUES (@p0, N'E泵', N'白班', N'异常', '2020-04-03 07:00:00', '2020-04-03 16:00:00')", plant);
-            string f = "factoryName=" + Uri.EscapeDataString(plant) + "&year=2020&month=4";
-            Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?" + f), "statusCode"), Is.EqualTo("0000"));
-            XElement cached = All(Get("Feedback/GetFeedbackMonthResultListNew?" + f), "FeedbackDayModel").Single();
-            Assert.That(All(cached, "FBResult").Length, Is.EqualTo(60), "both shifts of each of April's days: " + cached);
-            Assert.That(All(cached, "FBResult").Where(r => V(r, "State") != "未检").Select(r => V(r, "JobType") + V(r, "State")), Is.EqualTo(new[] { "白班正常" }), "the month's former rows replaced");
-            // Refused: a plant with no points.
-            Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?factoryName=" + Uri.EscapeDataString(plant + "无") + "&year=2020&month=4"), "statusCode"), Is.EqualTo("2001"));
+            try
+            {
+                string f = "factoryName=" + Uri.EscapeDataString(plant) + "&year=2020&month=4";
+                Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?" + f), "statusCode"), Is.EqualTo("0000"));
+                XElement cached = All(Get("Feedback/GetFeedbackMonthResultListNew?" + f), "FeedbackDayModel").Single();
+                Assert.That(All(cached, "FBResult").Length, Is.EqualTo(60), "both shifts of each of April's days: " + cached);
+                Assert.That(All(cached, "FBResult").Where(r => V(r, "State") != "未检").Select(r => V(r, "JobType") + V(r, "State")), Is.EqualTo(new[] { "白班正常" }), "the month's former rows replaced");
+                // Refused: a plant with no points.
+                Assert.That(V(Get("Feedback/UpdateFeedbackMonthCacheData?factoryName=" + Uri.EscapeDataString(plant + "无") + "&year=2020&month=4"), "statusCode"), Is.EqualTo("2001"));
+            }
+            finally
+            {
+                RemovePlant(plantId);
+            }
         }
 
         [Test]
@@ -348,12 +355,25 @@ namespace CityInterface.Tests
             Execute(task, plant + "-1", pump, "巡检员174", 0, null);
             Execute(task, plant + "-2", pump, "巡检员174", 1, "2020-06-10 10:00:00");
             Execute(task, plant + "-3", pump, "他人174", 0, null);
-            string list = "Feedback/GetFeedbackResultListForMobile?pageSize=0&pageIndex=0&sortFields=&direction=&userId=" + user + "&isFeedback=0&dateFrom=&dateTo=&bizName=";
-            XElement mine = Get(list);
-            Assert.That(All(mine, "FeedbackMobileModel").Where(m => V(m, "TaskCode").StartsWith(plant)).Select(m => V(m, "TaskCode") + "/" + V(m, "FactoryName") + "/" + V(m, "Name") + "/" + V(m, "Code") + "/" + V(m, "IsFeedback")),
-                Is.EqualTo(new[] { plant + "-1/" + plant + "/D泵/LT-D/未检" }), "the worker's tasks not fed back: " + mine);
-            // Refused: a business whose ledgers no row of 设备关系配置表 names.
-            Assert.That(V(Get(list + Uri.EscapeDataString(plant + "无")), "statusCode"), Is.EqualTo("00042"));
+            try
+            {
+                string list = "Feedback/GetFeedbackResultListForMobile?pageSize=0&pageIndex=0&sortFields=&direction=&userId=" + user + "&isFeedback=0&dateFrom=&dateTo=&bizName=";
+                XElement mine = Get(list);
+                Assert.That(All(mine, "FeedbackMobileModel").Where(m => V(m, "TaskCode").StartsWith(plant)).Select(m => V(m, "TaskCode") + "/" + V(m, "FactoryName") + "/" + V(m, "Name") + "/" + V(m, "Code") + "/" + V(m, "IsFeedback")),
+                    Is.EqualTo(new[] { plant + "-1/" + plant + "/D泵/LT-D/未检" }), "the worker's tasks not fed back: " + mine);
+                // Refused: a business whose ledgers no row of 设备关系配置表 names.
+                Assert.That(V(Get(list + Uri.EscapeDataString(plant + "无")), "statusCode"), Is.EqualTo("00042"));
+            }
+            finally
+            {
+                RemovePlant(plantId);
+            }
+        }
+
+        /// <summary>A plant of a test's own taken out again with its points and their tasks (the plants' summary reads every plant, the station tasks' other lists every task).</summary>
+        private static void RemovePlant(int plantId)
+        {
+            Execute("DELETE FROM 场站设备养护任务表 WHERE 设备ID IN (SELECT ID FROM 舟山三巡点台账表 WHERE PID = @p0); DELETE FROM 舟山三巡点台账表 WHERE PID = @p0; DELETE FROM 舟山三巡场站台账表 WHERE ID = @p0", plantId);
         }
 
         [Test]

@@ -295,7 +295,7 @@ namespace CityInterface.Tests
             }
             string today = DateTime.Now.ToString("yyyy-MM-dd");
             Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0 AND 业务名称 = N'场站养护' AND 任务养护人 = N'养护甲' AND 任务编号 LIKE 'CZ%' AND 开始时间 >= @p1", pump, today)), Is.EqualTo(1));
-            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0", idle)), Is.EqualTo(0), "a point with no maintainer");
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 场站设备养护任务表 WHERE 设备ID = @p0 AND 业务名称 = N'场站养护'", idle)), Is.EqualTo(0), "a point with no maintainer (the table holds other ledgers' tasks too)");
         }
 
         [Test]
