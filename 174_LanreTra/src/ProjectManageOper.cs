@@ -3369,10 +3369,10 @@ namespace LanreTra
             statusCode = "0000";
             string sql_1 = string.Format(@"select flow.ID0,flow.案件编号,status.事件编号,flow.流程名称,flow.活动名称 from FLOWDOINGCASE  flow 
                                         left join 工单流程状态表 status on status.工单编号 = flow.案件编号
-                                        where 活动名称 = '维修确认' and 承办人 = '王明' ");
+                                        where flow.活动名称 = '维修确认' and 承办人 = '王明' ");
             string sql_2 = string.Format(@"select flow.ID0,flow.案件编号,status.事件编号,flow.流程名称,flow.活动名称 from FLOWDOINGCASE  flow 
                                         left join 工单流程状态表 status on status.工单编号 = flow.案件编号
-                                        where 活动名称 = '维修反馈' and 承办人 = '刘强' ");
+                                        where flow.活动名称 = '维修反馈' and 承办人 = '刘强' ");
             var t_1 = DatabaseHelper.Instance.ExecuteDataTable(sql_1, ref errMsg);
             foreach (DataRow row in t_1.Rows)
             {
