@@ -391,5 +391,70 @@ namespace CityInterface.Tests
             var refused = System.Xml.Linq.XElement.Parse(Site.Get(Service + "/sample/QueryUserIdsByDevIds?AuxTableName=" + Q("维修") + "&LayerID=0&IDs=1"));
             Assert.That(Of(refused, "IsSuccess") + ":" + Of(refused, "Msg"), Is.EqualTo("false:ErrTableNotExist"));
         }
+
+        [Test]
+        public void TheChecksAndTheEndNodesHandlingAnswerTheirGetFormsAndAFieldTheLayerLacksIsRefused()
+        {
+            GisMaps.Put("waternet");
+            Func<string, string> get = query => Site.Get(Service + "/waternet/" + query);
+            Assert.That(get("CheckiIsolatedPnt?nlayerId=1&geometry="), Is.EqualTo("[\"0\"]"));
+            Assert.That(get("CheckiIsolatedLine?nlayerId=0&geometry="), Is.EqualTo("[\"0\"]"));
+            Assert.That(get("CheckRepeatValue?nlayerId=0&strFieldName=" + Q("管径")), Is.EqualTo("[\"1\",\"200:2,3\"]"));
+            Assert.That(get("CheckNullValue?nlayerId=0&strFieldName=" + Q("编号") + "&geometry="), Is.EqualTo("[]"));
+            Assert.That(get("CheckPipeDiameter?strCheckLayerID=0&bConsiderCorner=false&bThree=true&bFour=false&bBigSmall=false&bEqualNo=false&geometry="), Is.EqualTo("[\"1\",\"200,0:2,3,5\"]"));
+            Assert.That(get("OverlapCheck?LayerID=1,2&dTolerance=150&bCrossLayer=true&bExcludeNeighbour=false&bOnlyIsolated=false&nGeomType="), Is.EqualTo("[\"3\",\"1:1,2:1\",\"1:2,2:1\",\"1:2,2:2\"]"));
+            Assert.That(get("OverlapLineCheck?LayerID=0&dTolerance=0.01&bCrossLayer=false&nGeomType="), Is.EqualTo("[\"0\"]"));
+            Assert.That(JArray.Parse(get("TopoDegreeCheck?nLayerId=0&nOID=1&nLevel=1")).Select(s => (int)s["nLevel"] + ":" + s["geometryType"]), Is.EqualTo(new[] { "1:civGeometryPoint", "0:civGeometryPolyline" }));
+
+            // The end node handling by its GET form, then its history.
+            GisMaps.Put("sample");
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            ((JArray)map["layers"][0]["fields"]).Add(new JObject { ["name"] = "处理人", ["type"] = "civFieldTypeString" });
+            File.WriteAllText(path, map.ToString());
+            Assert.That((bool)JObject.Parse(Site.Get(Service + "/sample/0/NetEndNodeHandle?objectId=1&dealMan=" + Q("李四") + "&dealManField=" + Q("处理人") + "&dealTime=&dealTimeField=&dealState=&dealStateField="))["success"], Is.True);
+            Assert.That(JArray.Parse(Site.Get(Service + "/sample/0/NetEndNodeHandleHistory?objectId=1")).Select(h => (string)h["处理人"]).Last(), Is.EqualTo("李四"));
+
+            using (var response = Site.Send("GET", Service + "/waternet/CheckRepeatValue?nlayerId=0&strFieldName=" + Q("口径")))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层给水管线中没有字段：口径"));
+            }
+        }
+
+        [Test]
+        public void TheHealthResultsGetTheirScoresFromThePipesAndTheirEndsAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            // The map service mapdrawing: its pipes 管线 (class 9411) with their ends' numbers, its valves 阀门 (9521) with
+            // their depths, and the pipes' health results 管线健康检查结果 (9512).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9411, 9512, 9521)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9411, N'管线'), (9512, N'管线健康检查结果'), (9521, N'阀门')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9411");
+            WorkflowData.Execute("CREATE TABLE MA9411 (OID int, GUID nvarchar(50), 竣工日期 nvarchar(20), 本点号 nvarchar(20), 上点号 nvarchar(20))");
+            int year = DateTime.Now.Year;
+            WorkflowData.Execute("INSERT INTO MA9411 VALUES (1, 'a1', @p0, 'J1', 'J2'), (2, 'a2', @p1, 'J2', 'J3'), (3, 'a3', NULL, 'J3', 'J9')", (year - 3) + "-06-01", (year - 12) + "-06-01");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9512");
+            WorkflowData.Execute("CREATE TABLE MA9512 (GUID nvarchar(50), 系统运行年限 float, 上次试压时间 float, 覆盖层最小深度 float)");
+            WorkflowData.Execute("INSERT INTO MA9512 (GUID) VALUES ('a1'), ('a2'), ('a3')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9521");
+            WorkflowData.Execute("CREATE TABLE MA9521 (本点号 nvarchar(20), 埋深 float)");
+            WorkflowData.Execute("INSERT INTO MA9521 VALUES ('J1', 1.2), ('J2', 0.762), ('J3', 2)");
+
+            foreach (string job in new[] { "AutoUpdateRunYearHealth", "AutoUpdatePressTestHealth", "AutoUpdateMinDeepHealth" })
+                Assert.That(Site.Get(Service + "/mapdrawing/" + job), Is.EqualTo("更新成功"));
+            // 3 years: 3 and 7; 12 years: 1 and 0; no date: 0 and 0. The smaller depth of the ends over 0.0762, at most 20 (J9 is no valve: 0).
+            Assert.That(new[] { "a1", "a2", "a3" }.Select(g => g + "," + string.Join(",", new[] { "系统运行年限", "上次试压时间", "覆盖层最小深度" }.Select(c => WorkflowData.Scalar("SELECT " + c + " FROM MA9512 WHERE GUID = @p0", g)))),
+                Is.EqualTo(new[] { "a1,3,7,10", "a2,1,0,10", "a3,0,0,0" }));
+
+            Assert.That(Site.Get(Service + "/sample/AutoUpdateRunYearHealth"), Is.EqualTo("没有可支持的管网图层"));
+        }
+
+        [Test]
+        public void ARouteRunsStraightBetweenTheTwoPointsAndAPointThatIsNoneIsRefused()
+        {
+            JObject route = JObject.Parse(Site.Get(Service + "/sample/RoutePlaning2?personLocationPnt=" + Q("{\"x\":0,\"y\":0}") + "&accidentLocationPnt=" + Q("{\"x\":30,\"y\":40}")));
+            Assert.That((double)route["RoadPaths"][0]["dRodeLength"], Is.EqualTo(50));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/RoutePlaning2?personLocationPnt=0,0&accidentLocationPnt=" + Q("{\"x\":30,\"y\":40}")))["errMsg"], Is.EqualTo("起点或终点格式不正确"));
+        }
     }
 }

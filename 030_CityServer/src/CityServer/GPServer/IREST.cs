@@ -642,7 +642,7 @@ namespace CityServer.GPServer
         /// <param name="geometry"></param>
         /// <param name="useValveState"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/SelRegConnectionAnly?layerId={layerId}&objectId={objectId}&geometry={geometry}&useValveState={useValveState}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/SelRegConnectionAnly?layerId={layerId}&objectId={objectId}&geometry={geometry}&useValveState={useValveState}", ResponseFormat = WebMessageFormat.Json)]
         [Description("燃气区域连通分析")]
         Message SelRegConnectionAnly(string mapServerName, int layerId, int objectId, string geometry, string useValveState);
         /// <summary>
@@ -659,7 +659,7 @@ namespace CityServer.GPServer
         /// <param name="orderBy"></param>
         /// <param name="requestXls"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/NetEndNodQuery?geometry={geometry}&where={where}&orderBy={orderBy}&requestXls={requestXls}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/NetEndNodQuery?geometry={geometry}&where={where}&orderBy={orderBy}&requestXls={requestXls}", ResponseFormat = WebMessageFormat.Json)]
         [Description("燃气区域内孤立点分析包括端点")]
         Message NetEndNodQuery(string mapServerName, string geometry, string where, string orderBy, string requestXls);
         /// <summary>
@@ -681,7 +681,7 @@ namespace CityServer.GPServer
         /// <param name="dealState"></param>
         /// <param name="dealStateField"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/{layerId}/NetEndNodeHandle?objectId={objectId}&dealMan={dealMan}&dealManField={dealManField}&dealTime={dealTime}&dealTimeField={dealTimeField}&dealState={dealState}&dealStateField={dealStateField}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/{layerId}/NetEndNodeHandle?objectId={objectId}&dealMan={dealMan}&dealManField={dealManField}&dealTime={dealTime}&dealTimeField={dealTimeField}&dealState={dealState}&dealStateField={dealStateField}", ResponseFormat = WebMessageFormat.Json)]
         [Description("孤立点分析处理")]
         Message NetEndNodeHandle(string mapServerName, string layerId, string objectId, string dealMan, string dealManField, string dealTime, string dealTimeField, string dealState, string dealStateField);
         /// <summary>
@@ -697,7 +697,7 @@ namespace CityServer.GPServer
         /// <param name="layerId"></param>
         /// <param name="objectId"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/{layerId}/NetEndNodeHandleHistory?objectId={objectId}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/{layerId}/NetEndNodeHandleHistory?objectId={objectId}", ResponseFormat = WebMessageFormat.Json)]
         [Description("孤立点分析处理历史")]
         Message NetEndNodeHandleHistory(string mapServerName, string layerId, string objectId);
         /// <summary>
@@ -938,7 +938,7 @@ namespace CityServer.GPServer
         /// <param name="mapServerName"></param>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/PipeRegConnectionAnly?geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/PipeRegConnectionAnly?geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("区域管网簇分析")]
         Message PipeRegConnectionAnly(string mapServerName, string geometry);
         /// <summary>
@@ -956,7 +956,7 @@ namespace CityServer.GPServer
         /// <param name="ruleName"></param>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/HitDetect?hitType={hitType}&ruleName={ruleName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/HitDetect?hitType={hitType}&ruleName={ruleName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("碰撞分析")]
         Message HitDetect(string mapServerName, string hitType, string ruleName, string geometry);
         /// <summary>
@@ -970,7 +970,7 @@ namespace CityServer.GPServer
         /// <param name="mapServerName"></param>
         /// <param name="hitType"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/GetHitDetectRulInfo?hitType={hitType}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/GetHitDetectRulInfo?hitType={hitType}", ResponseFormat = WebMessageFormat.Json)]
         [Description("碰撞分析规则")]
         Message GetHitDetectRulInfo(string mapServerName, string hitType);
         /// <summary>
@@ -986,7 +986,7 @@ namespace CityServer.GPServer
         /// <param name="ruleName"></param>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/DeepDetec?hitType={hitType}&ruleName={ruleName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/DeepDetec?hitType={hitType}&ruleName={ruleName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("覆土埋深检测")]
         Message DeepDetec(string mapServerName, string hitType, string ruleName, string geometry);
         /// <summary>
@@ -1001,7 +1001,7 @@ namespace CityServer.GPServer
         /// </summary>
         /// <param name="mapServerName"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/GetPiplineintersection", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/GetPiplineintersection", ResponseFormat = WebMessageFormat.Json)]
         [Description("客户甲专用 - 获取管线相交")]
         Message GetPiplineintersection(string mapServerName);
 #endregion
@@ -1011,7 +1011,7 @@ namespace CityServer.GPServer
         /// </summary>
         /// <param name="mapServerName"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/AutoUpdateRunYearHealth", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/AutoUpdateRunYearHealth", ResponseFormat = WebMessageFormat.Json)]
         [Description("客户乙 - 风险评估结果表 运行年限 自动赋值")]
         Message AutoUpdateRunYearHealth(string mapServerName);
 
@@ -1020,7 +1020,7 @@ namespace CityServer.GPServer
         /// </summary>
         /// <param name="mapServerName"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/AutoUpdatePressTestHealth", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/AutoUpdatePressTestHealth", ResponseFormat = WebMessageFormat.Json)]
         [Description("客户乙 - 风险评估结果表 管道系统水压试验 自动赋值")]
         Message AutoUpdatePressTestHealth(string mapServerName);
 
@@ -1029,7 +1029,7 @@ namespace CityServer.GPServer
         /// </summary>
         /// <param name="mapServerName"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/AutoUpdateMinDeepHealth", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/AutoUpdateMinDeepHealth", ResponseFormat = WebMessageFormat.Json)]
         [Description("客户乙 - 风险评估结果表 覆盖层最小深度 自动赋值")]
         Message AutoUpdateMinDeepHealth(string mapServerName);
 #endregion
@@ -1045,7 +1045,7 @@ namespace CityServer.GPServer
         /// <param name="bOnlyIsolated"></param>
         /// <param name="nGeomType"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/OverlapCheck?LayerID={LayerID}&dTolerance={dTolerance}&bCrossLayer={bCrossLayer}&bExcludeNeighbour={bExcludeNeighbour}&bOnlyIsolated={bOnlyIsolated}&nGeomType={nGeomType}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/OverlapCheck?LayerID={LayerID}&dTolerance={dTolerance}&bCrossLayer={bCrossLayer}&bExcludeNeighbour={bExcludeNeighbour}&bOnlyIsolated={bOnlyIsolated}&nGeomType={nGeomType}", ResponseFormat = WebMessageFormat.Json)]
         [Description("重叠点检查")]
         Message OverlapCheck(string mapServerName, string LayerID, string dTolerance, string bCrossLayer, string bExcludeNeighbour, string bOnlyIsolated, string nGeomType);
         /// <summary>
@@ -1057,7 +1057,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// This has no layer-isolation flags, unlike OverlapCheck.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/OverlapLineCheck?LayerID={LayerID}&dTolerance={dTolerance}&bCrossLayer={bCrossLayer}&nGeomType={nGeomType}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/OverlapLineCheck?LayerID={LayerID}&dTolerance={dTolerance}&bCrossLayer={bCrossLayer}&nGeomType={nGeomType}", ResponseFormat = WebMessageFormat.Json)]
         [Description("重叠线检查")]
         Message OverlapLineCheck(string mapServerName, string LayerID, string dTolerance, string bCrossLayer, string nGeomType);
         /// <summary>
@@ -1069,7 +1069,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// The layer id and field name are strings.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/CheckRepeatValue?nlayerId={nlayerId}&strFieldName={strFieldName}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/CheckRepeatValue?nlayerId={nlayerId}&strFieldName={strFieldName}", ResponseFormat = WebMessageFormat.Json)]
         [Description("字段值重复检查")]
         Message CheckRepeatValue(string mapServerName, string nlayerId, string strFieldName);
         /// <summary>
@@ -1081,7 +1081,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// The layer id and geometry are strings.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/CheckiIsolatedPnt?nlayerId={nlayerId}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/CheckiIsolatedPnt?nlayerId={nlayerId}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("孤立点检查")]
         Message CheckiIsolatedPnt(string mapServerName, string nlayerId, string geometry);
         /// <summary>
@@ -1093,7 +1093,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// Same parameters as CheckiIsolatedPnt.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/CheckiIsolatedLine?nlayerId={nlayerId}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/CheckiIsolatedLine?nlayerId={nlayerId}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("悬挂线检查")]
         Message CheckiIsolatedLine(string mapServerName, string nlayerId, string geometry);
         /// <summary>
@@ -1105,7 +1105,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// The field name, layer and geometry come as strings.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/CheckNullValue?nlayerId={nlayerId}&strFieldName={strFieldName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/CheckNullValue?nlayerId={nlayerId}&strFieldName={strFieldName}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("字段空值检查")]
         Message CheckNullValue(string mapServerName, string nlayerId, string strFieldName, string geometry);
         /// <summary>
@@ -1117,7 +1117,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// Every check flag is passed as a string.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/CheckPipeDiameter?strCheckLayerID={strCheckLayerID}&bConsiderCorner={bConsiderCorner}&bThree={bThree}&bFour={bFour}&bBigSmall={bBigSmall}&bEqualNo={bEqualNo}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/CheckPipeDiameter?strCheckLayerID={strCheckLayerID}&bConsiderCorner={bConsiderCorner}&bThree={bThree}&bFour={bFour}&bBigSmall={bBigSmall}&bEqualNo={bEqualNo}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("变径检查")]
         Message CheckPipeDiameter(string mapServerName, string strCheckLayerID, string bConsiderCorner, string bThree, string bFour, string bBigSmall, string bEqualNo, string geometry);
         /// <summary>
@@ -1129,7 +1129,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// The layer, OID and level are strings.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/TopoDegreeCheck?nLayerId={nLayerId}&nOID={nOID}&nLevel={nLevel}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/TopoDegreeCheck?nLayerId={nLayerId}&nOID={nOID}&nLevel={nLevel}", ResponseFormat = WebMessageFormat.Json)]
         [Description("拓扑连接检查")]
         Message TopoDegreeCheck(string mapServerName, string nLayerId, string nOID, string nLevel);
         /// <summary>
@@ -1148,7 +1148,7 @@ namespace CityServer.GPServer
         /// <param name="dWLevel"></param>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        [WebGet(UriTemplate = "{mapServerName}/OverFlowInfo?dWLevel={dWLevel}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/OverFlowInfo?dWLevel={dWLevel}&geometry={geometry}", ResponseFormat = WebMessageFormat.Json)]
         [Description("溢水分析")]
         Message OverFlowInfo(string mapServerName, string dWLevel, string geometry);
         /// <summary>
@@ -1172,7 +1172,7 @@ namespace CityServer.GPServer
         /// <summary>
         /// This takes only the two points and has no POST form.
         /// </summary>
-        [WebGet(UriTemplate = "{mapServerName}/RoutePlaning2?personLocationPnt={personLocationPnt}&accidentLocationPnt={accidentLocationPnt}", ResponseFormat = WebMessageFormat.Json)]
+        [OperationContract, WebGet(UriTemplate = "{mapServerName}/RoutePlaning2?personLocationPnt={personLocationPnt}&accidentLocationPnt={accidentLocationPnt}", ResponseFormat = WebMessageFormat.Json)]
         [Description("路线规划分析_sql")]
         Message RoutePlaning2(string mapServerName, string personLocationPnt, string accidentLocationPnt);
         /// <summary>
