@@ -456,5 +456,83 @@ namespace CityInterface.Tests
             Assert.That((double)route["RoadPaths"][0]["dRodeLength"], Is.EqualTo(50));
             Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/RoutePlaning2?personLocationPnt=0,0&accidentLocationPnt=" + Q("{\"x\":30,\"y\":40}")))["errMsg"], Is.EqualTo("起点或终点格式不正确"));
         }
+
+        /// <summary>Adds features to a layer of a map document as the stand-in keeps it.</summary>
+        private static void AddFeatures(string mapName, int layer, params string[] features)
+        {
+            string path = Path.Combine(GisMaps.Folder, mapName + ".json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            foreach (string feature in features)
+                ((JArray)map["layers"][layer]["features"]).Add(JObject.Parse(feature));
+            File.WriteAllText(path, map.ToString());
+        }
+
+        private static string[] Groups(JToken groups)
+        {
+            return groups.Select(g => (string)g["layerName"] + ":" + string.Join(",", g["objectIds"])).ToArray();
+        }
+
+        [Test]
+        public void ThePipesOfAnAreaAreGroupedByTheirJoinsAndTracedFromAFeatureUpToAClosedValveAndAPointAreaIsRefused()
+        {
+            // waternet: S1 - P1 - V1 - P2 - (200,0) - P3 - V2 - P4 - M2 along the x axis, P5 up to M1; apart, D1 - D2.
+            GisMaps.Put("waternet");
+            string all = Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":450,\"ymax\":350}");
+            JArray groups = JArray.Parse(Site.Get(Service + "/waternet/PipeRegConnectionAnly?geometry=" + all));
+            Assert.That(groups.Select(g => string.Join(" ", Groups(g))), Is.EqualTo(new[] { "给水管线:1,2,3,4,5 阀门:1,2 水表:1,2 水源:1", "排水管线:1,2" }));
+            // The area up to x 250 holds P1, P2, P3 (in part) and P5, and the points V1, M1, S1.
+            Assert.That(Groups(JArray.Parse(Site.Get(Service + "/waternet/PipeRegConnectionAnly?geometry=" + Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":250,\"ymax\":150}")))[0]),
+                Is.EqualTo(new[] { "给水管线:1,2,3,5", "阀门:1", "水表:1", "水源:1" }));
+
+            // From V1; with the valves' states V2 (closed) stops the trace.
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            map["layers"][1]["features"][1]["attributes"]["mdValveState"] = "关闭";
+            File.WriteAllText(path, map.ToString());
+            Func<string, JObject> from = state => JObject.Parse(Site.Get(Service + "/waternet/SelRegConnectionAnly?layerId=1&objectId=1&geometry=" + all + "&useValveState=" + state));
+            JObject open = from("false");
+            Assert.That(Groups(open["regCon"]).Concat(Groups(open["regNotCon"])).Concat(Groups(open["endnodes"])), Is.EqualTo(new[] { "给水管线:1,2,3,4,5", "排水管线:1,2", "水表:1,2", "水源:1" }));
+            JObject closed = from("true");
+            Assert.That(Groups(closed["regCon"]).Concat(Groups(closed["regNotCon"])).Concat(Groups(closed["endnodes"])),
+                Is.EqualTo(new[] { "给水管线:1,2,3,5", "给水管线:4", "排水管线:1,2", "阀门:2", "水表:1", "水源:1" }));
+
+            foreach (string job in new[] { "PipeRegConnectionAnly?geometry=", "SelRegConnectionAnly?layerId=1&objectId=1&useValveState=false&geometry=" })
+                using (var response = Site.Send("GET", Service + "/waternet/" + job + Q("{\"x\":1,\"y\":2}")))
+                {
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                    Assert.That(Site.Read(response), Does.Contain("该功能暂时不支持这类区域的查询分析"));
+                }
+        }
+
+        [Test]
+        public void TheEndNodesAndIsolatedNodesOfThePipeNetworkAreListedOrExportedAndAConditionOnAnUnknownFieldIsRefused()
+        {
+            // mapdrawing: the valves V1 (100,100) and V2 (300,300) are on no pipe; V9 ends P1 at (50,50), V0 is far off.
+            GisMaps.Put("mapdrawing");
+            AddFeatures("mapdrawing", 0, "{\"OID\":3,\"attributes\":{\"编号\":\"V9\"},\"geometry\":{\"x\":50,\"y\":50}}", "{\"OID\":4,\"attributes\":{\"编号\":\"V0\"},\"geometry\":{\"x\":900,\"y\":900}}");
+            string query = Service + "/mapdrawing/NetEndNodQuery?geometry={0}&where={1}&orderBy={2}&requestXls={3}";
+            JObject nodes = JObject.Parse(Site.Get(string.Format(query, "", "", Q("编号"), "")));
+            Assert.That(Groups(nodes["endnodes"]).Concat(Groups(nodes["acnodes"])), Is.EqualTo(new[] { "阀门:3", "阀门:4,1,2" }));
+            JObject inArea = JObject.Parse(Site.Get(string.Format(query, Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}"), Q("OID <> 3"), "", "")));
+            Assert.That(inArea["endnodes"].Count() + ":" + string.Join(" ", Groups(inArea["acnodes"])), Is.EqualTo("0:阀门:1"));
+
+            string fileName = (string)JObject.Parse(Site.Get(string.Format(query, "", "", "", "true")))["fileName"];
+            string file = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", fileName));
+            try
+            {
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(File.ReadAllBytes(file))).GetSheetAt(0);
+                Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r).GetCell(1) + ":" + sheet.GetRow(r).GetCell(3)), Is.EqualTo(new[] { "类型:编号", "末端点:V9", "孤立点:V1", "孤立点:V2", "孤立点:V0" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            using (var response = Site.Send("GET", string.Format(query, "", Q("管径 > 1"), "", "")))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("查询条件中的字段不存在：管径"));
+            }
+        }
     }
 }

@@ -44,6 +44,7 @@ static class Program
         HitDetectOper.Register(Operations);
         // 030's GP service: its analyses, checks and exports.
         ProfileMapOper.Register(Operations);
+        RegionNetOper.Register(Operations);
         IncidentOper.Register(Operations);
         TorveZaOper.Register(Operations);
         EditEntityOper.Register(Operations);
