@@ -534,5 +534,32 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("查询条件中的字段不存在：管径"));
             }
         }
+
+        [Test]
+        public void TheHitDetectionsSchemesFindThePipesTooCloseAndTooShallowAndAnUnknownSchemeIsRefused()
+        {
+            // waternet's schemes: the water pipes no nearer than 250 to the drainage pipes (D1, D2 at y 300; P5 reaches y 100),
+            // and no shallower than 0.7 (P1 lies 0.5 deep, P2 1.2).
+            GisMaps.Put("waternet");
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            map["hitRules"] = JArray.Parse("[{\"hitType\":2,\"name\":\"间距\",\"layers\":[0,4],\"distance\":250},{\"hitType\":1,\"name\":\"埋深\",\"layers\":[0],\"distance\":0.7}]");
+            map["layers"][0]["features"][0]["attributes"]["埋深"] = 0.5;
+            map["layers"][0]["features"][1]["attributes"]["埋深"] = 1.2;
+            File.WriteAllText(path, map.ToString());
+            string area = "&geometry=" + Q("{\"rings\":[[[-10,-10],[450,-10],[450,350],[-10,350],[-10,-10]]]}");
+
+            Assert.That(JArray.Parse(Site.Get(Service + "/waternet/GetHitDetectRulInfo?hitType=2")).Select(r => (string)r), Is.EqualTo(new[] { "间距" }));
+            JArray hits = JArray.Parse(Site.Get(Service + "/waternet/HitDetect?hitType=2&ruleName=" + Q("间距") + area));
+            Assert.That(hits.Select(h => (string)h["objectId0"] + "-" + h["layerId1"] + ":" + h["objectId1"] + "=" + h["值"]), Is.EqualTo(new[] { "5-4:1=223.61", "5-4:2=200" }));
+            JArray shallow = JArray.Parse(Site.Get(Service + "/waternet/DeepDetec?hitType=1&ruleName=" + Q("埋深") + area));
+            Assert.That(shallow.Select(h => (string)h["图层"] + ":" + h["objectId"] + "=" + h["值"]), Is.EqualTo(new[] { "给水管线:1=0.5" }));
+
+            using (var response = Site.Send("GET", Service + "/waternet/HitDetect?hitType=2&ruleName=" + Q("埋深") + area))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("检测方案不存在：埋深"));
+            }
+        }
     }
 }
