@@ -561,5 +561,26 @@ namespace CityInterface.Tests
                 Assert.That(Site.Read(response), Does.Contain("检测方案不存在：埋深"));
             }
         }
+
+        [Test]
+        public void TheWaterLevelFloodsTheGroundBelowItInTheAreaAndALevelThatIsNoNumberIsRefused()
+        {
+            // A layer of plots in waternet's document: 低洼 (ground 3) and 高地 (8) in the area, 远处 (1) outside it.
+            GisMaps.Put("waternet");
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            ((JArray)map["layers"]).Add(JObject.Parse("{\"id\":5,\"name\":\"地块\",\"geometryType\":\"polygon\",\"fields\":[{\"name\":\"名称\"},{\"name\":\"地面高程\"}],\"features\":[" +
+                "{\"OID\":1,\"attributes\":{\"名称\":\"低洼\",\"地面高程\":3},\"geometry\":{\"rings\":[[[0,0],[50,0],[50,50],[0,0]]]}}," +
+                "{\"OID\":2,\"attributes\":{\"名称\":\"高地\",\"地面高程\":8},\"geometry\":{\"rings\":[[[100,100],[150,100],[150,150],[100,100]]]}}," +
+                "{\"OID\":3,\"attributes\":{\"名称\":\"远处\",\"地面高程\":1},\"geometry\":{\"rings\":[[[900,900],[950,900],[950,950],[900,900]]]}}]}"));
+            File.WriteAllText(path, map.ToString());
+
+            JArray flooded = JArray.Parse(Site.Get(Service + "/waternet/OverFlowInfo?dWLevel=5&geometry=" + Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":450,\"ymax\":350}")));
+            Assert.That(flooded[0]["features"].Select(f => (string)f["attributes"]["名称"] + "@" + f["geometry"]["rings"][0][2][0]), Is.EqualTo(new[] { "低洼@50" }));
+            Assert.That(JArray.Parse(Site.Get(Service + "/waternet/OverFlowInfo?dWLevel=9&geometry="))[0]["features"].Count(), Is.EqualTo(3));
+
+            using (var response = Site.Send("GET", Service + "/waternet/OverFlowInfo?dWLevel=high&geometry="))
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+        }
     }
 }

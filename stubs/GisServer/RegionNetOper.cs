@@ -9,7 +9,12 @@
 //   points at their ends in the area, the groups '#'-separated;
 // - SelRegConnectionAnly: from the feature nLayerID/nPointID through the pipes in the area: the pipes
 //   reached, '#', those not reached, '#', the points where the pipes reached end; with bUseValveState 1 a
-//   valve (阀) whose field mdValveState holds 关闭 is not passed.
+//   valve (阀) whose field mdValveState holds 关闭 is not passed;
+// - GVP_PressLine.G_GetPSOverFlowInfo: the flooding at the water level dWLevel, the features of the map's
+//   polygon layers in the area whose ground (地面高程) lies below it, as rows (LayerID, OID, GeomType, their
+//   fields, xyPoints).
+using System.Xml.Linq;
+
 namespace GisServerStandIn;
 
 static class RegionNetOper
@@ -19,6 +24,17 @@ static class RegionNetOper
         operations["GVP_ProfileMap.NetEndNodQuery"] = NetEndNodQuery;
         operations["GVP_ProfileMap.PipeRegConnectionAnly"] = PipeRegConnectionAnly;
         operations["GVP_ProfileMap.SelRegConnectionAnly"] = SelRegConnectionAnly;
+        operations["GVP_PressLine.G_GetPSOverFlowInfo"] = request =>
+        {
+            // This request names its rectangle Rect.
+            XElement r = request.Element("Rect");
+            Region region = request.Int("nGeomType") == 1 && r != null ? new Region(new[] { new Pt(Xml.Number(r.Element("xmin")?.Value), Xml.Number(r.Element("ymin")?.Value)),
+                new Pt(Xml.Number(r.Element("xmax")?.Value), Xml.Number(r.Element("ymin")?.Value)), new Pt(Xml.Number(r.Element("xmax")?.Value), Xml.Number(r.Element("ymax")?.Value)),
+                new Pt(Xml.Number(r.Element("xmin")?.Value), Xml.Number(r.Element("ymax")?.Value)) }) : request.Region("nGeomType");
+            return MapDocument.Use(request, false, map => "<NewDataSet>" + string.Concat(map.layers.Where(l => l.geometryType == "polygon")
+                .SelectMany(l => l.Select("", region).Where(f => !string.IsNullOrEmpty(f.Value("地面高程")) && Xml.Number(f.Value("地面高程")) < request.Double("dWLevel"))
+                .Select(f => PipeNetwork.Row("Row", l, f)))) + "</NewDataSet>");
+        };
     }
 
     static string Ids(IEnumerable<(Layer layer, Feature feature)> items)
