@@ -34,3 +34,12 @@ CREATE TABLE CIV_PATROL_AREA (
     Area float,
     PatrolType nvarchar(50)
 );
+
+-- The feature classes of the GIS database's pipe networks (072's MPDB_NCLS; on the gdb connection, here this
+-- database) that the pipe intersection check (GetPiplineintersection) reads with 059's MPDB_FCLS; each network's
+-- edges MNE<NCLSID> (FCLSID, FID, FROMNOD, TONOD, ENABLE) and nodes MNN<NCLSID> (ELEMID, FCLSID, FID, ENABLE),
+-- each class's attributes MA<FCLSID> and shapes MF<FCLSID> (FID, data) stand beside them.
+CREATE TABLE MPDB_NETFCLS (
+    FCLSID int,
+    NCLSID int
+);

@@ -582,5 +582,44 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Service + "/waternet/OverFlowInfo?dWLevel=high&geometry="))
                 Assert.That((int)response.StatusCode, Is.EqualTo(500));
         }
+
+        [Test]
+        public void PipesThatCrossEachOtherUnjoinedAreFoundAndThoseApartInHeightAreNot()
+        {
+            // The network 生活给水管线 (9601) of the GIS database: its pipes 管线_生活给水管线 (9611) A from (0,0) to (10,0) and
+            // B from (5,-5) to (5,5), both 1 high (管中心高程), cross; C from (8,-5) to (8,5), 5 high, passes over A. Each
+            // pipe ends at two joints 三通_生活给水管线 (9612) of its own.
+            WorkflowData.Execute("DELETE FROM MPDB_NCLS");
+            WorkflowData.Execute("INSERT INTO MPDB_NCLS (NClsID, Name) VALUES (9601, N'生活给水管线')");
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9611, 9612)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9611, N'管线_生活给水管线'), (9612, N'三通_生活给水管线')");
+            WorkflowData.Execute("DELETE FROM MPDB_NETFCLS");
+            WorkflowData.Execute("INSERT INTO MPDB_NETFCLS (FCLSID, NCLSID) VALUES (9611, 9601), (9612, 9601)");
+            foreach (string table in new[] { "MNE9601", "MNN9601", "MA9611", "MF9611", "MA9612", "MF9612" })
+                WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+            WorkflowData.Execute("CREATE TABLE MNE9601 (FCLSID int, FID int, FROMNOD int, TONOD int, ENABLE int)");
+            WorkflowData.Execute("CREATE TABLE MNN9601 (ELEMID int, FCLSID int, FID int, ENABLE int)");
+            WorkflowData.Execute("CREATE TABLE MA9611 (OID int, 管径 float, 起点管中心高程 float, 终点管中心高程 float)");
+            WorkflowData.Execute("CREATE TABLE MF9611 (FID int, data varbinary(max))");
+            WorkflowData.Execute("CREATE TABLE MA9612 (OID int)");
+            WorkflowData.Execute("CREATE TABLE MF9612 (FID int, data varbinary(max))");
+            var pipes = new[] { new double[] { 0, 0, 10, 0, 1 }, new double[] { 5, -5, 5, 5, 1 }, new double[] { 8, -5, 8, 5, 5 } };
+            for (int i = 0; i < pipes.Length; i++)
+            {
+                // The shape: the number of points (Int16) at byte 2, then each point's x and y from byte 6.
+                byte[] shape = new byte[6 + 32];
+                BitConverter.GetBytes((short)2).CopyTo(shape, 2);
+                for (int c = 0; c < 4; c++)
+                    BitConverter.GetBytes(pipes[i][c]).CopyTo(shape, 6 + 8 * c);
+                WorkflowData.Execute("INSERT INTO MF9611 (FID, data) VALUES (@p0, @p1)", i + 1, shape);
+                WorkflowData.Execute("INSERT INTO MA9611 VALUES (@p0, 300, @p1, @p1)", i + 1, pipes[i][4]);
+                WorkflowData.Execute("INSERT INTO MNE9601 VALUES (9611, @p0, @p1, @p2, 0)", i + 1, 2 * i + 1, 2 * i + 2);
+                WorkflowData.Execute("INSERT INTO MNN9601 VALUES (@p0, 9612, @p0, 0), (@p1, 9612, @p1, 0)", 2 * i + 1, 2 * i + 2);
+            }
+
+            JArray crossings = JArray.Parse(Site.Get(Service + "/sample/GetPiplineintersection"));
+            Assert.That(crossings.Select(c => (string)c["FCLSName1"] + ":" + c["OID1"] + "-" + c["FCLSName2"] + ":" + c["OID2"] + " " + c["message"]),
+                Is.EqualTo(new[] { "管线_生活给水管线:1-管线_生活给水管线:2 相交" }));
+        }
     }
 }
