@@ -11,6 +11,8 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Web;
+// The patrol standard's entities stand under MapGISCitySvr_Patrol_Standard (181).
+using RalteTecCitySvr_Patrol_Standard = MapGISCitySvr_Patrol_Standard;
 namespace CityServer.CaseCenter
 {
      [ServiceContract(Namespace="http://www.vendor.example/civ")]

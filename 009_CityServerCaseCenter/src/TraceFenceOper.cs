@@ -512,12 +512,12 @@ namespace CityServer.CaseCenter
             {
                 return pointList.ToArray();
             }
-            Robot.JsonObject szObj = Robot.JsonObject.Parse(areaStr);
+            System.Json.JsonObject szObj = System.Json.JsonObject.Parse(areaStr);
 
             // Only the first (outer) ring is read, so holes are not handled.
-            Robot.JsonProperty MyPolygonJSONRObj = szObj["rings"][0];
+            System.Json.JsonProperty MyPolygonJSONRObj = szObj["rings"][0];
 
-            foreach (Robot.JsonProperty propchild in MyPolygonJSONRObj)
+            foreach (System.Json.JsonProperty propchild in MyPolygonJSONRObj)
             {
                 double x =DBTool.ToDouble(propchild[0]);
                 double y = DBTool.ToDouble(propchild[1]);

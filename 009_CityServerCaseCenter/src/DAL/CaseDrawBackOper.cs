@@ -1,4 +1,5 @@
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -261,27 +262,27 @@ namespace CityServer.CaseCenter.DAL
             foreach (DataRow dr in result.Rows)
             {
                 CaseDrawBackListModal model = new CaseDrawBackListModal();
-                model.caseNo = Robot.DBTool.ToString(dr["案件编号"]);
-                model.isOver = Robot.DBTool.ToString(dr["是否结束"]);
-                model.eventName = Robot.DBTool.ToString(dr["事件名称"]);
-                model.eventNo = Robot.DBTool.ToString(dr["事件编号"]);
-                model.flowName = Robot.DBTool.ToString(dr["流程名称"]);
-                model.report = Robot.DBTool.ToString(dr["上报人名称"]);
-                model.reportDepart = Robot.DBTool.ToString(dr["上报人部门"]);
-                model.reportTime = Robot.DBTool.ToString(dr["上报时间"]);
-                model.station = Robot.DBTool.ToString(dr["处理站点"]);
-                model.time = Robot.DBTool.ToString(dr["操作时间"]);
-                model.ActiveName = Robot.DBTool.ToString(dr["活动名称"]);
+                model.caseNo = DBTool.ToString(dr["案件编号"]);
+                model.isOver = DBTool.ToString(dr["是否结束"]);
+                model.eventName = DBTool.ToString(dr["事件名称"]);
+                model.eventNo = DBTool.ToString(dr["事件编号"]);
+                model.flowName = DBTool.ToString(dr["流程名称"]);
+                model.report = DBTool.ToString(dr["上报人名称"]);
+                model.reportDepart = DBTool.ToString(dr["上报人部门"]);
+                model.reportTime = DBTool.ToString(dr["上报时间"]);
+                model.station = DBTool.ToString(dr["处理站点"]);
+                model.time = DBTool.ToString(dr["操作时间"]);
+                model.ActiveName = DBTool.ToString(dr["活动名称"]);
 
                 // The current activity comes from FLOWDOINGCASE for open orders and from the
                 // latest history node for closed ones, replacing the value from the join.
                 if (model.isOver == "0")
                 {
-                    model.ActiveName = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select top 1 活动名称 from FLOWDOINGCASE where 案件编号 = '" + SqlText(model.caseNo) + "'"));
+                    model.ActiveName = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select top 1 活动名称 from FLOWDOINGCASE where 案件编号 = '" + SqlText(model.caseNo) + "'"));
                 }
                 else
                 {
-                    model.ActiveName = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select top 1 节点名称 from 工单历史操作记录表 where 工单编号 = '" + SqlText(model.caseNo) + "' order by 操作时间 desc"));
+                    model.ActiveName = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select top 1 节点名称 from 工单历史操作记录表 where 工单编号 = '" + SqlText(model.caseNo) + "' order by 操作时间 desc"));
                 }
 
                 retList.Add(model);
@@ -308,9 +309,9 @@ namespace CityServer.CaseCenter.DAL
                 }
 
                 DataRow drFlow = dtCaseFlow.Rows[0];
-                string isover = Robot.DBTool.ToString(drFlow["是否结束"]);
-                string eventno = Robot.DBTool.ToString(drFlow["事件编号"]);
-                string flowname = Robot.DBTool.ToString(drFlow["流程名称"]);
+                string isover = DBTool.ToString(drFlow["是否结束"]);
+                string eventno = DBTool.ToString(drFlow["事件编号"]);
+                string flowname = DBTool.ToString(drFlow["流程名称"]);
                 if (isover == "1")
                 {
                     //查找最近的办结的一条记录
@@ -319,19 +320,19 @@ namespace CityServer.CaseCenter.DAL
                     // none, this throws and the caller gets the exception message instead of a
                     // status text.
                     DataRow drOver = dtOver.Rows[0];
-                    string id0 = Robot.DBTool.ToString(drOver["ID0"]);
-                    string flowid = Robot.DBTool.ToString(drOver["流程ID"]);
-                    string actid = Robot.DBTool.ToString(drOver["活动ID"]);
-                    string actname = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 节点名称 from FLOWNODE where 流程ID = '" + SqlText(flowid) + "' and 活动ID = '" + SqlText(actid) + "'"));
-                    string ckid = Robot.DBTool.ToString(drOver["承办人ID"]);
-                    string ckname = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 名称 from flow_users where 用户ID = '" + SqlText(ckid) + "'"));
-                    string ckTime = Robot.DBTool.ToString(drOver["承办时间"]);
+                    string id0 = DBTool.ToString(drOver["ID0"]);
+                    string flowid = DBTool.ToString(drOver["流程ID"]);
+                    string actid = DBTool.ToString(drOver["活动ID"]);
+                    string actname = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 节点名称 from FLOWNODE where 流程ID = '" + SqlText(flowid) + "' and 活动ID = '" + SqlText(actid) + "'"));
+                    string ckid = DBTool.ToString(drOver["承办人ID"]);
+                    string ckname = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 名称 from flow_users where 用户ID = '" + SqlText(ckid) + "'"));
+                    string ckTime = DBTool.ToString(drOver["承办时间"]);
 
-                    string stepId = Robot.DBTool.ToString(drOver["PRESTEP"]);
-                    string preckid = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 承办人ID from LANDFLOWGLOB where ID0 = '" + SqlText(stepId) + "'"));
-                    string preckname = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 名称 from flow_users where 用户ID = '" + SqlText(preckid) + "'"));
-                    string preactid = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 活动ID from LANDFLOWGLOB where ID0 = '" + SqlText(stepId) + "'"));
-                    string preactname = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 节点名称 from FLOWNODE where 流程ID = '" + SqlText(flowid) + "' and 活动ID = '" + SqlText(preactid) + "'"));
+                    string stepId = DBTool.ToString(drOver["PRESTEP"]);
+                    string preckid = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 承办人ID from LANDFLOWGLOB where ID0 = '" + SqlText(stepId) + "'"));
+                    string preckname = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 名称 from flow_users where 用户ID = '" + SqlText(preckid) + "'"));
+                    string preactid = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 活动ID from LANDFLOWGLOB where ID0 = '" + SqlText(stepId) + "'"));
+                    string preactname = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 节点名称 from FLOWNODE where 流程ID = '" + SqlText(flowid) + "' and 活动ID = '" + SqlText(preactid) + "'"));
                     // Reopening rebuilds the current-step row from the finishing step: same ID0,
                     // activity and handler, with the previous activity and handler taken from the
                     // PRESTEP row so the hand-back below has a step to return from.
@@ -365,7 +366,7 @@ namespace CityServer.CaseCenter.DAL
                 DataTable dtDoing = Robot.DatabaseHelper.Instance.ExecuteDataTable("select * from flowdoingcase where 案件编号 = '" + SqlText(caseNo) + "'");
 
                 DataRow dr = dtDoing.Rows[0];
-                string activeName = Robot.DBTool.ToString(dr["活动名称"]);
+                string activeName = DBTool.ToString(dr["活动名称"]);
                 if (string.IsNullOrWhiteSpace(activeName))
                 {
                     return "";
@@ -380,13 +381,13 @@ namespace CityServer.CaseCenter.DAL
                 model.BackToNode = nodename;
                 model.CaseNo = caseNo;
                 model.EventCode = eventno;
-                model.EventName = Robot.DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 事件名称 from 工单流程状态表 where 事件编号 = '" + SqlText(eventno) + "'"));
-                model.FlowName = Robot.DBTool.ToString(dr["流程名称"]);
-                model.NodeName = Robot.DBTool.ToString(dr["活动名称"]);
+                model.EventName = DBTool.ToString(Robot.DatabaseHelper.Instance.ExecuteScalar("select 事件名称 from 工单流程状态表 where 事件编号 = '" + SqlText(eventno) + "'"));
+                model.FlowName = DBTool.ToString(dr["流程名称"]);
+                model.NodeName = DBTool.ToString(dr["活动名称"]);
                 model.Opinion = opinion;
-                model.IsCreate = Robot.DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar("select 是否发起 from 工单事件配置表 where 事件名称 = '" + SqlText(model.EventName) + "'"));
-                model.StepID = Robot.DBTool.ToInt(dr["ID0"]);
-                model.UserID = Robot.DBTool.ToInt(dr["承办人ID"]);
+                model.IsCreate = DBTool.ToInt(Robot.DatabaseHelper.Instance.ExecuteScalar("select 是否发起 from 工单事件配置表 where 事件名称 = '" + SqlText(model.EventName) + "'"));
+                model.StepID = DBTool.ToInt(dr["ID0"]);
+                model.UserID = DBTool.ToInt(dr["承办人ID"]);
                 retValue = WorkFlowManageOper.CaseHandBack(model);
                 // Refreshes the global step table after the hand-back, even when CaseHandBack
                 // returns an error text.

@@ -54,14 +54,14 @@ namespace CityServer.CaseCenter.DAL
             foreach (DataRow row in dtTemp.Rows)
             {
                 PublicMessageInfoModel value = new PublicMessageInfoModel();
-                value.ID = Robot.DBTool.ToString(row["ID"]);
-                value.Title = Robot.DBTool.ToString(row["标题"]);
-                value.Reporter = Robot.DBTool.ToString(row["发起人"]);
-                value.ToDepartment = Robot.DBTool.ToString(row["接收部门"]);
-                value.Sort = Robot.DBTool.ToInt(row["排序"]);
-                value.Content = Robot.DBTool.ToString(row["公告内容"]);
-                value.ReportTime = Robot.DBTool.ToDateString(row["发起时间"],"yyyy-MM-dd");
-                value.File = Robot.DBTool.ToString(row["附件"]);
+                value.ID = DBTool.ToString(row["ID"]);
+                value.Title = DBTool.ToString(row["标题"]);
+                value.Reporter = DBTool.ToString(row["发起人"]);
+                value.ToDepartment = DBTool.ToString(row["接收部门"]);
+                value.Sort = DBTool.ToInt(row["排序"]);
+                value.Content = DBTool.ToString(row["公告内容"]);
+                value.ReportTime = DBTool.ToDateString(row["发起时间"],"yyyy-MM-dd");
+                value.File = DBTool.ToString(row["附件"]);
 
                 lstInfo.Add(value);
             }

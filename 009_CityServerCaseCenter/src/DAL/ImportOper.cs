@@ -16,7 +16,9 @@ using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using CitySupport;
 using NPOI.HSSF.Util;
-using CityServer.CaseCenter.Model.ImportModel;
+using static CityServer.CaseCenter.Model.ImportModel;
+using FieldSchema = CityServer.CaseCenter.Model.ImportModel.FieldSchema;
+using MaintenanceConfigMng = CityServer.CaseCenter.Model.ImportModel.MaintenanceConfigMng;
 using TelnoDex;
 using Robot;
 

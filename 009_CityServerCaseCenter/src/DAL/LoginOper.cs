@@ -18,6 +18,7 @@ using NPOI.Util;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using System.ServiceModel.Channels;
+using System.ServiceModel.Web;
 
 namespace CityServer.CaseCenter.DAL
 {
@@ -87,7 +88,7 @@ namespace CityServer.CaseCenter.DAL
                 // The password arrives RSA-encrypted under the key named by keyID; a decrypt
                 // failure falls into the catch and is reported as error 1004.
                 string dPassword = CityServer.Services.Cryptography.RSADecrypt(password, keyID);
-                return new REST().GenerateToken(username, dPassword, client, referer, "", expiration, "", "1");
+                return new CityServer.Services.REST().GenerateToken(username, dPassword, client, referer, "", expiration, "", "1");
             }
             catch (Exception ex)
             {                
@@ -228,7 +229,7 @@ namespace CityServer.CaseCenter.DAL
                     username = CityServer.Services.Cryptography.RSADecrypt(username, keyID);
                 }
                 string dPassword = CityServer.Services.Cryptography.RSADecrypt(password, keyID);
-                return new REST().GenerateToken(username, dPassword, client, referer, "", expiration, "", "1");
+                return new CityServer.Services.REST().GenerateToken(username, dPassword, client, referer, "", expiration, "", "1");
             }
             catch (Exception ex)
             {                

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 
 namespace CityServer.CaseCenter.Model
 {

@@ -1,4 +1,5 @@
 using Robot;
+using DBTool = CityServer.Lawer.DBTool;
 using System;
 using System.Linq;
 using CityServer.CaseCenter.DAL;

@@ -25,7 +25,7 @@ namespace TaldaLor.BizDispatch
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, MaxItemsInObjectGraph = 65536000)]
-	public class REST : IREST
+	public class REST : CityServer.BizDispatch.IREST
 	{
         string commonFields = "事件编号,事件状态,事件名称,处理站点,上报站点,上报人名称,上报人部门,上报时间,坐标位置,更新时间,更新状态,现场图片,现场录音";
         string STATION = "station";
@@ -834,7 +834,7 @@ namespace TaldaLor.BizDispatch
             string statusCode = "0000";
             int totalCount = 0;
             Results<List<String>> resultGroup = new Results<List<String>>();
-            CaseOper caseOper = new CaseOper();
+            CityServer.BizDispatch.CaseOper caseOper = new CityServer.BizDispatch.CaseOper();
             resultGroup.getMe = caseOper.GetCaseInfo(tableName, retrunFields, pageSize, pageIndex,
             area, xyField, fields, fieldValue, customSql, encryption, out errMsg, out statusCode, out totalCount);
             resultGroup.totalRcdNum = totalCount;
