@@ -730,30 +730,37 @@ namespace CityServer.CaseCenter
         String GetDdAppletOpenid(string appkey,string secret, string js_code);
         #endregion
         #region 绑定用户工作平台账号openid
+        [OperationContract]
         [WebInvoke(UriTemplate = "BindAppletOpenid?username={username}&openid={openid}&type={type}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         String BindAppletOpenid(string username, string openid, string type);
         #endregion
         #region 获取carret
+        [OperationContract]
         [WebInvoke(UriTemplate = "OpenidGetToken?openid={openid}&type={type}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         String OpenidGetToken(string openid, string type);
         #endregion
          #region 钉钉签名
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetDdSignature?appkey={appkey}&secret={secret}&url={url}&agentId={agentId}&corpId={corpId}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         MinAppConfig GetDdSignature(string appkey, string secret, string url, string agentId, string corpId);
         #endregion
          #region 企业微信
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetQywqID?corpid={corpid}&secret={secret}&code={code}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string GetQywqID(string corpid, string secret, string code);
          #endregion
         #region 企业微信签名
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetQywxSignature?secret={secret}&url={url}&agentId={agentId}&corpId={corpId}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         MinAppConfig GetQywxSignature(string secret, string url, string agentId, string corpId);
         #endregion
         #region 企业微信获取用户列表
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetQywxUserList?secret={secret}&corpId={corpId}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<UserList> GetQywxUserList(string secret, string corpId);
         #endregion
         #region 钉钉获取用户列表
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetDdUserList?appkey={appkey}&secret={secret}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<UserList> GetDdUserList(string appkey, string secret);
         #endregion
@@ -836,6 +843,7 @@ namespace CityServer.CaseCenter
         [OperationContract]
         [WebInvoke(UriTemplate = "GetRoleManData?role={role}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         TreeNodeSerializable GetRoleManData(string role);
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetSonDepartment?name={name}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         List<string> GetSonDepartment(string name);
         #endregion
@@ -848,22 +856,28 @@ namespace CityServer.CaseCenter
         /// <param name="arriveMan"></param>
         /// <param name="location"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "ArrivePointByID?id={id}&userId={userId}&arriveMan={arriveMan}&location={location}&accuracy={accuracy}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string ArrivePointByID(string id,string userId,string arriveMan,string location,string accuracy);
 
+        [OperationContract]
         [WebInvoke(UriTemplate = "SetUserOnline?userId={userId}&position={position}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string SetUserOnline(string userId,string position);
         #endregion
         #region 案件回退
+        [OperationContract]
         [WebInvoke(UriTemplate = "ReviewOverViewCase?eventNo={eventNo}&caseNo={caseNo}&nodeName={nodeName}&caseNos={caseNos}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string ReviewOverViewCase(string eventNo, string caseNo, string nodeName, string caseNos);
         
+        [OperationContract]
         [WebInvoke(UriTemplate = "CaseBackCase?nodeName={nodeName}&caseNos={caseNos}&opinion={opinion}", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         string CaseBackCase(string caseNos,string nodeName,string opinion);
+        [OperationContract]
         [WebInvoke(UriTemplate = "GetCaseOverViewListForDrawBack?pageSize={pageSize}&pageIndex={pageIndex}&sortFields={sortFields}&direction={direction}&sysType={sysType}&eventType={eventType}&businessType={businessType}&station={station}&eventState={eventState}&eventInfo={eventInfo}&reporDateFrom={reporDateFrom}&reporDateTo={reporDateTo}&flowName={flowName}&caseState={caseState}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         Results<CaseDrawBackListModal> GetCaseOverViewListForDrawBack(int pageSize, int pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string station, string eventState, string eventInfo, string reporDateFrom, string reporDateTo, string flowName, string caseState);
         #endregion
         #region 微信解绑openid
+        [OperationContract]
         [WebInvoke(UriTemplate = "UnBindAppletOpenid?userId={userId}&type={type}", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         String UnBindAppletOpenid(string userId, string type);
         #endregion

@@ -1,0 +1,38 @@
+-- 009: a device's life cycle records by its GIS code (GetDeviceLifecycleByGisCode; is_deleted 1 for a
+-- record taken back).
+CREATE TABLE CIV_DEVICE_LIFECYCLE (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    gis_code nvarchar(100),
+    gis_layer nvarchar(100),
+    source_table nvarchar(100),
+    source_record_id int,
+    source_record_no nvarchar(100),
+    source_type int,
+    source_biz_name nvarchar(100),
+    desc_info nvarchar(max),
+    creator nvarchar(50),
+    create_time datetime,
+    is_deleted int DEFAULT 0
+);
+
+-- The life cycle configurations: for a layer, each kind of record (记录名称) with its business table and the
+-- fields shown (EmentLifeCycle/GetLayerConfigs, AddLayerConfig, UpdateLayerConfig, DelLayerConfigs sets 是否删除).
+CREATE TABLE 生命周期记录配置表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    图层名称 nvarchar(100),
+    记录名称 nvarchar(100),
+    业务类型 nvarchar(100),
+    业务主表 nvarchar(100),
+    摘要字段 nvarchar(max),
+    详情字段 nvarchar(max),
+    操作人 nvarchar(50),
+    操作时间 datetime,
+    描述 nvarchar(max),
+    是否删除 int
+);
+
+-- The devices' repair records, counted by device (EmentRepair/GetEmentRepairInfo).
+CREATE TABLE 设备维修记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    设备ID nvarchar(100)
+);
