@@ -16,7 +16,7 @@ CREATE TABLE CIV_DEVICE_LIFECYCLE (
 );
 
 -- The life cycle configurations: for a layer, each kind of record (记录名称) with its business table and the
--- fields shown (EmentLifeCycle/GetLayerConfigs, AddLayerConfig, UpdateLayerConfig, DelLayerConfigs sets 是否删除).
+-- fields shown, its time and operator fields (EmentLifeCycle/GetLayerConfigs, AddLayerConfig, UpdateLayerConfig, DelLayerConfigs sets 是否删除).
 CREATE TABLE 生命周期记录配置表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     图层名称 nvarchar(100),
@@ -25,8 +25,8 @@ CREATE TABLE 生命周期记录配置表 (
     业务主表 nvarchar(100),
     摘要字段 nvarchar(max),
     详情字段 nvarchar(max),
-    操作人 nvarchar(50),
-    操作时间 datetime,
+    操作人 nvarchar(100),
+    操作时间 nvarchar(100),
     描述 nvarchar(max),
     是否删除 int
 );

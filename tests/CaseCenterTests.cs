@@ -1,0 +1,230 @@
+using System;
+using System.Linq;
+using CityInterface.Stubs;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 009_CityServerCaseCenter at rest/services/casecenter.svc: the life cycle configurations and a device's life
+    /// cycle, the repair counts, a station's users, the case states, the public messages, the cases sent back, the
+    /// task fences and the sign-in by an SMS code and by a picture code. Its own keys: users 9091-9092, the
+    /// department 9093, the layer and table names starting with C009.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class CaseCenterTests
+    {
+        const string Svc = "casecenter";
+
+        [OneTimeSetUp]
+        public void Users()
+        {
+            Cleanup();
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, PHONE, 状态) VALUES (9091, N'中心甲', 'c009.a', 'pw-a', '13900000091', N'正常')");
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, PASSWORD, 状态) VALUES (9092, N'中心乙', 'c009.b', 'pw-b', N'正常')");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (9093, N'C009站', 2, '2-9093')");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (9091, 9093)");
+            string sms = "INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2, @p3)";
+            Execute(sms, 4090, "验证码短信服务参数", "", -1);
+            Execute(sms, 4091, "accessKeyId", "key-4090", 4090);
+            Execute(sms, 4092, "accessSecret", "secret", 4090);
+            Execute(sms, 4093, "SignName", "水务热线", 4090);
+            Execute(sms, 4094, "TemplateCode", "SMS_C009", 4090);
+        }
+
+        [OneTimeTearDown]
+        public void Cleanup()
+        {
+            Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (9091, 9092)");
+            Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (9091, 9092)");
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 9093");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 4090 AND 4094");
+            Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 LIKE 'C009-%'");
+            Execute("DELETE FROM 工单延期申请表 WHERE 工单编号 LIKE 'C009-%'");
+            Execute("DELETE FROM CIV_DEVICE_LIFECYCLE WHERE gis_code LIKE 'C009-%'");
+            Execute("DELETE FROM 设备维修记录表 WHERE 设备ID LIKE 'C009-%'");
+            Execute("DELETE FROM 公告管理信息表 WHERE 标题 LIKE N'C009%'");
+            Execute("DELETE FROM CIV_TRACE_FENCE WHERE 任务编号 LIKE 'C009-%'");
+            Execute("DELETE FROM 用户登录记录表 WHERE 用户登录名 LIKE 'c009.%'");
+        }
+
+        static JToken Get(string operation)
+        {
+            return JsonService.Get(Svc, operation);
+        }
+
+        [Test]
+        public void LifeCycleConfigurationsAreKeptChangedAndTakenBack()
+        {
+            var config = new JObject { ["图层名称"] = "C009阀门", ["记录名称"] = "维修记录", ["业务主表"] = "C009维修表", ["操作时间"] = "维修时间", ["操作人"] = "维修人", ["描述"] = "维修" };
+            Assert.That((string)JsonService.Post(Svc, "EmentLifeCycle/AddLayerConfig", config.ToString())["statusCode"], Is.EqualTo("0000"));
+            JToken kept = Get("EmentLifeCycle/GetLayerConfigs?name=C009").SelectToken("getMe").Single();
+            Assert.That((string)kept["业务主表"], Is.EqualTo("C009维修表"));
+
+            kept["描述"] = "抢修";
+            Assert.That((string)JsonService.Post(Svc, "EmentLifeCycle/UpdateLayerConfig", kept.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("EmentLifeCycle/GetLayerConfigs?name=C009").SelectToken("getMe[0].描述"), Is.EqualTo("抢修"));
+
+            Get("EmentLifeCycle/DelLayerConfigs?Id=" + (int)kept["ID"]);
+            Assert.That(Get("EmentLifeCycle/GetLayerConfigs?name=C009")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void AValvesLifeCycleListsItsRecordsNewestFirstAndAMissingTableIsRefused()
+        {
+            Execute("CREATE TABLE C009维修表 (ID int IDENTITY(1,1) PRIMARY KEY, GIS编号 nvarchar(50), 维修时间 datetime, 维修人 nvarchar(50))");
+            try
+            {
+                Execute("INSERT INTO 生命周期记录配置表 (图层名称, 记录名称, 业务主表, 操作时间, 操作人, 描述) VALUES (N'C009阀门甲', N'维修记录', N'C009维修表', N'维修时间', N'维修人', N'维修')");
+                Execute("INSERT INTO C009维修表 (GIS编号, 维修时间, 维修人) VALUES ('FM-1', '2026-01-02 08:00:00', N'张三'), ('FM-1', '2026-03-04 09:00:00', N'李四'), ('FM-2', '2026-05-01 09:00:00', N'王五')");
+                JToken records = Get("EmentLifeCycle/GetLifeCycleOfValve?No=FM-1&layerName=" + JsonService.Q("C009阀门甲"));
+                Assert.That(records["getMe"].Select(r => (string)r["操作人"]), Is.EqualTo(new[] { "李四", "张三" }), records.ToString());
+                Assert.That((string)records.SelectToken("getMe[0].操作类型"), Is.EqualTo("维修记录"));
+
+                Execute("INSERT INTO 生命周期记录配置表 (图层名称, 记录名称, 业务主表) VALUES (N'C009阀门乙', N'维修记录', N'C009无此表')");
+                Assert.That((string)Get("EmentLifeCycle/GetLifeCycleOfValve?No=FM-1&layerName=" + JsonService.Q("C009阀门乙"))["say"]["statusCode"], Is.EqualTo("0004"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 生命周期记录配置表 WHERE 图层名称 LIKE N'C009%'");
+                Execute("DROP TABLE C009维修表");
+            }
+        }
+
+        [Test]
+        public void ADevicesLifecycleIsListedNewestFirstAndAnEmptyCodeIsRefused()
+        {
+            Execute("INSERT INTO CIV_DEVICE_LIFECYCLE (gis_code, gis_layer, source_type, desc_info, create_time, is_deleted) VALUES " +
+                    "('C009-D1', N'阀门', 1, N'安装', '2026-01-01 08:00:00', 0), ('C009-D1', N'阀门', 2, N'维修', '2026-02-01 08:00:00', 0), ('C009-D1', N'阀门', 3, N'撤回', '2026-03-01 08:00:00', 1)");
+            JToken records = Get("GetDeviceLifecycleByGisCode?gisCode=C009-D1");
+            Assert.That(records["getMe"].Select(r => (string)r["descInfo"]), Is.EqualTo(new[] { "维修", "安装" }));
+
+            records = Get("GetDeviceLifecycleByGisCode?gisCode=");
+            Assert.That((string)records["say"]["statusCode"], Is.EqualTo("1000"));
+            Assert.That((string)records["say"]["errMsg"], Is.EqualTo("参数不能为空"));
+        }
+
+        [Test]
+        public void DevicesRepairedMoreThanTheGivenTimesAreListedAndANonNumberIsRefused()
+        {
+            Execute("INSERT INTO 设备维修记录表 (设备ID) VALUES ('C009-R1'), ('C009-R1'), ('C009-R1'), ('C009-R2'), ('C009-R2')");
+            JToken devices = Get("EmentRepair/GetEmentRepairInfo?RepairNum=2");
+            Assert.That(devices["getMe"].Where(d => ((string)d["设备ID"]).StartsWith("C009")).Select(d => (string)d["设备ID"] + ":" + (int)d["RepairNum"]), Is.EqualTo(new[] { "C009-R1:3" }));
+
+            Assert.That((string)Get("EmentRepair/GetEmentRepairInfo?RepairNum=x")["say"]["errMsg"], Is.EqualTo("参数错误"));
+        }
+
+        [Test]
+        public void TheUsersOfAStationAreNamed()
+        {
+            Assert.That(Get("BizCommon/9092/GetUserNamesByStation?station=" + JsonService.Q("C009站"))["getMe"].Select(n => (string)n), Is.EqualTo(new[] { "中心甲" }));
+            Assert.That(Get("BizCommon/9092/GetUserNamesByStation?station=" + JsonService.Q("C009无此站"))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void OpenCasesGetTheirStatesAndFinishedOnesGoToHistory()
+        {
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES ('C009-GD-1', N'维修', 0), ('C009-GD-2', N'维修', 1)");
+            Execute("INSERT INTO 工单延期申请表 (工单编号) VALUES ('C009-GD-1')");
+            Assert.That((string)Get("UpdateCaseState"), Is.EqualTo(""));
+            Assert.That(Scalar("SELECT 更新状态 FROM 工单流程状态表 WHERE 工单编号 = 'C009-GD-1'"), Is.EqualTo("已发,延期"));
+            Assert.That(Scalar("SELECT 更新状态 FROM 工单流程状态表 WHERE 工单编号 = 'C009-GD-2'"), Is.EqualTo("历史"));
+        }
+
+        [Test]
+        public void ACaseIsWarnedTwoHoursBeforeItsTimeLimitAndOverdueFromIt()
+        {
+            var delays = new System.Data.DataTable();
+            delays.Columns.Add("工单编号");
+            var limits = new System.Data.DataTable();
+            limits.Columns.Add("工单编号");
+            limits.Columns.Add("预计完成时间");
+            limits.Rows.Add("GD-1", "2026-01-01 14:00:00");
+            DateTime due = new DateTime(2026, 1, 1, 14, 0, 0);
+            Assert.That(CityServer.CaseCenter.CaseOper.GetCaseState(delays, limits, "维修", "GD-1", due.AddHours(-3)), Is.EqualTo("已发"));
+            Assert.That(CityServer.CaseCenter.CaseOper.GetCaseState(delays, limits, "维修", "GD-1", due.AddMinutes(-90)), Is.EqualTo("已发,预警"));
+            Assert.That(CityServer.CaseCenter.CaseOper.GetCaseState(delays, limits, "维修", "GD-1", due), Is.EqualTo("已发,超期"));
+            Assert.That(CityServer.CaseCenter.CaseOper.GetCaseState(delays, limits, "维修", "GD-2", due), Is.EqualTo("已发"));
+        }
+
+        [Test]
+        public void PublicMessagesOfADepartmentArePaged()
+        {
+            Execute("INSERT INTO 公告管理信息表 (标题, 发起人, 接收部门, 排序, 公告内容, 发起时间) VALUES " +
+                    "(N'C009停水', N'中心甲', N'C009站', 1, N'明日停水', '2026-02-01'), (N'C009检修', N'中心甲', N'C009站', 2, N'管网检修', '2026-02-02'), (N'C009其他', N'中心甲', N'别处', 3, N'无关', '2026-02-03')");
+            JToken page = Get("MessageManage/GetPublicMessageListWithPaging?pageSize=1&pageIndex=2&sortFields=ID&direction=asc&department=" + JsonService.Q("C009站") + "&reporter=&info=&dateFrom=&dateTo=");
+            Assert.That((int)page["totalRcdNum"], Is.EqualTo(2), page.ToString());
+            Assert.That(page["getMe"].Select(m => (string)m["Title"]), Is.EqualTo(new[] { "C009检修" }));
+        }
+
+        [Test]
+        public void CasesToSendBackAreListedAndAnUnknownCaseIsRefused()
+        {
+            Execute("CREATE TABLE C009事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 nvarchar(50), 事件状态 nvarchar(50), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 nvarchar(100), 是否删除 int)");
+            try
+            {
+                Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表, 摘要字段, 事件权限) VALUES (N'C009事件', N'C009事件表', N'事件编号', N',业务')");
+                Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (N'C009事件', N'C009流程')");
+                Execute("INSERT INTO C009事件表 (事件名称, 事件编号, 处理站点, 上报时间) VALUES (N'C009事件', 'C009-SJ-1', N'C009站', '2026-02-01')");
+                Execute("INSERT INTO 工单流程状态表 (工单编号, 事件编号, 流程名称, 是否结束) VALUES ('C009-GD-3', 'C009-SJ-1', N'C009流程', 0)");
+                Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (909101, 'C009-GD-3', N'派单')");
+                JToken list = Get("GetCaseOverViewListForDrawBack?pageSize=10&pageIndex=1&sortFields=&direction=&sysType=&eventType=" + JsonService.Q("C009事件") + "&businessType=&station=&eventState=&eventInfo=&reporDateFrom=&reporDateTo=&flowName=&caseState=");
+                Assert.That(list["getMe"].Select(c => (string)c["caseNo"] + "/" + (string)c["ActiveName"]), Is.EqualTo(new[] { "C009-GD-3/派单" }), list.ToString());
+
+                using (var response = JsonService.Send(Svc, "POST", "CaseBackCase?nodeName=" + JsonService.Q("受理") + "&caseNos=C009-GD-404&opinion=x", ""))
+                    Assert.That(Site.Read(response), Is.EqualTo("\"未查询到工单\""));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'C009事件'");
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'C009事件'");
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 909101");
+                Execute("DROP TABLE C009事件表");
+            }
+        }
+
+        [Test]
+        public void AUsersRunningTaskFencesAreListed()
+        {
+            Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-T1', 'a', 9091, 1, 0), ('C009-T2', 'b', 9091, 0, 0), ('C009-T3', 'c', 9091, 1, 1)");
+            Assert.That(Get("TraceFence/GetUserTaskFence?userId=9091")["getMe"].Select(f => (string)f["taskCode"]), Is.EqualTo(new[] { "C009-T1" }));
+            Assert.That(Get("TraceFence/GetUserTaskFence?userId=9092")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void ASignInTakesTheCodeSentToTheUsersPhoneAndRefusesAnother()
+        {
+            using (var gateway = new SmsGateway("http://127.0.0.1:8120/"))
+            {
+                Assert.That((string)Get("SendMessageByUserName?loginName=c009.a"), Is.EqualTo(""));
+                var sms = gateway.Received.Single();
+                Assert.That(sms["PhoneNumbers"], Is.EqualTo("13900000091"));
+                string code = (string)JObject.Parse(sms["TemplateParam"])["code"];
+
+                Assert.That((string)Get("SendMessageByUserName?loginName=c009.b"), Is.EqualTo("获取当前用户的手机号码失败，请确定该用户是否绑定手机！"));
+                Assert.That(gateway.Received.Count, Is.EqualTo(1));
+
+                string login = "DoubleCheckLogin?username=c009.a&password=pw-a&client=c009web&referer=&ip=&expiration=&callback=&skipMenuTest=&keyID=k9&code=";
+                Assert.That((string)Get(login + (code == "0000" ? "1111" : "0000")).SelectToken("error.message"), Is.EqualTo("errMsg:验证码错误"));
+                JToken token = Get(login + code);
+                Assert.That((bool)token["success"], Is.True, token.ToString());
+            }
+        }
+
+        [Test]
+        public void APictureCodeIsAskedForAndOnceRemovedFromTheCacheNoLongerAnswers()
+        {
+            JToken picture = Get("GetVerificationCode");
+            string key = (string)picture["key"];
+            Assert.That((string)picture["code"], Is.Not.Empty, picture.ToString());
+            string login = "VerificationCodeCheckLogin?username=c009.a&password=pw-a&client=&referer=&ip=&expiration=&callback=&skipMenuTest=&keyID=k9&rsaUser=&key=" + key + "&code=";
+            Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg:验证码错误"));
+
+            Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg;验证码超时或无效"));
+            Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("1000"));
+        }
+    }
+}
