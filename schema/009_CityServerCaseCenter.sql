@@ -36,3 +36,25 @@ CREATE TABLE 设备维修记录表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     设备ID nvarchar(100)
 );
+
+-- A patrol plan's arrival radii (PatrolPlan/TaskAdvancedSet, GetTaskAdvancedSet; 181's task making reads them by plan).
+CREATE TABLE CIV_PATROL_RADIUS (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PlanID int,
+    PointRadius int,
+    LineRadius int,
+    SpecialPoints nvarchar(max),
+    SpecialRadius nvarchar(max)
+);
+
+-- The copies of a case sent to a person (PatrolPlan/addCopyGiveRecord; 302's copy box reads them by receiver).
+CREATE TABLE 工单抄送记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    发送人ID nvarchar(50),
+    接收人ID nvarchar(50),
+    工单编号 nvarchar(50),
+    事件编号 nvarchar(50),
+    流程名称 nvarchar(50),
+    节点名称 nvarchar(50),
+    抄送时间 datetime
+);

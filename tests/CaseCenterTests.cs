@@ -48,6 +48,7 @@ namespace CityInterface.Tests
             Execute("DELETE FROM 公告管理信息表 WHERE 标题 LIKE N'C009%'");
             Execute("DELETE FROM CIV_TRACE_FENCE WHERE 任务编号 LIKE 'C009-%'");
             Execute("DELETE FROM 用户登录记录表 WHERE 用户登录名 LIKE 'c009.%'");
+            Execute("DELETE FROM 工单抄送记录表 WHERE 工单编号 LIKE 'C009-%'");
         }
 
         static JToken Get(string operation)
@@ -191,6 +192,92 @@ namespace CityInterface.Tests
             Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-T1', 'a', 9091, 1, 0), ('C009-T2', 'b', 9091, 0, 0), ('C009-T3', 'c', 9091, 1, 1)");
             Assert.That(Get("TraceFence/GetUserTaskFence?userId=9091")["getMe"].Select(f => (string)f["taskCode"]), Is.EqualTo(new[] { "C009-T1" }));
             Assert.That(Get("TraceFence/GetUserTaskFence?userId=9092")["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void APlansArrivalRadiiAreSetThenChangedAndAPlanWithoutIdIsRefused()
+        {
+            Execute("DELETE FROM CIV_PATROL_RADIUS WHERE PlanID IN (90901, 90902)");
+            string radii = "[{\"planID\":90901,\"pointRadius\":30,\"lineRadius\":20,\"specialPoints\":\"\",\"SpecialRadius\":\"\"},{\"planID\":90902,\"pointRadius\":10,\"lineRadius\":10,\"specialPoints\":\"\",\"SpecialRadius\":\"\"}]";
+            Assert.That((string)JsonService.Post(Svc, "PatrolPlan/TaskAdvancedSet", radii)["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)JsonService.Post(Svc, "PatrolPlan/TaskAdvancedSet", "[{\"planID\":90901,\"pointRadius\":50,\"lineRadius\":25,\"specialPoints\":\"P1\",\"SpecialRadius\":\"{}\"}]")["statusCode"], Is.EqualTo("0000"));
+            JToken plan = Get("PatrolPlan/GetTaskAdvancedSet?planId=90901")["getMe"].Single();
+            Assert.That((int)plan["PointRadius"] + "/" + (int)plan["LineRadius"] + "/" + (string)plan["SpecialPoints"], Is.EqualTo("50/25/P1"));
+            Assert.That(Get("PatrolPlan/GetTaskAdvancedSet?planId=-1")["getMe"].Select(p => (int)p["PlanID"]), Is.SupersetOf(new[] { 90901, 90902 }));
+
+            Assert.That((string)JsonService.Post(Svc, "PatrolPlan/TaskAdvancedSet", "[{\"planID\":0}]")["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void ACopyOfACaseIsRecordedAndOneWithoutReceiverIsRefused()
+        {
+            var copy = new JObject { ["SenderID"] = "9091", ["ReceiverID"] = "9092", ["JobCode"] = "C009-GD-CC", ["FlowName"] = "维修", ["NodeName"] = "派单", ["CcTime"] = "2026-02-01 10:00:00" };
+            Assert.That((string)JsonService.Post(Svc, "PatrolPlan/addCopyGiveRecord", copy.ToString())["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT 发送人ID + '>' + 接收人ID + '/' + 节点名称 FROM 工单抄送记录表 WHERE 工单编号 = 'C009-GD-CC'"), Is.EqualTo("9091>9092/派单"));
+
+            copy.Remove("ReceiverID");
+            Assert.That((string)JsonService.Post(Svc, "PatrolPlan/addCopyGiveRecord", copy.ToString())["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void ACasesStepIsItsStepAtHandOrItsLastOne()
+        {
+            Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES ('C009-GD-5', N'维修', 0), ('C009-GD-6', N'维修', 1)");
+            Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (909105, 'C009-GD-5', N'维修')");
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 操作时间) VALUES ('C009-GD-6', N'派单', '2026-02-01 08:00:00'), ('C009-GD-6', N'归档', '2026-02-02 08:00:00')");
+            try
+            {
+                Assert.That((string)Get("UpdateCaseFlowSataeTableForNodeName"), Is.EqualTo(""));
+                Assert.That(Scalar("SELECT 活动名称 FROM 工单流程状态表 WHERE 工单编号 = 'C009-GD-5'"), Is.EqualTo("维修"));
+                Assert.That(Scalar("SELECT 活动名称 FROM 工单流程状态表 WHERE 工单编号 = 'C009-GD-6'"), Is.EqualTo("归档"));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE ID0 = 909105");
+                Execute("DELETE FROM 工单历史操作记录表 WHERE 工单编号 = 'C009-GD-6'");
+            }
+        }
+
+        [Test]
+        public void AFieldOfARecordIsSetAndAnUnknownRecordIsRefused()
+        {
+            Execute("INSERT INTO 设备维修记录表 (设备ID) VALUES ('C009-F1')");
+            object id = Scalar("SELECT ID FROM 设备维修记录表 WHERE 设备ID = 'C009-F1'");
+            Assert.That((string)Get("UpdateTableFieldValue?tableName=" + JsonService.Q("设备维修记录表") + "&fieldName=" + JsonService.Q("设备ID") + "&fieldValue=C009-F2&id=" + id)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT 设备ID FROM 设备维修记录表 WHERE ID = @p0", id), Is.EqualTo("C009-F2"));
+            Assert.That((string)Get("UpdateTableFieldValue?tableName=" + JsonService.Q("设备维修记录表") + "&fieldName=" + JsonService.Q("设备ID") + "&fieldValue=x&id=-9")["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
+        public void MaintenanceTasksAreCountedByAreaAndAnUnknownBusinessIsRefused()
+        {
+            Execute("CREATE TABLE C009台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 区域名称 nvarchar(50), 是否删除 int)");
+            Execute("CREATE TABLE C009任务表 (ID int IDENTITY(1,1) PRIMARY KEY, 计划ID int, 是否完成 int, 是否存在 int, 开始时间 datetime, 结束时间 datetime)");
+            try
+            {
+                Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (N'C009养护', N'C009台账表', N'C009任务表')");
+                Execute("INSERT INTO 设备养护区域表 (区域名称, 区域坐标, 区域类型, 业务名称, IsExist) VALUES (N'C009一区', 'rings', 0, N'C009养护', 1)");
+                object top = Scalar("SELECT ID FROM 设备养护区域表 WHERE 区域名称 = N'C009一区'");
+                Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, 上级区域ID, 业务名称, IsExist) VALUES (N'C009甲片', 1, @p0, N'C009养护', 1), (N'C009乙片', 1, @p0, N'C009养护', 1)", top);
+                Execute("INSERT INTO C009台账表 (区域名称, 是否删除) VALUES (N'C009甲片', 0), (N'C009乙片', 0), (N'C009乙片', 1)");
+                Execute("INSERT INTO C009任务表 (计划ID, 是否完成, 是否存在, 开始时间, 结束时间) VALUES (1, 1, 1, '2026-02-01', '2026-02-02'), (1, 0, 1, '2026-02-03', '2026-02-04'), (2, 1, 1, '2026-02-01', '2026-02-02'), (3, 1, 1, '2026-02-01', '2026-02-02'), (2, 1, 1, '2026-05-01', '2026-05-02')");
+
+                JToken areas = Get("Maintance/TotalMaintanceTotalTask?bizName=" + JsonService.Q("C009养护") + "&oneLevelAreaName=&startDate=2026-01-01&endDate=2026-03-01");
+                JToken area = areas["getMe"].Single();
+                Assert.That((string)area["areaName"] + ":" + (int)area["doneTaskTotal"] + "/" + (int)area["taskTotal"] + "/" + (string)area["areaRings"], Is.EqualTo("C009一区:2/3/rings"), areas.ToString());
+
+                areas = Get("Maintance/TotalTaskStatistics?bizName=" + JsonService.Q("C009养护") + "&oneLevelAreaName=" + JsonService.Q("C009一区") + "&areaName=&startDate=&endDate=");
+                Assert.That(areas["getMe"].Select(a => (string)a["areaName"] + ":" + (int)a["doneTaskTotal"] + "/" + (int)a["taskTotal"]), Is.EquivalentTo(new[] { "C009甲片:1/2", "C009乙片:2/2" }));
+
+                Assert.That((string)Get("Maintance/TotalMaintanceTotalTask?bizName=" + JsonService.Q("C009无此业务") + "&oneLevelAreaName=&startDate=&endDate=")["say"]["errMsg"], Is.EqualTo("业务不存在：C009无此业务"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 设备养护区域表 WHERE 业务名称 = N'C009养护'");
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'C009养护'");
+                Execute("DROP TABLE C009台账表");
+                Execute("DROP TABLE C009任务表");
+            }
         }
 
         [Test]

@@ -1,9 +1,11 @@
 // The case centre's service class, which no file held, written from its contract (IREST.cs): each operation
 // hands on to the part's own classes that do its job (the trace fences, the patrol plan points and arrivals,
 // the case states, the imports, the ledger accounts, the life cycle configurations, the public messages, the
-// cases sent back, the sign-in by SMS and by picture code), or to the sibling part that holds the same job
-// (041's first-level areas, 043's sub-departments, 064's user role migration, 076's field values); the
-// others answer 501, as no file holds their data layer nor names the tables or outside requests they use (README).
+// cases sent back, the sign-in by SMS and by picture code), to the jobs written from its tables (CaseCenterOper:
+// a plan's arrival radii, the copies of a case, a case's step, one field of a record, the maintenance tasks by
+// area), or to the sibling part that holds the same job (041's first-level areas, 043's sub-departments, 064's
+// user role migration, 076's field values); the others answer 501, as no file holds their data layer nor
+// names the tables or outside requests they use (README).
 using CityServer.CaseCenter.DAL;
 using CityServer.CaseCenter.Model;
 using CityServer.Lawer;
@@ -69,8 +71,16 @@ namespace CityServer.CaseCenter
         }
 
         public string IISGisPosSetXyPoints(string mapServiceName) { throw Pending(); }
-        public Status TaskAdvancedSet(List<TaskAdvanced> TaskAdvanced) { throw Pending(); }
-        public Results<GetTaskAdvanced> GetTaskAdvancedSet(int planId) { throw Pending(); }
+        public Status TaskAdvancedSet(List<TaskAdvanced> TaskAdvanced)
+        {
+            return CaseCenterOper.TaskAdvancedSet(TaskAdvanced);
+        }
+
+        public Results<GetTaskAdvanced> GetTaskAdvancedSet(int planId)
+        {
+            return CaseCenterOper.GetTaskAdvancedSet(planId);
+        }
+
         public Results<Maintainance> GetMaintainanceData(string startDate, string endDate) { throw Pending(); }
         public Results<OnlineService> GetOnlineServiceData(string startDate, string endDate) { throw Pending(); }
         public Results<Overview> GetOverviewData() { throw Pending(); }
@@ -90,16 +100,27 @@ namespace CityServer.CaseCenter
         public Results<DurationInfo> DurationStatistics(string pageSize, string pageIndex, string flowName, string dateFrom, string dateTo) { throw Pending(); }
         public Results<RecordInfo> getHistoryRecord(string layerName, string gisNumber) { throw Pending(); }
         public Results<RecordInfo> getFeedbackRecord(string layerName, string gisNumber) { throw Pending(); }
-        public Results<MaintainceTask> TotalMaintanceTotalTask(string bizName, string oneLevelAreaName, string startDate, string endDate) { throw Pending(); }
+        public Results<MaintainceTask> TotalMaintanceTotalTask(string bizName, string oneLevelAreaName, string startDate, string endDate)
+        {
+            return CaseCenterOper.TotalTasks(bizName, oneLevelAreaName, null, startDate, endDate, false);
+        }
 
         public Results<string> FetchOneLevelAreas(string bizName)
         {
             return new CityServer.RenmeVex.REST().FetchOneLevelAreas(bizName);
         }
 
-        public Results<MaintainceTask> TotalTaskStatistics(string bizName, string oneLevelAreaName, string areaName, string startDate, string endDate) { throw Pending(); }
+        public Results<MaintainceTask> TotalTaskStatistics(string bizName, string oneLevelAreaName, string areaName, string startDate, string endDate)
+        {
+            return CaseCenterOper.TotalTasks(bizName, oneLevelAreaName, areaName, startDate, endDate, true);
+        }
+
         public Status checklistPlanGenerate(ChoiceScheduleTask data) { throw Pending(); }
-        public Status addCopyGiveRecord(CcInfo ccInfo) { throw Pending(); }
+        public Status addCopyGiveRecord(CcInfo ccInfo)
+        {
+            return CaseCenterOper.AddCopyGiveRecord(ccInfo);
+        }
+
         public Status DelMonthBeforeFile(string file, string startTime, string endTime) { throw Pending(); }
 
         public string StopTraceFence()
@@ -136,7 +157,11 @@ namespace CityServer.CaseCenter
         }
 
         public Results<Regioninfo> GetRegioninfo(string caseNo, string startTime, string endTime) { throw Pending(); }
-        public Status UpdateTableFieldValue(string tableName, string fieldName, string fieldValue, string id) { throw Pending(); }
+        public Status UpdateTableFieldValue(string tableName, string fieldName, string fieldValue, string id)
+        {
+            return CaseCenterOper.UpdateTableFieldValue(tableName, fieldName, fieldValue, id);
+        }
+
 
         public string FixPatrolTask()
         {
@@ -261,7 +286,11 @@ namespace CityServer.CaseCenter
             return new CityServer.OMSNew.DAL.UserRoleOper().UserRoleDataMigrate(oldDb, newDb);
         }
 
-        public string UpdateCaseFlowSataeTableForNodeName() { throw Pending(); }
+        public string UpdateCaseFlowSataeTableForNodeName()
+        {
+            return CaseCenterOper.UpdateCaseFlowStateNodeName();
+        }
+
 
         public Results<DeviceLifecycleModel> GetDeviceLifecycleByGisCode(string gisCode)
         {
