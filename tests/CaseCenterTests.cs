@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -278,6 +281,65 @@ namespace CityInterface.Tests
                 Execute("DROP TABLE C009台账表");
                 Execute("DROP TABLE C009任务表");
             }
+        }
+
+        static SmsGateway Platforms()
+        {
+            return new SmsGateway("http://127.0.0.1:8120/").WorkPlatforms("c009-applet", "c009-secret",
+                new Dictionary<string, string> { ["code-a"] = "member-a" }, new Dictionary<string, string> { ["member-a"] = "成员甲", ["member-b"] = "成员乙" });
+        }
+
+        static string Sha1(string text)
+        {
+            using (var sha1 = SHA1.Create())
+                return string.Concat(sha1.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+        }
+
+        [Test]
+        public void AWeChatWorkMemberIsNamedByItsCodeTheMembersListedAndThePageSigned()
+        {
+            using (Platforms())
+            {
+                string app = "corpid=c009-applet&secret=c009-secret";
+                Assert.That((string)Get("GetQywqID?" + app + "&code=code-a"), Is.EqualTo("member-a"));
+                Assert.That((string)Get("GetQywqID?" + app + "&code=code-x"), Is.EqualTo(""));
+                Assert.That(Get("GetQywxUserList?secret=c009-secret&corpId=c009-applet")["getMe"].Select(u => (string)u["key"] + ":" + (string)u["title"]), Is.EqualTo(new[] { "member-a:成员甲", "member-b:成员乙" }));
+                JToken config = Get("GetQywxSignature?secret=c009-secret&url=" + JsonService.Q("http://page/a") + "&agentId=7&corpId=c009-applet");
+                Assert.That((string)config["signature"], Is.EqualTo(Sha1("jsapi_ticket=ticket-c009-applet&noncestr=" + config["nonceStr"] + "&timestamp=" + config["timeStamp"] + "&url=http://page/a")));
+                using (var response = JsonService.Send(Svc, "GET", "GetQywqID?corpid=c009-applet&secret=wrong&code=code-a"))
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+            }
+        }
+
+        [Test]
+        public void ADingTalkUserIsNamedByItsCodeTheUsersListedAndThePageSigned()
+        {
+            using (Platforms())
+            {
+                Assert.That((string)Get("GetDdAppletOpenid?appkey=c009-applet&secret=c009-secret&js_code=code-a"), Is.EqualTo("member-a"));
+                Assert.That((string)Get("GetDdAppletOpenid?appkey=c009-applet&secret=c009-secret&js_code=code-x"), Is.EqualTo(""));
+                Assert.That(Get("GetDdUserList?appkey=c009-applet&secret=c009-secret")["getMe"].Select(u => (string)u["key"]), Is.EqualTo(new[] { "member-a", "member-b" }));
+                JToken config = Get("GetDdSignature?appkey=c009-applet&secret=c009-secret&url=" + JsonService.Q("http://page/b") + "&agentId=8&corpId=corp");
+                Assert.That((string)config["signature"], Is.EqualTo(Sha1("jsapi_ticket=ticket-c009-applet&noncestr=" + config["nonceStr"] + "&timestamp=" + config["timeStamp"] + "&url=http://page/b")));
+            }
+        }
+
+        [Test]
+        public void AMiniProgramAccountIsBoundSignsInAndOnceUnboundNoLonger()
+        {
+            using (Platforms())
+            {
+                string openid = (string)Get("GetWxAppletOpenid?js_code=code-a");
+                Assert.That(openid, Is.EqualTo("member-a"));
+                Assert.That((string)Get("GetWxAppletOpenid?js_code=code-x"), Is.EqualTo(""));
+            }
+            Assert.That((string)Get("BindAppletOpenid?username=c009.a&openid=member-a&type=wx"), Is.EqualTo(""));
+            Assert.That((string)Get("BindAppletOpenid?username=c009.a&openid=member-a&type=qq"), Is.EqualTo("平台类型无效：qq"));
+            Assert.That((string)Get("OpenidGetToken?openid=member-a&type=wx"), Is.Not.Empty);
+            Assert.That((string)Get("OpenidGetToken?openid=member-a&type=dd"), Is.EqualTo(""));
+
+            Assert.That((string)Get("UnBindAppletOpenid?userId=9091&type=wx"), Is.EqualTo(""));
+            Assert.That((string)Get("OpenidGetToken?openid=member-a&type=wx"), Is.EqualTo(""));
         }
 
         [Test]

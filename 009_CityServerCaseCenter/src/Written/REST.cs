@@ -309,15 +309,51 @@ namespace CityServer.CaseCenter
         }
 
         public string UpdateLandHistoryData(string year) { throw Pending(); }
-        public string GetWxAppletOpenid(string js_code) { throw Pending(); }
-        public string GetDdAppletOpenid(string appkey, string secret, string js_code) { throw Pending(); }
-        public string BindAppletOpenid(string username, string openid, string type) { throw Pending(); }
-        public string OpenidGetToken(string openid, string type) { throw Pending(); }
-        public MinAppConfig GetDdSignature(string appkey, string secret, string url, string agentId, string corpId) { throw Pending(); }
-        public string GetQywqID(string corpid, string secret, string code) { throw Pending(); }
-        public MinAppConfig GetQywxSignature(string secret, string url, string agentId, string corpId) { throw Pending(); }
-        public Results<UserList> GetQywxUserList(string secret, string corpId) { throw Pending(); }
-        public Results<UserList> GetDdUserList(string appkey, string secret) { throw Pending(); }
+        public string GetWxAppletOpenid(string js_code)
+        {
+            return PlatformOper.GetWxAppletOpenid(js_code);
+        }
+
+        public string GetDdAppletOpenid(string appkey, string secret, string js_code)
+        {
+            return PlatformOper.GetDdAppletOpenid(appkey, secret, js_code);
+        }
+
+        public string BindAppletOpenid(string username, string openid, string type)
+        {
+            return PlatformOper.BindAppletOpenid(username, openid, type);
+        }
+
+        public string OpenidGetToken(string openid, string type)
+        {
+            return PlatformOper.OpenidGetToken(openid, type);
+        }
+
+        public MinAppConfig GetDdSignature(string appkey, string secret, string url, string agentId, string corpId)
+        {
+            return PlatformOper.GetDdSignature(appkey, secret, url, agentId, corpId);
+        }
+
+        public string GetQywqID(string corpid, string secret, string code)
+        {
+            return PlatformOper.GetQywqID(corpid, secret, code);
+        }
+
+        public MinAppConfig GetQywxSignature(string secret, string url, string agentId, string corpId)
+        {
+            return PlatformOper.GetQywxSignature(secret, url, agentId, corpId);
+        }
+
+        public Results<UserList> GetQywxUserList(string secret, string corpId)
+        {
+            return PlatformOper.GetQywxUserList(secret, corpId);
+        }
+
+        public Results<UserList> GetDdUserList(string appkey, string secret)
+        {
+            return PlatformOper.GetDdUserList(appkey, secret);
+        }
+
         public string PhoneMessageLogin(string phone, string code) { throw Pending(); }
 
         public string SendMessageByUserName(string loginName)
@@ -397,7 +433,11 @@ namespace CityServer.CaseCenter
             return results;
         }
 
-        public string UnBindAppletOpenid(string userId, string type) { throw Pending(); }
+        public string UnBindAppletOpenid(string userId, string type)
+        {
+            return PlatformOper.UnBindAppletOpenid(userId, type);
+        }
+
 
         public Results<LayerConfig> GetLayerConfigs(string name)
         {
