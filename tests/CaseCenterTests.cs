@@ -128,6 +128,31 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheUsersOfARoleAreListed()
+        {
+            JToken users = Get("caseService/getUsersByRoleName?roleName=" + JsonService.Q("C009站"));
+            Assert.That(users["getMe"].Select(u => (int)u["userID"] + ":" + (string)u["userName"] + ":" + (int)u["institutionID"]), Is.EqualTo(new[] { "9091:中心甲:9093" }));
+            Assert.That(Get("caseService/getUsersByRoleName?roleName=" + JsonService.Q("C009无此角色"))["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void UsersAreAddedToAMapSolutionOnceAndAnUnknownSolutionIsRefused()
+        {
+            Execute("INSERT INTO CIV_MAPCONFIGS (Title, ConfigJSON, MapServerName, 关联用户) VALUES ('c009map', '{}', 'urban', ',1,')");
+            try
+            {
+                object id = Scalar("SELECT ID FROM CIV_MAPCONFIGS WHERE Title = 'c009map'");
+                Assert.That((string)Get("MapSolution/AddUserToMap?id=" + id + "&userList=9091,1"), Is.EqualTo(""));
+                Assert.That(Scalar("SELECT 关联用户 FROM CIV_MAPCONFIGS WHERE ID = @p0", id), Is.EqualTo(",1,9091,"));
+                Assert.That((string)Get("MapSolution/AddUserToMap?id=-1&userList=9091"), Is.EqualTo("地图方案不存在：-1"));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_MAPCONFIGS WHERE Title = 'c009map'");
+            }
+        }
+
+        [Test]
         public void OpenCasesGetTheirStatesAndFinishedOnesGoToHistory()
         {
             Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES ('C009-GD-1', N'维修', 0), ('C009-GD-2', N'维修', 1)");
@@ -359,6 +384,9 @@ namespace CityInterface.Tests
                 Assert.That((string)Get(login + (code == "0000" ? "1111" : "0000")).SelectToken("error.message"), Is.EqualTo("errMsg:验证码错误"));
                 JToken token = Get(login + code);
                 Assert.That((bool)token["success"], Is.True, token.ToString());
+
+                Assert.That((string)Get("PhoneMessageLogin?phone=13900000091&code=" + code), Does.Not.StartWith("errMsg").And.Not.Empty);
+                Assert.That((string)Get("PhoneMessageLogin?phone=13900000091&code=" + (code == "0000" ? "1111" : "0000")), Is.EqualTo("errMsg:验证码错误"));
             }
         }
 

@@ -2,8 +2,9 @@
 // their tables: a patrol plan's arrival radii (CIV_PATROL_RADIUS, which 181's task making reads by plan),
 // the copies of a case sent to a person (工单抄送记录表, which 302's copy box reads by receiver), the step a
 // case is at (工单流程状态表's 活动名称, as the list of cases to send back takes it), one field of a record,
-// and the maintenance tasks counted by area (the business's task and ledger tables of 设备养护配置表 in the
-// areas of 设备养护区域表, as 041's fire plug statistics count them).
+// the maintenance tasks counted by area (the business's task and ledger tables of 设备养护配置表 in the
+// areas of 设备养护区域表, as 041's fire plug statistics count them), a role's users, the users of a map
+// solution (CIV_MAPCONFIGS' 关联用户, as 181 reads them) and the sign-in by the code 002 sends to a phone.
 using CityServer.CaseCenter.Model;
 using CityServer.Lawer;
 using System;
@@ -192,6 +193,69 @@ namespace CityServer.CaseCenter
             }
             results.totalRcdNum = results.getMe.Count;
             return results;
+        }
+    
+
+        /// <summary>
+        /// 角色（机构）下的用户
+        /// </summary>
+        public static Results<RoleName> GetUsersByRoleName(string roleName)
+        {
+            Results<RoleName> results = new Results<RoleName>();
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable(@"select distinct G.机构ID, U.用户ID, U.名称 from FLOW_GROUPS G join FLOW_USER_ROLE R on R.机构ID=G.机构ID
+                                                             join FLOW_USERS U on U.用户ID=R.用户ID where G.名称=@roleName order by U.用户ID", new[] { new SqlParameter("@roleName", roleName ?? "") }, out err);
+            if (dt == null)
+            {
+                results.say = Failed(err);
+                return results;
+            }
+            foreach (DataRow row in dt.Rows)
+            {
+                results.getMe.Add(new RoleName { institutionID = DBTool.ToInt(row["机构ID"]), userID = DBTool.ToInt(row["用户ID"]), userName = DBTool.ToString(row["名称"]) });
+            }
+            results.totalRcdNum = results.getMe.Count;
+            return results;
+        }
+
+        /// <summary>
+        /// 将用户（逗号分隔的用户ID）加入地图方案的关联用户（",1,2,"）；空为成功
+        /// </summary>
+        public static string AddUserToMap(string id, string userList)
+        {
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select 关联用户 from CIV_MAPCONFIGS where ID=@id", new[] { new SqlParameter("@id", id ?? "") }, out err);
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                return string.IsNullOrWhiteSpace(err) ? "地图方案不存在：" + id : err;
+            }
+            List<string> users = DBTool.ToString(dt.Rows[0]["关联用户"]).Split(',').Concat((userList ?? "").Split(','))
+                .Select(u => u.Trim()).Where(u => u.Length > 0).Distinct().ToList();
+            DataBaseHelper.ExecuteNonQuery("update CIV_MAPCONFIGS set 关联用户=@users where ID=@id",
+                new[] { new SqlParameter("@users", users.Count == 0 ? "" : "," + string.Join(",", users) + ","), new SqlParameter("@id", id) }, out err);
+            return err ?? "";
+        }
+
+        /// <summary>
+        /// 手机短信登录：发往该手机的验证码（AlSMSService缓存于SmsVerificationCode_Login_手机号）相符时，该手机用户的token
+        /// </summary>
+        public static string PhoneMessageLogin(string phone, string code)
+        {
+            if (string.IsNullOrWhiteSpace(phone) || string.IsNullOrWhiteSpace(code))
+            {
+                return "errMsg:手机号或验证码不能为空！";
+            }
+            string redisCode = CityServer.Lawer.Redis.Cache.GetT<string>("SmsVerificationCode_Login_" + phone);
+            if (string.IsNullOrWhiteSpace(redisCode))
+            {
+                return "errMsg:验证码超时或无效";
+            }
+            if (!redisCode.Equals(code))
+            {
+                return "errMsg:验证码错误";
+            }
+            string loginName = DBTool.ToString(DataBaseHelper.ExecuteScalar("select 工号 from FLOW_USERS where PHONE=@phone", new[] { new SqlParameter("@phone", phone) }));
+            return string.IsNullOrEmpty(loginName) ? "errMsg:该手机号未绑定用户" : new CityServer.Services.REST().GenerateTokenStrQuick(loginName);
         }
     }
 }

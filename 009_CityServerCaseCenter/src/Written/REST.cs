@@ -95,7 +95,11 @@ namespace CityServer.CaseCenter
         public Status setInfosIsRead(string caseNumber, string idArrs) { throw Pending(); }
         public Status dealCase(string caseNumber, string finishTime, string feedbackInfo, string dealPerson, string caseState, string accepter) { throw Pending(); }
         public string getCompangName() { throw Pending(); }
-        public Results<RoleName> getUsersByRoleName(string roleName) { throw Pending(); }
+        public Results<RoleName> getUsersByRoleName(string roleName)
+        {
+            return CaseCenterOper.GetUsersByRoleName(roleName);
+        }
+
         public Results<TransforInfo> getTransforInfo(string caseNumber) { throw Pending(); }
         public Results<DurationInfo> DurationStatistics(string pageSize, string pageIndex, string flowName, string dateFrom, string dateTo) { throw Pending(); }
         public Results<RecordInfo> getHistoryRecord(string layerName, string gisNumber) { throw Pending(); }
@@ -267,7 +271,11 @@ namespace CityServer.CaseCenter
             return ToResults(list, statusCode, errMsg);
         }
 
-        public string AddUserToMap(string id, string userList) { throw Pending(); }
+        public string AddUserToMap(string id, string userList)
+        {
+            return CaseCenterOper.AddUserToMap(id, userList);
+        }
+
         public List<KeyValue> GetTransParams() { throw Pending(); }
         public List<KeyValue> GetBDCityName(string fileName) { throw Pending(); }
         public Status ChangeToken(string code, string username, string token) { throw Pending(); }
@@ -354,7 +362,11 @@ namespace CityServer.CaseCenter
             return PlatformOper.GetDdUserList(appkey, secret);
         }
 
-        public string PhoneMessageLogin(string phone, string code) { throw Pending(); }
+        public string PhoneMessageLogin(string phone, string code)
+        {
+            return CaseCenterOper.PhoneMessageLogin(phone, code);
+        }
+
 
         public string SendMessageByUserName(string loginName)
         {
