@@ -153,6 +153,25 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ASystemsMenusAndTheRolesGrantedThemAreListed()
+        {
+            Execute("INSERT INTO SYSMENUTREE (NODEID, NODENAME, PARENTID, VISIBLE, ORDERID) VALUES (90901, N'巡检', 0, 'c009web', 1), (90902, N'报表', 0, 'c009web', 2)");
+            Execute("INSERT INTO SYSPURVIEW (RESID, ROLECODE) VALUES (90901, '2-9093')");
+            try
+            {
+                Assert.That(Get("RoleFunction/GetAllSystem")["getMe"].Select(n => (string)n), Does.Contain("c009web"));
+                Assert.That(Get("RoleFunction/getFunctionList?sys=c009web")["getMe"].Select(f => (string)f["name"]), Is.EqualTo(new[] { "巡检", "报表" }));
+                Assert.That(Get("RoleFunction/getRoleList?sys=c009web")["getMe"].Select(r => (string)r["role"] + ":" + (string)r["people"]), Is.EqualTo(new[] { "C009站:中心甲" }));
+                Assert.That(Get("RoleFunction/getRoleList?sys=c009none")["getMe"], Is.Empty);
+            }
+            finally
+            {
+                Execute("DELETE FROM SYSPURVIEW WHERE RESID IN (90901, 90902)");
+                Execute("DELETE FROM SYSMENUTREE WHERE NODEID IN (90901, 90902)");
+            }
+        }
+
+        [Test]
         public void OpenCasesGetTheirStatesAndFinishedOnesGoToHistory()
         {
             Execute("INSERT INTO 工单流程状态表 (工单编号, 流程名称, 是否结束) VALUES ('C009-GD-1', N'维修', 0), ('C009-GD-2', N'维修', 1)");

@@ -4,7 +4,8 @@
 // case is at (工单流程状态表's 活动名称, as the list of cases to send back takes it), one field of a record,
 // the maintenance tasks counted by area (the business's task and ledger tables of 设备养护配置表 in the
 // areas of 设备养护区域表, as 041's fire plug statistics count them), a role's users, the users of a map
-// solution (CIV_MAPCONFIGS' 关联用户, as 181 reads them) and the sign-in by the code 002 sends to a phone.
+// solution (CIV_MAPCONFIGS' 关联用户, as 181 reads them), the sign-in by the code 002 sends to a phone, and
+// the systems, their menus and the roles granted them (SYSMENUTREE, SYSPURVIEW, as 074's sign-in checks them).
 using CityServer.CaseCenter.Model;
 using CityServer.Lawer;
 using System;
@@ -256,6 +257,64 @@ namespace CityServer.CaseCenter
             }
             string loginName = DBTool.ToString(DataBaseHelper.ExecuteScalar("select 工号 from FLOW_USERS where PHONE=@phone", new[] { new SqlParameter("@phone", phone) }));
             return string.IsNullOrEmpty(loginName) ? "errMsg:该手机号未绑定用户" : new CityServer.Services.REST().GenerateTokenStrQuick(loginName);
+        }
+    
+
+        /// <summary>
+        /// 所有系统：菜单所属的系统（SYSMENUTREE.VISIBLE，如074的登录按其检查菜单权限）
+        /// </summary>
+        public static Results<string> GetAllSystem()
+        {
+            Results<string> results = new Results<string>();
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select distinct VISIBLE from SYSMENUTREE where VISIBLE is not null and VISIBLE<>'' order by VISIBLE", out err);
+            if (dt == null)
+            {
+                results.say = Failed(err);
+                return results;
+            }
+            results.getMe = dt.Rows.Cast<DataRow>().Select(r => DBTool.ToString(r["VISIBLE"])).ToList();
+            results.totalRcdNum = results.getMe.Count;
+            return results;
+        }
+
+        /// <summary>
+        /// 系统的功能（菜单）
+        /// </summary>
+        public static Results<FunctionModal> GetFunctionList(string sys)
+        {
+            Results<FunctionModal> results = new Results<FunctionModal>();
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable("select NODENAME from SYSMENUTREE where VISIBLE=@sys order by ORDERID, NODEID", new[] { new SqlParameter("@sys", sys ?? "") }, out err);
+            if (dt == null)
+            {
+                results.say = Failed(err);
+                return results;
+            }
+            results.getMe = dt.Rows.Cast<DataRow>().Select(r => new FunctionModal { name = DBTool.ToString(r["NODENAME"]) }).ToList();
+            results.totalRcdNum = results.getMe.Count;
+            return results;
+        }
+
+        /// <summary>
+        /// 有系统菜单权限的角色（SYSPURVIEW.ROLECODE为角色编码）及其人员（逗号分隔）
+        /// </summary>
+        public static Results<RoleAndPeopleModal> GetRoleList(string sys)
+        {
+            Results<RoleAndPeopleModal> results = new Results<RoleAndPeopleModal>();
+            string err;
+            DataTable dt = DataBaseHelper.ExecuteDataTable(@"select distinct G.名称 as 角色, U.名称 as 人员, U.用户ID from SYSMENUTREE M join SYSPURVIEW P on P.RESID=M.NODEID
+                                                             join FLOW_GROUPS G on G.编码=P.ROLECODE left join FLOW_USER_ROLE R on R.机构ID=G.机构ID left join FLOW_USERS U on U.用户ID=R.用户ID
+                                                             where M.VISIBLE=@sys order by G.名称, U.用户ID", new[] { new SqlParameter("@sys", sys ?? "") }, out err);
+            if (dt == null)
+            {
+                results.say = Failed(err);
+                return results;
+            }
+            results.getMe = dt.Rows.Cast<DataRow>().GroupBy(r => DBTool.ToString(r["角色"]))
+                .Select(g => new RoleAndPeopleModal { role = g.Key, people = string.Join(",", g.Select(r => DBTool.ToString(r["人员"])).Where(n => n.Length > 0)) }).ToList();
+            results.totalRcdNum = results.getMe.Count;
+            return results;
         }
     }
 }

@@ -242,10 +242,22 @@ namespace CityServer.CaseCenter
             return results;
         }
 
-        public Results<RoleAndPeopleModal> getRoleList(string sys) { throw Pending(); }
-        public Results<FunctionModal> getFunctionList(string sys) { throw Pending(); }
+        public Results<RoleAndPeopleModal> getRoleList(string sys)
+        {
+            return CaseCenterOper.GetRoleList(sys);
+        }
+
+        public Results<FunctionModal> getFunctionList(string sys)
+        {
+            return CaseCenterOper.GetFunctionList(sys);
+        }
+
         public string GetMenuByRole(string proID) { throw Pending(); }
-        public Results<string> GetAllSystem() { throw Pending(); }
+        public Results<string> GetAllSystem()
+        {
+            return CaseCenterOper.GetAllSystem();
+        }
+
 
         public Results<string> AccountExport(string accountName)
         {
