@@ -76,6 +76,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheInspectedLayersGetTheirLifeCycleConfigurationOnce()
+        {
+            Execute("INSERT INTO 工单设备反馈配置表 (GIS图层, 反馈表名) VALUES (N'C009阀门丙', N'C009巡检反馈表')");
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                    Assert.That((string)Get("EmentLifeCycle/AutofillInspection?isAll=false")["statusCode"], Is.EqualTo("0000"));
+                JToken config = Get("EmentLifeCycle/GetLayerConfigs?name=" + JsonService.Q("C009阀门丙"))["getMe"].Single();
+                Assert.That((string)config["记录名称"] + "/" + (string)config["业务主表"] + "/" + (string)config["操作时间"], Is.EqualTo("巡检记录/C009巡检反馈表/反馈时间"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单设备反馈配置表 WHERE GIS图层 = N'C009阀门丙'");
+                Execute("DELETE FROM 生命周期记录配置表 WHERE 图层名称 = N'C009阀门丙'");
+            }
+        }
+
+        [Test]
         public void AValvesLifeCycleListsItsRecordsNewestFirstAndAMissingTableIsRefused()
         {
             Execute("CREATE TABLE C009维修表 (ID int IDENTITY(1,1) PRIMARY KEY, GIS编号 nvarchar(50), 维修时间 datetime, 维修人 nvarchar(50))");

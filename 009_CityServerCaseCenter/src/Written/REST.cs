@@ -498,6 +498,9 @@ namespace CityServer.CaseCenter
             return new EmentLifeCycleOper().GetHistroyOfValve(No, layerName, type);
         }
 
-        public Status AutofillInspection(bool isAll) { throw Pending(); }
+        public Status AutofillInspection(bool isAll)
+        {
+            return new EmentLifeCycleOper().AutofillInspection(isAll);
+        }
     }
 }
