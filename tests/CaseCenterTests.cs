@@ -314,6 +314,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void RecordsOfTablesAreFoundByAFieldAndAnUnknownFieldIsRefused()
+        {
+            Execute("INSERT INTO 设备维修记录表 (设备ID) VALUES ('C009-S1'), ('C009-S1'), ('C009-S2')");
+            JToken records = Get("GetRecordsFromTables?showFields=" + JsonService.Q("设备ID") + "&tableNames=" + JsonService.Q("设备维修记录表") + "&key=" + JsonService.Q("设备ID") + "&value=C009-S1&sortFields=ID");
+            Assert.That(records["getMe"].Select(r => (string)JObject.Parse((string)r)["设备ID"]), Is.EqualTo(new[] { "C009-S1", "C009-S1" }));
+            Assert.That((string)Get("GetRecordsFromTables?showFields=&tableNames=" + JsonService.Q("设备维修记录表") + "&key=C009无此字段&value=x&sortFields=")["say"]["statusCode"], Is.EqualTo("1000"));
+        }
+
+        [Test]
         public void MaintenanceTasksAreCountedByAreaAndAnUnknownBusinessIsRefused()
         {
             Execute("CREATE TABLE C009台账表 (ID int IDENTITY(1,1) PRIMARY KEY, 区域名称 nvarchar(50), 是否删除 int)");

@@ -5,7 +5,8 @@
 // the maintenance tasks counted by area (the business's task and ledger tables of 设备养护配置表 in the
 // areas of 设备养护区域表, as 041's fire plug statistics count them), a role's users, the users of a map
 // solution (CIV_MAPCONFIGS' 关联用户, as 181 reads them), the sign-in by the code 002 sends to a phone, and
-// the systems, their menus and the roles granted them (SYSMENUTREE, SYSPURVIEW, as 074's sign-in checks them).
+// the systems, their menus and the roles granted them (SYSMENUTREE, SYSPURVIEW, as 074's sign-in checks them),
+// and the records of tables by a field's value.
 using CityServer.CaseCenter.Model;
 using CityServer.Lawer;
 using System;
@@ -313,6 +314,40 @@ namespace CityServer.CaseCenter
             }
             results.getMe = dt.Rows.Cast<DataRow>().GroupBy(r => DBTool.ToString(r["角色"]))
                 .Select(g => new RoleAndPeopleModal { role = g.Key, people = string.Join(",", g.Select(r => DBTool.ToString(r["人员"])).Where(n => n.Length > 0)) }).ToList();
+            results.totalRcdNum = results.getMe.Count;
+            return results;
+        }
+    
+
+        /// <summary>
+        /// 各表（逗号分隔）中字段key等于value的记录（未给key时为全部），每条为所给字段（未给时为全部字段）的JSON，如GetHistroyOfValve所答
+        /// </summary>
+        public static Results<string> GetRecordsFromTables(string showFields, string tableNames, string key, string value, string sortFields)
+        {
+            Results<string> results = new Results<string>();
+            string fields = string.IsNullOrWhiteSpace(showFields) ? "*" : string.Join(",", showFields.Split(',').Select(SqlName));
+            foreach (string table in (tableNames ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string sql = "select " + fields + " from " + SqlName(table) + (string.IsNullOrWhiteSpace(key) ? "" : " where " + SqlName(key) + "=@value")
+                    + (string.IsNullOrWhiteSpace(sortFields) ? "" : " order by " + string.Join(",", sortFields.Split(',').Select(SqlName)));
+                string err;
+                DataTable dt = DataBaseHelper.ExecuteDataTable(sql, new[] { new SqlParameter("@value", value ?? "") }, out err);
+                if (dt == null || !string.IsNullOrWhiteSpace(err))
+                {
+                    results.say = Failed(err);
+                    results.getMe.Clear();
+                    return results;
+                }
+                foreach (DataRow row in dt.Rows)
+                {
+                    Newtonsoft.Json.Linq.JObject record = new Newtonsoft.Json.Linq.JObject();
+                    foreach (DataColumn column in dt.Columns)
+                    {
+                        record[column.ColumnName] = DBTool.ToString(row[column]);
+                    }
+                    results.getMe.Add(record.ToString());
+                }
+            }
             results.totalRcdNum = results.getMe.Count;
             return results;
         }

@@ -173,7 +173,11 @@ namespace CityServer.CaseCenter
         }
 
         public Results<string> GetFeedbackTableList(string bizName, string key, string caseNo, string projectNo, string type) { throw Pending(); }
-        public Results<string> GetRecordsFromTables(string showFields, string tableNames, string key, string value, string sortFields) { throw Pending(); }
+        public Results<string> GetRecordsFromTables(string showFields, string tableNames, string key, string value, string sortFields)
+        {
+            return CaseCenterOper.GetRecordsFromTables(showFields, tableNames, key, value, sortFields);
+        }
+
 
         public string UpdateCaseState()
         {
