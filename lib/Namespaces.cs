@@ -34,6 +34,8 @@ namespace MelveTec.Util.ControlHelpers { }
 namespace MelveTec.Work { }
 namespace MelveTec.WorkFlowDAL { }
 namespace MelveTec.WorkFlowDotNet.Client { }
+namespace MelveTec.WorkFlowDotNet.Connector { }
+namespace MelveTec.WorkFlowDotNet.Framework.Core { }
 namespace MelveTec.WorkFlowDotNet.Config { }
 namespace MelveTec.WorkFlowDotNet.Query { }
 namespace MelveTec.WorkFlowDotNet.Service { }

@@ -1,4 +1,5 @@
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

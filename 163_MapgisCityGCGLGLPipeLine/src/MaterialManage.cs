@@ -543,7 +543,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
     {
         public StatisticResults()
         {
-            this.say = new Robot.Status();
+            this.say = new CityServer.Lawer.Status();
             this.getMe = new List<T>();
             this.currentPageIndex = 0;
             this.totalRcdNum = 0;
@@ -553,7 +553,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <summary>
         /// 执行状态
         /// </summary>
-        public Robot.Status say { get; set; }
+        public CityServer.Lawer.Status say { get; set; }
         /// <summary>
         /// 直方图统计结果
         /// </summary>

@@ -7,6 +7,7 @@ using System.ServiceModel.Security.Tokens;
 using System.ServiceModel.Web;
 
 using Robot;
+using CityServer.Lawer;
 
 using MelveTec.WorkFlowDotNet.Framework;
 using MelveTec.WorkFlowDotNet.Framework.Core;

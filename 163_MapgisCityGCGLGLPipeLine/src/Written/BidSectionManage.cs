@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Data;
+using static RalveNia.DAL.SoldeNex.SoldeNexDb;
+using WorkFlowSupport = CityWorkFlow.Module.WorkFlowSupport;
+
+namespace MapgisCity_GCGL_GL_PipeLine
+{
+    /// <summary>
+    /// The bid section manager the service calls, which no file holds: a project's bid sections
+    /// (CIV_GLGD_PIPELINEPRO_BIDSECTION) and the mobile events reported on them (_EVENT_INFO, 228's
+    /// tables), a case's deposit and cancel on the workflow. What no part shows the table of answers
+    /// 501 (README.md, 163's row).
+    /// </summary>
+    public class BidSectionManage
+    {
+        static string Step(CaseInfo caseInfo, System.Func<string> act)
+        {
+            return caseInfo == null || caseInfo.stepID <= 0 ? "数据请求错误" : act();
+        }
+
+        public static string CaseDeposit(CaseInfo caseInfo)
+        {
+            int user;
+            int.TryParse(caseInfo?.userID, out user);
+            return Step(caseInfo, () => WorkFlowSupport.WFCaseDeposit(caseInfo.stepID, user, caseInfo.opinion));
+        }
+
+        public static string CaseCancel(CaseInfo caseInfo)
+        {
+            return Step(caseInfo, () => WorkFlowSupport.WFCaseCancel(caseInfo.stepID));
+        }
+
+        public static string CaseUnDeposit(CaseInfo caseInfo)
+        {
+            return Step(caseInfo, () => WorkFlowSupport.WFCaseUnDeposit(caseInfo.stepID));
+        }
+
+        public List<BidSectionCaseInfo> GetProjectBidSectionInfos(string userID, string projectID, out string statusCode, out string errMsg)
+        {
+            List<BidSectionCaseInfo> list = new List<BidSectionCaseInfo>();
+            DataTable dt = Query(@"select b.PROJECTID, m.PROJECTNAME, b.BIDSECTIONID, b.BIDSECTIONNAME, b.BIDCASENO from CIV_GLGD_PIPELINEPRO_BIDSECTION b
+                join CIV_GLGD_PIPELINEPRO_MAIN m on m.PROJECTID = b.PROJECTID where b.PROJECTID = " + N("id") + " order by b.ID", out errMsg, P("id", projectID));
+            statusCode = dt == null ? "1004" : "0000";
+            if (dt != null)
+                foreach (DataRow r in dt.Rows)
+                    list.Add(new BidSectionCaseInfo { ProjectID = Text(r, "PROJECTID"), ProjectName = Text(r, "PROJECTNAME"), BidSectionID = Text(r, "BIDSECTIONID"),
+                        BidSectionName = Text(r, "BIDSECTIONNAME"), BidCaseNO = Text(r, "BIDCASENO"), UserID = userID });
+            return list;
+        }
+
+        public List<MobileEvents> GetMobileEventsDetail(string projectID, string bidID, out string statusCode, out string errMsg)
+        {
+            List<MobileEvents> list = new List<MobileEvents>();
+            DataTable dt = Query(@"select ID, PROJECTID, BIDSECTIONID, TYPE, SUBTYPE, MONEY, REPORTER, REPORTTIME, POSITION, PHOTO, DETAIL, REMARK
+                from CIV_GLGD_PIPELINEPRO_EVENT_INFO where EXIST = 1 and PROJECTID = " + N("p") + " and BIDSECTIONID = " + N("b") + " order by REPORTTIME desc",
+                out errMsg, P("p", projectID), P("b", bidID));
+            statusCode = dt == null ? "1004" : "0000";
+            if (dt != null)
+                foreach (DataRow r in dt.Rows)
+                    list.Add(new MobileEvents { ID = Text(r, "ID"), ProjectID = Text(r, "PROJECTID"), BidSectionID = Text(r, "BIDSECTIONID"), Type = Text(r, "TYPE"),
+                        SubType = Text(r, "SUBTYPE"), Money = Text(r, "MONEY"), Reporter = Text(r, "REPORTER"), ReportTime = Time(r, "REPORTTIME"),
+                        Position = Text(r, "POSITION"), Photo = Text(r, "PHOTO"), Detail = Text(r, "DETAIL"), Remark = Text(r, "REMARK") });
+            return list;
+        }
+
+        /// <summary>The event no longer listed (EXIST = 0, as 228's reports are kept).</summary>
+        public int DeleteMobileEvents(MobileEvents mes, out string statusCode, out string errMsg)
+        {
+            int n = Execute("update CIV_GLGD_PIPELINEPRO_EVENT_INFO set EXIST = 0 where EXIST = 1 and ID = " + N("id"), out errMsg, P("id", mes?.ID));
+            statusCode = n == 1 ? "0000" : "1004";
+            return n;
+        }
+
+        public List<string> GetDoneBoxUnderTakeMans(string userID, string projectID, string bidID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int InsertCustomerAttachmentsInfo(List<CustomerAttachment> infos, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<CustomerAttachment> GetCustomerAttachmentsInfos(string projectID, string bidID, string fileType, string activeName, string customerLabelID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int DeleteCustomerAttachmentInfo(string ID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<CustomerAttachment> GetCustomerAttachmentsByActiveName(string projectID, string bidID, string activeName, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int UpdateAttachmentCodes(List<CustomerAttachment> infos, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<ProjectCaseInfo> GetNeedBidSectionCaseInfos(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int ProjectAddNewBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int DeleteProjectBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<ProjectCaseInfo> GetProjectListCanHandOver(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int EditConstructionProgressRecords(ConstructionProgress cpr, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int DelConstructionProgress(ConstructionProgress cpr, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<ConstructionProgress> GetConstructionProgressRecords(string projectID, string bidID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<MaterialUsed> GetProjectUsedMaterial(string projectID, string bidID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<WorkReport> GetWorkReportTheMonth(string projectName, string projectCode, string operateMan, string startTime, string endTime, string pageIndex, string pageSize, string sortFields, string direction, out string statusCode, out string errMsg, out int totalRcdNum) => throw CaseManage.Pending();
+        public int UpdateWorkReportRecords(WorkReport wpt, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<string> GetProejctProgressAndWash(string projectID, string bidID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public string ExportWorkReportByMonth(string projectName, string projectCode, string operateMan, string date, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public List<string> GetWorkReportMan(out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        public int RemoveSomeWorkReport(string ID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+    }
+}
