@@ -567,6 +567,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// </summary>
         /// <param name="info">冲洗消毒申请单项目信息</param>
         /// <returns>成功许否标记</returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "ProjectForm/ApplyWashTable")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status ApplyWashTable(ApplyWashInfo info);
@@ -576,12 +577,14 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// </summary>
         /// <param name="info">付款申请单项目信息</param>
         /// <returns>成功许否标记</returns>
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "ProjectForm/ApplyPayment")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status ApplyPayment(ApplyPayMent info);
         #endregion
         #region 工程开/复工申请单
         //工程开/复工申请单
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "ProjectForm/ApplyProject")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status ApplyProject(ApplyProjectInfo info);
@@ -592,6 +595,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="projectID">工程ID</param>
         /// <param name="caseNum">工作流案卷号</param>
         /// <returns>工程开/复工申请单实体类</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/GetApplyProjectInfo?projectID={projectID}&caseNum={caseNum}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Results<ApplyProjectInfo> GetApplyProjectInfo(string projectID, string caseNum);
@@ -602,6 +606,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="caseNum">工作流案卷号</param>
         /// <param name="type">付款类型</param>
         /// <returns>付款申请单实体类</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/GetApplyPayment?projectID={projectID}&caseNum={caseNum}&type={type}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Results<ApplyPayMent> GetApplyPayment(string projectID, string caseNum, string type);
@@ -611,6 +616,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="projectID">工程ID</param>
         /// <param name="caseNum">工作流案卷号</param>
         /// <returns>冲洗消毒申请单实体类</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/GetApplyWash?projectID={projectID}&caseNum={caseNum}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Results<ApplyWashInfo> GetApplyWash(string projectID, string caseNum);
@@ -620,6 +626,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="projectID">工程ID</param>
         /// <param name="caseNum">工作流案卷号</param>
         /// <returns>停水验收单实体类</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/GetApplyStopWater?projectID={projectID}&caseNum={caseNum}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Results<ApplyStopInfo> GetApplyStopWater(string projectID, string caseNum);
@@ -632,6 +639,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="num">数量</param>
         /// <param name="sum">合计价格</param>
         /// <returns>成功与否标记</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/UpdateApplyWashInfo?ID={ID}&price={price}&num={num}&sum={sum}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status UpdateApplyWashInfo(string ID, float price, float num, float sum);
@@ -643,6 +651,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="num">数量</param>
         /// <param name="sum">合计价格</param>
         /// <returns>成功与否</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/UpdateApplyStopWaterInfo?ID={ID}&price={price}&num={num}&sum={sum}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status UpdateApplyStopWaterInfo(string ID, float price, float num, float sum);
@@ -652,6 +661,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="ID">记录ID</param>
         /// <param name="money">付款金额</param>
         /// <returns>成功与否</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/UpdateApplyPaymentInfo?ID={ID}&money={money}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status UpdateApplyPaymentInfo(string ID, string money);
@@ -662,6 +672,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         /// <param name="money">金额(小写)</param>
         /// <param name="moneyUpper">金额(大写)</param>
         /// <returns>成功与否</returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "ProjectForm/UpdateProjectPaymentInfo?ID={ID}&money={money}&moneyUpper={moneyUpper}")]
         [CityOperationInterceptor(InterceptionType.RunAndOutputLog | InterceptionType.Transaction)]
         Status UpdateProjectPaymentInfo(string ID, string money, string moneyUpper);
