@@ -33,6 +33,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             return Mgr.InsertPipeProjectApprovalInfo(As<PipeProjectApproval>(ppa), userID, out statusCode, out errMsg);
         }
 
+        /// <summary>The project's form as filled in again (its type, number and case stay).</summary>
         public int UpdatePipeProjectApprovalInfos(ProjectApproval ppa, out string statusCode, out string errMsg)
         {
             if (ppa == null || ppa.ProjectID <= 0)
@@ -46,14 +47,9 @@ namespace MapgisCity_GCGL_GL_PipeLine
             object[] values = { ppa.ProjectName, ppa.ProjectAddr, ppa.ProjectClass, ppa.FundSource, ppa.ProjectBudget, ppa.FundDetail, ppa.YearPlan,
                                 ppa.ProjectTakeMan, ppa.PlanStartTime, ppa.PlanEndTime, ppa.ApprovalTime, ppa.ApprovalMan, ppa.ApprovalManID, ppa.ProjectState, ppa.ProjectContent };
             List<System.Data.Common.DbParameter> ps = new List<System.Data.Common.DbParameter> { P("id", ppa.ProjectID) };
-            List<string> sets = new List<string>();
             for (int i = 0; i < fields.Length; i++)
-                if (values[i] != null)
-                {
-                    sets.Add(fields[i] + " = " + N(fields[i]));
-                    ps.Add(P(fields[i], values[i]));
-                }
-            int n = sets.Count == 0 ? 0 : Execute("update CIV_GLGD_PIPELINEPRO_MAIN set " + string.Join(",", sets) + " where EXIST = 1 and PROJECTID = " + N("id"), out errMsg, ps.ToArray());
+                ps.Add(P(fields[i], values[i]));
+            int n = Execute("update CIV_GLGD_PIPELINEPRO_MAIN set " + string.Join(",", Array.ConvertAll(fields, f => f + " = " + N(f))) + " where EXIST = 1 and PROJECTID = " + N("id"), out errMsg, ps.ToArray());
             statusCode = n == 1 ? "0000" : "1004";
             errMsg = n == 1 ? "" : "EX21004:未找到该工程";
             return n;

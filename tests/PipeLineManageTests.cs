@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.ProjectPlanTests;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 163 MapgisCity_GCGL_GL_PipeLine (Services/MapgisCity_GCGL_GL_PipeLine/REST/PipeLineManageREST.svc): a pipeline project
+    /// approved into its type's flow, kept, listed in its user's boxes and its case handed on; its bid sections and mobile
+    /// events; the fees paid out and taken in; the material store.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class PipeLineManageTests
+    {
+        private const string Svc = "/Services/MapgisCity_GCGL_GL_PipeLine/REST/PipeLineManageREST.svc/";
+
+        private static XElement[] Box(string box, int user, string name)
+        {
+            return All(Xml(Site.Get(Svc + "PipeLine/" + user + "/" + box + "?projectName=" + Uri.EscapeDataString(name) + "&projectNo=&pageSize=10&pageIndex=1&sortFields=&direction=&activeName=")), "ProjectCaseInfo");
+        }
+
+        [Test]
+        public void AProjectIsApprovedKeptListedAndHandedOn()
+        {
+            EnsureFlow();
+            string name = ProjectFlowData.Unique("管线工程");
+            XElement made = Xml(Site.Post(Svc + "PipeLine/" + UserA + "/PipeProjectApproval", "{\"ProjectName\":\"" + name + "\",\"ProjectType\":\"测试流程\",\"ProjectAddr\":\"解放路\"}"));
+            Assert.That(V(made, "statusCode"), Is.EqualTo("0000"), V(made, "errMsg"));
+            Assert.That(V(Xml(Site.Get(Svc + "PipeLine/" + UserA + "/GainProjectNo?projectType=" + Uri.EscapeDataString("测试流程"))), "getMe"), Does.StartWith(FlowId + DateTime.Now.Year.ToString()));
+            string id = Convert.ToString(Scalar("SELECT PROJECTID FROM CIV_GLGD_PIPELINEPRO_MAIN WHERE PROJECTNAME = @p0", name));
+
+            XElement modified = Xml(Site.Post(Svc + "PipeApprovalModify", "{\"ProjectID\":" + id + ",\"ProjectName\":\"" + name + "\",\"ProjectAddr\":\"中山路\",\"ProjectBudget\":\"300万\"}"));
+            Assert.That(V(modified, "statusCode"), Is.EqualTo("0000"), V(modified, "errMsg"));
+            XElement kept = Xml(Site.Get(Svc + "PipeApproval/Infos?projectID=" + id));
+            Assert.That(new[] { V(kept, "ProjectName"), V(kept, "ProjectAddr"), V(kept, "ProjectBudget"), V(kept, "ProjectType") }, Is.EqualTo(new[] { name, "中山路", "300万", "测试流程" }));
+            Assert.That(V(Xml(Site.Post(Svc + "PipeApprovalModify", "{\"ProjectID\":0,\"ProjectAddr\":\"x\"}")), "statusCode"), Is.EqualTo("3001"), "no project");
+
+            XElement doing = Box("DoingBox", UserA, name).Single();
+            Assert.That(V(doing, "ActiveName"), Is.EqualTo("受理"));
+            string step = "{\"stepID\":" + V(doing, "StepID") + ",\"direction\":1,\"undertakeman\":\"" + CheckActivity + "/" + UserB + "\",\"opinion\":\"同意\"}";
+            Assert.That(Site.Post(Svc + "WorkFlow/GetHandoverTree", step), Does.Contain("审核"));
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseHandOver", step)).Value, Is.Empty);
+            Assert.That(Box("DoneBox", UserA, name).Select(c => V(c, "ActiveName")), Is.EqualTo(new[] { "受理" }));
+            Assert.That(Box("DoingBox", UserB, name).Select(c => V(c, "ActiveName")), Is.EqualTo(new[] { "审核" }));
+            Assert.That(Site.Get(Svc + "WorkFlow/FetchCaseProcedure?caseNo=" + Uri.EscapeDataString(V(doing, "CaseNO"))), Does.Contain("受理").And.Contain("审核"));
+
+            Assert.That(V(Xml(Site.Post(Svc + "PipeLine/" + UserA + "/PipeProjectApproval", "{\"ProjectName\":\"" + name + "\",\"ProjectType\":\"无此流程\"}")), "statusCode"), Is.EqualTo("1019"), "a type without a flow");
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseFinish", "{\"stepID\":0}")).Value, Is.EqualTo("数据请求错误"), "no step");
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseDeposit", "{\"stepID\":0}")).Value, Is.EqualTo("数据请求错误"), "no step");
+        }
+
+        [Test]
+        public void AProjectsBidSectionsAndMobileEventsAreListedAndAnEventRemoved()
+        {
+            string name = ProjectFlowData.Unique("管线标段");
+            int[] ids = PipeLineAndroidTests.Project(name);
+            Assert.That(All(Xml(Site.Get(Svc + "PipeLine/" + UserA + "/AllBidSection?projectID=" + ids[0])), "BidSectionCaseInfo").Select(b => V(b, "BidSectionName") + "/" + V(b, "ProjectName")),
+                Is.EqualTo(new[] { "一标段/" + name }));
+            int ev = Convert.ToInt32(Scalar("INSERT INTO CIV_GLGD_PIPELINEPRO_EVENT_INFO (PROJECTID, BIDSECTIONID, TYPE, DETAIL, REPORTTIME, EXIST) VALUES (@p0, @p1, N'监管', N'回填不实', GETDATE(), 1); SELECT SCOPE_IDENTITY()", ids[0], ids[1]));
+            string events = Svc + "Construction/MobileEvents?projectID=" + ids[0] + "&bidID=" + ids[1];
+            Assert.That(All(Xml(Site.Get(events)), "MobileEvents").Select(e => V(e, "Detail")), Is.EqualTo(new[] { "回填不实" }));
+            Assert.That(V(Xml(Site.Post(Svc + "Construction/DelMobileEvents", "{\"ID\":\"" + ev + "\"}")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(All(Xml(Site.Get(events)), "MobileEvents"), Is.Empty);
+            Assert.That(V(Xml(Site.Post(Svc + "Construction/DelMobileEvents", "{\"ID\":\"" + ev + "\"}")), "statusCode"), Is.EqualTo("1004"), "removed already");
+        }
+
+        [Test]
+        public void FeesPaidOutAndTakenInAreKeptSummedAndDeleted()
+        {
+            string project = ProjectFlowData.Unique("P");
+            foreach (string money in new[] { "12.5", "7.5" })
+                Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectPayoutFee", "{\"ID\":\"0\",\"ProjectID\":\"" + project + "\",\"PayoutType\":\"材料款\",\"Money\":\"" + money + "\",\"ReceiveDepartment\":\"甲\"}")), "statusCode"), Is.EqualTo("0000"));
+            string list = Svc + "ProjectFeeManage/GetPayoutFeeList?projectID=" + project + "&payoutType=&receiveDepartment=&pageSize=10&pageIndex=1&sortFields=ID&direction=desc";
+            XElement paid = Xml(Site.Get(list));
+            Assert.That(new[] { V(paid, "totalRcdNum"), V(paid, "statisticNum1") }, Is.EqualTo(new[] { "2", "20" }));
+            string first = All(paid, "PayoutFeeInfo").Select(f => V(f, "ID")).Last();
+            Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectPayoutFee", "{\"ID\":\"" + first + "\",\"PayoutType\":\"施工款\",\"Money\":\"2.5\"}")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(V(Xml(Site.Get(list)), "statisticNum1"), Is.EqualTo("10"));
+            Assert.That(Xml(Site.Get(Svc + "ProjectFeeManage/DeleteProjectPayoutFee?feeId=" + first)).Value, Is.EqualTo("1"));
+            Assert.That(Xml(Site.Get(Svc + "ProjectFeeManage/DeleteProjectPayoutFee?feeId=-1")).Value, Is.EqualTo("-1"), "no fee");
+            Assert.That(V(Xml(Site.Get(list)), "totalRcdNum"), Is.EqualTo("1"));
+
+            Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectIncomeFee", "{\"ID\":\"0\",\"ProjectID\":\"" + project + "\",\"IncomeType\":\"工程款\",\"Money\":\"30\",\"PayoutDepartment\":\"乙\"}")), "statusCode"), Is.EqualTo("0000"));
+            XElement taken = Xml(Site.Get(Svc + "ProjectFeeManage/GetIncomeFeeList?projectID=" + project + "&incomeType=&payoutDepartment=" + Uri.EscapeDataString("乙") + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc"));
+            Assert.That(new[] { V(taken, "totalRcdNum"), V(taken, "statisticNum1"), V(taken, "IncomeType") }, Is.EqualTo(new[] { "1", "30", "工程款" }));
+            Assert.That(Xml(Site.Get(Svc + "ProjectFeeManage/DeleteProjectIncomeFee?feeId=" + V(taken, "ID"))).Value, Is.EqualTo("1"));
+        }
+    }
+}
