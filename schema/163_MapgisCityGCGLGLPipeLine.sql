@@ -107,3 +107,42 @@ CREATE TABLE CIV_GLGD_PIPELINEPRO_MATERIAL_AMOUNT_APPLY (
     计划到货时间 datetime NULL,
     备注 nvarchar(500) NULL
 );
+
+-- The applications of a project's case (a finished case of 桂林管道审批申请 whose form, CASEFLOW.TABLENAME, is 材料款支付表,
+-- 施工款支付表, 监理款支付表, 停水审批表 or 管道冲洗表), by its case number, with the columns its statistics read; a case of a
+-- project's bid section is finished when its FinishFlag is 1 (schema/228_..._163.sql).
+
+CREATE TABLE CIV_GLGD_PIPELINEPRO_APPLY_PAYMENT (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    案件编号 nvarchar(50) NULL,
+    类型 nvarchar(50) NULL,
+    本期申请拨款 nvarchar(50) NULL,
+    实付金额 nvarchar(50) NULL,
+    申请日期 datetime NULL
+);
+
+CREATE TABLE CIV_GLGD_PIPELINEPRO_APPLY_STOP (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    案件编号 nvarchar(50) NULL,
+    影响范围 nvarchar(255) NULL,
+    水损单价 float NULL,
+    水损总量 float NULL,
+    水损总价 float NULL,
+    申请停水结束日期 datetime NULL,
+    操作人 nvarchar(50) NULL,
+    操作时间 datetime NULL,
+    备注 nvarchar(500) NULL
+);
+
+CREATE TABLE CIV_GLGD_PIPELINEPRO_APPLY_WASH (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    案件编号 nvarchar(50) NULL,
+    影响范围 nvarchar(255) NULL,
+    水损单价 float NULL,
+    水损总量 float NULL,
+    水损总价 float NULL,
+    申请冲洗结束日期 datetime NULL,
+    操作人 nvarchar(50) NULL,
+    操作时间 datetime NULL,
+    备注 nvarchar(500) NULL
+);

@@ -88,5 +88,38 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(taken, "totalRcdNum"), V(taken, "statisticNum1"), V(taken, "IncomeType") }, Is.EqualTo(new[] { "1", "30", "工程款" }));
             Assert.That(Xml(Site.Get(Svc + "ProjectFeeManage/DeleteProjectIncomeFee?feeId=" + V(taken, "ID"))).Value, Is.EqualTo("1"));
         }
+        /// <summary>A finished case of 桂林管道审批申请 on the project's bid section, filling the form given (its case number).</summary>
+        private static string ApplicationCase(int[] ids, string form, int finished)
+        {
+            const int Flow = 16301, Step = 16301000;
+            string caseNo = ProjectFlowData.Unique("GL");
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", Flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程状态) VALUES (@p0, N'桂林管道审批申请', 1)", Flow);
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_CASEFLOW (ProjectID, BIDSECTIONID, CaseNO, FinishFlag, TABLENAME) VALUES (@p0, @p1, @p2, @p3, @p4)", ids[0], ids[1], caseNo, finished, form);
+            Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 承办时间) VALUES (@p0 + (SELECT COUNT(*) FROM CIV_GLGD_PIPELINEPRO_CASEFLOW), @p1, @p2, GETDATE())", Step, caseNo, Flow);
+            Execute("INSERT INTO FLOW_CASEINFO (案件编号, 流程ID, 开始时间, 办结时间) VALUES (@p0, @p1, GETDATE(), GETDATE())", caseNo, Flow);
+            return caseNo;
+        }
+
+        [Test]
+        public void FinishedPaymentAndWaterApplicationsAreListedWithTheirSums()
+        {
+            string name = ProjectFlowData.Unique("管线统计");
+            int[] ids = PipeLineAndroidTests.Project(name);
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_APPLY_PAYMENT (案件编号, 类型, 本期申请拨款, 实付金额, 申请日期) VALUES (@p0, N'材料款', '100', '90', '2026-03-01')", ApplicationCase(ids, "材料款支付表", 1));
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_APPLY_PAYMENT (案件编号, 类型, 本期申请拨款, 实付金额, 申请日期) VALUES (@p0, N'材料款', '50', '50', '2026-03-02')", ApplicationCase(ids, "材料款支付表", 0));
+            XElement paid = Xml(Site.Get(Svc + "QueryStatistic/GetProjectProgressPaymentList?projectName=" + Uri.EscapeDataString(name) + "&projectNo=&applyStartDate=&applyEndDate=&type=&pageSize=10&pageIndex=1&sortFields=PROJECTID&direction=desc"));
+            Assert.That(All(paid, "ProjectProgressPayment").Select(p => V(p, "ProjectName") + "/" + V(p, "BidSectionName")), Is.EqualTo(new[] { name + "/一标段" }), "the unfinished case is not listed");
+            Assert.That(V(paid, "totalRcdNum"), Is.EqualTo("1"));
+
+            string stop = ApplicationCase(ids, "停水审批表", 1), wash = ApplicationCase(ids, "管道冲洗表", 1);
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_APPLY_STOP (案件编号, 影响范围, 水损单价, 水损总量, 水损总价, 申请停水结束日期, 操作人, 操作时间) VALUES (@p0, N'漓江路', 2, 10, 20, '2026-03-05', N'王五', '2026-03-05')", stop);
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_APPLY_WASH (案件编号, 影响范围, 水损单价, 水损总量, 水损总价, 申请冲洗结束日期, 操作人, 操作时间) VALUES (@p0, N'漓江路', 2, 5, 10, '2026-03-06', N'王五', '2026-03-06')", wash);
+            string water = Svc + "QueryStatistic/GetProjectWaterUsageList?projectName=" + Uri.EscapeDataString(name) + "&projectNo=&applyType={0}&applyYear=2026&applyMonth={1}&pageSize=10&pageIndex=1&sortFields=PROJECTID&direction=desc";
+            XElement used = Xml(Site.Get(string.Format(water, "", "2")));
+            Assert.That(new[] { V(used, "totalRcdNum"), V(used, "statisticNum1"), V(used, "statisticNum2") }, Is.EqualTo(new[] { "2", "15", "30" }), "the month from the 20th of February");
+            Assert.That(V(Xml(Site.Get(string.Format(water, Uri.EscapeDataString("停水审批申请"), "2"))), "statisticNum1"), Is.EqualTo("10"));
+            Assert.That(V(Xml(Site.Get(string.Format(water, "", "3"))), "totalRcdNum"), Is.EqualTo("0"), "another month");
+        }
     }
 }
