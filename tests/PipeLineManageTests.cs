@@ -121,5 +121,24 @@ namespace CityInterface.Tests
             Assert.That(V(Xml(Site.Get(string.Format(water, Uri.EscapeDataString("停水审批申请"), "2"))), "statisticNum1"), Is.EqualTo("10"));
             Assert.That(V(Xml(Site.Get(string.Format(water, "", "3"))), "totalRcdNum"), Is.EqualTo("0"), "another month");
         }
+        [Test]
+        public void MaterialTypesAndTheStoreAreKeptAndOnlyItsStatementsRun()
+        {
+            string type = ProjectFlowData.Unique("管材");
+            string typeId = Xml(Site.Get(Svc + "MaterialManage/" + UserA + "/GenerateNewMaterialType?typeName=" + Uri.EscapeDataString(type))).Value;
+            Assert.That(Scalar("SELECT TypeName FROM CIV_GLGD_PIPELINEPRO_MATERIAL_TYPE WHERE TypeID = @p0", typeId), Is.EqualTo(type));
+            int id = Convert.ToInt32(Scalar("INSERT INTO CIV_GLGD_PIPELINEPRO_MATERIAL_LIB (TYPEID, MATERIALNAME, SPEC, PRICE, EXIST) VALUES (@p0, N'球墨铸铁管', 'DN300', '100', 1); SELECT SCOPE_IDENTITY()", typeId));
+            string store = Svc + "MaterialManage/" + UserA + "/GetMaterialStorage?queryType=&materialType=" + Uri.EscapeDataString(type) + "&materialName=&materialSpec=&extralProjectType=&pageSize=10&pageIndex=1&sortFields=ID&direction=desc";
+            Assert.That(All(Xml(Site.Get(store)), "AppliedMaterial").Select(m => V(m, "MATERIALNAME") + "/" + V(m, "PRICE") + "/" + V(m, "MaterialTypeName")), Is.EqualTo(new[] { "球墨铸铁管/100/" + type }));
+            XElement edited = Xml(Site.Post(Svc + "MaterialManage/" + UserA + "/EditMaterial", "{\"ID\":" + id + ",\"MATERIALNAME\":\"球墨铸铁管\",\"SPEC\":\"DN300\",\"PRICE\":\"120\"}"));
+            Assert.That(V(edited, "getMe"), Is.EqualTo("1"), V(edited, "errMsg"));
+            Assert.That(V(Xml(Site.Get(store)), "PRICE"), Is.EqualTo("120"));
+
+            XElement found = Xml(Site.Post(Svc + "MaterialManage/MaterialMiscOp", "{\"inSql\":\"select ID from CIV_GLGD_PIPELINEPRO_MATERIAL_LIB where ID = " + id + "\"}"));
+            Assert.That(new[] { V(found, "outNumber"), V(found, "outError") }, Is.EqualTo(new[] { "1", "" }));
+            XElement refused = Xml(Site.Post(Svc + "MaterialManage/MaterialMiscOp", "{\"inSql\":\"drop table CIV_GLGD_PIPELINEPRO_MATERIAL_TYPE\"}"));
+            Assert.That(V(refused, "outNumber"), Is.Empty, "only a select, insert, update or delete runs");
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_GLGD_PIPELINEPRO_MATERIAL_TYPE WHERE TypeID = @p0", typeId), Is.EqualTo(1));
+        }
     }
 }

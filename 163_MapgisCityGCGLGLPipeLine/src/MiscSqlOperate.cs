@@ -81,7 +81,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             string mSql = obj.inSql;
             if (!string.IsNullOrEmpty(mSql))
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch(mSql, @"^[delete|update|insert|DELETE|UPDATE|INSERT]"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(mSql, @"^(delete|update|insert|DELETE|UPDATE|INSERT)"))
                 {
                     try
                     {
@@ -99,7 +99,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             }
             if (!string.IsNullOrEmpty(mSql))
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch(mSql, @"^[select|SELECT]"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(mSql, @"^(select|SELECT)"))
                 {
                     try
                     {
