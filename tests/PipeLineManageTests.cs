@@ -53,12 +53,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void AProjectsBidSectionsAndMobileEventsAreListedAndAnEventRemoved()
+        public void AProjectsBidSectionsAreAddedAndRemovedAndItsMobileEventsListedAndRemoved()
         {
             string name = ProjectFlowData.Unique("管线标段");
             int[] ids = PipeLineAndroidTests.Project(name);
-            Assert.That(All(Xml(Site.Get(Svc + "PipeLine/" + UserA + "/AllBidSection?projectID=" + ids[0])), "BidSectionCaseInfo").Select(b => V(b, "BidSectionName") + "/" + V(b, "ProjectName")),
-                Is.EqualTo(new[] { "一标段/" + name }));
+            string sections = Svc + "PipeLine/" + UserA + "/AllBidSection?projectID=" + ids[0];
+            Assert.That(V(Xml(Site.Post(Svc + "NewBidSection", "{\"ProjectID\":\"" + ids[0] + "\",\"BidSectionName\":\"二标段\"}")), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(V(Xml(Site.Post(Svc + "NewBidSection", "{\"ProjectID\":\"" + ids[0] + "\"}")), "statusCode"), Is.EqualTo("3001"), "no name");
+            XElement[] listed = All(Xml(Site.Get(sections)), "BidSectionCaseInfo");
+            Assert.That(listed.Select(b => V(b, "BidSectionName") + "/" + V(b, "ProjectName")), Is.EqualTo(new[] { "一标段/" + name, "二标段/" + name }));
+            Assert.That(V(listed[0], "BidSectionID"), Is.EqualTo(ids[1].ToString()));
+            string second = "{\"ProjectID\":\"" + ids[0] + "\",\"BidSectionID\":\"" + V(listed[1], "BidSectionID") + "\"}";
+            Assert.That(V(Xml(Site.Post(Svc + "DelBidSection", second)), "statusCode"), Is.EqualTo("0000"));
+            Assert.That(V(Xml(Site.Post(Svc + "DelBidSection", second)), "statusCode"), Is.EqualTo("1004"), "removed already");
+            Assert.That(All(Xml(Site.Get(sections)), "BidSectionCaseInfo").Length, Is.EqualTo(1));
             int ev = Convert.ToInt32(Scalar("INSERT INTO CIV_GLGD_PIPELINEPRO_EVENT_INFO (PROJECTID, BIDSECTIONID, TYPE, DETAIL, REPORTTIME, EXIST) VALUES (@p0, @p1, N'监管', N'回填不实', GETDATE(), 1); SELECT SCOPE_IDENTITY()", ids[0], ids[1]));
             string events = Svc + "Construction/MobileEvents?projectID=" + ids[0] + "&bidID=" + ids[1];
             Assert.That(All(Xml(Site.Get(events)), "MobileEvents").Select(e => V(e, "Detail")), Is.EqualTo(new[] { "回填不实" }));

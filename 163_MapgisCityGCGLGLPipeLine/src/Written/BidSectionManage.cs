@@ -7,7 +7,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
 {
     /// <summary>
     /// The bid section manager the service calls, which no file holds: a project's bid sections
-    /// (CIV_GLGD_PIPELINEPRO_BIDSECTION) and the mobile events reported on them (_EVENT_INFO, 228's
+    /// (CIV_GLGD_PIPELINEPRO_BIDSECTION, added and removed) and the mobile events reported on them (_EVENT_INFO, 228's
     /// tables), a case's deposit and cancel on the workflow. What no part shows the table of answers
     /// 501 (README.md, 163's row).
     /// </summary>
@@ -38,7 +38,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
         public List<BidSectionCaseInfo> GetProjectBidSectionInfos(string userID, string projectID, out string statusCode, out string errMsg)
         {
             List<BidSectionCaseInfo> list = new List<BidSectionCaseInfo>();
-            DataTable dt = Query(@"select b.PROJECTID, m.PROJECTNAME, b.BIDSECTIONID, b.BIDSECTIONNAME, b.BIDCASENO from CIV_GLGD_PIPELINEPRO_BIDSECTION b
+            DataTable dt = Query(@"select b.PROJECTID, m.PROJECTNAME, b.ID as BIDSECTIONID, b.BIDSECTIONNAME, b.BIDCASENO from CIV_GLGD_PIPELINEPRO_BIDSECTION b
                 join CIV_GLGD_PIPELINEPRO_MAIN m on m.PROJECTID = b.PROJECTID where b.PROJECTID = " + N("id") + " order by b.ID", out errMsg, P("id", projectID));
             statusCode = dt == null ? "1004" : "0000";
             if (dt != null)
@@ -78,8 +78,28 @@ namespace MapgisCity_GCGL_GL_PipeLine
         public List<CustomerAttachment> GetCustomerAttachmentsByActiveName(string projectID, string bidID, string activeName, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public int UpdateAttachmentCodes(List<CustomerAttachment> infos, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public List<ProjectCaseInfo> GetNeedBidSectionCaseInfos(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw CaseManage.Pending();
-        public int ProjectAddNewBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg) => throw CaseManage.Pending();
-        public int DeleteProjectBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        /// <summary>A bid section of the project (its ID, the bid ID the other jobs take, is the row's).</summary>
+        public int ProjectAddNewBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg)
+        {
+            int project;
+            if (bci == null || !int.TryParse(bci.ProjectID, out project) || string.IsNullOrWhiteSpace(bci.BidSectionName))
+            {
+                statusCode = "3001";
+                errMsg = "EX13001:标段信息不明确";
+                return -1;
+            }
+            int n = Execute("insert into CIV_GLGD_PIPELINEPRO_BIDSECTION (PROJECTID, BIDSECTIONNAME, BIDCASENO) select PROJECTID, " + N("name") + ", " + N("caseNo")
+                + " from CIV_GLGD_PIPELINEPRO_MAIN where EXIST = 1 and PROJECTID = " + N("p"), out errMsg, P("name", bci.BidSectionName), P("caseNo", bci.BidCaseNO), P("p", project));
+            statusCode = n == 1 ? "0000" : "1004";
+            return n;
+        }
+
+        public int DeleteProjectBidSection(BidSectionCaseInfo bci, out string statusCode, out string errMsg)
+        {
+            int n = Execute("delete from CIV_GLGD_PIPELINEPRO_BIDSECTION where ID = " + N("id") + " and PROJECTID = " + N("p"), out errMsg, P("id", bci?.BidSectionID), P("p", bci?.ProjectID));
+            statusCode = n == 1 ? "0000" : "1004";
+            return n;
+        }
         public List<ProjectCaseInfo> GetProjectListCanHandOver(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public int EditConstructionProgressRecords(ConstructionProgress cpr, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public int DelConstructionProgress(ConstructionProgress cpr, out string statusCode, out string errMsg) => throw CaseManage.Pending();
