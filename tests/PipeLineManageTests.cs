@@ -52,6 +52,40 @@ namespace CityInterface.Tests
             Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseDeposit", "{\"stepID\":0}")).Value, Is.EqualTo("数据请求错误"), "no step");
         }
 
+        private static XElement[] Cases(string box, string query)
+        {
+            return All(Xml(Site.Get(Svc + "PipeLine/" + UserA + "/" + box + "?" + query + "&pageSize=10&pageIndex=1&sortFields=&direction=&activeName=")), "ProjectCaseInfo");
+        }
+
+        [Test]
+        public void ProjectsCasesAreListedByTheirStateAndSuspended()
+        {
+            EnsureFlow();
+            string name = ProjectFlowData.Unique("管线挂起");
+            string by = "projectName=" + Uri.EscapeDataString(name) + "&projectNo=";
+            string open = "projectAbstract=" + Uri.EscapeDataString(name) + "&projectStatus=&projectType=" + Uri.EscapeDataString("测试流程") + "&startTime=&endTime=";
+            Assert.That(V(Xml(Site.Post(Svc + "PipeLine/" + UserA + "/PipeProjectApproval", "{\"ProjectName\":\"" + name + "\",\"ProjectType\":\"测试流程\"}")), "statusCode"), Is.EqualTo("0000"));
+            string step = V(Box("DoingBox", UserA, name).Single(), "StepID");
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseHandOver", "{\"stepID\":" + step + ",\"direction\":1,\"undertakeman\":\"" + CheckActivity + "/" + UserB + "\",\"opinion\":\"同意\"}")).Value, Is.Empty);
+
+            XElement all = Cases("AllCase", by).Single();
+            Assert.That(new[] { V(all, "ActiveName"), V(all, "CaseState"), V(all, "FlowName") }, Is.EqualTo(new[] { "审核", "进行中", "测试流程" }));
+            Assert.That(Cases("JustProject", by), Has.Length.EqualTo(1), "no bid section yet");
+            Assert.That(Cases("ProjectCase", open), Has.Length.EqualTo(1));
+            Assert.That(All(Xml(Site.Get(Svc + "NodeIDone?userID=" + UserA + "&projectID=" + V(all, "ProjectID") + "&bidID=")), "string").Select(e => e.Value), Is.EqualTo(new[] { "受理" }));
+            Assert.That(All(Xml(Site.Get(Svc + "NodeIDone?userID=" + UserB + "&projectID=" + V(all, "ProjectID") + "&bidID=")), "string"), Is.Empty, "not done by the other");
+
+            string held = "{\"stepID\":" + V(all, "StepID") + ",\"userID\":\"" + UserB + "\",\"opinion\":\"缓建\"}";
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseDeposit", held)).Value, Is.Empty);
+            XElement deposited = Cases("Deposit", by).Single();
+            Assert.That(new[] { V(deposited, "CaseState"), V(deposited, "DepoistOpinion"), V(deposited, "DepoistMen") }, Is.EqualTo(new[] { "挂起", "缓建", "测试乙" }));
+            Assert.That(Cases("ProjectCase", open), Is.Empty, "suspended");
+            Assert.That(All(Xml(Site.Get(Svc + "PipeLine/" + UserA + "/ActiveNames?whereType=1")), "activeName").Select(e => e.Value), Does.Contain("审核"));
+            Assert.That(Xml(Site.Post(Svc + "WorkFlow/CaseUnDeposit", held)).Value, Is.Empty);
+            Assert.That(Cases("Deposit", by), Is.Empty);
+            Assert.That(Cases("ProjectCase", open), Has.Length.EqualTo(1));
+        }
+
         [Test]
         public void AProjectsBidSectionsAreAddedAndRemovedAndItsMobileEventsListedAndRemoved()
         {

@@ -71,7 +71,21 @@ namespace MapgisCity_GCGL_GL_PipeLine
             return n;
         }
 
-        public List<string> GetDoneBoxUnderTakeMans(string userID, string projectID, string bidID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
+        /// <summary>The steps the user finished on the project's case, or on its bid section's (BIDCASENO) when one is given.</summary>
+        public List<string> GetDoneBoxUnderTakeMans(string userID, string projectID, string bidID, out string statusCode, out string errMsg)
+        {
+            string caseNo = string.IsNullOrWhiteSpace(bidID) || bidID == "-1"
+                ? "select CASENO from CIV_GLGD_PIPELINEPRO_MAIN where PROJECTID = " + N("p")
+                : "select BIDCASENO from CIV_GLGD_PIPELINEPRO_BIDSECTION where PROJECTID = " + N("p") + " and ID = " + N("b");
+            DataTable dt = Query("select distinct n.节点名称 from LANDFLOWGLOB l join FLOWNODE n on n.活动ID = l.活动ID where l.现状标志 = 0 and l.承办人ID = " + N("u")
+                + " and l.案件编号 in (" + caseNo + ")", out errMsg, P("u", userID), P("p", projectID), P("b", bidID));
+            statusCode = dt == null ? "1004" : "0000";
+            List<string> list = new List<string>();
+            if (dt != null)
+                foreach (DataRow r in dt.Rows)
+                    list.Add(Text(r, "节点名称"));
+            return list;
+        }
         public int InsertCustomerAttachmentsInfo(List<CustomerAttachment> infos, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public List<CustomerAttachment> GetCustomerAttachmentsInfos(string projectID, string bidID, string fileType, string activeName, string customerLabelID, out string statusCode, out string errMsg) => throw CaseManage.Pending();
         public int DeleteCustomerAttachmentInfo(string ID, out string statusCode, out string errMsg) => throw CaseManage.Pending();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Net;
 using System.ServiceModel.Web;
 using CityServer.Lawer;
@@ -16,7 +17,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
     /// <summary>
     /// The project and case manager the service calls, which no file holds: a project approved is 157's
     /// (224's PipeLineMgr: CIV_GLGD_PIPELINEPRO_MAIN with its case of the flow named after its type), its
-    /// boxes PipeLineMgr's, its case's steps the workflow's. What no part shows the table of answers 501
+    /// boxes PipeLineMgr's (the user's) and the projects' cases by their state, its case's steps the workflow's. What no part shows the table of answers 501
     /// (README.md, 163's row).
     /// </summary>
     public class CaseManage
@@ -46,7 +47,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
                                 "PROJECTMAN", "PLANSTARTTIME", "PLANENDTIME", "APPROVALTIME", "APPROVALMAN", "APPROVALMANID", "PROJECTSTATE", "PROJECTCONTENT" };
             object[] values = { ppa.ProjectName, ppa.ProjectAddr, ppa.ProjectClass, ppa.FundSource, ppa.ProjectBudget, ppa.FundDetail, ppa.YearPlan,
                                 ppa.ProjectTakeMan, ppa.PlanStartTime, ppa.PlanEndTime, ppa.ApprovalTime, ppa.ApprovalMan, ppa.ApprovalManID, ppa.ProjectState, ppa.ProjectContent };
-            List<System.Data.Common.DbParameter> ps = new List<System.Data.Common.DbParameter> { P("id", ppa.ProjectID) };
+            List<DbParameter> ps = new List<DbParameter> { P("id", ppa.ProjectID) };
             for (int i = 0; i < fields.Length; i++)
                 ps.Add(P(fields[i], values[i]));
             int n = Execute("update CIV_GLGD_PIPELINEPRO_MAIN set " + string.Join(",", Array.ConvertAll(fields, f => f + " = " + N(f))) + " where EXIST = 1 and PROJECTID = " + N("id"), out errMsg, ps.ToArray());
@@ -94,10 +95,89 @@ namespace MapgisCity_GCGL_GL_PipeLine
             return As<List<ProjectCaseInfo>>(Mgr.GetDonePipeLineCaseInfo(userID, projectName, projectNo, intPageSize, currentPageIndex, sortFields, direction, out totalRcdNum, out statusCode, out errMsg));
         }
 
-        public List<ProjectCaseInfo> GetAllPipeLineCaseInfo(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending();
-        public List<ProjectCaseInfo> GetDepositOrCancelCaseInfo(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending();
-        public List<ProjectCaseInfo> GetJustMainFlowProejct(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending();
-        public List<ProjectCaseInfo> GetPipeLineCaseInfo(string userID, string projectAbstract, string projectStatus, string projectType, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, string startTime, string endTime, out int totalRcdNum, out string statusCode, out string errMsg) => throw Pending();
+        /// <summary>
+        /// The projects with their case at its last step and its state as 163's statistics name it (注销 and 挂起 by the case's
+        /// 历史标志, 已完成 once it is finished), with the suspension's man, opinion and time.
+        /// </summary>
+        private const string Cases = @"select * from (select m.PROJECTID as ProjectID, m.CASENO as CaseNO, m.PROJECTNAME as ProjectName, m.PROJECTADDRESS as ProjectAddr,
+            m.PROJECTNO as ProjectNO, m.PROJECTTYPE as ProjectType, m.PROJECTSTATE as ProjectState, l.ID0 as StepID, l.案件名称 as CaseName, f.流程名称 as FlowName,
+            l.流程ID as FlowID, n.节点名称 as ActiveName, l.活动ID as ActiveID, l.承办时间 as AcceptTime, i.办结时间 as FinishTime, l.承办人ID as UserID, i.开始时间 as StartTime,
+            case when i.办结时间 is not null then '已完成' when i.历史标志 = 1 then '注销' when i.历史标志 = 16 then '挂起' else '进行中' end as CaseState,
+            us.名称 as DepoistMen, d.沉淀意见 as DepoistOpinion, d.沉淀时间 as DepoistTime,
+            (select count(*) from CIV_GLGD_PIPELINEPRO_BIDSECTION b where b.PROJECTID = m.PROJECTID) as BidCount
+            from CIV_GLGD_PIPELINEPRO_MAIN m join FLOW_CASEINFO i on i.案件编号 = m.CASENO
+            left join LANDFLOWGLOB l on l.案件编号 = m.CASENO and l.ID0 = (select max(ID0) from LANDFLOWGLOB x where x.案件编号 = m.CASENO)
+            left join FLOW_DEPOIST d on d.案件记录 = l.ID0 and d.沉淀状态 = 1 left join FLOW_USERS us on us.用户ID = d.沉淀人
+            left join FLOWCTRLTBL f on f.流程ID = l.流程ID left join FLOWNODE n on n.活动ID = l.活动ID where m.EXIST = 1) c where 1 = 1";
+
+        private static List<ProjectCaseInfo> Box(string where, List<DbParameter> ps, string projectName, string projectNo, string activeName, int pageSize, int pageIndex, string sortFields, string direction, out int totalNum, out string statusCode, out string errMsg)
+        {
+            string sql = Cases + where;
+            if (!string.IsNullOrWhiteSpace(projectName))
+            {
+                sql += " and ProjectName like " + N("name");
+                ps.Add(P("name", Like(projectName)));
+            }
+            if (!string.IsNullOrWhiteSpace(projectNo))
+            {
+                sql += " and ProjectNO like " + N("no");
+                ps.Add(P("no", Like(projectNo)));
+            }
+            if (!string.IsNullOrWhiteSpace(activeName))
+            {
+                sql += " and ActiveName = " + N("active");
+                ps.Add(P("active", activeName));
+            }
+            DataTable dt = Page(sql, sortFields, direction, "AcceptTime", pageSize, pageIndex, out totalNum, out errMsg, ps.ToArray());
+            statusCode = dt == null ? "1004" : "0000";
+            List<ProjectCaseInfo> list = new List<ProjectCaseInfo>();
+            if (dt != null)
+                foreach (DataRow r in dt.Rows)
+                    list.Add(new ProjectCaseInfo
+                    {
+                        ProjectID = Text(r, "ProjectID"), CaseNO = Text(r, "CaseNO"), ProjectName = Text(r, "ProjectName"), ProjectAddr = Text(r, "ProjectAddr"),
+                        ProjectNO = Text(r, "ProjectNO"), ProjectType = Text(r, "ProjectType"), ProjectState = Text(r, "ProjectState"), StepID = Text(r, "StepID"),
+                        CaseName = Text(r, "CaseName"), FlowName = Text(r, "FlowName"), FlowID = Text(r, "FlowID"), ActiveName = Text(r, "ActiveName"), ActiveID = Text(r, "ActiveID"),
+                        AcceptTime = Time(r, "AcceptTime"), FinishTime = Time(r, "FinishTime"), UserID = Text(r, "UserID"), CaseState = Text(r, "CaseState"),
+                        DepoistMen = Text(r, "DepoistMen"), DepoistOpinion = Text(r, "DepoistOpinion"), DepoistTime = Time(r, "DepoistTime"), BidCount = Text(r, "BidCount")
+                    });
+            return list;
+        }
+
+        /// <summary>Every project's case.</summary>
+        public List<ProjectCaseInfo> GetAllPipeLineCaseInfo(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            return Box("", new List<DbParameter>(), projectName, projectNo, activeName, intPageSize, currentPageIndex, sortFields, direction, out totalRcdNum, out statusCode, out errMsg);
+        }
+
+        /// <summary>The cases suspended (挂起, WorkFlow/CaseDeposit) or ended (注销).</summary>
+        public List<ProjectCaseInfo> GetDepositOrCancelCaseInfo(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            return Box(" and CaseState in ('挂起', '注销')", new List<DbParameter>(), projectName, projectNo, activeName, intPageSize, currentPageIndex, sortFields, direction, out totalRcdNum, out statusCode, out errMsg);
+        }
+
+        /// <summary>The cases in progress of the projects not yet divided into bid sections.</summary>
+        public List<ProjectCaseInfo> GetJustMainFlowProejct(string userID, string projectName, string projectNo, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            return Box(" and CaseState = '进行中' and BidCount = 0", new List<DbParameter>(), projectName, projectNo, activeName, intPageSize, currentPageIndex, sortFields, direction, out totalRcdNum, out statusCode, out errMsg);
+        }
+
+        /// <summary>The cases neither suspended nor ended, by a part of the project's name or number, its state and type, and the case's start.</summary>
+        public List<ProjectCaseInfo> GetPipeLineCaseInfo(string userID, string projectAbstract, string projectStatus, string projectType, int intPageSize, int currentPageIndex, string sortFields, string direction, string activeName, string startTime, string endTime, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            string where = " and CaseState not in ('挂起', '注销')";
+            List<DbParameter> ps = new List<DbParameter>();
+            string[] names = { "abstract", "state", "type", "from", "to" };
+            string[] conditions = { " and (ProjectName like @ or ProjectNO like @)", " and ProjectState = @", " and ProjectType = @", " and StartTime >= @", " and StartTime <= @" };
+            string[] values = { string.IsNullOrWhiteSpace(projectAbstract) ? null : Like(projectAbstract), projectStatus, projectType, startTime, endTime };
+            for (int i = 0; i < names.Length; i++)
+                if (!string.IsNullOrWhiteSpace(values[i]))
+                {
+                    where += conditions[i].Replace("@", N(names[i]));
+                    ps.Add(P(names[i], values[i]));
+                }
+            return Box(where, ps, null, null, activeName, intPageSize, currentPageIndex, sortFields, direction, out totalRcdNum, out statusCode, out errMsg);
+        }
 
         public static TreeNodeSerializable GetHandoverTree(int stepID, int direction, string nextActiveID)
         {
@@ -131,7 +211,18 @@ namespace MapgisCity_GCGL_GL_PipeLine
         }
 
         public static string FinishProjectApply(CaseInfo caseinfo) => throw Pending();
-        public List<CaseInfo> GetCurrentUserActiveNames(string UserID, string whereType, out string statusCode, out string errMsg) => throw Pending();
+        /// <summary>The steps the cases stand at: of those neither suspended nor ended (whereType 0) or of those that are (1).</summary>
+        public List<CaseInfo> GetCurrentUserActiveNames(string UserID, string whereType, out string statusCode, out string errMsg)
+        {
+            List<CaseInfo> list = new List<CaseInfo>();
+            DataTable dt = Query("select distinct ActiveName, ActiveID from (" + Cases + ") a where ActiveName is not null and CaseState "
+                + (whereType == "1" ? "" : "not ") + "in ('挂起', '注销') order by ActiveID", out errMsg);
+            statusCode = dt == null ? "1004" : "0000";
+            if (dt != null)
+                foreach (DataRow r in dt.Rows)
+                    list.Add(new CaseInfo { activeName = Text(r, "ActiveName"), activeID = Int(r, "ActiveID") });
+            return list;
+        }
         public int UpdateAttachmentsInfo(List<AttachmentInfo> infos, out string statusCode, out string errMsg) => throw Pending();
         public List<AttachmentInfo> GetAttachmentsList(string projectID, string bidID, string fileType, out string statusCode, out string errMsg) => throw Pending();
         public int DeleteAttachmentInfo(string ID, out string statusCode, out string errMsg) => throw Pending();
