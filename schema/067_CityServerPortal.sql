@@ -55,3 +55,12 @@ CREATE TABLE CIV_运维_服务器资源表 (
     服务器备注 nvarchar(500)
 );
 GO
+-- The WeChat sign-ins kept by their state (GetWXUserInfo creates it when missing; SimulationWXLogin reads and writes it as well).
+CREATE TABLE CIV_TEMP_DIC (
+    ID int IDENTITY(1,1),
+    KeyName varchar(500) NOT NULL PRIMARY KEY,
+    KeyValue varchar(8000),
+    CacheType varchar(50),
+    CacheTime datetime
+);
+GO

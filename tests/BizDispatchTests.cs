@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -31,6 +33,58 @@ namespace CityInterface.Tests
 
             JObject other = JObject.Parse(Site.Get(Service + "manage/GetEventList?eventTypes=" + System.Uri.EscapeDataString("无此事件007") + "&startTime=&endTime="));
             Assert.That(other["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void EventsAreCountedByStateOrByEachStationOfTheirListAndAnUnknownTableIsRefused()
+        {
+            WorkflowData.Execute("IF OBJECT_ID('调度007统计表') IS NULL CREATE TABLE 调度007统计表 (事件编号 nvarchar(50), 事件状态 nvarchar(20), 上报站点 nvarchar(100), 上报时间 datetime, 是否删除 nvarchar(1))");
+            WorkflowData.Execute("DELETE FROM 调度007统计表");
+            WorkflowData.Execute("INSERT INTO 调度007统计表 (事件编号, 事件状态, 上报站点, 上报时间, 是否删除) VALUES ('S1', N'待处理', N',站甲,', '2024-03-05', NULL), ('S2', N'待处理', N',站甲,', '2024-03-06', '0'), " +
+                "('S3', N'已处理', N',站甲,站乙,', '2024-03-07', NULL), ('S4', N'待处理', N',站乙,', '2024-03-08', '1'), ('S5', N'无效', N',站乙,', '2024-03-09', NULL)");
+            string query = Service + "manage/GetEventTypeStatistic?tableName=" + System.Uri.EscapeDataString("调度007统计表") + "&startTime=2024-03-01&endTime=2024-03-31&where=";
+
+            JObject states = JObject.Parse(Site.Get(query + "&station=&StatisticField="));
+            Assert.That((string)states["say"]["errMsg"], Is.Empty);
+            Assert.That(states["getMe"].ToDictionary(c => (string)c["type"], c => (int)c["count"]), Is.EquivalentTo(new Dictionary<string, int> { { "待处理", 2 }, { "已处理", 1 } }));
+            JObject stations = JObject.Parse(Site.Get(query + "&station=&StatisticField=" + System.Uri.EscapeDataString("上报站点")));
+            Assert.That(stations["getMe"].ToDictionary(c => (string)c["type"], c => (int)c["count"]), Is.EquivalentTo(new Dictionary<string, int> { { "站甲", 3 }, { "站乙", 1 } }));
+            JObject ofOne = JObject.Parse(Site.Get(query + "&StatisticField=&station=" + System.Uri.EscapeDataString("站乙")));
+            Assert.That(ofOne["getMe"].Select(c => (string)c["type"] + c["count"]), Is.EqualTo(new[] { "已处理1" }));
+
+            JObject unknown = JObject.Parse(Site.Get(Service + "manage/GetEventTypeStatistic?tableName=无此表007&startTime=&endTime=&where=&station=&StatisticField="));
+            Assert.That((string)unknown["say"]["errMsg"], Is.Not.Empty);
+            Assert.That(unknown["getMe"], Is.Empty);
+        }
+
+        [Test]
+        public void OpenCasesAreCountedByTheStationOfTheirEventAndAnUnknownStationFieldIsRefused()
+        {
+            WorkflowData.Execute("IF OBJECT_ID('调度007案件表') IS NULL CREATE TABLE 调度007案件表 (事件编号 nvarchar(50), 处理站点 nvarchar(50), 上报站点 nvarchar(50), 上报时间 datetime)");
+            WorkflowData.Execute("DELETE FROM 调度007案件表");
+            WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件编号 LIKE 'C007-%'");
+            WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = '调度007案件表'");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表, 显示顺序) VALUES (N'调度007案件', '调度007案件表', 1)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 调度007案件表 (事件编号, 处理站点, 上报站点, 上报时间) VALUES ('C007-1', N'站007甲', N'站007丙', '2024-03-05'), ('C007-2', N'站007甲', N'站007丙', '2024-01-05'), " +
+                    "('C007-3', N'站007甲', N'站007丙', '2024-03-06'), ('C007-4', N'站007乙', N'站007丙', '2024-03-07')");
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 是否结束) VALUES ('C007-1', 'C007-G1', 0), ('C007-2', 'C007-G2', 0), ('C007-3', 'C007-G3', 1)");
+
+                JObject all = JObject.Parse(Site.Get(Service + "manage/GetCaseStatistic?stationField=&startTime=&endTime="));
+                Assert.That((string)all["say"]["errMsg"], Is.Empty);
+                Assert.That(all["getMe"].Where(c => ((string)c["station"]).StartsWith("站007")).ToDictionary(c => (string)c["station"], c => (int)c["count"]), Is.EquivalentTo(new Dictionary<string, int> { { "站007甲", 2 } }));
+                JObject march = JObject.Parse(Site.Get(Service + "manage/GetCaseStatistic?stationField=" + System.Uri.EscapeDataString("上报站点") + "&startTime=2024-03-01&endTime=2024-03-31"));
+                Assert.That(march["getMe"].Where(c => ((string)c["station"]).StartsWith("站007")).Select(c => (string)c["station"] + c["count"]), Is.EqualTo(new[] { "站007丙1" }));
+
+                JObject refused = JObject.Parse(Site.Get(Service + "manage/GetCaseStatistic?stationField=无此字段&startTime=&endTime="));
+                Assert.That((string)refused["say"]["errMsg"], Is.Not.Empty);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件编号 LIKE 'C007-%'");
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = '调度007案件表'");
+            }
         }
     }
 }

@@ -326,5 +326,16 @@ namespace CityInterface.Tests
             string caseNo = (string)WorkflowData.Scalar("SELECT MAX(CASENO) FROM CIV_GD_WX_CASELIST WHERE EVENTID = @p0", eventId);
             Assert.That(WorkflowData.Scalar("SELECT 维修人员 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = (SELECT CASEID FROM CIV_GD_WX_CASELIST WHERE CASENO = @p0)", caseNo), Is.EqualTo("测试乙"));
         }
+
+        [Test]
+        public void TheStatisticsDepartmentsAreTheGroupsThatReportedLiveEvents()
+        {
+            AddEvent("未处理", "BP-stat live", "BP统计一组");
+            int removed = AddEvent("未处理", "BP-stat removed", "BP统计二组");
+            WorkflowData.Execute("UPDATE CIV_GD_PATROLEVENT SET EXIST = 0 WHERE ID = @p0", removed);
+            XElement departs = Get("StatisticManage/GetDepartmentList");
+            Assert.That(Field(departs, "statusCode"), Is.Empty, departs.ToString());
+            Assert.That(List(departs, "getMe").Select(d => d.Value), Has.Member("BP统计一组").And.No.Member("BP统计二组"));
+        }
     }
 }

@@ -346,5 +346,29 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DROP TABLE " + feedback);
             }
         }
+
+        [Test]
+        public void TheDepartmentsThatReportedLiveEventsAreListedAndAMissingEventTableIsRefused()
+        {
+            const string table = "Z058_部门事件表";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人部门 nvarchar(50), 是否删除 int)");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起) VALUES (N'Z058部门上报', N'Z058部门', @p0, 1, 0)", table);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件名称, 事件状态, 上报人部门, 是否删除) VALUES (N'Z058部门上报', N'待处理', N'Z058一所', 0), (N'Z058部门上报', N'待处理', N'Z058二所', 1), " +
+                    "(N'Z058部门上报', N'无效', N'Z058三所', 0), (N'别的事件', N'待处理', N'Z058四所', 0)");
+                JToken departs = JsonService.Get(Svc, "GetDepartList");
+                Assert.That((string)departs["say"]["statusCode"], Is.EqualTo("0000"), departs.ToString());
+                Assert.That(departs["getMe"].Select(d => (string)d).Where(d => d.StartsWith("Z058")), Is.EqualTo(new[] { "Z058一所" }));
+
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起) VALUES (N'Z058部门上报', N'Z058部门', 'Z058_无此表', 1, 0)");
+                Assert.That((string)JsonService.Get(Svc, "GetDepartList")["say"]["statusCode"], Is.EqualTo("EX0002"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = N'Z058部门'");
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
+        }
     }
 }

@@ -158,5 +158,35 @@ namespace CityInterface.Tests
             Assert.That((string)taken["message"] + "," + taken["wxid"], Is.EqualTo("登录名称已被占用,wx067n"));
             Assert.That((string)Get(register.Replace("pt067new", Q("pt067|x")))["message"], Does.Contain("特殊字符"));
         }
+
+        [Test]
+        public void AWeChatIdIsBoundToOneAccountMovedToAnotherAndSetByLoginName()
+        {
+            User(96711, "pt067w1", "微信甲067");
+            User(96712, "pt067w2", "微信乙067");
+            Assert.That((int)Get("BindWXV2?uid=96711&wxid=wx067v2")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = 96711"), Is.EqualTo("wx067v2"));
+            JObject taken = Get("BindWXV2?uid=96712&wxid=wx067v2");
+            Assert.That((int)taken["ResultCode"] + "," + taken["ResultMessage"], Is.EqualTo("500,wx067v2"), "bound to another account");
+            Assert.That((int)Get("BindWXV2?uid=96712&wxid=")["ResultCode"], Is.EqualTo(-100));
+
+            Assert.That((int)Get("UnBindAndBindWX?uid=96712&wxid=wx067v2")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = 96711") + "," + WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = 96712"), Is.EqualTo(",wx067v2"));
+            Assert.That((int)Get("UnBindAndBindWX?uid=&wxid=wx067v2")["ResultCode"], Is.EqualTo(-100));
+
+            Assert.That((int)Get("UpdateUserWXId?loginName=pt067w1&wxid=wx067u")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = 96711"), Is.EqualTo("wx067u"));
+            Assert.That((int)Get("UpdateUserWXId?loginName=&wxid=wx067u")["ResultCode"], Is.EqualTo(-100));
+        }
+
+        [Test]
+        public void ASimulatedWeChatScanSignsInTheBoundAccountAndAnUnboundIdIsRefused()
+        {
+            User(96713, "pt067s", "模拟067");
+            WorkflowData.Execute("UPDATE FLOW_USERS SET wxid = 'wx067sim' WHERE 用户ID = 96713");
+            Assert.That(Site.Get(Service + "WX/SimulationWXLogin?wxid=wx067sim&state=st067sim"), Is.EqualTo("\"\""));
+            Assert.That(WorkflowData.Scalar("SELECT KEYVALUE FROM CIV_TEMP_DIC WHERE KEYNAME = 'st067sim'") as string, Does.Contain("\"CivUserID\":\"96713\""));
+            Assert.That(Site.Get(Service + "WX/SimulationWXLogin?wxid=wx067none&state=st067none"), Does.Contain("未绑定账户"));
+        }
     }
 }

@@ -2141,6 +2141,7 @@ namespace CityServer.IntegratedServer
         [WebGet(UriTemplate = "solidifyEmgPlan?ID={ID}", ResponseFormat = WebMessageFormat.Json)]
         System.ServiceModel.Channels.Message SolidifyEmgPlan(int ID);
 
+        [OperationContract]
         [WebGet(UriTemplate = "RoutePlaningAnalyze?startPnt={startPnt}&pointList={pointList}", ResponseFormat = WebMessageFormat.Json)]
         System.ServiceModel.Channels.Message RoutePlaningAnalyze(string startPnt,string pointList);
 

@@ -51,6 +51,7 @@ namespace CityServer.Maintenance.Zallato
         [WebInvoke(UriTemplate = "getLeakReportor", Method = "GET", ResponseFormat = WebMessageFormat.Json)]
         string getLeakReportor();
 
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "GetDepartList", ResponseFormat = WebMessageFormat.Json)]
         CityServer.Lawer.Results<string> GetDepartList();
 

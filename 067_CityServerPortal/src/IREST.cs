@@ -357,6 +357,7 @@ namespace CityServer.Portal
         /// <param name="uid"></param>
         /// <param name="wxid"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json)]
         ResultWithoutData BindWXV2(string uid, string wxid);
 
@@ -366,6 +367,7 @@ namespace CityServer.Portal
         /// <param name="uid"></param>
         /// <param name="wxid"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json)]
         ResultWithoutData UnBindAndBindWX(string uid,string wxid);
 
@@ -375,6 +377,7 @@ namespace CityServer.Portal
         /// <param name="loginName"></param>
         /// <param name="wxid"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json)]
         ResultWithoutData UpdateUserWXId(string loginName, string wxid);
 
@@ -404,6 +407,7 @@ namespace CityServer.Portal
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "WX/CheckWxService")]
         string CheckWxService();
 
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "WX/SimulationWXLogin?wxid={wxid}&state={state}")]
         string SimulationWXLogin(string wxid, string state);
 

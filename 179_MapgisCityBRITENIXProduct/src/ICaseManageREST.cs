@@ -1760,6 +1760,7 @@ namespace MapgisCity_BRITENIX_Product
         /// 查询部门列表
         /// </summary>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(Method = "GET", UriTemplate = "StatisticManage/GetDepartmentList")]
         [CityOperationInterceptor(InterceptionType.Authorized)]
         Results<string> GetDepartmentList();

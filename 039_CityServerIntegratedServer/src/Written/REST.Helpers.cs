@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Net;
+using CityServer.DataTypes;
 using CityServer.Lawer;
+using CityServer.Lawer.GISServerK9;
 using CityServer.Lawer.GISServerK9.supportClasses.Analysis;
+using Newtonsoft.Json.Linq;
 
 // The members that the service's files call and that no file of the part holds, written from their callers.
 namespace CityServer.IntegratedServer
@@ -52,18 +56,36 @@ namespace CityServer.IntegratedServer
     }
 
     /// <summary>
-    /// The client of the route planning server (roads and utility galleries between the manholes): no such
-    /// server can be had here, so each analysis is refused.
+    /// The route planning from a start through a list of points ("[x,y]" and "[[x,y],...]", as the operation's
+    /// summary shows): the route passes the points in the order given, each leg the two-point route of 030's
+    /// RoutePlaning2 (the Lawer's RoutePlaningClient2), one road path a leg. Text that is no such array is refused.
     /// </summary>
     public class RoutePlaningAnalyzeClient
     {
+        private readonly List<MapPoint> points = new List<MapPoint>();
+
         public RoutePlaningAnalyzeClient(string startPnt, string pointList)
         {
+            points.Add(Point(JArray.Parse(startPnt)));
+            foreach (JToken p in JArray.Parse(pointList))
+            {
+                points.Add(Point(p));
+            }
+        }
+
+        private static MapPoint Point(JToken p)
+        {
+            return new MapPoint((double)p[0], (double)p[1]);
         }
 
         public GalleryPathAnlyResult GetPaths()
         {
-            throw new NotSupportedException("no route planning server");
+            GalleryPathAnlyResult result = new GalleryPathAnlyResult();
+            for (int i = 1; i < points.Count; i++)
+            {
+                result.RoadPaths.AddRange(new RoutePlaningClient2(points[i - 1].toJSON(), points[i].toJSON()).GetPaths().RoadPaths);
+            }
+            return result;
         }
     }
 }

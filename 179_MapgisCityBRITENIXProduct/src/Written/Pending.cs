@@ -63,9 +63,10 @@ namespace MapgisCity_BRITENIX_Product
 
     /// <summary>
     /// the statistics of events, work orders and patrols: their items (MaintanceCase, MaintanceDealNum, PatrolOnlineRateModel,
-    /// PatrolDistanceModel) are held by no file, and no file shows what the lists of departments and persons count.
+    /// PatrolDistanceModel) are held by no file, and no file shows what the lists of persons and online departments count
+    /// (the departments' list is Written/StatisticManage.cs).
     /// </summary>
-    public class StatisticManage
+    public partial class StatisticManage
     {
         public string ExportCaseListV1(int pageIndex, int pageSize, string sortFields, string direction, string dateFrom, string dateTo, string depart, string name, out int totalRcdNum, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public string ExportEventStatic(string dateFrom, string dateTo, string depart, int bExportAllHead, out string statusCode, out string statusMsg) => throw Pending179.Of();
@@ -73,7 +74,6 @@ namespace MapgisCity_BRITENIX_Product
         public string ExportPatrolDistanceStat(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public string ExportPatrolOnlineRate(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public string ExportPersonOnlineRate(string dateFrom, string dateTo, string patrolerID, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<string> GetDepartmentList(out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventTypeStatModel> GetEventTypeStatList(string dateFrom, string dateTo, string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<string> QueryCaseDealDepartV1(out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<string> QueryCaseDealPersonV1(string depart, out string statusCode, out string statusMsg) => throw Pending179.Of();

@@ -118,6 +118,7 @@ namespace CityServer.BizDispatch {
         ///   <param name="where">附加条件</param>
         ///    <param name="station">站点名称</param>
         /// <returns>符合条件的事件数量</returns>
+        [OperationContract]
         [WebGet(UriTemplate = "manage/GetEventTypeStatistic?StatisticField={statisticField}&tableName={tableName}&startTime={startTime}&endTime={endTime}&where={where}&station={station}", ResponseFormat = WebMessageFormat.Json)]
         Results<EventTypeStatisticData> GetEventTypeStatistic(string statisticField, string tableName, string startTime, string endTime, string where, string station);
 
@@ -127,6 +128,7 @@ namespace CityServer.BizDispatch {
         /// <param name="stationField">站点名称</param>
         /// <param name="startTime">开始时间</param>
         /// <param name="endTime">结束时间</param>
+        [OperationContract]
         [WebGet(UriTemplate = "manage/GetCaseStatistic?stationField={stationField}&startTime={startTime}&endTime={endTime}", ResponseFormat = WebMessageFormat.Json)]
         Results<StatisticData> GetCaseStatistic(string stationField, string startTime, string endTime);
 
