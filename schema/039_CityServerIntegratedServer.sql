@@ -584,7 +584,9 @@ CREATE TABLE 局部管网改造事件表 (
     事件状态 nvarchar(50),
     上报人名称 nvarchar(50),
     上报时间 datetime,
-    施工区域 nvarchar(200)
+    施工区域 nvarchar(200),
+    -- RenmeVexBi/GetPartPipeNetworkTotal: the length changed (text, summed where ISNUMERIC).
+    长度 nvarchar(50)
 );
 
 -- The gas volume statistics (PeltaTra's getGasVolume, getGasAlarmInfos, getGasVolumeAndIncome, getGasNatureProportion,
@@ -1449,3 +1451,23 @@ CREATE TABLE Comment (
 
 -- The sensors' item number that GetFactoryData and GetFactoryProcessFlowChart read with each sensor (018's sensor).
 ALTER TABLE sensor ADD itemNo nvarchar(50) NULL;
+
+-- RenmeVexBi's hotline statistics (GetHotlineDataTotal, GetHotlineContrastData, GetHotlineType): the hotline system's work
+-- orders, the view v_whzd_gwgd read through the linked server that the dictionary 统计配置's 热线工单链接数据库IP names (the
+-- stand-in's linked servers are its own database), with the columns they read: the fault's kind and the completion time.
+CREATE TABLE v_whzd_gwgd (
+    FaultName nvarchar(100),
+    CompleteTime datetime
+);
+-- RenmeVexBi's pipe network databases (GetGISPipeOverview, Statistics, GetRepairCaseTotal, GetRepairCaseTotalOfHiddenLeak):
+-- an area's name, its GIS database's connection (标签), its network and scrapped network, whether its pipes carry the
+-- old-pipe field, and the business of its leak repair events, as their SQL reads them.
+CREATE TABLE 管网数据库配置表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(50),
+    标签 nvarchar(50),
+    管网名称 nvarchar(100),
+    报废管网 nvarchar(100),
+    是否包含危旧字段 nvarchar(10),
+    检漏维修事件名称 nvarchar(50)
+);

@@ -377,6 +377,7 @@ static class TSql
             toks = DateLiterals(toks);
             toks = TrailingSpaces(toks);
             toks = BitLiterals(toks);
+            toks = NumberStringsInLists(toks);
             toks = JoinHints(toks);
             if (first.Is("update")) toks = UpdateFrom(UpdateSelf(toks));
             toks = ForXmlPath(toks);
@@ -677,6 +678,27 @@ static class TSql
                 continue;
             }
             r.Add(t);
+        }
+        return r;
+    }
+
+    /// <summary>x IN ('2090', '2091'), a list of numbers written as text: SQL Server converts them to x's type, and an int x
+    /// (year(t) of a derived table, 039's hotline and repair statistics) matches; SQLite compares a value without a column's
+    /// type as it is, so the numbers are listed as well: x IN ('2090', '2091', 2090, 2091).</summary>
+    static List<Tok> NumberStringsInLists(List<Tok> toks)
+    {
+        var r = new List<Tok>();
+        for (int i = 0; i < toks.Count; i++)
+        {
+            r.Add(toks[i]);
+            if (!toks[i].Is("in") || Next(toks, i + 1) is not int o || !toks[o].IsOp("(")) continue;
+            int c = Close(toks, o);
+            var items = toks.GetRange(o + 1, c - o - 1).Where(t => t.Type != T.Space && !t.IsOp(",")).ToList();
+            if (items.Count == 0 || !items.All(t => t.Type == T.Str && t.Text.Length > 2 && t.Text.Skip(1).Take(t.Text.Length - 2).All(char.IsDigit) && t.Text[1] != '0')) continue;
+            r.AddRange(toks.GetRange(i + 1, c - i - 1));
+            foreach (var t in items) { r.Add(new Tok(T.Op, ",")); r.Add(new Tok(T.Num, t.Text.Trim('\''))); }
+            r.Add(toks[c]);
+            i = c;
         }
         return r;
     }
@@ -1311,6 +1333,11 @@ static class TSql
         {
             var t = toks[i];
             if (t.IsOp(",") && Next(toks, i + 1) is int tc && toks[tc].IsOp(")")) continue;
+            // CONSTRAINT n PRIMARY KEY|UNIQUE [CLUSTERED] (cols) right after the last column, without a ',': SQL Server takes it
+            // as the table's constraint (039's import tables), SQLite wants the ','.
+            if (t.Is("constraint") && !Prev(r).IsOp(",") && Next(toks, i + 1) is int cn && Next(toks, cn + 1) is int ck && (toks[ck].Is("primary") || toks[ck].Is("unique"))
+                && toks.Skip(ck + 1).FirstOrDefault(x => x.Type != T.Space && !x.Is("key") && !x.Is("clustered") && !x.Is("nonclustered")) is Tok cl && cl.IsOp("("))
+                r.Add(new Tok(T.Op, ","));
             if (t.Is("clustered") || t.Is("nonclustered") || t.Is("textimage_on")) { if (t.Is("textimage_on")) i = Next(toks, i + 1) ?? i; continue; }
             if (t.Is("on") && Next(toks, i + 1) is int fg && toks[fg].Is("primary")) { i = fg; continue; }
             if (t.Is("with") && Next(toks, i + 1) is int wo && toks[wo].IsOp("(")) { i = Close(toks, wo); continue; }
