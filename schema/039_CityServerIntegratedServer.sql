@@ -1471,3 +1471,33 @@ CREATE TABLE 管网数据库配置表 (
     是否包含危旧字段 nvarchar(10),
     检漏维修事件名称 nvarchar(50)
 );
+-- RenmeVexBi's water supply survey (GetWaterSupplyBaseInfo, UpdateWaterSupplyBaseInfo, GetWaterSupplySurvey): the big
+-- data centre's views, read through the linked server that the dictionary 大屏供水概况区域配置信息's 大数据中心IP names
+-- (the stand-in's own database): the divisions (their id, name, level, parents DV2/DV3, users and area), the divisions'
+-- monthly supply and sale, the plants' real-time readings; and the areas' survey that UpdateWaterSupplyBaseInfo keeps.
+CREATE TABLE v_leak_basic_division (
+    ID int,
+    NAME nvarchar(100),
+    LEVEL int,
+    DV2 int,
+    DV3 int,
+    USER_COUNT int,
+    AREA float
+);
+CREATE TABLE v_leakreport_month (
+    DIVISION_ID int,
+    MONTH_STRING varchar(7),
+    SUPPLY_EDIT float,
+    SELL_EDIT float
+);
+CREATE TABLE v_leakcon_scada_realtime (
+    zdname nvarchar(100),
+    sensorname nvarchar(100),
+    v float
+);
+CREATE TABLE waterSupplySurvey (
+    areaName varchar(50),
+    pipLength float,
+    userCount int,
+    areaSpace float
+);
