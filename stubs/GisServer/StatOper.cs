@@ -7,7 +7,8 @@
 // "rows#columns#" and the rows. GVP_StatOper.GetStatFieldInfo: for each field of strExtPara, over the
 // features of the query layer that meet its strCondition in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
 // GVP_QueryOper.EquipmentCollect and DevCollect (a layer, or the layers of strCollectLayers, in the
-// area): a row a layer, its name (图层名称) and 统计结果: the lines' length, the other features' count.
+// area): a row a layer, its name (图层名称, and as 统计内容, the column that 258's and 039's callers read) and 统计结果:
+// the lines' length, the other features' count.
 // GVP_StatOper.StatNet: for each network of strNetName (the layers whose document names it as their
 // "net"), over their features that meet strCon in the area (nGeomType), each field of strStatFld that
 // its line layers have with the lines' length a value and each that its other layers have with their
@@ -192,7 +193,7 @@ static class StatOper
                 List<Feature> features = layer.Select(null, region).ToList();
                 double result = layer.geometryType == "line"
                     ? features.Sum(f => f.geometry.Parts().Sum(p => p.Zip(p.Skip(1), (a, b) => a.To(b)).Sum())) : features.Count;
-                return new[] { Xml.V("图层名称", layer.name), Xml.V("统计结果", Math.Round(result, 3)) };
+                return new[] { Xml.V("图层名称", layer.name), Xml.V("统计内容", layer.name), Xml.V("统计结果", Math.Round(result, 3)) };
             }).ToList();
             return Xml.Rows("CollectResult", "Row", rows);
         });
