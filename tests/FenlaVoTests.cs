@@ -786,5 +786,30 @@ namespace CityInterface.Tests
             Assert.AreEqual("V43", (string)JObject.Parse(GisMaps.Read("sample"))["layers"][0]["features"].Single(f => (int)f["OID"] == 1)["attributes"]["编号"]);
             Assert.IsNotNull(Get(audit)["error"], "audited once only");
         }
+
+        /// <summary>
+        /// GetLifeCycleData: a stage's projects and their lengths against the GIS database of the connection named after the
+        /// stage (规划: the class 管段_规划 of its MPDB_FCLS, MA9431 here); a project in the layer is recorded; without the class refused.
+        /// </summary>
+        [Test]
+        public void AStagesProjectsAreCountedAgainstTheGisLayerOfItsStage()
+        {
+            string code = Unique("GH");
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9431");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9431");
+            WorkflowData.Execute("CREATE TABLE MA9431 (OID int, 管长 float, 工程编号 nvarchar(50), region nvarchar(50), 录入时间 nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9431, N'管段_规划')");
+            JToken before = Get("StatisticalManage/GetLifeCycleData?status=" + Q("规划"))["data"];
+            WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode) VALUES (@p0, N'生命周期', N'规划管理')", code);
+            WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1500米')", code);
+            WorkflowData.Execute("INSERT INTO MA9431 (OID, 管长, 工程编号, region) VALUES (1, 1000, @p0, N'R1')", code);
+            JToken after = Get("StatisticalManage/GetLifeCycleData?status=" + Q("规划"));
+            Assert.AreEqual("", (string)after["errMsg"], after.ToString());
+            Assert.AreEqual("1|1|1|0", string.Join("|", (int)after["data"]["sum"] - (int)before["sum"], (int)after["data"]["recordNum"], (double)after["data"]["recordLength"],
+                (int)after["data"]["unRecordNum"] - (int)before["unRecordNum"]));
+            Assert.AreEqual(1.5, (double)after["data"]["totalLength"] - (double)before["totalLength"], 0.011);
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9431");
+            StringAssert.Contains("MA", (string)Get("StatisticalManage/GetLifeCycleData?status=" + Q("规划"))["errMsg"]);
+        }
     }
 }

@@ -204,5 +204,30 @@ namespace CityInterface.Tests
             Assert.That(Value(oper("名称", name + "医院", "delete"), "isSuccess"), Is.EqualTo("true"));
             Assert.That(Value(Xml(place + "QuerySpecialPlace?key=" + name), "msg"), Is.EqualTo("没有查询到相应结果"));
         }
-    }
+    
+        /// <summary>GetRoadCrossPos: where two roads' location lines meet (a strip across 东街's triangle, whose edge y = x it
+        /// meets at (50,50) and (60,60)); a road the map lacks refused by the GIS server.</summary>
+        [Test]
+        public void TwoRoadsCrossingsAreFoundOnTheGisServer()
+        {
+            using (var map = new OldMapService())
+            {
+                string geocode = Svc + map.Name + "/GeocodeServer/", road = "横路" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                string oid = Value(Xml(geocode + "AddLocLinOper?locName=" + Uri.EscapeDataString("城北区|" + road) + "&geometry=50,50,150,50,150,60,50,60,50,50"), "message");
+                try
+                {
+                    XElement found = Xml(geocode + "GetRoadCrossPos?firstRoadName=" + Uri.EscapeDataString(road) + "&secondRoadName=" + Uri.EscapeDataString("东街"));
+                    Assert.That(Value(found, "success"), Is.EqualTo("true"), found.ToString());
+                    Assert.That(found.Descendants().Where(e => e.Name.LocalName == "X").Select(x => x.Value + "," + ((XElement)x.NextNode).Value),
+                        Is.EquivalentTo(new[] { "50,50", "60,60" }));
+                    XElement refused = Xml(geocode + "GetRoadCrossPos?firstRoadName=" + Uri.EscapeDataString(road + "无") + "&secondRoadName=" + Uri.EscapeDataString("东街"));
+                    Assert.That(Value(refused, "success") + Value(refused, "message"), Is.EqualTo("falseErrParam"));
+                }
+                finally
+                {
+                    Xml(geocode + "DelLocLinOper?OIDList=" + oid);
+                }
+            }
+        }
+}
 }

@@ -26,6 +26,7 @@ static class QueryOper
         operations["GVP_WebGisPlus.GetFitNameInfo"] = GetFitNameInfo;
         // 257's location line query (QueryLocLin, its key as fitName) reads the same rows.
         operations["GVP_QueryOper.QueryLocLin"] = GetFitNameInfo;
+        operations["GVP_QueryOper.GetRoadCrossPos"] = GetRoadCrossPos;
     }
 
     /// <summary>The record's values (strAuxReocrd): a JSON object of field values, or the values in the
@@ -272,6 +273,37 @@ static class QueryOper
                 };
             }).ToList();
             return rows.Count + "#" + Xml.Rows("LocInfos", "LocInfo", rows);
+        });
+    }
+
+    /// <summary>257's road crossings: where the edges of the location lines named strRoadName1 and strRoadName2 (their
+    /// LocName's last level) meet, a row each (crossCode, X坐标, Y坐标); a road the layer 定位线 lacks, or two that do not meet, refused.</summary>
+    static string GetRoadCrossPos(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerByName("定位线");
+            Func<string, List<Pt[]>> edges = name =>
+            {
+                var roads = layer.features.Where(f => f.geometry != null && (f.Value("LocName") ?? "").Split(':').Last() == (name ?? "")).ToList();
+                if (roads.Count == 0) throw new GisError("ErrParam", "没有道路：" + name);
+                return roads.SelectMany(f => f.geometry.Parts().SelectMany(p => Enumerable.Range(0, p.Length - (f.geometry.IsPolygon ? 0 : 1))
+                    .Select(i => new[] { p[i], p[(i + 1) % p.Length] }))).ToList();
+            };
+            List<Pt[]> first = edges(request.Str("strRoadName1")), second = edges(request.Str("strRoadName2"));
+            var crossings = new List<Pt>();
+            foreach (Pt[] a in first)
+                foreach (Pt[] b in second)
+                {
+                    double d = (a[1].X - a[0].X) * (b[1].Y - b[0].Y) - (a[1].Y - a[0].Y) * (b[1].X - b[0].X);
+                    if (d == 0) continue;
+                    double t = ((b[0].X - a[0].X) * (b[1].Y - b[0].Y) - (b[0].Y - a[0].Y) * (b[1].X - b[0].X)) / d;
+                    double u = ((b[0].X - a[0].X) * (a[1].Y - a[0].Y) - (b[0].Y - a[0].Y) * (a[1].X - a[0].X)) / d;
+                    var p = new Pt(a[0].X + t * (a[1].X - a[0].X), a[0].Y + t * (a[1].Y - a[0].Y));
+                    if (t >= 0 && t <= 1 && u >= 0 && u <= 1 && !crossings.Any(c => c.Key == p.Key)) crossings.Add(p);
+                }
+            if (crossings.Count == 0) throw new GisError("ErrNoResult", "道路不相交");
+            return string.Concat(crossings.Select((c, i) => Xml.Row("RoadCross", new[] { Xml.V("crossCode", i + 1), Xml.V("X坐标", c.X), Xml.V("Y坐标", c.Y) })));
         });
     }
 }
