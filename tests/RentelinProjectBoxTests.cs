@@ -84,5 +84,32 @@ namespace CityInterface.Tests
             Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("true"));
             Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("false"));
         }
-    }
+    
+        /// <summary>A project published: its task number the line parameters' 项目编号 (the map's table T_Linpara, through the GIS
+        /// server's G_UpdateLinParaByTaskNo) and the project no longer new; an unknown map service refused (the Lawer's map lookup).</summary>
+        [Test]
+        public void AProjectIsPublishedIntoTheMapsLineParameters()
+        {
+            string id = "P19p" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var map = new OldMapService("linpara"))
+            {
+                Func<string, string, XElement> oper = (type, service) => Get("ProjectOperation?type=" + type + "&AssignmentID=" + id + "&AssignmentContent=c&ProjectName=n"
+                    + "&AssBeginTime=2024-05-01&Construction=k&ProjectManager=m&Linkman=l&LinkmanNum=1&AssignmentPrjMan=a&ProjectContent=pc&Remark=r&mapServerName=" + service);
+                Assert.That(Value(oper("insert", ""), "IsSuccess"), Is.EqualTo("true"));
+                try
+                {
+                    using (var refused = Site.Send("GET", Svc + "ProjectOperation?type=publish&AssignmentID=" + id + "&mapServerName=" + map.Name + "x"))
+                        StringAssert.Contains(map.Name + "x服务名无效", Site.Read(refused));
+                    XElement published = oper("publish", map.Name);
+                    Assert.That(Value(published, "IsSuccess"), Is.EqualTo("true"), published.ToString());
+                    Assert.That((string)Newtonsoft.Json.Linq.JObject.Parse(GisMaps.Read("linpara"))["tables"][0]["records"][0]["项目编号"], Is.EqualTo(id));
+                    Assert.That(Value(Get("GetProjectData?paging=&type=new&where=" + Uri.EscapeDataString("AssignmentID='" + id + "'")), "Msg"), Is.EqualTo("查询结果为0"));
+                }
+                finally
+                {
+                    oper("delete", "");
+                }
+            }
+        }
+}
 }

@@ -3,7 +3,8 @@
 // levels, each after a ':' (":城东区:东街"); a new one comes with its names joined by '|' and its outer
 // ring (pXY); a feature's attributes (GVP_QueryOper.EditEleAtt: Att is "field,field|value,value"); the attributes of the
 // features of a layer that a condition and area select (GVP_EditOper.G_BatchEditAtt: strAtt is "field,value|field,value"), or
-// those copied from one of them (GVP_EditOper.G_ParamBrush: all fields but OID of the feature nOID).
+// those copied from one of them (GVP_EditOper.G_ParamBrush: all fields but OID of the feature nOID); the line parameters'
+// project number (GVP_EditOper.G_UpdateLinParaByTaskNo: 项目编号 of the map's table T_Linpara set to strFieldValue, 307's published task).
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 
@@ -20,6 +21,7 @@ static class EditOper
         operations["GVP_QueryOper.EditEleAtt"] = EditEleAtt;
         operations["GVP_EditOper.G_BatchEditAtt"] = BatchEditAtt;
         operations["GVP_EditOper.G_ParamBrush"] = ParamBrush;
+        operations["GVP_EditOper.G_UpdateLinParaByTaskNo"] = UpdateLinParaByTaskNo;
     }
 
     /// <summary>Sets strAtt ("field,value|field,value") on the features of the layer nLayerID that strCon and the area
@@ -147,6 +149,19 @@ static class EditOper
             int deleted = layer.features.RemoveAll(f => wanted.Contains(f.OID));
             if (deleted == 0) throw new GisError("ErrFeatureNotExist", "图层定位线中没有要素：" + request.Str("strLocLin"));
             return deleted.ToString();
+        });
+    }
+
+    /// <summary>Sets 项目编号 of the line parameters (the map's table T_Linpara) to the task number strFieldValue: the number of records changed.</summary>
+    static string UpdateLinParaByTaskNo(Request request)
+    {
+        if (string.IsNullOrEmpty(request.Str("strFieldValue"))) throw new GisError("ErrParam", "任务编号为空");
+        return MapDocument.Use(request, true, map =>
+        {
+            Table table = map.Table("T_Linpara");
+            table.Field("项目编号");
+            foreach (JsonObject record in table.records) table.Set(record, "项目编号", request.Str("strFieldValue"));
+            return table.records.Count.ToString();
         });
     }
 }
