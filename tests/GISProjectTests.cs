@@ -327,5 +327,37 @@ namespace CityInterface.Tests
                 Assert.That(Code(JToken.Parse(Site.Post(open, points.Replace("\"sdh\":\"K1\"", "\"sdh\":\"K9\"")))), Is.EqualTo("0004"));
             }
         }
-    }
+    
+        /// <summary>DownShp: a project's layers as shape files in a zip, written by the GIS server (its project data export): the
+        /// three valves of 阀门 (a point file of 100 bytes' header and 28 a point) with their attributes, the pipe of 管段; an unknown
+        /// project none. DownFile of that kind the same zip in a zip of its folder.</summary>
+        [Test]
+        public void AProjectIsDownloadedAsShapeFiles()
+        {
+            string name = ProjectFlowData.Unique("形状");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "已审核");
+            byte[] zip;
+            using (var response = Site.Send("POST", Service + "PorjectExport/" + user + "/DownShp?pojNo=" + pojNo + "&exportParams=", ""))
+            using (var memory = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(memory);
+                zip = memory.ToArray();
+            }
+            using (ZipArchive archive = new ZipArchive(new MemoryStream(zip)))
+            {
+                Assert.That(archive.Entries.Select(e => e.Name), Is.SupersetOf(new[] { "阀门.shp", "阀门.dbf", "管段.shp", "管段.dbf" }));
+                Assert.That(archive.GetEntry("阀门.shp").Length, Is.EqualTo(100 + 3 * 28));
+                using (var dbf = new StreamReader(archive.GetEntry("管段.dbf").Open()))
+                    Assert.That(dbf.ReadToEnd(), Does.Contain("材质").And.Contain("PE"));
+            }
+            using (var response = Site.Send("POST", Service + "PorjectExport/" + user + "/DownShp?pojNo=" + pojNo + "x&exportParams=", ""))
+                Assert.That(Site.Read(response), Is.Empty);
+            string file = JToken.Parse(Site.Post(Service + "PorjectExport/" + user + "/DownFile", "{\"type\":\"shp\",\"exportParams\":\"\",\"pojNos\":[\"" + pojNo + "\"],\"noFile\":false}")).ToString();
+            // DownFile of the shape kind: the project's zip, named after it, in a zip of the download folder.
+            string root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            using (ZipArchive archive = ZipFile.OpenRead(root + file.Replace('\\', '/')))
+                Assert.That(archive.Entries.Single().Name, Is.EqualTo(name + "工程.zip"));
+        }
+}
 }

@@ -59,6 +59,8 @@ static class Program
         // The older services' plug-ins (issue 18): their edits, buffers and meter books, and their pipe network operations.
         PlugOper.Register(Operations);
         NetworkOper.Register(Operations);
+        // 028's project data export as shape files.
+        ClipOutOper.Register(Operations);
         // 059's map service: feature queries by ids, statistics and device collections.
         FeatureQueryOper.Register(Operations);
         StatOper.Register(Operations);
