@@ -811,5 +811,86 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9431");
             StringAssert.Contains("MA", (string)Get("StatisticalManage/GetLifeCycleData?status=" + Q("规划"))["errMsg"]);
         }
-    }
+    
+        /// <summary>
+        /// InsertProjcetEauipDataToGis/UpdateProjcetEauipDataToGis at the completion stage (竣工; the stages before it take the
+        /// sketches and build data other tests draw): a project's point and line added to the map service 工程GIS数据维护配置/竣工服务名
+        /// names (their feature ids kept), their attributes sent again, and deleted from the map once the project is 竣工完结; a stage
+        /// whose service the dictionary lacks refused.
+        /// </summary>
+        [Test]
+        public void ACompletionProjectsPointsAndLinesAreKeptInTheMapOfItsStage()
+        {
+            using (var map = new OldMapService("mapdrawing"))
+            {
+                string code = Unique("GC");
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'工程GIS数据维护配置', '', -1), (@p1, N'竣工服务名', @p2, @p0)",
+                    Settings + 5, Settings + 6, map.Name);
+                try
+                {
+                    WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode) VALUES (@p0, N'入图', N'竣工管理')", code);
+                    WorkflowData.Execute("INSERT INTO PROJECT_POINT_INFO (ProjectCode, ProjectNode, LayerName, Geometry, FieldNames, FieldValues) VALUES (@p0, N'竣工管理', N'阀门', '{\"x\":3,\"y\":4}', N'编号,无此字段', @p1)", code, code + "V,x");
+                    WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, ProjectNode, LayerName, Geometry, FieldNames, FieldValues) VALUES (@p0, N'竣工管理', N'管线', '{\"paths\":[[[0,0],[5,5]]]}', N'编号', @p1)", code, code + "L");
+                    Func<int, string, string> feature = (layer, number) => string.Join(";", JObject.Parse(GisMaps.Read("mapdrawing"))["layers"][layer]["features"]
+                        .Where(f => (string)f["attributes"]["编号"] == number).Select(f => f["OID"] + "@" + f["geometry"].ToString(Newtonsoft.Json.Formatting.None)));
+                    Assert.IsNull((string)Get("InsertProjcetEauipDataToGis?status=" + Q("竣工"))["statusCode"]);
+                    string point = (string)WorkflowData.Scalar("SELECT GeomId FROM PROJECT_POINT_INFO WHERE ProjectCode = @p0", code);
+                    StringAssert.StartsWith(point + "@{\"x\":3,\"y\":4,", feature(0, code + "V"));
+                    StringAssert.StartsWith(WorkflowData.Scalar("SELECT GeomId FROM PROJECT_LINE_INFO WHERE ProjectCode = @p0", code) + "@", feature(1, code + "L"));
+
+                    WorkflowData.Execute("UPDATE PROJECT_POINT_INFO SET FieldValues = @p1 WHERE ProjectCode = @p0", code, code + "W,x");
+                    Assert.IsNull((string)Get("UpdateProjcetEauipDataToGis?status=" + Q("竣工"))["statusCode"]);
+                    StringAssert.StartsWith(point + "@", feature(0, code + "W"));
+
+                    WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET CompleteStatus = N'竣工完结' WHERE ProjectCode = @p0", code);
+                    Assert.IsNull((string)Get("InsertProjcetEauipDataToGis?status=" + Q("竣工"))["statusCode"]);
+                    Assert.AreEqual("|1|1", feature(0, code + "W") + feature(1, code + "L") + "|" + WorkflowData.Scalar("SELECT gisDel FROM PROJECT_POINT_INFO WHERE ProjectCode = @p0", code)
+                        + "|" + WorkflowData.Scalar("SELECT gisDel FROM PROJECT_LINE_INFO WHERE ProjectCode = @p0", code));
+
+                    Assert.AreEqual("1000", (string)Get("InsertProjcetEauipDataToGis?status=" + Q("施工"))["statusCode"]);
+                    Assert.AreEqual("1002", (string)Get("UpdateProjcetEauipDataToGis?status=" + Q("施工"))["statusCode"]);
+                }
+                finally
+                {
+                    WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 5, Settings + 6);
+                }
+            }
+        }
+
+        /// <summary>
+        /// InsertProjcetEauipDataToGis at the design stage: the features of the design map (工程GIS数据维护配置/设计服务名, designnet)
+        /// whose 工程编号 is a design project's marked 设计中 in the class table of the design network's database (MPDB_FCLS's 设计管线,
+        /// MA9432 here), then 设计完成 once its design is done; another project's feature untouched.
+        /// </summary>
+        [Test]
+        public void ADesignProjectsFeaturesAreMarkedInTheDesignNetworkDatabase()
+        {
+            using (var map = new OldMapService("designnet"))
+            {
+                const string code = "GCFVDESIGN1";
+                WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", code);
+                WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9432");
+                WorkflowData.Execute("DROP TABLE IF EXISTS MA9432");
+                WorkflowData.Execute("CREATE TABLE MA9432 (OID int, 设计状态 nvarchar(50))");
+                WorkflowData.Execute("INSERT INTO MA9432 (OID) VALUES (1), (2)");
+                WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9432, N'设计管线')");
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'工程GIS数据维护配置', '', -1), (@p1, N'设计服务名', @p2, @p0)",
+                    Settings + 7, Settings + 8, map.Name);
+                try
+                {
+                    WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, AuditStatus) VALUES (@p0, N'设计入图', N'设计管理', N'待审核')", code);
+                    Assert.IsNull((string)Get("InsertProjcetEauipDataToGis?status=" + Q("设计"))["statusCode"]);
+                    Assert.AreEqual("设计中|", WorkflowData.Scalar("SELECT 设计状态 FROM MA9432 WHERE OID = 1") + "|" + WorkflowData.Scalar("SELECT 设计状态 FROM MA9432 WHERE OID = 2"));
+                    WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET DesignStatus = N'设计完成', AuditStatus = N'已审核' WHERE ProjectCode = @p0", code);
+                    Assert.IsNull((string)Get("InsertProjcetEauipDataToGis?status=" + Q("设计"))["statusCode"]);
+                    Assert.AreEqual("设计完成", WorkflowData.Scalar("SELECT 设计状态 FROM MA9432 WHERE OID = 1"));
+                }
+                finally
+                {
+                    WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 7, Settings + 8);
+                    WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", code);
+                }
+            }
+        }
+}
 }
