@@ -113,5 +113,23 @@ namespace CityInterface.Tests
                 Assert.That(V(refused, "statusCode"), Is.EqualTo("-0001"));
             }
         }
-    }
+    
+        /// <summary>GetArriveSum: a station's dispatched patrol tasks of the period summed (181's task statistics: points, arrived,
+        /// fed back; a task without its feedback total counts its points); a task not dispatched, or outside the period, counts nowhere.</summary>
+        [Test]
+        public void AStationsPatrolTasksArrivalsAreSummed()
+        {
+            string station = ProjectFlowData.Unique("站点_准点"), man = ProjectFlowData.Unique("巡线员");
+            int id = new Random(Guid.NewGuid().GetHashCode()).Next(5000000, 5999999);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, @p1, 2)", id, station);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", id, man);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", id);
+            foreach (object[] t in new[] { new object[] { "已派发", 10, 8, 5, 6 }, new object[] { "已派发", 4, 4, 2, 0 }, new object[] { "待派发", 7, 7, 7, 7 } })
+                WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK (Name, UserNames, Station, CheckState, IsExist, StartTime, EndTime, TotalSum, ArriveSum, FeedbackSum, TotalFBSum) " +
+                    "VALUES (N'准点', @p0, @p1, @p2, 1, '2031-05-01', '2031-05-02', @p3, @p4, @p5, @p6)", "," + man + ",", "," + station + ",", t[0], t[1], t[2], t[3], t[4]);
+            JToken sum = Json("OnePicture/GetArriveSum?startTime=2031-05-01&endTime=2031-05-31&station=" + Q(station));
+            Assert.That(string.Join("|", (int)sum["total"], (int)sum["arriveSum"], (int)sum["feedbackSum"], (int)sum["feedbackTotalNum"]), Is.EqualTo("14|12|7|10"));
+            Assert.That((int)Json("OnePicture/GetArriveSum?startTime=2031-06-01&endTime=2031-06-30&station=" + Q(station))["total"], Is.EqualTo(0));
+        }
+}
 }
