@@ -16,7 +16,7 @@ ALTER TABLE CIV_门户_企业信息表 ADD 释放原因 nvarchar(200) NULL;
 ALTER TABLE CIV_门户_企业信息表 ADD 请求释放时间 datetime NULL;
 ALTER TABLE CIV_门户_企业信息表 ADD 彻底释放时间 datetime NULL;
 GO
-ALTER TABLE CIV_门户_用户信息扩展表 ADD 认证发起人ID int NULL;
+ALTER TABLE CIV_门户_企业信息表 ADD 认证发起人ID int NULL;
 GO
 CREATE TABLE CIV_门户_第三方帐号表 (
     ID int IDENTITY(1,1) PRIMARY KEY,

@@ -33,3 +33,17 @@ CREATE TABLE BURST_ANALYZE_DISPLAY_CONFIG (
     DisplayFields nvarchar(1000),
     MobileDisplayFields nvarchar(1000)
 );
+
+-- CallCenterREST: the mobile feedback on the hotline's work orders (read, taken, arrived, handled), which its jobs write and read.
+CREATE TABLE CallCenter_Feedback (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    TaskID nvarchar(50),
+    Description nvarchar(500),
+    Picture nvarchar(1000),
+    NodeType int,
+    Reporter nvarchar(50),
+    ReporterID int,
+    ReportTime datetime,
+    Position nvarchar(100),
+    PreengageTime nvarchar(30)
+);

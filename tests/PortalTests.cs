@@ -158,5 +158,33 @@ namespace CityInterface.Tests
             Assert.That((string)taken["message"] + "," + taken["wxid"], Is.EqualTo("登录名称已被占用,wx067n"));
             Assert.That((string)Get(register.Replace("pt067new", Q("pt067|x")))["message"], Does.Contain("特殊字符"));
         }
+
+        [Test]
+        public void TheServiceAccountsMessagesAreRecordedAndPushedToFollowersAndAnUnknownOneStaysPending()
+        {
+            User(96707, "pt067w", "试用企业067");
+            WorkflowData.Execute("UPDATE FLOW_USERS SET wxid = 'o067a' WHERE 用户ID = 96707");
+            WorkflowData.Execute("DELETE FROM CIV_门户_消息推送中心表 WHERE 接收人标志 IN ('o067a', 'o067b')");
+            WorkflowData.Execute("DELETE FROM CIV_门户_企业信息表 WHERE 企业名称 = N'试用企业067'");
+            WorkflowData.Execute("INSERT INTO CIV_门户_企业信息表 (企业名称, 认证发起人ID, 试用到期时间) VALUES (N'试用企业067', 96707, @p0)", DateTime.Today.AddDays(3));
+            WorkflowData.Execute("INSERT INTO CIV_门户_消息推送中心表 (消息类型, 消息内容JSON串, 消息模板ID, 是否需要推送, 是否已推送, 推送平台, 接收人标志) VALUES (N'企业权限变更通知', '{}', 'T067', 1, 0, N'微信', 'o067b')");
+            var apis = new ThirdPartyApis();
+            apis.Tags["研发"] = new List<string> { "o067a" };
+            using (new SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                Site.Get("/VelroMex/ThreePartREST.svc/FWH/SaveToken?msg=" + apis.Token);
+                Assert.That(Site.Get(Service + "WHGZH/TestMsgCreate"), Is.EqualTo("\"\""));
+                Assert.That(Site.Get(Service + "WHGZH/ProbationEndTipMsg"), Is.EqualTo("\"\""));
+                Assert.That(WorkflowData.Scalar("SELECT count(*) FROM CIV_门户_消息推送中心表 WHERE 接收人标志 = 'o067a' AND 是否已推送 = 0"), Is.EqualTo(8));
+
+                string failed = JToken.Parse(Site.Get(Service + "WHGZH/MsgPush")).ToString();
+                object pending = WorkflowData.Scalar("SELECT ID FROM CIV_门户_消息推送中心表 WHERE 接收人标志 = 'o067b' AND 是否已推送 = 0");
+                Assert.That(failed, Does.Contain(pending + ":invalid openid"));
+                Assert.That(WorkflowData.Scalar("SELECT count(*) FROM CIV_门户_消息推送中心表 WHERE 接收人标志 = 'o067a' AND 是否已推送 = 1 AND 平台后台消息ID <> ''"), Is.EqualTo(8));
+                JObject trial = apis.Sent.Select(m => m.Value).Single(m => (string)m["data"]["first"]["value"] == "产品试用即将到期提醒！");
+                Assert.That((string)trial["data"]["keyword2"]["value"], Is.EqualTo(DateTime.Today.AddDays(3).ToString("yyyy-MM-dd")));
+                Assert.That((string)trial["template_id"], Is.EqualTo("YOUR_TEMPLATE_ID_SITE_NOTICE"));
+            }
+        }
     }
 }
