@@ -187,3 +187,12 @@ CREATE TABLE CIV_REPORT_PATROLSTATISTICS (
     ZJ_ZYA FLOAT,
     ZJ_ZYB FLOAT
 );
+
+-- The patrol statistics' pipes of each patrol area (PatrolStatis: the table conf/BelteRen/PatrolStatis.xml names).
+CREATE TABLE 巡检区域管线表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    区域ID int,
+    应巡管长 float,
+    材质 nvarchar(50),
+    压力级别 nvarchar(50)
+);

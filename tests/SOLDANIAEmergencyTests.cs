@@ -157,5 +157,54 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", Svc + "GetPatrolDeparts"))
                 Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
         }
+
+        [Test]
+        public void TheSentMessagesAreListedByTheMailServiceAndExportedAndAnUnknownNumberHasNone()
+        {
+            using (new SmsGateway("http://127.0.0.1:8120/").SendNote("/SOLDANIA/MailService.asmx"))
+            {
+                Assert.That(Result(Site.Get(Svc + "SendMail?content=" + Q("抢修通知306") + "&phones=13900306001,1390030600x&type=")), Is.EqualTo("true|提交成功：1条，失败：1条"));
+                XElement sent = XElement.Parse(Site.Get(Svc + "GetSendMailDetailResult?PageSize=10&PageIndex=1&Mobile=1390030600&BDate=&EDate=&Status=-1&type="));
+                Assert.That(Value(sent, "IsSuccess") + "|" + Value(sent, "Total"), Is.EqualTo("true|2"), sent.ToString());
+                Assert.That(sent.Descendants().Where(e => e.Name.LocalName == "SendMailNote").Select(e => Value(e, "Mobile") + ":" + Value(e, "Message") + ":" + Value(e, "Status")),
+                    Is.EqualTo(new[] { "13900306001:抢修通知306:成功", "1390030600x:抢修通知306:失败" }));
+                XElement taken = XElement.Parse(Site.Get(Svc + "GetSendMailDetailResult?PageSize=10&PageIndex=1&Mobile=1390030600&BDate=&EDate=&Status=0&type="));
+                Assert.That(Value(taken, "Total"), Is.EqualTo("1"));
+
+                XElement export = XElement.Parse(Site.Get(Svc + "ExportMailDetail?Mobile=1390030600&BDate=&EDate=&Status=-1&type=in"));
+                Assert.That(Value(export, "IsSuccess"), Is.EqualTo("true"), export.ToString());
+                Assert.That(Value(export, "string") ?? Value(export, "DataList"), Does.EndWith(".xlsx"));
+                Assert.That(Result(Site.Get(Svc + "GetSendMailDetailResult?PageSize=10&PageIndex=1&Mobile=13900306999&BDate=&EDate=&Status=-1&type=")), Is.EqualTo("false|查询发送短信详情为空"));
+            }
+        }
+
+        [Test]
+        public void ADepartmentsPatrolOverAPeriodIsWeightedByItsArrivalsOnItsAreasPipesAndAnEmptyPeriodHasNone()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 30602");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID = 30602");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (30602, N'巡检二队', 1, '1-30602', 1, 1, 0)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (30602, 30602)");
+            WorkflowData.Execute("DELETE FROM CIV_THREEPART_CONSTRUCTION WHERE 上报人ID = '30602'");
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTRUCTION (工程状态, 上报人ID, 上报时间, 是否存在) VALUES (N'已完工', '30602', '2024-05-10', 1), (N'施工中', '30602', '2024-06-10', 1), (N'施工中', '30602', '2024-08-10', 1)");
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE USERID = 30602");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANAREA (AREANAME) VALUES (N'统计区306')");
+            object area = WorkflowData.Scalar("SELECT MAX(ID) FROM PATROL_PLANAREA");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, AREAID) VALUES (N'统计计划306', @p0)", area);
+            WorkflowData.Execute("INSERT INTO PATROL_PLANFLOW (PLAN_ID, USERID) VALUES ((SELECT MAX(ID) FROM PATROL_PLANTBL), 30602)");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, USERID, TASKSTART, TASKEND, PLANLB, ARRIVE, ARRIVESUM) VALUES ((SELECT MAX(ID) FROM PATROL_PLANFLOW), 30602, '2024-05-02', '2024-05-03', 0, 9, 10)");
+            WorkflowData.Execute("INSERT INTO 巡检区域管线表 (区域ID, 应巡管长, 材质, 压力级别) VALUES (@p0, 2500, N'钢管', N'高压A'), (@p0, 1000, 'PE', N'低压')", area);
+
+            XElement period = XElement.Parse(Site.Get(Svc + "GetPatrolStatisData?departID=30602&reportStartMonth=2024-05&reportEndMonth=2024-06"));
+            Assert.That(Value(period, "team") + "|" + Value(period, "reportMonth"), Is.EqualTo("巡检二队|2024年5-6月"), period.ToString());
+            XElement construction = period.Elements().Single(e => e.Name.LocalName == "constructConData");
+            Assert.That(Value(construction, "Kgzs") + "|" + Value(construction, "Ywg") + "|" + Value(construction, "Wwg"), Is.EqualTo("2|1|1"));
+            XElement general = period.Elements().Single(e => e.Name.LocalName == "patrolGeneralData");
+            // 2.5 km of high pressure steel at 90% arrivals, 30 times; 1 km of low pressure PE, 4 times.
+            Assert.That(Value(general, "GG_Gy") + "|" + Value(general, "PE_Dy"), Is.EqualTo("67.5|3.6"));
+
+            XElement empty = XElement.Parse(Site.Get(Svc + "GetPatrolStatisData?departID=30602&reportStartMonth=2023-01&reportEndMonth=2023-02"));
+            Assert.That(Value(empty.Elements().Single(e => e.Name.LocalName == "constructConData"), "Kgzs") + Value(empty.Elements().Single(e => e.Name.LocalName == "patrolGeneralData"), "GG_Gy"), Is.Empty);
+        }
     }
 }
