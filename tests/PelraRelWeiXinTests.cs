@@ -275,5 +275,101 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM FLOWNODE WHERE 活动ID = @p0", survey);
             }
         }
+
+        private static readonly string Uploads = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(NUnit.Framework.TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+
+        /// <summary>Whether the file under the upload folder comes to hold the bytes (the program fetches it in a thread of its own).</summary>
+        private static bool Fetched(string path, byte[] bytes)
+        {
+            string file = System.IO.Path.Combine(Uploads, path.TrimStart('/'));
+            return System.Threading.SpinWait.SpinUntil(() =>
+            {
+                try { return System.IO.File.ReadAllBytes(file).SequenceEqual(bytes); }
+                catch (System.IO.IOException) { return false; }
+                catch (UnauthorizedAccessException) { return false; }
+            }, TimeSpan.FromMinutes(2));
+        }
+
+        /// <summary>
+        /// The pictures of an application's materials from the hall are fetched from its media host into the upload folder (the form
+        /// keeps their paths); ImgFetch fetches those of the hall's applications not fetched yet, but none outside the upload folder;
+        /// ImgFetchTest fetches its three pictures.
+        /// </summary>
+        [Test]
+        public void TheHallsPicturesAreFetchedFromItsMediaHostAndNoneOutsideTheUploadFolder()
+        {
+            string caseNo = Application("散户", "申报人", "报装资料录入");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装资料录入'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'报装资料录入', N'处理', N'户表报装资料录入')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装资料录入'");
+            int order = 0;
+            foreach (string field in new[] { "工单编号", "工程名称", "房屋及身份证件" })
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装资料录入', @p0, @p0, N'资料', N'文本', N'文本框', 0, 1, @p1)", field, ++order);
+            string hallCase = Application("散户", "申报人", "报装资料录入");
+            Execute("UPDATE 户表报装申请 SET 上报人名称 = N'微信公众号' WHERE 工单编号 = @p0", hallCase);
+            Execute("INSERT INTO 户表报装资料录入 (工单编号, 房屋及身份证件) VALUES (@p0, @p1)", hallCase, "B171_身份证" + Run + ".jpg,../../C171_越界" + Run + ".jpg");
+            var files = new Dictionary<string, byte[]>
+            {
+                ["a171/产权证" + Run + ".jpg"] = new byte[] { 1, 7, 1, 1 },
+                ["b171/身份证" + Run + ".jpg"] = new byte[] { 2, 7, 1, 2 },
+                ["qpgtmkba/产权证0__pPGTmKBa.jpg"] = new byte[] { 3 },
+                ["spgtmkba/身份证0__rPGTmKBa.jpg"] = new byte[] { 4 },
+                ["upgtmkba/身份证1__tPGTmKBa.jpg"] = new byte[] { 5 },
+            };
+            var asked = new List<string>();
+            try
+            {
+                using (new SmsGateway("http://*:8121/").MediaHost(files, asked))
+                {
+                    Assert.That(Post("WatermeterPojPlug?applyNo=" + caseNo, Values("工程名称", "微信图片" + Run, "房屋及身份证件", "A171_产权证" + Run + ".jpg")).Value, Is.Empty);
+                    string kept = (string)Scalar("SELECT 房屋及身份证件 FROM 户表报装资料录入 WHERE 工单编号 = @p0", caseNo);
+                    Assert.That(kept, Is.EqualTo("/微信公众号图片/" + caseNo + "/" + DateTime.Now.ToString("yyyyMMdd") + "/A171_产权证" + Run + ".jpg").Or.EqualTo("/微信公众号图片/" + caseNo + "/" + DateTime.Now.AddMinutes(-1).ToString("yyyyMMdd") + "/A171_产权证" + Run + ".jpg"));
+                    Assert.That(Fetched(kept, files["a171/产权证" + Run + ".jpg"]), Is.True);
+
+                    Assert.That(Get("ImgFetch").Value, Is.Empty);
+                    Assert.That(Fetched("B171_身份证" + Run + ".jpg", files["b171/身份证" + Run + ".jpg"]), Is.True);
+                    Assert.That(Get("ImgFetchTest").Value, Is.Empty);
+                    foreach (string name in new[] { "qPGTmKBa_产权证0__pPGTmKBa.jpg", "sPGTmKBa_身份证0__rPGTmKBa.jpg", "uPGTmKBa_身份证1__tPGTmKBa.jpg" })
+                        Assert.That(Fetched("/微信公众号图片/HBBZ-2019-0000847/20190830/" + name, files[name.Substring(0, 8).ToLower() + "/" + name.Substring(9)]), Is.True, name);
+                    lock (asked) Assert.That(asked.Any(a => a.Contains("越界")), Is.False, string.Join(",", asked));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM 户表报装资料录入 WHERE 工单编号 = @p0", hallCase);
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程' AND 节点名称 = N'报装资料录入'");
+            }
+        }
+
+        /// <summary>A second supply application's drawings from the hall are fetched from the addresses it gives into a folder of their own.</summary>
+        [Test]
+        public void ASecondSupplyApplicationsDrawingsAreFetchedFromTheHall()
+        {
+            const int flow = 95174;
+            Flow(flow, "无负压项目审批流程", "申报受理", "审核");
+            HallAccount();
+            Common(86322, "二供默认办结时限", "30");
+            Common(86323, "无负压默认办结时限", "20");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'无负压项目审批流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'无负压项目审批流程', N'申报受理', N'处理', N'北海_无负压项目审批事件工单表')");
+            var files = new Dictionary<string, byte[]> { ["d171/图纸" + Run + ".pdf"] = new byte[] { 9, 1, 7, 1 } };
+            try
+            {
+                using (new SmsGateway("http://*:8121/").MediaHost(files, new List<string>()))
+                {
+                    XElement reply = Post("TwoSuppliesWork_BH", Values("业务类型", "新建", "用户名称", "图纸小区" + Run, "项目名称", "图纸" + Run, "工程地址", "海景路9号", "加压方式", "无负压",
+                        "给排水施工图全套", "http://media.example/MEDIA/REALFILE/d171/图纸" + Run + ".pdf"));
+                    Assert.That(Field(reply, "errMsg"), Is.Empty, reply.ToString());
+                    string kept = (string)Scalar("SELECT 给排水施工图全套 FROM 北海_无负压项目审批事件工单表 WHERE 工单编号 = @p0", Field(reply, "applyNo"));
+                    Assert.That(kept, Does.StartWith("/微信公众号二供资料/").And.EndWith("/图纸" + Run + ".pdf"));
+                    Assert.That(Fetched(kept, files["d171/图纸" + Run + ".pdf"]), Is.True);
+                }
+            }
+            finally
+            {
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'无负压项目审批流程'");
+            }
+        }
     }
 }
