@@ -137,5 +137,31 @@ namespace CityInterface.Tests
             using (var response = Site.Send("GET", "/GeneralPorject/WebService.asmx/Nothing"))
                 Assert.AreNotEqual(HttpStatusCode.OK, response.StatusCode);
         }
+
+        [Test]
+        public void ReportedEventsGetTheWorkflowPlatformsBillsAndTheirStatesAndAnUnknownBillIsRefused()
+        {
+            string eventNo = "SJ026-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件名称, 事件类型, 事件内容, 事发地址, 上报人名称, 上报时间, 是否删除) VALUES (@p0, N'事件上报', N'漏水', N'管道漏水', N'海景路26号', N'巡检员026', '2026-01-02 08:00:00', 0)", eventNo);
+            var platform = new CityInterface.Stubs.WorkFlowPlatform();
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").WorkFlowWs("/workflow/services/WorkFlowWsService", platform))
+            {
+                var submitted = Burst("AgainSubmitFlowInfoOfEldeTor");
+                Assert.AreEqual("0000", Text(submitted, "statusCode"), submitted.OuterXml);
+                string bill = (string)WorkflowData.Scalar("SELECT 单据编号 FROM 巡检维修事件表 WHERE 事件编号 = @p0", eventNo);
+                JObject sent = platform.Bills[bill];
+                Assert.AreEqual("eventreportwork|漏水|海景路26号|巡检员026", sent["flowcode"] + "|" + sent["eventType"] + "|" + sent["eventIncidAddr"] + "|" + sent["eventReportName"]);
+
+                WorkflowData.Execute("UPDATE 巡检维修事件表 SET 事件状态 = N'待处理' WHERE 事件编号 = @p0", eventNo);
+                platform.Finished[bill] = "2026-01-03 09:00:00";
+                Assert.AreEqual("0000", Text(Burst("SyncPatrolTaskInfoOfEldeTor"), "statusCode"));
+                Assert.AreEqual("已处理|2026-01-03 09:00:00", WorkflowData.Scalar("SELECT 事件状态 + '|' + CONVERT(varchar(19), 更新时间, 120) FROM 巡检维修事件表 WHERE 事件编号 = @p0", eventNo));
+
+                WorkflowData.Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件名称, 事件状态, 单据编号) VALUES (@p0, N'事件上报', N'待处理', 'X026none')", eventNo + "x");
+                var refused = Burst("SyncPatrolTaskInfoOfEldeTor");
+                WorkflowData.Execute("DELETE FROM 巡检维修事件表 WHERE 事件编号 = @p0", eventNo + "x");
+                Assert.AreEqual("-0001|单据X026none不存在", Text(refused, "statusCode") + "|" + Text(refused, "errMsg"));
+            }
+        }
     }
 }

@@ -240,7 +240,7 @@ namespace CityServer.GeneralPorject {
         private System.Threading.SendOrPostCallback getProjectFinishListOperationCompleted;
         
         public WorkFlowWsService() {
-            this.Url = "http://192.168.1.103:8080/workflow/services/WorkFlowWsService.WorkFlowWsServiceHttpSoap11Endpoint/";
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["WorkFlowWsServiceUrl"] ?? "http://192.168.1.103:8080/workflow/services/WorkFlowWsService.WorkFlowWsServiceHttpSoap11Endpoint/";
         }
         
         public event getCheckMeterCompletedEventHandler getCheckMeterCompleted;
