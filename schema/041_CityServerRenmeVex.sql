@@ -130,5 +130,7 @@ CREATE TABLE 普查台账表 (
     GIS编号 nvarchar(50),
     道路名称 nvarchar(100),
     检查时间 datetime,
-    是否删除 int
+    是否删除 int,
+    -- the survey statistics' details (GetPCStatisticsDetailInfo) select and show a facility's layer
+    GIS图层 nvarchar(50)
 );

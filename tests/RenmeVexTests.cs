@@ -673,5 +673,131 @@ namespace CityInterface.Tests
             using (var response = Site.Send("POST", Service + "ReportCenter/QueryReportResult?schemeName=" + Q(scheme + "X") + "&userid=&orderWhere=", body, "application/x-www-form-urlencoded"))
                 Assert.That(Site.Read(response), Is.Empty);
         }
+
+        [Test]
+        public void AccountsAreExportedAndAnUnknownLedgerIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string table = "RV041出台账" + key, name = "RV041出台账名" + key;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 设施编号 nvarchar(50), GIS图层 nvarchar(50), 检查时间 datetime, 是否删除 int, 所属站点 nvarchar(100), 录入时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 检索字段集, 前端显示字段集) VALUES (@p0, @p1, '设施编号', '设施编号,检查时间')", name, table);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设施编号', '设施编号', '文本框'), (@p0, '检查时间', '检查时间', '日期')", table);
+                WorkflowData.Execute("INSERT INTO " + table + " (设施编号, GIS图层, 检查时间) VALUES ('FM-1', '阀门', '2026-03-05 10:00:00'), ('XF-1', '消火栓', '2026-03-06 10:00:00')");
+                XDocument export = XDocument.Parse(Site.Get(Service + "ExportAccountList?type=" + Q("阀门") + "&accountName=" + Q(name) + "&info=FM&dateFrom=&dateTo=&IDArrs=&sqlWhere=&faultState=&procesState="));
+                Assert.That(export.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("0000"), export.ToString());
+                Assert.That(export.Descendants().Last(e => e.Name.LocalName == "string").Value, Does.EndWith(".xlsx").Or.EndWith(".xls"));
+                XDocument refused = XDocument.Parse(Site.Get(Service + "ExportAccountList?type=&accountName=" + Q(name + "X") + "&info=&dateFrom=&dateTo=&IDArrs=&sqlWhere=&faultState=&procesState="));
+                Assert.That(refused.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.Not.EqualTo("0000"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+            }
+        }
+
+        [Test]
+        public void FaultAccountsArePagedAndExportedByTheirSchemesClausesAndABrokenViewIsRefused()
+        {
+            string scheme = "RV041故障页" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            const string rows = "select N'阀门' as 设施类别, 'FM-1' as 设施编号, '2026-03-05' as 上报时间, 'E1' as 事件编号 union all select N'消火栓', 'XF-1', '2026-03-06', 'E2' union all select N'阀门', 'FM-2', '2026-02-01', 'E3'";
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', @p1)", scheme, "select eve.设施类别, eve.设施编号, eve.上报时间 from (" + rows + ") eve where 1=1 {0}{1}{2}{3}{4}");
+            WorkflowData.Execute("INSERT INTO 报表视图子句配置表 (方案名, 视图名, 子句名, 表达式) VALUES (@p0, 'T', '1', @p1), (@p0, 'T', '2', @p2), (@p0, 'T', '3', @p3), (@p0, 'T', '4', @p4)",
+                scheme, " and eve.上报时间 >= '{value}'", " and eve.上报时间 <= '{value}'", " and eve.设施类别 = '{value}'", " and eve.设施编号 like '%{value}%'");
+            WorkflowData.Execute("INSERT INTO 报表视图配置表 (方案名, 视图名, 表达式) VALUES (@p0, 'T', 'select 设施类别 from RV041无此表 where 1=1 {0}{1}{2}{3}{4}')", scheme + "坏");
+            WorkflowData.Execute("INSERT INTO 报表视图子句配置表 (方案名, 视图名, 子句名, 表达式) VALUES (@p0, 'T', '1', ' and 1=1'), (@p0, 'T', '2', ' and 1=1')", scheme + "坏");
+            string query = "&userid=&orderWhere=" + Q("order by 设施编号") + "&dateFrom=2026-03-01&dateTo=&info=&type=" + Q("阀门,消火栓");
+            JToken page = Call("GET", "GetFaultAccountPageList?schemeName=" + Q(scheme) + query + "&pageSize=1&pageIndex=2&caseStatus=");
+            Assert.That((string)page["say"]["statusCode"], Is.EqualTo("0000"), page.ToString());
+            Assert.That((int)page["totalRcdNum"], Is.EqualTo(2));
+            Assert.That(page["getMe"].Single()["values"].Select(v => (string)v), Is.EqualTo(new[] { "消火栓", "XF-1", "2026-03-06" }));
+            Assert.That((string)Call("GET", "GetFaultAccountPageList?schemeName=" + Q(scheme + "坏") + query + "&pageSize=1&pageIndex=1&caseStatus=")["say"]["statusCode"], Is.EqualTo("-0001"));
+
+            XDocument export = XDocument.Parse(Site.Get(Service + "ExportFaultAccountList?schemeName=" + Q(scheme) + query + "&label=" + Q("故障") + "&tempId=&caseStatus="));
+            Assert.That(export.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("0000"), export.ToString());
+            Assert.That(export.Descendants().Last(e => e.Name.LocalName == "string").Value, Does.Contain("故障台账列表"));
+            XDocument broken = XDocument.Parse(Site.Get(Service + "ExportFaultAccountList?schemeName=" + Q(scheme + "坏") + "&userid=&orderWhere=&dateFrom=2026-03-01&dateTo=&info=&type=&label=x&tempId=&caseStatus="));
+            // The helper's query answers no table for a broken view, which the workbook refuses.
+            Assert.That(broken.Descendants().First(e => e.Name.LocalName == "statusCode").Value + "|" + broken.Descendants().First(e => e.Name.LocalName == "errMsg").Value, Is.EqualTo("0001|导出失败"));
+        }
+
+        [Test]
+        public void MaintenancePlansAreExportedTheirTasksCountedByStateAndListedByPostAndAnUnknownBusinessIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string biz = "RV041养护出" + key, account = "RV041养护出台账" + key, tasks = "RV041养护出任务" + key;
+            WorkflowData.Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), GIS图层 nvarchar(50), 坐标位置 varchar(100), 所属站点 nvarchar(50), 是否删除 int, 状态 nvarchar(20), 区域名称 nvarchar(50))");
+            WorkflowData.Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 计划类型 nvarchar(20), 开始时间 datetime, 结束时间 datetime, 审核状态 nvarchar(20), " +
+                "任务养护人 nvarchar(50), 养护人ID varchar(20), 是否存在 int, 反馈ID int, 延期时间 varchar(20), 完成时间 datetime, 所属站点 nvarchar(50))");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 台账字段集, 任务字段集, 任务显示字段集, 任务编码前缀) VALUES (@p0, @p1, @p2, N'设备名称', N'设备名称,GIS编号', N'任务编号', N'任务编号,设备名称', 'RVT')", biz, account, tasks);
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (@p0, '设备名称', '设备名称', '文本框'), (@p0, 'GIS编号', 'GIS编号', '文本框'), (@p1, '任务编号', '任务编号', '文本框')", account, tasks);
+                WorkflowData.Execute("INSERT INTO " + account + " (设备名称, GIS编号, GIS图层, 坐标位置, 区域名称) VALUES (N'栓1', 'RVY1', N'消防栓', '1,1', N'东区'), (N'栓2', 'RVY2', N'消防栓', '2,2', N'西区')");
+                WorkflowData.Execute("INSERT INTO " + tasks + " (任务编号, 计划ID, 开始时间, 审核状态, 是否存在) SELECT 'RVT-' + GIS编号, ID, '2026-03-05 09:00:00', N'待审核', 1 FROM " + account);
+                XDocument export = XDocument.Parse(Site.Get(Service + "Maintenance/0/ExportScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz) + "&area=" + Q("东区")));
+                Assert.That(export.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("0000"), export.ToString());
+                Assert.That(export.Descendants().Last(e => e.Name.LocalName == "string").Value, Does.EndWith(".xlsx").Or.EndWith(".xls"));
+
+                XDocument states = XDocument.Parse(Site.Get(Service + "Maintenance/0/GetTaskBoxStateNumForXFS?pageSize=10&pageIndex=1&notStartTime=0&bizName=" + Q(biz)));
+                Assert.That(states.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.EqualTo("0000"), states.ToString());
+
+                string posted = Site.Post(Service + "Maintenance/0/ScheduleTasks", "pageSize=10&pageIndex=1&notStartTime=0&bizName=" + Q(biz) + "&taskInfo=RVY2", "application/x-www-form-urlencoded");
+                Assert.That(XDocument.Parse(posted).Descendants().Where(e => e.Name.LocalName == "GisCode").Select(e => e.Value), Is.EqualTo(new[] { "RVY2" }), posted);
+                XDocument refused = XDocument.Parse(Site.Get(Service + "Maintenance/0/ExportScheduleList?pageSize=10&pageIndex=1&bizName=" + Q(biz + "X")));
+                Assert.That(refused.Descendants().First(e => e.Name.LocalName == "statusCode").Value, Is.Not.EqualTo("0000"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + account);
+                WorkflowData.Execute("DROP TABLE " + tasks);
+                WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 IN (@p0, @p1)", account, tasks);
+            }
+        }
+
+        [Test]
+        public void SurveyStatisticsDetailsListAnAreasProblemsOfAStateAndLayer()
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410110 AND 410119");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410110, '普查统计配置', '', -1)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410111, '统计设备图层', 'RV041阀门,RV041消防栓', 410110)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410112, '阀门图层', 'RV041阀门', 410110)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410113, '消防栓图层', 'RV041消防栓', 410110)");
+            string road = "RV041详路" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, IsExist) VALUES (@p0, 1)", road + "片");
+            object parent = WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE Name = @p0", road + "片");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (Name, ParentID, IsExist) VALUES (@p0, @p1, 1)", road, parent);
+            string[] layers = { "RV041阀门", "RV041消防栓", "RV041阀门" }, states = { "已处理", "已处理", "未处理" };
+            for (int i = 0; i < 3; i++)
+            {
+                WorkflowData.Execute("INSERT INTO 普查台账表 (GIS编号, 道路名称, GIS图层, 检查时间) VALUES (@p0, @p1, @p2, '2026-03-04 09:00:00')", road + i, road, layers[i]);
+                WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (GIS编号, GIS图层, 事件状态, 上报时间) VALUES (@p0, @p1, @p2, '2026-03-05 09:00:00')", road + i, layers[i], states[i]);
+            }
+            // The survey ledger whose shown fields the details take.
+            WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = N'普查台账'");
+            WorkflowData.Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 检索字段集, 前端显示字段集) VALUES (N'普查台账', N'普查台账表', 'GIS编号', 'GIS编号,道路名称')");
+            WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'普查台账表'");
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 形态) VALUES (N'普查台账表', 'GIS编号', 'GIS编号', '文本框'), (N'普查台账表', '道路名称', '道路名称', '文本框')");
+            try
+            {
+                Func<string, string, string[]> codes = (state, type) => Call("GET", "GetPCStatisticsDetailInfo?parentID=" + parent + "&areaType=&dateFrom=2026-03-01&dateTo=2026-03-31&areaName=" + Q(road) + "&state=" + state + "&type=" + Q(type) + "&pageSize=10&pageIndex=1")["getMe"]
+                    .Select(r => (string)r["WebRow"][0]["FieldValue"]).OrderBy(c => c).ToArray();
+                Assert.That(codes("1", "阀门"), Is.EqualTo(new[] { road + "0" }));
+                Assert.That(codes("0", "阀门"), Is.EqualTo(new[] { road + "2" }));
+                Assert.That(codes("1", "消防栓"), Is.EqualTo(new[] { road + "1" }));
+                Assert.That(codes("", ""), Is.EqualTo(new[] { road + "0", road + "1", road + "2" }));
+                JToken none = Call("GET", "GetPCStatisticsDetailInfo?parentID=" + parent + "&areaType=&dateFrom=2026-04-01&dateTo=2026-04-30&areaName=" + Q(road) + "&state=&type=&pageSize=10&pageIndex=1");
+                Assert.That((int)none["totalRcdNum"], Is.EqualTo(0));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410110 AND 410119");
+                WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = N'普查台账'");
+            }
+        }
     }
 }

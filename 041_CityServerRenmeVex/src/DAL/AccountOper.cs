@@ -753,8 +753,7 @@ namespace CityServer.RenmeVex.DAL
             }
             if (!string.IsNullOrWhiteSpace(orderWhere))
             {
-                schemeStr = $"select * from ({schemeStr})s @orderWhere";
-                pm.Add(DbParam.New("orderWhere", orderWhere));
+                schemeStr = $"select * from ({schemeStr})s " + orderWhere;
             }
             dt = DatabaseHelper.Instance.ExecuteDataTable(schemeStr, out errMsg, pm);
             if (!string.IsNullOrWhiteSpace(errMsg))

@@ -467,7 +467,7 @@ namespace CityServer.RenmeVex.DAL
             if (!string.IsNullOrWhiteSpace(layerInfo))
             {
                 List<string> layers = layerInfo.Split(',').ToList();
-                sql += " and GIS图层 in ('"+ string.Join("','", layers) + "')";
+                sql += " and t.GIS图层 in ('"+ string.Join("','", layers) + "')";
             }
 
             string errMsg = null;
