@@ -116,5 +116,41 @@ namespace CityInterface.Tests
             Assert.That((string)Get("ExportDispatchInfo?dateFrom=2031-09-01&dateTo=2031-09-03&dept=")["getMe"].First(), Does.Contain(code));
             Assert.That(Get("GetMaintainDept")["getMe"].Select(d => (string)d), Does.Contain("审核岗"), "测试乙's unit");
         }
+
+        /// <summary>
+        /// The event overview unions the main tables of every configured event that is reported and not started from the box (no
+        /// business filter before the union), so the test's configuration is the only one while it runs; a configured main table
+        /// without the events' columns (事件类型) fails the overview.
+        /// </summary>
+        [Test]
+        public void TheEventOverviewListsCountsAndExportsEveryConfiguredEventAndATableWithoutTheEventColumnsFailsIt()
+        {
+            const string biz = "E167总览", evt = "E167总览事件", bare = "E167无类型表";
+            Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0; DELETE FROM 巡检维修事件表 WHERE 事件名称 = @p1", biz, evt);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('E167O', @p0, @p1, N'巡检维修事件表', N'事发地址', N',业务系统', 0, 1)", biz, evt);
+            Execute("INSERT INTO 巡检维修事件表 (事件名称, 事件编号, 事件状态, 事件类型, 事发地址, 上报人名称, 处理站点, 上报时间, 更新时间) VALUES " +
+                "(@p0, 'E167O-1', N'待处理', N'漏水', N'北路1号', N'报修员167', N'站点_E167', '2031-11-01 08:00:00', '2031-11-01 08:00:00'), " +
+                "(@p0, 'E167O-2', N'已处理', N'爆管', N'北路2号', N'报修员167', N'站点_E167', '2031-11-02 08:00:00', '2031-11-02 08:00:00')", evt);
+            Execute("UPDATE 工单事件配置表 SET 是否上报 = 是否上报 + 1000 WHERE 是否上报 = 1 AND 业务类型 <> @p0", biz);
+            try
+            {
+                string query = "userID=&station=&businessType=" + Uri.EscapeDataString(biz) + "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sysType=" + Uri.EscapeDataString("业务系统");
+                JObject list = Get("GetEventOverviewWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&sameStation=&" + query);
+                Assert.That(list["getMe"].Select(e => (string)e["EventCode"] + "/" + (string)e["EventType"] + "/" + (string)e["Summary"]), Is.EqualTo(new[] { "E167O-2/爆管/北路2号", "E167O-1/漏水/北路1号" }), list.ToString());
+                JObject counts = Get("GetEventOverviewStateNum_EVLENOR?" + query);
+                Assert.That(counts["getMe"].Select(c => (string)c["Status"] + "/" + (string)c["Num"]), Does.Contain("待处理/1").And.Contain("已处理/1"), counts.ToString());
+                Assert.That((string)Get("ExportEventOverviewInfo_EVLENOR?sortFields=" + Uri.EscapeDataString("上报时间") + "&direction=desc&" + query)["getMe"].First(), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+
+                Execute("CREATE TABLE " + bare + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 nvarchar(50))");
+                Execute("INSERT INTO 工单事件配置表 (业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES (@p0, N'E167无类型事件', @p1, '', N',业务系统', 0, 1)", biz, bare);
+                Assert.That((string)Get("GetEventOverviewWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&sameStation=&" + query)["say"]["statusCode"], Is.EqualTo("1004"));
+            }
+            finally
+            {
+                Execute("UPDATE 工单事件配置表 SET 是否上报 = 是否上报 - 1000 WHERE 是否上报 > 1000");
+                Execute("DELETE FROM 工单事件配置表 WHERE 业务类型 = @p0", biz);
+                Execute("IF OBJECT_ID(N'" + bare + "') IS NOT NULL DROP TABLE " + bare);
+            }
+        }
     }
 }
