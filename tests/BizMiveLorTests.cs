@@ -353,5 +353,15 @@ namespace CityInterface.Tests
             Assert.That(Call("SetPDA2CaseFinish?caseNo=" + alone + "&opinion=x"), Is.Empty);
             Assert.That(WorkflowData.Scalar("SELECT 工单状态 FROM CIV_GD_WX_CASELIST WHERE ID = @p0", other).ToString(), Is.EqualTo("3"));
         }
+
+        /// <summary>A batch return to the crews (BateBack2PDA) is refused without orders or without its selection, before the
+        /// closing module (OffGD, which no file holds) is asked.</summary>
+        [Test]
+        public void ABatchReturnIsRefusedWithoutASelectionOfOrders()
+        {
+            Func<string, string> post = body => XElement.Parse(Site.Post(Svc + "BateBack2PDA", body)).Value;
+            Assert.That(post("{\"idArr\":[],\"opinion\":\"x\",\"uid\":1,\"level\":1}"), Does.EndWith("请至少勾选一个单子"));
+            Assert.That(post("{\"opinion\":\"x\",\"uid\":1,\"level\":1}"), Does.EndWith("参数错误"));
+        }
     }
 }
