@@ -880,5 +880,23 @@ namespace CityInterface.Tests
                 Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
             }
         }
+
+        [Test]
+        public void FilesNOCreateNumbersTheUsersOfACaseWithoutAFileNumberFromTheTablesSequence()
+        {
+            string caseNo = "FNO-" + Run;
+            if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 表数据序列标识表 WHERE 表名 = N'户表报装用户水表表'")) == 0)
+                Execute("INSERT INTO 表数据序列标识表 (表名, 序列号) VALUES (N'户表报装用户水表表', 100)");
+            int last = Convert.ToInt32(Scalar("SELECT 序列号 FROM 表数据序列标识表 WHERE 表名 = N'户表报装用户水表表'"));
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称, 档案编号) VALUES (@p0, N'甲', NULL), (@p0, N'乙', 'FNO-9'), (@p0, N'丙', NULL)", caseNo);
+
+            XElement reply = Get("FilesNOCreate?table=" + Q("户表报装用户水表表") + "&caseNo=" + caseNo + "&sortKey=ID&order=-1");
+            Assert.That(Items(reply).Single().Value + "|" + Status(reply), Is.EqualTo("2|0000"));
+            string numbers = "SELECT 档案编号 FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 用户名称 = @p1";
+            Assert.That(Scalar(numbers, caseNo, "甲") + "," + Scalar(numbers, caseNo, "乙") + "," + Scalar(numbers, caseNo, "丙"), Is.EqualTo((last + 1) + ",FNO-9," + (last + 2)));
+            Assert.That(Convert.ToInt32(Scalar("SELECT 序列号 FROM 表数据序列标识表 WHERE 表名 = N'户表报装用户水表表'")), Is.EqualTo(last + 2));
+
+            Assert.That(Status(Get("FilesNOCreate?table=" + Q("无序列表" + Run) + "&caseNo=" + caseNo + "&sortKey=&order=")), Is.EqualTo("1001"));
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -123,6 +125,47 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO CIV_GD_WX_FEEDBACK (维修部门, 分派时间) VALUES (N'维修032', '2044-05-01')");
             JToken cases = Get("Manage/GetCaseStatistic?stations=" + Q("维修032") + range)["getMe"].Single();
             Assert.That((string)cases["statName"] + cases["count"], Is.EqualTo("维修0321"));
+        }
+
+        [Test]
+        public void LargeUsersOfTheMeterWebServiceBecomeScadaStationsWithTheirSensorsReadingsAndHistory()
+        {
+            if (Convert.ToInt32(WorkflowData.Scalar("select count(*) from SYSDATADICTIONARY where NODENAME = '汇中Webservice接口配置'")) == 0)
+            {
+                string node = "insert into SYSDATADICTIONARY(NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) values(@p0, @p1, @p2, @p3, 1)";
+                WorkflowData.Execute(node, 8600, "汇中Webservice接口配置", "", -1);
+                WorkflowData.Execute(node, 8601, "地址", "http://127.0.0.1:8120/hzmeter/InterfaceMethods", 8600);
+            }
+            string code = "HZ" + Guid.NewGuid().ToString("N").Substring(0, 8), hz = "hz_" + code;
+            var large = new SmsGateway.WaterMeter { MeterCode = code, UserName = "大户" + code, UserAddress = "东路1号", UserType = "13000002" };
+            var home = new SmsGateway.WaterMeter { MeterCode = code + "R", UserName = "居民", UserAddress = "西路2号", UserType = "11000001" };
+            foreach (var r in new[] { new { At = new DateTime(2031, 7, 4, 8, 30, 0), Z = 101, Flow = "2.5" }, new { At = new DateTime(2031, 7, 4, 8, 45, 0), Z = 105, Flow = "3" } })
+            {
+                large.Readings.Add(new KeyValuePair<DateTime, double>(r.At, r.Z - 1));
+                large.Values[r.At] = new JObject { ["timeFlow"] = r.Flow, ["zCumFlow"] = r.Z.ToString(), ["fCumFlow"] = "1", ["press"] = "0.3" };
+            }
+            home.Readings.Add(new KeyValuePair<DateTime, double>(new DateTime(2031, 7, 4, 8, 30, 0), 7));
+            WorkflowData.Execute("DROP TABLE IF EXISTS HIS20310704; CREATE TABLE HIS20310704 (ID int, SensorID nvarchar(50), PV float, PT datetime)");
+            string real = "select LastValue from SensorRealTime where SensorID = @p0";
+            using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new[] { large, home }, true))
+            {
+                JObject synced = Get("SynHZFlowData2?days=&from=" + Q("2031-07-04 00:00:00") + "&to=" + Q("2031-07-05 00:00:00"));
+                Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), synced.ToString());
+                object station = WorkflowData.Scalar("select ID from station where ExternalID = @p0 and StationTypeID = 1", hz);
+                Assert.That(WorkflowData.Scalar("select Name from station where ID = @p0", station), Is.EqualTo("大户" + code));
+                Assert.That(WorkflowData.Scalar("select count(*) from station where ExternalID = @p0", hz + "R"), Is.EqualTo(0));
+                Assert.That(WorkflowData.Scalar("select count(*) from sensor where StationID = @p0", station), Is.EqualTo(5));
+                Assert.That(Convert.ToDouble(WorkflowData.Scalar(real, hz + "_累计流量")) + "|" + WorkflowData.Scalar(real, hz + "_瞬时流量"), Is.EqualTo("104|3"));
+                Assert.That(WorkflowData.Scalar("select count(*) from HIS20310704 where SensorID like @p0", hz + "%"), Is.EqualTo(10));
+
+                DateTime now = new DateTime(2031, 7, 4, 9, 10, 0);
+                large.Readings.Add(new KeyValuePair<DateTime, double>(now, 110));
+                large.Values[now] = new JObject { ["timeFlow"] = "4", ["zCumFlow"] = "111", ["fCumFlow"] = "1", ["press"] = "0.35" };
+                Assert.That((string)Get("SynHZFlowData")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(Convert.ToDouble(WorkflowData.Scalar(real, hz + "_累计流量")) + "|" + WorkflowData.Scalar(real, hz + "_压力"), Is.EqualTo("110|0.35"));
+            }
+            using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new[] { home }, true))
+                Assert.That((string)Get("SynHZFlowData2?days=1&from=&to=")["statusCode"], Is.EqualTo("-1010"));
         }
     }
 }

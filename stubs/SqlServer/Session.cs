@@ -238,6 +238,8 @@ sealed partial class Session
         {
             try
             {
+                if (s.When != null && !Exists(s.When, parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("assign ")) { Assign(s, parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("browse ")) { browse = s.Transaction == "browse on"; w.Done(done, TokenWriter.DoneMore, 0); continue; }
@@ -359,6 +361,25 @@ sealed partial class Session
                 for (int i = 0; i < row.Length; i++) cmd.Parameters.AddWithValue("$p" + i, ForSqlite(row[i]));
                 cmd.ExecuteNonQuery();
             }
+        }
+    }
+
+    /// <summary>DECLARE, SET and SELECT of variables (TSql: "assign @a,@b" with the SELECT of their values): the values of the
+    /// query's last row, kept with the batch's parameters; a query without rows leaves them as they were.</summary>
+    void Assign(Statement s, Dictionary<string, object> parameters)
+    {
+        var (_, conn, t) = Target();
+        lock (conn)
+        {
+            using var cmd = conn.CreateCommand();
+            cmd.Transaction = t;
+            cmd.CommandText = s.Sql;
+            foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+            var names = s.Transaction.Substring(7).Split(',');
+            foreach (var n in names.Where(n => !parameters.ContainsKey(n))) parameters[n] = null;
+            using var reader = cmd.ExecuteReader();
+            while (reader.Read())
+                for (int i = 0; i < names.Length; i++) parameters[names[i]] = reader.IsDBNull(i) ? null : reader.GetValue(i);
         }
     }
 

@@ -17,8 +17,8 @@ readonly record struct Tok(T Type, string Text)
     public override string ToString() => Text;
 }
 
-/// <summary>One statement for SQLite, or a transaction verb the session handles itself.</summary>
-sealed record Statement(string Sql, string Transaction = null);
+/// <summary>One statement for SQLite, or a transaction verb the session handles itself; When, a query that must find a row for it to run (IF).</summary>
+sealed record Statement(string Sql, string Transaction = null, string When = null);
 
 static class TSql
 {
@@ -125,6 +125,12 @@ static class TSql
             if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("if") || t.Is("declare") || t.Is("create") || t.Is("alter") || t.Is("drop")))
             { result.Add(cur); cur = new(); afterValues = false; }
+            // DECLARE @v ... and SET @v = ... (a batch's variables, 170's numbering): a DECLARE starts a new statement, and so does, after
+            // either of them, another statement; so does SET @v after an UPDATE's own SET, an INSERT or a DELETE.
+            if (depth == 0 && block == 0 && head.Count > 0 && t.Type == T.Word && (t.Is("declare") ||
+                (head[0].Is("declare") || head[0].Is("set") && head.Count == 2 && head[1].Type == T.Param) && VariableStatementStarts.Any(t.Is) ||
+                t.Is("set") && Next(toks, i + 1) is int sv && toks[sv].Type == T.Param && (head[0].Is("insert") || head[0].Is("delete") || head[0].Is("update") && cur.Any(x => x.Is("set")))))
+            { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if") ||
                  t.Is("save") || t.Is("commit") || t.Is("rollback") || t.Is("begin")))
@@ -155,6 +161,8 @@ static class TSql
         return toks.GetRange(b + 1, Math.Max(0, Math.Min(e, toks.Count) - b - 1));
     }
     static readonly string[] StatementStarts = { "create", "if", "insert", "update", "delete", "merge", "select", "drop", "alter" };
+    static readonly string[] VariableStatementStarts = { "select", "insert", "update", "delete", "merge", "set", "if", "exec", "execute", "commit", "rollback" };
+    static int conditions;
 
     /// <summary>Translates one batch; null statements are T-SQL the stand-in can leave out (SET options, USE, PRINT).</summary>
     public static List<Statement> Translate(string batch)
@@ -263,6 +271,49 @@ static class TSql
                 if (second.Is("not") || then.Count < 3 || !then[0].Is("drop") || !then[1].Is("table"))
                     throw new NotSupportedException("IF EXISTS " + Join(stmt));
                 result.AddRange(Translate("DROP TABLE IF EXISTS " + Join(then.Skip(2))));
+                continue;
+            }
+            // IF condition statement|BEGIN ... END [ELSE ...] (170's numbering: IF @sumError = 0 BEGIN COMMIT ... END ELSE BEGIN ROLLBACK ... END):
+            // the condition is taken once into a variable of its own, and each statement of a branch runs when it holds (or not, for the ELSE).
+            if (first.Is("if"))
+            {
+                int at = 1, depth = 0;
+                for (; at < words.Count && !(depth == 0 && (words[at].Is("begin") || VariableStatementStarts.Concat(StatementStarts).Any(words[at].Is) || words[at].Is("declare"))); at++)
+                    depth += words[at].IsOp("(") ? 1 : words[at].IsOp(")") ? -1 : 0;
+                if (at == 1 || at == words.Count) throw new NotSupportedException("IF " + Join(stmt));
+                string flag = "@tsql_if" + Interlocked.Increment(ref conditions);
+                result.AddRange(Translate("SET " + flag + " = CASE WHEN " + string.Join(" ", words.Skip(1).Take(at - 1).Select(x => x.Text)) + " THEN 1 ELSE 0 END"));
+                var branch = Unwrap(stmt.Skip(stmt.IndexOf(words[at])).ToList(), out var otherwise);
+                if (otherwise == null && !words[at].Is("begin"))
+                {
+                    int block = 0, el = -1;
+                    for (int k = 0; k < branch.Count && el < 0; k++)
+                        if (branch[k].Is("case") || branch[k].Is("begin")) block++;
+                        else if (branch[k].Is("end")) block--;
+                        else if (block == 0 && branch[k].Is("else")) el = k;
+                    if (el > 0) { otherwise = branch.Skip(el + 1).ToList(); branch = branch.Take(el).ToList(); }
+                }
+                foreach (var (part, holds) in new[] { (branch, "1"), (otherwise ?? new List<Tok>(), "0") })
+                    foreach (var st in part.Any(x => x.Type != T.Space) ? Translate(Join(part)) : new List<Statement>())
+                        result.Add(st with { When = "SELECT 1 WHERE " + flag + " = " + holds + (st.When == null ? "" : " AND EXISTS (" + st.When + ")") });
+                continue;
+            }
+            // DECLARE @a type [= expr], ..., SET @a = expr and SELECT @a = expr, ... [FROM ...]: the batch's variables, kept by the session
+            // with its parameters (Session.Assign): the SELECT of the expressions, its last row's values assigned (a DECLARE without one: NULL).
+            if (first.Is("declare") && second.Type == T.Param || first.Is("set") && second.Type == T.Param ||
+                first.Is("select") && second.Type == T.Param && words.Count > 2 && words[2].IsOp("=") && !second.Text.StartsWith("@@"))
+            {
+                int from = words.Count, depth = 0;
+                for (int k = 1; k < words.Count && from == words.Count; k++)
+                    if (words[k].IsOp("(")) depth++;
+                    else if (words[k].IsOp(")")) depth--;
+                    else if (depth == 0 && first.Is("select") && (words[k].Is("from") || words[k].Is("where") || words[k].Is("order") || words[k].Is("group"))) from = k;
+                var items = Args(words.Take(from).Prepend(new Tok(T.Op, "(")).Append(new Tok(T.Op, ")")).ToList(), 1, from + 1);
+                if (items.Any(x => x[0].Type != T.Param || first.Is("declare") && x.Any(y => y.Is("table") || y.Is("cursor")))) throw new NotSupportedException("variables " + Join(stmt));
+                var values = items.Select(x => x.FindIndex(y => y.IsOp("=")) is int eq && eq > 0 ? string.Join(" ", x.Skip(eq + 1).Select(y => y.Text)) : "NULL");
+                var query = Translate("SELECT " + string.Join(", ", values) + " " + string.Join(" ", words.Skip(from).Select(x => x.Text)));
+                if (query.Count != 1 || query[0].Sql == null) throw new NotSupportedException("variables " + Join(stmt));
+                result.Add(new Statement(query[0].Sql, "assign " + string.Join(",", items.Select(x => x[0].Text.ToLowerInvariant()))));
                 continue;
             }
             // CREATE TYPE t AS TABLE (columns) and DROP TYPE t: a table type, kept as the empty table tsql_type_t, whose columns a
@@ -541,7 +592,8 @@ static class TSql
         List<Tok> Spaced(IEnumerable<Tok> toks)
         {
             var r = new List<Tok>();
-            foreach (var t in toks) { if (r.Count > 0 && !t.IsOp(".") && !r[^1].IsOp(".")) r.Add(sp); r.Add(t); }
+            // A function's name stays next to its '(' (abs(CHECKSUM(NEWID())) % n: an operand of the arithmetic, see Operand).
+            foreach (var t in toks) { if (r.Count > 0 && !t.IsOp(".") && !r[^1].IsOp(".") && !(t.IsOp("(") && r[^1].Type == T.Word && !Keywords.Contains(r[^1].Text))) r.Add(sp); r.Add(t); }
             return r;
         }
         var update = new List<Tok>();
@@ -947,6 +999,8 @@ static class TSql
             var t = toks[i];
             if (t.Type == T.Param && (t.Text.Equals("@@identity", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("last_insert_rowid()")); continue; }
             if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
+            // @@ERROR: the stand-in ends the batch at a failed statement, so the statements that read it follow none.
+            if (t.Type == T.Param && (t.Text.Equals("@@error", StringComparison.OrdinalIgnoreCase))) { r.Add(new Tok(T.Num, "0")); continue; }
             if (t.Is("current_timestamp") && !(Next(toks, i + 1) is int p0 && toks[p0].IsOp("("))) { r.AddRange(Tokenize("getdate()")); continue; }
             // COLLATE Chinese_PRC_CI_AS: a SQL Server collation, case-insensitive (_CI) or not, is SQLite's NOCASE or BINARY.
             if (t.Is("collate") && Next(toks, i + 1) is int coll && toks[coll].Type == T.Word && toks[coll].Text.Contains('_') && !toks[coll].Text.StartsWith("tsql_"))
@@ -1506,6 +1560,8 @@ static class TSql
         c.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        // CHECKSUM(x): an int hash of the value (032's random places: abs(CHECKSUM(NEWID())) % n).
+        c.CreateFunction<object, object>("checksum", v => v == null ? null : (long)Convert.ToString(v, CultureInfo.InvariantCulture).Aggregate(-2128831035, (h, ch) => unchecked((h ^ ch) * 16777619)), true);
         c.CreateFunction<object, object, object>("tsql_add", Add, true);
         c.CreateFunction<string, string>("tsql_objname", s => s == null ? null : s.Split('.').Last().Trim('[', ']', '"'), true);
         c.CreateFunction<object, int, string>("tsql_datestyle", DateStyle, true);
