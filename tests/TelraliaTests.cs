@@ -312,5 +312,28 @@ namespace CityInterface.Tests
                 Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
             }
         }
+
+        [Test]
+        public void SyncSensorAlertHistoryReplaysYesterdaysReadingsIntoTheAlarms()
+        {
+            string table = "HIS" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd"), day = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            // Without yesterday's day table the job has no readings to replay.
+            if (WorkflowData.Scalar("SELECT name FROM sysobjects WHERE name = @p0", table) == null)
+                Assert.That((string)Get("SyncSensorAlertHistory")["statusCode"], Is.EqualTo("-1001"));
+            object type = WorkflowData.Scalar("SELECT ID FROM SensorType WHERE Name = N'管网压力'")
+                ?? WorkflowData.Scalar("INSERT INTO SensorType (Name, Unit) VALUES (N'管网压力', 'MPa'); SELECT SCOPE_IDENTITY()");
+            string high = new Random().Next(100000000, 900000000).ToString(), calm = (int.Parse(high) + 1).ToString();
+            foreach (string sensor in new[] { high, calm })
+                WorkflowData.Execute("INSERT INTO Sensor (ID, Name, SensorTypeID, Uplimit, Lowlimit, 是否停用) VALUES (@p0, N'压力017', @p1, 0.5, 0.2, 0)", sensor, Convert.ToInt32(type));
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS " + table + " (SensorID nvarchar(50), PT datetime, PV float)");
+            WorkflowData.Execute("INSERT INTO " + table + " (SensorID, PT, PV) VALUES (@p0, @p2, 0.3), (@p0, @p3, 0.7), (@p0, @p4, 0.3), (@p1, @p2, 0.3)", high, calm, day + " 01:00:00", day + " 02:00:00", day + " 03:00:00");
+            // The job takes each sensor's latest alarm into a table whose value, flag and limit may not be empty.
+            WorkflowData.Execute("UPDATE SensorAlertHistory SET Value = ISNULL(Value, 0), Flag = ISNULL(Flag, '0'), LimitValue = ISNULL(LimitValue, 0) WHERE Value IS NULL OR Flag IS NULL OR LimitValue IS NULL");
+
+            JToken synced = Get("SyncSensorAlertHistory");
+            Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), (string)synced["errMsg"]);
+            Assert.That(WorkflowData.Scalar("SELECT CONVERT(varchar(10), Flag) + '/' + CONVERT(varchar(10), LimitValue) FROM SensorAlertHistory WHERE SensorID = @p0 AND EndTime IS NOT NULL", high), Is.EqualTo("1/0.5"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM SensorAlertHistory WHERE SensorID = @p0", calm), Is.EqualTo(0));
+        }
     }
 }
