@@ -84,5 +84,55 @@ namespace CityInterface.Tests
             Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("true"));
             Assert.That(Value(Get(oper + "delete&geometry="), "IsSuccess"), Is.EqualTo("false"));
         }
+
+        /// <summary>The users of a reply's UserList, each as its fields.</summary>
+        private static string[] Users(XElement reply, string field)
+        {
+            return reply.Descendants().Where(e => e.Name.LocalName == "ArrayOfKeyValueOfstringstring")
+                .Select(u => string.Join(",", field.Split(',').Select(f => u.Elements().Where(kv => Value(kv, "Key") == f).Select(kv => Value(kv, "Value")).FirstOrDefault()))).ToArray();
+        }
+
+        [Test]
+        public void BusinessDatabaseUsersAreBoundToAStandpipeQueriedAndUnboundAndTheClassesListed()
+        {
+            // The business database's tables, which the service names through its linked server (rentelin.xml), stand in the stand-in's database.
+            string k = Guid.NewGuid().ToString("N").Substring(0, 8), book = "CB" + k, pipe = "LG" + k;
+            int dept = new Random().Next(100000, 999999);
+            WorkflowData.Execute("INSERT INTO bumen (bm_id, bm_mc, bm_sfhqz) VALUES (@p0, @p1, '1')", dept, "班组" + k);
+            WorkflowData.Execute("INSERT INTO ruhujihua (rh_id, rh_yys_id, rh_jhsm) VALUES (@p0, @p1, N'东区册')", book, dept);
+            WorkflowData.Execute("INSERT INTO yongqidizhi (yqdz_id, yqdz_sm, yqdz_cbc_id, yqdz_fwz_id, yqdz_ic, yqdz_kh_lx) VALUES (@p0, N'东路1号', @p2, @p3, 1, 1), (@p1, N'西路2号', @p2, @p3, 0, 0)", "A" + k, "B" + k, book, dept);
+
+            Assert.That(Value(Get("BindAllUserToEquip?EquipID=" + pipe + "&loginName=tester&cbcNum=" + book + "&cbcAddress=&yqAddress=" + Uri.EscapeDataString("东路")), "Msg"), Is.EqualTo("本次成功挂接1条"));
+            string query = "QueryUserInfo?cbcNum=" + book + "&cbcAddress=&yqAddress=&whereStr=";
+            Assert.That(Users(Get(query + "&isBinded=true&paging="), "yqdz_id,yqdz_ic,yqdz_kh_lx,rh_jhsm,IsBinded"), Is.EqualTo(new[] { "A" + k + ",IC卡表,工商用户,东区册,true" }));
+            Assert.That(Users(Get(query + "&isBinded=false&paging=top:5"), "yqdz_id,yqdz_ic,yqdz_kh_lx"), Is.EqualTo(new[] { "B" + k + ",普表,民用户" }));
+            Assert.That(Value(Get(query + "&isBinded=false&paging=all:5"), "IsSuccess"), Is.EqualTo("false"));
+            Assert.That(Value(Get("BindAllUserToEquip?EquipID=&loginName=tester&cbcNum=" + book + "&cbcAddress=&yqAddress="), "IsSuccess"), Is.EqualTo("false"));
+
+            Assert.That(Value(Get("UnbindUserToEquip?UserIDs=A" + k), "Msg"), Is.EqualTo("本次执行解除挂接1条，成功1条"));
+            Assert.That(Value(Get(query + "&isBinded=true&paging="), "Msg"), Is.EqualTo("查询结果为0"));
+
+            Assert.That(Get("QueryClassName").Descendants().Where(e => e.Name.LocalName == "ClassInfo").Select(c => Value(c, "ID") + Value(c, "Name")), Does.Contain(dept + "班组" + k));
+            XElement overview = Get("QueryOverviewInfo").Descendants().Single(e => e.Name.LocalName == "OverviewInfo" && Value(e, "className") == "班组" + k);
+            Assert.That(Value(overview, "bookNumber").Trim(), Is.EqualTo(book));
+        }
+
+        [Test]
+        public void TheUsersOfChosenStandpipesArePagedAndTheirSmsNumbersWritten()
+        {
+            string k = Guid.NewGuid().ToString("N").Substring(0, 8), pipe = "LG" + k;
+            WorkflowData.Execute("INSERT INTO yongqidizhi (yqdz_id, yqdz_sm, yqdz_kh_id) VALUES (@p0, N'东路1号', @p2), (@p1, N'东路2号', @p3)", "A" + k, "B" + k, "P" + k, "C" + k);
+            WorkflowData.Execute("INSERT INTO gerenkehu (gr_id, gr_sj_for_sms) VALUES (@p0, '13800000001')", "P" + k);
+            WorkflowData.Execute("INSERT INTO danweikehu (kh_id, kh_sj_for_sms) VALUES (@p0, '13800000002')", "C" + k);
+            Assert.That(Value(Get("BindUserToEquip?UserIDs=A" + k + ",B" + k + "&EquipID=" + pipe + "&loginName=tester"), "Msg"), Is.EqualTo("本次执行挂接2条，成功2条"));
+
+            Assert.That(Value(Get("QueryEffectUserIds?StandpipeNos=" + pipe), "IdRcdNum"), Is.EqualTo("2"));
+            Assert.That(Users(Get("QueryEffectUserInfo?startRcd=2&endRcd=2"), "所属立管").Concat(Users(Get("QueryEffectUserInfo?startRcd=1&endRcd=5"), "yqdz_id").OrderBy(u => u)),
+                Is.EqualTo(new[] { pipe, "A" + k, "B" + k }));
+            Assert.That(Value(Get("CreatMailFile?Mail=" + Uri.EscapeDataString("明日停气")), "Msg"), Is.EqualTo("共生成短信2条短信"));
+
+            Assert.That(Value(Get("QueryEffectUserInfo?startRcd=3&endRcd=1"), "Msg"), Is.EqualTo("没有可以供查询的有效参数"));
+            Assert.That(Value(Get("QueryEffectUserIds?StandpipeNos=" + pipe + "X"), "Msg"), Is.EqualTo("查询结果为0"));
+        }
     }
 }
