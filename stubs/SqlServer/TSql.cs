@@ -431,6 +431,7 @@ static class TSql
             toks = JoinHints(toks);
             if (first.Is("update")) toks = UpdateFrom(UpdateSelf(toks));
             toks = ForXmlPath(toks);
+            toks = XmlNodes(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
@@ -941,6 +942,47 @@ static class TSql
         }
     }
 
+    /// <summary>CROSS APPLY (SELECT k.n.value('.', type) name, ... FROM x.col.nodes('path') k(n)) b, which makes a row of each node
+    /// of an xml value (007's stations split by convert(xml, '&lt;n&gt;' + replace(list, ',', '&lt;/n&gt;&lt;n&gt;') + '&lt;/n&gt;')), becomes
+    /// CROSS JOIN json_each(tsql_xml_nodes(x.col, 'path')) AS b, each name in the statement being b.value, the node's text.</summary>
+    static List<Tok> XmlNodes(List<Tok> toks)
+    {
+        for (int i = toks.FindIndex(t => t.Is("apply")); i > 0; i = toks.FindIndex(i + 1, t => t.Is("apply")))
+        {
+            int cross = toks.FindLastIndex(i - 1, t => t.Type != T.Space);
+            if (!toks[cross].Is("cross") || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) continue;
+            int close = Close(toks, open);
+            var inner = toks.GetRange(open + 1, close - open - 1).Where(t => t.Type != T.Space).ToList();
+            int from = inner.FindIndex(t => t.Is("from")), nodes = inner.FindIndex(t => t.Is("nodes"));
+            if (!(Next(toks, close + 1) is int al) || toks[al].Type != T.Word || from < 2 || !inner[0].Is("select") || nodes != inner.Count - 8 || !inner[nodes - 1].IsOp("."))
+                throw new NotSupportedException("CROSS APPLY " + Join(toks.GetRange(cross, close - cross + 1)));
+            string alias = toks[al].Text;
+            var names = Args(inner.Take(from).Prepend(new Tok(T.Op, "(")).Append(new Tok(T.Op, ")")).ToList(), 1, from + 1)
+                .Select(item => item[^1].Name).ToHashSet(StringComparer.OrdinalIgnoreCase);
+            var source = inner.GetRange(from + 1, nodes - from - 2);
+            var r = toks.Take(cross).Concat(Tokenize("CROSS JOIN json_each(tsql_xml_nodes(")).Concat(source).Concat(Tokenize(", " + inner[nodes + 2].Text + ")) AS ")).Append(toks[al]).ToList();
+            int at = r.Count;
+            r.AddRange(toks.Skip(al + 1));
+            // The applied names, bare or after the alias, are the node's text.
+            for (int k = 0; k < r.Count; k++)
+                if (k >= at || k < cross)
+                    if ((r[k].Type == T.Word || r[k].Type == T.Quoted) && names.Contains(r[k].Name) && !(k > 0 && r[k - 1].IsOp(".")) && !(k + 1 < r.Count && r[k + 1].IsOp(".")))
+                    {
+                        // A select list's item keeps its name.
+                        bool item = k < cross && r.FindLastIndex(k - 1, t => t.Type != T.Space) is int p && p >= 0 && (r[p].IsOp(",") || r[p].Is("select"))
+                            && Next(r, k + 1) is int n && (r[n].IsOp(",") || r[n].Is("from"));
+                        var name = r[k];
+                        r.RemoveAt(k);
+                        var value = Tokenize(alias + ".value" + (item ? " AS " + name.Text : ""));
+                        r.InsertRange(k, value);
+                        k += value.Count - 1;
+                    }
+                    else if (r[k].Is(alias) && k + 2 < r.Count && r[k + 1].IsOp(".") && names.Contains(r[k + 2].Name)) r[k + 2] = W("value");
+            toks = r;
+        }
+        return toks;
+    }
+
     /// <summary>INSERT INTO t (cols) (SELECT ...) becomes INSERT INTO t (cols) SELECT ...</summary>
     static List<Tok> InsertSelectParentheses(List<Tok> toks)
     {
@@ -1078,6 +1120,9 @@ static class TSql
                 // CONVERT(datetime, '2016-8-1 9:00:00', 120): a datetime, kept as the stand-in stores datetimes.
                 else if (typeName is "datetime" or "datetime2" or "smalldatetime")
                     r.AddRange(Tokenize("tsql_datestyle(").Concat(inner).Concat(Tokenize(", 121)")));
+                // CONVERT(xml, text): the text itself, which XmlNodes reads.
+                else if (typeName == "xml")
+                    r.AddRange(inner);
                 else
                 {
                     string to = typeName switch
@@ -1560,6 +1605,14 @@ static class TSql
         c.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        // tsql_xml_nodes(xml, 'path'): the texts of the nodes at the path (child elements by name) as a JSON array (see XmlNodes).
+        c.CreateFunction<string, string, string>("tsql_xml_nodes", (x, path) =>
+        {
+            if (x == null) return null;
+            var nodes = new[] { System.Xml.Linq.XElement.Parse("<tsql_xml>" + x + "</tsql_xml>") }.AsEnumerable();
+            foreach (var step in path.Split('/', StringSplitOptions.RemoveEmptyEntries)) nodes = nodes.SelectMany(e => e.Elements(step));
+            return System.Text.Json.JsonSerializer.Serialize(nodes.Select(e => e.Value));
+        }, true);
         // CHECKSUM(x): an int hash of the value (032's random places: abs(CHECKSUM(NEWID())) % n).
         c.CreateFunction<object, object>("checksum", v => v == null ? null : (long)Convert.ToString(v, CultureInfo.InvariantCulture).Aggregate(-2128831035, (h, ch) => unchecked((h ^ ch) * 16777619)), true);
         c.CreateFunction<object, object, object>("tsql_add", Add, true);
