@@ -89,6 +89,15 @@ CREATE TABLE 双目摄像头管段距离表 (
     WARNDISTANCE nvarchar(50)
 );
 
+-- The camera vendor's views that SyncCameraViewData copies from (the linked server's [cameraViewDB].[PATROL_AI].[dbo].VIEW_*,
+-- standing in this database), with the columns the sync reads: tasks, their tracks and events, the events' pipe warnings.
+CREATE TABLE VIEW_TASK (TASKID nvarchar(50), TASKNAME nvarchar(200), STARTTIME nvarchar(50), ENDTIME nvarchar(50), CAR nvarchar(50),
+    TASKSTATUS nvarchar(10), CREATETIME nvarchar(50), UPDATETIME nvarchar(50));
+CREATE TABLE VIEW_TRACE (TASKID nvarchar(50), FRAME nvarchar(50), ADDRESS nvarchar(200), LAT float, LON float, GPSTIME nvarchar(50));
+CREATE TABLE VIEW_EVENT (EVENTID nvarchar(50), TASKID nvarchar(50), STARTFRAME nvarchar(50), ENDFRAME nvarchar(50), LAT float, LON float,
+    GPSTIME nvarchar(50), TYPE nvarchar(50), SORTNO nvarchar(50), CAR nvarchar(50), ISWARN nvarchar(10), DISTANCE nvarchar(50), WARNDISTANCE nvarchar(50));
+CREATE TABLE VIEW_WARN (EVENTID nvarchar(50), LAYERID nvarchar(50), LAYERNAME nvarchar(200), WARNKEY nvarchar(100), WARNDISTANCE nvarchar(50));
+
 -- The patrol robot's tasks (robotDB, here the main database), in the column order of the sync's insert (the equipment
 -- lists as JSON); GetRobotPatrolTask lists them.
 CREATE TABLE 机器人巡检任务表 (

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
+using CityInterface.Stubs;
 using static CityInterface.Tests.WorkflowData;
 
 namespace CityInterface.Tests
@@ -195,7 +196,7 @@ namespace CityInterface.Tests
             // The robot interface's configuration, which the robot jobs read first (its server is not called by the list).
             Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 7790 AND 7793");
             Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (7790, '-1', N'机器人巡检接口配置', ''), " +
-                    "(7791, '7790', N'请求Url', 'http://127.0.0.1:20002'), (7792, '7790', N'用户名', 'robot'), (7793, '7790', N'密码', 'robot')");
+                    "(7791, '7790', N'请求Url', 'http://127.0.0.1:8120'), (7792, '7790', N'用户名', 'robot'), (7793, '7790', N'密码', 'robot')");
             string task = "RT" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Execute("INSERT INTO 机器人巡检任务表 VALUES (@p0, @p1, '2031-06-01 08:00:00', '2031-06-01 09:00:00', '60', '5', N'已验收', 3, 3, 0, 2, 1, 0, '25', '60', '[]', @p2, '[]')",
                 task, "泵房" + task, "[{\"devicename\":\"电机\",\"status\":\"异常\",\"tem\":81.5}]");
@@ -299,6 +300,64 @@ namespace CityInterface.Tests
             Assert.That(mine, Is.EquivalentTo(new[] { "临时维修 " + code, "检漏维修 " + code + "-leak", "巡检反馈 " + task }));
             XElement refused = Call("CaseManage/GetDeviceRepairPoints?extent=");
             Assert.That(V(refused, "statusCode") + " " + V(refused, "errMsg"), Is.EqualTo("0004 extent不能为空"));
+        }
+
+        /// <summary>
+        /// The camera vendor's tasks (its linked server's views, standing in this database) are copied with their tracks,
+        /// their events placed on the map and the events' pipe warnings, a finished one once; a local task not finished is
+        /// copied again from the vendor's.
+        /// </summary>
+        [Test]
+        public void TheCameraVendorsTasksAreCopiedWithTheirTracksEventsAndWarnings()
+        {
+            string task = "CS" + Guid.NewGuid().ToString("N").Substring(0, 8), running = task + "-r";
+            Execute("INSERT INTO VIEW_TASK VALUES (@p0, @p1, '2032-05-01 08:00:00', '2032-05-01 09:00:00', N'车2', '5', '2032-05-01 07:00:00', '2032-05-01 09:30:00'), " +
+                    "(@p2, N'新名', '2032-05-02 08:00:00', '', N'车2', '1', '2032-05-02 07:00:00', '2032-05-02 08:30:00')", task, "巡" + task, running);
+            Execute("INSERT INTO VIEW_TRACE VALUES (@p0, 'f1', N'甲路', 30.1, 120.2, '2032-05-01 08:10:00')", task);
+            Execute("INSERT INTO VIEW_EVENT VALUES (@p0, @p1, 'f1', 'f9', 30.1, 120.2, '2032-05-01 08:10:00', N'占压', '1', N'车2', '1', '3', '5')", task + "-e", task);
+            Execute("INSERT INTO VIEW_WARN VALUES (@p0, '2', N'给水管', 'k', '5')", task + "-e");
+            Execute("INSERT INTO 双目摄像头任务表 VALUES (@p0, N'旧名', '2032-05-02 08:00:00', '', N'车2', '1', '2032-05-02 07:00:00', '2032-05-02 07:30:00')", running);
+            Assert.That(Text("SyncCameraViewData"), Is.Empty);
+            Assert.That(Text("SyncCameraViewData"), Is.Empty);
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 双目摄像头任务表 WHERE TASKID = @p0", task)), Is.EqualTo(1));
+            Assert.That(Scalar("SELECT ADDRESS FROM 双目摄像头轨迹表 WHERE TASKID = @p0", task), Is.EqualTo("甲路"));
+            Assert.That(Convert.ToDouble(Scalar("SELECT X FROM 双目摄像头事件表 WHERE TASKID = @p0", task)), Is.Not.EqualTo(0));
+            Assert.That(Scalar("SELECT LAYERNAME FROM 双目摄像头管段距离表 WHERE EVENTID = @p0", task + "-e"), Is.EqualTo("给水管"));
+            Assert.That(Scalar("SELECT TASKNAME FROM 双目摄像头任务表 WHERE TASKID = @p0", running), Is.EqualTo("新名"));
+        }
+
+        /// <summary>
+        /// The robot server's tasks started in the period are copied with their details, once however often synced, a
+        /// local one not executed replaced by the server's; a sync the server refuses (another password) answers its reason
+        /// and copies nothing.
+        /// </summary>
+        [Test]
+        public void ARobotsTasksOfAPeriodAreCopiedWithTheirDetails()
+        {
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 7790 AND 7793");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, PARENTID, NODENAME, NODEVALUE) VALUES (7790, '-1', N'机器人巡检接口配置', ''), " +
+                    "(7791, '7790', N'请求Url', 'http://127.0.0.1:8120'), (7792, '7790', N'用户名', 'robot'), (7793, '7790', N'密码', 'robot')");
+            string task = "RS" + Guid.NewGuid().ToString("N").Substring(0, 8), running = task + "-r", later = task + "-l";
+            Func<string, string, string, int, JObject> detail = (id, name, start, state) => new JObject { ["taskid"] = id, ["taskname"] = name, ["starttime"] = start,
+                ["endtime"] = "", ["totaltime"] = "60", ["taskstate"] = state, ["taskstateValue"] = state == 5 ? "已验收" : "执行中", ["taskallnum"] = 2, ["taskfinishednum"] = 2, ["taskunfinishednum"] = 0,
+                ["normalnum"] = 1, ["alarmdnum"] = 1, ["unrecognizednum"] = 0, ["temprature"] = "25", ["humidity"] = "60", ["normalList"] = new JArray(),
+                ["alarmList"] = new JArray(new JObject { ["devicename"] = "水泵", ["status"] = "异常", ["tem"] = 70.5 }), ["unrecognizedList"] = new JArray() };
+            Execute("INSERT INTO 机器人巡检任务表 (taskid, taskname, taskstate) VALUES (@p0, N'旧名', N'执行中')", running);
+            string hash = string.Concat(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("robot<SALT>")).Select(b => b.ToString("x2")));
+            string sync = "SyncRobotPatrolTaskData?startTime=2032-07-01%2000:00:00&endTime=2032-07-31%2023:59:59";
+            using (new SmsGateway("http://127.0.0.1:8120/").PatrolRobot("robot", hash, new[] { detail(task, "泵房", "2032-07-02 08:00:00", 5),
+                detail(running, "新名", "2032-07-03 08:00:00", 2), detail(later, "后", "2032-08-01 08:00:00", 5) }))
+            {
+                Assert.That(Text(sync), Is.Empty);
+                Assert.That(Text(sync), Is.Empty);
+            }
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 机器人巡检任务表 WHERE taskid = @p0", task)), Is.EqualTo(1));
+            Assert.That((string)Scalar("SELECT alarmList FROM 机器人巡检任务表 WHERE taskid = @p0", task), Does.Contain("水泵"));
+            Assert.That(Scalar("SELECT taskname FROM 机器人巡检任务表 WHERE taskid = @p0", running), Is.EqualTo("新名"));
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 机器人巡检任务表 WHERE taskid = @p0", later)), Is.EqualTo(0));
+            using (new SmsGateway("http://127.0.0.1:8120/").PatrolRobot("robot", "another", new[] { detail(later, "后", "2032-07-05 08:00:00", 5) }))
+                Assert.That(Text(sync), Is.EqualTo("token无效"));
+            Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 机器人巡检任务表 WHERE taskid = @p0", later)), Is.EqualTo(0));
         }
     }
 }
