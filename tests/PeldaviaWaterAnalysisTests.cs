@@ -89,5 +89,42 @@ namespace CityInterface.Tests
                 StringAssert.Contains("服务名nosuch19b无效", Site.Read(response));
             }
         }
+
+        /// <summary>
+        /// A meter's users are grouped by their state: the periods they owe in the billing system (QFWater), blacklisted
+        /// users apart; a user's arrears moved to the blacklist and taken off it again; a user who owes nothing cannot be
+        /// blacklisted.
+        /// </summary>
+        [Test]
+        public void AMetersUsersAreGroupedByArrearsAndBlacklisted()
+        {
+            string user = "q" + Guid.NewGuid().ToString("N").Substring(0, 8), meter = user + "M";
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 用户名, 图层名, 设备编号, 抄表本号) VALUES (@p0, N'欠', N'水表', @p3, 'B1'), (@p1, N'清', N'水表', @p3, 'B1'), (@p2, N'黑', N'水表', @p3, 'B1')",
+                user + "1", user + "2", user + "3", meter);
+            WorkflowData.Execute("INSERT INTO QFWater VALUES ('u1', 'f1', @p0), ('u1', 'f2', @p0); INSERT INTO Blacklist VALUES ('u3', 'f3', @p1)", user + "1", user + "3");
+            try
+            {
+                using (var map = new OldMapService())
+                {
+                    string state = map.Name + "/WaterAnalysis/QueryUserStateInfo?LayerName=" + Uri.EscapeDataString("水表") + "&MeterId=" + meter;
+                    Func<string, string> groups = list => string.Join(",", XElement.Parse(Site.Get(Svc + state)).Descendants().Where(e => e.Name.LocalName == list)
+                        .SelectMany(e => e.Descendants().Where(d => d.Name.LocalName == "UserID")).Select(d => d.Value).OrderBy(v => v));
+                    Assert.That(new[] { groups("usersListZero"), groups("usersListTwo"), groups("usersListFour") }, Is.EqualTo(new[] { user + "2", user + "1", user + "3" }));
+
+                    Func<string, string, XElement> modify = (id, oper) => XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/ModifyUserState?UserId=" + id + "&Oper=" + Uri.EscapeDataString(oper)));
+                    XElement added = modify(user + "1", "添加");
+                    Assert.That(Value(added, "IsSuccess") + " " + Value(added, "UserName"), Is.EqualTo("true 欠"));
+                    Assert.That(groups("usersListFour"), Is.EqualTo(user + "1," + user + "3"));
+                    Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM QFWater WHERE User_ID = @p0", user + "1"), Is.EqualTo(0));
+                    Assert.That(Value(modify(user + "1", "删除"), "IsSuccess"), Is.EqualTo("true"));
+                    Assert.That(groups("usersListZero"), Is.EqualTo(user + "1," + user + "2"));
+                    Assert.That(Value(modify(user + "2", "添加"), "IsSuccess"), Is.EqualTo("false"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0; DELETE FROM QFWater WHERE User_ID LIKE @p0; DELETE FROM Blacklist WHERE User_ID LIKE @p0", user + "%");
+            }
+        }
     }
 }
