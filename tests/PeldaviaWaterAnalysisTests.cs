@@ -126,5 +126,36 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0; DELETE FROM QFWater WHERE User_ID LIKE @p0; DELETE FROM Blacklist WHERE User_ID LIKE @p0", user + "%");
             }
         }
+
+        /// <summary>
+        /// The meters of a map layer in an area are listed with their worst user's state (blacklisted 4, else the periods
+        /// owed, at most 3); a meter whose users owe nothing and one outside the area are not; an unknown layer is refused.
+        /// </summary>
+        [Test]
+        public void TheMetersOfAnAreaAreListedByTheirUsersWorstState()
+        {
+            string user = "s" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 设备编号 LIKE 'WA330-%'");
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 图层名, 设备编号) VALUES (@p0, N'水表', 'WA330-1'), (@p1, N'水表', 'WA330-1'), (@p2, N'水表', 'WA330-2'), (@p3, N'水表', 'WA330-3'), (@p4, N'水表', 'WA330-4')",
+                user + "1", user + "2", user + "3", user + "4", user + "5");
+            WorkflowData.Execute("INSERT INTO QFWater VALUES ('u', 'f', @p0), ('u', 'f', @p1), ('u', 'f', @p1), ('u', 'f', @p3); INSERT INTO Blacklist VALUES ('u', 'f', @p2)",
+                user + "1", user + "2", user + "3", user + "4");
+            try
+            {
+                using (var map = new OldMapService("wateranalysis"))
+                {
+                    string query = map.Name + "/WaterAnalysis/QueryMeterState?Geometry=0,0,100,100&GeometryType=Envelope&InSR=1&LayerName=";
+                    XElement meters = XElement.Parse(Site.Get(Svc + query + Uri.EscapeDataString("水表")));
+                    Assert.That(Value(meters, "isSuccess"), Is.EqualTo("true"), meters.ToString());
+                    Assert.That(meters.Descendants().Where(e => e.Name.LocalName == "MeterInfo").Select(m => Value(m, "MeterId") + ":" + Value(m, "MeterState")),
+                        Is.EqualTo(new[] { "WA330-1:2", "WA330-2:4" }));
+                    Assert.That(Value(XElement.Parse(Site.Get(Svc + query + Uri.EscapeDataString("无此图层"))), "isSuccess"), Is.EqualTo("false"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0; DELETE FROM QFWater WHERE User_ID LIKE @p0; DELETE FROM Blacklist WHERE User_ID LIKE @p0", user + "%");
+            }
+        }
     }
 }
