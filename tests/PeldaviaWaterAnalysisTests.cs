@@ -224,5 +224,73 @@ namespace CityInterface.Tests
                 Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM METER_PROJECT WHERE 名称 LIKE @p0", name + "%"), Is.EqualTo(0));
             }
         }
+
+        /// <summary>
+        /// A meter's users are grouped by their state: the periods they owe in the billing system (QFWater), blacklisted
+        /// users apart; a user's arrears moved to the blacklist and taken off it again; a user who owes nothing cannot be
+        /// blacklisted.
+        /// </summary>
+        [Test]
+        public void AMetersUsersAreGroupedByArrearsAndBlacklisted()
+        {
+            string user = "q" + Guid.NewGuid().ToString("N").Substring(0, 8), meter = user + "M";
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 用户名, 图层名, 设备编号, 抄表本号) VALUES (@p0, N'欠', N'水表', @p3, 'B1'), (@p1, N'清', N'水表', @p3, 'B1'), (@p2, N'黑', N'水表', @p3, 'B1')",
+                user + "1", user + "2", user + "3", meter);
+            WorkflowData.Execute("INSERT INTO QFWater VALUES ('u1', 'f1', @p0), ('u1', 'f2', @p0); INSERT INTO Blacklist VALUES ('u3', 'f3', @p1)", user + "1", user + "3");
+            try
+            {
+                using (var map = new OldMapService())
+                {
+                    string state = map.Name + "/WaterAnalysis/QueryUserStateInfo?LayerName=" + Uri.EscapeDataString("水表") + "&MeterId=" + meter;
+                    Func<string, string> groups = list => string.Join(",", XElement.Parse(Site.Get(Svc + state)).Descendants().Where(e => e.Name.LocalName == list)
+                        .SelectMany(e => e.Descendants().Where(d => d.Name.LocalName == "UserID")).Select(d => d.Value).OrderBy(v => v));
+                    Assert.That(new[] { groups("usersListZero"), groups("usersListTwo"), groups("usersListFour") }, Is.EqualTo(new[] { user + "2", user + "1", user + "3" }));
+
+                    Func<string, string, XElement> modify = (id, oper) => XElement.Parse(Site.Get(Svc + map.Name + "/WaterAnalysis/ModifyUserState?UserId=" + id + "&Oper=" + Uri.EscapeDataString(oper)));
+                    XElement added = modify(user + "1", "添加");
+                    Assert.That(Value(added, "IsSuccess") + " " + Value(added, "UserName"), Is.EqualTo("true 欠"));
+                    Assert.That(groups("usersListFour"), Is.EqualTo(user + "1," + user + "3"));
+                    Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM QFWater WHERE User_ID = @p0", user + "1"), Is.EqualTo(0));
+                    Assert.That(Value(modify(user + "1", "删除"), "IsSuccess"), Is.EqualTo("true"));
+                    Assert.That(groups("usersListZero"), Is.EqualTo(user + "1," + user + "2"));
+                    Assert.That(Value(modify(user + "2", "添加"), "IsSuccess"), Is.EqualTo("false"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0; DELETE FROM QFWater WHERE User_ID LIKE @p0; DELETE FROM Blacklist WHERE User_ID LIKE @p0", user + "%");
+            }
+        }
+
+        /// <summary>
+        /// The meters of a map layer in an area are listed with their worst user's state (blacklisted 4, else the periods
+        /// owed, at most 3); a meter whose users owe nothing and one outside the area are not; an unknown layer is refused.
+        /// </summary>
+        [Test]
+        public void TheMetersOfAnAreaAreListedByTheirUsersWorstState()
+        {
+            string user = "s" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 设备编号 LIKE 'WA330-%'");
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 图层名, 设备编号) VALUES (@p0, N'水表', 'WA330-1'), (@p1, N'水表', 'WA330-1'), (@p2, N'水表', 'WA330-2'), (@p3, N'水表', 'WA330-3'), (@p4, N'水表', 'WA330-4')",
+                user + "1", user + "2", user + "3", user + "4", user + "5");
+            WorkflowData.Execute("INSERT INTO QFWater VALUES ('u', 'f', @p0), ('u', 'f', @p1), ('u', 'f', @p1), ('u', 'f', @p3); INSERT INTO Blacklist VALUES ('u', 'f', @p2)",
+                user + "1", user + "2", user + "3", user + "4");
+            try
+            {
+                using (var map = new OldMapService("wateranalysis"))
+                {
+                    string query = map.Name + "/WaterAnalysis/QueryMeterState?Geometry=0,0,100,100&GeometryType=Envelope&InSR=1&LayerName=";
+                    XElement meters = XElement.Parse(Site.Get(Svc + query + Uri.EscapeDataString("水表")));
+                    Assert.That(Value(meters, "isSuccess"), Is.EqualTo("true"), meters.ToString());
+                    Assert.That(meters.Descendants().Where(e => e.Name.LocalName == "MeterInfo").Select(m => Value(m, "MeterId") + ":" + Value(m, "MeterState")),
+                        Is.EqualTo(new[] { "WA330-1:2", "WA330-2:4" }));
+                    Assert.That(Value(XElement.Parse(Site.Get(Svc + query + Uri.EscapeDataString("无此图层"))), "isSuccess"), Is.EqualTo("false"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 LIKE @p0; DELETE FROM QFWater WHERE User_ID LIKE @p0; DELETE FROM Blacklist WHERE User_ID LIKE @p0", user + "%");
+            }
+        }
     }
 }
