@@ -156,3 +156,7 @@ CREATE TABLE 三高用户信息临时表 (
 ALTER TABLE 户表_用户信息整合表 ADD 身份证号 nvarchar(50) NULL, 开户银行 nvarchar(200) NULL, 银行户名 nvarchar(200) NULL, 银行账号 nvarchar(100) NULL;
 -- The order's sub-centre and station the user sync sends with each customer.
 IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件表') AND name = '站点') ALTER TABLE 户表报装事件表 ADD 站点 nvarchar(100) NULL;
+
+-- The 3H interface's marks on an order: its design confirmed (ConfirmDesignOper's IsConfirm) and its meters' installation confirmed
+-- (WaterMeterOper's 是否装表确认).
+ALTER TABLE 户表报装工单表 ADD IsConfirm int NULL, 是否装表确认 int NULL;

@@ -475,5 +475,129 @@ namespace CityInterface.Tests
             Assert.That(Scalar("select 主工单编号 + '|' + 申请号 + '|' + 受理号 + '|' + 工程地址 from 户表局部验收事件工单表 where 工单编号 = @p0", partial), Is.EqualTo(order + "|SQ" + r + "|SL" + r + "|甲路1号"));
             Assert.That((string)JObject.Parse(Site.Get(report))["errMsg"], Is.EqualTo("没有需要验收的水表！"));
         }
+
+        /// <summary>Runs the action with the dictionary's 开通接口 at 1 (the 3H interface calls on) and the HTTP stand-in's 3H billing route
+        /// holding the customers given; the dictionary entry taken out again after.</summary>
+        private static void With3H(System.Collections.Generic.HashSet<string> customers, Action<CityInterface.Stubs.SmsGateway> action)
+        {
+            bool madeParent = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'")) == 0;
+            if (madeParent)
+                Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (5580, N'通用配置', '', -1)");
+            // The code's own operator of the 3H jobs is the user 1.
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 5581");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (5581, N'开通接口', '1', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
+            try
+            {
+                using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").ThreeHBilling(customers))
+                    action(gateway);
+            }
+            finally
+            {
+                Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 5581");
+                if (madeParent)
+                    Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 5580");
+            }
+        }
+
+        /// <summary>With the 3H interface on, a payment notice is sent to the 3H billing system with its application number and sum;
+        /// one whose order's event has no application number is refused.</summary>
+        [Test]
+        public void APaymentNoticeIsSentTo3HWhenItsInterfaceIsOn()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "FP" + r, flow = "户表流程" + r;
+            Execute("insert into 工单流程节点配置表 (流程名称, 节点名称, 表名) values (@p0, N'通知缴费', '户表报装工单表')", flow);
+            Execute("insert into 户表报装工单表 (工单编号, 应收工程款) values (@p0, 1000), (@p1, 1000)", order, "N" + order);
+            Execute("insert into 户表报装事件表 (工单编号, 申请号) values (@p0, @p1), (@p2, '')", order, "SQ" + r, "N" + order);
+            string path = Service + "AddPayRecordInfo?nodeName=" + Uri.EscapeDataString("通知缴费") + "&flowName=" + Uri.EscapeDataString(flow);
+            string body(string o) => "{\"工单编号\":\"" + o + "\",\"项目工程款\":300,\"总计\":300,\"付费截止日期\":\"2024-06-01\",\"付费状态\":\"未付费\",\"付费说明\":\"\",\"操作人\":\"admin\"}";
+            With3H(new System.Collections.Generic.HashSet<string>(), gateway =>
+            {
+                JObject added = JObject.Parse(Site.Post(path, body(order)));
+                Assert.That(new[] { (string)added["statusCode"], (string)added["errMsg"] }, Is.EqualTo(new[] { "0000", "" }), added.ToString());
+                Assert.That(gateway.ThreeHOperations.Single().Take(2), Is.EqualTo(new[] { "PayingDetail", "SQ" + r }));
+                // Refused: the order's event holds no application number, so nothing is sent.
+                Assert.That((string)JObject.Parse(Site.Post(path, body("N" + order)))["errMsg"], Does.Contain("失败"));
+                Assert.That(gateway.ThreeHOperations.Count, Is.EqualTo(1));
+            });
+        }
+
+        /// <summary>The design confirmed (DesignConfirm): the order's new customers sent to the 3H system get its customer numbers and the
+        /// order and its customers are marked confirmed; a customer without address refuses the whole order.</summary>
+        [Test]
+        public void AnOrdersDesignIsConfirmedTo3HAndItsNewCustomersNumbered()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "HBBZ" + r, bad = "HBBZX" + r;
+            foreach (string o in new[] { order, bad })
+            {
+                Execute("insert into 户表报装工单表 (工单编号, 申请号, 受理号, 分中心, 站点) values (@p0, @p1, @p2, N'一中心', N'一站')", o, "SQ" + o, "SL" + o);
+                Execute("insert into 户表报装事件表 (事件编号, 工单编号, 申请号) values (@p0, @p0, @p1)", o, "SQ" + o);
+            }
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户名称, 客户地址, 身份证号, 表务类型) values (@p0, N'新户', N'甲路2号', '', N'新装'), (@p1, N'无址户', '', '', N'新装')", order, bad);
+            With3H(new System.Collections.Generic.HashSet<string>(), gateway =>
+            {
+                Assert.That(Site.Get(Service + "DesignConfirm?eventCode=" + order), Is.EqualTo("\"\""));
+                Assert.That(gateway.ThreeHOperations.Single().Take(2), Is.EqualTo(new[] { "ConfirmDesign", "SQ" + order }));
+                Assert.That(Scalar("select 客户号 + '|' + cast(IsConfirm as varchar) from 户表_用户信息整合表 where 工单编号 = @p0", order), Does.StartWith("3H").And.EndWith("|1"));
+                Assert.That(Scalar("select IsConfirm from 户表报装工单表 where 工单编号 = @p0", order), Is.EqualTo(1));
+                // Refused: a customer without address; nothing sent, the order not confirmed.
+                Assert.That(Site.Get(Service + "DesignConfirm?eventCode=" + bad), Does.Contain("客户地址为空"));
+                Assert.That(gateway.ThreeHOperations.Count, Is.EqualTo(1));
+                Assert.That(Scalar("select IsConfirm from 户表报装工单表 where 工单编号 = @p0", bad), Is.EqualTo(0));
+            });
+        }
+
+        /// <summary>The installed meters confirmed (ConfirmInstalledInfo): the order's hooked, design-confirmed meters are sent to the 3H
+        /// system and marked, the order marked installed; a meter of a customer the 3H system does not hold is refused.</summary>
+        [Test]
+        public void AnOrdersInstalledMetersAreConfirmedTo3H()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "ZB" + r, other = "ZBX" + r;
+            Execute("insert into 户表报装工单表 (工单编号, 申请号) values (@p0, @p1), (@p2, @p3)", order, "SQ" + r, other, "SQX" + r);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户号, 条形码, 是否挂接, IsConfirm) values (@p0, @p1, 'TM1', N'是', 1), (@p2, @p3, 'TM2', N'是', 1)", order, "C" + r, other, "X" + r);
+            With3H(new System.Collections.Generic.HashSet<string> { "C" + r }, gateway =>
+            {
+                JObject done = JObject.Parse(Site.Get(Service + "ConfirmInstalledInfo?caseNo=" + order + "&applyNo=SQ" + r + "&userId=1"));
+                Assert.That((string)done["say"]["statusCode"], Is.EqualTo("0000"), done.ToString());
+                Assert.That(gateway.ThreeHOperations.Single(), Is.EqualTo(new[] { "ConfirmInstalled", "SQ" + r, "C" + r }));
+                Assert.That(Scalar("select IsEnsure from 户表_用户信息整合表 where 工单编号 = @p0", order), Is.EqualTo(1));
+                Assert.That(Scalar("select 是否装表确认 from 户表报装工单表 where 工单编号 = @p0", order), Is.EqualTo(1));
+                // Refused by the 3H system: its customer is unknown there; the order stays unconfirmed.
+                JObject refused = JObject.Parse(Site.Get(Service + "ConfirmInstalledInfo?caseNo=" + other + "&applyNo=SQX" + r + "&userId=1"));
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("3001"));
+                Assert.That(Convert.ToString(Scalar("select 是否装表确认 from 户表报装工单表 where 工单编号 = @p0", other)), Is.Not.EqualTo("1"));
+            });
+        }
+
+        /// <summary>An application accepted from the 3H system (AcceptProjectInterface, 218's AcceptProject) opens a 户表报装 case at
+        /// 用户申请 through 302's case manager, its event holding the application's fields; a second acceptance of it is refused.</summary>
+        [Test]
+        public void AnAcceptedApplicationOpensAnInstallationCase()
+        {
+            string applyNo = "SQA" + new Random().Next(100000, 999999);
+            CaseFlows.Make(2910, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
+            CaseFlows.Configure("户表报装", "户表报装事件表", "户表报装", "CityServer.Maintenance.LORROVEX.dll", "户表报装工单表", "用户申请", "申请号");
+            // The code's own operator of the accepted applications' cases is the user 1.
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT 1, @p0 WHERE NOT EXISTS (SELECT 1 FROM FLOW_USER_ROLE WHERE 用户ID = 1 AND 机构ID = @p0)", WorkflowData.UserA);
+            string accept() => Site.Post(Service + "AcceptProjectInterface", new JObject
+            {
+                ["acceptedInfo"] = new JObject { ["ApplyNo"] = applyNo, ["ApplyMan"] = "李四", ["SuggestType"] = "06", ["CustomerName"] = "东苑", ["Address"] = "乙路3号", ["LinkMan"] = "李四" },
+                ["listMaterialInfo"] = new JArray(), ["operTime"] = "2024-06-01 09:00:00"
+            }.ToString());
+            try
+            {
+                JObject accepted = JObject.Parse(accept());
+                Assert.That((bool)accepted["IsResult"], Is.True, accepted.ToString());
+                Assert.That(Scalar("select d.活动名称 + '|' + e.工程地址 from 户表报装事件表 e join FLOWDOINGCASE d on d.案件编号 = e.工单编号 where e.申请号 = @p0", applyNo), Is.EqualTo("用户申请|乙路3号"));
+                JObject again = JObject.Parse(accept());
+                Assert.That((string)again["ErrorMsg"], Does.Contain("申请号已存在"));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 1 AND 机构ID = @p0", WorkflowData.UserA);
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+            }
+        }
     }
 }

@@ -121,7 +121,7 @@ namespace CityInterface.Tests
                     string handed = CaseFlows.Step("户表报装", "用户申请", caseNo, eventCode, eventName, events, UserA, CaseFlows.Activity(flow, 1), UserB, "申请号", applyNo);
                     Assert.That(handed, Does.Contain("\"errMsg\":\"\""), handed);
                     string[] step = steps.Single();
-                    Assert.That(step.Take(2), Is.EqualTo(new[] { applyNo, "现场勘查" }));
+                    Assert.That(step, Is.EqualTo(new[] { applyNo, "现场勘查", "1" }));
 
                     // Without the hall's host in the dictionary nothing is pushed.
                     Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 2901");

@@ -191,6 +191,11 @@ namespace CityServer.LORROVEX.WeiXin
                     byte[] postBytes = Encoding.UTF8.GetBytes(stringData);
                     httpbathWebRs.GetRequestStream().Write(postBytes, 0, postBytes.Length);
                 }
+                else
+                {
+                    // A POST without a body: Mono's HttpWebRequest sends no Content-Length then (.NET sends 0), which servers refuse (411).
+                    httpbathWebRs.ContentLength = 0;
+                }
 
                 string strReturn = "";
                 using (HttpWebResponse httpWebRep = (HttpWebResponse)httpbathWebRs.GetResponse())
