@@ -146,5 +146,44 @@ namespace CityInterface.Tests
             Site.Get("/rest/services/galdarex.svc/HotlineOper/ReceiveWork");
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线工单事件表 WHERE 热线编号 = @p0 AND 事件状态 = N'已处理'", order), Is.EqualTo(1));
         }
+
+        /// <summary>An SMS sent through the SMS platform (GisManage/SendMessage, its form by POST too) with the merchant of the dictionary's
+        /// 短信平台对接配置, signed; numbers that are no mobile numbers refused by the platform (EX1001).</summary>
+        [Test]
+        public void AMessageIsSentThroughTheSmsPlatformWithItsMerchantsSign()
+        {
+            const int Dict = 8060;
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p0 + 3", Dict);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'短信平台对接配置', '', -1), (@p0 + 1, N'AccessKey', 'ak080', @p0), (@p0 + 2, N'商户编码', 'cp080', @p0), (@p0 + 3, N'短信模板编码', 'tpl080', @p0)", Dict);
+            try
+            {
+                using (var gateway = new CityInterface.Stubs.SmsGateway("http://*:8121/").TempletSms("cp080", "ak080"))
+                {
+                    Assert.That((string)JsonService.Get(Svc, "GisManage/SendMessage?userInfos=13900008001,13900008002&content=" + JsonService.Q("停水通知"))["statusCode"], Is.EqualTo("0000"));
+                    Assert.That((string)JsonService.Post(Svc, "GisManage/SendMessage", "userInfos=13900008003&content=" + JsonService.Q("复水"), "text/plain")["statusCode"], Is.EqualTo("0000"));
+                    Assert.That(gateway.TempletSent.Select(m => m[0] + ":" + m[1]), Is.EqualTo(new[] { "13900008001,13900008002:tpl080", "13900008003:tpl080" }));
+                    JToken refused = JsonService.Get(Svc, "GisManage/SendMessage?userInfos=abc&content=x");
+                    Assert.That(new[] { (string)refused["statusCode"], (string)refused["errMsg"] }, Is.EqualTo(new[] { "EX1001", "手机号码错误" }));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p0 + 3", Dict);
+            }
+        }
+
+        /// <summary>A water outage notice pushed to the WeChat official account (GisManage/MessagePush) with its user, title, type, time,
+        /// region and remark; one without title refused by the account's gateway (EX1001).</summary>
+        [Test]
+        public void AnOutageNoticeIsPushedToWeChat()
+        {
+            using (var gateway = new CityInterface.Stubs.SmsGateway("http://*:8121/").WeChatPush())
+            {
+                string push(string first) => "GisManage/MessagePush?ID=U080&first=" + JsonService.Q(first) + "&type=" + JsonService.Q("计划停水") + "&date=2024-06-01&region=" + JsonService.Q("东区") + "&remark=" + JsonService.Q("请储水");
+                Assert.That((string)JsonService.Get(Svc, push("停水通知"))["statusCode"], Is.EqualTo("0000"));
+                Assert.That(gateway.WeChatPushed.Single(), Is.EqualTo(new[] { "U080", "停水通知", "计划停水", "2024-06-01", "东区", "请储水" }));
+                Assert.That((string)JsonService.Get(Svc, push(""))["statusCode"], Is.EqualTo("EX1001"));
+            }
+        }
     }
 }
