@@ -47,5 +47,36 @@ namespace CityInterface.Tests
             var none = Soap.Call(Asmx, Ns, "AllowBuilding", "<ApplyNo></ApplyNo><OperTime>2026-02-05T10:00:00</OperTime>");
             Assert.That(Soap.Find(none, Ns, "ErrorMsg").InnerText, Is.EqualTo("申请号为空"));
         }
+
+        /// <summary>Building allowed on an application whose 户表报装 case waits at 通知缴费 (AllowBuilding's hand-over, 218's AllowBuilding2):
+        /// the case is handed through 通知缴费 and 用户付费 to 施工派工 through 302's case manager; a second call finds no case waiting.</summary>
+        [Test]
+        public void BuildingAllowedHandsTheCaseFromPaymentToBuildingDispatch()
+        {
+            const int Flow = 2910;
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), applyNo = "H152-SQ-" + key, eventCode = "H152-SJ-" + key;
+            CaseFlows.Make(Flow, "户表报装", new[] { "用户申请", "通知缴费", "用户付费", "施工派工", "归档" }, "ABABA");
+            CaseFlows.Configure("户表报装", "户表报装事件表", "户表报装", "", "户表报装工单表", "用户申请", "申请号", "通知缴费", "申请号", "用户付费", "申请号", "施工派工", "申请号");
+            // The 3H system's hand-over is made as the user 1.
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 户表报装事件表 (事件编号, 申请号, 事件名称, 事件状态, 是否删除) VALUES (@p0, @p1, N'户表报装', N'处理中', 0)", eventCode, applyNo);
+                string caseNo = CaseFlows.Open(Flow, eventCode, "户表报装", "户表报装");
+                WorkflowData.Execute("UPDATE 户表报装事件表 SET 工单编号 = @p1 WHERE 事件编号 = @p0", eventCode, caseNo);
+                WorkflowData.Execute("INSERT INTO 户表报装工单表 (工单编号, 申请号, 是否删除) VALUES (@p0, @p1, 0)", caseNo, applyNo);
+                string handed = CaseFlows.Step("户表报装", "用户申请", caseNo, eventCode, "户表报装", "户表报装事件表", WorkflowData.UserA, CaseFlows.Activity(Flow, 1), WorkflowData.UserB, "申请号", applyNo);
+                Assert.That(handed, Does.Contain("\"errMsg\":\"\""), handed);
+
+                string allow() => Soap.Find(Soap.Call(Asmx, Ns, "AllowBuilding", "<ApplyNo>" + applyNo + "</ApplyNo><OperTime>2026-02-05T10:00:00</OperTime>"), Ns, "ErrorMsg").InnerText;
+                Assert.That(allow(), Is.EqualTo(applyNo));
+                Assert.That(WorkflowData.Scalar("SELECT 活动名称 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("施工派工"));
+                Assert.That(allow(), Is.EqualTo("获取案件信息失败，不允许施工"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+            }
+        }
     }
 }
