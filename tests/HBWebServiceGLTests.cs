@@ -78,5 +78,32 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
             }
         }
+
+        /// <summary>An application accepted by the web service (AcceptProject, 218's) of a kind outside the installation flow (建议性质 01)
+        /// opens a 户表简易流程 case through 302's case manager, handed to the next step's users; a second acceptance of it is refused.</summary>
+        [Test]
+        public void AnAcceptedSimpleApplicationOpensASimpleFlowCase()
+        {
+            const int Flow = 1521;
+            string applyNo = "H152-JY-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            CaseFlows.Make(Flow, "户表简易流程", new[] { "前台受理", "定价审核", "归档" }, "ABA");
+            CaseFlows.Configure("户表报装", "户表报装事件表", "户表简易流程", "", "户表报装事件表", "前台受理", "申请号");
+            WorkflowData.Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'户表简易流程' AND 节点名称 = N'前台受理'");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            string accept() => Soap.Find(Soap.Call(Asmx, Ns, "AcceptProject", "<acceptInfo><ApplyNo>" + applyNo + "</ApplyNo><CustomerName>南苑</CustomerName><LinkMan>周七</LinkMan>" +
+                "<Address>丙路5号</Address><ApplyTime>2026-02-05T10:00:00</ApplyTime><ExploreOrderTime>2026-02-05T10:00:00</ExploreOrderTime><SuggestType>01</SuggestType></acceptInfo>" +
+                "<listMaterialInfo /><operTime>2026-02-05T10:00:00</operTime>"), Ns, "ErrorMsg").InnerText;
+            try
+            {
+                Assert.That(accept(), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT d.活动名称 + '|' + CAST(d.承办人ID AS varchar(10)) FROM 户表报装事件表 e JOIN FLOWDOINGCASE d ON d.案件编号 = e.工单编号 WHERE e.申请号 = @p0", applyNo),
+                    Is.EqualTo("定价审核|" + WorkflowData.UserB));
+                Assert.That(accept(), Does.Contain("申请号已存在"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表简易流程'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表简易流程'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+            }
+        }
     }
 }

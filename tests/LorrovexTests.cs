@@ -568,5 +568,36 @@ namespace CityInterface.Tests
                 Assert.That(Convert.ToString(Scalar("select 是否装表确认 from 户表报装工单表 where 工单编号 = @p0", other)), Is.Not.EqualTo("1"));
             });
         }
+
+        /// <summary>An application accepted from the 3H system (AcceptProjectInterface, 218's AcceptProject) opens a 户表报装 case through
+        /// 302's case manager, handed to the next step's users, its event holding the application's fields; a second acceptance of it is
+        /// refused.</summary>
+        [Test]
+        public void AnAcceptedApplicationOpensAnInstallationCase()
+        {
+            string applyNo = "SQA" + new Random().Next(100000, 999999);
+            CaseFlows.Make(2910, "户表报装", new[] { "用户申请", "设计院派工", "归档" }, "ABA");
+            CaseFlows.Configure("户表报装", "户表报装事件表", "户表报装", "CityServer.Maintenance.LORROVEX.dll", "户表报装事件表", "用户申请", "申请号");
+            Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'户表报装' AND 节点名称 = N'用户申请'");
+            // The code's own operator of the accepted applications is the user 1.
+            Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
+            string accept() => Site.Post(Service + "AcceptProjectInterface", new JObject
+            {
+                ["acceptedInfo"] = new JObject { ["ApplyNo"] = applyNo, ["ApplyMan"] = "李四", ["SuggestType"] = "06", ["CustomerName"] = "东苑", ["Address"] = "乙路3号", ["LinkMan"] = "李四" },
+                ["listMaterialInfo"] = new JArray(), ["operTime"] = "2024-06-01 09:00:00"
+            }.ToString());
+            try
+            {
+                JObject accepted = JObject.Parse(accept());
+                Assert.That((bool)accepted["IsResult"], Is.True, accepted.ToString());
+                Assert.That(Scalar("select d.活动名称 + '|' + cast(d.承办人ID as varchar) from 户表报装事件表 e join FLOWDOINGCASE d on d.案件编号 = e.工单编号 where e.申请号 = @p0", applyNo),
+                    Is.EqualTo("设计院派工|" + WorkflowData.UserB));
+                Assert.That((string)JObject.Parse(accept())["ErrorMsg"], Does.Contain("申请号已存在"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+            }
+        }
     }
 }

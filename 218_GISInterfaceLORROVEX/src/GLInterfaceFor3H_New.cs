@@ -78,6 +78,8 @@ namespace GISInterface_LORROVEX
                     paraObj.caseInfo.Station = "";
                     paraObj.caseInfo.Undertakeman = nextPerson;
                     paraObj.caseInfo.UserID = 1;
+                    // Forward: 302 gives a new case to the next step's users only for direction 1 (AllowBuilding2 sets it too).
+                    paraObj.caseInfo.Direction = 1;
                     // A non-empty message counts as failure even when the returned result is not
                     // negative.
                     if (GetFlowNodeData(paraObj, acceptInfo, listMaterialInfo, operTime, out statusCode, out retMsg) < 0 || retMsg != "")
@@ -123,6 +125,8 @@ namespace GISInterface_LORROVEX
                     paraObj.caseInfo.Station = "";
                     paraObj.caseInfo.Undertakeman = "";
                     paraObj.caseInfo.UserID = 1;
+                    // Forward: 302 gives a new case to the next step's users only for direction 1 (AllowBuilding2 sets it too).
+                    paraObj.caseInfo.Direction = 1;
 
                     if (GetFlowNodeData(paraObj, acceptInfo, listMaterialInfo, operTime, out statusCode, out retMsg) < 0 || retMsg != "")
                     {
