@@ -346,5 +346,50 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DROP TABLE " + feedback);
             }
         }
+
+        /// <summary>The leak reports whose case waits at 热线派单 reported to the hotline (RePort2Hotline, on the HTTP stand-in's hotline
+        /// service): a report with its address gets the hotline's number; one without address is refused by the hotline and keeps none.</summary>
+        [Test]
+        public void LeakReportsWaitingForDispatchAreReportedToTheHotline()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), good = "H58-JL-" + key, bad = "H58-JLX-" + key;
+            var random = new Random();
+            foreach (string e in new[] { good, bad })
+            {
+                WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (@p0, @p1, N'热线派单')", random.Next(300000000, 400000000), "C" + e);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'检漏事件上报', N'检漏上报处理流程', 0)", e, "C" + e);
+                WorkflowData.Execute("INSERT INTO 检漏事件上报表 (事件编号, 工单编号, 事件状态, 是否删除, 上报时间, 上报人名称, 处理部门, 反应区名, 漏点地址) VALUES (@p0, @p1, N'处理中', 0, '2026-02-05 10:00:00', N'检漏员甲', N'管网部', N'东区', @p2)",
+                    e, "C" + e, e == good ? "东路8号" : "");
+            }
+            try
+            {
+                using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").ZallaToHotline(new System.Collections.Generic.HashSet<string>()))
+                {
+                    Assert.That(JsonService.Get(Svc, "RePort2Hotline?eventCode=").ToString(), Is.Empty);
+                    string number = gateway.HotlineCalls.Single(c => c[2] == "东路8号")[1];
+                    Assert.That(WorkflowData.Scalar("SELECT 热线工单编号 FROM 检漏事件上报表 WHERE 事件编号 = @p0", good), Is.EqualTo(number));
+                    Assert.That(WorkflowData.Scalar("SELECT 热线工单编号 FROM 检漏事件上报表 WHERE 事件编号 = @p0", bad), Is.EqualTo(DBNull.Value));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (@p0, @p1)", "C" + good, "C" + bad);
+            }
+        }
+
+        /// <summary>The hotline's orders' states sent back (RxCaseStatusUpdate): an open repair order's acceptance, a finished one's
+        /// closing with its handling; an order number no repair order holds sends nothing.</summary>
+        [Test]
+        public void RepairOrdersStatesAreSentBackToTheHotline()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), open = "58" + key + "1", done = "58" + key + "2";
+            WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号, 任务编号, 处理人, 处理内容) VALUES (@p0, @p1, 'T1', N'维修甲', N'更换管段'), (@p2, @p3, 'T2', N'维修乙', N'补漏')", "C" + open, open, "C" + done, done);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'热线派单', N'热线派单流程', 0), (@p2, @p3, N'热线派单', N'热线派单流程', 1)", "E" + open, "C" + open, "E" + done, "C" + done);
+            using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").ZallaToHotline(new System.Collections.Generic.HashSet<string> { open, done }))
+            {
+                JsonService.Post(Svc, "RxCaseStatusUpdate", new JArray(open + ",T1", done + ",T2", "58无此单,T3").ToString());
+                Assert.That(gateway.HotlineCalls.Select(c => string.Join("|", c)), Is.EqualTo(new[] { "ChangeGDCheckStatus|" + open + "|T1", "GetFinishInfo|" + done + "|T2" }));
+            }
+        }
     }
 }
