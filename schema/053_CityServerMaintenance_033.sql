@@ -27,3 +27,7 @@ CREATE TABLE 设备管理_维修耗材记录表 (
     维修时间 datetime
 );
 
+-- The office system's ids of a user and a department, which the repair flow's push to the office workflow sends as the
+-- request's creator and department (Interface.PatrolInterface.BeforeHandover).
+ALTER TABLE FLOW_USERS ADD OA用户ID nvarchar(50);
+ALTER TABLE FLOW_GROUPS ADD MidDepartID nvarchar(50);

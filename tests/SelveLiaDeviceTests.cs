@@ -196,5 +196,69 @@ namespace CityInterface.Tests
             answer = JsonService.Get(Svc, "ReportOper/GetZDHReport?dateFrom=&dateTo=2031-03-20");
             Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("1000"));
         }
+
+        /// <summary>A repair of this system handed on from 维修自处理 is pushed to the office workflow (033's flow hook BeforeHandover, on the HTTP
+        /// stand-in's office routes) with its reporter's and department's office ids and the device's fields, and keeps the office's flow id;
+        /// a reporter the office system does not know (office id 0) is refused and the case stays.</summary>
+        [Test]
+        public void ARepairHandedOnIsPushedToTheOfficeWorkflowAndOneOfAnUnknownReporterIsRefused()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6), dept = "H27部" + id;
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, MidDepartID) VALUES (@p0, @p1, 'D-2707')", 2700000 + new Random().Next(99999), dept);
+            string repair(string man, string officeId, string equip)
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, OA用户ID) SELECT MAX(用户ID) + 1, @p0, @p1 FROM FLOW_USERS", man, officeId);
+                string made = Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostFlowNodeData?reportSingleEvent=", "{\"caseInfo\":{\"BizCode\":\"SBWX\",\"FlowName\":\"设备维修流程\",\"EventName\":\"设备维修\"," +
+                    "\"EventMainTable\":\"设备管理_维修记录表\",\"UserID\":81,\"Undertakeman\":\"80/81\",\"Direction\":1,\"NodeName\":\"设备维修上报\",\"IsCreate\":1,\"Opinion\":\"\"},\"flowNodeMeta\":{\"Values\":[" +
+                    "{\"FieldName\":\"上报人名称\",\"FieldValue\":\"" + man + "\"},{\"FieldName\":\"上报人部门\",\"FieldValue\":\"" + dept + "\"},{\"FieldName\":\"维修原因\",\"FieldValue\":\"黑屏\"}," +
+                    "{\"FieldName\":\"维修时间\",\"FieldValue\":\"2026-02-10 09:00:00\"},{\"FieldName\":\"来源\",\"FieldValue\":\"设备系统\"}]}}");
+                Assert.That(made, Does.Contain("\"errMsg\":\"\""), made);
+                string eventCode = (string)WorkflowData.Scalar("SELECT 事件编号 FROM 设备管理_维修记录表 WHERE 上报人名称 = @p0", man);
+                WorkflowData.Execute("UPDATE 设备管理_维修记录表 SET 资产号 = @p1, 业务名称 = @p2, 设备名称 = N'H27显示器', 型号规格 = 'V-1', 上报时间 = '2026-02-10 08:00:00' WHERE 事件编号 = @p0", eventCode, equip, Business);
+                string caseNo = (string)WorkflowData.Scalar("SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 = @p0", eventCode);
+                return CaseFlows.Step("设备维修流程", "维修自处理", caseNo, eventCode, "设备维修", "设备管理_维修记录表", 81, 81, 81);
+            }
+            using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OfficeSystem(new System.Collections.Generic.Dictionary<string, System.Collections.Generic.KeyValuePair<string, byte[]>>()))
+            {
+                string handed = repair("H27己" + id, "7301", "H27-XS-" + id);
+                Assert.That(handed, Does.Contain("\"errMsg\":\"\""), handed);
+                string[] request = gateway.OfficeRequests.Single();
+                Assert.That(request.Skip(1).Take(2), Is.EqualTo(new[] { "7301", "4521" }));
+                Assert.That(request[3], Does.StartWith("设备与系统故障维修申报单-H27己" + id + "-"));
+                Assert.That(request, Does.Contain("tbbm=2707").And.Contain("sbmc_view=H27-XS-" + id).And.Contain("wxrq=2026-02-10").And.Contain("gzxx=黑屏"));
+                Assert.That(WorkflowData.Scalar("SELECT flowId + '/' + CAST(SendOAFlag AS varchar(5)) FROM 设备管理_维修记录表 WHERE 资产号 = @p0", "H27-XS-" + id), Is.EqualTo(request[0] + "/1"));
+
+                string refused = repair("H27庚" + id, "0", "H27-XT-" + id);
+                Assert.That(refused, Does.Contain("发起OA流程失败,返回-1"));
+                Assert.That(WorkflowData.Scalar("SELECT flowId FROM 设备管理_维修记录表 WHERE 资产号 = @p0", "H27-XT-" + id), Is.EqualTo(DBNull.Value));
+            }
+        }
+
+        /// <summary>A PDA application's copy and attachment links (the document service's file ids) are fetched from the office system's document
+        /// service and kept in the file center, the application recording their paths; one without its page is refused before any is fetched.</summary>
+        [Test]
+        public void APdaApplicationsCopiesAreFetchedFromTheDocumentService()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6), equip = "H27-PDA-" + id;
+            var files = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.KeyValuePair<string, byte[]>>
+            {
+                ["F1" + id] = new System.Collections.Generic.KeyValuePair<string, byte[]>("证件" + id + ".jpg", new byte[] { 1, 2, 3 }),
+                ["F2" + id] = new System.Collections.Generic.KeyValuePair<string, byte[]>("附件" + id + ".pdf", new byte[] { 4, 5 })
+            };
+            string apply(string pcUrl) => "<applyDepartment>H27科</applyDepartment><applyMan>H27辛</applyMan><applyId>31</applyId><applyTime>2026-02-11 09:00:00</applyTime>" +
+                "<postName>巡检员</postName><workLicenseNo>SG-31</workLicenseNo><copies>http://oa/doc?fileid=F1" + id + "&amp;v=1</copies><relatedAttachments>http://oa/doc?fileid=F2" + id + "</relatedAttachments>" +
+                "<applyType>新申请</applyType><lastApplyTime>2025-02-11 09:00:00</lastApplyTime><useTimes>6</useTimes><explain>新岗</explain><equipNo>" + equip + "</equipNo>" +
+                "<pcUrl>" + pcUrl + "</pcUrl><appUrl>http://app/6</appUrl><operName>H27员</operName><operId>27</operId><operTime>2026-02-11 10:00:00</operTime>";
+            using (var gateway = new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OfficeSystem(files))
+            {
+                Assert.That(Call("SyncApllyPDAInfo", apply("")), Is.EqualTo("1000"));
+                Assert.That(gateway.OfficeFilesAsked, Is.Empty);
+                Assert.That(Call("SyncApllyPDAInfo", apply("http://pc/6")), Is.EqualTo("0000"));
+                Assert.That(gateway.OfficeFilesAsked, Is.EqualTo(new[] { "F1" + id, "F2" + id }));
+                string kept = (string)WorkflowData.Scalar("SELECT 复印件 + '|' + 相关附件 FROM 设备管理_PDA申请变更记录表 WHERE 设备系统编号 = @p0", equip);
+                Assert.That(kept, Does.StartWith("\\示例设备管理系统\\PDA数据同步复印件\\").And.Contain("证件" + id + ".jpg|\\示例设备管理系统\\PDA数据同步相关附件\\").And.EndWith("附件" + id + ".pdf"));
+            }
+        }
     }
 }
