@@ -57,8 +57,6 @@ namespace CityInterface.Tests
             string key = Guid.NewGuid().ToString("N").Substring(0, 8), applyNo = "H152-SQ-" + key, eventCode = "H152-SJ-" + key;
             CaseFlows.Make(Flow, "户表报装", new[] { "用户申请", "通知缴费", "用户付费", "施工派工", "归档" }, "ABABA");
             CaseFlows.Configure("户表报装", "户表报装事件表", "户表报装", "", "户表报装工单表", "用户申请", "申请号", "通知缴费", "申请号", "用户付费", "申请号", "施工派工", "申请号");
-            // The 3H system's hand-over is made as the user 1.
-            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) SELECT 1, N'管理员' WHERE NOT EXISTS (SELECT 1 FROM FLOW_USERS WHERE 用户ID = 1)");
             try
             {
                 WorkflowData.Execute("INSERT INTO 户表报装事件表 (事件编号, 申请号, 事件名称, 事件状态, 是否删除) VALUES (@p0, @p1, N'户表报装', N'处理中', 0)", eventCode, applyNo);

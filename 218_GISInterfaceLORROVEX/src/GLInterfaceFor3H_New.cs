@@ -558,8 +558,6 @@ namespace GISInterface_LORROVEX
                 
                 paraObj.caseInfo.Station = "";
                 paraObj.caseInfo.StepID = DBTool.ToInt(dt.Rows[0]["ID0"]);
-                // The hand-over is the 3H system's, made as the user 1, as its acceptance (AcceptProject) makes the case: 302's hand-over names its user.
-                paraObj.caseInfo.UserID = 1;
                 string undertakeman_id = "";
                 
                 

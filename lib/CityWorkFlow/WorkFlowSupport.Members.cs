@@ -64,10 +64,11 @@ namespace CityWorkFlow.Module
         {
             return DBTool.ToInt(DataBaseHelper.ExecuteScalar("select top 1 用户ID from FLOW_USERS where 名称 = @name order by 用户ID", DbPara.New("name", trueName ?? "")));
         }
-        /// <summary>The user (the security module's MemberQuery), null for an unknown user.</summary>
+        /// <summary>The user (the security module's MemberQuery); an empty one (no name) for an unknown user or none (0): every caller names
+        /// its members at once, e.g. 302's case creation and hand-over for a caller that names no user (058's hotline dispatches).</summary>
         public static MemberUser GetUserInfoByUserID(int userID)
         {
-            return MemberQuery.GetUserInfo(userID);
+            return MemberQuery.GetUserInfo(userID) ?? new MemberUser();
         }
         /// <summary>
         /// The steps of a case in their order (ID0): the steps done (LANDFLOWGLOB, 办理状态 已办) and
