@@ -53,7 +53,7 @@ namespace CityInterface.Tests
         [Test]
         public void BuildingAllowedHandsTheCaseFromPaymentToBuildingDispatch()
         {
-            const int Flow = 2910;
+            const int Flow = 1522;
             string key = Guid.NewGuid().ToString("N").Substring(0, 8), applyNo = "H152-SQ-" + key, eventCode = "H152-SJ-" + key;
             CaseFlows.Make(Flow, "户表报装", new[] { "用户申请", "通知缴费", "用户付费", "施工派工", "归档" }, "ABABA");
             CaseFlows.Configure("户表报装", "户表报装事件表", "户表报装", "", "户表报装工单表", "用户申请", "申请号", "通知缴费", "申请号", "用户付费", "申请号", "施工派工", "申请号");
@@ -74,6 +74,9 @@ namespace CityInterface.Tests
             finally
             {
                 WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+                // The flow and its case go: other fixtures make their own 户表报装 flow and find it by its name.
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM LANDFLOWGLOB WHERE 流程ID = @p0; DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (SELECT 活动ID FROM FLOWNODE WHERE 流程ID = @p0)", Flow);
+                WorkflowData.Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", Flow);
             }
         }
 
@@ -101,6 +104,7 @@ namespace CityInterface.Tests
             finally
             {
                 WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表简易流程'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表简易流程'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM LANDFLOWGLOB WHERE 流程ID = @p0", Flow);
             }
         }
     }

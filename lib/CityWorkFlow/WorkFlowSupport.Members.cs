@@ -51,8 +51,7 @@ namespace CityWorkFlow.Module
         /// <summary>The user's name, "" for an unknown user.</summary>
         public static string GetUserNameByID(int userID)
         {
-            MemberUser user = GetUserInfoByUserID(userID);
-            return user == null ? "" : user.UserName;
+            return GetUserInfoByUserID(userID).UserName ?? "";
         }
         /// <summary>The login name (FLOW_USERS.工号) of the user of that name (084's hotline requests name their users by it), "" for none.</summary>
         public static string GetUserLoginNameByTrueName(string trueName)
