@@ -391,5 +391,235 @@ namespace CityInterface.Tests
             var refused = System.Xml.Linq.XElement.Parse(Site.Get(Service + "/sample/QueryUserIdsByDevIds?AuxTableName=" + Q("维修") + "&LayerID=0&IDs=1"));
             Assert.That(Of(refused, "IsSuccess") + ":" + Of(refused, "Msg"), Is.EqualTo("false:ErrTableNotExist"));
         }
+
+        [Test]
+        public void TheChecksAndTheEndNodesHandlingAnswerTheirGetFormsAndAFieldTheLayerLacksIsRefused()
+        {
+            GisMaps.Put("waternet");
+            Func<string, string> get = query => Site.Get(Service + "/waternet/" + query);
+            Assert.That(get("CheckiIsolatedPnt?nlayerId=1&geometry="), Is.EqualTo("[\"0\"]"));
+            Assert.That(get("CheckiIsolatedLine?nlayerId=0&geometry="), Is.EqualTo("[\"0\"]"));
+            Assert.That(get("CheckRepeatValue?nlayerId=0&strFieldName=" + Q("管径")), Is.EqualTo("[\"1\",\"200:2,3\"]"));
+            Assert.That(get("CheckNullValue?nlayerId=0&strFieldName=" + Q("编号") + "&geometry="), Is.EqualTo("[]"));
+            Assert.That(get("CheckPipeDiameter?strCheckLayerID=0&bConsiderCorner=false&bThree=true&bFour=false&bBigSmall=false&bEqualNo=false&geometry="), Is.EqualTo("[\"1\",\"200,0:2,3,5\"]"));
+            Assert.That(get("OverlapCheck?LayerID=1,2&dTolerance=150&bCrossLayer=true&bExcludeNeighbour=false&bOnlyIsolated=false&nGeomType="), Is.EqualTo("[\"3\",\"1:1,2:1\",\"1:2,2:1\",\"1:2,2:2\"]"));
+            Assert.That(get("OverlapLineCheck?LayerID=0&dTolerance=0.01&bCrossLayer=false&nGeomType="), Is.EqualTo("[\"0\"]"));
+            Assert.That(JArray.Parse(get("TopoDegreeCheck?nLayerId=0&nOID=1&nLevel=1")).Select(s => (int)s["nLevel"] + ":" + s["geometryType"]), Is.EqualTo(new[] { "1:civGeometryPoint", "0:civGeometryPolyline" }));
+
+            // The end node handling by its GET form, then its history.
+            GisMaps.Put("sample");
+            string path = Path.Combine(GisMaps.Folder, "sample.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            ((JArray)map["layers"][0]["fields"]).Add(new JObject { ["name"] = "处理人", ["type"] = "civFieldTypeString" });
+            File.WriteAllText(path, map.ToString());
+            Assert.That((bool)JObject.Parse(Site.Get(Service + "/sample/0/NetEndNodeHandle?objectId=1&dealMan=" + Q("李四") + "&dealManField=" + Q("处理人") + "&dealTime=&dealTimeField=&dealState=&dealStateField="))["success"], Is.True);
+            Assert.That(JArray.Parse(Site.Get(Service + "/sample/0/NetEndNodeHandleHistory?objectId=1")).Select(h => (string)h["处理人"]).Last(), Is.EqualTo("李四"));
+
+            using (var response = Site.Send("GET", Service + "/waternet/CheckRepeatValue?nlayerId=0&strFieldName=" + Q("口径")))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("图层给水管线中没有字段：口径"));
+            }
+        }
+
+        [Test]
+        public void TheHealthResultsGetTheirScoresFromThePipesAndTheirEndsAndAMapWithoutAPipeNetworkIsRefused()
+        {
+            // The map service mapdrawing: its pipes 管线 (class 9411) with their ends' numbers, its valves 阀门 (9521) with
+            // their depths, and the pipes' health results 管线健康检查结果 (9512).
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9411, 9512, 9521)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9411, N'管线'), (9512, N'管线健康检查结果'), (9521, N'阀门')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9411");
+            WorkflowData.Execute("CREATE TABLE MA9411 (OID int, GUID nvarchar(50), 竣工日期 nvarchar(20), 本点号 nvarchar(20), 上点号 nvarchar(20))");
+            int year = DateTime.Now.Year;
+            WorkflowData.Execute("INSERT INTO MA9411 VALUES (1, 'a1', @p0, 'J1', 'J2'), (2, 'a2', @p1, 'J2', 'J3'), (3, 'a3', NULL, 'J3', 'J9')", (year - 3) + "-06-01", (year - 12) + "-06-01");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9512");
+            WorkflowData.Execute("CREATE TABLE MA9512 (GUID nvarchar(50), 系统运行年限 float, 上次试压时间 float, 覆盖层最小深度 float)");
+            WorkflowData.Execute("INSERT INTO MA9512 (GUID) VALUES ('a1'), ('a2'), ('a3')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9521");
+            WorkflowData.Execute("CREATE TABLE MA9521 (本点号 nvarchar(20), 埋深 float)");
+            WorkflowData.Execute("INSERT INTO MA9521 VALUES ('J1', 1.2), ('J2', 0.762), ('J3', 2)");
+
+            foreach (string job in new[] { "AutoUpdateRunYearHealth", "AutoUpdatePressTestHealth", "AutoUpdateMinDeepHealth" })
+                Assert.That(Site.Get(Service + "/mapdrawing/" + job), Is.EqualTo("更新成功"));
+            // 3 years: 3 and 7; 12 years: 1 and 0; no date: 0 and 0. The smaller depth of the ends over 0.0762, at most 20 (J9 is no valve: 0).
+            Assert.That(new[] { "a1", "a2", "a3" }.Select(g => g + "," + string.Join(",", new[] { "系统运行年限", "上次试压时间", "覆盖层最小深度" }.Select(c => WorkflowData.Scalar("SELECT " + c + " FROM MA9512 WHERE GUID = @p0", g)))),
+                Is.EqualTo(new[] { "a1,3,7,10", "a2,1,0,10", "a3,0,0,0" }));
+
+            Assert.That(Site.Get(Service + "/sample/AutoUpdateRunYearHealth"), Is.EqualTo("没有可支持的管网图层"));
+        }
+
+        [Test]
+        public void ARouteRunsStraightBetweenTheTwoPointsAndAPointThatIsNoneIsRefused()
+        {
+            JObject route = JObject.Parse(Site.Get(Service + "/sample/RoutePlaning2?personLocationPnt=" + Q("{\"x\":0,\"y\":0}") + "&accidentLocationPnt=" + Q("{\"x\":30,\"y\":40}")));
+            Assert.That((double)route["RoadPaths"][0]["dRodeLength"], Is.EqualTo(50));
+            Assert.That((string)JObject.Parse(Site.Get(Service + "/sample/RoutePlaning2?personLocationPnt=0,0&accidentLocationPnt=" + Q("{\"x\":30,\"y\":40}")))["errMsg"], Is.EqualTo("起点或终点格式不正确"));
+        }
+
+        /// <summary>Adds features to a layer of a map document as the stand-in keeps it.</summary>
+        private static void AddFeatures(string mapName, int layer, params string[] features)
+        {
+            string path = Path.Combine(GisMaps.Folder, mapName + ".json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            foreach (string feature in features)
+                ((JArray)map["layers"][layer]["features"]).Add(JObject.Parse(feature));
+            File.WriteAllText(path, map.ToString());
+        }
+
+        private static string[] Groups(JToken groups)
+        {
+            return groups.Select(g => (string)g["layerName"] + ":" + string.Join(",", g["objectIds"])).ToArray();
+        }
+
+        [Test]
+        public void ThePipesOfAnAreaAreGroupedByTheirJoinsAndTracedFromAFeatureUpToAClosedValveAndAPointAreaIsRefused()
+        {
+            // waternet: S1 - P1 - V1 - P2 - (200,0) - P3 - V2 - P4 - M2 along the x axis, P5 up to M1; apart, D1 - D2.
+            GisMaps.Put("waternet");
+            string all = Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":450,\"ymax\":350}");
+            JArray groups = JArray.Parse(Site.Get(Service + "/waternet/PipeRegConnectionAnly?geometry=" + all));
+            Assert.That(groups.Select(g => string.Join(" ", Groups(g))), Is.EqualTo(new[] { "给水管线:1,2,3,4,5 阀门:1,2 水表:1,2 水源:1", "排水管线:1,2" }));
+            // The area up to x 250 holds P1, P2, P3 (in part) and P5, and the points V1, M1, S1.
+            Assert.That(Groups(JArray.Parse(Site.Get(Service + "/waternet/PipeRegConnectionAnly?geometry=" + Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":250,\"ymax\":150}")))[0]),
+                Is.EqualTo(new[] { "给水管线:1,2,3,5", "阀门:1", "水表:1", "水源:1" }));
+
+            // From V1; with the valves' states V2 (closed) stops the trace.
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            map["layers"][1]["features"][1]["attributes"]["mdValveState"] = "关闭";
+            File.WriteAllText(path, map.ToString());
+            Func<string, JObject> from = state => JObject.Parse(Site.Get(Service + "/waternet/SelRegConnectionAnly?layerId=1&objectId=1&geometry=" + all + "&useValveState=" + state));
+            JObject open = from("false");
+            Assert.That(Groups(open["regCon"]).Concat(Groups(open["regNotCon"])).Concat(Groups(open["endnodes"])), Is.EqualTo(new[] { "给水管线:1,2,3,4,5", "排水管线:1,2", "水表:1,2", "水源:1" }));
+            JObject closed = from("true");
+            Assert.That(Groups(closed["regCon"]).Concat(Groups(closed["regNotCon"])).Concat(Groups(closed["endnodes"])),
+                Is.EqualTo(new[] { "给水管线:1,2,3,5", "给水管线:4", "排水管线:1,2", "阀门:2", "水表:1", "水源:1" }));
+
+            foreach (string job in new[] { "PipeRegConnectionAnly?geometry=", "SelRegConnectionAnly?layerId=1&objectId=1&useValveState=false&geometry=" })
+                using (var response = Site.Send("GET", Service + "/waternet/" + job + Q("{\"x\":1,\"y\":2}")))
+                {
+                    Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                    Assert.That(Site.Read(response), Does.Contain("该功能暂时不支持这类区域的查询分析"));
+                }
+        }
+
+        [Test]
+        public void TheEndNodesAndIsolatedNodesOfThePipeNetworkAreListedOrExportedAndAConditionOnAnUnknownFieldIsRefused()
+        {
+            // mapdrawing: the valves V1 (100,100) and V2 (300,300) are on no pipe; V9 ends P1 at (50,50), V0 is far off.
+            GisMaps.Put("mapdrawing");
+            AddFeatures("mapdrawing", 0, "{\"OID\":3,\"attributes\":{\"编号\":\"V9\"},\"geometry\":{\"x\":50,\"y\":50}}", "{\"OID\":4,\"attributes\":{\"编号\":\"V0\"},\"geometry\":{\"x\":900,\"y\":900}}");
+            string query = Service + "/mapdrawing/NetEndNodQuery?geometry={0}&where={1}&orderBy={2}&requestXls={3}";
+            JObject nodes = JObject.Parse(Site.Get(string.Format(query, "", "", Q("编号"), "")));
+            Assert.That(Groups(nodes["endnodes"]).Concat(Groups(nodes["acnodes"])), Is.EqualTo(new[] { "阀门:3", "阀门:4,1,2" }));
+            JObject inArea = JObject.Parse(Site.Get(string.Format(query, Q("{\"xmin\":0,\"ymin\":0,\"xmax\":200,\"ymax\":200}"), Q("OID <> 3"), "", "")));
+            Assert.That(inArea["endnodes"].Count() + ":" + string.Join(" ", Groups(inArea["acnodes"])), Is.EqualTo("0:阀门:1"));
+
+            string fileName = (string)JObject.Parse(Site.Get(string.Format(query, "", "", "", "true")))["fileName"];
+            string file = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "CityTemp", "default", fileName));
+            try
+            {
+                var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(File.ReadAllBytes(file))).GetSheetAt(0);
+                Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r).GetCell(1) + ":" + sheet.GetRow(r).GetCell(3)), Is.EqualTo(new[] { "类型:编号", "末端点:V9", "孤立点:V1", "孤立点:V2", "孤立点:V0" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            using (var response = Site.Send("GET", string.Format(query, "", Q("管径 > 1"), "", "")))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("查询条件中的字段不存在：管径"));
+            }
+        }
+
+        [Test]
+        public void TheHitDetectionsSchemesFindThePipesTooCloseAndTooShallowAndAnUnknownSchemeIsRefused()
+        {
+            // waternet's schemes: the water pipes no nearer than 250 to the drainage pipes (D1, D2 at y 300; P5 reaches y 100),
+            // and no shallower than 0.7 (P1 lies 0.5 deep, P2 1.2).
+            GisMaps.Put("waternet");
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            map["hitRules"] = JArray.Parse("[{\"hitType\":2,\"name\":\"间距\",\"layers\":[0,4],\"distance\":250},{\"hitType\":1,\"name\":\"埋深\",\"layers\":[0],\"distance\":0.7}]");
+            map["layers"][0]["features"][0]["attributes"]["埋深"] = 0.5;
+            map["layers"][0]["features"][1]["attributes"]["埋深"] = 1.2;
+            File.WriteAllText(path, map.ToString());
+            string area = "&geometry=" + Q("{\"rings\":[[[-10,-10],[450,-10],[450,350],[-10,350],[-10,-10]]]}");
+
+            Assert.That(JArray.Parse(Site.Get(Service + "/waternet/GetHitDetectRulInfo?hitType=2")).Select(r => (string)r), Is.EqualTo(new[] { "间距" }));
+            JArray hits = JArray.Parse(Site.Get(Service + "/waternet/HitDetect?hitType=2&ruleName=" + Q("间距") + area));
+            Assert.That(hits.Select(h => (string)h["objectId0"] + "-" + h["layerId1"] + ":" + h["objectId1"] + "=" + h["值"]), Is.EqualTo(new[] { "5-4:1=223.61", "5-4:2=200" }));
+            JArray shallow = JArray.Parse(Site.Get(Service + "/waternet/DeepDetec?hitType=1&ruleName=" + Q("埋深") + area));
+            Assert.That(shallow.Select(h => (string)h["图层"] + ":" + h["objectId"] + "=" + h["值"]), Is.EqualTo(new[] { "给水管线:1=0.5" }));
+
+            using (var response = Site.Send("GET", Service + "/waternet/HitDetect?hitType=2&ruleName=" + Q("埋深") + area))
+            {
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+                Assert.That(Site.Read(response), Does.Contain("检测方案不存在：埋深"));
+            }
+        }
+
+        [Test]
+        public void TheWaterLevelFloodsTheGroundBelowItInTheAreaAndALevelThatIsNoNumberIsRefused()
+        {
+            // A layer of plots in waternet's document: 低洼 (ground 3) and 高地 (8) in the area, 远处 (1) outside it.
+            GisMaps.Put("waternet");
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            ((JArray)map["layers"]).Add(JObject.Parse("{\"id\":5,\"name\":\"地块\",\"geometryType\":\"polygon\",\"fields\":[{\"name\":\"名称\"},{\"name\":\"地面高程\"}],\"features\":[" +
+                "{\"OID\":1,\"attributes\":{\"名称\":\"低洼\",\"地面高程\":3},\"geometry\":{\"rings\":[[[0,0],[50,0],[50,50],[0,0]]]}}," +
+                "{\"OID\":2,\"attributes\":{\"名称\":\"高地\",\"地面高程\":8},\"geometry\":{\"rings\":[[[100,100],[150,100],[150,150],[100,100]]]}}," +
+                "{\"OID\":3,\"attributes\":{\"名称\":\"远处\",\"地面高程\":1},\"geometry\":{\"rings\":[[[900,900],[950,900],[950,950],[900,900]]]}}]}"));
+            File.WriteAllText(path, map.ToString());
+
+            JArray flooded = JArray.Parse(Site.Get(Service + "/waternet/OverFlowInfo?dWLevel=5&geometry=" + Q("{\"xmin\":-10,\"ymin\":-10,\"xmax\":450,\"ymax\":350}")));
+            Assert.That(flooded[0]["features"].Select(f => (string)f["attributes"]["名称"] + "@" + f["geometry"]["rings"][0][2][0]), Is.EqualTo(new[] { "低洼@50" }));
+            Assert.That(JArray.Parse(Site.Get(Service + "/waternet/OverFlowInfo?dWLevel=9&geometry="))[0]["features"].Count(), Is.EqualTo(3));
+
+            using (var response = Site.Send("GET", Service + "/waternet/OverFlowInfo?dWLevel=high&geometry="))
+                Assert.That((int)response.StatusCode, Is.EqualTo(500));
+        }
+
+        [Test]
+        public void PipesThatCrossEachOtherUnjoinedAreFoundAndThoseApartInHeightAreNot()
+        {
+            // The network 生活给水管线 (9601) of the GIS database: its pipes 管线_生活给水管线 (9611) A from (0,0) to (10,0) and
+            // B from (5,-5) to (5,5), both 1 high (管中心高程), cross; C from (8,-5) to (8,5), 5 high, passes over A. Each
+            // pipe ends at two joints 三通_生活给水管线 (9612) of its own.
+            WorkflowData.Execute("DELETE FROM MPDB_NCLS");
+            WorkflowData.Execute("INSERT INTO MPDB_NCLS (NClsID, Name) VALUES (9601, N'生活给水管线')");
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9611, 9612)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9611, N'管线_生活给水管线'), (9612, N'三通_生活给水管线')");
+            WorkflowData.Execute("DELETE FROM MPDB_NETFCLS");
+            WorkflowData.Execute("INSERT INTO MPDB_NETFCLS (FCLSID, NCLSID) VALUES (9611, 9601), (9612, 9601)");
+            foreach (string table in new[] { "MNE9601", "MNN9601", "MA9611", "MF9611", "MA9612", "MF9612" })
+                WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+            WorkflowData.Execute("CREATE TABLE MNE9601 (FCLSID int, FID int, FROMNOD int, TONOD int, ENABLE int)");
+            WorkflowData.Execute("CREATE TABLE MNN9601 (ELEMID int, FCLSID int, FID int, ENABLE int)");
+            WorkflowData.Execute("CREATE TABLE MA9611 (OID int, 管径 float, 起点管中心高程 float, 终点管中心高程 float)");
+            WorkflowData.Execute("CREATE TABLE MF9611 (FID int, data varbinary(max))");
+            WorkflowData.Execute("CREATE TABLE MA9612 (OID int)");
+            WorkflowData.Execute("CREATE TABLE MF9612 (FID int, data varbinary(max))");
+            var pipes = new[] { new double[] { 0, 0, 10, 0, 1 }, new double[] { 5, -5, 5, 5, 1 }, new double[] { 8, -5, 8, 5, 5 } };
+            for (int i = 0; i < pipes.Length; i++)
+            {
+                // The shape: the number of points (Int16) at byte 2, then each point's x and y from byte 6.
+                byte[] shape = new byte[6 + 32];
+                BitConverter.GetBytes((short)2).CopyTo(shape, 2);
+                for (int c = 0; c < 4; c++)
+                    BitConverter.GetBytes(pipes[i][c]).CopyTo(shape, 6 + 8 * c);
+                WorkflowData.Execute("INSERT INTO MF9611 (FID, data) VALUES (@p0, @p1)", i + 1, shape);
+                WorkflowData.Execute("INSERT INTO MA9611 VALUES (@p0, 300, @p1, @p1)", i + 1, pipes[i][4]);
+                WorkflowData.Execute("INSERT INTO MNE9601 VALUES (9611, @p0, @p1, @p2, 0)", i + 1, 2 * i + 1, 2 * i + 2);
+                WorkflowData.Execute("INSERT INTO MNN9601 VALUES (@p0, 9612, @p0, 0), (@p1, 9612, @p1, 0)", 2 * i + 1, 2 * i + 2);
+            }
+
+            JArray crossings = JArray.Parse(Site.Get(Service + "/sample/GetPiplineintersection"));
+            Assert.That(crossings.Select(c => (string)c["FCLSName1"] + ":" + c["OID1"] + "-" + c["FCLSName2"] + ":" + c["OID2"] + " " + c["message"]),
+                Is.EqualTo(new[] { "管线_生活给水管线:1-管线_生活给水管线:2 相交" }));
+        }
     }
 }
