@@ -177,3 +177,8 @@ CREATE TABLE 接单时间记录表 (
 ALTER TABLE 热线维修工单表 ADD 处理人 nvarchar(200), 处理类别 nvarchar(200), 处理内容 nvarchar(1000), 发生原因 nvarchar(200), 处理备注 nvarchar(1000), 处理登录员 nvarchar(200), 口径 nvarchar(50), 管材 nvarchar(50), 维修分类 nvarchar(200), 到场照片 nvarchar(1000), 开始维修照片 nvarchar(1000), 抢修中照片 nvarchar(1000), 抢修完成照片 nvarchar(1000), 到场时间 datetime, 开始维修时间 datetime, 抢修完成时间 datetime, 是否有效 nvarchar(20);
 -- A leak report's handling level, sent with it to the hotline (Report2HotlineOper.RePort2Hotline).
 ALTER TABLE 检漏事件上报表 ADD 处理级别 nvarchar(50);
+-- The users' and groups' columns that the copy into the water delivery database names (SynscUserInfoForSS).
+ALTER TABLE FLOW_USERS ADD qywxid nvarchar(50);
+ALTER TABLE FLOW_GROUPS ADD 城市 nvarchar(50), ECODE nvarchar(50), 功能访问规则 nvarchar(2000), 数据访问规则 nvarchar(2000);
+-- A hotline event's deletion and the reason of its state, which the voiding of overdue and twice dispatched orders writes (RxCaseOverTimeUpdate, RxCaseHandBackUpdate).
+ALTER TABLE 热线派单事件表 ADD 是否删除 int, 更新状态 nvarchar(200);

@@ -415,5 +415,118 @@ namespace CityInterface.Tests
                 Assert.That(gateway.HotlineCalls.Select(c => string.Join("|", c)), Is.EqualTo(new[] { "ChangeGDCheckStatus|" + open + "|T1", "GetFinishInfo|" + done + "|T2" }));
             }
         }
+
+        /// <summary>The hotline's orders overdue at their step (RxCaseOverTimeUpdate, the case's time limit of the rule that ends at its
+        /// activity): one more than 30 days past its limit voided, one 10 days past kept.</summary>
+        [Test]
+        public void OrdersOverdueAMonthAtTheirStepAreVoidedAndOnesOverdueLessAreKept()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), old = "H58OT" + key + "a", recent = "H58OT" + key + "b", node = "H58超时" + key;
+            WorkflowData.Execute("INSERT INTO 工单时限规则配置表 (流程名称, 规则名称, 开始节点, 结束节点) VALUES (N'热线派单流程', @p0, N'热线派单', @p0)", node);
+            long rule = Convert.ToInt64(WorkflowData.Scalar("SELECT MAX(ID) FROM 工单时限规则配置表 WHERE 结束节点 = @p0", node));
+            var random = new Random();
+            foreach (var c in new[] { old, recent })
+            {
+                int days = c == old ? 40 : 10;
+                WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 工单编号, 事件状态, 是否删除) VALUES (@p0, @p1, N'处理中', 0)", "E" + c, "C" + c);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'热线派单', N'热线派单流程', 0)", "E" + c, "C" + c);
+                WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 活动名称) VALUES (@p0, @p1, @p2)", random.Next(400000000, 500000000), "C" + c, node);
+                WorkflowData.Execute("INSERT INTO 工单时限记录表 (工单编号, 规则ID, 开始时间, 预计完成时间) VALUES (@p0, @p1, @p2, @p3)", "C" + c, rule,
+                    DateTime.Now.AddDays(-days - 1).ToString("yyyy-MM-dd HH:mm:ss"), DateTime.Now.AddDays(-days).ToString("yyyy-MM-dd HH:mm:ss"));
+            }
+            try
+            {
+                Assert.That(JsonService.Get(Svc, "RxCaseOverTimeUpdate").ToString(), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 热线派单事件表 WHERE 事件编号 = @p0 AND 是否删除 = 1", "E" + old), Is.EqualTo("无效"));
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 热线派单事件表 WHERE 事件编号 = @p0 AND 是否删除 = 0", "E" + recent), Is.EqualTo("处理中"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 活动名称 = @p0; DELETE FROM 工单时限规则配置表 WHERE 结束节点 = @p0", node);
+            }
+        }
+
+        /// <summary>The orders dispatched twice for one hotline number and waiting at 热线派单 (RxCaseHandBackUpdate): their events voided;
+        /// the one order of another number kept.</summary>
+        [Test]
+        public void OrdersDispatchedTwiceForOneHotlineNumberAreVoidedAndASingleOneIsKept()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), twice = "H58HB" + key, once = "H58HB1" + key;
+            int flowId = 5806000 + new Random().Next(900), node = flowId * 10;
+            var random = new Random();
+            WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                "VALUES (@p0, @p1, 1, N'热线派单', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", node, flowId);
+            string[] cases = { twice + "a", twice + "b", once };
+            foreach (string c in cases)
+            {
+                WorkflowData.Execute("INSERT INTO 热线维修工单表 (工单编号, 热线工单编号) VALUES (@p0, @p1)", "C" + c, c == once ? once : twice);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, N'热线派单', N'热线派单流程', 0)", "E" + c, "C" + c);
+                WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程ID, 活动ID, 活动名称) VALUES (@p0, @p1, @p2, @p3, N'热线派单')", random.Next(500000000, 600000000), "C" + c, flowId, node);
+                WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 工单编号, 事件状态, 是否删除) VALUES (@p0, @p1, N'处理中', 0)", "E" + c, "C" + c);
+            }
+            try
+            {
+                Assert.That(JsonService.Get(Svc, "RxCaseHandBackUpdate").ToString(), Is.Empty);
+                Assert.That(cases.Select(c => WorkflowData.Scalar("SELECT 事件状态 FROM 热线派单事件表 WHERE 事件编号 = @p0", "E" + c)), Is.EqualTo(new[] { "无效", "无效", "处理中" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p0", flowId);
+            }
+        }
+
+        /// <summary>The users, groups and their roles copied into the water delivery database (SynscUserInfoForSS: three MERGEs from
+        /// PELVENO's tables; both databases' tables are the stand-in's own), each once, with the columns the copy names.</summary>
+        [Test]
+        public void TheUsersGroupsAndRolesAreCopiedIntoTheDeliveryDatabaseOnce()
+        {
+            int user = 5807000 + new Random().Next(900), group = user;
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态, qywxid) VALUES (@p0, N'H58送水', @p1, N'正常', 'wx58')", user, "h58ss" + user);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 城市) VALUES (@p0, N'H58送水站', 2, 'h58', N'东城')", group);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", user, group);
+            try
+            {
+                Assert.That(JsonService.Get(Svc, "SynscUserInfoForSS").ToString(), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USERS WHERE 用户ID = @p0 AND qywxid = 'wx58'", user), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE 机构ID = @p0 AND 城市 = N'东城'", group), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USER_ROLE WHERE 用户ID = @p0", user), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p1; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", user, group);
+            }
+        }
+
+        /// <summary>The orders that the program's service log shows refused, sent again from it (GetHotlineInfoIIS: the OMS's
+        /// S_GetServiceLog of the day over HTTP at the dictionary's ipPort, under /Cityinterface/): an order refused while its
+        /// department was excluded is queued; one whose number an event already holds is not.</summary>
+        [Test]
+        public void AnOrderTheServiceLogShowsRefusedIsSentAgainAndOneAlreadyDispatchedIsNot()
+        {
+            var random = new Random();
+            string again = "58" + random.Next(100000, 999999) + random.Next(10000, 99999), held = "59" + random.Next(100000, 999999) + random.Next(10000, 99999);
+            string day = DateTime.Now.ToString("yyyy-MM-dd");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'ipPort', '127.0.0.1:8117', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'排除的受理站点', N'管网运行部', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
+            try
+            {
+                foreach (string serial in new[] { again, held })
+                    Assert.That((string)JsonService.Post(Svc, "GetHotlineInfo", new JObject { ["SerialNumber"] = serial, ["Slzd"] = "管网运行部", ["Fynr"] = "爆管" }.ToString())["statusCode"], Is.EqualTo("1000"));
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'排除的受理站点'");
+                WorkflowData.Execute("INSERT INTO 热线派单事件表 (事件编号, 热线工单编号, 事件状态) VALUES (@p0, @p0, N'处理中')", held);
+                // The service log is written in the background.
+                string log = "/rest/services/OMS.svc/S_GetServiceLog?queryDate=" + day + "&startTime=00:00&endTime=23:59&IP=&module=&operation=&logType=" + JsonService.Q("热线派单失败") + "&start=0&limit=10&description=" + held;
+                for (int i = 0; i < 100 && !JObject.Parse(Site.Get(log))["root"].Any(); i++) System.Threading.Thread.Sleep(200);
+                var status = JsonService.Get(Svc, "GetHotlineInfoIIS?startTime=" + day + "&endTime=" + day);
+                Assert.That((string)status["errMsg"], Does.Contain(again + ";").And.Not.Contain(held), status.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 IN (@p0, @p1)", again, held), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 热线派单数据记录表 WHERE 热线编号 = @p0", again), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'ipPort', N'排除的受理站点'); DELETE FROM 热线派单数据记录表 WHERE 热线编号 = @p0; DELETE FROM 热线派单事件表 WHERE 事件编号 = @p1", again, held);
+            }
+        }
     }
 }

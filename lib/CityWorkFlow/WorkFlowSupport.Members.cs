@@ -376,6 +376,11 @@ namespace CityWorkFlow.Module
         public static string WFCreateNewCaseForCaseCenter(int direction, string flowName, int userID, string undertakeman, string caseName, string opinion, string caseNo)
         {
             int flowId = GetFlowIDByName(flowName);
+            if (flowId > 0 && userID <= 0)
+            {
+                // No creator named (041's leak reports, 058's hotline dispatches: "流程发起人id 非必填"): the first step's default undertaker creates it.
+                int.TryParse((GetDefaultUndertakeman((int)GetFirstActiveIDByFlowID(flowId)) ?? new List<string>()).FirstOrDefault(), out userID);
+            }
             if (flowId <= 0 || userID <= 0)
             {
                 return "";
