@@ -180,5 +180,6 @@ ALTER TABLE 检漏事件上报表 ADD 处理级别 nvarchar(50);
 -- The users' and groups' columns that the copy into the water delivery database names (SynscUserInfoForSS).
 ALTER TABLE FLOW_USERS ADD qywxid nvarchar(50);
 ALTER TABLE FLOW_GROUPS ADD 城市 nvarchar(50), ECODE nvarchar(50), 功能访问规则 nvarchar(2000), 数据访问规则 nvarchar(2000);
--- A hotline event's deletion and the reason of its state, which the voiding of overdue and twice dispatched orders writes (RxCaseOverTimeUpdate, RxCaseHandBackUpdate).
-ALTER TABLE 热线派单事件表 ADD 是否删除 int, 更新状态 nvarchar(200);
+-- A hotline event's deletion and the reason of its state, which the voiding of overdue and twice dispatched orders writes (RxCaseOverTimeUpdate,
+-- RxCaseHandBackUpdate), and its reporter, which the case manager's report of the event writes (302's PostFlowNodeData: GetHotlineInfoForForRxCase).
+ALTER TABLE 热线派单事件表 ADD 是否删除 int, 更新状态 nvarchar(200), 上报站点 nvarchar(200), 上报人名称 nvarchar(200), 上报人部门 nvarchar(200), 上报时间 datetime, 更新时间 datetime;

@@ -528,5 +528,50 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'ipPort', N'排除的受理站点'); DELETE FROM 热线派单数据记录表 WHERE 热线编号 = @p0; DELETE FROM 热线派单事件表 WHERE 事件编号 = @p1", again, held);
             }
         }
+
+        /// <summary>The queued hotline orders dispatched into their flow (GetHotlineInfoForForRxCase into 热线派单流程, GetHotlineInfoForSS's water
+        /// deliveries into 送水流程): the orders name no creator, so the case is created by the first step's default undertaker and handed to
+        /// the repair supervisor of the department's station, its event in 热线派单事件表; an order of a department without supervisor
+        /// refused, staying queued.</summary>
+        [TestCase("GetHotlineInfoForForRxCase", "热线派单数据记录表", "热线编号", "热线工单信息", "热线派单流程", "维修主管分派", "热线派单", 5808)]
+        [TestCase("GetHotlineInfoForSS", "热线送水数据记录表", "热线工单编号", "数据信息", "送水流程", "主管转派", "热线送水", 5809)]
+        public void AQueuedOrderIsDispatchedIntoItsFlowAndOneWithoutSupervisorStaysQueued(string operation, string queue, string number, string info, string flow, string assign, string eventName, int flowId)
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), good = "H58RX" + key, bad = "H58RY" + key;
+            int group = flowId * 1000 + new Random().Next(900);
+            WorkflowData.Execute("UPDATE " + queue + " SET IsDeal = 58 WHERE IsDeal IS NULL");
+            try
+            {
+                CaseFlows.Make(flowId, flow, new[] { "热线派单", assign, "维修处理" }, "ABB");
+                CaseFlows.Configure(eventName, "热线派单事件表", flow, "", "热线派单事件表", "热线派单", "热线工单编号,任务编号,反应内容,处理站点,处理部门");
+                WorkflowData.Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = @p0", flow);
+                WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, N'站点_管网部', 2, 'h58a', 1), (@p1, N'抢修主管', 2, 'h58b', 1), (@p2, N'管网运行部', 1, 'h58c', 1)", group, group + 1, group + 2);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2), (@p0, @p3)", WorkflowData.UserB, group, group + 1, group + 2);
+                string order = "INSERT INTO " + queue + " (" + number + ", " + info + ") VALUES (@p0, @p1)";
+                WorkflowData.Execute(order, bad, new JObject { ["SerialNumber"] = bad, ["Slzd"] = "H58无此部门", ["Fynr"] = "爆管" }.ToString());
+                Assert.That(JsonService.Get(Svc, operation).ToString(), Does.Contain("无承办人"));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM " + queue + " WHERE " + number + " = @p0 AND IsDeal IS NULL", bad), Is.EqualTo(1));
+                WorkflowData.Execute("DELETE FROM " + queue + " WHERE " + number + " = @p0", bad);
+
+                WorkflowData.Execute(order, good, new JObject { ["SerialNumber"] = good, ["TaskNumber"] = "T" + key, ["Slzd"] = "管网运行部", ["Fynr"] = "爆管" }.ToString());
+                Assert.That(JsonService.Get(Svc, operation).ToString(), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT IsDeal FROM " + queue + " WHERE " + number + " = @p0", good), Is.EqualTo(1));
+                string caseNo = Convert.ToString(WorkflowData.Scalar("SELECT 工单编号 FROM 热线派单事件表 WHERE 热线工单编号 = @p0", good));
+                Assert.That(caseNo, Is.Not.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT 活动名称 + '|' + CAST(承办人ID AS varchar) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo(assign + "|" + WorkflowData.UserB));
+                Assert.That(WorkflowData.Scalar("SELECT 处理部门 FROM 热线派单事件表 WHERE 热线工单编号 = @p0", good), Is.EqualTo("管网运行部"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM LANDFLOWGLOB WHERE 流程ID = @p0", flowId);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (SELECT 活动ID FROM FLOWNODE WHERE 流程ID = @p0); DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (@p0, @p1, @p2); DELETE FROM FLOW_GROUPS WHERE 机构ID IN (@p0, @p1, @p2)", group, group + 1, group + 2);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0; DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p1; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p1; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p1", eventName, flow);
+                if (eventName == "热线派单")
+                    WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表) VALUES (N'热线派单', @p0)", EventTable);
+                WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件编号 IN (SELECT 事件编号 FROM 热线派单事件表 WHERE 热线工单编号 = @p0); DELETE FROM 热线派单事件表 WHERE 热线工单编号 = @p0; DELETE FROM 热线维修工单表 WHERE 热线工单编号 = @p0", good);
+                WorkflowData.Execute("DELETE FROM " + queue + " WHERE " + number + " IN (@p0, @p1); UPDATE " + queue + " SET IsDeal = NULL WHERE IsDeal = 58", good, bad);
+            }
+        }
     }
 }
