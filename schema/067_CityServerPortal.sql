@@ -64,3 +64,10 @@ CREATE TABLE CIV_TEMP_DIC (
     CacheTime datetime
 );
 GO
+-- The WeChat service account's token that WXDoingPush reads on the main site.
+CREATE TABLE 沃海服务号信息 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    APPID varchar(50),
+    TOKEN varchar(512)
+);
+GO

@@ -24,6 +24,7 @@ namespace CityInterface.Tests
         {
             GeocodeServerTests.HandheldParameters();
             MobileSettings.Ensure();
+            VelroMexTests.WorkApps();
             MongoFileServer.BindFileCenter();
         }
     }

@@ -37,5 +37,24 @@ namespace CityInterface.Tests
             Assert.That((int)answer["ResultCode"], Is.EqualTo(-100));
             Assert.That((string)answer["ResultMessage"], Does.Contain("请先配置无此应用060微应用"));
         }
+
+        [Test]
+        public void AWeChatWorkSignInByAgentIdFindsTheAccountsUserAndAnUnknownAgentIsRefused()
+        {
+            // The app 工单316 (agent 1000316) of the dictionary VelroMexTests.WorkApps puts in before any test.
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 6001");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态, PASSWORD, wxid) VALUES (6001, N'移动员060', 'mb060', N'正常', @p0, 'wx060')",
+                Peldavia.MapGISCitySvr.Lawer.Base.EncryptHelper.SHA_EncryptHash("3.1415926"));
+            var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "wxcorp316", CorpSecret = "wxsecret316" };
+            apis.Codes["code060"] = "wx060";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                JObject signedIn = JObject.Parse(Site.Get(Service + "WX/GetWXUserUserBeanV2?code=code060&agentId=1000316"));
+                Assert.That((int)signedIn["ResultCode"], Is.EqualTo(200), signedIn.ToString());
+                Assert.That(signedIn["DataList"].ToString(), Does.Contain("移动员060"));
+                JObject unknown = JObject.Parse(Site.Get(Service + "WX/GetWXUserUserBeanV2?code=code060&agentId=1000999"));
+                Assert.That((string)unknown["ResultMessage"], Does.Contain("请先配置微应用corpid"));
+            }
+        }
     }
 }

@@ -216,5 +216,67 @@ namespace CityInterface.Tests
                 Assert.That((string)trial["template_id"], Is.EqualTo("YOUR_TEMPLATE_ID_SITE_NOTICE"));
             }
         }
+
+        [Test]
+        public void TheDaysNewCasesArePushedToTheirHandlersWeChatAndWithoutTheServiceAccountsTokenNoneIs()
+        {
+            const int flowId = 3167;
+            const string flow = "门户流程067", node = "派单067";
+            User(96720, "pt067p", "推送067");
+            WorkflowData.Execute("UPDATE FLOW_USERS SET wxid = 'o067push' WHERE 用户ID = 96720");
+            VelroMexTests.DoingFlow(flowId, flow, node);
+            WorkflowData.Execute("DELETE FROM 沃海服务号信息 WHERE APPID = 'YOUR_WX_APPID'");
+            var apis = new ThirdPartyApis();
+            apis.Tags["工单067"] = new List<string> { "o067push" };
+            using (new SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                string first = VelroMexTests.DoingCase(flowId, flow, node, 96720);
+                Assert.That(Site.Get(Service + "WXDoingPush"), Is.EqualTo("\"获取微信token失败\""));
+                WorkflowData.Execute("INSERT INTO 沃海服务号信息 (APPID, TOKEN) VALUES ('YOUR_WX_APPID', @p0)", apis.Token);
+                string caseNo = VelroMexTests.DoingCase(flowId, flow, node, 96720);
+                Site.Get(Service + "WXDoingPush");
+                JObject pushed = apis.Sent.Select(m => m.Value).Single(m => (string)m["touser"] == "o067push");
+                Assert.That((string)pushed["data"]["keyword1"]["value"] + "," + pushed["data"]["keyword2"]["value"] + "," + pushed["data"]["keyword4"]["value"],
+                    Is.EqualTo(caseNo + ",门户流程067-派单067,派单316移交"), "only the case new since the last look");
+                Assert.That((string)pushed["url"], Does.Contain("loginName=pt067p&").And.EndWith("&caseNo=" + caseNo));
+                Assert.That(first, Is.Not.EqualTo(caseNo));
+            }
+        }
+
+        [Test]
+        public void AWeChatIdBoundOnTheMainSiteIsSentToTheUsersChildSiteAndAnUnreachableOneFails()
+        {
+            User(96721, "pt067c", "子站067");
+            WorkflowData.Execute("DELETE FROM CIV_门户_用户信息扩展表 WHERE 用户ID = 96721");
+            WorkflowData.Execute("DELETE FROM CIV_门户_企业信息表 WHERE 企业名称 = N'子站企业067'");
+            WorkflowData.Execute("DELETE FROM CIV_门户_站点资源表 WHERE 站点代码 = 'pt067c'");
+            WorkflowData.Execute("INSERT INTO CIV_门户_站点资源表 (站点代码, 站点名称, 服务器地址, 服务器端口号, 是否可用) VALUES ('pt067c', N'子站067', '127.0.0.1', '8117', 0)");
+            WorkflowData.Execute("INSERT INTO CIV_门户_企业信息表 (企业名称, 站点ID) SELECT N'子站企业067', ID FROM CIV_门户_站点资源表 WHERE 站点代码 = 'pt067c'");
+            WorkflowData.Execute("INSERT INTO CIV_门户_用户信息扩展表 (用户ID, 名称, 所属企业ID, 登陆时间) SELECT 96721, N'子站067', ID, @p0 FROM CIV_门户_企业信息表 WHERE 企业名称 = N'子站企业067'", DateTime.Now);
+            // The child site here is the program itself (its UpdateUserWXId, at the path the code spells /Cityinterface/.../Portal.svc).
+            JObject bound = Get("BindWXV2?uid=96721&wxid=wx067c");
+            Assert.That((int)bound["ResultCode"], Is.EqualTo(200), bound.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT wxid FROM FLOW_USERS WHERE 用户ID = 96721"), Is.EqualTo("wx067c"));
+
+            // A new phone is the login name on both sites (the child site's UpdateSonUserBaseInfo).
+            JObject updated = Get("UpdateUserBaseInfo?userID=96721&name=&tel=pt067c2&password=&wxid=&site=");
+            Assert.That((int)updated["ResultCode"], Is.EqualTo(200), updated.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT PHONE FROM FLOW_USERS WHERE 工号 = 'pt067c2'"), Is.EqualTo("pt067c2"));
+
+            WorkflowData.Execute("UPDATE CIV_门户_站点资源表 SET 服务器端口号 = '8199' WHERE 站点代码 = 'pt067c'");
+            Assert.That((int)Get("UnBindAndBindWX?uid=96721&wxid=wx067c")["ResultCode"], Is.EqualTo(-100));
+        }
+
+        [Test]
+        public void AnEnterprisesAdministrationPassesToAnotherMemberAndAnUnknownOneIsRefused()
+        {
+            WorkflowData.Execute("DELETE FROM CIV_门户_用户信息扩展表 WHERE 用户ID IN (96722, 96723)");
+            WorkflowData.Execute("INSERT INTO CIV_门户_用户信息扩展表 (用户ID, 所属企业ID, 是否为管理员) VALUES (96722, 96790, 1), (96723, 96790, 0), (96723, 96791, 0)");
+            Assert.That((int)Get("TransferTeam?oldUserID=96722&newUserID=96723&ouID=")["ResultCode"], Is.EqualTo(200));
+            Assert.That(WorkflowData.Scalar("SELECT 用户ID FROM CIV_门户_用户信息扩展表 WHERE 所属企业ID = 96790 AND 是否为管理员 = 1"), Is.EqualTo(96723));
+            Assert.That(WorkflowData.Scalar("SELECT 是否为管理员 FROM CIV_门户_用户信息扩展表 WHERE 用户ID = 96723 AND 所属企业ID = 96791"), Is.EqualTo(0), "only in that enterprise");
+            // Without the enterprise, an old administrator of none is not looked up.
+            Assert.That((int)Site.Send("GET", Service + "TransferTeam?oldUserID=96724&newUserID=96723&ouID=").StatusCode, Is.GreaterThanOrEqualTo(400));
+        }
     }
 }

@@ -12,6 +12,44 @@ namespace CityInterface.Tests
     [TestFixture]
     public class VelroMexTests
     {
+        /// <summary>
+        /// The DingTalk and WeChat Work apps of the data dictionary (钉钉微应用, 微信微应用), which DDModule and WXModule read
+        /// once, at their first use (060's WeChat sign-in, any call through the proxy): put in before any test runs
+        /// (FirstConversion). Apps 待办316 (agent 316009) and 工单316 (agent 1000316, secret wxsecret316).
+        /// </summary>
+        public static void WorkApps()
+        {
+            if (Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE NODEID = 31610")) > 0)
+                return;
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31610, N'钉钉微应用', '', -1), (31611, 'corpID', 'corp316', 31610), " +
+                "(31612, 'corpSecret', 'secret316', 31610), (31613, N'待办316', '316009', 31610), (31614, N'通知跳转', 'http://127.0.0.1/m316/', 31610), " +
+                "(31615, N'微信微应用', '', -1), (31616, 'corpID', 'wxcorp316', 31615), (31617, N'工单316', '1000316,wxsecret316', 31615), (31618, N'通知跳转', 'http://127.0.0.1/w316/', 31615)");
+        }
+
+        /// <summary>An event type 事件316 whose cases run on the flow (id, name) with one node, for the doing boxes.</summary>
+        internal static void DoingFlow(int flowId, string flow, string node)
+        {
+            const string events = "V316_事件表";
+            WorkflowData.Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 地址 nvarchar(100))");
+            WorkflowData.Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId);
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'V', N'测试', 0, 1, @p2)", flowId, flow, DateTime.Now.Year);
+            WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                "VALUES (@p0, @p1, 1, @p2, 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", flowId * 100 + 1, flowId, node);
+            CaseFlows.Configure("事件" + flowId, events, flow, "", "", node, "");
+        }
+
+        /// <summary>A case of DoingFlow's flow at its node in the user's doing box since now; answers its number.</summary>
+        internal static string DoingCase(int flowId, string flow, string node, int user)
+        {
+            string eventCode = "E" + Guid.NewGuid().ToString("N").Substring(0, 10), caseNo = "C" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            WorkflowData.Execute("INSERT INTO V316_事件表 (事件名称, 事件编号, 事件状态, 上报时间, 是否删除, 地址) VALUES (@p0, @p1, N'处理中', @p2, 0, N'地址316')", "事件" + flowId, eventCode, DateTime.Now);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, @p2, @p3, @p4, 0)", eventCode, caseNo, "事件" + flowId, flow, DateTime.Now);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 案件名称, 流程ID, 流程名称, 活动ID, 活动名称, 承办人, 承办人ID, 承办时间, 前承办人, 移交方向) " +
+                "SELECT COALESCE(MAX(ID0), 0) + 1, @p0, @p1, @p2, @p3, @p4, @p5, N'承办316', @p6, @p7, N'派单316', 1 FROM FLOWDOINGCASE", caseNo, "事件" + flowId, flowId, flow, flowId * 100 + 1, node, user, DateTime.Now);
+            return caseNo;
+        }
+
         private static XElement Get(string path)
         {
             return XElement.Parse(Site.Get(path));
@@ -76,24 +114,15 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (31603, N'钉钉部门316', 1, '1-31603', 1)");
             WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, visible) VALUES (31604, N'钉钉巡检316', 2, '2-31604', 1, N'手持系统')");
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (31602, 31603), (31602, 31604)");
-            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (31610, 31611, 31612)");
-            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31610, N'钉钉微应用', '', -1), (31611, 'corpID', 'corp316', 31610), (31612, 'corpSecret', 'secret316', 31610)");
             var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "corp316", CorpSecret = "secret316" };
             apis.Codes["code316"] = "dduser316";
             apis.Users["dduser316"] = new Newtonsoft.Json.Linq.JObject { ["name"] = "钉钉员316", ["jobnumber"] = "dd316", ["mobile"] = "13800316000" };
-            try
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
             {
-                using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
-                {
-                    XElement signedIn = Get("/VelroMex/ThreePartREST.svc/dd/GetWUserUserBean?code=code316");
-                    Assert.That(WorkflowData.Scalar("SELECT ddid FROM FLOW_USERS WHERE 用户ID = 31602"), Is.EqualTo("dduser316"), signedIn.ToString());
-                    Assert.That(Value(signedIn, "ResultCode"), Is.EqualTo("200"), signedIn.ToString());
-                    Assert.That(Value(Get("/VelroMex/ThreePartREST.svc/dd/GetWUserUserBean?code=nocode316"), "ResultMessage"), Does.EndWith("invalid code"));
-                }
-            }
-            finally
-            {
-                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (31610, 31611, 31612)");
+                XElement signedIn = Get("/VelroMex/ThreePartREST.svc/dd/GetWUserUserBean?code=code316");
+                Assert.That(WorkflowData.Scalar("SELECT ddid FROM FLOW_USERS WHERE 用户ID = 31602"), Is.EqualTo("dduser316"), signedIn.ToString());
+                Assert.That(Value(signedIn, "ResultCode"), Is.EqualTo("200"), signedIn.ToString());
+                Assert.That(Value(Get("/VelroMex/ThreePartREST.svc/dd/GetWUserUserBean?code=nocode316"), "ResultMessage"), Does.EndWith("invalid code"));
             }
         }
 
@@ -145,6 +174,85 @@ namespace CityInterface.Tests
             finally
             {
                 WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (31621, 31622, 31623)");
+            }
+        }
+
+        private static void WorkUser(int id, string name, string loginName, string column, string account)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态, PASSWORD, " + column + ") VALUES (@p0, @p1, @p2, N'正常', @p3, @p4)",
+                id, name, loginName, Peldavia.MapGISCitySvr.Lawer.Base.EncryptHelper.SHA_EncryptHash("3.1415926"), account);
+        }
+
+        [Test]
+        public void AWeChatWorkSignInFindsTheAccountsUserAndAnUnknownCodeIsRefused()
+        {
+            WorkUser(31630, "微信员316", "wx316", "wxid", "wxuser316");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 31630");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (31631, 31632)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (31631, N'微信部门316', 1, '1-31631', 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, visible) VALUES (31632, N'微信巡检316', 2, '2-31632', 1, N'手持系统')");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (31630, 31631), (31630, 31632)");
+            var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "wxcorp316", CorpSecret = "wxsecret316" };
+            apis.Codes["wxcode316"] = "wxuser316";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                const string signIn = "/VelroMex/ThreePartREST.svc/WX/GetWXUserUserBean?appName=%E5%B7%A5%E5%8D%95316&code=";
+                XElement signedIn = Get(signIn + "wxcode316");
+                Assert.That(Value(signedIn, "ResultCode") + Value(signedIn, "TrueName"), Is.EqualTo("200微信员316"), signedIn.ToString());
+                Assert.That(Value(Get(signIn + "nocode316"), "ResultMessage"), Does.EndWith("微信服务获取用户ID失败"));
+            }
+        }
+
+        [Test]
+        public void AWeChatWorkAppIsToldOfEachNewCaseInItsDoingBoxesAndAnUnknownAppIsRefused()
+        {
+            const int flowId = 3165;
+            const string flow = "微信流程316", node = "派单316";
+            WorkUser(31640, "承办316", "wxdo316", "wxid", "wxdo316");
+            DoingFlow(flowId, flow, node);
+            var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "wxcorp316", CorpSecret = "wxsecret316" };
+            apis.Agents["1000316"] = "工单316";
+            apis.Users["wxdo316"] = new Newtonsoft.Json.Linq.JObject { ["name"] = "承办316" };
+            string notice = "/VelroMex/ThreePartREST.svc/WX/WXDoingCaseNotification?flowName=" + Uri.EscapeDataString(flow) + "&nodeName=" + Uri.EscapeDataString(node) + "&appName=";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                // The first look only notes the cases at hand; each later one tells of the cases new since.
+                DoingCase(flowId, flow, node, 31640);
+                Assert.That(Get(notice + Uri.EscapeDataString("工单316")).Value, Is.Empty);
+                DoingCase(flowId, flow, node, 31640);
+                Assert.That(Get(notice + Uri.EscapeDataString("无此应用316")).Value, Is.EqualTo("请先配置无此应用316微应用corpid和corpsecret"));
+                string caseNo = DoingCase(flowId, flow, node, 31640);
+                Assert.That(Get(notice + Uri.EscapeDataString("工单316")).Value, Is.Empty);
+                var sent = apis.Sent.Single();
+                Assert.That(sent.Key + (string)sent.Value["touser"] + sent.Value["agentid"], Is.EqualTo("/message/sendwxdo3161000316"));
+                var article = sent.Value["news"]["articles"].Single();
+                Assert.That((string)article["title"], Is.EqualTo("微信流程316-派单316"));
+                Assert.That((string)article["url"], Does.StartWith("http://127.0.0.1/w316/DoingCaseDetail?uid=31640&").And.EndWith("&caseNo=" + caseNo));
+            }
+        }
+
+        [Test]
+        public void ADingTalkAppIsToldOfEachNewCaseInItsDoingBoxesAndANamelessAppIsRefused()
+        {
+            const int flowId = 3166;
+            const string flow = "钉钉流程316", node = "派单316";
+            WorkUser(31641, "承办316", "dddo316", "ddid", "dddo316");
+            DoingFlow(flowId, flow, node);
+            var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "corp316", CorpSecret = "secret316" };
+            apis.Users["dddo316"] = new Newtonsoft.Json.Linq.JObject { ["name"] = "承办316" };
+            string notice = "/VelroMex/ThreePartREST.svc/dd/DDDoingCaseNotification?flowName=" + Uri.EscapeDataString(flow) + "&nodeName=" + Uri.EscapeDataString(node) + "&appName=";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
+            {
+                Assert.That(Get(notice).Value, Is.EqualTo("请指明接收推送消息的应用名"));
+                DoingCase(flowId, flow, node, 31641);
+                Assert.That(Get(notice + Uri.EscapeDataString("待办316")).Value, Is.Empty);
+                string caseNo = DoingCase(flowId, flow, node, 31641);
+                Assert.That(Get(notice + Uri.EscapeDataString("待办316")).Value, Is.Empty);
+                var sent = apis.Sent.Single();
+                Assert.That(sent.Key + (string)sent.Value["userid_list"] + sent.Value["agent_id"] + sent.Value["msgtype"], Is.EqualTo("/router/restdddo316316009oa"));
+                var message = Newtonsoft.Json.Linq.JObject.Parse((string)sent.Value["msgcontent"]);
+                Assert.That((string)message["body"]["title"] + " " + message["message_url"], Does.StartWith("钉钉流程316-派单316 http://127.0.0.1/m316/DoingCaseDetail?uid=31641&").And.EndWith("&caseNo=" + caseNo));
             }
         }
     }

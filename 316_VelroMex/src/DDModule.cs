@@ -187,7 +187,7 @@ namespace VelroMex
             {
                 return errMsg;
             }
-            IDingTalkClient client = new DefaultDingTalkClient("https://eco.taobao.com/router/rest");
+            IDingTalkClient client = new DefaultDingTalkClient(GetUrl("https://eco.taobao.com/router/rest"));
             foreach (DataRow dr in userDt.Rows)
             {
                 string dduid = DBTool.ToString(dr["ddid"]);

@@ -282,6 +282,7 @@ namespace VelroMex
             }
 
             string url = "https://qyapi.weixin.qq.com/cgi-bin/message/send?access_token=" + access_token;
+            url = DDModule.GetUrl(url);
             HttpWebRequest webrequest = WebRequest.Create(url) as HttpWebRequest;
 
             webrequest.Method = "POST";

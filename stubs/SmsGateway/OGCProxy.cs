@@ -2,8 +2,9 @@
 // 316's DDModule.GetUrl puts before each DingTalk, WeChat Work and WeChat service account API address when the setting
 // OGCProxyAddr names it: http://127.0.0.1:8120/ in web.config) and the sign-in and message APIs behind it. A plain
 // stand-in: a token for the corp id and secret the test gives (errcode 40001 else), the account of a sign-in code it
-// gives (40029 else), a service account's followers and tags, and each message sent to a known user or follower kept in
-// Sent (address path and body) with errcode 0 and a msgid; 40003 for a user it does not know.
+// gives (40029 else), a WeChat Work app it names (40056 else), a service account's followers and tags, and each message
+// sent to a known user or follower kept in Sent (address path and body) with errcode 0 and a msgid; 40003 for a user it
+// does not know. DingTalk's TOP gateway (/router/rest) takes a work notice to a known user (its form kept in Sent).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,8 @@ namespace CityInterface.Stubs
         /// <summary>User id → its details (name, mobile...).</summary>
         public Dictionary<string, JObject> Users = new Dictionary<string, JObject>();
         /// <summary>The service account's tags (name → followers); its followers are those of every tag.</summary>
+        /// <summary>WeChat Work apps (agent id → name).</summary>
+        public Dictionary<string, string> Agents = new Dictionary<string, string>();
         public Dictionary<string, List<string>> Tags = new Dictionary<string, List<string>>();
         public List<KeyValuePair<string, JObject>> Sent = new List<KeyValuePair<string, JObject>>();
     }
@@ -37,6 +40,17 @@ namespace CityInterface.Stubs
                     return (q["corpid"] == apis.CorpId && q["corpsecret"] == apis.CorpSecret
                         ? new JObject { ["errcode"] = 0, ["errmsg"] = "ok", ["access_token"] = apis.Token, ["expires_in"] = 7200 }
                         : error(40001, "invalid credential")).ToString();
+                if (path == "/router/rest")
+                {
+                    // DingTalk's TOP gateway: a work notice (the form's session is the token) to a known user.
+                    var form = ParseQuery(body);
+                    JObject result = form["session"] != apis.Token ? new JObject { ["success"] = false, ["error_msg"] = "invalid session" }
+                        : !apis.Users.ContainsKey(form["userid_list"] ?? "") ? new JObject { ["success"] = false, ["error_msg"] = "invalid userid" }
+                        : new JObject { ["success"] = true };
+                    if ((bool)result["success"])
+                        lock (apis.Sent) apis.Sent.Add(new KeyValuePair<string, JObject>(path, new JObject(form.AllKeys.Select(k => new JProperty(k, form[k])))));
+                    return new JObject { [form["method"].Replace('.', '_') + "_response"] = new JObject { ["result"] = result } }.ToString();
+                }
                 if (q["access_token"] != apis.Token) return error(40001, "invalid credential").ToString();
                 string user;
                 switch (path)
@@ -55,6 +69,10 @@ namespace CityInterface.Stubs
                         JObject answer = new JObject { ["errcode"] = 0, ["errmsg"] = "ok", ["userid"] = q["userid"] };
                         answer.Merge(detail);
                         return answer.ToString();
+                    case "/agent/get":
+                        string agent;
+                        if (!apis.Agents.TryGetValue(q["agentid"] ?? "", out agent)) return error(40056, "invalid agentid").ToString();
+                        return new JObject { ["errcode"] = 0, ["errmsg"] = "ok", ["agentid"] = q["agentid"], ["name"] = agent, ["close"] = 0 }.ToString();
                     case "/tags/get":
                         return new JObject { ["tags"] = new JArray(apis.Tags.Keys.Select((name, i) => new JObject { ["id"] = 100 + i, ["name"] = name, ["count"] = apis.Tags[name].Count })) }.ToString();
                     case "/user/tag/get":
