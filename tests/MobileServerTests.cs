@@ -45,6 +45,11 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 6001");
             WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态, PASSWORD, wxid) VALUES (6001, N'移动员060', 'mb060', N'正常', @p0, 'wx060')",
                 Peldavia.MapGISCitySvr.Lawer.Base.EncryptHelper.SHA_EncryptHash("3.1415926"));
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = 6001");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (6011, 6012)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (6011, N'移动部门060', 1, '1-6011', 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, visible) VALUES (6012, N'移动巡检060', 2, '2-6012', 1, N'手持系统')");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (6001, 6011), (6001, 6012)");
             var apis = new CityInterface.Stubs.ThirdPartyApis { CorpId = "wxcorp316", CorpSecret = "wxsecret316" };
             apis.Codes["code060"] = "wx060";
             using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))

@@ -228,6 +228,11 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM 沃海服务号信息 WHERE APPID = 'YOUR_WX_APPID'");
             var apis = new ThirdPartyApis();
             apis.Tags["工单067"] = new List<string> { "o067push" };
+            // The job looks at every event type's doing box: the others (other fixtures', some with no table of their own)
+            // are left out of the doing boxes while it runs (是否计入在办), and put back after.
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 是否计入在办 = -3167 WHERE 是否计入在办 = 1 AND 事件名称 <> N'事件3167'");
+            try
+            {
             using (new SmsGateway("http://127.0.0.1:8120/").OGCProxy(apis))
             {
                 string first = VelroMexTests.DoingCase(flowId, flow, node, 96720);
@@ -240,6 +245,11 @@ namespace CityInterface.Tests
                     Is.EqualTo(caseNo + ",门户流程067-派单067,派单316移交"), "only the case new since the last look");
                 Assert.That((string)pushed["url"], Does.Contain("loginName=pt067p&").And.EndWith("&caseNo=" + caseNo));
                 Assert.That(first, Is.Not.EqualTo(caseNo));
+            }
+            }
+            finally
+            {
+                WorkflowData.Execute("UPDATE 工单事件配置表 SET 是否计入在办 = 1 WHERE 是否计入在办 = -3167");
             }
         }
 
