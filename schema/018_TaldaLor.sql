@@ -302,14 +302,17 @@ CREATE TABLE SensorAlertHistory (
     IsReport int
 );
 
+-- The hourly and daily caches in the order 032's history copy writes them by position (the others name their columns).
 CREATE TABLE hourcachedata (
+    ID int,
     SensorID nvarchar(50),
-    PT datetime,
-    PV float
+    PV float,
+    PT datetime
 );
 
 CREATE TABLE daycachedata (
+    ID int,
     SensorID nvarchar(50),
-    PT datetime,
-    PV float
+    PV float,
+    PT datetime
 );

@@ -21,7 +21,7 @@ namespace CityInterface.Tests
     {
         private const string Service = "/rest/services/fenlavo.svc/";
         private const string Sketch = "草图管理";
-        /// <summary>The IDs of the data dictionary's nodes the tests put in (Settings to Settings + 9).</summary>
+        /// <summary>The IDs of the data dictionary's nodes the tests put in (Settings to Settings + 11).</summary>
         private const int Settings = 4304300;
 
         private static string Q(string value)
@@ -890,6 +890,38 @@ namespace CityInterface.Tests
                     WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 7, Settings + 8);
                     WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", code);
                 }
+            }
+        }
+
+        /// <summary>
+        /// GetTrendData: the stages' projects of each month of this year and the two before; a plan done (规划转设计) made in
+        /// March two years ago counted there with its length, the running stage read in the GIS databases of the dictionary's
+        /// areas (统计分析功能配置信息/区域名称, one without a database counting nothing); without the areas refused.
+        /// </summary>
+        [Test]
+        public void TheStagesDoneAreTrendedByMonthOverThreeYears()
+        {
+            string done = Unique("GH"), status = "StatisticalManage/GetTrendData?status=" + Q("已完成");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 10, Settings + 11);
+            StringAssert.StartsWith("错误", (string)Get(status)["errMsg"]);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'统计分析功能配置信息', '', -1), (@p1, N'区域名称', @p2, @p0)",
+                Settings + 10, Settings + 11, Unique("区"));
+            try
+            {
+                JToken before = Get(status)["data"]["preYear"][2]["data"];
+                WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, PlanStatus, CreateDate) VALUES (@p0, N'趋势', N'规划管理', N'规划转设计', @p1)",
+                    done, (DateTime.Now.Year - 2) + "-03-15");
+                WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'2公里')", done);
+                JToken after = Get(status);
+                Assert.That((string)after["errMsg"], Is.Null.Or.Empty, after.ToString());
+                JToken march = after["data"]["preYear"][2];
+                Assert.AreEqual("3月|1|2|1", string.Join("|", (string)march["time"], (int)march["data"]["planCount"] - (int)before["planCount"],
+                    (double)march["data"]["planLen"] - (double)before["planLen"], (int)march["data"]["totalCount"] - (int)before["totalCount"]));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 10, Settings + 11);
+                WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", done);
             }
         }
 }

@@ -167,5 +167,38 @@ namespace CityInterface.Tests
             using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new[] { home }, true))
                 Assert.That((string)Get("SynHZFlowData2?days=1&from=&to=")["statusCode"], Is.EqualTo("-1010"));
         }
-    }
+    
+
+        /// <summary>SynHZFlowData2: readings exactly on the hour go to the hourly cache too, and at midnight to the daily cache
+        /// (the copy's (ID, SensorID, PV, PT)); a meter service with no users refused (-1012).</summary>
+        [Test]
+        public void LargeUsersReadingsOnTheHourGoToTheHourlyAndDailyCaches()
+        {
+            if (Convert.ToInt32(WorkflowData.Scalar("select count(*) from SYSDATADICTIONARY where NODENAME = '汇中Webservice接口配置'")) == 0)
+            {
+                string node = "insert into SYSDATADICTIONARY(NODEID, NODENAME, NODEVALUE, PARENTID, ORDERID) values(@p0, @p1, @p2, @p3, 1)";
+                WorkflowData.Execute(node, 8600, "汇中Webservice接口配置", "", -1);
+                WorkflowData.Execute(node, 8601, "地址", "http://127.0.0.1:8120/hzmeter/InterfaceMethods", 8600);
+            }
+            string code = "HZ" + Guid.NewGuid().ToString("N").Substring(0, 8), hz = "hz_" + code;
+            var large = new SmsGateway.WaterMeter { MeterCode = code, UserName = "大户" + code, UserAddress = "东路1号", UserType = "14000002" };
+            foreach (var r in new[] { new { At = new DateTime(2031, 7, 6, 0, 0, 0), Z = 201 }, new { At = new DateTime(2031, 7, 6, 1, 0, 0), Z = 205 }, new { At = new DateTime(2031, 7, 6, 1, 30, 0), Z = 207 } })
+            {
+                large.Readings.Add(new KeyValuePair<DateTime, double>(r.At, r.Z - 1));
+                large.Values[r.At] = new JObject { ["timeFlow"] = "2", ["zCumFlow"] = r.Z.ToString(), ["fCumFlow"] = "1", ["press"] = "0.3" };
+            }
+            WorkflowData.Execute("DROP TABLE IF EXISTS HIS20310706; CREATE TABLE HIS20310706 (ID int, SensorID nvarchar(50), PV float, PT datetime)");
+            using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new[] { large }, true))
+            {
+                JObject synced = Get("SynHZFlowData2?days=&from=" + Q("2031-07-06 00:00:00") + "&to=" + Q("2031-07-07 00:00:00"));
+                Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), synced.ToString());
+            }
+            string cached = "select count(*) from {0} where SensorID like @p0";
+            Assert.That(string.Join("|", WorkflowData.Scalar(string.Format(cached, "HIS20310706"), hz + "%"), WorkflowData.Scalar(string.Format(cached, "HourCacheData"), hz + "%"),
+                WorkflowData.Scalar(string.Format(cached, "DayCacheData"), hz + "%")), Is.EqualTo("15|10|5"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("select max(PV) from HourCacheData where SensorID = @p0", hz + "_累计流量")), Is.EqualTo(204));
+            using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new SmsGateway.WaterMeter[0], true))
+                Assert.That((string)Get("SynHZFlowData2?days=1&from=&to=")["statusCode"], Is.EqualTo("-1012"));
+        }
+}
 }

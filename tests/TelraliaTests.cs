@@ -335,5 +335,49 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT CONVERT(varchar(10), Flag) + '/' + CONVERT(varchar(10), LimitValue) FROM SensorAlertHistory WHERE SensorID = @p0 AND EndTime IS NOT NULL", high), Is.EqualTo("1/0.5"));
             Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM SensorAlertHistory WHERE SensorID = @p0", calm), Is.EqualTo(0));
         }
-    }
+    
+
+        /// <summary>
+        /// AddProjectReviewData: a gathering project's data (imported from 028's template by its own job) exported for its
+        /// project event into the workload and acceptance workbooks, their paths and the gatherer, department and phone
+        /// written on the event; an unknown conversion parameter refused (nothing written).
+        /// </summary>
+        [Test]
+        public void AGatheredProjectsWorkbooksAreExportedOntoItsProjectEvent()
+        {
+            const string Gis = "/rest/services/gisproject.svc/";
+            string name = Unique("复核"), eventCode = Unique("GE");
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(3000000, 3999999);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, PHONE, 状态) VALUES (@p0, @p1, '13900000017', N'正常')", user, name);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (@p0, @p1, 2, @p2), (@p0 + 1, @p3, 1, @p4)", user, "站点_" + name, "G" + user, "测绘队" + name, "D" + user);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0), (@p0, @p0 + 1)", user);
+            Site.Post(Gis + "PorjectSetting/AddLayerConfig", "{\"所属站点\":\"站点_" + name + "\",\"图层名称\":\"阀门\",\"字段集\":\"口径\",\"GIS图层\":\"" + name + "阀\",\"图层类型\":\"1\"}");
+            var book = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(Site.GetBytes(Gis + "ProjectImport/DownImportTpl?userId=" + user)));
+            Action<string, string[]> row = (sheet, values) => { var line = book.GetSheet(sheet).CreateRow(1); for (int c = 0; c < values.Length; c++) line.CreateCell(c).SetCellValue(values[c]); };
+            row("工程信息", new[] { name + "成果", name, "2026-05-01", "" });
+            row(name + "阀", new[] { "114.1", "30.1", "F1", "21", "100" });
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), temp = System.IO.Path.Combine(root, "CityTemp", "default");
+            System.IO.Directory.CreateDirectory(temp);
+            using (var file = System.IO.File.Create(System.IO.Path.Combine(temp, name + ".xls")))
+                book.Write(file);
+            JToken imported = JToken.Parse(Site.Get(Gis + "ProjectImport/" + user + "/ImportGatherPoj?filePath=" + Uri.EscapeDataString(name + ".xls")));
+            string pojNo = (string)imported["info"];
+            Assert.That(pojNo, Is.Not.Null, imported.ToString());
+            WorkflowData.Execute("INSERT INTO 工程管理事件表 (事件编号, 事件名称) VALUES (@p0, N'工程管理')", eventCode);
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_PROJECT SET 工程事件编号 = @p0 WHERE 事件编号 = @p1", eventCode, pojNo);
+            string written = "select 工作量成果资料 from 工程管理事件表 where 事件编号 = @p0";
+
+            Get("AddProjectReviewData?pojNo=" + eventCode + "&userId=" + user + "&exportParams=" + Uri.EscapeDataString("无此参数"));
+            Assert.That(Convert.ToString(WorkflowData.Scalar(written, eventCode)), Is.Empty);
+            JToken done = Get("AddProjectReviewData?pojNo=" + eventCode + "&userId=" + user + "&exportParams=");
+            Assert.That((string)done["statusCode"], Is.Null.Or.EqualTo("0000"), done.ToString());
+            string path = (string)WorkflowData.Scalar(written, eventCode);
+            StringAssert.StartsWith("/工程管理事件表/工作量成果资料/", path);
+            StringAssert.EndsWith("/" + pojNo + ".xls", path);
+            Assert.That(WorkflowData.Scalar("select 竣工测量负责人 + ',' + 竣工测量单位名称 + ',' + 竣工测量联系电话 from 工程管理事件表 where 事件编号 = @p0", eventCode), Is.EqualTo(name + ",测绘队" + name + ",13900000017"));
+            using (var xls = System.IO.File.OpenRead(System.IO.Path.Combine(root, "BufFile", "OutFiles", "UpLoadFiles") + path))
+                Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(xls).GetSheetAt(0).LastRowNum, Is.EqualTo(1), "the valve under the head");
+            StringAssert.Contains("/竣工验收资料/", (string)WorkflowData.Scalar("select 竣工验收资料 from 工程管理事件表 where 事件编号 = @p0", eventCode));
+        }
+}
 }
