@@ -13,3 +13,5 @@ ALTER TABLE 维修_抢维修事件工单表 ADD 工单编号 nvarchar(50), 事�
 -- 017's repair event boxes (EventManage/GetEventOverview, ...ForHeat): the case manager's fields of the repair events and
 -- the pipe's diameter (DN..).
 ALTER TABLE 维修_抢维修事件工单表 ADD 事件名称 nvarchar(50), 上报人部门 nvarchar(50), 上报站点 nvarchar(50), 更新时间 datetime, 更新状态 nvarchar(50), 是否置顶 int, 管径 nvarchar(20);
+-- The repair report's fields that UpdateErrorEvent reports again as a new repair event.
+ALTER TABLE 维修_抢维修事件工单表 ADD 维修类型 nvarchar(50), 示范区 nvarchar(50), 用户名称 nvarchar(100), 用户电话 nvarchar(50), 登记情况 nvarchar(200), 施工票图片 nvarchar(500), 上报录音 nvarchar(500), 备注 nvarchar(500);

@@ -160,3 +160,12 @@ IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('户表报装事件
 -- The 3H interface's marks on an order: its design confirmed (ConfirmDesignOper's IsConfirm) and its meters' installation confirmed
 -- (WaterMeterOper's 是否装表确认).
 ALTER TABLE 户表报装工单表 ADD IsConfirm int NULL, 是否装表确认 int NULL;
+
+-- The pipe network measurement applications: the columns GetPipeMeasureApplyInfo reads and PatrolInterface's update writes.
+CREATE TABLE 户表_管网测量申请表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    编号 nvarchar(50), 申请号 nvarchar(200), 受理号 nvarchar(200), 提出单位 nvarchar(200), 提出人 nvarchar(50), 录入时间 datetime,
+    接受部门 nvarchar(200), 接收人 nvarchar(50), 接收时间 datetime, 工程名称 nvarchar(200), 工程地址 nvarchar(200), 工程区域 nvarchar(200),
+    设计图 nvarchar(500), 技术员 nvarchar(50), 技术员电话 nvarchar(50), 施工现场负责人 nvarchar(50), 施工现场负责人电话 nvarchar(50),
+    施工单位 nvarchar(200), 阀门品牌 nvarchar(100)
+);

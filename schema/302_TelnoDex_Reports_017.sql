@@ -3,6 +3,8 @@
 ALTER TABLE CIV_PATROL_ATT_REPORT ADD 审核状态 nvarchar(20);
 -- Who audited it, with what opinion and when (GisUpdate/{userId}/CheckProject).
 ALTER TABLE CIV_PATROL_ATT_REPORT ADD 审核人 nvarchar(50), 审核意见 nvarchar(500), 审核时间 datetime;
+-- The event's remark that GetGisProperty gives with the update.
+ALTER TABLE CIV_PATROL_ATT_REPORT ADD 事件备注 nvarchar(500);
 
 -- 017's project workflow (UpdateProcessNode, AddProjectReviewData, CommitProject, GoBackNode, WareHousingUpdateProcessNode,
 -- the case box for projects): the project management events (工程管理事件表) that a gathering project belongs to

@@ -924,5 +924,54 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", done);
             }
         }
+
+        /// <summary>
+        /// The design stage's choice list: the project types (or, for any other name, the entrusting units) of the projects at a
+        /// design state, once each; a deleted project's left out.
+        /// </summary>
+        [Test]
+        public void TheDesignChoicesAreTheTypesOrClientsOfTheDesignProjects()
+        {
+            string code = Unique("GC"), gone = Unique("GC"), type = Unique("类型"), client = Unique("单位"), goneType = Unique("类型");
+            WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode, AuditStatus, ProjectType, ProjectClient, IsDelete) VALUES " +
+                "(@p0, N'选项', N'设计管理', N'待审核', @p1, @p2, NULL), (@p3, N'选项', N'设计管理', N'待审核', @p4, @p2, '1')", code, type, client, gone, goneType);
+            try
+            {
+                List<string> types = Get("GetSelectValueOfDesignProject?name=" + Q("工程类型")).ToObject<List<string>>();
+                Assert.That(types, Does.Contain(type).And.Not.Contain(goneType).And.Not.Contain(client));
+                List<string> clients = Get("GetSelectValueOfDesignProject?name=" + Q("委托单位")).ToObject<List<string>>();
+                Assert.That(clients.Count(c => c == client), Is.EqualTo(1));
+                Assert.That(clients, Does.Not.Contain(type));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode IN (@p0, @p1)", code, gone);
+            }
+        }
+
+        /// <summary>The client's operation log goes to the log database (its MAIN table) as the project operations' log; a body without the log refused.</summary>
+        [Test]
+        public void AnOperationLogIsWrittenToTheLogDatabase()
+        {
+            string trace = Unique("日志");
+            Assert.That(Site.Post(Service + "AddOperLog", "{\"log\":\"" + trace + "\"}"), Is.EqualTo("\"\""));
+            string logDb = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "Log", "CityServerLog.db"));
+            string row = null;
+            for (int i = 0; i < 50 && row == null; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                using (var db = new System.Data.SQLite.SQLiteConnection("Data Source=" + logDb + ";Read Only=True"))
+                using (var command = db.CreateCommand())
+                {
+                    db.Open();
+                    command.CommandText = "SELECT 操作名 || '|' || 模块名 || '|' || 日志类型 FROM MAIN WHERE 描述 = @trace";
+                    command.Parameters.AddWithValue("@trace", trace);
+                    row = command.ExecuteScalar() as string;
+                }
+            }
+            Assert.That(row, Is.EqualTo("工程操作日志记录|AddOperLog|日志"));
+            using (var refused = Site.Send("POST", Service + "AddOperLog", "null"))
+                Assert.That((int)refused.StatusCode, Is.EqualTo(500));
+        }
 }
 }

@@ -600,5 +600,27 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0); DELETE FROM LANDFLOWGLOB WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0)", applyNo);
             }
         }
+
+        /// <summary>A pipe network measurement application read by its ID (its valve brand among its fields); an ID no application holds answers none.</summary>
+        [Test]
+        public void APipeMeasureApplicationIsReadByItsId()
+        {
+            string no = "GW" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 户表_管网测量申请表 (编号, 受理号, 提出单位, 工程名称, 阀门品牌, 录入时间) VALUES (@p0, N'SL-1', N'一所', N'甲路管网', N'某牌', '2024-06-01')", no);
+            try
+            {
+                string id = Convert.ToString(Scalar("SELECT ID FROM 户表_管网测量申请表 WHERE 编号 = @p0", no));
+                JObject read = JObject.Parse(Site.Get(Service + "GetPipeMeasureApplyInfo?id=" + id));
+                Assert.That((string)read["say"]["statusCode"], Is.EqualTo("0000"), read.ToString());
+                JToken apply = read["getMe"].Single();
+                Assert.That(string.Join("|", (int)apply["ID"], (string)apply["编号"], (string)apply["受理号"], (string)apply["工程名称"], (string)apply["阀门品牌"]),
+                    Is.EqualTo(id + "|" + no + "|SL-1|甲路管网|某牌"));
+                Assert.That(JObject.Parse(Site.Get(Service + "GetPipeMeasureApplyInfo?id=-" + id))["getMe"], Is.Empty);
+            }
+            finally
+            {
+                Execute("DELETE FROM 户表_管网测量申请表 WHERE 编号 = @p0", no);
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using CityInterface.Stubs;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -378,6 +379,201 @@ namespace CityInterface.Tests
             using (var xls = System.IO.File.OpenRead(System.IO.Path.Combine(root, "BufFile", "OutFiles", "UpLoadFiles") + path))
                 Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(xls).GetSheetAt(0).LastRowNum, Is.EqualTo(1), "the valve under the head");
             StringAssert.Contains("/竣工验收资料/", (string)WorkflowData.Scalar("select 竣工验收资料 from 工程管理事件表 where 事件编号 = @p0", eventCode));
+        }
+
+        /// <summary>
+        /// A GIS update's attributes before and after, by the fields its layer's edit form (工单设备编辑配置表, 工单表字段配置表) shows,
+        /// a field the old attributes lack given empty; refused without a case number, or for a layer no form is configured for.
+        /// </summary>
+        [Test]
+        public void AGisUpdatesPropertiesAreTheFieldsOfItsLayersForm()
+        {
+            string layer = Unique("TL属性"), table = Unique("TL反馈"), caseNo = Unique("TLGP");
+            WorkflowData.Execute("INSERT INTO 工单设备编辑配置表 (图层名称, 反馈表名, 字段集, GIS图层) VALUES (@p0, @p1, ',口径,材质,', @p0)", layer, table);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 显示顺序) VALUES (@p0, N'材质', N'材质', 2), (@p0, N'口径', N'口径', 1), (@p0, N'备注', N'备注', 3)", table);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (工单编号, 事件编号, LayerName, Operation, OldAtt, NewAtt) VALUES (@p0, @p0, @p1, N'编辑', N'口径:100', N'口径:150,材质:PE')", caseNo, layer);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (工单编号, LayerName, Operation, NewAtt) VALUES (@p0, @p1, N'编辑', N'口径:1')", caseNo + "X", layer + "X");
+            try
+            {
+                JToken answer = Get("GetGisProperty?caseNo=" + caseNo);
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JToken update = answer["getMe"].Single();
+                Assert.That((string)update["LayerName"] + "|" + (string)update["Operation"], Is.EqualTo(layer + "|编辑"));
+                Assert.That(update["OldProperty"].Select(f => (string)f["FieldName"] + ":" + (string)f["FieldValue"]), Is.EqualTo(new[] { "口径:100", "材质:" }));
+                Assert.That(update["NewProperty"].Select(f => (string)f["FieldName"] + ":" + (string)f["FieldValue"]), Is.EqualTo(new[] { "口径:150", "材质:PE" }));
+                Assert.That((string)Get("GetGisProperty?caseNo=")["say"]["statusCode"], Is.EqualTo("1001"));
+                Assert.That((string)Get("GetGisProperty?caseNo=" + caseNo + "X")["say"]["errMsg"], Is.EqualTo("工单表字段配置表未配置[" + layer + "X]编辑界面"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE 工单编号 IN (@p0, @p1)", caseNo, caseNo + "X");
+                WorkflowData.Execute("DELETE FROM 工单设备编辑配置表 WHERE 图层名称 = @p0", layer);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+            }
+        }
+
+        /// <summary>
+        /// The repair statistics of a branch company: its repair shops' (维修所, under the company's code) handled cases by builder, by shop
+        /// and ownership, and by day over the last 21 days (by the cases' flow end), a station's only; refused without a company.
+        /// </summary>
+        [Test]
+        public void TheRepairStatisticsCountAShopsHandledCasesByBuilderAndDay()
+        {
+            string company = Unique("TL分公司"), code = Unique("TLC"), shop = company + "一维修所", worker = Unique("TL工"), station = Unique("TL站");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型, 级别) VALUES (@p0, @p1, 1, 1), (@p2, @p1 + '-01', 2, 2)", company, code, shop);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称) VALUES (@p0)", worker);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT u.用户ID, g.机构ID FROM FLOW_USERS u, FLOW_GROUPS g WHERE u.名称 = @p0 AND g.名称 = @p1", worker, shop);
+            string ev = "INSERT INTO 维修_抢维修事件工单表 (事件编号, 工单编号, 事件状态, 是否归属自来水, 施工者, 处理站点, 是否删除) VALUES (@p0, @p0, @p1, N'是', @p2, @p3, 0)";
+            WorkflowData.Execute(ev, code + "A", "已处理", worker + ",乙", station);
+            WorkflowData.Execute(ev, code + "B", "已处理", worker, station + "外");
+            WorkflowData.Execute(ev, code + "C", "处理中", worker, station);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (工单编号, 结束时间) VALUES (@p0, @p1), (@p2, @p1)", code + "A", DateTime.Now.Date.AddHours(1), code + "C");
+            try
+            {
+                JToken all = Get("CaseManage/GetMaintenanceList?dateFrom=&dateTo=&companyName=" + Uri.EscapeDataString(company) + "&station=");
+                Assert.That((string)all["errMsg"], Is.Empty, all.ToString());
+                Assert.That(all["data"]["table"].Select(t => (string)t["name"] + ":" + (int)t["count"]), Is.EqualTo(new[] { worker + ":2" }));
+                Assert.That(all["data"]["statistics"].Select(t => (string)t["name"] + ":" + (string)t["state"] + ":" + (int)t["count"]), Is.EqualTo(new[] { shop + ":是:2" }));
+                JToken today = all["data"]["eventStatistics"].Last();
+                Assert.That((string)today["time"] + "|" + string.Join(",", today["list"].Select(t => (string)t["name"] + ":" + (int)t["count"])), Is.EqualTo(DateTime.Now.ToString("yyyy-MM-dd") + "|" + shop + ":1"));
+                JToken atStation = Get("CaseManage/GetMaintenanceList?dateFrom=" + DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + "&dateTo=" + DateTime.Now.AddDays(1).ToString("yyyy-MM-dd") +
+                    "&companyName=" + Uri.EscapeDataString(company) + "&station=" + Uri.EscapeDataString(station));
+                Assert.That(atStation["data"]["table"].Select(t => (string)t["name"] + ":" + (int)t["count"]), Is.EqualTo(new[] { worker + ":1" }));
+                Assert.That((string)Get("CaseManage/GetMaintenanceList?dateFrom=&dateTo=&companyName=&station=")["errMsg"], Is.EqualTo("分公司不能为空！"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 维修_抢维修事件工单表 WHERE 事件编号 IN (@p0, @p1, @p2)", code + "A", code + "B", code + "C");
+                WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 IN (@p0, @p1)", code + "A", code + "C");
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (SELECT 机构ID FROM FLOW_GROUPS WHERE 名称 = @p0)", shop);
+                WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 编码 LIKE @p0 + '%'", code);
+                WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 名称 = @p0", worker);
+            }
+        }
+
+        /// <summary>The data dictionary's 计量数据对接配置/url at the HTTP stand-in's metering platform (nodes 4301700, 4301701).</summary>
+        private static void MeterPlatformAt(string url)
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (4301700, 4301701)");
+            if (url != null)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (4301700, N'计量数据对接配置', '', -1), (4301701, 'url', @p0, 4301700)", url);
+        }
+
+        /// <summary>
+        /// The metering platform's meters synced into the stations: a known one (by StationNo) updated and in use again, a new one added
+        /// as a meter station (type 3, an address "null" kept empty); refused (0001) without the platform's address.
+        /// </summary>
+        [Test]
+        public void SyncStationInfoKeepsThePlatformsMetersAsStations()
+        {
+            string known = Unique("TLM"), added = Unique("TLM");
+            JObject Meter(string id, string address) => new JObject
+            {
+                ["id"] = id, ["name"] = "表" + id, ["partition"] = "一区", ["userCode"] = "U" + id, ["address"] = address, ["book"] = "B1", ["userState"] = "正常",
+                ["waterType"] = "居民", ["usage"] = "生活", ["installDate"] = "2024-01-02", ["latitude"] = 30.5, ["longitude"] = 120.5, ["meterType"] = "远传",
+                ["meterCode"] = "MC" + id, ["brand"] = "某牌", ["model"] = "X1", ["caliber"] = "DN20", ["sn"] = "SN" + id
+            };
+            WorkflowData.Execute("INSERT INTO Station (Name, StationNO, StationTypeID, 是否停用) VALUES (N'旧名', @p0, 1, 1)", known);
+            try
+            {
+                MeterPlatformAt("http://127.0.0.1:8120/");
+                using (new SmsGateway("http://127.0.0.1:8120/").MeterPlatform(new[] { Meter(known, "甲路1号"), Meter(added, "null") }, new JObject[0]))
+                    Assert.That((string)Get("SyncStationInfo")["statusCode"], Is.EqualTo("0000"));
+                string row = "SELECT Name + '|' + CAST(StationTypeID AS varchar) + '|' + CAST(是否停用 AS varchar) + '|' + ISNULL(Address, '') + '|' + userCode + '|' + caliber + '|' + sn FROM Station WHERE StationNO = @p0";
+                Assert.That(WorkflowData.Scalar(row, known), Is.EqualTo("表" + known + "|3|0|甲路1号|U" + known + "|DN20|SN" + known));
+                Assert.That(WorkflowData.Scalar(row, added), Is.EqualTo("表" + added + "|3|0||U" + added + "|DN20|SN" + added));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM Station WHERE StationNO = @p0 AND X IS NOT NULL AND Y IS NOT NULL", added), Is.EqualTo(1));
+                MeterPlatformAt(null);
+                Assert.That((string)Get("SyncStationInfo")["statusCode"], Is.EqualTo("0001"));
+            }
+            finally
+            {
+                MeterPlatformAt(null);
+                WorkflowData.Execute("DELETE FROM Station WHERE StationNO IN (@p0, @p1)", known, added);
+            }
+        }
+
+        /// <summary>
+        /// The metering platform's daily readings synced: a sensor per station and reading type (the type new, with its kind), the station's
+        /// latest reading as its real-time value, every reading in yesterday's history table and from it the hourly and daily caches; a
+        /// reading of a station not kept passed over; refused (0001) without the platform's address.
+        /// </summary>
+        [Test]
+        public void SyncSensorDataKeepsTheReadingsOfTheStationsSensors()
+        {
+            string mid = Unique("TLS"), type = Unique("TL流量");
+            string day = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+            WorkflowData.Execute("INSERT INTO Station (Name, StationNO, StationTypeID, 是否停用) VALUES (N'计量站', @p0, 3, 0)", mid);
+            string sensor = WorkflowData.Scalar("SELECT ID FROM Station WHERE StationNO = @p0", mid) + "_" + type;
+            JObject Reading(string station, double value, string time) => new JObject { ["mid"] = station, ["type"] = type, ["value"] = value, ["time"] = day + " " + time };
+            try
+            {
+                MeterPlatformAt("http://127.0.0.1:8120/");
+                using (new SmsGateway("http://127.0.0.1:8120/").MeterPlatform(new JObject[0], new[] { Reading(mid, 1.5, "00:00:00"), Reading(mid, 2.5, "01:00:00"), Reading(mid, 9, "01:30:00"), Reading(mid + "X", 7, "02:00:00") }))
+                {
+                    JToken synced = Get("SyncSensorData");
+                    Assert.That((string)synced["statusCode"], Is.EqualTo("0000"), synced.ToString());
+                }
+                Assert.That(WorkflowData.Scalar("SELECT s.Name + '|' + t.Name FROM Sensor s JOIN SensorType t ON t.ID = s.SensorTypeID WHERE s.ID = @p0", sensor), Is.EqualTo("计量站|" + type));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM DataKind WHERE Name = @p0", type), Is.EqualTo(1));
+                Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT LastValue FROM SensorRealTime WHERE SensorID = @p0", sensor)), Is.EqualTo(9));
+                string his = "HIS" + DateTime.Now.AddDays(-1).ToString("yyyyMMdd");
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM " + his + " WHERE SensorID = @p0", sensor), Is.EqualTo(3));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM HourCacheData WHERE SensorID = @p0", sensor), Is.EqualTo(2));
+                Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT PV FROM DayCacheData WHERE SensorID = @p0", sensor)), Is.EqualTo(1.5));
+                MeterPlatformAt(null);
+                Assert.That((string)Get("SyncSensorData")["statusCode"], Is.EqualTo("0001"));
+            }
+            finally
+            {
+                MeterPlatformAt(null);
+                WorkflowData.Execute("DELETE FROM Station WHERE StationNO = @p0", mid);
+                WorkflowData.Execute("DELETE FROM Sensor WHERE ID = @p0", sensor);
+                WorkflowData.Execute("DELETE FROM SensorRealTime WHERE SensorID = @p0", sensor);
+                WorkflowData.Execute("DELETE FROM HourCacheData WHERE SensorID = @p0", sensor);
+                WorkflowData.Execute("DELETE FROM DayCacheData WHERE SensorID = @p0", sensor);
+                WorkflowData.Execute("DELETE FROM SensorType WHERE Name = @p0", type);
+                WorkflowData.Execute("DELETE FROM DataKind WHERE Name = @p0", type);
+            }
+        }
+
+        /// <summary>
+        /// The repair events QWX230029857 to QWX230029873 reported again on the flow 抢维修处理流程 (a new repair event and case given to
+        /// the old case's handler at activity 117) and the old ones marked deleted; one outside the range untouched, and one whose
+        /// reporter is no user refused (kept).
+        /// </summary>
+        [Test]
+        public void UpdateErrorEventReportsTheRangesRepairEventsAgain()
+        {
+            const int flowId = 1702;
+            CaseFlows.Make(flowId, "抢维修处理流程", new[] { "上报", "派工", "归档" }, "ABA");
+            WorkflowData.Execute("UPDATE FLOWNODE SET 活动ID = 117 WHERE 活动ID = @p0; UPDATE FLOW_ROLE_PURVIEW SET 活动ID = 117 WHERE 活动ID = @p0", CaseFlows.Activity(flowId, 1));
+            CaseFlows.Configure("抢维修处理", "维修_抢维修事件工单表", "抢维修处理流程", "", "维修_抢维修事件工单表", "上报", "上报人名称,上报人部门,上报时间,维修类型,用户名称,详细地址,备注");
+            WorkflowData.Execute("UPDATE 工单流程节点配置表 SET 操作类型 = N'上报' WHERE 流程名称 = N'抢维修处理流程'");
+            string address = Unique("TL重报"), oldCase = Unique("TLQ");
+            string ev = "INSERT INTO 维修_抢维修事件工单表 (事件编号, 工单编号, 上报人名称, 上报时间, 维修类型, 用户名称, 详细地址, 备注, 是否删除) VALUES (@p0, @p1, @p2, '2023-05-01 08:00:00', N'漏水', N'王五', @p3, N'重报', 0)";
+            WorkflowData.Execute(ev, "QWX230029860", oldCase, "测试甲", address);
+            WorkflowData.Execute(ev, "QWX230029861", oldCase + "N", "无此用户", address);
+            WorkflowData.Execute(ev, "QWX230029874", oldCase + "X", "测试甲", address);
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间) VALUES (170299, @p0, @p1, 117, @p2, '2023-05-01 09:00:00')", oldCase, flowId, WorkflowData.UserB);
+            try
+            {
+                Assert.That(Site.Get(Service + "UpdateErrorEvent"), Is.EqualTo("\"\""));
+                string deleted = "SELECT 是否删除 FROM 维修_抢维修事件工单表 WHERE 事件编号 = @p0";
+                Assert.That(new[] { WorkflowData.Scalar(deleted, "QWX230029860"), WorkflowData.Scalar(deleted, "QWX230029861"), WorkflowData.Scalar(deleted, "QWX230029874") }.Select(Convert.ToInt32),
+                    Is.EqualTo(new[] { 1, 0, 0 }));
+                string caseNo = Convert.ToString(WorkflowData.Scalar("SELECT 工单编号 FROM 维修_抢维修事件工单表 WHERE 详细地址 = @p0 AND 事件编号 NOT LIKE 'QWX2300298%'", address));
+                Assert.That(caseNo, Is.Not.Null.And.Not.EqualTo(oldCase));
+                Assert.That(WorkflowData.Scalar("SELECT CAST(活动ID AS varchar) + '|' + CAST(承办人ID AS varchar) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("117|" + WorkflowData.UserB));
+                Assert.That(WorkflowData.Scalar("SELECT 维修类型 + '|' + 用户名称 + '|' + 备注 FROM 维修_抢维修事件工单表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("漏水|王五|重报"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 维修_抢维修事件工单表 WHERE 详细地址 = @p0)", address);
+                WorkflowData.Execute("DELETE FROM LANDFLOWGLOB WHERE 案件编号 IN (SELECT 工单编号 FROM 维修_抢维修事件工单表 WHERE 详细地址 = @p0) OR ID0 = 170299", address);
+                WorkflowData.Execute("DELETE FROM 维修_抢维修事件工单表 WHERE 详细地址 = @p0", address);
+                WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'抢维修处理流程'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'抢维修处理流程'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'抢维修处理'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'抢维修处理'");
+            }
         }
 }
 }
