@@ -575,5 +575,51 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'抢维修处理流程'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'抢维修处理流程'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'抢维修处理'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'抢维修处理'");
             }
         }
+
+        /// <summary>
+        /// The patrol feedback of a configured layer (工单设备反馈配置表: its feedback table and fields) listed with its task point's
+        /// feedback (reporter, GIS number, place) and the form's fields, searched, and exported into a workbook; a layer without a
+        /// feedback table and a sort field no list holds refused.
+        /// </summary>
+        [Test]
+        public void TheFeedbackOfALayerIsListedWithItsFormsFieldsAndExported()
+        {
+            string layer = Unique("TL反馈层"), gisLayer = Unique("TL闸阀"), device = Unique("FM"), group = Unique("TL组");
+            WorkflowData.EnsureFlow();
+            WorkflowData.Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 反馈表名, 字段集, GIS图层) VALUES (@p0, N'巡检闸阀养护记录表', ',设备编号,是否完好,', @p1)", layer, gisLayer);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 显示顺序) VALUES (N'巡检闸阀养护记录表', N'设备编号', N'设备编号', @p0, 1), (N'巡检闸阀养护记录表', N'是否完好', N'是否完好', @p0, 2)", group);
+            WorkflowData.Execute("INSERT INTO 巡检闸阀养护记录表 (GIS图层, 设备编号, 是否完好) VALUES (@p0, @p1, N'是')", gisLayer, device);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK_POINT (FeedbackID, GisLayer, LayerName, FieldValue, FeedbackTime, FeedbackMan, Remark) " +
+                "SELECT ID, GIS图层, @p0, 'G-' + @p1, '2026-01-01 10:00:00', @p2, N'门口' FROM 巡检闸阀养护记录表 WHERE 设备编号 = @p1", layer, device, WorkflowData.UserA);
+            try
+            {
+                string list = "GetDeviceFeedbackInfoByPage?pageSize=10&pageIndex=1&direction=desc&station=&reporter=&dateFrom=&dateTo=&gisName=" + Uri.EscapeDataString(layer);
+                JToken listed = Get(list + "&sortFields=ID&feedbackinfo=");
+                Assert.That((string)listed["say"]["statusCode"], Is.EqualTo("0000"), listed.ToString());
+                JToken item = listed["getMe"].Single();
+                Assert.That(string.Join("|", (string)item["FeedbackMan"], (string)item["GISNo"], (string)item["Address"], (string)item["LayerName"]), Is.EqualTo("测试甲|G-" + device + "|门口|" + layer));
+                Assert.That(item["WebRow"].Select(f => (string)f["FieldName"] + ":" + (string)f["FieldValue"]), Is.EqualTo(new[] { "设备编号:" + device, "是否完好:是" }));
+                Assert.That(Get(list + "&sortFields=ID&feedbackinfo=" + Uri.EscapeDataString("测试甲"))["getMe"].Count(), Is.EqualTo(1));
+                Assert.That(Get(list + "&sortFields=ID&feedbackinfo=nobody")["getMe"], Is.Empty);
+                Assert.That((string)Get(list + "&sortFields=" + Uri.EscapeDataString("ID desc") + "&feedbackinfo=")["say"]["errMsg"], Is.EqualTo("排序字段无效"));
+                Assert.That((string)Get(list + "X&sortFields=ID&feedbackinfo=")["say"]["errMsg"], Is.EqualTo("反馈表不存在"));
+
+                string path = (string)Get("ExportDeviceFeedbackInfoByPage?feedbackinfo=&station=&reporter=&dateFrom=&dateTo=&gisName=" + Uri.EscapeDataString(layer))["getMe"].Single();
+                string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+                using (var xlsx = System.IO.File.OpenRead(root + path))
+                {
+                    var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(xlsx).GetSheetAt(0);
+                    Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r)).Where(r => r != null)
+                        .SelectMany(r => r.Cells).Select(c => c.ToString()), Does.Contain(device).And.Contain("G-" + device));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_TASK_POINT WHERE LayerName = @p0", layer);
+                WorkflowData.Execute("DELETE FROM 巡检闸阀养护记录表 WHERE 设备编号 = @p0", device);
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 界面分组 = @p0", group);
+                WorkflowData.Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 = @p0", layer);
+            }
+        }
 }
 }
