@@ -506,6 +506,7 @@ namespace CityInterface.Tests
             var random = new Random();
             string again = "58" + random.Next(100000, 999999) + random.Next(10000, 99999), held = "59" + random.Next(100000, 999999) + random.Next(10000, 99999);
             string day = DateTime.Now.ToString("yyyy-MM-dd");
+            bool madeRoot = Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'")) == 0;
             WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
             WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'ipPort', '127.0.0.1:8117', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
             WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'排除的受理站点', N'管网运行部', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'))");
@@ -526,6 +527,7 @@ namespace CityInterface.Tests
             finally
             {
                 WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'ipPort', N'排除的受理站点'); DELETE FROM 热线派单数据记录表 WHERE 热线编号 = @p0; DELETE FROM 热线派单事件表 WHERE 事件编号 = @p1", again, held);
+                if (madeRoot) WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
             }
         }
 
