@@ -242,5 +242,41 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT INDEXORDER FROM FLOW_USERS WHERE 用户ID = 96412"), Is.EqualTo(1));
             Assert.That(JToken.Parse(Site.Get(Service + "UserRoleDataMigrate?oldDb=&newDb=")).ToString(), Is.EqualTo("数据库信息必传！"));
         }
+
+        [Test]
+        public void TheUsersGroupsAndRolesAreMigratedBetweenTwoLinkedDatabasesAndAMissingDatabaseIsRefused()
+        {
+            // Two databases of the SQL Server stand-in (files beside its own), which the linked servers' four-part names reach.
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6), oldDb = "OMS064Old" + key, newDb = "OMS064New" + key;
+            Func<string, string, object> run = (db, sql) =>
+            {
+                using (var conn = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,1433;Initial Catalog=" + db + ";User ID=sa;Password=city"))
+                using (var cmd = new System.Data.SqlClient.SqlCommand(sql, conn))
+                {
+                    conn.Open();
+                    return cmd.ExecuteScalar();
+                }
+            };
+            const string tables = "CREATE TABLE Flow_Users (用户ID int, 名称 nvarchar(50)); CREATE TABLE Flow_Groups (机构ID int, 名称 nvarchar(50)); CREATE TABLE Flow_User_Role (用户ID int, 角色ID int)";
+            try
+            {
+                run(oldDb, tables + "; INSERT INTO Flow_Users VALUES (7, N'甲'), (9, N'乙'); INSERT INTO Flow_Groups VALUES (3, N'一所'); INSERT INTO Flow_User_Role VALUES (9, 2)");
+                run(newDb, tables + "; CREATE TABLE SYSPURVIEW (ID int); CREATE TABLE SYSSEQUENCETBL (TBLNAME varchar(50), FIELDNAME nvarchar(50), CURRENTVALUE int);"
+                    + " INSERT INTO Flow_Users VALUES (1, N'旧'); INSERT INTO SYSPURVIEW VALUES (1);"
+                    + " INSERT INTO SYSSEQUENCETBL VALUES ('Flow_Groups', N'机构ID', 0), ('Flow_Users', N'用户ID', 0)");
+                string answer = (string)JToken.Parse(Site.Get(Service + "UserRoleDataMigrate?oldDb=" + Q("127.0.0.1,sa,city," + oldDb) + "&newDb=" + Q("127.0.0.1,sa,city," + newDb)));
+                Assert.That(answer, Is.Empty);
+                Assert.That(run(newDb, "SELECT COUNT(*) FROM Flow_Users WHERE 用户ID IN (7, 9)") + "," + run(newDb, "SELECT COUNT(*) FROM Flow_Users") + "," + run(newDb, "SELECT COUNT(*) FROM Flow_User_Role")
+                    + "," + run(newDb, "SELECT COUNT(*) FROM SYSPURVIEW") + "," + run(newDb, "SELECT CURRENTVALUE FROM SYSSEQUENCETBL WHERE TBLNAME = 'Flow_Users'")
+                    + "," + run(newDb, "SELECT CURRENTVALUE FROM SYSSEQUENCETBL WHERE TBLNAME = 'Flow_Groups'"), Is.EqualTo("2,2,1,0,9,3"));
+                Assert.That((string)JToken.Parse(Site.Get(Service + "UserRoleDataMigrate?oldDb=" + Q("127.0.0.1,sa,city," + oldDb) + "&newDb=")), Is.EqualTo("数据库信息必传！"));
+            }
+            finally
+            {
+                foreach (string db in new[] { oldDb, newDb })
+                    foreach (string file in Directory.GetFiles(Path.Combine(Root, "run"), db + ".db*"))
+                        File.Delete(file);
+            }
+        }
     }
 }

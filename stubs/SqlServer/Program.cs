@@ -121,6 +121,9 @@ CREATE VIEW IF NOT EXISTS sys_index_columns AS SELECT i.object_id, i.index_id, p
                         }
         }
 
+        string own = Path.GetFullPath(database);
+        TSql.OtherDatabase = name => !name.Equals("CityInterface", StringComparison.OrdinalIgnoreCase) && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0
+            && Path.Combine(Path.GetDirectoryName(own), name + ".db") is string f && f != own && File.Exists(f);
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Session.Log("listening on 127.0.0.1:" + port + ", database " + Path.GetFullPath(database));

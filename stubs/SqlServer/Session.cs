@@ -226,7 +226,9 @@ sealed partial class Session
                 sql = Regex.Replace(sql, Regex.Escape(p.Key) + @"\b", table, RegexOptions.IgnoreCase);
                 parameters.Remove(p.Key);
             }
+            TSql.Linked = null;
             statements = TSql.Translate(sql);
+            foreach (string linked in TSql.Linked ?? new()) Attach(linked);
         }
         catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, e as StandInException ?? new StandInException(102, "Incorrect syntax: " + e.Message)); }
         // EXEC (@text) in a procedure: the statements of the parameter's SQL in its place.
@@ -298,6 +300,18 @@ sealed partial class Session
             w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
         }
         else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>A linked server's database (TSql.OtherDatabase): the SQLite file of that name beside the stand-in's own, attached once.</summary>
+    void Attach(string name)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "SELECT COUNT(*) FROM pragma_database_list WHERE name = $n COLLATE NOCASE";
+        cmd.Parameters.AddWithValue("$n", name);
+        if (Convert.ToInt32(cmd.ExecuteScalar()) > 0) return;
+        cmd.CommandText = "ATTACH DATABASE $f AS [" + name.Replace("]", "]]") + "]";
+        cmd.Parameters.AddWithValue("$f", Path.Combine(Path.GetDirectoryName(Path.GetFullPath(database)), name + ".db"));
+        cmd.ExecuteNonQuery();
     }
 
     /// <summary>A bare name SQLite finds ambiguous in a join's ON (TSql.JoinScope): the statement again with the name of the

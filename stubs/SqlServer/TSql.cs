@@ -382,6 +382,8 @@ static class TSql
             }
             // EXEC (@text): the SQL that a procedure's parameter holds, translated and run in its place by the session (Session.Execute).
             if ((first.Is("exec") || first.Is("execute")) && second.IsOp("(") && words.Count == 4 && words[2].Type == T.Param && words[3].IsOp(")")) { result.Add(new Statement(null, "exec " + words[2].Text.ToLowerInvariant())); continue; }
+            // EXEC sp_addlinkedserver, sp_addlinkedsrvlogin, sp_dropserver: a linked server's databases are the stand-in's (Names).
+            if ((first.Is("exec") || first.Is("execute")) && (second.Is("sp_addlinkedserver") || second.Is("sp_addlinkedsrvlogin") || second.Is("sp_dropserver"))) continue;
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
             if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
             // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
@@ -635,6 +637,11 @@ static class TSql
     /// <summary>[dbo]., db.dbo. and server.db.dbo. prefixes go, and so does CityInterface. (the database's name as the
     /// owner of the GIS database's tables); INFORMATION_SCHEMA.X and sys.X name the stand-in's views;
     /// table hints (WITH (NOLOCK)) go; @parameters are matched without case.</summary>
+    /// <summary>Whether a database of that name (a SQLite file, as Session takes another Initial Catalog) stands beside the
+    /// stand-in's own (set by Program); Linked, the ones the last translation on this thread named.</summary>
+    public static Func<string, bool> OtherDatabase = _ => false;
+    [ThreadStatic] public static HashSet<string> Linked;
+
     static List<Tok> Names(List<Tok> toks)
     {
         var r = new List<Tok>();
@@ -652,6 +659,18 @@ static class TSql
             }
             if ((t.Is("dbo") || t.Is("INFORMATION_SCHEMA") || t.Is("sys")) && i + 2 < toks.Count && toks[i + 1].IsOp("."))
             {
+                // server.db.dbo.t where a database db stands beside the stand-in's own (OtherDatabase): db's table t, attached by the session (Linked).
+                if (t.Is("dbo") && r.Count >= 4 && r[^1].IsOp(".") && r[^3].IsOp(".") && r[^2].Type is T.Word or T.Quoted && r[^4].Type is T.Word or T.Quoted
+                    && !(r.Count >= 5 && r[^5].IsOp(".")) && OtherDatabase(r[^2].Name))
+                {
+                    string linked = r[^2].Name;
+                    (Linked ??= new(StringComparer.OrdinalIgnoreCase)).Add(linked);
+                    r.RemoveRange(r.Count - 4, 4);
+                    r.Add(new Tok(T.Quoted, "[" + linked + "]"));
+                    r.Add(new Tok(T.Op, "."));
+                    i++;
+                    continue;
+                }
                 // db.dbo. and a linked server's server.db.dbo. (169's hotline record, a linked server's zs_hotline.dbo.hotxx): its tables stand here.
                 while (r.Count >= 2 && r[^1].IsOp(".") && (r[^2].Type == T.Word || r[^2].Type == T.Quoted)) r.RemoveRange(r.Count - 2, 2);
                 if (t.Is("dbo")) { i++; continue; }
