@@ -573,5 +573,64 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM " + queue + " WHERE " + number + " IN (@p0, @p1); UPDATE " + queue + " SET IsDeal = NULL WHERE IsDeal = 58", good, bad);
             }
         }
+            /// <summary>The one-map's six months of patrol from a start (GetOneMapLineAnalysis, on 181's workload and task reports): the
+        /// patrollers of the user's stations each month; a user of no station sees none.</summary>
+        [Test]
+        public void TheOneMapCountsTheUsersStationsPatrollersForSixMonthsAndAUserOfNoStationSeesNone()
+        {
+            const string table = "S181_一图事件表", name = "S181一图事件";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 上报人名称 nvarchar(50), 上报时间 datetime)");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起) VALUES (@p0, N'S181', @p1, 1, 0)", name, table);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (N'S181巡线员', 'S181a'), (N'S181无站点', 'S181b')");
+            int user = Convert.ToInt32(WorkflowData.Scalar("SELECT 用户ID FROM FLOW_USERS WHERE 工号 = 'S181a'"));
+            int none = Convert.ToInt32(WorkflowData.Scalar("SELECT 用户ID FROM FLOW_USERS WHERE 工号 = 'S181b'"));
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER) VALUES (18181, N'站点_S181一图', 2, 's181', 1, 1)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 18181); INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (@p0, 0, 1)", user);
+            try
+            {
+                JToken answer = JsonService.Get(Svc, "GetOneMapLineAnalysis?dateFrom=2026-11-01&dateTo=2027-04-30&userID=" + user);
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                Assert.That(answer["getMe"].Select(m => (int)m["month"]), Is.EqualTo(new[] { 11, 12, 1, 2, 3, 4 }));
+                Assert.That(answer["getMe"].Select(m => (double)m["online"]), Is.All.EqualTo(1.0));
+                answer = JsonService.Get(Svc, "GetOneMapLineAnalysis?dateFrom=2026-11-01&dateTo=2027-04-30&userID=" + none);
+                Assert.That(answer["getMe"].Select(m => (double)m["online"]), Is.All.EqualTo(0.0), answer.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = @p0; DELETE FROM FLOW_USER_ROLE WHERE 机构ID = 18181; DELETE FROM FLOW_GROUPS WHERE 机构ID = 18181; DELETE FROM FLOW_USERS WHERE 工号 IN ('S181a', 'S181b')", user);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
+        }
+
+        /// <summary>The reported events of a system counted by event and by state (GetEventOverviewNum, GetEventStatesOverviewNum, over every
+        /// event table of the system, here this test's own): deleted ones and other states are left out; a system whose table is
+        /// missing, or that has no event in a counted state, is refused.</summary>
+        [Test]
+        public void TheReportedEventsAreCountedByEventAndStateAndASystemWithAMissingTableOrNoEventIsRefused()
+        {
+            const string table = "S181_计数事件表", name = "S181计数事件", sys = "S181计数";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报站点 nvarchar(50), 处理站点 nvarchar(50), 是否删除 int)");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报) VALUES (@p0, N'S181', @p1, '', @p2, 1)", name, table, "," + sys);
+            try
+            {
+                string query = "?userID=&eventName=&dateFrom=&dateTo=&station=&sysType=" + JsonService.Q(sys);
+                Assert.That((string)JsonService.Get(Svc, "EventManage/GetEventStatesOverviewNum" + query)["say"]["statusCode"], Is.EqualTo("1004"));
+                WorkflowData.Execute("INSERT INTO " + table + " (事件名称, 事件编号, 事件状态, 处理站点, 是否删除) VALUES (@p0, 'S181-1', N'待处理', N'站点_S181', 0), (@p0, 'S181-2', N'待处理', N'站点_S181', NULL), " +
+                    "(@p0, 'S181-3', N'已处理', N'站点_S181', 0), (@p0, 'S181-4', N'待处理', N'站点_S181', 1), (@p0, 'S181-5', N'草稿', N'站点_S181', 0)", name);
+                JToken byEvent = JsonService.Get(Svc, "EventManage/GetEventOverviewNum" + query);
+                Assert.That(byEvent["getMe"].Select(t => (string)t["Status"] + ":" + (int)t["Num"]), Is.EqualTo(new[] { name + ":3" }), byEvent.ToString());
+                JToken byState = JsonService.Get(Svc, "EventManage/GetEventStatesOverviewNum" + query);
+                Assert.That(byState["getMe"].Select(t => (string)t["Status"] + ":" + (int)t["Num"]), Is.EquivalentTo(new[] { "待处理:2", "已处理:1" }), byState.ToString());
+
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报) VALUES (N'S181无表事件', N'S181', 'S181_无此表', '', @p0, 1)", "," + sys);
+                Assert.That((string)JsonService.Get(Svc, "EventManage/GetEventOverviewNum" + query)["say"]["statusCode"], Is.EqualTo("1004"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件权限 = @p0", "," + sys);
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
+        }
     }
 }
