@@ -31,3 +31,13 @@ CREATE TABLE 设备管理_维修耗材记录表 (
 -- request's creator and department (Interface.PatrolInterface.BeforeHandover).
 ALTER TABLE FLOW_USERS ADD OA用户ID nvarchar(50);
 ALTER TABLE FLOW_GROUPS ADD MidDepartID nvarchar(50);
+
+-- The parent device that a plan's device point and its tasks' points keep (REST.AddEquipToPlan).
+ALTER TABLE 设备管理_养护计划设备点表 ADD 父设备ID int NULL;
+ALTER TABLE 设备管理_养护任务设备点表 ADD 父设备ID int NULL;
+
+-- The machine rooms' and IT devices' ledgers beside the devices' (REST.GetEquipListForPlan by type 机房, IT类; ReportForm's counts).
+CREATE TABLE 设备管理_设备台账表_机房 (ID int IDENTITY(1,1) PRIMARY KEY, 业务名称 nvarchar(100), 设备类别 nvarchar(100), 设备名称 nvarchar(200), 设备编号 nvarchar(100), 机房名称 nvarchar(200),
+    父设备ID int, 所属部门 nvarchar(100), 规格型号 nvarchar(100), 安装地点 nvarchar(200), 状态 nvarchar(50), 故障 nvarchar(50), 责任人 nvarchar(50), 启用时间 datetime, 是否删除 int);
+CREATE TABLE 设备管理_设备台账表_IT类 (ID int IDENTITY(1,1) PRIMARY KEY, 业务名称 nvarchar(100), 设备类别 nvarchar(100), 设备名称 nvarchar(200), 设备编号 nvarchar(100),
+    父设备ID int, 所属部门 nvarchar(100), 规格型号 nvarchar(100), 安装地点 nvarchar(200), 状态 nvarchar(50), 故障 nvarchar(50), 责任人 nvarchar(50), 启用时间 datetime, 是否删除 int);

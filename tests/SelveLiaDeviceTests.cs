@@ -260,5 +260,36 @@ namespace CityInterface.Tests
                 Assert.That(kept, Does.StartWith("\\示例设备管理系统\\PDA数据同步复印件\\").And.Contain("证件" + id + ".jpg|\\示例设备管理系统\\PDA数据同步相关附件\\").And.EndWith("附件" + id + ".pdf"));
             }
         }
+            /// <summary>A plan's devices (Maintenance/AddEquipToPlan, GetEquipListForPlan, DelEquipToPlan): a ledger device added to a plan gets a
+        /// point in the plan and in its task not ended, leaves the plan's list of devices to add, and comes back when removed; removing
+        /// it from a plan that does not hold it is refused.</summary>
+        [Test]
+        public void APlansDeviceIsAddedToItsTasksAndRemovedAndOneThePlanDoesNotHoldIsRefused()
+        {
+            const int plan = 33181;
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 所属部门, 状态, 是否删除) VALUES (N'S181泵房', N'S181水泵', 'S181-P1', N'S181科', N'启用', 0), (N'S181泵房', N'S181旧泵', 'S181-P2', N'S181科', N'报废', 0)");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务名称, 任务结束时间, 是否删除) VALUES (@p0, N'S181今年', '2099-01-01', 0), (@p0, N'S181去年', '2001-01-01', 0)", plan);
+            try
+            {
+                string list = "Maintenance/GetEquipListForPlan?planId=" + plan + "&type=" + JsonService.Q("设备,机房") + "&searchInfo=S181-P";
+                JToken devices = JsonService.Get(Svc, list);
+                Assert.That(devices.Select(d => (string)d["设备编号"]), Is.EqualTo(new[] { "S181-P1" }), devices.ToString());
+                Assert.That((string)JsonService.Post(Svc, "Maintenance/AddEquipToPlan?planId=" + plan, new JArray(devices.Single()).ToString()), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护计划设备点表 WHERE 计划ID = @p0 AND 设备编号 = 'S181-P1' AND 设备记录表 = @p1", plan, Ledger), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT T.任务名称 FROM 设备管理_养护任务设备点表 P JOIN 设备管理_养护任务表 T ON T.ID = P.任务ID WHERE P.计划ID = @p0", plan), Is.EqualTo("S181今年"));
+                Assert.That(JsonService.Get(Svc, list), Is.Empty);
+
+                string id = (string)devices.Single()["ID"];
+                Assert.That((string)JsonService.Get(Svc, "Maintenance/DelEquipToPlan?id=" + id + "&planId=" + plan), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0 AND 是否删除 = 1", plan), Is.EqualTo(1));
+                Assert.That(JsonService.Get(Svc, list).Select(d => (string)d["设备编号"]), Is.EqualTo(new[] { "S181-P1" }));
+                Assert.That((string)JsonService.Get(Svc, "Maintenance/DelEquipToPlan?id=" + id + "&planId=" + (plan + 1)), Does.StartWith("删除失败"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护计划设备点表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = @p0", plan);
+                WorkflowData.Execute("DELETE FROM " + Ledger + " WHERE 业务名称 = N'S181泵房'");
+            }
+        }
     }
 }
