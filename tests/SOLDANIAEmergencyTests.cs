@@ -206,5 +206,23 @@ namespace CityInterface.Tests
             XElement empty = XElement.Parse(Site.Get(Svc + "GetPatrolStatisData?departID=30602&reportStartMonth=2023-01&reportEndMonth=2023-02"));
             Assert.That(Value(empty.Elements().Single(e => e.Name.LocalName == "constructConData"), "Kgzs") + Value(empty.Elements().Single(e => e.Name.LocalName == "patrolGeneralData"), "GG_Gy"), Is.Empty);
         }
+            /// <summary>The check points (AppendCheckPoint, EditCheckPoint, through the plug-in onto the GIS server stand-in's map): a valve's
+        /// point added with its number and moved by it; one of a layer the map lacks fails.</summary>
+        [Test]
+        public void ACheckPointIsAddedAndMovedOnTheMapAndOneOfAnUnknownLayerFails()
+        {
+            using (var map = new OldMapService())
+            {
+                string point = Svc + "{0}?mapServerName=" + map.Name + "&layerName={1}&fieldName=" + Q("编号") + "&fieldValue=JC306&dx={2}&dy=30&nOID=0";
+                XElement added = XElement.Parse(Site.Get(string.Format(point, "AppendCheckPoint", Q("阀门"), "12.5")));
+                Assert.That(Value(added, "isSuccess") + "|" + Value(added, "strRtn"), Is.EqualTo("true|JC306"), added.ToString());
+                XElement moved = XElement.Parse(Site.Get(string.Format(point, "EditCheckPoint", Q("阀门"), "40")));
+                Assert.That(Value(moved, "isSuccess") + "|" + Value(moved, "strRtn"), Is.EqualTo("true|JC306"), moved.ToString());
+                var valve = Newtonsoft.Json.Linq.JObject.Parse(GisMaps.Read("sample"))["layers"][0]["features"].Single(f => (string)f["attributes"]["编号"] == "JC306");
+                Assert.That((double)valve["geometry"]["x"] + "," + (double)valve["geometry"]["y"], Is.EqualTo("40,30"));
+
+                Assert.That(Value(XElement.Parse(Site.Get(string.Format(point, "AppendCheckPoint", Q("无此图层"), "1"))), "isSuccess"), Is.EqualTo("false"));
+            }
+        }
     }
 }

@@ -7,7 +7,9 @@
 // (searchText); features deleted by "layer,oid,oid;layer,oid" (or "layer:oid,oid", 054's form). A
 // feature is answered as a row of its layer's id (LayerID), OID, geometry type (GeomType), fields and
 // coordinates (xyPoints, "x,y,x,y" with parts after '|'). A layer's fields with the values its features hold
-// (GVP_EditOper.FieldExt: a row each, ID, Name, Alias and ValueEnum comma-separated, after the row of its OID).
+// (GVP_EditOper.FieldExt: a row each, ID, Name, Alias and ValueEnum comma-separated, after the row of its OID). The check
+// points of 306's emergency plug-in (GVP_EditOper.G_AppendCheckPoint, G_EditCheckPoint): a point of the layer strLayerName
+// at dPos, its uid field strFieldName set to strFieldvalue (a new GUID when an added one has none), answered by its uid.
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
@@ -27,6 +29,33 @@ static class EditEntityOper
         operations["GVP_EditOper.IDAsk"] = IDAsk;
         operations["GVP_EditOper.BatchDel"] = BatchDel;
         operations["GVP_EditOper.FieldExt"] = FieldExt;
+        operations["GVP_EditOper.G_AppendCheckPoint"] = r => CheckPoint(r, true);
+        operations["GVP_EditOper.G_EditCheckPoint"] = r => CheckPoint(r, false);
+    }
+
+    /// <summary>Adds a point at dPos, or moves the point nOID (none: the one whose uid is strFieldvalue) there: its uid.</summary>
+    static string CheckPoint(Request request, bool append)
+    {
+        string field = request.Str("strFieldName") ?? "", value = request.Str("strFieldvalue") ?? "";
+        XElement pos = request.Element("dPos") ?? throw new GisError("ErrParam", "缺少位置点");
+        return MapDocument.Use(request, true, map =>
+        {
+            Layer layer = map.LayerByName(request.Str("strLayerName"));
+            if (!layer.Known(field) || field == "OID") throw new GisError("ErrFieldNotExist", "图层" + layer.name + "中没有字段：" + field);
+            Feature feature;
+            if (append)
+            {
+                feature = new Feature { OID = layer.features.Count == 0 ? 1 : layer.features.Max(f => f.OID) + 1 };
+                layer.features.Add(feature);
+                if (value == "") value = Guid.NewGuid().ToString("N");
+            }
+            else if (request.Long("nOID") > 0) feature = layer.Feature(request.Long("nOID"));
+            else feature = layer.features.FirstOrDefault(f => value != "" && f.Value(field) == value)
+                ?? throw new GisError("ErrFeatureNotExist", "图层" + layer.name + "中没有要素：" + value);
+            feature.geometry = new Geometry { x = Xml.Number(pos.Element("x")?.Value), y = Xml.Number(pos.Element("y")?.Value) };
+            if (value != "") feature.attributes[field] = value;
+            return feature.Value(field);
+        });
     }
 
     static string FieldExt(Request request)
