@@ -196,3 +196,13 @@ CREATE TABLE 巡检区域管线表 (
     材质 nvarchar(50),
     压力级别 nvarchar(50)
 );
+
+-- The gas cases' list (DispatchNotice.NoticeCase keeps a case's notice case in CASENO2; PatrolStatis counts its self-checked leaks).
+CREATE TABLE CIV_GD_CASELIST (
+    ID INT IDENTITY(1,1) PRIMARY KEY,
+    CASENO NVARCHAR(50),
+    CASENO2 NVARCHAR(50),
+    PIPEPRESS NVARCHAR(50),
+    是否自检 NVARCHAR(20),
+    REPORTTIME DATETIME
+);

@@ -224,5 +224,41 @@ namespace CityInterface.Tests
                 Assert.That(Value(XElement.Parse(Site.Get(string.Format(point, "AppendCheckPoint", Q("无此图层"), "1"))), "isSuccess"), Is.EqualTo("false"));
             }
         }
+            /// <summary>The event notices (CreateNoticeCase, GetNoticeUserList, NoticeCase on the workflow's flow 调度通知 of this test): a notice
+        /// case opened by its first step's user, its next step's people listed, handed to one of them and kept with the gas case; a
+        /// user who no longer holds the notice is refused.</summary>
+        [Test]
+        public void ANoticeCaseIsOpenedHandedToTheNextStepsPersonAndKeptWithItsCaseAndAUserWithoutItIsRefused()
+        {
+            const int flow = 30601, start = 3060101, next = 3060102;
+            int a = WorkflowData.UserA, b = WorkflowData.UserB;
+            WorkflowData.EnsureFlow();  // its users, and the working hours the engine reads
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'调度通知', @p0, 5, 1, 'TZ', N'测试', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                          "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, start, flow, 1, "派发", 1);
+            WorkflowData.Execute(node, next, flow, 2, "接收", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p1), (@p2, @p3)", start, a, next, b);
+            WorkflowData.Execute("INSERT INTO CIV_GD_CASELIST (CASENO) VALUES ('GD306-1')");
+            try
+            {
+                string notice = XElement.Parse(Site.Get(Svc + "CreateNoticeCase?userID=" + a)).Value;
+                Assert.That(notice, Does.StartWith("TZ"));
+                Assert.That(Site.Get(Svc + "GetNoticeUserList?userID=" + a + "&caseNo=" + notice), Does.Contain("测试乙"));
+                string hand = Svc + "NoticeCase?userID=" + a + "&userTrueName=" + Q("测试甲") + "&caseNo=GD306-1&caseNo2=" + notice + "&nextActiveID=" + next + "&undertakeman=" + b;
+                Assert.That(Result(Site.Get(hand)), Is.EqualTo("true|通知成功"));
+                Assert.That(WorkflowData.Scalar("SELECT CASENO2 FROM CIV_GD_CASELIST WHERE CASENO = 'GD306-1'"), Is.EqualTo(notice));
+                Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM FLOWDOINGCASE WHERE 案件编号 = @p0", notice), Is.EqualTo(b));
+
+                Assert.That(Result(Site.Get(hand)), Does.StartWith("false|"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 流程ID = @p0; DELETE FROM LANDFLOWGLOB WHERE 流程ID = @p0", flow);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p1, @p2); DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow, start, next);
+                WorkflowData.Execute("DELETE FROM CIV_GD_CASELIST WHERE CASENO = 'GD306-1'");
+            }
+        }
     }
 }
