@@ -319,5 +319,25 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = 33182; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33182");
             }
         }
+            /// <summary>A patroller's maintenance tasks started in a span (GetEquipTaskList, his id among the executors'): each with its state
+        /// from its own and its end; another's and those started outside the span are not his.</summary>
+        [Test]
+        public void APatrollersTasksOfASpanGetTheirStatesAndOthersAreLeftOut()
+        {
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态, 是否删除) VALUES " +
+                "(33183, 'S181-E1', N'甲', '2020-03-02 08:00', '2020-03-05', ',33183,', N'已分派', 0), (33183, 'S181-E2', N'乙', '2020-03-03 08:00', '2099-01-01', ',7,33183,', N'已分派', 0), " +
+                "(33183, 'S181-E3', N'丙', '2020-03-04 08:00', '2020-03-05', ',33183,', N'已完成', 0), (33183, 'S181-E4', N'丁', '2020-03-04 08:00', '2020-03-05', ',133183,', N'已分派', 0), " +
+                "(33183, 'S181-E5', N'戊', '2020-04-04 08:00', '2020-04-05', ',33183,', N'已分派', 0)");
+            try
+            {
+                JToken tasks = JsonService.Get(Svc, "GetEquipTaskList?userID=33183&dateFrom=2020-03-01&dateTo=2020-03-31");
+                Assert.That((string)tasks["say"]["statusCode"], Is.EqualTo("0000"), tasks.ToString());
+                Assert.That(tasks["getMe"].Select(t => (string)t["taskNo"] + ":" + (string)t["taskState"]), Is.EquivalentTo(new[] { "S181-E1:已逾期", "S181-E2:未完成", "S181-E3:已完成" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33183");
+            }
+        }
     }
 }
