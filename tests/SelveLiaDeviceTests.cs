@@ -292,25 +292,27 @@ namespace CityInterface.Tests
             }
         }
             /// <summary>The maintenance tasks of a station (Maintenance/{uid}/GetTaskList, GetStatusNum): a page of the overdue ones with their
-        /// points fed back and still to feed back, and the station's tasks counted by state; a station with none has none.</summary>
+        /// points fed back and still to feed back, and the station's tasks counted by state (the overdue and running ones counted, not
+        /// the first one's ID); a station with none has none.</summary>
         [Test]
         public void AStationsTasksAreListedByStateWithTheirPointsAndCountedAndAnotherStationHasNone()
         {
             const string station = "站点_S181设备";
             WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人, 创建时间, 任务状态, 所属站点, 是否删除) VALUES " +
-                "(33182, 'S181-T1', N'S181逾期', '2001-01-01', '2001-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0), (33182, 'S181-T2', N'S181未来', '2099-01-01', '2099-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0)", station);
+                "(33182, 'S181-T1', N'S181逾期', '2001-01-01', '2001-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0), (33182, 'S181-T2', N'S181未来', '2099-01-01', '2099-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0), " +
+                "(33182, 'S181-T3', N'S181逾期二', '2001-03-01', '2001-04-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0)", station);
             WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (计划ID, 任务ID, 设备ID, 需要反馈, 需要扫码, 是否反馈, 是否到位, 是否删除) SELECT 33182, ID, 1, 1, 1, 1, 1, 0 FROM 设备管理_养护任务表 WHERE 任务编号 = 'S181-T1' " +
                 "UNION ALL SELECT 33182, ID, 2, 1, 1, 0, 0, 0 FROM 设备管理_养护任务表 WHERE 任务编号 = 'S181-T1'");
             try
             {
                 string query = "?dateFrom=&dateTo=&pageIndex=1&pageSize=10&searchInfo=&station={0}&createMan=&department=&executor=&cycle=&taskType=&equipType=";
                 JToken tasks = JsonService.Get(Svc, "Maintenance/1/GetTaskList" + string.Format(query, JsonService.Q(station)) + "&status=" + JsonService.Q("已超期") + "&planId=&orderField=ID&isDesc=1");
-                Assert.That((int)tasks["totalRcdNum"], Is.EqualTo(1), tasks.ToString());
-                JToken task = tasks["getMe"].Single();
+                Assert.That((int)tasks["totalRcdNum"], Is.EqualTo(2), tasks.ToString());
+                JToken task = tasks["getMe"].Single(t => (string)t["taskNo"] == "S181-T1");
                 Assert.That((string)task["taskNo"] + "|" + (int)task["feedBackNum"] + "|" + (int)task["needFeedBackNum"], Is.EqualTo("S181-T1|1|1"));
                 JToken states = JsonService.Get(Svc, "Maintenance/1/GetStatusNum" + string.Format(query, JsonService.Q(station)));
                 Assert.That(states["getMe"].Where(t => new[] { "全部", "未处理", "已超期" }.Contains((string)t["Status"])).Select(t => (string)t["Status"] + ":" + (int)t["Num"]),
-                    Is.EquivalentTo(new[] { "全部:2", "未处理:1", "已超期:1" }), states.ToString());
+                    Is.EquivalentTo(new[] { "全部:3", "未处理:1", "已超期:2" }), states.ToString());
 
                 Assert.That((int)JsonService.Get(Svc, "Maintenance/1/GetTaskList" + string.Format(query, JsonService.Q("站点_S181无")) + "&status=&planId=&orderField=&isDesc=")["totalRcdNum"], Is.EqualTo(0));
             }

@@ -858,6 +858,12 @@ namespace CityServer.SelveLia.Device.DAL
             // three do not count toward it.
             results[0].Num = results[1].Num + fenPai + results[4].Num;
 
+            // Without a department the two queries still select the tasks: count them, as the department's form does.
+            if (string.IsNullOrWhiteSpace(department))
+            {
+                noDoStr = "select count(ID) from (" + noDoStr + ") T";
+                doStr = "select count(ID) from (" + doStr + ") T";
+            }
             int yiChaoQi = DBTool.ToInt(DataBaseHelper.ExecuteScalar(noDoStr, out errMsg));
             int jinXingZhong = DBTool.ToInt(DataBaseHelper.ExecuteScalar(doStr, out errMsg));
     
