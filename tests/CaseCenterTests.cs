@@ -52,6 +52,8 @@ namespace CityInterface.Tests
             Execute("DELETE FROM CIV_TRACE_FENCE WHERE 任务编号 LIKE 'C009-%'");
             Execute("DELETE FROM 用户登录记录表 WHERE 用户登录名 LIKE 'c009.%'");
             Execute("DELETE FROM 工单抄送记录表 WHERE 工单编号 LIKE 'C009-%'");
+            Execute("DELETE FROM CIV_PATROL_AREA WHERE Name LIKE 'C009%'");
+            Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 LIKE 'C009%'");
         }
 
         static JToken Get(string operation)
@@ -448,6 +450,60 @@ namespace CityInterface.Tests
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("0000"));
             Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg;验证码超时或无效"));
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("1000"));
+        }
+
+        static string Upload(string name)
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            return System.IO.Path.Combine(folder, name);
+        }
+
+        static void Workbook(string name, string sheet, params string[][] rows)
+        {
+            var book = new NPOI.XSSF.UserModel.XSSFWorkbook();
+            var page = book.CreateSheet(sheet);
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = page.CreateRow(r);
+                for (int c = 0; c < rows[r].Length; c++)
+                    row.CreateCell(c).SetCellValue(rows[r][c]);
+            }
+            using (var file = System.IO.File.Create(Upload(name)))
+                book.Write(file);
+        }
+
+        [Test]
+        public void PatrolAreasAreImportedFromAnUploadedListAndAnEmptyListIsRefused()
+        {
+            System.IO.File.WriteAllText(Upload("c009-areas.csv"), "区域名称,坐标\nC009区,[[[1-2]-[3-4]-[5-1]-[1-2]]]\n");
+            System.IO.File.WriteAllText(Upload("c009-none.csv"), "区域名称,坐标\n");
+            string import = "ImportDmaList?parentID=&station=C009站&areaType=巡检区域&businessType=&filePath=";
+            Assert.That((string)Get(import + "c009-areas.csv")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT AreaPolygon FROM CIV_PATROL_AREA WHERE Name = N'C009区' AND station = N'C009站' AND ParentID = -1"), Is.EqualTo("{\"rings\":[[[1,2],[3,4],[5,1],[1,2]]]}"));
+            Assert.That((string)Get(import + "c009-none.csv")["say"]["errMsg"], Is.EqualTo("未在上传文件中找到区域数据"));
+        }
+
+        [Test]
+        public void KeyPointsAreReadFromAnUploadedWorkbookAndOneWithoutCoordinatesIsRefused()
+        {
+            Workbook("c009-keys.xlsx", "C009关注点", new[] { "级别", "备注", "X坐标", "Y坐标" }, new[] { "需反馈", "桥下", "10", "20" }, new[] { "一般", "路口", "30", "40" });
+            Workbook("c009-keys-bad.xlsx", "C009关注点", new[] { "级别", "备注" }, new[] { "需反馈", "桥下" });
+            JToken points = Get("ExportKeyPointList?filePath=c009-keys.xlsx");
+            Assert.That(points["getMe"].Select(p => (string)p["type"] + (string)p["remark"] + (string)p["x"] + "," + (string)p["y"]), Is.EqualTo(new[] { "1桥下10,20", "0路口30,40" }), points.ToString());
+            Assert.That((string)Get("ExportKeyPointList?filePath=c009-keys-bad.xlsx")["say"]["errMsg"], Is.EqualTo("导入模板有误,没有横座标纵座标"));
+        }
+
+        [Test]
+        public void PlanPointsAreReadFromAnUploadedWorkbookOfAConfiguredLayerAndAnUnconfiguredOneIsRefused()
+        {
+            Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 流程名称, 节点名称, GIS图层, 是否删除) VALUES (N'C009阀门', N'巡检流程', N'巡检反馈', N'阀门', 0)");
+            Workbook("c009-points.xlsx", "C009阀门", new[] { "编号", "名称", "X坐标", "Y坐标" }, new[] { "F1", "一号阀", "10", "20" });
+            Workbook("c009-points-bad.xlsx", "C009消火栓", new[] { "编号", "名称", "X坐标", "Y坐标" }, new[] { "H1", "一号栓", "10", "20" });
+            JToken points = Get("ExportList?filePath=c009-points.xlsx");
+            Assert.That(points["getMe"].Select(p => string.Join("|", (string)p["LayerName"], (string)p["GisLayer"], (string)p["FieldValue"], (string)p["Position"], (string)p["Remark"])),
+                Is.EqualTo(new[] { "C009阀门|阀门|F1|10,20|一号阀" }), points.ToString());
+            Assert.That((string)Get("ExportList?filePath=c009-points-bad.xlsx")["say"]["errMsg"], Is.EqualTo("模板中巡检对象[C009消火栓]缺失"));
         }
     }
 }
