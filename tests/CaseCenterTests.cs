@@ -505,5 +505,18 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { "C009阀门|阀门|F1|10,20|一号阀" }), points.ToString());
             Assert.That((string)Get("ExportList?filePath=c009-points-bad.xlsx")["say"]["errMsg"], Is.EqualTo("模板中巡检对象[C009消火栓]缺失"));
         }
+
+        [Test]
+        public void AreasAreImportedUnderTheirParentsOnceAndANameAlreadyThereIsRefused()
+        {
+            System.IO.File.WriteAllText(Upload("c009-tree.csv"), "ID,区域名称,,上级区域,层级,坐标\n"
+                + "1,C009甲,,,一级,\"{\"\"rings\"\":[[[1-2]-[3-4]-[1-2]]]}\"\n2,C009乙,,C009甲,二级,\"{\"\"rings\"\":[[[5-6]-[7-8]-[5-6]]]}\"\n");
+            string import = "ImportArea?filePath=c009-tree.csv&parentID=-1&userID=9091&userName=中心甲&businessType=&isShowThree=false&type=巡检";
+            Assert.That((string)Get(import)["say"]["statusCode"], Is.EqualTo("0000"));
+            object parent = Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE Name = N'C009甲' AND AreaType = 0 AND ParentID = -1 AND UserIDs = ',9091,'");
+            Assert.That(parent, Is.Not.Null);
+            Assert.That(Scalar("SELECT AreaPolygon FROM CIV_PATROL_AREA WHERE Name = N'C009乙' AND AreaType = 1 AND ParentID = @p0", parent), Is.EqualTo("{\"rings\":[[[5,6],[7,8],[5,6]]]}"));
+            Assert.That((string)Get(import)["say"]["errMsg"], Is.EqualTo("C009甲,C009乙区域重名，请修改后重新进行上传"));
+        }
     }
 }
