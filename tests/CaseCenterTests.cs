@@ -518,5 +518,36 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT AreaPolygon FROM CIV_PATROL_AREA WHERE Name = N'C009乙' AND AreaType = 1 AND ParentID = @p0", parent), Is.EqualTo("{\"rings\":[[[5,6],[7,8],[5,6]]]}"));
             Assert.That((string)Get(import)["say"]["errMsg"], Is.EqualTo("C009甲,C009乙区域重名，请修改后重新进行上传"));
         }
+
+        [Test]
+        public void ALedgersTemplateIsWrittenItsWorkbookImportedAndAnUnknownLedgerIsRefused()
+        {
+            Execute("CREATE TABLE C009导入表 (ID int IDENTITY(1,1) PRIMARY KEY, 编号 nvarchar(50), 名称 nvarchar(50))");
+            try
+            {
+                Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 台账添加字段集, 检索字段集) VALUES (N'C009台账', N'C009导入表', N'编号,名称', N'编号')");
+                Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 台账添加字段集, 检索字段集) VALUES (N'C009无别名台账', N'C009导入表', N'编号,位置', N'编号')");
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名) VALUES (N'C009导入表', N'编号', N'设备编号'), (N'C009导入表', N'名称', N'设备名称')");
+                string template = (string)Get("AccountOperr/AccountExport?accountName=C009台账")["getMe"][0];
+                Assert.That(template, Is.EqualTo("/BufFile/OutFiles/DownLoadFiles/ExportExcel/C009台账台账模板文件/C009台账导入模板.xls"));
+                using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + template))
+                {
+                    var header = new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheet("C009台账").GetRow(0);
+                    Assert.That(new[] { header.GetCell(0).StringCellValue, header.GetCell(1).StringCellValue }, Is.EqualTo(new[] { "设备编号", "设备名称" }));
+                }
+                Assert.That((string)Get("AccountOperr/AccountExport?accountName=C009无别名台账")["say"]["errMsg"], Is.EqualTo("请检查C009无别名台账台账配置"));
+
+                Workbook("c009-ledger.xlsx", "C009台账", new[] { "设备编号", "设备名称" }, new[] { "A1", "一号" }, new[] { "A2", "二号" });
+                Assert.That((string)Get("AccountOperr/AccountImport?accountName=C009台账&filePath=c009-ledger.xlsx")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM C009导入表 WHERE (编号 = 'A1' AND 名称 = N'一号') OR (编号 = 'A2' AND 名称 = N'二号')"), Is.EqualTo(2));
+                Assert.That((string)Get("AccountOperr/AccountImport?accountName=C009未知台账&filePath=c009-ledger.xlsx")["statusCode"], Is.EqualTo("EX1001"));
+            }
+            finally
+            {
+                Execute("DROP TABLE C009导入表");
+                Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 LIKE N'C009%'");
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'C009导入表'");
+            }
+        }
     }
 }
