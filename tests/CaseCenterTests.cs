@@ -43,7 +43,9 @@ namespace CityInterface.Tests
             Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (9091, 9092)");
             Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (9091, 9092)");
             Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 9093");
-            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 4090 AND 4094");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 4090 AND 4097");
+            Execute("DELETE FROM CIV_PATROL_TASK_POINT WHERE FieldValue = 'C009-P'");
+            Execute("DELETE FROM CIV_PATROL_TASK WHERE Name = N'C009任务'");
             Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 LIKE 'C009-%'");
             Execute("DELETE FROM 工单延期申请表 WHERE 工单编号 LIKE 'C009-%'");
             Execute("DELETE FROM CIV_DEVICE_LIFECYCLE WHERE gis_code LIKE 'C009-%'");
@@ -548,6 +550,26 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 LIKE N'C009%'");
                 Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'C009导入表'");
             }
+        }
+
+        [Test]
+        public void APointIsArrivedAtWithinTheRequiredAccuracyAndRadiusAndRefusedBeyond()
+        {
+            string node = "INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2, @p3)";
+            Execute(node, 4095, "手持参数配置", "", -1);
+            Execute(node, 4096, "GPS坐标精度要求", "10", 4095);
+            Execute(node, 4097, "设备巡检到位半径", "50", 4095);
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, ArriveSum) VALUES (N'C009任务', 2)");
+            object task = Scalar("SELECT MAX(ID) FROM CIV_PATROL_TASK WHERE Name = N'C009任务'");
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (TaskID, Position, FieldValue) VALUES (@p0, '100,200', 'C009-P')", task);
+            object point = Scalar("SELECT MAX(ID) FROM CIV_PATROL_TASK_POINT WHERE TaskID = @p0", task);
+            string arrive = "ArrivePointByID?id=" + point + "&userId=9091&arriveMan=中心甲";
+            Assert.That((string)Get(arrive + "&location=&accuracy=20"), Is.EqualTo("gps定位当前的精度为：20大于标准要求：10"));
+            Assert.That((string)Get(arrive + "&location=120.1,30.2&accuracy=5"), Is.EqualTo("当前位置距离该设备的距离大于到位预设值：50"));
+            Assert.That(Scalar("SELECT ArriveSum FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(2));
+            Assert.That((string)Get(arrive + "&location=&accuracy=5"), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_TASK_POINT WHERE ID = @p0 AND IsArrive = 1 AND ArriveMan = 9091 AND ArriveTime IS NOT NULL", point), Is.EqualTo(1));
+            Assert.That(Scalar("SELECT ArriveSum FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(3));
         }
     }
 }
