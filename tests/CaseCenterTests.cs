@@ -571,5 +571,15 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_TASK_POINT WHERE ID = @p0 AND IsArrive = 1 AND ArriveMan = 9091 AND ArriveTime IS NOT NULL", point), Is.EqualTo(1));
             Assert.That(Scalar("SELECT ArriveSum FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(3));
         }
+
+        [Test]
+        public void TheFencesOfFinishedOrOverdueTasksAreStoppedAndThoseOfRunningOnesKept()
+        {
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, Code, IsFinish, IsExist, EndTime) VALUES (N'C009任务', 'C009-S1', 1, 1, '2099-01-01'), (N'C009任务', 'C009-S2', 0, 1, '2000-01-01'), (N'C009任务', 'C009-S3', 0, 1, '2099-01-01')");
+            Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-S1', 'a', 9092, 1, 0), ('C009-S2', 'b', 9092, 1, 0), ('C009-S3', 'c', 9092, 1, 0)");
+            Assert.That((string)Get("TraceFence/StopTraceFence"), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE WHERE 任务编号 IN ('C009-S1', 'C009-S2') AND 是否执行 = 0"), Is.EqualTo(2));
+            Assert.That(Scalar("SELECT 是否执行 FROM CIV_TRACE_FENCE WHERE 任务编号 = 'C009-S3'"), Is.EqualTo(1));
+        }
     }
 }
