@@ -581,5 +581,30 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE WHERE 任务编号 IN ('C009-S1', 'C009-S2') AND 是否执行 = 0"), Is.EqualTo(2));
             Assert.That(Scalar("SELECT 是否执行 FROM CIV_TRACE_FENCE WHERE 任务编号 = 'C009-S3'"), Is.EqualTo(1));
         }
+
+        [Test]
+        public void AUsersDayInsideHisFenceIsRecordedOnceAndADayWithoutTracesRecordsNothing()
+        {
+            Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-D1', '{\"rings\":[[[0.5,0.5],[100.5,0.5],[100.5,100.5],[0.5,100.5]]]}', 9091, 1, 0)");
+            object fence = Scalar("SELECT ID FROM CIV_TRACE_FENCE WHERE 任务编号 = 'C009-D1'");
+            // Two fixes inside five minutes and 10 apart, one outside.
+            Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR) VALUES (9091, '2032-04-07 10:00:00', @p0)",
+                "2032-04-07 10:00:00,10.5_10.5_0_0_0_0_5_GPS|2032-04-07 10:05:00,20.5_10.5_0_0_0_0_5_GPS|2032-04-07 10:06:00,500.5_10.5_0_0_0_0_5_GPS");
+            try
+            {
+                Assert.That((int)Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-07")["getMe"][0], Is.GreaterThanOrEqualTo(1));
+                Assert.That(new[] { Scalar("SELECT 区域内时长 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), Scalar("SELECT 区域内里程 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence) }.Select(Convert.ToDouble),
+                    Is.EqualTo(new[] { 300.0, 10.0 }));
+                Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-08");
+                Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-07");
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence);
+                Execute("DELETE FROM CIV_TRACE_FENCE WHERE ID = @p0", fence);
+                Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 9091");
+            }
+        }
     }
 }
