@@ -58,3 +58,36 @@ CREATE TABLE 工单抄送记录表 (
     节点名称 nvarchar(50),
     抄送时间 datetime
 );
+
+-- The pipe segments of a patrol area and the patrollers' passes over them (as the area pipe and cover
+-- jobs create them), and the leak tasks whose covered length the cover job adds up.
+CREATE TABLE CIV_PATROL_AREA_LINE (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    AreaId bigint NULL,
+    Position varchar(50) NULL,
+    Geom varchar(200) NULL,
+    FieldName varchar(50) NULL,
+    FieldValue varchar(50) NULL,
+    LayerName varchar(50) NULL,
+    PipeLen float NULL
+);
+CREATE TABLE CIV_PATROL_AREA_LINE_ARRIVE (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    LayerName varchar(50) NULL,
+    FieldName varchar(50) NULL,
+    FieldValue varchar(50) NULL,
+    ArrivePos varchar(200) NULL,
+    ArriveManId varchar(50) NULL,
+    ArriveTime datetime NULL
+);
+CREATE TABLE CIV_LEAK_TASK (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    AreaID int NULL,
+    UserIDs nvarchar(500) NULL,
+    StartTime datetime NULL,
+    EndTime datetime NULL,
+    CheckState nvarchar(50) NULL,
+    IsExist int NULL,
+    PipeLenth float NULL,
+    TotalLenth float NULL
+);

@@ -606,5 +606,28 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 9091");
             }
         }
+
+        [Test]
+        public void ALeakTasksCoveredLengthAddsTheSegmentsItsPatrollerPassedNearAndNotOthers()
+        {
+            Execute("INSERT INTO CIV_PATROL_AREA_LINE (AreaId, Geom, FieldName, FieldValue, LayerName, PipeLen) VALUES (9093, '0,0|100,0', '编号', 'C009-L1', 'C009管线', 100), (9093, '0,1000|100,1000', '编号', 'C009-L2', 'C009管线', 70)");
+            Execute("INSERT INTO CIV_LEAK_TASK (AreaID, UserIDs, StartTime, EndTime, CheckState, IsExist, PipeLenth) VALUES (9093, '9092', '2040-05-06 00:00:00', '2040-05-06 23:59:59', N'已派发', 1, 0), (9094, '9092', '2040-05-06 00:00:00', '2040-05-06 23:59:59', N'已派发', 1, 500)");
+            Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR) VALUES (9092, '2040-05-06 10:00:00', '2040-05-06 10:00:00,10,5|2040-05-06 10:01:00,50,3|2040-05-06 10:02:00,50,900')");
+            try
+            {
+                Assert.That((string)Get("Patrol/UpdateLeakPipeCoverRate?layerName=C009管线&curDay=2040-05-06"), Is.Empty);
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE FieldValue = 'C009-L1' AND ArriveManId = '9092'"), Is.EqualTo(2), "its two passes");
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE FieldValue = 'C009-L2'"), Is.EqualTo(0));
+                Assert.That(Convert.ToDouble(Scalar("SELECT PipeLenth FROM CIV_LEAK_TASK WHERE AreaID = 9093")), Is.EqualTo(100.0));
+                Assert.That(Convert.ToDouble(Scalar("SELECT PipeLenth FROM CIV_LEAK_TASK WHERE AreaID = 9094")), Is.EqualTo(500.0), "a longer length already recorded stays");
+            }
+            finally
+            {
+                Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 9092");
+                Execute("DELETE FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE LayerName = 'C009管线'");
+                Execute("DELETE FROM CIV_PATROL_AREA_LINE WHERE LayerName = 'C009管线'");
+                Execute("DELETE FROM CIV_LEAK_TASK WHERE AreaID IN (9093, 9094)");
+            }
+        }
     }
 }
