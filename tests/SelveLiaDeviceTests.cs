@@ -260,5 +260,86 @@ namespace CityInterface.Tests
                 Assert.That(kept, Does.StartWith("\\示例设备管理系统\\PDA数据同步复印件\\").And.Contain("证件" + id + ".jpg|\\示例设备管理系统\\PDA数据同步相关附件\\").And.EndWith("附件" + id + ".pdf"));
             }
         }
+            /// <summary>A plan's devices (Maintenance/AddEquipToPlan, GetEquipListForPlan, DelEquipToPlan): a ledger device added to a plan gets a
+        /// point in the plan and in its task not ended, leaves the plan's list of devices to add, and comes back when removed; removing
+        /// it from a plan that does not hold it is refused.</summary>
+        [Test]
+        public void APlansDeviceIsAddedToItsTasksAndRemovedAndOneThePlanDoesNotHoldIsRefused()
+        {
+            const int plan = 33181;
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备名称, 设备编号, 所属部门, 状态, 是否删除) VALUES (N'S181泵房', N'S181水泵', 'S181-P1', N'S181科', N'启用', 0), (N'S181泵房', N'S181旧泵', 'S181-P2', N'S181科', N'报废', 0)");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务名称, 任务结束时间, 是否删除) VALUES (@p0, N'S181今年', '2099-01-01', 0), (@p0, N'S181去年', '2001-01-01', 0)", plan);
+            try
+            {
+                string list = "Maintenance/GetEquipListForPlan?planId=" + plan + "&type=" + JsonService.Q("设备,机房") + "&searchInfo=S181-P";
+                JToken devices = JsonService.Get(Svc, list);
+                Assert.That(devices.Select(d => (string)d["设备编号"]), Is.EqualTo(new[] { "S181-P1" }), devices.ToString());
+                Assert.That((string)JsonService.Post(Svc, "Maintenance/AddEquipToPlan?planId=" + plan, new JArray(devices.Single()).ToString()), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护计划设备点表 WHERE 计划ID = @p0 AND 设备编号 = 'S181-P1' AND 设备记录表 = @p1", plan, Ledger), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT T.任务名称 FROM 设备管理_养护任务设备点表 P JOIN 设备管理_养护任务表 T ON T.ID = P.任务ID WHERE P.计划ID = @p0", plan), Is.EqualTo("S181今年"));
+                Assert.That(JsonService.Get(Svc, list), Is.Empty);
+
+                string id = (string)devices.Single()["ID"];
+                Assert.That((string)JsonService.Get(Svc, "Maintenance/DelEquipToPlan?id=" + id + "&planId=" + plan), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0 AND 是否删除 = 1", plan), Is.EqualTo(1));
+                Assert.That(JsonService.Get(Svc, list).Select(d => (string)d["设备编号"]), Is.EqualTo(new[] { "S181-P1" }));
+                Assert.That((string)JsonService.Get(Svc, "Maintenance/DelEquipToPlan?id=" + id + "&planId=" + (plan + 1)), Does.StartWith("删除失败"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护计划设备点表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = @p0", plan);
+                WorkflowData.Execute("DELETE FROM " + Ledger + " WHERE 业务名称 = N'S181泵房'");
+            }
+        }
+            /// <summary>The maintenance tasks of a station (Maintenance/{uid}/GetTaskList, GetStatusNum): a page of the overdue ones with their
+        /// points fed back and still to feed back, and the station's tasks counted by state (the overdue and running ones counted, not
+        /// the first one's ID); a station with none has none.</summary>
+        [Test]
+        public void AStationsTasksAreListedByStateWithTheirPointsAndCountedAndAnotherStationHasNone()
+        {
+            const string station = "站点_S181设备";
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人, 创建时间, 任务状态, 所属站点, 是否删除) VALUES " +
+                "(33182, 'S181-T1', N'S181逾期', '2001-01-01', '2001-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0), (33182, 'S181-T2', N'S181未来', '2099-01-01', '2099-02-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0), " +
+                "(33182, 'S181-T3', N'S181逾期二', '2001-03-01', '2001-04-01', N',S181甲,', '2001-01-01', N'已分派', @p0, 0)", station);
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (计划ID, 任务ID, 设备ID, 需要反馈, 需要扫码, 是否反馈, 是否到位, 是否删除) SELECT 33182, ID, 1, 1, 1, 1, 1, 0 FROM 设备管理_养护任务表 WHERE 任务编号 = 'S181-T1' " +
+                "UNION ALL SELECT 33182, ID, 2, 1, 1, 0, 0, 0 FROM 设备管理_养护任务表 WHERE 任务编号 = 'S181-T1'");
+            try
+            {
+                string query = "?dateFrom=&dateTo=&pageIndex=1&pageSize=10&searchInfo=&station={0}&createMan=&department=&executor=&cycle=&taskType=&equipType=";
+                JToken tasks = JsonService.Get(Svc, "Maintenance/1/GetTaskList" + string.Format(query, JsonService.Q(station)) + "&status=" + JsonService.Q("已超期") + "&planId=&orderField=ID&isDesc=1");
+                Assert.That((int)tasks["totalRcdNum"], Is.EqualTo(2), tasks.ToString());
+                JToken task = tasks["getMe"].Single(t => (string)t["taskNo"] == "S181-T1");
+                Assert.That((string)task["taskNo"] + "|" + (int)task["feedBackNum"] + "|" + (int)task["needFeedBackNum"], Is.EqualTo("S181-T1|1|1"));
+                JToken states = JsonService.Get(Svc, "Maintenance/1/GetStatusNum" + string.Format(query, JsonService.Q(station)));
+                Assert.That(states["getMe"].Where(t => new[] { "全部", "未处理", "已超期" }.Contains((string)t["Status"])).Select(t => (string)t["Status"] + ":" + (int)t["Num"]),
+                    Is.EquivalentTo(new[] { "全部:3", "未处理:1", "已超期:2" }), states.ToString());
+
+                Assert.That((int)JsonService.Get(Svc, "Maintenance/1/GetTaskList" + string.Format(query, JsonService.Q("站点_S181无")) + "&status=&planId=&orderField=&isDesc=")["totalRcdNum"], Is.EqualTo(0));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = 33182; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33182");
+            }
+        }
+            /// <summary>A patroller's maintenance tasks started in a span (GetEquipTaskList, his id among the executors'): each with its state
+        /// from its own and its end; another's and those started outside the span are not his.</summary>
+        [Test]
+        public void APatrollersTasksOfASpanGetTheirStatesAndOthersAreLeftOut()
+        {
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态, 是否删除) VALUES " +
+                "(33183, 'S181-E1', N'甲', '2020-03-02 08:00', '2020-03-05', ',33183,', N'已分派', 0), (33183, 'S181-E2', N'乙', '2020-03-03 08:00', '2099-01-01', ',7,33183,', N'已分派', 0), " +
+                "(33183, 'S181-E3', N'丙', '2020-03-04 08:00', '2020-03-05', ',33183,', N'已完成', 0), (33183, 'S181-E4', N'丁', '2020-03-04 08:00', '2020-03-05', ',133183,', N'已分派', 0), " +
+                "(33183, 'S181-E5', N'戊', '2020-04-04 08:00', '2020-04-05', ',33183,', N'已分派', 0)");
+            try
+            {
+                JToken tasks = JsonService.Get(Svc, "GetEquipTaskList?userID=33183&dateFrom=2020-03-01&dateTo=2020-03-31");
+                Assert.That((string)tasks["say"]["statusCode"], Is.EqualTo("0000"), tasks.ToString());
+                Assert.That(tasks["getMe"].Select(t => (string)t["taskNo"] + ":" + (string)t["taskState"]), Is.EquivalentTo(new[] { "S181-E1:已逾期", "S181-E2:未完成", "S181-E3:已完成" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33183");
+            }
+        }
     }
 }
