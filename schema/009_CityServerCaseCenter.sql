@@ -60,7 +60,7 @@ CREATE TABLE 工单抄送记录表 (
 );
 
 -- The pipe segments of a patrol area and the patrollers' passes over them (as the area pipe and cover
--- jobs create them), and the leak tasks whose covered length the cover job adds up.
+-- jobs create them), and the leak tasks whose covered length the cover job adds up (with the columns 049's leak tasks write).
 CREATE TABLE CIV_PATROL_AREA_LINE (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     AreaId bigint NULL,
@@ -82,12 +82,34 @@ CREATE TABLE CIV_PATROL_AREA_LINE_ARRIVE (
 );
 CREATE TABLE CIV_LEAK_TASK (
     ID int IDENTITY(1,1) PRIMARY KEY,
+    PlanID int NULL,
+    Type nvarchar(50) NULL,
+    Name nvarchar(200) NULL,
+    Code nvarchar(50) NULL,
+    CycleID int NULL,
+    CycleName nvarchar(50) NULL,
     AreaID int NULL,
-    UserIDs nvarchar(500) NULL,
+    FilterID int NULL,
+    FilterName nvarchar(200) NULL,
+    TolenceTime nvarchar(50) NULL,
+    Travel nvarchar(50) NULL,
     StartTime datetime NULL,
     EndTime datetime NULL,
     CheckState nvarchar(50) NULL,
-    IsExist int NULL,
+    CheckID int NULL,
+    UserIDs nvarchar(500) NULL,
+    UserNames nvarchar(500) NULL,
+    IsSend int NULL,
+    IsFinish int NULL,
+    ArriveSum int NULL,
+    FeedbackSum int NULL,
     PipeLenth float NULL,
-    TotalLenth float NULL
+    TotalSum int NULL,
+    TotalLenth float NULL,
+    TotalFBSum int NULL,
+    CreateTime datetime NULL,
+    Creator nvarchar(50) NULL,
+    Station nvarchar(200) NULL,
+    Description nvarchar(500) NULL,
+    IsExist int NULL
 );
