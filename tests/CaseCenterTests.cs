@@ -43,7 +43,9 @@ namespace CityInterface.Tests
             Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (9091, 9092)");
             Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (9091, 9092)");
             Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 9093");
-            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 4090 AND 4094");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 4090 AND 4097");
+            Execute("DELETE FROM CIV_PATROL_TASK_POINT WHERE FieldValue = 'C009-P'");
+            Execute("DELETE FROM CIV_PATROL_TASK WHERE Name = N'C009任务'");
             Execute("DELETE FROM 工单流程状态表 WHERE 工单编号 LIKE 'C009-%'");
             Execute("DELETE FROM 工单延期申请表 WHERE 工单编号 LIKE 'C009-%'");
             Execute("DELETE FROM CIV_DEVICE_LIFECYCLE WHERE gis_code LIKE 'C009-%'");
@@ -52,6 +54,8 @@ namespace CityInterface.Tests
             Execute("DELETE FROM CIV_TRACE_FENCE WHERE 任务编号 LIKE 'C009-%'");
             Execute("DELETE FROM 用户登录记录表 WHERE 用户登录名 LIKE 'c009.%'");
             Execute("DELETE FROM 工单抄送记录表 WHERE 工单编号 LIKE 'C009-%'");
+            Execute("DELETE FROM CIV_PATROL_AREA WHERE Name LIKE 'C009%'");
+            Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 LIKE 'C009%'");
         }
 
         static JToken Get(string operation)
@@ -448,6 +452,182 @@ namespace CityInterface.Tests
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("0000"));
             Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg;验证码超时或无效"));
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("1000"));
+        }
+
+        static string Upload(string name)
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
+            System.IO.Directory.CreateDirectory(folder);
+            return System.IO.Path.Combine(folder, name);
+        }
+
+        static void Workbook(string name, string sheet, params string[][] rows)
+        {
+            var book = new NPOI.XSSF.UserModel.XSSFWorkbook();
+            var page = book.CreateSheet(sheet);
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = page.CreateRow(r);
+                for (int c = 0; c < rows[r].Length; c++)
+                    row.CreateCell(c).SetCellValue(rows[r][c]);
+            }
+            using (var file = System.IO.File.Create(Upload(name)))
+                book.Write(file);
+        }
+
+        [Test]
+        public void PatrolAreasAreImportedFromAnUploadedListAndAnEmptyListIsRefused()
+        {
+            System.IO.File.WriteAllText(Upload("c009-areas.csv"), "区域名称,坐标\nC009区,[[[1-2]-[3-4]-[5-1]-[1-2]]]\n");
+            System.IO.File.WriteAllText(Upload("c009-none.csv"), "区域名称,坐标\n");
+            string import = "ImportDmaList?parentID=&station=C009站&areaType=巡检区域&businessType=&filePath=";
+            Assert.That((string)Get(import + "c009-areas.csv")["say"]["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT AreaPolygon FROM CIV_PATROL_AREA WHERE Name = N'C009区' AND station = N'C009站' AND ParentID = -1"), Is.EqualTo("{\"rings\":[[[1,2],[3,4],[5,1],[1,2]]]}"));
+            Assert.That((string)Get(import + "c009-none.csv")["say"]["errMsg"], Is.EqualTo("未在上传文件中找到区域数据"));
+        }
+
+        [Test]
+        public void KeyPointsAreReadFromAnUploadedWorkbookAndOneWithoutCoordinatesIsRefused()
+        {
+            Workbook("c009-keys.xlsx", "C009关注点", new[] { "级别", "备注", "X坐标", "Y坐标" }, new[] { "需反馈", "桥下", "10", "20" }, new[] { "一般", "路口", "30", "40" });
+            Workbook("c009-keys-bad.xlsx", "C009关注点", new[] { "级别", "备注" }, new[] { "需反馈", "桥下" });
+            JToken points = Get("ExportKeyPointList?filePath=c009-keys.xlsx");
+            Assert.That(points["getMe"].Select(p => (string)p["type"] + (string)p["remark"] + (string)p["x"] + "," + (string)p["y"]), Is.EqualTo(new[] { "1桥下10,20", "0路口30,40" }), points.ToString());
+            Assert.That((string)Get("ExportKeyPointList?filePath=c009-keys-bad.xlsx")["say"]["errMsg"], Is.EqualTo("导入模板有误,没有横座标纵座标"));
+        }
+
+        [Test]
+        public void PlanPointsAreReadFromAnUploadedWorkbookOfAConfiguredLayerAndAnUnconfiguredOneIsRefused()
+        {
+            Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 流程名称, 节点名称, GIS图层, 是否删除) VALUES (N'C009阀门', N'巡检流程', N'巡检反馈', N'阀门', 0)");
+            Workbook("c009-points.xlsx", "C009阀门", new[] { "编号", "名称", "X坐标", "Y坐标" }, new[] { "F1", "一号阀", "10", "20" });
+            Workbook("c009-points-bad.xlsx", "C009消火栓", new[] { "编号", "名称", "X坐标", "Y坐标" }, new[] { "H1", "一号栓", "10", "20" });
+            JToken points = Get("ExportList?filePath=c009-points.xlsx");
+            Assert.That(points["getMe"].Select(p => string.Join("|", (string)p["LayerName"], (string)p["GisLayer"], (string)p["FieldValue"], (string)p["Position"], (string)p["Remark"])),
+                Is.EqualTo(new[] { "C009阀门|阀门|F1|10,20|一号阀" }), points.ToString());
+            Assert.That((string)Get("ExportList?filePath=c009-points-bad.xlsx")["say"]["errMsg"], Is.EqualTo("模板中巡检对象[C009消火栓]缺失"));
+        }
+
+        [Test]
+        public void AreasAreImportedUnderTheirParentsOnceAndANameAlreadyThereIsRefused()
+        {
+            System.IO.File.WriteAllText(Upload("c009-tree.csv"), "ID,区域名称,,上级区域,层级,坐标\n"
+                + "1,C009甲,,,一级,\"{\"\"rings\"\":[[[1-2]-[3-4]-[1-2]]]}\"\n2,C009乙,,C009甲,二级,\"{\"\"rings\"\":[[[5-6]-[7-8]-[5-6]]]}\"\n");
+            string import = "ImportArea?filePath=c009-tree.csv&parentID=-1&userID=9091&userName=中心甲&businessType=&isShowThree=false&type=巡检";
+            Assert.That((string)Get(import)["say"]["statusCode"], Is.EqualTo("0000"));
+            object parent = Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE Name = N'C009甲' AND AreaType = 0 AND ParentID = -1 AND UserIDs = ',9091,'");
+            Assert.That(parent, Is.Not.Null);
+            Assert.That(Scalar("SELECT AreaPolygon FROM CIV_PATROL_AREA WHERE Name = N'C009乙' AND AreaType = 1 AND ParentID = @p0", parent), Is.EqualTo("{\"rings\":[[[5,6],[7,8],[5,6]]]}"));
+            Assert.That((string)Get(import)["say"]["errMsg"], Is.EqualTo("C009甲,C009乙区域重名，请修改后重新进行上传"));
+        }
+
+        [Test]
+        public void ALedgersTemplateIsWrittenItsWorkbookImportedAndAnUnknownLedgerIsRefused()
+        {
+            Execute("CREATE TABLE C009导入表 (ID int IDENTITY(1,1) PRIMARY KEY, 编号 nvarchar(50), 名称 nvarchar(50))");
+            try
+            {
+                Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 台账添加字段集, 检索字段集) VALUES (N'C009台账', N'C009导入表', N'编号,名称', N'编号')");
+                Execute("INSERT INTO 工单台账模型配置表 (台账名称, 台账表名, 台账添加字段集, 检索字段集) VALUES (N'C009无别名台账', N'C009导入表', N'编号,位置', N'编号')");
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名) VALUES (N'C009导入表', N'编号', N'设备编号'), (N'C009导入表', N'名称', N'设备名称')");
+                string template = (string)Get("AccountOperr/AccountExport?accountName=C009台账")["getMe"][0];
+                Assert.That(template, Is.EqualTo("/BufFile/OutFiles/DownLoadFiles/ExportExcel/C009台账台账模板文件/C009台账导入模板.xls"));
+                using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + template))
+                {
+                    var header = new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheet("C009台账").GetRow(0);
+                    Assert.That(new[] { header.GetCell(0).StringCellValue, header.GetCell(1).StringCellValue }, Is.EqualTo(new[] { "设备编号", "设备名称" }));
+                }
+                Assert.That((string)Get("AccountOperr/AccountExport?accountName=C009无别名台账")["say"]["errMsg"], Is.EqualTo("请检查C009无别名台账台账配置"));
+
+                Workbook("c009-ledger.xlsx", "C009台账", new[] { "设备编号", "设备名称" }, new[] { "A1", "一号" }, new[] { "A2", "二号" });
+                Assert.That((string)Get("AccountOperr/AccountImport?accountName=C009台账&filePath=c009-ledger.xlsx")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM C009导入表 WHERE (编号 = 'A1' AND 名称 = N'一号') OR (编号 = 'A2' AND 名称 = N'二号')"), Is.EqualTo(2));
+                Assert.That((string)Get("AccountOperr/AccountImport?accountName=C009未知台账&filePath=c009-ledger.xlsx")["statusCode"], Is.EqualTo("EX1001"));
+            }
+            finally
+            {
+                Execute("DROP TABLE C009导入表");
+                Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 LIKE N'C009%'");
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'C009导入表'");
+            }
+        }
+
+        [Test]
+        public void APointIsArrivedAtWithinTheRequiredAccuracyAndRadiusAndRefusedBeyond()
+        {
+            string node = "INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, @p1, @p2, @p3)";
+            Execute(node, 4095, "手持参数配置", "", -1);
+            Execute(node, 4096, "GPS坐标精度要求", "10", 4095);
+            Execute(node, 4097, "设备巡检到位半径", "50", 4095);
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, ArriveSum) VALUES (N'C009任务', 2)");
+            object task = Scalar("SELECT MAX(ID) FROM CIV_PATROL_TASK WHERE Name = N'C009任务'");
+            Execute("INSERT INTO CIV_PATROL_TASK_POINT (TaskID, Position, FieldValue) VALUES (@p0, '100,200', 'C009-P')", task);
+            object point = Scalar("SELECT MAX(ID) FROM CIV_PATROL_TASK_POINT WHERE TaskID = @p0", task);
+            string arrive = "ArrivePointByID?id=" + point + "&userId=9091&arriveMan=中心甲";
+            Assert.That((string)Get(arrive + "&location=&accuracy=20"), Is.EqualTo("gps定位当前的精度为：20大于标准要求：10"));
+            Assert.That((string)Get(arrive + "&location=120.1,30.2&accuracy=5"), Is.EqualTo("当前位置距离该设备的距离大于到位预设值：50"));
+            Assert.That(Scalar("SELECT ArriveSum FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(2));
+            Assert.That((string)Get(arrive + "&location=&accuracy=5"), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_TASK_POINT WHERE ID = @p0 AND IsArrive = 1 AND ArriveMan = 9091 AND ArriveTime IS NOT NULL", point), Is.EqualTo(1));
+            Assert.That(Scalar("SELECT ArriveSum FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(3));
+        }
+
+        [Test]
+        public void TheFencesOfFinishedOrOverdueTasksAreStoppedAndThoseOfRunningOnesKept()
+        {
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, Code, IsFinish, IsExist, EndTime) VALUES (N'C009任务', 'C009-S1', 1, 1, '2099-01-01'), (N'C009任务', 'C009-S2', 0, 1, '2000-01-01'), (N'C009任务', 'C009-S3', 0, 1, '2099-01-01')");
+            Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-S1', 'a', 9092, 1, 0), ('C009-S2', 'b', 9092, 1, 0), ('C009-S3', 'c', 9092, 1, 0)");
+            Assert.That((string)Get("TraceFence/StopTraceFence"), Is.Empty);
+            Assert.That(Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE WHERE 任务编号 IN ('C009-S1', 'C009-S2') AND 是否执行 = 0"), Is.EqualTo(2));
+            Assert.That(Scalar("SELECT 是否执行 FROM CIV_TRACE_FENCE WHERE 任务编号 = 'C009-S3'"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void AUsersDayInsideHisFenceIsRecordedOnceAndADayWithoutTracesRecordsNothing()
+        {
+            Execute("INSERT INTO CIV_TRACE_FENCE (任务编号, 区域坐标, 用户ID, 是否执行, 是否删除) VALUES ('C009-D1', '{\"rings\":[[[0.5,0.5],[100.5,0.5],[100.5,100.5],[0.5,100.5]]]}', 9091, 1, 0)");
+            object fence = Scalar("SELECT ID FROM CIV_TRACE_FENCE WHERE 任务编号 = 'C009-D1'");
+            // Two fixes inside five minutes and 10 apart, one outside.
+            Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR) VALUES (9091, '2032-04-07 10:00:00', @p0)",
+                "2032-04-07 10:00:00,10.5_10.5_0_0_0_0_5_GPS|2032-04-07 10:05:00,20.5_10.5_0_0_0_0_5_GPS|2032-04-07 10:06:00,500.5_10.5_0_0_0_0_5_GPS");
+            try
+            {
+                Assert.That((int)Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-07")["getMe"][0], Is.GreaterThanOrEqualTo(1));
+                Assert.That(new[] { Scalar("SELECT 区域内时长 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), Scalar("SELECT 区域内里程 FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence) }.Select(Convert.ToDouble),
+                    Is.EqualTo(new[] { 300.0, 10.0 }));
+                Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-08");
+                Get("TraceFence/InFenceDailyStatistic?statDate=2032-04-07");
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence), Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_TRACE_FENCE_DAY WHERE 围栏ID = @p0", fence);
+                Execute("DELETE FROM CIV_TRACE_FENCE WHERE ID = @p0", fence);
+                Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 9091");
+            }
+        }
+
+        [Test]
+        public void ALeakTasksCoveredLengthAddsTheSegmentsItsPatrollerPassedNearAndNotOthers()
+        {
+            Execute("INSERT INTO CIV_PATROL_AREA_LINE (AreaId, Geom, FieldName, FieldValue, LayerName, PipeLen) VALUES (9093, '0,0|100,0', '编号', 'C009-L1', 'C009管线', 100), (9093, '0,1000|100,1000', '编号', 'C009-L2', 'C009管线', 70)");
+            Execute("INSERT INTO CIV_LEAK_TASK (AreaID, UserIDs, StartTime, EndTime, CheckState, IsExist, PipeLenth) VALUES (9093, '9092', '2040-05-06 00:00:00', '2040-05-06 23:59:59', N'已派发', 1, 0), (9094, '9092', '2040-05-06 00:00:00', '2040-05-06 23:59:59', N'已派发', 1, 500)");
+            Execute("INSERT INTO PATROLHISTORY (PATROLERID, PATROLTIME, TRACESTR) VALUES (9092, '2040-05-06 10:00:00', '2040-05-06 10:00:00,10,5|2040-05-06 10:01:00,50,3|2040-05-06 10:02:00,50,900')");
+            try
+            {
+                Assert.That((string)Get("Patrol/UpdateLeakPipeCoverRate?layerName=C009管线&curDay=2040-05-06"), Is.Empty);
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE FieldValue = 'C009-L1' AND ArriveManId = '9092'"), Is.EqualTo(2), "its two passes");
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE FieldValue = 'C009-L2'"), Is.EqualTo(0));
+                Assert.That(Convert.ToDouble(Scalar("SELECT PipeLenth FROM CIV_LEAK_TASK WHERE AreaID = 9093")), Is.EqualTo(100.0));
+                Assert.That(Convert.ToDouble(Scalar("SELECT PipeLenth FROM CIV_LEAK_TASK WHERE AreaID = 9094")), Is.EqualTo(500.0), "a longer length already recorded stays");
+            }
+            finally
+            {
+                Execute("DELETE FROM PATROLHISTORY WHERE PATROLERID = 9092");
+                Execute("DELETE FROM CIV_PATROL_AREA_LINE_ARRIVE WHERE LayerName = 'C009管线'");
+                Execute("DELETE FROM CIV_PATROL_AREA_LINE WHERE LayerName = 'C009管线'");
+                Execute("DELETE FROM CIV_LEAK_TASK WHERE AreaID IN (9093, 9094)");
+            }
         }
     }
 }
