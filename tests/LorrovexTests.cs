@@ -597,7 +597,7 @@ namespace CityInterface.Tests
             finally
             {
                 Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装'; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'户表报装'; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = N'户表报装'");
-                Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0); DELETE FROM LANDFLOWGLOB WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0)", applyNo);
+                Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0); DELETE FROM LANDFLOWGLOB WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0); DELETE FROM FLOW_CASEINFO WHERE 案件编号 IN (SELECT 工单编号 FROM 户表报装事件表 WHERE 申请号 = @p0)", applyNo);
             }
         }
 
