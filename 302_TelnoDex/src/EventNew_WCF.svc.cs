@@ -166,7 +166,7 @@ namespace TelnoDex
                 }
                 if (!Robot.DatabaseHelper.Instance.ExistColumn(row["事件主表"].ToString(), "是否删除", out strErrMsg))
                 {
-                    bool isOk = Robot.DatabaseHelper.Instance.InsertColumn(lstEventTables.ToArray(), new string[] { "是否删除" }, new string[] { "int" }, ref strErrMsg);
+                    bool isOk = Robot.DatabaseHelper.Instance.InsertColumn(new[] { row["事件主表"].ToString() }, new string[] { "是否删除" }, new string[] { "int" }, ref strErrMsg);
                 }
                 sql += " from " + row["事件主表"] + " where (是否删除 is null or 是否删除 <> 1) ";
 
