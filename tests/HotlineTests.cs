@@ -634,5 +634,52 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DROP TABLE " + table);
             }
         }
+
+        /// <summary>A user's home counts over one system's event tables (GetEventAndCaseStatistic, here this test's own system, so no other
+        /// fixture's table joins the union): the events a reporter reported, those waiting for dispatch at the user's station, the cases the
+        /// user has open and has handled; a reporter of no event of the system gets no count (its overview answers none, which the
+        /// statistic does not take).</summary>
+        [Test]
+        public void TheHomeCountsAReportersEventsAndTheUsersCasesAndAReporterOfNoEventGetsNone()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6), table = "Z058统计表" + key, name = "Z058统计" + key, flow = "Z058统计流程" + key, sys = "Z058统计" + key;
+            int user = 5808000 + new Random().Next(900), station = user, flowId = user, node = user * 10;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否删除 int)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, N'Z058统计员', @p2, N'正常'); INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, @p1, 2, @p1, 1); " +
+                    "INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", station, "站点_Z058统计" + key, "zt" + key);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, N'Z058统计', @p1, '', @p2, 1, 0)", name, table, "," + sys);
+                WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'z058.html'); INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p1, @p0); " +
+                    "INSERT INTO 工单流程节点配置表 (流程名称, 节点名称) VALUES (@p0, N'派单')", flow, name);
+                WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'ZT', N'测试', 0, 1, 2031)", flowId, flow);
+                WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'派单', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1); INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p2)", node, flowId, station);
+                // Three events of the reporter (one waiting at the user's station, one in a case the user has open, one in a case he handled),
+                // one of another reporter waiting at another station and one deleted.
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 上报人名称, 上报时间, 处理站点, 是否删除) VALUES (@p1, @p0, N'待处理', N'Z058报者', '2031-01-01', @p4, 0), " +
+                    "(@p2, @p0, N'处理中', N'Z058报者', '2031-01-02', @p4, 0), (@p3, @p0, N'已处理', N'Z058报者', '2031-01-03', @p4, 0), ('X' + @p1, @p0, N'待处理', N'Z058旁人', '2031-01-04', N'站点_别处', 0), " +
+                    "('D' + @p1, @p0, N'待处理', N'Z058报者', '2031-01-05', @p4, 1)", name, "E1" + key, "E2" + key, "E3" + key, "站点_Z058统计" + key);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 是否结束) VALUES (@p0, @p1, @p4, @p5, 0), (@p2, @p3, @p4, @p5, 1)", "E2" + key, "C2" + key, "E3" + key, "C3" + key, name, flow);
+                WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程ID, 流程名称, 活动ID, 活动名称, 承办人ID, 承办人, 承办时间) VALUES (@p0, @p1, @p0, @p2, @p3, N'派单', @p0, N'Z058统计员', '2031-01-02')", user, "C2" + key, flow, node);
+                WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 已办事件, 承办时间, 办结时间, 现状标志, 历史标志) VALUES (@p0, @p1, @p0, @p2, @p0, N'派单', '2031-01-03', '2031-01-03', 0, 1)", user, "C3" + key, node);
+
+                string query = "EventManage/GetEventAndCaseStatistic?userID=" + user + "&sysType=" + JsonService.Q(sys) + "&reporter=";
+                JToken answer = JsonService.Get(Svc, query + JsonService.Q("Z058报者"));
+                JToken item = answer["getMe"].Single();
+                Assert.That(new[] { (int)item["上报事件数量"], (int)item["待调度事件数量"], (int)item["在办工单数量"], (int)item["已办工单数量"] }, Is.EqualTo(new[] { 3, 1, 1, 1 }), answer.ToString());
+                using (var response = JsonService.Send(Svc, "GET", query + JsonService.Q("Z058无此人")))
+                    Assert.That(response.StatusCode, Is.Not.EqualTo(System.Net.HttpStatusCode.OK));
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 = @p0; DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p1; DELETE FROM 工单流程状态表 WHERE 工单编号 IN (@p0, @p1)", "C2" + key, "C3" + key);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", node, flowId);
+                WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1", flow, name);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", station);
+            }
+        }
     }
 }
