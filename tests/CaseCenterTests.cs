@@ -629,5 +629,49 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM CIV_LEAK_TASK WHERE AreaID IN (9093, 9094)");
             }
         }
+
+        [Test]
+        public void AMonthsOvertimeIsReckonedWeekByWeekFromTheAttendanceWorkbookAndNoMonthIsRefused()
+        {
+            // Before 08:30 and after 18:30 on workdays: 40 + 70 + 30 + 120 minutes, closed by the rest day; another month's row is left out.
+            string[] head = { "姓名", "日期", "日期类型", "进门时间", "出门时间" };
+            Workbook("c009-attendance.xlsx", "考勤", head,
+                new[] { "C009甲", "2030-01-07", "工作日", "2030-01-07 07:50:00", "2030-01-07 19:40:00" },
+                new[] { "C009甲", "2030-01-08", "工作日", "2030-01-08 08:00:00", "2030-01-08 20:30:00" },
+                new[] { "C009甲", "2030-01-12", "休息日", "", "" },
+                new[] { "C009甲", "2030-02-04", "工作日", "2030-02-04 06:00:00", "2030-02-04 23:00:00" },
+                new[] { "C009乙", "2030-01-07", "工作日", "2030-01-07 08:20:00", "2030-01-07 18:40:00" },
+                new[] { "C009乙", "2030-01-12", "休息日", "", "" });
+            Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance.xlsx&month=2030-01&userName=").Select(t => (string)t),
+                Is.EqualTo(new[] { "C009甲-------第1周：4.33 hour,总加分：2", "C009乙-------第1周：0.33 hour,总加分：0" }));
+            Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance.xlsx&month=2030-01&userName=C009乙").Select(t => (string)t), Is.EqualTo(new[] { "C009乙-------第1周：0.33 hour,总加分：0" }));
+            Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance.xlsx&month=&userName=").Select(t => (string)t), Is.EqualTo(new[] { "查询月份不能为空，格式为yyyy-MM" }));
+        }
+
+        [Test]
+        public void AMaintenanceLedgerIsImportedFromAWorkbookAndAnUnconfiguredBusinessIsRefused()
+        {
+            // A record the workbook names by its ID is changed (and marked not deleted), one with no ID added, both under the business's name.
+            Execute("CREATE TABLE C009养护台账 (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), 业务名称 nvarchar(50), 是否删除 int)");
+            try
+            {
+                Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 台账字段集, 台账显示字段, 能否编辑台账) VALUES (N'C009养护', N'C009养护台账', N'设备名称', N'设备名称', 1)");
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 类型, 形态, 显示顺序) VALUES (N'C009养护台账', N'设备名称', N'设备名称', N'文本', N'文本框', 1)");
+                object old = Scalar("INSERT INTO C009养护台账 (设备名称) VALUES (N'旧阀'); SELECT SCOPE_IDENTITY()");
+                Workbook("c009-schedule.xlsx", "Sheet1", new[] { "ID", "设备名称" }, new[] { old.ToString(), "东阀" }, new[] { "", "西阀" });
+                string import = "Maintenance/9091/ImportScheduleList?dateFrom=&dateTo=&station=&area=&filePath=c009-schedule.xlsx&bizName=";
+                JToken done = Get(import + "C009养护");
+                // The rows are written before the "one map" ledger sync (302's CommercialOper), which is not yet written: the status is that sync's.
+                Assert.That(done["getMe"].Select(t => (string)t), Is.EqualTo(new[] { "" }), done.ToString());
+                Assert.That(Scalar("SELECT GROUP_CONCAT(设备名称 + '/' + 业务名称 + '/' + ISNULL(CAST(是否删除 AS varchar(5)), '')) FROM (SELECT * FROM C009养护台账 ORDER BY ID)"), Is.EqualTo("东阀/C009养护/0,西阀/C009养护/"));
+                Assert.That((string)Get(import + "C009无养护")["say"]["statusCode"], Is.EqualTo("1003"));
+            }
+            finally
+            {
+                Execute("DROP TABLE C009养护台账");
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'C009养护'");
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'C009养护台账'");
+            }
+        }
     }
 }
