@@ -21,7 +21,7 @@ namespace CityInterface.Tests
     {
         private const string Service = "/rest/services/fenlavo.svc/";
         private const string Sketch = "草图管理";
-        /// <summary>The IDs of the data dictionary's nodes the tests put in (Settings to Settings + 11).</summary>
+        /// <summary>The IDs of the data dictionary's nodes the tests put in (Settings to Settings + 13).</summary>
         private const int Settings = 4304300;
 
         private static string Q(string value)
@@ -972,6 +972,53 @@ namespace CityInterface.Tests
             Assert.That(row, Is.EqualTo("工程操作日志记录|AddOperLog|日志"));
             using (var refused = Site.Send("POST", Service + "AddOperLog", "null"))
                 Assert.That((int)refused.StatusCode, Is.EqualTo(500));
+        }
+
+        /// <summary>
+        /// InsertProjcetEauipDataToGis/UpdateProjcetEauipDataToGis at the planning (规划) and build (施工) stages: a project's point
+        /// and line added to the map service 工程GIS数据维护配置 names for the stage (their feature ids kept), their attributes sent
+        /// again, and deleted from the map once the project leaves the stage (规划转设计; on to 竣工管理). A run takes every project of
+        /// the stage and stops at the first drawing it cannot put in the map (a layer the map lacks, a geometry not in its JSON form,
+        /// as other tests draw them), so the projects other tests leave are set aside (their node marked) for the test.
+        /// </summary>
+        [TestCase("规划", "规划管理", "PlanStatus = N'规划转设计'")]
+        [TestCase("施工", "施工管理", "ProjectNode = N'竣工管理'")]
+        public void APlanningOrBuildProjectIsKeptInTheMapOfItsStage(string stage, string node, string leaves)
+        {
+            using (var map = new OldMapService("mapdrawing"))
+            {
+                string code = Unique("GC"), insert = "InsertProjcetEauipDataToGis?status=" + Q(stage);
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (@p0, N'工程GIS数据维护配置', '', -1), (@p1, @p2, @p3, @p0)",
+                    Settings + 12, Settings + 13, stage + "服务名", map.Name);
+                WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET ProjectNode = ProjectNode + N'#' WHERE ProjectNode LIKE N'%管理'");
+                try
+                {
+                    WorkflowData.Execute("INSERT INTO PROJECT_INFO_GIS (ProjectCode, ProjectName, ProjectNode) VALUES (@p0, N'入图', @p1)", code, node);
+                    WorkflowData.Execute("INSERT INTO PROJECT_POINT_INFO (ProjectCode, ProjectNode, LayerName, Geometry, FieldNames, FieldValues) VALUES (@p0, @p1, N'阀门', '{\"x\":3,\"y\":4}', N'编号', @p2)", code, node, code + "V");
+                    WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, ProjectNode, LayerName, Geometry, FieldNames, FieldValues) VALUES (@p0, @p1, N'管线', '{\"paths\":[[[0,0],[5,5]]]}', N'编号', @p2)", code, node, code + "L");
+                    Func<int, string, string> feature = (layer, number) => string.Join(";", JObject.Parse(GisMaps.Read("mapdrawing"))["layers"][layer]["features"]
+                        .Where(f => (string)f["attributes"]["编号"] == number).Select(f => f["OID"] + "@" + f["geometry"].ToString(Newtonsoft.Json.Formatting.None)));
+                    JToken added = Get(insert);
+                    Assert.IsNull((string)added["statusCode"], (string)added["errMsg"]);
+                    string point = (string)WorkflowData.Scalar("SELECT GeomId FROM PROJECT_POINT_INFO WHERE ProjectCode = @p0", code);
+                    StringAssert.StartsWith(point + "@{\"x\":3,\"y\":4,", feature(0, code + "V"));
+                    StringAssert.StartsWith(WorkflowData.Scalar("SELECT GeomId FROM PROJECT_LINE_INFO WHERE ProjectCode = @p0", code) + "@{\"paths\":[[[0,0],[5,5]]]", feature(1, code + "L"));
+
+                    WorkflowData.Execute("UPDATE PROJECT_POINT_INFO SET FieldValues = @p1 WHERE ProjectCode = @p0", code, code + "W");
+                    Assert.IsNull((string)Get("UpdateProjcetEauipDataToGis?status=" + Q(stage))["statusCode"]);
+                    StringAssert.StartsWith(point + "@", feature(0, code + "W"));
+
+                    WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET " + leaves + " WHERE ProjectCode = @p0", code);
+                    Assert.IsNull((string)Get(insert)["statusCode"]);
+                    Assert.AreEqual("|1|1", feature(0, code + "W") + feature(1, code + "L") + "|" + WorkflowData.Scalar("SELECT gisDel FROM PROJECT_POINT_INFO WHERE ProjectCode = @p0", code)
+                        + "|" + WorkflowData.Scalar("SELECT gisDel FROM PROJECT_LINE_INFO WHERE ProjectCode = @p0", code));
+                }
+                finally
+                {
+                    WorkflowData.Execute("UPDATE PROJECT_INFO_GIS SET ProjectNode = REPLACE(ProjectNode, N'#', N'') WHERE ProjectNode LIKE N'%管理#'");
+                    WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN @p0 AND @p1", Settings + 12, Settings + 13);
+                }
+            }
         }
 }
 }
