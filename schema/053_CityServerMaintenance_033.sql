@@ -41,3 +41,6 @@ CREATE TABLE 设备管理_设备台账表_机房 (ID int IDENTITY(1,1) PRIMARY K
     父设备ID int, 所属部门 nvarchar(100), 规格型号 nvarchar(100), 安装地点 nvarchar(200), 状态 nvarchar(50), 故障 nvarchar(50), 责任人 nvarchar(50), 启用时间 datetime, 是否删除 int);
 CREATE TABLE 设备管理_设备台账表_IT类 (ID int IDENTITY(1,1) PRIMARY KEY, 业务名称 nvarchar(100), 设备类别 nvarchar(100), 设备名称 nvarchar(200), 设备编号 nvarchar(100),
     父设备ID int, 所属部门 nvarchar(100), 规格型号 nvarchar(100), 安装地点 nvarchar(200), 状态 nvarchar(50), 故障 nvarchar(50), 责任人 nvarchar(50), 启用时间 datetime, 是否删除 int);
+-- The systems' ledger (ReportForm.GetTaskDetailXT: a system point's 设备名称, shown as its IP, and its 所属部门).
+CREATE TABLE 设备管理_设备台账表_系统 (ID int IDENTITY(1,1) PRIMARY KEY, 业务名称 nvarchar(100), 设备类别 nvarchar(100), 设备名称 nvarchar(200), 设备编号 nvarchar(100),
+    父设备ID int, 所属部门 nvarchar(100), 规格型号 nvarchar(100), 状态 nvarchar(50), 故障 nvarchar(50), 责任人 nvarchar(50), 启用时间 datetime, 是否删除 int);

@@ -341,5 +341,163 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33183");
             }
         }
+
+        /// <summary>The month's fault summary (ReportOper/GetZDHSumReport): the devices in use by its end counted by kind over the three
+        /// ledgers, the month's repairs by kind (one of no kind in the total alone, cameras' and recorders' added up), those handled, and
+        /// this year's repairs by month; a scrapped device, one enabled later and a repair of another month are not counted.</summary>
+        [Test]
+        public void TheMonthsFaultSummaryCountsDevicesAndRepairsByKindAndLeavesOutOthers()
+        {
+            const string month = "ReportOper/GetZDHSumReport?time=2041-03-15";
+            JToken before = JsonService.Get(Svc, month)["getMe"][0];
+            WorkflowData.Execute("INSERT INTO " + Ledger + " (业务名称, 设备编号, 状态, 启用时间) VALUES (N'台式机', 'S033-Z1', N'启用', '2041-01-01'), (N'台式机', 'S033-Z2', N'报废留用', '2041-01-01'), " +
+                "(N'云桌面', 'S033-Z3', N'启用', '2041-01-01'), (N'台式机', 'S033-Z4', N'报废', '2041-01-01'), (N'台式机', 'S033-Z5', N'启用', '2041-05-01')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备台账表_机房 (业务名称, 设备编号, 状态, 启用时间) VALUES (N'服务器', 'S033-Z6', N'启用', '2041-01-01'), (N'硬盘录像机', 'S033-Z7', N'启用', '2041-01-01')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备台账表_IT类 (业务名称, 设备编号, 状态, 启用时间) VALUES (N'投影仪', 'S033-Z8', N'启用', '2041-01-01')");
+            WorkflowData.Execute("INSERT INTO 设备管理_维修记录表 (资产号, 业务名称, 上报时间, 事件状态) VALUES ('S033-Z1', N'台式机', '2041-03-20', N'已处理'), ('S033-Z6', N'服务器', '2041-04-01', N'处理中'), " +
+                "('S033-Z7', N'硬盘录像机', '2041-03-16', N'处理中'), ('S033-Z9', N'监控摄像头', '2041-03-17', N'已处理'), ('S033-Z0', NULL, '2041-03-18', N'处理中'), " +
+                "('S033-Z1', N'台式机', '2041-04-16', N'已处理'), ('S033-Z1', N'台式机', @p0, N'已处理')", DateTime.Now.Year + "-01-15 12:00:00");
+            try
+            {
+                JToken answer = JsonService.Get(Svc, month);
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JToken after = answer["getMe"][0];
+                string[] figures = { "台式机", "云桌面", "计算机终端", "服务器", "网络设备", "硬盘录像机", "安防监控", "投影仪", "设备总计", "计算机故障", "网络设备故障", "安防监控故障", "故障总计", "故障修复总计" };
+                Assert.That(figures.Select(f => f + ":" + ((int)after[f] - (int)before[f])), Is.EqualTo(new[] { "台式机:2", "云桌面:1", "计算机终端:3", "服务器:1", "网络设备:1", "硬盘录像机:1",
+                    "安防监控:1", "投影仪:1", "设备总计:6", "计算机故障:1", "网络设备故障:1", "安防监控故障:2", "故障总计:5", "故障修复总计:2" }));
+                Assert.That(int.Parse(((string)after["故障年度统计"]).Split('-')[0]) - int.Parse(((string)before["故障年度统计"]).Split('-')[0]), Is.EqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_维修记录表 WHERE 资产号 LIKE 'S033-Z%'; DELETE FROM " + Ledger + " WHERE 设备编号 LIKE 'S033-Z%'; " +
+                    "DELETE FROM 设备管理_设备台账表_机房 WHERE 设备编号 LIKE 'S033-Z%'; DELETE FROM 设备管理_设备台账表_IT类 WHERE 设备编号 LIKE 'S033-Z%'");
+            }
+        }
+
+        static void Patroller(int user, string name, string department)
+        {
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, @p1); INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, @p2, 1); " +
+                "INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", user, name, department);
+        }
+
+        static void NoPatroller(int user)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", user);
+        }
+
+        /// <summary>A task's system and machine-room points (ReportOper/GetTaskDetailXT): each with its ledger's IP or room and department,
+        /// the patroller's department and its feedback (the empty form when none is in); a point of another kind is left out, and a task
+        /// unknown has none.</summary>
+        [Test]
+        public void ATasksSystemAndRoomPointsAreDetailedAndOthersLeftOut()
+        {
+            Patroller(33301, "S033甲", "S033信息科");
+            WorkflowData.Execute("INSERT INTO 设备养护反馈配置表 (业务名称, 反馈类型, 设备反馈表, 包含字段集) VALUES (N'S033服务', N'S033服务', N'设备管理_设备巡检反馈表_设备', N',设备综合评价,')");
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 类型, 显示顺序) SELECT N'设备管理_设备巡检反馈表_设备', N'设备综合评价', N'综合评价', N'文本', 1 " +
+                "WHERE NOT EXISTS (SELECT 1 FROM 工单表字段配置表 WHERE 表名 = N'设备管理_设备巡检反馈表_设备' AND 字段名 = N'设备综合评价')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备台账表_系统 (设备名称, 设备编号, 所属部门) VALUES ('10.3.3.1', 'S033-X1', N'S033甲科')");
+            WorkflowData.Execute("INSERT INTO 设备管理_设备台账表_机房 (机房名称, 设备编号, 所属部门) VALUES (N'S033一号机房', 'S033-X2', N'S033乙科')");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 执行人Id) VALUES (33301, 'S033-XT', ',33301,')");
+            int task = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM 设备管理_养护任务表 WHERE 任务编号 = 'S033-XT'"));
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (计划ID, 任务ID, 设备ID, 设备编号, 设备业务名称, 设备类别, 设备记录表, 是否反馈) " +
+                "SELECT 33301, @p0, ID, 设备编号, N'S033服务', N'系统', N'设备管理_设备台账表_系统', 1 FROM 设备管理_设备台账表_系统 WHERE 设备编号 = 'S033-X1' " +
+                "UNION ALL SELECT 33301, @p0, ID, 设备编号, N'S033服务', N'机房', N'设备管理_设备台账表_机房', 0 FROM 设备管理_设备台账表_机房 WHERE 设备编号 = 'S033-X2' " +
+                "UNION ALL SELECT 33301, @p0, 1, 'S033-X3', N'S033服务', N'设备', @p1, 0", task, Ledger);
+            WorkflowData.Execute("INSERT INTO 设备管理_设备巡检反馈表_设备 (任务设备点ID, 设备综合评价) SELECT ID, N'S033良' FROM 设备管理_养护任务设备点表 WHERE 设备编号 = 'S033-X1'");
+            try
+            {
+                JToken answer = JsonService.Get(Svc, "ReportOper/GetTaskDetailXT?taskId=" + task);
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                Assert.That(answer["getMe"].Select(p => p["设备编号"] + "|" + p["IP"] + "|" + p["机房名称"] + "|" + p["所属部门"] + "|" + p["巡检人部门"] + "|" + p["设备详情"][0]["Values"][0]["FieldValue"]),
+                    Is.EquivalentTo(new[] { "S033-X1|10.3.3.1||S033甲科|S033信息科|S033良", "S033-X2||S033一号机房|S033乙科|S033信息科|" }), answer.ToString());
+                Assert.That(JsonService.Get(Svc, "ReportOper/GetTaskDetailXT?taskId=" + (task + 100000))["getMe"], Is.Empty);
+            }
+            finally
+            {
+                NoPatroller(33301);
+                WorkflowData.Execute("DELETE FROM 设备管理_设备巡检反馈表_设备 WHERE 设备综合评价 = N'S033良'; DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = 33301; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33301; " +
+                    "DELETE FROM 设备管理_设备台账表_系统 WHERE 设备编号 = 'S033-X1'; DELETE FROM 设备管理_设备台账表_机房 WHERE 设备编号 = 'S033-X2'; DELETE FROM 设备养护反馈配置表 WHERE 业务名称 = N'S033服务'");
+            }
+        }
+
+        /// <summary>A quarter's patrols of a kind of device by plan (ReportOper/PatrolTaskForm): a plan's weekly and monthly tasks ending in
+        /// the quarter summed up with their span, patroller's department and how many were done or overdue; a task of another quarter or
+        /// cycle is left out, and a report without its kind is refused.</summary>
+        [Test]
+        public void APlansPatrolsOfAQuarterAreSummedUpAndOneWithoutKindIsRefused()
+        {
+            Patroller(33302, "S033乙", "S033运维科");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护计划模板表 (计划编号, 计划名称) VALUES ('S033-PF', N'S033机房月巡')");
+            object plan = WorkflowData.Scalar("SELECT ID FROM 设备管理_养护计划模板表 WHERE 计划编号 = 'S033-PF'");
+            const string insert = "INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务开始时间, 任务结束时间, 执行周期, 执行人, 执行人Id) VALUES (@p0, @p1, @p2, @p3, @p4, N',S033乙,', ',33302,')";
+            WorkflowData.Execute(insert, plan, "S033-PF1", "2001-04-01", "2001-04-30", "一月一次");
+            WorkflowData.Execute(insert, plan, "S033-PF2", "2001-05-01", "2001-05-31", "一月一次");
+            WorkflowData.Execute(insert, plan, "S033-PF3", "2001-07-01", "2001-07-31", "一月一次");
+            WorkflowData.Execute(insert, plan, "S033-PF4", "2001-05-01", "2001-05-31", "一年一次");
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务设备点表 (计划ID, 任务ID, 设备类别, 是否反馈) SELECT 计划ID, ID, N'S033机房', CASE WHEN 任务编号 = 'S033-PF2' THEN 0 ELSE 1 END " +
+                "FROM 设备管理_养护任务表 WHERE 任务编号 LIKE 'S033-PF%' UNION ALL SELECT 计划ID, ID, N'S033机房', 1 FROM 设备管理_养护任务表 WHERE 任务编号 LIKE 'S033-PF%'");
+            try
+            {
+                JToken answer = JsonService.Get(Svc, "ReportOper/PatrolTaskForm?year=2001&type=" + JsonService.Q("S033机房") + "&quarter=1");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                JToken row = answer["getMe"].Single();
+                Assert.That(string.Join("|", new[] { "planName", "type", "zhouqi", "patrolMan", "department", "equipNum", "patrolTime", "qingkuang" }.Select(f => (string)row[f])),
+                    Is.EqualTo("S033机房月巡|S033机房巡检|一月一次|S033乙|S033运维科|2|2001/04/01-2001/05/31|完成1次，逾期1次"));
+
+                Assert.That((string)JsonService.Get(Svc, "ReportOper/PatrolTaskForm?year=2001&type=&quarter=1")["say"]["statusCode"], Is.EqualTo("1000"));
+            }
+            finally
+            {
+                NoPatroller(33302);
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护任务表 WHERE 计划ID = @p0; DELETE FROM 设备管理_养护计划模板表 WHERE ID = @p0", plan);
+            }
+        }
+
+        /// <summary>A year's maintenance tasks counted by state (GetEquipTaskNum: not done, done, overdue); deleted ones and those started in
+        /// another year are not counted.</summary>
+        [Test]
+        public void AYearsTasksAreCountedByStateAndOthersLeftOut()
+        {
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务开始时间, 任务结束时间, 任务状态, 是否删除) VALUES " +
+                "(33303, 'S033-N1', '2013-02-01', '2013-03-01', N'已分派', 0), (33303, 'S033-N2', '2013-05-01', '2099-01-01', N'已分派', NULL), (33303, 'S033-N3', '2013-06-01', '2013-07-01', N'已完成', 0), " +
+                "(33303, 'S033-N4', '2013-07-01', '2013-08-01', N'已完成', 0), (33303, 'S033-N5', '2013-08-01', '2013-09-01', N'已完成', 1), (33303, 'S033-N6', '2014-01-02', '2014-02-01', N'已完成', 0)");
+            try
+            {
+                JToken answer = JsonService.Get(Svc, "GetEquipTaskNum?year=2013");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                Assert.That((string)answer["getMe"].Single(), Is.EqualTo("1,2,1"));
+                Assert.That((string)JsonService.Get(Svc, "GetEquipTaskNum?year=2014")["getMe"].Single(), Is.EqualTo("0,1,0"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33303");
+            }
+        }
+
+        /// <summary>A patroller's tasks of a span exported to a workbook (ExportTaskList), each with its state; another's and those started
+        /// outside the span are not his.</summary>
+        [Test]
+        public void APatrollersTasksOfASpanAreExportedAndOthersLeftOut()
+        {
+            WorkflowData.Execute("INSERT INTO 设备管理_养护任务表 (计划ID, 任务编号, 任务名称, 任务开始时间, 任务结束时间, 执行人Id, 任务状态, 是否删除) VALUES " +
+                "(33304, 'S033-E1', N'甲', '2012-03-02 08:00', '2012-03-05', ',33304,', N'已分派', 0), (33304, 'S033-E2', N'乙', '2012-03-03 08:00', '2099-01-01', ',7,33304,', N'已分派', 0), " +
+                "(33304, 'S033-E3', N'丙', '2012-03-04 08:00', '2012-03-05', ',133304,', N'已完成', 0), (33304, 'S033-E4', N'丁', '2012-04-04 08:00', '2012-04-05', ',33304,', N'已完成', 0)");
+            try
+            {
+                JToken answer = JsonService.Get(Svc, "ExportTaskList?userID=33304&dateFrom=2012-03-01&dateTo=2012-03-31");
+                Assert.That((string)answer["say"]["statusCode"], Is.EqualTo("0000"), answer.ToString());
+                using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + (string)answer["getMe"].Single()))
+                {
+                    var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(file).GetSheet("Sheet1");
+                    Assert.That(sheet.GetRow(0).GetCell(1).StringCellValue + "|" + sheet.GetRow(0).GetCell(10).StringCellValue, Is.EqualTo("任务编号|taskState"));
+                    Assert.That(Enumerable.Range(1, sheet.LastRowNum).Select(i => sheet.GetRow(i).GetCell(1).StringCellValue + ":" + sheet.GetRow(i).GetCell(10).StringCellValue),
+                        Is.EquivalentTo(new[] { "S033-E1:已逾期", "S033-E2:未完成" }));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 设备管理_养护任务表 WHERE 计划ID = 33304");
+            }
+        }
     }
 }

@@ -256,7 +256,7 @@ sealed partial class Session
                     using var cmd = conn.CreateCommand();
                     cmd.CommandText = IdentityColumnsLeftOut(s.Sql);
                     cmd.Transaction = t;
-                    foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+                    foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(YearAsDate(conn, t, s.Sql, p.Key, p.Value)));
                     SqliteDataReader reader;
                     try { reader = cmd.ExecuteReader(); }
                     catch (SqliteException e) when (e.SqliteExtendedErrorCode == 517 && owner == this && t != null && !wrote)
@@ -524,6 +524,26 @@ sealed partial class Session
         var h = holder;
         if (tx == null && h != null && h != this && h.tx != null && h.file == file) return (h, h.db, h.tx);
         return (this, db, tx);
+    }
+
+    static readonly Regex YearBound = new(@"""?(\w+)""?\s*(?:<=|>=|<|>)\s*(@\w+)");
+
+    /// <summary>A year alone compared with a datetime column ("任务开始时间 > @year", @year = '2017', 033's GetEquipTaskNum): SQL Server
+    /// reads it as 1 January of that year, where SQLite would make the text a number against the column's numeric affinity; it is
+    /// bound as that date.</summary>
+    static object YearAsDate(SqliteConnection conn, SqliteTransaction t, string sql, string name, object value)
+    {
+        if (!(value is string s && s.Length == 4 && s.All(char.IsDigit))) return value;
+        foreach (Match m in YearBound.Matches(sql))
+        {
+            if (!string.Equals(m.Groups[2].Value, name, StringComparison.OrdinalIgnoreCase)) continue;
+            using var look = conn.CreateCommand();
+            look.Transaction = t;
+            look.CommandText = "SELECT count(*) FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table' AND p.name = $c COLLATE NOCASE AND lower(p.type) LIKE '%date%'";
+            look.Parameters.AddWithValue("$c", m.Groups[1].Value);
+            if (Convert.ToInt64(look.ExecuteScalar()) > 0) return s + "-01-01 00:00:00.000";
+        }
+        return value;
     }
 
     static object ForSqlite(object v) => v switch

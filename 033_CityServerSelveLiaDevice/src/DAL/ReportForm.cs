@@ -311,13 +311,11 @@ namespace CityServer.SelveLia.Device.DAL
             {
                 taiZhangItem.故障总计 += Convert.ToInt32(weiXiuRow["sum"]);
                 string flag = weiXiuRow["业务名称"].ToString();
-                // String.Contains on a comma-joined list is a substring test. Any 业务名称 that is a
-                // substring of the list matches, not only the four exact names.
-                if ("台式机,手提电脑,工控机,云桌面".Contains(flag))
+                if ("台式机,手提电脑,工控机,云桌面".Split(',').Contains(flag))
                 {
                     taiZhangItem.计算机故障 += Convert.ToInt32(weiXiuRow["sum"]);
                 }
-                if ("服务器,路由器,交换机".Contains(flag))
+                if ("服务器,路由器,交换机".Split(',').Contains(flag))
                 {
                     taiZhangItem.网络设备故障 += Convert.ToInt32(weiXiuRow["sum"]);
                 }
@@ -339,9 +337,9 @@ namespace CityServer.SelveLia.Device.DAL
                 {
                     taiZhangItem.投影仪故障 = Convert.ToInt32(weiXiuRow["sum"]);
                 }
-                if ("监控摄像头,红外,硬盘录像机".Contains(flag))
+                if ("监控摄像头,红外,硬盘录像机".Split(',').Contains(flag))
                 {
-                    taiZhangItem.安防监控故障 = Convert.ToInt32(weiXiuRow["sum"]);
+                    taiZhangItem.安防监控故障 += Convert.ToInt32(weiXiuRow["sum"]);
                 }
             }
             // Repairs are counted in the same window, restricted to records whose state is '已处理'.
