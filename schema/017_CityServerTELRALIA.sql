@@ -21,3 +21,36 @@ CREATE TABLE 维修_工单材料使用表 (
     单位 nvarchar(20),
     是否删除 int
 );
+
+-- The revenue database's meter cards and their monthly readings, which SyncZSUserData reads through the linked server
+-- [192.168.9.105].[water] (the stand-in's own database; its "userdb" connection, the meters WaterMeterInfo and the
+-- year's readings WaterUseInfo<year>, is this database too).
+CREATE TABLE IMETERCARD (
+    c_cardno varchar(50),
+    c_cardname nvarchar(200),
+    c_contname nvarchar(100),
+    c_contcell varchar(50),
+    c_conttel varchar(50),
+    i_cardstatus int,
+    i_cardtype int,
+    i_factory int,
+    i_metersort int,
+    i_caliber int,
+    c_cardaddr nvarchar(500),
+    c_metermark varchar(50),
+    d_createDATE datetime,
+    c_stcode varchar(10)
+);
+
+CREATE TABLE RREADRECORD (
+    C_CARDNO varchar(50),
+    I_READYEAR int,
+    I_READMONTH int,
+    I_READTYPE int,
+    D_READDATE datetime,
+    I_OPERID int,
+    I_READDEGREE0 float,
+    I_READDEGREE float,
+    I_READQUANTITY float,
+    I_READINDEX bigint
+);

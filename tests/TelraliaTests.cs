@@ -621,5 +621,36 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 = @p0", layer);
             }
         }
+
+        /// <summary>
+        /// The revenue system's meter cards of business office 01 and this month's readings (IMETERCARD, RREADRECORD through the
+        /// linked server, the stand-in's own tables) bulk-copied and merged into the meters and the year's readings; a second run
+        /// updates them. A date that is none refused, nothing synced.
+        /// </summary>
+        [Test]
+        public void SyncZSUserDataMergesTheRevenueCardsAndThisMonthsReadings()
+        {
+            string card = Unique("ZS"), other = Unique("ZS"), readings = "WaterUseInfo" + DateTime.Now.Year;
+            DateTime read = new DateTime(DateTime.Now.Year, DateTime.Today.Month, 3, 8, 0, 0);
+            WorkflowData.Execute("INSERT INTO IMETERCARD (c_cardno, c_cardname, c_contcell, i_cardstatus, i_caliber, c_cardaddr, c_metermark, c_stcode) VALUES (@p0, N'张甲', '13900000001', 1, 20, N'甲路1号', @p0, '01'), (@p1, N'张乙', '', 1, 25, N'乙路', @p1, '02')", card, other);
+            WorkflowData.Execute("INSERT INTO RREADRECORD (C_CARDNO, I_READYEAR, I_READMONTH, I_READTYPE, D_READDATE, I_OPERID, I_READDEGREE0, I_READDEGREE, I_READQUANTITY, I_READINDEX) VALUES (@p0, @p1, @p2, 1, @p3, 7, 10, 25, 15, 30), (@p0, @p1 - 1, @p2, 1, @p4, 7, 1, 2, 1, 3)",
+                card, DateTime.Now.Year, DateTime.Today.Month, read, read.AddYears(-1));
+            string date = DateTime.Today.ToString("yyyy-MM-dd");
+            Assert.That((string)Get("Docking/SyncZSUserData?date=" + date)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT 用户名 + '|' + 主要联系电话 + '|' + 水表口径 FROM WaterMeterInfo WHERE 用户号 = @p0", card), Is.EqualTo("张甲|13900000001|20"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM WaterMeterInfo WHERE 用户号 = @p0", other), Is.EqualTo(0), "another office's card");
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM " + readings + " WHERE UserNo = @p0", card), Is.EqualTo(1), "last year's reading is not this month's");
+
+            WorkflowData.Execute("UPDATE IMETERCARD SET c_cardname = N'张甲改' WHERE c_cardno = @p0", card);
+            WorkflowData.Execute("UPDATE RREADRECORD SET I_READQUANTITY = 16 WHERE C_CARDNO = @p0", card);
+            Assert.That((string)Get("Docking/SyncZSUserData?date=" + date)["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM WaterMeterInfo WHERE 用户号 = @p0 AND 用户名 = N'张甲改'", card), Is.EqualTo(1));
+            Assert.That(WorkflowData.Scalar("SELECT SUM(WaterVolume) FROM " + readings + " WHERE UserNo = @p0", card), Is.EqualTo(16));
+
+            WorkflowData.Execute("UPDATE IMETERCARD SET c_cardname = N'张甲再改' WHERE c_cardno = @p0", card);
+            JToken refused = Get("Docking/SyncZSUserData?date=x");
+            Assert.That((string)refused["errMsg"], Does.EndWith(":").And.Length.GreaterThan(1), refused.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT 用户名 FROM WaterMeterInfo WHERE 用户号 = @p0", card), Is.EqualTo("张甲改"));
+        }
 }
 }
