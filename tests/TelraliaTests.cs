@@ -652,5 +652,130 @@ namespace CityInterface.Tests
             Assert.That((string)refused["errMsg"], Does.EndWith(":").And.Length.GreaterThan(1), refused.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 用户名 FROM WaterMeterInfo WHERE 用户号 = @p0", card), Is.EqualTo("张甲改"));
         }
+
+        /// <summary>Sets an area, its stations and figures up through 019's service (rest/services/dma2.svc), whose jobs 017's DMA jobs hand on to.</summary>
+        private static JToken Dma2(string operation, string body = null)
+        {
+            string text = body == null ? Site.Get("/rest/services/dma2.svc/" + operation) : Site.Post("/rest/services/dma2.svc/" + operation, body, "text/plain");
+            JToken answer = JToken.Parse(text);
+            Assert.That((string)answer["statusCode"], Is.EqualTo("0000"), operation + ": " + text);
+            return answer;
+        }
+
+        /// <summary>A new DMA area (its ID) and a station with one sensor of a new type of the data kind given, mounted in it at position.</summary>
+        private static int DmaArea(string name, string extra = "")
+        {
+            return (int)Dma2("AddDMA2", "{\"areaName\":\"" + name + "\",\"parentId\":\"-1\",\"areaState\":\"运行中\",\"areaLineLen\":2000,\"isDMAArea\":\"1\"" + extra + "}")["info"];
+        }
+
+        private static (string sensor, string type) DmaSensor(int area, string kind, string position)
+        {
+            string sensor = Unique("TLS"), typeName = Unique("TL站型");
+            int type = Convert.ToInt32(WorkflowData.Scalar("insert into stationtype(Name) values(@p0);select SCOPE_IDENTITY()", typeName));
+            int station = Convert.ToInt32(WorkflowData.Scalar("insert into station(Name,StationTypeID,X,Y) values(@p0,@p1,1,1);select SCOPE_IDENTITY()", Unique("TL站"), type));
+            int kindId = Convert.ToInt32(WorkflowData.Scalar("insert into DataKind(Name) values(@p0);select SCOPE_IDENTITY()", kind));
+            int sensorType = Convert.ToInt32(WorkflowData.Scalar("insert into sensortype(Name,DataKindID) values(@p0,@p1);select SCOPE_IDENTITY()", Unique(kind), kindId));
+            WorkflowData.Execute("insert into sensor(ID,Name,StationID,SensorTypeID,Uplimit,Lowlimit) values(@p0,@p1,@p2,@p3,100,1)", sensor, kind, station, sensorType);
+            Dma2("BindSensorData?areaID=" + area + "&stationID=" + station + "&man=u&manID=1&stationType=&meterPosition=" + Uri.EscapeDataString(position) + "&sensorID=" + sensor + "&sensorType=&DMASensorType=" + Uri.EscapeDataString(kind));
+            return (sensor, typeName);
+        }
+
+        /// <summary>
+        /// The DMA station jobs handed on to 019: an area's station tree, its flow now, its pressure alarms and the construction
+        /// report in 017's own model; an area that has none answers nothing.
+        /// </summary>
+        [Test]
+        public void DmaStationJobsReadTheAreasMountedStations()
+        {
+            string name = Unique("TL区");
+            int area = DmaArea(name);
+            var flow = DmaSensor(area, "瞬时流量", "入口");
+            var press = DmaSensor(area, "压力", "出口");
+            WorkflowData.Execute("insert into SensorRealTime(SensorID,LastTime,LastValue) values(@p0,'2030-01-02 03:00:00',12.5),(@p1,'2030-01-02 03:00:00',150)", flow.sensor, press.sensor);
+
+            JToken tree = Get("GetStationTree?areaID=" + area + "&diff=0&stationType=" + Uri.EscapeDataString(flow.type))["getMe"].Single();
+            Assert.That((int)tree["isChecked"] + "," + (string)tree["meterPosition"], Is.EqualTo("1,入口"));
+            JToken now = Get("GetAreaNowFlow?areas=" + area).Single()["Value"];
+            Assert.That(now.Select(p => (string)p["Key"] + ":" + (double)p["Value"]), Is.EqualTo(new[] { "real:12.5", "sensor:0" }));
+            Dma2("DmaOper/UpdateAlarmInfo");
+            Assert.That((int)Get("EvaluationOper/GetAlarmDataByArea?areaName=" + Uri.EscapeDataString(name) + "&startTime=&endTime=")["data"]["equipAlarmCount"], Is.EqualTo(1));
+            Dma2("DmaOper/UpdateBindStationInfo");
+            JToken report = Get("QueryConstructReport?level=&buildStatus=&searchValue=" + Uri.EscapeDataString(name) + "&userOption=&userNum=&pipeOption=&pipeLength=&filterOffice=").Single();
+            Assert.That((string)report["linkPressDes"], Is.EqualTo("出口：1"), report.ToString());
+
+            int empty = DmaArea(Unique("TL空区"));
+            Assert.That((int)Get("GetStationTree?areaID=" + empty + "&diff=0&stationType=" + Uri.EscapeDataString(flow.type))["getMe"].Single()["isChecked"], Is.EqualTo(0));
+            Assert.That((int)Get("EvaluationOper/GetAlarmDataByArea?areaName=" + Uri.EscapeDataString(Unique("TL无区")) + "&startTime=&endTime=")["data"]["equipAlarmCount"], Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// An area's day made from its stations' hourly flows (DmaOper/InsertDayHIS, handed on to 019) and read back by day:
+        /// the flow and its night minimum, the night indexes and their alarms; a day that is none refused.
+        /// </summary>
+        [Test]
+        public void DmaDayHistoryIsMadeAndReadByDay()
+        {
+            const string day = "2012-06-14";
+            Dma2("MnfTimeRangeSet", "start=01:00:00&end=05:00:00");
+            Dma2("DayTimeRangeSet", "start=06:00:00&end=22:00:00");
+            string name = Unique("TL计量区");
+            int area = DmaArea(name);
+            string inlet = DmaSensor(area, "瞬时流量", "入口").sensor, outlet = DmaSensor(area, "瞬时流量", "出口").sensor;
+            WorkflowData.Execute("insert into hourcachedata(SensorID,PT,PV) values(@p0,@p2,30),(@p1,@p2,10),(@p0,@p3,25),(@p1,@p3,12),(@p0,@p4,80),(@p1,@p4,20)",
+                inlet, outlet, day + " 02:00:00", day + " 04:00:00", day + " 12:00:00");
+            Assert.That((string)Get("DmaOper/InsertDayHIS?day=" + day)["statusCode"], Is.EqualTo("0000"));
+            JToken flow = Get("EvaluationOper/GetFlowDataList?areaName=" + Uri.EscapeDataString(name) + "&startTime=" + day + "&endTime=2012-06-15")["list"].Single();
+            Assert.That((double)flow["flowAmount"] + "," + (double)flow["minFlowAmount"], Is.EqualTo("744,13"));
+
+            WorkflowData.Execute("insert into CIV_DMA2_AREA_STOCKLEAKAGE_INDEX(AreaId,IndexName,ABLimit,BCLimit) values(@p0,'单位管长夜间净流量',5,10)", area);
+            Dma2("DmaOper/UpdateSTOCKLEAKAGEWithDay?day=" + day);
+            Assert.That((double)Get("EvaluationOper/GetStockLeakageList?areaName=" + Uri.EscapeDataString(name) + "&startTime=" + day + "&endTime=" + day)["list"].Single()["netflowAmount"], Is.EqualTo(6.5));
+            Assert.That(Get("GetAlarmFormsInfo?areaID=" + area + "&dateFrom=" + day + "&dateTo=" + day + " 23:59:59")["getMe"].Select(a => (string)a["alarmType"]), Is.EqualTo(new[] { "单位管长夜间净流量" }));
+
+            Assert.That((string)Get("DmaOper/UpdateDayHIS?startTime=" + day + "&endTime=" + day + "&isAll=false")["statusCode"], Is.EqualTo("0000"));
+            Assert.That((string)Get("DmaOper/InsertDayHIS?day=x")["errMsg"], Is.EqualTo("日期无效"));
+            Assert.That((string)Get("DmaOper/UpdateDayHIS?startTime=x&endTime=&isAll=true")["errMsg"], Is.EqualTo("日期无效"));
+        }
+
+        /// <summary>
+        /// The home page's and evaluation's figures of an area handed on to 019: its leaks by day, last month's loss share in
+        /// 017's own monthly model, the supply and sale of a month and the leakage of a span; a start that is no date refused.
+        /// </summary>
+        [Test]
+        public void DmaHomeAndEvaluationFiguresReadTheAreasLeaksAndBalances()
+        {
+            string name = Unique("TL首页区");
+            int area = DmaArea(name);
+            string pos = ",x," + name + ",";
+            WorkflowData.Execute("insert into 检漏_明漏事件表(降低漏失量,坐标位置,确认点地址,检漏公司,上报时间,DMA分区) values(2.5,'1,2',N'甲路',N'检漏队','2048-02-03 10:00:00',@p0),(1.5,'3,4',N'乙路',N'检漏队','2048-02-04 10:00:00',@p0)", pos);
+            Assert.That(Get("HomeOper/GetLDAndLSL?areaName=" + Uri.EscapeDataString(name) + "&startTime=2048-02-03&endTime=2048-02-04")["list"].Select(d => (int)d["ldCount"] + ":" + (double)d["lsl"]),
+                Is.EqualTo(new[] { "1:2.5", "1:1.5" }));
+
+            string lastMonth = DateTime.Now.AddMonths(-1).ToString("yyyy-MM");
+            Dma2("SaveDMA2Balance", "{\"dmaid\":\"" + area + "\",\"month\":\"" + lastMonth + "\",\"allSupportWater\":200,\"meteringBillingWater\":150}");
+            Dma2("SaveDMA2Balance", "{\"dmaid\":\"" + area + "\",\"month\":\"2048-02\",\"allSupportWater\":1000,\"meteringBillingWater\":600,\"unMeteringBillingWater\":100}");
+            Assert.That((double)Get("HomeOper/GetMonthlyAverageLeakagList?areaName=" + Uri.EscapeDataString(name) + "&onlyOneMonth=1")["list"][DateTime.Now.AddMonths(-1).Month - 1]["thisSum"], Is.EqualTo(25));
+            JToken month = Get("EvaluationOper/GetWaterSupplyAndSaleList?areaName=" + Uri.EscapeDataString(name) + "&startTime=2048-02-01&endTime=2048-02-01")["list"].Single();
+            Assert.That((double)month["supplyVolume"] + "," + (double)month["salesVolume"], Is.EqualTo("1000,700"));
+            JToken leak = Get("HomeOper/GetLeakageList?startTime=2048-02-01&endTime=2048-03-01&areaName=&isDMA=&onlyHasSon=")["list"].Single(l => (string)l["name"] == name);
+            Assert.That((double)leak["sum"] + "," + (double)leak["quantitySum"], Is.EqualTo("1000,700"));
+            Assert.That((string)Get("HomeOper/GetLeakageList?startTime=x&endTime=&areaName=&isDMA=&onlyHasSon=")["errMsg"], Is.Not.Empty);
+        }
+
+        /// <summary>The meters' places from the meter layer's features whose 备注 holds the customer's number (045's job); a layer the GIS database lacks refused.</summary>
+        [Test]
+        public void UpdateUserXYByWaterNoPlacesTheMetersAtTheLayersFeatures()
+        {
+            int fcls = new Random().Next(1700000, 1800000);
+            string layer = Unique("TL水表"), meter = Unique("TLU");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (@p0, @p1)", fcls, layer);
+            WorkflowData.Execute("CREATE TABLE MA" + fcls + " (OID int, 备注 nvarchar(50), 横坐标 float, 纵坐标 float)");
+            WorkflowData.Execute("INSERT INTO MA" + fcls + " VALUES (1, @p0, 512345.5, 3456789.25)", meter);
+            WorkflowData.Execute("INSERT INTO WaterMeterInfo (OID, 用户号, 用户名) VALUES (@p0, @p1, N'赵甲')", fcls, meter);
+            Assert.That(Site.Get(Service + "UpdateUserXYByWaterNo?layerName=" + Uri.EscapeDataString(layer)), Is.EqualTo("\"\""));
+            Assert.That(WorkflowData.Scalar("SELECT X FROM WaterMeterInfo WHERE 用户号 = @p0", meter) + "," + WorkflowData.Scalar("SELECT Y FROM WaterMeterInfo WHERE 用户号 = @p0", meter), Is.EqualTo("512345.5,3456789.25"));
+            string missing = Unique("TL无层");
+            Assert.That(Site.Get(Service + "UpdateUserXYByWaterNo?layerName=" + Uri.EscapeDataString(missing)), Is.EqualTo("\"获取" + missing + "对应的gis数据库表失败，请联系gis系统管理员！\""));
+        }
 }
 }
