@@ -629,5 +629,39 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM CIV_LEAK_TASK WHERE AreaID IN (9093, 9094)");
             }
         }
+
+        [Test]
+        public void AnAreasPipeLengthAndSegmentsAreTakenFromTheMapAndAnUnknownLayerIsRefused()
+        {
+            // The area holds the pipe P1 (50,50 to 350,50) of the map MapServerName names (mapdrawing, published as an old map
+            // service), not P2 (at y 350); the pipes' lengths are their 管长.
+            Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST) VALUES (N'C009管段区', '{\"rings\":[[[0,0],[400,0],[400,100],[0,100],[0,0]]]}', 1)");
+            object area = Scalar("SELECT ID FROM CIV_PATROL_AREA WHERE NAME = N'C009管段区'");
+            Execute("INSERT INTO CIV_LEAK_TASK (AreaID, CheckState, IsExist) VALUES (@p0, N'已派发', 1)", area);
+            try
+            {
+                PatrolStandardRestTests.OnTheMap(() =>
+                {
+                    string doc = System.IO.Path.Combine(GisMaps.Folder, "mapdrawing.json");
+                    JObject map = JObject.Parse(System.IO.File.ReadAllText(doc));
+                    JToken pipes = map["layers"].Single(l => (string)l["name"] == "管线");
+                    ((JArray)pipes["fields"]).Add(new JObject { ["name"] = "管长", ["type"] = "civFieldTypeDouble" });
+                    foreach (JToken pipe in pipes["features"]) pipe["attributes"]["管长"] = 300.5;
+                    System.IO.File.WriteAllText(doc, map.ToString());
+                    Assert.That((string)Get("Patrol/UpdateAreaPipeInfo?layerName=" + Uri.EscapeDataString("管线") + "&curDay="), Is.Empty);
+                    Assert.That(Convert.ToDouble(Scalar("SELECT PipeLen FROM CIV_PATROL_AREA WHERE ID = @p0", area)), Is.EqualTo(300.0));
+                    Assert.That(Convert.ToDouble(Scalar("SELECT TotalLenth FROM CIV_LEAK_TASK WHERE AreaID = @p0", area)), Is.EqualTo(300.0));
+                    Assert.That(Scalar("SELECT FieldValue + ' ' + Geom + ' ' + Position FROM CIV_PATROL_AREA_LINE WHERE AreaId = @p0 AND PipeLen = 300.5", area), Is.EqualTo("P1 50.000,50.000|350.000,50.000 350.000,50.000"));
+                    Assert.That(Scalar("SELECT COUNT(*) FROM CIV_PATROL_AREA_LINE WHERE AreaId = @p0", area), Is.EqualTo(1));
+                    Assert.That((string)Get("Patrol/UpdateAreaPipeInfo?layerName=C009无此层&curDay="), Is.EqualTo("图层名或地图服务名错误"));
+                });
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_PATROL_AREA_LINE WHERE AreaId = @p0", area);
+                Execute("DELETE FROM CIV_LEAK_TASK WHERE AreaID = @p0", area);
+                Execute("DELETE FROM CIV_PATROL_AREA WHERE ID = @p0", area);
+            }
+        }
     }
 }

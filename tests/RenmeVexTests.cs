@@ -799,5 +799,45 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM 工单台账模型配置表 WHERE 台账名称 = N'普查台账'");
             }
         }
+
+        [Test]
+        public void AHydrantsLatestFeedbackInThePeriodIsWrittenIntoTheMapAndALayerWithoutAFeedbackTableIsRefused()
+        {
+            // The map MapServerName names (mapdrawing) published as an old map service; its layer 消火栓 is the configured hydrant
+            // layer, whose feedback table (工单设备反馈配置表) the test makes.
+            WorkflowData.Execute("IF OBJECT_ID('RV041消火栓反馈表') IS NULL CREATE TABLE RV041消火栓反馈表 (ID int IDENTITY(1,1) PRIMARY KEY, GIS编号 nvarchar(50), GIS图层 nvarchar(50), 反馈时间 datetime, 消防栓性质 nvarchar(50), 压力值 nvarchar(20))");
+            WorkflowData.Execute("DELETE FROM RV041消火栓反馈表");
+            WorkflowData.Execute("INSERT INTO RV041消火栓反馈表 (GIS编号, GIS图层, 反馈时间, 消防栓性质, 压力值) VALUES ('H1', N'消火栓', '2037-05-01 08:00:00', N'封闭式小区', '0.1'), " +
+                "('H1', N'消火栓', '2037-05-01 09:00:00', N'市政消防', '0.3'), ('H2', N'消火栓', '2037-05-03 09:00:00', N'市政消防', '0.5')");
+            WorkflowData.Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 = N'消火栓'");
+            WorkflowData.Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 反馈表名, GIS图层) VALUES (N'消火栓', 'RV041消火栓反馈表', N'消火栓')");
+            bool madeRoot = Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置' AND PARENTID = -1")) == 0;
+            if (madeRoot) WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410150, N'通用配置', '', -1)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410151, N'消防栓图层配置', N'消火栓', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置' AND PARENTID = -1))");
+            try
+            {
+                PatrolStandardRestTests.OnTheMap(() =>
+                {
+                    string doc = Path.Combine(GisMaps.Folder, "mapdrawing.json");
+                    JObject map = JObject.Parse(File.ReadAllText(doc));
+                    foreach (string field in new[] { "点类型", "管网工作压" })
+                        ((JArray)map["layers"].Single(l => (string)l["name"] == "消火栓")["fields"]).Add(new JObject { ["name"] = field, ["type"] = "civFieldTypeString" });
+                    File.WriteAllText(doc, map.ToString());
+                    JToken done = Call("GET", "SyncHydrantsFeedBack?startTime=" + Q("2037-05-01 00:00:00") + "&endTime=" + Q("2037-05-01 23:59:59") + "&isAll=false");
+                    Assert.That((string)done["statusCode"], Is.EqualTo("0000"), (string)done["errMsg"]);
+                    JToken[] hydrants = JObject.Parse(GisMaps.Read("mapdrawing"))["layers"].Single(l => (string)l["name"] == "消火栓")["features"].ToArray();
+                    Assert.That(hydrants.Select(f => (string)f["attributes"]["点类型"] + "/" + (string)f["attributes"]["管网工作压"]), Is.EqualTo(new[] { "市政/0.3", "/" }));
+                    WorkflowData.Execute("UPDATE SYSDATADICTIONARY SET NODEVALUE = N'RV041无此层' WHERE NODEID = 410151");
+                    JToken refused = Call("GET", "SyncHydrantsFeedBack?startTime=&endTime=&isAll=true");
+                    Assert.That((string)refused["statusCode"] + (string)refused["errMsg"], Does.StartWith("0001获取消防栓反馈表失败"));
+                });
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (410150, 410151)");
+                WorkflowData.Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 = N'消火栓'");
+                WorkflowData.Execute("DELETE FROM RV041消火栓反馈表");
+            }
+        }
     }
 }

@@ -3,7 +3,10 @@
 // (from 1) and nRcdNum) that the condition selects and that lie in the area (nGeomType 1 rectangle,
 // 2 circle, 4 polygon, 8 a point with the radius dRad; the whole layer for none). The reply is the
 // number of features selected, '#', and the page's rows of their ids, geometry type and, when
-// bSpaceFlg is 1, coordinates (xyPoints), then the layer's fields.
+// bSpaceFlg is 1, coordinates (xyPoints), then the layer's fields. GVP_QueryOper.SingleLayerQuery (181's key points from the
+// map, 009's area segments): the features of the layer strLayerName that strCon selects in the area (nGeomType), each with its
+// OID, the fields of strCustomField that the layer holds (all for none) and its coordinates (xyPoints, "x,y,x,y"); the
+// reply is the layer's kind (1 points, 2 lines, 3 areas), '#', their number, '#' and the rows.
 using System.Xml.Linq;
 
 namespace GisServerStandIn;
@@ -13,6 +16,7 @@ static class AttQueryOper
     public static void Register(Dictionary<string, Func<Request, string>> operations)
     {
         operations["GVP_QueryOper.AttQuery"] = AttQuery;
+        operations["GVP_QueryOper.SingleLayerQuery"] = SingleLayerQuery;
     }
 
     static string AttQuery(Request request)
@@ -42,6 +46,21 @@ static class AttQueryOper
                 return values;
             });
             return selected.Count + "#" + Xml.Rows("AttQuery", "Record", rows);
+        });
+    }
+
+    static string SingleLayerQuery(Request request)
+    {
+        return MapDocument.Use(request, false, map =>
+        {
+            Layer layer = map.LayerByName(request.Str("strLayerName"));
+            string[] asked = (request.Str("strCustomField") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            var fields = (asked.Length == 0 ? layer.fields.Select(f => f.name) : asked.Where(layer.Known)).Where(f => f != "OID").Distinct().ToList();
+            List<Feature> selected = layer.Select(request.Str("strCon"), request.Region("nGeomType")).ToList();
+            var rows = selected.Select(f => new[] { Xml.V("OID", f.OID) }.Concat(fields.Select(n => Xml.V(n, f.Value(n) ?? "")))
+                .Append(Xml.V("xyPoints", string.Join(",", (f.geometry?.Parts() ?? new List<Pt[]>()).SelectMany(p => p).Select(c => Xml.Text(c.X) + "," + Xml.Text(c.Y))))));
+            string kind = layer.geometryType == "line" ? "2" : layer.geometryType == "polygon" ? "3" : "1";
+            return kind + "#" + selected.Count + "#" + Xml.Rows("SingleLayerQuery", "Record", rows);
         });
     }
 }

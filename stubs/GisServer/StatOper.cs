@@ -8,7 +8,9 @@
 // features of the query layer that meet its strCondition in the area, its MAX, MIN, AVG, SUM and SINGLE (its values, '|' between).
 // GVP_QueryOper.EquipmentCollect and DevCollect (a layer, or the layers of strCollectLayers, in the
 // area): a row a layer, its name (图层名称, and as 统计内容, the column that 258's and 039's callers read) and 统计结果:
-// the lines' length, the other features' count.
+// the lines' length, the other features' count. GVP_QueryOper.SingleDevCollect (009's area pipe length through 258's map plug):
+// the same for the layer nLayerID's features that meet strCon in the area (nGeomType; 8 a point with the radius dRad), one row of
+// the layer's name and the result.
 // GVP_StatOper.StatNet: for each network of strNetName (the layers whose document names it as their
 // "net"), over their features that meet strCon in the area (nGeomType), each field of strStatFld that
 // its line layers have with the lines' length a value and each that its other layers have with their
@@ -33,6 +35,7 @@ static class StatOper
         operations["GVP_StatOper.GetStatFieldInfo"] = GetStatFieldInfo;
         operations["GVP_QueryOper.EquipmentCollect"] = r => Collect(r, new[] { r.Long("nLayerID") });
         operations["GVP_QueryOper.DevCollect"] = r => Collect(r, Xml.ParseIds(r.Str("strCollectLayers")));
+        operations["GVP_QueryOper.SingleDevCollect"] = r => Collect(r, new[] { r.Long("nLayerID") }, true);
         operations["GVP_StatOper.StatNet"] = StatNet;
         operations["GVP_SelveZaGasOper.StatAnly"] = StatAnly;
     }
@@ -183,16 +186,20 @@ static class StatOper
         });
     }
 
-    static string Collect(Request request, IEnumerable<long> layerIds)
+    /// <summary>A row a layer; SingleDevCollect's (single) without 统计内容, as its callers read the result second.</summary>
+    static string Collect(Request request, IEnumerable<long> layerIds, bool single = false)
     {
         return MapDocument.Use(request, false, map =>
         {
-            Region region = request.Region("nGeomType");
+            Region region = single && request.Int("nGeomType") == 8
+                ? new Region(new Pt(Xml.Number(request.Element("center")?.Element("x")?.Value), Xml.Number(request.Element("center")?.Element("y")?.Value)), request.Double("dRad"))
+                : request.Region("nGeomType");
             var rows = layerIds.Select(id => map.LayerById(id)).Select(layer =>
             {
-                List<Feature> features = layer.Select(null, region).ToList();
+                List<Feature> features = layer.Select(single ? request.Str("strCon") : null, region).ToList();
                 double result = layer.geometryType == "line"
                     ? features.Sum(f => f.geometry.Parts().Sum(p => p.Zip(p.Skip(1), (a, b) => a.To(b)).Sum())) : features.Count;
+                if (single) return new[] { Xml.V("图层名称", layer.name), Xml.V("统计结果", Math.Round(result, 3)) };
                 return new[] { Xml.V("图层名称", layer.name), Xml.V("统计内容", layer.name), Xml.V("统计结果", Math.Round(result, 3)) };
             }).ToList();
             return Xml.Rows("CollectResult", "Row", rows);
