@@ -16,6 +16,8 @@ namespace CityInterface.Tests
             WorkflowData.EnsureFlow();
             WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (SELECT 活动ID FROM FLOWNODE WHERE 流程ID = @p0)", flowId);
             WorkflowData.Execute("DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p0; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flowId);
+            // Every test flow numbers its cases from 1 under 'CF': a case whose steps a test took away but whose FLOW_CASEINFO row it left would take a new case's number.
+            WorkflowData.Execute("DELETE FROM FLOW_CASEINFO WHERE 案件编号 LIKE 'CF%' AND NOT EXISTS (SELECT 1 FROM LANDFLOWGLOB g WHERE g.案件编号 = FLOW_CASEINFO.案件编号)");
             WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'CF', N'测试', 0, 1, @p2)",
                 flowId, name, DateTime.Now.Year);
             for (int i = 0; i < nodes.Length; i++)
