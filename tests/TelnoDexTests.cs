@@ -575,6 +575,43 @@ namespace CityInterface.Tests
             Assert.That(Text(none, "ResultMessage"), Does.Contain("EX3001"));
         }
 
+        [Test]
+        public void TheDoneBoxListsACaseOfAnEventTableThatHadNoDeletedFlag()
+        {
+            // The event type's own table lacks 是否删除: the done box's query gives the table that column before it reads it.
+            const string name = "TD已办事件", table = "TD_已办事件表";
+            string eventCode = "TD-DB-" + Guid.NewGuid().ToString("N").Substring(0, 8), caseNo = "TD-DBC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 地址 nvarchar(200))");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限) VALUES (@p0, N'TD维修', @p1, N'地址', N',业务系统')", name, table);
+                WorkflowData.Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", name);
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 上报人名称, 上报时间) VALUES (@p0, @p1, N'已办结', N'测试甲', @p2)", eventCode, name, DateTime.Now);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, @p2, N'测试流程', @p3, 1)", eventCode, caseNo, name, DateTime.Now);
+                int step = Convert.ToInt32(WorkflowData.Scalar("SELECT COALESCE(MAX(ID0), 0) + 1 FROM LANDFLOWGLOB"));
+                WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 历史标志, 现状标志, 已办事件) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, 1, 0, N'受理')",
+                    step, caseNo, WorkflowData.FlowId, WorkflowData.StartActivity, WorkflowData.UserA, DateTime.Now);
+
+                string box = "GetStardEventDoneBox?userID=" + WorkflowData.UserA + "&pageSize=10&pageIndex=1&direction=desc&sysType=&eventType=" + Q(name) +
+                    "&businessType=&flowName=&flowNodeName=&eventState=&eventInfo=&dateFrom=&dateTo=&sortFields=";
+                JObject done = Get(box + "ID0");
+                Assert.That((string)done["say"]["statusCode"], Is.EqualTo("0000"), done.ToString());
+                Assert.That(done["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["EventCode"] + "/" + (string)c["ActiveName"]), Is.EqualTo(new[] { caseNo + "/" + eventCode + "/受理" }));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(是否删除) FROM " + table), Is.EqualTo(0), "the column is there, empty");
+
+                Assert.That((string)Get(box + Q("TD无此列"))["say"]["statusCode"], Is.EqualTo("1004"), "a sort on a column the box does not hold");
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE IF EXISTS " + table);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo);
+            }
+        }
+
         static IEnumerable<XmlNode> Tips(XmlDocument doc)
         {
             return doc.DocumentElement.ChildNodes.Cast<XmlNode>().Single(n => n.LocalName == "DataList").ChildNodes.Cast<XmlNode>();
