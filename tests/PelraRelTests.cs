@@ -898,5 +898,50 @@ namespace CityInterface.Tests
 
             Assert.That(Status(Get("FilesNOCreate?table=" + Q("无序列表" + Run) + "&caseNo=" + caseNo + "&sortKey=&order=")), Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void HangupStatisticsCountEachUserNumberOfTheSplitBindingsOncePerOperator()
+        {
+            string man = "挂接人" + Run;
+            Execute("INSERT INTO BindUserLog (操作人名称, 操作时间, 挂接用户号) VALUES (@p0, '2031-03-01 10:00:00', @p1), (@p0, '2031-03-02 10:00:00', @p2), (@p0, '2031-05-01 10:00:00', @p3)",
+                man, "H1" + Run + ",H2" + Run + ",H3" + Run, "H1" + Run, "H4" + Run);
+            XElement row = Items(Get("StatisticManage/GetHangupHistoryStatistic?year=2031&month=&dateFrom=&dateTo=&huangUpinfo=")).Single(e => Field(e, "挂接人") == man);
+            Assert.That(new[] { Field(row, "挂接量"), Field(row, "挂接量3"), Field(row, "挂接量5"), Field(row, "挂接量4") }, Is.EqualTo(new[] { "4", "3", "1", "0" }));
+
+            string detail = "StatisticManage/GetHangupHistoryDetailist?pageSize=10&pageIndex=1&direction=asc&person=" + Q(man) + "&year=&month=&dateFrom=2031-01-01&dateTo=2031-12-31&huangUpinfo=&sortFields=";
+            Assert.That(Items(Get(detail + Q("挂接用户号"))).Select(e => Field(e, "挂接用户号") + "@" + Field(e, "操作时间")),
+                Is.EqualTo(new[] { "H1" + Run + "@2031-03-02 10:00:00", "H2" + Run + "@2031-03-01 10:00:00", "H3" + Run + "@2031-03-01 10:00:00", "H4" + Run + "@2031-05-01 10:00:00" }));
+            // A sort that is not one of the result's columns, or a user number no binding holds, is refused.
+            Assert.That(Status(Get(detail + Q("操作人名称;--"))), Is.EqualTo("1004"));
+            Assert.That(Status(Get("StatisticManage/GetHangupHistoryStatistic?year=2031&month=&dateFrom=&dateTo=&huangUpinfo=" + Q("无" + Run))), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void RevenueDatabaseGivesOldUsersAndTakesTheCasesMeters()
+        {
+            // The revenue database (营业数据库IP, pinged first) is the stand-in on this machine.
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17099, N'营业数据库IP', '127.0.0.1', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODEID = 17099)");
+            string caseNo = Install("PR营业" + Run, "装表"), file = random.Next(200000000, 900000000).ToString();
+            Execute("INSERT INTO YHDA (bh, hm, dz, dh1, Mpn1) VALUES (@p0, N'老户', N'旧路1号', '0411-1', '139')", file);
+            Execute("INSERT INTO SBDA (bbh) VALUES (@p0)", file);
+            XElement old = Items(Get("ProjectManage/GetPrjOldUserInfo?fileCode=" + file + "&caseCode=" + caseNo)).Single();
+            Assert.That(new[] { Field(old, "UserName"), Field(old, "Addr"), Field(old, "Tel"), Field(old, "Phone") }, Is.EqualTo(new[] { "老户", "旧路1号", "0411-1", "139" }));
+
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称, 用户地址, 安装水表口径, 装表日期, 表身号, 用户移动电话, 线路编号, 抄表册号, 分区, CID) " +
+                    "VALUES (@p0, @p1, N'新户', N'海景路二号楼三单元', 'DN20', '2026-02-03', 'BS9', '138', 'XL1', 'CB1', 'FQ1', 'C1')", caseNo, file);
+            // A file number the case already holds is no old user.
+            Assert.That(Status(Get("ProjectManage/GetPrjOldUserInfo?fileCode=" + file + "&caseCode=" + caseNo)), Is.EqualTo("1001"));
+            Assert.That(Status(Get("UserMeterDataSync?caseNo=" + caseNo + "&fileCode=" + file + "&userName=" + Q("新户"))), Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT Mpn1 + '|' + fDZBM FROM YHDA WHERE bh = @p0", file), Is.EqualTo("138|XL1"));
+            Assert.That(Scalar("SELECT bsh + '|' + bj + '|' + bw + '|' + cbch + '|' + fn_FQ FROM SBDA WHERE bbh = @p0", file), Is.EqualTo("BS9|20|海景路二号楼三单元|CB1|FQ1"));
+            Assert.That(Scalar("SELECT COUNT(*) FROM hwda WHERE yhbh = @p0 AND yhid = (SELECT yhid FROM YHDA WHERE bh = @p0)", file), Is.EqualTo(1));
+            // The repair syncs again the case's synced meters; the place stands once.
+            Execute("UPDATE 户表报装用户水表表 SET 抄表册号 = 'CB2' WHERE 工单编号 = @p0", caseNo);
+            Assert.That(Status(Get("UserMeterDataSyncRepair?caseNo=" + caseNo + "&dateFrom=&dateTo=")), Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT cbch FROM SBDA WHERE bbh = @p0", file) + "|" + Scalar("SELECT COUNT(*) FROM hwda WHERE yhbh = @p0", file), Is.EqualTo("CB2|1"));
+            // A file number the case does not hold has nothing to sync.
+            Assert.That(Status(Get("UserMeterDataSync?caseNo=" + caseNo + "&fileCode=9" + file + "&userName=")), Is.EqualTo("4001"));
+        }
     }
 }

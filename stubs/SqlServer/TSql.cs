@@ -991,7 +991,12 @@ static class TSql
         for (int i = toks.FindIndex(t => t.Is("apply")); i > 0; i = toks.FindIndex(i + 1, t => t.Is("apply")))
         {
             int cross = toks.FindLastIndex(i - 1, t => t.Type != T.Space);
-            if (!toks[cross].Is("cross") || !(Next(toks, i + 1) is int open) || !toks[open].IsOp("(")) continue;
+            if (!toks[cross].Is("cross") || !(Next(toks, i + 1) is int open)) continue;
+            if (!toks[open].IsOp("("))
+            {
+                toks = XmlNodesDirect(toks, cross, open);
+                continue;
+            }
             int close = Close(toks, open);
             var inner = toks.GetRange(open + 1, close - open - 1).Where(t => t.Type != T.Space).ToList();
             int from = inner.FindIndex(t => t.Is("from")), nodes = inner.FindIndex(t => t.Is("nodes"));
@@ -1022,6 +1027,30 @@ static class TSql
             toks = r;
         }
         return toks;
+    }
+
+    /// <summary>CROSS APPLY x.col.nodes('path') [AS] b(n) (170's bound user numbers split the same way) becomes
+    /// CROSS JOIN json_each(tsql_xml_nodes(x.col, 'path')) AS b, each b.n.value('.', type) in the statement being b.value.</summary>
+    static List<Tok> XmlNodesDirect(List<Tok> toks, int cross, int start)
+    {
+        int nodes = toks.FindIndex(start, t => t.Is("nodes")), dot = nodes < 0 ? -1 : toks.FindLastIndex(nodes - 1, t => t.Type != T.Space);
+        if (nodes < 0 || !toks[dot].IsOp(".") || !(Next(toks, nodes + 1) is int open) || !toks[open].IsOp("(")) throw new NotSupportedException("CROSS APPLY " + Join(toks.Skip(cross).ToList()));
+        int close = Close(toks, open), al = Next(toks, close + 1) ?? -1;
+        if (al >= 0 && toks[al].Is("as")) al = Next(toks, al + 1) ?? -1;
+        if (al < 0 || toks[al].Type != T.Word || !(Next(toks, al + 1) is int p) || !toks[p].IsOp("(") || !(Next(toks, p + 1) is int n) || !(Next(toks, n + 1) is int end) || !toks[end].IsOp(")"))
+            throw new NotSupportedException("CROSS APPLY " + Join(toks.Skip(cross).ToList()));
+        string alias = toks[al].Text, col = toks[n].Name;
+        var r = toks.Take(cross).Concat(Tokenize("CROSS JOIN json_each(tsql_xml_nodes(")).Concat(toks.GetRange(start, dot - start))
+            .Concat(Tokenize(", ")).Concat(toks.GetRange(open + 1, close - open - 1)).Concat(Tokenize(")) AS " + alias)).Concat(toks.Skip(end + 1)).ToList();
+        // b.n.value(...) is the node's text.
+        for (int k = 0; k < r.Count; k++)
+            if (r[k].Is(alias) && Next(r, k + 1) is int d1 && r[d1].IsOp(".") && Next(r, d1 + 1) is int c && r[c].Is(col) && Next(r, c + 1) is int d2 && r[d2].IsOp(".")
+                && Next(r, d2 + 1) is int v && r[v].Is("value") && Next(r, v + 1) is int o && r[o].IsOp("("))
+            {
+                r.RemoveRange(c, Close(r, o) - c + 1);
+                r.Insert(c, W("value"));
+            }
+        return r;
     }
 
     /// <summary>INSERT INTO t (cols) (SELECT ...) becomes INSERT INTO t (cols) SELECT ...</summary>
