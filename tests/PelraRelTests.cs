@@ -943,5 +943,44 @@ namespace CityInterface.Tests
             // A file number the case does not hold has nothing to sync.
             Assert.That(Status(Get("UserMeterDataSync?caseNo=" + caseNo + "&fileCode=9" + file + "&userName=")), Is.EqualTo("4001"));
         }
+
+        [Test]
+        public void UserEvaluationsOfTheInstallationsAreCountedByMonthAndListed()
+        {
+            string who = "评价人" + Run;
+            string[] cases = { Install("PR评价1" + Run, "受理"), Install("PR评价2" + Run, "受理"), Install("PR评价3" + Run, "受理"), Install("PR评价4" + Run, "受理") };
+            object[][] rows = { new object[] { "2031-03-05 10:00:00", "满意", "2031-03-05 11:00:00" }, new object[] { "2031-03-25 10:00:00", "不满意", "2031-03-25 11:00:00" },
+                                new object[] { "2031-04-01 10:00:00", null, "2031-04-01 11:00:00" }, new object[] { "2031-04-02 10:00:00", "满意", null } };
+            for (int i = 0; i < cases.Length; i++)
+                Execute("UPDATE 户表报装申请 SET 申报人姓名 = @p1, 上报时间 = @p2, 用户评价 = @p3, 短信发送时间 = @p4, 联系人电话号码 = '138' WHERE 工单编号 = @p0", cases[i], who, rows[i][0], rows[i][1], rows[i][2]);
+            string report = "ProjectManage/GetUserOptionReport?timeType=" + Q("工单发起时间") + "&projectType=&businessType=&queryInfo=" + Q(who);
+            // A year runs from the 22nd of the December before; a day after the 21st counts in the next month; unsent ones are not counted.
+            List<XElement> months = Items(Get(report + "&dateTo=&dateFrom=&swTime=2031&flag="));
+            Assert.That(months.Count, Is.EqualTo(13));
+            Assert.That(new[] { Field(months[2], "满意条数"), Field(months[3], "不满意条数"), Field(months[3], "未超时未评价条数"), Field(months[3], "月份合计条数") }, Is.EqualTo(new[] { "1", "1", "1", "2" }));
+            Assert.That(new[] { Field(months[12], "年度合计条数"), Field(months[12], "已评价年度合计条数"), Field(months[12], "日期") }, Is.EqualTo(new[] { "3", "2", "2030-12-22 至 2031-12-22" }));
+            XElement period = Items(Get(report + "&dateTo=2031-03-31&dateFrom=2031-03-01&swTime=&flag=" + Q("自定义日期"))).Single();
+            Assert.That(new[] { Field(period, "满意年度合计条数"), Field(period, "不满意年度合计条数"), Field(period, "年度合计条数") }, Is.EqualTo(new[] { "1", "1", "2" }));
+            Assert.That(Status(Get(report + "无&dateTo=&dateFrom=&swTime=2031&flag=")), Is.EqualTo("0001"));
+
+            string detail = "ProjectManage/ShowEventDetail?tableName=" + Q("户表报装申请") + "&typeOne=&typeTwo=&dateTo=2031-12-31&dateFrom=2031-01-01&queryInfo=" + Q(who) + "&timeType=";
+            XElement one = Items(Get(detail + Q("工单发起时间") + "&assessType=" + Q("满意"))).Single();
+            Assert.That(one.Elements().Take(5).Select(e => e.Value), Is.EqualTo(new[] { cases[0], who, "138", "", "满意" }));
+            Assert.That(Items(Get(detail + Q("工单发起时间") + "&assessType=" + Q("已评价合计"))).Count, Is.EqualTo(2));
+            // A time that is none of the three gives no column to compare.
+            Assert.That(Status(Get(detail + Q("其他时间") + "&assessType=")), Is.EqualTo("-0001"));
+        }
+
+        [Test]
+        public void RepairSystemListsItsEventTablesAndStations()
+        {
+            Dictionary(86300, "维修系统事件表配置", new[] { "爆管事件表", "爆管" }, new[] { "阀门问题事件表", "阀门" });
+            Execute("DELETE FROM FLOW_GROUPS WHERE 名称 LIKE @p0", "站点_PR%");
+            Execute("INSERT INTO FLOW_GROUPS (名称, VISIBLE) VALUES (@p0, N'业务系统'), (@p1, N'其他'), (@p2, N'业务系统')", "站点_PR" + Run, "站点_PR隐" + Run, "PR站" + Run);
+            Assert.That(Items(Get("ProjectManage/GetRepairSystemProjectType")).Select(e => e.Value), Is.EqualTo(new[] { "爆管事件表,爆管", "阀门问题事件表,阀门" }));
+            List<string> stations = Items(Get("ProjectManage/GetRepairSystemStationList")).Select(e => e.Value).ToList();
+            Assert.That(stations, Does.Contain("站点_PR" + Run));
+            Assert.That(stations, Has.None.EqualTo("站点_PR隐" + Run).And.None.EqualTo("PR站" + Run));
+        }
     }
 }
