@@ -982,5 +982,27 @@ namespace CityInterface.Tests
             Assert.That(stations, Does.Contain("站点_PR" + Run));
             Assert.That(stations, Has.None.EqualTo("站点_PR隐" + Run).And.None.EqualTo("PR站" + Run));
         }
+
+        [Test]
+        public void MeterInstallationStatisticsCountAndListTheMetersOfThePeriod()
+        {
+            string man = "装表人" + Run, caseNo = Install("PR装表统计" + Run, "装表"), f1 = "S1" + Run, f2 = "S2" + Run;
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称, 装表负责人, 装表状态, 装表日期, 装表通知提交时间, 安装水表口径) VALUES " +
+                    "(@p0, @p1, N'甲', @p3, N'已安装', '2032-03-10', '2032-03-09 10:00:00', 'DN20'), (@p0, @p2, N'乙', @p3, N'未安装', NULL, '2032-03-09 11:00:00', 'DN25')", caseNo, f1, f2, man);
+            string period = "&swTime=&dateFrom=2032-03-01&dateTo=2032-03-31&flag=1";
+            List<XElement> counted = Items(Get("ProjectManage/GetInstallWaterMeterSPSS?" + period));
+            Assert.That(JArray.Parse(counted[0].Value).Single(r => (string)r["装表负责人"] == man)["安装水表数"].ToString() + "|" + counted[1].Value + "|" + counted[2].Value, Is.EqualTo("1|2032-03-01|2032-03-31"));
+            Assert.That(Status(Get("ProjectManage/GetInstallWaterMeterSPSS?swTime=2032&dateFrom=&dateTo=&flag=9")), Is.EqualTo("1004"));
+
+            // The tasks of a month of the statistics run from the 22nd of the month before: both meters' notices.
+            List<XElement> tasks = Items(Get("ProjectManage/GetinstallWaterMeterTaskSpss?swTime=2032-03&dateFrom=&dateTo=&flag=2"));
+            Assert.That(JArray.Parse(tasks[0].Value).Select(r => (string)r["档案编号"]).Where(f => f.EndsWith(Run)), Is.EquivalentTo(new[] { f1, f2 }));
+            Assert.That(tasks[1].Value + "|" + tasks[2].Value, Is.EqualTo("2032-02-22|2032-03-22"));
+
+            string complete = "ProjectManage/GetinstallWaterMeterCompleteSpss?bizType=&workTeam=&userWaterType=&sortKey=" + Q("档案编号") + "&order=1&timeType=" + Q("装表日期") + "&swMan=" + Q(man);
+            Assert.That(JArray.Parse(Items(Get(complete + period))[0].Value).Select(r => (string)r["档案编号"] + "|" + (string)r["装表人员"]), Is.EqualTo(new[] { f1 + "|" + man }));
+            // Nothing installed in the period gives no list.
+            Assert.That(Items(Get(complete + "&swTime=&dateFrom=2032-04-01&dateTo=2032-04-30&flag=1")), Is.Empty);
+        }
     }
 }
