@@ -1004,5 +1004,23 @@ namespace CityInterface.Tests
             // Nothing installed in the period gives no list.
             Assert.That(Items(Get(complete + "&swTime=&dateFrom=2032-04-01&dateTo=2032-04-30&flag=1")), Is.Empty);
         }
+
+        [Test]
+        public void ProfessionReportCountsTheApplicationsByTypeAndMonth()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17098, N'查询统计起始日', '22', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'查询统计起始日')");
+            string a = Install("PR业务1" + Run, "受理"), b = Install("PR业务2" + Run, "受理");
+            Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-03-05' WHERE 工单编号 = @p0", a);
+            Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-06-30', 申报业务类型 = N'扩表' WHERE 工单编号 = @p0", b);
+            // Month 3 runs from 02-22, a day after the 21st counts in the next month.
+            List<XElement> months = Items(Get("ProjectManage/GetProfessionReportInfo?year=2034&dateFrom=&dateTo=&category=0"));
+            Assert.That(months.Select(m => Field(m, "时间") + ":" + Field(m, "新装") + "/" + Field(m, "扩表") + "/" + Field(m, "新装合计") + "/" + Field(m, "合计")).Where(m => !m.EndsWith("0/0/0/0")),
+                Is.EqualTo(new[] { "3月:1/0/1/1", "7月:0/1/0/1", "合计:1/1/1/2" }));
+            XElement range = Items(Get("ProjectManage/GetProfessionReportInfo?year=&dateFrom=2034-03-01&dateTo=2034-03-31&category=0")).Single();
+            Assert.That(Field(range, "时间") + ":" + Field(range, "合计"), Is.EqualTo("2034-03-01--2034-03-31:1"));
+            // A year with a range is neither mode.
+            Assert.That(Status(Get("ProjectManage/GetProfessionReportInfo?year=2034&dateFrom=2034-03-01&dateTo=2034-03-31&category=0")), Is.EqualTo("1004"));
+        }
     }
 }
