@@ -1022,5 +1022,31 @@ namespace CityInterface.Tests
             // A year with a range is neither mode.
             Assert.That(Status(Get("ProjectManage/GetProfessionReportInfo?year=2034&dateFrom=2034-03-01&dateTo=2034-03-31&category=0")), Is.EqualTo("1004"));
         }
+
+        [Test]
+        public void UpdateUserWaterTableDataTakesTheSubmitTimeFromTheFinishedInstallStep()
+        {
+            const int flow = 95173, install = 9517302;
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 0, 'HB', N'测试', 0, 1, 2026)", flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型) VALUES (@p0, @p1, 2, N'安装水表', 0)", install, flow);
+            try
+            {
+                string done = Install("PR提交1" + Run, "安装水表"), open = Install("PR提交2" + Run, "安装水表");
+                Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 现状标志, 办结时间) VALUES (@p0, @p1, @p2, @p3, 0, '2026-05-06 07:08:09'), (@p4, @p5, @p2, @p3, 0, NULL)",
+                    random.Next(500000000, 600000000), done, flow, install, random.Next(600000000, 700000000), open);
+                Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称) VALUES (@p0, N'甲'), (@p0, N'乙'), (@p1, N'丙')", done, open);
+                Assert.That(Site.Get(Service + "UpdateUserWaterTableData"), Does.Not.Contain("</string>"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 装表提交时间 = '2026-05-06 07:08:09'", done), Is.EqualTo(2));
+                // A case whose install step is not finished keeps no submit time.
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 装表提交时间 IS NULL", open), Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+                Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            }
+        }
     }
 }
