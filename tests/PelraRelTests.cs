@@ -1048,5 +1048,28 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
             }
         }
+
+        [Test]
+        public void SaveUserDataInfoAddsAUserOfTheConfiguredFields()
+        {
+            string caseNo = Install("PR存户" + Run, "立户审核");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表' AND 字段名 IN (N'工单编号', N'用户名称')");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装用户水表表', N'工单编号', N'工单编号', N'用户', N'文本', N'文本框', 0, 1, 1), " +
+                    "(N'户表报装用户水表表', N'用户名称', N'用户名称', N'用户', N'文本', N'文本框', 0, 1, 2)");
+            try
+            {
+                var values = new JArray(new JObject { ["FieldName"] = "工单编号", ["FieldValue"] = caseNo }, new JObject { ["FieldName"] = "用户名称", ["FieldValue"] = "新存户" },
+                                        new JObject { ["FieldName"] = "档案编号", ["FieldValue"] = "未配置" });
+                XElement saved = Post("SaveUserDataInfo?tableName=" + Q("户表报装用户水表表"), new JObject { ["Values"] = values });
+                Assert.That(Status(saved), Is.EqualTo("0000"));
+                // Only the configured fields are written.
+                Assert.That(Scalar("SELECT 用户名称 + '|' + ISNULL(档案编号, '-') FROM 户表报装用户水表表 WHERE ID = @p0", Convert.ToInt32(Items(saved).Single().Value)), Is.EqualTo("新存户|-"));
+                Assert.That(Status(Post("SaveUserDataInfo?tableName=" + Q("户表报装用户水表表"), new JObject { ["Values"] = new JArray() })), Is.EqualTo("2001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表' AND 字段名 IN (N'工单编号', N'用户名称')");
+            }
+        }
     }
 }
