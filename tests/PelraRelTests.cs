@@ -1071,5 +1071,34 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表' AND 字段名 IN (N'工单编号', N'用户名称')");
             }
         }
+
+        [Test]
+        public void FlowTableInfoOfTheInstallationsLeavesTheBudgetOutAtTheMeterSteps()
+        {
+            string caseNo = Install("PR表单" + Run, "工程预算");
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 工程预算造价) VALUES (@p0, 1234)", caseNo);
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'工程预算', N'处理', N'户表报装预算表'), (N'户表报装流程', N'装表通知', N'处理', N'户表报装预算表')");
+            Execute("DELETE FROM 工单表配置表 WHERE 表名 = N'户表报装预算表'");
+            Execute("INSERT INTO 工单表配置表 (表名, 别名) VALUES (N'户表报装预算表', N'预算信息')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装预算表'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装预算表', N'工程预算造价', N'造价', N'预算', N'数值', N'文本框', 0, 1, 1)");
+            try
+            {
+                string info = "WorkFlow/GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("户表报装流程") + "&nodeName=";
+                XElement budget = Items(Get(info + Q("工程预算"))).Single();
+                Assert.That(Items(budget, "TableMetaData").Select(t => Field(t, "TableName") + ":" + Field(t, "FieldValue")), Is.EqualTo(new[] { "户表报装预算表:1234" }));
+                Assert.That(Items(Items(Get(info + Q("装表通知"))).Single(), "TableMetaData"), Is.Empty);
+                Assert.That(Items(Items(Get(info.Replace("WorkFlow/GetFlowTableInfo", "WorkFlow/CaseOverviewGetFlowTableInfo") + Q("工程预算"))).Single(), "TableMetaData"), Is.Empty);
+                // A step no table is configured for gives nothing to handle.
+                Assert.That(Status(Get(info + Q("无此节点"))), Is.EqualTo("4001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("DELETE FROM 工单表配置表 WHERE 表名 = N'户表报装预算表'");
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装预算表'");
+            }
+        }
     }
 }
