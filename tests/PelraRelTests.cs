@@ -1100,5 +1100,29 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装预算表'");
             }
         }
+
+        [Test]
+        public void ProjectApprovalInfoGivesTheBusinesssEventFlowAndEntryStep()
+        {
+            EnsureFlow();
+            string biz = "PR立项" + Run;
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否发起, 是否上报) VALUES (@p0, @p0, N'户表报装申请', 1, 0)", biz);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称, 流程权限) VALUES (@p0, N'测试流程', ',1,2,')", biz);
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程' AND 节点名称 = N'受理'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名, 字段集) VALUES (N'测试流程', N'受理', N'户表报装申请', ',工程名称,工程地址,')");
+            try
+            {
+                XElement reply = Get("GetProjectApprovalInfo?bizName=" + Q(biz));
+                XElement model = Items(reply).Single();
+                Assert.That(new[] { Status(reply), Field(model, "事件主表"), Field(model, "流程名称"), Field(model, "流程权限"), Field(model, "节点名称"), Field(model, "字段集"), Field(model, "是否发起") },
+                    Is.EqualTo(new[] { "0000", "户表报装申请", "测试流程", "1,2", "受理", "工程名称,工程地址", "1" }));
+                XElement refused = Get("GetProjectApprovalInfo?bizName=" + Q("无业务" + Run));
+                Assert.That(Status(refused) + "|" + Field(refused, "errMsg"), Is.EqualTo("1001|工单事件配置表配置错误"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程' AND 节点名称 = N'受理'");
+            }
+        }
     }
 }

@@ -286,7 +286,7 @@ namespace PelraRel
             string errMsg = "";
 
             ProjectApproval oper = new ProjectApproval();
-            ProjectApprovalModel result = oper.GetProjectApprovalInfo(bizName, out errMsg, out statusCode);
+            ProjectApprovalModel result = oper.GetProjectApprovalInfo(bizName, out statusCode, out errMsg);
 
             re.say.statusCode = statusCode;
             re.say.errMsg = errMsg;
