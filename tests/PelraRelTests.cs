@@ -1124,5 +1124,32 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程' AND 节点名称 = N'受理'");
             }
         }
+
+        [Test]
+        public void SyncEventInfoCopiesTheSharedFieldsToTheCasesTables()
+        {
+            string flow = "PR同步流程" + Run, caseNo = Install("PR同步" + Run, "受理");
+            Execute("INSERT INTO 户表报装资料录入 (工单编号, 工程名称) VALUES (@p0, N'旧名')", caseNo);
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 用水押金) VALUES (@p0, 1)", caseNo);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名) VALUES (@p0, N'受理', N'户表报装资料录入')", flow);
+            try
+            {
+                var values = new JArray(new JObject { ["FieldName"] = "工程名称", ["FieldValue"] = "新名'" + Run }, new JObject { ["FieldName"] = "用水押金", ["FieldValue"] = "500" },
+                                        new JObject { ["FieldName"] = "施工队", ["FieldValue"] = "不同步" });
+                var param = new JObject { ["caseInfo"] = new JObject { ["FlowName"] = flow, ["CaseNo"] = caseNo, ["EventCode"] = caseNo }, ["flowNodeMeta"] = new JObject { ["Values"] = values } };
+                XElement done = Post("ProjectManage/SyncEventInfo", param);
+                Assert.That(Field(done, "ResultCode"), Is.EqualTo("200"));
+                Assert.That(Scalar("SELECT 工程名称 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo) + "|" + Scalar("SELECT 用水押金 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("新名'" + Run + "|500"));
+                Assert.That(Scalar("SELECT 工程名称 FROM 户表报装资料录入 WHERE 工单编号 = @p0", caseNo) + "|" + Scalar("SELECT 用水押金 FROM 户表报装预算表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("新名'" + Run + "|500"));
+                // A flow with no tables configured has nothing to sync.
+                param["caseInfo"]["FlowName"] = "无表流程" + Run;
+                XElement refused = Post("ProjectManage/SyncEventInfo", param);
+                Assert.That(Field(refused, "ResultCode") + "|" + Field(refused, "ResultMessage"), Is.EqualTo("-200|同步事件主表失败"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", flow);
+            }
+        }
     }
 }
