@@ -1151,5 +1151,48 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", flow);
             }
         }
+
+        [Test]
+        public void DepositAndDoingBoxesListTheBusinesssCases()
+        {
+            EnsureFlow();
+            string type = "PR沉淀箱" + Run, eventName = "PR沉淀申请" + Run;
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, @p1, N'户表报装申请', N'工程名称', N',业务系统', 1)", eventName, type);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", eventName);
+            Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'测试流程', 'project.html')");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'测试流程', N'受理', N'处理'), (N'测试流程', N'审核', N'审核')");
+            try
+            {
+                string caseNo = "PRD-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+                string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                    "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>沉淀工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+                Assert.That(created, Is.EqualTo(caseNo));
+                Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
+                Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'沉淀工程', N'测试甲', @p2, 0)", caseNo, eventName, DateTime.Now);
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'测试流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+                int step = Convert.ToInt32(Scalar("SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+                Execute("INSERT INTO FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀意见, 沉淀状态) VALUES (@p0, @p1, @p2, '2031-06-01 09:00:00', N'等材料', 1)", random.Next(700000000, 800000000), step, UserA);
+
+                string deposit = "CaseManage/GetCaseDepositBoxWithPagingForBH?pageSize=10&pageIndex=1&direction=desc&station=&eventInfo=" + caseNo + "&dateFrom=&dateTo=&fileCode=&meterNo=&businessType=" + Q(type);
+                XElement item = Items(Get(deposit + "&sortFields=" + Q("上报时间") + "&projectState=&depositMan=" + Q("测试甲"))).Single();
+                Assert.That(new[] { Field(item, "CaseNo"), Field(item, "DepositMan"), Field(item, "DepositOpinion"), Field(item, "DepositState"), Field(item, "ActiveName"), Field(item, "Summary") },
+                    Is.EqualTo(new[] { caseNo, "测试甲", "等材料", "进行中", "受理", "沉淀工程" }));
+                Assert.That(Items(Get(deposit + "&sortFields=" + Q("上报时间") + "&projectState=" + Q("注销") + "&depositMan=")), Is.Empty);
+                Assert.That(Status(Get(deposit + "&sortFields=" + Q("上报时间;--") + "&projectState=&depositMan=")), Is.EqualTo("1004"));
+
+                string doing = "CaseBox/" + UserA + "/StardEventDoingBox?pageSize=10&pageIndex=1&direction=desc&sysType=&operType=&eventState=&flowName=&flowNodeName=&dateFrom=&dateTo=&isReaded=&isFav=&isOverTime=&eventInfo=" + caseNo + "&sortFields=&businessType=";
+                Assert.That(Items(Get(doing + Q(type))).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }));
+                Assert.That(Items(Get(doing.Replace("CaseBox/" + UserA, "CaseBox/" + UserB) + Q(type))), Is.Empty, "not at B's hands");
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            }
+        }
     }
 }
