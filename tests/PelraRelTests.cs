@@ -1152,26 +1152,41 @@ namespace CityInterface.Tests
             }
         }
 
-        [Test]
-        public void DepositAndDoingBoxesListTheBusinesssCases()
+        /// <summary>A case of 测试流程 at 受理 in A's hands, of an event of the business type given (its configuration made afresh).</summary>
+        private static string BoxCase(string type, string eventName)
         {
             EnsureFlow();
-            string type = "PR沉淀箱" + Run, eventName = "PR沉淀申请" + Run;
             Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, @p1, N'户表报装申请', N'工程名称', N',业务系统', 1)", eventName, type);
             Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", eventName);
             Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
             Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'测试流程', 'project.html')");
             Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
             Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'测试流程', N'受理', N'处理'), (N'测试流程', N'审核', N'审核')");
+            string caseNo = "PRD-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>箱中工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+            Assert.That(created, Is.EqualTo(caseNo));
+            Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
+            Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'沉淀工程', N'测试甲', @p2, 0)", caseNo, eventName, DateTime.Now);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'测试流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+            return caseNo;
+        }
+
+        private static void NoBoxCase(string eventName)
+        {
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
+            Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+            Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+        }
+
+        [Test]
+        public void DepositAndDoingBoxesListTheBusinesssCases()
+        {
+            string type = "PR沉淀箱" + Run, eventName = "PR沉淀申请" + Run;
             try
             {
-                string caseNo = "PRD-" + Guid.NewGuid().ToString("N").Substring(0, 10);
-                string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
-                    "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>沉淀工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
-                Assert.That(created, Is.EqualTo(caseNo));
-                Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
-                Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'沉淀工程', N'测试甲', @p2, 0)", caseNo, eventName, DateTime.Now);
-                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'测试流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+                string caseNo = BoxCase(type, eventName);
                 int step = Convert.ToInt32(Scalar("SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
                 Execute("INSERT INTO FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀意见, 沉淀状态) VALUES (@p0, @p1, @p2, '2031-06-01 09:00:00', N'等材料', 1)", random.Next(700000000, 800000000), step, UserA);
 
@@ -1188,10 +1203,26 @@ namespace CityInterface.Tests
             }
             finally
             {
-                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
-                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
-                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
-                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+                NoBoxCase(eventName);
+            }
+        }
+
+        [Test]
+        public void DepartmentBoxListsTheInstallationCasesHandledInThePeriod()
+        {
+            string eventName = "PR部门申请" + Run;
+            try
+            {
+                string caseNo = BoxCase("户表报装", eventName);
+                Execute("UPDATE LANDFLOWGLOB SET 承办时间 = '2031-07-01 10:00:00' WHERE 案件编号 = @p0", caseNo);
+                string box = "CaseManage/GetDepartDealCaseBoxWithPaging?pageSize=100&pageIndex=1&direction=desc&timeType=" + Q("承办时间") + "&date=&flowName=" + Q("测试流程") + "&flowNodeName=&flag=1&sortFields=";
+                Assert.That(Items(Get(box + Q("上报时间") + "&dateFrom=2031-06-30&dateTo=2031-07-02")).Select(e => Field(e, "CaseNo")), Does.Contain(caseNo));
+                Assert.That(Items(Get(box + Q("上报时间") + "&dateFrom=2031-07-02&dateTo=2031-07-03")).Select(e => Field(e, "CaseNo")), Does.Not.Contain(caseNo));
+                Assert.That(Status(Get(box + Q("上报时间;--") + "&dateFrom=2031-06-30&dateTo=2031-07-02")), Is.EqualTo("4001"));
+            }
+            finally
+            {
+                NoBoxCase(eventName);
             }
         }
     }
