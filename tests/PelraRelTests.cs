@@ -1225,5 +1225,25 @@ namespace CityInterface.Tests
                 NoBoxCase(eventName);
             }
         }
+
+        [Test]
+        public void HandoverTreeGivesTheNextStepsHandlers()
+        {
+            string eventName = "PR移交申请" + Run;
+            try
+            {
+                string caseNo = BoxCase("PR移交" + Run, eventName);
+                int step = Convert.ToInt32(Scalar("SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+                var caseInfo = new JObject { ["StepID"] = step, ["Direction"] = 1, ["Station"] = "", ["FlowName"] = "测试流程", ["NodeName"] = "受理", ["CaseNo"] = caseNo,
+                                             ["EventCode"] = caseNo, ["EventMainTable"] = "户表报装申请" };
+                string tree = Site.Post(Service + "WorkFlow/GetHandoverTree", caseInfo.ToString());
+                Assert.That(tree, Does.Contain("审核").And.Contain("测试乙"), tree);
+                Assert.That(tree, Does.Not.Contain("测试甲"), tree);
+            }
+            finally
+            {
+                NoBoxCase(eventName);
+            }
+        }
     }
 }
