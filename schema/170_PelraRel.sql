@@ -1296,12 +1296,12 @@ CREATE TABLE [巡检排气阀巡查记录表] (
     [更换配件] NVARCHAR(200) NULL
 );
 
--- The revenue database's user files (YHDA), meter files (SBDA) and meter places (bhhwc's hwda) that GetPrjOldUserInfo reads and
--- UserMeterDataSync writes (GalrenoConnectionString; its linked-server and database names name the stand-in's own tables).
+-- The revenue database's user files (YHDA), meter files (SBDA) and meter places (bhhwc's hwda) that GetPrjOldUserInfo and
+-- GetUserMaterProfessionInfo read and UserMeterDataSync writes (GalrenoConnectionString; its linked-server and database names name the stand-in's own tables).
 CREATE TABLE [YHDA] (
     [yhid] INT IDENTITY(1,1) PRIMARY KEY,
     [bh] NVARCHAR(50) NULL, [hm] NVARCHAR(100) NULL, [dz] NVARCHAR(200) NULL, [dh1] NVARCHAR(50) NULL, [Mpn2] NVARCHAR(50) NULL,
-    [sfzh] NVARCHAR(50) NULL, [khyh] NVARCHAR(50) NULL, [yhzh] NVARCHAR(50) NULL, [yhkhm] NVARCHAR(100) NULL,
+    [sfzh] NVARCHAR(50) NULL, [khyh] NVARCHAR(50) NULL, [yhzh] NVARCHAR(50) NULL, [yhkhm] NVARCHAR(100) NULL, [khrq] DATETIME NULL,
     [lxr] NVARCHAR(50) NULL, [yysh] NVARCHAR(50) NULL, [zhbh] NVARCHAR(50) NULL, [sffs] NVARCHAR(50) NULL, [gsmph] NVARCHAR(50) NULL, [ycwq] NVARCHAR(50) NULL,
     [sshy] NVARCHAR(50) NULL, [swdjh] NVARCHAR(50) NULL, [fDZBM] NVARCHAR(50) NULL, [fYHXZ] NVARCHAR(50) NULL, [fLH_YJSF] NVARCHAR(50) NULL, [fLH_YJCLF] NVARCHAR(50) NULL,
     [fTF_ZNJ] NVARCHAR(50) NULL, [fUpWSFBZ] NVARCHAR(50) NULL, [fNew_CardBH] NVARCHAR(50) NULL, [fNew_FLAG] NVARCHAR(50) NULL, [hth] NVARCHAR(50) NULL, [Mpn1] NVARCHAR(50) NULL,
@@ -1309,7 +1309,7 @@ CREATE TABLE [YHDA] (
 );
 CREATE TABLE [SBDA] (
     [sbid] INT IDENTITY(1,1) PRIMARY KEY,
-    [bbh] NVARCHAR(50) NULL,
+    [bbh] NVARCHAR(50) NULL, [yhid] INT NULL,
     [bsh] NVARCHAR(50) NULL, [bj] NVARCHAR(50) NULL, [zbrq] DATETIME NULL, [sbzt] NVARCHAR(50) NULL, [sbzs] NVARCHAR(50) NULL, [bw] NVARCHAR(50) NULL,
     [cbxx] NVARCHAR(50) NULL, [bk] NVARCHAR(50) NULL, [sfh] NVARCHAR(50) NULL, [slfh] NVARCHAR(50) NULL, [qfh] NVARCHAR(50) NULL, [sbbh] NVARCHAR(50) NULL,
     [sbcj] NVARCHAR(50) NULL, [cbch] NVARCHAR(50) NULL, [syysl] NVARCHAR(50) NULL, [jlfs] NVARCHAR(50) NULL, [cblx] NVARCHAR(50) NULL, [sfzk] NVARCHAR(50) NULL,

@@ -919,9 +919,7 @@ namespace CityInterface.Tests
         [Test]
         public void RevenueDatabaseGivesOldUsersAndTakesTheCasesMeters()
         {
-            // The revenue database (营业数据库IP, pinged first) is the stand-in on this machine.
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17099, N'营业数据库IP', '127.0.0.1', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODEID = 17099)");
+            RevenueDatabase();
             string caseNo = Install("PR营业" + Run, "装表"), file = random.Next(200000000, 900000000).ToString();
             Execute("INSERT INTO YHDA (bh, hm, dz, dh1, Mpn1) VALUES (@p0, N'老户', N'旧路1号', '0411-1', '139')", file);
             Execute("INSERT INTO SBDA (bbh) VALUES (@p0)", file);
@@ -1008,8 +1006,7 @@ namespace CityInterface.Tests
         [Test]
         public void ProfessionReportCountsTheApplicationsByTypeAndMonth()
         {
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
-            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17098, N'查询统计起始日', '22', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'查询统计起始日')");
+            StartDay();
             string a = Install("PR业务1" + Run, "受理"), b = Install("PR业务2" + Run, "受理");
             Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-03-05' WHERE 工单编号 = @p0", a);
             Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-06-30', 申报业务类型 = N'扩表' WHERE 工单编号 = @p0", b);
@@ -1244,6 +1241,45 @@ namespace CityInterface.Tests
             {
                 NoBoxCase(eventName);
             }
+        }
+
+        /// <summary>The revenue database (营业数据库IP, pinged first; its linked-server names dropped) is the stand-in on this machine.</summary>
+        private static void RevenueDatabase()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17099, N'营业数据库IP', '127.0.0.1', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODEID = 17099)");
+        }
+
+        /// <summary>The statistics' start day (查询统计起始日) set to 22, the day the code takes when it is not set.</summary>
+        private static void StartDay()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17098, N'查询统计起始日', '22', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'查询统计起始日')");
+        }
+
+        [Test]
+        public void ProfessionStatisticsCountTheMetersAndTheRevenueUsersByCaliber()
+        {
+            RevenueDatabase();
+            StartDay();
+            string who = "营业户" + Run;
+            for (int i = 0; i < 3; i++)
+            {
+                Execute("INSERT INTO YHDA (bh, hm, khrq) VALUES (@p0, @p1, '2035-03-05')", random.Next(200000000, 900000000).ToString(), who);
+                Execute("INSERT INTO SBDA (yhid, bj) VALUES ((SELECT MAX(yhid) FROM YHDA), @p0)", i == 0 ? "15" : "20");
+            }
+            string users = "ProjectManage/GetUserMaterProfessionInfo?year=&month=&dateFrom=2035-03-01&dateTo=2035-03-31&eventInfo=";
+            Assert.That(Items(Get(users + Q(who))).Select(e => Field(e, "时间") + ":" + Field(e, "水表口径") + ":" + Field(e, "用户户数")).ToList(), Is.EqualTo(new[] { "1:15:1", "2:20:2", "合计::3" }));
+            Assert.That(Status(Get(users + Q("无" + who))), Is.EqualTo("1004"));
+
+            string team = "PR施工队" + Run, a = Install("PR口径1" + Run, "装表"), b = Install("PR口径2" + Run, "装表", "散户");
+            Execute("UPDATE 户表报装申请 SET 施工队 = @p0 WHERE 工单编号 IN (@p1, @p2)", team, a, b);
+            Execute("UPDATE 户表报装申请 SET 申报业务类型 = N'扩表' WHERE 工单编号 = @p0", b);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 安装水表口径, 装表日期) VALUES (@p0, 'DN20', '2035-03-05'), (@p0, 'DN100', '2035-03-06'), (@p1, 'DN20', '2035-03-07')", a, b);
+            string meters = "ProjectManage/GetNewUserProfessionInfo?year=&month=&dateFrom=2035-03-01&dateTo=2035-03-31&timeInfo=" + Q("装表日期") + "&corpInfo=";
+            Assert.That(Items(Get(meters + Q(team))).Select(e => Field(e, "水表口径") + ":" + Field(e, "新装") + "/" + Field(e, "扩缩表合计") + "/" + Field(e, "合计")).ToList(),
+                Is.EqualTo(new[] { "DN20:1/1/2", "DN100:1/0/1", ":2/1/3" }));
+            Assert.That(Status(Get(meters + Q("无" + team))), Is.EqualTo("1004"));
         }
     }
 }
