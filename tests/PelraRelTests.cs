@@ -1281,5 +1281,22 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { "DN20:1/1/2", "DN100:1/0/1", ":2/1/3" }));
             Assert.That(Status(Get(meters + Q("无" + team))), Is.EqualTo("1004"));
         }
+
+        [Test]
+        public void EngineeringStatisticsCountTheSurveysAndSumTheBudgetsByMonth()
+        {
+            string unit = Install("PR勘察1" + Run, "勘察设计"), single = Install("PR勘察2" + Run, "勘察设计", "散户");
+            Execute("INSERT INTO 户表报装勘察设计表 (工单编号, 勘察时间) VALUES (@p0, '2036-04-05 10:00:00'), (@p1, '2036-04-25 10:00:00')", unit, single);
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 工程预算造价, 用水押金) VALUES (@p0, 1000, 200), (@p1, 500, 0)", unit, single);
+            // In the year a survey after the 21st counts in the next month; the last row holds the totals.
+            List<XElement> months = Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=2036&dateFrom=&dateTo=&flag="));
+            Func<XElement, string> counts = m => string.Join("/", new[] { "单位户勘察", "散户勘察", "工程预算造价", "用水押金" }.Select(f => m.Elements().Single(e => e.Name.LocalName == f).Value));
+            Assert.That(new[] { months.Count.ToString(), counts(months[3]), counts(months[4]), Field(months[12], "单位户勘察合计") + "/" + Field(months[12], "工程预算造价合计") },
+                Is.EqualTo(new[] { "13", "1/0/1000/200", "0/1/500/0", "1/1500" }));
+            XElement period = Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=&dateFrom=2036-04-01&dateTo=2036-04-30&flag=" + Q("自定义日期"))).Single();
+            Assert.That(new[] { "单位户勘察合计", "散户勘察合计", "工程预算造价合计", "用水押金合计" }.Select(f => Field(period, f)), Is.EqualTo(new[] { "1", "1", "1500", "200" }));
+            // A period that reads as no dates gives no statistics.
+            Assert.That(Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=&dateFrom=x&dateTo=y&flag=" + Q("自定义日期"))), Is.Empty);
+        }
     }
 }
