@@ -1298,5 +1298,22 @@ namespace CityInterface.Tests
             // A period that reads as no dates gives no statistics.
             Assert.That(Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=&dateFrom=x&dateTo=y&flag=" + Q("自定义日期"))), Is.Empty);
         }
+
+        [Test]
+        public void ProjectAccountStatisticsCountTheConstructionReportsByMonthAndNature()
+        {
+            string unit = Install("PR核算1" + Run, "施工"), single = Install("PR核算2" + Run, "施工", "散户");
+            Execute("INSERT INTO 户表报装施工过程表 (工单编号, 上报时间) VALUES (@p0, '2037-05-03 10:00:00'), (@p0, '2037-05-04 10:00:00'), (@p1, '2037-05-24 10:00:00')", unit, single);
+            string account = "ProjectManage/GetProjectAccountSPSS?bizName=" + Q("工程施工");
+            // Reports and work orders of each month (a day after the 21st counts in the next) and of the year.
+            List<XElement> months = Items(Get(account + "&swTime=2037&dateFrom=&dateTo=&flag="));
+            Func<XElement, string> counts = m => string.Join("/", new[] { "单位户上报条数", "单位户上报工单数", "散户上报条数", "散户上报工单数" }.Select(f => Field(m, f)));
+            Assert.That(new[] { months.Count.ToString(), counts(months[4]), counts(months[5]), Field(months[12], "上报数合计_年度合计") + "/" + Field(months[12], "工单数合计_年度合计") },
+                Is.EqualTo(new[] { "13", "2/1/0/0", "0/0/1/1", "3/2" }));
+            XElement period = Items(Get(account + "&swTime=&dateFrom=2037-05-01&dateTo=2037-05-20&flag=" + Q("自定义日期"))).Single();
+            Assert.That(Field(period, "单位户上报条数_年度合计") + "/" + Field(period, "散户上报条数_年度合计"), Is.EqualTo("2/0"));
+            // A business with no report table gives nothing.
+            Assert.That(Items(Get("ProjectManage/GetProjectAccountSPSS?bizName=" + Q("其他") + "&swTime=2037&dateFrom=&dateTo=&flag=")), Is.Empty);
+        }
     }
 }
