@@ -134,3 +134,32 @@ CREATE TABLE 普查台账表 (
     -- the survey statistics' details (GetPCStatisticsDetailInfo) select and show a facility's layer
     GIS图层 nvarchar(50)
 );
+
+-- The DMA platform's areas and their daily evaluations (DmaInterfaceOper: SynDailyDmaEvalInfo merges the platform's answer
+-- into them, GetDmaEvalInfo and QueryDmaAnalysisData read them); each indicator is the area's status (0 offline, 1-3).
+CREATE TABLE AH_DMA_INFO (
+    ID varchar(50) PRIMARY KEY,
+    Name nvarchar(100),
+    QX float,
+    QY float,
+    X float,
+    Y float,
+    House int,
+    MnfAvgRate int,
+    FlowPerPipe int,
+    FlowPerService int,
+    ILI int,
+    NewLeakage int
+);
+CREATE TABLE AH_DMA_EVAL_HIS (
+    DmaID varchar(50),
+    EvalDate datetime,
+    Mnf float,
+    DaySum float,
+    AvgPress float,
+    MnfAvgRate int,
+    FlowPerPipe int,
+    FlowPerService int,
+    ILI int,
+    NewLeakage int
+);

@@ -39,3 +39,8 @@ ALTER TABLE 普查问题上报事件表 ADD 工作内容 nvarchar(500) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 设备选择 nvarchar(200) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 设施编号 nvarchar(50) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 设施口径 nvarchar(50) NULL;
+-- A survey problem's repair remark, whether its result is told to the district, and the other problems reported with it
+-- (041's CaseManageOper.FaultByDept, PcExportEventBoxInfo).
+ALTER TABLE 普查问题上报事件表 ADD 维修备注 nvarchar(500) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 处理结果通知区所 nvarchar(10) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 其他问题上报 nvarchar(500) NULL;

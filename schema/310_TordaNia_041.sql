@@ -38,3 +38,8 @@ ALTER TABLE 附属设施事件表 ADD 设施口径 nvarchar(50) NULL;
 ALTER TABLE 附属设施事件表 ADD 事件状态 nvarchar(20) NULL;
 ALTER TABLE 附属设施事件表 ADD 更新时间 datetime NULL;
 ALTER TABLE 附属设施事件表 ADD 更新状态 nvarchar(50) NULL;
+-- The repair system's orders that 041's survey fault ledger and export (CaseManageOper.FaultByDept, PcExportEventBoxInfo) join
+-- through its linked server (the stand-in's own tables): an order's fault cause, facility number and calibre.
+ALTER TABLE 附属设施工单表 ADD 故障原因 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 设施编号 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 设施口径 nvarchar(50) NULL;

@@ -839,5 +839,121 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM RV041消火栓反馈表");
             }
         }
+
+        [Test]
+        public void SurveyFaultsAreListedByDepartmentAndExportedFromTheEventBoxWithTheirRepairOrdersAndABadSortOrAnUnknownBusinessIsRefused()
+        {
+            // The repair system's orders (its linked server's 附属设施工单表, 附属设施事件表, 工单流程状态表) stand in this database.
+            string key = Guid.NewGuid().ToString("N").Substring(0, 6);
+            string caseNo = "RVPC-" + key, code = "RVPE-" + key, dept = "RV041所" + key, man = "RV041普查员" + key, biz = "RV041普查" + key, table = "RV041普查事件" + key, flow = "RV041普查流程" + key;
+            int user = 4142000 + new Random().Next(900), flowId = user + 1000, node = user * 10 + 1;
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, 状态) VALUES (@p0, @p1, @p2, N'正常')", user, man, "rvp" + key);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) VALUES (@p0, @p1, 1, @p1, 1)", user, dept);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", user);
+            WorkflowData.Execute("INSERT INTO 普查问题上报事件表 (事件编号, 附属设施工单编号, GIS编号, 事件地址, 事件类型, 事件内容, 处理结果, 回复人, 回复时间, 维修备注, 上报人名称, 事件状态, 处理结果通知区所, 是否删除, 其他问题上报) " +
+                "VALUES (@p0, @p1, @p0 + '.1', N'长江路2号', N'阀门', N'井盖破损', N'已修复', N'检查员', '2031-02-02 10:00:00', N'换盖', @p2, N'已处理', N'是', 0, N'无'), (@p0, @p1, @p0 + '.2', '', N'阀门', '', '', '', NULL, '', @p2, N'已处理', N'否', 0, '')", code, caseNo, man);
+            WorkflowData.Execute("INSERT INTO 附属设施工单表 (工单编号, 故障原因, 设施口径, 设施编号) VALUES (@p0, N'井盖缺失', 'DN300', 'F-1')", caseNo);
+            WorkflowData.Execute("INSERT INTO 附属设施事件表 (工单编号, 上报时间) VALUES (@p0, '2031-02-01 09:00:00')", caseNo);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (工单编号, 是否结束, 结束时间) VALUES (@p0, 1, '2031-02-02 10:00:00')", caseNo);
+            object area = WorkflowData.Scalar("INSERT INTO CIV_PATROL_AREA (NAME) VALUES (N'RV041路'); SELECT SCOPE_IDENTITY()");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK (Code, AreaID) VALUES (@p0, @p1); INSERT INTO 工单事件工单关联表 (任务编号, 事件编号) VALUES (@p0, @p2)", "RVPT-" + key, area, code);
+            // The event box of the test's own business: an event of its own table whose flow starts at a node some post may start.
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 地址 nvarchar(200), " +
+                "上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 varchar(100), 是否删除 int, 是否置顶 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 上报时间, 是否删除) VALUES (@p0, @p1, N'已处理', '2031-02-01 08:00:00', 0)", code, biz);
+                WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报, 是否发起) VALUES (@p0, @p0, @p1, N'地址', N',业务系统', 1, 0)", biz, table);
+                WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'case.html'); INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p1, @p0)", flow, biz);
+                WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, @p1, @p0, 5, 1, 'RP', N'测试', 0, 1, @p2)", flowId, flow, DateTime.Now.Year);
+                WorkflowData.Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'上报', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1); INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, @p2)", node, flowId, user);
+
+                JToken ledger = Call("GET", "PC/FaultByDept?dept=" + Q(dept) + "&type=&dateFrom=2031-02-01&dateTo=2031-02-03&pageSize=10&pageIndex=1&sortFields=" + Q("工单号") + "&direction=desc");
+                Assert.That((string)ledger["say"]["statusCode"], Is.EqualTo("0000"), ledger.ToString());
+                JToken fault = ledger["getMe"].Single();
+                Assert.That(string.Join("/", new[] { "caseNo", "type1", "caliber", "equipNo", "caseStatus", "assignTime", "remark" }.Select(f => (string)fault[f])),
+                    Is.EqualTo(caseNo + "/井盖缺失/DN300/F-1/已完成/2031-02-01 09:00:00/换盖"));
+                Assert.That((string)Call("GET", "PC/FaultByDept?dept=" + Q(dept) + "&type=&dateFrom=&dateTo=&pageSize=10&pageIndex=1&sortFields=1&direction=desc")["say"]["statusCode"], Is.EqualTo("1001"));
+
+                Func<string, string> form = business => "sysType=" + Q("业务系统") + "&businessType=" + Q(business) + "&PcEventCodeList=" + code;
+                JToken export = JToken.Parse(Site.Post(Service + "EventManage/PcExportEventBoxInfo", form(biz), "application/x-www-form-urlencoded"));
+                Assert.That((string)export["say"]["errMsg"], Is.Empty);
+                Assert.That(export["getMe"].Select(f => (string)f["gisNo"] + ":" + (string)f["caseStatus"] + ":" + (string)f["roadName"] + ":" + (string)f["reportMan"]).OrderBy(f => f),
+                    Is.EqualTo(new[] { code + ".1:已完成:RV041路:" + man, code + ".2:已完成:RV041路:" + man }));
+                JToken unknown = JToken.Parse(Site.Post(Service + "EventManage/PcExportEventBoxInfo", form(biz + "无"), "application/x-www-form-urlencoded"));
+                Assert.That((string)unknown["say"]["errMsg"], Is.Not.Empty);
+                Assert.That(unknown["getMe"], Is.Empty);
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE " + table);
+                WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID = @p0; DELETE FROM FLOWNODE WHERE 流程ID = @p1; DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p1", node, flowId);
+                WorkflowData.Execute("DELETE FROM 工单事件流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 业务类型 = @p1", flow, biz);
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0; DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", user);
+            }
+        }
+
+        [Test]
+        public void TheRegionsAreTheMarkedFirstAndSecondLevelAreasAndTheLeakAreasThatStandAndARemovedLeakAreaIsLeftOut()
+        {
+            // The leak areas are read through the connection DB_JNWater (this database).
+            string ring = "{\"rings\":[[[0,0],[10,0],[10,10],[0,0]]]}";
+            object first = WorkflowData.Scalar("INSERT INTO WebMapMarkTBL (markName, geometry, geometryType) VALUES (N'一级分区_东区', @p0, 'civGeometryPolygon'); SELECT SCOPE_IDENTITY()", ring);
+            object second = WorkflowData.Scalar("INSERT INTO WebMapMarkTBL (markName, geometry, geometryType) VALUES (N'二级分区—第三分区', @p0, 'civGeometryPolygon'); SELECT SCOPE_IDENTITY()", ring);
+            object parent = WorkflowData.Scalar("INSERT INTO CIV_PATROL_AREA (NAME, ISEXIST) VALUES (N'第三分区', 1); SELECT SCOPE_IDENTITY()");
+            object leak = WorkflowData.Scalar("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST, ParentID) VALUES (N'RV041检漏区', @p0, 1, @p1); SELECT SCOPE_IDENTITY()", ring, parent);
+            object removed = WorkflowData.Scalar("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON, ISEXIST, ParentID) VALUES (N'RV041撤区', @p0, 0, @p1); SELECT SCOPE_IDENTITY()", ring, parent);
+            try
+            {
+                JToken regions = Call("GET", "GisManage/GetRegionData");
+                Assert.That((string)regions["say"]["statusCode"], Is.EqualTo("0000"), regions.ToString());
+                Func<int, JToken[]> level = i => regions["getMe"][i]["regionData"].ToArray();
+                Assert.That(level(0).Single(m => (string)m["id"] == first.ToString())["geometry"]["rings"], Is.Not.Empty);
+                Assert.That(level(1).Select(m => (string)m["id"]), Does.Contain(second.ToString()));
+                Assert.That((string)level(2).Single(m => (string)m["id"] == "leak_" + leak)["name"], Is.EqualTo("RV041检漏区"));
+                Assert.That(level(2).Select(m => (string)m["id"]), Does.Not.Contain("leak_" + removed));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WebMapMarkTBL WHERE id IN (@p0, @p1); DELETE FROM CIV_PATROL_AREA WHERE ID IN (@p2, @p3, @p4)", first, second, parent, leak, removed);
+            }
+        }
+
+        [Test]
+        public void TheDmaPlatformsAreasAndTheirEvaluationsAreTakenAndCountedAndAWrongAuthorisationCodeIsRefused()
+        {
+            // The DMA platform (the HTTP stand-in's route) at the data dictionary's DMA接口配置; its areas replace AH_DMA_INFO's.
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410160 AND 410162");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (410160, N'DMA接口配置', '', -1), " +
+                "(410161, N'地址', 'http://127.0.0.1:8120/openapi/getgeofq.php', 410160), (410162, N'授权码', 's041', 410160)");
+            Func<string, int[], JObject> area = (id, status) => new JObject { ["id"] = id, ["name"] = "分区" + id, ["qx"] = 117.0, ["qy"] = 31.8, ["house"] = 120,
+                ["mnf"] = 2.5, ["riqi"] = "2036-03-01", ["daysum"] = 300.0, ["avgpress"] = 0.3, ["bumen"] = "25", ["status"] = new JArray(status) };
+            JArray areas = new JArray(area("RVD1", new[] { 1, 2, 3, 0, 2 }), area("RVD2", new[] { 1, 1, 1, 1, 3 }));
+            try
+            {
+                using (new SmsGateway("http://127.0.0.1:8120/").DmaPlatform("s041", areas))
+                {
+                    JToken done = Call("GET", "SynDailyDmaEvalInfo");
+                    Assert.That((string)done["statusCode"], Is.EqualTo("0000"), (string)done["errMsg"]);
+                    JToken info = Call("GET", "GetDmaEvalInfo");
+                    JToken dma = info["dmaList"].Single(d => (string)d["id"] == "RVD1");
+                    Assert.That(new[] { "mnfAvgRate", "flowPerPipe", "flowPerService", "ili", "newLeakage", "house" }.Select(f => (int)dma[f]), Is.EqualTo(new[] { 1, 2, 3, 0, 2, 120 }));
+                    Assert.That(Math.Round((double)dma["x"]) + "/" + Math.Round((double)dma["y"]), Is.EqualTo("500000/3519675"));
+                    Assert.That(info["ili"].Select(s => (double)s["value"]), Is.EqualTo(new[] { 1.0, 1, 0, 0 }));
+                    Assert.That(info["newLeakage"].Select(s => (double)s["value"]), Is.EqualTo(new[] { 0.0, 0, 1, 1 }));
+                    JToken day = Call("GET", "QueryDmaAnalysisData?dmaid=RVD2&from=2036-03-01&to=2036-03-01").Single();
+                    Assert.That((string)day["date"] + "/" + (double)day["mnf"] + "/" + (double)day["daySum"], Is.EqualTo("2036-03-01/2.5/300"));
+                }
+                WorkflowData.Execute("UPDATE SYSDATADICTIONARY SET NODEVALUE = 'other' WHERE NODEID = 410162");
+                using (new SmsGateway("http://127.0.0.1:8120/").DmaPlatform("s041", new JArray()))
+                    Assert.That((string)Call("GET", "SynDailyDmaEvalInfo")["statusCode"], Is.EqualTo("-1002"));
+                Assert.That(Call("GET", "GetDmaEvalInfo")["dmaList"].Select(d => (string)d["id"]).OrderBy(d => d), Is.EqualTo(new[] { "RVD1", "RVD2" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID BETWEEN 410160 AND 410162");
+            }
+        }
     }
 }
