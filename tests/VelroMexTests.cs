@@ -255,5 +255,136 @@ namespace CityInterface.Tests
                 Assert.That((string)message["body"]["title"] + " " + message["message_url"], Does.StartWith("钉钉流程316-派单316 http://127.0.0.1/m316/DoingCaseDetail?uid=31641&").And.EndWith("&caseNo=" + caseNo));
             }
         }
+
+        private static void PlanMan(int id, string name, int department, int type)
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = @p0", department);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (@p0, @p1, @p2, @p3)", department, name + "部", "1-" + department, type);
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0; DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0", id);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, @p1)", id, name);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1)", id, department);
+        }
+
+        [Test]
+        public void APlansCaseOffersItsPatrolMenAndIsDispatchedToThemAndOneWithoutAPlanOrCycleIsRefused()
+        {
+            // The plan flow (code 1002): 计划分派 by the dispatcher's department, then 巡检反馈 by the patrol man's.
+            const int flow = 316150, dispatch = 31615001, feedback = 31615002;
+            WorkflowData.EnsureFlow();
+            PlanMan(316153, "调度员316", 316151, 1);
+            PlanMan(316154, "巡检员316", 316152, 1);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = 316154; INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (316154, 0, 1)");
+            WorkflowData.Execute("DELETE FROM FLOW_ROLE_PURVIEW WHERE 活动ID IN (@p0, @p1); DELETE FROM FLOWTEMPRLA WHERE 流程ID = @p2; DELETE FROM FLOWNODE WHERE 流程ID = @p2", dispatch, feedback, flow);
+            WorkflowData.Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0 OR 流程编码 = '1002'", flow);
+            WorkflowData.Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'巡检计划316', '1002', 5, 1, 'XJ', N'巡检', 0, 1, @p1)", flow, DateTime.Now.Year);
+            string node = "INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) "
+                + "VALUES (@p0, @p1, @p2, @p3, @p4, 1, 1, 2, 0, 0, 0, 0, 0, @p2, 1)";
+            WorkflowData.Execute(node, dispatch, flow, 1, "计划分派", 1);
+            WorkflowData.Execute(node, feedback, flow, 2, "巡检反馈", 0);
+            WorkflowData.Execute("INSERT INTO FLOWTEMPRLA (流程ID, 线ID, STNOD, ENDNOD, 规则ID, 分组, 退回标记) VALUES (@p0, 1, 1, 2, 0, 0, 0)", flow);
+            WorkflowData.Execute("INSERT INTO FLOW_ROLE_PURVIEW (活动ID, 机构ID) VALUES (@p0, 316151), (@p1, 316152)", dispatch, feedback);
+            WorkflowData.Execute("DELETE FROM PATROL_PLANTBL WHERE PLANNAME = N'计划316'; DELETE FROM PATROL_PLANAREA WHERE AREANAME = N'片区316'");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANAREA (AREANAME, PATROLMANID) VALUES (N'片区316', '316154')");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, ISEXIT, ISTEMP, AREAID) SELECT N'计划316', 1, 0, MAX(ID) FROM PATROL_PLANAREA WHERE AREANAME = N'片区316'");
+            string plan = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANTBL WHERE PLANNAME = N'计划316'").ToString();
+            WorkflowData.Execute("DELETE FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天316'; INSERT INTO PATROL_PLANCYCLE (PLANCYCLE, TIMELEN, TIMEUNIT, TIMES, ISEXIST) VALUES (N'每天316', 1, 'DAY', 1, 1)");
+            string cycle = WorkflowData.Scalar("SELECT ID FROM PATROL_PLANCYCLE WHERE PLANCYCLE = N'每天316'").ToString();
+            const string plans = "/VelroMex.Code.Common/PatrolPlanREST.svc/";
+
+            // The plan's patrol man (its area's) is offered, checked.
+            XElement made = Get(plans + "CreatePlanCase?userID=316153&planCaseName=" + Uri.EscapeDataString("计划316") + "&planid=" + plan + "&selectdefault=1");
+            Assert.That(Value(made, "ResultCode"), Is.EqualTo("200"), made.ToString());
+            string caseNo = Value(made, "ResultMessage");
+            XElement man = made.Descendants().Single(e => e.Name.LocalName == "text" && e.Value == "巡检员316").Parent;
+            Assert.That(Value(man, "ckecked"), Is.EqualTo("true"));
+
+            string dispatchPlan = plans + "DispatchPlan?userID=316153&trueName=" + Uri.EscapeDataString("调度员316") + "&caseno=" + caseNo + "&taskname=&planIds=" + plan
+                + "&chkPlan=" + Uri.EscapeDataString("计划316") + "&undertakemanid=316154&undertakeman=" + Uri.EscapeDataString("巡检员316")
+                + "&begintime=2032-08-06&endtime=2032-08-09&desc=x&count=1&weekend=0&cid=";
+            Assert.That(Value(Get(dispatchPlan), "ResultCode"), Is.EqualTo("-5001"));
+            XElement dispatched = Get(dispatchPlan + cycle);
+            Assert.That(Value(dispatched, "ResultCode"), Is.EqualTo("200"), dispatched.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT 活动名称 + '|' + CAST(承办人ID AS nvarchar(20)) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("巡检反馈|316154"));
+            Assert.That(WorkflowData.Scalar("SELECT PATROLMANNAME + '|' + PATROL_AGENCY + '|' + ASSIGNER FROM PATROL_PLANFLOW WHERE PLAN_ID = @p0 AND CASENO = @p1", plan, caseNo),
+                Is.EqualTo("巡检员316|巡检员316部|调度员316"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM PATROL_TASKUNIT u JOIN PATROL_PLANFLOW f ON f.ID = u.PLANFLOWID WHERE f.CASENO = @p0", caseNo).ToString(), Is.EqualTo("2"));
+
+            Assert.That(Value(Get(plans + "CreatePlanCase?userID=316153&planCaseName=x&planid=&selectdefault=1"), "ResultCode"), Is.EqualTo("-3001"));
+        }
+
+        [Test]
+        public void ConstructionSitesAreListedFollowedAndTheirPatrolsReadAndAMissingFollowIsRefused()
+        {
+            WorkflowData.Execute("DELETE FROM 日常巡检记录表 WHERE 工程ID IN (SELECT ID FROM 工程台账表 WHERE 工程编码 LIKE 'GC316%'); DELETE FROM 工程台账表 WHERE 工程编码 LIKE 'GC316%'");
+            WorkflowData.Execute("DELETE FROM FOCUS_PROJECT WHERE user_id = 'u316'");
+            WorkflowData.Execute("INSERT INTO 工程台账表 (工程编码, 工程名称, 工程状态, 坐标, 施工员) VALUES ('GC316A', N'工地316甲', N'在建工程', '10,10', N'施工员甲'), " +
+                "('GC316B', N'工地316乙', N'在建工程', '0,0', N'施工员乙'), ('GC316C', N'工地316丙', N'已完工', '', '')");
+            string a = WorkflowData.Scalar("SELECT ID FROM 工程台账表 WHERE 工程编码 = 'GC316A'").ToString(), b = WorkflowData.Scalar("SELECT ID FROM 工程台账表 WHERE 工程编码 = 'GC316B'").ToString();
+            WorkflowData.Execute("INSERT INTO 日常巡检记录表 (工程ID, 巡检时间, 巡检人, 现场描述) VALUES (@p0, @p1, N'巡检316', N'围挡完好')", a, DateTime.Now);
+            const string svc = "/VelroMex.Code.Common/SXConstructionPatrol.svc/";
+
+            Assert.That(Value(Get(svc + "updateFocusState?userId=u316&projectID=" + b + "&isFocus=1"), "ResultCode"), Is.EqualTo("200"));
+            // The followed first; by distance from (9,9) the nearest first; today's patrol marked.
+            string list = svc + "getConstructionsList?userId=u316&searchInfo=GC316&pageIndex=1&pageSize=10&projectState=" + Uri.EscapeDataString("在建工程") + "&sortType=";
+            XElement followed = Get(list);
+            Assert.That(Value(followed, "statusCode") + Value(followed, "totalRcdNum"), Is.EqualTo("2002"), followed.ToString());
+            var sites = followed.Descendants().Where(e => e.Name.LocalName == "Construction").ToList();
+            Assert.That(sites.Select(e => Value(e, "projectNo") + Value(e, "hasFocus") + Value(e, "isTodayFeedBack")), Is.EqualTo(new[] { "GC316Btruefalse", "GC316Afalsetrue" }));
+            XElement near = Get(list + Uri.EscapeDataString("距离") + "&position=9,9");
+            Assert.That(near.Descendants().Where(e => e.Name.LocalName == "projectNo").Select(e => e.Value), Is.EqualTo(new[] { "GC316A", "GC316B" }));
+
+            XElement patrols = Get(svc + "getFeedBackList?projectId=" + a);
+            Assert.That(Value(patrols, "ResultCode") + Value(patrols, "patrolMan") + Value(patrols, "patrolDescription"), Is.EqualTo("200巡检316围挡完好"));
+            Assert.That(Value(Get(svc + "getFeedBackList?projectId=" + b), "ResultMessage"), Is.EqualTo("暂无反馈记录"));
+            var names = Get(svc + "getAllProjectNameList").Descendants().Select(e => e.Value).ToList();
+            Assert.That(names, Does.Contain("工地316甲").And.Contain("工地316乙").And.Not.Contain("工地316丙"));
+
+            Assert.That(Value(Get(svc + "updateFocusState?userId=u316&projectID=" + b + "&isFocus=0"), "ResultMessage"), Is.EqualTo("已取消关注"));
+            Assert.That(Value(Get(svc + "updateFocusState?userId=u316&projectID=" + b + "&isFocus=0"), "ResultMessage"), Does.StartWith("取消关注失败"));
+            Assert.That(Value(Get(svc + "updateFocusState?userId=&projectID=" + b + "&isFocus=1"), "ResultMessage"), Is.EqualTo("参数缺失"));
+        }
+
+        [Test]
+        public void TheMaterialsSystemsSlipsAreReadAndBoundToAWorkOrderAndOneWithoutAnOrderIsRefused()
+        {
+            // The materials system's Oracle database (host|prefix|SID|user|password): the stand-in's CITYORA, under the owner NC316.
+            object common = WorkflowData.Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            if (common == null) WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31620, N'通用配置', '', -1)");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 31650");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31650, N'绍兴第三方材料_数据库连接字符串', '127.0.0.1|NC316.|CITYORA|city|city', @p0)", common ?? 31620);
+            OracleData.Execute("DELETE FROM VM_IC_MATERIAL_H WHERE CGENERALHID LIKE 'H316%'");
+            OracleData.Execute("DELETE FROM VM_IC_MATERIAL_B WHERE CGENERALHID LIKE 'H316%'");
+            OracleData.Execute("INSERT INTO VM_IC_MATERIAL_H (CGENERALHID, VBILLCODE, CBIZNAME, DBILLDATE) VALUES ('H316A', 'LL316A', '领料316', '2031-05-02 09:00:00')");
+            OracleData.Execute("INSERT INTO VM_IC_MATERIAL_H (CGENERALHID, VBILLCODE, CBIZNAME, DBILLDATE) VALUES ('H316B', 'LL316B', '领料316', '2031-05-04 09:00:00')");
+            foreach (var line in new[] { "1|M316|管件316|2", "2|M316|管件316|3", "3|V316|阀门316|1" })
+            {
+                string[] v = line.Split('|');
+                OracleData.Execute("INSERT INTO VM_IC_MATERIAL_B (CGENERALHID, CROWNO, CMATERIALOID, MATERIALNAME, NASSISTNUM, NSHOULDASSISTNUM) VALUES ('H316A', :p0, :p1, :p2, :p3, :p3)", v[0], v[1], v[2], int.Parse(v[3]));
+            }
+            WorkflowData.Execute("DELETE FROM 维修材料NC WHERE 工单编号 = 'GD316'; DELETE FROM 工单表字段配置表 WHERE 表名 = N'维修材料NC'");
+            foreach (string field in new[] { "VBILLCODE", "MATERIALNAME", "NASSISTNUM", "工单编号" })
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 类型, 形态, 显示顺序) VALUES (N'维修材料NC', @p0, @p0, N'文本', N'文本框', 1)", field);
+            const string svc = "/VelroMex.Code.Common/SXThirdPartMaterialREST.svc/";
+            string history = svc + "getMaterailHistory?caseNo=GD316&userName=" + Uri.EscapeDataString("领料316") + "&orderField=&direction=DESC";
+
+            XElement both = Get(history + "&dateFrom=2031-05-01&dateTo=2031-05-05&page=0&pageSize=0");
+            Assert.That(both.Descendants().Where(e => e.Name.LocalName == "vbillcode").Select(e => e.Value), Is.EqualTo(new[] { "LL316B", "LL316A" }), both.ToString());
+            Assert.That(Value(Get(history + "&dateFrom=2031-05-01&dateTo=2031-05-03&page=1&pageSize=10"), "vbillcode"), Is.EqualTo("LL316A"));
+            Assert.That(Value(Get(history + "&dateFrom=&dateTo=&page=2&pageSize=1"), "vbillcode"), Is.EqualTo("LL316A"));
+            XElement lines = Get(svc + "getMaterailInfos?cgeneralhid=H316A");
+            Assert.That(lines.Descendants().Where(e => e.Name.LocalName == "crowno").Select(e => e.Value), Is.EquivalentTo(new[] { "1", "2", "3" }));
+
+            // Bound: a row for each material of the slip, its lines' quantities summed; then listed as bound, and unbound.
+            XElement saved = Get(svc + "SXSavaTableDataData?caseNo=GD316&eventCode=&eventTableName=V316_无此表&vbillcodes=LL316A&unbindCodes=");
+            Assert.That(Value(saved, "ResultCode"), Is.EqualTo("200"), saved.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT MIN(MATERIALNAME + ':' + NASSISTNUM) + ',' + MAX(MATERIALNAME + ':' + NASSISTNUM) FROM 维修材料NC WHERE 工单编号 = 'GD316'"), Is.EqualTo("管件316:5,阀门316:1"));
+            Assert.That(Value(Get(history + "&dateFrom=&dateTo=&page=0&pageSize=0"), "ResultMessage"), Is.EqualTo("LL316A"));
+            Assert.That(Value(Get(svc + "SXSavaTableDataData?caseNo=GD316&eventCode=&eventTableName=&vbillcodes=&unbindCodes=LL316A"), "ResultMessage"), Does.Contain("解绑成功"));
+            Assert.That(Value(Get(history + "&dateFrom=&dateTo=&page=0&pageSize=0"), "ResultMessage"), Is.Empty);
+
+            Assert.That(Value(Get(svc + "getMaterailHistory?caseNo=&userName=&dateFrom=&dateTo=&page=0&pageSize=0&orderField=&direction="), "ResultMessage"), Is.EqualTo("CaseNo不能为空"));
+            Assert.That(Value(Get(svc + "getMaterailInfos?cgeneralhid="), "ResultCode"), Is.EqualTo("-101"));
+            Assert.That(Value(Get(svc + "SXSavaTableDataData?caseNo=GD316&eventCode=&eventTableName=&vbillcodes=&unbindCodes="), "ResultCode"), Is.EqualTo("-100"));
+        }
     }
 }

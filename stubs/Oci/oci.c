@@ -16,6 +16,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include "orasql.h"
 
 typedef int32_t sword;
@@ -204,9 +205,34 @@ sword OCIErrorGet(void *hndlp, unsigned recordno, char *sqlstate, int32_t *errco
     return OCI_SUCCESS;
 }
 
+/* The value of (KEY = value) in a TNS description, spaces trimmed; 0 when it has none. */
+static int tns_value(const char *d, const char *key, char *out, size_t n)
+{
+    size_t k = strlen(key);
+    for (const char *p = strchr(d, '('); p; p = strchr(p + 1, '(')) {
+        const char *q = p + 1;
+        while (*q == ' ') q++;
+        if (strncasecmp(q, key, k) != 0 || (q[k] != ' ' && q[k] != '=')) continue;
+        for (q += k; *q == ' ' || *q == '='; q++);
+        size_t len = strcspn(q, ")");
+        while (len && q[len - 1] == ' ') len--;
+        if (!len || len >= n) return 0;
+        memcpy(out, q, len);
+        out[len] = 0;
+        return 1;
+    }
+    return 0;
+}
+
 sword OCIServerAttach(Server *srvhp, void *errhp, const char *dblink, int32_t dblink_len, unsigned mode)
 {
-    char *err = NULL;
+    char *err = NULL, host[256], name[256], address[520];
+    /* a description (DESCRIPTION=(ADDRESS=(HOST=h)(PORT=p))(CONNECT_DATA=(SID=s))) is the address h/s (or its SERVICE_NAME) */
+    if (dblink && dblink[strspn(dblink, " ")] == '(' && tns_value(dblink, "HOST", host, sizeof host)
+        && (tns_value(dblink, "SID", name, sizeof name) || tns_value(dblink, "SERVICE_NAME", name, sizeof name))) {
+        snprintf(address, sizeof address, "%s/%s", host, name);
+        dblink = address;
+    }
     /* there is no tnsnames.ora here: an address host[:port]/name is resolved, an alias is not */
     if (!dblink || !strchr(dblink, '/'))
         return fail(errhp, 12154, "TNS:could not resolve the connect identifier specified (%s)", dblink ? dblink : "");

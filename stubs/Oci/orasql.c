@@ -471,8 +471,8 @@ static Tok *tokenize(const char *s, int *count)
             const char *e = strchr(p + 1, '"');
             p = e ? e + 1 : p + strlen(p);
             type = T_QID;
-        } else if (*p == ':' && idchar((unsigned char)p[1])) {
-            for (p++; idchar((unsigned char)*p); p++) {}
+        } else if (*p == ':' && idchar((unsigned char)p[1 + strspn(p + 1, " ")])) {   /* Oracle takes ": name" as :name too */
+            for (p += 1 + strspn(p + 1, " "); idchar((unsigned char)*p); p++) {}
             type = T_BIND;
         } else if (isdigit((unsigned char)*p) || (*p == '.' && isdigit((unsigned char)p[1]))) {
             while (isdigit((unsigned char)*p) || *p == '.') p++;
@@ -646,6 +646,9 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
             if (c->n == 2) puts_(&x, "NULL");              /* '' is NULL in Oracle */
             else if (c->s[0] == '\'') put(&x, c->s, c->n);
             else put(&x, c->s + 1, c->n - 1);
+        } else if (c->type == T_BIND && !idchar((unsigned char)c->s[1])) {
+            puts_(&x, ":");
+            put(&x, c->s + 1 + strspn(c->s + 1, " "), c->n - 1 - strspn(c->s + 1, " "));
         } else if (is(c, "(")) {
             if (depth < 63) depth++;
             fromList[depth] = limit[depth] = orderBy[depth] = 0;
@@ -706,6 +709,8 @@ static void translate_stmt(const Tok *t, int a, int b, Buf *o)
                 } else {
                     put(&x, c->s, c->n);
                 }
+            } else if (is(c, "ROWNUM")) {
+                puts_(&x, "CAST(row_number() OVER () AS NUMERIC)");   /* a row's number in a select list, compared as a number */
             } else if (is(c, "DATE") && q < b && t[q].type == T_STR) {
                 puts_(&x, "to_date(");
                 put(&x, t[q].s, t[q].n);
