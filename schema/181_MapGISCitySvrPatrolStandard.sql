@@ -83,7 +83,11 @@ CREATE TABLE CIV_PATROL_CHECK (
     Reason nvarchar(500),
     IsPass nvarchar(10),
     事件名称 nvarchar(50),
-    事件状态 nvarchar(20)
+    事件状态 nvarchar(20),
+    处理站点 nvarchar(500),
+    坐标位置 nvarchar(100),
+    更新时间 datetime,
+    更新状态 nvarchar(50)
 );
 
 CREATE TABLE CIV_PATROL_NOTE (

@@ -541,6 +541,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module {
                 flowInfoPostParam.caseInfo.EventMainTable = eventInfoPostParam.TableName;
                 flowInfoPostParam.caseInfo.Undertakeman = "";
                 flowInfoPostParam.caseInfo.IsCreate = 1;
+                flowInfoPostParam.caseInfo.Direction = 1;
                 flowInfoPostParam.caseInfo.Station = Station_Name;
 
                 int nInsertId = 0;
