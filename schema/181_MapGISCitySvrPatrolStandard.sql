@@ -124,3 +124,12 @@ CREATE TABLE CIV_PATROL_LOG (
     填报人员 nvarchar(50),
     上报日期 datetime
 );
+
+-- The pressure regulator stations' patrol records (the feedback table of the layer 调压站), as the regulators' feedback report reads them.
+CREATE TABLE 巡检调压站记录表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    GIS图层 nvarchar(50), GIS编号 nvarchar(50), GIS坐标 nvarchar(100), 反馈人 nvarchar(50), 反馈时间 datetime,
+    反馈类型 nvarchar(50), 箱体是否完好 nvarchar(10), 状态 nvarchar(50), 反馈距离 nvarchar(50), 反馈坐标 nvarchar(100), 调压器类型 nvarchar(50),
+    供气类型 nvarchar(50), 调压器设备是否锈蚀 nvarchar(10), 进口压力 nvarchar(50), 过滤器压力表 nvarchar(50), 过滤器排污时间 datetime, 出口压力 nvarchar(50),
+    主辅路切换时间 datetime, 大修时间 datetime, 备注 nvarchar(500)
+);
