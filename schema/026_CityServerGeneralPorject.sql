@@ -31,3 +31,11 @@ CREATE TABLE 表箱内阀门属性信息 (
     水表业务编码 varchar(50),
     阀门口径 varchar(50)
 );
+
+-- The geometry of a gathered point or line reported through the case manager (GisUpdateReport, its report_id the
+-- CIV_PATROL_ATT_REPORT row), which QueryGisUpdateData finds by position (STWithin a buffer of the point).
+CREATE TABLE CIV_PATROL_ATT_REPORT_GEOM (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    report_id int,
+    geom geometry
+);

@@ -163,5 +163,47 @@ namespace CityInterface.Tests
                 Assert.AreEqual("-0001|单据X026none不存在", Text(refused, "statusCode") + "|" + Text(refused, "errMsg"));
             }
         }
+
+        [Test]
+        public void EventsAreCountedByStationAndTypeAndAnUnknownStationFieldIsRefused()
+        {
+            string type = "GP026统计" + Guid.NewGuid().ToString("N").Substring(0, 6), a = type + "甲", b = type + "乙";
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表) VALUES (@p0, N'测试业务', 'CIV_PATROL_ATT_REPORT')", type);
+            foreach (var row in new[] { new[] { a + "," + b, "已结束", "2091-03-02" }, new[] { a, "待处理", "2091-03-03" }, new[] { a, "待处理", "2091-04-09" } })
+                WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (事件编号, 事件名称, 处理站点, 事件状态, 上报时间) VALUES (@p0, @p1, @p2, @p3, @p4)", Guid.NewGuid().ToString("N"), type, row[0], row[1], row[2]);
+            string query = "QDManage/GetEventCount?eventTypes=" + Q(type) + "&stations=" + Q(a + "," + b) + "&startTime=2091-03-01&endTime=2091-03-31&stationField=";
+
+            var counts = JObject.Parse(Site.Get(Service + query));
+            Assert.AreEqual("0000", (string)counts["say"]["statusCode"], counts.ToString());
+            CollectionAssert.AreEquivalent(new[] { a + "|" + type + "|2|1", b + "|" + type + "|1|1" },
+                counts["getMe"].Select(c => c["station"] + "|" + c["type"] + "|" + c["count"] + "|" + c["finishCount"]).ToArray());
+            Assert.AreEqual(3, (int)counts["totalRcdNum"]);
+            // Refused: a station field the event tables lack.
+            Assert.AreEqual("1002", (string)JObject.Parse(Site.Get(Service + query + "NoSuchField"))["say"]["statusCode"]);
+        }
+
+        [Test]
+        public void AReportedGisPointIsFoundNearItsPositionAndATakenBizNoIsRefused()
+        {
+            WorkflowData.EnsureUsers();
+            string name = "GP026上报" + Guid.NewGuid().ToString("N").Substring(0, 6), bizNo = "GPG" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            double x = 26000 + new Random(Guid.NewGuid().GetHashCode()).Next(1, 900000) / 100.0;
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否发起, 是否上报) VALUES (@p0, N'测试业务', 'CIV_PATROL_ATT_REPORT', 0, 1)", name);
+            string body = "{\"EventName\":\"" + name + "\",\"TableName\":\"CIV_PATROL_ATT_REPORT\",\"DataParam\":{\"caseInfo\":{\"UserID\":" + WorkflowData.UserA + "}," +
+                "\"flowNodeMeta\":{\"Values\":[{\"FieldName\":\"业务编码\",\"FieldValue\":\"" + bizNo + "\"},{\"FieldName\":\"Operation\",\"FieldValue\":\"新增\"}," +
+                "{\"FieldName\":\"LayerName\",\"FieldValue\":\"阀门\"},{\"FieldName\":\"OldGeom\",\"FieldValue\":\"\"},{\"FieldName\":\"NewGeom\",\"FieldValue\":\"" + x + ",3000\"}]}}}";
+
+            var reported = JObject.Parse(Site.Post(Service + "GisUpdateReport", body));
+            Assert.AreEqual("", (string)reported["errMsg"], reported.ToString());
+            Assert.AreEqual(WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_REPORT WHERE 业务编码 = @p0", bizNo).ToString(), (string)reported["statusCode"]);
+
+            var near = JObject.Parse(Site.Get(Service + "QueryGisUpdateData?x=" + (x + 0.3) + "&y=3000"));
+            Assert.AreEqual("0000", (string)near["say"]["statusCode"], near.ToString());
+            CollectionAssert.AreEqual(new[] { bizNo + "|阀门" }, near["getMe"].Select(g => g["业务编码"] + "|" + g["LayerName"]).ToArray());
+            Assert.IsEmpty(JObject.Parse(Site.Get(Service + "QueryGisUpdateData?x=" + (x + 0.7) + "&y=3000"))["getMe"]);
+            // Refused: the same 业务编码 again, and a position without y.
+            Assert.AreEqual("1001", (string)JObject.Parse(Site.Post(Service + "GisUpdateReport", body))["statusCode"]);
+            Assert.AreEqual("1001", (string)JObject.Parse(Site.Get(Service + "QueryGisUpdateData?x=1&y="))["say"]["statusCode"]);
+        }
     }
 }

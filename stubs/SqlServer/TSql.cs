@@ -435,6 +435,7 @@ static class TSql
             if (first.Is("update")) toks = UpdateFrom(UpdateSelf(toks));
             toks = ForXmlPath(toks);
             toks = XmlNodes(toks);
+            toks = Geometry(toks);
             toks = Functions(toks);
             if ((first.Is("create") || first.Is("alter")) && words.Any(t => t.Is("table"))) toks = TableDefinition(toks);
             if (first.Is("create") && words.Any(t => t.Is("index"))) toks = IndexDefinition(toks);
@@ -942,6 +943,47 @@ static class TSql
         r.AddRange(toks.GetRange(from, dropFrom - from));
         r.AddRange(toks.Skip(dropTo + 1));
         return r;
+    }
+
+    /// <summary>SQL Server's geometry type (026's gathered points and their area query): a geometry is kept as its WKT text;
+    /// geometry::STGeomFromText(wkt, srid) and a value's methods g.STBuffer(d), g.STWithin(h), ... become the functions
+    /// tsql_geom_stgeomfromtext(wkt, srid), tsql_geom_stbuffer(g, d), tsql_geom_stwithin(g, h), ... (see AddFunctions).</summary>
+    static List<Tok> Geometry(List<Tok> toks)
+    {
+        for (int i = 0; i < toks.Count; i++)
+        {
+            if (toks[i].Is("geometry") && Next(toks, i + 1) is int c1 && toks[c1].IsOp(":") && Next(toks, c1 + 1) is int c2 && toks[c2].IsOp(":") && Next(toks, c2 + 1) is int f && toks[f].Type == T.Word)
+            {
+                toks = toks.Take(i).Append(W("tsql_geom_" + toks[f].Text.ToLowerInvariant())).Concat(toks.Skip(f + 1)).ToList();
+                continue;
+            }
+            if (!toks[i].IsOp(".") || !(Next(toks, i + 1) is int m) || toks[m].Type != T.Word || !toks[m].Text.StartsWith("ST", StringComparison.OrdinalIgnoreCase) ||
+                !(Next(toks, m + 1) is int open) || !toks[open].IsOp("(")) continue;
+            // The value the method is called on: a call f(...) or (...), or a name a.b.c or @v.
+            int end = i - 1;
+            while (end > 0 && toks[end].Type == T.Space) end--;
+            int start = end;
+            if (toks[end].IsOp(")"))
+            {
+                for (int depth = 0; start >= 0; start--)
+                    if (toks[start].IsOp(")")) depth++;
+                    else if (toks[start].IsOp("(") && --depth == 0) break;
+                int before = start - 1;
+                while (before > 0 && toks[before].Type == T.Space) before--;
+                if (before >= 0 && toks[before].Type == T.Word) start = before;
+            }
+            else
+                while (start >= 2 && toks[start - 1].IsOp(".") && toks[start - 2].Type is T.Word or T.Quoted) start -= 2;
+            int close = Close(toks, open);
+            bool args = Next(toks, open + 1) is int a && a < close;
+            var call = new List<Tok> { W("tsql_geom_" + toks[m].Text.ToLowerInvariant()), new(T.Op, "(") };
+            call.AddRange(toks.GetRange(start, end - start + 1));
+            if (args) call.AddRange(toks.GetRange(open, close - open).Skip(1).Prepend(new Tok(T.Op, ",")));
+            call.Add(new Tok(T.Op, ")"));
+            toks = toks.Take(start).Concat(call).Concat(toks.Skip(close + 1)).ToList();
+            i = start - 1;
+        }
+        return toks;
     }
 
     static int? Next(List<Tok> toks, int i)
@@ -1682,6 +1724,15 @@ static class TSql
         c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
         // tsql_xml_nodes(xml, 'path'): the texts of the nodes at the path (child elements by name) as a JSON array (see XmlNodes).
+        // SQL Server's geometry (see Geometry): a value is its WKT text, worked on by NetTopologySuite; a predicate is a bit.
+        static NetTopologySuite.Geometries.Geometry G(string s) => s == null ? null : new NetTopologySuite.IO.WKTReader().Read(s);
+        c.CreateFunction<string, object, string>("tsql_geom_stgeomfromtext", (s, srid) => G(s)?.AsText(), true);
+        c.CreateFunction<string, string>("tsql_geom_stastext", s => G(s)?.AsText(), true);
+        c.CreateFunction<string, double, string>("tsql_geom_stbuffer", (s, d) => G(s)?.Buffer(d).AsText(), true);
+        c.CreateFunction<string, string, object>("tsql_geom_stdistance", (x, y) => x == null || y == null ? null : G(x).Distance(G(y)), true);
+        foreach (var (name, test) in new (string, Func<NetTopologySuite.Geometries.Geometry, NetTopologySuite.Geometries.Geometry, bool>)[]
+            { ("stwithin", (x, y) => x.Within(y)), ("stintersects", (x, y) => x.Intersects(y)), ("stcontains", (x, y) => x.Contains(y)) })
+            c.CreateFunction<string, string, object>("tsql_geom_" + name, (x, y) => x == null || y == null ? null : test(G(x), G(y)) ? 1 : 0, true);
         c.CreateFunction<string, string, string>("tsql_xml_nodes", (x, path) =>
         {
             if (x == null) return null;
