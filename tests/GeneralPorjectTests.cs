@@ -205,5 +205,68 @@ namespace CityInterface.Tests
             Assert.AreEqual("1001", (string)JObject.Parse(Site.Post(Service + "GisUpdateReport", body))["statusCode"]);
             Assert.AreEqual("1001", (string)JObject.Parse(Site.Get(Service + "QueryGisUpdateData?x=1&y="))["say"]["statusCode"]);
         }
+
+        /// <summary>A top node of the data dictionary made afresh with its children (name, value, ...).</summary>
+        private static void Dictionary(string top, params string[] children)
+        {
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE PARENTID IN (SELECT NODEID FROM SYSDATADICTIONARY WHERE NODENAME = @p0 AND PARENTID = -1); DELETE FROM SYSDATADICTIONARY WHERE NODENAME = @p0 AND PARENTID = -1", top);
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (@p0, '', -1)", top);
+            for (int i = 0; i < children.Length; i += 2)
+                WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID, ORDERID) SELECT @p1, @p2, NODEID, @p3 FROM SYSDATADICTIONARY WHERE NODENAME = @p0 AND PARENTID = -1", top, children[i], children[i + 1], i);
+        }
+
+        [Test]
+        public void TodaysPatrolTasksArePushedToTheGasPlatformWithTheirPointsAndABadSignIsRefused()
+        {
+            string code = "ZLB026-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Dictionary("推送任务配置信息", "IP", "http://127.0.0.1:8120", "appId", "zlb026", "appSecret", "secret026", "entCode", "E026");
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK (Code, CycleName, IsExist, StartTime, EndTime) VALUES (@p0, N'一日一次', 1, @p1, @p2)", code, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1));
+            object task = WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_TASK WHERE Code = @p0", code);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK_POINT (TaskID, Type, FieldValue, Geom) VALUES (@p0, 1, 'FM026', '500000,3500000'), (@p0, 2, NULL, '500000,3500000|500100,3500000')", task);
+            var platform = new CityInterface.Stubs.GasPushPlatform { AppId = "zlb026", Secret = "another" };
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").GasPush(platform))
+            {
+                var refused = JObject.Parse(Site.Get(Service + "ZLB/SendPatrolTaskInfo"));
+                Assert.AreEqual("False|签名错误", refused["success"] + "|" + refused["errMsg"]);
+            }
+            Assert.IsFalse(platform.Tasks.ContainsKey(code));
+            platform.Secret = "secret026";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").GasPush(platform))
+            {
+                var pushed = JObject.Parse(Site.Get(Service + "ZLB/SendPatrolTaskInfo"));
+                Assert.AreEqual("True", (string)pushed["success"], pushed.ToString());
+            }
+            JObject sent = platform.Tasks[code];
+            Assert.AreEqual("E026|巡检|MultiLineString", sent["entCode"] + "|" + sent["type"] + "|" + sent["planTrailId"]["type"]);
+            Assert.AreEqual(2, sent["planTrailId"]["coordinates"][0].Count());
+            Assert.AreEqual("FM026|2", platform.Items[code].Single()["itemCode"] + "|" + platform.Items[code].Single()["itemType"]);
+            Assert.AreEqual("1", WorkflowData.Scalar("SELECT 已推送 FROM CIV_PATROL_TASK WHERE Code = @p0", code));
+        }
+
+        [Test]
+        public void PatrolCarsAndTheirTracksAreReadFromTheGpsPlatformAndABadKeyIsRefused()
+        {
+            Dictionary("车辆轨迹配置信息", "请求IP", "http://127.0.0.1:8120", "用户名", "car026", "key", "key026");
+            string now = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            var platform = new CityInterface.Stubs.CarGpsPlatform { User = "car026", Key = "key026" };
+            platform.Cars.Add(new JObject { ["carId"] = "C1", ["carName"] = "巡检一号", ["carPlate"] = "浙D026", ["teamId"] = 7, ["teamName"] = "巡检班", ["time"] = now, ["speed"] = "0", ["state"] = "5", ["lat"] = 29.7, ["lng"] = 120.2 });
+            platform.Cars.Add(new JObject { ["carId"] = "C2", ["carName"] = "巡检二号", ["carPlate"] = "浙D027", ["teamId"] = 7, ["teamName"] = "巡检班", ["time"] = now, ["speed"] = "30", ["state"] = "0", ["lat"] = 29.7, ["lng"] = 120.2 });
+            platform.Tracks["C2"] = new[] { "2020-01-01 08:00:00|29.6|120.1", now + "|29.71|120.21", now + "|29.72|120.22" }
+                .Select(t => t.Split('|')).Select(t => new JObject { ["time"] = t[0], ["lat"] = double.Parse(t[1]), ["lng"] = double.Parse(t[2]) }).ToList();
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").CarGps(platform))
+            {
+                var cars = JObject.Parse(Site.Get(Service + "GetAllPatrolCarInfoForZJ"));
+                Assert.IsNull((string)cars["msg"], cars.ToString());
+                // A stopped car (state 5-8) keeps its position; a moving one takes its last track point.
+                CollectionAssert.AreEqual(new[] { "浙D026|C1|2|29.7", "浙D027|C2|1|29.72" }, cars["data"].Select(c => c["imei"] + "|" + c["keyForCar"] + "|" + c["carStatus"] + "|" + c["lat"]).ToArray());
+                Assert.AreNotEqual(0.0, (double)cars["data"][0]["x"]);
+
+                var track = JObject.Parse(Site.Get(Service + "GetSingleCarTraceForZJ?carCode=C2&startTime=" + Q("2019-12-31 00:00:00") + "&endTime=" + Q("2020-01-02 00:00:00")));
+                Assert.AreEqual("29.6|120.1", track["data"].Single()["lat"] + "|" + track["data"].Single()["lng"], track.ToString());
+            }
+            platform.Key = "other";
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").CarGps(platform))
+                Assert.AreEqual("获取sessionID失败，用户名或密码错误", (string)JObject.Parse(Site.Get(Service + "GetAllPatrolCarInfoForZJ"))["msg"]);
+        }
     }
 }

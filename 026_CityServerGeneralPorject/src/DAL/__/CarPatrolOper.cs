@@ -138,9 +138,9 @@ namespace CityServer.GeneralPorject.DAL.诸暨
                         string historyStartTime, historyEndTime;
                         DateTime now = DateTime.Now;
                         now = now.AddDays(-2);
-                        historyStartTime = now.ToString("yyyyMMddHHmmss");
+                        historyStartTime = now.ToString("yyyy-MM-dd HH:mm:ss");
                         now = DateTime.Now;
-                        historyEndTime = now.ToString("yyyyMMddHHmmss");
+                        historyEndTime = now.ToString("yyyy-MM-dd HH:mm:ss");
                         // The shared session id is passed along so the trace call does not log in
                         // again for every car.
                         CarHistoryResult history = GetSingleCarTrace(tmpCarInfo.carId, historyStartTime, historyEndTime, sessionId);
@@ -186,8 +186,7 @@ namespace CityServer.GeneralPorject.DAL.诸暨
             try
             {
                 // Callers may pass any string that Convert.ToDateTime can parse. It is normalised
-                // to the yyyyMMddHHmmss form the platform URL expects. GetAllPatrolCarInfo passes
-                // yyyyMMddHHmmss strings, and they are parsed again here.
+                // to the yyyyMMddHHmmss form the platform URL expects.
                 startTime = Convert.ToDateTime(startTime).ToString("yyyyMMddHHmmss");
                 endTime = Convert.ToDateTime(endTime).ToString("yyyyMMddHHmmss");
                 resultList.data = new List<CarHistoryPoint>();

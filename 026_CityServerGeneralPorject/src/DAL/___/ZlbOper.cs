@@ -214,6 +214,8 @@ namespace CityServer.GeneralPorject.DAL.浙里办
             req.Method = "POST";
             req.ContentType = "application/json";
             req.Headers["Authorization"] = token;
+            // No body: its length 0 said, as .NET Framework sends it (Mono sends none, which an HTTP server refuses with 411).
+            req.ContentLength = 0;
 
             WebResponse wr = req.GetResponse();//响应结果  
             var sr = new StreamReader(wr.GetResponseStream(), Encoding.UTF8);
