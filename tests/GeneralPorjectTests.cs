@@ -268,5 +268,30 @@ namespace CityInterface.Tests
             using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").CarGps(platform))
                 Assert.AreEqual("获取sessionID失败，用户名或密码错误", (string)JObject.Parse(Site.Get(Service + "GetAllPatrolCarInfoForZJ"))["msg"]);
         }
+
+        [Test]
+        public void WaitingMessagesAreSentToTheSmsPlatformAndOneToABadNumberIsLeftWaiting()
+        {
+            string text = "GP026短信" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO SMSDATA (电话号码, 短信内容, 发送状态) VALUES ('13800000026', @p0, 0), ('026', @p0, 0)", text);
+            var taken = new System.Collections.Generic.List<JObject>();
+            try
+            {
+                JObject status;
+                using (new CityInterface.Stubs.SmsGateway("http://*:8121/").ZdInterfaceSms(taken))
+                    status = JObject.Parse(Site.Get(Service + "SMSSend?phoneNumberField=&content=&objectIds=26"));
+                JObject sent = taken.Single(m => (string)m["sms_content"] == text);
+                Assert.AreEqual("13800000026|26", sent["sms_mobile"] + "|" + sent["sms_cid"]);
+                Assert.AreEqual("1|OK", WorkflowData.Scalar("SELECT CAST(发送状态 AS varchar(5)) + '|' + 短信平台返回结果 FROM SMSDATA WHERE 短信内容 = @p0 AND 电话号码 = '13800000026'", text));
+                // Refused by the platform: the bad number's message stays waiting and is named.
+                string bad = WorkflowData.Scalar("SELECT ID FROM SMSDATA WHERE 短信内容 = @p0 AND 电话号码 = '026' AND 发送状态 = 0", text).ToString();
+                Assert.AreEqual("-205", (string)status["statusCode"]);
+                StringAssert.Contains("ID：" + bad + " 发送失败,026;", (string)status["errMsg"]);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SMSDATA WHERE 短信内容 = @p0", text);
+            }
+        }
     }
 }
