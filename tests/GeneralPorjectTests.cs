@@ -293,5 +293,32 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM SMSDATA WHERE 短信内容 = @p0", text);
             }
         }
+
+        [Test]
+        public void AUnifiedPlatformsTokenGivesItsUsersOwnTokenAndAnUnknownOneIsRefused()
+        {
+            string login = "GPU" + Guid.NewGuid().ToString("N").Substring(0, 8), unified = "T" + login;
+            WorkflowData.Execute("IF NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) VALUES (N'通用配置', '', -1)");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'统一平台IP'");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODENAME, NODEVALUE, PARENTID) SELECT N'统一平台IP', 'http://127.0.0.1:8120', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (N'统一平台用户', @p0)", login);
+            try
+            {
+                using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").UnifiedAuth(new System.Collections.Generic.Dictionary<string, string> { [unified] = login }))
+                {
+                    var first = JObject.Parse(Site.Get(Service + "GetTokenByThreeTokenForEldeTor?token=" + unified));
+                    Assert.AreEqual(WorkflowData.Scalar("SELECT token FROM FLOW_USERS WHERE 工号 = @p0", login), (string)first["token"], first.ToString());
+                    Assert.AreEqual(32, ((string)first["token"]).Length);
+                    Assert.AreEqual((string)first["token"], (string)JObject.Parse(Site.Get(Service + "GetTokenByThreeTokenForEldeTor?token=" + unified))["token"]);
+                    // Refused: a token the platform does not know.
+                    var refused = JObject.Parse(Site.Get(Service + "GetTokenByThreeTokenForEldeTor?token=X" + unified));
+                    Assert.AreEqual("|获取统一平台对应的工号失败！", refused["token"] + "|" + refused["message"]);
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'统一平台IP'");
+            }
+        }
     }
 }

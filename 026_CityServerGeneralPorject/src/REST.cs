@@ -64,6 +64,8 @@ namespace CityServer.GeneralPorject
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 request.Headers["Authorization"] = "Bearer " + token;
+                // No body: its length 0 said, as .NET Framework sends it (Mono sends none, which an HTTP server refuses with 411).
+                request.ContentLength = 0;
 
                 WebResponse response = request.GetResponse();
                 StreamReader numReader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
