@@ -39,3 +39,14 @@ CREATE TABLE CIV_PATROL_ATT_REPORT_GEOM (
     report_id int,
     geom geometry
 );
+
+-- The work sheet platform's orders of the events (QDProject/GetCaseNumberByEventNo asks the platform for the number of each
+-- pushed event's order id, QDProject/CaseStatusUpdate takes the platform's state of an order): the order's id and number on
+-- the water supply events (on the patrol repair events in 094_CityServerCalriTra_026.sql).
+CREATE TABLE 供水巡检维修事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    事件状态 nvarchar(20),
+    对接工单ID varchar(50),
+    对接工单编号 varchar(100)
+);

@@ -320,5 +320,29 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'统一平台IP'");
             }
         }
+
+        [Test]
+        public void PushedEventsGetTheirOrderNumbersFromTheWorkSheetPlatformAndAnUnknownOrderGetsNone()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), known = "QD-" + key, unknown = "QX-" + key;
+            Dictionary("工单对接配置", "获取工单编号URL", "http://127.0.0.1:8120/worksheet/wsId", "AppKey", "qd026", "sourceSystem", "gis", "targetSystem", "ws", "serviceNameCaseNumber", "getWsId");
+            WorkflowData.Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件名称, 对接工单ID) VALUES (@p0, N'事件上报', @p0), (@p1, N'事件上报', @p1)", known, unknown);
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").WorkSheetPlatform("qd026", new System.Collections.Generic.Dictionary<string, string> { [known] = "WS" + key }))
+                Assert.AreEqual("\"\"", Site.Get(Service + "QDProject/GetCaseNumberByEventNo"));
+            Assert.AreEqual("WS" + key, WorkflowData.Scalar("SELECT 对接工单编号 FROM 巡检维修事件表 WHERE 事件编号 = @p0", known));
+            Assert.AreEqual(DBNull.Value, WorkflowData.Scalar("SELECT 对接工单编号 FROM 巡检维修事件表 WHERE 事件编号 = @p0", unknown));
+        }
+
+        [Test]
+        public void TheWorkSheetPlatformsStateOfAnOrderIsTakenAndAnUnknownOrderIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件名称, 事件状态, 对接工单ID) VALUES (@p0, N'事件上报', N'待处理', @p0)", "QS-" + key);
+            var taken = JObject.Parse(Site.Post(Service + "QDProject/CaseStatusUpdate", "{\"id\":\"WS" + key + "\",\"status\":\"3\",\"originData\":\"QS-" + key + "\"}"));
+            Assert.AreEqual("1", (string)taken["result"], taken.ToString());
+            Assert.AreEqual("已结束|WS" + key, WorkflowData.Scalar("SELECT 事件状态 + '|' + 对接工单编号 FROM 巡检维修事件表 WHERE 事件编号 = @p0", "QS-" + key));
+            var refused = JObject.Parse(Site.Post(Service + "QDProject/CaseStatusUpdate", "{\"id\":\"none" + key + "\",\"status\":\"3\",\"originData\":\"none" + key + "\"}"));
+            Assert.AreEqual("0|未查询到具体的工单！", refused["result"] + "|" + refused["message"]);
+        }
     }
 }
