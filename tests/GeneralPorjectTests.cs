@@ -344,5 +344,31 @@ namespace CityInterface.Tests
             var refused = JObject.Parse(Site.Post(Service + "QDProject/CaseStatusUpdate", "{\"id\":\"none" + key + "\",\"status\":\"3\",\"originData\":\"none" + key + "\"}"));
             Assert.AreEqual("0|未查询到具体的工单！", refused["result"] + "|" + refused["message"]);
         }
+
+        [Test]
+        public void OrganisationsAreSyncedFromTheMasterDataServiceAndAnotherKeyIsRefused()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), root = "R" + key, child = "C" + key, gone = "G" + key;
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型, ECODE) VALUES (@p0, 1, @p1)", "撤销机构" + key, gone);
+            var organisations = new System.Collections.Generic.List<JObject>
+            {
+                new JObject { ["code"] = root, ["status"] = 0, ["C0003"] = "总公司" + key, ["parent_code"] = "" },
+                new JObject { ["code"] = child, ["status"] = 0, ["C0003"] = "分公司" + key, ["parent_code"] = root },
+                new JObject { ["code"] = gone, ["status"] = 1, ["C0003"] = "撤销机构" + key, ["parent_code"] = root },
+            };
+            using (new CityInterface.Stubs.SmsGateway("http://*:8121/").MasterData("gis", "other-key-16byte", organisations))
+            {
+                var refused = JObject.Parse(Site.Get(Service + "QDProject/SyncGroups"));
+                Assert.AreEqual("1006|系统未授权", refused["statusCode"] + "|" + refused["errMsg"]);
+            }
+            using (new CityInterface.Stubs.SmsGateway("http://*:8121/").MasterData("gis", "YOUR_AES_KEY_16B", organisations))
+            {
+                var synced = JObject.Parse(Site.Get(Service + "QDProject/SyncGroups"));
+                Assert.AreEqual("0000|", synced["statusCode"] + "|" + synced["errMsg"], synced.ToString());
+            }
+            object rootId = WorkflowData.Scalar("SELECT 机构ID FROM FLOW_GROUPS WHERE ECODE = @p0 AND 名称 = @p1", root, "总公司" + key);
+            Assert.AreEqual("分公司" + key, WorkflowData.Scalar("SELECT 名称 FROM FLOW_GROUPS WHERE ECODE = @p0 AND 编码 LIKE '%-' + CAST(@p1 AS varchar(10)) + '-%'", child, rootId));
+            Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE ECODE = @p0", gone)));
+        }
     }
 }
