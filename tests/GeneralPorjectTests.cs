@@ -370,5 +370,20 @@ namespace CityInterface.Tests
             Assert.AreEqual("分公司" + key, WorkflowData.Scalar("SELECT 名称 FROM FLOW_GROUPS WHERE ECODE = @p0 AND 编码 LIKE '%-' + CAST(@p1 AS varchar(10)) + '-%'", child, rootId));
             Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE ECODE = @p0", gone)));
         }
+
+        [Test]
+        public void ASingleSignOnCodeGivesItsUsersTokenAndAnUnknownCodeIsRefused()
+        {
+            string login = "GPS" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Dictionary("单点登陆对接配置", "IP", "http://127.0.0.1:8120", "client_id", "gis026", "client_secret", "secret026");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (名称, 工号, token) VALUES (N'单点用户', @p0, @p1)", login, "tk-" + login);
+            using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").OAuthLogin("gis026", "secret026", new System.Collections.Generic.Dictionary<string, string> { ["code-" + login] = login }))
+            {
+                var signedIn = JObject.Parse(Site.Get(Service + "QDProject/SingleLogin?code=code-" + login));
+                Assert.AreEqual("True|tk-" + login, signedIn["success"] + "|" + signedIn["token"], signedIn.ToString());
+                var refused = JObject.Parse(Site.Get(Service + "QDProject/SingleLogin?code=other-" + login));
+                Assert.AreEqual("False|授权码无效", refused["success"] + "|" + refused["errMsg"]);
+            }
+        }
     }
 }

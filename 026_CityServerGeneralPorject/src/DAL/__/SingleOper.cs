@@ -371,6 +371,8 @@ namespace CityServer.GeneralPorject.DAL.青岛
                 HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
                 httpRequest.Method = "POST";
                 httpRequest.ContentType = "application/json;charset=utf-8";
+                // No body: its length 0 said, as .NET Framework sends it (Mono sends none, which an HTTP server refuses with 411).
+                httpRequest.ContentLength = 0;
                 //创建请求的响应
                 var response = httpRequest.GetResponse();
                 StreamReader sr1 = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
