@@ -50,3 +50,24 @@ CREATE TABLE 供水巡检维修事件表 (
     对接工单ID varchar(50),
     对接工单编号 varchar(100)
 );
+
+-- The unified platform's organisations, users and their memberships, which SyncUserAddData reads through the linked server
+-- SQL (OPENQUERY(SQL, ...), run on this database) and adds to FLOW_GROUPS and FLOW_USERS where missing.
+CREATE TABLE tb_sys_org (
+    id int PRIMARY KEY,
+    name nvarchar(100),
+    parent_id int,
+    remark nvarchar(200)
+);
+CREATE TABLE tb_sys_user (
+    id int PRIMARY KEY,
+    username nvarchar(50),
+    real_name nvarchar(50),
+    mobile nvarchar(20),
+    email nvarchar(100),
+    remark nvarchar(200)
+);
+CREATE TABLE tb_sys_org_user (
+    org_id int,
+    user_id int
+);

@@ -385,5 +385,23 @@ namespace CityInterface.Tests
                 Assert.AreEqual("False|授权码无效", refused["success"] + "|" + refused["errMsg"]);
             }
         }
+
+        [Test]
+        public void TheUnifiedPlatformsOrganisationsAndUsersAreAddedAndATestOrganisationIsLeftOut()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int n = new Random(Guid.NewGuid().GetHashCode()).Next(100000, 900000) * 10;
+            WorkflowData.Execute("INSERT INTO tb_sys_org (id, name, parent_id, remark) VALUES (@p0, @p1, 0, ''), (@p0 + 1, @p2, @p0, ''), (@p0 + 2, @p3, @p0, '')", n, "统一总部" + key, "统一分部" + key, "测试部" + key);
+            WorkflowData.Execute("INSERT INTO tb_sys_user (id, username, real_name, mobile, email, remark) VALUES (@p0, @p1, N'统一用户', '13800000026', 'u@example.com', '')", n, "GPY" + key);
+            WorkflowData.Execute("INSERT INTO tb_sys_org_user (org_id, user_id) VALUES (@p0 + 1, @p0)", n);
+
+            Assert.AreEqual("\"\"", Site.Get(Service + "SyncUserAddData"));
+            string top = Convert.ToString(WorkflowData.Scalar("SELECT 编码 FROM FLOW_GROUPS WHERE 名称 = @p0", "统一总部" + key));
+            object branch = WorkflowData.Scalar("SELECT 机构ID FROM FLOW_GROUPS WHERE 名称 = @p0 AND 编码 LIKE @p1", "统一分部" + key, top + "-%");
+            Assert.IsNotNull(branch);
+            Assert.AreEqual(1, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USERS u JOIN FLOW_USER_ROLE r ON r.用户ID = u.用户ID WHERE u.工号 = @p0 AND u.名称 = N'统一用户' AND r.机构ID = @p1", "GPY" + key, branch)));
+            // Left out: an organisation named as a test one.
+            Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE 名称 = @p0", "测试部" + key)));
+        }
     }
 }
