@@ -948,6 +948,8 @@ static class TSql
     /// <summary>SQL Server's geometry type (026's gathered points and their area query): a geometry is kept as its WKT text;
     /// geometry::STGeomFromText(wkt, srid) and a value's methods g.STBuffer(d), g.STWithin(h), ... become the functions
     /// tsql_geom_stgeomfromtext(wkt, srid), tsql_geom_stbuffer(g, d), tsql_geom_stwithin(g, h), ... (see AddFunctions).</summary>
+    static readonly HashSet<string> GeometryMethods = new(StringComparer.OrdinalIgnoreCase) { "STBuffer", "STWithin", "STIntersects", "STContains", "STDistance", "STAsText" };
+
     static List<Tok> Geometry(List<Tok> toks)
     {
         for (int i = 0; i < toks.Count; i++)
@@ -957,7 +959,7 @@ static class TSql
                 toks = toks.Take(i).Append(W("tsql_geom_" + toks[f].Text.ToLowerInvariant())).Concat(toks.Skip(f + 1)).ToList();
                 continue;
             }
-            if (!toks[i].IsOp(".") || !(Next(toks, i + 1) is int m) || toks[m].Type != T.Word || !toks[m].Text.StartsWith("ST", StringComparison.OrdinalIgnoreCase) ||
+            if (!toks[i].IsOp(".") || !(Next(toks, i + 1) is int m) || toks[m].Type != T.Word || !GeometryMethods.Contains(toks[m].Text) ||
                 !(Next(toks, m + 1) is int open) || !toks[open].IsOp("(")) continue;
             // The value the method is called on: a call f(...) or (...), or a name a.b.c or @v.
             int end = i - 1;
