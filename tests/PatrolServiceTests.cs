@@ -401,5 +401,35 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(mine, "PATROLMANNAME"), V(mine, "REPORTEVENTCOUNT"), V(mine, "NORMALPOINTCOUNT") }, Is.EqualTo(new[] { "统计员" + man, "2", "0/0/0" }));
             Assert.That(V(mine, "ERRORCOUNT"), Is.EqualTo("信号中断:1次"));
         }
+
+        /// <summary>The SQL Server Agent job of a plan type without subtasks (ADD_PATROL_PLAN_&lt;type&gt;_NormalTask, kept in msdb).</summary>
+        private static string Job(string type)
+        {
+            return Convert.ToString(WorkflowData.Scalar("SELECT s.command FROM msdb.dbo.sysjobs j JOIN msdb.dbo.sysjobsteps s ON s.job_id = j.job_id " +
+                "JOIN msdb.dbo.sysjobschedules c ON c.job_id = j.job_id JOIN msdb.dbo.sysjobservers v ON v.job_id = j.job_id WHERE j.name = @p0", "ADD_PATROL_PLAN_" + type + "_NormalTask"));
+        }
+
+        [Test]
+        public void PlanTypeWithoutSubtasksGetsItsDailyJob()
+        {
+            string type = ProjectFlowData.Unique("消防栓巡检");
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type, "PatrolPieceModel", false)), "ExecuteCreateProcessResult"), Is.EqualTo("Success"));
+            Assert.That(Job(type), Is.EqualTo("EXEC PK9_" + type + "_NormalTask"));
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM sysobjects WHERE name = @p0 AND xtype = 'P'", "PK9_" + type + "_NormalTask"), Is.EqualTo(1), "the procedure the job runs");
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type + "b", "NoSuchBaseTable", false)), "ExecuteCreateProcessResult"), Is.EqualTo("ErrorUnKnow"));
+            Assert.That(Job(type + "b"), Is.Empty);
+        }
+
+        [Test]
+        public void PlanTypeIsDroppedWithItsJob()
+        {
+            string type = ProjectFlowData.Unique("排气阀巡检"), T = Q(type);
+            Assert.That(V(Post("ExecuteCreateProcess", PlanType(type, "PatrolPieceModel", false)), "ExecuteCreateProcessResult"), Is.EqualTo("Success"));
+            XElement dropped = Get("DropPlanTypeByName?tableName=" + T + "&conjunct=false");
+            Assert.That(new[] { V(dropped, "DropPlanTypeByNameResult"), V(dropped, "IsDroped") }, Is.EqualTo(new[] { "Success", "true" }));
+            Assert.That(new[] { Job(type), Convert.ToString(WorkflowData.Scalar("SELECT COUNT(*) FROM sysobjects WHERE name IN (@p0, @p1)", type, "PK9_" + type + "_NormalTask")) }, Is.EqualTo(new[] { "", "0" }));
+            XElement again = Get("DropPlanTypeByName?tableName=" + T + "&conjunct=false");
+            Assert.That(new[] { V(again, "DropPlanTypeByNameResult"), V(again, "IsDroped") }, Is.EqualTo(new[] { "ErrorUnKnow", "false" }), "nothing left to drop");
+        }
     }
 }

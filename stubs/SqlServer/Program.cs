@@ -22,12 +22,21 @@ static class Program
     /// also precision, scale and identity, as COLUMNPROPERTY reads them); sysdatabases holds the stand-in's one database.</summary>
     internal const string CatalogViews = @"
 CREATE TABLE IF NOT EXISTS tsql_bigint_identity (tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE);
+CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT, params TEXT);
 CREATE VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, name COLLATE NOCASE AS id,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END COLLATE NOCASE AS xtype,
   CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' WHEN 'trigger' THEN 'TR' ELSE 'K' END AS type
-  FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'));
+  FROM sqlite_master WHERE name NOT LIKE 'sqlite%' AND name NOT LIKE 'tsql\_%' ESCAPE '\' AND NOT (type = 'view' AND (name LIKE 'sys%' OR name LIKE 'INFORMATION_SCHEMA%'))
+  UNION ALL SELECT name COLLATE NOCASE, name COLLATE NOCASE, 'P' COLLATE NOCASE, 'P' FROM tsql_procedure;
+-- msdb's SQL Server Agent jobs (sysjobs, their steps, schedules and servers), as its procedures (Agent) keep them; nothing runs them.
+CREATE TABLE IF NOT EXISTS tsql_msdb_sysjobs (job_id TEXT PRIMARY KEY COLLATE NOCASE, name TEXT NOT NULL UNIQUE COLLATE NOCASE, enabled INTEGER, description TEXT, date_created datetime);
+CREATE TABLE IF NOT EXISTS tsql_msdb_sysjobsteps (job_id TEXT NOT NULL COLLATE NOCASE, step_id INTEGER, step_name TEXT, subsystem TEXT, command TEXT, database_name TEXT);
+CREATE TABLE IF NOT EXISTS tsql_msdb_sysschedules (schedule_id INTEGER PRIMARY KEY, name TEXT, enabled INTEGER, freq_type INTEGER, freq_interval INTEGER, freq_subday_type INTEGER,
+  freq_subday_interval INTEGER, freq_relative_interval INTEGER, freq_recurrence_factor INTEGER, active_start_date INTEGER, active_end_date INTEGER, active_start_time INTEGER, active_end_time INTEGER);
+CREATE TABLE IF NOT EXISTS tsql_msdb_sysjobschedules (schedule_id INTEGER, job_id TEXT NOT NULL COLLATE NOCASE);
+CREATE TABLE IF NOT EXISTS tsql_msdb_sysjobservers (job_id TEXT NOT NULL COLLATE NOCASE, server_id INTEGER);
 CREATE VIEW IF NOT EXISTS syscolumns AS SELECT m.name COLLATE NOCASE AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, p.cid + 1 AS colorder, p.type AS type,
-  (SELECT c.xusertype FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS xusertype, (SELECT c.prec FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS length,
+  (SELECT c.xusertype FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS xusertype, (SELECT c.xusertype FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS xtype, (SELECT c.prec FROM tsql_columns c WHERE c.id = m.name AND c.name = p.name) AS length,
   CASE WHEN p.""notnull"" THEN 0 ELSE 1 END AS isnullable
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view');
 CREATE VIEW IF NOT EXISTS sys_objects AS SELECT name, id AS object_id, type COLLATE NOCASE AS type, 1 AS schema_id FROM sysobjects;
@@ -76,7 +85,7 @@ CREATE VIEW IF NOT EXISTS tsql_columns AS SELECT m.name COLLATE NOCASE AS id, p.
   CASE WHEN lower(p.type) LIKE '%char%' OR lower(p.type) LIKE '%text%' THEN NULL WHEN lower(p.type) = 'datetime' THEN 3 ELSE 0 END AS scale,
   CASE WHEN p.pk = 1 AND lower(p.type) = 'integer' THEN 1 ELSE 0 END AS isidentity
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
-CREATE VIEW IF NOT EXISTS systypes AS SELECT DISTINCT xusertype, xusertype AS name FROM tsql_columns;
+CREATE VIEW IF NOT EXISTS systypes AS SELECT DISTINCT xusertype, xusertype AS xtype, xusertype AS name FROM tsql_columns;
 -- master..spt_values' numbers (type 'P': 0 to 2047), which the SQL joins with to count 1..n or to split a list.
 CREATE VIEW IF NOT EXISTS tsql_spt_values AS WITH RECURSIVE n(number) AS (SELECT 0 UNION ALL SELECT number + 1 FROM n WHERE number < 2047)
   SELECT NULL AS name, number, 'P' COLLATE NOCASE AS type, NULL AS low, NULL AS high, 0 AS status FROM n;
@@ -93,6 +102,41 @@ CREATE VIEW IF NOT EXISTS INFORMATION_SCHEMA_KEY_COLUMN_USAGE AS SELECT 'CityInt
   FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 AND m.name NOT LIKE 'tsql\_%' ESCAPE '\';
 CREATE VIEW IF NOT EXISTS sys_index_columns AS SELECT i.object_id, i.index_id, p.cid + 1 AS column_id, p.seqno + 1 AS key_ordinal
   FROM sys_indexes i JOIN pragma_index_info(i.name) p;";
+
+    /// <summary>The SQL Server Agent's procedures in msdb that make and drop jobs, keeping them in msdb's tables (CatalogViews); the stand-in
+    /// schedules and runs none (the Agent is a scheduler host of its own).</summary>
+    const string Agent = @"
+CREATE PROCEDURE sp_add_job @job_name sysname, @enabled tinyint = 1, @description nvarchar(512) = NULL, @job_id uniqueidentifier = NULL OUTPUT AS
+SET @job_id = NEWID();
+INSERT INTO msdb.dbo.sysjobs (job_id, name, enabled, description, date_created) VALUES (@job_id, @job_name, @enabled, @description, GETDATE());
+GO
+CREATE PROCEDURE sp_add_jobstep @job_id uniqueidentifier = NULL, @job_name sysname = NULL, @step_id int = NULL, @step_name sysname, @subsystem nvarchar(40) = 'TSQL',
+  @command nvarchar(max) = NULL, @database_name sysname = NULL AS
+IF @job_id IS NULL SELECT @job_id = job_id FROM msdb.dbo.sysjobs WHERE name = @job_name;
+INSERT INTO msdb.dbo.sysjobsteps (job_id, step_id, step_name, subsystem, command, database_name)
+  SELECT @job_id, ISNULL(@step_id, COUNT(*) + 1), @step_name, @subsystem, @command, @database_name FROM msdb.dbo.sysjobsteps WHERE job_id = @job_id;
+GO
+CREATE PROCEDURE sp_add_jobschedule @job_id uniqueidentifier = NULL, @job_name sysname = NULL, @name sysname, @enabled tinyint = 1, @freq_type int = 1, @freq_interval int = 0,
+  @freq_subday_type int = 0, @freq_subday_interval int = 0, @freq_relative_interval int = 0, @freq_recurrence_factor int = 0, @active_start_date int = NULL,
+  @active_end_date int = 99991231, @active_start_time int = 0, @active_end_time int = 235959, @schedule_id int = NULL OUTPUT AS
+IF @job_id IS NULL SELECT @job_id = job_id FROM msdb.dbo.sysjobs WHERE name = @job_name;
+SELECT @schedule_id = ISNULL(MAX(schedule_id), 0) + 1 FROM msdb.dbo.sysschedules;
+INSERT INTO msdb.dbo.sysjobschedules (schedule_id, job_id) VALUES (@schedule_id, @job_id);
+INSERT INTO msdb.dbo.sysschedules (schedule_id, name, enabled, freq_type, freq_interval, freq_subday_type, freq_subday_interval, freq_relative_interval, freq_recurrence_factor,
+  active_start_date, active_end_date, active_start_time, active_end_time) VALUES (@schedule_id, @name, @enabled, @freq_type, @freq_interval, @freq_subday_type, @freq_subday_interval,
+  @freq_relative_interval, @freq_recurrence_factor, ISNULL(@active_start_date, YEAR(GETDATE()) * 10000 + MONTH(GETDATE()) * 100 + DAY(GETDATE())), @active_end_date, @active_start_time, @active_end_time);
+GO
+CREATE PROCEDURE sp_add_jobserver @job_id uniqueidentifier = NULL, @job_name sysname = NULL, @server_name sysname = NULL AS
+IF @job_id IS NULL SELECT @job_id = job_id FROM msdb.dbo.sysjobs WHERE name = @job_name;
+INSERT INTO msdb.dbo.sysjobservers (job_id, server_id) VALUES (@job_id, 0);
+GO
+CREATE PROCEDURE sp_delete_job @job_id uniqueidentifier = NULL, @job_name sysname = NULL AS
+IF @job_id IS NULL SELECT @job_id = job_id FROM msdb.dbo.sysjobs WHERE name = @job_name;
+DELETE FROM msdb.dbo.sysschedules WHERE schedule_id IN (SELECT schedule_id FROM msdb.dbo.sysjobschedules WHERE job_id = @job_id);
+DELETE FROM msdb.dbo.sysjobschedules WHERE job_id = @job_id;
+DELETE FROM msdb.dbo.sysjobsteps WHERE job_id = @job_id;
+DELETE FROM msdb.dbo.sysjobservers WHERE job_id = @job_id;
+DELETE FROM msdb.dbo.sysjobs WHERE job_id = @job_id;";
 
     static int Main(string[] args)
     {
@@ -111,6 +155,8 @@ CREATE VIEW IF NOT EXISTS sys_index_columns AS SELECT i.object_id, i.index_id, p
             db.Open();
             TSql.AddFunctions(db);
             Run(db, "PRAGMA journal_mode=WAL;" + CatalogViews);
+            foreach (var batch in Regex.Split(Agent, @"^\s*GO\s*$", RegexOptions.Multiline))
+                foreach (var s in TSql.Translate(batch).Where(s => s.Sql != null)) Run(db, s.Sql);
             if (schema != null)
                 foreach (var file in Directory.GetFiles(schema, "*.sql").OrderBy(f => f, StringComparer.Ordinal))
                     foreach (var batch in Regex.Split(File.ReadAllText(file), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))

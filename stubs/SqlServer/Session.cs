@@ -92,6 +92,7 @@ sealed partial class Session
         db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false, DefaultTimeout = 60 }.ToString());
         db.Open();
         TSql.AddFunctions(db);
+        db.CreateFunction("db_name", () => catalog, true);
         if (file != database)
             using (var views = db.CreateCommand()) { views.CommandText = Program.CatalogViews; views.ExecuteNonQuery(); }
 
@@ -231,16 +232,42 @@ sealed partial class Session
             foreach (string linked in TSql.Linked ?? new()) Attach(linked);
         }
         catch (Exception e) { statements = null; Log("cannot translate: " + sql + " -- " + e.Message); Error(w, e as StandInException ?? new StandInException(102, "Incorrect syntax: " + e.Message)); }
-        // EXEC (@text) in a procedure: the statements of the parameter's SQL in its place.
-        if (statements != null && statements.Any(s => s.Transaction?.StartsWith("exec ") == true))
-            try { statements = statements.SelectMany(s => s.Transaction?.StartsWith("exec ") == true ? TSql.Translate(Convert.ToString(parameters.TryGetValue(s.Transaction.Substring(5), out var v) ? v : null) ?? "") : new List<Statement> { s }).ToList(); }
-            catch (Exception e) { statements = null; Log("cannot translate: " + e.Message); Error(w, new StandInException(102, "Incorrect syntax: " + e.Message)); }
-        bool failed = statements == null;
-        foreach (var s in statements ?? new())
+        bool failed = statements == null || Run(statements, parameters, w, done, sql);
+        if (rpc)
         {
+            w.U8(0x79); w.I32(failed ? -6 : 0);
+            w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
+        }
+        else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+    }
+
+    /// <summary>The session's cursors (DECLARE c CURSOR FOR query): each one's query, and once opened its rows and the next one's index.</summary>
+    readonly Dictionary<string, (string Sql, List<object[]> Rows, int Next)> cursors = new();
+
+    /// <summary>Runs translated statements in order (a WHILE's "loop n" goes back n statements to its test), ending at the first
+    /// error; true when one failed.</summary>
+    bool Run(List<Statement> statements, Dictionary<string, object> parameters, TokenWriter w, byte done, string sql)
+    {
+        for (int i = 0; i < statements.Count; i++)
+        {
+            var s = statements[i];
             try
             {
                 if (s.When != null && !Exists(s.When, parameters)) { w.Done(done, TokenWriter.DoneMore, 0); continue; }
+                if (s.Transaction != null && s.Transaction.StartsWith("loop ")) { i -= int.Parse(s.Transaction.Substring(5)) + 1; continue; }
+                // EXEC (@text): the statements of the variable's SQL, run where it stands with the batch's variables.
+                if (s.Transaction != null && s.Transaction.StartsWith("exec "))
+                {
+                    string text = Convert.ToString(parameters.TryGetValue(s.Transaction.Substring(5), out var v) ? v : null) ?? "";
+                    List<Statement> inner;
+                    try { TSql.Linked = null; inner = TSql.Translate(text); foreach (string linked in TSql.Linked ?? new()) Attach(linked); }
+                    catch (Exception e) { throw new StandInException(102, "Incorrect syntax: " + e.Message); }
+                    if (Run(inner, new Dictionary<string, object>(parameters), w, done, text)) return true;
+                    continue;
+                }
+                if (s.Transaction != null && s.Transaction.StartsWith("call ")) { if (Call(s, parameters, w, done)) return true; continue; }
+                if (s.Transaction != null && (s.Transaction.StartsWith("cursor ") || s.Transaction.StartsWith("open ") || s.Transaction.StartsWith("fetch ") ||
+                    s.Transaction.StartsWith("close ") || s.Transaction.StartsWith("deallocate "))) { Cursor(s, parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("assign ")) { Assign(s, parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("rename ")) { Rename(s.Transaction.Substring(7), parameters); w.Done(done, TokenWriter.DoneMore, 0); continue; }
                 if (s.Transaction != null && s.Transaction.StartsWith("selectinto ")) { w.Done(done, TokenWriter.DoneMore | TokenWriter.DoneCount, SelectInto(s.Transaction.Substring(11))); continue; }
@@ -279,7 +306,8 @@ sealed partial class Session
                     else
                     {
                         while (reader.Read()) { }
-                        int changed = reader.RecordsAffected;
+                        // A table's CREATE, DROP or ALTER counts no rows (SQLite would give the connection's last insert, update or delete's).
+                        int changed = Regex.IsMatch(s.Sql, @"^\s*(CREATE|DROP|ALTER)\s", RegexOptions.IgnoreCase) ? -1 : reader.RecordsAffected;
                         w.Done(done, TokenWriter.DoneMore | (changed >= 0 ? TokenWriter.DoneCount : 0), Math.Max(changed, 0));
                     }
                     // The session's own transaction has written: it holds SQLite's writer lock from now on (see Target).
@@ -290,16 +318,83 @@ sealed partial class Session
             {
                 Log("error: " + e.Message + "\n  T-SQL: " + sql + "\n  SQLite: " + s.Sql);
                 Error(w, e);
-                failed = true;
-                break;
+                return true;
             }
         }
-        if (rpc)
+        return false;
+    }
+
+    /// <summary>A cursor's DECLARE (its query kept), OPEN (the query's rows read), FETCH (the next row's values into the variables,
+    /// @@FETCH_STATUS 0, or -1 past the last row), CLOSE and DEALLOCATE.</summary>
+    void Cursor(Statement s, Dictionary<string, object> parameters)
+    {
+        var part = s.Transaction.Split(' ');
+        if (part[0] == "cursor") { cursors[part[1]] = (s.Sql, null, 0); parameters["@tsql_fetch_status"] = -1L; return; }
+        if (!cursors.TryGetValue(part[1], out var c)) throw new StandInException(16916, "A cursor with the name '" + part[1] + "' does not exist.");
+        if (part[0] == "deallocate") { cursors.Remove(part[1]); return; }
+        if (part[0] == "close") { cursors[part[1]] = (c.Sql, null, 0); return; }
+        if (part[0] == "open")
         {
-            w.U8(0x79); w.I32(failed ? -6 : 0);
-            w.Done(0xFE, failed ? TokenWriter.DoneError : 0, 0);
+            var rows = new List<object[]>();
+            var (_, conn, t) = Target();
+            lock (conn)
+            {
+                using var cmd = conn.CreateCommand();
+                cmd.Transaction = t;
+                cmd.CommandText = c.Sql;
+                foreach (var p in parameters) cmd.Parameters.AddWithValue(p.Key, ForSqlite(p.Value));
+                using var reader = cmd.ExecuteReader();
+                while (reader.Read()) { var row = new object[reader.FieldCount]; reader.GetValues(row); rows.Add(row); }
+            }
+            cursors[part[1]] = (c.Sql, rows, 0);
+            return;
         }
-        else w.Done(0xFD, failed ? TokenWriter.DoneError : 0, 0);
+        if (c.Rows == null) throw new StandInException(16917, "Cursor is not open.");
+        parameters["@tsql_fetch_status"] = c.Next < c.Rows.Count ? 0L : -1L;
+        if (c.Next >= c.Rows.Count) return;
+        var names = part.Length > 2 ? part[2].Split(',') : Array.Empty<string>();
+        for (int i = 0; i < names.Length && i < c.Rows[c.Next].Length; i++) parameters[names[i]] = c.Rows[c.Next][i] is DBNull ? null : c.Rows[c.Next][i];
+        cursors[part[1]] = (c.Sql, c.Rows, c.Next + 1);
+    }
+
+    /// <summary>EXEC proc [@p =] value [OUTPUT], ... in a batch: the procedure's body (tsql_procedure) run with its declared parameters
+    /// (their defaults where the call gives none) and the call's values, its OUTPUT parameters' values then the caller's variables'.</summary>
+    bool Call(Statement s, Dictionary<string, object> parameters, TokenWriter w, byte done)
+    {
+        var part = s.Transaction.Split(' ', 3);
+        string body = null, declared = null;
+        using (var cmd = db.CreateCommand())
+        {
+            cmd.CommandText = "SELECT body, params FROM tsql_procedure WHERE name = $name";
+            cmd.Transaction = tx;
+            cmd.Parameters.AddWithValue("$name", part[1]);
+            using var r = cmd.ExecuteReader();
+            if (r.Read()) { body = r.GetString(0); declared = r.IsDBNull(1) ? "" : r.GetString(1); }
+        }
+        if (body == null) throw new StandInException(2812, "Could not find stored procedure '" + part[1] + "'.");
+        var formal = TSql.ProcedureParameters(declared);
+        var scope = new Dictionary<string, object>();
+        if (formal.Count > 0) Assign(new Statement(TSql.Translate("SELECT " + string.Join(", ", formal.Select(f => f.Default)))[0].Sql, "assign " + string.Join(",", formal.Select(f => f.Name))), scope);
+        var args = part.Length > 2 && part[2] != "" ? part[2].Split(',') : Array.Empty<string>();
+        if (args.Length > 0)
+        {
+            var values = new Dictionary<string, object>(parameters);
+            Assign(new Statement(s.Sql, "assign " + string.Join(",", args.Select((_, i) => "@tsql_arg" + i))), values);
+            for (int i = 0; i < args.Length; i++)
+            {
+                string name = args[i].Split('>')[0];
+                if (name == "" && i < formal.Count) name = formal[i].Name;
+                if (!formal.Any(f => f.Name == name) && formal.Count > 0) throw new StandInException(8145, name + " is not a parameter for procedure " + part[1] + ".");
+                scope[name] = values["@tsql_arg" + i];
+            }
+        }
+        if (Run(TSql.Translate(body), scope, w, done, body)) return true;
+        foreach (var a in args.Where(a => a.Contains('>')))
+        {
+            string name = a.Split('>')[0], variable = a.Split('>')[1];
+            parameters[variable] = scope.TryGetValue(name == "" ? formal[Array.IndexOf(args, a)].Name : name, out var v) ? v : null;
+        }
+        return false;
     }
 
     /// <summary>A linked server's database (TSql.OtherDatabase): the SQLite file of that name beside the stand-in's own, attached once.</summary>

@@ -102,7 +102,7 @@ static class TSql
             // IF ... BEGIN ... END [ELSE BEGIN ... END]: after the block that ends it, a statement starts the next one; so does one
             // after IF ... DROP TABLE|TYPE t (072's alarm replay: no ';' between them). CASE ... END counts as a block.
             var first = cur.FirstOrDefault(x => x.Type != T.Space);
-            if (depth == 0 && first.Is("if") && t.Type == T.Word && block == 0 &&
+            if (depth == 0 && (first.Is("if") || first.Is("while")) && t.Type == T.Word && block == 0 &&
                 (Prev(cur).Is("end") && !t.Is("else") || dropped && StatementStarts.Any(t.Is)))
             { result.Add(cur); cur = new(); afterValues = false; dropped = false; }
             if (t.Is("case") || t.Is("begin") && !(Next(toks, i + 1) is int tr && (toks[tr].Is("tran") || toks[tr].Is("transaction")))) block++;
@@ -119,7 +119,7 @@ static class TSql
             // at the top of an UPDATE, DELETE or SELECT, an INSERT, UPDATE or DELETE starts the next statement.
             // So does, at the top of an INSERT ... SELECT, one of those, and a MERGE or IF after any of them (072's alarm replay).
             if (depth == 0 && head.Count > 0 && (head[0].Is("update") || head[0].Is("delete") || head[0].Is("select") || head[0].Is("insert")) && t.Type == T.Word &&
-                (t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("merge") || t.Is("if")))
+                (t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("merge") || t.Is("if") || (t.Is("exec") || t.Is("execute")) && !head[0].Is("insert")))
             { result.Add(cur); cur = new(); afterValues = false; }
             // "CREATE TABLE t (...) ON [PRIMARY]  DELETE FROM u ...": after a table's definition a statement starts the next one (322's plan types).
             if (depth == 0 && head.Count == 2 && head[0].Is("create") && head[1].Is("table") && t.Type == T.Word && (Prev(cur).IsOp(")") || Prev(cur).Is("primary")) &&
@@ -128,8 +128,14 @@ static class TSql
             // DECLARE @v ... and SET @v = ... (a batch's variables, 170's numbering): a DECLARE starts a new statement, and so does, after
             // either of them, another statement; so does SET @v after an UPDATE's own SET, an INSERT or a DELETE.
             if (depth == 0 && block == 0 && head.Count > 0 && t.Type == T.Word && (t.Is("declare") ||
-                (head[0].Is("declare") || head[0].Is("set") && head.Count == 2 && head[1].Type == T.Param) && VariableStatementStarts.Any(t.Is) ||
+                (head[0].Is("declare") || head[0].Is("set") && head.Count == 2 && head[1].Type == T.Param) && VariableStatementStarts.Any(t.Is) && !Prev(cur).Is("for") ||
                 t.Is("set") && Next(toks, i + 1) is int sv && toks[sv].Type == T.Param && (head[0].Is("insert") || head[0].Is("delete") || head[0].Is("update") && cur.Any(x => x.Is("set")))))
+            { result.Add(cur); cur = new(); afterValues = false; }
+            // "EXEC msdb.dbo.sp_add_job @job_name = @jobname ... EXEC ...", "exec(@dropstr) SET ...", "OPEN c DECLARE ...", "CLOSE c DEALLOCATE c":
+            // after an EXEC's procedure and arguments (constants and variables) and after a cursor's OPEN, FETCH, CLOSE or DEALLOCATE,
+            // a statement starts the next one (322's plan types, which make a SQL Server Agent job).
+            if (depth == 0 && block == 0 && head.Count > 0 && t.Type == T.Word && VariableStatementStarts.Concat(StatementStarts).Any(t.Is) && !Prev(cur).Is("else") &&
+                (CursorVerbs.Any(head[0].Is) || cur.FindLastIndex(x => x.Is("exec") || x.Is("execute")) is int ex && ex >= 0 && cur.Skip(ex + 1).Any(x => x.Type != T.Space)))
             { result.Add(cur); cur = new(); afterValues = false; }
             if (depth == 0 && afterValues && t.Type == T.Word && cur.Count > 0 && Prev(cur).IsOp(")") &&
                 (t.Is("select") || t.Is("insert") || t.Is("update") || t.Is("delete") || t.Is("set") || t.Is("declare") || t.Is("if") ||
@@ -144,6 +150,13 @@ static class TSql
     }
 
     static Tok Prev(List<Tok> toks) => toks.LastOrDefault(t => t.Type != T.Space);
+
+    /// <summary>Tokens written apart, but a function's name and its '(' (CHAR(10), which the arithmetic reads as a call) and a name's parts (msdb.dbo.t).</summary>
+    static string Spaced(IEnumerable<Tok> toks)
+    {
+        var list = toks.ToList();
+        return string.Concat(list.Select((t, k) => (k > 0 && !(t.IsOp("(") && list[k - 1].Type is T.Word or T.Quoted) && !t.IsOp(".") && !list[k - 1].IsOp(".") ? " " : "") + t.Text));
+    }
 
     /// <summary>The statements of IF's branch: a BEGIN ... END block's inside, and after it the ELSE's (its block's inside), or null.</summary>
     static List<Tok> Unwrap(List<Tok> toks, out List<Tok> otherwise)
@@ -161,7 +174,8 @@ static class TSql
         return toks.GetRange(b + 1, Math.Max(0, Math.Min(e, toks.Count) - b - 1));
     }
     static readonly string[] StatementStarts = { "create", "if", "insert", "update", "delete", "merge", "select", "drop", "alter" };
-    static readonly string[] VariableStatementStarts = { "select", "insert", "update", "delete", "merge", "set", "if", "exec", "execute", "commit", "rollback" };
+    static readonly string[] VariableStatementStarts = { "select", "insert", "update", "delete", "merge", "set", "if", "exec", "execute", "commit", "rollback", "while", "open", "fetch", "close", "deallocate" };
+    static readonly string[] CursorVerbs = { "open", "fetch", "close", "deallocate" };
     static int conditions;
 
     /// <summary>Translates one batch; null statements are T-SQL the stand-in can leave out (SET options, USE, PRINT).</summary>
@@ -256,7 +270,8 @@ static class TSql
                     if (query.Count != 1 || query[0].Sql == null) throw new NotSupportedException("IF EXISTS " + Join(stmt));
                     foreach (var (part, found) in new[] { (body, !second.Is("not")), (otherwise ?? new List<Tok>(), second.Is("not")) })
                         foreach (var st in part.Any(x => x.Type != T.Space) ? Translate(Join(part)) : new List<Statement>())
-                            result.Add(st.Transaction == null ? new Statement(st.Sql, (found ? "when " : "unless ") + query[0].Sql) : throw new NotSupportedException("IF EXISTS " + Join(stmt)));
+                            result.Add(st.Transaction == null ? new Statement(st.Sql, (found ? "when " : "unless ") + query[0].Sql)
+                                : st with { When = "SELECT 1 WHERE " + (found ? "" : "NOT ") + "EXISTS (" + query[0].Sql + ")" + (st.When == null ? "" : " AND EXISTS (" + st.When + ")") });
                     continue;
                 }
                 // IF NOT EXISTS (query) ALTER TABLE t ADD c type (302's ColExistAndInsert, asking syscolumns): the ALTER, run unless the query finds a row.
@@ -275,16 +290,18 @@ static class TSql
             }
             // IF condition statement|BEGIN ... END [ELSE ...] (170's numbering: IF @sumError = 0 BEGIN COMMIT ... END ELSE BEGIN ROLLBACK ... END):
             // the condition is taken once into a variable of its own, and each statement of a branch runs when it holds (or not, for the ELSE).
-            if (first.Is("if"))
+            // WHILE condition statement|BEGIN ... END: the same, and after the branch a jump back to the condition's test while it holds (Session.Run).
+            if (first.Is("if") || first.Is("while"))
             {
-                int at = 1, depth = 0;
+                int at = 1, depth = 0, start = result.Count;
                 for (; at < words.Count && !(depth == 0 && (words[at].Is("begin") || VariableStatementStarts.Concat(StatementStarts).Any(words[at].Is) || words[at].Is("declare"))); at++)
                     depth += words[at].IsOp("(") ? 1 : words[at].IsOp(")") ? -1 : 0;
                 if (at == 1 || at == words.Count) throw new NotSupportedException("IF " + Join(stmt));
                 string flag = "@tsql_if" + Interlocked.Increment(ref conditions);
-                result.AddRange(Translate("SET " + flag + " = CASE WHEN " + string.Join(" ", words.Skip(1).Take(at - 1).Select(x => x.Text)) + " THEN 1 ELSE 0 END"));
+                result.AddRange(Translate("SET " + flag + " = CASE WHEN " + Spaced(words.Skip(1).Take(at - 1)) + " THEN 1 ELSE 0 END"));
                 var branch = Unwrap(stmt.Skip(stmt.IndexOf(words[at])).ToList(), out var otherwise);
-                if (otherwise == null && !words[at].Is("begin"))
+                if (first.Is("while")) otherwise = null;
+                else if (otherwise == null && !words[at].Is("begin"))
                 {
                     int block = 0, el = -1;
                     for (int k = 0; k < branch.Count && el < 0; k++)
@@ -296,6 +313,29 @@ static class TSql
                 foreach (var (part, holds) in new[] { (branch, "1"), (otherwise ?? new List<Tok>(), "0") })
                     foreach (var st in part.Any(x => x.Type != T.Space) ? Translate(Join(part)) : new List<Statement>())
                         result.Add(st with { When = "SELECT 1 WHERE " + flag + " = " + holds + (st.When == null ? "" : " AND EXISTS (" + st.When + ")") });
+                if (first.Is("while")) result.Add(new Statement(null, "loop " + (result.Count - start), "SELECT 1 WHERE " + flag + " = 1"));
+                continue;
+            }
+            // DECLARE c CURSOR FOR query, OPEN c, FETCH [NEXT] [FROM] c INTO @a, ..., CLOSE c, DEALLOCATE c: a cursor of the session's over the
+            // query's rows, read when it is opened; each FETCH assigns the next row's values and sets @@FETCH_STATUS (0, or -1 past the last).
+            if (first.Is("declare") && second.Type != T.Param && words.FindIndex(x => x.Is("cursor")) is int cu && cu > 0 && words.FindIndex(cu, x => x.Is("for")) is int f && f > 0)
+            {
+                var query = Translate(Join(stmt.Skip(stmt.IndexOf(words[f]) + 1)));
+                if (query.Count != 1 || query[0].Sql == null) throw new NotSupportedException("DECLARE CURSOR " + Join(stmt));
+                result.Add(new Statement(query[0].Sql, "cursor " + second.Name.ToLowerInvariant()));
+                continue;
+            }
+            if (CursorVerbs.Any(first.Is) && words.Count > 1)
+            {
+                int into = words.FindIndex(x => x.Is("into")), name = (into < 0 ? words.Count : into) - 1;
+                result.Add(new Statement(null, first.Text.ToLowerInvariant() + " " + words[name].Name.ToLowerInvariant() +
+                    (into < 0 ? "" : " " + string.Join(",", words.Skip(into + 1).Where(x => x.Type == T.Param).Select(x => x.Text.ToLowerInvariant())))));
+                continue;
+            }
+            // DROP PROCEDURE name: the procedure's definition (CREATE PROCEDURE) gone.
+            if (first.Is("drop") && (second.Is("procedure") || second.Is("proc")) && words.Count > 2)
+            {
+                result.Add(new Statement("DELETE FROM tsql_procedure WHERE name = '" + words[^1].Name.Replace("'", "''") + "'"));
                 continue;
             }
             // DECLARE @a type [= expr], ..., SET @a = expr and SELECT @a = expr, ... [FROM ...]: the batch's variables, kept by the session
@@ -310,8 +350,8 @@ static class TSql
                     else if (depth == 0 && first.Is("select") && (words[k].Is("from") || words[k].Is("where") || words[k].Is("order") || words[k].Is("group"))) from = k;
                 var items = Args(words.Take(from).Prepend(new Tok(T.Op, "(")).Append(new Tok(T.Op, ")")).ToList(), 1, from + 1);
                 if (items.Any(x => x[0].Type != T.Param || first.Is("declare") && x.Any(y => y.Is("table") || y.Is("cursor")))) throw new NotSupportedException("variables " + Join(stmt));
-                var values = items.Select(x => x.FindIndex(y => y.IsOp("=")) is int eq && eq > 0 ? string.Join(" ", x.Skip(eq + 1).Select(y => y.Text)) : "NULL");
-                var query = Translate("SELECT " + string.Join(", ", values) + " " + string.Join(" ", words.Skip(from).Select(x => x.Text)));
+                var values = items.Select(x => x.FindIndex(y => y.IsOp("=")) is int eq && eq > 0 ? Spaced(x.Skip(eq + 1)) : "NULL");
+                var query = Translate("SELECT " + string.Join(", ", values) + " " + Spaced(words.Skip(from)));
                 if (query.Count != 1 || query[0].Sql == null) throw new NotSupportedException("variables " + Join(stmt));
                 result.Add(new Statement(query[0].Sql, "assign " + string.Join(",", items.Select(x => x[0].Text.ToLowerInvariant()))));
                 continue;
@@ -360,10 +400,14 @@ static class TSql
                 string name = null;
                 for (; at < stmt.Count && !stmt[at].Is("as"); at++)
                     if (name == null && (stmt[at].Type == T.Word || stmt[at].Type == T.Quoted) && !(at + 1 < stmt.Count && stmt[at + 1].IsOp("."))) name = stmt[at].Name;
-                result.Add(new Statement("CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT)"));
+                result.Add(new Statement("CREATE TABLE IF NOT EXISTS tsql_procedure (name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT, params TEXT)"));
+                var head = stmt.Skip(stmt.IndexOf(second) + 1).Take(at - stmt.IndexOf(second) - 1).ToList();
+                int p0 = head.FindIndex(x => x.Type == T.Param), last = head.FindLastIndex(x => x.Type != T.Space);
+                // name @p type, ... or name (@p type, ...)
+                string declared = p0 < 0 ? "" : Join(head.GetRange(p0, last - p0 + (head.Take(p0).Any(x => x.IsOp("(")) ? 0 : 1))).Trim();
                 // As in T-SQL, the body runs to the end of the batch (GO): the statements after the first are the procedure's too.
                 string body = string.Join(";\n", new[] { Join(stmt.Skip(at + 1)).Trim() }.Concat(statements.Skip(statements.IndexOf(stmt) + 1).Select(s => Join(s).Trim())));
-                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "')"));
+                result.Add(new Statement("INSERT OR REPLACE INTO tsql_procedure (name, body, params) VALUES ('" + name.Replace("'", "''") + "', '" + body.Replace("'", "''") + "', '" + declared.Replace("'", "''") + "')"));
                 break;
             }
             // CREATE FUNCTION name(@p type, ...) RETURNS type AS BEGIN <IF/ELSE and RETURN> END: a scalar function of the
@@ -386,6 +430,27 @@ static class TSql
             if ((first.Is("exec") || first.Is("execute")) && (second.Is("sp_addlinkedserver") || second.Is("sp_addlinkedsrvlogin") || second.Is("sp_dropserver"))) continue;
             // EXEC sp_rename old, new (names or @parameters): a table renamed by the session (Session.Rename), with the call's values.
             if ((first.Is("exec") || first.Is("execute")) && second.Is("sp_rename")) { result.Add(new Statement(null, "rename " + Join(stmt.SkipWhile(t => !t.Is("sp_rename")).Skip(1)).Trim())); continue; }
+            // EXEC [db.owner.]name [@p =] value [OUTPUT], ...: a procedure of tsql_procedure (msdb's too: Program.Agent) run by the session
+            // (Session.Call) with the arguments' values (the SELECT of them), its OUTPUT parameters' values given back to the caller's variables.
+            if ((first.Is("exec") || first.Is("execute")) && second.Type is T.Word or T.Quoted)
+            {
+                int at = 1;
+                while (at + 1 < words.Count && words[at + 1].IsOp(".")) at += words[at + 2].IsOp(".") ? 1 : 2;
+                var args = at + 1 < words.Count ? Args(words.Skip(at + 1).Prepend(new Tok(T.Op, "(")).Append(new Tok(T.Op, ")")).ToList(), 0, words.Count - at) : new();
+                var names = new List<string>();
+                var values = new List<string>();
+                foreach (var a in args)
+                {
+                    bool named = a.Count > 2 && a[0].Type == T.Param && a[1].IsOp("="), output = a[^1].Is("output") || a[^1].Is("out");
+                    var value = a.Skip(named ? 2 : 0).Take(a.Count - (named ? 2 : 0) - (output ? 1 : 0)).ToList();
+                    // 0x1, a number written in hex, which the tokenizer reads as a binary.
+                    values.Add(value.Count == 1 && value[0].Type == T.Str && value[0].Text.StartsWith("X'") ? long.Parse(value[0].Text[2..^1], NumberStyles.HexNumber).ToString(CultureInfo.InvariantCulture) : Join(value));
+                    names.Add((named ? a[0].Text.ToLowerInvariant() : "") + (output ? ">" + Join(value).Trim().ToLowerInvariant() : ""));
+                }
+                var select = values.Count == 0 ? null : Translate("SELECT " + string.Join(", ", values));
+                result.Add(new Statement(select?[0].Sql, "call " + words[at].Name + " " + string.Join(",", names)));
+                continue;
+            }
             // ALTER TABLE t ADD a ..., b ...: SQLite adds one column a statement.
             int add = stmt.FindIndex(x => x.Is("add"));
             if (first.Is("alter") && second.Is("table") && add > 0 && Next(stmt, add + 1) is int col && !stmt[col].Is("constraint"))
@@ -455,6 +520,18 @@ static class TSql
             }
         }
         return result;
+    }
+
+    /// <summary>A procedure's parameters as CREATE PROCEDURE declares them (@p type [= default] [OUTPUT], ...): name, default (NULL where none) and whether it is an output.</summary>
+    public static List<(string Name, string Default, bool Output)> ProcedureParameters(string declared)
+    {
+        var toks = Tokenize("(" + declared + ")").Where(t => t.Type != T.Space).ToList();
+        return declared.Trim() == "" ? new() : Args(toks, 0, toks.Count - 1).Select(a =>
+        {
+            int eq = a.FindIndex(x => x.IsOp("="));
+            int end = a.FindIndex(x => x.Is("output") || x.Is("out") || x.Is("readonly"));
+            return (a[0].Text.ToLowerInvariant(), eq < 0 ? "NULL" : Join(a.Skip(eq + 1).Take((end < 0 ? a.Count : end) - eq - 1).Select(x => new Tok(x.Type, x.Text + " "))), end >= 0 && !a[end].Is("readonly"));
+        }).ToList();
     }
 
     /// <summary>The schema's scalar functions: their parameters and their body as one expression.</summary>
@@ -649,6 +726,13 @@ static class TSql
         {
             var t = toks[i];
             if (t.Is("CityInterface") && i + 2 < toks.Count && toks[i + 1].IsOp(".") && !Prev(r).IsOp(".")) { i++; continue; }
+            // msdb.dbo.t and msdb..t, the SQL Server Agent's tables (sysjobs...): the stand-in's tsql_msdb_t (Program.CatalogViews).
+            if (t.Is("msdb") && i + 3 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].IsOp(".") ? i + 3 : toks[i + 2].Is("dbo") && i + 4 < toks.Count && toks[i + 3].IsOp(".") ? i + 4 : -1) is int mt && mt > 0)
+            {
+                r.Add(new Tok(T.Word, "tsql_msdb_" + toks[mt].Name));
+                i = mt;
+                continue;
+            }
             // master..spt_values and master.dbo.spt_values: the stand-in's tsql_spt_values (Program.CatalogViews).
             if (t.Is("master") && i + 3 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].IsOp(".") ? i + 3 : toks[i + 2].Is("dbo") && i + 4 < toks.Count && toks[i + 3].IsOp(".") ? i + 4 : -1) is int sv
                 && sv > 0 && toks[sv].Is("spt_values"))
@@ -1081,6 +1165,9 @@ static class TSql
         {
             var t = toks[i];
             if (t.Type == T.Param && (t.Text.Equals("@@identity", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("last_insert_rowid()")); continue; }
+            // @@FETCH_STATUS, the last FETCH's (Session.Run); @@SERVERNAME, the machine's name, as a default instance names itself.
+            if (t.Type == T.Param && (t.Text.Equals("@@fetch_status", StringComparison.OrdinalIgnoreCase))) { r.Add(new Tok(T.Param, "@tsql_fetch_status")); continue; }
+            if (t.Type == T.Param && (t.Text.Equals("@@servername", StringComparison.OrdinalIgnoreCase))) { r.Add(new Tok(T.Str, "'" + Environment.MachineName.Replace("'", "''") + "'")); continue; }
             if (t.Type == T.Param && (t.Text.Equals("@@rowcount", StringComparison.OrdinalIgnoreCase))) { r.AddRange(Tokenize("changes()")); continue; }
             // @@ERROR: the stand-in ends the batch at a failed statement, so the statements that read it follow none.
             if (t.Type == T.Param && (t.Text.Equals("@@error", StringComparison.OrdinalIgnoreCase))) { r.Add(new Tok(T.Num, "0")); continue; }
@@ -1652,6 +1739,9 @@ static class TSql
         c.CreateFunction("getdate", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(DateFormat, CultureInfo.InvariantCulture), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        // QUOTENAME(s[, q]): s in brackets (or the quote q), its closing character doubled.
+        c.CreateFunction<string, string>("quotename", s => s == null ? null : "[" + s.Replace("]", "]]") + "]", true);
+        c.CreateFunction<string, string, string>("quotename", (s, q) => s == null ? null : q == "'" || q == "\"" ? q + s.Replace(q, q + q) + q : "[" + s.Replace("]", "]]") + "]", true);
         // tsql_xml_nodes(xml, 'path'): the texts of the nodes at the path (child elements by name) as a JSON array (see XmlNodes).
         c.CreateFunction<string, string, string>("tsql_xml_nodes", (x, path) =>
         {
