@@ -898,5 +898,422 @@ namespace CityInterface.Tests
 
             Assert.That(Status(Get("FilesNOCreate?table=" + Q("无序列表" + Run) + "&caseNo=" + caseNo + "&sortKey=&order=")), Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void HangupStatisticsCountEachUserNumberOfTheSplitBindingsOncePerOperator()
+        {
+            string man = "挂接人" + Run;
+            Execute("INSERT INTO BindUserLog (操作人名称, 操作时间, 挂接用户号) VALUES (@p0, '2031-03-01 10:00:00', @p1), (@p0, '2031-03-02 10:00:00', @p2), (@p0, '2031-05-01 10:00:00', @p3)",
+                man, "H1" + Run + ",H2" + Run + ",H3" + Run, "H1" + Run, "H4" + Run);
+            XElement row = Items(Get("StatisticManage/GetHangupHistoryStatistic?year=2031&month=&dateFrom=&dateTo=&huangUpinfo=")).Single(e => Field(e, "挂接人") == man);
+            Assert.That(new[] { Field(row, "挂接量"), Field(row, "挂接量3"), Field(row, "挂接量5"), Field(row, "挂接量4") }, Is.EqualTo(new[] { "4", "3", "1", "0" }));
+
+            string detail = "StatisticManage/GetHangupHistoryDetailist?pageSize=10&pageIndex=1&direction=asc&person=" + Q(man) + "&year=&month=&dateFrom=2031-01-01&dateTo=2031-12-31&huangUpinfo=&sortFields=";
+            Assert.That(Items(Get(detail + Q("挂接用户号"))).Select(e => Field(e, "挂接用户号") + "@" + Field(e, "操作时间")),
+                Is.EqualTo(new[] { "H1" + Run + "@2031-03-02 10:00:00", "H2" + Run + "@2031-03-01 10:00:00", "H3" + Run + "@2031-03-01 10:00:00", "H4" + Run + "@2031-05-01 10:00:00" }));
+            // A sort that is not one of the result's columns, or a user number no binding holds, is refused.
+            Assert.That(Status(Get(detail + Q("操作人名称;--"))), Is.EqualTo("1004"));
+            Assert.That(Status(Get("StatisticManage/GetHangupHistoryStatistic?year=2031&month=&dateFrom=&dateTo=&huangUpinfo=" + Q("无" + Run))), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void RevenueDatabaseGivesOldUsersAndTakesTheCasesMeters()
+        {
+            RevenueDatabase();
+            string caseNo = Install("PR营业" + Run, "装表"), file = random.Next(200000000, 900000000).ToString();
+            Execute("INSERT INTO YHDA (bh, hm, dz, dh1, Mpn1) VALUES (@p0, N'老户', N'旧路1号', '0411-1', '139')", file);
+            Execute("INSERT INTO SBDA (bbh) VALUES (@p0)", file);
+            XElement old = Items(Get("ProjectManage/GetPrjOldUserInfo?fileCode=" + file + "&caseCode=" + caseNo)).Single();
+            Assert.That(new[] { Field(old, "UserName"), Field(old, "Addr"), Field(old, "Tel"), Field(old, "Phone") }, Is.EqualTo(new[] { "老户", "旧路1号", "0411-1", "139" }));
+
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称, 用户地址, 安装水表口径, 装表日期, 表身号, 用户移动电话, 线路编号, 抄表册号, 分区, CID) " +
+                    "VALUES (@p0, @p1, N'新户', N'海景路二号楼三单元', 'DN20', '2026-02-03', 'BS9', '138', 'XL1', 'CB1', 'FQ1', 'C1')", caseNo, file);
+            // A file number the case already holds is no old user.
+            Assert.That(Status(Get("ProjectManage/GetPrjOldUserInfo?fileCode=" + file + "&caseCode=" + caseNo)), Is.EqualTo("1001"));
+            Assert.That(Status(Get("UserMeterDataSync?caseNo=" + caseNo + "&fileCode=" + file + "&userName=" + Q("新户"))), Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT Mpn1 + '|' + fDZBM FROM YHDA WHERE bh = @p0", file), Is.EqualTo("138|XL1"));
+            Assert.That(Scalar("SELECT bsh + '|' + bj + '|' + bw + '|' + cbch + '|' + fn_FQ FROM SBDA WHERE bbh = @p0", file), Is.EqualTo("BS9|20|海景路二号楼三单元|CB1|FQ1"));
+            Assert.That(Scalar("SELECT COUNT(*) FROM hwda WHERE yhbh = @p0 AND yhid = (SELECT yhid FROM YHDA WHERE bh = @p0)", file), Is.EqualTo(1));
+            // The repair syncs again the case's synced meters; the place stands once.
+            Execute("UPDATE 户表报装用户水表表 SET 抄表册号 = 'CB2' WHERE 工单编号 = @p0", caseNo);
+            Assert.That(Status(Get("UserMeterDataSyncRepair?caseNo=" + caseNo + "&dateFrom=&dateTo=")), Is.EqualTo("0000"));
+            Assert.That(Scalar("SELECT cbch FROM SBDA WHERE bbh = @p0", file) + "|" + Scalar("SELECT COUNT(*) FROM hwda WHERE yhbh = @p0", file), Is.EqualTo("CB2|1"));
+            // A file number the case does not hold has nothing to sync.
+            Assert.That(Status(Get("UserMeterDataSync?caseNo=" + caseNo + "&fileCode=9" + file + "&userName=")), Is.EqualTo("4001"));
+        }
+
+        [Test]
+        public void UserEvaluationsOfTheInstallationsAreCountedByMonthAndListed()
+        {
+            string who = "评价人" + Run;
+            string[] cases = { Install("PR评价1" + Run, "受理"), Install("PR评价2" + Run, "受理"), Install("PR评价3" + Run, "受理"), Install("PR评价4" + Run, "受理") };
+            object[][] rows = { new object[] { "2031-03-05 10:00:00", "满意", "2031-03-05 11:00:00" }, new object[] { "2031-03-25 10:00:00", "不满意", "2031-03-25 11:00:00" },
+                                new object[] { "2031-04-01 10:00:00", null, "2031-04-01 11:00:00" }, new object[] { "2031-04-02 10:00:00", "满意", null } };
+            for (int i = 0; i < cases.Length; i++)
+                Execute("UPDATE 户表报装申请 SET 申报人姓名 = @p1, 上报时间 = @p2, 用户评价 = @p3, 短信发送时间 = @p4, 联系人电话号码 = '138' WHERE 工单编号 = @p0", cases[i], who, rows[i][0], rows[i][1], rows[i][2]);
+            string report = "ProjectManage/GetUserOptionReport?timeType=" + Q("工单发起时间") + "&projectType=&businessType=&queryInfo=" + Q(who);
+            // A year runs from the 22nd of the December before; a day after the 21st counts in the next month; unsent ones are not counted.
+            List<XElement> months = Items(Get(report + "&dateTo=&dateFrom=&swTime=2031&flag="));
+            Assert.That(months.Count, Is.EqualTo(13));
+            Assert.That(new[] { Field(months[2], "满意条数"), Field(months[3], "不满意条数"), Field(months[3], "未超时未评价条数"), Field(months[3], "月份合计条数") }, Is.EqualTo(new[] { "1", "1", "1", "2" }));
+            Assert.That(new[] { Field(months[12], "年度合计条数"), Field(months[12], "已评价年度合计条数"), Field(months[12], "日期") }, Is.EqualTo(new[] { "3", "2", "2030-12-22 至 2031-12-22" }));
+            XElement period = Items(Get(report + "&dateTo=2031-03-31&dateFrom=2031-03-01&swTime=&flag=" + Q("自定义日期"))).Single();
+            Assert.That(new[] { Field(period, "满意年度合计条数"), Field(period, "不满意年度合计条数"), Field(period, "年度合计条数") }, Is.EqualTo(new[] { "1", "1", "2" }));
+            Assert.That(Status(Get(report + "无&dateTo=&dateFrom=&swTime=2031&flag=")), Is.EqualTo("0001"));
+
+            string detail = "ProjectManage/ShowEventDetail?tableName=" + Q("户表报装申请") + "&typeOne=&typeTwo=&dateTo=2031-12-31&dateFrom=2031-01-01&queryInfo=" + Q(who) + "&timeType=";
+            XElement one = Items(Get(detail + Q("工单发起时间") + "&assessType=" + Q("满意"))).Single();
+            Assert.That(one.Elements().Take(5).Select(e => e.Value), Is.EqualTo(new[] { cases[0], who, "138", "", "满意" }));
+            Assert.That(Items(Get(detail + Q("工单发起时间") + "&assessType=" + Q("已评价合计"))).Count, Is.EqualTo(2));
+            // A time that is none of the three gives no column to compare.
+            Assert.That(Status(Get(detail + Q("其他时间") + "&assessType=")), Is.EqualTo("-0001"));
+        }
+
+        [Test]
+        public void RepairSystemListsItsEventTablesAndStations()
+        {
+            Dictionary(86300, "维修系统事件表配置", new[] { "爆管事件表", "爆管" }, new[] { "阀门问题事件表", "阀门" });
+            Execute("DELETE FROM FLOW_GROUPS WHERE 名称 LIKE @p0", "站点_PR%");
+            Execute("INSERT INTO FLOW_GROUPS (名称, VISIBLE) VALUES (@p0, N'业务系统'), (@p1, N'其他'), (@p2, N'业务系统')", "站点_PR" + Run, "站点_PR隐" + Run, "PR站" + Run);
+            Assert.That(Items(Get("ProjectManage/GetRepairSystemProjectType")).Select(e => e.Value), Is.EqualTo(new[] { "爆管事件表,爆管", "阀门问题事件表,阀门" }));
+            List<string> stations = Items(Get("ProjectManage/GetRepairSystemStationList")).Select(e => e.Value).ToList();
+            Assert.That(stations, Does.Contain("站点_PR" + Run));
+            Assert.That(stations, Has.None.EqualTo("站点_PR隐" + Run).And.None.EqualTo("PR站" + Run));
+        }
+
+        [Test]
+        public void MeterInstallationStatisticsCountAndListTheMetersOfThePeriod()
+        {
+            string man = "装表人" + Run, caseNo = Install("PR装表统计" + Run, "装表"), f1 = "S1" + Run, f2 = "S2" + Run;
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 档案编号, 用户名称, 装表负责人, 装表状态, 装表日期, 装表通知提交时间, 安装水表口径) VALUES " +
+                    "(@p0, @p1, N'甲', @p3, N'已安装', '2032-03-10', '2032-03-09 10:00:00', 'DN20'), (@p0, @p2, N'乙', @p3, N'未安装', NULL, '2032-03-09 11:00:00', 'DN25')", caseNo, f1, f2, man);
+            string period = "&swTime=&dateFrom=2032-03-01&dateTo=2032-03-31&flag=1";
+            List<XElement> counted = Items(Get("ProjectManage/GetInstallWaterMeterSPSS?" + period));
+            Assert.That(JArray.Parse(counted[0].Value).Single(r => (string)r["装表负责人"] == man)["安装水表数"].ToString() + "|" + counted[1].Value + "|" + counted[2].Value, Is.EqualTo("1|2032-03-01|2032-03-31"));
+            Assert.That(Status(Get("ProjectManage/GetInstallWaterMeterSPSS?swTime=2032&dateFrom=&dateTo=&flag=9")), Is.EqualTo("1004"));
+
+            // The tasks of a month of the statistics run from the 22nd of the month before: both meters' notices.
+            List<XElement> tasks = Items(Get("ProjectManage/GetinstallWaterMeterTaskSpss?swTime=2032-03&dateFrom=&dateTo=&flag=2"));
+            Assert.That(JArray.Parse(tasks[0].Value).Select(r => (string)r["档案编号"]).Where(f => f.EndsWith(Run)), Is.EquivalentTo(new[] { f1, f2 }));
+            Assert.That(tasks[1].Value + "|" + tasks[2].Value, Is.EqualTo("2032-02-22|2032-03-22"));
+
+            string complete = "ProjectManage/GetinstallWaterMeterCompleteSpss?bizType=&workTeam=&userWaterType=&sortKey=" + Q("档案编号") + "&order=1&timeType=" + Q("装表日期") + "&swMan=" + Q(man);
+            Assert.That(JArray.Parse(Items(Get(complete + period))[0].Value).Select(r => (string)r["档案编号"] + "|" + (string)r["装表人员"]), Is.EqualTo(new[] { f1 + "|" + man }));
+            // Nothing installed in the period gives no list.
+            Assert.That(Items(Get(complete + "&swTime=&dateFrom=2032-04-01&dateTo=2032-04-30&flag=1")), Is.Empty);
+        }
+
+        [Test]
+        public void ProfessionReportCountsTheApplicationsByTypeAndMonth()
+        {
+            StartDay();
+            string a = Install("PR业务1" + Run, "受理"), b = Install("PR业务2" + Run, "受理");
+            Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-03-05' WHERE 工单编号 = @p0", a);
+            Execute("UPDATE 户表报装申请 SET 上报时间 = '2034-06-30', 申报业务类型 = N'扩表' WHERE 工单编号 = @p0", b);
+            // Month 3 runs from 02-22, a day after the 21st counts in the next month.
+            List<XElement> months = Items(Get("ProjectManage/GetProfessionReportInfo?year=2034&dateFrom=&dateTo=&category=0"));
+            Assert.That(months.Select(m => Field(m, "时间") + ":" + Field(m, "新装") + "/" + Field(m, "扩表") + "/" + Field(m, "新装合计") + "/" + Field(m, "合计")).Where(m => !m.EndsWith("0/0/0/0")),
+                Is.EqualTo(new[] { "3月:1/0/1/1", "7月:0/1/0/1", "合计:1/1/1/2" }));
+            XElement range = Items(Get("ProjectManage/GetProfessionReportInfo?year=&dateFrom=2034-03-01&dateTo=2034-03-31&category=0")).Single();
+            Assert.That(Field(range, "时间") + ":" + Field(range, "合计"), Is.EqualTo("2034-03-01--2034-03-31:1"));
+            // A year with a range is neither mode.
+            Assert.That(Status(Get("ProjectManage/GetProfessionReportInfo?year=2034&dateFrom=2034-03-01&dateTo=2034-03-31&category=0")), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void UpdateUserWaterTableDataTakesTheSubmitTimeFromTheFinishedInstallStep()
+        {
+            const int flow = 95173, install = 9517302;
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 0, 'HB', N'测试', 0, 1, 2026)", flow);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型) VALUES (@p0, @p1, 2, N'安装水表', 0)", install, flow);
+            try
+            {
+                string done = Install("PR提交1" + Run, "安装水表"), open = Install("PR提交2" + Run, "安装水表");
+                Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 现状标志, 办结时间) VALUES (@p0, @p1, @p2, @p3, 0, '2026-05-06 07:08:09'), (@p4, @p5, @p2, @p3, 0, NULL)",
+                    random.Next(500000000, 600000000), done, flow, install, random.Next(600000000, 700000000), open);
+                Execute("INSERT INTO 户表报装用户水表表 (工单编号, 用户名称) VALUES (@p0, N'甲'), (@p0, N'乙'), (@p1, N'丙')", done, open);
+                Assert.That(Site.Get(Service + "UpdateUserWaterTableData"), Does.Not.Contain("</string>"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 装表提交时间 = '2026-05-06 07:08:09'", done), Is.EqualTo(2));
+                // A case whose install step is not finished keeps no submit time.
+                Assert.That(Scalar("SELECT COUNT(*) FROM 户表报装用户水表表 WHERE 工单编号 = @p0 AND 装表提交时间 IS NULL", open), Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+                Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            }
+        }
+
+        [Test]
+        public void SaveUserDataInfoAddsAUserOfTheConfiguredFields()
+        {
+            string caseNo = Install("PR存户" + Run, "立户审核");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表' AND 字段名 IN (N'工单编号', N'用户名称')");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装用户水表表', N'工单编号', N'工单编号', N'用户', N'文本', N'文本框', 0, 1, 1), " +
+                    "(N'户表报装用户水表表', N'用户名称', N'用户名称', N'用户', N'文本', N'文本框', 0, 1, 2)");
+            try
+            {
+                var values = new JArray(new JObject { ["FieldName"] = "工单编号", ["FieldValue"] = caseNo }, new JObject { ["FieldName"] = "用户名称", ["FieldValue"] = "新存户" },
+                                        new JObject { ["FieldName"] = "档案编号", ["FieldValue"] = "未配置" });
+                XElement saved = Post("SaveUserDataInfo?tableName=" + Q("户表报装用户水表表"), new JObject { ["Values"] = values });
+                Assert.That(Status(saved), Is.EqualTo("0000"));
+                // Only the configured fields are written.
+                Assert.That(Scalar("SELECT 用户名称 + '|' + ISNULL(档案编号, '-') FROM 户表报装用户水表表 WHERE ID = @p0", Convert.ToInt32(Items(saved).Single().Value)), Is.EqualTo("新存户|-"));
+                Assert.That(Status(Post("SaveUserDataInfo?tableName=" + Q("户表报装用户水表表"), new JObject { ["Values"] = new JArray() })), Is.EqualTo("2001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装用户水表表' AND 字段名 IN (N'工单编号', N'用户名称')");
+            }
+        }
+
+        [Test]
+        public void FlowTableInfoOfTheInstallationsLeavesTheBudgetOutAtTheMeterSteps()
+        {
+            string caseNo = Install("PR表单" + Run, "工程预算");
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 工程预算造价) VALUES (@p0, 1234)", caseNo);
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型, 表名) VALUES (N'户表报装流程', N'工程预算', N'处理', N'户表报装预算表'), (N'户表报装流程', N'装表通知', N'处理', N'户表报装预算表')");
+            Execute("DELETE FROM 工单表配置表 WHERE 表名 = N'户表报装预算表'");
+            Execute("INSERT INTO 工单表配置表 (表名, 别名) VALUES (N'户表报装预算表', N'预算信息')");
+            Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装预算表'");
+            Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 可否补正, 显示顺序) VALUES (N'户表报装预算表', N'工程预算造价', N'造价', N'预算', N'数值', N'文本框', 0, 1, 1)");
+            try
+            {
+                string info = "WorkFlow/GetFlowTableInfo?eventCode=&caseNo=" + caseNo + "&flowName=" + Q("户表报装流程") + "&nodeName=";
+                XElement budget = Items(Get(info + Q("工程预算"))).Single();
+                Assert.That(Items(budget, "TableMetaData").Select(t => Field(t, "TableName") + ":" + Field(t, "FieldValue")), Is.EqualTo(new[] { "户表报装预算表:1234" }));
+                Assert.That(Items(Items(Get(info + Q("装表通知"))).Single(), "TableMetaData"), Is.Empty);
+                Assert.That(Items(Items(Get(info.Replace("WorkFlow/GetFlowTableInfo", "WorkFlow/CaseOverviewGetFlowTableInfo") + Q("工程预算"))).Single(), "TableMetaData"), Is.Empty);
+                // A step no table is configured for gives nothing to handle.
+                Assert.That(Status(Get(info + Q("无此节点"))), Is.EqualTo("4001"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("DELETE FROM 工单表配置表 WHERE 表名 = N'户表报装预算表'");
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = N'户表报装预算表'");
+            }
+        }
+
+        [Test]
+        public void ProjectApprovalInfoGivesTheBusinesssEventFlowAndEntryStep()
+        {
+            EnsureFlow();
+            string biz = "PR立项" + Run;
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否发起, 是否上报) VALUES (@p0, @p0, N'户表报装申请', 1, 0)", biz);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称, 流程权限) VALUES (@p0, N'测试流程', ',1,2,')", biz);
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程' AND 节点名称 = N'受理'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名, 字段集) VALUES (N'测试流程', N'受理', N'户表报装申请', ',工程名称,工程地址,')");
+            try
+            {
+                XElement reply = Get("GetProjectApprovalInfo?bizName=" + Q(biz));
+                XElement model = Items(reply).Single();
+                Assert.That(new[] { Status(reply), Field(model, "事件主表"), Field(model, "流程名称"), Field(model, "流程权限"), Field(model, "节点名称"), Field(model, "字段集"), Field(model, "是否发起") },
+                    Is.EqualTo(new[] { "0000", "户表报装申请", "测试流程", "1,2", "受理", "工程名称,工程地址", "1" }));
+                XElement refused = Get("GetProjectApprovalInfo?bizName=" + Q("无业务" + Run));
+                Assert.That(Status(refused) + "|" + Field(refused, "errMsg"), Is.EqualTo("1001|工单事件配置表配置错误"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程' AND 节点名称 = N'受理'");
+            }
+        }
+
+        [Test]
+        public void SyncEventInfoCopiesTheSharedFieldsToTheCasesTables()
+        {
+            string flow = "PR同步流程" + Run, caseNo = Install("PR同步" + Run, "受理");
+            Execute("INSERT INTO 户表报装资料录入 (工单编号, 工程名称) VALUES (@p0, N'旧名')", caseNo);
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 用水押金) VALUES (@p0, 1)", caseNo);
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 表名) VALUES (@p0, N'受理', N'户表报装资料录入')", flow);
+            try
+            {
+                var values = new JArray(new JObject { ["FieldName"] = "工程名称", ["FieldValue"] = "新名'" + Run }, new JObject { ["FieldName"] = "用水押金", ["FieldValue"] = "500" },
+                                        new JObject { ["FieldName"] = "施工队", ["FieldValue"] = "不同步" });
+                var param = new JObject { ["caseInfo"] = new JObject { ["FlowName"] = flow, ["CaseNo"] = caseNo, ["EventCode"] = caseNo }, ["flowNodeMeta"] = new JObject { ["Values"] = values } };
+                XElement done = Post("ProjectManage/SyncEventInfo", param);
+                Assert.That(Field(done, "ResultCode"), Is.EqualTo("200"));
+                Assert.That(Scalar("SELECT 工程名称 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo) + "|" + Scalar("SELECT 用水押金 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("新名'" + Run + "|500"));
+                Assert.That(Scalar("SELECT 工程名称 FROM 户表报装资料录入 WHERE 工单编号 = @p0", caseNo) + "|" + Scalar("SELECT 用水押金 FROM 户表报装预算表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("新名'" + Run + "|500"));
+                // A flow with no tables configured has nothing to sync.
+                param["caseInfo"]["FlowName"] = "无表流程" + Run;
+                XElement refused = Post("ProjectManage/SyncEventInfo", param);
+                Assert.That(Field(refused, "ResultCode") + "|" + Field(refused, "ResultMessage"), Is.EqualTo("-200|同步事件主表失败"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0", flow);
+            }
+        }
+
+        /// <summary>A case of 测试流程 at 受理 in A's hands, of an event of the business type given (its configuration made afresh).</summary>
+        private static string BoxCase(string type, string eventName)
+        {
+            EnsureFlow();
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, @p1, N'户表报装申请', N'工程名称', N',业务系统', 1)", eventName, type);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'测试流程')", eventName);
+            Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'测试流程', 'project.html')");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'测试流程', N'受理', N'处理'), (N'测试流程', N'审核', N'审核')");
+            string caseNo = "PRD-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>箱中工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+            Assert.That(created, Is.EqualTo(caseNo));
+            Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
+            Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'沉淀工程', N'测试甲', @p2, 0)", caseNo, eventName, DateTime.Now);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'测试流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+            return caseNo;
+        }
+
+        private static void NoBoxCase(string eventName)
+        {
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
+            Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+            Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
+            Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'测试流程'");
+        }
+
+        [Test]
+        public void DepositAndDoingBoxesListTheBusinesssCases()
+        {
+            string type = "PR沉淀箱" + Run, eventName = "PR沉淀申请" + Run;
+            try
+            {
+                string caseNo = BoxCase(type, eventName);
+                int step = Convert.ToInt32(Scalar("SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+                Execute("INSERT INTO FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀意见, 沉淀状态) VALUES (@p0, @p1, @p2, '2031-06-01 09:00:00', N'等材料', 1)", random.Next(700000000, 800000000), step, UserA);
+
+                string deposit = "CaseManage/GetCaseDepositBoxWithPagingForBH?pageSize=10&pageIndex=1&direction=desc&station=&eventInfo=" + caseNo + "&dateFrom=&dateTo=&fileCode=&meterNo=&businessType=" + Q(type);
+                XElement item = Items(Get(deposit + "&sortFields=" + Q("上报时间") + "&projectState=&depositMan=" + Q("测试甲"))).Single();
+                Assert.That(new[] { Field(item, "CaseNo"), Field(item, "DepositMan"), Field(item, "DepositOpinion"), Field(item, "DepositState"), Field(item, "ActiveName"), Field(item, "Summary") },
+                    Is.EqualTo(new[] { caseNo, "测试甲", "等材料", "进行中", "受理", "沉淀工程" }));
+                Assert.That(Items(Get(deposit + "&sortFields=" + Q("上报时间") + "&projectState=" + Q("注销") + "&depositMan=")), Is.Empty);
+                Assert.That(Status(Get(deposit + "&sortFields=" + Q("上报时间;--") + "&projectState=&depositMan=")), Is.EqualTo("1004"));
+
+                string doing = "CaseBox/" + UserA + "/StardEventDoingBox?pageSize=10&pageIndex=1&direction=desc&sysType=&operType=&eventState=&flowName=&flowNodeName=&dateFrom=&dateTo=&isReaded=&isFav=&isOverTime=&eventInfo=" + caseNo + "&sortFields=&businessType=";
+                Assert.That(Items(Get(doing + Q(type))).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }));
+                Assert.That(Items(Get(doing.Replace("CaseBox/" + UserA, "CaseBox/" + UserB) + Q(type))), Is.Empty, "not at B's hands");
+            }
+            finally
+            {
+                NoBoxCase(eventName);
+            }
+        }
+
+        [Test]
+        public void DepartmentBoxListsTheInstallationCasesHandledInThePeriod()
+        {
+            string eventName = "PR部门申请" + Run;
+            try
+            {
+                string caseNo = BoxCase("户表报装", eventName);
+                Execute("UPDATE LANDFLOWGLOB SET 承办时间 = '2031-07-01 10:00:00' WHERE 案件编号 = @p0", caseNo);
+                string box = "CaseManage/GetDepartDealCaseBoxWithPaging?pageSize=100&pageIndex=1&direction=desc&timeType=" + Q("承办时间") + "&date=&flowName=" + Q("测试流程") + "&flowNodeName=&flag=1&sortFields=";
+                Assert.That(Items(Get(box + Q("上报时间") + "&dateFrom=2031-06-30&dateTo=2031-07-02")).Select(e => Field(e, "CaseNo")), Does.Contain(caseNo));
+                Assert.That(Items(Get(box + Q("上报时间") + "&dateFrom=2031-07-02&dateTo=2031-07-03")).Select(e => Field(e, "CaseNo")), Does.Not.Contain(caseNo));
+                Assert.That(Status(Get(box + Q("上报时间;--") + "&dateFrom=2031-06-30&dateTo=2031-07-02")), Is.EqualTo("4001"));
+            }
+            finally
+            {
+                NoBoxCase(eventName);
+            }
+        }
+
+        [Test]
+        public void HandoverTreeGivesTheNextStepsHandlers()
+        {
+            string eventName = "PR移交申请" + Run;
+            try
+            {
+                string caseNo = BoxCase("PR移交" + Run, eventName);
+                int step = Convert.ToInt32(Scalar("SELECT MAX(ID0) FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo));
+                var caseInfo = new JObject { ["StepID"] = step, ["Direction"] = 1, ["Station"] = "", ["FlowName"] = "测试流程", ["NodeName"] = "受理", ["CaseNo"] = caseNo,
+                                             ["EventCode"] = caseNo, ["EventMainTable"] = "户表报装申请" };
+                string tree = Site.Post(Service + "WorkFlow/GetHandoverTree", caseInfo.ToString());
+                Assert.That(tree, Does.Contain("审核").And.Contain("测试乙"), tree);
+                Assert.That(tree, Does.Not.Contain("测试甲"), tree);
+            }
+            finally
+            {
+                NoBoxCase(eventName);
+            }
+        }
+
+        /// <summary>The revenue database (营业数据库IP, pinged first; its linked-server names dropped) is the stand-in on this machine.</summary>
+        private static void RevenueDatabase()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17099, N'营业数据库IP', '127.0.0.1', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODEID = 17099)");
+        }
+
+        /// <summary>The statistics' start day (查询统计起始日) set to 22, the day the code takes when it is not set.</summary>
+        private static void StartDay()
+        {
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 9400, N'通用配置', '', -1 WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) SELECT 17098, N'查询统计起始日', '22', (SELECT TOP(1) NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置') WHERE NOT EXISTS (SELECT 1 FROM SYSDATADICTIONARY WHERE NODENAME = N'查询统计起始日')");
+        }
+
+        [Test]
+        public void ProfessionStatisticsCountTheMetersAndTheRevenueUsersByCaliber()
+        {
+            RevenueDatabase();
+            StartDay();
+            string who = "营业户" + Run;
+            for (int i = 0; i < 3; i++)
+            {
+                Execute("INSERT INTO YHDA (bh, hm, khrq) VALUES (@p0, @p1, '2035-03-05')", random.Next(200000000, 900000000).ToString(), who);
+                Execute("INSERT INTO SBDA (yhid, bj) VALUES ((SELECT MAX(yhid) FROM YHDA), @p0)", i == 0 ? "15" : "20");
+            }
+            string users = "ProjectManage/GetUserMaterProfessionInfo?year=&month=&dateFrom=2035-03-01&dateTo=2035-03-31&eventInfo=";
+            Assert.That(Items(Get(users + Q(who))).Select(e => Field(e, "时间") + ":" + Field(e, "水表口径") + ":" + Field(e, "用户户数")).ToList(), Is.EqualTo(new[] { "1:15:1", "2:20:2", "合计::3" }));
+            Assert.That(Status(Get(users + Q("无" + who))), Is.EqualTo("1004"));
+
+            string team = "PR施工队" + Run, a = Install("PR口径1" + Run, "装表"), b = Install("PR口径2" + Run, "装表", "散户");
+            Execute("UPDATE 户表报装申请 SET 施工队 = @p0 WHERE 工单编号 IN (@p1, @p2)", team, a, b);
+            Execute("UPDATE 户表报装申请 SET 申报业务类型 = N'扩表' WHERE 工单编号 = @p0", b);
+            Execute("INSERT INTO 户表报装用户水表表 (工单编号, 安装水表口径, 装表日期) VALUES (@p0, 'DN20', '2035-03-05'), (@p0, 'DN100', '2035-03-06'), (@p1, 'DN20', '2035-03-07')", a, b);
+            string meters = "ProjectManage/GetNewUserProfessionInfo?year=&month=&dateFrom=2035-03-01&dateTo=2035-03-31&timeInfo=" + Q("装表日期") + "&corpInfo=";
+            Assert.That(Items(Get(meters + Q(team))).Select(e => Field(e, "水表口径") + ":" + Field(e, "新装") + "/" + Field(e, "扩缩表合计") + "/" + Field(e, "合计")).ToList(),
+                Is.EqualTo(new[] { "DN20:1/1/2", "DN100:1/0/1", ":2/1/3" }));
+            Assert.That(Status(Get(meters + Q("无" + team))), Is.EqualTo("1004"));
+        }
+
+        [Test]
+        public void EngineeringStatisticsCountTheSurveysAndSumTheBudgetsByMonth()
+        {
+            string unit = Install("PR勘察1" + Run, "勘察设计"), single = Install("PR勘察2" + Run, "勘察设计", "散户");
+            Execute("INSERT INTO 户表报装勘察设计表 (工单编号, 勘察时间) VALUES (@p0, '2036-04-05 10:00:00'), (@p1, '2036-04-25 10:00:00')", unit, single);
+            Execute("INSERT INTO 户表报装预算表 (工单编号, 工程预算造价, 用水押金) VALUES (@p0, 1000, 200), (@p1, 500, 0)", unit, single);
+            // In the year a survey after the 21st counts in the next month; the last row holds the totals.
+            List<XElement> months = Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=2036&dateFrom=&dateTo=&flag="));
+            Func<XElement, string> counts = m => string.Join("/", new[] { "单位户勘察", "散户勘察", "工程预算造价", "用水押金" }.Select(f => m.Elements().Single(e => e.Name.LocalName == f).Value));
+            Assert.That(new[] { months.Count.ToString(), counts(months[3]), counts(months[4]), Field(months[12], "单位户勘察合计") + "/" + Field(months[12], "工程预算造价合计") },
+                Is.EqualTo(new[] { "13", "1/0/1000/200", "0/1/500/0", "1/1500" }));
+            XElement period = Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=&dateFrom=2036-04-01&dateTo=2036-04-30&flag=" + Q("自定义日期"))).Single();
+            Assert.That(new[] { "单位户勘察合计", "散户勘察合计", "工程预算造价合计", "用水押金合计" }.Select(f => Field(period, f)), Is.EqualTo(new[] { "1", "1", "1500", "200" }));
+            // A period that reads as no dates gives no statistics.
+            Assert.That(Items(Get("ProjectManage/GetEngineeringDepSpss?swTime=&dateFrom=x&dateTo=y&flag=" + Q("自定义日期"))), Is.Empty);
+        }
+
+        [Test]
+        public void ProjectAccountStatisticsCountTheConstructionReportsByMonthAndNature()
+        {
+            string unit = Install("PR核算1" + Run, "施工"), single = Install("PR核算2" + Run, "施工", "散户");
+            Execute("INSERT INTO 户表报装施工过程表 (工单编号, 上报时间) VALUES (@p0, '2037-05-03 10:00:00'), (@p0, '2037-05-04 10:00:00'), (@p1, '2037-05-24 10:00:00')", unit, single);
+            string account = "ProjectManage/GetProjectAccountSPSS?bizName=" + Q("工程施工");
+            // Reports and work orders of each month (a day after the 21st counts in the next) and of the year.
+            List<XElement> months = Items(Get(account + "&swTime=2037&dateFrom=&dateTo=&flag="));
+            Func<XElement, string> counts = m => string.Join("/", new[] { "单位户上报条数", "单位户上报工单数", "散户上报条数", "散户上报工单数" }.Select(f => Field(m, f)));
+            Assert.That(new[] { months.Count.ToString(), counts(months[4]), counts(months[5]), Field(months[12], "上报数合计_年度合计") + "/" + Field(months[12], "工单数合计_年度合计") },
+                Is.EqualTo(new[] { "13", "2/1/0/0", "0/0/1/1", "3/2" }));
+            XElement period = Items(Get(account + "&swTime=&dateFrom=2037-05-01&dateTo=2037-05-20&flag=" + Q("自定义日期"))).Single();
+            Assert.That(Field(period, "单位户上报条数_年度合计") + "/" + Field(period, "散户上报条数_年度合计"), Is.EqualTo("2/0"));
+            // A business with no report table gives nothing.
+            Assert.That(Items(Get("ProjectManage/GetProjectAccountSPSS?bizName=" + Q("其他") + "&swTime=2037&dateFrom=&dateTo=&flag=")), Is.Empty);
+        }
     }
 }
