@@ -94,3 +94,27 @@ CREATE TABLE 闸门操作内容表 (
     GUID varchar(50),
     是否同步成功 nvarchar(10)
 );
+
+-- What the hooks (PatrolInterface) read and write on DB_JNWater (this database) and on the repairs' tables: a leak
+-- area's pipe length (AfterEventReport, as 009's UpdateAreaPipeInfo fills it), a hidden leak's area and its pipe
+-- length, the events matching its address, and the case manager's report of it (302's EventMethod); a facility
+-- order's station and visa remark; a survey problem's reply (AfterHandover 回复) and its return (BeforeHandback 接单).
+ALTER TABLE CIV_PATROL_AREA ADD PipeLen float NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域内管线长度 float NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域ID int NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 地址匹配 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 事件状态 nvarchar(20) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报人名称 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报时间 datetime NULL;
+ALTER TABLE 暗漏维修事件表 ADD 更新时间 datetime NULL;
+ALTER TABLE 暗漏维修事件表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 事件状态 nvarchar(20) NULL;
+ALTER TABLE 附属设施工单表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 签证说明 nvarchar(500) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 配属队伍 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 回复人联系电话 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 更新时间 datetime NULL;
