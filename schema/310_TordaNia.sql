@@ -118,3 +118,34 @@ ALTER TABLE 普查问题上报事件表 ADD 配属队伍 nvarchar(50) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 回复人联系电话 nvarchar(50) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 更新状态 nvarchar(50) NULL;
 ALTER TABLE 普查问题上报事件表 ADD 更新时间 datetime NULL;
+-- A facility order's visa (its time, which a send-back from 签证 clears) and what its finish (AfterFinish 签证) writes to the
+-- GIS database (gdb, this database): the valves' (MA116) and hydrants' (MA117) repair records, from the order and its event
+-- (041's device records read them by GUID, newest OID first).
+ALTER TABLE 附属设施工单表 ADD 签证时间 datetime NULL;
+ALTER TABLE 附属设施工单表 ADD 派工时间 datetime NULL;
+ALTER TABLE 附属设施工单表 ADD 处理结果 nvarchar(200) NULL;
+ALTER TABLE 附属设施事件表 ADD GUID varchar(50) NULL;
+CREATE TABLE MA116 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    派工时间 datetime,
+    设施编号 nvarchar(50),
+    设施类别 nvarchar(50),
+    设施口径 nvarchar(50),
+    处理结果 nvarchar(200),
+    故障原因 nvarchar(200),
+    工作内容 nvarchar(500),
+    GUID varchar(50)
+);
+CREATE TABLE MA117 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    派工时间 datetime,
+    设施编号 nvarchar(50),
+    设施类别 nvarchar(50),
+    设施口径 nvarchar(50),
+    处理结果 nvarchar(200),
+    故障原因 nvarchar(200),
+    工作内容 nvarchar(500),
+    GUID varchar(50)
+);
