@@ -149,3 +149,15 @@ CREATE TABLE MA117 (
     工作内容 nvarchar(500),
     GUID varchar(50)
 );
+-- The repair orders' hand-over checks and stations (BeforeHandover, AfterHandover): a pipe repair's kind, result, photos
+-- before and after and leak area, the station of a pipe repair and of a hidden leak's order; a pipe repair event's state
+-- as 302's hand-over writes it.
+ALTER TABLE 管道维修工单表 ADD 维修类别 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 处理结果 nvarchar(200) NULL;
+ALTER TABLE 管道维修工单表 ADD 维修前照片 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 维修后照片 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 管道维修工单表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 更新时间 datetime NULL;
+ALTER TABLE 暗漏维修工单表 ADD 处理站点 nvarchar(50) NULL;
