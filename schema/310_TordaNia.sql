@@ -161,3 +161,18 @@ ALTER TABLE 管道维修工单表 ADD 处理站点 nvarchar(50) NULL;
 ALTER TABLE 管道维修事件表 ADD 更新状态 nvarchar(50) NULL;
 ALTER TABLE 管道维修事件表 ADD 更新时间 datetime NULL;
 ALTER TABLE 暗漏维修工单表 ADD 处理站点 nvarchar(50) NULL;
+-- A facility order made at 派单 (AfterCreate): what it takes of its event (the first order's number, whom it is sent to)
+-- and its dispatch number.
+ALTER TABLE 附属设施事件表 ADD 原始工单号 varchar(50) NULL;
+ALTER TABLE 附属设施事件表 ADD 派工至 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 原始工单号 varchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 故障地址 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 设施故障地址 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 维护内容 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 派工至 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 处结时限 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 联系人 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 联系电话 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 信息来源 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD GIS编号 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 派单编号 varchar(50) NULL;
