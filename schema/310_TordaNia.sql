@@ -176,3 +176,20 @@ ALTER TABLE 附属设施工单表 ADD 联系电话 nvarchar(50) NULL;
 ALTER TABLE 附属设施工单表 ADD 信息来源 nvarchar(50) NULL;
 ALTER TABLE 附属设施工单表 ADD GIS编号 nvarchar(50) NULL;
 ALTER TABLE 附属设施工单表 ADD 派单编号 varchar(50) NULL;
+-- The gate operations' event and order tables (闸门操作流程: an order filled at 填单 takes its filler's group as its station).
+CREATE TABLE 闸门操作事件表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    上报人部门 nvarchar(100),
+    事件状态 nvarchar(20),
+    更新状态 nvarchar(50),
+    更新时间 datetime
+);
+CREATE TABLE 闸门操作工单表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    事件编号 varchar(50),
+    处理站点 nvarchar(50),
+    GIS图层 nvarchar(100)
+);
