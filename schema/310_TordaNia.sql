@@ -193,3 +193,19 @@ CREATE TABLE 闸门操作工单表 (
     处理站点 nvarchar(50),
     GIS图层 nvarchar(100)
 );
+-- A hidden leak's order made at 事件审核 (AfterCreate) takes its event's unit, detecting company, address, area, way of
+-- report, point and its picture and fault kind.
+ALTER TABLE 暗漏维修事件表 ADD 单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 检漏单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 报漏形式 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 定点图 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 故障类别 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 检漏单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 漏水地址 nvarchar(255) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 报漏形式 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 定点编号 varchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 定点图 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 故障类别 nvarchar(50) NULL;
