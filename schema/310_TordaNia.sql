@@ -209,3 +209,13 @@ ALTER TABLE 暗漏维修工单表 ADD 报漏形式 nvarchar(50) NULL;
 ALTER TABLE 暗漏维修工单表 ADD 定点编号 varchar(50) NULL;
 ALTER TABLE 暗漏维修工单表 ADD 定点图 nvarchar(1000) NULL;
 ALTER TABLE 暗漏维修工单表 ADD 故障类别 nvarchar(50) NULL;
+-- A pipe repair's order made at 事件上报 (AfterCreate) takes its event's address, hotline number, dispatch time and fault
+-- kind, and the event is matched to the others by its address.
+ALTER TABLE 管道维修事件表 ADD 工单编号 varchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 派工时间 datetime NULL;
+ALTER TABLE 管道维修事件表 ADD 故障类别 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 地址匹配 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 漏水地址 nvarchar(255) NULL;
+ALTER TABLE 管道维修工单表 ADD 热线工单号 varchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 派工时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 故障类别 nvarchar(50) NULL;
