@@ -94,3 +94,128 @@ CREATE TABLE 闸门操作内容表 (
     GUID varchar(50),
     是否同步成功 nvarchar(10)
 );
+
+-- What the hooks (PatrolInterface) read and write on DB_JNWater (this database) and on the repairs' tables: a leak
+-- area's pipe length (AfterEventReport, as 009's UpdateAreaPipeInfo fills it), a hidden leak's area and its pipe
+-- length, the events matching its address, and the case manager's report of it (302's EventMethod); a facility
+-- order's station and visa remark; a survey problem's reply (AfterHandover 回复) and its return (BeforeHandback 接单).
+ALTER TABLE CIV_PATROL_AREA ADD PipeLen float NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域内管线长度 float NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域ID int NULL;
+ALTER TABLE 暗漏维修事件表 ADD 区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 地址匹配 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 事件状态 nvarchar(20) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报人名称 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 上报时间 datetime NULL;
+ALTER TABLE 暗漏维修事件表 ADD 更新时间 datetime NULL;
+ALTER TABLE 暗漏维修事件表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 事件状态 nvarchar(20) NULL;
+ALTER TABLE 附属设施工单表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 签证说明 nvarchar(500) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 配属队伍 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 回复人联系电话 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 普查问题上报事件表 ADD 更新时间 datetime NULL;
+-- A facility order's visa (its time, which a send-back from 签证 clears) and what its finish (AfterFinish 签证) writes to the
+-- GIS database (gdb, this database): the valves' (MA116) and hydrants' (MA117) repair records, from the order and its event
+-- (041's device records read them by GUID, newest OID first).
+ALTER TABLE 附属设施工单表 ADD 签证时间 datetime NULL;
+ALTER TABLE 附属设施工单表 ADD 派工时间 datetime NULL;
+ALTER TABLE 附属设施工单表 ADD 处理结果 nvarchar(200) NULL;
+ALTER TABLE 附属设施事件表 ADD GUID varchar(50) NULL;
+CREATE TABLE MA116 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    派工时间 datetime,
+    设施编号 nvarchar(50),
+    设施类别 nvarchar(50),
+    设施口径 nvarchar(50),
+    处理结果 nvarchar(200),
+    故障原因 nvarchar(200),
+    工作内容 nvarchar(500),
+    GUID varchar(50)
+);
+CREATE TABLE MA117 (
+    OID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    派工时间 datetime,
+    设施编号 nvarchar(50),
+    设施类别 nvarchar(50),
+    设施口径 nvarchar(50),
+    处理结果 nvarchar(200),
+    故障原因 nvarchar(200),
+    工作内容 nvarchar(500),
+    GUID varchar(50)
+);
+-- The repair orders' hand-over checks and stations (BeforeHandover, AfterHandover): a pipe repair's kind, result, photos
+-- before and after and leak area, the station of a pipe repair and of a hidden leak's order; a pipe repair event's state
+-- as 302's hand-over writes it.
+ALTER TABLE 管道维修工单表 ADD 维修类别 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 处理结果 nvarchar(200) NULL;
+ALTER TABLE 管道维修工单表 ADD 维修前照片 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 维修后照片 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 管道维修工单表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 更新时间 datetime NULL;
+ALTER TABLE 暗漏维修工单表 ADD 处理站点 nvarchar(50) NULL;
+-- A facility order made at 派单 (AfterCreate): what it takes of its event (the first order's number, whom it is sent to)
+-- and its dispatch number.
+ALTER TABLE 附属设施事件表 ADD 原始工单号 varchar(50) NULL;
+ALTER TABLE 附属设施事件表 ADD 派工至 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 原始工单号 varchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 故障地址 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 设施故障地址 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 维护内容 nvarchar(200) NULL;
+ALTER TABLE 附属设施工单表 ADD 派工至 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 处结时限 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 联系人 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 联系电话 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 信息来源 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD GIS编号 nvarchar(50) NULL;
+ALTER TABLE 附属设施工单表 ADD 派单编号 varchar(50) NULL;
+-- The gate operations' event and order tables (闸门操作流程: an order filled at 填单 takes its filler's group as its station).
+CREATE TABLE 闸门操作事件表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    上报人部门 nvarchar(100),
+    事件状态 nvarchar(20),
+    更新状态 nvarchar(50),
+    更新时间 datetime
+);
+CREATE TABLE 闸门操作工单表 (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    事件编号 varchar(50),
+    处理站点 nvarchar(50),
+    GIS图层 nvarchar(100)
+);
+-- A hidden leak's order made at 事件审核 (AfterCreate) takes its event's unit, detecting company, address, area, way of
+-- report, point and its picture and fault kind.
+ALTER TABLE 暗漏维修事件表 ADD 单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 检漏单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 报漏形式 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 定点图 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修事件表 ADD 故障类别 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 检漏单位 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 漏水地址 nvarchar(255) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 漏水区域 nvarchar(100) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 报漏形式 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 定点编号 varchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 定点图 nvarchar(1000) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 故障类别 nvarchar(50) NULL;
+-- A pipe repair's order made at 事件上报 (AfterCreate) takes its event's address, hotline number, dispatch time and fault
+-- kind, and the event is matched to the others by its address.
+ALTER TABLE 管道维修事件表 ADD 工单编号 varchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 派工时间 datetime NULL;
+ALTER TABLE 管道维修事件表 ADD 故障类别 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 地址匹配 nvarchar(1000) NULL;
+ALTER TABLE 管道维修工单表 ADD 漏水地址 nvarchar(255) NULL;
+ALTER TABLE 管道维修工单表 ADD 热线工单号 varchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 派工时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 故障类别 nvarchar(50) NULL;
