@@ -133,3 +133,8 @@ CREATE TABLE 巡检调压站记录表 (
     供气类型 nvarchar(50), 调压器设备是否锈蚀 nvarchar(10), 进口压力 nvarchar(50), 过滤器压力表 nvarchar(50), 过滤器排污时间 datetime, 出口压力 nvarchar(50),
     主辅路切换时间 datetime, 大修时间 datetime, 备注 nvarchar(500)
 );
+
+-- The collision points recorded on a collision work order (碰接点记录表, read by the monthly collision workbook) and the team that
+-- did a collision plan's work order (碰接方案工单表.班组, read by the gas-on statistics).
+CREATE TABLE 碰接点记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
+ALTER TABLE 碰接方案工单表 ADD 班组 nvarchar(50) NULL;
