@@ -138,3 +138,5 @@ CREATE TABLE 巡检调压站记录表 (
 -- did a collision plan's work order (碰接方案工单表.班组, read by the gas-on statistics).
 CREATE TABLE 碰接点记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
 ALTER TABLE 碰接方案工单表 ADD 班组 nvarchar(50) NULL;
+-- Whether a third-party work's supervision record was a watch on site (第三方施工监管表.是否监护, read by the third-party works' workbook).
+ALTER TABLE 第三方施工监管表 ADD 是否监护 nvarchar(10) NULL;
