@@ -140,3 +140,13 @@ CREATE TABLE 碰接点记录表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 
 ALTER TABLE 碰接方案工单表 ADD 班组 nvarchar(50) NULL;
 -- Whether a third-party work's supervision record was a watch on site (第三方施工监管表.是否监护, read by the third-party works' workbook).
 ALTER TABLE 第三方施工监管表 ADD 是否监护 nvarchar(10) NULL;
+-- The work orders the performance appraisal counts (their work order number, joined to the case; the temporary gas supply's
+-- watch times and who applied to close it) and the supervision records' watch times.
+CREATE TABLE 事件临时供气点工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50), 申请关单人 nvarchar(50), 值守开始时间 datetime, 值守结束时间 datetime);
+CREATE TABLE 置换通气工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
+CREATE TABLE 管网及设备维修方案工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
+CREATE TABLE 事件处理工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
+CREATE TABLE 隐患处理工单表 (ID int IDENTITY(1,1) PRIMARY KEY, 工单编号 nvarchar(50));
+ALTER TABLE 第三方施工监管表 ADD 监护开始时间 datetime NULL;
+ALTER TABLE 第三方施工监管表 ADD 监护结束时间 datetime NULL;
+ALTER TABLE 工商户抄表任务表 ADD 任务养护人 nvarchar(200) NULL;

@@ -5,3 +5,8 @@ ALTER TABLE 第三方施工事件表 ADD 是否有GIS图 nvarchar(10) NULL;
 ALTER TABLE 第三方施工事件表 ADD 是否有竣工图 nvarchar(10) NULL;
 ALTER TABLE 第三方施工事件表 ADD 安全宣传照片 nvarchar(2000) NULL;
 ALTER TABLE 第三方施工事件表 ADD 施工进度 nvarchar(100) NULL;
+-- Who kept a valve's and a regulator's maintenance task (任务养护人, read by the performance appraisal).
+ALTER TABLE 阀门任务表 ADD 任务养护人 nvarchar(200) NULL;
+ALTER TABLE 调压器任务表 ADD 任务养护人 nvarchar(200) NULL;
+-- How an other event was dealt with (其他事件上报表.事件处理: 自行处理, counted by the performance appraisal).
+ALTER TABLE 其他事件上报表 ADD 事件处理 nvarchar(50) NULL;
