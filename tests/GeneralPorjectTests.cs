@@ -169,17 +169,25 @@ namespace CityInterface.Tests
         {
             string type = "GP026统计" + Guid.NewGuid().ToString("N").Substring(0, 6), a = type + "甲", b = type + "乙";
             WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表) VALUES (@p0, N'测试业务', 'CIV_PATROL_ATT_REPORT')", type);
-            foreach (var row in new[] { new[] { a + "," + b, "已结束", "2091-03-02" }, new[] { a, "待处理", "2091-03-03" }, new[] { a, "待处理", "2091-04-09" } })
+            foreach (var row in new[] { new[] { a + "," + b, "已结束", "2093-03-02" }, new[] { a, "待处理", "2093-03-03" }, new[] { a, "待处理", "2093-04-09" } })
                 WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (事件编号, 事件名称, 处理站点, 事件状态, 上报时间) VALUES (@p0, @p1, @p2, @p3, @p4)", Guid.NewGuid().ToString("N"), type, row[0], row[1], row[2]);
-            string query = "QDManage/GetEventCount?eventTypes=" + Q(type) + "&stations=" + Q(a + "," + b) + "&startTime=2091-03-01&endTime=2091-03-31&stationField=";
+            string query = "QDManage/GetEventCount?eventTypes=" + Q(type) + "&stations=" + Q(a + "," + b) + "&startTime=2093-03-01&endTime=2093-03-31&stationField=";
 
-            var counts = JObject.Parse(Site.Get(Service + query));
-            Assert.AreEqual("0000", (string)counts["say"]["statusCode"], counts.ToString());
-            CollectionAssert.AreEquivalent(new[] { a + "|" + type + "|2|1", b + "|" + type + "|1|1" },
-                counts["getMe"].Select(c => c["station"] + "|" + c["type"] + "|" + c["count"] + "|" + c["finishCount"]).ToArray());
-            Assert.AreEqual(3, (int)counts["totalRcdNum"]);
-            // Refused: a station field the event tables lack.
-            Assert.AreEqual("1002", (string)JObject.Parse(Site.Get(Service + query + "NoSuchField"))["say"]["statusCode"]);
+            try
+            {
+                var counts = JObject.Parse(Site.Get(Service + query));
+                Assert.AreEqual("0000", (string)counts["say"]["statusCode"], counts.ToString());
+                CollectionAssert.AreEquivalent(new[] { a + "|" + type + "|2|1", b + "|" + type + "|1|1" },
+                    counts["getMe"].Select(c => c["station"] + "|" + c["type"] + "|" + c["count"] + "|" + c["finishCount"]).ToArray());
+                Assert.AreEqual(3, (int)counts["totalRcdNum"]);
+                // Refused: a station field the event tables lack.
+                Assert.AreEqual("1002", (string)JObject.Parse(Site.Get(Service + query + "NoSuchField"))["say"]["statusCode"]);
+            }
+            finally
+            {
+                // Its type and rows go: other tests' counts read every configured event table by day.
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_ATT_REPORT WHERE 事件名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", type);
+            }
         }
 
         [Test]
