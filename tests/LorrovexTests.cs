@@ -386,10 +386,18 @@ namespace CityInterface.Tests
             Execute("insert into 户表报装事件表 (事件编号, 事件名称, 工单编号, 事件状态, 上报人名称, 处理站点, 工程名称, 上报时间, 是否删除) values (@p0, @p1, @p2, N'处理中', N'测试甲', N'一站', N'沉淀工程', getdate(), 0)", eventCode, eventName, caseNo);
             Execute("insert into FLOW_DEPOIST (沉淀ID, 案件记录, 沉淀人, 沉淀时间, 沉淀状态, 沉淀意见) select (select isnull(max(沉淀ID), 0) + 1 from FLOW_DEPOIST), max(ID0), @p1, getdate(), 1, N'等资料' from LANDFLOWGLOB where 案件编号 = @p0", caseNo, UserA);
             string box = Service + "CaseManage/GetCaseDepositBoxWithPagingForGL?pageSize=10&pageIndex=1&sortFields=ID0&direction=&businessType=&station=&projectState=&dateFrom=&dateTo=&eventInfo=" + caseNo + "&depositMan=";
-            JObject found = JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试甲")));
-            Assert.That(found["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["DepositOpinion"] + "/" + (string)c["ActiveName"] + "/" + (string)c["Summary"]), Is.EqualTo(new[] { caseNo + "/等资料/用户申请/沉淀工程" }), found.ToString());
-            // Another depositor's: not listed.
-            Assert.That(JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试乙")))["getMe"], Is.Empty);
+            try
+            {
+                JObject found = JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试甲")));
+                Assert.That(found["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["DepositOpinion"] + "/" + (string)c["ActiveName"] + "/" + (string)c["Summary"]), Is.EqualTo(new[] { caseNo + "/等资料/用户申请/沉淀工程" }), found.ToString());
+                // Another depositor's: not listed.
+                Assert.That(JObject.Parse(Site.Get(box + Uri.EscapeDataString("测试乙")))["getMe"], Is.Empty);
+            }
+            finally
+            {
+                // Its event type goes, so the business 户表报装's case queries of other tests do not read 户表报装事件表.
+                Execute("delete from 工单事件配置表 where 事件名称 = @p0", eventName);
+            }
         }
 
         [Test]

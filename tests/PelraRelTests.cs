@@ -972,7 +972,7 @@ namespace CityInterface.Tests
         [Test]
         public void RepairSystemListsItsEventTablesAndStations()
         {
-            Dictionary(86300, "维修系统事件表配置", new[] { "爆管事件表", "爆管" }, new[] { "阀门问题事件表", "阀门" });
+            Dictionary(86400, "维修系统事件表配置", new[] { "爆管事件表", "爆管" }, new[] { "阀门问题事件表", "阀门" });
             Execute("DELETE FROM FLOW_GROUPS WHERE 名称 LIKE @p0", "站点_PR%");
             Execute("INSERT INTO FLOW_GROUPS (名称, VISIBLE) VALUES (@p0, N'业务系统'), (@p1, N'其他'), (@p2, N'业务系统')", "站点_PR" + Run, "站点_PR隐" + Run, "PR站" + Run);
             Assert.That(Items(Get("ProjectManage/GetRepairSystemProjectType")).Select(e => e.Value), Is.EqualTo(new[] { "爆管事件表,爆管", "阀门问题事件表,阀门" }));
