@@ -121,5 +121,61 @@ namespace CityInterface.Tests
             Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=&gisNumber=" + device), "errMsg"), Is.EqualTo("设备图层名称不能为空"));
             Assert.That(Field(Xml("CaseManage/GetDeviceRepair?layerName=x&gisNumber="), "errMsg"), Is.EqualTo("设备编号不能为空"));
         }
+
+        private static string Pairs(JToken board)
+        {
+            return string.Join(" ", board["list"].Select(k => (string)k["key"] + "=" + (string)k["value"]));
+        }
+
+        /// <summary>
+        /// A station's open construction events counted in a period, and by their pressure level and by their latest
+        /// grading (ungraded ones under an empty key); a kind the board does not know is refused.
+        /// </summary>
+        [Test]
+        public void AStationsOpenEventsAreCountedInAPeriodAndByKind()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点, 压力级别) VALUES (@p0, '处理中', '2043-09-02 10:00:00', @p1, '中压'), " +
+                    "(@p2, '待处理', '2043-09-03 10:00:00', @p1, '中压'), (@p3, '已处理', '2043-09-03 11:00:00', @p1, '低压'), (@p4, '处理中', '2043-10-03 11:00:00', @p1, '低压')",
+                    station + "-1", station, station + "-2", station + "-3", station + "-4");
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1)", station + "-1", station + "-o1");
+            Execute("INSERT INTO 第三方施工分级管理 (工单编号, 重要程度, 上报时间) VALUES (@p0, '一般', '2043-09-02 11:00:00'), (@p0, '重要', '2043-09-04 11:00:00')", station + "-o1");
+            string q = "startTime=&endTime=&station=" + JsonService.Q(station);
+            Assert.That(Get("OnePicture/GetThreeSum?startTime=2043-09-01&endTime=2043-09-30&station=" + JsonService.Q(station)).ToString(), Is.EqualTo("2"));
+            Assert.That(Pairs(Get("OnePicture/GetEventNumByType?" + q + "&type=" + JsonService.Q("管段压力"))), Is.EqualTo("中压=2 低压=1"));
+            Assert.That(Pairs(Get("OnePicture/GetEventNumByType?" + q + "&type=" + JsonService.Q("分级管理"))), Is.EqualTo("=2 重要=1"));
+            JToken refused = Get("OnePicture/GetEventNumByType?" + q + "&type=x");
+            Assert.That((string)refused["message"], Is.EqualTo("传入的类型不正确，请检查！"));
+        }
+
+        /// <summary>
+        /// The week's supervision rate of a station ends on the day asked: each day the open events supervised that day
+        /// over those reported up to it, in percent; two different days are refused, as is the patrol rate's week.
+        /// </summary>
+        [Test]
+        public void AStationsWeekOfSupervisionEndsOnTheDayAsked()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点) VALUES (@p0, '处理中', '2043-09-02 10:00:00', @p1), (@p2, '处理中', '2043-09-05 10:00:00', @p1)",
+                    station + "-1", station, station + "-2");
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1)", station + "-1", station + "-o1");
+            Execute("INSERT INTO 第三方施工监管表 (工单编号, 上报时间) VALUES (@p0, '2043-09-04 09:00:00'), (@p0, '2043-09-07 09:00:00')", station + "-o1");
+            string q = "station=" + JsonService.Q(station);
+            Assert.That(Pairs(Get("OnePicture/GetJGRateByWeek?startTime=2043-09-07&endTime=2043-09-07&" + q)),
+                Is.EqualTo("2043-09-01=NaN 2043-09-02=0 2043-09-03=0 2043-09-04=100 2043-09-05=0 2043-09-06=0 2043-09-07=50"));
+            Assert.That((string)Get("OnePicture/GetJGRateByWeek?startTime=2043-09-06&endTime=2043-09-07&" + q)["message"], Is.EqualTo("起止时间应该为同一天"));
+            Assert.That((string)Get("OnePicture/GetPatrolRateByWeek?startTime=2043-09-06&endTime=2043-09-07&" + q)["message"], Is.EqualTo("起止时间应该为同一天"));
+            Assert.That(Get("OnePicture/GetPatrolRateByWeek?startTime=2043-09-07&endTime=2043-09-07&" + q)["list"].Select(d => (string)d["time"] + "/" + (int)d["arrive"]),
+                Is.EqualTo(Enumerable.Range(1, 7).Select(d => "2043-09-0" + d + "/0")));
+        }
+
+        /// <summary>The maintenance areas in use are listed by name; first-level areas (type 0) and those not in use are not.</summary>
+        [Test]
+        public void TheMaintenanceAreasInUseAreListed()
+        {
+            string area = "区域" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, IsExist) VALUES (@p0, 1, 1), (@p1, 0, 1), (@p2, 1, 0)", area + "-1", area + "-2", area + "-3");
+            Assert.That(Get("Maintenance/GetAreaList").Select(a => (string)a).Where(a => a.StartsWith(area)), Is.EqualTo(new[] { area + "-1" }));
+        }
     }
 }
