@@ -177,5 +177,34 @@ namespace CityInterface.Tests
             Execute("INSERT INTO 设备养护区域表 (区域名称, 区域类型, IsExist) VALUES (@p0, 1, 1), (@p1, 0, 1), (@p2, 1, 0)", area + "-1", area + "-2", area + "-3");
             Assert.That(Get("Maintenance/GetAreaList").Select(a => (string)a).Where(a => a.StartsWith(area)), Is.EqualTo(new[] { area + "-1" }));
         }
+
+        /// <summary>
+        /// The patrollers of a station walked, in the period, the sum of their valid online mileage (kilometres); a station
+        /// without patrollers has none.
+        /// </summary>
+        [Test]
+        public void AStationsPatrollersMileageIsSummed()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), station = "站点_078" + tag;
+            Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p0)", "巡线" + tag);
+            int user = Convert.ToInt32(Scalar("SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0", "巡线" + tag));
+            Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p0, 2)", station);
+            Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (@p0, 0, 1); INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT @p0, 机构ID FROM FLOW_GROUPS WHERE 名称 = @p1", user, station);
+            Execute("INSERT INTO PATROLSTATISTICS (用户编号, 在线日期, 登录时间, 有效里程) VALUES (@p0, '2043-09-02', '2043-09-02 08:00', 1500000), " +
+                    "(@p0, '2043-09-03', '2043-09-03 08:00', 1000000), (@p0, '2043-10-03', '2043-10-03 08:00', 7000000)", user);
+            // The patrollers' work is read with their reported events: an event type that is reported, this test's own.
+            Execute("CREATE TABLE S078_" + tag + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 上报人名称 nvarchar(50), 上报时间 datetime)");
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起) VALUES (@p0, N'S078', @p0, 1, 0)", "S078_" + tag);
+            try
+            {
+                Assert.That(Get("OnePicture/GetAllUserPatrolLine?startTime=2043-09-01&endTime=2043-09-30&station=" + JsonService.Q(station)).ToString(), Is.EqualTo("2.5公里"));
+                Assert.That(Get("OnePicture/GetAllUserPatrolLine?startTime=2043-09-01&endTime=2043-09-30&station=" + JsonService.Q(station + "无")).ToString(), Is.EqualTo("0公里"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", "S078_" + tag);
+                Execute("DROP TABLE S078_" + tag);
+            }
+        }
     }
 }
