@@ -206,5 +206,43 @@ namespace CityInterface.Tests
                 Execute("DROP TABLE S078_" + tag);
             }
         }
+
+        /// <summary>
+        /// The events' overview, page and state counts over an event type of this test's own (its own table): a station's
+        /// events not deleted, by state; a type that is not configured is refused. The closed list is of the station's third-party
+        /// construction events closed (已处理) in the period.
+        /// </summary>
+        [Test]
+        public void TheEventsOverviewListsAndCountsAStationsEvents()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), table = "S078E_" + tag, type = "S078事件" + tag, station = "站点" + tag;
+            Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                    "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 nvarchar(50), 是否置顶 int, 是否删除 int)");
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起, 事件权限) VALUES (@p0, N'S078', @p1, 1, 0, N',业务系统')", type, table);
+            Execute("INSERT INTO " + table + " (事件名称, 事件编号, 事件状态, 上报时间, 处理站点, 是否删除) VALUES (@p0, @p1, '处理中', '2043-09-02', @p2, NULL), " +
+                    "(@p0, @p3, '已处理', '2043-09-03', @p2, 0), (@p0, @p4, '处理中', '2043-09-04', @p2, 1)", type, tag + "-1", station, tag + "-2", tag + "-3");
+            try
+            {
+                string q = "userID=1&station=" + JsonService.Q(station) + "&businessType=&eventName=" + JsonService.Q(type) + "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=&gradManage=";
+                string page = "EventManage/{0}?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&eventState=&" + q;
+                JToken listed = Get(string.Format(page, "GetEventOverviewWithPaging"));
+                Assert.That(listed["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { tag + "-2", tag + "-1" }));
+                JToken counted = Get("EventManage/GetEventOverviewStateNum?eventState=&" + q);
+                Assert.That(counted["getMe"].Where(c => (int)c["Num"] > 0).Select(c => (string)c["Status"] + "=" + (int)c["Num"]), Is.EqualTo(new[] { "全部=2", "处理中=1", "已处理=1" }));
+                JToken refused = Get(string.Format(page, "GetEventOverviewWithPaging").Replace(JsonService.Q(type), JsonService.Q(type + "无")));
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1003"));
+                Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起, 事件权限) VALUES (@p0, N'S078', N'第三方施工事件表', 1, 0, N',业务系统')", type + "施工");
+                Execute("INSERT INTO 第三方施工事件表 (事件名称, 事件编号, 事件状态, 处理站点) VALUES (@p4, @p0, '已处理', @p1), (@p4, @p2, '已处理', @p1), (@p4, @p3, '处理中', @p1)", tag + "-c1", station, tag + "-c2", tag + "-c3", type + "施工");
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 结束时间) VALUES (@p0, @p0, '2043-09-05'), (@p1, @p1, '2043-10-05'), (@p2, @p2, '2043-09-05')", tag + "-c1", tag + "-c2", tag + "-c3");
+                JToken closed = Get(string.Format(page, "GetEventOverviewWithPagingUpdate").Replace(JsonService.Q(type), JsonService.Q(type + "施工")).Replace("dateFrom=&dateTo=", "dateFrom=2043-09-01&dateTo=2043-09-30").Replace("eventState=&", "eventState=" + JsonService.Q("已处理") + "&"));
+                Assert.That(closed["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { tag + "-c1" }), closed.ToString());
+                Assert.That((int)closed["totalRcdNum"], Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 IN (@p0, @p1)", type, type + "施工");
+                Execute("DROP TABLE " + table);
+            }
+        }
     }
 }
