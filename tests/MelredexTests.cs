@@ -244,5 +244,17 @@ namespace CityInterface.Tests
                 Execute("DROP TABLE " + table);
             }
         }
+
+        /// <summary>The service's check answers the first user's name; the day's supervision board counts a station's open events.</summary>
+        [Test]
+        public void TheCheckNamesAUserAndTheDaysBoardCountsAStationsOpenEvents()
+        {
+            Assert.That((string)Get("CaseManage/test"), Is.EqualTo((string)Scalar("SELECT TOP 1 名称 FROM FLOW_USERS")).And.Not.Empty);
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点) VALUES (@p0, '处理中', '2043-09-02', @p1), (@p2, '待处理', '2043-08-02', @p1), (@p3, '已处理', '2043-09-02', @p1)",
+                    station + "-1", station, station + "-2", station + "-3");
+            JToken board = Get("OnePicture/GetDayJG?startTime=2043-09-01&endTime=2043-09-30&station=" + JsonService.Q(station));
+            Assert.That(board["list"].Single(k => (string)k["key"] == "总")["value"].ToString(), Is.EqualTo("2"));
+        }
     }
 }
