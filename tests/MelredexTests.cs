@@ -256,5 +256,56 @@ namespace CityInterface.Tests
             JToken board = Get("OnePicture/GetDayJG?startTime=2043-09-01&endTime=2043-09-30&station=" + JsonService.Q(station));
             Assert.That(board["list"].Single(k => (string)k["key"] == "总")["value"].ToString(), Is.EqualTo("2"));
         }
+
+        /// <summary>
+        /// The bellows compensators' report lists the finished tasks of both pressures with their ledger's lengths (the
+        /// device's count on its first row); a task is marked read in its pressure's table, an unknown task is refused.
+        /// </summary>
+        [Test]
+        public void TheBellowsTasksAreReportedAndMarkedRead()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 波纹补偿器台账表 (GIS编号, 波纹补偿器编号, 原始补偿器长度, 区域名称) VALUES (@p0, 'B1', '120', @p1)", tag + "-L", tag);
+            Execute("INSERT INTO 波纹补偿器台账表_中压 (GIS编号, 波纹补偿器编号, 原始补偿器长度, 区域名称) VALUES (@p0, 'B2', '90cm', @p1)", tag + "-M", tag);
+            Execute("INSERT INTO 波纹补偿器任务表 (任务编号, 计划ID, 养护任务名称, 完成时间) SELECT @p0, ID, '低压养护', '2043-09-05' FROM 波纹补偿器台账表 WHERE GIS编号 = @p2 UNION ALL " +
+                    "SELECT @p1, ID, '低压养护', '2043-09-06' FROM 波纹补偿器台账表 WHERE GIS编号 = @p2", tag + "-t1", tag + "-t2", tag + "-L");
+            Execute("INSERT INTO 波纹补偿器任务表_中压 (任务编号, 计划ID, 养护任务名称, 完成时间) SELECT @p0, ID, '中压养护', '2043-09-07' FROM 波纹补偿器台账表_中压 WHERE GIS编号 = @p1", tag + "-t3", tag + "-M");
+            Execute("INSERT INTO 波纹补偿器养护反馈表 (任务编号, 现状补偿器上口长度, 现状补偿器下口长度) VALUES (@p0, '118', '117'), (@p1, '116', '115'), (@p2, '88', '87cm')", tag + "-t1", tag + "-t2", tag + "-t3");
+            JToken report = Get("Maintenance/BWBCQReport?dateFrom=2043-09-01&dateTo=2043-09-30&area=" + tag + "&searchInfo=");
+            Assert.That(report.Select(r => (string)r["gisCode"] + "/" + (string)r["oldLength"] + "/" + (string)r["newLengthTop"] + "/" + (string)r["newLengthBottom"] + "/" + (int)r["count"]),
+                Is.EqualTo(new[] { tag + "-L/120cm/118cm/117cm/2", tag + "-L/120cm/116cm/115cm/0", tag + "-M/90cm/88cm/87cm/1" }));
+            Assert.That((string)Get("Maintenance/ReadAccountTask?bizName=" + JsonService.Q("波纹补偿器") + "&taskCode=" + tag + "-t1"), Is.Empty);
+            Assert.That((string)Get("Maintenance/ReadAccountTask?bizName=" + JsonService.Q("中压波纹补偿器") + "&taskCode=" + tag + "-t3"), Is.Empty);
+            Assert.That(Scalar("SELECT 已读 FROM 波纹补偿器任务表 WHERE 任务编号 = @p0", tag + "-t1").ToString() + Scalar("SELECT 已读 FROM 波纹补偿器任务表_中压 WHERE 任务编号 = @p0", tag + "-t3"), Is.EqualTo("11"));
+            Assert.That((string)Get("Maintenance/ReadAccountTask?bizName=" + JsonService.Q("波纹补偿器") + "&taskCode=" + tag + "-t3"), Is.EqualTo("更新数据失败"));
+        }
+
+        /// <summary>
+        /// The maintenance report form joins a business's tasks (its 设备养护配置表 ledger and task tables, this test's own) to
+        /// the hidden dangers reported on them; void and deleted reports are left out.
+        /// </summary>
+        [Test]
+        public void TheMaintenanceReportFormJoinsTheTasksAndTheirDangers()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), biz = "S078养护" + tag;
+            Execute("CREATE TABLE S078A_" + tag + " (ID int IDENTITY(1,1) PRIMARY KEY, GIS编号 nvarchar(50), 区域名称 nvarchar(50))");
+            Execute("CREATE TABLE S078T_" + tag + " (ID int IDENTITY(1,1) PRIMARY KEY, 计划ID int, 任务编号 nvarchar(50), 养护任务名称 nvarchar(50), 开始时间 datetime, 结束时间 datetime, 完成时间 datetime)");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (@p0, @p1, @p2)", biz, "S078A_" + tag, "S078T_" + tag);
+            try
+            {
+                Execute("INSERT INTO S078A_" + tag + " (GIS编号, 区域名称) VALUES ('G1', '东区')");
+                Execute("INSERT INTO S078T_" + tag + " (计划ID, 任务编号, 养护任务名称, 开始时间, 结束时间) VALUES (1, @p0, '九月', '2043-09-01', '2043-09-30')", tag + "-t");
+                Execute("INSERT INTO 养护隐患上报表 (事件编号, 事件内容, 业务名称, 任务编号, 上报类型, 事件状态, 是否删除) VALUES (@p0, '井盖破损', @p3, @p1, '隐患', '处理中', NULL), " +
+                        "(@p2, '无效的', @p3, @p1, '隐患', '无效', NULL), (@p4, '删除的', @p3, @p1, '隐患', '处理中', 1)", tag + "-e1", tag + "-t", tag + "-e2", biz, tag + "-e3");
+                JToken form = Get("Maintenance/YHReportForm?dateFrom=&dateTo=&area=&searchInfo=&reportTimeFrom=&reportTimeTo=&bizType=" + JsonService.Q(biz) + "&flishTimeFrom=&flishTimeTo=");
+                Assert.That(form.Select(r => (string)r["gisCode"] + "/" + (string)r["area"] + "/" + (string)r["eventInfo"]), Is.EqualTo(new[] { "G1/东区/井盖破损" }), form.ToString());
+            }
+            finally
+            {
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                Execute("DROP TABLE S078A_" + tag);
+                Execute("DROP TABLE S078T_" + tag);
+            }
+        }
     }
 }
