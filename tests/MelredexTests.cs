@@ -307,5 +307,46 @@ namespace CityInterface.Tests
                 Execute("DROP TABLE S078T_" + tag);
             }
         }
+
+        /// <summary>
+        /// The valve wells' form lists an area's valve-well updates whose switch state changed (old => new); one that kept
+        /// its state, or is not yet applied, is left out; the point or well number narrows the list, not its count.
+        /// </summary>
+        [Test]
+        public void TheValveWellsChangedSwitchStatesAreListed()
+        {
+            string area = "区" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string old = "本点号:P1,阀井编号:W1,所属区域:" + area + ",压力级别:中压,开关状态:开";
+            Execute("INSERT INTO CIV_PATROL_ATT_REPORT (LayerName, IsUpdate, 上报时间, OldAtt, NewAtt) VALUES ('阀井', 1, '2043-09-02', @p0, @p1), ('阀井', 1, '2043-09-03', @p2, @p3), " +
+                    "('阀井', 1, '2043-09-04', @p0, @p0), ('阀井', 0, '2043-09-05', @p0, @p1)",
+                    old, old.Replace("开关状态:开", "开关状态:关"), old.Replace("P1", "P2").Replace("W1", "W2"), old.Replace("P1", "P2").Replace("W1", "W2").Replace("开关状态:开", "开关状态:关"));
+            string q = "FMFormsInfo?dateFrom=2043-09-01&dateTo=2043-09-30&area=" + JsonService.Q(area) + "&press=" + JsonService.Q("中压") + "&fields=";
+            JToken form = Get(q);
+            Assert.That(form["getMe"].Select(r => (string)r["本点号"] + "/" + (string)r["开关状态"]), Is.EqualTo(new[] { "P1/开->关", "P2/开->关" }));
+            JToken narrowed = Get(q + "W2");
+            Assert.That(narrowed["getMe"].Select(r => (string)r["阀井编号"]), Is.EqualTo(new[] { "W2" }));
+            Assert.That((int)narrowed["totalRcdNum"], Is.EqualTo(2));
+        }
+
+        /// <summary>
+        /// The valves' change forms: an area's dispatch orders (by default) with their execution by the local branch, and
+        /// its opening/closing requests of a kind; deleted ones are left out.
+        /// </summary>
+        [Test]
+        public void TheValvesDispatchOrdersAndRequestsAreListed()
+        {
+            string area = "区" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 阀门调度指令报表 (事件编号, 工单编号, 所属区域, 上报时间, 调度人名称, 阀门编号, GIS开关状态, 目标开关状态) VALUES (@p0, @p1, @p2, '2043-09-02', '调度员', 'F1', '开', '关'), " +
+                    "(@p3, @p3, @p2, '2043-09-02', '调度员', 'F2', '开', '关')", area + "-e1", area + "-c1", area, area + "-e2");
+            Execute("UPDATE 阀门调度指令报表 SET 是否删除 = 1 WHERE 事件编号 = @p0", area + "-e2");
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 节点名称, 操作人名称, 操作时间) VALUES (@p0, '属地分公司执行', '甲', '2043-09-03'), (@p0, '属地分公司执行', '乙', '2043-09-04'), (@p0, '审核', '丙', '2043-09-05')", area + "-c1");
+            Execute("INSERT INTO 阀门启闭申请报表 (事件编号, 工单编号, 所属区域, 上报时间, 上报人名称, 申请启闭类型, 阀门编号) VALUES (@p0, @p0, @p1, '2043-09-02', '申请人', '临时', 'F3'), (@p2, @p2, @p1, '2043-09-02', '申请人', '长期', 'F4')",
+                    area + "-r1", area, area + "-r2");
+            string q = "FMChangeFormsInfo?dateFrom=2043-09-01&dateTo=2043-09-30&area=" + JsonService.Q(area) + "&press=&fields=";
+            JToken orders = Get(q + "&type=&requestType=");
+            Assert.That(orders["getMe"].Select(r => (string)r["阀井编号"] + "/" + (string)r["开关状态"] + "/" + (string)r["执行人"] + "/" + (string)r["上报人"]), Is.EqualTo(new[] { "F1/开 => 关/乙/调度员" }));
+            JToken requests = Get(q + "&type=" + JsonService.Q("阀门启闭申请") + "&requestType=" + JsonService.Q("临时"));
+            Assert.That(requests["getMe"].Select(r => (string)r["阀井编号"] + "/" + (string)r["上报人"]), Is.EqualTo(new[] { "F3/申请人" }));
+        }
     }
 }
