@@ -348,5 +348,37 @@ namespace CityInterface.Tests
             JToken requests = Get(q + "&type=" + JsonService.Q("阀门启闭申请") + "&requestType=" + JsonService.Q("临时"));
             Assert.That(requests["getMe"].Select(r => (string)r["阀井编号"] + "/" + (string)r["上报人"]), Is.EqualTo(new[] { "F3/申请人" }));
         }
+
+        /// <summary>
+        /// A maintenance business's ledger (its 设备养护配置表 row and tables, this test's own) lists the devices in a state, not
+        /// deleted, of no station or of the user's; an unknown business is refused.
+        /// </summary>
+        [Test]
+        public void AMaintenanceLedgerListsItsDevicesInAState()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), biz = "S078台账" + tag, account = "S078L_" + tag, tasks = "S078K_" + tag;
+            Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), GIS图层 nvarchar(50), 坐标位置 varchar(100), 所属站点 nvarchar(50), 是否删除 int, 设备状态 nvarchar(20))");
+            Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int)");
+            Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 台账字段集, 任务字段集, 任务显示字段集, 任务编码前缀, 是否自动派发, 添加到停气列表, 计划养护类型) " +
+                    "VALUES (@p0, @p1, @p2, N'设备名称,设备状态', N'设备名称,GIS编号,设备状态', N'任务编号', N'任务编号', 'S78', 0, 0, N'月检')", biz, account, tasks);
+            foreach (string field in new[] { "设备名称", "GIS编号", "设备状态" })
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, @p1, @p1, N'台账', N'文本', N'文本框', 0, '', 1, 1)", account, field);
+            Execute("INSERT INTO " + account + " (设备名称, GIS编号, GIS图层, 坐标位置, 所属站点, 是否删除, 设备状态) VALUES ('V1', 'G1', '阀门', '1,1', NULL, 0, '正常'), ('V2', 'G2', '阀门', '1,1', NULL, 0, '损坏'), " +
+                    "('V3', 'G3', '阀门', '1,1', '站点_S078他处', 0, '正常'), ('V4', 'G4', '阀门', '1,1', NULL, 1, '正常'), ('V5', 'G5', '阀门', '1,1', '', NULL, NULL)");
+            try
+            {
+                string q = "Maintenance/97830/ScheduleList?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&bizName={0}&dateFrom=&dateTo=&station=&area=&planStatus=&useStatus=&taskInfo=&typeValve=&filter=&equipStatus=" + JsonService.Q("正常");
+                XElement listed = Xml(string.Format(q, JsonService.Q(biz)));
+                Assert.That(listed.Descendants().Where(d => d.Name.LocalName == "GisCode").Select(d => d.Value), Is.EqualTo(new[] { "G1", "G5" }), listed.ToString());
+                Assert.That(Field(Xml(string.Format(q, JsonService.Q(biz + "无"))), "statusCode"), Is.EqualTo("1003"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", account);
+                Execute("DROP TABLE " + account);
+                Execute("DROP TABLE " + tasks);
+            }
+        }
     }
 }
