@@ -380,5 +380,29 @@ namespace CityInterface.Tests
                 Execute("DROP TABLE " + tasks);
             }
         }
+
+        /// <summary>
+        /// The board's case list: a station's open construction events (the event type 第三方施工记录) of a pressure level; the
+        /// new ones asked for without a period are refused.
+        /// </summary>
+        [Test]
+        public void TheBoardsCaseListTakesAStationsOpenEventsOfAKind()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起, 事件权限) VALUES (N'第三方施工记录', N'S078', N'第三方施工事件表', 1, 0, N',业务系统')");
+            try
+            {
+                Execute("INSERT INTO 第三方施工事件表 (事件名称, 事件编号, 事件状态, 处理站点, 压力级别) VALUES ('第三方施工记录', @p0, '处理中', @p1, '中压'), ('第三方施工记录', @p2, '处理中', @p1, '低压'), " +
+                        "('第三方施工记录', @p3, '已处理', @p1, '中压')", station + "-1", station, station + "-2", station + "-3");
+                string q = "OnePicture/GetThreeCaseList?startTime=&endTime=&station=" + JsonService.Q(station) + "&key={0}&value={1}&isAll=1&eventState=&eventInfo=";
+                JToken listed = Get(string.Format(q, JsonService.Q("管段压力"), JsonService.Q("中压")));
+                Assert.That(listed["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { station + "-1" }), listed.ToString());
+                Assert.That((string)Get(string.Format(q, JsonService.Q("新增"), ""))["say"]["statusCode"], Is.EqualTo("1000"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'第三方施工记录' AND 业务类型 = N'S078'");
+            }
+        }
     }
 }
