@@ -404,5 +404,35 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'第三方施工记录' AND 业务类型 = N'S078'");
             }
         }
+
+        /// <summary>
+        /// A station's sent patrol tasks of the period (its patroller's, of this test's own): the daily tasks' arrival and
+        /// feedback rates, the walked medium- and low-pressure pipe, the week's rates and the task statistics with their
+        /// workbook; a station without tasks has none.
+        /// </summary>
+        [Test]
+        public void AStationsPatrolTasksAreReckoned()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), station = "站点_078" + tag, man = "巡线" + tag;
+            Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p0)", man);
+            Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p0, 2)", station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT (SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0), 机构ID FROM FLOW_GROUPS WHERE 名称 = @p1", man, station);
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, UserNames, Station, IsExist, CheckState, StartTime, EndTime, CycleName, FilterName, TotalSum, ArriveSum, FeedbackSum, TotalFBSum, TotalLenth, PipeLenth) VALUES " +
+                    "('日巡', @p0, @p1, 1, '已派发', '2043-09-02 00:00:00', '2043-09-02 23:59:59', '一日一次', ',中压管线,', 4, 3, 2, 4, 1000, 500), " +
+                    "('周巡', @p0, @p1, 1, '已派发', '2043-09-01 00:00:00', '2043-09-07 23:59:59', '一周一次', ',低压管线,', 2, 0, 0, 2, 2000, 1000)", "," + man + ",", "," + station + ",");
+            string day = "startTime=2043-09-02&endTime=2043-09-02&station=" + JsonService.Q(station);
+            Assert.That(Pairs(Get("OnePicture/GetPatrolFilish?" + day)), Is.EqualTo("完成率=0 到位率=75 反馈率=50 到位数=3 反馈数=2"));
+            JToken pipe = Get("OnePicture/GetPatrolPip?" + day);
+            Assert.That(string.Join(" ", pipe["list"].Where(k => ((string)k["key"]).StartsWith("低压") || (string)k["key"] == "中压").Select(k => (string)k["key"] + "=" + (string)k["value"])),
+                Is.EqualTo("中压=0.5 低压=1 低压覆盖率=50 低压总=2"));
+            Assert.That(Get("OnePicture/GetPatrolRateByWeek?" + day)["list"].Last().ToString(Newtonsoft.Json.Formatting.None), Does.Contain("\"arrive\":3,\"arriveSum\":4,\"feedback\":2,\"feedbackSum\":4"));
+            string report = "dept=&taskType=&station={0}&dateFrom=2043-09-01&dateTo=2043-09-30&userName=&cycle=&sysType=";
+            JToken sums = Get("TaskStatisticalReport?" + string.Format(report, JsonService.Q(station)) + "&UserID=")["getMe"].Single();
+            Assert.That(sums["infos"].Select(t => (string)t["taskName"] + "/" + (string)t["arriveRate"] + "/" + (string)t["userName"]), Is.EqualTo(new[] { "日巡/75%/" + man, "周巡/0%/" + man }));
+            Assert.That(Get("TaskStatisticalReport?" + string.Format(report, JsonService.Q(station + "无")) + "&UserID=")["getMe"].Single()["infos"], Is.Empty);
+            JToken book = Get("ExportTaskStatisticalReport?" + string.Format(report, JsonService.Q(station)));
+            Assert.That((string)book["getMe"].Single(), Does.EndWith("任务统计报表.xlsx"));
+            Assert.That((string)book["say"]["statusCode"], Is.EqualTo("0000"));
+        }
     }
 }
