@@ -407,8 +407,8 @@ namespace CityInterface.Tests
 
         /// <summary>
         /// A station's sent patrol tasks of the period (its patroller's, of this test's own): the daily tasks' arrival and
-        /// feedback rates, the walked medium- and low-pressure pipe, the week's rates and the task statistics with their
-        /// workbook; a station without tasks has none.
+        /// feedback rates, the walked medium- and low-pressure pipe, the week's rates, the task statistics and the tasks'
+        /// arrivals of a cycle, with their workbooks; a station or cycle without tasks has none.
         /// </summary>
         [Test]
         public void AStationsPatrolTasksAreReckoned()
@@ -433,6 +433,11 @@ namespace CityInterface.Tests
             JToken book = Get("ExportTaskStatisticalReport?" + string.Format(report, JsonService.Q(station)));
             Assert.That((string)book["getMe"].Single(), Does.EndWith("任务统计报表.xlsx"));
             Assert.That((string)book["say"]["statusCode"], Is.EqualTo("0000"));
+            string arrivals = "taskType=&userID=&station=" + JsonService.Q(station) + "&userName=&planCreator=&dateFrom=2043-09-01&dateTo=2043-09-30&name=&isExist=&showUserStation=&LifeCycle=";
+            JToken daily = Get("GetPatrolAndKeyPointArriveStaticReport?" + arrivals + JsonService.Q("一日一次"));
+            Assert.That(daily["getMe"].Select(t => (string)t["TaskName"] + "/" + (string)t["ArriveRate"] + "/" + (string)t["FeedbackRate"] + "/" + (string)t["CoverLineRate"]), Is.EqualTo(new[] { "日巡/75%/50%/50%" }), daily.ToString());
+            Assert.That(Get("GetPatrolAndKeyPointArriveStaticReport?" + arrivals + JsonService.Q("一月一次"))["getMe"], Is.Empty);
+            Assert.That((string)Get("ExportPatrolAndKeyPointArriveStaticReport?" + arrivals + JsonService.Q("一日一次"))["getMe"].Single(), Does.EndWith(".xlsx"));
         }
     }
 }
