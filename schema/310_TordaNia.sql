@@ -219,3 +219,26 @@ ALTER TABLE 管道维修工单表 ADD 漏水地址 nvarchar(255) NULL;
 ALTER TABLE 管道维修工单表 ADD 热线工单号 varchar(50) NULL;
 ALTER TABLE 管道维修工单表 ADD 派工时间 datetime NULL;
 ALTER TABLE 管道维修工单表 ADD 故障类别 nvarchar(50) NULL;
+-- The pipe maintenance list and its exports (GetPipeMaintenanceCaseListSql): an event's reporter, report time,
+-- stations, responsible unit, help asked, reply and finish; an order's feedback, visa, pipe, report way, remarks,
+-- closing time, department, team and amount leaked (the event's name and deletion are 310_TordaNia_041.sql's).
+ALTER TABLE 管道维修事件表 ADD 上报人名称 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 上报时间 datetime NULL;
+ALTER TABLE 管道维修事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 管道维修事件表 ADD 责任单位 nvarchar(100) NULL;
+ALTER TABLE 管道维修事件表 ADD 求助内容 nvarchar(500) NULL;
+ALTER TABLE 管道维修事件表 ADD 回单信息 nvarchar(500) NULL;
+ALTER TABLE 管道维修事件表 ADD 完成时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 反馈时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 签证时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 管材 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 管道口径 float NULL;
+ALTER TABLE 管道维修工单表 ADD 报漏形式 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 反馈人员 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 情况说明 nvarchar(500) NULL;
+ALTER TABLE 管道维修工单表 ADD 用户意见 nvarchar(500) NULL;
+ALTER TABLE 管道维修工单表 ADD 处结时间 datetime NULL;
+ALTER TABLE 管道维修工单表 ADD 上报人部门 nvarchar(100) NULL;
+ALTER TABLE 管道维修工单表 ADD 配属队伍 nvarchar(50) NULL;
+ALTER TABLE 管道维修工单表 ADD 漏水量 nvarchar(50) NULL;
