@@ -242,3 +242,15 @@ ALTER TABLE 管道维修工单表 ADD 处结时间 datetime NULL;
 ALTER TABLE 管道维修工单表 ADD 上报人部门 nvarchar(100) NULL;
 ALTER TABLE 管道维修工单表 ADD 配属队伍 nvarchar(50) NULL;
 ALTER TABLE 管道维修工单表 ADD 漏水量 nvarchar(50) NULL;
+-- The water leak (hidden leak) list, its exports and its counts by state (GetWaterLeakCaseListSql): an order's report kind,
+-- remarks, site reply, pipe, result, visa, kind of repair, amount leaked and team.
+ALTER TABLE 暗漏维修工单表 ADD 上报类型 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 情况说明 nvarchar(500) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 现场回复说明 nvarchar(500) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 管道口径 float NULL;
+ALTER TABLE 暗漏维修工单表 ADD 管材 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 处理结果 nvarchar(200) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 签证通过时间 datetime NULL;
+ALTER TABLE 暗漏维修工单表 ADD 维修类别 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 漏水量 nvarchar(50) NULL;
+ALTER TABLE 暗漏维修工单表 ADD 配属队伍 nvarchar(50) NULL;
