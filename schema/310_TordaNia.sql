@@ -254,3 +254,34 @@ ALTER TABLE 暗漏维修工单表 ADD 签证通过时间 datetime NULL;
 ALTER TABLE 暗漏维修工单表 ADD 维修类别 nvarchar(50) NULL;
 ALTER TABLE 暗漏维修工单表 ADD 漏水量 nvarchar(50) NULL;
 ALTER TABLE 暗漏维修工单表 ADD 配属队伍 nvarchar(50) NULL;
+-- The gate operations' list and its exports (GetGateCaseListSql): an event's name, reporter, time, stations, position and
+-- deletion; an order's first number, dispatch, address, source, fault, operation (who, when, why, kind), remarks, takers,
+-- phone, reply, filling, check and responsible department.
+ALTER TABLE 闸门操作事件表 ADD 事件名称 nvarchar(50) NULL;
+ALTER TABLE 闸门操作事件表 ADD 上报人名称 nvarchar(50) NULL;
+ALTER TABLE 闸门操作事件表 ADD 上报时间 datetime NULL;
+ALTER TABLE 闸门操作事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 闸门操作事件表 ADD 处理站点 nvarchar(50) NULL;
+ALTER TABLE 闸门操作事件表 ADD 坐标位置 varchar(100) NULL;
+ALTER TABLE 闸门操作事件表 ADD 是否删除 int NULL;
+ALTER TABLE 闸门操作工单表 ADD 原始单编号 varchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 派工时间 datetime NULL;
+ALTER TABLE 闸门操作工单表 ADD 反映地址 nvarchar(255) NULL;
+ALTER TABLE 闸门操作工单表 ADD 信息来源 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 故障类别 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 操作人员 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 操作时间 datetime NULL;
+ALTER TABLE 闸门操作工单表 ADD 操作原因 nvarchar(200) NULL;
+ALTER TABLE 闸门操作工单表 ADD 情况说明 nvarchar(500) NULL;
+ALTER TABLE 闸门操作工单表 ADD 接单人 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 负责人 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 联系电话 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 回复人员 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 回复时间 datetime NULL;
+ALTER TABLE 闸门操作工单表 ADD 操作类别 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 填单人 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 填单时间 datetime NULL;
+ALTER TABLE 闸门操作工单表 ADD 审核人 nvarchar(50) NULL;
+ALTER TABLE 闸门操作工单表 ADD 审核时间 datetime NULL;
+ALTER TABLE 闸门操作工单表 ADD 审核说明 nvarchar(500) NULL;
+ALTER TABLE 闸门操作工单表 ADD 责任部门 nvarchar(100) NULL;
