@@ -285,3 +285,8 @@ ALTER TABLE 闸门操作工单表 ADD 审核人 nvarchar(50) NULL;
 ALTER TABLE 闸门操作工单表 ADD 审核时间 datetime NULL;
 ALTER TABLE 闸门操作工单表 ADD 审核说明 nvarchar(500) NULL;
 ALTER TABLE 闸门操作工单表 ADD 责任部门 nvarchar(100) NULL;
+-- The gate operations' account and its export (GetGateOperationAccountList): an order's deletion, remark (the operation's
+-- content) and its check's opinion.
+ALTER TABLE 闸门操作工单表 ADD 是否删除 int NULL;
+ALTER TABLE 闸门操作工单表 ADD 备注 nvarchar(500) NULL;
+ALTER TABLE 闸门操作工单表 ADD 审核意见 nvarchar(200) NULL;
