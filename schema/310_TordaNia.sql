@@ -290,3 +290,49 @@ ALTER TABLE 闸门操作工单表 ADD 责任部门 nvarchar(100) NULL;
 ALTER TABLE 闸门操作工单表 ADD 是否删除 int NULL;
 ALTER TABLE 闸门操作工单表 ADD 备注 nvarchar(500) NULL;
 ALTER TABLE 闸门操作工单表 ADD 审核意见 nvarchar(200) NULL;
+-- The partial modification (管网改造流程) account (GetPartialModificationAccountSql): its order table (the project's number,
+-- builder, costs asked, checked and audited, the materials used, who drew it up and when, the building department, the
+-- kind) and what it joins of its event (its order, the applying department and kind).
+CREATE TABLE 局部管网改造工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    工程编号 nvarchar(50),
+    施工单位 nvarchar(200),
+    报审造价 float,
+    初审值 float,
+    审计值 float,
+    使用材料材质 nvarchar(50),
+    使用材料口径 nvarchar(50),
+    使用材料长度 nvarchar(50),
+    编制人 nvarchar(50),
+    编制日期 datetime,
+    建设部门 nvarchar(100),
+    工程类别 nvarchar(50),
+    是否删除 int
+);
+ALTER TABLE 局部管网改造事件表 ADD 工单编号 varchar(50) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 申请部门 nvarchar(100) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 工程类别 nvarchar(50) NULL;
+-- Its materials drawn and returned (GetPartialModificationMaterialsInfo): each order's project, applicant and confirmer.
+CREATE TABLE 局部改造领料工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    工程名称 nvarchar(200),
+    申请人 nvarchar(50),
+    申请时间 datetime,
+    确认人 nvarchar(50),
+    确认时间 datetime,
+    备注 nvarchar(500)
+);
+CREATE TABLE 局部改造退料工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    事件编号 varchar(50),
+    工单编号 varchar(50),
+    工程名称 nvarchar(200),
+    申请人 nvarchar(50),
+    申请时间 datetime,
+    确认人 nvarchar(50),
+    确认时间 datetime,
+    备注 nvarchar(500)
+);
