@@ -478,3 +478,22 @@ ALTER TABLE 暗漏维修工单表 ADD 路面刨掘宽 float NULL;
 ALTER TABLE 暗漏维修工单表 ADD 路面刨掘深 float NULL;
 ALTER TABLE 暗漏维修工单表 ADD 路面刨掘长 float NULL;
 ALTER TABLE 暗漏维修工单表 ADD 路面性质 nvarchar(100) NULL;
+-- The facilities' finished orders packed into a construction budget (FetchAttachmentList, TakePakagewithRecords,
+-- CreateProNameAndNo, GetAttachmentListInfo): an order's remarks, whether it is packed and its budget order; the budget's
+-- event (its order, the facility kind and work packed, its report time and audit number) and order (its audit number).
+ALTER TABLE 附属设施工单表 ADD 情况说明 nvarchar(500) NULL;
+ALTER TABLE 附属设施工单表 ADD 是否打包 int NULL;
+ALTER TABLE 附属设施工单表 ADD 预算工单编号 varchar(50) NULL;
+CREATE TABLE 附属设施施工预算事件表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    设施类别 nvarchar(50),
+    维护内容 nvarchar(200),
+    上报时间 datetime,
+    审计编号 varchar(50)
+);
+CREATE TABLE 附属设施施工预算工单表 (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    工单编号 varchar(50),
+    审计编号 varchar(50)
+);
