@@ -497,3 +497,6 @@ CREATE TABLE 附属设施施工预算工单表 (
     工单编号 varchar(50),
     审计编号 varchar(50)
 );
+-- A pipe repair event in the event overview (GetEventOverviewWithPagingJN, GetEventOverviewStateNumJN, through 302's
+-- EventMethod.GetEventOverviewSql[Main]): whether it is pinned on top.
+ALTER TABLE 管道维修事件表 ADD 是否置顶 int NULL;
