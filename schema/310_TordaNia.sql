@@ -308,11 +308,25 @@ CREATE TABLE 局部管网改造工单表 (
     编制日期 datetime,
     建设部门 nvarchar(100),
     工程类别 nvarchar(50),
-    是否删除 int
+    是否删除 int,
+    -- the case boxes' (GetCaseOverviewBoxSqlV2, GetDoingBoxSql): its visa, valid completion order, facility order and visa state
+    工程签证 nvarchar(200),
+    有效竣工单ID varchar(50),
+    是否有设施单 int,
+    签证状态 nvarchar(50)
 );
 ALTER TABLE 局部管网改造事件表 ADD 工单编号 varchar(50) NULL;
 ALTER TABLE 局部管网改造事件表 ADD 申请部门 nvarchar(100) NULL;
 ALTER TABLE 局部管网改造事件表 ADD 工程类别 nvarchar(50) NULL;
+-- Its events in the case overview and doing boxes: the reporter's department and station, update, hotline order, address,
+-- and the application's time (which the doing box's count reads as a column).
+ALTER TABLE 局部管网改造事件表 ADD 上报人部门 nvarchar(100) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 上报站点 nvarchar(50) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 更新时间 datetime NULL;
+ALTER TABLE 局部管网改造事件表 ADD 更新状态 nvarchar(50) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 原始热线工单号 varchar(50) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 工程地址 nvarchar(255) NULL;
+ALTER TABLE 局部管网改造事件表 ADD 申请时间 datetime NULL;
 -- Its materials drawn and returned (GetPartialModificationMaterialsInfo): each order's project, applicant and confirmer.
 CREATE TABLE 局部改造领料工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
