@@ -504,12 +504,32 @@ CREATE TABLE 附属设施施工预算事件表 (
     设施类别 nvarchar(50),
     维护内容 nvarchar(200),
     上报时间 datetime,
-    审计编号 varchar(50)
+    审计编号 varchar(50),
+    -- the budget lists' (GetAttachmentListSql, QueryAttachmentListSql: 附属预算 events): the event and its project
+    事件名称 nvarchar(50),
+    事件编号 varchar(50),
+    事件状态 nvarchar(20),
+    工程名称 nvarchar(200),
+    建设单位 nvarchar(200),
+    上报人名称 nvarchar(50),
+    更新时间 datetime,
+    上报站点 nvarchar(50),
+    处理站点 nvarchar(50),
+    更新状态 nvarchar(50),
+    坐标位置 varchar(100),
+    是否删除 int
 );
 CREATE TABLE 附属设施施工预算工单表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     工单编号 varchar(50),
-    审计编号 varchar(50)
+    审计编号 varchar(50),
+    -- the budget lists': its costs asked, first and final checked, who drew it up, when and for whom
+    报审造价 float,
+    初审值 float,
+    终审值 float,
+    编制人 nvarchar(50),
+    编制日期 datetime,
+    编制单位 nvarchar(200)
 );
 -- A pipe repair event in the event overview (GetEventOverviewWithPagingJN, GetEventOverviewStateNumJN, through 302's
 -- EventMethod.GetEventOverviewSql[Main]): whether it is pinned on top.
