@@ -121,7 +121,7 @@ namespace CityInterface.Tests
         {
             string station = ProjectFlowData.Unique("站点_准点"), man = ProjectFlowData.Unique("巡线员");
             int id = new Random(Guid.NewGuid().GetHashCode()).Next(5000000, 5999999);
-            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型) VALUES (@p0, @p1, 2)", id, station);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 级别, INDEXORDER) VALUES (@p0, @p1, 2, 1, 1)", id, station);
             WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", id, man);
             WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p0)", id);
             foreach (object[] t in new[] { new object[] { "已派发", 10, 8, 5, 6 }, new object[] { "已派发", 4, 4, 2, 0 }, new object[] { "待派发", 7, 7, 7, 7 } })
@@ -131,5 +131,5 @@ namespace CityInterface.Tests
             Assert.That(string.Join("|", (int)sum["total"], (int)sum["arriveSum"], (int)sum["feedbackSum"], (int)sum["feedbackTotalNum"]), Is.EqualTo("14|12|7|10"));
             Assert.That((int)Json("OnePicture/GetArriveSum?startTime=2031-06-01&endTime=2031-06-30&station=" + Q(station))["total"], Is.EqualTo(0));
         }
-}
+    }
 }
