@@ -1963,6 +1963,7 @@ namespace TordaNia
                 CaseItem item = new CaseItem();
                 item.CaseNo = DBTool.ToString(row["案件编号"]);
                 item.EventCode = DBTool.ToString(row["事件编号"]);
+                item.EventName = DBTool.ToString(row["事件名称"]);
                 item.EventState = DBTool.ToString(row["事件状态"]);
                 item.ReportTime = DBTool.ToDateString(row["上报时间"]);
                 item.ReporterName = DBTool.ToString(row["上报人名称"]);
