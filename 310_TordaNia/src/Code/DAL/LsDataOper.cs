@@ -191,7 +191,7 @@ namespace TordaNia.Code.DAL
                         else if (eventNumDt.Rows.Count < 1 || caseNumDt.Rows.Count < 1)
                         {
                             var sql1 = "select * from 管道维修事件表 WITH (NOLOCK) where 热线工单号='" + workCode + "'";
-                            var sqlCase1 = "select * from 管道维修工单表 WITH (NOLOCK) where 热线工单号='{caseno}'";
+                            var sqlCase1 = "select * from 管道维修工单表 WITH (NOLOCK) where 热线工单号='" + workCode + "'";
                             if (DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql1)) < 1 || DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sqlCase1)) < 1)
                             {
                                 // Failures while creating a case are caught per row, so one bad
@@ -275,6 +275,7 @@ namespace TordaNia.Code.DAL
                                     //承办单位列表
                                     param.caseInfo.Station = "";
                                     param.caseInfo.IsCreate = isCreateCase;
+                                    param.caseInfo.Direction = 1;
                                     param.caseInfo.Opinion = "";
 
                                     //开始创建工单
