@@ -191,7 +191,7 @@ namespace TordaNia.Code.DAL
                         else if (eventNumDt.Rows.Count < 1 || caseNumDt.Rows.Count < 1)
                         {
                             var sql1 = "select * from 管道维修事件表 WITH (NOLOCK) where 热线工单号='" + workCode + "'";
-                            var sqlCase1 = "select * from 管道维修工单表 WITH (NOLOCK) where 热线工单号='" + workCode + "'";
+                            var sqlCase1 = "select * from 管道维修工单表 WITH (NOLOCK) where 热线工单号='{caseno}'";
                             if (DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sql1)) < 1 || DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(sqlCase1)) < 1)
                             {
                                 // Failures while creating a case are caught per row, so one bad
