@@ -32,7 +32,8 @@ CREATE TABLE PATROLSTATISTICS (
     -- 260's online time recount updates a row by its key.
     ID int IDENTITY(1,1) PRIMARY KEY,
     用户编号 int,
-    在线日期 nvarchar(10),
+    -- A date (315's CONVERT(DATE,GETDATE()), 181's day bounds '<date> 00:00:00', the Oracle form's to_date).
+    在线日期 date,
     前一时间 nvarchar(30),
     前一坐标 nvarchar(100),
     登录时间 datetime,
