@@ -1121,7 +1121,7 @@ namespace TordaNia
                 entity.恢复柏油路面面积 = DBTool.ToDouble(dr["恢复柏油路面面积"].ToString());
                 entity.恢复柏油路面深 = dr["恢复柏油路面深"].ToString();
                 entity.恢复花砖路面面积 = DBTool.ToDouble(dr["恢复花砖路面面积"].ToString());
-                entity.恢复花砖路面深 = dr["恢复水泥路面深"].ToString();
+                entity.恢复花砖路面深 = dr["恢复花砖路面深"].ToString();
                 entity.恢复垫层面积 = DBTool.ToDouble(dr["恢复垫层面积"].ToString());
                 entity.恢复垫层深 = dr["恢复垫层深"].ToString();
                 entity.恢复水稳面积 = DBTool.ToDouble(dr["恢复水稳面积"].ToString());
@@ -1774,7 +1774,7 @@ namespace TordaNia
             errMsg = "";
             List<AttachmentAccountDetail> alist = new List<AttachmentAccountDetail>();
             AttachmentAccountDetail AttachmentAccountDetail = new AttachmentAccountDetail();
-            string sql = SubDeviceManageOper.GetCaseOverviewBoxSql_subDevice("业务系统", "附属设施维护", "", "", "", "", eventInfo, "", "", "附属设施处理流程", "签证", "", "", reportDep, "", pgdateFrom, pgdateTo, "", "", qzdateFrom, qzdateTo, "1", sskj, wxlb, "", "", "");
+            string sql = SubDeviceManageOper.GetCaseOverviewBoxSql_subDevice("业务系统", "附属设施维护", "", "", "", "", eventInfo, "", "", "附属设施处理流程", "签证", "", "", reportDep, "", pgdateFrom, pgdateTo, "", "", qzdateFrom, qzdateTo, "", "", "1", sskj, wxlb, "");
                 sql+= " order by 工单编号 desc";
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (dt == null || errMsg != "")
