@@ -439,5 +439,45 @@ namespace CityInterface.Tests
             Assert.That(Get("GetPatrolAndKeyPointArriveStaticReport?" + arrivals + JsonService.Q("一月一次"))["getMe"], Is.Empty);
             Assert.That((string)Get("ExportPatrolAndKeyPointArriveStaticReport?" + arrivals + JsonService.Q("一日一次"))["getMe"].Single(), Does.EndWith(".xlsx"));
         }
+
+        /// <summary>
+        /// The walked pipe's medium-pressure total: the 管长 of the 管段 of pressure 中压A or 中压B, summed by 管径 in the class table of
+        /// the layer 管段 of the map MapServerName names (mapdrawing, published for the run from the document melredex) in the GIS
+        /// database (the gdb connection: MPDB_FCLS, MA97801 here; 1200 and 800 of 管径 200, 1000 of 300, its 低压 5000 left out),
+        /// and the daily tasks' walked 500 m its rate.
+        /// </summary>
+        [Test]
+        public void TheWalkedMediumPressurePipeIsRatedAgainstTheMapsTotal()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), station = "站点_078" + tag, man = "巡线" + tag;
+            Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p0)", man);
+            Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p0, 2)", station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT (SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0), 机构ID FROM FLOW_GROUPS WHERE 名称 = @p1", man, station);
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, UserNames, Station, IsExist, CheckState, StartTime, EndTime, CycleName, FilterName, TotalLenth, PipeLenth) VALUES " +
+                    "('日巡', @p0, @p1, 1, '已派发', '2043-10-02 00:00:00', '2043-10-02 23:59:59', '一日一次', ',中压管线,', 1000, 500)", "," + man + ",", "," + station + ",");
+            Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 97801");
+            Execute("DROP TABLE IF EXISTS MA97801");
+            Execute("CREATE TABLE MA97801 (OID int, 压力级别 nvarchar(20), 管径 float, 管长 float)");
+            Execute("INSERT INTO MA97801 (OID, 压力级别, 管径, 管长) VALUES (1, N'中压A', 200, 1200), (2, N'中压B', 200, 800), (3, N'中压B', 300, 1000), (4, N'低压', 100, 5000)");
+            Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (97801, N'管段')");
+            try
+            {
+                PatrolStandardRestTests.OnTheMap(() =>
+                {
+                    JToken pipe = Get("OnePicture/GetPatrolPip?startTime=2043-10-02&endTime=2043-10-02&station=" + JsonService.Q(station));
+                    Assert.That(string.Join(" ", pipe["list"].Where(k => ((string)k["key"]).StartsWith("中压")).Select(k => (string)k["key"] + "=" + (string)k["value"])),
+                        Is.EqualTo("中压=0.5 中压覆盖率=16.67 中压总=3"));
+                }, "melredex");
+            }
+            finally
+            {
+                Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 97801");
+                Execute("DROP TABLE MA97801");
+                Execute("DELETE FROM CIV_PATROL_TASK WHERE Station = @p0", "," + station + ",");
+                Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID IN (SELECT 机构ID FROM FLOW_GROUPS WHERE 名称 = @p0)", station);
+                Execute("DELETE FROM FLOW_GROUPS WHERE 名称 = @p0", station);
+                Execute("DELETE FROM FLOW_USERS WHERE 名称 = @p0", man);
+            }
+        }
     }
 }
