@@ -123,7 +123,7 @@ namespace PelraRel
                 {
                     foreach (DataRow dtmodel in dt.Rows)
                     {
-                        if (dtmodel["年份"].ToString() != swTime && dtmodel["月份"].ToString() == "12")
+                        if (dtmodel["年份"].ToString() != swTime && dtmodel["月份"].ToString() == "13")
                         {
                             dtmodel["月份"] = "1";
                         }
@@ -346,7 +346,7 @@ namespace PelraRel
                 {
                     foreach (DataRow dtmodel in dt.Rows)
                     {
-                        if (dtmodel["年份"].ToString() != swTime && dtmodel["月份"].ToString() == "12")
+                        if (dtmodel["年份"].ToString() != swTime && dtmodel["月份"].ToString() == "13")
                         {
                             dtmodel["月份"] = "1";
                         }
