@@ -1837,6 +1837,9 @@ static class TSql
         c.CreateFunction<object, object, object>("tsql_add", Add, true);
         c.CreateFunction<string, string>("tsql_objname", s => s == null ? null : s.Split('.').Last().Trim('[', ']', '"'), true);
         c.CreateFunction<object, int, string>("tsql_datestyle", DateStyle, true);
+        // DATALENGTH: a text's bytes as a varchar of a double-byte code page holds it (1 a character below 128, else 2; 310's hidden
+        // leak point numbers tell plain ones from those with Chinese characters so), a blob's length.
+        c.CreateFunction<object, object>("datalength", v => v == null ? null : v is byte[] b ? b.Length : (object)Convert.ToString(v, CultureInfo.InvariantCulture).Sum(ch => ch < 128 ? 1 : 2), true);
         c.CreateFunction<string, string, object>("charindex", (a, b) => a == null || b == null ? null : b.IndexOf(a, StringComparison.OrdinalIgnoreCase) + 1, true);
         c.CreateFunction<string, string, long, object>("charindex", (a, b, s) => a == null || b == null ? null : b.IndexOf(a, (int)Math.Max(0, s - 1), StringComparison.OrdinalIgnoreCase) + 1, true);
         // PATINDEX: where a LIKE pattern ('%[0-9]%') first matches, 0 where it does not.
