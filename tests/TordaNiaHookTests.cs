@@ -297,6 +297,37 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>A pipe repair sent back from its visa check (签证审核, AfterHandback): its filling time limit (填单时限, the rule's
+        /// default hours) starts again from now.</summary>
+        [Test]
+        public void APipeRepairSentBackFromItsVisaCheckStartsItsFillingTimeLimitAgain()
+        {
+            string key = Key();
+            const string flow = "管道维修流程";
+            try
+            {
+                Flow(PipeFlow, flow, new[] { "工单填写", "签证审核", "归档" }, "ABA", "管道维修事件表", "管道维修工单表", "工单填写", "", "签证审核", "漏水原因", "归档", "");
+                string caseNo = CaseFlows.Open(PipeFlow, "TNSX" + key, "TN" + flow, flow);
+                WorkflowData.Execute("INSERT INTO 管道维修工单表 (工单编号, 事件编号, 漏水区域) VALUES (@p0, @p1, N'TN历城所')", caseNo, "TNSX" + key);
+                Ok(Step(PipeFlow, flow, "管道维修事件表", "工单填写", caseNo, WorkflowData.UserA, 1, WorkflowData.UserB));
+                WorkflowData.Execute("DELETE FROM 工单时限规则配置表 WHERE 流程名称 = @p0 AND 规则名称 = N'填单时限'; INSERT INTO 工单时限规则配置表 (流程名称, 规则名称, 默认时限) VALUES (@p0, N'填单时限', 6)", flow);
+                WorkflowData.Execute("INSERT INTO 工单时限记录表 (工单编号, 规则ID, 开始时间, 预计完成时间) SELECT @p0, ID, '2026-01-05 08:00:00', '2026-01-05 14:00:00' FROM 工单时限规则配置表 WHERE 流程名称 = @p1 AND 规则名称 = N'填单时限'", caseNo, flow);
+                DateTime before = DateTime.Now.AddSeconds(-5);
+                string back = Site.Post(CaseManager + "CaseHandBack", "{\"FlowName\":\"" + flow + "\",\"NodeName\":\"签证审核\",\"CaseNo\":\"" + caseNo + "\",\"EventCode\":\"TNSX" + key +
+                    "\",\"EventMainTable\":\"管道维修事件表\",\"StepID\":" + WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo) + ",\"UserID\":" + WorkflowData.UserB + ",\"Opinion\":\"重填\"}");
+                Assert.That(back, Is.EqualTo("\"\""));
+                DateTime start = Convert.ToDateTime(WorkflowData.Scalar("SELECT 开始时间 FROM 工单时限记录表 WHERE 工单编号 = @p0", caseNo));
+                Assert.That(start, Is.GreaterThan(before));
+                Assert.That(Convert.ToDateTime(WorkflowData.Scalar("SELECT 预计完成时间 FROM 工单时限记录表 WHERE 工单编号 = @p0", caseNo)), Is.EqualTo(start.AddHours(6)));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单时限记录表 WHERE 工单编号 IN (SELECT 工单编号 FROM 管道维修工单表 WHERE 事件编号 = @p0); DELETE FROM 管道维修工单表 WHERE 事件编号 = @p0", "TNSX" + key);
+                WorkflowData.Execute("DELETE FROM 工单时限规则配置表 WHERE 流程名称 = @p0 AND 规则名称 = N'填单时限'", flow);
+                RemoveFlow(PipeFlow, flow);
+            }
+        }
+
         /// <summary>A hidden leak reported (暗漏维修上报, BeforeEventReport) is given its point number: its detecting company's letters
         /// (a 检漏科 JL), the year and the number after the highest of that form; a number with other than plain characters is no such.</summary>
         [Test]
