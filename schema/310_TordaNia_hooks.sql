@@ -36,7 +36,6 @@ CREATE TABLE MA118 (
 -- handed on (BeforeHandover) it needs its drawing at 竣工图审核, its acceptance forms (设施科/生技科验收填写) and a process
 -- control record with its photos at 施工; its hand-over tree (AfterGetHandoverTree) keeps its builder's and facilities' people.
 ALTER TABLE 局部管网改造工单表 ADD 设计图 nvarchar(1000) NULL;
-ALTER TABLE 局部管网改造工单表 ADD 审计编号 varchar(50) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 处理站点 nvarchar(100) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 工程地址 nvarchar(255) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 日期 datetime NULL;
@@ -50,8 +49,7 @@ CREATE TABLE 局改过程控制记录表 (
     工单编号 varchar(50),
     现场图片 nvarchar(1000)
 );
--- A construction budget made at 添加工程预算书 (工程预算流程, AfterCreate) takes its event's audit number and builder.
-ALTER TABLE 附属设施施工预算工单表 ADD 建设单位 nvarchar(200) NULL;
+-- A construction budget made at 添加工程预算书 (工程预算流程, AfterCreate) takes its event's audit number and builder (their columns in 310_TordaNia_budget.sql).
 -- The fixes of a repair order's data at its visa (BeforeSaveFlowNodeData: 管道维修流程 签证审核, 暗漏维修流程 签证): each field
 -- of the visa's form whose value differs from the order's, by the order (the fields of the forms that the tests fill).
 CREATE TABLE 管道维修工单数据修正表 (
