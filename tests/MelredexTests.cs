@@ -51,6 +51,33 @@ namespace CityInterface.Tests
             Assert.That(Snapshots(), Is.EqualTo(before));
         }
 
+        /// <summary>
+        /// The districts' patrol cars (319's, on the GPS platform): on the road (status 1, 2) of all (and 3), their rate and
+        /// positions, written as one row.
+        /// </summary>
+        [Test]
+        public void TheDistrictsPatrolCarsAreWrittenAsARow()
+        {
+            long before = Snapshots();
+            EvleVelCarTests.WithDictionary("亚运会MySQL数据库配置", () => NewPatrolCarTests.OnPlatform(NewPatrolCarTests.Platform("key319"), () =>
+                Assert.That((string)Get("UpdateYYHData")["statusCode"], Is.EqualTo("1"))), "数据中心", MySqlConnection);
+            Assert.That(Snapshots(), Is.EqualTo(before + 1));
+            using (var conn = new MySqlConnection(MySqlConnection))
+            {
+                conn.Open();
+                using (var row = new MySqlCommand("SELECT ID, XJQXCCS, XJQXCLDMS, XJQXCLCCL, QXXJCLWZ FROM biz_06003160_yyzxzbrqxx ORDER BY ID DESC LIMIT 1", conn).ExecuteReader())
+                {
+                    row.Read();
+                    Assert.That(row[1] + "|" + row[2] + "|" + row[3], Is.EqualTo("2|1|50%"));
+                    Assert.That(JArray.Parse((string)row[4]).Select(p => (string)p["name"]), Is.EqualTo(new[] { "城东巡检车319" }));
+                    before = Convert.ToInt64(row[0]);
+                }
+                var delete = new MySqlCommand("DELETE FROM biz_06003160_yyzxzbrqxx WHERE ID = @id", conn);
+                delete.Parameters.AddWithValue("@id", before);
+                delete.ExecuteNonQuery();
+            }
+        }
+
         /// <summary>The third-party construction events of a station reported in the period, and those closed in it (deleted ones left out).</summary>
         [Test]
         public void AStationsNewAndClosedEventsAreCounted()

@@ -580,7 +580,7 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
         }
         #endregion
 
-        #region 实时监控统计、巡检车辆: no file of the part holds their work
+        #region 实时监控统计: no file of the part holds their work
         public List<SpaceInfoResult> QuerySpaceInfoByOID(string info) => throw Pending();
 
         public List<AttInfoResult> QueryAttInfoByOID(string info) => throw Pending();
@@ -590,11 +590,14 @@ namespace Peldavia.MapGISCitySvr.NewPatrol
         public RtnPipeCoverRate QueryCurrentPatrolCoverRate() => throw Pending();
 
         public RtnPipeArrivelSum QueryCurrentPatrolArrivelSum() => throw Pending();
+        #endregion
 
-        public CarInfoResult GetAllPatrolCarInfo() => throw Pending();
+        #region 巡检车辆: the vehicle GPS platform's jobs as 026 holds them (the same result types, names and parameters)
+        public CarInfoResult GetAllPatrolCarInfo() => new CityServer.GeneralPorject.DAL.诸暨.CarPatrolOper().GetAllPatrolCarInfo();
 
-        public CarHistoryResult GetSingleCarTrace(string carCode, string startTime, string endTime) => throw Pending();
+        public CarHistoryResult GetSingleCarTrace(string carCode, string startTime, string endTime) => new CityServer.GeneralPorject.DAL.诸暨.CarPatrolOper().GetSingleCarTrace(carCode, startTime, endTime);
 
+        // No file holds the emergency requisition's platform call: it stays pending.
         public Rnt EmergencyRequisition(string type, string tripId, string xy) => throw Pending();
         #endregion
     }

@@ -262,6 +262,7 @@ namespace EvleVel.Code.DAL
             // API 使用 POST 请求
             request.Method = "POST";
             request.ContentType = "application/json";
+            request.ContentLength = 0;
             //构建请求头
             if (!string.IsNullOrWhiteSpace(token))
                 request.Headers["X-Access-Token"] = token;
