@@ -1642,7 +1642,7 @@ namespace TordaNia
             statusCode = "0000";
             // This inner query lists open cases with their latest flow step and node name. It is
             // reused as a subquery for the node counts t7 to t15.
-            string sql = @" select a.上报时间,c.检漏单位,c.漏水区域,node.节点名称 from 暗漏维修事件表 a join 工单流程状态表 b on a.事件编号 = b.事件编号
+            string sql = @" select a.上报时间,a.漏水地址,c.检漏单位,c.漏水区域,node.节点名称 from 暗漏维修事件表 a join 工单流程状态表 b on a.事件编号 = b.事件编号
                                 join 暗漏维修工单表 c on b.工单编号 = c.工单编号
                                 join  
                                 (SELECT

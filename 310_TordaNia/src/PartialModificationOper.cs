@@ -1626,7 +1626,7 @@ namespace TordaNia
                 item.ID = row["ID"].ToString();
                 item.工单编号 = row["工单编号"].ToString();
                 item.申请试压时间 = row["申请试压时间"] == DBNull.Value ? "" : DBTool.ToDateString(row["申请试压时间"], "yyyy-MM-dd HH:mm:ss");
-                item.起止地址 = row["起止地点"].ToString();
+                item.起止地址 = row["起止地址"].ToString();
                 item.管材名称 = row["管材名称"].ToString();
                 item.生产厂家 = row["生产厂家"].ToString();
                 item.管径 = row["管径"].ToString();

@@ -77,6 +77,14 @@ static class TSql
             }
             string two = i + 1 < n ? sql.Substring(i, 2) : "";
             if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "||") { list.Add(new Tok(T.Op, two)); i += 2; continue; }
+            // SQL Server also takes a comparison with spaces inside it ("事件状态 < > '无效'", 310's doing box).
+            if (c is '<' or '>' or '!')
+            {
+                int j = i + 1;
+                while (j < n && char.IsWhiteSpace(sql[j])) j++;
+                string spaced = j > i + 1 && j < n ? c + sql[j].ToString() : "";
+                if (spaced is "<=" or ">=" or "<>" or "!=" or "!<" or "!>") { list.Add(new Tok(T.Op, spaced)); i = j + 1; continue; }
+            }
             list.Add(new Tok(T.Op, c.ToString()));
             i++;
         }
