@@ -37,18 +37,12 @@ CREATE TABLE MA118 (
 -- control record with its photos at 施工; its hand-over tree (AfterGetHandoverTree) keeps its builder's and facilities' people.
 ALTER TABLE 局部管网改造工单表 ADD 设计图 nvarchar(1000) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 处理站点 nvarchar(100) NULL;
-ALTER TABLE 局部管网改造工单表 ADD 工程地址 nvarchar(255) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 日期 datetime NULL;
-ALTER TABLE 局部管网改造工单表 ADD 工程名称 nvarchar(200) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 是否有设施 nvarchar(10) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 管网部设施管理员 nvarchar(50) NULL;
 ALTER TABLE 局部管网改造工单表 ADD 申请验收时间 datetime NULL;
 ALTER TABLE 局部改造领料工单表 ADD 局改工单编号 varchar(50) NULL;
-CREATE TABLE 局改过程控制记录表 (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    工单编号 varchar(50),
-    现场图片 nvarchar(1000)
-);
+ALTER TABLE 局改过程控制记录表 ADD 现场图片 nvarchar(1000) NULL;
 -- A construction budget made at 添加工程预算书 (工程预算流程, AfterCreate) takes its event's audit number and builder (their columns in 310_TordaNia_budget.sql).
 -- The fixes of a repair order's data at its visa (BeforeSaveFlowNodeData: 管道维修流程 签证审核, 暗漏维修流程 签证): each field
 -- of the visa's form whose value differs from the order's, by the order (the fields of the forms that the tests fill).
