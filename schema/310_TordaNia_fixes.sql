@@ -25,26 +25,11 @@ ALTER TABLE 暗漏维修工单表 ADD 松填原土长 float NULL, 松填原土�
 ALTER TABLE 暗漏维修工单表 ADD 表井砌长 float NULL, 表井砌宽 float NULL, 表井砌深 float NULL;
 ALTER TABLE 暗漏维修工单表 ADD 人孔井砌内径 float NULL, 人孔井砌深 float NULL, 路面刨掘体积 float NULL;
 ALTER TABLE 附属设施工单表 ADD 管道口径 float NULL;
-ALTER TABLE 附属设施工单表 ADD 回填水稳长 float NULL, 回填水稳宽 float NULL, 回填水稳深 float NULL, 回填水稳体积 float NULL;
-ALTER TABLE 附属设施工单表 ADD 回填石硝长 float NULL, 回填石硝宽 float NULL, 回填石硝深 float NULL, 回填石硝体积 float NULL;
-ALTER TABLE 附属设施工单表 ADD 松填原土长 float NULL, 松填原土宽 float NULL, 松填原土深 float NULL, 松填原土体积 float NULL;
-ALTER TABLE 附属设施工单表 ADD 路面刨掘长 float NULL, 路面刨掘宽 float NULL, 路面刨掘深 float NULL, 路面刨掘体积 float NULL;
+ALTER TABLE 附属设施工单表 ADD 回填水稳长 float NULL, 回填水稳宽 float NULL, 回填水稳深 float NULL;
+ALTER TABLE 附属设施工单表 ADD 回填石硝长 float NULL, 回填石硝宽 float NULL, 回填石硝深 float NULL;
+ALTER TABLE 附属设施工单表 ADD 松填原土长 float NULL, 松填原土宽 float NULL, 松填原土深 float NULL;
+ALTER TABLE 附属设施工单表 ADD 路面刨掘深 float NULL, 路面刨掘体积 float NULL;
 -- The GIS layer and number of a hidden leak's event, which HistoryDataUpdate finds on the map at its position.
 ALTER TABLE 暗漏维修事件表 ADD GIS图层 nvarchar(100) NULL, GIS编号 varchar(50) NULL;
 -- The gates' operation records on the GIS database (gdb, this database) that GISDataSynchronization merges the gate
--- orders and their gates' records into (as MA116/MA117 the valves' and hydrants').
-CREATE TABLE MA118 (
-    OID int IDENTITY(1,1) PRIMARY KEY,
-    工单编号 varchar(50),
-    操作类别 nvarchar(50),
-    故障类别 nvarchar(50),
-    闸门状态 nvarchar(50),
-    闸门类型 nvarchar(50),
-    闸门转数 nvarchar(20),
-    闸门编号 nvarchar(50),
-    本次操作转数 nvarchar(20),
-    闸门口径 nvarchar(20),
-    操作原因 nvarchar(200),
-    操作人员 nvarchar(50),
-    操作时间 datetime
-);
+-- orders and their gates' records into (as MA116/MA117 the valves' and hydrants'): MA118, made in 310_TordaNia_hooks.sql.
