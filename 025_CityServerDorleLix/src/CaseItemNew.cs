@@ -7,7 +7,6 @@ namespace CityServer.DorleLix
     /// <summary>
     /// Every added string starts empty rather than null.
     /// </summary>
-    [DataContract]
     public class CaseItemNew : CaseItem
     {
         [DataMember]
@@ -35,7 +34,6 @@ namespace CityServer.DorleLix
     }
 
     //事件反馈同意确开栓案件信息
-    [DataContract]
     public class CaseItemTyqAndFm : CaseItem
     {
         [DataMember]
@@ -55,7 +53,6 @@ namespace CityServer.DorleLix
     }
 
     //建设计划审核案件的开栓的信息
-    [DataContract]
     public class CaseItemTyqKt : CaseItem
     {
         [DataMember]
@@ -82,7 +79,6 @@ namespace CityServer.DorleLix
     }
 
     //建设计划审核案件的整改的信息
-    [DataContract]
     public class CaseItemTyqZg : CaseItem
     {
         /// <summary>

@@ -5,7 +5,6 @@ namespace CityServer.DorleLix
 
     //埋石管理事件
 
-    [DataContract]
     public class EventItemNew : EventItem
     {
         /// <summary>

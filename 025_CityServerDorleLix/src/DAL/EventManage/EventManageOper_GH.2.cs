@@ -599,7 +599,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                 data.properties.reportTel = DBTool.ToString(row["上报人电话"]);
                 data.properties.reportTime = DBTool.ToString(row["上报时间"]);
                 data.properties.startTime = DBTool.ToString(row["开工日期"]);
-                data.properties.startTime = DBTool.ToString(row["工程状态"]);
+                data.properties.state = DBTool.ToString(row["工程状态"]);
                 // Every follow-up row of the event is attached to each construction row.
                 foreach (DataRow row2 in dtFollow.Rows)
                 {
