@@ -59,15 +59,15 @@ namespace CityInterface.Tests
             Func<double[], string, JObject> report = (at, level) => JObject.Parse(Site.Get(Service + "BJ/CreateCutReportWater?lat=" + N(at[0]) + "&lng=" + N(at[1]) + "&level=" + level + "&mapServerName=gp026cut"));
             try
             {
-                Site.Get("/rest/services/OMS.svc/I_RefreshMapServiceCache");
+                Site.Get("/rest/services.svc/ReLoadAllConfig");
                 using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").Route("/cut026/", (context, p, body) => { lock (notices) notices.Add(JObject.Parse(body)); return "{\"code\":0}"; }))
                 {
                     // A burst on P2: V1 and V2 close it off, and with it M1 and M3.
                     JObject done = report(Gcj(509600, 3320110), "2");
-                    Assert.AreEqual("True|", done["success"] + "|" + done["errMsg"], done.ToString());
+                    Assert.AreEqual("True||", done["success"] + "|" + done["errMsg"] + "|" + done["message"], done.ToString());
                     // On P1, between the source and V1, no user is cut off however far the search goes.
                     JObject none = report(Gcj(509450, 3320105), "2");
-                    Assert.AreEqual("False|未查询到受影响的设备！", none["success"] + "|" + none["errMsg"]);
+                    Assert.AreEqual("False|未查询到受影响的设备！", none["success"] + "|" + none["errMsg"], none.ToString());
                 }
                 JObject notice = notices.Single();
                 Assert.AreEqual("幸福小区,东风小区停水公告|2|15|False", notice["issueAddress"] + "|" + notice["level"] + "|" + notice["sourceCode"] + "|" + notice["levelAuto"]);
@@ -76,7 +76,7 @@ namespace CityInterface.Tests
             finally
             {
                 File.Delete(civs);
-                Site.Get("/rest/services/OMS.svc/I_RefreshMapServiceCache");
+                Site.Get("/rest/services.svc/ReLoadAllConfig");
                 Dictionary("停水报告配置");
             }
         }
