@@ -545,7 +545,7 @@ namespace CityServer.DorleLix
             string errMsg = null;
             DataTable dtFlowUser = DataBaseHelper.ExecuteDataTable(string.Format(@"with temp as (select DISTINCT 名称 as name,用户ID,ArriveSum as Arrive,TotalSum as ArriveSum,FeedbackSum as FeedBack,TotalFBSum as FeedBackSum,code from CIV_PATROL_TASK ,FLOW_USERS where UserIDs like '%,'+cast(用户ID as varchar(20))+',%' and EndTime > '{0}' and EndTime <= '{1}'
 
-                        and('{2}' = '' or('{2}' <> '' AND name in (select a.名称 from FLOW_USERS a, FLOW_USER_ROLE b where a.用户ID = b.用户ID and b.机构ID = CONVERT(INT, '{2}'))))
+                        and('{2}' = '' or('{2}' <> '' AND 名称 in (select a.名称 from FLOW_USERS a, FLOW_USER_ROLE b where a.用户ID = b.用户ID and b.机构ID = CONVERT(INT, '{2}'))))
 						 group by 名称,用户ID,ArriveSum,TotalSum,FeedbackSum,TotalFBSum,code)
 						select DISTINCT t.name name, t.用户ID,sum(t.Arrive) Arrive,sum(t.ArriveSum) ArriveSum,sum(t.FeedBack) FeedBack,sum(t.FeedBackSum) FeedBackSum, sum(t1.cnt) cnt from temp t left outer join(select 任务编号, count(*) as cnt from temp, (select 任务编号, 上报时间 from 工单事件工单关联表) kk where 任务编号 = code
 
@@ -647,7 +647,7 @@ namespace CityServer.DorleLix
             string errMsg = null;
             System.Data.DataTable tb = DataBaseHelper.ExecuteDataTable(string.Format(@"with temp as (select DISTINCT 名称 as name,用户ID,ArriveSum as Arrive,TotalSum as ArriveSum,FeedbackSum as FeedBack,TotalFBSum as FeedBackSum,code from CIV_PATROL_TASK ,FLOW_USERS where UserIDs like '%,'+cast(用户ID as varchar(20))+',%' and EndTime > '{0}' and EndTime <= '{1}'
 
-                        and('{2}' = '' or('{2}' <> '' AND name in (select a.名称 from FLOW_USERS a, FLOW_USER_ROLE b where a.用户ID = b.用户ID and b.机构ID = CONVERT(INT, '{2}'))))
+                        and('{2}' = '' or('{2}' <> '' AND 名称 in (select a.名称 from FLOW_USERS a, FLOW_USER_ROLE b where a.用户ID = b.用户ID and b.机构ID = CONVERT(INT, '{2}'))))
 						 group by 名称,用户ID,ArriveSum,TotalSum,FeedbackSum,TotalFBSum,code)
 						select DISTINCT t.name name, t.用户ID,sum(t.Arrive) Arrive,sum(t.ArriveSum) ArriveSum,sum(t.FeedBack) FeedBack,sum(t.FeedBackSum) FeedBackSum, sum(t1.cnt) cnt from temp t left outer join(select 任务编号, count(*) as cnt from temp, (select 任务编号, 上报时间 from 工单事件工单关联表) kk where 任务编号 = code
 

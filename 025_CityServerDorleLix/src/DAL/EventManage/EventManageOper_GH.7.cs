@@ -636,21 +636,25 @@ namespace CityServer.DorleLix.DAL.EventManage
             {
                 statusCode = "1001";
                 errMsg = "传入流程名称有误，请检查！";
+                return;
             }
             if (string.IsNullOrEmpty(ActiveName))
             {
                 statusCode = "1001";
                 errMsg = "传入节点名称有误，请检查！";
+                return;
             }
             if (string.IsNullOrEmpty(CaseNo))
             {
                 statusCode = "1001";
                 errMsg = "传入工单编号有误，请检查！";
+                return;
             }
             if (string.IsNullOrEmpty(userName))
             {
                 statusCode = "1001";
                 errMsg = "传入用户姓名有误，请检查！";
+                return;
             }
             string sqlInsert = @"insert into CIV_EMERGENCYCASE(FLOWNAME,STEPNAME,CASENO,USERNAME,EMERGENCYTIME) 
                                     values('" + EscapeSqlValue(FlowName) + "','" + EscapeSqlValue(ActiveName) + "','" + EscapeSqlValue(CaseNo) + "','" + EscapeSqlValue(userName) + "','" + nowTime + "')";

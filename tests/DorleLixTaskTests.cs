@@ -1,0 +1,243 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using NUnit.Framework;
+using static CityInterface.Tests.WorkflowData;
+
+namespace CityInterface.Tests
+{
+    /// <summary>
+    /// 025's services (rest/services/dorlelix.svc): the maintenance tasks' states and examination, the emergency cases
+    /// and their plans, the connections' staff, the events' deletion mark and the patrollers' arrival statistics.
+    /// </summary>
+    [TestFixture, Category("SqlServer")]
+    public class DorleLixTaskTests
+    {
+        // These operations answer XML (their contract names no JSON format).
+        private static XElement Get(string operation)
+        {
+            return XElement.Parse(Site.Get("/rest/services/dorlelix.svc/" + operation));
+        }
+
+        private static XElement Post(string operation, string body)
+        {
+            return XElement.Parse(Site.Post("/rest/services/dorlelix.svc/" + operation, body));
+        }
+
+        private static string Field(XElement element, string name)
+        {
+            return element.Elements().Single(e => e.Name.LocalName == name).Value;
+        }
+
+        private static string Say(XElement answer)
+        {
+            XElement say = answer.Elements().SingleOrDefault(e => e.Name.LocalName == "say") ?? answer;
+            return Field(say, "statusCode") + " " + Field(say, "errMsg");
+        }
+
+        private static XElement[] Items(XElement answer, string name = "getMe")
+        {
+            return answer.Elements().Single(e => e.Name.LocalName == name).Elements().ToArray();
+        }
+
+        /// <summary>
+        /// A maintenance task in its window is 任务中 until fed back, then 待审核, as is one past its window; one
+        /// examined (已审核) through its business's task table keeps its state; a business whose task table is
+        /// missing is refused.
+        /// </summary>
+        [Test]
+        public void AMaintenanceTasksStateFollowsItsWindowUntilExamined()
+        {
+            Execute("DELETE FROM 港华阀门任务表 WHERE 任务编号 LIKE 'h025b%'");
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 LIKE 'h025b%'");
+            try
+            {
+                string now = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss"), end = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
+                Execute("INSERT INTO 港华阀门任务表 (任务编号, 开始时间, 结束时间, 反馈ID, 任务状态) VALUES ('h025b-1', @p0, @p1, -1, N'未开始'), " +
+                    "('h025b-2', @p0, @p1, 5, N'未开始'), ('h025b-3', '2001-01-01 00:00:00', '2001-02-01 00:00:00', -1, N'任务中'), ('h025b-4', '2001-01-01 00:00:00', '2001-02-01 00:00:00', -1, N'任务中')", now, end);
+                Execute("INSERT INTO 设备养护配置表 (业务名称, 设备任务表) VALUES (N'h025b阀门养护', N'港华阀门任务表'), (N'h025b无表养护', N'h025b无此表')");
+                Assert.That(Say(Post("TaskYHExamination", "{\"bizName\":\"h025b阀门养护\",\"TaskCode\":[\"h025b-4\"]}")), Is.EqualTo("0000 "));
+                Assert.That(Say(Get("UpdateYHTaskState")), Is.EqualTo("0000 "));
+                Assert.That(Scalar("SELECT 任务状态 + ',' FROM 港华阀门任务表 WHERE 任务编号 = 'h025b-1'") + "" + Scalar("SELECT 任务状态 + ',' FROM 港华阀门任务表 WHERE 任务编号 = 'h025b-2'") +
+                    Scalar("SELECT 任务状态 + ',' FROM 港华阀门任务表 WHERE 任务编号 = 'h025b-3'") + Scalar("SELECT 任务状态 FROM 港华阀门任务表 WHERE 任务编号 = 'h025b-4'"),
+                    Is.EqualTo("任务中,待审核,待审核,已审核"));
+                Assert.That(Say(Post("TaskYHExamination", "{\"bizName\":\"h025b无表养护\",\"TaskCode\":[\"h025b-1\"]}")), Does.StartWith("1001 "));
+            }
+            finally
+            {
+                Execute("DELETE FROM 港华阀门任务表 WHERE 任务编号 LIKE 'h025b%'");
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 LIKE 'h025b%'");
+            }
+        }
+
+        /// <summary>
+        /// An emergency case is recorded from its flow's step, one without its flow refused (and not recorded); a case's
+        /// plan is the one launched last, a request without the case refused.
+        /// </summary>
+        [Test]
+        public void AnEmergencyCaseIsRecordedAndItsLatestPlanRead()
+        {
+            Execute("DELETE FROM CIV_EMERGENCYCASE WHERE CASENO LIKE 'h025b%'");
+            Execute("DELETE FROM CIV_CASELAUNCHPLAN WHERE CASENO LIKE 'h025b%'");
+            try
+            {
+                Assert.That(Say(Get("EventManage/AddEmergencyCase?FlowName=" + JsonService.Q("抢修流程") + "&ActiveName=" + JsonService.Q("抢修") + "&CaseNo=h025b-c1&userName=h025b")), Is.EqualTo("0000 "));
+                Assert.That(Say(Get("EventManage/AddEmergencyCase?FlowName=&ActiveName=x&CaseNo=h025b-c2&userName=h025b")), Is.EqualTo("1001 传入流程名称有误，请检查！"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM CIV_EMERGENCYCASE WHERE CASENO LIKE 'h025b%' AND FLOWNAME = N'抢修流程' AND STEPNAME = N'抢修' AND USERNAME = 'h025b'"), Is.EqualTo(1));
+
+                Execute("INSERT INTO CIV_CASELAUNCHPLAN (CASENO, PLANNAME, LAUNCHTIME) VALUES ('h025b-c1', N'旧预案', '2020-01-01 00:00:00'), ('h025b-c1', N'新预案', '2021-01-01 00:00:00')");
+                Assert.That(Items(Get("EventManage/GetCaseNewPlan?CaseNo=h025b-c1")).Select(p => p.Value), Is.EqualTo(new[] { "新预案" }));
+                Assert.That(Say(Get("EventManage/GetCaseNewPlan?CaseNo=")), Is.EqualTo("1001 传入工单编号有误，请检查！"));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_EMERGENCYCASE WHERE CASENO LIKE 'h025b%'");
+                Execute("DELETE FROM CIV_CASELAUNCHPLAN WHERE CASENO LIKE 'h025b%'");
+            }
+        }
+
+        /// <summary>
+        /// The connections' staff are the client's and the contractors' people not deleted.
+        /// </summary>
+        [Test]
+        public void TheConnectionsStaffAreListedWithoutTheDeleted()
+        {
+            Execute("DELETE FROM 甲方人员信息表 WHERE 姓名 LIKE 'h025b%'");
+            Execute("DELETE FROM 施工方人员信息表 WHERE 姓名 LIKE 'h025b%'");
+            try
+            {
+                Execute("INSERT INTO 甲方人员信息表 (单位, 姓名, 是否删除) VALUES (N'甲方', 'h025b甲', NULL), (N'甲方', 'h025b删', '1')");
+                Execute("INSERT INTO 施工方人员信息表 (单位, 姓名, 是否删除) VALUES (N'施工方', 'h025b乙', '0')");
+                XElement staff = Items(Get("GetPersonnelInfo")).Single();
+                Assert.That(Items(staff, "firstPartyPel").Select(p => Field(p, "姓名")).Where(n => n.StartsWith("h025b")), Is.EqualTo(new[] { "h025b甲" }));
+                Assert.That(Items(staff, "ConstructionPartyPel").Select(p => Field(p, "姓名")).Where(n => n.StartsWith("h025b")), Is.EqualTo(new[] { "h025b乙" }));
+            }
+            finally
+            {
+                Execute("DELETE FROM 甲方人员信息表 WHERE 姓名 LIKE 'h025b%'");
+                Execute("DELETE FROM 施工方人员信息表 WHERE 姓名 LIKE 'h025b%'");
+            }
+        }
+
+        /// <summary>
+        /// Events are marked deleted in their tables; tables and codes of unequal number, and an unknown event, are refused.
+        /// </summary>
+        [Test]
+        public void EventsAreMarkedDeletedAndAnUnknownOneIsRefused()
+        {
+            Execute("DELETE FROM 热线派单事件表 WHERE 事件编号 LIKE 'h025b%'");
+            try
+            {
+                Execute("INSERT INTO 热线派单事件表 (事件编号) VALUES ('h025b-e1'), ('h025b-e2')");
+                Assert.That(Say(Get("EventManage/UpdateEventWhetherDelete?eventMainTable=热线派单事件表,热线派单事件表&eventCode=h025b-e1,h025b-e2&isDelete=1")), Is.EqualTo("0000 "));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 热线派单事件表 WHERE 事件编号 LIKE 'h025b%' AND 是否删除 = 1"), Is.EqualTo(2));
+                Assert.That(Say(Get("EventManage/UpdateEventWhetherDelete?eventMainTable=热线派单事件表&eventCode=h025b-e1,h025b-e2&isDelete=0")), Does.StartWith("4001 "));
+                Assert.That(Say(Get("EventManage/UpdateEventWhetherDelete?eventMainTable=热线派单事件表&eventCode=h025b-none&isDelete=0")), Is.EqualTo("1003 EX1003:数据库操作失败，请联系DBA"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 热线派单事件表 WHERE 事件编号 LIKE 'h025b%'");
+            }
+        }
+
+        /// <summary>
+        /// A department's patrollers' points reached and fed back of the tasks ending in the span, with the events their
+        /// tasks reported in it, are counted and written as a workbook; a user of another department is not counted.
+        /// </summary>
+        [Test]
+        public void APatrollersArrivalsOfTheSpanAreCountedAndWrittenAsAWorkbook()
+        {
+            Action clean = () =>
+            {
+                Execute("DELETE FROM CIV_PATROL_TASK WHERE Code LIKE 'h025b%'");
+                Execute("DELETE FROM 工单事件工单关联表 WHERE 任务编号 LIKE 'h025b%'");
+                Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (25231, 25232)");
+                Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (25231, 25232)");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (25231, 'h025b巡检员'), (25232, 'h025b他人')");
+                Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (25231, 25230), (25232, 25239)");
+                Execute("INSERT INTO CIV_PATROL_TASK (Code, UserIDs, EndTime, ArriveSum, TotalSum, FeedbackSum, TotalFBSum) VALUES " +
+                    "('h025b-t1', ',25231,', '1962-03-05 00:00:00', 3, 4, 1, 2), ('h025b-t2', ',25231,', '1962-03-20 00:00:00', 2, 2, 2, 2), " +
+                    "('h025b-t3', ',25231,', '1962-05-01 00:00:00', 9, 9, 9, 9), ('h025b-t4', ',25232,', '1962-03-05 00:00:00', 1, 1, 1, 1)");
+                Execute("INSERT INTO 工单事件工单关联表 (任务编号, 事件编号, 上报时间) VALUES ('h025b-t1', 'h025b-e1', '1962-03-04 00:00:00'), ('h025b-t1', 'h025b-e2', '1962-06-01 00:00:00')");
+
+                XElement[] rows = Items(Get("StaticArriveByPerGH?sttime=1962-03-01&endtime=1962-04-01&departID=25230"));
+                Assert.That(rows.Select(r => Field(r, "userName") + ":" + Field(r, "arrive") + "/" + Field(r, "arriveSum") + "," + Field(r, "feedBack") + "/" + Field(r, "feedBackSum") + "," + Field(r, "cnt")),
+                    Is.EqualTo(new[] { "h025b巡检员:5/6,3/4,1" }));
+
+                string url = Items(Get("ExportToXlsArriveGH?sttime=1962-03-01&endtime=1962-04-01&departID=25230"))[0].Value;
+                using (var file = File.OpenRead(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + url))
+                {
+                    var row = new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheetAt(0).GetRow(2);
+                    Assert.That(row.GetCell(0).StringCellValue + " " + row.GetCell(1).StringCellValue + " " + row.GetCell(2).StringCellValue, Is.EqualTo("h025b巡检员 5/6 1"));
+                }
+                Assert.That(Items(Get("StaticArriveByPerGH?sttime=1962-03-01&endtime=1962-04-01&departID=25238")), Is.Empty);
+            }
+            finally
+            {
+                clean();
+            }
+        }
+
+        /// <summary>
+        /// The work of a time's cycle and month: the regulators' tasks of live ledgers starting in the quarter (21st to
+        /// 20th) and in the month, and those 已完成; a request without its time is refused.
+        /// </summary>
+        [Test]
+        public void TheRegulatorsTasksOfTheCycleAndMonthAreCounted()
+        {
+            Action clean = () =>
+            {
+                Execute("DELETE FROM 港华调压器任务表 WHERE 任务编号 LIKE 'h025b%'");
+                Execute("DELETE FROM 港华调压器台账表 WHERE GIS编号 LIKE 'h025b%'");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO 港华调压器台账表 (GIS编号, 是否删除) VALUES ('h025b-live', NULL), ('h025b-gone', 1)");
+                object live = Scalar("SELECT ID FROM 港华调压器台账表 WHERE GIS编号 = 'h025b-live'"), gone = Scalar("SELECT ID FROM 港华调压器台账表 WHERE GIS编号 = 'h025b-gone'");
+                Execute("INSERT INTO 港华调压器任务表 (任务编号, 计划ID, 开始时间, 审核状态) VALUES ('h025b-1', @p0, '1963-04-01 00:00:00', N'已完成'), " +
+                    "('h025b-2', @p0, '1963-05-01 00:00:00', N'任务中'), ('h025b-3', @p1, '1963-05-02 00:00:00', N'已完成'), ('h025b-4', @p0, '1963-07-01 00:00:00', N'已完成')", live, gone);
+                XElement regulators = Items(Get("EventManage/GetBizTask?time=1963-05-10"))[0];
+                Assert.That(new[] { "工作内容", "周期内计划工作量", "周期内完成工作量", "周期计划完成百分比", "当月计划工作量", "当月完成工作量" }.Select(f => Field(regulators, f)),
+                    Is.EqualTo(new[] { "调压器维护", "2", "1", "50%", "1", "0" }));
+                Assert.That(Say(Get("EventManage/GetBizTask?time=")), Is.EqualTo("1001 传入时间有误，请检查！"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
+
+        /// <summary>
+        /// A hotline report (RXSB) whose case the flow never opened is marked deleted; one whose case it holds is kept.
+        /// </summary>
+        [Test]
+        public void AHotlineReportWithoutItsFlowsCaseIsDeleted()
+        {
+            Action clean = () =>
+            {
+                Execute("DELETE FROM 工单流程状态表 WHERE 事件编号 LIKE 'RXSBh025b%'");
+                Execute("DELETE FROM 热线事件上报表 WHERE 事件编号 LIKE 'RXSBh025b%'");
+                Execute("DELETE FROM LANDFLOWGLOB WHERE 案件编号 LIKE 'h025b%'");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES ('RXSBh025b1', 'h025b-c1'), ('RXSBh025b2', 'h025b-c2')");
+                Execute("INSERT INTO 热线事件上报表 (事件编号) VALUES ('RXSBh025b1'), ('RXSBh025b2')");
+                Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号) VALUES (2523101, 'h025b-c2')");
+                Assert.That(Site.Get("/rest/services/dorlelix.svc/DelErrEvent"), Does.Contain("Serialization/\"/>"));
+                Assert.That(Scalar("SELECT COUNT(*) FROM 热线事件上报表 WHERE 事件编号 = 'RXSBh025b1' AND 是否删除 = 1") + "," + Scalar("SELECT COUNT(*) FROM 热线事件上报表 WHERE 事件编号 = 'RXSBh025b2' AND 是否删除 IS NULL"), Is.EqualTo("1,1"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
+    }
+}
