@@ -2,7 +2,7 @@
 -- (港华*任务表: a task's number, its ledger's plan, its window, its feedback (反馈ID -1 none) and its state, which
 -- UpdateYHTaskState moves by the window and TaskYHExamination sets 已审核; GetBizTask counts those of live ledgers in a
 -- cycle and those 已完成) and their ledgers (港华*台账表, the compensators' and test piles' named without 表), the emergency cases counted from a flow's
--- step (CIV_EMERGENCYCASE) and the plans launched for a case (CIV_CASELAUNCHPLAN), the client's and the
+-- step (CIV_EMERGENCYCASE) and the plans launched for a case (CIV_CASELAUNCHPLAN) and its summings-up (CIV_GD_CASESUMUP), the client's and the
 -- contractors' staff of the connections (甲方人员信息表, 施工方人员信息表).
 CREATE TABLE 港华调压器任务表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -93,6 +93,13 @@ CREATE TABLE CIV_CASELAUNCHPLAN (
     PLANNAME nvarchar(200),
     USERNAME nvarchar(50),
     LAUNCHTIME datetime
+);
+
+CREATE TABLE CIV_GD_CASESUMUP (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    CASENO nvarchar(50),
+    SUMUPNAME nvarchar(50),
+    SUMUPTIME datetime
 );
 
 CREATE TABLE 甲方人员信息表 (

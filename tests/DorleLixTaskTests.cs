@@ -239,5 +239,35 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// The emergency cases' box lists the live work orders of an event type that have an open emergency case; a
+        /// work order whose emergency case is closed (EMERGENCYSTATUS 1) is not listed.
+        /// </summary>
+        [Test]
+        public void TheOpenEmergencyCasesOfLiveWorkOrdersAreListed()
+        {
+            const int flow = 25231;
+            const string eventName = "h025b抢修", flowName = "h025b抢修流程", events = "h025b_抢修事件表";
+            Execute("IF OBJECT_ID('" + events + "') IS NULL CREATE TABLE " + events + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), " +
+                "上报人部门 nvarchar(50), 上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 nvarchar(100), 是否删除 int, 地址 nvarchar(100))");
+            CaseFlows.Make(flow, flowName, new[] { "抢修", "归档" }, "AB");
+            CaseFlows.Configure(eventName, events, flowName, "", "h025b_抢修工单表", "抢修", "");
+            try
+            {
+                Execute("INSERT INTO " + events + " (事件名称, 事件编号, 事件状态, 是否删除, 地址) VALUES (@p0, 'h025b-E1', N'处理中', 0, N'一路'), (@p0, 'h025b-E2', N'处理中', 0, N'二路')", eventName);
+                string open = CaseFlows.Open(flow, "h025b-E1", eventName, flowName), closed = CaseFlows.Open(flow, "h025b-E2", eventName, flowName);
+                Execute("INSERT INTO CIV_EMERGENCYCASE (FLOWNAME, STEPNAME, CASENO, USERNAME, EMERGENCYSTATUS) VALUES (@p0, N'抢修', @p1, 'h025b', NULL), (@p0, N'抢修', @p2, 'h025b', 1)", flowName, open, closed);
+                XElement[] cases = Items(Get("CaseManage/GetCaseOverviewBoxYAWithPaging?pageSize=10&pageIndex=1&sortFields=&direction=&sysType=&eventType=" + JsonService.Q(eventName) +
+                    "&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId="));
+                Assert.That(cases.Select(c => Field(c, "CaseNo") + "/" + Field(c, "EventCode") + "/" + Field(c, "ActiveName")), Is.EqualTo(new[] { open + "/h025b-E1/抢修" }));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_EMERGENCYCASE WHERE USERNAME = 'h025b'");
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p1", flowName, eventName);
+                Execute("DROP TABLE IF EXISTS " + events);
+            }
+        }
     }
 }
