@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using CityInterface.Stubs;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
 
@@ -267,6 +268,39 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM CIV_EMERGENCYCASE WHERE USERNAME = 'h025b'");
                 Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = @p0; DELETE FROM 工单流程节点配置表 WHERE 流程名称 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = @p1; DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p1", flowName, eventName);
                 Execute("DROP TABLE IF EXISTS " + events);
+            }
+        }
+
+        /// <summary>
+        /// A case at hand that its undertaker did not send himself is texted to him once (SOLDANIA's SMS service) and
+        /// marked sent; the flows named are left out; a request naming a flow by other than its number is refused.
+        /// </summary>
+        [Test]
+        public void ACaseAtHandIsTextedToItsUndertakerOnce()
+        {
+            Action clean = () =>
+            {
+                Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 LIKE 'h025b%'");
+                Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 25233");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO FLOW_USERS (用户ID, 名称, PHONE) VALUES (25233, 'h025b承办人', '13925233001')");
+                Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 承办人ID, 前承办人, 流程ID, 流程名称) VALUES (2523301, 'h025b-s1', 25233, 'h025b派单人', 25233, N'h025b流程'), " +
+                    "(2523302, 'h025b-s2', 25233, 'h025b承办人', 25233, N'h025b流程'), (2523303, 'h025b-s3', 25233, 'h025b派单人', 25234, N'h025b调度')");
+                using (var gateway = new SmsGateway("http://127.0.0.1:8120/").SendNote("/SOLDANIA/MailService.asmx"))
+                {
+                    Assert.That(Say(Get("SendMailByDoingTable?flowIDs=25234")), Is.EqualTo("0000 "));
+                    Assert.That(Say(Get("SendMailByDoingTable?flowIDs=25234")), Is.EqualTo("0000 "));
+                    Assert.That(gateway.SendNotes.Where(m => m.Key == "13925233001").Select(m => m.Value), Is.EqualTo(new[] { "您有一条新案件h025b-s1需要及时办理" }));
+                }
+                Assert.That(Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 LIKE 'h025b%' AND 是否发送短信 = 1"), Is.EqualTo(1));
+                Assert.That(Say(Get("SendMailByDoingTable?flowIDs=h025b")), Does.StartWith("1001 "));
+            }
+            finally
+            {
+                clean();
             }
         }
     }
