@@ -303,5 +303,54 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// A maintenance business's tasks (its configured task and ledger tables) are listed with their fields and
+        /// exported, those of a deleted ledger left out; a business without configuration and an export without a
+        /// business are refused.
+        /// </summary>
+        [Test]
+        public void AMaintenanceBusinesssTasksAreListedAndExported()
+        {
+            const string biz = "h025b阀门养护", account = "h025b_阀门台账表", tasks = "h025b_阀门任务表";
+            Action clean = () =>
+            {
+                Execute("DROP TABLE IF EXISTS " + account);
+                Execute("DROP TABLE IF EXISTS " + tasks);
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                Execute("DELETE FROM 工单表字段配置表 WHERE 表名 IN (@p0, @p1)", account, tasks);
+            };
+            clean();
+            try
+            {
+                Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50), GIS编号 varchar(50), 是否删除 int, 所属站点 nvarchar(50))");
+                Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 计划ID int, 是否存在 int, 反馈ID int, 延期时间 varchar(20), 开始时间 datetime, 完成时间 datetime, " +
+                    "审核状态 nvarchar(20), 所属站点 nvarchar(50), 计划类型 nvarchar(20))");
+                Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段, 任务显示字段集, 任务字段集) VALUES (@p0, @p1, @p2, N'设备名称', N'任务编号,设备名称', N'任务编号,设备名称')", biz, account, tasks);
+                Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名) VALUES (@p0, N'任务编号', N'任务编号'), (@p1, N'设备名称', N'阀门')", tasks, account);
+                Execute("INSERT INTO " + account + " (设备名称, GIS编号, 是否删除) VALUES (N'北阀', 'h025b-V1', 0), (N'废阀', 'h025b-V2', 1)");
+                Execute("INSERT INTO " + tasks + " (任务编号, 计划ID, 是否存在, 审核状态, 所属站点) VALUES ('h025b-T1', 1, 1, N'已分派', N'东站'), ('h025b-T2', 2, 1, N'已分派', N'东站')");
+
+                string query = "?planType=&cureMan=&taskInfo=&pageSize=10&pageIndex=1&sortFields=&direction=&bizName=" + JsonService.Q(biz) +
+                    "&dateFrom=&dateTo=&endDateFrom=&endDateTo=&checkState=&station=&area=&gisCode=";
+                XElement list = Get("Maintenance/1/ScheduleTasks" + query + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=&taskCheckState=");
+                Assert.That(Say(list), Is.EqualTo("0000 "));
+                Assert.That(Items(list).Select(t => Field(t, "TaskCode") + ":" + string.Join(",", Items(t, "WebRow").Select(c => Field(c, "FieldName") + "=" + Field(c, "FieldValue")))),
+                    Is.EqualTo(new[] { "h025b-T1:任务编号=h025b-T1,阀门=北阀,所属站点=东站" }));
+                Assert.That(Say(Get("Maintenance/1/ScheduleTasks" + query.Replace(JsonService.Q(biz), "h025bNone") + "&deviceID=&feedBackState=&notStartTime=0&id=&typeValve=&taskCheckState=")), Is.EqualTo("1002 配置信息存在错误"));
+
+                string url = Items(Get("Maintenance/1/ScheduleTasksExport" + query + "&pageType=&taskField="))[0].Value;
+                using (var file = File.OpenRead(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + url))
+                {
+                    var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheetAt(0);
+                    Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r).GetCell(0) + "/" + sheet.GetRow(r).GetCell(1)), Is.EqualTo(new[] { "任务编号/阀门", "h025b-T1/北阀" }));
+                }
+                Assert.That(Say(Get("Maintenance/1/ScheduleTasksExport" + query.Replace(JsonService.Q(biz), "") + "&pageType=&taskField=")), Is.EqualTo("1001 用户未登录或设备类型不能为空"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
     }
 }
