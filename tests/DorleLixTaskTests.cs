@@ -342,7 +342,7 @@ namespace CityInterface.Tests
                 string url = Items(Get("Maintenance/1/ScheduleTasksExport" + query + "&pageType=&taskField="))[0].Value;
                 using (var file = File.OpenRead(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..") + url))
                 {
-                    var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheetAt(0);
+                    var sheet = NPOI.SS.UserModel.WorkbookFactory.Create(file).GetSheetAt(0);
                     Assert.That(Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r).GetCell(0) + "/" + sheet.GetRow(r).GetCell(1)), Is.EqualTo(new[] { "任务编号/阀门", "h025b-T1/北阀" }));
                 }
                 Assert.That(Say(Get("Maintenance/1/ScheduleTasksExport" + query.Replace(JsonService.Q(biz), "") + "&pageType=&taskField=")), Is.EqualTo("1001 用户未登录或设备类型不能为空"));
