@@ -352,5 +352,49 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// Maintenance checks agreed in a batch: a check passed has its tasks 待分派 and its work order finished; an item
+        /// without its user is refused.
+        /// </summary>
+        [Test]
+        public void MaintenanceChecksAreAgreedInABatchAndOneWithoutItsUserIsRefused()
+        {
+            const int flow = 25232;
+            const string biz = "h025b审核养护", account = "h025b_审核台账表", tasks = "h025b_审核任务表", flowName = "h025b养护审核";
+            Action clean = () =>
+            {
+                Execute("DROP TABLE IF EXISTS " + account);
+                Execute("DROP TABLE IF EXISTS " + tasks);
+                Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", biz);
+                Execute("DELETE FROM 设备养护审核表 WHERE 业务名称 = @p0", biz);
+                Execute("DELETE FROM FLOWDOINGCASE WHERE 案件编号 IN (SELECT 工单编号 FROM 工单流程状态表 WHERE 事件编号 = 'h025b-A1'); DELETE FROM 工单流程状态表 WHERE 事件编号 = 'h025b-A1'");
+            };
+            clean();
+            CaseFlows.Make(flow, flowName, new[] { "送审", "审核" }, "AA");
+            try
+            {
+                Execute("CREATE TABLE " + account + " (ID int IDENTITY(1,1) PRIMARY KEY, 设备名称 nvarchar(50))");
+                Execute("CREATE TABLE " + tasks + " (ID int IDENTITY(1,1) PRIMARY KEY, 任务编号 varchar(50), 审核ID int, 审核状态 nvarchar(20), 是否送审 int)");
+                Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 台账显示字段) VALUES (@p0, @p1, @p2, N'设备名称')", biz, account, tasks);
+                string caseNo = CaseFlows.Open(flow, "h025b-A1", "h025b养护送审", flowName);
+                Execute("INSERT INTO 设备养护审核表 (事件编号, 业务名称, 工单编号, 是否通过) VALUES ('h025b-A1', @p0, @p1, -1)", biz, caseNo);
+                object check = Scalar("SELECT ID FROM 设备养护审核表 WHERE 工单编号 = @p0", caseNo), step = Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo);
+                Execute("INSERT INTO " + tasks + " (任务编号, 审核ID, 审核状态, 是否送审) VALUES ('h025b-K1', @p0, N'待审核', 1), ('h025b-K2', 0, N'待审核', 1)", check);
+
+                string item = "{\"userID\":\"" + WorkflowData.UserA + "\",\"caseNo\":\"" + caseNo + "\",\"eventCode\":\"h025b-A1\",\"flowName\":\"" + flowName +
+                    "\",\"eventTable\":\"设备养护审核表\",\"stepID\":\"" + step + "\",\"isPass\":\"1\",\"opinion\":\"\"}";
+                Assert.That(Say(Post("PlanMaintainBatchAgree", "[" + item + "]")), Is.EqualTo("0000 "));
+                Assert.That(Scalar("SELECT 是否通过 FROM 设备养护审核表 WHERE ID = @p0", check) + "," + Scalar("SELECT 审核状态 FROM " + tasks + " WHERE 任务编号 = 'h025b-K1'") + "," +
+                    Scalar("SELECT 审核状态 FROM " + tasks + " WHERE 任务编号 = 'h025b-K2'") + "," + Scalar("SELECT COUNT(*) FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo), Is.EqualTo("1,待分派,待审核,0"));
+
+                XElement refused = Post("PlanMaintainBatchAgree", "[" + item.Replace("\"userID\":\"" + WorkflowData.UserA + "\"", "\"userID\":\"\"") + "]");
+                Assert.That(Say(refused) + "/" + string.Join(",", Items(refused).Select(c => c.Value)), Is.EqualTo("1001 用户未登录或不明确的审核结果/1001"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
     }
 }
