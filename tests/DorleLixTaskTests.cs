@@ -396,5 +396,39 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// A ledger's devices without a position take their layer's coordinates by their GIS number (the GIS database's
+        /// class of the layer's name); an unknown layer is refused.
+        /// </summary>
+        [Test]
+        public void ALedgersDevicesTakeTheirLayersCoordinates()
+        {
+            const string ledger = "h025b_坐标台账表";
+            Action clean = () =>
+            {
+                Execute("DROP TABLE IF EXISTS " + ledger);
+                Execute("DROP TABLE IF EXISTS MA25231");
+                Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 25231");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (25231, N'h025b阀门')");
+                Execute("CREATE TABLE MA25231 (OID int, 编号 nvarchar(50), 横坐标 float, 纵坐标 float)");
+                Execute("INSERT INTO MA25231 (OID, 编号, 横坐标, 纵坐标) VALUES (1, 'h025b-G1', 10.5, 20.5), (2, 'h025b-G2', 30, 40)");
+                Execute("CREATE TABLE " + ledger + " (ID int IDENTITY(1,1) PRIMARY KEY, GIS编号 nvarchar(50), 坐标位置 nvarchar(100), GIS坐标 nvarchar(100))");
+                Execute("INSERT INTO " + ledger + " (GIS编号, 坐标位置) VALUES ('h025b-G1', NULL), ('h025b-G2', '1,2'), ('h025b-G3', NULL)");
+                XElement answer = Get("EventManage/UpdateTable?name=" + JsonService.Q("h025b阀门") + "&tableName=" + JsonService.Q(ledger));
+                Assert.That(Say(answer) + "/" + Field(answer, "info"), Is.EqualTo("0000 /本次操作共更新 1"));
+                Assert.That(Scalar("SELECT 坐标位置 + '|' + GIS坐标 FROM " + ledger + " WHERE GIS编号 = 'h025b-G1'") + "," + Scalar("SELECT 坐标位置 FROM " + ledger + " WHERE GIS编号 = 'h025b-G2'"),
+                    Is.EqualTo("10.5,20.5|10.5,20.5,1,2"));
+                Assert.That(Say(Get("EventManage/UpdateTable?name=h025bNone&tableName=" + JsonService.Q(ledger))), Is.EqualTo("EX1001 无法连接到对应的h025bNone图层!"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
     }
 }
