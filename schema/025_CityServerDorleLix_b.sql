@@ -3,7 +3,9 @@
 -- UpdateYHTaskState moves by the window and TaskYHExamination sets 已审核; GetBizTask counts those of live ledgers in a
 -- cycle and those 已完成) and their ledgers (港华*台账表, the compensators' and test piles' named without 表), the emergency cases counted from a flow's
 -- step (CIV_EMERGENCYCASE) and the plans launched for a case (CIV_CASELAUNCHPLAN) and its summings-up (CIV_GD_CASESUMUP), the client's and the
--- contractors' staff of the connections (甲方人员信息表, 施工方人员信息表).
+-- contractors' staff of the connections (甲方人员信息表, 施工方人员信息表), and the regulators' readings of the city's
+-- database (view_ymwwbsj, read through the viewDB connection, here this database: a regulator's number, the reading's
+-- time, its branch and the branch's pressures).
 CREATE TABLE 港华调压器任务表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     任务编号 nvarchar(50),
@@ -120,4 +122,15 @@ CREATE TABLE 施工方人员信息表 (
     联系电话 nvarchar(50),
     录入时间 datetime,
     是否删除 nvarchar(10)
+);
+
+CREATE TABLE view_ymwwbsj (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    TYZ_BH nvarchar(50),
+    vmdate datetime,
+    VdAccTypeName nvarchar(50),
+    VdExitPress nvarchar(20),
+    VdCutOffPress nvarchar(20),
+    SingleClosePress nvarchar(20),
+    VdBleePerss nvarchar(20)
 );

@@ -430,5 +430,40 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// The regulators' readings of the city's database are written into the feedback of each regulator's task of the
+        /// day: the last reading of each branch (a Reynolds type's main and auxiliary); a regulator without a task of the
+        /// day is reported.
+        /// </summary>
+        [Test]
+        public void ARegulatorsReadingsOfTheDayAreWrittenIntoItsTasksFeedback()
+        {
+            Action clean = () =>
+            {
+                Execute("DELETE FROM view_ymwwbsj WHERE TYZ_BH LIKE 'h025b%'");
+                Execute("DELETE FROM 港华调压器任务表 WHERE 任务编号 LIKE 'h025b%'");
+                Execute("DELETE FROM 港华调压器台账表 WHERE GIS编号 LIKE 'h025b%'");
+                Execute("DELETE FROM 调压器养护反馈表 WHERE 维护执行人 = 'h025b'");
+            };
+            clean();
+            try
+            {
+                Execute("INSERT INTO 调压器养护反馈表 (维护执行人) VALUES ('h025b')");
+                Execute("INSERT INTO 港华调压器台账表 (GIS编号, 材质) VALUES ('h025b-R1', N'雷诺式调压器')");
+                Execute("INSERT INTO 港华调压器任务表 (任务编号, 计划ID, 开始时间, 结束时间, 反馈ID) VALUES ('h025b-RT1', @p0, '1964-03-01 00:00:00', '1964-03-31 00:00:00', @p1)",
+                    Scalar("SELECT ID FROM 港华调压器台账表 WHERE GIS编号 = 'h025b-R1'"), Scalar("SELECT ID FROM 调压器养护反馈表 WHERE 维护执行人 = 'h025b'"));
+                Execute("INSERT INTO view_ymwwbsj (TYZ_BH, vmdate, VdAccTypeName, VdExitPress, VdCutOffPress, SingleClosePress, VdBleePerss) VALUES " +
+                    "('h025b-R1', '1964-03-10 08:00:00', N'第一支路（主路）', '2.1', '3.1', '2.6', '3.5'), ('h025b-R1', '1964-03-10 16:00:00', N'第一支路（主路）', '2.2', '3.2', '2.7', '3.6'), " +
+                    "('h025b-R1', '1964-03-10 09:00:00', N'第一支路（副路）', '1.9', '2.9', '2.4', NULL), ('h025b-R2', '1964-03-10 09:00:00', N'第一支路（主路）', '1', '1', '1', '1')");
+                Assert.That(Site.Get("/rest/services/dorlelix.svc/SyncEquipDataForDYQ?isAll=1"), Does.Contain(">h025b-R2未查询到养护记录;<"));
+                Assert.That(Scalar("SELECT 运行压力 + ',' + 切断压力 + ',' + 主体关闭压力 + ',' + 雷诺式放散压力 + ',' + 辅调运行压力 + ',' + 辅调关闭压力 + ',' + 辅调切断压力 FROM 调压器养护反馈表 WHERE 维护执行人 = 'h025b'"),
+                    Is.EqualTo("2.2,3.2,2.7,3.6,1.9,2.4,2.9"));
+            }
+            finally
+            {
+                clean();
+            }
+        }
     }
 }
