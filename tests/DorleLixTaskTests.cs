@@ -465,5 +465,29 @@ namespace CityInterface.Tests
                 clean();
             }
         }
+
+        /// <summary>
+        /// A patroller's points reached and fed back are summed over fifteen periods ending on the span's last day (one day
+        /// each for a span of ten days); a span that is no date is refused.
+        /// </summary>
+        [Test]
+        public void APatrollersArrivalsAreSummedByPeriod()
+        {
+            Execute("DELETE FROM CIV_PATROL_TASK WHERE Code LIKE 'h025b%'");
+            try
+            {
+                Execute("INSERT INTO CIV_PATROL_TASK (Code, UserIDs, StartTime, ArriveSum, FeedbackSum) VALUES ('h025b-o1', ',25235,', '1965-03-05 10:00:00', 3, 1), " +
+                    "('h025b-o2', ',25235,', '1965-03-05 18:00:00', 2, 2), ('h025b-o3', ',25236,', '1965-03-06 10:00:00', 9, 9)");
+                XElement[] rows = Items(Get("OneArrive?sttime=1965-03-01&endtime=1965-03-10&userid=25235"));
+                Assert.That(rows.Length + ":" + Field(rows[0], "time") + "-" + Field(rows[14], "time"), Is.EqualTo("15:1965-02-25-1965-03-11"));
+                Assert.That(rows.Where(r => Field(r, "arrive") != "0").Select(r => Field(r, "time") + "=" + Field(r, "arrive") + "/" + Field(r, "feedBack")), Is.EqualTo(new[] { "1965-03-05=5/3" }));
+                using (var refused = Site.Send("GET", "/rest/services/dorlelix.svc/OneArrive?sttime=x&endtime=1965-03-10&userid=25235"))
+                    Assert.That(refused.StatusCode, Is.Not.EqualTo(System.Net.HttpStatusCode.OK));
+            }
+            finally
+            {
+                Execute("DELETE FROM CIV_PATROL_TASK WHERE Code LIKE 'h025b%'");
+            }
+        }
     }
 }

@@ -98,10 +98,11 @@ static class TSql
             var t = toks[i];
             if (t.IsOp("(")) depth++;
             if (t.IsOp(")")) depth--;
-            if (depth == 0 && t.IsOp(";")) { result.Add(cur); cur = new(); afterValues = false; block = 0; dropped = false; continue; }
+            var first = cur.FirstOrDefault(x => x.Type != T.Space);
+            // A ';' inside an IF's or WHILE's BEGIN ... END ends a statement of its block, not the IF or WHILE (025's arrival by day).
+            if (depth == 0 && t.IsOp(";") && !(block > 0 && (first.Is("if") || first.Is("while")))) { result.Add(cur); cur = new(); afterValues = false; block = 0; dropped = false; continue; }
             // IF ... BEGIN ... END [ELSE BEGIN ... END]: after the block that ends it, a statement starts the next one; so does one
             // after IF ... DROP TABLE|TYPE t (072's alarm replay: no ';' between them). CASE ... END counts as a block.
-            var first = cur.FirstOrDefault(x => x.Type != T.Space);
             if (depth == 0 && (first.Is("if") || first.Is("while")) && t.Type == T.Word && block == 0 &&
                 (Prev(cur).Is("end") && !t.Is("else") || dropped && StatementStarts.Any(t.Is)))
             { result.Add(cur); cur = new(); afterValues = false; dropped = false; }
