@@ -5,10 +5,9 @@ namespace CityServer.DorleLix
 
     //省高速水务事件
 
-    [DataContract]
+    // Serialized by its public fields, as 302's EventItem it extends (a data contract cannot extend it).
     public class EventItemGH : EventItem
     {
-        [DataMember]
         public string XZDW;//现制单位
 
         /// <summary>

@@ -416,6 +416,7 @@ namespace CityServer.DorleLix.DAL.EventManage
 		        landEx.承办人ID,
 		        landEx.承办时间,
 		        landEx.办结时间,
+		        landEx.承办意见,
 		        landEx.票面数据,
 		        landEx.票面结构,
 		        landEx.接收意见,
