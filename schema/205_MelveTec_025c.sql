@@ -1,7 +1,7 @@
 -- 025 DorleLix (the event box, its export and the cases' GIS view box): the temporary event reports (临时事件上报表, the main table
 -- of the event 临时事件: an event's columns the boxes read and those its event information reads), the repair work orders (港华抢修工单表, as 025's PatrolDataOper writes them), and
 -- the columns the boxes read of 081's patrol and hotline reports and 058's leak reports (179_..._025a already added the leak
--- reports' 事件地址 and 事件描述, 058 its 上报人电话), so this file loads after 058's, 081's and 179's.
+-- reports' 事件地址 and 事件描述, 058 its 上报人电话), so this file loads after 058's, 081's, 179's and 205's (whose LANDFLOWGLOB it also extends).
 CREATE TABLE 临时事件上报表 (
     ID int IDENTITY(1,1) PRIMARY KEY,
     事件编号 nvarchar(50),
