@@ -262,7 +262,7 @@ namespace CityInterface.Tests
         }
             /// <summary>A plan's devices (Maintenance/AddEquipToPlan, GetEquipListForPlan, DelEquipToPlan): a ledger device added to a plan gets a
         /// point in the plan and in its task not ended, leaves the plan's list of devices to add, and comes back when removed; removing
-        /// it from a plan that does not hold it is refused.</summary>
+        /// it from a plan that does not hold it is refused; added again, its task point is restored, not made twice.</summary>
         [Test]
         public void APlansDeviceIsAddedToItsTasksAndRemovedAndOneThePlanDoesNotHoldIsRefused()
         {
@@ -284,6 +284,9 @@ namespace CityInterface.Tests
                 Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0 AND 是否删除 = 1", plan), Is.EqualTo(1));
                 Assert.That(JsonService.Get(Svc, list).Select(d => (string)d["设备编号"]), Is.EqualTo(new[] { "S181-P1" }));
                 Assert.That((string)JsonService.Get(Svc, "Maintenance/DelEquipToPlan?id=" + id + "&planId=" + (plan + 1)), Does.StartWith("删除失败"));
+                Assert.That((string)JsonService.Post(Svc, "Maintenance/AddEquipToPlan?planId=" + plan, new JArray(devices.Single()).ToString()), Is.Empty);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0 AND 是否删除 = 0", plan), Is.EqualTo(1));
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_养护任务设备点表 WHERE 计划ID = @p0", plan), Is.EqualTo(1));
             }
             finally
             {

@@ -291,13 +291,13 @@ namespace CityServer.SelveLia.Device
                     + EscapeSql(data[i].规格型号) + "','" + EscapeSql(data[i].位置) + "')";
                 }
                 arList.Add(insertSql);
-                string hasSql = @"selct * from 设备管理_养护任务设备点表  设备ID = '" + EscapeSql(data[i].ID) + @" and 任务ID in (
-                        select ID from 设备管理_养护任务表 where 计划ID = '" + EscapeSql(planId) + @"' and 任务结束时间 > getdate() and 是否删除 = '1')";
+                string hasSql = @"select * from 设备管理_养护任务设备点表 where 设备ID = '" + EscapeSql(data[i].ID) + @"' and 是否删除 = '1' and 任务ID in (
+                        select ID from 设备管理_养护任务表 where 计划ID = '" + EscapeSql(planId) + @"' and 任务结束时间 > getdate())";
                 string sql = "";
                 if (DataBaseHelper.GetRecordCount(hasSql, out errMsg) > 0)
                 {
                     sql = @"update 设备管理_养护任务设备点表 set 是否删除 = 0 where 设备ID = '" + EscapeSql(data[i].ID) + @"' and 任务ID in (
-                    select ID from 设备管理_养护任务表 where 计划ID = '" + EscapeSql(planId) + @"') and 任务结束时间 > getdate() and 是否删除 = '1')";
+                    select ID from 设备管理_养护任务表 where 计划ID = '" + EscapeSql(planId) + @"' and 任务结束时间 > getdate()) and 是否删除 = '1'";
                     arList.Add(sql);
                 }
                 else
