@@ -13,8 +13,9 @@ namespace CityServer.SOLDAFEN
 {
     /// <summary>
     /// The helpers that 077's service calls and no file of the part holds. The patrol task lists, their state counts and
-    /// the department work report are 181's (MyPlan's members of the same names). No file shows which tables, columns and
-    /// rules the others read or write (the pump stations' feedback and reports, the boosters' areas, the feedback forms,
+    /// the department work report are 181's (MyPlan's members of the same names), a layer's feedback form 302's (FlowConfigOper's).
+    /// No file shows which tables, columns and rules the others read or write (the pump stations' feedback and reports, the
+    /// boosters' areas, a business's feedback form with a case's newest data,
     /// the dictionary's department nodes, the hotline ticket configuration and undone call cases, the event and case boxes
     /// with their inspection number, the hidden danger reports, the customers' stop-water data by area and a customer's
     /// place, the old patrol data's moves to the new tables, the patrollers' positions in the part's own form): each answers 501 Not
@@ -67,7 +68,10 @@ namespace CityServer.SOLDAFEN
 
     public class CaseManageOper
     {
-        public List<FlowNodeMeta> GetFeedbackTableInfo(string layerName, string flowName, string nodeName, string feedbackID, string defaultParam, out string statusCode, out string errMsg) => throw Pending.Of();
+        public List<FlowNodeMeta> GetFeedbackTableInfo(string layerName, string flowName, string nodeName, string feedbackID, string defaultParam, out string statusCode, out string errMsg)
+        {
+            return new TelnoDex.FlowConfigOper().GetFeedbackTableInfo(layerName, flowName, nodeName, feedbackID, defaultParam, out statusCode, out errMsg);
+        }
         public List<FlowNodeMeta> GetFeedbackTableInfo(string bizName, string caseNo, out string statusCode, out string errMsg) => throw Pending.Of();
         public List<PumpStationFeedbackInfo> GetPumpStationFeedbackInfoList(int pageSize, int pageIndex, string sortFields, string direction, string department, string pumpStationName,
             string person, string dateFrom, string dateTo, out int count, out string errMsg, out string statusCode) => throw Pending.Of();
