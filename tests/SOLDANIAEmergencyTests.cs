@@ -154,7 +154,7 @@ namespace CityInterface.Tests
         [Test]
         public void AnOperationThatNoFileHoldsAnswersNotImplemented()
         {
-            using (var response = Site.Send("GET", Svc + "GetPatrolDeparts"))
+            using (var response = Site.Send("GET", Svc + "GetConfigDepartUsers"))
                 Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NotImplemented));
         }
 

@@ -19,7 +19,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
     /// classes that do its jobs: the SMS address book, templates and sending (MailManage), the patrol statistics
     /// (PatrolStatis), the event notices (DispatchNotice), the map files' times (MapFileUpdate), the patrol check points
     /// through the plug-in Assembly.xml names for "SOLDANIAEmergency" (SOLDANIAEmergencyService, on the GIS server) and the
-    /// equipment maintenance schedule (302's). The other operations answer 501 Not Implemented: no file of the tree shows
+    /// equipment maintenance schedule (302's), the patrol departments and their people (179's). The other operations answer 501 Not Implemented: no file of the tree shows
     /// what they read or write (the emergency cases, patrol logs, plans, big users and alarms are on an entity model no
     /// part holds; the accident analyses' requests are built by no file).
     /// </summary>
@@ -112,9 +112,23 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
         public Rnt LaunchPlan(string caseNo, string flowName, string stepName, string planName, string trueName) => throw Pending();
         public CaseEmergencyRecordList GetYJCaseOperateList() => throw Pending();
         public Rnt CloseCaseEmergency(string caseNo, string userID, string userName) => throw Pending();
-        public DepartListResult GetPatrolDeparts() => throw Pending();
+        /// <summary>The patrol departments: 179's (the flow's departments of kind 1, whose 机构ID the patrol statistics take as departID).</summary>
+        public DepartListResult GetPatrolDeparts()
+        {
+            MapgisCity_BRITENIX_Product.DepartListResult departs = new MapgisCity_BRITENIX_Product.DepartUserOper().GetPatrolDeparts();
+            DepartListResult result = new DepartListResult { IsSuccess = departs.IsSuccess, Msg = departs.Msg };
+            departs.DepartList.ForEach(d => result.DepartList.Add(new DepartmentData { ID = d.ID, NAME = d.NAME, TYPE = d.TYPE, CODE = d.CODE }));
+            return result;
+        }
         public DepartUserListResult GetConfigDepartUsers() => throw Pending();
-        public DepartUserListResult GetPatrolUserListByDepartID(string departID) => throw Pending();
+        /// <summary>A patrol department's people: 179's (its users by FLOW_USER_ROLE, as the patrol statistics read them).</summary>
+        public DepartUserListResult GetPatrolUserListByDepartID(string departID)
+        {
+            MapgisCity_BRITENIX_Product.DepartUserListResult users = new MapgisCity_BRITENIX_Product.DepartUserOper().GetPatrolUserListByDepartID(departID);
+            DepartUserListResult result = new DepartUserListResult { IsSuccess = users.IsSuccess, Msg = users.Msg };
+            users.DepartUserList.ForEach(u => result.DepartUserList.Add(new DepartUser { userID = u.userID, userName = u.userName }));
+            return result;
+        }
         public PatrolDailyDataResult GetPatrolDaily(string dailyType, string userID, string date) => throw Pending();
         public PatrolDailyDataResult GetPatrolDailyV1(string dailyType, string userID, string date) => throw Pending();
         public Rnt AddCheckPointAndPlan(string userID, string userName, string areaID, string mapServerName, string layerName, string fieldName, string fieldValue, double dx, double dy) => throw Pending();

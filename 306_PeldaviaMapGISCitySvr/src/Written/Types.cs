@@ -148,11 +148,26 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
     [DataContract] public class UserIdResult : Rnt { }
     [DataContract] public class QueryUserResult : Rnt { }
     [DataContract] public class HistoryCaseInfoResult : Rnt { }
-    [DataContract] public class DepartUserListResult : Rnt { }
     [DataContract] public class EventCaseDetailResult : Rnt { }
     [DataContract] public class FeedBackListResult : Rnt { }
     [DataContract] public class CaseSumUpDataResult : Rnt { }
     [DataContract] public class CaseSumUpData { }
     [DataContract] public class HotlineReportEvent { }
     [DataContract] public class TemporaryReportEvent { }
+
+    /// <summary>A department's people (GetPatrolUserListByDepartID), as 179's result of that name holds them.</summary>
+    [DataContract]
+    public class DepartUserListResult : Rnt
+    {
+        public DepartUserListResult() { DepartUserList = new List<DepartUser>(); }
+        [DataMember(Order = 3)]
+        public List<DepartUser> DepartUserList { get; set; }
+    }
+
+    [DataContract]
+    public class DepartUser
+    {
+        [DataMember(Order = 1)] public int userID { get; set; }
+        [DataMember(Order = 2)] public string userName { get; set; }
+    }
 }
