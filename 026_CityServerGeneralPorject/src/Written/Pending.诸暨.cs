@@ -32,23 +32,32 @@ namespace CityServer.GeneralPorject.DAL.诸暨
 
     /// <summary>
     /// The devices' maintenance jobs (the CZ task's creation, a device's feedback, the accounts' list), which 026's
-    /// service calls and no file holds: no file shows their tables and columns, so each answers 501 Not Implemented.
+    /// service calls and no file holds: no file shows the tables and columns of the CZ task and the accounts, so those
+    /// answer 501 Not Implemented. A task's feedback is 053's device feedback on the task's device, found as 026's
+    /// GetFeedbackSchemaByDeviceId finds it.
     /// </summary>
     public class EquipOper
     {
         public string CreateCZTask() { throw new WebFaultException(HttpStatusCode.NotImplemented); }
-        public Status DeviceFeedback(FlowNodeMeta flowNodeMeta, string userID, string taskNo) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
+        public Status DeviceFeedback(FlowNodeMeta flowNodeMeta, string userID, string taskNo)
+        {
+            string deviceId = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 A.设备ID from 设备管理_养护任务设备点表 A join 设备管理_养护任务表 B on A.任务ID = B.ID where B.任务编号 = @taskNo", DbPara.New("taskNo", taskNo ?? "")));
+            return new CityServer.Maintenance.REST().DeviceFeedback(flowNodeMeta, userID, "", deviceId, taskNo).say;
+        }
         public string GetAccountListZJ(string fault, string sys, bool all, string startTime, string endTime, string startTimeBF, string endTimeBF, string status, string station, string dept, string info, string groupValue, int pageIndex, int pageSize, string fj, string userName, string sortFields, string direction, out int totalRcdNum, out string statusCode, out string errMsg) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
     }
 
     /// <summary>
     /// The case overview box with its export, and the repair orders' statistics by type and source, which 026's
-    /// service calls and no file holds: no file shows which flow tables and columns they read, so each answers 501
-    /// Not Implemented.
+    /// service calls and no file holds. The box takes 302's case overview's values and answers its CaseItem, so it is
+    /// 302's; no file shows which flow tables and columns the others read, so each answers 501 Not Implemented.
     /// </summary>
     public class CaseOper
     {
-        public List<CaseItem> GetCaseOverviewBoxWithPaging(int pageSize, int pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string reporDateFrom, string reporDateTo, out int totalRcdNum, out string statusCode, out string errMsg) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
+        public List<CaseItem> GetCaseOverviewBoxWithPaging(int pageSize, int pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string flowName, string flowNodeName, string caseState, string userId, string reporDateFrom, string reporDateTo, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            return new EventManageOper().GetCaseOverviewBoxWithPaging(pageSize, pageIndex, sortFields, direction, sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, out totalRcdNum, out statusCode, out errMsg);
+        }
         public List<string> ExportCaseOverViewData(string pageSize, string pageIndex, string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo, string reporDateFrom, string reporDateTo, string flowName, string flowNodeName, string caseState, string userId, out string statusCode, out string errMsg) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
         public Results<string> GetRepairOrderStatisticOfGalreMex(string startTime, string endTime, string state) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
         public Results<string> GetRepairTypeOfGalreMex(string startTime, string endTime, string state, string source) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
