@@ -32,19 +32,34 @@ namespace MapgisCity_BRITENIX_Product
     /// <summary>
     /// the second form of the event box: its item (EventItemV2) is held by no file of 179; the one it is built against
     /// (302's TelnoDex.EventItemV2) carries the case centre's events, not the patrol events, so nothing shows what the
-    /// second box reads or what its case and event saves write beside the first (EventManageOper).
+    /// second box reads or what its event save writes beside the first (EventManageOper). Its order's save and flow
+    /// are 176's (CaseManageSelveLia.SaveCaseInfo, LaunchWXFlow: 176 holds them beside its call of this class, on
+    /// 179's order tables), its order's edit 180's (the same four columns as the first form's).
     /// </summary>
     public class EventManageOperV2
     {
-        public void EditCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        static T As<T>(object item) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(item,
+            new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore }));
+
+        public void EditCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg)
+        {
+            new MapgisCity_ELRINIX.EventManageOper().EditCaseInfo(new CaseItem { CaseID = item.CaseID, Level = item.Level, Address = item.Address, Description = item.Description, Remark = item.Remark }, out statusCode, out statusMsg);
+        }
         public string ExportEventTable(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<CaseVerifyItem> GetCaseVerifyInfo(string eventID, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemV2> GetEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemV2> GetEventBoxWithPagingForQZ(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemState> GetEventStateNum(string dateFrom, string dateTo, string eventState, string eventType, string eventClass, string eventInfo, string eventDepart, string eventReporter, out string statusCode, out string statusMsg) => throw Pending179.Of();
         public List<EventItemV2> GetVerifyEventBoxWithPaging(int pgSize, int pgIndex, string sortFields, string direction, string dateFrom, string dateTo, string eventType, string eventClass, string eventInfo, string eventDepart, out int totalrcd, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public int LaunchWXFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string caseID, string eventID, string opinion, out string statusCode, out string statusMsg) => throw Pending179.Of();
-        public List<CaseItemV2> SaveCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
+        public int LaunchWXFlow(string dispatchMan, string dispatchManID, string flowName, string underTakeMan, string caseID, string eventID, string opinion, out string statusCode, out string statusMsg)
+        {
+            return MapgisCity_BRITENIX_GL.CaseManageSelveLia.LaunchWXFlow(dispatchMan, dispatchManID, flowName, underTakeMan, caseID, eventID, opinion, "", "", out statusCode, out statusMsg);
+        }
+        public List<CaseItemV2> SaveCaseInfo(CaseItemV2 item, out string statusCode, out string statusMsg)
+        {
+            List<MapgisCity_BRITENIX_GL.CaseItemV2> saved = MapgisCity_BRITENIX_GL.CaseManageSelveLia.SaveCaseInfo(As<MapgisCity_BRITENIX_GL.CaseItemV2>(item), out statusCode, out statusMsg);
+            return saved == null ? null : saved.ConvertAll(As<CaseItemV2>);
+        }
         public void SaveEventInfo(CaseItemV2 item, out string statusCode, out string statusMsg) => throw Pending179.Of();
     }
 
