@@ -9,7 +9,7 @@ namespace CityInterface.Tests
 {
     /// <summary>
     /// 026's ZJ jobs handed on (rest/services/generalporject.svc): a maintenance task's feedback by its number
-    /// (053's device feedback on the task's device) and the case overview box (302's).
+    /// (053's device feedback on the task's device), the case overview box (302's) and the ledger list (053's).
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class HandOnGeneralPorjectTests
@@ -45,6 +45,31 @@ namespace CityInterface.Tests
             {
                 Execute("delete from " + FeedbackTable + " where 任务设备点ID = @p0; delete from 设备管理_设备生命周期记录表 where 业务类型 = @p1", point, biz);
                 Execute("delete from 设备管理_养护任务设备点表 where 任务ID = @p0; delete from 设备管理_养护任务表 where ID = @p0; delete from 设备养护反馈配置表 where 业务名称 = @p1", task, biz);
+            }
+        }
+
+        [Test]
+        public void TheLedgerListsAGroupsFaultyDeviceAndRefusesALedgerTableThatIsMissing()
+        {
+            int k = new Random(Guid.NewGuid().GetHashCode()).Next(100000, 999999);
+            string biz = "HO26台账" + k, lost = "HO26缺表" + k, type = "HO26类" + k, sys = "HO26系统" + k, ledger = "设备管理_设备台账表_设备";
+            Execute("insert into 设备养护配置表 (业务名称, 设备台账表) values (@p0, @p1), (@p2, 'HO26_无此台账表')", biz, ledger, lost);
+            Execute("insert into 设备关系配置表 (设备名称, 父设备名称, 业务类型, 级别) values (@p0, @p2, @p3, 1), (@p1, @p2, @p3, 1)", biz, lost, type, sys);
+            foreach (string fault in new[] { "正常", "故障" })
+                Execute("insert into " + ledger + " (业务名称, 设备类别, 设备名称, 设备编号, 所属部门, 状态, 故障, 是否删除) values (@p0, @p1, N'泵', @p2, N'HO26站', N'启用', @p3, 0)", biz, type, "HO26" + fault + k, fault);
+            try
+            {
+                string list = "MaintenanceZJ/GetAccountList?fault={0}&sys=" + Q(sys) + "&all=false&startTime=&endTime=&startTimeBF=&endTimeBF=&status=&info=&pageIndex=1&pageSize=10&fj=&userName=&sortFields=&direction=";
+                JToken faulty = JsonService.Post(Svc, string.Format(list, Q("故障")), JsonConvert.SerializeObject(new { station = "", dept = "HO26站", groupValue = sys + "@" + type + "@" + biz }));
+                Assert.That((string)faulty["say"]["statusCode"], Is.EqualTo("0000"), faulty.ToString());
+                Assert.That(JArray.Parse((string)faulty["getMe"][0]).Select(r => (string)r["设备编号"]), Is.EqualTo(new[] { "HO26故障" + k }));
+
+                JToken refused = JsonService.Post(Svc, string.Format(list, ""), JsonConvert.SerializeObject(new { station = "", dept = "", groupValue = "" }));
+                Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("2001"), refused.ToString());
+            }
+            finally
+            {
+                Execute("delete from " + ledger + " where 业务名称 = @p0; delete from 设备关系配置表 where 设备名称 in (@p0, @p1); delete from 设备养护配置表 where 业务名称 in (@p0, @p1)", biz, lost);
             }
         }
 

@@ -32,9 +32,9 @@ namespace CityServer.GeneralPorject.DAL.诸暨
 
     /// <summary>
     /// The devices' maintenance jobs (the CZ task's creation, a device's feedback, the accounts' list), which 026's
-    /// service calls and no file holds: no file shows the tables and columns of the CZ task and the accounts, so those
-    /// answer 501 Not Implemented. A task's feedback is 053's device feedback on the task's device, found as 026's
-    /// GetFeedbackSchemaByDeviceId finds it.
+    /// service calls and no file holds: no file shows the tables and columns of the CZ task, so it answers 501 Not
+    /// Implemented. A task's feedback is 053's device feedback on the task's device, found as 026's
+    /// GetFeedbackSchemaByDeviceId finds it; the accounts' list is 053's ledger list (the same values, in the same order).
     /// </summary>
     public class EquipOper
     {
@@ -44,7 +44,10 @@ namespace CityServer.GeneralPorject.DAL.诸暨
             string deviceId = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 A.设备ID from 设备管理_养护任务设备点表 A join 设备管理_养护任务表 B on A.任务ID = B.ID where B.任务编号 = @taskNo", DbPara.New("taskNo", taskNo ?? "")));
             return new CityServer.Maintenance.REST().DeviceFeedback(flowNodeMeta, userID, "", deviceId, taskNo).say;
         }
-        public string GetAccountListZJ(string fault, string sys, bool all, string startTime, string endTime, string startTimeBF, string endTimeBF, string status, string station, string dept, string info, string groupValue, int pageIndex, int pageSize, string fj, string userName, string sortFields, string direction, out int totalRcdNum, out string statusCode, out string errMsg) { throw new WebFaultException(HttpStatusCode.NotImplemented); }
+        public string GetAccountListZJ(string fault, string sys, bool all, string startTime, string endTime, string startTimeBF, string endTimeBF, string status, string station, string dept, string info, string groupValue, int pageIndex, int pageSize, string fj, string userName, string sortFields, string direction, out int totalRcdNum, out string statusCode, out string errMsg)
+        {
+            return new CityServer.Maintenance.AccountOper().GetAccountList(fault, sys, all, startTime, endTime, startTimeBF, endTimeBF, status, station, dept, info, groupValue, pageIndex, pageSize, fj, userName, sortFields, direction, out totalRcdNum, out statusCode, out errMsg);
+        }
     }
 
     /// <summary>
