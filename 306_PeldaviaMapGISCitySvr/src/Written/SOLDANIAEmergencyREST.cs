@@ -125,9 +125,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
         public DepartUserListResult GetPatrolUserListByDepartID(string departID)
         {
             MapgisCity_BRITENIX_Product.DepartUserListResult users = new MapgisCity_BRITENIX_Product.DepartUserOper().GetPatrolUserListByDepartID(departID);
-            DepartUserListResult result = new DepartUserListResult { IsSuccess = users.IsSuccess, Msg = users.Msg };
-            users.DepartUserList.ForEach(u => result.DepartUserList.Add(new DepartUser { userID = u.userID, userName = u.userName }));
-            return result;
+            return new DepartUserListResult { IsSuccess = users.IsSuccess, Msg = users.Msg, DepartUserList = users.DepartUserList };
         }
         public PatrolDailyDataResult GetPatrolDaily(string dailyType, string userID, string date) => throw Pending();
         public PatrolDailyDataResult GetPatrolDailyV1(string dailyType, string userID, string date) => throw Pending();

@@ -155,19 +155,11 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
     [DataContract] public class HotlineReportEvent { }
     [DataContract] public class TemporaryReportEvent { }
 
-    /// <summary>A department's people (GetPatrolUserListByDepartID), as 179's result of that name holds them.</summary>
+    /// <summary>A department's people (GetPatrolUserListByDepartID), 179's DepartUser as 179's result of that name holds them.</summary>
     [DataContract]
     public class DepartUserListResult : Rnt
     {
-        public DepartUserListResult() { DepartUserList = new List<DepartUser>(); }
         [DataMember(Order = 3)]
-        public List<DepartUser> DepartUserList { get; set; }
-    }
-
-    [DataContract]
-    public class DepartUser
-    {
-        [DataMember(Order = 1)] public int userID { get; set; }
-        [DataMember(Order = 2)] public string userName { get; set; }
+        public List<MapgisCity_BRITENIX_Product.DepartUser> DepartUserList { get; set; }
     }
 }
