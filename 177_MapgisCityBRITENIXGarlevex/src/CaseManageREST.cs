@@ -1,6 +1,12 @@
 using System.Collections.Generic;
 using Peldavia.MapGISCitySvr.Lawer;
 using Robot;
+using CityServer.Lawer;
+using PatrolEventV21 = MapgisCity_BRITENIX_Product.PatrolEvent;
+using EventItemV21 = TelnoDex.EventItemV2;
+using CaseItemV21 = MapgisCity_BRITENIX_Product.CaseItemV2;
+using EventItemState = TelnoDex.EventItemState;
+using CaseInfo = GalroRex.CaseInfo;
 
 namespace MapgisCity_BRITENIX_Garlevex
 {
