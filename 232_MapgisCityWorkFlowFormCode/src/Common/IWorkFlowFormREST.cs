@@ -1,6 +1,7 @@
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using MapgisCity_WorkFlowForm.Code.Module;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

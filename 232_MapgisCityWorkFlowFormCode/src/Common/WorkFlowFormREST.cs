@@ -1,12 +1,14 @@
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using MapgisCity_WorkFlowForm.Code.Module;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using MapgisCity_WorkFlowForm.Code.Entity.Users;
 using System.Data;
+using Mapper = DatabaseDAL.Mapper;
 
 namespace MapgisCity_WorkFlowForm.Code.Common
 {
@@ -364,7 +366,9 @@ namespace MapgisCity_WorkFlowForm.Code.Common
             bean.UserID = 8;
             bean.CaseNo = "WX-2014-1-1";
 
-            return ApplicateCaseDelay(bean);
+            // The answer is declared ResultWithoutData: the delay case's step (a type its serializer does not know) is left out.
+            ResultData<int> delay = ApplicateCaseDelay(bean);
+            return new ResultWithoutData { ResultCode = delay.ResultCode, ResultMessage = delay.ResultMessage };
         }
     }
 }

@@ -1,5 +1,6 @@
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using CityWorkFlow.Module;

@@ -4,6 +4,7 @@ using MapgisCity_WorkFlow.Code.Entity;
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using Newtonsoft.Json;
 using Robot;
+using CityServer.Lawer;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,7 @@
 using Robot;
+using CityServer.Lawer;
 using System.Linq;
+using System.Data;
 
 namespace MapgisCity_WorkFlowForm.Code.Module
 {

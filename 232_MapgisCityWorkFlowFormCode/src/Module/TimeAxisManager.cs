@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using MapgisCity_WorkFlowForm.Code.Entity.GD;
 using Robot;
+using CityServer.Lawer;
 
 namespace MapgisCity_WorkFlowForm.Code.Module
 {
@@ -34,6 +35,7 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                 taxis.TransactionManId = model["承办人ID"].ToString();
                 result.DataList.Add(taxis);
             }
+            result.Success();
             return result;
         }
 
@@ -84,6 +86,7 @@ namespace MapgisCity_WorkFlowForm.Code.Module
             for (int i = stepsNames.Count - 1; i >= 0; i-- ) {
                 result.DataList.Add(stepsNames[i]);
             }
+            result.Success();
             return result;
         }
     }

@@ -126,7 +126,7 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                     // discarded.
                     if (enableSA && userDt.Rows[j]["编码"].ToString() == saCode)
                     {
-                        sql = "select 机构ID,名称 from FLOW_GROUPS where 类型 = 1";
+                        sql = "select 机构ID,名称,编码 from FLOW_GROUPS where 类型 = 1";
                         break;
                     }
                     // This is a prefix match: code "1-2" also pulls in child units such as
@@ -153,9 +153,6 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                         deptInfo.DeptID = Convert.ToInt32(userDt.Rows[k]["机构ID"]);
                     }
                     deptInfo.DeptName = userDt.Rows[k]["名称"].ToString();
-                    // The select on line 108 has no 编码 column, so in that branch this read throws.
-                    // The exception is caught below, and the result is status -1 with the rows
-                    // added so far.
                     deptInfo.DeptCode = userDt.Rows[k]["编码"].ToString();
                     deptInfos.Add(deptInfo);
                 }
