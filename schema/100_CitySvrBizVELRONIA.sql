@@ -192,7 +192,14 @@ CREATE TABLE [绍兴检漏事件表] (
     [漏点大小] NVARCHAR(100) NULL,
     [漏点管径] NVARCHAR(100) NULL,
     [材质] NVARCHAR(100) NULL,
-    [漏点地面] NVARCHAR(100) NULL
+    [漏点地面] NVARCHAR(100) NULL,
+    -- What 302's event report writes (the hook of 事件接口配置 CitySvr_Biz_VELRONIA.dll syncs the leak reported).
+    [事件名称] NVARCHAR(100) NULL,
+    [上报站点] NVARCHAR(100) NULL,
+    [上报人部门] NVARCHAR(100) NULL,
+    [更新时间] DATETIME NULL,
+    [处理站点] NVARCHAR(100) NULL,
+    [更新状态] NVARCHAR(500) NULL
 );
 
 CREATE TABLE [JIANLOUDETAIL] (
@@ -240,3 +247,8 @@ CREATE TABLE [SMSendWS] (
     [AddTime] DATETIME NULL,
     [FromID] INT NULL
 );
+
+-- 077's temporary events (绍兴临时事件表) reported through 302's case manager, whose hook (PatrolInterface) archives them and
+-- reports them as patrol events: the columns 302's event report writes into every event main table.
+ALTER TABLE [绍兴临时事件表] ADD [事件名称] NVARCHAR(100) NULL, [上报站点] NVARCHAR(100) NULL, [上报人部门] NVARCHAR(100) NULL,
+    [更新时间] DATETIME NULL, [处理站点] NVARCHAR(100) NULL, [更新状态] NVARCHAR(500) NULL;

@@ -8,8 +8,9 @@ namespace CityInterface.Tests
     /// <summary>
     /// 100_CitySvrBizVELRONIA (Services/CitySvr_Biz_VELRONIA/REST/BizVELRONIARest.svc; asked for JSON with f=json): a
     /// guard's arrival at a hidden danger's order (the fence report, the doing orders' coordinates, the arrivals and their
-    /// check), the opinions and feedbacks on a hidden danger, and the valves a valve order opens and closes. Its own
-    /// department (kind 1) and guard: 10000 and 10001 (护管甲).
+    /// check), the opinions and feedbacks on a hidden danger, the valves a valve order opens and closes, and the events its
+    /// attribute audits, leak sync and temporary events report through the mobile service's plug-in (259's, into EVENTINFO).
+    /// Its own department (kind 1) and guard: 10000 and 10001 (护管甲).
     /// </summary>
     [TestFixture, Category("SqlServer")]
     public class BizVelroniaTests
@@ -57,6 +58,14 @@ namespace CityInterface.Tests
                 WorkflowData.Execute("DELETE FROM " + table + " WHERE 事件编号 LIKE 'VL-%'");
             foreach (string table in new[] { "绍兴隐患工单表", "绍兴隐患到位表", "绍兴隐患反馈表" })
                 WorkflowData.Execute("DELETE FROM " + table + " WHERE 工单编号 LIKE 'VL-%'");
+            WorkflowData.Execute("DELETE FROM EVENTINFO WHERE EVENTADDR LIKE 'VL路%'; DELETE FROM PATROL_EVENTINFO WHERE PIPEID0 LIKE 'VL-%'; DELETE FROM ATTR_AUDIT WHERE 设备标识 LIKE 'VL-%'");
+            WorkflowData.Execute("DELETE FROM JIANLOUDETAIL WHERE 管线位置 LIKE 'VL路%'; DELETE FROM 绍兴检漏事件表 WHERE 管线位置 LIKE 'VL路%'; DELETE FROM 绍兴临时事件表 WHERE 地址 LIKE 'VL路%'");
+        }
+
+        /// <summary>The patrol event (EVENTINFO) of an ID: its source, type, content, address, position, reporter and reporter's ID.</summary>
+        static string PatrolEvent(object id)
+        {
+            return Convert.ToString(WorkflowData.Scalar("SELECT EVENT_SOURCE + '|' + EVENT_TYPEID + '|' + EVENTDESC + '|' + EVENTADDR + '|' + PATROLPOSITION + '|' + REPORTER + '|' + REPORTERID FROM EVENTINFO WHERE EVENT_ID = @p0", id));
         }
 
         /// <summary>A hidden danger (事件编号 VL-YHn) with its order (VL-GDn) at the guard's hand.</summary>
@@ -200,6 +209,80 @@ namespace CityInterface.Tests
             {
                 WorkflowData.Execute("DELETE FROM 排水故障上报事件表 WHERE 事件编号 LIKE 'VL-%'");
                 WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = @p0", area);
+            }
+        }
+
+        /// <summary>An attribute edit's audit (InsertAttr): its event reported first, its ID in the audit row, then the
+        /// event 属性编辑事件 with the change; one who may not report 属性编辑事件 is refused.</summary>
+        [Test]
+        public void AnAttributeEditsAuditReportsItsEventAndWritesItsIdIntoTheAuditRows()
+        {
+            const string table = "VL_属性编辑事件表";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 nvarchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                "上报时间 datetime, 更新时间 datetime, 更新状态 nvarchar(50), 上报站点 nvarchar(50), 处理站点 nvarchar(50), 坐标位置 nvarchar(100), 变更内容 nvarchar(500), GIS图层 nvarchar(50), GIS编号 nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 业务编码, 事件主表, 事件权限, 是否发起, 是否上报) VALUES (N'属性编辑事件', N'VL审核', 'VLSX', @p0, N',VL-一站,', 0, 1)", table);
+            foreach (string field in new[] { "坐标位置", "变更内容", "GIS图层", "GIS编号" })
+                WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, @p1, @p1, N'基本', N'文本', N'文本框', 0, '', 1, 1)", table, field);
+            try
+            {
+                var edit = new JObject { ["UserID"] = Guard, ["MapFlag"] = "阀门", ["EquipFlag"] = "VL-FM1", ["Oper"] = "2", ["AttrField"] = "口径,材质", ["OldValue"] = "DN100,钢", ["NewValue"] = "DN150,PE",
+                    ["Reporter"] = "护管甲", ["AuditUser"] = "审核甲", ["Time"] = "2031-05-05 09:00:00", ["RoadName"] = "VL路3号", ["Position"] = "10,20" };
+                JObject done = Post("InsertAttr", edit);
+                Assert.That((int)done["ResultCode"], Is.EqualTo(200), done.ToString());
+                int eventId = Id("SELECT EVENT_ID FROM ATTR_AUDIT WHERE 设备标识 = 'VL-FM1' AND 审核人 = N'审核甲' AND 新值 = 'DN150,PE'");
+                Assert.That(PatrolEvent(eventId), Is.EqualTo("属性审核|0||VL路3号|10,20|护管甲|" + Guard));
+                Assert.That(WorkflowData.Scalar("SELECT 变更内容 FROM " + table + " WHERE GIS编号 = 'VL-FM1'"), Is.EqualTo("口径:DN100->DN150,材质:钢->PE"));
+
+                edit["UserID"] = Guard + 1;
+                edit["EquipFlag"] = "VL-FM2";
+                Assert.That((string)Post("InsertAttr", edit)["ResultMessage"], Is.EqualTo("没有配置【属性编辑事件】"), "one who may not report it");
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0; DELETE FROM 工单事件配置表 WHERE 事件名称 = N'属性编辑事件'; DROP TABLE " + table, table);
+            }
+        }
+
+        /// <summary>A leak event synced into the patrol events (SyncData2OldSys): reported as 检漏上报, its details kept under the event's
+        /// ID; only leak events (JL..) are synced.</summary>
+        [Test]
+        public void ALeakEventIsSyncedIntoThePatrolEventsWithItsDetails()
+        {
+            WorkflowData.Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 上报时间, 上报人名称, 坐标位置, 管线位置, GIS编号, GIS图层, 漏点类型, 初判级别, 漏点大小, 漏点管径, 材质, 漏点地面) " +
+                "VALUES ('JLVL-1', '2031-05-06 10:00:00', N'护管甲', '30,40', N'VL路5号', 'VL-P5', N'给水管线', N'明漏', N'一级', N'大', 'DN200', N'铸铁', N'沥青')");
+            Assert.That(Site.Get(Svc + "SyncData2OldSys?eventCode=JLVL-1&f=json"), Does.Contain("True"));
+            int eventId = Id("SELECT EVENT_ID FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路5号' AND 漏点类型 = N'明漏' AND 漏点管径 = 'DN200'");
+            Assert.That(PatrolEvent(eventId), Is.EqualTo("检漏上报|0||VL路5号|30,40|护管甲|" + Guard));
+
+            WorkflowData.Execute("UPDATE 绍兴检漏事件表 SET 事件编号 = 'VL-JL2' WHERE 事件编号 = 'JLVL-1'");
+            Site.Get(Svc + "SyncData2OldSys?eventCode=VL-JL2&f=json");
+            Assert.That(Id("SELECT COUNT(*) FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路5号'"), Is.EqualTo(1), "not a leak event");
+        }
+
+        /// <summary>302's hook for 绍兴临时事件表 (事件接口配置 CitySvr_Biz_VELRONIA.dll): a temporary event reported in the case manager is
+        /// archived and reported as a patrol event of its type; not while 临时事件同步到老表 is 0.</summary>
+        [Test]
+        public void ATemporaryEventReportedInTheCaseManagerIsArchivedAndReportedAsAPatrolEvent()
+        {
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 事件权限, 是否发起, 是否上报, 事件接口配置) VALUES (N'VL临时事件', N'VL临时', N'绍兴临时事件表', N',业务系统', 0, 1, 'CitySvr_Biz_VELRONIA.dll')");
+            WorkflowData.Execute("INSERT INTO EVENTTYPE (EVENT_TYPEID, EVENT_TYPE, EVENT_SOURCE) VALUES (9100, N'VL井盖缺失', N'巡检上报')");
+            Func<string, JObject> report = address => JObject.Parse(Site.Post("/Services/TelnoDex/REST/CaseManageREST.svc/PostEventData",
+                "{\"BizCode\":\"VLLS\",\"EventName\":\"VL临时事件\",\"TableName\":\"绍兴临时事件表\",\"DataParam\":{\"caseInfo\":{\"UserID\":" + Guard + "},\"flowNodeMeta\":{\"Values\":[" +
+                "{\"FieldName\":\"类型\",\"FieldValue\":\"VL井盖缺失\"},{\"FieldName\":\"地址\",\"FieldValue\":\"" + address + "\"},{\"FieldName\":\"事件描述\",\"FieldValue\":\"井盖丢失\"},{\"FieldName\":\"坐标位置\",\"FieldValue\":\"50,60\"}]}}}"));
+            try
+            {
+                JObject done = report("VL路6号");
+                Assert.That((string)done["errMsg"], Is.Empty, done.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 绍兴临时事件表 WHERE 地址 = N'VL路6号'"), Is.EqualTo("已处理"));
+                Assert.That(PatrolEvent(Id("SELECT MAX(EVENT_ID) FROM EVENTINFO WHERE EVENTADDR = N'VL路6号'")), Is.EqualTo("巡检上报|9100|井盖丢失|VL路6号|50,60|护管甲|" + Guard));
+
+                EvleVelCarTests.WithDictionary("通用配置", () => Assert.That((string)report("VL路7号")["errMsg"], Is.Empty), "临时事件同步到老表", "0");
+                Assert.That(WorkflowData.Scalar("SELECT 事件状态 FROM 绍兴临时事件表 WHERE 地址 = N'VL路7号'"), Is.EqualTo("已处理"));
+                Assert.That(Id("SELECT COUNT(*) FROM EVENTINFO WHERE EVENTADDR = N'VL路7号'"), Is.EqualTo(0), "not synced to the patrol events");
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'VL临时事件'; DELETE FROM EVENTTYPE WHERE EVENT_TYPEID = 9100");
             }
         }
     }

@@ -283,7 +283,7 @@ namespace Plug.Mobile
             string dbType = ConfigurationManager.AppSettings["DataServerType"];
             if (dbType == "SQLSERVER")
             {
-                string sql = "INSERT INTO EVENTINFO VALUES('" + SqlText(source) + "','" + SqlText(sid) + "','" + SqlText(time) + "',''," +
+                string sql = "INSERT INTO EVENTINFO (EVENT_SOURCE,EVENT_SID,REPORT_Time,HANDLEVEL,EVENT_TYPEID,EVENTDESC,EVENTADDR,TEL,REPORTERID,REPORTER,CASENO,PATROLPOSITION) VALUES('" + SqlText(source) + "','" + SqlText(sid) + "','" + SqlText(time) + "',''," +
                              typeID + ",'" + SqlText(eventDetail.eventcontent) + "','" + SqlText(eventDetail.roadname) + "',''," +
                              userID + ",'" + SqlText(userName) + "','" + SqlText(caseNo) + "','" + SqlText(eventDetail.position) + "')SELECT @@IDENTITY";
                 DataSet ds = dbOper.GetQueryResult(sql);

@@ -29,19 +29,3 @@ namespace CitySvr_Biz_VELRONIA
         public ResultData<string> CheckByTrace(string day) => throw new WebFaultException(HttpStatusCode.NotImplemented);
     }
 }
-
-namespace Peldavia_MapGISCitySvr_Mobile
-{
-    /// <summary>
-    /// The old mobile service's event report (_ReportEvent), which 100 calls to report its audits,
-    /// hidden dangers and leaks and no part holds: no file names the tables it writes, so it answers
-    /// 501 (README.md, 100's row).
-    /// </summary>
-    public class MobileREST
-    {
-        public string _ReportEvent(int userID, int eventID, string typeID, EventDetail detail, string remark, string reportTime, string source)
-        {
-            throw new WebFaultException(HttpStatusCode.NotImplemented);
-        }
-    }
-}
