@@ -28,7 +28,6 @@ namespace CityInterface.Tests
             [FlowName + "_维修"] = Form("CIV_GD_WX_CASELIST", "维修", "事件描述", "坐标"),
             ["工单总表_" + FlowName] = Form("CIV_GD_WX_CASELIST", "工单", "事件描述", "发生地址"),
             [Source] = Form("CIV_GD_PATROLEVENT", "事件", "DESCRIPTION"),
-            ["热线上报_详情_移动"] = Form("CIV_GD_WX_CASELIST", "热线", "反映人", "发生地址"),
             [Source + "_" + FlowName] = "{\"EventSource\":\"CIV_GD_PATROLEVENT\",\"CaseList\":\"CIV_GD_WX_CASELIST\",\"Entities\":[{\"From\":\"DESCRIPTION\",\"To\":\"事件描述\"},{\"From\":\"ADDRESS\",\"To\":\"发生地址\"}]}",
         };
 
