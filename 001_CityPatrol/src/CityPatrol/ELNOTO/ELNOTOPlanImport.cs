@@ -113,7 +113,7 @@ namespace CityPatrol.ELNOTO
                 System.IO.Directory.CreateDirectory(savePath);
             string detailFile="" + System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + ".log";
             string path = savePath + detailFile;
-            System.IO.File.WriteAllText(path, string.Format(detailmsgs.ToString(), string.Format(rstMsg, Environment.NewLine) + Environment.NewLine, Environment.NewLine));
+            System.IO.File.WriteAllText(path, detailmsgs.ToString().Replace("{1}", Environment.NewLine).Replace("{0}", string.Format(rstMsg, Environment.NewLine) + Environment.NewLine));
 
             jsonRst.Add("msg", string.Format(rstMsg, "\\n") + "(详情参见服务器日志文件：" + detailFile + ")");
             jsonRst.Write(writer);
