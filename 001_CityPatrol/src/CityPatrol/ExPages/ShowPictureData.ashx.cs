@@ -187,7 +187,7 @@ namespace CityPatrol.ExPages
 
             GetAllEvents.Write(writer);
 
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         public bool IsReusable
