@@ -113,7 +113,7 @@ namespace CityPatrol.OldPatrol
                 }
             }
             contents.Write(jsonWriter);
-            context.Response.Write(Regex.Unescape(jsonWriter.ToString()));
+            context.Response.Write(jsonWriter.ToString());
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace CityPatrol.OldPatrol
             result.Add("rows", contents);
 
             result.Write(jsonWriter);
-            context.Response.Write(Regex.Unescape(jsonWriter.ToString()));
+            context.Response.Write(jsonWriter.ToString());
         }
 
         /// <summary>
@@ -349,7 +349,7 @@ namespace CityPatrol.OldPatrol
             result.Add("rows", contents);
 
             result.Write(jsonWriter);
-            context.Response.Write(Regex.Unescape(jsonWriter.ToString()));
+            context.Response.Write(jsonWriter.ToString());
         }
 
 
