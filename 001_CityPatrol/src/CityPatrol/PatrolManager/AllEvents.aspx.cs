@@ -51,6 +51,11 @@ namespace CityPatrol.PatrolManager
                 // fstr is a comma-separated list of the saved names. It can be empty when no file
                 // was accepted.
                 fstr = fstr.TrimEnd(',');
+                if (fstr == "")
+                {
+                    iptFilePath.Value = "";
+                    return;
+                }
 
                 PatrolManagerDb patrolMagr = new PatrolManagerDb();
 
