@@ -298,7 +298,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace CityPatrol.PatrolManager
                 json.Add("msg", "创建案件失败");
                 //写结果
                 json.Write(writer);
-                context.Response.Write(Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
                 return;
             }
             WorkFlowDb work = new WorkFlowDb();
@@ -352,7 +352,7 @@ namespace CityPatrol.PatrolManager
                     json.Add("msg", "没有查询到此案卷");
                     //写结果
                     json.Write(writer);
-                    context.Response.Write(Regex.Unescape(writer.ToString()));
+                    context.Response.Write(writer.ToString());
                     return;
                 }
             }
@@ -399,7 +399,7 @@ namespace CityPatrol.PatrolManager
 
             //写结果
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
         /// <summary>
         /// 取得案件流转
@@ -433,7 +433,7 @@ namespace CityPatrol.PatrolManager
             }
             
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         //先设置为1 表示显示所有 显示所有时不用递归
@@ -569,7 +569,7 @@ namespace CityPatrol.PatrolManager
             }
             //写结果
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 取得已办案件的描述信息
@@ -660,7 +660,7 @@ namespace CityPatrol.PatrolManager
             }
                         
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 已办案件取回
@@ -795,7 +795,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -882,7 +882,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nOverNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }        
 
         /// <summary>
@@ -1015,7 +1015,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 获取事件来源
@@ -1035,7 +1035,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             jarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 查询事件信息
@@ -1160,7 +1160,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             jarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         //取得事件类型
@@ -1182,7 +1182,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
         
         /// <summary>
@@ -1225,7 +1225,7 @@ namespace CityPatrol.PatrolManager
             }
             json.Add("Say", jsonSay);
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -1270,7 +1270,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -1306,7 +1306,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 根据案件流逝化的取得流程图的节点信息
@@ -1384,7 +1384,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         // 通过sql查询语句查询数据库
@@ -1419,7 +1419,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         private void GetEventURL(HttpContext context) 
@@ -1456,7 +1456,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         //取得短信页面地址
@@ -1486,7 +1486,7 @@ namespace CityPatrol.PatrolManager
                 json.Add("total", 0);
                 json.Add("rows", array);
                 json.Write(writer);
-                context.Response.Write(Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
                 return;
             }
             WorkFlowDb work = new WorkFlowDb();
@@ -1509,6 +1509,10 @@ namespace CityPatrol.PatrolManager
                 if (isadmin == "true" && work.IsAdmin(userid))
                 {
                     isadmin = "true";
+                }
+                else
+                {
+                    isadmin = "false";
                 }
             }
             System.Data.DataTable dt = work.GetShortMessageByC(stime, etime, sid, rid, isget, isadmin == "true", userid, nPageSize, nPageNum, ref nTotalNum);
@@ -1584,7 +1588,7 @@ namespace CityPatrol.PatrolManager
                 json.Add("total", 0);
                 json.Add("rows", array);
                 json.Write(writer);
-                context.Response.Write(Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
                 return;
             }
             WorkFlowDb work = new WorkFlowDb();
@@ -1607,6 +1611,10 @@ namespace CityPatrol.PatrolManager
                 if (isadmin == "true" && work.IsAdmin(userid))
                 {
                     isadmin = "true";
+                }
+                else
+                {
+                    isadmin = "false";
                 }
             }
             System.Data.DataTable dt = work.GetShortMessageByC2(stime, etime, sid, rid, isget, isadmin == "true", userid, nPageSize, nPageNum, ref nTotalNum);
@@ -1655,6 +1663,10 @@ namespace CityPatrol.PatrolManager
             {
                 ischeckadmin = "true";
             }
+            else
+            {
+                ischeckadmin = "false";
+            }
             int flag = work.SetMsgRead(msgid, ischeckadmin == "true", userid, rid);
             context.Response.Write(flag);
         }
@@ -1690,7 +1702,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         private void AddChildDept(JsonObject parent, JsonObject node, string CurUserDeptCode="", int ShowAllDept = 1) 
@@ -1698,7 +1710,7 @@ namespace CityPatrol.PatrolManager
             var pcode = parent["code"].ToString();
             var code = node["code"].ToString();
             //如果编码前缀相同且层级多一级，或为顶级机构，则放在当前树节点上
-            if ((code.Split('-').Length - 1 == pcode.Split('-').Length && code.IndexOf(pcode) == 0) || code.Split('-').Length == 1)
+            if ((code.Split('-').Length - 1 == pcode.Split('-').Length && code.StartsWith(pcode + "-", StringComparison.Ordinal)) || code.Split('-').Length == 1)
             {
                 //判定该节点是否是当前登录人可见的机构节点。
                 if (ShowAllDept != 1 && CurUserDeptCode!="")
@@ -1808,7 +1820,7 @@ namespace CityPatrol.PatrolManager
             }
             JsonWriter writer = new JsonWriter();
             root.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         private void IsAdmin(HttpContext context) 
@@ -1835,6 +1847,10 @@ namespace CityPatrol.PatrolManager
                 if (strResult == "true" && work.IsAdmin(userID))
                 {
                     strResult = "true";
+                }
+                else
+                {
+                    strResult = "false";
                 }
                 context.Response.Write(strResult);
             }
@@ -1889,7 +1905,7 @@ namespace CityPatrol.PatrolManager
                 }
                     
                 array.Write(writer);
-                context.Response.Write(Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
             }
             catch (Exception e)
             {
@@ -1958,7 +1974,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));        
+            context.Response.Write(writer.ToString());        
         }
 
         //根据案件编号获返回流程图XML
@@ -2041,7 +2057,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         //获取在办案件列表2
@@ -2112,7 +2128,7 @@ namespace CityPatrol.PatrolManager
             JsonTotalAndRow.Add("total", nTotalNum);
             JsonTotalAndRow.Add("rows", array);
             JsonTotalAndRow.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
 
         }
 
@@ -2178,7 +2194,7 @@ namespace CityPatrol.PatrolManager
             json.Add("Say", jsonSay);
             json.Add("GetMe", jarray);
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         private void GetTipByConfig(HttpContext context)
@@ -2212,7 +2228,7 @@ namespace CityPatrol.PatrolManager
             json.Add("Say", jsonSay);
             json.Add("GetMe", array);
             json.Write(writer);
-            context.Response.Write(Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
         //获取日志
         private void GetLogMessage(HttpContext context)
