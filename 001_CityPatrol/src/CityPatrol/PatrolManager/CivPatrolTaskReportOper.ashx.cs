@@ -126,7 +126,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace CityPatrol.PatrolManager
                 array.Add(jsonobj);
             }
             array.Write(writer);
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
 
 
         }
@@ -237,7 +237,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             array.Write(writer);
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace CityPatrol.PatrolManager
                 }
 
                 string strjson = "";
-                strjson = "var theight = $(document.body).height();$('#" + strTable + "').datagrid({title: '反馈明细', width: '100%', height: theight, striped: true, collapsible: false, fitColumns: false, rownumbers: true, singleSelect: true,url: 'CivPatrolTaskReport.ashx?method=GetFeedBackList&plantypeid=" + strplantypeid + "&starttime=" + strStartTime + "&endtime=" + strEndTime + "&userid=" + strUserId + "&sql='+escape('" + strSQL + "')+'&date=' + new Date(),toolbar: '#tb',frozenColumns: [[]],columns: [[";
+                strjson = "var theight = $(document.body).height();$('#" + HttpUtility.JavaScriptStringEncode(strTable) + "').datagrid({title: '反馈明细', width: '100%', height: theight, striped: true, collapsible: false, fitColumns: false, rownumbers: true, singleSelect: true,url: 'CivPatrolTaskReport.ashx?method=GetFeedBackList&plantypeid=" + HttpUtility.JavaScriptStringEncode(strplantypeid) + "&starttime=" + HttpUtility.JavaScriptStringEncode(strStartTime) + "&endtime=" + HttpUtility.JavaScriptStringEncode(strEndTime) + "&userid=" + HttpUtility.JavaScriptStringEncode(strUserId) + "&sql='+escape('" + HttpUtility.JavaScriptStringEncode(strSQL) + "')+'&date=' + new Date(),toolbar: '#tb',frozenColumns: [[]],columns: [[";
 
 
                 for (int i = 0; i < pDataTable.Columns.Count; i++)
@@ -357,7 +357,7 @@ namespace CityPatrol.PatrolManager
 
                 jsonStruct.Write(writer);
 
-                context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
             }
             catch (Exception e)
             {
@@ -366,7 +366,7 @@ namespace CityPatrol.PatrolManager
                 jsonStruct.Add("msg", strMessage);
                 jsonStruct.Write(writer);
 
-                context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
                 return;
             }
 
@@ -427,7 +427,7 @@ namespace CityPatrol.PatrolManager
             jsonToatlobj.Add("rows", array);
             jsonToatlobj.Write(writer);
 
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
 
 
         }
@@ -479,7 +479,7 @@ namespace CityPatrol.PatrolManager
             jsonToatlobj.Add("rows", array);
             jsonToatlobj.Write(writer);
 
-            context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+            context.Response.Write(writer.ToString());
         }
 
         /// <summary>
@@ -574,7 +574,7 @@ namespace CityPatrol.PatrolManager
                     jsonToatlobj.Add("msg",tempfile);
                     jsonToatlobj.Write(writer);
 
-                    context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+                    context.Response.Write(writer.ToString());
                 }
                 else
                 {
@@ -588,7 +588,7 @@ namespace CityPatrol.PatrolManager
                 jsonToatlobj.Add("msg", strMessage);
                 jsonToatlobj.Write(writer);
 
-                context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+                context.Response.Write(writer.ToString());
 
                 return;
             }
@@ -702,6 +702,7 @@ namespace CityPatrol.PatrolManager
                 }
                 catch (Exception)
                 {
+                    throw;
                     
                 	
                 }
@@ -723,7 +724,7 @@ namespace CityPatrol.PatrolManager
                     jsonToatlobj.Add("msg", tempfile);
                     jsonToatlobj.Write(writer);
 
-                    context.Response.Write(System.Text.RegularExpressions.Regex.Unescape(writer.ToString()));
+                    context.Response.Write(writer.ToString());
                 }
                 else
                 {
@@ -732,8 +733,14 @@ namespace CityPatrol.PatrolManager
 
                 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                jsonToatlobj.Add("success", false);
+                string strMessage = "报表导出失败,失败原因 : " + e.Message;
+                jsonToatlobj.Add("msg", strMessage);
+                jsonToatlobj.Write(writer);
+
+                context.Response.Write(writer.ToString());
             	
             }
         }
