@@ -149,7 +149,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取巡检员列表 包含未被删除病不存在人员的巡检员
@@ -184,7 +184,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void FrozenPatrolman(HttpContext context)
         {
@@ -210,7 +210,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void ActivePatrolman(HttpContext context)
         {
@@ -236,7 +236,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void DeletePatrolman(HttpContext context)
         {
@@ -262,7 +262,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void FrozenUser(HttpContext context)
         {
@@ -288,7 +288,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void RelatePhone(HttpContext context)
         {
@@ -340,7 +340,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         protected void UpdatePatrolmanState(HttpContext context)
         {
@@ -375,7 +375,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取指定机构的人员
@@ -399,7 +399,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取指定机构和下属机构的人员
@@ -423,7 +423,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取新案件列表
@@ -475,7 +475,7 @@ namespace CityPatrol.PatrolManager
             JO.Add("total", nTotalNum);
             JO.Add("rows", ja);
             JO.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取巡检状态列表 从配置文件中读取
@@ -560,7 +560,7 @@ namespace CityPatrol.PatrolManager
             joRoot.Add("Say", joSay);
             joRoot.Add("GetMe", jaMe);
             joRoot.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 获取巡视状态列表
@@ -645,7 +645,7 @@ namespace CityPatrol.PatrolManager
             joRoot.Add("Say", joSay);
             joRoot.Add("GetMe", jaMe);
             joRoot.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         /// <summary>
         /// 更新巡检员所属类别
@@ -679,8 +679,6 @@ namespace CityPatrol.PatrolManager
 
                 PatrolUserManager objPatrolUserManager = new PatrolUserManager();
                 objPatrolUserManager.UpdatePatrolUser(iUserID, iPhoneID, iUserType, out strErrCode, out strErrMsg);
-                strErrCode = "0000";
-                strErrMsg = string.Empty;
             }
             catch (Exception ex)
             {
@@ -696,7 +694,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
 
         }
         /// <summary>
@@ -731,7 +729,6 @@ namespace CityPatrol.PatrolManager
 
                 PatrolUserManager objPatrolUserManager = new PatrolUserManager();
                 objPatrolUserManager.DeletePatrolUser(strUserID, strPhoneID, iUserType, out strErrCode, out strErrMsg);
-                strErrCode = "0000";
             }
             catch (Exception ex)
             {
@@ -747,7 +744,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
 
         }
         /// <summary>
@@ -782,8 +779,6 @@ namespace CityPatrol.PatrolManager
 
                 PatrolUserManager objPatrolUserManager = new PatrolUserManager();
                 objPatrolUserManager.FrozenPatrolUser(strUserID, strPhoneID, out strErrCode, out strErrMsg);
-                strErrCode = "0000";
-                strErrMsg = string.Empty;
             }
             catch (Exception ex)
             {
@@ -799,7 +794,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
 
         }
         /// <summary>
@@ -834,8 +829,6 @@ namespace CityPatrol.PatrolManager
 
                 PatrolUserManager objPatrolUserManager = new PatrolUserManager();
                 objPatrolUserManager.ActivePatrolUser(strUserID, strPhoneID, out strErrCode, out strErrMsg);
-                strErrCode = "0000";
-                strErrMsg = string.Empty;
             }
             catch (Exception ex)
             {
@@ -851,7 +844,7 @@ namespace CityPatrol.PatrolManager
 
             jo.Add("Say", ja);
             jo.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
 
         }
 
@@ -878,7 +871,7 @@ namespace CityPatrol.PatrolManager
                 }
             }
             ja.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
     }
 }
