@@ -71,7 +71,7 @@ namespace CityPatrol.PatrolManager
 			}
 			arr.Write(writer);
 
-			context.Response.Write(Regex.Unescape(writer.ToString()));
+			context.Response.Write(writer.ToString());
 		}
 
 		private void InsertEventtype(HttpContext context)
@@ -159,7 +159,7 @@ namespace CityPatrol.PatrolManager
 			}
 			arr.Write(writer);
 
-			context.Response.Write(Regex.Unescape(writer.ToString()));
+			context.Response.Write(writer.ToString());
 		}
 
 		private void GetEventSource(HttpContext context)
@@ -181,7 +181,7 @@ namespace CityPatrol.PatrolManager
 			}
 			arr.Write(writer);
 
-			context.Response.Write(Regex.Unescape(writer.ToString()));
+			context.Response.Write(writer.ToString());
 		}
 
 		public bool IsReusable
