@@ -57,7 +57,7 @@ namespace CityPatrol.PatrolPlan
             {
                 string updir = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + "ImportPlanForELNOTO\\" + Guid.NewGuid() + "\\";
                 if (!Directory.Exists(updir)) Directory.CreateDirectory(updir);
-                string serverpath = updir + file.FileName;
+                string serverpath = updir + Path.GetFileName(file.FileName);
                 file.SaveAs(serverpath);
                 if (File.Exists(serverpath))
                 {
@@ -285,7 +285,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void GetPatrolPlanByUsers(HttpContext context)
@@ -383,7 +383,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void GetPatrolPlanByFilter(HttpContext context)
@@ -436,7 +436,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("StatusCode", statuscode);
             jobj.Add("ErrMsg", errmsg);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -492,7 +492,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("StatusCode", statuscode);
             jobj.Add("ErrMsg", errmsg);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void DeletePlanById(HttpContext context)
@@ -545,7 +545,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("StatusCode", statuscode);
             jobj.Add("Message", errmsg);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -782,7 +782,7 @@ namespace CityPatrol.PatrolPlan
             returnvalue.Add("success", true);
             returnvalue.Add("tree", tree);
             returnvalue.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -875,7 +875,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -960,7 +960,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
         public void GetPtype(HttpContext context)
         {
@@ -980,7 +980,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1008,7 +1008,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1040,7 +1040,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1106,7 +1106,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         public void GetPlanDoneByC(HttpContext context)
@@ -1168,7 +1168,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         public void PlanDoneDrowBack(HttpContext context)
@@ -1206,7 +1206,7 @@ namespace CityPatrol.PatrolPlan
                 rarray.Add(robj);
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         public void GetPlanUndone(HttpContext context)
@@ -1239,7 +1239,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         public void DelPlanUndone(HttpContext context)
@@ -1278,7 +1278,7 @@ namespace CityPatrol.PatrolPlan
                 jobj.Add("msg", backStr);
             }
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void GetPlanTodone(HttpContext context)
@@ -1310,7 +1310,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1338,7 +1338,7 @@ namespace CityPatrol.PatrolPlan
             }
 
             jobj.Write(jwriter);
-            context.Response.Write(Regex.Unescape(jwriter + ""));
+            context.Response.Write(jwriter + "");
         }
         /// <summary>
         /// 获取反馈处置方式
@@ -1361,7 +1361,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             jarray.Write(jwriter);
-            context.Response.Write(Regex.Unescape(jwriter + ""));
+            context.Response.Write(jwriter + "");
         }
         /// <summary>
         /// 按条件查询
@@ -1446,7 +1446,7 @@ namespace CityPatrol.PatrolPlan
             jobj.Add("total", totalnum);
             jobj.Add("rows", rarray);
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
         /// <summary>
         /// 获取巡检计划周期
@@ -1469,7 +1469,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
         /// <summary>
         /// 获取计划类型
@@ -1492,7 +1492,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
         /// <summary>
         /// 获取计划区域
@@ -1515,7 +1515,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1542,7 +1542,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }  
 
         /// <summary>
@@ -1569,7 +1569,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1599,7 +1599,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
         /// <summary>
         /// 按反馈类型获取反馈项目
@@ -1643,7 +1643,7 @@ namespace CityPatrol.PatrolPlan
                 }
             }
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1673,7 +1673,7 @@ namespace CityPatrol.PatrolPlan
                 jobj.Add("Msg", strerr);
             }
             jobj.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void GetDept(HttpContext context)
@@ -1734,7 +1734,7 @@ namespace CityPatrol.PatrolPlan
             }
             robj.Add("deptid", deptIds);
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private void GetPatrolmanByDept(HttpContext context)
@@ -1768,7 +1768,7 @@ namespace CityPatrol.PatrolPlan
             }
             robj.Add("id", patroler);
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         /// <summary>
@@ -1806,7 +1806,7 @@ namespace CityPatrol.PatrolPlan
             }
             robj.Add("id", sids);
             rarray.Write(writer);
-            context.Response.Write(Regex.Unescape(writer + ""));
+            context.Response.Write(writer + "");
         }
 
         private static int SubstringCount(string str, string substring)
