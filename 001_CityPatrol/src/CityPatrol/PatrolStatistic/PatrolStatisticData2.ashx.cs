@@ -1381,7 +1381,7 @@ namespace CityPatrol.PatrolStatistic
         {
             string parentCode = parent["code"].ToString();
             string nodeCode = node["code"].ToString();
-            if ((nodeCode.Split('-').Length == parentCode.Split('-').Length + 1 && nodeCode.IndexOf(parentCode) == 0) || nodeCode.Split('-').Length == 1)//如果是子节点
+            if ((nodeCode.Split('-').Length == parentCode.Split('-').Length + 1 && nodeCode.StartsWith(parentCode + "-", StringComparison.Ordinal)) || nodeCode.Split('-').Length == 1)//如果是子节点
             {
                 (parent["children"] as JsonArray).Add(node);
             }
