@@ -127,7 +127,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         //删除假日
@@ -190,7 +190,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         //修改假日
@@ -271,7 +271,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 查询节假日
@@ -338,7 +338,7 @@ namespace CityPatrol.UserManager
             result.Add("Say", msg);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
 
@@ -377,7 +377,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 删除用户状态
@@ -440,7 +440,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 查询用户状态
@@ -475,7 +475,7 @@ namespace CityPatrol.UserManager
             result.Add("Say", msg);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 人员批量请假
@@ -572,7 +572,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 添加请假记录
@@ -699,7 +699,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 删除用户请假记录
@@ -782,7 +782,7 @@ namespace CityPatrol.UserManager
             result.Add("GetMe", iret);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
         // 查询用户请假记录
         private void GetUserLeaveRecord(HttpContext context)
@@ -858,7 +858,7 @@ namespace CityPatrol.UserManager
             result.Add("rows", ja);
             //使用JSON方式输出
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
         }
 
         // 修改登录密码
@@ -910,7 +910,7 @@ namespace CityPatrol.UserManager
             msg.Add("Message", strResult);
             result.Add("Say", msg);
             result.Write(jw);
-            context.Response.Write(Regex.Unescape(jw.ToString()));
+            context.Response.Write(jw.ToString());
 
         }
 
