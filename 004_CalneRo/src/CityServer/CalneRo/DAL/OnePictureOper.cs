@@ -340,6 +340,11 @@ namespace CityServer.CalneRo.DAL
                     var quryUrl = "http://" + obj.ToString() + url;
                     GetServiceData(quryUrl, ref result);
                 }
+                else
+                {
+                    result.success = false;
+                    result.message = "未找到该公司";
+                }
             }
             catch (Exception ex)
             {
@@ -347,7 +352,6 @@ namespace CityServer.CalneRo.DAL
                 result.message = ex.Message;
                 return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
             }
-            result.success = true;
             return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(result), "application/json; charset=utf-8");
         }
     }
