@@ -113,6 +113,7 @@ namespace CityServer.ZenreNo.DAL
                     DateTime.TryParse(dateFrom, out start);
                     DateTime end = DateTime.Now;
                     DateTime.TryParse(dateTo, out end);
+                    end = end.AddDays(1);
                     _sql2 = _sql2 + string.Format(" and t1.上报时间 >= '{0}' and t1.上报时间 < '{1}' ", start.ToString(), end.ToString());
                     _sql = _sql + string.Format(" and t1.上报时间 >= '{0}' and t1.上报时间 < '{1}' ", start.ToString(), end.ToString());
                 }
@@ -247,7 +248,7 @@ namespace CityServer.ZenreNo.DAL
                 item.MobileDoingPage = DBTool.ToString(row["手持办理页面"]);
                 item.CloseEvent = DBTool.ToInt(row["关闭事件"]);
                 item.OperType = DBTool.ToString(row["操作类型"]);
-                List<string> overTimeInfo = EventMethod.OverTimeQuery(item.EventCode, item.ActiveName);
+                List<string> overTimeInfo = EventMethod.OverTimeQuery(item.CaseNo, item.ActiveName);
                 item.IsOverTime = overTimeInfo[0];
                 item.OverTimeInfo = overTimeInfo[1];
                 item.delayInfo = timeLimitList.Where(d => d.caseNo == item.CaseNo).ToList();
@@ -1117,6 +1118,7 @@ namespace CityServer.ZenreNo.DAL
                 DateTime.TryParse(dateFrom, out start);
                 DateTime end = DateTime.Now;
                 DateTime.TryParse(dateTo, out end);
+                end = end.AddDays(1);
                 sql = sql + string.Format(" and 录入时间 >= '{0}' and 录入时间 < '{1}' ", start.ToString(), end.ToString());
             }
             if (!string.IsNullOrWhiteSpace(ID))
@@ -1737,7 +1739,7 @@ select 供水方式 from [dbo].[北海_无负压项目审批事件工单表]
                     {
                         foreach (string p in aa)
                         {
-                            string p1 = p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", "");
+                            string p1 = QuoteName(p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", ""));
                             pa = pa + "a" + paV + "." + p1 + ",";
                             columnsa = columnsa + string.Format(@"(select COUNT(t.二供设备厂家) {4} from (select 二供设备厂家 from [dbo].[北海_二次供水项目审批事件工单表] where 二供设备厂家 = '{2}' and (是否删除 is null or 是否删除 <> 1) and 上报时间 between '{0}' and '{1}' 
  union all  
@@ -1756,7 +1758,7 @@ select 供水方式 from [dbo].[北海_无负压项目审批事件工单表]
                         paV = 0;
                         foreach (string p in aa)
                         {
-                            string p1 = p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", "");
+                            string p1 = QuoteName(p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", ""));
                             columnsb = columnsb + string.Format(@"(select COUNT(t.二供设备厂家) {4} from (select 二供设备厂家 from [dbo].[北海_二次供水项目审批事件工单表] where 二供设备厂家 = '{2}' and (是否删除 is null or 是否删除 <> 1) and 上报时间 between '{0}' and '{1}' 
  union all  
  select 二供设备厂家 from [dbo].[北海_无负压项目审批事件工单表] 
@@ -1776,7 +1778,7 @@ select 供水方式 from [dbo].[北海_无负压项目审批事件工单表]
                 int paV = 0;
                 foreach (string p in aa)
                 {
-                    string p1 = p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", "");
+                    string p1 = QuoteName(p.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", ""));
                     pa = pa + "a" + paV + "." + p1 + ",";
                     columnsa = columnsa + string.Format(@"(select COUNT(t.二供设备厂家) {4} from (select 二供设备厂家 from [dbo].[北海_二次供水项目审批事件工单表] where 二供设备厂家 = '{2}' and (是否删除 is null or 是否删除 <> 1) and 上报时间 between '{0}' and '{1}'
 union all select 二供设备厂家 from [dbo].[北海_无负压项目审批事件工单表]  where 二供设备厂家 = '{2}' and (是否删除 is null or 是否删除 <> 1) and 上报时间 between '{0}' and '{1}') t
@@ -1807,7 +1809,7 @@ union all select 二供设备厂家 from [dbo].[北海_无负压项目审批事�
                 foreach (string p2 in aa)
                 {
                     string p1 = p2.Replace("(", "").Replace(")", "").Replace("（", "").Replace("）", "").Replace("·", "");
-                    p = p + DBTool.ToInt(dr[p1]);
+                    p = p + (p == "" ? "" : ",") + DBTool.ToInt(dr[p1]);
                 }
                 resultBox.Add(p);
             }
@@ -2101,6 +2103,11 @@ union all select 二供设备厂家 from [dbo].[北海_无负压项目审批事�
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string QuoteName(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
         }
 
     }
