@@ -139,15 +139,20 @@ namespace CityServer.ZenreNo.Notification
                             update set t.所属系统=s.所属系统,t.菜单ID=s.菜单ID,t.父菜单名称=s.父菜单名称,t.菜单名称=s.菜单名称,t.用户ID=s.用户ID,t.用户名称=s.用户名称,t.当前数量=s.当前数量,t.消息描述=s.消息描述
                         when not matched then
                             insert (所属系统,菜单ID,父菜单名称,菜单名称,用户ID,用户名称,当前数量,消息描述) values (s.所属系统,s.菜单ID,s.父菜单名称,s.菜单名称,s.用户ID,s.用户名称,s.当前数量,s.消息描述);",
-                            moduleType, menuID, pMenuName, menuName, dr["承办人ID"], userName, dr["num"].ToString(), desc);
+                            SqlText(moduleType), menuID, SqlText(pMenuName), SqlText(menuName), dr["承办人ID"], SqlText(userName), dr["num"].ToString(), SqlText(desc));
             }
-            delSql = string.Format("update 工单用户工单数量缓存表 set 当前数量 = 0 where 所属系统 = '{0}' and 父菜单名称 = '{1}' and 菜单名称 = '{2}'", moduleType, pMenuName, menuName);
+            delSql = string.Format("update 工单用户工单数量缓存表 set 当前数量 = 0 where 所属系统 = '{0}' and 父菜单名称 = '{1}' and 菜单名称 = '{2}'", SqlText(moduleType), SqlText(pMenuName), SqlText(menuName));
             DatabaseHelper.Instance.ExecuteNonQuery(delSql);//数量清零
 
             //写入新数据
             if (DatabaseHelper.Instance.ExecuteNonQuery(sql) < 1) return false;
 
             return true;
+        }
+
+        private static string SqlText(string s)
+        {
+            return s == null ? null : s.Replace("'", "''");
         }
 
         #endregion
