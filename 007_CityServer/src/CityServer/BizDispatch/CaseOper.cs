@@ -4,6 +4,7 @@ using System.Data;
 using System.Collections.Generic;
 using System.Linq;
 using CityServer.Lawer;
+using System.Text.RegularExpressions;
 
 namespace CityServer.BizDispatch
 {
@@ -26,11 +27,23 @@ namespace CityServer.BizDispatch
                 errMsg = "表名和返回字段名不能为空";
                 return null;
             }
+            if (!IsSafeIdentifier(tableName))
+            {
+                statusCode = "Ex1001";
+                errMsg = "表名不合法";
+                return null;
+            }
             string selectSql = $@"select * from {tableName} 
                                 where (是否删除 = 0 or 是否删除 is null)";
             if (!string.IsNullOrEmpty(fields) && !string.IsNullOrEmpty(fieldValue))
             {
                 string safeValue = fieldValue.Replace("'", "''");
+                if (!fields.Split(',').All(IsSafeIdentifier))
+                {
+                    statusCode = "Ex1001";
+                    errMsg = "查询字段名不合法";
+                    return null;
+                }
                 if (fields.Contains(','))
                 {
                     selectSql += "and ( ";
@@ -64,6 +77,12 @@ namespace CityServer.BizDispatch
             if (!string.IsNullOrEmpty(area))
             {
                 xyField = string.IsNullOrEmpty(xyField) ? "坐标位置" : xyField;
+                if (!IsSafeIdentifier(xyField))
+                {
+                    statusCode = "Ex1001";
+                    errMsg = "坐标字段名不合法";
+                    return null;
+                }
                 selectSql = selectSql + " and " + xyField + " is not null and " + xyField + " <> ''";
                 string[] areaArray = area.Split(',');
                 double minLongitude = Convert.ToDouble(areaArray[0]);
@@ -116,6 +135,10 @@ namespace CityServer.BizDispatch
 
             #endregion
             return taskInfoList;
+        }
+        private static bool IsSafeIdentifier(string name)
+        {
+            return !string.IsNullOrEmpty(name) && Regex.IsMatch(name, @"^[\w.]+$");
         }
         public string RSADecrypt(string text)
         {
