@@ -28,7 +28,7 @@ namespace CityServer.BizDispatch
                 errMsg = "表名和返回字段名不能为空";
                 return null;
             }
-            string selectSql = $@"select * from {tableName} 
+            string selectSql = $@"select * from {QuoteName(tableName)} 
                                 where (是否删除 = 0 or 是否删除 is null)";
             //是否获取无效的事件
             if ("1" != hasInvalid)
@@ -46,7 +46,7 @@ namespace CityServer.BizDispatch
                     selectSql = selectSql + "and ( ";
                     for (int i = 0; i < fields.Split(',').Length; i++)
                     {
-                        selectSql = selectSql + fields.Split(',')[i] + " like '%" + EscapeSql(fieldValue) + "%' ";
+                        selectSql = selectSql + QuoteName(fields.Split(',')[i]) + " like '%" + EscapeSql(fieldValue) + "%' ";
                         if (i < (fields.Split(',').Length - 1))
                         {
                             selectSql = selectSql + " or ";
@@ -56,7 +56,7 @@ namespace CityServer.BizDispatch
                 }
                 else
                 {
-                    selectSql = selectSql + " and " + fields + " like '%" + EscapeSql(fieldValue) + "%'";
+                    selectSql = selectSql + " and " + QuoteName(fields) + " like '%" + EscapeSql(fieldValue) + "%'";
                 }
             }
             if (!string.IsNullOrEmpty(customSql))
@@ -76,7 +76,7 @@ namespace CityServer.BizDispatch
             //判断是否进行区域过滤
             if (!string.IsNullOrEmpty(area))
             {
-                xyField = string.IsNullOrEmpty(xyField) ? "坐标位置" : xyField;
+                xyField = QuoteName(string.IsNullOrEmpty(xyField) ? "坐标位置" : xyField);
                 selectSql = selectSql + " and " + xyField + " is not null and " + xyField + " <> ''";
                 string[] areaArray = area.Split(',');
                 double minLongitude = Convert.ToDouble(areaArray[0]);
@@ -89,16 +89,6 @@ namespace CityServer.BizDispatch
                             and case isnumeric(substring({11}, charindex(',',{12}) + 1 ,len({13}) - charindex(',', {14}))) when 1 then cast( substring({15}, charindex(',',{16}) + 1 ,len({17}) - charindex(',', {18})) as decimal(20,9)) else 0 end >= {19}
                             and case isnumeric(substring({20}, charindex(',',{21}) + 1 ,len({22}) - charindex(',', {23}))) when 1 then cast( substring({24}, charindex(',',{25}) + 1 ,len({26}) - charindex(',', {27})) as decimal(20,9)) else 0 end <= {28}", selectSql, xyField, xyField, xyField, xyField, minLongitude, xyField, xyField, xyField, xyField, maxLongitude, xyField, xyField, xyField, xyField, xyField, xyField, xyField, xyField, minLatitude, xyField, xyField, xyField, xyField, xyField, xyField, xyField, xyField, maxLatitude);
 
-            }
-            int pageSizeInt = DBTool.ToInt(pageSize);
-            int pageIndexInt = DBTool.ToInt(pageIndex);
-            if (!string.IsNullOrEmpty(connString))
-            {
-                sum = DataBaseHelper.GetRecordCount(selectSql, connString, out errMsg);
-            }
-            else
-            {
-                sum = DataBaseHelper.GetRecordCount(selectSql, out errMsg);
             }
             if (!string.IsNullOrWhiteSpace(station))
             {
@@ -113,6 +103,16 @@ namespace CityServer.BizDispatch
                 }
                 stationSql += ")";
                 selectSql=selectSql+stationSql;
+            }
+            int pageSizeInt = DBTool.ToInt(pageSize);
+            int pageIndexInt = DBTool.ToInt(pageIndex);
+            if (!string.IsNullOrEmpty(connString))
+            {
+                sum = DataBaseHelper.GetRecordCount(selectSql, connString, out errMsg);
+            }
+            else
+            {
+                sum = DataBaseHelper.GetRecordCount(selectSql, out errMsg);
             }
             if (pageSizeInt > 0 && pageIndexInt > 0)
             {
@@ -175,7 +175,7 @@ namespace CityServer.BizDispatch
                 errMsg = "表名和返回字段名不能为空";
                 return null;
             }
-            string selectSql = $@"select * from {tableName} where 1=1 and (是否删除 = 0 or 是否删除 is null) and 事件状态 <> '无效'";
+            string selectSql = $@"select * from {QuoteName(tableName)} where 1=1 and (是否删除 = 0 or 是否删除 is null) and 事件状态 <> '无效'";
 
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
@@ -188,7 +188,7 @@ namespace CityServer.BizDispatch
                     selectSql = selectSql + "and ( ";
                     for (int i = 0; i < fields.Split(',').Length; i++)
                     {
-                        selectSql = selectSql + fields.Split(',')[i] + " like '%" + EscapeSql(fieldValue) + "%' ";
+                        selectSql = selectSql + QuoteName(fields.Split(',')[i]) + " like '%" + EscapeSql(fieldValue) + "%' ";
                         if (i < (fields.Split(',').Length - 1))
                         {
                             selectSql = selectSql + " or ";
@@ -198,7 +198,7 @@ namespace CityServer.BizDispatch
                 }
                 else
                 {
-                    selectSql = selectSql + " and " + fields + " like '%" + EscapeSql(fieldValue) + "%'";
+                    selectSql = selectSql + " and " + QuoteName(fields) + " like '%" + EscapeSql(fieldValue) + "%'";
                 }
             }
             if (!string.IsNullOrEmpty(customSql))
@@ -215,7 +215,7 @@ namespace CityServer.BizDispatch
             //判断是否进行区域过滤
             if (!string.IsNullOrEmpty(area))
             {
-                xyField = string.IsNullOrEmpty(xyField) ? "坐标位置" : xyField;
+                xyField = QuoteName(string.IsNullOrEmpty(xyField) ? "坐标位置" : xyField);
                 selectSql = selectSql + " and " + xyField + " is not null and " + xyField + " <> ''";
                 string[] areaArray = area.Split(',');
                 double minLongitude = Convert.ToDouble(areaArray[0]);
@@ -234,6 +234,10 @@ namespace CityServer.BizDispatch
             {
                 statusCode = "1001";
                 errMsg = errMsg + errMsg;
+                return taskInfoList;
+            }
+            if (string.IsNullOrEmpty(dateFrom) || string.IsNullOrEmpty(dateTo))
+            {
                 return taskInfoList;
             }
             DateTime date1 = DateTime.Parse(dateFrom);
@@ -401,6 +405,11 @@ namespace CityServer.BizDispatch
             }
             sql += " and (是否删除 is null or 是否删除 <> 1)";
             return sql;
+        }
+
+        private static string QuoteName(string name)
+        {
+            return string.Join(".", name.Split('.').Select(p => "[" + p.Trim().Replace("]", "]]") + "]"));
         }
 
         private static string EscapeSql(string value)
