@@ -193,7 +193,7 @@ string sameStation = "")
             string outInfo = null;
             string tabsql = @"select t3.* from 工单事件配置表 t3 where 1=1 ";
 
-            if (!string.IsNullOrWhiteSpace(businessType)) { tabsql += " and 业务类型='" + SafeSql(businessType) + "'"; }
+            if (!string.IsNullOrWhiteSpace(businessType)) { tabsql += string.Format(" and 业务类型 in ({0}) ", string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", SafeSql(a))))); }
             if (!string.IsNullOrWhiteSpace(eventName)) { tabsql += string.Format(" and 事件名称 in ({0}) ", string.Join(",", eventName.Split(',').Select(a => string.Format("'{0}'", SafeSql(a))))); }
 
             if (!string.IsNullOrWhiteSpace(sysType))
