@@ -37,6 +37,12 @@ namespace TaldaLor.BizDispatch
             return value == null ? null : value.Replace("'", "''");
         }
 
+        //用方括号括起SQL标识符
+        private static string SqlName(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
+        }
+
         //根据事件类型查询数据SQL
         private string getEventSql(string eventTypes, string fields = "", string startTime = "", string endTime = "")
         {
@@ -464,6 +470,7 @@ namespace TaldaLor.BizDispatch
             {
                 stationField = "处理站点";
             }
+            stationField = SqlName(stationField);
             if (!string.IsNullOrEmpty(stations))
             {
                 condition += " and CHARINDEX(replace(站点,'站点_',''), '" + SqlValue(stations) + "')>0 ";
@@ -605,6 +612,7 @@ namespace TaldaLor.BizDispatch
             {
                 condition += "  and log.上报时间<='" + SqlValue(endTime) + "'";
             }
+            logTable = SqlName(logTable);
             var fenceInfoSql = GetTraceFenceInfoSql("");
             //执行查询语句
             DataTable caseDatas = DataBaseHelper.ExecuteDataTable(@"SELECT
@@ -709,8 +717,8 @@ namespace TaldaLor.BizDispatch
      
             errMsg = "";
             DataTable statisticTable = DataBaseHelper.ExecuteDataTable(
-                "select " + statisticField + ",count(" + statisticField + ") as count from " + tableName + " where (是否删除=0 or 是否删除 is null) and 事件状态<>'无效' " + startEndTime + " " + evntType  + " " + where +
-                " group by " + statisticField, out errMsg);
+                "select " + SqlName(statisticField) + ",count(" + SqlName(statisticField) + ") as count from " + SqlName(tableName) + " where (是否删除=0 or 是否删除 is null) and 事件状态<>'无效' " + startEndTime + " " + evntType  + " " + where +
+                " group by " + SqlName(statisticField), out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
             {
                 result.say.errMsg = errMsg;
@@ -769,6 +777,7 @@ namespace TaldaLor.BizDispatch
             {
                 stationField = "处理站点";
             }
+            stationField = SqlName(stationField);
             if (!string.IsNullOrEmpty(startTime) && !string.IsNullOrEmpty(endTime))
             {
                 condition = " and 上报时间>='" + SqlValue(startTime) + "'  ";
@@ -1269,7 +1278,7 @@ namespace TaldaLor.BizDispatch
 						state["status"] = allStatus[j];
 						DataRow[] rows = stateTable.Select(stationField + " like '%" + stationNames[i] + "%' and 事件状态 = '" + allStatus[j] + "'");
 
-						state["count"] = rows.Length >0 ? DBTool.ToInt(rows[0]["数量"]):0;
+						state["count"] = rows.Sum(r => DBTool.ToInt(r["数量"]));
 						states.Add(state);
 
 					}
@@ -1344,7 +1353,7 @@ namespace TaldaLor.BizDispatch
 				string stationName = stationGroups[i];
 				JObject data = new JObject();
 				data["name"] = stationName;
-				int count = table.Select("Groups like '%," + stationName + ",%' and STATE = '1'").Length;
+				int count = table.Select("STATE = '1'").Count(r => ("," + DBTool.ToString(r["Groups"]) + ",").Contains("," + stationName + ","));
 				totalCount += count;
 				data["count"] = count;
 				datas.Add(data);				 
