@@ -70,6 +70,7 @@ namespace CityServer.Bridge
                 }
                 var processor = new BridgeService.Processor(new BridgeImpl());
                 var serverTransport = new TServerSocket(port);
+                serverTransport.Listen();
 
                 server = new TThreadPoolServer(processor, serverTransport);
             
