@@ -37,16 +37,17 @@ namespace CityServer.CaseCenter.DAL
 
             List<string> fields = new List<string>();
             sql = "select 台账添加字段集 as 字段集 ,台账表名 as tableName from [工单台账模型配置表] where 台账名称 = '" + EscapeSqlValue(accountName) + "'";
-            DataRow dr = DataBaseHelper.ExecuteDataTable(sql, out errMsg).Rows[0];
-            fields = dr["字段集"].ToString().Trim(',').Split(',').ToList();
-            string tableName = dr["tableName"].ToString();
+            DataTable dtConfig = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
 
-            if (!string.IsNullOrWhiteSpace(errMsg))
+            if (!string.IsNullOrWhiteSpace(errMsg) || dtConfig == null || dtConfig.Rows.Count == 0)
             {
                 statusCode = "EX1001";
                 errMsg = "获取台账配置失败:" + errMsg;
                 return "";
             }
+            DataRow dr = dtConfig.Rows[0];
+            fields = dr["字段集"].ToString().Trim(',').Split(',').ToList();
+            string tableName = dr["tableName"].ToString();
 
             try
             {
@@ -317,7 +318,7 @@ namespace CityServer.CaseCenter.DAL
                     {
                         HSSFCell cell = (HSSFCell)headerRow.GetCell(j);
                         string value = string.Format("列{0}", j);
-                        if (cell.CellType == CellType.String)
+                        if (cell != null && cell.CellType == CellType.String)
                             value = cell.StringCellValue;
                         DataColumn dc = new DataColumn(value);
                         dtb.Columns.Add(dc);
@@ -407,7 +408,7 @@ namespace CityServer.CaseCenter.DAL
                     {
                         XSSFCell cell = (XSSFCell)headerRow.GetCell(j);
                         string value = string.Format("列{0}", j);
-                        if (cell.CellType == CellType.String)
+                        if (cell != null && cell.CellType == CellType.String)
                             value = cell.StringCellValue.Replace("\n", "").Replace(" ", "");
                         DataColumn dc = new DataColumn(value);
                         dtb.Columns.Add(dc);
