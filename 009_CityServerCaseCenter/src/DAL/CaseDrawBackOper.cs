@@ -161,9 +161,8 @@ namespace CityServer.CaseCenter.DAL
                 for (int i = 0; i < stationTempArray.Length; i++)
                 {
                     // 处理站点 holds either one station or a comma-list; a station matches exactly, or
-                    // as ",name," in the middle of a list. A name at the very start or end of a
-                    // list without surrounding commas does not match.
-                    statationArray.Add(" (处理站点='" + SqlText(stationTempArray[i]) + "' or 处理站点 like '%," + SqlText(stationTempArray[i]) + ",%') ");
+                    // as ",name," in the middle of a list, "name," at its start or ",name" at its end.
+                    statationArray.Add(" (处理站点='" + SqlText(stationTempArray[i]) + "' or 处理站点 like '%," + SqlText(stationTempArray[i]) + ",%' or 处理站点 like '" + SqlText(stationTempArray[i]) + ",%' or 处理站点 like '%," + SqlText(stationTempArray[i]) + "') ");
                 }
                 sql += " and (" + string.Join("or", statationArray) + ")";
             }
@@ -243,6 +242,10 @@ namespace CityServer.CaseCenter.DAL
                                                 reporDateFrom,
                                                 reporDateTo,
                                                 false);
+            if (string.IsNullOrEmpty(sqlData))
+            {
+                return retList;
+            }
             // The total count is taken on the unpaged query so the caller can page.
             num = Robot.DatabaseHelper.Instance.GetRecordCount(sqlData, out errMsg);
 
