@@ -105,11 +105,12 @@ namespace CityServer.CaseCenter.DAL
                 string errMsgTo;
                 string sqlEncoding=@"select  编码+'-' as tmp  from dbo.FLOW_GROUPS where 名称 = '"+SqlText(department)+"'";
                 DataTable dtEncoding = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlEncoding, out errMsgTo);
-                DataRow rowEncoding = dtEncoding.Rows[0];
-                string enCoding=rowEncoding["tmp"].ToString();
-                string sqlDepartment = "select 名称 from dbo.FLOW_GROUPS where 编码  like '%" + SqlText(enCoding) + "%'";
-                DataTable dtDepartment = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlDepartment, out errMsgTo);
+                DataRow rowEncoding = (dtEncoding != null && dtEncoding.Rows.Count > 0) ? dtEncoding.Rows[0] : null;
+                string enCoding = rowEncoding == null ? "" : rowEncoding["tmp"].ToString();
+                string sqlDepartment = "select 名称 from dbo.FLOW_GROUPS where 编码  like '" + SqlText(enCoding) + "%'";
+                DataTable dtDepartment = enCoding == "" ? null : Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlDepartment, out errMsgTo);
                 string strDepartment="";
+                if (dtDepartment != null)
                 foreach (DataRow row in dtDepartment.Rows)
                 {
                     strDepartment = strDepartment + "'" + SqlText(row["名称"].ToString()) + "',";
