@@ -118,7 +118,9 @@ namespace CityServer.CaseCenter.DAL
                 List<string> notExistIdList = new List<string>();
                 List<string> errorIdList = new List<string>();
                 string userStation = "";
-                List<string> userStations = GetUserStations(userID, out statusCode, out errMsg);
+                string stationStatusCode;
+                string stationErrMsg;
+                List<string> userStations = GetUserStations(userID, out stationStatusCode, out stationErrMsg);
                 if (userStations.Count > 0)
                 {
                     userStation = userStations[0];
@@ -736,7 +738,13 @@ namespace CityServer.CaseCenter.DAL
                     sql += string.Format(" '{0}','','{1}','{2}','{3}','{4}',',{5},',',{6},','1')", EscapeSql(arr[1]), EscapeSql(arrxzb),
                     areaisThree, EscapeSql(tempParentID), EscapeSql(userStatio), EscapeSql(userID), EscapeSql(userName));
                 }
-                int rows = DataBaseHelper.ExecuteNonQuery(sql, out errMsg);
+                string rowErrMsg;
+                int rows = DataBaseHelper.ExecuteNonQuery(sql, out rowErrMsg);
+                if (!string.IsNullOrEmpty(rowErrMsg))
+                {
+                    statusCode = "11001";//未知原因导致导入失败，请联系管理员
+                    errMsg += arr[1] + ":" + rowErrMsg + ";";
+                }
                 line = sr.ReadLine();//读取行
             }
             sr.Close();
