@@ -208,13 +208,14 @@ namespace CityServer.CaseCenter.DAL
                 return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse("{\"error\":{\"message\":\"" + result + "\",\"code\":\"1004\"}}", "application/json; charset=utf-8");
             }
             string redisCode = CityServer.Lawer.Redis.Cache.GetT<string>("VerificationCode_" + key);
+            CityServer.Lawer.Redis.Cache.Remove("VerificationCode_" + key);
             if (string.IsNullOrWhiteSpace(redisCode))
             {
                 result = "errMsg;验证码超时或无效";
                 return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse("{\"error\":{\"message\":\"" + result + "\",\"code\":\"1004\"}}", "application/json; charset=utf-8");
             }
             // The comparison is case-sensitive, so lowercase input fails against the uppercase
-            // letters in the image, and a matched code is not removed from the cache.
+            // letters in the image, and the cached code is cleared once it has been read.
             if (!redisCode.Equals(code))
             {
                 result = "errMsg:验证码错误";
