@@ -160,6 +160,13 @@ namespace CityServer.CaseCenter.DAL
                     }
                     else if (curName != name)
                     {
+                        if (preWorkDayType == "工作日")
+                        {
+                            weekText += Math.Round(perTotMinute / 60, 2) + " hour,";
+                            if (Math.Round(perTotMinute / 60, 2) > 3)
+                                bonus += 2;//每周3个小时统计分数加2分，计算绩效用
+                            curText += weekText;
+                        }
                         curText += "总加分：" + bonus;
                         lr.Add(curText);
                         curName = name;
@@ -168,6 +175,7 @@ namespace CityServer.CaseCenter.DAL
                         weekText = "第1周：";
                         perTotMinute = 0;
                         bonus = 0;
+                        preWorkDayType = "";
                     }
                     
                     // Overtime counts arrival before 08:30 and departure after 18:30 on the row's
@@ -197,8 +205,9 @@ namespace CityServer.CaseCenter.DAL
                         
                     }
                     else{
-                        // A week is closed on the first non-workday after a workday, so a week
-                        // that ends the data without a following rest day is never added.
+                        // A week is closed on the first non-workday after a workday; a week that
+                        // ends a person's rows without a rest day is closed at the next person or
+                        // at the end of the data.
                         if (preWorkDayType == "工作日")
                         {
                             //工作日数据统计，每周一汇总统计加班时间
@@ -224,6 +233,13 @@ namespace CityServer.CaseCenter.DAL
                     }
                     preWorkDayType = dayType;
                     #endregion
+                }
+                if (curText != "" && preWorkDayType == "工作日")
+                {
+                    weekText += Math.Round(perTotMinute / 60, 2) + " hour,";
+                    if (Math.Round(perTotMinute / 60, 2) > 3)
+                        bonus += 2;//每周3个小时统计分数加2分，计算绩效用
+                    curText += weekText;
                 }
                 if(curText!="")
                     lr.Add(curText + "总加分：" + bonus);     
