@@ -24,6 +24,10 @@ namespace CityServer.CaseCenter
             // repair records.
             sql = "select * from  (select COUNT(*) as 维修次数,设备ID from 设备维修记录表 GROUP BY 设备ID) t where t.维修次数 > " + repairCount;
             DataTable dt = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
+            if (dt == null)
+            {
+                return list;
+            }
             foreach (DataRow model in dt.Rows)
             {
                 EmentRepairInfo ementRepairInfo = new EmentRepairInfo();
