@@ -24,7 +24,7 @@ namespace CityServer.CaseCenter
                 if (File.Exists(file))
                 {
                     String str;
-                    using (FileStream fs = new FileStream(file, FileMode.Open))
+                    using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
                     {
                         using (StreamReader sr = new StreamReader(fs))
                         {
@@ -120,8 +120,13 @@ namespace CityServer.CaseCenter
                         else
                         {
                             string xystrs = DBTool.ToString(dr[geomColums[0]]);
-                            x = DBTool.ToDouble(xystrs.Split(',')[0]);
-                            y = DBTool.ToDouble(xystrs.Split(',')[1]);
+                            string[] xyParts = (xystrs ?? "").Split(',');
+                            if (xyParts.Length < 2)
+                            {
+                                continue;
+                            }
+                            x = DBTool.ToDouble(xyParts[0]);
+                            y = DBTool.ToDouble(xyParts[1]);
                         }
                         double x0 = 0;
                         double y0 = 0;
