@@ -244,7 +244,7 @@ namespace CityServer.CaseCenter
                     DataTable dt = new DataTable();
                     dt.Columns.Add("sheetName");
 
-                    rows.MoveNext();
+                    if (!rows.MoveNext()) continue;//空sheet，继续
                     HSSFRow headRow = (HSSFRow)rows.Current;
                     //首行表头
                     int cellCount = 0;
@@ -1085,7 +1085,7 @@ namespace CityServer.CaseCenter
             sql = @"  select COUNT(*) from CIV_PATROL_TASK_POINT t 
                         where IsArrive = 1 and ArriveMan is not null and ArriveTime is not null and ArriveMan = '" + SqlEscape(userID) + @"' 
                         and TaskID in (select ID from CIV_PATROL_TASK t where t.IsExist = 1 
-                        and t.StartTime <= '" + SqlEscape(dayStartTime) + "' and t.EndTime > '" + SqlEscape(dayEndTime) + "' and t.UserIDs like '%," + SqlEscape(userID) + ",%')";
+                        and t.StartTime <= '" + SqlEscape(dayStartTime) + "' and t.EndTime > '" + SqlEscape(dayStartTime) + "' and t.UserIDs like '%," + SqlEscape(userID) + ",%')";
             string dayArriveSum = DBTool.ToString(DataBaseHelper.ExecuteScalar(sql, out errMsg));
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
