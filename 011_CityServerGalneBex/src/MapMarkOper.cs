@@ -79,6 +79,7 @@ namespace CityServer.GalneBex
             else
             {
                 MakeSureFieldExist(ConnectionStringManager.WorkflowConnectionString, "WebMapMarkTBL", "symbol", "nvarchar(255)");
+                MakeSureFieldExist(ConnectionStringManager.WorkflowConnectionString, "WebMapMarkTBL", "permission", "nvarchar(255)");
                 //中文转码
                 gonghao = HttpUtility.UrlDecode(gonghao); //URL解码
                 markName = HttpUtility.UrlDecode(markName); //URL解码
@@ -110,6 +111,7 @@ namespace CityServer.GalneBex
         {
             CheckDB();
             MakeSureFieldExist(ConnectionStringManager.WorkflowConnectionString, "WebMapMarkTBL", "symbol", "nvarchar(255)");
+            MakeSureFieldExist(ConnectionStringManager.WorkflowConnectionString, "WebMapMarkTBL", "permission", "nvarchar(255)");
             if (!string.IsNullOrEmpty(gonghao))
             {
                 gonghao = HttpUtility.UrlDecode(gonghao); //URL解码
@@ -274,6 +276,10 @@ namespace CityServer.GalneBex
                         line[0] += 500000;
                     }
                     strSql1 = string.Format(strSql1, JsonConvert.SerializeObject(polygon).Replace("'", "''"));
+                }
+                else
+                {
+                    strSql1 = string.Format(strSql1, dr["geometry"].ToString().Replace("'", "''"));
                 }
 
                 strSql += strSql1;
