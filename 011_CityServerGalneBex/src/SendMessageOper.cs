@@ -83,9 +83,17 @@ namespace CityServer.GalneBex
                 
                  string sstatusCode = "0000";
                  string serrMsg= "";
-                 SendOutMessage(phone, content, out sstatusCode, out serrMsg);
+                 try
+                 {
+                     SendOutMessage(phone, content, out sstatusCode, out serrMsg);
+                 }
+                 catch (Exception ex)
+                 {
+                     sstatusCode = "EX1001";
+                     serrMsg = ex.Message;
+                 }
 
-                 if(!string.IsNullOrWhiteSpace(serrMsg))
+                 if(sstatusCode != "0000" || !string.IsNullOrWhiteSpace(serrMsg))
                  {
                      errMsg += "用户：" + userName + ",电话：" + phone + " 短信发送失败，错误原因：" + serrMsg + ";";
                  }
