@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Xml;
 using CityServer.Lawer;
@@ -47,7 +48,7 @@ namespace CityServer.ConfigCenter.supportClasses
                 XmlNodeList layerNodelist = configDoc.SelectNodes("/configuration/map/operationallayers/layer");
                 if (layerList != null && layerNodelist != null)
                 {
-                    foreach (XmlNode node in layerNodelist)
+                    foreach (XmlNode node in layerNodelist.Cast<XmlNode>().ToList())
                     {
 
                         // A layer is kept only if its servicename attribute is in the allowed
@@ -68,7 +69,7 @@ namespace CityServer.ConfigCenter.supportClasses
             XmlNodeList widgetNodelist = configDoc.SelectNodes("//widget");
             if (menuList != null && widgetNodelist != null)
             {
-                foreach (XmlNode node in widgetNodelist)
+                foreach (XmlNode node in widgetNodelist.Cast<XmlNode>().ToList())
                 {
                     // Widgets without an ID attribute are never removed by the menu filter.
                     if (node is XmlElement&&node.Attributes["ID"]!=null && !menuList.Contains((node as XmlElement).GetAttribute("ID")))
@@ -84,7 +85,7 @@ namespace CityServer.ConfigCenter.supportClasses
             XmlNodeList widgetgroupnodelist = configDoc.SelectNodes("/configuration/widgetcontainer/widgetgroup/widgetgroup");
             if (widgetgroupnodelist != null)
             {
-                foreach(XmlNode node in widgetgroupnodelist)
+                foreach(XmlNode node in widgetgroupnodelist.Cast<XmlNode>().ToList())
                 {
                     // HasChildNodes counts any child node, including text, so a group holding only
                     // whitespace text is kept.
@@ -97,7 +98,7 @@ namespace CityServer.ConfigCenter.supportClasses
             widgetgroupnodelist = configDoc.SelectNodes("/configuration/widgetcontainer/widgetgroup");
             if (widgetgroupnodelist != null)
             {
-                foreach (XmlNode node in widgetgroupnodelist)
+                foreach (XmlNode node in widgetgroupnodelist.Cast<XmlNode>().ToList())
                 {
                     if (!node.HasChildNodes)
                     {
@@ -152,10 +153,10 @@ namespace CityServer.ConfigCenter.supportClasses
             XmlDocument configDoc = new XmlDocument();
             try
             {
-                // The containment check uses the solution root, not the client folder, so a
-                // filename may reach another client's files under the same root.
+                // The file must stay under the solution root and the client's widgetconfigs
+                // folder, so neither the client nor the filename reaches files outside them.
                 string file = path + client + "\\widgetconfigs\\" + filename;
-                if (!IsUnder(path, file))
+                if (!IsUnder(path, file) || !IsUnder(path + client + "\\widgetconfigs\\", file))
                 {
                     // This is thrown only to reach the catch, which returns the placeholder
                     // document.
