@@ -82,9 +82,16 @@ namespace CityServer.ELNOTOR
                 string quyu = "";
                 string mapServer = System.Configuration.ConfigurationManager.AppSettings["MapServerName"];
                 List<LoclineInfo> qys = new CityServer.GeocodeServer.REST().GetLoclineStr(mapServer, "");
-                // Expects the coordinate field as "x,y". With no coordinate field, Split gives a
-                // single part and indexing [1] throws.
-                Point pd = new Point(Convert.ToDouble(zb.Split(',')[0]), Convert.ToDouble(zb.Split(',')[1]));
+                // Expects the coordinate field as "x,y". A missing or malformed coordinate field
+                // returns an error.
+                string[] xy = zb.Split(',');
+                double px, py;
+                if (xy.Length < 2 || !double.TryParse(xy[0], out px) || !double.TryParse(xy[1], out py))
+                {
+                    errMsg = "坐标位置格式不正确";
+                    return false;
+                }
+                Point pd = new Point(px, py);
                 for (int i = 0; i < qys.Count; i++)
                 {
                     // Only regions that are also listed in the station-region dictionary are
