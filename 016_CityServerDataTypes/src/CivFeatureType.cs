@@ -66,8 +66,8 @@ namespace CityServer.DataTypes
                 case "通用管线": return GENERAL_LIN;
                 case "通用管点": return GENERAL_NOD;
                 case "道路中心线": return COMM_ROADLINE;
-                case "定位线": return COMM_LOCNAME;
-                case "地名库": return COMM_LOCLINE;
+                case "定位线": return COMM_LOCLINE;
+                case "地名库": return COMM_LOCNAME;
                 // An unknown name or a null name returns an empty string, so callers must check
                 // for it rather than expect an exception.
                 default: return "";
