@@ -60,7 +60,19 @@ namespace CityServer.DataTypes
                 // collinear.
                 if (ua_t == 0 || ub_t == 0)
                 {
-                    point = "Coincident";
+                    double dx = p2.x - p1.x;
+                    double dy = p2.y - p1.y;
+                    double len = dx * dx + dy * dy;
+                    double t3 = (p3.x - p1.x) * dx + (p3.y - p1.y) * dy;
+                    double t4 = (p4.x - p1.x) * dx + (p4.y - p1.y) * dy;
+                    if (Math.Max(t3, t4) >= 0 && Math.Min(t3, t4) <= len)
+                    {
+                        point = "Coincident";
+                    }
+                    else
+                    {
+                        point = "No Intersection";
+                    }
                 }
                 else
                 {
