@@ -281,6 +281,8 @@ namespace CityServer.DataTypes
 
             layerDetails.civFeatureMetaType = this.civFeatureMetaType;
 
+            layerDetails.dataConnType = this.dataConnType;
+
             return layerDetails;
         }
 
