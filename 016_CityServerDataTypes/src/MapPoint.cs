@@ -44,8 +44,8 @@ namespace CityServer.DataTypes
                 json.WriteObject(m, this);
                 m.Position = 0;
 
-                // The stream is read back with the system default encoding.
-                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.Default))
+                // The stream is read back as UTF-8.
+                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.UTF8))
                 {
                     return sr.ReadToEnd();
                 }
