@@ -6,10 +6,10 @@ namespace CityServer.DataTypes
     [DataContract(Namespace = "http://www.schemas.example/civ")]
     public class pxSize
     {
-        public Double width { get; set; }
-        public Double height { get; set; }
-        public string box { get; set; }
-        public string name { get; set; }
+        [DataMember] public Double width { get; set; }
+        [DataMember] public Double height { get; set; }
+        [DataMember] public string box { get; set; }
+        [DataMember] public string name { get; set; }
 
         /// <summary>
         /// Produces "width,height" as whole numbers. Convert.ToInt32 rounds halves to even, so
