@@ -156,7 +156,7 @@ namespace CityServer.TELRALIA
             string sqlQuery = "select t3.* from 工单事件配置表 t3 where 1=1 ";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sqlQuery += " and 业务类型='" + EscapeSql(businessType) + "'";
+                sqlQuery += " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a)))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
