@@ -180,8 +180,8 @@ namespace CityServer.TELRALIA
             List<ALYearModal> list = new List<ALYearModal>();
             string sql = "select 检漏公司,convert(varchar, 降低漏失量,128) 降低漏失量 from 检漏_暗漏事件表" +
                         " where (是否删除 = 0 or 是否删除 is null) and 事件状态 = '已处理'";
-            string whereThisYear = "";
-            string whereLastYear = "";
+            string whereThisYear = sql;
+            string whereLastYear = sql;
             if (!string.IsNullOrWhiteSpace(startDate) && !string.IsNullOrWhiteSpace(endDate))
             {
                 whereThisYear = sql + " and 开挖时间>='" + SqlText(startDate) + "' and 开挖时间<='" + SqlText(endDate) + "'";
@@ -191,9 +191,14 @@ namespace CityServer.TELRALIA
             {
                 whereLastYear = sql + " and 开挖时间>='" + SqlText(lastStartDate) + "' and 开挖时间<='" + SqlText(lastEndDate) + "'";
             }
-            // Each query holds only the rows for its own date range. The grouping below runs on
-            // both tables the same way.
+            // Each query holds the rows for its own date range, or all rows when that range is not
+            // given. The grouping below runs on both tables the same way.
             DataTable thisYearTable = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(whereThisYear, out errMsg);
+            if (errMsg != "")
+            {
+                statusCode = "1001";
+                return list;
+            }
             DataTable lastYearTable = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(whereLastYear, out errMsg);
             if (errMsg != "")
             {
@@ -204,8 +209,8 @@ namespace CityServer.TELRALIA
             // Detection companies whose name contains 分公司 are self-checks, summed only under
             // 各分公司自检合计. Every other company gets its own row. Names are taken from both years, so
             // a company seen in only one year still gets a row.
-            lastYearTable.AsEnumerable().Select(c => c.Field<string>("检漏公司")).Distinct().ToList().ForEach(l => { if(l.IndexOf("分公司") < 0) { companyList.Add(l); } });
-            thisYearTable.AsEnumerable().Select(c => c.Field<string>("检漏公司")).Distinct().ToList().ForEach(l => { if(l.IndexOf("分公司") < 0) { companyList.Add(l); } });
+            lastYearTable.AsEnumerable().Select(c => c.Field<string>("检漏公司")).Distinct().ToList().ForEach(l => { if(l != null && l.IndexOf("分公司") < 0) { companyList.Add(l); } });
+            thisYearTable.AsEnumerable().Select(c => c.Field<string>("检漏公司")).Distinct().ToList().ForEach(l => { if(l != null && l.IndexOf("分公司") < 0) { companyList.Add(l); } });
             // Distinct removes companies present in both years. The three summary rows are
             // appended after it so they always come last.
             companyList = companyList.Distinct().ToList();
@@ -510,7 +515,7 @@ namespace CityServer.TELRALIA
                         {
                             HSSFRow row = (HSSFRow)rows.Current;
                             DataRow dataRow = dataTable.NewRow();
-                            int k = 0;
+                            int k = dataTable.Columns.Count - cellCount;
                             int nullNum = 0;
                             for (int r = 0; r < cellCount; r++)
                             {
@@ -580,7 +585,7 @@ namespace CityServer.TELRALIA
                         {
                             XSSFRow row = (XSSFRow)rows.Current;
                             DataRow dataRow = dataTable.NewRow();
-                            int k = 0;
+                            int k = dataTable.Columns.Count - cellCount;
                             int nullNum = 0;
                             for (int r = 0; r < cellCount; r++)
                             {
