@@ -475,7 +475,7 @@ namespace CityServer.TELRALIA.DAL
                 date = DateTime.Now.ToString("yyyy-MM-dd");
             var dtDate = DateTime.Parse(date);
 
-            var year = DateTime.Now.Year.ToString();
+            var year = dtDate.Year.ToString();
             var month = dtDate.Month < 10 ? "0" + dtDate.Month : dtDate.Month.ToString();
 
             string dateStart = dtDate.AddDays(1 - dtDate.Day).Date.ToString();
@@ -522,7 +522,7 @@ namespace CityServer.TELRALIA.DAL
                 }
             }
 
-            string tblName = "WaterUseInfo" + DateTime.Now.Year;
+            string tblName = "WaterUseInfo" + year;
             if (!DataBaseHelper.ExistTable(tblName, m_strConnTELRALIA, out errMsg))
             {
                 string sql = @"CREATE TABLE [dbo].[WaterUseInfo{0}](
@@ -538,11 +538,11 @@ namespace CityServer.TELRALIA.DAL
 	                                [ActualCharge] [bigint] NULL,
 	                                [ChargeMode] [varchar](50) NULL,
 	                                [ChargeModeID] [int] NULL)";
-                DataBaseHelper.ExecuteNonQuery(string.Format(sql, DateTime.Now.Year), m_strConnTELRALIA, out errMsg);
+                DataBaseHelper.ExecuteNonQuery(string.Format(sql, year), m_strConnTELRALIA, out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
                     statusCode = "EX1001";
-                    errMsg = "新建 WaterUseInfo" + DateTime.Now.Year + " 表失败:" + errMsg;
+                    errMsg = "新建 WaterUseInfo" + year + " 表失败:" + errMsg;
                     return dateStart + dateEnd;
                 }
             }
@@ -677,7 +677,7 @@ namespace CityServer.TELRALIA.DAL
                                                         values(r.用户号,r.用户名,r.联系人,r.主要联系电话,r.备用联系电话,r.用户状态,r.用户类型,r.水表厂家,r.水表类型,r.水表口径,r.用户地址,r.水表号,r.抄表方式,r.装表日期,r.所属营业所);";
                         cmd.ExecuteNonQuery();
 
-                        cmd.CommandText = "merge into  WaterUseInfo" + DateTime.Now.Year + @" l
+                        cmd.CommandText = "merge into  WaterUseInfo" + year + @" l
                                                     USING 
                                                         (SELECT 
                                                             用户号,
