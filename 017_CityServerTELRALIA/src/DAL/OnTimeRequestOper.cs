@@ -480,6 +480,8 @@ namespace CityServer.TELRALIA.DAL
                 string stationno = "";
                 string sensor1no = "";
                 DateTime realtime = DateTime.Parse("1970-01-01 00:00:00");
+                Dictionary<string, string> sensor1nos = new Dictionary<string, string>();
+                Dictionary<string, DateTime> realtimes = new Dictionary<string, DateTime>();
                 #endregion
                 while (curPage <= totalPage)
                 {
@@ -584,19 +586,22 @@ namespace CityServer.TELRALIA.DAL
                             // Latest values assume the feed lists each station's readings
                             // together. When mid changes, the pending statement in sensor1no is
                             // committed and realtime resets to yesterday's midnight. Within one
-                            // station, a reading with an equal or later time replaces the pending
-                            // statement.
+                            // station, a reading with an equal or later time replaces that
+                            // sensor's pending statement.
                             if (stationno != item["mid"].ToString())
                             {
                                 updateRealSql += sensor1no;
                                 sensor1no = "";
+                                sensor1nos.Clear();
+                                realtimes.Clear();
                                 stationno = item["mid"].ToString();
                                 realtime = DateTime.Parse(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + " 00:00:00");
                             }
-                            if (DateTime.Parse(item["time"].ToString()) >= realtime)
+                            if (DateTime.Parse(item["time"].ToString()) >= (realtimes.ContainsKey(sensorId) ? realtimes[sensorId] : realtime))
                             {
-                                realtime = DateTime.Parse(item["time"].ToString());
-                                sensor1no = "update SensorRealTime set LastValue='" + SqlText(item["value"].ToString()) + "',LastTime='" + SqlText(item["time"].ToString()) + "' where SensorID='" + SqlText(sensorId) + "';";
+                                realtimes[sensorId] = DateTime.Parse(item["time"].ToString());
+                                sensor1nos[sensorId] = "update SensorRealTime set LastValue='" + SqlText(item["value"].ToString()) + "',LastTime='" + SqlText(item["time"].ToString()) + "' where SensorID='" + SqlText(sensorId) + "';";
+                                sensor1no = string.Concat(sensor1nos.Values);
                             }
                         }
                         else
@@ -605,13 +610,16 @@ namespace CityServer.TELRALIA.DAL
                             {
                                 insertRealSql += sensor1no;
                                 sensor1no = "";
+                                sensor1nos.Clear();
+                                realtimes.Clear();
                                 stationno = item["mid"].ToString();
                                 realtime = DateTime.Parse(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + " 00:00:00");
                             }
-                            if (DateTime.Parse(item["time"].ToString()) >= realtime)
+                            if (DateTime.Parse(item["time"].ToString()) >= (realtimes.ContainsKey(sensorId) ? realtimes[sensorId] : realtime))
                             {
-                                realtime = DateTime.Parse(item["time"].ToString());
-                                sensor1no = "insert into SensorRealTime(SensorID,LastValue,LastTime,FirstValue)values('" + SqlText(sensorId) + "','" + SqlText(item["value"].ToString()) + "','" + SqlText(item["time"].ToString()) + "','" + SqlText(item["value"].ToString()) + "');";
+                                realtimes[sensorId] = DateTime.Parse(item["time"].ToString());
+                                sensor1nos[sensorId] = "insert into SensorRealTime(SensorID,LastValue,LastTime,FirstValue)values('" + SqlText(sensorId) + "','" + SqlText(item["value"].ToString()) + "','" + SqlText(item["time"].ToString()) + "','" + SqlText(item["value"].ToString()) + "');";
+                                sensor1no = string.Concat(sensor1nos.Values);
                             }
                         }
                         insertHisSql += "insert into " + hisTableName + "(SensorID,PV,PT)values('" + SqlText(sensorId) + "','" + SqlText(item["value"].ToString()) + "','" + SqlText(item["time"].ToString()) + "');";
