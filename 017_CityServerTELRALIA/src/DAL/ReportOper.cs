@@ -235,9 +235,9 @@ namespace CityServer.TELRALIA.DAL
                 }
                 string filedValues = string.Join(",", tmpFileds);
 
-                sql = @"select " + filedValues + "";
+                sql = @"select " + filedValues + (tmpFileds.Count > 0 ? "," : "");
                 sql += @"
-                            ,u.名称 as 反馈人名
+                            u.名称 as 反馈人名
                             ,u.用户ID
                             ,groups.名称 as 分公司
                             ,tp.ID,tp.GISLayer,tp.FieldValue as GIS编号,tp.Remark1,tp.LayerName as GIS图层,tp.Position as GIS坐标, tp.Remark as 到位位置, tp.FeedbackTime, tp.IsCheck,area.Name as AreaName
@@ -315,6 +315,12 @@ namespace CityServer.TELRALIA.DAL
             errMsg = "";
             List<string> showFields = new List<string>();
             string sql = GetAllFeedbackListSql(feedbackinfo, layerName, dateFrom, dateTo, reporter,station, out showFields);
+            if (string.IsNullOrWhiteSpace(sql))
+            {
+                statusCode = "0001";
+                errMsg = "反馈表不存在";
+                return "";
+            }
             if(!string.IsNullOrWhiteSpace(station))
             {
                 // The ORDER BY is appended after the whole union, and its prefix must match the
@@ -328,6 +334,12 @@ namespace CityServer.TELRALIA.DAL
             }
 
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql);
+            if (dt == null)
+            {
+                statusCode = "0001";
+                errMsg = "查询失败";
+                return "";
+            }
 
             DataTable p = new DataTable();
             p.Columns.Add("序号");
