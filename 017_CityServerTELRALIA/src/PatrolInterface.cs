@@ -478,7 +478,7 @@ namespace CityServer.TELRALIA
                 // The counter is read and advanced inside one transaction, so the number handed
                 // out and the stored NEXTCASENO move together.
                 var burialsql = @"SELECT A.自定义前缀,B.年份,B.NEXTCASENO,B.编号前缀
-                            FROM [工单流程配置表] A join [FLOWCTRLTBL] B
+                            FROM [工单流程配置表] A join [FLOWCTRLTBL] B WITH (UPDLOCK, HOLDLOCK)
                             on A.流程名称 = B.流程名称 where B.流程状态 = '1' and B.流程名称 = @flowName";
 
                 int CustomHeader = 0;
