@@ -141,7 +141,7 @@ namespace CityServer.DMA
                     // The current table is queried as well and merged in by the union; 排序 is 1 for
                     // the yearly row and 2 for the current row, and only the first row returned is
                     // read below.
-                    strSql += " union select 2 排序,a.配置值 from CIV_DMA_SYS_SET a,CIV_DMA_SYS_SET b where a.上级配置ID=b.ID and a.配置名称='" + nodeName + "' and b.配置名称='" + parentName + "'";
+                    strSql += " union select 2 排序,a.配置值 from CIV_DMA_SYS_SET a,CIV_DMA_SYS_SET b where a.上级配置ID=b.ID and a.配置名称='" + nodeName + "' and b.配置名称='" + parentName + "' order by 排序";
                 }
                 DataTable ds = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(strSql, out error);
                 // Errors from the helper come back through the out parameter, not as exceptions,
