@@ -81,7 +81,7 @@ namespace CityServer.DMA
                                 result.minPeriod = "mm";
                                 DateTime dtStart = DateTime.Parse(startTime);
                                 DateTime dtEnd = DateTime.Parse(endTime);
-                                while (dtStart <= dtEnd)
+                                while (dtStart.Date <= dtEnd.Date)
                                 {
                                     string tablename = "HIS" + dtStart.Year.ToString() + dtStart.Month.ToString().PadLeft(2, '0') + dtStart.Day.ToString().PadLeft(2, '0');
                                     if (DataBaseHelper.ExistTable(tablename, ConnectionStringManager.SCADAConnectionString, out errinfo))
