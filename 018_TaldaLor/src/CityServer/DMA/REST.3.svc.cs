@@ -620,7 +620,7 @@ namespace CityServer.DMA
                         parentName = string.IsNullOrWhiteSpace(DBTool.ToString(row["ParentName"])) ? "无" : DBTool.ToString(row["ParentName"]),
                     };
                     //查询上个抄表期日均供水量
-                    sql = string.Format("select top 1 * from CIV_DMA_WATER_BALANCE where AreaID={0} and 年月='{1}' and 供水总量 is not null and 是否删除<>1", DBTool.ToString(row["ID"]), currentMonth);
+                    sql = string.Format("select top 1 * from CIV_DMA_WATER_BALANCE where AreaID={0} and 年月='{1}' and 供水总量 is not null and (是否删除<>1 or 是否删除 is null)", DBTool.ToString(row["ID"]), currentMonth);
                     DataTable d = DataBaseHelper.ExecuteDataTable(sql, out msg);
                     if (!string.IsNullOrEmpty(msg))
                     {
