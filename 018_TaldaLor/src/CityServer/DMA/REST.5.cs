@@ -262,10 +262,13 @@ namespace CityServer.DMA
                             throw new Exception(errMsg);
                         }
 
-                        sql = "IF OBJECT_ID ('GisLinkOidTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkOidTemp end;";
-                        sql += "IF OBJECT_ID ('GisLinkAttriTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkAttriTemp end;";
-                        sql += "CREATE TABLE GisLinkOidTemp(OID varchar(50));";
-                        sql += "CREATE TABLE GisLinkAttriTemp(OID varchar(50)," + QuoteSqlName(gisLinkField) + " varchar(50));";
+                        string tempSuffix = Guid.NewGuid().ToString("N");
+                        string oidTemp = "GisLinkOidTemp_" + tempSuffix;
+                        string attriTemp = "GisLinkAttriTemp_" + tempSuffix;
+                        sql = "IF OBJECT_ID ('" + oidTemp + "', 'U') IS NOT NULL begin DROP TABLE " + oidTemp + " end;";
+                        sql += "IF OBJECT_ID ('" + attriTemp + "', 'U') IS NOT NULL begin DROP TABLE " + attriTemp + " end;";
+                        sql += "CREATE TABLE " + oidTemp + "(OID varchar(50));";
+                        sql += "CREATE TABLE " + attriTemp + "(OID varchar(50)," + QuoteSqlName(gisLinkField) + " varchar(50));";
 
                         DataBaseHelper.ExecuteNonQuery(sql, ConnectionStringManager.GetConnString("auxuser"), out errMsg);
                         if (!string.IsNullOrEmpty(errMsg))
@@ -278,26 +281,26 @@ namespace CityServer.DMA
                             sqlcon.Open();
                             using (SqlBulkCopy sqlcpy1 = new SqlBulkCopy(sqlcon))
                             {
-                                sqlcpy1.DestinationTableName = "GisLinkOidTemp";
+                                sqlcpy1.DestinationTableName = oidTemp;
                                 sqlcpy1.WriteToServer(dt2);
 
-                                sqlcpy1.DestinationTableName = "GisLinkAttriTemp";
+                                sqlcpy1.DestinationTableName = attriTemp;
                                 sqlcpy1.WriteToServer(dt1);
                             }
                         }
 
                         sql = "select count(*) total from " + QuoteSqlName(userTableName) + " a where " + whereSql +
                             " and a." + QuoteSqlName(userLinkField) + " is not null and a." + QuoteSqlName(userLinkField) + "<>''" +
-                            " and exists (select * from GisLinkOidTemp b,GisLinkAttriTemp c where a." + QuoteSqlName(userLinkField) + "=c." + QuoteSqlName(gisLinkField) + " and b.OID=c.OID);";
+                            " and exists (select * from " + oidTemp + " b," + attriTemp + " c where a." + QuoteSqlName(userLinkField) + "=c." + QuoteSqlName(gisLinkField) + " and b.OID=c.OID);";
 
                         string ssql = "select * from " + QuoteSqlName(userTableName) + " a where " + whereSql +
                                       " and a." + QuoteSqlName(userLinkField) + " is not null and a." + QuoteSqlName(userLinkField) + "<>''" +
-                                      " and exists (select * from GisLinkOidTemp b,GisLinkAttriTemp c where a." + QuoteSqlName(userLinkField) + "=c." + QuoteSqlName(gisLinkField) + " and b.OID=c.OID)";
+                                      " and exists (select * from " + oidTemp + " b," + attriTemp + " c where a." + QuoteSqlName(userLinkField) + "=c." + QuoteSqlName(gisLinkField) + " and b.OID=c.OID)";
 
                         sql += (pageIndex == 0) ? ssql + ";" : (DataBaseHelper.GetPagedQuerySql2(ssql, QuoteSqlName(userIdField), pageStart, pageEnd, false) + ";");
 
-                        sql += "IF OBJECT_ID ('GisLinkOidTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkOidTemp end;";
-                        sql += "IF OBJECT_ID ('GisLinkAttriTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkAttriTemp end;";
+                        sql += "IF OBJECT_ID ('" + oidTemp + "', 'U') IS NOT NULL begin DROP TABLE " + oidTemp + " end;";
+                        sql += "IF OBJECT_ID ('" + attriTemp + "', 'U') IS NOT NULL begin DROP TABLE " + attriTemp + " end;";
                     }
                     else
                     {
@@ -527,9 +530,10 @@ namespace CityServer.DMA
 
                 if (dt1 != null && dt1.Rows.Count > 0)
                 {
-                    sql = "IF OBJECT_ID ('GisLinkIdTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkIdTemp end;";
+                    string idTemp = "GisLinkIdTemp_" + Guid.NewGuid().ToString("N");
+                    sql = "IF OBJECT_ID ('" + idTemp + "', 'U') IS NOT NULL begin DROP TABLE " + idTemp + " end;";
 
-                    sql += "CREATE TABLE GisLinkIdTemp(" + QuoteSqlName(gisLinkField) + " varchar(50));";
+                    sql += "CREATE TABLE " + idTemp + "(" + QuoteSqlName(gisLinkField) + " varchar(50));";
 
                     DataBaseHelper.ExecuteNonQuery(sql, ConnectionStringManager.GetConnString("auxuser"), out errMsg);
                     if (!string.IsNullOrEmpty(errMsg))
@@ -542,22 +546,22 @@ namespace CityServer.DMA
                         sqlcon.Open();
                         using (SqlBulkCopy sqlcpy1 = new SqlBulkCopy(sqlcon))
                         {
-                            sqlcpy1.DestinationTableName = "GisLinkIdTemp";
+                            sqlcpy1.DestinationTableName = idTemp;
                             sqlcpy1.WriteToServer(dt1);
                         }
                     }
 
                     sql = "select count(*) total from " + QuoteSqlName(userTableName) + " a where " + whereSql +
                         " and (a." + QuoteSqlName(userLinkField) + " is null or a." + QuoteSqlName(userLinkField) + "=''" +
-                        " or not exists (select * from GisLinkIdTemp b where a." + QuoteSqlName(userLinkField) + "=b." + QuoteSqlName(gisLinkField) + "));";
+                        " or not exists (select * from " + idTemp + " b where a." + QuoteSqlName(userLinkField) + "=b." + QuoteSqlName(gisLinkField) + "));";
 
                     string ssql = "select * from " + QuoteSqlName(userTableName) + " a where " + whereSql +
                                   " and (a." + QuoteSqlName(userLinkField) + " is null or a." + QuoteSqlName(userLinkField) + "=''" +
-                                  " or not exists (select * from GisLinkIdTemp b where a." + QuoteSqlName(userLinkField) + "=b." + QuoteSqlName(gisLinkField) + "))";
+                                  " or not exists (select * from " + idTemp + " b where a." + QuoteSqlName(userLinkField) + "=b." + QuoteSqlName(gisLinkField) + "))";
 
                     sql += (pageIndex == 0) ? ssql + ";" : (DataBaseHelper.GetPagedQuerySql2(ssql, QuoteSqlName(userIdField), pageStart, pageEnd, false) + ";");
 
-                    sql += "IF OBJECT_ID ('GisLinkIdTemp', 'U') IS NOT NULL begin DROP TABLE GisLinkIdTemp end;";
+                    sql += "IF OBJECT_ID ('" + idTemp + "', 'U') IS NOT NULL begin DROP TABLE " + idTemp + " end;";
                 }
                 else
                 {
@@ -699,7 +703,7 @@ namespace CityServer.DMA
                           when matched then update set t.WATERVOLUME=s.核算水量
                           when not matched then insert(USERID,READDATE,WATERVOLUME,ISCHARGE)
                           values(s.给水号,'{5}',s.核算水量,1)
-                          when NOT MATCHED BY SOURCE then delete;", mdate.Year, mdate.Year, mdate.Month, sdate, edate, sdate);
+                          when NOT MATCHED BY SOURCE and t.READDATE>='{3}' and t.READDATE<'{4}' then delete;", mdate.Year, mdate.Year, mdate.Month, sdate, edate, sdate);
 
             DataBaseHelper.ExecuteNonQuery(sql, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
