@@ -174,7 +174,7 @@ when matched then update set a.WarnValue=b.warnValue,a.AlarmValue=b.alarmValue;"
                 {
                     condition += " and 区域名称 like '%" + EscapeSqlLiteral(name) + "%'";
                 }
-                var dt = DataBaseHelper.ExecuteDataTable(@"select a.区域名称,b.* from CIV_DMA_AREA a,CIV_DMA_MNF_ALARM b where a.是否删除<>1 and a.ID=b.AreaID and Date>='" + EscapeSqlLiteral(from) + "' and Date<='" + EscapeSqlLiteral(to) + "' and " + condition + " order by Date desc,a.排序", out err);
+                var dt = DataBaseHelper.ExecuteDataTable(@"select a.区域名称,b.* from CIV_DMA_AREA a,CIV_DMA_MNF_ALARM b where a.是否删除<>1 and a.ID=b.AreaID and Date>='" + EscapeSqlLiteral(from) + "'" + (string.IsNullOrEmpty(to) ? "" : " and Date<='" + EscapeSqlLiteral(to) + "'") + " and " + condition + " order by Date desc,a.排序", out err);
 
                 if (!string.IsNullOrEmpty(err))
                     throw new Exception(err);
