@@ -334,7 +334,7 @@ namespace CityServer.DMA
             try
             {
                 string errMsg = "";
-                DataTable dtSensor = DataBaseHelper.ExecuteDataTable("select * from CIV_DMA_SENSOR where 区域ID=$" + ToSqlNumber(dmaid), out errMsg);
+                DataTable dtSensor = DataBaseHelper.ExecuteDataTable("select * from CIV_DMA_SENSOR where 区域ID=" + ToSqlNumber(dmaid), out errMsg);
                 if (!string.IsNullOrEmpty(errMsg)) { throw new Exception(errMsg); }
                 // A district without sensors returns an empty list before the alert query is
                 // built.
