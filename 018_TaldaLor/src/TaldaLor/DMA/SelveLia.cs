@@ -131,9 +131,8 @@ namespace CityServer.DMA
                 else
                 {
                     strSql = "select sum(water) total from (select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + ds2 + " b where a.USERID=b.USERID and " + sqlCon;
-                    // UNION drops duplicate rows, so two years with equal sums are counted once;
-                    // UNION ALL would keep both.
-                    strSql += " UNION select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + ds3 + " b where a.USERID=b.USERID and " + sqlCon + ") x";
+                    // UNION ALL keeps both years' sums, even when they are equal.
+                    strSql += " UNION ALL select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + ds3 + " b where a.USERID=b.USERID and " + sqlCon + ") x";
                 }
                 DataTable dt = DataBaseHelper.ExecuteDataTable(strSql, out errMsg);
                 if (!String.IsNullOrEmpty(errMsg))
@@ -291,9 +290,9 @@ namespace CityServer.DMA
                             }
                             else
                             {
-                                sql = "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon + " UNION select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon + ") x;";
-                                sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and " + sqlCon1 + " UNION select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and " + sqlCon1+") x;";
-                                sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon2 + " UNION select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon2 + ") x;";
+                                sql = "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon + " UNION ALL select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon + ") x;";
+                                sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and " + sqlCon1 + " UNION ALL select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and " + sqlCon1+") x;";
+                                sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon2 + " UNION ALL select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " a,UserIdTemp b where a.USERID=b.id and " + sqlCon2 + ") x;";
                             }
                             // The temp table is dropped in the same batch as the sums, so a failed
                             // batch leaves it in place until the next area recreates it.
@@ -398,9 +397,9 @@ namespace CityServer.DMA
                 }
                 else
                 {
-                    sql = "select sum(water) total from (select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d2 + " b where a.USERID=b.USERID and " + where1 + " UNION select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d3 + " b where a.USERID=b.USERID and " + where1 + ") x;";
-                    sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " where " + where2 + " UNION select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " where " + where2 + ") x;";
-                    sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d2 + " b where a.USERID=b.USERID and " + where3 + " UNION select isnull(sum(WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d3 + " b where a.USERID=b.USERID and " + where3 + ") x;";
+                    sql = "select sum(water) total from (select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d2 + " b where a.USERID=b.USERID and " + where1 + " UNION ALL select ISNULL(sum(b.WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d3 + " b where a.USERID=b.USERID and " + where1 + ") x;";
+                    sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d2 + " where " + where2 + " UNION ALL select isnull(sum(WATERVOLUME),0) water from WaterUseInfo" + d3 + " where " + where2 + ") x;";
+                    sql += "select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d2 + " b where a.USERID=b.USERID and " + where3 + " UNION ALL select isnull(sum(WATERVOLUME),0) water from WaterMeterInfo a,WaterUseInfo" + d3 + " b where a.USERID=b.USERID and " + where3 + ") x;";
                 }
                 DataSet ds = DataBaseHelper.ExecuteDataSet(sql, out errMsg);
                 if (!String.IsNullOrEmpty(errMsg))
