@@ -144,17 +144,17 @@ namespace CityServer.DMA2
                     if (!int.TryParse(year, out yearNum)) throw new ArgumentException("year");
 
                     //需要考虑返回年，年份的配置参数
-                    strSql = "select a.ConfigVal from CIV_DMA2_SYSCONFIG_HIS a,CIV_DMA2_SYSCONFIG_HIS b " +
+                    strSql = "select a.ConfigVal, 1 as SortNo from CIV_DMA2_SYSCONFIG_HIS a,CIV_DMA2_SYSCONFIG_HIS b " +
                      "where a.ParentId=b.ID and a.ConfigName='" + SqlText(nodeName) + "' and b.ConfigName='" + SqlText(parentName) + "' and a.Year=b.Year and a.Year=" + yearNum;
 
-                    // UNION removes duplicates and gives no row order, so when the year table and
-                    // the current table both have a value, which one Rows[0] yields is not set by
-                    // this query.
-                    strSql += " union ";
+                    // UNION ALL keeps both rows and ordering by SortNo puts the year table's value
+                    // first, so Rows[0] yields it when present and the current value otherwise.
+                    strSql += " union all ";
 
                     //查询当前表，若有值，则返回
-                    strSql += "select a.ConfigVal from CIV_DMA2_SYSCONFIG a,CIV_DMA2_SYSCONFIG b " +
+                    strSql += "select a.ConfigVal, 2 as SortNo from CIV_DMA2_SYSCONFIG a,CIV_DMA2_SYSCONFIG b " +
                      "where a.ParentId=b.ID and a.ConfigName='" + SqlText(nodeName) + "' and b.ConfigName='" + SqlText(parentName) + "'";
+                    strSql += " order by SortNo";
                 }
 
                 System.Data.DataTable dt = DataBaseHelper.ExecuteDataTable(strSql, DMA, out strErr);
