@@ -90,6 +90,12 @@ namespace CityServer.DMA2.DAL
             double R4 = LeakCorrect.CalcR4(BaseParam.MaxFrozenDepth);
 
             //4.1计算漏损率
+            if (string.IsNullOrWhiteSpace(startTime) || string.IsNullOrWhiteSpace(endTime))
+            {
+                result["errMsg"] = "查询时间参数缺失";
+                result["statusCode"] = "0001";
+                return result;
+            }
             if (type == "month")
             {
                 JObject jobAllData = new JObject();
