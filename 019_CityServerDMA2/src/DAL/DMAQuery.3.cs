@@ -297,7 +297,7 @@ namespace CityServer.DMA2.DAL
                     // When the two hours hold different numbers of readings, only sensors present
                     // in both hours are counted. When the counts match, refSensor stays empty and
                     // every row counts.
-                    if (drs.Length != drs2.Length)
+                    if (drs.Length != drs2.Length || drs.Any(c => !drs2.Any(n => DBTool.ToString(n["SensorID"]) == DBTool.ToString(c["SensorID"]))))
                     {
                         Dictionary<string, int> exit = new Dictionary<string, int>();
                         foreach (DataRow sensor in drs)
@@ -311,11 +311,13 @@ namespace CityServer.DMA2.DAL
                             if (isExit == 1)
                                 refSensor.Add(DBTool.ToString(sensor["SensorID"]));
                         }
+                        if (refSensor.Count == 0)
+                            isNull = true;
                     }
                     // Each hour's volume is the later cumulative reading minus the earlier one.
                     // For example, an inlet at 1500 at 08 and 1620 at 09 adds 120 to hour 08~09.
                     // If either hour has no rows, the hour is left blank.
-                    if (drs.Length != 0 && drs2.Length != 0)
+                    if (!isNull && drs.Length != 0 && drs2.Length != 0)
                     {
                         foreach (DataRow row in drs2)
                         {
@@ -359,7 +361,7 @@ namespace CityServer.DMA2.DAL
                     // month. This also works across month ends.
                     DataRow[] drs2 = dt.Select($"hour='{0}' and day='{now.AddDays(1).Day}'");
                     List<string> refSensor = new List<string>();
-                    if (drs.Length != drs2.Length)
+                    if (drs.Length != drs2.Length || drs.Any(c => !drs2.Any(n => DBTool.ToString(n["SensorID"]) == DBTool.ToString(c["SensorID"]))))
                     {
                         Dictionary<string, int> exit = new Dictionary<string, int>();
                         foreach (DataRow sensor in drs)
@@ -372,8 +374,10 @@ namespace CityServer.DMA2.DAL
                             if (isExit == 1)
                                 refSensor.Add(DBTool.ToString(sensor["SensorID"]));
                         }
+                        if (refSensor.Count == 0)
+                            isNull = true;
                     }
-                    if (drs.Length != 0 && drs2.Length != 0)
+                    if (!isNull && drs.Length != 0 && drs2.Length != 0)
                     {
                         foreach (DataRow row in drs2)
                         {
@@ -426,45 +430,45 @@ namespace CityServer.DMA2.DAL
                     // instead of dividing by zero.
                     one.供进水比 = one.进水合计 == "0" ? "0" : DBTool.ToString(Math.Round(DBTool.ToDouble(one.分区供水量) / DBTool.ToDouble(one.进水合计) * 100, 2));
 
-                    // Hour 0 seeds each minimum and maximum, and later hours replace it only when
+                    // The first non-blank hour seeds each minimum and maximum, and later hours replace it only when
                     // strictly smaller or larger, so ties keep the earliest hour. The comparisons
                     // use the already rounded strings converted back to doubles.
-                    if (i == 0 || DBTool.ToDouble(one.分区供水量) < DBTool.ToDouble(min.分区供水量))
+                    if (string.IsNullOrEmpty(minTime.分区供水量) || DBTool.ToDouble(one.分区供水量) < DBTool.ToDouble(min.分区供水量))
                     {
                         min.分区供水量 = one.分区供水量;
                         minTime.分区供水量 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.供进水比) < DBTool.ToDouble(min.供进水比))
+                    if (string.IsNullOrEmpty(minTime.供进水比) || DBTool.ToDouble(one.供进水比) < DBTool.ToDouble(min.供进水比))
                     {
                         min.供进水比 = one.供进水比;
                         minTime.供进水比 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.进水合计) < DBTool.ToDouble(min.进水合计))
+                    if (string.IsNullOrEmpty(minTime.进水合计) || DBTool.ToDouble(one.进水合计) < DBTool.ToDouble(min.进水合计))
                     {
                         min.进水合计 = one.进水合计;
                         minTime.进水合计 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.出水合计) < DBTool.ToDouble(min.出水合计))
+                    if (string.IsNullOrEmpty(minTime.出水合计) || DBTool.ToDouble(one.出水合计) < DBTool.ToDouble(min.出水合计))
                     {
                         min.出水合计 = one.出水合计;
                         minTime.出水合计 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.分区供水量) > DBTool.ToDouble(max.分区供水量))
+                    if (string.IsNullOrEmpty(maxTime.分区供水量) || DBTool.ToDouble(one.分区供水量) > DBTool.ToDouble(max.分区供水量))
                     {
                         max.分区供水量 = one.分区供水量;
                         maxTime.分区供水量 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.供进水比) > DBTool.ToDouble(max.供进水比))
+                    if (string.IsNullOrEmpty(maxTime.供进水比) || DBTool.ToDouble(one.供进水比) > DBTool.ToDouble(max.供进水比))
                     {
                         max.供进水比 = one.供进水比;
                         maxTime.供进水比 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.进水合计) > DBTool.ToDouble(max.进水合计))
+                    if (string.IsNullOrEmpty(maxTime.进水合计) || DBTool.ToDouble(one.进水合计) > DBTool.ToDouble(max.进水合计))
                     {
                         max.进水合计 = one.进水合计;
                         maxTime.进水合计 = one.时间;
                     }
-                    if (i == 0 || DBTool.ToDouble(one.出水合计) > DBTool.ToDouble(max.出水合计))
+                    if (string.IsNullOrEmpty(maxTime.出水合计) || DBTool.ToDouble(one.出水合计) > DBTool.ToDouble(max.出水合计))
                     {
                         max.出水合计 = one.出水合计;
                         maxTime.出水合计 = one.时间;
