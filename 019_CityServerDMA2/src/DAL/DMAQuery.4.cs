@@ -62,6 +62,7 @@ namespace CityServer.DMA2.DAL
             AreaWaterAnalysisForm sum = new AreaWaterAnalysisForm();
             min.时间 = "最小值"; minTime.时间 = "最小值时间"; max.时间 = "最大值"; maxTime.时间 = "最大值时间"; avg.时间 = "平均值"; sum.时间 = "合计值";
 
+            bool seeded = false;
             for (int i = 1; i <= monthDays; i++)
             {
                 bool noData = false;
@@ -90,11 +91,11 @@ namespace CityServer.DMA2.DAL
                 }
 
                 List<string> sensorIDInt = new List<string>();
-                // Runs only when the two days hold different numbers of sensors. It collects the
-                // IDs present on both days, and later only those IDs are counted. If the counts
-                // are equal, the list stays empty and every row is used, even when the two sets of
-                // IDs differ.
-                if (currPVs.Length != nextPVs.Length)
+                // Runs only when the two days hold different sets of sensors. It collects the
+                // IDs present on both days, and later only those IDs are counted. If no ID is
+                // shared, the day is shown blank. When the sets match, the list stays empty and
+                // every row is used.
+                if (currPVs.Length != nextPVs.Length || currPVs.Any(c => !nextPVs.Any(n => DBTool.ToString(n["SensorID"]) == DBTool.ToString(c["SensorID"]))))
                 {
                     Dictionary<string, int> da = new Dictionary<string, int>();
 
@@ -114,11 +115,13 @@ namespace CityServer.DMA2.DAL
                         if (v == 1)
                             sensorIDInt.Add(DBTool.ToString(r["SensorID"]));
                     }
+                    if (sensorIDInt.Count == 0)
+                        noData = true;
                 }
 
                 // A day's volume is the next day's cumulative reading minus this day's. Either
                 // side missing means no difference can be formed, and the day is shown blank.
-                if (currPVs.Length != 0 && nextPVs.Length != 0)
+                if (!noData && currPVs.Length != 0 && nextPVs.Length != 0)
                 {
                     // The next-day readings are added and the current-day readings subtracted. For
                     // example, a reading of 1250.5 on the 3rd and 1310.0 on the 4th gives 59.5 for
@@ -178,49 +181,50 @@ namespace CityServer.DMA2.DAL
                     // outflow 50 give 150 / 200 * 100 = 75. A zero inflow, formatted as the string
                     // "0", gives ratio "0" rather than a division by zero.
                     d.供进水比 = d.进水合计 == "0" ? "0" : DBTool.ToString(System.Math.Round(DBTool.ToDouble(d.分区供水量) / DBTool.ToDouble(d.进水合计) * 100, 2));
-                    // Min and max are seeded from the first slot. Once seeded, later slots are
-                    // compared as numbers against the stored strings. A blank slot never takes
-                    // part in this.
-                    if (i == 1 || DBTool.ToDouble(d.分区供水量) < DBTool.ToDouble(min.分区供水量))
+                    // Min and max are seeded from the first slot with data. Once seeded, later
+                    // slots are compared as numbers against the stored strings. A blank slot never
+                    // takes part in this.
+                    if (!seeded || DBTool.ToDouble(d.分区供水量) < DBTool.ToDouble(min.分区供水量))
                     {
                         min.分区供水量 = d.分区供水量;
                         minTime.分区供水量 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.供进水比) < DBTool.ToDouble(min.供进水比))
+                    if (!seeded || DBTool.ToDouble(d.供进水比) < DBTool.ToDouble(min.供进水比))
                     {
                         min.供进水比 = d.供进水比;
                         minTime.供进水比 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.进水合计) < DBTool.ToDouble(min.进水合计))
+                    if (!seeded || DBTool.ToDouble(d.进水合计) < DBTool.ToDouble(min.进水合计))
                     {
                         min.进水合计 = d.进水合计;
                         minTime.进水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.出水合计) < DBTool.ToDouble(min.出水合计))
+                    if (!seeded || DBTool.ToDouble(d.出水合计) < DBTool.ToDouble(min.出水合计))
                     {
                         min.出水合计 = d.出水合计;
                         minTime.出水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.分区供水量) > DBTool.ToDouble(max.分区供水量))
+                    if (!seeded || DBTool.ToDouble(d.分区供水量) > DBTool.ToDouble(max.分区供水量))
                     {
                         max.分区供水量 = d.分区供水量;
                         maxTime.分区供水量 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.供进水比) > DBTool.ToDouble(max.供进水比))
+                    if (!seeded || DBTool.ToDouble(d.供进水比) > DBTool.ToDouble(max.供进水比))
                     {
                         max.供进水比 = d.供进水比;
                         maxTime.供进水比 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.进水合计) > DBTool.ToDouble(max.进水合计))
+                    if (!seeded || DBTool.ToDouble(d.进水合计) > DBTool.ToDouble(max.进水合计))
                     {
                         max.进水合计 = d.进水合计;
                         maxTime.进水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.出水合计) > DBTool.ToDouble(max.出水合计))
+                    if (!seeded || DBTool.ToDouble(d.出水合计) > DBTool.ToDouble(max.出水合计))
                     {
                         max.出水合计 = d.出水合计;
                         maxTime.出水合计 = d.时间;
                     }
+                    seeded = true;
                 }
                 sum.进水合计 = DBTool.ToString(System.Math.Round(DBTool.ToDouble(sum.进水合计) + DBTool.ToDouble(d.进水合计), 2));
                 sum.出水合计 = DBTool.ToString(System.Math.Round(DBTool.ToDouble(sum.出水合计) + DBTool.ToDouble(d.出水合计), 2));
@@ -291,6 +295,7 @@ namespace CityServer.DMA2.DAL
             AreaWaterAnalysisForm sum = new AreaWaterAnalysisForm();
             min.时间 = "最小值"; minTime.时间 = "最小值时间"; max.时间 = "最大值"; maxTime.时间 = "最大值时间"; avg.时间 = "平均值"; sum.时间 = "合计值";
 
+            bool seeded = false;
             for (int i = 1; i <= 12; i++)
             {
                 bool noData = false;
@@ -312,7 +317,7 @@ namespace CityServer.DMA2.DAL
                 }
 
                 List<string> sensorIDInt = new List<string>();
-                if (currPVs.Length != nextPVs.Length)
+                if (currPVs.Length != nextPVs.Length || currPVs.Any(c => !nextPVs.Any(n => DBTool.ToString(n["SensorID"]) == DBTool.ToString(c["SensorID"]))))
                 {
                     Dictionary<string, int> da = new Dictionary<string, int>();
 
@@ -327,9 +332,11 @@ namespace CityServer.DMA2.DAL
                         if (v == 1)
                             sensorIDInt.Add(DBTool.ToString(r["SensorID"]));
                     }
+                    if (sensorIDInt.Count == 0)
+                        noData = true;
                 }
 
-                if (currPVs.Length != 0 && nextPVs.Length != 0)
+                if (!noData && currPVs.Length != 0 && nextPVs.Length != 0)
                 {
                     foreach (DataRow r in nextPVs)
                     {
@@ -382,46 +389,47 @@ namespace CityServer.DMA2.DAL
                     d.出水合计 = DBTool.ToString(System.Math.Round(waterOut, 2));
                     d.分区供水量 = DBTool.ToString(System.Math.Round(DBTool.ToDouble(d.进水合计) - DBTool.ToDouble(d.出水合计), 2));
                     d.供进水比 = d.进水合计 == "0" ? "0" : DBTool.ToString(System.Math.Round(DBTool.ToDouble(d.分区供水量) / DBTool.ToDouble(d.进水合计) * 100, 2));
-                    if (i == 1 || DBTool.ToDouble(d.分区供水量) < DBTool.ToDouble(min.分区供水量))
+                    if (!seeded || DBTool.ToDouble(d.分区供水量) < DBTool.ToDouble(min.分区供水量))
                     {
                         min.分区供水量 = d.分区供水量;
                         minTime.分区供水量 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.供进水比) < DBTool.ToDouble(min.供进水比))
+                    if (!seeded || DBTool.ToDouble(d.供进水比) < DBTool.ToDouble(min.供进水比))
                     {
                         min.供进水比 = d.供进水比;
                         minTime.供进水比 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.进水合计) < DBTool.ToDouble(min.进水合计))
+                    if (!seeded || DBTool.ToDouble(d.进水合计) < DBTool.ToDouble(min.进水合计))
                     {
                         min.进水合计 = d.进水合计;
                         minTime.进水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.出水合计) < DBTool.ToDouble(min.出水合计))
+                    if (!seeded || DBTool.ToDouble(d.出水合计) < DBTool.ToDouble(min.出水合计))
                     {
                         min.出水合计 = d.出水合计;
                         minTime.出水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.分区供水量) > DBTool.ToDouble(max.分区供水量))
+                    if (!seeded || DBTool.ToDouble(d.分区供水量) > DBTool.ToDouble(max.分区供水量))
                     {
                         max.分区供水量 = d.分区供水量;
                         maxTime.分区供水量 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.供进水比) > DBTool.ToDouble(max.供进水比))
+                    if (!seeded || DBTool.ToDouble(d.供进水比) > DBTool.ToDouble(max.供进水比))
                     {
                         max.供进水比 = d.供进水比;
                         maxTime.供进水比 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.进水合计) > DBTool.ToDouble(max.进水合计))
+                    if (!seeded || DBTool.ToDouble(d.进水合计) > DBTool.ToDouble(max.进水合计))
                     {
                         max.进水合计 = d.进水合计;
                         maxTime.进水合计 = d.时间;
                     }
-                    if (i == 1 || DBTool.ToDouble(d.出水合计) > DBTool.ToDouble(max.出水合计))
+                    if (!seeded || DBTool.ToDouble(d.出水合计) > DBTool.ToDouble(max.出水合计))
                     {
                         max.出水合计 = d.出水合计;
                         maxTime.出水合计 = d.时间;
                     }
+                    seeded = true;
                 }
                 sum.进水合计 = DBTool.ToString(System.Math.Round(DBTool.ToDouble(sum.进水合计) + DBTool.ToDouble(d.进水合计), 2));
                 sum.出水合计 = DBTool.ToString(System.Math.Round(DBTool.ToDouble(sum.出水合计) + DBTool.ToDouble(d.出水合计), 2));
