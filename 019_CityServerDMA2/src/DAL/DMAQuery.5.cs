@@ -156,7 +156,7 @@ namespace CityServer.DMA2.DAL
                         // count is the number of intervals, not rows. sum holds unrounded
                         // differences, so avg can differ slightly from the average of the rounded
                         // values in target.
-                        avg = Math.Round(sum / count, 3);
+                        avg = count == 0 ? 0 : Math.Round(sum / count, 3);
                         temp["指标值"] = target;
                         temp["最小值"] = Math.Round(min, 3, MidpointRounding.AwayFromZero);
                         temp["最小值时间"] = minTime;
@@ -182,9 +182,9 @@ namespace CityServer.DMA2.DAL
                             string endDt1 = dt1.AddMonths(1).ToString("yyyy-MM-dd");
                             string key = dt1.Year + "年" + dt1.Month + "月";
                             DataRow[] drEach = dt.Select("SensorID='" + id + "' and PT>='" + endDt + "' and PT<'" + endDt1 + "'");
-                            // A month's value is its last PV minus its first PV. This needs at
-                            // least one row in the bucket, and a bucket with a single row gives 0.
-                            double cz = DBTool.ToDouble(drEach[drEach.Length - 1]["PV"]) - DBTool.ToDouble(drEach[0]["PV"]);
+                            // A month's value is its last PV minus its first PV. A bucket with
+                            // no rows or a single row gives 0.
+                            double cz = drEach.Length == 0 ? 0 : DBTool.ToDouble(drEach[drEach.Length - 1]["PV"]) - DBTool.ToDouble(drEach[0]["PV"]);
                             cz = Math.Round(cz, 3, MidpointRounding.AwayFromZero);
                             sum += cz;
                             if (cz > max) { max = cz; maxTime = key; }
