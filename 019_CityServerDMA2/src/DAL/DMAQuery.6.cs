@@ -92,8 +92,8 @@ namespace CityServer.DMA2.DAL
                     double waterLoss = sumValue - DBTool.ToDouble(ds.Tables[1].Rows[0]["注册总量"]);//供水总量-注册总量
                     double r1Value = LeakCorrect.CalcR1(DBTool.ToDouble(ds.Tables[1].Rows[0]["居民抄表到户水量"]), sumValue);//按照居民用水人口修正
                     double r2Value = LeakCorrect.CalcR2(dn75, sumValue);//按照管网长度和供水量修正
-                    double r3 = LeakCorrect.CalcR3(BaseParam.HisYearAvgFacPress(DateTime.Parse(lm_lastY + "-01").Year.ToString()));//按照年平均出厂压力修正
-                    double r4 = LeakCorrect.CalcR4(BaseParam.HisMaxFrozenDepth(DateTime.Parse(lm_lastY + "-01").Year.ToString()));//按照年最大冻土深度修正
+                    double r3 = LeakCorrect.CalcR3(BaseParam.HisYearAvgFacPress(DateTime.Parse(lm_lastY).Year.ToString()));//按照年平均出厂压力修正
+                    double r4 = LeakCorrect.CalcR4(BaseParam.HisMaxFrozenDepth(DateTime.Parse(lm_lastY).Year.ToString()));//按照年最大冻土深度修正
                     double lastTbRate = sumValue == 0 ? 0 : Math.Round((waterLoss * 1.00 / sumValue) - r1Value - r2Value - r3 - r4, 4);
                     // A trend is produced only when both this month's and the prior year's
                     // corrected rate are positive; otherwise tbRate keeps its default, so a zero
@@ -111,8 +111,8 @@ namespace CityServer.DMA2.DAL
                     double waterLoss = sumValue - DBTool.ToDouble(ds.Tables[2].Rows[0]["注册总量"]);//供水总量-注册总量
                     double r1Value = LeakCorrect.CalcR1(DBTool.ToDouble(ds.Tables[2].Rows[0]["居民抄表到户水量"]), sumValue);//按照居民用水人口修正
                     double r2Value = LeakCorrect.CalcR2(dn75, sumValue);//按照管网长度和供水量修正
-                    double r3 = LeakCorrect.CalcR3(BaseParam.HisYearAvgFacPress(DateTime.Parse(lm_lastM + "-01").Year.ToString()));//按照年平均出厂压力修正
-                    double r4 = LeakCorrect.CalcR4(BaseParam.HisMaxFrozenDepth(DateTime.Parse(lm_lastM + "-01").Year.ToString()));//按照年最大冻土深度修正
+                    double r3 = LeakCorrect.CalcR3(BaseParam.HisYearAvgFacPress(DateTime.Parse(lm_lastM).Year.ToString()));//按照年平均出厂压力修正
+                    double r4 = LeakCorrect.CalcR4(BaseParam.HisMaxFrozenDepth(DateTime.Parse(lm_lastM).Year.ToString()));//按照年最大冻土深度修正
                     // The variable reuses the year-on-year name but holds the previous month's
                     // corrected rate.
                     double lastTbRate = sumValue == 0 ? 0 : Math.Round((waterLoss * 1.00 / sumValue) - r1Value - r2Value - r3 - r4, 4);
