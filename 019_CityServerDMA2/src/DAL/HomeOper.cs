@@ -222,9 +222,9 @@ namespace CityServer.DMA2.DAL
                             where (B.IsDel is NULl or B.IsDel <> 1) and A.年月 <='" + time + "' and A.年月 >= '"+ start + "'";
             if (!string.IsNullOrWhiteSpace(areaName))
             {
-                // IsDel <> 1 excludes rows where IsDel is NULL, and the subquery must return at
+                // Rows where IsDel is NULL count as live, and the subquery must return at
                 // most one ID or the comparison fails and 0 is returned.
-                var IDs = @"select ID from CIV_DMA2_AREA where AreaName = '" + EscapeSql(areaName) + "' and IsDel <>1";
+                var IDs = @"select ID from CIV_DMA2_AREA where AreaName = '" + EscapeSql(areaName) + "' and (IsDel is NULL or IsDel <>1)";
                 sql += " and (B.ID = ("+ IDs + ") )";
             }
             else
@@ -403,9 +403,8 @@ namespace CityServer.DMA2.DAL
                 {
                     m.leakageEfficiency = 0;
                 }
-                // The previous-year rate is looked up by the requested name, not by each row's
-                // name, so with no name every row gets the top-level area's figure.
-                var temp = CalculateLeakage(areaName, lastYearTime);
+                // The previous-year rate is looked up by each row's own name.
+                var temp = CalculateLeakage(m.name, lastYearTime);
                 if (temp.Count > 0 && temp[0] > 0)
                 {
                     m.lastYearLeakageEfficiency = Math.Round((temp[0] - temp[1]) / temp[0] * 100, 2);
@@ -510,9 +509,9 @@ namespace CityServer.DMA2.DAL
             string sql = "select 确认点地址,坐标位置 from 检漏_明漏事件表 where (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')\r\n                                union select 确认点地址,坐标位置 from 检漏_暗漏事件表 where (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')";
             if (!(string.IsNullOrWhiteSpace(areaName)))
             {
-                // Without % wildcards this LIKE matches only a DMA分区 value equal to the name
-                // wrapped in commas.
-                sql = "select 确认点地址,坐标位置 from 检漏_明漏事件表 where DMA分区 like '," + EscapeSql(areaName) + ",' and (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')\r\n                             union select 确认点地址,坐标位置 from 检漏_暗漏事件表 where DMA分区 like '," + EscapeSql(areaName) + ",' and (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')";
+                // The % wildcards let the name, wrapped in commas, match anywhere in the
+                // DMA分区 list.
+                sql = "select 确认点地址,坐标位置 from 检漏_明漏事件表 where DMA分区 like '%," + EscapeSql(areaName) + ",%' and (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')\r\n                             union select 确认点地址,坐标位置 from 检漏_暗漏事件表 where DMA分区 like '%," + EscapeSql(areaName) + ",%' and (上报时间 >='" + startTime + "' and 上报时间<= '" + endTime + "') and (坐标位置 is not null and 坐标位置 <>'')";
 
             }
 
