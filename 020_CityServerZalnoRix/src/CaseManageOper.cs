@@ -270,6 +270,7 @@ namespace CityServer.ZalnoRix
                 // The update matches on all identifying columns, so only this receiver's record
                 // for this event changes.
                 sql = @"update 事件短信发送记录表 set 短信发送时间 = '" + SqlText(nowDate) + @"',短信发送状态 = " + sentstatus +
+                    ",更新时间 = (select convert(nvarchar(50), max(u.更新时间), 121) from (" + string.Join(" union all ", tables.Select(tb => "select 事件编号,更新时间 from " + tb)) + ") u where u.事件编号 = '" + SqlText(eventID) + "')" +
                     " where 事件编号 = '" + SqlText(eventID) + "' and 事件名称 = '" + SqlText(eventName) + "' and 上报人名称 = '" + SqlText(reportPerson) + "' and 上报时间 = '" + SqlText(reportTime) + "' and 接收人 = '" + SqlText(receiveName) + "' and 接收人电话 = '" + SqlText(receivePhone) + "'";
                 if (DataBaseHelper.ExecuteNonQuery(sql, out errmsg) <= 0)
                 {
