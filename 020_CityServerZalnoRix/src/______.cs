@@ -47,7 +47,7 @@ namespace CityServer.ZalnoRix
                 supplySensorIDs = supplySensorIDs.Contains(',') ? supplySensorIDs.Replace(",", "','") : supplySensorIDs;
             }
             //供销差 总用水量 （合计月份则是按0填充）
-            for (var i = Convert.ToDateTime(startDate); i <= Convert.ToDateTime(endDate); i=i.AddMonths(1))
+            for (var i = new DateTime(Convert.ToDateTime(startDate).Year, Convert.ToDateTime(startDate).Month, 1); i <= Convert.ToDateTime(endDate); i=i.AddMonths(1))
             {
                 TableResult data = new TableResult
                 {
