@@ -274,17 +274,28 @@ namespace CityServer.FileDownload
             }
             try
             {
+                if (!stream.CanSeek)
+                {
+                    MemoryStream buffered = new MemoryStream();
+                    stream.CopyTo(buffered);
+                    buffered.Position = 0;
+                    stream = buffered;
+                }
+                long startPosition = stream.Position;
+
                 if (NetworkDriveOperHelper.TrySaveFile(fileName, stream))
                 {
                     return true;
                 }
 
+                stream.Position = startPosition;
                 if (isMongoDB && !onlyFile)
                 {
                     if (SaveFileToMongoDB(stream, fileName))
                     {
                         return true;
                     }
+                    stream.Position = startPosition;
                 }
 
                 if (NetworkDriveOperHelper.HasEnoughFreeSpaceInDrive(AppHome.BaseDirectory, FileCenter.MIN_FREE_SPACE_BYTES))
