@@ -80,7 +80,7 @@ namespace CityServer.SelvoVik.DAL
                         {
                             
                             //判断调度人是否为直接关闭判断人员
-                            if (dispatchMan == "" || !dispatchMan.Contains(dispatchManName))
+                            if (dispatchMan == "" || string.IsNullOrWhiteSpace(handlerId) || !dispatchMan.Contains(dispatchManName))
                             {
                                 // A ticket with no handler is marked closed directly.
                                 if (!string.IsNullOrWhiteSpace(handlerId))
