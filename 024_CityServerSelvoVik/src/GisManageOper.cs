@@ -98,7 +98,7 @@ namespace CityServer.SelvoVik
             // new year gets a new table on its first run.
             if (!DataBaseHelper.ExistTable("WaterUseInfo"+DateTime.Now.Year, conn, out errMsg))
             {
-                // Both yearly tables use the same primary key constraint name, PK_WaterUseInfo.
+                // Each yearly table gets its own primary key constraint name, for example PK_WaterUseInfo2024.
                 DataBaseHelper.ExecuteNonQuery(string.Format(@"CREATE TABLE [dbo].[WaterUseInfo{0}](
 	                                [ID] [bigint] IDENTITY(1,1) NOT NULL,
 	                                [用户号] [varchar](50) NULL,
@@ -113,7 +113,7 @@ namespace CityServer.SelvoVik
 	                                [实收水费] [bigint] NULL,
 	                                [收费方式] [varchar](50) NULL,
 	                                [收费方式ID] [int] NULL,
-                                 CONSTRAINT [PK_WaterUseInfo] PRIMARY KEY CLUSTERED 
+                                 CONSTRAINT [PK_WaterUseInfo{0}] PRIMARY KEY CLUSTERED 
                                 (
 	                                [ID] ASC
                                 )WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]
@@ -305,8 +305,8 @@ namespace CityServer.SelvoVik
             string[] aryPhones = phones.Split(',');
             string[] aryUserNo = userNo.Split(',');
 
-            // SMSDATA is a transient staging table, created whenever it is missing and dropped at
-            // the end of each call.
+            // SMSDATA is a staging table, created whenever it is missing; each call removes its
+            // own rows at the end.
             if (!DataBaseHelper.ExistTable("SMSDATA", conn, out err))
             {
                 strSql = @"CREATE TABLE [dbo].[SMSDATA](
@@ -325,12 +325,13 @@ namespace CityServer.SelvoVik
             // Single quotes are doubled because the values are written straight into the SQL
             // literal.
             string safeContent = (content ?? "").Replace("'", "''");
-            strSql = @"INSERT INTO SMSDATA(MOBILE,CONTENT,SENDTIME,STATUS,HH) VALUES";
+            string batchId = Guid.NewGuid().ToString();
+            strSql = @"INSERT INTO SMSDATA(MOBILE,CONTENT,SENDTIME,STATUS,HH,SUBMITTIME) VALUES";
             for (int i = 0; i < aryPhones.Length; i++)
             {
                 // Each phone gives one VALUES tuple; status 0 and the current time are written for
                 // every row.
-                strSql += string.Format("('{0}','{1}','{2}','{3}','{4}'),", aryPhones[i].Replace("'", "''"), safeContent, DateTime.Now, 0, aryUserNo[i].Replace("'", "''"));
+                strSql += string.Format("('{0}','{1}','{2}','{3}','{4}','{5}'),", aryPhones[i].Replace("'", "''"), safeContent, DateTime.Now, 0, aryUserNo[i].Replace("'", "''"), batchId);
             }
             // This trims the trailing comma from the last tuple.
             strSql = strSql.Trim(',') + ";";
@@ -339,15 +340,14 @@ namespace CityServer.SelvoVik
             {
                 return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse("{\"success\":false, \"msg\":\"数据导入临时表失败：，" + err + "\"}", "application/json; charset=utf-8");
             }
-            // The INSERT sends every row in SMSDATA, so rows left by a call that failed before the
-            // drop are sent again.
-            strSql = @"INSERT OPENQUERY (OAORCL, 'SELECT MOBILE,CONTENT,SENDTIME,STATUS,HH FROM FSZJK.GIS_TOSEND') SELECT MOBILE,CONTENT,SENDTIME,STATUS,HH FROM SMSDATA";
+            // The INSERT sends only the rows tagged with this call's SUBMITTIME value.
+            strSql = @"INSERT OPENQUERY (OAORCL, 'SELECT MOBILE,CONTENT,SENDTIME,STATUS,HH FROM FSZJK.GIS_TOSEND') SELECT MOBILE,CONTENT,SENDTIME,STATUS,HH FROM SMSDATA WHERE SUBMITTIME = '" + batchId + "'";
             DataBaseHelper.ExecuteNonQuery(strSql, conn, out err);
             if (!string.IsNullOrWhiteSpace(err))
             {
                 return System.ServiceModel.Web.WebOperationContext.Current.CreateTextResponse("{\"success\":false, \"msg\":\"数据添加至第三方数据库失败：，" + err + "\"}", "application/json; charset=utf-8");
             }
-            strSql = @"drop table SMSDATA";
+            strSql = @"DELETE FROM SMSDATA WHERE SUBMITTIME = '" + batchId + "'";
             DataBaseHelper.ExecuteNonQuery(strSql, conn, out err);
             if (!string.IsNullOrWhiteSpace(err))
             {
