@@ -59,7 +59,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                             t3.是否上报 = 1";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sqlOverView += " and 业务类型='" + EscapeSql(businessType) + "'";
+                sqlOverView += " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => $"'{EscapeSql(a)}'")) + ")";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
@@ -298,6 +298,10 @@ namespace CityServer.DorleLix.DAL.EventManage
         {
             var sqlOverView = GetSGEventOverviewSqlMain(station, userID, sysType, businessType, eventState, eventName,
                 eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, projectState, userName);
+            if (string.IsNullOrEmpty(sqlOverView))
+            {
+                return sqlOverView;
+            }
 
             //分页获取
             if (nStartNum > 0 && nEndNum > 0)
@@ -306,7 +310,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                 sortFields = string.Join(",", (sortFields ?? "").Split(',').Select(f => string.IsNullOrWhiteSpace(f) ? f : QuoteIdentifier(f.Trim())));
                 // Pinned rows come first, then 高风险, 中风险, 低风险, then the caller's fields. For
                 // example "上报时间" becomes isnull(是否置顶,0) desc, the risk case, then [上报时间].
-                sortFields = "isnull(是否置顶,0) desc,case when 管控级别 = '高风险' then 0 when 管控级别 =  '中风险' then 1  when 管控级别 =  '低风险' then 2 end," + sortFields;
+                sortFields = "isnull(是否置顶,0) desc,case when 管控级别 = '高风险' then 0 when 管控级别 =  '中风险' then 1  when 管控级别 =  '低风险' then 2 end" + (string.IsNullOrWhiteSpace(sortFields) ? "" : "," + sortFields);
                 // Paging is applied only when both bounds are positive. Descending order applies
                 // only when direction is exactly "desc".
                 sqlOverView = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sqlOverView, sortFields, nStartNum, nEndNum, (direction == "desc") ? true : false);
