@@ -44,6 +44,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                     statusCode = "1001";
                     return null;
                 }
+                if (dtreportRecord.Rows.Count == 0)
+                {
+                    return eventTableInfoList;
+                }
                 //事件来源
                 enentTableInfo eventTable = new enentTableInfo();
                 eventTable.FieldName = "事件来源";
@@ -113,6 +117,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                 {
                     statusCode = "1001";
                     return null;
+                }
+                if (dtreportRecord.Rows.Count == 0)
+                {
+                    return eventTableInfoList;
                 }
                 //事件来源
                 enentTableInfo eventTable = new enentTableInfo();
@@ -184,6 +192,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                     statusCode = "1001";
                     return null;
                 }
+                if (dtreportRecord.Rows.Count == 0)
+                {
+                    return eventTableInfoList;
+                }
                 //事件来源
                 enentTableInfo eventTable = new enentTableInfo();
                 eventTable.FieldName = "事件来源";
@@ -253,6 +265,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                 {
                     statusCode = "1001";
                     return null;
+                }
+                if (dtreportRecord.Rows.Count == 0)
+                {
+                    return eventTableInfoList;
                 }
                 //事件来源
                 enentTableInfo eventTable = new enentTableInfo();
