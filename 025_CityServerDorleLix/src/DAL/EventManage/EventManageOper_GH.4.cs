@@ -242,13 +242,10 @@ namespace CityServer.DorleLix.DAL.EventManage
             //关注功能
             if (!DatabaseHelper.Instance.ExistTable("工单用户关注表", ref errMsg))
             {//创建工单用户关注表
-                string sqlfav = @"GO
+                string sqlfav = @"
                     SET ANSI_NULLS ON
-                    GO
                     SET QUOTED_IDENTIFIER ON
-                    GO
                     SET ANSI_PADDING ON
-                    GO
                     CREATE TABLE[dbo].[工单用户关注表]
                             (
                     [ID][bigint] IDENTITY(1,1) NOT NULL,
@@ -260,9 +257,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                     [ID] ASC
                     )WITH(PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON[PRIMARY]
                     ) ON[PRIMARY]
-                    GO
-                    SET ANSI_PADDING OFF
-                    GO";
+                    SET ANSI_PADDING OFF";
                 DatabaseHelper.Instance.ExecuteNonQuery(sqlfav);
             }
             // 关注 is 1 only when a follow row matches both the case number and the current
