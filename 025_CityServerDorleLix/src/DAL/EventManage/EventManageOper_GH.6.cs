@@ -92,10 +92,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                 return null;
             }
             // The whole feedback table is loaded once and filtered in memory per order, which
-            // avoids one query per row. If the table has no rows at all, the whole list fails.
+            // avoids one query per row. If the table cannot be read, the whole list fails.
             string sql_BFH = "select * from 调压器整改反馈表 ";
             DataTable result_bfh = DatabaseHelper.Instance.ExecuteDataTable(sql_BFH);
-            if (result_bfh.Rows.Count <= 0)
+            if (result_bfh == null)
             {
                 statusCode = "1004";
                 errMsg = "查询数据库失败";
