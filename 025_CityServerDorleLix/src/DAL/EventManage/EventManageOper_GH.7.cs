@@ -298,13 +298,14 @@ namespace CityServer.DorleLix.DAL.EventManage
             // 待办查询时，可能会删除掉原有任务
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), ref errMsg);
             }
 
             // 删除的台账应该不可选取。
             if (!DatabaseHelper.Instance.ExistColumn(accountTable, "是否删除", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int 0", accountTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int default 0", accountTable), ref errMsg);
             }
 
             // 检查字段是否存在配置表中
@@ -553,6 +554,12 @@ namespace CityServer.DorleLix.DAL.EventManage
             if (errMsg != "")
             {
                 statusCode = "1001";
+                return;
+            }
+            if (selectDt == null || selectDt.Rows.Count == 0)
+            {
+                statusCode = "1001";
+                errMsg = "未找到业务配置信息";
                 return;
             }
             //更新任务状态为已审核
