@@ -215,9 +215,9 @@ namespace CityServer.DorleLix.DAL.EventManage
             }
             else
             {
-                // 关注 is 1 when the order's current handler has it in the favourites table,
+                // 关注 is 1 when the given user has the order in the favourites table,
                 // otherwise 0. The column exists only when userId is given.
-                selectSql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", selectSql);
+                selectSql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", selectSql, userId.Replace("'", "''"));
             }
 
 
