@@ -126,7 +126,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                         eventItem.DRJCZT = rows[0]["检测状态"].ToString();
                     }
                 }
-                if (eventItem.SameDayTesting == "1")
+                if (eventItem.AweekTesting == "1")
                 {//一周复检
                     DataRow[] rows2 = null;
                     try
@@ -194,7 +194,7 @@ namespace CityServer.DorleLix.DAL.EventManage
             string sql2 = "select * from CIV_TOUCHPASS";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql = sql + " and 业务类型='" + EscapeSqlLiteral(businessType) + "'";
+                sql = sql + " and 业务类型 in (" + string.Join(",", from a in businessType.Split(new[] { ',' }) select string.Format("'{0}'", EscapeSqlLiteral(a))) + ")";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
@@ -442,7 +442,7 @@ namespace CityServer.DorleLix.DAL.EventManage
                     sql = @"" + sql + "'" + EscapeSqlLiteral(DBTool.ToString(row["名称"])) + "',";
                 }
                 sql = @"" + sql.Trim(',');
-                sql = @"" + sql + ")";
+                sql = @"" + sql + (userDt.Rows.Count == 0 ? "null)" : ")");
             }
             if (!string.IsNullOrEmpty(userName))
             {
