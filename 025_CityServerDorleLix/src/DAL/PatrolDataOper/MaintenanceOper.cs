@@ -89,11 +89,12 @@ namespace CityServer.DorleLix.DAL.PatrolDataOper
             //判断账册表中是否有是否删除字段如果没有就加上
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), ref errMsg);
             }
             if (!DatabaseHelper.Instance.ExistColumn(accountTable, "是否删除", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int 0", accountTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int default 0", accountTable), ref errMsg);
             }
             string sql = "select {0} from {1} join {2} on {1}.计划ID={2}.ID where 1=1 and {1}.是否存在=1 and ({2}.是否删除 <> 1 or {2}.是否删除  is null)"; //只拿到passID存在的数据，说明该数据是正常的
             sql = string.Format(sql, fields, taskTable, accountTable);
@@ -335,7 +336,7 @@ namespace CityServer.DorleLix.DAL.PatrolDataOper
             {
                 taskInfo = EscapeSqlValue(taskInfo.Trim());
                 sqlCon += string.Format(" and ({0}.任务编号 like '%{1}%' ", taskTable, taskInfo);
-                string[] pageTypeList = taskField.Split(',');
+                string[] pageTypeList = (taskField ?? "").Split(',');
                 foreach(var item in pageTypeList)
                 {
                     if (DatabaseHelper.Instance.ExistColumn(taskTable, item, ref errMsg))
@@ -405,7 +406,7 @@ namespace CityServer.DorleLix.DAL.PatrolDataOper
                     sqlCon += string.Format(" or {0}.GIS编号 like '%{1}%'", accountTable, taskInfo);
                 }
 
-                pageTypeList = pageType.Split(',');
+                pageTypeList = (pageType ?? "").Split(',');
                 foreach(var item in pageTypeList)
                 {
                     if (DatabaseHelper.Instance.ExistColumn(accountTable, item, ref errMsg))
