@@ -497,7 +497,7 @@ namespace CityServer.DorleLix
 
             int his = DBTool.ToInt(item["历史标志"]);
             string start = DBTool.ToString(item["开始时间"]);
-            string end = DBTool.ToString(item["办结时间"]) == "" ? null : DBTool.ToString(item["办结时间"]);
+            string end = DBTool.ToString(item["办结时间"]) == "" ? "NULL" : "'" + DBTool.ToString(item["办结时间"]) + "'";
 
             string sql = string.Format(@"insert into [工单流程状态表]([工单编号]
                               ,[事件编号]
@@ -506,7 +506,7 @@ namespace CityServer.DorleLix
                               ,[开始时间]
                               ,[结束时间]
                               ,[是否结束])values
-                            ('{0}', '{1}', '{2}', '{3}', '{4}','{5}', {6})", caseNO, eventCode, eventName, flowName, start, end, his);
+                            ('{0}', '{1}', '{2}', '{3}', '{4}',{5}, {6})", caseNO, eventCode, eventName, flowName, start, end, his);
 
             return DataBaseHelper.ExecuteNonQuery(sql) == 1;
         }
@@ -603,7 +603,7 @@ namespace CityServer.DorleLix
                             declare @level int
                             declare @step int
 	                            set @level = 1;
-		                        set @step= (datediff(day,'" + sttime + "', '" + endtime + @"')+1)/20+1;
+		                        set @step= (datediff(day,'" + sttime + "', '" + endtime + @"')+1)/15+1;
 		                        while(@level<16)
 			                        begin
 				                        insert into #temptbl1 select CONVERT(varchar (10) ,DateAdd (day,(-@level)*@step+1,'" + endtime + @"'),  120);
