@@ -206,9 +206,8 @@ namespace CityServer.DorleLix
                         Logger.Append(DateTime.Now, "流程移交", "AfterEventReport", 1, "更新失败：" + param.caseInfo.CaseNo, str, DBTool.GetClientIP());
                     }
                     
-                    // Rows[0] is read even when the query above reported an error or returned no
-                    // rows. The error is only logged, so an empty result throws here.
-                    if (DBTool.ToString(dt_isStart.Rows[0]["是否开通调压器"]) == "是")
+                    // Rows[0] is read only when the query above succeeded and returned a row.
+                    if (err == "" && dt_isStart != null && dt_isStart.Rows.Count > 0 && DBTool.ToString(dt_isStart.Rows[0]["是否开通调压器"]) == "是")
                     {
                         // The gas-on time is written as DateTime.Now in the server's current
                         // culture format, inside a string literal, so the database must be able to
@@ -253,7 +252,7 @@ namespace CityServer.DorleLix
                         Logger.Append(DateTime.Now, "流程移交", "AfterEventReport", 1, "更新失败：" + param.caseInfo.CaseNo, str, DBTool.GetClientIP());
                     }
 
-                    if (DBTool.ToString(dt_isStart.Rows[0]["是否开通调压器"]) == "是")
+                    if (err == "" && dt_isStart != null && dt_isStart.Rows.Count > 0 && DBTool.ToString(dt_isStart.Rows[0]["是否开通调压器"]) == "是")
                     {
                         DataBaseHelper.ExecuteNonQuery("update " + QuoteIdentifier(param.caseInfo.EventMainTable) + " set 通气时间 = '" + System.DateTime.Now.ToString() + "' where 工单编号 = '" + EscapeSql(param.caseInfo.CaseNo) + "'", out err);
                         if (err != "")
@@ -343,6 +342,7 @@ namespace CityServer.DorleLix
                     {
                         str2 = string.Format("获取开通节点承办人失败，，任务编号：{0}", param.caseInfo.CaseNo);
                         Logger.Append(DateTime.Now, "事件上报生成任务", "AfterEventReport", 1, "添加失败：" + param.caseInfo.CaseNo, str2, DBTool.GetClientIP());
+                        return;
                     }
                     //生成整改任务
                     FlowInfoPostParam param_zg = new FlowInfoPostParam();
@@ -355,8 +355,8 @@ namespace CityServer.DorleLix
                     param_zg.caseInfo.Opinion = "";
                     param_zg.caseInfo.TableGroup = "";
                     // The new rectification order goes to whoever handled the 开通 node of this
-                    // case. If the lookup above found no row, Rows[0] throws here even though the
-                    // failure was already logged.
+                    // case. If the lookup above found no row, the failure is logged and this hook
+                    // returns before reaching here.
                     param_zg.caseInfo.Undertakeman = "134/" + dt_user.Rows[0]["承办人ID"];
                     param_zg.caseInfo.UserID = param.caseInfo.UserID;
                     param_zg.flowNodeMeta.Values.Add(new TableValue() { FieldName = "开通工单编号", FieldValue = param.caseInfo.CaseNo});
@@ -386,12 +386,13 @@ namespace CityServer.DorleLix
                         param_zg.flowNodeMeta.Values.Add(new TableValue() { FieldName = "通气时间", FieldValue = DBTool.ToString(dt_content.Rows[0]["通气时间"]) });
                     }
                     FlowConfigOper zg = new FlowConfigOper();
-                    // When creation fails, only a log entry is written. The status update, linking
-                    // and item inserts below still run.
+                    // When creation fails, a log entry is written and the status update, linking
+                    // and item inserts below are skipped.
                     if (zg.PostFlowNodeData(param_zg, out str, out err) <= 0 || err != "")
                     {
                         str2 = string.Format("调压器整改任务生成失败，，任务编号：{0}", param.caseInfo.CaseNo);
                         Logger.Append(DateTime.Now, "事件上报生成任务", "AfterEventReport", 1, "添加失败：" + param.caseInfo.CaseNo, str2, DBTool.GetClientIP());
+                        return;
                     }
                     //更新工单状态
                     if (DataBaseHelper.ExecuteNonQuery("update  工单流程状态表 set 更新状态 = '待整改' where 工单编号 = '" + EscapeSql(param_zg.caseInfo.CaseNo) + "'", out err) <= 0 || err != "")
