@@ -99,7 +99,7 @@ namespace CityServer.GeneralPorject.DAL
             object o = DataBaseHelper.ExecuteScalar(sql);
             // MAX over an empty table yields DBNull rather than null, and DBNull's ToString is
             // empty, which Convert.ToInt32 rejects.
-            if (o != null)
+            if (o != null && o != DBNull.Value)
                 return Convert.ToInt32(o.ToString());
             else
                 return 0;
