@@ -207,7 +207,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
                 string netWork = "";
                 string CaiJXontentW = "";
                 bool canSHPointLine = false;
-                string pointLineSHer = DBTool.ToString(row["点线导入审核人"]);
+                string pointLineSHer = dt.Columns.Contains("点线导入审核人") ? DBTool.ToString(row["点线导入审核人"]) : "";
                 // Only the user stored as point/line reviewer may review this project's imported
                 // data.
                 if (pointLineSHer == userId)
