@@ -564,6 +564,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
             dt.Columns.Add("日均在线时长(小时)");
             dt.Columns.Add("日均在线里程(公里)");
 
+            if (resultsEx.getMe.Count == 0) resultsEx.getMe.Add(new PersonnelWorkSumInfoQD());
             for (int i = 0; i < resultsEx.getMe[0].list.Count; i++)
             {
                 DataRow row = dt.NewRow();
@@ -656,6 +657,12 @@ namespace CityServer.GeneralPorject.DAL.青岛
             dataTable.Columns.Add("需反馈总点数");
             dataTable.Columns.Add("反馈率");
             dataTable.Columns.Add("备注");
+            if (resultsEx.getMe.Count == 0)
+            {
+                statusCode = "0001";
+                errMsg = resultsEx.say.errMsg;
+                return "";
+            }
             for (int i = 0; i < resultsEx.getMe[0].infos.Count; i++)
             {
                 DataRow dataRow = dataTable.NewRow();
@@ -720,7 +727,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
                 string sql = @"  select U.名称 ,G.名称 站点名称 from FLOW_USERS U
                                         left join [FLOW_USER_ROLE] R  on U.[用户ID]=R.[用户ID]
                                         left join [FLOW_GROUPS] G on R.[机构ID]=G.[机构ID]
-                                        where G.[类型]=2 and G.名称 like '[站点_]%'";
+                                        where G.[类型]=2 and G.名称 like '站点[_]%'";
                 DataTable userDT = DatabaseHelper.Instance.ExecuteDataTable(sql);
                 if (userDT == null)
                 {
