@@ -140,7 +140,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
                         {
                             id = DBTool.ToString(DataBaseHelper.ExecuteScalar("select 机构ID from flow_groups where ECODE= @code", GetCodeParas(code)));
                         }
-                        else
+                        else if (RecordModals[i].status == 0)
                         {
                             string groupName = RecordModals[i].C0003;
                             string description = "";
@@ -191,7 +191,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
                 {
                     id = DBTool.ToString(DataBaseHelper.ExecuteScalar("select 机构ID from flow_groups where ECODE= @code", GetCodeParas(code)));
                 }
-                else
+                else if (RecordModalList[j].status == 0)
                 {
                     id = AddOU(groupParentId, C0003, "", description) + "";
                     string sql1 = "update flow_groups set ECODE = @code where 机构ID = '" + id + "'";
@@ -294,7 +294,7 @@ namespace CityServer.GeneralPorject.DAL.青岛
         {
             string strSQL = string.Format("select max({0}) from {1}", fieldname, tblname);
             object obj = DataBaseHelper.ExecuteScalar(strSQL);
-            if (obj != null)
+            if (obj != null && obj != DBNull.Value)
                 return Convert.ToInt32(obj.ToString());
             else
                 return 0;
