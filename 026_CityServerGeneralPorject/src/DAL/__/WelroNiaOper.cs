@@ -504,9 +504,8 @@ namespace CityServer.GeneralPorject.DAL.阳新
                     string high = attMaps.ContainsKey("Z值") ? attMaps["Z值"] : "";
 
                     rowData.Add(high);
-                    // Writes one value per extension field until the first x/y/z match, then
-                    // stops. That can give fewer values than the extension heads and shift later
-                    // columns relative to heads.
+                    // Writes one value per extension field, so the values line up with the
+                    // extension heads.
                     if (mwcjExtendFields != null)
                     {
                         for (int i = 0; i < mwcjExtendFields.Count; i++)
@@ -514,18 +513,18 @@ namespace CityServer.GeneralPorject.DAL.阳新
                             if (mwcjExtendFields[i].NODENAME == "x值")
                             {
                                 rowData.Add(x);
-                                break;
+                                continue;
                             }
                             else if (mwcjExtendFields[i].NODENAME == "y值")
                             {
                                 rowData.Add(y);
-                                break;
+                                continue;
                             }
                             else if (mwcjExtendFields[i].NODENAME == "z值")
                             {
                                 string value = attMaps.ContainsKey("Z值") ? attMaps["Z值"] : "";
                                 rowData.Add(value);
-                                break;
+                                continue;
                             }
                             else
                             {
@@ -637,7 +636,7 @@ namespace CityServer.GeneralPorject.DAL.阳新
         {
             // Main import. It returns "0000" on success, "0001" for an unknown user, "0005" when
             // the GIS server rejects the import, and "0006" for other errors. The finally block
-            // resets the project to 已审核 whenever a message is set.
+            // resets the project to 已审核 when a message is set before the import is accepted.
             Status result = new Status();
             result.statusCode = "0000";
             result.message = "";
@@ -646,6 +645,7 @@ namespace CityServer.GeneralPorject.DAL.阳新
             DateTime startTime = DateTime.Now;
             DateTime endTime = DateTime.Now;
             string errMsg = "";
+            bool gisImported = false;
             try
             {
                 string operUser = WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userId));
@@ -728,7 +728,7 @@ namespace CityServer.GeneralPorject.DAL.阳新
                            工程状态='入库中',更新时间=getdate()
                            where 事件编号='" + EscapeSql(pojNo) + "'";
                 // Marks the project as being imported before the GIS call. The finally block sets
-                // it back to 已审核 on any failure message.
+                // it back to 已审核 on a failure message before the import is accepted.
                 affectRows = DataBaseHelper.ExecuteNonQuery(sqlText);
 
                 OuterDataImportResult result1 = new OuterDataImportResult();
@@ -737,14 +737,14 @@ namespace CityServer.GeneralPorject.DAL.阳新
                 if (useNewImportToGis == "1")
                 {
                     // The new import gets an empty name for an empty file and is only called when
-                    // points exist. With no points result1 keeps its default and the check below
-                    // is skipped.
+                    // points or lines exist. With neither, result1 keeps its default and the check
+                    // below is skipped.
                     if (lineDatas.Count < 1)//没有线时
                         lineFileName = "";
                     if (pointDatas.Count < 1)//没有点时
                         pointFileName = "";
 
-                    if (!string.IsNullOrWhiteSpace(pointFileName))
+                    if (!string.IsNullOrWhiteSpace(pointFileName) || !string.IsNullOrWhiteSpace(lineFileName))
                     {
                         string coderValue = "";
                         coderValue = WorkFlowSupport.getDataDictValue("新采集入库编码字段配置");
@@ -755,8 +755,8 @@ namespace CityServer.GeneralPorject.DAL.阳新
                 {
                     result1 = new EditREST().OuterDataImport(mapServerName, pointFileName, lineFileName, flag, targetServerName, layerMaps, dataFormat);
                 }
-                //以点的数据为标准作为是否存在数据的标识
-                if (!string.IsNullOrWhiteSpace(pointFileName)
+                //以点或线的数据作为是否存在数据的标识
+                if ((!string.IsNullOrWhiteSpace(pointFileName) || !string.IsNullOrWhiteSpace(lineFileName))
                 && (result1 == null || result1.message != "1"))
                 {
                     result.statusCode = "0005";
@@ -765,6 +765,7 @@ namespace CityServer.GeneralPorject.DAL.阳新
                 }
                 // The status, GUID write-back and media upload happen only after the import is
                 // accepted. The GUIDs written back are the ones generated for the CSV rows.
+                gisImported = true;
                 SetPoj2Gis(pojNo);
                 GUID2BizGatherData(pointHeads, pointDatas, "管点");
                 GUID2BizGatherData(lineHeads, lineDatas, "管线");
@@ -810,7 +811,7 @@ namespace CityServer.GeneralPorject.DAL.阳新
                     sqlText = @"update [CIV_PATROL_ATT_PROJECT] set
                            工程状态='已审核',更新时间=getdate()
                            where 事件编号='" + EscapeSql(pojNo) + "'";
-                    affectRows = DataBaseHelper.ExecuteNonQuery(sqlText);
+                    if (!gisImported) affectRows = DataBaseHelper.ExecuteNonQuery(sqlText);
                     Logger.Append(DateTime.Now, "GIS入库失败", "CityServer.GISProject.dll", 0.0, "tip", "工程：" + pojNo + "入库失败；失败原因：" + result.message + "；总耗时：" + (endTime - startTime).TotalMinutes + "分", DBTool.GetClientIP());
                 }
             }
@@ -1116,11 +1117,6 @@ namespace CityServer.GeneralPorject.DAL.阳新
                 key = "OID";
             }
 
-            // A refused status change returns true with no edit, so callers see success.
-            bool dataTrue = AllowChangeDataStatus(layerId, key, value, out errMsg);
-            if (!dataTrue)
-                return true;
-
             SnapResult result = new SnapResult();
             EditREST rest = new EditREST();
 
@@ -1158,8 +1154,13 @@ namespace CityServer.GeneralPorject.DAL.阳新
                     return false;
                 }
             }
+            // A refused status change returns true with no edit, so callers see success.
+            bool dataTrue = AllowChangeDataStatus(layerId, key, value, out errMsg);
+            if (!dataTrue)
+                return true;
+
             // For OID keys the value is passed in the OID position, and otherwise in the key-value
-            // position. The edit result is not checked and true is always returned.
+            // position. An empty edit result returns false.
             if (key.ToLower() == "oid")
             {
                 result = rest.Edit2(mapName, layerId, "", false, false, value, "", 1, "数据状态", status, "", "", 1, "", "");
@@ -1167,6 +1168,11 @@ namespace CityServer.GeneralPorject.DAL.阳新
             else
             {
                 result = rest.Edit2(mapName, layerId, value, false, false, "", "", 1, "数据状态", status, "", "", 1, "", "");
+            }
+            if (result == null || result.results == null || result.results.Length == 0)
+            {
+                errMsg = "数据状态修改失败";
+                return false;
             }
             return true;
         }
