@@ -820,8 +820,8 @@ namespace CityServer.GeneralPorject.DAL.nortetec
             {
                 sql += " and 爆管类型 ='" + SqlText(type) + "'";
             }
-            sql = "SELECT * ,row_number() over (order by 爆管时间 desc) r FROM (SELECT GIS编号,管径,所属道路,建设时间,设备空间信息,GIS图层,爆管时间,COUNT(GIS编号) AS 次数 FROM (" + sql + @") A 
-                                        GROUP BY GIS编号,管径,所属道路,建设时间,设备空间信息,GIS图层,爆管时间) B WHERE 1=1  ";
+            sql = "SELECT * ,row_number() over (order by 爆管时间 desc) r FROM (SELECT GIS编号,管径,所属道路,建设时间,设备空间信息,GIS图层,MAX(爆管时间) AS 爆管时间,COUNT(GIS编号) AS 次数 FROM (" + sql + @") A 
+                                        GROUP BY GIS编号,管径,所属道路,建设时间,设备空间信息,GIS图层) B WHERE 1=1  ";
 
             if (!string.IsNullOrWhiteSpace(frequency))
             {
@@ -835,7 +835,7 @@ namespace CityServer.GeneralPorject.DAL.nortetec
                     }
                     else if (range.IndexOf("<=") > -1)
                     {
-                        sql += "次数 <= " + SqlNumber(range.Split('<')[0]) + " or ";
+                        sql += "次数 <= " + SqlNumber(range.Split('=')[1]) + " or ";
                     }
                     if (range.IndexOf(">=") > -1)
                     {
