@@ -390,6 +390,8 @@ namespace CityServer.GeneralPorject
             }
             catch (Exception ex)
             {
+                res["success"] = false;
+                res["errMsg"] = "程序异常！消息：" + ex.Message;
                 res["message"] = "程序异常！消息：" + ex.Message;
                 return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(res),
                     "application/json; charset=utf-8");
