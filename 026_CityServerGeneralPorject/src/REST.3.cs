@@ -542,8 +542,8 @@ namespace CityServer.GeneralPorject
                 return false;
             }
 
-            newBizNo = newBiznos[0].Replace("业务编码:", "");
-            oldBizNo = oldBiznos[0].Replace("业务编码:", "");
+            newBizNo = newBiznos.Count > 0 ? newBiznos[0].Replace("业务编码:", "") : string.Empty;
+            oldBizNo = oldBiznos.Count > 0 ? oldBiznos[0].Replace("业务编码:", "") : string.Empty;
             return newBizNo != oldBizNo;
         }
         #endregion
@@ -579,6 +579,10 @@ namespace CityServer.GeneralPorject
             {
                 string Newgeomstr = DBTool.ToString(dr["NewGeom"]);
                 string Newattstr = DBTool.ToString(dr["NewAtt"]);
+                if (Newattstr.Split(',').Any((string a) => !a.Contains(":")))
+                {
+                    continue;
+                }
 
                 string newfieldsStr = "";
                 string newValuesStr = "";
