@@ -104,7 +104,7 @@ namespace CityServer.GeneralPorject
                 // by ID, not by 事件编号.
                 string ProjectId = DBTool.ToString(DataBaseHelper.ExecuteScalar("select ID from CIV_PATROL_ATT_PROJECT where 事件编号 = '" + safePojNo + "'"));
                 //获取除新增外的单体
-                string sqloper = "select * from CIV_PATROL_ATT_REPORT where ProjectID = '" + (ProjectId ?? "").Replace("'", "''") + "' and Operation <> '新增' and Operation <> '类型变更'";
+                string sqloper = "select * from CIV_PATROL_ATT_REPORT where ProjectID = '" + (ProjectId ?? "").Replace("'", "''") + "' and Operation <> '新增'";
                 DataTable dtOper = DataBaseHelper.ExecuteDataTable(sqloper);
                 // With no remaining records, the method returns the status of the addition step
                 // and does not set 已入库.
@@ -466,7 +466,8 @@ namespace CityServer.GeneralPorject
                 WelroNiaOper welroNiaOper = new WelroNiaOper();
                 // When the layer's status field allows it, the edit, move and type-change branches
                 // below also set 数据状态 to 已复核.
-                bool isAdd = welroNiaOper.AllowChangeDataStatus(layerId, fieldName1, fieldValue1, out errMsg);
+                string allowMsg = "";
+                bool isAdd = welroNiaOper.AllowChangeDataStatus(layerId, fieldName1, fieldValue1, out allowMsg);
 
                 switch (geomType)
                 {
@@ -592,7 +593,8 @@ namespace CityServer.GeneralPorject
                                 if (!string.IsNullOrWhiteSpace(DBTool.ToString(dr["业务编码"])))
                                 {
                                     string sql = @"update CIV_PATROL_ATT_REPORT set IsBizNoStale=1 where 业务编码='" + DBTool.ToString(dr["业务编码"]).Replace("'", "''") + @"'";
-                                    int i = DataBaseHelper.ExecuteNonQuery(sql, out errMsg);
+                                    string staleMsg = "";
+                                    int i = DataBaseHelper.ExecuteNonQuery(sql, out staleMsg);
                                 }
                             }
                         }
@@ -723,10 +725,11 @@ namespace CityServer.GeneralPorject
                     {
                         ddReturn = ddReturn.Replace("#", "");
                         string layername = ddReturn.Split(':')[0];
+                        string ddMsg = "";
                         for (int i = 0; i < ddReturn.Split(':')[1].Split(',').Length; i++)
                         {
                             string oId = ddReturn.Split(':')[1].Split(',')[i];
-                            welroNiaOper.EditGisDataStatus("", layername, "OID", oId, "已复核", out errMsg);
+                            welroNiaOper.EditGisDataStatus("", layername, "OID", oId, "已复核", out ddMsg);
                         }
                     }
                 }
@@ -746,7 +749,8 @@ namespace CityServer.GeneralPorject
                                 if (!string.IsNullOrWhiteSpace(strBizNo))
                                 {
                                     string sql = @"update CIV_PATROL_ATT_REPORT set IsBizNoStale=1 where 业务编码='" + strBizNo.Replace("'", "''") + @"'";
-                                    int j = DataBaseHelper.ExecuteNonQuery(sql, out errMsg);
+                                    string staleMsg = "";
+                                    int j = DataBaseHelper.ExecuteNonQuery(sql, out staleMsg);
                                 }
                             }
                         }
