@@ -102,7 +102,7 @@ namespace CityServer.GeneralPorject
 
             string layerid = "";
             Peldavia.MapGISCitySvr.Lawer.Map.MapInfo mapsvr = Peldavia.MapGISCitySvr.Lawer.Base.SvrTool.GetMapInfo(bzmapserver);
-            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer)).ID;
+            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer))?.ID;
             if (string.IsNullOrWhiteSpace(layerid))
             {
                 s.errMsg = "手持中图层与GIS图层不符";
@@ -346,7 +346,7 @@ namespace CityServer.GeneralPorject
 
             string layerid = "";
             Peldavia.MapGISCitySvr.Lawer.Map.MapInfo mapsvr = Peldavia.MapGISCitySvr.Lawer.Base.SvrTool.GetMapInfo(bzmapserver);
-            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer)).ID;
+            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer))?.ID;
             if (string.IsNullOrWhiteSpace(layerid))
             {
                 s.errMsg = "手持中图层与GIS图层不符";
@@ -454,7 +454,7 @@ namespace CityServer.GeneralPorject
                 return s;
             }
 
-            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(valveLayer)).ID;
+            layerid = mapsvr.Layers.Find(l => l.FeatureName == Convert.ToString(valveLayer))?.ID;
             if (string.IsNullOrWhiteSpace(layerid))
             {
                 s.errMsg = "手持中图层与GIS图层不符";
