@@ -90,11 +90,11 @@ namespace CityServer.GeneralPorject
                     data.IsUpdate = DBTool.ToString(_rowDevice["IsUpdate"]);
                     data.EventRemark = DBTool.ToString(_rowDevice["事件备注"]);
 
-                    string layerName = data.LayerName;
+                    string layerName = (data.LayerName ?? "").Replace("'", "''");
                     if (DBTool.ToInt(DataBaseHelper.ExecuteScalar("SELECT ID FROM 工单设备编辑配置表 WHERE 图层名称 = '" + layerName + "'")) == 0)
                     {
                         // gis图层字段转发1图层名称
-                        layerName = DBTool.ToString(DataBaseHelper.ExecuteScalar("SELECT 图层名称 FROM 工单设备编辑配置表 WHERE GIS图层 = '" + layerName + "'"));
+                        layerName = (DBTool.ToString(DataBaseHelper.ExecuteScalar("SELECT 图层名称 FROM 工单设备编辑配置表 WHERE GIS图层 = '" + layerName + "'")) ?? "").Replace("'", "''");
                     }
                     string sql = @"select [别名],[字段名] from [工单表字段配置表],
                                     (SELECT * FROM 工单设备编辑配置表 WHERE 图层名称 = '" + layerName + @"') T
@@ -310,7 +310,7 @@ namespace CityServer.GeneralPorject
             string proState = "采集中"; //施工状态
             string strErr = "";
             //修改GIS库状态
-            string strSql = @"select * from CIV_PATROL_ATT_REPORT  where ProjectID = (select ID from  [CIV_PATROL_ATT_PROJECT] where 事件编号='" + pojNo.Replace("'", "''") + @"')
+            string strSql = @"select * from CIV_PATROL_ATT_REPORT  where ProjectID in (select ID from  [CIV_PATROL_ATT_PROJECT] where 事件编号 in (" + PojNo + @"))
                                   and Operation <> '接线' and Operation <> '新增'";
             DataTable tablegtgd = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(strSql, new DbPara[0]);
 
@@ -337,7 +337,7 @@ namespace CityServer.GeneralPorject
             if (successNum <= 0)
             {
                 sta.errMsg = "审批失败";
-                sta.statusCode = "0000";
+                sta.statusCode = "1001";
             }
 
             return sta;
