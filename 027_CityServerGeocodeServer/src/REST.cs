@@ -69,8 +69,13 @@ namespace CityServer.GeocodeServer
                         // single quotes; only the layer name is bound as a parameter.
                         cmd.CommandText = "select aclsid from " + nowString + ".MPDB_ACLS where Name = @layerName";
                         cmd.Parameters.AddWithValue("@layerName", layerName ?? string.Empty);
-                        // Throws if no layer matches, because ExecuteScalar then returns null.
-                        int aclsid = int.Parse(cmd.ExecuteScalar().ToString());
+                        // If no layer matches, ExecuteScalar returns null and no candidates are returned.
+                        object scalar = cmd.ExecuteScalar();
+                        if (scalar == null || scalar == DBNull.Value)
+                        {
+                            return geocodeResult;
+                        }
+                        int aclsid = int.Parse(scalar.ToString());
                         // Table names are built from aclsid, so layer 12 reads MA12 joined to
                         // MANN12; at most 50 rows come back.
                         cmd.CommandText = "select top 50 t1.LOC_NAME, t2.X as LOC_COORD_X, t2.Y as LOC_COORD_Y, t1.LOC_WIDTH, t1.LOC_HEIGHT from MA" 
@@ -426,7 +431,7 @@ namespace CityServer.GeocodeServer
                 string name = dr["LocName"].ToString();
                 string[] ss = name.Split(':');
                 
-                if (ss.Length == level + 1 && (string.IsNullOrEmpty(parentLoclineName) || name.StartsWith(parentLoclineName)))
+                if (ss.Length == level + 1 && (string.IsNullOrEmpty(parentLoclineName) || name.StartsWith(parentLoclineName + ":")))
                 {
                     LoclineInfo loclineInfo = new LoclineInfo();
                     loclineInfo.name = ss[ss.Length - 1];
