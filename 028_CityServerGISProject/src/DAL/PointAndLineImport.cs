@@ -159,25 +159,25 @@ namespace CityServer.GISProject.DAL
 
             int total = 0, success = 0;
             // Point and line tables are told apart by TableName ("管点数据" or "管线数据"), not by which
-            // file they came from. Only the first two entries are read, so the list is expected to
-            // hold exactly one point table and one line table.
-            DataTable dtPoints = hisExcelDatas[0].dt.TableName == "管点数据" ? hisExcelDatas[0].dt : hisExcelDatas[1].dt;
-            // This is the mirror of the choice above. If both entries are point tables, dtPoints
-            // and dtLines end up as the same table.
-            DataTable dtLines = hisExcelDatas[0].dt.TableName == "管点数据" ? hisExcelDatas[1].dt : hisExcelDatas[0].dt;
-            total = dtPoints.Rows.Count + dtLines.Rows.Count;
+            // file they came from. Either kind may be spread over several sheets, each with its own
+            // columns, or be absent; each row is read with the columns of its own sheet.
+            List<DataTable> pointDts = hisExcelDatas.Where(item => item.dt.TableName == "管点数据").Select(item => item.dt).ToList();
+            List<DataRow> pointRows = pointDts.SelectMany(item => item.Rows.Cast<DataRow>()).ToList();
+            List<DataRow> lineRows = hisExcelDatas.Where(item => item.dt.TableName != "管点数据").SelectMany(item => item.dt.Rows.Cast<DataRow>()).ToList();
+            total = pointRows.Count + lineRows.Count;
             //增加【来源】列防止重复insert，某些项目可能会报错    
             if (!DataBaseHelper.ExistColumn("CIV_PATROL_ATT_REPORT", "来源", out errMsg))
             {
                 DataBaseHelper.InsertColumn(new string[] { "CIV_PATROL_ATT_REPORT" }, new string[] { "来源" }, new string[] { "varchar(50)" }, out errMsg);
             }
-            // Both spellings of the coordinate headers are accepted. ValidPoint has already
-            // required at least one of them.
-            string strX = dtPoints.Columns.Contains("横坐标") ? "横坐标" : "横座标";
-            string strY = dtPoints.Columns.Contains("纵坐标") ? "纵坐标" : "纵座标";
-            for (int i = 0; i < dtPoints.Rows.Count; i++)
+            for (int i = 0; i < pointRows.Count; i++)
             {
-                DataRow dt = dtPoints.Rows[i];
+                DataRow dt = pointRows[i];
+                DataTable dtPoints = dt.Table;
+                // Both spellings of the coordinate headers are accepted. ValidPoint has already
+                // required at least one of them.
+                string strX = dtPoints.Columns.Contains("横坐标") ? "横坐标" : "横座标";
+                string strY = dtPoints.Columns.Contains("纵坐标") ? "纵坐标" : "纵座标";
 
                 //新增管点          
                 string LayerSearch = DBTool.ToString(dt["组分类型"]);
@@ -226,9 +226,10 @@ namespace CityServer.GISProject.DAL
             }
 
             //新增管线
-            for (int i = 0; i < dtLines.Rows.Count; i++)
+            for (int i = 0; i < lineRows.Count; i++)
             {
-                DataRow dt = dtLines.Rows[i];
+                DataRow dt = lineRows[i];
+                DataTable dtLines = dt.Table;
                 string layerName = "管段";//默认的管段图层名
                 // A line table without a layer column falls back to "管段" for every segment.
                 if (dtLines.Columns.Contains("管段图层名称"))
@@ -237,15 +238,15 @@ namespace CityServer.GISProject.DAL
                 }
 
                 // Indexing [0] relies on ValidLine having already confirmed that 上点号 exists as a
-                // 本点号 in the point data. A segment with no matching point would throw here.
-                DataRow snRows = dtPoints.Select("本点号='" + DBTool.ToString(dt["上点号"]) + "'")[0];
+                // 本点号 in one of the point tables. A segment with no matching point would throw here.
+                DataRow snRows = pointDts.SelectMany(item => item.Select("本点号='" + DBTool.ToString(dt["上点号"]) + "'")).ToArray()[0];
                 // The same [0] assumption applies to the segment's own 本点号.
-                DataRow benRows = dtPoints.Select("本点号='" + DBTool.ToString(dt["本点号"]) + "'")[0];
+                DataRow benRows = pointDts.SelectMany(item => item.Select("本点号='" + DBTool.ToString(dt["本点号"]) + "'")).ToArray()[0];
 
                 // The segment geometry is "x1,y1|x2,y2", running from the upstream point to this
                 // point. For example, upstream (100.5, 200.1) and this point (101.0, 202.3) give
                 // "100.5,200.1|101.0,202.3".
-                string drawWKT = DBTool.ToString(snRows[strX]) + "," + DBTool.ToString(snRows[strY]) + "|" + DBTool.ToString(benRows[strX]) + "," + DBTool.ToString(benRows[strY]);
+                string drawWKT = PointXY(snRows) + "|" + PointXY(benRows);
                 // The segment key is "本点号-上点号". For example, 本点号 B2 with 上点号 B1 gives "B2-B1".
                 string matchID = DBTool.ToString(dt["本点号"]) + "-" + DBTool.ToString(dt["上点号"]);
                 string PojId = DBTool.ToString(DataBaseHelper.ExecuteScalar("select ID from CIV_PATROL_ATT_PROJECT where 事件编号 = '" + pojName + "'"));
@@ -275,6 +276,16 @@ namespace CityServer.GISProject.DAL
             // The import succeeds only if every point and segment insert affected a row. Rows
             // already inserted stay in place, and the caller then flags the project as deleted.
             return success == total;
+        }
+
+        /// <summary>
+        /// 管点的坐标"x,y"，取其所在表的坐标列
+        /// </summary>
+        private static string PointXY(DataRow row)
+        {
+            string strX = row.Table.Columns.Contains("横坐标") ? "横坐标" : "横座标";
+            string strY = row.Table.Columns.Contains("纵坐标") ? "纵坐标" : "纵座标";
+            return DBTool.ToString(row[strX]) + "," + DBTool.ToString(row[strY]);
         }
 
         /// <summary>
