@@ -586,10 +586,9 @@ namespace CityServer.GISProject
                     foreach (string s in atts)
                     {
                         string sField = s.Split(':')[0];
-                        // This is a substring test against the comma-joined list, so a field such
-                        // as "点号" or "坐标" is skipped too. These names are skipped because the
-                        // fixed columns below supply them.
-                        if (defalutFields.Contains(sField))
+                        // Only exact matches against the comma-separated list are skipped. These
+                        // names are skipped because the fixed columns below supply them.
+                        if (defalutFields.Split(',').Contains(sField))
                         {
                             continue;
                         }
