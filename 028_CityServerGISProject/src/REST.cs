@@ -762,7 +762,7 @@ namespace CityServer.GISProject
                 DataTable fclsTable = Lawer.DataBaseHelper.ExecuteDataTable(sql, GDBConn,out errMsg);
 
                 sql = @"select B.事件编号,B.NewAtt,B.LayerName from CIV_PATROL_ATT_PROJECT A join CIV_PATROL_ATT_REPORT B 
-                        on A.ID = B.ProjectID where A.工程状态 = '已入库' and A.事件名称 = '管网采集' and (A.是否删除 is NULL or A.是否删除 <> '')
+                        on A.ID = B.ProjectID where A.工程状态 = '已入库' and A.事件名称 = '管网采集' and (A.是否删除 is NULL or A.是否删除 = 0)
                         and B.NewAtt like '%"+ EscapeSqlString(fieldName) +":%' and B.GeomType = '管点'";
                 DataTable dt = Lawer.DataBaseHelper.ExecuteDataTable(sql);
                 foreach (DataRow dr in dt.Rows)
