@@ -56,25 +56,25 @@ namespace CityServer.GISProject
             {
                 return _layerMulMediaFields;
             }
-            _layerMulMediaFields = new Dictionary<string, List<string>>();
+            Dictionary<string, List<string>> dic = new Dictionary<string, List<string>>();
             Results<LayerConfig> configs = ProjectSettingOper.GetLayerConfigs("");
             if (configs == null || configs.getMe == null)
             {
-                return _layerMulMediaFields;
+                return _layerMulMediaFields = dic;
             }
             foreach (LayerConfig config in configs.getMe)
             {
                 string layer = config.GIS图层;
-                if (!_layerMulMediaFields.ContainsKey(layer))
+                if (!dic.ContainsKey(layer))
                 {
-                    _layerMulMediaFields.Add(layer, new List<string>());
+                    dic.Add(layer, new List<string>());
                 }
                 List<FieldSchema> schemas = ToolMethod.GetFieldSchemaByTableName(config.反馈表名, "");
                 if (schemas == null)
                 {
                     continue;
                 }
-                List<string> fields = _layerMulMediaFields[layer];
+                List<string> fields = dic[layer];
                 foreach (FieldSchema schema in schemas)
                 {
                     if (schema.Shape.Contains("附件") || schema.Shape.Contains("图片") || schema.Shape.Contains("录音") || schema.Shape.Contains("视频"))
@@ -83,7 +83,8 @@ namespace CityServer.GISProject
                     }
                 }
             }
-            return _layerMulMediaFields;
+            _layerMulMediaFields = dic;
+            return dic;
         }
 
         /// <summary>
@@ -95,25 +96,25 @@ namespace CityServer.GISProject
             {
                 return _layerImageFields;
             }
-            _layerImageFields = new Dictionary<string, List<string>>();
+            Dictionary<string, List<string>> dic = new Dictionary<string, List<string>>();
             Results<LayerConfig> configs = ProjectSettingOper.GetLayerConfigs("");
             if (configs == null || configs.getMe == null)
             {
-                return _layerImageFields;
+                return _layerImageFields = dic;
             }
             foreach (LayerConfig config in configs.getMe)
             {
                 string layer = config.GIS图层;
-                if (!_layerImageFields.ContainsKey(layer))
+                if (!dic.ContainsKey(layer))
                 {
-                    _layerImageFields.Add(layer, new List<string>());
+                    dic.Add(layer, new List<string>());
                 }
                 List<FieldSchema> schemas = ToolMethod.GetFieldSchemaByTableName(config.反馈表名, "");
                 if (schemas == null)
                 {
                     continue;
                 }
-                List<string> fields = _layerImageFields[layer];
+                List<string> fields = dic[layer];
                 foreach (FieldSchema schema in schemas)
                 {
                     if (schema.Shape.Contains("图片"))
@@ -122,7 +123,8 @@ namespace CityServer.GISProject
                     }
                 }
             }
-            return _layerImageFields;
+            _layerImageFields = dic;
+            return dic;
         }
 
         /// <summary>
