@@ -121,6 +121,7 @@ namespace CityServer.LORROVEX.WeiXin
 
                 if (string.IsNullOrWhiteSpace(retStr2))
                 {
+                    AccessTokenRet = null;
                     return "";
                 }
 
@@ -128,6 +129,7 @@ namespace CityServer.LORROVEX.WeiXin
 
                 if (weiXinRet2 == null || !weiXinRet2.Suc)
                 {
+                    AccessTokenRet = null;
                     return "";
                 }
 
