@@ -946,6 +946,21 @@ namespace CityServer.GPServer
                 ds = new DataSet("xmlString");
                 ds.ReadXml(xr, XmlReadMode.InferSchema);
                 xr.Close();
+
+                //还原被替换的特殊符号
+                foreach (DataTable table in ds.Tables)
+                {
+                    foreach (DataRow row in table.Rows)
+                    {
+                        foreach (DataColumn col in table.Columns)
+                        {
+                            if (row[col] is string)
+                            {
+                                row[col] = ((string)row[col]).Replace("华丽的美元符号替换符", "$").Replace("华丽的邮件符号替换符", "&").Replace("华丽的惊叹号替换符", "!");
+                            }
+                        }
+                    }
+                }
             }
             catch
             {
