@@ -327,7 +327,7 @@ namespace CityServer.GPServer
                             {
                                 sql += " union all ";
                             }
-                            sql += "select GUID, 管长 ,分区名称, " + s + " as dayCount from" + tableName1;
+                            sql += "select GUID, 管长 ,分区名称, " + s + " as dayCount from " + tableName1;
                             month1++;
                         }
                     }
@@ -464,7 +464,7 @@ namespace CityServer.GPServer
                 // year of the start date. A range that crosses into the next month therefore stops
                 // at the last Monday of the first month, and a range crossing New Year stops once
                 // the year moves on.
-                while (startTime.Month <= beginMonth && startTime.Year <= beginYear)
+                while (startTime.Year < beginYear || (startTime.Year == beginYear && startTime.Month <= beginMonth))
                 {
                     statisticsDateTimes.Add(startTime);
                     startTime = startTime.AddDays(7);
