@@ -170,6 +170,10 @@ namespace CityServer.GPServer
             }
 
             var expressions = JsonConvert.DeserializeObject<PipeNetHealthStatting>(jsonData);
+            if (expressions == null)
+            {
+                return;
+            }
 
             using (GisDataHelp gisHelp = new GisDataHelp())
             {
