@@ -385,7 +385,9 @@ namespace CityServer.GPServer
                 }
                 catch (Exception ex)
                 {
+                    result.success = false;
                     result.message += ex.Message;
+                    return result;
                 }
 
                 // 导出 Excel 文件
@@ -465,7 +467,7 @@ namespace CityServer.GPServer
         {
             StreamReader reader = new StreamReader(requestStream, Encoding.Default);
             System.Collections.Specialized.NameValueCollection data = System.Web.HttpUtility.ParseQueryString(reader.ReadToEnd());
-            return OverlapLineCheck(mapServerName, data["LayerID"], data["dTolerance"], data["bOnlyIsolated"], data["geometry"]);
+            return OverlapLineCheck(mapServerName, data["LayerID"], data["dTolerance"], data["bCrossLayer"], data["geometry"]);
         }
         #endregion
     }
