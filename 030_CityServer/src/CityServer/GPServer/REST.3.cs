@@ -174,11 +174,11 @@ namespace CityServer.GPServer
                     fset.features.Add(feature);
                 }
 
-                level1 = double.Parse(ds.Tables[0].Compute("SUM(level1)", "").ToString());
-                level2 = double.Parse(ds.Tables[0].Compute("SUM(level2)", "").ToString());
-                level3 = double.Parse(ds.Tables[0].Compute("SUM(level3)", "").ToString());
-                level4 = double.Parse(ds.Tables[0].Compute("SUM(level4)", "").ToString());
-                level5 = double.Parse(ds.Tables[0].Compute("SUM(level5)", "").ToString());
+                level1 = ParseSumOrZero(ds.Tables[0].Compute("SUM(level1)", ""));
+                level2 = ParseSumOrZero(ds.Tables[0].Compute("SUM(level2)", ""));
+                level3 = ParseSumOrZero(ds.Tables[0].Compute("SUM(level3)", ""));
+                level4 = ParseSumOrZero(ds.Tables[0].Compute("SUM(level4)", ""));
+                level5 = ParseSumOrZero(ds.Tables[0].Compute("SUM(level5)", ""));
 
                 var feature2 = new Feature();
                 feature2.geometry = null;
@@ -300,7 +300,7 @@ namespace CityServer.GPServer
                         if (i == 0)
                             viewStatSql += string.Format("SUM((CASE WHEN result >= 0 and  result <= {1} THEN 管长 ELSE 0 END)) AS level{2},", settingInfo.condition, settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
                         else if (i == settingInfo.indexLevels.Count - 1)
-                            viewStatSql += string.Format("SUM((CASE WHEN result > {1} THEN 管长 ELSE 0 END)) AS level{2},", settingInfo.condition, settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
+                            viewStatSql += string.Format("SUM((CASE WHEN result > {1} THEN 管长 ELSE 0 END)) AS level{2},", settingInfo.condition, settingInfo.indexLevels[i - 1].maxValue, (i + 1).ToString());
                         else
                             viewStatSql += string.Format("SUM((CASE WHEN result > {1} and  result <= {2} THEN 管长 ELSE 0 END)) AS level{3},", settingInfo.condition, settingInfo.indexLevels[i - 1].maxValue, settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
                     }
@@ -339,7 +339,7 @@ namespace CityServer.GPServer
                 feature2.attributes.Add("分区", "全区");
                 for (int i = 0; i < settingInfo.indexLevels.Count; i++)
                 {
-                    level = double.Parse(ds.Tables[0].Compute("SUM(level" + (i + 1).ToString() + ")", "").ToString());
+                    level = ParseSumOrZero(ds.Tables[0].Compute("SUM(level" + (i + 1).ToString() + ")", ""));
                     feature2.attributes.Add(settingInfo.indexLevels[i].levelName, Math.Round(level / 1000, 2));
                 }
                 fset.features.Add(feature2);
@@ -431,7 +431,7 @@ namespace CityServer.GPServer
                         if (i == 0)
                             viewStatSql += string.Format("SUM(CASE WHEN result <= {0} THEN 管长 ELSE 0 END) AS level{1},", settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
                         else if (i == settingInfo.indexLevels.Count - 1)
-                            viewStatSql += string.Format("SUM(CASE WHEN result > {0} THEN 管长 ELSE 0 END) AS level{1},", settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
+                            viewStatSql += string.Format("SUM(CASE WHEN result > {0} THEN 管长 ELSE 0 END) AS level{1},", settingInfo.indexLevels[i - 1].maxValue, (i + 1).ToString());
                         else
                             viewStatSql += string.Format("SUM(CASE WHEN result > {0} and result <= {1} THEN 管长 ELSE 0 END) AS level{2},", settingInfo.indexLevels[i - 1].maxValue, settingInfo.indexLevels[i].maxValue, (i + 1).ToString());
                     }
@@ -578,6 +578,12 @@ namespace CityServer.GPServer
 
                 return this.UpdateHealthTblRcd(mapServerName, xData["fldValInfo"], xData["geometry"], xData["layerId"], xData["where"]);
             }
+        }
+
+        private static double ParseSumOrZero(object value)
+        {
+            var s = value == null ? "" : value.ToString();
+            return string.IsNullOrEmpty(s) ? 0 : double.Parse(s);
         }
     }
 }
