@@ -326,7 +326,7 @@ namespace CityServer.GPServer
                             // The measured height is reduced to 85% to trim the font's built-in
                             // line spacing before centering.
                             size.Height = size.Height * 0.85f;
-                            myGraphics.DrawString(word, font, Brushes.Black, (float)x - size.Width / 2f - 1, (float)y - size.Height / 2f, format1);
+                            myGraphics.DrawString(word, font, Brushes.Black, (float)x - 1, (float)y - size.Height / 2f, format1);
 
                         }
                     }
@@ -352,7 +352,7 @@ namespace CityServer.GPServer
                             myGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                             SizeF size = myGraphics.MeasureString(l_word, font, int.MaxValue, StringFormat.GenericTypographic);
                             size.Height = size.Height * 0.85f;
-                            myGraphics.DrawString(l_word, font, Brushes.Black, (float)x - size.Width / 2f - 1, (float)y - (float)height * 2.5f / 3f, format1);
+                            myGraphics.DrawString(l_word, font, Brushes.Black, (float)x - 1, (float)y - (float)height * 2.5f / 3f, format1);
 
                         }
                     }
@@ -367,7 +367,7 @@ namespace CityServer.GPServer
                             myGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                             SizeF size = myGraphics.MeasureString(r_word, font, int.MaxValue, StringFormat.GenericTypographic);
                             size.Height = size.Height * 0.85f;
-                            myGraphics.DrawString(r_word, font, Brushes.Black, (float)x - size.Width / 2f - 1, (float)y + (float)height * 0.2f, format1);
+                            myGraphics.DrawString(r_word, font, Brushes.Black, (float)x - 1, (float)y + (float)height * 0.2f, format1);
 
                         }
                     }
