@@ -489,7 +489,7 @@ namespace CityServer.GPServer
                             // The next record starts at the last byte of this body, because names
                             // are read from lastIndex + 1. Example: body of 5 bytes after a comma
                             // at 20 occupies 21–25, and curindex becomes 25.
-                            curindex = lastIndex + fileBodySizes[j] + 1; ;
+                            curindex = lastIndex + fileBodySizes[j]; ;
                             state = 4;
 
                         }
