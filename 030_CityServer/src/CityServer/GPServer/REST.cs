@@ -395,6 +395,7 @@ namespace CityServer.GPServer
                     sLayerIDs = sLayerIDs + "'" +arrLayers[j].Replace("'", "''") + "',";
 
                 }
+                if (sLayerIDs.Length == 0) return WebOperationContext.Current.CreateTextResponse(Newtonsoft.Json.JsonConvert.SerializeObject(new List<object>()), "application/json; charset=utf-8");
                 sLayerIDs = sLayerIDs.Substring(0, sLayerIDs.Length - 1);
             
             
@@ -585,9 +586,9 @@ namespace CityServer.GPServer
                 }
                 if (dtset == null) continue;
                 DataTable dt = dtset.Tables[0];
-                if (dt == null) continue;
+                if (dt == null || dt.Rows.Count < 1) continue;
                 // The layer id is read from the first row, which assumes every row in the table
-                // belongs to the same layer. An empty table makes Rows[0] throw.
+                // belongs to the same layer. Empty tables are skipped above.
                 DataRow rowLayer = dt.Rows[0];
                 int nlayerid = int.Parse(rowLayer["LayerID"].ToString());
                 string layerName;
