@@ -109,7 +109,7 @@ namespace CityServer.GPServer {
         public Stream BreakSurfaceImgs(string mapServerName,string fileName) {
             string tempPath = AppHome.CityTemp + "\\" +
                            AppConfigXml.SolutionName +
-                           "\\breakSurface\\" + fileName;
+                           "\\breakSurface\\" + Path.GetFileName(fileName.Replace('\\', '/'));
 
             FileStream fileStream = File.OpenRead(tempPath);
             WebOperationContext.Current.OutgoingResponse.ContentType = "image/jpeg";
@@ -474,7 +474,19 @@ namespace CityServer.GPServer {
 
         public Message TalmeRelBreakSurfacePost(string mapServerName, Stream requestStream)
     {
-            return this.BreakSurfacePost(mapServerName, requestStream);
+            using (StreamReader streamReader = new StreamReader(requestStream, System.Text.Encoding.Default)) {
+                string postStr = streamReader.ReadToEnd();
+                NameValueCollection parameters = System.Web.HttpUtility.ParseQueryString(postStr);
+
+                string breakSurfaceType = parameters["breakSurfaceType"];
+                string geometryType = parameters["geometryType"];
+                string geometry1 = parameters["geometry1"];
+                string geometry2 = parameters["geometry2"];
+                string objectIds = parameters["objectIds"];
+                string lineSFName = parameters["lineSFName"];
+
+                return TalmeRelBreakSurface(mapServerName, breakSurfaceType, geometryType, geometry1, geometry2, objectIds, lineSFName);
+            }
 }
 
 public Stream TalmeRelBreakSurfaceImgs(string mapServerName, string fileName) {
