@@ -83,8 +83,12 @@ namespace CityServer.PELDELIO
             reporDateFrom, //上报开始时间
             reporDateTo // 上报结束时间
             );
+            if (string.IsNullOrEmpty(eventSql))
+            {
+                return result;
+            }
             // Counts rows of the unpaged query, so totalNum reflects every matching order, not
-            // just the returned page; an empty SQL string from the builder reaches here unchanged.
+            // just the returned page; an empty SQL string from the builder returns an empty list above.
             totalNum = DatabaseHelper.Instance.GetRecordCount(eventSql, ref errMsg);
             //分页查询
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
