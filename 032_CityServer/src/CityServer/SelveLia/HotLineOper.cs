@@ -291,10 +291,9 @@ namespace CityServer.SelveLia
             }
             foreach (DataRow dr in dtBase.Rows)
             {
-                // Rows are keyed only by month. When the range spans more than one year, a later
-                // year's count overwrites the same month from an earlier year instead of adding to
-                // it.
-                rr.getMe[Convert.ToInt32(dr["month"]) - 1].count = Convert.ToInt32(dr["num"]);
+                // Rows are keyed only by month. When the range spans more than one year, counts for
+                // the same month in different years are added together.
+                rr.getMe[Convert.ToInt32(dr["month"]) - 1].count += Convert.ToInt32(dr["num"]);
             }
 
             rr.say.statusCode = statusCode;
