@@ -76,11 +76,11 @@ namespace CityServer.SelveLia
 			                            JOIN (
 				                            SELECT ID, AREANAME
 				                            FROM [PATROL_PLANAREA]
-				                            WHERE AREATYPE = 0
+				                            WHERE AREATYPE = 1
 					                            AND ISEXIT = 1
 			                            ) B
 			                            ON A.ISEXIT = 1
-				                            AND A.AREATYPE <= 1
+				                            AND A.AREATYPE >= 1
 				                            AND (A.PARENTID = B.ID
 					                            OR A.ID = B.ID)
 	                            ) t5
@@ -351,11 +351,11 @@ namespace CityServer.SelveLia
 			                        JOIN (
 				                        SELECT ID, AREANAME
 				                        FROM [PATROL_PLANAREA]
-				                        WHERE AREATYPE = 0
+				                        WHERE AREATYPE = 1
 					                        AND ISEXIT = 1
 			                        ) B
 			                        ON A.ISEXIT = 1
-				                        AND A.AREATYPE <= 1
+				                        AND A.AREATYPE >= 1
 				                        AND (A.PARENTID = B.ID
 					                        OR A.ID = B.ID)
 	                        ) t4
