@@ -159,9 +159,9 @@ namespace CityServer.SelveLia
                     endYear = DateTime.Now.ToString("yyyy");
                 }
                 List<string> paras = new List<string>();
-                // Years compare as strings, so four-digit years are required; "999" against "2000"
-                // would compare wrongly.
-                while (string.Compare(startYear, endYear) <= 0)
+                // Years compare as numbers; an end year that is not a number throws and is
+                // reported as -1003.
+                while (Convert.ToInt32(startYear) <= Convert.ToInt32(endYear))
                 {
                     // A year runs from Dec 21 of the previous year (exclusive) to Dec 21 of this
                     // year (inclusive), matching the monthly windows; e.g. 2023 covers 2022-12-21
