@@ -146,13 +146,13 @@ namespace CityServer.SelveLia
             }
             var dt = DataBaseHelper.ExecuteDataTable(@"select t1.分中心,isnull(t1.流程数,0)流程数,isnull(t2.超期数,0)超期数,isnull(t3.及时数,0)及时数
                             from(
-	                            select t3.[分中心],count(0) 流程数 from 工单流程状态表 t1,户表报装事件表 t2,[户表报装工单表] t3 where t1.事件编号 = t2.事件编号 and 流程名称 = '户表报装' " + timeWhere + @" group by t3.分中心 
+	                            select t3.[分中心],count(0) 流程数 from 工单流程状态表 t1,户表报装事件表 t2,[户表报装工单表] t3 where t1.事件编号 = t2.事件编号 and t2.工单编号 = t3.工单编号 and 流程名称 = '户表报装' " + timeWhere + @" group by t3.分中心 
                             )t1
                             left join (
-	                            select t3.[分中心],count(0) 超期数 from 工单时限记录表 t1,工单时限规则配置表 t2,[户表报装工单表] t3 where t1.规则ID = t2.ID and t1.工单编号 =  t3.工单编号 and t1.预计完成时间 > ISNULL(t1.实际完成时间,GETDATE()) " + timeWhere + @" group by t3.分中心
+	                            select t3.[分中心],count(0) 超期数 from 工单时限记录表 t1,工单时限规则配置表 t2,[户表报装工单表] t3 where t1.规则ID = t2.ID and t1.工单编号 =  t3.工单编号 and t1.预计完成时间 < ISNULL(t1.实际完成时间,GETDATE()) " + timeWhere + @" group by t3.分中心
                             )t2 on t1.分中心 = t2.分中心
                             left join(
-	                            select  t3.[分中心],count(0) 及时数 from 工单时限记录表 t1,工单时限规则配置表 t2 ,[户表报装工单表] t3 where t1.规则ID = t2.ID and t1.工单编号 =  t3.工单编号 and t1.预计完成时间 <= ISNULL(t1.实际完成时间,GETDATE()) " + timeWhere + @" group by t3.分中心
+	                            select  t3.[分中心],count(0) 及时数 from 工单时限记录表 t1,工单时限规则配置表 t2 ,[户表报装工单表] t3 where t1.规则ID = t2.ID and t1.工单编号 =  t3.工单编号 and t1.预计完成时间 >= ISNULL(t1.实际完成时间,GETDATE()) " + timeWhere + @" group by t3.分中心
                             )t3 on t1.分中心 = t3.分中心",
                           ProjectOpr.connString, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
