@@ -467,9 +467,9 @@ namespace CityServer.SelveLia
         /// </summary>
         public MarketBizTypeItem getTotal()
         {
-            // Sums 其他类, 变更类, 报装申请, 调减类, 过户 and 退款类. E.g. 报装申请 4, 变更类 2, 过户 1 and the rest 0 give
+            // Sums 其他类, 变更类, 报装申请, 调减类, 过户, 退款类 and 拆表类. E.g. 报装申请 4, 变更类 2, 过户 1 and the rest 0 give
             // total 7.
-            this.total = 其他类 + 变更类 + 报装申请 + 调减类 + 过户 + 退款类;
+            this.total = 其他类 + 变更类 + 报装申请 + 调减类 + 过户 + 退款类 + 拆表类;
             return this;
         }
     }
