@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
+using System.Globalization;
 using Robot;
 
 namespace CityServer.SelveLia
@@ -201,11 +202,11 @@ namespace CityServer.SelveLia
                 List<string> sqlList3 = new List<string>();
                 foreach (HZ_MeterRealTimeValue item in realResult.data)
                 {
-                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_瞬时流量"), item.timeFlow, EscapeSqlLiteral(item.collectTime)));
-                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_累计流量"), item.cumFlow, EscapeSqlLiteral(item.collectTime)));
-                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_正累计流量"), item.zCumFlow, EscapeSqlLiteral(item.collectTime)));
-                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_负累计流量"), item.fCumFlow, EscapeSqlLiteral(item.collectTime)));
-                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_压力"), item.press, EscapeSqlLiteral(item.collectTime)));
+                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_瞬时流量"), ToSqlNumber(item.timeFlow), EscapeSqlLiteral(item.collectTime)));
+                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_累计流量"), ToSqlNumber(item.cumFlow), EscapeSqlLiteral(item.collectTime)));
+                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_正累计流量"), ToSqlNumber(item.zCumFlow), EscapeSqlLiteral(item.collectTime)));
+                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_负累计流量"), ToSqlNumber(item.fCumFlow), EscapeSqlLiteral(item.collectTime)));
+                    sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_压力"), ToSqlNumber(item.press), EscapeSqlLiteral(item.collectTime)));
                 }
 
                 string insertSql3 = string.Format(@"merge into SensorRealTime x using (select * from ({0}) t) y on x.SensorID=y.sensorid 
@@ -324,15 +325,15 @@ namespace CityServer.SelveLia
                 foreach (HZ_MeterRealTimeValue item in realResult.data)
                 {
                     if (!string.IsNullOrEmpty(item.timeFlow))
-                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_瞬时流量"), item.timeFlow, EscapeSqlLiteral(item.collectTime)));
-                    if (!string.IsNullOrEmpty(item.cumFlow))
+                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_瞬时流量"), ToSqlNumber(item.timeFlow), EscapeSqlLiteral(item.collectTime)));
+                    if (!string.IsNullOrEmpty(item.cumFlow) && !string.IsNullOrEmpty(item.zCumFlow) && !string.IsNullOrEmpty(item.fCumFlow))
                         sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_累计流量"), Convert.ToDouble(item.zCumFlow) - Convert.ToDouble(item.fCumFlow), EscapeSqlLiteral(item.collectTime)));
                     if (!string.IsNullOrEmpty(item.zCumFlow))
-                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_正累计流量"), item.zCumFlow, EscapeSqlLiteral(item.collectTime)));
+                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_正累计流量"), ToSqlNumber(item.zCumFlow), EscapeSqlLiteral(item.collectTime)));
                     if (!string.IsNullOrEmpty(item.fCumFlow))
-                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_负累计流量"), item.fCumFlow, EscapeSqlLiteral(item.collectTime)));
+                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_负累计流量"), ToSqlNumber(item.fCumFlow), EscapeSqlLiteral(item.collectTime)));
                     if (!string.IsNullOrEmpty(item.press))
-                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_压力"), item.press, EscapeSqlLiteral(item.collectTime)));
+                        sqlList3.Add(string.Format("select '{0}' sensorid,{1} value,'{2}' valuetime", EscapeSqlLiteral("hz_" + item.meterCode + "_压力"), ToSqlNumber(item.press), EscapeSqlLiteral(item.collectTime)));
                 }
 
                 string insertSql3 = string.Format(@"merge into SensorRealTime x using (select * from ({0}) t) y on x.SensorID=y.sensorid 
@@ -383,7 +384,7 @@ namespace CityServer.SelveLia
                                     row["PT"] = item.collectTime;
                                     dtAll.Rows.Add(row);
                                 }
-                                if (!string.IsNullOrEmpty(item.cumFlow))
+                                if (!string.IsNullOrEmpty(item.cumFlow) && !string.IsNullOrEmpty(item.zCumFlow) && !string.IsNullOrEmpty(item.fCumFlow))
                                 {
                                     row1 = dtAll.NewRow();
                                     row1["SensorID"] = "hz_" + item.meterCode + "_累计流量";
@@ -555,6 +556,12 @@ namespace CityServer.SelveLia
         private static string EscapeSqlLiteral(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string ToSqlNumber(string value)
+        {
+            double d;
+            return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d.ToString("R", CultureInfo.InvariantCulture) : "null";
         }
         #endregion
 
