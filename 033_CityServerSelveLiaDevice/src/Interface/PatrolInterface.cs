@@ -123,14 +123,14 @@ namespace CityServer.SelveLia.Device.Interface
                     string departName = dr["上报人部门"].ToString();
                     string ssql = "select OA用户ID from [dbo].[FLOW_USERS] where 名称 = '" + creatorName.Replace("'", "''") + "'";
                     string departSql = "select MidDepartID from [dbo].[FLOW_GROUPS] where 名称 = '" + departName.Replace("'", "''") + "'";
-                    creatorName = (DataBaseHelper.ExecuteScalar(ssql, out errMsg)).ToString();
-                    if (errMsg != "")
+                    creatorName = DataBaseHelper.ExecuteScalar(ssql, out errMsg)?.ToString();
+                    if (errMsg != "" || creatorName == null)
                     {
                         errMsg = "获取填报人ID失败" + errMsg;
                         return false;
                     }
-                    departName = (DataBaseHelper.ExecuteScalar(departSql, out errMsg)).ToString();
-                    if (errMsg != "")
+                    departName = DataBaseHelper.ExecuteScalar(departSql, out errMsg)?.ToString();
+                    if (errMsg != "" || departName == null)
                     {
                         errMsg = "获取填报部门ID失败" + errMsg;
                         return false;
