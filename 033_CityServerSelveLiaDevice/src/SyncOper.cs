@@ -353,6 +353,24 @@ namespace CityServer.SelveLia.Device
             Status status = new Status();
             string message;
             string err;
+            string findequip = "select distinct 设备台账表 as tableName from 设备养护配置表";
+            DataTable dt = DataBaseHelper.ExecuteDataTable(findequip);
+            string table = "";
+            foreach (DataRow row in dt.Rows)
+            {
+                if (DataBaseHelper.GetRecordCount("select 设备编号 from " + row["tableName"].ToString() + " where 设备编号 = '" + EscapeSql(param.equipNo) + "' and (是否删除 is NULL or 是否删除 != 1)", out err) == 1)
+                {
+                    table = row["tableName"].ToString();
+                    break;
+                }
+            }
+            if (table == "")
+            {
+                status.statusCode = "1000";
+                status.errMsg = "没有找到该设备，请检查该设备是否在设备管理系统中";
+                Logger.Append(DateTime.Now, "同步设备维修信息", "creatFlow", 1, "同步失败", "errMsg:请检查该设备是否在设备管理系统中！" + JsonConvert.SerializeObject(param), DBTool.GetClientIP());
+                return status;
+            }
             //获取流程管理id 
             int flowUserId = Convert.ToInt32(DataBaseHelper.ExecuteScalar("select 用户ID from FLOW_USERS where 名称 = 'OA维修流程管理员'"));
             //发起流程
@@ -398,17 +416,6 @@ namespace CityServer.SelveLia.Device
             caseId = message;
 
             DataRow findMaintainInfo = DataBaseHelper.ExecuteDataTable("select * from 设备管理_维修记录表 where ID = '" + caseId + "'").Rows[0];
-            string findequip = "select distinct 设备台账表 as tableName from 设备养护配置表";
-            DataTable dt = DataBaseHelper.ExecuteDataTable(findequip);
-            string table = "";
-            foreach (DataRow row in dt.Rows)
-            {
-                if (DataBaseHelper.GetRecordCount("select 设备编号 from " + row["tableName"].ToString() + " where 设备编号 = '" + EscapeSql(param.equipNo) + "' and (是否删除 is NULL or 是否删除 != 1)", out err) == 1)
-                {
-                    table = row["tableName"].ToString();
-                    break;
-                }
-            }
             DataRow equipRow = DataBaseHelper.ExecuteDataTable("select * from " + table + " where 设备编号 = '" + EscapeSql(param.equipNo) + "' and (是否删除 is NULL or 是否删除 != 1)").Rows[0];
             ArrayList sqlList = new ArrayList();
             AccountOper accountOper = new AccountOper();
