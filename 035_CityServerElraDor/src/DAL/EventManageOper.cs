@@ -258,7 +258,7 @@ namespace CityServer.ElraDor.DAL
             }
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + EscapeSql(businessType) + "'";
+                sql += " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a)))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
