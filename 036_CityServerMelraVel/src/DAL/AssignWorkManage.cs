@@ -298,6 +298,7 @@ namespace CityServer.MelraVel.DAL
             {
                 errMsg = "工值修改失败！" + errMsg;
                 statusCode = "1008";
+                return;
             }
 
             //更新该事件的 派工类别的工分
