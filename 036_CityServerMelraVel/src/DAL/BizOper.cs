@@ -81,8 +81,10 @@ namespace CityServer.MelraVel.DAL
                     }
                 });
                 // One blocking reverse-geocoding request is made per stay point, so response time
-                // grows with the number of clusters, and a network or parse failure here is not
-                // caught by the try above.
+                // grows with the number of clusters; a network or parse failure leaves this stay
+                // point without an address.
+                try
+                {
                 var httpWebRequest = WebRequest.Create("http://api.map.baidu.com/reverse_geocoding/v3/?ak=" + BaiduAPIConfig.AK + "&output=json&coordtype=wgs84ll&location=" + py + "," + px) as HttpWebRequest;
                 httpWebRequest.Method = "GET";
                 httpWebRequest.ContentType = "application/json";
@@ -92,6 +94,11 @@ namespace CityServer.MelraVel.DAL
                     // "result" object, this indexing fails.
                     JObject resultObject = (JObject)JToken.ReadFrom(new Newtonsoft.Json.JsonTextReader((new StreamReader(httpWebResponse.GetResponseStream()))));
                     item.address = DBTool.ToString(resultObject["result"]["formatted_address"]);
+                }
+                }
+                catch (Exception)
+                {
+                    // The stay point is kept without an address.
                 }
                 resultPaList.Add(item);
             }
