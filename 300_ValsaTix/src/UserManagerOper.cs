@@ -217,7 +217,7 @@ namespace ValsaTix
             // more segment than the parent and starts with the parent's code. For example, "01-02"
             // goes under "01" (2 − 1 = 1). A code with no '-' is always added at the level it is
             // offered to.
-            if ((currentCode.Split('-').Length - 1 == parentCode.Split('-').Length && currentCode.IndexOf(parentCode) == 0)
+            if ((currentCode.Split('-').Length - 1 == parentCode.Split('-').Length && currentCode.StartsWith(parentCode + "-", StringComparison.Ordinal))
                         || currentCode.Split('-').Length == 1)
             {
                 // With ShowAllDept = 1, which is the only value the caller passes, no visibility
