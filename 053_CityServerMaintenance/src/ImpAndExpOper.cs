@@ -513,7 +513,7 @@ namespace CityServer.Maintenance
                     {
                         HSSFCell cell = (HSSFCell)headerRow.GetCell(j);
                         string cellValue = string.Format("列{0}", j);
-                        if (cell.CellType == CellType.String)
+                        if (cell != null && cell.CellType == CellType.String)
                         {
                             cellValue = cell.StringCellValue;
                         }
@@ -620,7 +620,7 @@ namespace CityServer.Maintenance
                     {
                         XSSFCell cell = (XSSFCell)headerRow.GetCell(j);
                         string cellValue = string.Format("列{0}", j);
-                        if (cell.CellType == CellType.String)
+                        if (cell != null && cell.CellType == CellType.String)
                         {
                             cellValue = cell.StringCellValue.Replace("\n", "").Replace(" ", "");
                         }
