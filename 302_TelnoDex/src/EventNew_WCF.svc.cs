@@ -495,7 +495,7 @@ namespace TelnoDex
                 List<string> strs = new List<string> { };
                 for (int i = 0; i < stations.Length; i++)
                 {
-                    strs.Add(" (处理站点='" + stations[i] + "' or 处理站点 like '%," + stations[i] + ",%') ");
+                    strs.Add(" (处理站点='" + stations[i] + "' or 处理站点 like '%," + stations[i] + ",%' or 处理站点 like '" + stations[i] + ",%' or 处理站点 like '%," + stations[i] + "') ");
                 }
                 sql += " and (" + string.Join("or", strs) + ")";
             }
