@@ -245,7 +245,7 @@ namespace TordaNia.Code.DAL
                 List<string> orConds = new List<string>();
                 for (int i = 0; i < stations.Length; i++)
                 {
-                    orConds.Add(" (处理站点='" + stations[i].Replace("'", "''") + "' or 处理站点 like '%," + stations[i].Replace("'", "''") + ",%') ");
+                    orConds.Add(" (处理站点='" + stations[i].Replace("'", "''") + "' or 处理站点 like '%," + stations[i].Replace("'", "''") + ",%' or 处理站点 like '" + stations[i].Replace("'", "''") + ",%' or 处理站点 like '%," + stations[i].Replace("'", "''") + "') ");
                 }
                 sql += " and (" + string.Join("or", orConds) + ")";
             }
@@ -424,7 +424,7 @@ namespace TordaNia.Code.DAL
                 List<string> orConds = new List<string>();
                 for (int i = 0; i < stations.Length; i++)
                 {
-                    orConds.Add(" (处理站点='" + stations[i].Replace("'", "''") + "' or 处理站点 like '%," + stations[i].Replace("'", "''") + ",%') ");
+                    orConds.Add(" (处理站点='" + stations[i].Replace("'", "''") + "' or 处理站点 like '%," + stations[i].Replace("'", "''") + ",%' or 处理站点 like '" + stations[i].Replace("'", "''") + ",%' or 处理站点 like '%," + stations[i].Replace("'", "''") + "') ");
                 }
                 sql += " and (" + string.Join("or", orConds) + ")";
             }
