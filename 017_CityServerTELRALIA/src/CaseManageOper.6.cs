@@ -305,9 +305,9 @@ namespace CityServer.TELRALIA
             }
             else
             {
-                // 关注 is 1 when the current handler has a row for this work order in 工单用户关注表, and 0
+                // 关注 is 1 when the given user has a row for this work order in 工单用户关注表, and 0
                 // otherwise.
-                querySql = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", querySql);
+                querySql = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", querySql, EscapeSqlLiteral(userId));
             }
             // A null 是否删除 counts as not deleted, which covers rows in tables where the column was
             // just added.
