@@ -37,7 +37,7 @@ namespace CityServer.DataTypes
                     new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(Multipoint));
                 serializer.WriteObject(ms, this);
                 ms.Position = 0;
-                using (System.IO.StreamReader sr = new System.IO.StreamReader(ms, System.Text.Encoding.Default))
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(ms, System.Text.Encoding.UTF8))
                 {
                     return sr.ReadToEnd();
                 }
