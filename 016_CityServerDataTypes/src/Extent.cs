@@ -43,8 +43,7 @@ namespace CityServer.DataTypes
         }
 
         /// <summary>
-        /// Serializes the same way as toJSONString but reads the bytes back with the system default
-        /// encoding. Non-ASCII text can therefore differ from toJSONString.
+        /// Serializes the same way as toJSONString and reads the bytes back as UTF-8.
         /// </summary>
         public string toJSON()
         {
@@ -54,7 +53,7 @@ namespace CityServer.DataTypes
                 serializer.WriteObject(stream, this);
                 // The stream must be rewound after writing, or ReadToEnd returns an empty string.
                 stream.Position = 0;
-                using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.Default))
+                using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8))
                 {
                     return reader.ReadToEnd();
                 }
