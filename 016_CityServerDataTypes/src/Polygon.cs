@@ -85,7 +85,7 @@ namespace CityServer.DataTypes
             this.rings.Add(d);
         }
         /// <summary>
-        /// Serializes with data contract JSON and reads the result back with the default encoding.
+        /// Serializes with data contract JSON and reads the result back as UTF-8.
         /// </summary>
         public string toJSON()
         {
@@ -96,7 +96,7 @@ namespace CityServer.DataTypes
                 json.WriteObject(m, this);
                 m.Position = 0;
 
-                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.Default))
+                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.UTF8))
                 {
                     return sr.ReadToEnd();
                 }
