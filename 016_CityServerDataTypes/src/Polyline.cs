@@ -26,7 +26,7 @@ namespace CityServer.DataTypes
         public SpatialReference spatialReference;
 
         /// <summary>
-        /// Writes data contract JSON and reads it back with the default encoding.
+        /// Writes data contract JSON and reads it back as UTF-8.
         /// </summary>
         public string ToJSON()
         {
@@ -37,7 +37,7 @@ namespace CityServer.DataTypes
                 json.WriteObject(m, this);
                 m.Position = 0;
 
-                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.Default))
+                using (StreamReader sr = new System.IO.StreamReader(m, Encoding.UTF8))
                 {
                     return sr.ReadToEnd();
                 }
