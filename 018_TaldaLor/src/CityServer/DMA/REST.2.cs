@@ -701,15 +701,15 @@ namespace CityServer.DMA
                     else
                     {
                         cmdText = string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} a,UserIdTemp b where a.USERID=b.id and {2}
-UNION
+UNION ALL
 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} a,UserIdTemp b where a.USERID=b.id and {2}) x;", yearReadDateStart, yearReadDateEnd, conditionJF);
 
                         cmdText += string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and {2}
-UNION
+UNION ALL
 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} a,UserIdTemp b,WaterMeterInfo c where a.USERID=b.id and a.USERID=c.USERID and {2}) x;", yearReadDateStart, yearReadDateEnd, conditionJF_SX);
 
                         cmdText += string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} a,UserIdTemp b where a.USERID=b.id and {2}
-UNION
+UNION ALL
 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} a,UserIdTemp b where a.USERID=b.id and {2}) x;", yearReadDateStart, yearReadDateEnd, conditionMF);
                     }
 
@@ -813,15 +813,15 @@ select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} a,UserIdTemp b wher
                 else
                 {
                     cmdText = string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} where {2}
-                                                UNION
+                                                UNION ALL
                                                 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} where {2}) x;", yearReadDateStart, yearReadDateEnd, conditionJF);
                         
                     cmdText += string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} a,WaterMeterInfo b where a.USERID=b.USERID and {2}
-                                                UNION
+                                                UNION ALL
                                                 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} a,WaterMeterInfo b where a.USERID=b.USERID and {2}) x;", yearReadDateStart, yearReadDateEnd, conditionJF_SX);
 
                     cmdText += string.Format(@"select sum(water) total from (select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{0} where {2}
-                                                UNION
+                                                UNION ALL
                                                 select isnull(sum(WATERVOLUME),0) water from WaterUseInfo{1} where {2}) x;", yearReadDateStart, yearReadDateEnd, conditionMF);
                 }
 
