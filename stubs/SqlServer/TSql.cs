@@ -712,8 +712,13 @@ static class TSql
                     .Concat(target).Concat(new[] { W("AS"), a, W("WHERE") }).Concat(cond).Append(new Tok(T.Op, ")")));
             }
             else if (c[1].Is("not") && c.Any(t => t.Is("source")) && body[0].Is("delete"))
+            {
+                // WHEN NOT MATCHED BY SOURCE AND extra THEN DELETE: only the target rows that also meet extra.
+                int by = c.FindIndex(t => t.Is("source")) + 1;
+                var extra = by < then && c[by].Is("and") ? new[] { W("AND"), new Tok(T.Op, "(") }.Concat(c.GetRange(by + 1, then - by - 1)).Append(new Tok(T.Op, ")")) : new Tok[0];
                 delete = Spaced(new[] { W("DELETE"), W("FROM") }.Concat(target).Concat(new[] { W("AS"), a, W("WHERE"), W("NOT"), W("EXISTS"), new Tok(T.Op, "("), W("SELECT"), new Tok(T.Num, "1"), W("FROM") })
-                    .Concat(src).Concat(new[] { W("AS"), b, W("WHERE") }).Concat(cond).Append(new Tok(T.Op, ")")));
+                    .Concat(src).Concat(new[] { W("AS"), b, W("WHERE") }).Concat(cond).Append(new Tok(T.Op, ")")).Concat(extra));
+            }
             else throw new NotSupportedException("MERGE clause " + Join(c.Take(then + 2)));
         }
         return new[] { update, insert, delete }.Where(x => x.Count > 0).ToList();
