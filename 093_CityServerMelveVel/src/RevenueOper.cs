@@ -291,8 +291,9 @@ namespace CityServer.MelveVel
                 //按月统计
                 else
                 {
-                    // This includes the end month only when endDateTime is at or after the same
-                    // day in that month. 2020-01-15 to 2020-03-10 gives 2020-01 and 2020-02 only.
+                    // Counted from the first day of the start month, so 2020-01-15 to 2020-03-10
+                    // gives 2020-01, 2020-02 and 2020-03.
+                    processingDate = new DateTime(processingDate.Year, processingDate.Month, 1);
                     while (endDateTime >= processingDate)
                     {
                         TableResult item = new TableResult()
