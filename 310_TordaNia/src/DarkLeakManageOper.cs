@@ -2637,13 +2637,10 @@ namespace TordaNia
             //设置关注
             if (!DatabaseHelper.Instance.ExistTable("工单用户关注表", ref errMsg))
             {
-                string sqlScript = @"GO
+                string sqlScript = @"
                     SET ANSI_NULLS ON
-                    GO
                     SET QUOTED_IDENTIFIER ON
-                    GO
                     SET ANSI_PADDING ON
-                    GO
                     CREATE TABLE[dbo].[工单用户关注表]
                             (
                     [ID][bigint] IDENTITY(1,1) NOT NULL,
@@ -2655,9 +2652,7 @@ namespace TordaNia
                     [ID] ASC
                     )WITH(PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON[PRIMARY]
                     ) ON[PRIMARY]
-                    GO
-                    SET ANSI_PADDING OFF
-                    GO";
+                    SET ANSI_PADDING OFF";
                 DatabaseHelper.Instance.ExecuteNonQuery(sqlScript);
             }
             // 关注 is 1 when the handler of the step has marked the case, and 0 otherwise.
