@@ -966,13 +966,10 @@ namespace CityServer.BraraNo.DAL
 
             if (!DatabaseHelper.Instance.ExistTable("工单用户关注表", ref sqlWhere))
             {
-                string sql = @"GO
+                string sql = @"
                     SET ANSI_NULLS ON
-                    GO
                     SET QUOTED_IDENTIFIER ON
-                    GO
                     SET ANSI_PADDING ON
-                    GO
                     CREATE TABLE[dbo].[工单用户关注表]
                             (
                     [ID][bigint] IDENTITY(1,1) NOT NULL,
@@ -984,9 +981,7 @@ namespace CityServer.BraraNo.DAL
                     [ID] ASC
                     )WITH(PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON[PRIMARY]
                     ) ON[PRIMARY]
-                    GO
-                    SET ANSI_PADDING OFF
-                    GO";
+                    SET ANSI_PADDING OFF";
                 DatabaseHelper.Instance.ExecuteNonQuery(sql);
             }
 
