@@ -1961,13 +1961,10 @@ namespace TelnoDex
             //创建表[工单用户关注表]
             if (!DatabaseHelper.Instance.ExistTable("工单用户关注表", out errMsg))
             {
-                string sql2 = @"GO
+                string sql2 = @"
                     SET ANSI_NULLS ON
-                    GO
                     SET QUOTED_IDENTIFIER ON
-                    GO
                     SET ANSI_PADDING ON
-                    GO
                     CREATE TABLE[dbo].[工单用户关注表]
                             (
                     [ID][bigint] IDENTITY(1,1) NOT NULL,
@@ -1979,9 +1976,7 @@ namespace TelnoDex
                     [ID] ASC
                     )WITH(PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON[PRIMARY]
                     ) ON[PRIMARY]
-                    GO
-                    SET ANSI_PADDING OFF
-                    GO";
+                    SET ANSI_PADDING OFF";
                 int ret = DatabaseHelper.Instance.ExecuteNonQuery(sql2);
             }
             sql  =string.Format(@"select mainTable.*,
