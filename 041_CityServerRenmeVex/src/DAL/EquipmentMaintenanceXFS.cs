@@ -488,12 +488,13 @@ namespace CityServer.RenmeVex.DAL
             // query in GetTaskSql filters on both.
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在",  ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), ref errMsg);
             }
 
             if (!DatabaseHelper.Instance.ExistColumn(accountTable, "是否删除", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int 0", accountTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int default 0", accountTable), ref errMsg);
             }
 
             List<FieldSchema> fieldStruct = GetFieldTableInfo(taskFields, accountTable, taskTable, out errMsg);
