@@ -540,11 +540,12 @@ namespace TelnoDex
             }
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在", out errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), out errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), out errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), out errMsg);
             }
             if (!DatabaseHelper.Instance.ExistColumn(accountTable, "是否删除", out errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int 0", accountTable), out errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否删除 int default 0", accountTable), out errMsg);
             }
             List<FieldSchema> listField = GetFieldTableInfo(listTaskField, accountTable, taskTable, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
