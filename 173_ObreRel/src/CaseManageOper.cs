@@ -130,7 +130,8 @@ namespace ObreRel
             }
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), ref errMsg);
             }
 
             List<FieldSchema> taskTableDisplayFields = EquipmentMaintenance.GetFieldTableInfo(taskShowFileds, accountTable, taskTable, out errMsg);
@@ -677,7 +678,8 @@ namespace ObreRel
 
             if (!DatabaseHelper.Instance.ExistColumn(taskTable, "是否存在", ref errMsg))
             {
-                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("Alter Table {0} add 是否存在 int default 1", taskTable), ref errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update {0} set 是否存在 = 1", taskTable), ref errMsg);
             }
 
             string strSqlStatement = "select {0} from {1} join {2} on {1}.计划ID={2}.ID where 1=1 and {1}.是否存在=1 ";
