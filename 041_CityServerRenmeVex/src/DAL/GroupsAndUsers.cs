@@ -489,7 +489,7 @@ namespace CityServer.RenmeVex.DAL
         {
             string strSql = string.Format("select max({0}) from {1}", fieldname, tblname);
             object obj = CityServer.Lawer.DataBaseHelper.ExecuteScalar(strSql);
-            if (obj != null)
+            if (obj != null && obj != DBNull.Value)
                 return Convert.ToInt32(obj.ToString());
             else
                 return 0;
