@@ -395,7 +395,7 @@ namespace CityServer.FenlaVo.DAL
             object obj = DataBaseHelper.ExecuteScalar(sql);
             // On an empty table max() returns DBNull. Its ToString() is empty, so Convert.ToInt32
             // would throw here.
-            if (obj != null) return Convert.ToInt32(obj.ToString());
+            if (obj != null && obj != DBNull.Value) return Convert.ToInt32(obj.ToString());
             return 0;
         }
 
