@@ -39,13 +39,11 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 TaskStatisticalSum sum = new TaskStatisticalSum();
                 int arriveNumSum = 0, feedbackNumSum = 0, totalNumSum = 0, totalFBNumSum = 0;
                 double totalLineLengthSum = 0, coverLineLengthSum = 0;
-                // The brackets in this LIKE pattern form a character class, so it matches station
-                // names that begin with either of those two characters. That is wider than the
-                // '站点[_]%' filters used elsewhere.
+                // Only the groups named 站点_<station> are the users' stations.
                 string userStation = @"  select U.名称 ,G.名称 站点名称 from FLOW_USERS U
                                         left join [FLOW_USER_ROLE] R  on U.[用户ID]=R.[用户ID]
                                         left join [FLOW_GROUPS] G on R.[机构ID]=G.[机构ID]
-                                        where G.[类型]=2 and G.名称 like '[站点_]%'";
+                                        where G.[类型]=2 and G.名称 like '站点[_]%'";
                 // This lookup runs once, and every row reuses it to find each inspector's station
                 // names.
                 DataTable userStationtable = DatabaseHelper.Instance.ExecuteDataTable(userStation);
@@ -376,7 +374,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 string userStation = @"  select U.名称 ,G.名称 站点名称 from FLOW_USERS U
                                         left join [FLOW_USER_ROLE] R  on U.[用户ID]=R.[用户ID]
                                         left join [FLOW_GROUPS] G on R.[机构ID]=G.[机构ID]
-                                        where G.[类型]=2 and G.名称 like '[站点_]%'";
+                                        where G.[类型]=2 and G.名称 like '站点[_]%'";
                 DataTable userStationtable = DatabaseHelper.Instance.ExecuteDataTable(userStation);
                 if (userStationtable == null)
                 {
