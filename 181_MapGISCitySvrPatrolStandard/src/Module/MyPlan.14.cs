@@ -552,7 +552,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 string stations = @"  select U.名称 ,G.名称 站点名称 from FLOW_USERS U
                                         left join [FLOW_USER_ROLE] R  on U.[用户ID]=R.[用户ID]
                                         left join [FLOW_GROUPS] G on R.[机构ID]=G.[机构ID]
-                                        where G.[类型]=2 and G.名称 like '[站点_]%'";
+                                        where G.[类型]=2 and G.名称 like '站点[_]%'";
                 DataTable dtStations = DatabaseHelper.Instance.ExecuteDataTable(stations);
 
                 if (dtStations == null)
