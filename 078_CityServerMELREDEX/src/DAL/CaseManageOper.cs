@@ -1330,7 +1330,7 @@ namespace CityServer.MELREDEX.DAL
                 string sqlStation = "  select U.名称 ,G.名称 站点名称 from FLOW_USERS U\r\n" +
                                         "                                        left join [FLOW_USER_ROLE] R  on U.[用户ID]=R.[用户ID]\r\n" +
                                         "                                        left join [FLOW_GROUPS] G on R.[机构ID]=G.[机构ID]\r\n" +
-                                        "                                        where G.[类型]=2 and G.名称 like '[站点_]%'";
+                                        "                                        where G.[类型]=2 and G.名称 like '站点[_]%'";
                 DataTable stations = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlStation);
                 if (stations == null)
                 {
