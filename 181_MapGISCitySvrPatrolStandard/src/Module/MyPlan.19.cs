@@ -455,6 +455,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             tabWorkPerson.Columns.Add("日均在线里程(公里)");
             // Rows follow the list order returned by the query, which was already sorted by
             // sortFields and direction. The serial number is the list position plus one.
+            if (results.getMe.Count == 0) results.getMe.Add(new PersonnelWorkSumInfo());
             for (int i = 0; i < results.getMe[0].list.Count; i++)
             {
                 DataRow dr = tabWorkPerson.NewRow();
