@@ -198,6 +198,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             dt.Columns.Add("反馈总点数");
             dt.Columns.Add("反馈率");
             dt.Columns.Add("备注");
+            if (results.getMe.Count == 0)
+            {
+                statusCode = "0001";
+                errMsg = results.say.errMsg;
+                return "";
+            }
             for (int i = 0; i < results.getMe[0].infos.Count; i++)
             {
                 DataRow row = dt.NewRow();
