@@ -78,7 +78,7 @@ namespace CityServer.GeneralPorject
                 string layerID = "";
                 MapInfo mapInfo = SvrTool.GetMapInfo(map);
                 //根据图层名称获取图层id
-                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer)).ID;
+                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(waterMeterLayer))?.ID;
                 if (string.IsNullOrWhiteSpace(layerID))
                 {
                     status.errMsg = "手持中图层与GIS图层不符";
@@ -151,7 +151,7 @@ namespace CityServer.GeneralPorject
                 // before valves, so a valve failure leaves meter edits already applied.
                 layerID = "";
                 //根据图层名称获取图层id
-                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(valveLayer)).ID;
+                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(valveLayer))?.ID;
                 if (string.IsNullOrWhiteSpace(layerID))
                 {
                     status.errMsg = "手持中图层与GIS图层不符";
@@ -515,7 +515,7 @@ namespace CityServer.GeneralPorject
                 string layerID = "";
                 MapInfo mapInfo = SvrTool.GetMapInfo(map);
                 //根据图层名称获取图层id
-                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(DBTool.ToString(dr["LayerName"]))).ID;
+                layerID = mapInfo.Layers.Find(l => l.FeatureName == Convert.ToString(DBTool.ToString(dr["LayerName"])))?.ID;
                 if (string.IsNullOrWhiteSpace(layerID))
                 {
                     status.errMsg = "手持中图层与GIS图层不符";
