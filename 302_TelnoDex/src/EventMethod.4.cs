@@ -74,7 +74,7 @@ namespace TelnoDex
 
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + EscapeSqlValue(businessType) + "'";
+                sql += " and 业务类型 in (" + String.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSqlValue(a)))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName)) {
                 sql += " and 事件名称='" + EscapeSqlValue(eventName) + "'";
@@ -384,7 +384,7 @@ namespace TelnoDex
 
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + EscapeSqlValue(businessType) + "'";
+                sql += " and 业务类型 in (" + String.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSqlValue(a)))) + ") ";
             }
 
             if (!string.IsNullOrWhiteSpace(eventName))
@@ -653,7 +653,7 @@ namespace TelnoDex
 
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + EscapeSqlValue(businessType) + "'";
+                sql += " and 业务类型 in (" + String.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSqlValue(a)))) + ") ";
             }
 
             if (!string.IsNullOrWhiteSpace(eventName))
