@@ -45,7 +45,7 @@ namespace TelnoDex
             }
             string sql = @"select t3.* from 工单事件配置表 t3 where 
                             --(t3.是否发起 = 0 or t3.是否发起 = 2) and 
-                            t3.是否上报 = 1" + (!string.IsNullOrWhiteSpace(businessType) ? " and 业务类型='" + businessType + "'" : "");
+                            t3.是否上报 = 1" + (!string.IsNullOrWhiteSpace(businessType) ? " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", a))) + ") " : "");
             if (!string.IsNullOrWhiteSpace(eventName))
             {
                 sql += string.Format(" and 事件名称 in ({0}) ", string.Join(",", eventName.Split(',').Select(a => string.Format("'{0}'", a)))); ;
