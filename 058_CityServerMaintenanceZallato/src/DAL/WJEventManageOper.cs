@@ -251,7 +251,7 @@ namespace CityServer.Maintenance.Zallato.DAL
             string selectEvevtSql = "select t3.* from 工单事件配置表 t3 where 1=1 ";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                selectEvevtSql += " and 业务类型='" + EscapeSqlValue(businessType) + "'";
+                selectEvevtSql += " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => { return $"'{EscapeSqlValue(a)}'"; })) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
