@@ -143,7 +143,7 @@ namespace CityServer.Maintenance.Zallato.DAL
             //  多事件共用主表，需要业务类型区分
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql = sql + " and 业务类型='" + EscapeSql(businessType) + "'";
+                sql = sql + " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a)))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
@@ -492,7 +492,7 @@ namespace CityServer.Maintenance.Zallato.DAL
             //  多事件共用主表，需要业务类型区分
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql = sql + " and 业务类型='" + EscapeSql(businessType) + "'";
+                sql = sql + " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a)))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
