@@ -271,7 +271,8 @@ namespace CityServer.MELREDEX.DAL
                             "                            t3.是否上报 = 1";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + businessType + "'";
+                var sPs = String.Join(",", businessType.Split(',').Select(a => $"'{a}'"));
+                sql += $" and 业务类型 in ({sPs}) ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
@@ -576,7 +577,8 @@ namespace CityServer.MELREDEX.DAL
                             "                            t3.是否上报 = 1";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql += " and 业务类型='" + businessType + "'";
+                var sPs = String.Join(",", businessType.Split(',').Select(a => $"'{a}'"));
+                sql += $" and 业务类型 in ({sPs}) ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
