@@ -132,7 +132,7 @@ namespace CityServer.TELRALIA
 			string sql = "select t3.* from 工单事件配置表 t3 where 1=1 ";
 			if (!string.IsNullOrWhiteSpace(businessType))
 			{
-				sql = sql + " and 业务类型='" + businessType + "'";
+				sql = sql + " and 业务类型 in (" + string.Join(",", from a in businessType.Split(',') select string.Format("'{0}'", a)) + ") ";
 			}
 			if (!string.IsNullOrWhiteSpace(eventName))
 			{
