@@ -540,7 +540,7 @@ namespace CityServer.GeneralPorject.DAL.nortetec
             string sql = @"select t3.* from 工单事件配置表 t3 where 1=1 ";
             if (!string.IsNullOrWhiteSpace(businessType))
             {
-                sql = sql + " and 业务类型='" + businessType.Replace("'", "''") + "'";
+                sql = sql + " and 业务类型 in (" + string.Join(",", businessType.Split(',').Select(a => string.Format("'{0}'", a.Replace("'", "''")))) + ") ";
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
