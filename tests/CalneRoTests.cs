@@ -65,6 +65,7 @@ namespace CityInterface.Tests
             Assert.That((bool)token["success"], Is.True);
             Assert.That((string)token["token"], Is.Not.Empty);
             Assert.That((string)Json("OnePicture/GetToken?userName=" + Q("无此人" + company) + "&company=" + Q(company))["token"], Is.Empty);
+            Assert.That((bool)Json("OnePicture/GetToken?userName=" + Q("无此人" + company) + "&company=" + Q(company))["success"], Is.False);
         }
 
         [Test]

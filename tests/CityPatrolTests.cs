@@ -139,6 +139,7 @@ namespace CityInterface.Tests
             // Refused: what is not a picture is not kept; no archive is made.
             string refused = Upload("notes.txt", Encoding.UTF8.GetBytes("not a picture"));
             StringAssert.DoesNotContain(".zip", refused);
+            StringAssert.DoesNotContain("文件上传成功", refused);
         }
 
         [Test]
@@ -265,7 +266,8 @@ namespace CityInterface.Tests
             Assert.That(WorkflowData.Scalar("SELECT 状态 FROM FLOW_USERS WHERE 用户ID = 100163").ToString(), Is.EqualTo("冻结"));
             Json(men, "method", "DeletePatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2");
             Assert.That(man(), Is.Null);
-            // Refused: no user named.
+            // Refused: a patrol man who is no longer there; no user named.
+            Assert.That((string)Json(men, "method", "FrozenPatrolUser", "userid", "100162", "phoneid", "5", "usertype", "2")["Say"]["StatusCode"], Is.EqualTo("1003"));
             StringAssert.Contains("EX13001", Json(men, "method", "UpdatePatrolUser", "userid", "", "phoneid", "5", "usertype", "2")["Say"].ToString());
         }
 
@@ -463,6 +465,15 @@ namespace CityInterface.Tests
             Assert.That(team["children"].Select(u => (string)u["id"] + "/" + (string)u["text"]), Is.EqualTo(new[] { "u100183/巡检员1001戊" }));
             // Refused: a patrol man no longer in the patrol (EXIST 0), and his department with him.
             Assert.That(tree.ToString(), Does.Not.Contain("巡检员1001己").And.Not.Contain("巡检六班1001"));
+            // A team is under its own department only, not under one whose code merely begins the same (1-185 and 1-1856-1).
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (100185, 100186, 100187)");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型) VALUES (100185, N'巡检七班1001', '1-185', 1), (100186, N'巡检八班1001', '1-1856', 1), (100187, N'八班一组1001', '1-1856-1', 1)");
+            User(100188, "巡检员1001辛", 100187);
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID = 100188");
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, EXIST) VALUES (100188, 0, 1)");
+            unit = Json("PatrolStatistic/PatrolStatisticData2.ashx", "method", "GetPatrolmanTree")["children"].Single(d => (string)d["id"] == "d" + root);
+            Assert.That(unit["children"].Single(d => (string)d["id"] == "d100186")["children"].Select(d => (string)d["text"]), Is.EqualTo(new[] { "八班一组1001" }));
+            Assert.That(unit["children"].Single(d => (string)d["id"] == "d100185")["children"], Is.Empty);
         }
 
         [Test]
@@ -498,7 +509,8 @@ namespace CityInterface.Tests
             StringAssert.EndsWith("/整改报表.xls", (string)rectify["msg"]);
             JToken depts = Json(report, "method", "GetDept");
             Assert.That(new[] { (string)depts[0]["deptname"], depts.Any(d => (string)d["deptname"] == "巡检三班1001").ToString() }, Is.EqualTo(new[] { "全部", "True" }));
-            // Refused: a report of no table to show it in; a condition with an operator the report does not know.
+            // Refused: a rectification report of no items chosen; a report of no table to show it in; a condition with an operator the report does not know.
+            Assert.That((bool)JToken.Parse(WithReferer(report, span.Concat(new[] { "method", "ExportStaticsToExcel", "sql", "", "filter", "" }).ToArray()))["success"], Is.False);
             Assert.That(Call(report, span.Concat(new[] { "method", "GetFeedBackStruct", "tablename", "", "sql", "" }).ToArray()), Is.EqualTo("参数错误"));
             using (var response = Site.Send("GET", Patrol + report + "?" + Query(span.Concat(new[] { "method", "GetFeedBackList", "sql", "是否漏水,drop,是" }).ToArray())))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
@@ -550,6 +562,13 @@ namespace CityInterface.Tests
                 shown = Site.Read(response);
             StringAssert.Contains("/pics/pic1001.jpg", shown);
             StringAssert.Contains("阀门井", shown);
+            // A note that quotes a name is kept as written.
+            WorkflowData.Execute("DELETE FROM PATROL_PHOTOINFO WHERE GUID = 'pic1002'");
+            WorkflowData.Execute("INSERT INTO PATROL_PHOTOINFO (GUID, REMARK, TIME) VALUES ('pic1002', N'\"东门\"阀门井', '2032-05-01 11:00:00')");
+            request = (HttpWebRequest)WebRequest.Create(Site.Root + Patrol + "ExPages/ShowPictureData.ashx?method=GetPictures&filenames=" + Uri.EscapeDataString(",pic1002.jpg,") + "&filepath=/pics");
+            request.Referer = "http://127.0.0.1:8117/CityInterface/";
+            using (var response = (HttpWebResponse)request.GetResponse())
+                Assert.That((string)JToken.Parse(Site.Read(response))["GetMe"].Single()["remark"], Is.EqualTo("\"东门\"阀门井"));
             // Refused: an event that has no pictures shows none.
             StringAssert.DoesNotContain("url", Call("ExPages/ShowPictureData.ashx", "method", "GetPictures", "EventID", "0"));
         }
@@ -618,6 +637,8 @@ namespace CityInterface.Tests
             Assert.That((string)doing["rows"].Single()["caseno"] + "|" + (string)doing["rows"].Single()["aname"], Is.EqualTo("CP1001-1|核实"), doing.ToString());
             JToken counts = JToken.Parse(browser.Send(handler + "GetCaseCountByConf"));
             Assert.That(counts.Where(c => (string)c["FirstMenu"] == "案件1001").Select(c => (string)c["Count"] + "/" + (string)c["TCount"]), Is.EqualTo(new[] { "1/1" }));
+            // Not an administrator (no 管理员 role): told so.
+            Assert.That(browser.Send(handler + "IsAdmin"), Is.EqualTo("false"));
             // Refused: no one signed in gets nothing.
             Assert.That(Call("PatrolManager/CaseData.ashx", "method", "GetCaseDoing2", "FlowCode", "CP1001"), Is.Empty);
         }

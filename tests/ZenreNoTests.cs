@@ -77,6 +77,9 @@ namespace CityInterface.Tests
             Assert.That(Field(only, "是否结束"), Is.EqualTo("进行中"));
             // Another type of flow is none of the approvals.
             Assert.That(Xml(query + Q("户表报装流程"), "ziLiaoWeiHu"), Is.Empty);
+            // Reported today, within a period that ends today.
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            Assert.That(Xml(query.Replace("&dateFrom=&dateTo=", "&dateFrom=" + today + "&dateTo=" + today) + Q("全部"), "ziLiaoWeiHu").Select(e => Field(e, "工程编号")), Is.EquivalentTo(new[] { second, noPressure }));
         }
 
         [Test]
