@@ -36,6 +36,37 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void EventInfoOfAStationCountsOnlyItsEventsAndMonthsWithoutDatesAnswer()
+        {
+            WorkflowData.Execute("IF OBJECT_ID('调度007信息表') IS NULL CREATE TABLE 调度007信息表 (ID int IDENTITY(1,1), 事件编号 nvarchar(50), 事件状态 nvarchar(20), 上报站点 nvarchar(50), 上报时间 datetime, 是否删除 nvarchar(1))");
+            WorkflowData.Execute("DELETE FROM 调度007信息表");
+            WorkflowData.Execute("INSERT INTO 调度007信息表 (事件编号, 事件状态, 上报站点, 上报时间) VALUES ('I0071', N'待处理', N'一站', '2024-03-05'), ('I0072', N'待处理', N'二站', '2024-03-06'), ('I0073', N'已处理', N'一站', '2024-03-07')");
+            string table = "tableName=" + System.Uri.EscapeDataString("调度007信息表");
+
+            JObject info = JObject.Parse(Site.Get(Service + "EventOper/GetEventInfo?dateFrom=&dateTo=&" + table + "&retrunFields=" + System.Uri.EscapeDataString("事件编号") +
+                "&pageSize=10&pageIndex=1&area=&xyField=&fields=&fieldValue=&customSql=&hasInvalid=&encryption=&station=" + System.Uri.EscapeDataString("一站")));
+            Assert.That(info["getMe"].Select(e => (string)e[0]), Is.EquivalentTo(new[] { "I0071", "I0073" }), info.ToString());
+            Assert.That((int)info["totalRcdNum"], Is.EqualTo(2));
+
+            JObject months = JObject.Parse(Site.Get(Service + "EventOper/GetEventInfoStatis?dateFrom=&dateTo=&" + table + "&area=&xyField=&fields=&fieldValue=&customSql=&encryption="));
+            Assert.That((string)months["say"]["statusCode"], Is.EqualTo("0000"), (string)months["say"]["errMsg"]);
+        }
+
+        [Test]
+        public void AStationsStatesAddUpOverEveryStationListItIsIn()
+        {
+            WorkflowData.Execute("IF OBJECT_ID('调度007状态表') IS NULL CREATE TABLE 调度007状态表 (ID int IDENTITY(1,1), 事件编号 nvarchar(50), 事件状态 nvarchar(20), 事件名称 nvarchar(50), 处理站点 nvarchar(50), 上报站点 nvarchar(50), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 更新时间 datetime, 更新状态 nvarchar(20), 坐标位置 nvarchar(100), 是否置顶 int, 是否删除 nvarchar(1))");
+            WorkflowData.Execute("DELETE FROM 调度007状态表");
+            WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = '调度007状态表'");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 事件主表, 摘要字段, 显示顺序) VALUES (N'调度007状态', '调度007状态表', '', 1)");
+            WorkflowData.Execute("INSERT INTO 调度007状态表 (事件编号, 事件状态, 事件名称, 处理站点, 上报时间) VALUES ('T0071', N'待处理', N'调度007状态', N'站007丁', '2031-03-01'), ('T0072', N'待处理', N'调度007状态', N'站007丁,站007戊', '2031-03-02')");
+
+            JObject counts = JObject.Parse(Site.Get(Service + "Manage/GetEventStateCountByStation?eventTypes=" + System.Uri.EscapeDataString("调度007状态") + "&stations=&startTime=&endTime=&stationField=" + System.Uri.EscapeDataString("处理站点")));
+            Assert.That((bool)counts["success"], Is.True, (string)counts["errMsg"]);
+            Assert.That(counts["data"].Select(s => s["station"] + ":" + s["data"].Single(d => (string)d["status"] == "待处理")["count"]), Is.EquivalentTo(new[] { "站007丁:2", "站007戊:1" }));
+        }
+
+        [Test]
         public void EventsAreCountedByStateOrByEachStationOfTheirListAndAnUnknownTableIsRefused()
         {
             WorkflowData.Execute("IF OBJECT_ID('调度007统计表') IS NULL CREATE TABLE 调度007统计表 (事件编号 nvarchar(50), 事件状态 nvarchar(20), 上报站点 nvarchar(100), 上报时间 datetime, 是否删除 nvarchar(1))");

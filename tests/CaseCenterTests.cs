@@ -227,6 +227,9 @@ namespace CityInterface.Tests
             JToken page = Get("MessageManage/GetPublicMessageListWithPaging?pageSize=1&pageIndex=2&sortFields=ID&direction=asc&department=" + JsonService.Q("C009站") + "&reporter=&info=&dateFrom=&dateTo=");
             Assert.That((int)page["totalRcdNum"], Is.EqualTo(2), page.ToString());
             Assert.That(page["getMe"].Select(m => (string)m["Title"]), Is.EqualTo(new[] { "C009检修" }));
+            // A receiving department that is no group of FLOW_GROUPS gets its own notices.
+            JToken other = Get("MessageManage/GetPublicMessageListWithPaging?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&department=" + JsonService.Q("别处") + "&reporter=&info=&dateFrom=&dateTo=");
+            Assert.That(other["getMe"].Select(m => (string)m["Title"]), Is.EqualTo(new[] { "C009其他" }), other.ToString());
         }
 
         [Test]
@@ -446,11 +449,14 @@ namespace CityInterface.Tests
             JToken picture = Get("GetVerificationCode");
             string key = (string)picture["key"];
             Assert.That((string)picture["code"], Is.Not.Empty, picture.ToString());
-            string login = "VerificationCodeCheckLogin?username=c009.a&password=pw-a&client=&referer=&ip=&expiration=&callback=&skipMenuTest=&keyID=k9&rsaUser=&key=" + key + "&code=";
-            Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg:验证码错误"));
+            Func<string, string> login = k => (string)Get("VerificationCodeCheckLogin?username=c009.a&password=pw-a&client=&referer=&ip=&expiration=&callback=&skipMenuTest=&keyID=k9&rsaUser=&key=" + k + "&code=-").SelectToken("error.message");
+            Assert.That(login(key), Is.EqualTo("errMsg:验证码错误"));
+            // A code once tried is gone: the next guess is not checked against it.
+            Assert.That(login(key), Is.EqualTo("errMsg;验证码超时或无效"));
 
+            key = (string)Get("GetVerificationCode")["key"];
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("0000"));
-            Assert.That((string)Get(login + "-").SelectToken("error.message"), Is.EqualTo("errMsg;验证码超时或无效"));
+            Assert.That(login(key), Is.EqualTo("errMsg;验证码超时或无效"));
             Assert.That((string)Get("CaseManage/RemoveCache?key=VerificationCode_" + key)["say"]["statusCode"], Is.EqualTo("1000"));
         }
 
@@ -646,6 +652,18 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { "C009甲-------第1周：4.33 hour,总加分：2", "C009乙-------第1周：0.33 hour,总加分：0" }));
             Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance.xlsx&month=2030-01&userName=C009乙").Select(t => (string)t), Is.EqualTo(new[] { "C009乙-------第1周：0.33 hour,总加分：0" }));
             Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance.xlsx&month=&userName=").Select(t => (string)t), Is.EqualTo(new[] { "查询月份不能为空，格式为yyyy-MM" }));
+        }
+
+        [Test]
+        public void AWeekStillOpenWhenAPersonsRowsEndIsCountedForHimAloneAndTheNextStartsAtHisFirstWeek()
+        {
+            // 甲's rows end on a workday (40 + 70 minutes); 乙's start with a rest day and end on a workday (10 + 10 minutes).
+            Workbook("c009-attendance-open.xlsx", "考勤", new[] { "姓名", "日期", "日期类型", "进门时间", "出门时间" },
+                new[] { "C009甲", "2030-01-07", "工作日", "2030-01-07 07:50:00", "2030-01-07 19:40:00" },
+                new[] { "C009乙", "2030-01-05", "休息日", "", "" },
+                new[] { "C009乙", "2030-01-07", "工作日", "2030-01-07 08:20:00", "2030-01-07 18:40:00" });
+            Assert.That(Get("CaculateOutWorkTime?filePath=c009-attendance-open.xlsx&month=2030-01&userName=").Select(t => (string)t),
+                Is.EqualTo(new[] { "C009甲-------第1周：1.83 hour,总加分：0", "C009乙-------第1周：0.33 hour,总加分：0" }));
         }
 
         [Test]
