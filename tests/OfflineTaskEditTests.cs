@@ -103,6 +103,13 @@ namespace CityInterface.Tests
                 "geometry", "{\"rings\":[[[500,500],[600,500],[600,600],[500,500]]]}").ToString(), Does.Contain("该任务名称已被占用"));
         }
 
+        [Test]
+        public void ATaskBesideAnotherAlongTheSameLineIsCreated()
+        {
+            NewTask("管网修测六");
+            NewTask("管网修测七", "{\"rings\":[[[200,0],[300,0],[300,100],[200,100],[200,0]]]}");
+        }
+
         private static JToken Step(string caseNo, int userId)
         {
             return ((JArray)Get("getDoingCaseList", "userId", userId.ToString())).SingleOrDefault(c => (string)c["caseNO"] == caseNo);

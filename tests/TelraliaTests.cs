@@ -149,7 +149,9 @@ namespace CityInterface.Tests
             Assert.That((int)company["thisYearSum"]["sum"] + "," + (float)company["thisYearSum"]["lsSum"] + "," + (int)company["gapSum"]["sum"] + "," + (float)company["gapSum"]["lsSum"], Is.EqualTo("2,3,1,2"));
             Assert.That(year["getMe"].Select(c => (string)c["company"]), Has.None.EqualTo(branch));
             Assert.That((int)year["getMe"].Single(c => (string)c["company"] == "各分公司自检合计")["thisYearSum"]["sum"], Is.EqualTo(1));
-            Assert.That((string)Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=&lastEndDate=")["say"]["statusCode"], Is.EqualTo("1001"));
+            // Without last year's range its side holds every handled leak, as a report without dates does.
+            JToken all = Get("ALLeakByYear?startDate=2041-01-01&endDate=2041-12-31&lastStartDate=&lastEndDate=");
+            Assert.That((string)all["say"]["statusCode"] + "," + (int)all["getMe"].Single(c => (string)c["company"] == outside)["lastYearSum"]["sum"], Is.EqualTo("0000,3"));
         }
 
         [Test]
@@ -294,6 +296,18 @@ namespace CityInterface.Tests
             // The heat map takes the places that are a point.
             Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverviewWithPagingForHeat" + string.Format(list, Uri.EscapeDataString(name), "", "", "")), "string"), Is.EqualTo(new[] { "1.5,2.5", "3.5,4.5" }));
             Assert.That(Items(Site.Get(Service + "EventManage/GetEventOverview" + string.Format(list, Uri.EscapeDataString(Unique("无此事件")), "", "", "")), "statusCode"), Is.EqualTo(new[] { "1003" }));
+        }
+
+        [Test]
+        public void RepairEventsOfSeveralBusinessTypesAreListed()
+        {
+            string name = Unique("TL抢修");
+            CaseFlows.Configure(name, "维修_抢维修事件工单表", Unique("TL流程"), "", "维修_抢维修事件工单表");
+            WorkflowData.Execute("UPDATE 工单事件配置表 SET 摘要字段 = N'详细地址' WHERE 事件名称 = @p0", name);
+            WorkflowData.Execute("insert into 维修_抢维修事件工单表(事件编号,事件名称,事件状态,上报时间,是否删除) values(@p0,@p1,N'待处理','2026-05-01',0)", name + "A", name);
+            string query = "EventManage/GetEventOverview?pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=" + Uri.EscapeDataString("测试业务,其他业务") +
+                "&eventState=&eventName=" + Uri.EscapeDataString(name) + "&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + Uri.EscapeDataString("业务系统") + "&condition=&type=&gjlength=";
+            Assert.That(Items(Site.Get(Service + query), "DLEventItem", "EventCode"), Is.EqualTo(new[] { name + "A" }));
         }
 
         [Test]
@@ -537,6 +551,32 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>Each sensor of a station (a reading type each) gets its own latest reading as its real-time value.</summary>
+        [Test]
+        public void SyncSensorDataGivesEachSensorOfAStationItsLatestReading()
+        {
+            string mid = Unique("TLS"), flow = Unique("TL流量"), press = Unique("TL压力");
+            string day = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+            WorkflowData.Execute("INSERT INTO Station (Name, StationNO, StationTypeID, 是否停用) VALUES (N'计量站', @p0, 3, 0)", mid);
+            string station = WorkflowData.Scalar("SELECT ID FROM Station WHERE StationNO = @p0", mid) + "_";
+            JObject Reading(string type, double value) => new JObject { ["mid"] = mid, ["type"] = type, ["value"] = value, ["time"] = day + " 01:00:00" };
+            try
+            {
+                MeterPlatformAt("http://127.0.0.1:8120/");
+                using (new SmsGateway("http://127.0.0.1:8120/").MeterPlatform(new JObject[0], new[] { Reading(flow, 3), Reading(press, 0.5) }))
+                    Assert.That((string)Get("SyncSensorData")["statusCode"], Is.EqualTo("0000"));
+                Assert.That(WorkflowData.Scalar("SELECT SUM(LastValue) FROM SensorRealTime WHERE SensorID IN (@p0, @p1)", station + flow, station + press), Is.EqualTo(3.5));
+            }
+            finally
+            {
+                MeterPlatformAt(null);
+                WorkflowData.Execute("DELETE FROM Station WHERE StationNO = @p0", mid);
+                foreach (string table in new[] { "Sensor", "SensorRealTime", "HourCacheData", "DayCacheData" })
+                    WorkflowData.Execute("DELETE FROM " + table + " WHERE " + (table == "Sensor" ? "ID" : "SensorID") + " IN (@p0, @p1)", station + flow, station + press);
+                WorkflowData.Execute("DELETE FROM SensorType WHERE Name IN (@p0, @p1); DELETE FROM DataKind WHERE Name IN (@p0, @p1)", flow, press);
+            }
+        }
+
         /// <summary>
         /// The repair events QWX230029857 to QWX230029873 reported again on the flow 抢维修处理流程 (a new repair event and case given to
         /// the old case's handler at activity 117) and the old ones marked deleted; one outside the range untouched, and one whose
@@ -651,6 +691,19 @@ namespace CityInterface.Tests
             JToken refused = Get("Docking/SyncZSUserData?date=x");
             Assert.That((string)refused["errMsg"], Does.EndWith(":").And.Length.GreaterThan(1), refused.ToString());
             Assert.That(WorkflowData.Scalar("SELECT 用户名 FROM WaterMeterInfo WHERE 用户号 = @p0", card), Is.EqualTo("张甲改"));
+        }
+
+        /// <summary>A date of last year syncs that year's readings of its month into that year's readings table.</summary>
+        [Test]
+        public void SyncZSUserDataOfADateLastYearTakesThatYearsReadings()
+        {
+            string card = Unique("ZS");
+            DateTime day = DateTime.Today.AddYears(-1);
+            WorkflowData.Execute("INSERT INTO IMETERCARD (c_cardno, c_cardname, c_metermark, c_stcode) VALUES (@p0, N'张丙', @p0, '01')", card);
+            WorkflowData.Execute("INSERT INTO RREADRECORD (C_CARDNO, I_READYEAR, I_READMONTH, I_READTYPE, D_READDATE, I_OPERID, I_READDEGREE0, I_READDEGREE, I_READQUANTITY, I_READINDEX) VALUES (@p0, @p1, @p2, 1, @p3, 7, 1, 8, 7, 3), (@p0, @p1 + 1, @p2, 1, @p4, 7, 8, 20, 12, 3)",
+                card, day.Year, day.Month, day.Date.AddHours(8), day.Date.AddYears(1).AddHours(8));
+            Assert.That((string)Get("Docking/SyncZSUserData?date=" + day.ToString("yyyy-MM-dd"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(WorkflowData.Scalar("SELECT SUM(WaterVolume) FROM WaterUseInfo" + day.Year + " WHERE UserNo = @p0", card), Is.EqualTo(7));
         }
 
         /// <summary>Sets an area, its stations and figures up through 019's service (rest/services/dma2.svc), whose jobs 017's DMA jobs hand on to.</summary>
