@@ -453,6 +453,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ASensorsYearTrendGivesAMonthWithoutReadingsNoVolume()
+        {
+            var meter = Station("累计流量", 1, 1);
+            WorkflowData.Execute("insert into daycachedata(SensorID,PT,PV) values(@p0,'2049-03-01 00:00:00',1000),(@p0,'2049-03-20 00:00:00',1040)", meter.sensor);
+            JToken trend = Get("GetSensorValueCurveOfTrend?IDs=" + meter.sensor + "&startTime=2049-02-01&endTime=2049-03-31&type=year")["data"].Single().First;
+            Assert.That((double)trend["指标值"]["2049年2月"] + "," + (double)trend["合计值"], Is.EqualTo("0,40"));
+        }
+
+        [Test]
+        public void AnAreasDayReportShowsItsLeastHourWhenMidnightHasNoReading()
+        {
+            const string day = "2049-04-08";
+            string name = Unique("日报区");
+            int area = Area(name);
+            var meter = Station("累计流量", 1, 1);
+            Ok(Mount(area, meter.station, meter.sensor, "入口", "累计流量"));
+            foreach (var (hour, value) in new[] { ("01", 100), ("02", 110), ("03", 125) })
+                WorkflowData.Execute("insert into hourcachedata(SensorID,PT,PV) values(@p0,@p1,@p2)", meter.sensor, day + " " + hour + ":00:00", value);
+            JToken rows = Get("GetAreaWaterAnalysisForms?areaName=" + Q(name) + "&type=day&time=" + day)["getMe"];
+            Assert.That((string)rows.Single(r => (string)r["时间"] == "最小值")["进水合计"] + "," + (string)rows.Single(r => (string)r["时间"] == "最小值时间")["进水合计"], Is.EqualTo("10,01:00~02:00"));
+        }
+
+        [Test]
         public void AMountedSensorOutOfItsLimitsRaisesAnAlarmThatEndsOrIsClosed()
         {
             string name = Unique("报警区");
@@ -473,6 +496,17 @@ namespace CityInterface.Tests
             Ok(Get("monitorAlarm/CloseAlarm?type=3&ID=" + press.sensor + "&startTime=" + Q("2046-01-01 08:00:00")));
             Assert.That(Get("monitorAlarm/GetEquipment?areaId=" + area + "&startTime=&endTime=")["list"], Is.Empty);
             Assert.That((string)Get("monitorAlarm/CloseAlarm?type=3&ID=" + Unique("S") + "&startTime=" + Q("2046-01-01 08:00:00"))["statusCode"], Is.EqualTo("-1001"));
+        }
+
+        [Test]
+        public void EachRootAreaOnTheHomePageHasItsOwnLossOfAYearBefore()
+        {
+            string lastYear = DateTime.Now.AddMonths(-1).AddYears(-1).ToString("yyyy-MM");
+            string first = Unique("首页甲"), second = Unique("首页乙");
+            foreach (var (name, billed) in new[] { (first, 750), (second, 500) })
+                Ok(Post("SaveDMA2Balance", "{\"dmaid\":\"" + Area(name) + "\",\"month\":\"" + lastYear + "\",\"allSupportWater\":1000,\"meteringBillingWater\":" + billed + "}"));
+            JToken list = Get("HomeOper/GetAreaBaseInfoList?areaName=")["list"];
+            Assert.That(new[] { first, second }.Select(n => (double)list.Single(l => (string)l["name"] == n)["lastYearLeakageEfficiency"]), Is.EqualTo(new[] { 25.0, 50.0 }));
         }
 
         [Test]

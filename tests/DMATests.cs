@@ -144,6 +144,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AFlowCurveOverTwoDaysReadsTheEndDaysReadings()
+        {
+            int area = Area(Unique("曲线区"));
+            string sensor = Unique("F");
+            Assert.That(Bind(area, sensor, "流量", "入口"), Is.EqualTo("0000"));
+            Readings("2023-05-02", (sensor, "06:00:00", 7));
+            var curve = Get("QueryDMAFlowCurve?dmaid=" + area + "&from=" + Q("2023-05-01 12:00:00") + "&to=" + Q("2023-05-02 08:00:00")).Single()["Value"];
+            Assert.That(curve.Select(c => (double)c["value"]), Is.EqualTo(new[] { 7.0 }));
+        }
+
+        [Test]
         public void NightFlowAboveTheWarningLimitIsANewLeakage()
         {
             var (leaking, _, _) = MeteredArea("2023-03-17");
@@ -158,6 +169,15 @@ namespace CityInterface.Tests
             JToken leak = leaks.Single(l => (string)l["id"] == leaking.ToString());
             Assert.That((int)leak["pj"], Is.EqualTo(1));
             Assert.That(leaks.Select(l => (string)l["id"]), Does.Not.Contain(quiet.ToString()));
+        }
+
+        [Test]
+        public void NewLeakagesSinceADayAreListedWithoutAnEndDay()
+        {
+            string name = Unique("漏损区");
+            int area = Area(name);
+            WorkflowData.Execute("insert into CIV_DMA_MNF_ALARM(AreaID,Date,MNF,警告阈值,报警阈值) values(@p0,'2023-04-02',25,10,20)", area);
+            Assert.That((int)Get("QueryHisNewLeakage?name=" + Q(name) + "&from=2023-04-01&to=").Single()["pj"], Is.EqualTo(2));
         }
 
         [Test]
@@ -319,6 +339,20 @@ namespace CityInterface.Tests
             Assert.That((string)JObject.Parse(Import("2032年4月水量信息表", Sheet(new object[] { "给水号", "水量" }, new object[] { 89001, 1 })))["errMsg"], Is.EqualTo("表格缺少给水号或核算水量列"));
             JToken noImport = Get("talmerel/SaveDMABalance?year=2032&month=5");
             Assert.That((string)noImport["statusCode"] + ":" + (string)noImport["errMsg"], Does.StartWith("0001:").And.Contain("2032年5月水量信息表"));
+        }
+
+        [Test]
+        public void SyncingAMonthsSheetKeepsTheYearsOtherMonths()
+        {
+            WorkflowData.Execute("DROP TABLE IF EXISTS WaterUseInfo2034");
+            foreach (int month in new[] { 2, 3 })
+            {
+                string table = "2034年" + month + "月水量信息表";
+                WorkflowData.Execute("DROP TABLE IF EXISTS [" + table + "]");
+                Import(table, Sheet(new object[] { "给水号", "核算水量" }, new object[] { 89100 + month, 10 }));
+                Assert.That((string)Get("SyncImportInfoToWaterUserInfo?month=2034-0" + month)["statusCode"], Is.EqualTo("0000"));
+            }
+            Assert.That(Rows("select USERID from WaterUseInfo2034 order by USERID"), Is.EqualTo(new[] { "89102", "89103" }));
         }
     }
 }
