@@ -110,6 +110,16 @@ namespace CityInterface.Tests
             Assert.That(Say(Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25X")), Does.StartWith("1004 EX1004"));
         }
 
+        [Test]
+        public void TheConnectionEventsOfSeveralBusinessTypesAreListedWithTheWeeksRecheck()
+        {
+            Execute("UPDATE CIV_TOUCHPASS SET 二十四小时检测 = 0, 一周复检 = 1 WHERE 事件编号 = 'D25A-2'");
+            Execute("INSERT INTO CIV_TOUCHPASS_TEST (事件编号, 检测类别, 检测人员, 检测状态, 检测日期) VALUES ('D25A-2', N'一周复检', N'检丙', N'合格', '2026-11-08 09:00:00')");
+            JToken list = Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25A&eventInfo=D25A&pageSize=10&pageIndex=1&sortFields=ID&eventState=" + JsonService.Q("待处理") + "&businessType=" + JsonService.Q("D25A碰通,D25A其他"));
+            Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
+            Assert.That(list["getMe"].Select(e => (string)e["EventCode"] + "/" + (string)e["YZJCR"]), Is.EqualTo(new[] { "D25A-1/", "D25A-2/检丙" }));
+        }
+
         /// <summary>
         /// A connection's tasks: its tester's while a check is owed (today's 24-hour check, the week's recheck of one four days
         /// old), its valve and regulator operators' while their feedback is not done; invalid connections are left out; without
@@ -148,6 +158,14 @@ namespace CityInterface.Tests
                 Is.EqualTo(new[] { "D25S-1/建甲/D25S工程/施工中/2/2026-11-05 10:00:00" }));
             Assert.That(Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25S&projectState=" + JsonService.Q("停工"))["getMe"].Count(), Is.EqualTo(0));
             Assert.That(Say(Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25X")), Does.StartWith("1004 EX1004"));
+        }
+
+        [Test]
+        public void TheConstructionEventsOfSeveralBusinessTypesAreListed()
+        {
+            JToken list = Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25S&businessType=" + JsonService.Q("D25S施工,D25S其他"));
+            Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
+            Assert.That(list["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { "D25S-1" }));
         }
 
         /// <summary>
@@ -226,6 +244,13 @@ namespace CityInterface.Tests
             Assert.That(fields["事件来源"] + "/" + fields["处理站点"] + "/" + fields["事件地址"] + "/" + fields["事件描述"], Is.EqualTo("检漏事件/站甲/路一/漏气"));
             JToken other = Xml("EventManage/GetEventInfo?tableName=CIV_TOUCHPASS&eventCode=D25A-1");
             Assert.That(Say(other) + other["getMe"].Count(), Is.EqualTo("0000 0"));
+        }
+
+        [Test]
+        public void AnUnknownLeakReportGivesNoDetails()
+        {
+            JToken info = Xml("EventManage/GetEventInfo?tableName=" + JsonService.Q("检漏事件上报表") + "&eventCode=D25A-JL0");
+            Assert.That(Say(info) + info["getMe"].Count(), Is.EqualTo("0000 0"));
         }
     }
 }

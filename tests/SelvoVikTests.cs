@@ -83,8 +83,8 @@ namespace CityInterface.Tests
             Assert.That((bool)sent["success"], Is.True, sent.ToString());
             Assert.That(UserDb("SELECT COUNT(*) FROM GIS_TOSEND WHERE CONTENT = N'停水通知二'"), Is.EqualTo(2));
             Assert.That(UserDb("SELECT HH FROM GIS_TOSEND WHERE CONTENT = N'停水通知二' AND MOBILE = '13800002412'"), Is.EqualTo(2412));
-            Assert.That(UserDb("SELECT COUNT(*) FROM GIS_TOSEND WHERE CONTENT = N'停水通知一'"), Is.EqualTo(2), "what the refused call left is sent with it");
-            Assert.That(UserDb("SELECT COUNT(*) FROM sys.tables WHERE name = 'SMSDATA'"), Is.EqualTo(0));
+            Assert.That(UserDb("SELECT COUNT(*) FROM GIS_TOSEND WHERE CONTENT = N'停水通知一'"), Is.EqualTo(0), "what the refused call left is not sent with another's");
+            Assert.That(UserDb("SELECT COUNT(*) FROM SMSDATA WHERE CONTENT = N'停水通知二'"), Is.EqualTo(0));
         }
 
         [Test]
@@ -123,6 +123,32 @@ namespace CityInterface.Tests
             {
                 Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (2402400, 2402401); DELETE FROM 工单事件配置表 WHERE 事件名称 = N'客服上报'");
                 Execute("DELETE FROM 客服上报信息表 WHERE 案件编号 IN ('KF-0001', 'KF-0002')");
+                Execute("DROP TABLE IF EXISTS V_CaseWo; DROP TABLE IF EXISTS V_Users; DROP TABLE IF EXISTS V_Words");
+            }
+        }
+
+        [Test]
+        public void AnOrderWithoutAHandlerIsClosedAlsoWhenLeadersAreConfigured()
+        {
+            EnsureUsers();
+            Execute("DROP TABLE IF EXISTS V_CaseWo; DROP TABLE IF EXISTS V_Users; DROP TABLE IF EXISTS V_Words");
+            Execute("CREATE TABLE V_CaseWo (CaseCode varchar(50), HandlerId varchar(20), CreateBy varchar(20), BusType nvarchar(20), ClassType int, ClassItem int, SourceType int, Area int, SubmitType int, " +
+                "Address nvarchar(100), CustName nvarchar(50), ContactPhone varchar(20), SubmitCode varchar(20), AccountCode varchar(20), MeterCode varchar(20), Remark nvarchar(100), " +
+                "ArriveTimeLmt varchar(20), CompleteTimeLmt varchar(20), CreateTime datetime, lat float, lng float)");
+            Execute("CREATE TABLE V_Users (UserId varchar(20), UserName nvarchar(50), DeptName nvarchar(50)); INSERT INTO V_Users VALUES ('u1', N'测试甲', N'客服部')");
+            Execute("CREATE TABLE V_Words (WordId int, WordContent nvarchar(50)); INSERT INTO V_Words VALUES (1, N'供水'), (2, N'无水'), (3, N'电话'), (4, N'东区'), (5, N'来电')");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (2402400, 2402401); INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (2402400, N'客服工单对接配置', '', -1), (2402401, N'领导调度人员', N'测试乙', 2402400)");
+            Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'客服上报'; INSERT INTO 工单事件配置表 (事件名称, 业务类型, 业务编码, 事件主表, 事件权限, 是否上报, 是否发起) VALUES (N'客服上报', N'客服', 'KF', N'客服上报信息表', N',业务系统', 1, 0)");
+            try
+            {
+                Execute("INSERT INTO V_CaseWo VALUES ('KF-0003', '', 'u1', N'维修', 1, 2, 3, 4, 5, N'长江路9号', N'客户甲', '13800002421', '13800002421', 'A1', 'M1', N'无水', '2', '24', @p0, 0, 0)", new DateTime(2031, 6, 3, 9, 0, 0));
+                Assert.That((string)JToken.Parse(Site.Get(Service + "SyncKeFuDataToGis")), Is.Empty);
+                Assert.That(Scalar("SELECT 事件状态 FROM 客服上报信息表 WHERE 案件编号 = 'KF-0003'"), Is.EqualTo("直接关闭"));
+            }
+            finally
+            {
+                Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (2402400, 2402401); DELETE FROM 工单事件配置表 WHERE 事件名称 = N'客服上报'");
+                Execute("DELETE FROM 客服上报信息表 WHERE 案件编号 = 'KF-0003'");
                 Execute("DROP TABLE IF EXISTS V_CaseWo; DROP TABLE IF EXISTS V_Users; DROP TABLE IF EXISTS V_Words");
             }
         }

@@ -88,6 +88,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ARangeFromMidMonthHasARowForEachMonthItTouches()
+        {
+            foreach (var reading in new[] { ("2032-01-20 00:00", 100.0), ("2032-01-28 00:00", 130.0), ("2032-02-02 00:00", 150.0), ("2032-02-05 00:00", 170.0) })
+                Execute("insert into hourcachedata (SensorID, PT, PV) values ('ZRS3', @p0, @p1)", DateTime.Parse(reading.Item1), reading.Item2);
+            JObject months = Get("zalnorix/GetTableAnalysisData?startDate=2032-01-15&endDate=2032-02-10&supplySensorIDs=ZRS3");
+            Assert.That(months["getMe"].Select(m => (string)m["date"] + ":" + (double)m["supply"]), Is.EqualTo(new[] { "2032-01:30", "2032-02:20" }));
+        }
+
+        [Test]
         public void TheChartsSplitTheMonthsSaleAndTheMetersByUseMakerCaliberAndKind()
         {
             JToken sale = Get("zalnorix/GetSaleChartAnalysisData?date=2031-01-01")["getMe"][0];
@@ -221,6 +230,41 @@ namespace CityInterface.Tests
             finally
             {
                 RemoveSettings();
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", table);
+                Execute("UPDATE 工单事件配置表 SET 是否发起 = 0 WHERE 是否发起 = -20");
+                Execute("DROP TABLE IF EXISTS " + table);
+            }
+        }
+
+        [Test]
+        public void ARecalledEventIsTextedAgainOnceNotAtEveryRun()
+        {
+            const string table = "ZR_撤回事件表";
+            RemoveSettings();
+            Execute("DROP TABLE IF EXISTS " + table);
+            // The report time is kept as text, which the record table's text column matches as it is.
+            Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 nvarchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报时间 nvarchar(50), 是否删除 int, 更新状态 nvarchar(50), 更新时间 datetime)");
+            Execute("UPDATE 工单事件配置表 SET 是否发起 = -20 WHERE 是否发起 = 0");
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否发起) VALUES (N'ZR撤回事件', N'ZR撤回', @p0, 0)", table);
+            Execute("INSERT INTO " + table + " (事件编号, 事件名称, 事件状态, 上报人名称, 上报时间, 更新时间, 是否删除) VALUES ('ZR-E3', N'ZR撤回事件', N'待处理', N'上报丙', '2031-01-02 08:00:00.000', @p0, 0)", new DateTime(2031, 1, 2, 8, 0, 0));
+            try
+            {
+                using (var gateway = new SmsGateway("http://127.0.0.1:8120/"))
+                {
+                    SmsSettings(Settings, "事件办理短信服务配置");
+                    Execute("insert into SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) values (@p0, N'事件办理短信接收人', '', -1), (@p1, N'值班员', '13800002023', @p0)", Settings + 20, Settings + 21);
+                    Site.Get(Service + "EventInfoSendOut");
+                    // Recalled: waiting again, with a new update time; texted again on the next run, and then no more.
+                    Execute("UPDATE " + table + " SET 更新状态 = N'撤回', 更新时间 = @p0 WHERE 事件编号 = 'ZR-E3'", new DateTime(2031, 1, 3, 9, 30, 15));
+                    Site.Get(Service + "EventInfoSendOut");
+                    Site.Get(Service + "EventInfoSendOut");
+                    Assert.That(gateway.Received.Count(p => p["PhoneNumbers"] == "13800002023" && p["TemplateParam"].Contains("ZR-E3")), Is.EqualTo(2));
+                }
+            }
+            finally
+            {
+                RemoveSettings();
+                Execute("DELETE FROM 事件短信发送记录表 WHERE 事件编号 = 'ZR-E3'");
                 Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", table);
                 Execute("UPDATE 工单事件配置表 SET 是否发起 = 0 WHERE 是否发起 = -20");
                 Execute("DROP TABLE IF EXISTS " + table);
