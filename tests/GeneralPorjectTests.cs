@@ -379,6 +379,20 @@ namespace CityInterface.Tests
             Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE ECODE = @p0", gone)));
         }
 
+        /// <summary>An organisation the master data service lists as revoked, and that was never synced, is not added (QDProject/SyncGroups).</summary>
+        [Test]
+        public void ARevokedOrganisationNeverSyncedIsNotAdded()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8), gone = "G" + key;
+            var organisations = new System.Collections.Generic.List<JObject> { new JObject { ["code"] = gone, ["status"] = 1, ["C0003"] = "撤销机构" + key, ["parent_code"] = "" } };
+            using (new CityInterface.Stubs.SmsGateway("http://*:8121/").MasterData("gis", "YOUR_AES_KEY_16B", organisations))
+            {
+                var synced = JObject.Parse(Site.Get(Service + "QDProject/SyncGroups"));
+                Assert.AreEqual("0000|", synced["statusCode"] + "|" + synced["errMsg"], synced.ToString());
+            }
+            Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE ECODE = @p0", gone)));
+        }
+
         [Test]
         public void ASingleSignOnCodeGivesItsUsersTokenAndAnUnknownCodeIsRefused()
         {
@@ -410,6 +424,49 @@ namespace CityInterface.Tests
             Assert.AreEqual(1, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_USERS u JOIN FLOW_USER_ROLE r ON r.用户ID = u.用户ID WHERE u.工号 = @p0 AND u.名称 = N'统一用户' AND r.机构ID = @p1", "GPY" + key, branch)));
             // Left out: an organisation named as a test one.
             Assert.AreEqual(0, Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM FLOW_GROUPS WHERE 名称 = @p0", "测试部" + key)));
+        }
+
+        /// <summary>A gathering project is listed by its ID (QDProject/GisPorject/GetProjectList) in a table without the column of its
+        /// point and line import's reviewer, which only that import adds.</summary>
+        [Test]
+        public void AGatheringProjectIsListedByItsId()
+        {
+            string code = "GPP" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 工程名称, 工程状态, 处理站点, 是否删除) VALUES (@p0, @p1, N'采集中', @p0, 0)", code, "工程" + code);
+            object id = WorkflowData.Scalar("SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0", code);
+            var list = JObject.Parse(Site.Get(Service + "QDProject/GisPorject/GetProjectList?userId=&station=" + code + "&gisGatherMan=&gisProjectStatus=&gisProjectIds=" + id +
+                "&gisProjectInfo=&dateFrom=&dateTo=&pageIndex=&pageSize=&isDXB=false&type="));
+            Assert.AreEqual("0000", (string)list["say"]["statusCode"], list.ToString());
+            CollectionAssert.AreEqual(new[] { code + "|工程" + code }, list["getMe"].Select(p => p["pojNo"] + "|" + p["pojName"]).ToArray());
+        }
+
+        /// <summary>The finished bursts of each pipe are counted (sample/StatisticsSquibData, the table of the event 爆管上报) and
+        /// filtered by a range of counts: a pipe burst twice is of 2 and above, one burst once of 1 and below.</summary>
+        [Test]
+        public void BurstsAreCountedByPipeAndFilteredByTheirNumber()
+        {
+            GisMaps.Put("sample");
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), table = "GP026爆管" + tag;
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件编号 varchar(50), 事件名称 varchar(50), 事件状态 varchar(20), 上报时间 datetime, 上报人名称 varchar(50), 上报人部门 varchar(50), " +
+                "上报站点 varchar(50), 处理站点 varchar(50), 坐标位置 varchar(100), 是否删除 int, " +
+                "GIS编号 varchar(50), 管径 varchar(20), 所属道路 varchar(100), 建设时间 varchar(50), 设备空间信息 varchar(200), GIS图层 varchar(50), 爆管时间 datetime, 爆管类型 varchar(50))");
+            foreach (var row in new[] { new[] { "A", "G1" + tag, "2093-05-01" }, new[] { "B", "G1" + tag, "2093-05-02" }, new[] { "C", "G2" + tag, "2093-05-03" } })
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件编号, 事件名称, GIS编号, 管径, 爆管时间, 爆管类型) VALUES (@p0, N'爆管上报', @p1, 'DN100', @p2, @p3)", row[0] + tag, row[1], row[2], tag);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 是否结束) VALUES (@p0, @p1, 1)", row[0] + tag, "C" + row[0] + tag);
+            }
+            Func<string, string[]> pipes = frequency => JObject.Parse(Site.Get(Service + "sample/StatisticsSquibData?dateFrom=2093-01-01&dateTo=2093-12-31&frequency=" + Q(frequency) +
+                "&type=" + tag + "&pageIndex=&pageSize="))["getMe"].Select(p => p["gisCode"] + "|" + p["squibNumber"]).ToArray();
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表) VALUES (N'爆管上报', N'测试业务', @p0)", table);
+            try
+            {
+                CollectionAssert.AreEqual(new[] { "G1" + tag + "|2" }, pipes(">=2"));
+                CollectionAssert.AreEqual(new[] { "G2" + tag + "|1" }, pipes("<=1"));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件主表 = @p0", table);
+            }
         }
     }
 }

@@ -97,15 +97,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void FindAddressCandidatesWithoutTextFindsNothingAndOfAnUnknownLayerFails()
+        public void FindAddressCandidatesWithoutTextOrOfAnUnknownLayerFindsNothing()
         {
             JObject result = JObject.Parse(Site.Get(Service + "/anymap/findAddressCandidates?f=json&LOC_NAME=%20&layerName=x&page_size=&page_num="));
             Assert.That((int)result["total"], Is.EqualTo(0));
             Assert.That(result["candidates"], Is.Empty);
             Assert.That((int)result["spatialReference"]["wkid"], Is.EqualTo(4526));
 
-            using (var response = Site.Send("GET", Service + "/anymap/findAddressCandidates?f=json&LOC_NAME=abc&layerName=none-" + Guid.NewGuid().ToString("N") + "&page_size=&page_num="))
-                Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
+            result = JObject.Parse(Site.Get(Service + "/anymap/findAddressCandidates?f=json&LOC_NAME=abc&layerName=none-" + Guid.NewGuid().ToString("N") + "&page_size=&page_num="));
+            Assert.That((int)result["total"], Is.EqualTo(0));
+            Assert.That(result["candidates"], Is.Empty);
         }
 
         [Test]
