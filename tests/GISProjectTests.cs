@@ -247,6 +247,24 @@ namespace CityInterface.Tests
             Assert.That(Site.GetBytes(Service + "PorjectExport/" + user + "/DownExcel?pojNo=" + pojNo + "&exportParams=" + Q("无此参数") + "&noFile=true"), Is.Empty);
         }
 
+        /// <summary>DownExcel: a field of the points whose name is part of a fixed column's (类型 of 组分类型) is a column of its own.</summary>
+        [Test]
+        public void AFieldNamedAsPartOfAFixedColumnIsExportedAsItsOwnColumn()
+        {
+            string name = ProjectFlowData.Unique("类型");
+            int user = Gatherer(name);
+            string pojNo = Project(name, "已审核");
+            WorkflowData.Execute("UPDATE CIV_PATROL_ATT_REPORT SET NewAtt = N'本点号:' + 事件编号 + N',类型:闸阀' WHERE GeomType = N'管点' AND ProjectID = (SELECT ID FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0)", pojNo);
+            byte[] zip = Site.GetBytes(Service + "PorjectExport/" + user + "/DownExcel?pojNo=" + pojNo + "&exportParams=&noFile=true");
+            using (ZipArchive archive = new ZipArchive(new MemoryStream(zip)))
+            {
+                MemoryStream xls = new MemoryStream();
+                archive.Entries.Single(e => e.Name.EndsWith(".xls")).Open().CopyTo(xls);
+                xls.Position = 0;
+                Assert.That(new HSSFWorkbook(xls).GetSheet("阀门").GetRow(0).Cells.Select(c => c.StringCellValue), Does.Contain("类型"));
+            }
+        }
+
         [Test]
         public void QueryConditionsAndExportsAreRecorded()
         {
@@ -326,6 +344,28 @@ namespace CityInterface.Tests
                 Assert.That(JObject.Parse(GisMaps.Read("sample"))["layers"][1]["features"].Last()["geometry"]["paths"].ToString(Newtonsoft.Json.Formatting.None), Is.EqualTo("[[[1,1],[4,5]]]"));
                 Assert.That(Code(JToken.Parse(Site.Post(open, points.Replace("\"sdh\":\"K1\"", "\"sdh\":\"K9\"")))), Is.EqualTo("0004"));
             }
+        }
+    
+        /// <summary>UpdateValueToGis: a field gathered on the points of the network gatherings put into the GIS database (已入库) written
+        /// onto their features there (the layer's MA table, by 本点号); a deleted project's points are left alone.</summary>
+        [Test]
+        public void AGatheredFieldIsWrittenOntoTheFeaturesOfTheProjectsPutInButNotOfADeletedOne()
+        {
+            string field = ProjectFlowData.Unique("埋深");
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 2801");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (2801, @p0)", field + "阀门");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA2801");
+            WorkflowData.Execute("CREATE TABLE MA2801 (本点号 nvarchar(50), 埋深 nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO MA2801 (本点号, 埋深) VALUES ('K1', ''), ('K2', '')");
+            foreach (int deleted in new[] { 0, 1 })
+            {
+                string pojNo = "GP" + Guid.NewGuid().ToString("N").Substring(0, 10);
+                WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_PROJECT (事件编号, 事件名称, 工程状态, 是否删除) VALUES (@p0, N'管网采集', N'已入库', @p1)", pojNo, deleted);
+                WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (ProjectID, 事件编号, GeomType, LayerName, NewAtt, 是否删除) SELECT ID, @p1, N'管点', @p2, @p3, 0 FROM CIV_PATROL_ATT_PROJECT WHERE 事件编号 = @p0",
+                    pojNo, "K" + (deleted + 1), field + "阀门", field + ":1." + (deleted + 5));
+            }
+            Assert.That((string)Get("GisPorject/UpdateValueToGis?fieldName=" + Q(field) + "&gisFieldName=" + Q("埋深")), Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 埋深 FROM MA2801 WHERE 本点号 = 'K1'") + "," + WorkflowData.Scalar("SELECT 埋深 FROM MA2801 WHERE 本点号 = 'K2'"), Is.EqualTo("1.5,"));
         }
     
         /// <summary>DownShp: a project's layers as shape files in a zip, written by the GIS server (its project data export): the

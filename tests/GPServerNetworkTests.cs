@@ -233,6 +233,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheOverlappingLinesCheckAcrossLayersFindsALineOfOneNetworkOnAPipeOfTheOther()
+        {
+            AddFeatures(4, "{\"OID\":3,\"attributes\":{\"编号\":\"D3\"},\"geometry\":{\"paths\":[[[20,0],[60,0]]]}}");
+            string found = Site.Post(Service + "/OverlapLineCheck", "LayerID=0,4&dTolerance=0.01&bCrossLayer=true", "application/x-www-form-urlencoded");
+            Assert.That(JArray.Parse(found).Select(i => (string)i), Is.EqualTo(new[] { "1", "0:1,4:3" }));
+        }
+
+        [Test]
         public void TheAttributeChecksFindRepeatedValuesAndJointsOfDifferentDiametersAndAFieldTheLayerLacksIsRefused()
         {
             // The checks' GET forms are not operations of the contract: the form goes in the POST body.

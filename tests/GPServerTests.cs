@@ -304,6 +304,20 @@ namespace CityInterface.Tests
         }
    
         [Test]
+        public void PatrolCoverageOfAPeriodInJanuaryIsCountedByWeekFromTheMondayInDecember()
+        {
+            // The patrol results of 给水管线 for January 2032 (MA9503): a pipe of 东片 patrolled on the 6th.
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9503");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9503, N'2032年1月给水管线巡线结果')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9503");
+            WorkflowData.Execute("CREATE TABLE MA9503 (GUID nvarchar(50), 管长 float, 分区名称 nvarchar(50), " + string.Join(", ", Enumerable.Range(1, 31).Select(d => "Day" + d + " int DEFAULT 0")) + ")");
+            WorkflowData.Execute("INSERT INTO MA9503 (GUID, 管长, 分区名称, Day6) VALUES ('g1', 1000, N'东片', 1)");
+            // 2032-01-01 is a Thursday: the weeks start on Monday 2031-12-29.
+            JArray weeks = JArray.Parse(Site.Get(Service + "/pipenet/TotalPatrolPipeLen2?startDate=2032-01-01&endDate=2032-01-20&areaName=" + Q("东片")));
+            Assert.That(weeks.Select(w => (string)w["dateDay"] + ":" + (double)w["donePipeLen"]), Is.EqualTo(new[] { "第一周:0", "第二周:1", "第三周:0", "第四周:0", "第五周:0" }));
+        }
+
+        [Test]
         public void HealthByTheSavedRulesTotalsEachGradeByAreaAndOverall()
         {
             HealthResults();
@@ -330,6 +344,27 @@ namespace CityInterface.Tests
             }
         }
    
+        [Test]
+        public void HealthByTheSavedRulesPutsTheScoresOverTheGradeBeforeTheLastInTheLast()
+        {
+            HealthResults();
+            // A pipe of 西片 2500 long: its score 25 is over 中's 20 and under 差's own 100.
+            WorkflowData.Execute("INSERT INTO MA9501 (OID, GUID, 管长, 分区名称) VALUES (5, 'h5', 2500, N'西片')");
+            string file = Path.Combine(Solution, "PipeNetHealthSettings01.json");
+            try
+            {
+                Site.Get(Service + "/pipenet/SavePipeNetHealthExpress?info=" + Q("{\"condition\":\"管长/100\",\"indexLevels\":[{\"levelName\":\"好\",\"maxValue\":10},{\"levelName\":\"中\",\"maxValue\":20},{\"levelName\":\"差\",\"maxValue\":100}]}"));
+                JToken west = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatByArea"))["features"].Single(f => (string)f["attributes"]["分区"] == "西片");
+                Assert.That((string)west["attributes"]["差"], Is.EqualTo("2.5"));
+                JObject total = JObject.Parse(Site.Get(Service + "/pipenet/PipeNetHealthStatTotal"));
+                Assert.That(total["features"].Select(f => (string)f["attributes"]["级别"] + ":" + (double)f["attributes"]["管长"]), Is.EqualTo(new[] { "好:1.75", "中:2", "差:2.5" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Test]
         public void HealthItemsAreUpdatedByNameAndAPipesScoreIsAnsweredWithThem()
         {
