@@ -112,6 +112,8 @@ namespace CityInterface.Tests
                 var counts = states["getMe"].ToDictionary(s => (string)s["Status"], s => (int)s["Num"]);
                 Assert.That(counts["待处理"] + "/" + counts["处理中"], Is.EqualTo("3/1"));
 
+                Assert.That((int)Get(string.Format(overview.Replace(Q(BizType), Q(BizType + ",ED无此业务")), "", "", ""))["totalRcdNum"], Is.EqualTo(4), "several business types");
+
                 JObject refused = Get(string.Format(overview.Replace(Q(BizType), Q("ED无此业务")), "", "", ""));
                 Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1003"));
             }

@@ -46,6 +46,7 @@ namespace CityInterface.Tests
             int pipe = types["getMe"].Where(t => (string)t["parentType"] == "管道").Select(t => (int)t["id"]).Single();
             Assert.That((string)Json("UpdateRepairScore?id=" + pipe + "&person=" + Q("审核员") + "&score=5")["statusCode"], Is.EqualTo("0000"));
             Assert.That(Json("GetRepairPersonList?caseNo=" + order)["getMe"].Select(p => (double)p["score"]), Is.EqualTo(new[] { 3.5, 3.5, 7 }));
+            Assert.That((string)Json("UpdateRepairScore?id=0&person=" + Q("审核员") + "&score=5")["statusCode"], Is.EqualTo("1008"), "a type that is not there");
             JToken refused = Json("AddAssignType?eventid=0&userName=x", "[{\"parentType\":\"管道\",\"sonType\":\"抢修\",\"score\":1}]");
             Assert.That((string)refused["statusCode"], Is.EqualTo("1000"));
             Assert.That((string)Json("ClearAndAddAssignType?eventid=&eventNo=" + Q(order + "无") + "&userName=x", "[{\"parentType\":\"管道\",\"score\":1}]")["errMsg"], Is.EqualTo("未查询到相关事件信息"));

@@ -81,7 +81,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheCaseOverviewPagesTheCasesOfTheTypeWithTheirStepSummaryAndRepairAndAnUnknownTypeIsRefused()
+        public void TheCaseOverviewPagesTheCasesOfTheTypeWithTheirStepSummaryAndRepairAndAnUnknownTypeHasNone()
         {
             string first = OpenCase("PD-E1", "管道漏水", "长江路1号", new DateTime(2031, 3, 1, 8, 0, 0), "维修工甲");
             string second = OpenCase("PD-E2", "阀门损坏", "黄河路2号", new DateTime(2031, 3, 2, 8, 0, 0), "维修工乙");
@@ -103,7 +103,8 @@ namespace CityInterface.Tests
             Assert.That(Values(Xml(string.Format(query, 2, Q(BizType), "")), "CaseNo"), Is.EqualTo(new[] { first }));
             Assert.That(Values(Xml(string.Format(query, 1, Q(BizType), Q("长江路"))), "EventCode"), Is.EqualTo(new[] { "PD-E1" }), "the text is looked for in the summaries too");
 
-            Assert.That(Value(Xml(string.Format(query, 1, Q("PD无此业务"), "")), "statusCode"), Is.EqualTo("1004"));
+            XElement none = Xml(string.Format(query, 1, Q("PD无此业务"), ""));
+            Assert.That(Value(none, "statusCode") + "|" + Value(none, "totalRcdNum") + "|" + Values(none, "CaseNo").Count, Is.EqualTo("0000|0|0"));
         }
 
         private static XElement Xml(string path)

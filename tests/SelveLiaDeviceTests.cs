@@ -139,6 +139,12 @@ namespace CityInterface.Tests
 
             answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId></flowId><param>" + string.Format(repair, equip, "") + "</param>");
             Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("1000"));
+
+            // A device in no ledger is refused before any case is started.
+            string stranger = "H27无台账" + equip;
+            answer = Soap.Call(Asmx, Ns, "SyncEquipMaintenanceInfo", "<flowId></flowId><param>" + string.Format(repair, equip + "-无", "30").Replace("H27丙", stranger) + "</param>");
+            Assert.That(Soap.Find(answer, Ns, "statusCode").InnerText, Is.EqualTo("1000"), answer.OuterXml);
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 设备管理_维修记录表 WHERE 上报人名称 = @p0", stranger), Is.EqualTo(0));
         }
 
         /// <summary>A repair case of this system handed to the office system (its flow id on the record, as the hand-over's office push keeps it)

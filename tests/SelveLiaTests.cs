@@ -52,6 +52,11 @@ namespace CityInterface.Tests
 
             JObject refused = Get("HotLine/GetBrokenlineInfo?fieldName=nosuchcolumn&fieldValue=x" + range);
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("-0000"));
+
+            // A range over two years counts a month's calls of both.
+            WorkflowData.Execute(sql, "S0323", null, "水质问题", "城北分中心", "2042-03-09 08:00", null, null, null, null, null, null);
+            months = (JArray)Get("HotLine/GetBrokenlineInfo?fieldName=fy_leibie&fieldValue=" + Q("报修") + "&startTime=2041-01-01&endTime=2043-01-01")["getMe"];
+            Assert.That((int)months[2]["count"], Is.EqualTo(2));
         }
 
         [Test]
@@ -110,6 +115,23 @@ namespace CityInterface.Tests
             WorkflowData.Execute("INSERT INTO 户表_工程发票记录表 (发票金额, 状态) VALUES (100, N'未付款'), (40, N'已付款'), (10, N'已付款')");
             JToken sums = Get("ProjectMange/GetInvoice?startDate=&endDate=")["getMe"];
             Assert.That(string.Join(",", sums.Select(s => s["name"] + "=" + s["value"])), Is.EqualTo("未付款=100,已付款=50"));
+        }
+
+        [Test]
+        public void HouseConnectionFlowsAreCountedPerCentreWithTheirOverdueAndTimelyOrders()
+        {
+            string centre = "分中心" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WorkflowData.Execute("INSERT INTO 工单时限规则配置表 (流程名称, 规则名称) VALUES (N'户表报装', @p0)", centre);
+            object rule = WorkflowData.Scalar("SELECT ID FROM 工单时限规则配置表 WHERE 规则名称 = @p0", centre);
+            foreach (var order in new[] { new { No = centre + "-1", Done = "2041-01-12" }, new { No = centre + "-2", Done = "2041-01-05" }, new { No = centre + "-3", Done = "2041-01-08" } })
+            {
+                WorkflowData.Execute("INSERT INTO 户表报装事件表 (事件编号, 工单编号) VALUES (@p0, @p0)", order.No);
+                WorkflowData.Execute("INSERT INTO 户表报装工单表 (工单编号, 分中心) VALUES (@p0, @p1)", order.No, centre);
+                WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称) VALUES (@p0, @p0, N'户表报装')", order.No);
+                WorkflowData.Execute("INSERT INTO 工单时限记录表 (工单编号, 规则ID, 预计完成时间, 实际完成时间) VALUES (@p0, @p1, '2041-01-10', @p2)", order.No, rule, order.Done);
+            }
+            JToken counts = Get("ProjectMange/GetOverdueInfo?startDate=&endDate=")["getMe"].Single(c => (string)c["areaName"] == centre);
+            Assert.That(counts["flowCount"] + "|" + counts["overdueCount"] + "|" + counts["timelyCount"], Is.EqualTo("3|1|2"));
         }
 
         [Test]
@@ -199,6 +221,14 @@ namespace CityInterface.Tests
             Assert.That(Convert.ToDouble(WorkflowData.Scalar("select max(PV) from HourCacheData where SensorID = @p0", hz + "_累计流量")), Is.EqualTo(204));
             using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new SmsGateway.WaterMeter[0], true))
                 Assert.That((string)Get("SynHZFlowData2?days=1&from=&to=")["statusCode"], Is.EqualTo("-1012"));
+
+            // A reading without its negative cumulative flow is synced all the same, without the cumulative flow.
+            DateTime late = new DateTime(2031, 7, 6, 2, 30, 0);
+            large.Readings.Add(new KeyValuePair<DateTime, double>(late, 208));
+            large.Values[late] = new JObject { ["timeFlow"] = "2", ["zCumFlow"] = "209", ["fCumFlow"] = "", ["press"] = "0.3" };
+            using (new SmsGateway("http://127.0.0.1:8120/").WaterMeterService("2", new[] { large }, true))
+                Assert.That((string)Get("SynHZFlowData2?days=&from=" + Q("2031-07-06 02:00:00") + "&to=" + Q("2031-07-07 00:00:00"))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("select LastValue from SensorRealTime where SensorID = @p0", hz + "_正累计流量")), Is.EqualTo(209));
         }
 }
 }
