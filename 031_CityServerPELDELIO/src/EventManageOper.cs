@@ -458,9 +458,9 @@ namespace CityServer.PELDELIO
             }
             else
             {
-                // An order is flagged as followed only when its current handler (承办人ID) follows
+                // An order is flagged as followed only when the given user (userId) follows
                 // it, not just any user.
-                sql = $"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({sql}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable";
+                sql = $"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({sql}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{EscapeSql(userId)}') mainTable";
             }
 
             sql += " where 1=1 ";
