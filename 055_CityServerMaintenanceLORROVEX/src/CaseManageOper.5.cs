@@ -189,10 +189,10 @@ namespace CityServer.Maintenance.LORROVEX
             }
             else
             {
-                // 关注 is 1 only when the current handler (承办人ID) has this work order in 工单用户关注表.
+                // 关注 is 1 only when the given user (userId) has this work order in 工单用户关注表.
                 // The outer select re-wraps it so later WHERE clauses apply the same way in both
                 // branches.
-                queryFastFormat = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", queryFastFormat);
+                queryFastFormat = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", queryFastFormat, userId.Replace("'", "''"));
             }
             queryFastFormat += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
