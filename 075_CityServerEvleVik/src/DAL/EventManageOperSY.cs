@@ -430,9 +430,8 @@ namespace CityServer.EvleVik.DAL
             }
             else
             {
-                // 关注 is 1 only when a favourite row exists for this order and the current handler,
-                // which matches on 承办人ID, not on userId.
-                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                // 关注 is 1 only when a favourite row exists for this order and the given user (userId).
+                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, SqlText(userId));
             }
 
             //查询工单管理界面的概览
@@ -1022,7 +1021,7 @@ string Reason = "", string sortFields = "", string direction = "")
             }
             else
             {
-                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, SqlText(userId));
             }
 
             //查询工单管理界面的概览
