@@ -657,7 +657,7 @@ namespace CityServer.PelnoRio.DAL
             }
             else
             {
-                sql1 = $"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({sql1}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable";
+                sql1 = $"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({sql1}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{SqlText(userId)}') mainTable";
             }
 
             sql1 += " where 1=1 ";
