@@ -1358,14 +1358,14 @@ namespace CityServer.TZ.DAL
             join 工单事件配置表 eventConfig on eventConfig.事件名称 = caseJoin.事件名称
             join 工单流程节点配置表 nodeConfig on caseJoin.流程名称 = nodeConfig.流程名称 and node.节点名称 = nodeConfig.节点名称
             join 工单流程配置表 flowConfig on caseJoin.流程名称 = flowConfig.流程名称", sql);
-            //是否关注：根据工单编号和承办人ID关联工单用户关注表
+            //是否关注：根据工单编号和用户ID关联工单用户关注表
             if (string.IsNullOrWhiteSpace(userId))
             {
                 sql = string.Format("select mainTable.* from ({0}) mainTable ", sql);
             }
             else
             {
-                sql = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                sql = string.Format("select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, EscapeSql(userId));
             }
             sql += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
