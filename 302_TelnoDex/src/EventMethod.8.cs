@@ -184,7 +184,7 @@ namespace TelnoDex
             join 工单事件配置表 eventConfig on eventConfig.事件名称 = caseJoin.事件名称
             join 工单流程节点配置表 nodeConfig on caseJoin.流程名称 = nodeConfig.流程名称 and node.节点名称 = nodeConfig.节点名称
             join 工单流程配置表 flowConfig on caseJoin.流程名称 = flowConfig.流程名称", sql);
-            // With a user id, 关注 is 1 when the current handler (承办人ID) has marked the order in
+            // With a user id, 关注 is 1 when that user has marked the order in
             // 工单用户关注表, and 0 otherwise.
             if (string.IsNullOrWhiteSpace(userId))
             {
@@ -192,7 +192,7 @@ namespace TelnoDex
             }
             else
             {
-                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, QuoteSqlText(userId));
             }
             sql += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
@@ -394,7 +394,7 @@ namespace TelnoDex
             }
             else
             {
-                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, QuoteSqlText(userId));
             }
             sql += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
