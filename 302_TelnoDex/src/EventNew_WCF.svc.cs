@@ -485,7 +485,7 @@ namespace TelnoDex
             }
             else
             {
-                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", sql);
+                sql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", sql, EscapeSqlLiteral(userId));
             }
 
             sql += " where (是否删除 is null or 是否删除 <> 1) ";
