@@ -622,7 +622,7 @@ namespace TordaNia
                 join 工单流程节点配置表 nodeConfig on caseJoin.流程名称 = nodeConfig.流程名称 and node.节点名称 = nodeConfig.节点名称
                 join 工单流程配置表 flowConfig on caseJoin.流程名称 = flowConfig.流程名称", strSql, endTime, selectSql);
             }
-            // When a user is given, 关注 is 1 when that handler has this work order in the follow
+            // When a user is given, 关注 is 1 when that user has this work order in the follow
             // table, otherwise 0.
             if (string.IsNullOrWhiteSpace(userId))
             {
@@ -630,7 +630,7 @@ namespace TordaNia
             }
             else
             {
-                strSql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND mainTable.承办人ID = fav.用户ID) mainTable", strSql);
+                strSql = string.Format(@"select mainTable.* from(select mainTable.*,(CASE WHEN fav.工单编号 IS NULL THEN 0 ELSE 1 END ) AS 关注  from ({0}) mainTable LEFT JOIN 工单用户关注表 fav ON mainTable.工单编号 = fav.工单编号 AND fav.用户ID = '{1}') mainTable", strSql, SqlEscape(userId));
             }
             // The filters below act on the wrapped result, so they can use joined and aliased
             // columns such as 节点名称 and 摘要N.
