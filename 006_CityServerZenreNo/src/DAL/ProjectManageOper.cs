@@ -170,6 +170,10 @@ namespace CityServer.ZenreNo.DAL
             errMsg = "";
             List<CaseItem> resultBox = new List<CaseItem>();
             string sql = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, jianseDanwei, equipFor, projectDegsinNo, waterTableNo);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return resultBox;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
