@@ -95,6 +95,10 @@ namespace CityServer.DorleLix.DAL.EventManage
 
             string sql = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo,
                             dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return list;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
