@@ -409,6 +409,10 @@ namespace CityServer.DorleLix.DAL.EventManage
 
             string sql = GetPTCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, state, eventInfo, dateFrom, dateTo,
                                                 flowName, flowNodeName, caseState, userId);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return caseItems;
+            }
 
             // totalNum is counted on the unpaged query, so it reports every match, not just the
             // current page.
