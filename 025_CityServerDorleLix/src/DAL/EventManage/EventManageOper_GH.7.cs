@@ -703,6 +703,10 @@ namespace CityServer.DorleLix.DAL.EventManage
             errMsg = "";
             List<CaseItem> returnlist = new List<CaseItem>();       // 返回值
             string researchSql = GetCaseOverviewBoxYASqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId);
+            if (string.IsNullOrEmpty(researchSql))
+            {
+                return returnlist;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(researchSql, out errMsg);
 
             // 分页查询到指定页
