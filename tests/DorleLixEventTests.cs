@@ -87,10 +87,10 @@ namespace CityInterface.Tests
 
         /// <summary>
         /// A connection event is listed with its connection and its 24-hour test; the invalid one is kept out only by its
-        /// state filter; a tester and a department (its users as testers) select; a system no event type is configured for is refused.
+        /// state filter; a tester and a department (its users as testers) select; a system no event type is configured for has none.
         /// </summary>
         [Test]
-        public void TheConnectionEventsAreListedWithTheirTestsAndAnUnconfiguredSystemIsRefused()
+        public void TheConnectionEventsAreListedWithTheirTestsAndAnUnconfiguredSystemHasNone()
         {
             JToken list = Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25A&eventInfo=D25A&pageSize=10&pageIndex=1&sortFields=ID&eventState=" + JsonService.Q("待处理"));
             Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
@@ -107,7 +107,8 @@ namespace CityInterface.Tests
             JToken byDepartment = Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25A&eventInfo=D25A&reportDepart=" + JsonService.Q("受理岗"));
             Assert.That(byDepartment["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { "D25A-2" }));
 
-            Assert.That(Say(Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25X")), Does.StartWith("1004 EX1004"));
+            JToken none = Xml("EventManage/GetPTEventOverviewWithPaging?sysType=D25X");
+            Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"));
         }
 
         [Test]
@@ -147,17 +148,18 @@ namespace CityInterface.Tests
 
         /// <summary>
         /// The construction events of a station with their works (state, start) and their follow-ups not deleted (count, latest);
-        /// a deleted event is left out; a system no event type is configured for is refused.
+        /// a deleted event is left out; a system no event type is configured for has none.
         /// </summary>
         [Test]
-        public void TheConstructionEventsAreListedWithTheirWorksAndFollowUpsAndAnUnconfiguredSystemIsRefused()
+        public void TheConstructionEventsAreListedWithTheirWorksAndFollowUpsAndAnUnconfiguredSystemHasNone()
         {
             JToken list = Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25S&station=" + JsonService.Q("D25S站") + "&pageSize=10&pageIndex=1&sortFields=ID");
             Assert.That((string)list["say"]["statusCode"], Is.EqualTo("0000"), list.ToString());
             Assert.That(list["getMe"].Select(e => string.Join("/", (string)e["EventCode"], (string)e["JSF"], (string)e["ProjectName"], (string)e["ProjectState"], (string)e["FollowCount"], (string)e["LastGJSJ"])),
                 Is.EqualTo(new[] { "D25S-1/建甲/D25S工程/施工中/2/2026-11-05 10:00:00" }));
             Assert.That(Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25S&projectState=" + JsonService.Q("停工"))["getMe"].Count(), Is.EqualTo(0));
-            Assert.That(Say(Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25X")), Does.StartWith("1004 EX1004"));
+            JToken none = Xml("EventManage/GetSGEventOverviewWithPaging?sysType=D25X");
+            Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"));
         }
 
         [Test]

@@ -27,6 +27,12 @@ namespace CityServer.DorleLix.DAL.EventManage
             totalNum = 0;
             string pagedSql = "";
             string sql = GetPTEventOverviewSqlMain(userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, userName, ptEventState);
+            if (string.IsNullOrEmpty(sql))
+            {
+                statusCode = "0000";
+                errMsg = "";
+                return new List<EventItemNew>();
+            }
 
             // The count runs on the unpaged, unsorted query, so totalNum covers every matching
             // row, not just the current page.
@@ -567,6 +573,12 @@ namespace CityServer.DorleLix.DAL.EventManage
             totalNum = 0;
             string pagedSql = "";
             string sql = GetSGEventOverviewSqlMain(station, userID, sysType, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation, projectState, userName);
+            if (string.IsNullOrEmpty(sql))
+            {
+                statusCode = "0000";
+                errMsg = "";
+                return new List<ConstItem>();
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             sortFields = NormalizeSortFields(sortFields);
 
