@@ -205,6 +205,10 @@ namespace CityServer.VALVORIO
             List<CaseItem> caseList = new List<CaseItem>();
             //构建查询工单列表的SQL语句
             string strSql = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, department, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(strSql))
+            {
+                return caseList;
+            }
             //使用线程执行SQL
             Robot.CaseThreadMethod task = new Robot.CaseThreadMethod();
             task.sqlCount = strSql;
