@@ -261,6 +261,10 @@ namespace CityServer.Maintenance.LORROVEX
             errMsg = "";
             var items = new List<ProjectModel>();
             string sqlCount = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, enddateFrom, enddateTo, waterMeterInfo, userInfo, applydateFrom, applydateTo, projectinfo, designer, natures, branchCore, constructionTeam);
+            if (string.IsNullOrEmpty(sqlCount))
+            {
+                return items;
+            }
             CaseThreadMethod caseThreadMethod = new CaseThreadMethod();
             caseThreadMethod.sqlCount = sqlCount;
 
