@@ -63,6 +63,10 @@ namespace CityServer.Maintenance.LORROVEX
             string queryStr = EventMethod.GetCaseOverviewBoxSqlV2(
                 sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom,
                 dateTo, flowName, flowNodeName, caseState, userId, "", "");
+            if (string.IsNullOrEmpty(queryStr))
+            {
+                return caseList;
+            }
             string whereSub = "";
             if (!string.IsNullOrWhiteSpace(subCenter))
             {
