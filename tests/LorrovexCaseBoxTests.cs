@@ -69,7 +69,7 @@ namespace CityInterface.Tests
         static XElement[] Items(XElement box) => box.Elements().Single(e => e.Name.LocalName == "getMe").Elements().ToArray();
 
         [Test]
-        public void TheCaseOverviewListsACaseOfItsSubCentreAndRefusesAnEventNotConfigured()
+        public void TheCaseOverviewListsACaseOfItsSubCentreAndHasNoneForAnEventNotConfigured()
         {
             string ask = "CaseManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("工单编号") + "&direction=asc&sysType=" + JsonService.Q("业务系统") +
                          "&eventType={0}&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=" + JsonService.Q(FlowName) + "&flowNodeName=&caseState=&userId=&subCenter={1}";
@@ -77,11 +77,12 @@ namespace CityInterface.Tests
             Assert.That(Field(box, "statusCode"), Is.EqualTo("0000"), box.ToString());
             Assert.That(Items(box).Select(c => Field(c, "CaseNo") + ":" + Field(c, "ActiveName") + ":" + Field(c, "Summary")), Is.EqualTo(new[] { CaseNo + ":受理:汉江路8号" }), box.ToString());
             Assert.That(Items(Get(string.Format(ask, JsonService.Q(EventName), JsonService.Q("LV别的分中心")))), Is.Empty);
-            Assert.That(Field(Get(string.Format(ask, JsonService.Q("LV无此事件"), "")), "statusCode"), Is.EqualTo("1004"));
+            XElement none = Get(string.Format(ask, JsonService.Q("LV无此事件"), ""));
+            Assert.That(Field(none, "statusCode") + "|" + Field(none, "totalRcdNum") + "|" + Items(none).Length, Is.EqualTo("0000|0|0"), none.ToString());
         }
 
         [Test]
-        public void TheProjectViewListsAnInstallationCaseWithItsOrderAndRefusesAnEventNotConfigured()
+        public void TheProjectViewListsAnInstallationCaseWithItsOrderAndHasNoneForAnEventNotConfigured()
         {
             string ask = "CaseManage/GetProjectQueryviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("工单编号") + "&direction=asc&sysType=" + JsonService.Q("业务系统") +
                          "&eventType={0}&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId=&projectinfo={1}&designer=" +
@@ -92,7 +93,8 @@ namespace CityInterface.Tests
             Assert.That(string.Join("|", new[] { "CaseNo", "ActiveName", "SLH", "GCMC", "LXR", "KCSJR", "ZT" }.Select(f => Field(item, f))),
                 Is.EqualTo(CaseNo + "|受理|SL" + key + "|汉江小区|联系甲|设计乙|进行中"), item.ToString());
             Assert.That(Items(Get(string.Format(ask, JsonService.Q(EventName), JsonService.Q("LV无此工程")))), Is.Empty);
-            Assert.That(Field(Get(string.Format(ask, JsonService.Q("LV无此事件"), "")), "statusCode"), Is.EqualTo("1004"));
+            XElement none = Get(string.Format(ask, JsonService.Q("LV无此事件"), ""));
+            Assert.That(Field(none, "statusCode") + "|" + Field(none, "totalRcdNum") + "|" + Items(none).Length, Is.EqualTo("0000|0|0"), none.ToString());
         }
 
         [Test]
