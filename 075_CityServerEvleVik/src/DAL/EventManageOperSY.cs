@@ -62,6 +62,10 @@ namespace CityServer.EvleVik.DAL
                eventType, businessType, operType, station, eventState, eventInfo,
             dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo,
             inspectMode, position, caliber, material, leakMode, leakPosition, Reason);
+            if (string.IsNullOrEmpty(sqlForCount))
+            {
+                return ret;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sqlForCount, ref errMsg);
 
             #endregion
@@ -656,6 +660,10 @@ namespace CityServer.EvleVik.DAL
                eventType, businessType, operType, station, eventState, eventInfo,
             dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo,
             inspectMode, position, caliber, material, leakMode, leakPosition, Reason, sortFields, direction);
+            if (string.IsNullOrEmpty(sqlForCount))
+            {
+                return ret;
+            }
 
             #endregion
 
