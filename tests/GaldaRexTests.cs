@@ -69,7 +69,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheCaseBoxByPostListsAFlowsCaseAndRefusesAnEventWithoutFlow()
+        public void TheCaseBoxByPostListsAFlowsCaseAndHasNoneForAnEventWithoutFlow()
         {
             WorkflowData.EnsureFlow();
             WorkflowData.Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (@p0, 'h27.html')", Flow);
@@ -96,16 +96,17 @@ namespace CityInterface.Tests
                 Assert.That(Field(item, "EventCode"), Is.EqualTo("H27-DD-1"));
 
                 answer = CaseBox(string.Format(form, JsonService.Q("H27无此事件")));
-                Assert.That(Field(answer, "statusCode"), Is.EqualTo("1004"), answer.ToString());
+                Assert.That(Field(answer, "statusCode") + "|" + Field(answer, "totalRcdNum") + "|" + answer.Descendants().Count(e => e.Name.LocalName.EndsWith("CaseItemNew")), Is.EqualTo("0000|0|0"), answer.ToString());
 
-                // The department case box lists the same case by its handler's department, and refuses the same unknown event.
+                // The department case box lists the same case by its handler's department, and has none for the same unknown event.
                 WorkflowData.Execute("INSERT INTO FLOW_GROUPS (名称, 类型) VALUES (@p0, 1)", department);
                 WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT @p0, MAX(机构ID) FROM FLOW_GROUPS WHERE 名称 = @p1", WorkflowData.UserA, department);
                 string dept = "/rest/services/galdarex.svc/CaseManage/GetCaseOverviewBoxWithPagingGaldaRex?pageSize=10&pageIndex=1&sortFields=&direction=&sysType=" + JsonService.Q("业务系统") +
                               "&eventType={0}&businessType=&operType=&department=" + JsonService.Q(department) + "&eventState=&eventInfo=&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=&underDept=";
                 answer = XElement.Parse(Site.Get(string.Format(dept, JsonService.Q(EventName))));
                 Assert.That(answer.Descendants().Any(e => e.Name.LocalName.EndsWith("CaseItemNew") && Field(e, "CaseNo") == caseNo), Is.True, answer.ToString());
-                Assert.That(Field(XElement.Parse(Site.Get(string.Format(dept, JsonService.Q("H27无此事件")))), "statusCode"), Is.EqualTo("1004"));
+                XElement none = XElement.Parse(Site.Get(string.Format(dept, JsonService.Q("H27无此事件"))));
+                Assert.That(Field(none, "statusCode") + "|" + Field(none, "totalRcdNum") + "|" + none.Descendants().Count(e => e.Name.LocalName.EndsWith("CaseItemNew")), Is.EqualTo("0000|0|0"));
             }
             finally
             {

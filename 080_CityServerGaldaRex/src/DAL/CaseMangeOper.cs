@@ -176,6 +176,10 @@ namespace CityServer.GaldaRex.DAL
             List<CaseItemNew> items = new List<CaseItemNew>();
 
             string sqlCount = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, department, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, underDept);
+            if (string.IsNullOrEmpty(sqlCount))
+            {
+                return items;
+            }
 
             //获取数据表
             string strDG = sqlCount;
@@ -726,6 +730,10 @@ namespace CityServer.GaldaRex.DAL
             List<CaseItemNew> items = new List<CaseItemNew>();
 
             string sqlCount = GetCaseOverviewBoxSqlV3(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, dcMan);
+            if (string.IsNullOrEmpty(sqlCount))
+            {
+                return items;
+            }
 
             //获取数据表
             string strDG = sqlCount;
