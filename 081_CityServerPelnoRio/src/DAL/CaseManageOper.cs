@@ -354,6 +354,10 @@ namespace CityServer.PelnoRio.DAL
 
             //--------------通过SQL语句获取工单总信息---------------
             string oSql = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, handleDeptName);
+            if (string.IsNullOrEmpty(oSql))
+            {
+                return caseOverviewBoxList;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(oSql, ref errMsg);
 
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
