@@ -1017,6 +1017,10 @@ namespace CityServer.TZ.DAL
             sql = GetCaseOverviewBoxSqlV2(filerList, sysType, eventType,
                                  businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName,
                                                          caseState, userId);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return result;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
 
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
