@@ -92,7 +92,8 @@ namespace CityInterface.Tests
             JObject overview = Get("Get" + string.Format(cases, Uri.EscapeDataString(biz)));
             Assert.That(overview["getMe"].Select(c => (string)c["CaseNo"] + "/" + (string)c["ActiveName"] + "/" + (string)c["UnderTakeMan"]), Is.EqualTo(new[] { "E167C-1/上报/报修员167" }), overview.ToString());
             Assert.That((string)Get("Export" + string.Format(cases, Uri.EscapeDataString(biz)))["getMe"].First(), Does.EndWith(".zip"));
-            Assert.That((string)Get("Get" + string.Format(cases, "E167none"))["say"]["statusCode"], Is.EqualTo("1004"));
+            JObject none = Get("Get" + string.Format(cases, "E167none"));
+            Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"), none.ToString());
             // Refused: a user of the group with no station.
             Assert.That((string)Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user + 8))["say"]["statusCode"], Is.EqualTo("1004"));
         }

@@ -66,6 +66,10 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             errMsg = "";
             List<EVLENOR_CaseItem> caseList = new List<EVLENOR_CaseItem>();
             string sql = GetCaseOverviewBoxSqlV2(sysType, businessType, operType, station, eventName, eventState, eventInfo, dateFrom, dateTo, flowName, dealDept, caseState);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return caseList;
+            }
             // The count runs on the unpaged SQL, so it has to happen before the SQL is wrapped for
             // paging.
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
@@ -1741,6 +1745,12 @@ namespace MapgisCity_PatrolRepair_EVLENOR
         {
             totalNum = 0;
             string sql = GetEventOverviewSql(userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation);
+            if (string.IsNullOrEmpty(sql))
+            {
+                statusCode = "0000";
+                errMsg = "";
+                return new List<EventItem>();
+            }
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
