@@ -570,8 +570,11 @@ namespace MapgisCity_ProjectManage_JM
             List<ProCaseItem> lstResult = new List<ProCaseItem>();
             string strSQL = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo,
                 flowName, flowNodeName);
-            // If no config matches, strSQL is "", and both the count and the query run on that
-            // empty string.
+            if (string.IsNullOrEmpty(strSQL))
+            {
+                return lstResult;
+            }
+            // If no config matches, strSQL is "" and an empty list is returned above.
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(strSQL, ref errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
