@@ -158,9 +158,11 @@ namespace CityInterface.Tests
             XElement done = Get(string.Format(doneBox, 17392));
             Assert.That(All(done, "CaseItem").Select(c => V(c, "CaseNo") + "/" + V(c, "EventCode")), Is.EqualTo(new[] { "W173C-1/W173E-1" }), done.ToString());
             Assert.That(All(Get(string.Format(doneBox, 17391)), "CaseItem"), Is.Empty, "the step at hand is not done");
-            // Refused: a business no row configures.
-            Assert.That(V(Get(string.Format(box, "W173none")), "statusCode"), Is.EqualTo("1004"));
-            Assert.That(V(Get(string.Format(plans, "W173none")), "statusCode"), Is.EqualTo("1004"));
+            // None: a business no row configures.
+            XElement none = Get(string.Format(box, "W173none"));
+            Assert.That(V(none, "statusCode") + "|" + V(none, "totalRcdNum") + "|" + All(none, "ProjectItem").Length, Is.EqualTo("0000|0|0"), none.ToString());
+            none = Get(string.Format(plans, "W173none"));
+            Assert.That(V(none, "statusCode") + "|" + V(none, "totalRcdNum") + "|" + All(none, "AnnualPlan").Length, Is.EqualTo("0000|0|0"), none.ToString());
         }
 
         [Test]

@@ -1736,6 +1736,10 @@ namespace ObreRel
             List<ProjectItem> tableNewItemsList = new List<ProjectItem>();
             Dictionary<string, List<string>> summaryDic = new Dictionary<string, List<string>>();  //避免重复查询摘要的名称
             string sql = GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return tableNewItemsList;
+            }
             //获取总记录数量
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
@@ -2381,6 +2385,10 @@ namespace ObreRel
             
             //查询完整的表未进行分页
             string wfSql = GetAnnualPlanBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName,caseState,userId,projectState,isReport); 
+            if (string.IsNullOrEmpty(wfSql))
+            {
+                return aPlanList;
+            }
             //获取总记录数量
             totalNum = DatabaseHelper.Instance.GetRecordCount(wfSql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
