@@ -83,6 +83,10 @@ namespace TelnoDex
 
             //3、一次性获取所有的工单数据
             string queryStr = GetCaseOverviewBoxSqlV2(filerList, sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, caseTableName, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(queryStr))
+            {
+                return recordList;
+            }
             Robot.CaseThreadMethod pm = new Robot.CaseThreadMethod();
             pm.sqlCount = queryStr;
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
@@ -411,6 +415,10 @@ namespace TelnoDex
 
             //3、一次性获取所有的工单数据
             string queryStr = GetCaseOverviewBoxSqlV5(filerList, sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, caseTableName, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(queryStr))
+            {
+                return recordList;
+            }
             Robot.CaseThreadMethod pm = new Robot.CaseThreadMethod();
             pm.sqlCount = queryStr;
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
