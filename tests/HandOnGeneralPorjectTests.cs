@@ -74,7 +74,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void TheCaseOverviewListsACaseAtHandAndRefusesAnEventNotConfigured()
+        public void TheCaseOverviewListsACaseAtHandAndHasNoneForAnEventNotConfigured()
         {
             const int flow = 58261, worker = 58261;
             Cleanup(flow);
@@ -99,7 +99,8 @@ namespace CityInterface.Tests
                     "&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=";
                 JToken box = JsonService.Get(Svc, string.Format(overview, Q("HO26抢修事件")));
                 Assert.That(box["getMe"].Select(c => (string)c["CaseNo"] + ":" + (string)c["ActiveName"] + ":" + (string)c["Summary"]), Is.EqualTo(new[] { "HO26-C1:维修:钱江路1号" }), box.ToString());
-                Assert.That((string)JsonService.Get(Svc, string.Format(overview, Q("HO26无此事件")))["say"]["statusCode"], Is.EqualTo("1004"));
+                JToken none = JsonService.Get(Svc, string.Format(overview, Q("HO26无此事件")));
+                Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"), none.ToString());
             }
             finally
             {

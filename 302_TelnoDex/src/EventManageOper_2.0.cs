@@ -21,6 +21,10 @@ namespace TelnoDex
             List<CaseItem> CaseList = new List<CaseItem>();
 
             string sql = EventMethod.GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return CaseList;
+            }
             CaseThreadMethod cm = new CaseThreadMethod();
             cm.sqlCount = sql;
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
@@ -410,6 +414,10 @@ namespace TelnoDex
             List<CaseItem> CaseList = new List<CaseItem>();
 
             string sql = EventMethod.GetCaseOverviewBoxSqlV2(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, "","","");
+            if (string.IsNullOrEmpty(sql))
+            {
+                return CaseList;
+            }
             string curnumsql = @"select * from (select * ,ROW_NUMBER() over(partition by 工单编号 order by ID desc)r 
                                   from 工程现场上报表)T where r=1";
             string sql1 = "select * from 工单用户关注表 where 1=1 ";
