@@ -43,6 +43,10 @@ namespace TordaNia.Code.DAL
             //业务逻辑代码
             string sql = GetCaseOverviewBoxSqlV3(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, true);
             string sqlCount = GetCaseOverviewBoxSqlV3ForNum(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo, flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo, true);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return CaseItems;
+            }
 
             CaseThreadMethod thrMed = new CaseThreadMethod();
             thrMed.sqlCount = sqlCount;
