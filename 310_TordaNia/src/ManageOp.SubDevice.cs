@@ -35,6 +35,10 @@ namespace TordaNia
                  reportDep, deviceType, pgdateFrom, pgdateTo, tddateFrom, tddateTo, qzdateFrom, qzdateTo, hfdateFrom, hfdateTo, isfinish
                  , sskj, wxlb, trainSet
                  );
+            if (string.IsNullOrEmpty(strSql))
+            {
+                return result;
+            }
             // 多线程
             Robot.CaseThreadMethod robotCase = new Robot.CaseThreadMethod();
             // The count thread gets the unpaged count SQL. The data thread gets strSql only after
