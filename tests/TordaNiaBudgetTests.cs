@@ -46,7 +46,7 @@ namespace CityInterface.Tests
         }
 
         /// <summary>The project budget documents: a partial modification's case (管网改造流程) listed with its order's audit number once it
-        /// is at a node of the budget's review (确认工程量), not before; a system whose events none is configured for is refused.</summary>
+        /// is at a node of the budget's review (确认工程量), not before; a system whose events none is configured for has none.</summary>
         [Test]
         public void PartialModificationCasesAreBudgetDocumentsAtTheirReviewNodes()
         {
@@ -74,7 +74,8 @@ namespace CityInterface.Tests
                 XElement found = XElement.Parse(Site.Get(list + Q("业务系统")));
                 Assert.That(string.Join("|", Value(found, "totalRcdNum"), Value(found, "CaseNo"), Value(found, "ActiveName"), Value(found, "审计编号"), Value(found, "报审造价"), Value(found, "施工单位"), Value(found, "Summary")),
                     Is.EqualTo("1|" + caseNo + "|确认工程量|SJ" + key + "|8800|三建|TN预算改管" + key), found.ToString());
-                Assert.That(Value(XElement.Parse(Site.Get(list + Q("工程管理"))), "statusCode"), Is.EqualTo("1004"));
+                XElement none = XElement.Parse(Site.Get(list + Q("工程管理")));
+                Assert.That(Value(none, "statusCode") + "|" + Value(none, "totalRcdNum") + "|" + Value(none, "CaseNo"), Is.EqualTo("0000|0|"), none.ToString());
             }
             finally
             {

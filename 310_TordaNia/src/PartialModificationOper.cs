@@ -652,6 +652,10 @@ namespace TordaNia
             List<ModificationCaseItem> items = new List<ModificationCaseItem>();
             // The event is fixed to 局部管网改造. The same SQL feeds both the count and the page.
             string sql = GetCaseOverviewBoxSqlV2(sysType, "局部管网改造", "", "", department, modifyReason, eventInfo, dateFrom, dateTo, flowName, flowNodeName);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return items;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !String.IsNullOrWhiteSpace(sortFields))
             {
@@ -980,6 +984,10 @@ namespace TordaNia
             errMsg = "";
             List<ModificationCaseItem> items = new List<ModificationCaseItem>();
             string sql = GetProjectBudgetDocumentListSql(sysType, "局部管网改造", "", "", department, modifyReason, eventInfo, dateFrom, dateTo);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return items;
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !String.IsNullOrWhiteSpace(sortFields))
             {
