@@ -472,6 +472,18 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void BigMeterHoursOverTwoDaysReadTheEndDaysTable()
+        {
+            District();
+            WorkflowData.Execute("DROP TABLE IF EXISTS HIS20360407; CREATE TABLE HIS20360407 (SensorID int, PT datetime, PV float)");
+            WorkflowData.Execute("DROP TABLE IF EXISTS HIS20360408; CREATE TABLE HIS20360408 (SensorID int, PT datetime, PV float)");
+            Hour(8340, "2036-04-07 22:10", 500, "HIS20360407");
+            Hour(8340, "2036-04-08 01:10", 530, "HIS20360408");
+            JObject hours = (JObject)Get("GetBigMeterHourStatis?from=" + Q("2036-04-07 22:00:00") + "&to=" + Q("2036-04-08 06:00:00"));
+            Assert.That(hours["pData"].Single()["list"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 30.0 }));
+        }
+
+        [Test]
         public void AreaInformationCountsTheDistrictsMetersAndItsLastMonthsUse()
         {
             District();

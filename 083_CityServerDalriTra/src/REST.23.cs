@@ -149,7 +149,7 @@ namespace CityServer.DalriTra
                     // One history table exists per day, named HIS plus yyyyMMdd. Days whose table
                     // is missing are skipped. If no table exists at all, the joined text is empty,
                     // the query cannot run, and the error ends up in result.message.
-                    for (DateTime start = fromTime; start <= toTime; start = start.AddDays(1))
+                    for (DateTime start = fromTime; start.Date <= toTime.Date; start = start.AddDays(1))
                     {
                         string hisTableName = "HIS" + start.ToString("yyyyMMdd");
                         if (DataBaseHelper.ExistTable(hisTableName, ConnectionStringManager.SCADAConnectionString, out tableName))
@@ -285,7 +285,7 @@ namespace CityServer.DalriTra
                     to = toTime.ToString("yyyy-MM-dd HH:mm:ss");
                     DateTime fromTime = System.Convert.ToDateTime(from);
                     List<string> kjl = new List<string>();
-                    for (DateTime start = fromTime; start <= toTime; start = start.AddDays(1))
+                    for (DateTime start = fromTime; start.Date <= toTime.Date; start = start.AddDays(1))
                     {
                         string hisTableName = "HIS" + start.ToString("yyyyMMdd");
                         if (DataBaseHelper.ExistTable(hisTableName, ConnectionStringManager.SCADAConnectionString, out tableName))
@@ -410,7 +410,7 @@ namespace CityServer.DalriTra
                     //单个分区下面包含若干绿化项目
                     DateTime fromTime = DateTime.Parse(from);
                     List<string> kjl = new List<string>();
-                    for (DateTime start = fromTime; start <= toTime; start = start.AddDays(1))
+                    for (DateTime start = fromTime; start.Date <= toTime.Date; start = start.AddDays(1))
                     {
                         string hisTableName = "HIS" + start.ToString("yyyyMMdd");
                         if (DataBaseHelper.ExistTable(hisTableName, ConnectionStringManager.SCADAConnectionString, out tableName))
@@ -609,7 +609,7 @@ namespace CityServer.DalriTra
                     //单个分区下面包含若干绿化项目
                     DateTime fromTime = DateTime.Parse(from);
                     List<string> kjl = new List<string>();
-                    for (DateTime start = fromTime; start <= toTime; start = start.AddDays(1))
+                    for (DateTime start = fromTime; start.Date <= toTime.Date; start = start.AddDays(1))
                     {
                         string hisTableName = "HIS" + start.ToString("yyyyMMdd");
                         if (DataBaseHelper.ExistTable(hisTableName, ConnectionStringManager.SCADAConnectionString, out tableName))
