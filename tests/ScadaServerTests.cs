@@ -288,6 +288,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void RawReadingsOverMidnightReadTheEndDaysTable()
+        {
+            string sensor = Unique("R");
+            DateTime day = new DateTime(2040, 1, 1).AddDays(Ids.Next(0, 3000));
+            Readings(sensor, (day.ToString("yyyy-MM-dd 23:00:00"), 1), (day.AddDays(1).ToString("yyyy-MM-dd 05:00:00"), 2));
+            string span = "&startTime=" + E(day.ToString("yyyy-MM-dd 22:00:00")) + "&endTime=" + E(day.AddDays(1).ToString("yyyy-MM-dd 06:00:00"));
+            Assert.That(Get("GetHistoryScada?sensorID=" + sensor + span + "&flag=1")["historyItemList"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 1.0, 2 }));
+        }
+
+        [Test]
         public void OptionsStatesAndMonitorsShowTheStationsNow()
         {
             string type = Unique("泵站"), name = Unique("站");

@@ -356,7 +356,7 @@ namespace CityServer.SCADAServer
                     var hisTables = new List<string>();
                     // One table per calendar day, named HISyyyyMMdd. Days without a table are
                     // skipped, so gaps in the tables just shorten the series.
-                    for (DateTime startDate = DateTime.Parse(startTime); startDate <= DateTime.Parse(endTime); startDate = startDate.AddDays(1))
+                    for (DateTime startDate = DateTime.Parse(startTime); startDate.Date <= DateTime.Parse(endTime).Date; startDate = startDate.AddDays(1))
                     {
                         var hisTableName = "HIS" + startDate.ToString("yyyyMMdd");
                         if (ScadaHelper.ExistTable(hisTableName))
