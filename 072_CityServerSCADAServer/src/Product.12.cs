@@ -574,7 +574,7 @@ namespace CityServer.SCADAServer
                 if (flag == 1)//原数据
                 {
                     List<string> tables = new List<string>();
-                    for (DateTime day = DateTime.Parse(startTime); day <= DateTime.Parse(endTime); day = day.AddDays(1))
+                    for (DateTime day = DateTime.Parse(startTime); day.Date <= DateTime.Parse(endTime).Date; day = day.AddDays(1))
                     {
                         string tableName = "HIS" + day.ToString("yyyyMMdd");
                         if (ScadaHelper.ExistTable(tableName))
