@@ -90,9 +90,8 @@ namespace CityServer.SCADAServer
             DateTime dtEtime = DateTime.Parse(etime);
             List<string> listString = new List<string>();
             // Both bounds are read with DateTime.Parse, and the loop steps whole days from stime.
-            // The day of etime is included as long as etime's time of day is not earlier than
-            // stime's.
-            for (DateTime temp = dtStime; temp <= dtEtime; temp = temp.AddDays(1))
+            // The day of etime is always included, since only the dates are compared.
+            for (DateTime temp = dtStime; temp.Date <= dtEtime.Date; temp = temp.AddDays(1))
             {
                 // One history table is kept per day, named HIS plus the date. Days whose table
                 // does not exist are skipped, so gaps in the range are allowed.
