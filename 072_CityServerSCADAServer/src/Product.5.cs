@@ -74,10 +74,10 @@ namespace CityServer.SCADAServer
        
                 List<DailyData> dailyData = null;
                 
-                // The loop compares full DateTime values, so a time of day on sTime that is later
-                // than eTime's drops the last day. Both defaults are DateTime.Now minus one day,
+                // The loop compares only the dates, so eTime's day is processed whatever the
+                // times of day. Both defaults are DateTime.Now minus one day,
                 // so with no arguments only yesterday is processed.
-                for (DateTime time = sTime; time <= eTime; time = time.AddDays(1))
+                for (DateTime time = sTime; time.Date <= eTime.Date; time = time.AddDays(1))
                 {
                     string date = time.ToString("yyyy-MM-dd");
 
