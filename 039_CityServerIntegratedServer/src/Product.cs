@@ -1549,7 +1549,7 @@ namespace CityServer.IntegratedServer
                 if (type == "day")
                 {
                     subLength = 10;
-                    for (DateTime i = start; i <= end; i = i.AddDays(1))
+                    for (DateTime i = start; i.Date <= end.Date; i = i.AddDays(1))
                     {
                         result.data.Add(new CaseCount()
                         {
@@ -1975,7 +1975,7 @@ namespace CityServer.IntegratedServer
                 if (type == "day")
                 {
                     subLength = 10;
-                    for (DateTime i = start; i <= end; i = i.AddDays(1))
+                    for (DateTime i = start; i.Date <= end.Date; i = i.AddDays(1))
                     {
                         result.data.Add(new CaseCount()
                         {
