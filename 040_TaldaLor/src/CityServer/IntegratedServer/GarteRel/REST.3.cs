@@ -423,7 +423,7 @@ namespace CityServer.IntegratedServer.GarteRel
                 }
                 else if (section == "月度")
                 {
-                    for (DateTime time = startdt; time <= enddt; time = time.AddDays(1))
+                    for (DateTime time = startdt; time.Date <= enddt.Date; time = time.AddDays(1))
                     {
                         FactorySupplyCurveItem temp = new FactorySupplyCurveItem();
                         // Day slots run from 08:00 to 08:00 the next day. AddDays(1) handles month
@@ -499,7 +499,7 @@ namespace CityServer.IntegratedServer.GarteRel
                 }
                 else if (section == "月度")
                 {
-                    for (DateTime time = startdt; time <= enddt; time = time.AddDays(1))
+                    for (DateTime time = startdt; time.Date <= enddt.Date; time = time.AddDays(1))
                     {
                         FactorySupplyCurveItem temp = new FactorySupplyCurveItem();
                         // This upper bound is inclusive (<=), so a reading at exactly 08:00 the
