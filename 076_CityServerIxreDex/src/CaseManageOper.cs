@@ -1595,7 +1595,7 @@ namespace CityServer.IxreDex
             {
                 if (!string.IsNullOrWhiteSpace(startTime) && !string.IsNullOrWhiteSpace(endTime))
                 {
-                    for (DateTime start = DateTime.Parse(startTime); start <= DateTime.Parse(endTime); start = start.AddDays(1))
+                    for (DateTime start = DateTime.Parse(startTime); start.Date <= DateTime.Parse(endTime).Date; start = start.AddDays(1))
                     {
                         res = SyncPatrolWorkReport(start.ToString("yyyy-MM-dd"));
                     }
