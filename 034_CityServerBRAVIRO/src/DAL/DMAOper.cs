@@ -369,7 +369,7 @@ namespace CityServer.BRAVIRO.DAL
             // For each day, the hourly cache is filled before the daily one, because the daily row
             // is copied from the 06:00 hourly row. The loop stops at the first day with an error,
             // leaving later days untouched.
-            for (DateTime dt = DateTime.Parse(startTime); dt <= DateTime.Parse(endTime); dt = dt.AddDays(1))
+            for (DateTime dt = DateTime.Parse(startTime); dt.Date <= DateTime.Parse(endTime).Date; dt = dt.AddDays(1))
             {
                 result = SyncHourCacheData(dt.ToString("yyyy-MM-dd"));
                 if (!string.IsNullOrWhiteSpace(result.errMsg))
