@@ -87,7 +87,7 @@ namespace CityServer.DMA2.DAL
                 endTime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + " 00:00:00";
                 startTime = DateTime.Now.AddDays(-7).ToString("yyyy-MM-dd") + " 00:00:00";
             }
-            for (DateTime i = Convert.ToDateTime(startTime), j = Convert.ToDateTime(endTime); i <= j; i = i.AddDays(1))
+            for (DateTime i = Convert.ToDateTime(startTime), j = Convert.ToDateTime(endTime); i.Date <= j.Date; i = i.AddDays(1))
             {
                 StockLeakageModal m = new StockLeakageModal();
                 m.time = i.ToString("yyyy-MM-dd");
