@@ -94,6 +94,8 @@ namespace CityInterface.Tests
             Assert.That((string)Get("Export" + string.Format(cases, Uri.EscapeDataString(biz)))["getMe"].First(), Does.EndWith(".zip"));
             JObject none = Get("Get" + string.Format(cases, "E167none"));
             Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"), none.ToString());
+            none = Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user).Replace(Uri.EscapeDataString(biz), "E167none"));
+            Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"), none.ToString());
             // Refused: a user of the group with no station.
             Assert.That((string)Get("GetEventBoxWithPaging_EVLENOR?pageSize=10&pageIndex=1&sortFields=ID&direction=desc&area=&" + string.Format(query, user + 8))["say"]["statusCode"], Is.EqualTo("1004"));
         }

@@ -698,6 +698,10 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             // sortFields is also passed in last, and there it decides which date column the date
             // range filters.
             string sql = GetEventBoxSql(userID, sysType, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo, "", area, sortFields);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return eventItemsList;
+            }
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
