@@ -399,6 +399,10 @@ namespace CityServer.DorleLix.DAL.EventManage
           
             string sql = GetGHDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo
                 , nodeName,isFav);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return caseItemList;
+            }
             if (!string.IsNullOrEmpty(isReaded))
             {
                 var userName = WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
@@ -628,6 +632,10 @@ namespace CityServer.DorleLix.DAL.EventManage
                                               string eventInfo = "", string dateFrom = "", string dateTo = "", string nodeName = "", string isFav = "")
         {
             string sql = GetGHDoingBoxSql(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, isFav);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return sql;
+            }
             if (!string.IsNullOrWhiteSpace(nodeName))
             {       
                 sql += string.Format(" and 活动名称 in ({0})", string.Join(",", nodeName.Split(',').Select(a => string.Format("'{0}'", SqlEscape(a)))));
