@@ -339,6 +339,10 @@ namespace CityServer.DorleLix.DAL.EventManage
 
             //拼接SQL
             string whereString = GetTyqKtDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName, isFav);
+            if (string.IsNullOrEmpty(whereString))
+            {
+                return listCaseItem;
+            }
             //主体SQL
             if (!string.IsNullOrEmpty(isReaded))
             {
@@ -559,6 +563,10 @@ namespace CityServer.DorleLix.DAL.EventManage
         {
             string SelectSql = "";
             SelectSql = GetGHDoingBoxSql(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, isFav);
+            if (string.IsNullOrEmpty(SelectSql))
+            {
+                return SelectSql;
+            }
 
             if (!string.IsNullOrWhiteSpace(nodeName))
             {
