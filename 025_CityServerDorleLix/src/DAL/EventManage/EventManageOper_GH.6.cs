@@ -40,6 +40,10 @@ namespace CityServer.DorleLix.DAL.EventManage
             List<CaseItemTyqZg> lstCases = new List<CaseItemTyqZg>();
 
             string sqlStr = GetTyqZgDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName, isFav);
+            if (string.IsNullOrEmpty(sqlStr))
+            {
+                return lstCases;
+            }
             if (!string.IsNullOrEmpty(isReaded))
             {
                 string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
@@ -307,6 +311,10 @@ namespace CityServer.DorleLix.DAL.EventManage
         public static string GetTyqZgDoingBoxSqlByNodeName(string userID, string sysType = "", string businessType = "", string operType = "", string eventState = "", string flowName = "", string eventInfo = "", string dateFrom = "", string dateTo = "", string nodeName = "", string isFav = "")
         {
             string sqlStr = GetGHDoingBoxSql(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, isFav);
+            if (string.IsNullOrEmpty(sqlStr))
+            {
+                return sqlStr;
+            }
 
             if (!string.IsNullOrWhiteSpace(nodeName))
             {
