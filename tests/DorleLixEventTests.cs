@@ -233,6 +233,12 @@ namespace CityInterface.Tests
 
             Assert.That(Say(Xml("CaseBox/25001/GetGHEventDoingBox?pageSize=10&pageIndex=1&sortFields=ID&sysType=D25A")), Does.StartWith("1004 查询数据库失败"));
             Assert.That(Say(Xml("CaseBox/25001/GetTyqZgEventDoingBox?pageSize=10&pageIndex=1&sortFields=ID&sysType=D25A")), Does.StartWith("1001 查询失败：排序字段有误"));
+            // None: a business no event configuration has, with a step named as well.
+            foreach (string op in new[] { "GetGHEventDoingBox", "GetTyqKtEventDoingBox", "GetTyqZgEventDoingBox" })
+            {
+                JToken none = Xml("CaseBox/25001/" + op + "?pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("案件编号") + "&sysType=D25A&businessType=D25Anone&flowNodeName=" + JsonService.Q("开关阀门"));
+                Assert.That((string)none["say"]["statusCode"] + "|" + (string)none["totalRcdNum"] + "|" + none["getMe"].Count(), Is.EqualTo("0000|0|0"), op + " " + none);
+            }
         }
 
         /// <summary>A leak report's details by its event number; a table that is not one of the event tables gives nothing.</summary>
