@@ -192,8 +192,9 @@ namespace CityInterface.Tests
             XElement counts = Get("ProjectManage/GetEventBoxStateNumForTJ?" + string.Format(query, user).Replace("&sortFields=ID&direction=desc", ""));
             Assert.That(All(counts, "EventItemState").Select(c => V(c, "Status") + "/" + V(c, "Num")), Does.Contain("待处理/1"), counts.ToString());
             Assert.That(V(Get("ProjectManage/ExportEventBoxInfoForTJ?" + string.Format(query, user).Substring(1)), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
-            // Refused: a user whose groups may begin none of its flows has no events.
-            Assert.That(All(Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, 17399)), "EventItemInfo"), Is.Empty);
+            // None: a user whose groups may begin none of its flows has no events.
+            XElement none = Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, 17399));
+            Assert.That(V(none, "statusCode") + "|" + V(none, "totalRcdNum") + "|" + All(none, "EventItemInfo").Length, Is.EqualTo("0000|0|0"), none.ToString());
         }
 
         [Test]

@@ -753,6 +753,10 @@ namespace ObreRel
             //第一步：查询事件列表（主表部分）
             string sql = GetEventBoxSql(userID, sysType, businessType, eventState, eventName, eventInfo,
              reportDepart, reporter, dateFrom, dateTo, "", area);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return itemIfosList;
+            }
             string sqlMain = EventMethod.GetEventBoxSqlMain(userID, sysType, businessType, eventState, eventName, eventInfo,
                reportDepart, reporter, dateFrom, dateTo, "", area, "");
             //获取总记录数量
