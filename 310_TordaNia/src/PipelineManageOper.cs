@@ -1929,13 +1929,13 @@ namespace TordaNia
             errMsg = "";
             string sql = GetDoneBoxSql(userID, sysType, eventType, businessType, flowName, flowNodeName, eventState, eventInfo, dateFrom, dateTo, caseStatus);
             //3.排序
-            if (!string.IsNullOrEmpty(sortFields) && !string.IsNullOrEmpty(direction))
+            if (!string.IsNullOrEmpty(sql) && !string.IsNullOrEmpty(sortFields) && !string.IsNullOrEmpty(direction))
             {
                 sql = "select * from (select row_number() over(order by " + sortFields + " " + direction + ") r,*from(" +
                       sql + ") t)t";
             }
 
-            var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            var dt = string.IsNullOrEmpty(sql) ? new DataTable() : DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
 
             //查询数据库异常
             if (dt == null || errMsg != "")
@@ -2660,6 +2660,10 @@ namespace TordaNia
             List<ProjectItem> lst = new List<ProjectItem>();
 
             string sql = GetCaseDepositBoxSql(businessType, station, projectState, depositMan, eventInfo, dateFrom, dateTo, fileCode, meterNo);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return lst;
+            }
 
             // 查询-沉淀箱列表(用户)-总数
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
