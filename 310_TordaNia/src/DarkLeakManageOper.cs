@@ -2232,6 +2232,10 @@ namespace TordaNia
             // other box options.
             string sql = GetDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, dateFrom1, dateTo1, nodeName, isHandback, 
                 facilityType, trainSet);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return CaseList;
+            }
 
             //是否已读处理
             if (!string.IsNullOrEmpty(isReaded))
@@ -2424,6 +2428,10 @@ namespace TordaNia
         {
             // Adds an optional node filter on top of the base box query.
             string sql = GetDoingBoxSql(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, dateFrom1, dateTo1, isHandback, facilityType, trainSet);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return sql;
+            }
             //部分节点+团队情况下查询条件处理
             if (!string.IsNullOrWhiteSpace(nodeName))
             {
@@ -2475,6 +2483,10 @@ namespace TordaNia
                 }
             }
             DataTable eventConfigList = DatabaseHelper.Instance.ExecuteDataTable(sql);
+            if (eventConfigList.Rows.Count == 0)
+            {
+                return "";
+            }
             //找出最大的摘要字段数
             int lengthMaxSum = 0;
             // The box uses the same widest-summary padding as the list builders, so every union
