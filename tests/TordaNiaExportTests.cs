@@ -53,8 +53,8 @@ namespace CityInterface.Tests
         }
 
         /// <summary>The partial modifications' case overview (ExportCaseOverviewBoxList) and the doing box of the user who holds the case
-        /// (ExportEventDoingBoxInfo) exported with the project, its builder and its node; a sort by no column fails the overview's query,
-        /// a flow no event runs on the doing box's.</summary>
+        /// (ExportEventDoingBoxInfo) exported with the project, its builder and its node; a system none of its events is configured for
+        /// exports the overview's headers alone; a sort by no column fails the overview's query, a flow no event runs on the doing box's.</summary>
         [Test]
         public void PartialModificationBoxesAreExported()
         {
@@ -74,6 +74,8 @@ namespace CityInterface.Tests
                 XElement exported = Xml(Site.Get(overview + "ID0"));
                 Assert.That(Value(exported, "statusCode") + "|" + Value(exported, "string"), Does.StartWith("0000|").And.EndWith("/工单总览列表.xlsx"), exported.ToString());
                 Assert.That(Cells(exported), Does.Contain("TN南园改管" + key).And.Contain("管龄老化").And.Contain("TNPY" + key).And.Contain("三建").And.Contain("申请").And.Contain("已签证"));
+                XElement none = Xml(Site.Get(overview.Replace(Q("业务系统"), Q("工程管理")) + "ID0"));
+                Assert.That(Value(none, "statusCode") + "|" + Cells(none).Length, Is.EqualTo("0000|13"), none.ToString());
                 using (HttpWebResponse refused = Site.Send("GET", overview + Q("无此列")))
                     Assert.That(refused.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
 

@@ -928,12 +928,12 @@ namespace TordaNia
             // Sorting is applied only when both a sort field and a direction are given. Any
             // direction other than "desc" becomes asc. Field names are bracket-quoted, and a
             // row_number column r is added.
-            if (!string.IsNullOrEmpty(sortFields) && !string.IsNullOrEmpty(direction))
+            if (!string.IsNullOrEmpty(sql) && !string.IsNullOrEmpty(sortFields) && !string.IsNullOrEmpty(direction))
             {
                 var sortDirection = direction.ToLower() == "desc" ? "desc" : "asc";
                 sql = "select * from (select row_number() over(order by " + QuoteSortFields(sortFields) + " " + sortDirection + ") r,*from(" + sql + ") t)t";
             }
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            DataTable dt = string.IsNullOrEmpty(sql) ? new DataTable() : DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             //导出到excel
             DataTable excelDt = new DataTable();
             excelDt.Columns.Add("ID");
