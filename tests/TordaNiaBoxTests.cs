@@ -75,9 +75,9 @@ namespace CityInterface.Tests
         }
 
         /// <summary>The hidden leaks' doing box (DarkLeakStardEventDoingBoxForJN) by its flow: its holder's case, found by the team in
-        /// its reporter's name and not by another team; a flow that no event type runs on has nothing to union, and its query fails.</summary>
+        /// its reporter's name and not by another team; a flow that no event type runs on has none.</summary>
         [Test]
-        public void AHiddenLeakIsInItsHoldersDoingBoxByItsTeamAndAFlowOfNoEventIsRefused()
+        public void AHiddenLeakIsInItsHoldersDoingBoxByItsTeamAndAFlowOfNoEventHasNone()
         {
             string key = Guid.NewGuid().ToString("N").Substring(0, 8), name = "TN暗漏在办" + key;
             const string flow = "TN暗漏在办流程";
@@ -91,7 +91,8 @@ namespace CityInterface.Tests
                 XElement item = ItemsWith(held, "CaseNo", caseNo).Single();
                 Assert.That(Value(item, "EventCode") + "|" + Value(item, "ReporterName") + "|" + Value(item, "ActiveName"), Is.EqualTo("TNDB" + key + "|李四(一专班)|派单"), held.ToString());
                 Assert.That(ItemsWith(XElement.Parse(Site.Get(box + Q(flow) + "&trainSet=" + Q("二专班"))), "CaseNo", caseNo), Is.Empty);
-                Assert.That(Value(XElement.Parse(Site.Get(box + Q("TN无事件流程" + key) + "&trainSet=")), "statusCode"), Is.EqualTo("1004"));
+                XElement none = XElement.Parse(Site.Get(box + Q("TN无事件流程" + key) + "&trainSet="));
+                Assert.That(Value(none, "statusCode") + "|" + Value(none, "totalRcdNum") + "|" + Value(none, "CaseNo"), Is.EqualTo("0000|0|"), none.ToString());
             }
             finally
             {
@@ -123,6 +124,15 @@ namespace CityInterface.Tests
                 Remove(3164, flow, name);
                 WorkflowData.Execute("DELETE FROM 附属设施事件表 WHERE 事件编号 = @p0; DELETE FROM 附属设施工单表 WHERE 事件编号 = @p0", "TNFB" + key);
             }
+        }
+
+        /// <summary>The deposit box (CaseManage/GetCaseDepositBoxWithPaging) of a business no event is configured for has none.</summary>
+        [Test]
+        public void TheDepositBoxOfABusinessOfNoEventHasNone()
+        {
+            XElement none = XElement.Parse(Site.Get(Svc + "CaseManage/GetCaseDepositBoxWithPaging?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&businessType=" + Q("TN无此业务" + Guid.NewGuid().ToString("N").Substring(0, 8)) +
+                "&station=&projectState=&depositMan=&eventInfo=&dateFrom=&dateTo=&fileCode=&meterNo="));
+            Assert.That(Value(none, "statusCode") + "|" + Value(none, "totalRcdNum") + "|" + Value(none, "CaseNo"), Is.EqualTo("0000|0|"), none.ToString());
         }
 
         /// <summary>The hidden leaks' order statistics (GetEventOrderStatisticReport) of a detecting unit: its events by state and its
