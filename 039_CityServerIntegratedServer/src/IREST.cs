@@ -895,7 +895,7 @@ namespace CityServer.IntegratedServer
         System.ServiceModel.Channels.Message DownloadFile();
 
         [OperationContract]
-        [WebInvoke(UriTemplate = "DownloadFile", Method = "Post", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "DownloadFile", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         System.ServiceModel.Channels.Message DownloadFilePost(Stream requestStream);
         #endregion
 
@@ -905,7 +905,7 @@ namespace CityServer.IntegratedServer
         System.ServiceModel.Channels.Message SheBeiTaiZhang(string stationName);
 
         [OperationContract]
-        [WebInvoke(UriTemplate = "SheBeiTaiZhang?stationName={stationName}", Method = "Post", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "SheBeiTaiZhang?stationName={stationName}", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         System.ServiceModel.Channels.Message SheBeiTaiZhangPost(string stationName);
         #endregion
 
@@ -941,7 +941,7 @@ namespace CityServer.IntegratedServer
         List<ScadaSensorItem> TableMonitoring(string sensorIDs);
 
         [OperationContract]
-        [WebInvoke(UriTemplate = "TableMonitoring?sensorIDs={sensorIDs}", Method = "Post", ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(UriTemplate = "TableMonitoring?sensorIDs={sensorIDs}", Method = "POST", ResponseFormat = WebMessageFormat.Json)]
         List<ScadaSensorItem> TableMonitoringPost(string sensorIDs);
 
         [OperationContract]
