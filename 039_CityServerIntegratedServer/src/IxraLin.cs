@@ -43,7 +43,7 @@ namespace CityServer.IntegratedServer
 	                            SELECT t1.WaterNature,sum(t.WaterVolume) 'currentYearVolume'
 	                            FROM {4} t,WaterUserInfo t1 where t.UserID = t1.UserID 
 	                            group by t1.WaterNature
-                            )t2 on t1.WaterNature = t2.WaterNature", tableName, Convert.ToDateTime(date).ToString("yyyyMM"), lastTableName, Convert.ToDateTime(date).AddMonths(-1).ToString("yyyyMM"), tableName);
+                            )t2 on t.WaterNature = t2.WaterNature", tableName, Convert.ToDateTime(date).ToString("yyyyMM"), lastTableName, Convert.ToDateTime(date).AddMonths(-1).ToString("yyyyMM"), tableName);
             var dt = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
             {
@@ -82,17 +82,17 @@ namespace CityServer.IntegratedServer
 
             if (string.IsNullOrEmpty(startDate))
             {
-                startDate = DateTime.Now.ToString("yyyy-MM-dd");
+                startDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
             }
             if (string.IsNullOrEmpty(endDate))
             {
-                endDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
+                endDate = DateTime.Now.ToString("yyyy-MM-dd");
             }
             startDate = startDate.Replace("'", "''");
             endDate = endDate.Replace("'", "''");
 
             List<string> sqlList = new List<string>();
-            for (DateTime time = Convert.ToDateTime(startDate); time <= Convert.ToDateTime(endDate); time = time.AddYears(1))
+            for (DateTime time = Convert.ToDateTime(startDate); time.Year <= Convert.ToDateTime(endDate).Year; time = time.AddYears(1))
             {
                 sqlList.Add(" select * from WaterUseInfo" + time.Year);
             }
@@ -127,6 +127,8 @@ namespace CityServer.IntegratedServer
                             SELECT t1.WaterNature,SUM(ShouldCharge) ShouldCharge
 	                        FROM (" + allTableName + @") t,WaterUserInfo t1
 	                        where t.UserID = t1.UserID
+	                        and convert(datetime,t.readDate+'01') >= '" + startDate + @"'
+	                        and convert(datetime,t.readDate+'01') <= '" + endDate + @"'
 	                        group by t1.WaterNature
                         )t
                         left join (
@@ -134,6 +136,8 @@ namespace CityServer.IntegratedServer
 	                        FROM (" + allTableName + @")t,WaterUserInfo t1
 	                        where t.UserID = t1.UserID
 	                        and IsCharge = 1
+	                        and convert(datetime,t.readDate+'01') >= '" + startDate + @"'
+	                        and convert(datetime,t.readDate+'01') <= '" + endDate + @"'
 	                        group by WaterNature
                         )t1 on t.WaterNature = t1.WaterNature
                         order by t.WaterNature";
@@ -144,6 +148,8 @@ namespace CityServer.IntegratedServer
                             SELECT t1.areaName,SUM(ShouldCharge) ShouldCharge
 	                        FROM (" + allTableName + @")t,WaterUserInfo t1
 	                        where t.UserID = t1.UserID
+	                        and convert(datetime,t.readDate+'01') >= '" + startDate + @"'
+	                        and convert(datetime,t.readDate+'01') <= '" + endDate + @"'
 	                        group by t1.areaName
                         )t
                         left join (
@@ -151,6 +157,8 @@ namespace CityServer.IntegratedServer
 	                        FROM (" + allTableName + @")t,WaterUserInfo t1
 	                        where t.UserID = t1.UserID
 	                        and IsCharge = 1
+	                        and convert(datetime,t.readDate+'01') >= '" + startDate + @"'
+	                        and convert(datetime,t.readDate+'01') <= '" + endDate + @"'
 	                        group by areaName
                         )t1 on t.areaName = t1.areaName
                         order by t.areaName";
@@ -203,17 +211,17 @@ namespace CityServer.IntegratedServer
 
             if (string.IsNullOrEmpty(startDate))
             {
-                startDate = DateTime.Now.ToString("yyyy-MM-dd");
+                startDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
             }
             if (string.IsNullOrEmpty(endDate))
             {
-                endDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
+                endDate = DateTime.Now.ToString("yyyy-MM-dd");
             }
             startDate = startDate.Replace("'", "''");
             endDate = endDate.Replace("'", "''");
 
             List<string> sqlList = new List<string>();
-            for (DateTime time = Convert.ToDateTime(startDate); time <= Convert.ToDateTime(endDate); time = time.AddYears(1))
+            for (DateTime time = Convert.ToDateTime(startDate); time.Year <= Convert.ToDateTime(endDate).Year; time = time.AddYears(1))
             {
                 sqlList.Add(" select * from WaterUseInfo" + time.Year);
             }
@@ -297,17 +305,17 @@ namespace CityServer.IntegratedServer
 
             if (string.IsNullOrEmpty(startDate))
             {
-                startDate = DateTime.Now.ToString("yyyy-MM-dd");
+                startDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
             }
             if (string.IsNullOrEmpty(endDate))
             {
-                endDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
+                endDate = DateTime.Now.ToString("yyyy-MM-dd");
             }
             startDate = startDate.Replace("'", "''");
             endDate = endDate.Replace("'", "''");
 
             List<string> sqlList = new List<string>();
-            for (DateTime time = Convert.ToDateTime(startDate); time <= Convert.ToDateTime(endDate); time = time.AddYears(1))
+            for (DateTime time = Convert.ToDateTime(startDate); time.Year <= Convert.ToDateTime(endDate).Year; time = time.AddYears(1))
             {
                 sqlList.Add(" select * from WaterMeterRead" + time.Year);
             }
@@ -380,11 +388,11 @@ namespace CityServer.IntegratedServer
 
             if (string.IsNullOrEmpty(startDate))
             {
-                startDate = DateTime.Now.ToString("yyyy-MM-dd");
+                startDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
             }
             if (string.IsNullOrEmpty(endDate))
             {
-                endDate = DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd");
+                endDate = DateTime.Now.ToString("yyyy-MM-dd");
             }
             startDate = startDate.Replace("'", "''");
             endDate = endDate.Replace("'", "''");
@@ -524,13 +532,14 @@ namespace CityServer.IntegratedServer
                                                     工程级别 = remote.工程级别,
                                                     管理组织 = remote.管理组织,
                                                     建设单位 = remote.建设单位,
+                                                    工程地址 = remote.工程地址,
                                                     坐标 = remote.坐标,
                                                     开工时间 = remote.开工时间,
                                                     成本 = remote.成本,
                                                     验收时间 = remote.验收时间,
                                                     竣工资料 = remote.竣工资料
-                                                when not matched then insert(工程编码,工程名称,施工员,项目负责部门,工程责任人,工程类型,工程状态,工程级别,管理组织,建设单位,坐标,开工时间,成本,验收时间,竣工资料)
-                                                values(remote.工程编码,remote.工程名称,remote.施工员,remote.项目负责部门,remote.工程责任人,remote.工程类型,remote.工程状态,remote.工程级别,remote.管理组织,remote.建设单位,remote.坐标,remote.开工时间,remote.成本,remote.验收时间,remote.竣工资料);";
+                                                when not matched then insert(工程编码,工程名称,施工员,项目负责部门,工程责任人,工程类型,工程状态,工程级别,管理组织,建设单位,工程地址,坐标,开工时间,成本,验收时间,竣工资料)
+                                                values(remote.工程编码,remote.工程名称,remote.施工员,remote.项目负责部门,remote.工程责任人,remote.工程类型,remote.工程状态,remote.工程级别,remote.管理组织,remote.建设单位,remote.工程地址,remote.坐标,remote.开工时间,remote.成本,remote.验收时间,remote.竣工资料);";
                             object[] values = { tempinfo.工程编码, tempinfo.工程名称, tempinfo.施工员, tempinfo.项目负责部门, tempinfo.工程责任人, tempinfo.工程类型,
                                 tempinfo.工程状态, tempinfo.工程级别, tempinfo.管理组织, tempinfo.建设单位, tempinfo.工程地址, tempinfo.坐标, tempinfo.开工时间, tempinfo.成本, tempinfo.验收时间, tempinfo.竣工资料, tempinfo.ID };
                             for (int i = 0; i < values.Length; i++)
@@ -631,6 +640,7 @@ namespace CityServer.IntegratedServer
                     obj["建设单位"] = dr["建设单位"].ToString();
                     obj["工程地址"] = dr["工程地址"].ToString();
                     obj["坐标"] = dr["坐标"].ToString();
+                    obj["开工时间"] = dr["开工时间"].ToString();
                     obj["成本"] = dr["成本"].ToString();
                     obj["验收时间"] = dr["验收时间"].ToString();
                     obj["竣工资料"] = dr["竣工资料"].ToString();
