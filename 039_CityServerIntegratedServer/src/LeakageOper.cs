@@ -1106,15 +1106,15 @@ namespace CityServer.IntegratedServer
             }
             if (ScadaHelper.ExistField("SensorAlertHistory", "Status"))
             {
-                id = "a.[Status],";
+                id += "a.[Status],";
             }
             if (ScadaHelper.ExistField("SensorAlertHistory", "AlarmReason"))
             {
-                id = "a.[AlarmReason],";
+                id += "a.[AlarmReason],";
             }
             if (ScadaHelper.ExistField("Station", "StationNO"))
             {
-                id = "c.StationNO,";
+                id += "c.StationNO,";
             }
             string sqlWhere = @"select 
                                     " + id + @" b.Name sensorName,a.sensorID,c.Name stationName,d.Name stationTypeName,a.StartTime lastTime,a.EndTime,a.Value lastValue,a.FirstValue,
