@@ -677,21 +677,21 @@ namespace CityServer.IntegratedServer
                                             )t
                                             group by yhh,nian,yue,fgs_id,khlx_id,yhm,yhdz,dept_name,khlxdl_id,khlxdl_des,cust_sub_name,rqblx_id,rqblx_des,area_no,area_des
                                         )remote
-                                        on local.nian = remote.nian 
-                                        and local.yue = remote.yue 
-                                        and local.fgs_id = remote.fgs_id
-                                        and local.dept_name = remote.dept_name
-                                        and local.khlxdl_id = remote.khlxdl_id
-                                        and local.khlxdl_des = remote.khlxdl_des 
-                                        and local.khlx_id = remote.khlx_id
-                                        and local.cust_sub_name = remote.cust_sub_name
-                                        and local.rqblx_id = remote.rqblx_id
-                                        and local.rqblx_des = remote.rqblx_des
-                                        and local.yhh = remote.yhh 
-                                        and local.yhm = remote.yhm 
-                                        and local.yhdz = remote.yhdz
-                                        and local.area_no = remote.area_no 
-                                        and local.area_des = remote.area_des
+                                        on (local.nian = remote.nian or (local.nian is null and remote.nian is null))
+                                        and (local.yue = remote.yue or (local.yue is null and remote.yue is null))
+                                        and (local.fgs_id = remote.fgs_id or (local.fgs_id is null and remote.fgs_id is null))
+                                        and (local.dept_name = remote.dept_name or (local.dept_name is null and remote.dept_name is null))
+                                        and (local.khlxdl_id = remote.khlxdl_id or (local.khlxdl_id is null and remote.khlxdl_id is null))
+                                        and (local.khlxdl_des = remote.khlxdl_des or (local.khlxdl_des is null and remote.khlxdl_des is null))
+                                        and (local.khlx_id = remote.khlx_id or (local.khlx_id is null and remote.khlx_id is null))
+                                        and (local.cust_sub_name = remote.cust_sub_name or (local.cust_sub_name is null and remote.cust_sub_name is null))
+                                        and (local.rqblx_id = remote.rqblx_id or (local.rqblx_id is null and remote.rqblx_id is null))
+                                        and (local.rqblx_des = remote.rqblx_des or (local.rqblx_des is null and remote.rqblx_des is null))
+                                        and (local.yhh = remote.yhh or (local.yhh is null and remote.yhh is null))
+                                        and (local.yhm = remote.yhm or (local.yhm is null and remote.yhm is null))
+                                        and (local.yhdz = remote.yhdz or (local.yhdz is null and remote.yhdz is null))
+                                        and (local.area_no = remote.area_no or (local.area_no is null and remote.area_no is null))
+                                        and (local.area_des = remote.area_des or (local.area_des is null and remote.area_des is null))
                                         when matched then
                                         update set ql = remote.ql, cz = remote.cz
                                         when not matched then 
@@ -774,22 +774,22 @@ namespace CityServer.IntegratedServer
                                             )t
                                             group by yhh,nian,yue,ri,fgs_id,khlx_id,yhm,yhdz,dept_name,khlxdl_id,khlxdl_des,cus_sub_name,rqblx_id,rqblx_des,area_no,area_des
                                         )remote
-                                        on local.nian = remote.nian 
-                                        and local.yue = remote.yue 
-                                        and local.ri = remote.ri 
-                                        and local.fgs_id = remote.fgs_id
-                                        and local.dept_name = remote.dept_name
-                                        and local.khlxdl_id = remote.khlxdl_id
-                                        and local.khlxdl_des = remote.khlxdl_des 
-                                        and local.khlx_id = remote.khlx_id
-                                        and local.cus_sub_name = remote.cus_sub_name
-                                        and local.rqblx_id = remote.rqblx_id
-                                        and local.rqblx_des = remote.rqblx_des
-                                        and local.yhh = remote.yhh 
-                                        and local.yhm = remote.yhm 
-                                        and local.yhdz = remote.yhdz
-                                        and local.area_no = remote.area_no 
-                                        and local.area_des = remote.area_des
+                                        on (local.nian = remote.nian or (local.nian is null and remote.nian is null))
+                                        and (local.yue = remote.yue or (local.yue is null and remote.yue is null))
+                                        and (local.ri = remote.ri or (local.ri is null and remote.ri is null))
+                                        and (local.fgs_id = remote.fgs_id or (local.fgs_id is null and remote.fgs_id is null))
+                                        and (local.dept_name = remote.dept_name or (local.dept_name is null and remote.dept_name is null))
+                                        and (local.khlxdl_id = remote.khlxdl_id or (local.khlxdl_id is null and remote.khlxdl_id is null))
+                                        and (local.khlxdl_des = remote.khlxdl_des or (local.khlxdl_des is null and remote.khlxdl_des is null))
+                                        and (local.khlx_id = remote.khlx_id or (local.khlx_id is null and remote.khlx_id is null))
+                                        and (local.cus_sub_name = remote.cus_sub_name or (local.cus_sub_name is null and remote.cus_sub_name is null))
+                                        and (local.rqblx_id = remote.rqblx_id or (local.rqblx_id is null and remote.rqblx_id is null))
+                                        and (local.rqblx_des = remote.rqblx_des or (local.rqblx_des is null and remote.rqblx_des is null))
+                                        and (local.yhh = remote.yhh or (local.yhh is null and remote.yhh is null))
+                                        and (local.yhm = remote.yhm or (local.yhm is null and remote.yhm is null))
+                                        and (local.yhdz = remote.yhdz or (local.yhdz is null and remote.yhdz is null))
+                                        and (local.area_no = remote.area_no or (local.area_no is null and remote.area_no is null))
+                                        and (local.area_des = remote.area_des or (local.area_des is null and remote.area_des is null))
                                         when matched then
                                         update set ql = remote.ql, cz = remote.cz
                                         when not matched then 
@@ -819,14 +819,13 @@ namespace CityServer.IntegratedServer
                         //删除临时表中涉及年月的数据，再批量添加
                         if (tableName.Equals("chanzhi"))
                         {
-                            // Years and months are matched separately, not as pairs. A staging
-                            // table holding 2023-01 and 2024-02 also deletes the stored 2023-02
-                            // and 2024-01 rows. An empty staging table deletes nothing.
-                            deleteSql = "delete from " + tableName + " where cz_nian IN (select distinct cz_nian from " + tableName1 + ") and cz_yue IN (select distinct cz_yue from " + tableName1 + ")";
+                            // Years and months are matched as pairs, so only the uploaded periods
+                            // are deleted. An empty staging table deletes nothing.
+                            deleteSql = "delete from " + tableName + " where exists (select 1 from " + tableName1 + " s where s.cz_nian = " + tableName + ".cz_nian and s.cz_yue = " + tableName + ".cz_yue)";
                         }
                         else if (tableName.Equals("chanzhi_mx"))
                         {
-                            deleteSql = "delete from " + tableName + " where nian IN (select distinct nian from " + tableName1 + ") and yue IN (select distinct yue from " + tableName1 + ")";
+                            deleteSql = "delete from " + tableName + " where exists (select 1 from " + tableName1 + " s where s.nian = " + tableName + ".nian and s.yue = " + tableName + ".yue)";
                         }
                         else if (tableName.Equals("jihua_n"))
                         {
@@ -835,7 +834,7 @@ namespace CityServer.IntegratedServer
                         }
                         else if (tableName.Equals("jihua_y"))
                         {
-                            deleteSql = "delete from " + tableName + " where jh_nian IN (select distinct jh_nian from " + tableName1 + ") and jh_yue IN (select distinct jh_yue from " + tableName1 + ")";
+                            deleteSql = "delete from " + tableName + " where exists (select 1 from " + tableName1 + " s where s.jh_nian = " + tableName + ".jh_nian and s.jh_yue = " + tableName + ".jh_yue)";
                         }
                         // The delete and the insert below are separate calls. If the insert fails,
                         // the deleted periods stay empty and the result is -1004.
