@@ -330,11 +330,17 @@ namespace CityServer.IntegratedServer
                 }
                 if (string.IsNullOrEmpty(type))
                 {
-                    sql_str = _sql_cb + " union all " + _sql_aq;
+                    sql_str = string.IsNullOrEmpty(_sql_aq) ? _sql_cb : _sql_cb + " union all " + _sql_aq;
                 }
                 else
                 {
                     sql_str= type == "安检" ? _sql_aq : _sql_cb;
+                }
+                if (string.IsNullOrEmpty(sql_str))
+                {
+                    result.success = true;
+                    result.statusCode = "0000";
+                    return result;
                 }
 
                 string _message;
@@ -501,6 +507,8 @@ namespace CityServer.IntegratedServer
                     {
                         where += " and c.real_read_date <= '" + EscapeSqlLiteral(checkEndDate) + "'";
                     }
+                    string where_wlw = string.IsNullOrEmpty(departName) ? "" : " and d.dept_name in ('" + EscapeSqlLiteral(departName).Replace(",", "','") + "')";
+                    where_wlw += string.IsNullOrEmpty(community) ? "" : " and d.community = '" + EscapeSqlLiteral(community) + "'";
                     sql = @"SELECT
                                     t.bj,
 	                                convert(varchar(7),t.rq,120) rq,
@@ -555,7 +563,7 @@ namespace CityServer.IntegratedServer
 	                            WHERE
 		                            1 = 1 
 		                            AND b.meter_typeid = '17'
-                                        and b.staff_name = '"+EscapeSqlLiteral(name)+@"'
+                                        and b.staff_name = '"+EscapeSqlLiteral(name)+"'" + where_wlw + @"
 		                            " + (string.IsNullOrEmpty(checkStartDate) ? "" : " and CREATE_TIME >= '" + EscapeSqlLiteral(checkStartDate) + "'") + @"
 				                        " + (string.IsNullOrEmpty(checkEndDate) ? "" : " and CREATE_TIME < '" + EscapeSqlLiteral(checkEndDate) + "'") + @"
 	                            GROUP BY
@@ -580,7 +588,7 @@ namespace CityServer.IntegratedServer
 		                            AND b.meter_typeid = '17' 
 		                            " + (string.IsNullOrEmpty(checkStartDate) ? "" : " and CREATE_TIME >= '" + EscapeSqlLiteral(checkStartDate) + "'") + @"
 				                        " + (string.IsNullOrEmpty(checkEndDate) ? "" : " and CREATE_TIME < '" + EscapeSqlLiteral(checkEndDate) + "'") + @" 
-                                        and b.staff_name = '" + EscapeSqlLiteral(name)+ @"'
+                                        and b.staff_name = '" + EscapeSqlLiteral(name) + "'" + where_wlw + @"
 	                            GROUP BY
 		                            LEFT (w.CREATE_TIME, 7),
 		                            d.dept_name,d.community,d.cust_type  
