@@ -275,7 +275,8 @@ namespace CityServer.IntegratedServer
             if (string.IsNullOrEmpty(year)) year = DateTime.Now.Year.ToString();
             // The month is padded to two digits because the first six characters of read_period
             // are compared with year plus month. For example, "3" becomes "03".
-            if (string.IsNullOrEmpty(month)) month = DateTime.Now.Month.ToString().PadLeft(2, '0');
+            if (string.IsNullOrEmpty(month)) month = DateTime.Now.Month.ToString();
+            month = month.PadLeft(2, '0');
             //判断是计算全部还是仅显示超过1.2的大户
             if (!string.IsNullOrEmpty(type) && type == "filter") isFilter = true;
             //月用气总量∕月份天数∕大户总用户数
