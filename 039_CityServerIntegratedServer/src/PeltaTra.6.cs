@@ -36,9 +36,9 @@ namespace CityServer.IntegratedServer
             try
             {
                 // Daily supply is a difference of cumulative meter readings. The outer set starts
-                // one day after startDate and the joined set starts at startDate. Both are
-                // numbered per sensor by time, so row n of the outer set pairs with row n of the
-                // inner set, the previous day's reading. Example: readings 1000 on the 1st and
+                // one day after startDate and the joined set starts at startDate. Each outer row
+                // pairs with the same sensor's inner row dated one day earlier, the previous
+                // day's reading. Example: readings 1000 on the 1st and
                 // 1250 on the 2nd give 250, dated the 1st.
                 string sql = "select sum(t.PV-t1.PV) value,convert(varchar(10),t1.PT,120)date,t.name from(" +
                                 "SELECT t.*,ROW_NUMBER()over(partition by sensorID order by pt) num,t2.Name+'('+REPLACE(t1.Name,'标况累计流量','')+')' name" +
@@ -49,7 +49,7 @@ namespace CityServer.IntegratedServer
                                 "and t.PT >= '" + Convert.ToDateTime(startDate).AddDays(1).ToString("yyyy-MM-dd") + "' and t.PT < '" + Convert.ToDateTime(endDate).AddDays(1).ToString("yyyy-MM-dd") + "'" +
                                 " and t1.StationID in(1,126,131)" +
                                 ")t" +
-                                " left join(" +
+                                " join(" +
                                 "SELECT t.*,ROW_NUMBER()over(partition by sensorID order by pt) num,t2.Name+'('+REPLACE(t1.Name,'标况累计流量','')+')' name" +
                                 " FROM [PDSSCADA].[dbo].[DayCacheData] t,Sensor t1,Station t2  " +
                                 "where t.SensorID = t1.id" +
@@ -57,7 +57,7 @@ namespace CityServer.IntegratedServer
                                 " and t1.SensorTypeID = 1 " +
                                 "and t.PT >= @startDate and t.PT < '" + Convert.ToDateTime(endDate).AddDays(1).ToString("yyyy-MM-dd") + "'" +
                                 " and t1.StationID in(1,126,131)" +
-                                ") t1 on t.SensorID = t1.SensorID and t.num = t1.num" +
+                                ") t1 on t.SensorID = t1.SensorID and datediff(day, t1.PT, t.PT) = 1" +
                                 " group by convert(varchar(10),t1.PT,120),t.name";
                 // Only the inner window's lower bound is a parameter. The other bounds are built
                 // from parsed dates, so an unparsable date throws and surfaces as -1002.
