@@ -177,6 +177,22 @@ namespace CityServer.IntegratedServer
                 j_rate = "0.9";
             }
 
+            if (nums == 0)
+            {
+                //删除这个月的报警记录
+                DateTime bgbgbg = Convert.ToDateTime(nian + "-" + yue + "-01");
+                string bg = bgbgbg.ToString("yyyy-MM-dd") + " 00:00:00";
+                string ed = bgbgbg.AddMonths(1).ToString("yyyy-MM-dd") + " 00:00:00";
+                string delsql = $@"delete from {alarm_xiaoqu} where alarmDate >= '{bg}' and alarmDate < '{ed}'";
+
+                if (!string.IsNullOrWhiteSpace(xqm))
+                {
+                    delsql += " and [community]='" + SqlText(xqm) + "'";
+                }
+                string msg_del = "";
+                DataBaseHelper.ExecuteNonQuery(delsql, cisdb, out msg_del);
+            }
+
             sql = @"select * from " + chanzhi_mx_xiaoqu + " where nian='" + SqlText(nian) + "' and yue ='" + SqlText(yue) + "'";
             if (!string.IsNullOrWhiteSpace(xqm))
             {
@@ -261,22 +277,6 @@ namespace CityServer.IntegratedServer
                     }
                     continue;
                 }
-            }
-
-            if (nums == 0)
-            {
-                //删除这个月的报警记录
-                DateTime bgbgbg = Convert.ToDateTime(nian + "-" + yue + "-01");
-                string bg = bgbgbg.ToString("yyyy-MM-dd") + " 00:00:00";
-                string ed = bgbgbg.AddMonths(1).ToString("yyyy-MM-dd") + " 00:00:00";
-                string delsql = $@"delete from {alarm_xiaoqu} where alarmDate >= '{bg}' and alarmDate < '{ed}' and (drtime<'{runTime}' or drtime is null)";
-
-                if (!string.IsNullOrWhiteSpace(xqm))
-                {
-                    delsql += " and [community]='" + SqlText(xqm) + "'";
-                }
-                string msg_del = "";
-                DataBaseHelper.ExecuteNonQuery(delsql, cisdb, out msg_del);
             }
         }
 
