@@ -138,7 +138,7 @@ namespace CityServer.IntegratedServer
             }
 
             //初始化返回结果
-            for (DateTime i = Convert.ToDateTime(startTime); i <= end; i = i.AddMonths(1))
+            for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
             {
                 //行初始化，默认计算依据数据库列的类型都初始化为默认0
                 result.data.Add(new SalesVolumeItem()
@@ -248,7 +248,7 @@ namespace CityServer.IntegratedServer
             {
                 #region 获取按月
                 //初始化返回结果
-                for (DateTime i = Convert.ToDateTime(startTime); i <= end; i = i.AddMonths(1))
+                for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
                 {
                     //行初始化，默认计算依据数据库列的类型都初始化为默认0
                     result.data.Add(new WaterChargeItem()
@@ -504,8 +504,9 @@ namespace CityServer.IntegratedServer
                             where A.readdate >= '{3}'
                             and A.readdate <= '{4}' 
                             and A.ISCHARGE != -1
-                            group by convert(varchar(7),A.READDATE,120),{5},A.IsCharge order by {6},convert(varchar(7),A.READDATE,120)", SqlName(type), year.Year, field, start.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"), SqlName(type), SqlName(type));
+                            group by convert(varchar(7),A.READDATE,120),{5},A.IsCharge", SqlName(type), year.Year, field, start.ToString("yyyy-MM-dd HH:mm:ss"), end.ToString("yyyy-MM-dd HH:mm:ss"), SqlName(type), SqlName(type));
             }
+            sql = "select * from (" + sql + ") T order by " + SqlName(type.Substring(type.LastIndexOf('.') + 1)) + ",[date]";
 
             DataTable dt = DataBaseHelper.ExecuteDataTable(sql, out error);
             if (!string.IsNullOrEmpty(error))
@@ -705,7 +706,7 @@ namespace CityServer.IntegratedServer
             }
             else if (type == "month")
             {
-                for (DateTime i = start; i <= end; i = i.AddMonths(1))
+                for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
                 {
                     result.data.Add(new MeterReadItem()
                     {
@@ -776,7 +777,7 @@ namespace CityServer.IntegratedServer
                 return result;
             }
 
-            for (DateTime i = Convert.ToDateTime(startTime); i <= end; i = i.AddMonths(1))
+            for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
             {
                 //行初始化，默认计算依据数据库列的类型都初始化为默认0
                 result.data.Add(new MeterReadItem()
@@ -916,7 +917,7 @@ namespace CityServer.IntegratedServer
                         data = list
                     });
                 }
-                for (DateTime i = Convert.ToDateTime(startTime); i <= end; i = i.AddMonths(1))
+                for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
                 {
                     for (int j = 0; j < result.data.Count; j++)
                     {
@@ -1178,7 +1179,7 @@ namespace CityServer.IntegratedServer
             else if (type == "month")
             {
                 #region 按月统计
-                DateTime i = Convert.ToDateTime(startTime);
+                DateTime i = new DateTime(start.Year, start.Month, 1);
                 for (; i <= end; i = i.AddMonths(1))
                 {
                     result.data.Add(new MeterReadItem()
@@ -1561,7 +1562,7 @@ namespace CityServer.IntegratedServer
                 }
                 else if (type == "month")
                 {
-                    for (DateTime i = start; i <= end; i = i.AddMonths(1))
+                    for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
                     {
                         result.data.Add(new CaseCount()
                         {
@@ -1987,7 +1988,7 @@ namespace CityServer.IntegratedServer
                 }
                 else if (type == "month")
                 {
-                    for (DateTime i = start; i <= end; i = i.AddMonths(1))
+                    for (DateTime i = new DateTime(start.Year, start.Month, 1); i <= end; i = i.AddMonths(1))
                     {
                         result.data.Add(new CaseCount()
                         {
@@ -2801,7 +2802,7 @@ namespace CityServer.IntegratedServer
 	                            [物资名称] [varchar](50) NULL,
 	                            [物资类型] [varchar](50) NULL,
 	                            [库存数量] [int] NULL,
-                                [储存位置] [varchar(500)] NULL,
+                                [储存位置] [varchar](500) NULL,
 	                            [录入人] [varchar](50) NULL,
 	                            [录入时间] [varchar](50) NULL,
                              CONSTRAINT [PK_" + tableName + @"] PRIMARY KEY CLUSTERED 
@@ -2995,7 +2996,10 @@ namespace CityServer.IntegratedServer
                         return result;
                     }
                     sql = "select * from " + siteInfoTableName;
-                    DataTable dt2 = DataBaseHelper.ExecuteDataTable(sql, out error);
+                    DataTable dt2 = new DataTable();
+                    dt2.Columns.Add("预案ID", typeof(int));
+                    if (DataBaseHelper.ExistTable(siteInfoTableName, out error))
+                        dt2 = DataBaseHelper.ExecuteDataTable(sql, out error);
                     if (!string.IsNullOrEmpty(error))
                     {
                         result.success = false;
@@ -4921,6 +4925,7 @@ namespace CityServer.IntegratedServer
                 foreach (DataRow dr in dtFCLS.Rows)
                 {
                     int i = 0;
+                    listSql.Clear();
                     List<string> listLevel = sorces.Split(',').ToList();
                     foreach (string level in listLevel)
                     {
@@ -4929,13 +4934,15 @@ namespace CityServer.IntegratedServer
                         string staField2 = "";
                         if (staType == "sum")
                         {
-                            staField2 = "sum(" + staField + ")";
+                            staField2 = "sum(" + SqlName(staField) + ")";
                         }
                         else if (staType == "count")
                         {
                             staField2 = "count(OID)";
                         }
-                        listSql.Add(string.Format("select {0} res,'{1}-{2}分' name from MA{3} where 1=1 and score >= {4} and score < {5}", staField2, level, listLevel[i + 1], dr["FCLSID"], level, listLevel[i + 1]));
+                        double low = double.Parse(level, System.Globalization.CultureInfo.InvariantCulture);
+                        double high = double.Parse(listLevel[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+                        listSql.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "select {0} res,'{1}-{2}分' name from MA{3} where 1=1 and score >= {4} and score < {5}", staField2, SqlText(level), SqlText(listLevel[i + 1]), dr["FCLSID"], low, high));
                         i += 1;
                     }
                     sql = string.Join(" union all ", listSql.ToArray());
