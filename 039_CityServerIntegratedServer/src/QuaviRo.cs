@@ -1441,10 +1441,9 @@ namespace CityServer.IntegratedServer
                 {
                     // A missing ID becomes "" and therefore an insert. Every other key must be
                     // present, or .ToString() on null throws, which stops the loop. Rows already
-                    // saved before that point stay saved. The per-row result of EditDailyInLet is
-                    // not inspected, so a database error on one row does not stop the batch or
-                    // change the outcome.
-                    EditDailyInLet(j["ID"] == null ? "" : j["ID"].ToString(),
+                    // saved before that point stay saved. A database error on one row stops the
+                    // batch, and that row's failed result is returned.
+                    ProductResults rowResult = EditDailyInLet(j["ID"] == null ? "" : j["ID"].ToString(),
                         j["supplierID"].ToString(),
                         j["fillingTime"].ToString(),
                         j["fillingMan"].ToString(),
@@ -1453,7 +1452,11 @@ namespace CityServer.IntegratedServer
                         j["gasType"].ToString(),
                         j["readme"].ToString(),
                         j["name"].ToString(),
-                        j["gasline"].ToString());
+                        j["gasline"].ToString()) as ProductResults;
+                    if (rowResult != null && rowResult.success == false)
+                    {
+                        return rowResult;
+                    }
                 }
             }
             catch (Exception ex)
@@ -2730,8 +2733,16 @@ namespace CityServer.IntegratedServer
                 // reaches DBTool.ToString and is stored as data.
                 string sql = @"select 事件主表 from 工单事件配置表 where 事件名称 = @type";
                 string data = DBTool.ToString(DataBaseHelper.ExecuteScalar(sql, param, out errMsg));
-                // The event table name is carried in data. errMsg from the query is not copied
-                // into the result, so a query error can still come back with success true.
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    results.errMsg = errMsg;
+                    results.statusCode = "-1001";
+                    results.success = false;
+
+                    return results;
+                }
+                // The event table name is carried in data. A query error is returned as a failed
+                // result.
                 results.data = data;
             }
             catch (Exception ex)
@@ -2786,7 +2797,7 @@ namespace CityServer.IntegratedServer
             //非国税
             string sumJS = "gxq_ResidentUse_Sum";
             //魔鬼城线的国税、非国税规则调整
-            if (gasLine.Equals("魔鬼城线"))
+            if ("魔鬼城线".Equals(gasLine))
             {
                 sumGS = "CustomerUse_Sum,gxq_CommonUse_Sum,gxq_centralHeatUse_Sum";
                 sumJS = "gxq_OrdinaryUse_Sum";
@@ -2878,7 +2889,7 @@ namespace CityServer.IntegratedServer
                 query += " and useLine='" + EscapeSql(gasLine) + "'";
             }
             //百口泉线与其他线的交接用气量取自不同的用气客户表
-            string tableName = gasLine.Equals("百口泉线") ? "gxq_GasUse_Info" : "gxq_ReadUse_Info";
+            string tableName = "百口泉线".Equals(gasLine) ? "gxq_GasUse_Info" : "gxq_ReadUse_Info";
             // The grouping uses the raw ReadTime column while the output shows only the date.
             // Readings on one day with different times therefore come back as separate rows that
             // share a date.
