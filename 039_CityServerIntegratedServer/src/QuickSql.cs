@@ -126,7 +126,7 @@ namespace CityServer.IntegratedServer
                     {
                         DateTime r;
                         if (DateTime.TryParse(endtime.Trim(), out r))
-                            strSql += string.Format(" and {0} < '{1}'", fieldName, r + TimeSpan.FromDays(1));
+                            strSql += string.Format(" and {0} < '{1}'", fieldName, (r + TimeSpan.FromDays(1)).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture));
                     }
                     return strSql;
                 }
