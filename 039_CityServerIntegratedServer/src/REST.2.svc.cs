@@ -202,7 +202,14 @@ namespace CityServer.IntegratedServer
                     tableName = "WeekTaskHistory" + currentDate.Year.ToString();
                     if (!CheckTable(tableName)) return WebOperationContext.Current.CreateTextResponse("{\"message\":\"数据库表创建失败\"}", "application/json; charset=utf-8");
                 }
-                if (!UpdateMeterCircleRecord(currentDate.ToString("yyyy.MM.dd"), tableName))
+                try
+                {
+                    if (!UpdateMeterCircleRecord(currentDate.ToString("yyyy.MM.dd"), tableName))
+                    {
+                        failedRecords.Add(currentDate.ToString("yyyy.MM.dd"));
+                    }
+                }
+                catch
                 {
                     failedRecords.Add(currentDate.ToString("yyyy.MM.dd"));
                 }
