@@ -86,6 +86,8 @@ namespace CityServer.IntegratedServer
             string temp = "";
             for (int i = 0; i < dt.Rows.Count; i++)
             {
+                // A row with no live value leaves its field blank and its SensorID unlisted.
+                if (dt.Rows[i]["LastValue"] == DBNull.Value) continue;
                 // Rows arrive sorted by SHB, so every reading of one unit is adjacent; a row whose
                 // SHB equals the previous one adds to the unit created last. If the order by
                 // clause is dropped, the same unit can appear as several separate rows.
