@@ -30,9 +30,9 @@ namespace CityServer.IntegratedServer
                 {
                     // This query keeps only tags ending in "fail" or "fault" and takes their three
                     // newest transitions. ALM, ACK and RTN are mapped to sort keys 0, 1 and 2, and
-                    // anything else to 3. A tag is returned as an active alarm only when one of
-                    // those rows is an ALM that is later than an RTN on the same tag. A tag with
-                    // an ALM but no RTN among its three rows is therefore not reported.
+                    // anything else to 3. A tag is returned as an active alarm when one of
+                    // those rows is an ALM that is later than an RTN on the same tag, or when it
+                    // has an ALM but no RTN among its three rows.
                     cmd.CommandText = @"with t as (
 								select row_number()over(partition by TagName order by AlarmOrder) b,t6.* from
 								(
@@ -60,9 +60,9 @@ namespace CityServer.IntegratedServer
 										where a <= 3
 									)t6
                                     )
-                                    select t1.* from (select * from t where t.AlarmOrder = 0) t1,(select * from t where t.AlarmOrder = 2) t2 
-                                    where t1.TagName = t2.TagName 
-                                    and t1.Time > t2.Time";
+                                    select t1.* from (select * from t where t.AlarmOrder = 0) t1 left join (select * from t where t.AlarmOrder = 2) t2 
+                                    on t1.TagName = t2.TagName 
+                                    where t2.TagName is null or t1.Time > t2.Time";
                     using (SqlDataAdapter adapter = new SqlDataAdapter(cmd))
                     {
                         adapter.Fill(alarmTable);
@@ -124,14 +124,15 @@ namespace CityServer.IntegratedServer
                             string sensorId = dr["SensorID"].ToString().TrimEnd().Split('.')[0];
                             // The alarm lookup tries three tag shapes in order and stops at the
                             // first that matches: "<id>.fail", "<id>.<any one char>fail" and
-                            // ".<id>_fail". The underscore in the second pattern is a
+                            // ".<id>_fail", where the first two either begin with "<id>" or have a
+                            // '.' just before it. The underscore in the second pattern is a
                             // one-character wildcard in DataTable LIKE, while "[_]" in the third
                             // means a literal underscore. The sensor id is cut at its first '.',
                             // so "12.3" is looked up as "12".
-                            if (alarmTable.Select(string.Format("TagName like '%{0}.fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0])).Length != 0)
-                                dataRow = alarmTable.Select(string.Format("TagName like '%{0}.fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0]));
-                            else if (alarmTable.Select(string.Format("TagName like '%{0}._fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0])).Length != 0)
-                                dataRow = alarmTable.Select(string.Format("TagName like '%{0}._fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0]));
+                            if (alarmTable.Select(string.Format("TagName like '%.{0}.fail' or TagName like '{0}.fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0])).Length != 0)
+                                dataRow = alarmTable.Select(string.Format("TagName like '%.{0}.fail' or TagName like '{0}.fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0]));
+                            else if (alarmTable.Select(string.Format("TagName like '%.{0}._fail' or TagName like '{0}._fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0])).Length != 0)
+                                dataRow = alarmTable.Select(string.Format("TagName like '%.{0}._fail' or TagName like '{0}._fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0]));
                             else if (alarmTable.Select(string.Format("TagName like '%.{0}[_]fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0])).Length != 0)
                                 dataRow = alarmTable.Select(string.Format("TagName like '%.{0}[_]fail'", dr["SensorID"].ToString().TrimEnd().Split('.')[0]));
                             if (dataRow != null)
@@ -172,9 +173,9 @@ namespace CityServer.IntegratedServer
                 conn.Open();
                 using (SqlCommand cmd = conn.CreateCommand())
                 {
-                    // This count query fills alarmTable with a single column and no TagName. The
-                    // alarm lookups below therefore depend on how Select treats a column that is
-                    // not there.
+                    // This count query fills alarmTable with a single column and no TagName, so
+                    // TagName and Comment columns are added after the fill for the alarm lookups
+                    // below.
                     cmd.CommandText = @"select count(zd.ID) from Station zd 
 				                        left join StationType zdsx on zd.StationTypeID = zdsx.id
 				                        left join Sensor cgq on zd.id = cgq.StationID
@@ -184,6 +185,8 @@ namespace CityServer.IntegratedServer
                     {
                         adapter.Fill(alarmTable);
                     }
+                    alarmTable.Columns.Add("TagName");
+                    alarmTable.Columns.Add("Comment");
 
                     String sqlWhere = "";
                     cmd.CommandText = "select count(*) from syscolumns where id =  OBJECT_ID('Sensor') and name = '是否停用'";
