@@ -53,16 +53,16 @@ namespace CityServer.IntegratedServer
                 }
                 if (!string.IsNullOrEmpty(yearFrom) && !string.IsNullOrEmpty(monthFrom) && !string.IsNullOrEmpty(yearTo) && !string.IsNullOrEmpty(monthTo))
                 {
-                    // The window is built from the To values first: dateFrom is the 28th of the
-                    // last month, dateTo the 1st of the first month, so the BETWEEN below reads
-                    // first-month-day-1 to last-month-day-28. Days 29 to 31 of the last month fall
-                    // outside it.
-                    DateTime dateFrom = new DateTime(DBTool.ToInt(yearTo), DBTool.ToInt(monthTo), 28);
+                    // The window is built from the To values first: dateFrom is the 1st of the
+                    // month after the last month, dateTo the 1st of the first month, so the range
+                    // below covers whole months, from first-month-day-1 up to but not including
+                    // dateFrom.
+                    DateTime dateFrom = new DateTime(DBTool.ToInt(yearTo), DBTool.ToInt(monthTo), 1).AddMonths(1);
                     DateTime dateTo = new DateTime(DBTool.ToInt(yearFrom), DBTool.ToInt(monthFrom), 01);
                     // The bounds are formatted into the SQL text with the server's current culture
                     // rather than passed as parameters, so the database has to accept that date
                     // format.
-                    sql+=  string.Format(" and drtime between '{0}' and '{1}'",dateTo,dateFrom );
+                    sql+=  string.Format(" and drtime >= '{0}' and drtime < '{1}'",dateTo,dateFrom );
                 }
                 sql += " order by drtime asc";
             }
@@ -334,7 +334,7 @@ namespace CityServer.IntegratedServer
                 // inside one year they are ANDed, so the month bounds apply to the same year.
                 if (DBTool.ToInt(month) < 3)
                 {
-                    sql = "select * from chanzhi_gsyhmx_ri where yhh=@userID and ((NIAN >=@startYear and YUE>=@startMonth) or (NIAN <=@endYear and YUE<=@endMonth))";
+                    sql = "select * from chanzhi_gsyhmx_ri where yhh=@userID and ((NIAN =@startYear and YUE>=@startMonth) or (NIAN =@endYear and YUE<=@endMonth))";
                 }
                 else
                 {
