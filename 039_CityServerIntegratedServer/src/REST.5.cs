@@ -196,7 +196,7 @@ namespace CityServer.IntegratedServer
             }
             catch(Exception ex)
             {
-                if (trans != null) trans.Rollback();
+                if (trans != null && trans.Connection != null) trans.Rollback();
                 if (conn != null) conn.Close();
                 result.msg = ex.Message;
                 return result;
@@ -300,7 +300,7 @@ namespace CityServer.IntegratedServer
                     {
                         cmd.CommandText = sqlText;
                         AddListParameters(cmd, "id", id);
-                        if (cmd.ExecuteNonQuery() == 1)
+                        if (cmd.ExecuteNonQuery() > 0)
                         {
                             result.success = true;
                         }
@@ -335,7 +335,7 @@ namespace CityServer.IntegratedServer
                         cmd.CommandText = sqlText;
                         cmd.Parameters.AddWithValue("@type", type);
                         AddListParameters(cmd, "id", id);
-                        if (cmd.ExecuteNonQuery() == 1)
+                        if (cmd.ExecuteNonQuery() > 0)
                         {
                             result.success = true;
                         }
@@ -729,7 +729,7 @@ namespace CityServer.IntegratedServer
             }
             catch(Exception ex)
             {
-                if (trans != null) trans.Rollback();
+                if (trans != null && trans.Connection != null) trans.Rollback();
                 if (conn != null) conn.Close();
                 result.msg = ex.Message;
                 return result;
@@ -848,7 +848,7 @@ namespace CityServer.IntegratedServer
             }
             catch(Exception ex)
             {
-                if (trans != null) trans.Rollback();
+                if (trans != null && trans.Connection != null) trans.Rollback();
                 if (conn != null) conn.Close();
                 result.msg = ex.Message;
                 return result;
