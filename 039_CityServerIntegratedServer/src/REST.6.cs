@@ -122,7 +122,7 @@ namespace CityServer.IntegratedServer
 
             string mime = FileContentType.GetMimeType(tempType);
             WebOperationContext.Current.OutgoingResponse.ContentType = mime;
-            return System.IO.File.Open(path, FileMode.Open);
+            return System.IO.File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
 
