@@ -897,7 +897,13 @@ namespace CityServer.IntegratedServer
         /// <returns></returns>
         public Message SwitchValve(string id, string switchState)
         {
-            string sql = "update 主控阀门 set LastValue = @switchState where 编号 = @id";
+            string[] ids = (id ?? string.Empty).Split(',');
+            string[] idNames = new string[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                idNames[i] = "@id" + i;
+            }
+            string sql = "update 主控阀门 set LastValue = @switchState where 编号 in (" + string.Join(",", idNames) + ")";
             try
             {
                 using (SqlConnection con = new SqlConnection(ConnectionStringManager.SCADAConnectionString))
@@ -908,9 +914,12 @@ namespace CityServer.IntegratedServer
                     {
                         com.CommandText = sql;
                         com.Parameters.AddWithValue("@switchState", (object)switchState ?? DBNull.Value);
-                        com.Parameters.AddWithValue("@id", (object)id ?? string.Empty);
+                        for (int i = 0; i < ids.Length; i++)
+                        {
+                            com.Parameters.AddWithValue(idNames[i], ids[i].Trim());
+                        }
                         int count = com.ExecuteNonQuery();
-                        if (count == 1)
+                        if (count == ids.Length)
                         {
                             return
                             WebOperationContext.Current.CreateTextResponse("{\"success\":true}",
