@@ -270,8 +270,11 @@ namespace CityServer.IntegratedServer
                             else if (i == 6)
                             {
                                 rows = dt.Select("部门='城北'");
-                                sheet.GetRow(i).GetCell(5).SetCellValue(rows[0]["供水量"].ToString());
-                                sheet.GetRow(i).GetCell(5).CellStyle = cellStyle;
+                                if (rows.Length != 0)
+                                {
+                                    sheet.GetRow(i).GetCell(5).SetCellValue(rows[0]["供水量"].ToString());
+                                    sheet.GetRow(i).GetCell(5).CellStyle = cellStyle;
+                                }
                                 continue;//城北水厂没有总供水量
                             }
                             else if (i == 8)
@@ -325,7 +328,9 @@ namespace CityServer.IntegratedServer
                     }
                 }
                 int _gqAllScount = 0;
-                _gqAllScount = QuickConvert.ToInt32((dt.Select("部门='城北'"))[0]["供水量"], 0) + QuickConvert.ToInt32((dt.Select("部门='虹桥'"))[0]["供水量"], 0);
+                DataRow[] _cbRows = dt.Select("部门='城北'");
+                DataRow[] _hqRows = dt.Select("部门='虹桥'");
+                _gqAllScount = (_cbRows.Length != 0 ? QuickConvert.ToInt32(_cbRows[0]["供水量"], 0) : 0) + (_hqRows.Length != 0 ? QuickConvert.ToInt32(_hqRows[0]["供水量"], 0) : 0);
                 sheet.GetRow(5).GetCell(4).SetCellValue(_gqAllScount);
                 sheet.GetRow(5).GetCell(4).CellStyle = cellStyle;
                 //水质填值
