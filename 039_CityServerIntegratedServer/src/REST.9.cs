@@ -162,7 +162,7 @@ namespace CityServer.IntegratedServer
             //空
             listLine5.Add(new supportClasses.ScheduleReport("", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             //城北
-            listLine5.Add(new supportClasses.ScheduleReport("城北（北）", "label", "1", "2", "bold", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
+            listLine5.Add(new supportClasses.ScheduleReport("城北（北）", "label", "1", "1", "bold", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
 
             listLine5.Add(new supportClasses.ScheduleReport("0", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             //临时水量1
