@@ -355,8 +355,9 @@ namespace CityServer.IntegratedServer
                 }
 
                 // The total is counted on the filtered query before paging is applied. totalCount
-                // is not copied into the result.
+                // is copied into the result.
                 totalCount = CityServer.Lawer.DataBaseHelper.GetRecordCount(selectSQL, out errMsg);
+                result.totalRcdNum = totalCount;
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
                     result.say.statusCode = "-1004";
@@ -577,6 +578,7 @@ namespace CityServer.IntegratedServer
                 // The count and the page query must run on the same patrol connection, or the
                 // totals would come from a different database.
                 totalCount = CityServer.Lawer.DataBaseHelper.GetRecordCount(selectSQL, CityServer.Lawer.ConnectionStringManager.PatrolConnectionString, out errMsg);
+                result.totalRcdNum = totalCount;
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
                     result.say.statusCode = "-1004";
@@ -662,11 +664,12 @@ namespace CityServer.IntegratedServer
                 // The login response is received but never read or checked, so a failed login only
                 // shows up in the response to the query.
                 response = request.GetResponse();
+                response.Close();
             }
 
             request = WebRequest.Create(queryUrl) as HttpWebRequest;
             request.CookieContainer = cookies;  // 注意这里
-            // Both responses are left open, and a network error here propagates to the caller,
+            // The login response is closed once received, and a network error here propagates to the caller,
             // because there is no try or catch.
             response = request.GetResponse();
             // 获取请求返回的信息
