@@ -355,9 +355,9 @@ namespace CityServer.IntegratedServer
             List<ScheduleReport> water8 = new List<ScheduleReport>();
             water8.Add(new ScheduleReport("岛北", "label", "1", "1", "bold", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             water8.Add(new ScheduleReport("", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
-            // This second input has "2","2" where its counterparts in the other water rows have
-            // "2","1". The fill step still writes to column 2 as in the other rows.
-            water8.Add(new ScheduleReport("", "textinput", "2", "2", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
+            // This second input has "2","1", like its counterparts in the other water rows.
+            // The fill step writes to column 2 as in the other rows.
+            water8.Add(new ScheduleReport("", "textinput", "2", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             water8.Add(new ScheduleReport("", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             water8.Add(new ScheduleReport("", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
             water8.Add(new ScheduleReport("", "textinput", "1", "1", "normal", "-1", "-1", "", "center", "0x000000", "0xffffff", "-1", "-1"));
