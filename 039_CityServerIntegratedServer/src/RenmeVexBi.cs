@@ -842,7 +842,7 @@ namespace CityServer.IntegratedServer
                         jo["message"] = errMsg;
                     }
 
-                    jd["阀门故障数量"] = DBTool.ToInt(dt.Rows[0]["total"]);
+                    jd["阀门故障数量"] = DBTool.ToInt(jd["阀门故障数量"]) + DBTool.ToInt(dt.Rows[0]["total"]);
                 }
 
                 double totalCount = DBTool.ToDouble(jd["在线阀门数量"]);
@@ -1224,6 +1224,15 @@ namespace CityServer.IntegratedServer
                 where = where.Replace(b2, " ");
             }
 
+            string[] stypes = { "count", "sum", "avg", "max", "min" };
+            if (!string.IsNullOrEmpty(stype) && !stypes.Contains(stype.ToLower()))
+            {
+                jo["success"] = false;
+                jo["statusCode"] = "-1001";
+                jo["errMsg"] = "统计类型不正确";
+                return jo;
+            }
+
             //拼接sql
             string areaWhere1 = string.IsNullOrEmpty(areaName) || areaName == "集团" ? "" : " and Name = '" + SqlText(areaName) + "'";
             sql = @"SELECT [ID],[Name],[标签],[管网名称],[报废管网],[是否包含危旧字段] FROM [管网数据库配置表] where 1=1 " + areaWhere1;
@@ -1304,12 +1313,14 @@ namespace CityServer.IntegratedServer
                         else
                         {
                             fields.RemoveAt(i);
+                            i--;
                         }
                     }
                 }
 
                 //如果不存在该字段，跳过此次循环
                 if (!DataBaseHelper.ExistColumn(tableName, gfldTemp, conn, out errMsg)) continue;
+                if (!string.IsNullOrEmpty(sfld) && !fields.Contains(sfld)) continue;
 
                 if (gfld == "安装日期")
                 {
@@ -2043,7 +2054,7 @@ namespace CityServer.IntegratedServer
                         }
                         JObject joo = new JObject();
                         joo["工单编号"] = str;
-                        joo["坐标位置"] = dt2.Rows[0]["坐标位置"].ToString();
+                        joo["坐标位置"] = dt2.Rows.Count > 0 ? dt2.Rows[0]["坐标位置"].ToString() : "";
                         ja.Add(joo);
                     }
                 }
