@@ -129,9 +129,11 @@ namespace CityServer.IntegratedServer
                     enddate = year + "-" + month + "-" + curdate.AddMonths(1).AddDays(-1).Day.ToString() + " 23:59:59";
                 }
                 sql += string.Format(" and t.报警时间 between '{0}' and '{1}'", EscapeSql(begindate), EscapeSql(enddate));
-                // t3 is also limited to the same year and month. With no month given, ToInt(month)
-                // supplies the yue value used here.
-                sql += string.Format($" and t3.nian={DBTool.ToInt(year)} and t3.yue={DBTool.ToInt(month)} ");
+                // t3 is also limited to the same year and month. With no month given, the
+                // alarm's own month is applied here.
+                sql += string.Format($" and t3.nian={DBTool.ToInt(year)} ");
+                if (!string.IsNullOrWhiteSpace(month)) sql += $" and t3.yue={DBTool.ToInt(month)} ";
+                else sql += " and t3.yue=month(t.报警时间) ";
             }
 
             if (!string.IsNullOrWhiteSpace(RiseType))
@@ -258,7 +260,10 @@ namespace CityServer.IntegratedServer
                                     [staff_name] varchar(50) NULL,
                                     [mr_staff_id] varchar(50) NULL,
                                     [minPrice] float NULL,
-                                    [maxPrice] float NULL)";
+                                    [maxPrice] float NULL,
+                                    read_period varchar(50) NULL,
+                                    pro_name varchar(50) NULL,
+                                    read_way varchar(50) NULL)";
                 DataBaseHelper.ExecuteNonQuery(sqlstr_createtable, cisdb, out message);
             }
             //先清空预计算表
@@ -340,7 +345,7 @@ namespace CityServer.IntegratedServer
             int result_delete = DataBaseHelper.ExecuteNonQuery(sqlstr_delete, cisdb, out message);
             
             // The insert names read_period, pro_name and read_way, which the CREATE TABLE above
-            // does not define, so these columns must already exist on the table.
+            // defines, so these columns must exist on the table.
             string sqlstr_insert = "insert into "+chanzhi_mx+" (fgs,nian,[yue],jlql,tjql,jfql,ql,cz,yhh,yhm,cust_type_name,cust_subtype_name,meter_type,community,real_read_date,staff_name,mr_staff_id,minPrice,maxPrice,read_period,pro_name,read_way) " + sqlstr2;
             // message2 from this insert is overwritten by the later inserts. Only the last
             // insert's message is returned.
@@ -552,11 +557,11 @@ namespace CityServer.IntegratedServer
             }
             if (alarmRecord != null)
             {
-                // MERGE matches on customer and alarm time only, not on type. A second alarm of a
-                // different type for the same month just updates 用户名, so at most one alarm per
-                // customer per month is stored.
+                // MERGE matches on customer, alarm time and type. A repeated alarm of the same
+                // type for the same month just updates 用户名, so at most one alarm per customer
+                // per month and type is stored.
                 string sqlstr = $@" merge into 用气报警记录 t1
-                                        using (select '{EscapeSql(alarmRecord.yhh)}' yhh,'{EscapeSql(alarmRecord.yhm)}' yhm,'{EscapeSql(alarmRecord.time)}' alarmtime) t2  on t1.用户号=t2.yhh and t1.报警时间=t2.alarmtime 
+                                        using (select '{EscapeSql(alarmRecord.yhh)}' yhh,'{EscapeSql(alarmRecord.yhm)}' yhm,'{EscapeSql(alarmRecord.time)}' alarmtime,'{EscapeSql(alarmRecord.alarmType)}' alarmtype) t2  on t1.用户号=t2.yhh and t1.报警时间=t2.alarmtime and t1.isRise=t2.alarmtype 
                                         when matched then update set t1.用户名=t2.yhm
                                         when not matched then insert(用户号,用户名,报警时间,用气量,是否处理
                             ,isRise,rate,changeType,cz,[DJ],[DJLimt],tb_rate,hb_rate,ave_rate,cust_type_name,real_read_date,staff_name,mr_staff_id)
