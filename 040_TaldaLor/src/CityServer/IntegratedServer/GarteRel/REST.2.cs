@@ -341,7 +341,7 @@ namespace CityServer.IntegratedServer.GarteRel
                 twoItemjiayabeng.chuShuiYaLi.Add(new supportClasses.CommonValueItem("梁家小纪", "329", "标签", "", ""));
                 twoItemjiayabeng.shunShiLiuLiang.Add(new supportClasses.CommonValueItem("梁家小纪", "330", "标签", "", ""));
                 twoItemjiayabeng.leiJiLiuLiang.Add(new supportClasses.CommonValueItem("梁家小纪", "331", "标签", "", ""));
-                twoItemjiayabeng.fanHuiPinLv.Add(new supportClasses.CommonValueItem("梁家小纪", "337", "标签", "", ""));              
+                twoItemjiayabeng.fanHuiPinLv.Add(new supportClasses.CommonValueItem("梁家小纪", "339", "标签", "", ""));              
                 result.NongCunJiaYaBeng.Add(twoItemjiayabeng);
                 supportClasses.NongCunJiaYaBengItem threeItemjiayabeng = new supportClasses.NongCunJiaYaBengItem();
                 threeItemjiayabeng.stationName = "辛寨";
@@ -765,7 +765,7 @@ namespace CityServer.IntegratedServer.GarteRel
                                     259,260,261,262,245,263,264,265,254,266,267,268,269,270,271,272,246,273,274,275,276,277,278,279,281,247,283,280,282,284,
                                     285,286,287,288,289,290,291,292,248,293,294,295,296,297,298,299,300,301,302,303,304,305,306,307,308,309,310,369,370,371,
                                     393,394,395,380,381,382,385,386,387,359,356,353,349,354,350,348,355,358,357,351,352,376,377,378,338,368,380,311,313,312,
-                                    374,372,373,366,364,365,327,328,329,331,330,322,323,324,326,325,332,333,334,336,335,360,397,398,399,379,337,339,392,384,
+                                    374,372,373,366,364,365,367,327,328,329,331,330,322,323,324,326,325,332,333,334,336,335,360,397,398,399,379,337,339,392,384,
                                     401,402,403,433,434,435,461,462,463,461,462,463,473,474,475,408,409,410,429,430,431,492,493,494,481,424,428,416,420,488,
                                     425,426,427,441,442,443,437,438,439,457,458,459,421,422,423,469,470,471,478,479,477,490,488,489,415,486,485,414,480,452,
                                     417,418,419,449,448,455,454,445,444,451,450,447,446,492,456,436,440,453,500,501,482,483,484,487,390,352,465,476,396,391,
@@ -1198,8 +1198,8 @@ namespace CityServer.IntegratedServer.GarteRel
                 }
 
 
-                 // The rural pumps' loops fill every field, including fanHuiPinLv. The first two
-                 // pumps share tag 337, so they show the same frequency reading.
+                 // The rural pumps' loops fill every field, including fanHuiPinLv. Each pump reads
+                 // its own frequency tag.
                  for (int ss1 = 0; ss1 < result.NongCunJiaYaBeng.Count; ss1++)
                  {
                      for (int ss2 = 0; ss2 < result.NongCunJiaYaBeng[ss1].sheDingYaLi.Count; ss2++)
