@@ -574,8 +574,8 @@ namespace CityServer.IntegratedServer.GarteRel
                 // Each output column takes the delta of one tag by scalar subquery. A tag with no
                 // rows in range yields NULL, and the field is then left unset.
                 sql = string.Format(@"with t as(SELECT MAX(PV)-MIN(PV) pvCount,TEMP.TagID FROM CIV_MONITOR_HISTORYDATA a,(SELECT MAX(Time)maxTime,MIN(Time)minTime,TagID  FROM CIV_MONITOR_HISTORYDATA
-		WHERE Time<='{0}'AND Time>='{1}' AND TagID IN(350,354,352)
-		GROUP BY TagID) temp WHERE A.TagID=temp.TagID AND (a.Time=temp.maxTime OR a.Time=temp.minTime) GROUP BY temp.TagID)SELECT supply=(SELECT T.pvCount FROM T where T.TagID='350'),source=(SELECT T.pvCount FROM T where T.TagID='354'),support=(SELECT T.pvCount FROM T where T.TagID='352')",
+		WHERE Time<='{0}'AND Time>='{1}' AND TagID IN(360,354,352)
+		GROUP BY TagID) temp WHERE A.TagID=temp.TagID AND (a.Time=temp.maxTime OR a.Time=temp.minTime) GROUP BY temp.TagID)SELECT supply=(SELECT T.pvCount FROM T where T.TagID='354'),source=(SELECT T.pvCount FROM T where T.TagID='360'),support=(SELECT T.pvCount FROM T where T.TagID='352')",
                               dt2, dt1);
                 dt=this.GetDataTable(sql);
                 if (!string.IsNullOrEmpty(dt.Rows[0]["supply"].ToString()))
