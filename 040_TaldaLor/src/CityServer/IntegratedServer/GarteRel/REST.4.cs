@@ -136,9 +136,8 @@ namespace CityServer.IntegratedServer.GarteRel
             //筛选水量计量点
             if (type == "城区")
             {
-                // The aggregation loops below index dt.Rows by a fixed count equal to each list's
-                // size (3, 5, 4). Every listed tag must have at least one row in the table, or t0
-                // has fewer rows and dt.Rows[t] throws.
+                // The urban loop below indexes dt.Rows by a fixed count of 3. Every urban tag must
+                // have at least one row in the table, or t0 has fewer rows and dt.Rows[t] throws.
                 condition = "(354,414,415)";
             }
             else if (type == "农村")
@@ -160,6 +159,7 @@ namespace CityServer.IntegratedServer.GarteRel
             sqlStrDay1 = sqlStrDay1.TrimEnd(',');
 
             sqlStrDay1 += " from ";
+            DateTime yearStart = sTime;
             // sTime advances one bucket per pass, so the iteration count matches the column count
             // above. j + 1 numbers both the join and its pv column.
             while (sTime <= eTime)
@@ -176,7 +176,7 @@ namespace CityServer.IntegratedServer.GarteRel
                     endTimeStrign = nextTime.Year + "-" + nextTime.Month + "-01 08:00:00";
                     totalSupplyCurveItem.time = sTime.Year + "-" + sTime.Month.ToString().PadLeft(2, '0') + "-01 00:00:00";
                     listTotalSupplyCurveItem.Add(totalSupplyCurveItem);
-                    sTime = sTime.AddMonths(1);
+                    sTime = yearStart.AddMonths(j + 1);
                 }
                 else if (section == "月度")
                 {
@@ -245,7 +245,7 @@ namespace CityServer.IntegratedServer.GarteRel
                 // Rural = 350 + 514 - 414 - 415 - 352, e.g. 1000 + 200 - 100 - 50 - 300 = 750.
                 for (int i = 0; i < listTotalSupplyCurveItem.Count; i++)
                 {
-                    for (int t = 0; t < 5; t++)
+                    for (int t = 0; t < dt.Rows.Count; t++)
                     {
                         if (dt.Rows[t]["TagID"].ToString() == "350" || dt.Rows[t]["TagID"].ToString() == "514")
                         {
@@ -269,7 +269,7 @@ namespace CityServer.IntegratedServer.GarteRel
                 // cancel.
                 for (int i = 0; i < listTotalSupplyCurveItem.Count; i++)
                 {
-                    for (int t = 0; t < 4; t++)
+                    for (int t = 0; t < dt.Rows.Count; t++)
                     {
                         if (dt.Rows[t]["TagID"].ToString() == "354" || dt.Rows[t]["TagID"].ToString() == "514" || dt.Rows[t]["TagID"].ToString() == "350")
                         {
@@ -572,9 +572,12 @@ namespace CityServer.IntegratedServer.GarteRel
                             var commandBuilder = new SqlCommandBuilder(sda);
                             // SqlCommandBuilder derives the UPDATE from the select and needs the
                             // id key in its result. When no cell changed, GetChanges returns null
-                            // and Update throws ArgumentNullException, so no success response is
-                            // sent.
-                            sda.Update(dt.GetChanges(DataRowState.Modified));
+                            // and nothing is sent to the database.
+                            var changes = dt.GetChanges(DataRowState.Modified);
+                            if (changes != null)
+                            {
+                                sda.Update(changes);
+                            }
                             dt.AcceptChanges();
                         }
                     }
