@@ -218,11 +218,11 @@ namespace CityServer.IntegratedServer.GarteRel
                     }
                     else
                     {
-                        while (reader.Read())
+                        while (no <= result.List.Count && reader.Read())
                         {
                             // Setup rows are matched to stored items by position only, so the
-                            // setup order must match the stored item order and there must be no
-                            // more setup rows than items, or indexing past the list throws.
+                            // setup order must match the stored item order; setup rows beyond
+                            // the stored items are not read.
                             result.List[no - 1].No = no.ToString();
                             result.List[no - 1].单位 = reader["Unit"].ToString();
                             result.List[no - 1].标准限值 = reader["ThresholdValue"].ToString();
@@ -333,8 +333,7 @@ namespace CityServer.IntegratedServer.GarteRel
                     AddSqlParameter(command, "@DateTo", dateTo);
                     AddSqlParameter(command, "@StationName", stationName);
                     SqlDataReader reader = command.ExecuteReader();
-                    // The counter also advances on the remark row, so item numbers skip one
-                    // wherever the remark appears before items.
+                    // The counter advances only on item rows, so the remark row takes no number.
                     int no = 1;
                     while (reader.Read())
                     {
@@ -352,8 +351,8 @@ namespace CityServer.IntegratedServer.GarteRel
                             form.标准限值 = reader["ThresholdValue"].ToString();
                             form.单位 = reader["Unit"].ToString();
                             result.List.Add(form);
+                            ++no;
                         }
-                        ++no;
                     }
                     reader.Close();
                     reader.Dispose();
@@ -368,8 +367,7 @@ namespace CityServer.IntegratedServer.GarteRel
                         {
                             WaterBeforeHandlerMonthForm form = new WaterBeforeHandlerMonthForm();
                             // Numbering continues from the counter left by the data loop, which is
-                            // 1 here because the list was empty, unless a remark row alone
-                            // advanced it.
+                            // 1 here because the list was empty.
                             form.No = no.ToString();
                             form.检测项目 = reader["ParamName"].ToString();
                             form.检测结果 = "";
