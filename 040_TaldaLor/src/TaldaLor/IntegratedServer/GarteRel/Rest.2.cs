@@ -310,10 +310,10 @@ namespace CityServer.IntegratedServer.GarteRel
             ( 2 )@dateTo:结束时间
             */
             WasteWaterworksDailyFormResult wasteWaterworksDailyFormResult = new WasteWaterworksDailyFormResult();
-            // Records are ordered by ID, not Time. Rows are grouped whenever Time changes between
-            // consecutive records, so one day's records must be adjacent in ID order. Otherwise
-            // that day is split into several rows, each with its own No.
-            var sql = "select * from CIV_REPORTFORM_DATA where Time>=@dateFrom and Time<=@dateTo and FormType='水厂日检表' and StationName='污水厂' order by ID";
+            // Records are ordered by Time, then ID. Rows are grouped whenever Time changes between
+            // consecutive records, so ordering by Time keeps one day's records together in a
+            // single row.
+            var sql = "select * from CIV_REPORTFORM_DATA where Time>=@dateFrom and Time<=@dateTo and FormType='水厂日检表' and StationName='污水厂' order by Time, ID";
             using (SqlConnection conn = new SqlConnection(ConnectionStringManager.SCADAConnectionString))
             {
                 conn.Open();
@@ -341,7 +341,7 @@ namespace CityServer.IntegratedServer.GarteRel
                         {
                             // A remarks record is handled before any date grouping, so it never
                             // opens a day row or enters the averages. If several remarks fall in
-                            // the range, the last one read in ID order is kept.
+                            // the range, the last one read (by Time, then ID) is kept.
                             if (datareader["ParamName"].ToString() == "备注")
                             {
                                 wasteWaterworksDailyFormResult.备注 = datareader["Value"].ToString();
