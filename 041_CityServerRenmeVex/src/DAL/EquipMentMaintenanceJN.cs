@@ -419,6 +419,8 @@ namespace CityServer.RenmeVex.DAL
             string statusCode = "";
             string erroMsg = "";
             cfgMng.InitConfig(userID, bizName, "", "", out statusCode, out erroMsg);
+            if (!string.IsNullOrEmpty(erroMsg))
+                return imgPath;
             List<string> showFields = cfgMng.accountShowFields.Split(',').ToList();
 
             string accountTable = cfgMng.accountTable;
