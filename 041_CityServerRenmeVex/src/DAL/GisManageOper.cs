@@ -278,7 +278,7 @@ namespace CityServer.RenmeVex.DAL
                 }
 
                 //查询附属表的列
-                string sql1 = "SELECT name AS column_name , TYPE_NAME(system_type_id) AS column_type  FROM sys.columns WHERE object_id = OBJECT_ID(N'" + table + "')";
+                string sql1 = "SELECT name AS column_name , TYPE_NAME(system_type_id) + CASE WHEN TYPE_NAME(system_type_id) IN ('varchar','char','varbinary','binary') THEN '(' + CASE WHEN max_length = -1 THEN 'max' ELSE CAST(max_length AS varchar(10)) END + ')' WHEN TYPE_NAME(system_type_id) IN ('nvarchar','nchar') THEN '(' + CASE WHEN max_length = -1 THEN 'max' ELSE CAST(max_length / 2 AS varchar(10)) END + ')' WHEN TYPE_NAME(system_type_id) IN ('decimal','numeric') THEN '(' + CAST(precision AS varchar(10)) + ',' + CAST(scale AS varchar(10)) + ')' ELSE '' END AS column_type  FROM sys.columns WHERE object_id = OBJECT_ID(N'" + table + "')";
                 DataTable dt1 = DataBaseHelper.ExecuteDataTable(sql1, connStr, out errMsg);
                 foreach (DataRow row in dt1.Rows)
                 {
@@ -416,7 +416,7 @@ namespace CityServer.RenmeVex.DAL
                             {
                                 if (columns[i] != "OID")
                                 {
-                                    command.CommandText += $" [{columns[i]}][{columnsTypes[i]}]";
+                                    command.CommandText += $" [{columns[i]}] {columnsTypes[i]}";
                                     // varchar columns are given a fixed length of 500 in the table
                                     // type.
                                     if (columnsTypes[i] == "varchar")
@@ -444,9 +444,9 @@ namespace CityServer.RenmeVex.DAL
 
                             for (int i = 0; i < columns.Count; i++)
                             {
-                                // Both possible key columns and OID are left out of the SET list
+                                // The key column and OID are left out of the SET list
                                 // and the insert list. The key is added separately to the insert.
-                                if (columns[i] != "OID" && columns[i] != "用户号" && columns[i] != "给水号")
+                                if (columns[i] != "OID" && columns[i] != filterColumn)
                                 {
                                     command.CommandText += $" local.{columns[i]} = r.{columns[i]},";
                                     columnsSql += $"{columns[i]},";
