@@ -556,7 +556,7 @@ namespace CityServer.RenmeVex.DAL
                     jb.NODEVALUE = OUID;
                     companyList.Add(jb);
 
-                    string sql2 = "select * from flow_groups where 类型 = '1' and 编码 like '" + code + "%' and 编码 <> '" + code + "'";
+                    string sql2 = "select * from flow_groups where 类型 = '1' and 编码 like '" + code + "-%' and 编码 <> '" + code + "'";
                     DataTable dt2 = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(sql2, DB, out err);
                     if (dt2 != null && dt2.Rows.Count > 0)
                     {
@@ -626,7 +626,7 @@ namespace CityServer.RenmeVex.DAL
                 jb.NODEVALUE = OUID;
                 groupList.Add(jb);
                 
-                string sql2 = "select * from flow_groups where 类型 = '1' and 编码 like '" + code + "%' and 编码 <> '" + code + "'";
+                string sql2 = "select * from flow_groups where 类型 = '1' and 编码 like '" + code + "-%' and 编码 <> '" + code + "'";
                 string err;
                 DataTable dt2 = CityServer.Lawer.DataBaseHelper.ExecuteDataTable(sql2, DB, out err);
                 if (dt2 != null && dt2.Rows.Count > 0)
