@@ -402,9 +402,9 @@ namespace CityServer.RenmeVex.DAL
                             {
                                 sql = "insert into CIV_PATROL_KEYPOINT(Geometry,AreaID,AreaName,Class,LayerName,Remark";
                                 if (containsPointName)
-                                    sql += string.Format(",PointName) values('{0}','{1}','{2}','{3}','{4}','{5}','{6}')", EscapeSql(pci.Geometry), areaInfo.ID, EscapeSql(areaInfo.Name), EscapeSql(pci.Class), EscapeSql(pci.LayerName), EscapeSql(pci.Remark), EscapeSql(pci.PointName));
+                                    sql += string.Format(",PointName) values('{0}','{1}','{2}','{3}','{4}','{5}','{6}');select @@IDENTITY", EscapeSql(pci.Geometry), areaInfo.ID, EscapeSql(areaInfo.Name), EscapeSql(pci.Class), EscapeSql(pci.LayerName), EscapeSql(pci.Remark), EscapeSql(pci.PointName));
                                 else
-                                    sql += string.Format(") values('{0}', '{1}', '{2}', '{3}', '{4}', '{5}')", EscapeSql(pci.Geometry), areaInfo.ID, EscapeSql(areaInfo.Name), EscapeSql(pci.Class), EscapeSql(pci.LayerName), EscapeSql(pci.Remark));
+                                    sql += string.Format(") values('{0}', '{1}', '{2}', '{3}', '{4}', '{5}');select @@IDENTITY", EscapeSql(pci.Geometry), areaInfo.ID, EscapeSql(areaInfo.Name), EscapeSql(pci.Class), EscapeSql(pci.LayerName), EscapeSql(pci.Remark));
                                 int ktid = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg));
                                 if (errMsg == "")
                                 {
