@@ -150,10 +150,9 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
                     DataRow[] rows = null;
                     try
                     {
-                        // A reporter name containing a quote makes Select throw, and the exception
-                        // is swallowed. rows then stays null, and rows.Length is read straight
-                        // after.
-                        rows = dt1.Select(" 名称" + " = '" + item.ReporterName + "'");
+                        // Quotes in the reporter name are doubled so the filter expression stays
+                        // valid.
+                        rows = dt1.Select(" 名称" + " = '" + SqlEscape(item.ReporterName) + "'");
                     }
                     catch (Exception)
                     {
@@ -321,13 +320,11 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
             string criteria = "";
             string sqlDictionary = "select * from 工单事件配置表 where 1=1";
 
-            // The inner join to FLOW_USERS on t1.用户ID keeps only logs whose fence belongs to the
-            // user who reported them. This also drops logs that have no fence, in spite of the
-            // left join.
+            // A fence is matched only when it belongs to the user who reported the log, through
+            // FLOW_USERS. Logs with no such fence are kept with an empty 围栏ID.
             var sqlFilterJG = @"select t.*,t1.ID as 围栏ID,t1.用户ID,t2.工程名称,t2.施工区域 
                             from 监护管理日志 t 
-                            left join CIV_TRACE_FENCE t1 on t.工单编号 = t1.任务编号 
-                            join FLOW_USERS t3 on t.上报人=t3.名称 and t1.用户ID=t3.用户ID
+                            left join (CIV_TRACE_FENCE t1 join FLOW_USERS t3 on t1.用户ID=t3.用户ID) on t.工单编号 = t1.任务编号 and t.上报人=t3.名称
                             left join 工程监护工单表 t2 on t.工单编号 = t2.工单编号 where 1=1";
             if (!string.IsNullOrEmpty(dateFrom_JG))
             {
@@ -678,9 +675,9 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
                     DataRow[] rows1 = null;
                     try
                     {
-                        // A quote in the case number makes Select throw, and the exception is
-                        // swallowed. rows1 then stays null and .Length throws.
-                        rows1 = dt1.Select(" 任务编号" + " = '" + item.caseNO + "'");
+                        // Quotes in the case number are doubled so the filter expression stays
+                        // valid.
+                        rows1 = dt1.Select(" 任务编号" + " = '" + SqlEscape(item.caseNO) + "'");
                     }
                     catch (Exception)
                     {
@@ -697,7 +694,7 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
                     DataRow[] rows2 = null;
                     try
                     {
-                        rows2 = dt2.Select(" 任务编号" + " = '" + item.caseNO + "'");
+                        rows2 = dt2.Select(" 任务编号" + " = '" + SqlEscape(item.caseNO) + "'");
                     }
                     catch (Exception)
                     {
@@ -1303,8 +1300,8 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
                         continue;
                     }
                     // Each fix is split on both ',' and '_'. With the sample layout, index 0 is
-                    // the timestamp, 1 and 2 are x and y, 7 is the speed field and 8 is the
-                    // location source. Fixes with fewer than 9 parts are dropped.
+                    // the timestamp, 1 and 2 are x and y, 7 is the speed field and the last is the
+                    // location source (8, or 9 in the sample above). Fixes with fewer than 9 parts are dropped.
                     string[] substrs = str.Split(new char[] { ',', '_' });
                     if (substrs.Length <= 8)
                     {
@@ -1312,7 +1309,7 @@ namespace CityServer.RenmeVex.DAL.PartialModificationManage
                     }
                     // Fixes whose source field holds "未知" or "NET" are skipped, so only the
                     // remaining source kinds count.
-                    if (substrs[8].Contains("未知") || substrs[8].Contains("NET"))
+                    if (substrs[substrs.Length - 1].Contains("未知") || substrs[substrs.Length - 1].Contains("NET"))
                     {
                         continue;
                     }
