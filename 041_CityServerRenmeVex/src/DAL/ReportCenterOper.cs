@@ -82,7 +82,7 @@ namespace CityServer.RenmeVex.DAL
                                 if (s.Trim(' ') == "")
                                     bts = bts.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", "");
                                 else
-                                    bts = bts.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", s));
+                                    bts = bts.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", SqlText(s)));
                             }
                         }
 
@@ -111,7 +111,7 @@ namespace CityServer.RenmeVex.DAL
                                 if (s.Trim(' ') == "")
                                     sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", "");
                                 else
-                                    sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", s));
+                                    sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", SqlText(s)));
                             }
                         }
 
@@ -180,7 +180,7 @@ namespace CityServer.RenmeVex.DAL
             }
             catch (System.Exception e)
             {
-
+                CityServer.LogManager.Logger.Append(DateTime.Now, "报表设计", "报表设计", 1, "info", e.Message, DBTool.GetClientIP());
             }
             return null;
         }
@@ -227,7 +227,7 @@ namespace CityServer.RenmeVex.DAL
                 
                 string content = System.Uri.UnescapeDataString(stReader.ReadToEnd()).Replace('+', ' ');
                 string strjson = "";
-                if (content.IndexOf('{') > 0)
+                if (content.IndexOf('{') >= 0)
                 {
                     strjson = content.Remove(0, content.IndexOf('{'));
                 }
@@ -270,7 +270,7 @@ namespace CityServer.RenmeVex.DAL
                                 if (s.Trim(' ') == "")
                                     sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", "");
                                 else
-                                    sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", s));
+                                    sql = sql.Replace("{" + DBTool.ToString(rowItem["子句名"]) + "}", DBTool.ToString(rowItem["表达式"]).Replace("{value}", SqlText(s)));
                             }
                         }
 
