@@ -40,6 +40,10 @@ namespace CityServer.RenmeVex.DAL
             sql = "select token from flow_users where 工号 = '" + SqlText(wxgonghao) + "'";
             string err;
             string wxtoken = DBTool.ToString(DataBaseHelper.ExecuteScalar(sql,repairConn,out err));
+            if (string.IsNullOrWhiteSpace(wxtoken))
+            {
+                return list;
+            }
 
             UserInfoLogin wxUserInfo = getUserInfoItem(wxtoken, repairConn);
 
@@ -183,9 +187,12 @@ namespace CityServer.RenmeVex.DAL
                 string url = ip + "CityInterface/rest/services.svc/GetWebSiteConfig?client=" + sonClient + "&token=" + otherToken;
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 request.Method = "GET";
-                WebResponse response = request.GetResponse();
-                StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                string result = reader.ReadToEnd();
+                string result;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    result = reader.ReadToEnd();
+                }
                 CityServer.LogManager.Logger.Append(DateTime.Now, "子系统升级", "CityServer.RenmeVex.dll", 0, "info", "获取的巡检子系统的值:" + result, DBTool.GetClientIP());
                 List<WebSiteConfig> sonList = JsonConvert.DeserializeObject<List<WebSiteConfig>>(result);
                 list.Add(sonList[0]);
