@@ -83,9 +83,9 @@ namespace CityServer.RenmeVex.DAL
                     if (xfsDT3 != null && xfsDT3.Rows.Count > 0)
                     {
                         string sql6 = @"select 消防栓编号 from " + strLayerName + " where 编号 = '" + EscapeSqlLiteral(gisNum) + "'";
-                        string noNum = DBTool.ToString(DataBaseHelper.ExecuteScalar(sql6));
-                        string sql4 = @"update " + strLayerName + " set 消防栓编号 = '" + EscapeSqlLiteral(noNum) + "' where 编号= '" + EscapeSqlLiteral(DBTool.ToString(xfsDT3.Rows[0]["GIS编号"])) + "'";
-                        DataBaseHelper.ExecuteNonQuery(sql4);
+                        string noNum = DBTool.ToString(DataBaseHelper.ExecuteScalar(sql6, strGdbConn, out strErrMsg));
+                        string sql4 = @"update " + strLayerName + " set 消防栓编号 = '" + EscapeSqlLiteral(noNum) + "' where 编号= '" + EscapeSqlLiteral(DBTool.ToString(xfsDT3.Rows[0]["编号"])) + "'";
+                        DataBaseHelper.ExecuteNonQuery(sql4, strGdbConn, out strErrMsg);
                     }
                     string sql5 = @"update " + strLayerName + " set 消防栓编号 = '" + EscapeSqlLiteral(xfsCode) + "' where 编号= '" + EscapeSqlLiteral(gisNum) + "'";
                     DataBaseHelper.ExecuteNonQuery(sql5, strGdbConn, out strErrMsg);
@@ -212,13 +212,16 @@ namespace CityServer.RenmeVex.DAL
             //各区域的面数据
             List<List<SyraTix.Code.Entity.Point>> list = new List<List<SyraTix.Code.Entity.Point>>();
             //执法队的面数据从视图civ_patrol_area获取
-            string sql = @"select AreaPolygon from civ_patrol_area where Name in ('天桥所','历下区','市中区','槐荫所','西客站管网所')";
+            string sql = @"select Name, AreaPolygon from civ_patrol_area where Name in ('天桥所','历下区','市中区','槐荫所','西客站管网所')";
             DataTable dt = DataBaseHelper.ExecuteDataTable(sql);
-            // The district written is arr[num], so polygon i is taken to belong to arr[i]. list is
+            // The district written is areas[num], taken from the same row as polygon num. list is
             // filled in dt row order.
             string[] arr = new string[] { "天桥", "历下", "市中", "槐荫", "西客站" };
+            string[] names = new string[] { "天桥所", "历下区", "市中区", "槐荫所", "西客站管网所" };
+            List<string> areas = new List<string>();
             foreach (DataRow row in dt.Rows)
             {
+                areas.Add(arr[Array.IndexOf(names, DBTool.ToString(row["Name"]).Trim())]);
                 string polygon = DBTool.ToString(row["AreaPolygon"]);
                 // The text between the first ':' and the next '}' is read as a JSON array of
                 // rings.
@@ -275,7 +278,7 @@ namespace CityServer.RenmeVex.DAL
                     if (num > -1)
                     {
                         //更新区域的值
-                        string sql2 = @"update " + strLayerName + " set 所属区域 = '" + EscapeSqlLiteral(arr[num]) + "' where OID = '" + EscapeSqlLiteral(DBTool.ToString(item["OID"])) + "'";
+                        string sql2 = @"update " + strLayerName + " set 所属区域 = '" + EscapeSqlLiteral(areas[num]) + "' where OID = '" + EscapeSqlLiteral(DBTool.ToString(item["OID"])) + "'";
                         DataBaseHelper.ExecuteNonQuery(sql2, strGdbConn, out strErrMsg);
                     }
                 }
