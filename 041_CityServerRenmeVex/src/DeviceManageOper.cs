@@ -98,7 +98,7 @@ namespace CityServer.RenmeVex
                     }
                     else
                     {
-                        return null;
+                        continue;
                     }
 
                     int recordCount = DataBaseHelper.GetRecordCount(querySql, out errMsg);
