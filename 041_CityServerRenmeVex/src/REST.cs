@@ -132,6 +132,8 @@ namespace CityServer.RenmeVex
             string errMsg = "";
             CityServer.RenmeVex.LeakPointManage.LeakPointManage op = new LeakPointManage.LeakPointManage();
             op.areaInfo(out  errMsg, out statusCode);
+            status.statusCode = statusCode;
+            status.errMsg = errMsg;
             return status;
         }
 
@@ -146,7 +148,7 @@ namespace CityServer.RenmeVex
             SqlText = SqlText2 = SqlText3 = stationsql = "";
             Results<SuperviseLogInfo> results = new Results<SuperviseLogInfo>();
             List<SuperviseLogInfo> lst = new List<SuperviseLogInfo>();
-            SqlText = "select t.*,t1.ID as 围栏ID,t1.用户ID \r\n                    from 监护管理日志 t left join CIV_TRACE_FENCE t1\r\n                    on t.工单编号 = t1.任务编号  \r\n                    join FLOW_USERS t2 on t.上报人=t2.名称 and t1.用户ID=t2.用户ID\r\n                    where 工单编号 = '" + EscapeSqlLiteral(caseNo) + "'";
+            SqlText = "select t.*,t1.ID as 围栏ID,t1.用户ID \r\n                    from 监护管理日志 t join FLOW_USERS t2 on t.上报人=t2.名称\r\n                    left join CIV_TRACE_FENCE t1\r\n                    on t.工单编号 = t1.任务编号 and t1.用户ID=t2.用户ID\r\n                    where 工单编号 = '" + EscapeSqlLiteral(caseNo) + "'";
             var dt = DataBaseHelper.ExecuteDataTable(SqlText, out errMsg);
             if (errMsg != "")
             {
@@ -167,7 +169,7 @@ namespace CityServer.RenmeVex
             {
                 SuperviseLogInfo superviseLogInfo = new SuperviseLogInfo();
                 DataRow[] drs;
-                drs = dt3.Select(" 名称 = '" + dr["上报人"].ToString() + "'");
+                drs = dt3.Select(" 名称 = '" + EscapeSqlLiteral(dr["上报人"].ToString()) + "'");
 
                 //到场离场时长计算
                 superviseLogInfo.reportTime = dr["上报时间"].ToString();
@@ -518,7 +520,7 @@ namespace CityServer.RenmeVex
             {
                 string getLayersql = "select 图层名称 from 工单设备反馈配置表 where 分组类型 ='" + EscapeSqlLiteral(taskType) + "'";
                 DataTable layerTable = DatabaseHelper.Instance.ExecuteDataTable(getLayersql, ref errMsg);
-                if (layerTable != null && errMsg == "")
+                if (layerTable != null && errMsg == "" && layerTable.Rows.Count > 0)
                 {
                     for (int i = 0; i < layerTable.Rows.Count; i++)
                     {
