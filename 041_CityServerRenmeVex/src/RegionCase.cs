@@ -118,8 +118,12 @@ namespace CityServer.RenmeVex
                 else
                 {
                     List<RegionAnalysisCase> list = new List<RegionAnalysisCase>();
+                    List<string> eveNo = new List<string>();
                     foreach (DataRow oRow in oTable.Rows)
                     {
+                        if (eveNo.Contains(oRow["事件编号"].ToString()))
+                            continue;
+                        eveNo.Add(oRow["事件编号"].ToString());
                         RegionAnalysisCase rac = new RegionAnalysisCase();
                         rac.caseName = DBTool.ToString(oRow["事件名称"]);
                         rac.caseNo = DBTool.ToString(oRow["事件编号"]);
