@@ -62,7 +62,7 @@ namespace CityServer.MelriLio
                         layerFeatures.Add(layerFeature);
                     }
                     resultLayerFeatures.Add(layerFeatures);
-                    break;
+                    continue;
                 }
                 catch (Exception ex)
                 {
@@ -374,11 +374,8 @@ namespace CityServer.MelriLio
             var removeIndex = tvs.FindIndex(item => item.FieldName == "消防栓识别码");
             if (removeIndex > -1) tvs.RemoveAt(removeIndex);
             
+            UpdateHydrantInfoToGis(userID, gisCode, tvs);
             status = UpdateHydrantInfo(hydrantCode, gisCode,  tvs);
-            if(status.errMsg=="")
-            {
-                UpdateHydrantInfoToGis(userID, gisCode, tvs);
-            }
             if (status == null||status.statusCode!="0000")
             {
                 Logger.Append("App绑定失败", "智能消防栓", 1, "err", "hydrantCode:" + hydrantCode + ";gisCode:" + gisCode + ",tvs:" + JsonConvert.SerializeObject(tvs), "");
@@ -482,6 +479,10 @@ namespace CityServer.MelriLio
             var yonghu = DataBaseHelper.ExecuteDataTable(@"select a.用户ID,a.名称,c.名称 部门,c.编码 from FLOW_USERS a
                                 join FLOW_USER_ROLE b on a.用户ID=b.用户ID
                                 join FLOW_GROUPS c on c.机构ID=b.机构ID where a.用户ID=" + DBTool.ToInt(userID) + " and c.类型=1 ", out errM);
+            if (yonghu == null || yonghu.Rows.Count == 0)
+            {
+                return;
+            }
             var suozhang = DataBaseHelper.ExecuteDataTable(@"select t.用户ID from 
                                         (select t2.用户ID,t2.名称,t1.机构ID from FLOW_USER_ROLE t1,FLOW_USERS t2 where 
                                         机构ID =" + DBTool.ToString(DataBaseHelper.ExecuteScalar("select 机构ID from FLOW_GROUPS where 名称='管网所所长'", out errM)) + @"  
