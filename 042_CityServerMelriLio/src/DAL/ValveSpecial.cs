@@ -127,11 +127,11 @@ namespace CityServer.MelriLio.DAL
                     List<string> thisyearArr = new List<string>();
                     List<string> lastyearArr = new List<string>();
                     BDSpread lbs = new BDSpread();
-                    // The query is driven by last year's groups (t) and left-joins this year's
-                    // (t1). So content reported only this year produces no row and reads as "0"
-                    // below. A content with none this year gives a null 今年, which is read as "0".
-                    string sql = string.Format(@"select t1.今年,t.* from  (select count(*) as 去年,事件内容 from 普查问题上报事件表 where  (是否删除 is  null or 是否删除 <> '1') and 事件状态 in ('处理中','待处理') and GIS图层 in ('阀门','泄水阀','减压阀','排气阀') and 事件类型='{0}' and YEAR(上报时间)='{1}' group by 事件内容 ) t
-                    left join (select count(*) as 今年,事件内容 from 普查问题上报事件表 where  (是否删除 is  null or 是否删除 <> '1') and 事件状态 in ('处理中','待处理') and GIS图层 in ('阀门','泄水阀','减压阀','排气阀') and 事件类型='{2}' and YEAR(上报时间)='{3}' group by 事件内容 ) t1 on t1.事件内容=t.事件内容", title, year - 1, title, year);
+                    // The query full-joins last year's groups (t) and this year's (t1), so content
+                    // reported in either year produces a row. A content with none in one year gives
+                    // a null count for that year, which is read as "0".
+                    string sql = string.Format(@"select t1.今年,t.去年,isnull(t.事件内容,t1.事件内容) as 事件内容 from  (select count(*) as 去年,事件内容 from 普查问题上报事件表 where  (是否删除 is  null or 是否删除 <> '1') and 事件状态 in ('处理中','待处理') and GIS图层 in ('阀门','泄水阀','减压阀','排气阀') and 事件类型='{0}' and YEAR(上报时间)='{1}' group by 事件内容 ) t
+                    full join (select count(*) as 今年,事件内容 from 普查问题上报事件表 where  (是否删除 is  null or 是否删除 <> '1') and 事件状态 in ('处理中','待处理') and GIS图层 in ('阀门','泄水阀','减压阀','排气阀') and 事件类型='{2}' and YEAR(上报时间)='{3}' group by 事件内容 ) t1 on t1.事件内容=t.事件内容", title, year - 1, title, year);
                     DataTable dt = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
                     if (errMsg != "") { errMsg = "查询错误:" + errMsg; statusCode = "CX1002"; return null; }
                     // The output arrays line up index by index with the dictionary content list. A
