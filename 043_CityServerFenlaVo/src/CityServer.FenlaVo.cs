@@ -675,7 +675,7 @@ namespace CityServer.FenlaVo
             string GIS_ConnectionString = ConnectionStringManager.GetConnString("proGis");
             if (!DataBaseHelper.ExistColumn("PROJECT_INFO_GIS", "EngineerConstruction", proGis, out errMsg))
             {
-                DataBaseHelper.InsertColumn(new string[] { "PROJECT_INFO_GIS", "PROJECT_INFO_GIS", "PROJECT_INFO_GIS", "PROJECT_INFO_GIS" }, new string[] { "EngineerConstruction", "MajorRepairNum", "EntrustingDate", "EngineeringStatus" }, new string[] { "VarChar(50)", "VarChar(50)", "data", "VarChar(50)" }, proGis, out errMsg);
+                DataBaseHelper.InsertColumn(new string[] { "PROJECT_INFO_GIS", "PROJECT_INFO_GIS", "PROJECT_INFO_GIS", "PROJECT_INFO_GIS" }, new string[] { "EngineerConstruction", "MajorRepairNum", "EntrustingDate", "EngineeringStatus" }, new string[] { "VarChar(50)", "VarChar(50)", "date", "VarChar(50)" }, proGis, out errMsg);
 
             }
             if (!DataBaseHelper.ExistColumn("PROJECT_INFO_GIS", "Reviewers", GIS_ConnectionString, out errMsg))
