@@ -33,8 +33,16 @@ namespace CityServer.RenmeVex
             //获取总数
             string strWhere = "";
             strWhere += string.Format(" and (是否删除 <>1 or 是否删除 is null)");
+            if (!string.IsNullOrWhiteSpace(caseNo))
+            {
+                strWhere += string.Format(" and 案件编号 = '{0}'", caseNo.Replace("'", "''"));
+            }
+            if (!string.IsNullOrWhiteSpace(nodeName))
+            {
+                strWhere += string.Format(" and 节点名称 = '{0}'", nodeName.Replace("'", "''"));
+            }
 
-            // The total is counted before paging, over every row not marked deleted. A null 是否删除
+            // The total is counted before paging, over every matching row not marked deleted. A null 是否删除
             // counts as not deleted.
             totalNum = DataBaseHelper.GetRecordCount(strWhere, out errMsg);
 
@@ -61,6 +69,18 @@ namespace CityServer.RenmeVex
             {
                 statusCode = "1008";
                 errMsg = "数据库查询错误！";
+            }
+            else
+            {
+                foreach (DataRow dr in dt.Rows)
+                {
+                    Dictionary<string, object> row = new Dictionary<string, object>();
+                    foreach (DataColumn dc in dt.Columns)
+                    {
+                        row[dc.ColumnName] = dr[dc];
+                    }
+                    list.Add(JsonConvert.SerializeObject(row));
+                }
             }
             return list;
         }
