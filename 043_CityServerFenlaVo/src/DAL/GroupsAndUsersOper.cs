@@ -326,7 +326,7 @@ namespace CityServer.FenlaVo.DAL
                           new SqlParameter("@pid",pid),
                           new SqlParameter("@OUName",OUName),
                           new SqlParameter("@description",description),
-                          new SqlParameter("@comment",comment)
+                          new SqlParameter("@comment",comment ?? "")
                           };
 
             // The parameter array holds more parameters than this lookup uses; only @pid is read.
@@ -360,7 +360,7 @@ namespace CityServer.FenlaVo.DAL
                            new SqlParameter("@password", password),
                            new SqlParameter("@userImage",userImage),
                            new SqlParameter("@coordinate", coordinate),
-                           new SqlParameter("@phone",phone),
+                           new SqlParameter("@phone",phone ?? ""),
                            new SqlParameter("@email", email),
                            new SqlParameter("@ddid", ddid),
                            new SqlParameter("@wxid",wxid),
