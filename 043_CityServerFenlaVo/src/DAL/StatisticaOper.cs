@@ -102,7 +102,7 @@ namespace CityServer.FenlaVo.DAL
                         gisLayerName = "管段_" + cycle;
                         List<String> projectCodeLs = new List<string>();
                         string sql = @"select A.ProjectCode,B.Distance from PROJECT_INFO_GIS  A 
-                                        left join PROJECT_LINE_INFO B on A.ProjectCode = B.ProjectCode where A.ProjectNode = '规划管理' and (A.IsDelete is NULL or 
+                                        left join PROJECT_LINE_INFO B on A.ProjectCode = B.ProjectCode where A.ProjectNode = '" + cycle + @"管理' and (A.IsDelete is NULL or 
                                         A.IsDelete <> '1')";
                         DataTable temp = DataBaseHelper.ExecuteDataTable(sql, conn, out str);
                         foreach (DataRow row in temp.Rows)
@@ -705,7 +705,7 @@ namespace CityServer.FenlaVo.DAL
                 {
                     // This query is used for any stage name not matched above, such as 运行.
                     sql = @"select A.ProjectCode,B.Distance from PROJECT_INFO_GIS A left join PROJECT_LINE_INFO B on A.ProjectCode = B.ProjectCode
-                                    where (A.IsDelete is NULL or A.IsDelete <> '1')  and A.ProjectNode = '竣工管理' and A.PlanStatus = '竣工完结'";
+                                    where (A.IsDelete is NULL or A.IsDelete <> '1')  and A.ProjectNode = '竣工管理' and A.CompleteStatus = '竣工完结'";
                 }
 
                 if (!string.IsNullOrWhiteSpace(startTime) && !string.IsNullOrWhiteSpace(endTime))
@@ -817,7 +817,8 @@ namespace CityServer.FenlaVo.DAL
 
 
         /// <summary>
-        /// Running-stage totals are summed over every configured region. Each region name is passed
+        /// Running-stage totals are summed over every configured region, or only over area when it
+        /// is given. Each region name is passed
         /// as the connection key, so each region is read from its own GIS database, using the layer
         /// named 管段.
         /// </summary>
@@ -830,10 +831,12 @@ namespace CityServer.FenlaVo.DAL
             string areaNameStr = dictList.Find(dict => dict.NODENAME == "区域名称").NODEVALUE;
             for (int i = 0; i < areaNameStr.Split(',').Length; i++)
             {
+                if (!string.IsNullOrWhiteSpace(area) && areaNameStr.Split(',')[i] != area)
+                    continue;
                 string todoLayerName = "管段";
                 CountAndLenModal temp = new CountAndLenModal();
                 // The region filter is left empty because the connection already selects the
-                // region. The area argument of this method is not applied.
+                // region. The area argument only selects which regions are summed.
                 temp = GetGisCountAndLen(todoLayerName, areaNameStr.Split(',')[i], out errMsg, startTime, endTime,"");
                 res.count += temp.count;
                 res.len += temp.len;
