@@ -383,7 +383,7 @@ namespace CityServer.FenlaVo
                     if (string.IsNullOrWhiteSpace(upperNo) && string.IsNullOrWhiteSpace(pointNo))
                     {
                         //根据线坐标来获取点号
-                        strSql = "SELECT 本点号 FROM PROJECT_POINT_INFO WHERE Geometry IN ('" + SqlText(item.firstPoint) + "','" + SqlText(item.lastPoint) + "') AND ProjectCode = '" + SqlText(item.proCode) + "'";
+                        strSql = "SELECT 本点号,Geometry FROM PROJECT_POINT_INFO WHERE Geometry IN ('" + SqlText(item.firstPoint) + "','" + SqlText(item.lastPoint) + "') AND ProjectCode = '" + SqlText(item.proCode) + "'";
                         //移动端没有参照editmodi  就没有这些字段   无法更新和还原  所以获取位于这条线两端的点，把点号赋过去。
                         DataTable dt = DataBaseHelper.ExecuteDataTable(strSql, connStr, out errMsg);
                         if (!string.IsNullOrWhiteSpace(errMsg))
@@ -392,8 +392,16 @@ namespace CityServer.FenlaVo
                             errMsg = "获取坐标为：" + item.firstPoint + "|" + item.lastPoint + " 的设备信息失败：" + errMsg;
                             return;
                         }
-                        upperNo = DBTool.ToString(dt.Rows[0]["本点号"]);
-                        pointNo = DBTool.ToString(dt.Rows[1]["本点号"]);
+                        DataRow firstRow = dt.Rows.Cast<DataRow>().FirstOrDefault(r => DBTool.ToString(r["Geometry"]) == item.firstPoint);
+                        DataRow lastRow = dt.Rows.Cast<DataRow>().FirstOrDefault(r => DBTool.ToString(r["Geometry"]) == item.lastPoint);
+                        if (firstRow == null || lastRow == null)
+                        {
+                            statusCode = "EX1001";
+                            errMsg = "获取坐标为：" + item.firstPoint + "|" + item.lastPoint + " 的设备信息失败：未找到线两端的点";
+                            return;
+                        }
+                        upperNo = DBTool.ToString(firstRow["本点号"]);
+                        pointNo = DBTool.ToString(lastRow["本点号"]);
                     }
                     strSql = @"INSERT INTO PROJECT_LINE_INFO(上点号,本点号,ProjectCode,GeomType,Geometry,Distance,LayerName,FieldNames,FieldValues,ProjectNode,FileID) 
                                 VALUES('" + SqlText(upperNo) + "','" + SqlText(pointNo) + "','" + SqlText(item.proCode) + "','" + SqlText(item.geomType) +
