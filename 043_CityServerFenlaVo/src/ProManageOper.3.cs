@@ -275,9 +275,10 @@ namespace CityServer.FenlaVo
                 catch (Exception ex)
                 {
                     now = DateTime.Now;
+                    errMsg = ex.Message;
 
-                    // Same 120-minute window as DrawData2Gis, measured from the start of the whole
-                    // batch, not from this row.
+                    // The status code uses the same 120-minute window as DrawData2Gis, measured from
+                    // the start of the whole batch, not from this row.
                     if ((now - start).TotalMinutes < 120)
                     {
                         statusCode = "0006";
