@@ -383,11 +383,11 @@ namespace CityServer.FenlaVo
                     double dis = DBTool.ToDouble(Regex.Replace(DBTool.ToString(row["Distance"]), @"[^\d.\d]", ""));
                     if (DBTool.ToString(row["Distance"]).EndsWith("公里") || DBTool.ToString(row["Distance"]).EndsWith("千米"))
                     {
-                        distance = dis * 1000;
+                        distance += dis * 1000;
                     }
                     if (DBTool.ToString(row["Distance"]).EndsWith("米") && !DBTool.ToString(row["Distance"]).EndsWith("千米"))
                     {
-                        distance = dis;
+                        distance += dis;
                     }
                     
                 }
