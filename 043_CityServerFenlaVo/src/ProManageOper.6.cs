@@ -401,7 +401,7 @@ namespace CityServer.FenlaVo
                 }
                 results.totalRcdNum = recordCount;
                 // 排序
-                if (!string.IsNullOrWhiteSpace(sortFields))
+                if (string.IsNullOrWhiteSpace(sortFields))
                     sortFields = "ID";
 
                 if (!string.IsNullOrWhiteSpace(pageIndex) && !string.IsNullOrWhiteSpace(pageSize))
