@@ -71,7 +71,7 @@ namespace CityServer.FenlaVo
             {
                 DataBaseHelper.InsertColumn(new[] {"PROJECT_INFO_GIS", "PROJECT_INFO_GIS", "PROJECT_INFO_GIS"},
                     new[] {"BuildCompleteddate", "BuildCompletedOpinions", "BuildCompleteder"},
-                    new[] {"data", "VarChar(500)", "VarChar(50)"}, proGis, out errorMsg);
+                    new[] {"date", "VarChar(500)", "VarChar(50)"}, proGis, out errorMsg);
             }
 
             var proGisConn = ConnectionStringManager.GetConnString("proGis");
@@ -157,7 +157,7 @@ namespace CityServer.FenlaVo
             }
 
             //查询指定页数据
-            string sqlPages = string.Format(sql + " order by ID asc", "*");
+            string sqlPages = sql + " order by ID asc";
             // The count wraps the unpaged query, so totalRcdNum is the full match count, not the
             // page size.
             string sqlCount = "select count(*) from (" + sql + ") t";//查询总数
