@@ -276,11 +276,12 @@ namespace CityServer.FenlaVo
                 proInfo.manageToCompleteOpinion = DBTool.ToString(dr["ManageToCompleteOpinion"]);
                 proInfoDatas.Add(proInfo);
             }
-            totalRcdNum = Convert.ToInt16(DataBaseHelper.ExecuteScalar(queryProDataCount, connStr, out errMsg));
+            totalRcdNum = Convert.ToInt32(DataBaseHelper.ExecuteScalar(queryProDataCount, connStr, out errMsg));
 
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 errMsg = "获取工程总数失败：" + errMsg;
+                statusCode = "EX1001";
                 return null;
             }
 
