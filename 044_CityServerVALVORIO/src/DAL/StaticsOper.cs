@@ -262,11 +262,12 @@ namespace CityServer.VALVORIO.DAL
             }
             catch (Exception ex)
             {
-                // On failure the caller gets "" and whatever statusCode was set last; no path in
-                // the shown code sets "0001".
-                if (statusCode == "0001")
+                // On failure the caller gets "" and a failure statusCode; a failure without a more
+                // specific code is reported as "0001".
+                if (statusCode == "0000")
                 {
-                    errMsg = "导出失败";
+                    statusCode = "0001";
+                    errMsg = "导出失败" + ex.Message;
                 }
                 return "";
             }
