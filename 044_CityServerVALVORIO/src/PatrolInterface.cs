@@ -82,7 +82,11 @@ namespace CityServer.VALVORIO
                 DataRow patroldataRow2 = DataBaseHelper
                     .ExecuteDataTable(@"select A.ID0,A.案件编号,B.节点名称 from LANDFLOWGLOB A join FLOWNODE B 
                             on A.流程ID = B.流程ID and A.活动ID = B.活动ID  where A.案件编号 = '" + CaseNo2 + @"' 
-                            and A.现状标志 = 1 and B.节点名称 = '分管领导审批' order by ID0", out errMsg).Rows[0];
+                            and A.现状标志 = 1 and B.节点名称 = '分管领导审批' order by ID0", out errMsg).Rows.Cast<DataRow>().FirstOrDefault();
+                if (patroldataRow2 == null)
+                {
+                    return;
+                }
                 string NodeName2 = DBTool.ToString(patroldataRow2["节点名称"]);
                 caseInfo.StepID = Convert.ToInt32(patroldataRow2["ID0"]);
                 caseInfo.NodeName = NodeName2;
@@ -101,7 +105,11 @@ namespace CityServer.VALVORIO
                     DataRow patroldataRow2 = DataBaseHelper
                         .ExecuteDataTable(@"select A.ID0,A.案件编号,B.节点名称 from LANDFLOWGLOB A join FLOWNODE B 
                             on A.流程ID = B.流程ID and A.活动ID = B.活动ID  where A.案件编号 = '" + CaseNo2 + @"' 
-                            and A.现状标志 = 1 and B.节点名称 <> '分管领导审批' order by ID0", out errMsg).Rows[0];
+                            and A.现状标志 = 1 and B.节点名称 <> '分管领导审批' order by ID0", out errMsg).Rows.Cast<DataRow>().FirstOrDefault();
+                    if (patroldataRow2 == null)
+                    {
+                        break;
+                    }
                     string NodeName2 = DBTool.ToString(patroldataRow2["节点名称"]);
 
                     if (NodeName2 == "现场维修" || NodeName2 == "现场核实" || NodeName2 == "审核结案")
