@@ -651,7 +651,7 @@ namespace CityServer.VALVORIO
                       left join ( select users.用户ID,groups.名称 as 部门名称 from FLOW_GROUPS groups
                       left join FLOW_USER_ROLE role on role.机构ID=groups.机构ID
                       left join FLOW_USERS users on users.用户ID=role.用户ID where 类型=1) M on M.用户ID=LANDFLOWGLOB.承办人ID
-                      where FLOWNODE.节点名称='" + EscapeSql(nodename) + "' and 案件名称='" + EscapeSql(flowname) + "' ", out errMsg);
+                      where FLOWNODE.节点名称='" + EscapeSql(nodename) + "' and 案件名称='" + EscapeSql(flowname) + "' order by 工单流程状态表.事件编号 ", out errMsg);
 
                 string eventno = "";
                 List<string> dep = new List<string>();
@@ -685,7 +685,7 @@ namespace CityServer.VALVORIO
                       left join (  select users.用户ID,groups.名称 as 站点名称 from FLOW_GROUPS groups
                              left join FLOW_USER_ROLE role on role.机构ID=groups.机构ID
                              left join FLOW_USERS users on users.用户ID=role.用户ID where 类型=2 and groups.名称 like '站点_%') M on M.用户ID=LANDFLOWGLOB.承办人ID
-                      where FLOWNODE.节点名称='" + EscapeSql(nodename) + "' and 案件名称='" + EscapeSql(flowname) + "'", out errMsg);
+                      where FLOWNODE.节点名称='" + EscapeSql(nodename) + "' and 案件名称='" + EscapeSql(flowname) + "' order by 工单流程状态表.事件编号", out errMsg);
                 string eno = "";
                 List<string> st = new List<string>();
                 for (int i = 0; i < station.Rows.Count; i++)
