@@ -184,9 +184,15 @@ namespace CityServer.BraraNo.DAL
             // Here "1" means descending and anything else means ascending. The list method above
             // instead checks for the literal "desc".
             direction = direction == "1" ? "desc" : "asc";
-            // The sort column is always qualified with t3, so it must name a column of the event
-            // table.
-            sql += " order by t3." + SafeColumnName(sortFields) + " " + direction;
+            // A column of the supervision table (such as ID or 上报时间, which the joined tables
+            // also hold) is qualified with t1, any other with t3 (the event table).
+            // With no sort field the rows are left unordered.
+            string orderField = SafeColumnName(sortFields);
+            if (!string.IsNullOrWhiteSpace(orderField))
+            {
+                string alias = DatabaseHelper.Instance.ExistColumn("第三方施工监管表", orderField, out errMsg) ? "t1." : "t3.";
+                sql += " order by " + alias + orderField + " " + direction;
+            }
             return ExportOper.Export2Excel(DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg), "第三方施工监管记录台账", out statusCode, out errMsg, null);
         }
         #endregion
