@@ -343,8 +343,13 @@ namespace CityServer.BraraNo
             }
 
 
-            // The organisation IDs come straight from query results. If none were found, the IN
-            // list is empty and the query text is invalid.
+            if (jigou.Count == 0)
+            {
+                return data;
+            }
+
+            // The organisation IDs come straight from query results. If none were found, the
+            // empty list was returned above.
             string sql6 = string.Format("select distinct users.名称 用户名,users.用户ID  from [FLOW_USERS] users \r\n                    left join [FLOW_USER_ROLE] role on users.用户ID = role.用户ID where role.机构ID in ({0})", string.Join(",", jigou));
             var dt1 = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql6, out errMsg);
             for (int i = 0; i < dt1.Rows.Count; i++)
@@ -484,7 +489,11 @@ namespace CityServer.BraraNo
                 }
             }
             planId = String.Join(",", planIdList);
-            // If no token parses, planId is empty and the IN clause is invalid.
+            // If no token parses, there is nothing to update.
+            if (planIdList.Count == 0)
+            {
+                return result;
+            }
             DataTable dt = DataBaseHelper.ExecuteDataTable("select ID from "+taskTable+" where 计划ID in (" + planId + ") and 开始时间 = '" + EscapeSql(dateFrom) + "' and 结束时间 = '" + EscapeSql(dateEnd) + "' ", out errMsg);
             foreach (DataRow row in dt.Rows)
             {
