@@ -267,10 +267,16 @@ namespace CityServer.ELDANEX
             // ledger are excluded.
             string sql = @"  select 预案名称, 关联小组,关联资源 ,文件名称,小组负责人 ,数量 ,存放地点 from [应急预案管理台账表] as a
                               left join [应急小组管理台账表] as b on a.关联小组 = b.小组名称
-                              left join [应急资源管理台账表] as c on a.关联小组 = c.物资名称
+                              left join [应急资源管理台账表] as c on a.关联资源 = c.物资名称
                               where 预案名称 = '" + SqlText(field) + "'  and (a.是否删除 is null or a.是否删除 <> 1) ";
             string queryErr;
             DataTable tableDt = DataBaseHelper.ExecuteDataTable(sql, out queryErr);
+            if (!String.IsNullOrWhiteSpace(queryErr))
+            {
+                errMsg = queryErr;
+                statusCode = "-0001";
+                return yAData1;
+            }
 
             foreach (DataRow dr in tableDt.Rows)//小组负责人 关联小组 关联资源 数量 存放地点
             {
