@@ -98,6 +98,10 @@ namespace CityServer.ELDANEX.DAL
             {
                 init();
             }
+            else if (existsGroupTable)
+            {
+                LoadLinkSensorIds();
+            }
             if (!_initialization && !string.IsNullOrEmpty(_connStr))
                 Load();
         }
@@ -447,7 +451,7 @@ namespace CityServer.ELDANEX.DAL
             string whereSql = "";
             if (!string.IsNullOrEmpty(stationIds))
             {
-                whereSql = whereSql + " and t1.stationID in (" + stationIds + ") ";
+                whereSql = whereSql + " and t1.stationID in ('" + string.Join("','", stationIds.Split(',').Select(s => s.Trim().Trim('\'').Replace("'", "''"))) + "') ";
             }
             if (!string.IsNullOrEmpty(sensorIds))
             {
@@ -484,12 +488,12 @@ namespace CityServer.ELDANEX.DAL
 
             if (ExistField("SensorAlertHistory", "Status")) //市政建议增加报警记录的状态，1启动，2关闭，null开启
             {
-                column = "a.[Status],";
+                column += "a.[Status],";
             }
 
             if (ExistField("SensorAlertHistory", "AlarmReason")) //市政建议增加报警的原因
             {
-                column = "a.[AlarmReason],";
+                column += "a.[AlarmReason],";
             }
 
             string strSql = @"select 
