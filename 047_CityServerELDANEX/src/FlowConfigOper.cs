@@ -401,11 +401,18 @@ namespace CityServer.ELDANEX
                                             strInfo= ",'" + SqlText(DBTool.ToString(dr["关联小组"])) + "'";
                                             strInfo += ",'" + SqlText(DBTool.ToString(dr["关联资源"])) + "'";
                                         }
-                                        // The two extra columns are always named here. strInfo
-                                        // supplies their values only when a ledger row matched.
-                                        fieldStr += ",小组名称,物资名称";
+                                        // The two extra columns are named only when a ledger row
+                                        // matched and strInfo supplies their values.
+                                        if (strInfo != "")
+                                        {
+                                            fieldStr += ",小组名称,物资名称";
+                                        }
                                         fieldValueStr = fieldValueStr + ",'" + SqlText(pv.FieldValue) + "'";
                                         fieldValueStr += strInfo;
+                                    }
+                                    else
+                                    {
+                                        fieldValueStr = fieldValueStr + ",'" + SqlText(pv.FieldValue) + "'";
                                     }
                                     break;
                                 }
@@ -606,6 +613,10 @@ namespace CityServer.ELDANEX
                                             sql = sql + "小组名称 = '" + SqlText(DBTool.ToString(dr["关联小组"])) + "',";
                                             sql = sql + "物资名称 = '" + SqlText(DBTool.ToString(dr["关联资源"])) + "',";
                                         }
+                                    }
+                                    else
+                                    {
+                                        sql = sql + "='" + SqlText(pv.FieldValue) + "',";
                                     }
                                     break;
                                 }
