@@ -274,8 +274,8 @@ namespace CityServer.ELDANEX
                                                             r.[停用日期],
                                                             r.用户地址);";
                         cmd.ExecuteNonQuery();
-                        // The staging table is dropped after each successful run. On failure it is
-                        // left in place (see the existence check above).
+                        // The staging table is dropped after each successful run. On failure the
+                        // catch block below drops it.
                         cmd.CommandText = "drop table relationshipTmp_Meter";
                         cmd.ExecuteNonQuery();
                     }
@@ -283,6 +283,7 @@ namespace CityServer.ELDANEX
             }
             catch (Exception ex)
             {
+                DataBaseHelper.ExecuteNonQuery("drop table relationshipTmp_Meter", userConn);
                 statusCode = "EX1001";
                 errMsg = "同步营收用户数据失败：" + ex.Message;
             }
@@ -473,6 +474,7 @@ namespace CityServer.ELDANEX
             }
             catch (Exception ex)
             {
+                DataBaseHelper.ExecuteNonQuery("drop table relationshipTmp_User", userConn);
                 statusCode = "EX1001";
                 errMsg = "同步营收用户数据失败：" + ex.Message;
             }
@@ -578,10 +580,16 @@ namespace CityServer.ELDANEX
 	                        RECORDAMOUNT as [GasVolume] ,
 	                        CHRGSUM as [ShouldCharge]
                     FROM OPENQUERY([REVENUE],'SELECT *  from BILL_RECORDDATA 
-                    where  RECORDDATE >= TO_DATE(''" + startDay.ToString("yyyy-MM-dd") + @"'', ''yyyy-MM-dd'') and RECORDDATE <TO_DATE(''" + endDay.ToString("yyyy-MM-dd") + @"'', ''yyyy-MM-dd'')')";
+                    where  RECORDDATE >= TO_DATE(''" + startDay.ToString("yyyy-MM-dd") + @"'', ''yyyy-MM-dd'') and RECORDDATE <TO_DATE(''" + endDay.AddDays(1).ToString("yyyy-MM-dd") + @"'', ''yyyy-MM-dd'')')";
             }
             // The third argument is passed through to the helper as a larger limit for this query.
             DataTable dt2 = DataBaseHelper.ExecuteDataTable(createTb, userConn, 1000, out errMsg);
+            if (!String.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "EX1001";
+                errMsg = "获取营收数据失败：" + errMsg;
+                return errMsg;
+            }
 
             try
             {
@@ -740,6 +748,12 @@ namespace CityServer.ELDANEX
                 createTb += String.Format(" where  PAYDATE >= '{0}' and PAYDATE <= '{1}'", startDay, endDay);
             }
             DataTable dt2 = DataBaseHelper.ExecuteDataTable(createTb, userConn, out errMsg);
+            if (!String.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "EX1001";
+                errMsg = "获取营收数据失败：" + errMsg;
+                return errMsg;
+            }
 
             try
             {
@@ -817,6 +831,7 @@ namespace CityServer.ELDANEX
             }
             catch (Exception ex)
             {
+                DataBaseHelper.ExecuteNonQuery("drop table relationshipTmp_PayRecord", userConn);
                 statusCode = "EX1001";
                 errMsg = "同步营收缴费数据失败：" + ex.Message;
             }
