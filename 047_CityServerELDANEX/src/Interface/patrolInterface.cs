@@ -68,7 +68,7 @@ namespace CityServer.ELDANEX.Interface
                     DatasflowItem.承办部门 = retDatasflows[m].承办部门;
                     DatasflowItem.步骤名称 = retDatasflows[m].步骤名称;
                     DatasflowItem.处理时长 = retDatasflows[m].处理时长;
-                    DatasflowItem.办完时间 = retDatasflows[m].办完时间.Replace("T", " ");
+                    DatasflowItem.办完时间 = retDatasflows[m].办完时间?.Replace("T", " ");
                     DatasflowItem.交办意见 = retDatasflows[m].交办意见;
                     if (m == 0)
                     {
