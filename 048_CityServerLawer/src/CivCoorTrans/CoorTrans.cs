@@ -288,6 +288,10 @@ namespace CityServer.Lawer.CivCoorTrans
 
         public static void CoordinateTrans_App(double B, double L, out double X, out double Y)
         {
+            if (coorTransConfig_app == null)
+            {
+                throw new InvalidOperationException("App transformation config is not loaded.");
+            }
             CoorTransForward(B, L, out X, out Y, coorTransConfig_app);
         }
 
@@ -375,6 +379,10 @@ namespace CityServer.Lawer.CivCoorTrans
 
         public static void CoorTransBackward_APP(double X, double Y, out double B, out double L)
         {
+            if (coorTransConfig_app == null)
+            {
+                throw new InvalidOperationException("App transformation config is not loaded.");
+            }
             CoorTransBackward(X, Y, out B, out L, coorTransConfig_app);
         }
 
@@ -456,8 +464,7 @@ namespace CityServer.Lawer.CivCoorTrans
             {
                 double lprime = coorTransConfigDefault.sourceProjectInfo.L0 * Math.PI / 180;
                 Ellipsoid pEllipsoidResult = Ellipsoid.GetEllipsoid(coorTransConfigDefault.sourceProjectInfo.EllipsoidType);
-                // X and Y are passed swapped here, unlike the other backward paths.
-                CoorTransUtils.GaussProjectBackward(pEllipsoidResult, Y, X, lprime, out B, out L);
+                CoorTransUtils.GaussProjectBackward(pEllipsoidResult, X, Y, lprime, out B, out L);
             }
 
             // Results are returned in degrees.
