@@ -150,14 +150,12 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
             double a = ellipsoid.a;
             double e1 = ellipsoid.e1;
             double N = 0;
-            L = arctan(y / x);
-            if (L < 0)
-                L = L + Pi;
+            L = Math.Atan2(y, x);
             B = 0;
             double tempB = arctan(z / sqrt(x * x + y * y));
             // Stops once a step changes B by less than one milliarcsecond (Pi/(180*3600*1000),
             // about 4.85e-9 rad).
-            while (tempB - B >= Pi / (180.0 * 3600.0 * 1000))
+            while (Math.Abs(tempB - B) >= Pi / (180.0 * 3600.0 * 1000))
             {
                 B = tempB;
                 N = a / sqrt(1 - e1 * e1 * sin(B) * sin(B));
@@ -315,7 +313,7 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
             NNMatrix B = new NNMatrix(b);
             NNMatrix AT = NNMatrix.Transpos(A);
             NNMatrix ATA = AT * A;
-            NNMatrix.Invers(ATA);
+            ATA = NNMatrix.Invers(ATA);
             NNMatrix ATB = AT * B;
             NNMatrix split = ATA * ATB;
 
@@ -354,7 +352,7 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
             double fy = toXYs[1].Y - toXYs[0].Y;
 
             // Example: baseline (0,0)-(100,0) mapped to (0,0)-(0,200) gives T = Pi/2 and K = 2.
-            double T = arctan(fy / fx) - arctan(ey / ex);
+            double T = Math.Atan2(fy, fx) - Math.Atan2(ey, ex);
             double K = Math.Sqrt(fy * fy + fx * fx) / Math.Sqrt(ey * ey + ex * ex);
             // The shift is chosen so the first source point lands exactly on the first target
             // point under FourParamTrans.
