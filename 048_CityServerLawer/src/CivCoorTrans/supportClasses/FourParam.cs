@@ -19,8 +19,8 @@ namespace CityServer.Lawer.CivCoorTrans.supportClasses
         {
             return new FourParam
             {
-                DX = -this.DX,
-                DY = -this.DY,
+                DX = -(this.DX * System.Math.Cos(this.T) + this.DY * System.Math.Sin(this.T)) / this.K,
+                DY = -(-this.DX * System.Math.Sin(this.T) + this.DY * System.Math.Cos(this.T)) / this.K,
                 T = -this.T,
                 K = 1.0 / this.K
             };
