@@ -251,15 +251,15 @@ namespace CityServer.Lawer
                 }
 
                 //求周末天数
-                if ((firstDayOfWeek == 6 && remainder >= 2) || (firstDayOfWeek == 7 && remainder >= 1) || (firstDayOfWeek == 5 && remainder >= 3)
+                if ((firstDayOfWeek == 6 && remainder >= 2) || (firstDayOfWeek == 5 && remainder >= 3)
                     || (firstDayOfWeek == 4 && remainder >= 4) || (firstDayOfWeek == 3 && remainder >= 5) || (firstDayOfWeek == 2 && remainder >= 6)
                     || (firstDayOfWeek == 1 && remainder >= 7))
                 {
                     lastDayOfWeek = 2;
                 }
-                if ((firstDayOfWeek == 6 && remainder < 1) || (firstDayOfWeek == 7 && remainder < 5) || (firstDayOfWeek == 5 && remainder < 2)
-                    || (firstDayOfWeek == 4 && remainder < 3) || (firstDayOfWeek == 3 && remainder < 4) || (firstDayOfWeek == 2 && remainder < 5)
-                    || (firstDayOfWeek == 1 && remainder < 6))
+                if ((firstDayOfWeek == 6 && remainder == 1) || (firstDayOfWeek == 7 && remainder >= 1) || (firstDayOfWeek == 5 && remainder == 2)
+                    || (firstDayOfWeek == 4 && remainder == 3) || (firstDayOfWeek == 3 && remainder == 4) || (firstDayOfWeek == 2 && remainder == 5)
+                    || (firstDayOfWeek == 1 && remainder == 6))
                 {
                     lastDayOfWeek = 1;
                 }
@@ -286,7 +286,7 @@ namespace CityServer.Lawer
 
         public static DateTime GetFirstDayOfWeek(DateTime dt)
         {
-            DateTime s = dt.AddDays(1 - Convert.ToInt32(dt.DayOfWeek.ToString("d")));
+            DateTime s = dt.AddDays(1 - (dt.DayOfWeek == DayOfWeek.Sunday ? 7 : Convert.ToInt32(dt.DayOfWeek.ToString("d"))));
             return new DateTime(s.Year, s.Month, s.Day, 0, 0, 0);
         }
 
@@ -299,9 +299,9 @@ namespace CityServer.Lawer
         }
         public static int GetMonthSpan(DateTime st, DateTime et)
         {
-            int yearSpan = Math.Abs(et.Year - st.Year);
+            int yearSpan = et.Year - st.Year;
 
-            int monthCount = yearSpan * 12 + Math.Abs(et.Month - st.Month);
+            int monthCount = Math.Abs(yearSpan * 12 + et.Month - st.Month);
 
             return monthCount;
         }
