@@ -1054,6 +1054,7 @@ namespace CityServer.Lawer
                 try
                 {
                     int result = Convert.ToInt32(DataBaseHelper.ExecuteNonQuery(sql, out err));
+                    if (!string.IsNullOrEmpty(err)) return false;
                 }
                 catch (Exception ex)
                 {
@@ -1105,6 +1106,7 @@ namespace CityServer.Lawer
                 try
                 {
                     int result = Convert.ToInt32(DataBaseHelper.ExecuteNonQuery(sql, connString, out err));
+                    if (!string.IsNullOrEmpty(err)) return false;
                 }
                 catch (Exception ex)
                 {
