@@ -165,7 +165,7 @@ namespace CityServer.Lawer
             catch (Exception ex)
             {
                 err = ex.Message;
-                return ex.Message;
+                return null;
             }
         }
         #endregion
