@@ -282,7 +282,7 @@ namespace CityServer.Lawer
                         //如果不存在就新增
                         if (num3 == 0)
                         {
-                            sql11 = "alter table [dbo].[导出CAD记录表] add 导出图层 [varchar](500) NOT NULL";
+                            sql11 = "alter table [dbo].[导出CAD记录表] add 导出图层 [varchar](500) NOT NULL default ''";
                             DataBaseHelper.ExecuteNonQuery(sql11);
                         }
                     }
