@@ -92,9 +92,9 @@ namespace CityServer.Lawer.Database
         {
             string result = "";
 
-            // KeyField is not used. ROWNUM is assigned before the outer order by runs, so the sort
-            // only reorders rows that were already picked.
-            result = "with temp as ( " + Sql + " ) select * from temp where rownum <= " + (InNum + NotInNum) + " and rownum > " + NotInNum;
+            // KeyField is not used. The sort runs in an inner query, so ROWNUM numbers the rows
+            // in sorted order.
+            result = "select * from temp";
             if (!String.IsNullOrWhiteSpace(OrderField))
             {
                 // OrderField and IsDesc only matter when OrderField is not blank.
@@ -104,6 +104,7 @@ namespace CityServer.Lawer.Database
                     result += " desc";
                 }
             }
+            result = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + result + ") t where rownum <= " + (InNum + NotInNum) + ") where rn > " + NotInNum;
             return result;
         }
 
@@ -112,7 +113,7 @@ namespace CityServer.Lawer.Database
             string result = "";
             // StartNum is inclusive and EndNum is exclusive, the same bounds as the SQL Server
             // version.
-            result = "with temp as ( " + Sql + " ) select * from temp where rownum < " + EndNum + " and rownum >= " + StartNum;
+            result = "select * from temp";
             if (!String.IsNullOrWhiteSpace(OrderField))
             {
                 result += " order by " + OrderField;
@@ -121,12 +122,12 @@ namespace CityServer.Lawer.Database
                     result += " desc";
                 }
             }
+            result = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + result + ") t where rownum < " + EndNum + ") where rn >= " + StartNum;
             return result;
         }
 
         /// <summary>
-        /// Only EndNum and StartNum shape the result; the ORDER BY list built below does not reach
-        /// the SQL.
+        /// EndNum and StartNum bound the rows after the ORDER BY list built below is applied.
         /// </summary>
         public string GetPageQuerySqlByMoreOrderField(string Sql, string OrderField, int StartNum, int EndNum, bool IsDesc)
         {
@@ -140,11 +141,11 @@ namespace CityServer.Lawer.Database
             }
             for (int i = 0; i < orders.Length; i++)
             {
-                tempOrder += "," + orders[i] + " " + desc + ",";
+                tempOrder += orders[i] + " " + desc + ",";
             }
             // Commas at either end of Sql are trimmed before it is wrapped in the WITH clause.
             retSql += "with temp as ( " + Sql.Trim(new char[] { ',' }) + " ) " +
-               "select * from temp where rownum < " + EndNum + " and rownum >= " + StartNum + "";
+               "select * from (select t.*, rownum rn from (select * from temp" + (tempOrder.Length == 0 ? "" : " order by " + tempOrder.TrimEnd(',')) + ") t where rownum < " + EndNum + ") where rn >= " + StartNum + "";
             return retSql;
         }
 
