@@ -99,13 +99,13 @@ namespace CityServer.Lawer.Database
 
 
 
-            string compareStr = IsDesc ? "<=" : ">=";
+            string compareStr = IsDesc ? "<" : ">";
             string maxmin = IsDesc ? "min" : "max";
             string descStr = IsDesc ? "desc" : "";
             // The first page is a plain TOP InNum query. Later pages skip NotInNum rows by
             // comparing against the max (or min when descending) of the first NotInNum values of
-            // OrderField. Rows that tie on OrderField at the page edge can repeat, because the
-            // comparison is inclusive. OrderField must not be empty on either path.
+            // OrderField. Rows that tie on OrderField at the page edge can be skipped, because the
+            // comparison is strict. OrderField must not be empty on either path.
             if (NotInNum <= 0)
             {
                 result = "with temp as (" + Sql + ") select top " + InNum + " * from temp order by " + OrderField + " " + descStr;
