@@ -538,7 +538,7 @@ namespace CityServer.Lawer.GISServer10
                                                      and t4.SensorID = t1.ID
                                                      and t2.DataKindID = t5.ID
                                                      and t3.StationTypeID = t6.ID
-                                                     and t6.Name = '" + (stationTypeNames.Contains(",") ? stationTypeNames.Replace(",", "','") : stationTypeNames) + @"'
+                                                     and t6.Name in ('" + (stationTypeNames.Contains(",") ? stationTypeNames.Replace(",", "','") : stationTypeNames) + @"')
                                                      and t4.num = 1
                                                     " + whereStr + @" order by t1.StationID,t2.ID";
                         }
@@ -563,15 +563,14 @@ namespace CityServer.Lawer.GISServer10
                                 else if (stationID != station)
                                 {
                                     // A finished group is written out when the station changes.
-                                    // The value is reset and the new station recorded only inside
-                                    // this block.
-                                    if (!string.IsNullOrEmpty(xx) && !string.IsNullOrEmpty(yy))
+                                    // The value is then reset and the new station recorded.
+                                    if (!string.IsNullOrEmpty(xx) && !string.IsNullOrEmpty(yy) && !string.IsNullOrEmpty(value))
                                     {
                                         points.Add(new MapPoint { x = double.Parse(xx), y = double.Parse(yy) });
                                         pvs.Add(double.Parse(value));
-                                        value = "";
-                                        stationID = station;
                                     }
+                                    value = "";
+                                    stationID = station;
                                 }
                                 // The X and Y of the current row are kept for the group's point.
                                 // They come from the station, so they are the same for every row
@@ -601,7 +600,7 @@ namespace CityServer.Lawer.GISServer10
                                 }
                             }
                             // Writes out the last station's group after the reader is exhausted.
-                            if (!string.IsNullOrEmpty(xx) && !string.IsNullOrEmpty(yy))
+                            if (!string.IsNullOrEmpty(xx) && !string.IsNullOrEmpty(yy) && !string.IsNullOrEmpty(value))
                             {
                                 points.Add(new MapPoint { x = double.Parse(xx), y = double.Parse(yy) });
                                 pvs.Add(double.Parse(value));
