@@ -248,8 +248,8 @@ namespace CityServer.Lawer.GISServer10
                                     p5 = new MapPoint(p1.x, y1);
                                     p6 = new MapPoint(x1, p3.y);
                                     p7 = new MapPoint(p0.x, _y);
-                                    line.addPath(new List<MapPoint> { p4, p5 });
-                                    line.addPath(new List<MapPoint> { p6, p7 });
+                                    line.addPath(new List<MapPoint> { p4, p7 });
+                                    line.addPath(new List<MapPoint> { p5, p6 });
                                 }
                                 break;
                             // The opposite saddle, with p0 and p2 above and p1 and p3 below. It is
