@@ -79,6 +79,10 @@ namespace CityServer.Lawer.GISServerK9
             oper.strAuxName = axuTableName;
             oper.mapName = server.mapName;
             byte[] data = GetAuxLinkLayers(oper);
+            if (data == null)
+            {
+                return layers;
+            }
             string dsXml = System.Text.Encoding.Default.GetString(data);
             DataSet auxLayersDs = new DataSet();
             // If parsing fails GetDSFromXML sets the DataSet to null, and the Tables access below
@@ -138,6 +142,10 @@ namespace CityServer.Lawer.GISServerK9
             byte[] data = SocketOper2.Send(oper, m_ip, m_port, 1, 1800000, 1800000);
 
             DataSet doDataSet = new DataSet();
+            if (data == null)
+            {
+                return doDataSet;
+            }
             string doxmlstr = System.Text.Encoding.Default.GetString(data);
 
             if (string.IsNullOrEmpty(doxmlstr))
