@@ -482,16 +482,15 @@ namespace CityServer.Lawer.GISServerK9
             }
             pwUpdateLocLinOper.nXYLen = pwUpdateLocLinOper.pXY.Count;
 
-            // objectId is not copied into the request. Only the map name, the ring and the name
-            // are sent.
+            pwUpdateLocLinOper.nOID = objectId;
             pwUpdateLocLinOper.strLocName = loclineName;
             return UpdateLocLin(pwUpdateLocLinOper);
         }
 
         private bool UpdateLocLin(PwUpdateLocLinOper pwUpdateLocLinOper)
         {
-            // The operation name sent here is G_DelLocLin.
-            pwUpdateLocLinOper.opName = "GVP_EditOper.G_DelLocLin";
+            // The operation name sent here is G_EditLocLin.
+            pwUpdateLocLinOper.opName = "GVP_EditOper.G_EditLocLin";
             pwUpdateLocLinOper.IP = m_clientIP;
 
             return SocketOper2.SendNullQuery(pwUpdateLocLinOper, m_ip, m_port, 1800000, 1800000).flag == 1;
