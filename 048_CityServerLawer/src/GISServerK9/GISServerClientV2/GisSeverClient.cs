@@ -500,7 +500,8 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
             {
                 // When the table exists, a missing key returns an empty string and the "unknown"
                 // text is not used.
-                return Convert.ToString(HashErrMsg[ErrCode]);
+                int code;
+                return Convert.ToString(int.TryParse(ErrCode, out code) ? HashErrMsg[code] : HashErrMsg[ErrCode]);
             }
             else
             {
@@ -917,9 +918,8 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
             try
             {
                 xmlser.Serialize(XMLStream, OB);
-                // GetBuffer returns the whole internal buffer, so bytes past the written length
-                // may decode as trailing nulls.
-                Byte[] bt = XMLStream.GetBuffer();
+                // ToArray returns only the bytes actually written to the stream.
+                Byte[] bt = XMLStream.ToArray();
                 XMLStream.Close();
                 StringBuilder strBld = new StringBuilder(200);
 
