@@ -251,9 +251,9 @@ namespace CityServer.Lawer.GISServerK9
             // used.
             oper.mapName = m_server.mapName;
             byte[] data = SocketOper2.Send(oper, m_ip, m_port, 1, 1800000, 1800000);
-            // The reply is not checked for null here, unlike CheckFieldNullValue; the decoded text
+            // A null reply is treated as an empty one; the decoded text
             // is split on '|'.
-            String xmlstr = System.Text.Encoding.Default.GetString(data);
+            String xmlstr = data == null ? string.Empty : System.Text.Encoding.Default.GetString(data);
 
             List<string> results = new List<string>();
             // An empty reply becomes a single "ERROR" entry rather than an empty list, so callers
