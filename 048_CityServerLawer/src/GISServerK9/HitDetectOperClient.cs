@@ -116,9 +116,9 @@ namespace CityServer.Lawer.GISServerK9 {
                     layerIdAndObjectId = fields[1].Split(':');
                     dict.Add("layerId1", Int32.Parse(layerIdAndObjectId[0]));
                     dict.Add("objectId1", Int64.Parse(layerIdAndObjectId[1]));
-                    description =
+                    description +=
                         m_server.GetLayerDetails(Int32.Parse(layerIdAndObjectId[0])).name + ":" + layerIdAndObjectId[1];
-                    dict.Add("描述", "");
+                    dict.Add("描述", description);
                     // The rule and the value stay as the server's text, with no numeric parsing.
                     dict.Add("规则", fields[2]);
                     dict.Add("值", fields[3]);
