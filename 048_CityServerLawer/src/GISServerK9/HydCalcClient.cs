@@ -549,6 +549,7 @@ namespace CityServer.Lawer.GISServerK9
             try
             {
                 unityProcess.Start();
+                unityProcess.BeginErrorReadLine();
                 retStr=unityProcess.StandardOutput.ReadToEnd();
             }
             catch (Exception)
