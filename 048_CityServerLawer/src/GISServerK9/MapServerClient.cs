@@ -341,7 +341,7 @@ namespace CityServer.Lawer.GISServerK9
                 }
                 li.subLayerIds = ints.Count > 0 ? ints : null;
                 li.minScale = double.Parse(dt["MinRate"].ToString());
-                li.minScale = double.Parse(dt["MaxRate"].ToString());
+                li.maxScale = double.Parse(dt["MaxRate"].ToString());
                 layerInfos.Add(li);
             }
             return layerInfos;
