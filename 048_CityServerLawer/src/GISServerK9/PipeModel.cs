@@ -1074,7 +1074,7 @@ namespace CityServer.Lawer.GISServerK9
             double wR2 = h2 * Math.Tan(angle);
             double[] v6 = null;
             double[] v7 = null;
-            if (h1 <= h2)
+            if (r1 <= r2)
             {
                 v6 = PVL(p11, nv, wR);
                 v7 = PVL(p22, nv, wR2);
@@ -3320,7 +3320,11 @@ namespace CityServer.Lawer.GISServerK9
         public static double[,] BallValve(double[] p1, double[] p2, double[] p3, double r, double angleD, int num1, int num2)
         {
             // Sized for the sphere's 6*num1*num1 vertices plus two capped cylinders of 12*num2
-            // each. This matches only when num2 is even, because Cylinder rounds odd counts up.
+            // each. num2 is rounded up to even first, the same way Cylinder rounds it.
+            if (num2 % 2 == 1)
+            {
+                num2++;
+            }
             double[,] result = new double[6, 6 * num1 * num1 + 12 * num2 * 2];
             double[,] sphere = BallValveSphere(p2, r, num1);
             //判定p2与p1，p3是否在一个平面内，如果在，临时让圆筒高度为r*1.2
@@ -3773,9 +3777,9 @@ namespace CityServer.Lawer.GISServerK9
         }
 
         /// <summary>
-        /// Assumes a 4x4 matrix and uses cofactor expansion on a column-major copy. When |det| &lt;
-        /// ep it returns the input itself, not an inverse, so callers then get Transpose(a) as the
-        /// normal matrix.
+        /// Assumes a 4x4 matrix and uses cofactor expansion on a column-major copy. When det is
+        /// exactly 0 it returns the input itself, not an inverse, so callers then get Transpose(a)
+        /// as the normal matrix.
         /// </summary>
         public static double[,] Inverse(double[,] a)
         {
@@ -3901,7 +3905,7 @@ namespace CityServer.Lawer.GISServerK9
 
             double det = glRotateMatrix[0] * invOut[0] + glRotateMatrix[1] * invOut[4] + glRotateMatrix[2] * invOut[8] + glRotateMatrix[3] * invOut[12];
 
-            if (Math.Abs(det) < ep)
+            if (det == 0)
             {
                 return a;
             }
