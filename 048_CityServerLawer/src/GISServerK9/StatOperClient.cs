@@ -1085,7 +1085,7 @@ namespace CityServer.Lawer.GISServerK9
 
                 list.Add(outstatisticsType);
 
-                statisticsstr = statisticsstr + os.statisticType +
+                statisticsstr = statisticsstr + (os.statisticType == "stddev" ? "stdev" : os.statisticType) +
                                "(isnull(" + os.onStatisticField + ",0)) " + outstatisticsType + ",";
             }
 
