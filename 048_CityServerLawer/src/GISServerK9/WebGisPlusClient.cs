@@ -107,9 +107,10 @@ namespace CityServer.Lawer.GISServerK9
             PwGetStartInfo pwSWPrcSch = new PwGetStartInfo();//存储过程请求类
             pwSWPrcSch.mapName = mapName;
             byte[] result = GetStartInfo(pwSWPrcSch);
+            if (result == null) return null;
             XmlDocument xml = new XmlDocument();
             xml.XmlResolver = null;
-            // A null reply or invalid XML throws here; there is no catch.
+            // Invalid XML throws here; there is no catch.
             xml.LoadXml(Encoding.Default.GetString(result));
             // The root element must itself be strStartTime, otherwise SelectSingleNode returns
             // null and InnerText throws.
