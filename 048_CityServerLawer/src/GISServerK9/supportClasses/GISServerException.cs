@@ -28,18 +28,37 @@ namespace CityServer.Lawer.GISServerK9.supportClasses
         }
 
         /// <summary>
-        /// The values are inserted without JSON escaping, so a quote or backslash in the message,
-        /// code or errmsg produces invalid JSON. When the code/errmsg constructor was not used,
+        /// The values are JSON-escaped, so a quote or backslash in the message, code or errmsg
+        /// is kept in the output as text. When the code/errmsg constructor was not used,
         /// code and errmsg are null and come out as empty strings.
         /// </summary>
         public string ToJSONFault()
         {
-            return "{\"error\":{\"message\":\"" + this.Message + "\",\"code\":\"GISServer\", \"details\":[\"" + this.code + "\",\"" + this.errmsg + "\",\"[GIS服务器消息]\"]}}";
+            return "{\"error\":{\"message\":\"" + JsonEscape(this.Message) + "\",\"code\":\"GISServer\", \"details\":[\"" + JsonEscape(this.code) + "\",\"" + JsonEscape(this.errmsg) + "\",\"[GIS服务器消息]\"]}}";
         }
 
         public string ToJSONFault(string message)
         {
-            return "{\"error\":{\"message\":\"" + message + "\",\"code\":\"GISServer\", \"details\":[\"" + this.code + "\",\"" + this.errmsg + "\",\"[GIS服务器消息]\"]}}";
+            return "{\"error\":{\"message\":\"" + JsonEscape(message) + "\",\"code\":\"GISServer\", \"details\":[\"" + JsonEscape(this.code) + "\",\"" + JsonEscape(this.errmsg) + "\",\"[GIS服务器消息]\"]}}";
+        }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null) return string.Empty;
+            var sb = new System.Text.StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    default:
+                        if (c < 0x20) sb.Append("\\u").Append(((int)c).ToString("x4"));
+                        else sb.Append(c);
+                        break;
+                }
+            }
+            return sb.ToString();
         }
     }
 }
