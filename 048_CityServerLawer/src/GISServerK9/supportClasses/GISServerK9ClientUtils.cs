@@ -36,7 +36,7 @@ namespace CityServer.Lawer.GISServerK9.supportClasses
                         //将图片以指定的格式存入缓存内存流对象
                         image.Save(mstream, System.Drawing.Imaging.ImageFormat.Png);
                         //创建一个字节数组，并将  MemoryStream对象的内容写入此字节数组
-                        result = mstream.GetBuffer();
+                        result = mstream.ToArray();
                         mstream.Flush();
                     }
                 }
