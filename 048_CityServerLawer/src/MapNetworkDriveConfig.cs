@@ -30,7 +30,7 @@ namespace CityServer.Lawer
 
             public int minMBsFreeSpaceRequired;
 
-            public int minBytesFreeSpaceRequired;
+            public long minBytesFreeSpaceRequired;
         }
 
         public class UncPathConfig
@@ -109,7 +109,7 @@ namespace CityServer.Lawer
                     UncPath uncPath = pathConfig.uncPaths[i];
                     if (IsValidPathConfig(uncPath))
                     {
-                        uncPath.minBytesFreeSpaceRequired = uncPath.minMBsFreeSpaceRequired * 1024 * 1024;
+                        uncPath.minBytesFreeSpaceRequired = (long)uncPath.minMBsFreeSpaceRequired * 1024 * 1024;
                     }
                     else
                     {
