@@ -34,7 +34,7 @@ namespace CityServer.Lawer
                     }
                     
                     //查找下一个匹配的位置
-                    startPos=Array.IndexOf(searchWithin, serachFor[0], startPos + index);
+                    startPos=Array.IndexOf(searchWithin, serachFor[0], startPos + 1);
                     if (startPos == -1)
                     {
                         return -1;
