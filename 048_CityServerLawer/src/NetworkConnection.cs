@@ -52,6 +52,10 @@ namespace CityServer.Lawer
 
         protected virtual void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                WNetCancelConnection2(_networkName, 0, true);
+            }
         }
 
         /// <summary>
