@@ -288,7 +288,7 @@ namespace CityServer.Lawer
 							    --突变报警
 							    if (@mutation > 0 and abs(@value-@firstValue) > @mutation)
 	                            begin
-		                            return 3;
+		                            return 4;
 	                            end
 
 							    --阈值报警
@@ -458,7 +458,7 @@ namespace CityServer.Lawer
             string strsql = "";
             List<string> fds = new List<string>();
             //get all fields in table SensorRealTime
-            strsql = "select name as fieldName from syscolumns where id = object_id('sensorRealTimeFields') order by colorder";
+            strsql = "select name as fieldName from syscolumns where id = object_id('SensorRealTime') order by colorder";
             DataTable dt = DataBaseHelper.ExecuteDataTable(strsql, _connStr, out msg);
             foreach (DataRow row in dt.Rows)
             {
@@ -705,14 +705,14 @@ namespace CityServer.Lawer
                 string stationsql = @"select t.*,t1.Name stationTypeName from(
                                 select " + string.Join(",", stationFields) + @" 
                                 from Station t
-                                where 1=1  and ID = " + DBTool.ToString(r["StationID"]) + @"
+                                where 1=1  and ID = '" + SqlText(DBTool.ToString(r["StationID"])) + @"'
                                 and 是否停用 = 0                                
                                 " + stationwhere + @"
                             )t,StationType t1
                             where t.stationTypeID = t1.ID
                             order by t.[order],t.ID,t.Name";
                 DataTable stationDt = DataBaseHelper.ExecuteDataTable(stationsql, _connStr, out msg);
-                if (stationDt.Rows.Count > 0)
+                if (stationDt != null && stationDt.Rows.Count > 0)
                 {
                     item.stationName = DBTool.ToString(stationDt.Rows[0]["Name"]);
                     item.stationTypeID = DBTool.ToString(stationDt.Rows[0]["StationTypeID"]);
@@ -840,7 +840,7 @@ namespace CityServer.Lawer
             // DecimalPoint defaults to 2 digits when unset.
             string strSql = @"select 
                                 t3.ID StationID, t3.Name stationName, t1.ID SensorID, t1.Name SensorName, t1.Uplimit,t1.Lowlimit,ISNULL(t2.DecimalPoint, 2) digit,
-	                            dbo.func_checkValue(convert(float,ROUND(a.lastValue,isnull(f.DecimalPoint,2))),lastTime,lowlimit,Uplimit,b.delay,b.mutation,a.firstValue) as flag,
+	                            dbo.func_checkValue(convert(float,ROUND(t4.lastValue,isnull(t2.DecimalPoint,2))),t4.lastTime,t1.lowlimit,t1.Uplimit,t1.delay,t1.mutation,t4.firstValue) as flag,
 	                            t1.SensorTypeID,t2.Name SensorTypeName, t2.Unit,t3.X,t3.Y,t4.LastValue,t4.LastTime,t5.Format
                             from Station t3
                             left join Sensor t1 on t1.stationID = t3.ID
