@@ -134,10 +134,11 @@ namespace CityServer.Lawer.GISServer10
             featureSet.features = new List<Feature>();
             string connectionString = "server={0};database='{1}';User id={2};password={3};Integrated Security=false";
             connectionString = string.Format(connectionString, new object[] { layerInfo.dataSource.ip, layerInfo.dataSource.dbName, layerInfo.dataSource.userId, layerInfo.dataSource.password });
-            string textCommand = string.Format("select {0}, {1} from {2} t join relationshipTmp t1 on t.{3} = t1.objectId", sqlWhere, layerInfo.geometryFieldNames, layerInfo.dataSource.tableName, layerInfo.objectIdFieldName);
-            if (DataBaseHelper.ExistTable("relationshipTmp",connectionString,out err))
+            string tmpTable = "relationshipTmp" + Guid.NewGuid().ToString("N");
+            string textCommand = string.Format("select {0}, {1} from {2} t join {4} t1 on t.{3} = t1.objectId", sqlWhere, layerInfo.geometryFieldNames, layerInfo.dataSource.tableName, layerInfo.objectIdFieldName, tmpTable);
+            if (DataBaseHelper.ExistTable(tmpTable,connectionString,out err))
             {
-                string sql = "drop table relationshipTmp";
+                string sql = "drop table " + tmpTable;
                 DataBaseHelper.ExecuteNonQuery(sql, connectionString, out err);
                 if (!string.IsNullOrWhiteSpace(err))
                 {
@@ -162,14 +163,14 @@ namespace CityServer.Lawer.GISServer10
                     sc1.Open();
                     using (SqlCommand sm1 = sc1.CreateCommand())
                     {                        
-                        sm1.CommandText = @"create table relationshipTmp(
+                        sm1.CommandText = "create table " + tmpTable + @"(
                                                             [objectId] [int] NULL
                                                         )";
                         sm1.ExecuteNonQuery();
                         if (dtobj.Rows.Count > 0)
                         {
                             SqlBulkCopy sqlBC = new SqlBulkCopy(sc1);
-                            sqlBC.DestinationTableName = string.Format("[{0}].[{1}]", "dbo", "relationshipTmp");
+                            sqlBC.DestinationTableName = string.Format("[{0}].[{1}]", "dbo", tmpTable);
                             foreach (DataColumn col in dtobj.Columns)
                             {
                                 sqlBC.ColumnMappings.Add(col.ColumnName, col.ColumnName);
@@ -183,6 +184,7 @@ namespace CityServer.Lawer.GISServer10
             }
             catch (Exception)
             {
+                DataBaseHelper.ExecuteNonQuery("drop table " + tmpTable, connectionString, out err);
                 return featureSet;
             }
             #endregion
@@ -256,15 +258,17 @@ namespace CityServer.Lawer.GISServer10
                                         ft.attributes.Add(fld.name, dr[fld.name].ToString());
                                         break;
                                     case "civFieldTypeDouble":
-                                        ft.attributes.Add(fld.name, double.Parse(dr[fld.name].ToString()));
+                                        ft.attributes.Add(fld.name, dr[fld.name] == DBNull.Value ? (object)null : double.Parse(dr[fld.name].ToString()));
+                                        break;
+                                    case "civFieldTypeSingle":
+                                        ft.attributes.Add(fld.name, dr[fld.name] == DBNull.Value ? (object)null : float.Parse(dr[fld.name].ToString()));
                                         break;
                                     case "civFieldTypeElemID":
                                     case "civFieldTypeOID":
                                     case "civFieldTypeGlobalID":
                                     case "civFieldTypeInteger":
-                                    case "civFieldTypeSingle":
                                     case "civFieldTypeSmallInteger":
-                                        ft.attributes.Add(fld.name, int.Parse(dr[fld.name].ToString()));
+                                        ft.attributes.Add(fld.name, dr[fld.name] == DBNull.Value ? (object)null : int.Parse(dr[fld.name].ToString()));
                                         break;
                                     default:
                                         ft.attributes.Add(fld.name, dr[fld.name].ToString());
@@ -274,7 +278,7 @@ namespace CityServer.Lawer.GISServer10
                             featureSet.features.Add(ft);
                         }                        
                     }
-                    sm.CommandText = "drop table relationshipTmp";
+                    sm.CommandText = "drop table " + tmpTable;
                     sm.ExecuteNonQuery();
                 }
             }
