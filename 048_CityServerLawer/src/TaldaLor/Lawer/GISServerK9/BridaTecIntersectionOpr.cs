@@ -42,12 +42,13 @@ namespace CityServer.Lawer.GISServerK9
         public bool CatchSHData(bool bCatch)
         {         
             // Passing false reloads every table from the database. true keeps the cached
-            // SHDataCatch tables. InitType always runs, and it appends to config, so repeated
-            // calls add duplicate network entries.
+            // SHDataCatch tables. config is cleared before InitType runs, so repeated calls
+            // rebuild the same network entries.
             if (!bCatch)
             {
                 InitData();
             }
+            config.Clear();
             InitType();
 
             return true;
@@ -124,7 +125,7 @@ namespace CityServer.Lawer.GISServerK9
                                 // "800x600" split into a width and a height.
                                 string start_pipeSize = SymbolX(rf["起点断面尺寸"].ToString());
                                 string end_pipeSize = SymbolX(rf["终点断面尺寸"].ToString());
-                                double dbdh = Convert.ToDouble(rf["壁厚"]) / 1000;
+                                double dbdh = Convert.ToDouble(rf["壁厚"] == DBNull.Value ? 200 : rf["壁厚"]) / 1000;
                                 // Section sizes are stored in millimetres and turned into metres.
                                 // For example "800*600" gives w 0.8 and h 0.6.
                                 double start_pipeW = Convert.ToDouble(start_pipeSize.Split('*')[0]) / 1000;
@@ -485,7 +486,7 @@ namespace CityServer.Lawer.GISServerK9
                                 double end_pipeBaseLevel = Convert.ToDouble(rf["终点管底高程"]);
                                 string start_pipeSize = SymbolX(rf["起点断面尺寸"].ToString());
                                 string end_pipeSize = SymbolX(rf["终点断面尺寸"].ToString());
-                                double dbdh = Convert.ToDouble(rf["壁厚"]) / 1000;
+                                double dbdh = Convert.ToDouble(rf["壁厚"] == DBNull.Value ? 200 : rf["壁厚"]) / 1000;
                                 double start_pipeW = Convert.ToDouble(start_pipeSize.Split('*')[0]) / 1000;
                                 double start_pipeH = Convert.ToDouble(start_pipeSize.Split('*')[1]) / 1000;
                                 double end_pipeW = Convert.ToDouble(end_pipeSize.Split('*')[0]) / 1000;
@@ -543,10 +544,10 @@ namespace CityServer.Lawer.GISServerK9
                                                 double r = Math.Max(Math.Max(Math.Max(start_pipeW, start_pipeH), end_pipeW), end_pipeH) / 2;
                                                 double w = Math.Max(start_pipeW, end_pipeW);
                                                 double h = Math.Max(start_pipeH, end_pipeH);
-                                                // A rectangular culvert is reported as round, with
-                                                // 2r for both width and height, unlike the trench
+                                                // A rectangular culvert is reported as square, with
+                                                // its width and height, like the trench
                                                 // branch, which keeps w and h.
-                                                qipList.Add(new QueryIntersectionPipeResultClass(iFID, NCLSName, nRoundTube, x1, y1, d1, x2, y2, d2, r, 2 * r, 2 * r));
+                                                qipList.Add(new QueryIntersectionPipeResultClass(iFID, NCLSName, nSquareTube, x1, y1, d1, x2, y2, d2, r, w, h));
                                             }
                                             else
                                             {
