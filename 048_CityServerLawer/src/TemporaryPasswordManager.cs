@@ -43,22 +43,31 @@ namespace CityServer.Lawer
 
         public TemporaryPassword GetTemporaryPassword(string userName)
         {
-            if (ContainPassword(userName))
+            lock (pwdDict)
             {
-                return pwdDict[userName];
+                if (ContainPassword(userName))
+                {
+                    return pwdDict[userName];
+                }
+                return null;
             }
-            return null;
         }
         public void SetTemporaryPassword(string userName, TemporaryPassword temporaryPassword)
         {
             // Overwrites any existing entry, so a user holds at most one temporary password.
-            pwdDict[userName] = temporaryPassword;
+            lock (pwdDict)
+            {
+                pwdDict[userName] = temporaryPassword;
+            }
         }
         public bool ContainPassword(string userName)
         {
             // Every lookup first removes expired entries, so a stale password is never returned.
-            EvictExpiredPwd();
-            return pwdDict.ContainsKey(userName);
+            lock (pwdDict)
+            {
+                EvictExpiredPwd();
+                return pwdDict.ContainsKey(userName);
+            }
         }
 
         private static void EvictExpiredPwd()
