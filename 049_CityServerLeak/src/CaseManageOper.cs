@@ -163,12 +163,12 @@ namespace CityServer.Leak
                                 ,'{7}','{8}','{9}','{10}'
                                 ,'{11}','{12}',0,'{13}',getdate()
                                 ,'{14}','{15}','{16}',{17}
-                                ,1,1,'{18}','{19}',{20},{21});select @@IDENTITY",
+                                ,1,1,'{18}','{19}','{20}','{21}');select @@IDENTITY",
                                                                EscapeSql(planName), cycleID, areaID, filterType,
                                 filterName, EscapeSql(travel), EscapeSql(startTime), EscapeSql(endTime),
                                 EscapeSql(startMonth), EscapeSql(startWeek), EscapeSql(startWeekday), EscapeSql(userIDTemp),
                                 EscapeSql(userNameTemp), station, creatorName, creatorDept,
-                                EscapeSql(description), send, EscapeSql(time1), EscapeSql(time2), needFeedBack, weekEndTask);
+                                EscapeSql(description), send, EscapeSql(time1), EscapeSql(time2), EscapeSql(needFeedBack), EscapeSql(weekEndTask));
 
             int id = Convert.ToInt32(DataBaseHelper.ExecuteScalar(sql, out errMsg));
             if (id > 0)
@@ -565,6 +565,10 @@ namespace CityServer.Leak
                     tempSql = tempSql + "'" + t_in + "'" + ",";
                 }
                 tempSql = tempSql.Trim(',');
+                if (tempSql == "")
+                {
+                    tempSql = "NULL";
+                }
                 sql += " and groups.名称 in (" + tempSql + ")";
             }
             sql += string.Format(" order by users.名称");
@@ -1375,6 +1379,7 @@ namespace CityServer.Leak
                 {
                     string oneUserName = Convert.ToString(DataBaseHelper.ExecuteScalar(sql));
                     userNameTemp = userNameTemp + oneUserName + ",";
+                    userIDTemp = userIDTemp + userIDs + ",";
                 }
                 catch (Exception e)
                 {
@@ -1663,7 +1668,7 @@ namespace CityServer.Leak
                     EventItemState curState = new EventItemState();
                     curState.Status = dt.Rows[i]["CheckState"].ToString();
                     curState.Num = Convert.ToInt32(dt.Rows[i]["NUM"]);
-                    if (checkState.Split(',').Contains<string>(curState.Status) || String.IsNullOrEmpty(checkState))
+                    if (String.IsNullOrEmpty(checkState) || checkState.Split(',').Contains<string>(curState.Status))
                         totalNum += curState.Num;
                     if (dictState.ContainsKey(curState.Status))
                     {
