@@ -262,7 +262,7 @@ namespace CityServer.BravaFen.DAL
                 }
             }
 
-            result = result.Split(':')[1];
+            result = result.IndexOf(':') >= 0 ? result.Split(':')[1] : "";
 
             return result;
         }
