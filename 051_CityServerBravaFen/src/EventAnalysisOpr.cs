@@ -115,7 +115,7 @@ namespace CityServer.BravaFen
                            "                       left join ({6}) t7 on t1.巡线员 = t7.操作人名称", sql_f, sql_arriveNum, sql_arriveNum1, sql_feedBackNum, sql_coverLine, sql_sum, sql_handededwithevents);
             if (!string.IsNullOrWhiteSpace(patrolMan))
             {
-                sql += string.Format(" and t1.巡线员='{0}'", SqlText(patrolMan));
+                sql += string.Format(" where t1.巡线员='{0}'", SqlText(patrolMan));
             }
             sql += string.Format(" order by t1.顺序,t1.部门,t1.巡线员");
             string errMsg2 = "";
