@@ -54,6 +54,8 @@ namespace CityServer.BravaFen
                     }
                 }
                 sql_update = sql_update.Trim(',');
+                if (sql_update == "")
+                    return true;
                 sql = "update " + accountTable + " set " + sql_update + " where ID = (select 计划ID from " + taskTable + " where 任务编号 = '" + SqlText(taskCode) + "')";
             }
             if (sql != "")
