@@ -41,7 +41,7 @@ namespace CityServer.BravaFen
             var items = new List<EventStateInfo>();
             var dataTable = DataBaseHelper.ExecuteDataTable("SELECT 泵站名称,运行情况,更新时间 FROM 泵站上报事件表 as t1 " +
                         "WHERE (是否删除 IS NULL OR 是否删除 <> 1)" +
-                        "AND NOT EXISTS(SELECT 1 FROM 泵站上报事件表 WHERE t1.泵站名称 = 泵站名称 AND t1.更新时间 < 更新时间)");
+                        "AND NOT EXISTS(SELECT 1 FROM 泵站上报事件表 WHERE t1.泵站名称 = 泵站名称 AND t1.更新时间 < 更新时间 AND (是否删除 IS NULL OR 是否删除 <> 1))");
             foreach (DataRow row in dataTable.Rows)
             {
                 items.Add(new EventStateInfo()
@@ -87,8 +87,8 @@ namespace CityServer.BravaFen
                     department = row["上报人部门"].ToString(),
                     reportTime = row["上报时间"].ToString(),
                     updateTime = row["更新时间"].ToString(),
-                    water = Convert.ToDouble(row["提升水量"].ToString()),
-                    electricity = Convert.ToDouble(row["用电量"].ToString()),
+                    water = row.IsNull("提升水量") ? 0 : Convert.ToDouble(row["提升水量"].ToString()),
+                    electricity = row.IsNull("用电量") ? 0 : Convert.ToDouble(row["用电量"].ToString()),
                     leakInfo = row["溢流口情况"].ToString(),
                     picture = row["现场图片"].ToString()
                 });
