@@ -1812,6 +1812,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_gd (oid,number,length,material,bore,install_time,record_time,complete_date,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -1823,6 +1824,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_gd (oid,number,length,material,bore,install_time,record_time,complete_date,create_time,last_modify_time) Values")
@@ -1938,6 +1940,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_bfgd (oid,number,length,material,bore,install_time,record_time,complete_date,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -1949,6 +1952,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_bfgd (oid,number,length,material,bore,install_time,record_time,complete_date,create_time,last_modify_time) Values")
@@ -2064,6 +2068,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_valve (oid,number,bore,gate_type,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2075,6 +2080,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_valve (oid,number,bore,gate_type,create_time,last_modify_time) Values")
@@ -2190,6 +2196,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_valvePN (oid,number,bore,gate_type,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2201,6 +2208,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_valvePN (oid,number,bore,gate_type,create_time,last_modify_time) Values")
@@ -2316,6 +2324,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_valvePQ (oid,number,bore,gate_type,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2327,6 +2336,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_valvePQ (oid,number,bore,gate_type,create_time,last_modify_time) Values")
@@ -2442,6 +2452,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_hydrant (oid,number,bore,gate_type,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2453,6 +2464,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into pipe_hydrant (oid,number,bore,gate_type,create_time,last_modify_time) Values")
@@ -2568,6 +2580,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into pipe_cover (oid,number,bore,gate_type,create_time,last_modify_time) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2579,6 +2592,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
 
@@ -2711,6 +2725,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into scada_station (id,name,station_no,x,y,station_type_id,高程) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2722,6 +2737,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into scada_station (id,name,station_no,x,y,station_type_id,高程) Values")
@@ -2812,6 +2828,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into scada_sensor (id,name,short_name,station_id) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -2823,6 +2840,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into scada_sensor (id,name,short_name,station_id) Values")
@@ -3030,6 +3048,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into scada_sensor_time (last_value,last_time,sensor_id) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -3041,6 +3060,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into scada_sensor_time (last_value,last_time,sensor_id) Values")
@@ -3152,6 +3172,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         insertSql = "insert into scada_" + tableName + " (ID,SensorID,PV,PT) Values";
+                        insertNum = 0;
                     }
                     if (updateNum % 900 == 0 && updateNum != 0)
                     {
@@ -3163,6 +3184,7 @@ namespace CityServer.TELBETRA.DAL
                             return status;
                         }
                         updateSql = "";
+                        updateNum = 0;
                     }
                 }
                 if (insertSql != "insert into scada_" + tableName + " (ID,SensorID,PV,PT) Values")
