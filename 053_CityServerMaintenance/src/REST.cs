@@ -1416,6 +1416,10 @@ namespace CityServer.Maintenance
                         return "失败" + strStatus;
                     }
                 }
+                else
+                {
+                    return "失败" + errMsg;
+                }
             }
             return strStatus;
         }
