@@ -870,7 +870,7 @@ namespace CityServer.Maintenance
                     {
                         if (!String.IsNullOrEmpty(item))
                         {
-                            sql += " or T.所属站点 like '%" + item + "%'";
+                            sql += " or T.所属站点 like '%" + SqlText(item) + "%'";
                         }
                     }
                     sql += ")";
@@ -1154,9 +1154,9 @@ namespace CityServer.Maintenance
                     {
                         if (!String.IsNullOrEmpty(item))
                         {
-                            sql += " or T.所属站点 like '%" + item + "%'";
-                            sql_overtime += " or T.所属站点 like '%" + item + "%'";
-                            sql_InProgress += " or T.所属站点 like '%" + item + "%'";
+                            sql += " or T.所属站点 like '%" + SqlText(item) + "%'";
+                            sql_overtime += " or T.所属站点 like '%" + SqlText(item) + "%'";
+                            sql_InProgress += " or T.所属站点 like '%" + SqlText(item) + "%'";
                         }
                     }
                     sql += ")";
@@ -1320,7 +1320,7 @@ namespace CityServer.Maintenance
                     @"select top 1 B.名称  from [FLOW_USERS] A join [FLOW_USER_ROLE] C
 	                      on A.用户ID = C.用户ID join [FLOW_GROUPS] B on B.机构ID = C.机构ID where
 	                    A.用户ID ={0} and B.类型 = 1 ", patriolManID);
-                retRecord.巡检人部门 = DataBaseHelper.ExecuteScalar(cmd_cbqk_patroilDepartment).ToString();
+                retRecord.巡检人部门 = DBTool.ToString(DataBaseHelper.ExecuteScalar(cmd_cbqk_patroilDepartment));
 
                 string cmd_cbqk_addr = "select 安装地点 from " + dr["设备记录表"].ToString() +" where ID = '" + dr["设备ID"].ToString() + "'";
                 retRecord.安装位置 = DBTool.ToString(DataBaseHelper.ExecuteScalar(cmd_cbqk_addr));
