@@ -31,12 +31,17 @@ namespace CityServer.Maintenance.PeldaVex
             {
                 foreach (var item in type)
                 {
-                    // The status and message are overwritten by each type, so only the last
-                    // table's result survives to the caller.
-                    info.AddRange(GetEquipmentInfoItem(item, deviceNo, out statusCode, out errMsg));
+                    // The first failing type's status and message are kept for the caller.
+                    string itemCode, itemMsg;
+                    info.AddRange(GetEquipmentInfoItem(item, deviceNo, out itemCode, out itemMsg));
+                    if (itemCode != "0000" && statusCode == "0000")
+                    {
+                        statusCode = itemCode;
+                        errMsg = itemMsg;
+                    }
                 }
             }
-            else if (!string.IsNullOrEmpty(deviceType) && string.IsNullOrEmpty(deviceNo))
+            else if (!string.IsNullOrEmpty(deviceType))
             {
                 //根据设备类型返回对应设备类型的查询
                 info.AddRange(GetEquipmentInfoItem(deviceType, deviceNo, out statusCode, out errMsg));
@@ -46,7 +51,13 @@ namespace CityServer.Maintenance.PeldaVex
                 //根据设备编号返回类型下的设备信息
                 foreach (var item in type)
                 {
-                    info.AddRange(GetEquipmentInfoItem(item, deviceNo, out statusCode, out errMsg));
+                    string itemCode, itemMsg;
+                    info.AddRange(GetEquipmentInfoItem(item, deviceNo, out itemCode, out itemMsg));
+                    if (itemCode != "0000" && statusCode == "0000")
+                    {
+                        statusCode = itemCode;
+                        errMsg = itemMsg;
+                    }
                 }
             }
 
