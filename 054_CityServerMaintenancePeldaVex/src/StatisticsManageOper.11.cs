@@ -75,9 +75,9 @@ namespace CityServer.Maintenance.PeldaVex
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
                 // The range applies only when both ends are given; a single end is ignored. The
-                // upper bound is inclusive, so a bare date such as "2023-06-30" stops at midnight
-                // at the start of that day.
-                SQL += string.Format(" and 上报时间 >= '{0}' and  上报时间<= '{1}'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"));
+                // upper bound is inclusive, and a bare date such as "2023-06-30" covers that whole
+                // day.
+                SQL += string.Format(" and 上报时间 >= '{0}' and  上报时间{1}", dateFrom.Replace("'", "''"), ReportTimeUpTo(dateTo));
             }
             if (!string.IsNullOrWhiteSpace(patrolMan))
             {
@@ -173,6 +173,19 @@ namespace CityServer.Maintenance.PeldaVex
                 lstRet.Add(count);
             }
             return lstRet;
+        }
+
+        /// <summary>
+        /// The inclusive upper bound on 上报时间 for dateTo; a bare date such as "2023-06-30" covers that whole day.
+        /// </summary>
+        private static string ReportTimeUpTo(string dateTo)
+        {
+            DateTime endDay;
+            if (!dateTo.Contains(":") && DateTime.TryParse(dateTo, out endDay))
+            {
+                return string.Format("< '{0}'", endDay.Date.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"));
+            }
+            return string.Format("<= '{0}'", dateTo.Replace("'", "''"));
         }
         #endregion
     }
