@@ -587,11 +587,14 @@ namespace CityServer.Maintenance.PeldaVex
                         subcell.CellStyle = style;
                     }
 
-                    // This numbered cell is merged over the last four rows of the event (detail
-                    // label to photo row).
-                    subrow.GetCell(0).SetCellValue(j + 1);
-                    mySheet.AddMergedRegion(new CellRangeAddress(subrowNumber, subrowNumber + 3, 0, 0));
-                    mySheet.SetEnclosedBorderOfRegion(new CellRangeAddress(subrowNumber, subrowNumber, 1, 3), BorderStyle.Thin, 8);
+                    // On the first event of a page, this numbered cell is merged over the last
+                    // four rows of the event (detail label to photo row).
+                    if (j % 2 == 0)
+                    {
+                        subrow.GetCell(0).SetCellValue(j + 1);
+                        mySheet.AddMergedRegion(new CellRangeAddress(subrowNumber, subrowNumber + 3, 0, 0));
+                        mySheet.SetEnclosedBorderOfRegion(new CellRangeAddress(subrowNumber, subrowNumber, 1, 3), BorderStyle.Thin, 8);
+                    }
 
                     subrow.GetCell(1).SetCellValue("病害详情");
                     mySheet.AddMergedRegion(new CellRangeAddress(subrowNumber, subrowNumber + 1, 1, 3));
