@@ -126,9 +126,9 @@ namespace CityServer.Maintenance.PeldaVex
             {
                 strSql += string.Format("  and (故障设施类型 like '%{0}%' or 事件类型 like '%{0}%')", EscapeSqlLiteral(eventInfo.Trim()));
             }
-            // Status is part of the grouping, so one event name can appear once per status. In a
-            // group whose status is not 已处理, 完成数 is always 0, and in a 已处理 group it equals 问题数.
-            dt = DataBaseHelper.ExecuteDataTable(string.Format("select 事件名称,故障设施类型,事件类型,事件状态,COUNT(*)问题数,SUM(已处理状态)完成数 from ({0})T where 1=1", strSql) + " group by 事件名称,故障设施类型,事件类型,事件状态", out errMsg);
+            // Status is not part of the grouping, so each event type appears once, with 问题数 counting
+            // all its events and 完成数 counting the handled ones.
+            dt = DataBaseHelper.ExecuteDataTable(string.Format("select 事件名称,故障设施类型,事件类型,COUNT(*)问题数,SUM(已处理状态)完成数 from ({0})T where 1=1", strSql) + " group by 事件名称,故障设施类型,事件类型", out errMsg);
             if (dt == null || !string.IsNullOrWhiteSpace(errMsg))
             {
                 // On failure the list is returned empty with code 1008, so callers must check
