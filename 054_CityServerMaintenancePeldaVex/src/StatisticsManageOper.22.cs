@@ -114,7 +114,7 @@ namespace CityServer.Maintenance.PeldaVex
 
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                sqlWhere += string.Format("  and (t.事发地址 like '%{0}%' or t.事件描述  like '%{0}%')", eventInfo.Replace("'", "''"));
+                sqlWhere += string.Format("  and (t.事件内容 like '%{0}%' or t.事件描述  like '%{0}%')", eventInfo.Replace("'", "''"));
             }
             
             sqlWhere += " order by 事件编号 desc";
@@ -174,6 +174,14 @@ namespace CityServer.Maintenance.PeldaVex
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
                 sqlWhere += string.Format("  and t.上报时间>='{0}' and t.上报时间<='{1}'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"));
+            }
+            if (!string.IsNullOrWhiteSpace(station))
+            {
+                sqlWhere += string.Format("  and t.处理站点='{0}'", station.Replace("'", "''"));
+            }
+            if (!string.IsNullOrWhiteSpace(eventInfo))
+            {
+                sqlWhere += string.Format("  and (t.事件内容 like '%{0}%' or t.事件描述  like '%{0}%')", eventInfo.Replace("'", "''"));
             }
             DataTable dt = DataBaseHelper.ExecuteDataTable(string.Format(@"select sum(完成)完成数,sum(道路排水设施)道路排水设施数,sum(隧道设施)隧道设施数,
                          sum(泵站设施)泵站设施数, sum(截污堰设施)截污堰设施数 from ({0})T ", sqlWhere), out errMsg);
