@@ -515,10 +515,13 @@ namespace CityServer.Maintenance.PeldaVex
                     {
                         thirdSheet.GetRow(thirdSheetRowIndex).CreateCell(j).CellStyle = callTableStyle;
                     }
-                    // Column 0 of the value row holds the number i + 1, and that cell is merged
-                    // down four rows, through the photo row.
-                    thirdSheet.GetRow(thirdSheetRowIndex).GetCell(0).SetCellValue(i + 1);  //横向占用4行
-                    thirdSheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(thirdSheetRowIndex, thirdSheetRowIndex + 3, 0, 0));
+                    // On the first record of a block, column 0 of the value row holds the number
+                    // i + 1, and that cell is merged down four rows, through the photo row.
+                    if (i % 2 == 0)
+                    {
+                        thirdSheet.GetRow(thirdSheetRowIndex).GetCell(0).SetCellValue(i + 1);  //横向占用4行
+                        thirdSheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(thirdSheetRowIndex, thirdSheetRowIndex + 3, 0, 0));
+                    }
                     thirdSheet.SetEnclosedBorderOfRegion(new NPOI.SS.Util.CellRangeAddress(thirdSheetRowIndex, thirdSheetRowIndex, 1, 3), NPOI.SS.UserModel.BorderStyle.Thin, NPOI.HSSF.Util.HSSFColor.Black.Index);
                     thirdSheet.GetRow(thirdSheetRowIndex).GetCell(1).SetCellValue(floodRiskDealList[i].具体位置);
                     thirdSheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(thirdSheetRowIndex, thirdSheetRowIndex, 1, 2));
