@@ -135,7 +135,7 @@ namespace CityServer.Maintenance.PeldaVex
                          from ({0}) t join 
                          (select * from CIV_PATROL_TASK_POINT where LayerName='井水位定期检查')p on t.id=p.taskID
                          group by LayerName", sql1), out errMsg);
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 result.Add(DBTool.ToInt(dt.Rows[0]["街道数"]));
                 result.Add(DBTool.ToInt(dt.Rows[0]["计划数"]));
@@ -143,7 +143,7 @@ namespace CityServer.Maintenance.PeldaVex
             }
             // With no rows the result still has three entries, so callers can always read streets,
             // planned and finished by position.
-            if (dt.Rows.Count == 0)
+            if (dt == null || dt.Rows.Count == 0)
             {
                 result.Add(0);
                 result.Add(0);
