@@ -111,7 +111,7 @@ namespace CityServer.Maintenance.LORROVEX
 
                 int sid = -1;
 
-                int.TryParse(row["ID"].ToString(), out sid);
+                if (row.Table.Columns.Contains("ID")) int.TryParse(row["ID"].ToString(), out sid);
 
                 if (row.Table.Columns.Contains("开账分类"))
                 {
@@ -151,6 +151,8 @@ namespace CityServer.Maintenance.LORROVEX
 
                 dbTransaction.Commit();
                 list.Add("");
+                cmd.Dispose();
+                cnn.Close();
             }
             catch (Exception ex)
             {
@@ -449,18 +451,18 @@ namespace CityServer.Maintenance.LORROVEX
             {
                 if (showFields.Contains("ID"))
                 {
-                    sql = string.Format("select {0} from {1} ", showFields, tableName);
+                    sql = string.Format("select {0} from {1} ", QuoteIdentifierList(showFields), QuoteIdentifier(tableName));
                 }
                 else
                 {
-                    sql = string.Format("select ID,{0} from {1}", showFields, tableName);
+                    sql = string.Format("select ID,{0} from {1}", QuoteIdentifierList(showFields), QuoteIdentifier(tableName));
                 }
 
             }
 
             if (string.IsNullOrEmpty(showFields))
             {
-                sql = string.Format("select * from {1} ", showFields, tableName);
+                sql = string.Format("select * from {1} ", showFields, QuoteIdentifier(tableName));
             }
 
             sql += " where 1=1 ";
@@ -474,13 +476,13 @@ namespace CityServer.Maintenance.LORROVEX
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    sql += string.Format(" and {0} like '{1}'", Key, EscapeSqlLiteral(value));
+                    sql += string.Format(" and {0} like '{1}'", QuoteIdentifier(Key), EscapeSqlLiteral(value));
                 }
             }
             
             if (!string.IsNullOrEmpty(sortFields))
             {
-                sql += string.Format(" order by {0} desc", sortFields);
+                sql += string.Format(" order by {0} desc", QuoteIdentifierList(sortFields));
             }
             if(string.IsNullOrEmpty(sortFields))
             {
