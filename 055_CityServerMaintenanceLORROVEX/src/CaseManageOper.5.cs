@@ -404,9 +404,9 @@ namespace CityServer.Maintenance.LORROVEX
                         Logger.Append(DateTime.Now, "册本更新同步gis工单编号", "UpdateBook", 1, "同步失败：工单编号：" + caseNo, errMsg, DBTool.GetClientIP());
                     }
                 }
-                // Here 是否删除 <> 1 does not select rows where 是否删除 is null, because SQL compares
+                // Rows where 是否删除 is null are selected explicitly, because SQL compares
                 // null as unknown.
-                var sqlstr = @"select distinct 水表集号 from 户表_用户信息整合表 where " + field + " = '{0}'  and 是否删除 <> 1";
+                var sqlstr = @"select distinct 水表集号 from 户表_用户信息整合表 where " + field + " = '{0}'  and (是否删除 <> 1 or 是否删除 is null)";
                 sqlstr = string.Format(sqlstr, safeCaseNo);
                 var dt = DataBaseHelper.ExecuteDataTable(sqlstr, out errMsg);
                 if (dt == null)
@@ -542,7 +542,7 @@ namespace CityServer.Maintenance.LORROVEX
                             where 1=1 ";
             if (!string.IsNullOrWhiteSpace(applyNo))
             {
-                sql += string.Format(" and t3.申请号='{0}'", applyNo.Replace("'", "''"));
+                sql += string.Format(" and t3.Name='{0}'", applyNo.Replace("'", "''"));
             }
             // The grouped budget list is capped at 10000 rows, and lines with the same department,
             // name, spec, price and unit are merged.
@@ -631,7 +631,7 @@ namespace CityServer.Maintenance.LORROVEX
                             where 1=1 ";
             if (!string.IsNullOrWhiteSpace(applyNo))
             {
-                sql += string.Format(" and t3.申请号='{0}'", applyNo.Replace("'", "''"));
+                sql += string.Format(" and t3.Name='{0}'", applyNo.Replace("'", "''"));
             }
             sql = "select * from (" + sql + ") t where t.领退料类型<>0";
             totalNum = DataBaseHelper.GetRecordCount(sql, materialCon, out errMsg);
