@@ -289,11 +289,11 @@ namespace CityServer.Maintenance.PeldaVex
                   left join 违法问题处置信息表 t2 on t1.工单编号 = t2.工单编号
                   where 1=1 and t.事件状态!='无效' and  (t.是否删除 !=1 or t.是否删除 is null)";
 
-            // Both dates must be present for any date filter. Here dateTo is inclusive, unlike the
-            // statistics query above.
+            // Both dates must be present for any date filter. Here dateTo is inclusive, and a bare date
+            // covers that whole day, unlike the statistics query above.
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
-                sql += string.Format(@"  and t.上报时间>='{0}' and t.上报时间<='{1}'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"));
+                sql += string.Format(@"  and t.上报时间>='{0}' and t.上报时间{1}", dateFrom.Replace("'", "''"), ReportTimeUpTo(dateTo));
             }
             if (!string.IsNullOrWhiteSpace(patrolMan))
             {
@@ -398,7 +398,7 @@ namespace CityServer.Maintenance.PeldaVex
 
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
-                sql += string.Format(@"  and t.上报时间>='{0}' and t.上报时间<='{1}'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"));
+                sql += string.Format(@"  and t.上报时间>='{0}' and t.上报时间{1}", dateFrom.Replace("'", "''"), ReportTimeUpTo(dateTo));
             }
             if (!string.IsNullOrWhiteSpace(patrolMan))
             {
