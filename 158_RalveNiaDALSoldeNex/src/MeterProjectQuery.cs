@@ -255,8 +255,8 @@ namespace RalveNia.DAL.SoldeNex
             {
                 // The bound is the next midnight, and it is exclusive so that times during the end
                 // date are still included. Example: "…,2014-10-20" gives < 2014-10-21 00:00:00.
-                // The DateTime is written with the current culture's format.
-                sql += string.Format(" and {0} < '{1}'", fieldName, to + TimeSpan.FromDays(1));
+                // The DateTime is written in ISO form, whatever the culture.
+                sql += string.Format(" and {0} < '{1}'", fieldName, (to + TimeSpan.FromDays(1)).ToString("yyyy-MM-ddTHH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
             }
             return sql;
         }
