@@ -62,7 +62,7 @@ namespace TelnoDex
                                 if (paraValue.Trim(' ') == "")
                                     tmpsql = tmpsql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", "");
                                 else
-                                    tmpsql = tmpsql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue));
+                                    tmpsql = tmpsql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue.Replace("'", "''")));
                             }
                         }
 
@@ -261,7 +261,7 @@ namespace TelnoDex
                                 if (paraValue.Trim(' ') == "")
                                     propSql = propSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", "");
                                 else
-                                    propSql = propSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue));
+                                    propSql = propSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue.Replace("'", "''")));
                             }
                         }
                         view = dh.ExecuteDataTable(propSql);
@@ -288,7 +288,7 @@ namespace TelnoDex
                                 if (paraValue.Trim(' ') == "")
                                     tableSql = tableSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", "");
                                 else
-                                    tableSql = tableSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue));
+                                    tableSql = tableSql.Replace("{" + DBTool.ToString(clauseItem["子句名"]) + "}", DBTool.ToString(clauseItem["表达式"]).Replace("{value}", paraValue.Replace("'", "''")));
                             }
                         }
                         if (!string.IsNullOrWhiteSpace(orderWhere))
@@ -454,7 +454,7 @@ namespace TelnoDex
                                 if (paraValue.Trim() == "")
                                     propSql = propSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", "");
                                 else
-                                    propSql = propSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", DBTool.ToString(item1["表达式"]).Replace("{value}", paraValue));
+                                    propSql = propSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", DBTool.ToString(item1["表达式"]).Replace("{value}", paraValue.Replace("'", "''")));
                             }
                         }
                         clauseItem = dh.ExecuteDataTable(propSql);
@@ -481,7 +481,7 @@ namespace TelnoDex
                                 if (paraValue.Trim(' ') == "")
                                     tableSql = tableSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", "");
                                 else
-                                    tableSql = tableSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", DBTool.ToString(item1["表达式"]).Replace("{value}", paraValue));
+                                    tableSql = tableSql.Replace("{" + DBTool.ToString(item1["子句名"]) + "}", DBTool.ToString(item1["表达式"]).Replace("{value}", paraValue.Replace("'", "''")));
                             }
                         }
                         clauseItem = dh.ExecuteDataTable(tableSql);
