@@ -75,9 +75,8 @@ namespace CityInterface.Tests
             JArray saved = JArray.Parse(Site.Get(Service + "GetSC3DayReport?day=2038-03-10"));
             Assert.That((string)saved.First(d => (string)d["日"] == "4")["浑浊度_出厂水"], Is.EqualTo(turbidity));
             Assert.That(saved.Where(d => (string)d["日"] != "4").Select(d => (string)d["浑浊度_出厂水"]), Has.None.EqualTo(turbidity));
-            // Nothing changed: no rows to update, refused.
-            using (var response = Site.Send("POST", Service + "SetSC3DayReport/2038/3", saved.ToString(), "text/plain"))
-                Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
+            // Nothing changed: no rows to update, saved all the same.
+            Assert.That(Site.Post(Service + "SetSC3DayReport/2038/3", saved.ToString(), "text/plain"), Is.EqualTo("{\"success\":true}"));
         }
 
         [Test]
