@@ -113,6 +113,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SecondPlantsSummaryTakesItsSupplyAndSourceFromTheirCurvesTags()
+        {
+            // The curves (FactorySupplyCurve): 源水量 tag 360, 供水量 tag 354; 350 is the rural outlet.
+            WorkflowData.Execute("DELETE FROM CIV_MONITOR_HISTORYDATA WHERE TagID IN (350, 354, 360) AND Time >= '2041-04-01' AND Time < '2041-04-03'");
+            WorkflowData.Execute("INSERT INTO CIV_MONITOR_HISTORYDATA (TagID, Time, PV) VALUES (354, '2041-04-01 09:00:00', 100), (354, '2041-04-01 20:00:00', 160), (360, '2041-04-01 09:00:00', 10), (360, '2041-04-01 20:00:00', 80), (350, '2041-04-01 09:00:00', 1), (350, '2041-04-01 20:00:00', 6)");
+            JToken summary = JArray.Parse(Site.Get(Service + "FactorySummaryInformation?startTime=2041-04-01&endTime=2041-04-02&stationName=" + Uri.EscapeDataString("第二水厂"))).Single();
+            Assert.That(new[] { (double)summary["supply"], (double)summary["source"] }, Is.EqualTo(new[] { 60.0, 70.0 }), summary.ToString());
+        }
+
+        [Test]
         public void DailyCheckFormIsSavedAndReadDayByDay()
         {
             string cell = "{\"StationName\":\"二水厂\",\"ParamName\":\"浑浊度_出厂水\",\"Time\":\"2042-01-05\",\"Value\":\"0.3\",\"Unit\":\"NTU\",\"ThresholdValue\":\"1\"}";
@@ -195,7 +205,10 @@ namespace CityInterface.Tests
 
             string form = "{\"StationName\":\"水厂4021\",\"备注\":\"r\",\"取样日期\":[\"2039\",\"04\",\"05\"],\"List\":[{\"检测项目\":\"浊度\",\"检测结果\":\"1.2\",\"标准限值\":\"3\",\"单位\":\"NTU\"}]}";
             Assert.That(JToken.Parse(Site.Post(Service + "SaveWaterBeforeHandlerMonthForm", form)).ToString(), Is.EqualTo("保存成功"));
-            Assert.That((string)JToken.Parse(Site.Get(query))["List"].Single()["检测结果"], Is.EqualTo("1.2"));
+            JToken saved = JToken.Parse(Site.Get(query))["List"].Single();
+            Assert.That((string)saved["检测结果"], Is.EqualTo("1.2"));
+            // The remark row the save writes first takes no number.
+            Assert.That((string)saved["No"], Is.EqualTo("1"), saved.ToString());
 
             using (var response = Site.Send("POST", Service + "SaveWaterBeforeHandlerMonthForm", form.Replace("\"04\"", "\"x\"")))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
@@ -238,9 +251,13 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM CIV_REPORTFORM_DATA WHERE StationName = '污水厂' AND Time >= '2036-06-01' AND Time < '2036-07-01'");
             WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_DATA (StationName, ParamName, Value, Time, FormType) VALUES ('污水厂', 'SS_进水', '10', '2036-06-01', '水厂日检表'), ('污水厂', 'SS_进水', '20', '2036-06-02', '水厂日检表'), ('污水厂', '备注', 'r4032', '2036-06-02', '水厂日检表')");
 
+            // A value of the first day entered after the second day's.
+            WorkflowData.Execute("INSERT INTO CIV_REPORTFORM_DATA (StationName, ParamName, Value, Time, FormType) VALUES ('污水厂', 'SS_出水', '5', '2036-06-01', '水厂日检表')");
+
             JToken form = JToken.Parse(Site.Get(Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=2036-06-30"));
             Assert.That((string)form["备注"], Is.EqualTo("r4032"));
             Assert.That(form["List"].Select(d => (string)d["SS_进水"]).Take(2), Is.EqualTo(new[] { "10", "20" }), form.ToString());
+            Assert.That((string)form["List"].Single(d => (string)d["Time"] == "2036-06-01")["SS_出水"], Is.EqualTo("5"), form.ToString());
             Assert.That((string)form["List"].Single(d => (string)d["No"] == "平均值")["SS_进水"], Is.EqualTo("15.00"));
             using (var response = Site.Send("GET", Service + "GetWasteWaterworksReportForm?dateFrom=2036-06-01&dateTo=x"))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
