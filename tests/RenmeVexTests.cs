@@ -184,6 +184,11 @@ namespace CityInterface.Tests
             Assert.That((string)item["regionMileage"], Is.EqualTo("1.5"));
 
             Assert.That(Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo + "N"))["getMe"], Is.Empty);
+
+            // A work order without a fence: its log is listed without the fence's day.
+            WorkflowData.Execute("INSERT INTO 监护管理日志 (工单编号, 上报人, 上报时间, 市政施工进度) VALUES (@p0, @p1, '2026-03-06 09:00:00', '回填')", caseNo + "F", name);
+            JToken unfenced = Call("GET", "CaseManage/getCustodyLog?caseNo=" + Q(caseNo + "F"))["getMe"].Single();
+            Assert.That((string)unfenced["schedule"] + "|" + (string)unfenced["regionTime"], Is.EqualTo("回填|"));
         }
         [Test]
         public void EventStatisticsCountAnEventsReportsInThePeriod()
@@ -446,19 +451,22 @@ namespace CityInterface.Tests
         {
             string key = Guid.NewGuid().ToString("N").Substring(0, 6);
             WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME IN (N'天桥所', N'历下区', N'市中区', N'槐荫所', N'西客站管网所')");
+            // 历下区 comes first in the table: each polygon keeps its own district.
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON) VALUES (N'历下区', '{\"rings\":[[[2000,2000],[2100,2000],[2100,2100],[2000,2100]]]}')");
             WorkflowData.Execute("INSERT INTO CIV_PATROL_AREA (NAME, AREAPOLYGON) VALUES (N'天桥所', '{\"rings\":[[[1000,1000],[1100,1000],[1100,1100],[1000,1100]]]}')");
             try
             {
-                WorkflowData.Execute("INSERT INTO MA4101 (编号, 横座标, 纵座标) VALUES (@p0, 1050, 1050), (@p1, 5, 5)", "RVA1" + key, "RVA2" + key);
+                WorkflowData.Execute("INSERT INTO MA4101 (编号, 横座标, 纵座标) VALUES (@p0, 1050, 1050), (@p1, 5, 5), (@p2, 2050, 2050)", "RVA1" + key, "RVA2" + key, "RVA3" + key);
                 Assert.That((string)Call("GET", "UpdateSFSArea?layerName=" + Q("RV041无此层")), Is.EqualTo("获取RV041无此层对应的gis数据库表失败，请联系gis系统管理员！"));
                 Assert.That((string)Call("GET", "UpdateSFSArea?layerName=" + Q("市政消防栓")), Is.Empty);
                 Assert.That(WorkflowData.Scalar("SELECT 所属区域 FROM MA4101 WHERE 编号 = @p0", "RVA1" + key), Is.EqualTo("天桥"));
                 Assert.That(WorkflowData.Scalar("SELECT 所属区域 FROM MA4101 WHERE 编号 = @p0", "RVA2" + key), Is.EqualTo(DBNull.Value));
+                Assert.That(WorkflowData.Scalar("SELECT 所属区域 FROM MA4101 WHERE 编号 = @p0", "RVA3" + key), Is.EqualTo("历下"));
             }
             finally
             {
-                WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME = N'天桥所'");
-                WorkflowData.Execute("DELETE FROM MA4101 WHERE 编号 IN (@p0, @p1)", "RVA1" + key, "RVA2" + key);
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_AREA WHERE NAME IN (N'天桥所', N'历下区')");
+                WorkflowData.Execute("DELETE FROM MA4101 WHERE 编号 IN (@p0, @p1, @p2)", "RVA1" + key, "RVA2" + key, "RVA3" + key);
             }
         }
 
