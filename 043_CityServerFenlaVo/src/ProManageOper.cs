@@ -197,8 +197,8 @@ namespace CityServer.FenlaVo
                 queryTemplate = queryTemplate + " AND installBuilCompany = '" + SqlSafe(installBuilUnit) + "'";
             }
             
-            string queryProData = string.Format((queryTemplate + " order by ID asc"), "*");
-            string queryProDataCount = string.Format(queryTemplate, "count(*)");
+            string queryProData = new System.Text.RegularExpressions.Regex(@"\{0\}").Replace(queryTemplate + " order by ID asc", "*", 1);
+            string queryProDataCount = new System.Text.RegularExpressions.Regex(@"\{0\}").Replace(queryTemplate, "count(*)", 1);
 
             if (pageIndex > 0 && pageSize > 0)
             {
