@@ -413,6 +413,40 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APlansLengthIsThatOfAllItsLines()
+        {
+            string name = Unique("管长");
+            string plan = Project(name);
+            WorkflowData.Execute("INSERT INTO PROJECT_LINE_INFO (ProjectCode, Distance) VALUES (@p0, N'1500米'), (@p0, N'0.5公里')", plan);
+            JToken plans = Get("GetPlanProjectList?areaName=&createTime=&planMan=&auditor=&createMan=" + Q(name) + "&state=&info=&pageIndex=1&pageSize=10&sortFields=ID&direction=asc&cycle=");
+            Assert.AreEqual(plan + "|2", (string)plans["getMe"].Single()["planNo"] + "|" + (double)plans["getMe"].Single()["distance"]);
+        }
+
+        [Test]
+        public void TheDesignsAreListedByTheFieldAsked()
+        {
+            string name = Unique("排序");
+            string later, sooner;
+            SentDesign(name + "b", Unique("审核员"), out sooner);
+            SentDesign(name + "a", Unique("审核员"), out later);
+            JToken designs = Get("GetDesignProjectList?areaName=&createTime=&wtf=&type=&info=" + Q(name) + "&pageIndex=1&pageSize=10&sortFields=ProjectName&direction=asc");
+            CollectionAssert.AreEqual(new[] { later, sooner }, designs["getMe"].Select(d => (string)d["projectNo"]));
+        }
+
+        [Test]
+        public void AProjectWhoseNameHoldsBracesIsListed()
+        {
+            string name = Unique("{组}");
+            string sketch = Project(name);
+            JToken listed = List(Sketch, name, "0", name);
+            Assert.AreEqual(sketch, (string)listed["getMe"].Single()["proCode"], listed.ToString());
+            string build = BuildProject(name);
+            JToken datas = Get("GetProDatas?proNode=" + Q("施工管理") + "&proStatus=&proName=" + Q(name) + "&userName=&isCheck=3&dateStart=&dateEnd=&creater=&region=&orderField=&isDesc=" +
+                "&pageIndex=1&pageSize=10&proType=&proClient=&isDesignChange=&projectSource=&isCAD=0&measureUnit=&supervisorUnit=&installBuilUnit=");
+            Assert.AreEqual(build, (string)datas["getMe"].Single()["proCode"], datas.ToString());
+        }
+
+        [Test]
         public void TheAuditorsAreTextedOnceAboutTheirNewAuditsThroughTheSmsPlatform()
         {
             string designer = Unique("设计员");
