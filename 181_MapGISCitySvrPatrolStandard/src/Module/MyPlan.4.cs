@@ -114,6 +114,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     string uName = (DatabaseHelper.Instance.ExecuteScalar(selectSql)).ToString();
                     userNames += uName + ",";
+                    userIDsSave += userIDs + ",";
                 }
                 catch (Exception ex)
                 {
