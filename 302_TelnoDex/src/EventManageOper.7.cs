@@ -324,7 +324,7 @@ namespace TelnoDex
                 eis.Status = dt.Rows[i]["事件状态"].ToString();
                 eis.Num= Convert.ToInt32(dt.Rows[i]["数量"]);
                 //下面是全部的数量
-                if (eventState.Split(',').Contains(eis.Status) || string.IsNullOrEmpty(eventState))
+                if (string.IsNullOrEmpty(eventState) || eventState.Split(',').Contains(eis.Status))
                 {
                     eventAllNum += eis.Num;
                 }
@@ -548,7 +548,7 @@ namespace TelnoDex
                 eis.Status = dt.Rows[i]["事件状态"].ToString();
                 eis.Num= Convert.ToInt32(dt.Rows[i]["数量"]);
                 //下面是全部的数量
-                if (eventState.Split(',').Contains(eis.Status) || string.IsNullOrEmpty(eventState))
+                if (string.IsNullOrEmpty(eventState) || eventState.Split(',').Contains(eis.Status))
                 {
                     eventAllNum += eis.Num;
                 }
