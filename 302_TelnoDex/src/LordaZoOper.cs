@@ -2084,7 +2084,7 @@ namespace TelnoDex
                     item.Status = dt.Rows[i]["碰接置换状态"].ToString();
                     item.Num = Convert.ToInt32(dt.Rows[i]["NUM"]);
                     //划取特定条件的数目
-                    if (crashState.Split(',').Contains(item.Status) || string.IsNullOrEmpty(crashState))
+                    if (string.IsNullOrEmpty(crashState) || crashState.Split(',').Contains(item.Status))
                     {
                         totalSum += item.Num;
                     }
