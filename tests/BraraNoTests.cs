@@ -196,6 +196,17 @@ namespace CityInterface.Tests
             Assert.That(Scalar("SELECT 施工地点 FROM 第三方施工工单表 WHERE 工单编号 = 'BN-TC2'"), Is.EqualTo(DBNull.Value), "a deleted event's site is not copied");
         }
 
+        /// <summary>The supervision records' export sorted by a column of the supervision table, or by none.</summary>
+        [Test]
+        public void TheSupervisionExportSortsByItsOwnColumnsOrByNone()
+        {
+            foreach (string sort in new[] { Q("施工进度"), "" })
+            {
+                XElement export = Xml("GET", "ThirdConstruction/ExportThirdConsRecord?sortFields=" + sort + "&direction=1&flowName=" + Q("BN监管流程") + "&reporter=&eventInfo=&dateFrom=&dateTo=&station=");
+                Assert.That(All(export, "getMe").Single().Elements().Single().Value, Does.Contain(".xls"), export.ToString());
+            }
+        }
+
         [Test]
         public void AProjectFlowsStepsAreListedWithTheirForms()
         {
