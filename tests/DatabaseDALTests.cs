@@ -76,8 +76,8 @@ namespace CityInterface.Tests
             // TOP-based paging from the highest: skipping two rows leaves 3 and 2 for a page of two.
             page = Db.ExcuteDataTable(Db.Oper.GetPagedQuerySql(sql, "", "PATROLMANID", 2, 2, true));
             Assert.That(page.Rows.Count, Is.EqualTo(2));
-            Assert.That(page.Rows[0]["PATROLMANID"], Is.EqualTo(4));
-            Assert.That(page.Rows[1]["PATROLMANID"], Is.EqualTo(3));
+            Assert.That(page.Rows[0]["PATROLMANID"], Is.EqualTo(3));
+            Assert.That(page.Rows[1]["PATROLMANID"], Is.EqualTo(2));
         }
 
         [Test]
