@@ -1178,7 +1178,7 @@ namespace Robot
                 try
                 {
                     int reset = Convert.ToInt32(this.ExecuteNonQuery(sql, out err));
-                    
+                    if (!string.IsNullOrEmpty(err)) return false;
                 }
                 catch(Exception exp)
                 {
