@@ -120,10 +120,9 @@ namespace DatabaseDAL
         public string GetPagedQuerySql(string Sql, string KeyField, string OrderField, int InNum, int NotInNum, bool IsDesc)
         {
             string strSql = "";
-            // Pages by rownum over the wrapped query. The ORDER BY is added after the filter, so
-            // it sorts only the rows that passed it and does not pick which rows form the page.
-            // KeyField is not used.
-            strSql = "with temp as ( " + Sql + " ) select * from temp where rownum <= " + (InNum + NotInNum) + " and rownum > " + NotInNum;
+            // Pages by rownum over the sorted query, so the ORDER BY picks which rows form the
+            // page. KeyField is not used.
+            strSql = "select * from temp";
             if (!string.IsNullOrWhiteSpace(OrderField))
             {
                 strSql += " order by " + OrderField;
@@ -132,6 +131,7 @@ namespace DatabaseDAL
                     strSql += " desc";
                 }
             }
+            strSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + strSql + ") t where rownum <= " + (InNum + NotInNum) + ") where rn > " + NotInNum;
             return strSql;
         }
         public string GetPagedQuerySql2(string Sql, string OrderField, int StartNum, int EndNum, bool IsDesc)
@@ -139,7 +139,7 @@ namespace DatabaseDAL
             string strSql = "";
             // Here EndNum is exclusive and StartNum inclusive, unlike GetPagedQuerySql, which
             // takes a count and an offset.
-            strSql = "with temp as ( " + Sql + " ) select * from temp where rownum < " + EndNum + " and rownum >= " + StartNum;
+            strSql = "select * from temp";
             if (!string.IsNullOrWhiteSpace(OrderField))
             {
                 strSql += " order by " + OrderField;
@@ -148,6 +148,7 @@ namespace DatabaseDAL
                     strSql += " desc";
                 }
             }
+            strSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + strSql + ") t where rownum < " + EndNum + ") where rn >= " + StartNum;
             return strSql;
         }
 
