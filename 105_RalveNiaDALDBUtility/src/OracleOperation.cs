@@ -68,8 +68,7 @@ namespace RalveNia.DAL.DBUtility
         {
             string newSql = "";
 
-            newSql = "with temp as ( " + Sql + " ) select * from temp where rownum <= " 
-                                       + (InNum+NotInNum) + " and rownum > " + NotInNum;
+            newSql = "select * from temp";
 
             if (!string.IsNullOrWhiteSpace(OrderField))
             {
@@ -79,6 +78,7 @@ namespace RalveNia.DAL.DBUtility
                     newSql += " desc";
                 }
             }
+            newSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + newSql + ") t where rownum <= " + (InNum+NotInNum) + ") where rn > " + NotInNum;
             return newSql;
         }
 
@@ -86,8 +86,7 @@ namespace RalveNia.DAL.DBUtility
         {
             string newSql = "";
 
-            newSql = "with temp as ( " + Sql + " ) select * from temp where rownum < "
-                                       + EndNum + " and rownum >= " + StartNum;
+            newSql = "select * from temp";
 
             if (!string.IsNullOrWhiteSpace(OrderField))
             {
@@ -97,6 +96,7 @@ namespace RalveNia.DAL.DBUtility
                     newSql += " desc";
                 }
             }
+            newSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + newSql + ") t where rownum < " + EndNum + ") where rn >= " + StartNum;
             return newSql;
         }
 
