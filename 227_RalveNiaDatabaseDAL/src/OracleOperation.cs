@@ -67,7 +67,7 @@ namespace RalveNia.DatabaseDAL
         public string GetPagedQuerySql(string Sql, string KeyField, string OrderField, int InNum, int NotInNum, bool IsDesc)
         {
             string orderBy = "";
-            orderBy = "with temp as ( " + Sql + " ) select * from temp where rownum <= " + (InNum + NotInNum) + " and rownum > " + NotInNum;
+            orderBy = "select * from temp";
             if (!string.IsNullOrWhiteSpace(OrderField))
             {
                 orderBy = orderBy + " order by " + OrderField;
@@ -76,6 +76,7 @@ namespace RalveNia.DatabaseDAL
                     orderBy = orderBy + " desc";
                 }
             }
+            orderBy = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + orderBy + ") t where rownum <= " + (InNum + NotInNum) + ") where rn > " + NotInNum;
             return orderBy;
         }
 
