@@ -149,7 +149,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
 
 
             //拼接生成全部sql语句，从子语句中找到rownum在偏移数和偏移数加单条查询数之间的记录
-            fullSql = "with temp as ( " + Sql + " ) select * from temp where rownum <= " + (InNum + NotInNum) + " and rownum > " + NotInNum;
+            fullSql = "select * from temp";
 
             //如果给定了排序字段,则进行排序
             if (!string.IsNullOrWhiteSpace(OrderField))
@@ -159,6 +159,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
                     fullSql += " desc";
             }
 
+            fullSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + fullSql + ") t where rownum <= " + (InNum + NotInNum) + ") where rn > " + NotInNum;
             //返回Sql
             return fullSql;
         }
@@ -169,7 +170,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
 
 
             //拼接生成全部sql语句，从子语句中找到rownum在startnum和endnum之间的记录
-            fullSql = "with temp as ( " + Sql + " ) select * from temp where rownum < " + EndNum + " and rownum >= " + StartNum;
+            fullSql = "select * from temp";
 
             //如果给定了排序字段,则进行排序
             if (!string.IsNullOrWhiteSpace(OrderField))
@@ -179,6 +180,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
                     fullSql += " desc";
             }
 
+            fullSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + fullSql + ") t where rownum < " + EndNum + ") where rn >= " + StartNum;
             //返回Sql
             return fullSql;
         }
