@@ -167,8 +167,8 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
         {
             string fullSql = "";
 
-            // Descending pages look at or below the cutoff, ascending pages at or above it.
-            string orderSign = IsDesc? "<=" : ">=";
+            // Descending pages look below the cutoff, ascending pages above it.
+            string orderSign = IsDesc? "<" : ">";
             string minMax = IsDesc ? "min" : "max";
             string desc = IsDesc ? "desc" : "";
 
