@@ -26,9 +26,7 @@ namespace CityServer.Lawer.GISServerK9.supportClasses
             try
             {
                 serializer.Serialize(ms, OB);
-                // GetBuffer returns the whole internal buffer, which may be longer than the
-                // written data, so the decoded string can end with unused buffer bytes.
-                byte[] data = ms.GetBuffer();
+                byte[] data = ms.ToArray();
                 ms.Close();
 
                 StringBuilder sb = new StringBuilder(200);
