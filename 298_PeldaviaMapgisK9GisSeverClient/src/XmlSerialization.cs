@@ -32,9 +32,7 @@ namespace Peldavia.MapgisK9.GisSever.Client
             try
             {
                 Serializers.Serialize(xmlStream, OB);
-                // GetBuffer returns the whole internal buffer, which can be longer than the
-                // written data. The extra zero bytes end up in the decoded string.
-                byte[] xmlString = xmlStream.GetBuffer();
+                byte[] xmlString = xmlStream.ToArray();
                 xmlStream.Close();
                 StringBuilder sb = new StringBuilder(200);
                 // The serializer breaks lines by the platform's line break; the cuts below count on "\r\n".
