@@ -29,7 +29,7 @@ namespace CityServer.OMS
             try
             {
                 xmlSerializer.Serialize(xmlstream, OB);
-                byte[] array = xmlstream.GetBuffer();
+                byte[] array = xmlstream.ToArray();
                 xmlstream.Close();
 
                 StringBuilder strXml = new StringBuilder(200);
