@@ -394,7 +394,8 @@ namespace Peldavia.MapgisK9.GisSever.Client
             String xmldesc = "";
             if (HashErrMsg != null)
             {
-                xmldesc = Convert.ToString(HashErrMsg[ErrCode]);
+                int code;
+                xmldesc = Convert.ToString(int.TryParse(ErrCode, out code) ? HashErrMsg[code] : HashErrMsg[ErrCode]);
             }
             if (String.IsNullOrEmpty(xmldesc))
             {
