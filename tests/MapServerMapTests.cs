@@ -428,6 +428,44 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void WithoutTheReadingsTableTheIsobandsAreTheStationsReadingsAndAStationWithoutAReadingIsLeftOut()
+        {
+            // Without MapDrawingPressure the readings are the real-time values of the sensors 出厂压力 of the stations 压力监测点
+            // (the defaults of a .contour that names none); no history table HIS20990101, so the real-time table.
+            WorkflowData.Execute("DROP TABLE IF EXISTS MapDrawingPressure");
+            WorkflowData.Execute("INSERT INTO DataKind (Name) VALUES (N'等值线压力')");
+            int kind = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM DataKind WHERE Name = N'等值线压力'"));
+            WorkflowData.Execute("INSERT INTO stationtype (Name) VALUES (N'压力监测点')");
+            int type = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM stationtype WHERE Name = N'压力监测点'"));
+            WorkflowData.Execute("INSERT INTO sensortype (Name, DataKindID) VALUES (N'出厂压力', @p0)", kind);
+            int sensorType = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM sensortype WHERE Name = N'出厂压力'"));
+            // The station at the centre has no reading yet.
+            object[][] stations = { new object[] { 50, 50, 0.1 }, new object[] { 350, 50, 0.1 }, new object[] { 200, 200, DBNull.Value },
+                                    new object[] { 50, 350, 0.5 }, new object[] { 350, 350, 0.5 } };
+            try
+            {
+                for (int i = 0; i < stations.Length; i++)
+                {
+                    WorkflowData.Execute("INSERT INTO station (Name, StationTypeID, X, Y) VALUES (@p0, @p1, @p2, @p3)", "等值线站" + i, type, stations[i][0], stations[i][1]);
+                    int station = Convert.ToInt32(WorkflowData.Scalar("SELECT MAX(ID) FROM station WHERE Name = @p0", "等值线站" + i));
+                    WorkflowData.Execute("INSERT INTO sensor (ID, Name, StationID, SensorTypeID) VALUES (@p0, @p1, @p2, @p3)", (905900 + i).ToString(), "等值线压力" + i, station, sensorType);
+                    WorkflowData.Execute("INSERT INTO SensorRealTime (SensorID, LastTime, LastValue) VALUES (@p0, GETDATE(), @p1)", 905900 + i, stations[i][2]);
+                }
+                using (Bitmap bands = Image(Map + "/IsobandNew/Export?bbox=0,0,400,400&size=400,400&vtime=" + Q("2099-01-01 08:00")))
+                    Assert.That(At(bands, 200, 380).R > 200 && At(bands, 200, 20).B > 200, Is.True);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SensorRealTime WHERE SensorID BETWEEN 905900 AND 905909");
+                WorkflowData.Execute("DELETE FROM sensor WHERE SensorTypeID = @p0", sensorType);
+                WorkflowData.Execute("DELETE FROM station WHERE StationTypeID = @p0", type);
+                WorkflowData.Execute("DELETE FROM sensortype WHERE ID = @p0", sensorType);
+                WorkflowData.Execute("DELETE FROM stationtype WHERE ID = @p0", type);
+                WorkflowData.Execute("DELETE FROM DataKind WHERE ID = @p0", kind);
+            }
+        }
+
+        [Test]
         public void TheDevicesLaidInAPeriodAreCollectedAndADateFieldTheLayerLacksIsRefused()
         {
             string all = "&geometryType=civGeometryEnvelope&geometry=" + Q("{\"xmin\":0,\"ymin\":0,\"xmax\":400,\"ymax\":400}");
