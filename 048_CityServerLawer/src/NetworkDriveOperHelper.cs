@@ -27,7 +27,7 @@ namespace CityServer.Lawer
         /// Compares the bytes free for the calling user, which reflects quotas, not the total free
         /// space. The comparison is strictly greater. A failed API call counts as not enough.
         /// </summary>
-        public static bool HasEnoughFreeSpaceInDrive(string pathInDrive, int minBytesFreeSpaceRequired)
+        public static bool HasEnoughFreeSpaceInDrive(string pathInDrive, long minBytesFreeSpaceRequired)
         {
             long freeBytes, totalBytes, freeBytesForUser;
             bool success = Kernal32.GetDiskFreeSpaceEx(pathInDrive, out freeBytesForUser, out totalBytes, out freeBytes);
