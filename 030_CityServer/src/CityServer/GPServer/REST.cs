@@ -357,7 +357,7 @@ namespace CityServer.GPServer
             // The bitmap is re-encoded as PNG so that the bytes match the PNG type passed to
             // AddPicture, whatever format was uploaded.
             b.Save(MS, System.Drawing.Imaging.ImageFormat.Png);
-            byte[] bytes = MS.GetBuffer();
+            byte[] bytes = MS.ToArray();
             MS.Close();
             return bytes;
         }
