@@ -417,7 +417,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             bm.MakeTransparent(Color.White);
             MemoryStream ms = new MemoryStream();
             bm.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-            byte[] data = ms.GetBuffer();
+            byte[] data = ms.ToArray();
             ms.Flush();
             bm.Dispose();
             return new MemoryStream(data);
@@ -463,7 +463,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             MemoryStream ms = new MemoryStream();
 
             bm.Save(ms, format.SysImageFormat);
-            byte[] data = ms.GetBuffer();
+            byte[] data = ms.ToArray();
             ms.Flush();
 
             bm.Dispose();
@@ -486,7 +486,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             }
             MemoryStream ms = new MemoryStream();
             bm.Save(ms, format.SysImageFormat);
-            byte[] data = ms.GetBuffer();
+            byte[] data = ms.ToArray();
             ms.Flush();
             bm.Dispose();
 
