@@ -207,7 +207,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         orignalImage.Dispose();
         g.Dispose();
         //字节流转换成图片
-        byte[] bytes = stream.GetBuffer();
+        byte[] bytes = stream.ToArray();
         return new MemoryStream(bytes);
       }
       else
