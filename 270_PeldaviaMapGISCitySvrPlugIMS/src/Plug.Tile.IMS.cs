@@ -175,7 +175,7 @@ namespace Peldavia.MapGISCitySvr.Plug.IMS//命名空间
                 bmap = ctiletool.GetTileByRect(tileServerName, InfoMap.MapTileInfo, env, format0, curlevel, detegate, 0);
             }
             bmap.Save(mss, System.Drawing.Imaging.ImageFormat.Png);
-            byte[] iii = mss.GetBuffer();
+            byte[] iii = mss.ToArray();
             mss.Flush();
             bmap.Dispose();
             return new MemoryStream(iii);
