@@ -598,6 +598,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AHitDetectionDescribesTheTwoFeaturesThatCollide()
+        {
+            // waternet's water pipe P5 (layer 0 给水管线) comes within 250 of the drainage pipes D1 and D2 (layer 4 排水管线).
+            GisMaps.Put("waternet");
+            string path = Path.Combine(GisMaps.Folder, "waternet.json");
+            JObject map = JObject.Parse(File.ReadAllText(path));
+            map["hitRules"] = JArray.Parse("[{\"hitType\":2,\"name\":\"间距\",\"layers\":[0,4],\"distance\":250}]");
+            File.WriteAllText(path, map.ToString());
+            string area = "&geometry=" + Q("{\"rings\":[[[-10,-10],[450,-10],[450,350],[-10,350],[-10,-10]]]}");
+
+            JArray hits = JArray.Parse(Site.Get(Service + "/waternet/HitDetect?hitType=2&ruleName=" + Q("间距") + area));
+            Assert.That(hits.Select(h => (string)h["描述"]), Is.EqualTo(new[] { "给水管线:5 - 排水管线:1", "给水管线:5 - 排水管线:2" }));
+        }
+
+        [Test]
         public void TheWaterLevelFloodsTheGroundBelowItInTheAreaAndALevelThatIsNoNumberIsRefused()
         {
             // A layer of plots in waternet's document: 低洼 (ground 3) and 高地 (8) in the area, 远处 (1) outside it.
