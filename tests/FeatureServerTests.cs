@@ -204,6 +204,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TableDataRecordsByIdsTakeAnEmptyNumberAndAFractionalSingle()
+        {
+            WorkflowData.Execute("DROP TABLE IF EXISTS fs114_meter");
+            WorkflowData.Execute("CREATE TABLE fs114_meter (OID int, 长度 float, 读数 real, X float, Y float)");
+            WorkflowData.Execute("INSERT INTO fs114_meter (OID, 长度, 读数, X, Y) VALUES (1, 10, 2.5, 1, 1), (2, NULL, 1.5, 2, 2)");
+            string file = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default", "MapServers", "fs114表计.table");
+            File.WriteAllText(file, "{\"dataSource\":{\"ip\":\"127.0.0.1,1433\",\"dbName\":\"CityInterface\",\"userId\":\"sa\",\"password\":\"city\",\"tableName\":\"fs114_meter\"}," +
+                "\"name\":\"表计\",\"geometryType\":\"civGeometryPoint\",\"objectIdFieldName\":\"OID\",\"geometryFieldNames\":\"X,Y\"," +
+                "\"fields\":[{\"name\":\"长度\",\"alias\":\"长度\",\"type\":\"civFieldTypeDouble\"},{\"name\":\"读数\",\"alias\":\"读数\",\"type\":\"civFieldTypeSingle\"}]}");
+            try
+            {
+                JObject statis = Get("CivTableData/" + Q("fs114表计") + "/GetStatisInfoByIds?objectIds=1,2");
+                Assert.That((int)statis["count"] + "," + (double)statis["sums"]["长度"] + "," + (double)statis["sums"]["读数"], Is.EqualTo("2,10,4"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Test]
         public void AGeometryErrorReportedByFormTakesItsAttachmentsAndListsThem()
         {
             string form = "reporter=fs114c&auditor=fs114.au&jhxx=point&jhfw=" + Q("{\"x\":3,\"y\":4}") + "&errorDescription=" + Q("错位") + "&operAliasName=&chushen=&reporterStation=";
