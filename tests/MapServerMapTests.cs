@@ -108,6 +108,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnExportedPngEndsWithItsEndChunk()
+        {
+            byte[] png = Site.GetBytes(Map + "/export?f=image&bbox=0,0,400,400&size=400,400&format=png&transparent=true");
+            // The IEND chunk: no data, its type and its CRC.
+            Assert.That(png.Skip(png.Length - 12), Is.EqualTo(new byte[] { 0, 0, 0, 0, 0x49, 0x45, 0x4E, 0x44, 0xAE, 0x42, 0x60, 0x82 }));
+        }
+
+        [Test]
         public void ATileIsTheMapDrawnInItsBoxOfTheTileSchemeAndOneOfALevelOutOfItIsBlank()
         {
             using (Bitmap tile = Image(Map + "/tile/0/0/0"))
