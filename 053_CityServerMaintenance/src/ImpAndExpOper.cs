@@ -122,6 +122,7 @@ namespace CityServer.Maintenance
                 {
                     string type = "";//明细sheet的名称
                     string gisIDs = "";//指定的gisID
+                    statusKey = "设备类别";
                     type = item1.Split(':')[0];
                     if (item1.IndexOf(':') > -1)
                     {
@@ -549,7 +550,7 @@ namespace CityServer.Maintenance
                             {
                                 try
                                 {
-                                    if (cell.CellStyle.DataFormat >= 14 && cell.CellStyle.DataFormat <= 22 || cell.CellStyle.DataFormat >= 170)
+                                    if (DateUtil.IsCellDateFormatted(cell))
                                     {
                                         dataRow[j] = cell.DateCellValue.ToString("yyyy-MM-dd HH:mm:ss");
                                     }
@@ -657,7 +658,7 @@ namespace CityServer.Maintenance
                                 //日期格式判断
                                 //20 时:分  21 时:分:秒   22 月/日/年 时:分 
                                 //179	h:mm AM/PM    180	h:mm:ss AM/PM   181	h:mm	 182	h:mm:ss	  183	m/d/yy h:mm	
-                                if (cell.CellStyle.DataFormat >= 14 && cell.CellStyle.DataFormat <= 22 || cell.CellStyle.DataFormat >= 170)
+                                if (DateUtil.IsCellDateFormatted(cell))
                                 {
                                     dataRow[j] = cell.DateCellValue.ToString("yyyy-MM-dd HH:mm:ss");
                                 }
