@@ -893,8 +893,7 @@ namespace CityServer.ZenreNo.DAL
                                             }
                                             else if (aCell.CellType == CellType.Numeric)
                                             {
-                                                if (aCell.CellStyle.DataFormat >= 14 && aCell.CellStyle.DataFormat <= 22
-                                                        || aCell.CellStyle.DataFormat >= 170)
+                                                if (DateUtil.IsCellDateFormatted(aCell))
                                                 {
                                                     dataRow[j] = aCell.DateCellValue.ToString("yyyy-MM-dd");
                                                 }
@@ -1011,8 +1010,7 @@ namespace CityServer.ZenreNo.DAL
                                             }
                                             else if (aCell.CellType == CellType.Numeric)
                                             {
-                                                if (aCell.CellStyle.DataFormat >= 14 && aCell.CellStyle.DataFormat <= 22
-                                                        || aCell.CellStyle.DataFormat >= 170)
+                                                if (DateUtil.IsCellDateFormatted(aCell))
                                                 {
                                                     dataRow[j] = aCell.DateCellValue.ToString("yyyy-MM-dd");
                                                 }
