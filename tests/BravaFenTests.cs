@@ -36,6 +36,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStationWhoseLatestReportIsDeletedShowsItsLastKeptStateAndAReportWithoutFiguresIsListed()
+        {
+            string pump = ProjectFlowData.Unique("泵删");
+            WorkflowData.Execute("INSERT INTO 泵站上报事件表 (事件编号, 事件状态, 泵站名称, 运行情况, 上报时间, 更新时间, 提升水量, 用电量, 是否删除) VALUES " +
+                "(@p1, N'待处理', @p0, N'正常', '2031-04-01 08:00', '2031-04-01 08:00', NULL, NULL, 0), (@p2, N'待处理', @p0, N'停运', '2031-04-02 08:00', '2031-04-02 08:00', 10, 1, 1)", pump, pump + "1", pump + "2");
+            JToken state = Json("GetPumpEventState").SingleOrDefault(s => (string)s["name"] == pump);
+            Assert.That(state, Is.Not.Null);
+            Assert.That((string)state["state"], Is.EqualTo("正常"));
+            JArray events = (JArray)Json("GetPumpEventInfo?name=" + Q(pump) + "&dateFrom=2031-03-31&dateTo=");
+            Assert.That(events.Select(e => (string)e["id"] + ":" + (double)e["water"] + ":" + (double)e["electricity"]), Is.EqualTo(new[] { pump + "1:0:0" }));
+        }
+
+        [Test]
         public void AnEventTablesCountsAreGroupedByAColumnAndAnUnknownTableIsReported()
         {
             string pump = ProjectFlowData.Unique("泵分");
