@@ -151,6 +151,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADeviceNumberAskedWithItsTypeIsReadFromThatTypeOnly()
+        {
+            string no = "JY" + new Random().Next();
+            Execute("insert into 检查井缺陷基本信息 (检查井编号, 坐标位置) values (@p0, '120.1,30.2')", no);
+            Execute("insert into 雨水口缺陷基本信息 (雨水口编号, 坐标位置) values (@p0, '120.3,30.4')", no);
+            JObject found = JObject.Parse(Site.Get(Service + "EquipmentOpr/GetEquipmentInfo?deviceType=" + Uri.EscapeDataString("检查井") + "&deviceNo=" + no));
+            Assert.That(found["getMe"].Select(d => (string)d["pos"]), Is.EqualTo(new[] { "120.1,30.2" }), found.ToString());
+        }
+
+        [Test]
         public void EachWellsLatestWaterLevelIsMapped()
         {
             string well = "SW" + new Random().Next();
