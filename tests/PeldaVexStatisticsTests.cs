@@ -118,5 +118,47 @@ namespace CityInterface.Tests
             JObject checks = Get("GetFloodControlCheckList?pageSize=10&pageIndex=1&dateFrom=&dateTo=&eventType=&eventInfo=" + Uri.EscapeDataString(check));
             Assert.That((int)checks["totalRcdNum"], Is.EqualTo(2), checks.ToString());
         }
+
+        private static NPOI.HSSF.UserModel.HSSFWorkbook Workbook(JObject export)
+        {
+            Assert.That((string)export["say"]["statusCode"], Is.EqualTo("0000"), export.ToString());
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            using (var file = System.IO.File.OpenRead(root + ((string)export["getMe"][0]).Replace('\\', '/')))
+                return new NPOI.HSSF.UserModel.HSSFWorkbook(file);
+        }
+
+        /// <summary>Excel refuses a sheet whose merged regions overlap.</summary>
+        private static void NoMergedRegionsOverlap(NPOI.SS.UserModel.ISheet sheet)
+        {
+            for (int a = 0; a < sheet.NumMergedRegions; a++)
+                for (int b = a + 1; b < sheet.NumMergedRegions; b++)
+                {
+                    var x = sheet.GetMergedRegion(a);
+                    var y = sheet.GetMergedRegion(b);
+                    Assert.That(x.FirstRow > y.LastRow || y.FirstRow > x.LastRow || x.FirstColumn > y.LastColumn || y.FirstColumn > x.LastColumn, Is.True,
+                        sheet.SheetName + ": " + x.FormatAsString() + " overlaps " + y.FormatAsString());
+                }
+        }
+
+        [Test]
+        public void TheTunnelAndFloodReportsWriteTwoRecordsAPageAndCountEachKindOnce()
+        {
+            string kind = Own("隧道设施");
+            Execute("insert into 隧道问题事件表 (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 故障设施类型, 事件类型, 隧道名称) values " +
+                "(N'隧道故障上报', @p0, N'已处理', N'张三', '2024-05-01 09:00:00', @p2, N'损坏', N'一号隧道'), (N'隧道故障上报', @p1, N'待处理', N'张三', '2024-05-02 09:00:00', @p2, N'损坏', N'一号隧道')", Own("SD"), Own("SD"), kind);
+            var tunnels = Workbook(Get("ExportTunnelPatrolAndDealUrl?dateFrom=2024-05-01&dateTo=2024-05-31&eventType=&eventInfo=" + Uri.EscapeDataString(kind)));
+            // One statistics row for the kind: its two problems, one of them handled.
+            var stats = tunnels.GetSheet("统计表");
+            Assert.That(new[] { stats.GetRow(4).GetCell(2).StringCellValue, stats.GetRow(4).GetCell(4).NumericCellValue + "/" + stats.GetRow(4).GetCell(5).NumericCellValue },
+                Is.EqualTo(new[] { kind, "2/1" }));
+            Assert.That(stats.GetRow(5).GetCell(0).StringCellValue, Does.StartWith("填表人"));
+            // Both records on the tunnels' record sheet, two a page.
+            Assert.That(tunnels.GetSheet("隧道").GetRow(9).GetCell(0).NumericCellValue, Is.EqualTo(2));
+            NoMergedRegionsOverlap(tunnels.GetSheet("隧道"));
+
+            string text = Own("积水");
+            Execute("insert into 警情信息表 (事件编号, 事件内容, 上报人名称, 上报时间, 事件状态) values (@p0, @p2, N'李四', '2024-06-01 09:00:00', N'已处理'), (@p1, @p2, N'李四', '2024-06-02 09:00:00', N'处理中')", Own("JQ"), Own("JQ"), text);
+            NoMergedRegionsOverlap(Workbook(Get("ExportFloodRiskDealStatisticUrl?dateFrom=2024-06-01&dateTo=2024-06-30&station=&eventInfo=" + Uri.EscapeDataString(text))).GetSheet("详表"));
+        }
     }
 }
