@@ -413,5 +413,24 @@ namespace CityInterface.Tests
                 Assert.That(new NPOI.HSSF.UserModel.HSSFWorkbook(file).GetSheet(biz), Is.Not.Null);
             Assert.That(Code(Post("Maintenance/ExportTemplate?exportName=x", new[] { "无此业务" + biz })), Is.EqualTo("1001"));
         }
+
+        [Test]
+        public void ATemplateOfTwoBusinessesHeadsEachSheetByItsOwnLedgersKey()
+        {
+            string type, sys;
+            int[] ids;
+            string first = Business(out type, out sys, out ids), second = Business(out type, out sys, out ids);
+            Execute("update 设备养护配置表 set 台账字段集 = N'所在水站,设备名称' where 业务名称 = @p0", first);
+            Execute("update 设备养护配置表 set 台账字段集 = N'设备名称,设备编号' where 业务名称 = @p0", second);
+            JObject exported = Post("Maintenance/ExportTemplate?exportName=" + Uri.EscapeDataString("模板" + second), new[] { first, second });
+            Assert.That(Code(exported), Is.EqualTo("0000"), exported.ToString());
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+            using (var file = System.IO.File.OpenRead(root + ((string)exported["getMe"][0]).Replace('\\', '/')))
+            {
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook(file);
+                Assert.That(book.GetSheet(first).GetRow(0).GetCell(0).StringCellValue, Is.EqualTo("所在水站"));
+                Assert.That(book.GetSheet(second).GetRow(0).GetCell(0).StringCellValue, Is.EqualTo("设备类别"));
+            }
+        }
     }
 }
