@@ -345,8 +345,8 @@ CREATE TABLE CIV_RESEARCH_EVENT (
     创建时间 datetime
 );
 GO
--- The SCADA database's check of a reading (as 048's ScadaHelper creates it): 3 a reading late past its delay (minutes)
--- or changed by more than its mutation since the one before, 2 above its upper limit, 1 below its lower one, else 0.
+-- The SCADA database's check of a reading (as 048's ScadaHelper creates it): 3 a reading late past its delay (minutes),
+-- 4 one changed by more than its mutation since the one before, 2 above its upper limit, 1 below its lower one, else 0.
 CREATE FUNCTION [dbo].[func_checkValue](@value float,@time datetime,@dlow float,@dhigh float,@delay int,@mutation float,@firstValue float)
 RETURNS int
 AS
@@ -357,7 +357,7 @@ BEGIN
     END
     IF (@mutation > 0 AND ABS(@value-@firstValue) > @mutation)
     BEGIN
-        RETURN 3;
+        RETURN 4;
     END
     IF ((@dlow IS NULL AND @dhigh IS NULL) OR (@dlow = 0 AND @dhigh = 0))
     BEGIN
