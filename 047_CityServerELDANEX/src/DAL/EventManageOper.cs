@@ -59,6 +59,10 @@ namespace CityServer.ELDANEX.DAL
             }
             
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
+            {
+                sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, pageSize * (pageNum - 1) + 1, pageSize * pageNum + 1, direction == "desc");
+            }
 
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
             if (dt == null || errMsg != "")
@@ -67,7 +71,6 @@ namespace CityServer.ELDANEX.DAL
                 errMsg = "EX1004：" + errMsg;
                 return null;
             }
-            dt = SortAndPage(dt, pageSize, pageNum, sortFields, direction);
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -161,6 +164,10 @@ namespace CityServer.ELDANEX.DAL
             }
 
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
+            if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
+            {
+                sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, pageSize * (pageNum - 1) + 1, pageSize * pageNum + 1, direction == "desc");
+            }
 
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
             if (dt == null || errMsg != "")
@@ -169,7 +176,6 @@ namespace CityServer.ELDANEX.DAL
                 errMsg = "EX1004：" + errMsg;
                 return null;
             }
-            dt = SortAndPage(dt, pageSize, pageNum, sortFields, direction);
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -215,28 +221,6 @@ namespace CityServer.ELDANEX.DAL
             errMsg = "";
 
             return list;
-        }
-
-        private static System.Data.DataTable SortAndPage(System.Data.DataTable dt, int pageSize, int pageNum, string sortFields, string direction)
-        {
-            string dir = string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? " DESC" : " ASC";
-            var fields = (sortFields ?? "").Split(',').Select(f => f.Trim()).Where(f => f != "" && dt.Columns.Contains(f)).ToList();
-            if (fields.Count > 0)
-            {
-                dt.DefaultView.Sort = string.Join(",", fields.Select(f => "[" + f + "]" + dir));
-                dt = dt.DefaultView.ToTable();
-            }
-            if (pageSize <= 0 || pageNum <= 0 || string.IsNullOrWhiteSpace(sortFields))
-            {
-                return dt;
-            }
-            var paged = dt.Clone();
-            int start = (pageNum - 1) * pageSize;
-            for (int i = start; i < dt.Rows.Count && i < start + pageSize; i++)
-            {
-                paged.ImportRow(dt.Rows[i]);
-            }
-            return paged;
         }
     }
 }
