@@ -88,6 +88,12 @@ namespace CityServer.Maintenance.LORROVEX
                         whereSub += string.Format("select 工单编号 from 户表简易流程工单表 where 分中心='{0}'", safeSubCenter);
                     }
                 }
+                else
+                {
+                    whereSub = string.Format("select 工单编号 from 户表报装工单表 where 分中心='{0}'", safeSubCenter);
+                    whereSub += " union all ";
+                    whereSub += string.Format("select 工单编号 from 户表简易流程工单表 where 分中心='{0}'", safeSubCenter);
+                }
                 queryStr = string.Format("select M.* from ({0})M join ({1})N on M.工单编号=N.工单编号", queryStr, whereSub);
             }
             totalNum = DataBaseHelper.GetRecordCount(queryStr, out errMsg);
@@ -331,18 +337,23 @@ namespace CityServer.Maintenance.LORROVEX
             }
             foreach (DataRow row in dt.Rows)
             {
-                HBProjectInfo hbInfo = new HBProjectInfo();
-                hbInfo.工单编号 = DBTool.ToString(row["工单编号"]);
-                hbInfo.工程名称 = DBTool.ToString(row["工程名称"]);
-                hbInfo.工程区域 = DBTool.ToString(row["工程区域"]);
-                hbInfo.建议性质 = DBTool.ToString(row["建议性质"]);
-                hbInfo.受理号 = DBTool.ToString(row["受理号"]);
-                hbInfo.分中心 = DBTool.ToString(row["分中心"]);
+                string caseNo = DBTool.ToString(row["工单编号"]);
+                HBProjectInfo hbInfo = projectInfo.FirstOrDefault(p => p.工单编号 == caseNo);
+                if (hbInfo == null)
+                {
+                    hbInfo = new HBProjectInfo();
+                    hbInfo.工单编号 = caseNo;
+                    hbInfo.工程名称 = DBTool.ToString(row["工程名称"]);
+                    hbInfo.工程区域 = DBTool.ToString(row["工程区域"]);
+                    hbInfo.建议性质 = DBTool.ToString(row["建议性质"]);
+                    hbInfo.受理号 = DBTool.ToString(row["受理号"]);
+                    hbInfo.分中心 = DBTool.ToString(row["分中心"]);
+                    projectInfo.Add(hbInfo);
+                }
                 WaterMeterInfos waterInfo = new WaterMeterInfos();
                 waterInfo.num = DBTool.ToInt(row["num"]);
                 waterInfo.type = DBTool.ToString(row["表务类型"]);
                 hbInfo.统计信息.Add(waterInfo);
-                projectInfo.Add(hbInfo);
             }
             return projectInfo;
         }
