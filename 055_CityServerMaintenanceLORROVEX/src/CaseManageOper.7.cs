@@ -820,12 +820,21 @@ namespace CityServer.Maintenance.LORROVEX
                     {
                         continue;
                     }
-                    TelnoDex.Interface.BeforeTableDelete(controllerName, tableName, table_id, out statusCode, out errMsg, userId);
+                    if (!TelnoDex.Interface.BeforeTableDelete(controllerName, tableName, table_id, out statusCode, out errMsg, userId))
+                    {
+                        if (statusCode == "0000")
+                        {
+                            statusCode = "2001";
+                            errMsg = "EX2001：删除失败。";
+                        }
+                        return -1;
+                    }
 
                 }
 
 
             }
+            errMsg = "";
             string sql = string.Format(" update {0} set 是否删除 = 1 where id in ({1})", QuoteTableName(tableName), string.Join(",", id.Split(',').Select(a => string.Format("'{0}'", a.Replace("'", "''")))));
 
             int result2 = DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
@@ -909,6 +918,7 @@ namespace CityServer.Maintenance.LORROVEX
             {
                 statusCode = "1008";
                 errMsg = "数据库查询错误！";
+                return list;
             }
             foreach (DataRow row in dt.Rows)
             {
