@@ -88,7 +88,7 @@ public partial class CaseManageOper {
                             where rid = 1) lib on a.水表类型 = lib.MATERIALNAME and a.表径 = lib.SPEC 
                             where 工单编号 = '{0}' and 是否删除<>1 and (表务类型 = '新装' or 表务类型 = '换表' or 表务类型 = '装管' or 表务类型 = '' or 表务类型 is null) 
                             group by a.水表类型,a.表径,lib.PRICE) t ", EscapeSql(caseNo), EscapeSql(name));
-        int num = DBTool.ToInt(DataBaseHelper.ExecuteScalar(sql));
+        int num = DataBaseHelper.ExecuteNonQuery(sql);
         if (num < 1) {
             statusCode = "1006";
             errMsg = "插入数据失败！";
@@ -535,6 +535,9 @@ EscapeSql(info.工单编号), info.项目工程款, info.勘查设计费, info.�
                 sql = string.Format("select ID,{0} from {1}", QuoteIdentifierList(exportFields), QuoteIdentifier(tableName));
             }
         }
+        else {
+            sql = string.Format("select * from {0} ", QuoteIdentifier(tableName));
+        }
 
         sql = sql + @" where 1=1 ";
         if (DatabaseHelper.Instance.ExistColumn(tableName, "是否删除", ref errMsg)) {
@@ -568,7 +571,7 @@ EscapeSql(info.工单编号), info.项目工程款, info.勘查设计费, info.�
             return jsonString;
         }
         //特殊处理户表_用户信息整合表
-        if (tableName == "户表_用户信息整合表" && exportFields.Contains("开账分类") && exportFields.Contains("水表类型") && exportFields.Contains("简号")) {
+        if (tableName == "户表_用户信息整合表" && !string.IsNullOrEmpty(exportFields) && exportFields.Contains("开账分类") && exportFields.Contains("水表类型") && exportFields.Contains("简号")) {
             Dictionary<string, string> type1 = new Dictionary<string, string>();
             Dictionary<string, string> type2 = new Dictionary<string, string>();
             Dictionary<string, string> type3 = new Dictionary<string, string>();
