@@ -31,13 +31,13 @@ namespace CityServer.Maintenance.LORROVEX.DAL
         static  SendFileOper()
         {
             List<CityWorkFlow.Entity.DataDict> dataList = WorkFlowSupport.getDataDict("电子签章配置");
-            if (dataList != null || dataList.Count == 3)
+            if (dataList != null)
             {
-                AppToken = dataList.Find(item => item.NODENAME == "AppToken").NODEVALUE;
-                AppSecret = dataList.Find(item => item.NODENAME == "AppSecret").NODEVALUE;
-                ip = dataList.Find(item => item.NODENAME == "IP地址").NODEVALUE;
-                personCategoryId = dataList.Find(item => item.NODENAME == "个人签章ID").NODEVALUE;
-                sealId = dataList.Find(item => item.NODENAME == "SealId").NODEVALUE;
+                AppToken = dataList.Find(item => item.NODENAME == "AppToken") == null ? "" : dataList.Find(item => item.NODENAME == "AppToken").NODEVALUE;
+                AppSecret = dataList.Find(item => item.NODENAME == "AppSecret") == null ? "" : dataList.Find(item => item.NODENAME == "AppSecret").NODEVALUE;
+                ip = dataList.Find(item => item.NODENAME == "IP地址") == null ? "" : dataList.Find(item => item.NODENAME == "IP地址").NODEVALUE;
+                personCategoryId = dataList.Find(item => item.NODENAME == "个人签章ID") == null ? "" : dataList.Find(item => item.NODENAME == "个人签章ID").NODEVALUE;
+                sealId = dataList.Find(item => item.NODENAME == "SealId") == null ? "" : dataList.Find(item => item.NODENAME == "SealId").NODEVALUE;
                 companyJBCategoryId = dataList.Find(item => item.NODENAME == "企业经办人签章ID") == null ? "" : dataList.Find(item => item.NODENAME == "企业经办人签章ID").NODEVALUE;
                 companyMainCategoryId = dataList.Find(item => item.NODENAME == "企业法人签章ID") == null ? "" : dataList.Find(item => item.NODENAME == "企业法人签章ID").NODEVALUE;
                 jiaFangLocation = dataList.Find(item => item.NODENAME == "甲方签订位置") == null ? "" : dataList.Find(item => item.NODENAME == "甲方签订位置").NODEVALUE;
