@@ -530,11 +530,10 @@ namespace CityServer.Maintenance.LORROVEX
             var preId = DtInfo2ListId(dtPre);
             var afterId = DtInfo2ListId(dtAfter);
 
-            // Select accesses dtAfter directly, so this path expects dtAfter to be non-null
-            // whenever the case passes IsAble2H3.
-            var userInfosChange = dtAfter.Select("IsConfirm=1");
+            // When dtAfter is null no rows are edited or added, and only removals are sent.
+            var userInfosChange = dtAfter == null ? null : dtAfter.Select("IsConfirm=1");
             EditUser3H(userInfosChange, operUserName);
-            var userInfosAdd = dtAfter.Select("IsConfirm=0");
+            var userInfosAdd = dtAfter == null ? null : dtAfter.Select("IsConfirm=0");
             AddUser3H(userInfosAdd, operUserName);
             // Ids present only in the previous snapshot are the removed users. Unconfirmed ones
             // were never sent, so the IsConfirm=1 filter skips them.
@@ -659,13 +658,17 @@ namespace CityServer.Maintenance.LORROVEX
                 flag = BaseChangeUsers(lstModifyUsers, operName);
             }
             // The physical delete runs even when the batch was empty. The returned result reports
-            // success in every case, even when the call fails.
+            // an exception when the call fails.
             if (flag)
             {
                 string strSql11 = @"delete 户表_用户信息整合表 
                                     where  [工单编号]='" + EscapeSql(caseNo) + "' and 是否删除=1";
                 Lawer.DataBaseHelper.ExecuteNonQuery(strSql11);
                 Logger.Append("SyncUser3H", "桂林户表升级", 1.0,"删除", strSql11, DBTool.GetClientIP());
+            }
+            else
+            {
+                result.Exception(new Exception("同步用户信息到三高失败"));
             }
             return result;
         }
