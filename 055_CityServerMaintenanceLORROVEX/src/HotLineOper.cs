@@ -21,7 +21,7 @@ namespace CityServer.Maintenance.LORROVEX
         internal static string GetHFInfo()
         {
             string errMsg = "";
-            string sql = "select * from 户表报装工单表 \r\n                            where (热线编号 is not null and 热线编号<>'')\r\n                            and (回访时间 is not null and 回访时间<>'')";
+            string sql = "select * from 户表报装工单表 \r\n                            where (热线编号 is not null and 热线编号<>'')\r\n                            and (回访时间 is null or 回访时间='')";
             DataTable result = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
             if (result == null)
             {
