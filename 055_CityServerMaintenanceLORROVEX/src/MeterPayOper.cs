@@ -76,7 +76,7 @@ namespace CityServer.Maintenance.LORROVEX
             }
             //查询出申请号
             string sqlSelectByCaseNo = string.Format("select 申请号 from 户表报装事件表 where 工单编号='{0}'  and (是否删除<>1 or 是否删除 is null)", ToSqlText(detail.工单编号));
-            string applyNo = DataBaseHelper.ExecuteScalar(sqlSelectByCaseNo, out errMsg).ToString();
+            string applyNo = Convert.ToString(DataBaseHelper.ExecuteScalar(sqlSelectByCaseNo, out errMsg));
             if (string.IsNullOrWhiteSpace(applyNo))
             {
                 errMsg = "EX13001:付费信息的申请号为空";
