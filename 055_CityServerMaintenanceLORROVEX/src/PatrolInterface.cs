@@ -116,10 +116,11 @@ namespace CityServer.Maintenance.LORROVEX
                 errMsg = "未查询到工程记录!";
                 return false;
             }
-            // The case number is split on '-'. The last segment is the event code and the second
-            // segment holds the year digits, so a case number needs at least two segments.
+            // The case number is split on '-'. The last segment, or the one before a trailing JYLC,
+            // is the event code and the second segment holds the year digits, so a case number
+            // needs at least two segments.
             string[] eventArray = caseNo.Split('-');
-            string eventCode = eventArray[eventArray.Length - 1];
+            string eventCode = eventArray[eventArray.Length - (eventArray.Length > 2 && eventArray[eventArray.Length - 1].Equals("JYLC") ? 2 : 1)];
             string jy = dt.Rows[0]["建议性质"].ToString();
 
             string number = ChangeTools.GetWordToCode("户表工程性质", jy);
@@ -882,6 +883,7 @@ namespace CityServer.Maintenance.LORROVEX
                             // entered number. For example, AB240007 taken elsewhere becomes
                             // AB230007.
                             newAcceptNo = CreateNewAcceptNo(jy, year, num, "户表报装工单表", "户表报装事件表", gcdh);
+                            values[i].FieldValue = newAcceptNo;
                             // If the adjusted number equals the stored one, neither the external
                             // system nor the related tables are touched.
                             if (!newAcceptNo.Equals(acceptNo))
@@ -977,8 +979,12 @@ namespace CityServer.Maintenance.LORROVEX
                     {
                         if (!string.IsNullOrWhiteSpace(nodeMeta.Values[i].FieldValue))
                         {
-                            string checkSql = string.Format(@" select 钢印号,客户号 from 户表_用户信息整合表 where 工单编号='{0}' 
+                            string checkSql = string.Format(@" select 钢印号,客户号 from 户表_用户信息整合表 where (是否删除=0 or 是否删除 is null) and 工单编号='{0}' 
                             and 钢印号='{1}'", EscapeLiteral(gcdh), EscapeLiteral(nodeMeta.Values[i].FieldValue));
+                            if (!string.IsNullOrEmpty(key))
+                            {
+                                checkSql += string.Format(" and {0} != '{1}'", QuoteIdentifier(key), EscapeLiteral(value));
+                            }
                             DataTable dt = DataBaseHelper.ExecuteDataTable(checkSql);
                             if (dt.Rows.Count > 0)
                             {
