@@ -131,6 +131,7 @@ namespace CityServer.Maintenance.LORROVEX
             {
                 statusCode = "1008";
                 errMsg = "数据库查询错误！";
+                return list;
             }
 
             PaymentDetailInfo GjStatisticModel = new PaymentDetailInfo();
@@ -237,12 +238,18 @@ namespace CityServer.Maintenance.LORROVEX
             string[] nodeArr = { "勘察资料", "设计院派工", "现场勘察", "设计图纸" };
 
             DataTable dtTotal = DataBaseHelper.ExecuteDataTable(sql, out errMsg);
-            DataTable dt = DataBaseHelper.ExecuteDataTable(groupSql, out errMsg);
+            string groupErrMsg;
+            DataTable dt = DataBaseHelper.ExecuteDataTable(groupSql, out groupErrMsg);
+            if (string.IsNullOrEmpty(errMsg))
+            {
+                errMsg = groupErrMsg;
+            }
 
             if (errMsg != "")
             {
                 errMsg = "勘察设计工作量统计查询错误！" + errMsg;
                 statusCode = "1008";
+                return resultList;
             }
             // 计算
             DataTable dtTarget = new DataTable();
