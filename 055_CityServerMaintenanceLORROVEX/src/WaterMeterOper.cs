@@ -85,9 +85,11 @@ namespace CityServer.Maintenance.LORROVEX
                 info.GISY = dr["GISY"].ToString();
 
                 DateTime SurveyTime = DateTime.Now;
-                // If 挂接时间 cannot be parsed, TryParse sets SurveyTime to DateTime.MinValue, not to
-                // the current time set above.
-                DateTime.TryParse(DBTool.ToDateString(dr["挂接时间"]), out SurveyTime);
+                // If 挂接时间 cannot be parsed, SurveyTime falls back to the current time.
+                if (!DateTime.TryParse(DBTool.ToDateString(dr["挂接时间"]), out SurveyTime))
+                {
+                    SurveyTime = DateTime.Now;
+                }
                 info.SurveyTime = SurveyTime;
                 info.FinishTime = SurveyTime;
                 info.Construction = dr["施工单位"].ToString();
