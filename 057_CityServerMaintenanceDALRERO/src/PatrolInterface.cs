@@ -194,15 +194,15 @@ namespace CityServer.Maintenance.DALRERO
 
                 // Pads the number to four digits: a count of 9 gives "0010", 99 gives "0100". From
                 // 9999 onward the number grows past four digits, e.g. "10000".
-                if (recordCount < 10)
+                if (recordCount + 1 < 10)
                 {
                     projectNum = "000" + (recordCount + 1);
                 }
-                else if (recordCount < 100)
+                else if (recordCount + 1 < 100)
                 {
                     projectNum = "00" + (recordCount + 1);
                 }
-                else if (recordCount < 1000)
+                else if (recordCount + 1 < 1000)
                 {
                     projectNum = "0" + (recordCount + 1);
                 }
@@ -266,15 +266,15 @@ namespace CityServer.Maintenance.DALRERO
                     return;
                 }
 
-                if (recordCount < 10)
+                if (recordCount + 1 < 10)
                 {
                     projectNum = "000" + (recordCount + 1);
                 }
-                else if (recordCount < 100)
+                else if (recordCount + 1 < 100)
                 {
                     projectNum = "00" + (recordCount + 1);
                 }
-                else if (recordCount < 1000)
+                else if (recordCount + 1 < 1000)
                 {
                     projectNum = "0" + (recordCount + 1);
                 }
