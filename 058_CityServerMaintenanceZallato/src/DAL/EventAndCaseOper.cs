@@ -274,6 +274,7 @@ namespace CityServer.Maintenance.Zallato.DAL
                 select
                 T.*
                 ,工单事件配置表.业务编码
+                ,工单事件配置表.业务类型
                 ,工单事件配置表.事件主表 
                 ,工单事件配置表.摘要字段 
                 ,工单事件配置表.是否发起 
@@ -745,11 +746,11 @@ namespace CityServer.Maintenance.Zallato.DAL
             // Only the reporter filter is set here, so the count is everything that user reported,
             // directly closed events included.
             List<EventItemState> eventItems = GetEventOverviewStateNum(userID, sysType, "", "", "", "", "", "", reporter, "", "", "", out statusCode, out errMsg);
-            item.上报事件数量 = eventItems.Find(state => state.Status == "全部").Num;
+            item.上报事件数量 = eventItems == null ? 0 : eventItems.Find(state => state.Status == "全部").Num;
 
             // 统计当前所有站点的待调度的数量，包含待处理和待审核，用于市法制办科员
             eventItems = GetEventBoxStateNum(userID, "", "待处理,待审核", "", "", "", "", "", "", sysType, "", "", "", out statusCode, out errMsg, "");
-            item.待调度事件数量 = eventItems.Find(state => state.Status == "全部").Num;
+            item.待调度事件数量 = eventItems == null ? 0 : eventItems.Find(state => state.Status == "全部").Num;
 
             // 统计当前用户在办的数量
             item.在办工单数量 = GetCurrentUserDoingBoxForNum(userID, 20, 1, "流程名称", "desc", sysType,
@@ -1209,8 +1210,10 @@ namespace CityServer.Maintenance.Zallato.DAL
             }
 
             // The count builder selects only the columns that are grouped or filtered on, so it
-            // needs no summary padding. nCol is worked out but not used here.
-            string sqlCommon = "select  事件名称,事件编号,事件状态,上报站点,处理站点,是否删除";
+            // needs no summary padding. nCol is worked out but not used here. 上报时间 is selected
+            // only when a date range filters on it.
+            bool byDate = !String.IsNullOrEmpty(dateFrom) && !String.IsNullOrEmpty(dateTo);
+            string sqlCommon = "select  事件名称,事件编号,事件状态," + (byDate ? "上报时间," : "") + "上报站点,处理站点,是否删除";
             // 拼接
             for (int i = 0; i < eventInfoTable.Rows.Count; i++)
             {
@@ -1228,7 +1231,7 @@ namespace CityServer.Maintenance.Zallato.DAL
                 {
                     break;
                 }
-                sqlCommon = sqlCommon + " union all select 事件名称,事件编号,事件状态,上报站点,处理站点,是否删除";
+                sqlCommon = sqlCommon + " union all select 事件名称,事件编号,事件状态," + (byDate ? "上报时间," : "") + "上报站点,处理站点,是否删除";
             }
             sqlCommon = @"
                 select * from (
@@ -1275,6 +1278,10 @@ namespace CityServer.Maintenance.Zallato.DAL
                 sqlCommon = sqlCommon + " and 事件名称 in (" + string.Join(",", eventName.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a)))) + ") ";
             }
 
+            if (byDate)
+            {
+                sqlCommon = sqlCommon + " and 上报时间 >= '" + EscapeSql(dateFrom) + "' and 上报时间 <= '" + EscapeSql(dateTo) + "'";
+            }
             return sqlCommon;
         }
         /// <summary>
@@ -1384,6 +1391,7 @@ namespace CityServer.Maintenance.Zallato.DAL
                     CaseItem item = new CaseItem();
                     item.CaseNo = DBTool.ToString(dr["案件编号"]);
                     item.EventCode = DBTool.ToString(dr["事件编号"]);
+                    item.EventName = DBTool.ToString(dr["事件名称"]);
                     item.Station = DBTool.ToString(dr["处理站点"]);
                     item.ReportTime = DBTool.ToDateString(dr["上报时间"]);
                     item.ReporterName = DBTool.ToString(dr["上报人名称"]);
@@ -1593,9 +1601,9 @@ namespace CityServer.Maintenance.Zallato.DAL
                 // 由于历史原因可能事件表缺失是否删除列这里统一处理一下
                 if (!DatabaseHelper.Instance.ExistColumn(dr["事件主表"].ToString(), "是否删除", out tableName))
                 {
-                    // The table list given here is empty, so this call adds the column to the
-                    // tables in that list. The current table comes back through tableName.
-                    DatabaseHelper.Instance.InsertColumn(tableList.ToArray(), new string[] { "是否删除" }, new string[] { "int" }, ref tableName);
+                    // This call adds the column to the current main table. The current table
+                    // comes back through tableName.
+                    DatabaseHelper.Instance.InsertColumn(new string[] { dr["事件主表"].ToString() }, new string[] { "是否删除" }, new string[] { "int" }, ref tableName);
                 }
                 // 添加表名
                 sql += " from " + dr["事件主表"].ToString() + " where (是否删除 is null or 是否删除 <> 1) ";
@@ -1807,7 +1815,7 @@ namespace CityServer.Maintenance.Zallato.DAL
                 // 由于历史原因可能事件表缺失是否删除列这里统一处理一下
                 if (!DatabaseHelper.Instance.ExistColumn(dr["事件主表"].ToString(), "是否删除", out tableName))
                 {
-                    DatabaseHelper.Instance.InsertColumn(tableList.ToArray(), new string[] { "是否删除" }, new string[] { "int" }, ref tableName);
+                    DatabaseHelper.Instance.InsertColumn(new string[] { dr["事件主表"].ToString() }, new string[] { "是否删除" }, new string[] { "int" }, ref tableName);
                 }
                 // 添加表名
                 sql += " from " + dr["事件主表"].ToString() + " where (是否删除 is null or 是否删除 <> 1) ";
