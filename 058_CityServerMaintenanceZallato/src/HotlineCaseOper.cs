@@ -712,9 +712,8 @@ namespace CityServer.Maintenance.Zallato
                         // stored paths are returned before the files exist and a failed download
                         // is never reported back here.
                         Thread threadOne = new Thread(new ParameterizedThreadStart(DownLoadUrlImg));
-                        // Url and local path are packed into one string split on the first comma
-                        // by the thread; a comma inside the url or path would shift the split.
-                        threadOne.Start(url + "," + localPath);
+                        // Url and local path are passed to the thread as a two-element array.
+                        threadOne.Start(new string[] { url, localPath });
                     }
                     catch
                     {
@@ -748,45 +747,50 @@ namespace CityServer.Maintenance.Zallato
         }
 
         /// <summary>
-        /// Thread body for one image: expects "url,localPath", replaces any existing file and
-        /// copies the response stream in 2 KB blocks.
+        /// Thread body for one image: expects a string array { url, localPath }, replaces any
+        /// existing file and copies the response stream in 2 KB blocks.
         /// </summary>
         private static void DownLoadUrlImg(object o)
         {
-            var arr = o.ToString().Split(',');
-            var url = arr[0];
-            var name = arr[1];
-            if (File.Exists(name))
+            try
             {
-                File.Delete(name);
+                var arr = (string[])o;
+                var url = arr[0];
+                var name = arr[1];
+                if (File.Exists(name))
+                {
+                    File.Delete(name);
+                }
+                FileInfo file = new FileInfo(name);
+                // The timestamp subfolder is created on first use, since it is new for every call.
+                if (!file.Directory.Exists)
+                {
+                    file.Directory.Create();
+                }
+                //创建一个WebRequet对象实例
+                var result = WebRequest.Create(url);
+                //发送 并从网络上得到返回结果
+                using (var responseResult = result.GetResponse())
+                using (Stream stream = responseResult.GetResponseStream())
+                using (FileStream fs = new FileStream(name, FileMode.Create))
+                {
+                    int batchSize = 1024 * 2;
+                    int resultSize;
+                    byte[] bytesArr = new byte[batchSize];
+                    resultSize = stream.Read(bytesArr, 0, batchSize);
+                    while (resultSize > 0)
+                    {
+
+                        fs.Write(bytesArr, 0, resultSize);
+                        resultSize = stream.Read(bytesArr, 0, batchSize);
+
+                    }
+                }
             }
-            FileInfo file = new FileInfo(name);
-            // The timestamp subfolder is created on first use, since it is new for every call.
-            if (!file.Directory.Exists)
-            {
-                file.Directory.Create();
-            }
-            //创建一个WebRequet对象实例
-            var result = WebRequest.Create(url);
-            //发送 并从网络上得到返回结果
-            var responseResult = result.GetResponse();
-            Stream stream = responseResult.GetResponseStream();
-            int batchSize = 1024 * 2;
-            int resultSize;
-            byte[] bytesArr = new byte[batchSize];
-            resultSize = stream.Read(bytesArr, 0, batchSize);
-            FileStream fs = new FileStream(name, FileMode.Create);
-            while (resultSize > 0)
+            catch
             {
 
-                fs.Write(bytesArr, 0, resultSize);
-                resultSize = stream.Read(bytesArr, 0, batchSize);
-
             }
-
-            stream.Close();
-            fs.Close();
-            responseResult.Close();
             return;
         }
 
