@@ -653,7 +653,7 @@ namespace CityServer.MapServer
                     else
                     {
                         if (string.IsNullOrEmpty(condition))
-                            cmdStr = " SELECT top 100 {0} from({1}) ";
+                            cmdStr = " SELECT top 100 {0} from({1}) a ";
                         else
                             cmdStr = " SELECT top 100 {0} from({1}) a where a.{2}";
 
@@ -790,6 +790,8 @@ namespace CityServer.MapServer
                         }
                         f1.geometry = pLine1;
                         pFeatures.Add(f2);
+                        features.Remove(f2);
+                        pLucanFeatures.Remove(f2);
                     }
                 }
                 features.Add(f1);
