@@ -200,13 +200,13 @@ namespace CityServer.MapServer
                 List<string> areaWhere = new List<string>();
                 foreach (string regionSinger in regionNameArr)
                 {
-                    string areaWhereTemp = string.Format("BELONGAREA like '%_{0}_%'", regionSinger.Replace("'", "''"));
+                    string areaWhereTemp = RegionLikeClause(regionSinger);
                     
                     if (areaWhere.Contains(areaWhereTemp))
                     {
                         continue;
                     }
-                    areaWhere.Add(string.Format("BELONGAREA like '%_{0}_%'", regionSinger.Replace("'", "''")));
+                    areaWhere.Add(areaWhereTemp);
                 }
 
                 return string.Join(";", ids.Select(layerId =>
@@ -245,13 +245,13 @@ namespace CityServer.MapServer
             List<string> areaWhere = new List<string>();
             foreach (string regionSinger in regionName.Split(','))
             {
-                string areaWhereTemp = string.Format("BELONGAREA like '%_{0}_%'", regionSinger.Replace("'", "''"));
+                string areaWhereTemp = RegionLikeClause(regionSinger);
 
                 if (areaWhere.Contains(areaWhereTemp))
                 {
                     continue;
                 }
-                areaWhere.Add(string.Format("BELONGAREA like '%_{0}_%'", regionSinger.Replace("'", "''")));
+                areaWhere.Add(areaWhereTemp);
             }
 
             string newCondition = string.Join(" or ", areaWhere);
@@ -261,6 +261,12 @@ namespace CityServer.MapServer
                 newCondition = string.Join(" AND ", existedConditions) + " AND (" + newCondition + ")";
             }
             return string.Format("{0}:{1}", layerId, newCondition);
+        }
+
+        private static string RegionLikeClause(string regionSinger)
+        {
+            string escaped = regionSinger.Replace("!", "!!").Replace("_", "!_").Replace("%", "!%").Replace("'", "''");
+            return string.Format("BELONGAREA like '%!_{0}!_%' escape '!'", escaped);
         }
     }
 
