@@ -251,8 +251,10 @@ namespace CityServer.MapServer
             MapServiceInfo mapService = GISServerK9ClientUtils.GetMapServiceInfoByName(mapServerName);
             EditOperClient editclient = new EditOperClient(mapService.GetGISServerIP(), mapService.GetGISServerPort(), ClientInfo.GetClientIP());
             string mapName = GISServerK9ClientUtils.GetMapNameFromServer(mapServerName);
-            // The result of the delete is not inspected; the response always reports success.
-            editclient.G_DelLocLin(mapName, id);
+            if (!editclient.G_DelLocLin(mapName, id))
+            {
+                return WebOperationContext.Current.CreateTextResponse("{\"success\": false, \"message\": \"删除失败\"}", "application/json; charset=utf-8");
+            }
             return WebOperationContext.Current.CreateTextResponse("{\"success\": true, \"message\": \"删除成功\"}", "application/json; charset=utf-8");
         }
 
@@ -271,10 +273,15 @@ namespace CityServer.MapServer
             string mapName = GISServerK9ClientUtils.GetMapNameFromServer(mapServerName);
             // The area is replaced by deleting it and then adding the new polygon. The add is
             // attempted only when the delete reports success.
+            bool blSave = false;
             if (editclient.G_DelLocLin(mapName, id))
             {
                 var polygon = CityServer.DataTypes.Polygon.fromJSON(geometry);
-                editclient.G_AddLocLin(mapName, polygon, state, serviceName);
+                blSave = editclient.G_AddLocLin(mapName, polygon, state, serviceName);
+            }
+            if (!blSave)
+            {
+                return WebOperationContext.Current.CreateTextResponse("{\"success\": false, \"message\": \"保存失败\", \"mapName\": \"" + mapName + "\", \"state\": \"" + state + "\", \"serviceName\": \"" + serviceName + "\"}", "application/json; charset=utf-8");
             }
             return WebOperationContext.Current.CreateTextResponse("{\"success\": true, \"message\": \"保存成功\"}", "application/json; charset=utf-8");
         }
@@ -346,7 +353,7 @@ namespace CityServer.MapServer
                     json["errMsg"] = errMsg;
                     return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(json), "application/json; charset=utf-8");
                 }
-                json[layerName] = Math.Round(Convert.ToDouble(objVal.ToString()), 2);
+                json[layerName] = (objVal == null || string.IsNullOrEmpty(objVal.ToString())) ? 0 : Math.Round(Convert.ToDouble(objVal.ToString()), 2);
             }
 
             JObject resultJson = new JObject();
@@ -419,22 +426,19 @@ namespace CityServer.MapServer
                     continue;
                 }
                 string  tbname = "MA" + oID.ToString();
-                // Columns that a layer's table lacks are removed from the shared list. They then
-                // stay removed for all later layers as well, which keeps every union branch the
-                // same shape. The i-- stops the element after a removed one from being skipped.
+                // A layer whose table lacks one of the columns adds no union branch, so every
+                // branch selects the same columns.
+                bool blAll = true;
                 for (int i = 0; i < groups.Count; i++)
                 {
                     string item = groups[i];
                    bool blE = DataBaseHelper.ExistColumn(tbname, item, ConnectionStringManager.GDBConnectionString, out errMsg);
                     if(!blE)
                     {
-                        groups.RemoveAt(i);
-                        i--;
+                        blAll = false;
                     }
                 }
-                // A layer adds a union branch only if at least one of the columns exists in its
-                // table.
-                if (groups.Count > 0)
+                if (blAll && groups.Count > 0)
                     fromSqls.Add("select " + string.Join(",", groups.Select(g => QuoteColumn(g))) + " from " + tbname);
             }
 
@@ -545,17 +549,18 @@ namespace CityServer.MapServer
                 json["errMsg"] = errMsg;
                 return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(json), "application/json; charset=utf-8");
             }
-            // Date fields are paired with layers by position in the query result, not by the order
-            // of the layer names in the request.
+            // Date fields are paired with layers by the position of each layer's name in the
+            // request.
             string[] groupFlds = groupFields.Split(',');
             for (int j = 0; j < dtLayer.Rows.Count; j++)
             {
                 DataRow dr = dtLayer.Rows[j];
-                string groupFld = QuoteColumn(groupFlds[j]);
+                int k = Array.IndexOf(layerNames.Split(','), dr["NAME"].ToString());
+                string groupFld = QuoteColumn(groupFlds[k]);
                
                 // A layer whose table lacks its date field is left out, and it comes out as null
                 // in the result.
-                bool blE = DataBaseHelper.ExistColumn("MA" + dr["FCLSID"].ToString(), groupFlds[j], ConnectionStringManager.GDBConnectionString, out errMsg);
+                bool blE = DataBaseHelper.ExistColumn("MA" + dr["FCLSID"].ToString(), groupFlds[k], ConnectionStringManager.GDBConnectionString, out errMsg);
                 if (!blE)
                     continue;
 
