@@ -41,6 +41,10 @@ namespace CityServer.MapServer.supportClasses
                 etag = webResponse.Headers["ETag"];
                 return webResponse.GetResponseStream();
             }
+            catch (WebFaultException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 Robot.AppUtil.WriteLog("[" + url + "]" + ex.Message);
