@@ -617,7 +617,7 @@ namespace CityServer.OfflineTaskEdit
                             //遍历结果集并向CaseInfoEx对象赋值
                             CaseInfoEx caseInfo = new CaseInfoEx();
                             caseInfo.caseName = reader["案件编号"].ToString();
-                            int flowId = int.Parse(reader["流程ID"].ToString());
+                            int flowId = int.Parse(reader["历史标志"].ToString());
                             if (flowId == 0)
                             {
                                 caseInfo.caseState = "未完成";
