@@ -287,10 +287,22 @@ namespace CityServer.OMS.CaseManager
         /// <param name="report"></param>
         public static bool UpdateReport(Report report)
         {
+            // Each step opens its own connection, so no transaction spans them. The old report is
+            // read first and written back when the new one can't be written whole.
+            Report oldReport = GetReport(report.ID);
             if (!RemoveReport(report.ID))
                 return false;
 
-            report = AddReport(report);
+            try
+            {
+                report = AddReport(report);
+            }
+            catch
+            {
+                RemoveReport(report.ID);
+                AddReport(oldReport);
+                throw;
+            }
 
             return true;
         }
