@@ -581,7 +581,7 @@ namespace CityServer.OMS.CaseManager
                     if (!string.IsNullOrEmpty(clauseIn))
                         cmd.CommandText += "      or TABLE_NAME in (" + clauseIn + ")\n";
                     cmd.CommandText += "    group by TABLE_NAME\n";
-                    cmd.CommandText += "    having COUNT(COLUMN_NAME) = 0) t\n";
+                    cmd.CommandText += "    having COUNT(COLUMN_NAME) > 0) t\n";
                     cmd.CommandText += "  where 工单表配置表.表名 = t.TABLE_NAME)\n";
                     cmd.CommandText += "order by 表名\n";
                     using (SqlDataReader dataReader = cmd.ExecuteReader())
