@@ -27,8 +27,8 @@ namespace CityServer.OMS.CaseManager
         /// Hand-off between the two patrol routines. CheckPatrolTables sets these flags to true for
         /// each missing item, and FixPatrolTables acts only on the flags that are set. The fix
         /// therefore changes nothing unless a check has run earlier in the same process. The flags
-        /// are static, so every caller shares them, and nothing in this class sets them back to
-        /// false.
+        /// are static, so every caller shares them. CheckPatrolTables clears them before it checks,
+        /// and FixPatrolTables clears them once every step has succeeded.
         /// </summary>
         public static PatrolTableIndexAndPK patrolTableIndexAndPK = new PatrolTableIndexAndPK();
 
@@ -850,6 +850,7 @@ namespace CityServer.OMS.CaseManager
         /// <returns></returns>
         public static bool CheckPatrolTables(ref string message)
         { 
+           patrolTableIndexAndPK = new PatrolTableIndexAndPK();
            // There is no try here, so a failure to connect or to query propagates to the caller.
            // Results leave only through message and the static flags.
            using (SqlConnection conn = new SqlConnection(ConnectionStringManager.WorkflowConnectionString))
@@ -1088,16 +1089,37 @@ namespace CityServer.OMS.CaseManager
                                 {
                                     String name = obj.ToString();
 
+                                    // The existing clustered index may have any name and may be the
+                                    // primary key, so its real name and kind are read first.
+                                    cmd.CommandText = "SELECT name, is_primary_key FROM sys.indexes " +
+                                                        "WHERE object_id = OBJECT_ID('CIV_PATROL_TASK_POINT', N'U') and type_desc = 'CLUSTERED'";
+                                    String indexName;
+                                    bool isPrimaryKey;
+                                    using (SqlDataReader reader = cmd.ExecuteReader())
+                                    {
+                                        reader.Read();
+                                        indexName = reader.GetString(0);
+                                        isPrimaryKey = reader.GetBoolean(1);
+                                    }
+
                                     // Only one clustered index can exist per table, so the old one
-                                    // is dropped before TaskID is created. The drop statement uses
-                                    // the column name as the index name. This relies on the
-                                    // existing clustered index being named after its column, for
-                                    // example an index named CreateTime on CreateTime.
-                                    cmd.CommandText = "drop index CIV_PATROL_TASK_POINT." + name + ";" + "\n";
-                                    // The old key is recreated under the same name as a descending
+                                    // is dropped before TaskID is created.
+                                    if (isPrimaryKey)
+                                        cmd.CommandText = "ALTER TABLE [dbo].[CIV_PATROL_TASK_POINT] DROP CONSTRAINT [" + indexName + "];" + "\n";
+                                    else
+                                        cmd.CommandText = "drop index CIV_PATROL_TASK_POINT.[" + indexName + "];" + "\n";
+                                    // The old key is recreated under the same name, as a nonclustered
+                                    // primary key when it was one, otherwise as a descending
                                     // nonclustered index. Lookups on that column keep an index
                                     // after the clustered slot is given to TaskID.
-                                    cmd.CommandText += "CREATE NONCLUSTERED INDEX ["+name+"] ON [dbo].[CIV_PATROL_TASK_POINT] \r\n" +
+                                    if (isPrimaryKey)
+                                        cmd.CommandText += "ALTER TABLE [dbo].[CIV_PATROL_TASK_POINT] ADD CONSTRAINT [" + indexName + "] PRIMARY KEY NONCLUSTERED \r\n" +
+                                                    "(\r\n\t" +
+                                                    "["+name+"] ASC\r\n" +
+                                                    ")WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, \r\n" +
+                                                    "ONLINE = OFF,ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY];";
+                                    else
+                                        cmd.CommandText += "CREATE NONCLUSTERED INDEX [" + indexName + "] ON [dbo].[CIV_PATROL_TASK_POINT] \r\n" +
                                                     "(\r\n\t" +
                                                     "["+name+"] DESC\r\n" +
                                                     ")WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF,SORT_IN_TEMPDB = OFF,IGNORE_DUP_KEY = OFF, \r\n" +
@@ -1248,6 +1270,7 @@ namespace CityServer.OMS.CaseManager
                     }
                 }
             }
+            patrolTableIndexAndPK = new PatrolTableIndexAndPK();
             return true;
         }
 
@@ -1356,6 +1379,10 @@ namespace CityServer.OMS.CaseManager
                         string type;
                         ParseColumnType(column.Type, out type, out length);
                         ParseColumnType(foundColumn.Type, out foundType, out foundLength);
+                        // A column that is already max length reports -1 and is left alone, as in
+                        // CheckTableAndColumns.
+                        if (foundLength == -1)
+                            continue;
                         // A type mismatch takes precedence; such a column is not also checked for
                         // length.
                         if (foundType != type)
