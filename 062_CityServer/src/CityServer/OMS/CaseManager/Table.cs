@@ -1100,8 +1100,7 @@ namespace CityServer.OMS.CaseManager
         /// <returns>报表对象</returns>
         public Report Clone()
         {
-            // ExportType, HeaderSort and QueryDB are not copied. DefaultView is the fresh one made
-            // by the constructor, not a copy of this report's.
+            // DefaultView is a copy of this report's, not the fresh one made by the constructor.
             var newReport = new Report()
             {
                 ID = this.ID,
@@ -1109,6 +1108,10 @@ namespace CityServer.OMS.CaseManager
                 Group = this.Group,
                 ExportTmpl = this.ExportTmpl,
                 WebTmpl = this.WebTmpl,
+                ExportType = this.ExportType,
+                HeaderSort = this.HeaderSort,
+                QueryDB = this.QueryDB,
+                DefaultView = this.DefaultView == null ? null : this.DefaultView.Clone(),
                 Order = this.Order
             };
 
