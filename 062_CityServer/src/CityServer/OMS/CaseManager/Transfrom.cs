@@ -432,7 +432,7 @@ namespace CityServer.OMS.CaseManager
                                             // When the update throws, the using block disposes the
                                             // transaction without a commit, so SqlClient rolls the
                                             // record back.
-                                            errorWriter.WriteLine(string.Format("{0},{1}: 数据更新失败 - " + ex.Message, task.TableName, psInfo));
+                                            errorWriter.WriteLine(string.Format("{0},{1}: 数据更新失败 - {2}", task.TableName, psInfo, ex.Message));
                                             continue;
                                         }                                        
                                     }
