@@ -12,7 +12,8 @@ namespace CityServer.OMS
 {
     public partial class DbOper
     {
-        static string sql = "";
+        [ThreadStatic]
+        static string sql;
 
         public static string GetMicroServerHost()
         {
