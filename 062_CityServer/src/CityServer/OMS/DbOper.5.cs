@@ -60,14 +60,15 @@ namespace CityServer.OMS
             }
 
             //编辑到【工单功能集成配置表】
-            if (!string.IsNullOrEmpty(pageUrl) && pageUrl.StartsWith("./Product/Maintenance/baseVersion3.0/CaseTool/views/FunctionBoxView|groupName="))
+            if (!string.IsNullOrEmpty(pageUrl) && pageUrl.StartsWith("./Product/Maintenance/baseVersion3.0/CaseTool/views/FunctionBoxView|groupName=")
+                && !string.IsNullOrEmpty(oldPageUrl) && oldPageUrl.Contains("="))
             {
                 // The text between the first and second '=' is the group name, e.g.
                 // "...FunctionBoxView|groupName=G1" gives "G1". Slot 2 is reused because @pageUrl
                 // no longer needs the full URL.
                 parameters[2] = new SqlParameter("@pageUrl", pageUrl.Split('=')[1]);
-                // oldPageUrl must also contain '='. Otherwise Split returns one element and [1]
-                // throws. Slot 4 held @ROLECODE and is free once the role loop has ended.
+                // This block runs only when oldPageUrl also contains '=', so [1] exists.
+                // Slot 4 held @ROLECODE and is free once the role loop has ended.
                 parameters[4] = new SqlParameter("@oldPageUrl", oldPageUrl.Split('=')[1]);
                 // 工单功能集成配置表 items refer to their group only by 组名. Renaming it here keeps the
                 // third-level items under the renamed menu. PatrolAddThirdMenu reads the group
@@ -533,8 +534,12 @@ namespace CityServer.OMS
                     //添加用户与角色的关系
                     parameters[2] = new SqlParameter("@用户ID", userIDList[i]);
                     //先清空之前的地图方案
-                    sql = string.Format(@"delete from flow_user_role where 机构ID in ({0}) and 用户ID = @用户ID", GetMapSolutionRoleIDList(subSystemValue), userIDList[i]);
-                    ExecuteNonQuery(sql, parameters);
+                    string mapRoleIDList = GetMapSolutionRoleIDList(subSystemValue);
+                    if (!string.IsNullOrEmpty(mapRoleIDList))
+                    {
+                        sql = string.Format(@"delete from flow_user_role where 机构ID in ({0}) and 用户ID = @用户ID", mapRoleIDList, userIDList[i]);
+                        ExecuteNonQuery(sql, parameters);
+                    }
                     //关联
                     sql = @"insert into flow_user_role(用户ID,机构ID) values(@用户ID,'" + roleId + "')";
                     ExecuteNonQuery(sql, parameters);
