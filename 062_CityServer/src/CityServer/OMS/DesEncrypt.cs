@@ -79,7 +79,11 @@ namespace CityServer.OMS
 
             //创建StreamReader从CryptoStream中读取解密后的明文 
             var DecryptReader = new StreamReader(csDecrypt);
-            var strPlainText = DecryptReader.ReadLine();
+            var strPlainText = DecryptReader.ReadToEnd();
+            if (strPlainText.EndsWith("\r\n", StringComparison.Ordinal))
+                strPlainText = strPlainText.Substring(0, strPlainText.Length - 2);
+            else if (strPlainText.EndsWith("\n", StringComparison.Ordinal))
+                strPlainText = strPlainText.Substring(0, strPlainText.Length - 1);
             DecryptReader.Close();
             csDecrypt.Close();
             DecryptStream.Close();
