@@ -65,7 +65,7 @@ namespace CityServer.OMS
                     XElement root = doc.Root;
                     foreach (var node in root.Elements())
                     {
-                        if (node.Element(gis + "ServiceName").Value == serviceName)
+                        if (node.Element(gis + "ServiceName").Value.ToLower() == serviceName.ToLower())
                         {
                             node.Remove();
                             doc.Save(path_ServerConfig);
@@ -102,7 +102,7 @@ namespace CityServer.OMS
                     XElement root = doc.Root;
                     foreach (var node in root.Elements())
                     {
-                        if (node.Element(gis + "ServiceName").Value == serviceName)
+                        if (node.Element(gis + "ServiceName").Value.ToLower() == serviceName.ToLower())
                         {
                             node.Remove();
                             doc.Save(path_serverName);
@@ -134,7 +134,7 @@ namespace CityServer.OMS
                     XElement root = doc.Root;
                     foreach (var node in root.Elements())
                     {
-                        if (node.Name.LocalName == "LinkGroup" && node.FirstAttribute.Value == serviceName)
+                        if (node.Name.LocalName == "LinkGroup" && node.FirstAttribute.Value.ToLower() == serviceName.ToLower())
                         {
                             node.Remove();
                             doc.Save(path);
