@@ -173,6 +173,10 @@ namespace CityInterface.Tests
             Ok(Get("M_EditKeyValue?id=" + (int)Get("M_GetKeyValue")["root"].First(k => (string)k["Key"] == "PointRadius")["id"] + "&label=L&desc=D&key=PointRadius&value=999"));
             Ok(Get("M_ResetKeyValue"));
             Assert.That((string)Get("M_GetKeyValue")["root"].First(k => (string)k["Key"] == "PointRadius")["Value"], Is.EqualTo("100"));
+            // The reset also drops the settings that other fixtures share; they are put back, and a save has the service read them again.
+            MobileSettings.Ensure();
+            Ok(Get("M_AddKeyValue?label=L&desc=D&key=mdKey&value=1"));
+            Ok(Get("M_DeleteKeyValue?key=mdKey"));
         }
 
         [Test]

@@ -248,6 +248,7 @@ namespace CityServer.OMS
             }
             result.success = true;
             result.message = "";
+            MobileDictCacheManeger.INSTANCE.notifyDictChange();
             return result;
         }
     }
