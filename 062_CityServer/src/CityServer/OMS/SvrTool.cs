@@ -179,9 +179,9 @@ namespace CityServer.OMS
                 throw new FaultException("数据配置清单无法打开,原因可能是:" + ex.Message);
             }
 
-            // Unlike Refresh, this fills the live field in place, so a reader during the loop sees
-            // the new, partly filled dictionaries. It adds no cache dependency.
-            _DicNameCache = new dicName();
+            // Like Refresh, this builds a new instance and replaces the field only when it is
+            // complete. It adds no cache dependency.
+            dicName _dicName = new dicName();
 
             foreach (XElement xele in xdoc.Root.Elements("Server"))
             {
@@ -220,7 +220,7 @@ namespace CityServer.OMS
                 {
                     continue;
                 }
-                _DicNameCache.SvrInfo.Add(_SvrInfo.ServiceName, _SvrInfo);
+                _dicName.SvrInfo.Add(_SvrInfo.ServiceName, _SvrInfo);
 
                 XmlDocument xmlDc = new XmlDocument();
                 try
@@ -237,8 +237,9 @@ namespace CityServer.OMS
                 {
                     continue;
                 }
-                _DicNameCache.MapInfo.Add(_SvrInfo.ServiceName, _MapInfo);
+                _dicName.MapInfo.Add(_SvrInfo.ServiceName, _MapInfo);
             }
+            _DicNameCache = _dicName;
         }
 
         /// <summary>
