@@ -153,8 +153,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
             }
             this.idsfilter.IDs = geomIDs;
             this.fieldfilter = new Filter_Con_Field(searchText, false, searchFields);
-            // The cast chooses the overload that takes a format string, passing a null format.
-            this.resultfilter = new Filter_Con_Result(returnGeometry, (string)null);
+            // The overload with outSR is used, passing null for the fields, paging, ordering and format.
+            this.resultfilter = new Filter_Con_Result(returnGeometry, outSR, null, null, null, null);
 
         }
         #endregion
