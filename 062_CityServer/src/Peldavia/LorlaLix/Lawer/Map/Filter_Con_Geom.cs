@@ -50,8 +50,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
         }
 
         /// <summary>
-        /// The geometry stays null until a constructor parses one. GeometryType and the query
-        /// helpers read it without a null check, so they need a geometry to be present.
+        /// The geometry stays null until a constructor parses one. The query helpers read it
+        /// without a null check, so they need a geometry to be present.
         /// </summary>
         private void Init() {
             geometry = null;
@@ -406,8 +406,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
         #region DataMember
         [DataMember(Order = 0)]
         public string GeometryType {
-            // Needs a parsed geometry. When there is none, reading this throws.
-            get { return geometry.GeomtryType.ToString(); }
+            // Returns null when no geometry was parsed.
+            get { return geometry == null ? null : geometry.GeomtryType.ToString(); }
         }
 
         [DataMember(Order = 1)]
@@ -447,7 +447,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map {
 
         public Geometry Geom {
             get { return geometry; }
-            set { geometry = null; }
+            set { geometry = value; }
         }
         #endregion
 
