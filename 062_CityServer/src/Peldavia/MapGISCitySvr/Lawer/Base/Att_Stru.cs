@@ -66,6 +66,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                         strOther += fields[i].Alias;
                         strOther += "\",";
                     }
+                    if (strOther.Length == 0)
+                    {
+                        strOther = strPk;
+                        strPk = "";
+                    }
                     //去除尾巴上的两个字符（否则最后会多出来个引号）
                     strOther = strOther.Remove(strOther.Length - 1, 1);      
                     strOther = strOther.Remove(strOther.Length - 1, 1);
