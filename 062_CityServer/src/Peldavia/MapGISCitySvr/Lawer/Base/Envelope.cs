@@ -364,6 +364,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             double upLen = beDodegedRect.YMax - YMin;
             double downLen = YMax - beDodegedRect.YMin;
 
+            double oldXMin = XMin;
+            double oldYMin = YMin;
             bool bMove = true;
 
             // A direction moves only if no other still-allowed direction is shorter. Ties let it
@@ -424,6 +426,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 }
             }
 
+            // With no shift made, clear all flags so the next call widens the step.
+            if (XMin == oldXMin && YMin == oldYMin)
+            {
+                bUp = false;
+                bDown = false;
+                bLeft = false;
+                bRight = false;
+            }
+
             // Recurses with the new position and flags.
             return Dodeg(beDodegedRect);
         }
@@ -431,7 +442,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         public bool DoWithin(Envelope beWithined)
         {
             //交集为自己看，避免防出界
-            if (!this.Within(beWithined))
+            if (this.Within(beWithined))
             {
                 return true;
             }
@@ -472,15 +483,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
             if (upLen > 0)
             {
-                this.YMax -= upLen;
-                this.YMin -= upLen;
+                this.YMax += upLen;
+                this.YMin += upLen;
                 bDown = false;
             }
 
             if (downLen > 0)
             {
-                this.YMax += downLen;
-                this.YMin += downLen;
+                this.YMax -= downLen;
+                this.YMin -= downLen;
                 bUp = false;
             }
 
