@@ -121,7 +121,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
                     //首先拼接字段值
                     string strOther = "";
-                    foreach (KeyValuePair<string, string> att in atts)
+                    foreach (KeyValuePair<string, string> att in soreAtts)
                     {
                         //拼接上键
                         strOther += "\"";
@@ -133,8 +133,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                         strOther += "\",";
                     }
                     //去除尾巴上的两个字符（否则最后会多出来个引号）
-                    strOther = strOther.Remove(strOther.Length - 1, 1);
-                    strOther = strOther.Remove(strOther.Length - 1, 1);
+                    if (strOther.Length > 0)
+                    {
+                        strOther = strOther.Remove(strOther.Length - 1, 1);
+                        strOther = strOther.Remove(strOther.Length - 1, 1);
+                    }
+                    else
+                    {
+                        strpkattr = strpkattr.Remove(strpkattr.Length - 2, 2);
+                    }
 
 
                     string returnValue = strpkattr + strOther;
