@@ -176,8 +176,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// <returns></returns>
         public MapGISField Clone()
         {
-            // Type is copied by name and parsed again. Visible and ExtensionData are not assigned
-            // here, so the copy's Visible is false.
+            // Type is copied by name and parsed again. ExtensionData is shared with the copy.
             MapGISField field = new MapGISField();
 
             field.ID = this.ID;
@@ -190,6 +189,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             field.Length = this.Length;
             field.PointLen = this.PointLen;
             field.AllowNull = this.AllowNull;
+            field.Visible = this.Visible;
+            field.ExtensionData = this.ExtensionData;
             return field;
         }
         /// <summary>
