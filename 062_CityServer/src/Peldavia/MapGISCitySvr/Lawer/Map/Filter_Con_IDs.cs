@@ -28,6 +28,12 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             ids = new List<int>();
         }
 
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            ids = new List<int>();
+        }
+
         [DataMember(Order = 0)]
         public string IDs
         {
