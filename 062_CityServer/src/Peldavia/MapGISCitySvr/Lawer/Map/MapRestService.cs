@@ -231,6 +231,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             // Example: type show with list 1,3,4 gives "show:1,3,4". An empty list gives "show:".
             get
             {
+                if (this.layerLst == null)
+                {
+                    return "*";
+                }
                 string strLayers = "";
                 for (int i = 0; i < this.layerLst.Count; i++)
                 {
@@ -262,6 +266,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
                     string[] strLayerLst = strLayers[1].Split(',');
                     // Clearing first makes a repeated assignment replace the list instead of
                     // appending to it. An empty ID part, as in "show:", leaves the list empty.
+                    if (this.layerLst == null)
+                    {
+                        this.layerLst = new List<int>();
+                    }
                     this.layerLst.Clear();
                     if (!string.IsNullOrEmpty(strLayers[1]))
                     {
@@ -389,6 +397,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
                 // these characters shifts every later pair. An odd last token is dropped. A
                 // repeated key makes Dictionary.Add throw ArgumentException.
                 string[] strVals = value.Split(new char[]{';', ',', ':'});
+                if (this.filterConDic == null)
+                {
+                    this.filterConDic = new Dictionary<string, string>();
+                }
                 this.filterConDic.Clear();
                 for (int i = 0; i < strVals.Length - 1; i += 2)
                 {
