@@ -66,8 +66,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             findResult.attStru = this.attStru;
             findResult.geometryType = this.geometryType;
             findResult.spatialRef = this.spatialRef;
-            findResult.Features = this.Features;
+            if (this.features != null) findResult.Features = this.Features;
             findResult.layerId = this.layerId;
+            findResult.displayFieldList = this.displayFieldList;
             return findResult;
         }
 
