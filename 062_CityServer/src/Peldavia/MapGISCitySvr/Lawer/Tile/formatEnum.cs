@@ -12,19 +12,19 @@ namespace Peldavia.MapGISCitySvr.Lawer.Tile
         /// <summary>
         /// PNG24 is 0 and PNG8 is 1, the reverse of the Base formatEnum.
         /// </summary>
-        PNG24,
-        PNG8,
-        PNG,
-        JPG,
-        DIB,
-        TIFF,
-        EMF,
-        PS,
-        PDF,
-        GIF,
-        SVG,
-        SVGZ,
-        AI,
-        JPEG
+        [EnumMember] PNG24,
+        [EnumMember] PNG8,
+        [EnumMember] PNG,
+        [EnumMember] JPG,
+        [EnumMember] DIB,
+        [EnumMember] TIFF,
+        [EnumMember] EMF,
+        [EnumMember] PS,
+        [EnumMember] PDF,
+        [EnumMember] GIF,
+        [EnumMember] SVG,
+        [EnumMember] SVGZ,
+        [EnumMember] AI,
+        [EnumMember] JPEG
     }
 }
