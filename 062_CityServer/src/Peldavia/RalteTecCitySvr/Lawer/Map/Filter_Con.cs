@@ -72,10 +72,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             set
             {
                 // Joins the items with commas, e.g. {"NAME","ADDR"} becomes "NAME,ADDR". An empty
-                // array leaves the string empty, so the getter returns null. The value must not be
-                // null, because foreach over null throws.
+                // array leaves the string empty, so the getter returns null. A null value is
+                // treated like an empty array.
                 searchFields = string.Empty;
-                foreach (var item in value)
+                foreach (var item in value ?? new string[0])
                 {
                     searchFields += item;
                     searchFields += ",";
@@ -195,6 +195,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
         public Filter_Con_Result(bool returnGeometry, int outSR, string outFields, string paging, string orderby, string f)
         {
             Init();
+            this.outsr = outSR;
 
             this.returnGeometry = returnGeometry;
 
@@ -215,6 +216,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
         public Filter_Con_Result(bool returnGeometry, int outSR, string outFields, string paging, string orderby, string sortType, string f)
         {
             Init();
+            this.outsr = outSR;
 
             this.returnGeometry = returnGeometry;
 
