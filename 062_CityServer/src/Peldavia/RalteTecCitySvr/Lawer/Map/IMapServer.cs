@@ -156,7 +156,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             get
             {
                 // Passes through to LayersInfo.Layers. With LayersInfo null the getter returns
-                // null and the setter discards the value.
+                // null and the setter creates a new FeatureLayers to hold the value.
                 if (layers == null)
                     return null;
 
@@ -164,10 +164,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             }
             set
             {
-                if (layers != null)
+                if (layers == null)
                 {
-                    layers.Layers = value;
+                    layers = new FeatureLayers();
                 }
+                layers.Layers = value;
             }
         }
 
