@@ -439,7 +439,9 @@ namespace CityServer.OMSNew.CaseManager
                 + "union all select 设备台账表 表名 from 设备关系配置表 "
                 + "union all select 设备台账表 表名 from 设备养护配置表 "
                 + "union all select 设备反馈表 表名 from 设备养护反馈配置表 "
-                + "union all select 反馈表名 表名 from 工单设备反馈配置表"
+                + "union all select 反馈表名 表名 from 工单设备反馈配置表 "
+                + "union all select 台账表名 表名 from 工单台账模型配置表 "
+                + "union all select 反馈表名 表名 from 工单设备编辑配置表"
                 , filter
             );
         }
