@@ -40,8 +40,7 @@ namespace CityServer.OMSNew.DAL
                 //源数据库地址
                 DataBaseHelper.ExecuteNonQuery("exec sp_addlinkedserver 'oldUserRoleData', ' ', 'SQLOLEDB', '" + SqlText(dbHost) + @"';
                              exec sp_addlinkedsrvlogin 'oldUserRoleData', 'false ',null, '" + SqlText(name) + @"', '" + SqlText(pwd) + @"'; ");
-                // Linked server names are fixed, so a run that fails before the drop leaves them
-                // registered and the next run's add fails.
+                // Linked server names are fixed, so both are dropped in the finally block.
                 DataBaseHelper.ExecuteNonQuery("exec sp_addlinkedserver 'newUserRoleData', ' ', 'SQLOLEDB', '" + SqlText(newDbHost) + @"';
                              exec sp_addlinkedsrvlogin 'newUserRoleData', 'false ',null, '" + SqlText(newName) + @"', '" + SqlText(newPwd) + @"'; ");
 
@@ -76,15 +75,29 @@ namespace CityServer.OMSNew.DAL
                                 where TBLNAME = 'Flow_Users' and FIELDNAME = '用户ID'"
                             );
 
-                DataBaseHelper.ExecuteNonQuery(@"exec sp_dropserver 'newUserRoleData','droplogins'");
-                DataBaseHelper.ExecuteNonQuery(@"exec sp_dropserver 'oldUserRoleData','droplogins'");
             }
             catch (Exception ex)
             {
                 // Errors come back as text; an empty string means success.
                 error = "迁移数据失败！" + ex.Message;
             }
+            finally
+            {
+                DropLinkedServer("newUserRoleData");
+                DropLinkedServer("oldUserRoleData");
+            }
             return error;
+        }
+
+        private static void DropLinkedServer(string server)
+        {
+            try
+            {
+                DataBaseHelper.ExecuteNonQuery("if exists (select 1 from sys.servers where name = '" + server + "') exec sp_dropserver '" + server + "','droplogins'");
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private static string SqlText(string value)
