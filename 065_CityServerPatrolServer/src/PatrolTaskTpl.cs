@@ -66,7 +66,8 @@ namespace CityServer.PatrolServer
                     string strTableName = DBTool.ToString(dr["图层名称"]);
                     // Excel rejects these characters in sheet names and CreateSheet would throw,
                     // so such layers get no sheet rather than failing the whole template.
-                    if (strTableName.Contains("?") ||
+                    if (strTableName.Contains(":") ||
+                        strTableName.Contains("?") ||
                         strTableName.Contains("*") ||
                         strTableName.Contains("[") ||
                         strTableName.Contains("]") ||
