@@ -39,7 +39,7 @@ namespace CityServer.PatrolServer.supportClasses
             int count = 0; 
             ISheet sheet = null; 
             
-            fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite);
             // ".xlsx" is tested first because IndexOf(".xls") also matches ".xlsx". The index must
             // be above 0, so the extension text cannot start the name; any other name leaves
             // workbook unset.
@@ -162,6 +162,10 @@ namespace CityServer.PatrolServer.supportClasses
                     }  
                     else
                     {     
+                        for (int i = 0; i < cellCount; ++i)
+                        {
+                            data.Columns.Add();
+                        }
                         startRow = sheet.FirstRowNum;  
                     }  
 
@@ -215,7 +219,8 @@ namespace CityServer.PatrolServer.supportClasses
                 DataTable data = new DataTable(); 
                 ISheet sheet = workbook.GetSheetAt(i); 
                 IRow firstRow = sheet.GetRow(0);//定义表的列头行 
-               // A sheet with no first row leaves firstRow null, and the call throws.
+               // A sheet with no first row is skipped.
+               if (firstRow == null) continue;
                int cellCount = firstRow.LastCellNum;
                 // Each table is named after its sheet.
                 data.TableName = sheet.SheetName;
