@@ -322,12 +322,13 @@ namespace CityServer.PatrolServer.supportClasses
                             after[1] = Convert.ToDouble(arrPnt[i + 2].Split(',')[2].ToString());
                             after[2] = Convert.ToDouble(arrPnt[i + 2].Split(',')[3].ToString());
 
-                            // The middle point is kept when the slope angles of its two legs
-                            // differ by at least angle degrees; 3 degrees is about 0.0524 radians.
-                            // A vertical leg gives an angle of plus or minus 90 degrees. A
+                            // The middle point is kept when the heading turns between its two legs
+                            // by at least angle degrees; 3 degrees is about 0.0524 radians.
+                            // A reversal gives a turn of 180 degrees. A
                             // zero-length leg gives NaN, which fails the less-than test, so the
                             // point is kept.
-                            if (!(Math.Abs((Math.Atan((next[1] - pre[1]) / (next[0] - pre[0])) - Math.Atan((after[1] - next[1]) / (after[0] - next[0]))))
+                            if (!(Math.Acos(Math.Max(-1.0, Math.Min(1.0, ((next[0] - pre[0]) * (after[0] - next[0]) + (next[1] - pre[1]) * (after[1] - next[1]))
+                                    / (Math.Sqrt((next[0] - pre[0]) * (next[0] - pre[0]) + (next[1] - pre[1]) * (next[1] - pre[1])) * Math.Sqrt((after[0] - next[0]) * (after[0] - next[0]) + (after[1] - next[1]) * (after[1] - next[1])))))
                                     < angle * Math.PI / 180))
                             {
                                 // A middle point lying exactly on the previous point is dropped
@@ -685,7 +686,7 @@ namespace CityServer.PatrolServer.supportClasses
             if (arrTrace.Length < 3)
             {
                 string str = "";
-                for (int i = 0; i < arrTrace.Length-1; i++)
+                for (int i = 0; i < arrTrace.Length; i++)
                 {
                     str += (arrTrace[i] + "|");
                 }
@@ -1071,28 +1072,38 @@ namespace CityServer.PatrolServer.supportClasses
                     }
                     else if (CalculateDistance(strXPre, strYPre, strXNow, strYNow) < distance)
                     {
-                        // A step shorter than distance replaces the last written point with the
+                        // A step shorter than distance replaces the last kept point (the last queued one, if any) with the
                         // midpoint of the reference and the current point. Example: (100,200) and
                         // (104,206) are 7.2 apart, under 10, giving (102,203).
                         double xTemp = (Convert.ToDouble(strXPre) + Convert.ToDouble(strXNow)) / 2;
                         double yTemp = (Convert.ToDouble(strYPre) + Convert.ToDouble(strYNow)) / 2;
                         // newTrace ends with '|', so the last split item is empty and Length - 2
                         // is the last written point; j stops on it.
-                        string[] arrTraceTemp = newTrace.Split('|');
-                        newTrace = "";
-                        int j = 0;
-                        for (j=0; j < arrTraceTemp.Length-2; j++)
+                        if (DeletedPointsList.Count > 0)
                         {
-                            newTrace += (arrTraceTemp[j] + "|");
+                            string[] arrLast = DeletedPointsList[DeletedPointsList.Count - 1].Split(',');
+                            arrLast[1] = xTemp.ToString();
+                            arrLast[2] = yTemp.ToString();
+                            DeletedPointsList[DeletedPointsList.Count - 1] = string.Join(",", arrLast);
                         }
-                        // The replaced point keeps its time and every field after y, including its
-                        // flag.
-                        newTrace += (arrTraceTemp[j].Split(',')[0] + "," + xTemp.ToString() + "," + yTemp.ToString());
-                        for (int k = 3; k < arrTraceTemp[j].Split(',').Length;k++ )
+                        else
                         {
-                            newTrace += ("," + arrTraceTemp[j].Split(',')[k]);
+                            string[] arrTraceTemp = newTrace.Split('|');
+                            newTrace = "";
+                            int j = 0;
+                            for (j=0; j < arrTraceTemp.Length-2; j++)
+                            {
+                                newTrace += (arrTraceTemp[j] + "|");
+                            }
+                            // The replaced point keeps its time and every field after y, including its
+                            // flag.
+                            newTrace += (arrTraceTemp[j].Split(',')[0] + "," + xTemp.ToString() + "," + yTemp.ToString());
+                            for (int k = 3; k < arrTraceTemp[j].Split(',').Length;k++ )
+                            {
+                                newTrace += ("," + arrTraceTemp[j].Split(',')[k]);
+                            }
+                            newTrace += "|";
                         }
-                        newTrace += "|";
                         strXPre = xTemp.ToString();
                         strYPre = yTemp.ToString();
                         // The midpoint becomes the reference and counts as not a keep point.
