@@ -243,8 +243,7 @@ namespace CityServer.PatrolServer.supportClasses
     {
         public int Compare(string onePoint1, string onePoint2)
         {
-            // If either side is null or whitespace it compares as equal to anything, so such items
-            // keep no defined position.
+            // Null or whitespace items sort before all other items and compare equal to each other.
             if (!(string.IsNullOrWhiteSpace(onePoint1) || string.IsNullOrWhiteSpace(onePoint2)))
             {
                 string time1 = onePoint1.Split(',')[0];
@@ -270,7 +269,9 @@ namespace CityServer.PatrolServer.supportClasses
             }
             else
             {
-                return 0;
+                bool blank1 = string.IsNullOrWhiteSpace(onePoint1);
+                bool blank2 = string.IsNullOrWhiteSpace(onePoint2);
+                return blank1 == blank2 ? 0 : (blank1 ? -1 : 1);
             }
 
         }
