@@ -99,7 +99,13 @@ namespace CityServer.Portal
                     return groupsID;
                 }
                  sql = string.Format("insert into [CIV_门户_用户信息扩展表](用户ID,加入企业时间,申请渠道,所属企业ID,是否为管理员,登陆时间) values('{0}','{1}','前端','{2}',0,'{3}')", EscapeSql(userID), DateTime.Now, DBTool.ToInt(dt.Rows[0]["所属企业ID"]), DateTime.Now);
-                groupsID = DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
+                if (DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg) < 1 || errMsg != "")
+                {
+                    statusCode = "1004";
+                    errMsg = "EX1004:插入用户信息扩展表失败，请联系DBA！";
+                    return 0;
+                }
+                groupsID = DBTool.ToInt(dt.Rows[0]["所属企业ID"]);
             }
             return groupsID;
         }
