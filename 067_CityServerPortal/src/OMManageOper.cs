@@ -463,6 +463,10 @@ namespace CityServer.Portal
             {
                 errMsg = ex.Message;
             }
+            finally
+            {
+                transport.Close();
+            }
             if (!string.IsNullOrEmpty(errMsg))
             {
                 return list;
@@ -543,6 +547,10 @@ namespace CityServer.Portal
             {
                 errMsg = ex.Message;
             }
+            finally
+            {
+                transport.Close();
+            }
             if (!string.IsNullOrEmpty(errMsg))
             {
                 return list;
@@ -606,6 +614,10 @@ namespace CityServer.Portal
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+            }
+            finally
+            {
+                transport.Close();
             }
             if (!string.IsNullOrEmpty(errMsg))
             {
@@ -701,6 +713,10 @@ namespace CityServer.Portal
             {
                 errMsg = ex.Message;
             }
+            finally
+            {
+                transport.Close();
+            }
             if (!string.IsNullOrEmpty(errMsg))
             {
                 return list;
@@ -795,6 +811,10 @@ namespace CityServer.Portal
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+            }
+            finally
+            {
+                transport.Close();
             }
             if (!string.IsNullOrEmpty(errMsg))
             {
@@ -895,6 +915,10 @@ namespace CityServer.Portal
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+            }
+            finally
+            {
+                transport.Close();
             }
             if (!string.IsNullOrEmpty(errMsg))
             {
