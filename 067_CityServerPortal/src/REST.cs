@@ -995,7 +995,7 @@ namespace CityServer.Portal
                 {
                     if (fromUid == toUid)
                     {
-                        roles.Add(ss.stationID);
+                        stations.Add(ss.stationID);
                     }
                     else
                     {
@@ -1011,7 +1011,7 @@ namespace CityServer.Portal
                 {
                     if (fromUid == toUid)
                     {
-                        roles.Add(hh.headID);
+                        headerImgs.Add(hh.headID);
                     }
                     else
                     {
@@ -1027,7 +1027,7 @@ namespace CityServer.Portal
                 {
                     if (fromUid == toUid)
                     {
-                        roles.Add(mm.solutionID);
+                        mobileMaps.Add(mm.solutionID);
                     }
                     else
                     {
@@ -1749,6 +1749,10 @@ namespace CityServer.Portal
             ResultData<string> out0 = new ResultData<string>();
             out0.Exception(new Exception("微信授权失败"));
             QCloudAPI_SDK.Module.WXUserInfo res = QCloudHelper.GetWXUserInfo(code, "");
+            if (res == null || string.IsNullOrWhiteSpace(res.userid))
+            {
+                return out0;
+            }
             string opttime = DateTime.Now.ToString("yyyy-MM-dd HH-mm:ss");
             string istrsql = $@"delete CIV_门户_第三方帐号表 where 帐号ID='{SqlText(res.userid)}'";
             string istrsql2 = @"insert into [CIV_门户_第三方帐号表] ([帐号ID]
