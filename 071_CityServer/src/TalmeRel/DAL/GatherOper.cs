@@ -87,11 +87,13 @@ namespace CityServer.TalmeRel.DAL
             List<string> projectNumbers = new List<string>();//工程编号
             List<string> projectStatuss = new List<string>();//工程状态
             List<string> gatherMans = new List<string>();//采集人
+            List<string> projectNames = new List<string>();//工程名称
             foreach (DataRow dr in dt.Rows)
             {
                 if (!projectNumbers.Contains(DBTool.ToString(dr["事件编号"])))
                 {
                     string projectName = DBTool.ToString(dr["工程名称"]);
+                    projectNames.Add(projectName);
                     projectNumbers.Add(DBTool.ToString(dr["事件编号"]));
                     projectStatuss.Add(DBTool.ToString(dr["工程状态"]));
                     gatherMans.Add(DBTool.ToString(dr["采集人名称"]));
@@ -148,7 +150,7 @@ namespace CityServer.TalmeRel.DAL
                     }
                 }
                 ProjecStatisNew model = new ProjecStatisNew();
-                model.pojName = projectNumber;
+                model.pojName = projectNames[i];
                 model.points = points;
                 model.lines = lines;
                 model.projectNumber = projectNumbers[i];
