@@ -392,6 +392,9 @@ namespace CityServer.SCADAServer
                         if (!string.IsNullOrEmpty(results.errMsg))
                         {
                             results.data.Add("更新失败，" + results.errMsg);
+                            results.success = false;
+                            results.statusCode = "-1002";
+                            return results;
                         }
                     }
                 }
