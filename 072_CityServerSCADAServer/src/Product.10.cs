@@ -366,6 +366,11 @@ namespace CityServer.SCADAServer
                     }
                     // "union" without "all" also removes duplicate PV and PT rows. The final order
                     // by applies to the whole union.
+                    if (hisTables.Count == 0)
+                    {
+                        result.success = true;
+                        return result;
+                    }
                     sqlstr = string.Join(" union ", hisTables) + " order by PT";
                 }
                 else
@@ -493,9 +498,11 @@ namespace CityServer.SCADAServer
                 switch (timeScale)
                 {
                     case "day":
+                    case "week":
                         sqlstr = string.Format("select * from hourcachedata where PT>='{0}' and PT<='{1}' order by PT", EscapeSqlLiteral(startTime), EscapeSqlLiteral(endTime));
                         break;
                     case "month":
+                    case "year":
                         sqlstr = string.Format("select * from daycachedata where PT>='{0}' and PT<='{1}' order by PT", EscapeSqlLiteral(startTime), EscapeSqlLiteral(endTime));
                         break;
 
@@ -574,6 +581,7 @@ namespace CityServer.SCADAServer
                                 switch (timeScale)
                                 {
                                     case "day":
+                                    case "week":
                                     case "month":
                                         //直接赋值历史数据
                                         sensorInfo.historyItemList = historyItems.FindAll(historyItem => historyItem.sensorID == sensorInfo.sensorID);
@@ -594,6 +602,7 @@ namespace CityServer.SCADAServer
                                             // are totalled. For other years, all 12 months are
                                             // totalled.
                                             var endMonth = nowYear == year ? nowMonth : 12;
+                                            var monthItems = new List<HistoryScadaItem>();
                                             for (int i = 1; i <= endMonth; i++)
                                             {
                                                 var startMonthDateTime = new DateTime(year, i, 1);
@@ -612,10 +621,10 @@ namespace CityServer.SCADAServer
                                                 // A monthly value is the plain sum of that month's
                                                 // PV values, labelled "yyyy-MM". A month with no
                                                 // rows gives 0.
-                                                var oneMonthData = new HistoryScadaItem { value = DBTool.ToDouble(monthValue), valueTime = DBTool.ToString(startTime1.ToString("yyyy-MM")) };
-                                                historyItems.Add(oneMonthData);
+                                                var oneMonthData = new HistoryScadaItem { sensorID = sensorInfo.sensorID, value = DBTool.ToDouble(monthValue), valueTime = DBTool.ToString(startTime1.ToString("yyyy-MM")) };
+                                                monthItems.Add(oneMonthData);
                                             }
-                                            sensorInfo.historyItemList = historyItems;
+                                            sensorInfo.historyItemList = monthItems;
 
                                             break;
                                         }
