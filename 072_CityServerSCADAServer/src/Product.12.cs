@@ -195,9 +195,8 @@ namespace CityServer.SCADAServer
                 }
                 // Every requested type name gets a key, with "0" when the query returned no row
                 // for it. Example: with "A,B" requested and only A counted, B is reported as "0".
-                // A null stationTypeNames makes Split throw, which is caught and returned as
-                // success = false.
-                List<string> typeNames = stationTypeNames.Split(',').ToList();
+                // With no stationTypeNames, no extra keys are added.
+                List<string> typeNames = string.IsNullOrEmpty(stationTypeNames) ? new List<string>() : stationTypeNames.Split(',').ToList();
                 foreach (string stationTypeName in typeNames)
                 {
                     if (item[stationTypeName] == null)
@@ -471,7 +470,7 @@ namespace CityServer.SCADAServer
 	                            [ID] [int] IDENTITY(1,1) NOT NULL,
 	                            [Name] [varchar](100) NULL,
 	                            [StationID] [int] NULL,
-	                            [endPoints] float NULL,
+	                            [endPoints] [varchar](200) NULL,
 	                            [panelHeight] float NULL,
 	                            [heightOffset] float NULL,
 	                            [followCamera] int NULL,
