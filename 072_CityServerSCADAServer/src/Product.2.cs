@@ -265,13 +265,18 @@ namespace CityServer.SCADAServer
                         if (i == 0)
                         {
                             // The first row seeds max and min as they are, even when that value is
-                            // the empty string. Any later comparison then fails the non-empty
-                            // test, so a sensor with no 00:00 reading gets no max or min at all.
+                            // the empty string. An empty max or min is seeded again from the first
+                            // later non-empty value.
                             jaData[jaData.Count - 2][sensorID] = item[sensorID];
                             jaData[jaData.Count - 1][sensorID] = item[sensorID];
                         }
                         else
                         {
+                            if (!string.IsNullOrEmpty(item[sensorID].ToString()) && (string.IsNullOrEmpty(jaData[jaData.Count - 2][sensorID].ToString()) || string.IsNullOrEmpty(jaData[jaData.Count - 1][sensorID].ToString())))
+                            {
+                                jaData[jaData.Count - 2][sensorID] = item[sensorID];
+                                jaData[jaData.Count - 1][sensorID] = item[sensorID];
+                            }
                             // Only rows where the value, the running max and the running min are
                             // all non-empty take part. Unfilled hours stay "" and are skipped.
                             if (!string.IsNullOrEmpty(item[sensorID].ToString()) && !string.IsNullOrEmpty(jaData[jaData.Count - 2][sensorID].ToString()) && !string.IsNullOrEmpty(jaData[jaData.Count - 1][sensorID].ToString()))
@@ -444,14 +449,16 @@ namespace CityServer.SCADAServer
                     jr.errMsg = errMsg;
                     return jr;
                 }
-                // The table created here has no 产水量, 耗电量 or 照明电 columns, which the merge below
-                // writes to.
+                // The table created here holds every column that the merge below writes to.
                 if (!ifExist)
                 {
                     strSQL = @"CREATE TABLE [dbo].[吨水耗电量记录表](
 	                            [ID] [int] IDENTITY(1,1) NOT NULL,
 	                            [站点] [varchar](50) NULL,
 	                            [日期] [varchar](50) NULL,
+	                            [产水量] [float] NULL,
+	                            [耗电量] [float] NULL,
+	                            [照明电] [float] NULL,
 	                            [产水量调整] [float] NULL,
 	                            [耗电量调整] [float] NULL,
 	                            [吨水耗电量] [float] NULL,
@@ -570,7 +577,7 @@ namespace CityServer.SCADAServer
                 if (dateEnd > DateTime.Now)
                     dateEnd = DateTime.Now;
                 //抓取历史数据表名
-                strSQL = "select name + ',' from sysobjects where name like 'HIS" + dateStart.ToString("yyyyMM") + "%' for xml path('')";
+                strSQL = "select name + ',' from sysobjects where name like 'HIS" + dateStart.ToString("yyyyMM") + "%' or name = 'HIS" + dateStart.AddMonths(1).ToString("yyyyMMdd") + "' for xml path('')";
                 object objResult = DataBaseHelper.ExecuteScalar(strSQL, ConnectionStringManager.SCADAConnectionString, out errMsg);
                 if (!string.IsNullOrEmpty(errMsg))
                 {
