@@ -160,12 +160,12 @@ namespace CityServer.SCADAServer
                     , string.IsNullOrEmpty(sensorName) ? "" : "and t3.Name in ('" + sensorName.Replace("'", "''").Replace(",", "','") + "')"
                     , sensorTypeFilter
                     , stationFilter
-                    , string.IsNullOrEmpty(diffHour) ? "" : "and Datename(hour,PT) = '" + diffHour.Replace("'", "''") + "'"
+                    , string.IsNullOrEmpty(diffHour) ? "" : "and Datename(hour,PT) in ('" + diffHour.Replace("'", "''").Replace(",", "','") + "')"
                     , leftLen, bDate.ToString("yyyy-MM-dd HH:mm:ss"), eDate.ToString("yyyy-MM-dd HH:mm:ss")//后
                     , string.IsNullOrEmpty(sensorName) ? "" : "and t3.Name in ('" + sensorName.Replace("'", "''").Replace(",", "','") + "')"
                     , sensorTypeFilter
                     , stationFilter
-                    , string.IsNullOrEmpty(diffHour) ? "" : "and Datename(hour,PT) = '" + diffHour.Replace("'", "''") + "'"
+                    , string.IsNullOrEmpty(diffHour) ? "" : "and Datename(hour,PT) in ('" + diffHour.Replace("'", "''").Replace(",", "','") + "')"
                     );
 
                 DataTable dt = DataBaseHelper.ExecuteDataTable(strSQL, ConnectionStringManager.SCADAConnectionString, out s);
@@ -425,7 +425,7 @@ namespace CityServer.SCADAServer
 				                t1.PT,t1.PV	,SensorID,convert(varchar(10),t1.PT,120) date  
 			                from " + sHis + @" t1
 			                where exists(
-				                select 0 from Sensor t3 where t1.SensorID = t3.ID                               
+				                select 0 from Sensor t2 where t1.SensorID = t2.ID                               
 		                        " + sensorTypeFilter + @" 
                                 " + stationFilter + @"        
 			                )
@@ -444,7 +444,7 @@ namespace CityServer.SCADAServer
 		                            and t2.stationID = t3.ID
 		                            and t2.SensorTypeID = t4.ID
 		                            and t3.StationTypeID = t5.ID
-		                            " + str1 + @"
+		                            " + str1 + (string.IsNullOrEmpty(stationNames) ? "" : " and t3.Name in ('" + stationNames.Replace("'", "''").Replace(",", "','") + "')") + @"
                                     and t5.Name in ('" + stationTypeNames.Replace("'", "''").Replace(",", "','") + @"')
                                     and t4.Name in ('" + sensorTypeNames.Replace("'", "''").Replace(",", "','") + @"')
 	                            )t 
@@ -458,7 +458,7 @@ namespace CityServer.SCADAServer
 		                            and t2.stationID = t3.ID
 		                            and t2.SensorTypeID = t4.ID
 		                            and t3.StationTypeID = t5.ID
-		                            " + str1 + @"
+		                            " + str1 + (string.IsNullOrEmpty(stationNames) ? "" : " and t3.Name in ('" + stationNames.Replace("'", "''").Replace(",", "','") + "')") + @"
                                    and t5.Name in ('" + stationTypeNames.Replace("'", "''").Replace(",", "','") + @"')
                                     and t5.Name in ('" + stationTypeNames.Replace("'", "''").Replace(",", "','") + @"')
                                     and t4.Name in ('" + sensorTypeNames.Replace("'", "''").Replace(",", "','") + @"')
