@@ -27,7 +27,7 @@ namespace CityServer.SCADAServer
             string errMsg = "";
             string sensorIDs = @"'7-ljll','7-ljll1','7-dlz','2-ljll','2-ljll2','2-dl','1-ljll','1-dl','11-ljll','11-dms','3-dl','4-dl',                              
                               '8-ljll','8-dl','14-ljll','14-dl','7-dl','7-zmdl','2-zmdl','1-zmdl','11-dl','3-zmdl','4-zmdl','4-zmdl1',
-                              '8-zmdl','5-zmdl','5-dl','3-ljll','4-ljll1','4-ljll2','4-ljll3'";
+                              '8-zmdl','5-zmdl','5-dl','5-ljll','3-ljll','4-ljll1','4-ljll2','4-ljll3'";
 
             try
             {
