@@ -362,6 +362,10 @@ namespace CityServer.SCADAServer
                     string[] stationNameList = stationNames.Split(',');
 
                     Parallel.For(0, stationNameList.Length, i => { GetSynWorkLogData(stationNameList[i], startTime, endTime, result); });
+                    if (result.statusCode != "0000")
+                    {
+                        return result;
+                    }
                 }
             catch (Exception ex)
             {

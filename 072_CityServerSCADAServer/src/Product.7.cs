@@ -62,6 +62,9 @@ namespace CityServer.SCADAServer
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 //出错
+                result.success = false;
+                result.statusCode = "-1001";
+                result.errMsg = errMsg;
             }
             else
             {
@@ -110,6 +113,8 @@ namespace CityServer.SCADAServer
                     string drsTzSql = "";
                     // 巡视养护
                     string inspection = "";
+                    // 班次区分
+                    string shiftKeySql = "";
 
                     foreach (DataRow dr in drs)
                     {
@@ -153,6 +158,7 @@ namespace CityServer.SCADAServer
                         }
                         drsTzSql += @" (任务开始时间 >= '{0}' and 任务结束时间 <= '{1}') ";
                         drsTzSql = string.Format(drsTzSql, dr["datefrom"], Convert.ToDateTime(dr["datefrom"]).AddHours(hours));
+                        shiftKeySql += string.Format(" when t1.PT >= '{0}' and t1.PT <= '{1}' then {2}", dr["datefrom"], Convert.ToDateTime(dr["datefrom"]).AddHours(hours), drsIndex);
 
 
                         if (stationName == "调度中心")
@@ -167,12 +173,12 @@ namespace CityServer.SCADAServer
                     }
 
                     hourCacheDataSql = @"select 
-	                            t1.SensorID,isnull((t1.PV-t2.PV),0) dailyWater,t1.PT,convert(varchar(10),t1.PT,120) date  
+	                            t1.SensorID,sum(isnull((t1.PV-t2.PV),0)) dailyWater,max(t1.PT) PT,convert(varchar(10),max(t1.PT),120) date  
                             from (
 	                            select * from(
 		                            select 
-			                            row_number()over(partition by SensorID order by t1.PT desc) num,
-			                            t1.PT,t1.PV	,SensorID,convert(varchar(10),t1.PT,120) date  
+			                            row_number()over(partition by SensorID,(case" + shiftKeySql + @" end) order by t1.PT desc) num,
+			                            t1.PT,t1.PV	,SensorID,convert(varchar(10),t1.PT,120) date,(case" + shiftKeySql + @" end) shiftKey  
 		                            from HourCacheData t1
 		                            where (" + dailySql + @")
 		                            and exists(
@@ -185,8 +191,8 @@ namespace CityServer.SCADAServer
                             left join(
 	                            select * from(
 		                            select 
-			                            row_number()over(partition by SensorID order by t1.PT) num,
-			                            t1.PT,t1.PV	,SensorID,convert(varchar(10),t1.PT,120) date  
+			                            row_number()over(partition by SensorID,(case" + shiftKeySql + @" end) order by t1.PT) num,
+			                            t1.PT,t1.PV	,SensorID,convert(varchar(10),t1.PT,120) date,(case" + shiftKeySql + @" end) shiftKey  
 		                            from HourCacheData t1
 		                            where (" + dailySql + @")
 		                            and exists(
@@ -195,7 +201,7 @@ namespace CityServer.SCADAServer
 		                            )
                                     and pv != 0
 	                            )t where t.num = 1
-                            )t2 on t1.sensorID = t2.sensorID";
+                            )t2 on t1.sensorID = t2.sensorID and t1.shiftKey = t2.shiftKey group by t1.SensorID";
 
                     tsdhTzsql = "select [站点],sum(isnull([产水量调整],0))产水量调整,sum(isnull([耗电量调整],0))耗电量调整 from 吨水耗电量记录表 where " + sqlHourCacheData + " group by 站点";
 
