@@ -53,19 +53,22 @@ namespace CityServer.SCADAServer
                                 {
                                     userId = userId.Trim();
                                     //存放与缓存到Web起内存
-                                    if (ScadaHelper.userIdSensorIdDict == null)
+                                    lock (typeof(ScadaHelper))
                                     {
-                                        ScadaHelper.userIdSensorIdDict = InitLinkSensorDict(userId);
-                                    }
-                                    if (ScadaHelper.userIdSensorIdDict.Count > 0)
-                                    {
-                                        if (!ScadaHelper.userIdSensorIdDict.ContainsKey(userId))
+                                        if (ScadaHelper.userIdSensorIdDict == null)
                                         {
-                                            ScadaHelper.userIdSensorIdDict.Add(userId, GetUserLinkedSensors(userId));
+                                            ScadaHelper.userIdSensorIdDict = InitLinkSensorDict(userId);
                                         }
-                                        if (!ScadaHelper.userIdSensorIdDict[userId].Contains(sId))
+                                        if (ScadaHelper.userIdSensorIdDict.Count > 0)
                                         {
-                                            continue;
+                                            if (!ScadaHelper.userIdSensorIdDict.ContainsKey(userId))
+                                            {
+                                                ScadaHelper.userIdSensorIdDict.Add(userId, GetUserLinkedSensors(userId));
+                                            }
+                                            if (!ScadaHelper.userIdSensorIdDict[userId].Contains(sId))
+                                            {
+                                                continue;
+                                            }
                                         }
                                     }
                                 }
@@ -371,6 +374,7 @@ namespace CityServer.SCADAServer
                     rt.success = false;
                     return rt;
                 }
+                rt.success = true;
             }
             catch (Exception ex)
             {
