@@ -53,8 +53,9 @@ namespace CityServer.SCADAServer
             // hourly rows.
             timeStr = "select * from HourCacheData where PT >= '" + time.ToString("yyyy-MM-dd HH:mm:ss") + "' and PT <= '" + time2.ToString("yyyy-MM-dd HH:mm:ss") + "'";
             // Pre-fills every day or month in the range with zero so periods with no data still
-            // appear in the result. A start of Jan 31 stepping by months gives Feb 28/29 next,
-            // since AddMonths clamps the day.
+            // appear in the result. Stepping starts from the first day of the month or the start
+            // of the day, so the final period is always included.
+            time = type == "month" ? new DateTime(time.Year, time.Month, 1) : time.Date;
             while (time2 >= time)
             {
                 if (type == "month")
@@ -362,8 +363,8 @@ namespace CityServer.SCADAServer
                 {
                     var fm = new FlowMonitor()
                     {
-                        maxFlow = Math.Round(Convert.ToDouble(dr["maxPV"]), 2),
-                        currentFlow = Math.Round(Convert.ToDouble(dr["LastValue"]), 2)
+                        maxFlow = Convert.IsDBNull(dr["maxPV"]) ? 0 : Math.Round(Convert.ToDouble(dr["maxPV"]), 2),
+                        currentFlow = Convert.IsDBNull(dr["LastValue"]) ? 0 : Math.Round(Convert.ToDouble(dr["LastValue"]), 2)
                     };
                     // The reported maximum is never below the current flow.
                     fm.maxFlow = Math.Max(fm.maxFlow, fm.currentFlow);
@@ -514,11 +515,11 @@ namespace CityServer.SCADAServer
                                     t1.ShortName,t2.stationTypeID," + (hasColumn ? "t1.ConName," : "") + @"
                                     t1.Uplimit,t1.Lowlimit,t1.delay,t1.mutation,t1.sensorTypeID,t1.TipVisible,t3.Name sensorTypeName
                                 from Station t2
-                                left join (select * from Sensor where 1=1 "+ (hasDisable ? " and 是否停用 = 0" : "") + @") t1 on t1.stationID = t2.ID
+                                left join (select * from Sensor where 1=1 "+ (hasDisable ? " and (是否停用 = 0 or 是否停用 is NULL)" : "") + @") t1 on t1.stationID = t2.ID
                                 left join SensorType t3 on t1.sensorTypeID = t3.ID
                                 where 1=1 
                                 " + (string.IsNullOrEmpty(stationTypeID) ? "" : " and t2.stationTypeID = " + ToSqlLiteral(stationTypeID) + " ") + @"
-                                " + (hasDisable ? " and t2.是否停用 = 0 " : "") + @"
+                                " + (hasDisable ? " and (t2.是否停用 = 0 or t2.是否停用 is NULL) " : "") + @"
                                 order by StationID";
                 DataTable dtDev = DataBaseHelper.ExecuteDataTable(sqlstr, ConnectionStringManager.SCADAConnectionString, out errMsg);
                 if (!string.IsNullOrEmpty(errMsg))
