@@ -35,14 +35,14 @@ namespace CityServer.SCADAServer
             if (flag == 1)
             {
                 List<string> sqls = new List<string>();
-                DateTime newstartTime = DateTime.Parse(startTime);
+                DateTime newstartTime = new DateTime(DateTime.Parse(startTime).Year, 1, 1);
                 DateTime endDate = DateTime.Parse(endTime);
                 for (DateTime d = newstartTime; d <= endDate; d = d.AddYears(1))
                 {
                     string tableName = "HIS" + d.ToString("yyyy");
                     if (ScadaHelper.ExistTable(tableName))
                     {
-                        sqls.Add(string.Format("select PV,PT from {0} where sensorID=@sensorID", tableName));
+                        sqls.Add(string.Format("select PV,PT from {0} where sensorID=@sensorID and PT>=@startTime and PT<=@endTime", tableName));
                     }
                 }
                 sql = string.Join(" union ", sqls) + " order by PT";
@@ -312,7 +312,7 @@ namespace CityServer.SCADAServer
             if (Convert.ToInt32(stimeDT.Year.ToString()) != Convert.ToInt32(etimeDT.Year.ToString()))
             {
                 sql = "(select * from (select * from [dbo].[" + tableName + "]";
-                for (int i = Convert.ToInt32(stimeDT.Year.ToString()); i <= Convert.ToInt32(etimeDT.Year.ToString()); i++)
+                for (int i = Convert.ToInt32(stimeDT.Year.ToString()) + 1; i <= Convert.ToInt32(etimeDT.Year.ToString()); i++)
                 {
                      string newtableName = string.Format("HIS{0}", i);
                     if (!string.IsNullOrEmpty(tableName) && tableName.Trim().Contains(" "))
@@ -403,7 +403,7 @@ namespace CityServer.SCADAServer
             if (Convert.ToInt32(stimeDT.Year.ToString()) != Convert.ToInt32(etimeDT.Year.ToString()))
             {
                 sql = "(select * from (select * from [dbo].[" + tableName + "]";
-                for (int i = Convert.ToInt32(stimeDT.Year.ToString()); i <= Convert.ToInt32(etimeDT.Year.ToString()); i++)
+                for (int i = Convert.ToInt32(stimeDT.Year.ToString()) + 1; i <= Convert.ToInt32(etimeDT.Year.ToString()); i++)
                 {
                     string newtableName = string.Format("HIS{0}", i);
                     if (!string.IsNullOrEmpty(tableName) && tableName.Trim().Contains(" "))
@@ -553,6 +553,13 @@ order by StationID,SensorID";
             string errMsg = "";
 
             ProductResults<DailyWaterSupplyItem> prs = new ProductResults<DailyWaterSupplyItem>();
+            if (string.IsNullOrEmpty(tableName) || !tableName.All(c => char.IsLetterOrDigit(c) || c == '_'))
+            {
+                prs.success = false;
+                prs.statusCode = "-1001";
+                prs.errMsg = "表名：" + tableName + "不合法";
+                return prs;
+            }
             //1.表是否存在，不存在则创建
 
             bool isExist = DataBaseHelper.ExistTable(tableName, ConnectionStringManager.SCADAConnectionString, out errMsg);
@@ -782,6 +789,7 @@ order by StationID,SensorID";
             }
             sql = "delete from " + finalTable + " where PT >= @startTime and PT <= @endTime";
             ExecuteFlowNonQuery(sql, new SqlParameter[] { new SqlParameter("@startTime", startTime ?? ""), new SqlParameter("@endTime", endTime ?? "") }, out errMsg);
+            prs.success = true;
 
             try
             {
@@ -812,7 +820,7 @@ order by StationID,SensorID";
                         }
                     }
                     errMsg = insertErr;
-                    if (!string.IsNullOrEmpty(errMsg) || insertedRows <= 0)
+                    if (!string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -833,7 +841,7 @@ order by StationID,SensorID";
                              when matched then update set stationID = remote.stationID, PV = remote.PV
                              when not matched then insert(stationID,stationName,PT,PV)
                              values(remote.stationID,remote.stationName,remote.PT,remote.PV);";
-                    if (ExecuteFlowNonQuery(sql, new SqlParameter[] { new SqlParameter("@startTime", startTime ?? ""), new SqlParameter("@endTime", endTime ?? "") }, out errMsg) <= 0)
+                    if (ExecuteFlowNonQuery(sql, new SqlParameter[] { new SqlParameter("@startTime", startTime ?? ""), new SqlParameter("@endTime", endTime ?? "") }, out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -864,7 +872,7 @@ order by StationID,SensorID";
                         new SqlParameter("@startTime", startTime ?? ""),
                         new SqlParameter("@nextMonth", Convert.ToDateTime(startTime).AddMonths(1).ToString("yyyy-MM"))
                     };
-                    if (ExecuteFlowNonQuery(sql, yearParams, out errMsg) <= 0)
+                    if (ExecuteFlowNonQuery(sql, yearParams, out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -890,7 +898,7 @@ order by StationID,SensorID";
                             LastTime = remote.LastTime
                             when not matched then insert(SensorID,LastValue,LastTime)
                             values(remote.SensorID,remote.LastValue,remote.LastTime);";
-                        if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) <= 0)
+                        if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                         {
                             prs.success = false;
                             prs.statusCode = "-1001";
@@ -916,7 +924,7 @@ order by StationID,SensorID";
                                 PV = remote.LastValue
                             when not matched then insert(SensorID,PV,PT)
                             values(remote.SensorID,remote.LastValue,remote.LastTime);";
-                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) <= 0)
+                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -939,7 +947,7 @@ order by StationID,SensorID";
                                 PV = remote.LastValue
                             when not matched then insert(SensorID,PV,PT)
                             values(remote.SensorID,remote.LastValue,remote.LastTime);";
-                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) <= 0)
+                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -961,7 +969,7 @@ order by StationID,SensorID";
                                 PV = remote.LastValue
                             when not matched then insert(SensorID,PV,PT)
                             values(remote.SensorID,remote.LastValue,remote.LastTime);";
-                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) <= 0)
+                    if (ExecuteFlowNonQuery(sql, GetFlowDayParams(startTime, endTime), out errMsg) < 0 && !string.IsNullOrEmpty(errMsg))
                     {
                         prs.success = false;
                         prs.statusCode = "-1001";
@@ -976,8 +984,8 @@ order by StationID,SensorID";
                 prs.errMsg = ex.Message;
                 return prs;
             }
-            prs.statusCode = "0000";
-            prs.success = true;
+            if (prs.success)
+                prs.statusCode = "0000";
             return prs;
         }
 
