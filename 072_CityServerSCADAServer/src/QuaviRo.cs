@@ -146,6 +146,7 @@ namespace CityServer.SCADAServer
                 {
                     ret["code"] = "1004";
                     ret["message"] = "fail，reason：" + message;
+                    return ret;
                 }
                 // Only the exact string "1" counts as high risk. Any other value skips the
                 // RecordRisk insert.
@@ -163,6 +164,7 @@ namespace CityServer.SCADAServer
                     {
                         ret["code"] = "1004";
                         ret["message"] = "fail，reason：" + message;
+                        return ret;
                     }
                     Logger.Append("亚控报警推送", "jalsadex", 0.0, "log", $"亚控报警推送报警等级高推送成功");
                 }
