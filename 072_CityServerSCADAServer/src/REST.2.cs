@@ -349,7 +349,7 @@ namespace CityServer.SCADAServer
                                 {
                                     if (whenThen.Count > 0)
                                     {
-                                        comm.CommandText = string.Format("UPDATE CIV_GRIDSCHEME SET OrderID = CASE ID {0} END", string.Join(" ", whenThen.ToArray()));
+                                        comm.CommandText = string.Format("UPDATE CIV_GRIDSCHEME SET OrderID = CASE ID {0} ELSE OrderID END", string.Join(" ", whenThen.ToArray()));
                                         for (int i = 0; i < arr.Length; i++)
                                         {
                                             comm.Parameters.AddWithValue("@order" + i, arr[i]);
@@ -635,7 +635,7 @@ namespace CityServer.SCADAServer
                                 {
                                     if (whenThen.Count > 0)
                                     {
-                                        comm.CommandText = string.Format("UPDATE CIV_PROCESS SET OrderID = CASE ID {0} END", string.Join(" ", whenThen.ToArray()));
+                                        comm.CommandText = string.Format("UPDATE CIV_PROCESS SET OrderID = CASE ID {0} ELSE OrderID END", string.Join(" ", whenThen.ToArray()));
                                         for (int i = 0; i < arr.Length; i++)
                                         {
                                             comm.Parameters.AddWithValue("@order" + i, arr[i]);
