@@ -557,9 +557,35 @@ namespace CityServer.SCADAServer
             }
             try
             {
-                // Only rows whose parent chain reaches -1 show up. If a name or level filter drops
-                // a parent, its children are left out even when they match.
-                result.data = GetAreaItem(true, dt);
+                // Without a filter, only rows whose parent chain reaches -1 show up. With a name or
+                // level filter, every matching row whose parent is not in the result is a root.
+                if (string.IsNullOrEmpty(name) && string.IsNullOrEmpty(level))
+                {
+                    result.data = GetAreaItem(true, dt);
+                }
+                else
+                {
+                    var areaIDs = new HashSet<string>();
+                    foreach (DataRow dr in dt.Rows)
+                    {
+                        areaIDs.Add(dr["ID"].ToString());
+                    }
+                    var rootPids = new List<string>();
+                    foreach (DataRow dr in dt.Rows)
+                    {
+                        var pid = dr["ParentID"].ToString();
+                        if (!string.IsNullOrEmpty(pid) && !areaIDs.Contains(pid) && !rootPids.Contains(pid))
+                        {
+                            rootPids.Add(pid);
+                        }
+                    }
+                    var roots = new List<AreaItem>();
+                    foreach (var pid in rootPids)
+                    {
+                        roots.AddRange(GetAreaItem(true, dt, pid));
+                    }
+                    result.data = roots;
+                }
             }
             catch (Exception ex)
             {
@@ -701,10 +727,13 @@ namespace CityServer.SCADAServer
                 {
                     // In each item, name, viewParam, jumpTime, isRotate, isSnow, imgUrl and
                     // stationTypeID are required, and a missing one throws. The rest fall back to
-                    // "" for strings, 0 for order and 1 for baseMapOpacity. The result of
-                    // AddScenePoint is not checked, so a failed insert for a point still lets this
-                    // method report success.
-                    AddScenePoint(((object)item["name"]).ToString(), sceneID, ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                    // "" for strings, 0 for order and 1 for baseMapOpacity. A failed insert for a
+                    // point is returned to the caller.
+                    var pointResult = (ProductResults)AddScenePoint(((object)item["name"]).ToString(), sceneID, ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                    if (!pointResult.success)
+                    {
+                        return pointResult;
+                    }
                 }
             }
             catch (Exception ex)
@@ -777,12 +806,20 @@ namespace CityServer.SCADAServer
                     if (ids.Contains(((object)item["ID"]).ToString()))
                     {
                         //更新
-                        EditScenePoint(Convert.ToInt32((object)item["ID"]), ((object)item["name"]).ToString(), ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        var editResult = (ProductResults)EditScenePoint(Convert.ToInt32((object)item["ID"]), ((object)item["name"]).ToString(), ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        if (!editResult.success)
+                        {
+                            return editResult;
+                        }
                     }
                     else
                     {
                         //不存在新增
-                        AddScenePoint(((object)item["name"]).ToString(), ID.ToString(), ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        var addResult = (ProductResults)AddScenePoint(((object)item["name"]).ToString(), ID.ToString(), ((object)item["viewParam"]).ToString(), ((object)item["jumpTime"]).ToString(), Convert.ToInt32((object)item["isRotate"]), Convert.ToInt32((object)item["isSnow"]), ((object)item["imgUrl"]).ToString(), ((object)item["stationTypeID"]).ToString(),item["layerNames"]==null?"": ((object)item["layerNames"]).ToString(), item["color"] == null ? "" : ((object)item["color"]).ToString(), item["alpha"] == null ? "" : ((object)item["alpha"]).ToString(), item["order"] == null ? 0 : Convert.ToInt32((object)item["order"]), item["baseMapName"] == null ? "" : ((object)item["baseMapName"]).ToString(), item["flowLayerNames"] == null ? "" : ((object)item["flowLayerNames"]).ToString(), item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        if (!addResult.success)
+                        {
+                            return addResult;
+                        }
                     }
                 }
                 //查看是否有删除
@@ -793,7 +830,11 @@ namespace CityServer.SCADAServer
                     if (!editIDs.Contains(id))
                     {
                         //不存在，删除
-                        DeleteScenePoint(Convert.ToInt32(id));
+                        var deleteResult = (ProductResults)DeleteScenePoint(Convert.ToInt32(id));
+                        if (!deleteResult.success)
+                        {
+                            return deleteResult;
+                        }
                     }
                 }
             }
@@ -915,8 +956,8 @@ namespace CityServer.SCADAServer
             // Every point read pays for seven column checks.
             AlterTableColumns();
             // The sceneName filter and the order by t2.[order] are added together, so an empty
-            // name returns the points of every scene in no set order. Scenes with no points still
-            // yield one row with null point columns.
+            // name returns the points of every scene in no set order. Scenes with no points
+            // yield one row with null point columns, which is skipped below.
             if (!string.IsNullOrEmpty(sceneName))
             {
                 sql += " where t1.Name = @sceneName order by t2.[order]";
@@ -931,13 +972,16 @@ namespace CityServer.SCADAServer
             }
             foreach (DataRow dr in dt.Rows)
             {
+                // A scene with no points yields one row whose point columns are NULL.
+                if (dr["ID"] == DBNull.Value)
+                {
+                    continue;
+                }
                 var point = new ScenePoint();
                 point.ID = dr["ID"].ToString();
                 point.name = dr["Name"].ToString();
                 point.sceneID = dr["sceneID"].ToString();
                 point.viewParam = dr["viewParam"].ToString();
-                // This conversion throws on a DBNull. A scene with no points yields such a row, so
-                // listing it fails unless the caller filters those rows out.
                 point.jumpTime = Convert.ToDouble(dr["jumpTime"]);
                 point.isRotate = Convert.ToInt32(dr["isRotate"]);
                 point.isSnow = Convert.ToInt32(dr["isSnow"]);
