@@ -346,11 +346,15 @@ namespace CityServer.SCADAServer
                 {
                     // Defaults when a key is absent: order 0, baseMapOpacity 1 (fully opaque), and
                     // the text fields "".
-                    AddScenePoint(item["name"].ToString(), ID, item["viewParam"].ToString(), item["jumpTime"].ToString(),
+                    ProductResults pointResult = (ProductResults)AddScenePoint(item["name"].ToString(), ID, item["viewParam"].ToString(), item["jumpTime"].ToString(),
                         Convert.ToInt32(item["isRotate"]), Convert.ToInt32(item["isSnow"]), item["imgUrl"].ToString(), item["stationTypeID"].ToString(),
                         item["layerNames"] == null ? "" : item["layerNames"].ToString(), item["color"] == null ? "" : item["color"].ToString(), item["alpha"] == null ? "" : item["alpha"].ToString(),
                         item["order"] == null ? 0 : Convert.ToInt32(item["order"]), item["baseMapName"] == null ? "" : item["baseMapName"].ToString(), item["flowLayerNames"] == null ? "" : item["flowLayerNames"].ToString(),
                         item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                    if (!pointResult.success)
+                    {
+                        return pointResult;
+                    }
                 }
             }
             catch (Exception ex)
@@ -432,23 +436,31 @@ namespace CityServer.SCADAServer
                     if (oldPointID.Contains(item["ID"].ToString()))
                     {
                         //更新
-                        EditScenePoint(Convert.ToInt32(item["ID"])
+                        ProductResults pointResult = (ProductResults)EditScenePoint(Convert.ToInt32(item["ID"])
                              , item["name"].ToString(), item["viewParam"].ToString(), item["jumpTime"].ToString(),
                              Convert.ToInt32(item["isRotate"]), Convert.ToInt32(item["isSnow"]),
                              item["imgUrl"].ToString(), item["stationTypeID"].ToString(),
                              item["layerNames"] == null ? "" : item["layerNames"].ToString(), item["color"] == null ? "" : item["color"].ToString(), item["alpha"] == null ? "" : item["alpha"].ToString(),
                              item["order"] == null ? 0 : Convert.ToInt32(item["order"]), item["baseMapName"] == null ? "" : item["baseMapName"].ToString(), item["flowLayerNames"] == null ? "" : item["flowLayerNames"].ToString(),
                              item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        if (!pointResult.success)
+                        {
+                            return pointResult;
+                        }
                     }
                     else
                     {
                         //增加
-                        AddScenePoint(item["name"].ToString(), ID.ToString(), item["viewParam"].ToString(), item["jumpTime"].ToString(),
+                        ProductResults pointResult = (ProductResults)AddScenePoint(item["name"].ToString(), ID.ToString(), item["viewParam"].ToString(), item["jumpTime"].ToString(),
                              Convert.ToInt32(item["isRotate"]), Convert.ToInt32(item["isSnow"]),
                              item["imgUrl"].ToString(), item["stationTypeID"].ToString(),
                              item["layerNames"] == null ? "" : item["layerNames"].ToString(), item["color"] == null ? "" : item["color"].ToString(), item["alpha"] == null ? "" : item["alpha"].ToString(),
                              item["order"] == null ? 0 : Convert.ToInt32(item["order"]), item["baseMapName"] == null ? "" : item["baseMapName"].ToString(), item["flowLayerNames"] == null ? "" : item["flowLayerNames"].ToString(),
                              item["baseMapOpacity"] == null ? 1 : Convert.ToDouble(item["baseMapOpacity"]));
+                        if (!pointResult.success)
+                        {
+                            return pointResult;
+                        }
                     }
                 }
 
@@ -457,7 +469,11 @@ namespace CityServer.SCADAServer
                 {
                     if (!newPointID.Contains(item))
                     {
-                        DeleteScenePoint(Convert.ToInt32(item));
+                        ProductResults pointResult = (ProductResults)DeleteScenePoint(Convert.ToInt32(item));
+                        if (!pointResult.success)
+                        {
+                            return pointResult;
+                        }
                     }
                 }
 
@@ -558,6 +574,11 @@ namespace CityServer.SCADAServer
 
             foreach (DataRow row in dt.Rows)
             {
+                // A scene without points yields one row whose point columns are NULL.
+                if (row["ID"] == DBNull.Value)
+                {
+                    continue;
+                }
                 ScenePoint sp = new ScenePoint();
                 sp.ID = row["ID"].ToString();
                 sp.name = row["Name"].ToString();
