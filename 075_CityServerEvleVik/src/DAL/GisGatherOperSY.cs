@@ -104,8 +104,9 @@ namespace CityServer.EvleVik.DAL
                         string value = item.Substring(key.Length + 1);
 
                         if (!newAttKeys.Contains(key)) newAttKeys.Add(key);
-                        // Dictionary.Add throws on a key repeated within one row's NewAtt, and the
-                        // catch below rethrows it. The list method skips such repeats instead.
+                        // A repeated key within one row keeps its first value, as in the list
+                        // method.
+                        if (att.ContainsKey(key)) continue;
                         att.Add(key, value);
                     }
                     newAtts.Add(att);
