@@ -223,7 +223,12 @@ namespace CityServer.IxreDex
             statusCode = "0000";
             errMsg = "";
             List<AccountModel> ret = new List<AccountModel>();
-            var config = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return ret;
+            }
+            var config = configs[0];
 
             var sql = string.Format(@"select * from {0} inner join ( select [ID] as 台账ID, [工程编码]as 台账编码, 坐标 as 工程坐标 from  工程台账表) as b on  工程ID=台账ID  where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
             if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "录入时间", out errMsg))
@@ -259,7 +264,7 @@ namespace CityServer.IxreDex
                     dateField = "录入时间";
                 }
 
-                sql += string.Format(@" and {0} >= '{1}' and {0} < '{2}'", dateField, SqlText(dateFrom), SqlText(dateTo));
+                sql += string.Format(@" and {0} >= '{1}' and {0} < '{2}'", "[" + dateField.Replace("]", "]]") + "]", SqlText(dateFrom), SqlText(dateTo));
             }
 
             if (!string.IsNullOrWhiteSpace(config.SearchFieldGroup))
@@ -760,10 +765,11 @@ namespace CityServer.IxreDex
                 person.allgcwages = allgcwages;
                 //取劳务人员实际工资：按起止日期之间的每个月累加，当月没有实际工资时按出勤计算
                 //获取2个指定日期相差月数 
-                int monthsToAcdd = DateTime.Parse(dateTo).Month - DateTime.Parse(dateFrom).Month;
-                int acddMonth = ((DateTime.Parse(DBTool.ToString(dateTo)).Year - DateTime.Parse(dateFrom).Year) * 12) + monthsToAcdd;
-                int startMonth = DateTime.Parse(dateFrom).Month;
-                int startYear = DateTime.Parse(dateFrom).Year;
+                bool hasDates = !string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo);
+                int monthsToAcdd = hasDates ? DateTime.Parse(dateTo).Month - DateTime.Parse(dateFrom).Month : 0;
+                int acddMonth = hasDates ? ((DateTime.Parse(DBTool.ToString(dateTo)).Year - DateTime.Parse(dateFrom).Year) * 12) + monthsToAcdd : -1;
+                int startMonth = hasDates ? DateTime.Parse(dateFrom).Month : 1;
+                int startYear = hasDates ? DateTime.Parse(dateFrom).Year : 1;
                 
                 for (int i = 0; i <= acddMonth; i++)
                 {
@@ -1040,7 +1046,12 @@ namespace CityServer.IxreDex
             statusCode = "0000";
             errMsg = "";
             List<string> fileUrl = new List<string>();
-            var config = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return fileUrl;
+            }
+            var config = configs[0];
             string[] showFileds = config.WebShowFieldGroup.Trim(new char[] { ',' }).Split(new char[] { ',' });
 
             var mStr = "";
@@ -1083,7 +1094,7 @@ namespace CityServer.IxreDex
             }
             if (!string.IsNullOrWhiteSpace(IDArrs))
             {
-                sql = sql + @" and ID in(" + IDArrs + ")";
+                sql = sql + @" and ID in('" + string.Join("','", IDArrs.Split(',').Select(a => SqlText(a.Trim()))) + "')";
             }
             if (!string.IsNullOrWhiteSpace(sqlWhere))
             {
@@ -1129,7 +1140,12 @@ namespace CityServer.IxreDex
             statusCode = "0000";
             errMsg = "";
             List<AccountModel> ret = new List<AccountModel>();
-            var config = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return ret;
+            }
+            var config = configs[0];
             DatabaseHelper dh = DatabaseHelper.Instance;
             if (!string.IsNullOrWhiteSpace(config.DataSource))
             {
@@ -1169,7 +1185,7 @@ namespace CityServer.IxreDex
                     dateField = "录入时间";
                 }
 
-                sql += string.Format(@" and {0} >= '{1}' and {0} <= '{2}'", dateField, SqlText(dateFrom), SqlText(dateTo));
+                sql += string.Format(@" and {0} >= '{1}' and {0} <= '{2}'", "[" + dateField.Replace("]", "]]") + "]", SqlText(dateFrom), SqlText(dateTo));
             }
 
             if (!string.IsNullOrWhiteSpace(config.SearchFieldGroup))
@@ -1794,6 +1810,10 @@ namespace CityServer.IxreDex
                             workLoad.Name = name;
                             workLoad.Department = DBTool.ToString(dr["部门名称"]);
                             lastProjectId = DBTool.ToString(dr["工程ID"]);
+                            if (!string.IsNullOrWhiteSpace(lastProjectId))
+                            {
+                                times.Add(DateTime.Parse(DBTool.ToString(dr["巡检时间"])).ToString("yyyy-MM-dd"));
+                            }
                             isPM = false;
                             isAM = false;
                             for (int i = 0; i < stopTimes.Count; i++)
