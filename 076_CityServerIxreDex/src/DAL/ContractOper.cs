@@ -402,6 +402,7 @@ namespace CityServer.IxreDex.DAL
         public Results<ProfileInfo> GetPersonProfileInfo(string info, string laborState, string insureState, string companyState, string projectState, string teamState, int pageSize, int pageIndex)
         {
             Results<ProfileInfo> res = new Results<ProfileInfo>();
+            string tmpTable = "Tmp_Report_" + Guid.NewGuid().ToString("N");
             try
             {                
                 //获取工程类所有信息
@@ -438,10 +439,10 @@ namespace CityServer.IxreDex.DAL
                     conn.Open();
                     using (SqlCommand comm = conn.CreateCommand())
                     {
-                        bool exist = DataBaseHelper.ExistTable("Tmp_Report", out errMsg);
+                        bool exist = DataBaseHelper.ExistTable(tmpTable, out errMsg);
                         if (!exist)
                         {
-                            comm.CommandText = @"create table Tmp_Report(
+                            comm.CommandText = @"create table " + tmpTable + @"(
                                                             [ID] [int] IDENTITY(1,1) NOT NULL,
 	                                                        [发起日期] [datetime] NULL,
 	                                                        [发起人] [varchar](50) NULL,
@@ -461,7 +462,7 @@ namespace CityServer.IxreDex.DAL
                         }
 
                         SqlBulkCopy bulk = new SqlBulkCopy(conn); //bulk将临时datatable的值批量插入
-                        bulk.DestinationTableName = string.Format("[dbo].[Tmp_Report]");
+                        bulk.DestinationTableName = string.Format("[dbo].[{0}]", tmpTable);
                         //遍历数据字段
                         foreach (DataColumn cr in secondDt.Columns)
                         {
@@ -494,7 +495,7 @@ namespace CityServer.IxreDex.DAL
                 string sqlStr = "select 用户ID as userID,count(case when 安全教育级别='公司级' and 教育日期 is not null then 1 else null end) as company,count(case when 安全教育级别='项目部级' and 教育日期 is not null then 1 else null end) as project,"
                     + @"count(case when 安全教育级别='班组级' and 教育日期 is not null then 1 else null end) as team,sum(case when 教育日期 is not null then cast(教育时长 as float) else null end) as longtime from"
                     + "(select * from (select *,ROW_NUMBER() over( PARTITION BY 姓名 order by 考勤日期 desc) as row from 人员考勤记录表)t where t.row=1)t1 "
-                    + "join Tmp_Report t2 on t2.参加人员 like '%,'+t1.用户ID+',%' group by 用户ID";
+                    + "join " + tmpTable + " t2 on t2.参加人员 like '%,'+t1.用户ID+',%' group by 用户ID";
                 sql = "select * from(" + sql +")userTable left join (" + sqlStr + ")reportTable on userTable.用户ID=reportTable.userID where 1=1";
                 if (companyState == "未完成")
                 {
@@ -566,14 +567,14 @@ namespace CityServer.IxreDex.DAL
                     lst.Add(pInfo);
                 }
                 res.getMe = lst;
-                string sql4 = "drop table Tmp_Report";
+                string sql4 = "drop table " + tmpTable;
                 int num = DataBaseHelper.ExecuteNonQuery(sql4, SXGCProject);
                 return res;
             }
             catch (Exception ex)
             {
                 //删除临时表
-                string sql4 = "drop table Tmp_Report";
+                string sql4 = "drop table " + tmpTable;
                 int num = DataBaseHelper.ExecuteNonQuery(sql4, SXGCProject);
                 res.say.errMsg = ex.Message ;
                 res.say.statusCode = "0001";
@@ -715,7 +716,7 @@ namespace CityServer.IxreDex.DAL
                     status.statusCode = "0001";
                     return status;
                 }
-                string str1 = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
+                string str1 = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称,文件类型 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
                 DataTable dt1 = DataBaseHelper.ExecuteDataTable(str1, out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
@@ -810,7 +811,7 @@ namespace CityServer.IxreDex.DAL
                 status.statusCode = "0001";
                 return status;
             }
-            string str1 = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
+            string str1 = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称,文件类型 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
             DataTable dt1 = DataBaseHelper.ExecuteDataTable(str1, out errMsg);
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
