@@ -946,9 +946,9 @@ namespace CityServer.IxreDex.DAL
                             // A day counts as a full day only when sign-in is at or before 12
                             // o'clock, both times are present, and sign-out is at or after 12
                             // o'clock. Otherwise it counts as half a day: 08:10–17:30 counts 1,
-                            // 13:00–18:00 counts 0.5, and a sign-in with no sign-out counts 0.5 or
-                            // throws when parsing the empty time.
-                            if (!(DateTime.Parse(DBTool.ToString(rowss[0]["签到时间"])).Hour <= 12 && !string.IsNullOrWhiteSpace(DBTool.ToString(rowss[0]["签到时间"])) && !string.IsNullOrWhiteSpace(DBTool.ToString(rowss[0]["签退时间"]))) || DateTime.Parse(DBTool.ToString(rowss[0]["签退时间"])).Hour < 12)
+                            // 13:00–18:00 counts 0.5, and a record missing either time counts
+                            // 0.5.
+                            if (!(!string.IsNullOrWhiteSpace(DBTool.ToString(rowss[0]["签到时间"])) && !string.IsNullOrWhiteSpace(DBTool.ToString(rowss[0]["签退时间"])) && DateTime.Parse(DBTool.ToString(rowss[0]["签到时间"])).Hour <= 12) || DateTime.Parse(DBTool.ToString(rowss[0]["签退时间"])).Hour < 12)
                             {
                                 workDay += 0.5;
                             }
