@@ -48,7 +48,7 @@ namespace CityServer.IxreDex.DAL
                         client.Dispose();
                         FileCenter.AddFile(b, imgPath);
                     }
-                    string time = item.date == "" ? "" : Convert.ToDateTime(item.date).ToString("yyyy-MM-dd");
+                    string time = string.IsNullOrEmpty(item.date) ? "" : Convert.ToDateTime(item.date).ToString("yyyy-MM-dd");
                      
                     string sql = string.Format(@"insert into 劳务人员信息记录表(用户ID,姓名,性别,年龄,身份证号,户籍地址,录入日期,人脸照片,联系电话) 
                                           values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}');",
