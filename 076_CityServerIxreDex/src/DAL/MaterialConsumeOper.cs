@@ -742,8 +742,14 @@ namespace CityServer.IxreDex.DAL
                         m[month] = data;
                     }
                     // Each material's entry is keyed by material name in the result object, next
-                    // to the "monthList" and "progressData" keys.
-                    result_j[DBTool.ToString(dr["material_name"])] = m;
+                    // to the "monthList" and "progressData" keys. When that name is already taken,
+                    // the material type is appended to the key.
+                    string materialKey = DBTool.ToString(dr["material_name"]);
+                    if (result_j.Property(materialKey) != null)
+                    {
+                        materialKey += "_" + DBTool.ToString(dr["material_type"]);
+                    }
+                    result_j[materialKey] = m;
                 }
 
                 //存储进度
