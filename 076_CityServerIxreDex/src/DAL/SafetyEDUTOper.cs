@@ -168,6 +168,12 @@ namespace CityServer.IxreDex.DAL
                 re.errMsg = err;
                 return re;
             }
+            if (dt.Rows.Count == 0)
+            {
+                re.statusCode = "0001";
+                re.errMsg = "未查询到该记录";
+                return re;
+            }
             string userName = DBTool.ToString(dt.Rows[0]["发起人"]);
             sql = "select * from FLOW_USERS where 名称='" + EscapeSql(userName) + "'";
             DataTable dtUser = DataBaseHelper.ExecuteDataTable(sql, out err);
@@ -175,6 +181,12 @@ namespace CityServer.IxreDex.DAL
             {
                 re.statusCode = "0001";
                 re.errMsg = err;
+                return re;
+            }
+            if (dtUser.Rows.Count == 0)
+            {
+                re.statusCode = "0001";
+                re.errMsg = "未查询到发起人信息";
                 return re;
             }
             sql = "update 安全教育台账表 set 参加人员='," + EscapeSql(userID) + ",',发起人ID='" + EscapeSql(DBTool.ToString(dtUser.Rows[0]["用户ID"])) + "' where ID='" + EscapeSql(ID) + "'";
@@ -250,11 +262,19 @@ namespace CityServer.IxreDex.DAL
 
                         int cellCount = sheetRows.Count();
                         sw.Restart();
+                        if (sheetRows.Length == 0)
+                        {
+                            continue;
+                        }
 
                         //取得所有的column  
                         foreach (DocumentFormat.OpenXml.Spreadsheet.Cell cell in sheetRows.ElementAt(0))
                         {
-                            dt.Columns.Add(GetCellValue(spreadSheerDocument, cell));
+                            string columnName = GetCellValue(spreadSheerDocument, cell);
+                            if (!dt.Columns.Contains(columnName))
+                            {
+                                dt.Columns.Add(columnName);
+                            }
                         }
                         //取得值  
                         for (int i = 1; i < sheetRows.Count(); i++)
@@ -326,7 +346,7 @@ namespace CityServer.IxreDex.DAL
             DocumentFormat.OpenXml.Packaging.SharedStringTablePart stringTablePart = document.WorkbookPart.SharedStringTablePart;
             string value = cell.CellValue != null ? cell.CellValue.InnerXml : "";
 
-            if (cell.DataType != null && (cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.SharedString || cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.String || cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.Number))
+            if (cell.DataType != null && cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.SharedString)
             {
                 return stringTablePart.SharedStringTable.ChildElements[Int32.Parse(value)].InnerText;
             }
@@ -662,7 +682,7 @@ namespace CityServer.IxreDex.DAL
                 row = sheet.CreateRow(rowIndex);
                 row.CreateCell(0, NPOI.SS.UserModel.CellType.String).SetCellValue("证件照片");
                 string[] docs = safetyCardList[0].documents.Split(',');
-                string[] docPaths = safetyCardList[0].documentsPath.Split(',');
+                string[] docPaths = safetyCardList[0].documentsPath.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 sheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(rowIndex, rowIndex + DBTool.ToInt(docs.Length / 6), 1, 1));
                 row.HeightInPoints = 100 * (DBTool.ToInt(docs.Length / 6) + 1);
 
@@ -783,7 +803,7 @@ namespace CityServer.IxreDex.DAL
                     for (int rowNum = 1; rowNum <= sheet.LastRowNum; rowNum++)
                     {
                         NPOI.SS.UserModel.IRow currentRow = sheet.GetRow(rowNum);
-                        if (currentRow.GetCell(columnNum) != null)
+                        if (currentRow != null && currentRow.GetCell(columnNum) != null)
                         {
                             NPOI.SS.UserModel.ICell currentCell = currentRow.GetCell(columnNum);
                             currentCell.CellStyle = cellStyle;
