@@ -102,8 +102,8 @@ namespace CityServer.IxreDex.DAL
 
                 if(flowName == "隐患整改流程_安质处" || flowName == "隐患整改流程_安质处领导")
                 {
-                    info.ldMan = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作人名称 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '项目部经理确认' and 移交方向 = '1' order by 操作时间"));
-                    info.ldTime = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作时间 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '项目部经理确认' and 移交方向 = '1' order by 操作时间"));
+                    info.ldMan = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作人名称 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '安质处领导确认' and 移交方向 = '1' order by 操作时间"));
+                    info.ldTime = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作时间 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '安质处领导确认' and 移交方向 = '1' order by 操作时间"));
                     info.ldTime = !string.IsNullOrWhiteSpace(info.ldTime) ? Convert.ToDateTime(info.ldTime).ToString("yyyy年MM月dd日") : "";
                     info.ldspMan = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作人名称 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '项目部经理审批' and 移交方向 = '1' order by 操作时间"));
                     info.ldspTime = DBTool.ToString(DataBaseHelper.ExecuteScalar("select top 1 操作时间 from 工单历史操作记录表 where 工单编号 = '" + caseNo + "' and 流程名称 ='" + flowNameSql + "' and 节点名称 = '项目部经理审批' and 移交方向 = '1' order by 操作时间"));
@@ -143,7 +143,7 @@ namespace CityServer.IxreDex.DAL
             Logger.Append(DateTime.Now,"获取劳务责任人信息","GetProjectInfoList",1.0,"开始","code:"+code,DBTool.GetClientIP());
             try
             {
-                string userName = "张示例";
+                string userName = "";
                 List<YHModal> yhlist = new List<YHModal>();
                 if(!string.IsNullOrWhiteSpace(code))
                 {
