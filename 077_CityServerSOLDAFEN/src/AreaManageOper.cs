@@ -370,7 +370,7 @@ namespace CityServer.SOLDAFEN
             StreamReader streamReader = new StreamReader(stream, Encoding.Default);
             NameValueCollection postBody = HttpUtility.ParseQueryString(streamReader.ReadToEnd());
             areaInfo.Name = postBody["Name"];
-            areaInfo.ParentID = int.Parse(postBody["ParentID"]);
+            areaInfo.ParentID = string.IsNullOrEmpty(postBody["ParentID"]) ? 0 : int.Parse(postBody["ParentID"]);
             areaInfo.PathPolygon = postBody["PathPolygon"];
             areaInfo.AreaPolygon = postBody["AreaPolygon"];
             areaInfo.AreaType = postBody["AreaType"];
