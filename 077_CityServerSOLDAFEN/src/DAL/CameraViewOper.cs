@@ -248,7 +248,7 @@ namespace CityServer.SOLDAFEN.DAL
                 sql += " and (TASKNAME like @SearchInfo or CAR like @SearchInfo)";
                 listParam.Add(new SqlParameter("@SearchInfo", "%" + searchInfo + "%"));
             }
-            if (!string.IsNullOrWhiteSpace(taskStatus))
+            if (!string.IsNullOrWhiteSpace(taskStatus) && taskStatus.Trim() != "0")
             {
                 sql += " and TASKSTATUS = @TASKSTATUS";
                 listParam.Add(new SqlParameter("@TASKSTATUS",taskStatus));
