@@ -33,10 +33,12 @@ namespace CityServer.SOLDAFEN.DAL
             List<CityWorkFlow.Entity.DataDict> dataDictList = WorkFlowSupport.getDataDict("机器人巡检接口配置");
             if (dataDictList != null)
             {
-                url = dataDictList.Find(item => item.NODENAME == "请求Url").NODEVALUE;
-                userName = dataDictList.Find(item => item.NODENAME == "用户名").NODEVALUE;
-                password = dataDictList.Find(item => item.NODENAME == "密码").NODEVALUE;
-                password = GetMD5str(password);
+                CityWorkFlow.Entity.DataDict urlItem = dataDictList.Find(item => item.NODENAME == "请求Url");
+                if (urlItem != null) url = urlItem.NODEVALUE;
+                CityWorkFlow.Entity.DataDict userItem = dataDictList.Find(item => item.NODENAME == "用户名");
+                if (userItem != null) userName = userItem.NODEVALUE;
+                CityWorkFlow.Entity.DataDict pwdItem = dataDictList.Find(item => item.NODENAME == "密码");
+                if (pwdItem != null) password = GetMD5str(pwdItem.NODEVALUE);
             }
                
         }
