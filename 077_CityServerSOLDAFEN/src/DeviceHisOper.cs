@@ -229,9 +229,11 @@ namespace CityServer.SOLDAFEN
                 devInfo.scenePos = DBTool.ToString(row["坐标位置"]);
                 devInfo.eventDes = DBTool.ToString(row["地址"]) + "," + DBTool.ToString(row["类型"]) + "," + DBTool.ToString(row["事件描述"]);
 
-                // A stored position without a comma throws IndexOutOfRange. Unparseable numbers
+                // A stored position without a comma is skipped. Unparseable numbers
                 // give a distance of 0 and so are always kept.
                 string[] pos = devInfo.scenePos.Split(',');
+                if (pos.Length < 2)
+                    continue;
                 double Distance_tmp_dev = CalculateDistance(pos[0], pos[1], devPos[0], devPos[1]);
                 // The 50 cutoff is in the units of the coordinates themselves. No projection or
                 // geodesic conversion is done.
@@ -293,6 +295,8 @@ namespace CityServer.SOLDAFEN
                 devInfo.eventDes = DBTool.ToString(row["管线位置"]) + "," + DBTool.ToString(row["漏点地面"]) + "," + DBTool.ToString(row["材质"]) + "," + DBTool.ToString(row["漏点管径"]) + "," + DBTool.ToString(row["漏点大小"]) + "," + DBTool.ToString(row["漏点类型"]) + "," + DBTool.ToString(row["初判级别"]);
 
                 string[] pos = devInfo.scenePos.Split(',');
+                if (pos.Length < 2)
+                    continue;
                 double Distance_tmp_dev = CalculateDistance(pos[0], pos[1], devPos[0], devPos[1]);
                 if (Distance_tmp_dev > 50)
                     continue;
