@@ -100,6 +100,10 @@ namespace CityServer.SOLDAFEN.Model
         {
             //拼接要查取的坐标
             string coordinate = null;
+            if (coordinateList.Count == 0)
+            {
+                return new DataSet();
+            }
             for (int i = 0; i < coordinateList.Count; i++)
             {
                 if (i == coordinateList.Count - 1)
@@ -124,6 +128,10 @@ namespace CityServer.SOLDAFEN.Model
             string w = "select 事件编号,上报时间,类型 from " + tableName + " WHERE 坐标位置 in (" + coordinate + ")" + " UNION  select 事件编号,上报时间,漏点类型 from " + tableName2 + " WHERE 坐标位置 in (" + coordinate + ")ORDER BY 上报时间 ASC ";
             string errMsg = "";
             DataSet result = DataBaseHelper.ExecuteDataSet(w, out errMsg);
+            if (errMsg != "" || result == null)
+            {
+                return new DataSet();
+            }
             return result;
         }
         public List<TimeType> getListByDataSet(DataSet ds)
