@@ -89,9 +89,13 @@ namespace CityServer.SOLDAFEN
                     foreach (string s in strManSQL.Split(','))
                     {
                         // Each entry is expected to contain a '/', and the part after the first
-                        // '/' is taken as the user ID; an entry without one throws and aborts the
-                        // whole run.
-                        string username = DBTool.ToString(s.Split('/')[1]);
+                        // '/' is taken as the user ID; an entry without one is skipped.
+                        string[] parts = s.Split('/');
+                        if (parts.Length < 2)
+                        {
+                            continue;
+                        }
+                        string username = DBTool.ToString(parts[1]);
                         if (idStation.Contains(username))
                         {
                             continue;
