@@ -155,15 +155,15 @@ namespace CityServer.MELREDEX.DAL
         {
             totalNum = 0;
             string eventOverviewSql = "";
-            string strSql = @"select count(A.ID) from 第三方施工事件表 A join 工单流程状态表 B on A.事件编号 = B.事件编号 where B.结束时间 < '" + dateTo + @"'
-                             and B.结束时间 > '" + dateFrom + "' and A.事件状态 = '已处理' and (A.是否删除 is NULL or A.是否删除 <> '1')";
+            string strSql = @"select count(A.ID) from 第三方施工事件表 A join 工单流程状态表 B on A.事件编号 = B.事件编号 where B.结束时间 < '" + EscapeSqlText(dateTo) + @"'
+                             and B.结束时间 > '" + EscapeSqlText(dateFrom) + "' and A.事件状态 = '已处理' and (A.是否删除 is NULL or A.是否删除 <> '1')";
             if (!string.IsNullOrWhiteSpace(station))
             {
-                strSql = strSql + " and A.处理站点 like '%" + station + "%'";
+                strSql = strSql + " and A.处理站点 like '%" + EscapeSqlText(station) + "%'";
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                strSql = strSql + " and (A.事件编号 like '%" + eventInfo + "%' or 上报人名称 like '%" + eventInfo + "%' or 上报人部门 like '%" + eventInfo + "%')";
+                strSql = strSql + " and (A.事件编号 like '%" + EscapeSqlText(eventInfo) + "%' or 上报人名称 like '%" + EscapeSqlText(eventInfo) + "%' or 上报人部门 like '%" + EscapeSqlText(eventInfo) + "%')";
             }
             totalNum = DBTool.ToInt(CityServer.Lawer.DataBaseHelper.ExecuteScalar(strSql));
 
@@ -456,25 +456,25 @@ namespace CityServer.MELREDEX.DAL
                     sTemp += $" or 摘要{i} like '%{{0}}%'";
                 }
                 sTemp += ")";
-                sql += string.Format(sTemp, eventInfo);
+                sql += string.Format(sTemp, EscapeSqlText(eventInfo));
             }
             if (!string.IsNullOrEmpty(eventName))
             {
-                var sPs = String.Join(",", eventName.Split(',').Select(a => $"'{a}'"));
+                var sPs = String.Join(",", eventName.Split(',').Select(a => $"'{EscapeSqlText(a)}'"));
                 sql += $" and 事件名称 in ({sPs}) ";
             }
             if (!string.IsNullOrEmpty(reportDepart))
             {
-                var sPs = String.Join(",", reportDepart.Split(',').Select(a => $"'{a}'"));
+                var sPs = String.Join(",", reportDepart.Split(',').Select(a => $"'{EscapeSqlText(a)}'"));
                 sql += $" and 上报人部门 in ({sPs})";
             }
             if (!string.IsNullOrEmpty(reporter))
             {
-                sql = sql + " and 上报人名称 = '" + reporter + "'";
+                sql = sql + " and 上报人名称 = '" + EscapeSqlText(reporter) + "'";
             }
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
-                sql = sql + " and 上报时间 >= '" + dateFrom + "' and 上报时间 <= '" + dateTo + "'";
+                sql = sql + " and 上报时间 >= '" + EscapeSqlText(dateFrom) + "' and 上报时间 <= '" + EscapeSqlText(dateTo) + "'";
             }
             sql = sql + " and (是否删除 is null or 是否删除 <> 1)";
             return sql;
@@ -1023,18 +1023,18 @@ namespace CityServer.MELREDEX.DAL
                     DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
                 }
                 string sqlMain = @"select ID,Name,Code,StartTime,EndTime,ArriveSum,FeedbackSum,TotalFBSum,TotalSum,PipeLenth,TotalLenth,TaskState,UserNames,Creator,Station from CIV_PATROL_TASK 
-                           where CheckState='已派发' and IsExist =1 and CycleName='" + LifeCycle + "' ";
+                           where CheckState='已派发' " + (isExist == "0" ? "" : "and IsExist =1 ") + "and CycleName='" + EscapeSqlText(LifeCycle) + "' ";
                 if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
                 {
-                    sqlMain += $" and StartTime<= '{dateTo}' and EndTime >= '{dateFrom}' ";
+                    sqlMain += $" and StartTime<= '{EscapeSqlText(dateTo)}' and EndTime >= '{EscapeSqlText(dateFrom)}' ";
                 }
                 if (!string.IsNullOrWhiteSpace(name))
                 {
-                    sqlMain += $" and Name like '%{name}%' ";
+                    sqlMain += $" and Name like '%{EscapeSqlText(name)}%' ";
                 }
                 if (!string.IsNullOrWhiteSpace(station))
                 {
-                    sqlMain += $" and Station like '%,{station},%' ";
+                    sqlMain += $" and Station like '%,{EscapeSqlText(station)},%' ";
                 }
                 else if (!string.IsNullOrWhiteSpace(userID))
                 {
@@ -1054,11 +1054,11 @@ namespace CityServer.MELREDEX.DAL
                 }
                 if (!string.IsNullOrWhiteSpace(userName))
                 {
-                    sqlMain += $" and UserNames like '%,{userName},%' ";
+                    sqlMain += $" and UserNames like '%,{EscapeSqlText(userName)},%' ";
                 }
                 if (!string.IsNullOrWhiteSpace(planCreator))
                 {
-                    sqlMain += $" and Creator = '{planCreator}' ";
+                    sqlMain += $" and Creator = '{EscapeSqlText(planCreator)}' ";
                 }
                 if (!string.IsNullOrWhiteSpace(isExist) && isExist == "1")
                 {
@@ -1071,7 +1071,7 @@ namespace CityServer.MELREDEX.DAL
 
                 if (!string.IsNullOrWhiteSpace(taskType))
                 {
-                    var strSqlDic = @"select 图层名称 from 工单设备反馈配置表 where 分组类型 ='" + taskType + "'";
+                    var strSqlDic = @"select 图层名称 from 工单设备反馈配置表 where 分组类型 ='" + EscapeSqlText(taskType) + "'";
                     var dtFilter = DatabaseHelper.Instance.ExecuteDataTable(strSqlDic, out errMsg);
                     if (dtFilter != null && errMsg == "")
                     {
@@ -1095,7 +1095,7 @@ namespace CityServer.MELREDEX.DAL
                     if (DatabaseHelper.Instance.ExistColumn("CIV_PATROL_PLAN", "fangxunLevel", ref errMsg))
                     {
                         var sql = @"select [ID] from [CIV_PATROL_PLAN]
-                                    where ([fangxunLevel] is not null or [fangxunLevel] <> '')";
+                                    where ([fangxunLevel] is not null and [fangxunLevel] <> '')";
                         sqlMain += $@" and planId not in ({sql})";
                     }
                 }
@@ -1248,6 +1248,10 @@ namespace CityServer.MELREDEX.DAL
             CaseManageOper oper = new CaseManageOper();
             var pak = oper.GetPatrolAndKeyPointArriveStaticReport(taskType, userID, station, userName, planCreator,
                 dateFrom, dateTo, name, isExist, showUserStation, LifeCycle, out errMsg, out statusCode);
+            if (pak == null)
+            {
+                return null;
+            }
             DataTable dt = new DataTable();
             dt.Columns.Add("序号");
             dt.Columns.Add("计划名称");
@@ -1306,7 +1310,7 @@ namespace CityServer.MELREDEX.DAL
                 dr["管线覆盖率"] = pak[i].CoverLineRate;
                 if (showCompleteEquipment == "1")
                 {
-                    dr["设备完好率"] = pak[i].IntactRate;
+                    dr["设备完好率"] = pak[i].EquipmentGoodRate;
                     dr["抽查整改率"] = pak[i].CheckIntactRate;
                     dr["抽查率"] = pak[i].CheckRate;
                     dr["整改率"] = pak[i].IntactRate;
@@ -1407,10 +1411,6 @@ namespace CityServer.MELREDEX.DAL
                         r.totalLineLength = Math.Round(Convert.ToDouble(r.totalLineLength) / 1000, 2).ToString();
                         r.coverLineLength = dr["PipeLenth"].ToString() == "" ? "0" : Math.Round(Convert.ToDouble(dr["PipeLenth"]) / 1000, 2).ToString();
                         var coverRate = Math.Round(Convert.ToDouble(r.coverLineLength) / Convert.ToDouble(r.totalLineLength) * 100, 2);
-                        if (coverRate >= 75)
-                        {
-                            continue;
-                        }
                         r.coverRate = Convert.ToString(coverRate) + "%";
                     }
 
@@ -1592,23 +1592,23 @@ namespace CityServer.MELREDEX.DAL
                             "on t.工单编号=t1.工单编号 and 节点名称='属地分公司执行' where (是否删除=0 or 是否删除 is null))tt where r=1";
             if (!string.IsNullOrWhiteSpace(press))
             {
-                sql = sql + " and 压力级别='" + press + "'";
+                sql = sql + " and 压力级别='" + EscapeSqlText(press) + "'";
             }
             if (!string.IsNullOrWhiteSpace(area))
             {
-                sql = sql + " and 所属区域='" + area + "'";
+                sql = sql + " and 所属区域='" + EscapeSqlText(area) + "'";
             }
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
-                sql = sql + " and 上报时间>='" + dateFrom + "' and 上报时间<='" + dateTo + "'";
+                sql = sql + " and 上报时间>='" + EscapeSqlText(dateFrom) + "' and 上报时间<='" + EscapeSqlText(dateTo) + "'";
             }
             if (!string.IsNullOrWhiteSpace(fields))
             {
-                sql = sql + " and (阀门编号 like '%" + fields + "%' or 本点号 like '%" + fields + "%')";
+                sql = sql + " and (阀门编号 like '%" + EscapeSqlText(fields) + "%' or 本点号 like '%" + EscapeSqlText(fields) + "%')";
             }
             if (!string.IsNullOrWhiteSpace(requestType))
             {
-                sql = sql + " and 申请启闭类型='" + requestType + "'";
+                sql = sql + " and 申请启闭类型='" + EscapeSqlText(requestType) + "'";
             }
 
             DataTable dtInfo = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
@@ -2063,8 +2063,8 @@ namespace CityServer.MELREDEX.DAL
             {
                 int nStartNum = pageSize * (pageNum - 1) + 1;
                 int nEndNum = pageSize * pageNum + 1;
-                eventOverviewSql = GetEventOverviewSql(userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo,
-                    sameStation, sortFields, nStartNum, nEndNum, direction, gradManage);
+                eventOverviewSql = GetEventOverviewSqlNew(key, value, userID, sysType, station, businessType, eventState, eventName, eventInfo, reportDepart, reporter, dateFrom, dateTo,
+                    sameStation, sortFields, isAll, nStartNum, nEndNum, direction);
             }
             else
             {
@@ -2487,7 +2487,7 @@ namespace CityServer.MELREDEX.DAL
                 }
                 else
                 {
-                    strSql = strSql + " and 重要程度 = '" + value + "'";
+                    strSql = strSql + " and 重要程度 = '" + EscapeSqlText(value) + "'";
                 }
             }
             else if (type == "管段压力")
@@ -2498,7 +2498,7 @@ namespace CityServer.MELREDEX.DAL
                 }
                 else
                 {
-                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 压力级别 = '" + value + "'";
+                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 压力级别 = '" + EscapeSqlText(value) + "'";
                 }
             }
             else if (type == "埋设方式")
@@ -2509,25 +2509,25 @@ namespace CityServer.MELREDEX.DAL
                 }
                 else
                 {
-                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 埋设方式 = '" + value + "'";
+                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 埋设方式 = '" + EscapeSqlText(value) + "'";
                 }
             }
             else if (type == "旁站情况")
             {
                 #region
-                strSql = "select 事件编号 from (select count(distinct event.事件编号) as sum,C.是否旁站  from  (select 事件编号 from 第三方施工事件表 where\r\n" +
+                strSql = "select 事件编号 from (select distinct event.事件编号,C.是否旁站  from  (select 事件编号 from 第三方施工事件表 where\r\n" +
                             "                        (是否删除 is NULL or 是否删除 <> '1') and \r\n" +
                             "                        (事件状态 = '处理中' or 事件状态 = '待处理')) event\r\n" +
                             "                        left join 工单流程状态表 B on event.事件编号 = B.事件编号 left join \r\n" +
                             "                        (select a.工单编号,a.是否旁站 from 第三方施工旁站人员表 a where 上报时间 = (select max(上报时间)\r\n" +
-                            "                        from 第三方施工旁站人员表 where 工单编号 = a.工单编号)) C on C.工单编号 = B.工单编号 group by C.是否旁站) T where 1=1";
+                            "                        from 第三方施工旁站人员表 where 工单编号 = a.工单编号)) C on C.工单编号 = B.工单编号) T where 1=1";
                 if (value == "空")
                 {
                     strSql += " and (T.是否旁站 is NULL or T.是否旁站 = '')";
                 }
                 else
                 {
-                    strSql = strSql + " and T.是否旁站 = '" + value + "'";
+                    strSql = strSql + " and T.是否旁站 = '" + EscapeSqlText(value) + "'";
                 }
                 #endregion
             }
@@ -2539,12 +2539,12 @@ namespace CityServer.MELREDEX.DAL
                 }
                 else
                 {
-                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 施工点发现类型 = '" + value + "'";
+                    strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 施工点发现类型 = '" + EscapeSqlText(value) + "'";
                 }
             }
             else if (type == "施工类型")
             {
-                strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 施工类型 = '" + value + "'";
+                strSql = "select 事件编号 from 第三方施工事件表 where (事件状态 = '待处理' or 事件状态 = '处理中') and 施工类型 = '" + EscapeSqlText(value) + "'";
             }
             else if (type == "施工情况")
             {
@@ -2560,7 +2560,7 @@ namespace CityServer.MELREDEX.DAL
                 }
                 else
                 {
-                    strSql = strSql + " and 施工进度 = '" + value + "'";
+                    strSql = strSql + " and 施工进度 = '" + EscapeSqlText(value) + "'";
                 }
                 #endregion
             }
@@ -2690,5 +2690,10 @@ namespace CityServer.MELREDEX.DAL
         }
 
         #endregion
+
+        private static string EscapeSqlText(string text)
+        {
+            return text == null ? null : text.Replace("'", "''");
+        }
     }
 }
