@@ -304,17 +304,18 @@ namespace CityServer.MELREDEX.DAL
             // inside the range, events whose workflow passed the 持续跟踪 node with 移交方向 = '1', and
             // events reported today. Because the union keeps duplicates, the outer count(distinct)
             // counts each event only once. The third source ignores the deletion and state
-            // filters.
+            // filters. Each source keeps only the station's events when a station is given.
+            string station1 = string.IsNullOrWhiteSpace(station) ? "" : " and A.处理站点 like '%" + SqlText(station) + "%'";
             string arriveSql2 = "select count(distinct 事件编号) from (select distinct A.事件编号 from " +
                             " 第三方施工事件表  A join 工单流程状态表 B on A.事件编号 = B.事件编号\r\n                       join 第三方施工监管表 C " +
                             " on B.工单编号 = C.工单编号 where C.上报时间 > '" + SqlText(startTime) + "' and C.上报时间 < '" + SqlText(endTime) + "'\r\n            " +
                             "           and (A.是否删除 is NULL or A.是否删除 <> 1) and " +
-                            " (A.事件状态 = '待处理'or A.事件状态 = '处理中') union all " +
+                            " (A.事件状态 = '待处理'or A.事件状态 = '处理中')" + station1 + " union all " +
                             " select distinct A.事件编号 \r\n                        from " +
                             " 第三方施工事件表  A join 工单流程状态表 B on A.事件编号 = B.事件编号 where B.工单编号 in (select distinct 工单编号 from 工单历史操作记录表 where\r\n                       " +
                             " 流程名称 = '第三方施工流程' and 节点名称 = '持续跟踪' and 移交方向 = '1')\r\n                " +
-                            "            and(A.是否删除 is NULL or A.是否删除 <> 1) and(A.事件状态 = '待处理'  or A.事件状态 = '处理中')\r\n " +
-                            "                       union all select 事件编号 from 第三方施工事件表 where 上报时间 >= '" + todayStart + "' and  上报时间 <= '" + todayEnd + "'\r\n                        ) T";
+                            "            and(A.是否删除 is NULL or A.是否删除 <> 1) and(A.事件状态 = '待处理'  or A.事件状态 = '处理中')" + station1 + "\r\n " +
+                            "                       union all select 事件编号 from 第三方施工事件表 A where 上报时间 >= '" + todayStart + "' and  上报时间 <= '" + todayEnd + "'" + station1 + "\r\n                        ) T";
             string arriveCnt = DBTool.ToInt(DataBaseHelper.ExecuteScalar(arriveSql2)).ToString();
             // This rate is a fraction, not a percentage: for example 30 / 40 gives 0.75. With no
             // open events, the division by zero gives NaN or infinity text.
@@ -655,7 +656,8 @@ namespace CityServer.MELREDEX.DAL
                         " 第三方施工事件表  A join 工单流程状态表 B on A.事件编号 = B.事件编号\r\n                       join 第三方施工监管表 C " +
                         " on B.工单编号 = C.工单编号 where  C.上报时间 < '" + newEndTime + "'\r\n                       " +
                         "and C.上报时间 > '" + newStartTime + "' and  (A.是否删除 is NULL or A.是否删除 <> 1) and " +
-                        " (A.事件状态 = '待处理'\r\n                                       or A.事件状态 = '处理中')").ToString()) / DBTool.ToDouble(allCnt) * 100, 2).ToString();
+                        " (A.事件状态 = '待处理'\r\n                                       or A.事件状态 = '处理中')" +
+                        (string.IsNullOrWhiteSpace(station) ? "" : " and A.处理站点 like '%" + SqlText(station) + "%'")).ToString()) / DBTool.ToDouble(allCnt) * 100, 2).ToString();
                 result.list.Add(new KeyValue(Convert.ToDateTime(startTime).AddDays(-i).ToString("yyyy-MM-dd"), arriveCnt));
             }
             return result;
