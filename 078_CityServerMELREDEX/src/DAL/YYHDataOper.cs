@@ -156,7 +156,7 @@ namespace CityServer.MELREDEX.DAL
                     var sql = "select count(事件状态) as count,事件状态 from 事件故障上报表 where 事件编号 in (" + code + ") and 是否亚运相关 = '是' group by 事件状态";
                     DataTable yyRelerAboutTable = DataBaseHelper.ExecuteDataTable(sql);
                     Logger.Append(DateTime.Now, "同步亚运相关gis系统数据", "UpdateYYHData", 1, "获取相关事件数据", "sql：" + sql, DBTool.GetClientIP());
-                    afCase = yyRelerAboutTable.Rows.Count;
+                    afCase = yyRelerAboutTable.Rows.Cast<DataRow>().Sum(r => DBTool.ToInt(r["count"]));
                     foreach (DataRow row in yyRelerAboutTable.Rows)
                     {
                         // Only the "处理中" and "已处理" groups are copied. A status value missing from
@@ -193,7 +193,6 @@ namespace CityServer.MELREDEX.DAL
                                      values('1','5','2公里','13','100%',@qwrs,@carNum,@qwpjzxlStr,
                                     @runningCarNum,@yysbzlStr,@point,@zxPoint
                                     ,'0',@afCase,@yclCase,@clzCase,'0',@curTime,'insert',@curTime)";
-                    status.errMsg = sql1;
                     Logger.Append(DateTime.Now, "同步亚运相关gis系统数据", "UpdateYYHData", 1, "拼接的sql", "sql:" + sql1, DBTool.GetClientIP());
                     MySqlCommand cmd = new MySqlCommand(sql1, con);
                     cmd.Parameters.AddWithValue("@qwrs", qwrs.ToString());
