@@ -312,9 +312,8 @@ namespace CityServer.MELREDEX
             {
                 string accountName = DBTool.ToString(taskAccountDt.Rows[i]["设备台账表"]);
                 string taskName = DBTool.ToString(taskAccountDt.Rows[i]["设备任务表"]);//任务表
-                // Rows with a blank table name are skipped. A union all is still appended whenever
-                // the row is not the last one, so the union joins assume that every configured row
-                // except the last has both names.
+                // Rows with a blank table name are skipped. A union all is placed only between
+                // the queries that were added.
                 if (!string.IsNullOrWhiteSpace(accountName) && !string.IsNullOrWhiteSpace(taskName))
                 {
                     string sql1 = "select A.GIS编号,A.区域名称,B.开始时间,B.结束时间,B.任务编号,B.养护任务名称,B.完成时间 from " + accountName + " A join " + taskName + " B on A.ID = B.计划ID where 1=1";
@@ -334,14 +333,18 @@ namespace CityServer.MELREDEX
                     {
                         sql1 += " and B.完成时间 > '" + SqlText(flishTimeFrom) + "' and B.完成时间 < '" + SqlText(flishTimeTo) + "'";
                     }
-                    taskMiddle += sql1;
-                    if (i < taskAccountDt.Rows.Count - 1)
+                    if (taskMiddle != "")
                     {
                         taskMiddle += " union all ";
                     }
+                    taskMiddle += sql1;
                 }
             }
             string caseState = "select event.事件内容,event.业务名称,event.任务编号,event.坐标位置,event.上报类型,\r\n                casestate.是否结束,caseT.处理结果\r\n                from 养护隐患上报表 event join 工单流程状态表 casestate on event.事件编号 = casestate.事件编号\r\n                join 养护隐患工单表 caseT on caseT.工单编号 = casestate.工单编号 where (event.是否删除 <> 1 or event.是否删除 is NULL)";//此关联缺少关联工单org_id关联字段
+            if (taskMiddle == "")
+            {
+                return returnList;
+            }
             // This assignment replaces the query above, so only this form is used. Invalid and
             // deleted hazard reports are left out.
             caseState = "select event.事件内容,event.业务名称,event.任务编号,event.坐标位置,event.上报类型,event.事件状态,event.事件编号\r\n                from 养护隐患上报表 event  where (是否删除 is NULL or 是否删除 <> '1') and 事件状态 <> '无效'";
