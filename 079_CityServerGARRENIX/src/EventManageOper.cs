@@ -475,12 +475,16 @@ namespace CityServer.GARRENIX
             {
                 // The user's stations come as a comma-separated list with leading and trailing
                 // commas removed before splitting.
-                string[] userGroups = FlowMethod.GetUserStationByUserID(userID).TrimStart(new char[] { ',' }).TrimEnd(new char[] { ',' }).Split(',');
+                string[] userGroups = FlowMethod.GetUserStationByUserID(userID).TrimStart(new char[] { ',' }).TrimEnd(new char[] { ',' }).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 List<string> lstUserStation = new List<string>();
                 for (int i = 0; i < userGroups.Length; i++)
                 {
                     //处理站点是经过组So需要包含匹配
                     lstUserStation.Add(" T.处理站点 like '%" + EscapeSqlValue(userGroups[i]) + "%' ");                    
+                }
+                if (lstUserStation.Count == 0)
+                {
+                    lstUserStation.Add(" 1=0 ");
                 }
                 // The station terms are ORed inside one bracket so they do not loosen the other
                 // AND filters.
