@@ -119,7 +119,7 @@ namespace CityServer.DalriTra
                         // Each of the blocks below reads the single row for one sensor and hour.
                         // Because of the GROUP BY there is at most one such row. A missing row is
                         // reported as "0" rather than left blank.
-                        drs = dt.Select("ID=24 and ValueTime='" + timelst.ElementAt(i) + "'");
+                        drs = dt.Select("ID=34 and ValueTime='" + timelst.ElementAt(i) + "'");
                         if (drs.Length > 0)
                         {
                             ppr.jc_t = Math.Round(util.QuickConvert.ToDouble(drs[0]["Value"], 0), 2).ToString();
