@@ -30,8 +30,8 @@ namespace CityServer.DalriTra
                     return result;
                 }
                 // These IDs must stay in step with the dt.Select filters below. A sensor that is
-                // selected but never read is ignored. A sensor that is read but not selected (24
-                // is not in this list) always comes out as "0".
+                // selected but never read is ignored. A sensor that is read but not selected
+                // always comes out as "0".
                 string sensorCodes = "1,34,11,5,3,7,31,227,228,229,230,231,232,233,234,236,237,238";
                 sensorCodes = QuickConvert.ToCommaString(sensorCodes, "");
                 // 累计流量 (cumulative flow) is a running meter, so its monthly figure is MAX minus
@@ -82,7 +82,7 @@ namespace CityServer.DalriTra
                     // to this month.
                     ljll += Math.Round(QuickConvert.ToDouble(processItem.jc_ll, 0), 2);
                     processItem.jc_ljll = ljll.ToString();
-                    findRows = dt.Select("ID=24 and ValueTime='" + dateList.ElementAt(i) + "'");
+                    findRows = dt.Select("ID=34 and ValueTime='" + dateList.ElementAt(i) + "'");
                     processItem.jc_t = findRows.Length > 0 ? Math.Round(QuickConvert.ToDouble(findRows[0]["Value"], 0), 2).ToString() : "0";
                     findRows = dt.Select("ID=11 and ValueTime='" + dateList.ElementAt(i) + "'");
                     processItem.jc_ph = findRows.Length > 0 ? Math.Round(QuickConvert.ToDouble(findRows[0]["Value"], 0), 2).ToString() : "0";
