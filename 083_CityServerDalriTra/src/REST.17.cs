@@ -107,10 +107,10 @@ namespace CityServer.DalriTra
                     decimal dlgl = decimal.Parse(row["col07"].ToString() == "" ? "0" : row["col07"].ToString());
                     // Each pump gets the station hour's volume in proportion to its own run time.
                     // Example: pumps ran 30, 60, 0, 0, 0 and col06 is 900, so pump 1 gets
-                    // 30/90*900 = 300. A zero volume skips the division, but when the volume is
-                    // non-zero and all five run columns are zero, the division by zero throws.
-                    pl = dlpsl == 0 ? 0 : (lps / lsmount) * dlpsl;
-                    gly = dlgl == 0 ? 0 : (lps / lsmount) * dlgl;
+                    // 30/90*900 = 300. A zero volume, or all five run columns zero, gives a zero
+                    // share.
+                    pl = dlpsl == 0 || lsmount == 0 ? 0 : (lps / lsmount) * dlpsl;
+                    gly = dlgl == 0 || lsmount == 0 ? 0 : (lps / lsmount) * dlgl;
                     psl += pl;
                     gl += gly;
                     // This ToString() uses the current culture's default format. DateTime.Parse
@@ -138,9 +138,8 @@ namespace CityServer.DalriTra
             int i = 1;
             DateTime dtStart = DateTime.Parse(begin + " 00:00:01");
             int tag = 0;
-            // The loop ends only when some earlier day holds a zero for the pump. If every earlier
-            // day has a positive value, or every day returns no rows, this never stops. Each pass
-            // runs one more database query.
+            // The loop ends when some earlier day holds a zero for the pump, or when a day returns
+            // no rows. Each pass runs one more database query.
             do
             {
                 DateTime dt = dtStart.AddDays(-i);
@@ -172,13 +171,16 @@ namespace CityServer.DalriTra
                     nrow["col05"] = row["col05"].ToString();
                     nrow["col06"] = row["col06"] == null ? "0" : row["col06"].ToString();
                     nrow["col07"] = row["col07"] == null ? "0" : row["col07"].ToString();
-                    dtDayReport.Rows.Add(nrow);
+                    dtDayReport.Rows.InsertAt(nrow, dtr.Rows.IndexOf(row));
+                }
+                if(dtr.Rows.Count == 0)
+                {
+                    tag = 1;
                 }
                 i++;
             } while(tag == 0);
-            // Rows run from the nearest day backward, but within each day in procedure order.
-            // Reading from the end therefore starts at the oldest day's last hour, not at the hour
-            // just before begin.
+            // Each earlier day's rows are placed ahead of the later days', in procedure order.
+            // Reading from the end therefore starts at the hour just before begin.
             for(int i1 = 0; i1 < dtDayReport.Rows.Count; i1++)
             {
                 decimal lps = 0;
@@ -275,8 +277,8 @@ namespace CityServer.DalriTra
                     decimal.Parse(row["col05"].ToString());
                 decimal dlpsl = decimal.Parse(row["col06"].ToString() == "" ? "0" : row["col06"].ToString());
                 decimal dlgl = decimal.Parse(row["col07"].ToString() == "" ? "0" : row["col07"].ToString());
-                pl = dlpsl == 0 ? 0 : (lps / lsmount) * dlpsl; 
-                gly = dlgl == 0 ? 0 : (lps / lsmount) * dlgl;
+                pl = dlpsl == 0 || lsmount == 0 ? 0 : (lps / lsmount) * dlpsl; 
+                gly = dlgl == 0 || lsmount == 0 ? 0 : (lps / lsmount) * dlgl;
                 psl = psl + pl;
                 gl = gl + gly;
             }
