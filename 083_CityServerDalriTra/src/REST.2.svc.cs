@@ -91,7 +91,7 @@ namespace CityServer.DalriTra
                     entity.jc_ljll = sumLl.ToString();
 
                     //Value='温度'
-                    dataRowsTemp = dataTable.Select("ID=24 and ValueTime='" + dayList.ElementAt(i) + "'");
+                    dataRowsTemp = dataTable.Select("ID=34 and ValueTime='" + dayList.ElementAt(i) + "'");
                     // Every reading below follows the same rule: rounded to 2 places, or "0" when
                     // the sensor has no row for that day.
                     entity.jc_t = dataRowsTemp.Length != 0 ? Math.Round(QuickConvert.ToDouble(dataRowsTemp[0]["Value"], 0.0), 2).ToString() : "0";
