@@ -721,10 +721,12 @@ namespace CityServer.DalriTra
                                     a.valueTime >= '{2}' and a.valueTime <= '{3}' GROUP BY YEAR(a.ValueTime),MONTH(a.ValueTime),
                                     DAY(a.ValueTime),DATEPART(HH,a.ValueTime) order by ValueTime";
                 }
-                // The station number is always 9 here: stationID is only checked for being
-                // non-blank and never reaches the query. Only the indicator name and the two times
-                // are escaped by doubling single quotes.
-                sql = string.Format(sql, 9, (zhibiao ?? "").Replace("'", "''"), from.Replace("'", "''"), to.Replace("'", "''"));
+                // The station number is parsed from stationID; a value that does not parse leaves
+                // it at 0. The indicator name and the two times are escaped by doubling single
+                // quotes.
+                int stationNo;
+                int.TryParse(stationID, out stationNo);
+                sql = string.Format(sql, stationNo, (zhibiao ?? "").Replace("'", "''"), from.Replace("'", "''"), to.Replace("'", "''"));
                 DataTable dt = GetScadaTable(sql);
                 // Unit and limits are taken from the first row; in the hourly query they are MAX
                 // values per hour. Values and limits are rounded to 2 places. No rows still counts
