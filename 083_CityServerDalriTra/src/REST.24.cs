@@ -352,7 +352,7 @@ namespace CityServer.DalriTra
                                     b.ID and b.SensorTypeID=d.ID and b.StationID=c.ID and c.ID={0} and d.Name='{1}' and DATEPART(HH,a.ValueTime)={2} 
                                     and a.valueTime >= '{3}' and a.valueTime <= '{4}' GROUP BY YEAR(a.ValueTime),MONTH(a.ValueTime),
                                     DAY(a.ValueTime),DATEPART(HH,a.ValueTime) order by ValueTime";
-                sql = string.Format(sql, 9, "压力", hour, EscapeSqlText(from), EscapeSqlText(to));
+                sql = string.Format(sql, int.Parse(stationID), "压力", hour, EscapeSqlText(from), EscapeSqlText(to));
                 DataTable dtTimeScale = GetScadaTable(sql);
                 if (dtTimeScale != null)
                 {
@@ -424,7 +424,7 @@ namespace CityServer.DalriTra
                                     a.valueTime >= '{2}' and a.valueTime <= '{3}' GROUP BY YEAR(a.ValueTime),MONTH(a.ValueTime),
                                     DAY(a.ValueTime),DATEPART(HH,a.ValueTime) order by ValueTime";
                 }
-                sql = string.Format(sql, 9, "压力", EscapeSqlText(from), EscapeSqlText(to));
+                sql = string.Format(sql, int.Parse(stationID), "压力", EscapeSqlText(from), EscapeSqlText(to));
 
                 DataTable dtTimeScale = GetScadaTable(sql);
                 if(dtTimeScale != null)
