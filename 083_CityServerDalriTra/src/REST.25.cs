@@ -459,7 +459,7 @@ namespace CityServer.DalriTra
                 }
                 string sql2 = @"select * from (select a.事件编号,a.地址,a.上报时间,b.流程名称,c.具体类别,
                     c.具体事项,a.坐标,ROW_NUMBER() over (partition by a.事件编号 order by b.ID desc) r from 客服事件表 a with(nolock),
-                    工单流程状态表 b with(nolock),({0}) c where a.事件状态<>' 无效' and a.上报时间>='{1}' and a.上报时间<='{2}' and 
+                    工单流程状态表 b with(nolock),({0}) c where a.事件状态<>'无效' and a.上报时间>='{1}' and a.上报时间<='{2}' and 
                     a.坐标 is not null and a.事件编号=b.事件编号 and b.工单编号=c.工单编号) x where x.r=1 {3}";
 
                 string condition = "";
