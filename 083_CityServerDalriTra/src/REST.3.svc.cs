@@ -304,10 +304,9 @@ namespace CityServer.DalriTra {
                     lst1.Add(p);
                 }
                 // The closing row sums the flow columns (jyj_ll1, jyj_ll2, wsyrb_wsll, cc_ll) and
-                // averages every other column over all hour rows. Hours with no reading were
-                // stored as "0", and they are still counted in the divisor, which pulls the
-                // average down. For example, three hours showing 7.2, 7.0 and a missing value
-                // average to 4.73.
+                // averages every other column over the hours that have a reading for that sensor.
+                // Hours with no reading were stored as "0", and they are left out of the divisor.
+                // For example, three hours showing 7.2, 7.0 and a missing value average to 7.1.
                 if (lst1.Count > 0)
                 {
                     ProcessParamReportItem3 last = new ProcessParamReportItem3();
@@ -355,21 +354,21 @@ namespace CityServer.DalriTra {
                     }
                     last.jyj_ll1 = Math.Round(sumJyj_ll1, 2).ToString();
                     last.jyj_ll2 = Math.Round(sumJyj_ll2, 2).ToString();
-                    last.jyj_yw1 = Math.Round(sumJyj_yw1 / lst1.Count, 2).ToString();
-                    last.jyj_yw2 = Math.Round(sumJyj_yw2 / lst1.Count, 2).ToString();
-                    last.jyj_yw3 = Math.Round(sumJyj_yw3 / lst1.Count, 2).ToString();
-                    last.jyj_yw4 = Math.Round(sumJyj_yw4 / lst1.Count, 2).ToString();
+                    last.jyj_yw1 = Math.Round(AvgOverSensorHours(dt, 261, sumJyj_yw1), 2).ToString();
+                    last.jyj_yw2 = Math.Round(AvgOverSensorHours(dt, 262, sumJyj_yw2), 2).ToString();
+                    last.jyj_yw3 = Math.Round(AvgOverSensorHours(dt, 263, sumJyj_yw3), 2).ToString();
+                    last.jyj_yw4 = Math.Round(AvgOverSensorHours(dt, 265, sumJyj_yw4), 2).ToString();
                     last.wsyrb_wsll = Math.Round(sumWsyrb_wsll, 2).ToString();
-                    last.wsyrb_wswd = Math.Round(sumWsyrb_wswd / lst1.Count, 2).ToString();
-                    last.wsyrb_xtsy = Math.Round(sumWsyrb_xtsy / lst1.Count, 2).ToString();
-                    last.wsyrb_xtsw = Math.Round(sumWsyrb_xtsw / lst1.Count, 2).ToString();
-                    last.wsyrb_shrsy = Math.Round(sumWsyrb_shrsy / lst1.Count, 2).ToString();
-                    last.wsyrb_shrsw = Math.Round(sumWsyrb_shrsw / lst1.Count, 2).ToString();
+                    last.wsyrb_wswd = Math.Round(AvgOverSensorHours(dt, 267, sumWsyrb_wswd), 2).ToString();
+                    last.wsyrb_xtsy = Math.Round(AvgOverSensorHours(dt, 268, sumWsyrb_xtsy), 2).ToString();
+                    last.wsyrb_xtsw = Math.Round(AvgOverSensorHours(dt, 269, sumWsyrb_xtsw), 2).ToString();
+                    last.wsyrb_shrsy = Math.Round(AvgOverSensorHours(dt, 270, sumWsyrb_shrsy), 2).ToString();
+                    last.wsyrb_shrsw = Math.Round(AvgOverSensorHours(dt, 271, sumWsyrb_shrsw), 2).ToString();
                     last.cc_ll = Math.Round(sumCc_ll, 2).ToString();
-                    last.cc_ph = Math.Round(sumCc_ph / lst1.Count, 2).ToString();
-                    last.cc_cod = Math.Round(sumCc_cod / lst1.Count, 2).ToString();
-                    last.cc_nh = Math.Round(sumCc_nh / lst1.Count, 2).ToString();
-                    last.cc_t = Math.Round(sumCc_t / lst1.Count, 2).ToString();
+                    last.cc_ph = Math.Round(AvgOverSensorHours(dt, 12, sumCc_ph), 2).ToString();
+                    last.cc_cod = Math.Round(AvgOverSensorHours(dt, 4, sumCc_cod), 2).ToString();
+                    last.cc_nh = Math.Round(AvgOverSensorHours(dt, 8, sumCc_nh), 2).ToString();
+                    last.cc_t = Math.Round(AvgOverSensorHours(dt, 32, sumCc_t), 2).ToString();
                     lst1.Add(last);
                 }
             }
@@ -380,6 +379,12 @@ namespace CityServer.DalriTra {
                 throw new Exception(ex.Message);
             }
             return lst1;
+        }
+
+        private static double AvgOverSensorHours(DataTable dt, int sensorId, double sum)
+        {
+            int n = dt.Select("ID=" + sensorId).Length;
+            return n > 0 ? sum / n : 0;
         }
     }
 }
