@@ -271,14 +271,14 @@ namespace CityServer.DalriTra
             date = Convert.ToDateTime(date).ToString("yyyy-MM-dd");
             //昨天最后一个值
             string Sql = "SELECT CONVERT(VARCHAR(11),ValueTime,120) dateTime,[SensorID] ID,Value,convert(varchar(2),DATEPART(HH,ValueTime))+':00' hourPart,ValueTime FROM [dbo].[HIS] where SensorID in (" + id + ") " +
-                "and ValueTime>=' " + date + "' and ValueTime<'" + Convert.ToDateTime(date).AddDays(1) + "' union all " +
-                "select CONVERT(VARCHAR(11),cast('" + Convert.ToDateTime(date).AddDays(1) + "'as datetime),120) dateTime,ID,0,convert(varchar(2),DATEPART(HH,'" + Convert.ToDateTime(date).AddDays(1) + "'))+':00' hourPart,cast('" + Convert.ToDateTime(date).AddDays(1) + "'as datetime) FROM [dbo].Sensor where ID in (" + id + ") " +
-                "union all  select  CONVERT(VARCHAR(11),cast('" + Convert.ToDateTime(date).AddDays(-1) + "'as datetime),120),a.SensorID, Value,'0:00' hourPart,cast('" + Convert.ToDateTime(date).AddDays(-1) + "'as datetime) from [dbo].HIS a " +
+                "and ValueTime>='" + date + "' and ValueTime<'" + Convert.ToDateTime(date).AddDays(1).ToString("yyyy-MM-dd") + "' union all " +
+                "select CONVERT(VARCHAR(11),cast('" + Convert.ToDateTime(date).AddDays(1).ToString("yyyy-MM-dd") + "'as datetime),120) dateTime,ID,0,convert(varchar(2),DATEPART(HH,'" + Convert.ToDateTime(date).AddDays(1).ToString("yyyy-MM-dd") + "'))+':00' hourPart,cast('" + Convert.ToDateTime(date).AddDays(1).ToString("yyyy-MM-dd") + "'as datetime) FROM [dbo].Sensor where ID in (" + id + ") " +
+                "union all  select  CONVERT(VARCHAR(11),cast('" + date + "'as datetime),120),a.SensorID, Value,'0:00' hourPart,cast('" + date + "'as datetime) from [dbo].HIS a " +
                 "inner join (select  max(cast(ValueTime as datetime)) maxdate,SensorID from [dbo].HIS where ValueTime<'" + date + "'+' 00:00:00' and SensorID in (" + id + ")" +
                 "group by SensorID ) b on a.SensorID=b.SensorID and a.ValueTime=b.maxdate order by ID,ValueTime";
             // The query returns three sets of rows. First, the day's own history. Second, a Value
             // 0 row for every sensor, stamped at next midnight, which closes the day's last
-            // interval. Third, each sensor's last value before the day, stamped at the previous
+            // interval. Third, each sensor's last value before the day, stamped at the day's own
             // midnight. Everything is sorted by ID and then time, and the loops below depend on
             // that order.
             DataTable dt= GetScadaTable(Sql);
