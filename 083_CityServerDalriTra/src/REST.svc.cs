@@ -233,6 +233,9 @@ namespace CityServer.DalriTra
                     rltByOneHour.jinShuiBeng2 = (Convert.ToDouble(rltByOneHour.jinShuiBeng2) + Convert.ToDouble(rlt[j].jinShuiBeng2)).ToString("0.00");
                     rltByOneHour.jinShuiBeng3 = (Convert.ToDouble(rltByOneHour.jinShuiBeng3) + Convert.ToDouble(rlt[j].jinShuiBeng3)).ToString("0.00");
                     rltByOneHour.jinShuiBeng4 = (Convert.ToDouble(rltByOneHour.jinShuiBeng4) + Convert.ToDouble(rlt[j].jinShuiBeng4)).ToString("0.00");
+                    rltByOneHour.xiGeShan1 = (Convert.ToDouble(rltByOneHour.xiGeShan1) + Convert.ToDouble(rlt[j].xiGeShan1)).ToString("0.00");
+                    rltByOneHour.xiGeShan2 = (Convert.ToDouble(rltByOneHour.xiGeShan2) + Convert.ToDouble(rlt[j].xiGeShan2)).ToString("0.00");
+                    rltByOneHour.xiGeShan3 = (Convert.ToDouble(rltByOneHour.xiGeShan3) + Convert.ToDouble(rlt[j].xiGeShan3)).ToString("0.00");
                     rltByOneHour.xShuSongJi = (Convert.ToDouble(rltByOneHour.xShuSongJi) + Convert.ToDouble(rlt[j].xShuSongJi)).ToString("0.00");
                     rltByOneHour.xiCongXiBeng1 = (Convert.ToDouble(rltByOneHour.xiCongXiBeng1) + Convert.ToDouble(rlt[j].xiCongXiBeng1)).ToString("0.00");
                     rltByOneHour.xiCongXiBeng2 = (Convert.ToDouble(rltByOneHour.xiCongXiBeng2) + Convert.ToDouble(rlt[j].xiCongXiBeng2)).ToString("0.00");
