@@ -110,7 +110,8 @@ namespace CityServer.DalriTra
                     }
                     // This builds the closing summary row, which goes after the monthly rows. The
                     // flow columns (jyj_ll1, jyj_ll2, wsyrb_wsll, cc_ll) are summed over the
-                    // months. All other columns are averaged over list.Count.
+                    // months. All other columns are averaged over the months in which that sensor
+                    // has a reading.
                     if (list.Count > 0)
                     {
                         supportClasses.ProcessParamReportItem3 item = new supportClasses.ProcessParamReportItem3();
@@ -119,9 +120,8 @@ namespace CityServer.DalriTra
                             wsyrb_wsll = 0, wsyrb_wswd = 0, wsyrb_xtsy = 0, wsyrb_xtsw = 0, wsyrb_shrsy = 0, wsyrb_shrsw = 0,
                             cc_ll = 0, cc_ph = 0, cc_cod = 0, cc_nh = 0, cc_t = 0;
                         // The totals are built from the strings already rounded to 2 places, not
-                        // from the raw query values. A month whose value defaulted to "0" still
-                        // counts in the divisor. For example, pH values of 7, 7 and 0 average to
-                        // 4.67.
+                        // from the raw query values. A month whose value defaulted to "0" adds
+                        // nothing to the sum and is not counted in the divisor.
                         for (int i = 0; i < list.Count; i++)
                         {
                             jyj_ll1 += QuickConvert.ToDouble(list.ElementAt(i).jyj_ll1, 0d);
@@ -144,23 +144,23 @@ namespace CityServer.DalriTra
                         }
                         item.jyj_ll1 = Math.Round(jyj_ll1, 2).ToString();
                         item.jyj_ll2 = Math.Round(jyj_ll2, 2).ToString();
-                        // This cannot divide by zero, because the summary row is only built when
-                        // list.Count > 0.
-                        item.jyj_yw1 = Math.Round(jyj_yw1 / list.Count, 2).ToString();
-                        item.jyj_yw2 = Math.Round(jyj_yw2 / list.Count, 2).ToString();
-                        item.jyj_yw3 = Math.Round(jyj_yw3 / list.Count, 2).ToString();
-                        item.jyj_yw4 = Math.Round(jyj_yw4 / list.Count, 2).ToString();
+                        // The divisor is the number of months with a row for that sensor, and is
+                        // at least 1 so it cannot divide by zero.
+                        item.jyj_yw1 = Math.Round(jyj_yw1 / Math.Max(1, tb.Select("ID=261").Length), 2).ToString();
+                        item.jyj_yw2 = Math.Round(jyj_yw2 / Math.Max(1, tb.Select("ID=262").Length), 2).ToString();
+                        item.jyj_yw3 = Math.Round(jyj_yw3 / Math.Max(1, tb.Select("ID=263").Length), 2).ToString();
+                        item.jyj_yw4 = Math.Round(jyj_yw4 / Math.Max(1, tb.Select("ID=265").Length), 2).ToString();
                         item.wsyrb_wsll = Math.Round(wsyrb_wsll, 2).ToString();
-                        item.wsyrb_wswd = Math.Round(wsyrb_wswd / list.Count, 2).ToString();
-                        item.wsyrb_xtsy = Math.Round(wsyrb_xtsy / list.Count, 2).ToString();
-                        item.wsyrb_xtsw = Math.Round(wsyrb_xtsw / list.Count, 2).ToString();
-                        item.wsyrb_shrsy = Math.Round(wsyrb_shrsy / list.Count, 2).ToString();
-                        item.wsyrb_shrsw = Math.Round(wsyrb_shrsw / list.Count, 2).ToString();
+                        item.wsyrb_wswd = Math.Round(wsyrb_wswd / Math.Max(1, tb.Select("ID=267").Length), 2).ToString();
+                        item.wsyrb_xtsy = Math.Round(wsyrb_xtsy / Math.Max(1, tb.Select("ID=268").Length), 2).ToString();
+                        item.wsyrb_xtsw = Math.Round(wsyrb_xtsw / Math.Max(1, tb.Select("ID=269").Length), 2).ToString();
+                        item.wsyrb_shrsy = Math.Round(wsyrb_shrsy / Math.Max(1, tb.Select("ID=270").Length), 2).ToString();
+                        item.wsyrb_shrsw = Math.Round(wsyrb_shrsw / Math.Max(1, tb.Select("ID=271").Length), 2).ToString();
                         item.cc_ll = Math.Round(cc_ll, 2).ToString();
-                        item.cc_ph = Math.Round(cc_ph / list.Count, 2).ToString();
-                        item.cc_cod = Math.Round(cc_cod / list.Count, 2).ToString();
-                        item.cc_nh = Math.Round(cc_nh / list.Count, 2).ToString();
-                        item.cc_t = Math.Round(cc_t / list.Count, 2).ToString();
+                        item.cc_ph = Math.Round(cc_ph / Math.Max(1, tb.Select("ID=12").Length), 2).ToString();
+                        item.cc_cod = Math.Round(cc_cod / Math.Max(1, tb.Select("ID=4").Length), 2).ToString();
+                        item.cc_nh = Math.Round(cc_nh / Math.Max(1, tb.Select("ID=8").Length), 2).ToString();
+                        item.cc_t = Math.Round(cc_t / Math.Max(1, tb.Select("ID=32").Length), 2).ToString();
                         list.Add(item);
                     }
                 }
