@@ -197,6 +197,7 @@ namespace CityServer.TZ.DAL
             WebResponse resp = req.GetResponse();
             string fileName = resp.Headers["Content-Disposition"].Replace("attachment;filename=", "").Replace("\"", "");
             fileName = HttpUtility.UrlDecode(fileName, Encoding.UTF8);
+            fileName = Path.GetFileName(fileName);
             string path = Path.Combine(AppHome.BaseDirectory, "buffile\\OutFiles\\UpLoadFiles") + relativePath + "\\" + fileName;
             if (File.Exists(path))
             {
@@ -954,9 +955,13 @@ namespace CityServer.TZ.DAL
                                 param.direction, param.sysType, param.eventType, param.businessType, param.operType, param.station, param.eventState,
                                 param.eventInfo, param.dateFrom, param.dateTo, param.flowName, param.flowNodeName,
                                 param.caseState, param.userId, param.filerList, out totalNum, out statusCode, out errMsg);
+            if (data == null)
+            {
+                return null;
+            }
             DataTable dataTable = new DataTable();
             dataTable.Columns.Add("序号");
-            for (int filed = 0; filed < data[0].WebRow.Count; filed++)
+            for (int filed = 0; data.Count > 0 && filed < data[0].WebRow.Count; filed++)
             {
                 dataTable.Columns.Add(data[0].WebRow[filed].FieldName);
             }
@@ -1226,7 +1231,7 @@ namespace CityServer.TZ.DAL
                 {
                     foreach (DataRow row in eventTab.Rows)
                     {
-                        eventType = eventType + DBTool.ToString(row["事件名称"]) + ",";
+                        eventType = eventType + "," + DBTool.ToString(row["事件名称"]);
                     }
                     eventType = eventType.Trim(',');
                 }
