@@ -103,10 +103,15 @@ namespace CityServer.TZ
                 sql.Add(s1);
             }
            
-            // UNION removes duplicate rows across all selected tables, so identical reports appear
-            // once. It works only when every chosen field list has the same column count, so
-            // mixing types with different layouts fails here.
-            return DataBaseHelper.ExecuteDataTable(string.Join(" union ", sql));
+            // Results of all selected tables are merged by column name and duplicate rows removed,
+            // so identical reports appear once and field lists may differ between types.
+            if (sql.Count < 2) return DataBaseHelper.ExecuteDataTable(string.Join(" union ", sql));
+            DataTable merged = new DataTable();
+            foreach (var q in sql)
+            {
+                merged.Merge(DataBaseHelper.ExecuteDataTable(q), false, MissingSchemaAction.Add);
+            }
+            return merged.DefaultView.ToTable(true, merged.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
         }
 
         internal static List<string> EventDataTotal(string dateFrom, string dateTo, string eventType, string department, string reportPerson, out string errMsg, out string statusCode)
