@@ -48,9 +48,14 @@ namespace CityServer.Maintenance.Zallato.DAL
             // the column-name pattern; otherwise the export is left unsorted.
             if (!string.IsNullOrWhiteSpace(sortFields) && IsSafeSortFields(sortFields))
             {
-                eventOverviewSql += $" order by {sortFields} {direction}";
+                eventOverviewSql += $" order by {sortFields}" + (SortFieldPattern.Match(sortFields.Split(',').Last()).Groups[4].Success ? "" : $" {direction}");
             }
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(eventOverviewSql, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                return "";
+            }
             // Moves the final 事件状态 column to the position of 事件状态2, which is dropped below because
             // it is not an export title.
             dt.Columns["事件状态"].SetOrdinal(dt.Columns["事件状态2"].Ordinal);
