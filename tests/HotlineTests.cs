@@ -230,6 +230,43 @@ namespace CityInterface.Tests
             }
         }
 
+        [Test]
+        public void TheEventOverviewTakesABusinessTypeItsCountsADateRangeAndItsExportASortWithItsOwnDirection()
+        {
+            const string table = "H53_巡查事件表", name = "H53巡查事件", sys = "H53巡查系统";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 varchar(50), 事件状态 nvarchar(20), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), " +
+                                 "上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 varchar(100), 是否置顶 int, 是否删除 int, 地址 nvarchar(200))");
+            WorkflowData.Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否上报) VALUES (@p0, N'H53巡查', @p1, N'地址', @p2, 1)", name, table, "," + sys);
+            WorkflowData.Execute("INSERT INTO 工单表字段配置表 (表名, 字段名, 别名, 界面分组, 类型, 形态, 只读, 验证规则, 可否补正, 显示顺序) VALUES (@p0, N'地址', N'地址', N'基本信息', N'文本', N'文本框', 0, '', 1, 1)", table);
+            try
+            {
+                WorkflowData.Execute("INSERT INTO " + table + " (事件名称, 事件编号, 事件状态, 上报人名称, 上报时间, 处理站点, 是否删除, 地址) VALUES " +
+                                     "(@p0, 'H53-XC-1', N'待处理', N'巡查甲', '2026-02-11 09:00:00', N'站点_H53', 0, N'长江路1号'), (@p0, 'H53-XC-2', N'待处理', N'巡查乙', '2026-02-12 09:00:00', N'站点_H53', 0, N'黄河路2号')", name);
+                string form = "pageSize=10&pageIndex=1&sortFields=ID&direction=asc&userID=&station=&businessType=" + JsonService.Q("H53巡查") +
+                              "&eventState=&eventName=&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=&sysType=" + JsonService.Q(sys);
+                JToken answer = JsonService.Post(Svc, "EventManage/GetEventOverviewWithPaging", form, "application/x-www-form-urlencoded");
+                Assert.That((string)answer["say"]["statusCode"] + "|" + (int)answer["totalRcdNum"], Is.EqualTo("0000|2"), answer.ToString());
+
+                JToken states = JsonService.Get(Svc, "EventManage/GetEventStatesOverviewNum?userID=&eventName=" + JsonService.Q(name) + "&dateFrom=" + JsonService.Q("2026-02-12 00:00:00") +
+                    "&dateTo=" + JsonService.Q("2026-02-12 23:59:59") + "&sysType=" + JsonService.Q(sys) + "&station=");
+                Assert.That(states["getMe"].Select(t => (string)t["Status"] + ":" + (int)t["Num"]), Is.EqualTo(new[] { "待处理:1" }), states.ToString());
+
+                string export = "EventManage/WJ_ExportEventOverviewInfo?sortFields={0}&direction=asc&userID=&sysType=" + JsonService.Q(sys) +
+                    "&station=&businessType=&eventState=&eventName={1}&eventInfo=&reportDepart=&reporter=&dateFrom=&dateTo=&sameStation=";
+                JToken exported = JsonService.Get(Svc, string.Format(export, JsonService.Q("ID desc"), JsonService.Q(name)));
+                Assert.That((string)exported["getMe"].Single(), Does.EndWith("事件总览列表.xlsx"), exported.ToString());
+                // Refused: an export of an event without configuration.
+                JToken none = JsonService.Get(Svc, string.Format(export, "ID", JsonService.Q("H53无此事件")));
+                Assert.That((string)none["say"]["statusCode"], Is.EqualTo("1004"), none.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单表字段配置表 WHERE 表名 = @p0", table);
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", name);
+                WorkflowData.Execute("DROP TABLE " + table);
+            }
+        }
+
         /// <summary>The event box (and its WJ form) of a user's station, each event with its cases' steps (their undertaker and his department), on a case the engine opens.</summary>
         [TestCase("GetEventBoxWithPaging"), TestCase("GetEventBoxWithPagingOfWJ")]
         public void TheEventBoxListsAStationsEventWithItsFlowLogAndRefusesAUserWithoutDispatch(string operation)
@@ -637,8 +674,7 @@ namespace CityInterface.Tests
 
         /// <summary>A user's home counts over one system's event tables (GetEventAndCaseStatistic, here this test's own system, so no other
         /// fixture's table joins the union): the events a reporter reported, those waiting for dispatch at the user's station, the cases the
-        /// user has open and has handled; a reporter of no event of the system gets no count (its overview answers none, which the
-        /// statistic does not take).</summary>
+        /// user has open and has handled; a reporter of no event of the system counts none.</summary>
         [Test]
         public void TheHomeCountsAReportersEventsAndTheUsersCasesAndAReporterOfNoEventGetsNone()
         {
@@ -669,8 +705,8 @@ namespace CityInterface.Tests
                 JToken answer = JsonService.Get(Svc, query + JsonService.Q("Z058报者"));
                 JToken item = answer["getMe"].Single();
                 Assert.That(new[] { (int)item["上报事件数量"], (int)item["待调度事件数量"], (int)item["在办工单数量"], (int)item["已办工单数量"] }, Is.EqualTo(new[] { 3, 1, 1, 1 }), answer.ToString());
-                using (var response = JsonService.Send(Svc, "GET", query + JsonService.Q("Z058无此人")))
-                    Assert.That(response.StatusCode, Is.Not.EqualTo(System.Net.HttpStatusCode.OK));
+                JToken none = JsonService.Get(Svc, query + JsonService.Q("Z058无此人"));
+                Assert.That((int)none["getMe"].Single()["上报事件数量"], Is.EqualTo(0), none.ToString());
             }
             finally
             {
