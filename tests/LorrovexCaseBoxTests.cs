@@ -82,6 +82,32 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCaseOverviewOfASubCentreListsItsCaseWithoutAFlowName()
+        {
+            string ask = "CaseManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("工单编号") + "&direction=asc&sysType=" + JsonService.Q("业务系统") +
+                         "&eventType=" + JsonService.Q(EventName) + "&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&flowName=&flowNodeName=&caseState=&userId=&subCenter=" + JsonService.Q("LV分中心" + key);
+            XElement box = Get(ask);
+            Assert.That(Field(box, "statusCode"), Is.EqualTo("0000"), box.ToString());
+            Assert.That(Items(box).Select(c => Field(c, "CaseNo")), Is.EqualTo(new[] { CaseNo }), box.ToString());
+        }
+
+        [Test]
+        public void TheProjectInfoListsAnOrderOnceWithEachMeterTypeCounted()
+        {
+            Execute("INSERT INTO 户表_用户信息整合表 (工单编号, 表务类型, 挂接时间, 是否删除) VALUES (@p0, N'新装', '2031-05-01 09:00:00', 0), (@p0, N'新装', '2031-05-01 10:00:00', 0), (@p0, N'换表', '2031-05-01 11:00:00', 0)", CaseNo);
+            try
+            {
+                XElement info = Get("QueryHBProjectInfo?startTime=" + JsonService.Q("2031-05-01 00:00:00") + "&endTime=" + JsonService.Q("2031-05-01 23:59:59"));
+                XElement project = Items(info).Single(p => Field(p, "工单编号") == CaseNo);
+                Assert.That(project.Descendants().Where(d => d.Name.LocalName == "WaterMeterInfos").Select(m => Field(m, "type") + ":" + Field(m, "num")), Is.EquivalentTo(new[] { "新装:2", "换表:1" }), info.ToString());
+            }
+            finally
+            {
+                Execute("DELETE FROM 户表_用户信息整合表 WHERE 工单编号 = @p0", CaseNo);
+            }
+        }
+
+        [Test]
         public void TheProjectViewListsAnInstallationCaseWithItsOrderAndHasNoneForAnEventNotConfigured()
         {
             string ask = "CaseManage/GetProjectQueryviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("工单编号") + "&direction=asc&sysType=" + JsonService.Q("业务系统") +
