@@ -222,6 +222,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnOrdersMeterBudgetIsSavedWithoutErrorAndItsUsersPrintWithoutAFieldList()
+        {
+            string r = new Random().Next(100000, 999999).ToString(), order = "YE" + r, meter = "表型" + r;
+            Execute("insert into 户表报装工单表 (工单编号) values (@p0)", order);
+            Execute("insert into CIV_GCGL_METERPRO_METER_LIB (MATERIALNAME, SPEC, PRICE) values (@p0, 'DN20', '40')", meter);
+            Execute("insert into 户表_用户信息整合表 (工单编号, 客户名称, 水表类型, 表径, 表务类型, 是否删除) values (@p0, N'赵六', @p1, 'DN20', N'新装', 0)", order, meter);
+            JObject budget = JObject.Parse(Site.Get(Service + "GetMeterBudgetInfo?caseNo=" + order + "&name=admin&nodeName=" + Uri.EscapeDataString("水表预算")));
+            Assert.That((string)budget["say"]["statusCode"], Is.EqualTo("0000"), budget.ToString());
+            JObject printed = JObject.Parse(Site.Get(Service + "ExportRecordsFromTable?exportFields=&tableName=" + Uri.EscapeDataString("户表_用户信息整合表") + "&fileName=&caseNo=" + order + "&sortFields=&sort=&type=print"));
+            Assert.That((string)printed["getMe"][0], Does.Contain("赵六"), printed.ToString());
+        }
+
+        [Test]
         public void AnOrdersCustomersAreImportedFromAWorkbookAndExported()
         {
             string order = "DR" + new Random().Next(100000, 999999);
