@@ -597,7 +597,8 @@ namespace CityServer.OMS
                 CompatibleSYSSEQUENCETBL("SYSPURVIEW", "ID0", maxID);
             }
 
-            if (!string.IsNullOrEmpty(pageUrl) && pageUrl.StartsWith("./Product/Maintenance/baseVersion3.0/CaseTool/views/FunctionBoxView|groupName="))
+            if (!string.IsNullOrEmpty(pageUrl) && pageUrl.StartsWith("./Product/Maintenance/baseVersion3.0/CaseTool/views/FunctionBoxView|groupName=")
+                && !string.IsNullOrEmpty(oldPageUrl) && oldPageUrl.Contains("="))
             {
                 paramers[2] = new SqlParameter("@pageUrl", pageUrl.Split('=')[1]);
                 paramers[3] = new SqlParameter("@oldPageUrl", oldPageUrl.Split('=')[1]);
