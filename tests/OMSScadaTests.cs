@@ -97,6 +97,18 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStationsEditAndBatchEditStoreTheSameStatus()
+        {
+            int type = AddType("OMS状态站类");
+            int station = AddStation("OMS状态站", type, "S9");
+            Q("Scada_EditStation?id=" + station + "&type=&trans=&name=" + E("OMS状态站") + "&stationNo=S9&siteImg=&areaName=&stationTypeID=" + type + "&x=1&y=2&minScale=&maxScale=&address=&tipVisible=0&aliasName=");
+            object edited = WorkflowData.Scalar("SELECT 是否停用 FROM Station WHERE ID = @p0", station);
+            Q("Scada_EditStation?id=" + station + "&type=setUp&trans=&name=&stationNo=&siteImg=&areaName=&stationTypeID=" + type + "&x=&y=&minScale=&maxScale=&address=&tipVisible=0&aliasName=");
+            Assert.That(edited, Is.EqualTo(WorkflowData.Scalar("SELECT 是否停用 FROM Station WHERE ID = @p0", station)));
+            Q("Scada_DeleteStation?id=" + station);
+        }
+
+        [Test]
         public void SensorsAreKeyedByTheirIdAndListedByStation()
         {
             int type = AddType("OMS设备站类");
