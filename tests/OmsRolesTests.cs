@@ -160,6 +160,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APlainMenuIsEditedIntoAFunctionBox()
+        {
+            string sub = NewSubSystem();
+            string menu = AddMenu(sub, "-1", "普通页", "plain.html");
+            string box = "./Product/Maintenance/baseVersion3.0/CaseTool/views/FunctionBoxView|groupName=G" + sub;
+            Assert.That((bool)Get("P_EditMenu?menuID=" + menu + "&menuName=" + Q("功能箱") + "&pageUrl=" + Q(box) + "&oldPageUrl=plain.html&imageUrl=&relatedRoleList=")["success"], Is.True);
+        }
+
+        [Test]
         public void AClientsMenusAreListedAsATreeAndWithTheirRoles()
         {
             string sub = NewSubSystem();
