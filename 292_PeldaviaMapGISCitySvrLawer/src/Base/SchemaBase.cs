@@ -103,7 +103,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         #region 公共方法
         /// <summary>
         /// Field-by-field copy through the public properties. The Type setter re-parses the enum
-        /// name, and ExtensionData is not copied.
+        /// name, and ExtensionData is shared with the copy.
         /// </summary>
         public MapGISField Clone()
         {
@@ -119,6 +119,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             field.PointLen = this.PointLen;
             field.AllowNull = this.AllowNull;
             field.Visible = this.Visible;
+            field.ExtensionData = this.ExtensionData;
             return field;
         }
 
@@ -542,8 +543,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                     attributeHead += "\",";
                 }
                 //去除最后的引号和逗号
-                attributeHead = attributeHead.Remove(attributeHead.Length - 1, 1);
-                attributeHead = attributeHead.Remove(attributeHead.Length - 1, 1);
+                if (attributeHead.Length > 0)
+                {
+                    attributeHead = attributeHead.Remove(attributeHead.Length - 1, 1);
+                    attributeHead = attributeHead.Remove(attributeHead.Length - 1, 1);
+                }
+                else
+                {
+                    idStr = idStr.Remove(idStr.Length - 2, 2);
+                }
                 string re = idStr + attributeHead;
                 return re;
 
@@ -637,8 +645,13 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                     otherFieldAliases += "\",";
                 }
                 #endregion
-                // Drops the final quote and comma. When every field is named "ID", the string is
-                // empty and Remove throws.
+                // Drops the final quote and comma. When every field is named "ID", the ID pair
+                // alone is given.
+                if (otherFieldAliases.Length == 0)
+                {
+                    otherFieldAliases = idAlias;
+                    idAlias = "";
+                }
                 otherFieldAliases = otherFieldAliases.Remove(otherFieldAliases.Length - 1, 1);
                 otherFieldAliases = otherFieldAliases.Remove(otherFieldAliases.Length - 1, 1);
 
