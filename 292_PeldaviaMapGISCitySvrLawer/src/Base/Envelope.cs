@@ -369,6 +369,8 @@ this.ymax });
             double yLength = beDodegedRect.YMax - this.YMin;
             double ynLength = this.YMax - beDodegedRect.YMin;
 
+            double oldXMin = this.XMin;
+            double oldYMin = this.YMin;
             bool bCanDoIt = true;
             // A direction moves only if it is the shallowest among the still-allowed ones. Moving
             // one way disables the opposite way, so the box cannot bounce back.
@@ -428,18 +430,26 @@ this.ymax });
                 }
             }
 
+            // With no shift made, clear all flags so the next call widens the step.
+            if (this.XMin == oldXMin && this.YMin == oldYMin)
+            {
+                bUp = false;
+                bDown = false;
+                bLeft = false;
+                bRight = false;
+            }
+
             // This recurses until there is no overlap, or until the step limit is reached.
             return Dodeg(beDodegedRect);
         }
         /// <summary>
-        /// Despite the name, this returns early (true) when this box is not inside beWithined.
-        /// Otherwise it shifts by the outside overhang, which is zero or negative in that case, so
-        /// no move happens. It returns false only when this box is larger than beWithined on either
-        /// axis.
+        /// Returns early (true) when this box is already inside beWithined. Otherwise it shifts
+        /// back inside by the outside overhang. It returns false only when this box is larger than
+        /// beWithined on either axis.
         /// </summary>
         public bool DoWithin(Envelope beWithined)
         {
-            if (!this.Within(beWithined))
+            if (this.Within(beWithined))
                 return true;
             if (beWithined.XMax - beWithined.XMin - (XMax - XMin) < 0 || beWithined.YMax - beWithined.YMin - (YMax - YMin) < 0)
                 return false;
@@ -466,18 +476,18 @@ this.ymax });
                 this.XMax += minX;
                 bLeft = false;
             }
-            // Y corrections move opposite to the X ones: a bottom overhang moves the box down
-            // further.
+            // Like the X ones, Y corrections move the box back inside: a bottom overhang moves it
+            // up.
             if (minY > 0)
             {
-                this.YMax -= minY;
-                this.YMin -= minY;
+                this.YMax += minY;
+                this.YMin += minY;
                 bDown = false;
             }
             if (maxY > 0)
             {
-                this.YMax += maxY;
-                this.YMin += maxY;
+                this.YMax -= maxY;
+                this.YMin -= maxY;
                 bUp = false;
             }
             return true;
