@@ -58,8 +58,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             objFindResult.attStru = this.attStru;
             objFindResult.geometryType = this.geometryType;
             objFindResult.spatialRef = this.spatialRef;
-            objFindResult.Features = this.Features;
+            if (this.features != null) objFindResult.Features = this.Features;
             objFindResult.layerId = this.layerId;
+            objFindResult.displayFieldList = this.displayFieldList;
             return objFindResult;
         }
 
