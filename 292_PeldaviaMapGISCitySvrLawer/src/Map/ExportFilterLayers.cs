@@ -58,9 +58,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
         {
             set
             {
-                // "*" or empty sets the list to null, meaning all layers. After that the getter
-                // below throws NullReferenceException and a later setter call throws at Clear,
-                // until LayerLst is assigned again.
+                // "*" or empty sets the list to null, meaning all layers. The getter then gives
+                // "*" back, and a later setter call makes a new list.
                 if (string.IsNullOrEmpty(value) || value == "*")
                 {
                     layerLst = null;
@@ -73,6 +72,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
                 {
                     type = (ExportFilterLayersTypes)Enum.Parse(typeof(ExportFilterLayersTypes), str[0], false);
                     string[] strArray = str[1].Split(',');
+                    if (layerLst == null)
+                    {
+                        layerLst = new List<int>();
+                    }
                     layerLst.Clear();
                     // "show:" clears the list, which GetLayerIDs then treats as all layers.
                     if (!string.IsNullOrEmpty(str[1]))
@@ -86,6 +89,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
             }
             get
             {
+                if (layerLst == null)
+                {
+                    return "*";
+                }
                 string strType = "";
                 for (int i = 0; i < layerLst.Count; i++)
                 {
