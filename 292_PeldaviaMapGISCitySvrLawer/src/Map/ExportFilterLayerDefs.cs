@@ -33,6 +33,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
                 // pairing. A dangling last token is dropped, a repeated key throws
                 // ArgumentException, and a null value throws.
                 string[] strs = value.Split(';', ',', ':');
+                if (filterConDic == null)
+                {
+                    filterConDic = new Dictionary<string, string>();
+                }
                 filterConDic.Clear();
                 for (int i = 0; i < strs.Length - 1; i =i+2)
                 {
