@@ -1,5 +1,8 @@
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Json;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using NUnit.Framework;
 using Peldavia.MapGISCitySvr.Lawer.Base;
 using Peldavia.MapGISCitySvr.Lawer.Map;
@@ -7,8 +10,9 @@ using Peldavia.MapGISCitySvr.Lawer.Map;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// Rules the core's services rest on: the Lawer's limit-area geometry (292's LimitTool), the
-    /// JSON of the Office templates (System.Json) and their bar codes (Robot.Code128).
+    /// Rules the core's services rest on: the Lawer's limit-area geometry (292's LimitTool), its query
+    /// contracts and rectangles, the JSON of the Office templates (System.Json) and their bar codes
+    /// (Robot.Code128).
     /// </summary>
     [TestFixture]
     public class LawerTests
@@ -39,6 +43,73 @@ namespace CityInterface.Tests
             Assert.That(common.IsEnvelope(out back), Is.True);
             Assert.That(new[] { back.XMin, back.YMin, back.XMax, back.YMax }, Is.EqualTo(new[] { 8.0, 8.0, 10.0, 10.0 }));
             Assert.That(Square(0, 0, 10).IsPolygonIn(Square(20, 20, 5), out common), Is.False);
+        }
+
+        private static string Write<T>(T value)
+        {
+            var stream = new MemoryStream();
+            new DataContractJsonSerializer(typeof(T)).WriteObject(stream, value);
+            return Encoding.UTF8.GetString(stream.ToArray());
+        }
+
+        private static T Read<T>(string json)
+        {
+            return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(json)));
+        }
+
+        [Test]
+        public void ARectangleIsMovedBackInsideItsBounds()
+        {
+            var bounds = new Envelope(0, 0, 10, 10);
+            var low = new Envelope(8, -2, 12, 2);
+            Assert.That(low.DoWithin(bounds), Is.True);
+            Assert.That(low.ToString(), Is.EqualTo("6,0,10,4"));
+            var high = new Envelope(2, 8, 4, 12);
+            high.DoWithin(bounds);
+            Assert.That(high.ToString(), Is.EqualTo("2,6,4,10"));
+        }
+
+        [Test]
+        public void FieldsAndAttributesOfTheIDAloneAreWritten()
+        {
+            var fields = new Att_Stru { Fields = new[] { new MapGISField { Name = "ID", Alias = "ID" } } };
+            Assert.That(Write(fields), Is.EqualTo("{\"fieldAliases\":\"ID\\\":\\\"ID\"}"));
+            var feature = new Feature();
+            feature.Attributes.Atts["ID"] = "7";
+            Assert.That(Write(feature), Does.StartWith("{\"attributes\":{\"ID\":\"7\"}"));
+        }
+
+        [Test]
+        public void AClonedResultKeepsItsDisplayFieldsAndNeedsNoFeatures()
+        {
+            var clone = (FindResult)new FindResult { displayFieldList = "编号,管径" }.Clone();
+            Assert.That(clone.displayFieldList, Is.EqualTo("编号,管径"));
+            Assert.That(clone.Features, Is.Null);
+        }
+
+        [Test]
+        public void AWildcardLayerFilterIsWrittenBackAndCanBeSetAgain()
+        {
+            var layers = new ExportFilterLayers { Serialization = "*" };
+            Assert.That(layers.Serialization, Is.EqualTo("*"));
+            layers.Serialization = "hide:1,2";
+            Assert.That(layers.Serialization, Is.EqualTo("hide:1,2"));
+        }
+
+        [Test]
+        public void ContractsReadFromTheWireKeepTheirLists()
+        {
+            var map = Read<MapInfo>("{\"layers\":[{\"id\":\"3\",\"name\":\"阀门\"}]}");
+            Assert.That(map.Layers.Count, Is.EqualTo(1));
+            Assert.That(Read<Filter_Con_IDs>("{}").ListIDs, Is.Empty);
+            Assert.That(Read<ExportFilterLayerDefs>("{\"Serialization\":\"0:a\"}").Serialization, Is.EqualTo("0:a"));
+        }
+
+        [Test]
+        public void AQueryFilterKeepsItsOutputSpatialReference()
+        {
+            Assert.That(new FILTER_CON("m", "0", "1,2", "", "", true, 2).ResultCon.OutSR, Is.EqualTo(2));
+            Assert.That(new FILTER_CON("m", "0", "", "", 1, 0, "", "", "", true, 3, "", "", "", "json").ResultCon.OutSR, Is.EqualTo(3));
         }
 
         [Test]
