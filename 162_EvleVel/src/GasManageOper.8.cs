@@ -464,21 +464,24 @@ namespace EvleVel
                                 if (!string.IsNullOrWhiteSpace(userId))//Web应用
                                 {
                                     userId = userId.Trim();
-                                    if (ScadaHelper.userIdSensorIdDict == null)
+                                    lock (typeof(ScadaHelper))
                                     {
-                                        ScadaHelper.userIdSensorIdDict = InitLinkSensorDict(userId);
-                                    }
-
-                                    if (ScadaHelper.userIdSensorIdDict.Count > 0)
-                                    {
-                                        if (!ScadaHelper.userIdSensorIdDict.ContainsKey(userId))
+                                        if (ScadaHelper.userIdSensorIdDict == null)
                                         {
-                                            ScadaHelper.userIdSensorIdDict.Add(userId, GetUserLinkedSensors(userId));
+                                            ScadaHelper.userIdSensorIdDict = InitLinkSensorDict(userId);
                                         }
 
-                                        if (!ScadaHelper.userIdSensorIdDict[userId].Contains(sensorid))
+                                        if (ScadaHelper.userIdSensorIdDict.Count > 0)
                                         {
-                                            continue;
+                                            if (!ScadaHelper.userIdSensorIdDict.ContainsKey(userId))
+                                            {
+                                                ScadaHelper.userIdSensorIdDict.Add(userId, GetUserLinkedSensors(userId));
+                                            }
+
+                                            if (!ScadaHelper.userIdSensorIdDict[userId].Contains(sensorid))
+                                            {
+                                                continue;
+                                            }
                                         }
                                     }
                                 }
