@@ -944,6 +944,9 @@ namespace CityServer.ZalnoVio
                         if (!string.IsNullOrEmpty(resProduct.errMsg))
                         {
                             resProduct.data.Add("更新失败，" + resProduct.errMsg);
+                            resProduct.success = false;
+                            resProduct.statusCode = "-1002";
+                            return resProduct;
                         }
                     }
                 }
