@@ -581,6 +581,11 @@ namespace CityServer.SCADAServer
                             tables.Add($"select sensorID,PV,PT from {tableName} where sensorID in({sensorIDParams}) ");
                         }
                     }
+                    if (tables.Count == 0)
+                    {
+                        result.success = true;
+                        return result;
+                    }
                     //拼接成select sensorID,PV,PT from HIS20160101 ... union HIS20160102 ...
                     sql = $"{string.Join(" union ", tables)} order by sensorID,PT";
                 }
