@@ -45,6 +45,11 @@ namespace CityServer.SCADAServer
                         sqls.Add(string.Format("select PV,PT from {0} where sensorID=@sensorID and PT>=@startTime and PT<=@endTime", tableName));
                     }
                 }
+                if (sqls.Count == 0)
+                {
+                    hsd.success = true;
+                    return hsd;
+                }
                 sql = string.Join(" union ", sqls) + " order by PT";
             }
             else
