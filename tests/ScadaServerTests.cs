@@ -878,6 +878,53 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ScenesWithoutPointsAndChildAreasAreListed()
+        {
+            // A scene of no points is listed with no points.
+            string scene = Unique("景点");
+            Assert.That((bool)Get("AddScene?name=" + E(scene) + "&pointData=[]")["success"], Is.True);
+            JToken listed = Get("GetSceneList?name=" + E(scene))["data"].Single();
+            Assert.That((int)listed["count"], Is.EqualTo(0));
+            Assert.That(listed["pointData"], Is.Empty);
+            Assert.That(Get("GetScenePointList?sceneName=" + E(scene))["data"], Is.Empty);
+
+            // An area found by its name though its parent is not.
+            string parent = Unique("区域"), child = Unique("区域");
+            Get("AddArea?name=" + E(parent) + "&level=1&color=red&alpha=0.5&geometry=1,1&parentID=-1&viewParam=&linkArea=");
+            string parentId = (string)Get("GetAreaList?name=" + E(parent) + "&level=")["data"].Single()["ID"];
+            Get("AddArea?name=" + E(child) + "&level=2&color=red&alpha=0.5&geometry=1,1&parentID=" + parentId + "&viewParam=&linkArea=");
+            Assert.That(Get("GetAreaList?name=" + E(child) + "&level=")["data"].Select(a => (string)a["name"]), Is.EqualTo(new[] { child }));
+        }
+
+        [Test]
+        public void AWeeksReportAndTheTipsOfAStationAreRead()
+        {
+            string typeName = Unique("站型"), name = Unique("站");
+            int station = Station(name, typeName);
+            string f = Sensor(station, "瞬时流量", null), p = Sensor(station, "出厂压力", 0.4);
+            string me = Grant(f, p);
+            WorkflowData.Execute("INSERT INTO hourcachedata (SensorID, PT, PV) VALUES (@p0, '2041-03-02 08:00:00', 7)", f);
+            JToken report = GetAs(me, "GetReportDataByDateType?area=&stationTypeName=" + E(typeName) + "&stationName=" + E(name) + "&sensorTypeName=" + E("瞬时流量") + "&startTime=2041-03-01&endTime=2041-03-04&flag=0");
+            Assert.That(report["getMe"].Single()["sensorItems"].Single()["Value"].Single()["historyItemList"].Select(h => (double)h["value"]), Is.EqualTo(new[] { 7.0 }), report.ToString());
+            Assert.That((bool)GetAs(me, "GetRealTimeScadaForTipForCompany?strIDs=" + station + ":" + p)["success"], Is.True);
+        }
+
+        [Test]
+        public void GridSchemesMovedKeepTheOrderOfOthers()
+        {
+            int group = Ids.Next(100000, 900000);
+            var ids = new List<int>();
+            foreach (string grid in new[] { Unique("网格"), Unique("网格") })
+            {
+                Post("gridscheme/add", "name=" + E(grid) + "&grid=" + E("[[1,2]]") + "&groupId=-1", "text/plain");
+                ids.Add((int)Get("gridscheme/" + E(grid))["id"]);
+            }
+            Assert.That(Post("gridscheme/move", "id=" + ids[0] + "&groupId=" + group + "&orderIds=" + ids[0] + "," + ids[1], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Post("gridscheme/move", "id=" + ids[1] + "&groupId=" + group + "&orderIds=" + ids[1], "text/plain").Value<bool>(), Is.True);
+            Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT OrderID FROM CIV_GRIDSCHEME WHERE ID = @p0", ids[0])), Is.EqualTo(2));
+        }
+
+        [Test]
         public void FactoriesShowTheirSuppliesAndSensors()
         {
             int station = Station(Unique("站"), "水厂");
