@@ -1213,6 +1213,8 @@ namespace CityInterface.Tests
             string day = new DateTime(2041, 1, 1).AddDays(Ids.Next(0, 3000)).ToString("yyyy-MM-dd");
             string rows = "[{\"stationName\":\"" + name + "\",\"stationID\":\"" + station + "\",\"data\":[{\"time\":\"" + day + " 01:00:00\",\"value\":\"2.5\"},{\"time\":\"" + day + " 02:00:00\",\"value\":\"3\"}]}]";
             string span = "startTime=" + E(day + " 00:00:00") + "&endTime=" + E(day + " 23:59:59");
+            // The job also writes the day's sums into that year's history table.
+            WorkflowData.Execute("CREATE TABLE IF NOT EXISTS HIS" + day.Substring(0, 4) + " (SensorID nvarchar(50), PT datetime, PV float)");
             Assert.That((bool)Post("updateFlowReport?" + span + "&tableName=FlowDayCacheData", "params=" + E(rows), "text/plain")["success"], Is.True);
             JToken read = Get("getWaterSupplyDataQhd?" + span + "&tableName=FlowDayReport")["data"].Single(d => (string)d["stationName"] == name);
             Assert.That(read["data"].Select(v => (string)v["value"]), Is.EqualTo(new[] { "2.5", "3" }));
