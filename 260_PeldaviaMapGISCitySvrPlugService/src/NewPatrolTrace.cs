@@ -300,11 +300,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             afterxy[2] = Convert.ToDouble(pntArray[j + 2].Split(',')[3].ToString());
                             string time2 = pntArray[j + 2].Split(',')[0].ToString();
 
-                            // Atan of the slope gives angles from -90 to 90 degrees, so a full
-                            // reversal counts as no turn. A vertical step divides by zero, which
-                            // gives ±Infinity, or NaN when both sides are zero. NaN always fails
-                            // the < test, so that point is kept.
-                            if (Math.Abs(Math.Atan((beforexy[1] - xy[1]) / (beforexy[0] - xy[0])) - Math.Atan((afterxy[1] - beforexy[1]) / (afterxy[0] - beforexy[0]))) < (angle * Math.PI / 180) || (beforexy[0] == xy[0] && beforexy[1] == xy[1]))
+                            // The turn of the heading between the two steps, from 0 to 180 degrees,
+                            // so a full reversal counts as 180. A zero-length step gives NaN, which
+                            // always fails the < test, so that point is kept.
+                            if (Math.Acos(Math.Max(-1.0, Math.Min(1.0, ((beforexy[0] - xy[0]) * (afterxy[0] - beforexy[0]) + (beforexy[1] - xy[1]) * (afterxy[1] - beforexy[1]))
+                                    / (Math.Sqrt((beforexy[0] - xy[0]) * (beforexy[0] - xy[0]) + (beforexy[1] - xy[1]) * (beforexy[1] - xy[1])) * Math.Sqrt((afterxy[0] - beforexy[0]) * (afterxy[0] - beforexy[0]) + (afterxy[1] - beforexy[1]) * (afterxy[1] - beforexy[1])))))) < (angle * Math.PI / 180) || (beforexy[0] == xy[0] && beforexy[1] == xy[1]))
                             { }
                             else
                                 result += time1 + "," + beforexy[0] + "," + beforexy[1] + "," + beforexy[2] + "|";
@@ -595,12 +595,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 return "";
             }
-            // With fewer than 3 entries the statistics are skipped. The loop leaves out the last
-            // entry, so a single entry gives "".
+            // With fewer than 3 entries the statistics are skipped and every entry is kept.
             if (arrTrace.Length<3)
             {
                 string result0="";
-                for (int i = 0; i < arrTrace.Length-1; i++)
+                for (int i = 0; i < arrTrace.Length; i++)
                 {
                     result0+=arrTrace[i]+"|";
                 }
@@ -970,24 +969,35 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         double x1=(Convert.ToDouble(lastX)+Convert.ToDouble(nowX))/2;
                         double y1=(Convert.ToDouble(lastY)+Convert.ToDouble(nowY))/2;
                         
-                        string[] arr2 = result.Split('|');
-
-                        result = "";
-
-                        int j = 0;
-                        // After the split, the last entry of result is the empty one after the
-                        // final '|'. So arr2[Length - 2] is the point rebuilt here with the new
-                        // x,y and its other fields unchanged.
-                        for (j = 0; j < arr2.Length-2; j++)
+                        // A point queued in listData is the last kept one: it takes the new x,y.
+                        if (listData.Count > 0)
                         {
-                            result += arr2[j] + "|";
+                            string[] arrLast = listData[listData.Count - 1].Split(',');
+                            arrLast[1] = x1.ToString();
+                            arrLast[2] = y1.ToString();
+                            listData[listData.Count - 1] = string.Join(",", arrLast);
                         }
-                        result += arr2[j].Split(',')[0] + "," + x1 + "," + y1;
-                        for (int k = 3; k < arr2[j].Split(',').Length; k++)
+                        else
                         {
-                            result += "," + arr2[j].Split(',')[k];
+                            string[] arr2 = result.Split('|');
+
+                            result = "";
+
+                            int j = 0;
+                            // After the split, the last entry of result is the empty one after the
+                            // final '|'. So arr2[Length - 2] is the point rebuilt here with the new
+                            // x,y and its other fields unchanged.
+                            for (j = 0; j < arr2.Length-2; j++)
+                            {
+                                result += arr2[j] + "|";
+                            }
+                            result += arr2[j].Split(',')[0] + "," + x1 + "," + y1;
+                            for (int k = 3; k < arr2[j].Split(',').Length; k++)
+                            {
+                                result += "," + arr2[j].Split(',')[k];
+                            }
+                            result += "|";
                         }
-                        result += "|";
 
                         // lastConn is reset to 0 here, even if the replaced point was a connection
                         // point.
