@@ -414,7 +414,7 @@ namespace MapgisCity_BRITENIX_Patrol
                 }
             }
             else
-                return 0;
+                return string.IsNullOrWhiteSpace(onePoint1) == string.IsNullOrWhiteSpace(onePoint2) ? 0 : (string.IsNullOrWhiteSpace(onePoint1) ? -1 : 1);
         }
     }
     [DataContract]
