@@ -73,6 +73,39 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnUpdateOrDeleteOfAServicePlaceThatIsNotThereReportsFailure()
+        {
+            GisMaps.Put("sample");
+            string ring = Q("{\"rings\":[[[600,600],[700,600],[700,700],[600,600]]]}");
+            Assert.That((bool)JObject.Parse(Site.Get(Service + "/sample/UpdateServicePlace?id=99&serviceName=" + Q("南街") + "&state=" + Q("停用") + "&geometry=" + ring))["success"], Is.False);
+            Assert.That((bool)JObject.Parse(Site.Get(Service + "/sample/DeleteServicePlace?id=99"))["success"], Is.False);
+        }
+
+        [Test]
+        public void StatisticsOfAnEmptyPipeClassOfLayersMissingAFieldAndOfLayersAskedInAnotherOrder()
+        {
+            WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID IN (9404, 9405)");
+            WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (9404, N'空测试管段'), (9405, N'测试水表')");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9404");
+            WorkflowData.Execute("DROP TABLE IF EXISTS MA9405");
+            WorkflowData.Execute("CREATE TABLE MA9404 (OID int, 管长 float)");
+            WorkflowData.Execute("CREATE TABLE MA9405 (OID int, 安装日期 datetime)");
+            WorkflowData.Execute("INSERT INTO MA9405 (OID, 安装日期) VALUES (1, '2014-05-01'), (2, '2014-07-01')");
+
+            // A pipe class with no rows totals 0.
+            Assert.That((double)JObject.Parse(Site.Get(Service + "/StatisticsMngArea?areaName=&layerNames=" + Q("空测试管段")))["空测试管段"], Is.EqualTo(0));
+
+            // 测试阀门 has no 管长, so only 测试管段's lengths are summed.
+            JObject sums = JObject.Parse(Site.Get(Service + "/Statistics?gfld=" + Q("口径") + "&sfld=" + Q("管长") + "&stype=SUM&sections=&layerName=" + Q("测试管段,测试阀门")));
+            Assert.That(sums["datas"].Children<JProperty>().Select(p => p.Name + "=" + p.Value).OrderBy(v => v), Is.EqualTo(new[] { "200=55", "400=20", "80=100" }), sums.ToString());
+
+            // Each layer is counted by the date field given in its place in the request.
+            JObject years = JObject.Parse(Site.Get(Service + "/StatAddAndScrap?layerNames=" + Q("测试水表,测试管段") + "&groupFields=" + Q("安装日期,竣工日期")));
+            Assert.That(years["测试水表"].Select(y => (string)y["year"] + "=" + (double)y["value"]), Is.EqualTo(new[] { "2014=2" }), years.ToString());
+            Assert.That(years["测试管段"].Select(y => (string)y["year"] + "=" + (double)y["value"]), Is.EquivalentTo(new[] { "2015=100.25", "2016=70.25" }));
+        }
+
+        [Test]
         public void ClassTotalsSumPipeLengthsAndCountOtherClassesInTheOrderAsked()
         {
             JObject totals = JObject.Parse(Site.Get(Service + "/StatisticsMngArea?areaName=&layerNames=" + Q("测试阀门,测试管段,无此类")));
