@@ -143,6 +143,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ATaskWhoseStepIsDoneIsSummedUpAsDone()
+        {
+            string caseNo = NewTask("管网修测五");
+            Func<string> state = () => (string)((JArray)Get("queryOfflineEditTaskInfo", "strCon", "活动ID = " + Edit)).Single(c => (string)c["caseName"] == caseNo)["caseState"];
+            Assert.That(state(), Is.EqualTo("未完成"));
+            Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 1 WHERE 案件编号 = @p0", caseNo);
+            Assert.That(state(), Is.EqualTo("已完成"));
+        }
+
+        [Test]
         public void TheStepsFunctionsAndTheTasksSummaryAreReadAndADeletedTaskLeavesTheLists()
         {
             string caseNo = NewTask("管网修测四");
