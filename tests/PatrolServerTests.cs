@@ -209,6 +209,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ALayerWhoseNameCannotNameASheetIsLeftOutOfTheTemplate()
+        {
+            string layer = ProjectFlowData.Unique("阀门");
+            WorkflowData.Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 流程名称, 节点名称, GIS图层, 是否删除) VALUES (@p0, N'巡检流程', N'巡检反馈', N'阀门', 0), (@p1, N'巡检流程', N'巡检反馈', N'阀门', 0)", layer, layer + ":旧");
+            try
+            {
+                IWorkbook book = new HSSFWorkbook(new MemoryStream(Site.GetBytes(Service + "PatrolTask/DownImportTpl?userId=1")));
+                Assert.That(book.GetSheet(layer), Is.Not.Null);
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 工单设备反馈配置表 WHERE 图层名称 = @p0", layer + ":旧");
+            }
+        }
+
+        [Test]
         public void TasksAndTheStationsStatisticsAreReadFromThePatrolTasks()
         {
             string name = ProjectFlowData.Unique("站点");
