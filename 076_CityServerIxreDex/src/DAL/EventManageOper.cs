@@ -870,6 +870,10 @@ namespace CityServer.IxreDex.DAL
 
             string caseSql = GetCaseOverviewBoxSqlV3(sysType, eventType, businessType, operType, station, eventState, eventInfo, dateFrom, dateTo,
                 flowName, flowNodeName, caseState, userId, reporDateFrom, reporDateTo);
+            if (string.IsNullOrEmpty(caseSql))
+            {
+                return cx;
+            }
             var caseThreadMethod = new CaseThreadMethod();
             caseThreadMethod.sqlCount = caseSql;
 
