@@ -731,9 +731,14 @@ namespace CityServer.IxreDex.DAL
             errMsg = "";
             string connString = ConnectionStringManager.GetConnString("DradanexProjectDB");
             // The first config returned for accountName is used. If the account is not configured,
-            // GetAccountConfigInfo returns null and indexing it throws.
-            AccountConfig accountConfig = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            // the empty list is returned with GetAccountConfigInfo's status.
             List<AttendanceModal> data = new List<AttendanceModal>();
+            List<AccountConfig> configs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return data;
+            }
+            AccountConfig accountConfig = configs[0];
 
             string sqlRecod = "select * from 人员考勤记录表 where 1=1";
 
