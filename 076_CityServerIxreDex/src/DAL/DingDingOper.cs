@@ -304,10 +304,10 @@ namespace CityServer.IxreDex.DAL
             httpWebRequest.ContentType = "application/json";
 
             string connString = ConnectionStringManager.GetConnString("DradanexProjectDB");
-            // Keeps only the most recent upload per 用户名称 (ROW_NUMBER ordered by 上传时间 desc, row =
-            // 1), excluding rows with 是否删除 = 1. So each person's status comes from their latest
-            // contract or insurance file.
-            string sql = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
+            // Keeps only the most recent upload per 用户名称 and 文件类型 (ROW_NUMBER ordered by 上传时间
+            // desc, row = 1), excluding rows with 是否删除 = 1. So each person's status comes from
+            // their latest contract and their latest insurance file.
+            string sql = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称,文件类型 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
             DataTable dataTable = DataBaseHelper.ExecuteDataTable(sql, out string errMsg);
 
             //记录日志
@@ -1165,7 +1165,7 @@ namespace CityServer.IxreDex.DAL
                 string connString = ConnectionStringManager.GetConnString("DradanexProjectDB");
                 // Same latest-file-per-name selection as InsertKQ, so face-scanner rows get the
                 // same contract and insurance codes as platform rows.
-                string sql = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
+                string sql = "select * from (select *,ROW_NUMBER() over( PARTITION BY 用户名称,文件类型 order by 上传时间 desc) as row from 合同信息表 where (是否删除 is null or 是否删除<>1))t1 where t1.row=1";
                 DataTable dataTable = DataBaseHelper.ExecuteDataTable(sql, out string errMsg);
                 for (int i = 0; i < data.Count; i++)
                 {
