@@ -50,6 +50,8 @@ namespace CityInterface.Tests
             // The job takes the first free site: the test's is the only one (another fixture's free site may share its code with a taken one).
             WorkflowData.Execute("UPDATE CIV_门户_站点资源表 SET 是否可用 = 0 WHERE 是否可用 = 1");
             WorkflowData.Execute("INSERT INTO CIV_门户_站点资源表 (站点代码, 站点名称, 服务器地址, 服务器端口号, 是否可用) VALUES ('pt067s', N'站点067', '127.0.0.1', '8117', 1)");
+            // An enterprise before it, so that its ID is not 1, the count of rows a join adds.
+            WorkflowData.Execute("INSERT INTO CIV_门户_企业信息表 (企业名称) SELECT N'占位067' WHERE NOT EXISTS (SELECT 1 FROM CIV_门户_企业信息表 WHERE 企业名称 = N'占位067')");
             JObject added = Get("AuthorityManage/AddEnterpriseInfo?userID=96701&userName=" + Q("企业管理员067") + "&enterpriseName=" + Q("企业067") + "&type=" + Q("水务") + "&inviter=&site=&city=" + Q("杭州"));
             Assert.That(Code(added), Is.EqualTo("0000"), added.ToString());
             int enterprise = int.Parse((string)added["info"]);
@@ -59,6 +61,11 @@ namespace CityInterface.Tests
             Assert.That((string)Get("AuthorityManage/GetOUNameBystationNo?stationNo=" + Q(site))["info"], Is.EqualTo("企业067"));
             Assert.That((string)Get("AuthorityManage/GetstationNoByID?id=" + enterprise)["info"], Is.EqualTo(site));
             Assert.That(Code(Get("AuthorityManage/GetOUNameBystationNo?stationNo=pt067none")), Does.StartWith("0001"));
+
+            // A user who joins the site's enterprise through an inviter gets that enterprise's ID back.
+            User(96709, "pt067j", "受邀人067");
+            JObject joined = Get("AuthorityManage/AddEnterpriseInfo?userID=96709&userName=" + Q("受邀人067") + "&enterpriseName=&type=&inviter=96701&site=" + Q(site) + "&city=");
+            Assert.That(Code(joined) + "," + joined["info"], Is.EqualTo("0000," + enterprise), joined.ToString());
 
             Assert.That(Code(Get("AuthorityManage/ChangeGroup?groupID=" + enterprise + "&userID=96701")), Is.EqualTo("0000"));
             Assert.That(Code(Get("AuthorityManage/ChangeGroup?groupID=" + enterprise + "&userID=96702")), Does.StartWith("1001"));
@@ -100,6 +107,9 @@ namespace CityInterface.Tests
                 JObject refused = Get("GetWXUserInfo?code=bad067&state=st067b");
                 Assert.That((int)refused["ResultCode"], Is.EqualTo(-200));
                 Assert.That((string)refused["ResultMessage"], Does.Contain("微信服务器返回异常"));
+
+                JObject noId = Get("GetWXid?code=bad067");
+                Assert.That((int)noId["ResultCode"] + "," + noId["ResultMessage"], Does.StartWith("-100,").And.Contain("微信授权失败"), noId.ToString());
             }
         }
 
@@ -157,6 +167,30 @@ namespace CityInterface.Tests
             Assert.That((bool)taken["success"], Is.False);
             Assert.That((string)taken["message"] + "," + taken["wxid"], Is.EqualTo("登录名称已被占用,wx067n"));
             Assert.That((string)Get(register.Replace("pt067new", Q("pt067|x")))["message"], Does.Contain("特殊字符"));
+        }
+
+        [Test]
+        public void AUserRegisteredWithoutATemplateUserGetsTheStations()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 96704");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, visible) VALUES (96704, N'站点_门户067', 2, '2-96704', 1, 'webgis')");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别) SELECT 96703, N'一般用户', 1, '1-96703', 1 WHERE NOT EXISTS (SELECT 1 FROM FLOW_GROUPS WHERE 名称 = N'一般用户' AND 类型 = 1)");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (SELECT 用户ID FROM FLOW_USERS WHERE 工号 = 'pt067all')");
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = 'pt067all'");
+            try
+            {
+                JObject added = Get("AddUserSimple?loginName=pt067all&password=" + Q("Abc12345!") + "&userName=" + Q("无模板067") + "&phone=13900067002&wxid=&role=pt067none");
+                Assert.That((bool)added["success"], Is.True, added.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT count(*) FROM FLOW_USER_ROLE WHERE 用户ID = @p0 AND 机构ID = 96704", (int)added["userID"]), Is.EqualTo(1), "the station");
+            }
+            finally
+            {
+                // Without a template user the new user holds every role, which other fixtures list.
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (SELECT 用户ID FROM FLOW_USERS WHERE 工号 = 'pt067all')");
+                WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 工号 = 'pt067all'");
+                WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID = 96704");
+                WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 96704");
+            }
         }
 
         [Test]
