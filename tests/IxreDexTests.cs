@@ -75,6 +75,19 @@ namespace CityInterface.Tests
             Assert.That(JsonService.Get(Svc, "GetApplyOverTimeInfo?userId=" + Applicant + "&pageIndex=1&pageSize=10&timeFrom=&timeTo=&state=&searchInfo=IX-C1")["getMe"], Is.Empty, "listed for its undertakers");
         }
 
+        [Test]
+        public void AnUnknownAccountOrAnOverviewOfNoEventTypeIsAnEmptyList()
+        {
+            JToken account = JsonService.Get(Svc, "GetAccountPageList?dateFrom=&dateTo=&dateField=&pageSize=10&pageIndex=1&sortFields=&direction=&accountName=" + JsonService.Q("IX无此台账") + "&info=&sqlWhere=&userId=");
+            Assert.That((string)account["say"]["statusCode"], Is.EqualTo("4001"), account.ToString());
+            Assert.That(account["getMe"], Is.Empty);
+
+            JToken overview = JsonService.Get(Svc, "CaseManage/GetCaseOverviewBoxWithPaging?pageSize=10&pageIndex=1&sortFields=&direction=&sysType=&eventType=" + JsonService.Q("IX无此事件") +
+                "&businessType=&operType=&station=&eventState=&eventInfo=&dateFrom=&dateTo=&reporDateFrom=&reporDateTo=&flowName=&flowNodeName=&caseState=&userId=");
+            Assert.That((string)overview["say"]["statusCode"], Is.EqualTo("0000"), overview.ToString());
+            Assert.That(overview["getMe"], Is.Empty);
+        }
+
         static XElement Xml(string method, string operation)
         {
             using (var response = Site.Send(method, "/rest/services/" + Svc + ".svc/" + operation, method == "POST" ? "" : null))
