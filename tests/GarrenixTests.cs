@@ -88,6 +88,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AUserWithoutStationsSeesNoEvents()
+        {
+            XElement page = Xml(Box(EventName, "pageSize=10&pageIndex=1&sortFields=" + JsonService.Q("上报时间") + "&direction=desc").Replace("&userID=&", "&userID=7909&"));
+            Assert.That(Value(page, "statusCode"), Is.EqualTo("0000"), page.ToString());
+            Assert.That(Values(page, "EventCode"), Is.Empty, page.ToString());
+        }
+
+        [Test]
         public void TheBoxsEventsAreCountedByState()
         {
             string query = "EventManage/GetSpecialEventBoxStateNum?userID=&businessType=" + JsonService.Q(BizType) + "&eventState=&eventName=" + JsonService.Q(EventName) +
