@@ -91,6 +91,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AReportWhoseAttributesRepeatAKeyIsExported()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_ATT_REPORT (事件编号, 工单编号, 事件状态, 上报人名称, 上报时间, LayerName, Operation, IsUpdate, NewAtt) VALUES ('EV-R9', 'EV-R9', N'处理中', N'EV工', '2031-08-05', N'EV导出层', N'修改', 0, N'口径:100,口径:200')");
+            JToken export = JsonService.Get(Svc, "GisUpdate/ExportGISInfoListByQuery?layerName=" + JsonService.Q("EV导出层") + "&updateState=&operation=&dateFrom=&dateTo=&checkDateFrom=&checkDateTo=&citeName=");
+            Assert.That((string)export["say"]["statusCode"], Is.EqualTo("0000"), export.ToString());
+            Assert.That(export["getMe"].Count(), Is.EqualTo(1), "the file");
+        }
+
+        [Test]
         public void TheStationTreePlatformIsSyncedWithItsAccount()
         {
             string no = "EV" + Guid.NewGuid().ToString("N").Substring(0, 8);
