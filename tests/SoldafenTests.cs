@@ -359,5 +359,42 @@ namespace CityInterface.Tests
                 Assert.That(Text(sync), Is.EqualTo("token无效"));
             Assert.That(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM 机器人巡检任务表 WHERE taskid = @p0", later)), Is.EqualTo(0));
         }
+
+        /// <summary>A device's own repairs whose place is blank or has no comma are left out, the others still listed.</summary>
+        [Test]
+        public void ADevicesRepairsWithoutAPlaceAreLeftOut()
+        {
+            string device = "W" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 绍兴临时事件表 (事件编号, 事件状态, 类型, GIS编号, GIS图层, 坐标位置, 上报时间) VALUES " +
+                    "(@p0, '处理中', '漏水', @p1, '阀门', '12345,67890', '2031-03-01 10:00:00'), (@p2, '处理中', '漏水', @p1, '阀门', '', '2031-03-02 10:00:00')",
+                    device + "-own", device, device + "-blank");
+            Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 事件状态, GIS编号, GIS图层, 坐标位置, 上报时间) VALUES (@p0, '处理中', @p1, '阀门', '12345', '2031-03-03 10:00:00')",
+                    device + "-leak", device);
+            XElement history = Call("CaseManage/GetDeviceRepairHis?layerName=" + Uri.EscapeDataString("阀门") + "&gisKeyValue=" + device + "&gisPos=12345,67890");
+            Assert.That(V(history, "statusCode"), Is.EqualTo("0000"));
+            Assert.That(history.Descendants().Where(d => d.Name.LocalName == "eventCode").Select(d => d.Value), Is.EqualTo(new[] { device + "-own" }));
+        }
+
+        /// <summary>A new area sent without a parent is written as a top-level one.</summary>
+        [Test]
+        public void ANewAreaWithoutAParentIsTopLevel()
+        {
+            string name = "区" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            JToken added = JsonService.Post("soldafen", "AddNewArea", "Name=" + Uri.EscapeDataString(name) + "&PathPolygon=&AreaPolygon=&AreaType=1&UserIDs=&UserNames=&Points=&Station=&KeyPoints=&isDutyStation=0",
+                "application/x-www-form-urlencoded");
+            Assert.That((string)added["say"]["statusCode"], Is.EqualTo("0000"), added.ToString());
+            Assert.That(Convert.ToInt32(Scalar("SELECT ParentID FROM SX_AREA_MANAGE WHERE Name = @p0", name)), Is.EqualTo(0));
+        }
+
+        /// <summary>The camera tasks asked for with status 0 are those of every status.</summary>
+        [Test]
+        public void TheCameraTasksOfStatusZeroAreAllOfThem()
+        {
+            string task = "CZ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 双目摄像头任务表 VALUES (@p0, @p0, '2031-05-01 08:00:00', '2031-05-01 09:00:00', N'车1', '5', '2031-05-01 07:00:00', '2031-05-01 09:30:00'), " +
+                    "(@p1, @p1, '2031-05-02 08:00:00', '', N'车1', '1', '2031-05-02 07:00:00', '2031-05-02 08:30:00')", task + "-a", task + "-b");
+            XElement tasks = Call("GetCameraTaskList?taskStatus=0&pageIndex=1&pageSize=10&searchInfo=" + task + "&sTimeF=&sTimeT=&eTimeF=&eTimeT=&cTimeF=&cTimeT=&uTimeF=&uTimeT=");
+            Assert.That(tasks.Descendants().Where(d => d.Name.LocalName == "taskId").Select(d => d.Value), Is.EquivalentTo(new[] { task + "-a", task + "-b" }));
+        }
     }
 }
