@@ -506,5 +506,71 @@ namespace CityInterface.Tests
                 Execute("DELETE FROM FLOW_USERS WHERE 名称 = @p0", man);
             }
         }
+
+        /// <summary>A report form asked for a business that has no configured tables is empty.</summary>
+        [Test]
+        public void TheMaintenanceReportFormOfAnUnconfiguredBusinessIsEmpty()
+        {
+            JToken form = Get("Maintenance/YHReportForm?dateFrom=&dateTo=&area=&searchInfo=&reportTimeFrom=&reportTimeTo=&bizType=" + JsonService.Q("S078无" + Guid.NewGuid().ToString("N").Substring(0, 8)) + "&flishTimeFrom=&flishTimeTo=");
+            Assert.That(form, Is.Empty);
+        }
+
+        /// <summary>The board's case list clicked on the side-watch figure takes the station's open events watched so.</summary>
+        [Test]
+        public void TheBoardsCaseListTakesTheEventsOfASideWatch()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 是否上报, 是否发起, 事件权限) VALUES (N'第三方施工记录', N'S078', N'第三方施工事件表', 1, 0, N',业务系统')");
+            try
+            {
+                Execute("INSERT INTO 第三方施工事件表 (事件名称, 事件编号, 事件状态, 处理站点) VALUES ('第三方施工记录', @p0, '处理中', @p1), ('第三方施工记录', @p2, '处理中', @p1)", station + "-1", station, station + "-2");
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1), (@p2, @p3)", station + "-1", station + "-o1", station + "-2", station + "-o2");
+                Execute("INSERT INTO 第三方施工旁站人员表 (工单编号, 是否旁站, 上报时间) VALUES (@p0, '否', '2043-09-01'), (@p0, '是', '2043-09-02'), (@p1, '否', '2043-09-02')", station + "-o1", station + "-o2");
+                JToken listed = Get("OnePicture/GetThreeCaseList?startTime=&endTime=&station=" + JsonService.Q(station) + "&key=" + JsonService.Q("旁站情况") + "&value=" + JsonService.Q("是") + "&isAll=1&eventState=&eventInfo=");
+                Assert.That(listed["getMe"].Select(e => (string)e["EventCode"]), Is.EqualTo(new[] { station + "-1" }), listed.ToString());
+            }
+            finally
+            {
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'第三方施工记录' AND 业务类型 = N'S078'");
+            }
+        }
+
+        /// <summary>
+        /// A station's supervision rates count only its own events supervised: the week's rate and the day's board leave out
+        /// another station's supervised on the same day.
+        /// </summary>
+        [Test]
+        public void AStationsSupervisionRatesLeaveOutOtherStations()
+        {
+            string station = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8), other = "站点" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Execute("INSERT INTO 第三方施工事件表 (事件编号, 事件状态, 上报时间, 处理站点) VALUES (@p0, '处理中', '2044-03-02 10:00:00', @p1), (@p2, '处理中', '2044-03-02 10:00:00', @p3)",
+                    station + "-1", station, other + "-1", other);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1), (@p2, @p3)", station + "-1", station + "-o1", other + "-1", other + "-o1");
+            Execute("INSERT INTO 第三方施工监管表 (工单编号, 上报时间) VALUES (@p0, '2044-03-04 09:00:00'), (@p1, '2044-03-04 09:00:00')", station + "-o1", other + "-o1");
+            string q = "station=" + JsonService.Q(station);
+            Assert.That(Pairs(Get("OnePicture/GetJGRateByWeek?startTime=2044-03-04&endTime=2044-03-04&" + q)), Does.EndWith("2044-03-04=100"));
+            JToken board = Get("OnePicture/GetDayJG?startTime=2044-03-01&endTime=2044-03-31&" + q);
+            Assert.That(board["list"].Single(k => (string)k["key"] == "到位数")["value"].ToString(), Is.EqualTo("1"));
+        }
+
+        /// <summary>
+        /// A station's patrol task whose pipe is 75 percent or more covered is in the task statistics; a removed task is
+        /// listed among the tasks' arrivals asked for removed ones.
+        /// </summary>
+        [Test]
+        public void AWellCoveredOrRemovedPatrolTaskIsReported()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), station = "站点_078" + tag, man = "巡线" + tag;
+            Execute("INSERT INTO FLOW_USERS (名称, 工号) VALUES (@p0, @p0)", man);
+            Execute("INSERT INTO FLOW_GROUPS (名称, 编码, 类型) VALUES (@p0, @p0, 2)", station);
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) SELECT (SELECT MAX(用户ID) FROM FLOW_USERS WHERE 名称 = @p0), 机构ID FROM FLOW_GROUPS WHERE 名称 = @p1", man, station);
+            Execute("INSERT INTO CIV_PATROL_TASK (Name, UserNames, Station, IsExist, CheckState, StartTime, EndTime, CycleName, FilterName, TotalSum, ArriveSum, FeedbackSum, TotalFBSum, TotalLenth, PipeLenth) VALUES " +
+                    "('足巡', @p0, @p1, 1, '已派发', '2044-04-02 00:00:00', '2044-04-02 23:59:59', '一日一次', ',中压管线,', 4, 4, 4, 4, 1000, 800), " +
+                    "('撤巡', @p0, @p1, 0, '已派发', '2044-04-03 00:00:00', '2044-04-03 23:59:59', '一日一次', ',中压管线,', 2, 1, 1, 2, 1000, 100)", "," + man + ",", "," + station + ",");
+            JToken sums = Get("TaskStatisticalReport?dept=&taskType=&station=" + JsonService.Q(station) + "&dateFrom=2044-04-01&dateTo=2044-04-30&userName=&cycle=&sysType=&UserID=")["getMe"].Single();
+            Assert.That(sums["infos"].Select(t => (string)t["taskName"] + "/" + (string)t["coverRate"]), Does.Contain("足巡/80%"));
+            string arrivals = "taskType=&userID=&station=" + JsonService.Q(station) + "&userName=&planCreator=&dateFrom=2044-04-01&dateTo=2044-04-30&name=&isExist=0&showUserStation=&LifeCycle=" + JsonService.Q("一日一次");
+            Assert.That(Get("GetPatrolAndKeyPointArriveStaticReport?" + arrivals)["getMe"].Select(t => (string)t["TaskName"]), Is.EqualTo(new[] { "撤巡" }));
+        }
     }
 }
