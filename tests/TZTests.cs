@@ -98,5 +98,24 @@ namespace CityInterface.Tests
             Assert.That(rows.Select(r => (string)r["地址"]), Is.EqualTo(new[] { "闽江路3号" }), "the department's and its teams' users");
             Assert.That(JsonService.Get(Svc, "EventStatistics/EventDataTotal?dateFrom=&dateTo=&eventType=&department=&reportPerson=")["getMe"], Is.Empty, "no event type");
         }
+
+        [Test]
+        public void EventsOfTypesWithDifferentFieldsAreListedTogether()
+        {
+            WorkflowData.Execute("CREATE TABLE 测漏事件表 (ID int IDENTITY(1,1) PRIMARY KEY, 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 发生地址 nvarchar(200), 工作内容 nvarchar(200), " +
+                "工作人员 nvarchar(50), 覆盖管网长度 nvarchar(50), 完成情况 nvarchar(50), 现场图片 nvarchar(500), 描述 nvarchar(500), 备注 nvarchar(500))");
+            try
+            {
+                WorkflowData.Execute("INSERT INTO 测漏事件表 (上报人名称, 上报人部门, 上报时间, 发生地址, 工作内容) VALUES (N'TZ丙', N'TZ测漏班', '2031-09-03', N'闽江路5号', N'测漏')");
+                WorkflowData.Execute("INSERT INTO 热线事件表 (事件编号, 上报人名称, 上报人部门, 上报时间, 发生地址) VALUES ('TZ-E5', N'TZ丙', N'TZ测漏班', '2031-09-04', N'闽江路6号')");
+                JToken total = JsonService.Get(Svc, "EventStatistics/EventDataTotal?dateFrom=2031-09-01&dateTo=2031-09-30&eventType=" + JsonService.Q("热线事件表,测漏事件表") + "&department=&reportPerson=" + JsonService.Q("TZ丙"));
+                JArray rows = JArray.Parse((string)total["getMe"].Single());
+                Assert.That(rows.Select(r => (string)r["地址"] + "|" + (string)r["发生地址"]), Is.EquivalentTo(new[] { "闽江路6号|", "|闽江路5号" }), total.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute("DROP TABLE 测漏事件表");
+            }
+        }
     }
 }
