@@ -278,8 +278,7 @@ namespace CityServer.DalriTra
 
                 }
 
-                // The summary row is added only when there is at least one hourly row, so the
-                // divisions by result.Count below never divide by zero.
+                // The summary row is added only when there is at least one hourly row.
                 if (result.Count > 0)
                 {
                     ProcessParamReportItem1 ppr = new ProcessParamReportItem1();
@@ -330,25 +329,25 @@ namespace CityServer.DalriTra
                     ppr.jc_ll = Math.Round(jc_ll1, 2).ToString();
                     // A running total has no meaning for the summary row, so it is left blank.
                     ppr.jc_ljll = "";
-                    // The averages divide by the number of hourly rows. Hours where a sensor had
-                    // no reading count as 0 in these averages.
-                    ppr.jc_t = Math.Round(jc_t1 / result.Count, 2).ToString();
-                    ppr.jc_ph = Math.Round(jc_ph1 / result.Count, 2).ToString();
-                    ppr.jc_ss = Math.Round(jc_ss1 / result.Count, 2).ToString();
-                    ppr.jc_cod = Math.Round(jc_cod1 / result.Count, 2).ToString();
-                    ppr.jc_nh = Math.Round(jc_nh1 / result.Count, 2).ToString();
-                    ppr.jc_tds = Math.Round(jc_tds1 / result.Count, 2).ToString();
-                    ppr.cgs_yw1 = Math.Round(cgs_yw1 / result.Count, 2).ToString();
-                    ppr.cgs_yw2 = Math.Round(cgs_yw21 / result.Count, 2).ToString();
-                    ppr.cgs_ywc1 = Math.Round(cgs_ywc1 / result.Count, 2).ToString();
-                    ppr.cgs_ywc2 = Math.Round(cgs_ywc21 / result.Count, 2).ToString();
-                    ppr.cgs_ywc3 = Math.Round(cgs_ywc31 / result.Count, 2).ToString();
-                    ppr.xgs_yw = Math.Round(xgs_yw / result.Count, 2).ToString();
-                    ppr.xgs_ywc1 = Math.Round(xgs_ywc1 / result.Count, 2).ToString();
-                    ppr.xgs_ywc2 = Math.Round(xgs_ywc2 / result.Count, 2).ToString();
-                    ppr.xgs_ywc3 = Math.Round(xgs_ywc3 / result.Count, 2).ToString();
-                    ppr.mcc_dl1 = Math.Round(mcc_dl1 / result.Count, 2).ToString();
-                    ppr.mcc_dl2 = Math.Round(mcc_dl2 / result.Count, 2).ToString();
+                    // Each average divides by the number of hours that have a reading for that
+                    // sensor, so hours shown as "0" for a missing reading are left out.
+                    ppr.jc_t = Math.Round(AvgOverSensorHours(dt, 34, jc_t1), 2).ToString();
+                    ppr.jc_ph = Math.Round(AvgOverSensorHours(dt, 11, jc_ph1), 2).ToString();
+                    ppr.jc_ss = Math.Round(AvgOverSensorHours(dt, 5, jc_ss1), 2).ToString();
+                    ppr.jc_cod = Math.Round(AvgOverSensorHours(dt, 3, jc_cod1), 2).ToString();
+                    ppr.jc_nh = Math.Round(AvgOverSensorHours(dt, 7, jc_nh1), 2).ToString();
+                    ppr.jc_tds = Math.Round(AvgOverSensorHours(dt, 31, jc_tds1), 2).ToString();
+                    ppr.cgs_yw1 = Math.Round(AvgOverSensorHours(dt, 227, cgs_yw1), 2).ToString();
+                    ppr.cgs_yw2 = Math.Round(AvgOverSensorHours(dt, 228, cgs_yw21), 2).ToString();
+                    ppr.cgs_ywc1 = Math.Round(AvgOverSensorHours(dt, 229, cgs_ywc1), 2).ToString();
+                    ppr.cgs_ywc2 = Math.Round(AvgOverSensorHours(dt, 230, cgs_ywc21), 2).ToString();
+                    ppr.cgs_ywc3 = Math.Round(AvgOverSensorHours(dt, 231, cgs_ywc31), 2).ToString();
+                    ppr.xgs_yw = Math.Round(AvgOverSensorHours(dt, 232, xgs_yw), 2).ToString();
+                    ppr.xgs_ywc1 = Math.Round(AvgOverSensorHours(dt, 233, xgs_ywc1), 2).ToString();
+                    ppr.xgs_ywc2 = Math.Round(AvgOverSensorHours(dt, 234, xgs_ywc2), 2).ToString();
+                    ppr.xgs_ywc3 = Math.Round(AvgOverSensorHours(dt, 236, xgs_ywc3), 2).ToString();
+                    ppr.mcc_dl1 = Math.Round(AvgOverSensorHours(dt, 237, mcc_dl1), 2).ToString();
+                    ppr.mcc_dl2 = Math.Round(AvgOverSensorHours(dt, 238, mcc_dl2), 2).ToString();
 
                     result.Add(ppr);
                 }
