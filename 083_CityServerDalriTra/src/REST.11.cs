@@ -118,9 +118,9 @@ namespace CityServer.DalriTra
                     processItem.mcc_dl2 = findRows.Length > 0 ? Math.Round(QuickConvert.ToDouble(findRows[0]["Value"], 0), 2).ToString() : "0";
                     result.Add(processItem);
                 }
-                // The summary row sums jc_ll and averages every other column over the number of
-                // month rows. A month where a sensor was missing counts as 0 in that average. For
-                // example, pH 7 and 8 plus one missing month gives 5.
+                // The summary row sums jc_ll and averages every other column over the months
+                // that have a reading for that sensor. For example, pH 7 and 8 plus one missing
+                // month gives 7.5.
                 if (result.Count > 0)
                 {
                     ProcessParamReportItem1 jz = new ProcessParamReportItem1();
@@ -168,23 +168,23 @@ namespace CityServer.DalriTra
                     // A cumulative figure has no meaningful total, so this cell is left empty in
                     // the summary row.
                     jz.jc_ljll = "";
-                    jz.jc_t = Math.Round(jc_t / result.Count, 2).ToString();
-                    jz.jc_ph = Math.Round(jc_ph / result.Count, 2).ToString();
-                    jz.jc_ss = Math.Round(jc_ss / result.Count, 2).ToString();
-                    jz.jc_cod = Math.Round(jc_cod / result.Count, 2).ToString();
-                    jz.jc_nh = Math.Round(jc_nh / result.Count, 2).ToString();
-                    jz.jc_tds = Math.Round(jc_tds / result.Count, 2).ToString();
-                    jz.cgs_yw1 = Math.Round(cgs_yw1 / result.Count, 2).ToString();
-                    jz.cgs_yw2 = Math.Round(cgs_yw2 / result.Count, 2).ToString();
-                    jz.cgs_ywc1 = Math.Round(cgs_ywc1 / result.Count, 2).ToString();
-                    jz.cgs_ywc2 = Math.Round(cgs_ywc2 / result.Count, 2).ToString();
-                    jz.cgs_ywc3 = Math.Round(cgs_ywc3 / result.Count, 2).ToString();
-                    jz.xgs_yw = Math.Round(xgs_yw / result.Count, 2).ToString();
-                    jz.xgs_ywc1 = Math.Round(xgs_ywc1 / result.Count, 2).ToString();
-                    jz.xgs_ywc2 = Math.Round(xgs_ywc2 / result.Count, 2).ToString();
-                    jz.xgs_ywc3 = Math.Round(xgs_ywc3 / result.Count, 2).ToString();
-                    jz.mcc_dl1 = Math.Round(mcc_dl1 / result.Count, 2).ToString();
-                    jz.mcc_dl2 = Math.Round(mcc_dl2 / result.Count, 2).ToString();
+                    jz.jc_t = Math.Round(AvgOverSensorHours(dt, 34, jc_t), 2).ToString();
+                    jz.jc_ph = Math.Round(AvgOverSensorHours(dt, 11, jc_ph), 2).ToString();
+                    jz.jc_ss = Math.Round(AvgOverSensorHours(dt, 5, jc_ss), 2).ToString();
+                    jz.jc_cod = Math.Round(AvgOverSensorHours(dt, 3, jc_cod), 2).ToString();
+                    jz.jc_nh = Math.Round(AvgOverSensorHours(dt, 7, jc_nh), 2).ToString();
+                    jz.jc_tds = Math.Round(AvgOverSensorHours(dt, 31, jc_tds), 2).ToString();
+                    jz.cgs_yw1 = Math.Round(AvgOverSensorHours(dt, 227, cgs_yw1), 2).ToString();
+                    jz.cgs_yw2 = Math.Round(AvgOverSensorHours(dt, 228, cgs_yw2), 2).ToString();
+                    jz.cgs_ywc1 = Math.Round(AvgOverSensorHours(dt, 229, cgs_ywc1), 2).ToString();
+                    jz.cgs_ywc2 = Math.Round(AvgOverSensorHours(dt, 230, cgs_ywc2), 2).ToString();
+                    jz.cgs_ywc3 = Math.Round(AvgOverSensorHours(dt, 231, cgs_ywc3), 2).ToString();
+                    jz.xgs_yw = Math.Round(AvgOverSensorHours(dt, 232, xgs_yw), 2).ToString();
+                    jz.xgs_ywc1 = Math.Round(AvgOverSensorHours(dt, 233, xgs_ywc1), 2).ToString();
+                    jz.xgs_ywc2 = Math.Round(AvgOverSensorHours(dt, 234, xgs_ywc2), 2).ToString();
+                    jz.xgs_ywc3 = Math.Round(AvgOverSensorHours(dt, 236, xgs_ywc3), 2).ToString();
+                    jz.mcc_dl1 = Math.Round(AvgOverSensorHours(dt, 237, mcc_dl1), 2).ToString();
+                    jz.mcc_dl2 = Math.Round(AvgOverSensorHours(dt, 238, mcc_dl2), 2).ToString();
                     result.Add(jz);
                 }
             }
