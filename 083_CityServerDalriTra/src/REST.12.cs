@@ -177,8 +177,7 @@ namespace CityServer.DalriTra
                    result.Add(item);
                }
                // A summary row labelled "平均/累计" (average/cumulative) is appended after the hourly
-               // rows, only when at least one hourly row exists, so the division by result.Count
-               // never divides by zero.
+               // rows, only when at least one hourly row exists.
                if (result.Count > 0)
                {
                    ProcessParamReportItem2 item = new ProcessParamReportItem2();
@@ -213,25 +212,25 @@ namespace CityServer.DalriTra
                    // rounding errors add up across hours.
                    item.yhg_ll1 = Math.Round(sum1, 2).ToString();
                    item.yhg_ll2 = Math.Round(sum2, 2).ToString();
-                   // Averages divide by the number of hourly rows. Hours where a sensor had no
-                   // data were stored as "0" and pull the average down.
-                   item.yhg_ss1 = Math.Round(sum3 / (result.Count), 2).ToString();
-                   item.yhg_ss2 = Math.Round(sum4 / (result.Count), 2).ToString();
-                   item.yhg_ss3 = Math.Round(sum5 / (result.Count), 2).ToString();
-                   item.yhg_ss4 = Math.Round(sum6 / (result.Count),2).ToString();
-                   item.yhg_yw  = Math.Round(sum7 / (result.Count),2).ToString();
-                   item.yhg_ph  = Math.Round(sum8 / (result.Count),2).ToString();
-                   item.yhg_t   = Math.Round(sum9 / (result.Count),2).ToString();
-                   item.ecc_yw  = Math.Round(sum10 / (result.Count),2).ToString();
-                   item.ecc_ll1 = Math.Round(sum11 / (result.Count),2).ToString();
-                   item.ecc_ll2 = Math.Round(sum12 / (result.Count),2).ToString();
-                   item.jmy_jm1 = Math.Round(sum13 / (result.Count),2).ToString();
-                   item.jmy_jm2 = Math.Round(sum14 / (result.Count),2).ToString();
-                   item.jmy_jm3 = Math.Round(sum15 / (result.Count),2).ToString();
-                   item.jmy_jm4 = Math.Round(sum16 / (result.Count),2).ToString();
-                   item.ysbf_yw = Math.Round(sum17 / (result.Count),2).ToString();
-                   item.xfbf_yw = Math.Round(sum18 / (result.Count),2).ToString();
-                   item.qpbf_yw = Math.Round(sum19 / (result.Count),2).ToString();
+                   // Averages divide by the number of hours that have data for that sensor, so
+                   // hours stored as "0" for missing data are left out.
+                   item.yhg_ss1 = Math.Round(AvgOverSensorHours(dbtable, 241, sum3), 2).ToString();
+                   item.yhg_ss2 = Math.Round(AvgOverSensorHours(dbtable, 242, sum4), 2).ToString();
+                   item.yhg_ss3 = Math.Round(AvgOverSensorHours(dbtable, 243, sum5), 2).ToString();
+                   item.yhg_ss4 = Math.Round(AvgOverSensorHours(dbtable, 244, sum6),2).ToString();
+                   item.yhg_yw  = Math.Round(AvgOverSensorHours(dbtable, 245, sum7),2).ToString();
+                   item.yhg_ph  = Math.Round(AvgOverSensorHours(dbtable, 246, sum8),2).ToString();
+                   item.yhg_t   = Math.Round(AvgOverSensorHours(dbtable, 247, sum9),2).ToString();
+                   item.ecc_yw  = Math.Round(AvgOverSensorHours(dbtable, 248, sum10),2).ToString();
+                   item.ecc_ll1 = Math.Round(AvgOverSensorHours(dbtable, 249, sum11),2).ToString();
+                   item.ecc_ll2 = Math.Round(AvgOverSensorHours(dbtable, 251, sum12),2).ToString();
+                   item.jmy_jm1 = Math.Round(AvgOverSensorHours(dbtable, 252, sum13),2).ToString();
+                   item.jmy_jm2 = Math.Round(AvgOverSensorHours(dbtable, 253, sum14),2).ToString();
+                   item.jmy_jm3 = Math.Round(AvgOverSensorHours(dbtable, 254, sum15),2).ToString();
+                   item.jmy_jm4 = Math.Round(AvgOverSensorHours(dbtable, 255, sum16),2).ToString();
+                   item.ysbf_yw = Math.Round(AvgOverSensorHours(dbtable, 256, sum17),2).ToString();
+                   item.xfbf_yw = Math.Round(AvgOverSensorHours(dbtable, 257, sum18),2).ToString();
+                   item.qpbf_yw = Math.Round(AvgOverSensorHours(dbtable, 258, sum19),2).ToString();
                
                    result.Add(item);
                }
