@@ -152,8 +152,7 @@ namespace CityServer.DalriTra
                 if (items.Count > 0)
                 {
                     // The last row holds totals for the two yhg_ll flows and averages for every
-                    // other column; it is added only when at least one day row exists, so
-                    // items.Count is never zero in the divisions below.
+                    // other column; it is added only when at least one day row exists.
                     ProcessParamReportItem2 item = new ProcessParamReportItem2();
                     item.time = "平均/累计";
 
@@ -191,26 +190,26 @@ namespace CityServer.DalriTra
                     // = 6.0 for the month; these columns are already in the divided-by-1000 unit.
                     item.yhg_ll1 = Math.Round(item_yhg_ll1, 2).ToString();
                     item.yhg_ll2 = Math.Round(item_yhg_ll2, 2).ToString();
-                    // The divisor is the number of days that have any data, not the number of days
-                    // in the month, and a day missing only this sensor counts as 0, for example
-                    // days of 7.0, 0 and 8.0 average to 5.0.
-                    item.yhg_ss1 = Math.Round(item_yhg_ss1 / items.Count, 2).ToString();
-                    item.yhg_ss2 = Math.Round(item_yhg_ss2 / items.Count, 2).ToString();
-                    item.yhg_ss3 = Math.Round(item_yhg_ss3 / items.Count, 2).ToString();
-                    item.yhg_ss4 = Math.Round(item_yhg_ss4 / items.Count, 2).ToString();
-                    item.yhg_yw = Math.Round(item_yhg_yw / items.Count, 2).ToString();
-                    item.yhg_ph = Math.Round(item_yhg_ph / items.Count, 2).ToString();
-                    item.yhg_t = Math.Round(item_yhg_t / items.Count, 2).ToString();
-                    item.ecc_yw = Math.Round(item_ecc_yw / items.Count, 2).ToString();
-                    item.ecc_ll1 = Math.Round(item_ecc_ll1 / items.Count, 2).ToString();
-                    item.ecc_ll2 = Math.Round(item_ecc_ll2 / items.Count, 2).ToString();
-                    item.jmy_jm1 = Math.Round(item_jmy_jm1 / items.Count, 2).ToString();
-                    item.jmy_jm2 = Math.Round(item_jmy_jm2 / items.Count, 2).ToString();
-                    item.jmy_jm3 = Math.Round(item_jmy_jm3 / items.Count, 2).ToString();
-                    item.jmy_jm4 = Math.Round(item_jmy_jm4 / items.Count, 2).ToString();
-                    item.ysbf_yw = Math.Round(item_ysbf_yw / items.Count, 2).ToString();
-                    item.xfbf_yw = Math.Round(item_xfbf_yw / items.Count, 2).ToString();
-                    item.qpbf_yw = Math.Round(item_qpbf_yw / items.Count, 2).ToString();
+                    // The divisor is the number of days that have data for that sensor, not the
+                    // number of days in the month, for example days of 7.0, missing and 8.0
+                    // average to 7.5.
+                    item.yhg_ss1 = Math.Round(AvgOverSensorHours(dt, 241, item_yhg_ss1), 2).ToString();
+                    item.yhg_ss2 = Math.Round(AvgOverSensorHours(dt, 242, item_yhg_ss2), 2).ToString();
+                    item.yhg_ss3 = Math.Round(AvgOverSensorHours(dt, 243, item_yhg_ss3), 2).ToString();
+                    item.yhg_ss4 = Math.Round(AvgOverSensorHours(dt, 244, item_yhg_ss4), 2).ToString();
+                    item.yhg_yw = Math.Round(AvgOverSensorHours(dt, 245, item_yhg_yw), 2).ToString();
+                    item.yhg_ph = Math.Round(AvgOverSensorHours(dt, 246, item_yhg_ph), 2).ToString();
+                    item.yhg_t = Math.Round(AvgOverSensorHours(dt, 247, item_yhg_t), 2).ToString();
+                    item.ecc_yw = Math.Round(AvgOverSensorHours(dt, 248, item_ecc_yw), 2).ToString();
+                    item.ecc_ll1 = Math.Round(AvgOverSensorHours(dt, 249, item_ecc_ll1), 2).ToString();
+                    item.ecc_ll2 = Math.Round(AvgOverSensorHours(dt, 251, item_ecc_ll2), 2).ToString();
+                    item.jmy_jm1 = Math.Round(AvgOverSensorHours(dt, 252, item_jmy_jm1), 2).ToString();
+                    item.jmy_jm2 = Math.Round(AvgOverSensorHours(dt, 253, item_jmy_jm2), 2).ToString();
+                    item.jmy_jm3 = Math.Round(AvgOverSensorHours(dt, 254, item_jmy_jm3), 2).ToString();
+                    item.jmy_jm4 = Math.Round(AvgOverSensorHours(dt, 255, item_jmy_jm4), 2).ToString();
+                    item.ysbf_yw = Math.Round(AvgOverSensorHours(dt, 256, item_ysbf_yw), 2).ToString();
+                    item.xfbf_yw = Math.Round(AvgOverSensorHours(dt, 257, item_xfbf_yw), 2).ToString();
+                    item.qpbf_yw = Math.Round(AvgOverSensorHours(dt, 258, item_qpbf_yw), 2).ToString();
 
                     items.Add(item);
                 }
