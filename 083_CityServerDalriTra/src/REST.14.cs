@@ -167,28 +167,28 @@ namespace CityServer.DalriTra
                         qpbf_yw = qpbf_yw + resList.ElementAt(i).qpbf_yw.ToDouble();
                     }
                     // The first two columns are totals across months; all the others are averages
-                    // over the months present. For example, three months of 10, 20 and 0 give a
-                    // total of 30 and an average of 10. resList.Count is at least 1 here, so the
-                    // division is defined.
+                    // over the months that have a reading for that sensor. For example, months of
+                    // 10 and 20 and one month with no reading give a total of 30 and an average
+                    // of 15.
                     itemAvg.yhg_ll1 = Math.Round(yhg_ll1, 2).ToString();
                     itemAvg.yhg_ll2 = Math.Round(yhg_ll2, 2).ToString();
-                    itemAvg.yhg_ss1 = Math.Round((yhg_ss1 / resList.Count), 2).ToString();
-                    itemAvg.yhg_ss2 = Math.Round((yhg_ss2 / resList.Count), 2).ToString();
-                    itemAvg.yhg_ss3 = Math.Round((yhg_ss3 / resList.Count), 2).ToString();
-                    itemAvg.yhg_ss4 = Math.Round((yhg_ss4 / resList.Count), 2).ToString();
-                    itemAvg.yhg_yw = Math.Round((yhg_yw / resList.Count), 2).ToString();
-                    itemAvg.yhg_ph = Math.Round((yhg_ph / resList.Count), 2).ToString();
-                    itemAvg.yhg_t = Math.Round((yhg_t / resList.Count), 2).ToString();
-                    itemAvg.ecc_yw = Math.Round((ecc_yw / resList.Count), 2).ToString();
-                    itemAvg.ecc_ll1 = Math.Round((ecc_ll1 / resList.Count), 2).ToString();
-                    itemAvg.ecc_ll2 = Math.Round((ecc_ll2 / resList.Count), 2).ToString();
-                    itemAvg.jmy_jm1 = Math.Round((jmy_jm1 / resList.Count), 2).ToString();
-                    itemAvg.jmy_jm2 = Math.Round((jmy_jm2 / resList.Count), 2).ToString();
-                    itemAvg.jmy_jm3 = Math.Round((jmy_jm3 / resList.Count), 2).ToString();
-                    itemAvg.jmy_jm4 = Math.Round((jmy_jm4 / resList.Count), 2).ToString();
-                    itemAvg.ysbf_yw = Math.Round((ysbf_yw / resList.Count), 2).ToString();
-                    itemAvg.xfbf_yw = Math.Round((xfbf_yw / resList.Count), 2).ToString();
-                    itemAvg.qpbf_yw = Math.Round((qpbf_yw / resList.Count), 2).ToString();
+                    itemAvg.yhg_ss1 = Math.Round(AvgOverSensorHours(dt, 241, yhg_ss1), 2).ToString();
+                    itemAvg.yhg_ss2 = Math.Round(AvgOverSensorHours(dt, 242, yhg_ss2), 2).ToString();
+                    itemAvg.yhg_ss3 = Math.Round(AvgOverSensorHours(dt, 243, yhg_ss3), 2).ToString();
+                    itemAvg.yhg_ss4 = Math.Round(AvgOverSensorHours(dt, 244, yhg_ss4), 2).ToString();
+                    itemAvg.yhg_yw = Math.Round(AvgOverSensorHours(dt, 245, yhg_yw), 2).ToString();
+                    itemAvg.yhg_ph = Math.Round(AvgOverSensorHours(dt, 246, yhg_ph), 2).ToString();
+                    itemAvg.yhg_t = Math.Round(AvgOverSensorHours(dt, 247, yhg_t), 2).ToString();
+                    itemAvg.ecc_yw = Math.Round(AvgOverSensorHours(dt, 248, ecc_yw), 2).ToString();
+                    itemAvg.ecc_ll1 = Math.Round(AvgOverSensorHours(dt, 249, ecc_ll1), 2).ToString();
+                    itemAvg.ecc_ll2 = Math.Round(AvgOverSensorHours(dt, 251, ecc_ll2), 2).ToString();
+                    itemAvg.jmy_jm1 = Math.Round(AvgOverSensorHours(dt, 252, jmy_jm1), 2).ToString();
+                    itemAvg.jmy_jm2 = Math.Round(AvgOverSensorHours(dt, 253, jmy_jm2), 2).ToString();
+                    itemAvg.jmy_jm3 = Math.Round(AvgOverSensorHours(dt, 254, jmy_jm3), 2).ToString();
+                    itemAvg.jmy_jm4 = Math.Round(AvgOverSensorHours(dt, 255, jmy_jm4), 2).ToString();
+                    itemAvg.ysbf_yw = Math.Round(AvgOverSensorHours(dt, 256, ysbf_yw), 2).ToString();
+                    itemAvg.xfbf_yw = Math.Round(AvgOverSensorHours(dt, 257, xfbf_yw), 2).ToString();
+                    itemAvg.qpbf_yw = Math.Round(AvgOverSensorHours(dt, 258, qpbf_yw), 2).ToString();
                     resList.Add(itemAvg);
                 }
             }
