@@ -140,7 +140,7 @@ namespace CityServer.DalriTra
 
                 // This builds the summary row. The flow columns (jyj_ll1, jyj_ll2, wsyrb_wsll,
                 // cc_ll) are summed into monthly totals. Every other column is averaged over the
-                // number of day rows.
+                // days that have a reading for that sensor.
                 if (returnList.Count > 0)
                 {
                     supportClasses.ProcessParamReportItem3 item = new supportClasses.ProcessParamReportItem3();
@@ -189,24 +189,24 @@ namespace CityServer.DalriTra
 
                     item.jyj_ll1 = Math.Round(yjy_ll1, 2).ToString();
                     item.jyj_ll2 = Math.Round(yjy_ll2, 2).ToString();
-                    // The divisor counts every day row, including days where this sensor was
-                    // filled with "0". For example, daily values 1.2, 1.5 and 0 average to 0.9.
-                    // The count is never zero here because of the check above.
-                    item.jyj_yw1 = Math.Round(yjy_yw1 / returnList.Count, 2).ToString();
-                    item.jyj_yw2 = Math.Round(yjy_yw2 / returnList.Count, 2).ToString();
-                    item.jyj_yw3 = Math.Round(yjy_yw3 / returnList.Count, 2).ToString();
-                    item.jyj_yw4 = Math.Round(yjy_yw4 / returnList.Count, 2).ToString();
+                    // The divisor counts only the days with a reading for this sensor, not days
+                    // filled with "0". For example, daily values 1.2, 1.5 and a missing day
+                    // average to 1.35.
+                    item.jyj_yw1 = Math.Round(AvgOverSensorHours(m_DataTable, 261, yjy_yw1), 2).ToString();
+                    item.jyj_yw2 = Math.Round(AvgOverSensorHours(m_DataTable, 262, yjy_yw2), 2).ToString();
+                    item.jyj_yw3 = Math.Round(AvgOverSensorHours(m_DataTable, 263, yjy_yw3), 2).ToString();
+                    item.jyj_yw4 = Math.Round(AvgOverSensorHours(m_DataTable, 265, yjy_yw4), 2).ToString();
                     item.wsyrb_wsll = Math.Round(wsyrb_wsll, 2).ToString();
-                    item.wsyrb_wswd = Math.Round(wsyrb_wswd / returnList.Count, 2).ToString();
-                    item.wsyrb_xtsy = Math.Round(wsyrb_xtsy / returnList.Count, 2).ToString();
-                    item.wsyrb_xtsw = Math.Round(wsyrb_xtsw / returnList.Count, 2).ToString();
-                    item.wsyrb_shrsy = Math.Round(wsyrb_shrsy / returnList.Count, 2).ToString();
-                    item.wsyrb_shrsw = Math.Round(wsyrb_shrsw / returnList.Count, 2).ToString();
+                    item.wsyrb_wswd = Math.Round(AvgOverSensorHours(m_DataTable, 267, wsyrb_wswd), 2).ToString();
+                    item.wsyrb_xtsy = Math.Round(AvgOverSensorHours(m_DataTable, 268, wsyrb_xtsy), 2).ToString();
+                    item.wsyrb_xtsw = Math.Round(AvgOverSensorHours(m_DataTable, 269, wsyrb_xtsw), 2).ToString();
+                    item.wsyrb_shrsy = Math.Round(AvgOverSensorHours(m_DataTable, 270, wsyrb_shrsy), 2).ToString();
+                    item.wsyrb_shrsw = Math.Round(AvgOverSensorHours(m_DataTable, 271, wsyrb_shrsw), 2).ToString();
                     item.cc_ll = Math.Round(cc_ll, 2).ToString();
-                    item.cc_ph = Math.Round(cc_ph / returnList.Count, 2).ToString();
-                    item.cc_cod = Math.Round(cc_cod / returnList.Count, 2).ToString();
-                    item.cc_nh = Math.Round(cc_nh / returnList.Count, 2).ToString();
-                    item.cc_t = Math.Round(cc_t / returnList.Count, 2).ToString();
+                    item.cc_ph = Math.Round(AvgOverSensorHours(m_DataTable, 12, cc_ph), 2).ToString();
+                    item.cc_cod = Math.Round(AvgOverSensorHours(m_DataTable, 4, cc_cod), 2).ToString();
+                    item.cc_nh = Math.Round(AvgOverSensorHours(m_DataTable, 8, cc_nh), 2).ToString();
+                    item.cc_t = Math.Round(AvgOverSensorHours(m_DataTable, 32, cc_t), 2).ToString();
 
                     // The summary row is always appended last, after the day rows, and is labelled
                     // '平均/累计' instead of a day number.
