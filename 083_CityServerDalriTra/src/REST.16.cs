@@ -135,9 +135,9 @@ namespace CityServer.DalriTra
                     resultList.Add(item);
                 }
                 // The final row holds a plain mean for every column, despite its label. The
-                // divisor is the number of time rows, and that count includes the "0" filled in
-                // for a sensor missing in some rows. For example, 2.00, missing and 4.00 give (2 +
-                // 0 + 4) / 3 = 2.00.
+                // divisor is the number of time rows with a reading for that sensor, leaving out
+                // the "0" filled in for a missing one. For example, 2.00, missing and 4.00 give
+                // (2 + 4) / 2 = 3.00.
                 if (resultList.Count > 0)
                 {
                     ProcessParamReportItem4 item = new ProcessParamReportItem4();
@@ -177,20 +177,20 @@ namespace CityServer.DalriTra
                         op13 += QuickConvert.ToDouble(resultList.ElementAt(i).nsts_cwnll, 0);
                         op14 += QuickConvert.ToDouble(resultList.ElementAt(i).nsts_cjyll, 0);
                     }
-                    item.swc_ado = Math.Round(op1 / resultList.Count, 2).ToString();
-                    item.swc_aorp = Math.Round(op2 / resultList.Count, 2).ToString();
-                    item.swc_bdo = Math.Round(op3 / resultList.Count, 2).ToString();
-                    item.swc_borp = Math.Round(op4 / resultList.Count, 2).ToString();
-                    item.swc_cdo = Math.Round(op5 / resultList.Count, 2).ToString();
-                    item.swc_corp = Math.Round(op6 / resultList.Count, 2).ToString();
-                    item.swc_ddo = Math.Round(op7 / resultList.Count, 2).ToString();
-                    item.swc_dorp = Math.Round(op8 / resultList.Count, 2).ToString();
-                    item.nsts_awnll = Math.Round(op9 / resultList.Count, 2).ToString();
-                    item.nsts_ajyll = Math.Round(op10 / resultList.Count, 2).ToString();
-                    item.nsts_bwnll = Math.Round(op11 / resultList.Count, 2).ToString();
-                    item.nsts_bjyll = Math.Round(op12 / resultList.Count, 2).ToString();
-                    item.nsts_cwnll = Math.Round(op13 / resultList.Count, 2).ToString();
-                    item.nsts_cjyll = Math.Round(op14 / resultList.Count, 2).ToString();
+                    item.swc_ado = Math.Round(AvgOverSensorHours(dt, 272, op1), 2).ToString();
+                    item.swc_aorp = Math.Round(AvgOverSensorHours(dt, 273, op2), 2).ToString();
+                    item.swc_bdo = Math.Round(AvgOverSensorHours(dt, 274, op3), 2).ToString();
+                    item.swc_borp = Math.Round(AvgOverSensorHours(dt, 275, op4), 2).ToString();
+                    item.swc_cdo = Math.Round(AvgOverSensorHours(dt, 276, op5), 2).ToString();
+                    item.swc_corp = Math.Round(AvgOverSensorHours(dt, 277, op6), 2).ToString();
+                    item.swc_ddo = Math.Round(AvgOverSensorHours(dt, 278, op7), 2).ToString();
+                    item.swc_dorp = Math.Round(AvgOverSensorHours(dt, 279, op8), 2).ToString();
+                    item.nsts_awnll = Math.Round(AvgOverSensorHours(dt, 280, op9), 2).ToString();
+                    item.nsts_ajyll = Math.Round(AvgOverSensorHours(dt, 281, op10), 2).ToString();
+                    item.nsts_bwnll = Math.Round(AvgOverSensorHours(dt, 282, op11), 2).ToString();
+                    item.nsts_bjyll = Math.Round(AvgOverSensorHours(dt, 283, op12), 2).ToString();
+                    item.nsts_cwnll = Math.Round(AvgOverSensorHours(dt, 284, op13), 2).ToString();
+                    item.nsts_cjyll = Math.Round(AvgOverSensorHours(dt, 285, op14), 2).ToString();
                     resultList.Add(item);
                 }
             }
@@ -312,7 +312,7 @@ namespace CityServer.DalriTra
                     resultList.Add(item);
                 }
                 // This row is computed the same way as in the daily report. The divisor is the
-                // number of day rows, and missing values count as 0.
+                // number of day rows with a reading for that sensor.
                 if (resultList.Count > 0)
                 {
                     ProcessParamReportItem4 item = new ProcessParamReportItem4();
@@ -348,20 +348,20 @@ namespace CityServer.DalriTra
                         op13 += QuickConvert.ToDouble(resultList.ElementAt(i).nsts_cwnll, 0);
                         op14 += QuickConvert.ToDouble(resultList.ElementAt(i).nsts_cjyll, 0);
                     }
-                    item.swc_ado = Math.Round(op1 / resultList.Count, 2).ToString();
-                    item.swc_aorp = Math.Round(op2 / resultList.Count, 2).ToString();
-                    item.swc_bdo = Math.Round(op3 / resultList.Count, 2).ToString();
-                    item.swc_borp = Math.Round(op4 / resultList.Count, 2).ToString();
-                    item.swc_cdo = Math.Round(op5 / resultList.Count, 2).ToString();
-                    item.swc_corp = Math.Round(op6 / resultList.Count, 2).ToString();
-                    item.swc_ddo = Math.Round(op7 / resultList.Count, 2).ToString();
-                    item.swc_dorp = Math.Round(op8 / resultList.Count, 2).ToString();
-                    item.nsts_awnll = Math.Round(op9 / resultList.Count, 2).ToString();
-                    item.nsts_ajyll = Math.Round(op10 / resultList.Count, 2).ToString();
-                    item.nsts_bwnll = Math.Round(op11 / resultList.Count, 2).ToString();
-                    item.nsts_bjyll = Math.Round(op12 / resultList.Count, 2).ToString();
-                    item.nsts_cwnll = Math.Round(op13 / resultList.Count, 2).ToString();
-                    item.nsts_cjyll = Math.Round(op14 / resultList.Count, 2).ToString();
+                    item.swc_ado = Math.Round(AvgOverSensorHours(dt, 272, op1), 2).ToString();
+                    item.swc_aorp = Math.Round(AvgOverSensorHours(dt, 273, op2), 2).ToString();
+                    item.swc_bdo = Math.Round(AvgOverSensorHours(dt, 274, op3), 2).ToString();
+                    item.swc_borp = Math.Round(AvgOverSensorHours(dt, 275, op4), 2).ToString();
+                    item.swc_cdo = Math.Round(AvgOverSensorHours(dt, 276, op5), 2).ToString();
+                    item.swc_corp = Math.Round(AvgOverSensorHours(dt, 277, op6), 2).ToString();
+                    item.swc_ddo = Math.Round(AvgOverSensorHours(dt, 278, op7), 2).ToString();
+                    item.swc_dorp = Math.Round(AvgOverSensorHours(dt, 279, op8), 2).ToString();
+                    item.nsts_awnll = Math.Round(AvgOverSensorHours(dt, 280, op9), 2).ToString();
+                    item.nsts_ajyll = Math.Round(AvgOverSensorHours(dt, 281, op10), 2).ToString();
+                    item.nsts_bwnll = Math.Round(AvgOverSensorHours(dt, 282, op11), 2).ToString();
+                    item.nsts_bjyll = Math.Round(AvgOverSensorHours(dt, 283, op12), 2).ToString();
+                    item.nsts_cwnll = Math.Round(AvgOverSensorHours(dt, 284, op13), 2).ToString();
+                    item.nsts_cjyll = Math.Round(AvgOverSensorHours(dt, 285, op14), 2).ToString();
                     resultList.Add(item);
                 }
             }
