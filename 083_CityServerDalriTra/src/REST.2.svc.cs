@@ -145,8 +145,7 @@ namespace CityServer.DalriTra
                     entity.mcc_dl2 = dataRowsTemp.Length != 0 ? Math.Round(QuickConvert.ToDouble(dataRowsTemp[0]["Value"], 0.0), 2).ToString() : "0";
                     entities.Add(entity);
                 }
-                // The summary row is built only when at least one day exists, so the divisions by
-                // entities.Count never divide by zero.
+                // The summary row is built only when at least one day exists.
                 if (entities.Count > 0)
                 {
                     //平均
@@ -186,25 +185,25 @@ namespace CityServer.DalriTra
                     // total already holds that figure.
                     entity.jc_ll = Math.Round(sum_jc_ll, 2).ToString();
                     entity.jc_ljll = "";
-                    // Days whose reading defaulted to "0" are still counted in the divisor, so
-                    // missing readings lower the monthly average.
-                    entity.jc_t = Math.Round(sum_jc_t / entities.Count, 2).ToString();
-                    entity.jc_ph = Math.Round(sum_jc_ph / entities.Count, 2).ToString();
-                    entity.jc_ss = Math.Round(sum_jc_ss / entities.Count, 2).ToString();
-                    entity.jc_cod = Math.Round(sum_jc_cod / entities.Count, 2).ToString();
-                    entity.jc_nh = Math.Round(sum_jc_nh / entities.Count, 2).ToString();
-                    entity.jc_tds = Math.Round(sum_jc_tds / entities.Count, 2).ToString();
-                    entity.cgs_yw1 = Math.Round(sum_cgs_yw1 / entities.Count, 2).ToString();
-                    entity.cgs_yw2 = Math.Round(sum_cgs_yw2 / entities.Count, 2).ToString();
-                    entity.cgs_ywc1 = Math.Round(sum_cgs_ywc1 / entities.Count, 2).ToString();
-                    entity.cgs_ywc2 = Math.Round(sum_cgs_ywc2 / entities.Count, 2).ToString();
-                    entity.cgs_ywc3 = Math.Round(sum_cgs_ywc3 / entities.Count, 2).ToString();
-                    entity.xgs_yw = Math.Round(sum_xgs_yw / entities.Count, 2).ToString();
-                    entity.xgs_ywc1 = Math.Round(sum_xgs_ywc1 / entities.Count, 2).ToString();
-                    entity.xgs_ywc2 = Math.Round(sum_xgs_ywc2 / entities.Count, 2).ToString();
-                    entity.xgs_ywc3 = Math.Round(sum_xgs_ywc3 / entities.Count, 2).ToString();
-                    entity.mcc_dl1 = Math.Round(sum_mcc_dl1 / entities.Count, 2).ToString();
-                    entity.mcc_dl2 = Math.Round(sum_mcc_dl2 / entities.Count, 2).ToString();
+                    // Days whose reading defaulted to "0" are left out of the divisor, so
+                    // missing readings do not lower the monthly average.
+                    entity.jc_t = Math.Round(AvgOverSensorHours(dataTable, 34, sum_jc_t), 2).ToString();
+                    entity.jc_ph = Math.Round(AvgOverSensorHours(dataTable, 11, sum_jc_ph), 2).ToString();
+                    entity.jc_ss = Math.Round(AvgOverSensorHours(dataTable, 5, sum_jc_ss), 2).ToString();
+                    entity.jc_cod = Math.Round(AvgOverSensorHours(dataTable, 3, sum_jc_cod), 2).ToString();
+                    entity.jc_nh = Math.Round(AvgOverSensorHours(dataTable, 7, sum_jc_nh), 2).ToString();
+                    entity.jc_tds = Math.Round(AvgOverSensorHours(dataTable, 31, sum_jc_tds), 2).ToString();
+                    entity.cgs_yw1 = Math.Round(AvgOverSensorHours(dataTable, 227, sum_cgs_yw1), 2).ToString();
+                    entity.cgs_yw2 = Math.Round(AvgOverSensorHours(dataTable, 228, sum_cgs_yw2), 2).ToString();
+                    entity.cgs_ywc1 = Math.Round(AvgOverSensorHours(dataTable, 229, sum_cgs_ywc1), 2).ToString();
+                    entity.cgs_ywc2 = Math.Round(AvgOverSensorHours(dataTable, 230, sum_cgs_ywc2), 2).ToString();
+                    entity.cgs_ywc3 = Math.Round(AvgOverSensorHours(dataTable, 231, sum_cgs_ywc3), 2).ToString();
+                    entity.xgs_yw = Math.Round(AvgOverSensorHours(dataTable, 232, sum_xgs_yw), 2).ToString();
+                    entity.xgs_ywc1 = Math.Round(AvgOverSensorHours(dataTable, 233, sum_xgs_ywc1), 2).ToString();
+                    entity.xgs_ywc2 = Math.Round(AvgOverSensorHours(dataTable, 234, sum_xgs_ywc2), 2).ToString();
+                    entity.xgs_ywc3 = Math.Round(AvgOverSensorHours(dataTable, 236, sum_xgs_ywc3), 2).ToString();
+                    entity.mcc_dl1 = Math.Round(AvgOverSensorHours(dataTable, 237, sum_mcc_dl1), 2).ToString();
+                    entity.mcc_dl2 = Math.Round(AvgOverSensorHours(dataTable, 238, sum_mcc_dl2), 2).ToString();
                     entities.Add(entity);
                 }
             }
