@@ -129,20 +129,20 @@ namespace CityServer.DalriTra
                         sum_nsts_cjyll = sum_nsts_cjyll + QuickConvert.ToDouble(o.ElementAt(c).nsts_cjyll, 0);
                     }
 
-                    r.swc_ado = Math.Round(sum_swc_ado / o.Count, 2).ToString();
-                    r.swc_aorp = Math.Round(sum_swc_aorp / o.Count, 2).ToString();
-                    r.swc_bdo = Math.Round(sum_swc_bdo / o.Count, 2).ToString();
-                    r.swc_borp = Math.Round(sum_swc_borp / o.Count, 2).ToString();
-                    r.swc_cdo = Math.Round(sum_swc_cdo / o.Count, 2).ToString();
-                    r.swc_corp = Math.Round(sum_swc_corp / o.Count, 2).ToString();
-                    r.swc_ddo = Math.Round(sum_swc_ddo / o.Count, 2).ToString();
-                    r.swc_dorp = Math.Round(sum_swc_dorp / o.Count, 2).ToString();
-                    r.nsts_awnll = Math.Round(sum_nsts_awnll / o.Count, 2).ToString();
-                    r.nsts_ajyll = Math.Round(sum_nsts_ajyll / o.Count, 2).ToString();
-                    r.nsts_bwnll = Math.Round(sum_nsts_bwnll / o.Count, 2).ToString();
-                    r.nsts_bjyll = Math.Round(sum_nsts_bjyll / o.Count, 2).ToString();
-                    r.nsts_cwnll = Math.Round(sum_nsts_cwnll / o.Count, 2).ToString();
-                    r.nsts_cjyll = Math.Round(sum_nsts_cjyll / o.Count, 2).ToString();
+                    r.swc_ado = Math.Round(AvgOverSensorHours(DTable, 272, sum_swc_ado), 2).ToString();
+                    r.swc_aorp = Math.Round(AvgOverSensorHours(DTable, 273, sum_swc_aorp), 2).ToString();
+                    r.swc_bdo = Math.Round(AvgOverSensorHours(DTable, 274, sum_swc_bdo), 2).ToString();
+                    r.swc_borp = Math.Round(AvgOverSensorHours(DTable, 275, sum_swc_borp), 2).ToString();
+                    r.swc_cdo = Math.Round(AvgOverSensorHours(DTable, 276, sum_swc_cdo), 2).ToString();
+                    r.swc_corp = Math.Round(AvgOverSensorHours(DTable, 277, sum_swc_corp), 2).ToString();
+                    r.swc_ddo = Math.Round(AvgOverSensorHours(DTable, 278, sum_swc_ddo), 2).ToString();
+                    r.swc_dorp = Math.Round(AvgOverSensorHours(DTable, 279, sum_swc_dorp), 2).ToString();
+                    r.nsts_awnll = Math.Round(AvgOverSensorHours(DTable, 280, sum_nsts_awnll), 2).ToString();
+                    r.nsts_ajyll = Math.Round(AvgOverSensorHours(DTable, 281, sum_nsts_ajyll), 2).ToString();
+                    r.nsts_bwnll = Math.Round(AvgOverSensorHours(DTable, 282, sum_nsts_bwnll), 2).ToString();
+                    r.nsts_bjyll = Math.Round(AvgOverSensorHours(DTable, 283, sum_nsts_bjyll), 2).ToString();
+                    r.nsts_cwnll = Math.Round(AvgOverSensorHours(DTable, 284, sum_nsts_cwnll), 2).ToString();
+                    r.nsts_cjyll = Math.Round(AvgOverSensorHours(DTable, 285, sum_nsts_cjyll), 2).ToString();
                     o.Add(r);
                 }
 
