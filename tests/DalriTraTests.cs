@@ -769,5 +769,70 @@ namespace CityInterface.Tests
             Assert.That(days["list"].Select(i => (string)i["valueTime"]).Distinct().Count() * 6, Is.EqualTo(days["list"].Count()).And.EqualTo(18));
             Assert.That((bool)Get(operation + "?type=x&from=someday&to=2016-01-10")["success"], Is.False);
         }
+
+        [Test]
+        public void ProcessParamReport1ReadsTheTemperatureAndAveragesEachSensorOverItsOwnReadings()
+        {
+            Sensor(34, Plant, QualityType, "进厂温度", "WD");
+            His(11, "2038-03-05 01:10", 7);
+            His(11, "2038-03-05 02:10", 8);
+            His(34, "2038-03-05 01:20", 12.5);
+            His(11, "2038-03-06 01:10", 6);
+            // The temperature is sensor 34; the hour and the day without a reading are left out of its average.
+            JArray day = (JArray)Get("ProcessParamDailyReport1Query?queryDate=2038-03-05");
+            Assert.That(day.Select(r => (string)r["jc_t"]), Is.EqualTo(new[] { "12.5", "0", "12.5" }));
+            Assert.That((string)day.Last["jc_ph"], Is.EqualTo("7.5"));
+            JArray days = (JArray)Get("ProcessParamMonthReport1Query?queryMonth=2038-03");
+            Assert.That(days.Select(r => (string)r["jc_t"]), Is.EqualTo(new[] { "12.5", "0", "12.5" }));
+            JArray months = (JArray)Get("ProcessParamYearReport1Query?queryYear=2038");
+            Assert.That(months.Select(r => (string)r["jc_t"]), Is.EqualTo(new[] { "12.5", "12.5" }));
+        }
+
+        [Test]
+        public void ProcessParamReport3AveragesEachSensorOverItsOwnReadings()
+        {
+            Sensor(262, Plant, QualityType, "测点262", "S262");
+            His(261, "2039-01-05 01:10", 2);
+            His(261, "2039-01-05 02:10", 4);
+            His(262, "2039-01-05 01:10", 3);
+            His(262, "2039-03-05 01:10", 5);
+            JArray day = (JArray)Get("ProcessParamDailyReport3Query?queryDate=2039-01-05");
+            Assert.That(new[] { (string)day.Last["jyj_yw1"], (string)day.Last["jyj_yw2"] }, Is.EqualTo(new[] { "3", "3" }));
+            JArray months = (JArray)Get("ProcessParamYearReport3Query?queryYear=2039");
+            Assert.That(new[] { (string)months.Last["jyj_yw1"], (string)months.Last["jyj_yw2"] }, Is.EqualTo(new[] { "3", "4" }));
+        }
+
+        [Test]
+        public void PumpThatStoppedWithoutAStartTakesItsShareFromTheHoursBeforeTheDay()
+        {
+            WorkflowData.Execute("INSERT INTO PumpState (PumpType, PumpNo, StopTime, StopLevel, RunHours, Drain, Power) VALUES ('bx6', 1, @p0, 1.0, 5, 100, 50), ('bx6', 2, @p0, 1.0, 4, 80, 40)",
+                new DateTime(2034, 10, 3, 1, 0, 0));
+            PumpHour("bx6", "2034-10-01", 22, 0, 1, 10, 5);
+            PumpHour("bx6", "2034-10-01", 23, 1, 1, 20, 10);
+            PumpHour("bx6", "2034-10-02", 22, 1, 1, 30, 15);
+            PumpHour("bx6", "2034-10-02", 23, 1, 1, 40, 20);
+            // Walking back from the 3rd: pump 1 ran since 10-01 23:00, pump 2 since before the first day with data.
+            JArray rows = (JArray)Get("PumpOpenToStopReportQuery?pumpType=bx6&begin=2034-10-03&end=2034-10-03");
+            Assert.That(rows.Where(r => (string)r["tbsj"] == "2034-10-03 01:00:00").Select(r => (string)r["bh"] + "|" + (double)r["bcpsl"] + "|" + (double)r["bcgl"]),
+                Is.EqualTo(new[] { "1号泵|55|27.5", "2号泵|25|12.5" }));
+        }
+
+        [Test]
+        public void PressureAndQualityHistoriesReadTheStationAskedFor()
+        {
+            Station(8337, 8337, "监测站8337", "监测站8337");
+            SensorType(8335, "压力", "MPa");
+            SensorType(8336, "pH", "");
+            Sensor(8337, 8337, 8335, "压力", "YL", 0.1, 0.6);
+            Sensor(8338, 8337, 8336, "pH", "PH", 6, 9);
+            His(8337, "2035-03-01 08:15", 0.35);
+            His(8338, "2035-03-01 08:15", 7.6);
+            JObject pressure = (JObject)Get("GetHistoryYaLiMonitor?stationID=8337&from=2035-03-01&to=2035-03-10");
+            Assert.That(pressure["itemList"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 0.35 }));
+            JObject contrast = (JObject)Get("GetHistoryContrastYaLiMonitor?stationID=8337&timePoint=8&from=2035-03-01&to=2035-03-10");
+            Assert.That(contrast["itemList"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 0.35 }));
+            JObject quality = (JObject)Get("GetHistoryShuiZhiMonitor?stationID=8337&zhibiao=pH&from=" + Q("2035-03-01 00:00") + "&to=" + Q("2035-03-01 23:00"));
+            Assert.That(quality["itemList"].Select(i => (double)i["value"]), Is.EqualTo(new[] { 7.6 }));
+        }
     }
 }
