@@ -683,8 +683,8 @@ static class TSql
         List<Tok> Spaced(IEnumerable<Tok> toks)
         {
             var r = new List<Tok>();
-            // A function's name stays next to its '(' (abs(CHECKSUM(NEWID())) % n: an operand of the arithmetic, see Operand).
-            foreach (var t in toks) { if (r.Count > 0 && !t.IsOp(".") && !r[^1].IsOp(".") && !(t.IsOp("(") && r[^1].Type == T.Word && !Keywords.Contains(r[^1].Text))) r.Add(sp); r.Add(t); }
+            // A function's name, LEFT and RIGHT too, stays next to its '(' (abs(CHECKSUM(NEWID())) % n: an operand of the arithmetic, see Operand).
+            foreach (var t in toks) { if (r.Count > 0 && !t.IsOp(".") && !r[^1].IsOp(".") && !(t.IsOp("(") && r[^1].Type == T.Word && (!Keywords.Contains(r[^1].Text) || r[^1].Is("left") || r[^1].Is("right")))) r.Add(sp); r.Add(t); }
             return r;
         }
         var update = new List<Tok>();
@@ -1721,7 +1721,7 @@ static class TSql
         {
             var t = toks[i];
             bool unary = (t.IsOp("-") || t.IsOp("+")) && !OperandEnd(Prev(r));
-            if (!unary && !StartsOperand(t)) { r.Add(t); i++; continue; }
+            if (!unary && !StartsOperand(t) && !StringCall(toks, i, to)) { r.Add(t); i++; continue; }
             // An expression: operands joined by binary arithmetic operators.
             var terms = new List<List<Tok>> { new() };
             var ops = new List<string>();
@@ -1744,6 +1744,9 @@ static class TSql
         }
         return r;
     }
+
+    /// <summary>LEFT( and RIGHT( call the string functions; they join no table.</summary>
+    static bool StringCall(List<Tok> toks, int i, int to) => (toks[i].Is("left") || toks[i].Is("right")) && i + 1 < to && toks[i + 1].IsOp("(");
 
     static bool StartsOperand(Tok t) => t.Type is T.Num or T.Str or T.Param or T.Quoted || t.IsOp("(") || t.Is("case") || t.Type == T.Word && !Keywords.Contains(t.Text);
 
