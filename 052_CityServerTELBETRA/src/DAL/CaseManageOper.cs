@@ -1247,7 +1247,12 @@ namespace CityServer.TELBETRA.DAL
             statusCode = "0000";
             errMsg = "";
             List<AccountModel> rt = new List<AccountModel>();
-            var config = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return rt;
+            }
+            var config = configs[0];
             string sql = string.Format("select * from {0} where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
             //判断是否有【排放时间】字段，没有就创建
             if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "排放时间", ref errMsg))
@@ -1403,7 +1408,12 @@ namespace CityServer.TELBETRA.DAL
             statusCode = "0000";
             errMsg = "";
             List<string> rt = new List<string>();
-            var config = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return rt;
+            }
+            var config = configs[0];
             string sql = string.Format("select sum(排水量) as 排水总量 from {0} where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
             //判断是否有【排放时间】字段，没有就创建
             if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "排放时间", ref errMsg))
@@ -1505,7 +1515,12 @@ namespace CityServer.TELBETRA.DAL
             statusCode = "0000";
             errMsg = "";
             List<Model.HydrantNum> rt = new List<Model.HydrantNum>();
-            var config = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return rt;
+            }
+            var config = configs[0];
             string sql = string.Format(" select 管线点类别, count(1) AS  NUM  from 消火栓排放记录表 where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
             //判断是否有【排放时间】字段，没有就创建
             if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "排放时间", ref errMsg))
@@ -1625,7 +1640,12 @@ namespace CityServer.TELBETRA.DAL
             statusCode = "0000";
             errMsg = "";
             List<string> rt = new List<string>();
-            var config = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            var configs = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return rt;
+            }
+            var config = configs[0];
             string[] webshowfield = config.WebShowFieldGroup.Trim(',').Split(',');
             string fields = "";
             var fieldschema = ToolMethod.GetFieldSchemaByTableName(config.TableName, "");
