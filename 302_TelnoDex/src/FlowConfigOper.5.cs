@@ -528,7 +528,12 @@ namespace TelnoDex
             errMsg = "";
             List<AccountModel> lstAccountModel = new List<AccountModel>();
             Robot.DatabaseHelper di = Robot.DatabaseHelper.Instance;
-            AccountConfig accountConfig = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            List<AccountConfig> accountConfigs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (accountConfigs == null)
+            {
+                return lstAccountModel;
+            }
+            AccountConfig accountConfig = accountConfigs[0];
             if (!string.IsNullOrWhiteSpace(accountConfig.DataSource))
             {
                 di = new Robot.DatabaseHelper(accountConfig.DataSource, true);
@@ -691,7 +696,12 @@ namespace TelnoDex
             statusCode = "0000";
             errMsg = "";
             List<string> url = new List<string>();
-            AccountConfig accountConfig = GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            List<AccountConfig> accountConfigs = GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (accountConfigs == null)
+            {
+                return url;
+            }
+            AccountConfig accountConfig = accountConfigs[0];
             string[] showFlds = accountConfig.WebShowFieldGroup.Trim(',').Split(',');
             //通过配置控制导出列会不会只导出台账显示字段
             CityWorkFlow.Entity.DataDict dd = CityWorkFlow.Module.WorkFlowSupport.getNodeFromDataDic("通用台账导出为台账字段", "通用配置");
