@@ -625,7 +625,12 @@ namespace TelnoDex
             strErrMsg = "";
             DatabaseHelper dbHelper = DatabaseHelper.Instance;
             //取得账户的表信息
-            AccountConfig accountConfigModel = GetAccountConfigInfo(accountName, out statusCode, out strErrMsg)[0];
+            List<AccountConfig> accountConfigs = GetAccountConfigInfo(accountName, out statusCode, out strErrMsg);
+            if (accountConfigs == null)
+            {
+                return resultList;
+            }
+            AccountConfig accountConfigModel = accountConfigs[0];
             if (!string.IsNullOrWhiteSpace(accountConfigModel.DataSource))
             {
                 dbHelper = new DatabaseHelper(accountConfigModel.DataSource, true);
