@@ -201,7 +201,12 @@ namespace CityServer.GISProject
             statusCode = "0000";
             errMsg = "";
             List<AccountModel> result = new List<AccountModel>();
-            AccountConfig config = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg)[0];
+            List<AccountConfig> configs = new FlowConfigOper().GetAccountConfigInfo(accountName, out statusCode, out errMsg);
+            if (configs == null)
+            {
+                return result;
+            }
+            AccountConfig config = configs[0];
             string sql = string.Format("select * from {0} where (是否删除 <>1 or 是否删除 is null) ", config.TableName);
             if (!DatabaseHelper.Instance.ExistColumn(config.TableName, "录入时间", ref errMsg))
             {
