@@ -387,11 +387,15 @@ namespace CityServer.Maintenance.Zallato.DAL
 
             if (!string.IsNullOrWhiteSpace(userID))
             {
-                string[] stations = FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(',');
+                string[] stations = FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 List<string> likeStations = new List<string>();
                 for (int i = 0; i < stations.Length; i++)
                 {
                     likeStations.Add(" T.处理站点" + string.Format(" like '%{0}%' ", stations[i]));
+                }
+                if (likeStations.Count == 0)
+                {
+                    likeStations.Add(" 1=0 ");
                 }
                 sqlTmp += "and (" + string.Join("or", likeStations) + ")";
             }
@@ -890,11 +894,15 @@ namespace CityServer.Maintenance.Zallato.DAL
 
             if (!string.IsNullOrWhiteSpace(userID))
             {
-                string[] stations = FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(',');
+                string[] stations = FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 List<string> likeStations = new List<string>();
                 for (int i = 0; i < stations.Length; i++)
                 {
                     likeStations.Add(" T.处理站点" + string.Format(" like '%{0}%' ", stations[i]));
+                }
+                if (likeStations.Count == 0)
+                {
+                    likeStations.Add(" 1=0 ");
                 }
                 sqlTmp += "and (" + string.Join("or", likeStations) + ")";
             }
