@@ -1011,13 +1011,17 @@ namespace CityServer.Maintenance.Zallato.DAL
             if (!string.IsNullOrWhiteSpace(userID))
             {
                 // 获取站点ID集合
-                string[] stationArry = TelnoDex.FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(',');
+                string[] stationArry = TelnoDex.FlowMethod.GetUserStationByUserID(userID).TrimStart(',').TrimEnd(',').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // 处理站点采用模糊查询，因为工单需要上报多个站点,使用工单视图里面的处理站点有冗余
                 List<string> converstationlist = new List<string>();
                 for (int i = 0; i < stationArry.Length; i++)
                 {
                     converstationlist.Add(" T.处理站点 like '%" + EscapeSql(stationArry[i]) + "%' ");
+                }
+                if (converstationlist.Count == 0)
+                {
+                    converstationlist.Add(" 1=0 ");
                 }
                 // Each entry is padded with spaces, so joining with a bare "or" still gives valid
                 // SQL.
