@@ -321,11 +321,15 @@ namespace CityServer.GeneralPorject.DAL.nortetec
                 if (!string.IsNullOrWhiteSpace(userID))
                 {
                     string userStation = FlowMethod.GetUserStationByUserID(userID);
-                    string[] ss = userStation.TrimStart(',').TrimEnd(',').Split(',');
+                    string[] ss = userStation.TrimStart(',').TrimEnd(',').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     List<string> str = new List<string>();
                     for (int i = 0; i < ss.Length; i++)
                     {
                         str.Add(" T.处理站点 like '%" + ss[i] + "%' ");
+                    }
+                    if (str.Count == 0)
+                    {
+                        str.Add(" 1=0 ");
                     }
                     sql = sql + "and ("+string.Join("or", str)+")";
                 }
