@@ -303,7 +303,7 @@ namespace CityServer.TZ {
             try {
                 // The root element name comes from rootName ("result" by default) and not from the
                 // type, so T needs no XmlRoot attribute of its own.
-                XmlSerializer mySerializer = new XmlSerializer(typeof(T), new XmlRootAttribute(rootName));
+                XmlSerializer mySerializer = GetSerializer(typeof(T), rootName);
                 using (MemoryStream ms = new MemoryStream(encoding.GetBytes(source))) {
                     ms.Position = 0;
                     return (T)mySerializer.Deserialize(ms);
@@ -313,10 +313,21 @@ namespace CityServer.TZ {
                 Logger.Append(DateTime.Now, serviceName, "城区热线接口", 1, "接口异常", ex.Message + ";source:" + source, DBTool.GetClientIP());
             }
 
-            // On a parse failure this returns default(T), which is null for the result classes.
-            // Callers read result.success straight away, so a reply that will not parse ends in a
-            // NullReferenceException in the caller and not a logged failure.
-            return default(T);
+            // On a parse failure this returns a new empty T, whose success is false, so callers
+            // that read result.success straight away see a logged failure.
+            return Activator.CreateInstance<T>();
+        }
+        private static readonly Dictionary<string, XmlSerializer> serializerCache = new Dictionary<string, XmlSerializer>();
+        private static XmlSerializer GetSerializer(Type type, string rootName) {
+            string key = type.AssemblyQualifiedName + "|" + rootName;
+            lock (serializerCache) {
+                XmlSerializer serializer;
+                if (!serializerCache.TryGetValue(key, out serializer)) {
+                    serializer = new XmlSerializer(type, new XmlRootAttribute(rootName));
+                    serializerCache[key] = serializer;
+                }
+                return serializer;
+            }
         }
         /// <summary>
         /// 构建参数XML报文
