@@ -108,5 +108,14 @@ namespace CityInterface.Tests
             Assert.That(Users(Get("getBindUserInfoByOneDev", "layerName", "阀门", "devOid", "2", "strAuxTblName", "用户信息", "auxdataFlds", "户号")), Is.EqualTo(""));
             Assert.That((bool)Get("removeBindAuxFromDev", "layerName", "阀门", "devOid", "9", "strAuxTblName", "用户信息", "auxOID", "3")["success"], Is.False);
         }
+
+        [Test]
+        public void RemoveBindAuxFromDevPostUnlinksTheUserOfItsForm()
+        {
+            Assert.That((bool)Get("bindUserByOneDev", "layerName", "阀门", "devOid", "2", "strAuxTblName", "用户信息", "auxOID", "3")["success"], Is.True);
+            string form = "mapServerName=sample&layerName=" + Uri.EscapeDataString("阀门") + "&devOid=2&strAuxTblName=" + Uri.EscapeDataString("用户信息") + "&auxOID=3";
+            Assert.That((bool)JObject.Parse(Site.Post(Service + "/sample/removeBindAuxFromDev", form, "application/x-www-form-urlencoded"))["success"], Is.True);
+            Assert.That(Users(Get("getBindUserInfoByOneDev", "layerName", "阀门", "devOid", "2", "strAuxTblName", "用户信息", "auxdataFlds", "户号")), Is.EqualTo(""));
+        }
     }
 }

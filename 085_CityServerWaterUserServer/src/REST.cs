@@ -550,7 +550,7 @@ namespace CityServer.WaterUserServer
             {
                 //post 的数据 为url方式格式化的数据
                 var dataToPost = HttpUtility.ParseQueryString(sw.ReadToEnd());
-                return RemoveBindAuxFromDev(dataToPost["mapServerName"], dataToPost["layerName"], dataToPost["devOid"], dataToPost["strAuxTblName"], dataToPost["aux0ID"]);
+                return RemoveBindAuxFromDev(dataToPost["mapServerName"], dataToPost["layerName"], dataToPost["devOid"], dataToPost["strAuxTblName"], dataToPost["auxOID"] ?? dataToPost["aux0ID"]);
             }
         }
 
