@@ -65,6 +65,7 @@ namespace CityServer.WaterUserServer.supportClasses
     [DataContract]
     public class Attributes
     {
+        [DataMember]
         public IDictionary<string, object> attributes { get; set; }
     }
 
