@@ -38,6 +38,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AUserMarksOnlyHisOwnNoticesRead()
+        {
+            string user = new Random().Next(900000, 999999).ToString(), other = (int.Parse(user) + 1).ToString();
+            string id = (string)JObject.Parse(Site.Post(Service + "WebSocket/RecordSysNofication",
+                JsonConvert.SerializeObject(new { msgType = "工单", msgContent = "新工单" + other, receiver = other })))["info"];
+            Assert.That((string)JObject.Parse(Site.Get(Service + "UpdateNoticeState?uid=" + user + "&noticeIds=" + id))["statusCode"], Is.EqualTo("0000"));
+            Assert.That(JArray.Parse(Site.Get(Service + "GetUnreadNotice?uid=" + other + "&onlySelf=1")).Select(n => (string)n["msgId"]), Is.EqualTo(new[] { id }));
+        }
+
+        [Test]
         public void APatrollersOnlineStateIsSet()
         {
             int user = new Random().Next(900000, 999999);

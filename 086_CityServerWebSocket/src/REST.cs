@@ -256,7 +256,7 @@ namespace CityServer.WebSocket
             {
                 noticeIdSql = string.Format(" ID = {0}", noticeIds);
             }
-            string sql = @"UPDATE [CIV_系统通知记录表] SET 是否已阅读 = 1 WHERE 1=1 AND " + noticeIdSql;
+            string sql = @"UPDATE [CIV_系统通知记录表] SET 是否已阅读 = 1 WHERE 1=1 AND " + noticeIdSql + " AND 接收人='" + EscapeSql(uid) + "'";
             string error = "";
             DataBaseHelper.ExecuteNonQuery(sql, out error);
             status.statusCode = string.IsNullOrWhiteSpace(error) ? "0000" : "0001";
