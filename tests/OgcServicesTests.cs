@@ -101,6 +101,29 @@ namespace CityInterface.Tests
         private static bool Blue(Color c) { return c.A == 255 && c.R < 60 && c.G < 60 && c.B > 200; }
 
         [Test]
+        public void WmtsMatricesCountTheTilesFromAnOriginLeftOfAndAboveTheExtent()
+        {
+            string servers = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "default", "MapServers");
+            string civs = Path.Combine(servers, "urban088.civs");
+            var service = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(servers, "urban.civs")));
+            service["m_MapServiceInfo"]["mapName"] = "urban088";
+            service["m_MapServiceInfo"]["tileInfo"]["origin"] = new Newtonsoft.Json.Linq.JObject { ["x"] = 508000, ["y"] = 3322000 };
+            File.WriteAllText(civs, service.ToString());
+            try
+            {
+                Site.Get("/rest/services.svc/ReLoadAllConfig");
+                var matrices = XDocument.Parse(Site.Get(Wmts + "urban088?request=GetCapabilities&SERVICE=WMTS&version=1.0.0")).Root.Element(T + "Contents").Element(T + "TileMatrixSet").Elements(T + "TileMatrix");
+                Assert.That(matrices.Select(m => m.Element(Ows + "Identifier").Value + ":" + m.Element(T + "MatrixWidth").Value + "x" + m.Element(T + "MatrixHeight").Value),
+                    Is.EqualTo(new[] { "0:2x2", "1:4x4" }));
+            }
+            finally
+            {
+                File.Delete(civs);
+                Site.Get("/rest/services.svc/ReLoadAllConfig");
+            }
+        }
+
+        [Test]
         public void AWmsMapIsDrawnInTheMapsOwnCoordinatesAndABoxOfTooFewValuesIsRefused()
         {
             using (Bitmap map = Image(GetMap(WholeMap, "")))

@@ -96,8 +96,8 @@ namespace CityServer.WMTSServer
                     int identifier = lodItem.level;
                     double resolution = lodItem.resolution;
                     double scale = lodItem.scale;
-                    int matrixWidth = (int)Math.Ceiling((xmax - xmin) / resolution / tileWidth);
-                    int matrixHeight = (int)Math.Ceiling((ymax - ymin) / resolution / tileHeight);
+                    int matrixWidth = (int)Math.Ceiling((xmax - ox) / resolution / tileWidth);
+                    int matrixHeight = (int)Math.Ceiling((oy - ymin) / resolution / tileHeight);
 
                     string matrix = WMTSTileMatrix(
                         identifier,
