@@ -132,6 +132,10 @@ namespace CityServer.ZalnoVio.DAL
                     u += " union all ";
                 }
             }
+            if (u == "")
+            {
+                return res;
+            }
             // The total is counted before paging is applied, so it covers every matching row.
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(u, ref errMsg);//数据总数
             if (pageSize > 0 && pageIndex > 0)
