@@ -233,6 +233,10 @@ namespace CityServer.ZalnoVio
                 postParam.flowNodeMeta.Values.AddRange(tvs);
 
                 configOper.PostFlowNodeData(postParam, out statusCode, out errMsg);
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    Logger.Append(DateTime.Now, "发起异常巡查流程", "AfterFeedBackData", 1, "失败", "台账表:" + accountTable + "设备ID:" + equipId + "状态码:" + statusCode + "错误信息:" + errMsg, DBTool.GetClientIP());
+                }
             }
         }
 
