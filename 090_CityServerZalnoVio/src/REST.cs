@@ -223,6 +223,10 @@ namespace CityServer.ZalnoVio
                     huodongid = "93";
                 }
                 DataTable dtctubanren = DataBaseHelper.ExecuteDataTable("select 承办人ID,案件名称 as 名称 from LANDFLOWGLOB where 案件编号 = '" + gdbh + "' and 活动ID = '" + huodongid + "'");
+                if (dtctubanren == null || dtctubanren.Rows.Count == 0)
+                {
+                    continue;
+                }
                 string jsr = ",";
                 foreach (DataRow i in dtctubanren.Rows)
                 {
