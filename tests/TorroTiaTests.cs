@@ -20,14 +20,14 @@ namespace CityInterface.Tests
         private static readonly string RepairFlow = "维修处理流程" + Run, OtherFlow = "巡检流程" + Run;
 
         /// <summary>A case of the test flow created through the engine by user A, its repair event with the hotline's bill.</summary>
-        private static string OpenCase(string bill)
+        private static string OpenCase(string bill, string handling = "已更换阀门")
         {
             string caseNo = "TT-" + Guid.NewGuid().ToString("N").Substring(0, 10);
             string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
                 "<UserID>" + UserA + "</UserID><FlowID>" + FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>维修</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
             Assert.That(created, Is.EqualTo(caseNo));
             Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0 WHERE 案件编号 = @p0", caseNo);
-            Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件状态, 热线ID, 处理结果, 现场图片, 完工照片, 是否删除) VALUES (@p0, N'处理中', @p1, N'已更换阀门', '/巡检/a.jpg', 'b.jpg', 0)", caseNo, bill);
+            Execute("INSERT INTO 巡检维修事件表 (事件编号, 事件状态, 热线ID, 处理结果, 现场图片, 完工照片, 是否删除) VALUES (@p0, N'处理中', @p1, @p2, '/巡检/a.jpg', 'b.jpg', 0)", caseNo, bill, handling);
             return caseNo;
         }
 
@@ -52,6 +52,17 @@ namespace CityInterface.Tests
                 string[] deal = hotline.HotlineDeals.Single();
                 Assert.That(deal.Take(3), Is.EqualTo(new[] { bill, "已更换阀门", "2" }));
                 Assert.That(deal[3], Is.EqualTo("http://files.test/cityinterface/rest/services/filedownload.svc/download/巡检/a.jpg,http://files.test/cityinterface/rest/services/filedownload.svc/download/b.jpg"));
+            }
+        }
+
+        [Test]
+        public void AHandlingWithMarkupCharactersReachesTheHotlineAsWritten()
+        {
+            string bill = "RZ" + Run, repair = OpenCase(bill, "阀门<DN100>&管件");
+            using (var hotline = new SmsGateway("http://127.0.0.1:8120/").TZHotLine(new Dictionary<string, string> { { bill, "处理中" } }))
+            {
+                Assert.That(JToken.Parse(Finish(repair, RepairFlow)).ToString(), Is.Empty);
+                Assert.That(hotline.HotlineDeals.Single()[1], Is.EqualTo("阀门<DN100>&管件"));
             }
         }
 

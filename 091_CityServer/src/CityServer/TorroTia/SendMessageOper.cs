@@ -204,7 +204,7 @@ namespace CityServer.TorroTia
                                         "<param name=\"taskid\"></param>" +
                                         "<param name=\"billno\">" + pointID + "</param>" +
                                         "<param name=\"pointtype\">5</param>" +  
-                                        "<param name=\"remark\">" + handdleResult + "</param>" +  //处理意见
+                                        "<param name=\"remark\">" + System.Security.SecurityElement.Escape(handdleResult) + "</param>" +  //处理意见
                                         "<param name=\"dealdept\">D0001</param>" +  //处理单位
                                         "<param name=\"dealuser\">1000</param>" +  //指派人ID
                                         "<param name=\"fileno\"></param>" +  //处理文件号
