@@ -65,7 +65,7 @@ namespace CityServer.ZaldeNex
                 errMsg = "查询有效里程统计失败!";
                 return rangelist;
             }
-            if (dt.Rows.Count > 1)
+            if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
