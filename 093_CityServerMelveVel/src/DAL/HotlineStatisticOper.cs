@@ -105,15 +105,16 @@ namespace CityServer.MelveVel.DAL
             // within the same range and delete filter as the total.
             string validSql = "select count(满意度) as 数量 from 热线上报事件表 where 上报时间 >= '" + ToSqlDate(startDate) + "' and 上报时间 <= '" + ToSqlDate(endDate) + "' and (是否删除 != 1 or 是否删除 is NULL) ";
             string sql = "select count(ID) as 数量 from 热线上报事件表 where 上报时间 >= '" + ToSqlDate(startDate) + "' and 上报时间 <= '" + ToSqlDate(endDate) + "' and (是否删除 != 1 or 是否删除 is NULL) ";
-            int validNum = DBTool.ToInt(DataBaseHelper.ExecuteScalar(validSql, out errMsg));
-            // errMsg is overwritten here, so an error from the first query is lost.
+            string validErrMsg;
+            int validNum = DBTool.ToInt(DataBaseHelper.ExecuteScalar(validSql, out validErrMsg));
+            // The first query's error is kept in validErrMsg so both results are checked.
             int num = DBTool.ToInt(DataBaseHelper.ExecuteScalar(sql, out errMsg));
             // Rated events are a subset of all events, so a rated count above the total is treated
             // as a query failure.
-            if (validNum > num)
+            if (validErrMsg != "" || errMsg != "" || validNum > num)
             {
                 statusCode = "EX1001";
-                errMsg = "查询错误，" + errMsg;
+                errMsg = "查询错误，" + validErrMsg + errMsg;
                 return null;
             }
             SatisfactionNum satisfactionNum = new SatisfactionNum();
