@@ -30,6 +30,15 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
         }
 
         /// <summary>
+        /// 取逗号分隔字符串中的某一段，不存在时返回空串
+        /// </summary>
+        private string SplitPart(string value, int index)
+        {
+            string[] parts = value.Split(',');
+            return index < parts.Length ? parts[index] : "";
+        }
+
+        /// <summary>
         /// 数值转为以万为单位
         /// </summary>
         /// <param name="t"></param>
@@ -218,6 +227,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
             string sql_Complete_Union = string.Format(@"
 					select 
 					'0' as 完成金额总计,
+					1 as 行序,
  					sum(cast(month1.mthcompletelength as float)) as 完成长度总计
 					from projectamfinimonth month1
 					left join PROJECTBASEINFO main on month1.projectnum = main.PROJECTNUM
@@ -226,6 +236,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
 				union 
           			select 					
 					sum(cast(isnull(month1.CURRENCY, 0) as real)) as 完成金额总计,
+					2 as 行序,
 					'0' as 完成长度总计
 					from PROJECTBASEINFO main 
 					left join PROJECTAMFINIMONTH month1
@@ -234,6 +245,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
 					where  
 					bag.ITEMNAME = {1} Condition
 					and month1.ID IN ( SELECT MAX (id) FROM PROJECTAMFINIMONTH GROUP BY PROJECTNUM, year, month) 			
+					order by 行序
                 ", bagId, bagId);
 
             // Payments are taken both directly by bag id and through the bag's contracts, and
@@ -553,7 +565,7 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
                         dr["合同工期"] = getSumMoneyHelper("工期", projectNum, "").ToString();
                         string hetongExtraGet = getSumMoneyHelper("contractPrice", projectNum, "").ToString(); // 合同金额合同预算金额
                         // 合同预算价
-                        dr["合同预算价"] = ConvertToWan(hetongExtraGet.Split(',')[0]); // convert
+                        dr["合同预算价"] = ConvertToWan(SplitPart(hetongExtraGet, 1)); // convert
                         // 合同价
                         dr["合同价"] = ConvertToWan(hetongExtraGet.Split(',')[0]); // convert
                         // 变更金额
@@ -563,21 +575,20 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectReport.Code.DAL
                         // this month                     
                         string thisMonthMoneyLength = getSumMoneyHelper("thisMonth", projectNum, year + "," + month).ToString();
                         dr["本月完成金额"] = ConvertToWan(thisMonthMoneyLength.Split(',')[0]);
-                        // If the period query failed and returned "", [1] throws and stops filling
-                        // all remaining rows.
-                        dr["本月完成长度"] = thisMonthMoneyLength.Split(',')[1];
+                        // If the period query failed and returned "", the length is left empty.
+                        dr["本月完成长度"] = SplitPart(thisMonthMoneyLength, 1);
                         // 本年     
                         string thisYearMoneyLength = getSumMoneyHelper("thisYear", projectNum, year).ToString();
 
                         dr["本年累计完成金额"] = ConvertToWan(thisYearMoneyLength.Split(',')[0]);
-                        dr["本年完成长度"] = thisYearMoneyLength.Split(',')[1];
+                        dr["本年完成长度"] = SplitPart(thisYearMoneyLength, 1);
 
 
                         // 开工至今累计金额
                         string allYearMoneyLength = getSumMoneyHelper("allYear", projectNum, "").ToString();
 
                         dr["开工至今累计金额"] = ConvertToWan(allYearMoneyLength.Split(',')[0]);
-                        dr["累计完成长度"] = allYearMoneyLength.Split(',')[1];
+                        dr["累计完成长度"] = SplitPart(allYearMoneyLength, 1);
                         // 本月付款金额
                         dr["本月付款金额"] = ConvertToWan(getSumMoneyHelper("本月付款金额", projectNum, year + "," + month).ToString());
                         // 累计付款金额
