@@ -20,7 +20,7 @@ namespace CitySvr_Biz_BRARILIN.Common
         #region 网络调试
 
         /// <summary>
-        /// 获取用户列表
+        /// 获取用户数量
         /// </summary>
         [OperationContract, WebGet]
         [CityOperationInterceptorAttribute(InterceptionType.All)]
@@ -29,7 +29,7 @@ namespace CitySvr_Biz_BRARILIN.Common
             var result = new ResultData<string>();
             result.ResultCode = 200;
             result.ResultMessage = "Congratulations！this is from BizBRARILINRest";
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("SELECT * FROM FLOW_USERS");//从数据库的用户表中，查找
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("SELECT COUNT(*) AS USERCOUNT FROM FLOW_USERS");//从数据库的用户表中，查找
             result.DataList.Add(JsonConvert.SerializeObject(dt));//将结果对象序列化后存入数据模型中
             return result;
         }
