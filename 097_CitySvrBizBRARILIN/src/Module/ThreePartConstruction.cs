@@ -190,11 +190,12 @@ namespace CitySvr_Biz_BRARILIN.Module
 
                 DataTable table = DatabaseHelper.Instance.ExecuteDataTable(sql_query, out msg);
 
-                // A database error message marks the result as an exception, but processing
-                // continues and Success is still called afterwards.
+                // A database error message marks the result as an exception and returns it
+                // without calling Success.
                 if (!string.IsNullOrEmpty(msg))
                 {
                     rd.Exception(new Exception(msg));
+                    return rd;
                 }
                 if (table != null)
                 {
