@@ -29,9 +29,6 @@ namespace CitySvr_Biz_MiveLor.Common
                 ResultMessage = "Congratulations！this is from BizBRARILINRest"
             };
 
-            var table = DatabaseHelper.Instance.ExecuteDataTable("SELECT * FROM FLOW_USERS");
-            resultData.DataList.Add(JsonConvert.SerializeObject(table));
-
             return resultData;
         }
 
