@@ -588,6 +588,8 @@ namespace CitySvr_Biz_MiveLor.Module
 
                     // The delay row and the state change commit together or not at all.
                     myTrans.Commit();
+                    comm.Dispose();
+                    conn.Close();
 
                 }
                 catch (Exception e)
@@ -678,6 +680,8 @@ namespace CitySvr_Biz_MiveLor.Module
                         comm.ExecuteNonQuery();
 
                         myTrans.Commit();
+                        comm.Dispose();
+                        conn.Close();
 
                     }
                     catch (Exception e)
