@@ -140,12 +140,12 @@ namespace CitySvr_Biz_MiveLor.Util
             try
             {
                 err = "";
-                // Output always goes to GDtip/yy.wav under RootPath and overwrites the previous
-                // file. This method only redirects output; speaking is left to the caller.
-                string rootPath = EnvironmentTool.RootPath + @"/BufFile/OutFiles/DownLoadFiles/GDtip"; //语音文件存放物理路径;
+                // Output goes to fileName under path. This method only redirects output; speaking
+                // is left to the caller.
+                string rootPath = path; //语音文件存放物理路径;
                 if (!Directory.Exists(rootPath)) Directory.CreateDirectory(rootPath);
 
-                synth.SetOutputToWaveFile(rootPath + "/yy.wav",
+                synth.SetOutputToWaveFile(Path.Combine(rootPath, fileName),
                     new SpeechAudioFormatInfo(32000 /*比特率*/,
                         AudioBitsPerSample.Sixteen /*采样位数*/,
                         AudioChannel.Mono /*通道数*/));
