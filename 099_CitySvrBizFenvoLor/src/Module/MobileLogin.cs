@@ -110,9 +110,8 @@ namespace CitySvr_Biz_FenvoLor.Module
                     {
                         object obj = Robot.DatabaseHelper.Instance.ExecuteScalar("select top(1) LOADCOUNT from USERLOGINFO  where USERID = " + userID + " order by ID0 DESC");
                         int loginNum = obj == DBNull.Value ? 0 : Convert.ToInt32(obj);
-                        int id0 = Convert.ToInt32(Robot.DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
-                        string InsertSql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT,ATT2,ATT3) values({0},{1}, {2}, '{3}', '{4}','{5}','{6}') ";
-                        Robot.DatabaseHelper.Instance.ExecuteNonQuery(string.Format(InsertSql, id0, userID, 1, DateTime.Now, loginNum, 1, SqlEscape(devideid)));
+                        string InsertSql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT,ATT2,ATT3) select isnull(max(ID0),0)+1,{0}, {1}, '{2}', '{3}','{4}','{5}' from USERLOGINFO with (updlock, holdlock) ";
+                        Robot.DatabaseHelper.Instance.ExecuteNonQuery(string.Format(InsertSql, userID, 1, DateTime.Now, loginNum, 1, SqlEscape(devideid)));
                     }
                     string query = "select * from USERLOGINFO where USERID = " + userID + " and ATT3='" + SqlEscape(devideid) + "'";
                     DataTable olDt = Robot.DatabaseHelper.Instance.ExecuteDataTable(query);
@@ -156,9 +155,8 @@ namespace CitySvr_Biz_FenvoLor.Module
                     if (rowEffect == 0)
                     {
                         //保存信息
-                        int id0 = Convert.ToInt32(Robot.DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
-                        string InsertSql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) values({0},{1}, {2}, '{3}', '{4}') ";
-                        InsertSql = string.Format(InsertSql, id0, userID, 1, DateTime.Now, 1);
+                        string InsertSql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) select isnull(max(ID0),0)+1,{0}, {1}, '{2}', '{3}' from USERLOGINFO with (updlock, holdlock) ";
+                        InsertSql = string.Format(InsertSql, userID, 1, DateTime.Now, 1);
                         Robot.DatabaseHelper.Instance.ExecuteNonQuery(InsertSql);
                     }
                 }
