@@ -585,7 +585,9 @@ namespace CitySvr_Biz_FenvoLor.Module
             ResultData<string> result = FeedbackManager.Feedback(caseNo, flowName, stepName, tableName, controls);
             if (result.ResultCode <= 0)
             {
+                error = result.ResultMessage;
                 result.Exception(new Exception(error));
+                return result;
             }
             
             string result1 = Utils.getAssignNameValue(controls, "RESULT");
