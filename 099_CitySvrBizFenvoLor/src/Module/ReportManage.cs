@@ -349,6 +349,10 @@ namespace CitySvr_Biz_FenvoLor.Module
                     DatabaseHelper.Instance.ExecuteNonQueryMul(string.Format(sql1, table.Replace("]", "]]"), caseNo, id) + ";" + string.Format(sql2, projectIdValue, caseNo, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ref error);
 
                 }
+                else
+                {
+                    throw new Exception("工作流创建失败，请稍后重试");
+                }
 
                 if (string.IsNullOrEmpty(error))
                 {
