@@ -1132,7 +1132,11 @@ namespace CitySvr_Biz_VELRONIA
                 string id = dt.Rows[i]["ID"].ToString();
 
                 //生成事件编号
-                string eventCode = "YH" + DateTime.Now.Year.ToString().Substring(2, 2) + string.Format("{0:0000000}", id);
+                string eventCode = DBTool.ToString(dt.Rows[i]["事件编号"]);
+                if (string.IsNullOrWhiteSpace(eventCode))
+                {
+                    eventCode = "YH" + DateTime.Now.Year.ToString().Substring(2, 2) + string.Format("{0:0000000}", DBTool.ToInt(dt.Rows[i]["ID"]));
+                }
 
                 string sql2 = string.Format("update 绍兴隐患事件表 set 事件编号='{0}',事件名称='{1}' where ID={2}", eventCode, "隐患事件", id);
                 DatabaseHelper.Instance.ExecuteNonQuery(sql2, ref errMsg);
@@ -1314,7 +1318,7 @@ namespace CitySvr_Biz_VELRONIA
                     {
                         Logger.Append(System.DateTime.Now, "AutoCreateReformEvent", "CitySvr_Biz_VELRONIA.dll", 1.0, "err", "保存整改事件失败巡检计划编号:" + code + "，GIS编号:" + gisID + ",errMsg:" + e.Message, DBTool.GetClientIP());
                     }
-                    int number = DatabaseHelper.Instance.GetRecordCount("select ID from " + eventTable + " where 巡检计划编号 = '" + code + "' and GIS编号 = '" + gisID + "' and 巡检计划名称 = '" + name + "'", out errMsg);
+                    int number = DatabaseHelper.Instance.GetRecordCount("select ID from " + eventTable + " where 巡检计划编号 = '" + EscapeSql(code) + "' and GIS编号 = '" + EscapeSql(gisID) + "' and 巡检计划名称 = '" + EscapeSql(name) + "'", out errMsg);
 
                     sql = string.Format("update CIV_PATROL_TASK_POINT set IsDeal = '1' where ID = '{0}'", pointID);
                     if (number > 0)
@@ -1340,8 +1344,7 @@ namespace CitySvr_Biz_VELRONIA
                 from CIV_PATROL_TASK task
                 join 
                 (
-                 select TaskID,COUNT(*) Nums from CIV_PATROL_TASK_POINT
-                 where (IsDeal = 0 or IsDeal = '' or IsDeal is null)
+                 select TaskID,SUM(CASE WHEN (IsDeal = 0 or IsDeal = '' or IsDeal is null) THEN 1 ELSE 0 END) Nums from CIV_PATROL_TASK_POINT
                  group by TaskID
                 ) point on task.ID = point.TaskID
                 where Nums < 1 ");
@@ -1769,7 +1772,7 @@ namespace CitySvr_Biz_VELRONIA
                 ed.firstPics = null;
             }
             //获取人员ID
-            sql = "SELECT 用户ID FROM FLOW_USERS WHERE 名称='" + row["上报人名称"] + "'";
+            sql = "SELECT 用户ID FROM FLOW_USERS WHERE 名称='" + EscapeSql(Convert.ToString(row["上报人名称"])) + "'";
             int smartClientUserID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg));
             Peldavia_MapGISCitySvr_Mobile.MobileREST m = new Peldavia_MapGISCitySvr_Mobile.MobileREST();
             int eventID = -1;
@@ -1780,15 +1783,15 @@ namespace CitySvr_Biz_VELRONIA
                 return false;
             }
             sql = "insert into JIANLOUDETAIL(漏点类型,初判级别,漏点大小,漏点管径,材质,漏点地面,管线位置,坐标,登记时间,event_id) values  ("+
-                "'"+row["漏点类型"]+"',"+
-                "'"+row["初判级别"]+ "'," +
-                "'" + row["漏点大小"] + "'," +
-                "'" + row["漏点管径"] + "'," +
-                "'" + row["材质"] + "'," +
-                "'" + row["漏点地面"] + "'," +
-                "'" + row["管线位置"] + "'," +
-                "'" + row["坐标位置"] + "'," +
-                "'" + row["上报时间"] + "'," +
+                "'"+EscapeSql(Convert.ToString(row["漏点类型"]))+"',"+
+                "'"+EscapeSql(Convert.ToString(row["初判级别"]))+ "'," +
+                "'" + EscapeSql(Convert.ToString(row["漏点大小"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["漏点管径"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["材质"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["漏点地面"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["管线位置"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["坐标位置"])) + "'," +
+                "'" + EscapeSql(Convert.ToString(row["上报时间"])) + "'," +
                 "" + eventID + ")";
             
             int num = DatabaseHelper.Instance.ExecuteNonQuery(sql,ref errMsg);
