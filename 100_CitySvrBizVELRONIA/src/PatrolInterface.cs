@@ -501,7 +501,7 @@ namespace CitySvr_Biz_VELRONIA
         public override void AfterCreate(FlowInfoPostParam param)
         {
 
-            if (param.caseInfo.EventName == "绍兴隐患事件表")
+            if (param.caseInfo.EventMainTable == "绍兴隐患事件表")
             {
                 //同步隐患事件到外部数据服务
                 DataDict nodeJNData = WorkFlowSupport.getNodeFromDataDic(param.caseInfo.EventMainTable, "同步数据表对应关系");
