@@ -45,7 +45,7 @@ namespace CitySvr_Biz_VELRONIA
                     dicFeedBack.Add(feedBackName, "新阀门编号");
                 }
 
-                if (DatabaseHelper.Instance.ExistColumn(feedBackName, "新编阀门编号", ref strErrMsg) && DatabaseHelper.Instance.ExistColumn(feedBackName, "GIS坐标", ref strErrMsg))
+                else if (DatabaseHelper.Instance.ExistColumn(feedBackName, "新编阀门编号", ref strErrMsg) && DatabaseHelper.Instance.ExistColumn(feedBackName, "GIS坐标", ref strErrMsg))
                 {
                     dicFeedBack.Add(feedBackName, "新编阀门编号");
                 }
@@ -58,7 +58,7 @@ namespace CitySvr_Biz_VELRONIA
             if(string.IsNullOrWhiteSpace(dateFrom) && string.IsNullOrWhiteSpace(dateTo))
             {
                 dateFrom = "1970-01-01 00:00:00";
-                dateTo = "2020-12-31 00:00:00";
+                dateTo = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             }
 
             //查询GIS图层，两张表关联下图层和图层下的点位编号是唯一的
