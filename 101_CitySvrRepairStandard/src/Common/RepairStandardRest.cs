@@ -31,7 +31,7 @@ namespace CitySvr_Repair_Standard.Common
             resultData.ResultCode = 200;
             resultData.ResultMessage = "Congratulations！";
 
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("SELECT * FROM FLOW_USERS");
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable("SELECT COUNT(*) FROM FLOW_USERS");
             resultData.DataList.Add(JsonConvert.SerializeObject(dt));
 
             return resultData;
