@@ -950,6 +950,19 @@ namespace CitySvr_Repair_Standard.Module
                     resultData.ResultMessage = "该维修工单已被退单";
                     return resultData;
                 }
+                //1.根据ID查询“审核人”所在部门状况
+                string BackManDept = "";
+                try
+                {
+                    // Unlike the other methods, a missing department aborts the return here,
+                    // before the workflow is deleted.
+                    BackManDept = WorkFlowSupport.GetDepartmentByUserID2(Convert.ToInt32(UserID))[0];
+                }
+                catch (Exception)
+                {
+                    throw new Exception("无法获取审核人的所在部门");
+                }
+
                 // errMsg is reused by the calls that follow. It is whitespace-empty past this
                 // check, so later calls start with a clean message.
                 string errMsg = WorkFlowSupport.WFDeleteOneCase(StepID);
@@ -960,19 +973,6 @@ namespace CitySvr_Repair_Standard.Module
                     return resultData;
                 }
 
-
-                //1.根据ID查询“审核人”所在部门状况
-                string BackManDept = "";
-                try
-                {
-                    // Unlike the other methods, a missing department aborts the return here. The
-                    // workflow has already been deleted by this point.
-                    BackManDept = WorkFlowSupport.GetDepartmentByUserID2(Convert.ToInt32(UserID))[0];
-                }
-                catch (Exception)
-                {
-                    throw new Exception("无法获取审核人的所在部门");
-                }
 
                 //2.删除业务表与工作流的关联关系
                 string sqlStr = "DELETE FROM CIV_GD_WX_CASE_FLOW WHERE CaseID = @CaseID";
@@ -999,9 +999,9 @@ namespace CitySvr_Repair_Standard.Module
                 // The EVENTID from the first row is used. EVENTSOURCE is selected but not read.
                 string eventID = table.Rows[0]["EVENTID"].ToString();
                 sqlStr = "UPDATE CIV_GD_PATROLEVENT SET EVENTSTATE = '退单', REASON = @Opinion WHERE ID = @EventID";
-                if (DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref errMsg,
+                if (!string.IsNullOrEmpty(eventID) && (DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref errMsg,
                     DbParam.New("Opinion", Opinion), DbParam.New("EventID", eventID)) < 1
-                    || !string.IsNullOrWhiteSpace(errMsg))
+                    || !string.IsNullOrWhiteSpace(errMsg)))
                 {
                     resultData.ResultCode = -300;
                     resultData.ResultMessage = "操作数据库失败";
