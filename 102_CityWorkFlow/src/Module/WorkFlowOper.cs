@@ -173,7 +173,7 @@ namespace CityWorkFlow.Module
             query.SortField = "承办时间";
             query.IsSortDesc = true;
             where += (string.IsNullOrWhiteSpace(where) == true ? "" : " and ");
-            where = where + "前活动 is not NULL and 流程ID =" + flowIDs[0];
+            where = where + "前活动 is not NULL" + (flowIDs.Length != 0 ? " and 流程ID in (" + string.Join<int>(",", flowIDs) + ")" : "");
             where += " and  移交方向 < 100000 ";
             if (!String.IsNullOrWhiteSpace(where))
             {
@@ -219,7 +219,7 @@ namespace CityWorkFlow.Module
             }
             string strWhere = "";
             
-            strWhere = "前活动 is not NULL and 流程ID =" + flowIDs[0];
+            strWhere = "前活动 is not NULL" + (flowIDs.Length != 0 ? " and 流程ID in (" + string.Join<int>(",", flowIDs) + ")" : "");
                 strWhere += "  and  移交方向 < 100000 ";
             if (!string.IsNullOrEmpty(where))
             {
