@@ -66,7 +66,7 @@ namespace DatabaseDAL
                     }
                     if (!SetPropertyValue(entity, adaptedRow, propertyInfo))
                     {
-                        break;
+                        continue;
                     }
                 }
                 finally
@@ -185,7 +185,7 @@ namespace DatabaseDAL
                 if (val == null || val.ToString() == "")
                 {
                     if (!arr_uniqueFields.Contains(fieldName.ToUpper()) && !arr_filterFields.Contains(fieldName.ToUpper()))
-                        setstr_list_Str.Add(addMarks ? string.Format("{0}=''", fieldName) : string.Format("{0}=null", fieldName));
+                        setstr_list_Str.Add(addMarks && Nullable.GetUnderlyingType(pi.PropertyType) == null ? string.Format("{0}=''", fieldName) : string.Format("{0}=null", fieldName));
                 }
                 else
                 {
@@ -347,6 +347,7 @@ namespace DatabaseDAL
             {
                 case "System.String":
                 case "System.DateTime":
+                case "System.Nullable`1[System.DateTime]":
                 case "System.Char":
                     return true;
                 default:
