@@ -5,6 +5,7 @@ using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -329,6 +330,7 @@ namespace DatabaseDAL
 
             foreach (DictionaryEntry de in valvePatrol)
             {
+                if (!IsSafeIdentifier(de.Key.ToString())) return -1;
                 strKeys += de.Key.ToString() + " , ";
                 strValues += DatabaseHelper.PatrolDBInstance.Oper.GetDbParameter("VALUE" + valueIndex) + " , ";
                 valueParams.Add(StringParameter("VALUE" + valueIndex, 4000, de.Value.ToString()));
@@ -405,6 +407,58 @@ namespace DatabaseDAL
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Columns.Count > 0)
                 return ds.Tables[0].Rows[0][0];
             return null;
+        }
+
+        /// <summary>
+        /// 判断是否为合法的列名
+        /// </summary>
+        private static bool IsSafeIdentifier(string name)
+        {
+            if (string.IsNullOrWhiteSpace(name)) return false;
+            foreach (char c in name.Trim())
+                if (!char.IsLetterOrDigit(c) && c != '_') return false;
+            return true;
+        }
+
+        /// <summary>
+        /// 判断是否为由字符串、数字或NULL常量组成的逗号分隔列表
+        /// </summary>
+        private static bool IsSafeValueList(string list)
+        {
+            if (string.IsNullOrWhiteSpace(list)) return false;
+            int i = 0;
+            while (true)
+            {
+                while (i < list.Length && char.IsWhiteSpace(list[i])) i++;
+                if (i + 1 < list.Length && (list[i] == 'N' || list[i] == 'n') && list[i + 1] == '\'') i++;
+                if (i < list.Length && list[i] == '\'')
+                {
+                    i++;
+                    while (true)
+                    {
+                        if (i >= list.Length) return false;
+                        if (list[i] == '\'')
+                        {
+                            if (i + 1 < list.Length && list[i + 1] == '\'') { i += 2; continue; }
+                            i++;
+                            break;
+                        }
+                        i++;
+                    }
+                }
+                else
+                {
+                    int start = i;
+                    while (i < list.Length && list[i] != ',') i++;
+                    string token = list.Substring(start, i - start).Trim();
+                    decimal d;
+                    if (!token.Equals("NULL", StringComparison.OrdinalIgnoreCase) && !decimal.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return false;
+                }
+                while (i < list.Length && char.IsWhiteSpace(list[i])) i++;
+                if (i >= list.Length) return true;
+                if (list[i] != ',') return false;
+                i++;
+            }
         }
 
         /// <summary>
@@ -931,6 +985,9 @@ from temp t1  left outer join PATROL_PLANPATH t4 on  t1.PATHID =t4.id
             try
             {
                 string optStr = string.Empty;
+                foreach (string field in (fedBackField ?? "").Split(','))
+                    if (!IsSafeIdentifier(field)) return -1;
+                if (!IsSafeValueList(fedBackDetail)) return -1;
                 optStr = "SELECT CHECKUSERID FROM FIREPLUGPOINTS WHERE FIREPLUGID = " + firePlugID.ToString();
                 DataSet ds = GetQueryResult(optStr);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
