@@ -82,7 +82,7 @@ namespace RalveNia.DAL.DBUtility
 
                 if (!SetPropertyValue(entity, adaptedRow, propertyInfo))
                 {
-                    break;
+                    continue;
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace RalveNia.DAL.DBUtility
                 {
                     if (!uniqueFieldArray.Contains(propertyName.ToUpper()) && !filterFieldArray.Contains(propertyName.ToUpper()))
                     {
-                        updateFieldList.Add(needBanner ? String.Format("[{0}]=''", propertyName) : String.Format("[{0}]=null", propertyName));
+                        updateFieldList.Add(needBanner && Nullable.GetUnderlyingType(property.PropertyType) == null ? String.Format("[{0}]=''", propertyName) : String.Format("[{0}]=null", propertyName));
                     }
                     
                 }
@@ -409,7 +409,7 @@ namespace RalveNia.DAL.DBUtility
 
             return String.Format("SELECT TOP {0} * from (SELECT * FROM ({1}) as A WHERE ({2} NOT IN " +
 
-                   " (SELECT TOP {3} {4}  FROM ({5}) as A {6} )) {7} ) as T1 " +
+                   " (SELECT TOP {3} {4}  FROM ({5}) as A {6} {8} )) {7} ) as T1 " +
                    "where T1.ProjectNum not in (select distinct T2.ProjectNum from dbo.PROJECTAMOUNT T2 where T2.ProjectNum is not null) " 
                    + "{8}", pageSize, queryFlowStr,
                    uniqueField, pageIndex * pageSize, uniqueField, queryFlowStr,
@@ -423,7 +423,7 @@ namespace RalveNia.DAL.DBUtility
         /// <returns></returns>
         private static bool needAddMarks(Type type)
         {
-            string sType = type.ToString();
+            string sType = (Nullable.GetUnderlyingType(type) ?? type).ToString();
 
             if (sType == "System.String" || sType == "System.DateTime" || sType == "System.Char")
                 return true;
