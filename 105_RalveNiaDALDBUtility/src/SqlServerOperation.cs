@@ -108,7 +108,7 @@ namespace RalveNia.DAL.DBUtility
             {
                 newDesc = " desc ";
             }
-            newSql = "select * from (select row_number() over ( order by " + OrderField + newDesc + " ) r,* from (" + Sql
+            newSql = "select * from (select row_number() over ( order by " + (string.IsNullOrWhiteSpace(OrderField) ? "(select null)" : OrderField) + newDesc + " ) r,* from (" + Sql
                  + ") t) t where t.r >= " + StartNum + " and t.r < " + EndNum;
             return newSql;
         }
