@@ -380,19 +380,19 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
         public ProjectManagerResult ProjectManagerPost(string ServerName, string f, Stream stream)
         {
             NameValueCollection formValues = Tools.FillFromString(new StreamReader(stream, Encoding.Default).ReadToEnd());
-            string guid = System.Uri.UnescapeDataString(formValues["guid"].ToString());
-            string sendPersonName = System.Uri.UnescapeDataString(formValues["sendPersonName"].ToString());
-            string sendPersonTel = System.Uri.UnescapeDataString(formValues["sendPersonTel"].ToString());
-            string datetime = System.Uri.UnescapeDataString(formValues["datetime"].ToString());
-            string projectNo = System.Uri.UnescapeDataString(formValues["projectNo"].ToString());
-            string projectName = System.Uri.UnescapeDataString(formValues["projectName"].ToString());
-            string projectState = System.Uri.UnescapeDataString(formValues["projectState"].ToString());
-            string projectInfor = System.Uri.UnescapeDataString(formValues["projectInfor"].ToString());
-            string projectNote = System.Uri.UnescapeDataString(formValues["projectNote"].ToString());
-            string upLoadFileName = System.Uri.UnescapeDataString(formValues["upLoadFileName"].ToString());
-            string deleteUpLoadFileName = System.Uri.UnescapeDataString(formValues["deleteUpLoadFileName"].ToString());
-            string type = System.Uri.UnescapeDataString(formValues["type"].ToString());
-            string projectarea = System.Uri.UnescapeDataString(formValues["projectarea"].ToString());
+            string guid = System.Uri.UnescapeDataString(formValues["guid"] ?? "");
+            string sendPersonName = System.Uri.UnescapeDataString(formValues["sendPersonName"] ?? "");
+            string sendPersonTel = System.Uri.UnescapeDataString(formValues["sendPersonTel"] ?? "");
+            string datetime = System.Uri.UnescapeDataString(formValues["datetime"] ?? "");
+            string projectNo = System.Uri.UnescapeDataString(formValues["projectNo"] ?? "");
+            string projectName = System.Uri.UnescapeDataString(formValues["projectName"] ?? "");
+            string projectState = System.Uri.UnescapeDataString(formValues["projectState"] ?? "");
+            string projectInfor = System.Uri.UnescapeDataString(formValues["projectInfor"] ?? "");
+            string projectNote = System.Uri.UnescapeDataString(formValues["projectNote"] ?? "");
+            string upLoadFileName = System.Uri.UnescapeDataString(formValues["upLoadFileName"] ?? "");
+            string deleteUpLoadFileName = System.Uri.UnescapeDataString(formValues["deleteUpLoadFileName"] ?? "");
+            string type = System.Uri.UnescapeDataString(formValues["type"] ?? "");
+            string projectarea = System.Uri.UnescapeDataString(formValues["projectarea"] ?? "");
 
             ProjectManagerInfo info = new ProjectManagerInfo(ServerName.ToLower(), guid, sendPersonName, sendPersonTel, datetime, projectNo,
                 projectName, projectState, projectInfor, projectNote, upLoadFileName, deleteUpLoadFileName, type, projectarea);
