@@ -40,7 +40,7 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
                     }
                     catch
                     {
-                        return;
+                        throw;
                     }
                 }
             }
