@@ -52,6 +52,14 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             return value == null ? "" : value.Replace("'", "''");
         }
 
+        /// <summary>
+        /// 判断是否为合法的表名或字段名
+        /// </summary>
+        private static bool IsSafeIdentifier(string name)
+        {
+            return !string.IsNullOrWhiteSpace(name) && name.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.');
+        }
+
         #endregion
 
         #region 案例需要验证的函数
@@ -157,8 +165,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             ToDataSet ToDataSet = new ToDataSet(configDic +ConfigName, "realtime");
             if (ToDataSet.info.StoreType == "column")
             {
-                return ColumnToRow(ExecuteDataSet(ToDataSet.DBConn(ToDataSet.info), CommandType.StoredProcedure, "GetRealtimeDataAll",
-                          new SqlParameter("@tag", tag)), ToDataSet);
+                DataSet colDs = ExecuteDataSet(ToDataSet.DBConn(ToDataSet.info), CommandType.StoredProcedure, "GetRealtimeDataAll",
+                          new SqlParameter("@tag", tag));
+                return colDs == null ? null : ColumnToRow(colDs, ToDataSet);
             }
             return ExecuteDataSet(ToDataSet.DBConn(ToDataSet.info), CommandType.StoredProcedure, "GetRealtimeDataAll",
                           new SqlParameter("@tag", tag));
@@ -1404,6 +1413,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 opResult.Msg = "所有参数不能为空";
                 return opResult;
             }
+            if (!IsSafeIdentifier(TableName) || !IsSafeIdentifier(FieldName))
+            {
+                opResult.isSuccess = false;
+                opResult.Msg = "表名或字段名不合法";
+                return opResult;
+            }
             try
             {
                 int top = Convert.ToInt32(TopNum);
@@ -1614,7 +1629,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     using (OracleConnection conn = new OracleConnection(waterUseConnString))
                     {
-                        OracleCommand command = new OracleCommand(string.Format("select 抄表日期,用水量,抄表员,水表起度,水表止度 from ({0}) A where A.用户号='{1}' and A.抄表日期>=TO_DATE('{2}','yyyy-mm-dd hh24:mi:ss') and A.抄表日期<=TO_DATE('{3}','yyyy-mm-dd hh24:mi:ss')", strUnion, EscapeSql(userId), EscapeSql(startTime), EscapeSql(endTime)), conn);
+                        OracleCommand command = new OracleCommand(string.Format("select 抄表日期,用水量,抄表员,水表起度,水表止度 from ({0}) A where A.用户号='{1}' and A.抄表日期>=TO_DATE('{2}','yyyy-mm-dd hh24:mi:ss') and A.抄表日期<=TO_DATE('{3}','yyyy-mm-dd hh24:mi:ss') order by A.抄表日期", strUnion, EscapeSql(userId), EscapeSql(startTime), EscapeSql(endTime)), conn);
                         command.CommandType = CommandType.Text; 
                         DataSet ds = new DataSet();
                         var adapter = new OracleDataAdapter(command);
@@ -1625,7 +1640,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             {
                                 WaterUse waterUse = new WaterUse();
                                 DateTime dtime = Convert.ToDateTime(row[0].ToString());
-                                string strDate = dtime.ToString("yyyy/MM/dd hh:mm:ss");
+                                string strDate = dtime.ToString("yyyy/MM/dd HH:mm:ss");
                                 waterUse.Date = strDate;
                                 waterUse.Use = string.IsNullOrWhiteSpace(row[1].ToString())||row[1].ToString()=="null" ? 0 : float.Parse(row[1].ToString());
                                 waterUse.Reader = row[2].ToString();
@@ -1641,7 +1656,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     
                     using (SqlConnection conn = new SqlConnection(waterUseConnString))
                     {
-                        SqlCommand command = new SqlCommand(string.Format("select 抄表日期,用水量,抄表员,水表起度,水表止度 from ({0})as A where A.用户号='{1}' and A.抄表日期>='{2}' and A.抄表日期<='{3}'", strUnion, EscapeSql(userId), EscapeSql(startTime), EscapeSql(endTime)), conn);
+                        SqlCommand command = new SqlCommand(string.Format("select 抄表日期,用水量,抄表员,水表起度,水表止度 from ({0})as A where A.用户号='{1}' and A.抄表日期>='{2}' and A.抄表日期<='{3}' order by A.抄表日期", strUnion, EscapeSql(userId), EscapeSql(startTime), EscapeSql(endTime)), conn);
                         command.CommandType = CommandType.Text;
                         DataSet ds = new DataSet();
                         var adapter = new SqlDataAdapter(command);
@@ -1652,7 +1667,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             {
                                 WaterUse waterUse = new WaterUse();
                                 DateTime dtime = Convert.ToDateTime(row[0].ToString());
-                                string strDate = dtime.ToString("yyyy/MM/dd hh:mm:ss");
+                                string strDate = dtime.ToString("yyyy/MM/dd HH:mm:ss");
                                 waterUse.Date = strDate;
                                 waterUse.Use = string.IsNullOrWhiteSpace(row[1].ToString()) || row[1].ToString() == "null" ? 0 : float.Parse(row[1].ToString());
                                 waterUse.Reader = row[2].ToString();
@@ -2040,6 +2055,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             string DATATYPE = GetInfoItem("WaterAnalysisDataSourceForStagingTables.xml", "DATATYPE");
             string connString = GetInfoItem("WaterAnalysisDataSourceForStagingTables.xml", "waterUseConnString");
 
+            bool allMonthsOk = true;
             //循环获取
             for (DateTime i = startTime; i.Year < endTime.Year || (i.Year == endTime.Year && i.Month <= endTime.Month); i = i.AddMonths(1))
             {
@@ -2151,9 +2167,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     opResult.isSuccess = false;
                     opResult.Msg = ex.Message+"|"+testFlag+"|"+strSql;
+                    allMonthsOk = false;
                 }
             }
-            opResult.isSuccess = true;
+            opResult.isSuccess = allMonthsOk;
             return opResult;
         }
 
