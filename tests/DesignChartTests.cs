@@ -64,8 +64,7 @@ namespace CityInterface.Tests
             Assert.That(Box("DesignPrjList", WorkflowData.UserA, num), Is.Empty, "its amounts are in");
 
             Assert.That(All(Xml(Site.Get(Svc + "DesignChart/" + WorkflowData.UserA + "/DesignChartDetailInfoBox?projectName=&projectNum=" + num)), "DesignChartInfo").Select(c => V(c, "CaseNum")), Is.EqualTo(new[] { caseNo }));
-            using (var none = Site.Send("GET", Svc + "DesignChart/GetDesignChartOwner?projectNum=none"))
-                Assert.That((int)none.StatusCode, Is.EqualTo(500), "no chart of the project");
+            Assert.That(Xml(Site.Get(Svc + "DesignChart/GetDesignChartOwner?projectNum=none")).Value, Is.Empty, "no chart of the project");
         }
 
         [Test]

@@ -82,9 +82,10 @@ namespace RalveNia.BLL.Project
             // "A'1" becomes 'A''1' and stays one string value in the query.
             string sql=string .Format("select OWNER from DESIGNDCHARTINFO where PROJECTNUM = '{0}'",(projectNum ?? "").Replace("'", "''"));
             string errMsg = "";
-            // errMsg is filled by the helper but not checked here; the scalar result is turned
-            // into text as it comes back.
-            string owner = DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg).ToString();
+            // A failing query throws with the helper's message; no matching row gives an empty owner.
+            string owner = Convert.ToString(DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg));
+            if (!string.IsNullOrEmpty(errMsg))
+                throw new Exception(errMsg);
             return owner;
         }
 
