@@ -98,7 +98,7 @@ namespace CityInterface.Tests
             string phone = NewPhone(), old = NewPhone();
             Insert(phone, "停水通知", DateTime.Now);
             Insert(old, "过期通知", DateTime.Now.AddHours(-2));
-            using (var gateway = new SmsGateway("http://127.0.0.1:8120/"))
+            using (var gateway = new SmsGateway("http://127.0.0.1:8120/").Route("/Service.asmx/SendMessge", (c, p, b) => "提交成功"))
             {
                 JObject reply = JObject.Parse(Site.Get(Service + "/SendMessageJob"));
                 Assert.That((bool)reply["success"], Is.True, reply.ToString());
@@ -108,6 +108,16 @@ namespace CityInterface.Tests
             }
             Assert.That(Rows(phone).Single()[3], Is.EqualTo("1"));
             Assert.That(Rows(old).Single()[3], Is.EqualTo("0"));
+        }
+
+        [Test]
+        public void SendMessageJobMarksARowFailedWhenTheGatewayDoesNotAcknowledgeIt()
+        {
+            string phone = NewPhone();
+            Insert(phone, "未受理", DateTime.Now);
+            using (var gateway = new SmsGateway("http://127.0.0.1:8120/").Route("/Service.asmx/SendMessge", (c, p, b) => "余额不足"))
+                Site.Get(Service + "/SendMessageJob");
+            Assert.That(Rows(phone).Single()[3], Is.EqualTo("2"));
         }
 
         [Test]

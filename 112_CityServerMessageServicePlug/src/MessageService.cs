@@ -63,9 +63,9 @@ namespace CityServer.MessageService.Plug
                 return result;
             }
 
-            // This reports success even when no batch was acknowledged; any exception returns
-            // early with its message instead.
-            result.success = true;
+            // This reports success only when at least one batch was acknowledged; any exception
+            // returns early with its message instead.
+            result.success = count > 0;
             result.message = "";
             return result;
         }

@@ -5,7 +5,7 @@
 // API's error code. The setting "AliyunAcsEndpoint" points the code at it; the tests start it
 // on that setting's port themselves. 214's SMS plug (112, setting "SmsWebServiceUrl") sends its
 // messages here too (Service.asmx/SendMessge?...&content=&phone=): they are kept the same way; the
-// plug does not read the answer into its result.
+// plug takes a message as sent only on the answer "提交成功", which a test gives by a route.
 // It is the one stand-in for the outside web APIs that the jobs call: each other API is a route
 // (a path prefix and its answer, in a file of its own beside this one) that a test adds with
 // Route(...), answering from the data the test gives it; a request no route takes is an SMS one.
