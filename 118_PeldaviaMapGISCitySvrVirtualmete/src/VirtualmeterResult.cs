@@ -52,6 +52,7 @@ namespace Peldavia.MapGISCitySvr.Virtualmeter
         /// <summary>
         /// 错误消息
         /// </summary>
+        [DataMember(Name = "errorMsg", Order = 9)]
         string errorMsg = "";
         /// <summary>
         /// 构造方法
@@ -65,8 +66,8 @@ namespace Peldavia.MapGISCitySvr.Virtualmeter
         /// <param name="errorMsg">错误消息</param>
         public VirtualmeterResult(string errorMsg)
         {
-            // The message is kept in a private field with no DataMember, so DataContract
-            // serialization leaves it out of the reply. A result built this way is sent with all
+            // The message is kept in a private field marked as a DataMember, so DataContract
+            // serialization includes it in the reply. A result built this way is sent with all
             // flags false, Lose and LoseRate zero, and VirtualWaterMeters and rectype null.
             this.errorMsg = errorMsg;
         }
