@@ -83,7 +83,8 @@ namespace Peldavia.MapGISCitySvr.Conf
                         else
                         {
                             info = new QueryInfo(queryname.Split('|')[i], queryoper.Split('|')[i],
-                                queryvalue.Split('|')[i], visible.Split('|')[i], comboboxindex.Split('|')[i], aux1.Split('|')[i], "");
+                                queryvalue.Split('|')[i], visible.Split('|')[i], comboboxindex.Split('|')[i], aux1.Split('|')[i],
+                                string.IsNullOrEmpty(aux2) ? "" : aux2.Split('|')[i]);
                         }
 
                     }
