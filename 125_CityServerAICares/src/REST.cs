@@ -309,6 +309,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     infoMsg = pr.StandardOutput.ReadToEnd();
                 }
                 catch (Exception e)
@@ -534,6 +535,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     info = pr.StandardOutput.ReadToEnd();
                 }
                 catch (Exception e)
@@ -602,6 +604,7 @@ namespace CityServer.AICares
                     try
                     {
                         pr.Start();
+                        pr.BeginErrorReadLine();
                         info = pr.StandardOutput.ReadToEnd();
                     }
                     catch (Exception e)
@@ -700,6 +703,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     pr.StandardOutput.ReadToEnd();
                 }
                 catch (Exception e)
@@ -836,6 +840,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                 }
                 catch (Exception e)
@@ -873,7 +878,7 @@ namespace CityServer.AICares
                         DateTime d2 = new DateTime(int.Parse(pre[0]), int.Parse(pre[1]), int.Parse(pre[2]), int.Parse(PT1[0]), int.Parse(PT1[1]), int.Parse(PT1[2]), 0);
                         var diff = d1.Subtract(d2).Duration();
                         //判断两个时刻之间是否有数据缺失
-                        int N = diff.Minutes;
+                        int N = (int)diff.TotalMinutes;
                         for (int j = 1; j < N; j++)
                         {
                             AISensorItem itemTemp = new AISensorItem();
@@ -913,7 +918,7 @@ namespace CityServer.AICares
                         DateTime d2 = new DateTime(int.Parse(pre[0]), int.Parse(pre[1]), int.Parse(pre[2]), int.Parse(PT1[0]), int.Parse(PT1[1]), int.Parse(PT1[2]), 0);
                         var diff = d1.Subtract(d2).Duration();
                         //判断两个时刻之间是否有数据缺失
-                        int N = diff.Minutes;
+                        int N = (int)diff.TotalMinutes;
                         for (int j = 1; j < N; j++)
                         {
                             AISensorItem itemTemp = new AISensorItem();
@@ -1016,6 +1021,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                 }
                 catch (Exception e)
@@ -1156,6 +1162,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                 }
                 catch (Exception e)
@@ -1233,7 +1240,7 @@ namespace CityServer.AICares
                     Process pr = new Process();
                     pr.StartInfo.FileName = "python.exe";
                     int outFrequence = sensorValueList[i].dataFrequence >= sensorValueList[i + 1].dataFrequence ? sensorValueList[i].dataFrequence : sensorValueList[i + 1].dataFrequence;
-                    string args = configFolder + myPythonPath + fileP + " " + fileP + " " + outFrequence.ToString();
+                    string args = configFolder + myPythonPath + fileP + " " + fileQ + " " + outFrequence.ToString();
                     pr.StartInfo.Arguments = args;
                     pr.StartInfo.UseShellExecute = false;
                     pr.StartInfo.RedirectStandardOutput = true;
@@ -1244,6 +1251,7 @@ namespace CityServer.AICares
                     try
                     {
                         pr.Start();
+                        pr.BeginErrorReadLine();
                         count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                     }
                     catch (Exception e)
@@ -1353,6 +1361,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                 }
                 catch (Exception e)
@@ -1450,6 +1459,7 @@ namespace CityServer.AICares
                 try
                 {
                     pr.Start();
+                    pr.BeginErrorReadLine();
                     count = count + int.Parse(pr.StandardOutput.ReadToEnd());
                 }
                 catch (Exception e)
@@ -1488,7 +1498,7 @@ namespace CityServer.AICares
 
                         var diff = d1.Subtract(d2).Duration();
                         //判断两个时刻之间是否有数据缺失
-                        int N = diff.Minutes;
+                        int N = (int)diff.TotalMinutes;
                         for (int j = 1; j < N; j++)
                         {
                             AISensorItem itemTemp = new AISensorItem();
@@ -1590,7 +1600,7 @@ namespace CityServer.AICares
                         var preTT1_ = PT1[1].Split(new char[] { ':' });//0:37
                         DateTime temp1 = new DateTime(int.Parse(preTT_[0]), int.Parse(preTT_[1]), int.Parse(preTT_[2]), int.Parse(preTT1_[0]), int.Parse(preTT1_[1]), int.Parse(preTT1_[2]), 0);
                         var diff = temp1.Subtract(temp).Duration();
-                        int frequenceTemp = diff.Minutes+1;
+                        int frequenceTemp = (int)diff.TotalMinutes;
                         if (frequenceTemp < frequence && frequenceTemp > 0)
                             frequence = frequenceTemp;
                     }
@@ -1617,7 +1627,7 @@ namespace CityServer.AICares
                             DateTime temp1 = new DateTime(int.Parse(preTT_[0]), int.Parse(preTT_[1]), int.Parse(preTT_[2]), int.Parse(preTT1_[0]), int.Parse(preTT1_[1]), int.Parse(preTT1_[2]), 0);
                             var diff = temp.Subtract(temp1).Duration();
                             //判断两个时刻之间是否有数据缺失
-                            int N = diff.Minutes / frequence;
+                            int N = (int)diff.TotalMinutes / frequence;
                             for (int k = 1; k < N; k++)
                             {
                                 AISensorItem itemTemp = new AISensorItem();
@@ -1690,7 +1700,7 @@ namespace CityServer.AICares
                 if (!string.IsNullOrWhiteSpace(SheetName))
                 //  判断是否取得Sheet名称
                 {
-                    sqlSentence = " SELECT * FROM [" + SheetName + "$]";
+                    sqlSentence = " SELECT * FROM [" + SheetName.Replace("[", "").Replace("]", "") + "$]";
                     OleDbDataAdapter odda = new OleDbDataAdapter(sqlSentence, Conn);
                     ds = new DataSet();
                     odda.Fill(ds);
@@ -1829,6 +1839,7 @@ namespace CityServer.AICares
             try
             {
                 pr.Start();
+                pr.BeginErrorReadLine();
                 result = pr.StandardOutput.ReadToEnd();
             }
             catch (Exception e)
