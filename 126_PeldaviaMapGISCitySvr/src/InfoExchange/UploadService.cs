@@ -44,7 +44,7 @@ namespace Peldavia.MapGISCitySvr.InfoExchange
                     }
                     catch
                     {
-                        return ;
+                        throw;
                     }
                 }
             }
