@@ -57,5 +57,15 @@ namespace CityInterface.Tests
             Assert.That(Value(XElement.Parse(Site.Get(Svc + "DelProject?IDList=" + id + "," + Value(posted, "ID"))), "IsSuccess"), Is.EqualTo("true"));
             Assert.That(Projects().Select(p => Value(p, "ProjectName")), Has.No.Member("东街改管"));
         }
+
+        [Test]
+        public void ProjectPostedWithSomeFieldsOnlyIsAddedAndChanged()
+        {
+            XElement posted = XElement.Parse(Site.Post(Svc + "AddProject?f=json", "ProjectNo=PM18-3&ProjectName=" + Uri.EscapeDataString("西街改管"), "text/plain"));
+            Assert.That(Value(posted, "IsSuccess"), Is.EqualTo("true"), Value(posted, "Msg"));
+            string id = Value(posted, "ID");
+            Assert.That(Value(XElement.Parse(Site.Post(Svc + "UpdateProject?f=json", "ID=" + id + "&ProjectNo=PM18-3&ProjectName=" + Uri.EscapeDataString("西街改管"), "text/plain")), "IsSuccess"), Is.EqualTo("true"));
+            Assert.That(Value(XElement.Parse(Site.Get(Svc + "DelProject?IDList=" + id)), "IsSuccess"), Is.EqualTo("true"));
+        }
     }
 }

@@ -446,25 +446,25 @@ namespace Peldavia.MapGISCitySvr.ProjectMng
         public InsertRnt AddProjectPost(string f, Stream stream)
         {
             NameValueCollection form = Tools.FillFromString(new StreamReader(stream, Encoding.Default).ReadToEnd());
-            string SendPersonName = Uri.UnescapeDataString(form["SendPersonName"].ToString());
-            string SendPersonTel = Uri.UnescapeDataString(form["SendPersonTel"].ToString());
-            string Datetime = Uri.UnescapeDataString(form["Datetime"].ToString());
-            string ProjectNo = Uri.UnescapeDataString(form["ProjectNo"].ToString());
-            string ProjectName = Uri.UnescapeDataString(form["ProjectName"].ToString());
-            string ProjectState = Uri.UnescapeDataString(form["ProjectState"].ToString());
-            string ProjectInfor = Uri.UnescapeDataString(form["ProjectInfor"].ToString());
-            string ProjectNote = Uri.UnescapeDataString(form["ProjectNote"].ToString());
-            string UpLoadFile = Uri.UnescapeDataString(form["UpLoadFile"].ToString());
-            string AreaRange = Uri.UnescapeDataString(form["AreaRange"].ToString());
-            string EquipType = Uri.UnescapeDataString(form["EquipType"].ToString());
-            string EquipEntityIDs = Uri.UnescapeDataString(form["EquipEntityIDs"].ToString());
-            string ProjectProperty = Uri.UnescapeDataString(form["ProjectProperty"].ToString());
-            string PipeMaterial = Uri.UnescapeDataString(form["PipeMaterial"].ToString());
-            string CoverTime = Uri.UnescapeDataString(form["CoverTime"].ToString());
-            string CoverDeep = Uri.UnescapeDataString(form["CoverDeep"].ToString());
-            string ValveNum = Uri.UnescapeDataString(form["ValveNum"].ToString());
-            string ValveProperty = Uri.UnescapeDataString(form["ValveProperty"].ToString());
-            string RepairRecord = Uri.UnescapeDataString(form["RepairRecord"].ToString());
+            string SendPersonName = Uri.UnescapeDataString(form["SendPersonName"] ?? "");
+            string SendPersonTel = Uri.UnescapeDataString(form["SendPersonTel"] ?? "");
+            string Datetime = Uri.UnescapeDataString(form["Datetime"] ?? "");
+            string ProjectNo = Uri.UnescapeDataString(form["ProjectNo"] ?? "");
+            string ProjectName = Uri.UnescapeDataString(form["ProjectName"] ?? "");
+            string ProjectState = Uri.UnescapeDataString(form["ProjectState"] ?? "");
+            string ProjectInfor = Uri.UnescapeDataString(form["ProjectInfor"] ?? "");
+            string ProjectNote = Uri.UnescapeDataString(form["ProjectNote"] ?? "");
+            string UpLoadFile = Uri.UnescapeDataString(form["UpLoadFile"] ?? "");
+            string AreaRange = Uri.UnescapeDataString(form["AreaRange"] ?? "");
+            string EquipType = Uri.UnescapeDataString(form["EquipType"] ?? "");
+            string EquipEntityIDs = Uri.UnescapeDataString(form["EquipEntityIDs"] ?? "");
+            string ProjectProperty = Uri.UnescapeDataString(form["ProjectProperty"] ?? "");
+            string PipeMaterial = Uri.UnescapeDataString(form["PipeMaterial"] ?? "");
+            string CoverTime = Uri.UnescapeDataString(form["CoverTime"] ?? "");
+            string CoverDeep = Uri.UnescapeDataString(form["CoverDeep"] ?? "");
+            string ValveNum = Uri.UnescapeDataString(form["ValveNum"] ?? "");
+            string ValveProperty = Uri.UnescapeDataString(form["ValveProperty"] ?? "");
+            string RepairRecord = Uri.UnescapeDataString(form["RepairRecord"] ?? "");
             return this._AddProject(SendPersonName, SendPersonTel, Datetime, ProjectNo, ProjectName, ProjectState, ProjectInfor, ProjectNote, UpLoadFile, AreaRange,
                 EquipType, EquipEntityIDs, ProjectProperty, PipeMaterial, CoverTime, CoverDeep, ValveNum, ValveProperty, RepairRecord, f);
         }
@@ -472,26 +472,26 @@ namespace Peldavia.MapGISCitySvr.ProjectMng
         public Rnt UpdateProjectPost(string f, Stream stream)
         {
             NameValueCollection form = Tools.FillFromString(new StreamReader(stream, Encoding.Default).ReadToEnd());
-            string ID = Uri.UnescapeDataString(form["ID"].ToString());
-            string SendPersonName = Uri.UnescapeDataString(form["SendPersonName"].ToString());
-            string SendPersonTel = Uri.UnescapeDataString(form["SendPersonTel"].ToString());
-            string Datetime = Uri.UnescapeDataString(form["Datetime"].ToString());
-            string ProjectNo = Uri.UnescapeDataString(form["ProjectNo"].ToString());
-            string ProjectName = Uri.UnescapeDataString(form["ProjectName"].ToString());
-            string ProjectState = Uri.UnescapeDataString(form["ProjectState"].ToString());
-            string ProjectInfor = Uri.UnescapeDataString(form["ProjectInfor"].ToString());
-            string ProjectNote = Uri.UnescapeDataString(form["ProjectNote"].ToString());
-            string UpLoadFile = Uri.UnescapeDataString(form["UpLoadFile"].ToString());
-            string AreaRange = Uri.UnescapeDataString(form["AreaRange"].ToString());
-            string EquipType = Uri.UnescapeDataString(form["EquipType"].ToString());
-            string EquipEntityIDs = Uri.UnescapeDataString(form["EquipEntityIDs"].ToString());
-            string ProjectProperty = Uri.UnescapeDataString(form["ProjectProperty"].ToString());
-            string PipeMaterial = Uri.UnescapeDataString(form["PipeMaterial"].ToString());
-            string CoverTime = Uri.UnescapeDataString(form["CoverTime"].ToString());
-            string CoverDeep = Uri.UnescapeDataString(form["CoverDeep"].ToString());
-            string ValveNum = Uri.UnescapeDataString(form["ValveNum"].ToString());
-            string ValveProperty = Uri.UnescapeDataString(form["ValveProperty"].ToString());
-            string RepairRecord = Uri.UnescapeDataString(form["RepairRecord"].ToString());
+            string ID = Uri.UnescapeDataString(form["ID"] ?? "");
+            string SendPersonName = Uri.UnescapeDataString(form["SendPersonName"] ?? "");
+            string SendPersonTel = Uri.UnescapeDataString(form["SendPersonTel"] ?? "");
+            string Datetime = Uri.UnescapeDataString(form["Datetime"] ?? "");
+            string ProjectNo = Uri.UnescapeDataString(form["ProjectNo"] ?? "");
+            string ProjectName = Uri.UnescapeDataString(form["ProjectName"] ?? "");
+            string ProjectState = Uri.UnescapeDataString(form["ProjectState"] ?? "");
+            string ProjectInfor = Uri.UnescapeDataString(form["ProjectInfor"] ?? "");
+            string ProjectNote = Uri.UnescapeDataString(form["ProjectNote"] ?? "");
+            string UpLoadFile = Uri.UnescapeDataString(form["UpLoadFile"] ?? "");
+            string AreaRange = Uri.UnescapeDataString(form["AreaRange"] ?? "");
+            string EquipType = Uri.UnescapeDataString(form["EquipType"] ?? "");
+            string EquipEntityIDs = Uri.UnescapeDataString(form["EquipEntityIDs"] ?? "");
+            string ProjectProperty = Uri.UnescapeDataString(form["ProjectProperty"] ?? "");
+            string PipeMaterial = Uri.UnescapeDataString(form["PipeMaterial"] ?? "");
+            string CoverTime = Uri.UnescapeDataString(form["CoverTime"] ?? "");
+            string CoverDeep = Uri.UnescapeDataString(form["CoverDeep"] ?? "");
+            string ValveNum = Uri.UnescapeDataString(form["ValveNum"] ?? "");
+            string ValveProperty = Uri.UnescapeDataString(form["ValveProperty"] ?? "");
+            string RepairRecord = Uri.UnescapeDataString(form["RepairRecord"] ?? "");
             return this._UpdateProject(ID, SendPersonName, SendPersonTel, Datetime, ProjectNo, ProjectName, ProjectState, ProjectInfor, ProjectNote, UpLoadFile, AreaRange,
                 EquipType, EquipEntityIDs, ProjectProperty, PipeMaterial, CoverTime, CoverDeep, ValveNum, ValveProperty, RepairRecord, f);
         }
