@@ -200,7 +200,7 @@ namespace CityServer.WorkflowBase
                     if (nextActiveInfo.Name == nextNodeName)
                     {
                         // quyu is passed as the hand-over opinion here.
-                        if (!string.IsNullOrEmpty(WFCaseHandOver(newCaseStep.ID, nextActiveInfo.ID, nextUserID.Split(','), 1, quyu)))
+                        if (!string.IsNullOrEmpty(WFCaseHandOver(newCaseStep.ID, nextActiveInfo.ID, nextUserID == "" ? null : nextUserID.Split(','), 1, quyu)))
                         {
                             return "";
                         }
