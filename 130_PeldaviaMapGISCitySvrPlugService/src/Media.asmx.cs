@@ -178,6 +178,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 orignalFileName = parser.Filename;
                 string[] filesplit = parser.Filename.Split('.');
                 savefileExtName = filesplit[filesplit.Length - 1];
+                if (strUID != Path.GetFileName(strUID) || savefileExtName != Path.GetFileName(savefileExtName))
+                {
+                    throw new ArgumentException("文件名无效");
+                }
                 using (FileStream fileStream = new FileStream(EnvironmentTool.OutFilesUploadPath + strUID + "." + savefileExtName, FileMode.Create, FileAccess.Write))
                 {
                     fileStream.Write(parser.FileContents, 0, parser.FileContents.Length);
@@ -756,7 +760,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 mapResult.ResultStr = "<result>" + mapResult.ResultStr + "</result>";
                 Lawer.Base.Tools.GetDSFromXML(mapResult.ResultStr, out ds);
 
-                for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
+                for (int i = 0; ds != null && ds.Tables.Count > 0 && i < ds.Tables[0].Rows.Count; i++)
                 {
                     MediaDataItem tempData = new MediaDataItem();
                     tempData.layerID = int.Parse(ds.Tables[0].Rows[i]["LayerID"].ToString());
@@ -907,11 +911,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             string cityServerAddrFromDict = WorkFlowSupport.getDataDictValue("本机IP和端口");
             if (!string.IsNullOrWhiteSpace(cityServerAddrFromDict)) { httpAddrHead = "http://" + cityServerAddrFromDict + "/buffile/OutFiles/UpLoadFiles/"; }
 
+            string uploadRoot = Path.GetFullPath(EnvironmentTool.OutFilesUploadPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             for (int i = 0; i < pathArr.Count(); i++)
             {
                 string onePath = pathArr[i];
                 string localPath = EnvironmentTool.OutFilesUploadPath + onePath;
-                if (File.Exists(localPath))
+                if (File.Exists(localPath) && Path.GetFullPath(localPath).StartsWith(uploadRoot, StringComparison.OrdinalIgnoreCase))
                 {
                     fileNameList.Add(Path.GetFileName(localPath));
                     localAddrList.Add(localPath);
