@@ -67,6 +67,14 @@ namespace Peldavia.MapGISCitySvr.CityServer_ProjectPatrolAndConstruction
         public string UploadFile(string fileName, Stream file, string  tableName = "projectNum", string  infoNo = "reportType")
         {
             long length = System.ServiceModel.Web.WebOperationContext.Current.IncomingRequest.ContentLength;
+            if (length <= 0)
+            {
+                MemoryStream ms = new MemoryStream();
+                file.CopyTo(ms);
+                ms.Position = 0;
+                length = ms.Length;
+                file = ms;
+            }
             if (length > 0)
             {
                 byte[] fs = new byte[length];
