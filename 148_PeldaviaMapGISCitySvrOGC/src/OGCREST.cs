@@ -44,9 +44,14 @@ namespace Peldavia.MapGISCitySvr.OGC
         public System.IO.Stream WMS_GetCapabilities(string mapServerName)
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/xml";
-            if (wmsMetaDataCache.ContainsKey(mapServerName))
+            string cachedXml;
+            lock (wmsMetaDataCache)
             {
-                XDocument xdoc = XDocument.Parse(wmsMetaDataCache[mapServerName]); 
+                wmsMetaDataCache.TryGetValue(mapServerName, out cachedXml);
+            }
+            if (cachedXml != null)
+            {
+                XDocument xdoc = XDocument.Parse(cachedXml); 
                 foreach (XElement svr in xdoc.Root.Elements())
                 {
                     if (svr.Name.LocalName == "Service")
@@ -62,11 +67,14 @@ namespace Peldavia.MapGISCitySvr.OGC
                 }
                 return new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xdoc.ToString()));
             }
-            else if (File.Exists(EnvironmentTool.ServersPath + "WMS\\" + mapServerName + ".xml"))
+            else if (mapServerName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && mapServerName.IndexOf('\\') < 0 && File.Exists(EnvironmentTool.ServersPath + "WMS\\" + mapServerName + ".xml"))
             {
                 string filePath=EnvironmentTool.ServersPath + "WMS\\" + mapServerName + ".xml";
                 XDocument xdoc = XDocument.Load(filePath);
-                wmsMetaDataCache.Add(mapServerName, xdoc.ToString());
+                lock (wmsMetaDataCache)
+                {
+                    wmsMetaDataCache[mapServerName] = xdoc.ToString();
+                }
                 foreach (XElement svr in xdoc.Root.Elements())
                 {
                     if (svr.Name.LocalName == "Service")
@@ -115,9 +123,14 @@ namespace Peldavia.MapGISCitySvr.OGC
             }
             string ip = "", port = "", mapName = "";
             XDocument xdoc;
-            if (wmsMetaDataCache.ContainsKey(mapServerName))
+            string cachedXml;
+            lock (wmsMetaDataCache)
             {
-                xdoc = XDocument.Parse(wmsMetaDataCache[mapServerName]);
+                wmsMetaDataCache.TryGetValue(mapServerName, out cachedXml);
+            }
+            if (cachedXml != null)
+            {
+                xdoc = XDocument.Parse(cachedXml);
             }
             else
             {
@@ -153,9 +166,14 @@ namespace Peldavia.MapGISCitySvr.OGC
                 return new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(_Exception("连接GIS服务器失败")));
             }
             DataSet pDataset = new DataSet();
-            if (wmsLayerCache.ContainsKey(mapServerName))
+            DataSet cachedLayers;
+            lock (wmsLayerCache)
             {
-                pDataset = wmsLayerCache[mapServerName];
+                wmsLayerCache.TryGetValue(mapServerName, out cachedLayers);
+            }
+            if (cachedLayers != null)
+            {
+                pDataset = cachedLayers;
             }
             else
             {
@@ -173,7 +191,10 @@ namespace Peldavia.MapGISCitySvr.OGC
                         bri.ResultStr = bri.ResultStr.Substring(flag + 1);
                         bri.ResultStr = "<?xml version=\"1.0\" standalone=\"yes\"?><xmlDocument>" + bri.ResultStr + "</xmlDocument>";
                         m_gisSvrObj.GetDSFromXML(bri.ResultStr, out pDataset);
-                        wmsLayerCache.Add(mapServerName, pDataset);
+                        lock (wmsLayerCache)
+                        {
+                            wmsLayerCache[mapServerName] = pDataset;
+                        }
                     }
                 }
                 else
@@ -216,7 +237,7 @@ namespace Peldavia.MapGISCitySvr.OGC
                 {
                     if (currentFind < layerCode.Count)
                     {
-                        if (layerCode[currentFind] == j)
+                        if (layerCode.Contains(j))
                         {
                             currentFind++;
                             pmd.strLayerState += "1,";
@@ -308,7 +329,7 @@ namespace Peldavia.MapGISCitySvr.OGC
         public System.IO.Stream WMTS_GetCapabilities(string mapServerName)
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/xml";
-            if (File.Exists(EnvironmentTool.ServersPath + "WMTS\\" + mapServerName + ".xml"))
+            if (mapServerName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && mapServerName.IndexOf('\\') < 0 && File.Exists(EnvironmentTool.ServersPath + "WMTS\\" + mapServerName + ".xml"))
             {
                 XDocument xdoc = XDocument.Load(EnvironmentTool.ServersPath + "WMTS\\" + mapServerName + ".xml");
                 foreach (XElement svr in xdoc.Root.Elements())
@@ -362,14 +383,22 @@ namespace Peldavia.MapGISCitySvr.OGC
             }
             string ip = "", port = "", mapName = "";
             XDocument xdoc;
-            if (wmtsMetaDataCache.ContainsKey(mapServerName + ":" + TileMatrixSet))
+            string cachedXml;
+            lock (wmtsMetaDataCache)
             {
-                xdoc = XDocument.Parse(wmtsMetaDataCache[mapServerName + ":" + TileMatrixSet]);
+                wmtsMetaDataCache.TryGetValue(mapServerName + ":" + TileMatrixSet, out cachedXml);
+            }
+            if (cachedXml != null)
+            {
+                xdoc = XDocument.Parse(cachedXml);
             }
             else
             {
                 xdoc = XDocument.Load(EnvironmentTool.ServersPath + "WMTS\\" + mapServerName + ".xml");
-                wmtsMetaDataCache.Add(mapServerName + ":" + TileMatrixSet, xdoc.ToString());
+                lock (wmtsMetaDataCache)
+                {
+                    wmtsMetaDataCache[mapServerName + ":" + TileMatrixSet] = xdoc.ToString();
+                }
             }
             foreach (XElement svr in xdoc.Root.Elements())
             {
