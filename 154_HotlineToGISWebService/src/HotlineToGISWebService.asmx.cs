@@ -317,8 +317,8 @@ namespace HotlineToGISWebService
             if (DBTool.ToInt(reportID) <= 0)
             {
                 int userId = DBTool.ToInt(DataBaseHelper.ExecuteScalar("select max(用户ID) from FLOW_USERS")) + 1;
-                //创建上报人，默认密码123456，rexian的工号
-                sql = string.Format(@"insert into FLOW_USERS(用户ID,名称,工号,PASSWORD,INDEXORDER,COORDINATE,状态) values({0},'{1}','rexian',123456,0,'true','正常')", userId, EscapeSql(reportor));
+                //创建上报人，随机密码，rexian的工号
+                sql = string.Format(@"insert into FLOW_USERS(用户ID,名称,工号,PASSWORD,INDEXORDER,COORDINATE,状态) values({0},'{1}','rexian','{2}',0,'true','正常')", userId, EscapeSql(reportor), Guid.NewGuid().ToString("N"));
                 int insertResult = DataBaseHelper.ExecuteNonQuery(sql, out errMsg);
                 if (insertResult <= 0 || errMsg!="")
                 {
