@@ -91,6 +91,7 @@ namespace GeoIntelligenceServer.ImsBaseOper
                     case "IMAGE/GIF":
                         format = ImgFormat.gif;
                         break;
+                    case "IMAGE/JPEG":
                     case "IMAGE/JPG":
                         format = ImgFormat.jpg;
                         break;
@@ -169,7 +170,7 @@ namespace GeoIntelligenceServer.ImsBaseOper
                             for (int column = 0; column < getAttSelectSet.AttDS[0].attTables[iAttTable].Columns.FldNumber; column++)
                             {
                                 sb.Append("<th scope=\"col\">");
-                                sb.Append(getAttSelectSet.AttDS[0].attTables[iAttTable].Columns.FldName[column]);
+                                sb.Append(System.Security.SecurityElement.Escape(Convert.ToString(getAttSelectSet.AttDS[0].attTables[iAttTable].Columns.FldName[column])));
                                 sb.Append("</th>");
                             }
                             sb.Append("</tr>");
@@ -179,7 +180,7 @@ namespace GeoIntelligenceServer.ImsBaseOper
                                 for (int j = 0; j < getAttSelectSet.AttDS[0].attTables[iAttTable].Rows[i].Values.Length; j++)
                                 {
                                     sb.Append("<td>");
-                                    sb.Append(getAttSelectSet.AttDS[0].attTables[iAttTable].Rows[i].Values[j]);
+                                    sb.Append(System.Security.SecurityElement.Escape(Convert.ToString(getAttSelectSet.AttDS[0].attTables[iAttTable].Rows[i].Values[j])));
                                     sb.Append("</td>");
                                 }
                                 sb.Append("</tr>");
