@@ -268,7 +268,8 @@ namespace RalveNia.DAL.SoldeNex
             CIV_GCGL_METERPRO_FLOW_CASEINFO caseInfo
             where meterJoin.METERHOOKCASENO = caseInfo.CaseNO
             and caseInfo.FinishFlag != 1
-            and meterJoin.ProjectID = {0})", SqlNumber(projectID));
+            and meterJoin.ProjectID = {0})
+            group by globe.案件编号", SqlNumber(projectID));
             DataTable dt = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out errorMsg);
             if (dt != null && dt.Rows.Count > 0)
             {
