@@ -119,8 +119,12 @@ namespace RalveNia.DAL.SoldeNex
                     tabFormat.TableName = "CIV_GCGL_MATERIALLIB_GL";
                     //写入数据库
                     CitySupport.ImportOper.DataTable2DBTable(dataInfo, tabFormat, out errMsg);
-                    // A failure message set by DataTable2DBTable in errMsg is not checked, so
-                    // statusCode can be "0000" with errMsg set.
+                    // A failure message set by DataTable2DBTable in errMsg is reported as a failed save.
+                    if (!string.IsNullOrEmpty(errMsg))
+                    {
+                        statusCode = "1003";
+                        return -1;
+                    }
                     statusCode = "0000";
 
                     return 1;
