@@ -147,6 +147,9 @@ namespace CityInterface.Tests
             XElement fee = All(Get("ProjectFeeDetail?projectID=" + project), "ProjectFeeDetail").Single();
             Assert.That(new[] { V(fee, "HuMing"), V(fee, "GongChengKuan"), V(fee, "HeJi") }, Is.EqualTo(new[] { "王一一", "800", "900" }));
             Assert.That(V(fee, "ProjectTypeID"), Is.EqualTo("居民新装"), "the survey's project type by its name");
+            int bare = Apply(ProjectFlowData.Unique("ZD"));
+            Send("POST", "CustomerInfos?projectID=" + bare, "[{\"S_HM\":\"王三\",\"ApplyAddr\":\"2栋101\",\"Bore\":\"DN20\"}]");
+            Assert.That(All(Get("ProjectFeeDetail?projectID=" + bare), "ProjectFeeDetail").Select(f => V(f, "HuMing")), Is.EqualTo(new[] { "王三" }), "a project not surveyed yet");
             Assert.That(V(All(Get("ProjectFeeDetailPage?projectID=" + project + "&pageSize=10&pageIndex=1&sortFields=ID&direction=asc"), "ProjectFeeDetail").Single(), "GongChengKuan"), Is.EqualTo("800"));
             Assert.That(Code(Get("ProjectFeeDetailPage?projectID=" + project + "&pageSize=0&pageIndex=1&sortFields=ID&direction=asc")), Is.EqualTo("EX3001"));
             Assert.That(V(Get("ExportProjectFeeInfo?projectID=" + project), "getMe"), Does.EndWith("/预算信息.xlsx"));

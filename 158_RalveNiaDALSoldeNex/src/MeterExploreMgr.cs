@@ -457,7 +457,15 @@ namespace RalveNia.DAL.SoldeNex
             }
             try
             {
-                DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(strInsert, out errMsg);  
+                if (strInsert != "")
+                {
+                    DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(strInsert, out errMsg);
+                }
+                if (errMsg != "")
+                {
+                    statusCode = "1003";
+                    return -1;
+                }
             }
             catch (Exception ex)
             {
@@ -733,10 +741,10 @@ namespace RalveNia.DAL.SoldeNex
                 keSql = string.Format(keSql, SqlNumbers(customerID), SqlNumbers(projectID));
 
 
-                string feeDetail = "delete from CIV_GCGL_METERPRO_FEE_DETAIL where EXIST=1 and  PROJECTID={0} and C_ID={1}";
+                string feeDetail = "delete from CIV_GCGL_METERPRO_FEE_DETAIL where EXIST=1 and  PROJECTID={0} and C_ID in ({1})";
                 feeDetail = string.Format(feeDetail, SqlNumbers(projectID), SqlNumbers(customerID));
 
-                string waterInfoDel = @"delete from CIV_GCGL_METERPRO_CUSTOMER_WATERINFO  where PROJECTID={0} and UserID={1}";
+                string waterInfoDel = @"delete from CIV_GCGL_METERPRO_CUSTOMER_WATERINFO  where PROJECTID={0} and UserID in ({1})";
                 waterInfoDel = string.Format(waterInfoDel, SqlNumbers(projectID), SqlNumbers(customerID));
 
                 delFlag = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(keSql, out errMsg);
@@ -2370,7 +2378,10 @@ namespace RalveNia.DAL.SoldeNex
                     }
                     string prjtypeid = dtable.Rows[i]["PROJECTTYPEID"].ToString();
                     DataDict dict = dataDictBiaoFenLei.Where(k => k.NODEVALUE == prjtypeid).FirstOrDefault();
-                    info.ProjectTypeID = dict.NODENAME;
+                    if (dict != null)
+                    {
+                        info.ProjectTypeID = dict.NODENAME;
+                    }
                     
 
                     info.HuMing = dtable.Rows[i]["S_HM"].ToString();
@@ -2459,7 +2470,7 @@ namespace RalveNia.DAL.SoldeNex
 
                     string prjtypeid = dtable.Rows[i]["PROJECTTYPEID"].ToString();
                     DataDict dict = dataDictBiaoFenLei.Where(k => k.NODEVALUE == prjtypeid).FirstOrDefault();
-                    info.ProjectTypeID = dict.NODENAME;
+                    info.ProjectTypeID = dict != null ? dict.NODENAME : prjtypeid;
                     info.HuMing = dtable.Rows[i]["S_HM"].ToString();
                     info.LouCheng = dtable.Rows[i]["楼层"].ToString();
                     info.BiaoJing = dtable.Rows[i]["BORE"].ToString();
