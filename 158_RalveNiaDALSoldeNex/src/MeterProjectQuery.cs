@@ -407,10 +407,19 @@ namespace RalveNia.DAL.SoldeNex
             var list = relatedTables.ToList();
             // A table is sorted after any table it depends on, so that its ON clause names a table
             // already in the FROM chain. Tables unrelated to each other are ordered by name.
-            list.Sort((x, y) =>
+            list.Sort((x, y) => string.Compare(x.TableName, y.TableName));
+            var ordered = new List<ProjectExtendTableInfo>();
+            while (list.Count > 0)
             {
-                return x.IsDependWith(y) ? 1 : y.IsDependWith(x) ? -1 : string.Compare(x.TableName, y.TableName);
-            });
+                int index = list.FindIndex(t => !list.Any(o => o.TableName != t.TableName && t.IsDependWith(o)));
+                if (index < 0)
+                {
+                    index = 0;
+                }
+                ordered.Add(list[index]);
+                list.RemoveAt(index);
+            }
+            list = ordered;
             // 按表名排，让相关性更强的数据排放更紧密
             foreach (var table in list)
             {
@@ -700,7 +709,7 @@ namespace RalveNia.DAL.SoldeNex
             string 分中心ID, string 站点ID, string 领用日期, string 受理号, string 施工单位名称, string 材料名称, string 规格)
         {
             return SelectMaintenanceMeterial(分中心ID, 站点ID, 领用日期, 受理号, 施工单位名称, 材料名称, 规格)
-                .WithSummary("数量", "金额");
+                .WithSummary("实际数量", "金额");
         }
 
         public static string SelectMaintenanceMeter(
@@ -736,7 +745,7 @@ namespace RalveNia.DAL.SoldeNex
             string 分中心ID, string 站点ID, string 领用日期, string 受理号, string 施工单位名称, string 水表类型, string 水表口径)
         {
             return SelectMaintenanceMeter(分中心ID, 站点ID, 领用日期, 受理号, 施工单位名称, 水表类型, 水表口径)
-                .WithSummary("数量", "金额");
+                .WithSummary("实际数量", "金额");
         }
     }
 }
