@@ -72,6 +72,7 @@ namespace CityInterface.Tests
 
             XElement brief = All(Get("GetProjectList?UserID=" + User + "&applyNo=&acceptNo=&pageSize=&pageIndex=&sortFields=&direction="), "TaskProjectBrief").Single(p => V(p, "projectName") == name);
             Assert.That(new[] { V(brief, "caseNo"), V(brief, "schedule") }, Is.EqualTo(new[] { name, "暂未上报" }));
+            Assert.That(All(Get("GetProjectList?UserID=" + (User + 1) + "&applyNo=&acceptNo=&pageSize=&pageIndex=&sortFields=&direction="), "TaskProjectBrief").Where(p => V(p, "projectName") == name), Is.Empty, "another handler");
         }
 
         [Test]

@@ -140,13 +140,14 @@ namespace RalveNia.DAL.SoldeNex
                             t2.PROJECTSTATE,t2.CREATETIME,t2.EXIST,t4.Geometry
                             from FLOWDOINGCASE t1,CIV_GCGL_PROJECT_MAIN t2 left join CIV_GCGL_PROJECT_GEOM t4 on t2.PROJECTID = t4.ProjectID
                             where
-                            t1.案件编号 = t2.CASENO and t2.EXIST = 1
+                            t1.案件编号 = t2.CASENO and t2.EXIST = 1 and t1.承办人ID = '{0}'
                             and t1.ID0 in 
                             (
 	                            select MAX(ID0) from FLOWDOINGCASE t51, FLOWCTRLTBL t53 
 	                            where t51.流程ID = t53.流程ID and t53.流程名称 = '桂林户表新装' and t51.活动名称 = '施工' group by t51.案件编号
                             ) 
                             order by 承办时间 desc";
+            strSql = String.Format(strSql, SqlText(UserID));
 
             DataTable dt = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(strSql, out errMsg);
             if (dt == null || errMsg != "")
