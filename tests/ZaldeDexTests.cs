@@ -425,6 +425,7 @@ namespace CityInterface.Tests
             XElement atSettlement = All(box, "FinancialInfo").Single();
             Assert.That(new[] { V(atSettlement, "ActiveName"), V(atSettlement, "FinancialMoney") }, Is.EqualTo(new[] { "财务结算", "7600" }));
             Assert.That(Code(Get("MeterProject/x/GetFinancialSettleInfo?pageSize=10&pageIndex=1&sortFields=ID0&applyNO=&acceptNO=&projectName=")), Is.EqualTo("1004"));
+            Assert.That(All(Get("MeterProject/" + UserA + "/GetFinancialSettleInfo?pageSize=10&pageIndex=1&sortFields=ID0&applyNO=" + apply + "&acceptNO=&projectName=" + Uri.EscapeDataString("{户表}")), "FinancialInfo"), Is.Empty, "a name with braces");
 
             string settle = "[{\"stepID\":" + V(atSettlement, "StepID") + ",\"projectID\":\"" + project + "\",\"userID\":\"" + UserA + "\",\"userTrueName\":\"测试甲\"," +
                 "\"undertakeman\":\"" + CaseFlows.Activity(Flow, 3) + "/" + UserB + "\",\"direction\":1}]";

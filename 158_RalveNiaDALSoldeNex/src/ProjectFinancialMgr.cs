@@ -128,6 +128,7 @@ namespace RalveNia.DAL.SoldeNex
             and doing.承办人ID = {0}
             and doing.活动名称 like ('%财务结算%')           
             and main.EXIST = 1";
+            sql = string.Format(sql, userIdValue);
 
             if (!string.IsNullOrEmpty(applyNO))
             {
@@ -137,7 +138,6 @@ namespace RalveNia.DAL.SoldeNex
             {
                 sql += " and main.projectname like '%" + EscapeSql(projectName) + "%'";
             }
-            sql = string.Format(sql, userIdValue);
             totalNum = DatabaseDAL.DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !String.IsNullOrWhiteSpace(sortFields))
             {
