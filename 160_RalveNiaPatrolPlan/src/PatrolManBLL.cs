@@ -18,6 +18,10 @@ namespace RalveNia.PatrolPlan
     /// </summary>
     public class PatrolManBLL
     {
+        private static string SqlText(string value)
+        {
+            return value == null ? value : value.Replace("'", "''");
+        }
 
         #region 添加
         /// <summary>
@@ -28,7 +32,7 @@ namespace RalveNia.PatrolPlan
             int rtn = -1;
             Database db2 = DatabaseFactory.CreateDatabase();
             #region 获取巡检员的名称
-            string sqlRetPatrolMan = "select 名称 from FLOW_USERS where 用户ID =" + UserID;
+            string sqlRetPatrolMan = "select 名称 from FLOW_USERS where 用户ID ='" + SqlText(UserID) + "'";
             DataSet dsPatrolMan = new DataSet();
             using (DbCommand cmdRetPatrolMan = db2.GetSqlStringCommand(sqlRetPatrolMan))
             {
@@ -46,7 +50,7 @@ namespace RalveNia.PatrolPlan
 
              #region 获取巡检所在机构
 
-            string sqlRetDept = "select t2.名称 from FLOW_USER_ROLE t1,FLOW_GROUPS t2 where t1.机构ID = t2.机构ID and t2.类型 = 1 and 用户ID =" + UserID;
+            string sqlRetDept = "select t2.名称 from FLOW_USER_ROLE t1,FLOW_GROUPS t2 where t1.机构ID = t2.机构ID and t2.类型 = 1 and 用户ID ='" + SqlText(UserID) + "'";
             DataSet dsDept = new DataSet();
             using (DbCommand cmdRetDept = db2.GetSqlStringCommand(sqlRetDept))
             {
@@ -67,14 +71,14 @@ namespace RalveNia.PatrolPlan
             if ((object)BeginTime == null || BeginTime == "")
             {
                 sql = "insert into PATROLMAN(USERID, NAME,AGENCY,EXIST,ISFOREVER,EVENT_TIME) " +
-                    "values (" + UserID + ",'" + PatrolMan + "','" + PatrolDept + "',1," + IsForEver + ",'" + BeginTime + "')";
+                    "values ('" + SqlText(UserID) + "','" + SqlText(PatrolMan) + "','" + SqlText(PatrolDept) + "',1," + IsForEver + ",'" + SqlText(BeginTime) + "')";
 
             }
             else
             {
                 sql = "insert into PATROLMAN(USERID, NAME,AGENCY,EXIST,ISFOREVER,EVENT_TIME,DATE_START,DATE_END) " +
-                    "values (" + UserID + ",'" + PatrolMan + "','" + PatrolDept + "',1," + IsForEver + ",'" + BeginTime + "'," +
-                    "'" + BeginTime + "','" + EndTime + "')";
+                    "values ('" + SqlText(UserID) + "','" + SqlText(PatrolMan) + "','" + SqlText(PatrolDept) + "',1," + IsForEver + ",'" + SqlText(BeginTime) + "'," +
+                    "'" + SqlText(BeginTime) + "','" + SqlText(EndTime) + "')";
 
             }
             DbCommand cmd = db2.GetSqlStringCommand(sql);
@@ -117,7 +121,7 @@ namespace RalveNia.PatrolPlan
                 strErrMsg = "巡检员ID为空,请确保该巡检员在用户管理中已存在";
                 return;
             }
-            string sql = "select count(*) from PATROLMAN where EXIST=1 and USERID=" + userid;
+            string sql = "select count(*) from PATROLMAN where EXIST=1 and USERID='" + SqlText(userid) + "'";
             string strError = "";
             int rtn = DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out strError);
             if (rtn < 0 || strError != "")
@@ -137,7 +141,7 @@ namespace RalveNia.PatrolPlan
             rtn = -1;
 
             sql = "insert into PATROLMAN(CODE,MAC,USERID, NAME,AGENCY,EXIST) " +
-                "values ('" + equipCode + "','" + equipMac + "'," + userid + ",'" + username + "','" + agency + "',1)";
+                "values ('" + SqlText(equipCode) + "','" + SqlText(equipMac) + "','" + SqlText(userid) + "','" + SqlText(username) + "','" + SqlText(agency) + "',1)";
 
             rtn = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out strError);
             if (rtn < 0 || strError != "")
@@ -172,7 +176,7 @@ namespace RalveNia.PatrolPlan
             }
             try
             {
-                string sql = "select count(*) from PATROLMAN where EXIST=1 and USERID=" + id;
+                string sql = "select count(*) from PATROLMAN where EXIST=1 and USERID='" + SqlText(id) + "'";
                 string strError = "";
                 int rtn = DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out strError);
                 if (rtn < 0 || strError != "")
@@ -187,7 +191,7 @@ namespace RalveNia.PatrolPlan
                     strErrMsg = "巡检员不存在";
                     return;
                 }
-                sql = "update PATROLMAN set EXIST=0 where EXIST=1 and USERID=" + id;
+                sql = "update PATROLMAN set EXIST=0 where EXIST=1 and USERID='" + SqlText(id) + "'";
 
                 rtn = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out strError);
                 if (rtn < 0 || strError != "")
@@ -241,7 +245,7 @@ namespace RalveNia.PatrolPlan
             }
             try
             {
-                string sql = "select count(*) from PATROLMAN where EXIST=1 and AGENCY='" + agency + "'";
+                string sql = "select count(*) from PATROLMAN where EXIST=1 and AGENCY='" + SqlText(agency) + "'";
                 string strError = "";
                 int rtn = DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out strError);
                 if (rtn < 0 || strError != "")
@@ -256,7 +260,7 @@ namespace RalveNia.PatrolPlan
                     strErrMsg = "巡检员不存在";
                     return;
                 }
-                sql = "update PATROLMAN set exist=0 where EXIST= 1 and AGENCY='" + agency + "'";
+                sql = "update PATROLMAN set exist=0 where EXIST= 1 and AGENCY='" + SqlText(agency) + "'";
                 rtn = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out strError);
                 if (rtn < 0 || strError != "")
                 {
@@ -310,7 +314,7 @@ namespace RalveNia.PatrolPlan
                 strErrMsg = "巡检员ID为空,请确保该巡检员在用户管理中已存在";
                 return;
             }
-            string sql = "select AGENCY,CODE,MAC from PATROLMAN where EXIST=1 and USERID=" + userid;
+            string sql = "select AGENCY,CODE,MAC from PATROLMAN where EXIST=1 and USERID='" + SqlText(userid) + "'";
             string strError = "";
             DataTable dt = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out strError);
             if (dt == null || strError != "")
@@ -328,7 +332,7 @@ namespace RalveNia.PatrolPlan
             sql = null;
             strError = null;
             int rtn = -1;
-            sql = "update PATROLMAN set AGENCY = '" + agency + "',CODE ='" + equipCode + "',MAC ='" + equipMac + "' where EXIST=1 and USERID =" + userid;
+            sql = "update PATROLMAN set AGENCY = '" + SqlText(agency) + "',CODE ='" + SqlText(equipCode) + "',MAC ='" + SqlText(equipMac) + "' where EXIST=1 and USERID ='" + SqlText(userid) + "'";
 
             rtn = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out strError);
             if (rtn < 0 || strError != "")
@@ -354,7 +358,7 @@ namespace RalveNia.PatrolPlan
             }
             try
             {
-                string sql = "select count(*) from PATROLMAN where CODE='" + Code + "'";
+                string sql = "select count(*) from PATROLMAN where CODE='" + SqlText(Code) + "'";
                 string strError = "";
                 //验证巡检员存在
                 int rtn = DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out strError);
@@ -371,12 +375,18 @@ namespace RalveNia.PatrolPlan
                     return;
                 }
                 //获取巡检员ID
-                sql = "select t1.USERID from FLOW_USERS t1,PATROLMAN t2 where  t1.用户ID=t2.USERID AND t2.EXIST=1 AND t1.状态=1 AND t2.CODE= '" + Code + "'";
+                sql = "select t1.USERID from FLOW_USERS t1,PATROLMAN t2 where  t1.用户ID=t2.USERID AND t2.EXIST=1 AND t1.状态=1 AND t2.CODE= '" + SqlText(Code) + "'";
                 DataTable dtTemp = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out strError);
                 if (dtTemp == null || strError != "")
                 {
                     strRetcode = "3001";
                     strErrMsg = "数据库故障,操作的语句为:" + sql;
+                    return;
+                }
+                else if (dtTemp.Rows.Count == 0)
+                {
+                    strRetcode = "2002";
+                    strErrMsg = "巡检员不存在";
                     return;
                 }
                 else
@@ -428,7 +438,7 @@ namespace RalveNia.PatrolPlan
             }
             try
             {
-                string sql = "select * from PATROLMAN where EXIST= 1 and USERID=" + id;
+                string sql = "select * from PATROLMAN where EXIST= 1 and USERID='" + SqlText(id) + "'";
                 string strError = "";
                 DataTable dt = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out strError);
                 if (dt == null || strError != "")
@@ -537,7 +547,7 @@ namespace RalveNia.PatrolPlan
             }
             try
             {
-                string sql = "select * from PATROLMAN where EXIST=1 and AGENCY='" + agency + "'";
+                string sql = "select * from PATROLMAN where EXIST=1 and AGENCY='" + SqlText(agency) + "'";
                 string strError = "";
                 DataTable dt = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out strError);
                 if (dt == null || strError != "")
@@ -598,7 +608,7 @@ namespace RalveNia.PatrolPlan
                 ErrMsg = "参数错误，用户名为空";
                 return false;
             }
-            string SqlStr = "select count(*) from FLOW_USERS where LAWCODE='" + EquipCode + "' and 用户ID!=" + userID;
+            string SqlStr = "select count(*) from FLOW_USERS where LAWCODE='" + SqlText(EquipCode) + "' and 用户ID!='" + SqlText(userID) + "'";
             int i = DatabaseHelper.PatrolDBInstance.GetRecordCount(SqlStr, out ErrMsg);
             if (i != 0 || ErrMsg != "")
             {
@@ -626,7 +636,7 @@ namespace RalveNia.PatrolPlan
             try
             {
                 //获取巡检员ID
-                string sql = "select t1.USERID from FLOW_USERS t1,PATROLMAN t2 where t1.用户ID=t2.USERID AND t1.状态=1 AND t1.名称= '" + Name + "'";
+                string sql = "select t1.USERID from FLOW_USERS t1,PATROLMAN t2 where t1.用户ID=t2.USERID AND t1.状态=1 AND t1.名称= '" + SqlText(Name) + "'";
                 string strError = "";
                 DataTable dtTemp = DatabaseHelper.PatrolDBInstance.ExecuteDataTable(sql, out strError);
                 if (dtTemp == null || strError != "")
