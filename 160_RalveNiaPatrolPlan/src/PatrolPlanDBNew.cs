@@ -400,7 +400,8 @@ namespace RalveNia.PatrolPlan
                         {
                             if (i == 0)
                             {
-                                result = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, fromCaseID, caseNo, caseFlow, activeId, taskmanIdArray[0], desc);
+                                string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, fromCaseID, caseNo, caseFlow, activeId, taskmanIdArray[0], desc);
+                                if (string.IsNullOrWhiteSpace(result)) result = handOverResult;
 
                                 string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[0]));
                                 int rows = InsertPlanFlow(planIdArray[0], caseNo, taskmanIdArray[0], taskmanArray[0], orgname[0], trueName, begintime, endtime, "0", CycleID, Weekend);
@@ -409,7 +410,8 @@ namespace RalveNia.PatrolPlan
                             {
                                 MelveTec.WorkFlowDotNet.Entity.MwCaseStep stepInfo = CityWorkFlow.Module.WorkFlowSupport.CreateNewCase(Convert.ToInt32(userID), tasknames[j], caseFlow, "");
 
-                                result = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, stepInfo.ID, stepInfo.CaseNo, caseFlow, stepInfo.ActiveID, taskmanIdArray[i], desc);
+                                string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, stepInfo.ID, stepInfo.CaseNo, caseFlow, stepInfo.ActiveID, taskmanIdArray[i], desc);
+                                if (string.IsNullOrWhiteSpace(result)) result = handOverResult;
 
                                 string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                                 int rows = InsertPlanFlow(planIdArray[0], stepInfo.CaseNo, taskmanIdArray[i], taskmanArray[i], orgname[0], trueName, begintime, endtime, "0", CycleID, Weekend);
@@ -421,7 +423,8 @@ namespace RalveNia.PatrolPlan
                         for (int i = 0; i < taskmanIdArray.Length; i++)
                         {
                             MelveTec.WorkFlowDotNet.Entity.MwCaseStep stepInfo = CityWorkFlow.Module.WorkFlowSupport.CreateNewCase(Convert.ToInt32(userID), tasknames[j], caseFlow, "");
-                            result = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, stepInfo.ID, stepInfo.CaseNo, caseFlow, stepInfo.ActiveID, taskmanIdArray[i], desc);
+                            string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, stepInfo.ID, stepInfo.CaseNo, caseFlow, stepInfo.ActiveID, taskmanIdArray[i], desc);
+                            if (string.IsNullOrWhiteSpace(result)) result = handOverResult;
 
                             string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                             int rows = InsertPlanFlow(planIdArray[j], stepInfo.CaseNo, taskmanIdArray[i], taskmanArray[i], orgname[0], trueName, begintime, endtime, "0", CycleID, Weekend);
@@ -479,7 +482,7 @@ namespace RalveNia.PatrolPlan
             }
             catch (Exception ex)
             {
-                return -1;
+                throw;
             }
         }
 
