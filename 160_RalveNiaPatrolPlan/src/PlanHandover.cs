@@ -60,7 +60,7 @@ namespace RalveNia.PatrolPlan
             }
             catch (Exception ex)
             {
-                return "";
+                throw;
             }
         }
 
@@ -83,7 +83,7 @@ namespace RalveNia.PatrolPlan
             }
             catch (Exception ex)
             {
-                return "";
+                throw;
             }
         }
 
