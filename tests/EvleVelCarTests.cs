@@ -88,6 +88,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AVehicleThePlatformHasNoPositionForIsListedWithoutOne()
+        {
+            OnPlatform(platform =>
+            {
+                Vehicle(platform, "86201", "浙A16201", 1, 30, 30.1);
+                platform.Vehicles.Add(new JObject { ["imei"] = "86202", ["licensePlate"] = "浙A16202", ["vehicleTypeId"] = "T86202" });
+                XElement cars = Call("GetAllPatrolCarInfo");
+                Assert.That(V(cars, "ret"), Is.EqualTo("1"), cars.ToString());
+                Assert.That(All(cars, "CarInfo").Select(c => V(c, "name") + "|" + V(c, "carStatus")), Is.EqualTo(new[] { "浙A16201|2", "浙A16202|" }));
+            });
+        }
+
+        [Test]
         public void AVehiclesTrackIsReadBetweenTwoTimesAndOneStartingOverThreeMonthsAgoIsRefused()
         {
             OnPlatform(platform =>

@@ -209,7 +209,7 @@ namespace EvleVel.Code.DAL
 
         public CarDetail GetCarDetail(string key, string token)
         {
-            CarDetail result = new CarDetail();
+            CarDetail result = null;
             string sign = "";
             JObject param = new JObject();
             param["imeis"] =key ;
@@ -231,7 +231,7 @@ namespace EvleVel.Code.DAL
 
             //应答
             CarDetailRes carDetailRes = JsonConvert.DeserializeObject<CarDetailRes>(res.ToString());
-            if (carDetailRes.success)
+            if (carDetailRes.success && carDetailRes.result != null && carDetailRes.result.Count > 0)
                 return carDetailRes.result[0];
             return result;
         }
