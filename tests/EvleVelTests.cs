@@ -33,6 +33,7 @@ namespace CityInterface.Tests
             Assert.That(companies.Select(c => V(c, "ReportDeparment")), Is.EquivalentTo(new[] { "燃气公司", "柯桥公司", "昆仑公司", "永盛公司", "鸿大公司", "旗滨公司" }));
             XElement mine = companies.Single(c => V(c, "ReportDeparment") == "柯桥公司");
             Assert.That(V(mine, "ReportGas") + "|" + V(mine, "SetStartTime"), Is.EqualTo("123.5|" + day + " 8:00:00"));
+            Assert.That(All(Call("GasManage/GetPredictGasInfoByDateSpan?department=" + Q("柯桥公司") + "&dateFrom=" + day + "&dateTo=" + day), "GasInfoModel").Select(c => V(c, "ReportDeparment")), Is.EqualTo(new[] { "柯桥公司" }));
             Assert.That(V(Call("GasManage/ReportChangeGasInfo?id=" + V(mine, "ID") + "&changeGas=100&Remark=" + Q("改")), "statusCode"), Is.EqualTo("0000"));
             Assert.That(V(All(Call(list), "GasInfoModel").Single(c => V(c, "ReportDeparment") == "柯桥公司"), "ReportChangeGas"), Is.EqualTo("100"));
             Assert.That(V(Call("GasManage/ReportChangeGasInfo?id=0&changeGas=1&Remark="), "statusCode"), Is.EqualTo("1001"));

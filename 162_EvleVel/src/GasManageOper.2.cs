@@ -315,7 +315,7 @@ namespace EvleVel
                         info.ID = DBTool.ToInt(dr["ID"]);
 
                         info.SetTime = DBTool.ToDateString(dr["指定时间"], "yyyy-MM-dd");
-                        info.ReportDeparment = DBTool.ToDateString(dr["上报部门"]);
+                        info.ReportDeparment = DBTool.ToString(dr["上报部门"]);
 
                         info.WeekPredictGas = DBTool.ToFloat(dr["周预测气量"]);
                         info.WeekPredictVerifyGas = DBTool.ToFloat(dr["周预测审批气量"]);
