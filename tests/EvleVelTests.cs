@@ -77,6 +77,10 @@ namespace CityInterface.Tests
             string stations = "GasManage/GetGasStationListWithPaging?pageSize=10&pageIndex=1&direction=asc&company=" + Q(company) + "&sortFields=";
             Assert.That(All(Call(stations + "ID"), "GasStationModel").Select(m => V(m, "StationName") + ":" + V(m, "Sensor")), Is.EqualTo(new[] { "门站:" + company + "FIQ" }));
             Assert.That(V(Call(stations + Q("ID;--")), "statusCode"), Is.EqualTo("1001"));
+            string other = ProjectFlowData.Unique("公司");
+            Call("GasManage/AddGasStationInfo", "{\"Company\":\"" + other + "\",\"StationName\":\"门站\",\"Sensor\":\"" + other + "FIQ\"}");
+            XElement volumes = Call("GasManage/GetGasVolumeReportListNoPaging?dateFrom=2031-03-01&dateTo=2031-03-01&depart=" + Q(company));
+            Assert.That(All(volumes, "GasVolumeModel").Select(m => V(m, "Sensor")), Is.EqualTo(new[] { company + "FIQ", "小计" }), "the station's sensors of this company alone");
             XElement reported = Call("GasManage/ReportWeekGasData?department=" + Q(company) + "&dateFrom=2031-03-01&dateTo=2031-03-07&userId=0",
                 "[{\"传感器\":\"" + company + "FIQ\",\"本期PV\":\"120\",\"上期PV\":\"100\",\"总计\":\"20\"}]");
             Assert.That(V(reported, "statusCode"), Is.EqualTo("0000"), V(reported, "errMsg"));

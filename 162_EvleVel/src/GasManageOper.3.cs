@@ -285,7 +285,7 @@ namespace EvleVel
             for (int i = 0; i < iRecordCount; i++)
             {
                 //查询传感器
-                string strS = string.Format("select 传感器 from 燃气站点对应表  where 站点名称 = '{0}' GROUP BY 传感器 ", EscapeSql(Convert.ToString(table.Rows[i][0])));
+                string strS = string.Format("select 传感器 from 燃气站点对应表  where 站点名称 = '{0}' and 所属公司='{1}' GROUP BY 传感器 ", EscapeSql(Convert.ToString(table.Rows[i][0])), EscapeSql(depart));
                 DataTable tab = DatabaseHelper.Instance.ExecuteDataTable(strS, out errMsg);
                 long rec = tab.Rows.Count;
                 // The extra pass where j == rec builds the station 小计 row, which sums the
@@ -526,6 +526,7 @@ namespace EvleVel
             summaryInformation.CreateDateTime = DateTime.Now;
             hssfworkbook.DocumentSummaryInformation = documentSummaryInformation;
             hssfworkbook.SummaryInformation = summaryInformation;
+            string sheetErr = null;
             for (int ss = 0; ss < order.Count; ss++)
             {
                 string company = order[ss];
@@ -731,7 +732,13 @@ namespace EvleVel
                 {
                     statusCode = "13002";
                     errMsg = ec.Message;
+                    sheetErr = ec.Message;
                 }
+            }
+            if (sheetErr != null)
+            {
+                statusCode = "13002";
+                errMsg = sheetErr;
             }
             return ListFileName;
         }
