@@ -181,9 +181,9 @@ namespace EvleVel
                         // This counts how many consecutive entries share the same Company, so that
                         // the company header can be merged across its stations. It relies on list1
                         // being grouped by company, with each company's stations adjacent.
-                        GasVolumeModel current = list1[num + i];
+                        GasVolumeModel current = num + i < list1.Count ? list1[num + i] : null;
                         GasVolumeModel current2 = list1[num + i - 1];
-                        while (list1[num + i].Company == list1[num + i - 1].Company)
+                        while (num + i < list1.Count && list1[num + i].Company == list1[num + i - 1].Company)
                         {                        
                                 num = num + 1;
                             if (i + num == list1.Count)
@@ -341,8 +341,12 @@ namespace EvleVel
             List <GasCorrectModel> Infos = new List<GasCorrectModel>();
             DateTime dateTimeFrom = new DateTime();
             DateTime dateTimeTo = new DateTime();
-            DateTime.TryParse(dateFrom, out dateTimeFrom);
+            bool fromParsed = DateTime.TryParse(dateFrom, out dateTimeFrom);
             DateTime.TryParse(dateTo, out dateTimeTo);
+            if (!fromParsed)
+            {
+                dateTimeFrom = dateTimeTo;
+            }
             // One day is added so that dateTo itself is included; the loop below runs while
             // dateTimeFrom is less than this value.
             dateTimeTo = dateTimeTo.AddDays(1);
@@ -450,6 +454,12 @@ namespace EvleVel
             row1 = DatabaseHelper.Instance.ExecuteNonQuery(sql, out errMsg);
             string sql1 = string.Format("select 所属公司 from 燃气站点对应表 where 传感器 = '{0}'",EscapeSqlValue(Info.Sensor));
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql1, out errMsg);
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                statusCode = "2001";
+                errMsg = "EX2001:数据库数据维护失败，请联系DBA";
+                return row1;
+            }
             string sql2 = @"select SUM(PV) as sum from 传感器日气量表 where 1=1";
             // This sums every sensor of the sensor's company for the same PT. The sum becomes that
             // company's 实际用气量 for that date.
