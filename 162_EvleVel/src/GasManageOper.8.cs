@@ -185,7 +185,7 @@ namespace EvleVel
                     }
                     j++;
                 }
-                sql = "update Sensor set 是否停用=1";
+                sql = "set xact_abort on;begin tran;update Sensor set 是否停用=1 " + insertSql + " " + updateSql + " ;commit tran;";
                 int k = DataBaseHelper.ExecuteNonQuery(sql, SCADA, out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
@@ -193,6 +193,8 @@ namespace EvleVel
                     st.statusCode = "0001";
                     return st;
                 }
+                insertSql = "";
+                updateSql = "";
                 if (!string.IsNullOrWhiteSpace(insertSql))
                 {
                     k = DataBaseHelper.ExecuteNonQuery(insertSql, SCADA, out errMsg);
@@ -548,6 +550,7 @@ namespace EvleVel
         public static string GetRealTimeScadaForTip(string stationIds="",string sensorIds="")
         {
             string conditionStation = "";
+            if (!string.IsNullOrEmpty(stationIds))  conditionStation += " and t1.stationID in ('" + stationIds.Replace("'", "''").Replace(",", "','") + "') ";
             if (!string.IsNullOrEmpty(sensorIds))  conditionStation += " and t1.ID in ('" + sensorIds.Replace("'", "''").Replace(",", "','") + "') ";
             string sql = @"select 
                                 t1.*,t2.*,t4.Format,t3.Name sensorTypeName,t3.unit,case when t3.DecimalPoint is null then -1 else t3.DecimalPoint end digit,t5.Name stationName,
@@ -709,7 +712,8 @@ namespace EvleVel
                 }
 
                 day = DateTime.Parse(day).AddDays(-1).ToString("yyyy-MM-dd");
-                st = SyncQLDayCache(day);
+                Status stDay = SyncQLDayCache(day);
+                if (st.statusCode == "0000") st = stDay;
                 return st;
             }
             catch (Exception ex)
