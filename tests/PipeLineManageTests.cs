@@ -175,6 +175,12 @@ namespace CityInterface.Tests
             XElement edited = Xml(Site.Post(Svc + "MaterialManage/" + UserA + "/EditMaterial", "{\"ID\":" + id + ",\"MATERIALNAME\":\"球墨铸铁管\",\"SPEC\":\"DN300\",\"PRICE\":\"120\"}"));
             Assert.That(V(edited, "getMe"), Is.EqualTo("1"), V(edited, "errMsg"));
             Assert.That(V(Xml(Site.Get(store)), "PRICE"), Is.EqualTo("120"));
+            // The applied materials of every plan when no plan is named.
+            string material = ProjectFlowData.Unique("钢管");
+            Execute("INSERT INTO CIV_GLGD_PIPELINEPRO_MATERIAL_AMOUNT_APPLY (MATERIALNAME, MODIFYMAN, Status, 计划名称, 计划使用时间, 计划到货时间) VALUES (@p0, N'王五', 1, N'一期计划', '2026-03-01', '2026-03-02')", material);
+            string applied = Svc + "MaterialManage/" + UserA + "/GetAppliedOrSupervisedMaterialApply?planName=&queryType=" + Uri.EscapeDataString("材料审批") + "&materialType=&materialName=" + Uri.EscapeDataString(material) +
+                "&materialMan=&projectName=&projectID=&printStatus=&applyStatus=1&pageSize=10&pageIndex=1&sortFields=ID&direction=desc";
+            Assert.That(All(Xml(Site.Get(applied)), "AppliedMaterial").Select(m => V(m, "planName")), Is.EqualTo(new[] { "一期计划" }));
 
             XElement found = Xml(Site.Post(Svc + "MaterialManage/MaterialMiscOp", "{\"inSql\":\"select ID from CIV_GLGD_PIPELINEPRO_MATERIAL_LIB where ID = " + id + "\"}"));
             Assert.That(new[] { V(found, "outNumber"), V(found, "outError") }, Is.EqualTo(new[] { "1", "" }));

@@ -360,7 +360,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             materialName = EscapeSql(materialName);
             materialMan = EscapeSql(materialMan);
             projectName = EscapeSql(projectName);
-            planName = planName.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a))).Aggregate((b, c) => b + "," + c);
+            planName = string.IsNullOrEmpty(planName) ? "" : planName.Split(',').Select(a => string.Format("'{0}'", EscapeSql(a))).Aggregate((b, c) => b + "," + c);
             switch (queryType)
             {
                 case "材料审批":
@@ -386,6 +386,10 @@ namespace MapgisCity_GCGL_GL_PipeLine
                 default:
                     queryWhere = string.Format("where amount.Status in ({0}) and amount.计划名称 in ({1}) and amount.MATERIALNAME like '%{2}%'  and amount.MODIFYMAN like '%{3}%'  ", applyStatus, planName, materialName, materialMan);
                     break;
+            }
+            if (planName == "")
+            {
+                queryWhere = queryWhere.Replace(" and amount.计划名称 in ()", "");
             }
             if (!IsSqlNumberList(applyStatus) || (queryType == "领退料申请" && !IsSqlNumberList(projectID)))
             {
