@@ -117,7 +117,7 @@ namespace CityInterface.Tests
                 Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectPayoutFee", "{\"ID\":\"0\",\"ProjectID\":\"" + project + "\",\"PayoutType\":\"材料款\",\"Money\":\"" + money + "\",\"ReceiveDepartment\":\"甲\"}")), "statusCode"), Is.EqualTo("0000"));
             string list = Svc + "ProjectFeeManage/GetPayoutFeeList?projectID=" + project + "&payoutType=&receiveDepartment=&pageSize=10&pageIndex=1&sortFields=ID&direction=desc";
             XElement paid = Xml(Site.Get(list));
-            Assert.That(new[] { V(paid, "totalRcdNum"), V(paid, "statisticNum1") }, Is.EqualTo(new[] { "2", "20" }));
+            Assert.That(new[] { V(paid, "totalRcdNum"), V(paid, "statisticNum1"), V(paid, "statusCode") }, Is.EqualTo(new[] { "2", "20", "0000" }));
             string first = All(paid, "PayoutFeeInfo").Select(f => V(f, "ID")).Last();
             Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectPayoutFee", "{\"ID\":\"" + first + "\",\"PayoutType\":\"施工款\",\"Money\":\"2.5\"}")), "statusCode"), Is.EqualTo("0000"));
             Assert.That(V(Xml(Site.Get(list)), "statisticNum1"), Is.EqualTo("10"));
@@ -127,7 +127,7 @@ namespace CityInterface.Tests
 
             Assert.That(V(Xml(Site.Post(Svc + "ProjectFeeManage/AddOrUpdateProjectIncomeFee", "{\"ID\":\"0\",\"ProjectID\":\"" + project + "\",\"IncomeType\":\"工程款\",\"Money\":\"30\",\"PayoutDepartment\":\"乙\"}")), "statusCode"), Is.EqualTo("0000"));
             XElement taken = Xml(Site.Get(Svc + "ProjectFeeManage/GetIncomeFeeList?projectID=" + project + "&incomeType=&payoutDepartment=" + Uri.EscapeDataString("乙") + "&pageSize=10&pageIndex=1&sortFields=ID&direction=desc"));
-            Assert.That(new[] { V(taken, "totalRcdNum"), V(taken, "statisticNum1"), V(taken, "IncomeType") }, Is.EqualTo(new[] { "1", "30", "工程款" }));
+            Assert.That(new[] { V(taken, "totalRcdNum"), V(taken, "statisticNum1"), V(taken, "IncomeType"), V(taken, "statusCode") }, Is.EqualTo(new[] { "1", "30", "工程款", "0000" }));
             Assert.That(Xml(Site.Get(Svc + "ProjectFeeManage/DeleteProjectIncomeFee?feeId=" + V(taken, "ID"))).Value, Is.EqualTo("1"));
         }
         /// <summary>A finished case of 桂林管道审批申请 on the project's bid section, filling the form given (its case number).</summary>

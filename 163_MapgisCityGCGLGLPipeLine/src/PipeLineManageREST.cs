@@ -120,7 +120,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             // currentPageIndex echoes the index this method parsed. It is not a value returned by
             // the manager.
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             return retrnResultDB;
         }
@@ -144,7 +144,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
 
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             return retrnResultDB;
         }
@@ -195,7 +195,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
 
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             return retrnResultDB;
         }
@@ -1406,7 +1406,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
 
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             return retrnResultDB;
         }
@@ -1490,7 +1490,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
 
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             return retrnResultDB;
         }
@@ -1597,7 +1597,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
                 sortFields, direction,out statisticNum, out totalRcdNum, out statusCode, out errMsg);
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
 
             // Only one summary figure exists for payouts, so statisticNum2 keeps its default.
@@ -1668,7 +1668,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
                 sortFields, direction, out statisticNum, out totalRcdNum, out statusCode, out errMsg);
             retrnResultDB.totalRcdNum = totalRcdNum;
             retrnResultDB.currentPageIndex = currentPageIndex;
-            retrnResultDB.say.statusCode = errMsg;
+            retrnResultDB.say.statusCode = statusCode;
             retrnResultDB.say.errMsg = errMsg;
             // Only one summary figure exists for income, so statisticNum2 keeps its default.
             retrnResultDB.statisticNum1 = statisticNum;
