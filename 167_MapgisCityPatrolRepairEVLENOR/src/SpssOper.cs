@@ -370,7 +370,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
             string strSql = string.Empty;
             strSql = string.Format(@" select distinct t1.事件编号,t1.上报时间,t1.上报人名称 上报人,t1.事件类型,t1.事件内容,t1.事发地址 上报地址,t4.处理部门,t4.处理人 from  [巡检维修事件表] t1
                                   left join [工单流程状态表]  t2
-                                  on t1.事件编号 = t2.事件编号
+                                  on t1.事件编号 = t2.事件编号  and  t2.是否结束<>2
                                   left join  [工单历史操作记录表] t3
                                   on t2.工单编号 = t3.工单编号
                                   left join
