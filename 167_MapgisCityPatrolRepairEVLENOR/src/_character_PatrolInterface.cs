@@ -83,7 +83,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
                 {
                     try
                     {
-                        sql = string.Format("select 处理部门 from {1} where 事件编号='{0}'", SqlText(taskID), param.caseInfo.EventMainTable);
+                        sql = string.Format("select 处理部门 from {1} where 事件编号='{0}'", SqlText(param.caseInfo.EventCode), param.caseInfo.EventMainTable);
                         DataTable dtRevince = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql);
                         if (dtRevince == null || dtRevince.Rows.Count < 1)
                         {
@@ -196,7 +196,7 @@ namespace MapgisCity_PatrolRepair_EVLENOR
                             workForm.arriveTime = dtRevince.Rows[0]["到场时间"].ToString();
                             workForm.finishContent = dtRevince.Rows[0]["备注"].ToString();
                             workForm.finishTime = string.IsNullOrWhiteSpace(dtRevince.Rows[0]["完工时间"].ToString()) ?
-                                new DateTime().ToString() : dtRevince.Rows[0]["完工时间"].ToString();
+                                DateTime.Now.ToString() : dtRevince.Rows[0]["完工时间"].ToString();
                             workForm.opPerson = userID;
                             workForm.opDept = deparName;
                             //同步数据
