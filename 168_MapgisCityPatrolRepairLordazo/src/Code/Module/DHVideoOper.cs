@@ -187,7 +187,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 // step2: 读取信息
                 foreach (DataRow dr in dt.Rows)
                 {
-                    ret.DataList.Add(Convert.ToInt32(dr[0]));
+                    ret.DataList.Add(dr[0] == DBNull.Value ? 0 : Convert.ToInt32(dr[0]));
                 }
                 ret.ResultCode = 200;
                 ret.ResultMessage = "获取已登录用户成功";
@@ -216,6 +216,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 {
                     // Each entry is formatted as "userID/state". For example, user 12 with state 2
                     // gives "12/2".
+                    if (dr[0] == DBNull.Value) continue;
                     ret.DataList.Add(Convert.ToInt32(dr[0]) + "/" + Convert.ToString(dr[1]));
                 }
                 ret.ResultCode = 200;
