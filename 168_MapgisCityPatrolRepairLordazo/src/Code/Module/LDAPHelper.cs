@@ -363,7 +363,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 int currentvalue = Math.Max(int.Parse(userMaxID.ToString()) + 1, int.Parse(seqControl_userMaxID.ToString()) + 1);
                 DatabaseHelper.Instance.ExecuteNonQuery(string.Format(@"insert into flow_users(用户ID,名称,工号,password,indexorder,userimge,coordinate,phone,email)
                                     values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}')",
-                                    currentvalue, EscapeSql(groupName), EscapeSql(userName), System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile("1234", "sha1"), 0, "", "", "", ""));
+                                    currentvalue, EscapeSql(groupName), EscapeSql(userName), System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(System.Web.Security.Membership.GeneratePassword(16, 2), "sha1"), 0, "", "", "", ""));
                 DatabaseHelper.Instance.ExecuteNonQuery(string.Format(@"delete flow_user_role where 用户ID = " + currentvalue));
                 CompatibleSYSSEQUENCETBL("FLOW_USERS", "用户ID", currentvalue);
             }
