@@ -126,7 +126,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 {
                     string sql = string.Format("update 碰接置换事件表 set 碰接置换状态 = '已完成' where 事件编号 in ({0})", String.Join(",", eventCode.Split(',').Select(a => { return String.Format("'{0}'", EscapeSql(a)); })));
                     int cnt= DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg);
-                    if (string.IsNullOrEmpty(errMsg) && cnt ==1) 
+                    if (string.IsNullOrEmpty(errMsg) && cnt >= 1) 
                     {
                         return true;
                     }
