@@ -478,6 +478,11 @@ namespace CityInterface.Tests
                 "('YH1682', N'待处理', 'V168', N'井盖破损', '2024-05-01', '2024-05-01')");
             XElement valve = All(Get("StatisticReport/GetValveMaintainceInfo?area=" + Q("阀门片168") + "&bizName=" + Q(Valves) + "&dateFrom=2024-01-01&dateTo=2024-12-31"), "ValveMaintaince").Single();
             Assert.That(new[] { "网格", "阀体漏气上报数", "阀体漏气关闭数", "其他上报数", "井盖无法开启上报数", "计划数", "完成数" }.Select(f => V(valve, f)), Is.EqualTo(new[] { "阀门片168", "1", "1", "1", "0", "1", "1" }));
+            // A business with no configuration is an error; one with no areas has no rows.
+            Assert.That(V(Get("StatisticReport/GetValveMaintainceInfo?area=&bizName=" + Q("无此业务168") + "&dateFrom=2024-01-01&dateTo=2024-12-31"), "statusCode"), Is.EqualTo("1003"));
+            Execute("UPDATE 设备养护区域表 SET IsExist = 0 WHERE 业务名称 = @p0", Valves);
+            XElement none = Get("StatisticReport/GetValveMaintainceInfo?area=&bizName=" + Q(Valves) + "&dateFrom=2024-01-01&dateTo=2024-12-31");
+            Assert.That(V(none, "statusCode") + "/" + All(none, "ValveMaintaince").Length, Is.EqualTo("0000/0"));
 
             // A commercial user checked: two tasks in the days asked (one done), a danger reported in them and one closed in them.
             Execute("DELETE FROM 工商户安检任务表 WHERE 计划ID IN (SELECT ID FROM 工商户安检信息表 WHERE GIS编号 = 'U168'); DELETE FROM 工商户安检信息表 WHERE GIS编号 = 'U168'");
@@ -588,6 +593,7 @@ namespace CityInterface.Tests
             string query = "StatisticReport/GetCourtyardBizInfo?area={0}&bizName=" + Q(Biz) + "&dateFrom=2024-01-01&dateTo=2024-12-31";
             Assert.That(All(Get(string.Format(query, "")), "CourtyardBizModel").Length, Is.EqualTo(2));
             Assert.That(All(Get(string.Format(query, Q("庭院东168"))), "CourtyardBizModel").Length, Is.EqualTo(1));
+            Assert.That(V(Get(string.Format(query.Replace(Q(Biz), Q("无此业务168")), "")), "statusCode"), Is.EqualTo("1003"), "no configuration");
             // Refused: an area the business has not.
             using (var response = Site.Send("GET", Svc + string.Format(query, Q("无此片168"))))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));

@@ -38,11 +38,17 @@ namespace MapgisCity_PatrolRepair_Lordazo
             //根据具体业务取相关的台账表，任务表，区域表的名称
             if (!string.IsNullOrWhiteSpace(bizName))
             {
-                // If bizName is blank, strSql1 stays empty. Rows[0] below also assumes the config
-                // table has a row for this business.
+                // If bizName is blank, strSql1 stays empty. Without a config row for this business,
+                // an error status is returned.
                 strSql1 = string.Format("select  * from  [设备养护配置表] where 1=1  and 业务名称='{0}' ", EscapeSqlValue(bizName));
             }
             DataTable dtBiz = DatabaseHelper.Instance.ExecuteDataTable(strSql1, ref errMsg);
+            if (dtBiz == null || dtBiz.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg = "EX1003：获取台账信息失败";
+                return null;
+            }
             // The name of the ledger table and the name of the task table both come from the
             // config row. They are placed into the SQL below as table names.
             string TableName = dtBiz.Rows[0]["设备台账表"].ToString(); //台账名称
@@ -97,7 +103,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
 
                 string str1 = string.Empty;
 
-                // Without both dates, str1 stays empty and the area's select has no inner query.
+                // Without both dates, str1 stays empty and the area is skipped.
                 if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
                 {
                     for (int i = 0; i < arrs.Length; i++)
@@ -144,14 +150,27 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 }
                 // Each area adds one row, labelled with the area as 网格, followed by a trailing
                 // "union all". The last one is cut off after the loop.
-                strSqlAll += string.Format("select '{0}' 网格,*  from (" + str1 + ") Y" + allCnt++ + "\n union all \n", EscapeSqlValue(item.Key));
+                if (!string.IsNullOrEmpty(str1))
+                {
+                    strSqlAll += string.Format("select '{0}' 网格,*  from (" + str1 + ") Y" + allCnt++ + "\n union all \n", EscapeSqlValue(item.Key));
+                }
             }
 
-            // If there are no areas, or dic is empty, strSqlAll stays empty and LastIndexOf
-            // returns -1. Substring then throws.
+            // If there are no areas, or dic is empty, strSqlAll stays empty and an empty list
+            // is returned.
+            if (string.IsNullOrEmpty(strSqlAll))
+            {
+                return lstValveMaintaince;
+            }
             strSqlAll = strSqlAll.Substring(0, strSqlAll.LastIndexOf("union all"));
 
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSqlAll, ref errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1003";
+                errMsg = "EX1003：获取统计信息失败";
+                return null;
+            }
             foreach (DataRow dr in dt.Rows)
             {
                 ValveMaintaince vm = new ValveMaintaince();
@@ -217,6 +236,12 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 strSql1 = string.Format("select  * from  [设备养护配置表] where 1=1  and 业务名称='{0}' ", EscapeSqlValue(bizName));
             }
             DataTable dtBiz = DatabaseHelper.Instance.ExecuteDataTable(strSql1, ref errMsg);
+            if (dtBiz == null || dtBiz.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg = "EX1003：获取台账信息失败";
+                return null;
+            }
             string TableName = dtBiz.Rows[0]["设备台账表"].ToString(); //台账名称
             string PlanTableName = dtBiz.Rows[0]["设备任务表"].ToString(); //任务名称
 
@@ -289,6 +314,10 @@ namespace MapgisCity_PatrolRepair_Lordazo
             }
 
 
+            if (string.IsNullOrEmpty(strSqlAll))
+            {
+                return lstCourtyardBiz;
+            }
             strSqlAll = strSqlAll.Substring(0, strSqlAll.LastIndexOf("union all"));
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSqlAll, ref errMsg);
 
