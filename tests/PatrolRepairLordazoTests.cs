@@ -580,6 +580,11 @@ namespace CityInterface.Tests
             XElement none = Get(string.Format(ask, "2031-06-20"));
             Assert.That(V(none, "statusCode") + "/" + All(none, "EquipmentMaintance").Length, Is.EqualTo("0000/0"), none.ToString());
             Assert.That(V(Get(string.Format(ask.Replace("/Get", "/Export"), "2031-06-20")), "statusCode"), Is.EqualTo("0001"));
+            // A business not configured gives no points; the others still count.
+            Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = N'工商户表具检定'");
+            XElement partial = Get(string.Format(ask, "2031-06-01"));
+            Assert.That(All(partial, "EquipmentMaintance").Select(m => V(m, "维修人员") + ":" + V(m, "表具送检积分") + "/" + V(m, "合计积分")).OrderBy(m => m, StringComparer.Ordinal),
+                Is.EqualTo(new[] { "绩效员168乙:0/132.5", "绩效员168甲:0/240.5" }), partial.ToString());
         }
 
         [Test]

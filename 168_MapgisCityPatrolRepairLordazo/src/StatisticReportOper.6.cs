@@ -96,6 +96,9 @@ namespace MapgisCity_PatrolRepair_Lordazo
                     }
                 }
             }
+            if (string.IsNullOrWhiteSpace(taskTable)) taskTable = "(select cast(null as nvarchar(50)) as 工单编号, cast(null as nvarchar(50)) as 调压器大小, cast(null as nvarchar(50)) as 点火执行人 where 1 = 0)";
+            if (string.IsNullOrWhiteSpace(huneizhihuanTable)) huneizhihuanTable = "(select cast(null as nvarchar(50)) as 处理站点, cast(null as nvarchar(50)) as 事件编号, cast(null as nvarchar(50)) as 事件名称 where 1 = 0)";
+            if (string.IsNullOrWhiteSpace(minyongfaihuanTable)) minyongfaihuanTable = "(select cast(null as nvarchar(50)) as 处理站点, cast(null as nvarchar(50)) as 事件编号, cast(null as nvarchar(50)) as 事件名称 where 1 = 0)";
             string sqlone = "";
             string sqltwo = "";
             string sqlthree = "";
@@ -334,7 +337,9 @@ namespace MapgisCity_PatrolRepair_Lordazo
                                          left join ({9}) J on A.站点 = J.所属站点 and A.人员 = J.名称
                                          where 民用户调压器维护积分 is not null or 点火一类维护积分 is not null or 点火二类维护积分 is not null 
                                          or 点火三类维护积分 is not null or 表具送检维护积分 is not null or 工商户调压器维护积分 is not null or 工商户安检维护积分 is not null
-                                         or 表具前过滤器维护积分 is not null or 调压器前后埋地阀门维护积分 is not null", sql, sql2, sqlone, sqltwo, sqlthree, sql6, sql7, sql8, sql9, sql10);
+                                         or 表具前过滤器维护积分 is not null or 调压器前后埋地阀门维护积分 is not null", sql, OrEmptyQuery(sql2, "所属站点", "民用户调压器维护积分"), sqlone, sqltwo, sqlthree,
+                                         OrEmptyQuery(sql6, "所属站点", "表具送检维护积分"), OrEmptyQuery(sql7, "所属站点", "工商户调压器维护积分"), OrEmptyQuery(sql8, "所属站点", "工商户安检维护积分"),
+                                         OrEmptyQuery(sql9, "所属站点", "表具前过滤器维护积分"), OrEmptyQuery(sql10, "所属站点", "调压器前后埋地阀门维护积分"));
             DataTable dt9 = DatabaseHelper.Instance.ExecuteDataTable(sql12, ref errMsg);
             if (dt9 == null || errMsg != "")
             {
@@ -358,6 +363,12 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 list.Add(mtc);
             }
             return list;
+        }
+
+        private static string OrEmptyQuery(string query, string stationColumn, string scoreColumn)
+        {
+            if (!string.IsNullOrWhiteSpace(query)) return query;
+            return string.Format("select cast(null as nvarchar(50)) as {0}, cast(null as nvarchar(50)) as 名称, cast(null as decimal(10,2)) as {1} where 1 = 0", stationColumn, scoreColumn);
         }
     }
 }
