@@ -140,7 +140,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
                     // whose name or job number changed is inserted as a new row rather than
                     // updated.
                     sql = string.Format(@"merge into CIV_SAP_USER t
-                using [{0}].[dbo].[FLOW_USERS] s on s.名称 = t.名称 and s.工号 = t.工号 and t.groupcode='{1}'
+                using [{0}].[dbo].[FLOW_USERS] s on s.名称 = t.名称 and (s.工号 = t.工号 or (s.工号 is null and t.工号 is null)) and t.groupcode='{1}'
                 when matched then
                 update set t.用户ID=s.用户ID,t.名称=s.名称,t.工号=s.工号,t.备注=s.备注,t.PASSWORD=s.PASSWORD,
                 t.INDEXORDER=s.INDEXORDER,t.USERIMGE=s.USERIMGE,t.COORDINATE=s.COORDINATE,
