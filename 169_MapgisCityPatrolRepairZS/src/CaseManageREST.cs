@@ -76,9 +76,10 @@ namespace MapgisCity_PatrolRepair_ZS
                     sqlTmp = string.Format(@"select top 1 t1.HOTXX_40 from
                                             dbo.热线处理记录表 t1
                                             where t1.工单编号 = '{0}'", caseNo);
-                    string recvTimeStr = DatabaseHelper.Instance.ExecuteScalar(sqlTmp).ToString();
-                    // Nothing checks this value before parsing, so a missing receive time throws
-                    // instead of skipping the row.
+                    string recvTimeStr = Convert.ToString(DatabaseHelper.Instance.ExecuteScalar(sqlTmp));
+                    // A missing or blank receive time skips the row.
+                    if (string.IsNullOrWhiteSpace(recvTimeStr))
+                        continue;
                     DateTime recvTime = DateTime.Parse(recvTimeStr);
 
                     string isTimely = "";
@@ -126,14 +127,19 @@ namespace MapgisCity_PatrolRepair_ZS
                     string sqlTmp = string.Format(@"select t1.SEND_TIME from
                                                 dbo.热线上报事件表 t1
                                                 where 事件编号 = '{0}'", eventNo);
-                    // Unlike the survey branch, there is no blank check here, so a missing send
-                    // time throws.
-                    DateTime sendTime = DateTime.Parse(DatabaseHelper.Instance.ExecuteScalar(sqlTmp).ToString());
+                    // A missing or blank send time skips the row.
+                    string sendTimeStr = Convert.ToString(DatabaseHelper.Instance.ExecuteScalar(sqlTmp));
+                    if (string.IsNullOrWhiteSpace(sendTimeStr))
+                        continue;
+                    DateTime sendTime = DateTime.Parse(sendTimeStr);
                     //获取处理时间
                     sqlTmp = string.Format(@"select t1.HOTXX_41 from
                                             dbo.热线处理记录表 t1
                                             where t1.工单编号 = '{0}'", caseNo);
-                    DateTime infoTime = DateTime.Parse(DatabaseHelper.Instance.ExecuteScalar(sqlTmp).ToString());
+                    string infoTimeStr = Convert.ToString(DatabaseHelper.Instance.ExecuteScalar(sqlTmp));
+                    if (string.IsNullOrWhiteSpace(infoTimeStr))
+                        continue;
+                    DateTime infoTime = DateTime.Parse(infoTimeStr);
                     string isTimely = "";
                     // Handling has a four-hour limit. For example, sent 09:00 and handled 13:00 is
                     // timely, but 13:01 is not.
