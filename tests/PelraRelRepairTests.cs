@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using static CityInterface.Tests.WorkflowData;
 
@@ -42,6 +43,7 @@ namespace CityInterface.Tests
         private void CleanUp()
         {
             Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME = N'维修流程短信回填表配置' OR PARENTID = 86700 OR NODEID IN (86700, 86701, 86702)");
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'短信发送接口配置', N'短信回填表配置') OR PARENTID IN (86710, 86720) OR NODEID IN (86710, 86711, 86720, 86721)");
             Execute("DROP TABLE IF EXISTS " + Replies);
             foreach (string table in new[] { "爆管事件表", "阀门问题事件表" })
                 Execute("DELETE FROM " + table + " WHERE 处理站点 = @p0", Station);
@@ -103,6 +105,31 @@ namespace CityInterface.Tests
             Assert.That(new[] { Field(period, "满意年度合计条数"), Field(period, "不满意年度合计条数"), Field(period, "年度合计条数") }, Is.EqualTo(new[] { "1", "1", "2" }));
             XElement none = Get(report + "&dateTo=&dateFrom=&swTime=2035&flag=");
             Assert.That(Field(none, "statusCode") + " " + Field(none, "errMsg"), Is.EqualTo("0001 未查询到数据"));
+        }
+
+        /// <summary>
+        /// BackFillInfo: a user's reply to a repair's SMS, found by the phone of its event, rates the case in the table of its replies.
+        /// </summary>
+        [Test]
+        public void AReplyRatesTheRepairOfItsPhone()
+        {
+            string caseNo = "PRX-" + Guid.NewGuid().ToString("N").Substring(0, 10), mobile = "135" + new Random().Next(10000000, 99999999);
+            cases.Add(caseNo);
+            Execute("DELETE FROM SYSDATADICTIONARY WHERE NODENAME IN (N'短信发送接口配置', N'短信回填表配置')");
+            Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (86710, N'短信发送接口配置', '', -1), (86711, N'有效时长', '24', 86710), " +
+                    "(86720, N'短信回填表配置', '', -1), (86721, N'爆管事件表', '1', 86720)");
+            Execute("INSERT INTO 爆管事件表 (事件编号, 上报时间, 处理站点, 用户名称, 用户电话, 是否删除) VALUES (@p0, @p1, @p2, N'修户', @p3, 0)", "E" + caseNo, DateTime.Now, Station + "回", mobile);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 流程名称) VALUES (@p0, @p1, N'维修流程')", "E" + caseNo, caseNo);
+            Execute("INSERT INTO " + Replies + " (工单编号, 短信发送时间) VALUES (@p0, @p1)", caseNo, DateTime.Now.AddHours(-1));
+            try
+            {
+                Site.Post(Service + "MessageOper/BackFillInfo", new JObject { ["mobile"] = mobile, ["smsContent"] = "满意", ["sendTime"] = "2033-05-01 08:00:00" }.ToString());
+                Assert.That(Scalar("SELECT 用户评价 FROM " + Replies + " WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 爆管事件表 WHERE 处理站点 = @p0", Station + "回");
+            }
         }
 
         /// <summary>

@@ -408,6 +408,8 @@ namespace CityInterface.Tests
             Execute("UPDATE 户表报装申请 SET 联系人电话号码 = @p0 WHERE 工单编号 = @p1", mobile, caseNo);
             Site.Post(Service + "MessageOper/BackFillInfo", new JObject { ["mobile"] = mobile, ["smsContent"] = "满意", ["sendTime"] = "2031-02-03 08:00:00" }.ToString());
             Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"));
+            Site.Post(Service + "MessageOper/BackFillInfo", new JObject { ["mobile"] = mobile, ["smsContent"] = "不满意", ["sendTime"] = "2031-02-03 09:00:00" }.ToString());
+            Assert.That(Scalar("SELECT 用户评价 FROM 户表报装申请 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("满意"), "a rated message takes no second reply");
 
             Execute("UPDATE 户表报装申请 SET 短信发送时间 = @p0 WHERE 工单编号 = @p1", DateTime.Now.AddDays(-2), other);
             Site.Get(Service + "MessageOper/UpdateOutTimeMessageInfo");

@@ -176,13 +176,23 @@ namespace PelraRel.Code.DAL
                 string field = (table == "户表报装申请") ? "联系人电话号码" : "用户电话";
                 // With 有效时长 = 48, only messages sent within the last 48 hours can take a reply.
                 string lastEvalTime = System.DateTime.Now.AddHours(-limitHours).ToString("yyyy-MM-dd HH:mm:ss");
-                string sql = "select * from " + table + " where "+ field + " = '" + SqlValue(data.mobile) + "' and 短信发送时间 >= '" +lastEvalTime + "' and (用户评价 <> '' or 用户评价 is NULL)";
+                string sql = "select * from " + table + " where "+ field + " = '" + SqlValue(data.mobile) + "' and 短信发送时间 >= '" +lastEvalTime + "' and (用户评价 = '' or 用户评价 is NULL)";
+                string key = "事件编号";
+                if (table != "户表报装申请")
+                {
+                    // A repair entry names its event table, which holds the phone; the SMS fields
+                    // are in the table that 维修流程短信回填表配置 maps it to, by 工单编号.
+                    string eventTable = table;
+                    table = WorkFlowSupport.getDataDict("维修流程短信回填表配置").Find(item => item.NODENAME == eventTable).NODEVALUE;
+                    sql = "select t2.工单编号 from " + eventTable + " t join 工单流程状态表 t1 on t.事件编号=t1.事件编号 join " + table + " t2 on t1.工单编号=t2.工单编号 where t." + field + " = '" + SqlValue(data.mobile) + "' and t2.短信发送时间 >= '" + lastEvalTime + "' and (t2.用户评价 = '' or t2.用户评价 is NULL)";
+                    key = "工单编号";
+                }
                 DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql);
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    // Only the first matching row, by its 事件编号, takes the reply; other matches
-                    // keep their values.
-                    string updateSql = "update " + table + " set 用户评价 = '"+SqlValue(data.smsContent) + "',用户评价时间 = '"+ SqlValue(Convert.ToString(data.sendTime)) +"' where 事件编号 = '"+ SqlValue(dt.Rows[0]["事件编号"].ToString()) + "'";
+                    // Only the first matching row, by its 事件编号 (工单编号 for a repair entry), takes
+                    // the reply; other matches keep their values.
+                    string updateSql = "update " + table + " set 用户评价 = '"+SqlValue(data.smsContent) + "',用户评价时间 = '"+ SqlValue(Convert.ToString(data.sendTime)) +"' where " + key + " = '"+ SqlValue(dt.Rows[0][key].ToString()) + "'";
                     DatabaseHelper.Instance.ExecuteNonQuery(updateSql);
 
                     break; //找到一个后退出，不再继续，不影响其他流程的回馈
