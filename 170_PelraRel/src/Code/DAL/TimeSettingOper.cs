@@ -221,16 +221,16 @@ namespace PelraRel.Code.DAL
                     string path = System.IO.Directory.GetParent(System.IO.Directory.GetParent(System.AppDomain.CurrentDomain.BaseDirectory).FullName).FullName + "\\BufFile\\OutFiles\\UpLoadFiles\\";
                     try
                     {
-                        // A missing file reports the earliest possible access time, so 承办时间 stays;
+                        // A missing file reports the earliest possible write time, so 承办时间 stays;
                         // any exception also leaves it unchanged.
                         System.IO.FileInfo fi = new System.IO.FileInfo(path + fileName);
-                        var accessTime = fi.LastAccessTime;
+                        var accessTime = fi.LastWriteTime;
                         if (!string.IsNullOrWhiteSpace(accessTime.ToString()))
                         {
-                            accessTime = fi.LastAccessTime;
+                            accessTime = fi.LastWriteTime;
                             if (System.Convert.ToDateTime(accessTime.ToString()) > System.Convert.ToDateTime(sn))
                             {
-                                accessTime = fi.LastAccessTime;
+                                accessTime = fi.LastWriteTime;
                                 sn = accessTime.ToString();
                             }
                         }
@@ -285,7 +285,7 @@ namespace PelraRel.Code.DAL
             }
             else if ("工作日" == DBTool.ToString(row["unit"]))
             {
-                // Working days count from now, not from 承办时间; only holidays in 节假日申请表 after now
+                // Working days count from 承办时间; only holidays in 节假日申请表 after now
                 // are skipped, and weekends count unless listed.
                 string allDaySql = string.Format("select * from 节假日申请表 where 节假日期 > GETDATE()");
                 DataTable allDayDT = DatabaseHelper.Instance.ExecuteDataTable(allDaySql);
@@ -294,10 +294,10 @@ namespace PelraRel.Code.DAL
                    return "false";
                 }
                 
-                DateTime dtstart = System.DateTime.Now;
+                DateTime dtstart = Convert.ToDateTime(sn);
                 // Each pass adds one day; before that, holidays within a day ahead push the start
                 // one day each, stopping at the first further away. With time 2 and no holidays,
-                // now plus two days.
+                // 承办时间 plus two days.
                 for (int i = 0; i < time; i++)
                 {
                     int count = 0;
