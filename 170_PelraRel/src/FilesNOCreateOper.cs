@@ -89,7 +89,7 @@ namespace PelraRel
                  string strUpdate=$@"begin transaction
                              declare @sumError int=0
                              declare @maxNO int = 0 
-                             select @maxNO=(序列号+1) from 表数据序列标识表 where 表名='{tableKey}' 
+                             select @maxNO=(序列号+1) from 表数据序列标识表 with (updlock, holdlock) where 表名='{tableKey}' 
                              update 表数据序列标识表 set 序列号=@maxNO where 表名='{tableKey}'
                              set @sumError = @sumError+@@ERROR
                              update {tableName} set 档案编号=@maxNO where ID={DBTool.ToInt(dr["ID"])}
