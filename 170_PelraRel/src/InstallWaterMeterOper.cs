@@ -521,17 +521,33 @@ namespace PelraRel
                 {
                     value += ",'" + SqlEscape(dr["管材"].ToString()) + "'";
                 }
+                else
+                {
+                    value += ",''";
+                }
                 if (dbTable.Columns.Contains("管径"))
                 {
                     value += ",'" + SqlEscape(dr["管径"].ToString()) + "'";
+                }
+                else
+                {
+                    value += ",''";
                 }
                 if (dbTable.Columns.Contains("管长"))
                 {
                     value += ",'" + SqlEscape(dr["管长"].ToString()) + "'";
                 }
+                else
+                {
+                    value += ",''";
+                }
                 if (dbTable.Columns.Contains("设计图号"))
                 {
                     value += ",'" + SqlEscape(dr["设计图号"].ToString()) + "'";
+                }
+                else
+                {
+                    value += ",''";
                 }
 
                 subsql = string.Format(subsql, value.Trim(','));
@@ -562,6 +578,12 @@ namespace PelraRel
                 statusCode = "11001";
                 errMsg = errMsg + ex.Message;
                 errorList.Add("导入失败");
+            }
+            finally
+            {
+                dt.Dispose();
+                cmd.Dispose();
+                cnn.Close();
             }
 
             return errorList;
@@ -737,6 +759,12 @@ namespace PelraRel
                 cnn.Close();
                 statusCode = "1002";
                 errMsg = errMsg + ex.Message;
+            }
+            finally
+            {
+                dt.Dispose();
+                cmd.Dispose();
+                cnn.Close();
             }
 
             return errorList;
