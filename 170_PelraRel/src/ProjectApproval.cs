@@ -569,9 +569,9 @@ namespace PelraRel
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             foreach (DataRow row in dt.Rows)
             {
-                // Dictionary.Add throws if the same name appears twice, for example when a user
-                // belongs to two type-1 groups.
-                user.Add(row["姓名"].ToString(), row["单位"].ToString());
+                // If the same name appears twice, for example when a user belongs to two type-1
+                // groups, the last department is kept.
+                user[row["姓名"].ToString()] = row["单位"].ToString();
 
             }
             return user;
