@@ -491,6 +491,12 @@ namespace PelraRel
                 errMsg = errMsg + ex.Message;
                 outResult.Add("导入失败"); 
             }
+            finally
+            {
+                tran.Dispose();
+                conm.Dispose();
+                conn.Close();
+            }
 
             return outResult;
         }
