@@ -144,7 +144,7 @@ namespace PelraRel
                     }
                     if (!string.IsNullOrWhiteSpace(dr["安装水表口径"].ToString()))
                     {
-                        kj = dr["安装水表口径"].ToString().Split('N')[1];
+                        kj = dr["安装水表口径"].ToString().Split('N').Skip(1).DefaultIfEmpty(dr["安装水表口径"].ToString()).First();
                     }
 
                     if (DBTool.ToString(dr["档案编号"]) != "")
