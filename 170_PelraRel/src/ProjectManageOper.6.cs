@@ -285,7 +285,7 @@ namespace PelraRel
                         projectItem.IsOverTime = "1";
                         projectItem.OverTimeInfo = outTimeState;
                     }
-                    else if (outTimeState != "false" && (outTimeState.Contains("剩余")))
+                    else if (outTimeState != null && outTimeState != "false" && (outTimeState.Contains("剩余")))
                     {
                         projectItem.IsOverTime = "0";
                         projectItem.OverTimeInfo = outTimeState;
@@ -420,7 +420,7 @@ namespace PelraRel
                         projectItem.IsOverTime = "1";
                         projectItem.OverTimeInfo = outTimeState;
                     }
-                    else if (outTimeState != "false" && (outTimeState.Contains("剩余")))
+                    else if (outTimeState != null && outTimeState != "false" && (outTimeState.Contains("剩余")))
                     {
                         projectItem.IsOverTime = "0";
                         projectItem.OverTimeInfo = outTimeState;
