@@ -222,7 +222,7 @@ namespace PelraRel
             // 站点名
             if (!string.IsNullOrWhiteSpace(station))
             {
-                sql += $" and T.处理站点 = '{EscapeSqlLiteral(station)}'";
+                sql += $" and mainTable.处理站点 = '{EscapeSqlLiteral(station)}'";
             }
 
 
@@ -505,7 +505,7 @@ namespace PelraRel
             // 站点名
             if (!string.IsNullOrWhiteSpace(station))
             {
-                sql += $" and T.处理站点 = '{EscapeSqlLiteral(station.Trim())}'";
+                sql += $" and mainTable.处理站点 = '{EscapeSqlLiteral(station.Trim())}'";
             }
 
 
