@@ -685,6 +685,12 @@ namespace PelraRel
             }
             string sql = string.Format(@"select 事件编号 from 关阀事件表 where id = '{0}'", EscapeSqlText(eventid));
             string eventCode = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg));
+            if (!string.IsNullOrEmpty(errMsg) || string.IsNullOrWhiteSpace(eventCode))
+            {
+                statusCode = "1004";
+                errMsg = "EX1004：关阀事件不存在或查询失败," + errMsg;
+                return 0;
+            }
             // All valve inserts are batched into one statement.
             foreach (ValveModel item in items)
             {
