@@ -107,9 +107,9 @@ namespace PelraRel
             // treated as an empty id.
             string getSqlNo = string.Format("select 事件编号 from {0} where ID='{1}'", param.TableName, (flag ?? "").Replace("'", "''"));
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(getSqlNo, out errMsg);
-            // Reads the first row, so this relies on the posted record existing under the id
-            // returned in flag.
-            string eventno = dt.Rows[0]["事件编号"].ToString();
+            // Reads the first row when the posted record exists under the id returned in flag;
+            // otherwise the event number stays empty.
+            string eventno = (dt != null && dt.Rows.Count > 0) ? dt.Rows[0]["事件编号"].ToString() : "";
 
 
             // A case number is created only when flag parses to a positive integer. Otherwise
