@@ -142,7 +142,7 @@ namespace PelraRel
                     if (category == "0")
                     {
                         sql += string.Format(@" from dbo.户表报装申请 
-                              where 上报时间 between '{0}' and '{1}' and 事件状态 <> '注销' and (是否删除 <> 1 or 是否删除 is null) and 工单编号 is not null and 工单编号 <> ''", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
+                              where 上报时间 between '{0}' and '{1}' and 事件状态 <> '注销' and (是否删除 <> 1 or 是否删除 is null) and 工单编号 is not null and 工单编号 <> ''", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1), "yyyy-MM-dd"));
                     }
                     else
                     {
@@ -151,7 +151,7 @@ namespace PelraRel
                                     from [dbo].[户表报装用户水表表] t1 
                                     left join dbo.工单流程状态表 t2 on  t2.工单编号=t1.工单编号 
                                     left join dbo.户表报装申请 t3  on t2.事件编号=t3.事件编号
-                                    where t3.上报时间 between '{0}' and '{1}' and t3.事件状态 <> '注销' )T ", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(dateTo, "yyyy-MM-dd"));
+                                    where t3.上报时间 between '{0}' and '{1}' and t3.事件状态 <> '注销' )T ", DBTool.ToDateString(dateFrom, "yyyy-MM-dd"), DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1), "yyyy-MM-dd"));
                     }
                 }
             }
