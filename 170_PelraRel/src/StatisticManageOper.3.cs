@@ -296,6 +296,10 @@ namespace PelraRel
                         break;
                 }
             }
+            else
+            {
+                sql = string.Format("select distinct t1.*,t1.上报时间 as 统计时间 from ({0}) t1 where t1.上报时间 >= '{1}' and t1.上报时间 < '{2}'", sql, from, to);
+            }
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
             //分页查询
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
