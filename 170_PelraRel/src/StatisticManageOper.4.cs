@@ -104,7 +104,9 @@ namespace PelraRel {
                     sql = string.Format("select distinct t1.* from (select distinct 工单编号 from 管道工程施工监管表 where 上报时间 between '{1}' and '{2}') T  left join ({0}) t1 on T.工单编号 = t1.工单编号 where 1=1 ", sql, timeBegin, timeEnd);
                 // For pipe projects the flow filter is applied again on the outer alias t1,
                 // because the inner query is now wrapped as a subquery.
-                sql += string.Format(" and t1.流程名称 in ({0})", string.Join(",", flowName.Split(',').Select(a => string.Format("'{0}'", a.Replace("'", "''")))));
+                if (!String.IsNullOrWhiteSpace(flowName)) {
+                    sql += string.Format(" and t1.流程名称 in ({0})", string.Join(",", flowName.Split(',').Select(a => string.Format("'{0}'", a.Replace("'", "''")))));
+                }
             }
             if (!String.IsNullOrWhiteSpace(caseInfo)) {
                 // The keyword matches as a substring of the work-order number, project name or
@@ -503,7 +505,9 @@ namespace PelraRel {
             } else {
                 // The custom end date is moved one day later so that "between" also covers records
                 // during the last chosen day. For example, dateTo 2023-05-31 becomes 2023-06-01.
-                dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                if (!string.IsNullOrWhiteSpace(dateTo)) {
+                    dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                }
             }
             // The date column name is spliced into the SQL, so it is used only when IsColumnName
             // accepts it. Otherwise no date filter is applied at all.
