@@ -409,6 +409,11 @@ namespace PelraRel
             }
             ssql = string.Format("select distinct * from ({0})t", ssql);
             DataTable dtInfo1 = DatabaseHelper.Instance.ExecuteDataTable(ssql, out errMsg);
+            if (dtInfo1 == null)
+            {
+                statusCode = "1003";
+                return infoList;
+            }
             foreach (DataRow dataRow in dtInfo1.Rows)
             {
                 try
