@@ -662,6 +662,10 @@ namespace PelraRel
                         sql += " union all ";
                     }
                 }
+                if (dealDetailSql.Count == 0)
+                {
+                    sql = "select '' 操作人部门 where 1=0";
+                }
                 sql = string.Format(@"select 操作人部门 处理人部门,count(*)回退结束工单数已处理 from ({0})t 
                            where 1=1 ", sql);
                 sql += " group by 操作人部门";
