@@ -820,6 +820,10 @@ namespace CityInterface.Tests
             Assert.That(new[] { Field(valves, "开阀门个数"), Field(valves, "关阀门个数") }, Is.EqualTo(new[] { "1", "2" }));
             Assert.That(Items(Get("Statistics/GetMaintenancePersonList?" + period)).Select(e => e.Value), Does.Contain(operatorName));
             Assert.That(Items(Get("Statistics/GetDeviceMaintenanceTypeNum?" + period + "&userName=" + Q(operatorName))), Is.Not.Empty);
+            // One butterfly and one gate valve maintained: equal counts, both in the valves' total.
+            Execute("INSERT INTO 巡检蝶阀养护记录表 (GIS图层, 反馈人, 反馈时间) VALUES (N'供水管网_蝶阀', @p0, '2034-05-06')", operatorName);
+            XElement valveTotal = Items(Get("Statistics/GetDeviceMaintenanceTypeNum?" + period + "&userName=" + Q(operatorName))).Single(e => Field(e, "养护类型") == "阀门养护合计");
+            Assert.That(Field(valveTotal, "数目"), Is.EqualTo("2"));
             // A period of no known kind: refused.
             Assert.That(Status(Get("Statistics/GetValveMaintenanceStatistic?swTime=&dateFrom=&dateTo=&flag=9&timeType=&depart=&caliber=")), Is.EqualTo("1004"));
         }

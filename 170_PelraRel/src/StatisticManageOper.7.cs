@@ -510,7 +510,7 @@ namespace PelraRel
             {
                 sql += " and 反馈人 = '" + userName + "'";
             }
-            sql += string.Format(" union select count(*) as 数目 from 巡检闸阀养护记录表 where 反馈时间 >= '{0}' and 反馈时间 <= '{1}'", dateFrom, dateTo);
+            sql += string.Format(" union all select count(*) as 数目 from 巡检闸阀养护记录表 where 反馈时间 >= '{0}' and 反馈时间 <= '{1}'", dateFrom, dateTo);
             if (!string.IsNullOrWhiteSpace(userName))
             {
                 sql += " and 反馈人 = '" + userName + "'";
@@ -581,7 +581,7 @@ namespace PelraRel
             {
                 sql += " and 反馈人 = '" + userName + "'";
             }
-            sql += string.Format(" union select count(*) as 数目 from 巡检排气阀巡查记录表 where 反馈时间 >= '{0}' and 反馈时间 <= '{1}'", dateFrom, dateTo);
+            sql += string.Format(" union all select count(*) as 数目 from 巡检排气阀巡查记录表 where 反馈时间 >= '{0}' and 反馈时间 <= '{1}'", dateFrom, dateTo);
             if (!string.IsNullOrWhiteSpace(userName))
             {
                 sql += " and 反馈人 = '" + userName + "'";
