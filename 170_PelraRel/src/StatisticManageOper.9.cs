@@ -56,7 +56,7 @@ namespace PelraRel
                 // The caller's end date is inclusive. Adding one day lets every query use a
                 // half-open range, time >= from and time < to, so records late on the last day are
                 // kept.
-                dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                dateTo = string.IsNullOrWhiteSpace(dateTo) ? dateTo : DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
             }
             // Doubles single quotes because the date is pasted into the SQL text as a literal.
             dateFrom = EscapeSqlLiteral(dateFrom);
@@ -233,7 +233,7 @@ namespace PelraRel
             }
             else
             {
-                dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                dateTo = string.IsNullOrWhiteSpace(dateTo) ? dateTo : DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
             }
             dateFrom = EscapeSqlLiteral(dateFrom);
 
@@ -420,7 +420,7 @@ namespace PelraRel
             }
             else
             {
-                dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
+                dateTo = string.IsNullOrWhiteSpace(dateTo) ? dateTo : DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
             }
             dateFrom = EscapeSqlLiteral(dateFrom);
 
