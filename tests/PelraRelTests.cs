@@ -791,6 +791,9 @@ namespace CityInterface.Tests
             XElement started = Items(Get("StatisticManage/GetStartWorkList?" + period)).Single();
             Assert.That(new[] { Field(started, "开工项目数目"), Field(started, "工程预算费用"), Field(started, "工程结算项目数"), Field(started, "工程结算费用") }, Is.EqualTo(new[] { "1", "1000", "1", "800" }));
             Assert.That(Field(Items(Get("StatisticManage/GetFinishWorkList?" + period)).Single(), "验收工程数目"), Is.EqualTo("1"));
+            // An acceptance during the period's last day counts.
+            Execute("INSERT INTO 户表报装验收表 (工单编号, 验收时间, 验收状态) VALUES (@p0, '2033-05-31 15:00', N'合格')", single);
+            Assert.That(Field(Items(Get("StatisticManage/GetFinishWorkList?&year=&dateFrom=2033-05-01&dateTo=2033-05-31")).Single(), "验收工程数目"), Is.EqualTo("1"));
             XElement person = Items(Get("StatisticManage/GetPersonConstructReportAmountList?month=" + period)).Single(e => Field(e, "上报人名称") == reporter);
             Assert.That(new[] { Field(person, "施工上报工单数"), Field(person, "施工上报记录数"), Field(person, "监管上报工单数"), Field(person, "监管上报记录数") }, Is.EqualTo(new[] { "2", "3", "1", "1" }));
             // A period the statistics cannot read: refused.

@@ -168,10 +168,10 @@ namespace PelraRel
                 try
                 {
                     DateTime dt = Convert.ToDateTime(dateTo).AddDays(1);
-                    // BETWEEN includes both ends. Acceptance times on dateTo are compared against
-                    // that date as written.
+                    // The upper bound is exclusive and set to the day after dateTo, so acceptance
+                    // times during the whole of dateTo are counted.
                     sql = string.Format(@"select '{0}至{1}' as 时间,COUNT(*) 验收工程数目 from dbo.户表报装验收表
-                            where 验收时间 between '{0}' and '{1}' and 验收状态 = '合格'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"), DBTool.ToDateString(dt, "yyyy-MM-dd"));
+                            where 验收时间 >= '{0}' and 验收时间 < '{2}' and 验收状态 = '合格'", dateFrom.Replace("'", "''"), dateTo.Replace("'", "''"), DBTool.ToDateString(dt, "yyyy-MM-dd"));
                 }
                 catch (Exception)
                 {
