@@ -469,6 +469,12 @@ namespace PelraRel
             TelnoDex.FlowConfigOper flowConfigOper = new TelnoDex.FlowConfigOper();
             List<TelnoDex.FlowTableInfo> flowTableInfoList = flowConfigOper.CaseOverviewGetFlowTableInfo(
             eventCode, caseNo, flowName, nodeName, out statusCode, out errMsg);
+            if (flowTableInfoList == null || flowTableInfoList.Count < 1)
+            {
+                statusCode = "4001";
+                errMsg = "EX4001：无法获取该流程节点的办理信息";
+                return null;
+            }
 
             List<TelnoDex.TableMetaData> tableMetaDataList = new List<TelnoDex.TableMetaData>();
 
@@ -671,7 +677,18 @@ namespace PelraRel
                             string applyFileUrl = "/户表报装申请/附件/" + System.Guid.NewGuid() + "/" + fileName;
                             try
                             {
-                                System.Threading.Thread th = new System.Threading.Thread(DownLoadUrlFile);
+                                System.Threading.Thread th = new System.Threading.Thread(p =>
+                                {
+                                    try
+                                    {
+                                        DownLoadUrlFile(p);
+                                    }
+                                    catch (Exception downEx)
+                                    {
+                                        CityServer.LogManager.Logger.Append(System.DateTime.Now, "工改系统上报户表报装",
+                                        "GGHBEventReport", (double)1, "上传附件", "办件编号：" + flowsn + "失败！" + downEx.Message, "");
+                                    }
+                                });
                                 th.Start(fileUrl + "," + EnvironmentTool.BufFilePath + "\\OutFiles\\UpLoadFiles\\" + applyFileUrl);
                             }
                             catch (Exception ex)
