@@ -107,8 +107,8 @@ namespace PelraRel
                 }
                 else
                 {
-                    time_from = swTime + "-12-" + dateForm;
-                    time_to = Convert.ToDateTime(swTime + "-12-" + dateForm).AddYears(1).AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                    time_from = swTime + "-01-" + dateForm;
+                    time_to = Convert.ToDateTime(swTime + "-01-" + dateForm).AddYears(1).ToString("yyyy-MM-dd HH:mm:ss");
                 }
                 sql = string.Format(@"select DATEPART(year,勘察时间) 年份,DATEPART(month,勘察时间) 月份, DATEPART(DAY,勘察时间) 天, t2.业务性质,t3.工程预算造价,t3.用水押金,t3.消防预付款 from 户表报装勘察设计表 t1 
                         join 工单流程状态表 t4 on t1.工单编号 = t4.工单编号 and (t4.是否结束 = 0 or t4.是否结束 = 1)
@@ -252,9 +252,9 @@ namespace PelraRel
                             {
                                 engineeringDepSpssModel.count.散户勘察合计++;
                             }
-                            engineeringDepSpssModel.count.工程预算造价合计 += DBTool.ToInt(dt.Rows[j]["工程预算造价"]);
-                            engineeringDepSpssModel.count.消防预付款合计 += DBTool.ToInt(dt.Rows[j]["消防预付款"]);
-                            engineeringDepSpssModel.count.用水押金合计 += DBTool.ToInt(dt.Rows[j]["用水押金"]);
+                            engineeringDepSpssModel.count.工程预算造价合计 += dt.Rows[j]["工程预算造价"].ToFloat();
+                            engineeringDepSpssModel.count.消防预付款合计 += Math.Round(dt.Rows[j]["消防预付款"].ToFloat(), 2);
+                            engineeringDepSpssModel.count.用水押金合计 += Math.Round(dt.Rows[j]["用水押金"].ToFloat(), 2);
 
                         }
                     }
@@ -320,7 +320,7 @@ namespace PelraRel
 				                            WHEN '散户' THEN
 					                            0
 				                            ELSE
-					                            '其他'
+					                            0
 				                            END
 			                            ) 单位户上报条数,
 			                            SUM (
@@ -330,7 +330,7 @@ namespace PelraRel
 				                            WHEN '单位用户' THEN
 					                            0
 				                            ELSE
-					                            '其他'
+					                            0
 				                            END
 			                            ) 散户上报条数,
 			                            SUM (
@@ -340,12 +340,12 @@ namespace PelraRel
 				                            WHEN '散户' THEN
 					                            1
 				                            ELSE
-					                            '其他'
+					                            0
 				                            END
 			                            ) 上报数合计
 		                            FROM
 			                            (
-                                              select CASE when (月份=12 and 日期 >= 22) then 年份+1 else 年份 end 年份 ,case when (月份=12 and 日期 >= 22) then 1 when (月份<>12 and 日期 >= 22) then 月份+1 else 月份 end 月份,日期,工单编号,业务性质 from(
+                                              select CASE when (月份=12 and 日期 >= {3}) then 年份+1 else 年份 end 年份 ,case when (月份=12 and 日期 >= {3}) then 1 when (月份<>12 and 日期 >= {3}) then 月份+1 else 月份 end 月份,日期,工单编号,业务性质 from(
 				                            SELECT
 					                            DATEPART(YEAR, t1.上报时间) 年份,
 					                            DATEPART(MONTH, t1.上报时间) 月份,
@@ -375,7 +375,7 @@ namespace PelraRel
 			                            WHEN '散户' THEN
 				                            0
 			                            ELSE
-				                            '其他'
+				                            0
 			                            END
 		                            ) 单位户上报工单数,
 		                            SUM (
@@ -385,7 +385,7 @@ namespace PelraRel
 			                            WHEN '单位用户' THEN
 				                            0
 			                            ELSE
-				                            '其他'
+				                            0
 			                            END
 		                            ) 散户上报工单数,
 		                            SUM (
@@ -395,7 +395,7 @@ namespace PelraRel
 			                            WHEN '单位用户' THEN
 				                            1
 			                            ELSE
-				                            '其他'
+				                            0
 			                            END
 		                            ) 工单数合计
 	                            FROM
@@ -407,7 +407,7 @@ namespace PelraRel
 				                            业务性质
 			                            FROM
 				                            (
-                                                   select CASE when (月份=12 and 日期 >= 22) then 年份+1 else 年份 end 年份 ,case when (月份=12 and 日期 >= 22) then 1 when (月份<>12 and 日期 >= 22) then 月份+1 else 月份 end 月份,日期,工单编号,业务性质 from(
+                                                   select CASE when (月份=12 and 日期 >= {3}) then 年份+1 else 年份 end 年份 ,case when (月份=12 and 日期 >= {3}) then 1 when (月份<>12 and 日期 >= {3}) then 月份+1 else 月份 end 月份,日期,工单编号,业务性质 from(
 					                            SELECT
 						                            DATEPART(YEAR, t1.上报时间) 年份,
 						                            DATEPART(MONTH, t1.上报时间) 月份,
@@ -431,7 +431,7 @@ namespace PelraRel
 	                            GROUP BY
 		                            年份,
 		                            月份
-                            ) x2 ON x1.月份 = x2.月份", time_from, time_to, tableName);
+                            ) x2 ON x1.月份 = x2.月份", time_from, time_to, tableName, DBTool.ToInt(dateForm));
                 try
                 {
 
@@ -520,14 +520,14 @@ namespace PelraRel
             errMsg = "";
             List<ProjectAccountSPSSModel> list = new List<ProjectAccountSPSSModel>();
 
-            sql = string.Format(@"select x1.*,x2.单位户上报工单数,x2.散户上报工单数,x2.工单数合计 from (select 月份,sum(case 业务性质 when '单位用户' then 1 when '散户' then 0 else '其他' end) 单位户上报条数,
-                    sum(case 业务性质 when '散户' then 1 when '单位用户' then 0 else '其他' end) 散户上报条数,sum(case 业务性质 when '单位用户' then 1 when '散户' then 1 else '其他' end) 上报数合计 from (select DATEPART(MONTH,t1.上报时间) 月份,t1.工单编号,t2.业务性质
+            sql = string.Format(@"select x1.*,x2.单位户上报工单数,x2.散户上报工单数,x2.工单数合计 from (select 月份,sum(case 业务性质 when '单位用户' then 1 when '散户' then 0 else 0 end) 单位户上报条数,
+                    sum(case 业务性质 when '散户' then 1 when '单位用户' then 0 else 0 end) 散户上报条数,sum(case 业务性质 when '单位用户' then 1 when '散户' then 1 else 0 end) 上报数合计 from (select DATEPART(MONTH,t1.上报时间) 月份,t1.工单编号,t2.业务性质
                       from  {2} t1 
                     left join [户表报装申请] t2
                     on t1.工单编号 = t2.工单编号  where  t1.上报时间 between '{0}' and '{1}' ) t3   group by 月份)x1
                     left join
-                    (select 月份,sum(case 业务性质 when '单位用户' then 1 when '散户' then 0 else '其他' end) 单位户上报工单数,
-                    sum(case 业务性质 when '散户' then 1 when '单位用户' then 0 else '其他' end) 散户上报工单数,sum(case 业务性质 when '散户' then 1 when '单位用户' then 1 else '其他' end) 工单数合计 from (select 月份,工单编号,业务性质 from (select DATEPART(MONTH,t1.上报时间) 月份,t1.工单编号,t2.业务性质
+                    (select 月份,sum(case 业务性质 when '单位用户' then 1 when '散户' then 0 else 0 end) 单位户上报工单数,
+                    sum(case 业务性质 when '散户' then 1 when '单位用户' then 0 else 0 end) 散户上报工单数,sum(case 业务性质 when '散户' then 1 when '单位用户' then 1 else 0 end) 工单数合计 from (select 月份,工单编号,业务性质 from (select DATEPART(MONTH,t1.上报时间) 月份,t1.工单编号,t2.业务性质
                       from  {2} t1 
                     left join [户表报装申请] t2
                     on t1.工单编号 = t2.工单编号 where  t1.上报时间 between '{0}' and '{1}') t3   group by 月份,工单编号,业务性质) t4 group by 月份) x2
@@ -598,11 +598,12 @@ namespace PelraRel
             {
                 time_from = Convert.ToDateTime(dateFrom);
                 time_to = Convert.ToDateTime(dateTo);
+                if (time_to.TimeOfDay == TimeSpan.Zero) time_to = time_to.AddDays(1).AddSeconds(-1);
             }
             sql = string.Format(@"select t1.档案编号,t2.施工队,t1.安装水表口径 水表口径,t1.用户名称,t1.用户地址,t1.用户移动电话 联系电话,t1.用水性质,t2.申报业务类型 ,t1.装表通知提交时间 操作时间 from [户表报装用户水表表] t1
                           left join dbo.工单流程状态表 t3 on t1.工单编号=t3.工单编号  
                           left  join [户表报装申请] t2 on t2.事件编号=t3.事件编号
-	                      where t1.装表通知提交时间 between  '{0}'  and  '{1}'  ", time_from.ToDateString("yyyy-MM-dd"), time_to.ToDateString());
+	                      where t1.装表通知提交时间 between  '{0}'  and  '{1}'  ", time_from.ToDateString("yyyy-MM-dd"), time_to.ToString("yyyy-MM-dd HH:mm:ss"));
             try
             {
                 DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out strErrMsg);
