@@ -276,6 +276,27 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>The construction reports of a work order dated before its construction step (施工) began are moved just after its start; another order's are left.</summary>
+        [Test]
+        public void ConstructionReportsBeforeTheStepFollowItsStart()
+        {
+            string caseNo = Application("散户", "申报人", "竣工验收"), other = "WX-other-" + Run;
+            int build = 2300000 + random.Next(1000, 9999);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称) VALUES (@p0, 22, 2, N'施工')", build);
+            try
+            {
+                Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 活动ID, 承办时间, 办结时间) VALUES (@p0, @p1, @p2, '2024-05-10 09:00', '2024-05-20 16:30')", random.Next(400000000, 500000000), caseNo, build);
+                Execute("INSERT INTO 户表报装施工过程表 (工单编号, 上报时间) VALUES (@p0, '2024-05-01 08:00:00'), (@p1, '2024-05-01 08:00:00')", caseNo, other);
+                Get("CaseFormTimeUpdate?casenos=" + caseNo);
+                Assert.That(Scalar("SELECT 上报时间 FROM 户表报装施工过程表 WHERE 工单编号 = @p0", caseNo), Is.InRange(new DateTime(2024, 5, 10, 9, 10, 0), new DateTime(2024, 5, 10, 9, 20, 0)));
+                Assert.That(Scalar("SELECT 上报时间 FROM 户表报装施工过程表 WHERE 工单编号 = @p0", other), Is.EqualTo(new DateTime(2024, 5, 1, 8, 0, 0)), "another order's report stays");
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOWNODE WHERE 活动ID = @p0", build);
+            }
+        }
+
         private static readonly string Uploads = System.IO.Path.Combine(System.IO.Path.GetFullPath(System.IO.Path.Combine(NUnit.Framework.TestContext.CurrentContext.TestDirectory, "..", "..")), "BufFile", "OutFiles", "UpLoadFiles");
 
         /// <summary>Whether the file under the upload folder comes to hold the bytes (the program fetches it in a thread of its own).</summary>

@@ -151,14 +151,14 @@ namespace PelraRel_WeiXin
             {
                 return;
             }
-            HandSGStart("户表报装施工过程表", sgStartTime);
-            HandSGStart("户表报装施工进度表", sgStartTime);
-            HandSGStart("户表报装施工监管表", sgStartTime);
+            HandSGStart("户表报装施工过程表", caseNo, sgStartTime);
+            HandSGStart("户表报装施工进度表", caseNo, sgStartTime);
+            HandSGStart("户表报装施工监管表", caseNo, sgStartTime);
         }
 
-        private static void HandSGStart(string table, string sgStartTime)
+        private static void HandSGStart(string table, string caseNo, string sgStartTime)
         {
-            string sql = "select * from " + table + " where 上报时间<'" + SqlText(sgStartTime) + "'";
+            string sql = "select * from " + table + " where 上报时间<'" + SqlText(sgStartTime) + "' and 工单编号='" + SqlText(caseNo) + "'";
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql);
             if (dt == null)
             {
@@ -174,6 +174,7 @@ namespace PelraRel_WeiXin
                 int ID = DBTool.ToInt(dr["ID"]);
                 string updateSql = string.Format("update {0} set 上报时间='{1}' where ID={2}",
                         table, sgTime, ID);
+                DatabaseHelper.Instance.ExecuteNonQuery(updateSql);
             }
         }
 
