@@ -751,6 +751,8 @@ namespace PelraRel_WeiXin
         /// <returns></returns>
         public static void DownLoadUrlImg(object o)
         {
+            try
+            {
             string[] objs = o.ToString().Split(',');
             string url = objs[0];
             string fileName = objs[1];
@@ -780,6 +782,11 @@ namespace PelraRel_WeiXin
             stream.Close();
             outStream.Close();
             response.Close();
+            }
+            catch
+            {
+
+            }
         }
     }
 }
