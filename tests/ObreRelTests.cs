@@ -254,6 +254,8 @@ namespace CityInterface.Tests
             Assert.That(All(byIds, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1", meter + "-2" }), byIds.ToString());
             XElement byMeter = Get(string.Format(wells, "TaskByWaterMeterNo?waterMeterNo=" + meter + "&", done + "," + others));
             Assert.That(All(byMeter, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1" }), byMeter.ToString());
+            XElement byMeterOnly = Get(string.Format(wells, "TaskByWaterMeterNo?waterMeterNo=" + meter + "&", ""));
+            Assert.That(All(byMeterOnly, "ScheduleTask").Select(t => V(t, "TaskCode")), Is.EqualTo(new[] { meter + "-1", meter + "-2" }), "no task IDs: the meter's tasks");
             Assert.That(V(Get(string.Format(wells, "TasksList?", "1;drop")), "ResultCode"), Is.EqualTo("-100"), "no task IDs");
         }
 

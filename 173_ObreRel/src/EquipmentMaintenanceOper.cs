@@ -285,7 +285,11 @@ namespace ObreRel
             }
 
             //执行任务表 的ID字段为bigint，故此处单引号去掉
-            string whereStr = String.Format("楼宇水暖井任务表.ID IN ({0}) AND 楼宇水暖井台账表.水表编号 = '{1}'", subTaskIDs, EscapeSql(waterMeterNo));
+            string whereStr = String.Format("楼宇水暖井台账表.水表编号 = '{0}'", EscapeSql(waterMeterNo));
+            if (!string.IsNullOrWhiteSpace(subTaskIDs))
+            {
+                whereStr = String.Format("楼宇水暖井任务表.ID IN ({0}) AND ", subTaskIDs) + whereStr;
+            }
             var result = YangHuTaskList.FetchYHTaskList(bizName, _userID, position, condition, taskType, 0, 0, sort, whereStr, "");
 
             statusCode = result.ResultCode;
@@ -414,7 +418,8 @@ namespace ObreRel
                 List<string> ids = new List<string>();
                 List<string> gisCodes = new List<string>();
                 string userStation = "";
-                List<string> stations = GetUserStations(userID, out statusCode, out errMsg);
+                string stationStatusCode, stationErrMsg;
+                List<string> stations = GetUserStations(userID, out stationStatusCode, out stationErrMsg);
                 if (stations.Count > 0)
                 {
                     userStation = stations[0];  // 站点人员系统中唯一
@@ -878,6 +883,10 @@ namespace ObreRel
                     {
                         InsertFieldVal += string.Format("'{0}','{1}',", "起步区", "兰景园");
                         updateFieldVal += "区域名称='起步区',楼宇名称='兰景园',";
+                    }
+                    else
+                    {
+                        insertFieldName = insertFieldName.Remove(insertFieldName.LastIndexOf("区域名称,楼宇名称,", StringComparison.Ordinal));
                     }
 
                     insertFieldName += "楼号,单元号,层高,户号,";                   //电表信息自动取值：1栋-02单元-203->机器人二栋-1层-3户
