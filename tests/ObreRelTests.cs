@@ -155,6 +155,11 @@ namespace CityInterface.Tests
             Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 已办事件, 现状标志, 历史标志) VALUES (@p0, @p1, @p2, @p3, 17392, '2031-09-01 08:00:00', '2031-09-01 09:00:00', N'已办', 0, 1)", flowId * 100 - 1, caseNo, flowId, flowId * 10 + 1);
             string doneBox = "Maintenance/{0}/StardEventDoneBox?pageSize=10&pageIndex=1&sortFields=ID0&direction=desc&sysType=" + Uri.EscapeDataString("工程管理") + "&eventType=&businessType=" + Uri.EscapeDataString(biz) +
                 "&flowName=&flowNodeName=&eventState=&eventInfo=&dateFrom=&dateTo=&caseState=";
+            // A second event of the business, kept in a table of its own without the deleted flag: the flag is added and the box still answers.
+            string bare = ProjectFlowData.Unique("W173事件表");
+            Execute("CREATE TABLE [" + bare + "] (ID int IDENTITY(1,1) PRIMARY KEY, 事件名称 nvarchar(50), 事件编号 nvarchar(50), 事件状态 nvarchar(50), 上报人名称 nvarchar(50), 上报人部门 nvarchar(50), 上报时间 datetime, 更新时间 datetime, 上报站点 nvarchar(50), 处理站点 nvarchar(50), 更新状态 nvarchar(50), 坐标位置 nvarchar(200))");
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173', @p0, @p1, @p2, N'', N',工程管理', 0, 1)", biz, evt + "乙", bare);
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p0, @p1, @p2)", biz, evt + "乙", flow);
             XElement done = Get(string.Format(doneBox, 17392));
             Assert.That(All(done, "CaseItem").Select(c => V(c, "CaseNo") + "/" + V(c, "EventCode")), Is.EqualTo(new[] { "W173C-1/W173E-1" }), done.ToString());
             Assert.That(All(Get(string.Format(doneBox, 17391)), "CaseItem"), Is.Empty, "the step at hand is not done");

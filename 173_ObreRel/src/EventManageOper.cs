@@ -395,7 +395,7 @@ namespace ObreRel
 
                 if (!DatabaseHelper.Instance.ExistColumn(row["事件主表"].ToString(), "是否删除", ref strErrMsg))
                 {
-                    bool res = DatabaseHelper.Instance.InsertColumn(lstAllTableName.ToArray(), new string[] { "是否删除" }, new[] { "int" }, ref strErrMsg);
+                    bool res = DatabaseHelper.Instance.InsertColumn(new string[] { row["事件主表"].ToString() }, new string[] { "是否删除" }, new[] { "int" }, ref strErrMsg);
                 }
                 strSql += " from " + row["事件主表"].ToString() + " where 事件名称 = '" + row["事件名称"].ToString() + "'";
                 strSql += " and (是否删除 is null or 是否删除 <> 1)"; 
