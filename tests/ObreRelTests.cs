@@ -197,6 +197,11 @@ namespace CityInterface.Tests
             XElement counts = Get("ProjectManage/GetEventBoxStateNumForTJ?" + string.Format(query, user).Replace("&sortFields=ID&direction=desc", ""));
             Assert.That(All(counts, "EventItemState").Select(c => V(c, "Status") + "/" + V(c, "Num")), Does.Contain("待处理/1"), counts.ToString());
             Assert.That(V(Get("ProjectManage/ExportEventBoxInfoForTJ?" + string.Format(query, user).Substring(1)), "string"), Does.EndWith(".xls").Or.EndWith(".xlsx"));
+            // A second event of the business, kept in a table without the projects' fields: left out of the box.
+            Execute("INSERT INTO 工单事件流程配置表 (业务类型, 事件名称, 流程名称) VALUES (@p0, @p1, @p2)", biz, evt + "乙", flow);
+            Execute("INSERT INTO 工单事件配置表 (业务编码, 业务类型, 事件名称, 事件主表, 摘要字段, 事件权限, 是否发起, 是否上报) VALUES ('W173B', @p0, @p1, N'户表报装申请', N'工程名称', N',工程管理', 0, 1)", biz, evt + "乙");
+            box = Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, user));
+            Assert.That(All(box, "EventItemInfo").Select(e => V(e, "EventCode")), Is.EqualTo(new[] { "W173B-1" }), box.ToString());
             // None: a user whose groups may begin none of its flows has no events.
             XElement none = Get("ProjectManage/GetEventBoxWithPagingForTJ?pageSize=10&pageIndex=1&area=" + string.Format(query, 17399));
             Assert.That(V(none, "statusCode") + "|" + V(none, "totalRcdNum") + "|" + All(none, "EventItemInfo").Length, Is.EqualTo("0000|0|0"), none.ToString());

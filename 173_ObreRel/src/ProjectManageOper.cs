@@ -557,6 +557,12 @@ namespace ObreRel
 
                 string outFileAbsolute = curDirectory + outfileRoot;
                 filePath = outFileAbsolute + filePath;//此处需要找本地绝对文件名
+                if (!Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(outFileAbsolute), StringComparison.OrdinalIgnoreCase))
+                {
+                    statusCode = "1007";
+                    errMsg = "文件路径不合法";
+                    return dataModelStrList;
+                }
                 //加载Excel数据中的内容到DataTable表中
                 DataTable dataTable = ImportOper.ExcelToDataTableNPOI(filePath, out errMsg);
                 if (dataTable == null || errMsg != "")
@@ -693,7 +699,14 @@ namespace ObreRel
                             eventParams.EventName = analyValue.EventName;
                             eventParams.DataParam = eventParams1;
                             FlowConfigOper eventManage1 = new FlowConfigOper();
-                            eventManage1.PostEventData(eventParams, out statusCode, out errMsg);
+                            string postStatus, postErr;
+                            eventManage1.PostEventData(eventParams, out postStatus, out postErr);
+                            if (!string.IsNullOrEmpty(postErr))
+                            {
+                                statusCode = postStatus;
+                                errMsg = postErr;
+                                continue;
+                            }
 
                             afectCount += 1;
                         }//end if数据存在
@@ -954,6 +967,12 @@ namespace ObreRel
                     && DatabaseHelper.Instance.ExistColumn(mainTable, "总投资", ref isDelStr))
                     || !DatabaseHelper.Instance.ExistColumn(mainTable, "资金来源", ref isDelStr))
                 {
+                    int segStart = Math.Max(sql.LastIndexOf(" union all select "), 0);
+                    sql = sql.Substring(0, segStart);
+                    if (i + 1 < configTable.Rows.Count)
+                        sql += segStart == 0
+                            ? "select ID,事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,是否置顶,是否删除,项目名称,负责人,计划开工时间,计划竣工时间,总投资,资金来源"
+                            : " union all select ID,事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,是否置顶,是否删除,项目名称,负责人,计划开工时间,计划竣工时间,总投资,资金来源";
                     continue;
                 }
                 sql += " from " + mainTable + " where 事件名称 = '" + dr["事件名称"].ToString() + "'";
@@ -1465,7 +1484,8 @@ namespace ObreRel
             {
                 direction = "asc";
             }
-            if (!string.IsNullOrWhiteSpace(sortFields))
+            if (!string.IsNullOrWhiteSpace(sortFields)
+                && sortFields.All(c => char.IsLetterOrDigit(c) || c == '_' || c == ',' || c == ' ' || c == '.' || c == '[' || c == ']'))
             {
                 sql += " order by " + sortFields + " " + direction;
             }
@@ -1562,6 +1582,12 @@ namespace ObreRel
             for (int i = 0; i < tableNames.Length; i++)
             {
                 TableAndIDModel model = new TableAndIDModel();
+                if (!tableNames[i].All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.'))
+                {
+                    statusCode = "1001";
+                    errMsg = "表名不合法";
+                    return null;
+                }
                 sql = String.Format(@"select * from {0} where 工单编号='{1}'", tableNames[i], SqlSafe(caseNo));
                 DataTable dtRecord = DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
                 if (dtRecord.Rows.Count > 0)
@@ -2896,11 +2922,11 @@ namespace ObreRel
                 baseSql = "select t.* from (" + baseSql + ")t \r\n                        left join 一般社会投资项目基础设施工程工单表 work1 on work1.工单编号=t.工单编号\r\n\t\t\t            left join 财政投融资类城市基础设施项目工单表 work2 on work2.工单编号=t.工单编号\r\n\t\t\t            left join 小型财政投融资项目工单表 work3 on work3.工单编号=t.工单编号 ";
                 if (isReport.Equals("施工上报"))
                 {
-                    baseSql += " where 1=1 and  (','+work1.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%' \r\n\t\t\t                  or  ','+work2.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%'\r\n\t\t\t                  or ','+work3.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%')";
+                    baseSql += string.Format(" where 1=1 and  (','+work1.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%' \r\n\t\t\t                  or  ','+work2.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%'\r\n\t\t\t                  or ','+work3.施工队人员+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%')", DBTool.ToInt(userId));
                 }
                 if (isReport.Equals("监理上报"))
                 {
-                    baseSql += " where 1=1 and  (','+work1.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%' \r\n\t\t\t                  or  ','+work2.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%'\r\n\t\t\t                  or ','+work3.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID=1)+',%')";
+                    baseSql += string.Format(" where 1=1 and  (','+work1.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%' \r\n\t\t\t                  or  ','+work2.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%'\r\n\t\t\t                  or ','+work3.监理姓名+',' like '%,'+(select 名称 from FLOW_USERS where 用户ID={0})+',%')", DBTool.ToInt(userId));
                 }
 
             }
