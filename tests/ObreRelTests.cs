@@ -344,6 +344,10 @@ namespace CityInterface.Tests
             Site.Get(Svc + "Maintenance/User2GisMA29");
             Assert.That(Convert.ToString(Scalar("SELECT GROUP_CONCAT(用户编号 + 用户名称 + 使用状态 + ISNULL(联系人电话, '')) FROM (SELECT * FROM MA29 WHERE 用户编号 LIKE @p0 ORDER BY 用户编号)", user + "%")),
                 Is.EqualTo(user + "-1住户甲已开通5551," + user + "-2住户乙未开通5552"), "the deleted user is not copied");
+            // An account changed since is refreshed in MA29 on the next run.
+            Execute("UPDATE 楼宇水暖井台账表 SET 用户姓名 = N'住户丁' WHERE 用户编号 = @p0", user + "-1");
+            Site.Get(Svc + "Maintenance/User2GisMA29");
+            Assert.That(Convert.ToString(Scalar("SELECT 用户名称 FROM MA29 WHERE 用户编号 = @p0", user + "-1")), Is.EqualTo("住户丁"));
         }
 
         [Test]

@@ -67,9 +67,9 @@ namespace ObreRel
 
             // Runs after the inserts and also covers rows that existed before, so changes in the
             // source account reach MA29 on every run.
-            sqlStr = @"update [STCSWGW].[dbo].[MA29] B
+            sqlStr = @"update B
                                 set 使用状态=A.开通水状态 ,联系人电话=A.用户电话,用户名称=A.用户姓名
-                                from 楼宇水暖井台账表 A  
+                                from 楼宇水暖井台账表 A, [STCSWGW].[dbo].[MA29] B
                                 where (A.用户编号 is not null and A.用户编号<>'')
                                 and (A.是否删除=0 or A.是否删除 is null)
                                 and B.用户编号=A.用户编号";
