@@ -829,7 +829,7 @@ namespace LanreTra
                 model.wtcz = list2.Count.ToString() + "," + list3.Count.ToString();
 
                 int more_1 = 0, more_2 = 0, more_3 = 0;
-                foreach (FeedbackModel model2 in result_1)
+                foreach (FeedbackModel model2 in result_1 ?? new List<FeedbackModel>())
                 {
                     if (model2.IsFeedback == "未检")
                     {
@@ -848,7 +848,7 @@ namespace LanreTra
 
                 int day_1 = 0, day_2 = 0, day_3 = 0;
 
-                foreach (FeedbackFactoryDayModel model2 in result_2)
+                foreach (FeedbackFactoryDayModel model2 in result_2 ?? new List<FeedbackFactoryDayModel>())
                 {
                     if (model2.IsFeedback == "未巡" || model2.IsFeedback == "待巡")
                     {
@@ -1138,7 +1138,7 @@ namespace LanreTra
                     DateTime today = DateTime.Now;
                     if (string.IsNullOrWhiteSpace(dateFrom) || string.IsNullOrWhiteSpace(dateTo))
                     {//获取默认本周巡检情况
-                        from = today.AddDays(1 - Convert.ToInt32(today.DayOfWeek.ToString("d"))); //周一
+                        from = today.AddDays(-((Convert.ToInt32(today.DayOfWeek.ToString("d")) + 6) % 7)); //周一
                         to = from.AddDays(4); //周五
                     }
                     else
@@ -1276,7 +1276,7 @@ namespace LanreTra
                     DateTime today = DateTime.Now;
                     if (string.IsNullOrWhiteSpace(dateFrom) || string.IsNullOrWhiteSpace(dateTo))
                     {//获取默认本周巡检情况
-                        from = today.AddDays(1 - Convert.ToInt32(today.DayOfWeek.ToString("d"))); //周一
+                        from = today.AddDays(-((Convert.ToInt32(today.DayOfWeek.ToString("d")) + 6) % 7)); //周一
                         to = from.AddDays(4); //周五
                     }
                     else
