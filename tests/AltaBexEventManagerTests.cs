@@ -339,21 +339,24 @@ namespace CityInterface.Tests
         public void TheRepairedDevicesOfALayerAreListedWithTheirGisFields()
         {
             Case("AB175-G1", "咸安营业所", "2031-03-02 08:00:00", "2031-03-02 08:10:00", "2031-03-02 08:40:00", "2031-03-02 11:10:00", "维修员175丁");
-            WorkflowData.Execute("DELETE FROM CIV_WX_GD_GISRECORD WHERE caseno = 'AB175-G1'");
-            WorkflowData.Execute("INSERT INTO CIV_WX_GD_GISRECORD (Guid, caseno, 图层名称, 维修次数, 挂接时间) VALUES ('{AB175-D1}', 'AB175-G1', N'泵站175', 3, '2031-03-02 11:00:00')");
+            // A second case whose number sorts after and whose device's Guid sorts before: each keeps its own device's fields.
+            Case("AB175-G2", "咸安营业所", "2031-03-03 08:00:00", "2031-03-03 08:10:00", "2031-03-03 08:40:00", "2031-03-03 11:10:00", "维修员175丁");
+            WorkflowData.Execute("DELETE FROM CIV_WX_GD_GISRECORD WHERE caseno IN ('AB175-G1', 'AB175-G2')");
+            WorkflowData.Execute("INSERT INTO CIV_WX_GD_GISRECORD (Guid, caseno, 图层名称, 维修次数, 挂接时间) VALUES ('{AB175-D1}', 'AB175-G1', N'泵站175', 3, '2031-03-02 11:00:00'), ('{AB175-D0}', 'AB175-G2', N'泵站175', 1, '2031-03-03 11:00:00')");
             WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 17501");
             WorkflowData.Execute("INSERT INTO MPDB_FCLS (FCLSID, Name) VALUES (17501, N'泵站175')");
             WorkflowData.Execute("DELETE FROM MPDB_FLDINF WHERE CLSID = 17501");
             WorkflowData.Execute("INSERT INTO MPDB_FLDINF (CLSID, TableName, FldName, AliasName, EdtEnable) VALUES (17501, 'MA17501', N'编号', '', 0), (17501, 'MA17501', N'口径', '', 0), (17501, 'MA17501', N'Guid', '', 8)");
             WorkflowData.Execute("IF OBJECT_ID('MA17501') IS NULL CREATE TABLE MA17501 (Guid nvarchar(50), 编号 nvarchar(50), 口径 int)");
             WorkflowData.Execute("DELETE FROM MA17501");
-            WorkflowData.Execute("INSERT INTO MA17501 (Guid, 编号, 口径) VALUES ('{AB175-D1}', 'P-17501', 300)");
+            WorkflowData.Execute("INSERT INTO MA17501 (Guid, 编号, 口径) VALUES ('{AB175-D1}', 'P-17501', 300), ('{AB175-D0}', 'P-17500', 100)");
 
             JArray devices = JArray.Parse(Get("EventManage/GetGisFixAttributes?startDate=2031-03-01&endDate=2031-03-31&deviceType=" + Q("泵站175")).Value);
-            Assert.That((string)devices[0]["案卷编号"], Is.EqualTo("AB175-G1"));
-            Assert.That((string)((JObject)devices[0]).GetValue("guid", StringComparison.OrdinalIgnoreCase), Is.EqualTo("AB175-D1"));
-            Assert.That((string)devices[0]["编号"], Is.EqualTo("P-17501"));
-            Assert.That((string)devices[0]["口径"], Is.EqualTo("300"));
+            JObject device = (JObject)devices.Single(d => (string)d["案卷编号"] == "AB175-G1");
+            Assert.That((string)device.GetValue("guid", StringComparison.OrdinalIgnoreCase), Is.EqualTo("AB175-D1"));
+            Assert.That((string)device["编号"], Is.EqualTo("P-17501"));
+            Assert.That((string)device["口径"], Is.EqualTo("300"));
+            Assert.That((string)devices.Single(d => (string)d["案卷编号"] == "AB175-G2")["编号"], Is.EqualTo("P-17500"));
             // Refused: a layer the GIS database has not.
             using (var response = Site.Send("GET", Service + "EventManage/GetGisFixAttributes?startDate=2031-03-01&endDate=2031-03-31&deviceType=" + Q("无此图层175")))
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));

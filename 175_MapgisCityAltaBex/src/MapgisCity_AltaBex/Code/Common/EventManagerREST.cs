@@ -677,7 +677,10 @@ namespace MapgisCity_AltaBex.Code.Common
                     {
                         try
                         {
-                            DataRow deviceRow = deviceDt.Rows[index];
+                            // The layer's fields leave out its Guid, so the device is read by the case's own Guid.
+                            DataTable guidDt = MapGisDBOper.Select(deviceType, "Guid = '" + EscapeSqlValue(bigGuid) + "'", "");
+                            DataRow deviceRow = guidDt != null && guidDt.Rows.Count > 0 ? guidDt.Rows[0] : null;
+                            if (deviceRow != null)
                             foreach (string columnName in exportColumnArray)
                             {
                                 //维修次数取业务库中的记录
