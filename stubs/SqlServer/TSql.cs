@@ -780,7 +780,7 @@ static class TSql
             // owner.table after FROM, JOIN, UPDATE, INTO or TABLE ([DLGW].[MPDB_FCLS], the GIS database's owner that 045 names): every table is dbo's here.
             if ((t.Type == T.Word || t.Type == T.Quoted) && i + 2 < toks.Count && toks[i + 1].IsOp(".") && (toks[i + 2].Type == T.Word || toks[i + 2].Type == T.Quoted)
                 && (i + 3 == toks.Count || !toks[i + 3].IsOp(".")) && Prev(r) is Tok owner && (owner.Is("from") || owner.Is("join") || owner.Is("update") || owner.Is("into") || owner.Is("table"))) { i++; continue; }
-            if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && Next(toks, h + 1) is int close && toks[close].IsOp(")"))
+            if (t.IsOp("(") && Next(toks, i + 1) is int h && Hints.Contains(toks[h].Name) && HintsEnd(toks, h) is int close)
             {
                 if (Prev(r).Is("with")) r.RemoveAt(r.FindLastIndex(x => x.Type != T.Space));
                 i = close;
@@ -1084,6 +1084,14 @@ static class TSql
             i = start - 1;
         }
         return toks;
+    }
+
+    /// <summary>The ")" that closes a list of table hints begun at h (WITH (UPDLOCK, HOLDLOCK)), or null.</summary>
+    static int? HintsEnd(List<Tok> toks, int h)
+    {
+        int? j = Next(toks, h + 1);
+        while (j is int c && toks[c].IsOp(",") && Next(toks, c + 1) is int k && Hints.Contains(toks[k].Name)) j = Next(toks, k + 1);
+        return j is int close && toks[close].IsOp(")") ? close : null;
     }
 
     static int? Next(List<Tok> toks, int i)
