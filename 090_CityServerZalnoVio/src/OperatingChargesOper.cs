@@ -66,6 +66,10 @@ namespace CityServer.ZalnoVio
             else
             {
                 updateDataTable("CardType", connStr, out statusCode, out errMsg);
+                if (statusCode != "0000")
+                {
+                    return;
+                }
             }
             //各水类总使用量字典表
 
@@ -89,6 +93,10 @@ namespace CityServer.ZalnoVio
             else
             {
                 updateDataTable("quantityPercent", connStr, out statusCode, out errMsg);
+                if (statusCode != "0000")
+                {
+                    return;
+                }
             }
 
             //IC卡-水价设置
@@ -112,6 +120,10 @@ namespace CityServer.ZalnoVio
             else
             {
                 updateDataTable("waterRateItem", connStr, out statusCode, out errMsg);
+                if (statusCode != "0000")
+                {
+                    return;
+                }
             }
 
             //水价价目信息
@@ -135,6 +147,10 @@ namespace CityServer.ZalnoVio
             else
             {
                 updateDataTable("priceRateItem", connStr, out statusCode, out errMsg);
+                if (statusCode != "0000")
+                {
+                    return;
+                }
             }
             //更新视图
             int num2 = DataBaseHelper.ExecuteNonQuery(string.Format(@"alter view vWaterMeterMonthUseDataNew as  select
@@ -281,8 +297,8 @@ namespace CityServer.ZalnoVio
             statusCode = "0000";
             errMsg = "";
 
-            int iCount = DataBaseHelper.ExecuteNonQuery("delete from " + tableName, conn);
-            if (iCount <= 0)
+            int iCount = DataBaseHelper.ExecuteNonQuery("delete from " + tableName, conn, out errMsg);
+            if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "EX1001";
                 errMsg = "清空 " + tableName + "失败,请检查！";
@@ -537,7 +553,7 @@ namespace CityServer.ZalnoVio
                     return;
                 }
                 //更新ChargeModeID
-                DataBaseHelper.ExecuteNonQuery("update t1 set t1.ChargeModeID = t2.ID from WaterUseInfo2020 t1,WaterChargeModeType t2 where t1.ChargeMode = t2.ChargeMode", out errMsg);
+                DataBaseHelper.ExecuteNonQuery(string.Format("update t1 set t1.ChargeModeID = t2.ID from WaterUseInfo{0} t1,WaterChargeModeType t2 where t1.ChargeMode = t2.ChargeMode", i), out errMsg);
                 if (!string.IsNullOrWhiteSpace(errMsg))
                 {
                     statusCode = "EX1002";
@@ -577,16 +593,18 @@ namespace CityServer.ZalnoVio
                 errMsg = "查询缴费类型失败:" + errMsg;
                 return null;
             }
-            UserTypeOrPayTypeInfo userTypePayType = new UserTypeOrPayTypeInfo();
             foreach (DataRow dr in dataReadTable.Rows)
             {
+                UserTypeOrPayTypeInfo userTypePayType = new UserTypeOrPayTypeInfo();
                 userTypePayType.userType = DBTool.ToString(dr["WaterNature"]);
+                UserTypeOrPayTypesInfo.Add(userTypePayType);
             }
             foreach (DataRow dr in dataChargeTable.Rows)
             {
+                UserTypeOrPayTypeInfo userTypePayType = new UserTypeOrPayTypeInfo();
                 userTypePayType.payType = DBTool.ToString(dr["payType"]);
+                UserTypeOrPayTypesInfo.Add(userTypePayType);
             }
-            UserTypeOrPayTypesInfo.Add(userTypePayType);
             return UserTypeOrPayTypesInfo;
 
         }
@@ -673,7 +691,7 @@ namespace CityServer.ZalnoVio
                     waterUserInfo.Address = DBTool.ToString(dr["Address"]);
                     waterUserInfo.Contacts = DBTool.ToString(dr["Contacts"]);
                     waterUserInfo.LastZD = DBTool.ToString(dr["LastZD"]);
-                    waterUserInfo.LastDate = Convert.ToDateTime(dr["LastDate"]).ToString("yyyy-MM-dd HH:mm:ss");
+                    waterUserInfo.LastDate = dr["LastDate"] == DBNull.Value ? "" : Convert.ToDateTime(dr["LastDate"]).ToString("yyyy-MM-dd HH:mm:ss");
                     waterUserInfo.UnitPrice = DBTool.ToString(dr["UnitPrice"]);
                     waterUserInfo.PhoneNumber = DBTool.ToString(dr["PhoneNumber"]);
                     waterUserInfo.Caliber = DBTool.ToString(dr["Caliber"]);
@@ -721,7 +739,7 @@ namespace CityServer.ZalnoVio
                 errMsg = "表名和返回字段名不能为空";
                 return null;
             }
-            string sql = "select * from " + tableName + " where 1=1";
+            string sql = "select * from " + SqlName(tableName) + " where 1=1";
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
                 sql += " and 上报时间 >= '" + SqlText(dateFrom) + "' and 上报时间 <= '" + SqlText(dateTo) + "'";
@@ -733,7 +751,7 @@ namespace CityServer.ZalnoVio
                     sql += "and ( ";
                     for (int i = 0; i < fields.Split(',').Length; i++)
                     {
-                        sql += fields.Split(',')[i] + " like '%" + SqlText(fieldValue) + "%' ";
+                        sql += SqlName(fields.Split(',')[i]) + " like '%" + SqlText(fieldValue) + "%' ";
                         if (i < fields.Split(',').Length - 1)
                             sql += " or ";
                     }
@@ -741,7 +759,7 @@ namespace CityServer.ZalnoVio
                 }
                 else
                 {
-                    sql += " and " + fields + " like '%" + SqlText(fieldValue) + "%'";
+                    sql += " and " + SqlName(fields) + " like '%" + SqlText(fieldValue) + "%'";
                 }
             }
             if (!string.IsNullOrEmpty(customSql))
@@ -834,6 +852,7 @@ namespace CityServer.ZalnoVio
                     errMsg = "表名不能为空";
                     return;
                 }
+                tableName = SqlName(tableName);
                 if (actionType == "add")
                 {
                     sql = "insert into " + tableName + " (投诉人姓名,手机号码,坐标位置,投诉小区,投诉地址,投诉内容,投诉来源,事件类型,上报时间,投诉处理时间,处理人员,登录名,处理方式,处理信息,处理结果,现场图片,事件状态,上报人名称)\r\n                    values ('" + SqlText(nameValue) + "','" + SqlText(phoneNumValue) + "','" + SqlText(onMapValue) + "','" + SqlText(complaintCommunity) + "','" + SqlText(addressValue) + "','" + SqlText(valueComplaint) + "','" + SqlText(sourceValue) + "','" + SqlText(typeValue) + "','" + SqlText(receiveTimeValue) + "'";
@@ -893,7 +912,7 @@ namespace CityServer.ZalnoVio
                     errMsg = "表名不能为空";
                     return;
                 }
-                DataBaseHelper.ExecuteNonQuery(string.Format("delete from {0} where ID = '{1}'", tableName, id), out errMsg);
+                DataBaseHelper.ExecuteNonQuery(string.Format("delete from {0} where ID = '{1}'", SqlName(tableName), id), out errMsg);
                 if (errMsg != "")
                 {
                     statusCode = "1001";
@@ -971,6 +990,16 @@ namespace CityServer.ZalnoVio
         private static string SqlText(object value)
         {
             return value == null ? "" : value.ToString().Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 以方括号包裹SQL标识符
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        private static string SqlName(string name)
+        {
+            return string.Join(".", name.Split('.').Select(p => "[" + p.Trim().Trim('[', ']').Replace("]", "]]") + "]"));
         }
     }
 }
