@@ -205,11 +205,12 @@ namespace MapgisCity_BRITENIX_Product
                 string sql = @"select temp.*,(select count(*) from CIV_THREEPART_CONSTUCTION_FOLLOW where [CONSTRUCTIONID]=temp.ID) as followCount
                            from (select *,  ROW_NUMBER() OVER (ORDER BY [上报时间] desc) as rank0 from [CIV_THREEPART_CONSTRUCTION] where 1=1 " + stateSql + userIDSql + startTimeSql + endTimeSql + keySql + usernameSql + ") as temp where " + rankSql;
                 System.Data.DataTable dtResult = DatabaseHelper.Instance.ExecuteDataTable(sql, out errorMsg);
-                // A query error is recorded, but success is still set afterwards, so that result
-                // may overwrite the error.
+                // A query error marks the result as an exception and returns it without
+                // calling Success.
                 if (!string.IsNullOrEmpty(errorMsg))
                 {
                     result.Exception(new Exception(errorMsg));
+                    return result;
                 }
                 if (dtResult != null)
                 {
