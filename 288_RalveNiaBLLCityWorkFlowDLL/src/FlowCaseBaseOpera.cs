@@ -419,7 +419,7 @@ namespace RalveNia.BLL.CityWorkFlowDLL
                 where += " and ";
             }
 
-            where += "前活动 is not NULL and 流程ID =" + FlowIDs[0];
+            where += "前活动 is not NULL" + (FlowIDs.Length != 0 ? " and 流程ID in (" + string.Join<int>(",", FlowIDs) + ")" : "");
             where += " and  移交方向 < 100000 ";
 
             if (!string.IsNullOrWhiteSpace(where))//查询条件不为空 
@@ -462,7 +462,7 @@ namespace RalveNia.BLL.CityWorkFlowDLL
             }
 
             string condition = "";
-            condition = "前活动 is not NULL and 流程ID =" + FlowIDs[0];
+            condition = "前活动 is not NULL" + (FlowIDs.Length != 0 ? " and 流程ID in (" + string.Join<int>(",", FlowIDs) + ")" : "");
             condition += "  and  移交方向 < 100000 ";
 
             if (!string.IsNullOrEmpty(where))
