@@ -38,6 +38,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheHelloAnswerHoldsNoUsersRows()
+        {
+            string answer = Site.Get(Svc + "HelloWorld");
+            Assert.That(answer, Does.Contain("BizBRARILINRest"));
+            Assert.That(answer, Does.Not.Contain("PASSWORD"));
+        }
+
+        [Test]
         public void PatrolTaskUnitsAreSetDoneByTheirTasks()
         {
             // Three units of a plan flow of the test's own (PLANFLOWID 97000), the third of another plan kind (PLANLB 1).
