@@ -259,6 +259,16 @@ namespace CityInterface.Tests
             Assert.That(Id("SELECT COUNT(*) FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路5号'"), Is.EqualTo(1), "not a leak event");
         }
 
+        /// <summary>A leak event whose details hold a quote is synced with them as they are.</summary>
+        [Test]
+        public void ALeakEventsDetailsWithAQuoteAreSyncedAsTheyAre()
+        {
+            WorkflowData.Execute("INSERT INTO 绍兴检漏事件表 (事件编号, 上报时间, 上报人名称, 坐标位置, 管线位置, GIS编号, GIS图层, 漏点类型, 初判级别, 漏点大小, 漏点管径, 材质, 漏点地面) " +
+                "VALUES ('JLVL-3', '2031-05-06 10:00:00', N'护管甲', '30,40', N'VL路8号', 'VL-P8', N'给水管线', N'明漏', N'一级', N'大', 'DN200', N'铸铁', N'O''Neil广场')");
+            Assert.That(Site.Get(Svc + "SyncData2OldSys?eventCode=JLVL-3&f=json"), Does.Contain("True"));
+            Assert.That(WorkflowData.Scalar("SELECT 漏点地面 FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路8号'"), Is.EqualTo("O'Neil广场"));
+        }
+
         /// <summary>302's hook for 绍兴临时事件表 (事件接口配置 CitySvr_Biz_VELRONIA.dll): a temporary event reported in the case manager is
         /// archived and reported as a patrol event of its type; not while 临时事件同步到老表 is 0.</summary>
         [Test]
