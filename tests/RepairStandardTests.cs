@@ -134,6 +134,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnOrderNotFromAPatrolEventIsSentBackWhole()
+        {
+            int caseId = BritenixFlowData.DispatchedOrder("RS-noevent");
+            object eventId = WorkflowData.Scalar("SELECT EVENTID FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            string caseNo = (string)WorkflowData.Scalar("SELECT CASENO FROM CIV_GD_WX_CASELIST WHERE CASEID = @p0", caseId);
+            string step = WorkflowData.Scalar("SELECT ID0 FROM FLOWDOINGCASE WHERE 案件编号 = @p0", caseNo).ToString();
+            string report = new JObject { ["Desc"] = "RS到场", ["Photo"] = "", ["Record"] = "" }.ToString();
+            Assert.That(Field(XElement.Parse(Site.Post(Svc + "CaseArrive?CaseID=" + caseId + "&UserID=" + WorkflowData.UserB, report)), "ResultCode"), Is.EqualTo("200"));
+            WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET EVENTID = NULL WHERE CASEID = @p0", caseId);
+            try
+            {
+                Assert.That(Field(Get("CaseBack?UserID=" + WorkflowData.UserB + "&CaseID=" + caseId + "&StepID=" + step + "&Opinion=" + Q("RS非本站")), "ResultCode"), Is.EqualTo("200"));
+                Assert.That(WorkflowData.Scalar("SELECT 处理状态 FROM CIV_GD_WX_FEEDBACK WHERE CaseID = @p0", caseId), Is.EqualTo("退单"));
+            }
+            finally
+            {
+                WorkflowData.Execute("UPDATE CIV_GD_WX_CASELIST SET EVENTID = @p0 WHERE CASEID = @p1", eventId, caseId);
+            }
+        }
+
+        [Test]
         public void TheSearchConditionsCarryTheReportTypesWithTheirContents()
         {
             int top = Convert.ToInt32(WorkflowData.Scalar("SELECT ISNULL(MAX(NODEID), 0) FROM SYSDATADICTIONARY")) + 3000;
