@@ -588,10 +588,8 @@ namespace SyraTix.Module
                 if (effect == 0)
                 {
 
-                    var max = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
-
-                    sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) values({0},{1}, {2}, '{3}', '{4}') ";
-                    sql = string.Format(sql, max, userId, 1, System.DateTime.Now, 1);
+                    sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) select isnull(max(ID0),0)+1,{0}, {1}, '{2}', '{3}' from USERLOGINFO with (updlock, holdlock) ";
+                    sql = string.Format(sql, userId, 1, System.DateTime.Now, 1);
                     DatabaseHelper.Instance.ExecuteNonQuery(sql);
                 }
 
@@ -1028,10 +1026,8 @@ namespace SyraTix.Module
             var effect = DatabaseHelper.Instance.ExecuteNonQuery(sql);
             if (effect == 0)
             {
-                var max = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar("select max(ID0) from USERLOGINFO")) + 1;
-
-                sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) values({0},{1}, {2}, '{3}', '{4}') ";
-                sql = string.Format(sql, max, userId, 1, System.DateTime.Now, 1);
+                sql = "insert into USERLOGINFO(ID0,USERID, LINE, LINEDATE, LOADCOUNT) select isnull(max(ID0),0)+1,{0}, {1}, '{2}', '{3}' from USERLOGINFO with (updlock, holdlock) ";
+                sql = string.Format(sql, userId, 1, System.DateTime.Now, 1);
                 DatabaseHelper.Instance.ExecuteNonQuery(sql);
             }
 
