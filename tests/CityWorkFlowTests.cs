@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using NUnit.Framework;
 using WorkFlowSupport = CityWorkFlow.Module.WorkFlowSupport;
 
@@ -38,6 +39,28 @@ namespace CityInterface.Tests
             Assert.That(nodes.Rows.Count, Is.EqualTo(2));
             Assert.That(nodes.Rows[0]["节点名称"], Is.EqualTo("审核"));
             Assert.That(nodes.Rows[1]["节点名称"], Is.EqualTo("受理"));
+        }
+
+        [Test]
+        public void ToDoCasesAreTakenFromEveryFlowGiven()
+        {
+            BritenixFlowData.EnsureFlow();
+            const int user = 9518;
+            WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 承办人ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", user);
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号) VALUES (@p0, N'测试多流程', 'wftest.flows')", user);
+            WorkflowData.Execute("INSERT INTO FLOWDOINGCASE (ID0, 案件编号, 流程ID, 流程名称, 承办人ID, 承办时间, 前活动, 移交方向) VALUES " +
+                "(95180001, 'WFT-多流程1', @p1, N'测试流程', @p0, GETDATE(), N'受理', 0), (95180002, 'WFT-多流程2', @p2, N'维修工单流程', @p0, GETDATE(), N'派单', 0)", user, WorkflowData.FlowId, BritenixFlowData.FlowId);
+            try
+            {
+                var oper = new CityWorkFlow.Module.WorkFlowOper(user.ToString());
+                string[] codes = { BritenixFlowData.FlowId.ToString(), WorkflowData.FlowId.ToString() };
+                Assert.That(oper.getDoingCaseNum(codes), Is.EqualTo(2));
+                Assert.That(oper.getDoingCaseList(codes).Select(c => c.caseNum), Is.EquivalentTo(new[] { "WFT-多流程1", "WFT-多流程2" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM FLOWDOINGCASE WHERE 承办人ID = @p0; DELETE FROM FLOW_USERS WHERE 用户ID = @p0", user);
+            }
         }
 
         [Test]
