@@ -259,6 +259,27 @@ namespace CityInterface.Tests
             Assert.That(Id("SELECT COUNT(*) FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路5号'"), Is.EqualTo(1), "not a leak event");
         }
 
+        /// <summary>The valves' new numbers fed back on patrol points (GetRepairGisStatisticsInfo) from a feedback table that has both
+        /// number columns, all of them when no dates are given.</summary>
+        [Test]
+        public void TheValvesNewNumbersFedBackAreListedWithoutDates()
+        {
+            const string table = "VL_阀门反馈表";
+            WorkflowData.Execute("CREATE TABLE " + table + " (ID int, GIS图层 nvarchar(50), GIS编号 nvarchar(50), 新阀门编号 nvarchar(50), 新编阀门编号 nvarchar(50), GIS坐标 nvarchar(50))");
+            WorkflowData.Execute("INSERT INTO " + table + " VALUES (1, N'阀门', 'VL-F1', 'VL-XF1', 'VL-XF1', '1,2')");
+            WorkflowData.Execute("INSERT INTO 工单设备反馈配置表 (图层名称, 反馈表名) VALUES (N'VL阀门', @p0)", table);
+            WorkflowData.Execute("INSERT INTO CIV_PATROL_TASK_POINT (Type, GisLayer, FieldValue, FeedbackID, FeedbackTime, Remark) VALUES (1, N'阀门', 'VL-F1', 1, '2025-05-07 09:00', N'VL路9号')");
+            try
+            {
+                JObject list = Get("GetRepairGisStatisticsInfo?pageSize=&pageIndex=&sortFields=&direction=&dateFrom=&dateTo=");
+                Assert.That((string)list["getMe"][0], Does.Contain("VL-XF1"), list.ToString());
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM CIV_PATROL_TASK_POINT WHERE FieldValue = 'VL-F1'; DELETE FROM 工单设备反馈配置表 WHERE 反馈表名 = @p0; DROP TABLE " + table, table);
+            }
+        }
+
         /// <summary>A leak event whose details hold a quote is synced with them as they are.</summary>
         [Test]
         public void ALeakEventsDetailsWithAQuoteAreSyncedAsTheyAre()
