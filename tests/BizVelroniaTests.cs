@@ -259,6 +259,27 @@ namespace CityInterface.Tests
             Assert.That(Id("SELECT COUNT(*) FROM JIANLOUDETAIL WHERE 管线位置 = N'VL路5号'"), Is.EqualTo(1), "not a leak event");
         }
 
+        /// <summary>The key points synced into the hidden dangers (SyncHiddenDangerEvent): one kept before keeps its code, a new one is
+        /// numbered YH, the year and its ID in seven digits.</summary>
+        [Test]
+        public void ASyncedHiddenDangerKeepsItsCode()
+        {
+            WorkflowData.Execute("INSERT INTO 隐患管网关键点 (关键点名称, 有效, AddTime, isdel) VALUES (N'VL路10号', 0, '2031-05-08 08:00', 0), (N'VL路11号', 0, '2031-05-08 08:00', 0)");
+            int kept = Id("SELECT ID FROM 隐患管网关键点 WHERE 关键点名称 = N'VL路10号'");
+            WorkflowData.Execute("INSERT INTO 绍兴隐患事件表 (ID0, 事件编号, 事件名称, 事发地址, 事件状态) VALUES (@p0, 'VL-YH10', N'隐患事件', N'VL路10号', N'已处理')", kept);
+            try
+            {
+                Get("SyncHiddenDangerEvent");
+                Assert.That(WorkflowData.Scalar("SELECT 事件编号 FROM 绍兴隐患事件表 WHERE ID0 = @p0", kept), Is.EqualTo("VL-YH10"));
+                int added = Id("SELECT ID FROM 绍兴隐患事件表 WHERE 事发地址 = N'VL路11号'");
+                Assert.That(WorkflowData.Scalar("SELECT 事件编号 FROM 绍兴隐患事件表 WHERE ID = @p0", added), Is.EqualTo("YH" + DateTime.Now.ToString("yy") + added.ToString("D7")));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM 绍兴隐患事件表 WHERE 事发地址 LIKE N'VL路1_号'; DELETE FROM 隐患管网关键点 WHERE 关键点名称 LIKE N'VL路1_号'");
+            }
+        }
+
         /// <summary>The valves' new numbers fed back on patrol points (GetRepairGisStatisticsInfo) from a feedback table that has both
         /// number columns, all of them when no dates are given.</summary>
         [Test]
