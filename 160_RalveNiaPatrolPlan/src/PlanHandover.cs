@@ -101,14 +101,16 @@ namespace RalveNia.PatrolPlan
                     {
                         if (i == 0)
                         {
-                            result = workOper.HandOverCase(curUser, caseNo, fid, taskmanIdArray[0], desc);
+                            string handOverResult = workOper.HandOverCase(curUser, caseNo, fid, taskmanIdArray[0], desc);
+                            if (string.IsNullOrEmpty(result)) result = handOverResult;
                             string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[0]));
                             int rows=patroldb.InsertPlanFlow(planIdArray[0], caseNo, taskmanIdArray[0], taskmanArray[0], orgname[0], curUser.TrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                         }
                         else
                         {
                             string newcaseNO = CreatePlanCase(curUser, tasknames[j], fid);
-                            result = workOper.HandOverCase(curUser, newcaseNO, fid, taskmanIdArray[i], desc);
+                            string handOverResult = workOper.HandOverCase(curUser, newcaseNO, fid, taskmanIdArray[i], desc);
+                            if (string.IsNullOrEmpty(result)) result = handOverResult;
                             string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                             int rows=patroldb.InsertPlanFlow(planIdArray[0], newcaseNO, taskmanIdArray[i], taskmanArray[i], orgname[0], curUser.TrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                         }
@@ -119,7 +121,8 @@ namespace RalveNia.PatrolPlan
                     for (int i = 0; i < taskmanIdArray.Length; i++)
                     {
                         string newcaseNO = CreatePlanCase(curUser, tasknames[j], fid);
-                        result = workOper.HandOverCase(curUser, newcaseNO, fid, taskmanIdArray[i], desc);
+                        string handOverResult = workOper.HandOverCase(curUser, newcaseNO, fid, taskmanIdArray[i], desc);
+                        if (string.IsNullOrEmpty(result)) result = handOverResult;
                         string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                         int rows=patroldb.InsertPlanFlow(planIdArray[j], newcaseNO, taskmanIdArray[i], taskmanArray[i], orgname[0], curUser.TrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                     }
@@ -142,14 +145,16 @@ namespace RalveNia.PatrolPlan
                     {
                         if (i == 0)
                         {
-                            result = workOper.HandOverCase(userID, userTrueName, caseNo, fid, taskmanIdArray[0], desc);
+                            string handOverResult = workOper.HandOverCase(userID, userTrueName, caseNo, fid, taskmanIdArray[0], desc);
+                            if (string.IsNullOrEmpty(result)) result = handOverResult;
                             string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[0]));
                             int rows = patroldb.InsertPlanFlow(planIdArray[0], caseNo, taskmanIdArray[0], taskmanArray[0], orgname[0], userTrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                         }
                         else
                         {
                             string newcaseNO = CreatePlanCase(userID, tasknames[j], fid);
-                            result = workOper.HandOverCase(userID, userTrueName, newcaseNO, fid, taskmanIdArray[i], desc);
+                            string handOverResult = workOper.HandOverCase(userID, userTrueName, newcaseNO, fid, taskmanIdArray[i], desc);
+                            if (string.IsNullOrEmpty(result)) result = handOverResult;
                             string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                             int rows = patroldb.InsertPlanFlow(planIdArray[0], newcaseNO, taskmanIdArray[i], taskmanArray[i], orgname[0], userTrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                         }
@@ -160,7 +165,8 @@ namespace RalveNia.PatrolPlan
                     for (int i = 0; i < taskmanIdArray.Length; i++)
                     {
                         string newcaseNO = CreatePlanCase(userID, tasknames[j], fid);
-                        result = workOper.HandOverCase(userID, userTrueName, newcaseNO, fid, taskmanIdArray[i], desc);
+                        string handOverResult = workOper.HandOverCase(userID, userTrueName, newcaseNO, fid, taskmanIdArray[i], desc);
+                        if (string.IsNullOrEmpty(result)) result = handOverResult;
                         string[] orgname = MelveTec.Security.MemberQuery.GetUserDepartmentName(Int32.Parse(taskmanIdArray[i]));
                         int rows = patroldb.InsertPlanFlow(planIdArray[j], newcaseNO, taskmanIdArray[i], taskmanArray[i], orgname[0], userTrueName, begintime, endtime, "0", CycleID, Weekend, AutoUpdateState);
                     }
@@ -179,7 +185,8 @@ namespace RalveNia.PatrolPlan
             for (int i = 0; i < caseNo.Length; i++)
             {
                 //string[] 案件编号, 整数 流程ID, 字符串 转派到的人员ID, 字符串 转派描述
-                result = workOper.HandOverCase(curUser,caseNo[i], fid, taskmanId, desc);
+                string handOverResult = workOper.HandOverCase(curUser,caseNo[i], fid, taskmanId, desc);
+                if (string.IsNullOrEmpty(result)) result = handOverResult;
             }
             //每个案件，转派一次
             return result;
@@ -193,7 +200,8 @@ namespace RalveNia.PatrolPlan
             for (int i = 0; i < caseNo.Length; i++)
             {
                 //string[] 案件编号, 整数 流程ID, 字符串 转派到的人员ID, 字符串 转派描述
-                result = workOper.HandOverCase(userID,userTrueName,caseNo[i], fid, taskmanId, desc);
+                string handOverResult = workOper.HandOverCase(userID,userTrueName,caseNo[i], fid, taskmanId, desc);
+                if (string.IsNullOrEmpty(result)) result = handOverResult;
             }
             //每个案件，转派一次
             return result;
