@@ -492,9 +492,10 @@ namespace VelroMex.Code.Module
                         {
                             if (j == 0)
                             {
-                                // Only the last handover's error text survives in strErr, so
-                                // earlier failures are overwritten by later successes.
-                                strErr = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curCaseStepID, caseNo, FlowID, CurActiveID, taskmanIdArray[0], desc);
+                                // The first handover's error text is kept in strErr, so a later
+                                // success does not hide an earlier failure.
+                                string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curCaseStepID, caseNo, FlowID, CurActiveID, taskmanIdArray[0], desc);
+                                if (string.IsNullOrWhiteSpace(strErr)) strErr = handOverResult;
                                 string[] m_strDeptName = MemberQuery.GetUserDepartmentName(int.Parse(taskmanIdArray[0]));
 
                                 //插入到Task表中
@@ -503,7 +504,8 @@ namespace VelroMex.Code.Module
                             else
                             {
                                 MwCaseStep curStepInfo = CityWorkFlow.Module.WorkFlowSupport.CreateNewCase(Convert.ToInt32(userID), tasknames[i], FlowID, "");
-                                strErr = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curStepInfo.ID, curStepInfo.CaseNo, FlowID, curStepInfo.ActiveID, taskmanIdArray[j], desc);
+                                string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curStepInfo.ID, curStepInfo.CaseNo, FlowID, curStepInfo.ActiveID, taskmanIdArray[j], desc);
+                                if (string.IsNullOrWhiteSpace(strErr)) strErr = handOverResult;
                                 string[] m_strDeptName = MemberQuery.GetUserDepartmentName(int.Parse(taskmanIdArray[j]));
 
                                 //插入到Task表中
@@ -519,7 +521,8 @@ namespace VelroMex.Code.Module
                         for (int j = 0; j < taskmanIdArray.Length; j++)
                         {
                             MwCaseStep curStepInfo = CityWorkFlow.Module.WorkFlowSupport.CreateNewCase(Convert.ToInt32(userID), tasknames[i], FlowID, "");
-                            strErr = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curStepInfo.ID, curStepInfo.CaseNo, FlowID, curStepInfo.ActiveID, taskmanIdArray[j], desc);
+                            string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, curStepInfo.ID, curStepInfo.CaseNo, FlowID, curStepInfo.ActiveID, taskmanIdArray[j], desc);
+                            if (string.IsNullOrWhiteSpace(strErr)) strErr = handOverResult;
                             string[] m_strDeptName = MemberQuery.GetUserDepartmentName(int.Parse(taskmanIdArray[j]));
 
                             //插入到Task表中
