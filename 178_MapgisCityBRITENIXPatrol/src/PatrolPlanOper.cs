@@ -610,7 +610,8 @@ namespace MapgisCity_BRITENIX_Patrol
                     try
                     {
                         var caseinfoObj = CityWorkFlow.Module.WorkFlowSupport.CreateNewCase(Convert.ToInt32(userID), tasknames[n], FlowID, "");
-                        result = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, caseinfoObj.ID, caseinfoObj.CaseNo, FlowID, caseinfoObj.ActiveID, taskmanIdArray[m], taskDetail);
+                        string handOverResult = CityWorkFlow.Module.WorkFlowSupport.CaseHandOver(userID, trueName, caseinfoObj.ID, caseinfoObj.CaseNo, FlowID, caseinfoObj.ActiveID, taskmanIdArray[m], taskDetail);
+                        if (string.IsNullOrWhiteSpace(result)) result = handOverResult;
                         string[] xzqhNames = MelveTec.Security.MemberQuery.GetUserDepartmentName(Convert.ToInt32(taskmanIdArray[m]));
                         InsertPlanFlow(planIdArray[n], caseinfoObj.CaseNo, taskmanIdArray[m], taskmanArray[m], xzqhNames[0], trueName, begintime, endtime, "0", CycleID, Weekend);
                     }
