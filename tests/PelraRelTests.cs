@@ -745,6 +745,8 @@ namespace CityInterface.Tests
                 XElement item = Items(Get(box + Q(type) + "&isFav=")).Single();
                 Assert.That(new[] { Field(item, "CaseNo"), Field(item, "ActiveName") }, Is.EqualTo(new[] { caseNo, "受理" }));
                 Assert.That(Items(Get(box + Q("PR无此业务") + "&isFav=")), Is.Empty);
+                Execute("UPDATE 户表报装申请 SET 处理站点 = N'PR箱站' WHERE 事件编号 = @p0", caseNo);
+                Assert.That(Items(Get(box.Replace("&station=", "&station=" + Q("PR箱站")) + Q(type) + "&isFav=")).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }), "its station's");
                 // The same over the events of the business type with their account confusions (LHCL) and partial installations.
                 foreach (string other in new[] { "GetCaseOverviewBoxLHCLWithPaging", "GetPartCaseOverviewBoxWithPagingForBH" })
                 {
@@ -1201,6 +1203,8 @@ namespace CityInterface.Tests
                 Assert.That(new[] { Field(item, "CaseNo"), Field(item, "DepositMan"), Field(item, "DepositOpinion"), Field(item, "DepositState"), Field(item, "ActiveName"), Field(item, "Summary") },
                     Is.EqualTo(new[] { caseNo, "测试甲", "等材料", "进行中", "受理", "沉淀工程" }));
                 Assert.That(Items(Get(deposit + "&sortFields=" + Q("上报时间") + "&projectState=" + Q("注销") + "&depositMan=")), Is.Empty);
+                Execute("UPDATE 户表报装申请 SET 处理站点 = N'PR沉淀站' WHERE 事件编号 = @p0", caseNo);
+                Assert.That(Items(Get(deposit.Replace("&station=", "&station=" + Q("PR沉淀站")) + "&sortFields=" + Q("上报时间") + "&projectState=&depositMan=")).Select(e => Field(e, "CaseNo")), Is.EqualTo(new[] { caseNo }), "its station's");
                 Assert.That(Status(Get(deposit + "&sortFields=" + Q("上报时间;--") + "&projectState=&depositMan=")), Is.EqualTo("1004"));
 
                 string doing = "CaseBox/" + UserA + "/StardEventDoingBox?pageSize=10&pageIndex=1&direction=desc&sysType=&operType=&eventState=&flowName=&flowNodeName=&dateFrom=&dateTo=&isReaded=&isFav=&isOverTime=&eventInfo=" + caseNo + "&sortFields=&businessType=";
