@@ -356,6 +356,7 @@ namespace CityInterface.Tests
             XElement again = Post("AddOneValveInfo?eventCode=" + eventCode, new JObject { ["编号"] = "FM-3", ["开关状态"] = "开" });
             Assert.That(new[] { Status(again), Field(again, "errMsg") }, Is.EqualTo(new[] { "3004", "EX3004：该阀门已经上报过，请重新选择！" }));
             Assert.That(Status(Post("AddValveOrderInfo?eventid=", valves)), Is.EqualTo("1004"));
+            Assert.That(Status(Post("AddValveOrderInfo?eventid=-1", valves)), Is.EqualTo("1004"), "an event that is not there");
         }
 
         [Test]
