@@ -99,8 +99,16 @@ namespace CityInterface.Tests
                 Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 操作人名称, 操作时间) VALUES (@p0, N'承诺服务', N'现场勘查', N'勘查员', @p1)", caseNo, e[1]);
                 Execute("INSERT INTO " + Records + " (工单编号, HOTXX_40, HOTXX_47, HOTXX_48) VALUES (@p0, @p1, N'井盖破损', N'已更换')", caseNo, e[1]);
             }
+            string unrecorded = ProjectFlowData.Unique("XF");
+            Execute("INSERT INTO " + Events + " (事件编号, SEND_TIME) VALUES (@p0, '2019-08-09 09:00:00')", unrecorded);
+            Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号) VALUES (@p0, @p1)", unrecorded, unrecorded + "-GD");
+            Execute("INSERT INTO 工单历史操作记录表 (工单编号, 流程名称, 节点名称, 操作人名称, 操作时间) VALUES (@p0, N'承诺服务', N'现场勘查', N'勘查员', '2019-08-09 10:00:00')", unrecorded + "-GD");
 
-            Assert.That(Site.Get(Svc + "CaseManage/FixHotCaseInfo"), Does.Not.Contain("Exception"));
+            using (var repaired = Site.Send("GET", Svc + "CaseManage/FixHotCaseInfo"))
+            {
+                Assert.That(repaired.StatusCode, Is.EqualTo(System.Net.HttpStatusCode.OK), "a survey step without its handling record is passed over");
+                Assert.That(Site.Read(repaired), Does.Not.Contain("Exception"));
+            }
             Assert.That(new[] { Hot("HOTXX_49", timely), Hot("HOTXX_46", timely), Hot("HOTXX_47", timely) }, Is.EqualTo(new[] { "..及时", "勘查员", "井盖破损" }));
             Assert.That(Hot("HOTXX_49", late), Is.EqualTo("不及时"), "received three hours after it was sent");
             Assert.That(Scalar("SELECT COUNT(*) FROM hotxx WHERE SERIAL_NUMBER = @p0", notAtHotline), Is.EqualTo(0), "an event the hotline does not hold is not added");
