@@ -1135,6 +1135,30 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void CaseHandOverIsMadeForAUserOfTwoDepartments()
+        {
+            EnsureFlow();
+            string eventCode = NewCaseNo("PRJ");
+            Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (95176, 95177)");
+            Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码) VALUES (95176, N'PR一部', 1, '1-95176'), (95177, N'PR二部', 1, '1-95177')");
+            Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 95176), (@p0, 95177)", UserA);
+            Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工程名称, 上报时间, 是否删除) VALUES (@p0, N'户表报装申请', N'待处理', N'两部工程', @p1, 0)", eventCode, DateTime.Now);
+            try
+            {
+                var body = new JObject { ["caseInfo"] = new JObject { ["FlowName"] = "测试流程", ["NodeName"] = "受理", ["EventCode"] = eventCode, ["EventName"] = "户表报装申请",
+                    ["EventMainTable"] = "户表报装申请", ["UserID"] = UserA, ["Undertakeman"] = "", ["Opinion"] = "移交" } };
+                XElement reply = Post("CaseHandOver", body);
+                Assert.That(Status(reply), Is.Not.EqualTo("1002"), reply.ToString());
+                Assert.That(Scalar("SELECT COUNT(*) FROM 工单流程状态表 WHERE 事件编号 = @p0", eventCode), Is.EqualTo(1));
+            }
+            finally
+            {
+                Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID = @p0 AND 机构ID IN (95176, 95177)", UserA);
+                Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (95176, 95177)");
+            }
+        }
+
+        [Test]
         public void SyncEventInfoCopiesTheSharedFieldsToTheCasesTables()
         {
             string flow = "PR同步流程" + Run, caseNo = Install("PR同步" + Run, "受理");
