@@ -661,6 +661,8 @@ namespace CityInterface.Tests
             Workbook(book, new[] { "管材", "管径", "管长", "设计图号" }, new[] { "球墨铸铁", "DN200", "8", "SJ-9" });
             Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=" + book)), Is.EqualTo("0000"));
             Assert.That(Items(Get(list)).Select(p => Field(p, "管材")), Is.EqualTo(new[] { "球墨铸铁" }), "the workbook's pipes in place of the project's");
+            Workbook("pr-design-part-" + Run + ".xls", new[] { "管材", "管径", "设计图号" }, new[] { "灰口铸铁", "DN150", "SJ-9" });
+            Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=pr-design-part-" + Run + ".xls")), Is.EqualTo("0000"), "a workbook without 管长");
             Assert.That(Status(Get("ProjectManage/ImportDesignPaperMaintainInfo?caseno=" + caseNo + "&filePath=" + Q("pr-none-" + Run + ".xls"))), Is.EqualTo("1007"));
         }
 
