@@ -776,6 +776,49 @@ namespace CityInterface.Tests
             }
         }
 
+        [Test]
+        public void AnInstallationStepPastItsWorkingDaysIsOverdueInTheBox()
+        {
+            EnsureFlow();
+            const int flow = 95178, notice = 9517801;
+            const string type = "PR时限箱", eventName = "PR时限申请";
+            string kind = "PR时限" + Run;
+            Execute("DELETE FROM FLOWNODE WHERE 流程ID = @p0", flow);
+            Execute("DELETE FROM FLOWCTRLTBL WHERE 流程ID = @p0", flow);
+            Execute("INSERT INTO FLOWCTRLTBL (流程ID, 流程名称, 流程编码, 流程时限, 流程状态, 编号前缀, 所属系统, 流程类型, NEXTCASENO, 年份) VALUES (@p0, N'户表报装流程', @p0, 5, 1, 'HS', N'测试', 0, 1, @p1)", flow, DateTime.Now.Year);
+            Execute("INSERT INTO FLOWNODE (活动ID, 流程ID, 节点ID, 节点名称, 节点类型, 联合标志, 办理时限, 本节点协办标志, 是否检查前面在办, 子流程ID, 角色过滤深度, 类型, 参照活动, 序号, 计算时限) " +
+                    "VALUES (@p0, @p1, 1, N'装表通知', 1, 1, 1, 2, 0, 0, 0, 0, 0, 1, 1)", notice, flow);
+            Execute("INSERT INTO 工单事件配置表 (事件名称, 业务类型, 事件主表, 摘要字段, 事件权限, 是否计入在办) VALUES (@p0, @p1, N'户表报装申请', N'工程名称', N',业务系统', 1)", eventName, type);
+            Execute("INSERT INTO 工单事件流程配置表 (事件名称, 流程名称) VALUES (@p0, N'户表报装流程')", eventName);
+            Execute("INSERT INTO 工单流程配置表 (流程名称, 办理页面) VALUES (N'户表报装流程', 'install.html')");
+            Execute("INSERT INTO 工单流程节点配置表 (流程名称, 节点名称, 操作类型) VALUES (N'户表报装流程', N'装表通知', N'处理')");
+            Execute("INSERT INTO 户表报装流程_时限配置表 (ywType, ywXz, nodeName, time, unit) VALUES (@p0, N'单位用户', N'装表通知', 2, N'工作日')", kind);
+            try
+            {
+                string caseNo = "PRT-" + Guid.NewGuid().ToString("N").Substring(0, 10);
+                string created = Soap.Result(Soap.Call("/MelveTec/WFServices/WorkFlowEngine.asmx", "http://MelveTec.WFServices.org/", "CreateNewCase",
+                    "<UserID>" + UserA + "</UserID><FlowID>" + flow + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>户表工程</CaseName>"), "http://MelveTec.WFServices.org/", "CreateNewCase");
+                Assert.That(created, Is.EqualTo(caseNo));
+                Execute("UPDATE LANDFLOWGLOB SET 历史标志 = 0, 承办时间 = @p1 WHERE 案件编号 = @p0", caseNo, DateTime.Now.AddDays(-10));
+                Execute("INSERT INTO 户表报装申请 (事件编号, 事件名称, 事件状态, 工单编号, 工程名称, 业务性质, 申报业务类型, 上报人名称, 上报时间, 是否删除) VALUES (@p0, @p1, N'处理中', @p0, N'时限工程', N'单位用户', @p2, N'测试甲', @p3, 0)", caseNo, eventName, kind, DateTime.Now);
+                Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p0, @p1, N'户表报装流程', @p2, 0)", caseNo, eventName, DateTime.Now);
+
+                string box = "CaseManage/GetCaseOverviewBoxWithPagingForBH?pageSize=10&pageIndex=1&sortFields=" + Q("上报时间") + "&direction=desc&operType=&station=&eventState=&dateFrom=&dateTo=&flowNodeName=&flowName=&fileCode=&userName=&telephone=&meterNo=&isDone=&isComplete=&isOverTime=" +
+                             "&eventInfo=" + caseNo + "&userID=" + UserA + "&isFav=&businessType=" + Q(type);
+                XElement item = Items(Get(box)).Single();
+                Assert.That(Field(item, "IsOverTime"), Is.EqualTo("1"), "two working days from its step's start ten days ago: " + Field(item, "OverTimeInfo"));
+            }
+            finally
+            {
+                Execute("DELETE FROM 户表报装流程_时限配置表 WHERE ywType = @p0", kind);
+                Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单事件流程配置表 WHERE 事件名称 = @p0", eventName);
+                Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 = N'户表报装流程'");
+                Execute("UPDATE FLOWCTRLTBL SET 流程状态 = 0 WHERE 流程ID = @p0", flow);
+            }
+        }
+
         /// <summary>
         /// The installation statistics over a period no other test reports in: companies' projects started (their budget) and
         /// settled, the projects accepted, and the construction and supervision reports by reporter.
