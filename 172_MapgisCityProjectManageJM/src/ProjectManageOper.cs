@@ -29,9 +29,8 @@ namespace MapgisCity_ProjectManage_JM
             return result;
         }
         /// <summary>
-        /// Builds a user's pending work orders. The row query and the count query are built
-        /// separately. An optional read/unread filter runs on the row query only. Each row gets
-        /// next node, summary, overtime and read time.
+        /// Builds a user's pending work orders. totalNum is counted from the row query, optional
+        /// read/unread filter included. Each row gets next node, summary, overtime and read time.
         /// </summary>
         public List<ProCaseItem> GetCurrentUserDoingBox(string nodeName, string userID, int pageSize, int pageIndex, string sortFields, string direction, string businessType, string operType, string eventState, string flowName, string eventInfo, string dateFrom, string dateTo, string isReaded, out int totalNum, out string statusCode, out string errMsg, string sysType = "")
         {
@@ -43,10 +42,11 @@ namespace MapgisCity_ProjectManage_JM
             EventMethod.GetSummaryCount(businessType, out statusCode, out errMsg, flowName);
             //非活动名称查询多个与单个分开查，使多个查询查询出来的结果总数从工单编号去重改为活动名称去重
             string strSQL = GetDoingBoxSqlByNodeName(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName);
-            // totalNum comes from this second query, not from strSQL. It has no read/unread
-            // filter, and when eventState is empty it keeps only 事件状态 '处理中', so the total can
-            // differ from the rows returned.
-            string strSQLForPaging = GetDoingBoxSqlByNodeName2(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName);
+            // If no config matches, strSQL is "" and an empty list is returned.
+            if (string.IsNullOrEmpty(strSQL))
+            {
+                return lstResult;
+            }
             if (!string.IsNullOrEmpty(isReaded))
             {
                 string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(DBTool.ToInt(userID));
@@ -66,7 +66,7 @@ namespace MapgisCity_ProjectManage_JM
             // DISTINCT drops duplicate rows from the joins. 时限记录 counts this case's time-limit
             // rows and decides below whether the overtime lookup runs.
             strSQL = string.Format(@"select distinct *,(select COUNT(*) from dbo.工单时限记录表 r where T1.案件编号 = r.工单编号) as 时限记录 from ({0}) T1", strSQL);
-            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(strSQLForPaging, ref errMsg);
+            totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(strSQL, ref errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
                 // Page bounds are 1-based. pageSize 20 and pageIndex 3 give beginIndex 41 and
@@ -208,7 +208,7 @@ namespace MapgisCity_ProjectManage_JM
             string eventState = "", string flowName = "工程信息管理", string eventInfo = "", string dateFrom = "", string dateTo = "", string nodeName = "")
         {
             string sql = GetDoingBoxSql(userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo);
-            if (!string.IsNullOrWhiteSpace(nodeName))
+            if (!string.IsNullOrWhiteSpace(nodeName) && sql != "")
             {
                 sql += string.Format(" and 活动名称 in ({0})", string.Join(",", nodeName.Split(',').Select(a=>string.Format("'{0}'",EscapeSql(a)))));
             }
@@ -252,6 +252,12 @@ namespace MapgisCity_ProjectManage_JM
                 }
             }
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql);
+            // With no configs there is no main table to union, so an empty string is returned
+            // instead of SQL.
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                return "";
+            }
             int fieldCount = 0;
             foreach (DataRow row in dt.Rows)
             {
