@@ -20,12 +20,17 @@ namespace CityInterface.Tests
         private const string EventName = "工程信息172", Table = "工程信息管理事件表", Flow = "工程信息管理";
         private const int FlowId = 17201;
 
-        private static XElement[] Doing(int user, string info)
+        private static XElement DoingBox(int user, string info, string flow = Flow, string isReaded = "")
         {
             XElement box = Xml(Site.Get(Svc + "StardEventDoingBoxForJM?userID=" + user + "&pageSize=10&pageIndex=1&sortFields=承办时间&direction=desc&sysType=&businessType=&operType=&eventState=&flowName=" +
-                Uri.EscapeDataString(Flow) + "&flowNodeName=&eventInfo=" + Uri.EscapeDataString(info) + "&dateFrom=&dateTo=&isReaded="));
+                Uri.EscapeDataString(flow) + "&flowNodeName=&eventInfo=" + Uri.EscapeDataString(info) + "&dateFrom=&dateTo=&isReaded=" + isReaded));
             Assert.That(V(box, "statusCode"), Is.EqualTo("0000"), V(box, "errMsg"));
-            return All(box, "ProCaseItem");
+            return box;
+        }
+
+        private static XElement[] Doing(int user, string info)
+        {
+            return All(DoingBox(user, info), "ProCaseItem");
         }
 
         // Of this event type only: the overview unions the main table of every event type it takes, and other
@@ -56,6 +61,9 @@ namespace CityInterface.Tests
             XElement item = Doing(UserB, project).Single();
             Assert.That(new[] { V(item, "EventCode"), V(item, "工程名称"), V(item, "工程地点"), V(item, "ActiveName") }, Is.EqualTo(new[] { code, project, "人民路", "现场核实" }));
             Assert.That(Doing(UserA, project), Is.Empty, "not at A's hand");
+            XElement read = DoingBox(UserB, project, Flow, "1");
+            Assert.That(new[] { All(read, "ProCaseItem").Length.ToString(), V(read, "totalRcdNum") }, Is.EqualTo(new[] { "0", "0" }), "not yet read by B: the total counts the rows returned");
+            Assert.That(All(DoingBox(UserB, project, "无此流程172"), "ProCaseItem"), Is.Empty, "a flow no event takes");
             Assert.That(Overview(project).Select(i => V(i, "EventCode")), Is.EqualTo(new[] { code }));
 
             JObject deleted = JObject.Parse(Site.Get(Svc + "DeleteProjectItem?eventCode=" + code + "&caseNo="));
