@@ -704,7 +704,7 @@ namespace ObreRel
                 }
             }
 
-            if (!string.IsNullOrEmpty(sortFields))
+            if (!string.IsNullOrEmpty(sortFields) && IsSafeSortFields(sortFields))
             {
                 strSqlStatement += " order by " + sortFields;
                 if (direction.ToLower() == "desc" || direction.ToLower() == "asc")
@@ -785,6 +785,14 @@ namespace ObreRel
         private static string EscapeSql(string value)
         {
             return value == null ? value : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 判断排序字段是否只包含字段名字符
+        /// </summary>
+        private static bool IsSafeSortFields(string value)
+        {
+            return value.All(c => char.IsLetterOrDigit(c) || c == '_' || c == ',' || c == '.' || c == ' ' || c == '[' || c == ']');
         }
     }
 }
