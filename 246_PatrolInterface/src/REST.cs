@@ -110,12 +110,12 @@ namespace PatrolInterface
 
                         if (!string.IsNullOrWhiteSpace(FileDownOurUrl))
                         {
-                            Thread th = new Thread(DownLoadUrlFile2);
+                            Thread th = new Thread(p => { try { DownLoadUrlFile2(p); } catch { } });
                             th.Start(file + "," + fileLocalDir + "," + fileHead);
                         }
                         else
                         {
-                            Thread th = new Thread(DownLoadUrlFile);
+                            Thread th = new Thread(p => { try { DownLoadUrlFile(p); } catch { } });
                             th.Start(file + "," + fileLocalDir + "/" + fileHead);
                         }
                     }
