@@ -297,6 +297,12 @@ namespace MapgisCity_PatrolRepair_Lordazo
                 strSql = string.Format(@"select  * from  [设备养护配置表] where 1=1  and 业务名称='{0}' ", bizType);
             }
             DataTable datatableMaintain = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref errMsg);
+            if (datatableMaintain == null || datatableMaintain.Rows.Count == 0)
+            {
+                statusCode = "1003";
+                errMsg = "EX1003：获取台账信息失败";
+                return null;
+            }
             //业务表
             string tableDevice = datatableMaintain.Rows[0]["设备台账表"].ToString();
             string tableTask = datatableMaintain.Rows[0]["设备任务表"].ToString();
