@@ -131,7 +131,7 @@ namespace DatabaseDAL
                     strSql += " desc";
                 }
             }
-            strSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + strSql + ") t where rownum <= " + (InNum + NotInNum) + ") where rn > " + NotInNum;
+            strSql = "with temp as ( " + Sql + " ) select * from (select t.*, rownum rn from (" + strSql + ") t" + (InNum > 0 ? " where rownum <= " + (InNum + NotInNum) : "") + ") where rn > " + NotInNum;
             return strSql;
         }
         public string GetPagedQuerySql2(string Sql, string OrderField, int StartNum, int EndNum, bool IsDesc)
