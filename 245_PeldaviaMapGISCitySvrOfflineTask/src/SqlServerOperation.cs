@@ -211,7 +211,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
             // and EndNum 21 give rows 11 to 20. The result gains a column r, so Sql must not have
             // its own column named r.
             fullSql = "select * from " +
-                "(select row_number() over ( order by " + OrderField + strDesc + " ) r,* " +
+                "(select row_number() over ( order by " + (string.IsNullOrWhiteSpace(OrderField) ? "(select null)" : OrderField) + strDesc + " ) r,* " +
                 "from (" + Sql + ") t) t " +
                 "where t.r >= " + StartNum +
                 " and t.r < " + EndNum;
