@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Linq;
 using DatabaseDAL;
 using NUnit.Framework;
 
@@ -78,6 +79,18 @@ namespace CityInterface.Tests
             Assert.That(page.Rows.Count, Is.EqualTo(2));
             Assert.That(page.Rows[0]["PATROLMANID"], Is.EqualTo(3));
             Assert.That(page.Rows[1]["PATROLMANID"], Is.EqualTo(2));
+        }
+
+        [Test]
+        public void OraclePageWithCountZeroGivesEveryRowAfterTheOffset()
+        {
+            var ora = new DatabaseHelper("ORACLE", OracleData.ConnectionString);
+            int man = new Random().Next(8600000, 8699999);
+            for (int i = 0; i < 3; i++)
+                OracleData.Execute("INSERT INTO PATROLSHORTMESSAGE (MSG_ID, PATROLERID) VALUES (:p0, :p1)", man + i, man);
+            string sql = "select MSG_ID from PATROLSHORTMESSAGE where PATROLERID = " + man;
+            DataTable page = ora.ExcuteDataTable(ora.Oper.GetPagedQuerySql(sql, "", "MSG_ID", 0, 1, false));
+            Assert.That(page.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["MSG_ID"])), Is.EqualTo(new[] { man + 1, man + 2 }));
         }
 
         [Test]
