@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Xml;
+using System.Text.RegularExpressions;
 namespace RENRILIN.DatabaseDAL
 {
 	/// <summary>
@@ -14,6 +15,12 @@ namespace RENRILIN.DatabaseDAL
 	/// </summary>
 	public class PhoneDBOper
 	{
+		private static readonly Regex ColumnNamePattern = new Regex(@"^\s*\[?\w+\]?\s*$");
+
+		private const string SqlLiteral = @"(?:N?'(?:[^']|'')*'|[-+]?(?:\d+(?:\.\d*)?|\.\d+)(?:[eE][-+]?\d+)?|NULL)";
+
+		private static readonly Regex ValueListPattern = new Regex(@"^\s*" + SqlLiteral + @"\s*(?:,\s*" + SqlLiteral + @"\s*)*$", RegexOptions.IgnoreCase);
+
 		public void LogInWriteLog(string userName)
 		{
 			string sqlStr = "INSERT INTO PATROLLOG (PATROLNAME,LOGIN_TIME) VALUES (" + PatrolDBInstance.Oper.GetDbParameter("PATROLNAME") + "," + PatrolDBInstance.Oper.GetDbSystemDate() + ")";
@@ -232,6 +239,8 @@ namespace RENRILIN.DatabaseDAL
 			int valueIndex = 0;
 			foreach (DictionaryEntry de in valvePatrol)
 			{
+				if (!ColumnNamePattern.IsMatch(de.Key.ToString()))
+					return -1;
 				spotStr1 += de.Key + " , ";
 				spotStr2 += PatrolDBInstance.Oper.GetDbParameter("VALUE" + valueIndex) + " , ";
 				parameters.Add(GetStringParameter("VALUE" + valueIndex, de.Value.ToString()));
@@ -654,6 +663,9 @@ namespace RENRILIN.DatabaseDAL
 		{
 			try
 			{
+				if (fedBackField == null || !Array.TrueForAll(fedBackField.Split(','), c => ColumnNamePattern.IsMatch(c))
+					|| fedBackDetail == null || !ValueListPattern.IsMatch(fedBackDetail))
+					return -1;
 				string sqlStr = string.Empty;
 				sqlStr = "SELECT CHECKUSERID FROM FIREPLUGPOINTS WHERE FIREPLUGID = " + firePlugID.ToString();
 				DataSet ds = GetQueryResult(sqlStr);
