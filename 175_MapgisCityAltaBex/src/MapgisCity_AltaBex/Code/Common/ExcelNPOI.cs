@@ -81,7 +81,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     {
                         for (int j = 0; j < allColumn; j++)
                         {
-                            if (sheet.GetRow(i).GetCell(j).StringCellValue == "%" + nameArr[0])
+                            if (sheet.GetRow(i) != null && sheet.GetRow(i).GetCell(j) != null && sheet.GetRow(i).GetCell(j).StringCellValue == "%" + nameArr[0])
                             {
                                 row = i;
                                 columnStart = j;
@@ -92,7 +92,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     IFont font = workbook.CreateFont();
                     font.FontHeightInPoints = 10;
                     font.FontName = "宋体";
-                    for (int k = row; k <= count; k++)
+                    for (int k = row; k < row + count; k++)
                     {
                         IRow rows = sheet.CreateRow(k);
                         for (int i = columnStart; i < allColumn; i++)
@@ -101,7 +101,7 @@ namespace MapgisCity_AltaBex.Code.Common
                             {
                                 string columnName = (string)nameArr[i];
                                 string text = "";
-                                int j = k - 1;
+                                int j = k - row;
                                 text = dt.Rows[j][columnName].ToString();
                                 ICell cell = rows.CreateCell(i);
                                 cell.SetCellValue(text);
@@ -138,7 +138,7 @@ namespace MapgisCity_AltaBex.Code.Common
 
         public string TransferDynamicDt2Xls(DataTable dt, StatisticParameter statisticParameter, out string error)
         {
-            int count = dt.Rows.Count;
+            int count = dt == null ? 0 : dt.Rows.Count;
             object missing = Type.Missing;
             string templateName = statisticParameter.templateName;
             string fileURL = templatePath + templateName + ".xls";
@@ -148,7 +148,7 @@ namespace MapgisCity_AltaBex.Code.Common
             file.Close();
             ISheet sheet = workbook.GetSheetAt(0);
 
-            int allColumn = dt.Columns.Count;
+            int allColumn = dt == null ? 0 : dt.Columns.Count;
             if (count > 0 && allColumn > 0)
             {
                 #region 表格内容
@@ -169,7 +169,6 @@ namespace MapgisCity_AltaBex.Code.Common
                             }
                         }
                     }
-                    startRow = 10;
                     //主要读取第一行面的模板字段,以%开头的 
                     System.Collections.ArrayList nameArr = new System.Collections.ArrayList();
                     //读取字段数
