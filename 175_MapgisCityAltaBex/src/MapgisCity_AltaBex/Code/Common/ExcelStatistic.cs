@@ -69,6 +69,8 @@ namespace MapgisCity_AltaBex.Code.Common
             Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application();
             Workbook xlBook = xlApp.Application.Workbooks.Open(filename, m, m, m, m, m, m, m, m, m, m, m, m, m, m);
             Worksheet xlSheet = (Worksheet)xlApp.Application.ActiveWorkbook.Worksheets[1];
+            try
+            {
             int colNumber = stable.Columns.Count;
             if ((rowNumber > 0) && (colNumber > 0))
             {
@@ -147,6 +149,15 @@ namespace MapgisCity_AltaBex.Code.Common
                 return exporthtml;
             }
             return "";
+            }
+            finally
+            {
+                if (xlApp != null)
+                {
+                    xlBook.Close(false, Type.Missing, Type.Missing);
+                    xlApp.Quit();
+                }
+            }
         }
 
         public string ConvertToHour(string t)
@@ -476,7 +487,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     left join ( SELECT DISTINCT 信息类型, 发送部门, COUNT (*) AS 温泉 FROM ( SELECT 信息类型, 发送部门 FROM ( SELECT * FROM ( SELECT ID, 事件类型, 派单时间, EventSource AS 事件来源, CaseNo, 上报时间, 客户编号, 联系电话, 客户名称, 客户地址, 发送部门, 事项内容, 信息类型, isnull(活动名称, '已归档') AS 活动名称 FROM CIV_GD_WX_CASELIST c LEFT JOIN FLOWDOINGCASE f ON c.CaseNo = f.案件编号 ) s LEFT JOIN ( SELECT l1.案件编号, l2.名称 AS 受理员 FROM LANDFLOWGLOB l1, FLOW_USERS l2 WHERE l1.流程ID = 4 AND l1.活动ID = 13 AND l1.承办人ID = l2.用户ID ) l ON s.CASENO = l.案件编号 ) t LEFT JOIN ( SELECT g.caseno, 维修员, g.到场时间, g.结束时间, g.主管规格 AS 口径 FROM CIV_GD_WX_CASELIST c, CIV_GD_WX_GW_FEEDBACK g WHERE c.CASENO = g.CASENO UNION SELECT s.caseno, 维修员, s.到场时间, s.结束时间, s.水表口径 AS 口径 FROM CIV_GD_WX_CASELIST c, CIV_GD_WX_SB_FEEDBACK s WHERE c.CASENO = s.CASENO ) w ON t.CASENO = w.CASENO WHERE len(t.CaseNo) > 0 AND t.活动名称 IN ('结案', '已归档') AND w.到场时间 IS NOT NULL AND w.结束时间 IS NOT NULL AND t.发送部门 LIKE '%温泉%' AND t.上报时间 BETWEEN '{2}' AND DATEADD(dd, 1, '{3}')) c WHERE len(c.信息类型) > 0 GROUP BY 信息类型, 发送部门) t1
                     on t1.信息类型 = t.信息类型
                     left join ( SELECT DISTINCT 信息类型, 发送部门, COUNT (*) AS 咸嘉 FROM ( SELECT 信息类型, 发送部门 FROM ( SELECT * FROM ( SELECT ID, 事件类型, 派单时间, EventSource AS 事件来源, CaseNo, 上报时间, 客户编号, 联系电话, 客户名称, 客户地址, 发送部门, 事项内容, 信息类型, isnull(活动名称, '已归档') AS 活动名称 FROM CIV_GD_WX_CASELIST c LEFT JOIN FLOWDOINGCASE f ON c.CaseNo = f.案件编号 ) s LEFT JOIN ( SELECT l1.案件编号, l2.名称 AS 受理员 FROM LANDFLOWGLOB l1, FLOW_USERS l2 WHERE l1.流程ID = 4 AND l1.活动ID = 13 AND l1.承办人ID = l2.用户ID ) l ON s.CASENO = l.案件编号 ) t LEFT JOIN ( SELECT g.caseno, 维修员, g.到场时间, g.结束时间, g.主管规格 AS 口径 FROM CIV_GD_WX_CASELIST c, CIV_GD_WX_GW_FEEDBACK g WHERE c.CASENO = g.CASENO UNION SELECT s.caseno, 维修员, s.到场时间, s.结束时间, s.水表口径 AS 口径 FROM CIV_GD_WX_CASELIST c, CIV_GD_WX_SB_FEEDBACK s WHERE c.CASENO = s.CASENO ) w ON t.CASENO = w.CASENO WHERE len(t.CaseNo) > 0 AND t.活动名称 IN ('结案', '已归档') AND w.到场时间 IS NOT NULL AND w.结束时间 IS NOT NULL AND t.发送部门 LIKE '%咸嘉%' AND t.上报时间 BETWEEN '{4}' AND DATEADD(dd, 1, '{5}')) c WHERE len(c.信息类型) > 0 GROUP BY 信息类型, 发送部门) t2
-                    on  t2.信息类型 = t1.信息类型
+                    on  t2.信息类型 = t.信息类型
                     ", EscapeSqlValue(date1), EscapeSqlValue(date2), EscapeSqlValue(date1), EscapeSqlValue(date2), EscapeSqlValue(date1), EscapeSqlValue(date2));
             DataTable dt = DatabaseDAL.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sql);
             List<StatisticCase> CaseList = new List<StatisticCase>();
