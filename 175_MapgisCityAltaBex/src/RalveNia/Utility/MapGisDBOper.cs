@@ -16,6 +16,8 @@ namespace RalveNia.Utility
     {
         static SqlConnection connection = null;
 
+        static readonly object connLock = new object();
+
         static string serverName = "";
 
         /// <summary>
@@ -36,9 +38,12 @@ namespace RalveNia.Utility
         /// </summary>
         public static void Release()
         {
+            lock (connLock)
+            {
             if (connection != null)
             {
                 connection.Close();
+            }
             }
         }
 
@@ -355,7 +360,7 @@ namespace RalveNia.Utility
         /// <returns></returns>
         public static DataTable Select(string strLayer, string strSQL)
         {
-            DataTable fieldDt = GetLayerField(strLayer, true);
+            DataTable fieldDt = GetLayerField(strLayer, false);
             string strSQLTable = GetTableName(strLayer);
             if (string.IsNullOrEmpty(strSQLTable))
             {
@@ -421,7 +426,10 @@ namespace RalveNia.Utility
             foreach (string strLayer in strLayers)
             {
                 DataTable temp = Select(strLayer, strSQL);
-                MergeDataTable(dt, temp);
+                if (temp != null)
+                {
+                    MergeDataTable(dt, temp);
+                }
             }
 
             return dt;
@@ -506,6 +514,8 @@ namespace RalveNia.Utility
         /// <returns></returns>
         protected static DataTable Query(string strSql, params SqlParameter[] parameters)
         {
+            lock (connLock)
+            {
             if (connection == null)
             {
                 //读取配置文件
@@ -545,7 +555,7 @@ namespace RalveNia.Utility
                 return dataset.Tables[0];
             }
             return null;
-
+            }
         }
 
     }
