@@ -450,8 +450,6 @@ namespace MapgisCity_BRITENIX_GL
         public ResultWithoutData CaseBack(int UserID, int CaseID, long StepID, string Opinion)
         {
             const string upStr = "update CIV_GD_WX_FEEDBACK set 处理状态='退单' where CaseID = '{0}'";
-            //退单后，将工单状态改为“退单”
-            DatabaseHelper.Instance.ExecuteNonQuery(string.Format(upStr, CaseID));
             //如果不是，则先接单
             var selstr = "select 接单时间 from CIV_GD_WX_FEEDBACK where CASEID = '" + CaseID + "'";
             var errMsg = "";
@@ -511,12 +509,14 @@ namespace MapgisCity_BRITENIX_GL
                 }
             }
 
+            //退单后，将工单状态改为“退单”
+            DatabaseHelper.Instance.ExecuteNonQuery(string.Format(upStr, CaseID));
             ResultWithoutData result2 = new CitySvr_Repair_Standard.Module.MobileCaseManage().CaseBack(UserID, CaseID, StepID, Opinion);
 
             //删除任务消息表中的数据
             var sql = string.Format("select EVENTID from CIV_GD_WX_CASELIST where CASECODE='{0}'", taskCode);
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
-            if (dt != null && dt.Rows.Count > 0)
+            if (!string.IsNullOrWhiteSpace(taskCode) && dt != null && dt.Rows.Count > 0)
             {
                 sql = string.Format("delete from CIV_GD_WX_CASELIST where CASECODE='{0}';", taskCode);
 
@@ -926,7 +926,7 @@ namespace MapgisCity_BRITENIX_GL
                         if (item.Split(new char[] { '/' }).Length > 1)
                         {
                             case_NO = WorkFlowSupport.WFCreateNewCase(flowName, item, dispatchManId, "", opinion);
-                            while (string.IsNullOrEmpty(case_NO))
+                            if (string.IsNullOrEmpty(case_NO))
                             {
                                 case_NO = WorkFlowSupport.WFCreateNewCase(flowName, item, dispatchManId, "", opinion);
                             }
@@ -937,7 +937,7 @@ namespace MapgisCity_BRITENIX_GL
                         else
                         {
                             case_NO = WorkFlowSupport.WFCreateNewCase(flowName, dispatchManId, item, "", opinion);
-                            while (string.IsNullOrEmpty(case_NO))
+                            if (string.IsNullOrEmpty(case_NO))
                             {
                                 case_NO = WorkFlowSupport.WFCreateNewCase(flowName, dispatchManId, item, "", opinion);
                             }
@@ -945,7 +945,7 @@ namespace MapgisCity_BRITENIX_GL
 
                         }
 
-                        if (case_NO == "")
+                        if (string.IsNullOrEmpty(case_NO))
                         {
                             throw new Exception("工作流案卷创建失败");
                         }
