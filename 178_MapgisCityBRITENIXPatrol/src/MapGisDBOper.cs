@@ -194,6 +194,10 @@ namespace MapgisCity_BRITENIX_Patrol
                 keyField = "编号";
             }
             string tableName = MapGisDBOper.GetTableName(layerName);
+            if (string.IsNullOrEmpty(tableName))
+            {
+                return null;
+            }
             string sqlStr = "select '" + (layerName ?? "").Replace("'", "''") + "' 图层名称," + keyField + " from " + tableName;
             if (!string.IsNullOrWhiteSpace(filter))
             {
@@ -249,7 +253,11 @@ namespace MapgisCity_BRITENIX_Patrol
             DataTable tableFLDINF = new DataTable();
             foreach (string item in strLayers)
             {
-                MergeDataTable(tableFLDINF, Select(item, strSQL));
+                DataTable dtItem = Select(item, strSQL);
+                if (dtItem != null)
+                {
+                    MergeDataTable(tableFLDINF, dtItem);
+                }
             }
             return tableFLDINF;
         }
@@ -308,6 +316,8 @@ namespace MapgisCity_BRITENIX_Patrol
         //统一数据库连接
         protected static DataTable Query(string strSql)
         {
+          lock (connLock)
+          {
             if (connection == null)
             {
                 try
@@ -338,11 +348,13 @@ namespace MapgisCity_BRITENIX_Patrol
                 return dataSet.Tables[0];
             }
             return null; 
+          }
         }
         #endregion
 
         #region 声明变量
         static SqlConnection connection = null;
+        static readonly object connLock = new object();
 
         static string serverName = "";
         static int FLD_MSK = 8;//图形字段和索引的MASK值
