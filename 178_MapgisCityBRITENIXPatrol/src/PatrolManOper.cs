@@ -12,6 +12,8 @@ namespace MapgisCity_BRITENIX_Patrol
 {
     public class PatrolManOper
     {
+        private static readonly object phoneInsertLock = new object();
+
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
@@ -213,10 +215,15 @@ namespace MapgisCity_BRITENIX_Patrol
         {
             //保存手机
             string sqlP = string.Format(@"insert into PATROL_PHONE (PHONE_NUMBER,PHONE_FACTORY,PHONE_MODEL) values ('{0}','{1}','{2}')", EscapeSql(patrolMan.PhoneNumber), EscapeSql(patrolMan.PHONE_FACTORY), EscapeSql(patrolMan.PHONE_MODEL));
-            int num = DatabaseHelper.Instance.ExecuteNonQuery(sqlP);
-            //获取最大id
-            string sqlMax = string.Format(@"select max(PHONE_ID) as MID from PATROL_PHONE");
-            int maxID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sqlMax));
+            int num;
+            int maxID;
+            lock (phoneInsertLock)
+            {
+                num = DatabaseHelper.Instance.ExecuteNonQuery(sqlP);
+                //获取最大id
+                string sqlMax = string.Format(@"select max(PHONE_ID) as MID from PATROL_PHONE");
+                maxID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sqlMax));
+            }
             //添加关联关系
             string sqlP2 = string.Format(@"insert into PATROLMAN (USERID,PHONE_ID) values ('{0}','{1}')", EscapeSql(UserID), maxID);
             DatabaseHelper.Instance.ExecuteNonQuery(sqlP2);
