@@ -160,6 +160,7 @@ namespace MapgisCity_BRITENIX_Patrol
             {
                 strStatusCode = "1002";
                 strErrMsg = "巡检类型选择错误，请检查数据";
+                return 0;
             }
 
             // New plan types are always created visible, with Exist = 1.
