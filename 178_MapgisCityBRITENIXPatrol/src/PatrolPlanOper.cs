@@ -1107,7 +1107,7 @@ namespace MapgisCity_BRITENIX_Patrol
             catch (Exception)
             {
             }
-            bool isAllow = canDel.IndexOf(userID) >= 0;
+            bool isAllow = !string.IsNullOrEmpty(userID) && canDel.Split(',').Select(s => s.Trim()).Contains(userID);
             if (canDel == "0")
             {
                 isAllow = true;
@@ -1543,7 +1543,7 @@ namespace MapgisCity_BRITENIX_Patrol
                         }
                         else if (feedBackInfo.Rows[0][j].ToString() != "0")
                         {
-                            contentRow = contentRow + "<td>" + fb.Rows[i][fb.Columns[j].ToString()].ToString() + "</td>";
+                            contentRow = contentRow + "<td>" + System.Net.WebUtility.HtmlEncode(fb.Rows[i][fb.Columns[j].ToString()].ToString()) + "</td>";
                         }
                     }
                     contentRow += "</tr>";
