@@ -303,8 +303,8 @@ namespace MapgisCity_BRITENIX_Product
             string statusCode = "", statusMsg = "";
             EventManageOperV2 eventOper = new EventManageOperV2();
             eventOper.SaveEventInfo(item, out statusCode, out statusMsg);
-            rst.statusCode = "0000";
-            rst.errMsg = "";
+            rst.statusCode = statusCode;
+            rst.errMsg = statusMsg;
             return rst;
         }
 
