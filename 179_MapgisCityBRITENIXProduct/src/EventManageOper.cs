@@ -378,7 +378,7 @@ namespace MapgisCity_BRITENIX_Product
                 item.ReportContent = Convert.ToString(dt.Rows[i]["反映内容"]);
                 item.ReportSource = Convert.ToString(dt.Rows[i]["反映来源"]);
                 item.ReportForm = Convert.ToString(dt.Rows[i]["反映形式"]);
-                item.ReportST = Convert.ToString(dt.Rows[i]["反应区域"]);
+                item.ReportST = Convert.ToString(dt.Rows[i]["反映区域"]);
                 item.MeterState = Convert.ToString(dt.Rows[i]["表位状态"]);
                 item.OccurTime = Convert.ToString(dt.Rows[i]["发生时间"]);
                 item.AppointmentTime = Convert.ToString(dt.Rows[i]["预约时间"]);
@@ -547,6 +547,7 @@ namespace MapgisCity_BRITENIX_Product
                 {
                     statusCode = "1003";
                     errMsg = "EX1003:保存事件基础信息失败";
+                    return null;
                 }
                 string CaseNO = "";
                 // The bill number is the last two digits of the current year followed by the row
