@@ -311,12 +311,13 @@ namespace MapgisCity_ELRINIX
                                         ,'{28}','{29}','{30}','{31}'
                                         ,1);SELECT @@IDENTITY", _values);
                 object obj = DatabaseHelper.PatrolDBInstance.ExecuteScalar(strSearch, out errMsg);
-                int lastInsertID = Convert.ToInt32(obj);//获取最新的RecordID用来产生工单号
-                item.CaseID = obj.ToString();
+                int lastInsertID = (obj == null || obj is DBNull) ? -1 : Convert.ToInt32(obj);//获取最新的RecordID用来产生工单号
+                item.CaseID = Convert.ToString(obj);
                 if (lastInsertID < 0 || errMsg != "")
                 {
                     statusCode = "1003";
                     errMsg = "EX1003:保存事件基础信息失败";
+                    return null;
                 }
                 //产生工单编号：年份后两位+7位CaseID
                 string recordCode = "";
@@ -502,14 +503,14 @@ namespace MapgisCity_ELRINIX
                     throw new Exception(errMsg);
                 }
                 //添加新工单及其处理过程
-                string underTakeRecordCode = underTakeMan.Split('/')[1];
-                string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(Convert.ToInt32(underTakeMan.Split('/')[1]));
+                string underTakeRecordCode = underTakeMan.Split('/').Length > 1 ? underTakeMan.Split('/')[1] : underTakeMan;
+                string userName = CityWorkFlow.Module.WorkFlowSupport.GetUserNameByID(Convert.ToInt32(underTakeRecordCode));
                 string departName = "";
                 // A failed department lookup is ignored, and the feedback row is still written
                 // with an empty department name.
                 try
                 {
-                    departName = CityWorkFlow.Module.WorkFlowSupport.GetDepartmentByUserID2(Convert.ToInt32(underTakeMan.Split('/')[1]))[0];
+                    departName = CityWorkFlow.Module.WorkFlowSupport.GetDepartmentByUserID2(Convert.ToInt32(underTakeRecordCode))[0];
                 }
                 catch (Exception ex) { };
                 // Every new feedback row starts as '未接受'. 维修人员ID goes through SqlNumber and is
