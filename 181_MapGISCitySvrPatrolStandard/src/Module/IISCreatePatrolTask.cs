@@ -121,8 +121,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     taskEndTime = taskEndTime.AddDays(7 - PatrolOperTools.GetDayOfWeek(taskEndTime));
                
                 if(planCycle == PlanCycleEnum.MultiDayTimes
-                    &&(taskEndTime.DayOfYear - tmpInfo.StartTime.DayOfYear)/pInfo.CycleLen != 0)
-                    taskEndTime = taskEndTime.AddDays(pInfo.CycleLen-(taskEndTime.DayOfYear - tmpInfo.StartTime.DayOfYear) % pInfo.CycleLen);  
+                    &&(taskEndTime.Date - tmpInfo.StartTime.Date).Days % pInfo.CycleLen != 0)
+                    taskEndTime = taskEndTime.AddDays(pInfo.CycleLen-(taskEndTime.Date - tmpInfo.StartTime.Date).Days % pInfo.CycleLen);  
             }//  end if
             if (tmpInfo.EndTime == DateTime.MinValue
                 || tmpInfo.EndTime.Year == 1900
