@@ -87,7 +87,7 @@ namespace CityInterface.Tests
         /// station without areas has no row.
         /// </summary>
         [Test]
-        public void AStationsAreasCountTheirMaintenanceTasksOfTheSpanOrAllOfSeveralConfiguredTables()
+        public void AStationsAreasCountTheirMaintenanceTasksOfTheSpanInOneOrSeveralConfiguredTables()
         {
             string name = ProjectFlowData.Unique("养护图"), station = "站点_" + name, span = "&dateFrom=2087-03-05&dateTo=2087-03-20";
             string[] tables = { "L181R_" + name, "T181R_" + name, "L181V_" + name, "T181V_" + name, "L181S_" + name, "T181S_" + name };
@@ -118,7 +118,7 @@ namespace CityInterface.Tests
                 };
                 Assert.That(counts(), Is.EqualTo(new[] { "2", "1", "1", "1", "1", "0" }), "the span's tasks of the area's ledgers");
                 WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表) VALUES (N'调压器养护', @p0, @p1)", tables[4], tables[5]);
-                Assert.That(counts(), Is.EqualTo(new[] { "4", "3", "1", "1", "1", "0" }), "two regulator tables: all their tasks");
+                Assert.That(counts(), Is.EqualTo(new[] { "2", "1", "1", "1", "1", "0" }), "two regulator tables: the span's tasks of both");
                 Assert.That(All(Call("GetEquipmentYHInfoList?station=" + Q(station + "无") + span), "ThirdPartyConstructionInfo"), Is.Empty);
             }
             finally

@@ -390,9 +390,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             }
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
-                DateTime.TryParse(dateTo, out var temp);
-                temp = temp.AddDays(1);
-                sql_PipelineNeedCover += " and t.StartTime < '" + temp.ToString() + "' and t.EndTime > '" + dateFrom + "'";
+                sql_PipelineNeedCover += " and t.StartTime < '" + dateTime_To.ToString() + "' and t.EndTime > '" + dateTime_From.ToString() + "'";
             }
             sql_PipelineNeedCover += " group by position";
             DataTable dt_PipelineNeedCover = DatabaseHelper.Instance.ExecuteDataTable(sql_PipelineNeedCover, out error);
@@ -589,6 +587,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 for (int i = 0; i < dt_booster1.Rows.Count; i++)
                 {
                     sql_booster2 = "select a.是否完成,b.坐标位置 from " + dt_booster1.Rows[i]["设备任务表"] + " a left join " + dt_booster1.Rows[i]["设备台账表"] + " b on a.计划ID = b.ID where b.坐标位置 != ''";
+                    if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
+                    {
+                        sql_booster2 += " and a.开始时间 < '" + dateTime_To.ToString() + "' and a.结束时间 > '" + dateTime_From.ToString() + "'";
+                    }
                     dt_booster3 = DatabaseHelper.Instance.ExecuteDataTable(sql_booster2, out error);
                     if (dt_booster3 == null || error != "")
                         throw new Exception(error);
@@ -631,6 +633,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 for (int i = 0; i < dt_valve1.Rows.Count; i++)
                 {
                     sql_valve2 = "select a.是否完成,b.坐标位置 from " + dt_valve1.Rows[i]["设备任务表"] + " a left join " + dt_valve1.Rows[i]["设备台账表"] + " b on a.计划ID = b.ID where b.坐标位置 != ''";
+                    if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
+                    {
+                        sql_valve2 += " and a.开始时间 < '" + dateTime_To.ToString() + "' and a.结束时间 > '" + dateTime_From.ToString() + "'";
+                    }
                     dt_valve3 = DatabaseHelper.Instance.ExecuteDataTable(sql_valve2, out error);
                     if (dt_valve3 == null || error != "")
                         throw new Exception(error);
