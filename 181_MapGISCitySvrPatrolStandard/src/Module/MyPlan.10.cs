@@ -477,7 +477,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 string Column_X = "横座标";
                 string Column_Y = "纵座标";
                 // The coordinate columns are not in this check. A sheet without them throws on
-                // first access, and the per-row catch silently skips each such row.
+                // first access, and the whole import then fails with that error.
                 if (!dt.Columns.Contains("关键点序号") || !dt.Columns.Contains("设备") || !dt.Columns.Contains("级别") || !dt.Columns.Contains("备注"))
                 {
                     results.say.errMsg = "Excel表中缺乏必要字段";
@@ -512,7 +512,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                         results.getMe.Add(keyPoint);
                     }
                     catch (Exception)
-                    { }
+                    {
+                        throw;
+                    }
                 }
             }
             catch (Exception ex)
