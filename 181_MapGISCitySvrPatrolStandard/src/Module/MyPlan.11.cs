@@ -35,12 +35,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                                     STUFF((select ','+GisLayer from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is null or a.Geom = '') for xml path('')),1,1,'') as PointLayer,
                                     STUFF((select ','+FieldName from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is null or a.Geom = '') for xml path('')),1,1,'') as PointFieldName,
                                     STUFF((select ','+FieldValue from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is null or a.Geom = '') for xml path('')),1,1,'') as PointFieldValue,
-                                    STUFF((select '|'+Geom from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as Geom,
-                                    STUFF((select ','+convert(varchar,IsArrive) from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as LineIsArrive,
-                                    STUFF((select ','+convert(varchar,IsFeedback) from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as LineIsFeedback,
-                                    STUFF((select ','+GisLayer from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as LineLayer,
-                                    STUFF((select ','+FieldName from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as LineFieldName,
-                                    STUFF((select ','+FieldValue from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null or a.Geom != '') for xml path('')),1,1,'') as LineFieldValue
+                                    STUFF((select '|'+Geom from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as Geom,
+                                    STUFF((select ','+convert(varchar,IsArrive) from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as LineIsArrive,
+                                    STUFF((select ','+convert(varchar,IsFeedback) from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as LineIsFeedback,
+                                    STUFF((select ','+GisLayer from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as LineLayer,
+                                    STUFF((select ','+FieldName from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as LineFieldName,
+                                    STUFF((select ','+FieldValue from CIV_PATROL_TASK_POINT a where a.TaskID=b.TaskID and (a.Geom is not null and a.Geom != '') for xml path('')),1,1,'') as LineFieldValue
                                     from CIV_PATROL_TASK_POINT b)
                                     select a.ID,a.Name,a.StartTime,a.EndTime,a.UserIDs,a.UserNames,a.ArriveSum,a.FeedbackSum,a.TotalSum,a.PipeLenth,a.TotalLenth,
                                     b.ID as AreaID,b.Name as AreaName,b.AreaPolygon,b.PathPolygon,t.Position,t.PointIsArrive,t.PointIsFeedback,t.PointLayer,t.PointFieldName,t.PointFieldValue,
