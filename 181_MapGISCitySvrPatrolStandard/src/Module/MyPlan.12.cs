@@ -603,6 +603,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
             }
             //矩形框
+            if (jdArr.Count == 0)
+                return result;
             var minX = jdArr.Min();
             var maxX = jdArr.Max();
             var minY = wdArr.Min();
