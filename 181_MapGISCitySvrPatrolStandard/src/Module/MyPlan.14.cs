@@ -318,8 +318,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 string sql = @"select 图层名称 from 工单设备反馈配置表 where 分组类型 ='" + SqlText(taskType) + "'";
                 DataTable dtType = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 // If the lookup fails, no type filter is added, so all types are returned. If it
-                // returns no rows, only the closing bracket is appended.
-                if (dtType != null && errMsg == "")
+                // returns no rows, no type filter is added either.
+                if (dtType != null && errMsg == "" && dtType.Rows.Count > 0)
                 {
                     for (int i = 0; i < dtType.Rows.Count; i++)
                     {
@@ -486,7 +486,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 string sql = @"select 图层名称 from 工单设备反馈配置表 where 分组类型 ='" + SqlText(taskType) + "'";
                 DataTable dtType = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
-                if (dtType != null && errMsg == "")
+                if (dtType != null && errMsg == "" && dtType.Rows.Count > 0)
                 {
                     for (int i = 0; i < dtType.Rows.Count; i++)
                     {
