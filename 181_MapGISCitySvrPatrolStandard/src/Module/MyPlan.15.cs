@@ -307,7 +307,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                             sqlForTask += string.Format("or task.FilterName like '%,{0}%'", feekbackConfig.Rows[i]["图层名称"]);
                         }
                     }
-                    sqlForTask += ")";
+                    if (feekbackConfig.Rows.Count > 0)
+                        sqlForTask += ")";
                 }
             }
 
@@ -384,7 +385,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 foreach (DataRow resultRow in resultTable.Rows)
                 {
                     string totalNum = resultRow["TotalSum"].ToString();
-                    string arriveNum = resultRow["ArriveSum"].ToString();
+                    string arriveNum = resultRow["ArriveSum"].ToString() == "" ? "0" : resultRow["ArriveSum"].ToString();
                     string sqlTemp = "";
                     TaskStatisticalNew tStatistical = new TaskStatisticalNew();
                     tStatistical.id = resultRow["ID"].ToString();
