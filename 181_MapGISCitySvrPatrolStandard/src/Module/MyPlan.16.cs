@@ -262,12 +262,23 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                                       where  n2.Type = 1 and n2.LayerName = '{1}'
                                       group by n2.TaskID", sqlLastWhere, type.Replace("'", "''"));
             }
+            else
+            {
+                filterSumWhere = string.Format(@"select distinct TaskID,SUM(type) as filterNum from ({0}) n1  left join  CIV_PATROL_TASK_POINT n2 on  n1.ID = n2.TaskID
+                                      where  n2.Type = 1
+                                      group by n2.TaskID", sqlLastWhere);
+            }
             //巡检计划实际到位数
             string arriveManNumWhere = "";
             if (!string.IsNullOrWhiteSpace(type))
             {
                 arriveManNumWhere = string.Format(@"select distinct TaskID,ArriveMan,SUM(IsArrive) as ArriveManNum from CIV_PATROL_TASK_POINT p right join ({0}) B on p.TaskID = B.ID and p.ArriveMan = B.用户ID
                                                 where p.type=1 and p.IsArrive=1 and p.LayerName = '{1}'", sqlLastWhere, type.Replace("'", "''"));
+            }
+            else
+            {
+                arriveManNumWhere = string.Format(@"select distinct TaskID,ArriveMan,SUM(IsArrive) as ArriveManNum from CIV_PATROL_TASK_POINT p right join ({0}) B on p.TaskID = B.ID and p.ArriveMan = B.用户ID
+                                                where p.type=1 and p.IsArrive=1", sqlLastWhere);
             }
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
@@ -281,6 +292,11 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 feedbackManNumWhere = string.Format(@"select distinct TaskID,FeedbackMan,SUM(IsFeedback) as FeedbackManNum from CIV_PATROL_TASK_point f right join ({0}) B on f.TaskID = B.ID and f.FeedbackMan = B.用户ID
                                                       where  f.type=1 and f.IsFeedback = 1 and f.LayerName = '{1}'", sqlLastWhere, type.Replace("'", "''"));
+            }
+            else
+            {
+                feedbackManNumWhere = string.Format(@"select distinct TaskID,FeedbackMan,SUM(IsFeedback) as FeedbackManNum from CIV_PATROL_TASK_point f right join ({0}) B on f.TaskID = B.ID and f.FeedbackMan = B.用户ID
+                                                      where  f.type=1 and f.IsFeedback = 1", sqlLastWhere);
             }
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
@@ -368,7 +384,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     taskConditionMany.feedbackRate = Convert.ToString(Math.Round((double)taskConditionMany.feedbackNum / (taskConditionMany.filterNum * 1.0) * 100, 2)) + "%";
                 }
 
-                if (!string.IsNullOrWhiteSpace(type) && type == "阀门")
+                if (!string.IsNullOrWhiteSpace(type) && type == "阀门" && dt.Columns.Contains("反馈异常数"))
                 {
                     taskConditionMany.feedbackErrorNum = (dr["反馈异常数"].ToString() == "") ? 0 : Convert.ToInt32(dr["反馈异常数"]);
                 }
