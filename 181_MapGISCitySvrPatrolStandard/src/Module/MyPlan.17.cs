@@ -279,6 +279,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             statusCode = "0000";
             errMsg = "";
             ResultsEx<MapGISCitySvr_Patrol_Standard.Entity.LFThirdPartyReportInfo> results = FetchLFThirdPartyConstructReport(dateFrom, dateTo, eventStatus, department, reporter, constructWay, whetherCustody, constructProgress);
+            if (results == null)
+            {
+                statusCode = "1001";
+                errMsg = "查询第三方施工数据失败";
+                return "";
+            }
 
             DataTable table = new DataTable();
             table.Columns.Add("序号");
