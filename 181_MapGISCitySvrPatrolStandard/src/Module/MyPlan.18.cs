@@ -23,9 +23,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             ResultsEx<LFThirdPartyMonthReportSumInfo> resulstsEx = new ResultsEx<LFThirdPartyMonthReportSumInfo>();
             LFThirdPartyMonthReportSumInfo sum = new LFThirdPartyMonthReportSumInfo();
             string errMsg = "";
-            // Only rejects the call when both bounds are blank. If just one is blank, it passes
-            // here and is turned into an empty string by the normalization below.
-            if (string.IsNullOrWhiteSpace(dateFrom) &&string.IsNullOrWhiteSpace(dateTo))
+            // Rejects the call when either bound is blank, so both bounds reach the
+            // normalization below with a value.
+            if (string.IsNullOrWhiteSpace(dateFrom) || string.IsNullOrWhiteSpace(dateTo))
             {
                 resulstsEx.say.statusCode = "1001";
                 resulstsEx.say.errMsg = "时间参数不能为空";
