@@ -215,7 +215,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             errMsg = "";
             string sql = string.Format("select t1.事件编号, t2.* from CIV_PATROL_ATT_REPORT t1 join\r\n              FLOWDOINGCASE t2 on t1.工单编号 = t2.案件编号 where isupdate = 1 and t2.案件编号='{0}' and 承办人ID = '{1}'", (caseNO ?? "").Replace("'", "''"), (userID ?? "").Replace("'", "''"));
             DataTable table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
-            if ((((table == null) || (table.Rows == null)) || (table.Rows.Count < 1)) && (table.Rows.Count < 1))
+            if (((table == null) || (table.Rows == null)) || (table.Rows.Count < 1))
             {
                 sql = string.Format("select t1.事件编号, t2.* from CIV_PATROL_ATT_REPORT t1 join\r\n                        FLOWDOINGCASE t2 on t1.工单编号 = t2.案件编号 where isupdate = 1 and t2.案件编号='{0}'", (caseNO ?? "").Replace("'", "''"));
                 table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
