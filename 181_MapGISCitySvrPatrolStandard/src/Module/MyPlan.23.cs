@@ -638,7 +638,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
         private static string GetBHByKV(string map, string geometry, string layerID, string fieldName, string fieldValue)
         {
             Peldavia.MapGISCitySvr.Map.MapREST mapRest = new Peldavia.MapGISCitySvr.Map.MapREST();
-            string where = string.Format("{0}='{1}'", fieldName, fieldValue);
+            string where = string.Format("{0}='{1}'", fieldName, EscapeSql(fieldValue));
             //执行操作
             Peldavia.MapGISCitySvr.Lawer.Map.FindResult results = mapRest.MapQueryLayer(map, layerID,
                 "Condition",
