@@ -394,7 +394,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     geoms.Add(dr1["Geometry"].ToString());
                     pids.Add(int.Parse(dr1["ID"].ToString()));
                 }
-                model.Points = string.Join(",", geoms.ToArray());
+                model.Points = string.Join("|", geoms.ToArray());
                 model.PointIDs = string.Join(",", pids.ToArray());
             }
 
@@ -482,10 +482,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     where = $@"insert into CIV_PATROL_KEYPOINT(Geometry,AreaID,AreaName) values('{EscapeSqlLiteral(points[i])}','{model.ID}','{EscapeSqlLiteral(model.Name)}')select @@IDENTITY";
                     var key = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(where, out errMsg));
-                    if (errMsg == "")
+                    if (!string.IsNullOrEmpty(errMsg))
                     {
-                        pointIDs.Add(key);
+                        result.say.errMsg = errMsg;
+                        return result;
                     }
+                    pointIDs.Add(key);
                 }
                 model.PointIDs = string.Join(",", pointIDs.ToArray());
             }
