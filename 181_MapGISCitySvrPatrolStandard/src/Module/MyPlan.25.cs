@@ -176,7 +176,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             DataTable feedbackList0 = DatabaseHelper.Instance.ExecuteDataTable(feedbackTableSql, out errMsg);
             if (null == feedbackList0 || !string.IsNullOrEmpty(errMsg))
                 throw new Exception(errMsg);
-            sqlStr = @"select ID fbId,GIS图层,GIS编号";
+            sqlStr = "";
             for (int i = 0; i < feedbackList0.Rows.Count; i++)
             {
                 DataRow dataRow = feedbackList0.Rows[i];
@@ -190,14 +190,14 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
                 if (fieldsList.Contains("反馈距离"))
                 {
-                    sqlStr += " from " + dataRow["反馈表名"].ToString();
+                    if (sqlStr != "")
+                        sqlStr += " union all ";
+                    sqlStr += "select ID fbId,GIS图层,GIS编号 from " + dataRow["反馈表名"].ToString();
                     sqlStr += " where 1=1 and cast(反馈距离 as float)<=30.0 ";
-                    if (i + 1 >= feedbackList0.Rows.Count)
-                        break;
-
-                    sqlStr += " union all select ID fbId,GIS图层,GIS编号";
                 }
             }
+            if (sqlStr == "")
+                sqlStr = "select 0 fbId,'' GIS图层,'' GIS编号 where 1=0";
 
             string feedbackSql2 = string.Format(@"select p.FeedbackMan,SUM(p.IsFeedback) as 合格反馈点数 from CIV_PATROL_TASK task  
                                        left join  CIV_PATROL_TASK_POINT p on task.ID=P.TASKID 
@@ -333,8 +333,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     {
                         results3.goodfeedbackRate = Convert.ToString(Math.Round(Convert.ToDouble(results3.goodfeedbackNum) / Convert.ToDouble(results3.feedbackNum) * 100, 2)) + "%";
                     }
-                    results3.onLineTimeSum = tempInfo.tmponLineTimeSum;
-                    results3.onLineRoadSum = tempInfo.tmponLineRoadSum;
+                    results3.onLineTimeSum = Math.Round(tempInfo.tmponLineTimeSum / (1000 * 3600), 2);
+                    results3.onLineRoadSum = Math.Round(tempInfo.tmponLineRoadSum / 1000000.0, 2);
                     results3.reporteventNum = tempInfo.tmpreporteventNum;
                     results3.cycle1 = tempInfo.tmpcycle1.ToString() + "/" + tempInfo.totaltmpcycle1.ToString();
                     results3.cycle2 = tempInfo.tmpcycle2.ToString() + "/" + tempInfo.totaltmpcycle2.ToString();
