@@ -282,6 +282,13 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
+                DataTable schema = DatabaseHelper.Instance.ExecuteDataTable("select * from (" + sql + ") t where 1=0", errMsg);
+                if (schema == null || BuildSortExpression(sortFields, direction, schema.Columns) == null)
+                {
+                    statusCode = "1006";
+                    errMsg += "排序字段无效";
+                    return rfList;
+                }
                 int fromIndex = pageSize * (pageIndex - 1) + 1;
                 int toIndex = pageSize * pageIndex + 1;
                 sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, fromIndex, toIndex, direction == "desc");
@@ -487,6 +494,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 foreach (string c in planIDList)
                 {
                     err = new ManualPatrolOper().CreatePatrolTask_Mannul(Convert.ToInt64(c), out createdID);
+                    if (!string.IsNullOrEmpty(err))
+                    {
+                        msg += err;
+                    }
 
                 }
             }
@@ -553,7 +564,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
                 else
                 {
-                    string realLayerName = "MA" + DBTool.ToString(dtLayers.Select("Name = '" + QuoteSqlValue(layerName) + "'")[0]["FCLSID"]);
+                    DataRow[] layerRows = dtLayers.Select("Name = '" + QuoteSqlValue(layerName) + "'");
+                    if (layerRows.Length == 0)
+                    {
+                        continue;
+                    }
+                    string realLayerName = "MA" + DBTool.ToString(layerRows[0]["FCLSID"]);
 
                     string sqlOID = "select OID from " + realLayerName + " where " + fieldName + " = '" + QuoteSqlValue(fieldValue) + "'";
                     OID = DBTool.ToString(DataBaseHelper.ExecuteScalar(sqlOID, connString, out msg));
@@ -564,7 +580,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     continue;
                 }
 
-                string layerID = mapInfo.Layers.Find(l => l.FeatureName == System.Convert.ToString(dr["LayerName"])).ID;
+                var layer = mapInfo.Layers.Find(l => l.FeatureName == System.Convert.ToString(dr["LayerName"]));
+                if (layer == null)
+                {
+                    continue;
+                }
+                string layerID = layer.ID;
                 SnapResultItem sri = new SnapResultItem();
                 sri.attributes = new Attributes();
                 sri.attributes.Atts.Add("OID", OID);
