@@ -518,7 +518,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             try
             {
                 CityServer.Lawer.HttpMultipartParser parser = new CityServer.Lawer.HttpMultipartParser(stream, "filedata");
-                string companyname = parser.Filename.Split('.')[0] + System.Guid.NewGuid();
+                string companyname = Path.GetFileName(parser.Filename).Split('.')[0] + System.Guid.NewGuid();
 
                 //没有文件夹先建立文件夹
                 string fileSavePath = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath + @"EquipmentData\" + companyname;
@@ -526,7 +526,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 {
                     Directory.CreateDirectory(fileSavePath);
                 }
-                fileSavePath += "\\" + parser.Filename; //附件二进制存储路径
+                fileSavePath += "\\" + Path.GetFileName(parser.Filename); //附件二进制存储路径
                 //先存储文件在服务器上，读取文件后进行删除
                 using (FileStream fs = new FileStream(fileSavePath, FileMode.Create, FileAccess.Write))
                 {
