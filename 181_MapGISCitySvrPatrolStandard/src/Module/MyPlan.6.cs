@@ -428,7 +428,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
                 if (!string.IsNullOrWhiteSpace(idArr))
                 {
-                    sql += " and plans.ID in (" + idArr + ")";
+                    sql += " and plans.ID in (" + string.Join(",", idArr.Split(',').Select(i => i.Trim(' ', '\'')).Where(i => { int v; return int.TryParse(i, out v); })) + ")";
                 }
 
                 if (!string.IsNullOrWhiteSpace(patrolType))
