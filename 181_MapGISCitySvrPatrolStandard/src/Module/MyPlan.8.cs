@@ -64,8 +64,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     left join CIV_PATROL_CYCLE cycle on plans.CycleID = cycle.ID
                     where
                     plans.IsExist = 1
-                    and (plans.UserIDs is not null or plans.UserIDs != '')
-                    and (plans.UserNames is not null or plans.UserNames != '')";
+                    and (plans.UserIDs is not null and plans.UserIDs != '')
+                    and (plans.UserNames is not null and plans.UserNames != '')";
 
                 // An explicit ID list takes priority, and every other filter is ignored in that
                 // case.
@@ -164,6 +164,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
                 
 
+                string querySql = @"select plans.ID " + dataTable;
+                DataTable checkInfoTable = DatabaseHelper.Instance.ExecuteDataTable(querySql);
+
                 //阶段 02：确保符合条件的巡检任务，派发状态更新为已派发
                 string sqlUpDate = @"update CIV_PATROL_TASK set IsSend = '1', CheckState = '已派发' ";
                 // The UPDATE has no alias of its own; it relies on the "plans" alias in the shared
@@ -180,8 +183,6 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 }
 
                 //阶段 08：开启任务线路
-                string querySql = @"select plans.ID " + dataTable;
-                DataTable checkInfoTable = DatabaseHelper.Instance.ExecuteDataTable(querySql);
                 if (checkInfoTable == null || checkInfoTable.Rows.Count == 0)
                 {
                     // Nothing matched, so the call returns success without building any fence.
