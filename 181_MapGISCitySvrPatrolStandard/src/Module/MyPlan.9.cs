@@ -136,7 +136,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             int areaInfoID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(sql, out err));
             areaInfo.ID = areaInfoID;
 
-            if (DatabaseHelper.Instance.ExistColumn("CIV_PATROL_AREA", "巡检", out err))
+            if (DatabaseHelper.Instance.ExistColumn("CIV_PATROL_AREA", "巡检", out errNO))
             {
                 DatabaseHelper.Instance.ExecuteNonQuery(string.Format("update CIV_PATROL_AREA set 巡检 = '1' where ID = '{0}'", areaInfoID));
             }
