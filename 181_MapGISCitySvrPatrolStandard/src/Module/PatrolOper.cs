@@ -723,7 +723,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                                 string strCurrentPath = EnvironmentTool.OutFilesDownloadPath ?? "";
                                 string strNewPath = EnvironmentTool.OutFilesUploadPath;
                                 ZipOper zipOper = new ZipOper();
-                                strUploadFile = zipOper.ZipToFile(zipOper.GetByteToZip(bytes, strCurrentPath), strNewPath, bytes.Length);
+                                strUploadFile += (string.IsNullOrEmpty(strUploadFile) ? "" : ",") + zipOper.ZipToFile(zipOper.GetByteToZip(bytes, strCurrentPath), strNewPath, bytes.Length);
                             }
                         }
                     }
@@ -920,7 +920,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                                 keyPoint.Geom = strPosition;
 
                                 // 获取该图层的巡检范围
-                                if (planInfo.dicPatrolSpecRadius.ContainsKey(strLayerName))
+                                if (planInfo.dicPatrolSpecRadius != null && planInfo.dicPatrolSpecRadius.ContainsKey(strLayerName))
                                 {
                                     if (planInfo.dicPatrolSpecRadius[strLayerName].ContainsKey(keyPoint.FiledVal))
                                     {
