@@ -366,10 +366,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 Robot.DatabaseHelper.Instance.ExecuteNonQuery(sqlColumns, ref err);
             }
 
-            // Only dispatched tasks with IsExist = 1 form the base set. The filters below are
-            // ANDed onto it.
+            // Only dispatched tasks form the base set. The filters below are ANDed onto it, and
+            // without a validity filter only tasks with IsExist = 1 are kept.
             string sql = @"select ID,Name,Code,StartTime,EndTime,ArriveSum,FeedbackSum,TotalFBSum,TotalSum,PipeLenth,TotalLenth,TaskState,UserNames,Creator,Station from CIV_PATROL_TASK 
-                           where CheckState='已派发' and IsExist =1  ";
+                           where CheckState='已派发'  ";
 
             //任务时间
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
@@ -432,6 +432,10 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 sql += " and IsExist = 0";
             }
+            else
+            {
+                sql += " and IsExist =1 ";
+            }
             //计划类型
             if (!string.IsNullOrWhiteSpace(taskType))
             {
@@ -467,7 +471,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             if (showFangxun == "否" && Robot.DatabaseHelper.Instance.ExistColumn("CIV_PATROL_PLAN", "fangxunLevel", out err))
             {
                 string fangxunSql = @"select [ID] from [CIV_PATROL_PLAN]
-                                    where ([fangxunLevel] is not null or [fangxunLevel] <> '')";
+                                    where ([fangxunLevel] is not null and [fangxunLevel] <> '')";
                 sql += " and planId not in (" + fangxunSql + ")";
             }
 
