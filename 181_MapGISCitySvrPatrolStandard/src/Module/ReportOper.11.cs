@@ -587,7 +587,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 // as empty. innerSql is the union without the per-field filter, so excluding every
                 // ID in it leaves the points that never got feedback. The left join above then
                 // adds the feedback rows that matched the is-null filter through unionSql.
-                sql+=string.Format(" and tp.ID not in (select ID from ({0}) temp) ", innerSql);
+                sql+=string.Format(" and (T.ID is not null or tp.ID not in (select ID from ({0}) temp)) ", innerSql);
             }
             //查询条件
             if (!string.IsNullOrWhiteSpace(feedbackinfo))
