@@ -29,9 +29,9 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             string code = "";
             // The error message and code come back through out parameters. The returned string is
             // added to the result even when an error was set.
-            string data = PatrolAndKeyPointFeedbackInfoExportUrl(taskID, filterName, param1, param2, feedbackinfo, out strErrMsg, out code, sortFields, noPicture, feedBackTimeFrom, feedBackTimeTo);
-            result.say.statusCode = strErrMsg;
-            result.say.errMsg = code;
+            string data = PatrolAndKeyPointFeedbackInfoExportUrl(taskID, filterName, param1, param2, feedbackinfo, out code, out strErrMsg, sortFields, noPicture, feedBackTimeFrom, feedBackTimeTo);
+            result.say.statusCode = code;
+            result.say.errMsg = strErrMsg;
             result.getMe.Add(data);
             return result;
         }
@@ -120,6 +120,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 // This strips the trailing ",t." left by the loop. For example, "t.A,t.B,t."
                 // becomes "t.A,t.B". With no kept fields, "t." becomes an empty string.
                 fieldsSource = fieldsSource.TrimEnd('.').TrimEnd('t').TrimEnd(',');
+                if (string.IsNullOrWhiteSpace(filterName) || !feedbackFields.Contains(filterName))
+                    continue;
                 if (!string.IsNullOrWhiteSpace(filterName))
                 {
                     // filterName is spliced into the SQL as a column name, and this happens only
