@@ -83,10 +83,16 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
             DateTime dateF = new DateTime();
             DateTime dateT = new DateTime();
-            // TryParse sets its out value to default(DateTime) when the text cannot be parsed, so
-            // a bad dateFrom or dateTo changes how many days the loop covers rather than raising
-            // an error.
-            DateTime.TryParse(dateFrom, out dateF);
+            // TryParse sets its out value to default(DateTime) when the text cannot be parsed. A
+            // bad dateFrom returns an empty list with status "1003"; a bad dateTo changes how many
+            // days the loop covers rather than raising an error.
+            if (!DateTime.TryParse(dateFrom, out dateF))
+            {
+                result.say.statusCode = "1003";
+                result.say.errMsg = "起始日期无效:" + dateFrom;
+                result.getMe = list;
+                return result;
+            }
             DateTime.TryParse(dateTo, out dateT);
             int days = 0;
             // The range ends at dateTo or at today, whichever is earlier, and both ends count. For
