@@ -49,6 +49,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
             if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
+                if (!sortFields.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ',' || char.IsWhiteSpace(c)))
+                {
+                    statusCode = "0001";
+                    errMsg = "排序字段无效";
+                    return returnObj;
+                }
                 totalNum = DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
                 int bottomLimit = pageSize * (pageIndex - 1) + 1;
                 int topLimit = pageSize * pageIndex + 1;
@@ -169,6 +175,13 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
             List<string> columnList = new List<string>();
             string sql = GetAllFeedbackListSql(feedbackinfo, layerName, dateFrom, dateTo, reporter, station, out columnList);
+
+            if (string.IsNullOrWhiteSpace(sql))
+            {
+                statusCode = "0001";
+                errMsg = "反馈表不存在";
+                return "";
+            }
 
             if (!string.IsNullOrWhiteSpace(station))
             {
