@@ -501,7 +501,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                      && dapa.GSHSecurityCheckFinishRate == "—" && dapa.GSHMeterReadFinishNum == "—"
                      && dapa.GSHMeterReadFinishRate == "—" && dapa.BJSecurityCheckDownNum == ""
                      && dapa.BJSecurityCheckOnNum == "" && dapa.BJSecurityCheckNum == "" && dapa.ValveMaintenanceFinishNum == "—"
-                     && dapa.ValveMaintenanceFinishRate == "—" && dapa.CollisionReplaceNum == "" && dapa.GSHIgniteNum == ""
+                     && dapa.ValveMaintenanceFinishRate == "—" && dapa.TYQMaintenanceFinishNum == "—"
+                     && dapa.TYQMaintenanceFinishRate == "—" && dapa.CollisionReplaceNum == "" && dapa.GSHIgniteNum == ""
                      && dapa.BreakdownMaintenceNum == "" && dapa.TempTaskNum == "" && dapa.EventReportHidderDangerNum == ""
                      && dapa.EventReportBreakdownNum == "" && dapa.EventReportThirdPartyNum == "" && dapa.EventReportOtherNum == ""
                      && dapa.SmallSizeCGYNum == "" && dapa.HiddenDangerNum == "")
