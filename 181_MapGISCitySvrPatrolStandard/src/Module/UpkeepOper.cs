@@ -173,13 +173,19 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             area.UserNames = collection["UserNames"];
             ResultsEx<AreaInfo> results = new ResultsEx<AreaInfo>();
             string errMsg = "";
-            string exitStr = "select count(*) from 设备养护区域表 where IsExist =1 and 区域名称 = '" + SqlSafe(area.Name) + "' and ID != '" + area.ID + "'";
+            string exitStr = "select count(*) from 设备养护区域表 where IsExist =1 and 区域名称 = '" + SqlSafe(area.Name) + "' and ID != '" + area.ID + "' and 业务名称 = (select 业务名称 from 设备养护区域表 where ID = " + area.ID + ")";
             int isExit = 0;
             int.TryParse(DatabaseHelper.Instance.ExecuteScalar(exitStr, out errMsg).ToString(), out isExit);
             if (errMsg != "")
             {
                 results.say.statusCode = "0001";
                 results.say.errMsg = errMsg;
+                return results;
+            }
+            if (isExit > 0)
+            {
+                results.say.statusCode = "0001";
+                results.say.errMsg = "已存在同名区域,请更换名称再进行保存";
                 return results;
             }
             string exStation = "select 站点,业务名称 from 设备养护区域表 where ID = " + area.ID;
