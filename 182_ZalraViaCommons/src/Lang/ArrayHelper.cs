@@ -210,8 +210,8 @@ namespace ZalraVia.Commons.Lang
                     { }
                     else
                     {
-                        if (obj.ToString() != val)
-                            ary1.Add(obj.ToString());
+                        if (obj == null || obj.ToString() != val)
+                            ary1.Add(obj == null ? null : obj.ToString());
                     }
                 }
             }
@@ -267,7 +267,8 @@ namespace ZalraVia.Commons.Lang
 
             for (int i = 0; i < list.Count; i++)
             {
-                str.Append(list[i].ToString());
+                if (list[i] != null)
+                    str.Append(list[i].ToString());
                 str.Append(splitChr);
             }
 
