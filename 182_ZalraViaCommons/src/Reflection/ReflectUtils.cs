@@ -22,7 +22,10 @@ namespace ZalraVia.Commons.Reflection
                     //如果字符串中有带* /,说明是路径形式
                     //比如:E:/dm/DD.Sys.Resource.Dll
                     //nxDLL.WinFormSampleCodeOne.WindowUI
-                    longName = System.IO.Path.GetFileName(longName);
+                    if (longName.Contains("://"))
+                        longName = longName.Substring(longName.IndexOf("://") + 3).TrimStart('/').Split('/')[0];
+                    else
+                        longName = System.IO.Path.GetFileName(longName);
                     string path = longName;
                     path = path.Trim();
                     if (path.ToLower().EndsWith(".dll"))
@@ -66,8 +69,8 @@ namespace ZalraVia.Commons.Reflection
                     {
                         // 2.XXX.BLL.UserManager,XXX.BLL@XXXX.BLL.DBUserManager,DBMS_SQLSERVER,XXX.BLL 
                         //classInfos[3] 为程序集 长名称
-                        //返回字符串的全部
-                        return new AssemblyName(longName);
+                        //返回类名以外的部分
+                        return new AssemblyName(longName.Substring(longName.IndexOf(",") + 1).Trim());
                     }
                     else if (classInfos.Length == 5)
                     {   //最config文件替换功能
@@ -111,6 +114,13 @@ namespace ZalraVia.Commons.Reflection
                     //dll:///XXXX.Bll.dll/XXXX.Bll.UserManager
                     //gdbp://XXXX.Bll.dll/XXXX.Bll.UserManager
                     //返回冒号之后的字,返回的是类名长称   返回最后.字之前的，：表示是特殊的
+
+                    if (longName.Contains("://"))
+                    {
+                        string[] parts = longName.Substring(longName.IndexOf("://") + 3).Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (parts.Length >= 2)
+                            return parts[1];
+                    }
 
                     string classTypeName = longName.Substring(longName.IndexOf(":") + 1);
 
@@ -172,7 +182,7 @@ namespace ZalraVia.Commons.Reflection
                     //dll:///XXX.BLL.DLL/XXXCCCC.BLL.UserManager/Add
                     //Add就是的方法名。
 
-                    string classTypeName = longName.Substring(longName.LastIndexOf(".") + 1);
+                    string classTypeName = longName.Substring(Math.Max(longName.LastIndexOf("."), longName.LastIndexOf("/")) + 1);
                     return classTypeName;
                 }
                 else if (longName.Contains(","))//长名称中带有,表示程序集和类分开的 
