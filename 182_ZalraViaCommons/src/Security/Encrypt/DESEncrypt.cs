@@ -44,7 +44,11 @@ namespace ZalraVia.Commons.Security.Encrypt
 			MemoryStream ms = new MemoryStream(bKey);
 			CryptoStream encStream = new CryptoStream(ms,key.CreateDecryptor(),CryptoStreamMode.Read);
 			StreamReader sr = new StreamReader(encStream);
-			string val = sr.ReadLine();
+			string val = sr.ReadToEnd();
+			if (val.EndsWith("\r\n"))
+				val = val.Substring(0, val.Length - 2);
+			else if (val.EndsWith("\n"))
+				val = val.Substring(0, val.Length - 1);
 			sr.Close();
 			encStream.Close();
 			ms.Close();
