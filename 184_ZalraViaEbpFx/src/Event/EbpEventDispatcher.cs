@@ -65,9 +65,8 @@ namespace ZalraVia.EbpFx.Event
             if (list != null && list.Count > 0)
             {
                 // Handlers run in registration order on the caller's thread; adding or removing a
-                // listener for this type from inside a handler changes the list mid-enumeration
-                // and throws.
-                foreach (EbpEventHandler callBack in list)
+                // listener for this type from inside a handler takes effect from the next firing.
+                foreach (EbpEventHandler callBack in list.ToArray())
                 {
                     // msg must not be null; Sender and Arg are passed straight through to each
                     // handler.
