@@ -66,9 +66,9 @@ namespace ZalraVia.EbpFx.Event
                 {
                     throw new ConfigurationException("事件处理类型：" + DeclareString + "必须实现ZalraVia.EbpFx.Event.IEbpEventHandler接口");
                 }
-                // HandleEvent is an instance method, wrapped without a target object here.
+                // HandleEvent is an instance method, wrapped with a new object of the type as target.
                 method = ReflectFactory.GetMethod(type.Type, "HandleEvent");
-                eventHandler = ReflectFactory.WrapMethod(typeof(EbpEventHandler), method) as EbpEventHandler;
+                eventHandler = ReflectFactory.WrapMethod(typeof(EbpEventHandler), Activator.CreateInstance(type.Type), method) as EbpEventHandler;
             }
             else
             {
