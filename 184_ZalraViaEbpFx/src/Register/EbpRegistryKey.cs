@@ -102,17 +102,18 @@ namespace ZalraVia.EbpFx.Register
         }
 
         /// <summary>
-        /// 获取该节点的属性名
+        /// 获取该节点的子节点名
         /// </summary>
         public List<string> SubKeyNames
         {
             get
             {
                 List<string> names = new List<string>();
-                // Lists attribute names, not child elements, so it returns the same as ValueNames.
-                foreach (XmlAttribute xa in this.m_Element.Attributes)
+                // Lists the names of child elements.
+                foreach (XmlNode xn in this.m_Element.ChildNodes)
                 {
-                    names.Add(xa.Name);
+                    if (xn is XmlElement)
+                        names.Add(xn.Name);
                 }
                 return names;
             }
