@@ -59,6 +59,11 @@ namespace ZalraVia.EbpFx.TaskScheduler
         private bool m_IsRunning;
 
         /// <summary>
+        /// 单次定时器的目标触发时间
+        /// </summary>
+        private DateTime m_dueTime;
+
+        /// <summary>
         /// 任务已执行次数
         /// </summary>
         public long ExcuteCount
@@ -134,9 +139,10 @@ namespace ZalraVia.EbpFx.TaskScheduler
                 if (date > now)
                 {
                     TimeSpan span = date - now;
+                    m_dueTime = date;
                     // Timer takes a double interval in milliseconds; e.g. a date 90 seconds ahead
                     // gives 90000.
-                    m_timer = new System.Timers.Timer(span.TotalMilliseconds);
+                    m_timer = new System.Timers.Timer(Math.Min(span.TotalMilliseconds, int.MaxValue));
                     m_timer.AutoReset = false;
                     m_timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
                     m_timer.Start();
@@ -202,17 +208,21 @@ namespace ZalraVia.EbpFx.TaskScheduler
 
             if (m_TimerMode == TimerMode.PERMONTH)
             {
-                // date.Day must exist in the current month; day 31 in a 30-day month throws
-                // ArgumentOutOfRangeException.
-                loopDate = new DateTime(now.Year, now.Month, date.Day, date.Hour, date.Minute, date.Second);
-                if (loopDate <= now) loopDate = loopDate.AddMonths(1);
+                // A day past the month's end falls on its last day, e.g. day 31 in a 30-day month
+                // runs on the 30th.
+                loopDate = new DateTime(now.Year, now.Month, Math.Min(date.Day, DateTime.DaysInMonth(now.Year, now.Month)), date.Hour, date.Minute, date.Second);
+                if (loopDate <= now)
+                {
+                    DateTime next = now.AddMonths(1);
+                    loopDate = new DateTime(next.Year, next.Month, Math.Min(date.Day, DateTime.DaysInMonth(next.Year, next.Month)), date.Hour, date.Minute, date.Second);
+                }
             }
 
             if (m_TimerMode == TimerMode.PERYEAR)
             {
-                // February 29 as the yearly date throws in non-leap years.
-                loopDate = new DateTime(now.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second);
-                if (loopDate <= now) loopDate = loopDate.AddYears(1);
+                // February 29 as the yearly date falls on February 28 in non-leap years.
+                loopDate = new DateTime(now.Year, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(now.Year, date.Month)), date.Hour, date.Minute, date.Second);
+                if (loopDate <= now) loopDate = new DateTime(now.Year + 1, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(now.Year + 1, date.Month)), date.Hour, date.Minute, date.Second);
             }
 
             if (m_TimerMode == TimerMode.PERWEEK)
@@ -234,7 +244,8 @@ namespace ZalraVia.EbpFx.TaskScheduler
                 // Measured against the current time again, slightly shorter than the interval from
                 // the adjusted now.
                 TimeSpan span = loopDate - DateTime.Now; //剩余的时间
-                m_timer = new System.Timers.Timer(span.TotalMilliseconds);
+                m_dueTime = loopDate;
+                m_timer = new System.Timers.Timer(Math.Min(span.TotalMilliseconds, int.MaxValue));
                 m_timer.AutoReset = false;
                 m_timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
                 m_timer.Enabled = true;
@@ -259,7 +270,26 @@ namespace ZalraVia.EbpFx.TaskScheduler
         /// <param name="e"></param>
         protected void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            ExecuteHandler();
+            if (m_TimerMode != TimerMode.TIMESPAN && DateTime.Now < m_dueTime)
+            {
+                m_timer.Interval = Math.Max(1, Math.Min((m_dueTime - DateTime.Now).TotalMilliseconds, int.MaxValue));
+                m_timer.Start();
+                return;
+            }
+
+            try
+            {
+                ExecuteHandler();
+            }
+            catch
+            {
+                if (m_TimerMode != TimerMode.DATETIME && m_TimerMode != TimerMode.TIMESPAN)
+                {
+                    Stop();
+                    Start2(m_loopDate);//重新获取时间并计时
+                }
+                throw;
+            }
 
             if (m_TimerMode == TimerMode.DATETIME)
             {
