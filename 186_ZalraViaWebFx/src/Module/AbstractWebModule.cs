@@ -43,7 +43,7 @@ namespace ZalraVia.WebFx.Module
         /// </summary>
         /// <param name="fileName">相对路径，相对模块路径为根目录的路径</param>
         /// <returns></returns>
-        public EbpFile GetModuleFile(String fileName)
+        public virtual EbpFile GetModuleFile(String fileName)
         {
             // The file is looked up under the module folder in the web root, not through the
             // prototype chain.

@@ -30,7 +30,7 @@ namespace ZalraVia.WebFx.Module
         /// </summary>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public EbpFile GetModuleFile(string fileName)
+        public override EbpFile GetModuleFile(string fileName)
         {
             EbpFile f = GetModuleFileInExtendPath(fileName);
             if (f != null && f.Exists)
