@@ -37,7 +37,7 @@ namespace ZalraVia.WebFx.Urls
             if (pos == -1) {
                 return String.Compare(url, pattern, true) == 0;
             } else {
-                String pat = pattern.Replace("*", "(.*)");
+                String pat = "^" + Regex.Escape(pattern).Replace("\\*", "(.*)").Replace("\\ ", " ") + "$";
                 // IgnorePatternWhitespace makes spaces in a pattern be ignored.
                 bool result = Regex.IsMatch(url, pat, RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
                 return result;
