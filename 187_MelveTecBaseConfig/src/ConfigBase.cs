@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Configuration;
 using System.Collections.Specialized;
 
@@ -33,7 +34,7 @@ namespace MelveTec.BaseConfig
 					}
 
                     // On a parse failure TryParse sets 0, so the value is never read again.
-                    double.TryParse(value, out m_ConfigVersion);
+                    double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_ConfigVersion);
 				}
                 return m_ConfigVersion;
 				
