@@ -105,13 +105,14 @@ namespace MelveTec.BaseConfig
                 {
                     if (m_ConnstringString != null)
                         return m_ConnstringString ;
-                    m_ConnstringString = GetValue("ConnectionString");
-                }
-                // The decrypted text replaces the cached value, so later calls return it without
-                // decrypting again.
-                if (EncryptPassword)
-                {
-                    m_ConnstringString = EncryptHelper.DES_Decrypt(m_ConnstringString, "YOUR_DES_KEY");
+                    string connString = GetValue("ConnectionString");
+                    // The decrypted text is what gets cached, so later calls return it without
+                    // decrypting again.
+                    if (EncryptPassword)
+                    {
+                        connString = EncryptHelper.DES_Decrypt(connString, "YOUR_DES_KEY");
+                    }
+                    m_ConnstringString = connString;
                 }
                 return m_ConnstringString; 
             }
