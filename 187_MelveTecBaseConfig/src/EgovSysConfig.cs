@@ -264,9 +264,9 @@ namespace MelveTec.BaseConfig
 						return m_CheckAuthenticateFileTypes;
 
 					string types=GetValue(KeyCollection.Web_CheckAuthenticateFileTypes);
-					// GetValue maps a missing key to "", never null, so this branch is never taken
-					// and an absent setting gives {""}, not the default list.
-					if(types==null)
+					// GetValue maps a missing key to "", never null, so an empty value is treated
+					// as an absent setting and gives the default list.
+					if(types==null || types.Length==0)
 					{
 						//缺省类型
 						m_CheckAuthenticateFileTypes=new string[]{".ASPX",".VFD",".ASCX"};
