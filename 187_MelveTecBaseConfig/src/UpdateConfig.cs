@@ -19,10 +19,10 @@ namespace MelveTec.BaseConfig
             // left untouched.
             if (!Config.IsSupportNewConfig) return;
             string configOldFile = AppDomain.CurrentDomain.BaseDirectory + "Web.Config";
-            // Spaces and colons become hyphens because a colon cannot appear in a Windows file
-            // name. File.Copy without overwrite throws if this name already exists, e.g. two runs
-            // within the same second.
-            string bakFileName = "Web-" + System.DateTime.Now.ToString().Replace(' ', '-').Replace(':', '-') + ".Config";
+            // Spaces, colons and slashes become hyphens because a colon or a slash cannot appear
+            // in a Windows file name. File.Copy without overwrite throws if this name already
+            // exists, e.g. two runs within the same second.
+            string bakFileName = "Web-" + System.DateTime.Now.ToString().Replace(' ', '-').Replace(':', '-').Replace('/', '-') + ".Config";
             string bakFilePath = AppDomain.CurrentDomain.BaseDirectory + bakFileName;
             // With no Web.Config there is no backup, but the migration still continues.
             if (File.Exists(configOldFile))
