@@ -146,7 +146,7 @@ namespace MelveTec.Communication
 
             DAO4MESSAGETBL DAO = new DAO4MESSAGETBL(commonMsg, m_handler);
 
-            List<MESSAGETBL> arlist = DAO.GetArrayList(strSQL+" and zt = 0"); 
+            List<MESSAGETBL> arlist = DAO.GetArrayList(strSQL.Length > 0 ? strSQL + " and zt = 0" : "zt = 0"); 
 
             string sql = "";
             sql = "Delete from "+ MESSAGECOMMONTBL.TableName;
@@ -178,7 +178,7 @@ namespace MelveTec.Communication
                         if (sCount == "0")
                         {
                             DAO4MESSAGETBL dao = new DAO4MESSAGETBL(Message, m_handler);
-                            TblDAO.Delete();
+                            dao.Delete();
                         }
                     }
                 }
