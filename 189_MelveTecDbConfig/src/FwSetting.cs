@@ -25,27 +25,21 @@ namespace MelveTec.DbConfig
         {
             lock (LockObj)
             {
-                // Clearing in place keeps the same Hashtable, so callers that read it during a
-                // rebuild see it empty, not a stale copy.
-                if (m_SettingCache != null)
-                {
-                    m_SettingCache.Clear();
-                }
-                else
-                {
-                    m_SettingCache = new Hashtable();
-                }
+                // A new Hashtable is filled and then swapped in, so callers that read it during a
+                // rebuild see the previous values, not an empty table.
+                Hashtable newCache = new Hashtable();
                 string str = "select catalog ,name , keyvalue  from " + m_dbOper.GetTblName("FwSetting");
                 DataTable dt = null;
                 // A failed read leaves the cache empty but present, so later lookups return null
-                // rather than throw.
+                // rather than throw; the next instance created with a database loads it again.
                 try
                 {
                     dt = m_dbOper.GetDataTable(str);
+                    m_CacheLoaded = true;
                 }
                 catch (Exception ex)
                 {
-
+                    m_CacheLoaded = false;
                 }
                 int iRow = 0;
                 while (dt != null && iRow < dt.Rows.Count)
@@ -53,9 +47,10 @@ namespace MelveTec.DbConfig
                     // The cache key is "catalog.name", e.g. catalog "System" with name "Version"
                     // becomes "System.Version".
                     string strKey = dt.Rows[iRow][0].ToString() + "." + dt.Rows[iRow][1].ToString();
-                    m_SettingCache[strKey] = dt.Rows[iRow][2].ToString();
+                    newCache[strKey] = dt.Rows[iRow][2].ToString();
                     ++iRow;
                 }
+                m_SettingCache = newCache;
             }
 
             // This runs outside the lock and reads the cache just rebuilt; a value missing or not
@@ -99,9 +94,9 @@ namespace MelveTec.DbConfig
             if (dbObj == null)
                 return;
             m_dbOper = dbObj;
-            // Only the first instance with a database loads the cache; later instances reuse the
-            // shared table until RefreshCache is called.
-            if (m_SettingCache == null)
+            // Only the first instance with a database loads the cache, or the next one after a
+            // failed load; later instances reuse the shared table until RefreshCache is called.
+            if (m_SettingCache == null || !m_CacheLoaded)
                 RefreshCache();
         }
         #endregion 构造函数
@@ -132,15 +127,18 @@ namespace MelveTec.DbConfig
         public string[] GetKeysIncatalog(string catalog)
         {
             ArrayList KeyNames = new ArrayList();
-            foreach (string Key in m_SettingCache.Keys)
+            lock (LockObj)
             {
-                // The trailing dot stops a group such as "Sys" from matching keys of "System".
-                if (Key.StartsWith(catalog + "."))
+                foreach (string Key in m_SettingCache.Keys)
                 {
-                    // The first dot ends the group name, so a group name that itself holds a dot
-                    // yields a key name that still holds part of the group.
-                    int pos = Key.IndexOf('.');
-                    KeyNames.Add(Key.Substring(pos + 1));
+                    // The trailing dot stops a group such as "Sys" from matching keys of "System".
+                    if (Key.StartsWith(catalog + "."))
+                    {
+                        // The first dot ends the group name, so a group name that itself holds a dot
+                        // yields a key name that still holds part of the group.
+                        int pos = Key.IndexOf('.');
+                        KeyNames.Add(Key.Substring(pos + 1));
+                    }
                 }
             }
             // catalog.GetType() is typeof(string), so the result is a string array; a null catalog
@@ -162,7 +160,10 @@ namespace MelveTec.DbConfig
                 key = "default";
             // The cache is updated before the database write, so if the write throws the cache
             // holds a value the table does not.
-            m_SettingCache[cataLog + "." + key] = value;
+            lock (LockObj)
+            {
+                m_SettingCache[cataLog + "." + key] = value;
+            }
             string sqlCataLog = EscapeSqlText(cataLog);
             string sqlKey = EscapeSqlText(key);
             string strSql =
@@ -210,12 +211,20 @@ namespace MelveTec.DbConfig
         /// <returns>返回是否操作成功</returns>
         public bool DelOption(string CataLog, string Key)
         {
-            // Neither the cache nor the owner-qualified table name is used here, so the deleted
-            // value stays cached until RefreshCache.
+            // The owner-qualified table name is not used here; the cached value is removed once
+            // the delete succeeds.
             string strSql;
             strSql =
                 " DELETE FROM FWSETTING WHERE catalog='" + EscapeSqlText(CataLog) + "' AND NAME='" + EscapeSqlText(Key) + "'";
-            return m_dbOper.ExeSQL(strSql);
+            bool bOk = m_dbOper.ExeSQL(strSql);
+            if (bOk)
+            {
+                lock (LockObj)
+                {
+                    m_SettingCache.Remove(CataLog + "." + Key);
+                }
+            }
+            return bOk;
         }
         /// <summary>
         /// 以表格的形式返回配置信息表
@@ -349,16 +358,19 @@ namespace MelveTec.DbConfig
         public static Hashtable CloneConfigCache()
         {
             // Returns null, not an empty table, when the cache is empty or not loaded.
-            if (m_SettingCache != null && m_SettingCache.Count > 0)
+            lock (LockObj)
             {
-                Hashtable mSetCache = new Hashtable();
-                foreach (string strKey in m_SettingCache.Keys)
+                if (m_SettingCache != null && m_SettingCache.Count > 0)
                 {
-                    // Values are copied as strings, so changes to the clone never reach the shared
-                    // cache.
-                    mSetCache.Add(strKey, Convert.ToString(m_SettingCache[strKey]));
+                    Hashtable mSetCache = new Hashtable();
+                    foreach (string strKey in m_SettingCache.Keys)
+                    {
+                        // Values are copied as strings, so changes to the clone never reach the shared
+                        // cache.
+                        mSetCache.Add(strKey, Convert.ToString(m_SettingCache[strKey]));
+                    }
+                    return mSetCache;
                 }
-                return mSetCache;
             }
             return null;
         }
@@ -381,6 +393,10 @@ namespace MelveTec.DbConfig
         /// 配置项缓存
         /// </summary>
         private static Hashtable m_SettingCache;
+        /// <summary>
+        /// Whether the last cache load read the table successfully.
+        /// </summary>
+        private static bool m_CacheLoaded = false;
         #endregion
 
     }
