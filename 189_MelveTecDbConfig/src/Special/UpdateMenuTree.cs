@@ -59,9 +59,8 @@ namespace MelveTec.DbConfig.Special
                         {
                             foreach (string strRoleCode in GroupCodes)
                             {
-                                // Add throws on a repeated role code in the owner list, which
-                                // aborts the whole rebuild partway through.
-                                hsTable.Add(strRoleCode, 0);
+                                // A repeated role code in the owner list is kept only once.
+                                hsTable[strRoleCode] = 0;
                             }
                         }
                         if (EditGroupCodes != null && EditGroupCodes.Length > 0)
