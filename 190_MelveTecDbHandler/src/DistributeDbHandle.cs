@@ -245,7 +245,7 @@ namespace MelveTec.DbHandler
                         a.Value = Value;
                         break;
                     case DbType.DateTime:
-                        a = new OleDbParameter(paraName, OleDbType.DBDate);
+                        a = new OleDbParameter(paraName, OleDbType.Date);
                         a.Value = Value;
                         break;
                     case DbType.Int32:
