@@ -152,7 +152,7 @@ namespace MelveTec.EgovInterface
             if (FlowIds != null && FlowIds.Length > 0)
             {
                 if (FlowIds.Length == 1)
-                    SqlText += " 流程 =" + FlowIds[0] + " and";
+                    SqlText += " 流程id =" + FlowIds[0] + " and";
                 else
                     SqlText += " 流程id in  (" + FunctionKit.ArrayToString(FlowIds, ',') + ") and"; 
             }
