@@ -69,7 +69,7 @@ namespace MelveTec.EgovInterface.DrawPanel
             //避免重复添加
             foreach (FlowMapActivity tmp in m_Activities)
             {
-                if (tmp.Name == Activity.Name)
+                if (tmp.Name == Activity.Name && tmp.ActivityId == Activity.ActivityId)
                     return;    
             }
 
