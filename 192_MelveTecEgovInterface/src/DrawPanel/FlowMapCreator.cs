@@ -20,7 +20,9 @@ namespace MelveTec.EgovInterface.DrawPanel
       {
           string sql = "select MIN(X) as minX, MAX(X) as  maxX , MIN(Y) as minY ,MAX(Y) as maxY from FLOWTEMPRNA where 流程ID ="+FlowID;
           DataSet ds = SysObjects.CreateDbHandler().ExecuteQuery(sql);
-          if (ds != null && ds.Tables[0].Rows.Count > 0)
+          if (ds != null && ds.Tables[0].Rows.Count > 0
+              && !ds.Tables[0].Rows[0].IsNull("minX") && !ds.Tables[0].Rows[0].IsNull("minY")
+              && !ds.Tables[0].Rows[0].IsNull("maxX") && !ds.Tables[0].Rows[0].IsNull("maxY"))
           {
               DataRow dr = ds.Tables[0].Rows[0];
               MPoint minP = new MPoint(Convert.ToInt32(dr["minX"]), Convert.ToInt32(dr["minY"]));
