@@ -127,7 +127,13 @@ namespace MelveTec.EgovInterface.DrawPanel
             string tmpl = @"<span id=""{0}"" style=""color:#000000;position:absolute;left:{1}px;top:{2}px"">{3}</span>
 ";
             // Labels sit 40 px below the icon's top edge, which matches ICONHeight.
-            return String.Format(tmpl,ID,p.X,p.Y+40 ,val);
+            return String.Format(tmpl,ID,p.X,p.Y+40 ,HtmlText(val));
+        }
+
+        private static string HtmlText(string s)
+        {
+            if (s == null) return "";
+            return s.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&#39;");
         }
 
         private string DrawLine(MPoint start, MPoint end,string lineID)
@@ -160,7 +166,7 @@ namespace MelveTec.EgovInterface.DrawPanel
             // Highlighted activities get a 2 px red outline.
             if(bSpecal)strSpecalOtherTmpl=@"stroked=""t"" strokecolor=""#FF0000"" strokeweight=""2px"" ";
 
-            Tooptip = Tooptip == null ? "" : Tooptip;
+            Tooptip = HtmlText(Tooptip);
             return String.Format(strStandardTmpl, id,p.X, p.Y, url,Tooptip,strSpecalOtherTmpl);
         }
 
