@@ -125,7 +125,6 @@ namespace MelveTec.EgovInterface
                 base.RaisePostBackEvent(sourceControl, eventArgument);
             else
             {
-                SetThisStepFinish();
                 ScriptShowAlert("您无权修改本页面，页面为只读状态！");
             }
         }
