@@ -78,9 +78,10 @@ namespace MelveTec.FwPlugin
 				throw new System.ApplicationException("没有找到插件'" + strPluginName + "'");
 			}
 			PluginBase p = getPluginObject(info);
-			// The cache is a shared static Hashtable without locking, and every caller receives
+			// The cache is a shared static Hashtable whose writes are locked, and every caller receives
 			// the same instance for a name.
-			s_htPlugIns[strPluginName] = p;
+			lock(s_htPlugIns.SyncRoot)
+				s_htPlugIns[strPluginName] = p;
 			return p;
 		}
 
@@ -114,7 +115,8 @@ namespace MelveTec.FwPlugin
 		{
 			// After clearing, the next request reloads the plugin info from the database; an
 			// assembly already loaded stays in the process.
-			s_htPlugIns.Clear();
+			lock(s_htPlugIns.SyncRoot)
+				s_htPlugIns.Clear();
 			return true;
 		}
 	}
