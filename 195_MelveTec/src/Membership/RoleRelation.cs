@@ -427,7 +427,7 @@ namespace MelveTec.Membership
       {
         objORM.MingCheng = RoleInfo.RoleName;
 
-        if (null != RoleInfo.RolePwd && RoleInfo.RolePwd.Length < 30)
+        if (null != RoleInfo.RolePwd && RoleInfo.RolePwd != objORM.PASSWORD)
           RoleInfo.RolePwd = ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash(RoleInfo.RolePwd);
 
         objORM.PASSWORD = RoleInfo.RolePwd;
@@ -466,7 +466,7 @@ namespace MelveTec.Membership
       FLOW_GROUPS d = new FLOW_GROUPS();
       d.MingCheng = RoleInfo.RoleName;
 
-      if (null != RoleInfo.RolePwd && RoleInfo.RolePwd.Length < 30)
+      if (null != RoleInfo.RolePwd)
         RoleInfo.RolePwd = ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash(RoleInfo.RolePwd);
 
       d.PASSWORD = RoleInfo.RolePwd;
