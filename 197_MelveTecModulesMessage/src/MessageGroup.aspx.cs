@@ -140,7 +140,7 @@ namespace MelveTec.Modules.Message
         {
             if (_SendType.ToLower() == "user")
             {
-                string[] ReceiveIDs = _ReceiveID.Split(new char[] { ',' });
+                string[] ReceiveIDs = _ReceiveID.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (ReceiveIDs != null && ReceiveIDs.Length > 0)
                 {
                     foreach (string id in ReceiveIDs)
