@@ -113,7 +113,7 @@ namespace MelveTec.Modules.Message
         }
         protected void BindMyInfo(ref LinkButton lb,string userID)
         {
-            lb.Attributes.Add("onclick", "OpenSendMsg('" + userID + "','" + lb.Text + "');return false;");
+            lb.Attributes.Add("onclick", "OpenSendMsg('" + HttpUtility.JavaScriptStringEncode(userID) + "','" + HttpUtility.JavaScriptStringEncode(lb.Text) + "');return false;");
         }
         public void btnSelectAllRead_Click(object sender, EventArgs e)
         {
