@@ -61,7 +61,7 @@ namespace MelveTec.UI.Configure
                 else
                 {
                     object[] r = AddRowCell(Tables[TableName].Rows[0], Value);
-                    Tables[TableName].Rows[0].Delete();
+                    Tables[TableName].Rows.RemoveAt(0);
                     Tables[TableName].Columns.Add(new DataColumn(FieldName));
                     Tables[TableName].Rows.Add(r);
                 }
