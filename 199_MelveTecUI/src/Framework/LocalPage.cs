@@ -14,8 +14,8 @@ namespace MelveTec.UI.Framework
         {
             base.OnPreLoad(e);
             #region check local access
-            // The check runs only on the first GET; postbacks are not re-checked.
-            if (!IsPostBack)
+            // The check runs on every request, postbacks included.
+            if (!Request.IsLocal)
             {
                 if (!Request.IsLocal)
                 {
