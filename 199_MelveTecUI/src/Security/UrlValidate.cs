@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using MelveTec.UI.Configure;
 using ZalraVia.Commons.Security;
@@ -21,12 +22,12 @@ namespace MelveTec.UI.Security
             if (!string.IsNullOrEmpty(Hash_Code))
             {
                 //当前地址＋Session中的4个字符组合到一起
-                string RequestUrl = page.Request.QueryString.ToString();
+                string RequestUrl = HttpUtility.UrlDecode(page.Request.QueryString.ToString());
                 string _Url="";
                 int Index = RequestUrl.IndexOf("SessionHash");
                 if (Index > 0)_Url = RequestUrl.Substring(0, Index - 1);
                 string UrlCode =_Url + page.Session.SessionID.Substring(10, 4);
-                if (string.Compare(UrlCode.GetHashCode().ToString(), Hash_Code,true)==0)
+                if (string.Compare(EncryptUtils.SHA_EncryptHash(WebSiteConfig.ValidateCodeSeed + UrlCode), Hash_Code,true)==0)
                 {
                     return true;
                 }
@@ -45,7 +46,7 @@ namespace MelveTec.UI.Security
             int Index = Url.IndexOf("?");
             if (Index > 0) _Url = Url.Substring(Index + 1);
             UrlTemp = _Url + page.Session.SessionID.Substring(10, 4);
-            string UrlCode = UrlTemp.GetHashCode().ToString();
+            string UrlCode = EncryptUtils.SHA_EncryptHash(WebSiteConfig.ValidateCodeSeed + UrlTemp);
             if(Index>0) Url = Url+"&SessionHash=" + UrlCode;
             else Url = Url + "?SessionHash=" + UrlCode;
         }
