@@ -180,7 +180,7 @@ namespace MelveTec.UI.Utility
 				// With 20 rows and 10 per page, i is 2, then drops to 1, the last page. With 25
 				// rows, i is 2 and stays 2, which is the last page too.
 				int i = TotalCount / dg.PageSize;
-				if (i >= 1) 
+				if (i >= 1 && TotalCount % dg.PageSize == 0) 
 					i--;
 				dg.CurrentPageIndex = i;
 				return i;
