@@ -44,7 +44,11 @@ namespace MelveTec.Utility
             CryptoStream cStream = new CryptoStream(mStream, key.CreateDecryptor(), CryptoStreamMode.Read);
             StreamReader sReader = new StreamReader(cStream);
 
-            string PlainText = sReader.ReadLine();
+            string PlainText = sReader.ReadToEnd();
+            if (PlainText.EndsWith("\r\n"))
+                PlainText = PlainText.Substring(0, PlainText.Length - 2);
+            else if (PlainText.EndsWith("\n") || PlainText.EndsWith("\r"))
+                PlainText = PlainText.Substring(0, PlainText.Length - 1);
             sReader.Close();
             cStream.Close();
             mStream.Close();
