@@ -75,20 +75,20 @@ namespace MelveTec.Utility
             StringBuilder sBuild = new StringBuilder();
             sBuild.Append("{");
             if (!string.IsNullOrEmpty(node.Text))
-                sBuild.Append("text:\"" + node.Text + "\",");
+                sBuild.Append("text:\"" + EscapeJsonString(node.Text) + "\",");
 
             if (!string.IsNullOrEmpty(node.ImageToolTip))
-                sBuild.Append("ImageToolTip:\"" + node.ImageToolTip + "\",");
+                sBuild.Append("ImageToolTip:\"" + EscapeJsonString(node.ImageToolTip) + "\",");
             if (!string.IsNullOrEmpty(node.ImageUrl))
-                sBuild.Append("ImageUrl:\"" + ResolveClientUrl(node.ImageUrl) + "\",");
+                sBuild.Append("ImageUrl:\"" + EscapeJsonString(ResolveClientUrl(node.ImageUrl)) + "\",");
             if (!string.IsNullOrEmpty(node.NavigateUrl))
-                sBuild.Append("NavigateUrl:\"" + ResolveClientUrl(node.NavigateUrl) + "\",");
+                sBuild.Append("NavigateUrl:\"" + EscapeJsonString(ResolveClientUrl(node.NavigateUrl)) + "\",");
             if (!string.IsNullOrEmpty(node.Target))
-                sBuild.Append("Target:\"" + node.Target + "\",");
+                sBuild.Append("Target:\"" + EscapeJsonString(node.Target) + "\",");
             if (!string.IsNullOrEmpty(node.ToolTip))
-                sBuild.Append("ToolTip:\"" + node.ToolTip + "\",");
+                sBuild.Append("ToolTip:\"" + EscapeJsonString(node.ToolTip) + "\",");
             if (!string.IsNullOrEmpty(node.Value))
-                sBuild.Append("Value:\"" + node.Value + "\",");
+                sBuild.Append("Value:\"" + EscapeJsonString(node.Value) + "\",");
 
             sBuild.Append("Checked:" + node.Checked.ToString().ToLower() + ",");
             sBuild.Append("Selected:" + node.Selected.ToString().ToLower() + ",");
@@ -113,6 +113,29 @@ namespace MelveTec.Utility
         {
             TextBox tempTextBox = new System.Web.UI.WebControls.TextBox();
             return tempTextBox.ResolveClientUrl(url);
+        }
+
+        private static string EscapeJsonString(string s)
+        {
+            StringBuilder sb = new StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '\\': sb.Append("\\\\"); break;
+                    case '"': sb.Append("\\\""); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ' || c == '<' || c == '>' || c == '&' || c == '\'' || c == '\u2028' || c == '\u2029')
+                            sb.Append("\\u" + ((int)c).ToString("x4"));
+                        else
+                            sb.Append(c);
+                        break;
+                }
+            }
+            return sb.ToString();
         }
 
     }
