@@ -279,6 +279,7 @@ namespace MelveTec.Utility
             {
                 FormatJsonItem(sBuild, xDoc.DocumentElement);
             }
+            sBuild.Remove(sBuild.Length - 1, 1);
             sBuild.Append("\r\n");
             sBuild.Append("}");
 
@@ -312,24 +313,44 @@ namespace MelveTec.Utility
             {
                 if (IsArrayInChildrenNodes(xmlNode))
                 {
+                    sBuild.Append("{");
                     FormatJsonArray(sBuild, xmlNode);
+                    sBuild.Remove(sBuild.Length - 1, 1);
+                    sBuild.Append("},");
                 }
                 else
                 {
                     if (xmlNode.ChildNodes.Count > 0)
                     {
+                        sBuild.Append("{");
                         FormatJsonItem(sBuild, xmlNode);
+                        sBuild.Remove(sBuild.Length - 1, 1);
+                        sBuild.Append("},");
                     }
                     else
                     {
-                        sBuild.Append("\"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + EscapeJson(xmlNode.InnerText) + "\",");
                     }
                 }
                 sBuild.Append("\r\n");
             }
-            sBuild.Remove(sBuild.Length - 2, 2);
+            sBuild.Remove(sBuild.Length - 3, 3);
             sBuild.Append("\r\n");
             sBuild.Append("],");
+        }
+        private static string EscapeJson(string value)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < ' ')
+                    sb.AppendFormat("\\u{0:x4}", (int)c);
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
         private static void FormatJsonItem(StringBuilder sBuild, XmlNode PxmlNode)
         {
@@ -350,12 +371,12 @@ namespace MelveTec.Utility
                     }
                     else
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\":\"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\":\"" + EscapeJson(xmlNode.InnerText) + "\",");
                     }
                 }
                 sBuild.Append("\r\n");
             }
-            sBuild.Remove(sBuild.Length - 2, 2);
+            sBuild.Remove(sBuild.Length - 3, 3);
             sBuild.Append("\r\n");
             sBuild.Append("},");
         }
@@ -382,7 +403,7 @@ namespace MelveTec.Utility
         /// <param name="xmlNode">要格式化的XmlNode</param>
         private static void FormatXmlNode(StringBuilder sBuild, XmlNode xmlNode, bool InArray)
         {
-            if (xmlNode.ChildNodes.Count == 0 && xmlNode.Attributes.Count == 0)
+            if (xmlNode.ChildNodes.Count == 0 && (xmlNode.Attributes == null || xmlNode.Attributes.Count == 0))
             { }
             else if (xmlNode.ChildNodes.Count == 1 && xmlNode.ChildNodes[0].NodeType == XmlNodeType.Text)
             {
@@ -391,11 +412,11 @@ namespace MelveTec.Utility
                 {
                     if (!InArray)
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
                     }
                     else
                     {
-                        sBuild.Append("\"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + EscapeJson(xmlNode.InnerText) + "\",");
                     }
 
                 }
@@ -403,19 +424,19 @@ namespace MelveTec.Utility
                 {
                     if (!InArray)
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
 
                         foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + _Attribute.Value + "\",");
+                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
                     }
                     else
                     {
 
                         sBuild.Append("\"" + xmlNode.Name + "X\":{");
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + xmlNode.InnerText + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
                         foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + _Attribute.Value + "\",");
-                        sBuild.Append("}");
+                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
+                        sBuild.Append("},");
                     }
                 }
             }
@@ -426,18 +447,18 @@ namespace MelveTec.Utility
                 {
                     sBuild.Append("\"" + xmlNode.Name + "X\":{");
                     foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                        sBuild.Append("\"" + _Attribute.Name + "\": \"" + _Attribute.Value + "\",");
-                    sBuild.Append("}");
+                        sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
+                    sBuild.Append("},");
                 }
                 else
                 {
-                    sBuild.Append("\"" + xmlNode.Attributes[0].Name + "\": \"" + xmlNode.Attributes[0].Value + "\",");
+                    sBuild.Append("\"" + xmlNode.Attributes[0].Name + "\": \"" + EscapeJson(xmlNode.Attributes[0].Value) + "\",");
                 }
             }
             else
             {
-
-
+                if (InArray)
+                    sBuild.Append("{");
                 bool IsArray;
                 bool HasArray;
                 int[][] _ArrayGroup = FindArrayInChildrenNodes(xmlNode, out HasArray, out IsArray);
@@ -474,12 +495,12 @@ namespace MelveTec.Utility
                                 string _Name = "NewNodeN" + _NodeIndex;
                                 sBuild.Append("\"" + _Name + "\":{");
                                 FormatXmlNode(sBuild, xmlNode.ChildNodes[_Indexs[0]], false);
-                                sBuild.Append("}");
+                                sBuild.Append("},");
                                 _NodeIndex++;
                             }
                         }
 
-                        sBuild.Append("}");
+                        sBuild.Append("},");
                     }
                 }
                 else
@@ -489,8 +510,10 @@ namespace MelveTec.Utility
                     {
                         FormatXmlNode(sBuild, _child, false);
                     }
-                    sBuild.Append("}");
+                    sBuild.Append("},");
                 }
+                if (InArray)
+                    sBuild.Append("},");
             }
         }
         private static int[][] FindArrayInChildrenNodes(XmlNode xmlNode, out bool HasArray, out bool IsArray)
@@ -524,8 +547,11 @@ namespace MelveTec.Utility
             }
 
             ArrayList[] Group = new ArrayList[ChildNodesCount];
+            bool[] _Grouped = new bool[ChildNodesCount];
             for (int i = 0; i < ChildNodesCount; i++)
             {
+                if (_Grouped[i])
+                    continue;
                 //用来放置每一个节点相同的在XmlDocument.ChildNodes索引里面的值
                 Group[i] = new ArrayList();
                 Group[i].Add(i);
@@ -534,6 +560,7 @@ namespace MelveTec.Utility
                     if (hasSameBoolean[i, j])
                     {
                         Group[i].Add(j);
+                        _Grouped[j] = true;
                     }
                 }
             }
@@ -569,6 +596,7 @@ namespace MelveTec.Utility
                 }
 
             }
+            Array.Resize(ref ArrayGroup, Index);
             return ArrayGroup;
 
         }
