@@ -419,15 +419,19 @@ namespace MelveTec.WebComponents
                 if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
                     return null;
 
+                bool found = false;
                 foreach (DataRow dataRow in ds.Tables[0].Rows)
                 {
                     // Names are compared ignoring case, unlike the exact lookups above.
                     if (string.Compare(dataRow["NodeName"].ToString(), nodeNames[i], true) == 0)
                     {
                         nodeId = Convert.ToInt32(dataRow["NodeID"]);
+                        found = true;
                         break;
                     }
                 }
+                if (!found)
+                    return null;
             }
 
             return this.GetOneFloorByRootCode(nodeId);
