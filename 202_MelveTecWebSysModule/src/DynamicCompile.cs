@@ -429,7 +429,15 @@ namespace MelveTec.WebSysModule
 
         public BaseDynamicCompile(String  strCode): this()
         {
-            Compile (strCode);
+            try
+            {
+                Compile (strCode);
+            }
+            catch
+            {
+                ((IDisposable)this).Dispose();
+                throw;
+            }
         }
 
         public BaseDynamicCompile(byte[] assemblyCon)
