@@ -91,6 +91,7 @@ namespace MelveTec.WebSysModule
             string strTblName = "";
             string strWhere = "";
             ArrayList lstSearchField = new ArrayList();
+            ArrayList lstColIndex = new ArrayList();
 
             ///定位GetValue函数
             string[] arrs = new string[3];
@@ -107,6 +108,7 @@ namespace MelveTec.WebSysModule
                     GetThreeParamsFormString(strExp.Substring(i2 + 1), ref arrs);
 
                     lstSearchField.Add(arrs[0]);
+                    lstColIndex.Add(i);
 
                     if (strTblName == null || strTblName.Length == 0)
                     {
@@ -160,7 +162,8 @@ namespace MelveTec.WebSysModule
                 Object[] objVal = new Object[Cols];
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    dr.ItemArray.CopyTo(objVal, 0);
+                    for (int k = 0; k < lstColIndex.Count; k++)
+                        objVal[(int)lstColIndex[k]] = dr[k];
                     dtRet.Rows.Add(objVal);
                 }
             }
@@ -502,6 +505,8 @@ namespace MelveTec.WebSysModule
                 else if (nCount == 1)
                 {
                     len = EvaluateExpress.GetStringFromTwoQuo(strParams, out arrs[0]);
+                    if (len != -1)
+                        len += strParams.Substring(len).IndexOf(')') + 1;
                     strValue = EvaluateExpress.GetTblValue(arrs[0]);
                 }
                 else
@@ -601,8 +606,8 @@ namespace MelveTec.WebSysModule
         public static string EvaluatePureSQLVal(string strExpress)
         {
             if (String.IsNullOrEmpty(strExpress)) return "0";
-            string strSql = strExpress.ToUpper().Trim();
-            if (strSql.StartsWith("SELECT"))
+            string strSql = strExpress.Trim();
+            if (strSql.ToUpper().StartsWith("SELECT"))
             {
                 DataSet ds = WebDataHelper.ExecuteQuery(strSql, ConfigInfo.CONNECTION_STRING, "A");
                 if (ds != null && ds.Tables[0] != null)
