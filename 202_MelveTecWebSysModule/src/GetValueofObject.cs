@@ -274,18 +274,20 @@ namespace MelveTec.WebSysModule
                              "\n} " +
                              "\n";
 
-            if (!m_CompiledAssembly.ContainsKey(express))
+            string cacheKey = objFullClassName + "\n" + express;
+
+            if (!m_CompiledAssembly.ContainsKey(cacheKey))
             {
                 lock (m_lock)
                 {
-                    if (!m_CompiledAssembly.ContainsKey(express))
+                    if (!m_CompiledAssembly.ContainsKey(cacheKey))
                     {
                         //编译代码,执行动态Main方法
                         GetValueofObject temp = new GetValueofObject(strCode);
 
                         object ret = temp.InvokeMain(new object[] { obj });
 
-                        m_CompiledAssembly.Add(express, temp.m_Assembly);
+                        m_CompiledAssembly.Add(cacheKey, temp.m_Assembly);
 
                         return ret;
                     }
@@ -293,7 +295,7 @@ namespace MelveTec.WebSysModule
             }
 
             //若已经编译过,找出已编译好的类型
-            Assembly ass = m_CompiledAssembly[express] as Assembly;
+            Assembly ass = m_CompiledAssembly[cacheKey] as Assembly;
 
             string FullClassName;
             MethodInfo mdInfo = FindMothod(ass, ClassMainName, out FullClassName);
