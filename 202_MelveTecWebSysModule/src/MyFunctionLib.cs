@@ -545,6 +545,10 @@ namespace MelveTec.WebSysModule
                             //Ignore the Exception
                             //不做处理的原因是 有可能是属性是 已经定义过但是并不可写 可读的情况
                         }
+                        catch (ArgumentException)
+                        {
+                            //Ignore the Exception
+                        }
                         break;
                     }
                 }
