@@ -194,8 +194,10 @@ namespace MelveTec.WorkFlowDotNet.Basic
                 // A step's own preset hours replace the activity limit when they parse; a NULL
                 // value formats to an empty string, which fails to parse and keeps the activity
                 // limit.
-                if (double.TryParse(string.Format("{0:F2}", value2), out dcBanLiHour))
+                double dcPresetHour;
+                if (double.TryParse(string.Format("{0:F2}", value2), out dcPresetHour))
                 {
+                    dcBanLiHour = dcPresetHour;
                     dcBanLiDay = dcBanLiHour / hoursOneDay;
                 }
             }
