@@ -42,11 +42,16 @@ namespace MelveTec.WorkFlowDotNet.Cache
             if (m_CacheObjects != null && m_CacheObjects.Count > 0)
             {
                 System.Collections.IEnumerator enumer = m_CacheObjects.Values.GetEnumerator();
-                // The type is taken from an arbitrary first value; if that value is a null left by
-                // RefreshOneItemInfo, GetType throws.
-                enumer.MoveNext();
-                sb.Append("缓存数据类型为" + enumer.Current.GetType());
-                sb.Append(SplitSymbol);
+                // The type is taken from the first value that is not a null left by
+                // RefreshOneItemInfo.
+                object first = null;
+                while (first == null && enumer.MoveNext())
+                    first = enumer.Current;
+                if (first != null)
+                {
+                    sb.Append("缓存数据类型为" + first.GetType());
+                    sb.Append(SplitSymbol);
+                }
             }
             sb.Append("缓存项总数：" + m_CacheObjects.Count);
             return sb.ToString();
