@@ -41,10 +41,15 @@ namespace MelveTec.WorkFlowDotNet.Cache
             if (m_CacheObjects != null && m_CacheObjects.Count > 0)
             {
                 System.Collections.IEnumerator enumer = m_CacheObjects.Values.GetEnumerator();
-                enumer.MoveNext();
-                // Uses an arbitrary first value; a nulled entry here makes GetType throw.
-                sb.Append("缓存数据类型为" + enumer.Current.GetType());
-                sb.Append(SplitSymbol);
+                object first = null;
+                while (first == null && enumer.MoveNext())
+                    first = enumer.Current;
+                // Uses the first non-null value; nulled entries are skipped.
+                if (first != null)
+                {
+                    sb.Append("缓存数据类型为" + first.GetType());
+                    sb.Append(SplitSymbol);
+                }
             }
             sb.Append("缓存项总数：" + m_CacheObjects.Count);
             return sb.ToString();
