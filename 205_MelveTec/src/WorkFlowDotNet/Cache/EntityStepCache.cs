@@ -22,9 +22,12 @@ namespace MelveTec.WorkFlowDotNet.Cache
         /// <param name="CaseNo"></param>
         private void AddStepToCase(long StepId, string CaseNo)
         {
-            List<long> steps = GetStepListInCase(CaseNo);
-            if (!steps.Contains(StepId))
-                steps.Add(StepId);
+            lock (g_LockObj)
+            {
+                List<long> steps = GetStepListInCase(CaseNo);
+                if (!steps.Contains(StepId))
+                    steps.Add(StepId);
+            }
         }
 
         /// <summary>
@@ -60,7 +63,11 @@ namespace MelveTec.WorkFlowDotNet.Cache
         internal bool RefreshAllStepInOneCase(string CaseNO)
         {
             // Clears only step entries whose ids were recorded through the setter.
-            List<long> steps = GetStepListInCase(CaseNO);
+            List<long> steps;
+            lock (g_LockObj)
+            {
+                steps = new List<long>(GetStepListInCase(CaseNO));
+            }
             foreach (long l in steps)
             {
                 this.RefreshOneItemInfo(l);
