@@ -358,23 +358,34 @@ namespace MelveTec.WorkFlowDotNet
                     throw new ArgumentException(Properties.Resources.CannotRemoveMainRecord + "[" + MainID0 + "]");
                 }
             }
-            string temp = ArrayHelper.ArrayToString(CaseRecId0, ',');
+            ArrayList idList = new ArrayList();
+            foreach (int id in CaseRecId0)
+            {
+                if (!idList.Contains(id) && GetCaseBatchID(id) == MainID0)
+                {
+                    idList.Add(id);
+                }
+            }
+            if (idList.Count == 0)
+            {
+                return 0;
+            }
+            string temp = ArrayHelper.ArrayToString(idList.ToArray(), ',');
             temp = "(" + temp + ")";
 
-            // Decrements by the array length, not by rows changed. For example, ids {7, 8, 9}
-            // lower 绑定案件个数 by 3.
-            string sql = "update FLOWDOINGCASE set 绑定案件个数 = 绑定案件个数 - " + CaseRecId0.Length + " where ID0  =  " + MainID0;
-            m_handler.ExecuteNonQuery(sql);
-
-            sql = "update LANDFLOWGLOB set 分组ID = 0 where ID0 in " + temp;
+            string sql = "update LANDFLOWGLOB set 分组ID = 0 where ID0 in " + temp + " and 分组ID = " + MainID0;
             int res = m_handler.ExecuteNonQuery(sql);
 
-            for (int i = 0; i < CaseRecId0.Length; i++)
+            // Decrements by the rows actually unbound from this batch.
+            sql = "update FLOWDOINGCASE set 绑定案件个数 = 绑定案件个数 - " + res + " where ID0  =  " + MainID0;
+            m_handler.ExecuteNonQuery(sql);
+
+            for (int i = 0; i < idList.Count; i++)
             {
                 // As in DisBatch, each removed case is passed to TranOneCaseStepToFlowDoingCase
                 // before its cache entry is refreshed.
-                m_MetaLogic.TranOneCaseStepToFlowDoingCase(CaseRecId0[i]);
-                WorkFlowDotNet.Cache.WorkflowCachePool.StepEntityCache.RefreshOneItemInfo(CaseRecId0[i]);
+                m_MetaLogic.TranOneCaseStepToFlowDoingCase((int)idList[i]);
+                WorkFlowDotNet.Cache.WorkflowCachePool.StepEntityCache.RefreshOneItemInfo((int)idList[i]);
             }
             return res;
         }
