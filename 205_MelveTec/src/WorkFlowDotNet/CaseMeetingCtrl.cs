@@ -824,8 +824,12 @@ namespace MelveTec.WorkFlowDotNet
 
                 /////会办详细信息,将所有会办组的人作为会办的详细记录存进去
                 string[] MeetingUser = this.GetMeetingMember(Convert.ToInt32(dr["活动id"]));
-                // A null member list throws here before Complete, so nothing from this call is
+                // A null member list returns here before Complete, so nothing from this call is
                 // committed.
+                if (MeetingUser == null)
+                {
+                    return "当前岗位的会办组没有会办人员,不能提交会办";
+                }
                 foreach (string userID in MeetingUser)
                 {
                     FLOW_CASEMEETINGDETAIL entity =new FLOW_CASEMEETINGDETAIL();
@@ -845,12 +849,12 @@ namespace MelveTec.WorkFlowDotNet
                 pSQL = m_handler.DbAdapter.AdaptSQLAnonymousParams(SQL, new object[] { CaseNo });
                 m_handler.ExecuteNonQuery(pSQL.SQL,pSQL.Parameters);
 
-                //更新内存
-                WorkflowCachePool.CaseEntityCache.RefreshOneItemInfo(CaseNo);
-                WorkflowCachePool.StepEntityCache.RefreshAllStepInOneCase(CaseNo);
-
                 sc.Complete();
             }
+
+            //更新内存
+            WorkflowCachePool.CaseEntityCache.RefreshOneItemInfo(ds.Tables[0].Rows[0]["案件编号"].ToString());
+            WorkflowCachePool.StepEntityCache.RefreshAllStepInOneCase(ds.Tables[0].Rows[0]["案件编号"].ToString());
 
 
             return null;
