@@ -121,8 +121,8 @@ namespace MelveTec.WorkFlowDotNet
 			}
 			else
 			{
-				// Prefix match: "1-2" also matches "1-20", not only children such as "1-2-5".
-				subSql1 = "SELECT 机构ID FROM FLOW_GROUPS WHERE 编码 like '" + filteredGroupCode + "%'";
+				// Subtree match: "1-2" matches itself and children such as "1-2-5", not "1-20".
+				subSql1 = "SELECT 机构ID FROM FLOW_GROUPS WHERE (编码 = '" + filteredGroupCode + "' OR 编码 like '" + filteredGroupCode + "-%')";
 			}
 
 			string subSql2 = "SELECT 用户ID FROM FLOW_USER_ROLE WHERE 机构ID in (" + subSql1 + ")";
