@@ -70,11 +70,11 @@ namespace MelveTec.WorkFlowDotNet.Entity
         }
 
         /// <summary>
-        /// Returns the timer's SpendDay value, and isCaseOverDate tests it for being below 0.
+        /// Returns the timer's LeaveDay value, and isCaseOverDate tests it for being below 0.
         /// </summary>
         public double getCaseSpareDay()
         {
-            return CaseTimer.SpendDay;
+            return CaseTimer.LeaveDay;
         }
 
         public double getCaseSpendDay()
