@@ -332,13 +332,18 @@ namespace MelveTec.WorkFlowDotNet
         /// <param name="EntrustList"></param>
         public void GetThisMissionEntrustTo(int OriginalMan, int ActiveID, ref ArrayList EntrustList)
         {
+            GetThisMissionEntrustTo(OriginalMan, ActiveID, ref EntrustList, EntrustList == null ? new ArrayList() : new ArrayList(EntrustList));
+        }
+
+        private void GetThisMissionEntrustTo(int OriginalMan, int ActiveID, ref ArrayList EntrustList, ArrayList path)
+        {
             if (EntrustList == null)
             {
                 EntrustList = new ArrayList();
             }
             // A user already on the path means the delegation chain loops back; the message lists
             // the whole path, e.g. 5->8->12->5.
-            if (EntrustList.IndexOf(OriginalMan) != -1)
+            if (path.IndexOf(OriginalMan) != -1)
             {
                 StringBuilder sb = new StringBuilder();
                 foreach (int id in EntrustList)
@@ -348,9 +353,14 @@ namespace MelveTec.WorkFlowDotNet
                 sb.Append(OriginalMan);
                 throw new ArgumentException(string.Format(Properties.Resources.EnstrustCircleLine,sb.ToString()), "GetThisMissionEntrustTo");
             }
+            if (EntrustList.IndexOf(OriginalMan) != -1)
+            {
+                return;
+            }
             // The user is added before recursing, so every delegate reached from here sees the
             // full path taken so far.
             EntrustList.Add(OriginalMan);
+            path.Add(OriginalMan);
             FLOW_ENTRUST ent_Entrust = new FLOW_ENTRUST();
             ent_Entrust.WeiTuoRenID = OriginalMan;
             ent_Entrust.ZhuangTai = (int)MwFlowEntrust.STATUS.Effect;
@@ -395,11 +405,12 @@ namespace MelveTec.WorkFlowDotNet
                             // The chain is followed depth first. A user with several effective
                             // delegations covering this step adds every reachable delegate to the
                             // same list, in visiting order.
-                            GetThisMissionEntrustTo(Convert.ToInt32(sAgentMan), ActiveID, ref EntrustList);
+                            GetThisMissionEntrustTo(Convert.ToInt32(sAgentMan), ActiveID, ref EntrustList, path);
                         }
                     }
                 }
             }
+            path.Remove(OriginalMan);
         }
 
 
