@@ -93,7 +93,7 @@ namespace MelveTec.WorkFlowDotNet
             bool isExist = false;
             string pioneerTime = GetPioneerTime();
             string lastestTime = GetLatelyTime();
-            if(Convert.ToDateTime(time1) > Convert.ToDateTime(pioneerTime) && Convert.ToDateTime(time2) < Convert.ToDateTime(lastestTime))
+            if(!string.IsNullOrEmpty(pioneerTime) && !string.IsNullOrEmpty(lastestTime) && Convert.ToDateTime(time1) > Convert.ToDateTime(pioneerTime) && Convert.ToDateTime(time2) < Convert.ToDateTime(lastestTime))
             {
                 isExist = true;
             }
