@@ -54,7 +54,7 @@ namespace MelveTec.WorkFlowDotNet.Implement
 			landflowglob.AnJianMingCheng = CaseName;         //案件名称 
 			landflowglob.AnJianZhuangTai = CaseStatus;           //案件状态
 			landflowglob.ChengBanRenID = UndertakemanID;              //承办人ID
-			landflowglob.MelveVelBanRen = UndertakemanID;             //主承办人ID
+			landflowglob.MelveVelBanRen = mainUndertakemanID;             //主承办人ID
 			landflowglob.XianZhuangBiaoZhi = 1;          //现状标识	1	
 			landflowglob.LiuShuiHao = 0;                   //流水号
 			landflowglob.FenZuID = 0;                      //分组ID
