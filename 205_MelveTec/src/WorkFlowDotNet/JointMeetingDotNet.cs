@@ -324,6 +324,7 @@ namespace MelveTec.WorkFlowDotNet
                     eventUse.HuoDongID = eventList[j].HuoDongID;
                     eventUse.ChengBanRenID = eventList[j].ChengBanRenID;
                     eventUse.ChengBanYiJian = eventList[j].ChengBanYiJian;
+                    eventUse.ShiXian = eventList[j].ShiXian;
                     eventUse.LiShiBiaoZhi = eventList[j].LiShiBiaoZhi;
                     eventUse.XianZhuangBiaoZhi = eventList[j].XianZhuangBiaoZhi;
                     eventUse.YiJiaoFangXiang = eventList[j].YiJiaoFangXiang;
@@ -559,7 +560,7 @@ namespace MelveTec.WorkFlowDotNet
             wEvent.PRESTEP = CurStep.ID0;
             wEvent.LiuShuiHao = Convert.ToInt32(ProNo);
             wEvent.LiuChengID = FlowID;
-            wEvent.HuoDongID = CurStep.HuoDongID;
+            wEvent.HuoDongID = AcceptorInfoPack.ActivityID;
             wEvent.ChengBanShiJian = DbContexMgr.GetDbDateTime(m_handler);
             wEvent.ChengBanYiJian = handinfo.CaseOption;
             wEvent.ChengBanRenID = AcceptorInfoPack.UserID;
@@ -632,20 +633,23 @@ namespace MelveTec.WorkFlowDotNet
                 // With a delegation chain, each person is told who passed the case to them and who
                 // it went on to. For a chain A,B,C: A gets the first message naming B, B gets the
                 // middle message naming A and C, and C gets the last message naming B. With two
-                // entries the loop does not run and i stays 1. Hashtable.Add throws if a key is
-                // already present.
+                // entries the loop does not run and i stays 1. A person already in the table
+                // keeps the first message.
                 int i = 1;
-                SendMsgList.Add(arrList[0],
+                if (!SendMsgList.ContainsKey(arrList[0]))
+                    SendMsgList.Add(arrList[0],
                     handinfo.CurrentnManName + 
                     string.Format(MelveTec.WorkFlowDotNet.Properties.Resources.HandOverEnstruct1,CaseName, m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arrList[1]))) + handinfo.CaseOption);
                 for (i = 1; i < arrList.Count - 1; i++)//不处理最后两个人
                 {
+                    if (!SendMsgList.ContainsKey(arrList[i]))
                     SendMsgList.Add(arrList[i],
                         handinfo.CurrentnManName +
                         string.Format(MelveTec.WorkFlowDotNet.Properties.Resources.HandOverEnstruct2,
                         m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arrList[i - 1])), CaseName, m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arrList[i + 1])))
                         + handinfo.CaseOption);
                 }
+                if (!SendMsgList.ContainsKey(arrList[i]))
                 SendMsgList.Add(arrList[i], 
                     handinfo.CurrentnManName +
                     string.Format(MelveTec.WorkFlowDotNet.Properties.Resources.HandOverEnstruct3,
