@@ -81,7 +81,7 @@ namespace MelveTec.WorkFlowDotNet.Quirks
                 //XianZhuangBiaoZhi 1. 正在办理 2. 刚办理完 5. 签收
                 //LiShiBiaoZhi（历史标志）：0 未办理过 1 已经办理过
                 if (!((step.XianZhuangBiaoZhi == 1 || step.XianZhuangBiaoZhi == 2) &&
-                     step.LiShiBiaoZhi == 0) && !string.IsNullOrEmpty(step.YiBanShiJian))
+                     step.LiShiBiaoZhi == 0) || !string.IsNullOrEmpty(step.YiBanShiJian))
                 {
                     return "此案件已经办理，不能再撤回！";
                 }
