@@ -639,7 +639,7 @@ namespace MelveTec.WorkFlowDotNet
 
             foreach (TreeNode node in rootNode.ChildNodes)
             {
-                if (node.ShowCheckBox == true)
+                if (node.ShowCheckBox == true && node.Value.IndexOf(SplitNodeDataChar) == -1)
                 {
                     if (IsSelectNode && !string.IsNullOrEmpty(RoleDefaultUsers) &&
                         ArrayHelper.FindInArray(RoleDefaultUsers.Split(','), node.Value) != -1)
@@ -1062,7 +1062,7 @@ namespace MelveTec.WorkFlowDotNet
                         NodeInfo.UndertakeManCode = UndertakeManCode;
                         NodeInfo.preUndertakeManCode = handinfo.preUndertakeManCode;
                         NodeInfo.HandInfo = handinfo;
-                        if (bFilterVisbale && bFilterChecked)
+                        if (node.RoleFilterDeep > 0 && bFilterChecked)
                         {
                             passNode = ForwardFiltrate(ref RootNode, NodeInfo, CaseNo, IsCheckuser);
                             if (!expand)
@@ -1294,8 +1294,9 @@ namespace MelveTec.WorkFlowDotNet
             }
             TreeNodeUList.ChildNodes.Add(RootNode);
             NodeInfo.preUndertakeManCode = preUndertakeManCode;
-            // BackToAllocateFiltrate lists NodeInfo.UndertakeManCode, which is not set here, so it
-            // keeps its default value from UserNodeStru.
+            NodeInfo.UndertakeManCode = preUndertakeManCode;
+            // BackToAllocateFiltrate lists NodeInfo.UndertakeManCode, which is set here to the
+            // previous handler.
             BackToAllocateFiltrate(ref RootNode, NodeInfo);
 
             return null;
