@@ -319,6 +319,7 @@ namespace MelveTec.WorkFlowDotNet
                     eve.LiShiBiaoZhi = eventList[i].LiShiBiaoZhi;
                     eve.XianZhuangBiaoZhi = eventList[i].XianZhuangBiaoZhi;
                     eve.YiJiaoFangXiang = eventList[i].YiJiaoFangXiang;
+                    eve.ShiXian = eventList[i].ShiXian;
 
                     eve.AnJianBianHao = oldOne.AnJianBianHao;
                     eve.AnJianMingCheng = oldOne.AnJianMingCheng;
@@ -355,7 +356,7 @@ namespace MelveTec.WorkFlowDotNet
                 }
             }
 
-            return "";
+            return errormsg;
         }
 
         //核心数据处理，case Note为要移交的文本数据，如果操作成功则返回该数据对应的ID号。NewID0s为合并办理时的映射ID，用于合并办理时的使用。
