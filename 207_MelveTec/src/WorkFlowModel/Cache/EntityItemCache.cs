@@ -18,8 +18,11 @@ namespace MelveTec.WorkFlowModel.Cache
         /// </summary>
         internal void RefreshOneItemInfo(int id)
         {
-            if (m_CacheObjects.ContainsKey(id))
-                m_CacheObjects[id] = null;//把项设置为空即去掉缓存的对象
+            lock (g_LockObj)
+            {
+                if (m_CacheObjects.ContainsKey(id))
+                    m_CacheObjects[id] = null;//把项设置为空即去掉缓存的对象
+            }
         }
         private object g_LockObj = new object();
         /// <summary>
@@ -39,7 +42,7 @@ namespace MelveTec.WorkFlowModel.Cache
         {
             get
             {
-                // Reads and writes take no lock; only Refresh is locked.
+                // Reads take no lock; writes and Refresh are locked.
                 object o = m_CacheObjects[id];
                 if (o != null && o is MwEntityBase)
                 {
@@ -49,7 +52,10 @@ namespace MelveTec.WorkFlowModel.Cache
             }
             set
             {
-                m_CacheObjects[id] = value;
+                lock (g_LockObj)
+                {
+                    m_CacheObjects[id] = value;
+                }
             }
         }
 
@@ -61,8 +67,8 @@ namespace MelveTec.WorkFlowModel.Cache
             }
         }
         /// <summary>
-        /// Reports the type of one arbitrary value. A null slot left by RefreshOneItemInfo would
-        /// throw on GetType.
+        /// Reports the type of one arbitrary value. Null slots left by RefreshOneItemInfo are
+        /// skipped.
         /// </summary>
         public string ToString(string SplitSymbol)
         {
@@ -72,9 +78,13 @@ namespace MelveTec.WorkFlowModel.Cache
             if (m_CacheObjects != null && m_CacheObjects.Count > 0)
             {
                 IEnumerator en = m_CacheObjects.Values.GetEnumerator();
-                en.MoveNext();
-                str.Append("缓存数据类型为" + en.Current.GetType());
-                str.Append(SplitSymbol);
+                object first = null;
+                while (en.MoveNext() && (first = en.Current) == null) { }
+                if (first != null)
+                {
+                    str.Append("缓存数据类型为" + first.GetType());
+                    str.Append(SplitSymbol);
+                }
             }
             str.Append("缓存项总数：" + m_CacheObjects.Count);
             return str.ToString();
