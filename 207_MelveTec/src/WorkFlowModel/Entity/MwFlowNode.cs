@@ -335,7 +335,7 @@ namespace MelveTec.WorkFlowModel.Entity
             model.CANEND = m_CanEnd ? "Y" : "N";
             model.READONLY = m_ReadOnly ? "Y" : "N";
             //整数类型转 bool 类型 
-            model.HuiBanJiaoSeID =  m_JointMeeting ? 1 : 0;
+            model.HuiBanJiaoSeID = (m_MeetRole == 0 || m_MeetRole == 1) ? (m_JointMeeting ? 1 : 0) : m_MeetRole;
             return model;
         }
 
