@@ -75,6 +75,10 @@ namespace MelveTec.WorkFlowModel
         public string[] GetUserCanCreateCaseFlow(int[] RoleIDs)
         {
             //可发起的流程必须是启用状态，而与业务无关，无论是否有添加业务
+            if (RoleIDs != null && RoleIDs.Length == 0)
+            {
+                return new string[0];
+            }
             string strin = ArrayHelper.ArrayToString((Array)RoleIDs, ',');
             // Only flows whose state is 1 and that have a node of type 1 assigned to one of the
             // roles are returned. The flow's business setup plays no part.
