@@ -154,15 +154,15 @@ namespace MelveTec.WorkFlowModel.FlowDesignSerializer
                 remark = headerList[0].SelectNodes(XmlDictionary.Remark)[0].InnerText;
             }
             FLOWCTRLTBL info = new FLOWCTRLTBL();
-            // The code is cut down so it fits Int32. Only the last 10 digits are kept, and a
-            // leading digit of 4 or more is dropped, because a 10-digit value that starts that
-            // high is above 2147483647. For example, "20230512345678" becomes "0512345678", which
+            // The code is cut down so it fits Int32. Only the last 10 digits are kept, and the
+            // leading digit is dropped when the 10-digit value is above 2147483647. For example,
+            // "20230512345678" becomes "0512345678", which
             // is 512345678, and "4123456789" becomes "123456789". Codes shorter than 10 characters
             // are parsed as they are.
             if (code.Length >= 10)
             {
                 code = code.Substring(code.Length - 10);
-                if (Convert.ToInt32(code.Substring(0, 1)) >= 4)
+                if (Convert.ToInt64(code) > int.MaxValue)
                 {
                     code = code.Substring(1);
                 }
