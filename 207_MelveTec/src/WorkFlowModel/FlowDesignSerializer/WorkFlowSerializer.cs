@@ -163,7 +163,7 @@ namespace MelveTec.WorkFlowModel.FlowDesignSerializer
                 {
                     object idO = dt.Rows[i][0];
                     if (idO != null)
-                        SerializerWorkflow(Convert.ToInt64(idO), xmlDoc, i); 
+                        SerializerWorkflow(Convert.ToInt64(idO), xmlDoc, root0.ChildNodes.Count);
                 }
             }
             return xmlDoc;
