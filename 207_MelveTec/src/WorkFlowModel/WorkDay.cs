@@ -57,15 +57,16 @@ namespace MelveTec.WorkFlowModel
                 {
                     throw new ApplicationException("请初始化节假日表");
                 }
-                g_Holidays = new int[ds.Tables[0].Rows.Count];
+                int[] holidays = new int[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
                     DateTime dt = (DateTime)ds.Tables[0].Rows[i][0];
                     // Encodes a date so integer order matches date order, e.g. 2023-10-01 becomes
                     // 20231001.
                     int n = dt.Year * 10000 + dt.Month * 100 + dt.Day;
-                    g_Holidays[i] = n;
+                    holidays[i] = n;
                 }
+                g_Holidays = holidays;
             }
         }
         /// <summary>
@@ -335,6 +336,10 @@ namespace MelveTec.WorkFlowModel
                 dt = new DateTime(dt.Year, dt.Month, dt.Day);
                 dt = dt + WorkTime[0];
             }
+            else if (dt.TimeOfDay >= WorkTime[1] && dt.TimeOfDay < WorkTime[2])
+            {
+                dt = new DateTime(dt.Year, dt.Month, dt.Day) + WorkTime[2];
+            }
 
             DateTime dt1 = dt.AddHours(dHours);
 
@@ -365,6 +370,7 @@ namespace MelveTec.WorkFlowModel
             if (nLimitDay < 0)
                 return dtStart;
 
+            GetWorkTimePoint();
             DateTime dt1;
             dt1 = dtStart;
             while (true)
