@@ -138,15 +138,15 @@ namespace DORVANIA.EnterpriseLib
             webRequest.ContentLength = byteArray.Length;
 
             //设置请求的数据为流
-            Stream newStream = webRequest.GetRequestStream();
+            using (Stream newStream = webRequest.GetRequestStream())
             //设置开始写入数据流 
             newStream.Write(byteArray, 0, byteArray.Length);
 
             // GetResponse throws a WebException on connection failure or a non-success HTTP
             // status. Nothing here catches it.
-            WebResponse response = webRequest.GetResponse();
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
+            using (WebResponse response = webRequest.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
             // The body is returned as-is, so its format depends on outType and on the server.
             strResult = sr.ReadToEnd();
             return strResult;
@@ -209,13 +209,13 @@ namespace DORVANIA.EnterpriseLib
             webRequest.ContentLength = byteArray.Length;
 
             //设置请求的数据为流
-            Stream newStream = webRequest.GetRequestStream();
+            using (Stream newStream = webRequest.GetRequestStream())
             //设置开始写入数据流
             newStream.Write(byteArray, 0, byteArray.Length);
 
-            WebResponse response = webRequest.GetResponse();
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
+            using (WebResponse response = webRequest.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
             stopLst = sr.ReadToEnd();
         }
         /// <summary>
@@ -270,13 +270,13 @@ namespace DORVANIA.EnterpriseLib
             webRequest.ContentLength = byteArray.Length;
 
             //设置请求的数据为流
-            Stream newStream = webRequest.GetRequestStream();
+            using (Stream newStream = webRequest.GetRequestStream())
             //设置开始写入数据流
             newStream.Write(byteArray, 0, byteArray.Length);
 
-            WebResponse response = webRequest.GetResponse();
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
+            using (WebResponse response = webRequest.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
             stopLst = sr.ReadToEnd();
         }
         /// <summary>
@@ -323,14 +323,14 @@ namespace DORVANIA.EnterpriseLib
             webRequest.ContentLength = byteArray.Length;
 
             //设置请求的数据为流
-            Stream newStream = webRequest.GetRequestStream();
+            using (Stream newStream = webRequest.GetRequestStream())
 
             //设置开始写入数据流
             newStream.Write(byteArray, 0, byteArray.Length);
 
-           WebResponse response = webRequest.GetResponse();
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
+           using (WebResponse response = webRequest.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
            xmlStr = sr.ReadToEnd();
         }
 
