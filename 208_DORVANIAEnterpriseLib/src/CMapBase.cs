@@ -29,7 +29,7 @@ namespace DORVANIA.EnterpriseLib
         private static int threadIndex = 0;//当前线程Index;
         private static int ServerNum = 0;//配置文件中的Server个数
         /// <summary>
-        /// Both caches are keyed by the first document name and filled together. They are static
+        /// Both caches are keyed by the full document name list and filled together. They are static
         /// and not locked, so every session in the process shares them.
         /// </summary>
         private static Hashtable loadMapresultHashtable = new Hashtable();//缓存openmap的结果
@@ -1439,16 +1439,16 @@ namespace DORVANIA.EnterpriseLib
                 string str = string.Empty;
                 CLoadMapRlt result = null;
                 bool isLoadFromNet = false;
-                // The cache is keyed only by the first document name. A later load of
-                // "A.MAP,B.MAP" after "A.MAP" reuses the single-document result.
+                // The cache is keyed by the whole document name list, so "A.MAP,B.MAP" and
+                // "A.MAP" are cached separately.
                 if (m_saveLoadmapResultFlag)
                 {
-                    if (loadMapresultHashtable.ContainsKey(doucmentName[0]))
+                    if (loadMapresultHashtable.ContainsKey(mapDocName))
                     {
-                        loadMapRltObj = loadMapresultHashtable[doucmentName[0]] as OpCLoadMapResult;
+                        loadMapRltObj = loadMapresultHashtable[mapDocName] as OpCLoadMapResult;
                         // The cache holds two tables in step: the converted result and the raw
                         // server result. Both are filled together, and CWebMap needs both.
-                        result = loadMapResult2HashTable[doucmentName[0]] as CLoadMapRlt;
+                        result = loadMapResult2HashTable[mapDocName] as CLoadMapRlt;
                     }
                     else
                     {
@@ -1541,10 +1541,10 @@ namespace DORVANIA.EnterpriseLib
 
                 // The cache is filled only on the first load of a key. Hashtable.Add would throw
                 // on a duplicate key, and the ContainsKey test prevents that.
-                if ((m_saveLoadmapResultFlag) && (!loadMapresultHashtable.ContainsKey(doucmentName[0])))
+                if ((m_saveLoadmapResultFlag) && (!loadMapresultHashtable.ContainsKey(mapDocName)))
                 {
-                    loadMapresultHashtable.Add(doucmentName[0], loadMapRltObj);
-                    loadMapResult2HashTable.Add(doucmentName[0], result);
+                    loadMapresultHashtable.Add(mapDocName, loadMapRltObj);
+                    loadMapResult2HashTable.Add(mapDocName, result);
                 }
 
                 // The attribute holder, the map object and the bounds are rebuilt on every load,
@@ -1595,9 +1595,8 @@ namespace DORVANIA.EnterpriseLib
         /// <returns>要素类的范围</returns>
         public OpCRect GetFclsRect(OpCGetFclsRect getFcls)
         {
-            // Monitor.Enter is outside the try, while the finally covering only deserialization
-            // releases it. A SendObject failure would keep the lock held by this thread.
-            Monitor.Enter(this);
+            // The lock is taken just before the remote call. A SendObject failure releases it
+            // and rethrows; otherwise the finally after deserialization releases it.
             CGetLayerBound getLayerBoundParam = new CGetLayerBound();
 
             getLayerBoundParam.LayerIndex = 0;
@@ -1615,7 +1614,17 @@ namespace DORVANIA.EnterpriseLib
             getLayerBoundParam.LayerAccessInfo.LayerInfoList[0].LayerType = getFcls.LayerType;
 
 
-            string sd = m_commonOper.SendObject(m_HttpObj, getLayerBoundParam, "GetLayerBound");
+            Monitor.Enter(this);
+            string sd;
+            try
+            {
+                sd = m_commonOper.SendObject(m_HttpObj, getLayerBoundParam, "GetLayerBound");
+            }
+            catch
+            {
+                Monitor.Exit(this);
+                throw;
+            }
             Rect r = null;
 
             try
@@ -3501,9 +3510,9 @@ namespace DORVANIA.EnterpriseLib
                 param.SelectParm.WhereClause = spacialRltSelct.AttributeCondition;
                 
                 // Integer division turns a record offset into a page number. Example: PageIndex 45
-                // with 20 per page gives page 2. The size sent to the server is displayedPerPage,
-                // which can differ from RecordsCountOfPage.
-                int pageidx = Convert.ToInt32(spacialRltSelct.PageIndex / RecordsCountOfPage);
+                // with 20 per page gives page 2. Both the page number and the size sent to the
+                // server use displayedPerPage.
+                int pageidx = Convert.ToInt32(spacialRltSelct.PageIndex / displayedPerPage);
                 param.PageCount = pageidx;
                 param.PageSize = displayedPerPage;
 
