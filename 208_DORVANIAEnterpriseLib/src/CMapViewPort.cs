@@ -51,6 +51,8 @@ namespace DORVANIA.EnterpriseLib
         private string m_imsSvrURL = "http://localhost:5142/SDS/0/";
         private static string m_imsSvrCenterURL = "http://localhost:8080/GisCenter";
         public static bool EnableLoadBalance = false;
+        private bool m_loadBalance = EnableLoadBalance;
+        private bool m_retrying = false;
         /// <summary>
         /// 企业版客户端API程序ping的BHP服务器的IP地址和监听端口，
         /// 缺省端口为5142。如果BHP与gis位于一台机器上，
@@ -71,15 +73,17 @@ namespace DORVANIA.EnterpriseLib
         }
 
         /// <summary>
-        /// The argument is not used; the static centre URL is queried instead. EnableLoadBalance is
-        /// static, so it switches the mode for every instance.
+        /// The argument replaces the static centre URL, which is then queried. Each instance keeps
+        /// its own mode; EnableLoadBalance only records the mode last set.
         /// </summary>
         public CMapViewPort(string imsSvrCenterURL)
         {
             try
             {
+                m_imsSvrCenterURL = imsSvrCenterURL;
                 m_imsSvrURL = getSvrUrl();
                 EnableLoadBalance = true;
+                m_loadBalance = true;
             }
             catch(Exception e)
             {
@@ -92,6 +96,7 @@ namespace DORVANIA.EnterpriseLib
             try
             {
                 EnableLoadBalance = false;
+                m_loadBalance = false;
                 ip = System.Net.IPAddress.Parse(ipaddress);
                 serverAddress = new System.Net.IPEndPoint(ip, port);
                 m_hImageBufferSize = bufferSize;
@@ -213,7 +218,7 @@ namespace DORVANIA.EnterpriseLib
         private byte[] GetRemoteImg(string HDFName, long indexOffset)
         {
             string sKey = "";
-            if (EnableLoadBalance)
+            if (m_loadBalance)
             {
                 // Remove(Length - 5) drops the last five characters of the server URL before it is
                 // used as the cache key. The key is that prefix plus the file name plus the index,
@@ -234,11 +239,11 @@ namespace DORVANIA.EnterpriseLib
             }
 
             // The escape happens after the cache lookup, so the key uses the raw name. The
-            // recursive retry below receives the already escaped name, so it is escaped a second
-            // time.
+            // recursive retry below receives the raw name, so it is escaped only once.
+            string rawName = HDFName;
             HDFName =GlobalObject.escape(HDFName);
             string tmpUrl = "";
-            if (EnableLoadBalance)
+            if (m_loadBalance)
             {
                 tmpUrl = string.Format("{0}/?hdfname={1}&imgIndex={2}",
                     this.m_imsSvrURL, HDFName, indexOffset);
@@ -264,19 +269,25 @@ namespace DORVANIA.EnterpriseLib
                 }
                 catch (Exception err)
                 {
+                    if (m_retrying)
+                        throw new Exception("服务器连接失败!");
                     try
                     {
-                        // After any request failure the code fetches a fresh server from the
-                        // centre and retries by recursion. There is no retry limit, so it only
-                        // stops when getSvrUrl or the nested call throws. Any error then surfaces
+                        // After a request failure the code fetches a fresh server from the
+                        // centre and retries once by recursion. Any error then surfaces
                         // as a generic failure.
+                        m_retrying = true;
                         m_imsSvrURL = getSvrUrl();
-                        byte[] imgBytes = GetRemoteImg(HDFName, indexOffset);
+                        byte[] imgBytes = GetRemoteImg(rawName, indexOffset);
                         return imgBytes;
                     }
                     catch
                     {
                         throw new Exception("服务器连接失败!");
+                    }
+                    finally
+                    {
+                        m_retrying = false;
                     }
                 }
 
@@ -321,17 +332,24 @@ namespace DORVANIA.EnterpriseLib
                     }
 
                     // The comparison uses <=, so the cache can hold one more entry than the limit.
-                    // Once full, nothing is evicted and new tiles are simply not cached. Add
-                    // throws if two threads insert the same key.
-                    if (m_hImageBuffer.Count <= CMapViewPort.m_hImageBufferSize)
+                    // Once full, nothing is evicted and new tiles are simply not cached. Writes
+                    // are serialised, and a key already cached is not added again.
+                    lock (m_hImageBuffer.SyncRoot)
                     {
-                        m_hImageBuffer.Add(sKey, source_image);
+                        if (m_hImageBuffer.Count <= CMapViewPort.m_hImageBufferSize && !m_hImageBuffer.ContainsKey(sKey))
+                        {
+                            m_hImageBuffer.Add(sKey, source_image);
+                        }
                     }
                     return source_image;
                 }
                 catch (Exception err)
                 {
                     throw new Exception("接受图片字节流失败!");
+                }
+                finally
+                {
+                    m_Response.Close();
                 }
             }
             catch (Exception err)
@@ -357,13 +375,13 @@ namespace DORVANIA.EnterpriseLib
         }
         public byte[] GetMapImage(string HDFName, int iStartLvl, int rowNo, int lineNo, int level, int dealSize)
         {
-            long pageIndex = this.LookForPageID(level, rowNo, lineNo,dealSize,256);//此处256是估计
+            long pageIndex = m_indexOffset + this.LookForPageID(level, rowNo, lineNo,dealSize,256);//此处256是估计
             return this.GetRemoteImg(HDFName, pageIndex);
 
         }
         public byte[] GetMapImage(string HDFName, int iStartLvl, int rowNo, int lineNo, int level, int dealSize,int imgWidth)
         {
-            long pageIndex = this.LookForPageID(level, rowNo, lineNo, dealSize, imgWidth);
+            long pageIndex = m_indexOffset + this.LookForPageID(level, rowNo, lineNo, dealSize, imgWidth);
             return this.GetRemoteImg(HDFName, pageIndex);
         }
         /// <summary>
@@ -553,13 +571,13 @@ namespace DORVANIA.EnterpriseLib
 			gs.Clear(Color.White);
 
 			byte[] img =null;
-			// j is not reset per config, so tiles from a second config are drawn below the first
-			// config's rows rather than overlaid on them.
+			// j is reset per config, so tiles from each config are overlaid on the same rows.
 			int j = -1;
 			int i=-1;
 
 			for(int hdfIndex=0;hdfIndex<gisConfig.Length;hdfIndex++)
 			{
+				j = -1;
 				// Each config gets its own viewport, built with the static buffer size. That
 				// resets the global mode to single-server.
 				viewPort = new CMapViewPort(gisConfig[hdfIndex].GisServerIP,gisConfig[hdfIndex].GisServerPort,CMapViewPort.m_hImageBufferSize);
@@ -628,7 +646,8 @@ namespace DORVANIA.EnterpriseLib
         {
             if (m_hImageBuffer.Count > 0)
             {
-                m_hImageBuffer.Clear();
+                lock (m_hImageBuffer.SyncRoot)
+                    m_hImageBuffer.Clear();
             }
         }
         #endregion
