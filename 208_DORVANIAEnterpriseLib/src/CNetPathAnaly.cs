@@ -369,12 +369,17 @@ namespace DORVANIA.EnterpriseLib
 			// names would be cut short.
 			rq_1.ContentLength = byteArray.Length;
 			//4.发送接受请求
-			System.IO.Stream stream1 = rq_1.GetRequestStream();
-			stream1.Write(byteArray, 0, byteArray.Length);
-			System.Net.WebResponse rst1 = rq_1.GetResponse();
-			Stream rspStream = rst1.GetResponseStream();
-			StreamReader _sr = new StreamReader(rspStream,System.Text.Encoding.UTF8);
-			string rspStr = _sr.ReadToEnd();
+			string rspStr;
+			using (System.IO.Stream stream1 = rq_1.GetRequestStream())
+			{
+				stream1.Write(byteArray, 0, byteArray.Length);
+			}
+			using (System.Net.WebResponse rst1 = rq_1.GetResponse())
+			using (Stream rspStream = rst1.GetResponseStream())
+			using (StreamReader _sr = new StreamReader(rspStream,System.Text.Encoding.UTF8))
+			{
+				rspStr = _sr.ReadToEnd();
+			}
 			#endregion
 
 			XmlSerializer sz = new XmlSerializer(typeof(CPathAnalyzeResult));
