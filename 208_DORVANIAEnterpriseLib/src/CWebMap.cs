@@ -129,7 +129,7 @@ namespace DORVANIA.EnterpriseLib
             int i;
             // Layers are matched by their LayerIndex field. When no layer matches, nothing is
             // stored and 1 is still returned.
-            for (i = 0; i < m_layerObj.Length; i++)
+            for (i = 0; m_layerObj != null && i < m_layerObj.Length; i++)
             {
                 if (m_layerObj[i].GetLayerInfo().LayerIndex == layerIndex)
                 {
@@ -191,7 +191,7 @@ namespace DORVANIA.EnterpriseLib
             {
                 return null;
             }
-            if (m_layerObj.Length < 1)
+            if (m_layerObj == null || m_layerObj.Length < 1)
             {
                 return null;
             }
@@ -222,7 +222,7 @@ namespace DORVANIA.EnterpriseLib
             {
                 return -99;
             }
-            if (m_layerObj.Length < 1)
+            if (m_layerObj == null || m_layerObj.Length < 1)
             {
                 return -98;
             }
@@ -261,7 +261,7 @@ namespace DORVANIA.EnterpriseLib
             {
                 return -99;
             }
-            if (m_layerObj.Length < 1)
+            if (m_layerObj == null || m_layerObj.Length < 1)
             {
                 return -98;
             }
