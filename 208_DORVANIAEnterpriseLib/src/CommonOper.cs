@@ -203,8 +203,8 @@ namespace DORVANIA.EnterpriseLib
 			}
 			for(int i=0;i<slt.PointNumber;i++)
 			{
-				selp[i+slt.PointNumber].X = slp[i].X;
-				selp[i+slt.PointNumber].Y = slp[i].Y - selectLine.LineRadius;
+				selp[i+slt.PointNumber].X = slp[slt.PointNumber-1-i].X;
+				selp[i+slt.PointNumber].Y = slp[slt.PointNumber-1-i].Y - selectLine.LineRadius;
 			}
 			selPolygon.Polygon = selp;
 			return (selPolygon);
