@@ -257,7 +257,7 @@ namespace DORVANIA.EnterpriseLib
 		}
 		public long LayerIndex
 		{
-			set {layerIndex=-1;}
+			set {layerIndex=value;}
 		}
 		public string LayerIndexLst
 		{
