@@ -59,7 +59,7 @@ namespace DORVANIA.EnterpriseLib
             MemoryStream ms = new MemoryStream();
             sz.Serialize(ms, rlt);
             //以XML用Post方式返回信息
-            byte[] bOutput = ms.GetBuffer();
+            byte[] bOutput = ms.ToArray();
             ms.Close();
             context.Response.OutputStream.Write(bOutput, 0, bOutput.Length);
 
@@ -108,7 +108,7 @@ namespace DORVANIA.EnterpriseLib
         public static void OutPutStream(HttpListenerContext context, MemoryStream ms)
         {
             //以XML用Post方式返回信息
-            byte[] bOutput = ms.GetBuffer();
+            byte[] bOutput = ms.ToArray();
             ms.Close();
 
             // The content encoding is set before the write, so it applies to the response that
