@@ -126,8 +126,8 @@ namespace DORVANIA.EnterpriseLib
                     m_XlczInfoList[i].szKbsj = myReader.GetValue(2).ToString();
                     m_XlczInfoList[i].szSbsj = myReader.GetValue(3).ToString();
                     // A NULL StopIndex becomes an empty string, which splits into one empty entry.
-                    // Convert.ToInt32 on that entry in GetSnOfXlMem returns 0 rather than
-                    // throwing.
+                    // GetSnOfXlMem skips that entry rather than converting it, so the lookup
+                    // returns 0.
                     m_XlczInfoList[i].pCzIndexNoList = myReader.GetValue(4).ToString().Split(new char[] { ',' });
                     i++;
                 }
@@ -333,7 +333,7 @@ namespace DORVANIA.EnterpriseLib
             {
                 // Each stop string is parsed on every comparison, so this is a linear scan costing
                 // one Convert per entry.
-                if (lCzNo == Convert.ToInt32(lXlInfo.pCzIndexNoList[i]))
+                if (lXlInfo.pCzIndexNoList[i].Length > 0 && lCzNo == Convert.ToInt32(lXlInfo.pCzIndexNoList[i]))
                 {
                     iSnNo = i + 1;
                     break;
