@@ -311,8 +311,9 @@ namespace DORVANIA.EnterpriseLib
             while (j < sourceAL.Count)
             {
                 // destiAL is kept ordered by dDistance. A source entry that is nearer than the
-                // current dest entry is inserted into dest. A source entry at an equal distance is
-                // removed from the source list itself, so the caller sees that list shrink.
+                // current dest entry is inserted into dest. A source entry for the same stop at an
+                // equal distance is removed from the source list itself, so the caller sees that
+                // list shrink.
                 while (((GJCZHC_INFO)destiAL[i]).dDistance < ((GJCZHC_INFO)sourceAL[j]).dDistance)
                 {
                     i++;
@@ -332,7 +333,7 @@ namespace DORVANIA.EnterpriseLib
                 {
                     destiAL.Insert(i, (GJCZHC_INFO)sourceAL[j]);
                 }
-                else if (((GJCZHC_INFO)destiAL[i]).dDistance == ((GJCZHC_INFO)sourceAL[j]).dDistance)
+                else if (((GJCZHC_INFO)destiAL[i]).dDistance == ((GJCZHC_INFO)sourceAL[j]).dDistance && ((GJCZHC_INFO)destiAL[i]).lCzIndex == ((GJCZHC_INFO)sourceAL[j]).lCzIndex)
                 {
                     sourceAL.RemoveAt(j);
                     // j is stepped back because RemoveAt shifts the next entry into slot j.
@@ -479,7 +480,7 @@ namespace DORVANIA.EnterpriseLib
                     // of its lines led to a scheme.
                     if (!hasSchemeFlag1)
                     {
-                        BuildUnableHcCzList(ref pstruGjhcSearchInfo, ((GJCZHC_INFO)pStCzList[i]).lCzIndex, lEndPos, sHcTimes);
+                        BuildUnableHcCzList(ref pstruGjhcSearchInfo, m_pGjhcData.m_CzInfo[((GJCZHC_INFO)pStCzList[i]).lCzIndex].lCzNo, lEndPos, sHcTimes);
                     }
                     else
                     {
@@ -1157,16 +1158,16 @@ namespace DORVANIA.EnterpriseLib
         {
             string newXlName = "";
             // Only the text before the first ')' is used. Each '-' part that ends in A to Z loses
-            // that letter, and the other parts are dropped, so "12A-12B)" becomes "12-12)". Every
-            // part must be non-empty, and at least one must be kept, or Substring throws.
+            // that letter, and the other parts are kept as they are, so "12A-12B)" becomes
+            // "12-12)". Every part must be non-empty, or Substring throws.
             string[] xlNameTmp = xlName.Split(')')[0].Split('-');
             for (int m = 0; m < xlNameTmp.Length; m++)
             {
                 if (!(xlNameTmp[m].Substring(xlNameTmp[m].Length - 1).CompareTo("A") < 0 || xlNameTmp[m].Substring(xlNameTmp[m].Length - 1).CompareTo("Z") > 0))
                 {
                     xlNameTmp[m] = xlNameTmp[m].Substring(0, xlNameTmp[m].Length - 1);
-                    newXlName = newXlName + xlNameTmp[m] + "-";
                 }
+                newXlName = newXlName + xlNameTmp[m] + "-";
             }
             newXlName = newXlName.Substring(0, newXlName.Length - 1);
             newXlName = newXlName + ")";
