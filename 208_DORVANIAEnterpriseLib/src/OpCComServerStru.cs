@@ -663,6 +663,11 @@ namespace DORVANIA.EnterpriseLib
 	{
 		private long featureID;
 
+		public long FeatureID
+		{
+			get { return featureID;}
+		}
+
 		public void ClassToXML(ref ArrayList fieldValues,ref ushort[] loop,ref ushort index)
 		{			
 		}			
