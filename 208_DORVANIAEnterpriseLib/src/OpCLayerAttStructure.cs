@@ -59,12 +59,14 @@ namespace DORVANIA.EnterpriseLib
             this.fieldNames = new string[this.fieldNumber];
             this.fieldTypes = new int[this.fieldNumber];
             this.fieldLength = new ushort[this.fieldNumber];
+            this.fieldTypesEnum = new FieldTypeEnum[this.fieldNumber];
             for (int i = 0; i < this.fieldNumber; i++)
             {
                 this.fieldNames[i] = (string)(myEnumerator.Current);
                 myEnumerator.MoveNext();
-                // Only FieldTypes is filled here. FieldTypeEnumArray is left as it was.
+                // FieldTypes and FieldTypeEnumArray are both filled here.
                 this.fieldTypes[i] = Convert.ToByte(myEnumerator.Current);
+                this.fieldTypesEnum[i] = (FieldTypeEnum)this.fieldTypes[i];
                 myEnumerator.MoveNext();
                 this.fieldLength[i] = Convert.ToUInt16(myEnumerator.Current);
                 myEnumerator.MoveNext();
