@@ -171,9 +171,9 @@ namespace DORVANIA.EnterpriseLib
 			else if(PQYarray[PQYarray.Length-1]>YDot && PQYarray[0]<YDot || PQYarray[PQYarray.Length-1]<YDot && PQYarray[0]>YDot)
 			{
 				//求射线和尾结点和头结点的交点的X坐标
-				int temp = Convert.ToInt32((double) (PQXarray[0] * YDot + PQXarray[PQXarray.Length-1] * PQYarray[0] - 
+				double temp = (double) (PQXarray[0] * YDot + PQXarray[PQXarray.Length-1] * PQYarray[0] - 
 					PQXarray[PQXarray.Length-1] * YDot - PQXarray[0] * PQYarray[PQYarray.Length-1]) / 
-					(PQYarray[0] - PQYarray[PQYarray.Length-1]));
+					(PQYarray[0] - PQYarray[PQYarray.Length-1]);
 				if(temp == XDot)
 				{
 					OnLine = true;
@@ -197,9 +197,9 @@ namespace DORVANIA.EnterpriseLib
 					//判断节点的Y坐标是否在射线上面和其下一节点线段的Y坐标下面
 					if((PQYarray[i]>YDot && PQYarray[i+1]<YDot) || (PQYarray[i]<YDot && PQYarray[i+1]>YDot))
 					{
-						int temp = Convert.ToInt32((double) (PQXarray[i] * YDot + PQXarray[i+1] * PQYarray[i] - 
+						double temp = (double) (PQXarray[i] * YDot + PQXarray[i+1] * PQYarray[i] - 
 							PQXarray[i+1] * YDot - PQXarray[i] * PQYarray[i+1]) / 
-							(PQYarray[i] - PQYarray[i+1]));
+							(PQYarray[i] - PQYarray[i+1]);
 						if(temp == XDot)
 						{
 							OnLine = true;
