@@ -804,13 +804,13 @@ namespace DORVANIA.EnterpriseLib
             // pInfo is sized to the layer's full count. Entries not filled from the returned pages
             // stay null.
             geotries.pInfo = new OpCFeatureGeometry[geotries.iFeatureNum];
-            int allNum = 0;
+            int allNum = geom.Count[0][i];
             int allNumInPage = geom.FGeomSet[0][i].SFGeometrySet.Length;
             Mapgis7.WebService.BasLib.SFeatureGeometry[] allTempgeom = geom.FGeomSet[0][i].SFGeometrySet;
             int pageRecord = 0;
             // allNumInPage is the number of geometries in the first page. If it is 0, this
             // division throws DivideByZeroException.
-            if (allNum / allNumInPage == 0)
+            if (allNum % allNumInPage == 0)
             {
                 pageRecord = allNum / allNumInPage;
             }
@@ -830,22 +830,22 @@ namespace DORVANIA.EnterpriseLib
                 result = cs.SendObject(m_http, selectParm, "MapSelectAndGetGem");
 
                 geom = (CMapSelectAndGetGem)DeserializeToObj(typeof(CMapSelectAndGetGem), result);
-                allTempgeom = geom.FGeomSet[0][i2].SFGeometrySet;
+                allTempgeom = geom.FGeomSet[0][i].SFGeometrySet;
                 if (i2 != pageRecord - 1)
                 {
-                    for (int i3 = i2 * pageRecord; i3 < (i2 + 1) * pageRecord; i3++)
+                    for (int i3 = i2 * allNumInPage; i3 < (i2 + 1) * allNumInPage; i3++)
                     {
 
-                        geotries.pInfo[i3] = ConvertNewGeom(allTempgeom[i3]);
+                        geotries.pInfo[i3] = ConvertNewGeom(allTempgeom[i3 - i2 * allNumInPage]);
                     }
                 }
                 else
                 {
 
-                    for (int i4 = i2 * pageRecord; i4 < allNum; i4++)
+                    for (int i4 = i2 * allNumInPage; i4 < allNum; i4++)
                     {
 
-                        geotries.pInfo[i4] = ConvertNewGeom(allTempgeom[i4]);
+                        geotries.pInfo[i4] = ConvertNewGeom(allTempgeom[i4 - i2 * allNumInPage]);
                     }
                 }
             }
