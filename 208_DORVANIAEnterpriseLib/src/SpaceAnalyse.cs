@@ -443,7 +443,7 @@ namespace DORVANIA.EnterpriseLib
 
                 // Every arc and line of the line geometry is concatenated into a single polyline,
                 // in input order, before it is sent.
-                for (int i = 0; i < linFtGeo.ArcNumber; i++)
+                for (int i = 0; i < linFtGeo.ArcLines.Length; i++)
                 {
                     for (int j = 0; j < linFtGeo.ArcLines[i].LineNumber; j++)
                     {
@@ -454,7 +454,7 @@ namespace DORVANIA.EnterpriseLib
                 Dot_2D[] m_dot = new Dot_2D[pCount];
                 int cntN = 0;
 
-                for (int i = 0; i < linFtGeo.ArcNumber; i++)
+                for (int i = 0; i < linFtGeo.ArcLines.Length; i++)
                 {
                     for (int j = 0; j < linFtGeo.ArcLines[i].LineNumber; j++)
                     {
@@ -679,9 +679,9 @@ namespace DORVANIA.EnterpriseLib
             retStru.iFeatureNum = geomCnt;
             retStru.pInfo = new OpCFeatureGeometry[geomCnt];
 
-            int pageSize = rlt.SfGeomSet.Length;
+            int pageSize = stru.PageSize;
             int pageCwt = 0;
-            if (geomCnt / pageSize == 0)
+            if (geomCnt % pageSize == 0)
             {
                 pageCwt = geomCnt / pageSize;
             }
@@ -703,16 +703,16 @@ namespace DORVANIA.EnterpriseLib
                 //矢量化接口分页机制不成熟,此处需人工切割页数
                 if (i != pageCwt - 1)//判断是否为最后一页
                 {
-                    for (int j = i * pageCwt; j < (i + 1) * pageCwt; j++)
+                    for (int j = i * pageSize; j < (i + 1) * pageSize; j++)
                     {
-                        retStru.pInfo[j] = ConvertNewGeom(rlt.SfGeomSet[0].SFGeometrySet[j]);
+                        retStru.pInfo[j] = ConvertNewGeom(rlt.SfGeomSet[0].SFGeometrySet[j - i * pageSize]);
                     }
                 }
                 else
                 {
-                    for (int k = i * pageCwt; k < geomCnt; k++)
+                    for (int k = i * pageSize; k < geomCnt; k++)
                     {
-                        retStru.pInfo[k] = ConvertNewGeom(rlt.SfGeomSet[0].SFGeometrySet[k]);
+                        retStru.pInfo[k] = ConvertNewGeom(rlt.SfGeomSet[0].SFGeometrySet[k - i * pageSize]);
                     }
                 }
             }
