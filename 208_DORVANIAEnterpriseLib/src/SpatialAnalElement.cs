@@ -68,12 +68,12 @@ namespace DORVANIA.EnterpriseLib
 		public long LayerIndex1
 		{
 			get { return layerIndex1; }
-			set { layerIndex1 = -1; }
+			set { layerIndex1 = value; }
 		}
 		public long LayerIndex2
 		{
 			get { return layerIndex2; }
-			set { layerIndex2 = -1; }
+			set { layerIndex2 = value; }
         }
 		public string GDBDataSourceName1
 		{
@@ -469,7 +469,7 @@ namespace DORVANIA.EnterpriseLib
 		public long LayerIndex
 		{
 			get { return layerIndex; }
-			set { layerIndex = -1; }
+			set { layerIndex = value; }
 		}
 		public string LayerIndexLst
 		{
