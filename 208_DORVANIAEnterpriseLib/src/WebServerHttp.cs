@@ -160,6 +160,7 @@ namespace DORVANIA.EnterpriseLib
 		private HttpWebRequest m_Request;  
 		private HttpWebResponse m_Response;
 		private bool m_Busy;
+		private bool m_Retrying;
 		private AsyncCallback m_CallbackFunction;
 		private string m_ResponseString;
 		private byte[] m_TempResponseString;
@@ -491,6 +492,8 @@ namespace DORVANIA.EnterpriseLib
 			System.Threading.Monitor.Enter(this);
 			System.Threading.Monitor.Enter(requestString);
 			System.Threading.Monitor.Enter(funName);
+			try
+			{
 			if(m_writeLog)
 			{
 				m_stmWriter.WriteLine("**************************************");
@@ -523,8 +526,6 @@ namespace DORVANIA.EnterpriseLib
 				m_Request.Timeout = m_receiveTimeout;
 			}
 			byte[] buffer  =Encoding.UTF8.GetBytes(requestString);                  
-			try
-			{
 				if(m_writeLog)
 					m_stmWriter.WriteLine("begin send,size="+buffer.Length);
 				m_Busy = true;
@@ -551,7 +552,9 @@ namespace DORVANIA.EnterpriseLib
 				{
 					try
 					{
-						if(m_NeedGisMgr)
+						if(m_Retrying)
+							throw ex;
+						if(!m_NeedGisMgr)
 						{
 							CMapBase.GetServerNum();
 							threadIndex =CMapBase.GetServerNum1();
@@ -562,9 +565,17 @@ namespace DORVANIA.EnterpriseLib
 							m_imsSvrURL = getSvrUrl();
 						}
 						// After a failed response it picks a new target and repeats the whole
-						// call. Monitor locks are reentrant, so the nested Enter calls on the same
+						// call once. Monitor locks are reentrant, so the nested Enter calls on the same
 						// objects succeed, and each level's finally releases its own three.
-						return LaunchRemoteCall(requestString, funName);
+						m_Retrying = true;
+						try
+						{
+							return LaunchRemoteCall(requestString, funName);
+						}
+						finally
+						{
+							m_Retrying = false;
+						}
 					}
 					catch
 					{
@@ -624,16 +635,22 @@ namespace DORVANIA.EnterpriseLib
 			
 			string fileName = m_ImageFolder + MapImageFile;
 			m_FileStream  = new FileStream(fileName, FileMode.Create);
-			m_FileWriter  = new BinaryWriter(m_FileStream);
-			string fileString = LaunchRemoteCall(requestString, funName);
-			// The response must be an XML-serialized byte array. It is written whole to the image
-			// file named by MapImageFile in the image folder.
-			byte[] fileBytes = (byte[])DeserializeToObj(typeof(System.Byte[]), fileString);
-			m_FileWriter.Write(fileBytes);
-			if(m_FileWriter != null)
-				m_FileWriter.Close();
-			if(m_FileStream != null)
-				m_FileStream.Close();
+			try
+			{
+				m_FileWriter  = new BinaryWriter(m_FileStream);
+				string fileString = LaunchRemoteCall(requestString, funName);
+				// The response must be an XML-serialized byte array. It is written whole to the image
+				// file named by MapImageFile in the image folder.
+				byte[] fileBytes = (byte[])DeserializeToObj(typeof(System.Byte[]), fileString);
+				m_FileWriter.Write(fileBytes);
+			}
+			finally
+			{
+				if(m_FileWriter != null)
+					m_FileWriter.Close();
+				if(m_FileStream != null)
+					m_FileStream.Close();
+			}
 		}
 
 		private Exception WriteExceptionLog(Exception ex)
@@ -702,7 +719,7 @@ namespace DORVANIA.EnterpriseLib
 					// indices go 0, 1, 2, 0. An empty list throws DivideByZeroException here.
 					m_RoundIndex = (m_RoundIndex + 1) % m_ActiveGisServers.Count;
 					IPEndPoint gisSavr = m_ActiveGisServers[m_RoundIndex] as IPEndPoint;
-					int index = 0;
+					int index = m_RoundIndex;
 					m_conResult = true;
 					while(m_conResult)
 					{
