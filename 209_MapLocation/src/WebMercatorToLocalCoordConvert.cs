@@ -73,8 +73,8 @@ namespace MapLocation
                 // order here matches that signature.
                 localGaussProject.GaussProjectDegree(geoCoord.Y, geoCoord.X, out y, out x); //投影到本地地区的平面坐标系中
 
-                psrcX[i] = x;
-                psrcY[i] = y;
+                psrcX[i] = x - xoffset;
+                psrcY[i] = y - yoffset;
 
                 pdstX[i] = localCoord.X;
                 pdstY[i] = localCoord.Y;
