@@ -162,9 +162,15 @@ namespace CityServer.LogManager
                 if (now.Hour == 0 && now.Minute == 0)
                 {
                     // The command goes through the log queue, not straight to Deliver, so it runs
-                    // on the consumer thread that owns the main connection. It can throw once Stop
-                    // has completed the queue; that exception ends in the timer callback.
-                    loggerQueue.Add(new LoggerCommand() { Command = "Deliver" });				//在日志队列中插入一条“清理日志”日志
+                    // on the consumer thread that owns the main connection. Once Stop has completed
+                    // the queue, the command is skipped.
+                    try
+                    {
+                        loggerQueue.Add(new LoggerCommand() { Command = "Deliver" });				//在日志队列中插入一条“清理日志”日志
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                 }
                 //日志服务可用，则计时30秒后，启动此计时器
                 if (_avalible)
@@ -533,9 +539,9 @@ namespace CityServer.LogManager
             {
                 var connectionItem = new ConnectionItem();
                 connectionItem.connString = item.Value;                     //连接字符串xxxx.Server=xxx.
-                // Takes the first attribute, whatever its name, so each connection element must
-                // carry at least one attribute.
-                connectionItem.dbType = item.FirstAttribute.Value;          //数据类型SqlServer
+                // Takes the first attribute, whatever its name; an element without attributes
+                // gets no database type.
+                connectionItem.dbType = item.FirstAttribute == null ? null : item.FirstAttribute.Value;          //数据类型SqlServer
                 // An <encrypted> element with the value "true" only sets the flag and is not
                 // stored as a connection. Only the elements after it in the file are passed
                 // through Base64Encode.
