@@ -150,9 +150,8 @@ namespace CityServer.LogManager
         /// </summary>
         public void DeleteAll()
         {
-            // This always works on the default GridFS root, not on the root chosen in the
-            // constructor.
-            var fsAll = repository.GetGridFS(MongoGridFSSettings.Defaults).FindAll();
+            // This works on the GridFS root chosen in the constructor.
+            var fsAll = GridFS.FindAll();
             foreach (var file in fsAll)
             {
                 file.Delete();
@@ -164,7 +163,7 @@ namespace CityServer.LogManager
         /// <returns>MongoCursor<MongoGridFSFileInfo></returns>
         public MongoCursor<MongoGridFSFileInfo> FindAll()
         {
-            // Like DeleteAll, this lists the default root, not the instance's GridFS.
+            // This lists the default root, not the instance's GridFS.
             return repository.GetGridFS(MongoGridFSSettings.Defaults).FindAll();
         }
         public MongoGridFSFileInfo FindOne(string remoteFileName)
