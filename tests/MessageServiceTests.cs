@@ -93,6 +93,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SendMessagePostDecodesOnlyAFormBody()
+        {
+            string form = NewPhone(), text = NewPhone();
+            Site.Post(Service + "/SendMessage?phoneNumbers=" + form + "&systemName=case&sender=ann&token=", "content=" + Uri.EscapeDataString("停水 50%+1"), "application/x-www-form-urlencoded");
+            Site.Post(Service + "/SendMessage?phoneNumbers=" + text + "&systemName=case&sender=ann&token=", "content=1+1 = 2, 50%", "text/plain");
+            Assert.That(Rows(form).Single()[0], Is.EqualTo("停水 50%+1"));
+            Assert.That(Rows(text).Single()[0], Is.EqualTo("1+1 = 2, 50%"));
+        }
+
+        [Test]
         public void SendMessageJobSendsTheRecentWaitingRowsAndMarksThemSent()
         {
             string phone = NewPhone(), old = NewPhone();

@@ -72,6 +72,11 @@ namespace CityServer.MessageService
                 if (content.ToLower().StartsWith("content="))
                 {
                     content = content.Substring(8);
+                    string contentType = WebOperationContext.Current.IncomingRequest.ContentType ?? "";
+                    if (contentType.ToLower().StartsWith("application/x-www-form-urlencoded"))
+                    {
+                        content = System.Net.WebUtility.UrlDecode(content);
+                    }
                 }
 
                 return SendMessage(phoneNumbers, systemName, sender, token, content);
