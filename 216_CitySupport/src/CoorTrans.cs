@@ -83,6 +83,13 @@ namespace CitySupport
                     return firsLatlen;
                 }
 
+                // A guess that has left the box maps to itself, so further passes would only
+                // alternate; the guess reached from inside the box is kept.
+                if (outOfChina(firsLatlen.lat, firsLatlen.lng) && !outOfChina(gcLoc.lat, gcLoc.lng))
+                {
+                    return firsLatlen;
+                }
+
                 // A point outside the box maps to itself, so there the first pass leaves a zero
                 // gap and the input comes back unchanged.
                 firsLatlen.lat += dlatlng.lat;
