@@ -700,7 +700,7 @@ namespace CitySupport
                     // mergeField lists comma-separated tableData column names. Each listed
                     // column's runs of equal consecutive values are merged vertically. Names are
                     // used exactly as split, so spaces after commas become part of the name.
-                    if (!string.IsNullOrWhiteSpace(mergeField))
+                    if (!string.IsNullOrWhiteSpace(mergeField) && tableData.Rows.Count > 0)
                     {
                         string oldValue = "";
                         int startRowIndex = -1;
@@ -712,8 +712,8 @@ namespace CitySupport
                         string[] mergeCellArr = mergeField.Split(',');
                         for (int cellindex = 0; cellindex < mergeCellArr.Length; cellindex++)
                         {
-                            // Reading row 0 requires at least one data row. With none, the
-                            // exception ends the export with "导出失败".
+                            // Reading row 0 requires at least one data row, which the check
+                            // above guarantees.
                             oldValue = tableData.Rows[0][mergeCellArr[cellindex]].ToString();
                             startRowIndex = 0;
                             // The column position comes from tableData's column order, and the
