@@ -90,8 +90,7 @@ namespace CitySupport
                 s = new ZipInputStream(File.OpenRead(zipPath));
                 ZipEntry theEntry;
                 int size2 = 0;
-                // The size passed in is doubled before use; the first buffer is 2 * size bytes,
-                // and later buffers are sized from what the previous Read returned.
+                // The size passed in is doubled before use; every buffer is 2 * size bytes.
                 size = size * 2;
                 while ((theEntry = s.GetNextEntry()) != null)
                 {
@@ -115,13 +114,15 @@ namespace CitySupport
                             fileName = fileDir + @"\" + fileName;
                         }
                         f = File.Create(fileName);
-                        byte[] buffer = new byte[size - size2];
-                        // Only one Read call is made per entry, so each output file gets at most
-                        // buffer.Length bytes.
-                        size2 = s.Read(buffer, 0, buffer.Length);
+                        byte[] buffer = new byte[size];
+                        // Read is called repeatedly until the entry is exhausted, so each output
+                        // file gets the whole entry.
                         if (size > 0)
                         {
-                            f.Write(buffer, 0, size2);
+                            while ((size2 = s.Read(buffer, 0, buffer.Length)) > 0)
+                            {
+                                f.Write(buffer, 0, size2);
+                            }
                         }
                         else
                         {
@@ -231,6 +232,7 @@ namespace CitySupport
                 zos.Finish();
                 zos.Close();
                 zos.Dispose();
+                throw;
             }
             return zipPath;
         }//Directory2Zip
