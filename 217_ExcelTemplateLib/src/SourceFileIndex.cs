@@ -352,9 +352,9 @@ namespace ExcelTemplateLib {
             int rowNum = sheet.rowNum;
             try {
                 int num3 = 0;
-                // Page count is rows / rowNum + 1. With 25 rows and 10 rows per page this gives 3.
+                // Page count is (rows - 1) / rowNum + 1. With 25 rows and 10 rows per page this gives 3.
                 // Only one page means no cloning is needed.
-                int num4 = (ds.Tables[0].Rows.Count / rowNum) + 1;
+                int num4 = ((ds.Tables[0].Rows.Count - 1) / rowNum) + 1;
                 if (num4 != 1) {
                     for (int k = 1; k < num4; k++) {
                         // Each clone copies sheet 0, including its placeholder text. Data page p
@@ -486,9 +486,9 @@ namespace ExcelTemplateLib {
             object missing = Missing.Value;
             int rowNum = sheet.rowNum;
             try {
-                // Page count is based on the list table only, using the same rows / rowNum + 1
+                // Page count is based on the list table only, using the same (rows - 1) / rowNum + 1
                 // rule as the list-only fill.
-                int num3 = (table2.Rows.Count / rowNum) + 1;
+                int num3 = ((table2.Rows.Count - 1) / rowNum) + 1;
                 if (num3 != 1) {
                     for (int k = 1; k < num3; k++) {
                         book.CloneSheet(0);
@@ -618,7 +618,7 @@ namespace ExcelTemplateLib {
                 sheetAt = (HSSFSheet) book.GetSheetAt(book.ActiveSheetIndex);
                 // Pages follow the list row count. For example, 0 list rows still give one page
                 // and no clones.
-                int num3 = (dsLst.Tables[0].Rows.Count / rowNum) + 1;
+                int num3 = ((dsLst.Tables[0].Rows.Count - 1) / rowNum) + 1;
                 if (num3 != 1) {
                     for (int k = 1; k < num3; k++) {
                         book.CloneSheet(0);
