@@ -202,10 +202,20 @@ namespace GISInterface_LORROVEX
                 {
                     return;
                 }
-                Download(fileUrl, baseDir, fileName);
+                if (!Download(fileUrl, baseDir, fileName))
+                {
+                    Logger.Append(DateTime.Now, "业务受理", "DownFtpFile", 1, "附件下载失败", "params:" + o.ToString(), "");
+                }
             }
-            catch
+            catch (Exception e)
             {
+                try
+                {
+                    Logger.Append(DateTime.Now, "业务受理", "DownFtpFile", 1, "附件下载失败", "params:" + Convert.ToString(o) + "err:" + e.Message, "");
+                }
+                catch
+                {
+                }
             }
             
         }
