@@ -475,9 +475,14 @@ namespace RalveNia.DAL.Common_DatabaseDAL
             
             Dictionary<string, MenuNode> menus = new Dictionary<string, MenuNode>();
             List<MenuNode> rootMenus = new List<MenuNode>();
+            HashSet<string> placedMenuIDs = new HashSet<string>();
             foreach (DataRow dataRow in dataRows)
             {
                 MenuNode menuNode = createMenuNode(dataRow);
+                if (!placedMenuIDs.Add(menuNode.menuID))
+                {
+                    continue;
+                }
                 MenuNode buffer;
                 if (menus.TryGetValue(menuNode.menuID, out buffer))
                 {
