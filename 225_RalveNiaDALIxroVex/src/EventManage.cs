@@ -20,9 +20,32 @@ namespace RalveNia.DAL.IxroVex
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string SafeSortFields(string sortFields)
+        {
+            if (string.IsNullOrEmpty(sortFields)) return sortFields;
+            return string.Join(",", sortFields.Split(',').Select(f => "[" + f.Trim().Trim('[', ']').Replace("]", "]]") + "]"));
+        }
+
+        private static string SafeDirection(string direction)
+        {
+            return string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+        }
+
+        private static string SafeNameList(string list)
+        {
+            if (list == null) return null;
+            return string.Join(",", list.Split(',').Select(s => "'" + EscapeSql(s.Trim().Trim('\'')) + "'"));
+        }
+
+        private static string SafeIdList(string list)
+        {
+            if (list == null) return null;
+            return string.Join(",", list.Split(',').Select(s => Convert.ToInt32(s.Trim().Trim('\''))));
+        }
+
         public string paging(string queyrStr,int pageIndex,int pageSize,string sortFields,string direction) 
         {
-            return string.Format(@"SELECT TOP {2} * FROM ({0}) a WHERE id NOT IN ( SELECT TOP {1} id FROM ({0}) b ORDER BY {3} {4} ) ORDER BY {3} {4}", queyrStr, (pageIndex - 1) * pageSize, pageSize, sortFields, direction);
+            return string.Format(@"SELECT TOP {2} * FROM ({0}) a WHERE id NOT IN ( SELECT TOP {1} id FROM ({0}) b ORDER BY {3} {4} ) ORDER BY {3} {4}", queyrStr, (pageIndex - 1) * pageSize, pageSize, SafeSortFields(sortFields), SafeDirection(direction));
         }
 
         public string paging1(string queyrStr, int pageIndex, int pageSize, string sortFields, string direction)
@@ -30,12 +53,12 @@ namespace RalveNia.DAL.IxroVex
             return string.Format(@"
                             select * from 
                             ( 
-                            select *,ROW_NUMBER() OVER (ORDER BY id {4}) as rank from 
+                            select *,ROW_NUMBER() OVER (ORDER BY {3} {4}) as rank from 
                             (
                              {0}
                             ) it
                             )  as ot where ot.rank between {1} and {2}
-                            ORDER BY {3} {4} ", queyrStr, pageSize * (pageIndex - 1) + 1, pageSize * pageIndex, sortFields, direction);
+                            ORDER BY {3} {4} ", queyrStr, pageSize * (pageIndex - 1) + 1, pageSize * pageIndex, SafeSortFields(sortFields), SafeDirection(direction));
         }
 
         #region 查询记录数
@@ -429,7 +452,7 @@ namespace RalveNia.DAL.IxroVex
                             and 案卷编号 like '%{3}%'
                             and 客户编号 like '%{4}%'
                             and flowUsers.名称 like '%{5}%'"
-           , EscapeSql(eventcategory), activityname, EscapeSql(sendDpt), EscapeSql(CaseNo), EscapeSql(customerno), EscapeSql(hotReceiver));
+           , EscapeSql(eventcategory), SafeNameList(activityname), EscapeSql(sendDpt), EscapeSql(CaseNo), EscapeSql(customerno), EscapeSql(hotReceiver));
            
             if (!string.IsNullOrEmpty(startDate) && !string.IsNullOrEmpty(endDate))
             {
@@ -518,7 +541,7 @@ namespace RalveNia.DAL.IxroVex
             }
             string sql = string.Format(@"select a.id,a.CaseNo,a.事件类型,a.客户编号,a.联系电话,a.客户名称,a.客户地址,a.发送部门,a.事项内容,
                   b.ID0,b.流程ID,b.流程名称,b.活动ID,b.活动名称,b.承办人ID,b.承办人,b.承办意见,b.前活动 from [CIV_GD_WX_CASELIST] a  ,FLOWDOINGCASE b
-                  where a.CaseNo=b.案件编号  and  b.流程ID='{0}' and b.活动ID in ({1})  ",EscapeSql(flowId),activeId) + otherCondition;
+                  where a.CaseNo=b.案件编号  and  b.流程ID='{0}' and b.活动ID in ({1})  ",EscapeSql(flowId),SafeIdList(activeId)) + otherCondition;
            
             DataTable dt = DatabaseDAL.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(paging(sql, pageIndex, pageSize, sortFields, direction));
             List<RalveNia.DAL.ValdaLia.Case> caseList = new List<Case>();
