@@ -22,7 +22,9 @@ namespace RalveNia.DatabaseDAL
             }
             else
             {
-                File.CreateText(FileName).Close();
+                StreamWriter w = File.CreateText(FileName);
+                w.WriteLine(DateTime.Now.ToString() + message);
+                w.Close();
             }
         }
 
