@@ -190,7 +190,7 @@ namespace MapgisCity_GCGL_GL_PipeLine_Flex.DAL
             if (bidID == null || bidID.Length == 0 || bidID.Equals("-1"))
             {
                 sql = @"select 
-                                main.PROJECTID, main.PROJECTNO, main.PROJECTNAME, main.PROJECTTYPE, main.PROJECTNO,
+                                main.PROJECTID, main.CASENO, main.PROJECTNAME, main.PROJECTTYPE, main.PROJECTNO,
                                 main.PROJECTADDRESS,
                                 main.PROJECTCONTENT, main.PROJECTPLANTYPE, main.PROJECTMAN, geom.Geometry, bid.ID bidID, 
                                 bid.BIDSECTIONID, bid.BIDSECTIONNAME
@@ -204,7 +204,7 @@ namespace MapgisCity_GCGL_GL_PipeLine_Flex.DAL
             else
             {
                 sql = @"select 
-                                main.PROJECTID, main.PROJECTNO, main.PROJECTNAME, main.PROJECTTYPE, main.PROJECTNO,
+                                main.PROJECTID, main.CASENO, main.PROJECTNAME, main.PROJECTTYPE, main.PROJECTNO,
                                 main.PROJECTADDRESS,
                                 main.PROJECTCONTENT, main.PROJECTPLANTYPE, main.PROJECTMAN, geom.Geometry, bid.ID bidID, 
                                 bid.BIDSECTIONID, bid.BIDSECTIONNAME
@@ -228,9 +228,8 @@ namespace MapgisCity_GCGL_GL_PipeLine_Flex.DAL
             {
                 pipeProjInfo = new PipeProjInfo();
                 pipeProjInfo.projectID = ds.Tables[0].Rows[i]["PROJECTID"].ToString();
-                // caseNo is filled from PROJECTNO here, unlike getAllPipeProjList, because this
-                // query selects PROJECTNO twice and never selects CASENO.
-                pipeProjInfo.caseNo = ds.Tables[0].Rows[i]["PROJECTNO"].ToString();
+                // caseNo is filled from CASENO here, as in getAllPipeProjList.
+                pipeProjInfo.caseNo = ds.Tables[0].Rows[i]["CASENO"].ToString();
                 pipeProjInfo.projectName = ds.Tables[0].Rows[i]["PROJECTNAME"].ToString();
                 pipeProjInfo.projectType = ds.Tables[0].Rows[i]["PROJECTTYPE"].ToString();
                 pipeProjInfo.projectNo = ds.Tables[0].Rows[i]["PROJECTNO"].ToString();
