@@ -40,7 +40,7 @@ namespace ZaldeDex.Code.Common
             string errMsg;
             MeterProjectMgr meterprojectmgr = new MeterProjectMgr();
             meterprojectmgr.InsertMeterProjectApplyInfo(meterApplyInfo, out errMsg);
-            s.statusCode = "0000";
+            s.statusCode = string.IsNullOrEmpty(errMsg) ? "0000" : "";
             s.errMsg = errMsg;
             return s;
         }
