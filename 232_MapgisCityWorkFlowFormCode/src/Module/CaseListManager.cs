@@ -109,6 +109,12 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                     result.ResultMessage = "没有更新的内容";
                     return result;
                 }
+                if (!IsIdentifier(table))
+                {
+                    result.ResultCode = -500;
+                    result.ResultMessage = "表名无效";
+                    return result;
+                }
                 string sql = "UPDATE " + table + " SET ";
                 List<DbParam> parameters = new List<DbParam>();
                 foreach (var item in controls)
@@ -117,6 +123,12 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                         continue;
                     if (updated.Contains(item.Name))
                         continue;
+                    if (!IsIdentifier(item.Name))
+                    {
+                        result.ResultCode = -500;
+                        result.ResultMessage = "列名无效";
+                        return result;
+                    }
                     updated.Add(item.Name);
                     sql += item.Name + "=@P" + parameters.Count + ",";
                     parameters.Add(DbParam.New("P" + parameters.Count, item.Value ?? ""));
@@ -164,7 +176,9 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                     int flowID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar("SELECT 流程ID FROM FLOWCTRLTBL WHERE 流程名称='" + Literal(flowName) + "'"));
                     caseno = new WorkFlowREST().CreateCase(new CaseInfo { userID = userID.ToString(), caseName = "创建案卷", flowID = flowID,option="创建案卷" });
                     controls.Add(new GDControlBase { Name = "CaseNo", Value = caseno });
-                    UpdateGDCaseBaseInfo(table, id, controls);
+                    ResultData<string> updateResult = UpdateGDCaseBaseInfo(table, id, controls);
+                    if (updateResult.ResultCode != 200)
+                        return updateResult;
                     //工单状态为已分派
                     string EventState = Convert.ToString(DatabaseHelper.Instance.ExecuteScalar("SELECT NODEVALUE FROM SYSDATADICTIONARY WHERE NODENAME='已分派'"));
                     if (string.IsNullOrEmpty(EventState))
@@ -181,13 +195,17 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                     {
                         controls.Add(new GDControlBase { Name = "FLOWNAME", Value = flowName });
                     }
-                    UpdateGDCaseBaseInfo(caseTable, Convert.ToInt32(dr["EventID"]), controls);
+                    updateResult = UpdateGDCaseBaseInfo(caseTable, Convert.ToInt32(dr["EventID"]), controls);
+                    if (updateResult.ResultCode != 200)
+                        return updateResult;
                 }
                 else
                 {
                     caseno = controls.Find(c => c.Name == "CaseNo").Value;
                     //更新工单数据
-                    UpdateGDCaseBaseInfo(table, id, controls);
+                    ResultData<string> updateResult = UpdateGDCaseBaseInfo(table, id, controls);
+                    if (updateResult.ResultCode != 200)
+                        return updateResult;
                 }
                 result.ResultCode = 200;
                 result.ResultMessage = "案卷分派补录成功";
@@ -262,6 +280,13 @@ namespace MapgisCity_WorkFlowForm.Code.Module
         private static string Literal(object value)
         {
             return Convert.ToString(value).Replace("'", "''");
+        }
+        /// <summary>
+        /// 判断是否为合法的表名或列名
+        /// </summary>
+        private static bool IsIdentifier(string name)
+        {
+            return !string.IsNullOrEmpty(name) && Regex.IsMatch(name, @"^\[?\w+\]?(\.\[?\w+\]?)*$");
         }
     }
 }
