@@ -24,7 +24,7 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                 string message = "";
                 if (sql.Contains("[$uid$]"))
                 {
-                    sql = sql.Replace("[$uid$]", uid);
+                    sql = sql.Replace("[$uid$]", (uid ?? string.Empty).Replace("'", "''"));
                 }
                 var dt = DatabaseHelper.Instance.ExecuteDataTable(sql,out message);
                 if (dt != null)
@@ -59,7 +59,7 @@ namespace MapgisCity_WorkFlowForm.Code.Module
                 string message = "";
                 if (sql.Contains("[$uid$]"))
                 {
-                    sql = sql.Replace("[$uid$]", uid);
+                    sql = sql.Replace("[$uid$]", (uid ?? string.Empty).Replace("'", "''"));
                 }
                 var dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out message);
                 if (dt != null)
