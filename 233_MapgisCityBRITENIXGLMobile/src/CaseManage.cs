@@ -461,7 +461,7 @@ namespace MapgisCity_BRITENIX_GL_Mobile
                 //需要兼容以前的老数据库，所以在新的系统中添加的标记字段数据库端可能还没有添加
                 //所以需要检测，如果存在则添加，反之则不添加了
 
-                string sqlCheck = @"select name from syscolumns where id=(select max(id) from sysobjects where xtype='u' and name='CIV_RENTELIN_PROJECT_CREW')";
+                string sqlCheck = @"select name from syscolumns where id=(select max(id) from sysobjects where xtype='u' and name='CIV_GD_PATROLEVENT')";
                 string eventCode = " '' as eventCode, ";
                 string layerName = " '' as LayerName, ";
                 string fieldName = " '' as FieldName, ";
