@@ -227,7 +227,7 @@ namespace GalroRex_Mobile {
             // 修改本地库
             sql = string.Format(@"delete from CIV_GD_WX_FEEDBACK where CaseID = {0}", CaseID);
             rows = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out errMsg);
-            if (rows < 1 || !string.IsNullOrWhiteSpace(errMsg)) {
+            if (rows < 0 || !string.IsNullOrWhiteSpace(errMsg)) {
                 result.ResultCode = -1;
                 result.ResultMessage = errMsg;
                 return result;
@@ -266,12 +266,14 @@ namespace GalroRex_Mobile {
                 return result;
             }
             string eventId = dt.Rows[0]["EVENTID"].ToString();
+            if (!string.IsNullOrWhiteSpace(eventId)) {
             sql = string.Format("update CIV_GD_PATROLEVENT set EVENTSTATE = '退单',REASON = '{0}'  where ID = {1}", SqlText(option), eventId);
             rows = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out errMsg);
             if (rows < 1 || !string.IsNullOrWhiteSpace(errMsg)) {
                 result.ResultCode = -1;
                 result.ResultMessage = errMsg;
                 return result;
+            }
             }
 
             result.ResultMessage = "退单成功";
