@@ -864,9 +864,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 //与服务器交互查询功能
                 rnt = gisClient.SendRequest(_pwQueryOpr);
             }
-            catch
+            catch (Exception e)
             {
-                return null;
+                throw new FaultException(e.Message);
             }
             if (rnt.ErrFlag == 1)
             {
@@ -1352,7 +1352,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             try
             {
                 string connStr = GetInfoItem("ConfForDMA.xml", "connString").ToString();
-                SqlConnection conn = new SqlConnection(connStr);
+                using (SqlConnection conn = new SqlConnection(connStr))
+                {
                 conn.Open();
 
                 SqlCommand cmd =
@@ -1363,6 +1364,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 cmd.Parameters.AddWithValue("@areaCode", areaCode);
                 rulesJsonInfo = cmd.ExecuteScalar().ToString();
                 cmd.Dispose();
+                }
              
             }
             catch
@@ -1464,6 +1466,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         OneAnalysisLeakageResult oalr = AnalysisOneAreaLeakageResult(areaLayerName, areaCode,
                             handleValueInfoDic, r, startDate, endDate, useHistoryResult);
+                        if (oalr == null)
+                        {
+                            result.IsSuccess = false;
+                            result.Msg = "读取历史分析结果失败";
+                            return result;
+                        }
                         result.Results.Add(oalr);
                     }
                 }
@@ -1487,6 +1495,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             cmd.Dispose();
             if (count == 0)
             {
+                conn.Close();
+                conn.Dispose();
                 return null;
             }
             
@@ -1923,6 +1933,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             }
             catch
             {
+                return float.NaN;
                 
             }
                 
