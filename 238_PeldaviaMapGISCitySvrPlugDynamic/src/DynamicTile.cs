@@ -70,8 +70,11 @@ namespace Peldavia.MapGISCitySvr.Plug.DynamicTile
                 return null;
             }
             // Only a status description of exactly "OK" returns the body; the response is
-            // otherwise not closed here.
-            return response.StatusDescription == "OK" ? response.GetResponseStream() : null;
+            // otherwise closed here.
+            if (response.StatusDescription == "OK")
+                return response.GetResponseStream();
+            response.Close();
+            return null;
         }
 
         /// <summary>
