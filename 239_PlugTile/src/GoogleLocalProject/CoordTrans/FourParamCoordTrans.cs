@@ -59,7 +59,7 @@ namespace Plug.Tile.GoogleLocalProject.CoordTrans
 
     /// <summary>
     /// Four-parameter plane similarity transformation: x' = a + c·x − d·y, y' = b + d·x + c·y,
-    /// where c = m·sinθ and d = m·cosθ.
+    /// where c = m·cosθ and d = m·sinθ.
     /// </summary>
     public class FourParamCoordTrans : FourParam
     {
@@ -76,10 +76,10 @@ namespace Plug.Tile.GoogleLocalProject.CoordTrans
 
             a = x_off;
             b = y_off;
-            // With these definitions c carries sinθ and d carries cosθ, so a rotation angle of 0
-            // gives c = 0 and d = m.
-            c = m * Math.Sin(angle);
-            d = m * Math.Cos(angle);
+            // With these definitions c carries cosθ and d carries sinθ, so a rotation angle of 0
+            // gives c = m and d = 0.
+            c = m * Math.Cos(angle);
+            d = m * Math.Sin(angle);
 
             // The inverse parameters must be computed before either transform method is used; both
             // constructors do this.
