@@ -50,7 +50,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
             // Atan2 returns a value in (-pi, pi].
             L = Math.Atan2(y, x);
 
-            if (L < 0)
+            if (L < -Math.PI)
             {
                 L = Math.PI;
             }
@@ -71,7 +71,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
             }
             while (Math.Abs(B - B0) > 0.000000001);
 
-            if (B < 0)
+            if (B < -Math.PI)
             {
                 B = Math.PI;
             }
