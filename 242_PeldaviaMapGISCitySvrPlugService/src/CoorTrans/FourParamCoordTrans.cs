@@ -37,10 +37,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
             angle = rotateAngle;
             a = x_off;
             b = y_off;
-            // c and d fold scale and rotation together, e.g. scale 1 and angle 0 give c = 0, d =
-            // 1, so the rotation term rides on d rather than c.
-            c = m * Math.Sin(angle);
-            d = m * Math.Cos(angle);
+            // c and d fold scale and rotation together, e.g. scale 1 and angle 0 give c = 1, d =
+            // 0, so the rotation term rides on d rather than c.
+            c = m * Math.Cos(angle);
+            d = m * Math.Sin(angle);
             // The inverse coefficients must be derived after a..d are set, since TransCoordReverse
             // reads only ar..dr.
             CalcReverseEqualParams();
@@ -94,7 +94,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
         {
             desX = 0;
             desY = 0;
-            // Plain similarity transform: c and d carry scale times sin and cos of the angle, a
+            // Plain similarity transform: c and d carry scale times cos and sin of the angle, a
             // and b the shift.
             desX = a + srcX * c - srcY * d;
             desY = b + srcX * d + srcY * c;
