@@ -191,8 +191,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
                 m4.Matrix[0, 0] = 1 / (1 + sp.m);
                 //旋转参数矩阵
                 NNMatrix m5 = new NNMatrix(3, 3);
-                // Each axis matrix here uses the negated angle, and they are composed in the same
-                // order as in the forward case.
+                // Each axis matrix here uses the negated angle, and they are composed in the
+                // reverse order of the forward case.
                 m5.Matrix = new double[3, 3] { { 1, 0, 0 }
                                                , { 0, Math.Cos(-sp.x_angle), Math.Sin(-sp.x_angle) }
                                                , { 0, -Math.Sin(-sp.x_angle), Math.Cos(-sp.x_angle) } };
@@ -207,7 +207,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
                                                , { 0, 0, 1 } };
                 //要转换坐标矩阵                        
                 NNMatrix m8 = new NNMatrix(3, 3);
-                m8 = m7 * m6 * m5; 
+                m8 = m5 * m6 * m7; 
                 //转换后的坐标矩阵
                 m1 = m1 + m2;
                 m1 = m8 * m1;
