@@ -54,14 +54,14 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
                 // outputs are swapped relative to PointD.
                 localGaussProject.GaussProjectDegree(srcPt.Y, srcPt.X, out srcpy, out srcpx);
 
-                srcX[i] = srcpx;
-                srcY[i] = srcpy;
+                srcX[i] = srcpx - xoffset;
+                srcY[i] = srcpy - yoffset;
                 desX[i] = desPt.X;
                 desY[i] = desPt.Y;
             }
 
-            // Control points are fitted from projected source plane coordinates without the
-            // offsets, while GeoCoordToLocal subtracts them before transforming.
+            // Control points are fitted from projected source plane coordinates with the
+            // offsets removed, matching GeoCoordToLocal, which subtracts them before transforming.
             fourParamCoordTrans = new FourParamCoordTrans(srcX, srcY, desX, desY);
         }
 
