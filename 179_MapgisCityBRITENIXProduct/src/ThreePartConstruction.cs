@@ -202,8 +202,8 @@ namespace MapgisCity_BRITENIX_Product
                     endTimeSql = " and [上报时间]<= '" + ToSqlText(endTime) + "' ";
                 }
                 //按照上报时间倒序排序
-                string sql = @"select temp.*,(select count(*) from CIV_THREEPART_CONSTUCTION_FOLLOW where [CONSTRUCTIONID]=temp.ID) as followCount
-                           from (select *,  ROW_NUMBER() OVER (ORDER BY [上报时间] desc) as rank0 from [CIV_THREEPART_CONSTRUCTION] where 1=1 " + stateSql + userIDSql + startTimeSql + endTimeSql + keySql + usernameSql + ") as temp where " + rankSql;
+                string sql = @"select temp.*,(select count(*) from CIV_THREEPART_CONSTUCTION_FOLLOW where 是否存在=1 and [CONSTRUCTIONID]=temp.ID) as followCount
+                           from (select *,  ROW_NUMBER() OVER (ORDER BY [上报时间] desc) as rank0 from [CIV_THREEPART_CONSTRUCTION] where 是否存在=1 " + stateSql + userIDSql + startTimeSql + endTimeSql + keySql + usernameSql + ") as temp where " + rankSql;
                 System.Data.DataTable dtResult = DatabaseHelper.Instance.ExecuteDataTable(sql, out errorMsg);
                 // A query error marks the result as an exception and returns it without
                 // calling Success.
