@@ -183,9 +183,9 @@ namespace CitySvr_Biz_BRARILIN.Module
                     endTimeSql = " and [上报时间]<= '" + SqlText(endTime) + "' ";
                 }
                 // Rows are ranked newest report first inside the filtered set, so a page is chosen
-                // only after every filter is applied. followCount counts all follow rows for the
-                // work, including ones whose 是否存在 is not 1.
-                string sql_query = @"select temp.*,(select count(*) from CIV_THREEPART_CONSTUCTION_FOLLOW where [CONSTRUCTIONID]=temp.ID) as followCount
+                // only after every filter is applied. followCount counts the work's follow rows whose
+                // 是否存在 is 1.
+                string sql_query = @"select temp.*,(select count(*) from CIV_THREEPART_CONSTUCTION_FOLLOW where 是否存在=1 and [CONSTRUCTIONID]=temp.ID) as followCount
                            from (select *,  ROW_NUMBER() OVER (ORDER BY [上报时间] desc) as rank0 from [CIV_THREEPART_CONSTRUCTION] where 是否存在=1 " + typeSQL + isUID + startTimeSql + endTimeSql + keyswhereSQL + userSQL + ") as temp where " + indexSQL;
 
                 DataTable table = DatabaseHelper.Instance.ExecuteDataTable(sql_query, out msg);
