@@ -224,7 +224,7 @@ namespace MapgisCity_BRITENIX_Patrol
         //根据SQL查询获取结果集
         public static DataTable Select(string strLayer, string strSQL)
         {
-            DataTable dtFLDINF = GetLayerField(strLayer);
+            DataTable dtFLDINF = GetLayerField(strLayer, false);
             string strTableName = GetTableName(strLayer);
             if (string.IsNullOrEmpty(strTableName))
             {
