@@ -542,7 +542,7 @@ namespace MapgisCity_BRITENIX_Product
                 sql = string.Format(sql, datas);
                 object obj = DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg);
                 int iRtn = Convert.ToInt32(obj);
-                item.CaseID = obj.ToString();
+                item.CaseID = Convert.ToString(obj);
                 if (iRtn < 0 || errMsg != "")
                 {
                     statusCode = "1003";
