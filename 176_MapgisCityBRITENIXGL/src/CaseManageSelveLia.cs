@@ -1236,7 +1236,7 @@ namespace MapgisCity_BRITENIX_GL
                 object val = DatabaseHelper.Instance.ExecuteScalar(sql, ref errMsg);
 
                 int newID = Convert.ToInt32(val);
-                item.CaseID = val.ToString();
+                item.CaseID = Convert.ToString(val);
                 if (newID <= 0 || errMsg != "")
                 {
                     statusCode = "1003";
