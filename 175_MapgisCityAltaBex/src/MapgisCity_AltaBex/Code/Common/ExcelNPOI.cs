@@ -357,7 +357,7 @@ namespace MapgisCity_AltaBex.Code.Common
                     IFont font = workbook.CreateFont();
                     font.FontHeightInPoints = 10;
                     font.FontName = "宋体";
-                    for (int k = row; k <= count; k++)
+                    for (int k = row; k < row + count; k++)
                     {
                         IRow rows = sheet.CreateRow(k);
                         for (int i = columnStart; i < allColumn; i++)
@@ -366,7 +366,7 @@ namespace MapgisCity_AltaBex.Code.Common
                             {
                                 string columnName = (string)nameArr[i];
                                 string text = "";
-                                int j = k - 1;
+                                int j = k - row;
                                 text = dt.Rows[j][columnName].ToString();
                                 ICell cell = rows.CreateCell(i);
                                 cell.SetCellValue(text);
