@@ -232,6 +232,17 @@ namespace CityInterface.Tests
                 Assert.That(response.StatusCode, Is.Not.EqualTo(HttpStatusCode.OK));
         }
 
+        [Test]
+        public void ADepartmentIsCountedByTypeWhenTheOneBeforeItHasNoCase()
+        {
+            AssessmentTimes();
+            Case("AB175-J1", "咸安营业所", "2031-09-05 08:00:00", "2031-09-05 08:10:00", "2031-09-05 08:25:00", "2031-09-05 10:10:00", "维修员175甲");
+            Case("AB175-J2", "咸嘉营业所", "2031-09-06 08:00:00", "2031-09-06 08:10:00", "2031-09-06 08:25:00", "2031-09-06 10:10:00", "维修员175乙");
+            XElement byDpt = Get("EventManage/GetSendDptStatisticCaseList?wxlx=&sspq=&date1=2031-09-01&date2=2031-09-30&pageSize=10&pageIndex=1&sortFields=ID&direction=asc");
+            Assert.That(Value(byDpt, "WQStatisticNumber"), Is.EqualTo("0"));
+            Assert.That(Value(byDpt, "XJStatisticNumber"), Is.EqualTo("1"), "咸嘉's case, with none of 温泉's");
+        }
+
         private static string[][] Workbook(string name, string sheet = null)
         {
             using (FileStream file = File.OpenRead(Path.Combine(Exports, name)))
