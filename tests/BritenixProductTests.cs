@@ -97,7 +97,7 @@ namespace CityInterface.Tests
         {
             WorkflowData.EnsureFlow();
             int eventId = AddEvent("未处理", "BP-order");
-            JObject order = new JObject { ["EventSource"] = "巡线上报", ["EventID"] = eventId.ToString(), ["Level"] = "紧急", ["ReportMan"] = "测试甲", ["Address"] = "BP路1号", ["Description"] = "BP-order", ["OccurTime"] = "2031-01-02 03:04:05" };
+            JObject order = new JObject { ["EventSource"] = "巡线上报", ["EventID"] = eventId.ToString(), ["Level"] = "紧急", ["ReportMan"] = "测试甲", ["Address"] = "BP路1号", ["Description"] = "BP-order", ["OccurTime"] = "2031-01-02 03:04:05", ["ReportST"] = "BP东区" };
             XElement saved = XElement.Parse(Site.Post(Svc + "EventManage/SaveCaseInfo", order.ToString()));
             Assert.That(Field(saved, "statusCode"), Is.EqualTo("0000"), saved.ToString());
             XElement item = List(saved, "getMe").Single();
@@ -106,6 +106,7 @@ namespace CityInterface.Tests
 
             XElement found = List(Get("EventManage/GetCaseInfoByEventID?eventID=" + eventId), "getMe").Single();
             Assert.That(Field(found, "Level"), Is.EqualTo("紧急"));
+            Assert.That(Field(found, "ReportST"), Is.EqualTo("BP东区"), "the area saved is read back");
 
             order["CaseID"] = caseId;
             order["Description"] = "BP-order 已查明";
@@ -306,6 +307,18 @@ namespace CityInterface.Tests
             Assert.That(Field(XElement.Parse(Site.Post(Svc + "FollowReport", follow)), "ResultCode"), Is.EqualTo("200"));
             Assert.That(Convert.ToInt32(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_THREEPART_CONSTUCTION_FOLLOW WHERE CONSTRUCTIONID = @p0", id)), Is.EqualTo(1), "a finished project takes no more follow-ups");
             Assert.That(List(Get("FetchConstructList?uid=" + WorkflowData.UserB + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BP-地铁") + "&reportName="), "DataList"), Is.Empty, "another reporter's");
+        }
+
+        [Test]
+        public void ADeletedConstructionProjectOrFollowUpIsNotListed()
+        {
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTRUCTION (事件编号, 工程名称, 施工地点, 工程状态, 上报人, 上报人ID, 上报时间, 是否存在) VALUES ('BP-C2', N'BP-燃气一期', N'BP路', N'施工中', N'测试甲', @p0, '2031-06-01', 1), ('BP-C3', N'BP-燃气二期', N'BP路', N'施工中', N'测试甲', @p0, '2031-06-02', 0)", WorkflowData.UserA);
+            int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM CIV_THREEPART_CONSTRUCTION WHERE 事件编号 = 'BP-C2'"));
+            WorkflowData.Execute("INSERT INTO CIV_THREEPART_CONSTUCTION_FOLLOW (CONSTRUCTIONID, 跟进时间, 工程状态, 备注, 是否存在) VALUES (@p0, '2031-06-02', N'施工中', N'BP-已插旗', 1), (@p0, '2031-06-03', N'施工中', N'BP-已删除', 0)", id);
+
+            XElement project = List(Get("FetchConstructList?uid=" + WorkflowData.UserA + "&type=&startTime=&endTime=&startIndex=1&endIndex=10&key=" + Q("BP-燃气") + "&reportName="), "DataList").Single();
+            Assert.That(Field(project, "pojName"), Is.EqualTo("BP-燃气一期"));
+            Assert.That(Field(project, "followCount"), Is.EqualTo("1"));
         }
 
         [Test]
