@@ -145,6 +145,8 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                     }
                 }
             }
+            string oldErrMsg = "";
+            DataTable dtOld = DatabaseHelper.Instance.ExecuteDataTable("select AreaID,FilterID from CIV_PATROL_TASK where ID='" + SqlText(id) + "'", out oldErrMsg);
             //允许临时计划名会重复
             string strSqlInsert = "update CIV_PATROL_TASK set " +
 				"Name = '" + SqlText(name) + "'," +
@@ -164,12 +166,12 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             {
                 string strSql = "delete from CIV_PATROL_PLAN_LAYERS where TaskID ='" + SqlText(id) + "'";
                 DatabaseHelper.Instance.ExecuteNonQuery(strSql, ref errorMsg);
-                if (filterIDs.Length == 1)
+                if (!string.IsNullOrEmpty(filterIDs) && filterIDs.Length == 1)
                 {
                     strSql = string.Format(@"insert into CIV_PATROL_PLAN_LAYERS(TaskID,LayerID) values ('{0}','{1}')", SqlText(id), SqlText(filterIDs));
                     DatabaseHelper.Instance.ExecuteNonQuery(strSql, ref errorMsg);
                 }
-                else
+                else if (!string.IsNullOrEmpty(filterIDs))
                 {
                     string[] arrFilter = filterIDs.Split(',');
                     foreach (string temp in arrFilter)
@@ -181,18 +183,17 @@ namespace MapGISCitySvr_Patrol_Standard.Module
 
                 try
                 {
-                    strSql = "select AreaID,FilterID from CIV_PATROL_TASK where ID='" + SqlText(id) + "'";
-
-                    DataTable dtt = DatabaseHelper.Instance.ExecuteDataTable(strSql, out errorMsg);
+                    DataTable dtt = dtOld;
+                    errorMsg = oldErrMsg;
                     if (dtt == null || !string.IsNullOrEmpty(errorMsg))
                         throw new Exception(errorMsg);
 
                     foreach (DataRow dr in dtt.Rows)
                     {
                         int rAreaID = Convert.ToInt32(dr["AreaID"]);
-                        string sFilterIDs = dr["FilterID"].ToString().Substring(1, dr["FilterID"].ToString().Length - 2);
+                        string sFilterIDs = dr["FilterID"].ToString().Trim(',');
 
-                        if (areaID != rAreaID && !sFilterIDs.Equals(filterIDs))
+                        if (areaID != rAreaID || !sFilterIDs.Equals(filterIDs ?? ""))
                         {
                             try
                             {
@@ -277,7 +278,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 results.say.statusCode = "1001";
                 return results;
             }
-            if (tempAreaID < 0)
+            if (tempAreaID <= 0)
             {
                 strSql = string.Format(@"insert into CIV_PATROL_AREA(Name,AreaType,ParentID,IsExist) values ('临时区域',0,0,0);select @@IDENTITY");
                 tempAreaID = Convert.ToInt32(DatabaseHelper.Instance.ExecuteScalar(strSql, out errMsg));
