@@ -1956,8 +1956,8 @@ namespace CityServer.Leak
                     left join CIV_PATROL_CYCLE cycle on plans.CycleID = cycle.ID
                     where
                     plans.IsExist = 1
-                    and (plans.UserIDs is not null or plans.UserIDs != '')
-                    and (plans.UserNames is not null or plans.UserNames != '')";
+                    and (plans.UserIDs is not null and plans.UserIDs != '')
+                    and (plans.UserNames is not null and plans.UserNames != '')";
 
 
             if (!string.IsNullOrWhiteSpace(ids))//传进来的ids
