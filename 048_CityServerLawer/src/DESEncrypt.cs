@@ -42,7 +42,11 @@ namespace CityServer.Lawer
             var abyCypher = new MemoryStream(System.Convert.FromBase64String(strCypherText));
             var myCs = new CryptoStream(abyCypher, key.CreateDecryptor(), CryptoStreamMode.Read);
             var sr = new StreamReader(myCs);
-            var strPlainText = sr.ReadLine();
+            var strPlainText = sr.ReadToEnd();
+            if (strPlainText.EndsWith("\r\n"))
+                strPlainText = strPlainText.Substring(0, strPlainText.Length - 2);
+            else if (strPlainText.EndsWith("\n"))
+                strPlainText = strPlainText.Substring(0, strPlainText.Length - 1);
             sr.Close();
             myCs.Close();
             abyCypher.Close();
