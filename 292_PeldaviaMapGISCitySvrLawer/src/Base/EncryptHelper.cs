@@ -117,7 +117,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
             StreamReader sReader = new StreamReader(cStream);
 
-            string val = sReader.ReadLine();
+            string val = sReader.ReadToEnd();
+            if (val.EndsWith("\r\n"))
+                val = val.Substring(0, val.Length - 2);
+            else if (val.EndsWith("\n"))
+                val = val.Substring(0, val.Length - 1);
 
             sReader.Close();
 
