@@ -20,6 +20,9 @@ namespace Peldavia.MapGISCitySvr.PatrolService
         public UserInfo UserLogin(string userName, string passWord, string clientID, out string errMsg)
         {
             errMsg = "";
+            // without a password the sign-in would take the user name as a user id (the cookie sign-in's path)
+            if (passWord == null)
+                passWord = "";
             int reTryTime = 0;
             while (reTryTime < 3) {
                 try
