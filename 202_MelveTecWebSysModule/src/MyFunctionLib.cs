@@ -792,7 +792,7 @@ namespace MelveTec.WebSysModule
             if (dg.CurrentPageIndex > 0 && TotalCount / (float)dg.PageSize <= dg.CurrentPageIndex)
             {
                 int tmp = TotalCount / dg.PageSize;
-                if (tmp >= 1)
+                if (tmp >= 1 && TotalCount % dg.PageSize == 0)
                 {
                     tmp--;
                 }
