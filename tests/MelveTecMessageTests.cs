@@ -133,5 +133,17 @@ namespace CityInterface.Tests
             StringAssert.Contains("window.close()", browser.PostBack(path, page, new Dictionary<string, string> { { "txtMessage", "明天停水" }, { "butSend", "发送" } }));
             Assert.That(Messages("3501", "3502", "明天停水"), Is.EqualTo(1));
         }
+
+        [Test]
+        public void TheHistoryIsClearedBeforeAnyUserIsPicked()
+        {
+            string path = Pages + "MessageGroup.aspx?SendType=user";
+            var browser = new Browser();
+            browser.SignIn("msgtest.a", "msg-pw");
+            string page = browser.Send(path);
+            string cleared = browser.PostBack(path, page, new Dictionary<string, string> { { "butClear", "清除历史" } });
+            StringAssert.DoesNotContain("Input string was not in a correct format", cleared);
+            StringAssert.Contains("name=\"txtMessage\"", cleared);
+        }
     }
 }
