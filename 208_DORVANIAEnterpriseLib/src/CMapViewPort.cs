@@ -153,6 +153,7 @@ namespace DORVANIA.EnterpriseLib
                 Stream m_resultStream = m_Response.GetResponseStream();
                 StreamReader sr1 = new StreamReader(m_resultStream);
                 string result = sr1.ReadToEnd();
+                m_Response.Close();
                 if (result.Trim() == "false")
                 {
                     throw new Exception("从IMS服务管理中心获取GIS服务器信息失败，请检查IMS服务管理中心中配置的所有GIS服务器，并确保您所使用的许可证支持负载均衡。");
@@ -187,6 +188,7 @@ namespace DORVANIA.EnterpriseLib
                 Stream m_resultStream = m_Response.GetResponseStream();
                 StreamReader sr1 = new StreamReader(m_resultStream);
                 string result = sr1.ReadToEnd();
+                m_Response.Close();
                 int num = 0;
                 try
                 {
