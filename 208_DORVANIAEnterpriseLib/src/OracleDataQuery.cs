@@ -168,7 +168,7 @@ namespace DORVANIA.EnterpriseLib
 			}
 				//如果闭合的线，尾结点和头结点刚好在这个射线的Y坐标上，但是没有重叠，
 				//要判断尾结点和头结点的另一端点的Y坐标和射线的Y坐标的大小关系
-			else if(PQYarray[PQYarray.Length-1]>YDot && PQYarray[0]<YDot || PQYarray[PQYarray.Length-1]<YDot && PQYarray[0]>YDot)
+			else if((PQYarray[PQYarray.Length-1]>YDot) != (PQYarray[0]>YDot))
 			{
 				//求射线和尾结点和头结点的交点的X坐标
 				double temp = (double) (PQXarray[0] * YDot + PQXarray[PQXarray.Length-1] * PQYarray[0] - 
@@ -195,7 +195,7 @@ namespace DORVANIA.EnterpriseLib
 					}
 					
 					//判断节点的Y坐标是否在射线上面和其下一节点线段的Y坐标下面
-					if((PQYarray[i]>YDot && PQYarray[i+1]<YDot) || (PQYarray[i]<YDot && PQYarray[i+1]>YDot))
+					if((PQYarray[i]>YDot) != (PQYarray[i+1]>YDot))
 					{
 						double temp = (double) (PQXarray[i] * YDot + PQXarray[i+1] * PQYarray[i] - 
 							PQXarray[i+1] * YDot - PQXarray[i] * PQYarray[i+1]) / 
