@@ -2801,14 +2801,14 @@ namespace DORVANIA.EnterpriseLib
                     int lineNum = 0;
                     // The first pass counts all lines so the flat GLine array can be sized. temp
                     // then fills it in order across every arc.
-                    for (int i = 0; i < opCFeatureGeometry.ArcNumber; i++)
+                    for (int i = 0; i < opCFeatureGeometry.ArcLines.Length; i++)
                     {
                         lineNum += opCFeatureGeometry.ArcLines[i].LineNumber;
                     }
                     int temp = 0;
 
                     GLine[] gl = new GLine[lineNum];
-                    for (int j = 0; j < opCFeatureGeometry.ArcNumber; j++)
+                    for (int j = 0; j < opCFeatureGeometry.ArcLines.Length; j++)
                     {
                         for (int t = 0; t < opCFeatureGeometry.ArcLines[j].LineNumber; t++)
                         {
@@ -4056,8 +4056,8 @@ namespace DORVANIA.EnterpriseLib
             }
             else if (fObj.ArcNumber > 0 && fObj.ArcLines != null && fObj.ArcLines.Length > 0)
             {
-                Mapgis7.WebService.BasLib.GLine[] gLine = new Mapgis7.WebService.BasLib.GLine[fObj.ArcNumber];
-                for (int j = 0; j < fObj.ArcNumber; j++)
+                Mapgis7.WebService.BasLib.GLine[] gLine = new Mapgis7.WebService.BasLib.GLine[fObj.ArcLines.Length];
+                for (int j = 0; j < fObj.ArcLines.Length; j++)
                 {
                     gLine[j] = new Mapgis7.WebService.BasLib.GLine();
 
