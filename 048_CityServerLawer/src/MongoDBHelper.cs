@@ -149,9 +149,9 @@ namespace CityServer.Lawer
 
         public void DeleteAll()
         {
-            // DeleteAll and FindAll always use the default bucket settings, not the bucket chosen
-            // in the constructor.
-            foreach (var item in repository.GetGridFS(MongoGridFSSettings.Defaults).FindAll())
+            // This works on the bucket chosen in the constructor; FindAll always uses the default
+            // bucket settings.
+            foreach (var item in GridFS.FindAll())
             {
                 item.Delete();
             }
