@@ -73,5 +73,22 @@ namespace CityInterface.Tests
             Assert.That(wx, Is.EqualTo(MercX(114)).Within(0.01));
             Assert.That(wy, Is.EqualTo(MercY(30)).Within(0.01));
         }
+
+        [Test]
+        public void MapLocationWithOffsetsConvertsOntoTheControlPoints()
+        {
+            var gauss = new Project(114, EllipseType.WGS84);
+            var pairs = new List<MapLocation.PointPair>();
+            foreach (var p in new[] { new[] { 113.9, 29.9 }, new[] { 114.1, 29.9 }, new[] { 114.0, 30.1 } })
+            {
+                gauss.GaussProjectDegree(p[1], p[0], out double north, out double east);
+                pairs.Add(new MapLocation.PointPair(new MapLocation.PointD(p[0], p[1]), new MapLocation.PointD(east + 1000, north - 2000)));
+            }
+            var convert = new MapLocation.WebMercatorToLocalCoordConvert(pairs, EllipseType.WGS84, 500000, 3000000, 114);
+
+            convert.GeoCoordToLocal(114, 30, out double lx, out double ly);
+            Assert.That(lx, Is.EqualTo(501000).Within(0.01));
+            Assert.That(ly, Is.EqualTo(Arc30 - 2000).Within(0.5));
+        }
     }
 }
