@@ -71,6 +71,22 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ListRowsFillingWholePagesAddNoEmptyPage()
+        {
+            var ds = new DataSet();
+            DataTable table = ds.Tables.Add();
+            table.Columns.Add("区域");
+            table.Columns.Add("户数");
+            table.Rows.Add("东区", "12");
+            table.Rows.Add("西区", "7");
+
+            string name = ExcelOper.TypeLstLoadData(Template(), ds, folder);
+
+            using (var fs = File.OpenRead(Path.Combine(folder, name)))
+                Assert.That(new HSSFWorkbook(fs).NumberOfSheets, Is.EqualTo(1));
+        }
+
+        [Test]
         public void ListMarkerWithoutARowCountIsATemplateError()
         {
             Assert.That(ExcelOper.ReadLstNum("[列表12]<区域>"), Is.EqualTo(12));
