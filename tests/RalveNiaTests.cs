@@ -154,6 +154,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void CoordinatesAtTheEdgeOfTheOffsetAreaComeBack()
+        {
+            // A GCJ point just inside the area's western edge, whose first guess falls outside it.
+            var gcj = new CitySupport.LatLng { lat = 40, lng = 72.0045 };
+            var back = System.Threading.Tasks.Task.Run(() => CitySupport.CoorTrans.transformFromGCJToWGS(gcj));
+            Assert.That(back.Wait(5000), Is.True, "the inverse never settles");
+            Assert.That(back.Result.lng, Is.EqualTo(72.0045).Within(0.01));
+        }
+
+        [Test]
         public void AuditReportListsTheProjectsOfBuildContractsAuditedInTheRange()
         {
             int contract = Id("INSERT INTO CONTRACTBASCINFO (CONTRACTNUM, CONTRACTTYPE) VALUES ('RT-R-1', N'施工')");
