@@ -32,7 +32,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
         {
             B = 0;
             L = Math.Atan2(y, x);
-            if (L < 0) L = Math.PI; else if (L > Math.PI) L = -Math.PI; 
+            if (L < -Math.PI) L = Math.PI; else if (L > Math.PI) L = -Math.PI; 
             double B0 = 0;
             double N;
             // Fixed-point iteration on tan B = (z + e2·N·sin B) / p, starting from B = 0. It stops
@@ -43,7 +43,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
                 N = _ep.a / Math.Sqrt(1 - _ep.e2 * Math.Sin(B0) * Math.Sin(B0));
                 B = Math.Atan2(z + _ep.e2 * N * Math.Sin(B0), Math.Sqrt(x * x + y * y));
             }while(Math.Abs(B - B0) > 1e-9);
-            if (B < 0) B = Math.PI; else if (B > Math.PI) B = -Math.PI; 
+            if (B < -Math.PI) B = Math.PI; else if (B > Math.PI) B = -Math.PI; 
         }
     }
 }
