@@ -162,7 +162,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         {
             B = 0;
             L = Math.Atan2(y, x);
-            if (L < 0) L = Math.PI;
+            if (L < -Math.PI) L = Math.PI;
             else if (L > Math.PI) L = -Math.PI;
 
             double tempB = 0;
@@ -176,7 +176,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             }
             while (Math.Abs(B - tempB) > 1e-9);
 
-            if (B < 0) B = Math.PI;
+            if (B < -Math.PI) B = Math.PI;
             else if (B > Math.PI) B = -Math.PI;
         }
 
