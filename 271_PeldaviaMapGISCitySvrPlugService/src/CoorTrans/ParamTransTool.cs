@@ -212,8 +212,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
                 NNMatrix Rz = new NNMatrix(3, 3);
                 Rz.Matrix = new double[,] { { Math.Cos(-sp.z_angle), Math.Sin(-sp.z_angle), 0}, { -Math.Sin(-sp.z_angle),  Math.Cos(-sp.z_angle) ,  0}, { 0, 0, 1} };
                 NNMatrix RR = new NNMatrix(3, 3);
-                RR = Rz * Ry;
-                RR = RR * R;
+                RR = R * Ry;
+                RR = RR * Rz;
 
                 // Offset removed first, then rotation, then scale, the reverse of the forward
                 // order.
