@@ -245,7 +245,7 @@ namespace MapgisCity_BRITENIX_GL_Mobile
 
             string sql = string.Format("delete from CIV_GD_WX_FEEDBACK where CaseID = {0}",CaseID);
             int rowCount = DatabaseDAL.DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out msg);
-            if (rowCount < 1 || !string.IsNullOrWhiteSpace(msg))
+            if (rowCount < 0 || !string.IsNullOrWhiteSpace(msg))
             {
                 result.ResultCode = (int)ResultCode.Failed;
                 result.ResultMessage = msg;
@@ -290,6 +290,8 @@ namespace MapgisCity_BRITENIX_GL_Mobile
             }
 
             string id = dt.Rows[0]["EVENTID"].ToString();
+            if (!string.IsNullOrWhiteSpace(id))
+            {
             sql = string.Format("update CIV_GD_PATROLEVENT set EVENTSTATE = '退单',REASON = '{0}'  where ID = {1}", SqlText(option), id);
 
 
@@ -299,6 +301,7 @@ namespace MapgisCity_BRITENIX_GL_Mobile
                 result.ResultCode = (int)ResultCode.Failed;
                 result.ResultMessage = msg;
                 return result;
+            }
             }
             result.ResultMessage = "退单成功";
             return result;
