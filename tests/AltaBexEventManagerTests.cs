@@ -190,6 +190,23 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SearchedCasesArePagedInTheOrderAsked()
+        {
+            Case("AB175-S2", "咸安营业所", "2031-04-02 09:00:00", "2031-04-02 09:10:00", null, null, null);
+            Case("AB175-S1", "咸安营业所", "2031-04-02 08:00:00", "2031-04-02 08:10:00", null, null, null);
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = 17503");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (17503, N'受理员175')");
+            WorkflowData.Execute("DELETE FROM LANDFLOWGLOB WHERE ID0 IN (1750302, 1750303)");
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 已办事件, 承办时间) VALUES (1750302, 'AB175-S1', 4, 13, 17503, N'受理', '2031-04-02 08:05:00'), (1750303, 'AB175-S2', 4, 13, 17503, N'受理', '2031-04-02 09:05:00')");
+            string search = "EventManage/17501/GetSearchCaseList?externalCondition=&configValue=&fixStartTime=&fixEndTime=&fixMan=&CaseNo=AB175-S&hotReceiver=&sendDpt=&startDate=&endDate="
+                + "&customerphone=&customeraddr=&eventcategory=&activityname=" + Q("'已归档'") + "&customerno=&customername=&pageSize=1&sortFields=" + Q("上报时间") + "&direction=asc&pageIndex=";
+
+            // The earlier report comes first although it was put in last.
+            Assert.That(Values(Get(search + "1"), "CaseNo"), Is.EqualTo(new[] { "AB175-S1" }));
+            Assert.That(Values(Get(search + "2"), "CaseNo"), Is.EqualTo(new[] { "AB175-S2" }));
+        }
+
+        [Test]
         public void ACaseIsDeletedWithItsStepsAndFeedback()
         {
             Case("AB175-X1", "咸安营业所", "2031-03-02 08:00:00", "2031-03-02 08:10:00", "2031-03-02 08:40:00", "2031-03-02 11:10:00", "维修员175乙");
