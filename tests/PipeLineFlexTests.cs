@@ -51,6 +51,8 @@ namespace CityInterface.Tests
             Assert.That(new[] { V(all, "caseNo"), V(all, "bidID"), V(all, "bidName"), V(all, "projectGeom") }, Is.EqualTo(new[] { name, ids[1].ToString(), "一标段", "1,1;2,2;3,1" }));
             XElement one = All(Get("getProj_BidInfo?projectID=" + ids[0] + "&bidID=" + ids[1]), "PipeProjInfo").Single();
             Assert.That(new[] { V(one, "projectName"), V(one, "projectMan") }, Is.EqualTo(new[] { name, "李工" }));
+            Execute("UPDATE CIV_GLGD_PIPELINEPRO_MAIN SET PROJECTNO = N'GX-001' WHERE PROJECTID = @p0", ids[0]);
+            Assert.That(V(All(Get("getProj_BidInfo?projectID=" + ids[0] + "&bidID="), "PipeProjInfo").Single(), "caseNo"), Is.EqualTo(name), "the case number, not the project number");
             XElement notNumber = Get("getProj_BidInfo?projectID=1%20or%201%3D1&bidID=");
             Assert.That(new object[] { V(notNumber, "ResultMessage"), All(notNumber, "PipeProjInfo").Length }, Is.EqualTo(new object[] { "获取指定的工程或标段信息失败", 0 }));
 
