@@ -97,6 +97,7 @@ namespace CityInterface.Tests
             string apply = ProjectFlowData.Unique("ZD");
             int project = Apply(apply);
             Assert.That(V(Send("POST", "MeterApplyInfo/MeterProjectApply", "{\"ApplyNo\":\"" + apply + "\",\"CustomerName\":\"又一家\"}"), "errMsg"), Is.EqualTo("EX53001:申请号已存在"));
+            Assert.That(Code(Send("POST", "MeterApplyInfo/MeterProjectApply", "{\"ApplyNo\":\"" + apply + "\",\"CustomerName\":\"又一家\"}")), Is.Not.EqualTo("0000"), "a refused application is no success");
 
             XElement accept = Get("MeterExploreInfo/GetAcceptNO/03?projectID=" + project);
             Assert.That(V(accept, "getMe"), Is.EqualTo("03" + project.ToString("000000")));
