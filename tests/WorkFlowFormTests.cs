@@ -166,6 +166,7 @@ namespace CityInterface.Tests
 
             // Refused: nothing to update, a case number that is no order's.
             Assert.That(Code(Post("UpdateGDCaseBaseInfo?table=CIV_GD_WX_CASELIST&id=" + id, new object[0])), Is.EqualTo(-500));
+            Assert.That(Code(Post("SaveGDCaseInfoByCaseno?table=CIV_GD_WX_CASELIST&caseno=" + caseNo + "&flowName=" + E(FlowName) + "&userID=" + WorkflowData.UserA, Controls("没有的字段", "x"))), Is.Not.EqualTo(200), "a failed update is no success");
             using (var response = Site.Send("POST", Svc + "SaveGDCaseInfoByCaseno?table=CIV_GD_WX_CASELIST&caseno=" + Key() + "&flowName=x&userID=1", "[]"))
                 Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
         }
