@@ -99,6 +99,7 @@ namespace CityInterface.Tests
             StringAssert.DoesNotContain("管道巡查通知", after);
             StringAssert.Contains("已收到", after);
             Assert.That(Messages("3502", "3501", "管道巡查通知"), Is.EqualTo(0));
+            Assert.That(Messages("3501", "3502", "已收到"), Is.EqualTo(1));
         }
 
         [Test]

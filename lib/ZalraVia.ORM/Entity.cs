@@ -332,10 +332,14 @@ namespace ZalraVia.ORM.Common
             return m_handler.ExecuteNonQuery(sql, ps.ToArray());
         }
 
-        /// <summary>Deletes the rows that match the properties set on the entity.</summary>
+        /// <summary>
+        /// Deletes the rows that match the properties set on the entity; an entity read from the
+        /// table, with nothing set since, is deleted by its key.
+        /// </summary>
         public int Delete()
         {
             Filter f = SetFilter();
+            if (f.Text.Length == 0 && Map.Keys.Count > 0 && !Map.Keys.Exists(k => k.IsEmptyKey(m_entity))) f = KeyFilter();
             string sql = "DELETE FROM " + Map.TableName + (f.Text.Length > 0 ? " WHERE " + f.Text : "");
             return m_handler.ExecuteNonQuery(sql, f.Parameters.ToArray());
         }
