@@ -26,10 +26,13 @@ namespace MelveTec.WorkFlowDotNet.Cache
 
         internal virtual void RefreshOneItemInfo(long id)
         {
-            if (m_CacheObjects.ContainsKey(id))
+            lock (g_LockObj)
             {
-                // The key is kept with a null value, and the indexer then reports a miss.
-                m_CacheObjects[id] = null;
+                if (m_CacheObjects.ContainsKey(id))
+                {
+                    // The key is kept with a null value, and the indexer then reports a miss.
+                    m_CacheObjects[id] = null;
+                }
             }
         }
 
@@ -73,7 +76,10 @@ namespace MelveTec.WorkFlowDotNet.Cache
             }
             set
             {
-                m_CacheObjects[id] = value;
+                lock (g_LockObj)
+                {
+                    m_CacheObjects[id] = value;
+                }
             }
         }
     }
