@@ -28,9 +28,12 @@ namespace MelveTec.WorkFlowDotNet.Cache
         internal void RefreshOneItemInfo(string CaseNo)
         {
             // The entry is set to null but keeps its key, so Count still includes it.
-            if (m_CacheObjects.ContainsKey(CaseNo))
+            lock (g_LockObj)
             {
-                m_CacheObjects[CaseNo] = null;
+                if (m_CacheObjects.ContainsKey(CaseNo))
+                {
+                    m_CacheObjects[CaseNo] = null;
+                }
             }
         }
 
@@ -77,7 +80,10 @@ namespace MelveTec.WorkFlowDotNet.Cache
             }
             set
             {
-                m_CacheObjects[CaseNo] = value;
+                lock (g_LockObj)
+                {
+                    m_CacheObjects[CaseNo] = value;
+                }
             }
         }
     }
