@@ -733,21 +733,24 @@ namespace MelveTec.WorkFlowDotNet
             else
             {
                 // The first person in the chain is told who it was delegated to, middle people are
-                // told both neighbours, and the last is told who delegated it. Repeated users
-                // throw.
+                // told both neighbours, and the last is told who delegated it. A user already
+                // listed keeps the first message.
                 int i = 1;
                 //第一个
+                if (!SendMsgList.ContainsKey(arr[0]))
                 SendMsgList.Add(arr[0], handinfo.CurrentnManName + string.Format(Properties.Resources.HandOverEnstruct1, new object[]{strNowCaseName,m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arr[1]))})
                  + handinfo.CaseOption);
                 i = 1;
                 //中间
                 while (i < arr.Count - 1)
                 {
+                    if (!SendMsgList.ContainsKey(arr[i]))
                     SendMsgList.Add(arr[i], handinfo.CurrentnManName + string.Format(Properties.Resources.HandOverEnstruct2, m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arr[i - 1])), strNowCaseName, m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arr[i + 1])))
                      + handinfo.CaseOption);
                     i++;
                 }
                 //最后一个
+                if (!SendMsgList.ContainsKey(arr[i]))
                 SendMsgList.Add(arr[i], handinfo.CurrentnManName + string.Format(Properties.Resources.HandOverEnstruct3, strNowCaseName,m_MembersAgent.GetUserNameByUserID(Convert.ToInt32(arr[i - 1])))
                  + handinfo.CaseOption);
 
