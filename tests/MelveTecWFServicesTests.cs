@@ -101,6 +101,21 @@ namespace CityInterface.Tests
         }
 
         [Test, Category("SqlServer")]
+        public void AHandedOverCaseKeepsItsRemainingDaysAsItsLimit()
+        {
+            WorkflowData.EnsureFlow();
+            string caseNo = "WFT-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Soap.Call(Engine, Ns, "CreateNewCase", "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>时限案件</CaseName>");
+            int first = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", caseNo));
+            string handover = Soap.Result(Soap.Call(Engine, Ns, "HandoverThisStep",
+                "<info><StepID0>" + first + "</StepID0><CurrentUserID>" + WorkflowData.UserA + "</CurrentUserID><HandDirection>1</HandDirection><Opinion>同意</Opinion></info>" +
+                "<Polymer><ActivityAndUserPolymer><ActivityID>" + WorkflowData.CheckActivity + "</ActivityID><UserID>" + WorkflowData.UserB + "</UserID><Preset_TimeLimite>0</Preset_TimeLimite></ActivityAndUserPolymer></Polymer>"), Ns, "HandoverThisStep");
+            Assert.That(handover, Is.Empty);
+            // The flow allows 5 days; a case handed over at once has nearly all of them left.
+            Assert.That(Convert.ToDouble(WorkflowData.Scalar("SELECT 案件时限 FROM FLOW_CASEINFO WHERE 案件编号 = @p0", caseNo)), Is.InRange(4.0, 5.0));
+        }
+
+        [Test, Category("SqlServer")]
         public void ModelProviderAnswersTheFlowsNextActivityAndItsAcceptors()
         {
             WorkflowData.EnsureFlow();
