@@ -116,6 +116,28 @@ namespace CityInterface.Tests
         }
 
         [Test, Category("SqlServer")]
+        public void AStepIsHandedToAUserWhoseTwoDelegatesBothDelegateToAThird()
+        {
+            WorkflowData.EnsureFlow();
+            // 9511 delegates to 9512 and 9513, each of whom delegates to 9514: no circle.
+            WorkflowData.Execute("DELETE FROM FLOW_ENTRUST WHERE 委托ID BETWEEN 951101 AND 951104; DELETE FROM FLOW_USERS WHERE 用户ID BETWEEN 9511 AND 9514");
+            for (int user = 9511; user <= 9514; user++)
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称) VALUES (@p0, @p1)", user, "委托" + user);
+            int[,] entrusts = { { 9511, 9512 }, { 9511, 9513 }, { 9512, 9514 }, { 9513, 9514 } };
+            for (int i = 0; i < 4; i++)
+                WorkflowData.Execute("INSERT INTO FLOW_ENTRUST (委托ID, 委托人ID, 代理人ID, 生效日期, 是否全权委托, 状态) VALUES (@p0, @p1, @p2, @p3, 1, 1)",
+                    951101 + i, entrusts[i, 0], entrusts[i, 1], DateTime.Today.AddDays(-1));
+            string caseNo = "WFT-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Soap.Call(Engine, Ns, "CreateNewCase", "<UserID>" + WorkflowData.UserA + "</UserID><FlowID>" + WorkflowData.FlowId + "</FlowID><CustomCaseNo>" + caseNo + "</CustomCaseNo><CaseName>委托案件</CaseName>");
+            int first = Convert.ToInt32(WorkflowData.Scalar("SELECT ID0 FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", caseNo));
+            string handover = Soap.Result(Soap.Call(Engine, Ns, "HandoverThisStep",
+                "<info><StepID0>" + first + "</StepID0><CurrentUserID>" + WorkflowData.UserA + "</CurrentUserID><HandDirection>1</HandDirection><Opinion>同意</Opinion></info>" +
+                "<Polymer><ActivityAndUserPolymer><ActivityID>" + WorkflowData.CheckActivity + "</ActivityID><UserID>9511</UserID><Preset_TimeLimite>0</Preset_TimeLimite></ActivityAndUserPolymer></Polymer>"), Ns, "HandoverThisStep");
+            Assert.That(handover, Is.Empty);
+            Assert.That(WorkflowData.Scalar("SELECT 承办人ID FROM LANDFLOWGLOB WHERE 案件编号 = @p0 AND 现状标志 = 1", caseNo), Is.EqualTo(9511));
+        }
+
+        [Test, Category("SqlServer")]
         public void ModelProviderAnswersTheFlowsNextActivityAndItsAcceptors()
         {
             WorkflowData.EnsureFlow();
