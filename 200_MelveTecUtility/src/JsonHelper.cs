@@ -115,7 +115,7 @@ namespace MelveTec.Utility
             return tempTextBox.ResolveClientUrl(url);
         }
 
-        private static string EscapeJsonString(string s)
+        internal static string EscapeJsonString(string s)
         {
             StringBuilder sb = new StringBuilder(s.Length);
             foreach (char c in s)

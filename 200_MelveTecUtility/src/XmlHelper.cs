@@ -329,7 +329,7 @@ namespace MelveTec.Utility
                     }
                     else
                     {
-                        sBuild.Append("\"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
                     }
                 }
                 sBuild.Append("\r\n");
@@ -337,20 +337,6 @@ namespace MelveTec.Utility
             sBuild.Remove(sBuild.Length - 3, 3);
             sBuild.Append("\r\n");
             sBuild.Append("],");
-        }
-        private static string EscapeJson(string value)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (char c in value)
-            {
-                if (c == '"' || c == '\\')
-                    sb.Append('\\').Append(c);
-                else if (c < ' ')
-                    sb.AppendFormat("\\u{0:x4}", (int)c);
-                else
-                    sb.Append(c);
-            }
-            return sb.ToString();
         }
         private static void FormatJsonItem(StringBuilder sBuild, XmlNode PxmlNode)
         {
@@ -371,7 +357,7 @@ namespace MelveTec.Utility
                     }
                     else
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\":\"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\":\"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
                     }
                 }
                 sBuild.Append("\r\n");
@@ -412,11 +398,11 @@ namespace MelveTec.Utility
                 {
                     if (!InArray)
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
                     }
                     else
                     {
-                        sBuild.Append("\"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
                     }
 
                 }
@@ -424,18 +410,18 @@ namespace MelveTec.Utility
                 {
                     if (!InArray)
                     {
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
 
                         foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
+                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + JsonHelper.EscapeJsonString(_Attribute.Value) + "\",");
                     }
                     else
                     {
 
                         sBuild.Append("\"" + xmlNode.Name + "X\":{");
-                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + EscapeJson(xmlNode.InnerText) + "\",");
+                        sBuild.Append("\"" + xmlNode.Name + "\": \"" + JsonHelper.EscapeJsonString(xmlNode.InnerText) + "\",");
                         foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
+                            sBuild.Append("\"" + _Attribute.Name + "\": \"" + JsonHelper.EscapeJsonString(_Attribute.Value) + "\",");
                         sBuild.Append("},");
                     }
                 }
@@ -447,12 +433,12 @@ namespace MelveTec.Utility
                 {
                     sBuild.Append("\"" + xmlNode.Name + "X\":{");
                     foreach (XmlAttribute _Attribute in xmlNode.Attributes)
-                        sBuild.Append("\"" + _Attribute.Name + "\": \"" + EscapeJson(_Attribute.Value) + "\",");
+                        sBuild.Append("\"" + _Attribute.Name + "\": \"" + JsonHelper.EscapeJsonString(_Attribute.Value) + "\",");
                     sBuild.Append("},");
                 }
                 else
                 {
-                    sBuild.Append("\"" + xmlNode.Attributes[0].Name + "\": \"" + EscapeJson(xmlNode.Attributes[0].Value) + "\",");
+                    sBuild.Append("\"" + xmlNode.Attributes[0].Name + "\": \"" + JsonHelper.EscapeJsonString(xmlNode.Attributes[0].Value) + "\",");
                 }
             }
             else
