@@ -42,11 +42,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 System.Drawing.Image image = System.Drawing.Image.FromFile(cacheTileFilePath);
                 MemoryStream mem = new MemoryStream();
                 image.Save(mem, ImageFormat.Png);
+                image.Dispose();
                 mem.Flush();
                 mem.Position = 0;
                 return mem;
             }
-            WMTSTileRequestBuilder builder = GetTileRequestBuilder(tileName);
+            WMTSTileRequestBuilder builder = new WMTSTileRequestBuilder(tileName);
             Image downloadTile = null;
             WebClient client = new WebClient();
             client.Proxy = null;
@@ -54,7 +55,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             builder.TileRow = row;
             builder.TileCol = col;
             //下载天地图瓦片
-            downloadTile = Image.FromStream(client.OpenRead(builder.ToString()), true);
+            Stream tileStream = client.OpenRead(builder.ToString());
+            downloadTile = Image.FromStream(tileStream, true);
             if (downloadTile == null) return null;
             Envelope tileBound = GetTileBound(tileName, level, row, col);
             TileProjectInfo tileinfo = new TileProjectInfo
@@ -69,7 +71,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 BMax = tileBound.YMax
             };
             TianDiTuTileLocalProject tileLocalProject = GetTileLocalProject(tileName);
-            if (tileLocalProject == null) return null;
+            if (tileLocalProject == null)
+            {
+                downloadTile.Dispose();
+                tileStream.Dispose();
+                client.Dispose();
+                return null;
+            }
             tileLocalProject.ExcuteTileLocalProject(ref tileinfo);
             string filepath = GetTileCacheFilePath(tileName, level, row, col);
             tileinfo.TileProject.Save(filepath, ImageFormat.Png);
@@ -77,6 +85,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             tileinfo.TileProject.Save(memory, ImageFormat.Png);
             memory.Flush();
             memory.Position = 0;//这里必须要选中开始的位置，否则发布wcf后客户端接收不到数据
+            tileinfo.TileProject.Dispose();
+            downloadTile.Dispose();
+            tileStream.Dispose();
+            client.Dispose();
             return memory;
         }
         /// <summary>
@@ -188,7 +200,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             requestEnv.YMin = requestEnv.YMax - requestResolution * bitmap.Height;
 
             //initial tile request builder
-            WMTSTileRequestBuilder builder = GetTileRequestBuilder(tileName);
+            WMTSTileRequestBuilder builder = new WMTSTileRequestBuilder(tileName);
             string mat = serviceLod.Level.ToString();
             builder.TileMatrix = mat;
             Size tileSize = GetTileSize(tileName);
@@ -199,6 +211,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     TileProjectInfo tileinfo = new TileProjectInfo();
                     tileinfo.TileProject = null;
+                    Image downloadTile = null;
+                    WebClient client = null;
+                    Stream tileStream = null;
                     string filepath = GetTileCacheFilePath(tileName, mat, r.ToString(), c.ToString());
                     if (File.Exists(filepath))
                     {
@@ -219,13 +234,22 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     if (tileinfo.TileProject == null)
                     {
-                        Image downloadTile = null;
-                        WebClient client = new WebClient();
+                        client = new WebClient();
                         client.Proxy = null;
                         builder.TileMatrix = mat;
                         builder.TileRow = r.ToString();
                         builder.TileCol = c.ToString();
-                        downloadTile = Image.FromStream(client.OpenRead(builder.ToString()), true);
+                        try
+                        {
+                            tileStream = client.OpenRead(builder.ToString());
+                            downloadTile = Image.FromStream(tileStream, true);
+                        }
+                        catch
+                        {
+                            if (tileStream != null) tileStream.Dispose();
+                            client.Dispose();
+                            continue;
+                        }
                         if (downloadTile == null) continue;
                         Envelope tileBound = GetTileBound(tileName, mat, r.ToString(), c.ToString());
                         tileinfo.matrixIdentify = mat;
@@ -261,6 +285,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         g.DrawImage(tileinfo.TileProject, destRect, srcRect, GraphicsUnit.Pixel);//向位图对象增加切片
                     }
                     catch { }
+                    tileinfo.TileProject.Dispose();
+                    if (downloadTile != null) downloadTile.Dispose();
+                    if (tileStream != null) tileStream.Dispose();
+                    if (client != null) client.Dispose();
                 }
             }
             MemoryStream memory = new MemoryStream();
