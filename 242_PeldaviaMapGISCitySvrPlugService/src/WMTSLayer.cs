@@ -50,7 +50,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         boxes[i] = new BoundingBoxType();
                         boxes[i].LowerCorner = WMTSCapabilities.GetStringInstance(nodes.Current, "./ows:LowerCorner");
                         boxes[i].UpperCorner = WMTSCapabilities.GetStringInstance(nodes.Current, "./ows:UpperCorner");
-                        boxes[i].Crs = WMTSCapabilities.GetStringInstance(nodes.Current, "./ows:crs|./ows:CRS");
+                        boxes[i].Crs = WMTSCapabilities.GetStringInstance(nodes.Current, "./@crs|./@CRS|./ows:crs|./ows:CRS");
                     } while (nodes.MoveNext());
                 }
                 return boxes;
