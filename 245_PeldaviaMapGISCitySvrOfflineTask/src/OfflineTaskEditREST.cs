@@ -255,13 +255,13 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
                 case "CIVPROJ":
                     if (subFolder.ToUpper() == "OFFLINEEDITTASK")
                     {
-                        path = GetTaskPath(fileName.Split('.')[0] + "\\" + fileName.Replace('_', '\\'));
+                        path = GetTaskPath(fileName.Split('.')[0] + "\\" + fileName);
                         WebOperationContext.Current.OutgoingResponse.ContentType = "application/civproj";
                         return File.Open(path, FileMode.Open);
                     }
                     break;
             }
-            return File.Open(path + "\\" + fileName, FileMode.Open);
+            return File.Open(GetTaskPath(fileName), FileMode.Open);
         }
 
         public System.ServiceModel.Channels.Message FileUpload(string fileName, string subFolder, Stream stream)
