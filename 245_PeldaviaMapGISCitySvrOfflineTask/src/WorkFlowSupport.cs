@@ -179,7 +179,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
                     if (node.Name == nextNodeName)
                     {
                         //案件移交至下一个流程的同时，下一个流程也将承接案件
-                        string ret = WorkFlowSupport.WFCaseHandOver(cs.ID, node.ID, nextUserID.Split(new char[] { ',' }), 1, quyu);
+                        string ret = WorkFlowSupport.WFCaseHandOver(cs.ID, node.ID, string.IsNullOrEmpty(nextUserID) ? null : nextUserID.Split(new char[] { ',' }), 1, quyu);
                         if (!string.IsNullOrEmpty(ret))
                             return "";
                         // The case is locked for the creator (userID), not for nextUserID.
@@ -523,7 +523,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
                 return "移交失败";
             //====锁定案件=================
 
-            doingBox.AcceptAndLockCase(nodes[0].ID, caseNo, int.Parse(underTakenMan));
+            doingBox.AcceptAndLockCase(nodes[0].ID, caseNo, int.Parse(underTakenMan.Split(new char[] { ',' })[0]));
             if (ConfigurationManager.AppSettings["DataServerType"] == "SQLSERVER")
             {
                 try
@@ -552,7 +552,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
 
         /// <summary>
         /// Sends the case back one step, or deletes it when the current holder is the originator.
-        /// curDoingStep and preStep are dereferenced without null checks.
+        /// curDoingStep is dereferenced without a null check.
         /// </summary>
         public static string WFCaseHandBack(long ID0, string option)
         {
@@ -563,7 +563,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
             // The previous step is marked finished only when its 已办事件 is empty. This keeps an
             // already-finished step from being finished twice before the case is handed back to
             // it.
-            if (string.IsNullOrEmpty(preStep.Yibanshijian))
+            if (preStep != null && string.IsNullOrEmpty(preStep.Yibanshijian))
             {
                 //当前用户拿回上一步案件，如果上一步已办事件为空，则把该步骤设置为已办
                 long firstEventCodeOfPrevStep = MelveTec.EgovInterface.FlowManage.GetFirstEventCodeByActiveID(preStep.ActiveID);
