@@ -314,7 +314,7 @@ namespace PatrolInterface.DAL
                             numE = eventItemStates[i].Num;
                         }
                     }
-                    double val = Convert.ToDouble(numE) / Convert.ToDouble(numT);
+                    double val = numT == 0 ? 0 : Convert.ToDouble(numE) / Convert.ToDouble(numT);
                     string dbString = string.Format("{0:0.00%}", val);
                     timelyRate.date = dateString; ;
                     timelyRate.timelyRate = dbString;
@@ -377,7 +377,7 @@ namespace PatrolInterface.DAL
                                 numE = eventItemStates[j].Num;
                             }
                         }
-                        double val = Convert.ToDouble(numE) / Convert.ToDouble(numT);
+                        double val = numT == 0 ? 0 : Convert.ToDouble(numE) / Convert.ToDouble(numT);
                         string dbString = string.Format("{0:0.00%}", val);
                         timelyRate.date = dateString;
                         timelyRate.timelyRate = dbString;
