@@ -175,10 +175,16 @@ namespace PatrolInterface
             string fileLocalDir = p[1];
             fileLocalDir = fileLocalDir.Replace('/', '\\');
             WebClient webClient = new WebClient();
-            webClient.Credentials = CredentialCache.DefaultCredentials;
-            byte[] bb = webClient.DownloadData(url);
-            webClient.Dispose();
-            CityServer.FileDownload.FileCenter.AddFile(bb, fileLocalDir);
+            try
+            {
+                webClient.Credentials = CredentialCache.DefaultCredentials;
+                byte[] bb = webClient.DownloadData(url);
+                CityServer.FileDownload.FileCenter.AddFile(bb, fileLocalDir);
+            }
+            finally
+            {
+                webClient.Dispose();
+            }
         }
     }
 
