@@ -69,7 +69,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         Rnt.IsSuccess = false;
                     }
-                    Query = "select max(ID) from  ATTR_AUDIT ";
+                    Query = "select max(ID) from ATTR_AUDIT where 图层标识 = '" + SqlText(MapFlag) + "' and 设备标识='" + SqlText(EquipFlag) + "' and 操作='" + SqlText(Oper) + "' and 属性字段='" + SqlText(AttrField) + "' and 原值 like '" + OldValue + "' and 新值 like'" + NewValue + "'";
                     Rnt.ID = DatabaseHelper.PatrolDBInstance.ExecuteScalar(Query).ToString();
                 }
             }
@@ -123,7 +123,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         Rnt.IsSuccess = false;
                     }
-                    Query = "select max(ID) from  ATTR_AUDIT ";
+                    Query = "select max(ID) from ATTR_AUDIT where 图层标识 = '" + SqlText(MapFlag) + "' and 设备标识='" + SqlText(EquipFlag) + "' and 操作='" + SqlText(Oper) + "' and 属性字段='" + SqlText(AttrField) + "' and 新值 like'" + NewValue + "' and 几何类型 ='" + SqlText(GeometryType) + "' and 几何范围='" + SqlText(Geometry) + "'";
                     Rnt.ID = DatabaseHelper.PatrolDBInstance.ExecuteScalar(Query).ToString();
                 }
             }
@@ -379,7 +379,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     Query = "insert into  ATTR_AUDIT (操作,提交人,提交时间,审核状态,几何类型,几何范围,描述,审核人) values('" + SqlText(Oper) + "','" + SqlText(Reporter) + "'," + DatabaseHelper.PatrolDBInstance.Oper.GetDbSystemDate() + ",'未审核','" + SqlText(GeoType) + "','" + SqlText(GeoExtent) + "','" + SqlText(Discribe) + "','" + SqlText(AuditUser) + "')";
                     DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(Query);
                     Rnt.IsSuccess = true;
-                    Query = "select max(ID) from  ATTR_AUDIT ";
+                    Query = "select max(ID) from ATTR_AUDIT where 操作 = '" + SqlText(Oper) + "' and 几何类型='" + SqlText(GeoType) + "' and 几何范围 LIKE'" + SqlText(GeoExtent) + "' and 描述 LIKE'" + SqlText(Discribe) + "'";
                     Rnt.ID = DatabaseHelper.PatrolDBInstance.ExecuteScalar(Query).ToString();
                 }
             }
@@ -415,6 +415,14 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     FilePath = EnvironmentTool.OutFilesUploadPath + Folder + "\\" + ID;
                 }
 
+                string RootPath = Path.GetFullPath(EnvironmentTool.OutFilesUploadPath);
+                if (!Path.GetFullPath(FilePath).StartsWith(RootPath, StringComparison.OrdinalIgnoreCase))
+                {
+                    Rnt.IsSuccess = false;
+                    Rnt.Msg = "文件路径不合法";
+                    return Rnt;
+                }
+
                 if (!Directory.Exists(FilePath))
                 {
                     Directory.CreateDirectory(FilePath);
@@ -422,11 +430,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 HttpMultipartParser Parser = new HttpMultipartParser(stream, "filedata");
                 if (string.IsNullOrWhiteSpace(Folder))
                 {
-                    FileName = EnvironmentTool.OutFilesUploadPath + "DataLackFiles\\" + ID + "\\" + Parser.Filename;
+                    FileName = EnvironmentTool.OutFilesUploadPath + "DataLackFiles\\" + ID + "\\" + Path.GetFileName(Parser.Filename);
                 }
                 else
                 {
-                    FileName = EnvironmentTool.OutFilesUploadPath + Folder + "\\" + ID + "\\" + Parser.Filename;
+                    FileName = EnvironmentTool.OutFilesUploadPath + Folder + "\\" + ID + "\\" + Path.GetFileName(Parser.Filename);
                 }
                 //保存文件
                 using (FileStream fileStream = new FileStream(FileName, FileMode.Create, FileAccess.Write))
