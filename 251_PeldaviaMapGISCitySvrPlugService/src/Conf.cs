@@ -495,12 +495,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         url = url.Substring(0, url.Length - 1);
                     }
                     var values = url.Split('/');
-                    // With more than three segments, only the first three are used. For example,
+                    // With three or more segments, only the first three are used. For example,
                     // "h:80/a/b/c" gives ("h:80", "a", "b"). Otherwise, segment 0 and segment 1
-                    // are passed with an empty middle value, so "h:80/site/svc" gives ("h:80", "",
-                    // "site"). A single segment makes values[1] throw, and that is swallowed
+                    // are passed with an empty middle value, so "h:80/svc" gives ("h:80", "",
+                    // "svc"). A single segment makes values[1] throw, and that is swallowed
                     // below.
-                    if (values.Count() > 3)
+                    if (values.Count() >= 3)
                     {
                         var dynamicServerForOper = new DynamicServerForOper(values[0], values[1], values[2]);
                         result.DynamicServer.Add(dynamicServerForOper);
