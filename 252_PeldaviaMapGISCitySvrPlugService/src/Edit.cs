@@ -214,7 +214,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             DataTable fearrt = ds.Tables[0].Copy();
             snatRltIt.attributes.Atts = Tools.DataTable2Dictionary(fearrt.Copy(),feat.Fields,systemFields);
 
-            if (fearrt.Columns.Contains(snatRltIt.displayFieldName))
+            if (fearrt.Columns.Contains(snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
             {
                 string tmpdisplayname = snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符");
                 tmpdisplayname = tmpdisplayname.Replace("&", "华丽的邮件符号替换符");
@@ -364,7 +364,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             DataTable fearrt = ds.Tables[0].Copy();
             snatRltIt.attributes.Atts = Tools.DataTable2Dictionary(fearrt.Copy(), feat.Fields, systemFields);
 
-            if (fearrt.Columns.Contains(snatRltIt.displayFieldName))
+            if (fearrt.Columns.Contains(snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
             {
                 string tmpdisplayname = snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符");
                 tmpdisplayname = tmpdisplayname.Replace("&", "华丽的邮件符号替换符");
@@ -502,7 +502,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             DataTable fearrt = ds.Tables[0].Copy();
             snatRltIt.attributes.Atts = Tools.DataTable2Dictionary(fearrt.Copy(),feat.Fields,systemFields);
 
-            if (fearrt.Columns.Contains(snatRltIt.displayFieldName))
+            if (fearrt.Columns.Contains(snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
             {
                 string tmpdisplayname = snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符");
                 tmpdisplayname = tmpdisplayname.Replace("&", "华丽的邮件符号替换符");
@@ -667,7 +667,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 findRlt.spatialRef = map.GetFeatureLayerByID(filterCon.LayerCon.LayerLst[0]).Spatialreference;
                 int count = int.Parse(totalNum);
                 List<Feature> feas = new List<Feature>();
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < count && i < ds.Tables[0].Rows.Count; i++)
                 {
                     DataTable fearrt = ds.Tables[0].Clone();
                     Feature fea = new Feature();
@@ -850,7 +850,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                             DataTable fearrt = ds.Tables[0].Copy();
                             snatRltIt.attributes.Atts = Tools.DataTable2Dictionary(fearrt.Copy(), feat.Fields, systemFields);
 
-                            if (fearrt.Columns.Contains(snatRltIt.displayFieldName))
+                            if (fearrt.Columns.Contains(snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
                             {
                                 string tmpdisplayname = snatRltIt.displayFieldName.Replace("$", "华丽的美元符号替换符");
                                 tmpdisplayname = tmpdisplayname.Replace("&", "华丽的邮件符号替换符");
@@ -1412,7 +1412,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     importResult.message = gstrretVal.RtnCode;
                     return importResult;
                 }
-                gstrretVal.ResultStr = Encoding.Default.GetString(gstrretVal.rtnData, 0, gstrretVal.rtnData.Length);
+                if (gstrretVal.rtnData != null)
+                    gstrretVal.ResultStr = Encoding.Default.GetString(gstrretVal.rtnData, 0, gstrretVal.rtnData.Length);
                 ExecuteState.stateList[executeID] = "3";
                 SetGisState(siteCode, "3");
                  
