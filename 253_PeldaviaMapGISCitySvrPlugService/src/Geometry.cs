@@ -53,6 +53,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // anything else, "rings" included, falls to the ring output; input shorter than five
             // characters throws.
             string pathflag = strPath.Remove(5);
+            strPath = strPath.Replace("paths", "").Replace("rings", "");
             string[] poitarr = strPath.Split(',');
             List<string> stringPoint = new List<string>();
             //转换为标准形式
@@ -308,9 +309,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             double lineLength2 = GetLineLength(p2, p3);
             double lineLength3 = GetLineLength(p3, p1);
             double p = (lineLength1 + lineLength2 + lineLength3) / 2;
-            // Rounding can make the product slightly negative for near-collinear points, and then
-            // Sqrt returns NaN.
-            double area = System.Math.Sqrt(p * (p - lineLength1) * (p - lineLength2) * (p - lineLength3));
+            // Rounding can make the product slightly negative for near-collinear points, so it is
+            // clamped at zero before Sqrt.
+            double area = System.Math.Sqrt(System.Math.Max(0.0, p * (p - lineLength1) * (p - lineLength2) * (p - lineLength3)));
             return area;
         }
         /// <summary>
