@@ -147,6 +147,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         private InfoExchangeResult modifyinfoexchangeresult(InfoExchangeinfo info)
         {
             InfoExchangeResult exchangeresult = new InfoExchangeResult();
+            bool found = false;
             string path = new InfoExchangeService().GetConfigDic();//获取目录
             string pathmap = EnvironmentTool.GISSchemaPath;
             if (!IsValidServerName(info.ServerName))
@@ -221,6 +222,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 exchan.Element("Media").SetValue(info.media);
                             }
                             rootinfo.Save(path_info);
+                            found = true;
                             break;
                         }
                     }
@@ -230,8 +232,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     throw new FaultException("更新交互信息失败,可能原因是" + exce.Message);
                 }
                 EveryExchange every = new EveryExchange();
-                every.Success = "true";
-                every.Message = "更新交互信息成功";
+                every.Success = found ? "true" : "false";
+                every.Message = found ? "更新交互信息成功" : "未找到要修改的交互信息";
                 exchangeresult.infoexchangeresult.Add(every);
                 return exchangeresult;
             }
@@ -665,13 +667,15 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     try
                     {
                         conn.Open();
-                        OracleCommand cmd1 = new OracleCommand("select count(*) from DYNAMICPAINTING where name=:name", conn);
+                        OracleCommand cmd1 = new OracleCommand("select count(*) from DYNAMICPAINTING where name=:name and 用户ID=:userID", conn);
                         cmd1.Parameters.AddWithValue("name", name ?? string.Empty);
+                        cmd1.Parameters.AddWithValue("userID", (object)userID ?? DBNull.Value);
                         if (Convert.ToInt32(cmd1.ExecuteScalar()) <= 0)
                         {
                             cmd1.Dispose();
-                        OracleCommand cmd = new OracleCommand("insert into DYNAMICPAINTING (name,graphics) values(:name,:graphics)", conn);
+                        OracleCommand cmd = new OracleCommand("insert into DYNAMICPAINTING (name,graphics,用户ID) values(:name,:graphics,:userID)", conn);
                         cmd.Parameters.AddWithValue("name", name ?? string.Empty);
+                        cmd.Parameters.AddWithValue("userID", (object)userID ?? DBNull.Value);
                         OracleParameter param = new OracleParameter("graphics", OracleType.Clob);
                         param.Value = graphics;
                         cmd.Parameters.Add(param);
