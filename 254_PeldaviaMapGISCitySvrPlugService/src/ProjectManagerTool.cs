@@ -278,7 +278,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         XElement singeind = node.First<XElement>();
                         //附件要单独删除
-                        if (DeleteDirc(EnvironmentTool.OutFilesUploadPath + "ProjectManager\\" + info.GUID))
+                        string pmDir = EnvironmentTool.OutFilesUploadPath + "ProjectManager\\";
+                        if (IsInsideFolder(pmDir, pmDir + info.GUID) && DeleteDirc(pmDir + info.GUID))
                         {
                             singeind.Remove();
                             doc.Save(fileName);
