@@ -38,8 +38,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             xml.Load(path_serverconfig);
             XmlNodeList nodes = xml.GetElementsByTagName("Server");
             // A registry with no Server elements takes the new entry directly. Otherwise the name
-            // is checked against every entry first, so duplicates are refused with "already
-            // exists".
+            // is checked against every entry first, so duplicates that already have a map file
+            // are refused with "already exists".
             if (nodes == null || nodes.Count < 1) //serviceConfig.xml中没有服务
                 this.CreatServerConfig(path_serverconfig, xml, name, Describe);
             else //ServiceConfig.xml中有服务
@@ -51,7 +51,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     // throws.
                     if (name == xe.GetElementsByTagName("gis:ServiceName")[0].InnerText)
                     {
-                        return new ReturnInfo(false, "已经存在");
+                        if (System.IO.File.Exists(path_config + "\\Servers\\" + name + ".xml"))
+                            return new ReturnInfo(false, "已经存在");
+                        return CreateVectorConfig(name, ip, port, gisname, path_config, true, Describe);
                     }
                 }
                 this.CreatServerConfig(path_serverconfig, xml, name, Describe); //如果不存在则直接创建
