@@ -444,6 +444,25 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 leakPlanBase.UserID = Convert.ToInt32(infoRows.Rows[i]["UserID"].ToString());
                                 leakPlanBase.CreateTime = infoRows.Rows[i]["CreateTime"].ToString();
                                 getLeakPlanResult.LeakPlans.Add(leakPlanBase);
+
+                                // Key points are loaded once, when the plan object is created,
+                                // keyed by the plan ID from this row.
+                                dbSql = "select * from SX_LEAK_PLAN_KEYPOINT where PlanID = " + strPlanID;
+
+                                DataTable dr = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(dbSql);
+
+                                if (dr == null || dr.Rows.Count < 0)
+                                {
+                                    throw new Exception("查询计划模板的关键点详细信息出错");
+                                }
+                                foreach (DataRow keyPointRow in dr.Rows)
+                                {
+                                    LeakPlanKeyPointBase keyPointBase = new LeakPlanKeyPointBase();
+                                    keyPointBase.PlanID = keyPointRow["PlanID"].ToString();
+                                    keyPointBase.Position = keyPointRow["Position"].ToString();
+                                    keyPointBase.Remark = keyPointRow["Remark"].ToString();
+                                    leakPlanBase.PlanKeyPoints.Add(keyPointBase);
+                                }
                             }
 
 
@@ -463,25 +482,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
 
                             leakPlanBase.PlanAreas.Add(leakArea);
-
-                            // Key points are loaded inside the area branch, keyed by the plan ID
-                            // from this row.
-                            dbSql = "select * from SX_LEAK_PLAN_KEYPOINT where PlanID = " + strPlanID;
-
-                            DataTable dr = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(dbSql);
-
-                            if (dr == null || dr.Rows.Count < 0)
-                            {
-                                throw new Exception("查询计划模板的关键点详细信息出错");
-                            }
-                            foreach (DataRow keyPointRow in dr.Rows)
-                            {
-                                LeakPlanKeyPointBase keyPointBase = new LeakPlanKeyPointBase();
-                                keyPointBase.PlanID = keyPointRow["PlanID"].ToString();
-                                keyPointBase.Position = keyPointRow["Position"].ToString();
-                                keyPointBase.Remark = keyPointRow["Remark"].ToString();
-                                leakPlanBase.PlanKeyPoints.Add(keyPointBase);
-                            }
                         }
                         catch (Exception)
                         {
@@ -538,6 +538,29 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 leakPlanBase.UserID = Convert.ToInt32(infoRows.Rows[i]["UserID"].ToString());
                                 leakPlanBase.Advise = infoRows.Rows[i]["Advise1"].ToString();
                                 getLeakPlanResult.LeakPlans.Add(leakPlanBase);
+
+                                // Key points here come from the task's point table, filtered by
+                                // TaskID, not from the plan template.
+                                dbSql = "select * from SX_LEAK_TASK_POINT where TaskID = " + SqlNumber(TaskID);
+
+                                DataTable dr = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(dbSql);
+
+                                if (dr == null || dr.Rows.Count < 0)
+                                {
+                                    throw new Exception("查询任务模板的关键点详细信息出错");
+                                }
+                                foreach (DataRow keyPointRow in dr.Rows)
+                                {
+                                    LeakTaskKeyPointBase keyPointBase = new LeakTaskKeyPointBase();
+                                    keyPointBase.ID = keyPointRow["ID"].ToString();
+                                    keyPointBase.TaskID = keyPointRow["TaskID"].ToString();
+                                    keyPointBase.Position = keyPointRow["Position"].ToString();
+                                    keyPointBase.IsArrive = keyPointRow["IsArrive"].ToString();
+                                    keyPointBase.ArriveMan = keyPointRow["ArriveMan"].ToString();
+                                    keyPointBase.ArriveTime = keyPointRow["ArriveTime"].ToString();
+                                    keyPointBase.Remark = keyPointRow["Remark"].ToString();
+                                    leakPlanBase.TaskKeyPoints.Add(keyPointBase);
+                                }
                             }
 
 
@@ -555,29 +578,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
 
                             leakPlanBase.PlanAreas.Add(leakArea);
-
-                            // Key points here come from the task's point table, filtered by
-                            // TaskID, not from the plan template.
-                            dbSql = "select * from SX_LEAK_TASK_POINT where TaskID = " + SqlNumber(TaskID);
-
-                            DataTable dr = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(dbSql);
-
-                            if (dr == null || dr.Rows.Count < 0)
-                            {
-                                throw new Exception("查询任务模板的关键点详细信息出错");
-                            }
-                            foreach (DataRow keyPointRow in dr.Rows)
-                            {
-                                LeakTaskKeyPointBase keyPointBase = new LeakTaskKeyPointBase();
-                                keyPointBase.ID = keyPointRow["ID"].ToString();
-                                keyPointBase.TaskID = keyPointRow["TaskID"].ToString();
-                                keyPointBase.Position = keyPointRow["Position"].ToString();
-                                keyPointBase.IsArrive = keyPointRow["IsArrive"].ToString();
-                                keyPointBase.ArriveMan = keyPointRow["ArriveMan"].ToString();
-                                keyPointBase.ArriveTime = keyPointRow["ArriveTime"].ToString();
-                                keyPointBase.Remark = keyPointRow["Remark"].ToString();
-                                leakPlanBase.TaskKeyPoints.Add(keyPointBase);
-                            }
                         }
                         catch (Exception)
                         {
@@ -811,8 +811,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         // An empty count is read as 0.
                         leakTask.ArriveSum = rows.Rows[i]["ArriveSum"].ToString() == "" ? 0 : Convert.ToInt32(rows.Rows[i]["ArriveSum"]);
                         leakTask.TotalSum = rows.Rows[i]["TotalSum"].ToString() == "" ? 0 : Convert.ToInt32(rows.Rows[i]["TotalSum"]);
+                        getTaskResult.TaskList.Add(leakTask);
                     }
                     string strPlanID = rows.Rows[i]["PlanID"].ToString();//计划ID
+                    if (string.IsNullOrWhiteSpace(strPlanID))
+                    {
+                        continue;
+                    }
                     LeakPlanBase leakPlanBase = leakTask.LeakPlans.Find(item =>
                     {
                         return item.ID == Convert.ToInt32(strPlanID);
@@ -850,7 +855,6 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                 leakPlanBase.TaskKeyPoints.Add(keyPointBase);
                             }
                         }
-                        getTaskResult.TaskList.Add(leakTask);
                         leakTask.LeakPlans.Add(leakPlanBase);
                     }
 
