@@ -205,11 +205,15 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
                 if (!string.IsNullOrWhiteSpace(AddrGisServerNames))
                 {
-                    ListCandidate c = null;
+                    ListCandidate c = new ListCandidate();
                     var names = AddrGisServerNames.Split(',');
                     foreach (var name in names)
                     {
-                        c = GetFitNameInfo(name, keyfield);
+                        ListCandidate r = GetFitNameInfo(name, keyfield);
+                        if (r != null && r.lisadd != null)
+                        {
+                            c.lisadd.AddRange(r.lisadd);
+                        }
                     }
                     return c;
                 }
@@ -293,9 +297,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                 }
             }
-            catch 
+            catch (Exception e)
             {
-                return null;
+                return new ListCandidate { isSuccess = false, Msg = e.Message };
             }
             return listcand;
 
