@@ -63,7 +63,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             switch (filterCon.GeomCon.GeometryType)
             {
                 case "Point":
-                    pwQueryOpr.nQueryType = Convert.ToInt16(QUERY_RTYPE.QUERY_POINT);
+                    pwQueryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_POINT);
                     var p = new D_Dot();
                     var point = new MapPoint();
                     var dJl = 0.0;
@@ -80,7 +80,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     break;
                 case "Polyline":
                 case "Polygon":
-                    pwQueryOpr.nQueryType = Convert.ToInt16(QUERY_RTYPE.QUERY_POLYGON);
+                    pwQueryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_POLYGON);
                     var dots = new List<D_Dot>();
                     // Only the first part of the polygon, Pts(0), is sent as the query ring.
                     var queryPoints = filterCon.GeomCon.GetQueryPolygon().Pts(0);
@@ -97,7 +97,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     pwQueryOpr.nPolyLen = dots.Count;
                     break;
                 case "Envelope":
-                    pwQueryOpr.nQueryType = Convert.ToInt16(QUERY_RTYPE.QUERY_RECT);
+                    pwQueryOpr.nGeomType = Convert.ToInt16(QUERY_RTYPE.QUERY_RECT);
                     var rect = new D_Rect
                     {
                         xmin = filterCon.GeomCon.GetQueryEnvelope().XMin,
@@ -159,18 +159,18 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     itemList.layerName = layer.FeatureName;
                     itemList.displayFieldName = layer.DisplayField;
                     itemList.geometryType = layer.GeometryType;
-                    for (var j = 0; j < ds.Tables[0].Rows.Count; j++)
+                    for (var j = 0; j < ds.Tables[i].Rows.Count; j++)
                     {
                         SnapResultItem item = new SnapResultItem(itemList);
-                        DataTable dataTable = ds.Tables[0].Clone();
-                        dataTable.ImportRow(ds.Tables[0].Rows[j]);
+                        DataTable dataTable = ds.Tables[i].Clone();
+                        dataTable.ImportRow(ds.Tables[i].Rows[j]);
                         item.attributes.Atts = Tools.DataTable2Dictionary(dataTable.Copy(), layer.Fields, systemFields);
                         // The display field must exist as a column in the row. Otherwise the
                         // DataRow indexer throws.
                         item.value = dataTable.Rows[0][item.displayFieldName].ToString();
                         if (filterCon.ResultCon.ReturnGeometry && dataTable.Columns.Contains("xyPoints"))
                         {
-                            var xyPoints = ds.Tables[0].Rows[j]["xyPoints"].ToString();
+                            var xyPoints = ds.Tables[i].Rows[j]["xyPoints"].ToString();
                             // Coordinate pairs come separated by ';' and are flattened to a single
                             // comma list before StringToGeom parses them.
                             xyPoints = xyPoints.Replace(";", ",");
@@ -296,7 +296,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 // Rows[0] lookup below throw.
                 DataTable dt = ds.Tables[0].Copy();
                 item.attributes.Atts = Tools.DataTable2Dictionary(dt.Copy(), layer.Fields, systemFields);
-                if (dt.Columns.Contains(item.displayFieldName))
+                if (dt.Columns.Contains(item.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
                 {
                     // '$', '&' and '!' in the display field name are swapped for placeholder text
                     // before the column lookup. The same placeholders are turned back into the
