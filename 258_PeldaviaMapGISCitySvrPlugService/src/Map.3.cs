@@ -272,7 +272,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 }
                 else
                 {
-                    num = (int)Math.Min(queryLayer.nRcdNum, findResult.totalRcdNum);
+                    num = (int)Math.Min(queryLayer.nRcdNum, findResult.totalRcdNum - queryLayer.nSIndex + 1);
                 }
                 List<Feature> sfs = new List<Feature>();
                 for (int l = 0; l < num; l++)
