@@ -679,10 +679,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 sb.Append("]");
                 sb.Append("}");
                 string result1 = sb.ToString();
-                // A further '}' is appended after the closing one, and the returned text ends with
-                // "}}".
-                sb.Append("}");
-                return sb.ToString();
+                return result1;
 
             }
             else return null;
@@ -804,11 +801,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 sb.Append("]");
                 sb.Append("}");
                 string result1 = sb.ToString();
-                // As in EquipmentCollect, an extra '}' is added and the returned text ends with
-                // "}}".
-                sb.Append("}");
 
-                return sb.ToString();
+                return result1;
 
             }
             else return null;
