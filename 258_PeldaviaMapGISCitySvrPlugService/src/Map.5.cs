@@ -387,6 +387,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     result.displayFieldList = keyfileds.TrimEnd(',');
                 }
                 results.Add(result);
+                iIndex++;
             }
             if (results.Count < 1)
                 return null;
