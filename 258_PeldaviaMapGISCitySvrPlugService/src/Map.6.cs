@@ -176,12 +176,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                     {
                                         rst.Success = true;
                                         rst.HasFolder = false;
-                                        rst.Pathroot = dstemp.Tables[0].Rows[0][7].ToString();
+                                        rst.Pathroot = filePath.Substring(filePath.IndexOf(@"MapDownload"));
                                         // The output is deleted by a one-shot job ten minutes from
                                         // now, so the client must download it within that window.
                                         DateTime exectime1 = DateTime.Now.AddMinutes(10);
                                         DownloadFileDelete Job1 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime1));
-                                        Job1.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + dstemp.Tables[0].Rows[0][7].ToString();
+                                        Job1.JobParam = filePath;
                                         taskc.AddTask(Job1);
                                         taskc.StartTask(Job1);
                                         return rst;
@@ -198,7 +198,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                     rst.Pathroot = filePath.Substring(filePath.IndexOf(@"MapDownload"));
                                     DateTime exectime1 = DateTime.Now.AddMinutes(10);
                                     DownloadFileDelete Job1 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime1));
-                                    Job1.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + dstemp.Tables[0].Rows[0][7].ToString();
+                                    Job1.JobParam = filePath;
                                     taskc.AddTask(Job1);
                                     taskc.StartTask(Job1);
                                 }
@@ -221,7 +221,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                                     // scheduled for deletion.
                                     DateTime exectime1 = DateTime.Now.AddMinutes(10);
                                     DownloadFileDelete Job1 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime1));
-                                    Job1.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + dstemp.Tables[0].Rows[0][7].ToString();
+                                    Job1.JobParam = filePath;
                                     taskc.AddTask(Job1);
                                     DateTime exectime2 = DateTime.Now.AddMinutes(10);
                                     DownloadFileDelete Job2 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime2));
@@ -416,6 +416,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         image.Dispose();
                         return Spilt(result, downloadcon, taskc);
                     }
+                    rst.Success = !string.IsNullOrEmpty(path);
+                    rst.HasFolder = false;
+                    rst.Pathroot = path;
                     return rst;
                 }
             }
@@ -482,7 +485,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     // This runs without a null check, so it requires the map export to have
                     // returned an image.
-                    img.Dispose();
+                    if (img != imgBack) img.Dispose();
                     if (g != null)
                         g.Dispose();
 
@@ -774,13 +777,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
                 DateTime exectime1 = DateTime.Now.AddMinutes(10);
                 DownloadFileDelete Job1 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime1));
-                // Both the zip and the page folder are deleted after ten minutes. When isUnzip is
-                // true, Pathroot already ends in ".zip", so this path ends in ".zip.zip".
-                Job1.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + result.Pathroot + ".zip";
+                // Both the zip and the page folder are deleted after ten minutes.
+                Job1.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + resultString + ".zip";
                 taskc.AddTask(Job1);
                 DateTime exectime2 = DateTime.Now.AddMinutes(10);
                 DownloadFileDelete Job2 = new DownloadFileDelete(new ScheduleExecutionOnce(exectime2));
-                Job2.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + result.Pathroot;
+                Job2.JobParam = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesDownloadPath + resultString;
                 taskc.AddTask(Job2);
                 taskc.StartAllTask();
             }
