@@ -391,7 +391,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// <returns></returns>
         public System.Drawing.Image ToImage(byte[] data)
         {
-            using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(data))
+            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(data);
             {
                 try
                 {
@@ -808,6 +808,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 result.Success = false;
                 result.Msg = ex.Message;
+                return result;
             }
             result.Success = true;
             result.Msg = "插入成功";
@@ -935,6 +936,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 result.Success = false;
                 result.Msg = ex.Message;
+                return result;
             }
             result.Success = true;
             result.Msg = "删除成功";
