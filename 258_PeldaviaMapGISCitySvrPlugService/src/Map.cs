@@ -210,7 +210,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     // The clone copies only the column schema. It is used to check which columns
                     // the server returned, without touching the rows.
                     DataTable firTable = reDs.Tables[0].Clone();
-                    if (firTable.Columns.Contains("GeomType"))
+                    if (firTable.Columns.Contains("GeomType") && reDs.Tables[0].Rows.Count > 0)
                     {
                         // The first row's GeomType decides the geometry type for the whole result
                         // and overrides the layer's configured type. The values are the server's
@@ -241,7 +241,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         num = (int)Math.Min((long)queryLayer.nRcdNum, reFeaturesResult.totalRcdNum);
                     }
                     List<Peldavia.MapGISCitySvr.Lawer.Base.Feature> reFeatures = new List<Peldavia.MapGISCitySvr.Lawer.Base.Feature>();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < num && i < reDs.Tables[0].Rows.Count; i++)
                     {
                         Peldavia.MapGISCitySvr.Lawer.Base.Feature ft = new Peldavia.MapGISCitySvr.Lawer.Base.Feature();
                         // Each feature gets its own one-row table, built from the result schema,
