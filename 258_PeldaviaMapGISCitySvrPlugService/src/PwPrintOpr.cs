@@ -651,6 +651,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 			// A null text or a scaled font under 1 px leaves the image unchanged.
 			if (scale == null || this.scaleFontPix<1)
 			{
+				bitMap = GetMap;
 				return;
 			}
 			System.Drawing.Graphics backGrapgic = System.Drawing.Graphics.FromImage(GetMap);
@@ -702,6 +703,23 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 			if (maxheight < 1)
 			{
 				maxheight = (int)(newBitMap.Height - size);
+			}
+			// Grows the canvas downward when the text would not fit below the content.
+			int overflow = (int)Math.Ceiling(maxheight + 1 + sizef.Height) - newBitMap.Height;
+			if (overflow > 0)
+			{
+				System.Drawing.Bitmap tallBitMap = new System.Drawing.Bitmap(
+													newBitMap.Width,
+													newBitMap.Height + overflow,
+													System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				tallBitMap.SetResolution(newBitMap.HorizontalResolution, newBitMap.VerticalResolution);
+				g.Dispose();
+				g = System.Drawing.Graphics.FromImage(tallBitMap);
+				g.FillRectangle(solidbru, new System.Drawing.Rectangle(0, 0, tallBitMap.Width, tallBitMap.Height));
+				System.Drawing.Rectangle keeprect = new System.Drawing.Rectangle(0, 0, newBitMap.Width, newBitMap.Height);
+				g.DrawImage(newBitMap, keeprect, keeprect, System.Drawing.GraphicsUnit.Pixel);
+				newBitMap.Dispose();
+				newBitMap = tallBitMap;
 			}
 			//写字
 			g.DrawString(scale, font, new System.Drawing.SolidBrush(System.Drawing.Color.Black), new System.Drawing.RectangleF
@@ -990,6 +1008,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 			base.OutMap();
 			if (caption == null || captionFontPix<1)
 			{
+				bitMap = GetMap;
 				return;
 			}
 			System.Drawing.Graphics backGrapgic = System.Drawing.Graphics.FromImage(GetMap);
