@@ -151,6 +151,8 @@ namespace Plug.Mobile
                 }
 
                 taskID = Convert.ToInt32(DatabaseHelper.PatrolDBInstance.ExecuteScalar(sql));
+                if (taskID == 0)
+                    return "反馈失败，原因是:当前无有效巡检任务";
 
                 int count = 0;
                 //反馈日期可控
