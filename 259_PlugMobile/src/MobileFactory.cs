@@ -297,7 +297,7 @@ namespace Plug.Mobile
                              userID + ",'" + SqlText(userName) + "','" + SqlText(caseNo) + "','" + SqlText(eventDetail.position) + "')";
                 if (DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql) > 0)
                 {
-                    sql = "select max(ID) from PATROL_EVENTINFO";
+                    sql = "select max(EVENT_ID) from EVENTINFO";
                     string id;
                     try
                     {
@@ -756,7 +756,7 @@ namespace Plug.Mobile
                 }
                 var flowName = MelveTec.EgovInterface.FlowManage.GetFlowNameByFlowID(Convert.ToInt64(flowid));
                 //步骤2:
-                result.AddRange(dt.Select("FlowName='" + flowName + "'"));
+                result.AddRange(dt.Select("FlowName='" + flowName + "'").Except(result));
 
                 //步骤3:
                 //如果配置文件中配置"当前上报时只显示手机端上报的内容"
@@ -793,7 +793,7 @@ namespace Plug.Mobile
                     }
                     else
                     {
-                        if (!names.Contains(dr["FlowName"] + "_" + dr["ActiveName"]))
+                        if (!names.Contains(dr["FlowName"] + "_" + dr["ActiveName"]) && !result.Contains(dr))
                         {
                             result.Add(dr);
                         }
@@ -959,6 +959,7 @@ namespace Plug.Mobile
         {
             string errMsg = string.Empty;
             DataTable dt = null;
+            bool loggedIn = false;
             try
             {
                 int userID = MemberQuery.GetUserIDByLoginName(userName);
@@ -1018,6 +1019,7 @@ namespace Plug.Mobile
                 MelveTec.WebSysModule.UserInfo userInfo = MemberRuntime.UserLogin(userName, password, "", out errMsg);
                 if (string.IsNullOrEmpty(errMsg) && userInfo != null)
                 {
+                    loggedIn = true;
                     //67系统 
                     Compatible67.Instance.UserLogin(userID);
                     //记录登录时间
@@ -1087,7 +1089,7 @@ namespace Plug.Mobile
             //添加Tocken
             try
             {
-                if (BaseConfig.RequestToken)
+                if (BaseConfig.RequestToken && loggedIn)
                 {
                     string token = string.Empty;
                     Peldavia.MapGISCitySvr.Lawer.Base.Token usrTk = TokenTool.TokenList.Find(
