@@ -369,7 +369,7 @@ namespace Plug.Mobile
 
         public bool Atest(int id)
         {
-            byte[] buffer = (byte[])DatabaseDAL.DatabaseHelper.PatrolDBInstance.ExecuteScalar("select 多媒体 from 抄表反馈 t where id=" + id);
+            byte[] buffer = DatabaseDAL.DatabaseHelper.PatrolDBInstance.ExecuteScalar("select 多媒体 from 抄表反馈 t where id=" + id) as byte[];
             string filepath = ms.GetServiceDic() + @"\DownLoadFiles\wwj\";
             if (buffer != null)
             {
