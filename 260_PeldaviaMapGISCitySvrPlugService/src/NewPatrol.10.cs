@@ -21,6 +21,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
     /// </summary>
     public partial class NewPatrol : INewPatrolFactory, IServiceFactory, ICloneable
     {
+        private static readonly object planCopyLock = new object();
+
         /// <summary>
         /// 根据TaskID获取任务信息
         /// </summary>
@@ -292,8 +294,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     {
                         areaName = dt.Rows[0]["AREANAME"].ToString();
                     }
-                    // If adding the area fails, the ID stays -1 and the copied plan keeps its old
-                    // area without reporting an error.
+                    // If adding the area fails, the edit stops with an error.
                     AddPatrolAreaResult res0 = AddPatrolArea(ConnMsg, areaName, PatrolArea, "2", "", "");
                     if (res0.Success)
                     {
@@ -301,7 +302,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        patrolAreaID = "-1";
+                        rnt.IsSuccess = false;
+                        rnt.Msg = "插入计划区域失败";
+                        return rnt;
                     }
                 }
 
@@ -329,7 +332,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        patrolPathID = "-1";
+                        rnt.IsSuccess = false;
+                        rnt.Msg = "插入计划路径失败";
+                        return rnt;
                     }
                 }
                 //插入设备列表
@@ -363,7 +368,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            //nothing
+                            rnt.IsSuccess = false;
+                            rnt.Msg = "插入计划区域失败";
+                            return rnt;
                         }
                     }
                     // A new equipment set is inserted when either the entities or their area
@@ -381,7 +388,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            equipEntitiesID = "-1";
+                            rnt.IsSuccess = false;
+                            rnt.Msg = "插入设备失败";
+                            return rnt;
                         }
                     }
                 }
@@ -389,9 +398,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 {
                     equipEntitiesID = "-1";
                 }
+                int res;
+                lock (planCopyLock)
+                {
                 //插入临时计划
                 sql = "insert PATROL_PLANTBL select PLANNAME,PLANTYPEID,AREAID,PATHID,EQUIP_ENTITYIDS,PIPE_ENTITYIDS,ISFEEDBACK,PLAN_MAKER,PLAN_CREATETIME,PLANCYCLEID,ISOPEN,ISTEMP,ISEXIT,PLAN_MAKERID from PATROL_PLANTBL where ID=" + PlanID;
-                int res = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql);
+                res = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql);
                 if (res > 0)
                 {
                     //nothing
@@ -475,6 +487,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     return rnt;
                 }
 
+
+                }
 
                 if (IsEquip && EquipEntities != "NoChange")
                 {//修改设备时
