@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using System.Data.Common;
 using System.Text.RegularExpressions;
 using System.Timers;
 using Peldavia.MapGISCitySvr.Plug.ServiceManage;
@@ -520,6 +521,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     strSql += " and EVENTINFO.EVENT_TYPEID = " + eventTypeID;
                 }
+                List<DbParameter> pars = new List<DbParameter>();
+                if (!string.IsNullOrWhiteSpace(reporterID))
+                {
+                    strSql += " and EVENTINFO.REPORTERID = " + Op.GetDbParameter("reporter");
+                    pars.Add(Op.GetDbParameter("reporter", reporterID.Trim()));
+                }
                 strSql += " order by EVENTINFO.REPORT_TIME desc";
                 strSql = String.Format(strSql, DatabaseHelper.PatrolDBInstance.Oper.ConvertDate(dtStart), DatabaseHelper.PatrolDBInstance.Oper.ConvertDate(dtEnd));
 
@@ -534,7 +541,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 ret.GetMe.EventField.Add("事件内容");
                 ret.GetMe.EventField.Add("地址");
 
-                DataTable dtTotal = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(strSql);
+                DataSet dsTotal = DatabaseHelper.PatrolDBInstance.ParameterExcuteDataSet(strSql, pars.ToArray());
+                DataTable dtTotal = dsTotal == null ? null : dsTotal.Tables[0];
                 if (dtTotal != null && dtTotal.Rows.Count > 0)
                 {
                     for (int i = 0; i < dtTotal.Rows.Count; i++)
@@ -594,12 +602,18 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     strSql += " and EVENTINFO.EVENT_TYPEID = " + eventTypeID;
                 }
+                List<DbParameter> pars = new List<DbParameter>();
+                if (!string.IsNullOrWhiteSpace(reporterID))
+                {
+                    strSql += " and EVENTINFO.REPORTERID = " + Op.GetDbParameter("reporter");
+                    pars.Add(Op.GetDbParameter("reporter", reporterID.Trim()));
+                }
                 strSql += " order by EVENTINFO.REPORT_TIME desc";
                 strSql = String.Format(strSql, DatabaseHelper.PatrolDBInstance.Oper.ConvertDate(dtStart), DatabaseHelper.PatrolDBInstance.Oper.ConvertDate(dtEnd));
 
-                // If the query returns null, Clone throws and the catch returns the exception text
-                // as the message.
-                DataTable tableTotal = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(strSql);
+                // If the query fails, reading its table throws and the catch returns the exception
+                // text as the message.
+                DataTable tableTotal = DatabaseHelper.PatrolDBInstance.ParameterExcuteDataSet(strSql, pars.ToArray()).Tables[0];
                 // The summary table has the same columns as the event table and holds two empty
                 // rows, and it is passed to Export2Excel with the events.
                 DataTable tableSummary = tableTotal.Clone();
