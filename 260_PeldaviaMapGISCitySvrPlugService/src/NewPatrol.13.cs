@@ -462,10 +462,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     else
                     {
                         // A source name missing from the config is thrown so the catch block runs
-                        // the fixed fallback query. If the config file itself is absent, neither
-                        // path runs and no event fields are filled.
+                        // the fixed fallback query. An absent config file is handled the same way.
                         throw new Exception("没有配置文件或配置文件有误");
                     }
+                }
+                else
+                {
+                    throw new Exception("没有配置文件或配置文件有误");
                 }
             }
             catch (Exception ex)
@@ -495,6 +498,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 #region 附加固定字段
                 // These seven names match the aliases of the fallback query and the seven values
                 // added below, in the same order.
+                result.GetMe.EventField.Clear();
+                result.GetMe.EventValue.Clear();
                 result.GetMe.EventField.Add("PATROLPOSITION");
                 result.GetMe.EventField.Add("上报人");
                 result.GetMe.EventField.Add("上报时间");
