@@ -107,8 +107,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         result.GetMe = PlanID;
                         return result;
                     }
-                    // The new area reuses the old area's name. If the insert fails, planAreaID
-                    // stays "-1" and the plan quietly keeps its old area, with no error returned.
+                    // The new area reuses the old area's name. If the insert fails, the update
+                    // stops with an error and the plan keeps its old area.
                     AddPatrolAreaResult aprt = AddPatrolArea(sql, strAreaName, PatrolArea, "2", "", "");
                     if (aprt.Success == true)
                     {
@@ -116,7 +116,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        planAreaID = "-1";
+                        result.Say.StatusCode = "1001";//插入失败
+                        result.Say.Message = "插入计划区域失败";
+                        result.GetMe = PlanID;
+                        return result;
                     }
                 }
 
@@ -156,7 +159,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        planPathID = "-1";
+                        result.Say.StatusCode = "1001";//插入失败
+                        result.Say.Message = "插入计划路径失败";
+                        result.GetMe = PlanID;
+                        return result;
                     }
                 }
                 #endregion
@@ -203,6 +209,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
+                            result.Say.StatusCode = "1001";//插入失败
+                            result.Say.Message = "插入计划区域失败";
+                            result.GetMe = PlanID;
+                            return result;
                         }
                     }
                     #endregion
@@ -222,7 +232,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            planEquipEntitiesID = "-1";
+                            result.Say.StatusCode = "1001";//插入失败
+                            result.Say.Message = "插入设备失败";
+                            result.GetMe = PlanID;
+                            return result;
                         }
                     }
                     #endregion
@@ -276,6 +289,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
+                            result.Say.StatusCode = "1001";//插入失败
+                            result.Say.Message = "插入计划区域失败";
+                            result.GetMe = PlanID;
+                            return result;
                         }
                     }
                     #endregion
@@ -295,7 +312,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            planPipeEntitiesID = "-1";
+                            result.Say.StatusCode = "1001";//插入失败
+                            result.Say.Message = "插入管线失败";
+                            result.GetMe = PlanID;
+                            return result;
                         }
                     }
                     #endregion
