@@ -117,9 +117,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         Patrolequipsbase patrolplanBasev2 = new Patrolequipsbase();
-                        // Every returned item carries the requested ID string, not its own row ID.
-                        // When all equipment is listed, ID is empty for each item.
-                        patrolplanBasev2.ID = ID;
+                        // Every returned item carries its own row ID.
+                        patrolplanBasev2.ID = dt.Rows[i]["ID"].ToString();
 
                         patrolplanBasev2.EQUIP_TYPE = dt.Rows[i]["EQUIP_TYPE"].ToString();
                         patrolplanBasev2.EQUIP_ENTITIES = dt.Rows[i]["EQUIP_ENTITIES"].ToString();
@@ -452,14 +451,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             try
             {
 
-                // The update matches by name, not by ID. Every active area that shares the name of
-                // area AreaID is overwritten with the same values.
+                // The update matches by ID, and only an active area AreaID is overwritten.
                 string sql = "update PATROL_PLANAREA set AreaName = '" + EscapeSqlText(AreaName) + "', AreaRange = '" + EscapeSqlText(AreaRings)
-                    + "',PATROLMANID = '" + EscapeSqlText(PatrolmanID) + "',PARENTID = '" + EscapeSqlText(ParentID) + "'" + " where ISEXIT = 1 and AREANAME in (select AREANAME from PATROL_PLANAREA where ID = " + FilterSqlNumbers(AreaID) + ")";
+                    + "',PATROLMANID = '" + EscapeSqlText(PatrolmanID) + "',PARENTID = '" + EscapeSqlText(ParentID) + "'" + " where ISEXIT = 1 and ID = " + FilterSqlNumbers(AreaID);
                 DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql);
 
-                // The result comes from the row with the given ID, even if other rows with the
-                // same name were changed as well.
+                // The result comes from the row with the given ID.
                 sql = "select * from PATROL_PLANAREA where ID = '" + EscapeSqlText(AreaID) + "'";
                 DataTable dt = DatabaseHelper.PatrolDBInstance.ExcuteDataTable(sql);
                 if (dt != null && dt.Rows.Count > 0)
@@ -532,12 +529,11 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             UpdatePatrolAreaResult result = new UpdatePatrolAreaResult();
             try
             {
-                // As in UpdatePatrolArea, every active area with the same name as area AreaID is
-                // updated.
+                // As in UpdatePatrolArea, only the active area with ID AreaID is updated.
                 string sql = "update PATROL_PLANAREA set AreaName = '" + EscapeSqlText(AreaName) + "', AreaRange = '" + EscapeSqlText(AreaRings)
                     + "',PATROLMANID = '" + EscapeSqlText(PatrolmanID) + "',PARENTID = '" + EscapeSqlText(ParentID) 
                     + "',FILLCOLOR='" + EscapeSqlText(FillColor) + "',FILLALPHA='" + EscapeSqlText(FillAlpha) + "'"
-                    + " where ISEXIT = 1 and AREANAME in (select AREANAME from PATROL_PLANAREA where ID = " + FilterSqlNumbers(AreaID) + ")";
+                    + " where ISEXIT = 1 and ID = " + FilterSqlNumbers(AreaID);
                 DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql);
 
                 sql = "select * from PATROL_PLANAREA where ID = '" + EscapeSqlText(AreaID) + "'";
@@ -648,9 +644,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
 
 
                 WriGetMe.IsSuccess = true;
-                // The route ID is looked up by name. If names repeat, ExecuteScalar returns the
-                // first matching row.
-                sql = "select ID from  PATROL_PLANPATH where PATHNAME = '" + EscapeSqlText(PATHNAME) + "'";
+                // The route ID is looked up by name with the highest ID first, so when names
+                // repeat, the newest row is returned.
+                sql = "select ID from  PATROL_PLANPATH where PATHNAME = '" + EscapeSqlText(PATHNAME) + "' order by ID desc";
                 WriGetMe.ID = DatabaseHelper.PatrolDBInstance.ExecuteScalar(sql).ToString();
 
             }
