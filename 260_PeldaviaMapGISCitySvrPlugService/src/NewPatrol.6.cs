@@ -211,7 +211,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         PerPoint pf = new PerPoint();
                         pf.Perinfo.USERID = dt.Rows[i]["USERID"].ToString();
-                        pf.Perinfo.Role = dt.Rows[i]["groups"].ToString();
+                        if (dt.Columns.Contains("groups")) pf.Perinfo.Role = dt.Rows[i]["groups"].ToString();
                         pf.Perinfo.name = dt.Rows[i]["名称"].ToString();
                         pf.Perinfo.partment = dt.Rows[i]["partment"].ToString();
                         if (dt.Rows[i]["STATE"].ToString() == "0")
