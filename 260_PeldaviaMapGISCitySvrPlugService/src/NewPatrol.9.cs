@@ -311,7 +311,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 
             }
 
-            dt = DatabaseDAL.DatabaseHelper.PatrolDBInstance.ExcuteDataTable(sql);
+            dt = PlanFlowIDs.Length > 0 ? DatabaseDAL.DatabaseHelper.PatrolDBInstance.ExcuteDataTable(sql) : null;
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
