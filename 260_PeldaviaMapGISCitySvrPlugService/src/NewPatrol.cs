@@ -296,9 +296,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         public UpdatePlanResult UpdatePlan(string ConnMsg, string PlanID, string PatrolArea, string PatrolPath, string PatrolPathPoly, string EquipArea, string EquipEntities, string EquipType, string EquipPos, string PipeArea, string PipeEntities, string PipeType, string PipePos, bool IsOnlyPlan, string PlanType)
         {
             UpdatePlanResult t = new UpdatePlanResult();
-            // The early exit checks only the patrol and equipment arguments. Pipe-only edits still
+            // The early exit checks the patrol, equipment and pipe arguments. Pipe-only edits still
             // go through the copy path.
-            if (PatrolArea == "NoChange" && PatrolPath == "NoChange" && PatrolPathPoly == "NoChange" && EquipArea == "NoChange" && EquipEntities == "NoChange")
+            if (PatrolArea == "NoChange" && PatrolPath == "NoChange" && PatrolPathPoly == "NoChange" && EquipArea == "NoChange" && EquipEntities == "NoChange" && PipeArea == "NoChange" && PipeEntities == "NoChange")
             {
                 t.Say.StatusCode = "0000";
                 t.Say.Message = "计划无改动";
@@ -351,6 +351,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     else
                     {
                         patrolAreaID = "-1";
+                        t.Say.StatusCode = "1003";
+                        t.Say.Message = "插入计划区域失败";
+                        t.GetMe = PlanID;
+                        return t;
                     }
                 }
 
@@ -387,6 +391,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     else
                     {
                         patrolPathID = "-1";
+                        t.Say.StatusCode = "1003";
+                        t.Say.Message = "插入计划路径失败";
+                        t.GetMe = PlanID;
+                        return t;
                     }
                 }
 
@@ -428,6 +436,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         {
                             equipAreaID = areaResult.PatrolAreaInfo.AreaID;
                         }
+                        else
+                        {
+                            t.Say.StatusCode = "1003";
+                            t.Say.Message = "插入计划区域失败";
+                            t.GetMe = PlanID;
+                            return t;
+                        }
                     }
 
                     //判断是否更新设备点或某类型的值
@@ -445,6 +460,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         else
                         {
                             equipPointListID = "-1";
+                            t.Say.StatusCode = "1003";
+                            t.Say.Message = "插入设备失败";
+                            t.GetMe = PlanID;
+                            return t;
                         }
                     }
                 }
@@ -493,6 +512,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         {
                             pipeAreaID = areaResult.PatrolAreaInfo.AreaID;
                         }
+                        else
+                        {
+                            t.Say.StatusCode = "1003";
+                            t.Say.Message = "插入计划区域失败";
+                            t.GetMe = PlanID;
+                            return t;
+                        }
                     }
 
                     //判断是否更新管线点或某类型的值
@@ -510,6 +536,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         else
                         {
                             pipeLineListID = "-1";
+                            t.Say.StatusCode = "1003";
+                            t.Say.Message = "插入管线失败";
+                            t.GetMe = PlanID;
+                            return t;
                         }
                     }
                 }
