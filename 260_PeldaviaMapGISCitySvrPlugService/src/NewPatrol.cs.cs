@@ -341,9 +341,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             catch (Exception er)
             {
                 oRes.Say.Message = er.Message;
+                oRes.GetMe.EventField.Clear();
+                oRes.GetMe.FieldWidth.Clear();
+                oRes.GetMe.EventValue.Clear();
             }
             //2 默认查询
-            sSQL = "select EVENTINFO.EVENT_ID,EVENTINFO.PATROLPOSITION,EVENTINFO.REPORTER 上报人,EVENTINFO.REPORT_TIME 上报时间,PATROL_PHONE.PHONE_NUMBER 联系电话\r\n                , EVENTTYPE.EVENT_TYPE 事件类型,EVENTINFO.EVENTDESC 事件内容,EVENTINFO.EVENTADDR 地址  \r\n                from EVENTINFO left join PATROL_EVENTINFO on EVENTINFO.EVENT_SID = PATROL_EVENTINFO.ID \r\n                left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID \r\n                left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  \r\n                where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + EventSource + "' \r\n                and EVENTINFO.REPORT_TIME >= '" + STime + "' and EVENTINFO.REPORT_TIME <= '" + ETime + "' \r\n                order by EVENTINFO.REPORT_TIME desc";
+            string sReporterFilter = string.IsNullOrWhiteSpace(ReporterID) ? "" : " and EVENTINFO.REPORTERID in (" + QuoteIdList(ReporterID) + ")";
+            sSQL = "select EVENTINFO.EVENT_ID,EVENTINFO.PATROLPOSITION,EVENTINFO.REPORTER 上报人,EVENTINFO.REPORT_TIME 上报时间,PATROL_PHONE.PHONE_NUMBER 联系电话\r\n                , EVENTTYPE.EVENT_TYPE 事件类型,EVENTINFO.EVENTDESC 事件内容,EVENTINFO.EVENTADDR 地址  \r\n                from EVENTINFO left join PATROL_EVENTINFO on EVENTINFO.EVENT_SID = PATROL_EVENTINFO.ID \r\n                left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID \r\n                left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  \r\n                where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + EventSource + "' \r\n                and EVENTINFO.REPORT_TIME >= '" + STime + "' and EVENTINFO.REPORT_TIME <= '" + ETime + "'" + sReporterFilter + " \r\n                order by EVENTINFO.REPORT_TIME desc";
             if (DBType == "SQLSERVER")
             {
                 //此处默认查询语句为SQLSERVER语法，无需修改
@@ -352,7 +356,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             else if (DBType == "ORACLE")
             {
                 // This differs from the SQL Server text only in wrapping the times in to_date.
-                sSQL = "select EVENTINFO.EVENT_ID,EVENTINFO.PATROLPOSITION,EVENTINFO.REPORTER 上报人,EVENTINFO.REPORT_TIME 上报时间,PATROL_PHONE.PHONE_NUMBER 联系电话\r\n                    , EVENTTYPE.EVENT_TYPE 事件类型,EVENTINFO.EVENTDESC 事件内容,EVENTINFO.EVENTADDR 地址  \r\n                    from EVENTINFO left join PATROL_EVENTINFO on EVENTINFO.EVENT_SID = PATROL_EVENTINFO.ID \r\n                    left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID \r\n                    left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  \r\n                    where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + EventSource + "' \r\n                    and EVENTINFO.REPORT_TIME >= to_date('" + STime + "','yyyy-mm-dd hh24:mi:ss') and EVENTINFO.REPORT_TIME <= to_date('" + ETime + "','yyyy-mm-dd hh24:mi:ss') \r\n                    order by EVENTINFO.REPORT_TIME desc";
+                sSQL = "select EVENTINFO.EVENT_ID,EVENTINFO.PATROLPOSITION,EVENTINFO.REPORTER 上报人,EVENTINFO.REPORT_TIME 上报时间,PATROL_PHONE.PHONE_NUMBER 联系电话\r\n                    , EVENTTYPE.EVENT_TYPE 事件类型,EVENTINFO.EVENTDESC 事件内容,EVENTINFO.EVENTADDR 地址  \r\n                    from EVENTINFO left join PATROL_EVENTINFO on EVENTINFO.EVENT_SID = PATROL_EVENTINFO.ID \r\n                    left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID \r\n                    left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  \r\n                    where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + EventSource + "' \r\n                    and EVENTINFO.REPORT_TIME >= to_date('" + STime + "','yyyy-mm-dd hh24:mi:ss') and EVENTINFO.REPORT_TIME <= to_date('" + ETime + "','yyyy-mm-dd hh24:mi:ss')" + sReporterFilter + " \r\n                    order by EVENTINFO.REPORT_TIME desc";
             }
             else
             {
