@@ -578,7 +578,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     // value in its last. If IsAll appears more than once, the last value wins.
                     if (mxn.FirstChild.InnerText == "IsAll")
                     {
-                        isAll = mxn.LastChild.Value;
+                        isAll = mxn.LastChild.InnerText;
                     }
                 }
             }
