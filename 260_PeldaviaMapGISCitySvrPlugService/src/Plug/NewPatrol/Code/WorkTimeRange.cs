@@ -12,6 +12,7 @@ namespace Plug.NewPatrol.Code
     public class WorkTimeRange
     {
         private static WorkTimeRange INSTANCE;
+        private static readonly object instanceLock = new object();
         private List<KeyValuePair<int, int>> workTimes;
 
         private WorkTimeRange()
@@ -60,11 +61,14 @@ namespace Plug.NewPatrol.Code
         /// <returns></returns>
         public static WorkTimeRange GetInstance()
         {
-            if (INSTANCE == null)
+            lock (instanceLock)
             {
-                INSTANCE = new WorkTimeRange();
+                if (INSTANCE == null)
+                {
+                    INSTANCE = new WorkTimeRange();
+                }
+                return INSTANCE;
             }
-            return INSTANCE;
         }
 
         public bool IsInWorkTime(DateTime dateTime)
