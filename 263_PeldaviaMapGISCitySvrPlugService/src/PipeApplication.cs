@@ -114,8 +114,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     sqlConn.Dispose();
                     return null;
                 }
-                // The row with the highest ID is taken as the one just inserted.
-                sqlStr = "select top 1 * from CUTOFFWATER_AREA order by ID desc";
+                // The row of the identity this connection's insert generated is read back as the
+                // one just inserted.
+                sqlStr = "select * from CUTOFFWATER_AREA where ID=@@IDENTITY";
                 command = new SqlCommand(sqlStr, sqlConn);
                 SqlDataReader sqlDR = command.ExecuteReader();
                 while (sqlDR.Read())
@@ -360,9 +361,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     returnInfo.rntinfo.Msg = "插入停水区域信息失败";
                     return returnInfo;
                 }
-                // Reads back the outage with the highest ID as the new record. Because of the
-                // inner joins, it is only returned if its submitter exists in FLOW_USERS.
-                sqlStr = "select top 1 t1.*,t2.AREANAME,t2.AREARANGE,t2.AREATYPE,t3.名称 from CUTOFFWATER_INFO t1,CUTOFFWATER_AREA t2,FLOW_USERS t3 where t1.停水区域ID=t2.ID and t1.停水提交人ID=t3.用户ID order by t1.ID desc";
+                // Reads back the outage of the identity this connection's insert generated as the
+                // new record. The submitter join is a left join, so it is returned even if
+                // FLOW_USERS lacks the submitter.
+                sqlStr = "select t1.*,t2.AREANAME,t2.AREARANGE,t2.AREATYPE,t3.名称 from CUTOFFWATER_INFO t1 inner join CUTOFFWATER_AREA t2 on t1.停水区域ID=t2.ID left join FLOW_USERS t3 on t1.停水提交人ID=t3.用户ID where t1.ID=@@IDENTITY";
                 command = new SqlCommand(sqlStr, sqlConn);
                 SqlDataReader sqlDR = command.ExecuteReader();
                 while (sqlDR.Read())
@@ -669,9 +671,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
         /// </summary>
         public string ExportWaterInfo(string ConnectionString, string STime, string ETime, bool IsOnlyCur)
         {
+            SqlConnection sqlConn = null;
             try
             {
-                SqlConnection sqlConn = new SqlConnection(ConnectionString);
+                sqlConn = new SqlConnection(ConnectionString);
                 sqlConn.Open();
                 List<SqlParameter> parameters = new List<SqlParameter>();
                 string sqlStr = "select t1.提交时间,t1.停水时长,t1.预计停水时间,t1.停水备注,t1.现场维修人员,t1.维修完成时间,t2.AREANAME as 区域名称,t3.名称 as 提交人  from CUTOFFWATER_INFO t1,CUTOFFWATER_AREA t2,FLOW_USERS t3  where t1.停水区域ID=t2.ID and t3.用户ID=t1.停水提交人ID";
@@ -715,6 +718,13 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             catch (Exception)
             {
                 return "";
+            }
+            finally
+            {
+                if (sqlConn != null)
+                {
+                    sqlConn.Dispose();
+                }
             }
         }
         #endregion
