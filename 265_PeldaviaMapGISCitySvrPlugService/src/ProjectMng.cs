@@ -115,10 +115,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     mycom.ExecuteNonQuery();
                     InsertRnt.IsSuccess = true;
                     mycom.Dispose();
-                    // The new ID is read as the table's largest ID in a separate statement after
-                    // the insert. If another insert commits in between, this returns that row's ID
-                    // instead.
-                    mycom = new SqlCommand("select max(ID) from ProjectMng ", mycn);
+                    // The new ID is read in a separate statement after the insert, as the last
+                    // identity value generated on this connection.
+                    mycom = new SqlCommand("select @@IDENTITY", mycn);
                     // ID is set only on a successful insert; when a duplicate is found it stays at
                     // its default.
                     InsertRnt.ID = mycom.ExecuteScalar().ToString();
@@ -222,7 +221,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             Rnt ProjectRnt = new Rnt();
             try
             {
-                SqlConnection mycn = new SqlConnection(ConnMsg);
+                using (SqlConnection mycn = new SqlConnection(ConnMsg))
+                {
                 mycn.Open();
 
                 // Every column is overwritten. Passing null for a field clears it to an empty
@@ -262,6 +262,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 // An ID that matches no row updates nothing, yet IsSuccess is still true.
                 mycom.ExecuteNonQuery();
                 ProjectRnt.IsSuccess = true;
+                }
             }
             catch (Exception e)
             {
