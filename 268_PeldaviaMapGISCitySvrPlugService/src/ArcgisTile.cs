@@ -126,7 +126,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             }
             else//两个空则又服务切图分辨率计算图片大小
             {
-                double clipBaseResolution = Math.Max((enveloped.XMax - enveloped.XMin) * double.Parse(parameter_imageSize[0]) / double.Parse(parameter_imageSize[2]) / double.Parse(parameter_imageSize[0]), (enveloped.YMax - enveloped.YMin) * double.Parse(parameter_imageSize[1]) / double.Parse(parameter_imageSize[3]) / double.Parse(parameter_imageSize[1]));
+                double clipBaseResolution = Math.Max((enveloped.XMax - enveloped.XMin) / double.Parse(parameter_imageSize[2]), (enveloped.YMax - enveloped.YMin) / double.Parse(parameter_imageSize[3]));
                 //给分辨率划范围
                 clipBaseResolution = clipResolution(clipBaseResolution, mapInfo);
                 //取当前最近级数
