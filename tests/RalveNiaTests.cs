@@ -36,7 +36,7 @@ namespace CityInterface.Tests
         }
 
         [Test]
-        public void ProjectsAreQueriedByTypeAndBagInHandOrAlsoArchived()
+        public void ProjectsAreQueriedByTypeAndBagWithTheArchivedOnes()
         {
             WorkflowData.Execute("INSERT INTO PROJECTBASEINFO (PROJECTNUM, PROJECTNAME, CASENUM, TYPEID, ISINBAG, SPONSORTIME) VALUES ('RT-Q-1', N'在办工程', 'RTQ-1', 7, N'是', '2021-05-10')");
             WorkflowData.Execute("INSERT INTO PROJECTBASEINFO (PROJECTNUM, PROJECTNAME, CASENUM, TYPEID, ISINBAG, SPONSORTIME) VALUES ('RT-Q-2', N'归档工程', 'RTQ-2', 7, N'否', '2021-06-20')");

@@ -90,10 +90,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
             l0 = 0; // 源点相对于中央子午线的偏离量?
             // First eccentricity squared from flattening: e2 = f(2 - f).
             e2 = 2 * f - f * f; // 偏心率第一想e的平方
-            // This is not the usual second eccentricity squared e2/(1-e2). The forward transform
-            // uses this value, while GaussProjectReverse uses e2/(1-e2), so the two transforms do
-            // not share the same ee term.
-            ee = e2 * (1.0 - e2);// 偏心率第二相e'的平方
+            // Second eccentricity squared e2/(1-e2), the same ee term that GaussProjectReverse
+            // uses.
+            ee = e2 / (1.0 - e2);// 偏心率第二相e'的平方
             N = a / Math.Sqrt(1 - e2 * Math.Sin(B) * Math.Sin(B));// N为卯酉圈曲率半径
 
             t = Math.Tan(B) * Math.Tan(B);
