@@ -213,9 +213,9 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage.CoorTrans
 
                     // Source rows count from BMax downward. Exactly BMin gives bb1 = Height, and
                     // exactly LMax gives ll1 = Width, which is one pixel past the edge, so
-                    // GetPixel would throw on that boundary.
-                    int bb1 = (int)Math.Floor((tile.BMax - BRAD) / ystep);
-                    int ll1 = (int)Math.Floor((LRAD - tile.LMin) / xstep);
+                    // both are clamped to the last pixel.
+                    int bb1 = Math.Min((int)Math.Floor((tile.BMax - BRAD) / ystep), bitmap.Height - 1);
+                    int ll1 = Math.Min((int)Math.Floor((LRAD - tile.LMin) / xstep), bitmap.Width - 1);
                     // GetPixel and SetPixel are called per pixel, so cost grows with col × row ×
                     // (reverse projection + pixel access).
                     Color chakan1 = bitmap.GetPixel(ll1, bb1);
