@@ -363,7 +363,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             queryParameters["VERSION"] = "1.0.0";
             queryParameters["REQUEST"] = "GetTile";
             queryParameters["FORMAT"] = "image/png";
-            queryParameters["STYLE"] = "default";
+            queryParameters["Style"] = "default";
             Peldavia.MapGISCitySvr.Lawer.Map.MapInfo mapInfo = null;
             mapInfo = Peldavia.MapGISCitySvr.Lawer.Base.SvrTool.GetMapInfo(tileName);
             string mapPath = mapInfo.MapTileInfo.TileDataSource.MapPath;
