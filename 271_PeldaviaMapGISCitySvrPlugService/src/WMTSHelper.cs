@@ -178,10 +178,22 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         WebClient myWebClient = new WebClient();
                         //设置为空，不使用系统代理                        
                         myWebClient.Proxy = null;
-                        wmTileRequestBuilder.TileMatrix = level;
-                        wmTileRequestBuilder.TileRow = r.ToString();
-                        wmTileRequestBuilder.TileCol = c.ToString();
-                        tileOrg = Image.FromStream(myWebClient.OpenRead(wmTileRequestBuilder.ToString()), true);
+                        string requestUrl;
+                        lock (wmTileRequestBuilder)
+                        {
+                            wmTileRequestBuilder.TileMatrix = level;
+                            wmTileRequestBuilder.TileRow = r.ToString();
+                            wmTileRequestBuilder.TileCol = c.ToString();
+                            requestUrl = wmTileRequestBuilder.ToString();
+                        }
+                        try
+                        {
+                            tileOrg = Image.FromStream(myWebClient.OpenRead(requestUrl), true);
+                        }
+                        catch (System.Exception)
+                        {
+                            continue;
+                        }
                         if (tileOrg == null)
                         {
                             continue;
@@ -518,6 +530,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             {
                 MemoryStream resultStream = new MemoryStream();
                 cacheTileProject.TileProject.Save(resultStream, ImageFormat.Png);
+                resultStream.Position = 0;
                 return resultStream;
             }
 
@@ -540,12 +553,17 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             myWebClient.Proxy = null;
             WMTSTileRequestBuilder wmTileRequestBuilder = GetTileRequestBuilder(tileName);
 
-            wmTileRequestBuilder.TileMatrix = level;
-            wmTileRequestBuilder.TileRow = row;
-            wmTileRequestBuilder.TileCol = col;
+            string requestUrl;
+            lock (wmTileRequestBuilder)
+            {
+                wmTileRequestBuilder.TileMatrix = level;
+                wmTileRequestBuilder.TileRow = row;
+                wmTileRequestBuilder.TileCol = col;
+                requestUrl = wmTileRequestBuilder.ToString();
+            }
             try
             {
-                tileOrg = Image.FromStream(myWebClient.OpenRead(wmTileRequestBuilder.ToString()), true);
+                tileOrg = Image.FromStream(myWebClient.OpenRead(requestUrl), true);
             }
             catch (System.Exception)
             {
