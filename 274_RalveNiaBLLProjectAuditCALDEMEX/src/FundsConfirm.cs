@@ -42,7 +42,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
                 rs = flowOpera.caseHandOverMul(caseNums,"","");
                 rs=dal.fundsConfirmStart(prjArray, caseNums);
              }
-            catch{}
+            catch{ rs = 0; }
             return rs;
         }
 
@@ -102,7 +102,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
                     where += ",";
                 where += string.Format("'{0}'", fc.caseNum);
             }
-            where = string.Format("CASENO in ({0})", where);
+            where = where == "" ? "(1=0)" : string.Format("CASENO in ({0})", where);
             string where1 = "";
             bool IsNameNull = !string.IsNullOrWhiteSpace(projectName);
             bool IsNumNull = !string.IsNullOrWhiteSpace(projectNum);
@@ -140,7 +140,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
                     where += ",";
                 where += string.Format("'{0}'", fc.caseNum);
             }
-            where = string.Format("CASENO in ({0})", where);
+            where = where == "" ? "(1=0)" : string.Format("CASENO in ({0})", where);
             string where1 = "";
             bool IsNameNull = !string.IsNullOrWhiteSpace(projectName);
             bool IsNumNull = !string.IsNullOrWhiteSpace(projectNum);
@@ -176,7 +176,7 @@ namespace RalveNia.BLL.ProjectAudit.CALDEMEX
                     where += ",";
                 where += string.Format("'{0}'", fc.caseNum);
             }
-            where = string.Format("CASENO in ({0})", where);
+            where = where == "" ? "(1=0)" : string.Format("CASENO in ({0})", where);
             string where1 = "";
             bool IsNameNull = !string.IsNullOrWhiteSpace(projectName);
             bool IsNumNull = !string.IsNullOrWhiteSpace(projectNum);
