@@ -75,7 +75,7 @@ namespace Robot
             sql = "DELETE FROM TestCmdDB WHERE TestVarChar='{0}'";
             sql = string.Format(sql, paras[0]);
             sql = "DELETE FROM TestCmdDB WHERE TestVarChar=@TestVarChar";
-            result = db.ExecuteNonQuery(sql, DbPara.New("TestVarChar", paras[0]));
+            result = db.ExecuteNonQuery(sql, paras[0]);
             Assert.IsTrue(result > 0);
         }
 
@@ -90,10 +90,10 @@ namespace Robot
             sql = string.Format(sql, paras[0], paras[1]);
             sql = "SELECT TestVarChar FROM TestCmdDB WHERE TestVarChar=@TestVarChar AND TestInt=@TestInt";
             var lDbPara = new List<DbPara>();
-            lDbPara.Add(DbPara.New("TestVarChar", paras[0]));
-            lDbPara.Add(DbPara.New("TestInt", paras[1]));
+            lDbPara.Add(paras[0]);
+            lDbPara.Add(paras[1]);
             object objRes = db.ExecuteScalar(sql, lDbPara.ToArray());
-            Assert.AreEqual(Convert.ToString(objRes), paras[0]);
+            Assert.AreEqual(Convert.ToString(objRes), paras[0].Value);
         }
     
         public DataTable GetEventBoxSql(
@@ -464,11 +464,12 @@ namespace Robot
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                strSql += " and (tableNew.承办人信息 like @模糊搜索 or T.事件编号 like @模糊搜索 or T.上报人名称 = @模糊搜索 or T.上报人部门 = @模糊搜索";
+                strSql += " and (tableNew.承办人信息 like @模糊搜索 or T.事件编号 like @模糊搜索 or T.上报人名称 = @精确搜索 or T.上报人部门 = @精确搜索";
                 for (int i = 0; i < colCount; i++)
                     strSql += " or 摘要" + i + " like @模糊搜索";
                 strSql += ")";
                 lDbPara.Add(DbPara.New("模糊搜索", "%" + eventInfo + "%"));
+                lDbPara.Add(DbPara.New("精确搜索", eventInfo));
             }
             if (!string.IsNullOrEmpty(eventName))
             {
