@@ -1256,7 +1256,13 @@ namespace Robot
 						string sql=SQLArrayList[i].ToString();
 						if(sql.Trim().Length>1)
 						{
-							ExecuteNonQuery(sql, out errMsg,dbParam);  
+							mycom.CommandText=sql;
+							mycom.Parameters.Clear();
+							var ps=DbParam.ConvertToDbParameters(dbParam);
+							if(ps!=null)
+								foreach(var p in ps)
+									mycom.Parameters.Add(p);
+							mycom.ExecuteNonQuery();
 						}
 					}
 					myTran.Commit();            
@@ -1264,6 +1270,7 @@ namespace Robot
 				catch(Exception exp)
 				{   
 					myTran.Rollback(); 
+					errMsg=exp.Message;
 					Logger.Append(DateTime.Now, "ExecuteTransation", "Robot", 1, "ExecuteTransation", exp.Message+":"+string.Join(" ",SQLArrayList.ToArray()), DBTool.GetClientIP());
 					return false;
 				}
@@ -1687,7 +1694,7 @@ namespace Robot
         {
             errMsg = "";
             string sql = string.Format(@"if not exists (select * from syscolumns where id=object_id('{0}') and name='{1}') alter table {0} add {1} {2}", tableName, colName, colType);
-            return Instance.ExecuteNonQuery(sql, out errMsg);
+            return this.ExecuteNonQuery(sql, out errMsg);
         }
 
         /// <summary>
