@@ -1315,8 +1315,7 @@ namespace Robot
                         if (noPicture)
                         {
                             // With noPicture set, the header of any column named as an image field
-                            // in any layer is skipped. The data loop leaves those cells empty only
-                            // for layers that have the field configured.
+                            // in any layer is skipped. The data loop leaves those cells empty as well.
                             if (dtPhotos.Select("字段名 = '" + strColumnName + "'").Length != 0)
                                 continue;
                         }
@@ -1548,6 +1547,10 @@ namespace Robot
                             }
                             else
                             {
+                                if (noPicture && dtPhotos.Select("字段名 = '" + strColName + "'").Length != 0)
+                                {
+                                    continue;
+                                }
                                 if (double.TryParse(cellValue, out dbCell) && NumCols != null && NumCols.Contains(dt.Columns[j].ColumnName))
                                 {
                                     sheet.GetRow(rowIndex).CreateCell(j).SetCellValue(dbCell);
