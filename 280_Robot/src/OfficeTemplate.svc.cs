@@ -225,7 +225,7 @@ namespace Robot
 
 
 
-                var ss = pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title").Value.Trim();
+                var ss = ((string)pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title") ?? "").Trim();
 
                 if (ss.Length < 3 || !ss.StartsWith("{") || !ss.EndsWith("}"))
                     continue;
@@ -286,7 +286,7 @@ namespace Robot
             var doc = XDocument.Load(TemplateFilePath(template));
 
             var sr = new StreamReader(stream, Encoding.UTF8);
-            string text = Uri.UnescapeDataString(sr.ReadToEnd()).Replace('+', ' ');
+            string text = Uri.UnescapeDataString(sr.ReadToEnd().Replace('+', ' '));
             var json = text.Remove(0, text.IndexOf('{'));
 
 
@@ -328,10 +328,10 @@ namespace Robot
             var doc = XDocument.Load(TemplateFilePath(template));
 
             var sr = new StreamReader(stream, Encoding.UTF8);
-            string text = Uri.UnescapeDataString(sr.ReadToEnd()).Replace('+', ' ');
-            var sarr = text.Remove(0, text.IndexOf('[')).Trim(new char[] { ']', '[' }).Replace("}},", "}};");
+            string text = Uri.UnescapeDataString(sr.ReadToEnd().Replace('+', ' '));
+            var sarr = text.Remove(0, text.IndexOf('[')).Trim(new char[] { ']', '[' });
 
-            string[] strArr = sarr.Split(';');
+            string[] strArr = Regex.Split(sarr, @"(?<=\}\}),");
 
             List<JsonObject> jArr = new List<JsonObject>();
             for (int i = 0; i < strArr.Length; i++)
@@ -795,7 +795,7 @@ namespace Robot
                 }
 
                 if (trs.Count < 1)
-                    break;
+                    continue;
 
                 XElement tbl = trs[0].Parent;
 
@@ -1003,7 +1003,7 @@ namespace Robot
 
 
 
-                var ss = pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title").Value.Trim();
+                var ss = ((string)pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title") ?? "").Trim();
 
                 if (ss.Length < 2 || !ss.StartsWith("{") || !ss.EndsWith("}"))
                     continue;
@@ -1449,7 +1449,7 @@ namespace Robot
 
 
 
-                    var ss = pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title").Value.Trim();
+                    var ss = ((string)pict.Element(v + "shape").Element(v + "imagedata").Attribute(o + "title") ?? "").Trim();
 
                     if (ss.Length < 2 || !ss.StartsWith("{") || !ss.EndsWith("}"))
                         continue;
@@ -1577,7 +1577,17 @@ namespace Robot
                     imagedata1.Value = b64data;
                 }
                 
-                copyDoc.Root.Add(doc.Root.Element(w + "body"));
+                var copyBody = copyDoc.Root.Element(w + "body");
+                if (copyBody == null)
+                    copyDoc.Root.Add(doc.Root.Element(w + "body"));
+                else
+                {
+                    // The copy before ends its section in a paragraph of its own, so the body keeps one closing sectPr.
+                    var sectPr = copyBody.Element(w + "sectPr");
+                    if (sectPr != null)
+                        sectPr.ReplaceWith(new XElement(w + "p", new XElement(w + "pPr", sectPr)));
+                    copyBody.Add(doc.Root.Element(w + "body").Elements());
+                }
             }
 
 
