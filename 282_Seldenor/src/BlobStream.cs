@@ -98,8 +98,9 @@ namespace Seldenor
           64 * 1024, FileOptions.DeleteOnClose);
         //将memStream原来的数据写入stream
         stream.Write(memStream.GetBuffer(),0, (Int32)(memStream.Length));
-        // The old data is copied before the memory stream is closed. The file position is left at
-        // the end of the copied data.
+        stream.Position = memStream.Position;
+        // The old data is copied before the memory stream is closed. The file position is set to
+        // the old position of the memory stream.
         m_stream.Close();
         m_stream = stream;
       }
@@ -144,7 +145,7 @@ namespace Seldenor
         {
           strFileName = fileHead + FileNameSuffix.ToString("000000") + ".dat";
           FileNameSuffix++;
-        } while (File.Exists(strFileName));
+        } while (File.Exists(this.DefaultFileDir + strFileName));
         return strFileName;
       }
     }
