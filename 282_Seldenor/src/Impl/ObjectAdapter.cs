@@ -115,12 +115,14 @@ namespace Seldenor.Impl
                     return;
                 }
             }
+            ArrayList factories;
             lock (m_passportConnectionFactoryMap)
             {
-                foreach (IConnectionFactory factory in m_passportConnectionFactoryMap.Values)
-                {
-                    factory.WaitUntilDeactivate();
-                }
+                factories = new ArrayList(m_passportConnectionFactoryMap.Values);
+            }
+            foreach (IConnectionFactory factory in factories)
+            {
+                factory.WaitUntilDeactivate();
             }
         }
 
@@ -181,13 +183,18 @@ namespace Seldenor.Impl
 		/// </summary>
         public void WaitUntilDestroy()
         {
+            ArrayList factories;
             lock (m_passportConnectionFactoryMap)
             {
-                foreach (IConnectionFactory factory in m_passportConnectionFactoryMap.Values)
-                {
-                    factory.WaitUntilDestroy();
-                }
+                factories = new ArrayList(m_passportConnectionFactoryMap.Values);
+            }
+            foreach (IConnectionFactory factory in factories)
+            {
+                factory.WaitUntilDestroy();
+            }
 
+            lock (m_passportConnectionFactoryMap)
+            {
                 // Destroy keeps the map. Only this wait empties it, after every factory has
                 // finished.
                 m_passportConnectionFactoryMap.Clear();
