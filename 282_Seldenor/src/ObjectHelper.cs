@@ -46,6 +46,11 @@ namespace Seldenor
 				// Reports the missing servant as the reply status; a one-way call gets nothing
 				// back.
 				FinishServant(536870924);
+				if(m_context.OpMode == OperationMode.ModeTwoWay)
+				{
+					m_writer.WriteEnd();
+					m_writer.Close();
+				}
 				return ;
 			}
 
@@ -90,12 +95,14 @@ namespace Seldenor
 				return ;
 			}
 
-			// Compact modes send only a status on the current writer: one byte that is 0 or 1 in
+			// Compact modes send only a bare status, with no packet header: one byte that is 0 or 1 in
 			// 1-bit mode, a mapped code in 7-bit mode, the raw int in 4-byte mode.
 			if(m_context.NetworkGapMode == NetworkGapType.NetworkGap1Bit ||
 				m_context.NetworkGapMode == NetworkGapType.NetworkGap7Bit ||
 				m_context.NetworkGapMode == NetworkGapType.NetworkGap4Byte)
 			{				
+				byte[] status = new byte[4];
+				m_writer = new SeldenorWriter(new MemoryOutputStream(status, 0, 4));
 				if(m_context.NetworkGapMode == NetworkGapType.NetworkGap1Bit)
 				{
 					// In 1-bit mode every nonzero status collapses to 1; for example 5 is sent as
@@ -113,6 +120,7 @@ namespace Seldenor
 				{
 					m_writer.Write(retValue); 
 				}
+				m_connection.Transceiver.GetStreamForWrite().Write(status, 0, (int)m_writer.OutputStream.Position);
 			}
 			else
 			{
