@@ -84,7 +84,6 @@ namespace Seldenor
             /// for OneWay operation
             if (m_operationMode == OperationMode.ModeOneWay)
             {
-                m_connection.DecreaseIPC();
                 return (int)ErrorCode.SELDENOR_ERROR_NOERROR;
             }
 
