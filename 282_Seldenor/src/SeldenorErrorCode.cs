@@ -402,8 +402,8 @@ namespace Seldenor
             }
             else
             {
-                // For example 0x43 becomes -4.
-                return 0x3f - code;
+                // For example 0x43 becomes -3.
+                return 0x40 - code;
             }
         }
 
