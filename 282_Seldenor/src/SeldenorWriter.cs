@@ -274,9 +274,12 @@ namespace Seldenor
             {
                 bytesToRead = (dataSize >= (1 << 16)) ? (1 << 16) : (int)dataSize;
                 // The loop counts down by the bytes actually read, so short reads are handled by
-                // going around again. A read that returns 0 before the length is reached leaves
-                // dataSize unchanged and the loop does not end.
+                // going around again.
                 int bytesRead = stream.Read(buffer, 0, bytesToRead);
+                if (bytesRead <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
                 WriteToStream(buffer, 0, bytesRead);
                 dataSize -= bytesRead;
             }
@@ -591,6 +594,10 @@ namespace Seldenor
             {
                 bytesToRead = (dataSize >= (1 << 16)) ? (1 << 16) : (int)dataSize;
                 int bytesRead = blobValue.Read(buffer, 0, bytesToRead);
+                if (bytesRead <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
                 WriteToStream(buffer, 0, bytesRead);
                 dataSize -= bytesRead;
             }
@@ -604,7 +611,7 @@ namespace Seldenor
         public void Write<T>(T data)
         {
             Type t = typeof(T);
-            if (t.IsClass == true)
+            if (t.IsClass == true || t.IsInterface == true)
             {
                 if (data is ISeldenorSerializable)
                 {
@@ -1140,7 +1147,7 @@ namespace Seldenor
         {
             Type t = typeof(T);
 
-            if (t.IsClass == true)
+            if (t.IsClass == true || t.IsInterface == true)
             {
                 if (data == null)
                 {
