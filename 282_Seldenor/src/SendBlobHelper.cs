@@ -71,7 +71,6 @@ namespace Seldenor
       // One-way calls wait for no reply.
       if (m_operationMode == OperationMode.ModeOneWay)
       {
-        m_connection.DecreaseIPC();
         return 0;
       }
 
@@ -153,7 +152,7 @@ namespace Seldenor
       //检查返回消息类型
       if (messageHeader.MessageType != 'P')
       {
-        // This path returns without DecreaseIPC.
+        m_connection.DecreaseIPC();
         return 0x20000011;
       }
       //产生读
