@@ -134,7 +134,7 @@ namespace Seldenor
 				}
 				// The lock is dropped while the factory runs, so two callers with the same name
 				// can both pass this check, and the later Add then throws.
-				lock(m_namedObjectAdaptersMap)
+				lock(this)
 				{
 					if (m_namedObjectAdaptersMap.Contains(name))
 					{
@@ -146,7 +146,7 @@ namespace Seldenor
 				if(adapter == null) 
 					return null;
 
-				lock(m_namedObjectAdaptersMap)
+				lock(this)
 				{
 					m_namedObjectAdaptersMap.Add(name, adapter);
 				}
