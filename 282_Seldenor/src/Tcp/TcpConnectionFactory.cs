@@ -88,6 +88,7 @@ namespace Seldenor.Tcp
             lock (this)
             {
                 m_bDestroyed = true;
+                Monitor.PulseAll(this);
             }
 
             m_bActivate = false;
@@ -132,14 +133,16 @@ namespace Seldenor.Tcp
         }
 
          /// <summary>
-         /// Monitor.Wait has no condition check here, so this must start waiting before Destroy
-         /// pulses, or it blocks.
+         /// Waits until Destroy has finished releasing the acceptor.
          /// </summary>
          public void WaitUntilDestroy()
         {
              lock (this)
              {
-                 Monitor.Wait(this);
+                 while (!m_bDestroyed || m_acceptor != null)
+                 {
+                     Monitor.Wait(this);
+                 }
              }
              
             lock (this.m_connectionQueue)
@@ -152,7 +155,10 @@ namespace Seldenor.Tcp
             }
 
              /// wait thread
-            this.m_workingThread.Join();
+            if (this.m_workingThread != null)
+            {
+                this.m_workingThread.Join();
+            }
         }
 
         private bool GetActivate()
@@ -226,6 +232,19 @@ namespace Seldenor.Tcp
                 conn.WaitUntilDestroy();
             }
 
+            lock (this.m_connectionQueue)
+            {
+                int l_count = this.m_connectionQueue.Count;
+                for (int i = 0; i < l_count; i++)
+                {
+                    object l_conn = this.m_connectionQueue.Dequeue();
+                    if (!temp_conn_queue.Contains(l_conn))
+                    {
+                        this.m_connectionQueue.Enqueue(l_conn);
+                    }
+                }
+            }
+
             temp_conn_queue.Clear();
             temp_conn_queue = null;
         }
@@ -246,9 +265,10 @@ namespace Seldenor.Tcp
             while (GetActivate()) 
             {
                 ITransceiver l_transceiver = null;
+                IAcceptor l_acceptor = null;
 
-                // Accept runs while holding the factory lock, so Deactivate and Destroy can only
-                // take the lock after Accept returns. Destroy's self-connect is what releases it.
+                // Accept runs outside the factory lock on a copy of the acceptor. Destroy's
+                // self-connect is what releases a blocked Accept.
                 lock (this)
                 {
                     if (m_acceptor == null || m_acceptor.Fd() == null)
@@ -264,9 +284,13 @@ namespace Seldenor.Tcp
                         break;
                     }
 
+                    l_acceptor = m_acceptor;
+                }
+
+                {
                     try
                     {
-                        l_transceiver = this.m_acceptor.Accept();
+                        l_transceiver = l_acceptor.Accept();
 
                         if (l_transceiver == null)
                         {
