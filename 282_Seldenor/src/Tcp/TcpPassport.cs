@@ -87,8 +87,9 @@ public class TcpPassport : IPassport, IComparable
         throw new InvalidPassportException(strPassport);
       }
       String argument = null;
-      // The next field counts as this option's argument only when it does not start with '-'. An
-      // empty field here makes fields[index][0] throw.
+      // The next non-empty field counts as this option's argument only when it does not start with
+      // '-'.
+      while (index < fields.Length && fields[index].Length == 0) ++index;
       if (index < fields.Length && fields[index][0] != '-')
       {
         argument = fields[index++];
@@ -288,7 +289,7 @@ public class TcpPassport : IPassport, IComparable
       return 1;
     }
     TcpPassport passport = (TcpPassport)obj;
-    if (this.m_strHost.CompareTo(passport.m_strHost) != 0)
+    if (String.Compare(this.m_strHost, passport.m_strHost) != 0)
     {
       return 1;
     }
