@@ -40,7 +40,7 @@ public class TcpTransceiver : ITransceiver
   }
   public void Close()
   {
-    if (IsClosed)
+    if (m_socket == null)
     {
       return;
     }
@@ -75,7 +75,7 @@ public class TcpTransceiver : ITransceiver
   {
     get
     {
-      // A socket that is not connected counts as closed, so Close skips its cleanup.
+      // A socket that is not connected counts as closed.
       return m_socket == null || !m_socket.Connected;
     }
   }
