@@ -303,16 +303,16 @@ namespace RENRILIN.DatabaseDAL
                 this.handle = new AutoResetEvent(false);
                 // Double-checked lock so only the first construction downloads the service
                 // metadata; both fields are static and shared by every instance.
-                if (layers == null && extent == null)
+                if (layers == null || extent == null)
                 {
                     lock (syncRoot)
                     {
-                        if (layers == null && extent == null)
+                        if (layers == null || extent == null)
                         {
-                            // Both statics are assigned before the download, so if it throws they
-                            // stay empty or default and later instances do not download again.
-                            layers = new Dictionary<string, string>();
-                            extent = new Envelope();
+                            // Both statics are assigned only after the download and parsing
+                            // succeed, so if it throws they stay null and a later instance tries again.
+                            Dictionary<string, string> newLayers = new Dictionary<string, string>();
+                            Envelope newExtent = new Envelope();
                             string pattern = "\"fullExtent\"\\:\\{\"spatialReference\":\\{\"wkid\":(.*?)},\"xmin\":(.*?),\"ymin\":(.*?),\"xmax\":(.*?),\"ymax\":(.*?)}";
                             WebClient wc = new WebClient();
                             wc.Encoding = Encoding.UTF8;
@@ -325,10 +325,10 @@ namespace RENRILIN.DatabaseDAL
 
                             foreach (Match m in mc)
                             {
-                                if (!layers.ContainsKey(m.Groups[2].Value))
-                                    layers.Add(m.Groups[2].Value, m.Groups[1].Value);
+                                if (!newLayers.ContainsKey(m.Groups[2].Value))
+                                    newLayers.Add(m.Groups[2].Value, m.Groups[1].Value);
                                 else
-                                    layers[m.Groups[2].Value] = m.Groups[1].Value;
+                                    newLayers[m.Groups[2].Value] = m.Groups[1].Value;
                             }
 
                             // Groups are 1 wkid, 2 xmin, 3 ymin, 4 xmax, 5 ymax. Without a match
@@ -336,12 +336,15 @@ namespace RENRILIN.DatabaseDAL
                             Match match = Regex.Match(json, pattern);
                             if (match.Success)
                             {
-                                extent.XMin = Convert.ToDouble(match.Groups[2].Value);
-                                extent.XMax = Convert.ToDouble(match.Groups[4].Value);
-                                extent.YMin = Convert.ToDouble(match.Groups[3].Value);
-                                extent.YMax = Convert.ToDouble(match.Groups[5].Value);
-                                extent.Wkid = Convert.ToInt32(match.Groups[1].Value);
+                                newExtent.XMin = Convert.ToDouble(match.Groups[2].Value);
+                                newExtent.XMax = Convert.ToDouble(match.Groups[4].Value);
+                                newExtent.YMin = Convert.ToDouble(match.Groups[3].Value);
+                                newExtent.YMax = Convert.ToDouble(match.Groups[5].Value);
+                                newExtent.Wkid = Convert.ToInt32(match.Groups[1].Value);
                             }
+                            Thread.MemoryBarrier();
+                            extent = newExtent;
+                            layers = newLayers;
                         }
                     }
                 }
