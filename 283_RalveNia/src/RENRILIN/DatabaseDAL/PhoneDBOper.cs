@@ -1011,8 +1011,7 @@ namespace RENRILIN.DatabaseDAL
 
                   byte[] buffer = new byte[fs.Length];
                   int r = fs.Read(buffer, 0, buffer.Length);
-                  if (!(r == buffer.Length))
-                      fs.Close();
+                  fs.Close();
                   if (firstORback == 1)
                   {
                       return UpdateEventMedia(caseNo, buffer);         
