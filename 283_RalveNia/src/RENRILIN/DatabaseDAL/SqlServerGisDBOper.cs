@@ -59,7 +59,7 @@ namespace RENRILIN.DatabaseDAL
             if (pageIndex > 1)
             {
                 oprstr = "select top " + pageCount.ToString() + " " + rltEle + " ";
-                oprstr = oprstr + "from " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + ((pageIndex - 1) * pageCount).ToString() + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) ORDER BY ID0";
+                oprstr = oprstr + "from " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + ((pageIndex - 1) * pageCount).ToString() + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) AND exist=1 and " + conditon + " ORDER BY ID0";
             }
             else
             {
@@ -85,7 +85,7 @@ namespace RENRILIN.DatabaseDAL
             oprstr = oprstr + "(SELECT NLA.ID0 AS NLAID0,TBL.* FROM " + ConfigurationManager.AppSettings["NetName"] + "NLA NLA JOIN ";
             if (pageIndex > 1)
             {
-                oprstr = oprstr + "(SELECT TOP " + pageCount.ToString() + " " + rltEle + "  FROM " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + ((pageIndex - 1) * pageCount).ToString() + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) AND " + conditon + " ORDER BY ID0)";
+                oprstr = oprstr + "(SELECT TOP " + pageCount.ToString() + " " + rltEle + "  FROM " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + ((pageIndex - 1) * pageCount).ToString() + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) AND exist=1 and " + conditon + " ORDER BY ID0)";
             }
             else
             {
