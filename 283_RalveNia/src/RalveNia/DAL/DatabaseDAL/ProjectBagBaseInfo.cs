@@ -49,7 +49,7 @@ namespace RalveNia.DAL.DatabaseDAL
 
                 //判断项目包中是否已经存在相同的包名称
 
-                string sql = string.Format(@"insert into PROJECTBAGBASCINFO (ITEMNAME,SUBPROJECT,APPROVALNUM,PROJECTBUDGET,ITEMTYPE) values ('{0}','{1}','{2}','{3}','{4}')  SELECT MAX(ID) FROM PROJECTBAGBASCINFO",
+                string sql = string.Format(@"insert into PROJECTBAGBASCINFO (ITEMNAME,SUBPROJECT,APPROVALNUM,PROJECTBUDGET,ITEMTYPE) values ('{0}','{1}','{2}','{3}','{4}')  SELECT SCOPE_IDENTITY()",
                     SqlText(pbbi.ITEMNAME), SqlText(pbbi.SUBPROJECT), SqlText(pbbi.APPROVALNUM), SqlText(pbbi.PROJECTBUDGET), SqlText(pbbi.ITEMTYPE));
                 DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sql);
                 
@@ -142,7 +142,7 @@ namespace RalveNia.DAL.DatabaseDAL
             }
 
             string queySql = @"select c.id,c.projectnum from PROJECTBASEINFO a,PROJECTBAGBASCINFO b,PROJECTRELATEBAG c
-                              where a.id=c.projectnum and b.id=c.itemname and b.id='" + pbbi.ID + @"' and a.isinmark!='是'";
+                              where a.id=c.projectnum and b.id=c.itemname and b.id='" + pbbi.ID + @"' and (a.isinmark!='是' or a.isinmark is null)";
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(queySql);
             string ids = string.Empty;
             string projects = string.Empty;
@@ -204,7 +204,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string reSql = string.Empty;
-                    string[] rePPList = projects.Substring(0, projects.Length - 1).Split(',');
+                    string[] rePPList = projects.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string ss in rePPList)
                     {
                         if (!string.IsNullOrEmpty(ss))
@@ -213,7 +213,7 @@ namespace RalveNia.DAL.DatabaseDAL
                             reSql += string.Format(@"  update projectbaseinfo set isinbag='是' where id='" + ss + @"'  ");
                         }
                     }
-                    int reCount = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
+                    int reCount = string.IsNullOrEmpty(reSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
                     if (reCount < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
@@ -347,6 +347,8 @@ namespace RalveNia.DAL.DatabaseDAL
                 {
                     return -1;
                 }
+                string quotedIds = string.Join(",", idList.Select(i => "'" + i + "'"));
+                DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(string.Format("update projectbaseinfo set isinbag='否' where id in (select PROJECTNUM from PROJECTRELATEBAG where ITEMNAME in ({0}))  delete PROJECTRELATEBAG where ITEMNAME in ({0})", quotedIds));
                 deleteBagRelationSql = string.Format("delete from PROJECTBAGBASCINFO where ID in ({0})", string.Join(",", idList));
 
                 int intResult = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(deleteBagRelationSql);
@@ -399,7 +401,7 @@ namespace RalveNia.DAL.DatabaseDAL
         {
             string ssql = string.Format(@"insert into PROJECTTENDERS (SECTIONNAME,ITEMID,SECTIONTYPE,SECTIONWAY,SECTIONAGENCY,
              STARTMONAD,SECTIONPRICE,PUBLICTIME,STARTTIME,AFFIRMPRICE,AFFIRMMONAD,REMARK,COSTRATE,SENDER,MARKNOTIFYOUTTIME,CONTRACTSIGNTIME,CONTRACTRECORDTIME) values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}',
-             '{8}','{9}','{10}','{11}','{12}','{13}','{14}','{15}','{16}')  select max(id) from PROJECTTENDERS",
+             '{8}','{9}','{10}','{11}','{12}','{13}','{14}','{15}','{16}')  select SCOPE_IDENTITY()",
                 SqlText(pm.SECTIONNAME), SqlText(pm.ITEMID), SqlText(pm.SECTIONTYPE), SqlText(pm.SECTIONWAY), SqlText(pm.SECTIONAGENCY), SqlText(pm.STARTMONAD), SqlText(pm.SECTIONPRICE),
                 SqlText(pm.PUBLICTIME), SqlText(pm.STARTTIME), SqlText(pm.AFFIRMPRICE), SqlText(pm.AFFIRMMONAD), SqlText(pm.REMARK), SqlText(pm.COSTRATE), SqlText(pm.SENDER), SqlText(pm.MARKNOTIFYOUTTIME), SqlText(pm.CONTRACTSIGNTIME), SqlText(pm.CONTRACTRECORDTIME));
 
@@ -528,13 +530,13 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string reSql = string.Empty;
-                    string[] projectList = projects.Substring(0, projects.Length - 1).Split(',');
+                    string[] projectList = projects.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string ss in projectList)
                     {
                         reSql += string.Format("insert into PROJECTMARKRELATION (MARKID,PROJECTID) values('{0}','{1}')   ", SqlText(pm.ID), ss);
                         reSql += string.Format(@"  update projectbaseinfo set isinmark='是' where id='" + ss + @"'  ");
                     }
-                    int reCount = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
+                    int reCount = string.IsNullOrEmpty(reSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
                     if (reCount < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
@@ -734,7 +736,7 @@ namespace RalveNia.DAL.DatabaseDAL
             }
             
             string ssql = string.Format(@"insert into CONTRACTBASCINFO (CONTRACTNAME,CONTRACTNUM,CONTRACTTYPE,CONSUNIT
-            ,CONTRACTATTACH,CONTRACTPRICE,SIGNTIME,CONTRACTFUNDTYPE,REMARK,ITEMID,SENDER,COSTRATE) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}','{11}')  select max(id) from CONTRACTBASCINFO",
+            ,CONTRACTATTACH,CONTRACTPRICE,SIGNTIME,CONTRACTFUNDTYPE,REMARK,ITEMID,SENDER,COSTRATE) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}','{11}')  select SCOPE_IDENTITY()",
                 SqlText(ci.CONTRACTNAME), SqlText(ci.CONTRACTNUM), SqlText(ci.CONTRACTTYPE), SqlText(ci.CONSUNIT), SqlText(ci.CONTRACTATTACH), SqlText(ci.CONTRACTPRICE), SqlText(ci.SIGNTIME), SqlText(ci.CONTRACTFUNDTYPE), SqlText(ci.REMARK),SqlText(ci.ITEMID),SqlText(ci.SENDER),SqlText(ci.COSTRATE));
 
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(ssql);
@@ -869,13 +871,13 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string reSql = string.Empty;
-                    string[] projectList = projects.Substring(0, projects.Length - 1).Split(',');
+                    string[] projectList = projects.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string ss in projectList)
                     {
                         reSql += string.Format("insert into PROJECTCONTRACTRELATION (contractid,PROJECTID) values('{0}','{1}')   ", SqlText(ci.ID), ss);
                         reSql += string.Format(@"  update projectbaseinfo set ISINCONTRACT='是' where id='" + ss + @"'  ");
                     }
-                    int reCount = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
+                    int reCount = string.IsNullOrEmpty(reSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(reSql);
                     if (reCount < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
