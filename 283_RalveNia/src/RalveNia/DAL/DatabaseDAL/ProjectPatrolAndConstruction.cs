@@ -366,7 +366,7 @@ namespace RalveNia.DAL.DatabaseDAL
         {
             string sqlstr = "select t1.用户ID,t1.名称 as username,t3.机构ID,t3.名称,t3.编码 " +
                                 "from FLOW_USERS t1,FLOW_USER_ROLE t2,FLOW_GROUPS t3 " +
-                                "where t1.用户ID=t2.用户ID and t2.机构ID=t3.机构ID and (t3.编码='" + SqlText(roleCode) + "' or t3.编码 like '%" + SqlText(roleCode) + "-%')";
+                                "where t1.用户ID=t2.用户ID and t2.机构ID=t3.机构ID and (t3.编码='" + SqlText(roleCode) + "' or t3.编码 like '" + SqlText(roleCode) + "-%')";
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
             List<ConstructionUser> userList = new List<ConstructionUser>();
             foreach (DataRow dr in dt.Rows)
@@ -640,11 +640,12 @@ namespace RalveNia.DAL.DatabaseDAL
             // Any value other than "desc", in any case and with or without surrounding spaces,
             // becomes "asc". This includes null and an empty string.
             direction = string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "desc" : "asc";
-            string strSql = string.Format(@" select top  (case when (select count(1) from (select top {2} * from ({0})f)d)-{1}<0 then 0 else (select count(1) from (select top {2} * from ({0})k)d)-{1}   end)* from ( 
+            string reverse = direction == "desc" ? "asc" : "desc";
+            string strSql = string.Format(@" select * from ( select top  (case when (select count(1) from (select top {2} * from ({0})f)d)-{1}<0 then 0 else (select count(1) from (select top {2} * from ({0})k)d)-{1}   end)* from ( 
                                           select top {2} * from (
                                            {0}
-                                          )c order by {3}  
-                                          )a  order by {3} {4}", queyrStr, (pageIndex - 1) * pageSize, pageIndex * pageSize, sortFields, direction);
+                                          )c order by {3} {4}
+                                          )a  order by {3} {5} )b order by {3} {4}", queyrStr, (pageIndex - 1) * pageSize, pageIndex * pageSize, sortFields, direction, reverse);
             return strSql;
         }
 
