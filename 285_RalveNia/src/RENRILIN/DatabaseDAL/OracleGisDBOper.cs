@@ -28,14 +28,14 @@ namespace RENRILIN.DatabaseDAL
             try
             {
                 handle = new AutoResetEvent(false);
-                if (layers == null && extent == null)
+                if (layers == null || extent == null)
                 {
                     lock (syncRoot)
                     {
-                        if (layers == null && extent == null)
+                        if (layers == null || extent == null)
                         {
-                            layers = new Dictionary<string, string>();
-                            extent = new Envelope();
+                            Dictionary<string, string> newLayers = new Dictionary<string, string>();
+                            Envelope newExtent = new Envelope();
 
                             string fullExtentPattern = "\"fullExtent\"\\:\\{\"spatialReference\":\\{\"wkid\":(.*?)},\"xmin\":(.*?),\"ymin\":(.*?),\"xmax\":(.*?),\"ymax\":(.*?)}";
                             WebClient httpRequest = new WebClient() { Encoding = Encoding.UTF8 };
@@ -43,17 +43,20 @@ namespace RENRILIN.DatabaseDAL
                             MatchCollection mc = Regex.Matches(rnx, "\"id\":\"(.*?)\",\"name\":\"(.*?)\"");
                             foreach (Match match in mc)
                             {
-                                if (!layers.ContainsKey(match.Groups[2].Value)) layers.Add(match.Groups[2].Value, match.Groups[1].Value); else layers[match.Groups[2].Value] = match.Groups[1].Value;
+                                if (!newLayers.ContainsKey(match.Groups[2].Value)) newLayers.Add(match.Groups[2].Value, match.Groups[1].Value); else newLayers[match.Groups[2].Value] = match.Groups[1].Value;
                             }
                             Match mc1 = Regex.Match(rnx, fullExtentPattern);
                             if (mc1.Success)
                             {
-                                extent.XMin = Convert.ToDouble(mc1.Groups[2].Value);
-                                extent.XMax = Convert.ToDouble(mc1.Groups[4].Value);
-                                extent.YMin = Convert.ToDouble(mc1.Groups[3].Value);
-                                extent.YMax = Convert.ToDouble(mc1.Groups[5].Value);
-                                extent.Wkid = Convert.ToInt32(mc1.Groups[1].Value);
+                                newExtent.XMin = Convert.ToDouble(mc1.Groups[2].Value);
+                                newExtent.XMax = Convert.ToDouble(mc1.Groups[4].Value);
+                                newExtent.YMin = Convert.ToDouble(mc1.Groups[3].Value);
+                                newExtent.YMax = Convert.ToDouble(mc1.Groups[5].Value);
+                                newExtent.Wkid = Convert.ToInt32(mc1.Groups[1].Value);
                             }
+                            Thread.MemoryBarrier();
+                            extent = newExtent;
+                            layers = newLayers;
                         }
                     }
                 }
