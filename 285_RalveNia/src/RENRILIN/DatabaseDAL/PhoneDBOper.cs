@@ -755,8 +755,7 @@ namespace RENRILIN.DatabaseDAL
 					System.IO.FileStream fs=new System.IO.FileStream(FilePath+caseNo+".gzip",System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.Read);
 					byte[] FirstPics=new byte[fs.Length];
 					int reading = fs.Read(FirstPics,0,FirstPics.Length);
-					if(!(reading==FirstPics.Length))
-						fs.Close();
+					fs.Close();
 
 					if (firstORback == 1)
 					{
