@@ -40,7 +40,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ProjectBagBaseInfo> GetProjectBags(string prjBagName,int pageSize,int pageIndex, string sortFields,string direction)
         {
             //拼分页SQL
-            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by ID) as rows,* from PROJECTBAGBASCINFO) p where p.rows > {1} and p.ITEMNAME like '%{2}%' order by {3} {4}";
+            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by {3} {4}) as rows,* from PROJECTBAGBASCINFO where ITEMNAME like '%{2}%') p where p.rows > {1} order by p.rows";
             sqlstr = string.Format(sqlstr, pageSize, pageSize * (pageIndex - 1), SqlValue(prjBagName), SqlSortFields(sortFields, "ID"), SqlDirection(direction));
             //执行SQL
             DataTable records = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
@@ -122,7 +122,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ContractPayRecord> GetPayments(string contractnum,int pageSize, int pageIndex, string sortFields, string direction)
         {
             //拼分页SQL
-            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD) p where p.rows > {1} and p.CONTRACTNUM = '{2}'  order by {3} {4}";
+            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD where CONTRACTNUM = '{2}') p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
             sqlstr = string.Format(sqlstr, pageSize, pageSize * (pageIndex - 1), SqlValue(contractnum), SqlSortFields(sortFields, "ID"), SqlDirection(direction));
             //执行SQL
             DataTable records = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
@@ -149,7 +149,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ContractReceiptRecord> GetRecipts(string contractnum, int pageSize, int pageIndex, string sortFields, string direction)
         {
             //拼分页SQL
-            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD) p where p.rows > {1} and p.CONTRACTNUM = '{2}'  order by {3} {4}";
+            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD where CONTRACTNUM = '{2}') p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
             sqlstr = string.Format(sqlstr, pageSize, pageSize * (pageIndex - 1), SqlValue(contractnum), SqlSortFields(sortFields, "ID"), SqlDirection(direction));
             //执行SQL
             DataTable records = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
@@ -176,7 +176,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ProjectBagBaseInfo> GetAllBags(string bag, int pageSize, int pageIndex, string sortFields, string direction)
         {
             //拼分页SQL
-            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME from (select o.ID AS oid,g.PROJECTNUM,o.ITEMNAME,o.SUBPROJECT,o.ITEMDETAIL,o.APPROVALNUM,o.PROJECTBUDGET,o.ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID) s ,PROJECTBASEINFO p where s.projectnum = p.projectnum) m where m.rows > {1} and ITEMNAME like '%{2}%' order by {3} {4}";
+            string sqlstr = "select top {0} * from (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME from (select o.ID AS oid,g.PROJECTNUM,o.ITEMNAME,o.SUBPROJECT,o.ITEMDETAIL,o.APPROVALNUM,o.PROJECTBUDGET,o.ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID) s ,PROJECTBASEINFO p where s.projectnum = p.projectnum and s.ITEMNAME like '%{2}%') m where m.rows > {1} and m.rows <= {0} + {1} order by {3} {4}";
             sqlstr = string.Format(sqlstr, pageSize, pageSize * (pageIndex - 1), SqlValue(bag), SqlSortFields(sortFields, "OID"), SqlDirection(direction));
             //执行SQL
             DataTable records = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
@@ -198,7 +198,7 @@ namespace RalveNia.DAL.DatabaseDAL
         //查询工程包 总数 
         public int GetQueryBagsCount(string bag)
         {
-            string sqlstr = "select * from (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME from (select o.ID AS oid,g.PROJECTNUM,g.ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID) s ,PROJECTBASEINFO p where s.projectnum = p.projectnum) m where ITEMNAME like '%{0}%'";
+            string sqlstr = "select * from (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME from (select o.ID AS oid,g.PROJECTNUM,o.ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID) s ,PROJECTBASEINFO p where s.projectnum = p.projectnum) m where ITEMNAME like '%{0}%'";
             sqlstr = string.Format(sqlstr, SqlValue(bag));
             //执行SQL
             DataTable records = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlstr);
