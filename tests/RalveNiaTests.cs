@@ -44,9 +44,9 @@ namespace CityInterface.Tests
             var bll = new RalveNia.BLL.Project.Project();
             int total;
 
-            var inHand = bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "", 10, 1, "PROJECTNUM", "asc", out total);
-            Assert.That(inHand.Select(p => p.projectNum + " " + p.activename + " " + p.underTakeMans), Is.EqualTo(new[] { "RT-Q-1 施工 测试乙" }));
-            Assert.That(bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "否", 10, 1, "PROJECTNUM", "asc", out total), Is.Empty, "the bag filter");
+            var projects = bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "", 10, 1, "PROJECTNUM", "asc", out total);
+            Assert.That(projects.Select(p => p.projectNum + " " + p.activename + " " + p.underTakeMans), Is.EqualTo(new[] { "RT-Q-1 施工 测试乙", "RT-Q-2 归档 " }));
+            Assert.That(bll.GetAllProjectsNew("", "RT-Q", "", "", "", "7", "否", 10, 1, "PROJECTNUM", "asc", out total).Select(p => p.projectNum), Is.EqualTo(new[] { "RT-Q-2" }), "the bag filter");
 
             var all = bll.GetAllProjectInfoQuery("", "RT-Q", "", "", "7", "", "", 1, 2, "PROJECTNUM", "asc", out total);
             Assert.That(total, Is.EqualTo(2));

@@ -668,22 +668,22 @@ namespace RalveNia.DAL.DatabaseDAL
             string sql;
             if (string.IsNullOrEmpty(date))
             {
-                sql = "select top {0} * from " + orignalSql +
-                    @" p1 where p1.rows > {1}" + YearOrDate1(year, month, date, "sponsortime")
-                +@" and p1.projectname like '%{4}%' and p1.projectnum like '%{5}%'  and p1.activename like '%{6}%' order by {7} {8}";
+                sql = "select top {0} * from (select p1.*, ROW_NUMBER() over(order by {7} {8}) as pageRow from " + orignalSql +
+                    @" p1 where 1=1 " + YearOrDate1(year, month, date, "sponsortime")
+                +@" and p1.projectname like '%{4}%' and p1.projectnum like '%{5}%'  and p1.activename like '%{6}%') p2 where p2.pageRow > {1} order by p2.pageRow";
                 sql = string.Format(sql, pageSize, pageSize * (pageIndex - 1), NumericLiteral(year), NumericLiteral(month), EscapeSql(projectname), EscapeSql(projectnum), EscapeSql(activename), OrderByPart(sortFields), OrderByPart(direction));
             }
             else
             {
-                sql = "select top {0} * from " + orignalSql + 
-                    @" p1 where p1.rows > {1}" + YearOrDate1(year, month, date, "sponsortime")
-                +@" and p1.projectname like '%{3}%' and p1.projectnum like '%{4}%'  and p1.activename like '%{5}%' order by {6} {7}";
+                sql = "select top {0} * from (select p1.*, ROW_NUMBER() over(order by {6} {7}) as pageRow from " + orignalSql + 
+                    @" p1 where 1=1 " + YearOrDate1(year, month, date, "sponsortime")
+                +@" and p1.projectname like '%{3}%' and p1.projectnum like '%{4}%'  and p1.activename like '%{5}%') p2 where p2.pageRow > {1} order by p2.pageRow";
                 sql = string.Format(sql, pageSize, pageSize * (pageIndex - 1), EscapeSql(date), EscapeSql(projectname), EscapeSql(projectnum), EscapeSql(activename), OrderByPart(sortFields), OrderByPart(direction));
             }
             if (string.IsNullOrEmpty(date) && string.IsNullOrEmpty(year) && string.IsNullOrEmpty(month))
             {
-                sql = "select top {0} * from " + orignalSql + 
-                    @" p1 where p1.rows > {1} and p1.projectname like '%{2}%' and p1.projectnum like '%{3}%'  and p1.activename like '%{4}%' or p1.activename is null order by {5} {6}";
+                sql = "select top {0} * from (select p1.*, ROW_NUMBER() over(order by {5} {6}) as pageRow from " + orignalSql + 
+                    @" p1 where p1.projectname like '%{2}%' and p1.projectnum like '%{3}%'  and p1.activename like '%{4}%' or p1.activename is null) p2 where p2.pageRow > {1} order by p2.pageRow";
             sql = string.Format(sql, pageSize, pageSize * (pageIndex - 1), EscapeSql(projectname), EscapeSql(projectnum), EscapeSql(activename), OrderByPart(sortFields), OrderByPart(direction));
             }
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sql);
@@ -1091,7 +1091,7 @@ string projectName, string projectNum, out int totalNum)
                             ,p.sponsortime,isnull(f.活动名称,'归档') as ACTIVENAME,geoId,employer
                             ,projectAddress,sponsorName,sponsorDept,workStartDate,workEndDate
                             ,contractCost,financialSource,p.typeid,p.isinbag 
-                            from PROJECTBASEINFO p,flowdoingcase f where p.casenum = f.案件编号";
+                            from PROJECTBASEINFO p left join flowdoingcase f on p.casenum = f.案件编号";
 
             string sql = string.Format("select * from ({0}) t where 1=1", sql1);
 
