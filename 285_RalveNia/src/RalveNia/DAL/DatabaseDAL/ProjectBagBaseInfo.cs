@@ -43,7 +43,7 @@ namespace RalveNia.DAL.DatabaseDAL
             try
             {
                 string queryStr = string.Format("insert into PROJECTBAGBASCINFO (ITEMNAME,SUBPROJECT,APPROVALNUM,PROJECTBUDGET,ITEMTYPE) values ('{0}','{1}','{2}','{3}','{4}')" +
-                "  SELECT MAX(ID) FROM PROJECTBAGBASCINFO", SqlText(pbbi.ITEMNAME), SqlText(pbbi.SUBPROJECT), SqlText(pbbi.APPROVALNUM), SqlText(pbbi.PROJECTBUDGET), SqlText(pbbi.ITEMTYPE));
+                "  SELECT SCOPE_IDENTITY()", SqlText(pbbi.ITEMNAME), SqlText(pbbi.SUBPROJECT), SqlText(pbbi.APPROVALNUM), SqlText(pbbi.PROJECTBUDGET), SqlText(pbbi.ITEMTYPE));
                 DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(queryStr);
                 id = dt.Rows[0][0].ToString();
 
@@ -121,7 +121,7 @@ namespace RalveNia.DAL.DatabaseDAL
 
 
             string queryStr = @"select c.id,c.projectnum from PROJECTBASEINFO a,PROJECTBAGBASCINFO b,PROJECTRELATEBAG c
-                              where a.id=c.projectnum and b.id=c.itemname and b.id='" + SqlText(pbbi.ID) + "' and a.isinmark!='是'";
+                              where a.id=c.projectnum and b.id=c.itemname and b.id='" + SqlText(pbbi.ID) + "' and (a.isinmark!='是' or a.isinmark is null)";
 
             //查询工程包下所有的工程项目
             DataTable itemIdDt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(queryStr);
@@ -151,7 +151,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 {
                     exSql = string.Empty;
 
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Substring(0, expids.Length - 1).Split(',');
                     foreach (var item in ids)
                     {
                         if (!string.IsNullOrEmpty(item))
@@ -193,7 +193,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string exSql = string.Empty;
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var item in ids)
                     {
                         if (!string.IsNullOrEmpty(item))
@@ -203,7 +203,7 @@ namespace RalveNia.DAL.DatabaseDAL
                         }
                     }
 
-                    int is3suc = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
+                    int is3suc = string.IsNullOrEmpty(exSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
                     if (is3suc < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
@@ -286,6 +286,8 @@ namespace RalveNia.DAL.DatabaseDAL
                 {
                     return -1;
                 }
+                string relSql = string.Format("update projectbaseinfo set isinbag='否' where id in (select PROJECTNUM from PROJECTRELATEBAG where ITEMNAME in ({0}))  delete PROJECTRELATEBAG where ITEMNAME in ({0})", string.Join(",", ids.ToArray()));
+                DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(relSql);
                 sql = string.Format("delete from PROJECTBAGBASCINFO where ID in ({0})", string.Join(",", ids.ToArray()));
 
                 int result = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(sql);
@@ -420,7 +422,7 @@ namespace RalveNia.DAL.DatabaseDAL
         {
             string queryStr = string.Format(@"insert into PROJECTTENDERS (SECTIONNAME,ITEMID,SECTIONTYPE,SECTIONWAY,SECTIONAGENCY,
              STARTMONAD,SECTIONPRICE,PUBLICTIME,STARTTIME,AFFIRMPRICE,AFFIRMMONAD,REMARK,COSTRATE,SENDER) values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}',
-             '{8}','{9}','{10}','{11}','{12}','{13}')  select max(id) from PROJECTTENDERS", SqlText(pm.SECTIONNAME), SqlText(pm.ITEMID), SqlText(pm.SECTIONTYPE), SqlText(pm.SECTIONWAY), SqlText(pm.SECTIONAGENCY),
+             '{8}','{9}','{10}','{11}','{12}','{13}')  select SCOPE_IDENTITY()", SqlText(pm.SECTIONNAME), SqlText(pm.ITEMID), SqlText(pm.SECTIONTYPE), SqlText(pm.SECTIONWAY), SqlText(pm.SECTIONAGENCY),
                        SqlText(pm.STARTMONAD), SqlText(pm.SECTIONPRICE), SqlText(pm.PUBLICTIME), SqlText(pm.STARTTIME), SqlText(pm.AFFIRMPRICE), SqlText(pm.AFFIRMMONAD), SqlText(pm.REMARK), SqlText(pm.COSTRATE), SqlText(pm.SENDER));
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(queryStr);
             string id = dt.Rows[0][0].ToString();
@@ -517,7 +519,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 {
                     exSql = string.Empty;
 
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Substring(0, expids.Length - 1).Split(',');
                     foreach (var item in ids)
                     {
 
@@ -556,14 +558,14 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string exSql = string.Empty;
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var item in ids)
                     {
                         exSql += string.Format("insert into PROJECTMARKRELATION (MARKID,PROJECTID) values('{0}','{1}')   ", SqlText(pm.ID), item);
                         exSql += string.Format("  update projectbaseinfo set isinmark='是' where id='" + item + "'  ");
                     }
 
-                    int is3suc = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
+                    int is3suc = string.IsNullOrEmpty(exSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
                     if (is3suc < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
@@ -662,7 +664,7 @@ namespace RalveNia.DAL.DatabaseDAL
         public Rnt CreateContract(ContractInfo ci)
         {
             string queryStr = string.Format(@"insert into CONTRACTBASCINFO (CONTRACTNAME,CONTRACTNUM,CONTRACTTYPE,CONSUNIT
-            ,CONTRACTATTACH,CONTRACTPRICE,SIGNTIME,CONTRACTFUNDTYPE,REMARK,ITEMID,sender) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}')  select max(id) from CONTRACTBASCINFO", SqlText(ci.CONTRACTNAME), SqlText(ci.CONTRACTNUM), SqlText(ci.CONTRACTTYPE), SqlText(ci.CONSUNIT)
+            ,CONTRACTATTACH,CONTRACTPRICE,SIGNTIME,CONTRACTFUNDTYPE,REMARK,ITEMID,sender) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}')  select SCOPE_IDENTITY()", SqlText(ci.CONTRACTNAME), SqlText(ci.CONTRACTNUM), SqlText(ci.CONTRACTTYPE), SqlText(ci.CONSUNIT)
            , SqlText(ci.CONTRACTATTACH), SqlText(ci.CONTRACTPRICE), SqlText(ci.SIGNTIME), SqlText(ci.CONTRACTFUNDTYPE), SqlText(ci.REMARK), SqlText(ci.ITEMID), SqlText(ci.SENDER));
 
             DataTable dt = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(queryStr);
@@ -757,7 +759,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 {
                     exSql = string.Empty;
 
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Substring(0, expids.Length - 1).Split(',');
                     foreach (var item in ids)
                     {
 
@@ -799,7 +801,7 @@ namespace RalveNia.DAL.DatabaseDAL
                 else
                 {
                     string exSql = string.Empty;
-                    string[] ids = exids.Substring(0, exids.Length - 1).Split(',');
+                    string[] ids = expids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var item in ids)
                     {
 
@@ -808,7 +810,7 @@ namespace RalveNia.DAL.DatabaseDAL
 
                     }
 
-                    int is3suc = DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
+                    int is3suc = string.IsNullOrEmpty(exSql) ? 0 : DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(exSql);
                     if (is3suc < 0)
                     {
                         return new Rnt("数据库出大问题了,请联系管理员");
