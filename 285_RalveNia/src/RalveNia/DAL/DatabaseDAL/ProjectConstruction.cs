@@ -85,12 +85,12 @@ namespace RalveNia.DAL.DatabaseDAL
         /// <returns></returns>
         public string ReturnLogStr(string projectName, string projectNum)
         {
-            // The "p." prefix fits only the first column of the condition; when both name and
-            // number are given, the second column has no prefix.
+            // The condition is applied to an outer query, where every selected column name is
+            // unambiguous, so no table prefix is needed.
             string condition = ConditionJudge(projectName, projectNum);
             if (!string.IsNullOrWhiteSpace(condition))
             {
-                return LogSql + " and p." + condition;
+                return "select * from (" + LogSql + ") t where " + condition;
             }
             else
             {
@@ -102,7 +102,7 @@ namespace RalveNia.DAL.DatabaseDAL
             string condition = ConditionJudge(projectName, projectNum);
             if (!string.IsNullOrWhiteSpace(condition))
             {
-                return PatrolSql + " and p." + condition;
+                return "select * from (" + PatrolSql + ") t where " + condition;
             }
             else
             {
@@ -114,7 +114,7 @@ namespace RalveNia.DAL.DatabaseDAL
             string condition = ConditionJudge(projectName, projectNum);
             if (!string.IsNullOrWhiteSpace(condition))
             {
-                return SuperviseSql + " and p." + condition;
+                return "select * from (" + SuperviseSql + ") t where " + condition;
             }
             else
             {
@@ -244,17 +244,16 @@ namespace RalveNia.DAL.DatabaseDAL
             string cmd;
             if (!string.IsNullOrWhiteSpace(condition))
             {
-                // The outer query exposes only the selected columns plus rows, so the condition
-                // from ConditionJudge is applied here without the "p." prefix used by
-                // ReturnPatrolStr; it filters the already numbered rows, so a page can come back
-                // short or empty even when matches exist further on.
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from ("+PatrolSql+") t) t1 where rows > {1}  and "+ condition + " order by {2} {3}";
+                // The inner query exposes only the selected columns, so the condition from
+                // ConditionJudge is applied here without a table prefix; it filters the rows
+                // before they are numbered, and pages follow the requested sort order.
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from ("+PatrolSql+") t where "+ condition + ") t0) t1 where rn > {1} order by rn";
             }
             else
             {
                 // With no filter, condition is empty, so appending it adds nothing to the where
                 // clause.
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from (" + PatrolSql + ") t) t1 where rows > {1}  " + condition + " order by {2} {3}";
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from (" + PatrolSql + ") t) t0) t1 where rn > {1}  " + condition + " order by rn";
             }
             // Sorting is checked before the command is built because sortFields and direction are
             // placed into the SQL text unquoted; anything outside SortColumns or asc/desc throws
@@ -331,11 +330,11 @@ namespace RalveNia.DAL.DatabaseDAL
             {
                 // Same paging and filtering rules as GetPatrolledProjects, applied to projects
                 // that have construction logs.
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from (" + LogSql + ") t) t1 where rows > {1}  and " + condition + " order by {2} {3}";
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from (" + LogSql + ") t where " + condition + ") t0) t1 where rn > {1} order by rn";
             }
             else
             {
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from (" + LogSql + ") t) t1 where rows > {1}  " + condition + " order by {2} {3}";
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from (" + LogSql + ") t) t0) t1 where rn > {1}  " + condition + " order by rn";
             }
             CheckSort(sortFields, direction);
             string rcmd = string.Format(cmd, pageSize, pageSize * (pageIndex - 1), sortFields, direction);
@@ -509,11 +508,11 @@ namespace RalveNia.DAL.DatabaseDAL
             {
                 // Same paging and filtering rules as GetPatrolledProjects, applied to projects
                 // that have supervision records.
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from (" + SuperviseSql + ") t) t1 where rows > {1}  and " + condition + " order by {2} {3}";
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from (" + SuperviseSql + ") t where " + condition + ") t0) t1 where rn > {1} order by rn";
             }
             else
             {
-                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by id) as rows,* from (" + SuperviseSql + ") t) t1 where rows > {1}  " + condition + " order by {2} {3}";
+                cmd = @"select top {0} * from ( select ROW_NUMBER() over(order by {2} {3}) as rn,* from ( select ROW_NUMBER() over(order by id) as rows,* from (" + SuperviseSql + ") t) t0) t1 where rn > {1}  " + condition + " order by rn";
             }
             CheckSort(sortFields, direction);
             string rcmd = string.Format(cmd, pageSize, pageSize * (pageIndex - 1), sortFields, direction);
