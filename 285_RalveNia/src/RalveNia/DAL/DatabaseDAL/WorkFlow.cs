@@ -92,7 +92,8 @@ namespace RalveNia.DAL.DatabaseDAL
         /// <returns></returns>
         public int sendNewCaseMessage(string sender, string receiver, string comefrom, string content)
         {
-            int maxid = Convert.ToInt32(DatabaseHelper.BusinessDBInstance.ExecuteScalar("select max(id) from MESSAGETBL"));
+            object maxObj = DatabaseHelper.BusinessDBInstance.ExecuteScalar("select max(id) from MESSAGETBL");
+            int maxid = (maxObj == null || maxObj == DBNull.Value) ? 0 : Convert.ToInt32(maxObj);
             string sql = string.Format("Insert into MESSAGETBL([id], [send], [receive], [message], [comefrom], [cometime], [zt], [msgtype], [sendhis], [receivehis]) values ( {5},'{0}','{1}','{2}', '{3}','{4}','0','NEWCASE','0','0')", EscapeSql(sender), EscapeSql(receiver), EscapeSql(content), EscapeSql(comefrom), DateTime.Now.ToString(), maxid + 1);
             return DatabaseHelper.BusinessDBInstance.ExecuteNonQuery(sql);
         }
