@@ -463,7 +463,7 @@ namespace FenneVan
        qx_systemuser yh,
        yx_cashier syy,
        yx_user yhzl
- where cb.yhbh = fy.yhbh
+ where cb.yhbh = fy.yhbh(+)
    and cb.yhbh=yhzl.c_user_id
    and cb.yf = fy.yf(+)
    and cb.qbkj = kj.n_model_id
