@@ -210,7 +210,7 @@ namespace Com.QuareRex
             StreamWriter sw = null;
             try
             {
-                fs = new FileStream(p, FileMode.OpenOrCreate, FileAccess.Write);
+                fs = new FileStream(p, FileMode.Create, FileAccess.Write);
                 // Encoding.Default is the system ANSI code page, not UTF-8.
                 sw = new StreamWriter(fs, Encoding.Default);
                 sw.Write(content);
@@ -466,11 +466,15 @@ namespace Com.QuareRex
         {
             WebRequest wr = System.Net.WebRequest.Create(uri);
             WebResponse resp = wr.GetResponse();
-            StreamReader sr = new StreamReader(resp.GetResponseStream(), Encoding.Default);
-            // The response is decoded as ANSI text and encoded again, so the result is the
-            // re-encoded text rather than the raw bytes received.
-            byte[] bytesRet = Encoding.Default.GetBytes(sr.ReadToEnd());
-            sr.Close();
+            Stream stream = resp.GetResponseStream();
+            // The response is copied as raw bytes, without any text decoding.
+            MemoryStream ms = new MemoryStream();
+            byte[] buf = new byte[4096];
+            int n;
+            while ((n = stream.Read(buf, 0, buf.Length)) > 0)
+                ms.Write(buf, 0, n);
+            byte[] bytesRet = ms.ToArray();
+            stream.Close();
             resp.Close();
             return bytesRet;
         }
