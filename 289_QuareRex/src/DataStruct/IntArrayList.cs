@@ -29,7 +29,7 @@ namespace QuareRex.DataStruct
             return List.IndexOf(value);
         }
 
-        public void Insert(int index, int value)
+        public void Insert(int index, int[] value)
         {
             List.Insert(index, value);
         }
