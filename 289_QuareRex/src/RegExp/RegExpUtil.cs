@@ -84,9 +84,11 @@ namespace QuareRex.RegExp
 			{
 				Match m = mc[i];
 				// Takes the group's first capture. A group that did not take part in a match has
-				// no captures, so indexing it throws; GetMatchGroup returning null also throws
+				// no captures, so that match is skipped; GetMatchGroup returning null throws
 				// here.
-				Capture cap = GetMatchGroup(m,group).Captures[0];
+				Group matchGroup = GetMatchGroup(m,group);
+				if ( matchGroup.Captures.Count == 0) continue;
+				Capture cap = matchGroup.Captures[0];
 				int group_index = cap.Index;
 				string newObj;
 				if ( isFirstSeg) 
