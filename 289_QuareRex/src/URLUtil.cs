@@ -53,6 +53,15 @@ namespace QuareRex
 			return s == null || s.Length <= 0;
 		}
 
+		private static int findParam(string URL, string key)
+		{
+			string s = key + "=";
+			int index = URL.IndexOf(s);
+			while(index > 0 && URL[index - 1] != '?' && URL[index - 1] != '&')
+				index = URL.IndexOf(s, index + 1);
+			return index;
+		}
+
 		/// <summary>
 		/// 获取URL中指定参数的值
 		/// </summary>
@@ -64,9 +73,9 @@ namespace QuareRex
 				return "";
 			if(key == null || key.Length <= 0)
 				return "";
-			// Plain substring search, so key "id" also matches inside "uid=". The value runs up to
+			// The key must start the URL or follow '?' or '&'. The value runs up to
 			// the next '&' or to the end of the URL.
-			int index = URL.IndexOf(key + "=");
+			int index = findParam(URL, key);
 			if(index < 0)
 				return "";
 			int lastIndex = URL.IndexOf("&",index + 1);
@@ -85,7 +94,7 @@ namespace QuareRex
 		/// <returns></returns>
 		public static string chgURL(string URL, string key, string value)
 		{
-			int index = URL.IndexOf(key + "=");
+			int index = findParam(URL, key);
 			if(index != -1)
 			{
 				// Replaces only the first occurrence, up to the next '&', and keeps the rest of
@@ -124,7 +133,7 @@ namespace QuareRex
 		/// <returns></returns>
 		public static string removeURL(string URL, string item)
 		{
-			int index = URL.IndexOf(item + "=");
+			int index = findParam(URL, item);
 			if(index != -1)
 			{
 				// Skips past the parameter's trailing '&' so no "&&" is left. A '?' or '&' left
