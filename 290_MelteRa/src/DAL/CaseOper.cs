@@ -334,6 +334,14 @@ namespace MelteRa.DAL
             }
             // The detail object is serialized as is, so its member names become the JSON keys.
             EventInfoDetail jsonObj = GetEventInfoData(eventName, eventCode);
+            if (jsonObj == null)
+            {
+                resObj["success"] = false;
+                resObj["message"] = "未找到对应事件！";
+                resObj["data"] = "";
+                return WebOperationContext.Current.CreateTextResponse(JsonConvert.SerializeObject(resObj),
+                        "application/json; charset=utf-8");
+            }
 
             return WebOperationContext.Current.CreateTextResponse("{\"data\":" + JsonConvert.SerializeObject(jsonObj)
                   + ",\"message\":\""
@@ -353,6 +361,10 @@ namespace MelteRa.DAL
             List<EventItem> items = eventOper.GetEventOverviewWithPaging(0, 0, "更新时间", "desc", "",
                 "", "", "", eventName, eventCode, "", "", "", "", "", "业务系统", out totalNum, out errMsg,
                out errorCode);
+            if (items == null || items.Count == 0)
+            {
+                return null;
+            }
             // Metadata is fetched with "0" and only the first returned flow entry is read.
             DealFlowInfo deallowInfo = new FlowConfigOper().GetEventMetaData(items[0], "0", out errMsg, out errorCode)[0];
             EventInfoDetail infoDetails = new EventInfoDetail();
@@ -491,7 +503,7 @@ namespace MelteRa.DAL
             }
             // Only the first case row is used to learn the current flow and node name.
             List<CaseItem> caseItems = new EventManageOper().GetCurCaseDetailInfo("", eventCode, caseNo, out errMsg, out errCode);
-            if (errCode != "")
+            if (errCode != "" || caseItems == null || caseItems.Count == 0)
             {
                 resObj["success"] = false;
                 resObj["message"] = "获取反馈数据失败！" + errCode;
@@ -780,6 +792,7 @@ namespace MelteRa.DAL
                         {
                             //name = 值，别名，形态
                             string name = fields.Split(',')[i];
+                            json = new JObject();
                             json["fieldName"] = name;
                             json["fieldValue"] = DBTool.ToString(row[name]);
                             json["alias"] = GetFieldConfig(name, table, "别名");
