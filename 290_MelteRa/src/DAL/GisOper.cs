@@ -78,14 +78,14 @@ namespace MelteRa.DAL
                 }
 
                 JObject geometry = new JObject();
-                if (list[i].geometry == null)
+                if (!(list[i].geometry is Polygon))
                 {
                     geometry["geometry"] = null; ;
                 }
                 else
                 {
-                    // A non-null geometry is taken to be a Polygon; any other geometry type makes
-                    // p null and the next line throws NullReferenceException.
+                    // Only a Polygon geometry reaches this branch; any other geometry type is
+                    // written as a null geometry above.
                     Polygon p = list[i].geometry as Polygon;
                     geometry["hasM"] = p.hasM;
                     geometry["hasZ"] = p.hasZ;
@@ -412,9 +412,11 @@ namespace MelteRa.DAL
         }
         /// <summary>
         /// This cache is filled per map name from requests and never emptied; it is a plain
-        /// Dictionary shared across requests with no locking.
+        /// Dictionary shared across requests, accessed under coorTransConfigDicLock.
         /// </summary>
         public static Dictionary<string, CoorTransConfig> coorTransConfigDic = new Dictionary<string, CoorTransConfig>();
+
+        private static readonly object coorTransConfigDicLock = new object();
 
         /// <summary>
         /// 获取坐标转换参数
@@ -423,9 +425,15 @@ namespace MelteRa.DAL
         /// <returns></returns>
         public CoorTransConfig GetCoorTransConfig(string mapServerName)
         {
-            if (coorTransConfigDic != null && coorTransConfigDic.ContainsKey(mapServerName))
+            bool cachedFound;
+            CoorTransConfig cached = null;
+            lock (coorTransConfigDicLock)
             {
-                return coorTransConfigDic[mapServerName];
+                cachedFound = coorTransConfigDic != null && coorTransConfigDic.TryGetValue(mapServerName, out cached);
+            }
+            if (cachedFound)
+            {
+                return cached;
             }
             else
             {
@@ -441,7 +449,10 @@ namespace MelteRa.DAL
                 if (map_trans_dic != null && map_trans_dic.ContainsKey(title))
                 {
                     CoorTransConfig config_temp = map_trans_dic[title];
-                    coorTransConfigDic[mapServerName] = config_temp;
+                    lock (coorTransConfigDicLock)
+                    {
+                        coorTransConfigDic[mapServerName] = config_temp;
+                    }
                     return config_temp;
                 }
                 else
