@@ -463,7 +463,7 @@ namespace MelteRa.DAL
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    if (list[i].DeptCode.Replace(code, "").Split(new char[] { '-' }).Length <= 1)
+                    if (list[i].DeptCode.StartsWith(code) && list[i].DeptCode.Replace(code, "").Split(new char[] { '-' }).Length <= 1)
                     {
                         JObject pers = new JObject();
                         pers["name"] = list[i].DeptName;
@@ -983,7 +983,7 @@ namespace MelteRa.DAL
             DataTable sumtb = DataBaseHelper.ExecuteDataTable("select sum(ArriveSum) arriveSums,sum(TotalSum) totalSums from (" + bsql + ") K");
             double ar = DBTool.ToDouble(sumtb.Rows[0]["arriveSums"]);
             double tar = DBTool.ToDouble(sumtb.Rows[0]["totalSums"]);
-            return Math.Round(ar / tar * 100, 2) + "%";
+            return tar == 0 ? "0%" : Math.Round(ar / tar * 100, 2) + "%";
             #endregion
         }
         /// <summary>
