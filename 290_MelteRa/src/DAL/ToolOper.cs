@@ -170,9 +170,12 @@ namespace MelteRa.DAL
                 {
                     return null;
                 }
-                if (mapTransDic.ContainsKey(mapName))
+                lock (mapTransDic)
                 {
-                    return mapTransDic[mapName];
+                    if (mapTransDic.ContainsKey(mapName))
+                    {
+                        return mapTransDic[mapName];
+                    }
                 }
                 CoorTransConfig transConfig = new CoorTransConfig();
                 XmlDocument webConfig = new XmlDocument();
@@ -263,13 +266,20 @@ namespace MelteRa.DAL
                     return null;
                 }
                 string transFile = AppHome.ConfigCenter + @"\" + AppConfigXml.SolutionName + @"\trans_params\" + transName + ".json";
-                // If the parameter file is absent, the freshly constructed default config is kept.
-                // It is cached and returned with no error.
+                // If the parameter file is absent, err is set, null is returned and nothing is cached.
                 if (File.Exists(transFile))
                 {
                     transConfig = CoorTrans.ReLoad(transFile, 3);
                 }
-                mapTransDic[mapName] = transConfig;
+                else
+                {
+                    err = "未查询到转换参数文件";
+                    return null;
+                }
+                lock (mapTransDic)
+                {
+                    mapTransDic[mapName] = transConfig;
+                }
                 return transConfig;
             }
             catch (Exception ex)
