@@ -14,19 +14,14 @@ namespace ZipDecompData
             {
                 return;
             }
-            string Datas = string.Empty;
             string FilePath = string.Empty;
             string NewFile = string.Empty;
             int index = 0;
-            for (int i = 0; i < args.Length; i++)
-            {
-                Datas += args[i];
-                Datas += " ";
-            }
-            // Joining the arguments with spaces and splitting again breaks any path that contains
-            // a space into separate tokens, so only space-free paths reach the code intact. The
-            // trailing space always leaves an empty last token.
-            string[] SDatas = Datas.Split(' ');
+            // The arguments are taken as given, so a quoted path that contains a space stays one
+            // token. An empty last token is always appended.
+            string[] SDatas = new string[args.Length + 1];
+            args.CopyTo(SDatas, 0);
+            SDatas[args.Length] = string.Empty;
             if (SDatas == null || SDatas.Length == 0)
             {
                 return;
@@ -42,7 +37,7 @@ namespace ZipDecompData
                     {
                         return;
                     }
-                    // The empty trailing token from the split means an absent output argument
+                    // The empty trailing token means an absent output argument
                     // shows up as an empty string here, not as an index past the end.
                     if(SDatas.Length > index && !string.IsNullOrEmpty(SDatas[index].Trim()))
                     {
@@ -51,11 +46,15 @@ namespace ZipDecompData
                     else
                     {
                         // With no output folder given, files unpack beside the archive. A path
-                        // with no backslash leaves NewFile empty.
+                        // with no backslash uses the folder of its full path.
                         int LastV = FilePath.LastIndexOf("\\");
                         if(LastV > 0)
                         {
                             NewFile = FilePath.Substring(0,LastV);
+                        }
+                        else
+                        {
+                            NewFile = Path.GetDirectoryName(Path.GetFullPath(FilePath));
                         }
                     }
                     if (!UnZipData(FilePath, NewFile))
