@@ -255,6 +255,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base {
                 // Library is passed to Assembly.Load as an assembly name. A failed load, or a cast
                 // to T that fails, is rethrown with its message added.
                 object obj = Assembly.Load(Library).CreateInstance(NameSpaceAndClass);
+                if (obj == null) {
+                    throw (new Exception("没有找到类型" + NameSpaceAndClass));
+                }
                 if (!ObjCachePool.ContainsKey(AssemblyDocPath + "$" + AssemblyObj + "$" + ServerName)) {
                     //  放入到缓存池
                     ObjCachePool.Add(AssemblyDocPath + "$" + AssemblyObj + "$" + ServerName, obj);
