@@ -80,12 +80,14 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             ang = 0.2617993950843811;
             // 逆时针旋转15度
             CalGetAngleDot(inDots, ang, fR / 15, 0, out ddot);
+            OutDots[2] = new MapPoint();
             OutDots[2].X = ddot.X;
             OutDots[2].Y = ddot.Y;
             OutDots[3] = inDots[0].Clone();
             // 顺时针旋转15度
             ang = 6.021386086940765;
             CalGetAngleDot(inDots, ang, fR / 15, 0, out ddot);
+            OutDots[4] = new MapPoint();
             OutDots[4].X = ddot.X;
             OutDots[4].Y = ddot.Y;
             // Restores the caller's original point order. This undoes the swap made above.
@@ -126,11 +128,13 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             // 逆时针旋转 fang 度
             fR = System.Math.Sqrt((inDots[1].X - inDots[0].X) * (inDots[1].X - inDots[0].X) + (inDots[1].Y - inDots[0].Y) * (inDots[1].Y - inDots[0].Y));
             CalGetAngleDot(inDots, fang, fR / 15, 0, out ddot);
+            OutDots[0] = new MapPoint();
             OutDots[0].X = ddot.X;
             OutDots[0].Y = ddot.Y;
             OutDots[1] = inDots[0].Clone();
             // 顺时针旋转同样的角
             CalGetAngleDot(inDots, 2 * PI - fang, fR / 15, 0, out ddot);
+            OutDots[2] = new MapPoint();
             OutDots[2].X = ddot.X;
             OutDots[2].Y = ddot.Y;
             // Swaps the caller's two points back into their original order.
@@ -300,9 +304,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
             fSub1 = fa * fa;
             fSub2 = Convert.ToDecimal(1);
-            // e is the quadratic coefficient fa², taken from (fa² + 1)x² + … Note that no 1 is
-            // added here, because fSub2 is multiplied, not added.
-            e = fSub1 * fSub2;
+            // e is the quadratic coefficient fa² + 1, taken from (fa² + 1)x² + …
+            e = fSub1 + fSub2;
 
             fSub1 = Convert.ToDecimal(ddCentre.Y);
             fSub2 = fb - fSub1;
@@ -384,9 +387,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             double a, b, c, e, f, i, m;
             double fDis1 = CalDisfPnttoPnt(ddpLine[0], ddCentre, true);
             double fDis2 = CalDisfPnttoPnt(ddpLine[1], ddCentre, true);
-            // When both endpoints are outside the circle, the result is -1 before any intersection
-            // is computed.
-            if (fDis1 > dRadius && fDis2 > dRadius)
+            // When both endpoints are outside the circle and the segment stays clear of it, the
+            // result is -1 before any intersection is computed.
+            MapPoint fFoot;
+            double fSegDis = CalLinToPntDist(ddpLine, ddCentre, out fFoot);
+            if (fDis1 > dRadius && fDis2 > dRadius && fSegDis > dRadius)
             {
                 return -1;
             }
@@ -939,7 +944,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                     continue;
                 if (CalAngBisectorLin1(inDots[lin_index + 1], inDots[lin_index], inDots[lin_index + 2], out dott) <= 0)
                     continue;
-                if (CalPntMidInTwolin1(tmep, dott, out fxy) <= 0)
+                MapPoint fmid;
+                if (CalPntMidInTwolin1(tmep, dott, out fmid) <= 0)
                     continue;
                 if (CalCrossDotLinAndLin1(tmep, dott, out ddpLine[0]) > 0)
                 {
@@ -1952,7 +1958,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             {
                 fe1 = -1 * (dTanDot.X - fxy.X) / (dTanDot.Y - fxy.Y);
                 fy1 = testDot.Y - fe1 * testDot.X;
-                fDot.X = testDot.X;
+                fDot.X = dTanDot.X;
                 fDot.Y = fe1 * fDot.X + fy1;
             }
             else
@@ -1960,7 +1966,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 {
                     fe0 = (dTanDot.Y - dCenDot.Y) / (dTanDot.X - dCenDot.X);
                     fy0 = dTanDot.Y - fe0 * dTanDot.X;
-                    fDot.X = dTanDot.X;
+                    fDot.X = testDot.X;
                     fDot.Y = fe0 * fDot.X + fy0;
                 }
                 else
@@ -2198,7 +2204,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             long fn = System.Convert.ToInt64(PI * (a_x + a_y) / (double)3f);
             if (fn > 4000)
                 fn = 4000;
-            fxy = new MapPoint[fn];
+            fxy = new MapPoint[fn + 1];
             h = 2 * PI / (double)fn;
 
             long i = 0;
@@ -2208,12 +2214,12 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 px = a_x * System.Math.Cos(angs);
                 py = a_y * System.Math.Sin(angs);
                 angs = angs + h;
+                fxy[i] = new MapPoint();
                 fxy[i].X = cos_disA * px - sin_disA * py + xc;
                 fxy[i].Y = sin_disA * px + cos_disA * py + yc;
             }
-            // After the loop i equals fn, so this writes one element past the array's end, which
-            // throws IndexOutOfRangeException. The count returned is fn+1, and Convert.ToInt16
-            // throws above 32767.
+            // After the loop i equals fn, so this writes the closing point into the last element.
+            // The count returned is fn+1, and Convert.ToInt16 throws above 32767.
             fxy[i] = fxy[0].Clone();
             return System.Convert.ToInt16(i + 1);
         }
@@ -2404,10 +2410,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 return ifFlag;
             CalLinAng1(ddpLin0[0], ddpLin0[1], out q);
             CalLinAng1(ddpLin1[0], ddpLin1[1], out t);
-            // Since Abs(t - q) can never exceed 2pi, this returns whenever the difference is below
-            // pi plus a tiny amount. Only lines whose direction angles differ by more than pi go
-            // on.
-            if (System.Math.Abs(t - q) - (double)PI < CalculateTool.ZERO_FLOAT)
+            // Direction angles that are equal or differ by pi mean parallel lines, which are
+            // rejected.
+            if (System.Math.Abs(System.Math.Abs(t - q) - (double)PI) < CalculateTool.ZERO_FLOAT
+                || System.Math.Abs(t - q) < CalculateTool.ZERO_FLOAT)
                 return ifFlag;
 
             MapPoint[] transOutDots = new MapPoint[2];
@@ -2480,13 +2486,12 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
 
         /// <summary>
         /// arcBuf holds centre X, centre Y, radius, start angle and end angle, in that order. buf
-        /// is set to null and then tested, so this method always returns 0 before sampling, and the
-        /// out parameter stays null.
+        /// is filled with len points along the arc.
         /// </summary>
         private static short CalTransArcToDot1(double[] arcBuf, out MapPoint[] buf, short len)
         {
             buf = null;
-            if (null == buf || buf.Length < 2)
+            if (len < 2)
                 return 0;
             if (null == arcBuf || arcBuf.Length < 4)
                 return 0;
@@ -2511,6 +2516,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             vw = (double)2 * PI;
             for (i = 0; i <= nlaps; i++)
             {
+                buf[i] = new MapPoint();
                 buf[i].X = arcBuf[2] * System.Math.Cos(fd) + arcBuf[0];
                 buf[i].Y = arcBuf[2] * System.Math.Sin(fd) + arcBuf[1];
                 fd += fh;
@@ -2688,6 +2694,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             // second point ends up very far off.
             fY = System.Math.Tan(val);
             fX = (fTmp0.Y - fY * fTmp0.X);
+            fTmp1[1] = new MapPoint();
             fTmp1[1].X = fTmp0.X + 3;
             fTmp1[1].Y = fY * fTmp1[1].X + fX;
             fTmp1[0] = fTmp0.Clone();
@@ -2732,6 +2739,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             val = val / (double)2f + ang;
             fY = System.Math.Tan(val);
             fX = (p0.Y - fY * p0.X);
+            fTmp1[1] = new MapPoint();
             fTmp1[1].X = p0.X + 3;
             fTmp1[1].Y = fY * fTmp1[1].X + fX;
             fTmp1[0] = p0.Clone();
@@ -2776,7 +2784,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         public static short CalParallelLinCrossDot(MapPoint[] ddpLine, MapPoint fxy,
                                                    out MapPoint[] bkDots)
         {
-            bkDots = new MapPoint[2];
+            bkDots = new MapPoint[] { new MapPoint(), new MapPoint() };
             if (null == ddpLine || ddpLine.Length < 1)
                 return 0;
             double flen;
@@ -2827,9 +2835,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 return 0;
 
             bkDots[0] = ddpLine[0].Clone();
+            bkDots[1] = new MapPoint();
             if (System.Math.Abs(ddpLine[0].Y - ddpLine[1].Y) < CalculateTool.MIN_DOUBLE_DIST)
             {
-                bkDots[1].X = ddpLine[1].X;
+                bkDots[1].X = ddpLine[0].X;
                 bkDots[1].Y = ddpLine[1].Y + flen;
             }
             else
@@ -3120,8 +3129,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         }
 
         /// <summary>
-        /// Full circle sampled into 200 points through CalTransArcToDot1, which always returns 0
-        /// and leaves buf null.
+        /// Full circle sampled into 200 points through CalTransArcToDot1.
         /// </summary>
         public static short CalCircle(MapPoint xy, double r, out MapPoint[] buf)
         {
@@ -3652,10 +3660,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 {
                     bool isBreak = false;
                     // 与WORK中线段重合
-                    for (int s = 0; s < plg1B.Length - 1; s++)
+                    for (int s = 0; s < plg0B.Length - 1; s++)
                     {
-                        if (CalPntPosition1(plg1BL[0], plg1B[s].Clone(), plg1B[s + 1].Clone()) > 0
-                            && CalPntPosition1(plg1BL[1], plg1B[s].Clone(), plg1B[s + 1].Clone()) > 0)
+                        if (CalPntPosition1(plg1BL[0], plg0B[s].Clone(), plg0B[s + 1].Clone()) > 0
+                            && CalPntPosition1(plg1BL[1], plg0B[s].Clone(), plg0B[s + 1].Clone()) > 0)
                         {
                             if (inters[0].X == plg1BL[0].X
                                 && inters[0].Y == plg1BL[0].Y)
@@ -3664,7 +3672,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                                 pt.Add(inters[0]);
                                 pt.Add(plg1BL[1]);
 
-                                plgBaseLins0.Add(pt);
+                                plgBaseLins1.Add(pt);
                                 isBreak = true;
                                 break;
                             }
@@ -3674,7 +3682,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                                 PointCollection pt = new PointCollection();
                                 pt.Add(plg1BL[0]);
                                 pt.Add(inters[0]);
-                                plgBaseLins0.Add(pt);
+                                plgBaseLins1.Add(pt);
                                 isBreak = true;
                                 break;
                             }
@@ -4023,10 +4031,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             if (null == LinDots || LinDots.Length < 1)
                 return (double)0;
             MapPoint ftmp = new MapPoint();
-            if (CalGetVerFoot(LinDots, Dot, out ftmp) < 1)
+            short nFoot = CalGetVerFoot(LinDots, Dot, out ftmp);
+            if (nFoot == 0)
                 return (double)0;
             double fTmp;
-            if ((ftmp.X - LinDots[0].X) * (ftmp.X - LinDots[1].X) <= 0)
+            if (nFoot > 0 && (ftmp.X - LinDots[0].X) * (ftmp.X - LinDots[1].X) <= 0)
             {
                 fTmp = System.Math.Sqrt((Dot.X - ftmp.X) * (Dot.X - ftmp.X) + (Dot.Y - ftmp.Y) * (Dot.Y - ftmp.Y));
                 if (bkDot != null)
