@@ -97,7 +97,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        PatrolArea_id = "-1";
+                        UPResult.Say.StatusCode = "1001";
+                        UPResult.Say.Message = "插入计划区域失败";
+                        UPResult.GetMe = task_id;
+                        return UPResult;
                     }
                 }
                 if (Patrol_Path == "NoChange" || Patrol_PathPoly == "NoChange")
@@ -128,7 +131,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                     else
                     {
-                        PatrolPath_id = "-1";
+                        UPResult.Say.StatusCode = "1001";
+                        UPResult.Say.Message = "插入计划路径失败";
+                        UPResult.GetMe = task_id;
+                        return UPResult;
                     }
                 }
 
@@ -167,7 +173,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-
+                            UPResult.Say.StatusCode = "1001";
+                            UPResult.Say.Message = "插入计划区域失败";
+                            UPResult.GetMe = task_id;
+                            return UPResult;
                         }
                     }
                     if (Equipment_Entities == "NoChange" && Equipment_Area == "NoChange")
@@ -183,7 +192,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            EquipEntities_id = "-1";
+                            UPResult.Say.StatusCode = "1001";
+                            UPResult.Say.Message = "插入设备失败";
+                            UPResult.GetMe = task_id;
+                            return UPResult;
                         }
                     }
                 }
@@ -229,7 +241,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-
+                            UPResult.Say.StatusCode = "1001";
+                            UPResult.Say.Message = "插入计划区域失败";
+                            UPResult.GetMe = task_id;
+                            return UPResult;
                         }
                     }
                     if (Pipe_Entities == "NoChange" && Pipe_Area == "NoChange")
@@ -245,7 +260,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         }
                         else
                         {
-                            PipeEntities_id = "-1";
+                            UPResult.Say.StatusCode = "1001";
+                            UPResult.Say.Message = "插入管线失败";
+                            UPResult.GetMe = task_id;
+                            return UPResult;
                         }
                     }
 
@@ -257,6 +275,8 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 }
 
 
+                lock (planCopyLock)
+                {
                 querystr = "insert into PATROL_PLANTBL(PLANNAME,PLANTYPEID,AREAID,PATHID,EQUIP_ENTITYIDS,PIPE_ENTITYIDS,ISFEEDBACK\r\n                    ,PLAN_MAKER,PLAN_CREATETIME,PLANCYCLEID,ISOPEN,ISTEMP,ISEXIT,PLAN_MAKERID) \r\n                    select PLANNAME,PLANTYPEID,AREAID,PATHID,EQUIP_ENTITYIDS,PIPE_ENTITYIDS,ISFEEDBACK\r\n                    ,PLAN_MAKER,PLAN_CREATETIME,PLANCYCLEID,ISOPEN,ISTEMP,ISEXIT,PLAN_MAKERID from PATROL_PLANTBL where ID = " + planid;
                 rnt = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(querystr, out error);
                 if (rnt <= 0 || error != "")
@@ -328,6 +348,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     UPResult.Say.Message = "修改计划失败";
                     UPResult.GetMe = task_id;
                     return UPResult;
+                }
                 }
                 if (PlanType == "设备巡检" && Equipment_Entities != "NoChange")
                 {
