@@ -818,6 +818,12 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     }
                 }
 
+                // Slow points still held when the loop ends are written as they are, before the
+                // final point.
+                for (int j = 0; j < listData.Count; j++)
+                {
+                    result += listData[j] + "|";
+                }
                 result += arrTrace[arrTrace.Length - 2] + "|";
                 return result;
 

@@ -924,6 +924,12 @@ namespace CityServer.PatrolServer.supportClasses
                         
                     }
                 }
+                // Slow points still queued when the loop ends are written as they are, before
+                // the last point.
+                for (int j = 0; j < DeletedPointsList.Count; j++)
+                {
+                    newTrace += DeletedPointsList[j] + "|";
+                }
                 // The last point is always kept.
                 newTrace += arrPoints[arrPoints.Length - 2] + "|";
                 return newTrace;
