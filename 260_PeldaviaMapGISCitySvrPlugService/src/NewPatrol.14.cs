@@ -370,6 +370,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 rr.Say.Message = "配置文件不存在或配置有误";
             }
             //默认方法
+            string sReporterFilter = string.IsNullOrWhiteSpace(ReporterID) ? "" : " and EVENTINFO.REPORTERID in (" + QuoteIdList(ReporterID) + ")";
             sqlStr = "select EVENTINFO.PATROLPOSITION as 坐标,EVENTINFO.REPORTER 上报人,EVENTINFO.REPORT_TIME 上报时间,PATROL_PHONE.PHONE_NUMBER 联系电话"
                         + @"
                 , EVENTTYPE.EVENT_TYPE 事件类型,EVENTINFO.EVENTDESC 事件内容,EVENTINFO.EVENTADDR 地址  
@@ -377,7 +378,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID 
                 left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  
                 where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + SqlQuote(EventSource) + @"' 
-                and EVENTINFO.REPORT_TIME >= '" + SqlQuote(STime) + "' and EVENTINFO.REPORT_TIME <= '" + SqlQuote(ETime) + @"' 
+                and EVENTINFO.REPORT_TIME >= '" + SqlQuote(STime) + "' and EVENTINFO.REPORT_TIME <= '" + SqlQuote(ETime) + "'" + sReporterFilter + @" 
                 order by EVENTINFO.REPORT_TIME desc";
 
             //按SQL脚本格式输出...
@@ -390,7 +391,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                 left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID 
                 left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  
                 where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + SqlQuote(EventSource) + @"' 
-                and EVENTINFO.REPORT_TIME >= '" + SqlQuote(STime) + "' and EVENTINFO.REPORT_TIME <= '" + SqlQuote(ETime) + @"' 
+                and EVENTINFO.REPORT_TIME >= '" + SqlQuote(STime) + "' and EVENTINFO.REPORT_TIME <= '" + SqlQuote(ETime) + "'" + sReporterFilter + @" 
                 order by EVENTINFO.REPORT_TIME desc";
             }
             else if (DBType == "ORACLE")
@@ -403,7 +404,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                     left join PATROLMAN on EVENTINFO.REPORTERID = PATROLMAN.USERID 
                     left join PATROL_PHONE on PATROLMAN.PHONE_ID = PATROL_PHONE.PHONE_ID,EVENTTYPE  
                     where EVENTINFO.EVENT_TYPEID = EVENTTYPE.EVENT_TYPEID and EVENTINFO.EVENT_SOURCE = '" + SqlQuote(EventSource) + @"' 
-                    and EVENTINFO.REPORT_TIME >= to_date('" + SqlQuote(STime) + "','yyyy-mm-dd hh24:mi:ss') and EVENTINFO.REPORT_TIME <= to_date('" + SqlQuote(ETime) + @"','yyyy-mm-dd hh24:mi:ss') 
+                    and EVENTINFO.REPORT_TIME >= to_date('" + SqlQuote(STime) + "','yyyy-mm-dd hh24:mi:ss') and EVENTINFO.REPORT_TIME <= to_date('" + SqlQuote(ETime) + "','yyyy-mm-dd hh24:mi:ss')" + sReporterFilter + @" 
                     order by EVENTINFO.REPORT_TIME desc";
             }
             else
