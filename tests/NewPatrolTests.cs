@@ -151,6 +151,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAreasChangeLeavesAnotherOfTheSameName()
+        {
+            string name = ProjectFlowData.Unique("同名片区");
+            string first = V(Call("AddPatrolArea?AreaName=" + E(name) + "&AreaRings=" + E("0,0;1,1;0,0") + "&AreaType=1&PatrolmanID=&ParentID=&f="), "AreaID");
+            string second = V(Call("AddPatrolArea?AreaName=" + E(name) + "&AreaRings=" + E("2,2;3,3;2,2") + "&AreaType=1&PatrolmanID=&ParentID=&f="), "AreaID");
+            Assert.That(V(Call("UpdatePatrolArea?AreaID=" + second + "&AreaName=" + E(name) + "&AreaRings=" + E("4,4;5,5;4,4") + "&PatrolmanID=&ParentID=&f="), "AreaRings"), Is.EqualTo("4,4;5,5;4,4"));
+            Assert.That(Id("SELECT AREARANGE FROM PATROL_PLANAREA WHERE ID = @p0", first), Is.EqualTo("0,0;1,1;0,0"));
+        }
+
+        [Test]
         public void RoutesAreKeptAndListedByTheirPlansMaker()
         {
             string name = ProjectFlowData.Unique("路线计划");
