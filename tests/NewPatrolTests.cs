@@ -204,6 +204,17 @@ namespace CityInterface.Tests
                 "no plug-in NewPatrol2 is registered");
         }
 
+        [Test]
+        public void APipePlansEditOfItsPipesAloneMakesANewPlan()
+        {
+            string[] plan = NewPlan(ProjectFlowData.Unique("管线计划"));
+            WorkflowData.Execute("UPDATE PATROL_PLANTBL SET PIPE_ENTITYIDS = @p0 WHERE ID = @p1", plan[4], plan[0]);
+            XElement edited = Post("UpdatePlan2", "PlanID=" + plan[0] + "&PatrolArea=NoChange&PatrolPath=NoChange&PatrolPathPoly=NoChange&EquipArea=NoChange&EquipEntities=NoChange&EquipType=NoChange&EquipPos=NoChange" +
+                "&PipeArea=NoChange&PipeEntities=" + E("61,62") + "&PipeType=" + E("给水管") + "&PipePos=" + E("1,1*2,2") + "&IsOnlyPlan=true&PlanType=" + E("管线巡检") + "&Version=");
+            Assert.That(V(edited, "StatusCode"), Is.EqualTo("0000"), V(edited, "Message"));
+            Assert.That(Id("SELECT t2.EQUIP_ENTITIES FROM PATROL_PLANTBL t1, PATROL_EQUIPS t2 WHERE t2.ID = t1.PIPE_ENTITYIDS AND t1.ID = @p0", V(edited, "GetMe")), Is.EqualTo("61,62"));
+        }
+
         /// <summary>A patroller of a department (type 1 group) and a role (type 2), with a phone and a last position: its user ID.</summary>
         private static int NewPatroller(string name)
         {
