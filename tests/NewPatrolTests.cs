@@ -500,6 +500,18 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void PatrolEventsAreListedByTheirReporter()
+        {
+            string name = ProjectFlowData.Unique("上报人");
+            int user = NewPatroller(name);
+            WorkflowData.Execute("INSERT INTO EVENTTYPE (EVENT_TYPEID, EVENT_TYPE, EVENT_SOURCE) VALUES (@p0, N'井盖缺失', N'巡检上报')", user);
+            WorkflowData.Execute("INSERT INTO EVENTINFO (EVENT_SOURCE, EVENT_SID, REPORT_Time, EVENT_TYPEID, EVENTDESC, EVENTADDR, REPORTERID, REPORTER, PATROLPOSITION) VALUES " +
+                "(N'巡检上报', '', '2030-06-01 09:00:00', @p0, N'井盖丢了', N'解放路', @p0, @p1, '3,4')", user, name);
+            Assert.That(All(Call("GetPatrolEventList?stime=2030-06-01&etime=2030-06-02&reporterID=" + user + "&eventTypeID="), "ArrayOfstring").Select(r => r.Elements().ElementAt(2).Value), Is.EqualTo(new[] { name }));
+            Assert.That(All(Call("GetPatrolEventList?stime=2030-06-01&etime=2030-06-02&reporterID=-3&eventTypeID="), "ArrayOfstring"), Is.Empty, "another reporter's");
+        }
+
+        [Test]
         public void WorkingHoursAreRead()
         {
             string remark = ProjectFlowData.Unique("班次");
