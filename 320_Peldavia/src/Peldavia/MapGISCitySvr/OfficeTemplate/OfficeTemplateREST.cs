@@ -117,7 +117,7 @@ namespace Peldavia.MapGISCitySvr.OfficeTemplate
         /// </summary>
         private static string FormJson(Stream stream)
         {
-            string text = Uri.UnescapeDataString(new StreamReader(stream, Encoding.UTF8).ReadToEnd()).Replace('+', ' ');
+            string text = Uri.UnescapeDataString(new StreamReader(stream, Encoding.UTF8).ReadToEnd().Replace('+', ' '));
             return text.Remove(0, text.IndexOf('{'));
         }
 
