@@ -64,6 +64,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void DownloadWordCopy2MultPutsTheCopiesInOneBodyWithTheirValuesAsGiven()
+        {
+            string body = Data("[{\"properties\":{\"编号\":\"+86;A-1\"}},{\"properties\":{\"编号\":\"A-2\"}}]");
+            var doc = XDocument.Parse(Site.Post(Service + "/DownloadWordCopy2Mult/two?Template=RepairOrder", body, Form));
+            var main = doc.Root.Elements(W + "body").Single();
+            Assert.That(main.Elements(W + "sectPr").Count(), Is.EqualTo(1));
+            Assert.That(main.Descendants(W + "t").Select(t => t.Value).Where(t => t.StartsWith("工单号")), Is.EqualTo(new[] { "工单号：+86;A-1", "工单号：A-2" }));
+        }
+
+        [Test]
         public void DownloadHtmlShowsTheFilledDocumentAsHtml()
         {
             using (var response = Site.Send("POST", Service + "/DownloadHtml/repair?Template=RepairOrder", Data(Order), Form))
