@@ -114,7 +114,7 @@ namespace VelroMex.Code.Module
                 if (string.IsNullOrEmpty(flowid)) return dr;
                 string currFlowName = MelveTec.EgovInterface.FlowManage.GetFlowNameByFlowID(Convert.ToInt64(flowid));
                 // In "no" mode, every row of the given flow is removed.
-                dr.AddRange(dt.Select("FlowName='" + currFlowName + "'"));
+                dr.AddRange(dt.Select("FlowName='" + currFlowName + "'").Except(dr));
 
                 #region 只显示可办理流程
                 string configPath = AppDomain.CurrentDomain.BaseDirectory + "Services\\Peldavia_MapGISCitySvr_Mobile\\Conf\\MobileConfig.xml";
@@ -144,7 +144,7 @@ namespace VelroMex.Code.Module
                 {
                     if (Convert.ToString(r["FlowName"]) == currFlowName) continue;
                     // Rows of other flows are removed when their activity has no configured form.
-                    if (!lstTable.Contains(r["FlowName"] + "_" + r["ActiveName"])) dr.Add(r);
+                    if (!lstTable.Contains(r["FlowName"] + "_" + r["ActiveName"]) && !dr.Contains(r)) dr.Add(r);
                 }
                 #endregion
             }
