@@ -119,6 +119,17 @@ namespace CityInterface.Tests
             Assert.That(Site.Get(Svc + "nosuchmap/MapServer/0/MapQueryLayerByOID?OIDs=1&space=true&record=true"), Is.EqualTo("服务名nosuchmap无效"));
         }
 
+        [Test]
+        public void AnAreaClickedFindsOnlyTheFeaturesInIt()
+        {
+            using (var map = new OldMapService())
+            {
+                string hit = Site.Get(Svc + map.Name + "/MapServer/identify?layers=show:0&geometryType=Envelope&mapExtent=0,0,500,500&imageDisplay=500,500,96&tolerance=3&sr=1"
+                    + "&returnGeometry=true&f=json&limitPolygon=&limitType=&limitSR=0&geometry=150,150,400,400");
+                Assert.That(Values(hit, "SnapResultItem", "value"), Is.EqualTo(new[] { "2" }));
+            }
+        }
+
         private static string Size(byte[] png)
         {
             using (var image = System.Drawing.Image.FromStream(new MemoryStream(png)))
