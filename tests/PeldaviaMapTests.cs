@@ -130,6 +130,17 @@ namespace CityInterface.Tests
             }
         }
 
+        [Test]
+        public void TheLastPageOfAQueryHoldsTheFeaturesLeft()
+        {
+            using (var map = new OldMapService())
+            {
+                string page = Site.Get(Svc + map.Name + "/MapServer/0/query?geometryType=&geometry=&inSR=1&bufdistance=0&text=&where=&spatialRel=&returnGeometry=true&outSR=1&outFields="
+                    + "&paging=" + Q("Mid:2,3") + "&orderby=&sortType=&f=json&limitPolygon=&limitType=&limitSR=0&ExportFlag=0");
+                Assert.That(Values(page, "geometry", "x"), Is.EqualTo(new[] { "300" }));
+            }
+        }
+
         private static string Size(byte[] png)
         {
             using (var image = System.Drawing.Image.FromStream(new MemoryStream(png)))
