@@ -52,7 +52,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // With a null caption or a scaled size under one pixel, the map passes through
             // unchanged.
             if (caption == null || captionFontPix < 1)
+            {
+                bitMap = GetMap;
                 return;
+            }
             System.Drawing.Graphics gdi = System.Drawing.Graphics.FromImage(GetMap);
 
             int wdh = GetMap.Width / 4;
@@ -132,7 +135,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // 77 pixels.
             int wbian = (int)(this.captionFontPix * 2.50);
             if (caption == null || captionFontPix < 1)
+            {
+                bitMap = GetMap;
                 return;
+            }
             // The map keeps its height and is widened by the margin; it is drawn at x = wbian.
             Bitmap bitmap = new Bitmap(GetMap.Width + wbian, GetMap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             bitmap.SetResolution(GetMap.HorizontalResolution, GetMap.VerticalResolution);
@@ -226,7 +232,10 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             // Skipped only when both texts are null; if only one is null, the footer is still
             // added.
             if (publishDescribe == null && informationDescribe == null)
+            {
+                bitMap = GetMap;
                 return;
+            }
             System.Drawing.Graphics gdi = System.Drawing.Graphics.FromImage(GetMap);
 
             // Staff names wrap at an eighth of the map width; notes wrap at a third.
