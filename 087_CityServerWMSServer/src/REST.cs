@@ -489,9 +489,12 @@ namespace CityServer.WMSServer
         }
         public CoorTransConfig GetCoorTransConfig(string mapServerName)
         {
-            if (coorTransConfigDic != null && coorTransConfigDic.ContainsKey(mapServerName))
+            lock (coorTransConfigDic)
             {
-                return coorTransConfigDic[mapServerName];
+                if (coorTransConfigDic.ContainsKey(mapServerName))
+                {
+                    return coorTransConfigDic[mapServerName];
+                }
             }
             // This matches map configs whose ConfigJSON contains the service name. ExecuteScalar
             // takes the Title of the first row.
@@ -503,7 +506,10 @@ namespace CityServer.WMSServer
             if (map_trans_dic != null && map_trans_dic.ContainsKey(mapName))
             {
                 var trans_info = map_trans_dic[mapName];
-                coorTransConfigDic[mapServerName] = trans_info;
+                lock (coorTransConfigDic)
+                {
+                    coorTransConfigDic[mapServerName] = trans_info;
+                }
                 return trans_info;
             }
 
