@@ -75,6 +75,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ThePatrolDepartmentTreeHoldsEachDepartmentUnderItsParentAlone()
+        {
+            int user = new Random(Guid.NewGuid().GetHashCode()).Next(7000000, 7999999);
+            string name = ProjectFlowData.Unique("巡检");
+            // A root of one segment, a top department of two and its child of three.
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型, INDEXORDER) VALUES (@p0, @p1, @p2, 1, 1), (@p3, @p4, @p5, 1, 1), (@p6, @p7, @p8, 1, 1)",
+                user, name + "公司", "R" + user, user + 1, name + "队", "R" + user + "-1", user + 2, name + "组", "R" + user + "-1-1");
+            WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 状态) VALUES (@p0, @p1, N'正常')", user, name);
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 编码, 类型, INDEXORDER) VALUES (@p0, N'巡检员', @p1, 2, 1)", user + 3, "2-" + user);
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, @p1), (@p0, @p2)", user, user + 1, user + 3);
+            WorkflowData.Execute("INSERT INTO PATROL_PHONE (PHONE_NUMBER) VALUES (@p0)", "139" + user);
+            WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, STATE, PHONE_ID, EXIST) VALUES (@p0, 1, (SELECT MAX(PHONE_ID) FROM PATROL_PHONE WHERE PHONE_NUMBER = @p1), 1)", user, "139" + user);
+            WorkflowData.Execute("INSERT INTO PATROLPOSITON (PATROLERID, PATROLTIME, PATROLPOSITION) VALUES (@p0, '2030-03-01 08:00:00', '10.5,20.5')", user);
+            JToken tree = Json("BaseInfo/GetPatrolDepartTree?roleFilter=&type=");
+            Assert.That((bool)tree["success"], Is.True, (string)tree["message"]);
+            JToken top = tree["data"].Single(d => (string)d["name"] == name + "队");
+            Assert.That(top["userList"].Select(u => (string)u["name"]), Is.EqualTo(new[] { name }));
+            Assert.That(top["departList"].Select(d => (string)d["name"]), Is.EqualTo(new[] { name + "组" }));
+        }
+
+        [Test]
         public void AGisLayersFeaturesAreQueriedByTheirIds()
         {
             GisMaps.Put("sample");
