@@ -84,6 +84,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APlansKeyPointsAreReadOnceWhateverItsAreas()
+        {
+            string plan = Form("PlanType", "0", "PlanName", "泄漏20丙", "PlanAddr", "南街", "UserName", "王五", "UserID", "20", "AreaRings", "1@1,2@2,3@1|5@5,6@6,7@5",
+                               "AreaType", "1|2", "AreaColor", "red|blue", "PointList", "[{\"Position\":\"1,1\",\"Remark\":\"路口\"}]", "AllowSameName", "0");
+            XElement added = Xml(Site.Post(Svc + "InsertLeakPlan?f=xml", plan, "text/plain"));
+            Assert.That(Value(added, "IsSuccess"), Is.EqualTo("true"), Value(added, "Msg"));
+            XElement read = Xml(Site.Get(Svc + "GetLeakPlan?IDList=" + Value(added, "PlanID")));
+            Assert.That(read.Descendants().Where(e => e.Name.LocalName == "Remark").Select(e => e.Value), Is.EqualTo(new[] { "路口" }));
+        }
+
+        [Test]
         public void LeakCaseIsCreatedOnItsFlowByThoseWhoMayStartIt()
         {
             WorkflowData.EnsureFlow();
