@@ -95,6 +95,20 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TasksAreListedOnceEachWithTheirSubPlansOrNone()
+        {
+            Func<string, int> newTask = name => Convert.ToInt32(WorkflowData.Scalar("INSERT INTO SX_LEAK_TASK (Name, CaseNo, UserName, UserID, TotalSum) " +
+                "VALUES (@p0, @p0, N'王五', '20', 1); SELECT CAST(SCOPE_IDENTITY() AS int)", name));
+            int two = newTask("疏散20甲"), none = newTask("疏散20乙");
+            WorkflowData.Execute("INSERT INTO SX_LEAK_PLAN_SUB (TaskID, Name, Position, UserName, UserID) VALUES (@p0, N'疏散20甲', N'南街', N'王五', '20'), (@p0, N'疏散20甲', N'西街', N'王五', '20')", two);
+
+            XElement info = Xml(Site.Get(Svc + "GetLeakTaskInfo?TaskIDs=" + two + "," + none));
+            Assert.That(Value(info, "IsSuccess"), Is.EqualTo("true"), Value(info, "Msg"));
+            Assert.That(info.Descendants().Where(e => e.Name.LocalName == "LeakTaskBase").Select(t => Value(t, "CaseNO") + ":" + t.Descendants().Count(e => e.Name.LocalName == "LeakPlanBase")),
+                        Is.EquivalentTo(new[] { "疏散20甲:2", "疏散20乙:0" }));
+        }
+
+        [Test]
         public void LeakCaseIsCreatedOnItsFlowByThoseWhoMayStartIt()
         {
             WorkflowData.EnsureFlow();
