@@ -55,7 +55,7 @@ namespace RENRILIN.DatabaseDAL
             if (pageIndex > 1)
             {
                 oprsrt = "select top " + pageCount + " " + rltEle + " ";
-                oprsrt += "from " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + (pageIndex - 1) * pageCount + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) ORDER BY ID0";
+                oprsrt += "from " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " + (pageIndex - 1) * pageCount + " ID0 from " + tableName + " WHERE exist=1 and " + conditon + " ORDER BY ID0) AS T) AND exist=1 and " + conditon + " ORDER BY ID0";
             }
             else
             {
@@ -74,7 +74,7 @@ namespace RENRILIN.DatabaseDAL
             {
                 oprsrt += "(SELECT TOP " + pageCount + " " + rltEle + "  FROM " + tableName + " WHERE ID0 > (SELECT MAX (ID0) FROM (SELECT TOP " 
                      + (pageIndex - 1) * pageCount + " ID0 from " + tableName + " WHERE exist=1 and " + conditon
-                     + " ORDER BY ID0) AS T) AND " + conditon + " ORDER BY ID0)";
+                     + " ORDER BY ID0) AS T) AND exist=1 and " + conditon + " ORDER BY ID0)";
             }
             else
             {
