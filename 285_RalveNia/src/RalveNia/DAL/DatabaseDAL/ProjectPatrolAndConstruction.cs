@@ -196,7 +196,7 @@ namespace RalveNia.DAL.DatabaseDAL
         {
             string oprStr = @"select t1.用户ID,t1.名称 as username,t3.机构ID,t3.名称,t3.编码 
                                 from FLOW_USERS t1,FLOW_USER_ROLE t2,FLOW_GROUPS t3 
-                                where t1.用户ID=t2.用户ID and t2.机构ID=t3.机构ID and (t3.编码='" + SqlEscape(roleCode) + "' or t3.编码 like '%" + SqlEscape(roleCode) + @"-%')";
+                                where t1.用户ID=t2.用户ID and t2.机构ID=t3.机构ID and (t3.编码='" + SqlEscape(roleCode) + "' or t3.编码 like '" + SqlEscape(roleCode) + @"-%')";
             DataTable dr = DatabaseHelper.BusinessDBInstance.ExcuteDataTable(oprStr);
             List<ConstructionUser> dList = new List<ConstructionUser>();
             foreach (DataRow d in dr.Rows)
@@ -392,12 +392,13 @@ namespace RalveNia.DAL.DatabaseDAL
         }
         private string paging(string queyrStr, int pageIndex, int pageSize, string sortFields, string direction)//分页
         {
-            string sqlStr = string.Format(@" select top  (case when (select count(1) from (select top {2} * from ({0})f)d)-{1}<0 then 0 else (select count(1) from (select top {2} * from ({0})k)d)-{1}   end)* from ( 
+            string reverse = string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "asc" : "desc";
+            string sqlStr = string.Format(@" select * from ( select top  (case when (select count(1) from (select top {2} * from ({0})f)d)-{1}<0 then 0 else (select count(1) from (select top {2} * from ({0})k)d)-{1}   end)* from ( 
                                           select top {2} * from (
                                            {0}
-                                          )c order by {3}  
-                                          )a  order by {3} {4}"
-                                       , queyrStr, (pageIndex - 1) * pageSize, pageIndex * pageSize, sortFields, direction);
+                                          )c order by {3} {4}
+                                          )a  order by {3} {5} )b order by {3} {4}"
+                                       , queyrStr, (pageIndex - 1) * pageSize, pageIndex * pageSize, sortFields, direction, reverse);
             return sqlStr;
         }
 
