@@ -89,11 +89,11 @@ namespace RalveNia.DAL.DatabaseDAL
             // all packages.
             if (ItemID > 0)
             {
-                // Rows are numbered over the whole table by ITEMNAME before the name and ID
-                // filters apply, so the offset counts unfiltered rows.
+                // Rows are numbered in the requested order after the name and ID filters apply,
+                // so the offset counts matching rows.
                 sql = @"select top {0} * from
-                   (select ROW_NUMBER() over(order by ITEMNAME) as rows,* from PROJECTBAGBASCINFO)
-                    p where p.rows > {1} and p.ITEMNAME like '%{2}%' and ID = {3} order by {4} {5}";
+                   (select ROW_NUMBER() over(order by {4} {5}) as rows,* from PROJECTBAGBASCINFO where ITEMNAME like '%{2}%' and ID = {3})
+                    p where p.rows > {1} order by p.rows";
                 // pageIndex is 1-based, and the offset is pageSize * (pageIndex - 1); pageSize 10
                 // and pageIndex 3 give rows 21 to 30.
                 pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(prjBagName), ItemID, SqlOrderBy(sortFields), SqlDirection(direction));
@@ -101,8 +101,8 @@ namespace RalveNia.DAL.DatabaseDAL
             else
             {
                 sql = @"select top {0} * from
-                   (select ROW_NUMBER() over(order by ITEMNAME) as rows,* from PROJECTBAGBASCINFO)
-                    p where p.rows > {1} and p.ITEMNAME like '%{2}%' order by {3} {4}";
+                   (select ROW_NUMBER() over(order by {3} {4}) as rows,* from PROJECTBAGBASCINFO where ITEMNAME like '%{2}%')
+                    p where p.rows > {1} order by p.rows";
                 pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(prjBagName), SqlOrderBy(sortFields), SqlDirection(direction));
             }
 
@@ -259,11 +259,10 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ContractPayRecord> GetPayments(string contractnum, int pageSize, int pageIndex, string sortFields, string direction)
         {
 
-            // Numbering by ID descending puts the newest record first before the contract filter
-            // applies.
+            // Numbering by ID descending puts the contract's newest record first.
             string sql = @"select top {0} * from
-                   (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD)
-            p where p.rows > {1} and p.CONTRACTNUM = '{2}'  order by {3} {4}";
+                   (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD where CONTRACTNUM = '{2}')
+            p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
             string pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(contractnum), SqlOrderBy(sortFields), SqlDirection(direction));
             // A key containing "bagId" is read as "bagId_<n>" and pages by BagId. Convert.ToInt32
             // throws if the part after the first underscore is not a number.
@@ -271,8 +270,8 @@ namespace RalveNia.DAL.DatabaseDAL
             {
                 int bagId = Convert.ToInt32(contractnum.Split('_')[1]);
                 sql = @"select top {0} * from
-                   (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD)
-            p where p.rows > {1} and p.BagId = '{2}'  order by {3} {4}";
+                   (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTPAYRECORD where BagId = '{2}')
+            p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
                 pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), bagId, SqlOrderBy(sortFields), SqlDirection(direction));
             }
 
@@ -330,8 +329,8 @@ namespace RalveNia.DAL.DatabaseDAL
         public List<ContractReceiptRecord> GetRecipts(string contractnum, int pageSize, int pageIndex, string sortFields, string direction)
         {
             string sql = @"select top {0} * from
-                    (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD)
-            p where p.rows > {1} and p.CONTRACTNUM = '{2}'  order by {3} {4}";
+                    (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD where CONTRACTNUM = '{2}')
+            p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
             string pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(contractnum), SqlOrderBy(sortFields), SqlDirection(direction));
             // Same "bagId_<n>" key convention as GetPayments, paging by BagId instead of
             // CONTRACTNUM.
@@ -339,8 +338,8 @@ namespace RalveNia.DAL.DatabaseDAL
             {
                 int bagId = Convert.ToInt32(contractnum.Split('_')[1]);
                 sql = @"select top {0} * from
-                    (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD)
-            p where p.rows > {1} and p.BagId = '{2}'  order by {3} {4}";
+                    (select ROW_NUMBER() over(order by ID desc) as rows,* from PROJECTRECEIPTRECORD where BagId = '{2}')
+            p where p.rows > {1} and p.rows <= {0} + {1}  order by {3} {4}";
                 pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), bagId, SqlOrderBy(sortFields), SqlDirection(direction));
             }
 
@@ -402,8 +401,8 @@ namespace RalveNia.DAL.DatabaseDAL
             string sql = @"select top {0} * from
                    (select ROW_NUMBER() over(order by oid) as rows,OID,ITEMNAME,SUBPROJECT,ITEMDETAIL,APPROVALNUM,PROJECTBUDGET,ITEMTYPE,s.PROJECTNUM,PROJECTNAME
                     from (select o.ID AS oid,g.PROJECTNUM,o.ITEMNAME,o.SUBPROJECT,o.ITEMDETAIL,o.APPROVALNUM,o.PROJECTBUDGET,o.ITEMTYPE from PROJECTBAGBASCINFO o,PROJECTRELATEBAG g where g.ITEMNAME = o.ID)
-                        s ,PROJECTBASEINFO p where s.projectnum = p.projectnum)
-            m where m.rows > {1} and ITEMNAME like '%{2}%' order by {3} {4}";
+                        s ,PROJECTBASEINFO p where s.projectnum = p.projectnum and s.ITEMNAME like '%{2}%')
+            m where m.rows > {1} and m.rows <= {0} + {1} order by {3} {4}";
             string pagelist = string.Format(sql, pageSize, pageSize * (pageIndex - 1), SqlText(bag), SqlOrderBy(sortFields), SqlDirection(direction));
 
             DataTable dt = RalveNia.DAL.DBUtility.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(pagelist);
