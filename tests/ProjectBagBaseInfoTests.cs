@@ -103,6 +103,19 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ProjectsDroppedFromABagOrOfADeletedBagAreFreed()
+        {
+            int one = Project("工程18释放一"), two = Project("工程18释放二");
+            string bag = Bag("项目包18释放", one, two);
+            string change = "{\"HANDLE\":\"Update\",\"ID\":" + bag + ",\"ITEMNAME\":\"项目包18释放\",\"SUBPROJECT\":\"" + two + "\",\"PROJECTBUDGET\":10}";
+            Assert.That(Value(Xml(Site.Post(Svc + "CreateOrUpdateBag", change)), "msg"), Is.EqualTo("工程包修改成功"));
+            string relations = "SELECT COUNT(*) FROM PROJECTRELATEBAG WHERE ITEMNAME = @p0";
+            Assert.That(Flag(one, "ISINBAG") + Flag(two, "ISINBAG") + WorkflowData.Scalar(relations, bag), Is.EqualTo("否是1"));
+            Assert.That(Value(Xml(Site.Get(Svc + "DeleteProjectBagInfo?idArray=" + bag)), "int"), Is.EqualTo("1"));
+            Assert.That(Flag(two, "ISINBAG") + WorkflowData.Scalar(relations, bag), Is.EqualTo("否0"));
+        }
+
+        [Test]
         public void ContractIsMadeOnceForItsNumberListedByTypeAndKeptWhileAudited()
         {
             int one = Project("工程18合同");
