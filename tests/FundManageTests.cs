@@ -49,6 +49,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AContractsPaymentsArePagedAmongAnotherContracts()
+        {
+            string contract = ProjectFlowData.Unique("HT-"), other = ProjectFlowData.Unique("HT-");
+            Pay(contract, 1, 100, 0);
+            Pay(contract, 2, 50, 100);
+            Pay(other, 1, 10, 0);
+            string page = Svc + "GetPayments/?contractnum=" + contract + "&pageSize=1&sortFields=PAYTIMES&direction=asc&pageIndex=";
+            Assert.That(new[] { 1, 2 }.Select(i => V(All(Xml(Site.Get(page + i)), "ContractPayRecord").Single(), "PAYTIMES")), Is.EquivalentTo(new[] { "1", "2" }));
+        }
+
+        [Test]
         public void ReceiptsAreRecordedAndTheirTotalsFollowAChange()
         {
             string contract = ProjectFlowData.Unique("HT-");
