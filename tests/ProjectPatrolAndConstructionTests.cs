@@ -76,6 +76,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheSecondPageOfTheConstructionStaffHoldsTheNextMan()
+        {
+            WorkflowData.Execute("DELETE FROM PATROLMAN WHERE USERID IN (9541, 9542)");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 用户ID IN (9541, 9542)");
+            WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID IN (9541, 9542)");
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 9540");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (9540, N'施工二队', 1, 'S9540', 1, 1, 0)");
+            foreach (int user in new[] { 9541, 9542 })
+            {
+                WorkflowData.Execute("INSERT INTO FLOW_USERS (用户ID, 名称, 工号, INDEXORDER) VALUES (@p0, @p1, @p2, 1)", user, "分页" + user, "pgtest." + user);
+                WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (@p0, 9540)", user);
+                WorkflowData.Execute("INSERT INTO PATROLMAN (USERID, CODING, TYPE) VALUES (@p0, 'S9540', N'施工员')", user);
+            }
+            string list = Svc + "GetConstructionManList?loginName=pgtest&pageSize=1&sortFields=ID&direction=asc&pageIndex=";
+            Assert.That(new[] { 1, 2 }.Select(page => V(All(Xml(Site.Get(list + page)), "ConstructionMan").Single(), "Name")), Is.EqualTo(new[] { "分页9541", "分页9542" }));
+        }
+
+        [Test]
         public void ASupervisorsAccountIsMadeUnderItsUnitAndRemovedWithHim()
         {
             WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID IN (9538, 9539)");
