@@ -80,6 +80,24 @@ namespace CityInterface.Tests
             }
         }
 
+        [Test, Timeout(30000)]
+        public void NoProxyIsMadeForAnObjectTheBrokerDoesNotServe()
+        {
+            using (new ScadaBroker(Port, "scada", "secret", new List<BrkTagBasicInfo>(), new Dictionary<int, BrkTagData>()))
+            {
+                ICommunicator communicator = Util.Initialize(false);
+                try
+                {
+                    Assert.That(communicator.CreateProxy("NoSuchBroker:tcp -h 127.0.0.1 -p " + Port), Is.Null);
+                }
+                finally
+                {
+                    communicator.Shutdown();
+                    communicator.Destroy();
+                }
+            }
+        }
+
         [Test]
         public void ValuesConvertToTheirBrokerTypesAndBack()
         {
