@@ -18,7 +18,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
             queryParameters["VERSION"] = "1.0.0";
             queryParameters["REQUEST"] = "GetTile";
             queryParameters["FORMAT"] = "image/png";
-            queryParameters["STYLE"] = "default";
+            queryParameters["Style"] = "default";
             //查询得到瓦片包相关属性
 
             Peldavia.MapGISCitySvr.Lawer.Map.MapInfo mapInfoResult = null;
