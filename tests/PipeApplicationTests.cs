@@ -54,6 +54,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void CutOffOfAReporterWhoIsNoUserIsAnsweredWithItself()
+        {
+            XElement added = Xml(Site.Post(Svc + "InsertWaterInfo?f=xml", Form("SubmiterID", "959918", "PlanSTime", "2026-07-01 08:00:00", "EndTime", "2026-07-01 09:00:00",
+                "Comments", "无名上报", "Maintainer", "钱七", "AreaName", "停水区无名18", "AreaRange", "0,0,5,0,5,5", "AreaType", "1"), "text/plain"));
+            Assert.That(Value(added, "IsSuccess"), Is.EqualTo("true"), Value(added, "Msg"));
+            Assert.That(Value(added, "AreaName") + " " + Value(added, "Comments") + " " + Value(added, "TimeLength"), Is.EqualTo("停水区无名18 无名上报 60"));
+        }
+
+        [Test]
         public void ExportFormNamesTheArgumentsOfItsExportAndNoneForAnotherId()
         {
             Func<string, string> args = id => string.Join(",", Xml(Site.Get(Svc + "GetExportForm?id=" + id)).Descendants()
