@@ -229,6 +229,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TianDiTuProjectExportsTheTilesItHasBesideOneTheServerLacks()
+        {
+            using (new SmsGateway(Gateway).WmtsTiles("/tdt/wmts", new Dictionary<string, byte[]> { { "vec/c/10/335/1689", Picture(Color.Red) } }))
+            using (var service = new PlugTileService("TianDiTuProject", Source("PNG", Gateway + "tdt/wmts", "vec|c", "117,0,0")))
+            {
+                // 20 km east of 495000: the tile's red part, then the next column's tile (1690), which the server does not hold.
+                using (var area = Image(service.Export("495000,3430000,515000,3440000", "200,100")))
+                {
+                    Assert.That(IsRed(area.GetPixel(50, 50)), Is.True);
+                    Assert.That(IsRed(area.GetPixel(190, 50)), Is.False);
+                }
+            }
+        }
+
+        [Test]
         public void TianDiTuLocalProjectGivesTheWMTSTileInLocalCoordinates()
         {
             // The local plane: three points (longitude, latitude) and where they lie on it.
