@@ -591,9 +591,7 @@ namespace CityServer.WorkflowBase
 
             if (string.IsNullOrEmpty(WFCaseHandOver(id0, toNextActive.ID, underTakenMan.Split(','), 1, option)))
             {
-                // int.Parse here needs underTakenMan to be a single numeric id. A comma list
-                // splits fine for the hand-over above but throws at this line.
-                doingBox.AcceptAndLockCase(toNextActive.ID, caseNo, int.Parse(underTakenMan));
+                doingBox.AcceptAndLockCase(toNextActive.ID, caseNo, int.Parse(underTakenMan.Split(',')[0]));
                 // The opinion columns in LANDFLOWGLOB (current, non-history rows) and
                 // FLOWDOINGCASE are written only for a SQL Server workflow database. Any failure
                 // here surfaces as a generic exception instead of a return text.
@@ -657,7 +655,7 @@ namespace CityServer.WorkflowBase
 
             if (string.IsNullOrEmpty(WFCaseHandOver(id0, toNextActive.ID, underTakenMan.Split(','), 1, option)))
             {
-                doingBox.AcceptAndLockCase(toNextActive.ID, caseNo, int.Parse(underTakenMan));
+                doingBox.AcceptAndLockCase(toNextActive.ID, caseNo, int.Parse(underTakenMan.Split(',')[0]));
                 if (ConnectionStringManager.WorkflowDbType == "sqlserver")
                 {
                     try{
@@ -701,7 +699,7 @@ namespace CityServer.WorkflowBase
             MwCaseStep preCase = MelveTec.EgovInterface.CaseManage.GetCaseStepInfo(currentCase.PreStep);
             // The previous step is marked finished only when it has no done-event (已办事件) recorded,
             // so a step that is already finished is not finished twice.
-            if (string.IsNullOrEmpty(preCase.Yibanshijian))
+            if (preCase != null && string.IsNullOrEmpty(preCase.Yibanshijian))
             {
                 finishEvent = FlowManage.GetFirstEventCodeByActiveID(preCase.ActiveID);
                 MelveTec.EgovInterface.Runtime.WFCaseDrivers.SetThisStepFinish((long)preCase.ID, finishEvent);
