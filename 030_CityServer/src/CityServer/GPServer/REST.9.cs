@@ -289,7 +289,7 @@ namespace CityServer.GPServer
                         string taskName = fileName.Substring(0, fileName.LastIndexOf('.'));
                         filePath = taskFolder + @"\" + taskName;
                         WebOperationContext.Current.OutgoingResponse.ContentType = "application/civproj";
-                        return File.Open(GetDownloadFilePath(taskFolder, taskName + @"\" + fileName.Replace("_", @"\")), FileMode.Open);
+                        return File.Open(GetDownloadFilePath(taskFolder, taskName + @"\" + fileName), FileMode.Open);
                     }
                     break;
                 case "XLS":
