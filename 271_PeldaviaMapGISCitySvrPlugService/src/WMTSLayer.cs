@@ -56,7 +56,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         boxes[index] = new BoundingBoxType();
                         boxes[index].LowerCorner = WMTSCapabilities.GetStringInstance(iterator.Current, "./ows:LowerCorner");
                         boxes[index].UpperCorner = WMTSCapabilities.GetStringInstance(iterator.Current, "./ows:UpperCorner");
-                        boxes[index].Crs = WMTSCapabilities.GetStringInstance(iterator.Current, "./ows:crs|./ows:CRS");
+                        boxes[index].Crs = WMTSCapabilities.GetStringInstance(iterator.Current, "./@crs|./@CRS|./ows:crs|./ows:CRS");
                     }
                     while (iterator.MoveNext() == true);
                 }
