@@ -181,7 +181,7 @@ namespace Peldavia.MapGISCitySvr.OfflineTaskEdit
             else
             {
                 // The cutoff is the max (min when descending) of OrderField over the first
-                // NotInNum rows, and the page is the top InNum rows from that cutoff onward.
+                // NotInNum rows, and the page is the top InNum rows past that cutoff.
                 // OrderField must be a single sortable expression, since it goes into max/min and
                 // a comparison.
                 fullSql = "with temp as (" + Sql + ") " +
