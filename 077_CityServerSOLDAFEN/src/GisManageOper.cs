@@ -424,7 +424,7 @@ namespace CityServer.SOLDAFEN
                 // first row becomes the result item.
                 System.Data.DataTable dtTemp = mes.Tables[0].Copy();
                 item.attributes.Atts = Tools.DataTable2Dictionary(dtTemp.Copy(), feaLayer.Fields, fieldNams);
-                if (dtTemp.Columns.Contains(item.displayFieldName))
+                if (dtTemp.Columns.Contains(item.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
                 {
                     // The display field name is mapped to its escaped column name, and then the
                     // escape tokens in the value are turned back into '$', '&' and '!'. The token
