@@ -526,7 +526,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
                 // single item.
                 DataTable dt = ds.Tables[0].Copy();
                 item.attributes.Atts = Tools.DataTable2Dictionary(dt.Copy(), featureLayer.Fields, systemFields);
-                if (dt.Columns.Contains(item.displayFieldName))
+                if (dt.Columns.Contains(item.displayFieldName.Replace("$", "华丽的美元符号替换符").Replace("&", "华丽的邮件符号替换符").Replace("!", "华丽的惊叹号替换符")))
                 {
                     // The column is read under the name with '$', '&' and '!' swapped for
                     // placeholder text, and the same placeholders in the value are turned back
