@@ -135,5 +135,24 @@ namespace CityInterface.Tests
                     Directory.Delete(Path.Combine(TaskFolder, name), true);
             }
         }
+
+        [Test]
+        public void ATasksProjectWhoseNameHoldsAnUnderscoreIsDownloadedAsUploaded()
+        {
+            string name = "up_" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Directory.CreateDirectory(Path.Combine(TaskFolder, name));  // the task's folder, as its clipping makes it
+            try
+            {
+                const string boundary = "----ot245";
+                string body = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"filedata\"; filename=\"" + name + ".civproj\"\r\nContent-Type: application/octet-stream\r\n\r\n{\"edited\":2}\r\n--" + boundary + "--\r\n";
+                Assert.That((bool)JToken.Parse(Site.Post(Service + "fileUpload?fileName=" + name + ".civproj&subFolder=OfflineEditTask", body, "multipart/form-data; boundary=" + boundary))["success"], Is.True);
+                Assert.That(Site.Get(Service + "sample/fileDownload/OfflineEditTask/" + name + ".civproj"), Is.EqualTo("{\"edited\":2}"));
+            }
+            finally
+            {
+                if (Directory.Exists(Path.Combine(TaskFolder, name)))
+                    Directory.Delete(Path.Combine(TaskFolder, name), true);
+            }
+        }
     }
 }
