@@ -37,6 +37,12 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APathsGeometryIsProjectedAsPaths()
+        {
+            Assert.That(XElement.Parse(Site.Get(Svc + "project?inSR=4326&outSR=2&geometries=" + Q("{\"paths\":[[[1.5,2],[3,4]]]}") + "&f=json")).Value, Is.EqualTo("{geometries:[{paths:[[[1.5,2],[3,4]]]}]}"));
+        }
+
+        [Test]
         public void BuffersOfPointsAndLinesComeFromTheGisServer()
         {
             using (new OldMapService("geometry18", "lawer"))
