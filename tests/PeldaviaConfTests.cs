@@ -96,5 +96,23 @@ namespace CityInterface.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Test]
+        public void AMapServiceUrlWithASiteAndAServiceGivesBoth()
+        {
+            string id = "t" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string folder = Path.Combine(Root, "ConfCenter", "MobileClient", id);
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Map.xml"), "<Config><ViewManage><MapServiceUrl>http://10.1.2.3:8117/City/Services/Peldavia_MapGISCitySvr_Map/REST/MapREST.svc/pipe</MapServiceUrl></ViewManage></Config>");
+                XElement layers = XElement.Parse(Site.Get(Svc + "GetMapLayer/" + id));
+                Assert.That(Value(layers, "IPAndPort") + "|" + Value(layers, "VirtualPath") + "|" + Value(layers, "ServerName"), Is.EqualTo("10.1.2.3:8117|City|pipe"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
