@@ -92,22 +92,29 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 for (int j = iStartColumn; j <= iEndCol; j++)
                 {
                     Bitmap temptile = null;
+                    System.IO.Stream tileStream = null;
                     try
                     {
-                        temptile = new Bitmap(GetTile.Invoke(tileServerName, level, i, j));
+                        tileStream = GetTile.Invoke(tileServerName, level, i, j);
+                        temptile = new Bitmap(tileStream);
                     }
                     catch(Exception ex)
                     {
                         Debug.WriteLine(ex.Message);
+                        if (tileStream != null) tileStream.Dispose();
                         continue;
                     }
                     if (temptile.Width < 2 || temptile.Height < 2)
                     {
+                        temptile.Dispose();
+                        tileStream.Dispose();
                         continue;
                     }
                     Rectangle desRect = new Rectangle(tileInfo.Width * (j - iStartColumn), tileInfo.Height * (i - iStartRow), tileInfo.Width, tileInfo.Height);
                     Rectangle sourRect = new Rectangle(0, 0, temptile.Width, temptile.Height);
                     backgraphics.DrawImage(temptile, desRect, sourRect, GraphicsUnit.Pixel);
+                    temptile.Dispose();
+                    tileStream.Dispose();
                 }
             }
             backgraphics.Dispose();
@@ -122,9 +129,9 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             {
                 case 1:
                     newRect.XMin = tileInfo.TileOrigin.x + iStartColumn * rectPerTile.Width;
-                    newRect.YMin = iStartRow * rectPerTile.Height - tileInfo.TileOrigin.y;
+                    newRect.YMin = tileInfo.TileOrigin.y + iStartRow * rectPerTile.Height;
                     newRect.XMax = tileInfo.TileOrigin.x + (iEndCol + 1) * rectPerTile.Width;
-                    newRect.YMax = (iEndRow + 1) * rectPerTile.Height - tileInfo.TileOrigin.y;
+                    newRect.YMax = tileInfo.TileOrigin.y + (iEndRow + 1) * rectPerTile.Height;
                     break;
                 case 0:
                 default:
@@ -152,6 +159,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             g.DrawImage(imagebitmap, tilerect, imageRect, GraphicsUnit.Pixel);
             g.Dispose();
+            imagebitmap.Dispose();
             return outbitmap;
         }
 
