@@ -69,13 +69,14 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                     jsonBuilder.Append("\"");
                     jsonBuilder.Append(dt.Columns[j].ColumnName);
                     jsonBuilder.Append("\":\"");
-                    jsonBuilder.Append(dt.Rows[i][j].ToString());
+                    jsonBuilder.Append(dt.Rows[i][j].ToString().Replace("\\", "\\\\").Replace("\"", "\\\""));
                     jsonBuilder.Append("\",");
                 }
                 jsonBuilder.Remove(jsonBuilder.Length - 1, 1);
                 jsonBuilder.Append("},");
             }
-            jsonBuilder.Remove(jsonBuilder.Length - 1, 1);
+            if (dt.Rows.Count > 0)
+                jsonBuilder.Remove(jsonBuilder.Length - 1, 1);
             jsonBuilder.Append("]");
             jsonBuilder.Append("}");
             return jsonBuilder.ToString();
@@ -171,7 +172,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                         }
                         if (!isExistFlag)
                         {
-                            fldsName.Add(keystr);
+                            fldsName.Add(dt.Columns[i].ColumnName);
                         }
 
                     }
@@ -237,7 +238,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                     jsonBuilder1.Remove(jsonBuilder1.Length - 1, 1);
                     jsonBuilder1.Append("},");
                 }
-                jsonBuilder1.Remove(jsonBuilder1.Length - 1, 1);
+                if (ds.Tables[n].Rows.Count > 0)
+                    jsonBuilder1.Remove(jsonBuilder1.Length - 1, 1);
                 jsonBuilder1.Append("]");
                 jsonBuilder1.Append("}]");
                 jsonBuilder1.Append("}");
@@ -438,7 +440,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 return ToPNG(path);
             }
             //使用FileStream类加载图片文件到流中
-            FileStream stream = new FileStream(path, FileMode.Open);
+            FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
             stream.Flush();
             return stream;
         }
@@ -505,9 +507,11 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 throw new FaultException("无法序列化图片,原因是无法找到路径为" + path + "的图片");
             }
             //使用FileStream类加载图片文件到流中
-            FileStream stream = new FileStream(path, FileMode.Open);
-            stream.Flush();
-            return FileToStream(format, stream);
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                stream.Flush();
+                return FileToStream(format, stream);
+            }
         }
 
         /// <summary>
