@@ -375,9 +375,10 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
                 xmldoc1.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><extent>" + node.InnerXml + "</extent>");
                 fl.Extent = Envelope.XmlToEnvelope(xmldoc1, "extent");
 
-                // Reads GeometryType again without a guard, so a missing element still throws here
-                // despite the fallback above.
-                fl.GeometryType = node.GetElementsByTagName("gis:GeometryType")[0].InnerText;
+                // Reads GeometryType again only when the element is present, so the fallback above
+                // is kept otherwise.
+                if (node.GetElementsByTagName("gis:GeometryType").Count > 0)
+                    fl.GeometryType = node.GetElementsByTagName("gis:GeometryType")[0].InnerText;
 
                 fl.DisplayField = node.GetElementsByTagName("gis:DisplayField")[0].InnerText;
 
