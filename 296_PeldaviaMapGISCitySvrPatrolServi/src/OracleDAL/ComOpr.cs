@@ -195,7 +195,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
                 {
                     string sql = "select PHONEID from patrolmen where PATROLMANID=" + nPTMen_ID;
                     object phoneID = OracleHelper.ExecuteScalar(sql);
-                    if (phoneID != null)
+                    if (phoneID != null && !(phoneID is DBNull))
                     {
                         sql = "update phone set PHONE_USED=0 where PHONE_ID=" + Convert.ToInt32(phoneID);
                         OracleHelper.ExecuteNonQuery(conn, CommandType.Text, sql, null);
@@ -1204,7 +1204,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
                     {
                         list.ForEach(column =>
                         {
-                            if (column.DataType == "blob")
+                            if (column.DataType == "image")
                                 column.Images = !(row[column.Name] is DBNull) ? (byte[])row[column.Name] : null;
                             else
                                 column.Value = Convert.ToString(row[column.Name]);
@@ -1882,7 +1882,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
                 string sql = "";
                 areas.ForEach(area =>
                 {
-                    sql = "UPDATE 区域巡检 SET 巡检员ID=" + area.PatrolManID + ",巡检员名称=:pName,巡检单位=:pDept,计划开始时间='" + area.PlanStartTime + "',计划结束时间='" + area.PlanEndTime + "' WHERE ID=" + area.ID;
+                    sql = "UPDATE 区域巡检 SET 巡检员编号=" + area.PatrolManID + ",巡检员名称=:pName,巡检单位=:pDept,计划开始时间='" + area.PlanStartTime + "',计划结束时间='" + area.PlanEndTime + "' WHERE ID=" + area.ID;
                     nResult = OracleHelper.ExecuteNonQuery(OracleHelper.ConnectionStringLocalTransaction, CommandType.Text, sql,
                         new OracleParameter("pName", ToDbValue(area.PatrolManName)),
                         new OracleParameter("pDept", ToDbValue(area.PatrolDept)));
@@ -2437,10 +2437,11 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
                     paras[0].Value = PlanTableName;
                     paras[1].Value = PlanClassID;
                     paras[2].Value = PatrolFeedBackName;
-                    paras[3].Value = FatherIDs;
-                    paras[4].Value = Extendable;
-                    paras[5].Value = ValueType;
-                    paras[6].Value = DefaultValue;
+                    paras[3].Value = DBNull.Value;
+                    paras[4].Value = FatherIDs;
+                    paras[5].Value = Extendable;
+                    paras[6].Value = ValueType;
+                    paras[7].Value = DefaultValue;
                     nResult = Convert.ToInt32(OracleHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "PT_P_SETPTPLFDBK", paras));
                     return nResult;
                 }
