@@ -55,10 +55,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                             // by delStr just above.
                             string strSql = delStr + "SELECT 区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间 INTO #AREATMP FROM 区域巡检 WHERE ID=" + pointPlan.PointIds[0] + ";\n";
                             //然后修改指定的点的分配属性
-                            strSql += "UPDATE #AREATMP  SET 是否已分配=1,巡检员编号=" + pointPlan.CheckerID + ",巡检员名称=@CheckerName,巡检单位=@PatrolDept,计划开始时间=@Start,计划结束时间=@End,分配时间=GETDATE(),分配人=@AssignerName;\n";
-                            // The copy keeps the 计划编号 read from the source row. Unlike the
-                            // unassigned branch, this path never writes the new plan number le
-                            // into it.
+                            strSql += "UPDATE #AREATMP  SET 是否已分配=1,巡检员编号=" + pointPlan.CheckerID + ",巡检员名称=@CheckerName,巡检单位=@PatrolDept,计划编号=" + le + ",计划开始时间=@Start,计划结束时间=@End,分配时间=GETDATE(),分配人=@AssignerName;\n";
                             strSql += "INSERT INTO 区域巡检(区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间) SELECT 区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间 FROM #AREATMP;\n";
                             strSql += "DROP TABLE #AREATMP;\n";
                             iResult = SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringLocalTransaction, CommandType.Text, strSql, GetPlanParameters(pointPlan));
