@@ -161,8 +161,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                 string strOprCmd = @"UPDATE 区域巡检 SET 区域名称=@AreaName,原始区域=@OriginalArea,外接矩形=@CircumRectangle,区域格网=@AreaGrid,区域边界=@AreaBoundary WHERE ID=" + area.ID;
                 
                 SqlParameter p = new SqlParameter("@AreaGrid", SqlDbType.Image);
-                // This sets AreaGrid directly, without mapping null to DBNull as the insert does.
-                p.Value = area.AreaGrid;
+                // A null grid is mapped to DBNull, as the insert does.
+                p.Value = (object)area.AreaGrid ?? DBNull.Value;
 
                 SqlParameter[] ps = new SqlParameter[]
                 {
