@@ -136,10 +136,11 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                     prams[0].Value = PlanTableName;
                     prams[1].Value = PlanClassID;
                     prams[2].Value = PatrolFeedBackName;
-                    prams[3].Value = FatherIDs;
-                    prams[4].Value = Extendable;
-                    prams[5].Value = ValueType;
-                    prams[6].Value = DefaultValue;
+                    prams[3].Value = DBNull.Value;
+                    prams[4].Value = FatherIDs;
+                    prams[5].Value = Extendable;
+                    prams[6].Value = ValueType;
+                    prams[7].Value = DefaultValue;
 
                     id = Convert.ToInt32(SqlHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "PT_P_SETPTPLFDBK", prams));
                     return id;
@@ -164,7 +165,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                 SqlParameter[] prams = { 
                                     new SqlParameter("@TAB",SqlDbType.VarChar,50)
                                 };
-                using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.StoredProcedure, "PT_P_GETPTPL", null))
+                prams[0].Value = PPCName;
+                using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.StoredProcedure, "PT_P_GETPTPL", prams))
                 {
                     while (reader.Read())
                     {
