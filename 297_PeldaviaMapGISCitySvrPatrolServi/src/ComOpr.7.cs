@@ -280,6 +280,10 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                 List<SqlParameter> parms = new List<SqlParameter>();
                 foreach (KeyValuePair<string, Item> kp in detail.Details)
                 {
+                    if (kp.Value == null)
+                    {
+                        continue;
+                    }
                     // Parameter names follow the list size (@p0, @p1, ...), so each column gets
                     // its own unique parameter.
                     string parmName = "@p" + parms.Count;
