@@ -222,13 +222,13 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
             try
             {
                 string strsql = "SELECT A.PATROLMANID,B.PHONE_NUMBER,A.PATROLMANNAME,A.PATROLDETAIL,A.EXIST,A.DEPARTMENT,c.工号 FROM PATROLMEN A LEFT JOIN PHONE B ON A.PHONEID=B.PHONE_ID left join flow_users c on a.patrolmanid=c.用户ID";
-                SqlDataReader sdr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.Text, strsql, null);
+                using (SqlDataReader sdr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.Text, strsql, null))
                 while (sdr.HasRows && sdr.Read())
                 {
                     PatrolMenMod pmen = new PatrolMenMod()
                     {
                         PTMen_ID = sdr.GetInt32(0),
-                        StrPTMen_Logname = sdr.GetString(6),
+                        StrPTMen_Logname = (!sdr.IsDBNull(6)) ? sdr.GetString(6) : "",
                         PTMen_PhoneNum = (!sdr.IsDBNull(1)) ? sdr.GetString(1) : "",
                         PTMen_Name = sdr.GetString(2),
                         PTMen_Detail = (!sdr.IsDBNull(3)) ? sdr.GetString(3) : "",
@@ -257,7 +257,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
             {
                 SqlParameter parameters = new SqlParameter("@USERID", SqlDbType.Int);
                 parameters.Value = nPTMen_ID;
-                SqlDataReader sdr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.StoredProcedure, "P67_GETPATROLMEN_BY_ID", parameters);
+                using (SqlDataReader sdr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringLocalTransaction, CommandType.StoredProcedure, "P67_GETPATROLMEN_BY_ID", parameters))
                 if (sdr.HasRows && sdr.Read())
                 {
                     PatrolMenMod pmen = new PatrolMenMod()
