@@ -6,6 +6,7 @@ using System.Collections;
 using System.Threading;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Globalization;
 
 namespace Peldavia.MapgisK9.GisSever.Cluster
 {
@@ -89,21 +90,24 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
         }
         private bool ReadConfig(string configPath)
         {
-            bool result = conf.ReadConfig(configPath);
-            // Every server starts as UNKNOWN with Gene 0. IsTimeLapse then skips it for three
-            // intervals from this moment.
-            mapGisSServerStatus.Clear();
-
-            ICollection infos = conf.GetGisServerInfos();
-            foreach (GisServerInfo info in infos)
+            lock (statusLock)
             {
-                GisServerStatus status = new GisServerStatus();
-                status.Gene = 0;
-                status.Status = "UNKNOWN";
-                status.Svrname = info.Name;
-                mapGisSServerStatus[status.Svrname] = status;
+                bool result = conf.ReadConfig(configPath);
+                // Every server starts as UNKNOWN with Gene 0. IsTimeLapse then skips it for three
+                // intervals from this moment.
+                mapGisSServerStatus.Clear();
+
+                ICollection infos = conf.GetGisServerInfos();
+                foreach (GisServerInfo info in infos)
+                {
+                    GisServerStatus status = new GisServerStatus();
+                    status.Gene = 0;
+                    status.Status = "UNKNOWN";
+                    status.Svrname = info.Name;
+                    mapGisSServerStatus[status.Svrname] = status;
+                }
+                return result;
             }
-            return result;
         }
 
         public bool SaveConfig()
@@ -121,21 +125,27 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
         }
         public bool ApppendGisServer(GisServerInfo dcconf)
         {
-            bool result = conf.ApppendGisServer(dcconf);
-            GisServerStatus status = new GisServerStatus();
-            status.Gene = 0;
-            // A newly added server is marked OK at once. With Gene 0 it still cannot be picked
-            // until a poll scores it.
-            status.Status = "OK";
-            status.Svrname = dcconf.Name;
-            mapGisSServerStatus[status.Svrname] = status;
-            return result;
+            lock (statusLock)
+            {
+                bool result = conf.ApppendGisServer(dcconf);
+                GisServerStatus status = new GisServerStatus();
+                status.Gene = 0;
+                // A newly added server is marked OK at once. With Gene 0 it still cannot be picked
+                // until a poll scores it.
+                status.Status = "OK";
+                status.Svrname = dcconf.Name;
+                mapGisSServerStatus[status.Svrname] = status;
+                return result;
+            }
         }
         public bool RemoveGisServer(string svrName)
         {
-            bool result = conf.RemoveGisServer(svrName);
-            mapGisSServerStatus.Remove(svrName);
-            return result;
+            lock (statusLock)
+            {
+                bool result = conf.RemoveGisServer(svrName);
+                mapGisSServerStatus.Remove(svrName);
+                return result;
+            }
         }
         public bool UpdateGisServer(GisServerInfo dcconf)
         {
@@ -305,7 +315,10 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
                             value += counter.LoadWeight;
                             continue;
                         }
-                        d = System.Double.Parse(valueStr);
+                        if (!System.Double.TryParse(valueStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d))
+                        {
+                            continue;
+                        }
                         // Values above 100 are clamped to 100, and negative values are treated as
                         // 50.
                         if (d > 100.0)
@@ -561,14 +574,18 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
         }
 
         Thread mythread;
+        private readonly object statusLock = new object();
 
         public void ThreadProc()
         {
-            while (IsStart)
+            while (IsStart && mythread == Thread.CurrentThread)
             {
                 // Sleeps first, so the first poll comes one Interval (in seconds) after Start.
                 Thread.Sleep(conf.Interval * 1000);
-                Loop();
+                lock (statusLock)
+                {
+                    Loop();
+                }
             }
         }
 
