@@ -447,7 +447,7 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
                     {
                         count = nodelist.Count;
                     }
-                    for (int i = 0; i < count; i++)
+                    for (int i = count - 1; i >= 0; i--)
                     {
                         String tmpStr = ((XmlElement)nodelist[i]).GetAttribute("name");
                         if (v.Equals(tmpStr))
