@@ -27,6 +27,11 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
             }
             return node.InnerText;
         }
+        private static string GetChildValue(XmlElement parent, string name)
+        {
+            XmlNode node = parent.GetElementsByTagName(name)[0];
+            return node == null ? "" : node.InnerText;
+        }
         public static ServerStatus DeserializerXml(byte[] xmlString)
         {
             // Decodes with the system's ANSI code page, not as UTF-8.
@@ -68,10 +73,11 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
                 for (int i = 0; i < nodeCount; i++)
                 {
                     subInfo.InfoItems[i] = new InfoItem();
-                    subInfo.InfoItems[i].name = GetNodeValue(doc, "name", i);
-                    subInfo.InfoItems[i].brief = GetNodeValue(doc, "brief", i);
-                    subInfo.InfoItems[i].value = GetNodeValue(doc, "value", i);
-                    subInfo.InfoItems[i].unit = GetNodeValue(doc, "unit", i);
+                    XmlElement itemEle = (XmlElement)nodesInfo[i];
+                    subInfo.InfoItems[i].name = GetChildValue(itemEle, "name");
+                    subInfo.InfoItems[i].brief = GetChildValue(itemEle, "brief");
+                    subInfo.InfoItems[i].value = GetChildValue(itemEle, "value");
+                    subInfo.InfoItems[i].unit = GetChildValue(itemEle, "unit");
                 }
                 return subInfo;
             }
