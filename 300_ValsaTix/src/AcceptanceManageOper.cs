@@ -1060,7 +1060,7 @@ namespace ValsaTix
                                 WHERE
 	                                1 = 1
 							    and unit.ProjectID = '{0}'
-							    and feedback.CASENO is null", SqlEscape(caseinfo.ProjectID));
+							    and (feedback.CASENO is null or (feedback.CASENO = '{1}' and isnull(feedback.PARTICIPATINGOPINION, '') = ''))", SqlEscape(caseinfo.ProjectID), SqlEscape(caseinfo.CaseNO));
                 cmd.CommandText = strSql;
                 List<string> sqlok = new List<string>();
                 DbDataReader reader = cmd.ExecuteReader();
@@ -1073,6 +1073,10 @@ namespace ValsaTix
                     // 未回填的参与人按超时自动合格处理
                     string sql_insert = @"insert into CIV_RENTELIN_PROJECT_ACCEPTANCE_FEEDBACK (ProjectID,PARTICIPATINGUNIT,PARTICIPATINGUNITID,PARTICIPATINGMAN,PARTICIPATINGMANID,FEEDBACK_TIME,PARTICIPATINGOPINION,ACCEPTANCEDESC,ACCEPTANCE_ITEM, CaseNO) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}')";
                     sql_insert = string.Format(sql_insert, SqlEscape(caseinfo.ProjectID), SqlEscape(uname), SqlEscape(uid), SqlEscape(pname), SqlEscape(pid), time, "合格", "超时自动合格", "自动合格,无综验内容", SqlEscape(caseinfo.CaseNO));
+                    if (!string.IsNullOrEmpty(reader["ID"].ToString()))
+                    {
+                        sql_insert = string.Format("update CIV_RENTELIN_PROJECT_ACCEPTANCE_FEEDBACK set FEEDBACK_TIME = '{0}',PARTICIPATINGOPINION = '{1}',ACCEPTANCEDESC = '{2}',ACCEPTANCE_ITEM = '{3}' where ID = '{4}'", time, "合格", "超时自动合格", "自动合格,无综验内容", SqlEscape(reader["ID"]));
+                    }
                     sqlok.Add(sql_insert);
                 }
                 reader.Close();
@@ -1082,6 +1086,7 @@ namespace ValsaTix
                     cmd.ExecuteNonQuery();
                 }
                 tran.Commit();
+                conn.Close();
             }
             catch (Exception)
             {
