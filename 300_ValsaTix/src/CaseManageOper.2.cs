@@ -49,6 +49,7 @@ namespace ValsaTix
             DbCommand comm = conn.CreateCommand();
             DbTransaction tran = conn.BeginTransaction();
             comm.Transaction = tran;
+            bool committed = false;
             try
             {
                 // The manager and the constructor each get exactly one crew row. ToSqlNumber
@@ -99,6 +100,7 @@ namespace ValsaTix
                 // does not change this method's return value, but it can overwrite statusCode and
                 // errMsg.
                 tran.Commit();
+                committed = true;
                 //工作流二次分类审批结束
                 FlowManageOper.CaseFinish(new CaseInfo() { 
                     stepID = Convert.ToInt32(cod.StepID), 
@@ -109,7 +111,10 @@ namespace ValsaTix
             }
             catch(Exception )
             {
-                tran.Rollback();
+                if (!committed)
+                {
+                    tran.Rollback();
+                }
                 conn.Close();
                 return -1;
             }
@@ -236,6 +241,7 @@ namespace ValsaTix
             DbCommand comm = conn.CreateCommand();
             DbTransaction tran = conn.BeginTransaction();
             comm.Transaction = tran;
+            bool committed = false;
             try
             {
                 comm.CommandText =
@@ -250,6 +256,7 @@ namespace ValsaTix
                 // before the state check. The state check's outcome is reported only through
                 // statusCode and errMsg.
                 tran.Commit();
+                committed = true;
                 //工作流二次分类审批结束
                 FlowManageOper.CaseFinish(new CaseInfo()
                 {
@@ -261,7 +268,10 @@ namespace ValsaTix
             }
             catch (Exception )
             {
-                tran.Rollback();
+                if (!committed)
+                {
+                    tran.Rollback();
+                }
                 conn.Close();
                 return -1;
             }
