@@ -376,6 +376,10 @@ namespace ValsaTix
                 ErrCode = "EX1001";
                 ErrMsg = e.Message.ToString();
             }
+            finally
+            {
+                conn.Close();
+            }
             return nResult;
         }
 
@@ -434,11 +438,11 @@ namespace ValsaTix
                 rhiModel.ChangedDeptID = DBTool.ToString(dr["ChangedDeptID"]);
                 rhiModel.ChangeUserID = DBTool.ToString(dr["ChangeUserID"]);
                 rhiModel.ChangeRoleName = DBTool.ToString(dr["ChangeRoleName"]);
-                rhiModel.ChangeDeptID = DBTool.ToDateString(dr["ChangeDeptID"]);
-                rhiModel.ChangeDeptName = DBTool.ToDateString(dr["ChangeDeptName"]);
-                rhiModel.ChangedDeptName = DBTool.ToDateString(dr["ChangedDeptName"]);
-                rhiModel.ChangedUserName = DBTool.ToDateString(dr["ChangedUserName"]);
-                rhiModel.ChangeUserName = DBTool.ToDateString(dr["ChangeUserName"]);
+                rhiModel.ChangeDeptID = DBTool.ToString(dr["ChangeDeptID"]);
+                rhiModel.ChangeDeptName = DBTool.ToString(dr["ChangeDeptName"]);
+                rhiModel.ChangedDeptName = DBTool.ToString(dr["ChangedDeptName"]);
+                rhiModel.ChangedUserName = DBTool.ToString(dr["ChangedUserName"]);
+                rhiModel.ChangeUserName = DBTool.ToString(dr["ChangeUserName"]);
                 rhiModelList.Add(rhiModel);
             }
             return rhiModelList;
