@@ -228,17 +228,15 @@ namespace ValsaTix
                       SqlText(pb.PlanAcceptanceTime), SqlText(pb.Attachment),  SqlText(pb.LaunchSource), SqlText(pb.Address));
                 }
 
-                if (DatabaseHelper.Instance.ExecuteNonQuery(strSql, out errMsg) < 0 || !string.IsNullOrEmpty(errMsg))
+                // The insert and the read of its new ID run as one batch, so the ID belongs to this insert.
+                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSql + ";\r\nselect isnull(SCOPE_IDENTITY(),0) as mid", out errMsg);
+                if (dt == null || dt.Rows.Count == 0 || !string.IsNullOrEmpty(errMsg))
                 {
                     statusCode = "EX21000";
                     errMsg = "业务信息写入失败," + errMsg;
                     result = -1;
                     return result;
                 }
-                // The returned ID is the largest ID in the table after the insert, or 0 when the
-                // table is empty.
-                string strSql1 = "select isnull(max(ID),0) as mid from CIV_RENTELIN_PROJECT_INSPECTION_INFO";
-                DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSql1);
                 // If the value cannot be parsed, result stays 0.
                 int.TryParse(dt.Rows[0]["mid"].ToString(), out result);
             }
