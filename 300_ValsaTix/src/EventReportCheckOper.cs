@@ -66,7 +66,7 @@ namespace ValsaTix
 
                 // Each matching role adds the members of the caller's department, so a role listed
                 // twice adds the same members twice. The IN filter is appended only after the last
-                // role, and only if some members were found.
+                // role, whenever some role matched; with no members found it matches no rows.
                 for (int i = 0; i < roles.Length; i++)
                 {
                     if (rolearr.Contains(roles[i]))
@@ -89,7 +89,7 @@ namespace ValsaTix
                     }
                     // With no roles the loop body never runs, isDeptLeader stays false, and the
                     // caller falls through to own-project visibility below.
-                    if (i == roles.Length - 1 && deptMans.Count > 0)
+                    if (i == roles.Length - 1 && isDeptLeader)
                     {
                         string allProID = getAllProjectID(String.Join(",",deptMans.ToArray()));
                         sql += string.Format(" and PROJECTID IN ({0}) ", allProID);
