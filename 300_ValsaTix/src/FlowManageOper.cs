@@ -274,14 +274,13 @@ namespace ValsaTix
             {
                 return "数据请求错误";
             }
-            // The finish flag is written before the workflow finish call. If WFCaseFinish then
-            // returns an error, the flag stays set.
-            UpdateFinishFlag(caseInfo.CaseNO,"1");
+            // The finish flag is written only after the workflow finish call succeeds.
             string ErrStr = CityWorkFlow.Module.WorkFlowSupport.WFCaseFinish(caseInfo.stepID);
             if (!string.IsNullOrEmpty(ErrStr))
             {
                 return ErrStr;
             }
+            UpdateFinishFlag(caseInfo.CaseNO,"1");
             //更改项目数据状态
             string ErrStr2 = "";
             // Project status follows the flow and activity of this step. Its error message, not
@@ -367,8 +366,8 @@ namespace ValsaTix
                 }
                 resultTree.ChildNodes = childsTreeSer.ToArray();
                 // Only the first child whose Value equals nextActiveName is kept. The returned
-                // node is that child, not the root.
-                return resultTree.ChildNodes[0];
+                // node is that child, not the root, or null when no child matches.
+                return resultTree.ChildNodes.Length > 0 ? resultTree.ChildNodes[0] : null;
             }
         }
 
@@ -651,6 +650,12 @@ namespace ValsaTix
                 statusCode = "Ex21002";
                 errMsg = "操作附件表失败,原因是"+ex.Message;
                 dbTran.Rollback();
+                conn.Close();
+            }
+            finally
+            {
+                cmd.Dispose();
+                dbTran.Dispose();
                 conn.Close();
             }
           
@@ -1003,6 +1008,12 @@ namespace ValsaTix
                 conn.Close();
                 ErrStr = ex.Message.ToString();
             }
+            finally
+            {
+                cmd.Dispose();
+                dbTran.Dispose();
+                conn.Close();
+            }
             return ErrStr;
         }
         /// <summary>
@@ -1351,6 +1362,10 @@ namespace ValsaTix
             // nextActiveID is passed where GetHandoverTree expects a node name. It is compared
             // with child Value fields there.
             TreeNodeSerializable handOverTrees = GetHandoverTree(caseInfo.stepID, caseInfo.direction, caseInfo.nextActiveID);
+            if (handOverTrees == null)
+            {
+                return null;
+            }
             // When the root has no Value but does have children, its first child becomes the
             // working root. Unit filtering then applies one level down.
             if (string.IsNullOrWhiteSpace(handOverTrees.Value) && handOverTrees.ChildNodes.Length != 0)
