@@ -485,7 +485,7 @@ namespace ValsaTix
 
             cmdText += conditions;
 
-            DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(cmdText, ret.errMsg);
+            DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(cmdText, ref ret.errMsg);
             if (string.IsNullOrEmpty(ret.errMsg))
             {
                 ret.isSuccess = true;
