@@ -194,7 +194,7 @@ namespace ValsaTix
                 // SqlNumber writes NULL when isOldPipeDel is not an integer.
                 sql = string.Format(@"update CIV_RENTELIN_PROJECT_OLDPIPEDEL_INFO
                                                set ISCOMPLETED = {0}, description = '{1}', FEEDBACKTIME = '{2}'
-                                                  , ISSURE = {3} where FEEDBACKTYPE = '{4}' and PROJECTID = {5}",
+                                                  , ISSURE = {3} where FEEDBACKTYPE = '{4}' and PROJECTID = {5} and ISSURE != 1",
                                                   SqlNumber(isOldPipeDel), SqlEscape(description), time, isSure, SqlEscape(feedbackType), projectNumber);
             }
             else if (hasRecord == 0)
