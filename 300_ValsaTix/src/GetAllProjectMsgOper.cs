@@ -46,6 +46,10 @@ namespace ValsaTix
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sql, ref errMsg);
             if (pageIndex > 0 && pageSize > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
+                if (!sortFields.All(c => char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || c == '_' || c == ',' || c == '.'))
+                {
+                    sortFields = "ID";
+                }
                 int startRowIndex = pageSize * (pageIndex - 1) + 1;
                 int endRowIndex = pageSize * pageIndex + 1;
                 sql = Robot.DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, startRowIndex, endRowIndex, direction == "desc");
