@@ -49,9 +49,12 @@ namespace ValsaTix
                             }
                         }
                         string[] deptManIDs = getDeptManID(deptID);
-                        value.AddRange(deptManIDs);
+                        if (deptManIDs != null)
+                        {
+                            value.AddRange(deptManIDs);
+                        }
                     }
-                    if(i==userRoles.Length-1&&value.Count>0)
+                    if(i==userRoles.Length-1&&flag2)
                     {
                         string userIds = ToSqlInList(string.Join(",", value.ToArray()));
                         item += string.Format(" and {0}  IN ({1}) ", userIdStr, userIds);
@@ -128,9 +131,8 @@ namespace ValsaTix
             if((!flag&&!flag2)&&flag3)
             {
                 string caseNoStr1 = getOtherProject(userID);
-                string caseNoStr2 = getOtherProject(userID);
-                string caseNoStr = caseNoStr1 + caseNoStr2;
-                if(caseNoStr==null)
+                string caseNoStr = caseNoStr1;
+                if(string.IsNullOrEmpty(caseNoStr))
                 {
                        caseNoStr = "null";
                 }
@@ -195,7 +197,7 @@ namespace ValsaTix
                     {
 
                         string[] arry = ArrayRemoveRepeat(value.ToArray());
-                        string str1 = getUserCaseNO(string.Join(",", arry.ToArray()));
+                        string str1 = getUserCaseNO(string.Join(",", arry.ToArray())) ?? "null";
                         item += string.Format(" and {0}  IN ({1}) ", caseNOStr, str1);
                     }
                 }
@@ -203,7 +205,7 @@ namespace ValsaTix
 
             if (!flag1&&!flag2)
             {
-                string str2 = getUserCaseNO(userID);
+                string str2 = getUserCaseNO(userID) ?? "null";
                 item += string.Format(" and {0} in ({1}) ", caseNOStr, str2);
 
             }
