@@ -189,7 +189,7 @@ namespace ValsaTix
                             }
                             catch (Exception ex)
                             {
-                                strErrMsg = ex.Message;
+                                errMsg = ex.Message;
                             }
                             finally
                             {
