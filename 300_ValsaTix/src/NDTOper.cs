@@ -75,7 +75,8 @@ namespace ValsaTix
                     sql = string.Format(sql, SqlNumber(pb.ProjectID), EscapeSql(pb.LaunchUnit), EscapeSql(pb.LaunchMan), SqlNumber(pb.LaunchManID),
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), EscapeSql(pb.DesignDrawing), EscapeSql(pb.hgName));
                 }
-                if (DatabaseHelper.Instance.ExecuteNonQuery(sql, out errMsg) < 0 || !string.IsNullOrEmpty(errMsg))
+                DataTable idTable = DatabaseHelper.Instance.ExecuteDataTable(sql + ";\r\nselect isnull(SCOPE_IDENTITY(),0) as mid", out errMsg);
+                if (idTable == null || idTable.Rows.Count == 0 || !string.IsNullOrEmpty(errMsg))
                 {
                     statusCode = "EX21000";
                     errMsg = "探伤信息写入失败," + errMsg;
@@ -95,8 +96,7 @@ namespace ValsaTix
 
                 //插入焊缝详细信息
                 //先获取ID
-                sql = "select isnull(max(ID),0) as mid from CIV_RENTELIN_PROJECT_NDT_INFO";
-                int.TryParse(DatabaseHelper.Instance.ExecuteDataTable(sql).Rows[0]["mid"].ToString(), out index);
+                int.TryParse(idTable.Rows[0]["mid"].ToString(), out index);
                 for (int i = 0; i < pb.WeldList.Count; i++)
                 {
                     sql = "select isnull(max(ADDINDEX),0)+1 as mid from CIV_RENTELIN_PROJECT_NDT_DETAIL where PROJECTID={0}";
@@ -372,6 +372,7 @@ namespace ValsaTix
                 {
                 }
                 #endregion
+                statusCode = "200";
             }
             catch (Exception e)
             {
