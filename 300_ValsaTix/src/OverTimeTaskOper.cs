@@ -114,6 +114,43 @@ namespace ValsaTix
                     ) T
                     where 1=1 and 已用时间>=办理时限 and 状态='在办'";
 
+            List<DbParam> ps = new List<DbParam>();
+            if (!string.IsNullOrWhiteSpace(projectName))
+            {
+                sql1 += " and PROJECTNAME like '%' + @projectName + '%'";
+                ps.Add(new DbParam("projectName", projectName));
+            }
+            if (!string.IsNullOrWhiteSpace(easCode))
+            {
+                sql1 += " and EASCODE like '%' + @easCode + '%'";
+                ps.Add(new DbParam("easCode", easCode));
+            }
+            if (!string.IsNullOrWhiteSpace(approvalMan))
+            {
+                sql1 += " and 当前办理人 like '%' + @approvalMan + '%'";
+                ps.Add(new DbParam("approvalMan", approvalMan));
+            }
+            if (!string.IsNullOrWhiteSpace(dateFrom))
+            {
+                sql1 += " and 创建时间 >= @dateFrom";
+                ps.Add(new DbParam("dateFrom", dateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(dateTo))
+            {
+                sql1 += " and 创建时间 <= @dateTo";
+                ps.Add(new DbParam("dateTo", dateTo));
+            }
+            if (!string.IsNullOrWhiteSpace(projectState))
+            {
+                sql1 += " and PROJECTSTATE = @projectState";
+                ps.Add(new DbParam("projectState", projectState));
+            }
+            if (!string.IsNullOrWhiteSpace(caseState))
+            {
+                sql1 += " and 状态 = @caseState";
+                ps.Add(new DbParam("caseState", caseState));
+            }
+
             List<ProjectTaskInfo> result = new List<ProjectTaskInfo>();
 
             if(string.IsNullOrWhiteSpace(userID))
@@ -124,7 +161,7 @@ namespace ValsaTix
             }
 
             string fullSql = LimitsOfRank.Limits(userID, sql1,"当前办理人ID");
-            totalNum = DatabaseHelper.Instance.GetRecordCount(fullSql, ref errMsg);
+            totalNum = DatabaseHelper.Instance.GetRecordCount(fullSql, ref errMsg, ps);
 
             if (pageIndex > 0 && pageSize > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
@@ -135,7 +172,7 @@ namespace ValsaTix
 
             }
 
-            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(fullSql, ref errMsg);
+            DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(fullSql, ref errMsg, ps.ToArray());
             if (dt == null || errMsg != "")
             {
                 statusCode = "EX310002";
