@@ -57,8 +57,8 @@ namespace CityInterface.Tests
             var changed = JObject.FromObject(part);
             changed["ID"] = id;
             changed["PARTDESCRIPTION"] = "A 段管道及阀门";
-            Me(Post("PartPreAcceptManage/" + UserA + "/savePartAcceptDetails", changed), "1001");
-            Assert.That(WorkflowData.Scalar("SELECT PARTDESCRIPTION FROM CIV_RENTELIN_PROJECT_PREACCEPTANCE WHERE ID = @p0", id), Is.EqualTo("A 段管道及阀门"), "the update gives no row back");
+            Assert.That((int)Me(Post("PartPreAcceptManage/" + UserA + "/savePartAcceptDetails", changed))[0], Is.EqualTo(1), "the rows updated");
+            Assert.That(WorkflowData.Scalar("SELECT PARTDESCRIPTION FROM CIV_RENTELIN_PROJECT_PREACCEPTANCE WHERE ID = @p0", id), Is.EqualTo("A 段管道及阀门"));
 
             string caseNo = (string)Me(Post("PartPreAcceptManage/" + UserA + "/CreatePrjPartPreAcceptFlow", new { ID = id, ProjectID = project.ToString(), NextUserID = UserB, FlowMessages = new object[0] }))[0];
             Assert.That(ProjectFlowData.Holder(caseNo), Is.EqualTo(WorkflowData.UserB));

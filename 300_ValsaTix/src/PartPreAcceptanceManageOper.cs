@@ -86,8 +86,8 @@ namespace ValsaTix
             if (list.ID == 0)
             {
                 // The insert ends with "select @@identity" so ExecuteScalar returns the new row
-                // ID; the update has no result set, so its scalar result decides whether the
-                // update is treated as failed.
+                // ID; the update ends with "select @@rowcount" so ExecuteScalar returns the number
+                // of rows updated.
                 sql = string.Format(@"insert into CIV_RENTELIN_PROJECT_PREACCEPTANCE(Projectid,launchunit,launchman,launchmanid,launchtime,caseno,description,launchunitid,preacceptance_time,PARTADDRDES,ISPART,PARTDESCRIPTION)values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}','{11}');select @@identity",
                          SqlText(list.ProjectID), SqlText(list.LAUNCHUNIT), SqlText(list.LAUNCHMAN), list.LAUNCHMANID, SqlText(list.LAUNCHTIME), SqlText(list.CaseNO), SqlText(list.DESCRIPTION), SqlText(list.LaunchUnitID), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), SqlText(list.DESCRIPTION_POS), "是", SqlText(list.PARTDESCRIPTION));
             }
@@ -95,7 +95,7 @@ namespace ValsaTix
             {
                 // Updates only change the part description and position, and only on rows flagged
                 // as partial ('是'); any other field in the model is ignored when ID is non-zero.
-                sql = string.Format(@"update CIV_RENTELIN_PROJECT_PREACCEPTANCE set PARTDESCRIPTION = '{0}' , PARTADDRDES = '{1}' where ID = '{2}' and ispart='是'", SqlText(list.PARTDESCRIPTION), SqlText(list.DESCRIPTION_POS), list.ID);
+                sql = string.Format(@"update CIV_RENTELIN_PROJECT_PREACCEPTANCE set PARTDESCRIPTION = '{0}' , PARTADDRDES = '{1}' where ID = '{2}' and ispart='是';select @@rowcount", SqlText(list.PARTDESCRIPTION), SqlText(list.DESCRIPTION_POS), list.ID);
             }
             
             try
