@@ -232,6 +232,9 @@ namespace ValsaTix
             }
             // A return of 1 means success; a return of -1, paired with statusCode and errMsg,
             // means failure.
+            trans.Dispose();
+            cmd.Dispose();
+            conn.Close();
             return 1;
         }
 
