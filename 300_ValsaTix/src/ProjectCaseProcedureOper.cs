@@ -67,9 +67,9 @@ namespace ValsaTix
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                throw new Exception();
+                throw new Exception(ex.Message, ex);
             }
             return proList;
         }
