@@ -341,11 +341,12 @@ namespace ValsaTix
 
             string strSql = @"insert into CIV_RENTELIN_PROJECT_RESTART (CaseNO,ProjectID,OperateMan,OperateManID,OperateTime,Message,Description, PlanRestartTime) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')";
             strSql = String.Format(strSql, EscapeSql(pb.CaseNO), pb.ProjectID, EscapeSql(pb.OperateMan), pb.OperateManID, EscapeSql(pb.OperateTime), EscapeSql(pb.Message), EscapeSql(pb.Description), EscapeSql(pb.PlanRestartTime));
-            DatabaseHelper.Instance.ExecuteNonQuery(strSql, out strErrMsg);
-
-
-            strSql = @"select isnull(max(ID),0) as mid from CIV_RENTELIN_PROJECT_RESTART";
-            int.TryParse(DatabaseHelper.Instance.ExecuteDataTable(strSql).Rows[0]["mid"].ToString(), out result);
+            strSql += @"; select isnull(cast(scope_identity() as int),0) as mid";
+            System.Data.DataTable idTable = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref strErrMsg);
+            if (idTable != null && idTable.Rows.Count > 0)
+            {
+                int.TryParse(idTable.Rows[0]["mid"].ToString(), out result);
+            }
 
             return result;
         }
@@ -367,18 +368,18 @@ namespace ValsaTix
 
             try
             {
-                string strsql = @"SELECT * FROM CIV_RENTELIN_PROJECT_RESTART";
+                string strsql = @"SELECT * FROM CIV_RENTELIN_PROJECT_RESTART where 1=1";
 
                 //根据案卷号查询工程信息
                 if (!string.IsNullOrEmpty(caseNO))
                 {
-                    strsql += String.Format(@" where CaseNO = '{0}'", EscapeSql(caseNO));
+                    strsql += String.Format(@" and CaseNO = '{0}'", EscapeSql(caseNO));
                 }
 
                 //根据工程id查询工程信息
                 if (!string.IsNullOrEmpty(projectID))
                 {
-                    strsql += String.Format(@" where projectID = '{0}'
+                    strsql += String.Format(@" and projectID = '{0}'
                                             AND id = ( 
                                                 SELECT max(stop.id) FROM CIV_RENTELIN_PROJECT_RESTART stop left join CIV_RENTELIN_PROJECT_CASEFLOW caseflow
                                                 on stop.ProjectID = caseflow.ProjectID and stop.CaseNO = caseflow.caseno
