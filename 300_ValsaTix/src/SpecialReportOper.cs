@@ -139,7 +139,7 @@ namespace ValsaTix
                             }
                             catch (Exception ex)
                             {
-                                errMsg = ex.Message;
+                                getMsg = ex.Message;
 
                             }
                             finally
