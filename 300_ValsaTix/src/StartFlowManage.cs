@@ -495,7 +495,8 @@ namespace ValsaTix
             var roleLimit = caseinfo.FilterDefaultRole;
 
             toppDepartLimit = string.Join(",", toppDepartLimit.Split(',').ToList().Select(a => string.Format("'{0}'", SqlText(a))).ToList());
-            roleLimit = string.Join(",", roleLimit.Split(',').ToList().Select(a => string.Format("'{0}'", SqlText(a))).ToList());
+            if (!string.IsNullOrEmpty(roleLimit))
+                roleLimit = string.Join(",", roleLimit.Split(',').ToList().Select(a => string.Format("'{0}'", SqlText(a))).ToList());
 
             // The "1=1" start lets every optional filter be appended with AND.
             var where = "where 1=1  ";
