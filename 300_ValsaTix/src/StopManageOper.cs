@@ -301,11 +301,12 @@ namespace ValsaTix
 
             string strSql = @"insert into CIV_RENTELIN_PROJECT_STOP (CaseNO,ProjectID,PlanStopTime,PlanStopDays,Message,OperateMan,OperateManID,OperateTime) values ('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')";
             strSql = String.Format(strSql, EscapeSql(pb.CaseNO), pb.ProjectID, EscapeSql(pb.PlanStopTime), pb.PlanStopDays, EscapeSql(pb.Message), EscapeSql(pb.OperateMan), pb.OperateManID, EscapeSql(pb.OperateTime));
-            DatabaseHelper.Instance.ExecuteNonQuery(strSql, out strErrMsg);
-
-
-            strSql = @"select isnull(max(ID),0) as mid from CIV_RENTELIN_PROJECT_STOP";
-            int.TryParse(DatabaseHelper.Instance.ExecuteDataTable(strSql).Rows[0]["mid"].ToString(), out result);
+            strSql += @"; select isnull(cast(scope_identity() as int),0) as mid";
+            System.Data.DataTable idTable = DatabaseHelper.Instance.ExecuteDataTable(strSql, ref strErrMsg);
+            if (idTable != null && idTable.Rows.Count > 0)
+            {
+                int.TryParse(idTable.Rows[0]["mid"].ToString(), out result);
+            }
 
             return result;
         }
@@ -338,7 +339,7 @@ namespace ValsaTix
                 //根据工程id查询工程信息
                 if (!string.IsNullOrEmpty(projectID))
                 {
-                    strsql += String.Format(@" where projectID = '{0}'
+                    strsql += (string.IsNullOrEmpty(caseNO) ? " where" : " and") + String.Format(@" projectID = '{0}'
                                             AND id = ( 
                                                 SELECT max(stop.id) FROM CIV_RENTELIN_PROJECT_STOP stop left join CIV_RENTELIN_PROJECT_CASEFLOW caseflow
                                                 on stop.ProjectID = caseflow.ProjectID and stop.CaseNO = caseflow.caseno
