@@ -84,8 +84,8 @@ namespace ValsaTix
                                 sum(qffjcfee) as 全反腐检测费总和,
                                 sum(otherfee) as 其他费用总和,
                                 sum(jlfee) as 监理费总和
-                                from (select *,DATEPART(MONTH,typeintime) as month
-                                from [CIV_RENTELIN_PROJECT_SUPCOST])t where projectid='{0}' group by t.month,t.projectid order by month asc ", (projectID ?? "").Replace("'", "''"));
+                                from (select *,DATEPART(YEAR,typeintime) as year,DATEPART(MONTH,typeintime) as month
+                                from [CIV_RENTELIN_PROJECT_SUPCOST])t where projectid='{0}' group by t.year,t.month,t.projectid order by t.year asc,t.month asc ", (projectID ?? "").Replace("'", "''"));
             DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, ref errMsg);
             if (dt == null && errMsg != "")
             {
