@@ -30,7 +30,7 @@ namespace ValsaTix
                                     " DATEEND>'{0}' order by DATEEND asc", now.ToString("yyyy-MM-dd HH:mm:ss"));
                 DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql);
                 
-                if (dt != null && dt.Rows.Count >= 1)
+                if (dt != null)
                 {
 
                     //将因请假停用的任务重新设置为启用
@@ -91,17 +91,17 @@ namespace ValsaTix
                 sql = string.Format("select * from HOLIDAYTBL where  DATEEND>'{0}' order by DATEEND asc",
                                         now.ToString("yyyy-MM-dd HH:mm:ss"));
                 dt = DatabaseHelper.Instance.ExecuteDataTable(sql);
-                if (dt != null && dt.Rows.Count >= 1)
+                if (dt != null)
                 {
+                    //设置为启用
+                    sql = string.Format("update CIV_PATROL_TASK set IsExist='1',TaskState='' where ID in (select ID from CIV_PATROL_TASK where IsExist='3' and StartTime>='{0}')", System.DateTime.Now.ToString());
+                    DatabaseHelper.Instance.ExecuteNonQuery(sql);
+
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         String startDate = dt.Rows[i]["DateStart"].ToString();
                         String endDate =  dt.Rows[i]["DateEnd"].ToString();
                         String TaskState = dt.Rows[i]["HOLIDAYTYPE"].ToString();
-
-                        //设置为启用
-                        sql = string.Format("update CIV_PATROL_TASK set IsExist='1',TaskState='' where ID in (select ID from CIV_PATROL_TASK where IsExist='3' and StartTime>='{0}')", System.DateTime.Now.ToString());
-                        DatabaseHelper.Instance.ExecuteNonQuery(sql);
 
                         //设置为停用
                         sql = string.Format("update CIV_PATROL_TASK set IsExist='3',TaskState='{0}' where  StartTime>='{1}' and EndTime<='{2}' and IsExist='1'"
