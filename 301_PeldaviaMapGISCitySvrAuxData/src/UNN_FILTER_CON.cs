@@ -144,11 +144,11 @@ namespace Peldavia.MapGISCitySvr.AuxData
             }
             set
             {
-                // A null array throws here. Empty entries are dropped, so {"A","","B"} is stored
+                // A null array is stored as empty. Empty entries are dropped, so {"A","","B"} is stored
                 // as "A,B" and reads back as {"A","B"}. An entry that contains a comma reads back
                 // as two entries.
                 cumulationFlds0 = string.Empty;
-                foreach (string fld in value)
+                foreach (string fld in value ?? new string[0])
                 {
                     if (string.IsNullOrEmpty(fld)) continue;
                     if (cumulationFlds0.Length > 0)
@@ -172,7 +172,7 @@ namespace Peldavia.MapGISCitySvr.AuxData
             set
             {
                 cumulationFlds1 = string.Empty;
-                foreach (string fld in value)
+                foreach (string fld in value ?? new string[0])
                 {
                     if (string.IsNullOrEmpty(fld)) continue;
                     if (cumulationFlds1.Length > 0)
@@ -197,7 +197,7 @@ namespace Peldavia.MapGISCitySvr.AuxData
             set
             {
                 auxName0 = string.Empty;
-                foreach (string name in value)
+                foreach (string name in value ?? new string[0])
                 {
                     if (string.IsNullOrEmpty(name)) continue;
                     if (auxName0.Length > 0)
@@ -221,7 +221,7 @@ namespace Peldavia.MapGISCitySvr.AuxData
             set
             {
                 auxName1 = string.Empty;
-                foreach (string name in value)
+                foreach (string name in value ?? new string[0])
                 {
                     if (string.IsNullOrEmpty(name)) continue;
                     if (auxName1.Length > 0)
