@@ -80,8 +80,8 @@ namespace TelnoDex
             string statusCode = "";
             string msg = "";
             returnResult = LordaZoOper.FetchAreaListByEventName(eventName);
-            returnResult.say.statusCode = statusCode;
-            returnResult.say.errMsg = msg;
+            returnResult.say.statusCode = returnResult.say.statusCode ?? statusCode;
+            returnResult.say.errMsg = returnResult.say.errMsg ?? msg;
             return returnResult;
         }
 
