@@ -380,6 +380,8 @@ namespace TelnoDex
                 sql = string.Format("UPDATE {0} SET 反馈ID={1},是否反馈=1,完成时间=GETDATE(),反馈人='{2}' WHERE 任务编号='{3}'",
                     TaskTableName, feedbackId, safeUserName,safeTaskNo);
                 int count = DatabaseHelper.Instance.ExecuteNonQuery(sql, out err);
+                if (!string.IsNullOrEmpty(err)) throw new Exception(err);
+                if (count == 0) throw new Exception("更新任务反馈状态失败");
 
                 //更新养护时间
                 sql = string.Format("UPDATE {0} SET 上次养护时间=GetDate() WHERE ID = {1}"
@@ -862,7 +864,7 @@ namespace TelnoDex
             string statusCode, message;
             results.getMe = oper.GetCommericalEquipmentList(userID, deviceID,
             bizName, station, taskInfo, out statusCode, out message);
-            results.say.statusCode = "";
+            results.say.statusCode = statusCode;
             results.say.errMsg = message;
             return results;
 
