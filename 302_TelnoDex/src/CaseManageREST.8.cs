@@ -728,7 +728,16 @@ namespace TelnoDex
                 EndpointAddress svcEndPointAddr = new EndpointAddress("net.pipe://localhost/CityInterfaceAgent/FilePreview");
                 ChannelFactory<IFilePreview> factory = new ChannelFactory<IFilePreview>(serviceBinding, svcEndPointAddr);
                 IFilePreview TempProxy = factory.CreateChannel();
-                string result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                string result;
+                try
+                {
+                    result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                }
+                finally
+                {
+                    ((IClientChannel)TempProxy).Abort();
+                    factory.Abort();
+                }
                 // The agent's return value is taken as the path of the produced file, and it is
                 // checked directly instead of previewPath. A missing or empty result means the
                 // conversion failed.
@@ -740,7 +749,7 @@ namespace TelnoDex
             WebOperationContext.Current.OutgoingResponse.Headers.Add("Content-Disposition", "attachment;filename*=UTF-8''" + fileName);
             // The stream is returned to WCF, which reads it out as the response body.
             // FileMode.Open throws if the file has disappeared since the existence check.
-            var stream = File.Open(previewPath, FileMode.Open);
+            var stream = File.Open(previewPath, FileMode.Open, FileAccess.Read, FileShare.Read);
             WebOperationContext.Current.OutgoingResponse.ContentType = "application/x-shockwave-flash";
             return stream;
         }
@@ -780,7 +789,16 @@ namespace TelnoDex
                 EndpointAddress svcEndPointAddr = new EndpointAddress("net.pipe://localhost/CityInterfaceAgent/FilePreview");
                 ChannelFactory<IFilePreview> factory = new ChannelFactory<IFilePreview>(serviceBinding, svcEndPointAddr);
                 IFilePreview TempProxy = factory.CreateChannel();
-                string result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                string result;
+                try
+                {
+                    result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                }
+                finally
+                {
+                    ((IClientChannel)TempProxy).Abort();
+                    factory.Abort();
+                }
                 if (!File.Exists(result))
                 {
                     throw new Exception("CityInterfaceAgent返回错误，无法生成在线预览文件");
@@ -827,7 +845,16 @@ namespace TelnoDex
                 EndpointAddress svcEndPointAddr = new EndpointAddress("net.pipe://localhost/CityInterfaceAgent/FilePreview");
                 ChannelFactory<IFilePreview> factory = new ChannelFactory<IFilePreview>(serviceBinding, svcEndPointAddr);
                 IFilePreview TempProxy = factory.CreateChannel();
-                string result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                string result;
+                try
+                {
+                    result = TempProxy.GetPreview(filePath, previewPath, 60000);
+                }
+                finally
+                {
+                    ((IClientChannel)TempProxy).Abort();
+                    factory.Abort();
+                }
                 if (!File.Exists(result))
                 {
                     throw new Exception("CityInterfaceAgent返回错误，无法生成在线预览文件");
