@@ -246,7 +246,7 @@ namespace TelnoDex
             CaseInfo baseCaseInfo = param.caseInfo;
             string[] flowNameList = baseCaseInfo.FlowName.Split(',');//流程名称列表
             string[] nodeNameList = baseCaseInfo.NodeName.Split(',');//节点名称列表
-            string[] undertakeMenList = baseCaseInfo.Undertakeman.Split(';');//办理人列表
+            string[] undertakeMenList = (baseCaseInfo.Undertakeman ?? string.Empty).Split(';');//办理人列表
             int addNum = flowNameList.Length;
             List<string> recordIdList = new List<string>(addNum);
             List<string> messageList = new List<string>(addNum);
@@ -255,7 +255,7 @@ namespace TelnoDex
 
             for (int i = 0; i < addNum; i++)
             {
-                CaseInfo caseInfo = CreateCaseInfo(baseCaseInfo, flowNameList[i], nodeNameList[i],undertakeMenList[i],"");
+                CaseInfo caseInfo = CreateCaseInfo(baseCaseInfo, flowNameList[i], i < nodeNameList.Length ? nodeNameList[i] : string.Empty, i < undertakeMenList.Length ? undertakeMenList[i] : string.Empty, "");
                 string recordId, message;
                 bool singleSuccessFlag = CreateFlow(param, caseInfo,out recordId,out message);
 
@@ -282,7 +282,7 @@ namespace TelnoDex
             CaseInfo baseCaseInfo = param.caseInfo;
             string[] flowNameList = baseCaseInfo.FlowName.Split(',');//流程名称列表
             string[] nodeNameList = baseCaseInfo.NodeName.Split(',');//节点名称列表
-            string[] undertakeMenList = baseCaseInfo.Undertakeman.Split(';');//办理人列表
+            string[] undertakeMenList = (baseCaseInfo.Undertakeman ?? string.Empty).Split(';');//办理人列表
             int addNum = flowNameList.Length;
             List<string> recordIdList = new List<string>(addNum);
             List<string> messageList = new List<string>(addNum);
@@ -293,7 +293,7 @@ namespace TelnoDex
             string eventCode = string.Empty;
             for (int i = 0; i < addNum; i++)
             {
-                CaseInfo caseInfo = CreateCaseInfo(baseCaseInfo, flowNameList[i], nodeNameList[i], undertakeMenList[i], eventCode);
+                CaseInfo caseInfo = CreateCaseInfo(baseCaseInfo, flowNameList[i], i < nodeNameList.Length ? nodeNameList[i] : string.Empty, i < undertakeMenList.Length ? undertakeMenList[i] : string.Empty, eventCode);
                 string recordId, message;
                 bool singleSuccessFlag = CreateFlow(param, caseInfo, out recordId, out message);
 
