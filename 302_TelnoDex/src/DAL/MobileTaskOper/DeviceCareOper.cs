@@ -248,7 +248,7 @@ namespace TelnoDex.DAL.MobileTaskOper
 
             //后置接口
             interfaceDoc = FlowMethod.GetInterfaceDocByMaintanceBiz(bizName);
-            if (!string.IsNullOrWhiteSpace(interfaceDoc))
+            if (feedbackId > 0 && !string.IsNullOrWhiteSpace(interfaceDoc))
             {
                 Interface.AfterMaintenanceFeedback(interfaceDoc, data, bizName, accountTable, taskTable, feedBackTable, taskCode, "", out statusCode, out errMsg);
             }
