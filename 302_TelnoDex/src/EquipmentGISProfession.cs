@@ -216,7 +216,7 @@ namespace TelnoDex
                 sql = string.Format(@" select 字段名 from 工单表字段配置表 where 表名='{0}' and 形态 in ('图片','可预览图片')", checkSql);
                 DataTable dtW = DatabaseHelper.Instance.ExecuteDataTable(sql, errMsg);
 
-                string sqlC = string.Format("select * from 设备养护反馈配置表  with(nolock) where 业务名称='{0}'", checkSql);
+                string sqlC = string.Format("select * from 设备养护反馈配置表  with(nolock) where 业务名称='{0}'", taskName);
                 DataTable dtC = DatabaseHelper.Instance.ExecuteDataTable(sqlC, errMsg);
 
                 sql = string.Format(@"select t3.{5} as 照片 from {0} t1
