@@ -164,7 +164,13 @@ namespace TelnoDex
             }
             string filePath16 = System.IO.Directory.GetParent(System.IO.Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName;
             filePath16 += "\\BufFile\\OutFiles\\UpLoadFiles\\";
-            filePath = filePath16 + filePath;
+            filePath = System.IO.Path.GetFullPath(filePath16 + filePath);
+            if (!filePath.StartsWith(System.IO.Path.GetFullPath(filePath16), StringComparison.OrdinalIgnoreCase))
+            {
+                statusCode = "1004";
+                errMsg = "文件路径无效";
+                return sqllist;
+            }
             DataTable dataSource = CitySupport.ImportOper.ExcelToDataTableNPOI(filePath, out errMsg);
             if (dataSource == null || errMsg != "")
             {
@@ -684,6 +690,14 @@ namespace TelnoDex
             if (!string.IsNullOrEmpty(equipmentID))
             {
                 sqlTpl += string.Format(" and t.设备ID='{0}'", EscapeSqlValue(equipmentID));
+            }
+            if (!string.IsNullOrWhiteSpace(stationName))
+            {
+                sqlTpl += string.Format(" and z.名称 like '%{0}%'", EscapeSqlValue(stationName));
+            }
+            if (!string.IsNullOrWhiteSpace(equipmentName))
+            {
+                sqlTpl += string.Format(" and e.名称 like '%{0}%'", EscapeSqlValue(equipmentName));
             }
             //获取总记录数
             totalNum = Robot.DatabaseHelper.Instance.GetRecordCount(sqlTpl, out errMsg);
