@@ -204,7 +204,7 @@ namespace TelnoDex
             //获取反馈ID
             string sql3 = string.Format("select 反馈ID from {0} where 任务编号='{1}'", taskTable, EscapeSql(taskCode.Split(',')[0]));
             object feedBackID = DatabaseHelper.Instance.ExecuteScalar(sql3, out errMsg);
-            if (errMsg != "")
+            if (errMsg != "" || feedBackID == null)
             {
                 statusCode = "1003";
                 return retList;
@@ -237,8 +237,9 @@ namespace TelnoDex
 
             DataRow dr = dt.Rows[0];
             string feedTable = dr["设备反馈表"].ToString();
-            string stateSql = string.Format(@"select t1.状态 from {0} t1,场站设备养护任务表 t2
-                                where t2.任务编号  = '{1}' and t1.ID = t2.反馈ID", feedTable, EscapeSql(taskCode));
+            string taskTable = dr["设备任务表"].ToString();
+            string stateSql = string.Format(@"select t1.状态 from {0} t1,{2} t2
+                                where t2.任务编号  = '{1}' and t1.ID = t2.反馈ID", feedTable, EscapeSql(taskCode), taskTable);
             if (!DatabaseHelper.Instance.ExistColumn(feedTable, "状态", out errMsg))
             {
                 return "";
