@@ -105,6 +105,12 @@ namespace TelnoDex
             string LogFilePath = System.IO.Directory.GetParent(System.IO.Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName
                     + @"\BufFile\OutFiles\UpLoadFiles\";
             filePath = LogFilePath + filePath;
+            if (!System.IO.Path.GetFullPath(filePath).StartsWith(System.IO.Path.GetFullPath(LogFilePath), StringComparison.OrdinalIgnoreCase))
+            {
+                statusCode = "1004";
+                errMsg = "获取excel数据失败";
+                return rtnList;
+            }
             DataTable dtLoadedExcel = CitySupport.ImportOper.ExcelToDataTableNPOI(filePath, out errMsg);
             if (dtLoadedExcel == null || errMsg != "")
             {
@@ -668,7 +674,7 @@ namespace TelnoDex
                     {
                         myFields = mFields;
                     }
-                    string singleSql = string.Format("select ID,{0},'{1}' 设备台账表,'{2}' GIS图层,'{3}' GIS条件 from {4} where 1=1", myFields, tbName, gisLayer, gisCondition, tbName);
+                    string singleSql = string.Format("select ID,{0},'{1}' 设备台账表,'{2}' GIS图层,'{3}' GIS条件 from {4} where 1=1", myFields, tbName, gisLayer, EscapeSqlLiteral(gisCondition), tbName);
                     if (!string.IsNullOrWhiteSpace(filter))
                     {
                         singleSql += " and " + filter;
