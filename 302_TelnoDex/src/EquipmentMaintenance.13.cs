@@ -260,6 +260,13 @@ namespace TelnoDex
             //查询是否可GIS分区
             string sql = string.Format("select * from 设备养护配置表 where 业务名称 = '{0}'", EscapeSqlText(bizName));
             DataTable dtConfig = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dtConfig == null || !string.IsNullOrEmpty(errMsg) || dtConfig.Rows.Count < 1)
+            {
+                statusCode = "0001";
+                if (string.IsNullOrEmpty(errMsg))
+                    errMsg = "设备养护配置不存在";
+                return -1;
+            }
             string bizAccountTable = dtConfig.Rows[0]["设备台账表"].ToString();                                         //台账表
 
             // A null 能否GIS分区 is treated as 0, so no regions are assigned and the method returns 1.
