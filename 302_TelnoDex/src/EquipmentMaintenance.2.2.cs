@@ -81,12 +81,13 @@ namespace TelnoDex
             for (int i = deviceConfigTable.Rows.Count - 1; i >= 0; i--)
             {
                 DataRow dr = deviceConfigTable.Rows[i];
-                if (dicAccount.ContainsKey(dr["设备台账表"].ToString()))
+                string accountKey = dr["设备台账表"].ToString() + "|" + dr["设备名称"].ToString();
+                if (dicAccount.ContainsKey(accountKey))
                 {
                     deviceConfigTable.Rows.RemoveAt(i);
                 }
                 else
-                    dicAccount.Add(dr["设备台账表"].ToString(), true);
+                    dicAccount.Add(accountKey, true);
             }
 
             for (int i = 0; i < deviceConfigTable.Rows.Count; i++)
