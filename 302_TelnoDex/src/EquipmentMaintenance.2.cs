@@ -554,6 +554,12 @@ namespace TelnoDex
                 errMsg = "用户未登录或已退出";
                 return rst;
             }
+            if (!IsValidTableName(taskTableName))
+            {
+                statusCode = "1002";
+                errMsg = "任务表名不正确";
+                return rst;
+            }
             // 判断 是存在现有表
             bool isHaveExist = DatabaseHelper.Instance.ExistColumn(taskTableName, "是否存在", out errMsg);
             string sql = string.Format(@"SELECT * FROM {0} where 1=1 and 任务养护人 is not null and 任务养护人 != ''", taskTableName);
@@ -635,6 +641,13 @@ namespace TelnoDex
                 return rst;
             }
 
+            if (!IsValidTableName(taskTableName))
+            {
+                statusCode = "1002";
+                errMsg = "任务表名不正确";
+                return rst;
+            }
+
             string sql = string.Format(@"SELECT distinct 任务养护人  FROM {0} where 1=1 and 任务养护人 is not null and 任务养护人 != ''", taskTableName);
 
             if (!string.IsNullOrWhiteSpace(userID))
@@ -712,6 +725,16 @@ namespace TelnoDex
             }
 
             return rst;
+        }
+
+        /// <summary>
+        /// 判断表名是否只包含合法的标识符字符
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        private static bool IsValidTableName(string name)
+        {
+            return !string.IsNullOrWhiteSpace(name) && name.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == '[' || c == ']');
         }
 
         /// <summary>
@@ -916,7 +939,7 @@ namespace TelnoDex
                   FROM {1} t1,{2} t2,{3} t3,{4} t4
                   WHERE t1.ID = t2.PID AND t2.ID = t3.PID 
                   AND t2.[设备类型] = t3.[设备类型] AND t3.[ID] = t4.设备ID AND t3.业务名称='{5}' and (t4.是否存在 is null or t4.是否存在 <> 0)";
-            sql = string.Format(sql, fields3, stationTable, equipmentTable, accountTable, taskTable, bizName);
+            sql = string.Format(sql, fields3, stationTable, equipmentTable, accountTable, taskTable, bizName.Replace("'", "''"));
 
             sql += GetStationTaskCondition("", stationType, equipmentType, partType, "", dateTo, dateFrom, cureMan, "", stationName, taskInfo, periodTypes);
             statusCode = "";
@@ -953,11 +976,11 @@ namespace TelnoDex
                         }
                     }
                     int All = retList.Select(a => a.Num).Sum();
-                    retList.Add(new EventItemState { Status = "全部", Num = All });
+                    retList.First(a => a.Status == "全部").Num = All;
                 }
                 else
                 {
-                    retList.Add(new EventItemState { Status = "全部", Num = 0 });
+                    retList.First(a => a.Status == "全部").Num = 0;
                 }
             }
             catch (Exception er)
