@@ -244,7 +244,7 @@ namespace TelnoDex
                                 min = DBTool.ToDateString(dt.Rows[i - 1]["开始时间"]);  //第一次赋初值
                                 max = DBTool.ToDateString(dt.Rows[i - 1]["结束时间"]);
                             }
-                            if (i > 1)
+                            if (i >= 1)
                             {
                                 min = DateTime.Compare(Convert.ToDateTime(min), m1) < 0 ? min : DBTool.ToDateString(m1);
                                 m1 = Convert.ToDateTime(min);
