@@ -536,7 +536,8 @@ namespace TelnoDex
                     row["距离"]=dis;
                 }
             }
-            dt.DefaultView.Sort = sortFields + " " + direction;
+            if (!string.IsNullOrWhiteSpace(sortFields))
+                dt.DefaultView.Sort = sortFields + " " + direction;
             dt = dt.DefaultView.ToTable();
             DataTable tb=null;
             if (pageSize > 0 && pageIndex > 0)
@@ -566,7 +567,7 @@ namespace TelnoDex
                     TaskFields = taskfields,
                     TaskCode =Convert.ToString(row["任务编号"]),
                     GisCode = Convert.ToString(row["GIS编号"]),
-                    PlanCureType = Convert.ToString(row["养护类型"]),
+                    PlanCureType = row.Table.Columns.Contains("养护类型") ? Convert.ToString(row["养护类型"]) : "",
                 };
                 foreach (FieldSchema f in fs)
                 {
