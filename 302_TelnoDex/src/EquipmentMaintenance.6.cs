@@ -41,6 +41,10 @@ namespace TelnoDex
                 return flowList;
             }
             DataRow dr = GetEquipmentAccountConfigInfo(userID, bizName, "", "", out statusCode, out errMsg);
+            if (dr == null)
+            {
+                return flowList;
+            }
             string tableName = dr["设备台账表"].ToString().Trim(',');
             string correctFields = dr["台账字段集"].ToString().Trim(',');
 
@@ -238,6 +242,12 @@ namespace TelnoDex
             {
                 errMsg += "此数据不存在";
             }
+            if (!string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1002";
+                Logger.Append(DateTime.Now, "设备台账删除", "DeleteAccountTableInfo", 1, "删除失败", "失败原因：" + errMsg + "；", DBTool.GetClientIP());
+                return -1;
+            }
 
             errMsg = new CommercialOper().DeleteUnit(strTableName, id);
 
@@ -341,6 +351,17 @@ namespace TelnoDex
         private static string QuoteSqlIdentifier(string name)
         {
             return "[" + (name ?? "").Replace("]", "]]") + "]";
+        }
+
+        /// <summary>
+        /// 为命令添加参数
+        /// </summary>
+        private static void AddCommandParam(DbCommand cmd, string name, object value)
+        {
+            DbParameter p = cmd.CreateParameter();
+            p.ParameterName = "@" + name;
+            p.Value = value ?? DBNull.Value;
+            cmd.Parameters.Add(p);
         }
 
         /// <summary>
@@ -671,6 +692,8 @@ namespace TelnoDex
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+                statusCode = "1002";
+                return -1;
             }
 
             for (int i = 0, z = infos.Count; i < z; i++)
@@ -710,6 +733,12 @@ namespace TelnoDex
             string sqlQuery = string.Format("select * from {0} where ID = @ID", accountTable);
 
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sqlQuery, out errMsg, cmdParms);
+            if (dt == null || errMsg != "" || dt.Rows.Count < 1)
+            {
+                statusCode = "1002";
+                errMsg += "未查询到台账信息";
+                return -1;
+            }
             Int32 maxPlanID = Convert.ToInt32(dt.Rows[0]["ID"]);
 
             //创建时间所属站点任务名称
@@ -756,15 +785,28 @@ namespace TelnoDex
             try
             {
                 dbcmd.CommandText = sql;
-                result = DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg, cmdParms);
+                AddCommandParam(dbcmd, "ID", infos[0].ID);
+                AddCommandParam(dbcmd, "maxPlanID", maxPlanID);
+                AddCommandParam(dbcmd, "dateFrom", dateFrom);
+                AddCommandParam(dbcmd, "dateEnd", dateEnd);
+                AddCommandParam(dbcmd, "userNameStr", userNameStr);
+                AddCommandParam(dbcmd, "userIDStr", userIDStr);
+                AddCommandParam(dbcmd, "bizType", bizType);
+                AddCommandParam(dbcmd, "keepType", keepType);
+                AddCommandParam(dbcmd, "station", station);
+                AddCommandParam(dbcmd, "taskName", taskName);
+                result = dbcmd.ExecuteScalar();
+                errMsg = "";
 
                 cmdParms.Add(DbParam.New("preCode", taskCodePre));
                 string sql2 = string.Format("update {0} set 任务编号 = @preCode + RIGHT('00000000'+ CAST(ID as varchar(10)), 8) where ID = {1}",
                     taskTable, result);
                 dbcmd.CommandText = sql2;
+                AddCommandParam(dbcmd, "preCode", taskCodePre);
 
-                DatabaseHelper.Instance.ExecuteNonQuery(sql2, ref errMsg, cmdParms);
-                maxPlanBH = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(string.Format("select 任务编号 from {0} where ID = {1}", taskTable, result)));
+                dbcmd.ExecuteNonQuery();
+                dbcmd.CommandText = string.Format("select 任务编号 from {0} where ID = {1}", taskTable, result);
+                maxPlanBH = DBTool.ToString(dbcmd.ExecuteScalar());
                 trans.Commit();
             }
             catch (Exception ex)
