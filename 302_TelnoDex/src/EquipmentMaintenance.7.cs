@@ -68,7 +68,7 @@ namespace TelnoDex
             info.ID = string.Join(",", info.ID.Split(',').Select(a => a.Trim()).Where(a => int.TryParse(a, out parsedID)).ToList());
 
             //根据主键id查询出所属站点
-            string sql = string.Format("select ID,所属站点 from {0} where ID in ({1})", tableName, info.ID);
+            string sql = string.Format("select * from {0} where ID in ({1})", tableName, info.ID);
             var dt = DatabaseHelper.Instance.ExecuteDataTable(sql);
             if (dt == null || dt.Rows == null || dt.Rows.Count < 1)
             {
@@ -79,6 +79,7 @@ namespace TelnoDex
 
             List<int> IDs = new List<int>();
             List<string> stations = new List<string>();
+            List<DataRow> accountRows = new List<DataRow>();
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -87,6 +88,7 @@ namespace TelnoDex
                 if (string.IsNullOrWhiteSpace(station)) continue;
                 IDs.Add(tempID);
                 stations.Add(station);
+                accountRows.Add(dt.Rows[i]);
             }
 
             if (IDs.Count == 0)
@@ -132,7 +134,7 @@ namespace TelnoDex
                         string sScope = "";
                         if (dt.Columns.Contains("供气范围"))
                         {
-                            sScope = dt.Rows[0]["供气范围"].ToString();
+                            sScope = EscapeSqlText(accountRows[j]["供气范围"].ToString());
                         }
                         cmd.CommandText = string.Format(" insert into 停气列表(任务编号,业务类型,停气开始时间,停气截止时间,停气范围,创建时间) values('{0}','{1}','{2}','{3}', '{4}','{5}')", taskCode, EscapeSqlText(bizName), EscapeSqlText(dateFrom), EscapeSqlText(dateEnd), sScope, DateTime.Now);
                         cmd.ExecuteNonQuery();
