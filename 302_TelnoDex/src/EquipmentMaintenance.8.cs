@@ -877,10 +877,10 @@ namespace TelnoDex
             // By default every configured field is shown. When a display list exists, fields are
             // reordered to follow it, and names without a configured field are dropped.
             showFlds = fields;
-            if (showFields.Length != 0)
+            if (!string.IsNullOrEmpty(strShowCols))
             {
-                // With an empty display list, showFields holds only "", nothing matches it, and
-                // showFlds ends up empty, so rows carry no column values.
+                // With an empty display list, this block is skipped and every configured field
+                // is kept.
                 showFlds=new List<FieldSchema>();
                 foreach (string item in showFields)
                 {
