@@ -472,7 +472,9 @@ namespace TelnoDex
 
             //根据场站ID获取台账表基本信息
             FlowNodeMeta taskMeta = GetTableFlowNodeMeta("任务编号", taskCode, taskTable, taskCommonFs, out errMsg);
+            string taskErrMsg = errMsg;
             FlowNodeMeta equipMeta = GetTableFlowNodeMeta("ID", equipID, equipmentTable, equipCommonFs, out errMsg);
+            errMsg = taskErrMsg + errMsg;
             if (!string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "1004";
@@ -582,6 +584,7 @@ namespace TelnoDex
             }
             catch (Exception ex)
             {
+                statusCode = "1002";
                 errMsg = ex.Message;
             }
             return result;
