@@ -778,7 +778,7 @@ namespace TelnoDex
             string strFieldAlias = GetMultiTableAliasQueryString(lstFieldSchema);
             string sqlContent = string.Format("select ID,{0} from {1} WHERE (是否删除 !=1 or 是否删除 is null) ", strFieldAlias, strAccountTable);
             sqlContent += GetEquipmentCondition(strAccountTable, area, station, dateFrom, dateTo, planStatus, useStatus, userID, taskInfo, bizName, typeValve, filter);
-            if (!string.IsNullOrEmpty(sortFields))
+            if (!string.IsNullOrEmpty(sortFields) && IsSafeSortFields(sortFields))
             {
                 sqlContent += " order by " + sortFields;
                 if (direction.ToLower() == "desc" || direction.ToLower() == "asc")
