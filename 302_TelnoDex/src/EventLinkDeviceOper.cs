@@ -73,6 +73,11 @@ namespace TelnoDex
                     // @layerName,GIS编号 = @filedVal,巡检任务编号 = @taskCode where ID = @eventID".
                     sql = string.Format("update {0} set {1} where ID = @eventID", masterTable, string.Join(",", dbKeys));
                     DatabaseHelper.Instance.ExecuteNonQuery(sql, ref errMsg, dbParams);
+                    if (!string.IsNullOrEmpty(errMsg))
+                    {
+                        statusCode = "1001";
+                        return;
+                    }
                 }
                 
                 //添加事件关联任务列表
@@ -80,7 +85,6 @@ namespace TelnoDex
                 {
                     // An empty description falls back to "巡检任务".
                     string desc = string.IsNullOrWhiteSpace(eventLinkDevice.eventDesc) ? "巡检任务" : eventLinkDevice.eventDesc;
-                    // The status and message from this call overwrite those of the update above.
                     EventManageOper.RelateEventToTask(desc, taskCode, eventLinkDevice.eventName, masterTable, eventLinkDevice.eventID, eventLinkDevice.reporterID, "巡检任务", out statusCode, out errMsg);
                 }
             }
