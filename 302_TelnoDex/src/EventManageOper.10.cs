@@ -229,9 +229,9 @@ namespace TelnoDex
                     dr2["案件编号"] = dt.Rows[0]["案件编号"];
                     dr2["节点名称"] = "事件上报";
                     dr2["流程ID"] = dt.Rows[0]["流程ID"];
-                    dr2["名称"] = dt_report.Rows[0]["上报人名称"];
+                    dr2["名称"] = dt_report != null && dt_report.Rows.Count > 0 ? dt_report.Rows[0]["上报人名称"] : DBNull.Value;
                     dr2["流程名称"] = dt.Rows[0]["流程名称"];
-                    dr2["办结时间"] = dt_report.Rows[0]["上报时间"];
+                    dr2["办结时间"] = dt_report != null && dt_report.Rows.Count > 0 ? dt_report.Rows[0]["上报时间"] : DBNull.Value;
                     dr2["承办意见"] = "";
                     // The report row is inserted at index 0, so it becomes the first node. It has
                     // no 节点ID or 节点类型, so both read as 0.
