@@ -203,13 +203,18 @@ namespace TelnoDex
             // matters if a filter value itself contains brace sequences, which would make Format
             // throw or substitute them.
             sql = string.Format(sql, subsql);
-            // The total counts rows before the department filter below, so totalNum can exceed the
-            // number of items returned.
+            // The total counts rows before the department filter; with a department it is
+            // recounted after filtering below.
             totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
             {
                 int x = pageSize * (pageNum - 1) + 1;
                 int y = pageSize * pageNum + 1;
+                if (!string.IsNullOrEmpty(department))
+                {
+                    x = 1;
+                    y = int.MaxValue;
+                }
                 sql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, QuoteIdentifierList(sortFields), x, y, direction == "desc" ? true : false);
             }
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
@@ -233,12 +238,18 @@ namespace TelnoDex
                 // conversions used for the other fields.
                 itemdr.Department = WorkFlowSupport.GetDepartmentByUserID3(System.Convert.ToInt32(itemdr.ID));
                 itemdr.XY = DBTool.ToString(var["坐标位置"]);
-                // Department is matched in memory after paging, so a page can come back shorter
-                // than pageSize or empty even when later pages hold matches.
+                // Department is matched in memory; with a department the page is cut after
+                // matching.
                 if (!string.IsNullOrEmpty(department) && itemdr.Department == department)
                     result.Add(itemdr);
                 if (string.IsNullOrEmpty(department))
                     result.Add(itemdr);
+            }
+            if (!string.IsNullOrEmpty(department))
+            {
+                totalNum = result.Count;
+                if (pageSize > 0 && pageNum > 0 && !string.IsNullOrWhiteSpace(sortFields))
+                    result = result.Skip(pageSize * (pageNum - 1)).Take(pageSize).ToList();
             }
             statusCode = "0000";
             errMsg = "";
