@@ -384,7 +384,7 @@ namespace TelnoDex
             }
             else//如果有超时时间信息的查询条件，则需要分析时限结果
             {
-                strSQL = "select * from (" + strSQL + ") T order by " + QuoteSortFields(sortFields) + " " + (string.Equals(direction, "desc", StringComparison.OrdinalIgnoreCase) ? "desc" : "asc");
+                strSQL = "select * from (" + strSQL + ") T" + (string.IsNullOrWhiteSpace(sortFields) ? "" : " order by " + QuoteSortFields(sortFields) + " " + (string.Equals(direction, "desc", StringComparison.OrdinalIgnoreCase) ? "desc" : "asc"));
                 DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSQL, out errMsg);
                 if (dt == null || errMsg != "")
                 {
@@ -514,7 +514,7 @@ namespace TelnoDex
 
                 totalNum = projects.Count;
                 //经过分页之后在进行返回
-                drs = projects.Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList<ProjectItem>();
+                drs = (pageSize > 0 && pageIndex > 0) ? projects.Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList<ProjectItem>() : projects;
             }
             return drs;
         }
