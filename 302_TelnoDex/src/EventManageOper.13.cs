@@ -52,14 +52,14 @@ namespace TelnoDex
             sql = $@"select distinct T.*,CASE when t1.ID is null then '0' else '1' end as isfav from ({sql}) T
                                         left join 工单用户关注表 t1 on t1.工单编号=T.案件编号 and 用户ID = {DBTool.ToInt(userID)}";
 
-            if (isFav!="")
+            if (!string.IsNullOrEmpty(isFav))
             {
                 sql = $@"select * from ({sql}) T  where T.isfav='{EscapeSqlText(isFav)}'";
             }
 
             sql = $@"select distinct *,(select COUNT(*) from dbo.工单时限记录表 r where T1.案件编号 = r.工单编号) as 时限记录 from ({sql}) T1";
 
-            totalNum = DatabaseHelper.Instance.GetRecordCount(sql2, out errMsg);
+            totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
 			if (pageSize > 0 && pageIndex > 0 && !string.IsNullOrWhiteSpace(sortFields))
 			{
 				var startIdx = pageSize * (pageIndex - 1) + 1;
