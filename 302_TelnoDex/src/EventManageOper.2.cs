@@ -56,7 +56,7 @@ namespace TelnoDex
                  reporter, dateFrom, dateTo, "", area, timeType);
             // The station filter is added to the count query here. A station matches when it
             // equals the whole field or appears between commas, so "B" matches ",A,B,".
-            if (!string.IsNullOrWhiteSpace(station))
+            if (!string.IsNullOrWhiteSpace(station) && !string.IsNullOrWhiteSpace(countSql))
             {
                 countSql = countSql + " and (T.处理站点='" + EscapeSqlValue(station) + "' or T.处理站点 like '%," + EscapeSqlValue(station) + ",%')";
             }
@@ -481,9 +481,9 @@ namespace TelnoDex
             // whole deletion with the hook's status and message.
             if (!string.IsNullOrWhiteSpace(interfaceDoc))
             {
-                foreach (var code in eventCodes)
+                foreach (var code in eventCode.Split(','))
                 {
-                    bool bret = Interface.BeforeDeleteEventData(interfaceDoc, eventCode, eventName, eventMainTable, out statusCode, out errMsg);
+                    bool bret = Interface.BeforeDeleteEventData(interfaceDoc, code, eventName, eventMainTable, out statusCode, out errMsg);
                     if (!bret)
                     {
                         return 0;
@@ -526,7 +526,7 @@ namespace TelnoDex
                 // wfcodes is non-empty only if some state row has a work-order code. If it is
                 // empty, the IN list would be "()".
                 sql += string.Format(" and 工单编号 in ({0}) ", string.Join(",", wfcodes.Select(a => string.Format("'{0}'", EscapeSqlValue(a)))));
-                rt = DatabaseHelper.Instance.ExecuteNonQuery(sql);
+                if (wfcodes.Count > 0) rt = DatabaseHelper.Instance.ExecuteNonQuery(sql);
             }
             //事件数据如果删除，是删除事件 + 流程中的工单
             sql = string.Format("update {0} set 事件状态 = '无效',是否删除 = 1 where 事件编号 = '{1}'", QuoteSqlIdentifier(eventMainTable), eventCodes[0]);
@@ -647,9 +647,9 @@ and 形态 in ('附件', '可预览附件','图片', '可预览图片','录音',
             //***后检索 事件编号对应的 案件类型
             if (!string.IsNullOrWhiteSpace(interfaceDoc))
             {
-                foreach (var code in eventCodes)
+                foreach (var code in eventCode.Split(','))
                 {
-                    Interface.AfterDeleteEventData(interfaceDoc, eventCode, eventName, eventMainTable);
+                    Interface.AfterDeleteEventData(interfaceDoc, code, eventName, eventMainTable);
                 }
             }
             // Returns 1 once the main update has passed, whatever happened to the state delete or
