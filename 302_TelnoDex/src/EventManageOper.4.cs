@@ -642,6 +642,11 @@ namespace TelnoDex
             }
             //导出字段取自sql，当外部系统有调整时可能要增加内容。
             System.Data.DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlMain, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                return null;
+            }
 
             dt.Columns["事件状态"].SetOrdinal(dt.Columns["事件状态2"].Ordinal);
 
@@ -729,6 +734,11 @@ namespace TelnoDex
             }
             //导出字段取自sql，当外部系统有调整时可能要增加内容。
             System.Data.DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sqlMain, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                return null;
+            }
 
             dt.Columns["事件状态"].SetOrdinal(dt.Columns["事件状态2"].Ordinal);
 
@@ -878,6 +888,11 @@ namespace TelnoDex
 
             //和原来的事件总览查询相比，去掉了一些辅助字段
             System.Data.DataTable dt = Robot.DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                return null;
+            }
 
             dt.Columns["事件状态"].SetOrdinal(dt.Columns["事件状态2"].Ordinal);
 
