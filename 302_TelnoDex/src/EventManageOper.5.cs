@@ -261,12 +261,12 @@ namespace TelnoDex
                 // message. Events after it are left unchanged.
                 if (statusCode != "0000" || errMsg != "")
                 {
-                    break;
+                    return retNum;
                 }
             }
 
-            // The caller always gets 0000 and a return value of 0, whether the loop finished or
-            // stopped early.
+            // When the loop finishes, the caller gets 0000 and a return value of 0. A stop
+            // returns the failing event's status and message.
             statusCode = "0000";
             errMsg = "";
             return retNum;
