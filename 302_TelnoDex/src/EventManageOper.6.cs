@@ -169,8 +169,14 @@ namespace TelnoDex
                 errMsg = "EX3001：无法查询到该事件的事件信息，请检查配置";
                 return 0;
             }
-            string sql = string.Format("select 事件编号 from {0} where ID = {1}", eventTable, eventID);
+            string sql = string.Format("select 事件编号 from {0} where ID = {1}", QuoteIdentifier(eventTable), eventID);
             string eventCode = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg));
+            if (errMsg != "" || string.IsNullOrWhiteSpace(eventCode))
+            {
+                statusCode = "3001";
+                errMsg = "EX3001：无法查询到该事件的事件信息，请检查配置" + errMsg;
+                return 0;
+            }
             if (!DatabaseHelper.Instance.ExistColumn("工单事件工单关联表", "上报用户ID", out errMsg))
             {
                 DatabaseHelper.Instance.InsertColumn(new string[] { "工单事件工单关联表" }, new string[] { "上报用户ID" }, new string[] { "int" }, ref errMsg);
