@@ -211,7 +211,7 @@ namespace TelnoDex
                 newCaseBoxRow["处理站点"] = DBTool.ToString(row["处理站点"]);
                 newCaseBoxRow["上报人"] = DBTool.ToString(row["上报人名称"]);
                 newCaseBoxRow["承办人"] = DBTool.ToString(row["承办人"]);
-                newCaseBoxRow["承办时间"] = DBTool.ToDateString(row["承办时间"]);
+                newCaseBoxRow["承办时间"] = string.IsNullOrEmpty(DBTool.ToDateString(row["承办时间"])) ? (object)DBNull.Value : DBTool.ToDateString(row["承办时间"]);
 
                 for (int k = 0; k < maxSummary; k++)
                 {
