@@ -390,9 +390,8 @@ namespace TelnoDex
             isCacheRefreshed = false;
 
             List<FlowCenterData> dataList = null;
-            // The cache key is built from the user, the client type and the system type only.
-            // isAll is not part of it, so calls that differ only in isAll share one cache entry.
-            string cacheKey = GetFlowCenterCacheKey(userID, type, systemType);
+            // The cache key is built from the user, the client type, the system type and isAll.
+            string cacheKey = GetFlowCenterCacheKey(userID, type, systemType, isAll);
 
             if (!ignoreCachedData && TryGetFlowCenterCache(cacheKey, out dataList))
             {

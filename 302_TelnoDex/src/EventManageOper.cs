@@ -68,7 +68,7 @@ namespace TelnoDex
             {
                 var userID = DBTool.ToString(dr["用户ID"]);
 
-                var cacheKey = GetFlowCenterCacheKey(userID, type, systemType);
+                var cacheKey = GetFlowCenterCacheKey(userID, type, systemType, isAll);
                 try
                 {
                     var datas = GetFlowCenterData(userID, type, systemType, isAll, true, out bool isRedisSuccess);
@@ -156,9 +156,9 @@ namespace TelnoDex
         /// <param name="type"></param>
         /// <param name="systemType"></param>
         /// <returns></returns>
-        private string GetFlowCenterCacheKey(string userID, string type, string systemType)
+        private string GetFlowCenterCacheKey(string userID, string type, string systemType, int isAll)
         {
-            return $"flowcenter:{userID}:{type}:{systemType}";
+            return $"flowcenter:{userID}:{type}:{systemType}" + (isAll == 0 ? "" : ":" + isAll);
         }
 
         /// <summary>
