@@ -218,7 +218,7 @@ namespace TelnoDex
                     sql += " union all select ID,事件编号,事件状态,上报人名称,上报人部门,上报时间,上报站点,处理站点";
                 }
                 sql = $@"select distinct 上报人部门 from ({sql}) T 
-                join FLOW_GROUPS groups on T.站点名称 = groups.名称 and groups.类型=2 
+                join FLOW_GROUPS groups on T.上报站点 = groups.名称 and groups.类型=2 
                 join FLOW_USER_ROLE roles on groups.机构ID = roles.机构ID and roles.用户ID = '{EscapeSqlLiteral(userID)}' where 1=1";
                 table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (table == null || errMsg != "") throw new System.Exception("查询失败");
@@ -292,8 +292,8 @@ namespace TelnoDex
                     sql += " union all select ID,事件编号,事件状态,上报人名称,上报人部门,上报时间,上报站点,处理站点";
                 }
                 sql = $@"select distinct 上报人名称 from ({sql}) T 
-                join FLOW_GROUPS groups on T.站点名称 = groups.名称 and groups.类型=2 
-                join FLOW_USER_ROLE roles on groups.机构ID = roles.机构ID and roles.用户ID = '{EscapeSqlLiteral(userID)}' where 1=1 and 上报人部门={station} ";
+                join FLOW_GROUPS groups on T.上报站点 = groups.名称 and groups.类型=2 
+                join FLOW_USER_ROLE roles on groups.机构ID = roles.机构ID and roles.用户ID = '{EscapeSqlLiteral(userID)}' where 1=1 and 上报人部门='{EscapeSqlLiteral(station)}' ";
                 table = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
                 if (table == null || errMsg != "") throw new System.Exception("查询失败");
                 List<string> result = new List<string>();
