@@ -333,9 +333,15 @@ namespace TelnoDex
                 sqlTxt = sqlTxt + " order by " + sortFields + " " + direction;
             }
 
-            // errMsg is not checked here. A failed query leaves tab null, and
-            // EventBoxRemoveSummary would throw on it.
+            // errMsg is checked here. A failed query leaves tab null, so the method returns
+            // before EventBoxRemoveSummary runs.
             var tab = DatabaseHelper.Instance.ExecuteDataTable(sqlTxt, out errMsg);
+            if (tab == null || !string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1004";
+                errMsg = "EX" + statusCode + "：" + errMsg;
+                return null;
+            }
 
             // Must run before the column filter: it reads 事件名称, 业务类型 and 摘要N, which are not in the
             // export list and would already be gone.
@@ -400,6 +406,12 @@ namespace TelnoDex
             }
 
             var tab = DatabaseHelper.Instance.ExecuteDataTable(sqlTxt, out errMsg);
+            if (tab == null || !string.IsNullOrWhiteSpace(errMsg))
+            {
+                statusCode = "1004";
+                errMsg = "EX" + statusCode + "：" + errMsg;
+                return null;
+            }
 
             EventBoxRemoveSummary(tab);
             //有的地方序号 “事件类型” “事件编号” “事件状态” “上报人” “上报人部门” “上报时间” “办理情况” “坐标位置” 事件摘要 “更新时间”“工单号” 删除处理
