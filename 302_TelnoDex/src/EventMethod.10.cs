@@ -674,10 +674,9 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DataRow row = dt.Rows[i];
-                // The 业务类型 subquery returns exactly one row only when one config row owns this
-                // main table. Two or more config rows sharing a main table make the subquery fail
-                // at run time.
-                sql += string.Format(",(select 业务类型 from 工单事件配置表 where 事件主表 = '{0}') as 业务类型", EscapeSqlValue(row["事件主表"].ToString()));
+                // The 业务类型 value is taken from this config row, so each branch carries its own
+                // business type even when several config rows share a main table.
+                sql += string.Format(",N'{0}' as 业务类型", EscapeSqlValue(row["业务类型"].ToString()));
 
                 // Each branch pads with empty 摘要j columns up to maxCol. For example, if one event
                 // has summary fields "a,b,c" and another has "a", the second branch emits a, '' as
@@ -785,7 +784,7 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DataRow row = dt.Rows[i];
-                sql += string.Format(",(select 业务类型 from 工单事件配置表 where 事件主表 = '{0}') as 业务类型", EscapeSqlValue(row["事件主表"].ToString()));
+                sql += string.Format(",N'{0}' as 业务类型", EscapeSqlValue(row["业务类型"].ToString()));
 
                 string[] cols = row["摘要字段"].ToString().Split(',');
                 for (int j = 0; j < maxCol; j++)
