@@ -333,11 +333,12 @@ namespace TelnoDex
             //上报日期筛选
             if (!string.IsNullOrEmpty(dateFromReport) && !string.IsNullOrEmpty(dateToReport))
             {
-                // Unlike the parked-date filter, the report-date end is not moved forward, so with
-                // a date-only end value reports later on that day are left out.
+                // Like the parked-date filter, the report-date end is moved forward one day so that
+                // the whole chosen end day is included.
                 DateTime fromDate = new DateTime(), toDate = new DateTime();
                 DateTime.TryParse(dateFromReport, out fromDate);
                 DateTime.TryParse(dateToReport, out toDate);
+                toDate = toDate.AddDays(1);
                 sqlUnion += string.Format(" and 上报时间 > '{0}' and 上报时间 <= '{1}'", fromDate.ToString(), toDate.ToString());
             }
 
