@@ -71,14 +71,14 @@ namespace TelnoDex
                 strQuerySql += " and T.处理站点 like '%" + station.Replace("'", "''") + "%'";
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             strQuerySql = string.Format("select mainTable.*,undertakemen.承办人信息,undertakemen.承办人信息 as 处理人信息 from ({0}) mainTable left join ({1}) undertakemen on mainTable.事件编号 = undertakemen.事件编号 ", strQuerySql, UndertakemanSql);
             if (nStartNum > 0 && nEndNum > 0)
             {
                 direction = direction == "desc" ? "desc" : "asc";
-                strQuerySql += " order by " + sortFields + " " + direction;
+                strQuerySql += " order by " + sortFields + (sortFields == "isnull(是否置顶,0) desc" ? "" : " " + direction);
             }
             return strQuerySql;
         }
@@ -97,13 +97,13 @@ namespace TelnoDex
                 reporter, dateFrom, dateTo, excludeStates, area, timeType,station);
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             if (nStartNum > 0 && nEndNum > 0)
             {
                 direction = direction == "desc" ? "desc" : "asc";
-                strQuerySql += " order by " + sortFields + " " + direction;
+                strQuerySql += " order by " + sortFields + (sortFields == "isnull(是否置顶,0) desc" ? "" : " " + direction);
             }
 
             return strQuerySql;
