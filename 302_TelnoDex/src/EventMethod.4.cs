@@ -127,7 +127,7 @@ namespace TelnoDex
             // can fill it.
             sql = "select ID,ID as 序号,事件名称,事件名称 as 事件类型,事件编号{0},事件状态 as 事件状态2,上报人名称,上报人名称 as 上报人,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,更新状态 as 办理情况,坐标位置,是否置顶,是否删除";
 
-            sql += ",工程编号";
+            string strExtraColumns = ",工程编号";
             // Presence of 工单编号 is checked only on the first configuration row's table, yet the
             // column is appended to the shared select list used by every union branch.
             string EventTableName = DBTool.ToString(table.Rows[0]["事件主表"]);
@@ -135,8 +135,9 @@ namespace TelnoDex
             string strColumnName = "";
             if (DatabaseHelper.Instance.ExistColumn(EventTableName, "工单编号", out strColumnName))
             {
-                sql += ",工单编号";
+                strExtraColumns += ",工单编号";
             }
+            sql += strExtraColumns;
 
             List<string> otherselectstr = new List<string>();
             List<string> otherselectstr2 = new List<string>();
@@ -234,7 +235,7 @@ namespace TelnoDex
                 {
                     break;
                 }
-                sql += " union all select ID,ID as 序号,事件名称,事件名称 as 事件类型,事件编号{0},事件状态 as 事件状态2,上报人名称,上报人名称 as 上报人,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,更新状态 as 办理情况,坐标位置,是否置顶,是否删除";
+                sql += " union all select ID,ID as 序号,事件名称,事件名称 as 事件类型,事件编号{0},事件状态 as 事件状态2,上报人名称,上报人名称 as 上报人,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,更新状态 as 办理情况,坐标位置,是否置顶,是否删除" + strExtraColumns;
 
             }
 
