@@ -85,7 +85,7 @@ namespace TelnoDex
                     break;
                 }
                 事件统计SQl +=
-                    " union all select ID,事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,完工时间,是否删除";
+                    " union all select ID,事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,完工时间,审核时间,是否删除";
             }
 
             // InsertColumn runs before the returned SQL is executed, so the 是否删除 column exists by
@@ -692,6 +692,10 @@ namespace TelnoDex
             DataTable 事件配置表 = Robot.DatabaseHelper.Instance.ExecuteDataTable(事件统计SQl);
 
             summaryCount = 0;
+            if (事件配置表.Rows.Count == 0)
+            {
+                return "";
+            }
             //摘要字段最多个数
             foreach (DataRow item in 事件配置表.Rows)
             {
@@ -821,6 +825,10 @@ namespace TelnoDex
             //获取事件统计SQl
             int summaryCount = 0;
             string eventSql = EventMethod.GetEvetSql(out summaryCount, userID, sysType, businessType, operType, eventState, flowName, eventInfo, dateFrom, dateTo, nodeName);
+            if (string.IsNullOrEmpty(eventSql))
+            {
+                return 0;
+            }
             //获取到各事件表的总和
             eventSql = string.Format("select * from ({0}) mainTable where (是否删除 is null or 是否删除 <> 1) ", eventSql);
             if (!string.IsNullOrWhiteSpace(eventState))
