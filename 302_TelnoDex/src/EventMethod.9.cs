@@ -280,6 +280,19 @@ namespace TelnoDex
             for (int i = 0; i < eventConfigTable.Rows.Count; i++)
             {
                 DataRow row = eventConfigTable.Rows[i];
+                string[] strArr = row["摘要字段"].ToString().Split(',');
+                for (int j = 0; j < maxLength; j++)
+                {
+                    if (strArr.Length <= j || strArr[j] == "")
+                    {
+                        //对于没有摘要字段的，补充空值
+                        aloneEventSql += string.Format(",'' as 摘要{0}", j);
+                    }
+                    else
+                    {
+                        aloneEventSql += string.Format(", cast({0} as varchar(500)) as 摘要{1}", strArr[j], j);
+                    }
+                }
                 if (DatabaseHelper.Instance.ExistColumn(row["事件主表"].ToString(), "是否删除", out strSql) == false)
                 {
                     allEventNoDelTables.Add(row["事件主表"].ToString());
