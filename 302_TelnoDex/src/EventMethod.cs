@@ -539,7 +539,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(eventName))
             {
-                sql += string.Format(" and 事件名称 = '{0}'", EscapeSql(eventName));
+                sql += string.Format(" and 工单事件配置表.事件名称 = '{0}'", EscapeSql(eventName));
             }
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             List<string> lst = new List<string>();
