@@ -164,6 +164,7 @@ namespace TelnoDex
             {
                 statusCode = "1001";
                 errMsg = "EX1001：事件信息保存失败";
+                return mainRowID;
             }
 
             statusCode = rows.ToString();//返回创建的工单条数
@@ -339,6 +340,10 @@ namespace TelnoDex
                     if (param.caseInfo.Direction == 0)
                     {
                         FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
+                        if (!string.IsNullOrWhiteSpace(errMsg))
+                        {
+                            throw new Exception(errMsg);
+                        }
                     }
                     else
                     {
