@@ -650,7 +650,7 @@ namespace TelnoDex
                 tempInfoItem.FlowInfoConfig = nodeList[i];
 
                 //新增步骤，流程反馈 
-                sql = string.Format(@"select 流程名称,节点名称,反馈名称 from dbo.工单流程节点配置表 where 流程名称 = '{0}' and 节点名称 = '{1}'", EscapeSqlValue(flowName), EscapeSqlValue(nodeName));
+                sql = string.Format(@"select 流程名称,节点名称,反馈名称 from dbo.工单流程节点配置表 where 流程名称 = '{0}' and 节点名称 = '{1}'", EscapeSqlValue(flowName), EscapeSqlValue(nodeList[i].NodeName));
                 DataTable dtbFeedback = DatabaseHelper.Instance.ExecuteDataTable(sql);
                 List<FeedbackInfo> fbInfoList = new List<FeedbackInfo>();
                 foreach (DataRow r in dtbFeedback.Rows)
