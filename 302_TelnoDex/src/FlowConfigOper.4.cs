@@ -28,7 +28,7 @@ namespace TelnoDex
                 " [{0}] from 设备养护反馈配置表 with(nolock) where 业务名称 = '{1}'", (type ?? "").Replace("]", "]]"), bizName.Replace("'", "''"));
 
 
-            string tableGroup = DBTool.ToString(DatabaseHelper.PatrolInstance.ExecuteScalar(sql)).Trim(',');
+            string tableGroup = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql)).Trim(',');
 
             if (string.IsNullOrWhiteSpace(tableGroup))
             {
@@ -254,6 +254,12 @@ namespace TelnoDex
             string includeFields = FBList[0].FBIncludeFields;
             string excludeFields = FBList[0].FBExcludeFields;
             List<FlowNodeMeta> list = GetTableGroupMetaByFieldGroup(tableName, includeFields, excludeFields, out statusCode, out errMsg);
+            if (list == null || list.Count == 0)
+            {
+                statusCode = "2001";
+                errMsg = "EX2001：表架构未配置," + errMsg;
+                return null;
+            }
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 var ret = list.Select(item => ToolMethod.Clone(item)).ToList();
