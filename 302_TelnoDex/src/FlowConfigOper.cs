@@ -149,8 +149,9 @@ namespace TelnoDex
         public List<List<string>> GetFlowNodeNameListDetail(string flowName, string caseNo, string nodeName, out string statusCode, out string errMsg)
         {
             List<List<string>> outerList = new List<List<string>>();
-            // The result always has three entries in this order: doing nodes, done nodes and the
-            // flow's node list. A case with no doing nodes still gets an empty first list.
+            // The result has three entries in this order: doing nodes, done nodes and the flow's
+            // node list. A case with no doing nodes still gets an empty first list. A failed
+            // done-node lookup gives null with its status.
             Dictionary<string, List<string>> userDict = EventMethod.GetDoingNodeNames(new List<string>() { caseNo });
             List<string> doingList = new List<string>();
             if (userDict.ContainsKey(caseNo))
@@ -159,6 +160,8 @@ namespace TelnoDex
             }
             outerList.Add(doingList);
             List<string> returnList = GetFlowDoneNodeNameList(flowName, caseNo, nodeName, out statusCode, out errMsg);
+            if (returnList == null)
+                return null;
             //获取已办节点，需要把正在办理的办理移除
             returnList.RemoveAll(item => doingList.Contains(item));
             outerList.Add(returnList);
