@@ -398,10 +398,9 @@ namespace TelnoDex
                         }
                         else
                         {
-                            i = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(strSql_o, ref errMsg, lstDataPara.ToArray()));
-                            string updateStr = string.Format(@"select NEXTCASENO from dbo.FLOWCTRLTBL where 流程状态 = 1 and 流程名称 = @FlowName;update dbo.FLOWCTRLTBL set NEXTCASENO='{0}', 年份='{1}' 
-                                              where 流程名称=@FlowName and 流程状态 = 1", i + 1, DateTime.Now.Year);
-                            DatabaseHelper.Instance.ExecuteNonQuery(updateStr, lstDataPara.ToArray());
+                            string updateStr = string.Format(@"update dbo.FLOWCTRLTBL set NEXTCASENO=CAST(NEXTCASENO AS int) + 1, 年份='{0}' OUTPUT deleted.NEXTCASENO 
+                                              where 流程名称=@FlowName and 流程状态 = 1", DateTime.Now.Year);
+                            i = DBTool.ToInt(DatabaseHelper.Instance.ExecuteScalar(updateStr, ref errMsg, lstDataPara.ToArray()));
                         }
                         getCaseNO = string.Format("{0}{1:D" + (12 - preIx.Length) + "}", preIx, i + 1);
                         //预计4位数, 剩下8位变动
@@ -819,7 +818,7 @@ namespace TelnoDex
             lstDataPara_.Add(DbPara.New("FlowName", param.caseInfo.FlowName));
             lstDataPara_.Add(DbPara.New("EventTable", param.caseInfo.EventMainTable));
             //case2没有FlowName判断，直接配置字段映射，参考验收的整改工单
-            string strSql = @"select distinct [表名] from 工单流程节点配置表 where [流程名称]=@FlowName and 表名<>@EventTable";
+            string strSql = @"select distinct [表名], [节点名称] from 工单流程节点配置表 where [流程名称]=@FlowName and 表名<>@EventTable";
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(strSql, lstDataPara_.ToArray());
             if (dt == null || dt.Rows.Count == 0)//strSql可能无结果
             {
@@ -828,7 +827,7 @@ namespace TelnoDex
             else
             {
                 //不仅仅是不会有其他节点，而是自定义表都没有，但是有核查工作分派、核查情况登记、核查全过程记录。。
-                if (dt.Rows.Count == 1)
+                if (dt.DefaultView.ToTable(true, "表名").Rows.Count == 1)
                 {
                     return;
                 }
@@ -1106,6 +1105,10 @@ namespace TelnoDex
                         cmd.Parameters.Add(new SqlParameter("@PRESTEP", param.caseInfo.StepID));
                         cmd.ExecuteNonQuery();
                     }
+                    else
+                    {
+                        cmd.Parameters.Add(new SqlParameter("@CaseNo", param.caseInfo.CaseNo));
+                    }
 
 
                     string sqlFormat = @"INSERT INTO [工单历史操作记录表] (工单编号,流程名称,节点名称,移交方向,操作人名称,操作人部门,操作时间,图片,录音,描述,附件) VALUES ('{0}','{1}','{2}',{3},'{4}','{5}','{6}','{7}','{8}','{9}','{10}')";
@@ -1167,7 +1170,17 @@ namespace TelnoDex
 
                     if (param.caseInfo.IsCreate == 0)
                     {
-                        Sync2OhterCase(param, schemaList);
+                        try
+                        {
+                            Sync2OhterCase(param, schemaList);
+                        }
+                        catch (Exception exSync)
+                        {
+                            CityServer.LogManager.Logger.Append(DateTime.Now,
+                                                                "Sync2OhterCase", "WorkFlowHandover", 1.0,
+                                                                "Sync2OhterCase调用抛错", exSync.Message,
+                                                                DBTool.GetClientIP());
+                        }
                     }
                 }
                 catch (Exception ex)
