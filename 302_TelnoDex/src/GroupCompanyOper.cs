@@ -50,24 +50,20 @@ namespace TelnoDex
                 return true;
             }
 
-            // The period chosen depends on today's date, not on the range. If today is past the
-            // 25th, month M becomes the 26th of M to the 26th of M+1. Otherwise it becomes the
-            // 26th of M-1 to the 26th of M. Only the month of timeFrom is used, so a range
-            // covering several months shrinks to one period.
+            // The range from month M to month N becomes the 26th of M-1 to the 26th of N.
             if (DateTime.Today.Day > 25)
             {
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                // This value is overwritten on the next line. The end is taken from timeFrom2 plus
-                // one month.
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = timeFrom2.AddMonths(1);
+                // The end is taken from the month of timeTo. The start then moves back one month.
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
+                timeFrom2 = timeFrom2.AddMonths(-1);
             }
             else
             {
-                // In this branch the end is set first from the unshifted start. The start then
-                // moves back one month.
+                // The end is taken from the month of timeTo. The start then moves back one
+                // month.
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26); 
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
                 timeFrom2 = timeFrom2.AddMonths(-1);
             }
             return true;
@@ -156,7 +152,7 @@ namespace TelnoDex
                     (select count(*) as 未完成 from [{4}].dbo.{1} t join [{4}].dbo.FLOW_GROUPS groups on t.处理站点 = groups.名称 where 事件状态 != '无效' and (上报时间<'{3}' 
                     and ((事件状态!='已处理') or (事件状态='已处理' and 更新时间>'{3}'))) and groups.类型 = 2  and groups.名称 like '站点[_]%')t4 on 1=1
                     join
-                    (select count([{4}].dbo.CIV_SAP_耗材记录明细表.金额)生成采购订单金额 from 
+                    (select isnull(sum([{4}].dbo.CIV_SAP_耗材记录明细表.金额),0)生成采购订单金额 from 
                     [{4}].dbo.CIV_SAP_耗材记录明细表 
                     join [{4}].dbo.CIV_SAP_耗材记录表 on [{4}].dbo.CIV_SAP_耗材记录明细表.PID = [{4}].dbo.CIV_SAP_耗材记录表.ID and [{4}].dbo.CIV_SAP_耗材记录表.是否发料失败 = 0
                     join [{4}].dbo.工单流程状态表 on [{4}].dbo.CIV_SAP_耗材记录表.工单编号 = [{4}].dbo.工单流程状态表.工单编号
@@ -165,7 +161,7 @@ namespace TelnoDex
                     where [{4}].dbo.CIV_SAP_耗材记录表.操作时间 > '{2}' and [{4}].dbo.CIV_SAP_耗材记录表.操作时间 < '{3}'
                     and [{4}].dbo.CIV_SAP_耗材记录表.操作类型 = '生成采购订单' and groups.类型 = 2  and groups.名称 like '站点[_]%') t5 on 1=1
                     join
-                    (select count([{4}].dbo.CIV_SAP_耗材记录明细表.金额)删除采购订单金额 from 
+                    (select isnull(sum([{4}].dbo.CIV_SAP_耗材记录明细表.金额),0)删除采购订单金额 from 
                     [{4}].dbo.CIV_SAP_耗材记录明细表 
                     join [{4}].dbo.CIV_SAP_耗材记录表 on [{4}].dbo.CIV_SAP_耗材记录明细表.PID = [{4}].dbo.CIV_SAP_耗材记录表.ID and [{4}].dbo.CIV_SAP_耗材记录表.是否发料失败 = 0
                     join [{4}].dbo.工单流程状态表 on [{4}].dbo.CIV_SAP_耗材记录表.工单编号 = [{4}].dbo.工单流程状态表.工单编号
