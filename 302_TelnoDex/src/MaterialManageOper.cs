@@ -103,7 +103,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrEmpty(info))
             {
-                sql += string.Format(" and 材料名称 like '%{0}%'", EscapeSql(info.Trim()));
+                sql += string.Format(" and (材料名称 like '%{0}%' or 规格 like '%{0}%')", EscapeSql(info.Trim()));
             }
             if (!string.IsNullOrEmpty(ids))
             {
@@ -475,7 +475,7 @@ namespace TelnoDex
             if (!b)
                 throw new Exception("更新工单材料使用表失败!");
 
-            string sql = "SELECT * FROM 工单材料使用表 where 1=1";
+            string sql = "SELECT * FROM 工单材料使用表 where 1=1 and (是否删除 is null or 是否删除 <> 1)";
             if (!string.IsNullOrWhiteSpace(caseNo))
             {
                 sql += string.Format(" and 工单编号='{0}'", EscapeSql(caseNo));
