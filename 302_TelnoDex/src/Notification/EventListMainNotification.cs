@@ -176,16 +176,15 @@ namespace TelnoDex.Notification
 
             #region 事件列表 处理站点未归属到部门的，需要再给负责人单独发一次事件
             sql = "";
-            // The first branch starts the query without UNION ALL only when i is 0. If row 0 is
-            // skipped, the text begins with " UNION ALL". If every row is skipped, sql stays
-            // empty.
+            // Only the first row that is not skipped starts the query without UNION ALL. If every
+            // row is skipped, sql stays empty and no user has events.
             for (int i = 0; i < dtEventType.Rows.Count; i++)
             {
                 if (string.IsNullOrWhiteSpace(dtEventType.Rows[i]["事件权限"].ToString()) || string.IsNullOrWhiteSpace(dtEventType.Rows[i]["流程权限"].ToString()))
                 {
                     continue;
                 }
-                else if (i > 0)
+                else if (sql != "")
                 {
                     sql += string.Format(@" UNION ALL 
                             select 事件编号,事件名称,事件状态,'{0}' as 事件权限,'{1}' as 流程权限,处理站点 as 处理权限 from {2} where 事件状态 in ('待处理','待审核') and 处理站点 is not null and 处理站点 <> '' and (是否删除 is null or 是否删除 = 0)",
@@ -213,6 +212,7 @@ namespace TelnoDex.Notification
 
 
             #region 计算每个人的事件工单数量
+            bool noEvents = sql == "";
             // A user counts for an event only if they satisfy all three checks. First, their group
             // appears comma-delimited in 事件权限. Second, their group equals 处理站点. Third, their group
             // occurs anywhere in 流程权限. The third check matches substrings, so group "站" would also
@@ -229,20 +229,20 @@ namespace TelnoDex.Notification
                         ({0}) EVENT_VIEW,
                         ({1}) USER_ROLE_VIEW
                         where EVENT_VIEW.处理权限 = USER_ROLE_VIEW.名称
-                        ) T2 on T1.事件编号 = T2.事件编号
+                        ) T2 on T1.事件编号 = T2.事件编号 and T1.用户ID = T2.用户ID
                         join 
                         (
                         select distinct USER_ROLE_VIEW.用户ID, EVENT_VIEW.* from 
                         ({0}) EVENT_VIEW,
                         ({1}) USER_ROLE_VIEW
                         where EVENT_VIEW.流程权限 like '%' + USER_ROLE_VIEW.名称 + '%'
-                        ) T3 on T1.事件编号 = T3.事件编号",
+                        ) T3 on T1.事件编号 = T3.事件编号 and T1.用户ID = T3.用户ID",
                 sql, userSql);
 
             // Gives one row per user with that user's number of distinct events. Users with no
-            // events get no row, so their old cache values are not overwritten.
+            // events get no row here; their cached counts are reset to zero before the merges.
             sql = string.Format("select count(*) num,用户ID from ({0}) T group by 用户ID", sql);
-            DataTable dtData = DatabaseHelper.Instance.ExecuteDataTable(sql, out strErr);
+            DataTable dtData = noEvents ? new DataTable() : DatabaseHelper.Instance.ExecuteDataTable(sql, out strErr);
             // Any error text counts as failure, even when a table was returned.
             if (dtData == null || strErr != "")
             {
@@ -252,7 +252,7 @@ namespace TelnoDex.Notification
 
 
             #region 写入缓存
-            sql = "";
+            sql = "update 工单用户工单数量缓存表 set 当前数量 = 0 where 所属系统 = @SysType and 菜单ID = @MenuID;";
             // All MERGE statements are joined into one batch. A user whose name lookup throws is
             // skipped.
             foreach (DataRow row in dtData.Rows)
@@ -283,10 +283,10 @@ namespace TelnoDex.Notification
                     row["num"].ToString(),
                     desc?.Replace("'", "''"));
             }
-            // This is called before the batch runs, and it is called even when the batch is empty.
+            // This is called before the batch runs.
             AldeLia.NewNotificationREST.UpdateMenuTipData(sysType, pMenuName, menuName);
-            int ret = DatabaseHelper.Instance.ExecuteNonQuery(sql);
-            // An empty batch, meaning no users to write, is reported as failure.
+            int ret = DatabaseHelper.Instance.ExecuteNonQuery(sql, DbPara.New("SysType", sysType), DbPara.New("MenuID", menuID.ToString()));
+            // A batch that changes no row is reported as failure.
             if (ret < 1)
             {
                 return false;
