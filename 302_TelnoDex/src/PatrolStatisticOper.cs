@@ -126,14 +126,14 @@ namespace TelnoDex
             // station, are used as the filter.
             if (string.IsNullOrWhiteSpace(pMan))
             {
-                pManList = GetPersonList(station, out statusCode, out errMsg);
+                pManList = GetPersonList(station, out statusCode, out errMsg) ?? new List<string>();
             }
             else
             {
                 pManList.Add(pMan);
             }
             string taskCmd = @"select task.ID,task.UserNames from CIV_PATROL_TASK task where task.UserNames != '' and task.IsExist =1";
-            taskCmd += " and (";
+            taskCmd += pManList.Count == 0 ? " and (1=0" : " and (";
             for (int i = 0; i < pManList.Count; i++)
             {
                 // UserNames is matched as a comma-delimited list, so a name is found only when it
@@ -417,14 +417,14 @@ namespace TelnoDex
             List<string> pManList = new List<string>();
             if (string.IsNullOrWhiteSpace(pMan))
             {
-                pManList = GetPersonList(station, out statusCode, out errMsg);
+                pManList = GetPersonList(station, out statusCode, out errMsg) ?? new List<string>();
             }
             else
             {
                 pManList.Add(pMan);
             }
             string taskCmd = @"select task.ID,task.UserNames from CIV_PATROL_TASK task where task.UserNames != '' and task.IsExist =1";
-            taskCmd += " and (";
+            taskCmd += pManList.Count == 0 ? " and (1=0" : " and (";
             for (int i = 0; i < pManList.Count; i++)
             {
                 taskCmd += string.Format("task.UserNames like '%,{0},%'", EscapeSql(pManList[i]));
@@ -577,14 +577,14 @@ namespace TelnoDex
             List<string> pManList = new List<string>();
             if (string.IsNullOrWhiteSpace(pMan))
             {
-                pManList = GetPersonList(station, out statusCode, out errMsg);
+                pManList = GetPersonList(station, out statusCode, out errMsg) ?? new List<string>();
             }
             else
             {
                 pManList.Add(pMan);
             }
             string taskCmd = @"select task.ID,task.UserNames from CIV_PATROL_TASK task where task.UserNames != '' and task.IsExist =1";
-            taskCmd += " and (";
+            taskCmd += pManList.Count == 0 ? " and (1=0" : " and (";
             for (int i = 0; i < pManList.Count; i++)
             {
                 taskCmd += string.Format("task.UserNames like '%,{0},%'", EscapeSql(pManList[i]));
@@ -690,14 +690,14 @@ namespace TelnoDex
             List<string> pManList = new List<string>();
             if (string.IsNullOrWhiteSpace(pMan))
             {
-                pManList = GetPersonList(station, out statusCode, out errMsg);
+                pManList = GetPersonList(station, out statusCode, out errMsg) ?? new List<string>();
             }
             else
             {
                 pManList.Add(pMan);
             }
             string taskCmd = @"select task.ID,task.UserNames from CIV_PATROL_TASK task where task.UserNames != '' and task.IsExist =1";
-            taskCmd += " and (";
+            taskCmd += pManList.Count == 0 ? " and (1=0" : " and (";
             for (int i = 0; i < pManList.Count; i++)
             {
                 taskCmd += string.Format("task.UserNames like '%,{0},%'", EscapeSql(pManList[i]));
@@ -881,14 +881,14 @@ namespace TelnoDex
             List<string> pManList = new List<string>();
             if (string.IsNullOrWhiteSpace(pMan))
             {
-                pManList = GetPersonList(station, out statusCode, out errMsg);
+                pManList = GetPersonList(station, out statusCode, out errMsg) ?? new List<string>();
             }
             else
             {
                 pManList.Add(pMan);
             }
             string taskCmd = @"select task.ID,task.UserNames from CIV_PATROL_TASK task where task.UserNames != '' and task.IsExist =1";
-            taskCmd += " and (";
+            taskCmd += pManList.Count == 0 ? " and (1=0" : " and (";
             for (int i = 0; i < pManList.Count; i++)
             {
                 taskCmd += string.Format("task.UserNames like '%,{0},%'", EscapeSql(pManList[i]));
