@@ -158,6 +158,7 @@ namespace TelnoDex
             DepositMan = "";
             DepositOpinion = "";
             DepositState = "";
+            ReceivedState = "";
 
             BusinessType = "";
             EventName = "";//事件类型
@@ -185,6 +186,7 @@ namespace TelnoDex
             GeoArea = "";
             ProSup = "";
             BizState = "";
+            ProjectName = "";
         }
     }
 
