@@ -75,7 +75,7 @@ namespace TelnoDex
                 }
                 if (!string.IsNullOrWhiteSpace(station))
                 {
-                    strSqlQuery += " and 上报站点 like '," + EscapeSql(station) +",' "; 
+                    strSqlQuery += " and 上报站点 like '%," + EscapeSql(station) +",%' "; 
                 }
                 strSqlQuery += " and (是否删除 is null or 是否删除 <> 1) and 事件状态 != '无效'";
                 // The loop breaks before appending "union all" on the last row, so the union never
@@ -88,7 +88,7 @@ namespace TelnoDex
             // tables together.
             strSql = string.Format("select T1.上报人名称,COUNT(T1.上报人名称) 事件总数 from ({0}) T1 group by T1.上报人名称", strSqlQuery);
             DataTable dtData = DatabaseHelper.Instance.ExecuteDataTable(strSql);
-            if (dt != null && dt.Rows.Count > 0)
+            if (dtData != null && dtData.Rows.Count > 0)
             {
                 int nSum = 0;
                 foreach (DataRow dr in dtData.Rows)
@@ -114,8 +114,7 @@ namespace TelnoDex
             }
             else
             {
-                // This branch depends on the config table being empty, not on the count query
-                // returning no rows.
+                // This branch runs when the count query fails or returns no rows.
                 statusCode = "2002";
                 errMsg = "EX2002：未查询到人员上报事件数据";
             }
@@ -278,9 +277,9 @@ namespace TelnoDex
                     DateTime dtimeFrom = Convert.ToDateTime(dateWithIn20Days);
                     DateTime dtimeTo = Convert.ToDateTime(dateTomorrow);
 
-                    // Both comparisons are strict, so the day 19 days back is excluded by the SQL.
-                    // The grid loop below still emits a row for that day.
-                    strSqlQuery += string.Format(" and Convert(varchar(10), 上报时间, 120) > '{0}' and Convert(varchar(10), 上报时间, 120) < '{1}' ",
+                    // The lower comparison is inclusive, so the day 19 days back is counted by the SQL.
+                    // The grid loop below emits a row for that day.
+                    strSqlQuery += string.Format(" and Convert(varchar(10), 上报时间, 120) >= '{0}' and Convert(varchar(10), 上报时间, 120) < '{1}' ",
                         dateWithIn20Days, dateTomorrow);
                 }
                 if (!string.IsNullOrWhiteSpace(depart))
@@ -490,7 +489,8 @@ namespace TelnoDex
                         JOIN FLOW_USERS users ON t4.维修人员 = users.名称
                         JOIN FLOW_USER_ROLE userRole ON users.用户ID = userRole.用户ID
                         JOIN FLOW_GROUPS groups ON userRole.机构ID = groups.机构ID
-                        AND groups.类型 = 1";
+                        AND groups.类型 = 1
+                        ORDER BY groups.名称";
             if (!string.IsNullOrWhiteSpace(dateFrom) && !string.IsNullOrWhiteSpace(dateTo))
             {
                 DateTime dtimeTo = Convert.ToDateTime(dateTo);
