@@ -62,9 +62,9 @@ namespace Peldavia.MapGISCitySvr.ConfCenter
             {
                 filePath = EnvironmentTool.ConfigPath + solution + "\\widgetconfigs\\" + fileName;
             }
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(EnvironmentTool.ConfigPath), System.StringComparison.OrdinalIgnoreCase))
             {
-                FileStream fs = File.Open(filePath, FileMode.Open);
+                FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 StreamReader sr = new StreamReader(fs);
                 rnt.configXML = sr.ReadToEnd();
                 sr.Close();
