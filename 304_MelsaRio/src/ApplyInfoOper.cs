@@ -526,7 +526,7 @@ namespace MelsaRio
                     if (ID < 1)
                     {
                         sql = string.Format("insert into  工单派遣超时补正表 (工单编号,派遣时间,接收人,派遣备注,工单状态) values ('{0}','{1}','{2}','{3}','未处理')",
-                              EscapeSql(DBTool.ToString(dr["CASENO"])), EscapeSql(DBTool.ToDateString(dr["派遣时间"])), EscapeSql(DBTool.ToDateString(dr["当前受理人员"])), EscapeSql(DBTool.ToDateString(dr["派遣备注"])));
+                              EscapeSql(DBTool.ToString(dr["CASENO"])), EscapeSql(DBTool.ToDateString(dr["派遣时间"])), EscapeSql(DBTool.ToString(dr["当前受理人员"])), EscapeSql(DBTool.ToString(dr["派遣备注"])));
                         int rtInt = DatabaseHelper.Instance.ExecuteNonQuery(sql);
                         if (rtInt < 1)
                         {
