@@ -146,7 +146,7 @@ namespace Peldavia.MapGISCitySvr.Edit
                 limitSR = Convert.ToInt32(System.Uri.UnescapeDataString(paramsCol["limitSR"].ToString()));
 
           
-            return Edit3(ServerName, layerID, addnew == "1", true, geomID, geometry, inSR, fieldkey, fieldvalue, "", "", limitSR,log);
+            return Edit3(ServerName, layerID, addnew == "1", bBreakLin, geomID, geometry, inSR, fieldkey, fieldvalue, "", "", limitSR,log);
         }
         
         public FindResult IDAsk(string ServerName, string layerID, string geomIDs, string searchText, string searchFields, bool returnGeometry, int outSR, string limitPolygon, string limitType, int limitSR)
