@@ -105,7 +105,15 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                 phoneList = phoneList.Distinct().ToArray();
                 for (int i=0;i< phoneList.Length;i++)
                 {
-                    int result = mail.AddSendNoteLong_Ex(phoneList[i], content, 1, "");
+                    int result;
+                    if (type == "in")
+                    {
+                        result = mail.AddSendNoteLong(phoneList[i], content, 1, "");
+                    }
+                    else
+                    {
+                        result = mail.AddSendNoteLong_Ex(phoneList[i], content, 1, "");
+                    }
                     if (result == 0)
                         success++;
                     else
@@ -390,6 +398,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                 {
                     gasTemplateResult.IsSuccess = false;
                     gasTemplateResult.Msg = strError;
+                    return gasTemplateResult;
                 }
                 gasTemplateResult.IsSuccess = true;
             }
@@ -432,6 +441,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                 {
                     gasTemplateResult.IsSuccess = false;
                     gasTemplateResult.Msg = strError;
+                    return gasTemplateResult;
                 }
                 gasTemplateResult.IsSuccess = true;
             }
