@@ -49,7 +49,8 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     // row comes back.
                     if (departID == "8")
                     {
-                        // Every column is converted to float before sum, so the totals come back
+                        // Every figure column is converted to float before sum (the remark XX_BZ
+                        // is taken with max instead), so the totals come back
                         // as floating point and print with ToString (e.g. 3 + 4.5 gives "7.5").
                         // The aggregate has no DEPARTNAME column, which is why the team name is
                         // set by hand for this department. GJZS is summed last but read in the
@@ -81,7 +82,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
       ) as XX_DX_CGY,sum (convert(float,XX_DX_ZYA)
       ) as XX_DX_ZYA,sum (convert(float,XX_DX_ZYB)
       ) as XX_DX_ZYB,sum (convert(float,XX_DX_DY)
-      ) as XX_DX_DY,sum (convert(float,XX_BZ)
+      ) as XX_DX_DY,max (XX_BZ
       ) as XX_BZ,sum (convert(float,ZDGZQY)
       ) as ZDGZQY,sum (convert(float,KGZS)
       ) as KGZS,sum (convert(float,WWG)
