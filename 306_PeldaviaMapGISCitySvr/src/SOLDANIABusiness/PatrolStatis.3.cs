@@ -356,12 +356,13 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                         if (hz > 0)
                             result.leakGeneralData.HZ_Csdy = hz.ToString();
 
-                        // This grand total adds only the five column totals HZ_Gy through HZ_Dy.
-                        // HZ_CszyA and HZ_Csdy are not part of HZ_Xj, so HZ_Xj need not equal the
+                        // This grand total adds all seven column totals HZ_Gy through HZ_Csdy.
+                        // HZ_CszyA and HZ_Csdy are part of HZ_Xj, so HZ_Xj equals the
                         // sum of the GG to DX row totals. It must run after the column totals
                         // above.
                         hz = DBTool.ToDouble(result.leakGeneralData.HZ_Gy) + DBTool.ToDouble(result.leakGeneralData.HZ_Cgy) + DBTool.ToDouble(result.leakGeneralData.HZ_ZyA)
-                            + DBTool.ToDouble(result.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(result.leakGeneralData.HZ_Dy);
+                            + DBTool.ToDouble(result.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(result.leakGeneralData.HZ_Dy) + DBTool.ToDouble(result.leakGeneralData.HZ_CszyA)
+                            + DBTool.ToDouble(result.leakGeneralData.HZ_Csdy);
                         if (hz > 0)
                             result.leakGeneralData.HZ_Xj = hz.ToString();
 
