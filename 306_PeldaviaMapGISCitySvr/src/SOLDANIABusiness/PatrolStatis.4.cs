@@ -368,9 +368,9 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                         {
                             statisResult.leakGeneralData.HZ_Csdy = xcdysum.ToString();
                         }
-                        // This total is built from the HZ_Gy through HZ_Dy totals computed above,
+                        // This total is built from the HZ_Gy through HZ_Csdy totals computed above,
                         // so it must run after them.
-                        tzxsum = DBTool.ToDouble(statisResult.leakGeneralData.HZ_Gy) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_Cgy) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_ZyA) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_Dy);
+                        tzxsum = DBTool.ToDouble(statisResult.leakGeneralData.HZ_Gy) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_Cgy) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_ZyA) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_Dy) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_CszyA) + DBTool.ToDouble(statisResult.leakGeneralData.HZ_Csdy);
                         if (tzxsum > 0)
                         {
                             statisResult.leakGeneralData.HZ_Xj = tzxsum.ToString();
