@@ -253,13 +253,14 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
         /// </summary>
         protected virtual double RadToDFM(double rad)
         {
-            double du = rad * 180.0 / Math.PI;
+            double sign = rad < 0 ? -1 : 1;
+            double du = Math.Abs(rad) * 180.0 / Math.PI;
             double d = Math.Floor(du);
             double fm = (du - d) * 60;
             double f = Math.Floor(fm);
             double o = (fm - f) * 60;
             // Packs back to ddmmss.s; for example, 123.5 degrees gives 1233000.
-            return d * 10000 + f * 100 + o;
+            return sign * (d * 10000 + f * 100 + o);
         }
        #endregion 
 
