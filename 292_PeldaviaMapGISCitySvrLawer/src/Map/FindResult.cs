@@ -159,7 +159,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
         /// <param name="feature">待添加的Features对象</param>
         public void AddFeature(Feature feature)
         {
-            // Features is null until it has been assigned, and adding to it before then throws.
+            // Features is null until it has been assigned, so an empty list is made on first add.
+            if (this.features == null) this.features = new List<Feature>();
             this.features.Add(feature);
         }
 
