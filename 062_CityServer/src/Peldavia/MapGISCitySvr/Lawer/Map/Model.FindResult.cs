@@ -167,7 +167,8 @@ namespace Peldavia.MapGISCitySvr.Lawer.Map
         /// </summary>
         public void AddFeature(Feature feature)
         {
-            // Requires features to exist first. The list starts null until Features is set.
+            // The list starts null until Features is set, so the first add makes it.
+            if (this.features == null) this.features = new List<Feature>();
             this.features.Add(feature);
         }
     }
