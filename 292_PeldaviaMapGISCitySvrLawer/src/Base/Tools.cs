@@ -507,7 +507,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
                 throw new FaultException("无法序列化图片,原因是无法找到路径为" + path + "的图片");
             }
             //使用FileStream类加载图片文件到流中
-            using (FileStream stream = new FileStream(path, FileMode.Open))
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 stream.Flush();
                 return FileToStream(format, stream);
