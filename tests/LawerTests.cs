@@ -106,6 +106,12 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ATableWithoutRowsIsWrittenAsAnEmptyJsonArray()
+        {
+            Assert.That(Tools.DataTable2Json(new System.Data.DataTable("t")), Is.EqualTo("{\"t\":[]}"));
+        }
+
+        [Test]
         public void AQueryFilterKeepsItsOutputSpatialReference()
         {
             Assert.That(new FILTER_CON("m", "0", "1,2", "", "", true, 2).ResultCon.OutSR, Is.EqualTo(2));
