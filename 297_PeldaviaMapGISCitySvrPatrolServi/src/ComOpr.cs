@@ -192,7 +192,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.SqlServerDAL
                     string strPatrolPhone = "select PHONEID from patrolmen where PATROLMANID=" + nPTMen_ID;
                     object objtemp = SqlHelper.ExecuteScalar(strPatrolPhone);
                     int nphoneid = 0;
-                    if (objtemp != null)
+                    if (objtemp != null && !(objtemp is DBNull))
                     {
                         nphoneid = Convert.ToInt32(objtemp);
                         string strsql = "update phone set PHONE_USED=0 where PHONE_ID=" + nphoneid;
