@@ -1906,7 +1906,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
             {
                 string sql = "UPDATE 区域巡检 SET 区域名称=:pAreaName,原始区域=:pOriginalArea,外接矩形=:pCircumRectangle,区域格网=:AreaGrid,区域边界=:pAreaBoundary WHERE ID=" + area.ID;
                 OracleParameter para = new OracleParameter("AreaGrid", OracleType.Blob);
-                para.Value = area.AreaGrid;
+                para.Value = ToDbValue(area.AreaGrid);
                 OracleParameter originalArea = new OracleParameter("pOriginalArea", OracleType.Clob);
                 originalArea.Value = ToDbValue(area.OriginalArea);
                 OracleParameter areaBoundary = new OracleParameter("pAreaBoundary", OracleType.Clob);
