@@ -1439,7 +1439,7 @@ namespace Peldavia.MapGISCitySvr.PatrolService.DatabaseOper.OracleDAL
                             //通过临时区域表创建新区域，保证新区域与被分配的计划顺序一致
                             string insert1 = "CREATE TABLE AREATMP AS ( SELECT 区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间 FROM 区域巡检 WHERE ID=" + pointPlan.PointIds[0] + ")";
                             nResult += OracleHelper.ExecuteNonQuery(OracleHelper.ConnectionStringLocalTransaction,CommandType.Text,insert1);
-                            string temp6 = "UPDATE AREATMP  SET 是否已分配=1,巡检员编号=" + pointPlan.CheckerID + ",巡检员名称=:pCheckerName,巡检单位=:pPatrolDept,计划开始时间=to_date(:pStart,'yyyy-mm-dd hh24:mi:ss'),计划结束时间=to_date(:pEnd,'yyyy-mm-dd hh24:mi:ss'),分配时间=to_date(to_char(sysdate,'yyyy-mm-dd hh24:mi:ss'),'yyyy-mm-dd hh24:mi:ss'),分配人=:pAssignerName";
+                            string temp6 = "UPDATE AREATMP  SET 是否已分配=1,巡检员编号=" + pointPlan.CheckerID + ",巡检员名称=:pCheckerName,巡检单位=:pPatrolDept,计划编号=" + nPlanID + ",计划开始时间=to_date(:pStart,'yyyy-mm-dd hh24:mi:ss'),计划结束时间=to_date(:pEnd,'yyyy-mm-dd hh24:mi:ss'),分配时间=to_date(to_char(sysdate,'yyyy-mm-dd hh24:mi:ss'),'yyyy-mm-dd hh24:mi:ss'),分配人=:pAssignerName";
                             nResult += OracleHelper.ExecuteNonQuery(OracleHelper.ConnectionStringLocalTransaction, CommandType.Text, temp6, assignParas());
                             sqlTemp = "INSERT INTO 区域巡检(区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间) SELECT 区域名称,区域格网,区域边界,原始区域,外接矩形,巡检员编号,巡检员名称,巡检单位,计划编号,计划开始时间,计划结束时间,备注,是否已分配,分配时间,分配人,分配类型,计划录入人,计划录入时间 FROM AREATMP";
                             nResult += OracleHelper.ExecuteNonQuery(OracleHelper.ConnectionStringLocalTransaction, CommandType.Text, sqlTemp);
