@@ -378,9 +378,8 @@ namespace Peldavia.MapgisK9.GisSever.Client
             String xmldesc = "";
             if (HashOperMsg != null)
             {
-                // The tables were filled with integer keys, but lookups here use strings, so a key
-                // is found only if it was stored as the same type.
-                xmldesc = Convert.ToString(HashOperMsg[OperName]);
+                int code;
+                xmldesc = Convert.ToString(int.TryParse(OperName, out code) ? HashOperMsg[code] : HashOperMsg[OperName]);
             }
             if (String.IsNullOrEmpty(xmldesc))
             {
