@@ -454,17 +454,25 @@ namespace Peldavia.MapgisK9.GisSever.Client
                         }
                         else
                         {
-                            // This reads ahead to the text node. An empty child element therefore
-                            // yields the text of whatever follows.
-                            xr1.Read();
-                            String xmlNodeVal = xr1.Value.Trim();
+                            // This reads ahead to the text node. An empty child element yields an
+                            // empty value and is not kept as open.
+                            String xmlNodeVal = String.Empty;
+                            bool closed = xr1.IsEmptyElement;
+                            if (!closed)
+                            {
+                                xr1.Read();
+                                closed = (xr1.NodeType == XmlNodeType.EndElement);
+                                if (!closed)
+                                    xmlNodeVal = xr1.Value.Trim();
+                            }
                             // A repeated child name replaces the earlier column, so only the last
                             // value for that name survives in the row.
                             if (dt.Columns.IndexOf(xmlNodeName) != -1)
                                 dt.Columns.Remove(xmlNodeName);
                             dt.Columns.Add(xmlNodeName);
                             dt.Rows[0][xmlNodeName] = xmlNodeVal;
-                            headChar.Add(xmlNodeName);
+                            if (!closed)
+                                headChar.Add(xmlNodeName);
                         }
                     }
                     else if (xr1.NodeType == XmlNodeType.EndElement)
