@@ -479,9 +479,8 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
             string pszDescribe = "";
             if (HashOperMsg != null)
             {
-                // Keys were stored as int, but the lookup here uses a string, so the two key types
-                // must match for a hit; a miss falls through to the "unknown" text.
-                pszDescribe = Convert.ToString(HashOperMsg[OperName]);
+                int code;
+                pszDescribe = Convert.ToString(int.TryParse(OperName, out code) ? HashOperMsg[code] : HashOperMsg[OperName]);
             }
             if (string.IsNullOrEmpty(pszDescribe))
             {
