@@ -576,10 +576,17 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
                                 }
                                 else
                                 {
-                                    // This advances to the text node; an empty element yields the
-                                    // next node's value instead, usually empty.
-                                    xtr.Read();
-                                    string strv = xtr.Value.Trim();
+                                    // This advances to the text node; an empty element yields an
+                                    // empty value and is not kept as open.
+                                    string strv = string.Empty;
+                                    bool closed = xtr.IsEmptyElement;
+                                    if (!closed)
+                                    {
+                                        xtr.Read();
+                                        closed = (xtr.NodeType == XmlNodeType.EndElement);
+                                        if (!closed)
+                                            strv = xtr.Value.Trim();
+                                    }
 
                                     // A repeated child name replaces its column, so only the last
                                     // value survives.
@@ -587,7 +594,8 @@ namespace CityServer.Lawer.GISServerK9.GISServerClientV2
                                         tb.Columns.Remove(name);
                                     tb.Columns.Add(name);
                                     tb.Rows[0][name] = strv;
-                                    al.Add(name);
+                                    if (!closed)
+                                        al.Add(name);
                                 }
                             }
                             else if (xtr.NodeType == XmlNodeType.EndElement)
