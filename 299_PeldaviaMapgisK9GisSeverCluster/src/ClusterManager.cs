@@ -347,9 +347,9 @@ namespace Peldavia.MapgisK9.GisSever.Cluster
                         {
                             lInter = 50;
                         }
-                        else
+                        else if (!long.TryParse(valueStr, NumberStyles.Integer, CultureInfo.InvariantCulture, out lInter))
                         {
-                            lInter = int.Parse(valueStr);
+                            continue;
                         }
                         int capicty = di.Capacity;
                         // A Capacity of 0 or less turns the overload check off. Going over
