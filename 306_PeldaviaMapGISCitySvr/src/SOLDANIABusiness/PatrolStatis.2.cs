@@ -524,9 +524,8 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                         {
                             result.leakGeneralData.HZ_Csdy = sum1.ToString();
                         }
-                        // This grand total adds only the five HZ columns for Gy to Dy; HZ_CszyA
-                        // and HZ_Csdy are computed above but are not part of HZ_Xj.
-                        sum1 = DBTool.ToDouble(result.leakGeneralData.HZ_Gy) + DBTool.ToDouble(result.leakGeneralData.HZ_Cgy) + DBTool.ToDouble(result.leakGeneralData.HZ_ZyA) + DBTool.ToDouble(result.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(result.leakGeneralData.HZ_Dy);
+                        // This grand total adds all seven HZ columns, Gy to Csdy.
+                        sum1 = DBTool.ToDouble(result.leakGeneralData.HZ_Gy) + DBTool.ToDouble(result.leakGeneralData.HZ_Cgy) + DBTool.ToDouble(result.leakGeneralData.HZ_ZyA) + DBTool.ToDouble(result.leakGeneralData.HZ_ZyB) + DBTool.ToDouble(result.leakGeneralData.HZ_Dy) + DBTool.ToDouble(result.leakGeneralData.HZ_CszyA) + DBTool.ToDouble(result.leakGeneralData.HZ_Csdy);
                         if (sum1 > 0)
                         {
                             result.leakGeneralData.HZ_Xj = sum1.ToString();
