@@ -322,9 +322,9 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     {
                         leakGeneralData.HZ_Csdy = lenTemp.ToString();
                     }
-                    // This total adds the five HZ fields listed here. Like the others, it is set
+                    // This total adds the seven HZ fields listed here. Like the others, it is set
                     // only when the sum is positive.
-                    lenTemp = Convert.ToDouble(leakGeneralData.HZ_Gy) + Convert.ToDouble(leakGeneralData.HZ_Cgy) + Convert.ToDouble(leakGeneralData.HZ_ZyA) + Convert.ToDouble(leakGeneralData.HZ_ZyB) + Convert.ToDouble(leakGeneralData.HZ_Dy);
+                    lenTemp = Convert.ToDouble(leakGeneralData.HZ_Gy) + Convert.ToDouble(leakGeneralData.HZ_Cgy) + Convert.ToDouble(leakGeneralData.HZ_ZyA) + Convert.ToDouble(leakGeneralData.HZ_ZyB) + Convert.ToDouble(leakGeneralData.HZ_Dy) + Convert.ToDouble(leakGeneralData.HZ_CszyA) + Convert.ToDouble(leakGeneralData.HZ_Csdy);
                     if (lenTemp > 0)
                     {
                         leakGeneralData.HZ_Xj = lenTemp.ToString();
