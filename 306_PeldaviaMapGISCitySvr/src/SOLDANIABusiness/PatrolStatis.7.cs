@@ -323,9 +323,8 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     if (totalSum > 0) data.HZ_CszyA = totalSum.ToString();
                     totalSum = Convert.ToDouble(data.GG_Csdy) + Convert.ToDouble(data.PE_Csdy) + Convert.ToDouble(data.QT_Csdy) + Convert.ToDouble(data.HKZT_Csdy) + Convert.ToDouble(data.DX_Csdy);
                     if (totalSum > 0) data.HZ_Csdy = totalSum.ToString();
-                    // This grand total adds only the 高压A, 高压B, 中压A, 中压B and 低压 column totals, so
-                    // the two 集中检测 columns are not included in it.
-                    totalSum = Convert.ToDouble(data.HZ_Gy) + Convert.ToDouble(data.HZ_Cgy) + Convert.ToDouble(data.HZ_ZyA) + Convert.ToDouble(data.HZ_ZyB) + Convert.ToDouble(data.HZ_Dy);
+                    // This grand total adds all seven column totals, the two 集中检测 columns too.
+                    totalSum = Convert.ToDouble(data.HZ_Gy) + Convert.ToDouble(data.HZ_Cgy) + Convert.ToDouble(data.HZ_ZyA) + Convert.ToDouble(data.HZ_ZyB) + Convert.ToDouble(data.HZ_Dy) + Convert.ToDouble(data.HZ_CszyA) + Convert.ToDouble(data.HZ_Csdy);
                     if (totalSum > 0) data.HZ_Xj = totalSum.ToString();
                 }
             }
