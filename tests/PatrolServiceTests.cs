@@ -104,6 +104,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APatrolManWithoutUserOrPhoneIsListedAndDeleted()
+        {
+            int man = new Random().Next(9300000, 9399999);
+            WorkflowData.Execute("INSERT INTO PATROLMEN (PATROLMANID, PHONEID, PATROLMANNAME, EXIST, DEPARTMENT) VALUES (@p0, NULL, N'巡检员', 1, N'队')", man);
+            Assert.That(V(All(Get("GetPatrolMen"), "PatrolMenMod").Single(m => V(m, "nPTMen_ID") == man.ToString()), "strPTMen_Logname"), Is.EqualTo(""));
+            Assert.That(V(Get("DelPatrolMen?nPTMen_ID=" + man), "DelPatrolMenResult"), Is.EqualTo("Success"));
+        }
+
+        [Test]
         public void PatrolMansPhotoIsUploadedAndDownloaded()
         {
             int id = new Random().Next(9700000, 9799999);
