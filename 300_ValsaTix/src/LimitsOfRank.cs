@@ -111,10 +111,13 @@ namespace ValsaTix
                             }
                         }
                         string[] deptManID = getDeptManID(deptID);
-                        deptManIDs.AddRange(deptManID);
+                        if (deptManID != null)
+                        {
+                            deptManIDs.AddRange(deptManID);
+                        }
                     }
 
-                    if (i == userRoles.Length - 1&&deptManIDs.Count>0)
+                    if (i == userRoles.Length - 1&&flag2)
                     {
                         string[] arry = ArrayRemoveRepeat(deptManIDs.ToArray());
                         string projectIDs = getAllProjectID(string.Join(",", arry));
@@ -191,9 +194,12 @@ namespace ValsaTix
                             }
                         }
                         string[] deptManIDs = getDeptManID(deptID);
-                        value.AddRange(deptManIDs);
+                        if (deptManIDs != null)
+                        {
+                            value.AddRange(deptManIDs);
+                        }
                     }
-                    if (j == userRoles.Length - 1 && value.Count > 0)
+                    if (j == userRoles.Length - 1 && flag2)
                     {
 
                         string[] arry = ArrayRemoveRepeat(value.ToArray());
