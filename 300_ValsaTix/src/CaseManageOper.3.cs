@@ -516,7 +516,7 @@ namespace ValsaTix
                 vObj.ApprovalTime = DBTool.ToDateString(dr["CREATETIME"]);
                 vObj.ProjectState = DBTool.ToString(dr["PROJECTSTATE"]);
                 vObj.PlanFinishTime = DBTool.ToDateString(dr["PLANFINISHTIME"], "yyyy-MM-dd");
-                vObj.PipeLength = DBTool.ToDateString(dr["PIPELENTH"]);
+                vObj.PipeLength = DBTool.ToString(dr["PIPELENTH"]);
                 vObj.FlowMeterNum = DBTool.ToString(dr["FLOWMETERNUM"]);
                 vObj.Flow = DBTool.ToString(dr["FLOW"]);
                 vObj.BuildingNum = DBTool.ToString(dr["BUILDINGNUM"]);
@@ -634,7 +634,7 @@ namespace ValsaTix
                 vObj.ApprovalTime = DBTool.ToDateString(dr["CREATETIME"]);
                 vObj.ProjectState = DBTool.ToString(dr["PROJECTSTATE"]);
                 vObj.PlanFinishTime = DBTool.ToDateString(dr["PLANFINISHTIME"], "yyyy-MM-dd");
-                vObj.PipeLength = DBTool.ToDateString(dr["PIPELENTH"]);
+                vObj.PipeLength = DBTool.ToString(dr["PIPELENTH"]);
                 vObj.FlowMeterNum = DBTool.ToString(dr["FLOWMETERNUM"]);
                 vObj.Flow = DBTool.ToString(dr["FLOW"]);
                 vObj.BuildingNum = DBTool.ToString(dr["BUILDINGNUM"]);
