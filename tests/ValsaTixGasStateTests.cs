@@ -42,6 +42,17 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADraftSavedAfterTheConfirmedOldPipeFeedbackLeavesItConfirmed()
+        {
+            int project = ValsaTixData.Project("送气");
+            string save = "OldPipeDelete/" + UserB + "/SaveOldPipeDelFeedback?projectID=" + project + "&caseNO=&taskCode=T-1&feedbackType=旧管删除";
+            Status(Get(save + "&saveType=确认&isOldPipeDel=1&description=已删除"), "");
+            Status(Get(save + "&saveType=暂存&isOldPipeDel=0&description=再核"), "");
+            Status(Get(save + "&saveType=暂存&isOldPipeDel=0&description=再核"), "");
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM CIV_RENTELIN_PROJECT_OLDPIPEDEL_INFO WHERE PROJECTID = @p0 AND ISSURE = 1", project), Is.EqualTo(1));
+        }
+
+        [Test]
         public void AnEasProjectsMaterialsAndSettlementAreRead()
         {
             string eas = ProjectFlowData.Unique("EAS");
