@@ -60,5 +60,14 @@ namespace CityInterface.Tests
             Finish(restartCase, project, "复工报告", "复工审批");
             Assert.That(State(project), Is.EqualTo("在建"));
         }
+
+        [Test]
+        public void ADelayIsFoundByItsCaseAndProjectTogether()
+        {
+            int project = ValsaTixData.Project("暂停");
+            string caseNo = ProjectFlowData.Unique("YS");
+            ValsaTixData.Record("CIV_RENTELIN_PROJECT_DELAY", "PROJECTID, CASENO, PLANSTOPTIME, PLANSTOPDAYS, DELAYREASON", project, caseNo, "2024-06-01", 20, "雨未停");
+            Assert.That((string)Me(Get("StartManage/" + UserA + "/GetLatestPrjDelayInfo?caseNO=" + caseNo + "&projectID=" + project)).Single()["DelayReason"], Is.EqualTo("雨未停"));
+        }
     }
 }
