@@ -117,5 +117,13 @@ namespace CityInterface.Tests
             Assert.That(Me(Get("StartManage/" + UserA + "/GetProjectMobileFeedbacks?projectID=" + project + "&caseNO=FB-1&FeedbackUserID=" + UserB + "&flowName=开工报告&activeName=现场")).Select(f => (string)f["FEEDBACKOPINION"]), Is.EqualTo(new[] { "已到场" }));
             Assert.That(Me(Get("StartManage/" + UserA + "/GetProjectMobileFeedbacks?projectID=" + project + "&caseNO=FB-1&FeedbackUserID=" + UserA + "&flowName=&activeName=")), Is.Empty);
         }
+
+        [Test]
+        public void ATaskHeldForALeaveIsFreedOnceNoLeaveIsLeft()
+        {
+            int task = ValsaTixData.Record("CIV_PATROL_TASK", "StartTime, EndTime, IsExist, TaskState", "2090-01-01", "2090-01-02", 2, "病假");
+            Assert.That((string)Get("AcceptManage/UserManagerEdit"), Is.EqualTo("success"));
+            Assert.That(WorkflowData.Scalar("SELECT IsExist FROM CIV_PATROL_TASK WHERE ID = @p0", task), Is.EqualTo(1));
+        }
     }
 }
