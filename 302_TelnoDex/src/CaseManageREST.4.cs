@@ -96,8 +96,8 @@ namespace TelnoDex
             string statusCode = "";
             string msg = "";
             returnResult = LordaZoOper.GetStationListByEventName(eventName);
-            returnResult.say.statusCode = statusCode;
-            returnResult.say.errMsg = msg;
+            returnResult.say.statusCode = returnResult.say.statusCode ?? statusCode;
+            returnResult.say.errMsg = returnResult.say.errMsg ?? msg;
             return returnResult;
         }
         #endregion
