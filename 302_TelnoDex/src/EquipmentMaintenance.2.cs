@@ -81,6 +81,12 @@ namespace TelnoDex
                 string webUploadPath = solutionPath + @"\BufFile\OutFiles\UpLoadFiles\";
                 //获取上传文件全路径
                 string filefullname = webUploadPath + filePath;
+                if (!Path.GetFullPath(filefullname).StartsWith(Path.GetFullPath(webUploadPath), StringComparison.OrdinalIgnoreCase))
+                {
+                    statusCode = "1009";
+                    errMsg = "获取excel数据失败";
+                    return rst;
+                }
                 string globalFile = solutionPath + @"\ConfCenter\app.xml";
                 string globalShowVlaue = GetXmlValue(globalFile, "/configuration/solutionname");
         
