@@ -25,6 +25,7 @@ namespace TelnoDex
             string sortFields, string direction,string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
             string flowName, string flowNodeName, string caseState, string userId, string reporDateFrom, string reporDateTo, List<FilerParam> filerList, out int totalNum, out string statusCode, out string errMsg)
         {
+            flowName = flowName.Replace("'", "''");
             totalNum = 0;
             statusCode = "0000";
             errMsg = "";
@@ -357,6 +358,7 @@ namespace TelnoDex
             string sortFields, string direction, string sysType, string eventType, string businessType, string operType, string station, string eventState, string eventInfo, string dateFrom, string dateTo,
             string flowName, string flowNodeName, string caseState, string userId, string reporDateFrom, string reporDateTo, List<FilerParam> filerList, out int totalNum, out string statusCode, out string errMsg)
         {
+            flowName = flowName.Replace("'", "''");
             totalNum = 0;
             statusCode = "0000";
             errMsg = "";
@@ -826,6 +828,7 @@ namespace TelnoDex
             sql += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
             {
+                station = station.Replace("'", "''");
                 if (station.Split(',').Length > 1)
                 {
                     string[] tmp = station.Split(',');
@@ -851,7 +854,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                eventInfo = eventInfo.Trim();
+                eventInfo = eventInfo.Trim().Replace("'", "''");
                 sql += string.Format(@" and (事件编号 like '%{0}%' or 工单编号 like '%{0}%' or 上报人名称 like '%{0}%' or 上报人部门 like '%{0}%' or 流程名称 like '%{0}%' or 节点名称 like '%{0}%'", eventInfo);
                 string tmp = "";
                 for (int k = 0; k < MaxAbstractCount; k++)
@@ -892,11 +895,11 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(flowNodeName))
             {
-                sql += string.Format(" and 节点名称='{0}'", flowNodeName);
+                sql += string.Format(" and 节点名称='{0}'", flowNodeName.Replace("'", "''"));
             }
             if (!string.IsNullOrWhiteSpace(caseState))
             {
-                sql += string.Format(" and 是否结束 in ({0})", caseState);
+                sql += string.Format(" and 是否结束 in ({0})", string.Join(",", caseState.Split(',').Select(a => DBTool.ToInt(a))));
 
             }
 
@@ -1064,6 +1067,7 @@ namespace TelnoDex
             sql += " where 1=1 ";
             if (!string.IsNullOrWhiteSpace(station))
             {
+                station = station.Replace("'", "''");
                 if (station.Split(',').Length > 1)
                 {
                     string[] tmp = station.Split(',');
@@ -1089,7 +1093,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                eventInfo = eventInfo.Trim();
+                eventInfo = eventInfo.Trim().Replace("'", "''");
                 sql += string.Format(@" and (事件编号 like '%{0}%' or 工单编号 like '%{0}%' or 上报人名称 like '%{0}%' or 上报人部门 like '%{0}%' or 流程名称 like '%{0}%'", eventInfo);
                 string tmp = "";
                 for (int k = 0; k < MaxAbstractCount; k++)
@@ -1117,11 +1121,11 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(flowNodeName))
             {
-                sql += string.Format(" and 节点名称='{0}'", flowNodeName);
+                sql += string.Format(" and 节点名称='{0}'", flowNodeName.Replace("'", "''"));
             }
             if (!string.IsNullOrWhiteSpace(caseState))
             {
-                sql += string.Format(" and 是否结束 in ({0})", caseState);
+                sql += string.Format(" and 是否结束 in ({0})", string.Join(",", caseState.Split(',').Select(a => DBTool.ToInt(a))));
 
             }
 
@@ -1274,6 +1278,7 @@ namespace TelnoDex
         /// <returns></returns>
         public List<FlowNodeMeta> GetCaseEditableFilter(string flowName, out string statusCode, out string errMsg)
         {
+            flowName = flowName.Replace("'", "''");
             errMsg = "";
             statusCode = "";
             string sql = "";
@@ -1403,6 +1408,7 @@ namespace TelnoDex
            List<FilerParam> filerList, out int totalNum, out string statusCode, out string errMsg, string sysType = "")
         {
 
+            flowName = flowName.Replace("'", "''");
             totalNum = 0;
             statusCode = "0000";
             errMsg = "";
@@ -1999,7 +2005,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                eventInfo = eventInfo.Trim();
+                eventInfo = eventInfo.Trim().Replace("'", "''");
                 sql += string.Format(@" and (事件编号 like '%{0}%' or 案件编号 like '%{0}%' or 上报人名称 like '%{0}%' or 上报人部门 like '%{0}%' or mainTable.流程名称 like '%{0}%' or 活动名称 like '%{0}%'", eventInfo);
                 string tmp = "";
                 for (int k = 0; k < MaxAbstractCount; k++)
@@ -2030,7 +2036,7 @@ namespace TelnoDex
             }
             if (!string.IsNullOrWhiteSpace(isFav))
             {
-                sql += string.Format(@" and 关注 = '" + isFav + "'");
+                sql += string.Format(@" and 关注 = '" + isFav.Replace("'", "''") + "'");
             }
             if (!string.IsNullOrWhiteSpace(sysType))
             {
