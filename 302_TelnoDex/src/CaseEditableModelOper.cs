@@ -571,7 +571,6 @@ namespace TelnoDex
                 }
                 item.DoingPage = DBTool.ToString(dr["办理页面"]);//办理页面    
 
-                item.ReadCaseTime = GetReadCaseTime(item.CaseNo, item.ActiveName, "");//阅单时间
                 //获取最近承办人
                 List<string> underTakeInfo = GetUnderTakeInfo(item.CaseNo);
                 if (underTakeInfo != null && underTakeInfo.Count > 0)
@@ -580,6 +579,7 @@ namespace TelnoDex
                     item.UnderTakeTime = underTakeInfo[2];
                     item.UnderTakeMan = underTakeInfo[1];
                 }
+                item.ReadCaseTime = GetReadCaseTime(item.CaseNo, item.ActiveName, "");//阅单时间
 
                 for (int i2 = 0; i2 < row.Count; i2++)
                 {
