@@ -1484,7 +1484,7 @@ namespace TelnoDex
                 }
             }
             //根据流程名称获取事件对应主表
-            sql = " select t.事件主表,t1.事件名称 from 工单事件配置表 t left join 工单事件流程配置表 t1 on t.事件名称 = t1.事件名称  where 流程名称 = '" + flowName + "'";
+            sql = " select t.事件主表,t1.事件名称 from 工单事件配置表 t left join 工单事件流程配置表 t1 on t.事件名称 = t1.事件名称  where 流程名称 in (" + string.Join(",", flowName.Split(',').Select(a => string.Format("'{0}'", a))) + ")";
             DataTable dtEvenetTableWebRow = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))
             {
@@ -1493,7 +1493,7 @@ namespace TelnoDex
             }
 
             //获取流程选择器筛选条件
-            sql = "  select 表名 from 工单流程节点配置表 where 流程名称 = '" + flowName + "'";
+            sql = "  select 表名 from 工单流程节点配置表 where 流程名称 in (" + string.Join(",", flowName.Split(',').Select(a => string.Format("'{0}'", a))) + ")";
             string caseTableName = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sql, out errMsg));
             if (!string.IsNullOrEmpty(errMsg))
             {
