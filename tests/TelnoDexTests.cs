@@ -544,6 +544,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ABatchReportWithFewerNodesAndUndertakersThanFlowsAnswersForEachFlow()
+        {
+            string body = "{\"caseInfo\":{\"FlowName\":\"TD无此流程,TD无此流程二\",\"NodeName\":\"受理\",\"CaseNo\":\"\",\"EventCode\":\"TD-B-1\",\"EventName\":\"" + EventName +
+                "\",\"EventMainTable\":\"" + EventTable + "\",\"UserID\":" + WorkflowData.UserA + ",\"Direction\":1,\"Opinion\":\"\"},\"flowNodeMeta\":{\"Values\":[]}}";
+            JObject answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body));
+            Assert.That((string)answer["statusCode"], Is.EqualTo("1005"), answer.ToString());
+            Assert.That((string)answer["errMsg"], Does.Contain("流程信息未配置"));
+        }
+
+        [Test]
         public void NoticesCountTheUsersCasesAtHandOnlineAndFromTheCache()
         {
             OpenCase("TD-N-1");
