@@ -77,7 +77,7 @@ namespace TelnoDex
                     taskTooLong.Add(dr["任务编号"].ToString());
                 }
 
-                if (taskTooLong.Count < 0)
+                if (taskTooLong.Count > 0)
                 {
                     errMsg = "养护任务: " + string.Join(",", taskTooLong).Replace("'", "") + "未分派成功!";
                 }
@@ -90,7 +90,8 @@ namespace TelnoDex
                                WHERE 1=1 and (任务养护人 is not null and 任务养护人 != '')";
                 sqlUpdateTask = string.Format(sqlUpdateTask, taskTable);
                 sqlUpdateTask += string.Format(" and 任务编号 in ( {0} ) ", string.Join(",", listTasks.Select(a => string.Format("'{0}'", EscapeSqlValue(a)))));
-                DatabaseHelper.Instance.ExecuteNonQuery(sqlUpdateTask, out errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(sqlUpdateTask, out string updateErr);
+                errMsg += updateErr;
             }
             return list;
         }
@@ -484,6 +485,10 @@ namespace TelnoDex
             statusCode = "0000";
             errMsg = "";
             DataRow accountConfigInfo = GetEquipmentAccountConfigInfo(userID, bizName, "", "", out statusCode, out errMsg);
+            if (accountConfigInfo == null)
+            {
+                return 0;
+            }
             string taskTable = accountConfigInfo["设备任务表"].ToString();
             string sql = string.Format("update {0} set 是否存在=0 where 任务编号 in ({1})", taskTable, string.Join(",", ids.Split(',').Select(a => string.Format("'{0}'", EscapeSqlValue(a)))));
 
@@ -530,6 +535,7 @@ namespace TelnoDex
             {
                 statusCode = "1002";
                 errMsg = "配置信息存在错误";
+                return 0;
             }
             string taskTable = mng.taskTable;
             string accountTable = mng.accountTable;
