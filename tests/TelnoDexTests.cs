@@ -80,7 +80,7 @@ namespace CityInterface.Tests
             WorkflowData.Execute("DELETE FROM 工单流程配置表 WHERE 流程名称 = N'测试流程'");
             WorkflowData.Execute("DELETE FROM 工单流程节点配置表 WHERE 流程名称 IN (N'测试流程', @p0)", MetaFlow);
             WorkflowData.Execute("DELETE FROM 工单流程状态表 WHERE 事件名称 = @p0", EventName);
-            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 = @p0", Care);
+            WorkflowData.Execute("DELETE FROM 设备养护配置表 WHERE 业务名称 IN (@p0, N'TD阀门巡查')", Care);
             WorkflowData.Execute("DELETE FROM 设备养护反馈配置表 WHERE 业务名称 = @p0", Care);
             WorkflowData.Execute("DELETE FROM SYSPURVIEW WHERE RESID IN (SELECT NODEID FROM SYSMENUTREE WHERE VISIBLE = @p0)", SubSystem);
             WorkflowData.Execute("DELETE FROM SYSMENUTREE WHERE VISIBLE = @p0", SubSystem);
@@ -319,6 +319,18 @@ namespace CityInterface.Tests
             JObject refused = Get("GetEquipmentMaintenanceTasksToMobile?userID=&pageSize=10&pageIndex=1&sortFields=&direction=&bizName=" + Q(Care) + "&dateFrom=&dateTo=&station=&orderTime=&position=");
             Assert.That((string)refused["say"]["statusCode"], Is.EqualTo("1001"));
             Assert.That((string)refused["say"]["errMsg"], Is.EqualTo("用户未登录或不明确的业务名称"));
+        }
+
+        [Test]
+        public void TheMobileTaskListServesFieldsWithoutTheMaintenanceTypeAndNoSortField()
+        {
+            CareConfiguration();
+            WorkflowData.Execute("INSERT INTO 设备养护配置表 (业务名称, 设备台账表, 设备任务表, 手持任务列表字段) VALUES (N'TD阀门巡查', @p0, @p1, N'任务编号')", AccountTable, TaskTable);
+            WorkflowData.Execute("INSERT INTO " + AccountTable + " (设备名称, GIS编号) VALUES (N'巡查阀', 'FN-1')");
+            WorkflowData.Execute("INSERT INTO " + TaskTable + " (任务编号, 计划ID, 是否存在, 任务养护人, 审核状态) VALUES ('TDN-1', (SELECT ID FROM " + AccountTable + " WHERE GIS编号 = 'FN-1'), 1, N'测试乙', N'已分派')");
+            JObject answer = Get("GetEquipmentMaintenanceTasksToMobile?userID=" + WorkflowData.UserB + "&pageSize=10&pageIndex=1&sortFields=&direction=asc&bizName=" + Q("TD阀门巡查") +
+                "&dateFrom=&dateTo=&station=&orderTime=&position=");
+            Assert.That(answer["getMe"].Select(t => (string)t["TaskCode"]), Does.Contain("TDN-1"), answer.ToString());
         }
 
         [Test]
