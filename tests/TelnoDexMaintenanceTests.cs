@@ -363,6 +363,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ADeviceLevelWithoutDisplayFieldsShowsItsConfiguredFields()
+        {
+            Field("TDM_场站设备表", "名称", "设备名称");
+            JObject answer = Get("GetSpecialDeviceCollection?userID=" + User + "&deviceName=&parentDevice=&bizName=" + Q(StationCare) + "&level=2");
+            Assert.That(answer["getMe"].Select(d => (string)d["WebRow"][0]["FieldValue"]), Is.EquivalentTo(new[] { "一号调压器", "二号调压器" }), answer.ToString());
+        }
+
+        [Test]
         public void TheTasksOfABusinessAreCountedByTheirFeedback()
         {
             JObject counts = Get("FbkTaskNumTip?userID=" + WorkflowData.UserA + "&cureMan=&taskInfo=&pageSize=&pageIndex=&sortFields=&direction=&bizName=" + Q(Care) +
