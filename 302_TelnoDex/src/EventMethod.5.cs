@@ -303,6 +303,13 @@ namespace TelnoDex
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 System.Data.DataRow row = dt.Rows[i];
+                string[] summaryCols = row["摘要字段"].ToString().Split(',');
+                System.Data.DataTable dt2 = DatabaseHelper.Instance.ExecuteDataTable("select * from 工单表字段配置表 with(nolock), information_schema.columns with(nolock) where 表名 = @table and 工单表字段配置表.表名 = information_schema.columns.TABLE_NAME and 工单表字段配置表.字段名 = information_schema.columns.COLUMN_NAME", out string errSummary, DbParam.New("table", row["事件主表"].ToString()));
+                for (int j = 0; j < maxSummary; j++)
+                {
+                    var col = (j < summaryCols.Length && summaryCols[j] != "" && dt2 != null) ? dt2.Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => r["字段名"].ToString().Equals(summaryCols[j])) : null;
+                    sql += col == null ? ",'' as 摘要" + j : ", convert(varchar(500)," + summaryCols[j] + ((col["DATA_TYPE"].ToString() == "datetime" || col["DATA_TYPE"].ToString() == "date") ? ",20" : "") + ") as 摘要" + j;
+                }
 
                 sql += " from " + row["事件主表"].ToString();
 
