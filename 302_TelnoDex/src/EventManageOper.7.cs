@@ -304,7 +304,7 @@ namespace TelnoDex
             statusCode = "0000";
             errMsg = "";
             //检索条件
-            string sql = EventMethod.GetDoingBoxSql2(userID, businessType, operType, eventState, eventInfo, dateFrom, dateTo, "", "", "");
+            string sql = EventMethod.GetDoingBoxSql2(userID, "", businessType, operType, eventState, "", eventInfo, dateFrom, dateTo);
             sql = string.Format("select 事件状态,count(事件状态) 数量 from ({0}) T group by 事件状态", sql);
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
             if (dt == null || errMsg != "")
