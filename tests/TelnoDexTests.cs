@@ -634,6 +634,27 @@ namespace CityInterface.Tests
             }
         }
 
+        [Test]
+        public void TheDoneBoxStateCountsKeepToTheBusinessTypeAsked()
+        {
+            string eventCode = "TD-DS-" + Guid.NewGuid().ToString("N").Substring(0, 8), caseNo = "TD-DSC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            WorkflowData.Execute("INSERT INTO " + EventTable + " (事件编号, 事件名称, 事件状态, 上报时间, 是否删除) VALUES (@p0, @p1, N'已办结', @p2, 0)", eventCode, EventName, DateTime.Now);
+            WorkflowData.Execute("INSERT INTO 工单流程状态表 (事件编号, 工单编号, 事件名称, 流程名称, 开始时间, 是否结束) VALUES (@p0, @p1, @p2, N'测试流程', @p3, 1)", eventCode, caseNo, EventName, DateTime.Now);
+            int step = Convert.ToInt32(WorkflowData.Scalar("SELECT COALESCE(MAX(ID0), 0) + 1 FROM LANDFLOWGLOB"));
+            WorkflowData.Execute("INSERT INTO LANDFLOWGLOB (ID0, 案件编号, 流程ID, 活动ID, 承办人ID, 承办时间, 办结时间, 历史标志, 现状标志, 已办事件) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p5, 1, 0, N'受理')",
+                step, caseNo, WorkflowData.FlowId, WorkflowData.StartActivity, WorkflowData.UserA, DateTime.Now);
+            try
+            {
+                JObject counts = Get("GetDoneEventStateNum?userID=" + WorkflowData.UserA + "&businessType=" + Q("TD维修") + "&eventState=&eventInfo=&dateFrom=&dateTo=");
+                Assert.That((string)counts["say"]["statusCode"], Is.EqualTo("0000"), counts.ToString());
+                Assert.That(counts["getMe"].Where(c => (string)c["Status"] == "已办结").Select(c => (int)c["Num"]).Single(), Is.GreaterThanOrEqualTo(1));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM LANDFLOWGLOB WHERE 案件编号 = @p0", caseNo);
+            }
+        }
+
         static IEnumerable<XmlNode> Tips(XmlDocument doc)
         {
             return doc.DocumentElement.ChildNodes.Cast<XmlNode>().Single(n => n.LocalName == "DataList").ChildNodes.Cast<XmlNode>();
