@@ -135,7 +135,7 @@ namespace TelnoDex
             reporter, dateFrom, dateTo, sameStation);
             if (nStartNum > 0 && nEndNum > 0&&!string.IsNullOrWhiteSpace(strQuerySql))
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             if (!string.IsNullOrWhiteSpace(strQuerySql))
@@ -289,7 +289,7 @@ namespace TelnoDex
                 reporter, dateFrom, dateTo, sameStation);
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             strQuerySql = string.Format(@"select mainTable.*
@@ -328,7 +328,7 @@ namespace TelnoDex
                 eventInfo, reportDepart, reporter, dateFrom, dateTo, sameStation);
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             strQuerySql = string.Format(@"select mainTable.*
@@ -363,7 +363,7 @@ namespace TelnoDex
            reporter, dateFrom, dateTo, sameStation, outerCaseNo);
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 strQuerySql = DatabaseHelper.Instance.Oper.GetPagedQuerySql2(strQuerySql, sortFields, nStartNum, nEndNum, direction == "desc" ? true : false);
             }
             strQuerySql = string.Format(@"select mainTable.*
