@@ -699,7 +699,7 @@ namespace TelnoDex
 
             if (nStartNum > 0 && nEndNum > 0)
             {
-                sortFields = "isnull(是否置顶,0) desc," + sortFields;
+                sortFields = string.IsNullOrWhiteSpace(sortFields) ? "isnull(是否置顶,0) desc" : "isnull(是否置顶,0) desc," + sortFields;
                 sql = Robot.DatabaseHelper.Instance.Oper.GetPagedQuerySql2(sql, sortFields, nStartNum, nEndNum, direction == "desc");
             }
 
