@@ -232,6 +232,10 @@ namespace TelnoDex
                 DateTime.TryParse(dateFrom, out dt);
                 sql_endAdd += " < '" + dt.Year + "' and 上报时间 > '" + dt.AddYears(-2).ToString() + "'";
             }
+            else
+            {
+                sql_endAdd += " < '" + DateTime.Now.Year + "' and 上报时间 > '" + DateTime.Now.AddYears(-2).ToString() + "'";
+            }
             if (!string.IsNullOrWhiteSpace(station))
             {
                 sql_endAdd += " and 上报站点 like '%" + EscapeSql(station) + "%'";
@@ -347,6 +351,10 @@ namespace TelnoDex
                 DateTime.TryParse(dateFrom, out dt);
                 dt = dt.AddDays(1);
                 yearFinishTotalSql = string.Format(yearFinishTotalSql, DBTool.ToDateString(Convert.ToDateTime(dateFrom), "yyyy") + "-1-1 00:00:00", dt.ToString());
+            }
+            else
+            {
+                yearFinishTotalSql = string.Format(yearFinishTotalSql, DateTime.Now.Year + "-1-1 00:00:00", DateTime.Today.AddDays(1).ToString());
             }
 
             if (!string.IsNullOrWhiteSpace(station))
@@ -2492,7 +2500,7 @@ namespace TelnoDex
 
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                sql_event += string.Format(" and (事件编号 like '%{0}%' or 工程地点 like '%{0}%')", EscapeSql(eventInfo));
+                sql_event += string.Format(" and (事件编号 like '%{0}%' or 事发地址 like '%{0}%')", EscapeSql(eventInfo));
             }
 
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
