@@ -123,7 +123,7 @@ namespace TelnoDex.Notification
             {
                 return false;
             }
-            strSql = "";
+            strSql = "update 工单用户工单数量缓存表 set 当前数量 = 0 where 所属系统 = @SysType and 菜单ID = @MenuID;";
             foreach (System.Data.DataRow row in dt.Rows)
             {
                 string userName = "";
@@ -153,8 +153,8 @@ namespace TelnoDex.Notification
                     desc?.Replace("'", "''"));
             }
             AldeLia.NewNotificationREST.UpdateMenuTipData(moduleType, pMenuName, menuName);
-            int ret = DatabaseHelper.Instance.ExecuteNonQuery(strSql);
-            // An empty batch, meaning no handlers, is reported as failure.
+            int ret = DatabaseHelper.Instance.ExecuteNonQuery(strSql, DbPara.New("SysType", moduleType), DbPara.New("MenuID", menuID.ToString()));
+            // A batch that changes no row is reported as failure.
             if (ret < 1)
             {
                 return false;
