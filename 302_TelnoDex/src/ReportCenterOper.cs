@@ -21,7 +21,7 @@ namespace TelnoDex
                 System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8);
                 string jsonstr = Uri.UnescapeDataString(reader.ReadToEnd()).Replace('+', ' ');
                 string json = "";
-                if (jsonstr.IndexOf('{') > 0)
+                if (jsonstr.IndexOf('{') >= 0)
                 {
                     json = jsonstr.Remove(0, jsonstr.IndexOf('{'));
                 }
@@ -396,7 +396,7 @@ namespace TelnoDex
                 System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8);
                 string jsonstr = Uri.UnescapeDataString(reader.ReadToEnd()).Replace('+', ' ');
                 string json = "";
-                if (jsonstr.IndexOf('{') > 0)
+                if (jsonstr.IndexOf('{') >= 0)
                 {
                     json = jsonstr.Remove(0, jsonstr.IndexOf('{'));
                 }
