@@ -353,8 +353,18 @@ namespace TelnoDex
                     return 0;
                 }
             }
+            DataTable dtConfig = Robot.DatabaseHelper.Instance.ExecuteDataTable("select top 1 台账名称 from 工单台账模型配置表 where 台账表名 = @TableName", Robot.DbPara.New("TableName", tableName));
+            Robot.DatabaseHelper di = Robot.DatabaseHelper.Instance;
+            if (dtConfig != null && dtConfig.Rows.Count > 0)
+            {
+                AccountConfig accountModel = GetAccountConfigInfo(CityServer.Lawer.DBTool.ToString(dtConfig.Rows[0]["台账名称"]), out statusCode, out errMsg)[0];
+                if (!string.IsNullOrWhiteSpace(accountModel.DataSource))
+                {
+                    di = new Robot.DatabaseHelper(accountModel.DataSource, true);
+                }
+            }
             string sql = string.Format("Delete from {0} where ID in ({1})", SqlName(tableName), SqlIdList(id));
-            int result = Robot.DatabaseHelper.Instance.ExecuteNonQuery(sql);
+            int result = di.ExecuteNonQuery(sql);
             if (result < 1)
             {
                 statusCode = "2001";
@@ -650,6 +660,7 @@ namespace TelnoDex
                 {
                     string fieldName = showFlds.Trim(',').Split(',')[i];
                     DataRow[] arr = dtField.Select("字段名='" + fieldName + "'");
+                    if (arr.Length == 0) continue;
                     DataRow row = arr[0];
                     TableColumn tableColumn = new TableColumn();
                     tableColumn.FieldName = row["字段名"].ToString();
