@@ -487,7 +487,7 @@ namespace CityServer.Maintenance.Zallato.DAL
 
             // 1.得到字段集
             string sqlCfg = string.Format("select TOP 1 [{0}] from 设备养护反馈配置表 where 业务名称 = '{1}'", (type ?? "").Replace("]", "]]"), EscapeSql(bizName));
-            string fields = DBTool.ToString(DatabaseHelper.PatrolInstance.ExecuteScalar(sqlCfg)).Trim(',');// for patrol
+            string fields = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sqlCfg)).Trim(',');
             if (string.IsNullOrWhiteSpace(fields))
             {
                 statusCode = "2001";
