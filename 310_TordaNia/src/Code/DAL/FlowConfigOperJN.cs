@@ -424,6 +424,10 @@ namespace TordaNia.Code.DAL
 
                     comm.ExecuteNonQuery();
                 }
+                else
+                {
+                    comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@CaseNo", param.caseInfo.CaseNo));
+                }
 
                 string esql = @"INSERT INTO [工单历史操作记录表] (工单编号,流程名称,节点名称,移交方向,操作人名称,操作人部门,操作时间,图片,录音,描述,附件) VALUES ('{0}','{1}','{2}',{3},'{4}','{5}','{6}','{7}','{8}','{9}','{10}')";
                 esql = @"INSERT INTO [工单历史操作记录表] (工单编号,流程名称,节点名称,移交方向,操作人名称,操作人部门,操作时间,图片,录音,描述,附件) 
