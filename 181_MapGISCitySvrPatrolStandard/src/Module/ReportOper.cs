@@ -45,26 +45,24 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             timeFrom2 = timeFrom;
             timeTo2 = timeTo;
             bool flag = false;
-            // TransTime always returns true. The outputs are shifted only when the input spans
-            // exactly the first to the last day of a calendar month; otherwise they stay equal to
-            // the inputs.
+            // TransTime always returns true. The outputs are shifted only when the input runs
+            // from the first day of a month to the last day of a month; otherwise they stay equal
+            // to the inputs.
             if (!IsStartDayOfMonth(timeFrom))//判断输入是否是月初第一天
                 return true;
             if (!IsEndDayOfMonth(timeTo))//判断输入是否是月末最后一天
                 return true;
-            // Which way the 26th-to-26th period is placed depends on today's date, not on the
-            // inputs. After the 25th, it starts on the 26th of timeFrom's month. Otherwise it ends
-            // on the 26th of timeFrom's month and starts on the 26th of the month before.
+            // The range from month M to month N becomes the 26th of M-1 to the 26th of N.
             if (DateTime.Today.Day > 25)
             {
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = timeFrom2.AddMonths(1);
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
+                timeFrom2 = timeFrom2.AddMonths(-1);
             }
             else
             {
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
                 timeFrom2 = timeFrom2.AddMonths(-1);
             }
             return true;
