@@ -54,13 +54,13 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             if (DateTime.Today.Day > 25)
             {
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = timeFrom2.AddMonths(1);
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
+                timeFrom2 = timeFrom2.AddMonths(-1);
             }
             else//当前是下月的一号
             {
                 timeFrom2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
-                timeTo2 = new DateTime(timeFrom2.Year, timeFrom2.Month, 26);
+                timeTo2 = new DateTime(timeTo2.Year, timeTo2.Month, 26);
                 timeFrom2 = timeFrom2.AddMonths(-1);
             }
             return true;
