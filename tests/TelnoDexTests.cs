@@ -516,6 +516,24 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AStepSentBackIsRecordedInTheCaseHistory()
+        {
+            string caseNo = OpenCase("TD-R-1");
+            string body = "{\"caseInfo\":{\"FlowName\":\"测试流程\",\"NodeName\":\"受理\",\"CaseNo\":\"" + caseNo + "\",\"EventCode\":\"TD-R-1\",\"EventName\":\"" + EventName +
+                "\",\"EventMainTable\":\"" + EventTable + "\",\"UserID\":" + WorkflowData.UserA + ",\"Direction\":-1,\"Opinion\":\"退回重填\"},\"flowNodeMeta\":{\"Values\":[]}}";
+            try
+            {
+                JObject answer = JObject.Parse(Site.Post(Svc + "PostFlowNodeData?reportSingleEvent=", body));
+                Assert.That((string)answer["errMsg"], Is.Empty, answer.ToString());
+                Assert.That(WorkflowData.Scalar("SELECT 描述 FROM 工单历史操作记录表 WHERE 工单编号 = @p0", caseNo), Is.EqualTo("退回重填"));
+            }
+            finally
+            {
+                CloseCase(caseNo);
+            }
+        }
+
+        [Test]
         public void ReportingAnEventMakesItsWorkOrderAndHandsItOnToTheUndertaker()
         {
             Site.Get("/VelmeTec/Rest.svc/updateInfo?userId=" + WorkflowData.UserB + "&loginName=wftest.b&userName=b&registrationId=dev-td-b");
