@@ -735,7 +735,7 @@ namespace TelnoDex
                     noFinish.Add(row["任务编号"].ToString());
 
                 }
-                if (noFinish.Count < 0)
+                if (noFinish.Count > 0)
                 {
                     errMsg = "养护任务: " + String.Join(",", noFinish).Replace("'", "") + "未分派成功!";
                 }
@@ -749,7 +749,8 @@ namespace TelnoDex
                                  WHERE 1=1 and (任务养护人 is not null and 任务养护人 != '')";
                 sqlFinish = string.Format(sqlFinish, taskTable);
                 sqlFinish += string.Format(" and 任务编号 in ( {0} ) ", string.Join(",", tasksToFinish.Select(a => string.Format("'{0}'", QuoteSqlValue(a)))));
-                DatabaseHelper.Instance.ExecuteNonQuery(sqlFinish, out errMsg);
+                DatabaseHelper.Instance.ExecuteNonQuery(sqlFinish, out string finishErr);
+                errMsg += finishErr;
             }            
             return result;
         }
