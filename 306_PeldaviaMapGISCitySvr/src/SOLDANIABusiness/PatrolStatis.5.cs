@@ -42,9 +42,9 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     // The rate is the share of on-site arrivals among the required arrivals,
                     // summed over all tasks. Example: 45 arrivals out of 50 required give 0.9.
                     double rate = arriveValue / (arrivesumValue * 1.0); //到位率
-                    // A rate of zero or below means nothing is weighted, so the result is returned
-                    // with all fields left null.
-                    if (rate <= 0)
+                    // A rate of zero or below, or one that is not a finite number, means nothing is
+                    // weighted, so the result is returned with all fields left null.
+                    if (rate <= 0 || double.IsNaN(rate) || double.IsInfinity(rate))
                     {
                         return ppd;
                     }
