@@ -392,7 +392,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     // The first five filters count self-found leak points ('自检'), split by
                     // pressure class. The next five count the same classes for leaks reported by
                     // others ('他报').
-                    DataRow[] rows = dataTable.Select("PIPEPRESS like '%高压%' and 是否自检='自检'");
+                    DataRow[] rows = dataTable.Select("PIPEPRESS like '%高压%' and PIPEPRESS not like '%次高压%' and 是否自检='自检'");
                     if (rows.Length > 0)
                     {
                         leakStatisData.ZJ_Gy = rows.Length.ToString();
@@ -417,7 +417,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     {
                         leakStatisData.ZJ_Dy = rows.Length.ToString();
                     }
-                    rows = dataTable.Select("PIPEPRESS like '%高压%' and 是否自检='他报'");
+                    rows = dataTable.Select("PIPEPRESS like '%高压%' and PIPEPRESS not like '%次高压%' and 是否自检='他报'");
                     if (rows.Length > 0)
                     {
                         leakStatisData.TB_Gy = rows.Length.ToString();
