@@ -89,9 +89,9 @@ namespace Peldavia.MapGISCitySvr.SOLDANIABusiness
                     // tasks rather than averaged per task. Example: 45 and 60 give 0.75.
                     double roadRate = arriveSum / (totalSum * 1.0);
 
-                    // A zero rate returns before the GIS table is read, leaving every field at its
-                    // default.
-                    if (roadRate <= 0.0)
+                    // A zero total or a zero rate returns before the GIS table is read, leaving every
+                    // field at its default.
+                    if (totalSum == 0.0 || roadRate <= 0.0)
                     {
                         return data;
                     }
