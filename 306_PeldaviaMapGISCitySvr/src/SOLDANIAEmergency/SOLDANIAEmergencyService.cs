@@ -116,6 +116,7 @@ namespace Peldavia.MapGISCitySvr.SOLDANIAEmergency
             pwanlys.mapName = m_mapinfo.LayersInfo.MapDataSource.Aux2;
             pwanlys.opName = "GVP_IncidentOper.MutPntCloseValveAnlyOper";
             pwanlys.strInfo = strInfo;
+            pwanlys.strExtPara = strExtPara;
 
             BaseResultInfo Rlt;
             try
