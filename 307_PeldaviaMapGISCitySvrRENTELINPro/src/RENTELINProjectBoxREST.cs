@@ -1095,6 +1095,11 @@ namespace Peldavia.MapGISCitySvr.RENTELINProjectBox
                 rnt.Msg = ex.Message;
                 return rnt;
             }
+            finally
+            {
+                myCommand.Dispose();
+                conn.Dispose();
+            }
 
             return rnt;
         }
