@@ -169,6 +169,12 @@ namespace Peldavia.MapGISCitySvr.OBVERELProjectBox
                 model.Msg = rst.RtnCode;
                 return model;
             }
+            if (rst.rtnData == null)
+            {
+                model.IsSuccess = false;
+                model.Msg = "未查询到离线任务";
+                return model;
+            }
             DataSet ds = new DataSet();
             string str = "";
             rst.ResultStr = Encoding.Default.GetString(rst.rtnData, 0, rst.rtnData.Length);
@@ -251,6 +257,12 @@ namespace Peldavia.MapGISCitySvr.OBVERELProjectBox
             {
                 model.IsSuccess = false;
                 model.Msg = rst.RtnCode;
+                return model;
+            }
+            if (rst.rtnData == null)
+            {
+                model.IsSuccess = false;
+                model.Msg = "查询结果为空";
                 return model;
             }
             DataSet ds = new DataSet();
