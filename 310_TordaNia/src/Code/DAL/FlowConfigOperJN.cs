@@ -138,12 +138,12 @@ namespace TordaNia.Code.DAL
                 }
                 else if (flowNodeType == 1 && param.caseInfo.CaseNo != "")  // 工单移交
                 {
-                    WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
+                    int handoverCount = WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
 
-                    // WorkFlowHandover reports failure through errMsg, not by throwing, so a
-                    // non-empty message is turned into an exception to reach the shared error
-                    // handling.
-                    if (!string.IsNullOrWhiteSpace(errMsg))
+                    // WorkFlowHandover reports failure through its return value and errMsg, not by
+                    // throwing, so a zero result or non-empty message is turned into an exception
+                    // to reach the shared error handling.
+                    if (handoverCount == 0 || !string.IsNullOrWhiteSpace(errMsg))
                     {
                         throw new Exception("请联系管理人员，修改问题工单"); 
                     }
@@ -162,7 +162,10 @@ namespace TordaNia.Code.DAL
                 {
                     if (param.caseInfo.Direction == 0)
                     {
-                        WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
+                        if (WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList) == 0 || !string.IsNullOrWhiteSpace(errMsg))
+                        {
+                            throw new Exception("请联系管理人员，修改问题工单");
+                        }
                     }
                     else
                     {
@@ -418,7 +421,7 @@ namespace TordaNia.Code.DAL
                                     and PRESTEP=@PRESTEP
                                   )";
                     comm.CommandText = sqlUpdDoingCase;
-                    comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@Opinion", param.caseInfo.Opinion));
+                    comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@Opinion", (object)param.caseInfo.Opinion ?? DBNull.Value));
                     comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@CaseNo", param.caseInfo.CaseNo));
                     comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@PRESTEP", param.caseInfo.StepID));
 
@@ -441,7 +444,7 @@ namespace TordaNia.Code.DAL
                 comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@FX", 1));
                 comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@UserName", userName));
                 comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@Dept", deptName));
-                comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@MS", param.caseInfo.Opinion));
+                comm.Parameters.Add(new System.Data.SqlClient.SqlParameter("@MS", param.caseInfo.Opinion ?? ""));
                 if (schemaList != null)
                 {
                     Dictionary<string, string> attFieldDic = FlowConfigOper.GetAttachmentsFromSchema(param);
