@@ -539,7 +539,7 @@ namespace TordaNia.Code.DAL
                 modal.余土外运距离 = CityServer.Lawer.DBTool.ToDouble(row["余土外运距离"]);
                 totalModal.漏水总量 += modal.漏水总量;
                 totalModal.余土外运体积 += modal.余土外运体积;
-                totalModal.余土外运距离=modal.余土外运距离;
+                totalModal.余土外运距离 += modal.余土外运距离;
                 modal.情况说明 = CityServer.Lawer.DBTool.ToString(row["情况说明"]);
                 modal.甲方审核人 = CityServer.Lawer.DBTool.ToString(row["甲方审核人"]);
 
