@@ -295,7 +295,7 @@ namespace TordaNia.Code.DAL
                                         retCode = "51001";
                                         // The message joins the workflow error, the delete error
                                         // and the order's identifying values. The per-row catch
-                                        // below swallows it.
+                                        // below adds it to the returned result.
                                         throw new Exception(ret3 + mssage2 + row["workCode"].ToString() + row["CompleteTime"].ToString());
                                     }
 
@@ -307,7 +307,7 @@ namespace TordaNia.Code.DAL
                                 }
                                 catch (Exception ex)
                                 {
-
+                                    ret += ex.Message + ";";
                                 }
                             }
                         }
@@ -316,8 +316,8 @@ namespace TordaNia.Code.DAL
             }
             catch (Exception ex)
             {
-                // Only errors outside the per-row loop, such as file or configuration failures,
-                // reach the caller.
+                // Errors outside the per-row loop, such as file or configuration failures,
+                // replace the result returned to the caller.
                 ret = ex.Message;
             }
             return ret;
