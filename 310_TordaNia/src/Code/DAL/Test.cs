@@ -290,8 +290,8 @@ namespace TordaNia.Code.DAL
                                 DatabaseHelper.Instance.ExecuteNonQuery(sqlDA, ref ssda);
                                 ssa1 = "51001";
                                 // The message combines the workflow error, the delete error, the
-                                // order number and completion time, but the catch below discards
-                                // it.
+                                // order number and completion time, and the catch below adds it
+                                // to the returned text.
                                 throw new Exception(ss1 + ssda + row["workCode"].ToString() + row["CompleteTime"].ToString());
                             }
                             // Time limits are set only after the case exists, using the field
@@ -303,10 +303,11 @@ namespace TordaNia.Code.DAL
                             TelnoDex.DAL.CaseOptimization.CaseOptimizationOper.UpdateNowLandflowglob(paramTable.caseInfo.CaseNo);
                         }
 
-                        catch (Exception)
+                        catch (Exception ex)
                         {
                             // A failure on one order skips only that row; the rest of the sheet is
                             // still imported.
+                            ss += ex.Message + ";";
                             continue;
                         }
 
