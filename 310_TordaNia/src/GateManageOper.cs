@@ -121,15 +121,22 @@ namespace TordaNia
                     dateTo = DBTool.ToDateString(Convert.ToDateTime(dateFrom).AddMonths(1));
                 }
             }
-            else
+            else if (!string.IsNullOrWhiteSpace(dateTo))
             {
                 // The upper bound moves forward one day and the comparison below uses "<". This
                 // way every time on the last chosen day is included, e.g. dateTo 5th becomes "<
                 // 6th 00:00".
                 dateTo = DBTool.ToDateString(Convert.ToDateTime(dateTo).AddDays(1));
             }
-            // This 审核时间 range is always appended, whichever branch above ran.
-            queryCondition += string.Format(" and 审核时间 >='{0}' and 审核时间<'{1}'", SqlEscape(dateFrom), SqlEscape(dateTo));
+            // Each end of this 审核时间 range is appended when it is set, whichever branch above ran.
+            if (!string.IsNullOrWhiteSpace(dateFrom))
+            {
+                queryCondition += string.Format(" and 审核时间 >='{0}'", SqlEscape(dateFrom));
+            }
+            if (!string.IsNullOrWhiteSpace(dateTo))
+            {
+                queryCondition += string.Format(" and 审核时间<'{0}'", SqlEscape(dateTo));
+            }
             if (!string.IsNullOrWhiteSpace(infoSource))
             {
                 queryCondition += string.Format(" and 信息来源= '{0}'", SqlEscape(infoSource));
@@ -802,13 +809,13 @@ namespace TordaNia
             {
                 // FOR XML PATH('') joins the numbers into one string with a trailing comma, e.g.
                 // "A1,A2,". The trailing empty part becomes '' in the IN list.
-                sqlStr = string.Format(@"select 工单编号 +',' from
-                                               (select distinct 工单编号 from dbo.闸门操作内容表 where 口径 >= {0} and 口径 <= {1}) T for xml path('')", SqlNumber(gateDiameterMin), SqlNumber(gateDiameterMax));
+                sqlStr = string.Format(@"select (select 工单编号 +',' from
+                                               (select distinct 工单编号 from dbo.闸门操作内容表 where 口径 >= {0} and 口径 <= {1}) T for xml path(''))", SqlNumber(gateDiameterMin), SqlNumber(gateDiameterMax));
                 selectStr = DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar(sqlStr, ref errMsg));
             }
-            // When no work order falls in the diameter range, the string is empty and no diameter
-            // condition is added at all.
-            if (!string.IsNullOrWhiteSpace(selectStr))
+            // When no work order falls in the diameter range, the string is empty, the IN list
+            // holds only '' and no order matches.
+            if (!string.IsNullOrWhiteSpace(gateDiameterMin) && !string.IsNullOrWhiteSpace(gateDiameterMax))
             {
                 sqlSelectPreStr += string.Format(" and 工单编号 in ({0}) ", string.Join(",", selectStr.Split(',').Select((a) => { return string.Format("'{0}'", SqlEscape(a)); })));
             }
@@ -869,6 +876,12 @@ namespace TordaNia
                 sql = "select * from (select row_number() over(order by " + sortFields + " " + direction + ") r,*from(" + sql + ") t)t";
             }
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                errMsg = "查询数据库失败" + errMsg;
+                return filePath;
+            }
             DataTable expDt = new DataTable();
             // The column order here sets the column order in the spreadsheet.
             expDt.Columns.Add("序号");
@@ -977,6 +990,12 @@ namespace TordaNia
                 sql = "select * from (select row_number() over(order by " + sortFields + " " + direction + ") r,*from(" + sql + ") t)t";
             }
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                errMsg = "查询数据库失败" + errMsg;
+                return filePath;
+            }
             // Same columns as the case-list export except 责任部门.
             DataTable expDt = new DataTable();
             expDt.Columns.Add("序号");
@@ -1408,6 +1427,12 @@ namespace TordaNia
             string sql = GetGateOperationRecordSql(dateFrom, dateTo, gateType, gateStatus, gateDiameterMax, gateDiameterMin, operateReason, operateType, faultType, eventInfo, reportDepart, isSynSuccess, "闸门事件上报", "闸门操作自派,闸门操作其他,闸门操作热线");
             // The export runs the unpaged, unsorted query and writes every matching row.
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null)
+            {
+                statusCode = "1004";
+                errMsg = "查询数据库失败" + errMsg;
+                return filePath;
+            }
             DataTable expDt = new DataTable();
             expDt.Columns.Add("序号");
             expDt.Columns.Add("工单号");
