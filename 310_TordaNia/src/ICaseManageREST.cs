@@ -1370,7 +1370,7 @@ UriTemplate = "CaseManage/deleteLateCase")]
         /// <returns>案件材料信息</returns>
         [OperationContract]
         [WebInvoke(Method = "GET",
-            UriTemplate = "ExportAttachmentMaterialsInfo?sortFields={sortFields}&direction={direction}&dateFrom={dateFrom}&dateTo={dateTo}&type={type}&texture={texture}&spec={spec}&num={num}&supplyMode={supplyMode}&eventInfo={eventInfo}&firm={firm}&dealStation ={dealStation}&maintenanceContent={maintenanceContent}&pipeSizeMin={pipeSizeMin}&pipeSizeMax={pipeSizeMax}")]
+            UriTemplate = "ExportAttachmentMaterialsInfo?sortFields={sortFields}&direction={direction}&dateFrom={dateFrom}&dateTo={dateTo}&type={type}&texture={texture}&spec={spec}&num={num}&supplyMode={supplyMode}&eventInfo={eventInfo}&firm={firm}&dealStation={dealStation}&maintenanceContent={maintenanceContent}&pipeSizeMin={pipeSizeMin}&pipeSizeMax={pipeSizeMax}")]
         [CityOperationInterceptor(InterceptionType.All)]
         Results<string> ExportAttachmentMaterialsInfo(string sortFields, string direction, string dateFrom, string dateTo, string type, string texture, string spec, string num, string supplyMode, string eventInfo, string firm,string dealStation,
             string maintenanceContent,string pipeSizeMin,string pipeSizeMax);
