@@ -803,6 +803,7 @@ namespace TordaNia
                 {
                     break;
                 }
+                strSql += " union all select 事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,是否删除 ";
             }
             if (listBackTable.Count > 0)
             {
@@ -998,18 +999,20 @@ namespace TordaNia
             {
                 endTime = " and caseJoin.是否结束=1";
             }
-            // This is a lighter version of the list join without user and configuration joins. The
+            // This is a lighter version of the list join without user, event and flow configuration
+            // joins. The node configuration is left-joined for 操作类型. The
             // remaining columns are the ones the shared filters reference.
             strSql = string.Format(@"
                 select {2},T.*
                 ,landNow.承办时间,  caseInfo.流程名称, node.节点名称,
-	            caseJoin.工单编号, caseJoin.开始时间, caseJoin.结束时间,caseJoin.是否结束
+	            caseJoin.工单编号, caseJoin.开始时间, caseJoin.结束时间,caseJoin.是否结束,nodeConfig.操作类型
                 from ({0}) T
                 join 工单流程状态表 caseJoin on T.事件编号 = caseJoin.事件编号 and T.事件名称 = caseJoin.事件名称 {1}
                 left join 附属设施工单表 T2 on caseJoin.工单编号=T2.工单编号             
                 join [CIV_NOW_LANDFLOWGLOB] landNow on caseJoin.工单编号 = landNow.案件编号 
                 join FLOWCTRLTBL caseInfo on caseInfo.流程ID = landNow.流程ID and caseJoin.流程名称 = caseInfo.流程名称
                 join FLOWNODE node on node.活动ID = landNow.活动ID and landNow.流程ID = node.流程ID
+                left join 工单流程节点配置表 nodeConfig on caseJoin.流程名称 = nodeConfig.流程名称 and node.节点名称 = nodeConfig.节点名称
                 ", strSql, endTime, selectSql);
             // Only 事件编号 is selected. GetRecordCount derives the total from this query.
             strSql = string.Format(@"select mainTable.事件编号 from ({0}) mainTable ", strSql);
