@@ -990,11 +990,12 @@ namespace TordaNia
             }
             // When flowName is not the requisition flow, the table name is empty.
             sql = string.Format("select 工单编号,事件编号 from {0} where ID = {1}", matTableName, SqlNumber(eventID));
-            // Rows[0] assumes the lookup found a row. An ID with no match throws instead of
-            // reaching the 1001 branch.
-            DataRow dr = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg).Rows[0];
-            string caseNo = DBTool.ToString(dr["工单编号"]);
-            string envetCode = DBTool.ToString(dr["事件编号"]);
+            // A failed query or an ID with no match leaves caseNo empty and reaches the 1001
+            // branch.
+            DataTable dtCase = DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            DataRow dr = (dtCase != null && dtCase.Rows.Count > 0) ? dtCase.Rows[0] : null;
+            string caseNo = dr == null ? "" : DBTool.ToString(dr["工单编号"]);
+            string envetCode = dr == null ? "" : DBTool.ToString(dr["事件编号"]);
             if (string.IsNullOrWhiteSpace(caseNo) || !string.IsNullOrWhiteSpace(errMsg))
             {
                 statusCode = "1001";
@@ -1025,9 +1026,13 @@ namespace TordaNia
             fParams.caseInfo.TableGroup = "";
             fParams.caseInfo.Direction = 1;         //退单: 正序=1倒序=2
             fParams.caseInfo.StepID = DBTool.ToInt(stepId);           //正序必填 案件参数
-            // The workflow result is overwritten by the calls below, so a failed close is not
-            // visible in the returned status.
+            // A failed close returns at once with the workflow status, and materials are not
+            // confirmed.
             fConfig.PostFlowNodeData(fParams,out statusCode,out errMsg);
+            if (statusCode != "0000")
+            {
+                return 0;
+            }
             
 
             // For the requisition flow, this joins the requisition order table as both case and
