@@ -150,7 +150,7 @@ namespace TordaNia
             if (param.caseInfo.FlowName == "暗漏维修流程")
             {
                 string errMsgCount;
-                string sqlCount = "select * from 工单流程状态表  where 事件编号 = '" + sEvnCode + "' and 是否结束=0";
+                string sqlCount = "select * from 工单流程状态表  where 事件编号 = '" + EscapeSql(sEvnCode) + "' and 是否结束=0";
                 if (DatabaseHelper.Instance.GetRecordCount(sqlCount, out errMsgCount) > 0)
                 {
                     errMsg = "该事件已经上报过，请勿重复提交！";
@@ -402,7 +402,7 @@ namespace TordaNia
                             case "井室":
                                 bjsj = "JZ";
                                 break;
-                            case "闸门":
+                            case "阀门":
                                 bjsj = "ZHW";
                                 break;
                             default:
