@@ -206,7 +206,7 @@ namespace CityInterface.Tests
         }
 
         /// <summary>The work sheets of a pipe repair's and a hidden leak's order (GetWorkSheetDetailInfo, GetWaterLeakWorkSheetDetailInfo)
-        /// as JSON; a deleted order's is an empty list; a pipe repair's order number that breaks its SQL is refused.</summary>
+        /// as JSON; a deleted order's is an empty list, as is that of a pipe repair's order number with a quote, which no order has.</summary>
         [Test]
         public void ARepairOrdersWorkSheetIsGivenUntilItIsDeleted()
         {
@@ -220,7 +220,7 @@ namespace CityInterface.Tests
                 Assert.That(sheet("GetWaterLeakWorkSheetDetailInfo", "TNWD" + key).Single(), Does.Contain("\"TNWD" + key + "\"").And.Contain("管体破裂"));
                 WorkflowData.Execute("UPDATE 管道维修工单表 SET 是否删除 = 1 WHERE 工单编号 = @p0; UPDATE 暗漏维修工单表 SET 是否删除 = 1 WHERE 工单编号 = @p1", "TNWP" + key, "TNWD" + key);
                 Assert.That(sheet("GetWorkSheetDetailInfo", "TNWP" + key).Concat(sheet("GetWaterLeakWorkSheetDetailInfo", "TNWD" + key)), Is.EqualTo(new[] { "[]", "[]" }));
-                Assert.That(Value(XElement.Parse(Site.Get(Svc + "GetWorkSheetDetailInfo?caseNo=" + Q("TN'" + key))), "statusCode"), Is.EqualTo("1006"));
+                Assert.That(sheet("GetWorkSheetDetailInfo", "TN'" + key), Is.EqualTo(new[] { "[]" }));
             }
             finally
             {

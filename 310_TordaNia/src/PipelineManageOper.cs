@@ -102,16 +102,16 @@ namespace TordaNia
                 else
                 {
 
-                    strWhere += $@" and t.漏水区域 ='{subDepart}'";
+                    strWhere += $@" and t.漏水区域 ='{Esc(subDepart)}'";
                 }
             }
-            strWhere += string.IsNullOrWhiteSpace(maintenanceType) ? "" : $@" and t.维修类别= '{maintenanceType}'";
-            strWhere += string.IsNullOrWhiteSpace(team) ? "" : $@" and t.配属队伍= '{team}'";
-            strWhere += string.IsNullOrWhiteSpace(pipeSizeMin) ? "" : $@" and t.管道口径 >= {pipeSizeMin} ";
-            strWhere += string.IsNullOrWhiteSpace(pipeSizeMax) ? "" : $@" and t.管道口径 <= {pipeSizeMax}";
+            strWhere += string.IsNullOrWhiteSpace(maintenanceType) ? "" : $@" and t.维修类别= '{Esc(maintenanceType)}'";
+            strWhere += string.IsNullOrWhiteSpace(team) ? "" : $@" and t.配属队伍= '{Esc(team)}'";
+            strWhere += string.IsNullOrWhiteSpace(pipeSizeMin) ? "" : $@" and t.管道口径 >= {DBTool.ToDouble(pipeSizeMin)} ";
+            strWhere += string.IsNullOrWhiteSpace(pipeSizeMax) ? "" : $@" and t.管道口径 <= {DBTool.ToDouble(pipeSizeMax)}";
 
             //热线工单号、漏水地址、工单编号、事件编号
-            strWhere += string.IsNullOrWhiteSpace(eventInfo) ? "" : $@" and (t.热线工单号 like '%{eventInfo.Trim()}%' or t.漏水地址 like '%{eventInfo.Trim()}%' or t.工单编号 like '%{eventInfo.Trim()}%' or s.事件编号 like '%{eventInfo.Trim()}%') ";
+            strWhere += string.IsNullOrWhiteSpace(eventInfo) ? "" : $@" and (t.热线工单号 like '%{Esc(eventInfo.Trim())}%' or t.漏水地址 like '%{Esc(eventInfo.Trim())}%' or t.工单编号 like '%{Esc(eventInfo.Trim())}%' or s.事件编号 like '%{Esc(eventInfo.Trim())}%') ";
 
             return strWhere;
         }
@@ -267,7 +267,7 @@ namespace TordaNia
             //排序
             if (!string.IsNullOrEmpty(sortFields))
             {
-                sql = sql + " order by t." + sortFields;
+                sql = sql + " order by t.[" + sortFields.Replace("]", "]]") + "]";
                 if (direction.ToLower() == "desc" || direction.ToLower() == "asc") 
                 {
                     sql = sql + " " + direction;
@@ -637,7 +637,7 @@ namespace TordaNia
                 string yutu = "";
                 for (int m = 0; m < kilo.Length; m++)
                 {
-                    if (DBTool.ToInt(kilo[m]) > 0 || kilo[m].ToString() == ".")
+                    if ((kilo[m] >= '0' && kilo[m] <= '9') || kilo[m].ToString() == ".")
                     {
                         yutu += kilo[m].ToString();
                     }
@@ -1260,7 +1260,7 @@ namespace TordaNia
                 {
                     break;
                 }
-                sqlTotal += " union all distinct select 事件名称,事件编号,事件状态,上报人名称,上报时间,更新时间,上报站点,处理站点,更新状态,是否删除,责任单位,求助内容,回单信息,完成时间";
+                sqlTotal += " union all select distinct 事件名称,事件编号,事件状态,上报人名称,上报时间,更新时间,上报站点,处理站点,更新状态,是否删除,责任单位,求助内容,回单信息,完成时间";
             }
 
             sqlTotal = string.Format(@"
@@ -1328,7 +1328,7 @@ namespace TordaNia
 
             if (!string.IsNullOrWhiteSpace(feedbackMan))
             {
-                sqlTotal += " and 反馈人员 = '" + feedbackMan + "'";
+                sqlTotal += " and 反馈人员 = '" + Esc(feedbackMan) + "'";
             }
 
 
@@ -1345,12 +1345,12 @@ namespace TordaNia
             }
             if (!string.IsNullOrWhiteSpace(orderState))
             {
-                sqlTotal += string.Format(" and 节点名称='{0}'", orderState);
+                sqlTotal += string.Format(" and 节点名称='{0}'", Esc(orderState));
             }
 
             if (!string.IsNullOrWhiteSpace(tubeStock))
             {
-                sqlTotal += string.Format(" and 管材='{0}'", tubeStock);
+                sqlTotal += string.Format(" and 管材='{0}'", Esc(tubeStock));
             }
 
             if (!string.IsNullOrWhiteSpace(pipeDiameterMin) && !string.IsNullOrWhiteSpace(pipeDiameterMax))
@@ -1359,31 +1359,31 @@ namespace TordaNia
             }
             if (!string.IsNullOrWhiteSpace(department))
             {
-                sqlTotal += string.Format(" and 上报人部门 = '{0}'", department);
+                sqlTotal += string.Format(" and 上报人部门 = '{0}'", Esc(department));
             }
             if (!string.IsNullOrWhiteSpace(maintainType))
             {
-                sqlTotal += string.Format(" and 维修类别 = '{0}'", maintainType);
+                sqlTotal += string.Format(" and 维修类别 = '{0}'", Esc(maintainType));
             }
             if (!string.IsNullOrWhiteSpace(reportWay))
             {
-                sqlTotal += string.Format(" and 报漏形式 = '{0}'", reportWay);
+                sqlTotal += string.Format(" and 报漏形式 = '{0}'", Esc(reportWay));
             }
             if (!string.IsNullOrWhiteSpace(leakageArea))
             {
-                sqlTotal += string.Format(" and 漏水区域 = '{0}'", leakageArea);
+                sqlTotal += string.Format(" and 漏水区域 = '{0}'", Esc(leakageArea));
             }
             if (!string.IsNullOrWhiteSpace(leakageReason))
             {
-                sqlTotal += string.Format(" and 漏水原因 = '{0}'", leakageReason);
+                sqlTotal += string.Format(" and 漏水原因 = '{0}'", Esc(leakageReason));
             }
             if (!string.IsNullOrWhiteSpace(attachmentTeam))
             {
-                sqlTotal += string.Format(" and 配属队伍 = '{0}'", attachmentTeam);
+                sqlTotal += string.Format(" and 配属队伍 = '{0}'", Esc(attachmentTeam));
             }
             if (!string.IsNullOrWhiteSpace(eventInfo))
             {
-                sqlTotal += string.Format(" and (热线工单号 like '%{0}%' or 漏水地址 like '%{0}%' or 故障类别 like '%{0}%')", eventInfo.Trim());
+                sqlTotal += string.Format(" and (热线工单号 like '%{0}%' or 漏水地址 like '%{0}%' or 故障类别 like '%{0}%')", Esc(eventInfo.Trim()));
             }
             //21 删除状态
             sqlTotal += " and (是否删除 is null or 是否删除 <> 1)";
@@ -1514,7 +1514,7 @@ namespace TordaNia
 
             if (!string.IsNullOrEmpty(caseNo))
             {
-                sql += string.Format(" and t.工单编号 = '{0}'", caseNo);
+                sql += string.Format(" and t.工单编号 = '{0}'", Esc(caseNo));
             }
 
 
@@ -1703,7 +1703,7 @@ namespace TordaNia
                 (
 	                select distinct FLOWCTRLTBL.流程名称 
 	                from LANDFLOWGLOB join FLOWCTRLTBL on LANDFLOWGLOB.流程ID = FLOWCTRLTBL.流程ID
-	                where 承办人ID = '" + userID + @"') t3 on t2.流程名称 = t3.流程名称 where 1=1 ";
+	                where 承办人ID = '" + Esc(userID) + @"') t3 on t2.流程名称 = t3.流程名称 where 1=1 ";
 
             if (!string.IsNullOrEmpty(flowName))
             {
@@ -1808,7 +1808,7 @@ namespace TordaNia
                 {
                     break;
                 }
-                sql += " union all select 事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,是否删除";
+                sql += " union all select 事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,漏水地址,上报站点,处理站点,更新状态,坐标位置,是否删除";
             }
 
             sql = @"select T.* ,T1.漏水区域,T1.维修类别 from(" + sql + @")T 
@@ -1836,7 +1836,7 @@ namespace TordaNia
                 on caseJoin.[工单编号] = doneStep.案件编号 AND ( doneStep.现状标志 <> 1 OR doneStep.历史标志 <> 0 ) AND doneStep.承办人ID = {2} 
                 JOIN FLOWCTRLTBL flowCtrl ON doneStep.流程ID = flowCtrl.流程ID 
                 LEFT JOIN FLOWNODE flowNode ON doneStep.流程ID = flowNode.流程ID AND doneStep.活动ID = flowNode.活动ID 
-                 where T.[事件编号] != '' and (caseJoin.是否结束=1 or caseJoin.是否结束=0) ", sql, sqltime, userID);
+                 where T.[事件编号] != '' and (caseJoin.是否结束=1 or caseJoin.是否结束=0) ", sql, sqltime, DBTool.ToInt(userID));
             }
             else
             {
@@ -1854,7 +1854,7 @@ namespace TordaNia
                 on caseJoin.[工单编号] = doneStep.案件编号 AND ( doneStep.现状标志 <> 1 OR doneStep.历史标志 <> 0 ) AND doneStep.承办人ID = {2} 
                 JOIN FLOWCTRLTBL flowCtrl ON doneStep.流程ID = flowCtrl.流程ID 
                 LEFT JOIN FLOWNODE flowNode ON doneStep.流程ID = flowNode.流程ID AND doneStep.活动ID = flowNode.活动ID 
-                 where T.[事件编号] != '' and (caseJoin.是否结束=1 or caseJoin.是否结束=0) ", sql, "", userID);
+                 where T.[事件编号] != '' and (caseJoin.是否结束=1 or caseJoin.是否结束=0) ", sql, "", DBTool.ToInt(userID));
             }
 
             //8、查询条件
@@ -2246,7 +2246,7 @@ namespace TordaNia
             string sqlCount = "select count(0) from FLOWDOINGCASE doing\r\n             join [工单流程状态表] caseJoin on doing.案件编号 = caseJoin.工单编号\r\n             join 管道维修事件表 t1 on t1.[事件编号] = caseJoin.[事件编号] and t1.事件编号 != ''\r\n             where doing.承办人ID = " + userID + " and doing.流程名称 = '管道维修流程'\r\n             and t1.事件状态 < > '无效' and (是否删除 is null or 是否删除< > 1)";
             if (!string.IsNullOrWhiteSpace(nodeName))
             {
-                sqlCount += $" and doing.活动名称 = '{nodeName}'";
+                sqlCount += string.Format(" and doing.活动名称 in ({0})", string.Join(",", nodeName.Split(',').Select((a) => { return string.Format("'{0}'", a); })));
             }
             if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
             {
@@ -2422,7 +2422,7 @@ namespace TordaNia
             //流程名称
             if (!string.IsNullOrWhiteSpace(flowName))
             {
-                sql += " and 流程名称 = '" + flowName + "'";
+                sql += string.Format(" and 流程名称 in ({0}) ", string.Join(",", flowName.Split(',').Select((a) => { return string.Format("'{0}'", a); })));
 
             }
             //承办时间
@@ -3086,6 +3086,14 @@ namespace TordaNia
             result = result.Distinct().ToList<string>();
             result = result.OrderBy(a => a.Substring(0)).ToList<string>();
             return result;
+        }
+
+        /// <summary>
+        /// 单引号转义
+        /// </summary>
+        private static string Esc(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
         #endregion
     }
