@@ -713,7 +713,7 @@ namespace TordaNia
                     GetEventOrCase item = new GetEventOrCase();
                     item.column = r["name"].ToString();
                     // This assumes the event row exists. If it doesn't, the exception goes to the
-                    // outer catch, which returns the partial list with success status.
+                    // outer catch, which reports a failure status.
                     item.value = dtInfo.Rows[0][item.column].ToString();
                     arr.Add(item);
                 }
@@ -770,13 +770,12 @@ namespace TordaNia
                 }
                 return arr;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure here is reported as success, with whatever items were gathered so
-                // far.
-                statusCode = "0000";
-                errMsg = "";
-                return arr;
+                // Any failure here is reported as a failure status with the exception message.
+                statusCode = "1004";
+                errMsg = "EX1004:" + ex.Message;
+                return null;
             }
         }
     }
