@@ -66,7 +66,7 @@ namespace Peldavia.MapGISCitySvr.Locator
         /// <returns></returns>
         [OperationContract]
         [CityOperationInterceptorAttribute(InterceptionType.CityAop)]
-        [WebGet(UriTemplate = "{ServerName}/GeocodeServer/tipCandidates")]
+        [WebGet(UriTemplate = "{ServerName}/GeocodeServer/tipAllCandidates")]
         ListAddress Locator_tipall(string ServerName);
 
         /// <summary>
