@@ -225,7 +225,7 @@ namespace SyraTix.Module
                 result.ResultMessage = "目录不存在";
                 return result;
             }
-            bool isApk = root.FullName.ToUpper().Contains("APK");
+            bool isApk = root.FullName.ToUpper().Contains("APK") || string.Equals(ext, ".apk", StringComparison.OrdinalIgnoreCase);
             bool isIos = root.FullName.ToUpper().Contains("IOS");
             if (!isApk && !isIos)
             {
@@ -271,9 +271,13 @@ namespace SyraTix.Module
                     {
                         start = path2.IndexOf("APK");
                     }
-                    if (start != -1)
+                    if (start != -1 && start < info.DirectoryName.Length)
                     {
                         nowFile = path2.Substring(start + 4);
+                    }
+                    else
+                    {
+                        nowFile = info.Name;
                     }
                 }
 
