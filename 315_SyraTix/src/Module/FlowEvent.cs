@@ -15,6 +15,7 @@ namespace SyraTix.Module
     /// </summary>
     class FlowEvent
     {
+        private static readonly object insertLock = new object();
 
         /// <summary>
         /// 获取事件类型
@@ -190,29 +191,32 @@ namespace SyraTix.Module
                 string sqlStr = "INSERT INTO EVENTINFO (EVENT_SOURCE,EVENT_SID,REPORT_Time,HANDLEVEL,EVENT_TYPEID,EVENTDESC,EVENTADDR,TEL,REPORTERID,REPORTER,CASENO,PATROLPOSITION) "
                                + "VALUES(@eventSource,@eventSid," + reportTime + ",'',@eventTypeId,@eventDesc,@eventAddr,'',@reporterId,@reporter,@caseNo,@patrolPosition)";
                 ErrMsg = "";
-                int nRet = DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref ErrMsg,
-                    DbParam.New("eventSource", OneEvent.EventSource ?? ""),
-                    DbParam.New("eventSid", eventId),
-                    DbParam.New("eventTypeId", OneEvent.EventType),
-                    DbParam.New("eventDesc", OneEvent.Desc ?? ""),
-                    DbParam.New("eventAddr", OneEvent.Addr ?? ""),
-                    DbParam.New("reporterId", OneEvent.UserID),
-                    DbParam.New("reporter", reporter ?? ""),
-                    DbParam.New("caseNo", OneEvent.CaseNO ?? ""),
-                    DbParam.New("patrolPosition", OneEvent.Position ?? ""));
-                if (nRet < 0 || ErrMsg != "")
+                lock (insertLock)
                 {
-                    StatusCode = 1001;
-                    ErrMsg = "插入事件信息失败";
-                    return;
-                }
-                else
-                {
+                    int nRet = DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref ErrMsg,
+                        DbParam.New("eventSource", OneEvent.EventSource ?? ""),
+                        DbParam.New("eventSid", eventId),
+                        DbParam.New("eventTypeId", OneEvent.EventType),
+                        DbParam.New("eventDesc", OneEvent.Desc ?? ""),
+                        DbParam.New("eventAddr", OneEvent.Addr ?? ""),
+                        DbParam.New("reporterId", OneEvent.UserID),
+                        DbParam.New("reporter", reporter ?? ""),
+                        DbParam.New("caseNo", OneEvent.CaseNO ?? ""),
+                        DbParam.New("patrolPosition", OneEvent.Position ?? ""));
+                    if (nRet < 0 || ErrMsg != "")
+                    {
+                        StatusCode = 1001;
+                        ErrMsg = "插入事件信息失败";
+                        return;
+                    }
+                    else
+                    {
 
-                    saveSounds(caseNO);
+                        saveSounds(caseNO);
 
-                    StatusCode = 0;
-                    ErrMsg = "";
+                        StatusCode = 0;
+                        ErrMsg = "";
+                    }
                 }
             }
             catch 
@@ -280,50 +284,53 @@ namespace SyraTix.Module
                                + "VALUES(@eventSource,@eventSid," + reportTime + ",'',@eventTypeId,@eventDesc,@eventAddr,'',"
                                + "@reporterId,@reporter,@caseNo,@patrolPosition)";
                 ErrMsg = "";
-                int nRet = DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref ErrMsg,
-                    DbParam.New("eventSource", OneEvent.EventSource ?? ""),
-                    DbParam.New("eventSid", eventId),
-                    DbParam.New("eventTypeId", OneEvent.EventType),
-                    DbParam.New("eventDesc", OneEvent.Desc ?? ""),
-                    DbParam.New("eventAddr", OneEvent.Addr ?? ""),
-                    DbParam.New("reporterId", OneEvent.UserID),
-                    DbParam.New("reporter", reporter ?? ""),
-                    DbParam.New("caseNo", OneEvent.CaseNO ?? ""),
-                    DbParam.New("patrolPosition", OneEvent.Position ?? ""));
-                if (nRet < 0 || ErrMsg != "")
+                lock (insertLock)
                 {
-                    StatusCode = -1001;
-                    ErrMsg = "EX31001:插入事件信息失败";
-                    return -1;
+                    int nRet = DatabaseHelper.Instance.ExecuteNonQuery(sqlStr, ref ErrMsg,
+                        DbParam.New("eventSource", OneEvent.EventSource ?? ""),
+                        DbParam.New("eventSid", eventId),
+                        DbParam.New("eventTypeId", OneEvent.EventType),
+                        DbParam.New("eventDesc", OneEvent.Desc ?? ""),
+                        DbParam.New("eventAddr", OneEvent.Addr ?? ""),
+                        DbParam.New("reporterId", OneEvent.UserID),
+                        DbParam.New("reporter", reporter ?? ""),
+                        DbParam.New("caseNo", OneEvent.CaseNO ?? ""),
+                        DbParam.New("patrolPosition", OneEvent.Position ?? ""));
+                    if (nRet < 0 || ErrMsg != "")
+                    {
+                        StatusCode = -1001;
+                        ErrMsg = "EX31001:插入事件信息失败";
+                        return -1;
+                    }
+
+                    string ErrMsg1 = "";
+                    sqlStr = "select max(EVENT_ID) from EVENTINFO";
+
+                    object eventID = DatabaseHelper.Instance.ExecuteScalar(sqlStr, ref ErrMsg1);
+                    if (ErrMsg1 != "")
+                    {
+                        StatusCode = -1004;
+                        ErrMsg = "EX41004:获取事件ID失败";
+
+                        return -1;
+                    }
+
+                    try
+                    {
+                        nRet = System.Convert.ToInt32(eventID);
+                    }
+                    catch (System.Exception)
+                    {
+                        StatusCode = -4001;
+                        ErrMsg = "EX54001:错误的数据类型,请联系管理员检查数据库";
+                        return -1;
+                    }
+
+                    StatusCode = 200;
+                    ErrMsg = "";
+
+                    return nRet;
                 }
-
-                string ErrMsg1 = "";
-                sqlStr = "select max(EVENT_ID) from EVENTINFO";
-
-                object eventID = DatabaseHelper.Instance.ExecuteScalar(sqlStr, ref ErrMsg1);
-                if (ErrMsg1 != "")
-                {
-                    StatusCode = -1004;
-                    ErrMsg = "EX41004:获取事件ID失败";
-
-                    return -1;
-                }
-
-                try
-                {
-                    nRet = System.Convert.ToInt32(eventID);
-                }
-                catch (System.Exception)
-                {
-                    StatusCode = -4001;
-                    ErrMsg = "EX54001:错误的数据类型,请联系管理员检查数据库";
-                    return -1;
-                }
-
-                StatusCode = 200;
-                ErrMsg = "";
-
-                return nRet;
             }
             catch (System.Exception)
             {
@@ -356,44 +363,47 @@ namespace SyraTix.Module
             string eventId = "";
             int nRet = -1;
 
-            if (Files != null)
+            lock (insertLock)
             {
-                eventId = "INSERT INTO PATROL_EVENTINFO(FIRSTPICS,PIPEID0,TABLENAME) VALUES(" + DatabaseHelper.Instance.Oper.GetDbParameter("FIRSTPICS") + "," + DatabaseHelper.Instance.Oper.GetDbParameter("PIPEID0") + "," + DatabaseHelper.Instance.Oper.GetDbParameter("TABLENAME") + ")";
-                System.Collections.Generic.List<System.Data.Common.DbParameter> parameter = new System.Collections.Generic.List<System.Data.Common.DbParameter>();
-                parameter.Add(DatabaseHelper.Instance.Oper.GetImageDbParameter("FIRSTPICS"));
-                parameter.Add(DatabaseHelper.Instance.Oper.GetStringDbParameter("PIPEID0", 4000));
-                parameter.Add(DatabaseHelper.Instance.Oper.GetStringDbParameter("TABLENAME", 4000));
-                parameter[0].Value = Files;
-                parameter[1].Value = EquipEntity ?? "";
-                parameter[2].Value = EquipType ?? "";
-
-                nRet = DatabaseHelper.Instance.ParameterExecuteNoQuery(eventId, parameter, System.Data.CommandType.Text);
-            }
-            else
-            {
-                string errMsg = "";
-                eventId = "INSERT INTO PATROL_EVENTINFO(PIPEID0,TABLENAME) VALUES(@pipeId,@tableName)";
-                nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
-                    DbParam.New("pipeId", EquipEntity ?? ""),
-                    DbParam.New("tableName", EquipType ?? ""));
-            }
-
-            if (nRet > 0)
-            {
-                eventId = "select max(ID) from PATROL_EVENTINFO";
-                try
+                if (Files != null)
                 {
-                    string str = DatabaseHelper.Instance.ExecuteScalar(eventId).ToString();
-                    return str;
+                    eventId = "INSERT INTO PATROL_EVENTINFO(FIRSTPICS,PIPEID0,TABLENAME) VALUES(" + DatabaseHelper.Instance.Oper.GetDbParameter("FIRSTPICS") + "," + DatabaseHelper.Instance.Oper.GetDbParameter("PIPEID0") + "," + DatabaseHelper.Instance.Oper.GetDbParameter("TABLENAME") + ")";
+                    System.Collections.Generic.List<System.Data.Common.DbParameter> parameter = new System.Collections.Generic.List<System.Data.Common.DbParameter>();
+                    parameter.Add(DatabaseHelper.Instance.Oper.GetImageDbParameter("FIRSTPICS"));
+                    parameter.Add(DatabaseHelper.Instance.Oper.GetStringDbParameter("PIPEID0", 4000));
+                    parameter.Add(DatabaseHelper.Instance.Oper.GetStringDbParameter("TABLENAME", 4000));
+                    parameter[0].Value = Files;
+                    parameter[1].Value = EquipEntity ?? "";
+                    parameter[2].Value = EquipType ?? "";
+
+                    nRet = DatabaseHelper.Instance.ParameterExecuteNoQuery(eventId, parameter, System.Data.CommandType.Text);
                 }
-                catch (System.Exception)
+                else
+                {
+                    string errMsg = "";
+                    eventId = "INSERT INTO PATROL_EVENTINFO(PIPEID0,TABLENAME) VALUES(@pipeId,@tableName)";
+                    nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
+                        DbParam.New("pipeId", EquipEntity ?? ""),
+                        DbParam.New("tableName", EquipType ?? ""));
+                }
+
+                if (nRet > 0)
+                {
+                    eventId = "select max(ID) from PATROL_EVENTINFO";
+                    try
+                    {
+                        string str = DatabaseHelper.Instance.ExecuteScalar(eventId).ToString();
+                        return str;
+                    }
+                    catch (System.Exception)
+                    {
+                        return "";
+                    }
+                }
+                else
                 {
                     return "";
                 }
-            }
-            else
-            {
-                return "";
             }
         }
 
@@ -406,38 +416,41 @@ namespace SyraTix.Module
             int nRet = -1;
             string errMsg = "";
 
-            if (!string.IsNullOrWhiteSpace(FileName))
+            lock (insertLock)
             {
-                eventId = "INSERT INTO PATROL_EVENTINFO(EVENT_TYPEID,EVENT_DESC,PIPEID0,TABLENAME) VALUES(1,@eventDesc,@pipeId,@tableName)";
-                nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
-                    DbParam.New("eventDesc", FileName),
-                    DbParam.New("pipeId", EquipEntity ?? ""),
-                    DbParam.New("tableName", EquipType ?? ""));
-            }
-            else
-            {
-                eventId = "INSERT INTO PATROL_EVENTINFO(PIPEID0,TABLENAME) VALUES(@pipeId,@tableName)";
-                nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
-                    DbParam.New("pipeId", EquipEntity ?? ""),
-                    DbParam.New("tableName", EquipType ?? ""));
-            }
-
-            if (nRet > 0)
-            {
-                eventId = "select max(ID) from PATROL_EVENTINFO";
-                try
+                if (!string.IsNullOrWhiteSpace(FileName))
                 {
-                    string str = DatabaseHelper.Instance.ExecuteScalar(eventId).ToString();
-                    return str;
+                    eventId = "INSERT INTO PATROL_EVENTINFO(EVENT_TYPEID,EVENT_DESC,PIPEID0,TABLENAME) VALUES(1,@eventDesc,@pipeId,@tableName)";
+                    nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
+                        DbParam.New("eventDesc", FileName),
+                        DbParam.New("pipeId", EquipEntity ?? ""),
+                        DbParam.New("tableName", EquipType ?? ""));
                 }
-                catch (System.Exception)
+                else
+                {
+                    eventId = "INSERT INTO PATROL_EVENTINFO(PIPEID0,TABLENAME) VALUES(@pipeId,@tableName)";
+                    nRet = DatabaseHelper.Instance.ExecuteNonQuery(eventId, ref errMsg,
+                        DbParam.New("pipeId", EquipEntity ?? ""),
+                        DbParam.New("tableName", EquipType ?? ""));
+                }
+
+                if (nRet > 0)
+                {
+                    eventId = "select max(ID) from PATROL_EVENTINFO";
+                    try
+                    {
+                        string str = DatabaseHelper.Instance.ExecuteScalar(eventId).ToString();
+                        return str;
+                    }
+                    catch (System.Exception)
+                    {
+                        return "";
+                    }
+                }
+                else
                 {
                     return "";
                 }
-            }
-            else
-            {
-                return "";
             }
         }
 
