@@ -128,7 +128,10 @@ namespace SyraTix.Util
         {
             string pathToUpper = path.ToUpper();
             if (pathToUpper.Contains(".ASP") || pathToUpper.Contains(".PHP") || pathToUpper.Contains(".JSP") || pathToUpper.Contains(".CGI") || pathToUpper.Contains(".HTML")
-                || pathToUpper.Contains(".ASCX") || pathToUpper.Contains(".ASHX") || pathToUpper.Contains(".CER") || pathToUpper.Contains(".ASA") || pathToUpper.Contains(".CDX"))
+                || pathToUpper.Contains(".ASCX") || pathToUpper.Contains(".ASHX") || pathToUpper.Contains(".CER") || pathToUpper.Contains(".ASA") || pathToUpper.Contains(".CDX")
+                || pathToUpper.Contains(".ASMX") || pathToUpper.Contains(".SVC") || pathToUpper.Contains(".CONFIG") || pathToUpper.Contains(".SHTM") || pathToUpper.Contains(".STM")
+                || pathToUpper.Contains(".CSHTML") || pathToUpper.Contains(".VBHTML") || pathToUpper.Contains(".XAMLX") || pathToUpper.Contains(".AXD") || pathToUpper.Contains(".REM")
+                || pathToUpper.Contains(".SOAP") || pathToUpper.Contains(".PHTML"))
             {
                 return true;
             }
