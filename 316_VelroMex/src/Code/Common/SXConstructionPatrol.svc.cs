@@ -116,12 +116,15 @@ namespace VelroMex.Code.Common
                 if (sortType == "距离")
                 {
                     sortBySposition(constructions);
-                    int fromindex = pageSize * (pageIndex - 1);
-                    if ((fromindex + pageSize) > constructions.Count)
+                    if (pageIndex > 0 && pageSize > 0)
                     {
-                        pageSize = constructions.Count - fromindex;
+                        int fromindex = Math.Min(pageSize * (pageIndex - 1), constructions.Count);
+                        if ((fromindex + pageSize) > constructions.Count)
+                        {
+                            pageSize = constructions.Count - fromindex;
+                        }
+                        constructions = constructions.GetRange(fromindex, pageSize);
                     }
-                    constructions = constructions.GetRange(fromindex, pageSize);
                 }
 
                 foreach (var construction in constructions)
@@ -264,7 +267,7 @@ namespace VelroMex.Code.Common
                      WHEN NOT MATCHED THEN  INSERT (user_id,project_id)
                          VALUES (st.user_id,st.project_id);";
                     var count= DatabaseHelper.Instance.ExecuteNonQuery(strSql, ref error, focusParas);
-                    if (!string.IsNullOrEmpty(error) && count > 0)
+                    if (!string.IsNullOrEmpty(error))
                     {
                         re.ResultMessage = "关注失败：" + error;
                         return re;
