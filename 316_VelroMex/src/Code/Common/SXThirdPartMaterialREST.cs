@@ -82,7 +82,7 @@ namespace VelroMex.Code.Common
                 // yyyy-mm-dd form, and DBILLDATE is parsed as a full timestamp.
                 if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
                 {
-                    sql1 += " AND TO_DATE(H.DBILLDATE, 'yyyy-mm-dd hh24:mi:ss')  between to_date(:dateFrom , 'yyyy-mm-dd') and to_date(:dateTo, 'yyyy-mm-dd')";
+                    sql1 += " AND TO_DATE(H.DBILLDATE, 'yyyy-mm-dd hh24:mi:ss') >= to_date(:dateFrom , 'yyyy-mm-dd') and TO_DATE(H.DBILLDATE, 'yyyy-mm-dd hh24:mi:ss') < to_date(:dateTo, 'yyyy-mm-dd') + 1";
                 }
                 //排序
                 if (string.IsNullOrEmpty(orderField) || !orderField.All(ch => char.IsLetterOrDigit(ch) || ch == '_'))
@@ -202,9 +202,9 @@ namespace VelroMex.Code.Common
                 string[] vbillcodeArray = vbillcodes.Split(',');
                 //查询本次绑定的历史物资
                 string sql1 = string.Format("select *  from {0}VM_IC_MATERIAL_H H LEFT JOIN {0}VM_IC_MATERIAL_B B ON B.CGENERALHID=H.CGENERALHID where H.VBILLCODE IN ({1})", dbName, getSqlIn(vbillcodeArray.Length));
-                // Rows are sorted by material, so repeated lines of one material sit next to each
-                // other. The loop below depends on this to merge them.
-                sql1 += " ORDER  BY cmaterialoid ASC";
+                // Rows are sorted by slip and material, so repeated lines of one material on one
+                // slip sit next to each other. The loop below depends on this to merge them.
+                sql1 += " ORDER  BY H.VBILLCODE ASC, cmaterialoid ASC";
                 // The :pramN names made by getSqlIn must line up with the parameters from
                 // getInDbParameter. Both functions number them from 0 over the same array.
                 DataSet dataset = Code.Common.SXThirdPartMaterialREST.OracleInstance.ParameterExecuteDataSet(sql1, getInDbParameter(vbillcodeArray), CommandType.Text, ref resultMessage);
@@ -322,9 +322,10 @@ namespace VelroMex.Code.Common
                 DbInClauseParam<string> param2 = new DbInClauseParam<string>(unbindCodes.Split(',').ToList(), "");
                 List<DbParam> dbParam = new List<DbParam>();
                 dbParam.AddRange(param2.ToDbParamList());
+                dbParam.Add(new DbParam("caseNo", caseNo));
                 // Unbinding is a soft delete: 是否删除 is set to 1. getBindedVbillcode only lists rows
                 // where that column is null, so unbound slips no longer appear as bound.
-                string sql = string.Format("update {0} set 是否删除 = 1 where VBILLCODE in ( {1})", YWTbanleName, param2.ParamsInSql());
+                string sql = string.Format("update {0} set 是否删除 = 1 where VBILLCODE in ( {1}) and 工单编号= @caseNo", YWTbanleName, param2.ParamsInSql());
                 int rel = Robot.DatabaseHelper.Instance.ExecuteNonQuery(sql, ref resultMessage, dbParam);
                 // When no row is updated, the helper's message is added to the reply, but
                 // ResultCode is still 200.
