@@ -76,15 +76,20 @@ namespace VelroMex.Code.Entity.CallCenter
                     // With the interface on, paths live under /SXRepairImage. Otherwise they are
                     // rooted at the site root.
                     string immediateFolder = CallCenterREST.useInterface ? "/SXRepairImage" : "";
-                    // A slash is added only when the stored value lacks one. For example, "a.jpg"
-                    // becomes "/SXRepairImage/a.jpg", and "/a.jpg" becomes "/SXRepairImage/a.jpg".
-                    if (item.Picture.IndexOf('/') != 0)
+                    string[] paths = item.Picture.Split(',');
+                    for (int i = 0; i < paths.Length; i++)
                     {
-                        immediateFolder += "/";
+                        string prefix = immediateFolder;
+                        // A slash is added only when the stored value lacks one. For example, "a.jpg"
+                        // becomes "/SXRepairImage/a.jpg", and "/a.jpg" becomes "/SXRepairImage/a.jpg".
+                        if (paths[i].IndexOf('/') != 0)
+                        {
+                            prefix += "/";
+                        }
+                        paths[i] = prefix + paths[i];
                     }
-                    // The prefix is applied once to the whole string, so with several
-                    // comma-separated paths only the first receives it.
-                    item.Picture = immediateFolder + item.Picture;
+                    // The prefix is applied to each comma-separated path.
+                    item.Picture = string.Join(",", paths);
                 }
             }
             catch
