@@ -48,7 +48,7 @@ namespace VelroMex.Code.Entry.Common
                     //获取压缩文件字节流
                     byte[] picBytes = zipOper.GetZipToByte(zipFileName);
                     // 利用参数保存二进制到数据库
-                    string sql = "insert into PATROL_FBRESULTS(TaskID,FB_TIME,FB_DESC,FB_VALUE,FB_IMAGE) values(" + TaskID + "," + FeedBackTime + ",'" + ele.Name + "','FB_IMAGE'," + DatabaseHelper.Instance.Oper.GetDbParameter("FB_IMAGE") + ");";
+                    string sql = "insert into PATROL_FBRESULTS(TaskID,FB_TIME,FB_DESC,FB_VALUE,FB_IMAGE) values(" + Convert.ToInt32(TaskID) + "," + FeedBackTime + ",'" + (ele.Name ?? "").Replace("'", "''") + "','FB_IMAGE'," + DatabaseHelper.Instance.Oper.GetDbParameter("FB_IMAGE") + ");";
                     List<System.Data.Common.DbParameter> dbParams = new List<System.Data.Common.DbParameter>();
                     dbParams.Add(DatabaseHelper.Instance.Oper.GetImageDbParameter("FB_IMAGE"));
                     dbParams[0].Value = picBytes;
@@ -58,7 +58,7 @@ namespace VelroMex.Code.Entry.Common
                     string[] strVals = ele.Value.Split(',');
                     foreach (string strVal in strVals)
                     {
-                        File.Delete(uploadPath + strVal);
+                        File.Delete(uploadPath + Path.GetFileName(strVal));
                     }
                     // 删除压缩临时文件
                     File.Delete(zipFileName ?? "");
