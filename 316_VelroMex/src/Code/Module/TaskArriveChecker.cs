@@ -76,8 +76,8 @@ namespace VelroMex.Code.Module
                 {
                     try
                     {
-                        // The day string is passed as both start and end of the trace window.
-                        string checkMsg = CheckOneTask(Convert.ToInt32(dr["TASK_ID"]), day, day).ResultMessage;
+                        // The trace window covers the whole of that day.
+                        string checkMsg = CheckOneTask(Convert.ToInt32(dr["TASK_ID"]), dt.ToString("yyyy-MM-dd") + " 00:00:00", dt.ToString("yyyy-MM-dd") + " 23:59:59").ResultMessage;
                         sReturn.DataList.Add("【" + dr["TASK_ID"] + "】" + checkMsg);
                     }
                     catch (Exception ex)
