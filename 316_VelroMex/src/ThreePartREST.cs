@@ -55,7 +55,7 @@ namespace VelroMex
                 if (string.IsNullOrWhiteSpace(corpSecret)) throw new Exception("请先在数据字典中配置钉钉微应用参数(corpSecret)");
 
                 result.DataList.Add(corpId);
-                result.DataList.Add(corpSecret);
+                result.DataList.Add(string.Empty);
                 result.DataList.Add(agentId);
                 result.Success();                
                 return result;
@@ -147,7 +147,10 @@ namespace VelroMex
                 string token = tokenResult.DataList[0];
 
                 var ticket = DDModule.getTicket(token);
+                if (string.IsNullOrWhiteSpace(ticket)) throw new Exception("ticket获取失败");
 
+                result.DataList.Add(ticket);
+                result.Success();
                 return result;
             }
             catch (Exception ex)
@@ -333,6 +336,8 @@ namespace VelroMex
                 try
                 {
                     var img = imgList.ElementAt(i);
+                    if (!new[] { "jpg", "jpeg", "png", "gif", "bmp", "webp" }.Contains((img.imgType ?? string.Empty).TrimStart('.').ToLowerInvariant()))
+                        throw new Exception("文件类型不合法");
                     var path = "WebApp\\";
                     if (!string.IsNullOrEmpty(img.code))
                         path += img.code.Trim() + "\\";
