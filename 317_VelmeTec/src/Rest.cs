@@ -50,7 +50,7 @@ namespace VelmeTec
             }
             else
             {
-                new ResultWithoutData().Exception(new Exception("用户信息为空"));
+                return new ResultWithoutData().Exception(new Exception("用户信息为空"));
             }
             return new ResultWithoutData().Success();
         }
