@@ -22,8 +22,10 @@ namespace AldeLia
     [ServiceContract]
     public class NewNotificationREST
     {
+        [ThreadStatic]
         private static string table = "";
         //菜单数量缓存表
+        [ThreadStatic]
         private static DataTable menuTB = new DataTable();
 
         /// <summary>
@@ -99,6 +101,7 @@ namespace AldeLia
                 }
                 ds.ReadXml(filePath);
                 //读取用户的菜单数量缓存
+                menuTB = new DataTable();
                 if (DatabaseHelper.Instance.ExistTable("工单用户工单数量缓存表", ref err))
                 {
                     string sql = "\r\n                                select * from 工单用户工单数量缓存表 where 所属系统 = '{0}' and 用户ID = '{1}'\r\n                                union all\r\n                                select * from 工单用户工单数量缓存表 where 所属系统 = '{0}' and (用户ID = '0' or 用户ID = '' or 用户ID is null)";
