@@ -474,6 +474,11 @@ namespace Peldavia.MapGISCitySvr.PatrolService
 					x0 = p1[0];
 					y0 = p3[1];
 				}
+				else
+				{
+					x0 = p1[0];
+					y0 = p3[1] + (p4[1] - p3[1]) * (x0 - p3[0]) / (p4[0] - p3[0]);
+				}
 			}
 			else      //第1条直线不垂直于X轴
 			{
@@ -504,6 +509,17 @@ namespace Peldavia.MapGISCitySvr.PatrolService
 						y0 =p3[1];
 						x0 = (y0 - b1) / k1;
 					}
+				}
+				if(p3[0] != p4[0] && p3[1] != p4[1])	//第2条直线为斜线
+				{
+					double k2 = (p3[1] - p4[1]) / (p3[0] - p4[0]);
+					double b2 = p3[1] - (k2 * p3[0]);
+					if(k2 == k1)
+					{
+						return false;
+					}
+					x0 = (b2 - b1) / (k1 - k2);
+					y0 = k1 * x0 + b1;
 				}
 			}
 			if((x0 >= p1[0] && x0 <= p2[0]) || (x0 >= p2[0] && x0 <= p1[0]))
