@@ -54,12 +54,14 @@ namespace Peldavia.MapGISCitySvr.PatrolService
 
                         aTransaction.Rollback();
                         aTransaction.Dispose();
+                        throw;
                     }
                     
                 }
             }
             catch
             {
+                throw;
             }
             return result;
         }
