@@ -106,10 +106,9 @@ namespace Peldavia.MapGISCitySvr.PipeAccident
             // valveNods is stored as given without any check, so it may be null or empty.
             this.valveNods = valveNods;
             // Boolean.Parse accepts only "true" or "false" in any letter case, with surrounding
-            // white space allowed. Null throws ArgumentNullException. Any other text, including
-            // the empty string the POST handler puts in for a missing field, throws
-            // FormatException, so the whole constructor fails instead of defaulting to false.
-            this.IsExactAcc = Boolean.Parse(isexactAcc);
+            // white space allowed. Null, or the empty string the POST handler puts in for a
+            // missing field, reads as false. Any other text throws FormatException.
+            this.IsExactAcc = !string.IsNullOrEmpty(isexactAcc) && Boolean.Parse(isexactAcc);
         }
 
     }
