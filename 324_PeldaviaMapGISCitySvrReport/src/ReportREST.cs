@@ -144,7 +144,7 @@ namespace Peldavia.MapGISCitySvr.Report
         /// <param name="f">格式(支持xml,json)</param>
         public ReportResult DirectStatistics(string mapServerName, string layerId, string geometryType, string geometry, int inSR, string text, string where, string spatialRel, string xFields, string yFields, string reportType, string f)
         {
-            FILTER_CON filtercon = new FILTER_CON(mapServerName.ToLower(), layerId, geometryType, geometry, inSR, 0, "", where, spatialRel, false, 0, "","","",f);
+            FILTER_CON filtercon = new FILTER_CON(mapServerName.ToLower(), layerId, geometryType, geometry, inSR, 0, text, where, spatialRel, false, 0, "","","",f);
             return this._DirectStatistics(mapServerName.ToLower(), filtercon, xFields, yFields, reportType, f);
 
         }
@@ -186,7 +186,7 @@ namespace Peldavia.MapGISCitySvr.Report
         /// <param name="f">格式(支持xml,json)</param>
         public ReportResult DirectStatistics_SX(string mapServerName, string layerId, string geometryType, string geometry, int inSR, string text, string where, string spatialRel, string xFields, string yFields, string reportType, string f)
         {
-            FILTER_CON filtercon = new FILTER_CON(mapServerName.ToLower(), layerId, geometryType, geometry, inSR, 0, "", where, spatialRel, false, 0,"","","",f);
+            FILTER_CON filtercon = new FILTER_CON(mapServerName.ToLower(), layerId, geometryType, geometry, inSR, 0, text, where, spatialRel, false, 0,"","","",f);
             return this._DirectStatistics_SX(mapServerName.ToLower(), filtercon, xFields, yFields, reportType, f);
 
         }
