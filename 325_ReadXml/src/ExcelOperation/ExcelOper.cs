@@ -145,6 +145,7 @@ namespace ExcelOperation
                     // The template row is reused as the first data row, so only the largest count
                     // minus one rows are added.
                     insert.dataSourceRowCount.ForEach((item2) => { if (item2 > tempRowCount) tempRowCount = item2; });
+                    if (tempRowCount == 0) continue;
                     insertRowWithCopyingFirstRowStyle(hssfworkbook.GetSheetAt(allTagInSingleSheet.sheetIndex), insert.startRow, tempRowCount);
                     updateAllTagInSingleSheetAfterInsertNewRows(allTagList, sheetIndex, tempRowCount, insert.startRow);
                     for (int j = i + 1; j < insertNewRowsTempList.Count; j++)
@@ -182,7 +183,7 @@ namespace ExcelOperation
                             DataTable dt = listTags.dataSource;
                             for (int j = listTags.startCol; j < listTags.startCol + listTags.dsColNames.Count; j++)
                             {
-                                if (dt.Columns.Contains(listTags.dsColNames[j - listTags.startCol]))
+                                if (dt != null && dt.Columns.Contains(listTags.dsColNames[j - listTags.startCol]))
                                 {
                                     if (dt.Rows.Count > 0 && i - listTags.startRow < dt.Rows.Count)
                                         setCellValue(sheet, i, j, dt.Rows[i - listTags.startRow][listTags.dsColNames[j - listTags.startCol]]);
@@ -413,23 +414,23 @@ namespace ExcelOperation
             {
                 xlsinfo.cardItems.ForEach(i =>
                 {
-                    if (i.tagSheetIndex == sheetIndex)
-                    {
+                    if (xlsinfo.sheetIndex == sheetIndex)
                         i.row += i.row > startRow ? rowCount - 1 : 0;
+                    if (i.tagSheetIndex == sheetIndex)
                         i.tagRow += i.tagRow > startRow ? rowCount - 1 : 0;
-                    }
                 });
                 xlsinfo.listItems.ForEach(i =>
                 {
-                    if (i.tagSheetIndex == sheetIndex)
+                    if (xlsinfo.sheetIndex == sheetIndex)
                     {
                         int add = i.startRow > startRow ? rowCount - 1 : 0;
                         i.startRow += add;
                         // endRow moves with startRow, so a table still at -1 becomes rowCount-2.
                         // That is no longer -1, and the growing pass then treats it as fixed.
                         i.endRow += add;
-                        i.tagRow += i.tagRow > startRow ? rowCount - 1 : 0;
                     }
+                    if (i.tagSheetIndex == sheetIndex)
+                        i.tagRow += i.tagRow > startRow ? rowCount - 1 : 0;
                 });
             });
         }
@@ -505,9 +506,7 @@ namespace ExcelOperation
                                 };
                                 for (int i = 0; i < match1.Groups["key"].Captures.Count; i++)
                                 {
-                                    // Duplicate keys in one tag throw. Card conditions keep their
-                                    // case, while list conditions are lowercased, so they compare
-                                    // differently against data.
+                                    // Duplicate keys in one tag throw.
                                     variable.dicts.Add(match1.Groups["key"].Captures[i].Value, match1.Groups["value"].Captures[i].Value);
                                 }
                                 // Stored under the sheet named in the tag, but tagSheetIndex
@@ -554,7 +553,7 @@ namespace ExcelOperation
                                 listTag.endRow = (string.IsNullOrEmpty(rowcount) ? -1 : rowcol[0] + Convert.ToInt32(rowcount));
                                 for (int i = 0; i < match2.Groups["key"].Captures.Count; i++)
                                 {
-                                    listTag.conditions.Add(match2.Groups["key"].Captures[i].Value.ToLower(), match2.Groups["value"].Captures[i].Value.ToLower());
+                                    listTag.conditions.Add(match2.Groups["key"].Captures[i].Value.ToLower(), match2.Groups["value"].Captures[i].Value);
                                 }
                                 for (int j = 0; j < match2.Groups["attr"].Captures.Count; j++)
                                 {
