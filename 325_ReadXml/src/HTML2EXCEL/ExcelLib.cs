@@ -178,6 +178,14 @@ namespace HTML2EXCEL
                 //保存所作的更改
                 ExcelApp.ActiveWorkbook.Save();
                 ExcelApp.Workbooks.Close();
+                if (ExcelWorkBook != null)
+                {
+                    ReleaseObj(ExcelWorkBook);
+                    ExcelWorkBook = null;
+                }
+                ExcelApp.Quit();
+                ReleaseObj(ExcelApp);
+                ExcelApp = null;
             }
         }
 
