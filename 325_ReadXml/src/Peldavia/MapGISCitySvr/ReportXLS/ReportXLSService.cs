@@ -384,7 +384,7 @@ namespace Peldavia.MapGISCitySvr.ReportXLS
                     {
                         //1.行索引
                         int rowIndex = 1 + indexOne;
-                        int colIndex = 1 + rowSpanCount - 1;
+                        int colIndex = 1;
                         if (xmlNList[indexOne].HasChildNodes)
                         {
                             foreach (XmlNode xmlNDefault in xmlNList[indexOne].ChildNodes)
@@ -474,6 +474,16 @@ namespace Peldavia.MapGISCitySvr.ReportXLS
             }
             catch (Exception e)
             {
+                try
+                {
+                    lock (excelLock)
+                    {
+                        excelLib.CloseExcelApplication();
+                    }
+                }
+                catch
+                {
+                }
                 excelPath.success = false;
                 excelPath.msg = e.Message;
                 excelPath.excelPath = "";
