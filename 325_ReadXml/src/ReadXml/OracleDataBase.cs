@@ -8,6 +8,7 @@ namespace ReadXml
 {
     public class OracleDataBase : DataBase
     {
+        [ThreadStatic]
         static string connectionString = "";
         
         public OracleDataBase()
