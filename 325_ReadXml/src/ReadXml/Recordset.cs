@@ -32,18 +32,19 @@ namespace ReadXml
         }
         public string Query()
         {
+            string sql = Sentence;
             foreach (var key in paradict.Keys)
             {
                 if (!string.IsNullOrEmpty(paradict[key].Value))
                 {
-                    Sentence = Sentence.Replace("{" + paradict[key].Name + "}", paradict[key].Value);
+                    sql = sql.Replace("{" + paradict[key].Name + "}", paradict[key].Value);
                 }
                 else
                 {
-                    Sentence = Sentence.Replace("{" + paradict[key].Name + "}", paradict[key].DefaultValue);
+                    sql = sql.Replace("{" + paradict[key].Name + "}", paradict[key].DefaultValue);
                 }
             }
-            return Sentence;
+            return sql;
         }
         public OracleParameter[] GetOraDataSet()
         {
