@@ -55,7 +55,7 @@ namespace Peldavia.MapGISCitySvr.TestWCF
                 {
                     if (string.IsNullOrEmpty(strPoint)) continue;
                     string[] split = strPoint.Split(',', '_');
-                    if (split.Length > 7 && !split[8].Contains("未知") && !split[8].Contains("NET"))
+                    if (split.Length > 8 && !split[8].Contains("未知") && !split[8].Contains("NET"))
                     {
                         double po = Convert.ToDouble(split[7]);
                         // Only points with accuracy strictly between 0 and 25 count. A value of 0
@@ -163,7 +163,7 @@ namespace Peldavia.MapGISCitySvr.TestWCF
                 foreach (int pid in patrolerIds)
                 {
                     SQLiteHelper sq = new SQLiteHelper(@"d:\DB\" + pid + ".db");
-                    string sql = "select reportTime,accuracy,provider from gpstraceinfo where ( (reportTime >= '" + times[0] + "' and reportTime <= '" + times[1] + "') ) and  userId=" + pid;
+                    string sql = "select reportTime,accuracy,provider from gpstraceinfo where ( (reportTime >= '" + times[0] + "' and reportTime <= '" + times[1] + "') or (reportTime >= '" + times[2] + "' and reportTime <= '" + times[3] + "') ) and  userId=" + pid;
                     DataTable dtCur = sq.ExecuteDataTable(sql);
 
                     DataTable newDt = dtCur.Clone();
