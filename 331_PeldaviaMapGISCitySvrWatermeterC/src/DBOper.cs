@@ -1762,7 +1762,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
         public static int UpdateAFBudgetFukuan(string afno, double bencijine, double yifujine)
         {
             string condition_string = " BEGIN UPDATE JN_WEIHUYUSSH SET 付款金额=" + (bencijine + yifujine) + " WHERE 审计编号='" + SqlText(afno) + "';";
-            condition_string += "INSERT INTO JN_WEIHUFUKUANJILU (审计编号,付款时间,本次付款金额) VALUES('" + SqlText(afno) + "',sysdate," + yifujine + ");end;";
+            condition_string += "INSERT INTO JN_WEIHUFUKUANJILU (审计编号,付款时间,本次付款金额) VALUES('" + SqlText(afno) + "',sysdate," + bencijine + ");end;";
 
             try
             {
@@ -2072,7 +2072,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
             condition_string += "CASE when  工单状态<>'已签证' then '-' WHEN (签证时间-审核时间)*24 > 签证时限 THEN '超时' ELSE '正常' END AS 签证情况 FROM JINANANLOUINFO ";
             if (condition.Length > 0)
             {
-                condition_string += " AND " + condition;
+                condition_string += " WHERE " + condition;
             }
             condition_string += " ORDER BY 派工时间";
 
