@@ -37,7 +37,10 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
             string[] fileNames = Directory.GetFiles(context.Server.MapPath("~/UpLoadFile"));
             foreach (string fileName in fileNames)
             {
-                File.Delete(fileName);
+                if (File.GetLastWriteTime(fileName) < DateTime.Today)
+                {
+                    File.Delete(fileName);
+                }
             }
         }
         public bool IsReusable
