@@ -13,7 +13,7 @@ namespace Peldavia.MapGISCitySvr.XmlToDatabase
 {
     /// <summary>
     /// Moves each entry of the operation-history XML log into the SVC_LOG table, numbering rows
-    /// from the counter kept in syssequencetbl, then empties the log file.
+    /// from the counter kept in syssequencetbl, then removes those entries from the log file.
     /// </summary>
     public class XmlToDatabase : IXmlToDatabase,IServiceFactory, ICloneable
     {
@@ -71,16 +71,16 @@ namespace Peldavia.MapGISCitySvr.XmlToDatabase
                             // update overwrites this seed whenever at least one entry exists.
                             new OracleCommand("insert into syssequencetbl (TBLNAME,FIELDNAME,CURRENTVALUE) values('SVC_LOG','LID',1)", conn).ExecuteNonQuery();
                         }
-                        // Each entry gets the next LID in file order; rows are not grouped in a
-                        // transaction, so a failure midway leaves earlier rows inserted while the
-                        // counter is not advanced.
+                        // Each entry gets the next LID in file order; rows and the counter update
+                        // share one transaction, so a failure midway leaves nothing inserted.
+                        OracleTransaction tx = conn.BeginTransaction();
                         for (int i = 0; i < timeGroup.Count; i++)
                         {
                             lid = lid + 1;
                             OracleCommand insertCmd = new OracleCommand("insert into svc_log(LID,USERNAME,TIME,CONTRACT,OPERATIONNAME,IPADDRESS,BROWSERINFO,ELAPSEDMILLISECOND,THROUGHPUT,FUNCTION,SERVICE,PORT) "
                                                                     + " values('" + lid.ToString() + "',:pUserName,to_date(:pTime,'YYYY-MM-DD HH24:MI:SS'),:pContract"
                                                                     + ",:pOperationName,:pIPAddress ,:pBrowserInfo,:pElapsedMillisecond"
-                                                                    + ",:pThroughPut,:pFunction,:pService ,:pPort)", conn);
+                                                                    + ",:pThroughPut,:pFunction,:pService ,:pPort)", conn, tx);
                             foreach (string field in logFields)
                             {
                                 insertCmd.Parameters.AddWithValue("p" + field, timeGroup[i][field]);
@@ -89,7 +89,8 @@ namespace Peldavia.MapGISCitySvr.XmlToDatabase
                         }
                         // Runs only after all inserts succeed; with an empty log it rewrites the
                         // same value.
-                        new OracleCommand("update syssequencetbl set currentvalue = '" + lid.ToString() + "' where  tblname = 'SVC_LOG' and fieldname = 'LID'", conn).ExecuteNonQuery();
+                        new OracleCommand("update syssequencetbl set currentvalue = '" + lid.ToString() + "' where  tblname = 'SVC_LOG' and fieldname = 'LID'", conn, tx).ExecuteNonQuery();
+                        tx.Commit();
                         conn.Close();
                         conn.Dispose();
                     }
@@ -112,33 +113,43 @@ namespace Peldavia.MapGISCitySvr.XmlToDatabase
                         new SqlCommand("insert into syssequencetbl (TBLNAME,FIELDNAME,CURRENTVALUE) values('SVC_LOG','LID',1)", conn1).ExecuteNonQuery();
                     }
                     dr.Close();
-                    for (int i = 0; i < timeGroup.Count; i++)
+                    SqlTransaction tx = conn1.BeginTransaction();
+                    try
                     {
-                        lid = lid + 1;
-                        // FUNCTION is bracketed because it is a reserved word in T-SQL.
-                        SqlCommand insertCmd = new SqlCommand("insert into svc_log(LID,USERNAME,TIME,CONTRACT,OPERATIONNAME,IPADDRESS,BROWSERINFO,ELAPSEDMILLISECOND,THROUGHPUT,[FUNCTION],SERVICE,PORT) "
-                                                                + " values('" + lid.ToString() + "',@pUserName,@pTime,@pContract"
-                                                                + ",@pOperationName,@pIPAddress ,@pBrowserInfo,@pElapsedMillisecond"
-                                                                + ",@pThroughPut,@pFunction,@pService ,@pPort)", conn1);
-                        foreach (string field in logFields)
+                        for (int i = 0; i < timeGroup.Count; i++)
                         {
-                            insertCmd.Parameters.AddWithValue("@p" + field, timeGroup[i][field]);
+                            lid = lid + 1;
+                            // FUNCTION is bracketed because it is a reserved word in T-SQL.
+                            SqlCommand insertCmd = new SqlCommand("insert into svc_log(LID,USERNAME,TIME,CONTRACT,OPERATIONNAME,IPADDRESS,BROWSERINFO,ELAPSEDMILLISECOND,THROUGHPUT,[FUNCTION],SERVICE,PORT) "
+                                                                    + " values('" + lid.ToString() + "',@pUserName,@pTime,@pContract"
+                                                                    + ",@pOperationName,@pIPAddress ,@pBrowserInfo,@pElapsedMillisecond"
+                                                                    + ",@pThroughPut,@pFunction,@pService ,@pPort)", conn1, tx);
+                            foreach (string field in logFields)
+                            {
+                                insertCmd.Parameters.AddWithValue("@p" + field, timeGroup[i][field]);
+                            }
+                            insertCmd.ExecuteNonQuery();
                         }
-                        insertCmd.ExecuteNonQuery();
+                        new SqlCommand("update syssequencetbl set currentvalue = '" + lid.ToString() + "' where  tblname = 'SVC_LOG' and fieldname = 'LID'", conn1, tx).ExecuteNonQuery();
+                        tx.Commit();
                     }
-                    new SqlCommand("update syssequencetbl set currentvalue = '" + lid.ToString() + "' where  tblname = 'SVC_LOG' and fieldname = 'LID'", conn1).ExecuteNonQuery();
+                    catch
+                    {
+                        tx.Rollback();
+                        throw;
+                    }
                     conn1.Close();
                     conn1.Dispose();
                 }
 
 
-                // The file is reloaded and emptied only after the database work completes, so a
-                // failure above leaves the log intact for the next run.
+                // The file is reloaded and cleared of the entries read only after the database
+                // work completes, so a failure above leaves the log intact for the next run.
                 XDocument xDoc = XDocument.Load(operHistroyTable);
-                // Setting Value to an empty string removes every child entry while keeping the
-                // OpertionHistroy root, so the file remains loadable; a different root name throws
-                // here.
-                xDoc.Element("OpertionHistroy").Value = "";
+                // Only the entries read above are removed, so entries appended since are kept,
+                // along with the OpertionHistroy root, so the file remains loadable; a different
+                // root name throws here.
+                xDoc.Element("OpertionHistroy").Elements().Take(timeGroup.Count).Remove();
                 xDoc.Save(operHistroyTable);
                 res.Success = true;
             }
