@@ -206,6 +206,26 @@ namespace CityInterface.Tests
             XElement empty = XElement.Parse(Site.Get(Svc + "GetPatrolStatisData?departID=30602&reportStartMonth=2023-01&reportEndMonth=2023-02"));
             Assert.That(Value(empty.Elements().Single(e => e.Name.LocalName == "constructConData"), "Kgzs") + Value(empty.Elements().Single(e => e.Name.LocalName == "patrolGeneralData"), "GG_Gy"), Is.Empty);
         }
+
+        [Test]
+        public void APeriodWhoseTasksRequireNoArrivalsWeighsNoPipes()
+        {
+            WorkflowData.Execute("DELETE FROM FLOW_GROUPS WHERE 机构ID = 30603");
+            WorkflowData.Execute("DELETE FROM FLOW_USER_ROLE WHERE 机构ID = 30603");
+            WorkflowData.Execute("INSERT INTO FLOW_GROUPS (机构ID, 名称, 类型, 编码, 级别, INDEXORDER, 主管人) VALUES (30603, N'巡检三队', 1, '1-30603', 1, 1, 0)");
+            WorkflowData.Execute("INSERT INTO FLOW_USER_ROLE (用户ID, 机构ID) VALUES (30603, 30603)");
+            WorkflowData.Execute("DELETE FROM PATROL_TASKUNIT WHERE USERID = 30603");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANAREA (AREANAME) VALUES (N'统计区30603')");
+            object area = WorkflowData.Scalar("SELECT MAX(ID) FROM PATROL_PLANAREA");
+            WorkflowData.Execute("INSERT INTO PATROL_PLANTBL (PLANNAME, AREAID) VALUES (N'统计计划30603', @p0)", area);
+            WorkflowData.Execute("INSERT INTO PATROL_PLANFLOW (PLAN_ID, USERID) VALUES ((SELECT MAX(ID) FROM PATROL_PLANTBL), 30603)");
+            WorkflowData.Execute("INSERT INTO PATROL_TASKUNIT (PLANFLOWID, USERID, TASKSTART, TASKEND, PLANLB, ARRIVE, ARRIVESUM) VALUES ((SELECT MAX(ID) FROM PATROL_PLANFLOW), 30603, '2024-05-02', '2024-05-03', 0, 0, 0)");
+            WorkflowData.Execute("INSERT INTO 巡检区域管线表 (区域ID, 应巡管长, 材质, 压力级别) VALUES (@p0, 2500, N'钢管', N'高压A')", area);
+
+            XElement period = XElement.Parse(Site.Get(Svc + "GetPatrolStatisData?departID=30603&reportStartMonth=2024-05&reportEndMonth=2024-05"));
+            Assert.That(Value(period, "team"), Is.EqualTo("巡检三队"), period.ToString());
+            Assert.That(Value(period.Elements().Single(e => e.Name.LocalName == "patrolGeneralData"), "GG_Gy"), Is.Empty);
+        }
             /// <summary>The check points (AppendCheckPoint, EditCheckPoint, through the plug-in onto the GIS server stand-in's map): a valve's
         /// point added with its number and moved by it; one of a layer the map lacks fails.</summary>
         [Test]
