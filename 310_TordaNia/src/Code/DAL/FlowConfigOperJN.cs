@@ -151,9 +151,9 @@ namespace TordaNia.Code.DAL
                 else if (flowNodeType == 0)
                 {
 
-                    WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
+                    int handoverCount = WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
 
-                    if (!string.IsNullOrWhiteSpace(errMsg))
+                    if (handoverCount == 0 || !string.IsNullOrWhiteSpace(errMsg))
                     {
                         throw new Exception("请联系管理人员，修改问题工单"); 
                     }
