@@ -156,5 +156,27 @@ namespace CityInterface.Tests
                 RemoveFlow(3164, flow, "管道维修上报");
             }
         }
+
+        /// <summary>A hotline order whose case cannot be made (its event type, 管道维修上报, not configured) is reported by the upload,
+        /// not passed over as uploaded.</summary>
+        [Test]
+        public void AHotlineOrderWhoseCaseFailsIsReportedByTheUpload()
+        {
+            string key = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string[] header = { "workCode", "Acceptor", "unitName", "ReportAddrs", "SendTime", "FaultName", "CompleteTime", "processResult", "contents" };
+            string file = Workbook(key, header, new[] { "RXF" + key, "王受理", "二公司", "TN和平路" + key, "2024-10-01 08:00:00", "爆管", "2024-10-02 08:00:00", "已修复", "漏水" });
+            const string flow = "管道维修流程";
+            try
+            {
+                CaseFlows.Configure("管道维修上报", "管道维修事件表", flow, "", "管道维修事件表", "事件上报", "热线工单号,漏水地址");
+                WorkflowData.Execute("DELETE FROM 工单事件配置表 WHERE 事件名称 = N'管道维修上报'");
+                Assert.That(Upload(file), Is.EqualTo("事件未配置;"));
+            }
+            finally
+            {
+                File.Delete(file);
+                RemoveFlow(3164, flow, "管道维修上报");
+            }
+        }
     }
 }
