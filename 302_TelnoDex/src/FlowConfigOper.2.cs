@@ -319,8 +319,7 @@ namespace TelnoDex
                 else if (nodeType == 1 && param.caseInfo.CaseNo != "")
                 {
                     //如果节点类型为1，但案件编号不为空，则认为是再次从起始节点上报，走移交逻辑
-                    FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
-                    if (!string.IsNullOrWhiteSpace(errMsg))
+                    if (FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList) == 0 || !string.IsNullOrWhiteSpace(errMsg))
                     {
                         throw new Exception("移交失败Ex001：" + errMsg);
                     }
@@ -328,8 +327,7 @@ namespace TelnoDex
                 else if (nodeType == 0)
                 {
                     //如果节点类型为0，则直接调用移交方法
-                    FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
-                    if (!string.IsNullOrWhiteSpace(errMsg))
+                    if (FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList) == 0 || !string.IsNullOrWhiteSpace(errMsg))
                     {
                         throw new Exception("移交失败Ex002：" + errMsg);
                     }
@@ -339,8 +337,7 @@ namespace TelnoDex
                     //如果节点类型为2，则判断当前操作是否为回退，根据direction判断| 增加判断 是否办理本步操作后是否结案
                     if (param.caseInfo.Direction == 0)
                     {
-                        FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList);
-                        if (!string.IsNullOrWhiteSpace(errMsg))
+                        if (FlowMethod.WorkFlowHandover(param, out statusCode, out errMsg, tableName, schemaList) == 0 || !string.IsNullOrWhiteSpace(errMsg))
                         {
                             throw new Exception(errMsg);
                         }
