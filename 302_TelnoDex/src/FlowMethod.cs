@@ -1100,7 +1100,7 @@ namespace TelnoDex
                                     and PRESTEP=@PRESTEP
                                   )";
                         cmd.CommandText = s;
-                        cmd.Parameters.Add(new SqlParameter("@Opinion", param.caseInfo.Opinion));
+                        cmd.Parameters.Add(new SqlParameter("@Opinion", (object)param.caseInfo.Opinion ?? DBNull.Value));
                         cmd.Parameters.Add(new SqlParameter("@CaseNo", param.caseInfo.CaseNo));
                         cmd.Parameters.Add(new SqlParameter("@PRESTEP", param.caseInfo.StepID));
                         cmd.ExecuteNonQuery();
@@ -1122,7 +1122,7 @@ namespace TelnoDex
                     cmd.Parameters.Add(new SqlParameter("@FX", 1));  //0返回上一步1前进
                     cmd.Parameters.Add(new SqlParameter("@UserName", username));
                     cmd.Parameters.Add(new SqlParameter("@Dept", dept));
-                    cmd.Parameters.Add(new SqlParameter("@MS", param.caseInfo.Opinion));
+                    cmd.Parameters.Add(new SqlParameter("@MS", param.caseInfo.Opinion ?? ""));
 
                     if (schemaList != null)
                     {
