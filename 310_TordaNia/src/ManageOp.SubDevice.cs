@@ -561,6 +561,7 @@ namespace TordaNia
                 {
                     break;
                 }
+                strSql += " union all select 事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,更新状态,坐标位置,是否删除 ";
             }
             if (listBackTable.Count > 0)
             {
@@ -989,6 +990,7 @@ namespace TordaNia
                 {
                     break;
                 }
+                strSql += " union all select 事件名称,事件编号,事件状态,上报人名称,上报人部门,上报时间,更新时间,上报站点,处理站点,是否删除 ";
             }
             if (listBackTable.Count > 0)
             {
