@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Xml.Linq;
 using NPOI.XSSF.UserModel;
 using NUnit.Framework;
@@ -76,16 +75,14 @@ namespace CityInterface.Tests
                 Assert.That(Cells(exported), Does.Contain("TN南园改管" + key).And.Contain("管龄老化").And.Contain("TNPY" + key).And.Contain("三建").And.Contain("申请").And.Contain("已签证"));
                 XElement none = Xml(Site.Get(overview.Replace(Q("业务系统"), Q("工程管理")) + "ID0"));
                 Assert.That(Value(none, "statusCode") + "|" + Cells(none).Length, Is.EqualTo("0000|13"), none.ToString());
-                using (HttpWebResponse refused = Site.Send("GET", overview + Q("无此列")))
-                    Assert.That(refused.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
+                Assert.That(Value(Xml(Site.Get(overview + Q("无此列"))), "statusCode"), Is.EqualTo("1004"));
 
                 string doing = Svc + "ExportEventDoingBoxInfo?sysType=" + Q("业务系统") + "&userID=" + WorkflowData.UserA + "&flowName=";
                 XElement held = Xml(Site.Get(doing + Q(flow)));
                 Assert.That(Value(held, "statusCode") + "|" + Value(held, "string"), Does.StartWith("0000|").And.EndWith("/在办工单列表.xlsx"), held.ToString());
                 Assert.That(Cells(held), Does.Contain("TN南园改管" + key).And.Contain(station).And.Contain("TNPY" + key).And.Contain("申请"));
                 Assert.That(Cells(Xml(Site.Get(doing.Replace("userID=" + WorkflowData.UserA, "userID=" + WorkflowData.UserB) + Q(flow)))), Does.Not.Contain("TN南园改管" + key));
-                using (HttpWebResponse refused = Site.Send("GET", doing + Q("TN无此流程" + key)))
-                    Assert.That(refused.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
+                Assert.That(Value(Xml(Site.Get(doing + Q("TN无此流程" + key))), "statusCode"), Is.EqualTo("1004"));
             }
             finally
             {

@@ -67,14 +67,13 @@ namespace TordaNia
             EventMethod.GetSummaryCount("",out statusCode, out errMsg, flowName);
             //先查询单据表的待办任务
             string sql = GetDoingBoxSqlByNodeName(userID, sysType, "", "", "", flowName, eventInfo, dateFrom, dateTo,nodeName,modifyReason,department);
-            // The total comes from a separate count query built by the "2" variant. So totalNum
-            // follows that query's joins and filters, not the paged list query.
-            string countSql = GetDoingBoxSqlByNodeName2(userID, sysType, "", "", "", flowName, eventInfo, dateFrom, dateTo, nodeName, modifyReason, department);
             // Wraps the list query with DISTINCT and adds, per case, the number of rows in
             // 工单时限记录表. Line 185 uses that count to skip the overtime lookup for cases that have no
             // time-limit rows.
             sql = string.Format("select distinct *,(select COUNT(*) from dbo.工单时限记录表 r where T1.案件编号 = r.工单编号) as 时限记录 from ({0}) T1", sql);
-            totalNum = DatabaseHelper.Instance.GetRecordCount(countSql, out errMsg);
+            // The total is counted on this list query before paging, so it follows the list's
+            // joins and filters.
+            totalNum = DatabaseHelper.Instance.GetRecordCount(sql, out errMsg);
             if (pageSize > 0 && pageIndex > 0 && !String.IsNullOrWhiteSpace(sortFields))
             {
                 // Rows are numbered from 1. For pageSize 20 and pageIndex 3, beginIndex is 41 and
@@ -600,6 +599,12 @@ namespace TordaNia
                 dateTo,
                 flowNodeName, modifyReason, department);
             DataTable dt = DatabaseHelper.Instance.ExecuteDataTable(sql,out errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1004";
+                errMsg = "查询数据库失败" + errMsg;
+                return ret;
+            }
             //导出到excel
             DataTable excelDt = new DataTable();
             excelDt.Columns.Add("ID");
@@ -934,6 +939,12 @@ namespace TordaNia
                 sql = "select * from (select row_number() over(order by " + QuoteSortFields(sortFields) + " " + sortDirection + ") r,*from(" + sql + ") t)t";
             }
             DataTable dt = string.IsNullOrEmpty(sql) ? new DataTable() : DatabaseHelper.Instance.ExecuteDataTable(sql, out errMsg);
+            if (dt == null || errMsg != "")
+            {
+                statusCode = "1004";
+                errMsg = "查询数据库失败" + errMsg;
+                return ret;
+            }
             //导出到excel
             DataTable excelDt = new DataTable();
             excelDt.Columns.Add("ID");
