@@ -305,7 +305,7 @@ namespace TordaNia
                 case "井室":
                     firstCode = "JZ";
                     break;
-                case "闸门":
+                case "阀门":
                     firstCode = "ZHW";
                     break;
                 default:
