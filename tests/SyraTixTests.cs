@@ -317,6 +317,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAppFoundOnlyInTheMobileConfFolderIsTheUpdate()
+        {
+            string file = Put(MobileConf, "patrol9802.apk", "APK-CONF", new DateTime(2036, 1, 2, 3, 4, 5));
+            try
+            {
+                Assert.That((string)Call("AppModifyTime?client=android&appName=APP9802&version=")["ResultMessage"], Is.EqualTo("patrol9802.apk,2036-01-02 03:04:05"));
+                Assert.That(Site.Get(Service + "DownloadApk?FileName=patrol9802.apk"), Is.EqualTo("APK-CONF"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Test]
         public void TheMobileConfigurationIsTheUsersSchemesSettingsAndMenus()
         {
             WorkflowData.Execute("DELETE FROM CIV_MAP_MOBILE WHERE Name = N'城区'");
