@@ -186,7 +186,10 @@ namespace CityServer.FileDownload
 
             if (pUpper.Contains(".ASP") || pUpper.Contains(".PHP") || pUpper.Contains(".JSP") || pUpper.Contains(".CGI") || pUpper.Contains(".HTML")
                 || pUpper.Contains(".ASCX") || pUpper.Contains(".ASHX") || pUpper.Contains(".CER") || pUpper.Contains(".ASA") || pUpper.Contains(".CDX")
-                || pUpper.Contains(".EXE"))
+                || pUpper.Contains(".EXE")
+                || pUpper.Contains(".ASMX") || pUpper.Contains(".SVC") || pUpper.Contains(".CONFIG") || pUpper.Contains(".SHTM") || pUpper.Contains(".STM")
+                || pUpper.Contains(".CSHTML") || pUpper.Contains(".VBHTML") || pUpper.Contains(".XAMLX") || pUpper.Contains(".AXD") || pUpper.Contains(".REM")
+                || pUpper.Contains(".SOAP") || pUpper.Contains(".PHTML"))
                 return true;
             return false;
         }
