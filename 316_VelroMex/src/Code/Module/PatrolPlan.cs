@@ -575,8 +575,8 @@ namespace VelroMex.Code.Module
             {
                 try
                 {
-                    // Unparsable begin or end times throw here and return -1 before anything is
-                    // inserted.
+                    // Unparsable begin or end times throw here and the exception is passed on
+                    // before anything is inserted.
                     DateTime dt = Convert.ToDateTime(begintime);
                     DateTime dt1 = Convert.ToDateTime(endtime);
                     strExec = "insert into PATROL_PLANFLOW(Plan_ID,CASENO,USERID, PATROLMANNAME,PATROL_AGENCY,ASSIGN_TIME, ASSIGNER,PLAN_STARTTIME,PLAN_ENDTIME,ISFEEDBACKED) values(" + Plan_ID + ",'" + SqlText(CASENO) + "'," + PATROLMANID + ",'" + SqlText(PATROLMANNAME) + "','" + SqlText(PATROL_AGENCY) + "'," + DatabaseHelper.Instance.Oper.GetDbSystemDate() + ",'" + SqlText(ASSIGNER) + "'," + DatabaseHelper.Instance.Oper.ConvertDate(dt) + "," + DatabaseHelper.Instance.Oper.ConvertDate(dt1) + "," + ISFEEDBACKED + ")";
@@ -603,7 +603,7 @@ namespace VelroMex.Code.Module
                 }
                 catch (Exception)
                 {
-                    return -1;
+                    throw;
                 }
             }
         }
