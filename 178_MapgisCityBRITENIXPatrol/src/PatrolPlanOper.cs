@@ -690,7 +690,7 @@ namespace MapgisCity_BRITENIX_Patrol
             }
             catch (Exception)
             {
-                return -1;
+                throw;
             }
         }
 
