@@ -67,7 +67,7 @@ namespace Plug.Mobile
                     //删除文件
                     foreach (string file in ((string)item.Value).Split(','))
                     {
-                        File.Delete(masterPicDirectory + file);
+                        File.Delete(masterPicDirectory + Path.GetFileName(file));
                     }
                     File.Delete(masterPicDirectoryPath + "");
                 }
