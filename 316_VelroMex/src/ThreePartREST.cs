@@ -391,7 +391,11 @@ namespace VelroMex
         /// <returns></returns>
         public List<DataDict> GetWXConfigInfo()
         {
-            return WorkFlowSupport.getDataDict(WXModule.DDKEY);
+            List<DataDict> list = WorkFlowSupport.getDataDict(WXModule.DDKEY);
+            // An app's value is "agentid,corpsecret": only the agentid is handed out.
+            foreach (DataDict item in list)
+                if (item.NODEVALUE != null && item.NODEVALUE.Contains(",")) item.NODEVALUE = item.NODEVALUE.Split(',')[0] + ",";
+            return list;
         }
 
         /// <summary>
