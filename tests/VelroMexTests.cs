@@ -345,6 +345,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void SitesSortedByDistanceWithoutPagingAreAllListed()
+        {
+            WorkflowData.Execute("DELETE FROM 工程台账表 WHERE 工程编码 LIKE 'JL316%'");
+            WorkflowData.Execute("INSERT INTO 工程台账表 (工程编码, 工程名称, 工程状态, 坐标) VALUES ('JL316A', N'工地316A', N'在建工程', '10,10'), ('JL316B', N'工地316B', N'在建工程', '0,0')");
+            XElement near = Get("/VelroMex.Code.Common/SXConstructionPatrol.svc/getConstructionsList?userId=u316d&searchInfo=JL316&pageIndex=0&pageSize=0&projectState="
+                + Uri.EscapeDataString("在建工程") + "&sortType=" + Uri.EscapeDataString("距离") + "&position=9,9");
+            Assert.That(near.Descendants().Where(e => e.Name.LocalName == "projectNo").Select(e => e.Value), Is.EqualTo(new[] { "JL316A", "JL316B" }), near.ToString());
+        }
+
+        [Test]
         public void TheMaterialsSystemsSlipsAreReadAndBoundToAWorkOrderAndOneWithoutAnOrderIsRefused()
         {
             // The materials system's Oracle database (host|prefix|SID|user|password): the stand-in's CITYORA, under the owner NC316.
