@@ -355,6 +355,21 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void UnbindingASlipFromOneWorkOrderKeepsItBoundToAnother()
+        {
+            object common = WorkflowData.Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            if (common == null) WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31620, N'通用配置', '', -1)");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID = 31650");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31650, N'绍兴第三方材料_数据库连接字符串', '127.0.0.1|NC316.|CITYORA|city|city', @p0)", common ?? 31620);
+            WorkflowData.Execute("DELETE FROM 维修材料NC WHERE VBILLCODE = 'LL316U'");
+            WorkflowData.Execute("INSERT INTO 维修材料NC (VBILLCODE, 工单编号) VALUES ('LL316U', 'GD316X'), ('LL316U', 'GD316Y')");
+
+            XElement unbound = Get("/VelroMex.Code.Common/SXThirdPartMaterialREST.svc/SXSavaTableDataData?caseNo=GD316X&eventCode=&eventTableName=&vbillcodes=&unbindCodes=LL316U");
+            Assert.That(Value(unbound, "ResultMessage"), Does.Contain("解绑成功"), unbound.ToString());
+            Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM 维修材料NC WHERE VBILLCODE = 'LL316U' AND 工单编号 = 'GD316Y' AND 是否删除 IS NULL").ToString(), Is.EqualTo("1"));
+        }
+
+        [Test]
         public void TheMaterialsSystemsSlipsAreReadAndBoundToAWorkOrderAndOneWithoutAnOrderIsRefused()
         {
             // The materials system's Oracle database (host|prefix|SID|user|password): the stand-in's CITYORA, under the owner NC316.
