@@ -137,8 +137,8 @@ namespace Peldavia.MapGISCitySvr.PatrolService
             }
             catch
             {
-                // Any failure while building, querying or filling yields null, not an empty table.
-                return null;
+                // Any failure while building, querying or filling reaches the caller; null means no steps.
+                throw;
             }
         }
 
