@@ -74,8 +74,7 @@ namespace Peldavia.MapGISCitySvr.PipeAccident
             string imageDisplay = form["imageDisplay"] != null ? System.Uri.UnescapeDataString(form["imageDisplay"].ToString()) : "";
             string mapExtent = form["mapExtent"] != null ? System.Uri.UnescapeDataString(form["mapExtent"].ToString()) : "";
             int tolerance = form["tolerance"] != null ? Convert.ToInt32(System.Uri.UnescapeDataString(form["tolerance"].ToString())) : 0;
-            // A missing isexactAcc becomes "", which Boolean.Parse in PipeAccientInfo rejects with
-            // FormatException. This field must therefore be sent on POST.
+            // A missing isexactAcc becomes "", which PipeAccientInfo reads as false.
             string isexactAcc = form["isexactAcc"] != null ? System.Uri.UnescapeDataString(form["isexactAcc"].ToString()) : "";
 
             string limitPolygon = form["limitPolygon"] != null ? System.Uri.UnescapeDataString(form["limitPolygon"].ToString()) : "";
