@@ -378,6 +378,16 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnAreaWithSlantingSidesIsDrawnIntoGrids()
+        {
+            string name = ProjectFlowData.Unique("区域");
+            var area = new { AreaName = name, OriginalArea = "1000,1000|1200,1000|1500,1200|1500,1300|1000,1000|", Remark = "" };
+            Assert.That(V(Post("CreateAreaPlan", new { area }), "CreateAreaPlanResult"), Is.EqualTo("Success"), "a plain four-sided area");
+            int id = int.Parse(V(All(Get("GetAreaPlanList"), "PatrolArea").Single(a => V(a, "AreaName") == name), "ID"));
+            Assert.That(V(Post("DeleteAreaPlan", new { areaIDs = new[] { id } }), "DeleteAreaPlanResult"), Is.EqualTo("Success"));
+        }
+
+        [Test]
         public void TrackGapsAreListedHandledAndDeleted()
         {
             int man = new Random().Next(9300000, 9399999), kind = man;
