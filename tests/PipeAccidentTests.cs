@@ -79,6 +79,18 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ABrokenPipePostedWithoutTheExactFlagIsAnalysed()
+        {
+            using (var map = new OldMapService("waternet"))
+            {
+                string body = "layers=&geometryType=Point&geometry=150,1&valveNods=&f=json&inSR=0&outSR=0&imageDisplay=100,100,96&mapExtent=0,0,100,100&tolerance=5";
+                XElement found = XElement.Parse(Site.Post("/Services/Peldavia_MapGISCitySvr_PipeAccident/REST/PipeAccidentREST.svc/" + map.Name + "/AccidentServer/accident", body, "application/x-www-form-urlencoded"));
+                XElement valve = found.Elements().Single(e => e.Name.LocalName == "valve");
+                Assert.That(valve.Elements().Single(e => e.Name.LocalName == "totalRcdNum").Value, Is.EqualTo("2"), "V1 and V2, by an analysis that is not exact");
+            }
+        }
+
+        [Test]
         public void ABrokenGasPipeIsClosedOffByValvesAndRegulators()
         {
             using (var map = new OldMapService("gasnet"))
