@@ -7,6 +7,7 @@ namespace ReadXml
 {
     public class SqlDataBase : DataBase
     {
+        [ThreadStatic]
         static string connectionString = "";
         //ip
         public string Ip { get; set; }
