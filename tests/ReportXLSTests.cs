@@ -53,6 +53,36 @@ namespace CityInterface.Tests
             Assert.That(Value(refused, "success"), Is.EqualTo("false"));
         }
 
+        [Test]
+        public void ListConditionKeepsTheRowsWhoseValueMatchesInItsCase()
+        {
+            string template = Path.Combine(Root, "web", "Services", "CityInterface", "Templates", "PipeLength.xls");
+            byte[] kept = File.ReadAllBytes(template);
+            try
+            {
+                HSSFWorkbook withCondition;
+                using (var stream = new MemoryStream(kept))
+                    withCondition = new HSSFWorkbook(stream);
+                withCondition.GetSheetAt(0).GetRow(2).GetCell(0).SetCellValue("<Rs.id,position,nname,standard>(A3)[nname=DN200][]");
+                using (var stream = File.Create(template))
+                    withCondition.Write(stream);
+
+                XElement made = XElement.Parse(Site.Get(Svc + "ReportXLS/GetExcelFile?reportIndex=0&keys=values&values=" +
+                    Uri.EscapeDataString("1-1-DN100-120;2-2-DN200-45") + "&force=true"));
+                Assert.That(Value(made, "success"), Is.EqualTo("true"), Value(made, "msg"));
+                HSSFWorkbook book;
+                using (var stream = File.OpenRead(Path.Combine(Root, Uri.UnescapeDataString(Value(made, "url")).TrimStart('/'))))
+                    book = new HSSFWorkbook(stream);
+                var sheet = book.GetSheetAt(0);
+                Assert.That(sheet.GetRow(2).GetCell(2)?.StringCellValue, Is.EqualTo("DN200"), "the row the condition names is kept");
+                Assert.That(sheet.GetRow(2).GetCell(3).StringCellValue, Is.EqualTo("45"));
+            }
+            finally
+            {
+                File.WriteAllBytes(template, kept);
+            }
+        }
+
         /// <summary>The form's values are taken as sent, not URL-decoded (Tools.FillFromString).</summary>
         [Test]
         public void HtmlTableBecomesAWorkbookWithItsMergedCells()
