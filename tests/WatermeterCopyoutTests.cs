@@ -171,6 +171,14 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AnotherUsersUploadLeavesAWorkbookWaitingForItsImport()
+        {
+            Assert.That(Upload("first331", Workbook()), Is.EqualTo(HttpStatusCode.OK));
+            Assert.That(Upload("second331", Workbook()), Is.EqualTo(HttpStatusCode.OK));
+            Assert.That(Result(Import("first331")), Is.EqualTo(2));
+        }
+
+        [Test]
         public void PlanIsAddedListedAndChanged()
         {
             int id = AddPlan("331-01", "331计划甲");
