@@ -47,5 +47,25 @@ namespace CityInterface.Tests
                 File.Delete(file);
             }
         }
+
+        [Test]
+        public void ARefusedRunMovesNoneOfItsEntriesSoTheNextMovesThemOnce()
+        {
+            string file = EnvironmentTool.LogPath + "LogOpertionHistroy.xml";
+            Directory.CreateDirectory(EnvironmentTool.LogPath);
+            WorkflowData.Execute("DELETE FROM SVC_LOG WHERE USERNAME LIKE 'x2db332%'");
+            try
+            {
+                File.WriteAllText(file, "<OpertionHistroy>" + Entry("x2db332d", "QueryAll") + Entry("x2db332e", "QueryAux").Replace("<Port>8117</Port>", "") + "</OpertionHistroy>");
+                Assert.That(XmlToDatabaseTool.InstanceXmlToDatabase.Operation().Success, Is.False, "an entry without all its fields");
+                File.WriteAllText(file, "<OpertionHistroy>" + Entry("x2db332d", "QueryAll") + Entry("x2db332e", "QueryAux") + "</OpertionHistroy>");
+                Assert.That(XmlToDatabaseTool.InstanceXmlToDatabase.Operation().Success, Is.True);
+                Assert.That(WorkflowData.Scalar("SELECT COUNT(*) FROM SVC_LOG WHERE USERNAME = 'x2db332d'"), Is.EqualTo(1));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
