@@ -220,7 +220,7 @@ namespace Peldavia.LorlaLix.CityServer_ProjectReport.Code.Entity { }
 // 140's imports of its Lawer's base and its faults under their former name (292's Peldavia.MapGISCitySvr.Lawer.Base, which
 // it also imports, holds FaultErrorHandler).
 namespace Peldavia.RalteTecCitySvr.Lawer.Base.Fault { }
-// Issue 18 (301, 309): imports of namespaces that no part declares.
+// 301, 309: imports of namespaces that no part declares.
 namespace Peldavia.MapGISCitySvr.Lawer.Config { }
 namespace Peldavia.MapGISCitySvr.Manage { }
 namespace Peldavia.MapGISCitySvr.Manage.Base { }
@@ -236,14 +236,14 @@ namespace Peldavia.MapgisK9.GisSever.Client.Operation { }
 namespace MelveTec.EgovInterface.Entity { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
-// Issue 18 (h-18b): imported by 237's SmallProjectBox plug-in.
+// Imported by 237's SmallProjectBox plug-in.
 namespace Peldavia.MapGISCitySvr.SmallProjectBox.Base { }
 namespace Peldavia.MapGISCitySvr.Lawer.Map.Symbol { }
 // 061's and 074's imports of namespaces from which they use nothing.
 namespace MelveTec.WorkFlowDotNet.WFModel { }
 namespace MelveTec.WorkFlowDotNet.WFGenerateModel { }
 namespace CityWorkFlow.Lawer { }
-// Issue 18's older Peldavia.MapGISCitySvr services (120-148): imports of namespaces that no part declares.
+// The older Peldavia.MapGISCitySvr services (120-148): imports of namespaces that no part declares.
 namespace Peldavia.MapGISCitySvr.Lawer.GeoMethod { }
 namespace Peldavia.MapGISCitySvr.Lawer.DataAccess { }
 namespace LBase { }
@@ -256,7 +256,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Log { }
 namespace Peldavia.MapgisK9.GisSever.Client.UserManagerServer { }
 // 158's VelteFen's import of a namespace from which it uses nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.WebInterface.GlobalEm { }
-// The issue 18 services' plug-ins' imports of namespaces from which they use nothing.
+// The older Peldavia.MapGISCitySvr services' plug-ins' imports of namespaces from which they use nothing.
 namespace Peldavia.MapGISCitySvr.Lawer.Base.Client { }
 namespace Peldavia.MapGISCitySvr.Lawer.Resource { }
 namespace Peldavia.MapGISCitySvr.BreakFaultAnalys { }
@@ -389,7 +389,7 @@ namespace VelmeTec.bp { }
 namespace VelmeTec.model { }
 namespace ZALMEVO { }
 namespace ZY_MapGIS_CitySvr_NewNotification { }
-// Issue 19 (h-19c: 323, 325, 326, 327, 331): imports of namespaces that no part declares.
+// 323, 325, 326, 327, 331: imports of namespaces that no part declares.
 namespace Peldavia.MapGISCitySvr.Lawer.HH { }
 namespace Peldavia.MapGISCitySvr.PipeAccident.Models { }
 namespace Peldavia.MapGISCitySvr.Lawer.Base.TableStructure { }
@@ -415,7 +415,7 @@ namespace Peldavia.MapGISCitySvr.Lawer.Resource.CommonClass { }
 namespace Peldavia.MapGISCitySvr.Lawer.Server { }
 namespace HTML2EXCEL.Meta { }
 namespace Peldavia.MapGISCitySvr.Lawer.Interface { }
-// Issue 31's small CityServer services (010-046): imports of namespaces from which they use nothing.
+// The small CityServer services (010-046): imports of namespaces from which they use nothing.
 namespace CityServer.BO { }
 namespace CityServer.BF { }
 namespace Oracle.DataAccess.Client { }
@@ -446,14 +446,14 @@ namespace CityServer.Lawer.proxy { }
 namespace CityWorkFlow.workflow.taskhandler { }
 namespace Peldavia.Security.Core.UIHandler { }
 namespace TelnoDex.Excel { }
-// Issue 29 (072_CityServerSCADAServer): imports of namespaces that no part declares.
+// 072_CityServerSCADAServer: imports of namespaces that no part declares.
 namespace CityServer.Lawer.EngineResult { }
 namespace Robot.Json.Tools { }
 namespace CityWorkFlow.Works { }
 namespace CityWorkFlow.SDK { }
 namespace CityWorkFlow.SDK.QueryLib { }
 namespace Peldavia.MapGISCitySvr.City { }
-// Issue 24 (h-plugsvc: 245): imports of namespaces that no part declares.
+// 245: imports of namespaces that no part declares.
 namespace MelveTec.EgovGlobalization { }
 namespace MelveTec.EgovInterface.Model { }
 namespace MelveTec.EgovLawerController { }
@@ -518,7 +518,7 @@ namespace MelveTec.WorkFlowDotNet.Schema { }
 namespace MapgisCity.UserManager.BLL { }
 namespace MapgisCity.UserManager.Model { }
 namespace CityManagerNet { }
-// Issue 32's usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
+// The second set of small CityServer services' usings (050, 052, 075, 076, 079, 081, 082, 084, 090, 092, 093, 094).
 namespace CityServer.Lawer.CaseManage { }
 namespace CityServer.Lawer.DailyReport { }
 namespace CityServer.Lawer.Duty { }
@@ -648,7 +648,7 @@ namespace CityServer.Workflow { }
 // 071's usings.
 namespace CityServer.Lawer.GIS { }
 namespace CityServer.GIS { }
-// Issue 33 (h-biz): the business services' usings.
+// The business services' usings.
 namespace CityWorkFlow.FlowProcesser { }
 namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface { }
 namespace Peldavia_MapGISCitySvr_city.ELBEVELInterface_New { }

@@ -8,7 +8,7 @@ using RalveNia.DAL.Model;
 namespace CityInterface.Tests
 {
     /// <summary>
-    /// The RalveNia libraries (issue 13), in this process on the SQL Server stand-in: each family's BLL
+    /// The RalveNia libraries, in this process on the SQL Server stand-in: each family's BLL
     /// reaches its DAL class through its factory, which loads the library by the name the code gives
     /// (CALDEMEX.DatabaseDAL...), resolved to CityInterface.dll by the MergedAssemblies setting. Their
     /// services come later; the tables are those of schema/283_RalveNia.sql.

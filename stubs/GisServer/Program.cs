@@ -57,7 +57,7 @@ static class Program
         UserQueryOper.Register(Operations);
         CheckOper.Register(Operations);
         ExportOper.Register(Operations);  // after the plain GVP_QueryOper.AttQuery, which it hands other requests to
-        // The older services' plug-ins (issue 18): their edits, buffers and meter books, and their pipe network operations.
+        // The older services' plug-ins: their edits, buffers and meter books, and their pipe network operations.
         PlugOper.Register(Operations);
         NetworkOper.Register(Operations);
         // 028's project data export as shape files.
