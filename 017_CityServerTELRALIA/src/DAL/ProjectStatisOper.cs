@@ -265,7 +265,7 @@ namespace CityServer.TELRALIA.DAL
         }
         private static double Rad(double d)
         {
-            return d * Math.PI / (double)180.0;
+            return d * Math.PI / 180.0;
         }
     }
 }

@@ -177,7 +177,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 parameter[3] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
                 parameter[3].Value = departID;
                 parameter[4] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-                parameter[4].Value = (int)4;//返回值
+                parameter[4].Value = 4;//返回值
 
                 DataSet datasetResult = DatabaseHelper.Instance.ParameterExecuteDataSet("StaticRealTimeLenByPer3", parameter, CommandType.StoredProcedure, ref errMsg);
                 // A null DataSet or one with no tables is reported as status -200 "no data", not
@@ -286,7 +286,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             parameter[3] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
             parameter[3].Value = departID;
             parameter[4] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-            parameter[4].Value = (int)4;//返回值
+            parameter[4].Value = 4;//返回值
             DataSet dataResult = DatabaseHelper.Instance.ParameterExecuteDataSet("StaticRealTimeLenByPer3", parameter, CommandType.StoredProcedure);
 
             // Read once before the loop because the cap is the same for every row.
@@ -442,7 +442,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 parameter[4] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
                 parameter[4].Value = departID;
                 parameter[5] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-                parameter[5].Value = (int)4;//返回值
+                parameter[5].Value = 4;//返回值
                 DataSet datasetResult = DatabaseHelper.Instance.ParameterExecuteDataSet("StaticRealTimeLenSum3", parameter, CommandType.StoredProcedure, ref errMsg);
                 if (datasetResult != null || datasetResult.Tables.Count == 0)
                 {
@@ -497,7 +497,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 parameter[3] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
                 parameter[3].Value = departID;
                 parameter[4] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-                parameter[4].Value = (int)4;//返回值
+                parameter[4].Value = 4;//返回值
 
                 // Same parameter order and oRtn input as the online-time statistic, but a distance
                 // procedure.
@@ -570,7 +570,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
                 parameter[4] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
                 parameter[4].Value = departID;
                 parameter[5] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-                parameter[5].Value = (int)4;//返回值
+                parameter[5].Value = 4;//返回值
                 DataSet datasetResult = DatabaseHelper.Instance.ParameterExecuteDataSet("StaticRealMilSum3", parameter, CommandType.StoredProcedure, ref errMsg);
 
                 #endregion
@@ -622,7 +622,7 @@ namespace MapGISCitySvr_Patrol_Standard.Module
             parameter[3] = DatabaseHelper.Instance.Oper.GetStringDbParameter("departID", 20);
             parameter[3].Value = departID;
             parameter[4] = DatabaseHelper.Instance.Oper.GetIntDbParameter("oRtn");
-            parameter[4].Value = (int)4;//返回值
+            parameter[4].Value = 4;//返回值
             DataSet dataResult = DatabaseHelper.Instance.ParameterExecuteDataSet("StaticRealMilByPer3", parameter, CommandType.StoredProcedure);
             //计算文件保存地址
             string savePath = "";

@@ -4187,15 +4187,15 @@ namespace Peldavia.MapGISCitySvr.Lawer.Base
             MapPoint ftmpDot = new MapPoint();
             a = System.Math.Sin(Angle / (double)180f * (double)PI);
             b = System.Math.Cos(Angle / (double)180f * (double)PI);
-            if ((System.Math.Abs(Angle) < (double)0.1) ||
-                (System.Math.Abs(System.Math.Abs(Angle) - (double)180f) < (double)0.1))
+            if ((System.Math.Abs(Angle) < 0.1) ||
+                (System.Math.Abs(System.Math.Abs(Angle) - 180f) < 0.1))
             {
                 ftmpDot.X = fxy.X;
                 ftmpDot.Y = fxy.Y + Dist;
             }
             else
-                if ((System.Math.Abs(System.Math.Abs(Angle) - 90f) < (double)0.1) ||
-                        (System.Math.Abs(System.Math.Abs(Angle) - (double)270f) < (double)0.1))
+                if ((System.Math.Abs(System.Math.Abs(Angle) - 90f) < 0.1) ||
+                        (System.Math.Abs(System.Math.Abs(Angle) - 270f) < 0.1))
                 {
                     ftmpDot.X = fxy.X + Dist;
                     ftmpDot.Y = fxy.Y;

@@ -299,7 +299,7 @@ namespace CityServer.OMS
                     new SqlParameter("@areaName",string.IsNullOrEmpty(areaName) ? (object)DBNull.Value : (object)areaName),
                     new SqlParameter("@minScale",string.IsNullOrEmpty(minScale) ? (object)DBNull.Value : (object)minScale),
                     new SqlParameter("@maxScale",string.IsNullOrEmpty(maxScale) ? (object)DBNull.Value : (object)maxScale),
-                    new SqlParameter("@tipVisible",tipVisible == "0" ? (int)1 : (int)0),
+                    new SqlParameter("@tipVisible",tipVisible == "0" ? 1 : 0),
                     new SqlParameter("@x",string.IsNullOrEmpty(x) ? (object)DBNull.Value : (object)x),
                     new SqlParameter("@y",string.IsNullOrEmpty(y) ? (object)DBNull.Value : (object)y),
                     new SqlParameter("@address",string.IsNullOrEmpty(address) ? (object)DBNull.Value : (object)address),
@@ -412,7 +412,7 @@ namespace CityServer.OMS
                     new SqlParameter("@areaName",string.IsNullOrEmpty(areaName) ? (object)DBNull.Value : (object)areaName),
                     new SqlParameter("@minScale",string.IsNullOrEmpty(minScale) ? (object)DBNull.Value : (object)minScale),
                     new SqlParameter("@maxScale",string.IsNullOrEmpty(maxScale) ? (object)DBNull.Value : (object)maxScale),
-                    new SqlParameter("@tipVisible",tipVisible == "0" ? (int)1 : (int)0),
+                    new SqlParameter("@tipVisible",tipVisible == "0" ? 1 : 0),
                     new SqlParameter("@stationTypeID",stationTypeID),
                 };
                 // Every listed column is overwritten for this one ID. A blank areaName, minScale
@@ -454,7 +454,7 @@ namespace CityServer.OMS
                     new SqlParameter("@areaName",string.IsNullOrEmpty(areaName) ? (object)DBNull.Value : (object)areaName),
                     new SqlParameter("@minScale",string.IsNullOrEmpty(minScale) ? (object)DBNull.Value : (object)minScale),
                     new SqlParameter("@maxScale",string.IsNullOrEmpty(maxScale) ? (object)DBNull.Value : (object)maxScale),
-                    new SqlParameter("@tipVisible",tipVisible == "0" ? (int)1 : (int)0),
+                    new SqlParameter("@tipVisible",tipVisible == "0" ? 1 : 0),
                     new SqlParameter("@x",string.IsNullOrEmpty(x) ? (object)DBNull.Value : (object)x),
                     new SqlParameter("@y",string.IsNullOrEmpty(y) ? (object)DBNull.Value : (object)y),
                     new SqlParameter("@address",string.IsNullOrEmpty(address) ? (object)DBNull.Value : (object)address),
@@ -522,7 +522,7 @@ namespace CityServer.OMS
                     new SqlParameter("@areaName",string.IsNullOrEmpty(areaName) ? (object)DBNull.Value : (object)areaName),
                     new SqlParameter("@minScale",string.IsNullOrEmpty(minScale) ? (object)DBNull.Value : (object)minScale),
                     new SqlParameter("@maxScale",string.IsNullOrEmpty(maxScale) ? (object)DBNull.Value : (object)maxScale),
-                    new SqlParameter("@tipVisible",tipVisible == "0" ? (int)1 : (int)0),
+                    new SqlParameter("@tipVisible",tipVisible == "0" ? 1 : 0),
                     new SqlParameter("@stationTypeID",stationTypeID),
                     new SqlParameter("@DivisionID",DivisionID),
                 };
