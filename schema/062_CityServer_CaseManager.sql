@@ -3,7 +3,7 @@
 -- feedbacks, as Initialization.SystemTables defines them. 工单流程状态表, 工单事件流程配置表 and 工单流程节点配置表 are defined
 -- in 083's file. The other tables of SystemTables are created by the case manager's own repair job
 -- (CM_Table_UpdateDataBase). Beside what SystemTables lists: the stations and group of 工单设备编辑配置表 and the
--- data source of 工单台账模型配置表 (Access.5 writes them), and the curings' materials (Access.4).
+-- data source of 工单台账模型配置表 (Access.Feedbacks writes them), and the curings' materials (Access.Curings).
 
 CREATE TABLE 工单表配置表 (
     ID bigint IDENTITY(1,1) PRIMARY KEY,

@@ -723,13 +723,13 @@ namespace MapgisCity_PatrolRepair_Lordazo
         }
         #endregion
 
-        // Defined once for the partial class: StatisticReportOper.2.cs holds it.
+        // Defined once for the partial class: StatisticReportOper.RepairRemoveChange.cs holds it.
         // private static string EscapeSqlValue(string value)
         // {
         // return value == null ? null : value.Replace("'", "''");
         // }
 
-        // Defined once for the partial class: StatisticReportOper.2.cs holds its fuller form (dotted names too).
+        // Defined once for the partial class: StatisticReportOper.RepairRemoveChange.cs holds its fuller form (dotted names too).
         // private static string QuoteSortFields(string sortFields)
         // {
         // if (string.IsNullOrWhiteSpace(sortFields))

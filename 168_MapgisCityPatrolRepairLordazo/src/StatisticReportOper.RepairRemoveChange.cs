@@ -726,7 +726,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
         {
             // Each comma-separated sort field is split on dots, and each part is wrapped in square
             // brackets. For example, "t1.ID, 时间" becomes "[t1].[ID],[时间]". No fields stay as they are
-            // (as the copy in StatisticReportOper.10.cs kept them).
+            // (as the copy in StatisticReportOper.EmergencyMaintenance.cs kept them).
             if (string.IsNullOrWhiteSpace(sortFields))
             {
                 return sortFields;

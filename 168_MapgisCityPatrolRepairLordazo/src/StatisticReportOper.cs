@@ -12,7 +12,7 @@ namespace MapgisCity_PatrolRepair_Lordazo
     public partial class StatisticReportOper
     {
 
-        // Defined once for the partial class: StatisticReportOper.4.cs holds it.
+        // Defined once for the partial class: StatisticReportOper.ThirdConstructControl.cs holds it.
         // private static string SqlEscape(string value)
         // {
         // return value == null ? null : value.Replace("'", "''");

@@ -1,5 +1,5 @@
 // Stand-in for the message broker client (Apache.NMS with its ActiveMQ provider), which no served package
-// holds: what 039's valve and device controls call (REST.6.cs SetValveControl, SetValueControl). A
+// holds: what 039's valve and device controls call (REST.PatrolLine.cs SetValveControl, SetValueControl). A
 // connection is a TCP connection to the broker's address (activemq:tcp://host:port); a text message sent to
 // a queue goes out as a STOMP SEND frame (destination /queue/<name>, the text as its body) after a CONNECT
 // frame. No broker at the address: CreateConnection throws, as the real client's does.

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace CityServer.GPServer
 {
-    // The pipes that the cross-section drawing (ProfileMapAnly: REST.5, REST.6, REST.3.svc) cuts and
+    // The pipes that the cross-section drawing (ProfileMapAnly: REST.ProfileMap, REST.CrossSection, REST.SurveyDrawing.svc) cuts and
     // draws, and that no part holds: written from GetIntersectPipeArray, which fills them from the
     // pipe's model string (GM: round, square, open drain, block of pipes), and from the drawing code
     // that reads them (the drawing picks the shape by the class's name).

@@ -12,10 +12,10 @@ namespace CityServer.GPServer
 {
     /// <summary>
     /// The members of the GP service class that its files use and none holds, written from their
-    /// use: the tolerances of the section geometry (REST.3.svc, REST.5-7), the drainage plan's
-    /// tables (REST.10, as its CreatePlanTable creates them), the leak service's data cache flag
-    /// (REST.2.svc), the patrol statistics of one period and the names of the patrol areas that the
-    /// statistics are totalled by (REST.11).
+    /// use: the tolerances of the section geometry (REST.SurveyDrawing.svc, REST.ProfileMap, REST.CrossSection, REST.MatrixVector), the drainage plan's
+    /// tables (REST.MapExport, as its CreatePlanTable creates them), the leak service's data cache flag
+    /// (REST.NetEndNode.svc), the patrol statistics of one period and the names of the patrol areas that the
+    /// statistics are totalled by (REST.PatrolPipeLen).
     /// </summary>
     public partial class REST
     {
