@@ -13,7 +13,7 @@ using Peldavia.MapgisK9.GisSever.Client.BasDefine;
 namespace MapGISCitySvr_Patrol_Standard.Module
 {
     /// <summary>
-    /// The maintenance areas written into the GIS data of the MapServerName map, with the part's own requests (Class1's
+    /// The maintenance areas written into the GIS data of the MapServerName map, with the part's own requests (PlanInfoEx.cs's
     /// PwEditRegInfoOper, PwEditLayerAttOper): each feature of a layer inside an area gets the area's ID in the layer's key
     /// field (the GIS server's EditRegInfo, as 059's patrol areas), or the area's name (ChangeFldVal, as 305 and 310 send it,
     /// in the area's outline). Nothing in the tree shows which layer holds the units' lines (DWXSynchronizationXJ names the map,
