@@ -81,6 +81,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void ANameGivenWithAFolderIsSavedByItsFileNameInTheFolder()
+        {
+            string directory = Path.Combine(folder, "foldered");
+            JObject status = Download(source + "files/report.txt", directory, Path.Combine("reports", "saved.txt"));
+            Assert.That((string)status["statusCode"], Is.EqualTo("0000"), (string)status["errMsg"]);
+            Assert.That(File.ReadAllText(Path.Combine(directory, "saved.txt")), Is.EqualTo("content of /files/report.txt"));
+        }
+
+        [Test]
         public void WithoutANameTheFileKeepsTheNameInItsUrl()
         {
             string directory = Path.Combine(folder, "unnamed");

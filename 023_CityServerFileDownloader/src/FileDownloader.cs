@@ -129,7 +129,7 @@ namespace CityServer.FileDownloader
             }
             else
             {
-                var fileFullPath = Path.Combine(fileParentDirectory.FullName, fileName);
+                var fileFullPath = Path.Combine(fileParentDirectory.FullName, Path.GetFileName(fileName));
                 await downloader.DownloadFileTaskAsync(fileWebUrl, fileFullPath);
             }
         }
