@@ -28,6 +28,11 @@ namespace CityServer.IntegratedServer
             try
             {
                 string filePath = Path.Combine(folderPath, name);
+                if (!IsInsideFolder(Path.Combine(AppHome.CityTemp, AppConfigXml.SolutionName, "企业管理/规章制度"), filePath))
+                {
+                    result.msg = "路径无效";
+                    return result;
+                }
 
                 if (System.IO.File.Exists(filePath))
                 {
@@ -62,6 +67,11 @@ namespace CityServer.IntegratedServer
             CategoryResult result = new CategoryResult();
             try
             {
+                if (!IsInsideFolder(Path.Combine(AppHome.CityTemp, AppConfigXml.SolutionName, "企业管理/规章制度"), path))
+                {
+                    result.msg = "路径无效";
+                    return result;
+                }
 
                 if (type == "folder")
                 {
