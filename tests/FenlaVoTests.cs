@@ -894,14 +894,16 @@ namespace CityInterface.Tests
         /// <summary>
         /// InsertProjcetEauipDataToGis at the design stage: the features of the design map (工程GIS数据维护配置/设计服务名, designnet)
         /// whose 工程编号 is a design project's marked 设计中 in the class table of the design network's database (MPDB_FCLS's 设计管线,
-        /// MA9432 here), then 设计完成 once its design is done; another project's feature untouched.
+        /// MA9432 here), then 设计完成 once its design is done; another project's feature untouched. A code with an apostrophe
+        /// (O'Neil's) is found as well.
         /// </summary>
-        [Test]
-        public void ADesignProjectsFeaturesAreMarkedInTheDesignNetworkDatabase()
+        [TestCase("GCFVDESIGN1")]
+        [TestCase("GCFV-O'NEIL")]
+        public void ADesignProjectsFeaturesAreMarkedInTheDesignNetworkDatabase(string code)
         {
             using (var map = new OldMapService("designnet"))
             {
-                const string code = "GCFVDESIGN1";
+                File.WriteAllText(Path.Combine(GisMaps.Folder, "designnet.json"), GisMaps.Read("designnet").Replace("GCFVDESIGN1", code));
                 WorkflowData.Execute("DELETE FROM PROJECT_INFO_GIS WHERE ProjectCode = @p0", code);
                 WorkflowData.Execute("DELETE FROM MPDB_FCLS WHERE FCLSID = 9432");
                 WorkflowData.Execute("DROP TABLE IF EXISTS MA9432");

@@ -138,7 +138,7 @@ namespace CityServer.FenlaVo.DAL
                                 CityServer.DataTypes.Geometry geom = GISServerK9ClientUtils.GetGeometryFromJSON("", "");
                                 // Features are matched by the 工程编号 attribute, so only features
                                 // carrying this project code are touched.
-                                List<long> ids = client.QuerySortDataIDs(msi.mapName, layerID, " 工程编号 = '" + projectCode + "'", "", geom, "", "");
+                                List<long> ids = client.QuerySortDataIDs(msi.mapName, layerID, " 工程编号 = '" + EscapeSql(projectCode) + "'", "", geom, "", "");
                                 //没有要修改的
                                 if (ids.Count < 1) continue;
 
@@ -179,7 +179,7 @@ namespace CityServer.FenlaVo.DAL
                                 LayerDetails ldtemp = msi.GetLayerDetails(layerID);
                                 QueryOperClient client = new QueryOperClient(msi.GetGISServerIP(), msi.GetGISServerPort(), CityServer.Common.supportClasses.ClientInfo.GetClientIP());
                                 CityServer.DataTypes.Geometry geom = GISServerK9ClientUtils.GetGeometryFromJSON("", "");
-                                List<long> ids = client.QuerySortDataIDs(msi.mapName, layerID, " 工程编号 = '" + projectCode + "'", "", geom, "", "");
+                                List<long> ids = client.QuerySortDataIDs(msi.mapName, layerID, " 工程编号 = '" + EscapeSql(projectCode) + "'", "", geom, "", "");
 
                                 //没有要修改的                                
                                 if (ids.Count < 1) continue;
