@@ -1086,11 +1086,11 @@ namespace CityServer.Lawer.GISServerK9
                 list.Add(outstatisticsType);
 
                 statisticsstr = statisticsstr + (os.statisticType == "stddev" ? "stdev" : os.statisticType) +
-                               "(isnull(" + os.onStatisticField + ",0)) " + outstatisticsType + ",";
+                               "(isnull([" + (os.onStatisticField ?? "").Replace("]", "]]") + "],0)) [" + outstatisticsType.Replace("]", "]]") + "],";
             }
 
             sqlcmd = string.Format("select {0} {1} from {2}.MA{3} {4} group by {5} order by {6}",
-                        statisticsstr, fieldswhere.TrimEnd(','), schemaname, oFTID, string.IsNullOrEmpty(where) ? "" : " where " + where, string.Join(",", gfld), string.Join(",", gfld));
+                        statisticsstr, fieldswhere.TrimEnd(','), schemaname, oFTID, string.IsNullOrEmpty(where) ? "" : " where " + where, string.Join(",", gfld.Select(g => "[" + g.Replace("]", "]]") + "]")), string.Join(",", gfld.Select(g => "[" + g.Replace("]", "]]") + "]")));
 
             DataTable dataTable = DataBaseHelper.ExecuteDataTable(sqlcmd, ConnectionStringManager.GDBConnectionString, out err);
             if (!String.IsNullOrEmpty(err))
