@@ -222,6 +222,8 @@ namespace CityInterface.Tests
             int id = Convert.ToInt32(WorkflowData.Scalar("SELECT ID FROM Station WHERE Name = 'OMS外二站'"));
             Assert.That(Q("Scada_GetStationOrDivision?tableName=Station&condition=" + E("ID=" + id))["root"].Select(s => (string)s["Name"]), Is.EqualTo(new[] { "OMS外二站" }));
             Assert.That((string)Q("Scada_GetStationOrDivision?tableName=" + E("Station s") + "&condition=")["message"], Is.EqualTo("表名不合法"));
+            WorkflowData.Execute("CREATE TABLE [OMS分区-二期] (ID int, Name nvarchar(50)); INSERT INTO [OMS分区-二期] VALUES (1, N'OMS二期一区')");
+            Assert.That(Q("Scada_GetStationOrDivision?tableName=" + E("OMS分区-二期") + "&condition=")["root"].Select(s => (string)s["Name"]), Is.EqualTo(new[] { "OMS二期一区" }));
         }
     }
 }

@@ -577,7 +577,7 @@ namespace CityServer.OMS
                 throw new Exception("表名不合法");
             }
 
-            sql = "select ID,Name from " + tableName;
+            sql = "select ID,Name from [" + tableName.Replace("]", "]]") + "]";
             if (!string.IsNullOrEmpty(condition)) sql += " where " + condition;
 
             if (tableName == "Station") return ExecuteDataTable(sql, ConnectionStringManager.SCADAConnectionString);
