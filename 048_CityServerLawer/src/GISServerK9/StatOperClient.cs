@@ -1086,11 +1086,11 @@ namespace CityServer.Lawer.GISServerK9
                 list.Add(outstatisticsType);
 
                 statisticsstr = statisticsstr + (os.statisticType == "stddev" ? "stdev" : os.statisticType) +
-                               "(isnull([" + (os.onStatisticField ?? "").Replace("]", "]]") + "],0)) [" + outstatisticsType.Replace("]", "]]") + "],";
+                               "(isnull(" + GISServer10.CivTableDataLayerOper.QuoteIdentifier(os.onStatisticField ?? "") + ",0)) " + GISServer10.CivTableDataLayerOper.QuoteIdentifier(outstatisticsType) + ",";
             }
 
             sqlcmd = string.Format("select {0} {1} from {2}.MA{3} {4} group by {5} order by {6}",
-                        statisticsstr, fieldswhere.TrimEnd(','), schemaname, oFTID, string.IsNullOrEmpty(where) ? "" : " where " + where, string.Join(",", gfld.Select(g => "[" + g.Replace("]", "]]") + "]")), string.Join(",", gfld.Select(g => "[" + g.Replace("]", "]]") + "]")));
+                        statisticsstr, fieldswhere.TrimEnd(','), schemaname, oFTID, string.IsNullOrEmpty(where) ? "" : " where " + where, string.Join(",", gfld.Select(GISServer10.CivTableDataLayerOper.QuoteIdentifier)), string.Join(",", gfld.Select(GISServer10.CivTableDataLayerOper.QuoteIdentifier)));
 
             DataTable dataTable = DataBaseHelper.ExecuteDataTable(sqlcmd, ConnectionStringManager.GDBConnectionString, out err);
             if (!String.IsNullOrEmpty(err))

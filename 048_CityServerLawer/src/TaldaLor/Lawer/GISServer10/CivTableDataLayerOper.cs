@@ -458,7 +458,7 @@ namespace CityServer.Lawer.GISServer10
             return geo;
         }
 
-        private static string QuoteIdentifier(string name)
+        internal static string QuoteIdentifier(string name)
         {
             return "[" + name.Replace("]", "]]") + "]";
         }
