@@ -292,6 +292,7 @@ namespace CityInterface.Tests
             Assert.That((int)byFilter["total"], Is.EqualTo(1));
             JToken byFilter2 = Json(plans, "method", "GetPatrolPlanByFilter2", "pname", "东区阀门1001", "ptype", parent, "ctype", child, "stime", "", "etime", "", "parea", "0");
             Assert.That(byFilter2.ToString(), Does.Contain("东区1001"), byFilter2.ToString());
+            Assert.That((string)Json(plans, "method", "GetPatrolPlanByFilter", "pname", "O'NEIL", "stime", "", "etime", "")["StatusCode"], Is.EqualTo("0000"), "a name with an apostrophe");
             JToken byC = Json(plans, "method", "GetPatrolPlanByC", "planname", "东区阀门1001");
             Assert.That((string)byC["rows"].Single()["AREANAME"], Is.EqualTo("东区1001"));
             Assert.That((string)byC["rows"].Single()["PLANCYCLE"], Is.EqualTo("每旬1001"));

@@ -333,7 +333,7 @@ namespace RalveNia.PatrolPlan
                 where t2.ID = t1.PLANTYPEID and t2.PID = t3.ID and t1.ISEXIT = 1 and t1.ISTEMP = 0 ";
             if (!string.IsNullOrWhiteSpace(PlanName))
             {
-                str += " and t1.PLANNAME like '%" + PlanName + "%'";
+                str += " and t1.PLANNAME like '%" + PlanName.Replace("'", "''") + "%'";
             }
             if (!string.IsNullOrWhiteSpace(STime))
             {
@@ -417,7 +417,7 @@ namespace RalveNia.PatrolPlan
                 where t2.ID = t1.PLANTYPEID and t2.PID = t3.ID and t1.ISEXIT = 1 and t1.ISTEMP = 0 ";
             if (!string.IsNullOrWhiteSpace(PlanName))
             {
-                str += " and t1.PLANNAME like '%" + PlanName + "%'";
+                str += " and t1.PLANNAME like '%" + PlanName.Replace("'", "''") + "%'";
             }
             if (!string.IsNullOrWhiteSpace(STime))
             {
@@ -515,7 +515,7 @@ namespace RalveNia.PatrolPlan
                 where t1.PLANCYCLEID=t4.ID and t2.ID = t1.PLANTYPEID and t2.PID = t3.ID and t1.ISEXIT = 1 and t1.ISTEMP = 0 ";
             if (!string.IsNullOrWhiteSpace(PlanName))
             {
-                str += " and t1.PLANNAME like '%" + PlanName + "%'";
+                str += " and t1.PLANNAME like '%" + PlanName.Replace("'", "''") + "%'";
             }
             if (!string.IsNullOrWhiteSpace(Pday))
             {
@@ -1457,7 +1457,7 @@ namespace RalveNia.PatrolPlan
             }
             if (!string.IsNullOrWhiteSpace(pname))
             {
-                sql += "and t1.PLANNAME like '%" + pname + "%'";
+                sql += "and t1.PLANNAME like '%" + pname.Replace("'", "''") + "%'";
             }
             if (!string.IsNullOrWhiteSpace(cname))
             {
