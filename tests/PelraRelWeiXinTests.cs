@@ -362,7 +362,7 @@ namespace CityInterface.Tests
             }
         }
 
-        /// <summary>A second supply application's drawings from the hall are fetched from the addresses it gives into a folder of their own.</summary>
+        /// <summary>A second supply application's drawings from the hall are fetched from the addresses it gives on the hall's media host into a folder of their own; a link elsewhere is not kept.</summary>
         [Test]
         public void ASecondSupplyApplicationsDrawingsAreFetchedFromTheHall()
         {
@@ -379,11 +379,12 @@ namespace CityInterface.Tests
                 using (new SmsGateway("http://*:8121/").MediaHost(files, new List<string>()))
                 {
                     XElement reply = Post("TwoSuppliesWork_BH", Values("业务类型", "新建", "用户名称", "图纸小区" + Run, "项目名称", "图纸" + Run, "工程地址", "海景路9号", "加压方式", "无负压",
-                        "给排水施工图全套", "http://media.example/MEDIA/REALFILE/d171/图纸" + Run + ".pdf"));
+                        "给排水施工图全套", "http://media.example/MEDIA/REALFILE/d171/图纸" + Run + ".pdf", "二次供水设备方案", "http://files.example/方案" + Run + ".pdf"));
                     Assert.That(Field(reply, "errMsg"), Is.Empty, reply.ToString());
                     string kept = (string)Scalar("SELECT 给排水施工图全套 FROM 北海_无负压项目审批事件工单表 WHERE 工单编号 = @p0", Field(reply, "applyNo"));
                     Assert.That(kept, Does.StartWith("/微信公众号二供资料/").And.EndWith("/图纸" + Run + ".pdf"));
                     Assert.That(Fetched(kept, files["d171/图纸" + Run + ".pdf"]), Is.True);
+                    Assert.That(Convert.ToString(Scalar("SELECT 二次供水设备方案 FROM 北海_无负压项目审批事件工单表 WHERE 工单编号 = @p0", Field(reply, "applyNo"))), Is.Empty, "a link outside the hall's media host");
                 }
             }
             finally

@@ -690,7 +690,7 @@ namespace PelraRel_WeiXin
             return string.Join(",", fileNameList);
         }
         /// <summary>
-        /// 返回 日期/随机目录/文件名 形式的本地资料路径
+        /// 返回 日期/随机目录/文件名 形式的本地资料路径（只取营业厅媒体服务器上的网址）
         /// </summary>
         /// <param name="urls">以逗号分隔 的网址</param>
         /// <returns>以逗号分隔的本地资料路径</returns>
@@ -700,6 +700,7 @@ namespace PelraRel_WeiXin
             {
                 return "";
             }
+            string baseUrl = "http://media.example/MEDIA/REALFILE";
             string[] urlList = urls.Split(',');
             List<string> fileNameList = new List<string>();
             string dataName = DateTime.Now.ToString("yyyyMMdd");
@@ -710,7 +711,7 @@ namespace PelraRel_WeiXin
                     string fileName = item.Substring(item.LastIndexOf('/') + 1);
                     var path = @"/微信公众号二供资料/" + dataName + "/" + Guid.NewGuid().ToString() + "/" + fileName;
                     string localPath = Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.BufFilePath + @"\OutFiles\UpLoadFiles\" + path;
-                    if (!IsInUploadFolder(localPath))
+                    if (!item.StartsWith(baseUrl + "/", StringComparison.OrdinalIgnoreCase) || !IsInUploadFolder(localPath))
                     {
                         continue;
                     }
