@@ -78,11 +78,11 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 if (conn_ybz != "")
                 {
                     client.Url = client.Url.Replace("10.0.36.100:8000", "10.0.146.102:8102");
-                    client.Credentials = new System.Net.NetworkCredential("SAP_USER_Q", "SAP_PASSWORD_Q");
+                    client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_Q"], ConfigurationManager.AppSettings["CalnobexSAPPassword_Q"]);
                 }
                 else
                 {
-                    client.Credentials = new System.Net.NetworkCredential("SAP_USER_P", "SAP_PASSWORD_P");
+                    client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_P"], ConfigurationManager.AppSettings["CalnobexSAPPassword_P"]);
                 }
                 SAP_RESERVE_CREATE.Z_DT_IOMP_CCS_297_RESERVE_CREATE SAPReserveInput = new SAP_RESERVE_CREATE.Z_DT_IOMP_CCS_297_RESERVE_CREATE();
                 if (bean == null || SAPReserveInput == null)
@@ -207,11 +207,11 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 if (conn_ybz != "")
                 {
                     SAPDelivery.Url = SAPDelivery.Url.Replace("10.0.36.100:8000", "10.0.146.102:8102");
-                    SAPDelivery.Credentials = new System.Net.NetworkCredential("SAP_USER_Q", "SAP_PASSWORD_Q");
+                    SAPDelivery.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_Q"], ConfigurationManager.AppSettings["CalnobexSAPPassword_Q"]);
                 }
                 else
                 {
-                    SAPDelivery.Credentials = new System.Net.NetworkCredential("SAP_USER_P", "SAP_PASSWORD_P");
+                    SAPDelivery.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_P"], ConfigurationManager.AppSettings["CalnobexSAPPassword_P"]);
                 }
                 SAP_Delivery.Z_DT_IOMP_CCS_298_DELIVERY SAPDeliveryInput = new SAP_Delivery.Z_DT_IOMP_CCS_298_DELIVERY();
                 SAPDeliveryInput.RSNUM = bean.YuLiuHao;
@@ -271,11 +271,11 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
                 if (conn_ybz != "")
                 {
                     client.Url = client.Url.Replace("10.0.36.100:8000", "10.0.146.102:8102");
-                    client.Credentials = new System.Net.NetworkCredential("SAP_USER_Q", "SAP_PASSWORD_Q");
+                    client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_Q"], ConfigurationManager.AppSettings["CalnobexSAPPassword_Q"]);
                 }
                 else
                 {
-                    client.Credentials = new System.Net.NetworkCredential("SAP_USER_P", "SAP_PASSWORD_P");
+                    client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_P"], ConfigurationManager.AppSettings["CalnobexSAPPassword_P"]);
                 }
                 //调用SAP服务
                 SAP_PURCHASE_ORDER.Z_DT_IOMP_CCS_299_PURCHASE_ORDER SAPCaiGouOrderInput = new SAP_PURCHASE_ORDER.Z_DT_IOMP_CCS_299_PURCHASE_ORDER();
@@ -382,11 +382,11 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
             if (conn_ybz != "")
             {
                 client.Url = client.Url.Replace("10.0.36.100:8000", "10.0.146.102:8102");
-                client.Credentials = new System.Net.NetworkCredential("SAP_USER_Q", "SAP_PASSWORD_Q");
+                client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_Q"], ConfigurationManager.AppSettings["CalnobexSAPPassword_Q"]);
             }
             else
             {
-                client.Credentials = new System.Net.NetworkCredential("SAP_USER_P", "SAP_PASSWORD_P");
+                client.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["CalnobexSAPUser_P"], ConfigurationManager.AppSettings["CalnobexSAPPassword_P"]);
             }
             SAP_PURCHASE_DEL.Z_DT_IOMP_CCS_300_PURCHASE_DEL SAPCaiGouOrderInput = new SAP_PURCHASE_DEL.Z_DT_IOMP_CCS_300_PURCHASE_DEL();
             SAPCaiGouOrderInput.EBELN = bean.OrderNo;
