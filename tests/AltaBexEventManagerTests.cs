@@ -282,6 +282,9 @@ namespace CityInterface.Tests
             ClosedCases();
             string grid = Get("EventManage/ExportDataGrid?sqlStr=" + Q("select CaseNo, 事件类型, 客户名称, 发送部门 from CIV_GD_WX_CASELIST where CaseNo = 'AB175-S2'") + "&templateName=" + Q("案件列表")).Value;
             Assert.That(Workbook(grid)[1], Is.EqualTo(new[] { "AB175-S2", "漏水", "客户AB175-S2", "温泉营业所" }));
+            WorkflowData.Execute("DELETE FROM CIV_WX_GD_GISRECORD WHERE caseno = 'AB175-S3'; INSERT INTO CIV_WX_GD_GISRECORD (Guid, caseno, 图层名称, 维修次数, 挂接时间) VALUES ('{AB175-D3}', 'AB175-S3', N'阀门175', 1, '2031-06-07 09:00:00')");
+            string linked = Get("EventManage/ExportDataGrid?sqlStr=" + Q("select CaseNo, 事件类型, 客户名称, 发送部门 from CIV_GD_WX_CASELIST where CaseNo in (select caseno from CIV_WX_GD_GISRECORD where Guid = '{AB175-D3}')") + "&templateName=" + Q("案件列表")).Value;
+            Assert.That(Workbook(linked)[1][0], Is.EqualTo("AB175-S3"), "the cases of a device named by its Guid as kept, in braces");
 
             string sheets = Get("EventManage/ExportMultiSheet?sqlStr=" + Q("{\"反馈\":\"select CASENO, 维修员, 维修方法 from CIV_GD_WX_GW_FEEDBACK where CASENO = 'AB175-S1'\",\"案件\":\"select CaseNo, 事件类型, 客户名称, 发送部门 from CIV_GD_WX_CASELIST where CaseNo = 'AB175-S1'\"}")
                 + "&templateName=" + Q("案件列表") + "&exportIds=" + Q("反馈,案件")).Value;

@@ -295,7 +295,7 @@ namespace MapgisCity_AltaBex.Code.Common
 
         public string ExportDataGrid(string sqlStr, string templateName, out string error)
         {
-            DataTable dt = DatabaseDAL.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(string.Format(sqlStr));
+            DataTable dt = DatabaseDAL.DatabaseHelper.BusinessDBInstance.ExcuteDataTable(sqlStr);
             error = "";
             int count = dt.Rows.Count;
             object missing = Type.Missing;
