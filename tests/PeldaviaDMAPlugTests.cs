@@ -114,6 +114,18 @@ namespace CityInterface.Tests
             // No meter in the area: nothing found.
             XElement none = Get("QueryUserInfo?geometry=800,800,900,800,900,900,800,900,800,800&geometryType=Polygon&inSR=1&where=&layerName=" + Q("水表"));
             Assert.That(V(none, "isSuccess") + " " + V(none, "Msg"), Is.EqualTo("true 查询结果为0"));
+            // Two users of one meter (the main meter DDB1): both found.
+            WorkflowData.Execute("INSERT INTO WaterUserInfo (用户号, 图层名, 设备编号, 用户名) VALUES ('DMAU4', @p0, 'DDB1', 'D')", "大表");
+            try
+            {
+                XElement shared = Get("QueryUserInfo?geometry=0,0,500,0,500,500,0,500,0,0&geometryType=Polygon&inSR=1&where=&layerName=" + Q("大表"));
+                Assert.That(V(shared, "isSuccess"), Is.EqualTo("true"), V(shared, "Msg"));
+                Assert.That(shared.Descendants().Where(e => e.Name.LocalName == "KeyValueOfstringstring" && V(e, "Key") == "用户号").Select(e => V(e, "Value")), Is.EquivalentTo(new[] { "DMAU3", "DMAU4" }));
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM WaterUserInfo WHERE 用户号 = 'DMAU4'");
+            }
         }
 
         [Test]

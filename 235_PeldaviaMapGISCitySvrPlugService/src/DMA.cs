@@ -1195,7 +1195,7 @@ namespace Peldavia.MapGISCitySvr.Plug.ServiceManage
                         {
                             Dictionary<string, string> att = new Dictionary<string, string>();
                             System.Data.DataRow row = table.Rows[i];
-                            result.LocationList.Add(row["设备编号"].ToString(), dic[row["设备编号"].ToString()]);
+                            result.LocationList[row["设备编号"].ToString()] = dic[row["设备编号"].ToString()];
                             for (int j = 0; j < table.Columns.Count; j++)
                             {
                                 string key = table.Columns[j].ToString();
