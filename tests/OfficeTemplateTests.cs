@@ -111,6 +111,29 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void APicturePathIsReadOnlyInsideTheProgramsFolder()
+        {
+            string dir = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "ConfCenter", "CityInterface", "Conf", "Peldavia_MapGISCitySvr_OfficeTemplate"));
+            string name = "Picture" + Guid.NewGuid().ToString("N"), inside = Path.Combine(dir, name + ".png"), outside = Path.Combine(Path.GetTempPath(), name + ".png");
+            File.WriteAllText(Path.Combine(dir, name + ".xml"), "<w:wordDocument xmlns:w=\"" + W + "\" xmlns:v=\"urn:schemas-microsoft-com:vml\" xmlns:o=\"urn:schemas-microsoft-com:office:office\"><w:body><w:p><w:r><w:pict>"
+                + "<w:binData w:name=\"a.png\"/><v:shape style=\"width:20pt;height:20pt\"><v:imagedata src=\"a.png\" o:title=\"{照片}\"/></v:shape></w:pict></w:r></w:p></w:body></w:wordDocument>");
+            foreach (string file in new[] { inside, outside })
+                File.WriteAllBytes(file, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+            Func<string, string> embedded = picture => XDocument.Parse(Site.Post(Service + "/Download/picture?Template=" + name,
+                Data("{\"properties\":{},\"tables\":{},\"pictures\":{\"照片\":{\"maintainAspectRatio\":false,\"binData\":\"" + picture + "\"}}}"), Form)).Descendants(W + "binData").Single().Value;
+            try
+            {
+                Assert.That(embedded(inside), Does.StartWith("iVBOR"));
+                Assert.That(embedded(outside), Is.EqualTo(outside));
+            }
+            finally
+            {
+                foreach (string file in new[] { inside, outside, Path.Combine(dir, name + ".xml") })
+                    File.Delete(file);
+            }
+        }
+
+        [Test]
         public void ATemplateOutsideTheTemplateFolderIsRefused()
         {
             using (var response = Site.Send("GET", Service + "/Detail?Template=" + Uri.EscapeDataString("../../app")))

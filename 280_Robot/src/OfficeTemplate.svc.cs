@@ -1685,6 +1685,9 @@ namespace Robot
             {
                 try
                 {
+                    var rootDir = Path.GetFullPath(EnvironmentTool.RootPath + Path.DirectorySeparatorChar);
+                    if (!Path.GetFullPath(possiblePath).StartsWith(rootDir, StringComparison.OrdinalIgnoreCase))
+                        return possiblePath;
                     using (var img = new Bitmap(possiblePath))
                     {
                         System.IO.MemoryStream ms = new MemoryStream();
