@@ -423,7 +423,7 @@ namespace DatabaseDAL
         /// <summary>
         /// 判断是否为由字符串、数字或NULL常量组成的逗号分隔列表
         /// </summary>
-        private static bool IsSafeValueList(string list)
+        internal static bool IsSafeValueList(string list)
         {
             if (string.IsNullOrWhiteSpace(list)) return false;
             int i = 0;

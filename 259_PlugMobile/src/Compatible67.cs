@@ -349,7 +349,7 @@ namespace Plug.Mobile
         /// <param name="info">待保存的信息</param>
         public string UploadPipeLeakInfo(string info)
         {
-            if (PhoneDBHelper.GetOpeResult("INSERT INTO PipeLeak VALUES(" + info + ")") > 0)
+            if (PhoneDBOper.IsSafeValueList(info) && PhoneDBHelper.GetOpeResult("INSERT INTO PipeLeak VALUES(" + info + ")") > 0)
                 return "成功";
             else
                 return "失败";
