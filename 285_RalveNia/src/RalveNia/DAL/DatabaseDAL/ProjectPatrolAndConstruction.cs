@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
+using System.Text.RegularExpressions;
 using RalveNia.DAL.DBUtility;
 using RalveNia.DAL.Model;
 
@@ -392,7 +393,10 @@ namespace RalveNia.DAL.DatabaseDAL
         }
         private string paging(string queyrStr, int pageIndex, int pageSize, string sortFields, string direction)//分页
         {
-            string reverse = string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "asc" : "desc";
+            if (sortFields != null && !Regex.IsMatch(sortFields, @"^[\w\s,\.\[\]]*$"))
+                sortFields = "ID";
+            direction = string.Equals((direction ?? "").Trim(), "desc", StringComparison.OrdinalIgnoreCase) ? "desc" : "asc";
+            string reverse = direction == "desc" ? "asc" : "desc";
             string sqlStr = string.Format(@" select * from ( select top  (case when (select count(1) from (select top {2} * from ({0})f)d)-{1}<0 then 0 else (select count(1) from (select top {2} * from ({0})k)d)-{1}   end)* from ( 
                                           select top {2} * from (
                                            {0}
