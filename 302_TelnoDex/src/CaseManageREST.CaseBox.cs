@@ -690,11 +690,15 @@ namespace TelnoDex
             {
                 if (String.IsNullOrWhiteSpace(tableName))
                 { throw new Exception("查询表名未赋值"); }
+                if (!IsSafeTableName(tableName))
+                { throw new Exception("查询表名无效"); }
                 if (String.IsNullOrWhiteSpace(queryCondition))
                 { throw new Exception("查询条件未赋值"); }
                 string orderBy = "";
                 if (!String.IsNullOrWhiteSpace(orderField) && !String.IsNullOrWhiteSpace(orderMode))
                 {
+                    if (!IsSafeTableName(orderField) || (orderMode.ToLower() != "asc" && orderMode.ToLower() != "desc"))
+                    { throw new Exception("排序字段或排序方式无效"); }
                     orderBy = string.Format(" order by {0} {1}", orderField, orderMode);
                 }
                 string sql = "select * from {0} where {1} {2}";
