@@ -3,6 +3,7 @@ namespace TelnoDex
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Linq;
 
     /// <summary>
     /// 接口函数方法实现类（内外网）
@@ -22,6 +23,10 @@ namespace TelnoDex
                 if (string.IsNullOrWhiteSpace((tableName)))
                 {
                     throw new Exception("表名不能为空");
+                }
+                if (!tableName.All(c => char.IsLetterOrDigit(c) || c == '_'))
+                {
+                    throw new Exception("表名无效");
                 }
                 if (string.IsNullOrWhiteSpace((filter)))
                 {
@@ -83,6 +88,10 @@ namespace TelnoDex
                 if (string.IsNullOrWhiteSpace((tableName)))
                 {
                     throw new Exception("表名不能为空");
+                }
+                if (!tableName.All(c => char.IsLetterOrDigit(c) || c == '_'))
+                {
+                    throw new Exception("表名无效");
                 }
                 if (string.IsNullOrWhiteSpace((taskKey)))
                 {
