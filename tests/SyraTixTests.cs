@@ -380,6 +380,9 @@ namespace CityInterface.Tests
             Assert.That((int)JObject.Parse(Site.Post(Service + "ChangePassword?f=json", change))["ResultCode"], Is.EqualTo(200));
             Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = 9802"), Is.EqualTo(Hash("pass-w")));
             Assert.That((int)JObject.Parse(Site.Post(Service + "ChangePassword?f=json", change.Replace("mb.wang", "nobody")))["ResultCode"], Is.EqualTo(-401));
+            // The original password no longer right (next-w): refused, the password kept.
+            Assert.That((int)JObject.Parse(Site.Post(Service + "ChangePassword?f=json", change.Replace("\"pass-w", "\"wrong-w")))["ResultCode"], Is.EqualTo(-400));
+            Assert.That(WorkflowData.Scalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = 9802"), Is.EqualTo(Hash("pass-w")));
 
             // With the OMS switch for complex passwords on, a simple one is refused.
             string state = System.IO.Path.Combine(Root, "ConfCenter", "default", "OMS", "OMSState.txt");

@@ -1263,6 +1263,11 @@ namespace SyraTix.Module
                 result.ResultMessage = "未查询到该用户";
                 return result;
             }
+            //原密码须与库中密码（SHA）一致
+            if (DBTool.ToString(DatabaseHelper.Instance.ExecuteScalar("SELECT PASSWORD FROM FLOW_USERS WHERE 用户ID = " + userID)) != ZalraVia.Commons.Security.EncryptUtils.SHA_EncryptHash(originalPwd))
+            {
+                return new ResultWithoutData { ResultCode = RC_LOGIN_FAILED, ResultMessage = "原密码不正确" };
+            }
             return ChangePwd(userID, newPwd);
         }
 
