@@ -134,8 +134,9 @@ namespace CityInterface.Tests
             string tie = "AssociateCaseToFBRecord?taskTable=" + Uri.EscapeDataString("检查下井任务表") + "&taskCode=" + task + "&feedbackTable=" + Uri.EscapeDataString("下井作业票") + "&feedbackIds=";
             Assert.That((string)JObject.Parse(Site.Get(Service + tie + ticket))["statusCode"], Is.EqualTo("0000"));
             Assert.That(Scalar("select 工单编号 from 下井作业票 where ID = @p0", ticket), Is.EqualTo(caseNo));
-            // Refused: feedback ids that are no numbers.
+            // Refused: feedback ids that are no numbers, a table name that is no plain name.
             Assert.That((string)JObject.Parse(Site.Get(Service + tie + "x"))["statusCode"], Is.EqualTo("1004"));
+            Assert.That((string)JObject.Parse(Site.Get(Service + tie.Replace("&taskCode", Uri.EscapeDataString(" t") + "&taskCode") + ticket))["statusCode"], Is.EqualTo("1004"));
         }
 
         [Test]

@@ -204,7 +204,7 @@ namespace CityServer.Maintenance.PeldaVex
             statusCode = "0000";
             errMsg = "";
 
-            if (!IsNumericIdList(feedbackIds))
+            if (!IsNumericIdList(feedbackIds) || !IsPlainName(taskTable) || !IsPlainName(feedbackTable))
             {
                 statusCode = "1004";
                 errMsg = "关联失败";
@@ -2081,6 +2081,12 @@ namespace CityServer.Maintenance.PeldaVex
         {
             long number;
             return value != null && long.TryParse(value.Trim(), out number);
+        }
+
+        // 判断表名是否只含字母、数字、'_'和'.'
+        private static bool IsPlainName(string value)
+        {
+            return !string.IsNullOrEmpty(value) && value.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.');
         }
 
         // 判断是否为逗号分隔的数字ID列表
