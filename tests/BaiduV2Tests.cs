@@ -196,6 +196,7 @@ namespace CityInterface.Tests
             Assert.That(named.Received.Last()["ak"], Is.EqualTo("citykey"));
             Assert.That(script, Is.EqualTo("var u=\"" + redirect.Replace("BdJSRedirect?", "BdJSRedirect2?")
                 + "http://api.map.baidu.com/images/blank.gif\";display=\"block\";b.onclick=function(){closePanorama()};"));
+            Assert.That(Site.Get(Service + "/BdJSRedirect?http://127.0.0.1:8120/getscript?v=2.0&ak=citykey"), Is.Empty, "an address off the map API's host");
         }
 
         [Test]
@@ -207,6 +208,7 @@ namespace CityInterface.Tests
             data.Texts["/getmodules"] = new KeyValuePair<string, string>("{\"m\":\"s.cssText='width:77px;height:32px;'+a.providerName+'x'\"}", "application/json");
             string modules = Site.Get(Service + "/BdJSRedirect2?http://api.map.baidu.com/getmodules?v=2.0&mod=pano");
             Assert.That(modules, Is.EqualTo("{\"m\":\"s.cssText='width:0px;height:0px;display:none;'+'x'\"}"));
+            Assert.That(Site.Get(Service + "/BdJSRedirect2?http://127.0.0.1:8120/getmodules?v=2.0&mod=pano"), Is.Empty, "an address off the map API's host");
         }
 
         [Test]

@@ -71,7 +71,7 @@ namespace CityServer.Baidu.v2
             }
 
             var responseString = string.Empty;
-            if (CityServerProxyConfig.UseProxy)
+            if (CityServerProxyConfig.UseProxy && reqUri.StartsWith("http://api.map.baidu.com/", StringComparison.OrdinalIgnoreCase))//只转百度地图API主机上的地址
             {
                 var bytes = Encoding.Default.GetBytes(reqUri);
                 var request = WebRequest.Create(CityServerProxyConfig.Url + "/CommonProxy") as HttpWebRequest;
@@ -124,7 +124,7 @@ namespace CityServer.Baidu.v2
                 return WebOperationContext.Current.CreateStreamResponse(BlankImg(), "image/png");
             }
 
-            if (CityServerProxyConfig.UseProxy)
+            if (CityServerProxyConfig.UseProxy && reqUri.StartsWith("http://api.map.baidu.com/", StringComparison.OrdinalIgnoreCase))//只转百度地图API主机上的地址
             {
                 var bytes = Encoding.Default.GetBytes(reqUri);
                 var request = WebRequest.Create(CityServerProxyConfig.Url + "/CommonProxy") as HttpWebRequest;
