@@ -1293,10 +1293,7 @@ namespace CityServer.Portal
                             string oldWxId= DBTool.ToString(DataBaseHelper.ExecuteScalar("select wxid from FLOW_USERS where 用户id=" + result.userID));
                             if (string.IsNullOrEmpty(oldWxId)) //登陆名称已被占用，但是原始账户微信未绑定
                             {
-                                if(clinet.U_DeleteUser_Internal(result.userID.ToString(),"","").success) //将原始账户id删除
-                                {
-                                    result = clinet.U_AddUser_Single(ouID, loginName, password, userName, phone, email, ddid, wxid, "", "");
-                                }
+                                result.success = clinet.U_EditUser_Internal(ouID, loginName, password, userName, phone, email, ddid, wxid, "", "").success; //原始账户绑定微信
                             }
                         }                      
                     }
