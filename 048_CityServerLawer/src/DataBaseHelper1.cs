@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 
 namespace CityServer.Lawer
 {
@@ -88,6 +89,7 @@ namespace CityServer.Lawer
         public DataTable ExcuteSql(string TableName, string sql,out string err)
         {
             err = "";
+            CheckNames(TableName, false);
             string com = "";
             if (sql == null)
             {
@@ -235,6 +237,8 @@ namespace CityServer.Lawer
         {
 
             err = "";
+            CheckNames(TableNames, false);
+            CheckNames(ColumnNames, true);
             string com = string.Format("Insert Into {0}({1}) Values {2} ",TableNames, ColumnNames, RowValues);
             try
             {
@@ -259,6 +263,7 @@ namespace CityServer.Lawer
         public int ExecuteDeleteSql(string TableNames, string sql,out string err)
         {
             err = "";
+            CheckNames(TableNames, false);
             string com = string.Format("delete from {0} where {1}", TableNames, sql);
             try
             {
@@ -278,6 +283,7 @@ namespace CityServer.Lawer
         public int UpdataDeleteSql(string TableNames, string SetValue,string sql, out string err)
         {
             err = "";
+            CheckNames(TableNames, false);
             string com = string.Format("Update {0} Set {1} where {2}", TableNames, SetValue,sql);
             try
             {
@@ -294,5 +300,15 @@ namespace CityServer.Lawer
             }
         }
         #endregion
+
+        //表名只能是一个名称（可带架构名、方括号），字段名可以是逗号分隔的名称
+        private static void CheckNames(string names, bool list)
+        {
+            string name = @"\s*[\w\.\[\]]+\s*";
+            if (names == null || !Regex.IsMatch(names, "^" + name + (list ? "(," + name + ")*" : "") + "$"))
+            {
+                throw new Exception("名称无效：" + names);
+            }
+        }
     }
 }
