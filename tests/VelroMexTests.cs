@@ -177,6 +177,30 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>Without the hotline's interface (no token or key), a resource is fetched from the hotline's server only.</summary>
+        [Test]
+        public void WithoutTheHotlinesInterfaceAResourceIsFetchedFromTheHotlinesServerOnly()
+        {
+            object common = WorkflowData.Scalar("SELECT TOP 1 NODEID FROM SYSDATADICTIONARY WHERE NODENAME = N'通用配置'");
+            if (common == null) WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31620, N'通用配置', '', -1)");
+            WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (31621, 31622, 31623)");
+            WorkflowData.Execute("INSERT INTO SYSDATADICTIONARY (NODEID, NODENAME, NODEVALUE, PARENTID) VALUES (31621, N'绍兴热线_IPAddr', 'http://127.0.0.1:8120/sxhotline/api/', @p0)", common ?? 31620);
+            const string download = "/VelroMex.Code.Common/CallCenterREST.svc/DownloadByteResource?path=";
+            try
+            {
+                using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8120/").Route("/sxhotline/", (c, p, b) => "图316"))
+                using (new CityInterface.Stubs.SmsGateway("http://127.0.0.1:8121/").Route("/files/", (c, p, b) => "图316"))
+                {
+                    Assert.That(Value(Get(download + Uri.EscapeDataString("http://127.0.0.1:8120/sxhotline/WorkTaskImages/a316.jpg")), "ResultCode"), Is.EqualTo("200"));
+                    Assert.That(Value(Get(download + Uri.EscapeDataString("http://127.0.0.1:8121/files/a316.jpg")), "ResultMessage"), Does.EndWith("资源路径无效"));
+                }
+            }
+            finally
+            {
+                WorkflowData.Execute("DELETE FROM SYSDATADICTIONARY WHERE NODEID IN (31621, 31622, 31623)");
+            }
+        }
+
         private static void WorkUser(int id, string name, string loginName, string column, string account)
         {
             WorkflowData.Execute("DELETE FROM FLOW_USERS WHERE 用户ID = @p0", id);

@@ -450,7 +450,7 @@ namespace VelroMex.Code.Common
         }
 
         /// <summary>
-        /// 根据路径获取资源文件
+        /// 根据路径获取资源文件（不调用热线接口时只取热线服务器（绍兴热线_IPAddr）上的地址）
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
@@ -468,9 +468,10 @@ namespace VelroMex.Code.Common
 
             ResultData<byte[]> resData = new ResultData<byte[]>();
 
-            Uri resourceUri;
+            Uri resourceUri, hotlineUri;
             if (!Uri.TryCreate(actualUrl, UriKind.Absolute, out resourceUri)
-                || (resourceUri.Scheme != Uri.UriSchemeHttp && resourceUri.Scheme != Uri.UriSchemeHttps))
+                || (resourceUri.Scheme != Uri.UriSchemeHttp && resourceUri.Scheme != Uri.UriSchemeHttps)
+                || (!useInterface && !(Uri.TryCreate(ipAddr, UriKind.Absolute, out hotlineUri) && resourceUri.Authority == hotlineUri.Authority)))
             {
                 exceptionData(resData, "资源路径无效");
                 return resData;
