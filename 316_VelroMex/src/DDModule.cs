@@ -581,7 +581,7 @@ namespace VelroMex
                 jobNum = localUser.DataList[0];
             }
             //用户登陆
-            string deviceId = "3.1415926";
+            string deviceId = System.Configuration.ConfigurationManager.AppSettings["ThreePartLoginPassword"];
             return new LoginOrOut().UserLogin(jobNum, deviceId, "", "", "", "");
         }
 
@@ -624,7 +624,7 @@ namespace VelroMex
                 return null;
             }
             errMsg = "";
-            string deviceId = "3.1415926";
+            string deviceId = System.Configuration.ConfigurationManager.AppSettings["ThreePartLoginPassword"];
             return new LoginOrOut().UserLogin(jobNum, deviceId, "", "", "", "");
         }
 
@@ -673,7 +673,7 @@ namespace VelroMex
                 return null;
             }
             errMsg = "";
-            string deviceId = "3.1415926";
+            string deviceId = System.Configuration.ConfigurationManager.AppSettings["ThreePartLoginPassword"];
             return new LoginOrOut().UserLogin(jobNum, deviceId, "", "", "", "");
         }
     }

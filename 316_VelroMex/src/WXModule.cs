@@ -414,7 +414,7 @@ namespace VelroMex
                     }
                     uid = userRr.DataList[0];
                 }
-                string password = "3.1415926";
+                string password = System.Configuration.ConfigurationManager.AppSettings["ThreePartLoginPassword"];
                 ResultData<UserBean> rr = new SyraTix.Module.LoginOrOut().UserLogin(uid, password, "", "", "", "");
                 return rr;
 
