@@ -83,6 +83,15 @@ namespace CityInterface.Tests
             }
         }
 
+        /// <summary>An expression report's argument goes into its SQL as a literal (its quotes doubled).</summary>
+        [Test]
+        public void AnExpressionReportsArgumentGoesIntoItsSqlAsALiteral()
+        {
+            var query = new ReadXml.Recordset("用户", "1", "exp", "SELECT * FROM 用户 WHERE 户名 = '{户名}'");
+            query.paradict.Add("name", new ReadXml.Parameter("name", "户名", ReadXml.ReportCenterArgType.String, "O'NEIL"));
+            Assert.That(query.Query(), Is.EqualTo("SELECT * FROM 用户 WHERE 户名 = 'O''NEIL'"));
+        }
+
         /// <summary>The form's values are taken as sent, not URL-decoded (Tools.FillFromString).</summary>
         [Test]
         public void HtmlTableBecomesAWorkbookWithItsMergedCells()

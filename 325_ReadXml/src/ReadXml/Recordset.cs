@@ -37,7 +37,14 @@ namespace ReadXml
             {
                 if (!string.IsNullOrEmpty(paradict[key].Value))
                 {
-                    sql = sql.Replace("{" + paradict[key].Name + "}", paradict[key].Value);
+                    //参数值只作字面量代入：单引号加倍，整数、浮点参数须是数
+                    double number;
+                    if ((paradict[key].Type == ReportCenterArgType.Int || paradict[key].Type == ReportCenterArgType.Float)
+                        && !double.TryParse(paradict[key].Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+                    {
+                        throw new Exception("参数" + paradict[key].Name + "的值不是数值");
+                    }
+                    sql = sql.Replace("{" + paradict[key].Name + "}", paradict[key].Value.Replace("'", "''"));
                 }
                 else
                 {
