@@ -168,6 +168,8 @@ namespace CityInterface.Tests
 
             Assert.That(Import("nobody331").Elements().First(e => e.Name.LocalName == "ImportExcelWaterMetersResult").Value, Is.EqualTo("0"));
             Assert.That(Upload("..%2F..%2Fmeter331", Workbook()), Is.Not.EqualTo(HttpStatusCode.OK), "a name outside the upload folder");
+            Call("UploadExcelFile", "<uploader>../meter331</uploader><fileBytes>" + Convert.ToBase64String(Workbook()) + "</fileBytes>");
+            Assert.That(Result(Import("../meter331")), Is.EqualTo(0), "a name outside the upload folder");
         }
 
         [Test]

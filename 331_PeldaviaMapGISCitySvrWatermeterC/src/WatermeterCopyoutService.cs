@@ -412,11 +412,22 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
         {
             try
             {
-                System.IO.File.WriteAllBytes(AppDomain.CurrentDomain.BaseDirectory + "UpLoadFile/" + uploader + ".xls", fileBytes);
+                string path = AppDomain.CurrentDomain.BaseDirectory + "UpLoadFile/" + uploader + ".xls";
+                if (IsInUploadFolder(path))
+                    System.IO.File.WriteAllBytes(path, fileBytes);
             }
             catch 
             { 
             }
+        }
+
+        /// <summary>
+        /// 路径是否在上传目录（UpLoadFile）之内
+        /// </summary>
+        private static bool IsInUploadFolder(string path)
+        {
+            string folder = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "UpLoadFile/").TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(path).StartsWith(folder, StringComparison.OrdinalIgnoreCase);
         }
 
         public int ImportExcelWaterMeters(string userName, int planID, out List<WaterMeter> waterMeters)
@@ -427,7 +438,7 @@ namespace Peldavia.MapGISCitySvr.WatermeterCopyoutService
             {
                 string uploader = userName;
                 string path = AppDomain.CurrentDomain.BaseDirectory + "UpLoadFile/" + uploader + ".xls";
-                if (System.IO.File.Exists(path))
+                if (IsInUploadFolder(path) && System.IO.File.Exists(path))
                 {
                     waterMeters=ImportExcelToDB(path);
                     if (waterMeters == null || waterMeters.Count <= 0)
