@@ -313,6 +313,7 @@ namespace CityInterface.Tests
             JToken renamed = Json(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001", "newname", "东区阀门1001改");
             Assert.That(renamed.ToString(), Does.Contain("0000"));
             Assert.That((int)Json(plans, "method", "GetPatrolPlanByC", "planname", "东区阀门1001改")["total"], Is.EqualTo(1));
+            Assert.That(Call(plans, "method", "UpdatePlanName", "id", id, "oldname", "东区阀门1001改", "newname", "O'NEIL1001"), Does.Contain("0000"), "a name with an apostrophe");
 
             Assert.That(Call(plans, "method", "UpdatePlanCycle", "id", (string)cycle["id"], "cycle", "每旬1001", "timelen", "11", "timeunit", "天"), Is.EqualTo("1"));
             Assert.That(Call(plans, "method", "DelPlanCycle", "id", (string)cycle["id"]), Is.EqualTo("1"));

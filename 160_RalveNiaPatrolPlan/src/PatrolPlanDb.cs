@@ -620,7 +620,7 @@ namespace RalveNia.PatrolPlan
         public static void UpdatePlanName(string PlanID, string OldPlanName, string NewPlanName, ref string StatusCode, ref string ErrMsg)
         {
             //查询是否已存在
-            string sql = "select ID from PATROL_PLANTBL where ISEXIT = 1 and PLANNAME = '" + NewPlanName + "'";
+            string sql = "select ID from PATROL_PLANTBL where ISEXIT = 1 and PLANNAME = '" + NewPlanName.Replace("'", "''") + "'";
             int rs = DatabaseHelper.PatrolDBInstance.GetRecordCount(sql, out ErrMsg);
             if (rs > 0)
             {
@@ -629,7 +629,7 @@ namespace RalveNia.PatrolPlan
                 return;
             }
 
-            sql = "update PATROL_PLANTBL set PLANNAME = '" + NewPlanName + "' where ID = " + PlanID;
+            sql = "update PATROL_PLANTBL set PLANNAME = '" + NewPlanName.Replace("'", "''") + "' where ID = " + int.Parse(PlanID);
             rs = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out ErrMsg);
             if (rs < 0 || ErrMsg != "")
             {
@@ -638,8 +638,8 @@ namespace RalveNia.PatrolPlan
                 return;
             }
 
-            sql = "update FLOWDOINGCASE set 案件名称 = replace(案件名称,'" + OldPlanName + "','" + NewPlanName + "') "
-                + "where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + PlanID + ")";
+            sql = "update FLOWDOINGCASE set 案件名称 = replace(案件名称,'" + OldPlanName.Replace("'", "''") + "','" + NewPlanName.Replace("'", "''") + "') "
+                + "where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + int.Parse(PlanID) + ")";
             rs = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out ErrMsg);
             if (rs < 0 || ErrMsg != "")
             {
@@ -647,7 +647,7 @@ namespace RalveNia.PatrolPlan
                 ErrMsg = "修改任务名称失败";
                 return;
             }
-            sql = "update FLOW_CASEINFO set 案件名称 = replace(案件名称,'" + OldPlanName + "','" + NewPlanName + "') where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + PlanID + ")";
+            sql = "update FLOW_CASEINFO set 案件名称 = replace(案件名称,'" + OldPlanName.Replace("'", "''") + "','" + NewPlanName.Replace("'", "''") + "') where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + int.Parse(PlanID) + ")";
             rs = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out ErrMsg);
             if (rs < 0 || ErrMsg != "")
             {
@@ -655,7 +655,7 @@ namespace RalveNia.PatrolPlan
                 ErrMsg = "修改任务名称失败";
                 return;
             }
-            sql = "update LANDFLOWGLOB set 案件名称 = replace(案件名称,'" + OldPlanName + "','" + NewPlanName + "') where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + PlanID + ")";
+            sql = "update LANDFLOWGLOB set 案件名称 = replace(案件名称,'" + OldPlanName.Replace("'", "''") + "','" + NewPlanName.Replace("'", "''") + "') where 案件编号 in (select CASENO from PATROL_PLANFLOW where PLAN_ID = " + int.Parse(PlanID) + ")";
             rs = DatabaseHelper.PatrolDBInstance.ExecuteNonQuery(sql, out ErrMsg);
             if (rs < 0 || ErrMsg != "")
             {
