@@ -300,9 +300,10 @@ namespace CityInterface.Tests
             StringAssert.EndsWith("/信息类型175.xlsx", Posted("EventManage/ExportDataTableThroughJson", new { templateName = "信息类型175", exportJson = "[{'信息类型':'管道维修'}]" }));
             StringAssert.EndsWith("/案件175.xlsx", Posted("EventManage/ExportFromSql", new { inSql = "select CaseNo from CIV_GD_WX_CASELIST where CaseNo like 'AB175-S%'", inXlsName = "案件175" }));
 
-            // Refused: a template that is not there, a sheet the template has not.
+            // Refused: a template that is not there, a sheet the template has not, queries that are no JSON object.
             StringAssert.Contains("Could not find", Site.Get(Service + "EventManage/ExportDataGrid?sqlStr=" + Q("select CaseNo from CIV_GD_WX_CASELIST") + "&templateName=" + Q("没有的模板")));
             Assert.That((string)JArray.Parse(Get("EventManage/ExportMultiSheet?sqlStr=" + Q("{\"案件\":\"select 1\"}") + "&templateName=" + Q("案件列表") + "&exportIds=" + Q("其他")).Value)[0], Is.EqualTo("模板中没有页签：其他"));
+            Assert.That((string)JArray.Parse(Get("EventManage/ExportMultiSheet?sqlStr=" + Q("select 1") + "&templateName=" + Q("案件列表") + "&exportIds=" + Q("案件")).Value)[0], Is.Not.Empty, "a failure is told as one");
         }
 
         [Test]

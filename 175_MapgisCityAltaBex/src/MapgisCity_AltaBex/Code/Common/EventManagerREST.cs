@@ -382,7 +382,7 @@ namespace MapgisCity_AltaBex.Code.Common
         /// <param name="sqlStr">从前端传过来的json,包含sql语句</param>
         /// <param name="templateName">模板名称</param>
         /// <param name="exportIds">需要加载的页签及其顺序</param>
-        /// <returns>工作簿的路径和异常的信息</returns>
+        /// <returns>异常的信息（成功时为空）和工作簿的路径</returns>
         public String ExportMultiSheet(String sqlStr, String templateName, String exportIds)
         {
             try
@@ -395,7 +395,7 @@ namespace MapgisCity_AltaBex.Code.Common
             }
             catch (Exception ex)
             {
-                return "[\"" + "" + "\",\"" + ex.Message + "\"]";
+                return "[\"" + ex.Message + "\",\"" + "" + "\"]";
 
             }
         }
