@@ -769,7 +769,7 @@ namespace TelnoDex
         /// Accepts only non-blank names made of Unicode letters, digits and '_'. Dots, brackets,
         /// spaces and quotes are rejected, so schema-qualified names such as a.b return false.
         /// </summary>
-        private static bool IsSafeTableName(string tableName)
+        internal static bool IsSafeTableName(string tableName)
         {
             if (string.IsNullOrWhiteSpace(tableName))
             {

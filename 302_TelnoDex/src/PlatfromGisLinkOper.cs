@@ -3,7 +3,6 @@ namespace TelnoDex
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Linq;
 
     /// <summary>
     /// 接口函数方法实现类（内外网）
@@ -24,7 +23,7 @@ namespace TelnoDex
                 {
                     throw new Exception("表名不能为空");
                 }
-                if (!tableName.All(c => char.IsLetterOrDigit(c) || c == '_'))
+                if (!CaseManageREST.IsSafeTableName(tableName))
                 {
                     throw new Exception("表名无效");
                 }
@@ -89,7 +88,7 @@ namespace TelnoDex
                 {
                     throw new Exception("表名不能为空");
                 }
-                if (!tableName.All(c => char.IsLetterOrDigit(c) || c == '_'))
+                if (!CaseManageREST.IsSafeTableName(tableName))
                 {
                     throw new Exception("表名无效");
                 }
