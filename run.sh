@@ -64,7 +64,8 @@ start_sqlserver() {
     nohup dotnet "$SQLSERVER/bin/SqlServer.dll" --port $SQLSERVER_PORT --db "$RUN/CityInterface.db" --schema "$ROOT/schema" \
         > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
-    for i in $(seq 1 30); do
+    # Loading schema/*.sql takes some 30 s on 2 cores (a commit a statement).
+    for i in $(seq 1 120); do
         grep -q "listening on" "$RUN/sqlserver.log" && return 0
         kill -0 "$(cat "$RUN/sqlserver.pid")" 2>/dev/null || break
         sleep 1
