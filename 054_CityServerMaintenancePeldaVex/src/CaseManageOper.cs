@@ -2084,7 +2084,7 @@ namespace CityServer.Maintenance.PeldaVex
         }
 
         // 判断表名是否只含字母、数字、'_'和'.'
-        private static bool IsPlainName(string value)
+        internal static bool IsPlainName(string value)
         {
             return !string.IsNullOrEmpty(value) && value.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.');
         }

@@ -701,7 +701,7 @@ namespace CityServer.Maintenance.PeldaVex
             // The table name is concatenated into SQL, so only letters, digits, '_' and '.' are
             // accepted. An empty or invalid name returns with a message but statusCode stays
             // "0000".
-            if (string.IsNullOrEmpty(tableName) || !tableName.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.'))
+            if (!CaseManageOper.IsPlainName(tableName))
             {
                 errMsg = "无效的表名";
                 return;
