@@ -137,6 +137,7 @@ namespace CityInterface.Tests
                 Assert.That(Code(history), Is.EqualTo("0000"), history.ToString());
                 Assert.That(history["getMe"][0]["values"].Select(v => (string)v["sourceType"]), Does.Contain("cpu"));
 
+                Assert.That(Code(Get("OMManage/CreateSite?userID=96705&server=127.0.0.1")), Does.Contain("权限验证失败"));
                 JObject created = Get("OMManage/CreateSite?userID=96704&server=127.0.0.1");
                 Assert.That(Code(created), Is.EqualTo("0000"), created.ToString());
                 string service = (string)created["info"];

@@ -1307,6 +1307,13 @@ namespace CityServer.Portal
             statusCode = "0000";
             errMsg = "";
             string retObj = "";
+            //权限判断
+            if (!GetQueryAuthority(userID, out errMsg) || !string.IsNullOrEmpty(errMsg))
+            {
+                statusCode = "2001";
+                errMsg = "EX" + statusCode + "：权限验证失败, " + errMsg;
+                return retObj;
+            }
             //服务端
             TTransport transport;
             Platform.Admin.HostManage.ManageService.Client client;
