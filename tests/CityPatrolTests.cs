@@ -403,6 +403,8 @@ namespace CityInterface.Tests
             Assert.That(browser.Send(box + "PlanDoneDrowBack&id=" + doneStep), Is.Empty);
             JToken undone = JToken.Parse(browser.Send(box + "GetPlanUndone", "page=1&rows=100"));
             Assert.That((string)undone["rows"].Single(r => (string)r["caseno"] == caseNo)["cname"], Is.EqualTo("北区管网1001"));
+            StringAssert.Contains(caseNo, browser.Send(box + "GetPlanDoneByC", "casename=" + Uri.EscapeDataString("北区管网1001")));
+            Assert.That((int)JToken.Parse(browser.Send(box + "GetPlanDoneByC", "casename=" + Uri.EscapeDataString("O'NEIL")))["total"], Is.EqualTo(0), "a name with an apostrophe");
             StringAssert.Contains(caseNo, browser.Send(Patrol + "PatrolManager/DataPatrolMan.ashx?method=GetAllNewCase&FlowCode=1002"));
             // Taken in hand (a hand-over direction under 100000, as the engine keeps a case opened), it is in his doing box.
             WorkflowData.Execute("UPDATE FLOWDOINGCASE SET 移交方向 = 1 WHERE 案件编号 = @p0", caseNo);

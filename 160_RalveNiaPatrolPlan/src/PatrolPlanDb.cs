@@ -1453,7 +1453,7 @@ namespace RalveNia.PatrolPlan
             }
             if (!string.IsNullOrWhiteSpace(ptype))
             {
-                sql += "and t1.PLANTYPEID in (select ID from PATROL_PLANTYPE where PLANTYPE like '%" + ptype + "%') ";
+                sql += "and t1.PLANTYPEID in (select ID from PATROL_PLANTYPE where PLANTYPE like '%" + ptype.Replace("'", "''") + "%') ";
             }
             if (!string.IsNullOrWhiteSpace(pname))
             {
@@ -1461,18 +1461,18 @@ namespace RalveNia.PatrolPlan
             }
             if (!string.IsNullOrWhiteSpace(cname))
             {
-                sql += "and t3.案件名称 like '%" + cname + "%'";
+                sql += "and t3.案件名称 like '%" + cname.Replace("'", "''") + "%'";
             }
 
             if (!string.IsNullOrWhiteSpace(sttime) && !string.IsNullOrWhiteSpace(endtime))
             {
                 if (SqlStrServerType == "SQLSERVER")
                 {
-                    sql += "and t2.ASSIGN_TIME >='" + sttime + "' and t2.ASSIGN_TIME <='" + endtime + "'";
+                    sql += "and t2.ASSIGN_TIME >='" + sttime.Replace("'", "''") + "' and t2.ASSIGN_TIME <='" + endtime.Replace("'", "''") + "'";
                 }
                 else if (SqlStrServerType == "ORACLE")
                 {
-                    sql += "and t2.ASSIGN_TIME >= to_date('" + sttime + "','yyyy-mm-dd hh24:mi:ss') and t2.ASSIGN_TIME <= to_date('" + endtime + "','yyyy-mm-dd hh24:mi:ss')";
+                    sql += "and t2.ASSIGN_TIME >= to_date('" + sttime.Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss') and t2.ASSIGN_TIME <= to_date('" + endtime.Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss')";
                 }
                 else
                 {
