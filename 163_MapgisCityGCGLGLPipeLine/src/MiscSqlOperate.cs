@@ -124,7 +124,7 @@ namespace MapgisCity_GCGL_GL_PipeLine
             string sql = obj.sql;
             string queryStr="";
             int totalSum=0;
-            if (sql.Contains("select")||sql.Contains("SELECT"))
+            if ((sql.Contains("select")||sql.Contains("SELECT")) && System.Text.RegularExpressions.Regex.IsMatch(obj.sortFields ?? "", @"^\s*[\w.]+(\s*,\s*[\w.]+)*\s*\z") && System.Text.RegularExpressions.Regex.IsMatch(obj.direction ?? "", @"^\s*(asc|desc|ASC|DESC)?\s*\z"))
             {
                 totalSum = this.getSumFromSql(sql);
                 string qryPaged = this.paging(sql, obj.pageIndex, obj.pageSize, obj.sortFields, obj.direction);
