@@ -36,6 +36,8 @@ namespace CityPatrol.ELNOTO
             {
                 string filename = context.Request["filename"];
                 filename = filename.Split(',')[1].Split('"')[3].Trim();
+                string uploadRoot = Path.GetFullPath(Peldavia.MapGISCitySvr.Lawer.Base.EnvironmentTool.OutFilesUploadPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (!Path.GetFullPath(filename).StartsWith(uploadRoot, StringComparison.OrdinalIgnoreCase)) throw new ArgumentException("文件名无效");
                 string id = string.Empty;
 
                 DataSet ds = ExcelUtilties.ReadExcel2DataSet(filename);
