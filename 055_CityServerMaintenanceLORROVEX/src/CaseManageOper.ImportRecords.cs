@@ -303,7 +303,7 @@ namespace CityServer.Maintenance.LORROVEX
             var insertValue = $"insert ({fieldList}) values ({valueList})";
             var updateValue = $"update set {updateList}";
 
-            return string.Format(sql, tableName, ID, updateValue, insertValue, EscapeSqlLiteral(caseNo));
+            return string.Format(sql, QuoteIdentifier(tableName ?? ""), ID, updateValue, insertValue, EscapeSqlLiteral(caseNo));
         }
 
         public string GetFileFinalPath(string filePath, out string errMsg, out string statusCode, out bool flag)
