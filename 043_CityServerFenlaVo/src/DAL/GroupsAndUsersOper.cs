@@ -254,8 +254,8 @@ namespace CityServer.FenlaVo.DAL
                     }
                     else
                     {
-                        // Each new account gets this fixed stored password value.
-                        int id = AddUser(ouId, loginId, "09EDE4BC0A952D177E3B2237F599461CEF104B53", userName, phone, email, "", "", "", "", "");
+                        // Each new account gets the stored password value of the setting FenlaVoSyncUserPassword.
+                        int id = AddUser(ouId, loginId, System.Configuration.ConfigurationManager.AppSettings["FenlaVoSyncUserPassword"], userName, phone, email, "", "", "", "", "");
                     }
                 }
                 #endregion
