@@ -653,6 +653,27 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void TheCaseOverviewFiltersOnAWorkOrderFieldWhoseValueHasAQuote()
+        {
+            string caseNo = OpenCase("TD-CO-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            WorkflowData.Execute("INSERT INTO " + CaseTable + " (工单编号, 处理意见) VALUES (@p0, N'O''NEIL')", caseNo);
+            WorkflowData.Execute("UPDATE 工单流程配置表 SET 列表表头 = N'事件编号,处理意见' WHERE 流程名称 = N'测试流程'");
+            try
+            {
+                var param = new JObject { ["pageSize"] = "10", ["pageIndex"] = "1", ["sortFields"] = "工单编号", ["direction"] = "desc", ["sysType"] = "业务系统", ["eventType"] = EventName, ["flowName"] = "测试流程",
+                    ["filerList"] = new JArray(new JObject { ["columnName"] = "处理意见", ["columnWhere"] = "=", ["columnValue"] = "O'NEIL" }) };
+                JObject box = JObject.Parse(Site.Post(Svc + "GetCaseEditableOverviewBoxWithPaging", param.ToString()));
+                Assert.That((string)box["say"]["statusCode"], Is.EqualTo("0000"), box.ToString());
+                Assert.That(box["getMe"].Select(c => (string)c["CaseNo"]), Is.EqualTo(new[] { caseNo }));
+            }
+            finally
+            {
+                WorkflowData.Execute("UPDATE 工单流程配置表 SET 列表表头 = NULL WHERE 流程名称 = N'测试流程'");
+                CloseCase(caseNo);
+            }
+        }
+
+        [Test]
         public void TheDoneBoxStateCountsKeepToTheBusinessTypeAsked()
         {
             string eventCode = "TD-DS-" + Guid.NewGuid().ToString("N").Substring(0, 8), caseNo = "TD-DSC-" + Guid.NewGuid().ToString("N").Substring(0, 8);

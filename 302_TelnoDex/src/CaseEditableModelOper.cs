@@ -914,11 +914,11 @@ namespace TelnoDex
                     {
                         if (filerList[i].columnWhere.Equals("like"))
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '%" + filerList[i].columnValue + "%'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '%" + filerList[i].columnValue.Replace("'", "''") + "%'";
                         }
                         else
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '" + filerList[i].columnValue + "'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '" + filerList[i].columnValue.Replace("'", "''") + "'";
                         }
                     }
                 }
@@ -1157,11 +1157,11 @@ namespace TelnoDex
                     {
                         if (filerList[i].columnWhere.Equals("like"))
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '%" + filerList[i].columnValue + "%'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '%" + filerList[i].columnValue.Replace("'", "''") + "%'";
                         }
                         else
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '" + filerList[i].columnValue + "'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '" + filerList[i].columnValue.Replace("'", "''") + "'";
                         }
                     }
                 }
@@ -2062,11 +2062,11 @@ namespace TelnoDex
                     {
                         if (filerList[i].columnWhere.Equals("like"))
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '%" + filerList[i].columnValue + "%'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '%" + filerList[i].columnValue.Replace("'", "''") + "%'";
                         }
                         else
                         {
-                            sql += " and t1." + filerList[i].columnName + " " + filerList[i].columnWhere + " " + " '" + filerList[i].columnValue + "'";
+                            sql += " and t1." + EventMethod.QuoteColumnName(filerList[i].columnName) + " " + EventMethod.ToFilterOperator(filerList[i].columnWhere) + " " + " '" + filerList[i].columnValue.Replace("'", "''") + "'";
                         }
                     }
                 }

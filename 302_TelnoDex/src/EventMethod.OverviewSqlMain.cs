@@ -20,7 +20,7 @@ namespace TelnoDex
         /// <summary>
         /// 将列名作为标识符引用
         /// </summary>
-        private static string QuoteColumnName(string name)
+        internal static string QuoteColumnName(string name)
         {
             // Closing brackets are doubled so the name cannot end the identifier early, e.g. "a]b"
             // becomes [a]]b]. A null name yields [].
@@ -30,7 +30,7 @@ namespace TelnoDex
         /// <summary>
         /// 校验过滤条件的比较运算符
         /// </summary>
-        private static string ToFilterOperator(string op)
+        internal static string ToFilterOperator(string op)
         {
             string[] operators = { "=", "<>", "!=", ">", "<", ">=", "<=", "like", "not like" };
             // Runs of whitespace collapse to one space, so "not   like" is accepted. The caller's
