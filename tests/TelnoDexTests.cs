@@ -674,6 +674,15 @@ namespace CityInterface.Tests
         }
 
         [Test]
+        public void AFieldsValuesAreReadOnlyUnderAPlainTableAndFieldName()
+        {
+            JObject found = Get("GetFieldValueFromTable?tableName=" + EventTable + "&fieldValue=" + Q("事件状态") + "&filter=&encryption=");
+            Assert.That((string)found["say"]["statusCode"], Is.EqualTo("0000"), found.ToString());
+            JObject refused = Get("GetFieldValueFromTable?tableName=" + EventTable + "&fieldValue=" + Q("O'NEIL") + "&filter=&encryption=");
+            Assert.That((string)refused["say"]["errMsg"], Does.EndWith("表名或字段名无效"), refused.ToString());
+        }
+
+        [Test]
         public void TheDoneBoxStateCountsKeepToTheBusinessTypeAsked()
         {
             string eventCode = "TD-DS-" + Guid.NewGuid().ToString("N").Substring(0, 8), caseNo = "TD-DSC-" + Guid.NewGuid().ToString("N").Substring(0, 8);

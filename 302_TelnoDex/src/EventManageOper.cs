@@ -320,6 +320,12 @@ namespace TelnoDex
         {
             statusCode = "0000";
             errMsg = "";
+            if (!CaseManageREST.IsSafeTableName(tableName) || !CaseManageREST.IsSafeTableName(fieldValue))
+            {
+                statusCode = "1004";
+                errMsg = "EX" + statusCode + "：表名或字段名无效";
+                return null;
+            }
             string sql = $"select distinct {fieldValue} from {tableName} where 1=1 ";
             if (!string.IsNullOrWhiteSpace(filter))
             {
