@@ -293,6 +293,10 @@ namespace TelnoDex
                         }
                         if (!string.IsNullOrWhiteSpace(orderWhere))
                         {
+                            if (!System.Text.RegularExpressions.Regex.IsMatch(orderWhere, @"^\s*order\s+by\s+[\w\.]+(\s+(asc|desc))?(\s*,\s*[\w\.]+(\s+(asc|desc))?)*\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                            {
+                                throw new Exception("排序条件无效");
+                            }
                             tableSql = "select * from ("+ tableSql + ")s " +orderWhere;
                         }
                         view = dh.ExecuteDataTable(tableSql);
