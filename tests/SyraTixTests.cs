@@ -166,6 +166,7 @@ namespace CityInterface.Tests
             Assert.That(row["DataList"].Select(p => (string)p["key"] + "=" + (string)p["value"]), Is.EqualTo(new[] { "名称=王五", "PHONE=13900009802" }));
             JObject none = Call("GetTableSingleRowInfo?tableName=&whereClause=&columns=");
             Assert.That((string)none["ResultMessage"], Is.EqualTo("Argument tableName cannot be empty."));
+            Assert.That((string)Call("GetTableSingleRowInfo?tableName=O'NEIL&whereClause=&columns=")["ResultMessage"], Is.EqualTo("Argument tableName or columns is not a plain name."));
         }
 
         [Test]
