@@ -802,7 +802,7 @@ namespace SyraTix.Module
             try
             {
                 System.DirectoryServices.DirectorySearcher search = new System.DirectoryServices.DirectorySearcher(dcEntryMgr);
-                search.Filter = string.Format("(&({0}={1}))", ldap.userAttribute, userName);
+                search.Filter = string.Format("(&({0}={1}))", ldap.userAttribute, MapgisCity_PatrolRepair_Lordazo.Code.Module.LDAPHelper.EscapeLdapFilter(userName));
                 searchResult = search.FindOne();
                 string strPath = "";
                 int i;

@@ -35,7 +35,7 @@ namespace MapgisCity_PatrolRepair_Lordazo.Code.Module
         /// <summary>
         /// 转义LDAP过滤条件中的特殊字符
         /// </summary>
-        private static string EscapeLdapFilter(string value)
+        internal static string EscapeLdapFilter(string value)
         {
             if (value == null)
             {
