@@ -664,7 +664,7 @@ namespace SyraTix.Code.Common
                 return result;
             }
             // 表名和列名只接受普通名称(字母、数字、_、.)
-            if (!IsPlainName(tableName.Trim()) || (!string.IsNullOrWhiteSpace(columns) && !columns.Split(',').All(c => IsPlainName(c.Trim()))))
+            if (!CityServer.Maintenance.PeldaVex.CaseManageOper.IsPlainName(tableName.Trim()) || (!string.IsNullOrWhiteSpace(columns) && !columns.Split(',').All(c => CityServer.Maintenance.PeldaVex.CaseManageOper.IsPlainName(c.Trim()))))
             {
                 result.ResultCode = -100;
                 result.ResultMessage = "Argument tableName or columns is not a plain name.";
@@ -704,10 +704,6 @@ namespace SyraTix.Code.Common
             result.ResultCode = 200;
             result.ResultMessage = "Succeed";
             return result;
-        }
-        private static bool IsPlainName(string name)
-        {
-            return name.Length > 0 && name.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.');
         }
         /// <summary>
         /// 获取用户角色地图配置信息
